@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace QuaveRen.Server.RestApi.DataContracts
+{
+    /// <summary>
+    /// Each EnumMember value equals the member name, so renaming a member changes its serialized
+    /// text.
+    /// </summary>
+    internal enum ValidationStatus
+    {
+        [EnumMember(Value = nameof(Success))]
+        Success,
+
+        [EnumMember(Value = nameof(Warning))]
+        Warning,
+
+        [EnumMember(Value = nameof(Error))]
+        Error,
+    }
+}

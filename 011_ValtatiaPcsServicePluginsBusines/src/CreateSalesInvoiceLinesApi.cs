@@ -1,0 +1,279 @@
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
+using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
+using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Responses;
+using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
+using Valtatia.BusinessCentral.Api.FluentResults;
+using Valtatia.BusinessCentral.Api.Services.Api;
+using Valtatia.InterfaceConverterFactory;
+using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
+using Valtatia.PcsService.CommonLib.Services;
+using AutoMapper;
+using FluentResults;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.VisualBasic.CompilerServices;
+
+
+#pragma warning disable CS1591
+
+namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
+{ 
+    /// <summary>
+    /// Sends pending sales invoice lines to Business Central for invoices already created there.
+    /// TImplementation is the concrete type that line responses are deserialized into.
+    /// TSalesInvoiceLineRequest is the type each line is mapped to before posting.
+    /// </summary>
+    public class CreateSalesInvoiceLinesApi<TImplementation, TSalesInvoiceLineRequest> : ISalesInvoiceLinesApi where TImplementation : class where TSalesInvoiceLineRequest : class, ISalesInvoiceLineRequest
+    {
+        private readonly IBusinessCentralApi _businessCentralApi;
+        private readonly JsonSerializerOptions _deserializerOptions;
+        private readonly IMapper _mapper;
+        private readonly UriBuilderService _uriBuilder;
+        private readonly IJsonService _jsonService;
+        public CreateSalesInvoiceLinesApi(IBusinessCentralApi businessCentralApi, IMapper mapper, IUriBuilderService uriBuilder, IJsonService jsonService)
+        {
+            _businessCentralApi = businessCentralApi;
+            _deserializerOptions = new JsonSerializerOptions();
+            // Lets System.Text.Json build a TImplementation whenever an ISalesInvoiceLineResponse
+            // is requested, since an interface cannot be deserialized directly.
+            _deserializerOptions.Converters.Add(new InterfaceConverterFactory<TImplementation, ISalesInvoiceLineResponse>());
+            _mapper = mapper;
+            // This cast requires the injected service to be a UriBuilderService. Any other
+            // IUriBuilderService throws InvalidCastException here.
+            _uriBuilder = (UriBuilderService)uriBuilder;
+            _jsonService = jsonService;
+        }
+
+        /// <summary>
+        /// Posts each invoice's unexported lines, stores the returned line numbers, and marks an
+        /// order exported only when all of its pending lines succeed. Errors are collected rather
+        /// than thrown, so one bad line or invoice does not stop the rest.
+        /// </summary>
+        public async Task<Result> CreateSalesInvoiceLines(List<SyncSalesInvoiceResult> lstSalesInvoiceRequests, string strSqlConnectionString, SalesInvoicesConfig taskData)
+        {
+            Result result;
+            // An empty list returns Ok without building a token request or opening a connection.
+            if (lstSalesInvoiceRequests.Count == 0)
+            {
+                result = Result.Ok();
+            }
+            else
+            {
+                int processedlines = 0;
+                List<IError> list = new List<IError>();
+                List<ISuccess> successes = new List<ISuccess>();
+                // Built once and reused for every line of every invoice.
+                AccessTokenRequest accessToken = new AccessTokenRequest
+                {
+                    TokenRequestType = taskData.BusinessCentralAuthorisationType,
+                    ClientID = taskData.ClientID,
+                    ClientSecret = taskData.Secret,
+                    Scopes = new string[]
+                    {
+                        taskData.Scope
+                    },
+                    TokenRequestUri = new Uri(taskData.TokenUri)
+                };
+                // One connection serves all line and order saves and is disposed in the finally
+                // block.
+                SqlConnection connection = new SqlConnection(strSqlConnectionString);
+                try
+                {
+                    await connection.OpenAsync();
+                    // Each invoice has its own try, so an exception in one invoice is recorded and
+                    // the loop continues with the next.
+                    foreach (SyncSalesInvoiceResult result2 in lstSalesInvoiceRequests)
+                    {
+                        try
+                        {
+                            // Only lines with a blank ExternalLineNumber are sent. Lines stored on
+                            // an earlier run are skipped, so a rerun resends only the lines that
+                            // failed before.
+                            SyncSalesInvoiceLineResult[] array = (from x in result2.SalesInvoiceCreateRequest.SalesInvoiceLines
+                                                                  where string.IsNullOrWhiteSpace(x.OrderDetailsRow.ExternalLineNumber)
+                                                                  select x).ToArray<SyncSalesInvoiceLineResult>();
+                            SyncSalesInvoiceLineResult[] array2 = array;
+                            for (int i = 0; i < array2.Length; i++)
+                            {
+                                SyncSalesInvoiceLineResult result3 = array2[i];
+                                try
+                                {
+                                    TSalesInvoiceLineRequest salesInvoiceLine = _mapper.Map<TSalesInvoiceLineRequest>(result3.SalesInvoiceCreateRequest);
+                                    // The invoice is identified in Business Central by the order's
+                                    // ExternalOrderID, which becomes the line's DocumentNo.
+                                    Result<ISalesInvoiceLineResponse> result4 = await CreateSalesInvoiceLine(result2.OrderRow.ExternalOrderID, result3.OrderDetailsRow.OrderID, result3.OrderDetailsRow.ProductID, salesInvoiceLine, accessToken, taskData);
+                                    if (result4.IsFailed)
+                                    {
+                                        list.AddRange(result4.Errors);
+                                        // A failed line keeps its blank ExternalLineNumber, so it
+                                        // is picked up again on the next run. It is also not
+                                        // counted, which blocks the order from being marked
+                                        // exported.
+                                        continue;
+                                    }
+                                    processedlines = checked(processedlines + 1);
+                                    // The line number is saved straight after each successful
+                                    // post. If a later line fails, already created lines are still
+                                    // not sent again.
+                                    result3.OrderDetailsRow.ExternalLineNumber = Conversions.ToString(result4.Value.LineNumber);
+                                    await result3.OrderDetailsRow.SaveAsync(connection, null);
+                                    successes.Add(new Success(string.Format("Sales Invoice Line SMS Order ID: {0} Product ID: {1}", result3.OrderDetailsRow.OrderID, result3.OrderDetailsRow.ProductID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the OrdersDetails table.", result4.Value.LineNumber)));
+                                }
+                                catch (Exception ex3)
+                                {
+                                    // These Visual Basic runtime calls mirror Err object handling
+                                    // and do not affect the error that is recorded.
+                                    ProjectData.SetProjectError(ex3);
+                                    Exception ex = ex3;
+                                    List<IError> list2 = list;
+                                    string format = "Exception caught in CreateSalesInvoiceLines. While processing Sales Invoice Line SMS Order ID: {0}";
+                                    object obj;
+                                    if (result3 == null)
+                                    {
+                                        obj = null;
+                                    }
+                                    else
+                                    {
+                                        obj = result3.OrderDetailsRow?.OrderID;
+                                    }
+                                    string text = string.Format(format, obj);
+                                    string format2 = " SMS Product ID: {0}";
+                                    object obj2;
+                                    if (result3 == null)
+                                    {
+                                        obj2 = null;
+                                    }
+                                    else
+                                    {
+                                        obj2 = result3.OrderDetailsRow?.ProductID;
+                                    }
+                                    list2.Add(new ErrorWithException(text + string.Format(format2, obj2), ex, null, null));
+                                    ProjectData.ClearProjectError();
+                                }
+                            }
+                            // The order is marked exported only if every pending line succeeded.
+                            // When no lines were pending (for example, 0 of 0), the condition
+                            // still holds and the order is marked exported.
+                            if (processedlines == array.Length)
+                            {
+                                result2.OrderRow.OrderExportedBC = new bool?(true);
+                                result2.OrderRow.OrderExported = new bool?(true);
+                                // Local server time, not UTC.
+                                result2.OrderRow.OrderExportedBCDate = new DateTime?(DateTime.Now);
+                                await result2.OrderRow.SaveAsync(connection, null);
+                                successes.Add(new Success(string.Format("Sales Invoice SMS Order ID: {0}", result2.OrderRow.OrderID) + string.Format(" successfully created in BC the BC identifier {0} has been stored in the Order table.", result2.OrderRow.ExternalOrderID)));
+                            }
+                            // Resets the count so the next invoice starts from zero.
+                            processedlines = 0;
+                        }
+                        catch (Exception ex4)
+                        {
+                            ProjectData.SetProjectError(ex4);
+                            Exception ex2 = ex4;
+                            List<IError> list2 = list;
+                            string format = "Exception caught in CreateSalesInvoiceLines. While processing Sales Invoice SMS Order ID: {0}";
+                            object obj;
+                            if (result2 == null)
+                            {
+                                obj = null;
+                            }
+                            else
+                            {
+                                obj = result2.OrderRow?.OrderID;
+                            }
+                            list2.Add(new ErrorWithException(string.Format(format, obj) + string.Format(" BC identifier: {0}", (result2 != null) ? result2.OrderRow?.ExternalOrderID : null), ex2, null, null));
+                            ProjectData.ClearProjectError();
+                        }
+                    }
+                    // Fails if any line or invoice error occurred, but the result still carries
+                    // every success, so partial progress is reported.
+                    result = ((list.Count > 0) ? Result.Fail(list).WithSuccesses(successes) : Result.Ok().WithSuccesses(successes));
+                }
+                finally
+                {
+                    if (connection != null)
+                    {
+                        ((IDisposable)connection).Dispose();
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Posts one line to Business Central. Failures come back as a failed Result instead of an
+        /// exception. gudOrderID and strPlu are used only in messages.
+        /// </summary>
+        private async Task<Result<ISalesInvoiceLineResponse>> CreateSalesInvoiceLine(string strSalesInvoiceNo, int gudOrderID, int strPlu, TSalesInvoiceLineRequest silSalesInvoiceLine, AccessTokenRequest accessToken, SalesInvoicesConfig taskData)
+        {
+            Result<ISalesInvoiceLineResponse> result;
+            try
+            {
+                // This overwrites whatever DocumentNo the mapper set on the request object.
+                silSalesInvoiceLine.DocumentNo = strSalesInvoiceNo;
+                using (HttpResponseMessage response = await _businessCentralApi.PostAsync<TSalesInvoiceLineRequest>(_uriBuilder.CreateSalesInvoiceLinesUri(taskData), accessToken, silSalesInvoiceLine))
+                {
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        string message = await response.Content.ReadAsStringAsync();
+                        BusinessCentralErrorResponse businessCentralErrorResponse;
+                        Result<ISalesInvoiceLineResponse> result2;
+                        // Error bodies are not always JSON. A parsable body contributes its code
+                        // and message, and anything else is quoted as raw text.
+                        if (_jsonService.IsValid(message))
+                        {
+                            businessCentralErrorResponse = JsonSerializer.Deserialize<BusinessCentralErrorResponse>(message, (JsonSerializerOptions)null);
+                            string format = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", gudOrderID, strPlu);
+                            string format2 = " Status Code: {0} Reason: {1} ";
+                            HttpStatusCode statusCode = response.StatusCode;
+                            result2 = Result.Fail(new Error(format + string.Format(format2, statusCode.ToString(), response.ReasonPhrase) + string.Format("Error Code: {0} Error Message: {1}", businessCentralErrorResponse?.Error?.Code, businessCentralErrorResponse?.Error?.Message)));
+                        }
+                        else
+                        {
+                            string format3 = string.Format("An error occurred calling CreateSalesInvoiceLine. For SMS Order ID: {0} Product ID: {1}", gudOrderID, strPlu);
+                            string format4 = " Status Code: {0} Reason: {1} ";
+                            HttpStatusCode statusCode = response.StatusCode;
+                            result2 = Result.Fail(new Error(format3 + string.Format(format4, statusCode.ToString(), response.ReasonPhrase) + string.Format(" Error Message: {0}", message)));
+                        }
+                        result = result2;
+                    }
+                    else
+                    {
+                        // Success bodies are read as a stream and deserialized through the
+                        // interface converter, so the value is a TImplementation.
+                        using (Stream stream = await response.Content.ReadAsStreamAsync())
+                        {
+                            ISalesInvoiceLineResponse salesInvoiceLines = await JsonSerializer.DeserializeAsync<ISalesInvoiceLineResponse>(stream, _deserializerOptions, default(CancellationToken));
+                            result = Result.Ok<ISalesInvoiceLineResponse>(salesInvoiceLines);
+                        }
+                    }
+                }
+            }
+            catch (AccessTokenApiException ex4)
+            {
+                // Token failures are caught before the general handler so that the API's own error
+                // detail and inner exception go into the result.
+                ProjectData.SetProjectError(ex4);
+                AccessTokenApiException ex = ex4;
+                result = Result.Fail(new ErrorWithException("An Exception occurred calling the CreatePurchaseInvoice endpoint.", ex, ex.Error, ex.InnerException));
+                ProjectData.ClearProjectError();
+            }
+            catch (Exception ex5)
+            {
+                ProjectData.SetProjectError(ex5);
+                Exception ex2 = ex5;
+                result = Result.Fail(new ErrorWithException(string.Format("An Exception occurred calling the CreateSalesInvoiceLine endpoint. For SMS Order ID: {0} Product ID: {1}", gudOrderID, strPlu), ex2, null, null));
+                ProjectData.ClearProjectError();
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
+{
+    /// <summary>
+    /// A line request is tied to its header by document number.
+    /// </summary>
+    public interface IPurchaseOrderLineRequest
+    {
+        string DocumentNo { get; set; }
+    }
+}

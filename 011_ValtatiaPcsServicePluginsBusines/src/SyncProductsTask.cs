@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Valtatia.Logging;
+using FluentResults;
+using PlantControlSystem.Service.DataContracts;
+
+namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
+{
+    /// <summary>
+    /// Registers this class as a scheduled task under the given display name.
+    /// </summary>
+    [ScheduledTask2("Sync Business Central Products")]
+    public class SyncProductsTask : IScheduledTask2
+    {
+        public async Task RunTaskAsync(DateTime dTriggerTimestamp, Dictionary<string, string> dicParameters, IPluginServiceProvider pspServiceProvider)
+        {
+            try
+            {
+                // Initialises the container only once, from the first run's parameters; later runs
+                // reuse it and ignore changed parameters.
+                if (!AutofacProvider.IsInitialised) AutofacProvider.Initialise(dicParameters);
+
+                IPluginDatabaseService pluginDatabaseService = pspServiceProvider.GetService<IPluginDatabaseService>();
+                IBusinessCentralApiService businessCentralApiService = AutofacProvider.ResolveDependency<IBusinessCentralApiService>();
+                Valtatia.BusinessCentral.INotificationService notificationService = AutofacProvider.ResolveDependency<Valtatia.BusinessCentral.INotificationService>();
+                ISyncService syncService = AutofacProvider.ResolveDependency<ISyncService>();
+
+                TaskConfig taskConfig = AutofacProvider.ResolveDependency<TaskConfig>();
+                // The sync input is taken from productsResult.Value, so a failed fetch throws and
+                // is only logged below.
+                var productsResult = await businessCentralApiService.GetProducts();
+                var syncProductsResult = await syncService.SyncProducts(pluginDatabaseService, productsResult.Value);
+                var patchProductsResult = await businessCentralApiService.PatchRemoteProducts(syncProductsResult.Value);
+                // Patch and create both use the same sync output, so they run in this order after
+                // the sync.
+                var updateDescriptionResult = await businessCentralApiService.CreateRemoteProducts(syncProductsResult.Value, pluginDatabaseService.SmsConnectionString);
+                // Errors and successes from all three steps go into one notification.
+                var merged = Result.Merge(syncProductsResult, patchProductsResult, updateDescriptionResult);
+                await notificationService.LogAndSendEmail(merged.Errors, merged.Successes, "Products Sync Task Results", taskConfig.SendTo, pspServiceProvider, false);
+            }
+            catch (Exception)
+            {
+                Log.LogError("caught!");
+            }
+        }
+    }
+}

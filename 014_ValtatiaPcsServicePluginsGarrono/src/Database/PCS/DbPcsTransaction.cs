@@ -1,0 +1,20 @@
+using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using System.Data.SqlClient;
+using Valtatia.PcsServicePlugins.Garronor.Contracts.Request;
+using Valtatia.PcsServicePlugins.Garronor.Extensions;
+
+namespace Valtatia.PcsServicePlugins.Garronor.Database.PCS
+{
+    /// <summary>
+    /// Holds no state or behaviour; the constructor is the only member.
+    /// </summary>
+    public class DbPcsTransaction
+    {
+        /// <summary>
+        /// Takes no arguments, so instances carry nothing to initialise.
+        /// </summary>
+        public DbPcsTransaction()
+        {
+        }
+    }
+}

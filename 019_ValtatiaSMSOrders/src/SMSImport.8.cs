@@ -1,0 +1,6 @@
+namespace Valtatia.SMSOrders
+{
+    public partial class SMSImport
+    {
+    }
+}

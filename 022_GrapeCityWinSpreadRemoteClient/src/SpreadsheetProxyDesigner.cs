@@ -1,0 +1,31 @@
+using System.ComponentModel.Design;
+using System.Windows.Forms;
+using GrapeCity.Win.Spread.RemoteClient;
+using Microsoft.DotNet.DesignTools.Client;
+using Microsoft.DotNet.DesignTools.Client.Designers;
+using Microsoft.DotNet.DesignTools.Client.Diagnostics;
+using Microsoft.DotNet.DesignTools.Client.Proxies;
+using Microsoft.DotNet.DesignTools.Commands;
+using Microsoft.DotNet.DesignTools.Utilities.Serializers;
+
+namespace GrapeCity.Win.Spread.RemoteClient
+{
+    /// <summary>
+    /// Designer that binds to SpreadsheetAspect.
+    /// </summary>
+    public class SpreadsheetProxyDesigner : BaseControlProxyDesigner
+    {
+        /// <summary>
+        /// Returns null if no proxy exists or no aspect of this type matches.
+        /// </summary>
+        protected override ControlAspect InitializeAspectProxy()
+        {
+            var proxy = this.Proxy;
+            if (proxy != null)
+            {
+                return proxy.GetAspect<SpreadsheetAspect>();
+            }
+            return null;
+        }
+    }
+}

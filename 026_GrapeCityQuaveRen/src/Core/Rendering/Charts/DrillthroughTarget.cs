@@ -1,0 +1,60 @@
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+
+namespace GrapeCity.QuaveRen.Core.Rendering.Charts
+{
+	/// <summary>
+	/// Drill-through target built by ActionProgram.Create; holds the target report name and the
+	/// evaluated parameters for one rendered action.
+	/// </summary>
+	internal sealed class DrillthroughTarget : IDrillthrough
+	{
+		private DrillthroughParameter[] _parameters;
+
+		private string _reportName;
+
+		public DrillthroughParameter[] Parameters
+		{
+			get
+			{
+				return _parameters;
+			}
+			private set
+			{
+				_parameters = value;
+			}
+		}
+
+		public int NumberOfParameters
+		{
+			get
+			{
+				DrillthroughParameter[] parameters = Parameters;
+				// A null parameter array reads as zero parameters, so callers can loop on the
+				// count without a null check.
+				if (parameters == null)
+				{
+					return 0;
+				}
+				return parameters.Length;
+			}
+		}
+
+		public string ReportName
+		{
+			get
+			{
+				return _reportName;
+			}
+			private set
+			{
+				_reportName = value;
+			}
+		}
+
+		internal DrillthroughTarget(string reportName, DrillthroughParameter[] parameters)
+		{
+			ReportName = reportName;
+			Parameters = parameters;
+		}
+	}
+}

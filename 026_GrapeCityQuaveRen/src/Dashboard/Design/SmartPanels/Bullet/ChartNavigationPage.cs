@@ -1,0 +1,31 @@
+namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
+{
+	using GrapeCity.QuaveRen.Design.Resources.Dashboard;
+	using GrapeCity.QuaveRen.Layout;
+	using Controls;
+
+	/// <summary>
+	/// Page for the document-map label and the bookmark ID.
+	/// </summary>
+	internal class ChartNavigationPage : ChartPageBase
+	{
+		public ChartNavigationPage(BulletChartDesigner designer)
+			: base(designer, "Navigation_Panel")
+		{
+			InitializeControls();
+		}
+
+		#region ControlsInitialization
+
+		private void InitializeControls()
+		{
+			using (new SuspendLayoutTransaction(this, true))
+			{
+				Controls.Add(new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelDocumentMapLabel, Designer.ReportItem, "Label"));
+				Controls.Add(new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelBookmarkIDLabel, Designer.ReportItem, "Bookmark"));
+			}
+		}
+
+		#endregion
+	}
+}

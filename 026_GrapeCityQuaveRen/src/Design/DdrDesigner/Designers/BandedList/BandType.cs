@@ -1,0 +1,18 @@
+using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner;
+using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.UITypeInterfaces;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Drawing;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Resources;
+using GrapeCity.QuaveRen.PageReportModel;
+using System.Windows.Forms;
+
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
+{
+	/// <summary>
+	/// Tells the header band apart from the footer band.
+	/// </summary>
+	internal enum BandType
+	{
+		HeaderBand,
+		FooterBand
+	}
+}

@@ -1,0 +1,72 @@
+using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.Extensibility;
+using System.Data.Common;
+using System.Windows.Forms;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.DataEngineExtensions;
+using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Resources.Extensibility;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using Control = System.Windows.Forms.Control;
+using StandardStrings = GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.Extensibility.StandardStrings;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
+using System.ComponentModel.Design;
+using XmlDataSource = GrapeCity.QuaveRen.Data.XmlDataSource;
+using Json = GrapeCity.QuaveRen.Data.Json;
+using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Browse;
+using T = GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.T;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
+using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Services;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.DataEngineExtensions.SchemaProviders;
+using GrapeCity.QuaveRen.Data;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Extensibility;
+
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
+{
+	internal static class DataSourceSmartPanelConstants
+	{
+		/// <summary>
+		/// Mask character shown in password fields.
+		/// </summary>
+		public const char PasswordChar = '*';
+		/// <summary>
+		/// Value used for the integrated-security setting of a connection.
+		/// </summary>
+		public const string IntegrateSecuritySSPI = "SSPI";
+		public const string FalseConst = "False";
+		public const string TrueConst = "True";
+	}
+
+	internal enum DataSourceSmartPanelMode
+	{
+		/// <summary>
+		/// Numbering starts at 1, so a default of 0 matches no mode.
+		/// </summary>
+		DataSource = 1,
+		SharedDataSource = 2,
+	}
+
+	internal enum LogonSecurityOption
+	{
+		/// <summary>
+		/// Numbering starts at 1, so 0 is not a valid option.
+		/// </summary>
+		IntegratedSecurity = 1,
+		UserNameAndPassword = 2,
+	}
+
+	internal enum SmartPanelProviderType
+	{
+		/// <summary>
+		/// Other is the fallback for providers not listed here.
+		/// </summary>
+		SqlClient,
+		OleDb,
+		AnalysisServices,
+		Csv,
+		Xml,
+		Json,
+		Odbc,
+		Other
+	}
+}

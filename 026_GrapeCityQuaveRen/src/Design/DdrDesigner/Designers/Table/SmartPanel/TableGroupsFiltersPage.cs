@@ -1,0 +1,68 @@
+using System;
+using System.ComponentModel;
+using GrapeCity.QuaveRen.Design.DdrDesigner;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
+using GrapeCity.QuaveRen.Design.Resources;
+
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Table.SmartPanel
+{
+    /// <summary>
+    /// Filters sub-page for the selected table group; detail grouping ignores selection changes.
+    /// </summary>
+    internal class TableGroupsFiltersPage : FiltersPageBase
+    {
+        #region Fields
+
+        private DesignTableGroup _activeTableGroup;
+        private readonly TableGroupsPageBase _owner;
+
+        #endregion
+
+        #region Private methods
+
+        private void OnSelectedTableGroupChanged(object sender, EventArgs e)
+        {
+            if (_owner.IsDetailGrouping)
+            {
+                return;
+            }
+
+            _activeTableGroup = _owner.SelectedTableGroup;
+
+            if (_activeTableGroup != null)
+            {
+                // The filter collection comes from the group, but the owner and descriptor are the
+                // table's Filters property, so change notifications are raised against the table.
+                SetFiltersPropertyProvider(new FiltersPropertyProvider
+                {
+                    Owner = _owner.Table,
+                    Filters = _activeTableGroup.Grouping.Filters,
+                    PropertyDescriptor = TypeDescriptor.GetProperties(_owner.Table.GetType())["Filters"]
+                });
+            }
+            else
+            {
+                // With no selection the provider points at filters of a new empty wrapper, so
+                // edits change no group.
+                SetFiltersPropertyProvider(new FiltersPropertyProvider
+                {
+                    Owner = _owner.Table,
+                    Filters = new GroupingWrapper().Filters,
+                    PropertyDescriptor = TypeDescriptor.GetProperties(_owner.Table.GetType())["Filters"]
+                });
+            }
+        }
+
+        public override Guid UserContext
+        {
+            get
+            {
+                return _owner is TableDetailGroupsPage
+                    ? (SmartPanelHelpConstants.TableDetailGroupingSPFiltersContext)
+                    : SmartPanelHelpConstants.TableGroupsSPFiltersContext;
+            }
+        }
+
+        #endregion
+    }
+}

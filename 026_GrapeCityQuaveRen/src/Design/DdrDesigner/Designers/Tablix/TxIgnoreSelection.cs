@@ -1,0 +1,6 @@
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix
+{
+	internal class TxIgnoreSelection
+	{
+	}
+}

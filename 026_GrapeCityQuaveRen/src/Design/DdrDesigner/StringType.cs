@@ -1,0 +1,15 @@
+namespace GrapeCity.QuaveRen.Design.DdrDesigner
+{
+	/// <summary>
+	/// Which text of a command to fetch, from button label to localized canonical name.
+	/// </summary>
+	internal enum StringType
+	{
+		ButtonText, 
+		ToolTipText, 
+		MenuText,
+		CommandName,
+		CanonicalName,
+		LocCanonicalName
+	}
+}

@@ -1,0 +1,5 @@
+using GrapeCity.QuaveRen.Data.Query.Core;
+
+namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
+{
+}

@@ -1,0 +1,162 @@
+using System.ComponentModel;
+using DataDynamics.Utility;
+using System.Xml;
+using XmlUtility = DataDynamics.Utility.XmlUtility;
+using System.IO;
+
+namespace GrapeCity.QuaveRen.Document.Section
+{
+	/// <summary>
+	/// Represents a row that is a footer (<see cref="TableFooter"></see>) of a table (<see cref="BaseTable"></see>).
+	/// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]	
+	public class FooterRow: Row
+    {
+        #region Fields
+
+        private bool repeatOnNewPage;
+
+        #endregion Fields
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="FooterRow"/> class.
+        /// </summary>
+        public FooterRow() : base() { }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="FooterRow"/> class of the specified type.
+        /// </summary>
+        /// <param name="type">The type.</param>
+        public FooterRow(int type) : base(type) { }
+
+        #endregion  Constructors
+
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets a value indicating whether this <see cref="FooterRow"/> is repeat on new page.
+        /// </summary>
+        /// <value>
+        /// 	<c>true</c> if the footer row is repeated on each page; otherwise, <c>false</c>.
+        /// </value>
+        public bool RepeatOnNewPage
+        {
+            get { return repeatOnNewPage; }
+            set
+            {
+                if (repeatOnNewPage != value)
+                {
+                    repeatOnNewPage = value;
+                    if (PropertyChanged != null)
+                    {
+                        PropertyChanged(this, new PropertyChangedEventArgs("RepeatOnNewPage"));
+                    }
+                }
+            }
+        }
+        #endregion Properties
+
+        #region Methods
+
+        internal override void Save(System.IO.BinaryWriter writer, short fileVersion)
+        {
+            base.Save(writer, fileVersion);
+            // The flag goes after the base data. Load, QuickSave and QuickLoad keep the same
+            // position.
+            writer.Write(repeatOnNewPage);
+        }
+
+        internal override void Load(System.IO.BinaryReader reader, short fileVersion)
+        {
+            base.Load(reader, fileVersion);
+            repeatOnNewPage = reader.ReadBoolean();
+        }
+
+        /// <summary>
+        /// Used to persist properties of rendering components using fast mechanism.
+        /// </summary>
+        /// <param name="writer">Binary writer.</param>
+        protected internal override void QuickSave(BinaryWriter writer)
+        {
+            base.QuickSave(writer);
+            writer.Write(repeatOnNewPage);
+        }
+
+        /// <summary>
+        /// Used to load collection's persisted properties.
+        /// </summary>
+        /// <param name="reader">BinaryReader.</param>
+        protected internal override void QuickLoad(BinaryReader reader)
+        {
+            base.QuickLoad(reader);
+            repeatOnNewPage = reader.ReadBoolean();
+        }
+
+        internal override bool WriteXml(System.Xml.XmlElement rowNode)
+        {
+            Attributes.WriteXml(rowNode);
+            // The attribute is written before the Cells element is appended, so Cells stays the
+            // first child for ReadXml.
+            XmlUtility.WriteBoolAttr(rowNode, "RepeatOnNewPage", repeatOnNewPage);
+            XmlElement cellsNode = rowNode.OwnerDocument.CreateElement("Cells");
+            rowNode.AppendChild(cellsNode);
+            Cells.WriteXml(cellsNode);
+            return true;
+        }
+
+        internal override bool ReadXml(System.Xml.XmlNode rowNode)
+        {
+            Attributes.ReadXml(rowNode);
+            // ReadBool leaves the field unchanged when the attribute is absent.
+            XmlUtility.ReadBool(rowNode, "RepeatOnNewPage", ref repeatOnNewPage);
+
+            XmlNode cellsNode = rowNode.FirstChild;
+            Cells.ReadXml(cellsNode);
+            return true;
+        }
+
+        #endregion Methods 
+
+        /// <summary>
+        /// Creates a shallow copy of the table row.
+        /// </summary>
+        /// <returns>new row with the same properties</returns>
+        /// <remarks>In shallow cloning, only references are copied.</remarks>
+        public override Row ShallowClone()
+        {
+            FooterRow r = new FooterRow();
+            r.Cloned = true;
+            r.table = table;
+            // The property setters hook this clone to the shared cell collection.
+            // InternalShallowClone stops Dispose from freeing them.
+            r.Cells = Cells.ShallowClone();
+            r.Attributes = Attributes;
+            r.InternalShallowClone = true;
+            r.RepeatOnNewPage = repeatOnNewPage;
+            return r;
+        }
+
+        /// <summary>
+        /// Creates a deep copy of the table footer row.
+        /// </summary>
+        /// <returns>new row with the same properties</returns>
+        /// <remarks>In deep cloning, the object itself and the entire graph of objects connect to it, are copied.</remarks>
+        public override Row Clone()
+        {
+            FooterRow r = new FooterRow();
+            r.Cloned = true;
+            r.table = table;
+            r.Cells = Cells.Clone();
+            // Attributes is never null here, because the getter creates it on demand.
+            if (Attributes != null)
+            {
+                r.Attributes = Attributes.Clone();
+            }
+            // The field is set directly, so no change event is raised during cloning.
+            r.repeatOnNewPage = repeatOnNewPage;
+            return r;
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+
+namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
+{
+    public static partial class ReportBuilder
+    {
+        /// <summary>
+        /// Flattens a member tree into its leaf members, depth first and in child order; a member
+        /// with no children is itself the only leaf.
+        /// </summary>
+        private static IEnumerable<TablixMember> IndexMember(TablixMember member)
+        {
+            if (!member.TablixMembers.Any())
+            {
+                yield return member;
+            }
+            else
+            {
+                foreach (var c in member.TablixMembers.SelectMany(c => IndexMember(c)))
+                {
+                    yield return c;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Get RoundingRadius corner expressions
+        /// </summary>
+        /// <param name="shape">Shape</param>
+        /// <returns>Expressions contained in RoundingRadius and ShapeStyle</returns>
+        internal static IEnumerable<ExpressionInfo> GetCornerExpressions(this ShapeBase shape)
+        {
+            // Only corners and the style set by an expression are yielded, in the order
+            // bottom-left, bottom-right, top-left, top-right, then style.
+            var radii = shape.RoundingRadius;
+            if (radii.BottomLeft.IsExpression) yield return radii.BottomLeft;
+            if (radii.BottomRight.IsExpression) yield return radii.BottomRight;
+            if (radii.TopLeft.IsExpression) yield return radii.TopLeft;
+            if (radii.TopRight.IsExpression) yield return radii.TopRight;
+            if (shape.ShapeStyle.IsExpression) yield return shape.ShapeStyle;
+        }
+    }
+}

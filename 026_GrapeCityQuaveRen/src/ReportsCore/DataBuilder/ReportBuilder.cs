@@ -1,0 +1,317 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.QuaveRen.Core.Caching;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.PageReportModel.DV;
+using GrapeCity.QuaveRen.Rendering;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using System.ComponentModel;
+using Grapecity.DataVisualization.Chart;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
+using ChartEnums = Grapecity.DataVisualization.Chart.Enums;
+using Region = GrapeCity.Enterprise.Data.DataEngine.Def.Region;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
+using Parameter = GrapeCity.Enterprise.Data.DataEngine.Def.Parameter;
+using Report = GrapeCity.Enterprise.Data.DataEngine.Def.Report;
+using DataSet = GrapeCity.Enterprise.Data.DataEngine.Def.DataSet;
+using Filter = GrapeCity.Enterprise.Data.DataEngine.Def.Filter;
+using Group = GrapeCity.Enterprise.Data.DataEngine.Def.Group;
+using Sort = GrapeCity.Enterprise.Data.DataEngine.Def.Sort;
+using SortDirection = GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection;
+using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+
+namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
+{
+	/// <summary>
+	///   Used to parse the in-memory definition of an RDL report into a data engine
+	///   report definition.
+	/// </summary>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public static partial class ReportBuilder
+	{
+		private static readonly Filter[] NoFilters;
+		private static readonly Group NoGroup;
+		private static readonly Sort[] NoSort;
+		private static readonly ExpressionInfo LevelExpr;
+		private static readonly ExpressionInfo RowNumberExpr;
+
+		private static IEnumerable<ExpressionInfo> Exprs(CustomPaletteColorsCollection chartCustomPaletteColors)
+        {
+            // Only entries that are expressions are kept, and constant colours are dropped. Every
+            // entry must be an ExpressionInfo, or Cast throws.
+            return chartCustomPaletteColors.Cast<ExpressionInfo>().Where(expressionInfo => expressionInfo.IsExpression).ToList();
+        }
+
+		public static GrapeCity.Enterprise.Data.DataEngine.Def.Report Build(Context ctx, GrapeCity.QuaveRen.PageReportModel.Report root, bool handleEmptyGroups = true)
+		{
+			// The name is registered and stored on the context before any region is built.
+			var reportName = ctx.ReportStore.GetNextReportName();
+			ctx.ReportStore.Register(reportName, ctx.Report);
+			ctx.ReportInternalName = reportName;
+			var reportItems = Containers(root.PageHeader, root.PageFooter, root.Body)
+				.SelectMany(x => x.Items).ToArray();
+			var fields = Concat(
+				Fields(root),
+				Fields(reportItems)).Uniq().ToArray();
+			ctx.RegisterToggleAndSort(reportItems);
+			var regions = Regions(ctx, reportItems.Where(IsRegion), true, handleEmptyGroups);
+			// Building the HashSet enumerates the lazy region sequence, which fills
+			// ctx.DataSetRefs through RequestDataSet. The next line reads DataSetRefs, so it must
+			// stay after this one. The comparer removes duplicates by reference, so a region
+			// instance yielded twice is kept once.
+			var uniqueRegions = new HashSet<GrapeCity.Enterprise.Data.DataEngine.Def.Region>(regions, new ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.Def.Region>());
+			var dataSets = ctx.DataSetRefs.Select(MakeRegion).ToArray();
+
+			// This sequence is lazy and is only enumerated when the report content is built.
+			var serverRegions = root.DataSets.Where(CreateServerDataset).Select(MakeServerRegion);
+			return new Report(
+				reportName,
+				new Content(fields, Concat(dataSets, uniqueRegions, serverRegions)));
+		}
+
+		private static IDataSet GetServerDataset(IDataSet dataSet, ResourceLocator resourceLocator)
+		{
+			IDataSet serverDataSet = null;
+			try
+			{
+				// Returns null when there is no shared data set or when resolving it throws
+				// InvalidOperationException.
+				if (dataSet.SharedDataSet != null)
+				{
+					serverDataSet = SharedDataSetResolver.ResolveSharedDataSet(dataSet, resourceLocator);
+				}
+			}
+			catch (InvalidOperationException)
+			{
+			}
+
+			return serverDataSet;
+		}
+
+		private static Region MakeDataSet(IDataSet ds,
+			IDataSet serverds,
+			Parameter[] parameters,
+			Content content = null)
+		{
+			var fields = ds.Fields.Select(x => x.Name).ToArray();
+			// When a shared data set was resolved, its filters are applied after the local ones.
+			var filters = ((serverds == null ? ds.Filters : Concat(ds.Filters, serverds.Filters))).ToArray();
+			// qParams is null when the query has no parameter collection.
+			var qParams = ds.Query.QueryParameters?.Cast<QueryParameter>()
+				.Select(param => new Parameter(param.Name, param.Value));
+			return new DataSet(ds.Name, Filters(filters), content, fields, qParams);
+		}
+
+		private static bool IsRegion(ReportItem item)
+		{
+			switch (item)
+			{
+				case DataRegion _:
+				case Map _:
+				case Subreport _:
+				// A custom item counts as a region only when it carries CustomData.
+				case CustomReportItem customReportItem
+					when customReportItem.CustomData != null:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+		private static IEnumerable<Region> Regions(
+			Context ctx,
+			IEnumerable<ReportItem> items,
+			bool topLevel = false,
+			bool handleEmptyGroups = true)
+		{
+			// This flattens the regions of every item. A null item contributes nothing.
+			return items.SelectMany(item => Regions(ctx, item, topLevel));
+		}
+
+		private static IEnumerable<Region> Regions(Context ctx,
+			ReportItem reportItem,
+			bool topLevel = false,
+			bool handleEmptyGroups = true)
+		{
+			switch (reportItem)
+			{
+				case null:
+					return Enumerable.Empty<Region>();
+				default:
+					{
+						var dataSetName = GetDataSetName(reportItem);
+
+						if (!string.IsNullOrEmpty(dataSetName)
+							&& ctx.CurrentDataSet != dataSetName)
+						{
+							if (!string.IsNullOrEmpty(ctx.CurrentDataSet))
+							{
+								// An item bound to a data set other than the enclosing one is
+								// wrapped in its own data set region. The name is matched ignoring
+								// case, and a missing data set throws.
+								var dataSet = ctx.Report.DataSets.FirstOrDefault(t => string.Equals(t.Name, dataSetName, StringComparison.InvariantCultureIgnoreCase));
+								if (dataSet == null)
+								{
+									throw DataBuilderException.DataSetNotFound(dataSetName);
+								}
+
+								var dataSetParameters = GetDataSetParameters(reportItem)
+									.Select(p => new Enterprise.Data.DataEngine.Def.Parameter(p.Name, p.Value))
+									.ToArray();
+
+								var serverDataSet = GetServerDataset(dataSet, ctx.ResourceLocator);
+								// Nested regions are built with topLevel false, so they do not
+								// request a data set themselves, and handleEmptyGroups is always
+								// true here.
+								var regionsToDump = RegionsInternal(ctx, reportItem, false, true)
+									.ToArray();
+								var content = new Content(null, regionsToDump);
+								var region = MakeDataSet(dataSet, serverDataSet, dataSetParameters, content);
+
+								return new[] { region };
+							}
+
+							// With no enclosing data set yet, the item is built directly.
+							// Top-level data regions then register their data set through
+							// RequestDataSet.
+							return RegionsInternal(ctx, reportItem, topLevel, handleEmptyGroups);
+						}
+
+						return RegionsInternal(ctx, reportItem, topLevel, handleEmptyGroups);
+					}
+			}
+		}
+
+		private static IEnumerable<Region> RegionsInternal(Context ctx,
+			ReportItem reportItem,
+			bool topLevel,
+			bool handleEmptyGroups)
+		{
+			// Item types other than the four handled ones produce no region, and null results are
+			// dropped.
+			return ((IReportComponent)reportItem).Match<IReportComponent, IEnumerable<Region>>()
+				.When<DataRegion>(x => new[] { BuildDataRegion(ctx, x, topLevel, handleEmptyGroups) })
+				.When<Map>(x => BuildMap(ctx, x, topLevel))
+				.When<Subreport>(x => MakeSubreportRegion(ctx, x, topLevel))
+				.When<CustomReportItem>(x => BuildCustomReportItem(ctx, x, topLevel))
+				.Otherwise(_ => Enumerable.Empty<Region>())
+				.Result.Where(r => r != null);
+		}
+
+		private static IEnumerable<PageReportModel.Parameter> GetDataSetParameters(IReportComponent component)
+		{
+			return component.Match<IReportComponent, IEnumerable<PageReportModel.Parameter>>()
+				.When<DataRegion>(x => x.DataSetParameters)
+				.When<CustomReportItem>(x => x.CustomData != null ? x.CustomData.DataSetParameters : Enumerable.Empty<PageReportModel.Parameter>())
+				.Otherwise(_ => null).Result;
+		}
+
+		private static string GetDataSetName(IReportComponent component)
+		{
+			return component.Match<IReportComponent, string>()
+				.When<DataRegion>(x => x.DataSetName)
+				.When<CustomReportItem>(x => x.CustomData?.DataSetName)
+				.Otherwise(_ => null).Result;
+		}
+
+		private static Region BuildDataRegion(Context parent,
+			DataRegion item,
+			bool topLevel,
+			bool handleEmptyGroups)
+		{
+			var ctx = parent.MakeChildContext(item);
+			{
+				if (item.DataSetName != null)
+				{
+					ctx.CurrentDataSet = item.DataSetName;
+				}
+				else
+				{
+					ctx.CurrentDataSet = ctx.CurrentDataSet;
+				}
+
+				var region = item.Match<DataRegion, Region>()
+					.When<List>(x => BuildList(ctx, x, handleEmptyGroups))
+					.When<Table>(x => BuildTable(ctx, x, handleEmptyGroups))
+					.When<Tablix>(x => BuildTablix(ctx, x, handleEmptyGroups))
+					.When<Matrix>(x => BuildMatrix(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.Chart>(x => BuildChart(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.DV.Chart>(x => BuildDVChart(ctx, x, handleEmptyGroups))
+					.When<FixedPage>(x => BuildPage(ctx, x, handleEmptyGroups))
+					.Result;
+				if (topLevel)
+				{
+					// Only top-level regions request their data set. Nested regions take the data
+					// set from their parent context.
+					ctx.RequestDataSet(region, item.DataSetName, item);
+				}
+
+				return region;
+			}
+		}
+
+		private static IEnumerable<Region> MakeSubreportRegion(Context parent,
+			Subreport subreport,
+			bool topLevel)
+		{
+			// Subreport items are collected from the resolved report's header, footer and body,
+			// the same way as for the root report.
+			var reportDef = parent.ResolveReport(subreport.Report);
+			var report = reportDef.ReportDefinition;
+			var ctx = parent.MakeChildContext(subreport, subreport.Report, report);
+
+			var reportItems = Containers(report.PageHeader, report.PageFooter, report.Body).SelectMany(x => x.Items).ToArray();
+			ctx.RegisterToggleAndSort(reportItems);
+			var regions = Regions(ctx, reportItems.Where(IsRegion), topLevel);
+			// A subreport yields a single region named after the subreport. Its own top-level
+			// regions are nested inside that region's content.
+			yield return new Region(subreport.Name, subreport.Parent.LocationId, new Content(regions: regions.ToArray()));
+		}
+
+		private static Group Group(Grouping g)
+		{
+			if (g == null)
+			{
+				return null;
+			}
+
+			// A group without a name gets an empty string, and a null grouping gives a null group.
+			return new Group(g.Name ?? string.Empty, g.GroupExpressions.ToArray(), Filters(g.Filters), g.Parent);
+		}
+
+		private static Sort[] Sort(IEnumerable<SortBy> sorting)
+		{
+			// Null sorting yields an empty array.
+			return (sorting ?? Enumerable.Empty<SortBy>())
+				.Select(s => new Sort(s.SortExpression, MapDirection(s.Direction))).ToArray();
+		}
+
+		private static Filter[] Filters(IEnumerable<PageReportModel.Filter> filters)
+		{
+			// Null filters yield an empty array. Each filter's values are copied to an array once.
+			return
+				(filters ?? Enumerable.Empty<PageReportModel.Filter>())
+				.Select(f => new { f, vals = f.FilterValues.ToArray() })
+				.Select(b => new Filter(b.f.FilterExpression, MapOp(b.f.Operator), b.vals)).ToArray();
+		}
+
+		private static SortDirection MapDirection(SortByDirection dir)
+		{
+			switch (dir)
+			{
+				case SortByDirection.Ascending:
+					return SortDirection.Ascending;
+				case SortByDirection.Descending:
+					return SortDirection.Descending;
+				default:
+					// Any direction other than Ascending or Descending throws.
+					throw new ArgumentOutOfRangeException("dir");
+			}
+		}
+	}
+}

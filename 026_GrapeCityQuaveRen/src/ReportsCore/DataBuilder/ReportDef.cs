@@ -1,0 +1,27 @@
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+using Definitions;
+using GrapeCity.QuaveRen.Extensibility.Data;
+using GrapeCity.QuaveRen.Rendering;
+using GrapeCity.QuaveRen.Rendering.Subreports;
+using GrapeCity.QuaveRen.Rendering.Core;
+using GrapeCity.QuaveRen.Rendering.SectionDataProcessing;
+using GrapeCity.QuaveRen.Rendering.DataEvaluation;
+
+namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
+{
+	internal static class ReportDef
+	{
+		public static Report Of(PageReport report, ReportStore reportStore = null)
+		{
+			var reportSubreports = report.
+			IfNotNull(x => x.Document).
+			IfNotNull(x => x.Data).
+			IfNotNull(x => x.Subreports);
+
+			reportStore = reportStore ?? new ReportStore(report.Report, report.ResourceLocator);
+			var subreportService = new SubreportService(report.Report, reportStore, reportSubreports);
+			var context = new ReportBuilder.Context(report.Report, report.ResourceLocator, reportStore, subreportService);
+			return ReportBuilder.Build(context, report.Report, true);
+		}
+	}
+}

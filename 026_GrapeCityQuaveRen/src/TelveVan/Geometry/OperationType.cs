@@ -1,0 +1,13 @@
+namespace TelveVan.Geometry
+{
+    /// <summary>
+    /// Boolean operation applied between two geometries.
+    /// </summary>
+    internal enum OperationType
+    {
+        INTERSECTION,
+        UNION,
+        DIFFERENCE,
+        XOR
+    }
+}

@@ -1,0 +1,7 @@
+namespace GrapeCity.Win.Spread.InputMan.CellType.Design.Resources.ja {
+    internal class Strings {
+        
+        public Strings() {
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Composition;
+using Microsoft.DotNet.DesignTools.Protocol.DataPipe;
+using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
+
+namespace GrapeCity.Win.Spread.Protocol.Endpoints.LightCollection
+{
+    /// <summary>
+    /// Asks for the light at Index to move one place down in ViewModel's collection.
+    /// </summary>
+    public class MoveDownLightRequest : Request
+    {
+        public Object ViewModel { get; private set; }
+        public Int32 Index { get; private set; }
+
+        /// <summary>
+        /// ViewModel must not be null; whether Index can move is left to the receiver.
+        /// </summary>
+        public MoveDownLightRequest(Object viewModel, Int32 index)
+        {
+            ViewModel = viewModel ?? throw new ArgumentNullException(nameof(viewModel));
+            Index = index;
+        }
+
+        public MoveDownLightRequest(IDataPipeReader reader) : base(reader)
+        {
+        }
+
+        /// <summary>
+        /// Read order mirrors WriteProperties: ViewModel, then Index.
+        /// </summary>
+        protected override void ReadProperties(IDataPipeReader reader)
+        {
+            ViewModel = reader.ReadObject(nameof(ViewModel));
+            Index = reader.ReadInt32(nameof(Index));
+        }
+
+        protected override void WriteProperties(IDataPipeWriter writer)
+        {
+            writer.WriteObject(nameof(ViewModel), ViewModel);
+            writer.Write(nameof(Index), Index);
+        }
+    }
+}

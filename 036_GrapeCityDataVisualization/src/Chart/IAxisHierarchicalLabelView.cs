@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using static GrapeCity.DataVisualization.Chart._ArrayUtility;
+using GrapeCity.DataVisualization.Options;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /** @interface
+  */
+    public interface IAxisHierarchicalLabelView : IAxisLabelView, ITreeNode<IAxisHierarchicalLabelView>
+    {
+        /// <summary>
+        /// Keys that identify this node within the label hierarchy.
+        /// </summary>
+        List<DataValueType> _keys { get; }
+
+        void _setParent(IAxisHierarchicalLabelView parent);
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    /** @interface
+    * @export
+  */
+    public interface IAxisTitleModel : IViewModel
+    {
+        /// <summary>
+        /// Hover flag for the title.
+        /// </summary>
+        bool hover { get; set; }
+    }
+}

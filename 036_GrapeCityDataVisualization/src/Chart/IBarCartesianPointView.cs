@@ -1,0 +1,17 @@
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.Infrastructure;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /** @interface
+  */
+    public interface IBarCartesianPointView : ICartesianPointView, IAnimationView, IRectangleView
+    {
+        /// <summary>
+        /// A null width rate uses the default.
+        /// </summary>
+        bool _isAlternate();
+        IDataDomain _getXDomainValues(double? widthRate = null);
+        IDataDomain _getYDomainValues();
+    }
+}

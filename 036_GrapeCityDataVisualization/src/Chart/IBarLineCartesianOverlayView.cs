@@ -1,0 +1,14 @@
+using GrapeCity.DataVisualization.Chart.Style;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /** @interface
+  */
+    public interface IBarLineCartesianOverlayView : ICartesianOverlayView
+    {
+        /// <summary>
+        /// Style for bar lines.
+        /// </summary>
+        IStyle _getBarLineStyle();
+    }
+}

@@ -1,0 +1,16 @@
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.Infrastructure;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /** @interface
+  */
+    public interface IBarXyCartesianPointView : IBarCartesianPointView
+    {
+        /// <summary>
+        /// Baseline flag and stroke width.
+        /// </summary>
+        bool _isBaseLinePoint();
+        IStrokeWidthOption _getStrokeWidth(IRenderContext context);
+    }
+}

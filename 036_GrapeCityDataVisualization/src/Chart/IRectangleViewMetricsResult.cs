@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Size produced by measuring.
+    /// </summary>
+    public interface IRectangleViewMetricsResult
+    {
+        ISize _size { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IRenderApi
+    {
+        /// <summary>
+        /// Identifier of the rendering API in use.
+        /// </summary>
+        string api { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Stock plot exposing a shared bar width.
+    /// </summary>
+    public interface IStockPlotView : ICartesianPlotView, IIdentityView
+    {
+        double _barWidth();
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Creates a wrap policy.
+    /// </summary>
+    public interface IStringWrapPolicyBuilder : IQueryInterface
+    {
+        IStringWrapPolicy buildStringWrapPolicy();
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Value encoding with a data field for transaction numbers.
+    /// </summary>
+    public interface ITransactionStockValueEncodingDefinition : IValueEncodingDefinition
+    {
+        INumberDataFieldDefinition _transactionDataFieldDefinition { get; }
+    }
+}

@@ -1,0 +1,4 @@
+using System.Collections.Generic;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+namespace GrapeCity.DataVisualization.Chart{public class _AxisLabelTrieNode:IAxisLabelTrieNode{public List<DataValueType>_keys{get;private set;}public _DataDomain _range{get;private set;}private IAxisLabelTrieNode _parent;private readonly List<IAxisLabelTrieNode>_children;public _AxisLabelTrieNode(List<DataValueType>keys){_parent=null;_range=new _DataDomain(default(double?),default(double?));_children=new List<IAxisLabelTrieNode>();this._keys=keys;}public IAxisLabelTrieNode _getParent(){return _parent;}public List<IAxisLabelTrieNode>_getChildren(){return _children;}public void _setParent(IAxisLabelTrieNode parent){_parent=parent;_parent._getChildren().@push<IAxisLabelTrieNode>(this);}}}

@@ -1,0 +1,16 @@
+using GrapeCity.DataVisualization.Chart.Options;
+using GrapeCity.DataVisualization.Chart.Utilities;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public abstract class
+        _BaseStockPlotDefinition<TLayoutDefinition>
+        : _BaseCartesianPlotDefinition<TLayoutDefinition>
+        where TLayoutDefinition : ILayoutDefinition
+    {
+        public override string _getCoordinateSystemType()
+        {
+            return MapConstructors.coordinateSystemType.cartesian;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+using Enumerable = System.Linq.Enumerable;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public class _CumulativeMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    {
+
+        public string name { get; private set; }
+        public string type { get; private set; }
+
+        public IOverlayDefinition _buildOverlayDefinition(IPlotDefinition plotDefinition, IOption option, IConfigPluginOption pluginOption)
+        {
+            if (!(plotDefinition is IBarCartesianPlotDefinition) &&
+                !(plotDefinition is ILineCartesianPlotDefinition) &&
+                !(plotDefinition is IScatterCartesianPlotDefinition) &&
+                !(plotDefinition is IAreaCartesianPlotDefinition))
+            {
+                return null;
+            }
+
+            if (option is ICumulativeMovingAverageTrendlineOverlayOption)
+            {
+                return new _TrendlineDefinition(plotDefinition, (ICumulativeMovingAverageTrendlineOverlayOption)option);
+            }
+
+            if (option is IOverlayOption)
+            {
+                var o = option as IOverlayOption;
+
+                if(o.type == "cumulativeMovingAverageLine")
+                {
+                    return new _TrendlineDefinition(plotDefinition, new GrapeCity.DataVisualization.Options._CumulativeMovingAverageTrendlineOverlayOption(option.option(), o is IOptionStrictMode ? ((IOptionStrictMode)o)._strictMode : null));
+                }
+                
+            }
+            return null;
+        }
+        public double priority { get; private set; }
+
+        public IQueryInterface queryInterface(string name)
+        {
+            if (name == nameof(IOverlayDefinitionBuilder) || name == nameof(IPlugin))
+            {
+                return this;
+            }
+
+            return null;
+        }
+
+        public _CumulativeMovingAverageTrendlineOverlayPlugin()
+        {
+            name = nameof(_CumulativeMovingAverageTrendlineOverlayPlugin);
+            type = "cumulativeMovingAverageLine";
+            priority = 0;
+        }
+        public static readonly _CumulativeMovingAverageTrendlineOverlayPlugin _defaultPlugin = new _CumulativeMovingAverageTrendlineOverlayPlugin();
+    }
+}

@@ -1,0 +1,31 @@
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+using GrapeCity.DataVisualization.TypeScript.Json;
+using System.Text.Json;
+using static GrapeCity.DataVisualization.TypeScript.ExceptionExtension;
+namespace GrapeCity.DataVisualization.Chart
+{
+    ///<summary>
+    ///Class _ItemizedRangeLegendBuilder.
+    ///<para>全名：GrapeCity.DataVisualization.Chart._ItemizedRangeLegendBuilder。</para>
+    ///</summary>
+    public class _ItemizedRangeLegendBuilder : _LegendDataModelBuilder
+    {
+        public _ItemizedRangeLegendBuilder(ILegendAdopter adopter = null) : base(adopter)
+        {
+        }
+        
+        public override ILegendDataModel _buildLegendDataModel(ILegendDefinition legendEncodingDefinition, ILegendOptionPickPolicy legendOptionPickPolicy)
+        {
+            if (!(legendEncodingDefinition == null))
+            {
+                if (!(!(legendEncodingDefinition is _ItemizedRangeLegendEncodingDefinition)))
+                {
+                    return new _RangeDataPointItemizedLegendDataModel(legendEncodingDefinition as _ItemizedRangeLegendEncodingDefinition, legendOptionPickPolicy._getOption((legendEncodingDefinition as _ItemizedRangeLegendEncodingDefinition)._plotDefinition._plotOption.name, LegendType.range), _adopter);
+                }
+            }
+
+            return null;
+        }
+    }
+}

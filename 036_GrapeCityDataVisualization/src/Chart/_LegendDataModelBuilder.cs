@@ -1,0 +1,23 @@
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+using GrapeCity.DataVisualization.TypeScript.Json;
+using System.Text.Json;
+using static GrapeCity.DataVisualization.TypeScript.ExceptionExtension;
+namespace GrapeCity.DataVisualization.Chart
+{
+    ///<summary>
+    ///Class _LegendDataModelBuilder.
+    ///<para>全名：GrapeCity.DataVisualization.Chart._LegendDataModelBuilder。</para>
+    ///</summary>
+    public abstract class _LegendDataModelBuilder : ILegendDataModelBuilder
+    {
+        protected ILegendAdopter _adopter;
+        
+        public abstract ILegendDataModel _buildLegendDataModel(ILegendDefinition legendEncodingDefinition, ILegendOptionPickPolicy legendOptionPickPolicy);
+        
+        public _LegendDataModelBuilder(ILegendAdopter adopter = null)
+        {
+            _adopter = adopter;
+        }
+    }
+}

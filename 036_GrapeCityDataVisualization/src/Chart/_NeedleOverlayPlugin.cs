@@ -1,0 +1,90 @@
+using GrapeCity.DataVisualization.Chart;
+using GrapeCity.DataVisualization.Drawing;
+using GrapeCity.DataVisualization.Layout;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+using GrapeCity.Primitives.Chart._Angle;
+using GrapeCity.Primitives.Chart._Base;
+using GrapeCity.Primitives.Chart._Version;
+using GrapeCity.Primitives.Chart._Profile;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+public class _NeedleOverlayPlugin : IOverlayDefinitionBuilder, IQueryInterface, IPlugin
+{
+    public static readonly _NeedleOverlayPlugin _defaultPlugin = new _NeedleOverlayPlugin();
+    
+    public _NeedleOverlayPlugin()
+    {
+        name = "";
+        type = "";
+        priority = 0;
+    }
+
+    private string _name;
+
+    public string name
+    {
+        get { return _name; }
+        
+        private set { _name = value; }
+    }
+
+    private string _type;
+
+    public string type
+    {
+        get { return _type; }
+        
+        private set { _type = value; }
+        
+    }
+
+    private double _priority;
+
+    public double priority
+    {
+        get { return _priority; }
+        
+        private set { _priority = value; }
+    }
+
+
+
+    public IQueryInterface queryInterface(string name)
+    {
+        return name == "" || name == "" ? this : null;
+    }
+
+    public IOverlayDefinition _buildOverlayDefinition(IPlotDefinition plotDefinition, IOption option,
+        IConfigPluginOption pluginOption)
+    {
+        if (plotDefinition is IBarCartesianPlotDefinition 
+            || plotDefinition is ILineCartesianPlotDefinition
+            || plotDefinition is IScatterCartesianPlotDefinition
+            || plotDefinition is IAreaCartesianPlotDefinition)
+        {
+            if (option is INeedleOverlayOption)
+            {
+                var p = option as INeedleOverlayOption;
+                return new _NeedleAnnotationOverlayDefinition(plotDefinition, p);
+            }
+
+            if (option is IOverlayOption)
+            {
+                var p = option as IOverlayOption;
+                if (p.type == "")
+                {
+                    var strictMode_ = (p as IOptionStrictMode)?._strictMode;
+                    return new _NeedleAnnotationOverlayDefinition(plotDefinition,
+                        new _NeedleOverlayOption(option.option(), strictMode_));
+                }
+            }
+        }
+
+        return null;
+    }
+}
+
+}

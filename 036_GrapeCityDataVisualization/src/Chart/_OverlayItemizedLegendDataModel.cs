@@ -1,0 +1,20 @@
+using GrapeCity.DataVisualization.Chart;
+using GrapeCity.DataVisualization.Chart.Components;
+using GrapeCity.DataVisualization.Infrastructure;
+using GrapeCity.DataVisualization.Options;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    #region _OverlayItemizedLegendDataModel
+
+    public class _OverlayItemizedLegendDataModel : _ItemizedLegendDataModel
+    {
+        public _OverlayItemizedLegendDataModel(ILegendDefinition overlayDefinition, ILegendOption option)
+            : base(overlayDefinition, option, null)
+        {
+
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,22 @@
+using GrapeCity.DataVisualization.Options;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public class _PolygonalSymbolCartesianPointView : _RadialSymbolCartesianPointView
+    {
+        public _PolygonalSymbolCartesianPointView(ICartesianSeriesView plotView,
+            ICartesianPointDataModel data,
+            int index,
+            IPointStyleBuilder pointStyleBuilder)
+           : base(plotView, data, index, pointStyleBuilder) {
+        }
+
+        public override IDataLabelView _createDataLabelView(IPlotConfigTextOption option) {
+            var dataLabel = _dataLabel();
+            if (dataLabel != null) {
+                return new _SymbolPolygonalCartesianPointDataLabelView(this, dataLabel, option);
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using GrapeCity.DataVisualization.Plot;
+using static GrapeCity.DataVisualization.TypeScript.Booleans;
+using static GrapeCity.DataVisualization.TypeScript.Numbers;
+using static GrapeCity.DataVisualization.TypeScript.Strings;
+using GrapeCity.DataVisualization.TypeScript;
+using static GrapeCity.DataVisualization.TypeScript.Globals;
+using Object = System.Object;
+using N16C=GrapeCity.DataVisualization.Chart;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+public class _SankeyRadialPlotDataModelBuilder : _SankeyPlotDataModelBuilder
+{
+    public static readonly _SankeyRadialPlotDataModelBuilder _defaultBuilder = new _SankeyRadialPlotDataModelBuilder();
+    protected override IPlotDataModel _createData(IPlotDefinition plotDefinition, IDataSource dataSource)
+    {
+        return new _SankeyRadialPlotDataModel(dataSource, plotDefinition);
+    }
+}
+}

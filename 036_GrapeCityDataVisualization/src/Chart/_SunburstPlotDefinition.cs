@@ -1,0 +1,20 @@
+using GrapeCity.DataVisualization.Drawing;
+using GrapeCity.DataVisualization.Toolkit.CustomAttributes;
+
+using GrapeCity.DataVisualization.Chart.Components.CoordinateSystem.PolarCoordinateSystem;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public class _SunburstPlotDefinition<TLayoutDefinition>: _HierarchicalPlotDefinition<TLayoutDefinition>, ISunburstPlotDefinition where TLayoutDefinition:ILayoutDefinition
+    {
+        public override string _getType()
+        {
+            return Settings._Id + Components.CoordinateSystem.CoordinateSystems._Sunburst + _shapeType;
+        }
+
+        public override string _getCoordinateSystemType()
+        {
+            return Components.CoordinateSystem.CoordinateSystems._Polar;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.Chart.Style;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /** @internal */
+    internal class _SunburstPlotViewBuilder : IPlotViewBuilder
+    {
+        public IPlotView _buildPlotView(IPlotListLayoutView listLayoutView, IPlotDefinition plotDefinition, IPlotDataModel model)
+        {
+            if(plotDefinition is ISunburstPlotDefinition && model is IHierarchicalPlotDataModel)
+            {
+                var sunburstDefinition = plotDefinition as ISunburstPlotDefinition;
+                var plotConfig = sunburstDefinition._plotConfigOption;
+                if(plotConfig.axisMode == _AxisMode.xy || plotConfig.axisMode == _AxisMode.Radial)
+                {
+                    var detailDefinition = sunburstDefinition._detailDefinition();
+                    if(detailDefinition != null)
+                    {
+                        var dataFieldDefinitions = detailDefinition._dataFieldDefinitions;
+                        if(dataFieldDefinitions != null && dataFieldDefinitions.Count > 1)
+                        {
+                            return new _SunburstPlotView<IPlotListLayoutView>(listLayoutView, sunburstDefinition, model as IHierarchicalPlotDataModel);
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace GrapeCity.DataVisualization.Chart {
+  public class _SwingXyCartesianCoordinateSystemConstants {
+    public const string _layoutType = "SwingXy";
+  }
+}

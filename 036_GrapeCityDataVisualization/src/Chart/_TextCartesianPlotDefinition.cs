@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    public class _TextCartesianPlotDefinition<TLayoutDefinition> : _BaseCartesianPlotDefinition<TLayoutDefinition>, ITextCartesianPlotDefinition where TLayoutDefinition : ILayoutDefinition
+    {
+        public override string _getCoordinateSystemType()
+        {
+            return _isMirror() ? "text-mirror" : "text";
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    using static GrapeCity.DataVisualization.TypeScript.TypeScriptExtensions;
+
+    public class _TextCategoriesCoordinateSystemViewBuilder : ICoordinateSystemViewBuilder
+    {
+        public static readonly _TextCategoriesCoordinateSystemViewBuilder _viewBuilder=new _TextCategoriesCoordinateSystemViewBuilder();
+
+        public ICoordinateSystemView _buildCoordinateSystemView(ILayoutView layoutView, ICoordinateSystemDefinition definition)
+        {
+            return new _TextCategoriesCoordinateSystemView(layoutView,definition);
+        }
+    }
+}

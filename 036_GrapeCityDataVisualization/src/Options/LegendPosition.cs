@@ -1,0 +1,14 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Unlike Position, this adds Floating next to the edge positions.
+    /// </summary>
+    public enum LegendPosition {
+        Left,
+        Top,
+        Right,
+        Bottom,
+        None,
+        Floating
+    }
+}

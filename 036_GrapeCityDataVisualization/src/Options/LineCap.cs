@@ -1,0 +1,12 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Names follow the usual stroke line-cap values.
+    /// </summary>
+    public enum LineCap
+    {
+        Butt,
+        Round,
+        Square,
+    }
+}

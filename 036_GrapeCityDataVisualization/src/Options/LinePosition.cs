@@ -1,0 +1,11 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Auto is the first member, so it holds ordinal zero.
+    /// </summary>
+    public enum LinePosition
+    {
+        Auto,
+        Center
+    }
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Auto is the first member, so it holds ordinal zero.
+    /// </summary>
+    public enum OverlappingLabels
+    {
+        Auto,
+        Show,
+        Hide,
+        HideAll,
+        Smart
+    }
+}

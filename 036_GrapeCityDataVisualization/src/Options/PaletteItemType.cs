@@ -1,0 +1,13 @@
+using System;
+
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Index and Data hold the same order as in SymbolItemType.
+    /// </summary>
+    public enum PaletteItemType
+    {
+        Index,
+        Data
+    }
+}

@@ -1,0 +1,11 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Names follow the usual nonzero and evenodd fill rules.
+    /// </summary>
+    public enum PathFillType
+    {
+        Nonzero,
+        Evenodd
+    }
+}

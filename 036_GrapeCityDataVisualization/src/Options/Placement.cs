@@ -1,0 +1,14 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Auto is the first member, ahead of the four sides.
+    /// </summary>
+    public enum Placement
+    {
+        Auto,
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
+}

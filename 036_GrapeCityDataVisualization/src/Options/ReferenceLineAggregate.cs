@@ -1,0 +1,16 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    public enum ReferenceLineAggregate
+    {
+        /// <summary>
+        /// Numbering starts at 1, so the default value zero names no member.
+        /// </summary>
+        Sum = 1,
+        Count,
+        Average,
+        Max,
+        Min,
+        Median,
+        Percentile
+    }
+}

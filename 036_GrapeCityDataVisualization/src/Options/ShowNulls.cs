@@ -1,0 +1,12 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Gaps holds ordinal zero.
+    /// </summary>
+    public enum ShowNulls
+    {
+        Gaps,
+        Zeros,
+        Connected
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// None is first here, unlike OrderType, where it is last.
+    /// </summary>
+    public enum SortOrder
+    {
+        None,
+        Reversed,
+        Ascending,
+        Descending
+    }
+}

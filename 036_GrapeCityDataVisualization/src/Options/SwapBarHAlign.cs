@@ -1,0 +1,13 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Auto holds ordinal zero, ahead of the explicit alignments.
+    /// </summary>
+    public enum SwapBarHAlign
+    {
+        Auto,
+        Left,
+        Center,
+        Right
+    }
+}

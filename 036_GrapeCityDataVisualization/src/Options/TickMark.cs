@@ -1,0 +1,13 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// None holds ordinal zero.
+    /// </summary>
+    public enum TickMark
+    {
+        None,
+        Outside,
+        Inside,
+        Cross
+    }
+}

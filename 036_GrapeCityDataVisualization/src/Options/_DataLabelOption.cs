@@ -1,0 +1,153 @@
+using System;
+using System.Text.Json;
+namespace GrapeCity.DataVisualization.Options
+{
+    public class _DataLabelOption : _Option, global::GrapeCity.DataVisualization.Chart.IDataLabelOption, global::GrapeCity.DataVisualization.Chart.IOption, global::GrapeCity.DataVisualization.Chart.IInternalDataLabelOption
+    {
+        private string _scope;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._StringConverter), true)]
+        public string scope
+        {
+            get
+            {
+                return _scope;
+            }
+            set
+            {
+                if (value == null || "" == value || "None" == value) value = "None";
+                if (_scope != value) _scope = value;
+            }
+        }
+        private string _template;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._StringConverter), true)]
+        public string template
+        {
+            get
+            {
+                return _template;
+            }
+            set
+            {
+                if (_template != value) _template = value;
+            }
+        }
+        private global::GrapeCity.DataVisualization.Chart.IFormatOption _format;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._FormatOptionConverter), false)]
+        public global::GrapeCity.DataVisualization.Chart.IFormatOption format
+        {
+            get
+            {
+                return this._format;
+            }
+            set
+            {
+                if (this._format != value) this._format = value;
+            }
+        }
+        private global::GrapeCity.DataVisualization.Chart.OverlappingLabels _overlappingLabels;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._EnumConverter), true, typeof(global::GrapeCity.DataVisualization.Chart.OverlappingLabels), global::GrapeCity.DataVisualization.Chart.OverlappingLabels.Auto)]
+        public global::GrapeCity.DataVisualization.Chart.OverlappingLabels overlappingLabels
+        {
+            get
+            {
+                return this._overlappingLabels;
+            }
+            set
+            {
+                if (this._overlappingLabels != value) this._overlappingLabels = value;
+            }
+        }
+        private global::GrapeCity.DataVisualization.Chart.IStyleOption _style;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._OptionConverter), true, "_StyleOption", false, false, global::GrapeCity.DataVisualization.Chart.ErrorCode.StyleRequired)]
+        public global::GrapeCity.DataVisualization.Chart.IStyleOption style
+        {
+            get
+            {
+                return this._style;
+            }
+            set
+            {
+                if (this._style != value)
+                {
+                    if (value == null) value = new _StyleOption();
+                    this._style = value;
+                }
+            }
+        }
+        private global::GrapeCity.DataVisualization.Chart.ITextStyleOption _textStyle;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._OptionConverter), false, "_TextStyleOption")]
+        public global::GrapeCity.DataVisualization.Chart.ITextStyleOption textStyle
+        {
+            get
+            {
+                return this._textStyle;
+            }
+            set
+            {
+                if (this._textStyle != value)
+                {
+                    if (value == null) value = new _TextStyleOption();
+                    this._textStyle = value;
+                }
+            }
+        }
+        public string _getScope()
+        {
+            return _scope;
+        }
+        public void _setScope(string value)
+        {
+            _scope = value;
+        }
+        public string _getTemplate()
+        {
+            return _template;
+        }
+        public void _setTemplate(string value)
+        {
+            _template = value;
+        }
+        public global::GrapeCity.DataVisualization.Chart.IFormatOption _getFormat()
+        {
+            return this._format;
+        }
+        public void _setFormat(global::GrapeCity.DataVisualization.Chart.IFormatOption value)
+        {
+            this._format = value;
+        }
+        public global::GrapeCity.DataVisualization.Chart.OverlappingLabels _getOverlappingLabels()
+        {
+            return this._overlappingLabels;
+        }
+        public void _setOverlappingLabels(global::GrapeCity.DataVisualization.Chart.OverlappingLabels value)
+        {
+            this._overlappingLabels = value;
+        }
+        public global::GrapeCity.DataVisualization.Chart.IStyleOption _getStyle()
+        {
+            return this._style;
+        }
+        public void _setStyle(global::GrapeCity.DataVisualization.Chart.IStyleOption value)
+        {
+            this._style = value;
+        }
+        public global::GrapeCity.DataVisualization.Chart.ITextStyleOption _getTextStyle()
+        {
+            return this._textStyle;
+        }
+        public void _setTextStyle(global::GrapeCity.DataVisualization.Chart.ITextStyleOption value)
+        {
+            this._textStyle = value;
+        }
+        public _DataLabelOption(Nullable<JsonElement> option = null, Nullable<bool> strictMode = null) : base(default(Nullable<JsonElement>), strictMode)
+        {
+            _scope = "None";
+            _template = null;
+            this._format = new _FormatOption();
+            this._overlappingLabels = default(global::GrapeCity.DataVisualization.Chart.OverlappingLabels);
+            this._style = new _StyleOption();
+            this._textStyle = new _TextStyleOption();
+            if (option.HasValue) b.a<_DataLabelOption>(this, option, strictMode);
+        }
+    }
+}

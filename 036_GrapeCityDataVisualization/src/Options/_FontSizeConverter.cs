@@ -1,0 +1,29 @@
+using System.Text.Json;
+using GrapeCity.DataVisualization.Chart;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Options
+{
+	/** @hidden */
+	public class _FontSizeConverter : _JsonDeserializerConverter<string /*FontSize*/>
+	{
+		public _FontSizeConverter(bool strictMode) : base(strictMode) { }
+
+		public override string /*FontSize*/ _fromJson(JsonElement json, _JsonDeserializerSettings settings)
+		{
+			if (_Utility._isNull(json))
+				return null;
+			if (_Utility._isString(json))
+				return _Utility._toString(json);
+			if (_Utility._isNumber(json))
+			{
+				var value = _Utility._toNumber(json);
+				if (!double.IsNaN(value))
+					return NumberExtension.toString(value);
+			}
+
+			_processError(json, settings);
+			return null;
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Chart;
+using GrapeCity.DataVisualization.TypeScript;
+using Console = GrapeCity.DataVisualization.TypeScript.Console;
+namespace GrapeCity.DataVisualization.Options
+{
+    public class _NeedleOverlayOptionConverter : _OverlayOptionConverter
+    {
+        public _NeedleOverlayOptionConverter(bool strictMode) : base(strictMode)
+        {
+        }
+
+        public override bool _canConvert(Type typeToConvert, JsonElement json, _JsonDeserializerSettings settings)
+        {
+            if (!base._canConvert(typeToConvert, json, settings))
+            {
+                return false;
+            }
+            if (json.TryGetProperty("type", out var typeElement))
+            {
+                if (typeElement._isString())
+                {
+                    if (typeElement._getString() == "needle")
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        public override global::GrapeCity.DataVisualization.Chart.IOverlayOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
+        {
+            if (json.IsNullJsonElement())
+            {
+                return null;
+            }
+            if (json._isObject())
+            {
+                return _OptionPopulator._populate(new _NeedleOverlayOption(null, settings.strictMode), json, settings);
+            }
+            _processError(json, settings, ErrorCode.TYPE_UNEXPECTED);
+            return null;
+        }
+    }
+
+}

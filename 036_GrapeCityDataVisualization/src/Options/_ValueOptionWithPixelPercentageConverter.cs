@@ -1,0 +1,141 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using GrapeCity.DataVisualization.Chart;
+using GrapeCity.DataVisualization.TypeScript;
+using static GrapeCity.DataVisualization.Chart._JsonDeserializerConverterCallbackFactory;
+using static GrapeCity.DataVisualization.Chart._NativeExtension;
+using static GrapeCity.DataVisualization.Chart._ValueOptionExtension;
+
+namespace GrapeCity.DataVisualization.Options
+{
+    public class _ValueOptionWithPixelPercentageConverter : _BaseOptionConverter<IValueOption>
+    {
+        private readonly double? _minPercentage;
+        private readonly double? _maxPercentage;
+        private readonly bool _leftClose;
+        private readonly bool _rightClose;
+
+        public _ValueOptionWithPixelPercentageConverter(bool strictMode, double? minPercentage = null, double? maxPercentage = null, bool leftClose = false, bool rightClose = false)
+            : base(strictMode)
+        {
+            _minPercentage = minPercentage;
+            _maxPercentage = maxPercentage;
+            _leftClose = leftClose;
+            _rightClose = rightClose;
+        }
+
+        public override IValueOption? _fromJson(JsonElement json, _JsonDeserializerSettings settings)
+        {
+            if (_isNull(json))
+            {
+                return null;
+            }
+            else if (_isString(json))
+            {
+                var text = json.GetString();
+
+                if (_isNullOrEmptyString(text))
+                {
+                    return null;
+                }
+
+                var valueOption = _parseStringPixelPercentageValueOption(text, _minPercentage, _maxPercentage, _leftClose, _rightClose);
+                if (valueOption != null)
+                {
+                    return valueOption;
+                }
+
+                _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                return null;
+            }
+            else if (_isNumber(json))
+            {
+                var valueOption = _parseNumberPixelPercentageValueOption(json.GetDouble(), _minPercentage, _maxPercentage, _leftClose, _rightClose);
+                if (valueOption != null)
+                {
+                    return valueOption;
+                }
+
+                _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                return null;
+
+            }
+            else if (_isObject(json))
+            {
+                if (json.hasOwnProperty("type"))
+                {
+                    var type = json.getProperty("type");
+
+                    var valueConverter = new _EnumConverter(_strictMode, typeof(ValueOptionType));
+                    var typeJsonValue = valueConverter._fromJson(type, settings);
+
+                    if (typeJsonValue != null)
+                    {
+                        var typeValue = _enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
+                        if (typeValue == ValueOptionType.pixel)
+                        {
+                            if (json.hasOwnProperty("value"))
+                            {
+                                var valueProperty = json.getProperty("value");
+
+                                var val = _NumberConverter._getNumberValue(valueProperty);
+                                if (val.HasValue)
+                                {
+                                    if (!Functions.isNaN(val))
+                                    {
+                                        return new _ValueOption(null, settings.strictMode) { type = typeValue, value = val.Value };
+                                    }
+                                }
+
+                                _processError(valueProperty, settings, ErrorCode.Style_InvalidParameterValue);
+                            }
+                            else
+                            {
+                                _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                            }
+                        }
+                        else if (typeValue == ValueOptionType.percentage)
+                        {
+                            if (json.hasOwnProperty("value"))
+                            {
+                                var valueProperty = json.getProperty("value");
+
+                                var val = _NumberConverter._getNumberValue(valueProperty);
+                                if (val != null)
+                                {
+                                    return new _ValueOption(null, settings.strictMode) { type = typeValue, value = val.Value };
+                                }
+
+                                _processError(valueProperty, settings, ErrorCode.Style_InvalidParameterValue);
+                            }
+                            else
+                            {
+                                _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                            }
+                        }
+                        else
+                        {
+                            _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                        }
+                    }
+                    else
+                    {
+                        _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                    }
+                }
+                else
+                {
+                    _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+                }
+
+                return null;
+            }
+            else
+            {
+                _processError(json, settings, ErrorCode.Style_InvalidParameterValue);
+
+                return null;
+            }
+        }
+    }
+}

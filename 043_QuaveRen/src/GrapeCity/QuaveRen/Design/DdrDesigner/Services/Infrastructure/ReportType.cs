@@ -1,0 +1,9 @@
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure
+{
+  internal enum ReportType
+  {
+    Normal,
+    Master,
+    Fpl
+  }
+}

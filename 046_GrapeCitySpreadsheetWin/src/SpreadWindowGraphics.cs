@@ -1,0 +1,113 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using GrapeCity.Native;
+
+namespace GrapeCity.Spreadsheet.Win
+{
+    /// <summary>
+    /// Hidden from IntelliSense because it is infrastructure for the grid's own painting.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public class SpreadWindowGraphics : WindowsGraphics
+    {
+        const int GM_COMPATIBLE = 1;
+        const int GM_ADVANCED = 2;
+
+        IDeviceContext _deviceContext;
+        bool _hasBackupClip;
+        int _oldGraphicMode;
+        IntPtr _oldClipRgn;
+        XFORM _transform;
+
+        public IDeviceContext DeviceContext => _deviceContext;
+        public SpreadWindowGraphics(IDeviceContext deviceContext, int overrideDpi = 0) : base(overrideDpi)
+        {
+            _deviceContext = deviceContext;
+        }
+
+        public bool IsViewPainting
+        {
+            get;
+            set;
+        }
+
+        internal override IntPtr GetHdc(bool painting)
+        {
+            IntPtr hdc = _hdc;
+
+            // The HDC is acquired once and reference-counted. Nested calls only increase
+            // _hdcUsedCount.
+            if (hdc == IntPtr.Zero)
+            {
+                IDeviceContext deviceContext = _deviceContext;
+
+                if (deviceContext == null)
+                    return base.GetHdc(true);
+
+                if (painting && deviceContext is Graphics g)
+                {
+                    // The Graphics transform and clip must be read before GetHdc, because the
+                    // Graphics object cannot be used while its HDC is held.
+                    var preserveTransform = PreserveTransform;
+                    var newTransform = preserveTransform ? Matrix2XFORM(g.Transform) : default;
+                    // GetHrgn creates a new GDI region that this method owns. It is deleted once
+                    // it has been selected.
+                    var clip = g.Clip.GetHrgn(g);
+                    
+                    hdc = _paintingHdc =g.GetHdc();
+
+                    if (preserveTransform)
+                    {
+                        // SetWorldTransform works only in GM_ADVANCED mode. The old mode and
+                        // transform are saved so they can be restored.
+                        _oldGraphicMode = GDI32.SetGraphicsMode(hdc, GM_ADVANCED);
+                        GDI32.GetWorldTransform(hdc, out _transform);
+                        GDI32.SetWorldTransform(hdc, ref newTransform);
+                    }
+                    // Mode 1 is TRANSPARENT, so text drawing does not paint a background box.
+                    GDI32.SetBkMode(hdc, 1);
+
+                    // GetClipRgn returns 1 when a clip region exists and copies it into
+                    // _oldClipRgn. 0 means there was none and -1 means an error, so in both cases
+                    // nothing is saved.
+                    var set = GDI32.GetClipRgn(hdc, ref _oldClipRgn) > 0 ;
+                    if (!set)
+                        _oldClipRgn = IntPtr.Zero;
+
+                    _hasBackupClip = true;
+                    // SelectClipRgn copies the region into the DC, so the handle can be deleted
+                    // right away.
+                    GDI32.SelectClipRgn(hdc, clip);
+                    GDI32.DeleteObject(clip);
+                }
+                else
+                {
+                    hdc = deviceContext.GetHdc();
+                }
+
+                _hdc = hdc;
+                _hdcUsedCount = 1;
+            }
+            else
+                _hdcUsedCount++;
+
+            return hdc;
+        }
+
+        internal override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            _deviceContext = null;
+        }
+
+        private XFORM Matrix2XFORM(Matrix m)
+        {
+            float[] elements = m.Elements;
+            // The Matrix elements are m11, m12, m21, m22, dx, dy, which is the same order as the
+            // XFORM fields.
+            return new XFORM(elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
+        }
+    }
+}

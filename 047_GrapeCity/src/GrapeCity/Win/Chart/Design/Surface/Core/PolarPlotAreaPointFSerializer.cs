@@ -1,0 +1,5 @@
+using FarPoint.Win.Chart;
+
+namespace GrapeCity.Win.Chart.Design.Surface.Core
+{
+}

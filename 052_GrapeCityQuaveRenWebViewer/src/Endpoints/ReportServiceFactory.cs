@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GrapeCity.QuaveRen.Core.Export.Html.Page.Settings;
+using GrapeCity.QuaveRen.Core.Export.Image.Page.Settings;
+using GrapeCity.QuaveRen.Core.Export.Svg.Page.Settings;
+using GrapeCity.QuaveRen.Core.Export.Word.Settings;
+using GrapeCity.QuaveRen.Core.Scripting;
+using GrapeCity.QuaveRen.Document;
+using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.Drawing.Core;
+using GrapeCity.QuaveRen.Export.Excel.Page;
+using GrapeCity.QuaveRen.Export.Html.Page;
+using GrapeCity.QuaveRen.Export.Html.Page.Core;
+using GrapeCity.QuaveRen.Export.Image.Page;
+using GrapeCity.QuaveRen.Export.Svg.Page;
+using GrapeCity.QuaveRen.Export.Word.Page;
+using GrapeCity.QuaveRen.Export.Word.Section;
+using GrapeCity.QuaveRen.Export.Xml.Section;
+using GrapeCity.QuaveRen.Expressions.Remote;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
+using GrapeCity.QuaveRen.Rendering;
+using GrapeCity.QuaveRen.Rendering.Image;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
+using GrapeCity.QuaveRen.Web.Viewer.Properties;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using GrapeCity.QuaveRen.Aspnetcore.Viewer.Services;
+using GrapeCity.QuaveRen.Core.Rdl.InternalDataProcessing;
+using GrapeCity.QuaveRen.Export.Text.Page;
+using GrapeCity.QuaveRen.Export.Word.Settings;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Rendering.Resources;
+
+namespace GrapeCity.QuaveRen.Web.Viewer.Endpoints
+{
+	internal static class ReportServiceFactory
+	{
+		public static ITextMetricsProvider GetTextMetricsProvider(IFontsFactory fonts)
+		{
+#pragma warning disable 618
+			return new TextMetricsProvider(fonts, true);
+#pragma warning restore 618
+		}
+
+		public static IRenderersFactory GetRenderersFactory(IFontsFactory fonts)
+		{
+			return new BitmapRenderersFactory(fonts, null, GetImageConverter());
+		}
+
+		public static string[] GetAvailableExports()
+		{
+            return new[] {
+                "Doc",
+                "Docx",
+                "Pdf",
+                "Xls",
+                "Xlsx",
+                "Csv",
+                "Json",
+                "Xml",
+                "Tiff",
+                "Mht",
+            };
+        }
+
+		public static CustomContextHolder GetRdlCustomContext()
+		{
+			var assemblyLoader = new AssemblyLoader();
+			return new CustomContextHolder(new Dictionary<string, Func<CustomContextArgs, object>>()
+            {
+                 ["Code"] = args =>
+                {
+                  var lazyParameters = new Lazy<GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Parameters>(() => args.Parameters);
+                  return ReportCustomCodeBuilder.Build(args.Report, null, assemblyLoader, () => lazyParameters.Value);
+                }
+            }, () => assemblyLoader.Dispose());
+		}
+
+		public static ExcelExport GetExcelExport(IFontsFactory fonts)
+		{
+			return new ExcelExport(
+				GetTextMetricsProvider(fonts),
+				GetRenderersFactory(fonts),
+				System.Environment.OSVersion.Platform == PlatformID.Win32NT ? SpreadBuilder.EncryptedOpenXmlTools.Export : (Action<Stream,Stream,string>) null);
+		}
+
+		public static void EncryptDocx(Stream stream, WordSecurity securitySettings)
+		{
+            stream.Position = 0;
+			
+            if (System.Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+				return;
+			}
+			
+            if (String.IsNullOrEmpty(securitySettings.Password))
+            {
+                return;
+            }
+			
+            using (var ms = new MemoryStream())
+            {
+                SpreadBuilder.EncryptedOpenXmlTools.Export(stream, ms, securitySettings.Password);
+
+                stream.Position = 0;
+                ms.WriteTo(stream);
+                stream.SetLength(ms.Length);
+            }
+		}
+
+		public static IImageConverterService GetImageConverter()
+		{
+			return GrapeCity.QuaveRen.ReportsCore.Tools.ImageConverterService.Instance;
+		}
+
+		public static IReportRenderer GetRenderingService(RenderingConfiguration rdlConfig)
+		{
+			return new ReportRenderingService(rdlConfig);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+namespace GrapeCity.Documents.Excel.AutoIo.Chart
+{
+    /// <summary>
+    /// The effect slot is typed as PatternFill, so only that type can be stored here.
+    /// </summary>
+    internal class ShapeEffectHolder
+    {
+        private PatternFill effect;
+        /// <summary>
+        /// Gets or sets a value.
+        /// </summary>
+        public PatternFill Effect
+        {
+            get { return effect; }
+            set { effect = value; }
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ShapeEffectHolder"/> class.
+        /// </summary>
+        public ShapeEffectHolder()
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+namespace GrapeCity.Documents.Excel.AutoIo.ChartEx
+{
+  /// <summary>
+  /// Pairs a name key and value with a TextRun2 shape. Both may be null.
+  /// </summary>
+  internal class DrawingLabel
+  {
+    private TextPair name;
+    private TextRun2 shape;
+
+    public TextPair Name {
+      get {
+        return this.name;
+      }
+      set {
+        this.name = value;
+      }
+    }
+
+    public TextRun2 Shape {
+      get {
+        return this.shape;
+      }
+      set {
+        this.shape = value;
+      }
+    }
+  }
+}

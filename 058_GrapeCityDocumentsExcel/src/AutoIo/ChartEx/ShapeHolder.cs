@@ -1,0 +1,21 @@
+using GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+namespace GrapeCity.Documents.Excel.AutoIo.ChartEx
+{
+  /// <summary>
+  /// Holds a single TextRun2, which is null until set.
+  /// </summary>
+  internal class ShapeHolder
+  {
+    private TextRun2 shape;
+
+    public TextRun2 Shape {
+      get {
+        return this.shape;
+      }
+      set {
+        this.shape = value;
+      }
+    }
+  }
+}

@@ -1,0 +1,379 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using GrapeCity.Documents.Excel.AutoIo.Colors;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    internal class ColorsFile : SourceGenerator
+    {
+        private const string HexPattern = "^[0-9a-fA-F]*$";
+
+        private static readonly object[] SystemColorNames =
+        {
+            "scrollBar", "background", "activeCaption", "inactiveCaption", "menu", "window", "windowFrame", "menuText",
+            "windowText", "captionText", "activeBorder", "inactiveBorder", "appWorkspace", "highlight", "highlightText",
+            "btnFace", "btnShadow", "grayText", "btnText", "inactiveCaptionText", "btnHighlight", "3dDkShadow", "3dLight",
+            "infoText", "infoBk", "hotLight", "gradientActiveCaption", "gradientInactiveCaption", "menuHighlight", "menuBar"
+        };
+
+        private static readonly object[] SchemeColorNames =
+        {
+            "bg1", "tx1", "bg2", "tx2", "accent1", "accent2", "accent3", "accent4", "accent5", "accent6",
+            "hlink", "folHlink", "phClr", "dk1", "lt1", "dk2", "lt2"
+        };
+
+        private static readonly object[] PresetColorNames =
+        {
+            "aliceBlue", "antiqueWhite", "aqua", "aquamarine", "azure", "beige", "bisque", "black", "blanchedAlmond",
+            "blue", "blueViolet", "brown", "burlyWood", "cadetBlue", "chartreuse", "chocolate", "coral", "cornflowerBlue",
+            "cornsilk", "crimson", "cyan", "darkBlue", "darkCyan", "darkGoldenrod", "darkGray", "darkGrey", "darkGreen",
+            "darkKhaki", "darkMagenta", "darkOliveGreen", "darkOrange", "darkOrchid", "darkRed", "darkSalmon",
+            "darkSeaGreen", "darkSlateBlue", "darkSlateGray", "darkSlateGrey", "darkTurquoise", "darkViolet", "dkBlue",
+            "dkCyan", "dkGoldenrod", "dkGray", "dkGrey", "dkGreen", "dkKhaki", "dkMagenta", "dkOliveGreen", "dkOrange",
+            "dkOrchid", "dkRed", "dkSalmon", "dkSeaGreen", "dkSlateBlue", "dkSlateGray", "dkSlateGrey", "dkTurquoise",
+            "dkViolet", "deepPink", "deepSkyBlue", "dimGray", "dimGrey", "dodgerBlue", "firebrick", "floralWhite",
+            "forestGreen", "fuchsia", "gainsboro", "ghostWhite", "gold", "goldenrod", "gray", "grey", "green",
+            "greenYellow", "honeydew", "hotPink", "indianRed", "indigo", "ivory", "khaki", "lavender", "lavenderBlush",
+            "lawnGreen", "lemonChiffon", "lightBlue", "lightCoral", "lightCyan", "lightGoldenrodYellow", "lightGray",
+            "lightGrey", "lightGreen", "lightPink", "lightSalmon", "lightSeaGreen", "lightSkyBlue", "lightSlateGray",
+            "lightSlateGrey", "lightSteelBlue", "lightYellow", "ltBlue", "ltCoral", "ltCyan", "ltGoldenrodYellow",
+            "ltGray", "ltGrey", "ltGreen", "ltPink", "ltSalmon", "ltSeaGreen", "ltSkyBlue", "ltSlateGray", "ltSlateGrey",
+            "ltSteelBlue", "ltYellow", "lime", "limeGreen", "linen", "magenta", "maroon", "medAquamarine", "medBlue",
+            "medOrchid", "medPurple", "medSeaGreen", "medSlateBlue", "medSpringGreen", "medTurquoise", "medVioletRed",
+            "mediumAquamarine", "mediumBlue", "mediumOrchid", "mediumPurple", "mediumSeaGreen", "mediumSlateBlue",
+            "mediumSpringGreen", "mediumTurquoise", "mediumVioletRed", "midnightBlue", "mintCream", "mistyRose",
+            "moccasin", "navajoWhite", "navy", "oldLace", "olive", "oliveDrab", "orange", "orangeRed", "orchid",
+            "paleGoldenrod", "paleGreen", "paleTurquoise", "paleVioletRed", "papayaWhip", "peachPuff", "peru", "pink",
+            "plum", "powderBlue", "purple", "red", "rosyBrown", "royalBlue", "saddleBrown", "salmon", "sandyBrown",
+            "seaGreen", "seaShell", "sienna", "silver", "skyBlue", "slateBlue", "slateGray", "slateGrey", "snow",
+            "springGreen", "steelBlue", "tan", "teal", "thistle", "tomato", "turquoise", "violet", "wheat", "white",
+            "whiteSmoke", "yellow", "yellowGreen"
+        };
+
+        public ColorScheme Colors { get; set; }
+
+        public override string FolderName => "Colors";
+
+        public override void Write(System.IO.Stream stream)
+        {
+            using (var reader = new JsonTextReader(new System.IO.StreamReader(stream)))
+            {
+                reader.DateParseHandling = DateParseHandling.None;
+                Colors = JsonColorReader.ReadColorStyle(reader, new UnknownValueHandler());
+            }
+        }
+
+        public override void Read(System.IO.Stream stream)
+        {
+            using (var writer = new JsonTextWriter(new System.IO.StreamWriter(stream)))
+            {
+                ColorJsonSerializer.WriteCustomColor(writer, Colors);
+            }
+        }
+
+        protected override void ConfigureSteps(MetadataBuilder builder)
+        {
+            builder.Definitions.Add(new StringPropertyRewriter());
+            base.ConfigureSteps(builder);
+        }
+
+        protected override void ApplyConfiguration(ModelBuilder builder)
+        {
+            builder.AddEntity<ColorScheme>(m =>
+            {
+                m.Required(e => e.Tint).a("id");
+                m.Required(e => e.Name).a("meth").d(HexPattern);
+                m.Required(e => e.Id).a("n_").d(HexPattern);
+                m.Many<ColorChoice>(e => e.Colors).a("c_");
+            });
+
+            builder.AddEntity<ColorChoice>(m =>
+            {
+                m.Named("EG_ColorChoice");
+                m.Optional(e => e.Rgb).a("");
+                m.Optional(e => e.Indexed).a("");
+                m.Optional(e => e.Theme).a("");
+                m.Optional(e => e.Auto).a("sysClr");
+                m.Optional(e => e.Gradient).a("schemeClr");
+                m.Optional(e => e.Pattern).a("");
+            });
+
+            builder.AddEntity<ColorTriplet>(m =>
+            {
+                m.Optional(e => e.Primary).a("r").f(MapPercentage);
+                m.Optional(e => e.Secondary).a("g").f(MapPercentage);
+                m.Optional(e => e.Accent).a("b").f(MapPercentage);
+            });
+
+            builder.AddEntity<StyleBundle>(m =>
+            {
+                m.Named("EG_ColorTransform");
+                m.Optional(e => e.LeftBorder).a("tint");
+                m.Optional(e => e.RightBorder).a("shade");
+                m.Optional(e => e.TopBorder).a("inv");
+                m.Optional(e => e.BottomBorder).a("gray");
+                m.Optional(e => e.DiagonalBorder).a("alpha");
+                m.Optional(e => e.PatternFill).a("alphaOff");
+                m.Optional(e => e.GradientFill).a("alphaMod");
+                m.Optional(e => e.EffectFill).a("hue");
+                m.Optional(e => e.ShadeFill).a("hueOff");
+                m.Optional(e => e.AlignFill).a("hueMod");
+                m.Optional(e => e.Bold).a("sat");
+                m.Optional(e => e.Italic).a("satOff");
+                m.Optional(e => e.Underline).a("satMod");
+                m.Optional(e => e.Strike).a("lum");
+                m.Optional(e => e.Wrap).a("lumOff");
+                m.Optional(e => e.Shrink).a("lumMod");
+            });
+
+            builder.AddEntity<StyleLinks>(m =>
+            {
+                m.Named("CT_ScRgbColor");
+                m.Optional(e => e.ForegroundColor).a("r").f(MapPercentage);
+                m.Optional(e => e.BackgroundColor).a("g").f(MapPercentage);
+                m.Optional(e => e.PatternColor).a("b").f(MapPercentage);
+                m.Optional(e => e.LeftBorder).a("tint");
+                m.Optional(e => e.RightBorder).a("shade");
+                m.Optional(e => e.TopBorder).a("inv");
+                m.Optional(e => e.BottomBorder).a("gray");
+                m.Optional(e => e.DiagonalBorder).a("alpha");
+                m.Optional(e => e.PatternFill).a("alphaOff");
+                m.Optional(e => e.GradientFill).a("alphaMod");
+                m.Optional(e => e.EffectFill).a("hue");
+                m.Optional(e => e.ShadeFill).a("hueOff");
+                m.Optional(e => e.AlignFill).a("hueMod");
+                m.Optional(e => e.Bold).a("sat");
+                m.Optional(e => e.Italic).a("satOff");
+                m.Optional(e => e.Underline).a("satMod");
+                m.Optional(e => e.Strike).a("lum");
+                m.Optional(e => e.Wrap).a("lumOff");
+                m.Optional(e => e.Shrink).a("lumMod");
+            });
+
+            builder.AddEntity<TextWrapper>(m =>
+            {
+                m.Required(e => e.Value).a("val");
+            });
+
+            builder.AddEntity<StyleSheet>(m =>
+            {
+                m.Named("CT_SRgbColor");
+                m.Required(e => e.Label).a("val");
+                m.Optional(e => e.LeftBorder).a("tint");
+                m.Optional(e => e.RightBorder).a("shade");
+                m.Optional(e => e.TopBorder).a("inv");
+                m.Optional(e => e.BottomBorder).a("gray");
+                m.Optional(e => e.DiagonalBorder).a("alpha");
+                m.Optional(e => e.PatternFill).a("alphaOff");
+                m.Optional(e => e.GradientFill).a("alphaMod");
+                m.Optional(e => e.EffectFill).a("hue");
+                m.Optional(e => e.ShadeFill).a("hueOff");
+                m.Optional(e => e.AlignFill).a("hueMod");
+                m.Optional(e => e.Bold).a("sat");
+                m.Optional(e => e.Italic).a("satOff");
+                m.Optional(e => e.Underline).a("satMod");
+                m.Optional(e => e.Strike).a("lum");
+                m.Optional(e => e.Wrap).a("lumOff");
+                m.Optional(e => e.Shrink).a("lumMod");
+            });
+
+            builder.AddEntity<ColorPair>(m =>
+            {
+                m.Optional(e => e.Theme).a("hue").f(MapInteger);
+                m.Optional(e => e.Start).a("sat").f(MapPercentage);
+                m.Optional(e => e.End).a("lum").f(MapPercentage);
+            });
+
+            builder.AddEntity<StyleSet>(m =>
+            {
+                m.Named("CT_HslColor");
+                m.Optional(e => e.LeftBorder).a("tint");
+                m.Optional(e => e.RightBorder).a("shade");
+                m.Optional(e => e.TopBorder).a("inv");
+                m.Optional(e => e.BottomBorder).a("gray");
+                m.Optional(e => e.DiagonalBorder).a("alpha");
+                m.Optional(e => e.PatternFill).a("alphaOff");
+                m.Optional(e => e.GradientFill).a("alphaMod");
+                m.Optional(e => e.ShadeFill).a("hueOff");
+                m.Optional(e => e.AlignFill).a("hueMod");
+                m.Optional(e => e.Bold).a("satOff");
+                m.Optional(e => e.Italic).a("satMod");
+                m.Optional(e => e.Underline).a("lumOff");
+                m.Optional(e => e.Strike).a("lumMod");
+                m.Optional(e => e.Geometry).a("hue").f(MapOptionalInt);
+                m.Optional(e => e.OutlineA).a("lum").f(MapOptionalDouble);
+                m.Optional(e => e.OutlineB).a("sat").f(MapOptionalDouble);
+            });
+
+            builder.AddEntity<NamePair>(m =>
+            {
+                m.Required(e => e.First).a("val").e(SystemColorNames);
+                m.Required(e => e.Second).a("lastClr");
+            });
+
+            builder.AddEntity<StyleRecord>(m =>
+            {
+                m.Named("CT_SystemColor");
+                m.Required(e => e.FirstName).a("val").e(SystemColorNames);
+                m.Required(e => e.SecondName).a("lastClr");
+                m.Optional(e => e.LeftBorder).a("tint");
+                m.Optional(e => e.RightBorder).a("shade");
+                m.Optional(e => e.TopBorder).a("inv");
+                m.Optional(e => e.BottomBorder).a("gray");
+                m.Optional(e => e.DiagonalBorder).a("alpha");
+                m.Optional(e => e.PatternFill).a("alphaOff");
+                m.Optional(e => e.GradientFill).a("alphaMod");
+                m.Optional(e => e.EffectFill).a("hue");
+                m.Optional(e => e.ShadeFill).a("hueOff");
+                m.Optional(e => e.AlignFill).a("hueMod");
+                m.Optional(e => e.Bold).a("sat");
+                m.Optional(e => e.Italic).a("satOff");
+                m.Optional(e => e.Underline).a("satMod");
+                m.Optional(e => e.Strike).a("lum");
+                m.Optional(e => e.Wrap).a("lumOff");
+                m.Optional(e => e.Shrink).a("lumMod");
+            });
+
+            builder.AddEntity<ValueHolder>(m =>
+            {
+                m.Required(e => e.Value).a("val").e(SchemeColorNames);
+            });
+
+            builder.AddEntity<ColorFormatSet>(m =>
+            {
+                m.Named("CT_SchemeColor");
+                m.Required(e => e.Name).a("val").e(SchemeColorNames);
+                m.Optional(e => e.PrimaryFormat).a("tint");
+                m.Optional(e => e.SecondaryFormat).a("shade");
+                m.Optional(e => e.Outline).a("inv");
+                m.Optional(e => e.Effects).a("gray");
+                m.Optional(e => e.Highlight).a("alpha");
+                m.Optional(e => e.Gradient).a("alphaOff");
+                m.Optional(e => e.Pattern).a("alphaMod");
+                m.Optional(e => e.Texture).a("hue");
+                m.Optional(e => e.Shadow).a("hueOff");
+                m.Optional(e => e.Glow).a("hueMod");
+                m.Optional(e => e.StartColor).a("sat");
+                m.Optional(e => e.MiddleColor).a("satOff");
+                m.Optional(e => e.EndColor).a("satMod");
+                m.Optional(e => e.MarkerColor).a("lum");
+                m.Optional(e => e.LabelColor).a("lumOff");
+                m.Optional(e => e.BorderColor).a("lumMod");
+            });
+
+            builder.AddEntity<ColorLabel>(m =>
+            {
+                m.Required(e => e.Text).a("val").e(PresetColorNames);
+            });
+
+            builder.AddEntity<LabelColorFormatSet>(m =>
+            {
+                m.Named("CT_PresetColor");
+                m.Required(e => e.Name).a("val").e(PresetColorNames);
+                m.Optional(e => e.PrimaryFormat).a("tint");
+                m.Optional(e => e.SecondaryFormat).a("shade");
+                m.Optional(e => e.Outline).a("inv");
+                m.Optional(e => e.Effects).a("gray");
+                m.Optional(e => e.Highlight).a("alpha");
+                m.Optional(e => e.Gradient).a("alphaOff");
+                m.Optional(e => e.Pattern).a("alphaMod");
+                m.Optional(e => e.Texture).a("hue");
+                m.Optional(e => e.Shadow).a("hueOff");
+                m.Optional(e => e.Glow).a("hueMod");
+                m.Optional(e => e.StartColor).a("sat");
+                m.Optional(e => e.MiddleColor).a("satOff");
+                m.Optional(e => e.EndColor).a("satMod");
+                m.Optional(e => e.MarkerColor).a("lum");
+                m.Optional(e => e.LabelColor).a("lumOff");
+                m.Optional(e => e.BorderColor).a("lumMod");
+            });
+
+            builder.AddEntity<SolidColor>(m =>
+            {
+                m.Named("CT_PositiveFixedPercentage");
+                m.Optional(e => e.Color).a("val").f(MapPercentage);
+            });
+
+            builder.AddEntity<NoneStyle>(m =>
+            {
+                m.Named("CT_ComplementTransform");
+            });
+
+            builder.AddEntity<OutlineStyle>(m =>
+            {
+                m.Named("CT_InverseTransform");
+            });
+
+            builder.AddEntity<EffectsStyle>(m =>
+            {
+                m.Named("CT_GrayscaleTransform");
+            });
+
+            builder.AddEntity<GradientColor>(m =>
+            {
+                m.Named("CT_FixedPercentage");
+                m.Optional(e => e.Color).a("val").f(MapPercentage);
+            });
+
+            builder.AddEntity<PatternColor2>(m =>
+            {
+                m.Named("CT_PositivePercentage");
+                m.Optional(e => e.Color).a("val").f(MapPercentage);
+            });
+
+            builder.AddEntity<TextureFill>(m =>
+            {
+                m.Named("CT_PositiveFixedAngle");
+                m.Optional(e => e.Reference).a("val").f(MapInteger);
+            });
+
+            builder.AddEntity<ShadowFill>(m =>
+            {
+                m.Named("CT_Angle");
+                m.Optional(e => e.Reference).a("val").f(MapInteger);
+            });
+
+            builder.AddEntity<LineColor>(m =>
+            {
+                m.Named("CT_Percentage");
+                m.Optional(e => e.Color).a("val").f(MapPercentage);
+            });
+
+            builder.AddEntity<ReflectionStyle>(m =>
+            {
+                m.Named("CT_GammaTransform");
+            });
+
+            builder.AddEntity<SoftEdgeStyle>(m =>
+            {
+                m.Named("CT_InverseGammaTransform");
+            });
+        }
+
+        private static void MapPercentage(TokenMapBuilder<PercentValue> tokens)
+        {
+            tokens.AddToken(JTokenType.Float).Required(e => e.DoubleValue);
+            tokens.AddToken(JTokenType.String).Required(e => e.TextValue).d(HexPattern);
+        }
+
+        private static void MapInteger(TokenMapBuilder<IntegerValue> tokens)
+        {
+            tokens.AddToken(JTokenType.Integer).Required(e => e.LongValue);
+            tokens.AddToken(JTokenType.String).Required(e => e.TextValue).d(HexPattern);
+        }
+
+        private static void MapOptionalInt(TokenMapBuilder<OptionalIntSetting> tokens)
+        {
+            tokens.AddToken(JTokenType.Integer).Required(e => e.Number);
+            tokens.AddToken(JTokenType.String).Required(e => e.Text);
+            tokens.AddToken(JTokenType.Object).Optional(e => e.Fill);
+        }
+
+        private static void MapOptionalDouble(TokenMapBuilder<OptionalDoubleSetting> tokens)
+        {
+            tokens.AddToken(JTokenType.Float).Required(e => e.Number);
+            tokens.AddToken(JTokenType.String).Required(e => e.Text);
+            tokens.AddToken(JTokenType.Object).Optional(e => e.Line);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+#nullable disable
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+/// <summary>
+/// A colour paired with text; neither is required.
+/// </summary>
+internal class ContentBlock
+{
+    private Brush2 color;
+
+    private string text;
+
+    public Brush2 Color
+    {
+        get
+        {
+            return this.color;
+        }
+        set
+        {
+            this.color = value;
+        }
+    }
+
+    public string Text
+    {
+        get
+        {
+            return this.text;
+        }
+        set
+        {
+            this.text = value;
+        }
+    }
+}

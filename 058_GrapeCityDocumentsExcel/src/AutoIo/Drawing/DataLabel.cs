@@ -1,0 +1,35 @@
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+/// <summary>
+/// Text and Point are set apart; a label may have either one without the other.
+/// </summary>
+internal class DataLabel
+{
+	private Brush2 text;
+
+	private DataPoint2 point;
+
+	public Brush2 Text
+	{
+		get
+		{
+			return text;
+		}
+		set
+		{
+			text = value;
+		}
+	}
+
+	public DataPoint2 Point
+	{
+		get
+		{
+			return point;
+		}
+		set
+		{
+			point = value;
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using GrapeCity.Documents.Drawing;
+
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing
+{
+    /// <summary>
+    /// Holds a single fill format. An unset Color reads as null.
+    /// </summary>
+    internal class EffectData
+    {
+        private FillFormat color;
+
+        public FillFormat Color
+        {
+            get
+            {
+                return this.color;
+            }
+            set
+            {
+                this.color = value;
+            }
+        }
+    }
+}

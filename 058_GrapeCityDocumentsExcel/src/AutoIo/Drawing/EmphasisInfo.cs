@@ -1,0 +1,36 @@
+#nullable disable
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+/// <summary>
+/// Bold and italic are held as fill values; each may be null and is set independently.
+/// </summary>
+internal class EmphasisInfo
+{
+    private FillFormat bold;
+
+    private FillFormat italic;
+
+    public FillFormat Bold
+    {
+        get
+        {
+            return this.bold;
+        }
+        set
+        {
+            this.bold = value;
+        }
+    }
+
+    public FillFormat Italic
+    {
+        get
+        {
+            return this.italic;
+        }
+        set
+        {
+            this.italic = value;
+        }
+    }
+}

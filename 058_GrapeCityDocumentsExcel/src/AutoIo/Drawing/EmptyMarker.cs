@@ -1,0 +1,6 @@
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+/// <summary>
+/// Holds no data; only whether an instance is present carries meaning.
+/// </summary>
+internal class EmptyMarker;

@@ -1,0 +1,22 @@
+#nullable disable
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+/// <summary>
+/// Wraps a single fill value.
+/// </summary>
+internal class FontSize
+{
+    private FillFormat value;
+
+    public FillFormat Value
+    {
+        get
+        {
+            return this.value;
+        }
+        set
+        {
+            this.value = value;
+        }
+    }
+}

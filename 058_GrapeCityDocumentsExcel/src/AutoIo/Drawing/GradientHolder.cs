@@ -1,0 +1,16 @@
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing
+{
+  /// <summary>
+  /// Single-value box created lazily by the format classes. An existing box can still hold null.
+  /// </summary>
+  internal class GradientHolder
+  {
+    private SeriesInfo value;
+
+    public SeriesInfo Value
+    {
+      get => this.value;
+      set => this.value = value;
+    }
+  }
+}

@@ -1,0 +1,53 @@
+using GrapeCity.Documents.Drawing;
+
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing
+{
+    /// <summary>
+    /// Three plain slots with no lazy groups. Color is a brush, while Fill and Line are fill
+    /// formats.
+    /// </summary>
+    internal class ParagraphFormat
+    {
+        private Brush2 color;
+
+        private FillFormat fill;
+
+        private FillFormat line;
+
+        public Brush2 Color
+        {
+            get
+            {
+                return this.color;
+            }
+            set
+            {
+                this.color = value;
+            }
+        }
+
+        public FillFormat Fill
+        {
+            get
+            {
+                return this.fill;
+            }
+            set
+            {
+                this.fill = value;
+            }
+        }
+
+        public FillFormat Line
+        {
+            get
+            {
+                return this.line;
+            }
+            set
+            {
+                this.line = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,99 @@
+#nullable disable
+namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
+
+/// <summary>
+/// Two brushes, a fill, a stroke, a name and a description. None are required or checked.
+/// </summary>
+internal class ShapeProperties2
+{
+    private Brush2 primary;
+
+    private Brush2 secondary;
+
+    private FillFormat fill;
+
+    private FillFormat stroke;
+
+    private string name;
+
+    private string description;
+
+    /// <summary>
+    /// Primary and Secondary are separate brushes, and nothing in this class makes one fall back to
+    /// the other.
+    /// </summary>
+    public Brush2 Primary
+    {
+        get
+        {
+            return this.primary;
+        }
+        set
+        {
+            this.primary = value;
+        }
+    }
+
+    public Brush2 Secondary
+    {
+        get
+        {
+            return this.secondary;
+        }
+        set
+        {
+            this.secondary = value;
+        }
+    }
+
+    public FillFormat Fill
+    {
+        get
+        {
+            return this.fill;
+        }
+        set
+        {
+            this.fill = value;
+        }
+    }
+
+    public FillFormat Stroke
+    {
+        get
+        {
+            return this.stroke;
+        }
+        set
+        {
+            this.stroke = value;
+        }
+    }
+
+    /// <summary>
+    /// The name is not checked for uniqueness or emptiness.
+    /// </summary>
+    public string Name
+    {
+        get
+        {
+            return name;
+        }
+        set
+        {
+            name = value;
+        }
+    }
+
+    public string Description
+    {
+        get
+        {
+            return description;
+        }
+        set
+        {
+            description = value;
+        }
+    }
+}

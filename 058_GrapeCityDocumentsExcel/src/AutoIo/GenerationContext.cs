@@ -1,0 +1,39 @@
+using System.Text;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    /// <summary>
+    /// Carries the output buffer, the model being generated and the target language for one
+    /// generator call; only Language can be changed afterwards.
+    /// </summary>
+    internal class GenerationContext
+    {
+        private readonly StringBuilder output;
+        private readonly CacheableType model;
+
+        public GenerationContext(StringBuilder output, CacheableType model, ScriptLanguage language)
+        {
+            this.output = output;
+            this.model = model;
+            Language = language;
+        } // End Sub ' New
+
+        public StringBuilder Output
+        {
+            get
+            {
+                return output;
+            }
+        } // End Property ' Output
+
+        public CacheableType Model
+        {
+            get
+            {
+                return model;
+            }
+        } // End Property ' Model
+
+        public ScriptLanguage Language { get; set; }
+    } // End Class
+} // End Namespace

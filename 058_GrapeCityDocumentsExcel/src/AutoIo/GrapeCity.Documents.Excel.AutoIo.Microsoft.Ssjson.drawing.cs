@@ -1,0 +1,41 @@
+using GrapeCity.Documents.Excel.AutoIo.Ssjson;
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+#pragma warning disable 1591
+    internal class DrawingSerializer : SourceGenerator
+    {
+        public override string FolderName => "Drawing";
+
+        public override void Write(Stream stream) => throw new NotSupportedException();
+
+        public override void Read(Stream stream) => throw new NotSupportedException();
+
+        protected override void ApplyConfiguration(ModelBuilder builder)
+        {
+            builder.AddEntity((MemberListBuilder<JsonRoot> e) => e.Optional((JsonRoot t) => t.Body).a("extLst"));
+
+            builder.AddEntity((MemberListBuilder<JsonNameValue> e) =>
+            {
+                e.Required((JsonNameValue d) => d.Name).a("");
+                e.Required((JsonNameValue d) => d.Value).a("id");
+            });
+
+            builder.AddEntity((MemberListBuilder<JsonElement2> e) =>
+            {
+                e.Required((JsonElement2 d) => d.Label).a("uri");
+                e.Optional((JsonElement2 d) => d.Pair).a("creationId");
+            });
+
+            builder.AddEntity((MemberListBuilder<JsonContent> e) => e.Optional((JsonContent t) => t.Content).a("ext").f((TokenMapBuilder<JsonContainer> c) =>
+            {
+                c.AddToken(JTokenType.Array).Many((JsonContainer v) => v.Elements);
+                c.AddToken(JTokenType.Object).Optional((JsonContainer v) => v.Header);
+            }));
+        }
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,13 @@
+using System.Linq;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+  internal static class RuleExtensions
+  {
+    public static void RegisterTypes<T>(this MemberListBuilder<T> builder)
+    {
+      // Single throws unless exactly one TypeRegistrationRule is configured.
+      builder.Context.f.b.OfType<TypeRegistrationRule>().Single<TypeRegistrationRule>().Register<T>();
+    }
+  }
+}

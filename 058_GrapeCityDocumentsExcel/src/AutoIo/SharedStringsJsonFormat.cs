@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.IO;
+using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    internal class SharedStringsJsonFormat : SourceGenerator
+    {
+        private IReadOnlyList<SharedStringEntry> sharedStringItems;
+
+        public IReadOnlyList<SharedStringEntry> SharedStringItems
+        {
+            get
+            {
+                return sharedStringItems;
+            }
+            set
+            {
+                sharedStringItems = value;
+            }
+        }
+
+        public override string FolderName
+        {
+            get
+            {
+                return "SharedStrings";
+            }
+        }
+
+        public override void Write(Stream stream)
+        {
+            // Disposing the reader also closes the underlying StreamReader and the passed stream,
+            // so the caller cannot use the stream after this.
+            using (JsonTextReader reader = new JsonTextReader(new StreamReader(stream)))
+            {
+                // Date-like text stays a plain string instead of being turned into a DateTime, so
+                // the shared text reads back exactly as stored.
+                reader.DateParseHandling = DateParseHandling.None;
+                SharedStringItems = SharedStringsJsonReader.ReadSharedStringList(reader, new UnknownValueHandler());
+            }
+        }
+
+        public override void Read(Stream stream)
+        {
+            // Disposing the writer flushes buffered output and closes the passed stream; the
+            // output is complete only after this block ends.
+            using (JsonTextWriter writer = new JsonTextWriter(new StreamWriter(stream)))
+            {
+                SharedStringsJsonWriter.WriteSharedStringList(writer, SharedStringItems);
+            }
+        }
+
+        protected override void ConfigureBuilder(NameCollector collector)
+        {
+            base.ConfigureBuilder(collector);
+            // This name is left out of what the collector gathers.
+            collector.IgnoredNames.Add("com.grapecity.documents.excel.io.json.autoio");
+        }
+
+        protected override void ConfigureSteps(MetadataBuilder steps)
+        {
+            // Definitions run in the order they are added.
+            steps.Definitions.Add(new NestedFirstItemRule());
+            steps.Definitions.Add(new TypeRegistrationRule());
+        }
+
+        protected override void ApplyConfiguration(ModelBuilder builder)
+        {
+            builder.AddEntity<SharedStringTable>(map =>
+            {
+                map.Named("CT_SharedStrings");
+                // Each element under "#root" is either a JSON string, stored as the entry's Key,
+                // or a JSON object, mapped as a rich-text item. Any other token type has no
+                // mapping here.
+                map.Many(e => e.Entries).HasName("#root").MapTokens(item =>
+                {
+                    item.AddToken(JTokenType.String).MapValue(e => e.Key);
+                    item.AddToken(JTokenType.Object).MapObject(e => e.Item);
+                });
+            });
+
+            builder.AddEntity<SharedStringItem>(map =>
+            {
+                RuleExtensions.RegisterTypes(map);
+                map.Named("CT_RichTextData");
+                map.Required(e => e.Text).HasName("text");
+                map.Required(e => e.Phonetic).HasName("value");
+                map.Many(e => e.Runs).HasName("richText");
+            });
+
+            builder.AddEntity<RichTextRun>(map =>
+            {
+                map.Named("CT_RichTextItem");
+                map.Required(e => e.Text).HasName("text");
+                // "style" is the only optional member of a run; every other run field is required.
+                map.Optional(e => e.Properties).HasName("style");
+                map.Required(e => e.Size).HasName("level");
+                map.Required(e => e.Index).HasName("type");
+                // Runs can nest under "richText", so a run's children use this same mapping.
+                map.Many(e => e.Children).HasName("richText");
+            });
+
+            builder.AddEntity<RunFormat>(map =>
+            {
+                map.Named("CT_RichTextItemStyle");
+                map.Required(e => e.FontName).HasName("font");
+                map.Required(e => e.FontSize).HasName("vertAlign");
+                map.Required(e => e.FontColor).HasName("foreColor");
+                map.Required(e => e.Charset).HasName("textDecoration");
+                map.Required(e => e.FontScheme).HasName("themeFont");
+                map.Required(e => e.FontFamily).HasName("fontFamily");
+                // The outline flag may arrive as an integer or as a boolean, and each form fills
+                // its own value.
+                map.Required(e => e.Outline).HasName("isOutlineStyle").MapTokens(outline =>
+                {
+                    outline.AddToken(JTokenType.Integer).MapValue(e => e.IntegerValue);
+                    outline.AddToken(JTokenType.Boolean).MapValue(e => e.BooleanValue);
+                });
+                map.Required(e => e.Shadow).HasName("isShadowStyle").MapTokens(shadow =>
+                {
+                    shadow.AddToken(JTokenType.Integer).MapValue(e => e.IntegerValue);
+                    shadow.AddToken(JTokenType.Boolean).MapValue(e => e.BooleanValue);
+                });
+            });
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using Newtonsoft.Json.Linq;
+using GrapeCity.Documents.Excel.AutoIo.Styles;
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+	internal partial class StyleSerializationMap : SourceGenerator
+	{
+		private sealed partial class DelegateCache
+		{
+			internal void DefineStyleExtensions(MemberListBuilder<StyleSheet> schemaBuilder)
+			{
+				schemaBuilder.Named("CT_Style_ExtLst");
+				schemaBuilder.Optional<StyleLists>(e => e.Theme).a("dxfsRecords");
+				schemaBuilder.Many<TextValue>(e => e.Fonts).a("slicerSharedColors").g<string, FontNameConverter>();
+				schemaBuilder.RequiredMany<string>(e => e.Names).a("slicerCommonSharedStrings");
+				schemaBuilder.Many<StyleGroup>(e => e.Groups).a("slicerStyleNodes");
+				schemaBuilder.Optional<StyleLists>(e => e.Background).a("x15dxfsRecords");
+				schemaBuilder.Many<TextValue>(e => e.Palette).a("timelineSharedColors").g<string, FontNameConverter>();
+				schemaBuilder.RequiredMany<string>(e => e.Tags).a("timelineCommonSharedStrings");
+				schemaBuilder.Many<StyleAttributeGroup>(e => e.Categories).a("timelineStyleNodes");
+			}
+
+			internal void DefineSlicerStyleNode(MemberListBuilder<StyleGroup> schemaBuilder)
+			{
+				schemaBuilder.Named("CT_SlicerStyleNode");
+				schemaBuilder.Required<string>(e => e.Name).a("name");
+				schemaBuilder.Many<StyleEntry>(e => e.Entries).a("styleElements");
+			}
+
+			internal void DefineSlicerStyleElement(MemberListBuilder<StyleEntry> schemaBuilder)
+			{
+				schemaBuilder.Named("CT_SlicerStyleElement");
+				schemaBuilder.Required<string>(e => e.Key).a("n_").e("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
+				schemaBuilder.Required<string>(e => e.Value).a("type");
+				schemaBuilder.Optional<IntegerValue>(e => e.Extension).a("").f(IndexedColorsCallback ?? (IndexedColorsCallback = Instance.DefineSlicerElementStyle));
+			}
+
+			internal void DefineSlicerElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
+			{
+				tokenMap.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue).e("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
+			}
+
+			internal void DefineTimelineStyleNode(MemberListBuilder<StyleAttributeGroup> schemaBuilder)
+			{
+				schemaBuilder.Named("CT_TimelineStyleNode");
+				schemaBuilder.Required<string>(e => e.Name).a("name");
+				schemaBuilder.Many<StyleAttribute>(e => e.Attributes).a("styleElements");
+			}
+
+			internal void DefineTimelineStyleElement(MemberListBuilder<StyleAttribute> schemaBuilder)
+			{
+				schemaBuilder.Named("CT_TimelineStyleElement");
+				schemaBuilder.Required<string>(e => e.Key).a("n_");
+				schemaBuilder.Required<string>(e => e.Value).a("type").e("selectionLabel", "timeLevel", "periodLabel1", "periodLabel2", "selectedTimeBlock", "unselectedTimeBlock", "selectedTimeBlockSpace");
+				schemaBuilder.Optional<IntegerValue>(e => e.Extension).a("").f(MruColorsCallback ?? (MruColorsCallback = Instance.DefineTimelineElementStyle));
+			}
+
+			internal void DefineTimelineElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
+			{
+				tokenMap.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue).e("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
+			}
+
+			internal void DefineEmptyStyleSchema(MemberListBuilder<EmptyOptions> schemaBuilder)
+			{
+			}
+
+			internal void DefineItemTextValue(MemberListBuilder<ValueEntry> schemaBuilder)
+			{
+				schemaBuilder.Required<string>(e => e.Text).a("text");
+				schemaBuilder.Optional<DoubleOrTextValue>(e => e.Value).a("value").f(ItemValueAction ?? (ItemValueAction = Instance.DefineItemValue));
+			}
+
+			internal void DefineItemValue(TokenMapBuilder<DoubleOrTextValue> tokenMap)
+			{
+				tokenMap.AddToken(JTokenType.Float).Required<double?>(e => e.DoubleValue);
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
+			}
+
+			internal void DefineExternalTypeReference(MemberListBuilder<NameHolder> schemaBuilder)
+			{
+				schemaBuilder.Required<string>(e => e.Name).a("typeName");
+			}
+
+			internal void DefineButtonControl(MemberListBuilder<ChartOptions> schemaBuilder)
+			{
+				schemaBuilder.Required<string>(e => e.Title).a("typeName");
+				schemaBuilder.Required<double?>(e => e.Left).a("marginTop").c(2);
+				schemaBuilder.Required<double?>(e => e.Top).a("marginRight").c(2);
+				schemaBuilder.Required<double?>(e => e.Width).a("marginBottom").c(2);
+				schemaBuilder.Required<double?>(e => e.Height).a("marginLeft").c(2);
+				schemaBuilder.Required<string>(e => e.Caption).a("text").c("");
+				schemaBuilder.Required<string>(e => e.Footer).a("buttonBackColor");
+			}
+
+			internal void DefineListBoxControl(MemberListBuilder<CellFormat> schemaBuilder)
+			{
+				schemaBuilder.Required<string>(e => e.Key).a("typeName");
+				schemaBuilder.Required<int?>(e => e.Rank).a("direction").c(0);
+				schemaBuilder.Required<bool?>(e => e.Flag).a("isFlowLayout").c(true);
+				schemaBuilder.Many<StyleKey2>(e => e.Items).a("items").f(ItemEntryAction ?? (ItemEntryAction = Instance.DefineItemEntry));
+				schemaBuilder.Optional<MarginSize>(e => e.Fill).a("itemSpacing");
+				schemaBuilder.Required<double?>(e => e.MaxColumnCount).a("maxColumnCount");
+				schemaBuilder.Required<double?>(e => e.MaxRowCount).a("maxRowCount");
+				schemaBuilder.Required<string>(e => e.Padding).a("padding");
+				schemaBuilder.Required<string>(e => e.SelectedBackColor).a("selectedBackColor");
+				schemaBuilder.Required<string>(e => e.Format).a("selectedForeColor");
+				schemaBuilder.Required<int?>(e => e.Level).a("selectionMode").c(1);
+			}
+
+			internal void DefineItemEntry(TokenMapBuilder<StyleKey2> tokenMap)
+			{
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.Name);
+				tokenMap.AddToken(JTokenType.Object).Optional<ValueEntry>(e => e.Style);
+			}
+
+			internal void DefineCheckBoxControl(MemberListBuilder<ConditionalRule> schemaBuilder)
+			{
+				schemaBuilder.Required<string>(e => e.TypeName).a("typeName");
+				schemaBuilder.Optional<JsonTableData>(e => e.Caption).a("caption").f(CaptionAction ?? (CaptionAction = Instance.DefineCaptionContent));
+				schemaBuilder.Required<string>(e => e.TextTrue).a("textTrue").c("");
+				schemaBuilder.Required<string>(e => e.TextIndeterminate).a("textIndeterminate").c("");
+				schemaBuilder.Required<string>(e => e.TextFalse).a("textFalse").c("");
+				schemaBuilder.Required<int?>(e => e.TextAlign).a("textAlign").c(3);
+				schemaBuilder.Required<bool?>(e => e.IsThreeState).a("isThreeState").c(false);
+				schemaBuilder.Optional<DoubleOrTextValue>(e => e.BoxSize).a("boxSize").f(BoxSizeAction ?? (BoxSizeAction = Instance.DefineBoxSize)).c(12);
+			}
+
+			internal void DefineCaptionContent(TokenMapBuilder<JsonTableData> tokenMap)
+			{
+				tokenMap.AddToken(JTokenType.Array).Optional<JArray>(e => e.Rows).b();
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.Caption);
+			}
+
+			internal void DefineBoxSize(TokenMapBuilder<DoubleOrTextValue> tokenMap)
+			{
+				tokenMap.AddToken(JTokenType.Float).Required<double?>(e => e.DoubleValue);
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
+			}
+		}
+	}
+}

@@ -1,0 +1,141 @@
+using GrapeCity.Documents.Excel.AutoIo.Styles;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    internal partial class StyleSerializationMap : SourceGenerator
+    {
+        private sealed partial class DelegateCache
+        {
+            internal void MapDetMembers(TokenMapBuilder<JsonTableData> a)
+            {
+                // Rows is kept as a raw JArray, so its element structure is not checked here.
+                a.AddToken(JTokenType.Array).Optional<JArray>((Expression<Func<JsonTableData, JArray>>)(e => e.Rows)).b();
+                a.AddToken(JTokenType.String).Required<string>((Expression<Func<JsonTableData, string>>)(e => e.Caption));
+            }
+
+            internal void MapStyleMetricsMembers(TokenMapBuilder<DoubleOrTextValue> a)
+            {
+                // A value comes in as either a JSON float or a JSON string. Both members are
+                // nullable, so the one not present can stay null.
+                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<DoubleOrTextValue, double?>>)(e => e.DoubleValue));
+                a.AddToken(JTokenType.String).Required<string>((Expression<Func<DoubleOrTextValue, string>>)(e => e.TextValue));
+            }
+
+            internal void MapCellStyleMembers(TokenMapBuilder<ConditionalSpec> a)
+            {
+                a.AddToken(JTokenType.String).Required<string>((Expression<Func<ConditionalSpec, string>>)(e => e.Name));
+                a.AddToken(JTokenType.Object).Optional<CellDetail>((Expression<Func<ConditionalSpec, CellDetail>>)(e => e.Rule));
+                // Ranges is a list, so an empty JSON array and a missing array can both arise and
+                // should be handled by readers.
+                a.AddToken(JTokenType.Array).Many<EmptyOptions>((Expression<Func<ConditionalSpec, IReadOnlyList<EmptyOptions>>>)(e => e.Ranges));
+                // bool? and double? let an absent value be told apart from false or 0.
+                a.AddToken(JTokenType.Boolean).Required<bool?>((Expression<Func<ConditionalSpec, bool?>>)(e => e.IsEnabled));
+                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<ConditionalSpec, double?>>)(e => e.Value));
+            }
+
+            internal void MapImageSizeMembers(MemberListBuilder<PointPair> a)
+            {
+                a.Required<double?>((Expression<Func<PointPair, double?>>)(e => e.Horizontal)).a("width");
+                a.Required<double?>((Expression<Func<PointPair, double?>>)(e => e.Vertical)).a("height");
+            }
+
+            internal void MapButtonStyleMembers(MemberListBuilder<CellStyleData> a)
+            {
+                RuleExtensions.RegisterTypes<CellStyleData>(a);
+                // Each member is paired with a string that differs from its property name. Relate
+                // saved data by the string, not by the property name.
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontName)).a("buttonBackColor");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontColor)).a("caption");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontFamily)).a("command");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.FontSize)).a("captionAlign");
+                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.IsBold)).a("enabled");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.Pattern)).a("hoverBackColor");
+                // Fill is a PointPair, which MapImageSizeMembers maps with the strings width and
+                // height.
+                a.Optional<PointPair>((Expression<Func<CellStyleData, PointPair>>)(e => e.Fill)).a("imageSize");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.IndentLevel)).a("imageType");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.NumberFormat)).a("imageSrc");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.Rotation)).a("position");
+                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.WrapText)).a("useButtonStyle");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.BorderWeight)).a("visibility");
+                a.Required<double?>((Expression<Func<CellStyleData, double?>>)(e => e.Opacity)).a("width");
+                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.IsItalic)).a("hasOverLay");
+            }
+
+            internal void MapInputValidationMembers(MemberListBuilder<ExtendedStyle> a)
+            {
+                // ExtensionData is typed as a raw JObject, so whatever it holds stays as untyped
+                // JSON rather than being mapped to separate fields.
+                a.WithJObject<JObject>((Expression<Func<ExtendedStyle, JObject>>)(e => e.ExtensionData));
+                // The same four strings are used again, in the same order, in
+                // MapPatternRuleMembers. Changing them here without changing them there makes the
+                // two types diverge in their saved form.
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Caption)).a("pattern");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Placeholder)).a("placeholder");
+                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludeLiteral)).a("excludeLiteral");
+                a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludePlaceholder)).a("excludePlaceholder");
+                // cornerFold and icons are registered with the same strings and types (StyleKey,
+                // RangeEntry) in MapDecorationStyleMembers, so both types share that shape.
+                a.Optional<StyleKey>((Expression<Func<ExtendedStyle, StyleKey>>)(e => e.FontSetting)).a("cornerFold");
+                a.Many<RangeEntry>((Expression<Func<ExtendedStyle, IReadOnlyList<RangeEntry>>>)(e => e.Items)).a("icons");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.FormatCached)).a("formatCached");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.CultureName)).a("cultureName");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.TypeName)).a("typeName").c("");
+            }
+
+            internal void MapPatternRuleMembers(MemberListBuilder<StyleFlags> a)
+            {
+                RuleExtensions.RegisterTypes<StyleFlags>(a);
+                a.Required<string>((Expression<Func<StyleFlags, string>>)(e => e.FillColor)).a("pattern");
+                a.Required<string>((Expression<Func<StyleFlags, string>>)(e => e.PatternColor)).a("placeholder");
+                a.Required<bool?>((Expression<Func<StyleFlags, bool?>>)(e => e.IsEnabled)).a("excludeLiteral");
+                a.Required<bool?>((Expression<Func<StyleFlags, bool?>>)(e => e.IsHidden)).a("excludePlaceholder");
+            }
+
+            internal void MapDecorationStyleMembers(MemberListBuilder<StyleRule> a)
+            {
+                // This name is a fixed identifier that may be stored with saved sheets. Renaming
+                // it may stop data already written from matching this type.
+                a.Named("CT_Lossless_Decoration");
+                RuleExtensions.RegisterTypes<StyleRule>(a);
+                a.Optional<StyleKey>((Expression<Func<StyleRule, StyleKey>>)(e => e.CornerFold)).a("cornerFold");
+                a.Many<RangeEntry>((Expression<Func<StyleRule, IReadOnlyList<RangeEntry>>>)(e => e.Icons)).a("icons");
+            }
+
+            internal void MapIconStyleMembers(MemberListBuilder<RangeEntry> a)
+            {
+                // This name is a fixed identifier that may be stored with saved sheets. Renaming
+                // it may stop data already written from matching this type.
+                a.Named("CT_Lossless_IIcon");
+                a.Required<string>((Expression<Func<RangeEntry, string>>)(e => e.Label)).a("src");
+                a.Required<double?>((Expression<Func<RangeEntry, double?>>)(e => e.Minimum)).a("width");
+                a.Required<double?>((Expression<Func<RangeEntry, double?>>)(e => e.Maximum)).a("height");
+                // Order is an int?, so a missing value stays null and is not read as zero. The 0
+                // passed here is boxed to object, which matches the parameter type of c.
+                a.Required<int?>((Expression<Func<RangeEntry, int?>>)(e => e.Order)).a("position").c((object)0);
+            }
+
+            internal void MapLineStyleMembers(MemberListBuilder<StyleKey> a)
+            {
+                a.Required<double?>((Expression<Func<StyleKey, double?>>)(e => e.Size)).a("size");
+                a.Required<string>((Expression<Func<StyleKey, string>>)(e => e.Name)).a("color");
+                a.Required<int?>((Expression<Func<StyleKey, int?>>)(e => e.Weight)).a("position");
+            }
+
+            internal void MapFormControlMembers(MemberListBuilder<StyleEntry2> a)
+            {
+                RuleExtensions.RegisterTypes<StyleEntry2>(a);
+                // Indent is an int? paired with "type". Keep the numeric values stable, since they
+                // are written as plain integers.
+                a.Required<int?>((Expression<Func<StyleEntry2, int?>>)(e => e.Indent)).a("type");
+                a.Required<string>((Expression<Func<StyleEntry2, string>>)(e => e.Text)).a("submitCommand");
+                // Alignment is optional, so a form control without this object still maps.
+                a.Optional<CellStyleData2>((Expression<Func<StyleEntry2, CellStyleData2>>)(e => e.Alignment)).a("option");
+            }
+        }
+    }
+}

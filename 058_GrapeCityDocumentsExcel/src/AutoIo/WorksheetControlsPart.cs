@@ -1,0 +1,179 @@
+using System;
+using Newtonsoft.Json;
+using GrapeCity.Documents.Excel.AutoIo.WorksheetControls;
+using Newtonsoft.Json.Linq;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    /// <summary>
+    /// Maps the worksheet control types (alternate content, controls, control properties, object
+    /// anchors, markers) onto the JSON model used when reading and writing sheets.
+    /// </summary>
+    internal class WorksheetControlsPart : SourceGenerator
+    {
+        public override string FolderName => "WorksheetControls";
+
+        protected override void ConfigureSteps(MetadataBuilder a)
+        {
+            base.ConfigureSteps(a);
+            // Runs after the base steps, so the string property rewriter is added on top of the
+            // default definitions rather than replacing them.
+            a.Definitions.Add(new StringPropertyRewriter());
+        }
+
+        protected override void ApplyConfiguration(ModelBuilder a)
+        {
+            a.AddEntity<OptionGroup>(m =>
+            {
+                m.Named("CT_Worksheet_AlternateContent");
+                // "n_" and "c_" recur on every entity below: the first carries the element's own
+                // name, the second its child list, so they must stay identical across types.
+                m.Required(e => e.Name).a("n_");
+                m.Many(e => e.Options).a("c_");
+            });
+
+            a.AddEntity<ControlGroup>(m =>
+            {
+                m.Named("CT_Worksheet_AlternateContent_Choice");
+                m.Required(e => e.Name).a("n_");
+                m.Many(e => e.Controls).a("c_");
+            });
+
+            a.AddEntity<ControlSet>(m =>
+            {
+                m.Named("CT_Controls");
+                m.Required(e => e.Label).a("n_");
+                m.Many(e => e.Entries).a("c_");
+            });
+
+
+            a.AddEntity<Placement2>(m =>
+            {
+                m.Named("CT_Control");
+                m.Required(e => e.Id).a("n_");
+                // The shape id may arrive as a JSON integer or as a string; each token type fills
+                // its own property, and when the attribute is absent neither is set.
+                m.Optional(e => e.Anchor).a("shapeId").f(t =>
+                {
+                    t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
+                    t.AddToken(JTokenType.String).Required(e => e.TextValue);
+                });
+                m.Required(e => e.Caption).a("name");
+                // "r:id" keeps its namespace prefix so the relationship id round-trips under the
+                // same attribute name.
+                m.Required(e => e.Tag).a("r:id");
+                m.Many(e => e.Children).a("c_");
+            });
+
+
+            a.AddEntity<Appearance>(m =>
+            {
+                m.Named("CT_ControlPr");
+                m.Required(e => e.Key).a("n_");
+                // Each flag is written as "1" or "0", not as a JSON boolean, matching how the
+                // sheet stores these attributes.
+                m.Required(e => e.Value).a("defaultSize").e("1","0");
+                m.Required(e => e.Format).a("autoPict").e("1","0");
+                m.Required(e => e.Style).a("print").e("1","0");
+                m.Required(e => e.Font).a("locked").e("1","0");
+                m.Required(e => e.Color).a("disabled").e("1","0");
+                m.Many(e => e.Parts).a("c_");
+            });
+
+
+            a.AddEntity<GridRegion>(m =>
+            {
+                m.Named("CT_ObjectAnchor");
+                m.Required(e => e.Row).a("n_");
+                // moveWithCells and sizeWithCells decide whether the control follows row and
+                // column changes; both use the same "1"/"0" encoding as the property flags.
+                m.Required(e => e.Column).a("moveWithCells").e("1","0");
+                m.Required(e => e.Size).a("sizeWithCells").e("1", "0");
+                m.Many(e => e.Cells).a("c_");
+            });
+
+            a.AddEntity<GridCell>(m =>
+            {
+                m.Named("CT_Marker");
+                m.Required(e => e.Text).a("n_");
+                m.Many(e => e.Values).a("c_");
+            });
+
+            a.AddEntity<CellValue2>(m =>
+            {
+                m.Required(e => e.Content).a("n_");
+                // Marker values may be integers or strings, so the child list accepts both token
+                // kinds, each bound to its own property.
+                m.Many(e => e.Anchors).a("c_").f(t =>
+                {
+                    t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
+                    t.AddToken(JTokenType.String).Required(e => e.TextValue);
+                });
+            });
+
+
+            a.AddEntity<Panel>(m =>
+            {
+                m.Required(e => e.Description).a("n_");
+                m.Optional(e => e.Anchor).a("shapeId").f(t =>
+                {
+                    t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
+                    t.AddToken(JTokenType.String).Required(e => e.TextValue);
+                });
+                m.Required(e => e.Caption).a("name");
+                m.Many(e => e.Shapes).a("c_");
+            });
+
+            a.AddEntity<Shape2>(m =>
+            {
+                m.Required(e => e.Caption).a("n_");
+                m.Required(e => e.Value).a("defaultSize").e("1", "0");
+                m.Required(e => e.Format).a("autoPict").e("1", "0");
+                m.Required(e => e.Style).a("print").e("1", "0");
+                m.Required(e => e.Font).a("locked").e("1", "0");
+                m.Required(e => e.Color).a("disabled").e("1", "0");
+                m.Many(e => e.Items).a("c_");
+            });
+
+
+            a.AddEntity<Cell2>(m =>
+            {
+                m.Required(e => e.Label).a("n_");
+                m.Required(e => e.Column).a("moveWithCells").e("1", "0");
+                m.Required(e => e.Size).a("sizeWithCells").e("1", "0");
+                m.Many(e => e.Entries).a("c_");
+            });
+
+            a.AddEntity<Frame2>(m =>
+            {
+                m.Required(e => e.Tag).a("n_");
+                m.Optional(e => e.Anchor).a("shapeId").f(t =>
+                {
+                    t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
+                    t.AddToken(JTokenType.String).Required(e => e.TextValue);
+                });
+                m.Required(e => e.Caption).a("name");
+                m.Required(e => e.Text).a("r:id");
+                m.Many(e => e.Choices).a("c_");
+            });
+
+            a.AddEntity<Choice>(m =>
+            {
+                m.Required(e => e.Name).a("n_");
+                m.Required(e => e.Value).a("defaultSize").e("1", "0");
+                m.Required(e => e.Format).a("autoPict").e("1", "0");
+                m.Required(e => e.Style).a("print").e("1", "0");
+                m.Required(e => e.Font).a("locked").e("1", "0");
+                m.Required(e => e.Color).a("disabled").e("1", "0");
+                m.Many(e => e.Anchors).a("c_").f(t =>
+                {
+                    // An object token is read into Cell, alongside the integer and string forms,
+                    // so a child here may be a nested cell as well as a plain value.
+                    t.AddToken(JTokenType.Object).Optional(e => e.Cell);
+                    t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
+                    t.AddToken(JTokenType.String).Required(e => e.TextValue);
+                });
+            });
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    /// <summary>
+    /// For each registered type that is not excluded, gives every eligible string member an
+    /// XML-entity escaping mapping; a member qualifies only when it is scalar, of type string, and
+    /// has neither a mapping nor options already.
+    /// </summary>
+    internal class StringPropertyRewriter : ActionRule
+    {
+        readonly HashSet<Type> _typesToInclude = new HashSet<Type>();
+
+        /// <summary>
+        /// 该类型的string属性不使用转义转换器
+        /// </summary>
+        public void ExcludeType<T>()
+        {
+            _typesToInclude.Add(typeof(T));
+        }
+
+        public override void Apply(ModelBuilder n1kb)
+        {
+            foreach (var nxc1 in n1kb.Registry.d)
+            {
+                // The set holds the types to skip despite its name; a type added through
+                // ExcludeType keeps its string members unmapped.
+                if (_typesToInclude.Contains(nxc1.ValueType)) continue;
+
+                foreach (CacheableType nxc2 in b(nxc1, p => p.IsScalar &&
+                    p.ValueType == typeof(string) && p.Mapping == null && p.Options == null))
+                {
+                    // Setting Mapping also stops later passes from matching the member again,
+                    // since the filter requires Mapping to be null.
+                    nxc2.Mapping = new TypeMapping(typeof(XmlEntityEscaper), typeof(string));
+                }
+            }
+        }
+
+        /// <summary>
+        /// 类型各属性中符合条件的类型
+        /// </summary>
+        private static IEnumerable<CacheableType> b(CacheableType nxc, Predicate<CacheableType> predicate)
+        {
+            foreach (var rr in nxc.Properties)
+            {
+                var pro = rr.Target;
+                foreach (var a in c(pro))
+                {
+                    if (predicate(a))
+                    {
+                        yield return a;
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// 取到类型中所有可用的属性
+        /// </summary>
+        private static IEnumerable<CacheableType> c(CacheableType nxc)
+        {
+            //遍历元素类型
+            if (nxc.IsReadOnlyList)
+            {
+                // Recurses into list element types so strings nested inside read-only lists also
+                // get the escaper.
+                foreach (var a in c(nxc.Element))
+                {
+                    yield return a;
+                }
+            }
+            //遍历转换器的元素类型
+            if (nxc.IsConverted)
+            {
+                foreach (var item in nxc.Converter.c)
+                {
+                    foreach (var prop in c(item.ElementConverter))
+                        yield return prop;
+                }
+            }
+            //本身
+            yield return nxc;
+        }
+    }
+
+    internal static class TypeExclusionExtensions
+    {
+        public static void ExcludeTypeOf<T>(this MemberListBuilder<T> resb)
+        {
+            // Single throws unless exactly one StringPropertyRewriter is registered in the
+            // context.
+            var plu = resb.Context.f.b.OfType<StringPropertyRewriter>().Single();
+            plu.ExcludeType<T>();
+        }
+    }
+}

@@ -1,0 +1,1068 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+
+#nullable enable
+namespace GrapeCity.Documents.Excel
+{
+    internal partial class ChartJsonReader
+    {
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet ReadColorList(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet();
+            // The level is captured before the first Read, while the reader still sits on this
+            // object's start, and it marks where this object ends.
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                // Stop only at an EndObject at or above the level where this object started, so
+                // closing braces of nested objects inside it do not end the loop early.
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    // Unknown property names fall through with no skip. The outer loop then walks
+                    // through their tokens, and the level check keeps any nested EndObject from
+                    // ending this object.
+                    switch (a.PropertyName as string)
+                    {
+                        case "scrgbClr":
+                            var typedCollectionb4d64e8b4f4247ed866587c32c2f3e4c = new List<GrapeCity.Documents.Excel.Drawing.OOModels.OoDrawingModel>();
+                            a.Read();
+                            // The level is taken after stepping onto the array start, so the
+                            // EndArray test below matches this array's own close and not a nested
+                            // one.
+                            var endb4d64e8b4f4247ed866587c32c2f3e4c = a.PropertyLevel;
+                            // A do-while is used because the reader already sits on the StartArray
+                            // token; reading first would skip it. An empty array ends on the first
+                            // EndArray and leaves an empty list, not null.
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && endb4d64e8b4f4247ed866587c32c2f3e4c >= a.PropertyLevel) break;
+                                // Only object elements are parsed. Scalars and nulls inside the
+                                // array are passed over without adding an entry.
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollectionb4d64e8b4f4247ed866587c32c2f3e4c.Add(ReadColorTransform(a));
+                                }
+                            }
+                            while (a.Read());
+                            // A repeated "scrgbClr" key replaces the earlier list; it is not
+                            // merged with it.
+                            c.ShapeStyles = typedCollectionb4d64e8b4f4247ed866587c32c2f3e4c;
+                            break;
+                        case "srgbClr":
+                            var typedCollection7b8bc9028a9645fd878228ce8d238f46 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.SheetDrawingModel>();
+                            a.Read();
+                            var end7b8bc9028a9645fd878228ce8d238f46 = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && end7b8bc9028a9645fd878228ce8d238f46 >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollection7b8bc9028a9645fd878228ce8d238f46.Add(ReadColorTransforms(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.BodyStyles = typedCollection7b8bc9028a9645fd878228ce8d238f46;
+                            break;
+                        case "hslClr":
+                            var typedCollectioncd194b9e0f9544edad7e96adafec04d0 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.SheetDrawingInfo>();
+                            a.Read();
+                            var endcd194b9e0f9544edad7e96adafec04d0 = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && endcd194b9e0f9544edad7e96adafec04d0 >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollectioncd194b9e0f9544edad7e96adafec04d0.Add(ReadColorTransforms2(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.TextStyles = typedCollectioncd194b9e0f9544edad7e96adafec04d0;
+                            break;
+                        case "sysClr":
+                            var typedCollectione3ca803e70424a85938369b01e22a2c2 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.DrawingContainer>();
+                            a.Read();
+                            var ende3ca803e70424a85938369b01e22a2c2 = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && ende3ca803e70424a85938369b01e22a2c2 >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollectione3ca803e70424a85938369b01e22a2c2.Add(ReadColor(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.LineStyles = typedCollectione3ca803e70424a85938369b01e22a2c2;
+                            break;
+                        case "schemeClr":
+                            var typedCollectiona6b03d40f6ea48f2ace30e5c477c4dc7 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.DrawingContainerLite>();
+                            a.Read();
+                            var enda6b03d40f6ea48f2ace30e5c477c4dc7 = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && enda6b03d40f6ea48f2ace30e5c477c4dc7 >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollectiona6b03d40f6ea48f2ace30e5c477c4dc7.Add(ReadTransforms(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.FrameStyles = typedCollectiona6b03d40f6ea48f2ace30e5c477c4dc7;
+                            break;
+                        case "prstClr":
+                            var typedCollection6bd8f145f51a44649e25119999bc0ae9 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.DrawingModelCollections>();
+                            a.Read();
+                            var end6bd8f145f51a44649e25119999bc0ae9 = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && end6bd8f145f51a44649e25119999bc0ae9 >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollection6bd8f145f51a44649e25119999bc0ae9.Add(ReadColorChoice(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.DrawingModels = typedCollection6bd8f145f51a44649e25119999bc0ae9;
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// The body is consumed only to move the reader past the object. The result is always
+        /// Color2, whatever the JSON holds.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode ReadColorSchemeValue(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode c = GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode.Color2;
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    _ = a.PropertyName;
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Keys not listed here are left in place and are walked over by the loop.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings ReadSoundInfo(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "embed":
+                            c.Text = a.ReadNo_stringToken();
+                            break;
+                        case "name":
+                            c.AltText = a.ReadNo_stringToken();
+                            break;
+                        case "builtIn":
+                            // Value properties step the reader onto the value token first. The
+                            // JSON value is then read from PropertyName, which holds the current
+                            // token's value.
+                            a.Read();
+                            // Convert.ToBoolean accepts a bool or the strings "True" and "False"
+                            // in any letter case. Other strings throw FormatException, and a null
+                            // value yields false.
+                            c.Visible = Convert.ToBoolean(a.PropertyName);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Each case reads its whole value, including nested objects for "snd" and "extLst", so the
+        /// loop resumes at the next property.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties ReadHyperlink(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "snd":
+                            c.TextSettings = ReadSoundInfo(a);
+                            break;
+                        case "extLst":
+                            c.ItemList = ReadExtensionList(a);
+                            break;
+                        case "id":
+                            c.Name = a.ReadNo_stringToken();
+                            break;
+                        case "invalidUrl":
+                            c.Caption = a.ReadNo_stringToken();
+                            break;
+                        case "action":
+                            c.Description = a.ReadNo_stringToken();
+                            break;
+                        case "tgtFrame":
+                            c.Hint = a.ReadNo_stringToken();
+                            break;
+                        case "tooltip":
+                            c.Tooltip = a.ReadNo_stringToken();
+                            break;
+                        case "history":
+                            a.Read();
+                            c.Wrap = Convert.ToBoolean(a.PropertyName);
+                            break;
+                        case "highlightClick":
+                            a.Read();
+                            c.AutoFit = Convert.ToBoolean(a.PropertyName);
+                            break;
+                        case "endSnd":
+                            a.Read();
+                            c.Locked = Convert.ToBoolean(a.PropertyName);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// The reader is advanced once, onto the value token, before ReadValueAttribute is called.
+        /// IsSet is then always true, which separates a value that was read from a default
+        /// BoolFlag.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag ReadFlagValue(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag c = new GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag();
+            a.Read();
+            c.Value = FormulaUtil.ToBoolean(ReadValueAttribute(a));
+            c.IsSet = true;
+            return c;
+        }
+
+        /// <summary>
+        /// These single-value readers advance exactly one token and take that scalar. They do not
+        /// read into an object, so the caller must sit on the property name.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue ReadDoubleValue(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue();
+            a.Read();
+            c.Number = Convert.ToDouble(a.PropertyName);
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue ReadUIntValue(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue();
+            a.Read();
+            // Negative or non-numeric values throw OverflowException or FormatException from
+            // Convert.ToUInt32.
+            c.Index = Convert.ToUInt32(a.PropertyName);
+            return c;
+        }
+
+        /// <summary>
+        /// Pass readPropertyName false when the reader already sits on the value token. The value
+        /// is then taken as it is, without a further Read.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.IntValue ReadIntValue(JsonReader2 a, bool readPropertyName = true)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.IntValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.IntValue();
+            if (readPropertyName) a.Read();
+            c.Count = Convert.ToInt32(a.PropertyName);
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.StringValue ReadIdReference(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.StringValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.StringValue();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "id":
+                            c.Name = a.ReadNo_stringToken();
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Unknown keys are skipped whole through ReadJsonValue, so nested unknown objects cannot
+        /// be read as fields of this entry.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry ReadDataLabelExt(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "dataObject":
+                            c.Payload = ReadDataLabelValue(a);
+                            break;
+                        case "uri":
+                            c.Guid = a.ReadNo_stringToken();
+                            break;
+                        case "showDataLabelsRange":
+                            // Flag is set only when the JSON holds an actual boolean. A null or a
+                            // missing key leaves Flag unset.
+                            if (a.ReadNullableBool() is bool showDataLabelsRange) c.Flag = new GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag() { Value = showDataLabelsRange };
+                            break;
+                        default:
+                            { GrapeCity.Documents.Excel.SheetSerializer2.ReadJsonValue(a); break; }
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Extension lists nested in the caches and references below all go through this method.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList ReadExtensionList2(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "ext":
+                            var typedCollectiond7347c80beab4e52add039688645f1ff = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry>();
+                            a.Read();
+                            var endd7347c80beab4e52add039688645f1ff = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && endd7347c80beab4e52add039688645f1ff >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollectiond7347c80beab4e52add039688645f1ff.Add(ReadDataLabelExt(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.Entries = typedCollectiond7347c80beab4e52add039688645f1ff;
+                            break;
+                        case "dumy":
+                            a.Read();
+                            c.Locked = Convert.ToBoolean(a.PropertyName);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Fields are collected first and the result type is chosen afterwards, because
+        /// "extDataType" may come after the data it describes in the JSON.
+        /// </summary>
+        public static object ReadDataLabelValue(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions3? spPr = null;
+            GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet? dlblRangeCache = null;
+            var endLevel = a.PropertyLevel;
+            int? extDataType = null;
+            string? f = null;
+            string? dispNaAsBlank = null;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "extDataType":
+                            a.Read();
+                            extDataType = Convert.ToInt32(a.PropertyName);
+                            break;
+                        case "spPr":
+                            spPr = ReadShapeProperties2(a);
+                            break;
+                        case "dlblRangeCache":
+                            dlblRangeCache = ReadStringCache(a);
+                            break;
+                        case "f":
+                            f = a.ReadNo_stringToken();
+                            break;
+                        case "dispNaAsBlank":
+                            dispNaAsBlank = a.ReadNo_stringToken();
+                            break;
+                        default:
+                            { GrapeCity.Documents.Excel.SheetSerializer2.ReadJsonValue(a); break; }
+                    }
+                }
+            }
+            // Type 0 needs shape properties to be present. If "spPr" is missing, the checks fall
+            // through to the ones below.
+            if (extDataType == 0 && spPr is not null)
+            {
+                return new GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder() { Reference = spPr };
+            }
+            if (extDataType == 1)
+            {
+                // Type 1 is returned when either the cache or the formula exists. The one that is
+                // missing stays null on the holder.
+                if (dlblRangeCache is not null || f is not null)
+                {
+                    return new GrapeCity.Documents.Excel.Drawing.OOModels.FormulaHolder() { FormulaSettings = dlblRangeCache, Formula = f };
+                }
+            }
+            // Type 2 yields a flag only when the value is exactly the string "1". Any other value,
+            // or a missing one, gives the plain object below.
+            if (extDataType == 2 && dispNaAsBlank is not null && dispNaAsBlank.Equals("1"))
+            {
+                return new GrapeCity.Documents.Excel.Drawing.OOModels.FlagHolder() { Flag = (GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag)true };
+            }
+            // When no combination matches, including a missing "extDataType", a bare object is
+            // returned rather than null, so callers always get a non-null Payload.
+            return new Object();
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel ReadCellRangeExt(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel c = new GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "cellRange":
+                            // A new ShapeNameInfo is created for each "cellRange" key, so a
+                            // repeated key keeps only the last name.
+                            c.Transform = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeNameInfo();
+                            c.Transform.Name = a.ReadNo_stringToken();
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder ReadShapeProperties(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder c = new GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "spPr":
+                            c.Reference = ReadShapeProperties2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef ReadNumericPoint(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "v":
+                            c.Title = a.ReadNo_stringToken();
+                            break;
+                        case "idx":
+                            a.Read();
+                            c.Code = Convert.ToUInt32(a.PropertyName);
+                            break;
+                        case "formatCode":
+                            c.Note = a.ReadNo_stringToken();
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart ReadNumericCache(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "formatCode":
+                            c.Key = a.ReadNo_stringToken();
+                            break;
+                        case "ptCount":
+                            c.Index = ReadUIntValue(a);
+                            break;
+                        case "pt":
+                            var typedCollection377be4a9720f47f88dbe03fc5b125966 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef>();
+                            a.Read();
+                            var end377be4a9720f47f88dbe03fc5b125966 = a.PropertyLevel;
+                            // Point indices are not taken from the JSON. They are numbered from 0
+                            // in array order, counting only string elements. For ["a", null, "b"]
+                            // this gives a=0 and b=1.
+                            uint num = 0U;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && end377be4a9720f47f88dbe03fc5b125966 >= a.PropertyLevel) break;
+                                // Only string elements become points here. Numeric elements are
+                                // skipped, so a numeric literal cache written as numbers would
+                                // come out empty.
+                                if (a.JsonType == JsonTokenType.String)
+                                {
+                                    // ptCount is read separately and is not checked against this
+                                    // list, so the two can disagree.
+                                    typedCollection377be4a9720f47f88dbe03fc5b125966.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef { Title = Convert.ToString(a.PropertyName), Code = num });
+                                    ++num;
+                                }
+                            }
+                            while (a.Read());
+                            c.NamedRefs = typedCollection377be4a9720f47f88dbe03fc5b125966;
+                            break;
+                        case "extLst":
+                            c.ExtensionList = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent ReadNumericReference(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "f":
+                            c.Identifier = a.ReadNo_stringToken();
+                            break;
+                        case "numCache":
+                            c.ExtensionPart = ReadNumericCache(a);
+                            break;
+                        case "extLst":
+                            c.ExtensionItems = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer ReadNumericDataSource(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "numRef":
+                            c.Content = ReadNumericReference(a);
+                            break;
+                        // "numRef" and "numLit" fill different fields. If both are present, both
+                        // are kept.
+                        case "numLit":
+                            c.Extension = ReadNumericCache(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue ReadStringPoint(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "v":
+                            c.Name = a.ReadNo_stringToken();
+                            break;
+                        case "idx":
+                            a.Read();
+                            c.Value = Convert.ToUInt32(a.PropertyName);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet ReadStringCache(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "ptCount":
+                            c.Index = ReadUIntValue(a);
+                            break;
+                        case "pt":
+                            var typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue>();
+                            a.Read();
+                            var endf85f80bb1abf4a7fba5a5d2267ed057d = a.PropertyLevel;
+                            // The same scheme is used as in the numeric cache: indices are counted
+                            // from 0 over string elements only, and nulls and other values are
+                            // passed over.
+                            uint num = 0U;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && endf85f80bb1abf4a7fba5a5d2267ed057d >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.String)
+                                {
+                                    typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue { Name = Convert.ToString(a.PropertyName), Value = num });
+                                    ++num;
+                                }
+                            }
+                            while (a.Read());
+                            c.Values = typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d;
+                            break;
+                        case "extLst":
+                            c.Extensions = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup ReadStringReference(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "f":
+                            c.Title = a.ReadNo_stringToken();
+                            break;
+                        case "strCache":
+                            c.Data = ReadStringCache(a);
+                            break;
+                        case "extLst":
+                            c.Extensions = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension ReadSeriesText(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension c = new GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "strRef":
+                            c.Group = ReadStringReference(a);
+                            break;
+                        case "rich":
+                            // The text body is read with its flag set to false. "rich", "strRef"
+                            // and "txData" each fill their own field, so more than one can be set.
+                            c.Font = ReadTextBody(a, false);
+                            break;
+                        case "txData":
+                            c.Layout = ReadTextData(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference ReadTextData(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "f":
+                            // The formula is parsed into a reference id rather than stored as raw
+                            // text, unlike the "f" keys in the other readers.
+                            c.Id = ParseFormulaReference(a);
+                            break;
+                        case "v":
+                            a.Read();
+                            c.Name = Convert.ToString(a.PropertyName);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextValue ReadStringValue(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.TextValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextValue();
+            a.Read();
+            c.Text = Convert.ToString(a.PropertyName);
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList ReadStringPointList(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        // Here points are full objects, and each one carries its own "idx". This
+                        // differs from the string-array form in ReadStringCache, where indices are
+                        // counted.
+                        case "pt":
+                            var typedCollection71278d1713174f1394628dcc27f8cfeb = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue>();
+                            a.Read();
+                            var end71278d1713174f1394628dcc27f8cfeb = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && end71278d1713174f1394628dcc27f8cfeb >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollection71278d1713174f1394628dcc27f8cfeb.Add(ReadStringPoint(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.Values = typedCollection71278d1713174f1394628dcc27f8cfeb;
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet ReadMultiLevelCache(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "ptCount":
+                            c.Index = ReadUIntValue(a);
+                            break;
+                        // Each level is a complete string cache, so levels keep their own ptCount
+                        // and point lists in array order.
+                        case "lvl":
+                            var typedCollectione14732fb8e144d1c93b16319803cf701 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet>();
+                            a.Read();
+                            var ende14732fb8e144d1c93b16319803cf701 = a.PropertyLevel;
+                            do
+                            {
+                                if (a.JsonType == JsonTokenType.EndArray && ende14732fb8e144d1c93b16319803cf701 >= a.PropertyLevel) break;
+                                if (a.JsonType == JsonTokenType.StartObject)
+                                {
+                                    typedCollectione14732fb8e144d1c93b16319803cf701.Add(ReadStringCache(a));
+                                }
+                            }
+                            while (a.Read());
+                            c.Groups = typedCollectione14732fb8e144d1c93b16319803cf701;
+                            break;
+                        case "extLst":
+                            c.Extensions = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartText ReadMultiLevelStringReference(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ChartText c = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartText();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "f":
+                            c.Text = a.ReadNo_stringToken();
+                            break;
+                        case "multiLvlStrCache":
+                            c.Fill = ReadMultiLevelCache(a);
+                            break;
+                        case "extLst":
+                            c.Outline = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries ReadCategorySource(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries c = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "multiLvlStrRef":
+                            c.Title = ReadMultiLevelStringReference(a);
+                            break;
+                        case "numRef":
+                            c.Line = ReadNumericReference(a);
+                            break;
+                        case "numLit":
+                            c.Marker = ReadNumericCache(a);
+                            break;
+                        case "strRef":
+                            c.Label = ReadStringReference(a);
+                            break;
+                        case "strLit":
+                            c.Tooltip = ReadStringCache(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle ReadTextValueSource(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle c = new GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "strRef":
+                            c.Font = ReadStringReference(a);
+                            break;
+                        case "v":
+                            c.Caption = a.ReadNo_stringToken();
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// The body is consumed only to move the reader past the object. The result is always
+        /// LayoutTarget.inner.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget ReadLayoutTargetMode(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget c = GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget.inner;
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    _ = a.PropertyName;
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions ReadLayoutTarget(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions();
+            a.Read();
+            // The integer is cast to the enum without a range check, so values outside the defined
+            // members are kept as they are.
+            c.Placement = (GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget)Convert.ToInt32(a.PropertyName);
+            return c;
+        }
+
+        /// <summary>
+        /// This method consumes the body only to move past the object, and the result is always
+        /// DimensionMode.edge.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode ReadEdgeMode(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode c = GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode.edge;
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    _ = a.PropertyName;
+                }
+            }
+            return c;
+        }
+
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions ReadLayoutMode(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions();
+            a.Read();
+            // The integer is cast to the enum without a range check, as in ReadLayoutTarget.
+            c.Unit = (GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode)Convert.ToInt32(a.PropertyName);
+            return c;
+        }
+
+        /// <summary>
+        /// Positions and sizes are plain numbers. Modes that are not present stay null instead of
+        /// falling back to a default mode.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea ReadManualLayout(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea c = new GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "layoutTarget":
+                            c.Layout = ReadLayoutTarget(a);
+                            break;
+                        case "xMode":
+                            c.Frame = ReadLayoutMode(a);
+                            break;
+                        case "yMode":
+                            c.Grid = ReadLayoutMode(a);
+                            break;
+                        case "wMode":
+                            c.Wall = ReadLayoutMode(a);
+                            break;
+                        case "hMode":
+                            c.Floor = ReadLayoutMode(a);
+                            break;
+                        case "x":
+                            c.LineStyle = ReadDoubleValue(a);
+                            break;
+                        case "y":
+                            c.BarStyle = ReadDoubleValue(a);
+                            break;
+                        case "w":
+                            c.Ribbon = ReadDoubleValue(a);
+                            break;
+                        case "h":
+                            c.Shadow = ReadDoubleValue(a);
+                            break;
+                        case "extLst":
+                            c.Geometry = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+
+        /// <summary>
+        /// Only the manual layout and the extension list are read. Other keys are walked over by
+        /// the loop.
+        /// </summary>
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions ReadPlotLayout(JsonReader2 a)
+        {
+            GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions();
+            var endLevel = a.PropertyLevel;
+            while (a.Read())
+            {
+                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == JsonTokenType.PropertyName)
+                {
+                    switch (a.PropertyName as string)
+                    {
+                        case "manualLayout":
+                            c.Body = ReadManualLayout(a);
+                            break;
+                        case "extLst":
+                            c.Format = ReadExtensionList2(a);
+                            break;
+                    }
+                }
+            }
+            return c;
+        }
+    }
+}

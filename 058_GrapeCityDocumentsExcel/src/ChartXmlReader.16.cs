@@ -1,0 +1,444 @@
+using System.Collections.Generic;
+using GrapeCity.Documents.Excel.Drawing.OOModels;
+
+namespace GrapeCity.Documents.Excel
+{
+    internal partial class ChartXmlReader
+    {
+        /// <summary>
+        /// Walks top-level anchored shapes and returns the image entry of every element whose name
+        /// equals groupName. Missing entries are created and attached in place, so callers can
+        /// write to every returned entry. An empty shape list yields an empty list.
+        /// </summary>
+        private static List<ImageData> CollectNamedShapeRefs(string groupName, IList<AnchoredShape> shapes)
+        {
+            List<ImageData> imageList = new List<ImageData>();
+            foreach (AnchoredShape shape in shapes)
+            {
+                // A chart shape is checked in three places: its effects element, the children of
+                // that element's container, and its layout format. One shape can add up to three
+                // entries.
+                if (shape.Chart != null)
+                {
+                    // Name comparison uses string ==, so it is ordinal and case-sensitive. A null
+                    // groupName matches only elements whose name is also null.
+                    if (shape.Chart.Effects != null && shape.Chart.Effects.a != null && shape.Chart.Effects.a.ap == groupName)
+                    {
+                        // The entry is created before it is added, so the returned list never
+                        // holds null and later edits reach the shape model.
+                        if (shape.Chart.Effects.a.an == null)
+                        {
+                            shape.Chart.Effects.a.an = new ImageData();
+                        }
+                        imageList.Add(shape.Chart.Effects.a.an);
+                    }
+                    if (shape.Chart.Effects != null && shape.Chart.Effects.a != null && shape.Chart.Effects.a.ao != null)
+                    {
+                        OoStyledModel styledChild = null;
+                        // Only the first child with a matching Description is taken; break skips
+                        // any later duplicates in the same container.
+                        foreach (OoModelBase childElement in shape.Chart.Effects.a.ao.b)
+                        {
+                            styledChild = childElement as OoStyledModel;
+                            if (styledChild != null && styledChild.Description == groupName)
+                            {
+                                if (styledChild.Style == null)
+                                {
+                                    styledChild.Style = new ImageData();
+                                }
+                                imageList.Add(styledChild.Style);
+                                break;
+                            }
+                        }
+                    }
+                    // LayoutInfo itself is not null-checked on the chart branch, unlike Effects; a
+                    // chart shape must carry LayoutInfo here.
+                    if (shape.Chart.LayoutInfo.Format != null && shape.Chart.LayoutInfo.Format.a != null && shape.Chart.LayoutInfo.Format.a.ap == groupName)
+                    {
+                        if (shape.Chart.LayoutInfo.Format.a.an == null)
+                        {
+                            shape.Chart.LayoutInfo.Format.a.an = new ImageData();
+                        }
+                        imageList.Add(shape.Chart.LayoutInfo.Format.a.an);
+                    }
+                }
+                else if (shape.Definition != null && shape.Definition.LayoutInfo != null && shape.Definition.LayoutInfo.Format != null && shape.Definition.LayoutInfo.Format.a != null)
+                {
+                    if (shape.Definition.LayoutInfo.Format.a.ap == groupName)
+                    {
+                        if (shape.Definition.LayoutInfo.Format.a.an == null)
+                        {
+                            shape.Definition.LayoutInfo.Format.a.an = new ImageData();
+                        }
+                        imageList.Add(shape.Definition.LayoutInfo.Format.a.an);
+                    }
+                    if (shape.Definition.LayoutInfo.Format.a.ao != null)
+                    {
+                        OoStyledModel styledChild = null;
+                        foreach (OoModelBase childElement in shape.Definition.LayoutInfo.Format.a.ao.b)
+                        {
+                            styledChild = childElement as OoStyledModel;
+                            if (styledChild != null && styledChild.Description == groupName)
+                            {
+                                if (styledChild.Style == null)
+                                {
+                                    styledChild.Style = new ImageData();
+                                }
+                                imageList.Add(styledChild.Style);
+                                break;
+                            }
+                        }
+                    }
+                }
+                else if (shape.Group != null)
+                {
+                    if (shape.Group.ShapeData != null && shape.Group.ShapeData.r != null && shape.Group.ShapeData.r.a != null)
+                    {
+                        if (shape.Group.ShapeData.r.a.ap == groupName)
+                        {
+                            if (shape.Group.ShapeData.r.a.an == null)
+                            {
+                                shape.Group.ShapeData.r.a.an = new ImageData();
+                            }
+                            imageList.Add(shape.Group.ShapeData.r.a.an);
+                        }
+                        if (shape.Group.ShapeData.r.a.ao != null)
+                        {
+                            OoStyledModel styledChild = null;
+                            foreach (OoModelBase childElement in shape.Group.ShapeData.r.a.ao.b)
+                            {
+                                styledChild = childElement as OoStyledModel;
+                                if (styledChild != null && styledChild.Description == groupName)
+                                {
+                                    if (styledChild.Style == null)
+                                    {
+                                        styledChild.Style = new ImageData();
+                                    }
+                                    imageList.Add(styledChild.Style);
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                    // Nested matches are appended in the order CollectImages yields them, after
+                    // this group's own matches.
+                    foreach (ImageData image in CollectImages(shape.Group, groupName))
+                    {
+                        imageList.Add(image);
+                    }
+                }
+            }
+            return imageList;
+        }
+
+        /// <summary>
+        /// Returns the text-body settings whose name equals groupName. Nothing is created: elements
+        /// without text-body settings are skipped. The same instance can be added twice if a shape
+        /// exposes it through more than one path.
+        /// </summary>
+        public static List<TextBodyProperties> CollectNamedDrawingObjects(string groupName, IList<AnchoredShape> shapes)
+        {
+            List<TextBodyProperties> textBodyList = new List<TextBodyProperties>();
+            foreach (AnchoredShape shape in shapes)
+            {
+                // The Geometry test stands apart from the else-if chain below, so a shape may
+                // contribute through Geometry and also through one of the chained sources.
+                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.c != null && shape.Geometry.Transform.c.j != null && shape.Geometry.Transform.c.j.n == groupName)
+                {
+                    textBodyList.Add(shape.Geometry.Transform.c.j);
+                }
+                // Grouping, Definition, Connector, Chart and Group form one chain. Only the first
+                // source that matches is taken, so a matching Grouping hides a matching Definition
+                // on the same shape.
+                if (shape.Grouping != null && shape.Grouping.a != null && shape.Grouping.a.f != null && shape.Grouping.a.f.a != null && shape.Grouping.a.f.a.c != null && shape.Grouping.a.f.a.c.j != null && shape.Grouping.a.f.a.c.j.n == groupName)
+                {
+                    textBodyList.Add(shape.Grouping.a.f.a.c.j);
+                }
+                else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.c != null && shape.Definition.TextBoxInfo.c.j != null && shape.Definition.TextBoxInfo.c.j.n == groupName)
+                {
+                    textBodyList.Add(shape.Definition.TextBoxInfo.c.j);
+                }
+                else if (shape.Connector != null && shape.Connector.Line != null && shape.Connector.Line.c != null && shape.Connector.Line.c.j != null && shape.Connector.Line.c.j.n == groupName)
+                {
+                    textBodyList.Add(shape.Connector.Line.c.j);
+                }
+                else if (shape.Chart != null && shape.Chart.Effect != null && shape.Chart.Effect.c != null && shape.Chart.Effect.c.j != null && shape.Chart.Effect.c.j.n == groupName)
+                {
+                    textBodyList.Add(shape.Chart.Effect.c.j);
+                }
+                else if (shape.Group != null)
+                {
+                    if (shape.Group.Margin != null && shape.Group.Margin.c != null && shape.Group.Margin.c.j != null && shape.Group.Margin.c.j.n == groupName)
+                    {
+                        textBodyList.Add(shape.Group.Margin.c.j);
+                    }
+                    List<TextBodyProperties> groupTextBodyList = CollectNamedShapesInGroup(shape.Group, groupName);
+                    // The Count guard only avoids an empty AddRange; the result is the same
+                    // without it.
+                    if (groupTextBodyList.Count > 0)
+                    {
+                        textBodyList.AddRange(groupTextBodyList);
+                    }
+                }
+            }
+            return textBodyList;
+        }
+
+        /// <summary>
+        /// Recursive depth-first walk of a group's children, using the same per-kind rules as the
+        /// top-level search. Each nested group adds its own body before its descendants. Recursion
+        /// depth follows nesting depth. A cycle in Children would never terminate.
+        /// </summary>
+        private static List<TextBodyProperties> CollectNamedShapesInGroup(GroupedShape group, string groupName)
+        {
+            List<TextBodyProperties> textBodyList = new List<TextBodyProperties>();
+            foreach (ShapeBase3 child in group.Children)
+            {
+                // The is-tests decide the branch order. A type that derives from more than one
+                // tested class is handled only by the first matching branch.
+                if (child is ShapeDefinition)
+                {
+                    ShapeDefinition definition = child as ShapeDefinition;
+                    if (definition != null && definition.TextBoxInfo != null && definition.TextBoxInfo.c != null && definition.TextBoxInfo.c.j != null && definition.TextBoxInfo.c.j.n == groupName)
+                    {
+                        textBodyList.Add(definition.TextBoxInfo.c.j);
+                    }
+                }
+                else if (child is ShapeGeometry)
+                {
+                    ShapeGeometry geometry = (ShapeGeometry)child;
+                    if (geometry.Transform != null && geometry.Transform.c != null && geometry.Transform.c.j != null && geometry.Transform.c.j.n == groupName)
+                    {
+                        textBodyList.Add(geometry.Transform.c.j);
+                    }
+                }
+                else if (child is ShapeConnector)
+                {
+                    ShapeConnector connector = child as ShapeConnector;
+                    if (connector != null && connector.Line != null && connector.Line.c != null && connector.Line.c.j != null && connector.Line.c.j.n == groupName)
+                    {
+                        textBodyList.Add(connector.Line.c.j);
+                    }
+                }
+                else if (child is ShapeChart)
+                {
+                    ShapeChart chart = child as ShapeChart;
+                    if (chart != null && chart.Effect != null && chart.Effect.c != null && chart.Effect.c.j != null && chart.Effect.c.j.n == groupName)
+                    {
+                        textBodyList.Add(chart.Effect.c.j);
+                    }
+                }
+                else
+                {
+                    // Children of any untested kind that are not groups are ignored silently.
+                    GroupedShape childGroup = child as GroupedShape;
+                    if (childGroup != null)
+                    {
+                        if (childGroup.Margin != null && childGroup.Margin.c != null && childGroup.Margin.c.j != null && childGroup.Margin.c.j.n == groupName)
+                        {
+                            textBodyList.Add(childGroup.Margin.c.j);
+                        }
+                        List<TextBodyProperties> groupTextBodyList = CollectNamedShapesInGroup(childGroup, groupName);
+                        if (groupTextBodyList.Count > 0)
+                        {
+                            textBodyList.AddRange(groupTextBodyList);
+                        }
+                    }
+                }
+            }
+            return textBodyList;
+        }
+
+        /// <summary>
+        /// Collects every format holder in one chart part whose name equals groupName. Unlike the
+        /// image search, nothing is created, and holders without a format are skipped. Background
+        /// and Background.v are dereferenced without null checks, so the chart part must carry
+        /// both.
+        /// </summary>
+        private static List<IFormatHolder> CollectNamedShapesInContainer(string groupName, ChartPartModel chartPart)
+        {
+            List<IFormatHolder> chartShapeCopyPasteList = new List<IFormatHolder>();
+            if (HasShapeName(chartPart.Fill, groupName))
+            {
+                chartShapeCopyPasteList.Add(chartPart.Fill);
+            }
+            // This covers series held directly under the background, then the top-level holder
+            // v.ag, each series detail, and each plot area of every chart group. The optional
+            // parts s, t and u come last. Results follow this order.
+            if (chartPart.Background.o != null)
+            {
+                chartShapeCopyPasteList.AddRange(CollectNamedInShapeTree(chartPart.Background.o, groupName));
+            }
+            if (HasShapeName(chartPart.Background.v.ag, groupName))
+            {
+                chartShapeCopyPasteList.Add(chartPart.Background.v.ag);
+            }
+            // Unlike i, the collection aa is iterated without a null check and must be present.
+            // Null entries are tolerated by CollectNamedInGroupShape.
+            foreach (SeriesFormatDetail detail in chartPart.Background.v.aa)
+            {
+                chartShapeCopyPasteList.AddRange(CollectNamedInGroupShape(detail, groupName));
+            }
+            if (chartPart.Background.v.i != null)
+            {
+                foreach (ChartGroupBase chartGroup in chartPart.Background.v.i)
+                {
+                    // Every child of a chart group is cast to PlotAreaModel by the foreach. A
+                    // child of another type throws InvalidCastException.
+                    foreach (PlotAreaModel plotArea in chartGroup.Children)
+                    {
+                        chartShapeCopyPasteList.AddRange(CollectNamedInDrawingPart(plotArea, groupName));
+                    }
+                }
+            }
+            if (chartPart.Background.v.af != null && HasShapeName(chartPart.Background.v.af.l, groupName))
+            {
+                chartShapeCopyPasteList.Add(chartPart.Background.v.af.l);
+            }
+            if (chartPart.Background.s != null && HasShapeName(chartPart.Background.s.f, groupName))
+            {
+                chartShapeCopyPasteList.Add(chartPart.Background.s.f);
+            }
+            if (chartPart.Background.t != null && HasShapeName(chartPart.Background.t.f, groupName))
+            {
+                chartShapeCopyPasteList.Add(chartPart.Background.t.f);
+            }
+            if (chartPart.Background.u != null && HasShapeName(chartPart.Background.u.f, groupName))
+            {
+                chartShapeCopyPasteList.Add(chartPart.Background.u.f);
+            }
+            return chartShapeCopyPasteList;
+        }
+
+        /// <summary>
+        /// A null detail returns an empty list so the caller's loop can simply AddRange.
+        /// </summary>
+        private static List<IFormatHolder> CollectNamedInGroupShape(SeriesFormatDetail detail, string groupName)
+        {
+            List<IFormatHolder> copyPasteChartShapeList = new List<IFormatHolder>();
+            if (detail == null)
+            {
+                return copyPasteChartShapeList;
+            }
+            if (detail.Style != null && HasShapeName(detail.Style, groupName))
+            {
+                copyPasteChartShapeList.Add(detail.Style);
+            }
+            if (detail.Shadow != null)
+            {
+                copyPasteChartShapeList.AddRange(CollectNamedInShapeSet(detail.Shadow, groupName));
+            }
+            return copyPasteChartShapeList;
+        }
+
+        /// <summary>
+        /// plotArea and its ChartGroups collection must be non-null; only Frame and Layout are
+        /// optional. Frame.a is iterated unguarded whenever Frame is present.
+        /// </summary>
+        private static List<IFormatHolder> CollectNamedInDrawingPart(PlotAreaModel plotArea, string groupName)
+        {
+            List<IFormatHolder> copyPasteChartShapeList = new List<IFormatHolder>();
+            if (HasShapeName(plotArea.Fill, groupName))
+            {
+                copyPasteChartShapeList.Add(plotArea.Fill);
+            }
+            foreach (ComplexShape complexShape in plotArea.ChartGroups)
+            {
+                if (HasShapeName(complexShape.Transform, groupName))
+                {
+                    copyPasteChartShapeList.Add(complexShape.Transform);
+                }
+                if (complexShape.Line != null && HasShapeName(complexShape.Line.g, groupName))
+                {
+                    copyPasteChartShapeList.Add(complexShape.Line.g);
+                }
+            }
+            if (plotArea.Frame != null)
+            {
+                if (HasShapeName(plotArea.Frame.p, groupName))
+                {
+                    copyPasteChartShapeList.Add(plotArea.Frame.p);
+                }
+                foreach (GroupShape groupShape in plotArea.Frame.a)
+                {
+                    if (HasShapeName(groupShape.p, groupName))
+                    {
+                        copyPasteChartShapeList.Add(groupShape.p);
+                    }
+                }
+            }
+            if (plotArea.Layout != null && HasShapeName(plotArea.Layout.g, groupName))
+            {
+                copyPasteChartShapeList.Add(plotArea.Layout.g);
+            }
+            return copyPasteChartShapeList;
+        }
+
+        private static List<IFormatHolder> CollectNamedInShapeTree(DataSeries series, string groupName)
+        {
+            List<IFormatHolder> copyPasteChartShapeList = new List<IFormatHolder>();
+            if (series == null)
+            {
+                return copyPasteChartShapeList;
+            }
+            if (series.Transform != null && HasShapeName(series.Transform, groupName))
+            {
+                copyPasteChartShapeList.Add(series.Transform);
+            }
+            if (series.Outline != null)
+            {
+                copyPasteChartShapeList.AddRange(CollectNamedInShapeSet(series.Outline, groupName));
+            }
+            return copyPasteChartShapeList;
+        }
+
+        /// <summary>
+        /// Only the primary layer of each item is examined; any other layers are ignored. An empty
+        /// or null Items gives an empty list.
+        /// </summary>
+        private static List<IFormatHolder> CollectNamedInShapeSet(ShapeContainer container, string groupName)
+        {
+            List<IFormatHolder> chartShapeCopyPasteList = new List<IFormatHolder>();
+            if (container == null)
+            {
+                return chartShapeCopyPasteList;
+            }
+            if (container.Items != null && container.Items.Count > 0)
+            {
+                foreach (ShapeLayers layers in container.Items)
+                {
+                    if (layers.PrimaryLayer != null && layers.PrimaryLayer.ar != null && HasSpecName(layers.PrimaryLayer.ar, groupName))
+                    {
+                        chartShapeCopyPasteList.Add(layers.PrimaryLayer.ar);
+                    }
+                }
+            }
+            return chartShapeCopyPasteList;
+        }
+
+        /// <summary>
+        /// Null-tolerant at every level, so callers can pass optional holders directly. Any missing
+        /// level returns false, never throws.
+        /// </summary>
+        private static bool HasShapeName(ChartOptions3 options, string groupName)
+        {
+            if (options != null && options.Format != null && options.Format.a != null && options.Format.a.ap == groupName)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Same test as HasShapeName, for drawing-object options.
+        /// </summary>
+        private static bool HasSpecName(DrawingObjectOptions options, string groupName)
+        {
+            if (options != null && options.Format != null && options.Format.a != null && options.Format.a.ap == groupName)
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}

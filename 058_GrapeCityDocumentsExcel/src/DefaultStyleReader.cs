@@ -1,0 +1,38 @@
+namespace GrapeCity.Documents.Excel
+{
+	/// <summary>
+	/// Reads the "defaultStyle" object as text, then parses it again into a named style for the
+	/// sheet layout.
+	/// </summary>
+	internal class DefaultStyleReader : JsonPartReader
+	{
+		private readonly Worksheet3 sheet;
+
+		public DefaultStyleReader(Worksheet3 sheet) : base()
+		{
+			this.PartName = "defaultStyle";
+			this.sheet = sheet;
+			return;
+		}
+
+		public override void WriteTo(JsonReaderBase reader)
+		{
+			string json = JsonModelHelper.ReadJsonText(reader);
+			// A missing or empty object leaves the current default style.
+			if (string.IsNullOrEmpty(json))
+			{
+				return;
+			}
+			using (System.IO.StringReader stringReader = new System.IO.StringReader(json))
+			{
+				using (JsonReader2 jsonReader = new JsonReader2(stringReader))
+				{
+					NamedStyle style = GrapeCity.Documents.Excel.SheetSerializer2.ReadCellStyle(jsonReader, null);
+					// The layout sheet is found by this sheet's name.
+					this.Workbook.Layout.GetSheet(this.sheet.Name).Settings.DefaultStyle = style;
+				}
+			}
+			return;
+		}
+	}
+}

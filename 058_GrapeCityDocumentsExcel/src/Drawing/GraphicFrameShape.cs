@@ -1,0 +1,92 @@
+using System;
+using System.Globalization;
+using GrapeCity.Documents.Excel.Drawing.OOModels;
+using GrapeCity.Documents.Excel.Resources;
+
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    /// <summary>
+    /// Graphic frame placed inside a shape group, whose position is stored in the group's child
+    /// coordinate space.
+    /// </summary>
+    class GraphicFrameShape : ShapeBase
+    {
+        ShapeGroup2 _textLink;
+
+        public GraphicFrameShape(DrawingContext parent) : base(parent)
+        {
+        }
+
+        public GraphicFrameShape(DrawingContext parent, string text, double left = 0.0, double top = 0.0, double width = 0.0, double height = 0.0) : base(parent, text, left, top, width, height)
+        {
+        }
+
+        internal override void ApplyModelExtras(ShapeBase3 taparser, ModelContext workbook)
+        {
+            // Keeps the source model so CreateModelExtras can write position and size back into it
+            // later.
+            _textLink = taparser as ShapeGroup2;
+            if (Parent == null) return;
+            if (taparser is ShapeGroup2)
+            {
+                ShapeGroup2 textlink = (ShapeGroup2)taparser;
+                if (textlink.Reference != null && textlink.Reference.f != null && textlink.Reference.f.b != null)
+                {
+                    LineEndSettings layout = textlink.Reference.f.b;
+                    // Scale maps the group's child extent onto its real size, e.g. a 200 pt wide
+                    // group (2540000 EMU) with child width 1270000 gives ScaleX 2.0.
+                    ScaleX = (double)FormulaUtil.PointsToEmu(ParentGroup.Width) / (double)ParentGroup.b.b.n.k.c;
+                    ScaleY = (double)FormulaUtil.PointsToEmu(ParentGroup.Height) / (double)ParentGroup.b.b.n.k.d;
+                    if (layout.HeadStyle != null)
+                    {
+                        // Child offset is taken relative to the group's child origin, scaled,
+                        // converted to points, then shifted by the group's own Left.
+                        Left = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.c - ParentGroup.b.b.n.j.c) * ScaleX)) + ParentGroup.Left;
+                        Top = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.d - ParentGroup.b.b.n.j.d) * ScaleY)) + ParentGroup.Top;
+                    }
+                    ApplySize(layout.TailStyle);
+                }
+            }
+        }
+
+        internal override ShapeBase3 CreateModelExtras(ModelContext workbook, bool clone = true)
+        {
+            // Position and size are written back only when the frame sits in a group and the
+            // loaded model has the full reference chain.
+            if (Parent != null && _textLink != null && _textLink.Reference != null && _textLink.Reference.f != null && _textLink.Reference.f.b != null)
+            {
+                _textLink.Reference.f.b.HeadStyle = CreatePositionModel(Left, Top);
+                _textLink.Reference.f.b.TailStyle = CreateSizeModel(Width, Height);
+            }
+            if (_textLink != null)
+            {
+                // The clone flag reads inverted here: false returns a copy and true returns the
+                // stored model itself.
+                if (!clone) return _textLink.Clone();
+                else return _textLink;
+            }
+            // A frame never loaded from a group model produces no model.
+            return null;
+        }
+
+        protected override void ValidateUniqueName(string name)
+        {
+            if (!IsNameAvailable(name))
+            {
+                throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, ResourceStrings.ExceptionInvalidArgumentDuplicateName2, "shape", name, Sheet.Name));
+            }
+        }
+
+        /// <summary>
+        /// Builds the copy by round-tripping through a cloned model, so the new shape shares no
+        /// model object with this one.
+        /// </summary>
+        public override ShapeBase CreateOnSheet(DrawingContext parent)
+        {
+            var shape = new GraphicFrameShape(parent);
+            var model = Create(OwnerWorksheet.Workbook, true);
+            shape.Apply(model, parent.Workbook);
+            return shape;
+        }
+    }
+}

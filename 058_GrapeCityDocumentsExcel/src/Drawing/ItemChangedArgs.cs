@@ -1,0 +1,37 @@
+using System;
+
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    /// <summary>
+    /// Carries one affected range, its visibility and whether it was an insert or delete; set only
+    /// by the constructor.
+    /// </summary>
+    internal class ItemChangedArgs : EventArgs
+    {
+        private CellRange item;
+        private bool isVisible;
+        private ShapeChangeKind kind;
+
+        public ItemChangedArgs(CellRange item, bool isVisible, ShapeChangeKind kind)
+        {
+            this.Item = item;
+            this.IsVisible = isVisible;
+            this.Kind = kind;
+        }
+        public CellRange Item
+        {
+            get { return this.item; }
+            private set { this.item = value; }
+        }
+        public bool IsVisible
+        {
+            get { return this.isVisible; }
+            private set { this.isVisible = value; }
+        }
+        public ShapeChangeKind Kind
+        {
+            get { return this.kind; }
+            private set { this.kind = value; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel.Drawing.OOModels
+{
+    /// <summary>
+    /// A single member, so every valid value is 0.
+    /// </summary>
+    internal enum ColorTransformOption
+    {
+        ignoreCSTransforms
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Excel.Drawing.OOModels
+{
+    /// <summary>
+    /// none is 0, so the default value of the type is none.
+    /// </summary>
+    internal enum DataLabelDisplayMode
+    {
+        none,
+        bestFitOnly,
+        showAll
+    }
+}

@@ -1,0 +1,12 @@
+using GrapeCity.Documents.Drawing;
+
+namespace GrapeCity.Documents.Excel.Drawing.OOModels
+{
+    /// <summary>
+    /// Adds nothing to TwoCellAnchor.
+    /// </summary>
+    class DefaultTwoCellAnchor : TwoCellAnchor
+    {
+        
+    }
+}

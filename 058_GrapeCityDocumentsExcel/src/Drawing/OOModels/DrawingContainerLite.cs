@@ -1,0 +1,536 @@
+using System.Collections.Generic;
+
+namespace GrapeCity.Documents.Excel.Drawing.OOModels
+{
+  /// <summary>
+  /// Same lists and cloning as DrawingContainer, but the theme is a ColorSchemeKind and there are
+  /// no raw payload bytes. Changes to the element lists in one class usually need to be made in the
+  /// other as well so the two stay in step.
+  /// </summary>
+  internal class DrawingContainerLite
+  {
+    private List<OoSettingGroupC> rootItems;
+    private List<OoSettingGroupC> items;
+    private List<OoEmptyModelA> markers;
+    private List<OoEmptyModelB> labels;
+    private List<OoEmptyModelC> groups;
+    private List<OoSettingGroupC> outlines;
+    private List<OoSettingGroupA> fills;
+    private List<OoSettingGroupB> strokes;
+    private List<OoIntSettingB> shadows;
+    private List<OoSettingGroupA> effects;
+    private List<OoIntSettingA> connectors;
+    private List<OoIntSettingC> leftShapes;
+    private List<OoIntSettingC> rightShapes;
+    private List<OoIntSettingC> topShapes;
+    private List<OoIntSettingC> bottomShapes;
+    private List<OoIntSettingC> frontShapes;
+    private List<OoIntSettingC> backShapes;
+    private List<OoIntSettingC> innerShapes;
+    private List<OoIntSettingC> outerShapes;
+    private List<OoIntSettingC> headerShapes;
+    private List<OoIntSettingC> footerShapes;
+    private List<OoIntSettingC> markerShapes;
+    private List<OoIntSettingC> textShapes;
+    private List<OoIntSettingC> imageShapes;
+    private List<OoIntSettingC> lineShapes;
+    private List<OoIntSettingC> areaShapes;
+    private List<OoEmptyModelD> notes;
+    private List<OoEmptyModelE> annotations;
+    /// <summary>
+    /// Not given a value in the constructor, so it starts at the default of ColorSchemeKind, which
+    /// is zero, until it is set.
+    /// </summary>
+    private ColorSchemeKind theme;
+
+    /// <summary>
+    /// Every list starts empty, not null, so fresh instances can be added to at once. A null can
+    /// only appear through a setter.
+    /// </summary>
+    public DrawingContainerLite()
+    {
+      annotations = new List<OoEmptyModelE>();
+      notes = new List<OoEmptyModelD>();
+      areaShapes = new List<OoIntSettingC>();
+      lineShapes = new List<OoIntSettingC>();
+      imageShapes = new List<OoIntSettingC>();
+      textShapes = new List<OoIntSettingC>();
+      markerShapes = new List<OoIntSettingC>();
+      footerShapes = new List<OoIntSettingC>();
+      headerShapes = new List<OoIntSettingC>();
+      outerShapes = new List<OoIntSettingC>();
+      innerShapes = new List<OoIntSettingC>();
+      backShapes = new List<OoIntSettingC>();
+      frontShapes = new List<OoIntSettingC>();
+      bottomShapes = new List<OoIntSettingC>();
+      topShapes = new List<OoIntSettingC>();
+      rightShapes = new List<OoIntSettingC>();
+      leftShapes = new List<OoIntSettingC>();
+      connectors = new List<OoIntSettingA>();
+      effects = new List<OoSettingGroupA>();
+      shadows = new List<OoIntSettingB>();
+      strokes = new List<OoSettingGroupB>();
+      fills = new List<OoSettingGroupA>();
+      outlines = new List<OoSettingGroupC>();
+      groups = new List<OoEmptyModelC>();
+      labels = new List<OoEmptyModelB>();
+      markers = new List<OoEmptyModelA>();
+      items = new List<OoSettingGroupC>();
+      rootItems = new List<OoSettingGroupC>();
+    }
+
+    /// <summary>
+    /// Gives back a copy whose lists are new instances filled with each element's Clone result.
+    /// With no payload field, after this step the only state the copy shares with the source is
+    /// whatever lies inside the element clones.
+    /// </summary>
+    public DrawingContainerLite DeepClone()
+    {
+      // MemberwiseClone copies theme and every list reference; each guarded block then swaps one
+      // list reference for a fresh list.
+      DrawingContainerLite clone = (DrawingContainerLite)MemberwiseClone();
+
+      // A null list stays null in the clone rather than becoming empty, so callers can still tell
+      // an unset list from an empty one. A null entry inside the list would throw when Clone is
+      // called on it.
+      if (rootItems != null)
+      {
+        clone.rootItems = new List<OoSettingGroupC>();
+        foreach (OoSettingGroupC item in rootItems)
+        {
+          // Elements are added in source order, so index i in the clone is the clone of index i in
+          // the source. Duplicate references become separate objects.
+          clone.rootItems.Add(item.Clone());
+        }
+      }
+
+      if (items != null)
+      {
+        clone.items = new List<OoSettingGroupC>();
+        foreach (OoSettingGroupC item in items)
+        {
+          clone.items.Add(item.Clone());
+        }
+      }
+
+      if (markers != null)
+      {
+        clone.markers = new List<OoEmptyModelA>();
+        foreach (OoEmptyModelA item in markers)
+        {
+          clone.markers.Add(item.Clone());
+        }
+      }
+
+      if (labels != null)
+      {
+        clone.labels = new List<OoEmptyModelB>();
+        foreach (OoEmptyModelB item in labels)
+        {
+          clone.labels.Add(item.Clone());
+        }
+      }
+
+      if (groups != null)
+      {
+        clone.groups = new List<OoEmptyModelC>();
+        foreach (OoEmptyModelC item in groups)
+        {
+          clone.groups.Add(item.Clone());
+        }
+      }
+
+      if (outlines != null)
+      {
+        clone.outlines = new List<OoSettingGroupC>();
+        foreach (OoSettingGroupC item in outlines)
+        {
+          clone.outlines.Add(item.Clone());
+        }
+      }
+
+      if (fills != null)
+      {
+        clone.fills = new List<OoSettingGroupA>();
+        foreach (OoSettingGroupA item in fills)
+        {
+          clone.fills.Add(item.Clone());
+        }
+      }
+
+      if (strokes != null)
+      {
+        clone.strokes = new List<OoSettingGroupB>();
+        foreach (OoSettingGroupB item in strokes)
+        {
+          clone.strokes.Add(item.Clone());
+        }
+      }
+
+      if (shadows != null)
+      {
+        clone.shadows = new List<OoIntSettingB>();
+        foreach (OoIntSettingB item in shadows)
+        {
+          clone.shadows.Add(item.Clone());
+        }
+      }
+
+      if (effects != null)
+      {
+        clone.effects = new List<OoSettingGroupA>();
+        foreach (OoSettingGroupA item in effects)
+        {
+          clone.effects.Add(item.Clone());
+        }
+      }
+
+      if (connectors != null)
+      {
+        clone.connectors = new List<OoIntSettingA>();
+        foreach (OoIntSettingA item in connectors)
+        {
+          clone.connectors.Add(item.Clone());
+        }
+      }
+
+      // Assigning one list object to two shape properties and then cloning splits them into two
+      // independent lists in the copy.
+      if (leftShapes != null)
+      {
+        clone.leftShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in leftShapes)
+        {
+          clone.leftShapes.Add(item.Clone());
+        }
+      }
+
+      if (rightShapes != null)
+      {
+        clone.rightShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in rightShapes)
+        {
+          clone.rightShapes.Add(item.Clone());
+        }
+      }
+
+      if (topShapes != null)
+      {
+        clone.topShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in topShapes)
+        {
+          clone.topShapes.Add(item.Clone());
+        }
+      }
+
+      if (bottomShapes != null)
+      {
+        clone.bottomShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in bottomShapes)
+        {
+          clone.bottomShapes.Add(item.Clone());
+        }
+      }
+
+      if (frontShapes != null)
+      {
+        clone.frontShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in frontShapes)
+        {
+          clone.frontShapes.Add(item.Clone());
+        }
+      }
+
+      if (backShapes != null)
+      {
+        clone.backShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in backShapes)
+        {
+          clone.backShapes.Add(item.Clone());
+        }
+      }
+
+      if (innerShapes != null)
+      {
+        clone.innerShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in innerShapes)
+        {
+          clone.innerShapes.Add(item.Clone());
+        }
+      }
+
+      if (outerShapes != null)
+      {
+        clone.outerShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in outerShapes)
+        {
+          clone.outerShapes.Add(item.Clone());
+        }
+      }
+
+      if (headerShapes != null)
+      {
+        clone.headerShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in headerShapes)
+        {
+          clone.headerShapes.Add(item.Clone());
+        }
+      }
+
+      if (footerShapes != null)
+      {
+        clone.footerShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in footerShapes)
+        {
+          clone.footerShapes.Add(item.Clone());
+        }
+      }
+
+      if (markerShapes != null)
+      {
+        clone.markerShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in markerShapes)
+        {
+          clone.markerShapes.Add(item.Clone());
+        }
+      }
+
+      if (textShapes != null)
+      {
+        clone.textShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in textShapes)
+        {
+          clone.textShapes.Add(item.Clone());
+        }
+      }
+
+      if (imageShapes != null)
+      {
+        clone.imageShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in imageShapes)
+        {
+          clone.imageShapes.Add(item.Clone());
+        }
+      }
+
+      if (lineShapes != null)
+      {
+        clone.lineShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in lineShapes)
+        {
+          clone.lineShapes.Add(item.Clone());
+        }
+      }
+
+      if (areaShapes != null)
+      {
+        clone.areaShapes = new List<OoIntSettingC>();
+        foreach (OoIntSettingC item in areaShapes)
+        {
+          clone.areaShapes.Add(item.Clone());
+        }
+      }
+
+      if (notes != null)
+      {
+        clone.notes = new List<OoEmptyModelD>();
+        foreach (OoEmptyModelD item in notes)
+        {
+          clone.notes.Add(item.Clone());
+        }
+      }
+
+      if (annotations != null)
+      {
+        clone.annotations = new List<OoEmptyModelE>();
+        foreach (OoEmptyModelE item in annotations)
+        {
+          clone.annotations.Add(item.Clone());
+        }
+      }
+
+      return clone;
+    }
+
+    /// <summary>
+    /// Setters store the given list reference with no copy and no null check, so the caller and
+    /// this model share it until DeepClone.
+    /// </summary>
+    public List<OoSettingGroupC> RootItems
+    {
+      get { return rootItems; }
+      set { rootItems = value; }
+    }
+
+    public List<OoSettingGroupC> Items
+    {
+      get { return items; }
+      set { items = value; }
+    }
+
+    public List<OoEmptyModelA> Markers
+    {
+      get { return markers; }
+      set { markers = value; }
+    }
+
+    public List<OoEmptyModelB> Labels
+    {
+      get { return labels; }
+      set { labels = value; }
+    }
+
+    public List<OoEmptyModelC> Groups
+    {
+      get { return groups; }
+      set { groups = value; }
+    }
+
+    public List<OoSettingGroupC> Outlines
+    {
+      get { return outlines; }
+      set { outlines = value; }
+    }
+
+    public List<OoSettingGroupA> Fills
+    {
+      get { return fills; }
+      set { fills = value; }
+    }
+
+    public List<OoSettingGroupB> Strokes
+    {
+      get { return strokes; }
+      set { strokes = value; }
+    }
+
+    public List<OoIntSettingB> Shadows
+    {
+      get { return shadows; }
+      set { shadows = value; }
+    }
+
+    public List<OoSettingGroupA> Effects
+    {
+      get { return effects; }
+      set { effects = value; }
+    }
+
+    public List<OoIntSettingA> Connectors
+    {
+      get { return connectors; }
+      set { connectors = value; }
+    }
+
+    public List<OoIntSettingC> LeftShapes
+    {
+      get { return leftShapes; }
+      set { leftShapes = value; }
+    }
+
+    public List<OoIntSettingC> RightShapes
+    {
+      get { return rightShapes; }
+      set { rightShapes = value; }
+    }
+
+    public List<OoIntSettingC> TopShapes
+    {
+      get { return topShapes; }
+      set { topShapes = value; }
+    }
+
+    public List<OoIntSettingC> BottomShapes
+    {
+      get { return bottomShapes; }
+      set { bottomShapes = value; }
+    }
+
+    public List<OoIntSettingC> FrontShapes
+    {
+      get { return frontShapes; }
+      set { frontShapes = value; }
+    }
+
+    public List<OoIntSettingC> BackShapes
+    {
+      get { return backShapes; }
+      set { backShapes = value; }
+    }
+
+    public List<OoIntSettingC> InnerShapes
+    {
+      get { return innerShapes; }
+      set { innerShapes = value; }
+    }
+
+    public List<OoIntSettingC> OuterShapes
+    {
+      get { return outerShapes; }
+      set { outerShapes = value; }
+    }
+
+    public List<OoIntSettingC> HeaderShapes
+    {
+      get { return headerShapes; }
+      set { headerShapes = value; }
+    }
+
+    public List<OoIntSettingC> FooterShapes
+    {
+      get { return footerShapes; }
+      set { footerShapes = value; }
+    }
+
+    public List<OoIntSettingC> MarkerShapes
+    {
+      get { return markerShapes; }
+      set { markerShapes = value; }
+    }
+
+    public List<OoIntSettingC> TextShapes
+    {
+      get { return textShapes; }
+      set { textShapes = value; }
+    }
+
+    public List<OoIntSettingC> ImageShapes
+    {
+      get { return imageShapes; }
+      set { imageShapes = value; }
+    }
+
+    public List<OoIntSettingC> LineShapes
+    {
+      get { return lineShapes; }
+      set { lineShapes = value; }
+    }
+
+    public List<OoIntSettingC> AreaShapes
+    {
+      get { return areaShapes; }
+      set { areaShapes = value; }
+    }
+
+    public List<OoEmptyModelD> Notes
+    {
+      get { return notes; }
+      set { notes = value; }
+    }
+
+    public List<OoEmptyModelE> Annotations
+    {
+      get { return annotations; }
+      set { annotations = value; }
+    }
+
+    /// <summary>
+    /// Value copied as is by MemberwiseClone during DeepClone.
+    /// </summary>
+    public ColorSchemeKind Theme
+    {
+      get { return theme; }
+      set { theme = value; }
+    }
+  }
+}

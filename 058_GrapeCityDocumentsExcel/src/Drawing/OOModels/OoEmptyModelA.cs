@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Excel.Drawing.OOModels
+{
+	/// <summary>
+	/// Holds no data; Clone only gives a new instance.
+	/// </summary>
+	internal class OoEmptyModelA
+	{
+		public OoEmptyModelA Clone()
+		{
+			return (OoEmptyModelA)MemberwiseClone();
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using GrapeCity.Documents.Excel.Drawing;
+using System.ComponentModel;
+namespace GrapeCity.Documents.Excel.Drawing.OOModels{
+
+/// <summary>
+/// Holds Limits, which starts at 100000.
+/// </summary>
+internal class ShapeRenderOptions 
+{
+	private OoIntSettingD limits = new OoIntSettingD();
+
+	public ShapeRenderOptions()
+	{
+		// Must match DefaultValue(100000).
+		limits.Value = 100000;
+	}
+
+	[DefaultValue(100000)]
+	public OoIntSettingD Limits
+	{
+		get
+		{
+			return limits;
+		}
+		set
+		{
+			limits = value;
+		}
+	}
+
+	/// <summary>
+	/// Shallow copy, so Limits is shared with the source.
+	/// </summary>
+	public ShapeRenderOptions DeepClone()
+	{
+		return (ShapeRenderOptions)MemberwiseClone();
+	}
+}
+}

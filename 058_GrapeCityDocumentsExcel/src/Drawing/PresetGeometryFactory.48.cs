@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using GrapeCity.Documents.Excel.Drawing.OOModels;
+
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    internal partial class PresetGeometryFactory
+    {
+        /// <summary>
+        /// Returns a fresh model on every call, so callers may change the result without touching
+        /// other shapes.
+        /// </summary>
+        private ChartModel BuildGeometry4()
+        {
+            ChartModel geometry = new ChartModel() { SecondaryItems = new NameValueList { Items = new List<NameValuePair>() } };
+            // If a path literal such as 3675 changes, change the matching numerator here too, or
+            // the text area and connection points drift off the outline.
+            geometry.SecondaryItems.Items.Add(new NameValuePair() { Name = "y2", Value = "*/ h 3675 21600" });
+            geometry.SecondaryItems.Items.Add(new NameValuePair() { Name = "y8", Value = "*/ h 20782 21600" });
+            geometry.SecondaryItems.Items.Add(new NameValuePair() { Name = "x3", Value = "*/ w 9298 21600" });
+            // x4 (12286) appears in no path point; only the top connection point uses it.
+            geometry.SecondaryItems.Items.Add(new NameValuePair() { Name = "x4", Value = "*/ w 12286 21600" });
+            geometry.SecondaryItems.Items.Add(new NameValuePair() { Name = "x5", Value = "*/ w 18595 21600" });
+            // Each connection point pairs an angle guide name with an x,y position, given as
+            // Address then DisplayText. Name is the angle, and "0", "cd4", "cd2" and "3cd4" are
+            // the built-in right, bottom, left and top directions.
+            geometry.LegendDetails = new StyleSet { LinkedStyles = new List<LinkedStyle>() };
+            geometry.LegendDetails.LinkedStyles.Add(new LinkedStyle() { Name = "3cd4", Link = new LinkTarget() { Address = "x4", DisplayText = "t" } });
+            geometry.LegendDetails.LinkedStyles.Add(new LinkedStyle() { Name = "cd2", Link = new LinkTarget() { Address = "l", DisplayText = "vc" } });
+            // The bottom point sits at (x3, y8), on the lower curve. With w = h = 21600 that is
+            // (9298, 20782).
+            geometry.LegendDetails.LinkedStyles.Add(new LinkedStyle() { Name = "cd4", Link = new LinkTarget() { Address = "x3", DisplayText = "y8" } });
+            geometry.LegendDetails.LinkedStyles.Add(new LinkedStyle() { Name = "0", Link = new LinkTarget() { Address = "r", DisplayText = "vc" } });
+            // The text rectangle reuses the Family/Size/Color/Style fields as left, top, right and
+            // bottom. It spans l to x5 across and y2 to y8 down, which keeps text inside the front
+            // outline and off the raised strips above and to the right.
+            geometry.TitleText = new FontSettings() { Family = "l", Size = "y2", Color = "x5", Style = "y8" };
+            // All three layers use a 21600 x 21600 coordinate space (Offset, Length), so every
+            // literal below is a fraction of the shape's width or height. The control point y =
+            // 23542 lies past 21600 on purpose: it pulls the lower edge into a bulge below the
+            // box. The first layer (IsVisible = false) traces the front shape, the middle strip
+            // and the back strip as three subpaths, each ending with an OptionalExtension item.
+            // The second layer has Kind "none" and carries no OptionalExtension items, unlike the
+            // other two. Its subpaths start with PathMove and are left unterminated. The third
+            // layer sets both IsVisible = false and Kind "none", and walks the whole outer contour
+            // as one subpath. Its points run in reverse order from the first layer's segments, so
+            // a point changed in one layer must be changed in all three.
+            geometry.Entries = new List<SeriesEntry> {
+                new SeriesEntry() { IsVisible = false, IsLocked = false, Offset = 21600, Length = 21600, Items = new List<CloneableBase>() { new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "0", DisplayText = "20782" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "9298", DisplayText = "23542" }, new LinkTarget() { Address = "9298", DisplayText = "18022" }, new LinkTarget() { Address = "18595", DisplayText = "18022" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "18595", DisplayText = "3675" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "0", DisplayText = "3675" } } }, new OptionalExtension(), new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "1532", DisplayText = "3675" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "1532", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "20000", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "20000", DisplayText = "16252" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "19298", DisplayText = "16252" }, new LinkTarget() { Address = "18595", DisplayText = "16352" }, new LinkTarget() { Address = "18595", DisplayText = "16352" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "18595", DisplayText = "3675" } } }, new OptionalExtension(), new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "2972", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "2972", DisplayText = "0" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "21600", DisplayText = "0" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "21600", DisplayText = "14392" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "20800", DisplayText = "14392" }, new LinkTarget() { Address = "20000", DisplayText = "14467" }, new LinkTarget() { Address = "20000", DisplayText = "14467" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "20000", DisplayText = "1815" } } }, new OptionalExtension() } },
+                new SeriesEntry() { Kind = (ColorModification)Enum.Parse(typeof(ColorModification), "none"), IsLocked = false, Offset = 21600, Length = 21600, Items = new List<CloneableBase>() { new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "0", DisplayText = "3675" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "18595", DisplayText = "3675" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "18595", DisplayText = "18022" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "9298", DisplayText = "18022" }, new LinkTarget() { Address = "9298", DisplayText = "23542" }, new LinkTarget() { Address = "0", DisplayText = "20782" } } }, new OptionalExtension(), new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "1532", DisplayText = "3675" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "1532", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "20000", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "20000", DisplayText = "16252" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "19298", DisplayText = "16252" }, new LinkTarget() { Address = "18595", DisplayText = "16352" }, new LinkTarget() { Address = "18595", DisplayText = "16352" } } }, new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "2972", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "2972", DisplayText = "0" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "21600", DisplayText = "0" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "21600", DisplayText = "14392" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "20800", DisplayText = "14392" }, new LinkTarget() { Address = "20000", DisplayText = "14467" }, new LinkTarget() { Address = "20000", DisplayText = "14467" } } } } },
+                new SeriesEntry() { IsVisible = false, Kind = (ColorModification)Enum.Parse(typeof(ColorModification), "none"), Offset = 21600, Length = 21600, Items = new List<CloneableBase>() { new DataSeries2() { Range = PathSegmentType.PathMove, Values = { new LinkTarget() { Address = "0", DisplayText = "20782" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "9298", DisplayText = "23542" }, new LinkTarget() { Address = "9298", DisplayText = "18022" }, new LinkTarget() { Address = "18595", DisplayText = "18022" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "18595", DisplayText = "16352" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "18595", DisplayText = "16352" }, new LinkTarget() { Address = "19298", DisplayText = "16252" }, new LinkTarget() { Address = "20000", DisplayText = "16252" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "20000", DisplayText = "14467" } } }, new DataSeries2() { Range = PathSegmentType.PathCubicBez, Values = { new LinkTarget() { Address = "20000", DisplayText = "14467" }, new LinkTarget() { Address = "20800", DisplayText = "14392" }, new LinkTarget() { Address = "21600", DisplayText = "14392" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "21600", DisplayText = "0" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "2972", DisplayText = "0" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "2972", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "1532", DisplayText = "1815" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "1532", DisplayText = "3675" } } }, new DataSeries2() { Range = PathSegmentType.PathLine, Values = { new LinkTarget() { Address = "0", DisplayText = "3675" } } }, new OptionalExtension() } } };
+            // The caller gets the only reference to this model.
+            return geometry;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Extension item that can write itself as JSON.
+    /// </summary>
+    internal interface ExtensionItemBase
+    {
+        string ToJsonString();
+    }
+}

@@ -1,0 +1,101 @@
+using GrapeCity.Documents.Excel;
+using GrapeCity.Documents.Excel.Forms;
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Documents.Excel.Forms
+{
+    internal class ScrollBar2 : ScrollControlBase<ScrollBar2, IScrollBar>, IScrollBar
+    {
+        public int LargeChange
+        {
+            get
+            {
+                return Context.h.Bottom.GetValueOrDefault();
+            }
+            set
+            {
+                ValidateScrollValue(value);
+                Context.h.Bottom = value;
+            }
+        }
+
+        public FormControlOrientation Orientation
+        {
+            get
+            {
+                // 0 or unset means vertical. Horizontal is stored as 1, and vertical is stored as
+                // null.
+                return Context.h.TabIndex.GetValueOrDefault() == 0 ? FormControlOrientation.Vertical : FormControlOrientation.Horizontal;
+            }
+            set
+            {
+                bool isHorizontal = value == FormControlOrientation.Horizontal;
+                Context.h.TabIndex = isHorizontal ? (int?)1 : null;
+                Context.f.at.ca = isHorizontal;
+            }
+        }
+
+        public override FormControlType FormControlType
+        {
+            get
+            {
+                return FormControlType.ScrollBar;
+            }
+        }
+
+        public override ControlBuilderBase CreateAdapter()
+        {
+            return new ScrollBarFactory(Culture);
+        }
+
+        /// <summary>
+        /// Runs the base import first and then the scroll bar's own LargeChange and Orientation.
+        /// </summary>
+        public override void ImportProperties(ControlImportContext context)
+        {
+            base.ImportProperties(context);
+            this.ImportDefaults(context);
+            this.ImportLocked(context);
+        }
+
+        #region Large change
+
+        public void ImportDefaults(ControlImportContext context)
+        {
+            string text = context.Properties.e?.ad;
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            if (!int.TryParse(text, out int parsed))
+            {
+                context.AddTypeError("LargeChange", "Int32");
+                return;
+            }
+            // Unlike the base imports, an out-of-range value here is not caught, so
+            // ArgumentOutOfRangeException escapes the import.
+            LargeChange = parsed;
+        }
+
+        #endregion
+
+        #region Orientation
+
+        public void ImportLocked(ControlImportContext context)
+        {
+            string text = context.Properties.e?.al;
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            if (!int.TryParse(text, out int parsed))
+            {
+                context.AddTypeError("Orientation", "Int32");
+                return;
+            }
+            Orientation = (parsed == 0) ? FormControlOrientation.Vertical : FormControlOrientation.Horizontal;
+        }
+        #endregion
+    }
+}

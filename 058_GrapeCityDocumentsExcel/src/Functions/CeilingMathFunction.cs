@@ -1,0 +1,30 @@
+using System;
+
+namespace GrapeCity.Documents.Excel.Functions
+{
+    internal class CeilingMathFunction : NumberFunction
+    {
+        public CeilingMathFunction()
+            : base(new string[] { "CEILING.MATH" })
+        {
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 1.0, false, false), new Operand(ArgumentValueFlags.Number, 0.0, false, false) });
+        }
+
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader arguments)
+        {
+            double number = arguments.GetNumberAt(context, 0);
+            double significance = arguments.GetNumberAt(context, 1);
+            double mode = arguments.GetNumberAt(context, 2);
+            if (context.Error != 0)
+            {
+                return 0;
+            }
+
+            if (number == 0 || significance == 0)
+                return 0;
+            if (mode != 0d && number < 0)
+                return NumericExtensions.FloorWithTolerance(number / Math.Abs(significance)) * Math.Abs(significance);
+            return NumericExtensions.CeilingWithTolerance(number / Math.Abs(significance)) * Math.Abs(significance);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace GrapeCity.Documents.Excel.Functions
+{
+	/// <summary>
+	/// Implements DEC2BIN with a width; the value must be -512 to 511, the signed 10-bit range.
+	/// </summary>
+	internal sealed class Dec2BinWithPlaces : TextFunction
+	{
+		public Dec2BinWithPlaces()
+			: base("DEC2BIN")
+		{
+			this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Number),
+				new Operand(ArgumentValueFlags.Number)
+				);
+		}
+
+		public override string EvaluateText(EvalContext instance, ArgumentReader engine)
+		{
+			double num = engine.GetNumberAt(instance, 0);
+			double num2 = engine.GetNumberAt(instance, 1);
+			if (num < -512.0 || 511.0 < num)
+			{
+				instance.Error = CalcError.Num;
+				return string.Empty;
+			}
+			if (num2 < 1.0 || 10.0 < num2)
+			{
+				instance.Error = CalcError.Num;
+				return string.Empty;
+			}
+			// The value is truncated toward zero before conversion.
+			string text = BaseConverter.o((long)num, 2L, (long)num2);
+			// Only a non-negative result is checked against the width, since negative values come
+			// out at full width.
+			if (0.0 <= num && num2 < (double)text.Length)
+			{
+				instance.Error = CalcError.Num;
+				return string.Empty;
+			}
+			return text;
+		}
+	}
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+namespace GrapeCity.Documents.Excel.Functions
+{
+	internal class HStackFunction : ArrayFunctionBase
+	{
+		public HStackFunction() : base(new string[]{"HSTACK"})
+		{
+			this.fu = new ArgumentList(new ArgumentSpec[]
+			{
+				new ArgumentSpec(ArgumentKind.Value)
+			});
+			this.l = new ArgumentList(new ArgumentKind[]
+			{
+				ArgumentKind.Value
+			});
+			this.fp = true;
+		}
+
+		/// <summary>
+		/// Stacks all arguments side by side; each area of a multi-area argument is placed in turn.
+		/// </summary>
+		public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+		{
+			CalcArray first = args.mz(context, 0);
+			if (context.ie != CalcError.None)
+			{
+				return null;
+			}
+			CalcArray[] rest = args.my(context, 1);
+			if (context.ie != CalcError.None)
+			{
+				return null;
+			}
+			List<CalcArray> arrays = new List<CalcArray>();
+			arrays.Add(first);
+			if (rest != null)
+			{
+				arrays.AddRange(rest);
+			}
+			int rowCount = 0;
+			int columnCount = 0;
+			int columnIndex = 0;
+			foreach (CalcArray array in arrays)
+			{
+				if (array == null)
+				{
+					context.ie = CalcError.Value;
+					return null;
+				}
+				for (int i = 0; i < array.hh; i++)
+				{
+					CalcArray area = array.ol(i);
+					// Height is the tallest area, width the sum of widths, e.g. 3x2 and 1x4 give a
+					// 3x6 result.
+					rowCount = Math.Max(rowCount, area.hl);
+					columnCount += area.hm;
+				}
+			}
+			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			foreach (CalcArray array in arrays)
+			{
+				for (int j = 0; j < array.hh; j++)
+				{
+					CalcArray area = array.ol(j);
+					for (int column = 0; column < area.hm; column++)
+					{
+						for (int row = 0; row < rowCount; row++)
+						{
+							if (row < area.hl)
+							{
+								grid[row, columnIndex] = area.om(row, column);
+							}
+							else
+							{
+								// Cells below a shorter area's height are filled with #N/A.
+								grid[row, columnIndex] = new CellValue2
+								{
+									m = CalcError.NA
+								};
+							}
+						}
+						columnIndex++;
+					}
+				}
+			}
+			CalcResult result = new CalcResult(context.hw, true);
+			result.pd(grid);
+			return result;
+		}
+	}
+}

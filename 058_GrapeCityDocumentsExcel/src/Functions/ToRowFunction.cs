@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+namespace GrapeCity.Documents.Excel.Functions
+{
+	internal class ToRowFunction : ArrayFunctionBase
+	{
+		public ToRowFunction() : base(new string[]{"TOROW"})
+		{
+			this.fu = new ArgumentList(new ArgumentSpec[]
+			{
+				new ArgumentSpec(ArgumentKind.Value),
+				new ArgumentSpec(ArgumentKind.Value),
+				new ArgumentSpec(ArgumentKind.Value)
+			});
+			this.fp = true;
+		}
+
+		public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+		{
+			CalcArray source = args.mz(context, 0);
+			CalcArray ignoreArg = args.mz(context, 1);
+			CalcArray scanArg = args.mz(context, 2);
+			if (context.ie != CalcError.None)
+			{
+				return null;
+			}
+			// The result takes the largest shape of the ignore and scan arguments, at least 1x1,
+			// so array-valued options spill one result per cell.
+			int rows = 1;
+			int columns = 1;
+			rows = Math.Max(rows, (ignoreArg == null) ? 0 : ignoreArg.hl);
+			rows = Math.Max(rows, (scanArg == null) ? 0 : scanArg.hl);
+			columns = Math.Max(columns, (ignoreArg == null) ? 0 : ignoreArg.hm);
+			columns = Math.Max(columns, (scanArg == null) ? 0 : scanArg.hm);
+			CalcGrid grid = new CalcGrid(rows, columns, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			if (source == null || source.d)
+			{
+				ArrayHelpers.s(ref grid, CalcError.Value);
+			}
+			else
+			{
+				for (int i = 0; i < rows; i++)
+				{
+					for (int j = 0; j < columns; j++)
+					{
+						CalcError error = CalcError.None;
+						int ignore = ArrayHelpers.r(context, ignoreArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
+						if (error != CalcError.None)
+						{
+							grid[i, j] = new CellValue2
+							{
+								m = error
+							};
+						}
+						else if (ignore < 0 || ignore > 3)
+						{
+							grid[i, j] = new CellValue2
+							{
+								m = CalcError.Value
+							};
+						}
+						else
+						{
+							error = CalcError.None;
+							bool byColumn = ArrayHelpers.q(context, scanArg, ref error, i, j);
+							if (error != CalcError.None)
+							{
+								grid[i, j] = new CellValue2
+								{
+									m = error
+								};
+							}
+							else if (rows == 1 && columns == 1)
+							{
+								CalcGrid collected = this.CollectValues(source, ignore, byColumn);
+								if (collected == null)
+								{
+									// If every value was filtered out, the result is #CALC!.
+									grid[i, j] = new CellValue2
+									{
+										m = CalcError.Calc
+									};
+								}
+								else
+								{
+									grid = collected;
+								}
+							}
+							else
+							{
+								grid[i, j] = this.FirstValue(source, ignore, byColumn);
+							}
+						}
+					}
+				}
+			}
+			CalcResult result = new CalcResult(context.hw, true);
+			result.pd(grid);
+			return result;
+		}
+
+		private bool ShouldKeep(CalcArray area, int row, int column, int ignore)
+		{
+			CellValue2 value = area.om(row, column);
+			switch (ignore)
+			{
+			case 0:
+				return true;
+			case 1:
+				return value.h != ValueKind.Blank;
+			case 2:
+				return value.h != ValueKind.Error;
+			case 3:
+				return value.h != ValueKind.Blank && value.h != ValueKind.Error;
+			default:
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Reads row by row, or column by column when byColumn is true, and returns one row, or
+		/// null when nothing is kept.
+		/// </summary>
+		private CalcGrid CollectValues(CalcArray source, int ignore, bool byColumn)
+		{
+			List<CellValue2> values = new List<CellValue2>();
+			for (int i = 0; i < source.hh; i++)
+			{
+				CalcArray area = source.ol(i);
+				if (!byColumn)
+				{
+					for (int row = 0; row < area.hl; row++)
+					{
+						for (int column = 0; column < area.hm; column++)
+						{
+							if (this.ShouldKeep(area, row, column, ignore))
+							{
+								values.Add(area.om(row, column));
+							}
+						}
+					}
+				}
+				else
+				{
+					for (int column = 0; column < area.hm; column++)
+					{
+						for (int row = 0; row < area.hl; row++)
+						{
+							if (this.ShouldKeep(area, row, column, ignore))
+							{
+								values.Add(area.om(row, column));
+							}
+						}
+					}
+				}
+			}
+			if (values.Count == 0)
+			{
+				return null;
+			}
+			CalcGrid grid = new CalcGrid(1, values.Count, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			for (int n = 0; n < values.Count; n++)
+			{
+				grid[0, n] = values[n];
+			}
+			return grid;
+		}
+
+		private CellValue2 FirstValue(CalcArray source, int ignore, bool byColumn)
+		{
+			CellValue2 result = default(CellValue2);
+			for (int i = 0; i < source.hh; i++)
+			{
+				CalcArray area = source.ol(i);
+				if (!byColumn)
+				{
+					for (int row = 0; row < area.hl; row++)
+					{
+						for (int column = 0; column < area.hm; column++)
+						{
+							if (this.ShouldKeep(area, row, column, ignore))
+							{
+								return area.om(row, column);
+							}
+						}
+					}
+				}
+				else
+				{
+					for (int column = 0; column < area.hm; column++)
+					{
+						for (int row = 0; row < area.hl; row++)
+						{
+							if (this.ShouldKeep(area, row, column, ignore))
+							{
+								return area.om(row, column);
+							}
+						}
+					}
+				}
+			}
+			// If no value is kept, the cell gets #CALC!.
+			result.m = CalcError.Calc;
+			return result;
+		}
+	}
+}

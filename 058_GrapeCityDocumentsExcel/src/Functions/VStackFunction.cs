@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+namespace GrapeCity.Documents.Excel.Functions
+{
+	internal class VStackFunction : ArrayFunctionBase
+	{
+		public VStackFunction() : base(new string[]{"VSTACK"})
+		{
+			this.fu = new ArgumentList(new ArgumentSpec[]
+			{
+				new ArgumentSpec(ArgumentKind.Value)
+			});
+			this.l = new ArgumentList(new ArgumentKind[]
+			{
+				ArgumentKind.Value
+			});
+			this.fp = true;
+		}
+
+		/// <summary>
+		/// Stacks all arguments vertically; each area of a multi-area argument is stacked in turn.
+		/// </summary>
+		public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+		{
+			CalcArray first = args.mz(context, 0);
+			if (context.ie != CalcError.None)
+			{
+				return null;
+			}
+			CalcArray[] rest = args.my(context, 1);
+			if (context.ie != CalcError.None)
+			{
+				return null;
+			}
+			List<CalcArray> arrays = new List<CalcArray>();
+			arrays.Add(first);
+			if (rest != null)
+			{
+				arrays.AddRange(rest);
+			}
+			int columnCount = 0;
+			int rowCount = 0;
+			int rowIndex = 0;
+			foreach (CalcArray array in arrays)
+			{
+				if (array == null)
+				{
+					context.ie = CalcError.Value;
+					return null;
+				}
+				for (int i = 0; i < array.hh; i++)
+				{
+					CalcArray area = array.ol(i);
+					// Width is the widest area, height the sum of heights, e.g. 2x3 and 4x1 give a
+					// 6x3 result.
+					columnCount = Math.Max(columnCount, area.hm);
+					rowCount += area.hl;
+				}
+			}
+			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			foreach (CalcArray array in arrays)
+			{
+				for (int j = 0; j < array.hh; j++)
+				{
+					CalcArray area = array.ol(j);
+					for (int row = 0; row < area.hl; row++)
+					{
+						for (int column = 0; column < columnCount; column++)
+						{
+							if (column < area.hm)
+							{
+								grid[rowIndex, column] = area.om(row, column);
+							}
+							else
+							{
+								// Cells past a narrower area's width are filled with #N/A.
+								grid[rowIndex, column] = new CellValue2
+								{
+									m = CalcError.NA
+								};
+							}
+						}
+						rowIndex++;
+					}
+				}
+			}
+			CalcResult result = new CalcResult(context.hw, true);
+			result.pd(grid);
+			return result;
+		}
+	}
+}

@@ -1,0 +1,47 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Greater-than-or-equal over any scalar kinds, with an element-by-element array path.
+    /// </summary>
+    internal class GreaterThanOrEqualToArrayFunction : LogicalFunction
+    {
+        public GreaterThanOrEqualToArrayFunction() : base(new string[] { "GreaterThanOrEqualTo" }) { FixedArguments = new OperandList(ArgumentValueFlags.Element, 2); IsLazy = true; IsArrayArgument = true; }
+
+        public override bool EvaluateLogical(EvalContext context, ArgumentReader args)
+        {
+            CalcError e = CalcError.None;
+            // Compares with ValueComparer under the culture settings. An error goes to the
+            // context, but the bool is still returned.
+            bool result = ValueComparer.CompareValues(ref e, args.Settings, args.GetScalarAt(context, 0),
+                args.GetScalarAt(context, 1)) >= 0;
+            if (e != CalcError.None)
+            {
+                context.Error = e;
+            }
+            return result;
+        }
+
+        public override CalcReferenceBase EvaluateReference(EvalContext context, ArgumentReader args)
+        {
+            var culture = args.Settings;
+            // Per broadcast pair, a comparison error becomes that cell's value instead of a
+            // logical.
+            var result = ElementwiseOperator.ApplyBroadcast(context, args, true, (arg1, arg2) =>
+            {
+                CalcError error = CalcError.None;
+                bool b = ValueComparer.CompareValues(ref error, culture, arg1, arg2) >= 0;
+                CalcValue crv = new CalcValue();
+                if (error != CalcError.None)
+                {
+                    crv.ErrorValue = error;
+                }
+                else
+                {
+                    crv.LogicalValue = b;
+                }
+                return crv;
+            }, false);
+            return result;
+        }
+    }
+}

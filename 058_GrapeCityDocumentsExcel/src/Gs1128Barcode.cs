@@ -1,0 +1,79 @@
+namespace GrapeCity.Documents.Excel
+{
+	/// <summary>
+	/// Read-only GS1-128 view; font settings come from the Caption object of BarcodeFontOptions.
+	/// </summary>
+	internal class Gs1128Barcode : BarcodeBase, IGS1128, IBarcode, ILabelOption, IFontOption
+	{
+		public string FontStyle
+		{
+			get
+			{
+				// No null check on Caption; the options must carry a font object.
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.h;
+			}
+		}
+
+		public string FontWeight
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.i;
+			}
+		}
+
+		public int FontSize
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.l;
+			}
+		}
+
+		public bool ShowLabel
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Type;
+			}
+		}
+
+		public string LabelPosition
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Data;
+			}
+		}
+
+		public string FontFamily
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.g;
+			}
+		}
+
+		public string FontTextDecoration
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.j;
+			}
+		}
+
+		public string FontTextAlign
+		{
+			get
+			{
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.k;
+			}
+		}
+
+		public Gs1128Barcode(BarcodeFontOptions options, Worksheet2 worksheet)
+		{
+			barcodeInfo = options;
+			barcode = worksheet;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Clone contract. T is covariant.
+    /// </summary>
+    internal interface ICopyable<out T>
+    {
+        T Clone();
+    }
+}

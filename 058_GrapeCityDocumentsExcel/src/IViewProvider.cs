@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Gives access to the formula engine state.
+    /// </summary>
+    interface IViewProvider
+    {
+        ISheetViewState GetViewState();
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Script used to show a phonetic reading.
+    /// </summary>
+    enum KanaConversionType
+    {
+        none,
+        halfwidthKatakana,
+        fullwidthKatakana,
+        hiragana
+    }
+}

@@ -1,0 +1,92 @@
+using GrapeCity.Documents.Excel.PDF;
+using GrapeCity.Documents.Pdf;
+using System;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+
+namespace GrapeCity.Documents.Excel
+{
+    internal class PrintPdfRenderer : IPrintWriter, IDisposable
+    {
+        /// <summary>
+        /// Exports the workbook to an in-memory PDF sized to the printer's page settings, then
+        /// sends that PDF to the chosen printer.
+        /// </summary>
+        public void PrintToPdf(Workbook workbook, IWorkbookExporter workbookExporter, PrintOutOptions options, int? printRange = null)
+        {
+            var printService = new gmh();
+            printService.p = new PrinterSettings();
+            printService.q = new System.Drawing.Printing.PageSettings();
+            printService.p.PrinterName = options.ActivePrinter;
+            // A Copies value above short.MaxValue wraps when cast.
+            printService.p.Copies = (short)options.Copies;
+            printService.p.Collate = options.Collate;
+            printService.p.Duplex = options.Duplex;
+
+            var ps = workbook.ActiveSheet.PageSetup;
+            bool isHorizontal = ps.Orientation == PageOrientation.Landscape;
+            // Paper width and height are scaled by 100 and truncated to match printer paper units;
+            // for example, 8.5 becomes 850.
+            int paperWidth = (int)(ps.PaperWidth * 100);
+            int paperHeight = (int)(ps.PaperHeight * 100);
+            ApplyPaperSettings(isHorizontal, ps.PaperSize, paperWidth, paperHeight, printService.q, printService.p.PaperSizes);
+
+            var stream = new System.IO.MemoryStream();
+            var exporter = workbookExporter;
+            // HardMarginY is passed as dpiX and HardMarginX as dpiY.
+            exporter.SaveToPdfWithPrintOptions(stream, workbook, options, printService.q.HardMarginY, printService.q.HardMarginX, printRange);
+
+            var doc = new EldeRaDocument(PdfExportHelper.js_);
+            // The exporter writes to the stream, and it is loaded here without rewinding.
+            doc.Load(stream);
+            printService.n = doc;
+            printService.r = PrintScaling.FitToPrintableArea;
+            printService.i();
+        }
+
+        private void ApplyPaperSettings(bool isHorizontal, PaperSize paperSize, int paperWidth, int paperHeight, System.Drawing.Printing.PageSettings pageSettings, PrinterSettings.PaperSizeCollection paperSizes)
+        {
+            // User sizes are matched only on exact width and height; with no match, the printer's
+            // default paper size is kept.
+            if (paperSize == PaperSize.User)
+            {
+                foreach (System.Drawing.Printing.PaperSize e in paperSizes)
+                {
+                    if (e.Width == paperWidth && e.Height == paperHeight)
+                    {
+                        pageSettings.PaperSize = e;
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                // Other sizes are matched by converting the printer's paper kind to PaperSize;
+                // with no match, the default is kept.
+                System.Drawing.Printing.PaperSize match = paperSizes.Cast<System.Drawing.Printing.PaperSize>().Where(size => (PaperSize)size.Kind == paperSize).FirstOrDefault();
+                if (match != null)
+                {
+                    pageSettings.PaperSize = match;
+                }
+            }
+            pageSettings.Landscape = isHorizontal;
+            // Margins are set to zero, and the printout relies on FitToPrintableArea scaling for
+            // placement.
+            pageSettings.Margins.Left = 0;
+            pageSettings.Margins.Top = 0;
+            pageSettings.Margins.Right = 0;
+            pageSettings.Margins.Bottom = 0;
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,237 @@
+using GrapeCity.Documents.Excel.AutoIo;
+using GrapeCity.Documents.Excel.AutoIo.Styles;
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Represents a radio button list cell type.
+    /// </summary>
+    public class RadioButtonListCellType : BaseCellType
+    {
+        /// <summary>
+        /// Backing spec for every property below; stays null until first read through Style.
+        /// </summary>
+        private ColumnSpec _style;
+
+        internal RadioButtonListCellType(ColumnSpec style)
+        {
+            _style = style;
+        }
+
+        internal ColumnSpec Style
+        {
+            get
+            {
+                // Lazily creates a spec tagged with identifier "11", which marks it as a
+                // radio-button list; the value is used as is.
+                if (_style == null)
+                    _style = new ColumnSpec { Identifier = "11" };
+                return _style;
+            }
+        }
+
+        /// <summary>
+        /// Creates a new instance of the RadioButtonListCellType class.
+        /// </summary>
+        public RadioButtonListCellType()
+        {
+        }
+
+        /// <summary>
+        /// Gets all items in a RadioButtonListCellType object.
+        /// </summary>
+        public IList<SelectFieldItem> Items
+        {
+            // Items are rebuilt from the spec on every read, so the returned list is not a live
+            // view.
+            get { return Style.BuildSelectItems(); }
+        }
+
+        /// <summary>
+        /// Gets or sets the direction of a RadioButtonListCellType object.
+        /// </summary>
+        /// <returns>
+        /// The direction of a <see cref="RadioButtonListCellType"/> type. The default value is CellTypeDirection.Horizontal.
+        /// </returns>
+        public CellTypeDirection Direction
+        {
+            get
+            {
+                // No stored ordinal means horizontal; the enum value is stored directly as its
+                // int.
+                if (!Style.Ordinal.HasValue)
+                    return CellTypeDirection.Horizontal;
+                return (CellTypeDirection)Style.Ordinal.Value;
+            }
+            set
+            {
+                Style.Ordinal = (int)value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets whether a RadioButtonListCellType is in FlowLayout mode.
+        /// </summary>
+        /// <returns>
+        /// True to indicate that a <see cref="RadioButtonListCellType"/> is in FlowLayout mode; otherwise, false.
+        /// </returns>
+        public bool IsFlowLayout
+        {
+            get
+            {
+                // An unset flag reads as true, so flow layout is on by default although nothing is
+                // stored.
+                if (!Style.Selected.HasValue)
+                    return true;
+                return Style.Selected.Value;
+            }
+            set
+            {
+                Style.Selected = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the text alignment of a RadioButtonListCellType object.
+        /// </summary>
+        /// <returns>
+        /// The text alignment of a <see cref="RadioButtonListCellType"/> type. The default value is CellTypeTextAlign.Right.
+        /// </returns>
+        public CellTypeTextAlign TextAlign
+        {
+            get
+            {
+                // Unset index reads as Right; the enum is stored as its int value.
+                if (!Style.Index.HasValue)
+                    return CellTypeTextAlign.Right;
+                return (CellTypeTextAlign)Style.Index.Value;
+            }
+            set
+            {
+                Style.Index = (int)value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the maximum number of rows in a RadioButtonListCellType object.
+        /// </summary>
+        /// <remarks>
+        /// This property is effective only when the <see cref="Direction"/> property is set to <see cref="CellTypeDirection.Horizontal"/>. 
+        /// </remarks>
+        public int MaxRowCount
+        {
+            // Row and column limits are stored as doubles and rounded back through
+            // Convert.ToInt32; unset reads as 1.
+            get { return Style.Y.HasValue ? Convert.ToInt32(Style.Y.Value) : 1; }
+            set { Style.Y = (double)value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the maximum number of columns for a RadioButtonListCellType object.
+        /// </summary>
+        /// <remarks>
+        /// This property is effective when <see cref="Direction"/> property is set to <see cref="CellTypeDirection.Vertical"/>.
+        /// </remarks>
+        public int MaxColumnCount
+        {
+            get { return Style.X.HasValue ? Convert.ToInt32(Style.X.Value) : 1; }
+            set { Style.X = (double)value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the horizontal spacing in pixels for a RadioButtonListCellType object.
+        /// </summary>
+        /// <returns>
+        /// The horizontal spacing in pixels, for a <see cref="RadioButtonListCellType"/> object. The default value is 20.
+        /// </returns>
+        public int HorizontalSpacing
+        {
+            // Spacing lives in Background width and height; a missing Background or missing value
+            // reads as 20.
+            get { return Style.Background == null || !Style.Background.Width.HasValue ? 20 : Convert.ToInt32(Style.Background.Width.Value); }
+            set
+            {
+                // Background is created only on write, so reading spacing never adds it.
+                if (Style.Background == null)
+                    Style.Background = new MarginSize();
+                Style.Background.Width = (double)value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the vertical spacing in pixels for a RadioButtonListCellType object.
+        /// </summary>
+        /// <returns>
+        /// The vertical spacing in pixels, for a <see cref="RadioButtonListCellType"/> object. The default value is 20.
+        /// </returns>
+        public int VerticalSpacing
+        {
+            get { return Style.Background == null || !Style.Background.Height.HasValue ? 20 : Convert.ToInt32(Style.Background.Height.Value); }
+            set
+            {
+                if (Style.Background == null)
+                    Style.Background = new MarginSize();
+                Style.Background.Height = (double)value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the box size in pixels of a RadioButtonListCellType object.
+        /// </summary>
+        /// <returns>
+        /// The box size in pixels of a <see cref="RadioButtonListCellType"/> object. The default value is 12.
+        /// </returns>
+        public int BoxSize
+        {
+            // Auto mode and an unset value both read as 12, hiding any stored number while auto is
+            // on.
+            get { return (Style.Value == null || AutoBoxSize) ? 12 : Convert.ToInt32(DoubleOrTextValue.ToDouble(Style.Value)); }
+            set
+            {
+                // Zero or negative sizes are silently ignored and the previous size stays.
+                if (value > 0)
+                {
+                    Style.Value = new DoubleOrTextValue() { DoubleValue = (double)value };
+                    // Runs after the new value is stored, so it only clears text on a value that
+                    // has none.
+                    AutoBoxSize = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets whether to automatically resize the box size in pixels of a RadioButtonListCellType object.
+        /// </summary>
+        /// <returns>
+        /// True to automatically resize the box size in pixels; otherwise, false. The default value is false.
+        /// </returns>
+        public bool AutoBoxSize
+        {
+            get
+            {
+                // Auto mode is the text "auto" held in the same value as the numeric size, so the
+                // two exclude each other.
+                return Style.Value != null && Style.Value.TextValue == "auto";
+            }
+            set
+            {
+                if (value)
+                {
+                    // Replaces the whole value, dropping any numeric size set before.
+                    Style.Value = new DoubleOrTextValue() { TextValue = "auto" };
+                }
+                else
+                {
+                    if (Style.Value != null)
+                    {
+                        // Clearing only the text keeps an earlier numeric size, if one was stored,
+                        // instead of resetting to the default.
+                        Style.Value.TextValue = null;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class RichTextDefaults
+    {
+    }
+}

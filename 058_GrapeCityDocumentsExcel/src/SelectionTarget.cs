@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Excel
+{
+  /// <summary>
+  /// Cells is zero, the default value.
+  /// </summary>
+  internal enum SelectionTarget
+  {
+    Cells,
+    EntireRowColumn = 1,
+    None = 2,
+  }
+}

@@ -1,0 +1,1305 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Globalization;
+using System.Collections;
+using Microsoft.Extensions.Logging;
+using GrapeCity.Documents.Excel.AutoIo;
+using GrapeCity.Documents.Excel.Drawing;
+using GrapeCity.Documents.Excel.AutoIo.Styles;
+
+namespace GrapeCity.Documents.Excel
+{
+    partial class SheetSerializer2
+    {
+        private void ReadPivotFields(JsonReader2 reader, PivotTable2 pivotTable)
+        {
+            // Each reader loop records the depth at which it starts and ends only on the matching
+            // closing token at that depth, so nested arrays and objects inside an entry do not end
+            // it early.
+            int depth = reader.mi;
+            int fieldIndex = 0;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.StartObject)
+                {
+                    int objectDepth = reader.mi;
+                    // Fields are numbered by their order in the array, starting at 0. fieldIndex
+                    // counts only the objects actually read, so any non-object entries do not take
+                    // an index.
+                    var field = new PivotField2(pivotTable, fieldIndex);
+                    // IsLoading stays true while the properties are assigned and is cleared only
+                    // after the whole object has been read. ShowRowGrandTotals defaults to true
+                    // and changes only when the "showAll" key sets it.
+                    field.IsLoading = true;
+                    field.ShowRowGrandTotals = true;
+
+                    while (reader.zf())
+                    {
+                        if (reader.mf == JsonTokenType.EndObject && objectDepth == reader.mi)
+                            break;
+
+                        if (reader.mf == JsonTokenType.PropertyName)
+                        {
+                            switch (reader.mg as string)
+                            {
+                                case "allDrilled":
+                                    reader.zf();
+                                    field.IsCollapsed = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "autoShow":
+                                    reader.zf();
+                                    field.IsFiltered = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "avgSubtotal":
+                                    reader.zf();
+                                    field.AverageSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "axis":
+                                    // Enum names are matched without regard to case. A name that
+                                    // is not in the enum makes Enum.Parse throw, which stops the
+                                    // whole read.
+                                    field.Axis = (PivotFieldAxis)Enum.Parse(typeof(PivotFieldAxis), reader.zh(), true);
+                                    break;
+                                case "compact":
+                                    reader.zf();
+                                    field.ShowTotalsRow = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "countASubtotal":
+                                    reader.zf();
+                                    field.CountSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "countSubtotal":
+                                    reader.zf();
+                                    field.CountNumsSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dataField":
+                                    reader.zf();
+                                    field.IsDataField = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dataSourceSort":
+                                    reader.zf();
+                                    field.IsSorted = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "defaultAttributeDrillState":
+                                    reader.zf();
+                                    field.HasCustomSort = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "defaultSubtotal":
+                                    reader.zf();
+                                    field.IsAutomaticSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dragOff":
+                                    reader.zf();
+                                    field.CanHide = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dragToCol":
+                                    reader.zf();
+                                    field.CanMoveToCols = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dragToData":
+                                    reader.zf();
+                                    field.CanMoveToValues = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dragToPage":
+                                    reader.zf();
+                                    field.CanMoveToPage = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "dragToRow":
+                                    reader.zf();
+                                    field.CanMoveToRows = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "hiddenLevel":
+                                    reader.zf();
+                                    field.ShowAllItems = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "hideNewItems":
+                                    reader.zf();
+                                    field.ShowDetail = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "includeNewItemsInFilter":
+                                    reader.zf();
+                                    field.RepeatLabels = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "insertBlankRow":
+                                    reader.zf();
+                                    field.ShowEmptyRows = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "insertPageBreak":
+                                    reader.zf();
+                                    field.IsOutline = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "itemPageCount":
+                                    reader.zf();
+                                    field.ItemLimit = Convert.ToInt32(reader.mg);
+                                    break;
+                                case "maxSubtotal":
+                                    reader.zf();
+                                    field.MaxSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "measureFilter":
+                                    reader.zf();
+                                    field.IsAutoSort = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "minSubtotal":
+                                    reader.zf();
+                                    field.MinSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "multipleItemSelectionAllowed":
+                                    reader.zf();
+                                    field.IsStale = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "name":
+                                    field.CustomName = reader.zh();
+                                    break;
+                                case "nonAutoSortDefault":
+                                    reader.zf();
+                                    field.HasNumberFormat = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "numberFormat":
+                                    // The format string is looked up in, or added to, the sheet's
+                                    // format table, and the field stores the resulting numeric id
+                                    // rather than the text.
+                                    field.NumberFormatId = this.ReadNumberFormat(pivotTable, reader.zh());
+                                    break;
+                                case "outline":
+                                    reader.zf();
+                                    field.ColumnTotalsEnabled = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "productSubtotal":
+                                    reader.zf();
+                                    field.ProductSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "rankBy":
+                                    reader.zf();
+                                    field.GroupIndex = Convert.ToInt32(reader.mg);
+                                    break;
+                                case "serverField":
+                                    reader.zf();
+                                    field.IsInsertedBlank = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "showAll":
+                                    reader.zf();
+                                    field.ShowRowGrandTotals = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "showDropDowns":
+                                    reader.zf();
+                                    field.IsAutoSortEnabled = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "showPropAsCaption":
+                                    reader.zf();
+                                    field.RepeatItemLabels = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "showPropCell":
+                                    reader.zf();
+                                    field.IsAutoFormat = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "showPropTip":
+                                    reader.zf();
+                                    field.IsRetained = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "sortType":
+                                    field.SortMode = (PivotItemSortOrder)Enum.Parse(typeof(PivotItemSortOrder), reader.zh(), true);
+                                    break;
+                                case "stdDevPSubtotal":
+                                    reader.zf();
+                                    field.StdDevPSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "stdDevSubtotal":
+                                    reader.zf();
+                                    field.StdDevSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "subtotalCaption":
+                                    field.Caption = reader.zh();
+                                    break;
+                                case "subtotalTop":
+                                    reader.zf();
+                                    field.AutoRefresh = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "sumSubtotal":
+                                    reader.zf();
+                                    field.SumSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "topAutoShow":
+                                    reader.zf();
+                                    field.IsVisibleFlag = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "uniqueMemberProperty":
+                                    field.Comment = reader.zh();
+                                    break;
+                                case "varPSubtotal":
+                                    reader.zf();
+                                    field.VarPSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "varSubtotal":
+                                    reader.zf();
+                                    field.VarSubtotal = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "items":
+                                    reader.zf();
+                                    // Items are read with the field already created, because each
+                                    // item is built with its owning field and added to that
+                                    // field's collection.
+                                    this.ReadPivotItems(reader, field);
+                                    break;
+                                case "fillDownLabels":
+                                    reader.zf();
+                                    field.ShowSubtotalsInline = Convert.ToBoolean(reader.mg);
+                                    break;
+                            }
+                        }
+                    }
+
+                    // A field that loaded at least one item is marked as expanded; a field whose
+                    // item list is missing or empty keeps its default.
+                    if (field.ItemCollection != null && field.ItemCollection.Count > 0)
+                    {
+                        field.IsExpanded = true;
+                    }
+
+                    field.IsLoading = false;
+                    pivotTable.PivotFields.Add(field);
+                    fieldIndex++;
+                }
+            }
+        }
+
+        private int ReadNumberFormat(PivotTable2 pivotTable, string format)
+        {
+            return (pivotTable.Sheet.CellValues as IWorksheetRange).Formats.ami(format);
+        }
+
+        private void ReadPivotItems(JsonReader2 reader, PivotField2 field)
+        {
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.StartObject)
+                {
+                    var item = new PivotItem3(field);
+                    // Refresh is suppressed while the item's properties are set one by one. The
+                    // item is added to the field only when its closing brace is reached, so an
+                    // item cut off at the end of the input is dropped.
+                    item.SuppressRefresh = true;
+                    int objectDepth = reader.mi;
+                    while (reader.zf())
+                    {
+                        if (reader.mf == JsonTokenType.EndObject && objectDepth == reader.mi)
+                        {
+                            item.SuppressRefresh = false;
+                            field.ItemCollection.Add(item);
+                            break;
+                        }
+                        if (reader.mf == JsonTokenType.PropertyName)
+                        {
+                            switch (reader.mg as string)
+                            {
+                                case "indexValue":
+                                    reader.zf();
+                                    item.Index = Convert.ToInt32(reader.mg);
+                                    break;
+                                case "type":
+                                    item.Source = (PivotSubtotalType)Enum.Parse(typeof(PivotSubtotalType), reader.zh(), true);
+                                    break;
+                                case "hidden":
+                                    reader.zf();
+                                    item.Selected = Convert.ToBoolean(reader.mg);
+                                    break;
+                                case "collapse":
+                                    reader.zf();
+                                    // "collapse" is stored inverted, so true in the JSON becomes
+                                    // Visible = false.
+                                    item.Visible = !Convert.ToBoolean(reader.mg);
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        internal void ReadStyles(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> cellSets, Dictionary<string, ColumnSpec> cellTypes)
+        {
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.StartObject)
+                {
+                    // ReadCellStyle is still called while a filter state is active, so the reader
+                    // moves past the object even though the style is then discarded.
+                    var style = ReadCellStyle(reader, null);
+                    if (!HasFilterState())
+                    {
+                        style.styleType = StyleScope.NameStyle;
+                        if (!styles.ContainsKey(style.styleName))
+                        {
+                            styles.Add(style.styleName, style);
+                        }
+                        else
+                        {
+                            bool isSame = false;
+                            var existing = styles[style.styleName];
+                            // Two styles with the same name count as the same only when their base
+                            // name, resolved result, overrides and number format all match. Either
+                            // of the last two may be null on both sides.
+                            if (existing != null && existing.basedOnName == style.basedOnName && style.styleResult.Equals(existing.styleResult))
+                            {
+                                if (style.overrides == existing.overrides || (style.overrides != null && style.overrides.Equals(existing.overrides)))
+                                {
+                                    if (style.numberFormat == existing.numberFormat || (style.numberFormat != null && style.numberFormat.Equals(existing.numberFormat as object)))
+                                    {
+                                        isSame = true;
+                                    }
+                                }
+                            }
+
+                            string oldName = style.styleName;
+                            // A conflicting style is renamed by appending the sheet name. For
+                            // example, "Accent" read on sheet "Data" becomes "Accent Data". If
+                            // that name is also taken, the new style is dropped.
+                            string newName = style.styleName + " " + sheet.Name;
+                            if (!isSame && !styles.ContainsKey(newName))
+                            {
+                                // Each loop stops at its first match, so only one pending
+                                // reference to the old name is redirected per loop. The first loop
+                                // also stops at the first definition whose name is not a known
+                                // style.
+                                foreach (StyleDefinition2 definition in deferredRangesC)
+                                {
+                                    if (definition.DisplayName == oldName)
+                                    {
+                                        definition.DisplayName = newName;
+                                        break;
+                                    }
+                                    else if (!styles.ContainsKey(definition.DisplayName))
+                                    {
+                                        break;
+                                    }
+                                    else if (styles[definition.DisplayName].basedOnName == oldName)
+                                    {
+                                        styles[definition.DisplayName].basedOnName = newName;
+                                        break;
+                                    }
+                                }
+
+                                foreach (StyleDefinition2 columnStyle in columnStyleNames)
+                                {
+                                    if (columnStyle.DisplayName == oldName)
+                                    {
+                                        columnStyle.DisplayName = newName;
+                                        break;
+                                    }
+                                }
+
+                                foreach (StyleDefinition2 chartStyle in chartNameRefs)
+                                {
+                                    if (chartStyle.DisplayName == oldName)
+                                    {
+                                        chartStyle.DisplayName = newName;
+                                        break;
+                                    }
+                                }
+
+                                CellSet cellSet;
+                                // The cell set is moved under the new name so that cells which
+                                // pointed at the conflicting style follow the rename.
+                                if (cellSets.ContainsKey(oldName) && cellSets.TryGetValue(oldName, out cellSet))
+                                {
+                                    cellSets.Add(newName, cellSet);
+                                    cellSets.Remove(oldName);
+                                }
+
+                                style.styleName = newName;
+                                styles.Add(style.styleName, style);
+                            }
+                        }
+
+                        if (style.numberFormat != null)
+                        {
+                            // The number format is recorded under the final name, which may be the
+                            // renamed one, and it replaces any earlier entry under that name.
+                            cellTypes[style.styleName] = style.numberFormat;
+                        }
+                    }
+                }
+            }
+        }
+
+        internal void ReadShapes(Worksheet3 sheet, JsonReader2 reader)
+        {
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.StartObject)
+                {
+                    // Validations read while a filter state is active are discarded, but they are
+                    // still read so that the reader stays in position.
+                    var validation = DataValidationSerializer.ReadValidation(null, reader);
+                    if (validation != null && !HasFilterState())
+                        sheet.Shapes2.kq.Add(validation);
+                }
+            }
+        }
+
+        void ApplySelectedCell(Worksheet3 sheet, bool isSelected, int row, int column)
+        {
+            // The single "&" evaluates both sides, so when Selection is null the right-hand side
+            // still dereferences it. The active cell moves only if the one-cell range at (row,
+            // column) lies inside the selection.
+            if (sheet.Selection != null & isSelected && sheet.Selection.d.Contains(new CellRange4(row, column, 1, 1)))
+            {
+                sheet.Selection.b.a = row;
+                sheet.Selection.b.b = column;
+            }
+        }
+
+        void ApplyFrozenPane(Worksheet3 sheet, int? frozenRows, int? frozenColumns)
+        {
+            // With neither count given, the pane is left untouched, and any existing frozen pane
+            // keeps its state.
+            if (frozenRows == null && frozenColumns == null)
+                return;
+
+            if (sheet.SheetView.ad == null)
+            {
+                sheet.SheetView.ad = new FrozenPane();
+            }
+            sheet.SheetView.ad.State = PaneState.Frozen;
+
+            // With rows only, the anchor is (rows, 0) and the corner is bottom-left. For example,
+            // 3 frozen rows gives anchor (3, 0). Note that the row count is stored in ColumnOffset
+            // here and the column count in RowOffset below, and the same swap is applied in every
+            // branch.
+            if (frozenRows.HasValue && frozenColumns == null)
+            {
+                sheet.SheetView.ad.ColumnOffset = frozenRows.Value;
+                sheet.SheetView.ad.Corner = PaneRegion.BottomLeft;
+                sheet.SheetView.ad.Anchor = new IntPair() { First = frozenRows.Value, Second = 0 };
+            }
+            else if (frozenRows == null && frozenColumns.HasValue)
+            {
+                sheet.SheetView.ad.RowOffset = frozenColumns.Value;
+                sheet.SheetView.ad.Corner = PaneRegion.TopRight;
+                sheet.SheetView.ad.Anchor = new IntPair() { First = 0, Second = frozenColumns.Value };
+            }
+            else if (frozenRows.HasValue && frozenColumns.HasValue)
+            {
+                // With both counts given, the anchor is (rows, columns). For example, 2 rows and 1
+                // column gives (2, 1) with a bottom-right corner.
+                sheet.SheetView.ad.ColumnOffset = frozenRows.Value;
+                sheet.SheetView.ad.RowOffset = frozenColumns.Value;
+                sheet.SheetView.ad.Corner = PaneRegion.BottomRight;
+                sheet.SheetView.ad.Anchor = new IntPair() { First = frozenRows.Value, Second = frozenColumns.Value };
+            }
+        }
+
+        void ReadRowHeights(Worksheet3 sheet, JsonReader2 reader)
+        {
+            var axis = sheet.ColumnAxis;
+            // The axis is cleared and its default size reset before reading, so only the entries
+            // in this array survive; any earlier row sizes or hidden flags are dropped.
+            axis.@as.u();
+            sheet.ColumnSize = -1;
+            int index = -1;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                // The index advances on every token the reader returns, not only on each object,
+                // so a row's position is a token count rather than an array position. Nested
+                // tokens inside an earlier object can shift it.
+                index++;
+                // The cap stops reading at 1,048,576 tokens, which matches the sheet's row limit
+                // used by the filter bounds below; anything past it is ignored rather than
+                // reported.
+                if (index >= 1024 * 1024)
+                    break;
+                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.StartObject)
+                {
+                    int objectDepth = reader.mi;
+                    while (reader.zf())
+                    {
+                        if (reader.mf == JsonTokenType.EndObject && objectDepth == reader.mi)
+                            break;
+                        if (reader.mf == JsonTokenType.PropertyName)
+                        {
+                            switch (reader.mg as string)
+                            {
+                                case "size":
+                                    reader.zf();
+                                    var size = Convert.ToDouble(reader.mg, InvariantFormats.e);
+                                    axis.ao(index, 1, size);
+                                    break;
+                                case "visible":
+                                    reader.zf();
+                                    if (!Convert.ToBoolean(reader.mg))
+                                    {
+                                        axis.ao.p(index, 1);
+                                        axis.bc.p(index, 1);
+                                    }
+                                    break;
+                                case "pageBreak":
+                                    reader.zf();
+                                    if (Convert.ToBoolean(reader.mg))
+                                    {
+                                        // A row break covers the full width of the sheet, columns
+                                        // 0 to 16383, so it applies across every column.
+                                        sheet.PageSetup.wz.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 16383 });
+                                    }
+                                    break;
+                                case "isFilter":
+                                    bool? isFilter = reader.zk();
+                                    // zk returns a nullable value; a null here is not guarded the
+                                    // way the "resizable" case guards it.
+                                    if (isFilter.Value)
+                                    {
+                                        axis.bc.y(index, 1);
+                                    }
+                                    break;
+                                case "starSize":
+                                    string starSize = reader.zh();
+                                    // The star size is kept as the raw text from the JSON and is
+                                    // not parsed into a number.
+                                    axis.aq.w(index, 1, starSize);
+
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        void ReadColumnInfos(Worksheet3 sheet, JsonReader2 reader)
+        {
+            var axis = sheet.ColumnAxis2;
+            // The column sizes are cleared and the default marker set to -1 before reading, so
+            // columns missing from the array lose any earlier width.
+            axis.ap.u();
+            axis.ap.j = -1;
+            int index = -1;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                index++;
+                // The cap stops reading at 16,384 tokens, which matches the sheet's column limit;
+                // tokens past it are ignored.
+                if (index >= 16 * 1024)
+                    break;
+                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.StartObject)
+                {
+                    var settings = new TextStyleSettings();
+                    bool hasSettings = false;
+                    while (reader.zf())
+                    {
+                        // This break does not compare depths, so a nested object inside a column
+                        // entry such as a "cellType" value ends the column early unless
+                        // ReadJsonText consumes it whole.
+                        if (reader.mf == JsonTokenType.EndObject)
+                            break;
+                        if (reader.mf == JsonTokenType.PropertyName)
+                        {
+                            switch (reader.mg as string)
+                            {
+                                case "size":
+                                    reader.zf();
+                                    var size = Convert.ToDouble(reader.mg, InvariantFormats.e);
+                                    axis.ao(index, 1, size);
+                                    break;
+                                case "visible":
+                                    reader.zf();
+                                    if (!Convert.ToBoolean(reader.mg))
+                                    {
+                                        axis.ao.p(index, 1);
+                                    }
+                                    break;
+                                case "resizable":
+                                    bool? resizable = reader.zk();
+                                    if (!resizable.HasValue)
+                                        break;
+                                    settings.Visible = resizable.Value;
+                                    hasSettings = true;
+                                    break;
+                                case "name":
+                                    settings.Format = reader.zh();
+                                    hasSettings = true;
+                                    break;
+                                case "displayName":
+                                    settings.Pattern = reader.zh();
+                                    hasSettings = true;
+                                    break;
+                                case "formatter":
+                                    settings.Label = reader.zh();
+                                    hasSettings = true;
+                                    break;
+                                case "cellType":
+                                    string cellTypeText = ReadJsonText(reader);
+                                    var cellType = new CellTypeSerializer().ParseCellType(cellTypeText);
+                                    settings.Style = cellType;
+                                    hasSettings = true;
+                                    break;
+                                case "pageBreak":
+                                    reader.zf();
+                                    if (Convert.ToBoolean(reader.mg))
+                                    {
+                                        // A column break covers every row, 0 to 1,048,575, so it
+                                        // applies down the full height of the sheet.
+                                        sheet.PageSetup.xa.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 1024 * 1024 - 1 });
+                                    }
+                                    break;
+                            }
+                        }
+                    }
+                    // A binding entry is added only when at least one of its properties was
+                    // present, which keeps columns that have only size or visibility from getting
+                    // an empty settings object.
+                    if (hasSettings)
+                        sheet.Bindings.g.Add(0, index, settings);
+                }
+            }
+        }
+
+        void ReadPivotData(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> cellSets, RunList<string> tags, IList<JsonError> errors, List<PendingChange> pendingChanges, bool option)
+        {
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "defaultDataNode":
+                            reader.zf();
+                            this.ReadDefaultDataNode(sheet, reader, styles);
+                            break;
+                        case "columnDataArray":
+                            reader.zf();
+                            this.ReadColumnStyles(sheet, reader, styles, cellSets);
+                            break;
+                        case "dataTable":
+                            // Unlike the other cases, no zf call is made before ReadRowData, so
+                            // that method starts on the property name token itself.
+                            this.ReadRowData(sheet, reader, styles, cellSets, tags, errors, pendingChanges, option);
+                            break;
+                        case "rowDataArray":
+                            reader.zf();
+                            this.ReadRowStyles(sheet, reader, styles, cellSets);
+                            break;
+                    }
+                }
+            }
+            // The final pass over the cell data runs once after all the sections are read, because
+            // the rows, columns and defaults can arrive in any order.
+            sheet.CellData.aq_.j();
+
+            // ResolveStyleName uses this dictionary later, so it holds whatever was gathered here,
+            // including any renamed styles.
+            this.namedStyles = styles;
+        }
+
+        string ResolveStyleName(string styleName, string parentName)
+        {
+            // A missing name on either side gives an empty string rather than null.
+            if (styleName == null || parentName == null)
+                return string.Empty;
+
+            NamedStyle style = null;
+            this.namedStyles.TryGetValue(styleName, out style);
+            NamedStyle parent = null;
+            this.namedStyles.TryGetValue(parentName, out parent);
+            if (style == null)
+            {
+                if (parent == null)
+                    return string.Empty;
+
+                return parentName;
+            }
+            if (parent != null)
+            {
+                // The parent's values are merged into the child's result in place, without
+                // overwriting, so the stored named style changes on every call that finds both
+                // styles.
+                style.styleResult.Merge(parent.styleResult, false);
+            }
+
+            return styleName;
+        }
+
+        void ReadDefaultDataNode(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles)
+        {
+            int depth = reader.mi;
+
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                    break;
+
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "style":
+                            // The reader still sits on the property name when this check runs, so
+                            // the String test sees that name token and not the value.
+                            if (reader.mf == JsonTokenType.String)
+                            {
+                                continue;
+                            }
+
+                            var style = ReadCellStyle(reader, null);
+                            if (HasFilterState())
+                                continue;
+                            bool hasDefault = false;
+                            // Only the first default style is kept; later default data nodes can
+                            // still set the sheet cell type, but they do not replace the
+                            // registered default style.
+                            foreach (var kvp in styles)
+                            {
+                                if (kvp.Value.styleType == StyleScope.DefaultStyle)
+                                {
+                                    hasDefault = true;
+                                    break;
+                                }
+                            }
+
+                            if (!hasDefault)
+                            {
+                                style.styleType = StyleScope.DefaultStyle;
+                                styles.Add(style.styleName, style);
+                                if (style.overrides != null)
+                                {
+                                    sheet.CellFills.d = style.overrides;
+                                }
+                            }
+
+                            if (style.numberFormat != null)
+                            {
+                                sheet.CellType = style.numberFormat;
+                            }
+                            
+                            break;
+                        case "tag":
+                            // An already set tag is left in place, and the tag value is not
+                            // consumed in that case.
+                            if(sheet.Tag != null)
+                            {
+                                continue;
+                            }
+
+                            sheet.Tag = ReadTagValue(reader);
+                            break;
+                        case "altText":
+                            if(sheet.Sparklines.d == null)
+                            {
+                                sheet.Sparklines.d = ReadAltText(reader);
+                            }
+                            break;
+                    }
+                }
+            }
+        }
+
+        void ReadAutoFilter(Worksheet3 sheet, JsonReader2 reader)
+        {
+            var sortFlag = false;
+            int sortColumn = -1;
+            var filteredColumns = new List<int>();
+            var conditionGroups = new List<ConditionGroup>();
+            var buttonVisibility = new Dictionary<string, object>();
+            var options = new AutoFilterColumn.FilterOptions();
+            var autoFilter = sheet.NamedRanges.AutoFilter;
+
+            CellRange4? range = null;
+            ReadAutoFilterBody(reader, ref sortFlag, ref sortColumn, filteredColumns, conditionGroups, buttonVisibility, options, ref range);
+            // The range is applied before the filter-state check, but ApplyFilterRange makes the
+            // same check itself.
+            this.ApplyFilterRange(autoFilter, range);
+            if (HasFilterState())
+                return;
+
+            if (autoFilter.SortState == null)
+                autoFilter.SortState = new AutoFilter();
+
+            sheet.AutoFilterMode = true;
+            var filterRange = autoFilter.Range;
+            // The sort range leaves out the header row. For example, a filter range of rows 4 to
+            // 13, 10 rows in all, sorts rows 5 to 13 as 9 rows. A one-row range still sorts 1 row.
+            int rowCount = autoFilter.Range.RowCount - 1;
+            if (rowCount < 1)
+                rowCount = 1;
+            autoFilter.SortState.Range = new CellRange4(filterRange.Row + 1, filterRange.Column, rowCount, filterRange.ColumnCount);
+
+            if (sortColumn >= 0)
+            {
+                autoFilter.SortState.Columns.Add(new AutoFilterColumn2()
+                {
+                    IsValueFilter = sortFlag,
+                    Range = new CellRange4(filterRange.Row, sortColumn, filterRange.RowCount, 1)
+                });
+            }
+
+            foreach (var item in autoFilter.Cells)
+            {
+                // Visibility keys are absolute sheet column numbers written as invariant text. For
+                // example, a filter starting at column 3 looks up cell 2 as the key "5".
+                int columnIndex = filterRange.Column + item.ColumnId;
+                object value = null;
+                if (buttonVisibility.TryGetValue(columnIndex.ToString(InvariantFormats.e), out value) == true)
+                {
+                    var isVisible = Convert.ToBoolean(value);
+                    // A column whose button is marked hidden gets IsInverted = true; columns with
+                    // no entry keep their current value.
+                    item.IsInverted = !isVisible;
+                }
+            }
+            autoFilter.Options = options;
+            ApplyFilterColumns(sheet, autoFilter, conditionGroups);
+        }
+
+        private static void ReadAutoFilterBody(JsonReader2 reader, ref bool sortFlag, ref int sortColumn, List<int> filteredColumns, List<ConditionGroup> conditionGroups, Dictionary<string, object> buttonVisibility, AutoFilterColumn.FilterOptions options, ref CellRange4? range)
+        {
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                    break;
+
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "range":
+                            reader.zf();
+                            range = StyleWriter.ReadRangeObject(reader);
+                            break;
+                        case "filterItemMap":
+                            reader.zf();
+                            ReadConditionGroups(reader, conditionGroups);
+                            break;
+                        case "filteredColumns":
+                            reader.zf();
+                            ReadIntegerArray(reader, filteredColumns);
+                            break;
+                        case "sortInfo":
+                            reader.zf();
+                            ReadSortOrder(reader, ref sortFlag, ref sortColumn);
+                            break;
+                        case "showFilterButton":
+                            reader.zf();
+                            // Not stored in the model when opening the file.
+                            break;
+                        case "filterButtonVisibleInfo":
+                            reader.zf();
+                            StyleWriter.ReadObjectProperties(buttonVisibility, reader);
+                            break;
+                        case "dialogVisibleInfo":
+                            reader.zf();
+                            if (reader.mf == JsonTokenType.StartObject)
+                            {
+                                while (reader.zf())
+                                {
+                                    if (reader.mf == JsonTokenType.EndObject)
+                                        break;
+                                    if (reader.mf == JsonTokenType.PropertyName)
+                                    {
+                                        var propertyName = reader.mg as string;
+                                        if (propertyName == "sortByValue")
+                                        {
+                                            // The keys are mapped onto option names that differ
+                                            // from them, and the mapping is kept as written. A key
+                                            // with a null value throws here.
+                                            options.ShowFilterOptions = reader.zk().Value;
+                                        }
+                                        else if (propertyName == "sortByColor")
+                                        {
+                                            options.ShowSearchBox = reader.zk().Value;
+                                        }
+                                        else if (propertyName == "filterByColor")
+                                        {
+                                            options.ShowDropdown = reader.zk().Value;
+                                        }
+                                        else if (propertyName == "filterByValue")
+                                        {
+                                            options.ShowSortOptions = reader.zk().Value;
+                                        }
+                                        else if (propertyName == "listFilterArea")
+                                        {
+                                            options.ShowSelectAll = reader.zk().Value;
+                                        }
+                                    }
+
+                                }
+                            }
+                            break;
+                        default:
+                            // Unknown keys are only logged; their value tokens are left for the
+                            // outer loop to skip past.
+                            logger.LogDebug("Unknow node: " + reader.mg?.ToString());
+                            break;
+                    }
+                }
+            }
+        }
+
+        void ApplyFilterRange(AutoFilterColumn autoFilter, CellRange4? range)
+        {
+            if (range == null || HasFilterState())
+                return;
+
+            var filterRange = range.Value;
+            // The saved range leaves out the header, so it is extended up by one row. For example,
+            // rows 1 to 10 become rows 0 to 10. A result starting at row -1 sets Parent and is
+            // then clipped to the sheet bounds.
+            filterRange = new CellRange4(filterRange.Row - 1, filterRange.Column, filterRange.RowCount + 1, filterRange.ColumnCount);
+            if (filterRange.Row == -1)
+            {
+                autoFilter.Parent = true;
+            }
+
+            var sheetBounds = new CellRange4(0, 0, 1048576, 16384);
+            filterRange.IntersectWith(sheetBounds);
+
+            autoFilter.Range = filterRange;
+        }
+
+        public static void ApplyFilterColumns(Worksheet4 sheet, AutoFilterColumn autoFilter, List<ConditionGroup> groups)
+        {
+            foreach (var group in groups)
+            {
+                FilterColumn column = autoFilter.Cells.FirstOrDefault(it =>
+                {
+                    // Each group attaches to the first filter cell whose IsInverted value equals
+                    // the group's at value. Groups with no match are skipped without error.
+                    return it.IsInverted == group.at;
+                });
+                if (column != null)
+                {
+                    if (ValidateConditionTypes(group.b))
+                    {
+                        ApplyValidationFlags(column, group.b);
+                    }
+                    else
+                    {
+                        foreach (var condition in group.b)
+                        {
+                            // A condition without "conType", or with a type number not listed
+                            // below, is ignored.
+                            object conditionType = -1;
+                            if (condition.TryGetValue("conType", out conditionType))
+                            {
+                                var type = Convert.ToInt32(conditionType);
+                                switch (type)
+                                {
+                                    case 0:
+                                        ApplyCustomFilters(column, condition);
+                                        break;
+                                    case 1:
+                                    case 2:
+                                    case 5:
+                                    case 11:
+                                        ApplyOrFilter(column, condition);
+                                        break;
+                                    case 3:
+                                        ApplyColorFilter(sheet, column, condition);
+                                        break;
+                                    case 8:
+                                        ApplyTop10Filter(column, condition);
+                                        break;
+                                    case 6:
+                                    case 10:
+                                        ApplyDynamicFilter(column, condition);
+                                        break;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        internal static void ApplyCustomFilters(FilterColumn column, Dictionary<string, object> condition)
+        {
+            // The And or Or operator is chosen only when the column has no criteria yet; later
+            // conditions join whatever operator already exists. Any compareType other than 1 gives
+            // Or.
+            int compareType = Convert.ToInt32(condition["compareType"]);
+            if (column.Criteria == null)
+            {
+                if (compareType == 1)
+                    column.Criteria = new CriteriaFilter(AutoFilterOperator.And);
+                else
+                    column.Criteria = new CriteriaFilter(AutoFilterOperator.Or);
+            }
+
+            var criteria = column.Criteria as CriteriaFilter;
+            AddCustomFilterCondition(criteria, condition["item1"] as Dictionary<string, object>);
+            AddCustomFilterCondition(criteria, condition["item2"] as Dictionary<string, object>);
+        }
+
+        internal static void ApplyDynamicFilter(FilterColumn column, Dictionary<string, object> condition)
+        {
+            column.Criteria = new DynamicFilterCriteria(DynamicFilterType.None);
+            var criteria = column.Criteria as DynamicFilterCriteria;
+            int expected = -1;
+            int expectTypeId = 0;
+            // The mapping is re-evaluated after every entry, so the result depends on key order. A
+            // "type" entry that comes after "expected" overrides the date mapping with an above-
+            // or below-average filter.
+            foreach (var entry in condition)
+            {
+                switch (entry.Key)
+                {
+                    case "type":
+                        int type = Convert.ToInt32(entry.Value);
+                        criteria.DynamicType = type == 0 ? DynamicFilterType.AboveAverage : DynamicFilterType.BelowAverage;
+                        break;
+                    case "expected":
+                        expected = Convert.ToInt32(entry.Value);
+                        break;
+                    case "expectTypeId":
+                        expectTypeId = Convert.ToInt32(entry.Value);
+                        break;
+                }
+                if (expected != -1)
+                {
+                    if (expectTypeId == 0)
+                    {
+                        // Value 3 has no case here, so it leaves the type unchanged.
+                        switch (expected)
+                        {
+                            case 0:
+                                criteria.DynamicType = DynamicFilterType.Today;
+                                break;
+                            case 1:
+                                criteria.DynamicType = DynamicFilterType.Yesterday;
+                                break;
+                            case 2:
+                                criteria.DynamicType = DynamicFilterType.Tomorrow;
+                                break;
+                            case 4:
+                                criteria.DynamicType = DynamicFilterType.ThisMonth;
+                                break;
+                            case 5:
+                                criteria.DynamicType = DynamicFilterType.LastMonth;
+                                break;
+                            case 6:
+                                criteria.DynamicType = DynamicFilterType.NextMonth;
+                                break;
+                            case 7:
+                                criteria.DynamicType = DynamicFilterType.ThisWeek;
+                                break;
+                            case 8:
+                                criteria.DynamicType = DynamicFilterType.LastWeek;
+                                break;
+                            case 9:
+                                criteria.DynamicType = DynamicFilterType.NextWeek;
+                                break;
+                            case 10:
+                                criteria.DynamicType = DynamicFilterType.NextQuarter;
+                                break;
+                            case 11:
+                                criteria.DynamicType = DynamicFilterType.ThisQuarter;
+                                break;
+                            case 12:
+                                criteria.DynamicType = DynamicFilterType.LastQuarter;
+                                break;
+                            case 13:
+                                criteria.DynamicType = DynamicFilterType.NextYear;
+                                break;
+                            case 14:
+                                criteria.DynamicType = DynamicFilterType.ThisYear;
+                                break;
+                            case 15:
+                                criteria.DynamicType = DynamicFilterType.LastYear;
+                                break;
+                        }
+                    }
+                    else if (expectTypeId == 2)
+                    {
+                        switch (expected)
+                        {
+                            case 0:
+                                criteria.DynamicType = DynamicFilterType.Q1;
+                                break;
+                            case 1:
+                                criteria.DynamicType = DynamicFilterType.Q2;
+                                break;
+                            case 2:
+                                criteria.DynamicType = DynamicFilterType.Q3;
+                                break;
+                            case 3:
+                                criteria.DynamicType = DynamicFilterType.Q4;
+                                break;
+                        }
+                    }
+                    else if (expectTypeId == 3)
+                    {
+                        switch (expected)
+                        {
+                            case 0:
+                                criteria.DynamicType = DynamicFilterType.M1;
+                                break;
+                            case 1:
+                                criteria.DynamicType = DynamicFilterType.M2;
+                                break;
+                            case 2:
+                                criteria.DynamicType = DynamicFilterType.M3;
+                                break;
+                            case 3:
+                                criteria.DynamicType = DynamicFilterType.M4;
+                                break;
+                            case 4:
+                                criteria.DynamicType = DynamicFilterType.M5;
+                                break;
+                            case 5:
+                                criteria.DynamicType = DynamicFilterType.M6;
+                                break;
+                            case 6:
+                                criteria.DynamicType = DynamicFilterType.M7;
+                                break;
+                            case 7:
+                                criteria.DynamicType = DynamicFilterType.M8;
+                                break;
+                            case 8:
+                                criteria.DynamicType = DynamicFilterType.M9;
+                                break;
+                            case 9:
+                                criteria.DynamicType = DynamicFilterType.M10;
+                                break;
+                            case 10:
+                                criteria.DynamicType = DynamicFilterType.M11;
+                                break;
+                            case 11:
+                                criteria.DynamicType = DynamicFilterType.M12;
+                                break;
+                        }
+                    }
+                    else if (expectTypeId == 6)
+                    {
+                        criteria.DynamicType = DynamicFilterType.YearToDate;
+                    }
+                }
+            }
+        }
+
+        internal static void ApplyTop10Filter(FilterColumn column, Dictionary<string, object> condition)
+        {
+            column.Criteria = new Top10FilterCriteria(-1, false, true);
+
+            var criteria = column.Criteria as Top10FilterCriteria;
+
+            // Only type 0 means top; any other value means bottom.
+            criteria.isTop = Convert.ToInt32(condition["type"]) == 0;
+
+            object isPercent;
+            if (condition.TryGetValue("isPercent", out isPercent))
+            {
+                criteria.isPercent = Convert.ToBoolean(isPercent);
+            }
+            else
+            {
+                criteria.isPercent = false;
+            }
+
+            // "expected" is read through invariant text so that both numeric and string JSON
+            // values convert the same way; fractional text throws.
+            criteria.itemCount = Convert.ToInt32(Convert.ToString(condition["expected"], InvariantFormats.e));
+        }
+
+        internal static void ApplyColorFilter(Worksheet4 sheet, FilterColumn column, Dictionary<string, object> condition)
+        {
+            int compareType = Convert.ToInt32(condition["compareType"]);
+            object expected;
+            // A missing or null colour still creates a colour criterion, with no format and
+            // operator None.
+            if (!condition.TryGetValue("expected", out expected) || expected == null)
+            {
+                column.Criteria = new ColorFilter(null, GrapeCity.Documents.Excel.AutoFilterOperator.None);
+                return;
+            }
+
+            ExcelColor color = StyleWriter.ParseColorInfo(expected.ToString());
+
+            // compareType 0 means a solid cell fill in the colour; any other value filters by font
+            // colour.
+            if (compareType == 0)
+            {
+                var fill = new PatternFillStyle();
+                fill.PatternType = FillPattern.Solid;
+                fill.Foreground = color;
+                fill.Flags = FillParts.Foreground | FillParts.PatterType;
+                column.Criteria = new ColorFilter(fill, GrapeCity.Documents.Excel.AutoFilterOperator.CellColor);
+            }
+            else
+            {
+                column.Criteria = new ColorFilter(color, GrapeCity.Documents.Excel.AutoFilterOperator.FontColor);
+            }
+
+            (column.Criteria as ColorFilter).ResolveFormat(sheet as CalcContext3);
+        }
+
+        internal static void ApplyOrFilter(FilterColumn column, Dictionary<string, object> condition)
+        {
+            if (column.Criteria == null)
+                column.Criteria = new CriteriaFilter(AutoFilterOperator.Or);
+            AddCustomFilterCondition(column.Criteria as CriteriaFilter, condition);
+        }
+
+        private static void AddCustomFilterCondition(CriteriaFilter criteria, Dictionary<string, object> condition)
+        {
+            var expected = condition["expected"];
+            string text = Convert.ToString(expected, InvariantFormats.e);
+
+            // Text carrying the "OADate" marker becomes a date serial number. A parse result of -1
+            // leaves the original text unchanged.
+            if (text.Contains("OADate"))
+            {
+                double date = StyleWriter.ParseOADate(text);
+                if (date != -1)
+                {
+                    expected = date;
+                    text = Convert.ToString(expected, InvariantFormats.e);
+                }
+            }
+
+            int compareType = Convert.ToInt32(condition["compareType"]);
+            FilterComparison comparison = FilterComparison.Equal;
+            if (double.TryParse(Convert.ToString(expected, InvariantFormats.e), NumberStyles.Float, InvariantFormats.e, out double number))
+            {
+                bool isReversed = false;
+                object conditionType;
+                if (condition.TryGetValue("conType", out conditionType))
+                {
+                    // conType 5 selects the reversed mapping of compareType, which ApplyOrFilter
+                    // also passes through to this method.
+                    isReversed = (Convert.ToInt32(conditionType) == 5);
+                }
+                comparison = isReversed ? MapReverseComparisonOperator(compareType) : MapComparisonOperator(compareType);
+            }
+            else
+            {
+                // Non-numeric text can be rewritten in place with wildcards before it is parsed,
+                // so the stored criterion text may differ from the JSON value.
+                comparison = ResolveWildcardOperator(ref text, compareType);
+            }
+            criteria.ParseCriteria(text);
+            // ParseCriteria is expected to append a criterion, and its comparison is then
+            // overwritten on the last entry. A NotEqual comparison also sets the g flag.
+            criteria.Criteria[criteria.Criteria.Count - 1].h = comparison;
+            criteria.Criteria[criteria.Criteria.Count - 1].g = comparison == FilterComparison.NotEqual;
+        }
+    }
+}

@@ -1,0 +1,1156 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using GrapeCity.Documents.Excel.AutoIo;
+using GrapeCity.Documents.Excel.AutoIo.Styles;
+using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
+using GrapeCity.Documents.Excel.Drawing;
+using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
+
+namespace GrapeCity.Documents.Excel
+{
+    internal partial class SheetSerializer2
+    {
+        /// <summary>
+        /// Reads one style object, positioned on its StartObject token, and stops at the matching
+        /// EndObject at the same depth. Properties whose value is null are skipped without setting
+        /// their applied flag. The range is passed only to validation reading.
+        /// </summary>
+        internal static NamedStyle ReadCellStyle(JsonReader2 jsonReader, CellRange4? range = null)
+        {
+            NamedStyle node = new NamedStyle();
+            node.styleResult = new CellFormat3();
+            node.styleResult.Alignment = new CellAlignment2();
+            node.styleResult.Border = new CellBorders();
+            node.styleResult.Font = new FontStyle2();
+
+            var italicSpecified = false;
+            string fontStyle = null;
+            var fontWeightSpecified = false;
+            string fontWeight = null;
+            var fontSizeSpecified = false;
+            string fontSize = null;
+            var fontFamilySpecified = false;
+            string fontFamily = null;
+            string themeFont = null;
+            // The start depth tells this object's closing brace apart from the closing braces of
+            // nested objects such as borders or a gradient backColor.
+            int j = jsonReader.CurrentDepth;
+            bool isVerticalText = false;
+            int textOrientation = 0;
+            StyleEntry formatter = null;
+            StyleEntry autoFormatter = null;
+            while (jsonReader.ReadNext())
+            {
+                // Only an EndObject back at the start depth ends this style; nested objects close
+                // at a deeper depth.
+                if (jsonReader.CurrentToken == JsonTokenType.EndObject && j == jsonReader.CurrentDepth)
+                    break;
+                if (jsonReader.CurrentToken == JsonTokenType.PropertyName)
+                {
+                    switch (jsonReader.CurrentValue as string)
+                    {
+                        case "name":
+                            jsonReader.ReadNext();
+                            node.styleName = jsonReader.CurrentValue as string;
+                            break;
+                        case "parentName":
+                            jsonReader.ReadNext();
+                            node.basedOnName = jsonReader.CurrentValue as string;
+                            break;
+                        case "backColor":
+                            jsonReader.ReadNext();
+                            StyleBase fill;
+                            // An object value is a gradient read into a dictionary. Any other
+                            // value is taken as a color string for a solid fill.
+                            if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                            {
+                                Dictionary<string, object> dict = new Dictionary<string, object>();
+                                StyleWriter.ReadDictionaryProperties(dict, jsonReader);
+                                fill = CreateGradientFill(dict);
+                            }
+                            else
+                            {
+                                var colorStr = jsonReader.CurrentValue as string;
+
+                                fill = CreateSolidFill(colorStr);
+                            }
+                            node.styleResult.Fill = fill;
+                            break;
+                        case "foreColor":
+                            jsonReader.ReadNext();
+                            node.styleResult.Font.Color = StyleWriter.ParseColorInfo(jsonReader.CurrentValue as string);
+                            node.styleResult.Font.Color.SetAllFeatures();
+                            break;
+                        case "hAlign":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            node.styleResult.Alignment.HorizontalAlign = StyleWriter.ToHorizontalAlignment(Convert.ToInt32(jsonReader.CurrentValue));
+                            node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.HAlignment;
+                            break;
+                        case "vAlign":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            node.styleResult.Alignment.VerticalAlign = StyleWriter.ToVerticalAlignment(Convert.ToInt32(jsonReader.CurrentValue));
+                            node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.VAlignment;
+                            break;
+                        case "font":
+                            jsonReader.ReadNext();
+                            // Non-string values clear the shorthand to null rather than keeping an
+                            // earlier value.
+                            themeFont = jsonReader.CurrentToken == JsonTokenType.String ? jsonReader.CurrentValue as string : null;
+                            break;
+                        case "fontStyle":
+                            italicSpecified = true;
+                            fontStyle = jsonReader.ReadNextAsString();
+                            break;
+                        case "fontWeight":
+                            fontWeightSpecified = true;
+                            fontWeight = jsonReader.ReadNextAsString();
+                            break;
+                        case "fontSize":
+                            fontSizeSpecified = true;
+                            fontSize = jsonReader.ReadNextAsString();
+                            break;
+                        case "fontFamily":
+                            fontFamilySpecified = true;
+                            fontFamily = jsonReader.ReadNextAsString();
+                            break;
+                        case "themeFont":
+                            jsonReader.ReadNext();
+                            StyleWriter.ApplyThemeFont(ref node.styleResult.Font, jsonReader.CurrentValue as string);
+                            break;
+                        case "formatter":
+                            jsonReader.ReadNext();
+                            formatter = ReadFormatter(jsonReader);
+                            break;
+                        case "autoFormatter":
+                            jsonReader.ReadNext();
+                            autoFormatter = ReadFormatter(jsonReader);
+                            break;
+                        case "borderLeft":
+                            jsonReader.ReadNext();
+                            ReadBorder(ref node.styleResult.Border.LeftBorder, jsonReader);
+                            node.styleResult.Border.LeftBorder.SetAllFeatures();
+                            break;
+                        case "borderTop":
+                            jsonReader.ReadNext();
+                            ReadBorder(ref node.styleResult.Border.TopBorder, jsonReader);
+                            node.styleResult.Border.TopBorder.SetAllFeatures();
+                            break;
+                        case "borderRight":
+                            jsonReader.ReadNext();
+                            ReadBorder(ref node.styleResult.Border.RightBorder, jsonReader);
+                            node.styleResult.Border.RightBorder.SetAllFeatures();
+                            break;
+                        case "borderBottom":
+                            jsonReader.ReadNext();
+                            ReadBorder(ref node.styleResult.Border.BottomBorder, jsonReader);
+                            node.styleResult.Border.BottomBorder.SetAllFeatures();
+                            break;
+                        case "borderHorizontal":
+                            jsonReader.ReadNext();
+                            ReadBorder(ref node.styleResult.Border.HorizontalBorder, jsonReader);
+                            node.styleResult.Border.HorizontalBorder.SetAllFeatures();
+                            break;
+                        case "borderVertical":
+                            jsonReader.ReadNext();
+                            ReadBorder(ref node.styleResult.Border.VerticalBorder, jsonReader);
+                            node.styleResult.Border.VerticalBorder.SetAllFeatures();
+                            break;
+                        case "diagonalDown":
+                            jsonReader.ReadNext();
+                            // A diagonal that ReadBorder rejects (null, or no color and no line)
+                            // leaves the diagonal direction flag unset. diagonalDown and
+                            // diagonalUp share one edge, so when both are present the later one's
+                            // line wins.
+                            if (!ReadBorder(ref node.styleResult.Border.DiagonalBorder, jsonReader))
+                                continue;
+                            node.styleResult.Border.DiagonalDown = true;
+                            break;
+                        case "diagonalUp":
+                            jsonReader.ReadNext();
+                            if (!ReadBorder(ref node.styleResult.Border.DiagonalBorder, jsonReader))
+                                continue;
+                            node.styleResult.Border.DiagonalUp = true;
+                            break;
+                        case "locked":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            // A direct cast: a non-boolean JSON value here throws
+                            // InvalidCastException rather than being converted.
+                            node.styleResult.Protection.Locked = (bool)(jsonReader.CurrentValue);
+                            node.styleResult.Protection.Flags |= ProtectionState.Locked;
+                            node.styleResult.AppliedFlags |= StyleParts.Protection;
+                            break;
+                        case "hidden":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            node.styleResult.Protection.Hidden = (bool)(jsonReader.CurrentValue);
+                            node.styleResult.Protection.Flags |= ProtectionState.Hidden;
+                            node.styleResult.AppliedFlags |= StyleParts.Protection;
+                            break;
+                        case "textIndent":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            node.styleResult.Alignment.IndentLevel = Convert.ToInt32(jsonReader.CurrentValue);
+                            node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.Indent;
+                            break;
+                        case "wordWrap":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            node.styleResult.Alignment.WrapText = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.WrapText;
+                            break;
+                        case "shrinkToFit":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentValue == null)
+                                continue;
+                            node.styleResult.Alignment.ShrinkToFit = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.ShrinkToFit;
+                            break;
+                        case "validator":
+                            jsonReader.ReadNext();
+                            node.userData = DataValidationSerializer.ReadValidation(range, jsonReader);
+                            break;
+                        case "textDecoration":
+                            jsonReader.ReadNext();
+                            StyleWriter.ApplyUnderlineFlags(node.styleResult.Font, Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture));
+                            break;
+                        case "isVerticalText":
+                            jsonReader.ReadNext();
+                            isVerticalText = Convert.ToBoolean(jsonReader.CurrentValue);
+                            // 255 marks stacked vertical text. The flag is set even when the value
+                            // is false, which records an explicit "not vertical".
+                            if (isVerticalText)
+                                node.styleResult.Alignment.TextRotation = 255;
+                            node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.TextRotation;
+                            break;
+                        case "cellType":
+                            // ReadJsonText moves past the property name itself. A scalar value
+                            // yields an empty string, because only objects and arrays are rebuilt
+                            // as text.
+                            string cellType = ReadJsonText(jsonReader);
+                            node.numberFormat = new CellTypeSerializer().ParseCellType(cellType);
+                            break;
+                        case "showEllipsis":
+                            jsonReader.ReadNext();
+                            EnsureCellExtras(node);
+                            // showEllipsis is stored in the IsEnabled field of the overrides.
+                            node.overrides.IsEnabled = Convert.ToBoolean(jsonReader.CurrentValue);
+                            break;
+                        case "showTip":
+                            jsonReader.ReadNext();
+                            EnsureCellExtras(node);
+                            node.overrides.ShowTip = Convert.ToBoolean(jsonReader.CurrentValue);
+                            break;
+                        case "tabStop":
+                            jsonReader.ReadNext();
+                            EnsureCellExtras(node);
+                            node.overrides.TabStop = Convert.ToBoolean(jsonReader.CurrentValue);
+                            break;
+                        case "textOrientation":
+                            jsonReader.ReadNext();
+                            textOrientation = Convert.ToInt32(jsonReader.CurrentValue);
+                            break;
+                        case "cellButtons":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.CellButtons = ReadCellButtons(jsonReader);
+                            break;
+                        case "dropDowns":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.DropDowns = ReadDropDowns(jsonReader);
+                            break;
+                        case "cellPadding":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            // Padding strings that cannot be parsed are dropped silently, leaving
+                            // CellPadding unchanged. The parsed value is normalized back to a
+                            // string before it is stored.
+                            try
+                            {
+                                node.overrides.CellPadding = PaddingValues.Parse((string)jsonReader.CurrentValue).ToString();
+                            }
+                            catch (FormatException)
+                            {
+                            }
+                            break;
+                        case "watermark":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.WaterMark = jsonReader.CurrentValue as string;
+                            break;
+                        case "labelOptions":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.LabelData = JsonHelper.ReadObject<NamedEffect>(jsonReader, (reader, handler) => StyleJsonReader2.ReadLabelOptions(reader, handler));
+                            break;
+                        case "quotePrefix":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            node.styleResult.QuotePrefix = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.styleResult.AppliedFlags |= StyleParts.QuotePrefix;
+                            break;
+                        case "backgroundImage":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            // An existing image source is reused, so a repeated backgroundImage
+                            // property reparses into the same object.
+                            if (node.overrides.BackgroundImage == null)
+                                node.overrides.BackgroundImage = new ImageSource2();
+                            node.overrides.BackgroundImage.ParseSource(jsonReader.CurrentValue as string);
+                            break;
+                        case "backgroundImageLayout":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.ImageLayout = BackgroundImageLayoutConverter.ToBackgroundImageLayout(Convert.ToInt32(jsonReader.CurrentValue));
+                            break;
+                        case "decoration":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.Decorations = ReadDecoration(jsonReader);
+                            break;
+                        case "mask":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                                continue;
+                            EnsureCellExtras(node);
+                            node.overrides.Masks = ReadMaskList(jsonReader);
+                            break;
+                        default:
+                            // Unknown properties are only logged, and their value tokens are left
+                            // to the main loop. Scalar values get skipped as non-property tokens,
+                            // but the depth check keeps nested objects from ending the style
+                            // early.
+                            logger.LogDebug($"Unknow node: {jsonReader.CurrentValue}");
+                            break;
+                    }
+                }
+            }
+
+            // Formatter and font properties are collected first and applied only after the object
+            // ends, so their order within the JSON does not matter and later properties such as
+            // themeFont can still be combined.
+            ApplyFormatter(node, formatter, autoFormatter);
+            // Explicit font properties take precedence: the "font" shorthand is used only when
+            // none of fontStyle, fontWeight, fontSize or fontFamily appeared.
+            ApplyFontSettings(node.styleResult, italicSpecified, fontStyle, fontWeightSpecified, fontWeight, fontSizeSpecified, fontSize, fontFamilySpecified, fontFamily, themeFont);
+            // Runs after the formatter and font have been applied, so it sees the finished format.
+            node.styleResult.ResetDefaults();
+            // Orientation is only applied when it is non-zero, lies in -90..90 or is exactly 255;
+            // anything else, including the default 0, leaves TextRotation untouched.
+            bool unsupportedOrientation = (textOrientation > 90 && textOrientation != 255) || textOrientation < -90 || textOrientation == 0;
+            // Vertical text already set TextRotation to 255 while the properties were read, so a
+            // separate textOrientation must not overwrite it regardless of property order.
+            if (!unsupportedOrientation && !isVerticalText)
+            {
+                // Negative angles map to 91..180: -45 becomes 135 and -90 becomes 180. Positive
+                // values and 255 pass through unchanged.
+                if (textOrientation < 0)
+                    textOrientation = -textOrientation + 90;
+                node.styleResult.Alignment.TextRotation = textOrientation;
+                node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.TextRotation;
+            }
+            // Styles without a name, or with an empty one, get a fresh GUID. Two unnamed styles
+            // therefore never share a name, and the same input yields a different name on each
+            // read.
+            if (string.IsNullOrEmpty(node.styleName))
+                node.styleName = Guid.NewGuid().ToString();
+            return node;
+        }
+
+        /// <summary>
+        /// Chooses formatter over autoFormatter. An autoFormatter whose record has a Name uses that
+        /// name as the format code. Otherwise the record is kept as a worksheet overlay in the
+        /// overrides.
+        /// </summary>
+        static void ApplyFormatter(NamedStyle jsonStyleNode, StyleEntry formatter, StyleEntry autoFormatter)
+        {
+            var used = formatter ?? autoFormatter;
+            if (used == null)
+                return;
+
+            object code = null;
+            StyleRecord jsonPattern = used?.Record;
+            if (jsonPattern != null)
+            {
+                if (used == autoFormatter && jsonPattern.Name != null)
+                {
+                    code = jsonPattern.Name;
+                }
+                else
+                {
+                    jsonStyleNode.overrides = jsonStyleNode.overrides ?? new StyleOverride();
+                    jsonStyleNode.overrides.WorksheetOverlay = jsonPattern;
+                }
+            }
+            // A non-null Key always overrides the code taken from the record name.
+            code = used?.Key ?? code;
+            if (code != null)
+            {
+                // A present but empty code leaves the format code unset instead of falling back to
+                // "General".
+                if (!string.IsNullOrEmpty((string)code))
+                {
+                    // All single quotes are removed, not just surrounding ones. For example,
+                    // 'abc'd becomes abcd.
+                    var rawString = ((string)code).Replace("'", "");
+                    jsonStyleNode.styleResult.FormatCode = rawString;
+                    jsonStyleNode.styleResult.AppliedFlags |= StyleParts.FormatCode;
+                }
+            }
+            else
+            {
+                // "General" is reached only when there is neither a Key nor a usable record name,
+                // for example when the formatter was a scalar that was not a string.
+                jsonStyleNode.styleResult.FormatCode = "General";
+                jsonStyleNode.styleResult.AppliedFlags |= StyleParts.FormatCode;
+            }
+        }
+
+        /// <summary>
+        /// Each specified property sets its flag even when its value cannot be used, so the part
+        /// still counts as applied with default data.
+        /// </summary>
+        static void ApplyFontSettings(CellFormat3 ExcelStyle, bool italic, string fontStyleStr, bool fontWeightSpecified, string fontWeightStr, bool fontSizeSpecified, string fontSizeStr,
+            bool fontFamilySpecified, string fontFamilyStr, string themeFontStr)
+        {
+            if (italic || fontWeightSpecified || fontSizeSpecified || fontFamilySpecified)
+            {
+                if (italic)
+                {
+                    ExcelStyle.Font.Flags |= FontParts.Italic;
+                    ExcelStyle.Font.Italic = string.Equals(fontStyleStr, "italic", StringComparison.OrdinalIgnoreCase);
+                }
+
+                if (fontWeightSpecified)
+                {
+                    ExcelStyle.Font.Flags |= FontParts.Bold;
+                    // A weight counts as bold for "bold" in any case, or for an integer above 500.
+                    // So "600" is bold, while "500", "normal" and unparsable text are not.
+                    ExcelStyle.Font.Bold = string.Equals(fontWeightStr, "bold", StringComparison.OrdinalIgnoreCase) ? true : int.TryParse(fontWeightStr, out var fontFight) ? (fontFight > 500 ? true : false) : false;
+                }
+
+                if (fontSizeSpecified)
+                {
+                    ExcelStyle.Font.Flags |= FontParts.Size;
+                    if (!string.IsNullOrEmpty(fontSizeStr))
+                    {
+                        // Sizes without a px or pt suffix, such as "12", are ignored, which leaves
+                        // the size flag set but the size unchanged.
+                        if (fontSizeStr.EndsWith("px", StringComparison.Ordinal) || fontSizeStr.EndsWith("pt", StringComparison.Ordinal))
+                        {
+                            double? size = StyleWriter.ParsePixelOrPointSize(fontSizeStr);
+                            if (size.HasValue && !double.IsNaN(size.Value))
+                                ExcelStyle.Font.Size = size.Value;
+                        }
+                    }
+                }
+
+                if (fontFamilySpecified)
+                {
+                    ExcelStyle.Font.Flags |= FontParts.Family;
+                    if (!string.IsNullOrEmpty(fontFamilyStr))
+                    {
+                        string fontFamilyStrTrim = fontFamilyStr;
+                        fontFamilyStrTrim = fontFamilyStrTrim.Trim();
+                        if (!string.IsNullOrEmpty(fontFamilyStrTrim))
+                        {
+                            // The first comma-separated entry is the font name; only the second
+                            // entry is mapped to a family. For example, "'Arial', sans-serif"
+                            // gives the name Arial plus the mapped sans-serif family, and any
+                            // further entries are ignored.
+                            string[] nameAndFamily = fontFamilyStrTrim.Split(new char[] { ',' });
+                            if (nameAndFamily.Length > 0)
+                            {
+                                string name = nameAndFamily[0];
+                                // The first and last characters are removed without checking that
+                                // they match. A name of a single quote character throws
+                                // ArgumentOutOfRangeException.
+                                if (name.StartsWith("'", StringComparison.Ordinal) || name.StartsWith("\"", StringComparison.Ordinal))
+                                {
+                                    name = name.Substring(1, name.Length - 2);
+                                }
+
+                                FontStyle2 font = ExcelStyle.Font;
+                                if (!string.IsNullOrEmpty(name))
+                                {
+                                    font.Name = name;
+                                    font.Flags |= FontParts.Name;
+                                }
+                                if (nameAndFamily.Length > 1)
+                                {
+                                    int f = StyleWriter.FromFontFamilyName(nameAndFamily[1]);
+                                    font.Family = f;
+                                    font.Flags |= FontParts.Family;
+                                }
+                                else
+                                {
+                                    // With no family part, family 0 is still written and flagged.
+                                    font.Family = 0;
+                                    font.Flags |= FontParts.Family;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            else
+            {
+                // The theme shorthand string may be null here when no "font" property was given.
+                StyleWriter.ParseFontShorthand(ref ExcelStyle.Font, themeFontStr);
+            }
+        }
+
+        /// <summary>
+        /// Expects the reader on a StartArray. Null entries are kept as null items, so list
+        /// positions match the JSON array.
+        /// </summary>
+        static List<StyleEntry2> ReadDropDowns(JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.None && !jsonReader.ReadNext())
+                throw new FormatException("Error reading JArray from JsonReader.");
+
+            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            {
+                throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
+            }
+
+            List<StyleEntry2> list = new List<StyleEntry2>();
+            int depth = jsonReader.CurrentDepth;
+            // The reader advances onto the first element before the loop. An empty array reaches
+            // EndArray at once and returns an empty list.
+            if (!jsonReader.ReadNext())
+                throw new FormatException("Error reading from JsonReader. File was truncated.");
+            do
+            {
+                StyleEntry2 item = null;
+                if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                {
+                    item = JsonHelper.ReadObject<StyleEntry2>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDropDown(reader, handler));
+                }
+                else
+                {
+                    if (jsonReader.CurrentToken == JsonTokenType.EndArray)
+                        break;
+                    if (jsonReader.CurrentToken != JsonTokenType.Null)
+                        throw new FormatException("Unexpected token while loading JArray.");
+                }
+                list.Add(item);
+            } while (jsonReader.ReadNext());
+
+            // After the break the reader sits on the EndArray, whose depth equals the
+            // StartArray's. Any other depth means the input ended inside the array.
+            if (jsonReader.CurrentDepth != depth)
+                throw new FormatException("Unexpected end of content while loading.");
+            return list;
+        }
+
+        /// <summary>
+        /// Same array protocol as ReadDropDowns: null entries are preserved, and any token other
+        /// than an object, null or the end of the array throws.
+        /// </summary>
+        static List<CellStyleData> ReadCellButtons(JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.None && !jsonReader.ReadNext())
+                throw new FormatException("Error reading JArray from JsonReader.");
+
+            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            {
+                throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
+            }
+
+            List<CellStyleData> list = new List<CellStyleData>();
+            int depth = jsonReader.CurrentDepth;
+            if (!jsonReader.ReadNext())
+                throw new FormatException("Error reading from JsonReader. File was truncated.");
+            do
+            {
+                CellStyleData item = null;
+                if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                {
+                    item = JsonHelper.ReadObject<CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader2.ReadCellButton(reader, handler));
+                }
+                else
+                {
+                    if (jsonReader.CurrentToken == JsonTokenType.EndArray)
+                        break;
+                    if (jsonReader.CurrentToken != JsonTokenType.Null)
+                        throw new FormatException("Unexpected token while loading JArray.");
+                }
+                list.Add(item);
+            } while (jsonReader.ReadNext());
+
+            if (jsonReader.CurrentDepth != depth)
+                throw new FormatException("Unexpected end of content while loading.");
+            return list;
+        }
+
+        /// <summary>
+        /// Unlike the other array readers, a reader in the None state that cannot advance falls
+        /// through to the not-an-array error.
+        /// </summary>
+        static List<StyleRule> ReadDecorationList(JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.None)
+                jsonReader.ReadNext();
+
+            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            {
+                throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
+            }
+
+            List<StyleRule> list = new List<StyleRule>();
+            int depth = jsonReader.CurrentDepth;
+            if (!jsonReader.ReadNext())
+                throw new FormatException("Error reading from JsonReader. File was truncated.");
+            do
+            {
+                StyleRule item = null;
+                if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                {
+                    item = JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler));
+                }
+                else
+                {
+                    if (jsonReader.CurrentToken == JsonTokenType.EndArray)
+                        break;
+                    if (jsonReader.CurrentToken != JsonTokenType.Null)
+                        throw new FormatException("Unexpected token while loading JArray.");
+                }
+                list.Add(item);
+            } while (jsonReader.ReadNext());
+
+            if (jsonReader.CurrentDepth != depth)
+                throw new FormatException("Unexpected end of content while loading.");
+            return list;
+        }
+
+        /// <summary>
+        /// Accepts an array, a single object wrapped as a one-item list, or null. Any other token
+        /// throws.
+        /// </summary>
+        static List<StyleFlags> ReadMaskList(JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.None)
+                jsonReader.ReadNext();
+            // The depth is compared after reading, so the reader must finish on the token that
+            // closes the value it started on.
+            int originalDepth = jsonReader.CurrentDepth;
+            List<StyleFlags> o;
+            switch (jsonReader.CurrentToken)
+            {
+                case JsonTokenType.StartArray:
+                    o = ReadMaskArray(jsonReader);
+                    break;
+                case JsonTokenType.StartObject:
+                    o = new List<StyleFlags>() { JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler)) };
+                    break;
+                case JsonTokenType.Null:
+                    o = null;
+                    break;
+                default:
+                    throw new FormatException("Unexpected token while loading composite type.");
+            }
+
+            if (jsonReader.CurrentDepth != originalDepth)
+                throw new FormatException("Unexpected end of content while loading.");
+
+            return o;
+        }
+
+        /// <summary>
+        /// Accepts the same shapes as ReadMaskList: an array, one object or null.
+        /// </summary>
+        static List<StyleRule> ReadDecoration(JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.None)
+                jsonReader.ReadNext();
+            int originalDepth = jsonReader.CurrentDepth;
+            List<StyleRule> o;
+            switch (jsonReader.CurrentToken)
+            {
+                case JsonTokenType.StartArray:
+                    o = ReadDecorationList(jsonReader);
+                    break;
+                case JsonTokenType.StartObject:
+                    o = new List<StyleRule>() { JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler)) };
+                    break;
+                case JsonTokenType.Null:
+                    o = null;
+                    break;
+                default:
+                    throw new FormatException("Unexpected token while loading composite type.");
+            }
+
+            if (jsonReader.CurrentDepth != originalDepth)
+                throw new FormatException("Unexpected end of content while loading.");
+
+            return o;
+        }
+
+        static List<StyleFlags> ReadMaskArray(JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.None && !jsonReader.ReadNext())
+                throw new FormatException("Error reading JArray from JsonReader.");
+
+            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            {
+                throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
+            }
+
+            List<StyleFlags> list = new List<StyleFlags>();
+            int depth = jsonReader.CurrentDepth;
+            if (!jsonReader.ReadNext())
+                throw new FormatException("Error reading from JsonReader. File was truncated.");
+
+            ReadMaskItems(jsonReader, list);
+
+            if (jsonReader.CurrentDepth != depth)
+                throw new FormatException("Unexpected end of content while loading.");
+
+            return list;
+        }
+
+        /// <summary>
+        /// Expects the reader on the first element. It returns on EndArray, leaving the reader
+        /// there for the caller's depth check. If the input ends first, the loop exits and the
+        /// caller's depth check reports it.
+        /// </summary>
+        static void ReadMaskItems(JsonReader2 jsonReader, List<StyleFlags> list)
+        {
+            do
+            {
+                StyleFlags item = null;
+                switch (jsonReader.CurrentToken)
+                {
+                    case JsonTokenType.StartObject:
+                        item = JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler));
+                        break;
+                    case JsonTokenType.Null:
+                        break;
+                    case JsonTokenType.EndArray:
+                        return;
+                    default:
+                        throw new FormatException("Unexpected token while loading JArray.");
+                }
+                list.Add(item);
+            } while (jsonReader.ReadNext());
+        }
+
+        static void EnsureCellExtras(NamedStyle node)
+        {
+            if (node.overrides == null)
+                node.overrides = new StyleOverride();
+        }
+
+        /// <summary>
+        /// Rebuilds an object or array value as JSON text. The trailing comma left by
+        /// AppendJsonTokens is trimmed. Scalars produce an empty string.
+        /// </summary>
+        public static string ReadJsonText(JsonReader2 value)
+        {
+            var c = new StringBuilder();
+
+            if (value.CurrentToken == JsonTokenType.PropertyName)
+                value.ReadNext();
+
+            if (value.CurrentToken == JsonTokenType.StartObject || value.CurrentToken == JsonTokenType.StartArray)
+            {
+                if (value.CurrentToken == JsonTokenType.StartObject)
+                {
+                    c.Append("{");
+                }
+                else
+                {
+                    c.Append("[");
+                }
+
+                AppendJsonTokens(value, c);
+                if (c.ToString().EndsWith(",", StringComparison.Ordinal))
+                {
+                    c.Remove(c.Length - 1, 1);
+                }
+            }
+
+            return c.ToString();
+        }
+
+        /// <summary>
+        /// Returns a StringBuilder holding the JSON text for objects and arrays, and the raw scalar
+        /// value otherwise. Callers tell the two apart by type.
+        /// </summary>
+        public static object ReadJsonValue(JsonReader2 token)
+        {
+            if (token.CurrentToken == JsonTokenType.PropertyName)
+                token.ReadNext();
+
+            var c = new StringBuilder();
+
+            if (token.CurrentToken == JsonTokenType.StartObject || token.CurrentToken == JsonTokenType.StartArray)
+            {
+                if (token.CurrentToken == JsonTokenType.StartObject)
+                {
+                    c.Append("{");
+                }
+                else
+                {
+                    c.Append("[");
+                }
+
+                AppendJsonTokens(token, c);
+                if (c.ToString().EndsWith(",", StringComparison.Ordinal))
+                {
+                    c.Remove(c.Length - 1, 1);
+                }
+                return c;
+            }
+
+            return token.CurrentValue;
+        }
+
+        /// <summary>
+        /// Object or array formatters are reparsed from their text with a JsonTextReader. A string
+        /// becomes the Key. Any other scalar yields an empty entry, which ApplyFormatter turns into
+        /// "General".
+        /// </summary>
+        static StyleEntry ReadFormatter(JsonReader2 reader)
+        {
+            var code = ReadJsonValue(reader);
+
+            if (code is StringBuilder formatter)
+            {
+                using (var stringReader = new StringReader(formatter.ToString()))
+                using (var jsonReader = new JsonTextReader(stringReader))
+                {
+                    return StyleJsonReader.ReadFormatterOrString(jsonReader, new UnknownValueHandler());
+                }
+            }
+
+            if (code is string codeForamt)
+            {
+                return new StyleEntry { Key = codeForamt };
+            }
+
+            return new StyleEntry();
+        }
+
+        /// <summary>
+        /// Returns false when the value is null, or when it ends up with no color and no line
+        /// style. In that case the part flags are cleared, so the edge counts as not applied.
+        /// </summary>
+        internal static bool ReadBorder(ref BorderEdge border, JsonReader2 jsonReader)
+        {
+            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                return false;
+
+            // The style flag is set up front. The final check removes it again if nothing usable
+            // was read.
+            border.PartFlags |= BorderParts.Style;
+
+            int j = jsonReader.CurrentDepth;
+            bool colorSpecified = false;
+            while (jsonReader.ReadNext())
+            {
+                if (jsonReader.CurrentToken == JsonTokenType.EndObject && j == jsonReader.CurrentDepth)
+                    break;
+                if (jsonReader.CurrentToken == JsonTokenType.PropertyName)
+                {
+                    switch (jsonReader.CurrentValue as string)
+                    {
+                        case "color":
+                        case "borderColor":
+                            jsonReader.ReadNext();
+                            colorSpecified = true;
+                            var colorStr = jsonReader.CurrentValue as string;
+                            // A blank color still counts as specified, so a later style will not
+                            // substitute black.
+                            if (string.IsNullOrWhiteSpace(colorStr))
+                                continue;
+                            border.Color = StyleWriter.ParseColorInfo(colorStr);
+                            border.Color.SetAllFeatures();
+                            break;
+                        case "style":
+                            jsonReader.ReadNext();
+                            if (jsonReader.CurrentToken != JsonTokenType.Integer && jsonReader.CurrentToken != JsonTokenType.String)
+                                continue;
+                            var styleInt32 = Convert.ToInt32(jsonReader.CurrentValue);
+                            border.LineStyle = StyleWriter.ToBorderLineStyle(styleInt32);
+                            // A numeric style with no color seen earlier defaults to black. A
+                            // color that appears later still replaces it, but a color placed first
+                            // is kept.
+                            if (!colorSpecified)
+                            {
+                                border.Color = StyleWriter.ParseColorInfo("#000000");
+                                border.Color.SetAllFeatures();
+                            }
+                            break;
+                        case "borderStyle":
+                            jsonReader.ReadNext();
+                            var styleName = jsonReader.CurrentValue as string;
+                            border.LineStyle = StyleWriter.ParseBorderStyle(styleName);
+                            break;
+                        case "borderWidth":
+                            jsonReader.ReadNext();
+                            var thick = Convert.ToInt32(jsonReader.CurrentValue);
+                            // A width of zero turns off the line whatever style was read before
+                            // it. Nonzero widths do not change the style.
+                            if (thick == 0)
+                                border.LineStyle = BorderLineStyle.None;
+                            break;
+                    }
+                }
+            }
+            if (border.Color.Kind == default && border.LineStyle == BorderLineStyle.None)
+            {
+                border.PartFlags = BorderParts.None;
+                return false;
+            }
+            // An edge without a line keeps no color, so a color-only edge is still reported as set
+            // but drawn empty.
+            if (border.LineStyle == BorderLineStyle.None)
+                border.Color = default;
+            return true;
+        }
+
+        /// <summary>
+        /// The dictionary form of ReadBorder. Only integer values that come through as long or
+        /// string are accepted for style, and the style flag is set only when such a style is read.
+        /// </summary>
+        internal static bool ReadBorderDictionary(ref BorderEdge border, Dictionary<string, object> jsonReader)
+        {
+            if (jsonReader == null) return false;
+
+            bool colorSpecified = false;
+            foreach (KeyValuePair<string, object> kvp in jsonReader)
+            {
+                switch (kvp.Key)
+                {
+                    case "color":
+                        colorSpecified = true;
+                        var color = kvp.Value as string;
+                        if (string.IsNullOrWhiteSpace(color))
+                            continue;
+                        border.Color = StyleWriter.ParseColorInfo(color);
+                        border.Color.SetAllFeatures();
+                        break;
+                    case "style":
+                        if (kvp.Value is string || kvp.Value is long)
+                        {
+                            var styleInt32 = Convert.ToInt32(kvp.Value);
+                            border.LineStyle = StyleWriter.ToBorderLineStyle(styleInt32);
+
+                            border.PartFlags |= BorderParts.Style;
+
+                            if (!colorSpecified)
+                            {
+                                border.Color = StyleWriter.ParseColorInfo("#000000");
+                                border.Color.SetAllFeatures();
+                            }
+                        }
+                        break;
+                }
+            }
+
+            if (border.Color.Kind == default && border.LineStyle == BorderLineStyle.None)
+            {
+                border.PartFlags = BorderParts.None;
+                return false;
+            }
+            if (border.LineStyle == BorderLineStyle.None)
+                border.Color = default;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Parses a pipe-separated string of key_value pairs, for example "color_#FF0000|style_1".
+        /// Black is substituted only when the string is a single style item. Always returns true
+        /// for non-null input.
+        /// </summary>
+        internal static bool ParseBorderString(ref BorderEdge border, string styleStr)
+        {
+            if (styleStr is null) return false;
+
+            string[] list = styleStr.Split('|');
+
+            var hasStyleItem = false;
+            if (list.Length == 1 && list[0].StartsWith("style", StringComparison.Ordinal))
+            {
+                hasStyleItem = true;
+            }
+            foreach (var styleItemStr in list)
+            {
+                var style = styleItemStr.Split('_');
+                // Items that do not split into exactly two parts are ignored, so values containing
+                // an underscore are skipped.
+                if (style.Length == 2)
+                {
+                    if (style[0] == "color")
+                    {
+                        if (!string.IsNullOrWhiteSpace(style[1]))
+                        {
+                            border.Color = StyleWriter.ParseColorInfo(style[1]);
+                            border.Color.SetAllFeatures();
+                        }
+                    }
+                    else if (style[0] == "style")
+                    {
+                        if (!string.IsNullOrWhiteSpace(style[1]))
+                        {
+                            // Convert.ToInt32 throws on non-numeric text here; it is not caught.
+                            var styleInt32 = Convert.ToInt32(style[1]);
+                            border.LineStyle = StyleWriter.ToBorderLineStyle(styleInt32);
+                            border.PartFlags |= BorderParts.Style;
+                            if (hasStyleItem)
+                            {
+                                border.Color = StyleWriter.ParseColorInfo("#000000");
+                                border.Color.SetAllFeatures();
+                            }
+                        }
+                        else
+                        {
+                            border.ClearFeatures();
+                        }
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads the outline column object up to its matching EndObject. Each value is consumed
+        /// before HasFilterState is checked, so skipped properties leave the reader on the value
+        /// token.
+        /// </summary>
+        void ReadOutlineColumn(Worksheet3 output, JsonReader2 jsonReader)
+        {
+            int depth = jsonReader.CurrentDepth;
+            while (jsonReader.ReadNext())
+            {
+                if (jsonReader.CurrentToken == JsonTokenType.EndObject && depth == jsonReader.CurrentDepth)
+                {
+                    break;
+                }
+
+                if (jsonReader.CurrentToken == JsonTokenType.PropertyName)
+                {
+                    switch (jsonReader.CurrentValue as string)
+                    {
+                        case "columnIndex":
+                            jsonReader.ReadNext();
+                            if (HasFilterState())
+                                continue;
+                            output.OutlineColumn.ColumnIndex = Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture);
+                            break;
+
+                        case "showImage":
+                            jsonReader.ReadNext();
+                            if (HasFilterState()) continue;
+                            output.OutlineColumn.ShowImage = Convert.ToBoolean(jsonReader.CurrentValue);
+                            break;
+                        case "images":
+                            jsonReader.ReadNext();
+                            ReadOutlineImages(output, jsonReader);
+                            break;
+
+                        case "showCheckBox":
+                            jsonReader.ReadNext();
+                            if (HasFilterState()) continue;
+                            output.OutlineColumn.ShowCheckBox = Convert.ToBoolean(jsonReader.CurrentValue);
+                            break;
+
+                        case "showIndicator":
+                            jsonReader.ReadNext();
+                            if (HasFilterState()) continue;
+                            output.OutlineColumn.ShowIndicator = Convert.ToBoolean(jsonReader.CurrentValue);
+                            break;
+
+                        case "expandIndicator":
+                            jsonReader.ReadNext();
+                            // The image is parsed before the filter check. Unparsable indicators
+                            // leave the current one unchanged.
+                            Tuple<object, ImageType> expandImage = ParseOutlineImage(jsonReader.CurrentValue as string);
+                            if (expandImage == null || HasFilterState())
+                                continue;
+                            output.OutlineColumn.ExpandIndicator = expandImage;
+                            break;
+
+                        case "collapseIndicator":
+                            jsonReader.ReadNext();
+                            Tuple<object, ImageType> collapseImage = ParseOutlineImage(jsonReader.CurrentValue as string);
+                            if (collapseImage == null || HasFilterState())
+                                continue;
+                            output.OutlineColumn.CollapseIndicator = collapseImage;
+                            break;
+
+                        case "maxLevel":
+                            jsonReader.ReadNext();
+                            if (HasFilterState())
+                                continue;
+                            output.OutlineColumn.MaxLevel = Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture);
+                            break;
+
+                        case "data":
+                            jsonReader.ReadNext();
+                            ReadOutlineData(output, jsonReader);
+                            break;
+
+                        default:
+                            break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads a flat array of image strings up to the matching EndArray. Null results from
+        /// ParseOutlineImage are still added, which keeps positions in step with the array.
+        /// </summary>
+        void ReadOutlineImages(Worksheet3 output, JsonReader2 jsonReader)
+        {
+            int depth = jsonReader.CurrentDepth;
+            while (jsonReader.ReadNext())
+            {
+                if (jsonReader.CurrentToken == JsonTokenType.EndArray && depth == jsonReader.CurrentDepth)
+                {
+                    break;
+                }
+
+                Tuple<object, ImageType> image = ParseOutlineImage(jsonReader.CurrentValue as string);
+                if (HasFilterState())
+                    continue;
+                output.OutlineColumn.Images.Add(image);
+            }
+        }
+    }
+}

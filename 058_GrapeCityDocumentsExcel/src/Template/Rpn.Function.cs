@@ -1,0 +1,24 @@
+using GrapeCity.Documents.Excel;
+using GrapeCity.Documents.Excel.Core;
+using GrapeCity.Documents.Excel.Core.WorkSheets;
+using GrapeCity.Documents.Excel.Expressions;
+using GrapeCity.Documents.Excel.Functions;
+using GrapeCity.Documents.Excel.OpenXmlFormat;
+using System.Collections.Generic;
+using GrapeCity.Documents.Excel.Serialization;
+using GrapeCity.Documents.Excel.Utility;
+using GrapeCity.Documents.ExcelTemplate.Utility;
+
+namespace GrapeCity.Documents.Excel.Template
+{
+  /// <summary>
+  /// Operands are passed as resolvers rather than values, so a function decides itself when and
+  /// whether to resolve each one.
+  /// </summary>
+  internal interface IFunction
+  {
+    string Name { get; }
+
+    object Evaluate(ConditionContext context, IList<ICellResolver> operands);
+  }
+}

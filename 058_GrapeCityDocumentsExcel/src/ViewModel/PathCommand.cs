@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Excel.ViewModel
+{
+	/// <summary>
+	/// A single path drawing step. Clone must return an independent copy.
+	/// </summary>
+	internal abstract class PathCommand
+	{
+		public PathCommandKind Kind;
+
+		public abstract PathCommand Clone();
+	}
+}

@@ -1,0 +1,28 @@
+namespace GrapeCity.Documents.Excel.ViewModel
+{
+    /// <summary>
+    /// Builds one text-shape model for a radio group. It copies the name, the default flag, the key
+    /// and the path from the bound value.
+    /// </summary>
+    internal class RadioButtonGroupBuilder:PageSettingsApplier
+    {
+        private readonly BoundValue definition;
+        public RadioButtonGroupBuilder(BoundValue definition,PrintSheetPage page,PageSettings pageSettings):base(definition,page,pageSettings)
+        {
+            this.definition=definition;
+        }
+        protected override void OnUpdateLayout()
+        {
+            var container=new DrawingContainer();
+            var model=new TextShape();
+            this.ApplyPageSettings(model,container);
+            model.az=FormControlKind.RadioButtonGroup;
+            model.au=this.definition.Name;
+            model.Enabled=this.definition.IsDefault;
+            model.Title=this.definition.Key;
+            model.Note=this.definition.Path;
+            container.f.Add(model);
+            Content=container;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+namespace GrapeCity.Documents.Excel.ViewModel
+{
+    /// <summary>
+    /// Builds one radio-item model, carried on a hyperlink shape, from a linked element.
+    /// </summary>
+    internal class RadioButtonItemBuilder:PageSettingsApplier
+    {
+        private readonly LinkedElement definition;
+        public RadioButtonItemBuilder(LinkedElement definition,PrintSheetPage page,PageSettings pageSettings):base(definition,page,pageSettings)
+        {
+            this.definition=definition;
+        }
+        protected override void OnUpdateLayout()
+        {
+            var container=new DrawingContainer();
+            var model=new HyperlinkShape();
+            this.ApplyPageSettings(model,container);
+            model.az=FormControlKind.RadioButtonItem;
+            model.Url=this.definition.Source;
+            model.Image=this.definition.Format;
+            // With no binding, the alt text, pinned flag, label and description keep whatever the
+            // model already holds.
+            if(this.definition.Binding!=null)
+            {
+                model.AltText=this.definition.Binding.Name;
+                model.Pinned=this.definition.Binding.a;
+                model.Label=this.definition.Binding.b;
+                model.Description=this.definition.Binding.c;
+            }
+            container.f.Add(model);
+            Content=container;
+        }
+    }
+}

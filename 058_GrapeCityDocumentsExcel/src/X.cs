@@ -1,0 +1,1390 @@
+using System;
+using System.Collections.Generic;
+using GrapeCity.Documents.Excel.Drawing.OOModels;
+
+namespace GrapeCity.Documents.Excel
+{
+    internal partial class
+ ChartJsonReader
+    {
+        /// <summary>
+        /// Reads a chart title object. Returns null when the title value is JSON null at this
+        /// level, so a caller can tell "no title" from "empty title". Keys it does not recognise
+        /// are skipped by the loop, and their nested tokens are consumed without effect.
+        /// </summary>
+        public static DataSeries ReadTitle(JsonReader2 reader)
+        {
+            var result = new DataSeries();
+            // The depth is captured before advancing. The loop ends on the first EndObject at or
+            // above this depth, which is this object's own closing brace and not the brace of any
+            // nested child.
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                // A null at this depth means the whole title is null, so any fields already set
+                // are discarded.
+                if (reader.mf == JsonTokenType.Null && depth >= reader.mi)
+                    return null;
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "pos":
+                            {
+                                // Advances from the property name to its value before the value is
+                                // converted. Every scalar case below follows this pattern.
+                                reader.zf();
+                                // The stored integer is cast straight to the enum. An out-of-range
+                                // number becomes an undefined enum value rather than an error.
+                                result.ArrowType = (DataLabelAnchor)Convert.ToInt32(reader.mg);
+                                break;
+                            }
+                        case "align":
+                            {
+                                reader.zf();
+                                result.Alignment = (ScaleAnchor)Convert.ToInt32(reader.mg);
+                                break;
+                            }
+                        case "tx":
+                            {
+                                result.Position = ReadSeriesText(reader);
+                                break;
+                            }
+                        case "layout":
+                            {
+                                result.Legend = ReadPlotLayout(reader);
+                                break;
+                            }
+                        case "overlay":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "txPr":
+                            {
+                                result.Outline = ReadTextBody(reader, false);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the X rotation. The value must fit in a signed byte (-128..127), otherwise Convert
+        /// throws OverflowException.
+        /// </summary>
+        public static SByteValue ReadRotX(JsonReader2 reader)
+        {
+            var result = new SByteValue();
+            reader.zf();
+            // Example: {"val": -20} or a bare -20 both give -20, and 200 throws.
+            result.Value = Convert.ToSByte(ReadValueAttribute(reader));
+            return result;
+        }
+
+        /// <summary>
+        /// Accepts either a bare scalar or an object of the form {"val": x}. Callers must already
+        /// have moved onto the value token. If the object's first property is not "val", this
+        /// returns null.
+        /// </summary>
+        public static object ReadValueAttribute(JsonReader2 reader)
+        {
+            if (reader.mf == JsonTokenType.StartObject)
+            {
+                reader.zf();
+                // Only the first property of the object is examined. Any tokens after the value,
+                // including the closing brace, are left for the caller's loop to consume.
+                if (reader.mg.Equals("val"))
+                {
+                    reader.zf();
+                    return reader.mg;
+                }
+            }
+            else return reader.mg;
+            // Reached only for an object whose first key is not "val". Convert.ToSByte,
+            // Convert.ToUInt16 and Convert.ToByte then turn null into 0.
+            return null;
+        }
+
+        /// <summary>
+        /// Reads the height percentage as an unsigned 16-bit value. A negative number or one above
+        /// 65535 throws OverflowException.
+        /// </summary>
+        public static UShortPercentValue ReadHPercent(JsonReader2 reader)
+        {
+            var result = new UShortPercentValue();
+            reader.zf();
+            result.Value = Convert.ToUInt16(ReadValueAttribute(reader));
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the Y rotation as an unsigned 16-bit value, so a negative angle throws instead of
+        /// wrapping.
+        /// </summary>
+        public static UShortZeroValue ReadRotY(JsonReader2 reader)
+        {
+            var result = new UShortZeroValue();
+            reader.zf();
+            result.Value = Convert.ToUInt16(ReadValueAttribute(reader));
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the depth percentage. It uses the same unsigned 16-bit conversion and the same
+        /// overflow rule as the height.
+        /// </summary>
+        public static UShortHundredValue ReadDepthPercent(JsonReader2 reader)
+        {
+            var result = new UShortHundredValue();
+            reader.zf();
+            result.Value = Convert.ToUInt16(ReadValueAttribute(reader));
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the perspective. It must fit in a byte (0..255).
+        /// </summary>
+        public static ByteThirtyValue ReadPerspective(JsonReader2 reader)
+        {
+            var result = new ByteThirtyValue();
+            reader.zf();
+            result.Value = Convert.ToByte(ReadValueAttribute(reader));
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the 3D view settings. Each sub-reader advances to its own value, so this loop only
+        /// dispatches on property names.
+        /// </summary>
+        public static ShapeStyle ReadView3D(JsonReader2 reader)
+        {
+            var result = new ShapeStyle();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "rotX":
+                            {
+                                result.Opacity = ReadRotX(reader);
+                                break;
+                            }
+                        case "hPercent":
+                            {
+                                result.Width = ReadHPercent(reader);
+                                break;
+                            }
+                        case "rotY":
+                            {
+                                result.Height = ReadRotY(reader);
+                                break;
+                            }
+                        case "depthPercent":
+                            {
+                                result.Rotation = ReadDepthPercent(reader);
+                                break;
+                            }
+                        case "rAngAx":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "perspective":
+                            {
+                                result.Depth = ReadPerspective(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads a chart surface, such as a floor or wall: thickness, shape properties and picture
+        /// options.
+        /// </summary>
+        public static TextBox2 ReadSurface(JsonReader2 reader)
+        {
+            var result = new TextBox2();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "thickness":
+                            {
+                                result.Paragraph = ReadUIntValue(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "pictureOptions":
+                            {
+                                result.Hyperlink = ReadPictureOptions(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the data table options. Each of the four border and key flags goes to its own
+        /// geometry slot, so they must not be merged.
+        /// </summary>
+        public static Picture2 ReadDataTable(JsonReader2 reader)
+        {
+            var result = new Picture2();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "showHorzBorder":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showVertBorder":
+                            {
+                                result.LineGeometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showOutline":
+                            {
+                                result.ShapeGeometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showKeys":
+                            {
+                                result.EffectGeometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "txPr":
+                            {
+                                result.Outline = ReadTextBody(reader, false);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// These scalar readers convert the raw token directly and do not accept the {"val": x}
+        /// form that ReadValueAttribute handles.
+        /// </summary>
+        public static ShadowBlurValue ReadUInt16Value(JsonReader2 reader)
+        {
+            var result = new ShadowBlurValue();
+            reader.zf();
+            result.Value = Convert.ToUInt16(reader.mg);
+            return result;
+        }
+
+        public static SByteZeroValue ReadSByteValue(JsonReader2 reader)
+        {
+            var result = new SByteZeroValue();
+            reader.zf();
+            result.Value = Convert.ToSByte(reader.mg);
+            return result;
+        }
+
+        public static BoxShapeOption ReadFanValue(JsonReader2 reader)
+        {
+            var result = new BoxShapeOption();
+            reader.zf();
+            result.Shape = (Bar3DShape)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        public static UIntHundredValue ReadUInt32Value(JsonReader2 reader)
+        {
+            var result = new UIntHundredValue();
+            reader.zf();
+            result.Value = Convert.ToUInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It walks to the end of the current object and always returns
+        /// SizeTarget.Area2. Property names are read and then ignored.
+        /// </summary>
+        public static SizeTarget ReadPlotAreaType(JsonReader2 reader)
+        {
+            var result = SizeTarget.Area2;
+            int depth = reader.mi;
+            // If called with the reader on a scalar rather than an object, this loop can run past
+            // the value until an EndObject at or above the starting depth.
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the size target from a bare integer token that follows the property name.
+        /// </summary>
+        public static FillAreaOption ReadPlotAreaTypeElement(JsonReader2 reader)
+        {
+            var result = new FillAreaOption();
+            reader.zf();
+            result.Area = (SizeTarget)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        public static UShortNoneValue ReadUInt16Item(JsonReader2 reader)
+        {
+            var result = new UShortNoneValue();
+            reader.zf();
+            result.Value = Convert.ToUInt16(reader.mg);
+            return result;
+        }
+
+        public static ByteTenValue ReadByteValue(JsonReader2 reader)
+        {
+            var result = new ByteTenValue();
+            reader.zf();
+            result.Value = Convert.ToByte(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Maps the numbers 0..3 to the value basis kinds. Any other number, including a negative
+        /// one, falls back to Automatic2. The reader must already be positioned on the number,
+        /// because this method does not advance.
+        /// </summary>
+        public static ValueSourceType ReadValueBasis(JsonReader2 reader)
+        {
+            switch (Convert.ToInt32(reader.mg))
+            {
+                case 0:
+                    return ValueSourceType.pos;
+                case 1:
+                    return ValueSourceType.val;
+                case 2:
+                    return ValueSourceType.percent;
+                case 3:
+                    return ValueSourceType.cust;
+                default:
+                    return ValueSourceType.Automatic2;
+            }
+        }
+
+        /// <summary>
+        /// Advances once onto the number and then delegates, so ReadValueBasis itself never moves
+        /// the reader.
+        /// </summary>
+        public static AutoModeOption ReadValueBasisElement(JsonReader2 reader)
+        {
+            var result = new AutoModeOption();
+            reader.zf();
+            result.Mode = ReadValueBasis(reader);
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the pie-of-pie split point list. Only the "secondPiePt" key is handled, and all
+        /// other keys are skipped.
+        /// </summary>
+        public static ItemList ReadPieSecondaryPoints(JsonReader2 reader)
+        {
+            var result = new ItemList();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName && (reader.mg as string) == "secondPiePt")
+                {
+                    var list = new List<UIntValue>();
+                    // Steps onto the array's StartArray token. The list depth is taken there so
+                    // the inner loop stops at the matching EndArray and not at an inner one.
+                    reader.zf();
+                    int listDepth = reader.mi;
+                    while (reader.zf())
+                    {
+                        if (reader.mf == JsonTokenType.EndArray && listDepth >= reader.mi)
+                            break;
+                        // Only object elements are read, and any scalar elements in the array are
+                        // ignored. An empty array gives an empty list, not null.
+                        if (reader.mf == JsonTokenType.StartObject)
+                            list.Add(ReadUIntValue(reader));
+                    }
+                    // If "secondPiePt" appears more than once, the last list replaces the earlier
+                    // ones.
+                    result.Items = list;
+                }
+            }
+            return result;
+        }
+
+        public static UShortSeventyFiveValue ReadUInt16Index(JsonReader2 reader)
+        {
+            var result = new UShortSeventyFiveValue();
+            reader.zf();
+            result.Value = Convert.ToUInt16(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Reads a number format. Visible defaults to true, so a missing "sourceLinked" reads as
+        /// linked to the source. VisibleSet stays false unless the "specified" flag is present.
+        /// </summary>
+        public static FlaggedText ReadNumberFormat(JsonReader2 reader)
+        {
+            var result = new FlaggedText();
+            result.Visible = true;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "formatCode":
+                            {
+                                // zh() reads the format string value itself. No separate zf() call
+                                // is needed before it.
+                                result.Name = reader.zh();
+                                break;
+                            }
+                        case "sourceLinked":
+                            {
+                                reader.zf();
+                                result.Visible = Convert.ToBoolean(reader.mg);
+                                break;
+                            }
+                        case "sourceLinkedSpecified":
+                            {
+                                reader.zf();
+                                result.VisibleSet = Convert.ToBoolean(reader.mg);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns Center. The real
+        /// value is read by ReadTextAlignmentElement.
+        /// </summary>
+        public static TextAlignment2 ReadTextAlignment(JsonReader2 reader)
+        {
+            var result = TextAlignment2.Center;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static Wrapper ReadTextAlignmentElement(JsonReader2 reader)
+        {
+            var result = new Wrapper();
+            reader.zf();
+            result.Inner = (TextAlignment2)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns bestFit. The real
+        /// value is read by ReadLabelPlacementElement.
+        /// </summary>
+        public static DataLabelPosition2 ReadLabelPlacement(JsonReader2 reader)
+        {
+            var result = DataLabelPosition2.bestFit;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static MarkerRef ReadLabelPlacementElement(JsonReader2 reader)
+        {
+            var result = new MarkerRef();
+            reader.zf();
+            result.Marker = (DataLabelPosition2)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the shared data label fields. ReadDataLabelItem and ReadDataLabels repeat the same
+        /// key-to-slot mapping, so a change to one mapping must be made in all three.
+        /// </summary>
+        public static ShapeBase ReadDataLabel(JsonReader2 reader)
+        {
+            var result = new ShapeBase();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "delete":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "numFmt":
+                            {
+                                result.TextBody = ReadNumberFormat(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "txPr":
+                            {
+                                result.Outline = ReadTextBody(reader, false);
+                                break;
+                            }
+                        case "dLblPos":
+                            {
+                                result.Marker = ReadLabelPlacementElement(reader);
+                                break;
+                            }
+                        case "showLegendKey":
+                            {
+                                result.Fill = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showVal":
+                            {
+                                result.Line = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showCatName":
+                            {
+                                result.Shadow = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showSerName":
+                            {
+                                result.Glow = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showPercent":
+                            {
+                                result.SoftEdge = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showBubbleSize":
+                            {
+                                result.Effect = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "separator":
+                            {
+                                result.Name = reader.zh();
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads one per-point data label. "idx" identifies the point. Here "extLst" goes to
+        /// GlowPart through ReadExtensionFlags and not to Format.
+        /// </summary>
+        public static GroupShape ReadDataLabelItem(JsonReader2 reader)
+        {
+            var result = new GroupShape();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "idx":
+                            {
+                                result.Paragraph = ReadUIntValue(reader);
+                                break;
+                            }
+                        case "layout":
+                            {
+                                result.Legend = ReadPlotLayout(reader);
+                                break;
+                            }
+                        case "tx":
+                            {
+                                result.Position = ReadSeriesText(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.GlowPart = ReadExtensionFlags(reader);
+                                break;
+                            }
+                        case "delete":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "numFmt":
+                            {
+                                result.TextBody = ReadNumberFormat(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "txPr":
+                            {
+                                result.Outline = ReadTextBody(reader, false);
+                                break;
+                            }
+                        case "dLblPos":
+                            {
+                                result.Marker = ReadLabelPlacementElement(reader);
+                                break;
+                            }
+                        case "showLegendKey":
+                            {
+                                result.Fill = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showVal":
+                            {
+                                result.Line = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showCatName":
+                            {
+                                result.Shadow = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showSerName":
+                            {
+                                result.Glow = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showPercent":
+                            {
+                                result.SoftEdge = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showBubbleSize":
+                            {
+                                result.Effect = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "separator":
+                            {
+                                result.Name = reader.zh();
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads the data labels of a series or group, including the list of per-point overrides.
+        /// </summary>
+        public static ChartGroup ReadDataLabels(JsonReader2 reader)
+        {
+            var result = new ChartGroup();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "dLbl":
+                            {
+                                var list = new List<GroupShape>();
+                                // Moves onto StartArray so listDepth belongs to the "dLbl" array.
+                                // The inner loop then stops at that array's end and not at the end
+                                // of a nested array.
+                                reader.zf();
+                                int listDepth = reader.mi;
+                                while (reader.zf())
+                                {
+                                    if (reader.mf == JsonTokenType.EndArray && listDepth >= reader.mi)
+                                        break;
+                                    if (reader.mf == JsonTokenType.StartObject)
+                                        list.Add(ReadDataLabelItem(reader));
+                                }
+                                // A later "dLbl" key replaces an earlier list. Zero elements give
+                                // an empty list.
+                                result.Children = list;
+                                break;
+                            }
+                        case "showLeaderLines":
+                            {
+                                result.Shape = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "leaderLines":
+                            {
+                                result.SoftEdgeLayer = ReadDropLines(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                // In this context "extLst" is read as leader line extensions, not
+                                // as the generic extension list.
+                                result.Reflection = ReadLeaderLineExtensions(reader);
+                                break;
+                            }
+                        case "delete":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "numFmt":
+                            {
+                                result.TextBody = ReadNumberFormat(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "txPr":
+                            {
+                                result.Outline = ReadTextBody(reader, false);
+                                break;
+                            }
+                        case "dLblPos":
+                            {
+                                result.Marker = ReadLabelPlacementElement(reader);
+                                break;
+                            }
+                        case "showLegendKey":
+                            {
+                                result.Fill = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showVal":
+                            {
+                                result.Line = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showCatName":
+                            {
+                                result.Shadow = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showSerName":
+                            {
+                                result.Glow = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showPercent":
+                            {
+                                result.SoftEdge = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "showBubbleSize":
+                            {
+                                result.Effect = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "separator":
+                            {
+                                result.Name = reader.zh();
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns circle. The real
+        /// value is read by ReadMarkerSymbolElement.
+        /// </summary>
+        public static MarkerSymbol ReadMarkerSymbol(JsonReader2 reader)
+        {
+            var result = MarkerSymbol.circle;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static AnimationHolder ReadMarkerSymbolElement(JsonReader2 reader)
+        {
+            var result = new AnimationHolder();
+            reader.zf();
+            result.Animation = (MarkerSymbol)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// The stored size is in points and is converted to pixels before it is narrowed to a byte.
+        /// Convert.ToByte rounds to the nearest integer, and a result outside 0..255 throws
+        /// OverflowException.
+        /// </summary>
+        public static ByteFiveValue ReadMarkerSize(JsonReader2 reader)
+        {
+            var result = new ByteFiveValue();
+            reader.zf();
+            result.Value = Convert.ToByte(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+            return result;
+        }
+
+        public static LineOptions ReadMarker(JsonReader2 reader)
+        {
+            var result = new LineOptions();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "symbol":
+                            {
+                                result.Animation = ReadMarkerSymbolElement(reader);
+                                break;
+                            }
+                        case "size":
+                            {
+                                result.Width = ReadMarkerSize(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads a per-point override. "explosion" is stored as an unsigned integer in Caption, and
+        /// "marker" is parsed through ReadMarker.
+        /// </summary>
+        public static ComplexShape ReadDataPoint(JsonReader2 reader)
+        {
+            var result = new ComplexShape();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "idx":
+                            {
+                                result.Paragraph = ReadUIntValue(reader);
+                                break;
+                            }
+                        case "invertIfNegative":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "marker":
+                            {
+                                result.Line = ReadMarker(reader);
+                                break;
+                            }
+                        case "bubble3D":
+                            {
+                                result.Fill = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "explosion":
+                            {
+                                result.Caption = ReadUIntValue(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "pictureOptions":
+                            {
+                                result.Hyperlink = ReadPictureOptions(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns exp. The trendline
+        /// type is read by ReadAxisCrossKindElement.
+        /// </summary>
+        public static TrendlineType2 ReadAxisCrossKind(JsonReader2 reader)
+        {
+            var result = TrendlineType2.exp;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static OptionalValue ReadAxisCrossKindElement(JsonReader2 reader)
+        {
+            var result = new OptionalValue();
+            reader.zf();
+            result.Value = (TrendlineType2)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// The order and period are bytes, so values above 255 or below 0 throw OverflowException.
+        /// </summary>
+        public static ByteTwoValue ReadOrderValue(JsonReader2 reader)
+        {
+            var result = new ByteTwoValue();
+            reader.zf();
+            result.Value = Convert.ToByte(reader.mg);
+            return result;
+        }
+
+        public static OptionalByte ReadPeriodValue(JsonReader2 reader)
+        {
+            var result = new OptionalByte();
+            reader.zf();
+            result.Value = Convert.ToByte(reader.mg);
+            return result;
+        }
+
+        public static LabelBox ReadTrendlineLabel(JsonReader2 reader)
+        {
+            var result = new LabelBox();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "layout":
+                            {
+                                result.Legend = ReadPlotLayout(reader);
+                                break;
+                            }
+                        case "tx":
+                            {
+                                result.Position = ReadSeriesText(reader);
+                                break;
+                            }
+                        case "numFmt":
+                            {
+                                result.Text = ReadNumberFormat(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "txPr":
+                            {
+                                result.Outline = ReadTextBody(reader, false);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            // When a text body is present, its properties object is created if missing, so later
+            // code can use Outline.d without a null check. A label with no "txPr" keeps Outline
+            // null.
+            if (result.Outline != null)
+            {
+                if (result.Outline.d == null)
+                    result.Outline.d = new ShapeTextProperties();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads a trendline. "forward", "backward" and "intercept" go to three separate brush
+        /// slots, in that order.
+        /// </summary>
+        public static SeriesFrame ReadTrendline(JsonReader2 reader)
+        {
+            var result = new SeriesFrame();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "name":
+                            {
+                                result.Name = reader.zh();
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "trendlineType":
+                            {
+                                result.Optional = ReadAxisCrossKindElement(reader);
+                                break;
+                            }
+                        case "order":
+                            {
+                                result.ByteTwo = ReadOrderValue(reader);
+                                break;
+                            }
+                        case "period":
+                            {
+                                result.OptionalByte = ReadPeriodValue(reader);
+                                break;
+                            }
+                        case "forward":
+                            {
+                                result.Brush = ReadDoubleValue(reader);
+                                break;
+                            }
+                        case "backward":
+                            {
+                                result.Brush2 = ReadDoubleValue(reader);
+                                break;
+                            }
+                        case "intercept":
+                            {
+                                result.Brush3 = ReadDoubleValue(reader);
+                                break;
+                            }
+                        case "dispRSqr":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "dispEq":
+                            {
+                                result.Geometry2 = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "trendlineLbl":
+                            {
+                                result.LabelBox = ReadTrendlineLabel(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns x. The direction is
+        /// read by ReadErrDirectionElement.
+        /// </summary>
+        public static AxisDirection ReadErrDirection(JsonReader2 reader)
+        {
+            var result = AxisDirection.x;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static SymbolHolder ReadErrDirectionElement(JsonReader2 reader)
+        {
+            var result = new SymbolHolder();
+            reader.zf();
+            result.Symbol = (AxisDirection)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns Both2.
+        /// </summary>
+        public static ErrorBarDirection2 ReadErrBarType(JsonReader2 reader)
+        {
+            var result = ErrorBarDirection2.Both2;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static ResizeModeOption ReadErrBarTypeElement(JsonReader2 reader)
+        {
+            var result = new ResizeModeOption();
+            reader.zf();
+            result.Mode = (ErrorBarDirection2)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Does not read any value. It consumes the object and always returns cust.
+        /// </summary>
+        public static ErrorBarAmountType ReadErrValType(JsonReader2 reader)
+        {
+            var result = ErrorBarAmountType.cust;
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    var prop = reader.mg;
+                }
+            }
+            return result;
+        }
+
+        public static SizeModeOption ReadErrValTypeElement(JsonReader2 reader)
+        {
+            var result = new SizeModeOption();
+            reader.zf();
+            result.Mode = (ErrorBarAmountType)Convert.ToInt32(reader.mg);
+            return result;
+        }
+
+        /// <summary>
+        /// Reads error bars. The "plus" and "minus" custom ranges go to separate slots, and "val"
+        /// is the fixed amount, used with errValType.
+        /// </summary>
+        public static SeriesRoot ReadErrorBars(JsonReader2 reader)
+        {
+            var result = new SeriesRoot();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "errDir":
+                            {
+                                result.SymbolHolder = ReadErrDirectionElement(reader);
+                                break;
+                            }
+                        case "errBarType":
+                            {
+                                result.Resize = ReadErrBarTypeElement(reader);
+                                break;
+                            }
+                        case "errValType":
+                            {
+                                result.Size = ReadErrValTypeElement(reader);
+                                break;
+                            }
+                        case "noEndCap":
+                            {
+                                result.Geometry = ReadFlagValue(reader);
+                                break;
+                            }
+                        case "plus":
+                            {
+                                result.Shadow = ReadNumericDataSource(reader);
+                                break;
+                            }
+                        case "minus":
+                            {
+                                result.Shadow2 = ReadNumericDataSource(reader);
+                                break;
+                            }
+                        case "val":
+                            {
+                                result.Brush = ReadDoubleValue(reader);
+                                break;
+                            }
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                        case "extLst":
+                            {
+                                result.Format = ReadExtensionList2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads only "spPr" from the object. All other keys are consumed and dropped.
+        /// </summary>
+        public static TransformHolder ReadShapeProps(JsonReader2 reader)
+        {
+            var result = new TransformHolder();
+            int depth = reader.mi;
+            while (reader.zf())
+            {
+                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                    break;
+                if (reader.mf == JsonTokenType.PropertyName)
+                {
+                    switch (reader.mg as string)
+                    {
+                        case "spPr":
+                            {
+                                result.Transform = ReadShapeProperties2(reader);
+                                break;
+                            }
+                    }
+                }
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using C1.Win.C1Themes.Localization;
+using C1.Win.C1Themes.Serialization;
+using C1.Win.C1Themes.Utils;
+using System.Resources;
+using System.Drawing.Design;
+using System.ComponentModel;
+using C1.Win.C1Themes;
+
+namespace C1.Win.C1Themes
+{
+	/// <exclude/>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public class BaseThemePropertiesPropBag : ThemeSectionPropBag
+	{
+	}
+}

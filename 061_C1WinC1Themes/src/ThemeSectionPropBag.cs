@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace C1.Win.C1Themes
+{
+
+	/// <exclude/>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public abstract class ThemeSectionPropBag : ThemeItem
+	{
+	}
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
+{
+    /// <summary>
+    /// Represents a PlotArea.
+    /// </summary>
+    public interface IPlotArea
+    {
+        /// <summary>
+        /// Style of plot area.
+        /// </summary>
+        IStyle Style { get; }
+    }
+}

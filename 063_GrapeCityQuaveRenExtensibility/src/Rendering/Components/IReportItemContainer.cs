@@ -1,0 +1,13 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
+{
+	/// <summary>
+	/// Represents a ReportItem container for layouting.
+	/// </summary>
+	public interface IReportItemContainer
+	{
+		/// <summary>
+		/// Returns child ReportItems.
+		/// </summary>
+		IReadOnlyReportItemCollection ReportItems { get; }
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
+{
+    using Definition.Components;
+
+    /// <summary>
+    /// Represents a table cell.
+    /// </summary>
+    public interface ITableCell : IRenderComponent, IServiceProvider, IReportItemContainer
+    {
+        /// <summary>
+        /// Gets the number of spanned columns.
+        /// </summary>
+        int ColSpan { get; }
+
+        /// <summary>
+        /// Gets the start column index.
+        /// </summary>
+        int StartColumn { get; }
+
+        /// <summary>
+        /// Gets the parent row.
+        /// </summary>
+        ITableRow ParentRow { get; }
+
+        /// <summary>
+        /// Gets the parent table.
+        /// </summary>
+        ITable ParentTable { get; }
+
+        /// <summary>
+        /// Gets the cell height.
+        /// </summary>
+        Length Height { get; }
+
+        /// <summary>
+        /// Gets the width of the spanned columns.
+        /// </summary>
+        float SpanWidth { get; }
+    }
+}

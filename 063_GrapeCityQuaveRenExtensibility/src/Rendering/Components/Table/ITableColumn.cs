@@ -1,0 +1,15 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
+{
+    using Definition.Components;
+
+    /// <summary>
+    /// Represents a table column.
+    /// </summary>
+    public interface ITableColumn : IToggleReceiver
+    {
+        /// <summary>
+        /// Gets or sets the column width.
+        /// </summary>
+        Length Width { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
+{
+    using Definition.Components;
+
+    /// <summary>
+    /// Represents a table row.
+    /// </summary>
+    public interface ITableRow : IToggleReceiver, IDocumentMapItem
+    {
+        /// <summary>
+        /// Gets the cells of the row.
+        /// </summary>
+        ITableCellCollection Cells { get; }
+
+        /// <summary>
+        /// Gets the row height.
+        /// </summary>
+        Length Height { get; }
+
+        /// <summary>
+        /// Gets a value indicating whether the row has dynamic visibility.
+        /// </summary>
+        bool HasDynamicVisibility { get; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+static class VersionInfo
+{
+	public const string Version = "13.3.18800.0";
+}
+
+static class ProductInfo
+{
+	public const int MajorVersionInt = 13;
+	public const string MajorVersion = "13";
+	public const string ProductName = "QuaveRen";
+	public const string CompanyName = "GrapeCity";
+	public const string Manufacturer = "GrapeCity, Inc.";
+	public const string Copyright = "Copyright © 2020 GrapeCity, Inc. All rights reserved.";
+	public const string Trademark = "QuaveRen and QuaveRen logo are registered trademarks of GrapeCity, Inc. All other trademarks are property of their respective owners.";
+	public const string QuaveRenKey = "GrapeCity\\QuaveRen\\v" + MajorVersion;
+	public const string SoftwareKeyPrefix = "SOFTWARE\\";
+	public const string Software64KeyPrefix = "SOFTWARE\\Wow6432Node\\";
+}

@@ -1,0 +1,15 @@
+internal static class AssemblyInfo
+{
+    public const int MajorVersionInt = 12;
+    public const string MajorVersion = "12";
+    public const string AssemblySuffix = ".v" + MajorVersion;
+    public const string ProductName = "QuaveRen"; 
+    public const string CompanyName = "GrapeCity";
+    public const string Manufacturer = CompanyName + ", Inc.";
+    public const string Copyright = "Copyright © 2019 GrapeCity, Inc. All rights reserved.";
+    public const string Trademark = @"QuaveRen and QuaveRen logo are registered trademarks of GrapeCity, Inc. All other trademarks are property of their respective owners.";
+
+    public const string QuaveRenKey = @"GrapeCity\QuaveRen\v" + MajorVersion;
+    public const string SoftwareKeyPrefix = @"SOFTWARE\";
+    public const string Software64KeyPrefix = @"SOFTWARE\Wow6432Node\";
+}

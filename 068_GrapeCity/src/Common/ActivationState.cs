@@ -1,0 +1,15 @@
+namespace GrapeCity.Common
+{
+    /// <summary>
+    /// NoLicense is 0, so an unset state reads as no license.
+    /// </summary>
+    internal enum ActivationState
+    {
+        NoLicense,
+        InvalidLicense,
+        ProductActivated,
+        ProductExpired,
+        TrialActivated,
+        TrialExpired,
+    }
+}

@@ -1,0 +1,79 @@
+namespace GrapeCity.QuaveRen
+{
+  /// <summary>
+  /// Specifies a line style used for drawing borders.
+  /// </summary>
+  public enum BorderLineStyle : byte
+  {
+    /// <summary>
+    /// No border.
+    /// </summary>
+    None = 0,
+
+    /// <summary>
+    /// Solid border.
+    /// </summary>
+    Solid = 1,
+
+    /// <summary>
+    /// Dashed border.
+    /// </summary>
+    Dash = 2,
+
+    /// <summary>
+    /// Dotted border.
+    /// </summary>
+    Dot = 3,
+
+    /// <summary>
+    /// A combination of dashed and dotted border.
+    /// </summary>
+    DashDot = 4,
+
+    /// <summary>
+    /// A combination of two dotted borders followed by a dashed border.
+    /// </summary>
+    DashDotDot = 5,
+
+    /// <summary>
+    /// A double border.
+    /// </summary>
+    Double = 6,
+
+    /// <summary>
+    /// Solid border, a bit thicker than the normal solid border line.
+    /// </summary>
+    ThickSolid = 7,
+
+    /// <summary>
+    /// Dashed border, a bit thicker than the normal dashed border line.
+    /// </summary>
+    ThickDash = 8,
+
+    /// <summary>
+    /// A dotted border which is a bit thicker than the normal dotted border line.
+    /// </summary>
+    ThickDot = 9,
+
+    /// <summary>
+    /// A combination of dashed and dotted border which is a bit thicker than the normal DashDot border.
+    /// </summary>
+    ThickDashDot = 10,
+
+    /// <summary>
+    /// A combination of two dotted borders followed by a dashed border. This style is a bit thicker than
+    /// the normal DashDotDot border line.
+    /// </summary>
+    ThickDashDotDot = 11,
+
+    /// <summary>
+    /// A thick double border.
+    /// </summary>
+    ThickDouble = 12,
+
+    /// <summary>
+    /// Solid border, a bit thicker than the ThickSolid border line.
+    /// </summary>
+    ExtraThickSolid = 13,
+  }
+}

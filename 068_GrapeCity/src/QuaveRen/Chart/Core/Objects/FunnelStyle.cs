@@ -1,0 +1,9 @@
+namespace GrapeCity.QuaveRen.Chart.Core.Objects {
+    /// <summary>
+    /// Funnel drawn flat or as a cylinder.
+    /// </summary>
+    internal enum FunnelStyle {
+        Flat,
+        Cylinder
+    }
+}

@@ -1,0 +1,45 @@
+namespace GrapeCity.QuaveRen.Chart
+{
+  /// <summary>
+  /// Marker styles.
+  /// </summary>
+  public enum MarkerStyle
+  {
+    /// <summary>
+    /// None.
+    /// </summary>
+    None = 0,
+    /// <summary>
+    /// Point.
+    /// </summary>
+    Point,
+    /// <summary>
+    /// Square.
+    /// </summary>
+    Square,
+    /// <summary>
+    /// Circle.
+    /// </summary>
+    Circle,
+    /// <summary>
+    /// Triangle.
+    /// </summary>
+    Triangle,
+    /// <summary>
+    /// Inverted triangle.
+    /// </summary>
+    InvTriangle,
+    /// <summary>
+    /// Diamond.
+    /// </summary>
+    Diamond,
+    /// <summary>
+    /// Pyramid.
+    /// </summary>
+    Pyramid,
+    /// <summary>
+    /// Cross.
+    /// </summary>
+    Cross
+  }
+}

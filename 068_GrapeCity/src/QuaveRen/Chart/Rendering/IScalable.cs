@@ -1,0 +1,8 @@
+namespace GrapeCity.QuaveRen.Chart.Rendering {
+    internal interface IScalable {
+        /// <summary>
+        /// Scale factor; 1 means no scaling.
+        /// </summary>
+        float Scale { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Drawing;
+
+namespace GrapeCity.QuaveRen.Chart.Win.Support {
+    /// <summary>
+    /// Draws a button face in one of its states.
+    /// </summary>
+    internal interface IButtonRenderer {
+        /// <summary>
+        /// Enabled, pressed and hot are independent flags, so every combination must draw sensibly.
+        /// </summary>
+        void Draw(Graphics g, Rectangle rect, bool enabled, bool pressed, bool hot);
+    }
+}

@@ -1,0 +1,15 @@
+using System.Drawing;
+
+namespace GrapeCity.QuaveRen.Chart.Win.Support {
+    /// <summary>
+    /// Items in an owner-drawn list paint themselves and react when chosen.
+    /// </summary>
+    internal interface IOwnerDrawItem {
+        /// <summary>
+        /// The index is the item's position in the list, and selected switches the highlighted
+        /// look.
+        /// </summary>
+        void DrawItem(Graphics g, Rectangle bounds, int index, bool selected);
+        void Picked();
+    }
+}

@@ -1,0 +1,518 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars;
+using GrapeCity.QuaveRen.Chart.Win.Globalization;
+using GrapeCity.QuaveRen.Chart.Win.Support;
+
+namespace GrapeCity.QuaveRen.Chart.Win.Wizard
+{
+	/// <summary>
+	/// This class represents the Legend wizard page.
+	/// </summary>
+	internal class WizardLegendPage : System.Windows.Forms.UserControl, IWizardAware
+	{
+		private System.Windows.Forms.CheckBox checkBoxDisplayLegend;
+		private System.Windows.Forms.RadioButton rbStyleColumn;
+		private System.Windows.Forms.RadioButton rbStyleRow;
+		private System.Windows.Forms.RadioButton rbStyleTable;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatNumericUpDown nudRows;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatNumericUpDown nudColumns;
+		private System.Windows.Forms.CheckBox checkBoxLegendInside;
+		private System.ComponentModel.Container components;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel panelSeriesCollection;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatTextBox textBoxTitle;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatTextBox textBoxFooter;
+		private System.Windows.Forms.Panel panelCommonProp;
+		private ToolBarFont toolBarFontLabels;
+		private ToolBarFont toolBarFontTitle;
+		private ToolBarFont toolBarFontFooter;
+		private System.Windows.Forms.Label labelGap1;
+		private System.Windows.Forms.Label labelGap2;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatComboBox comboBoxPosition;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel yaPanelPosition;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel yaPanelGridLayout;
+		private System.Windows.Forms.Label lblRows;
+		private System.Windows.Forms.Label lblCols;
+		private GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel pnlLabels;
+		private System.Windows.Forms.Label lblFont;
+		private System.Windows.Forms.Panel pnlLayout;
+
+		private Legend _legend;
+		public WizardLegendPage()
+		{
+			InitializeComponent();
+			LocalizeComponent();
+			// Clear drops any items the designer resources added, so the list holds exactly these
+			// nine positions in this order.
+			comboBoxPosition.Items.Clear();
+			foreach (Alignment position in new Alignment[] {
+																 Alignment.TopLeft,
+																 Alignment.Top,
+																 Alignment.TopRight,
+																 Alignment.Left,
+																 Alignment.Center,
+																 Alignment.Right,
+																 Alignment.BottomLeft,
+																 Alignment.Bottom,
+																 Alignment.BottomRight })
+				comboBoxPosition.Items.Add( new UiHelpers.TypedValueWrapper(position, typeof(Alignment)) );
+
+		}
+
+		private void LocalizeComponent()
+		{
+			checkBoxDisplayLegend.Text = strings.WizardLegendPage_checkBoxDisplayLegend_Text;
+
+			lblCols.Text = strings.WizardLegendPage_lblCols_Text;
+			rbStyleRow.Text = strings.WizardLegendPage_rbStyleRow_Text;
+			rbStyleTable.Text = strings.WizardLegendPage_rbStyleTable_Text;
+			lblRows.Text = strings.WizardLegendPage_lblRows_Text;
+			rbStyleColumn.Text = strings.WizardLegendPage_rbStyleColumn_Text;
+			yaPanelGridLayout.Text = strings.WizardLegendPage_yaPanelGridLayout_Text;
+			checkBoxLegendInside.Text = strings.WizardLegendPage_checkBoxLegendInside_Text;
+			yaPanelPosition.Text = strings.WizardLegendPage_yaPanelPosition_Text;
+			panelSeriesCollection.Text = strings.WizardLegendPage_panelSeriesCollection_Text;
+			lblFont.Text = strings.WizardLegendPage_lblFont_Text;
+			pnlLabels.Text = strings.WizardLegendPage_pnlLabels_Text;
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Component Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify 
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager( typeof( WizardLegendPage ) );
+            this.checkBoxDisplayLegend = new System.Windows.Forms.CheckBox();
+            this.panelCommonProp = new System.Windows.Forms.Panel();
+            this.pnlLayout = new System.Windows.Forms.Panel();
+            this.labelGap1 = new System.Windows.Forms.Label();
+            this.labelGap2 = new System.Windows.Forms.Label();
+            this.yaPanelGridLayout = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel();
+            this.lblCols = new System.Windows.Forms.Label();
+            this.rbStyleRow = new System.Windows.Forms.RadioButton();
+            this.rbStyleTable = new System.Windows.Forms.RadioButton();
+            this.lblRows = new System.Windows.Forms.Label();
+            this.nudRows = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatNumericUpDown();
+            this.nudColumns = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatNumericUpDown();
+            this.rbStyleColumn = new System.Windows.Forms.RadioButton();
+            this.yaPanelPosition = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel();
+            this.comboBoxPosition = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatComboBox();
+            this.checkBoxLegendInside = new System.Windows.Forms.CheckBox();
+            this.panelSeriesCollection = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel();
+            this.toolBarFontTitle = new GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars.ToolBarFont();
+            this.textBoxTitle = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatTextBox();
+            this.toolBarFontFooter = new GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars.ToolBarFont();
+            this.textBoxFooter = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.FlatTextBox();
+            this.pnlLabels = new GrapeCity.QuaveRen.Chart.Win.Designer.Controls.YaPanel();
+            this.lblFont = new System.Windows.Forms.Label();
+            this.toolBarFontLabels = new GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars.ToolBarFont();
+            this.panelCommonProp.SuspendLayout();
+            this.pnlLayout.SuspendLayout();
+            this.yaPanelGridLayout.SuspendLayout();
+            ( (System.ComponentModel.ISupportInitialize)( this.nudRows ) ).BeginInit();
+            ( (System.ComponentModel.ISupportInitialize)( this.nudColumns ) ).BeginInit();
+            this.yaPanelPosition.SuspendLayout();
+            this.panelSeriesCollection.SuspendLayout();
+            this.pnlLabels.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // checkBoxDisplayLegend
+            // 
+            resources.ApplyResources( this.checkBoxDisplayLegend, "checkBoxDisplayLegend" );
+            this.checkBoxDisplayLegend.Name = "checkBoxDisplayLegend";
+            this.checkBoxDisplayLegend.CheckedChanged += new System.EventHandler( this.checkBoxDisplayLegend_CheckedChanged );
+            // 
+            // panelCommonProp
+            // 
+            resources.ApplyResources( this.panelCommonProp, "panelCommonProp" );
+            this.panelCommonProp.BackColor = System.Drawing.Color.Transparent;
+            this.panelCommonProp.Controls.Add( this.checkBoxDisplayLegend );
+            this.panelCommonProp.Name = "panelCommonProp";
+            // 
+            // pnlLayout
+            // 
+            this.pnlLayout.Controls.Add( this.yaPanelGridLayout );
+            this.pnlLayout.Controls.Add( this.yaPanelPosition );
+            resources.ApplyResources( this.pnlLayout, "pnlLayout" );
+            this.pnlLayout.Name = "pnlLayout";
+            // 
+            // labelGap1
+            // 
+            this.labelGap1.BackColor = System.Drawing.Color.Transparent;
+            resources.ApplyResources( this.labelGap1, "labelGap1" );
+            this.labelGap1.Name = "labelGap1";
+            // 
+            // labelGap2
+            // 
+            this.labelGap2.BackColor = System.Drawing.Color.Transparent;
+            resources.ApplyResources( this.labelGap2, "labelGap2" );
+            this.labelGap2.Name = "labelGap2";
+            // 
+            // yaPanelGridLayout
+            // 
+            resources.ApplyResources( this.yaPanelGridLayout, "yaPanelGridLayout" );
+            this.yaPanelGridLayout.BackColor = System.Drawing.Color.AliceBlue;
+            this.yaPanelGridLayout.BorderColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.yaPanelGridLayout.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.yaPanelGridLayout.BorderWidth = 1;
+            this.yaPanelGridLayout.Controls.Add( this.lblCols );
+            this.yaPanelGridLayout.Controls.Add( this.rbStyleRow );
+            this.yaPanelGridLayout.Controls.Add( this.rbStyleTable );
+            this.yaPanelGridLayout.Controls.Add( this.lblRows );
+            this.yaPanelGridLayout.Controls.Add( this.nudRows );
+            this.yaPanelGridLayout.Controls.Add( this.nudColumns );
+            this.yaPanelGridLayout.Controls.Add( this.rbStyleColumn );
+            this.yaPanelGridLayout.EndColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 3 ) ) ) ), ( (int)( ( (byte)( 56 ) ) ) ), ( (int)( ( (byte)( 147 ) ) ) ) );
+            this.yaPanelGridLayout.Expandable = false;
+            this.yaPanelGridLayout.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
+            this.yaPanelGridLayout.Name = "yaPanelGridLayout";
+            this.yaPanelGridLayout.PanelState = GrapeCity.QuaveRen.Chart.Win.Designer.Controls.PanelState.Expanded;
+            this.yaPanelGridLayout.StartColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.yaPanelGridLayout.TabStop = false;
+            this.yaPanelGridLayout.TitleColor = System.Drawing.Color.White;
+            this.yaPanelGridLayout.TitleFont = new System.Drawing.Font( "Verdana", 8F );
+            // 
+            // lblCols
+            // 
+            this.lblCols.BackColor = System.Drawing.Color.Red;
+            resources.ApplyResources( this.lblCols, "lblCols" );
+            this.lblCols.Name = "lblCols";
+            // 
+            // rbStyleRow
+            // 
+            resources.ApplyResources( this.rbStyleRow, "rbStyleRow" );
+            this.rbStyleRow.Name = "rbStyleRow";
+            this.rbStyleRow.CheckedChanged += new System.EventHandler( this.rbStyleRow_CheckedChanged );
+            // 
+            // rbStyleTable
+            // 
+            resources.ApplyResources( this.rbStyleTable, "rbStyleTable" );
+            this.rbStyleTable.Name = "rbStyleTable";
+            this.rbStyleTable.CheckedChanged += new System.EventHandler( this.rbStyleTable_CheckedChanged );
+            // 
+            // lblRows
+            // 
+            this.lblRows.BackColor = System.Drawing.Color.Red;
+            resources.ApplyResources( this.lblRows, "lblRows" );
+            this.lblRows.Name = "lblRows";
+            // 
+            // nudRows
+            // 
+            this.nudRows.BackColor = System.Drawing.Color.Red;
+            resources.ApplyResources( this.nudRows, "nudRows" );
+            this.nudRows.Maximum = new decimal( new int[] {
+            10,
+            0,
+            0,
+            0} );
+            this.nudRows.Name = "nudRows";
+            this.nudRows.ValueChanged += new System.EventHandler( this.nudRows_ValueChanged );
+            // 
+            // nudColumns
+            // 
+            this.nudColumns.BackColor = System.Drawing.Color.Red;
+            resources.ApplyResources( this.nudColumns, "nudColumns" );
+            this.nudColumns.Maximum = new decimal( new int[] {
+            10,
+            0,
+            0,
+            0} );
+            this.nudColumns.Name = "nudColumns";
+            this.nudColumns.ValueChanged += new System.EventHandler( this.nudColumns_ValueChanged );
+            // 
+            // rbStyleColumn
+            // 
+            resources.ApplyResources( this.rbStyleColumn, "rbStyleColumn" );
+            this.rbStyleColumn.Name = "rbStyleColumn";
+            this.rbStyleColumn.CheckedChanged += new System.EventHandler( this.rbStyleColumn_CheckedChanged );
+            // 
+            // yaPanelPosition
+            // 
+            this.yaPanelPosition.BackColor = System.Drawing.Color.AliceBlue;
+            this.yaPanelPosition.BorderColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.yaPanelPosition.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.yaPanelPosition.BorderWidth = 1;
+            this.yaPanelPosition.Controls.Add( this.comboBoxPosition );
+            this.yaPanelPosition.Controls.Add( this.checkBoxLegendInside );
+            this.yaPanelPosition.EndColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 3 ) ) ) ), ( (int)( ( (byte)( 56 ) ) ) ), ( (int)( ( (byte)( 147 ) ) ) ) );
+            this.yaPanelPosition.Expandable = false;
+            this.yaPanelPosition.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
+            resources.ApplyResources( this.yaPanelPosition, "yaPanelPosition" );
+            this.yaPanelPosition.Name = "yaPanelPosition";
+            this.yaPanelPosition.PanelState = GrapeCity.QuaveRen.Chart.Win.Designer.Controls.PanelState.Expanded;
+            this.yaPanelPosition.StartColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.yaPanelPosition.TabStop = false;
+            this.yaPanelPosition.TitleColor = System.Drawing.Color.White;
+            this.yaPanelPosition.TitleFont = new System.Drawing.Font( "Verdana", 8F );
+            // 
+            // comboBoxPosition
+            // 
+            resources.ApplyResources( this.comboBoxPosition, "comboBoxPosition" );
+            this.comboBoxPosition.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxPosition.Name = "comboBoxPosition";
+            this.comboBoxPosition.SelectedIndexChanged += new System.EventHandler( this.comboBoxPosition_SelectedIndexChanged );
+            // 
+            // checkBoxLegendInside
+            // 
+            resources.ApplyResources( this.checkBoxLegendInside, "checkBoxLegendInside" );
+            this.checkBoxLegendInside.Name = "checkBoxLegendInside";
+            this.checkBoxLegendInside.CheckedChanged += new System.EventHandler( this.checkBoxLegendInside_CheckedChanged );
+            // 
+            // panelSeriesCollection
+            // 
+            this.panelSeriesCollection.BackColor = System.Drawing.Color.AliceBlue;
+            this.panelSeriesCollection.BorderColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.panelSeriesCollection.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.panelSeriesCollection.BorderWidth = 1;
+            this.panelSeriesCollection.Controls.Add( this.toolBarFontTitle );
+            this.panelSeriesCollection.Controls.Add( this.textBoxTitle );
+            this.panelSeriesCollection.Controls.Add( this.toolBarFontFooter );
+            this.panelSeriesCollection.Controls.Add( this.textBoxFooter );
+            resources.ApplyResources( this.panelSeriesCollection, "panelSeriesCollection" );
+            this.panelSeriesCollection.EndColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 3 ) ) ) ), ( (int)( ( (byte)( 56 ) ) ) ), ( (int)( ( (byte)( 147 ) ) ) ) );
+            this.panelSeriesCollection.Expandable = true;
+            this.panelSeriesCollection.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
+            this.panelSeriesCollection.Name = "panelSeriesCollection";
+            this.panelSeriesCollection.PanelState = GrapeCity.QuaveRen.Chart.Win.Designer.Controls.PanelState.Expanded;
+            this.panelSeriesCollection.StartColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.panelSeriesCollection.TabStop = false;
+            this.panelSeriesCollection.TitleColor = System.Drawing.Color.White;
+            this.panelSeriesCollection.TitleFont = new System.Drawing.Font( "Verdana", 8F );
+            // 
+            // toolBarFontTitle
+            // 
+            resources.ApplyResources( this.toolBarFontTitle, "toolBarFontTitle" );
+            this.toolBarFontTitle.IsStyleAvailable = false;
+            this.toolBarFontTitle.Name = "toolBarFontTitle";
+            // 
+            // textBoxTitle
+            // 
+            resources.ApplyResources( this.textBoxTitle, "textBoxTitle" );
+            this.textBoxTitle.Name = "textBoxTitle";
+            this.textBoxTitle.TextChanged += new System.EventHandler( this.textBoxTitle_TextChanged );
+            // 
+            // toolBarFontFooter
+            // 
+            resources.ApplyResources( this.toolBarFontFooter, "toolBarFontFooter" );
+            this.toolBarFontFooter.IsStyleAvailable = false;
+            this.toolBarFontFooter.Name = "toolBarFontFooter";
+            // 
+            // textBoxFooter
+            // 
+            resources.ApplyResources( this.textBoxFooter, "textBoxFooter" );
+            this.textBoxFooter.Name = "textBoxFooter";
+            this.textBoxFooter.TextChanged += new System.EventHandler( this.textBoxFooter_TextChanged );
+            // 
+            // pnlLabels
+            // 
+            this.pnlLabels.BackColor = System.Drawing.Color.AliceBlue;
+            this.pnlLabels.BorderColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.pnlLabels.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.pnlLabels.BorderWidth = 1;
+            this.pnlLabels.Controls.Add( this.lblFont );
+            this.pnlLabels.Controls.Add( this.toolBarFontLabels );
+            resources.ApplyResources( this.pnlLabels, "pnlLabels" );
+            this.pnlLabels.EndColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 3 ) ) ) ), ( (int)( ( (byte)( 56 ) ) ) ), ( (int)( ( (byte)( 147 ) ) ) ) );
+            this.pnlLabels.Expandable = true;
+            this.pnlLabels.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
+            this.pnlLabels.Name = "pnlLabels";
+            this.pnlLabels.PanelState = GrapeCity.QuaveRen.Chart.Win.Designer.Controls.PanelState.Expanded;
+            this.pnlLabels.StartColor = System.Drawing.Color.FromArgb( ( (int)( ( (byte)( 89 ) ) ) ), ( (int)( ( (byte)( 135 ) ) ) ), ( (int)( ( (byte)( 214 ) ) ) ) );
+            this.pnlLabels.TabStop = false;
+            this.pnlLabels.TitleColor = System.Drawing.Color.White;
+            this.pnlLabels.TitleFont = new System.Drawing.Font( "Verdana", 8F );
+            // 
+            // lblFont
+            // 
+            resources.ApplyResources( this.lblFont, "lblFont" );
+            this.lblFont.Name = "lblFont";
+            // 
+            // toolBarFontLabels
+            // 
+            resources.ApplyResources( this.toolBarFontLabels, "toolBarFontLabels" );
+            this.toolBarFontLabels.IsStyleAvailable = false;
+            this.toolBarFontLabels.Name = "toolBarFontLabels";
+            // 
+            // WizardLegendPage
+            // 
+            resources.ApplyResources( this, "$this" );
+            this.Controls.Add( this.pnlLayout );
+            this.Controls.Add( this.labelGap2 );
+            this.Controls.Add( this.panelSeriesCollection );
+            this.Controls.Add( this.labelGap1 );
+            this.Controls.Add( this.pnlLabels );
+            this.Controls.Add( this.panelCommonProp );
+            this.Name = "WizardLegendPage";
+            this.panelCommonProp.ResumeLayout( false );
+            this.panelCommonProp.PerformLayout();
+            this.pnlLayout.ResumeLayout( false );
+            this.yaPanelGridLayout.ResumeLayout( false );
+            this.yaPanelGridLayout.PerformLayout();
+            ( (System.ComponentModel.ISupportInitialize)( this.nudRows ) ).EndInit();
+            ( (System.ComponentModel.ISupportInitialize)( this.nudColumns ) ).EndInit();
+            this.yaPanelPosition.ResumeLayout( false );
+            this.yaPanelPosition.PerformLayout();
+            this.panelSeriesCollection.ResumeLayout( false );
+            this.panelSeriesCollection.PerformLayout();
+            this.pnlLabels.ResumeLayout( false );
+            this.pnlLabels.PerformLayout();
+            this.ResumeLayout( false );
+            this.PerformLayout();
+		}
+		#endregion
+
+		public WizardForm WizardForm
+		{
+			set
+			{
+				// Only the first legend of the preview chart is edited, so the preview must
+				// already hold at least one legend before this setter runs.
+				Legend legend = value.PreviewControl.Legends[0];
+				_legend = legend;
+				toolBarFontLabels.InitFrom(_legend.LabelsFont);
+				toolBarFontTitle.InitFrom(_legend.Header);
+				toolBarFontFooter.InitFrom(_legend.Footer);
+
+				textBoxTitle.Text = _legend.Header.Text;
+				textBoxFooter.Text = _legend.Footer.Text;
+				
+				// Each assignment below fires its control's change handler, which writes the same
+				// value straight back to _legend.
+				checkBoxDisplayLegend.Checked = _legend.Visible;
+
+				// This selects an item only if the wrapper compares equal by value to the one
+				// added in the constructor; a fresh instance is never the same reference.
+				comboBoxPosition.SelectedItem = new UiHelpers.TypedValueWrapper(_legend.Alignment, typeof(Alignment));
+				checkBoxLegendInside.Checked = _legend.DockInsideArea;
+
+				nudRows.Value = _legend.GridLayout.Rows;
+				nudColumns.Value = _legend.GridLayout.Columns;
+
+				// A non-zero column count wins over rows, and both zero means table. Checking a
+				// radio button runs its handler, which resets the counts loaded just above, for
+				// example Columns 3 becomes 1.
+				if (_legend.GridLayout.Columns != 0)
+					rbStyleColumn.Checked = true;
+				else if (_legend.GridLayout.Rows != 0)
+					rbStyleRow.Checked = true;
+				else
+					rbStyleTable.Checked = true;
+			}
+		}
+
+		public void OnDatasourceChanged()
+		{
+		}
+
+		#region Event handlers
+		private void checkBoxDisplayLegend_CheckedChanged(object sender, System.EventArgs e)
+		{
+			_legend.Visible = checkBoxDisplayLegend.Checked;
+		}
+
+		private void checkBoxLegendInside_CheckedChanged(object sender, System.EventArgs e)
+		{
+			_legend.DockInsideArea = checkBoxLegendInside.Checked;
+			// Docking inside sets both margins to 20. Unchecking leaves them at 20.
+			if (_legend.DockInsideArea)
+				_legend.MarginX = _legend.MarginY = 20;			
+		}
+
+		private void comboBoxPosition_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			// The cast requires a selected item. The list only ever holds TypedValueWrapper
+			// entries.
+			UiHelpers.TypedValueWrapper item = (UiHelpers.TypedValueWrapper)comboBoxPosition.SelectedItem;
+			_legend.Alignment = (Alignment)item.Value;
+		}
+
+		/// <summary>
+		/// CheckedChanged fires on uncheck as well as check, and Checked is not tested, so this
+		/// also runs when the button is cleared.
+		/// </summary>
+		private void rbStyleColumn_CheckedChanged(object sender, System.EventArgs e)
+		{
+			nudColumns.Minimum = 1;
+			// Minimum must be lowered before Value is set to 0, since NumericUpDown throws for a
+			// value below Minimum. Raising Columns to a minimum of 1 first lifts a 0 value to 1
+			// instead of throwing.
+			nudRows.Minimum = 0;
+			nudColumns.Value = 1;
+			nudColumns.Enabled = true;
+			nudRows.Value = 0;
+			nudRows.Enabled = false;
+
+			// Both counts are written here as well, because ValueChanged does not fire when a
+			// value is already 1 or 0.
+			_legend.GridLayout.Rows = (int)nudRows.Value;
+			_legend.GridLayout.Columns = (int)nudColumns.Value;
+		}
+
+		private void rbStyleRow_CheckedChanged(object sender, System.EventArgs e)
+		{
+			nudColumns.Minimum = 0;
+			nudRows.Minimum = 1;
+			nudRows.Value = 1;
+			nudRows.Enabled = true;
+			nudColumns.Value = 0;
+			nudColumns.Enabled = false;
+
+			_legend.GridLayout.Rows = (int)nudRows.Value;
+			_legend.GridLayout.Columns = (int)nudColumns.Value;
+		}
+
+		private void rbStyleTable_CheckedChanged(object sender, System.EventArgs e)
+		{
+			// Nothing is written to GridLayout here. The legend is updated only through
+			// ValueChanged, so counts that are already 0 stay as they were.
+			nudRows.Minimum = nudColumns.Minimum = 0;
+			nudRows.Value = nudColumns.Value = 0;
+			nudRows.Enabled = nudColumns.Enabled = true;
+		}
+
+		private void nudRows_ValueChanged(object sender, System.EventArgs e)
+		{
+			_legend.GridLayout.Rows = (int)nudRows.Value;
+		}
+
+		private void nudColumns_ValueChanged(object sender, System.EventArgs e)
+		{
+			_legend.GridLayout.Columns = (int)nudColumns.Value;
+		}
+
+		private void textBoxTitle_TextChanged(object sender, System.EventArgs e)
+		{
+			Title header = _legend.Header;
+			header.Text = (sender as TextBox).Text;
+			// Empty text hides the header, and any text shows it.
+			header.Visible = header.Text != string.Empty;
+		}
+
+		private void textBoxFooter_TextChanged(object sender, System.EventArgs e)
+		{
+			Title footer = _legend.Footer;
+			footer.Text = (sender as TextBox).Text;
+			// Empty text hides the footer, and any text shows it.
+			footer.Visible = footer.Text != string.Empty;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace GrapeCity.QuaveRen.Configuration {
+    /// <summary>
+    /// Raw configuration text.
+    /// </summary>
+    public interface IConfigurationProvider {
+        string Content { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VelneNo.Common
+{
+    internal interface ISerializationInfo
+    {
+        // Methods
+        void FixupReferences(object owner);
+        void Load();
+    }
+}

@@ -1,0 +1,4 @@
+namespace VelneNo.Editor
+{
+    internal delegate void CreatePrintEditEvent(object sender, CreatePrintEditEventArgs e);
+}

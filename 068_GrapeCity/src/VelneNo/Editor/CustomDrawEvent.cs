@@ -1,0 +1,4 @@
+namespace VelneNo.Editor
+{
+    internal delegate void CustomDrawEvent(object sender, CustomDrawEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace VelneNo.Editor
+{
+    internal delegate void DrawHeaderEvent(object sender, DrawHeaderEventArgs e);
+}

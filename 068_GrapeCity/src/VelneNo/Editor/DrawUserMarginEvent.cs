@@ -1,0 +1,4 @@
+namespace VelneNo.Editor
+{
+    internal delegate void DrawUserMarginEvent(object sender, DrawUserMarginEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.Viewer.Common.Model
+{
+    using System;
+
+    public interface IErrorHandler
+    {
+        void HandleError(Exception exception);
+        void HandleError(ErrorInfo error);
+    }
+}

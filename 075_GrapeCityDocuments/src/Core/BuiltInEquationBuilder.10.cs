@@ -1,0 +1,699 @@
+#nullable enable
+using System.Globalization;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Drawing;
+
+namespace GrapeCity.Documents.Core
+{
+    internal partial class BuiltInEquationBuilder
+    {
+        #region ColorBase
+
+        /// <summary>
+        /// Reads a percentage-based RGB colour and its child transforms into dest.
+        /// </summary>
+        private void ReadRgbColor(DocumentFormat.OpenXml.Drawing.RgbColorModelPercentage? color, Word.ColorBase dest)
+        {
+            int r = 0, g = 0, b = 0;
+            if (color != null)
+            {
+                if (color.RedPortion != null)
+                    r = ThousandthsToByte(color.RedPortion.Value);
+                if (color.GreenPortion != null)
+                    g = ThousandthsToByte(color.GreenPortion.Value);
+                if (color.BluePortion != null)
+                    b = ThousandthsToByte(color.BluePortion.Value);
+            }
+            // Alpha is forced to 0, so ToArgb yields only the 24 colour bits. For example, r=255,
+            // g=128, b=0 gives 0x00FF8000 (16744448). A null element or a missing portion leaves
+            // that channel at 0.
+            var color3 = System.Drawing.Color.FromArgb(0, r, g, b);
+
+            dest.ColorMode = ColorSource.Triangle;
+            dest.RGBInternal = color3.ToArgb();
+
+            if (color != null && color.HasChildren)
+                ReadColorTransforms(color, dest.Effects);
+        }
+
+        /// <summary>
+        /// Writes dest.RGB as percentage portions, followed by any colour transforms.
+        /// </summary>
+        private DocumentFormat.OpenXml.Drawing.RgbColorModelPercentage WriteRgbColor(Word.ColorBase dest)
+        {
+            var rgbColor = new DocumentFormat.OpenXml.Drawing.RgbColorModelPercentage();
+            var rgb = dest.RGB;
+            rgbColor.RedPortion = ByteToThousandths(rgb.R);
+            rgbColor.GreenPortion = ByteToThousandths(rgb.G);
+            rgbColor.BluePortion = ByteToThousandths(rgb.B);
+
+            rgbColor.Append(WriteColorTransforms(dest.Effects));
+
+            return rgbColor;
+        }
+
+        private void ReadSystemColor(DocumentFormat.OpenXml.Drawing.SystemColor? color, Word.ColorBase dest)
+        {
+            // The mode is set even when the element is null. In that case the name, RGB value and
+            // transforms are left as they were.
+            dest.ColorMode = ColorSource.Diamond;
+            if (color != null)
+            {
+                if (color.Val != null)
+                    dest.SystemColorName = color.Val.InnerText;
+                // lastClr is plain hex with no prefix, parsed with the invariant culture. For
+                // example, "FF8000" becomes 16744448. If the attribute is missing or unparsable,
+                // RGBInternal keeps its previous value.
+                if (color.LastColor != null && int.TryParse(color.LastColor.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var col))
+                {
+                    dest.RGBInternal = col;
+                }
+                if (color.HasChildren)
+                    ReadColorTransforms(color, dest.Effects);
+            }
+        }
+
+        private DocumentFormat.OpenXml.Drawing.SystemColor WriteSystemColor(Word.ColorBase dest)
+        {
+            // Val must exist before its InnerText can be set. The next line overwrites the written
+            // text with the stored name, so any name read by ReadSystemColor is written back as it
+            // was.
+            var x = new DocumentFormat.OpenXml.Drawing.SystemColor() { Val = DocumentFormat.OpenXml.Drawing.SystemColorValues.ActiveBorder };
+            x.Val.InnerText = dest.SystemColorName;
+            // "X6" pads to at least six hex digits, so 255 is written as "0000FF".
+            x.LastColor = dest.RGBInternal.ToString("X6", CultureInfo.InvariantCulture);
+
+            x.Append(WriteColorTransforms(dest.Effects));
+
+            return x;
+        }
+
+        /// <summary>
+        /// Transforms are added in document order, which matters because they apply in sequence.
+        /// </summary>
+        private void ReadColorTransforms(OpenXmlElement e, ColorTransformList effects)
+        {
+            foreach (var a in e.Elements())
+                ReadColorTransform(a, effects);
+        }
+
+        private OpenXmlElement[]? WriteColorTransforms(ColorTransformList effects)
+        {
+            // No transforms gives null rather than an empty array.
+            if (effects.Count == 0)
+                return null;
+
+            var res = new System.Collections.Generic.List<OpenXmlElement>();
+
+            foreach (ColorTransform e in effects)
+                res.Add(CreateColorTransform(e));
+            return res.ToArray();
+        }
+
+
+        /// <summary>
+        /// Adds one model transform per recognised child element.
+        /// </summary>
+        private void ReadColorTransform(OpenXmlElement e, ColorTransformList effects)
+        {
+            // The result is not checked. The flag transforms (comp, gamma, gray, inv, invGamma)
+            // never use val.
+            TryGetIntAttribute(e, "val", out int val);
+            // Default holds the absolute value, First the "Mod" form and Last the "Off" form.
+            // CreateColorTransform uses the same mapping, so both switches must change together.
+            // Unknown element names are skipped.
+            switch (e.LocalName)
+            {
+                case "alpha":
+                    effects.Add(ColorSpace.alpha, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "alphaMod":
+                    effects.Add(ColorSpace.alpha, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "alphaOff":
+                    effects.Add(ColorSpace.alpha, ColorChannel.Last, ThousandthsToUnits(val));
+                    break;
+                case "blue":
+                    effects.Add(ColorSpace.blue, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "blueMod":
+                    effects.Add(ColorSpace.blue, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "blueOff":
+                    effects.Add(ColorSpace.blue, ColorChannel.Last, ThousandthsToUnits(val));
+                    break;
+                case "comp":
+                    // Flag transforms carry no value; 1 only records their presence, and
+                    // CreateColorTransform ignores it when writing.
+                    effects.Add(ColorSpace.comp, ColorChannel.Default, 1f);
+                    break;
+                case "gamma":
+                    effects.Add(ColorSpace.gamma, ColorChannel.Default, 1f);
+                    break;
+                case "gray":
+                    effects.Add(ColorSpace.gray, ColorChannel.Default, 1f);
+                    break;
+                case "green":
+                    effects.Add(ColorSpace.green, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "greenMod":
+                    effects.Add(ColorSpace.green, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "greenOff":
+                    effects.Add(ColorSpace.green, ColorChannel.Last, ThousandthsToUnits(val));
+                    break;
+                case "hue":
+                    // hue and hueOff are angles in 60000ths of a degree, e.g. 5400000 = 90°.
+                    // hueMod is a percentage in thousandths, e.g. 100000 = 100%.
+                    effects.Add(ColorSpace.hue, ColorChannel.Default, SixtyThousandthsToUnits(val));
+                    break;
+                case "hueMod":
+                    effects.Add(ColorSpace.hue, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "hueOff":
+                    effects.Add(ColorSpace.hue, ColorChannel.Last, SixtyThousandthsToUnits(val));
+                    break;
+                case "inv":
+                    effects.Add(ColorSpace.inv, ColorChannel.Default, 1f);
+                    break;
+                case "invGamma":
+                    effects.Add(ColorSpace.invGamma, ColorChannel.Default, 1f);
+                    break;
+                case "lum":
+                    effects.Add(ColorSpace.lum, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "lumMod":
+                    effects.Add(ColorSpace.lum, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "lumOff":
+                    effects.Add(ColorSpace.lum, ColorChannel.Last, ThousandthsToUnits(val));
+                    break;
+                case "red":
+                    effects.Add(ColorSpace.red, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "redMod":
+                    effects.Add(ColorSpace.red, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "redOff":
+                    effects.Add(ColorSpace.red, ColorChannel.Last, ThousandthsToUnits(val));
+                    break;
+                case "sat":
+                    effects.Add(ColorSpace.sat, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "satMod":
+                    effects.Add(ColorSpace.sat, ColorChannel.First, ThousandthsToUnits(val));
+                    break;
+                case "satOff":
+                    effects.Add(ColorSpace.sat, ColorChannel.Last, ThousandthsToUnits(val));
+                    break;
+                case "shade":
+                    effects.Add(ColorSpace.shade, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+                case "tint":
+                    effects.Add(ColorSpace.tint, ColorChannel.Default, ThousandthsToUnits(val));
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Returns null for a space and mode pair that has no case here.
+        /// </summary>
+        private OpenXmlElement? CreateColorTransform(ColorTransform x)
+        {
+            switch (x.mEffect)
+            {
+                case ColorSpace.alpha:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            return new Alpha() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new AlphaModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new AlphaOffset() { Val = UnitsToThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.blue:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            return new Blue() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new BlueModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new BlueOffset() { Val = UnitsToThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.comp:
+                    return new Complement();
+                case ColorSpace.gamma:
+                    return new Gamma();
+                case ColorSpace.gray:
+                    return new Gray();
+                case ColorSpace.green:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            return new Green() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new GreenModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new GreenOffset() { Val = UnitsToThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.hue:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            // The hue value and hue offset go back to 60000ths of a degree, while
+                            // hue modulation goes back to thousandths, matching
+                            // ReadColorTransform.
+                            return new Hue() { Val = UnitsToSixtyThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new HueModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new HueOffset() { Val = UnitsToSixtyThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.inv:
+                    return new Inverse();
+                case ColorSpace.invGamma:
+                    return new InverseGamma();
+                case ColorSpace.lum:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            return new Luminance() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new LuminanceModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new LuminanceOffset() { Val = UnitsToThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.red:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            return new Red() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new RedModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new RedOffset() { Val = UnitsToThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.sat:
+                    switch (x.Mode)
+                    {
+                        case ColorChannel.Default:
+                            return new Saturation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.First:
+                            return new SaturationModulation() { Val = UnitsToThousandths(x.Value) };
+                        case ColorChannel.Last:
+                            return new SaturationOffset() { Val = UnitsToThousandths(x.Value) };
+                    }
+
+                    break;
+                case ColorSpace.shade:
+                    return new Shade() { Val = UnitsToThousandths(x.Value) };
+                case ColorSpace.tint:
+                    return new Tint() { Val = UnitsToThousandths(x.Value) };
+            }
+            
+            return null;
+        }
+
+        #endregion
+
+        #region ShapeEffects
+
+        /// <summary>
+        /// Dispatches on local name only, so any namespace prefix is accepted. Unknown children are
+        /// ignored.
+        /// </summary>
+        private void ReadEffect(OpenXmlElement e, Word.ShapeEffects effects)
+        {
+            switch (e.LocalName)
+            {
+                case "effectDag":
+                    // effectDag is not modelled. A deep clone keeps the whole subtree detached
+                    // from the source document, so WriteEffects can append it to another tree
+                    // unchanged.
+                    effects.NeedsKeySuffix = new PassthroughSetting(e.CloneNode(true));
+                    break;
+                case "effectLst":
+                    // If the element is not typed as EffectList, `as` yields null and
+                    // ReadEffectList returns without reading.
+                    ReadEffectList(e as DocumentFormat.OpenXml.Drawing.EffectList, effects);
+                    break;
+                case "scene3d":
+                    ReadThreeDScene(e, effects.ThreeDScene);
+                    break;
+                case "sp3d":
+                    ReadThreeDFormat(e, effects.ThreeDFormat);
+                    break;
+            }
+        }
+
+        private void WriteEffects(OpenXmlElement e, Word.ShapeEffects effects)
+        {
+            // A stored effectDag is written instead of an effect list, never alongside one.
+            if (effects.NeedsKeySuffix != null)
+            {
+                e.AppendChild((DocumentFormat.OpenXml.Drawing.EffectDag)effects.NeedsKeySuffix.Save().EffectDag);
+            }
+            else
+            {
+                e.AppendChild(CreateEffectList(effects));
+            }
+
+            if (((Word.TextEffects)effects).HasAnyFormatting)
+                e.AppendChild(BuildScene3D(effects.ThreeDScene));
+
+            if (((Word.TextEffects)effects).HasThreeDFormat)
+                e.AppendChild(BuildShape3D(effects.ThreeDFormat));
+        }
+
+
+        /// <summary>
+        /// Known effect elements are read here; the rest fall through to ReadTextEffect, which
+        /// reads outer shadow, reflection and glow and drops anything else.
+        /// </summary>
+        private void ReadEffectList(DocumentFormat.OpenXml.Drawing.EffectList? list, Word.ShapeEffects effects)
+        {
+            if (list == null)
+                return;
+            foreach (var x in list.Elements())
+            {
+                switch (x.LocalName)
+                {
+                    case "innerShdw":
+                        ReadInnerShadow(x as DocumentFormat.OpenXml.Drawing.InnerShadow, effects.InnerShadow);
+                        break;
+                    case "prstShdw":
+                        ReadPresetShadow(x as DocumentFormat.OpenXml.Drawing.PresetShadow, effects.PresetShadow);
+                        break;
+                    case "blur":
+                        ReadBlur(x as DocumentFormat.OpenXml.Drawing.Blur, effects.Blur, true);
+                        break;
+                    case "fillOverlay":
+                        ReadFillOverlay(x as DocumentFormat.OpenXml.Drawing.FillOverlay, effects.FillOverlay);
+                        break;
+                    case "softEdge":
+                        ReadSoftEdge(x as DocumentFormat.OpenXml.Drawing.SoftEdge, effects.SoftEdge);
+                        break;
+                    default:
+                        ReadTextEffect(x, effects);
+                        break;
+                }
+            }
+        }
+       
+        /// <summary>
+        /// Builds an effect list containing only the effects whose flags are set.
+        /// </summary>
+        private DocumentFormat.OpenXml.Drawing.EffectList CreateEffectList(Word.ShapeEffects x)
+        {
+            var res = new DocumentFormat.OpenXml.Drawing.EffectList();
+
+            if (x.HasThreeDFormat)
+                res.Blur = BuildBlur(x.Blur, true);
+            if (x.HasAnyFormatting)
+                res.FillOverlay = BuildFillOverlay(x.FillOverlay);
+
+            if (((Word.TextEffects)x).HasGlow)
+                res.Glow = BuildGlow(x.Glow);
+            if (x.HasInnerShadow)
+                res.InnerShadow = CreateInnerShadow(x.InnerShadow);
+            if (x.HasOuterShadow)
+                res.OuterShadow = CreateOuterShadow(x.Shadow);
+            if (x.HasReflection)
+                res.PresetShadow = CreatePresetShadow(x.PresetShadow);
+            if (((Word.TextEffects)x).HasReflection)
+                res.Reflection = BuildReflection(x.Reflection);
+            if (x.HasGlow)
+                res.SoftEdge = BuildSoftEdge(x.SoftEdge);
+
+            return res;
+        }
+
+        private void ReadTextEffect(OpenXmlElement e, Word.TextEffects effects)
+        {
+            switch (e.LocalName)
+            {
+                case "outerShdw":
+                // Both "outerShdw" and "shadow" are read into the same outer shadow.
+                case "shadow":
+                    ReadOuterShadow(e, effects.Shadow);
+                    break;
+                case "reflection":
+                    ReadReflection(e as DocumentFormat.OpenXml.Drawing.Reflection, effects.Reflection);
+                    break;
+                case "glow":
+                    ReadGlow(e as DocumentFormat.OpenXml.Drawing.Glow, effects.Glow);
+                    break;
+                default:
+                    return;
+            }
+        }
+
+        /// <summary>
+        /// Attributes are matched by local name; unknown ones are ignored.
+        /// </summary>
+        private void ReadOuterShadow(OpenXmlElement e, Word.OuterShadow b)
+        {
+            foreach (var attr in e.GetAttributes())
+            {
+                switch (attr.LocalName)
+                {
+                    case "algn":
+                        // "none" is not a RectangleAlignmentValues member, so it is caught before
+                        // parsing and kept as a null Alignment.
+                        if (attr.Value == "none")
+                            b.Alignment = null;
+                        else
+                            b.Alignment = (Word.RectangleAlignment)ParseEnumValue<DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues>(attr);
+                        break;
+                    case "blurRad":
+                        // blurRad is in EMUs, 12700 per point, so 38100 is 3 pt.
+                        b.Blur = EmuToPoints(ParseIntValue(attr));
+                        break;
+                    case "sx":
+                        // Scale ratios are percentages in thousandths: 100000 = 100%, and negative
+                        // values mirror.
+                        b.ScaleX = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "sy":
+                        b.ScaleY = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "kx":
+                        // Skew angles are in 60000ths of a degree, e.g. 2700000 = 45°.
+                        b.SkewX = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "ky":
+                        b.SkewY = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "rotWithShape":
+                        b.RotateWithObject = ParseBoolValue(attr);
+                        break;
+                }
+            }
+            // dist, dir and the colour child are read after the attribute loop, by the code shared
+            // with the preset and inner shadows.
+            ReadShadowBase(e, b);
+        }
+
+        private DocumentFormat.OpenXml.Drawing.OuterShadow CreateOuterShadow(Word.OuterShadow b)
+        {
+            var res = new DocumentFormat.OpenXml.Drawing.OuterShadow();
+
+            if (((Word.ShadowBase)b).HasDirectDistance)
+                res.Distance = (long)PointsToEmu(b.Distance);
+            if (((Word.ShadowBase)b).HasDirectAngle)
+                res.Direction = UnitsToSixtyThousandths(b.Angle);
+
+            if (b.HasDirectDistance)
+            {
+                if (b.Alignment is Word.RectangleAlignment x)
+                    res.Alignment = (DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues)x;
+                else
+                {
+                    // RectangleAlignmentValues has no "none" member. An enum value is assigned
+                    // first so the attribute exists, then its text is overwritten with "none".
+                    // This writes back a null Alignment, which ReadOuterShadow maps from "none".
+                    res.Alignment = DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues.BottomLeft;
+                    res.Alignment.InnerText = "none";
+                }
+            }
+
+            if (((Word.InnerShadow)b).HasDirectDistance)
+                res.BlurRadius = (long)PointsToEmu(b.Blur);
+            if (b.HasDirectAngle)
+                res.HorizontalRatio = UnitsToThousandths(b.ScaleX);
+            if (b.HasDirectColor)
+                res.VerticalRatio = UnitsToThousandths(b.ScaleY);
+            if (b.HasDirectSkewX)
+                res.HorizontalSkew = UnitsToSixtyThousandths(b.SkewX);
+            if (b.HasAnyFormatting)
+                res.VerticalSkew = UnitsToSixtyThousandths(b.SkewY);
+            if (b.HasDirectRotateWithObject)
+                res.RotateWithShape = b.RotateWithObject;
+
+            // A shadow without a colour throws here instead of being written without its colour
+            // child. The partly built element is then discarded.
+            if (!((Word.ShadowBase)b).HasDirectColor)
+                throw new Word.ShapeEffectAbsentColorException("OuterShadow");
+            
+            WriteSolidColorChild(res, b.Color);
+            return res;
+        }
+
+        private void ReadPresetShadow(DocumentFormat.OpenXml.Drawing.PresetShadow? b, Word.PresetShadow s)
+        {
+            if (b == null)
+                return;
+
+            // An absent preset attribute leaves s.Type unchanged.
+            if(b.Preset?.HasValue ?? false)
+                s.Type = b.Preset.Value;
+            ReadShadowBase(b, s);
+        }
+
+
+        private DocumentFormat.OpenXml.Drawing.PresetShadow CreatePresetShadow(Word.PresetShadow b)
+        {
+            var res = new DocumentFormat.OpenXml.Drawing.PresetShadow();
+            if (((Word.ShadowBase)b).HasDirectDistance)
+                res.Distance = (long)PointsToEmu(b.Distance);
+            if (b.HasDirectAngle)
+                res.Direction = UnitsToSixtyThousandths(b.Angle);
+
+            // The preset is always written, whether or not Type was set directly.
+            res.Preset = b.Type;
+
+            // Same rule as the outer shadow: a preset shadow needs a direct colour.
+            if (!b.HasDirectColor)
+                throw new Word.ShapeEffectAbsentColorException("PresetShadow");
+            
+            WriteSolidColorChild(res, b.Color);
+            return res;
+        }
+
+        private void ReadInnerShadow(DocumentFormat.OpenXml.Drawing.InnerShadow? x, Word.InnerShadow y)
+        {
+            if (x == null)
+                return;
+
+            // An absent blurRad leaves y.Blur unchanged.
+            if(x.BlurRadius?.HasValue ?? false)
+                y.Blur = EmuToPoints(x.BlurRadius.Value);
+            ReadShadowBase(x, y);
+        }
+
+        private DocumentFormat.OpenXml.Drawing.InnerShadow CreateInnerShadow(Word.InnerShadow b)
+        {
+            var res = new DocumentFormat.OpenXml.Drawing.InnerShadow();
+            if (((Word.ShadowBase)b).HasDirectDistance)
+                res.Distance = (long)PointsToEmu(b.Distance);
+            if (b.HasDirectAngle)
+                res.Direction = UnitsToSixtyThousandths(b.Angle);
+            if (b.HasDirectDistance)
+                res.BlurRadius = (long)PointsToEmu(b.Blur);
+            
+            // Same rule as the outer shadow: an inner shadow needs a direct colour.
+            if (!b.HasDirectColor)
+                throw new Word.ShapeEffectAbsentColorException("InnerShadow");
+            
+            WriteSolidColorChild(res, b.Color);
+            return res;
+        }
+
+        /// <summary>
+        /// Shared by outer, preset and inner shadows. dist and dir apply only when present and
+        /// parsable; otherwise the model keeps its values.
+        /// </summary>
+        private void ReadShadowBase(OpenXmlElement e, Word.ShadowBase b)
+        {
+            if (TryGetIntAttribute(e, "dist", out int ist))
+                b.Distance = EmuToPoints(ist);
+            if (TryGetIntAttribute(e, "dir", out int ita))
+                b.Angle = SixtyThousandthsToUnits(ita);
+
+            // Colour children are read only when the element has any, so a shadow without one
+            // keeps its current colour.
+            if (e.HasChildren)
+                ReadSolidColorChildren(e, b.Color);
+        }
+
+        /// <summary>
+        /// Reflection has no colour child. All of its attributes, including dist and dir, are read
+        /// in this loop, and unknown ones are ignored.
+        /// </summary>
+        private void ReadReflection(OpenXmlElement e, Word.Reflection x)
+        {
+            foreach (var attr in e.GetAttributes())
+            {
+                switch (attr.LocalName)
+                {
+                    case "dist":
+                        x.Distance = EmuToPoints(ParseIntValue(attr));
+                        break;
+                    case "dir":
+                        x.Angle = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "blurRad":
+                        x.Blur = EmuToPoints(ParseIntValue(attr));
+                        break;
+                    case "algn":
+                        // As in ReadOuterShadow, "none" becomes a null Alignment instead of being
+                        // parsed as an enum value.
+                        if (attr.Value == "none")
+                            x.Alignment = null;
+                        else
+                            x.Alignment = (Word.RectangleAlignment)ParseEnumValue<DocumentFormat.OpenXml.Drawing.RectangleAlignmentValues>(attr);
+                        break;
+                    case "sx":
+                        x.ScaleX = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "sy":
+                        x.ScaleY = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "kx":
+                        x.SkewX = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "ky":
+                        x.SkewY = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "rotWithShape":
+                        x.RotateWithObject = ParseBoolValue(attr);
+                        break;
+                    case "stA":
+                        // Opacities and their positions are percentages in thousandths: 100000 =
+                        // 100% / fully opaque.
+                        x.StartOpacity = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "endA":
+                        x.EndOpacity = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "stPos":
+                        x.StartOpacityPosition = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "endPos":
+                        x.EndOpacityPosition = ThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                    case "fadeDir":
+                        // fadeDir is an angle in 60000ths of a degree, like dir.
+                        x.OpacityAngle = SixtyThousandthsToUnits(ParseIntValue(attr));
+                        break;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

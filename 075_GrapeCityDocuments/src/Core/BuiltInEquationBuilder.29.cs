@@ -1,0 +1,342 @@
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Math;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.VariantTypes;
+using DocumentFormat.OpenXml.CustomProperties;
+using System.Linq;
+using System.Collections.Generic;
+using GrapeCity.Documents.Word;
+
+namespace GrapeCity.Documents.Core
+{
+    internal partial class BuiltInEquationBuilder
+    {
+        private void ReadMathProperties(MathProperties a, OMathOptions b)
+        {
+            // Children with other local names are skipped. A repeated child overwrites the value
+            // read earlier.
+            foreach (var child in a.Elements())
+            {
+                switch (child.LocalName)
+                {
+                    case "mathFont":
+                        var mathFont = child as MathFont;
+                        b.Font = mathFont.Val != null ? mathFont.Val.Value : string.Empty;
+                        break;
+                    case "brkBin":
+                        var brkBin = child as BreakBinary;
+                        // The value is cast by number, so OMathBreakBinaryOperator and
+                        // BreakBinaryOperatorValues must keep matching numeric values. A missing
+                        // Val maps to the enum's zero member. The other enum casts in this class
+                        // follow the same rule.
+                        b.BreakBinaryOperator = (OMathBreakBinaryOperator)(brkBin.Val != null ? brkBin.Val.Value : default);
+                        break;
+                    case "brkBinSub":
+                        var brkBinSub = child as BreakBinarySubtraction;
+                        b.BreakBinarySubtraction = (OMathBreakBinarySubtraction)(brkBinSub.Val != null ? brkBinSub.Val.Value : default);
+                        break;
+                    case "smallFrac":
+                        b.SmallNestedFraction = IsOnOffEnabled((child as SmallFraction).Val, true);
+                        break;
+                    case "dispDef":
+                        b.UseDisplayDefaults = IsOnOffEnabled((child as DisplayDefaults).Val, true);
+                        break;
+                    case "lMargin":
+                        var lMargin = child as LeftMargin;
+                        // When Val is absent, the left margin, right margin and wrap indent fall
+                        // back to 72 points, and the spacings below fall back to 0.
+                        b.LeftMargin = lMargin.Val != null ? TwipsToPoints(lMargin.Val.Value) : 72f;
+                        break;
+                    case "rMargin":
+                        var rMargin = child as RightMargin;
+                        b.RightMargin = rMargin.Val != null ? TwipsToPoints(rMargin.Val.Value) : 72f;
+                        break;
+                    case "wrapIndent":
+                        var wrapIndent = child as WrapIndent;
+                        b.WrapIndent = wrapIndent.Val != null ? TwipsToPoints(wrapIndent.Val.Value) : 72f;
+                        break;
+                    case "wrapRight":
+                        if (IsOnOffEnabled((child as WrapRight).Val, true))
+                            b.WrapIndent = -1;
+                        break;
+                    case "defJc":
+                        var defJc = child as DefaultJustification;
+                        // When Val is absent, the justification falls back to centerGroup and the
+                        // integral limits fall back to subSup.
+                        b.Justification = (OMathJustification)(defJc.Val != null ? defJc.Val.Value : JustificationValues.CenterGroup);
+                        break;
+                    case "intLim":
+                        var intLim = child as IntegralLimitLocation;
+                        b.IntegralLimitLocation = (OMathLimitLocation)(intLim.Val != null ? intLim.Val.Value : LimitLocationValues.SubscriptSuperscript);
+                        break;
+                    case "naryLim":
+                        var naryLim = child as NaryLimitLocation;
+                        b.NaryLimitLocation = (OMathLimitLocation)(naryLim.Val != null ? naryLim.Val.Value : default);
+                        break;
+                    case "interSp":
+                        var interSp = child as InterSpacing;
+                        b.InterSpacing = interSp.Val != null ? TwipsToPoints(interSp.Val.Value) : 0;
+                        break;
+                    case "intraSp":
+                        var intraSp = child as IntraSpacing;
+                        b.IntraSpacing = intraSp.Val != null ? TwipsToPoints(intraSp.Val.Value) : 0;
+                        break;
+                    case "postSp":
+                        var postSp = child as PostSpacing;
+                        b.PostSpacing = postSp.Val != null ? TwipsToPoints(postSp.Val.Value) : 0;
+                        break;
+                    case "preSp":
+                        var preSp = child as PreSpacing;
+                        b.PreSpacing = preSp.Val != null ? TwipsToPoints(preSp.Val.Value) : 0;
+                        break;
+                }
+            }
+        }
+
+        private MathProperties CreateMathProperties(OMathOptions a)
+        {
+            // The font element is always written. The other children are written only when their
+            // option was set directly on these options.
+            MathProperties mathProperties = new MathProperties
+            {
+                MathFont = new MathFont
+                {
+                    Val = a.Font
+                }
+            };
+            if (a.HasAnyFormatting)
+            {
+                mathProperties.BreakBinary = new BreakBinary
+                {
+                    Val = (BreakBinaryOperatorValues)a.BreakBinaryOperator
+                };
+            }
+            if (a.HasDirectBreakBinarySubtraction)
+            {
+                mathProperties.BreakBinarySubtraction = new BreakBinarySubtraction
+                {
+                    Val = (BreakBinarySubtractionValues)a.BreakBinarySubtraction
+                };
+            }
+            if (a.HasDirectSmallNestedFraction)
+            {
+                SmallFraction smallFraction = mathProperties.SmallFraction = new SmallFraction();
+                // A bare smallFrac element reads as on, because IsOnOffEnabled defaults to true,
+                // so Val is written only to turn the option off.
+                if (!a.SmallNestedFraction)
+                {
+                    smallFraction.Val = BooleanValues.Zero;
+                }
+            }
+            if (a.HasDirectUseDisplayDefaults)
+            {
+                DisplayDefaults displayDefaults = mathProperties.DisplayDefaults = new DisplayDefaults();
+                // Same rule as smallFrac: the element alone means on, and only false gets an
+                // explicit Val.
+                if (!a.UseDisplayDefaults)
+                {
+                    displayDefaults.Val = BooleanValues.Zero;
+                }
+            }
+            if (a.HasDirectLeftMargin)
+            {
+                mathProperties.LeftMargin = new LeftMargin
+                {
+                    Val = (uint)PointsToTwips(a.LeftMargin)
+                };
+            }
+            if (a.HasDirectRightMargin)
+            {
+                mathProperties.RightMargin = new RightMargin
+                {
+                    Val = (uint)PointsToTwips(a.RightMargin)
+                };
+            }
+            if (a.HasDirectJustification)
+            {
+                mathProperties.DefaultJustification = new DefaultJustification
+                {
+                    Val = (JustificationValues)a.Justification
+                };
+            }
+            if (a.HasDirectPreSpacing)
+            {
+                mathProperties.PreSpacing = new PreSpacing
+                {
+                    Val = (uint)PointsToTwips(a.PreSpacing)
+                };
+            }
+            if (a.HasDirectPostSpacing)
+            {
+                mathProperties.PostSpacing = new PostSpacing
+                {
+                    Val = (uint)PointsToTwips(a.PostSpacing)
+                };
+            }
+            if (a.HasDirectInterSpacing)
+            {
+                mathProperties.InterSpacing = new InterSpacing
+                {
+                    Val = (uint)PointsToTwips(a.InterSpacing)
+                };
+            }
+            if (a.HasDirectWrapIndent)
+            {
+                // -1 is the sentinel for wrap-right set by ReadMathProperties, so it emits
+                // wrapRight instead of a wrapIndent width.
+                if (a.WrapIndent == -1f)
+                {
+                    mathProperties.AppendChild(new WrapRight());
+                }
+                else
+                {
+                    mathProperties.AppendChild(new WrapIndent
+                    {
+                        Val = (uint)PointsToTwips(a.WrapIndent)
+                    });
+                }
+            }
+            if (a.HasDirectIntegralLimitLocation)
+            {
+                mathProperties.AppendChild(new IntegralLimitLocation
+                {
+                    Val = (LimitLocationValues)a.IntegralLimitLocation
+                });
+            }
+            if (a.HasDirectNaryLimitLocation)
+            {
+                mathProperties.AppendChild(new NaryLimitLocation
+                {
+                    Val = (LimitLocationValues)a.NaryLimitLocation
+                });
+            }
+            return mathProperties;
+        }
+
+        /// <summary>
+        /// A missing attribute returns b. True, on and one count as enabled and every other value
+        /// as disabled. The object must be an EnumValue&lt;BooleanValues&gt;, or the cast throws.
+        /// </summary>
+        private bool IsOnOffEnabled(object a, bool b)
+        {
+            if (a == null)
+                return b;
+            BooleanValues value = ((EnumValue<BooleanValues>)a).Value;
+            switch (value)
+            {
+                case BooleanValues.True:
+                case BooleanValues.On:
+                case BooleanValues.One:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        private void ReadCustomProperties(BrabeVelDocument a)
+        {
+            if (wordDocument.CustomDradeVopertiesPart == null)
+                return;
+            currentPart = wordDocument.CustomDradeVopertiesPart;
+            CustomPropertyCollection customProperties = a.Settings.CustomProperties;
+            customProperties.RelationshipId = wordDocument.GetIdOfPart(wordDocument.CustomDradeVopertiesPart);
+            Properties properties = wordDocument.CustomDradeVopertiesPart.Properties;
+            if (properties == null)
+                return;
+            foreach (OpenXmlElement openXmlElement in properties.Elements())
+                ReadCustomProperty(openXmlElement as CustomDocumentProperty, customProperties);
+            // The part leaves the pending list only after its properties were read. The early
+            // return on null Properties leaves it pending.
+            pendingParts.Remove(wordDocument.CustomDradeVopertiesPart);
+        }
+
+        private CustomDradeVopertiesPart WriteCustomProperties(BrabeVelDocument a)
+        {
+            if (!a.Settings.HasCustomProperties)
+                return null;
+            CustomPropertyCollection customProperties = a.Settings.CustomProperties;
+            // This reuses the relationship id recorded when the part was read. When that id is
+            // null the SDK picks one, and it is stored back below so later saves keep it.
+            CustomDradeVopertiesPart customDradeVopertiesPart = wordDocument.AddNewPart<CustomDradeVopertiesPart>(customProperties.RelationshipId);
+            currentPart = customDradeVopertiesPart;
+            if (customProperties.RelationshipId == null)
+                customProperties.RelationshipId = wordDocument.GetIdOfPart(customDradeVopertiesPart);
+            Properties properties = customDradeVopertiesPart.Properties = new Properties();
+            // The vt prefix is declared once on the root, where the typed value elements written
+            // below can use it.
+            properties.AddNamespaceDeclaration("vt", "http://schemas.openxmlformats.org/officeDocument/2006/docPropsVTypes");
+            customProperties.UpdateBeforeSave();
+            foreach (DocumentProperty documentProperty in customProperties)
+                WriteCustomProperty(documentProperty, properties);
+            properties.Save();
+            return customDradeVopertiesPart;
+        }
+
+        private void ReadCustomProperty(CustomDocumentProperty a, CustomPropertyCollection b)
+        {
+            // A property with no name or no value child is dropped without error.
+            if (a.Name == null)
+                return;
+            if (a.FirstChild == null)
+                return;
+            DocumentProperty documentProperty = CreateDocumentProperty(a.FirstChild, false);
+            documentProperty.Name = a.Name.Value;
+            if (a.PropertyId != null)
+                documentProperty.PropertyId = a.PropertyId.Value;
+            if (a.FormatId != null)
+                documentProperty.FormatId = a.FormatId.Value;
+            if (a.LinkTarget != null)
+                documentProperty.LinkSource = a.LinkTarget.Value;
+            b.AddProperty(documentProperty);
+        }
+
+        private CustomDocumentProperty WriteCustomProperty(DocumentProperty a, Properties b)
+        {
+            CustomDocumentProperty customDocumentProperty = b.AppendChild(new CustomDocumentProperty());
+            customDocumentProperty.Name = a.Name;
+            customDocumentProperty.PropertyId = a.PropertyId;
+            // A format id read from the file is kept as it is. Only a missing one gets this fixed
+            // id for custom properties.
+            customDocumentProperty.FormatId = a.FormatId ?? "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}";
+            if (a.LinkSource != null)
+                customDocumentProperty.LinkTarget = a.LinkSource;
+            AppendPropertyValue(customDocumentProperty, a, true);
+            return customDocumentProperty;
+        }
+
+        private DocumentProperty CreateDocumentProperty(OpenXmlElement a, bool b)
+        {
+            if (a == null)
+                return null;
+            // A variant only wraps one value, so it is unwrapped and the inner value is read with
+            // b set to true. An element at the top level is read with false.
+            if (a.LocalName == "variant")
+                return CreateDocumentProperty((a as Variant).FirstOrDefault(), true);
+            PropertyFormat format = DocumentProperty.ParseFormat(a.LocalName);
+            switch (format)
+            {
+                case PropertyFormat.Array:
+                    return ReadArrayProperty(a as VTArray, b);
+                case PropertyFormat.Vector:
+                    return ReadVectorProperty(a as VTVector, b);
+                case PropertyFormat.Empty:
+                    // An empty value becomes an empty string and a null value becomes null, so the
+                    // two stay apart when written back.
+                    return new DocumentProperty(string.Empty, format, b);
+                case PropertyFormat.Null:
+                    return new DocumentProperty(null, format, b);
+                case PropertyFormat.VStream:
+                    // The stream keeps its content as raw text together with its optional version
+                    // attribute.
+                    return new DocumentProperty(a.InnerText, format, b)
+                    {
+                        VStreamVersion = (a as VTVStreamData).Version?.Value
+                    };
+                default:
+                    // Scalar values keep their raw inner text. The format parsed from the element
+                    // name says how the text is read.
+                    return new DocumentProperty(a.InnerText, format, b);
+            }
+        }
+    }
+}

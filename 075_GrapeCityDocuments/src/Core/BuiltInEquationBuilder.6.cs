@@ -1,0 +1,582 @@
+using System;
+using System.Collections.Generic;
+
+using A = DocumentFormat.OpenXml.Drawing;
+using GrapeCity.Documents.Word;
+
+namespace GrapeCity.Documents.Core
+{
+    internal partial class BuiltInEquationBuilder
+    {
+        /// <summary>
+        /// Dispatches on the element's local name. Elements not listed here add no effect. extLst
+        /// is handed on to the extension reader instead of becoming an effect.
+        /// </summary>
+        private void ReadBlipEffect(DocumentFormat.OpenXml.OpenXmlElement a, ImageData b)
+        {
+            var c = a.LocalName;
+            switch (c)
+            {
+                case "alphaBiLevel":
+                {
+                        var a1 = a as A.AlphaBiLevel;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
+                        // Each attribute is copied only when present, so a missing attribute
+                        // leaves the model's value as it was. DrawingML stores percentages in
+                        // thousandths of a percent, so 50000 means 50%.
+                        if (a1.Threshold != null) d.Threshold = ThousandthsToFraction(a1.Threshold.Value);
+                    }
+                    break;
+
+                case "alphaCeiling":
+                    {
+                        var effect = b.Effects.GetOrAdd(ImageEffectType.AlphaCeiling);
+                    }
+                    break;
+
+                case "alphaFloor":
+                    {
+                        var effect = b.Effects.GetOrAdd(ImageEffectType.AlphaFloor);
+                    }
+                    break;
+
+                case "alphaInv":
+                    {
+                        var a1 = a as A.AlphaInverse;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaInverse) as AlphaInverse;
+                        ReadSolidColorChildren(a1, d.Color);
+                    }
+                    break;
+
+                case "alphaMod":
+                    {
+                        var a1 = a as A.AlphaModulationEffect;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
+
+                        // The effect entry is already added above, so an alphaMod without an
+                        // effect container still comes back on save as an empty alphaMod.
+                        if (a1.EffectContainer == null) break;
+
+                        d.EffectContainerData = new PassthroughSetting(a.CloneNode(true));
+                    }
+                    break;
+
+                case "alphaModFix":
+                    {
+                        // alphaModFix maps to AlphaModulation, while alphaMod maps to
+                        // AlphaModulationComplex. The typed check skips an element that shares the
+                        // local name but is not A.AlphaModulationFixed.
+                        if (!(a is A.AlphaModulationFixed))
+                            break;
+
+                        var a1 = a as A.AlphaModulationFixed;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaModulation) as AlphaModulation;
+                        if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
+                        break;
+                    }
+
+                case "alphaRepl":
+                    {
+                        var a1 = a as A.AlphaReplace;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaReplace) as AlphaReplace;
+                        if (a1.Alpha != null) d.Alpha = ThousandthsToFraction(a1.Alpha.Value);
+                    }
+                    break;
+
+                case "biLevel":
+                    {
+                        var a1 = a as A.BiLevel;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.BiLevel) as BiLevel;
+                        if (a1.Threshold != null) d.Threshold = ThousandthsToFraction(a1.Threshold.Value);
+                    }
+                    break;
+
+                case "blur":
+                    {
+                        var a1 = a as A.Blur;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.Blur) as Blur;
+                        ReadBlur(a1, d, false);
+                    }
+                    break;
+
+                case "clrChange":
+                    {
+                        var a1 = a as A.ColorChange;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.ColorChange) as ColorChange;
+
+                        if (a1.UseAlpha != null) d.UseAlpha = a1.UseAlpha.Value;
+
+                        // ColorFrom and ColorTo are read only when present, but WriteBlipEffect
+                        // always writes both, so a clrChange missing one of them gains it on save.
+                        if (a1.ColorFrom != null)
+                            ReadSolidColorChildren(a1.ColorFrom, d.ColorFrom);
+
+                        if (a1.ColorTo != null)
+                            ReadSolidColorChildren(a1.ColorTo, d.ColorTo);
+                    }
+                    break;
+
+                case "clrRepl":
+                    {
+                        var a1 = a as A.ColorReplacement;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.ColorReplacement) as ColorReplacement;
+                        ReadSolidColorChildren(a1, d.Color);
+                    }
+                    break;
+
+                case "duotone":
+                    {
+                        var a1 = a as A.Duotone;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.Duotone) as Duotone;
+
+                        // Duotone holds two color children with no wrapper, so only their position
+                        // tells Color1 from Color2. The writer keeps the same order.
+                        ReadAlternatingColors(a1, d.Color1, d.Color2);
+					}
+                    break;
+
+                case "fillOverlay":
+                    {
+                        var a1 = a as A.FillOverlay;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.FillOverlay) as FillOverlay;
+
+                        ReadFillOverlay(a1, d);
+                    }
+                    break;
+
+                case "grayscl":
+                    {
+                        var effect = b.Effects.GetOrAdd(ImageEffectType.Grayscale);
+                    }
+                    break;
+
+                case "hsl":
+                    {
+                        var a1 = a as A.Hsl;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.Hsl) as HslEffect;
+
+                        // Angles are stored in 60000ths of a degree, so 5400000 means 90 degrees.
+                        if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
+                        if (a1.Luminance != null) d.Luminance = ThousandthsToFraction(a1.Luminance.Value);
+                        if (a1.Saturation != null) d.Saturation = ThousandthsToFraction(a1.Saturation.Value);
+                    }
+                    break;
+
+                case "lum":
+                    {
+                        var a1 = a as A.LuminanceEffect;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.Luminance) as Luminance;
+
+                        if (a1.Brightness != null) d.Brightness = ThousandthsToFraction(a1.Brightness.Value);
+                        if (a1.Contrast != null) d.Contrast = ThousandthsToFraction(a1.Contrast.Value);
+                    }
+                    break;
+
+                case "tint":
+                    {
+                        var a1 = a as A.TintEffect;
+                        var d = b.Effects.GetOrAdd(ImageEffectType.Tint) as Tint;
+
+                        if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
+                        if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
+                    }
+                    break;
+
+                case "extLst":
+                    {
+                        var a1 = a as A.BlipExtensionList;
+                        ReadBlipExtensionList(a1, b);
+                    }
+                    break;
+			}
+		}
+
+        /// <summary>
+        /// Effect types not listed here append nothing. Effects with Has* flags write only the
+        /// attributes that were set.
+        /// </summary>
+        private void WriteBlipEffect(DocumentFormat.OpenXml.OpenXmlElement a, ImageEffect b)
+        {
+            var t = b.EffectType;
+            switch (t)
+            {
+                case ImageEffectType.AlphaBiLevel:
+                    {
+                        var c = b as AlphaBiLevel;
+                        var e = a.AppendChild(new A.AlphaBiLevel());
+                        // Threshold is written whether or not the file had it, unlike the optional
+                        // attributes guarded by Has* flags below. The same applies to the
+                        // AlphaReplace alpha and the BiLevel threshold.
+                        e.Threshold = UnitsToPercentThousandths(c.Threshold);
+                    }
+                    break;
+
+                case ImageEffectType.AlphaCeiling:
+                    {
+                        a.AppendChild(new A.AlphaCeiling());
+                    }
+                    break;
+
+                case ImageEffectType.AlphaFloor:
+                    {
+                        a.AppendChild(new A.AlphaFloor());
+                    }
+                    break;
+
+                case ImageEffectType.AlphaInverse:
+                    {
+                        var c = b as AlphaInverse;
+                        var e = a.AppendChild(new A.AlphaInverse());
+                        WriteSolidColorChild(e, c.Color);
+                    }
+                    break;
+
+                case ImageEffectType.AlphaModulation:
+                    {
+                        var c = b as AlphaModulation;
+                        var e = a.AppendChild(new A.AlphaModulationFixed());
+                        if (c.HasAmount)
+                            e.Amount = UnitsToPercentThousandths(c.Amount);
+                    }
+                    break;
+
+                case ImageEffectType.AlphaModulationComplex:
+                    {
+                        var c = b as AlphaModulationComplex;
+                        var e = a.AppendChild(new A.AlphaModulationEffect());
+                        // When no container data was read, the alphaMod element is written with no
+                        // effect container.
+                        if (c.EffectContainerData != null)
+                            e.EffectContainer = c.EffectContainerData.GetCopy().Element as A.EffectContainer;
+                    }
+                    break;
+
+                case ImageEffectType.AlphaReplace:
+                    {
+                        var c = b as AlphaReplace;
+                        var e = a.AppendChild(new A.AlphaReplace());
+                        e.Alpha = UnitsToPercentThousandths(c.Alpha);
+                    }
+                    break;
+
+                case ImageEffectType.BiLevel:
+                    {
+                        var c = b as BiLevel;
+                        var e = a.AppendChild(new A.BiLevel());
+                        e.Threshold = UnitsToPercentThousandths(c.Threshold);
+                    }
+                    break;
+
+                case ImageEffectType.Blur:
+                    {
+                        var c = b as Blur;
+                        a.AppendChild(BuildBlur(c, false));
+                    }
+                    break;
+
+                case ImageEffectType.ColorChange:
+                    {
+                        var c = b as ColorChange;
+                        var e = a.AppendChild(new A.ColorChange());
+
+                        if (c.HasUseAlpha)
+                            e.UseAlpha = c.UseAlpha;
+
+                        e.ColorFrom = CreateSolidColorElement<A.ColorFrom>(c.ColorFrom);
+
+                        e.ColorTo = CreateSolidColorElement<A.ColorTo>(c.ColorTo);
+                    }
+                    break;
+
+                case ImageEffectType.ColorReplacement:
+                    {
+                        var c = b as ColorReplacement;
+                        var e = a.AppendChild(new A.ColorReplacement());
+                        WriteSolidColorChild(e, c.Color);
+                    }
+                    break;
+
+                case ImageEffectType.Duotone:
+                    {
+                        var c = b as Duotone;
+                        var e = a.AppendChild<A.Duotone>(new A.Duotone());
+                        WriteSolidColorChild(e, c.Color1);
+                        WriteSolidColorChild(e, c.Color2);
+                    }
+                    break;
+
+                case ImageEffectType.FillOverlay:
+                    {
+                        var c = b as FillOverlay;
+                        a.AppendChild(BuildFillOverlay(c));
+                    }
+                    break;
+
+                case ImageEffectType.Grayscale:
+                    {
+                        a.AppendChild(new A.Grayscale());
+                    }
+                    break;
+
+                case ImageEffectType.Hsl:
+                    {
+                        var c = b as HslEffect;
+                        var e = a.AppendChild(new A.Hsl());
+                        if (c.HasHue)
+                            e.Hue = UnitsToSixtyThousandths(c.Hue);
+                        if (c.HasLuminance)
+                            e.Luminance = UnitsToPercentThousandths(c.Luminance);
+                        if (c.HasSaturation)
+                            e.Saturation = UnitsToPercentThousandths(c.Saturation);
+                    }
+                    break;
+
+                case ImageEffectType.Luminance:
+                    {
+                        var c = b as Luminance;
+                        var e = a.AppendChild(new A.LuminanceEffect());
+                        if (c.HasBrightness)
+                            e.Brightness = UnitsToPercentThousandths(c.Brightness);
+                        if (c.HasContrast)
+                            e.Contrast = UnitsToPercentThousandths(c.Contrast);
+                    }
+                    break;
+
+                case ImageEffectType.Tint:
+                    {
+                        var c = b as Tint;
+                        var e = a.AppendChild(new A.TintEffect());
+                        if (c.HasAmount)
+                            e.Amount = UnitsToPercentThousandths(c.Amount);
+                        if (c.HasHue)
+                            e.Hue = UnitsToSixtyThousandths(c.Hue);
+                    }
+                    break;
+			}
+        }
+		
+		/// <summary>
+		/// Only "ext" children that are BlipExtension elements with a Uri are looked at; an ext
+		/// without a Uri is dropped and never reaches UnknownExtensions, so it is not written back
+		/// on save.
+		/// </summary>
+		private void ReadBlipExtensionList(A.BlipExtensionList a, ImageData b)
+        {
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            {
+                if (e.LocalName == "ext")
+                {
+                    var ext = e as A.BlipExtension;
+
+                    if (ext != null && ext.Uri != null)
+                    {
+                        string extUri = ext.Uri.Value;
+
+                        switch (extUri)
+                        {
+                            case "{BEBA8EAE-BF5A-486C-A8C5-ECC9F3942E4B}":  // Office2010.Drawing.ImageProperties
+                            case "{28A0092B-C50C-407E-A947-70E740481C1C}":  // Office2010.Drawing.UseLocalDpi
+                            case "{C809E66F-F1BF-436E-b5F7-EEA9579F0CBA}":  // Office2013.Word.Drawing.WebVideoProperty
+                            case "{96DAC541-7B7A-43D3-8B79-37D633B846F1}":  // Office2019.Drawing.SVG.SVGBlip
+                                // A recognized Uri is parsed into typed ImageData properties
+                                // instead of being kept as raw XML, and BuildBlipExtensionList
+                                // writes it again from those properties.
+                                ReadBlipExtension(ext, b);
+                                break;
+                             default:
+                                 // The list is created only when an unrecognized extension turns
+                                 // up, so UnknownExtensions stays null for documents without one.
+                                 // BuildBlipExtensionList relies on that null to decide whether
+                                 // extLst is needed. A deep clone keeps the whole subtree, so the
+                                 // extension can be written back without this code knowing its
+                                 // schema.
+                                 var extList = b.UnknownExtensions ?? new List<PassthroughSetting>();
+                                 extList.Add(new PassthroughSetting(e.CloneNode(true)));
+                                 b.UnknownExtensions = extList;
+                                 break;
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns null when there is nothing to write, so the caller can leave extLst out
+        /// entirely. Recognized extensions are always written first, in a fixed order, and
+        /// preserved unknown ones follow in the order they were read.
+        /// </summary>
+        private A.BlipExtensionList BuildBlipExtensionList(ImageData a)
+        {
+            A.BlipExtensionList e = null;
+            if (a.HasImageProperties)
+            {
+                 e = e ?? new A.BlipExtensionList();
+                 var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
+                 s.Uri = "{BEBA8EAE-BF5A-486C-A8C5-ECC9F3942E4B}";
+                 s.AppendChild(CreateImageProperties(a.LayerData));
+            }
+
+            if (a.HasUseLocalDpi)
+            {
+                 e = e ?? new A.BlipExtensionList();
+                 var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
+                 s.Uri = "{28A0092B-C50C-407E-A947-70E740481C1C}";
+
+                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = a.UseLocalDpi });
+            }
+
+            if (a.HasWebVideoProperties)
+            {
+                 e = e ?? new A.BlipExtensionList();
+                 var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
+                 s.Uri = "{C809E66F-F1BF-436E-b5F7-EEA9579F0CBA}";
+
+                 s.AppendChild(CreateWebVideoProperty(a.WebVideoProperties));
+            }
+
+            if (a.HasComplementaryVectorData)
+            {
+                 e = e ?? new A.BlipExtensionList();
+                 var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
+                 s.Uri = "{96DAC541-7B7A-43D3-8B79-37D633B846F1}";
+
+                 s.AppendChild(CreateSvgBlip(a.ComplementaryVectorData));
+            }
+
+            if (a.UnknownExtensions != null)
+            {
+                e = e ?? new A.BlipExtensionList();
+                foreach (var ext in a.UnknownExtensions)
+                {
+                    e.AppendChild(ext.GetCopy().Element as DocumentFormat.OpenXml.OpenXmlElement);
+                }
+            }
+
+            return e;
+        }
+
+        /// <summary>
+        /// One ext element may hold several children. Each is matched by local name and then by
+        /// type, and children that match neither are not kept.
+        /// </summary>
+        private void ReadBlipExtension(A.BlipExtension a, ImageData b)
+        {
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            {
+                string s = e.LocalName;
+                switch (s)
+                {
+                    case "imgProps":
+                        {
+                            var e1 = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties;
+                            if (e1 == null) break;
+
+                            ReadImageProperties(e1, b);
+                        }
+                        break;
+                    case "useLocalDpi":
+                        {
+                            var e1 = e as DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi;
+                            if (e1 == null) break;
+
+                            // A useLocalDpi element without a val attribute counts as true. The
+                            // writer always sets Val explicitly, so a saved file never depends on
+                            // this default.
+                            b.UseLocalDpi = e1.Val == null ? true : e1.Val.Value;
+                        }
+                        break;
+                    case "webVideoPr":
+                        {
+                            var e1 = e as DocumentFormat.OpenXml.Office2013.Word.Drawing.WebVideoProperty;
+                            if (e1 == null) break;
+
+                            ReadWebVideoProperties(e1, b.WebVideoProperties);
+                        }
+                        break;
+                    case "svgBlip":
+                        {
+                            var e1 = e as DocumentFormat.OpenXml.Office2019.Drawing.SVG.SVGBlip;
+                            if (e1 == null) break;
+
+                            ReadSvgBlip(e1, b);
+                        }
+                        break;
+				}
+			}
+		}
+
+        private void ReadImageProperties(DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties a, ImageData b)
+        {
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            {
+                if (e.LocalName == "imgLayer")
+                {
+                    var layer = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer;
+                    if (layer != null)
+                    {
+                        ReadImageLayer(layer, b.LayerData);
+                    }
+                }
+            }
+        }
+
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageLayerData a)
+        {
+            return new DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties()
+            {
+                ImageLayer = CreateImageLayer(a)
+            };
+        }
+
+        /// <summary>
+        /// The r:embed key becomes an image index only when it is known. An unknown key leaves
+        /// ImageIndex unchanged.
+        /// </summary>
+        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer a, ImageLayerData b)
+        {
+            if (a.Embed != null)
+                ResolveEmbeddedImage(a.Embed.Value, b.EmbeddedImage);
+
+            foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
+            {
+                if (e.LocalName == "imgEffect")
+                {
+                    var effect = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect;
+                    if (effect != null)
+                        ReadImageEffect(effect, b.Effects);
+                }
+            }
+        }
+
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageLayerData a)
+        {
+            var e = new DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer();
+            var s = GetEmbedKey(a.EmbeddedImage);
+            if (s != null)
+                e.Embed = s;
+            // Image effects are written in the order the collection holds them.
+            foreach (var p in a.Effects)
+            {
+                e.AppendChild(CreateImageEffect(p));
+            }
+            return e;
+        }
+
+        private void ResolveEmbeddedImage(string a, EmbeddedImageData b)
+        {
+            if (b.GetIndexByEmbedKey().ContainsKey(a))
+                b.ImageIndex = b.GetIndexByEmbedKey()[a];
+        }
+
+        /// <summary>
+        /// A null result means the layer is written without an embed attribute. When HasImage is
+        /// set, ImageIndex must be a valid index into GetImages().
+        /// </summary>
+        private string GetEmbedKey(EmbeddedImageData a)
+        {
+            if (!a.HasImage)
+                return null;
+            return a.GetImages()[a.ImageIndex].EmbedKey;
+        }
+	}
+}

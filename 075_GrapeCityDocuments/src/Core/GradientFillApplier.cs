@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using GrapeCity.Documents.Word;
+
+namespace GrapeCity.Documents.Core
+{
+    // Gradient managemnet
+    //
+    internal static class GradientFillApplier
+    {
+        public static void ApplyGradientFill(FillFormat target, FillFormat source, SolidColor placeholderColor, bool option = false)
+        {
+            // All source values are copied first, and stop colors are patched afterwards.
+            source.CopyFormattingValues(source.Store.bx, target.Store.bx);
+            FillHelper.RenameKeyPrefix(target.Store.bx, source.GradientFill.ParentKey, target.GradientFill.ParentKey);
+            ApplyGradientColors(target, source, placeholderColor);
+            FillHelper.NormalizeFill(target);
+        }
+
+        private static void ApplyGradientColors(FillFormat target, FillFormat source, SolidColor placeholderColor)
+        {
+            if (source == null || source.Type != FillType.Gradient)
+                return;
+
+            CopyStopColors(target, source, placeholderColor);
+        }
+
+        private static void CopyStopColors(FillFormat a, FillFormat b, SolidColor placeholderColor)
+        {
+            a.ci_ = new SolidColor(a.Store, a.RootKey, false);
+
+            // Walks the source's stop count and indexes target stops with the same index, so the
+            // target needs at least as many stops as the source.
+            for (int i = 0; i != b.GradientFill.Stops.Count(); i++)
+            {
+                GradientStop bStop = b.GradientFill.Stops[i];
+                GradientStop aStop = a.GradientFill.Stops[i];
+
+                // Only unthemed default stops get the placeholder color and the source stop's
+                // modifiers.
+                if (FillHelper.IsUnthemedDefaultSolid(bStop.Color))
+                {
+                    placeholderColor.b(placeholderColor, aStop.Color);
+                    FillHelper.RenameKeyPrefix(a.ci_.Store.bx, placeholderColor.ParentKey, aStop.RootKey);
+                    foreach (var kvp in bStop.Color.m)
+                    {
+                        aStop.Color.m.a(kvp.a, kvp.b, kvp.c);
+                    }
+                }
+            }
+        }
+    }
+}

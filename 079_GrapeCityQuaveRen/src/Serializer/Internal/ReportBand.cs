@@ -1,0 +1,156 @@
+using System.Xml;
+using GrapeCity.QuaveRen.PageReportModel;
+
+namespace GrapeCity.QuaveRen.Serializer.Internal
+{
+	/// <summary>
+	/// Common band layout: height, page breaks, grow and shrink flags, and the items placed on it.
+	/// </summary>
+	internal class ReportBand
+	{
+		public ReportBand()
+		{
+			// Bands start at zero height, so summing bands always has a defined value to add.
+			this._height = (Length) "0in";
+			this._reportItems = new ReportItemCollection();
+		}
+		public Length Height
+		{
+			get
+			{
+				return _height;
+			}
+			set
+			{
+				_height = value;
+			}
+		}
+		public bool PageBreakAtStart
+		{
+			get
+			{
+				return _pageBreakAtStart;
+			}
+			set
+			{
+				_pageBreakAtStart = value;
+			}
+		}
+		public bool PageBreakAtEnd
+		{
+			get
+			{
+				return _pageBreakAtEnd;
+			}
+			set
+			{
+				_pageBreakAtEnd = value;
+			}
+		}
+		public bool KeepTogether
+		{
+			get
+			{
+				return _keepTogether;
+			}
+			set
+			{
+				_keepTogether = value;
+			}
+		}
+		public bool CanGrow
+		{
+			get
+			{
+				return _canGrow;
+			}
+			set
+			{
+				_canGrow = value;
+			}
+		}
+		public bool CanShrink
+		{
+			get
+			{
+				return _canShrink;
+			}
+			set
+			{
+				_canShrink = value;
+			}
+		}
+		public ReportItemCollection ReportItems
+		{
+			get
+			{
+				return _reportItems;
+			}
+		}
+		internal virtual void WriteXml(XmlWriter writer)
+		{
+			// Height is written only when it is both defined and valid.
+			if (!_height.IsUndefined)
+			{
+				if (_height.IsValid)
+				{
+					writer.WriteStartElement("Height");
+					writer.WriteString(_height.ToString());
+					writer.WriteEndElement();
+				}
+			}
+			// Boolean flags are written only when true, so a missing element means false.
+			if (_pageBreakAtStart)
+			{
+				writer.WriteStartElement("PageBreakAtStart");
+				writer.WriteString(_pageBreakAtStart.ToString());
+				writer.WriteEndElement();
+			}
+			if (_pageBreakAtEnd)
+			{
+				writer.WriteStartElement("PageBreakAtEnd");
+				writer.WriteString(_pageBreakAtEnd.ToString());
+				writer.WriteEndElement();
+			}
+			if (_keepTogether)
+			{
+				writer.WriteStartElement("KeepTogether");
+				writer.WriteString(_keepTogether.ToString());
+				writer.WriteEndElement();
+			}
+			if (_canGrow)
+			{
+				writer.WriteStartElement("CanGrow");
+				writer.WriteString(_canGrow.ToString());
+				writer.WriteEndElement();
+			}
+			if (_canShrink)
+			{
+				writer.WriteStartElement("CanShrink");
+				writer.WriteString(_canShrink.ToString());
+				writer.WriteEndElement();
+			}
+			// Items are written only as references by name, so each name must match an item held
+			// elsewhere in the report.
+			if (ReportItems != null && ReportItems.Count > 0)
+			{
+				writer.WriteStartElement("ReportItems");
+				foreach (ReportItem reportItem in ReportItems)
+				{
+					writer.WriteStartElement("ReportItemReference");
+					writer.WriteAttributeString("Name", reportItem.Name);
+					writer.WriteEndElement();
+				}
+				writer.WriteEndElement();
+			}
+		}
+
+		private Length _height;
+		private bool _pageBreakAtStart;
+		private bool _pageBreakAtEnd;
+		private bool _keepTogether;
+		private bool _canGrow;
+		private bool _canShrink;
+		private ReportItemCollection _reportItems;
+	}
+}

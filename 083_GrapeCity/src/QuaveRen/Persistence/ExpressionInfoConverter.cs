@@ -1,0 +1,38 @@
+using System;
+using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using Newtonsoft.Json;
+
+namespace GrapeCity.QuaveRen.Persistence
+{
+	internal sealed class ExpressionInfoConverter : JsonConverter
+	{
+		public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+		{
+			// A JSON null token has no Value and maps to a null ExpressionInfo.
+			if (reader.Value == null)
+			{
+				return null;
+			}
+
+			return ExpressionInfo.FromString(reader.Value.ToString());
+		}
+
+		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+		{
+			if (value == null)
+			{
+				writer.WriteNull();
+				return;
+			}
+
+			// The expression is handed to the writer as is, so its written form depends on how the
+			// writer handles that type.
+			writer.WriteValue(value);
+		}
+
+		public override bool CanConvert(System.Type objectType)
+		{
+			return objectType == typeof(ExpressionInfo);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+using Microsoft.VisualC;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Opaque 24-byte native layout. Managed code never reads its fields.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 24)]
+[NativeCppClass]
+[MiscellaneousBits(65)]
+[DebugInfoInPDB]
+struct OLE1STREAM
+{
+}

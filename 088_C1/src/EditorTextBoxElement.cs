@@ -1,0 +1,12 @@
+internal class EditorTextBoxElement : PlaceholderTextBoxElement
+{
+    public EditorTextBoxElement(EditorBehavior editorView) : base(editorView)
+    {
+    }
+
+    protected override System.Windows.Forms.TextBox CreateTextBoxControl()
+    {
+        // Replaces the plain text box so the editor gets append auto-completion.
+        return new AutoCompleteTextBox();
+    }
+}

@@ -1,0 +1,23 @@
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs.LegacyStyle;
+
+internal enum LineStyle
+{
+	/// <summary>
+	/// An unset LineStyle defaults to None (0).
+	/// </summary>
+	None,
+	HairLine,
+	Dotted,
+	DashDotDot,
+	DashDot,
+	Dashed,
+	ThinLine,
+	MediumDashDotDot,
+	SlantedDashDot,
+	MediumDashDot,
+	MediumDashed,
+	MediumLine,
+	ThickLine,
+	DoubleLine,
+	Custom
+}

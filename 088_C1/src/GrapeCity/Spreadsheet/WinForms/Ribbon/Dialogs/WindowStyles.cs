@@ -1,0 +1,40 @@
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon.Dialogs;
+
+/// <summary>
+/// Backed by long, so WS_POPUP (0x80000000) stays positive. Aliases share values, so ToString may
+/// return either name.
+/// </summary>
+internal enum WindowStyles : long
+{
+	WS_OVERLAPPED = 0L,
+	WS_POPUP = 0x80000000L,
+	WS_CHILD = 0x40000000L,
+	WS_MINIMIZE = 0x20000000L,
+	WS_VISIBLE = 0x10000000L,
+	WS_DISABLED = 0x8000000L,
+	WS_CLIPSIBLINGS = 0x4000000L,
+	WS_CLIPCHILDREN = 0x2000000L,
+	WS_MAXIMIZE = 0x1000000L,
+	WS_BORDER = 0x800000L,
+	WS_DLGFRAME = 0x400000L,
+	WS_VSCROLL = 0x200000L,
+	WS_HSCROLL = 0x100000L,
+	WS_SYSMENU = 0x80000L,
+	WS_THICKFRAME = 0x40000L,
+	WS_GROUP = 0x20000L,
+	WS_TABSTOP = 0x10000L,
+	WS_MINIMIZEBOX = 0x20000L,
+	WS_MAXIMIZEBOX = 0x10000L,
+	WS_TILED = 0L,
+	WS_ICONIC = 0x20000000L,
+	WS_SIZEBOX = 0x40000L,
+	WS_TILEDWINDOW = 0xCF0000L,
+	/// <summary>
+	/// Caption, sysmenu, thickframe and both boxes combined: 0xC00000 | 0x80000 | 0x40000 | 0x20000
+	/// | 0x10000 = 0xCF0000.
+	/// </summary>
+	WS_OVERLAPPEDWINDOW = 0xCF0000L,
+	WS_POPUPWINDOW = 0x80880000L,
+	WS_CHILDWINDOW = 0x40000000L,
+	WS_CAPTION = 0xC00000L
+}

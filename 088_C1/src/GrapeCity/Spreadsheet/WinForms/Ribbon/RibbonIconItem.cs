@@ -1,0 +1,154 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using GrapeCity.Spreadsheet.Win;
+using C1.Win.Ribbon;
+using winf = System.Windows.Forms;
+
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon
+{
+	/// <summary>
+	/// Base class for ribbon items that support icon in one of two or in both sizes.
+	/// </summary>
+	public abstract class RibbonIconItem : RibbonItem
+	{
+		/// <summary>
+		/// Base icon sizes in pixels at a scale of 1. The scaled properties below multiply them by
+		/// the DPI factor.
+		/// </summary>
+		internal const int SmallIconDimension = 16;
+		internal const int LargeIconDimension = 32;
+
+		internal static Size[] SmallIconSizes = new Size[] { new Size(SmallIconDimension, SmallIconDimension) };
+		internal static Size[] LargeIconSizes = new Size[] { new Size(LargeIconDimension, LargeIconDimension) };
+		internal static Size[] AllIconSizes = new Size[] { new Size(SmallIconDimension, SmallIconDimension), new Size(LargeIconDimension, LargeIconDimension) };
+
+		private IconSet _iconSet;
+
+		internal abstract ImageRibbonItem NativeIcon { get; }
+
+		internal RibbonIconItem()
+		{ }
+
+		#region Base class implementation
+
+		/// <summary>
+		/// Sealed so that derived classes supply only NativeIcon, which then also serves as the
+		/// item.
+		/// </summary>
+		internal sealed override RibbonItem2 NativeItem
+		{
+			get { return NativeIcon; }
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Gets small image size in pixels with respect to the current DPI scale.
+		/// </summary>
+		internal static new int LegacyName
+		{
+			// At scale 1.25, 16 gives 20; at 1.5 it gives 24. A .5 rounds upward, so 16 * 1.03125
+			// = 16.5 gives 17.
+			get { return (int)Math.Round(SmallIconDimension * FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero); }
+		}
+
+		/// <summary>
+		/// Gets large image size in pixels with respect to the current DPI scale.
+		/// </summary>
+		internal static new int IsSuspended
+		{
+			// At scale 1.25, 32 gives 40; at 1.5 it gives 48.
+			get { return (int)Math.Round(LargeIconDimension * FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero); }
+		}
+
+		/// <summary>
+		/// Gets an instance of <see cref="T:GrapeCity.Spreadsheet.WinForms.Ribbon.IconSet"/> type from a wrapped object.
+		/// </summary>
+		[RefreshProperties(RefreshProperties.Repaint), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public IconSet IconSet
+		{
+			get { return _iconSet ?? (_iconSet = new IconSet(NativeIcon.IconSet)); }
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the item may display small icons.
+		/// </summary>
+		internal new bool OwnerBar
+		{
+			get;
+			set;
+		} = true;
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the item may display large icons.
+		/// </summary>
+		internal new bool TagData
+		{
+			get;
+			set;
+		} = true;
+
+		internal new bool ResolvedParameter
+		{
+			get;
+			set;
+		}
+
+		/// <summary>
+		/// Gets or sets a stretch factor to apply to the big or small icon sizes.
+		/// Default is empty size.
+		/// </summary>
+		internal SizeF ImageScale
+		{
+			get;
+			set;
+		} = SizeF.Empty;
+
+		/// <summary>
+		/// Stretches sizes array with applying of property <see cref="ImageScale"/> if present.
+		/// </summary>
+		/// <returns>Array of requested sizes of icons.</returns>
+		internal new Size[] TryExecuteCommand()
+		{
+			// OwnerBar picks the small size, TagData the large, both give both, and neither gives
+			// null. Without a scale the shared static array itself is returned, so callers must
+			// not change its elements.
+			var imageSizes =
+				OwnerBar ? (TagData ? AllIconSizes : SmallIconSizes) :
+				TagData ? LargeIconSizes :
+				null;
+			var factor = ImageScale;
+			if (factor.IsEmpty)
+			{
+				return imageSizes;
+			}
+			// Width and height scale separately. ImageScale (1.5, 1.5) with both sizes gives 24x24
+			// and 48x48.
+			var count = imageSizes.Length;
+			var results = new Size[ count ];
+			for ( int i = 0; i < count; ++i )
+			{
+				results[ i ] = new Size( ( int )Math.Round( imageSizes[ i ].Width * factor.Width, MidpointRounding.AwayFromZero ),
+										 ( int )Math.Round( imageSizes[ i ].Height * factor.Height, MidpointRounding.AwayFromZero ) );
+			}
+			return results;
+		}
+
+		#region Properties
+
+		/// <summary>
+		/// Gets or sets the text relation of the object based on the specified owner control.
+		/// </summary>
+		[DefaultValue(typeof(TextImageRelation), "Automatic")]
+		public TextImageRelation TextImageRelation
+		{
+			get { return (TextImageRelation)NativeIcon.TextImageRelation; }
+			// The cast maps by numeric value, so both enums must keep the same values.
+			set { NativeIcon.TextImageRelation = (C1.Win.Ribbon.TextImageRelation)value; }
+		}
+
+		#endregion
+	}
+}

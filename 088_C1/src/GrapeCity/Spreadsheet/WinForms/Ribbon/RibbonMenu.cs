@@ -1,0 +1,138 @@
+using System.ComponentModel;
+using GrapeCity.Spreadsheet.Win;
+using C1.Win.Ribbon;
+using winf = System.Windows.Forms;
+
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon
+{
+	/// <summary>
+	/// Button wth pane panel that is displayed below this button when it clicked.
+	/// When the user clicks down on a ribbon menu, a menu is displayed providing 
+	/// options for the user to choose. Ribbon menu items can be displayed 
+	/// at the same time as ribbon menu.
+	/// </summary>
+	public class RibbonMenu : RibbonDropDownBase
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="RibbonMenu"/>.
+		/// </summary>
+		public RibbonMenu()
+		{
+			// The Tag back-reference lets collections map the native menu back to this wrapper.
+			var menu = new RibbonMenuItem();
+			menu.Tag = this;
+			LegacyName = menu;
+		}
+
+		/// <summary>
+		/// Sets the name on the native element only. CommandName stays unset, unlike the public
+		/// Name setter.
+		/// </summary>
+		internal RibbonMenu( string name ) : this()
+		{
+			LegacyName.Name = name;
+		}
+
+		#region Properties
+
+		/// <summary>
+		/// Gets or sets the text of the button.
+		/// </summary>
+		[DefaultValue("")]
+		[Localizable(true)]
+		public string Text
+		{
+			get { return LegacyName.Text; }
+			set { LegacyName.Text = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the alignment of the drop down list relative to this control.
+		/// </summary>
+		[DefaultValue(typeof(DropDownAlignment), "Default")]
+		[Localizable(true)]
+		public DropDownAlignment DropDownAlign
+		{
+			get { return (DropDownAlignment)LegacyName.DropDownAlign; }
+			// Both enum casts map by numeric value, so the two enums must keep the same values.
+			set { LegacyName.DropDownAlign = ( C1.Win.Ribbon.DropDownAlignment )value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the flag whether the grip is visible or not.
+		/// </summary>
+		[DefaultValue(false)]
+		public bool GripHandleVisible
+		{
+			get { return LegacyName.GripHandleVisible; }
+			set { LegacyName.GripHandleVisible = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the key tip.
+		/// </summary>
+		[DefaultValue("")]
+		[Localizable(true)]
+		public string KeyTip
+		{
+			get { return LegacyName.KeyTip; }
+			set { LegacyName.KeyTip = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the width in pixels for the drop down items in the ribbon menu.
+		/// </summary>
+		[DefaultValue(0)]
+		public int LargeItemDropDownWidth
+		{
+			get { return LegacyName.LargeItemDropDownWidth; }
+			set { LegacyName.LargeItemDropDownWidth = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the maximum drop down items.
+		/// </summary>
+		[DefaultValue(0)]
+		public int MaxDropDownItems
+		{
+			get { return LegacyName.MaxDropDownItems; }
+			set { LegacyName.MaxDropDownItems = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets the size of the preferred item.
+		/// </summary>
+		[DefaultValue(0)]
+		public ItemSize PreferredItemSize
+		{
+			get { return (ItemSize)LegacyName.PreferredItemSize; }
+			set { LegacyName.PreferredItemSize = ( C1.Win.Ribbon.ItemSize )value; }
+		}
+		#endregion
+
+		/// <summary>
+		/// Adds the native element directly. The wrapper is found again later through that
+		/// element's Tag.
+		/// </summary>
+		internal void AddItem( RibbonItem item )
+		{
+			LegacyName.Items.Add(item.NativeItem);
+		}
+
+		internal void AddSeparator()
+		{
+			// Each call adds a new, unnamed separator.
+			AddItem(new RibbonSeparator());
+		}
+
+		internal new RibbonMenuItem LegacyName { get; private set; }
+
+		/// <summary>
+		/// Exposes the native menu element as the drop-down element the base class works with.
+		/// </summary>
+		internal override DropDownBase TagData
+		{
+			get { return LegacyName; }
+		}
+	}
+}

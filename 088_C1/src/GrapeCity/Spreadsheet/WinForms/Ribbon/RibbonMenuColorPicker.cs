@@ -1,0 +1,57 @@
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Controls;
+using GC.C1.Input;
+using GC.C1.Ribbon;
+using System;
+using GrapeCity.Core;
+
+namespace GrapeCity.Spreadsheet.WinForms.Ribbon
+{
+    internal sealed class RibbonMenuColorPicker : RibbonMenu
+    {
+        Theme _theme;
+
+        QueryValueHandler _colorChangeHandler;
+        string _automaticColor;
+        string _noColor;
+        string _moreColor;
+
+        public RibbonMenuColorPicker(string name, QueryValueHandler colorChangeHandler, string automaticColor = null, string noColor = null, string moreColor = null)
+            : base(name)
+        {
+            _colorChangeHandler = colorChangeHandler;
+            _automaticColor = automaticColor;
+            _noColor = noColor;
+            _moreColor = moreColor;
+            C1RibbonMenu.DropDown += C1RibbonMenu_DropDown;
+        }
+
+        private void C1RibbonMenu_DropDown(object sender, EventArgs e)
+        {
+            if (Items.Count == 0)
+            {
+                // The items are built on the first drop-down only, so a menu that is never opened
+                // never builds its colour buttons.
+                RibbonColorPicker.Generate(RibbonBar, Items, _automaticColor, _noColor, _moreColor, _colorChangeHandler, Name);
+            }
+            else if (Items.Count > 0 && _theme != RibbonBar.Workbook.Theme)
+            {
+                foreach (RibbonControl item in C1RibbonMenu.Items)
+                {
+                    if (item is RibbonButton)
+                    {
+                        ColorSetSelector selector = (item as RibbonButton).Control as ColorSetSelector;
+                        if (selector != null)
+                        {
+                            selector.Attach(RibbonBar.Workbook);
+                        }
+                    }
+                }
+            }
+
+            // The theme is recorded on every drop-down, including the first, so the next open
+            // compares against the theme that was shown.
+            _theme = RibbonBar.Workbook.Theme;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using C1.Framework;
+
+/// <summary>
+/// Panel that holds the headers of the contextual tab groups in the caption.
+/// </summary>
+internal class TabGroupPanel : RowPanel
+{
+	internal TabGroupPanel()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
+{
+    /// <summary>
+    /// Parameterless callback that returns a value of type R.
+    /// </summary>
+    internal delegate R Function<R>();
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Drawing.Design;
+using GrapeCity.Win.Text;
+using GrapeCity.Win.Text.AutoCorrects;
+
+namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
+{
+    /// <summary>
+    /// Represents the editing control for a cell.
+    /// </summary>
+    [Serializable()]
+    public abstract class NumberDisplayFieldInfo : DisplayFieldInfo
+    {
+        #region Constructors
+        /// <summary>
+        /// Prevent outside instantiation
+        /// </summary>
+        protected NumberDisplayFieldInfo() { }
+        #endregion
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+
+namespace GrapeCity.Win.Views
+{
+    /// <summary>
+    /// None is -1, so Horizontal starts at 0 and the rest count up from there.
+    /// </summary>
+    [Serializable]
+    internal enum PatternStyle : int
+    {
+        None = -1,
+        Horizontal,
+        Vertical,
+        ForwardDiagonal,
+        BackwardDiagonal,
+        LargeGrid,
+        DiagonalCross,
+        Percent05,
+        Percent10,
+        Percent20,
+        Percent25,
+        Percent30,
+        Percent40,
+        Percent50,
+        Percent60,
+        Percent70,
+        Percent75,
+        Percent80,
+        Percent90,
+        LightDownwardDiagonal,
+        LightUpwardDiagonal,
+        DarkDownwardDiagonal,
+        DarkUpwardDiagonal,
+        WideDownwardDiagonal,
+        WideUpwardDiagonal,
+        LightVertical,
+        LightHorizontal,
+        NarrowVertical,
+        NarrowHorizontal,
+        DarkVertical,
+        DarkHorizontal,
+        DashedDownwardDiagonal,
+        DashedUpwardDiagonal,
+        DashedHorizontal,
+        DashedVertical,
+        SmallConfetti,
+        LargeConfetti,
+        ZigZag,
+        Wave,
+        DiagonalBrick,
+        HorizontalBrick,
+        Weave,
+        Plaid,
+        Divot,
+        DottedGrid,
+        DottedDiamond,
+        Shingle,
+        Trellis,
+        Sphere,
+        SmallGrid,
+        SmallCheckerBoard,
+        LargeCheckerBoard,
+        OutlinedDiamond,
+        SolidDiamond,
+    }
+}

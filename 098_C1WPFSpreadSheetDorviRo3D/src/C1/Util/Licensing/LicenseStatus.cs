@@ -1,0 +1,9 @@
+namespace C1.Util.Licensing
+{
+	internal enum LicenseStatus
+	{
+		Valid,
+		Expired,
+		Unlicensed,
+	}
+}

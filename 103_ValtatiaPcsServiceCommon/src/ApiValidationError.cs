@@ -1,0 +1,33 @@
+using FluentResults;
+
+namespace Valtatia.PcsService.Common
+{
+    /// <summary>
+    /// FluentResults error whose Message is the reason text; callers can find it among a failed
+    /// result's errors and read ValidationError for structured details.
+    /// </summary>
+    public class ApiValidationError : Error
+    {
+        PackOrderValidationErrorResponse _ValidationError;
+
+        public ApiValidationError( string strReason,PackOrderValidationErrorResponse validationError ):base( strReason )
+        {
+            this.ValidationError = validationError;
+        }
+
+        /// <summary>
+        /// Settable after construction, so the held response can be replaced or cleared to null.
+        /// </summary>
+        public PackOrderValidationErrorResponse ValidationError
+        {
+            get
+            {
+                return _ValidationError;
+            }
+            set
+            {
+                _ValidationError = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.QuaveRen.Chart.Graphics
+{
+    public enum GradientType
+    {
+        Horizontal,
+        Vertical,
+        DiagonalUp,
+        DiagonalDown,
+        FromCenter,
+        FromCorner
+    }
+}

@@ -1,0 +1,9 @@
+namespace GrapeCity.QuaveRen.Chart.Graphics
+{
+	public enum TextAlign
+	{
+		Left,
+		Center,
+		Right
+	}
+}

@@ -1,0 +1,8 @@
+namespace GrapeCity.QuaveRen.Chart
+{
+    public enum LabelsPlacement
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,15 @@
+namespace ColorMine.ColorSpaces
+{
+    /// <summary>
+    /// L: lightness, A+ = redness, A− = greenness, B+ = yellowness, B− = blueness
+    /// </summary>
+    internal interface IHunterLab : IColorSpace
+    {
+        /// <summary>
+        /// Hunter L, a and b components.
+        /// </summary>
+        double L { get; set; }
+        double A { get; set; }
+        double B { get; set; }
+    }
+}

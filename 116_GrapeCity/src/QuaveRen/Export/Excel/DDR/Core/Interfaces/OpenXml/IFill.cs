@@ -1,0 +1,17 @@
+using System.Drawing;
+using DocumentFormat.OpenXml.Spreadsheet;
+
+namespace GrapeCity.QuaveRen.Export.Excel.DDR.Core.Interfaces.OpenXml
+{
+    /// <summary>
+    /// Fill settings of a cell style; Index is its position in the workbook's fill list.
+    /// </summary>
+    internal interface IFill
+    {
+        Color ForegroundColor { get; }
+
+        PatternValues Pattern { get; }
+
+        int Index { get; }
+    }
+}

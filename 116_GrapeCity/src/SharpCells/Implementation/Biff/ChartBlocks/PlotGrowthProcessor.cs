@@ -1,0 +1,28 @@
+using System.IO;
+
+using GrapeCity.SharpCells.Implementation.Charts;
+
+namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
+{
+	internal class PlotGrowthProcessor
+	{
+		/// <summary>
+		/// Writes an 8-byte body of four fixed words. ReadItem skips this body without parsing it.
+		/// </summary>
+		public static void WriteItem(BinaryWriter bw)
+		{
+			bw.Write((ushort)RecordId.PlotGrowth);
+			bw.Write((short)8);
+			bw.Write((short)0);
+			bw.Write((short)1);
+			bw.Write((short)0);
+			bw.Write((short)1);
+		}
+
+		public static void ReadItem(BinaryReader br)
+		{
+			ushort len = br.ReadUInt16();
+			br.ReadBytes(len);
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using System.IO;
+
+using GrapeCity.SharpCells.Implementation.Charts;
+
+namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
+{
+	internal class RadarProcessor
+	{
+		public static void WriteItem(Charts.ChartData chart, BinaryWriter bw)
+		{
+			bw.Write((ushort)RecordId.Radar);
+			bw.Write((short)2);
+			short options = 0;
+			if (chart.HasRadarAxisLabels)
+			{
+				options++;
+			}
+			if (chart.SeriesCollection(0).Shadow)
+			{
+				options += 2;
+			}
+			bw.Write(options);
+		}
+
+		public static void ReadItem(Charts.ChartData chart, BinaryReader br)
+		{
+			ushort sz = br.ReadUInt16(); //size
+			short options = br.ReadInt16();
+
+			chart.ChartType = ChartType.RadarMarkers;
+			chart.HasRadarAxisLabels = ((options & 0x0001) != 0);
+			// Skips any bytes past the options word that the declared size covers.
+			br.ReadBytes(sz - 2);
+		}
+	}
+}

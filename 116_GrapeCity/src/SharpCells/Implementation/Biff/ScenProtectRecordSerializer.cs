@@ -1,0 +1,26 @@
+using GrapeCity.SharpCells.Implementation.IO;
+
+using GrapeCity.SharpCells.Drawing;
+
+namespace GrapeCity.SharpCells.Implementation.Biff
+{
+	/// <summary>
+	/// The value read is discarded, and the value written is always true.
+	/// </summary>
+	internal class ScenProtectRecordSerializer:BooleanRecordSerializer
+	{
+		public ScenProtectRecordSerializer():base(RecordId.ScenProtect)
+		{}
+
+		public override void Read(SerializationManager manager, Context context)
+		{
+			base.Read(manager, context);
+		}
+
+		public override void Write(SerializationManager manager, Context context)
+		{
+			value=true;
+			base.Write(manager, context);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace GrapeCity.QuaveRen.Core.Export.Html.Page
+{
+	public enum DataOutputType
+	{
+		None,
+		Stream
+	}
+}

@@ -1,0 +1,73 @@
+namespace GrapeCity.QuaveRen.Core.Export.Html.Page.Styling
+{
+    /// <summary>
+    /// Represents an implementation of the ITargetDevice interface for HTML renderer.
+    /// </summary>
+    internal sealed class HtmlTargetDevice : GrapeCity.QuaveRen.Extensibility.Layout.ITargetDevice
+    {
+        /// <summary>
+        /// Capabilities keyed by feature. Features absent from this table fall back to the rules in
+        /// the indexer.
+        /// </summary>
+        private readonly System.Collections.Hashtable capabilities;
+
+        internal HtmlTargetDevice(HtmlSettings settings)
+        {
+            capabilities = new System.Collections.Hashtable();
+            // With null settings, ProfessionalEdition is reported unsupported and the target
+            // defaults to Viewer.
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.ProfessionalEdition, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(settings?.ProfessionalEdition ?? false, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.TargetDevice, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, settings?.Target ?? GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind.Viewer));
+        }
+
+        public GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities this[GrapeCity.QuaveRen.Extensibility.Layout.Features feature]
+        {
+            get
+            {
+                if (capabilities.ContainsKey(feature))
+                    return (GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities)capabilities[feature];
+                // PageHeaders and PageFooters without their own entry follow Pagination support.
+                // Every other missing feature is reported unsupported.
+                if ((feature == GrapeCity.QuaveRen.Extensibility.Layout.Features.PageHeaders || feature == GrapeCity.QuaveRen.Extensibility.Layout.Features.PageFooters)
+                    && capabilities.ContainsKey(GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination)
+                    && ((GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities)capabilities[GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination]).Supported)
+                    return new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null);
+                return new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(false, null);
+            }
+        }
+
+        public void SetPageInfo(GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReport report, bool paginated, HtmlSettings settings, bool isMailMessageMode)
+        {
+            // Hashtable.Add throws on a key that is already present, so SetPageInfo may run only
+            // once per device.
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.Interactivity, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(settings != null, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.PageHeaders, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null));
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.PageFooters, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, null));
+            // Client interactivity is offered only to the web viewer, and never in mail message
+            // mode.
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.ClientInteractivity, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(!isMailMessageMode && (settings?.PreviewSettings.WebViewer ?? false), null));
+
+            // Non-paginated output, null settings and mail mode leave no Pagination entry, so the
+            // indexer reports it unsupported.
+            if (!paginated || settings == null || isMailMessageMode)
+            {
+                capabilities.Remove(GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination);
+                return;
+            }
+
+            GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo pageInfo;
+            // Without page margins, the last four values are zero and margins are marked Ignore.
+            // With margins, all six values are -1.
+            if (!settings.IncludePageMargins)
+            {
+                pageInfo = new GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo(-1, -1, 0, 0, 0, 0);
+                pageInfo.MarginsApplyMode = GrapeCity.QuaveRen.Extensibility.Layout.MarginsApplyMode.Ignore;
+            }
+            else
+            {
+                pageInfo = new GrapeCity.QuaveRen.Extensibility.Layout.SupportedPageInfo(-1, -1, -1, -1, -1, -1);
+            }
+            capabilities.Add(GrapeCity.QuaveRen.Extensibility.Layout.Features.Pagination, new GrapeCity.QuaveRen.Extensibility.Layout.DeviceCapabilities(true, pageInfo));
+        }
+    }
+}

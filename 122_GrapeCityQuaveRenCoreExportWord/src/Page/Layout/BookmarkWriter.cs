@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using DocumentFormat.OpenXml;
+using D = DocumentFormat.OpenXml.Wordprocessing;
+
+namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
+{
+	/// <summary>
+	/// Wraps generated Word content in bookmark start/end pairs that share one id, so links can
+	/// target the content.
+	/// </summary>
+	internal static class BookmarkWriter
+	{
+		internal static void InsertBookmark(string bookmarkName, OpenXmlElement element)
+		{
+			if (string.IsNullOrEmpty(bookmarkName))
+			{
+				return;
+			}
+
+			// Each call gets a fresh 32-character hex id, so two bookmarks never share a start/end
+			// pairing.
+			var bookmarkId = Guid.NewGuid().ToString("N");
+
+			InsertBookmarkAround(bookmarkName, element, bookmarkId);
+		}
+
+		internal static void InsertBookmarkAround(string bookmarkName, OpenXmlElement element, string bookmarkId)
+		{
+			var bookmarkStart = new D.BookmarkStart() {Name = bookmarkName, Id = bookmarkId};
+
+			var bookmarkEnd = new D.BookmarkEnd() {Id = bookmarkId};
+
+			// The element must already have at least one child, otherwise FirstChild is null and
+			// this throws.
+			element.FirstChild.InsertBeforeSelf(bookmarkStart);
+			element.LastChild.InsertAfterSelf(bookmarkEnd);
+		}
+
+		internal static void InsertBookmarkIntoList(string bookmarkName, List<OpenXmlElement> elements)
+		{
+			if (string.IsNullOrEmpty(bookmarkName))
+			{
+				return;
+			}
+
+			var bookmarkId = Guid.NewGuid().ToString("N");
+
+			var bookmarkStart = new D.BookmarkStart() {Name = bookmarkName, Id = bookmarkId};
+
+			var bookmarkEnd = new D.BookmarkEnd() {Id = bookmarkId};
+
+			// The start goes before the first element and the end after the last, so the bookmark
+			// spans the whole list.
+			elements.Insert(0, bookmarkStart);
+			elements.Add(bookmarkEnd);
+		}
+	}
+}

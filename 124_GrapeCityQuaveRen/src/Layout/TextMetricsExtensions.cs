@@ -1,0 +1,28 @@
+using GrapeCity.QuaveRen.Rdl.Expressions;
+using GrapeCity.QuaveRen.Rdl.Reports.Common;
+using GrapeCity.QuaveRen.Rdl.Reports.Common.ExpressionList;
+using GrapeCity.QuaveRen.Rdl.Reports.Common.Inline;
+using GrapeCity.QuaveRen.Rdl.Reports.Common.Inline.Expression;
+using GrapeCity.QuaveRen.Rendering.Formatting;
+using GrapeCity.QuaveRen.Rendering.Layout;
+using GrapeCity.QuaveRen.Rendering.Resources.Localization;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.ReportsCore.Drawing;
+
+namespace GrapeCity.QuaveRen.Layout
+{
+    internal static class TextMetricsExtensions
+    {
+        /// <summary>
+        /// Checks whether text measuring failed.
+        /// </summary>
+        /// <param name="metrics"><see cref="TextMetrics"/> to check.</param>
+        /// <returns><c>True</c> if nothing was fitted and the height is zero, otherwise <c>false</c>.</returns>
+        public static bool IsFailed(this TextMetrics metrics)
+        {
+            // All three conditions are required. A result with Fitted true and zero characters is
+            // a successful measurement, not a failure.
+            return metrics.Fitted == false && metrics.CharactersFitted == 0 && metrics.Height == 0;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Microsoft.CodeAnalysis
+{
+	// ReSharper disable once ClassNeverInstantiated.Global
+	internal sealed class EmbeddedAttribute : System.Attribute
+	{
+	}
+}

@@ -1,0 +1,21 @@
+using GrapeCity.QuaveRen.Core.Rendering.Context;
+using GrapeCity.QuaveRen.Core.Rendering.Localization;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.PageReportModel;
+
+namespace GrapeCity.QuaveRen.Rendering.Components
+{
+    internal sealed class Line : GrapeCity.QuaveRen.Core.Rendering.ReportItems.StaticReportItemBase, ILine
+    {
+        public Line(IReportItemProgram<GrapeCity.QuaveRen.PageReportModel.ReportItem> program, IDataScopeInternal dataScope)
+            : base(program, dataScope)
+        {
+        }
+
+        /// <summary>
+        /// Evaluated on every read in the current data scope, so it may differ per data context; a
+        /// null result gives null.
+        /// </summary>
+        public string AccessibleDescription => this.ExpressionEvaluator.Evaluate((ReportItemDefinition as GrapeCity.QuaveRen.PageReportModel.Line).AccessibleDescription)?.ToString();
+    }
+}

@@ -1,0 +1,20 @@
+using System.Linq;
+using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.QuaveRen.PageReportModel;
+
+namespace GrapeCity.QuaveRen.Rendering.Components
+{
+	/// <summary>
+	/// The program produced from a PartItem.
+	/// </summary>
+	internal class PartItemProgram : ReportItemProgram<PartItem>
+	{
+		/// <summary>
+		/// Initializes a new instance of the PartItemProgram class.
+		/// </summary>
+		public PartItemProgram(IProgramServices services, PartItem item, Content dataContent)
+			: base(services, item, dataContent, null)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
+{
+	public enum ButtonAlign
+	{
+		/// <summary>
+		/// Side the button sits on.
+		/// </summary>
+		Left,
+		Right
+	}
+}

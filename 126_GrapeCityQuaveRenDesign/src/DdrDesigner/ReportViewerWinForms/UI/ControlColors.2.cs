@@ -1,0 +1,5 @@
+using System.Resources;
+
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
+{
+}

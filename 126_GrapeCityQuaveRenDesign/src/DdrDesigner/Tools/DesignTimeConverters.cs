@@ -1,0 +1,211 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using GrapeCity.QuaveRen.Design.Resources;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.PageReportModel.DV;
+using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart;
+using GrapeCity.Enterprise.Data.Expressions;
+
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
+{
+    /// <summary>
+    /// Presents a Grouping as a single expression in the property grid, so a grouping is edited as
+    /// text through its first group expression.
+    /// </summary>
+    internal sealed class SimpleGroupingConverter : ExpressionInfoConverterBase
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            // A string becomes a new Grouping holding exactly one expression parsed by the base
+            // converter; any other source type is left to the base converter unchanged.
+            return !(value is string)
+                    ? base.ConvertFrom(context, culture, value)
+                    : new Grouping {GroupExpressions = {(ExpressionInfo) base.ConvertFrom(context, culture, value)}};
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType != typeof(string))
+            {
+                return base.ConvertTo(context, culture, value, destinationType);
+            }
+
+            var grouping = value as Grouping;
+            if (grouping == null)
+            {
+                // A value that is not a Grouping is shown through its own ToString, and null is
+                // shown as an empty string rather than throwing.
+                return value != null ? value.ToString() : string.Empty;
+            }
+
+            // A grouping with no expressions shows as empty text, which keeps the index below in
+            // range.
+            if (grouping.GroupExpressions.Count == 0)
+            {
+                return string.Empty;
+            }
+            // Only the first group expression is shown; any further expressions are not part of
+            // the text, so editing the text rebuilds a grouping with one expression.
+            return base.ConvertTo(context, culture, grouping.GroupExpressions[0], destinationType);
+        }
+    }
+
+    /// <summary>
+    /// Lists sub-properties in the order given by OrderIndexAttribute instead of the default order.
+    /// </summary>
+    internal class OrderedExpandableObjectConverter : ExpandableObjectConverter
+    {
+        public override bool GetPropertiesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context,
+            object value, Attribute[] attributes)
+        {
+            return TypeDescriptor.GetProperties(value, attributes)
+                .Sort(PropertyOrderComparer.Instance);
+        }
+
+        private class PropertyOrderComparer : IComparer
+        {
+            public static readonly PropertyOrderComparer Instance = new PropertyOrderComparer();
+
+            public int Compare(object x, object y)
+            {
+                if (!(x is PropertyDescriptor a)
+                    || !(y is PropertyDescriptor b))
+                {
+                    // Anything that is not a PropertyDescriptor ranks equal, so it never throws
+                    // while sorting.
+                    return 0;
+                }
+
+                // When several OrderIndex attributes are present, the last one listed wins; a
+                // property without one ranks as index 0, so it sorts among properties given index
+                // 0.
+                var orderIndex1 = a.Attributes.OfType<OrderIndexAttribute>().LastOrDefault();
+                var i1 = orderIndex1 != null ? orderIndex1.Index : 0;
+                var orderIndex2 = b.Attributes.OfType<OrderIndexAttribute>().LastOrDefault();
+                var i2 = orderIndex2 != null ? orderIndex2.Index : 0;
+                // Subtraction is enough for small indexes such as 1 - 3 = -2, but values near
+                // int.MinValue or int.MaxValue could overflow and flip the sign.
+                return i1 - i2;
+            }
+        }
+    }
+
+    internal class OrderIndexAttribute : Attribute
+    {
+        public OrderIndexAttribute(int index) { Index = index; }
+
+        public int Index { get; private set; }
+    }
+
+    /// <summary>
+    /// Limits an overlay's field name to the fields valid for the parent plot's chart type.
+    /// </summary>
+    internal sealed class DvChartOverlayFieldConverter: StringConverter
+    {
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            // The list is rebuilt on every conversion, so it follows changes to the plot's chart
+            // type and encodings.
+            var validValues = GetValidValues(context);
+            // Empty text is always accepted, so a field can be cleared. The value must match a
+            // valid name exactly, including case.
+            if (string.IsNullOrEmpty(value.ToString()) || validValues.Contains(value.ToString()))
+            {
+                return value;
+            }
+            throw new ArgumentException(CommonResources.InvalidExpressionEnumerator + string.Join(", ", validValues));
+        }
+
+        public string[] GetValidValues(ITypeDescriptorContext context)
+        {
+            // The context instance must be an OverlayDesigner; any other instance fails the cast
+            // and throws.
+            Plot plot = ((OverlayDesigner)context.Instance).Parent;
+            if (plot.PlotChartType == PlotChartType.DateFinancial || plot.PlotChartType == PlotChartType.Financial)
+            {
+                return new[] {"High", "Low", "Open", "Close"};
+            }
+
+            if (plot.PlotChartType == PlotChartType.XBar)
+            {
+                return new[] {"High", "Low", "Close"};
+            }
+
+            if (plot.PlotChartType == PlotChartType.Range 
+                    || plot.PlotChartType == PlotChartType.RangeBar
+                    || plot.PlotChartType == PlotChartType.RangeArea
+                    || plot.PlotChartType == PlotChartType.WindArrow)
+            {
+                return new[] { "Lower", "Upper" };
+            }
+
+            // For other chart types the valid names come from the plot's encodings. A field's
+            // caption is preferred over its value, and duplicates appear once.
+            return plot.Encodings.Values
+                 .SelectMany(x => x.GetFieldItems())
+                 .Select(x => !string.IsNullOrEmpty(x.Caption) ? x.Caption : x.Value.ToString())
+                 .Distinct()
+                 .ToArray();
+        }
+
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            return new StandardValuesCollection(GetValidValues(context));
+        }
+    }
+
+    /// <summary>
+    /// Upright text mode takes one of three fixed names or an expression, and it defaults to the
+    /// designer's upright-in-vertical-text value.
+    /// </summary>
+    internal sealed class UprightTextModeExpressionInfoConverter : ExtendedEnumExpressionInfoConverter
+    {
+        private static string[] _pseudoEnumValues = {"None", "Digits", "DigitsAndLatinLetters"};
+        protected override string[] GetPseudoEnums()
+        {
+            return _pseudoEnumValues;
+        }
+
+        protected override ExpressionInfo GetDefaultExpression(ITypeDescriptorContext context)
+        {
+            return DesignerDefaults.UprightInVerticalText;
+        }
+    }
+
+    internal sealed partial class OverlayTypeConverter : EnumConverter
+    {
+        private OverlayType[] allTypes;
+        private OverlayType[] finTypes;
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            var overlayDesigner = context.Instance as OverlayDesigner;
+            // Stock and HighLowClose charts offer only the financial overlay types, and every
+            // other chart type gets all of them. A context whose instance is not an
+            // OverlayDesigner leaves overlayDesigner null and throws here.
+            if (overlayDesigner.Parent.Type == ChartType.Stock || overlayDesigner.Parent.Type == ChartType.HighLowClose)
+                return new StandardValuesCollection(finTypes);
+            return new StandardValuesCollection(allTypes);
+        }
+    }
+}

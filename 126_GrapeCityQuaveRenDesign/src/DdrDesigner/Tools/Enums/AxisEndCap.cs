@@ -1,0 +1,11 @@
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums
+{
+	internal enum AxisEndCap
+	{
+		/// <summary>
+		/// Axis line ending.
+		/// </summary>
+		None,
+		Arrow
+	}
+}

@@ -1,0 +1,11 @@
+namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums
+{
+	internal enum Direction
+	{
+		/// <summary>
+		/// Text direction.
+		/// </summary>
+		LTR,
+		RTL
+	}
+}

@@ -1,0 +1,7 @@
+namespace DataDynamics.JaldaFen.PdfEngine {
+  internal partial class AdobeCmap {
+    internal partial class AdobeCmapKorea1 : AdobeCmapBase {
+      public const string c_MapData = "";
+    }
+  }
+}

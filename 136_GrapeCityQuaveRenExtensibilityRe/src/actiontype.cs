@@ -1,0 +1,13 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
+{
+    /// <summary>
+    /// Kind of interactive action; None means no link.
+    /// </summary>
+    public enum ActionType
+    {
+        None,
+        HyperLink,
+        DrillThrough,
+        BookmarkLink
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
+{
+    /// <summary>
+    /// NewSection marks the start of a new report section.
+    /// </summary>
+    public interface ISectionRegion
+    {
+        bool NewSection { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
+{
+    /// <summary>
+    /// Page orientation of the report.
+    /// </summary>
+    public enum PaperOrientation
+    {
+        Portrait, Landscape
+    }
+}

@@ -1,0 +1,23 @@
+namespace GrapeCity.CompoundDocument
+{
+    /// <summary>
+    /// Represents copmound document (storage) type.
+    /// </summary>
+    internal enum StorageType
+    {
+        /// <summary>
+        /// Takes all structure as ordinary storage with named streams.
+        /// </summary>
+        ContentOnly,
+
+        /// <summary>
+        /// Takes all structure as data space for "EncryptionPackage".
+        /// </summary>
+        EncryptionOnly,
+
+        /// <summary>
+        /// Takes some known structures as specific object.
+        /// </summary>
+        NativeContent
+    }
+}

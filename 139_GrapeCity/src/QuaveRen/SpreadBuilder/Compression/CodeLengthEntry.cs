@@ -1,0 +1,8 @@
+namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
+{
+    internal struct CodeLengthEntry
+    {
+        public int Code;
+        public int CodeLength;
+    }
+}

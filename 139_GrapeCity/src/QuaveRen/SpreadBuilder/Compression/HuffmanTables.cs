@@ -1,0 +1,8 @@
+namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
+{
+    internal sealed class HuffmanTables
+    {
+        internal HuffmanNode LiteralTable;
+        internal HuffmanNode DistanceTable;
+    }
+}

@@ -1,0 +1,7 @@
+namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
+{
+    internal interface IDataBlock
+    {
+        byte[] Data { get; }
+    }
+}

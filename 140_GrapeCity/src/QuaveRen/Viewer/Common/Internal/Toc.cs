@@ -1,0 +1,3 @@
+namespace GrapeCity.QuaveRen.Viewer.Common.Internal
+{
+}

@@ -1,0 +1,5 @@
+using GrapeCity.Viewer.Common.Implementation;
+
+namespace GrapeCity.Viewer.Common.Model.Interactivity
+{
+}

@@ -1,0 +1,3 @@
+namespace GrapeCity.Viewer.Common.Model
+{
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel;
+using System.Windows.Controls;
+
+namespace GrapeCity.QuaveRen.Viewer.Wpf.View
+{
+    /// <summary>
+    /// Behaviour comes entirely from its default style.
+    /// </summary>
+    [DesignTimeVisible(false)]
+    public class TextBoxParameterEditor : Control
+    {
+        public TextBoxParameterEditor()
+        {
+            DefaultStyleKey = typeof (TextBoxParameterEditor);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+namespace GrapeCity.QuaveRen.Win.EvviRio
+{
+    internal static class WPConst
+    {
+        /// <summary>
+        /// Twips per inch; 720 twips is half an inch, or 36 points.
+        /// </summary>
+        public const float TwipsPerInch = 1440f;
+
+        //Justification types
+        public const int JC_CENTER = 1;
+
+        public const int JC_DISTRIB = 6;
+
+        public const int JC_HIGH = 5;
+
+        public const int JC_LEFT = 0;
+
+        public const int JC_LEFTRIGHT = 3;
+
+        public const int JC_MEDIUM = 4;
+
+        public const int JC_RIGHT = 2;
+
+        //Underline codes
+        public const int ULCODE_DASH = 7;
+
+        public const int ULCODE_DASHD = 9;
+
+        public const int ULCODE_DASHDD = 10;
+
+        public const int ULCODE_DOT = 8;
+
+        public const int ULCODE_DOTTED = 4;
+
+        public const int ULCODE_DOUBLE = 3;
+
+        public const int ULCODE_HAIR = 5;
+
+        public const int ULCODE_NONE = 0;
+
+        public const int ULCODE_SINGLE = 1;
+
+        public const int ULCODE_THICK = 6;
+
+        public const int ULCODE_WAVE = 11;
+
+        public const int ULCODE_WORD = 2;
+    }
+}

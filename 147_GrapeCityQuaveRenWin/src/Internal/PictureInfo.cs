@@ -1,0 +1,13 @@
+namespace GrapeCity.QuaveRen.Win.Internal
+{
+
+    /// <summary>
+    /// Summary description for Pict.
+    /// </summary>
+    internal class PictureInfo
+    {
+        public PictureInfo()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using GrapeCity.QuaveRen.Printing;
+
+namespace GrapeCity.QuaveRen.Win.Printing
+{
+    /// <summary>
+    /// GetDelegates returns the handlers attached to the events so they can be carried over to
+    /// another controller.
+    /// </summary>
+    internal interface IActiveReportPrintController
+    {
+        event PrintAbortedEventHandler PrintAborted;
+        event PrintProgressEventHandler PrintingProgress;
+        Delegate[] GetDelegates();
+    }
+}

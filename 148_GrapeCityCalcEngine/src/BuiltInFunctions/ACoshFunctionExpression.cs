@@ -1,0 +1,15 @@
+namespace GrapeCity.CalcEngine.BuiltInFunctions
+{
+    internal sealed class ACoshFunctionExpression : OneArgumentFunctionExpression
+    {
+        public ACoshFunctionExpression(Function function, Expression[] args) : base(function, args)
+        {
+        }
+
+        protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result)
+        {
+            var number = operand.GetNumber(context);
+            result.SetValue(context.Acosh(number));
+        }
+    }
+}

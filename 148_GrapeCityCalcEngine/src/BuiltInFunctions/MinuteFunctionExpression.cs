@@ -1,0 +1,22 @@
+namespace GrapeCity.CalcEngine.BuiltInFunctions
+{
+    internal sealed class MinuteFunctionExpression : OneArgumentFunctionExpression
+    {
+        public MinuteFunctionExpression(Function function, Expression[] args) : base(function, args)
+        {
+            RemoveFlags(ExpressionFlags.AutoFormatting);
+        }
+
+        protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result)
+        {
+            var number = operand.GetNumber(context);
+            result.SetValue((double)context.Minute(number));
+        }
+
+        internal override int GetAutoFormatting(ICalcWorksheet worksheet, int row, int column, out bool isFromCell)
+        {
+            isFromCell = false;
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace GrapeCity.CalcEngine.BuiltInFunctions
+{
+    /// <summary>
+    /// Evaluates RECEIVED; a fifth argument supplies the basis, otherwise basis 0 is used.
+    /// </summary>
+    sealed class RECEIVEDFunctionExpression : MultiArgumentsFunctionExpression
+    {
+        public RECEIVEDFunctionExpression(Function function, Expression[] args) : base(function, args)
+        {
+        }
+
+        internal override bool IsSingleCellAllowable(EvaluationContext context, int expressionIndex, int firstArgResultIndex)
+        {
+            return false;
+        }
+
+		internal override bool ShouldWrapBySingleFunction(int expressionIndex)
+		{
+			return false;
+		}
+
+		internal override bool IsAppliedImplicitIntersection(int expressionIndex)
+		{
+			return false;
+		}
+
+		protected override void EvaluateAsMultiCellsCore(EvaluationContext context, int startIndex, ref CellValue result, bool rebuild)
+		{
+			// Settlement and maturity are cast to whole serial numbers; investment and discount
+			// stay as doubles.
+			int settlement = context.CastToInt(context.GetValue(startIndex).GetOneCellAvailableNumberExceptLogical(context));
+			int maturity = context.CastToInt(context.GetValue(startIndex + 1).GetOneCellAvailableNumberExceptLogical(context));
+			double investment = context.GetValue(startIndex + 2).GetOneCellAvailableNumberExceptLogical(context);
+			double discount = context.GetValue(startIndex + 3).GetOneCellAvailableNumberExceptLogical(context);
+			// The four-expression form defaults the basis to 0; otherwise the fifth value is cast
+			// to int.
+			int basis = ExpressionCount == 4 ? 0 : context.CastToInt(context.GetValue(startIndex + 4).GetOneCellAvailableNumberExceptLogical(context));
+			// The result is set even when a read has already recorded an error.
+			result.SetValue(context.RECEIVED(settlement, maturity, investment, discount, basis));
+		}
+	}
+}

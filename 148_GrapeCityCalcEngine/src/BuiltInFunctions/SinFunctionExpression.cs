@@ -1,0 +1,20 @@
+namespace GrapeCity.CalcEngine.BuiltInFunctions
+{
+    /// <summary>
+    /// SIN of one argument; text is coerced to a number before the context computes the sine.
+    /// </summary>
+    internal sealed class SinFunctionExpression : OneArgumentFunctionExpression
+    {
+        public SinFunctionExpression(Function function, Expression[] args)
+            : base(function, args) {
+        }
+
+        /// <summary>
+        /// Handles one cell of a possibly array-shaped operand.
+        /// </summary>
+        protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result) {
+            double a = operand.GetNumber(context, true);
+            result.SetValue(context.Sin(a));
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace GrapeCity.CalcEngine.BuiltInFunctions
+{
+    /// <summary>
+    /// TAN of one argument; text is coerced to a number before the context computes the tangent.
+    /// </summary>
+    internal sealed class TanFunctionExpression : OneArgumentFunctionExpression
+    {
+        public TanFunctionExpression(Function function, Expression[] args)
+            : base(function, args) {
+        }
+
+        /// <summary>
+        /// Handles one cell of a possibly array-shaped operand.
+        /// </summary>
+        protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result) {
+            double a = operand.GetNumber(context, true);
+            result.SetValue(context.Tan(a));
+        }
+    }
+}

@@ -1,0 +1,77 @@
+namespace GrapeCity.CalcEngine
+{
+  /// <summary>
+  ///  Specifies the type of error of a <see cref="T:GrapeCity.CalcEngine.CalcFunction"/> or
+  ///  a <see cref="T:GrapeCity.CalcEngine.IndirectValue"/> object.
+  /// </summary>
+  public enum CalcError : byte
+  {
+    /// <summary>
+    /// No error.
+    /// </summary>
+    None,
+    /// <summary>
+    /// Values are implicit from None = 0: Null is 1, DivideByZero 2, and so on. Inserting a member
+    /// shifts every later value, up to Busy.
+    /// </summary>
+    Null,
+    /// <summary>
+    /// Function or formula divides by 0 (zero). Ex: =1/0.
+    /// </summary>
+    DivideByZero,
+    /// <summary>
+    /// A function has an invalid argument.
+    /// </summary>
+    Value,
+    /// <summary>
+    /// Formula references an empty cell.
+    /// </summary>
+    Reference,
+    /// <summary>
+    /// There is an invalid name used in the formula.
+    /// </summary>
+    Name,
+    /// <summary>
+    /// A function or formula contains invalid numeric values. Ex: =SQRT(-25).
+    /// </summary>
+    Number,
+    /// <summary>
+    /// Typically used in a lookup formula where the lookup of a value cannot be found.
+    /// </summary>
+    NotAvailable,
+    /// <summary>
+    /// The result is an array. Currently this error does not occur.
+    /// </summary>
+    GettingData,
+    /// <summary>
+    /// The function returned array that should have been spilled. For example, if a function output 
+    /// is 2 row by 3 column array, then the function entered in the cell should occupy 2x3 range when spilled;
+    /// otherwise cells are not large enough to hold the output.
+    /// </summary>
+    Spill,
+    /// <summary>
+    /// Linked DDE reference returned an error.
+    /// </summary>
+    Connect,
+    /// <summary>
+    /// Blocked is 11, Unknown 12, Field 13, Calc 14 and Busy 15, all implicit. Reordering any of
+    /// them changes their stored byte values.
+    /// </summary>
+    Blocked,
+    Unknown,
+    /// <summary>
+    /// A <see cref="T:GrapeCity.CalcEngine.MessageFunction"/> was not found.
+    /// </summary>
+    Field,
+    /// <summary>
+    /// Calc is 14 and Busy is 15. External is set to 19, so 16 to 18 are unused. A new implicit
+    /// member after Busy would take 16.
+    /// </summary>
+    Calc,
+    Busy,
+    /// <summary>
+    /// An external function gave an Error.
+    /// </summary>
+    External = 19,
+  }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace GrapeCity.CalcEngine
+{
+  /// <summary>
+  /// Relative is 3, the union of ColumnRelative (1) and RowRelative (2). Absolute is 0, so
+  /// HasFlag(Absolute) is true for every value. Test for it by equality instead.
+  /// </summary>
+  [Flags]
+  public enum CellRelation : byte
+  {
+    Absolute = 0,
+    ColumnRelative = 1,
+    RowRelative = 2,
+    Relative = 3,
+  }
+}

@@ -1,0 +1,17 @@
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>
+    /// Not marked Flags, but the single specifiers are bits. All is 142 = 128 + 8 + 4 + 2: Headers,
+    /// Data and Totals plus bit 128, without ThisRow or RowHeaders.
+    /// </summary>
+    public enum StructuredItemSpecifiers : byte
+    {
+        Default = 0,
+        All = 142,
+        Data = 4,
+        Headers = 2,
+        Totals = 8,
+        ThisRow = 16,
+        RowHeaders = 32,
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataVisualization
+{
+    internal class FrameRequestCallback
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using DataVisualization.models;
+using DataVisualization.options;
+using System.Collections;
+
+namespace DataVisualization
+{
+        /// <summary>
+        /// Orders axis lines so that the Min type comes last. Lines of equal type compare equal,
+        /// and any two different types other than Min compare as -1 in both directions.
+        /// </summary>
+        internal class LineViewComparer : IComparer<_LineAxis>
+        {
+                public int Compare(_LineAxis a,_LineAxis b)
+                {
+                        if (a._type() == b._type())
+                        {
+                                return 0;
+                        }
+                        if (a._type() == LineType.Min)
+                        {
+                                return 1;
+                        }
+                        return -1;
+        }
+        }
+}

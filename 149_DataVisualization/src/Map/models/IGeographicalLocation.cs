@@ -1,0 +1,9 @@
+namespace DataVisualization.Map.models
+{
+    internal interface IGeographicalLocation
+    {
+        double longitude { get; }
+        double latitude { get; }
+        string identify { get; }
+    }
+}

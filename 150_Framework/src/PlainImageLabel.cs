@@ -1,0 +1,8 @@
+/// <summary>
+/// Control with no behaviour beyond ControlBase.
+/// </summary>
+internal class PlainImageLabel : ControlBase {
+	
+	public PlainImageLabel() : base() {
+	}
+}

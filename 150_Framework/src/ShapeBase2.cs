@@ -1,0 +1,9 @@
+	/// <summary>
+	/// Has no members of its own.
+	/// </summary>
+	internal abstract class ShapeBase2
+	{
+		protected ShapeBase2()
+		{
+		}
+	}

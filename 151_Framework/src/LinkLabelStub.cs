@@ -1,0 +1,6 @@
+internal class LinkLabelStub : ControlBase
+{
+    public LinkLabelStub()
+    {
+    }
+}

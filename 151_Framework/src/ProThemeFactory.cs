@@ -1,0 +1,15 @@
+internal class ProThemeFactory : ProfessionalThemeFactoryBase
+
+{
+
+	/// <summary>
+	/// Always returns the same skin renderer for any element.
+	/// </summary>
+	protected override ControlTheme OnCreateTheme(GrapeCity.Framework.Views.IElement element)
+	{
+		return new SkinRenderer(Office2007SilverSkin.Default);
+	}
+	public ProThemeFactory()
+	{
+	}
+}

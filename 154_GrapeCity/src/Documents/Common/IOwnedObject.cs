@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Common
+{
+    /// <summary>
+    /// Implemented by objects that keep a reference to the object holding them.
+    /// </summary>
+    internal interface IOwnedObject
+    {
+        object? Owner { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Specifies how the interior of a figure is determined.
+    /// </summary>
+    internal enum FillMode
+    {
+        /// <summary>
+        /// The alternative fill mode.
+        /// </summary>
+        Alternate,
+
+        /// <summary>
+        /// The winding fill mode.
+        /// </summary>
+        Winding
+    }
+}

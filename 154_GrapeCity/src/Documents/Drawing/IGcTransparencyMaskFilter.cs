@@ -1,0 +1,13 @@
+using System.ComponentModel;
+
+namespace GrapeCity.Documents.Drawing
+{
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    internal interface IGcTransparencyMaskFilter
+    {
+        /// <summary>
+        /// Maps one alpha value to another when a transparency mask is applied.
+        /// </summary>
+        byte FilterAlphaValue(byte alpha);
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Horizontal placement of an image inside its area.
+    /// </summary>
+    internal enum ImageAlignHorz
+    {
+        Left,
+        Center,
+        Right
+    }
+}

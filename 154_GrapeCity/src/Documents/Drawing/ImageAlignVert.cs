@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Vertical placement of an image inside its area.
+    /// </summary>
+    internal enum ImageAlignVert
+    {
+        Top,
+        Center,
+        Bottom
+    }
+}

@@ -1,0 +1,17 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Target or source encoding of an image file.
+    /// </summary>
+    internal enum ImageEncoding
+    {
+        Bmp,
+        Ico,
+        Gif,
+        Jpeg,
+        Jpeg2k,
+        Png,
+        Tiff,
+        Webp
+    }
+}

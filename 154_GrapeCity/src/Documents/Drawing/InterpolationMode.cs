@@ -1,0 +1,14 @@
+#if SKIA
+#pragma warning disable CS1591 // Missing XML comment for publicly visible type or member
+#endif
+
+namespace GrapeCity.Documents.Drawing
+{
+    internal enum InterpolationMode
+    {
+        NearestNeighbor,
+        Linear,
+        Cubic,
+        Downscale
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Shape drawn at the open ends of a stroked line.
+    /// </summary>
+    internal enum PenLineCap
+    {
+        Flat,
+        Round,
+        Square
+    }
+}

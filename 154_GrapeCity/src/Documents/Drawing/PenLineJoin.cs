@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Shape drawn where two stroked segments meet.
+    /// </summary>
+    internal enum PenLineJoin
+    {
+        Bevel,
+        Miter,
+        Round
+    }
+}

@@ -1,0 +1,18 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Anchor point used when placing rotated text.
+    /// </summary>
+    internal enum RotatedTextAlignment
+    {
+        TopLeft,
+        TopRight,
+        TopCenter,
+        BottomLeft,
+        BottomRight,
+        BottomCenter,
+        MiddleLeft,
+        MiddleRight,
+        MiddleCenter,
+    }
+}

@@ -1,0 +1,15 @@
+namespace GrapeCity.Documents.Drawing
+{
+    /// <summary>
+    /// Placement of slanted text relative to its rotated box.
+    /// </summary>
+    internal enum SlantedTextAlignment
+    {
+        BelowRotatedInside,
+        BelowRotatedOutside,
+        AboveRotatedInside,
+        AboveRotatedOutside,
+        CenterInsideOutside,
+        CenterOutsideInside
+    }
+}

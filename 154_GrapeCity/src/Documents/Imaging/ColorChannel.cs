@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Imaging
+{
+    /// <summary>
+    /// Values match the byte order of a pixel stored as B, G, R, A.
+    /// </summary>
+    internal enum ColorChannel
+    {
+        Blue = 0,
+        Green = 1,
+        Red = 2,
+        Alpha = 3,
+    }
+}

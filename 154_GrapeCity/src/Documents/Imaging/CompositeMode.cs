@@ -1,0 +1,23 @@
+namespace GrapeCity.Documents.Imaging
+{
+    /// <summary>
+    /// Porter-Duff style rules for combining a source image with a destination.
+    /// </summary>
+    internal enum CompositeMode
+    {
+        Clear,
+        Copy,
+        BoundedCopy,
+        Destination,
+        SourceOver,
+        DestinationOver,
+        SourceIn,
+        DestinationIn,
+        SourceOut,
+        DestinationOut,
+        SourceAtop,
+        DestinationAtop,
+        XOR,
+        Lighter,
+    }
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.Documents.Imaging
+{
+    /// <summary>
+    /// Pixel format of one frame inside an ICO file.
+    /// </summary>
+    internal enum IcoFrameEncoding
+    {
+        Png,
+        Indexed1,
+        Indexed4,
+        Indexed8,
+        Rgb15,
+        Rgb24,
+        Argb32
+    }
+}

@@ -1,0 +1,28 @@
+using System.Runtime.CompilerServices;
+using GrapeCity.Documents.Pdf.Text;
+
+namespace GrapeCity.Documents.OpenType
+{
+	internal sealed class GlyphRun
+	{
+		public uint Code;
+		/// <summary>
+		/// 当前索引对应的字体 glyph 编号
+		/// </summary>
+		public GlyphInfo Glyph;
+		public Font Font;
+		public int CodeFlags => (int) (Code >> 24);
+
+		public void WriteCode(byte[] encoding, ref int offset)
+		{
+			if ((Code & 0xff000000u) == 0x1000000u)
+			{
+				encoding[offset++] = (byte) (Code & 0xffu);
+				return;
+			}
+
+			encoding[offset++] = (byte) (Code >> 8 & 0xffu);
+			encoding[offset++] = (byte) (Code & 0xffu);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.OpenType
+{
+	/// <summary>
+	/// Built with pc.q and has no default. Marked as optional.
+	/// </summary>
+	internal sealed class LineOperand : FormulaOperand
+	{
+		internal LineOperand() : base(PropertyKeys.es, SvgFontFlags.isStringProperty) {}
+		internal override IShapeFactory Evaluator => parser;
+		private static readonly IShapeFactory parser = pc.q(qn.cr);
+	}
+}

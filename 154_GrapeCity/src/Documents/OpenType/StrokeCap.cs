@@ -1,0 +1,14 @@
+namespace GrapeCity.Documents.OpenType
+{
+    /// <summary>
+    /// Stored in a byte, so values must stay from 0 to 255.
+    /// </summary>
+    internal enum StrokeCap : byte
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+        Value4 = 4,
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.OpenType
+{
+    /// <summary>
+    /// Values 0 to 3. 0 is the default of an unset field.
+    /// </summary>
+    internal enum SvgFillRule
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3
+    }
+}

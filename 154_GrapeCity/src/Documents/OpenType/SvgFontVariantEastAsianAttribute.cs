@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using GrapeCity.Documents.Svg;
+
+namespace GrapeCity.Documents.OpenType
+{
+    /// <summary>
+    /// Sets only the East Asian flags of the shared FontVariant attribute, creating that attribute
+    /// if it is absent.
+    /// </summary>
+    internal class SvgFontVariantEastAsianAttribute : SvgKeywordAttribute
+    {
+        internal SvgFontVariantEastAsianAttribute()
+            : base(SvgAttributeType.FontVariantEastAsian)
+        {
+        }
+
+        internal override bool Parse(string attributeValue, ref List<SvgAttribute> attributes)
+        {
+            attributeValue = attributeValue.Trim().ToLowerInvariant();
+            if (attributeValue.Length == 0)
+            {
+                attributeValue = "initial";
+            }
+            else if (attributeValue == "inherit")
+            {
+                return false;
+            }
+            bool written = false;
+            var value = (SvgFontVariantAttribute)(GetAttribute(attributes, SvgAttributeType.FontVariant));
+            if (value == null)
+            {
+                value = new SvgFontVariantAttribute();
+                GetAttributeAddPoint(ref attributes).Add(value);
+                written = true;
+            }
+
+            // The flags are cleared first, so this longhand replaces any earlier East Asian value
+            // instead of adding to it.
+            value.EastAsian = SvgFontVariantEastAsian.Normal;
+
+            if (attributeValue == "normal" || attributeValue == "initial" || attributeValue == "none")
+                return written;
+
+            var keywords = KEYWORDS_FONT_VARIANT_EAST_ASIAN;
+            var values = SvgParsing.SplitWords(attributeValue);
+            // Several words may be combined, and each word ORs in its flag. A single unknown word
+            // throws for the whole value.
+            foreach (var attrVal in values)
+            {
+                bool parsed = false;
+                for (int i = 1; i < keywords.Length; i++)
+                {
+                    if (keywords[i] == attrVal)
+                    {
+                        value.EastAsian |= SVG_FONT_VARIANT_EAST_ASIAN[i];
+                        parsed = true;
+                        break;
+                    }
+                }
+                if (!parsed)
+                {
+                    throw SvgException.ParseValue(attributeValue, AttributeName);
+                }
+            }
+
+            return written;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.Documents.OpenType
+{
+    /// <summary>
+    /// Values 0 to 4. 0 is the default of an unset field.
+    /// </summary>
+    internal enum SvgSourceKind
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+        Value3 = 3,
+        Value4 = 4
+    }
+}

@@ -1,0 +1,11 @@
+namespace GrapeCity.Documents.OpenType
+{
+    /// <summary>
+    /// Two values. 0 is the default of an unset field.
+    /// </summary>
+    internal enum SvgSpread
+    {
+        Value0 = 0,
+        Value1 = 1
+    }
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.Documents.Pdf.Annotations
+{
+    /// <summary>
+    /// Values 0 to 6 follow the order of the PDF appearance caption position codes.
+    /// </summary>
+    internal enum CaptionImageRelation
+    {
+        CaptionOnly,
+        ImageOnly,
+        CaptionBelowIcon,
+        CaptionAboveIcon,
+        CaptionAtRight,
+        CaptionAtLeft,
+        CaptionOverlaid,
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// NotEmbed is 0, so default(FontEmbedMode) means fonts are not embedded.
+    /// </summary>
+    internal enum FontEmbedMode
+    {
+        NotEmbed,
+        EmbedSubset,
+        EmbedFullFont,
+        EmbedSubsetNoForms,
+    }
+}

@@ -1,0 +1,12 @@
+using GrapeCity.Documents.Pdf.Text.CMap;
+
+namespace GrapeCity.Documents.Pdf
+{
+    internal interface ICMapProvider
+    {
+        /// <summary>
+        /// Looks up a CMap by name. The interface does not define the result for an unknown name.
+        /// </summary>
+        CMapTable GetCMap(string name);
+    }
+}

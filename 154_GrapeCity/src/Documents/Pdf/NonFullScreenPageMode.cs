@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// UseNone is 0 here but 1 in PageMode, so casting between the two enums shifts values.
+    /// </summary>
+    internal enum NonFullScreenPageMode
+    {
+        UseNone,
+        UseOutlines,
+        UseThumbs,
+        UseOC,
+    }
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// DecimalArabic is 0 and the default. Unset and Unknown are separate, non-zero members.
+    /// </summary>
+    internal enum NumberingStyle
+    {
+        DecimalArabic,
+        UppercaseRoman,
+        LowercaseRoman,
+        UppercaseLetters,
+        LowercaseLetters,
+        Unset,
+        Unknown,
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// None is 0 and the default. All and LinkedWithMergedObjects follow.
+    /// </summary>
+    internal enum OutlineMergeMode
+    {
+        None,
+        All,
+        LinkedWithMergedObjects,
+    }
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// CropBox is 0, so default(PageBoundary) selects the crop box.
+    /// </summary>
+    internal enum PageBoundary
+    {
+        CropBox,
+        MediaBox,
+        BleedBox,
+        TrimBox,
+        ArtBox,
+    }
+}

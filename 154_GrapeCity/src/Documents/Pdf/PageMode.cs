@@ -1,0 +1,17 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// Automatic is 0 and the default, ahead of UseNone = 1. It has no counterpart in
+    /// NonFullScreenPageMode.
+    /// </summary>
+    internal enum PageMode
+    {
+        Automatic,
+        UseNone,
+        UseOutlines,
+        UseThumbs,
+        FullScreen,
+        UseOC,
+        UseAttachments,
+    }
+}

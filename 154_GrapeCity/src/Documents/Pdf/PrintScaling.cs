@@ -1,0 +1,11 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// None is 0 and default(PrintScaling). AppDefault is the only other option.
+    /// </summary>
+    internal enum PrintScaling
+    {
+        None,
+        AppDefault,
+    }
+}

@@ -1,0 +1,12 @@
+using GrapeCity.Documents.Pdf.Structure;
+
+namespace GrapeCity.Documents.Pdf.Recognition.Structure
+{
+  /// <summary>
+  /// Base for tree nodes; keeps the underlying struct tree item.
+  /// </summary>
+  internal abstract class LogicalStructureItem
+  {
+    private protected StructTreeItem m_StructureItem;
+  }
+}

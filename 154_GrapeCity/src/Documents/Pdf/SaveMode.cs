@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// Default is 0. Linearized and IncrementalUpdate are 1 and 2.
+    /// </summary>
+    internal enum SaveMode
+    {
+        Default,
+        Linearized,
+        IncrementalUpdate,
+    }
+}

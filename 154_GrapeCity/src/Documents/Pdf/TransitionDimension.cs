@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// Horizontal is 0 and the default. Unknown comes last, at 2.
+    /// </summary>
+    internal enum TransitionDimension
+    {
+        Horizontal,
+        Vertical,
+        Unknown
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// Inward is 0 and the default. Unknown is 2.
+    /// </summary>
+    internal enum TransitionMotionDirection
+    {
+        Inward,
+        Outward,
+        Unknown
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Pdf
+{
+    /// <summary>
+    /// None is 0, so default(UseObjectStreams) is None.
+    /// </summary>
+    internal enum UseObjectStreams
+    {
+        None,
+        Single,
+        Multiple,
+    }
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.Documents.Svg
+{
+    /// <summary>
+    /// Auto and AutoStartReverse are not angle units but orientation keywords carried in the same
+    /// field.
+    /// </summary>
+    internal enum SvgAngleUnits
+    {
+        Unspecified = 0,
+        Degrees = 1,
+        Radians = 2,
+        Gradians = 3,
+        Auto = 4,
+        AutoStartReverse = 5,
+    }
+}

@@ -1,0 +1,15 @@
+namespace GrapeCity.Documents.Svg
+{
+    /// <summary>
+    /// FontName is zero and means a named family rather than one of the generic families.
+    /// </summary>
+    internal enum SvgFontFamilyType
+    {
+        FontName = 0,
+        Serif = 1,
+        SansSerif = 2,
+        Cursive = 3,
+        Fantasy = 4,
+        Monospace = 5,
+    }
+}

@@ -1,0 +1,9 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgFontKerning
+    {
+        Auto = 0,
+        Normal = 1,
+        None = 2,
+    }
+}

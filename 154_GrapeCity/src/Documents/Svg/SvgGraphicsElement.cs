@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Documents.Svg
+{
+  /// <summary>
+  /// Base for graphics elements, which holds the parent link inside the element tree.
+  /// </summary>
+  internal abstract class SvgGraphicsElement : SvgElement
+  {
+    private SvgGraphicsElement _parent;
+
+    protected SvgGraphicsElement(SvgElementType elementType)
+      : base(elementType)
+    {
+    }
+
+    internal override SvgGraphicsElement Parent
+    {
+      get
+      {
+        return _parent;
+      }
+
+      set
+      {
+        _parent = value;
+      }
+    }
+
+    /// <summary>
+    /// Common attribute set that the derived element types extend.
+    /// </summary>
+    internal static new Dictionary<string, Func<SvgAttribute>> CreateAttributes()
+    {
+      return SvgElement.LoadAttributes();
+    }
+  }
+}

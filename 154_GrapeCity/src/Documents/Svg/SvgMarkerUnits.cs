@@ -1,0 +1,8 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgMarkerUnits
+    {
+        StrokeWidth = 0,
+        UserSpaceOnUse = 1,
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgPaintType
+    {
+        None = 0,
+        Href = 1,
+        HrefWithFallback = 2,
+        Color = 3,
+        ContextFill = 4,
+        ContextStroke = 5,
+    }
+}

@@ -1,0 +1,11 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgReferenceType
+    {
+        None = 0,
+        ID = 1,
+        Bitmap = 2,
+        Svg = 3,
+        Uri = 4,
+    }
+}

@@ -1,0 +1,9 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgSpreadMethod
+    {
+        Pad = 0,
+        Reflect = 1,
+        Repeat = 2,
+    }
+}

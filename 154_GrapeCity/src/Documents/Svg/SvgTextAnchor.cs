@@ -1,0 +1,9 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgTextAnchor
+    {
+        Start = 0,
+        Middle = 1,
+        End = 2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace GrapeCity.Documents.Svg
+{
+    internal enum SvgXmlSpace
+    {
+        Default = 0,
+        Preserve = 1,
+    }
+}

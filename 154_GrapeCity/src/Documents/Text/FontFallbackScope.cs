@@ -1,0 +1,21 @@
+namespace GrapeCity.Documents.Text
+{
+    /// <summary>
+    /// Specifies the fallback scope for resolving fonts.
+    /// </summary>
+    internal enum FontFallbackScope
+    {
+        /// <summary>
+        /// All the family of the installed and enabled fonts are in the list of fallback candidate.
+        /// </summary>
+        Default,
+        /// <summary>
+        /// Only the families and aliases of the fonts in the <see cref="FontCollection"/> are in the list of fallback candidate.
+        /// </summary>
+        FontCollectionOnly,
+        /// <summary>
+        /// No enabled font is used for fallback.
+        /// </summary>
+        None,
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using GrapeCity.Spreadsheet.Drawing;
+
+namespace GrapeCity.Drawing
+{
+	/// <summary>
+	/// Same parameters as glass; only the element name differs.
+	/// </summary>
+	internal sealed class PictureEffectPastelsSmooth : PictureEffectGlass
+	{
+		internal override PictureEffectType Type
+		{
+			get { return PictureEffectType.PastelsSmooth; }
+		}
+
+		private protected override string EffectName => "artisticPastelsSmooth";
+	}
+}

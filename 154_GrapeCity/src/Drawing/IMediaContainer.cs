@@ -1,0 +1,9 @@
+namespace GrapeCity.Drawing{
+    /// <summary>
+    /// Implemented by containers that cache exported media and can drop that cache.
+    /// </summary>
+    interface IMediaContainer
+    {
+        void ResetExportCache();
+    }
+}

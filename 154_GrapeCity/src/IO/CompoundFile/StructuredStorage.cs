@@ -1,0 +1,6 @@
+using GrapeCity.Native;
+using GrapeCity.IO.Packaging;
+
+namespace GrapeCity.IO.CompoundFile
+{
+}

@@ -1,0 +1,17 @@
+namespace GrapeCity.Spreadsheet.Charts
+{
+    /// <summary>
+    ///  Specifies the cap.
+    /// </summary>
+    public enum EndStyleCap
+    {
+        /// <summary>
+        /// Specifies the cap type.
+        /// </summary>
+        Cap,
+        /// <summary>
+        /// Specifies the no cap type.
+        /// </summary>
+        NoCap,
+    }
+}

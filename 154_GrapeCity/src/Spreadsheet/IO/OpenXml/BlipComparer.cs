@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Spreadsheet.IO.OpenXml
+{
+    /// <summary>
+    /// Keys with a font name match case-insensitively by name alone. Keys without one match only on
+    /// the same hyperlink position and the same image instance. A named key never equals an unnamed
+    /// one.
+    /// </summary>
+    internal class BlipComparer : IEqualityComparer<ChartTextStyle>
+    {
+        public bool Equals(ChartTextStyle x, ChartTextStyle y)
+        {
+            if (string.IsNullOrEmpty(x.fontName))
+            {
+                if (string.IsNullOrEmpty(y.fontName))
+                {
+                    return x.hyperlink._pos == y.hyperlink._pos && ReferenceEquals(x.hyperlink._image, y.hyperlink._image);
+                }
+            }
+            else
+            {
+                return string.Equals(x.fontName, y.fontName, StringComparison.OrdinalIgnoreCase);
+            }
+            return false;
+        }
+
+        public int GetHashCode(ChartTextStyle x)
+        {
+            return (x.fontName != null) ? x.fontName.GetHashCode() : 0;
+        }
+    }
+}

@@ -1,0 +1,81 @@
+namespace GrapeCity.Spreadsheet.PivotTables
+{
+    /// <summary>
+    /// Stored as a byte with contiguous values from 0x00 to 0x41. Unknown is 0 and the default.
+    /// </summary>
+    internal enum BasePivotFilterType : byte
+    {
+        Unknown = 0x00,
+        Count = 0x01,
+        Percent = 0x02,
+        Sum = 0x03,
+        CaptionEqual = 0x04,
+        CaptionNotEqual = 0x05,
+        CaptionBeginsWith = 0x06,
+        CaptionNotBeginsWith = 0x07,
+        CaptionEndsWith = 0x08,
+        CaptionNotEndsWith = 0x09,
+        CaptionContains = 0x0A,
+        CaptionNotContains = 0x0B,
+        CaptionGreaterThan = 0x0C,
+        CaptionGreaterThanOrEqual = 0x0D,
+        CaptionLessThan = 0x0E,
+        CaptionLessThanOrEqual = 0x0F,
+        CaptionBetween = 0x10,
+        CaptionNotBetween = 0x11,
+        ValueEqual = 0x12,
+        ValueNotEqual = 0x13,
+        ValueGreaterThan = 0x14,
+        ValueGreaterThanOrEqual = 0x15,
+        ValueLessThan = 0x16,
+        ValueLessThanOrEqual = 0x17,
+        ValueBetween = 0x18,
+        ValueNotBetween = 0x19,
+        DateEqual = 0x1A,
+        DateNotEqual = 0x1B,
+        DateOlderThan = 0x1C,
+        DateOlderThanOrEqual = 0x1D,
+        DateNewerThan = 0x1E,
+        DateNewerThanOrEqual = 0x1F,
+        DateBetween = 0x20,
+        DateNotBetween = 0x21,
+        Tomorrow = 0x22,
+        Today = 0x23,
+        Yesterday = 0x24,
+        NextWeek = 0x25,
+        ThisWeek = 0x26,
+        LastWeek = 0x27,
+        NextMonth = 0x28,
+        ThisMonth = 0x29,
+        LastMonth = 0x2A,
+        NextQuarter = 0x2B,
+        ThisQuarter = 0x2C,
+        LastQuarter = 0x2D,
+        NextYear = 0x2E,
+        ThisYear = 0x2F,
+        LastYear = 0x30,
+        YearToDate = 0x31,
+        /// <summary>
+        /// Quarter n is 0x31 + n, so Q3 = 0x34.
+        /// </summary>
+        Q1 = 0x32,
+        Q2 = 0x33,
+        Q3 = 0x34,
+        Q4 = 0x35,
+        /// <summary>
+        /// Month n is 0x35 + n, so M5 = 0x3A and M12 = 0x41.
+        /// </summary>
+        M1 = 0x36,
+        M2 = 0x37,
+        M3 = 0x38,
+        M4 = 0x39,
+        M5 = 0x3A,
+        M6 = 0x3B,
+        M7 = 0x3C,
+        M8 = 0x3D,
+        M9 = 0x3E,
+        M10 = 0x3F,
+        M11 = 0x40,
+        M12 = 0x41,
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace GrapeCity.Spreadsheet.PivotTables
+{
+    /// <summary>
+    /// Bit 1 (value 2) has no member. Sum begins at 4.
+    /// </summary>
+    [Flags]
+    public enum ConsolidationFunction
+    {
+        None = 0,
+        Automatic = 1,
+        Sum = 1 << 2,
+        Count = 1 << 3,
+        Average = 1 << 4,
+        Max = 1 << 5,
+        Min = 1 << 6,
+        Product = 1 << 7,
+        CountNumbers = 1 << 8,
+        StdDev = 1 << 9,
+        StdDevP = 1 << 10,
+        Var = 1 << 11,
+        VarP = 1 << 12,
+    }
+}

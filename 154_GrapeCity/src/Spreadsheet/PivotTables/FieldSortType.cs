@@ -1,0 +1,12 @@
+namespace GrapeCity.Spreadsheet.PivotTables
+{
+    /// <summary>
+    /// Stored as a byte. Manual is 0 and the default.
+    /// </summary>
+    public enum FieldSortType : byte
+    {
+        Manual = 0,
+        Ascending = 1,
+        Descending = 2
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace GrapeCity.Spreadsheet.PivotTables
+{
+    /// <summary>
+    /// Single bits packed into a byte, so at most eight options fit. Bit 0x80 is still free.
+    /// </summary>
+    [Flags]
+    internal enum PivotAreaOptions : byte
+    {
+        DataOnly = 0x01,
+        LabelOnly = 0x02,
+        GrandRow = 0x04,
+        GrandCol = 0x08,
+        CacheIndex = 0x10,
+        Outline = 0x20,
+        CollapsedLevelsAreSubtotals = 0x40,
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.Spreadsheet.PivotTables
+{
+    /// <summary>
+    /// These values are stored as a byte, so keep them fixed.
+    /// </summary>
+    internal enum PivotFormatAction : byte
+    {
+        Formatting=0,
+        Blank=1,
+        DrillType=2,
+        FormulaType=3
+    }
+}

@@ -1,0 +1,56 @@
+namespace GrapeCity.Spreadsheet.PivotTables;
+
+using GrapeCity.Spreadsheet.Data;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+using GrapeCity.Spreadsheet.Localization;
+
+internal sealed class PivotTableCollection : KeyedCollection2<SpreadsheetPivotTable>, IPivotTables
+{
+	private Worksheet _worksheet;
+	public PivotTableCollection(Worksheet worksheet) : base(ignoreCase: true)
+	{
+		_worksheet = worksheet;
+	}
+
+	IPivotTable IPivotTables.this[int index] => this[index];
+
+	protected override KeyedCollection2<SpreadsheetPivotTable> CreateInstance(bool ignoreCase)
+	{
+		return new PivotTableCollection(_worksheet);
+	}
+
+	internal void Import(ImportContext context, SpreadsheetPivotTable pivotTable)
+	{
+		TryAdd(pivotTable);
+		// Registers the table's number formats in the workbook style storage.
+		pivotTable.UpdateNumFmtRefCount(context, context.Workbook._styles._workbookStyleStorage);
+	}
+
+	IPivotTable IPivotTables.this[string name] => this[name];
+
+	internal bool IsValid(string oldName, string newName, out string errorMsg)
+	{
+		// An unchanged name always passes, even though the table itself holds that name.
+		if (oldName != newName && this[newName] is not null)
+		{
+			errorMsg = Localizer.Exceptions.GetLocalizedText("PivotTable.NameNotUnique", null);
+			return false;
+		}
+		errorMsg = null;
+		return true;
+	}
+
+	internal void UpdatePivotTableName(string oldName, string newName, out string errorMsg)
+	{
+		if (IsValid(oldName, newName, out errorMsg) && oldName != newName)
+		{
+			var currentPivotTable = this[oldName];
+			// The collection is keyed by name, so the table is removed under its old name before
+			// _name changes and then re-added under the new one. Changing _name first would leave
+			// it filed under a stale key.
+			RemoveByName(oldName);
+			currentPivotTable._name = newName;
+			TryAdd(currentPivotTable);
+		}
+	}
+}

@@ -1,0 +1,187 @@
+using System;
+using System.Xml;
+using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+
+namespace GrapeCity.Spreadsheet
+{
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
+    internal struct PivotHierarchy
+    {
+        /// <summary>
+        /// Default set of hierarchy options.
+        /// </summary>
+        internal const PivotHierarchyOptions DEAULT_OPTIONS = PivotHierarchyOptions.ShowInFieldList | PivotHierarchyOptions.DragToRow | PivotHierarchyOptions.DragToCol | PivotHierarchyOptions.DragToPage | PivotHierarchyOptions.DragOff;
+        internal string _caption;
+        internal PivotMemberProperty[] _memberProperties;
+        internal string[] _members;
+        internal int _memberPropertyLength;
+        internal int _memberLength;
+        internal int _memberLevel;
+        internal PivotHierarchyOptions _options;
+    }
+
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
+    internal struct PivotMemberProperty
+    {
+        /// <summary>
+        /// Bit values combined in _options.
+        /// </summary>
+        internal const sbyte SHOW_CELL = 1;
+        internal const sbyte SHOW_TOOLTIP = 2;
+        internal const sbyte SHOW_AS_CAPTION = 4;
+        internal string _name;
+        internal int _nameLength;
+        internal int _propNameCharacterIndex;
+        internal int _propNameLength;
+        internal int _level;
+        internal int _field;
+        internal sbyte _options;
+    }
+
+    [Flags]
+    internal enum PivotHierarchyOptions : ushort
+    {
+        Outline = 0x1,
+        MultipleItemSelectionAllowed = 0x2,
+        SubtotalTop = 0x4,
+        ShowInFieldList = 0x8,
+        DragToRow = 0x10,
+        DragToCol = 0x20,
+        DragToPage = 0x40,
+        DragToData = 0x80,
+        DragOff = 0x100,
+        IncludeNewItemsInFilter = 0x200,
+        Ignore = 0x400,
+    }
+
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
+    internal struct PivotPageField
+    {
+        internal string _hierarchyUniqueName;
+        internal string _hierarchyDisplayName;
+        internal int _field;
+        internal int _itemIndex;
+        internal int _olapHierarchyIndex;
+    }
+
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
+    internal struct PivotConditionalFormat
+    {
+        internal PivotAreaReference[] _pivotAreas;
+        internal int _pivotAreaLength;
+        internal int _priority;
+        internal PivotScope _scope;
+        internal PivotType _type;
+    }
+
+    internal enum PivotFormatAction : byte
+    {
+        Formatting = 0,
+        Blank = 1,
+        DrillType = 2,
+        FormulaType = 3,
+    }
+
+    internal enum PivotScope : byte
+    {
+        Selection = 0,
+        DataFields = 1,
+        FieldIntersections = 2,
+    }
+
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
+    internal struct PivotFormat
+    {
+        internal PivotAreaReference _pivotArea;
+        internal PivotFormatAction _action;
+        internal int _dxfId;
+    }
+
+    /// <summary>
+    /// Pivot table record with its layout, fields, items, formats, filters and style.
+    /// </summary>
+    internal sealed class SpreadsheetPivotTable : PivotTableBase
+    {
+        internal const PivotTableOptions DEFAULT_OPTIONS = PivotTableOptions.ShowMissing | PivotTableOptions.ShowItems | PivotTableOptions.ShowCalcMbrs | PivotTableOptions.VisualTotals | PivotTableOptions.ShowMultipleLabel | PivotTableOptions.ShowDataDropDown | PivotTableOptions.ShowDrill | PivotTableOptions.ShowMemberPropertyTips | PivotTableOptions.ShowDataTips | PivotTableOptions.EnableWizard | PivotTableOptions.EnableDrill | PivotTableOptions.EnableFieldProperties | PivotTableOptions.PreserveFormatting | PivotTableOptions.RowGrandTotals | PivotTableOptions.ColGrandTotals | PivotTableOptions.ShowDropZones | PivotTableOptions.ShowHeaders | PivotTableOptions.Compact | PivotTableOptions.CompactData | PivotTableOptions.Immersive | PivotTableOptions.MultipleFieldFilters | PivotTableOptions.CustomListSort;
+        /// <summary>
+        /// Extension identifiers kept as fixed strings; they must match the written values exactly.
+        /// </summary>
+        internal const string X14_GUID = "{962EF5D1-5CA2-4c93-8EF4-DBF5C05439D2}";
+        internal const string X16_GUID = "{747A6164-185A-40DC-8AA5-F01512510D54}";
+        internal Worksheet _worksheet;
+        internal string _name;
+        internal int _cacheId;
+        internal int _dataPosition;
+        internal int _autoFormatId;
+        internal string _dataCaption;
+        internal string _grandTotalCaption;
+        internal string _errorCaption;
+        internal string _missingCaption;
+        internal string _pageStyle;
+        internal string _pivotTableStyleName;
+        internal string _vacatedStyle;
+        internal string _tag;
+        internal int _pageWrap;
+        internal int _indent;
+        internal int _chartFormat;
+        internal string _rowHeaderCaption;
+        internal string _colHeaderCaption;
+        internal PivotTableOptions _options;
+        internal string _altText;
+        internal string _altTextSummary;
+        internal string _weightExpression;
+        internal PivotAllocationMethod _allocationMethod;
+
+        internal RangeReference _ref;
+        internal int _firstHeaderRow;
+        internal int _firstDataRow;
+        internal int _firstDataCol;
+        internal int _rowPageCount;
+        internal int _colPageCount;
+        /// <summary>
+        /// Every array is paired with a length field, and only the first length entries are valid.
+        /// </summary>
+        internal int[] _rowFields;
+        internal int _rowFieldLength;
+        internal int[] _colFields;
+        internal int _colFieldLength;
+        internal PivotRowColItem[] _rowItems;
+        internal int _rowItemLength;
+        internal PivotRowColItem[] _colItems;
+        internal int _colItemLength;
+        internal PivotPageField[] _pageFields;
+        internal int _pageFieldLength;
+        internal PivotDataField[] _dataFields;
+        internal int _dataFieldLength;
+        internal PivotFormat[] _formats;
+        internal int formatLength;
+        internal PivotConditionalFormat[] _conditionalFormats;
+        internal int _conditionalFormatLength;
+        internal PivotHierarchy[] _pivotHierarchies;
+        internal int _pivotHierarchyLength;
+        internal PivotTableStyle _pivotTableStyle;
+
+        internal PivotFilter[] _filters;
+        internal int _filterLength;
+
+        static SpreadsheetPivotTable()
+        {
+        }
+
+        internal SpreadsheetPivotTable(Worksheet worksheet, PivotCacheDefinitionBase pivotCacheDef) : base(pivotCacheDef)
+        {
+            _indent = 1;
+            // Starts with the same flags as DEFAULT_OPTIONS; both lists must be kept the same.
+            _options = PivotTableOptions.ShowMissing | PivotTableOptions.ShowItems | PivotTableOptions.ShowCalcMbrs | PivotTableOptions.VisualTotals | PivotTableOptions.ShowMultipleLabel | PivotTableOptions.ShowDataDropDown | PivotTableOptions.ShowDrill | PivotTableOptions.ShowMemberPropertyTips | PivotTableOptions.ShowDataTips | PivotTableOptions.EnableWizard | PivotTableOptions.EnableDrill | PivotTableOptions.EnableFieldProperties | PivotTableOptions.PreserveFormatting | PivotTableOptions.RowGrandTotals | PivotTableOptions.ColGrandTotals | PivotTableOptions.ShowDropZones | PivotTableOptions.ShowHeaders | PivotTableOptions.Compact | PivotTableOptions.CompactData | PivotTableOptions.Immersive | PivotTableOptions.MultipleFieldFilters | PivotTableOptions.CustomListSort;
+        }
+
+        internal SpreadsheetPivotCacheDefinition PivotCacheDef
+        {
+            // The cast throws InvalidCastException when the base definition is some other cache
+            // definition type.
+            get => (SpreadsheetPivotCacheDefinition)p_a;
+            set => p_a = value;
+        }
+    }
+}

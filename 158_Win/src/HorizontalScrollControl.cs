@@ -1,0 +1,14 @@
+using GrapeCity.Framework.Forms;
+using GrapeCity.Framework.Views.Controls;
+
+using System.Drawing;
+
+internal class HorizontalScrollControl : ControlBase
+{
+    private HorizontalScrollBar horizontalScrollBar;
+
+    /// <summary>
+    /// Initial size is 200 by 21 pixels until the form or caller sets one.
+    /// </summary>
+    protected override Size DefaultSize => new(200, 21);
+}

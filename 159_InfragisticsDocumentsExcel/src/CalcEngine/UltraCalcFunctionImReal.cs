@@ -1,0 +1,44 @@
+#region Using directives
+
+using Infragistics.Documents.Excel;
+using Infragistics.Documents.Excel.CalcEngine.Internal;
+
+#endregion // Using directives
+
+namespace Infragistics.Documents.Excel.CalcEngine
+{
+    /// <summary>
+    /// IMREAL: returns the real part. Example: "-2+7j" gives -2, and a pure imaginary gives 0.
+    /// </summary>
+    internal class UltraCalcFunctionImReal : BuiltInFunctionBase
+    {
+		protected override ExcelCalcValue Evaluate(ExcelCalcNumberStack numberStack, int argumentCount)
+		{
+			ExcelCalcValue value = numberStack.Pop();
+			if (value.IsError)
+			{
+				return value;
+			}
+
+			string complexNumber = value.ToString();
+			UltraCalcFunctionComplex.ComplexNumber ultraCalcComplexNumber = new UltraCalcFunctionComplex.ComplexNumber(numberStack.Culture, complexNumber);
+			if (!ultraCalcComplexNumber.IsValid)
+			{
+				return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Num));
+			}
+
+			return new ExcelCalcValue(ultraCalcComplexNumber.RealNumber);
+		}
+
+		public override string Name { get { return "imreal"; } }
+
+		public override int MinArgs { get { return 1; } }
+
+		public override int MaxArgs { get { return 1; } }
+
+		protected internal override bool DoesParameterAllowIntermediateResultArray(int parameterIndex, bool isCreatedFromRegionReference)
+		{
+			return !isCreatedFromRegionReference;
+		}
+    }
+}

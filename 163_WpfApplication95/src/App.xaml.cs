@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WpfApplication95
+{
+    public partial class App : Application
+    {
+    }
+}

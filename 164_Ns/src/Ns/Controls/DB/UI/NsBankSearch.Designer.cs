@@ -1,0 +1,301 @@
+namespace Ns.Controls.DB.UI;
+
+partial class NsBankSearch
+{
+    /// <summary>
+    /// 必要なデザイナー変数です。
+    /// </summary>
+    private System.ComponentModel.IContainer components = null;
+
+    /// <summary>
+    /// 使用中のリソースをすべてクリーンアップします。
+    /// </summary>
+    /// <param name="disposing">マネージド リソースを破棄する場合は true を指定します。</param>
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && (components != null))
+        {
+            components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+
+    #region コンポーネント デザイナーで生成されたコード
+
+    private void InitializeComponent()
+    {
+        System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(NsBankSearch));
+        this.pnlWrapper = new System.Windows.Forms.Panel();
+        this.spContainer = new System.Windows.Forms.SplitContainer();
+        this.pnlRoundedSearch = new RoundedPanel();
+        this.pnlSearch = new System.Windows.Forms.Panel();
+        this.gcLabel1 = new GrapeCity.Win.Buttons.GcLabel();
+        this.txtBankName = new ucTextBox();
+        this.btnSearch = new ucButton();
+        this.txtBranchName = new ucTextBox();
+        this.gcLabel2 = new GrapeCity.Win.Buttons.GcLabel();
+        this.spList = new FarPoint.Win.Spread.RalraNo(FarPoint.Win.Spread.LegacyBehaviors.None, resources.GetObject("spContainer.Panel2.Controls"));
+        this.spList_Sheet1 = this.spList.GetSheet(0);
+        this.pnlWrapper.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.spContainer)).BeginInit();
+        this.spContainer.Panel1.SuspendLayout();
+        this.spContainer.Panel2.SuspendLayout();
+        this.spContainer.SuspendLayout();
+        this.pnlRoundedSearch.SuspendLayout();
+        this.pnlSearch.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.spList)).BeginInit();
+        this.SuspendLayout();
+        // 
+        // pnlWrapper
+        // 
+        this.pnlWrapper.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        | System.Windows.Forms.AnchorStyles.Left)
+        | System.Windows.Forms.AnchorStyles.Right)));
+        this.pnlWrapper.BackColor = System.Drawing.Color.White;
+        this.pnlWrapper.Controls.Add(this.spContainer);
+        this.pnlWrapper.Location = new System.Drawing.Point(0, 0);
+        this.pnlWrapper.Name = "pnlWrapper";
+        this.pnlWrapper.Size = new System.Drawing.Size(890, 550);
+        this.pnlWrapper.TabIndex = 0;
+        // 
+        // spContainer
+        // 
+        this.spContainer.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        | System.Windows.Forms.AnchorStyles.Left)
+        | System.Windows.Forms.AnchorStyles.Right)));
+        this.spContainer.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
+        this.spContainer.Location = new System.Drawing.Point(0, 14);
+        this.spContainer.Name = "spContainer";
+        this.spContainer.Orientation = System.Windows.Forms.Orientation.Horizontal;
+        // 
+        // spContainer.Panel1
+        // 
+        this.spContainer.Panel1.Controls.Add(this.pnlRoundedSearch);
+        // 
+        // spContainer.Panel2
+        // 
+        this.spContainer.Panel2.Controls.Add(this.spList);
+        this.spContainer.Size = new System.Drawing.Size(890, 536);
+        this.spContainer.SplitterDistance = 130;
+        this.spContainer.TabIndex = 9;
+        this.spContainer.TabStop = false;
+        // 
+        // pnlRoundedSearch
+        // 
+        this.pnlRoundedSearch.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        | System.Windows.Forms.AnchorStyles.Left)
+        | System.Windows.Forms.AnchorStyles.Right)));
+        this.pnlRoundedSearch.BorderColor = System.Drawing.Color.LightGray;
+        this.pnlRoundedSearch.BorderThin = 1;
+        this.pnlRoundedSearch.Controls.Add(this.pnlSearch);
+        this.pnlRoundedSearch.CornerRadius = 3;
+        this.pnlRoundedSearch.Location = new System.Drawing.Point(35, 4);
+        this.pnlRoundedSearch.Name = "pnlRoundedSearch";
+        this.pnlRoundedSearch.Size = new System.Drawing.Size(821, 121);
+        this.pnlRoundedSearch.TabIndex = 8;
+        // 
+        // pnlSearch
+        // 
+        this.pnlSearch.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        | System.Windows.Forms.AnchorStyles.Left)
+        | System.Windows.Forms.AnchorStyles.Right)));
+        this.pnlSearch.BackColor = System.Drawing.Color.WhiteSmoke;
+        this.pnlSearch.Controls.Add(this.gcLabel1);
+        this.pnlSearch.Controls.Add(this.txtBankName);
+        this.pnlSearch.Controls.Add(this.btnSearch);
+        this.pnlSearch.Controls.Add(this.txtBranchName);
+        this.pnlSearch.Controls.Add(this.gcLabel2);
+        this.pnlSearch.Location = new System.Drawing.Point(1, 1);
+        this.pnlSearch.Name = "pnlSearch";
+        this.pnlSearch.Size = new System.Drawing.Size(819, 119);
+        this.pnlSearch.TabIndex = 0;
+        // 
+        // gcLabel1
+        // 
+        this.gcLabel1.AutoShrink = true;
+        this.gcLabel1.Font = new System.Drawing.Font("メイリオ", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+        this.gcLabel1.Location = new System.Drawing.Point(15, 24);
+        this.gcLabel1.Name = "gcLabel1";
+        this.gcLabel1.Size = new System.Drawing.Size(60, 29);
+        this.gcLabel1.TabIndex = 0;
+        this.gcLabel1.Text = "銀行名";
+        this.gcLabel1.TextHAlign = GrapeCity.Win.Common.TextHAlign.Right;
+        this.gcLabel1.TextVAlign = GrapeCity.Win.Common.TextVAlign.Middle;
+        // 
+        // txtBankName
+        // 
+        this.txtBankName.AllowDataCheck = true;
+        this.txtBankName.AllowNextBackShortCut = true;
+        this.txtBankName.AllowSpace = GrapeCity.Win.Editors.AllowSpace.Both;
+        this.txtBankName.AllowToolTip = true;
+        this.txtBankName.BgColor = System.Drawing.Color.White;
+        this.txtBankName.Border = true;
+        this.txtBankName.BorderColor = System.Drawing.Color.LightGray;
+        this.txtBankName.CaretHide = false;
+        this.txtBankName.Disable = false;
+        this.txtBankName.ErrorMessageShow = true;
+        this.txtBankName.ErrorMsgFontSize = 0;
+        this.txtBankName.ExitOnLastChar = true;
+        this.txtBankName.HelpId = "CMN003_001";
+        this.txtBankName.HighlightText = true;
+        this.txtBankName.ImeMode = System.Windows.Forms.ImeMode.Hiragana;
+        this.txtBankName.InputText = "";
+        this.txtBankName.InputTextFormat = "";
+        this.txtBankName.LineSpace = 0;
+        this.txtBankName.Location = new System.Drawing.Point(78, 20);
+        this.txtBankName.Mandatory = false;
+        this.txtBankName.Margin = new System.Windows.Forms.Padding(0);
+        this.txtBankName.MaxLength = 100;
+        this.txtBankName.MaxLengthUnit = GrapeCity.Win.Editors.LengthUnit.Byte;
+        this.txtBankName.MultiRow = false;
+        this.txtBankName.Name = "txtBankName";
+        this.txtBankName.PlaceHolderShow = false;
+        this.txtBankName.PlaceHolderText = "";
+        this.txtBankName.ReadOnly = false;
+        this.txtBankName.ScrollBars = System.Windows.Forms.ScrollBars.None;
+        this.txtBankName.SelectionLength = 0;
+        this.txtBankName.SelectionStart = 0;
+        this.txtBankName.Size = new System.Drawing.Size(301, 30);
+        this.txtBankName.TabIndex = 0;
+        this.txtBankName.TextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
+        this.txtBankName.ToolTipMessage = "";
+        // 
+        // btnSearch
+        // 
+        this.btnSearch.ApplyStyle = ucButton.ButtonStyle.Primary;
+        this.btnSearch.AutoShrink = true;
+        this.btnSearch.BackColorSet.Disable = System.Drawing.Color.FromArgb(((int)(((byte)(35)))), ((int)(((byte)(37)))), ((int)(((byte)(65)))));
+        this.btnSearch.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(91)))), ((int)(((byte)(160)))));
+        this.btnSearch.BackColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
+        this.btnSearch.BackColorSet.Selected = System.Drawing.Color.FromArgb(((int)(((byte)(42)))), ((int)(((byte)(73)))), ((int)(((byte)(130)))));
+        this.btnSearch.BorderColorSet.Disable = System.Drawing.Color.Black;
+        this.btnSearch.BorderColorSet.Hover = System.Drawing.Color.Black;
+        this.btnSearch.BorderColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
+        this.btnSearch.BorderColorSet.Selected = System.Drawing.Color.FromArgb(((int)(((byte)(200)))), ((int)(((byte)(212)))), ((int)(((byte)(235)))));
+        this.btnSearch.BtnBorder = true;
+        this.btnSearch.ContentMargin = new System.Windows.Forms.Padding(3, 0, 3, 0);
+        this.btnSearch.DebugDisable = true;
+        this.btnSearch.DialogResult = System.Windows.Forms.DialogResult.None;
+        this.btnSearch.EnableIcon = true;
+        this.btnSearch.EnableTitle = true;
+        this.btnSearch.IconColorSet.Disable = System.Drawing.Color.Gray;
+        this.btnSearch.IconColorSet.Hover = System.Drawing.Color.Empty;
+        this.btnSearch.IconColorSet.Normal = System.Drawing.Color.White;
+        this.btnSearch.IconColorSet.Selected = System.Drawing.Color.Empty;
+        this.btnSearch.IconKey = IconKey.Search;
+        this.btnSearch.IconSize = new System.Drawing.Size(20, 20);
+        this.btnSearch.IconTextSpace = 0;
+        this.btnSearch.Location = new System.Drawing.Point(399, 70);
+        this.btnSearch.Margin = new System.Windows.Forms.Padding(20, 0, 0, 0);
+        this.btnSearch.Name = "btnSearch";
+        this.btnSearch.Pushable = true;
+        this.btnSearch.Shortcut = System.Windows.Forms.Keys.None;
+        this.btnSearch.Size = new System.Drawing.Size(80, 30);
+        this.btnSearch.TabIndex = 5;
+        this.btnSearch.Title = "検索";
+        this.btnSearch.TitleColorSet.Disable = System.Drawing.SystemColors.GrayText;
+        this.btnSearch.TitleColorSet.Hover = System.Drawing.Color.Empty;
+        this.btnSearch.TitleColorSet.Normal = System.Drawing.Color.White;
+        this.btnSearch.TitleColorSet.Selected = System.Drawing.Color.Empty;
+        this.btnSearch.TitleFont = new System.Drawing.Font("メイリオ", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+        this.btnSearch.TitleHAlign = GrapeCity.Win.Common.TextHAlign.Justify;
+        this.btnSearch.TitleVAlign = GrapeCity.Win.Common.TextVAlign.Middle;
+        this.btnSearch.ToolTipMessage = "";
+        this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
+        // 
+        // txtBranchName
+        // 
+        this.txtBranchName.AllowDataCheck = true;
+        this.txtBranchName.AllowNextBackShortCut = true;
+        this.txtBranchName.AllowSpace = GrapeCity.Win.Editors.AllowSpace.Both;
+        this.txtBranchName.AllowToolTip = true;
+        this.txtBranchName.BgColor = System.Drawing.Color.White;
+        this.txtBranchName.Border = true;
+        this.txtBranchName.BorderColor = System.Drawing.Color.LightGray;
+        this.txtBranchName.CaretHide = false;
+        this.txtBranchName.Disable = false;
+        this.txtBranchName.ErrorMessageShow = true;
+        this.txtBranchName.ErrorMsgFontSize = 0;
+        this.txtBranchName.ExitOnLastChar = true;
+        this.txtBranchName.HelpId = "CMN003_002";
+        this.txtBranchName.HighlightText = true;
+        this.txtBranchName.ImeMode = System.Windows.Forms.ImeMode.Hiragana;
+        this.txtBranchName.InputText = "";
+        this.txtBranchName.InputTextFormat = "";
+        this.txtBranchName.LineSpace = 0;
+        this.txtBranchName.Location = new System.Drawing.Point(78, 70);
+        this.txtBranchName.Mandatory = false;
+        this.txtBranchName.Margin = new System.Windows.Forms.Padding(0);
+        this.txtBranchName.MaxLength = 100;
+        this.txtBranchName.MaxLengthUnit = GrapeCity.Win.Editors.LengthUnit.Byte;
+        this.txtBranchName.MultiRow = false;
+        this.txtBranchName.Name = "txtBranchName";
+        this.txtBranchName.PlaceHolderShow = false;
+        this.txtBranchName.PlaceHolderText = "";
+        this.txtBranchName.ReadOnly = false;
+        this.txtBranchName.ScrollBars = System.Windows.Forms.ScrollBars.None;
+        this.txtBranchName.SelectionLength = 0;
+        this.txtBranchName.SelectionStart = 0;
+        this.txtBranchName.Size = new System.Drawing.Size(301, 30);
+        this.txtBranchName.TabIndex = 2;
+        this.txtBranchName.TextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
+        this.txtBranchName.ToolTipMessage = "";
+        // 
+        // gcLabel2
+        // 
+        this.gcLabel2.AutoShrink = true;
+        this.gcLabel2.Font = new System.Drawing.Font("メイリオ", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+        this.gcLabel2.Location = new System.Drawing.Point(15, 71);
+        this.gcLabel2.Name = "gcLabel2";
+        this.gcLabel2.Size = new System.Drawing.Size(60, 29);
+        this.gcLabel2.TabIndex = 2;
+        this.gcLabel2.Text = "支店名";
+        this.gcLabel2.TextHAlign = GrapeCity.Win.Common.TextHAlign.Right;
+        this.gcLabel2.TextVAlign = GrapeCity.Win.Common.TextVAlign.Middle;
+        // 
+        // spList
+        // 
+        this.spList.AccessibleDescription = "spList, Sheet1, Row 0, Column 0";
+        this.spList.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.spList.Font = new System.Drawing.Font("ＭＳ Ｐゴシック", 11F);
+        this.spList.Location = new System.Drawing.Point(0, 0);
+        this.spList.Name = "spList";
+        this.spList.Size = new System.Drawing.Size(890, 402);
+        this.spList.TabIndex = 4;
+        this.spList.TabStop = false;
+        this.spList.CellClick += new FarPoint.Win.Spread.CellClickEventHandler(this.spBankList_CellClick);
+        this.spList.CellDoubleClick += new FarPoint.Win.Spread.CellClickEventHandler(this.spBankList_CellDoubleClick);
+        // 
+        // NsBankSearch
+        // 
+        this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
+        this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        this.Controls.Add(this.pnlWrapper);
+        this.Name = "NsBankSearch";
+        this.Size = new System.Drawing.Size(890, 550);
+        this.pnlWrapper.ResumeLayout(false);
+        this.spContainer.Panel1.ResumeLayout(false);
+        this.spContainer.Panel2.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.spContainer)).EndInit();
+        this.spContainer.ResumeLayout(false);
+        this.pnlRoundedSearch.ResumeLayout(false);
+        this.pnlSearch.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.spList)).EndInit();
+        this.ResumeLayout(false);
+
+    }
+
+    #endregion
+
+    private System.Windows.Forms.Panel pnlWrapper;
+    private ucTextBox txtBankName;
+    private GrapeCity.Win.Buttons.GcLabel gcLabel1;
+    private FarPoint.Win.Spread.RalraNo spList;
+    private ucTextBox txtBranchName;
+    private GrapeCity.Win.Buttons.GcLabel gcLabel2;
+    private ucButton btnSearch;
+    private System.Windows.Forms.Panel pnlSearch;
+    private RoundedPanel pnlRoundedSearch;
+    private System.Windows.Forms.SplitContainer spContainer;
+    private FarPoint.Win.Spread.SheetView spList_Sheet1;
+}
