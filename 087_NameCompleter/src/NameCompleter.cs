@@ -91,7 +91,7 @@ namespace NameCompleter
         private string GetFullName(FileInfo finfo)
         {
             string fullname = _baseNameSpace + '.';
-            string[] folders = finfo.DirectoryName.Split('\\');
+            string[] folders = finfo.DirectoryName.Split('\\', Path.DirectorySeparatorChar);
             // Index of the segment after the last "Res" folder; level stays -1 if none.
             int level = -1, currentLevel = 0;
             foreach (string folder in folders)

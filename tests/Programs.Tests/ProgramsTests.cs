@@ -1,0 +1,141 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+public class ProgramsTests
+{
+    static string Bin(string file) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file);
+
+    static string NewDir()
+    {
+        var d = Path.Combine(Path.GetTempPath(), "prog-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(d);
+        return d;
+    }
+
+    static int RunMono(string exe, string args, int timeoutMs = 60000)
+    {
+        var info = new ProcessStartInfo("mono", "\"" + Bin(exe) + "\" " + args) { UseShellExecute = false };
+        info.EnvironmentVariables["MONO_IOMAP"] = "all";
+        using (var p = Process.Start(info))
+        {
+            Assert.True(p.WaitForExit(timeoutMs), exe + " did not end");
+            return p.ExitCode;
+        }
+    }
+
+    static void RunMain(string exe, string type, params string[] args)
+    {
+        var main = Assembly.LoadFrom(Bin(exe)).GetType(type).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        try { main.Invoke(null, new object[] { args }); }
+        catch (TargetInvocationException e) { throw e.InnerException; }
+    }
+
+    [Fact]
+    public void NameCompleter_CreateCopiesQualifiedNames_CleanDeletesThem()
+    {
+        var project = NewDir();
+        Directory.CreateDirectory(Path.Combine(project, "Res", "Menu"));
+        File.WriteAllText(Path.Combine(project, "Res", "Menu", "Strings.resx"), "<root>menu</root>");
+        File.WriteAllText(Path.Combine(project, "Res", "Main.fr.resx"), "<root>main</root>");
+
+        RunMain("NameCompleter.exe", "NameCompleter.Program", project, "App", "fr", "Create");
+
+        var temp = Path.Combine(project, "tempRes");
+        Assert.Equal("<root>menu</root>", File.ReadAllText(Path.Combine(temp, "App.Menu.Strings.fr.resx")));
+        Assert.Equal("<root>main</root>", File.ReadAllText(Path.Combine(temp, "App.Main.fr.resx")));
+        Assert.Equal(2, Directory.GetFiles(temp).Length);
+
+        RunMain("NameCompleter.exe", "NameCompleter.Program", project, "Clean");
+        Assert.False(Directory.Exists(temp));
+    }
+
+    [Fact]
+    public void NameCompleter_WrongArgumentCountFailsBeforeFileWork()
+    {
+        var e = Assert.Throws<Exception>(() => RunMain("NameCompleter.exe", "NameCompleter.Program", "a", "b", "c"));
+        Assert.Equal("Parameters mismatch", e.Message);
+    }
+
+    static object Member(object o, string name) =>
+        o.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+    static string Consolidate(string staging, string output)
+    {
+        var form = (Form)Activator.CreateInstance(Assembly.LoadFrom(Bin("SyncFileConsolidatorTool.exe")).GetType("SyncFileConsolidatorTool.MainForm"));
+        using (form)
+        {
+            form.Show();
+            ((TextBox)Member(form, "txtStagingDirectory")).Text = staging;
+            ((TextBox)Member(form, "txtOutputDirectory")).Text = output;
+            ((Button)Member(form, "btnConsolidate")).PerformClick();
+            return ((RichTextBox)Member(form, "txtLog")).Text;
+        }
+    }
+
+    [Fact]
+    public void SyncFileConsolidator_CopiesMostCommonVersionAndDifferingCopiesPerMachine()
+    {
+        var staging = NewDir();
+        var output = NewDir();
+        foreach (var (machine, label) in new[] { ("M1", "v1"), ("M2", "v1"), ("M3", "v2") })
+        {
+            Directory.CreateDirectory(Path.Combine(staging, machine, "Labels"));
+            Directory.CreateDirectory(Path.Combine(staging, machine, "Reports"));
+            File.WriteAllText(Path.Combine(staging, machine, "Labels", "a.lbl"), label);
+        }
+        File.WriteAllText(Path.Combine(staging, "M2", "Reports", "r.rpt"), "report");
+
+        var log = Consolidate(staging, output);
+
+        Assert.Equal("v1", File.ReadAllText(Path.Combine(output, "Labels", "a.lbl")));
+        Assert.Equal("v2", File.ReadAllText(Path.Combine(output, "Labels", "M3", "a.lbl")));
+        Assert.False(Directory.Exists(Path.Combine(output, "Labels", "M1")));
+        Assert.Equal("report", File.ReadAllText(Path.Combine(output, "Reports", "r.rpt")));
+        Assert.Contains("a.lbl, duplicate count: 2", log);
+        Assert.Contains("COMPLETE", log);
+    }
+
+    [Fact]
+    public void SyncFileConsolidator_MissingStagingFolderIsLoggedAndNothingCopied()
+    {
+        var output = NewDir();
+        var log = Consolidate(Path.Combine(output, "missing"), output);
+        Assert.Contains("Staging directory doesn't exist", log);
+        Assert.Empty(Directory.GetFileSystemEntries(output));
+    }
+
+    [Fact]
+    public void WebInstallerUpdater_ExtractsFirstArchiveWithGC7zAndStartsNamedProgram()
+    {
+        var folder = NewDir();
+        var exeFolder = NewDir();
+        var src = NewDir();
+        var marker = Path.Combine(folder, "started.txt");
+        File.Copy(Bin("GC7z.exe"), Path.Combine(folder, "GC7z.exe"));
+        File.WriteAllText(Path.Combine(src, "payload.txt"), "new version");
+        File.WriteAllText(Path.Combine(src, "setup.sh"), "#!/bin/sh\necho \"started $@\" > '" + marker + "'\n");
+        var chmod = Process.Start("chmod", "+x \"" + Path.Combine(src, "setup.sh") + "\"");
+        chmod.WaitForExit();
+        var zip = Process.Start(new ProcessStartInfo("7z", "a \"" + Path.Combine(folder, "pkg.7z") + "\" payload.txt setup.sh") { WorkingDirectory = src, UseShellExecute = false, RedirectStandardOutput = true });
+        zip.StandardOutput.ReadToEnd();
+        zip.WaitForExit();
+
+        Assert.Equal(0, RunMono("QuaveRenWebInstallerUpdater.exe", $"-f{folder} -c{exeFolder} -esetup.sh -u"));
+
+        Assert.Equal("new version", File.ReadAllText(Path.Combine(exeFolder, "payload.txt")));
+        for (int i = 0; i < 50 && !File.Exists(marker); i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal("started -u", File.ReadAllText(marker).Trim());
+    }
+
+    [Fact]
+    public void WebInstallerUpdater_MissingFolderEndsWithoutExtracting()
+    {
+        var exeFolder = NewDir();
+        Assert.Equal(0, RunMono("QuaveRenWebInstallerUpdater.exe", $"-f{Path.Combine(exeFolder, "missing")} -c{exeFolder} -esetup.sh"));
+        Assert.Empty(Directory.GetFileSystemEntries(exeFolder));
+    }
+}
