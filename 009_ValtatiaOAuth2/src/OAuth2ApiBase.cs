@@ -15,7 +15,7 @@ using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Web.WebView2.WinForms;
 using Microsoft.Win32;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
     public class OAuth2ApiBase
     {
@@ -343,7 +343,7 @@ namespace Valtatia.OAuth2
         /// <param name="uUri">The URI that contains the parameters.</param>
         /// <returns>A key-value pair of all of the parameters in the URI.</returns>
         /// <remarks>Values will be URL Decoded.</remarks>
-        protected Dictionary<string, string> GetUriParameters(Uri uUri)
+        protected static Dictionary<string, string> GetUriParameters(Uri uUri)
         {
 
             string strUriQuery;
@@ -386,6 +386,39 @@ namespace Valtatia.OAuth2
         }
 
         #endregion
+
+        /// <summary>Gets the URI of the provider's web auth page.</summary>
+        /// <param name="strState">The state value the redirect must echo back; null leaves it out.</param>
+        /// <returns>The URI to open in the web auth form.</returns>
+        public virtual Uri WebAuthorizeGetUrl(string strState)
+        {
+            throw new NotSupportedException(GetType().Name + " has no web auth page.");
+        }
+
+        /// <summary>Reads the result of a web auth from the redirect URI.</summary>
+        /// <param name="uResultUri">The redirect URI caught by the web auth form, or null when it was closed.</param>
+        /// <returns>The code and state of the redirect, or null when there is no redirect URI.</returns>
+        public static OAuth2AuthorizeResponse WebAuthorizeComplete(Uri uResultUri)
+        {
+            if (uResultUri == null)
+            {
+                return null;
+            }
+
+            Dictionary<string, string> dicParams = GetUriParameters(uResultUri);
+            if (dicParams.ContainsKey("error_description"))
+            {
+                throw new OAuth2Exception(dicParams["error_description"]);
+            }
+            else if (dicParams.ContainsKey("error"))
+            {
+                throw new OAuth2Exception(dicParams["error"]);
+            }
+
+            dicParams.TryGetValue("code", out string strCode);
+            dicParams.TryGetValue("state", out string strState);
+            return new OAuth2AuthorizeResponse(strCode, strState);
+        }
 
         #endregion
 
@@ -532,7 +565,7 @@ namespace Valtatia.OAuth2
                     }
                 };
 
-                m_wvView.BeginInit();
+                ((System.ComponentModel.ISupportInitialize)m_wvView).BeginInit();
 
                 Controls.Add(m_wvView);
                 m_wvView.Dock = DockStyle.Fill;
@@ -542,7 +575,7 @@ namespace Valtatia.OAuth2
                 ShowIcon = false;
                 ShowInTaskbar = false;
 
-                m_wvView.EndInit();
+                ((System.ComponentModel.ISupportInitialize)m_wvView).EndInit();
 
                 m_wvView.Visible = true;
 

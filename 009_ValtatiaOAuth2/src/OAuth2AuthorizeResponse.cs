@@ -1,4 +1,4 @@
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
     /// <summary>
     /// Internal, so only this assembly creates instances; Code and State cannot be changed

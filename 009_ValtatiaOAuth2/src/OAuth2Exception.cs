@@ -1,6 +1,6 @@
 using System;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
 	/// <summary>
 	/// Exception class to throw errors during the OAuth2 process

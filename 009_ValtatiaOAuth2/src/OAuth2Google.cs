@@ -6,7 +6,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
 
     /// <summary>
@@ -109,18 +109,23 @@ namespace Valtatia.OAuth2
             set { _TokenUri = value; }
         }
 
-        public OAuth2AuthorizeResponse Authorize()
+        public override Uri WebAuthorizeGetUrl(string strState)
         {
-            // A new state value is made on every call and must come back unchanged in the
-            // redirect.
-            string strState = Guid.NewGuid().ToString();
-            Uri uri = BuildUri(AuthorizeUri, new Param("response_type", "code"),
+            return BuildUri(AuthorizeUri, new Param("response_type", "code"),
                 new Param("client_id", ClientID),
                 new Param("response_mode", "query"),
                 new Param("redirect_uri", RedirectUri),
                 new Param("scope", Scope),
                 new Param("access_type", "offline"),
                 new Param("state", strState));
+        }
+
+        public OAuth2AuthorizeResponse Authorize()
+        {
+            // A new state value is made on every call and must come back unchanged in the
+            // redirect.
+            string strState = Guid.NewGuid().ToString();
+            Uri uri = WebAuthorizeGetUrl(strState);
 
             // A null result skips every check and returns null rather than throwing, so callers
             // must treat null as no authorization.

@@ -7,7 +7,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
     public class OAuth2Microsoft : OAuth2ApiBase
     {
@@ -105,6 +105,19 @@ namespace Valtatia.OAuth2
             Tenant = "organizations";
         }
 
+        public override Uri WebAuthorizeGetUrl(string strState)
+        {
+            Uri loginuri = new Uri("https://login.microsoftonline.com/" + Tenant + "/oauth2/v2.0/authorize");
+            return BuildUri(loginuri, new Param[]{
+                                            new Param("response_type","code"),
+                                            new Param("client_id",ClientID),
+                                            new Param("response_mode","query"),
+                                            new Param("redirect_uri",RedirectUri),
+                                            new Param("scope",Scope),
+                                            new Param("state",strState)
+                                        });
+        }
+
         /// <summary>
         /// Returns null when PerformWebAuth yields no URI. Otherwise it returns the code or throws
         /// OAuth2Exception.
@@ -118,15 +131,7 @@ namespace Valtatia.OAuth2
             // A fresh random value for each call. The reply must echo it back, which ties the
             // response to this request.
             string rnd = Guid.NewGuid().ToString();
-            Uri loginuri = new Uri("https://login.microsoftonline.com/" + Tenant + "/oauth2/v2.0/authorize");
-            loginuri = BuildUri(loginuri, new Param[]{
-                                            new Param("response_type","code"),
-                                            new Param("client_id",ClientID),
-                                            new Param("response_mode","query"),
-                                            new Param("redirect_uri",RedirectUri),
-                                            new Param("scope",Scope),
-                                            new Param("state",rnd)
-                                        });
+            Uri loginuri = WebAuthorizeGetUrl(rnd);
             loginuri = PerformWebAuth(loginuri, new Uri(RedirectUri), new System.Drawing.Size(640, 800));
 
             if (loginuri != null)

@@ -7,7 +7,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
     public class OAuth2Myob : OAuth2ApiBase
     {
@@ -118,18 +118,27 @@ namespace Valtatia.OAuth2
             TokenUri = new Uri("https://secure.myob.com/oauth2/v1/authorize");
         }
         /// <summary>
+        /// Authorize sends no state; the desktop sign-in passes one, which is sent when not null.
+        /// </summary>
+        public override Uri WebAuthorizeGetUrl(string strState)
+        {
+            return BuildUri(AuthorizeUri, new Param[]{
+                                        new Param("client_id",ClientID),
+                                        new Param("redirect_uri",RedirectUri),
+                                        new Param("response_type","code"),
+                                        new Param("response_mode","query"),
+                                        new Param("scope",Scope),
+                                        new Param("state",strState)
+                                    });
+        }
+
+        /// <summary>
         /// Returns null when PerformWebAuth yields no URI, so callers must handle null as well as
         /// OAuth2Exception.
         /// </summary>
         public OAuth2AuthorizeResponse Authorize()
         {
-            Uri AuthUri = BuildUri(AuthorizeUri, new Param[]{
-                                        new Param("client_id",ClientID),
-                                        new Param("redirect_uri",RedirectUri),
-                                        new Param("response_type","code"),
-                                        new Param("response_mode","query"),
-                                        new Param("scope",Scope)
-                                    });
+            Uri AuthUri = WebAuthorizeGetUrl(null);
 
             // The redirect URI is parsed here, so a malformed RedirectUri throws before any window
             // opens.

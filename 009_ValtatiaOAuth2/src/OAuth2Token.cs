@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
     /// <summary>
     /// Saved and loaded as JSON. The JsonProperty names fix the stored field names, so a C#

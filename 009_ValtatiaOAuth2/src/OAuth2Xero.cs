@@ -6,7 +6,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
-namespace Valtatia.OAuth2
+namespace Valtatia.OAuth2.Core
 {
 
     /// <summary>
@@ -117,16 +117,21 @@ namespace Valtatia.OAuth2
             set { _RevokeUri = value; }
         }
 
-        public OAuth2AuthorizeResponse Authorize()
+        public override Uri WebAuthorizeGetUrl(string strState)
         {
-            // A fresh state value per call; the redirect must echo it exactly.
-            string strState = Guid.NewGuid().ToString();
-            Uri uri = BuildUri(AuthorizeUri, new Param("response_type", "code"),
+            return BuildUri(AuthorizeUri, new Param("response_type", "code"),
                 new Param("client_id", ClientID),
                 new Param("response_mode", "query"),
                 new Param("redirect_uri", RedirectUri),
                 new Param("scope", Scope),
                 new Param("state", strState));
+        }
+
+        public OAuth2AuthorizeResponse Authorize()
+        {
+            // A fresh state value per call; the redirect must echo it exactly.
+            string strState = Guid.NewGuid().ToString();
+            Uri uri = WebAuthorizeGetUrl(strState);
 
             // A null result returns null instead of throwing; callers must check for it.
             uri = PerformWebAuth(uri, new Uri(RedirectUri), new Size(838, 684));
