@@ -8,6 +8,11 @@ namespace Valtatia.OAuth2.Microsoft.Smtp
     /// </summary>
     public interface ISmtpAuthProvider
     {
+        /// <summary>
+        /// True when the provider can sign in with the named auth method.
+        /// </summary>
+        bool get_CanAuth(string strAuthMethod);
+
         void PerformAuth(SmtpClientOAuth2 scClient, string strAuthMethod, SmtpConnection scConnection);
 
         Task PerformAuthAsync(SmtpClientOAuth2 scClient, string strAuthMethod, SmtpConnection scConnection);
