@@ -225,4 +225,12 @@ namespace Evvazo.SamPlus.Model.DTO
         FF_CCCC_PPPPP_WWWWW_CD = 48,
         None = 99
     }
+
+    /// <summary>
+    /// The label format an item prints with (Item.Format). Written from its callers, which use no
+    /// member of it.
+    /// </summary>
+    public class Format
+    {
+    }
 }
