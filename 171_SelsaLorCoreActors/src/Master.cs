@@ -563,6 +563,8 @@ namespace SelsaLor.Core.Actors
                 _workRetries.Remove(work.WorkId);
                 Log.Info("Exceeded retry count for work {0}", work.WorkId);
                 UpdateWorkStatus(work.WorkId, WorkStatus.Failed);
+                // The worker freed by this failure is told about the work still queued.
+                NotifyWorkers();
             }
         }
 

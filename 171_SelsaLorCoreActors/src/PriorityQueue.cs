@@ -5,15 +5,16 @@ using System.Linq;
 namespace SelsaLor.Core.Actors
 {
     /// <summary>
-    /// Groups values by priority in a sorted dictionary, so scans run from the lowest key upward.
-    /// Within one priority the order is FIFO unless a value is enqueued at the front.
+    /// Groups values by priority in a sorted dictionary kept from the highest key down, so scans
+    /// take the most urgent work first. Within one priority the order is FIFO unless a value is
+    /// enqueued at the front.
     /// </summary>
     internal class PriorityQueue<TValue, TPriority>
         where TValue : class
         where TPriority : IComparable
     {
         readonly SortedDictionary<TPriority, LinkedList<TValue>> _queues = 
-            new SortedDictionary<TPriority, LinkedList<TValue>>();
+            new SortedDictionary<TPriority, LinkedList<TValue>>(Comparer<TPriority>.Create((x, y) => y.CompareTo(x)));
 
         public void Enqueue (TValue value, TPriority priority, bool atStart = false)
         {
@@ -31,15 +32,14 @@ namespace SelsaLor.Core.Actors
         }
 
         /// <summary>
-        /// Scans buckets from the lowest key not below minPriority and returns the first match, or
-        /// null when nothing matches.
+        /// Scans buckets from the highest key down to minPriority and removes and returns the first
+        /// match, or null when nothing matches.
         /// </summary>
         public TValue Dequeue (TPriority minPriority, Func<TValue, bool> filter = null)
         {
             return _queues
                 .Where (p => p.Key.CompareTo (minPriority) >= 0 && p.Value.Count > 0)
-                .Select (p => filter == null ? 
-                    p.Value.First.Value : Dequeue (p.Value, filter))
+                .Select (p => Dequeue (p.Value, filter ?? (value => true)))
                 .FirstOrDefault (value => value != null);
         }
 

@@ -81,7 +81,8 @@ namespace SelsaLor.Core.Actors
         protected override SupervisorStrategy SupervisorStrategy ()
         {
             // Executor faults other than initialization or death-pact failures are reported to the
-            // master as failed or canceled work, then the executor is restarted.
+            // master as failed or canceled work, the worker goes back to Idle, then the executor is
+            // restarted.
             return new OneForOneStrategy (
                 exception => {
                     if (exception is ActorInitializationException)
@@ -90,6 +91,7 @@ namespace SelsaLor.Core.Actors
                         return Directive.Stop;
                     _workerExecutor = null;
                     HandleExecutorException (exception);
+                    Become (Idle);
                     return Directive.Restart;
                 }
             );
