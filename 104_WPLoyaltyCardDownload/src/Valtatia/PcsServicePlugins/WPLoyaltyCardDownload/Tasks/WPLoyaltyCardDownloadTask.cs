@@ -204,7 +204,7 @@ namespace Valtatia.PcsServicePlugins.WPLoyaltyCardDownload.Tasks
         {
             // An empty or unparsable stored value gives null, which makes the next download start
             // from the beginning.
-            string strDateTimeOrDate = _config.PcsConfigValue("POSWpLoyaltyCardDownloadLastSignupDateTime");
+            string strDateTimeOrDate = _config.get_PcsConfigValue("POSWpLoyaltyCardDownloadLastSignupDateTime");
 
             if (!string.IsNullOrWhiteSpace(strDateTimeOrDate))
             {
@@ -221,7 +221,7 @@ namespace Valtatia.PcsServicePlugins.WPLoyaltyCardDownload.Tasks
         {
             // The round-trip "o" format keeps the full precision and the Kind/offset, so
             // DateTime.TryParse in GetLastLoyaltyCardSignUpDate reads back the same instant.
-            _config.PcsConfigValue("POSWpLoyaltyCardDownloadLastSignupDateTime", dateTime.ToString("o"));
+            _config.set_PcsConfigValue("POSWpLoyaltyCardDownloadLastSignupDateTime", dateTime.ToString("o"));
         }
 
         // Each member gets its own connection and transaction, so the customer and the card commit
