@@ -15,6 +15,7 @@ namespace PcsServiceHost
     {
         public static int Main(string[] args)
         {
+            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(Console.Out));
             List<string> lstArgs = args.ToList();
             string strSettings = "pcshost.settings";
             int intIndex = lstArgs.IndexOf("--settings");
