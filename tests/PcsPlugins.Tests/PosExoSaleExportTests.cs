@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using Valtatia.PcsServicePlugins.PosExoSaleExport;
@@ -27,6 +28,17 @@ namespace PcsPlugins.Tests
                 System.Exception ex = await host.RunAsync(typeof(PosExoSaleExportTask).Assembly, "PosExoSaleExportTask", PARAMETERS);
                 Assert.Equal("PCS config value \"DefaultSaleTax\" is not set or is not a valid decimal value", ex.Message);
             }
+        }
+    
+        [Fact]
+        public void SchemaSourceSuppliesTheSalesColumnsTheExportWrites()
+        {
+            Valtatia.DatabaseUpgrade.Database dbSchema = Valtatia.DatabaseUpgrade.Schema.LoadSchemaFromString(new DatabaseSchemaSource().GetPcsDatabaseSchemaXml());
+
+            Valtatia.DatabaseUpgrade.Table tSales = Assert.Single(dbSchema.Tables);
+            Assert.Equal("Sales", tSales.TableName);
+            Assert.Equal(new[] { "fldSaleID", "fldSaleExported", "ExternalSaleID" }, tSales.Columns.Select(c => c.FieldName));
+            Assert.Null(new DatabaseSchemaSource().GetSmsDatabaseSchemaXml());
         }
     }
 }
