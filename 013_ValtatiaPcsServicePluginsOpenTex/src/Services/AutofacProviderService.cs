@@ -7,9 +7,7 @@ using Valtatia.PcsServicePlugins.OpenText.Database.SMS;
 using Valtatia.PcsServicePlugins.OpenText.Dto;
 using Valtatia.PcsServicePlugins.OpenText.Services.Lantetia;
 using Valtatia.PcsServicePlugins.OpenText.Services.Orchestrators;
-using Valtatia.PcsService.CommonLib.HttpClient;
-using Valtatia.PcsService.CommonLib.Interfaces;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using Microsoft.Extensions.DependencyInjection;
 using Polly;
 using System;
@@ -18,7 +16,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
 using static Valtatia.PcsServicePlugins.OpenText.Config.TaskConfigBase;
-using Valtatia.PcsServicePlugins.OpenText.Services.Lantetia.Orders;
 using PlantControlSystem.Service.DataContracts;
 using System.Text.RegularExpressions;
 
@@ -121,7 +118,7 @@ namespace Valtatia.PcsServicePlugins.OpenText.Services
 
             services.AddSingleton(sequenceNumberGenerator);
             services.AddTransient<ITypeParserService, TypeParserService>();
-            services.AddTransient<INotificationService, NotificationService>();
+            services.AddTransient<INotificationService, CommonNotificationService>();
             services.AddTransient<IPcsConfigService, PcsConfigService>();
             services.AddTransient<IXmlDocumentsService, XmlDocumentsService>();
 

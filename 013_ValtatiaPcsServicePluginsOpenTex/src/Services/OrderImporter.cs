@@ -1,4 +1,4 @@
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.OpenText.Config;
 using Valtatia.PcsServicePlugins.OpenText.Database.SMS;
 using Valtatia.PcsServicePlugins.OpenText.Dto;

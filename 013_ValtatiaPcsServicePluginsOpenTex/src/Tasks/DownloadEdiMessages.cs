@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Autofac;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.OpenText.Config;
 using Valtatia.PcsServicePlugins.OpenText.Services;
 using Valtatia.PcsServicePlugins.OpenText.Services.Interfaces;

@@ -1,4 +1,3 @@
-using Valtatia.PcsService.CommonLib.Crypto;
 using FluentResults;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using Valtatia.PcsServicePlugins.OpenText.Config;
 using Valtatia.PcsServicePlugins.OpenText.DataStructures;
-using Valtatia.PcsServicePlugins.OpenText.DataStructures.Lantevia;
 using Valtatia.PcsServicePlugins.OpenText.Services.Interfaces;
 using FluentResults;
 using System.Collections.Generic;
