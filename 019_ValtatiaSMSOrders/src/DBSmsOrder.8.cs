@@ -5,12 +5,8 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Valtatia.Xde.Access;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using Valtatia.VB;
-using Valtatia.Misc;
-using Valtatia.MySQL;
 
 namespace Valtatia.SMSOrders
 {

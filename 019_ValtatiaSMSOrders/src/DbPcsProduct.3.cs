@@ -1,6 +1,5 @@
 namespace Valtatia.SMSOrders
 {
-    using Valtatia.SMSOrders.My.Resources;
     using System;
     using System.ComponentModel;
     using System.Collections.Generic;

@@ -12,6 +12,8 @@ namespace Valtatia.SMSOrders
 {
     internal partial class DbPcsProduct : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
         protected async static Task<object> LoadFromScalarAsync(SqlCommand scCommand)
         {
             // ExecuteScalar gives the first column of the first row. It returns null when there

@@ -227,12 +227,6 @@ namespace Valtatia.SMSOrders
 			return BulkDeleteInternalAsync(arrData, cnnSQL, trnSQL);
 		}
 
-		public async Task<int> DeleteAsync(SqlConnection cnnSQL, SqlTransaction trnSQL)
-		{
-			DbSmsCompany[] arrData = new DbSmsCompany[1] { this };
-			return await BulkDeleteInternalAsync(arrData, cnnSQL, trnSQL).ConfigureAwait(continueOnCapturedContext: false);
-		}
-
 		public static async Task<int> BulkDeleteAllAsync(List<DbSmsCompany> objData, SqlConnection cnnSQL, SqlTransaction trnSQL)
 		{
 			return await BulkDeleteAsync(objData.ToArray(), cnnSQL, trnSQL).ConfigureAwait(continueOnCapturedContext: false);

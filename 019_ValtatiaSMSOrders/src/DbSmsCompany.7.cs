@@ -15,71 +15,6 @@ namespace Valtatia.SMSOrders
     {
 
         /// <summary>
-        /// Bulk merges an array of <see cref="DbSmsCompany">DbSmsCompany</see> objects into the recordsource.
-        /// </summary>
-        /// <param name="atRecords">An array of <see cref="DbSmsCompany">DbSmsCompany</see> objects to be merged.</param>
-        /// <param name="blnInsert">Specifies whether to insert new records.</param>
-        /// <param name="blnUpdate">Specifies whether to update existing records.</param>
-        /// <param name="blnDelete">Specifies whether to delete unmatched records.</param>
-        /// <param name="scConnection">An open SQL connection to be used for the bulk merge.</param>
-        /// <param name="stTransaction">An optional SQL transaction to be used for bulk merge.</param>
-        /// <returns>A new <see cref="Changes">Changes</see> object.</returns>
-        /// <remarks>This function will bulk merge the supplied array of <c>DbSmsCompany</c> objects into the 
-        /// <c>dbo.Company</c> table.</remarks>
-        protected static async Task<Changes> BulkMergeAsync(DbSmsCompany[] atRecords, bool blnInsert, bool blnUpdate, bool blnDelete, SqlConnection scConnection, SqlTransaction stTransaction)
-        {
-
-            // The counts stay at zero unless the merge completes, and they are returned together
-            // as one Changes object.
-            int intInserted = default;
-            int intUpdated = default;
-            int intDeleted = default;
-            bool blnFailed = false;
-
-            // The table is created before the try block, so a failed CREATE never leads to a DROP
-            // of a table that does not exist.
-            CreateMergeSourceTempTable(scConnection, stTransaction);
-
-            try
-            {
-                // The rows must be staged before the merge command runs, because the merge reads
-                // its source from [#Source].
-                await UploadMergeRecordsToTempAsync(atRecords, scConnection, stTransaction);
-
-                using (SqlCommand scMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, scConnection, stTransaction))
-                {
-                    // ProcessMergeAsync also writes CompanyID values back into atRecords, so the
-                    // array given here is changed in place.
-                    var result = await ProcessMergeAsync(atRecords, scMerge, scConnection, stTransaction);
-                    intInserted = result.Inserted;
-                    intUpdated = result.Updated;
-                    intDeleted = result.Deleted;
-                }
-            }
-            catch
-            {
-                // The flag records a failure for the finally block, and the bare throw rethrows
-                // the original exception with its stack trace intact.
-                blnFailed = true;
-                throw;
-            }
-            finally
-            {
-                // When a transaction is in use and the merge failed, the table is left in place. A
-                // DROP that threw inside finally would replace the exception already being
-                // rethrown. Without a transaction, or after success, the table is always dropped
-                // so the next call can create it again.
-                if (!blnFailed || stTransaction is null)
-                {
-                    await DropSourceTempTableAsync(scConnection, stTransaction);
-                }
-            }
-
-            return new Changes(intInserted, intUpdated, intDeleted);
-
-        }
-
-        /// <summary>
         /// Bulk deletes an array of <see cref="DbSmsCompany">DbSmsCompany</see> objects from the recordsource.
         /// </summary>
         /// <param name="atRecords">An array of <see cref="DbSmsCompany">DbSmsCompany</see> objects to be deleted.</param>
@@ -158,70 +93,6 @@ namespace Valtatia.SMSOrders
         }
 
         /// <summary>
-        /// Bulk deletes an array of <see cref="DbSmsCompany">DbSmsCompany</see> objects from the recordsource.
-        /// </summary>
-        /// <param name="atRecords">An array of <see cref="DbSmsCompany">DbSmsCompany</see> objects to be deleted.</param>
-        /// <param name="scConnection">An open SQL connection to be used for the bulk delete.</param>
-        /// <param name="stTransaction">An optional SQL transaction to be used for bulk delete.</param>
-        /// <returns>An <c>Integer</c> containing the number of records deleted.</returns>
-        /// <remarks>This function will bulk delete the supplied array of <c>DbSmsCompany</c> objects from the 
-        /// <c>dbo.Company</c> table.</remarks>
-        protected static async Task<int> BulkDeleteAsync(DbSmsCompany[] atRecords, SqlConnection scConnection, SqlTransaction stTransaction)
-        {
-
-            int intDeleted = default;
-            bool blnFailed = false;
-
-            // The delete staging table holds only CompanyID, matching CreateBulkDeleteTable.
-            CreateDeleteSourceTempTable(scConnection, stTransaction);
-
-            try
-            {
-                using (DataTable dt = CreateBulkDeleteTable())
-                {
-                    foreach (var trec in atRecords)
-                    {
-                        var dr = dt.NewRow();
-                        trec.SetRowDelete(dr);
-                        dt.Rows.Add(dr);
-                    }
-                    using (var sbc = new SqlBulkCopy(scConnection, SqlBulkCopyOptions.Default, stTransaction))
-                    {
-                        // Explicitly specifying the destination table is required, because table names don't match.
-                        sbc.DestinationTableName = "#Source";
-                        foreach (DataColumn dc in dt.Columns)
-                            sbc.ColumnMappings.Add(new SqlBulkCopyColumnMapping(dc.ColumnName, dc.ColumnName));
-                        sbc.WriteToServer(dt);
-                    }
-                }
-
-                using (SqlCommand scDelete = CreateBulkDelete(scConnection, stTransaction))
-                {
-                    intDeleted = scDelete.ExecuteNonQuery();
-                }
-            }
-            catch
-            {
-                // The failure is marked before the rethrow, so the finally block can decide
-                // whether dropping is allowed.
-                blnFailed = true;
-                throw;
-            }
-            finally
-            {
-                // This follows the same drop rule as BulkDelete: the table is kept only after a
-                // failure inside a transaction.
-                if (!blnFailed || stTransaction is null)
-                {
-                    DropSourceTempTable(scConnection, stTransaction);
-                }
-            }
-
-            return intDeleted;
-
-        }
-
-        /// <summary>
         /// Processes a bulk merge by executing a statement and capturing the results.
         /// </summary>
         /// <param name="atRecords">An array of <c>DbSmsCompany</c> objects to be returned by the operation.</param>
@@ -279,60 +150,6 @@ namespace Valtatia.SMSOrders
         }
 
         /// <summary>
-        /// Processes a bulk merge by executing a statement and capturing the results.
-        /// </summary>
-        /// <param name="atRecords">An array of <c>DbSmsCompany</c> objects to be returned by the operation.</param>
-        /// <param name="scMerge">A <c>SqlCommand</c> object to be executed.</param>
-        /// <param name="scConnection">An open SQL connection to be used for capturing the merge results.</param>
-        /// <param name="stTransaction">An optional SQL transaction to be used for capturing the merge results.</param>
-        /// <returns>A new <see cref="Changes">Changes</see> object.</returns>
-        protected static async Task<Changes> ProcessMergeAsync(DbSmsCompany[] atRecords, SqlCommand scMerge, SqlConnection scConnection, SqlTransaction stTransaction)
-        {
-
-            int intInserted = default;
-            int intUpdated = default;
-            int intDeleted = default;
-
-            // This reads the same result shape as ProcessMerge: column 0 holds the ID, column 1
-            // the action, and column 2 the array position or null.
-            using (var drMerge = scMerge.ExecuteReader())
-            {
-                try
-                {
-                    while (drMerge.Read())
-                    {
-                        // Column 2 is used as a zero-based index into atRecords. A null there
-                        // means the row has no source record and is only counted.
-                        if (!drMerge.IsDBNull(2))
-                            atRecords[Conversions.ToInteger(drMerge[2])].CompanyID = Conversions.ToInteger(drMerge[0]);
-                        // Action names match in any letter case, and unrecognised actions are not
-                        // counted.
-                        switch (Conversions.ToString(drMerge[1]).ToLower())
-                        {
-                            case "insert":
-                                intInserted += 1;
-                                break;
-                            case "update":
-                                intUpdated += 1;
-                                break;
-                            case "delete":
-                                intDeleted += 1;
-                                break;
-                        }
-                    }
-                }
-                finally
-                {
-                    // Closing here frees the connection even if processing a row throws.
-                    drMerge.Close();
-                }
-            }
-
-            return new Changes(intInserted, intUpdated, intDeleted);
-
-        }
-
-        /// <summary>
         /// Uploads <see cref="DbSmsCompany">DbSmsCompany</see> objects to the temporary source table for bulk merge.
         /// </summary>
         /// <param name="atRecords">An array of <see cref="DbSmsCompany">DbSmsCompany</see> objects to be merged.</param>
@@ -364,39 +181,6 @@ namespace Valtatia.SMSOrders
                         sbc.ColumnMappings.Add(new SqlBulkCopyColumnMapping(dc.ColumnName, dc.ColumnName));
                     // Rows go in array order, so the identity column gives each staged row its
                     // position in atRecords.
-                    sbc.WriteToServer(dt);
-                }
-            }
-
-        }
-
-        /// <summary>
-        /// Uploads <see cref="DbSmsCompany">DbSmsCompany</see> objects to the temporary source table for bulk merge.
-        /// </summary>
-        /// <param name="atRecords">An array of <see cref="DbSmsCompany">DbSmsCompany</see> objects to be merged.</param>
-        /// <param name="scConnection">An open SQL connection to be used for the bulk merge.</param>
-        /// <param name="stTransaction">An optional SQL transaction to be used for bulk merge.</param>
-        protected static async Task UploadMergeRecordsToTempAsync(DbSmsCompany[] atRecords, SqlConnection scConnection, SqlTransaction stTransaction)
-        {
-
-            // This builds the same upload as UploadMergeRecordsToTemp, and the row order must
-            // follow atRecords so the record indices line up.
-            using (DataTable dt = CreateBulkMergeTable())
-            {
-                foreach (var trec in atRecords)
-                {
-                    var dr = dt.NewRow();
-                    trec.SetRowMerge(dr);
-                    dt.Rows.Add(dr);
-                }
-                using (var sbc = new SqlBulkCopy(scConnection, SqlBulkCopyOptions.Default, stTransaction))
-                {
-                    // Explicitly specifying the destination table is required, because table names don't match.
-                    sbc.DestinationTableName = "#Source";
-                    // Columns are mapped by name so that the extra identity column in [#Source] is
-                    // skipped rather than shifting positions.
-                    foreach (DataColumn dc in dt.Columns)
-                        sbc.ColumnMappings.Add(new SqlBulkCopyColumnMapping(dc.ColumnName, dc.ColumnName));
                     sbc.WriteToServer(dt);
                 }
             }

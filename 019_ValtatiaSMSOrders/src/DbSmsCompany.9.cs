@@ -383,7 +383,7 @@ namespace Valtatia.SMSOrders
             // The scalar result is converted with the Visual Basic runtime's Conversions.ToInteger
             // rather than a plain cast, so a numeric or string value that the database returns is
             // converted instead of failing a cast to int.
-            using (var scmCommand = CreateCount(scConnection: scConnection, stTransaction: stTransaction))
+            using (var scmCommand = CreateCount(null, null, scConnection, stTransaction))
                 return Conversions.ToInteger(await LoadFromScalarAsync(scmCommand));
         }
 
@@ -394,7 +394,7 @@ namespace Valtatia.SMSOrders
         {
             // The command is disposed when the using block ends, so the list has to be fully
             // loaded before this method returns.
-            using (var scmCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction))
+            using (var scmCommand = CreateSelect(null, null, null, scConnection, stTransaction))
                 return await LoadFromCommandListAsync(scmCommand);
         }
 
@@ -407,78 +407,8 @@ namespace Valtatia.SMSOrders
             // The key is passed as a typed Int parameter rather than being built into the SQL
             // text. If no row matches, the result depends on what LoadFromCommandAsync returns
             // when the reader is empty.
-            using (var scmCommand = CreateSelect(new string[] { "[CompanyID] = @CompanyID" }, new SqlParameter[] { CreateParam("@CompanyID", SqlDbType.Int, (object)p_intCompanyID) }, scConnection: scConnection, stTransaction: stTransaction))
+            using (var scmCommand = CreateSelect(new string[] { "[CompanyID] = @CompanyID" }, new SqlParameter[] { CreateParam("@CompanyID", SqlDbType.Int, (object)p_intCompanyID) }, null, scConnection, stTransaction))
                 return await LoadFromCommandAsync(scmCommand);
-        }
-
-        /// <summary>Saves any changes to the database.</summary>
-        /// <param name="scConnection">Optional database connection for the database to save to.</param>
-        /// <param name="stTransaction">Optional database transaction for the database to save to.</param>
-        public async Task SaveAsync(SqlConnection scConnection = null, SqlTransaction stTransaction = null)
-        {
-            // Only a new record is inserted, and an existing record is updated only when it is
-            // dirty. A clean existing record causes no database call at all, though the flags
-            // below are still reset.
-            if (m_blnIsNew)
-                // Insert New Record
-                using (var scmCommand = CreateInsert(scConnection, stTransaction))
-                {
-                    // The insert parameters are set on the command before it runs, so they hold
-                    // the field values as they are at the moment of the call.
-                    SetParamsInsert(scmCommand);
-                    using (var drData = await scmCommand.ExecuteReaderAsync())
-                    {
-                        try
-                        {
-                            // The insert command is read as a result set rather than run as a
-                            // non-query, and its first column of the first row is taken as the new
-                            // key. If no row comes back, CompanyID keeps its previous value and no
-                            // error is raised.
-                            if (await drData.ReadAsync())
-                                CompanyID = Conversions.ToInteger(drData[0]);
-                        }
-                        finally
-                        {
-                            // Closing the reader here, before the using block disposes of it,
-                            // leaves the connection free for further commands in the same
-                            // transaction even if reading the key throws.
-                            drData.Close();
-                        }
-                    }
-                }
-            else if (m_blnIsDirty)
-                // Save Existing Record
-                using (var scmCommand = CreateUpdate(scConnection, stTransaction))
-                {
-                    // The update parameters are set on the command just before it runs, so they
-                    // capture the current field values.
-                    SetParamsUpdate(scmCommand);
-                    await scmCommand.ExecuteNonQueryAsync();
-                }
-
-            // Reset ChangeTrackers
-            m_blnIsNew = false;
-            // Both flags are cleared only after the command has completed. If the insert or update
-            // throws, the method never gets here, so the record stays new or dirty and a later
-            // call will try again.
-            m_blnIsDirty = false;
-        }
-
-        /// <summary>Removes the matching record from the database.</summary>
-        /// <param name="scConnection">Optional database connection for the database delete from.</param>
-        /// <param name="stTransaction">Optional database transaction for the database delete from.</param>
-        public async Task DeleteAsync(SqlConnection scConnection = null, SqlTransaction stTransaction = null)
-        {
-            // A record that has never been saved has no row to remove, so nothing is sent to the
-            // database and the call completes without error.
-            if (!m_blnIsNew)
-                using (var scmCommand = CreateDelete(scConnection, stTransaction))
-                {
-                    // The delete parameters are set here, so the row removed is the one matching
-                    // the record's values when this method is called.
-                    SetParamsDelete(scmCommand);
-                    await scmCommand.ExecuteNonQueryAsync();
-                }
         }
 
         #endregion

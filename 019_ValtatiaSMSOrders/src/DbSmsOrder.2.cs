@@ -5,14 +5,6 @@ namespace Valtatia.SMSOrders {
     
     
     internal partial class DbSmsOrder : INotifyPropertyChanged {
-        /// <summary>
-        /// Bound Windows Forms controls listen to this event. Every setter raises it only when the
-        /// stored value actually changes, so assigning a value equal to the current one leaves
-        /// bindings, handlers and the dirty flag untouched. The name each setter passes must match
-        /// its property name exactly. A renamed property whose string is not updated stops
-        /// refreshing its bound control, and nothing reports the mismatch.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged;
         
         #region Properties
         /// <summary>

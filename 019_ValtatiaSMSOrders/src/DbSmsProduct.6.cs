@@ -121,23 +121,23 @@ namespace Valtatia.SMSOrders
 
         public static int GetCount(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using var sqlCommand = CreateCount(scConnection: scConnection, stTransaction: stTransaction);
+            using var sqlCommand = CreateCount(null, null, scConnection, stTransaction);
             // The scalar result is converted with the VB Conversions rules before it is returned.
             return Conversions.ToInteger(LoadFromScalar(sqlCommand));
         }
         public static async Task<int> GetCountAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using var sqlCommand = CreateCount(scConnection: scConnection, stTransaction: stTransaction);
+            using var sqlCommand = CreateCount(null, null, scConnection, stTransaction);
             return Conversions.ToInteger(await LoadFromScalarAsync(sqlCommand));
         }
         public static List<DbSmsProduct> LoadAll(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using var sqlCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction);
+            using var sqlCommand = CreateSelect(null, null, null, scConnection, stTransaction);
             return LoadFromCommandList(sqlCommand);
         }
         public static async Task<List<DbSmsProduct>> LoadAllAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using var sqlCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction);
+            using var sqlCommand = CreateSelect(null, null, null, scConnection, stTransaction);
             return await LoadFromCommandListAsync(sqlCommand);
         }
         /// <summary>
@@ -145,12 +145,12 @@ namespace Valtatia.SMSOrders
         /// </summary>
         public static DbSmsProduct LoadByID(int intProductID, SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using var sqlCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction, conditions: new string[] { "[ProductID] = @ProductID" }, parameters: new[] { CreateParam("@ProductID", SqlDbType.Int, intProductID) });
+            using var sqlCommand = CreateSelect(new string[] { "[ProductID] = @ProductID" }, new[] { CreateParam("@ProductID", SqlDbType.Int, intProductID) }, null, scConnection, stTransaction);
             return LoadFromCommand(sqlCommand);
         }
         public static async Task<DbSmsProduct> LoadByIDAsync(int intProductID, SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using var sqlCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction, conditions: new string[] { "[ProductID] = @ProductID" }, parameters: new[] { CreateParam("@ProductID", SqlDbType.Int, intProductID) });
+            using var sqlCommand = CreateSelect(new string[] { "[ProductID] = @ProductID" }, new[] { CreateParam("@ProductID", SqlDbType.Int, intProductID) }, null, scConnection, stTransaction);
             return await LoadFromCommandAsync(sqlCommand);
         }
         /// <summary>
@@ -326,7 +326,7 @@ namespace Valtatia.SMSOrders
 
                 // Passing a null command text leaves the merge statement to be built from the
                 // three flags.
-                using (var sqlCommand = CreateBulkMerge(blnInsert: blnInsert, blnUpdate: blnUpdate, blnDelete: blnDelete, pstrCommandText: null, scConnection: scConnection, stTransaction: stTransaction))
+                using (var sqlCommand = CreateBulkMerge(blnInsert: blnInsert, blnUpdate: blnUpdate, blnDelete: blnDelete, astrPartitionFields: null, scConnection: scConnection, stTransaction: stTransaction))
                 {
                     ccResults = ProcessMerge(atRecords, sqlCommand, scConnection, stTransaction);
                 }
@@ -376,7 +376,7 @@ namespace Valtatia.SMSOrders
             {
                 await UploadMergeRecordsToTempAsync(atRecords, scConnection: scConnection, stTransaction: stTransaction);
 
-                using (var sqlCommand = CreateBulkMerge(blnInsert: blnInsert, blnUpdate: blnUpdate, blnDelete: blnDelete, pstrCommandText: null, scConnection: scConnection, stTransaction: stTransaction))
+                using (var sqlCommand = CreateBulkMerge(blnInsert: blnInsert, blnUpdate: blnUpdate, blnDelete: blnDelete, astrPartitionFields: null, scConnection: scConnection, stTransaction: stTransaction))
                 {
                     ccResults = await ProcessMergeAsync(atRecords, sqlCommand, scConnection, stTransaction);
                 }

@@ -11,11 +11,6 @@ namespace Valtatia.SMSOrders
     internal partial class DbSmsProduct : INotifyPropertyChanged
     {
 		/// <summary>
-		/// Maps a price level number to its PriceLvlN property, filled once by the static
-		/// constructor, so the indexer looks up properties without building names at run time.
-		/// </summary>
-		private static Dictionary<int, System.Reflection.PropertyInfo> ms_dicPriceLvl;
-		/// <summary>
 		/// Callers reach levels 1 to 30 as product[n]. A level with no matching property throws
 		/// KeyNotFoundException, on both get and set.
 		/// </summary>
@@ -135,101 +130,5 @@ namespace Valtatia.SMSOrders
 
 			return dicPriceLvl;
 		}
-
-
-        public sealed partial class Ordinals
-        {
-			/// <summary>
-			/// These hold the position of each column in a result row. They are declared in the
-			/// same order as EscapedSelectFields, with PriceLvl21 to PriceLvl30 after
-			/// ProductCurrentWeight, so a change to the select list should be mirrored here.
-			/// </summary>
-			public int FieldProductID;
-			public int FieldProductPLUCode;
-			public int FieldProductTypeID;
-			public int FieldProductDescription;
-			public int FieldProductPackagingID;
-			public int FieldProductPrice;
-			public int FieldPriceLvl1;
-			public int FieldPriceLvl2;
-			public int FieldPriceLvl3;
-			public int FieldPriceLvl4;
-			public int FieldPriceLvl5;
-			public int FieldPriceLvl6;
-			public int FieldPriceLvl7;
-			public int FieldPriceLvl8;
-			public int FieldPriceLvl9;
-			public int FieldPriceLvl10;
-			public int FieldPriceLvl11;
-			public int FieldPriceLvl12;
-			public int FieldPriceLvl13;
-			public int FieldPriceLvl14;
-			public int FieldPriceLvl15;
-			public int FieldPriceLvl16;
-			public int FieldPriceLvl17;
-			public int FieldPriceLvl18;
-			public int FieldPriceLvl19;
-			public int FieldPriceLvl20;
-			public int FieldProductInactive;
-			public int FieldProductWeightBased;
-			public int FieldProductEANBarcode;
-			public int FieldCyhperType;
-			public int FieldCompanyTypeID;
-			public int FieldProductAccountingCode;
-			public int FieldProductTax;
-			public int FieldProductLocationID;
-			public int FieldProductWeight;
-			public int FieldProductTypeOrder;
-			public int FieldSpecieCode;
-			public int FieldProductAreaID;
-			public int FieldProductGroupID;
-			public int FieldProductCost;
-			public int FieldProductOrderWarn;
-			public int FieldProductCustomText1;
-			public int FieldProductCustomText2;
-			public int FieldProductCustomerCode;
-			public int FieldProductIsSynch;
-			public int FieldPackSizeID;
-			public int FieldProductLastSyncBL;
-			public int FieldProductLastSyncBN;
-			public int FieldProductLastSyncFS;
-			public int FieldProductBrandName;
-			public int FieldUnitOfMeasureID;
-			public int FieldProductCurrentQTY;
-			public int FieldProductCurrentWeight;
-			public int FieldPriceLvl21;
-			public int FieldPriceLvl22;
-			public int FieldPriceLvl23;
-			public int FieldPriceLvl24;
-			public int FieldPriceLvl25;
-			public int FieldPriceLvl26;
-			public int FieldPriceLvl27;
-			public int FieldPriceLvl28;
-			public int FieldPriceLvl29;
-			public int FieldPriceLvl30;
-			public int FieldProductCustomText3;
-			public int FieldProductCustomText4;
-			public int FieldProductCustomText5;
-			public int FieldProductReplacementCode1;
-			public int FieldProductReplacementCode2;
-			public int FieldProductMinPrice;
-			public int FieldProductGLCode;
-			public int FieldProductCategoryID;
-			public int FieldProductFeightCost;
-			public int FieldProductExcludeOrderSearch;
-			public int FieldProductAveWeight;
-			public int FieldIsEnableCarton;
-			public int FieldProductMarkProduction;
-			public int FieldProductOnCost;
-			public int FieldProductOnHold;
-			public int FieldProductMaxPrice;
-			public int FieldIntegrationSystemProductID;
-			public int FieldProductWebDescription;
-			public int FieldCUACategory;
-			public int FieldCUASubCategory;
-			public int FieldProductExcludePriceReset;
-			public int FieldIntegrationSystemProductSource;
-			public int FieldProductDefaultQuantity;
-        }
     }
 }

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
 using Valtatia.SMSOrders.Data;
-using Valtatia.SMSOrders.Integration;
-using Valtatia.SMSOrders.SpotlessAPI;
 using Microsoft.VisualBasic.CompilerServices;
 
 namespace Valtatia.SMSOrders

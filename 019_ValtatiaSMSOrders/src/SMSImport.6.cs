@@ -1,4 +1,3 @@
-using DataAccess;
 using Valtatia.SMSOrders.Data;
 using System;
 using System.Collections.Generic;

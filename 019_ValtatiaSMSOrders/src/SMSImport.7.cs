@@ -19,18 +19,18 @@ public partial class SMSImport
         // OrderID must be set. Negative values are rejected here, while zero passes through to the
         // lookup.
         if( orderData.OrderID < 0 )
-            throw new SMSImport.SMSImportException( "Cannot update order: OrderID is not set in order.", orderData );
+            throw new SMSImportException( "Cannot update order: OrderID is not set in order.", orderData );
 
         try
         {
             var o = DbSmsOrder.LoadByID( orderData.OrderID, connection, transaction );
                 if( o == null )
-                    throw new SMSImport.SMSImportException( "Order not found in database.", orderData );
+                    throw new SMSImportException( "Order not found in database.", orderData );
 
                 // A cancelled order cannot be cancelled twice, which also keeps the note from
                 // gaining a second prefix.
                 if( o.OrderInactive == true )
-                    throw new SMSImport.SMSImportException( "Order cannot be updated! It is already set to inactive.", orderData );
+                    throw new SMSImportException( "Order cannot be updated! It is already set to inactive.", orderData );
 
                 // A single timestamp is taken so the exported date, updated date and note all
                 // agree.
@@ -46,7 +46,7 @@ public partial class SMSImport
                 await o.SaveAsync( connection, transaction );
                 
         }
-        catch( SMSImport.SMSImportException )
+        catch( SMSImportException )
         {
             throw;
         }

@@ -7,6 +7,8 @@ using System.Data.SqlClient;
 using Valtatia.SMSOrders.Data;
 using Valtatia.SMSOrders;
 using Valtatia.SMSOrders.Receiver_Spotless;
+using SMSOrder = Valtatia.SMSOrders.Data.SMSOrder;
+using SMSOrderItem = Valtatia.SMSOrders.Data.SMSOrderItem;
 using System.Security.Cryptography;
 
 namespace Valtatia.SMSOrders

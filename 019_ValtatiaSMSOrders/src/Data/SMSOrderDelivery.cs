@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valtatia.SMSOrders.Receiver_General;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;

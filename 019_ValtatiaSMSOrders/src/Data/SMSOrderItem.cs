@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Xml.Linq;
-using Valtatia.SMSOrders.Receiver_General;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 
