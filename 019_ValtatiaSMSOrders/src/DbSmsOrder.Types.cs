@@ -1,3 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Valtatia.SMSOrders.Data;
+
 namespace Valtatia.SMSOrders
 {
     internal partial class DbSmsOrder
@@ -131,6 +140,147 @@ namespace Valtatia.SMSOrders
                 Updated = intUpdated;
                 Deleted = intDeleted;
             }
+        }
+            protected static Task CreateMergeSourceTempTableAsync(SqlConnection scConnection, SqlTransaction stTransaction)
+        {
+            return Task.Run(() => CreateMergeSourceTempTable(scConnection, stTransaction));
+        }
+
+        protected static Task UploadMergeRecordsToTempAsync(DbSmsOrder[] atRecords, SqlConnection scConnection, SqlTransaction stTransaction)
+        {
+            return Task.Run(() => UploadMergeRecordsToTemp(atRecords, scConnection, stTransaction));
+        }
+
+        protected static Task<Changes> ProcessMergeAsync(DbSmsOrder[] atRecords, SqlCommand scMerge, SqlConnection scConnection, SqlTransaction stTransaction)
+        {
+            return Task.Run(() => ProcessMerge(atRecords, scMerge, scConnection, stTransaction));
+        }
+
+        protected static Task<object> LoadFromScalarAsync(SqlCommand scCommand)
+        {
+            return scCommand.ExecuteScalarAsync();
+        }
+
+        /// <summary>
+        /// Orders matching every filter given; a null filter is left out. Dates match on the day.
+        /// </summary>
+        public static List<DbSmsOrder> Search(DateTime? dOrderedDate, DateTime? dCheckoutDate, int? intCustomerID, string strOrderNotes, string strOrderSource, string strOrderCreationSource, SqlConnection scConnection, SqlTransaction stTransaction = null)
+        {
+            using (SqlCommand scCommand = CreateSearch(dOrderedDate, dCheckoutDate, intCustomerID, strOrderNotes, strOrderSource, strOrderCreationSource, scConnection, stTransaction))
+                return LoadFromCommandList(scCommand);
+        }
+
+        public static async Task<List<DbSmsOrder>> SearchAsync(DateTime? dOrderedDate, DateTime? dCheckoutDate, int? intCustomerID, string strOrderNotes, string strOrderSource, string strOrderCreationSource, SqlConnection scConnection, SqlTransaction stTransaction = null)
+        {
+            using (SqlCommand scCommand = CreateSearch(dOrderedDate, dCheckoutDate, intCustomerID, strOrderNotes, strOrderSource, strOrderCreationSource, scConnection, stTransaction))
+                return await LoadFromCommandListAsync(scCommand);
+        }
+
+        /// <summary>
+        /// One page of the orders matching the filters, sorted by strSort (OrderID when null): an
+        /// order ID, an ordered-date range, the inactive flag as status (0 or 1), and parts of the
+        /// company name, order number and purchase order reference.
+        /// </summary>
+        public static async Task<List<DbSmsOrder>> SearchAsync(int? intOrderID, DateTime? dFrom, DateTime? dTo, int? intStatus, string strCompanyName, string strOrderNo, string strReference, string strSort, int intPage, int intPageSize, SqlConnection scConnection, SqlTransaction stTransaction = null)
+        {
+            var lstWhere = new List<string>();
+            var lstParams = new List<SqlParameter>();
+            AddFilter(lstWhere, lstParams, intOrderID, "[OrderID] = @OrderID", "@OrderID", SqlDbType.Int);
+            AddFilter(lstWhere, lstParams, dFrom, "[OrderedDate] >= @From", "@From", SqlDbType.DateTime);
+            AddFilter(lstWhere, lstParams, dTo, "[OrderedDate] <= @To", "@To", SqlDbType.DateTime);
+            AddFilter(lstWhere, lstParams, intStatus, "[OrderInactive] = @Status", "@Status", SqlDbType.Int);
+            AddFilter(lstWhere, lstParams, Like(strCompanyName), "[CompanyID] IN (SELECT [CompanyID] FROM [Company] WHERE [CompanyName] LIKE @CompanyName)", "@CompanyName", SqlDbType.NVarChar);
+            AddFilter(lstWhere, lstParams, Like(strOrderNo), "[OrderNo] LIKE @OrderNo", "@OrderNo", SqlDbType.NVarChar);
+            AddFilter(lstWhere, lstParams, Like(strReference), "[OrderPurchaseOrderNo] LIKE @Reference", "@Reference", SqlDbType.NVarChar);
+            using (SqlCommand scCommand = CreateSelect(lstWhere.ToArray(), lstParams.ToArray(), new[] { strSort ?? "[OrderID]" }, scConnection, stTransaction))
+                return (await LoadFromCommandListAsync(scCommand)).Skip((Math.Max(intPage, 1) - 1) * intPageSize).Take(intPageSize).ToList();
+        }
+
+        private static SqlCommand CreateSearch(DateTime? dOrderedDate, DateTime? dCheckoutDate, int? intCustomerID, string strOrderNotes, string strOrderSource, string strOrderCreationSource, SqlConnection scConnection, SqlTransaction stTransaction)
+        {
+            var lstWhere = new List<string>();
+            var lstParams = new List<SqlParameter>();
+            AddFilter(lstWhere, lstParams, dOrderedDate?.Date, "CAST([OrderedDate] AS DATE) = @OrderedDate", "@OrderedDate", SqlDbType.Date);
+            AddFilter(lstWhere, lstParams, dCheckoutDate?.Date, "CAST([OrderCheckoutDate] AS DATE) = @CheckoutDate", "@CheckoutDate", SqlDbType.Date);
+            AddFilter(lstWhere, lstParams, intCustomerID, "[CompanyID] = @CompanyID", "@CompanyID", SqlDbType.Int);
+            AddFilter(lstWhere, lstParams, Like(strOrderNotes), "[OrderNote] LIKE @OrderNote", "@OrderNote", SqlDbType.NVarChar);
+            AddFilter(lstWhere, lstParams, strOrderSource, "[OrderSource] = @OrderSource", "@OrderSource", SqlDbType.NVarChar);
+            AddFilter(lstWhere, lstParams, strOrderCreationSource, "[OrderCreatedSource] = @OrderCreatedSource", "@OrderCreatedSource", SqlDbType.NVarChar);
+            return CreateSelect(lstWhere.ToArray(), lstParams.ToArray(), null, scConnection, stTransaction);
+        }
+
+        private static void AddFilter(List<string> lstWhere, List<SqlParameter> lstParams, object objValue, string strCondition, string strParam, SqlDbType sdtType)
+        {
+            if (objValue == null)
+                return;
+            lstWhere.Add(strCondition);
+            lstParams.Add(CreateParam(strParam, sdtType, objValue));
+        }
+
+        private static string Like(string strText)
+        {
+            return string.IsNullOrEmpty(strText) ? null : "%" + strText + "%";
+        }
+
+        /// <summary>
+        /// The order as SMSOrder data: its lines with their product codes and receiver line numbers,
+        /// and its delivery when it has one.
+        /// </summary>
+        public SMSOrder ToSmsOrder(DbSmsOrderDelivery dodDelivery, List<DbSmsOrderDetail> lstDetails, Lookup<int, DbSmsSpotlessProcessedOrderItem> lkProcessedItems, int? intAccuracyDigits, Lookup<int, DbSmsProduct> lkProducts)
+        {
+            var soOrder = new SMSOrder
+            {
+                OrderID = OrderID,
+                EmployeeID = EmployeeID,
+                CustomerID = CompanyID ?? 0,
+                SalesRepID = SalesRepID,
+                OrderDate = OrderedDate,
+                DespatchDate = OrderCheckoutDate,
+                OrderNumber = OrderPurchaseOrderNo,
+                OrderNote = OrderNote,
+                DeliveryInstructions = OrderInstructions,
+                OrderSource = OrderSource,
+                OrderCreationSource = OrderCreatedSource,
+                Active = !OrderInactive,
+                InvoiceNumber = OrderNo,
+                OrderLocationID = OrdersLocationID,
+                IsPickup = OrderPickup,
+                OrderPickedTotalExTax = OrderTotal,
+                OrderPickedTotalIncTax = OrderTotalInc,
+                FreightCompanyID = FreightCompanyID,
+                ExternalOrderID = ExternalOrderID,
+                PickUpLocation = PickUpLocation,
+                OrderPOReceiveConfirmed = OrderPOReceiveConfirmed ?? false,
+                DeliveryDetails = dodDelivery?.ToSmsOrderDelivery()
+            };
+            foreach (DbSmsOrderDetail dodDetail in lstDetails)
+            {
+                DbSmsProduct dspProduct = lkProducts[dodDetail.ProductID].FirstOrDefault();
+                int.TryParse(lkProcessedItems[dodDetail.ProductID].FirstOrDefault()?.LineNumber, out int intLineNum);
+                soOrder.OrderItems.Add(new SMSOrderItem
+                {
+                    ProductID = dodDetail.ProductID,
+                    ProductCode = dspProduct?.ProductPLUCode,
+                    ProductDescription = dspProduct?.ProductDescription,
+                    ItemType = dodDetail.OrderItemType,
+                    Qty = dodDetail.ItemQuantity ?? 0,
+                    ItemNotes = dodDetail.OrderItemNote,
+                    PriceExTax = dodDetail.ItemUnitPrice,
+                    SpotlessLineNum = intLineNum,
+                    HasBeenPicked = dodDetail.ProductPick,
+                    PickedCount = dodDetail.OrdersDetailQtyPicked,
+                    PickedWeight = dodDetail.OrdersDetailWgtPicked,
+                    PriceChangeReason = dodDetail.PriceChangeReason,
+                    OrderDetailsID = dodDetail.OrderDetailsID,
+                    WeightBased = dodDetail.OrderItemWeightBased,
+                    AccuracyDigits = intAccuracyDigits,
+                    Taxable = dodDetail.OrdersDetailProductTax,
+                    OrdersDetailOnlineLineID = dodDetail.OrdersDetailOnlineLineID?.ToString(),
+                    ExternalOrderLineID = dodDetail.ExternalOrderLineID,
+                    MetaData = string.IsNullOrEmpty(dodDetail.OrdersDetailMetaData) ? null : XDocument.Parse(dodDetail.OrdersDetailMetaData)
+                });
+            }
+            return soOrder;
         }
     }
 }

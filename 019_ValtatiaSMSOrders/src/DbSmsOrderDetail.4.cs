@@ -128,7 +128,7 @@ namespace Valtatia.SMSOrders
             // update branch is skipped.
             if (this.m_blnIsNew)
             {
-                using (SqlCommand sqlCommand = this.CreateInsert(scConnection, stTransaction))
+                using (SqlCommand sqlCommand = CreateInsert(scConnection, stTransaction))
                 {
                     this.SetParamsInsert(sqlCommand);
                     sqlCommand.ExecuteNonQuery();

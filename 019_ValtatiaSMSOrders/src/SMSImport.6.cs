@@ -223,7 +223,7 @@ namespace Valtatia.SMSOrders
 
                 // Deletions run before the save, both on the price connection and transaction, so
                 // a failure in either rolls back together when the caller owns the transaction.
-                await DbSmsOrderDetail.DeleteAsync(detailsToDelete, cnnPrice, trnPrice);
+                await DbSmsOrderDetail.DeleteAllAsync(detailsToDelete, cnnPrice, trnPrice);
                 await Database.SaveOrderAsync(dbOrder, details, delivery, pricing.InvoiceNoPrefix, cnnPrice, trnPrice);
 
                 return new ImportResult(order.OrderID, failedOrderLines, null);

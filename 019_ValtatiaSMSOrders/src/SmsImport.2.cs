@@ -519,7 +519,7 @@ namespace Valtatia.SMSOrders
                     lstOrderDetails.Remove(detailToRemove);
                 }
                 // Delete products in DB
-                await DbSmsOrderDetail.DeleteAsync(lstRemove, scSmsConnection, stSmsTransaction);
+                await DbSmsOrderDetail.DeleteAllAsync(lstRemove, scSmsConnection, stSmsTransaction);
 
                 Database.SaveOrder(dsoOrder, lstOrderDetails, dodDelivery, pricing.InvoiceNoPrefix, scSmsConnection, stSmsTransaction);
 
