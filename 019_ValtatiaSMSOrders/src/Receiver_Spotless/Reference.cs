@@ -1,7 +1,7 @@
 using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using System.Xml.Serialization;
+using System.Runtime.Serialization;
 
 namespace Valtatia.SMSOrders.Receiver_Spotless
 {
@@ -11,7 +11,6 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
     /// and password.
     /// </summary>
     [ServiceContract(Namespace = "http://valtatia.example/SMSOrders/Receiver", ConfigurationName = "Receiver_Spotless.SpotlessReceiveSoap")]
-    [XmlSerializerFormat]
     public interface SpotlessReceiveSoap
     {
         [OperationContract(Action = "http://valtatia.example/SMSOrders/Receiver/GetChallenge")]
@@ -27,16 +26,16 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
         Task<UploadResult> ReceiveAsync(string strNonce, string strAuth, SMSOrder soOrder, string strRequestPayloadID, string strSpotlessBranchID, string strMincomAxis);
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
+    [DataContract]
     public class Challenge
     {
+        [DataMember]
         public string Nonce { get; set; }
 
-        [XmlElement("Challenge")]
+        [DataMember(Name = "Challenge")]
         public string Challenge1 { get; set; }
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
     public enum UploadErrorEnum
     {
         GeneralFailure,
@@ -46,7 +45,6 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
         PayloadAlreadyProcessed
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
     public class UploadResult
     {
         public bool Successful { get; set; }
@@ -56,7 +54,6 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
         public int OrderID { get; set; }
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
     public class SMSOrder
     {
         public int OrderID { get; set; }
@@ -86,7 +83,6 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
         public SMSExtraField[] ExtraFields { get; set; }
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
     public class SMSOrderItem
     {
         public int ProductID { get; set; }
@@ -111,7 +107,6 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
         public SMSExtraField[] ExtraFields { get; set; }
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
     public class SMSOrderDelivery
     {
         public long? OnlineOrderID { get; set; }
@@ -134,7 +129,6 @@ namespace Valtatia.SMSOrders.Receiver_Spotless
         public string ExternalIdentifier { get; set; }
     }
 
-    [XmlType(Namespace = "http://valtatia.example/SMSOrders/Receiver")]
     public class SMSExtraField
     {
         public string FieldName { get; set; }
