@@ -519,7 +519,7 @@ namespace Valtatia.SMSOrders
                     lstOrderDetails.Remove(detailToRemove);
                 }
                 // Delete products in DB
-                await DbSmsOrderDetail.DeleteAsync(lstRemove, scSmsConnection, stSmsTransaction);
+                await DbSmsOrderDetail.DeleteAllAsync(lstRemove, scSmsConnection, stSmsTransaction);
 
                 Database.SaveOrder(dsoOrder, lstOrderDetails, dodDelivery, pricing.InvoiceNoPrefix, scSmsConnection, stSmsTransaction);
 
@@ -764,136 +764,6 @@ namespace Valtatia.SMSOrders
 
                 // The caller can use the payload's OrderID afterwards, for example to update or
                 // cancel this order later.
-                soOrder.OrderID = dsoOrder.OrderID;
-
-                imrResult = new ImportResult(soOrder.OrderID, lstFailedItems);
-            }
-            catch (SMSImportCustomerNotFoundException Ex)
-            {
-                throw;
-            }
-            catch (SMSImportProductsNotFoundException Ex)
-            {
-                throw;
-            }
-            catch (SMSImportPayloadAlreadyProcessedException Ex)
-            {
-                throw;
-            }
-            catch (SMSImportException Ex)
-            {
-                throw;
-            }
-            catch (Exception Ex)
-            {
-                throw new SMSImportException(Ex.Message, soOrder, Ex);
-            }
-
-            return imrResult;
-        }
-
-        /// <summary>
-        /// Import a new order
-        /// </summary>
-        /// <param name="scSmsConnection">Sms database connection</param>
-        /// <param name="stSmsTransaction">Sms database transaction</param>
-        /// <param name="scPcsConnection">Pcs database connection</param>
-        /// <param name="stPcsTransaction">Pcs database transaction</param>
-        /// <param name="soOrder">SMSOrder object</param>
-        /// <param name="blnIgnoreInactiveProducts">Ignore orderlines which contain inactive products</param>
-        /// <param name="blnIgnoreMissingProducts">Ignore orderlines which contain missing products</param>
-        /// <param name="dicUomTransform">Dictionary with UOM transforms. This is for buggy payloads which send NULL uom etc. Please check usage!</param>
-        /// <returns>ImportResult object with details about the import</returns>
-        /// <remarks></remarks>
-        private static async Task<ImportResult> ImportInternalAsync(SqlConnection scSmsConnection, SqlTransaction stSmsTransaction, SqlConnection scPcsConnection, SqlTransaction stPcsTransaction, Data.SMSOrder soOrder, bool blnIgnoreInactiveProducts, bool blnIgnoreMissingProducts, Dictionary<string, string> dicUomTransform = null)
-        {
-            ImportResult imrResult;
-
-            SMSPricing pricing;
-
-            int intEmployeeID;
-
-            DbSmsOrder dsoOrder;
-            List<DbSmsOrderDetail> lstOrderDetails;
-            DbSmsOrderDelivery dodDelivery = null;
-
-            List<SMSOrderItem> lstFailedItems = new List<SMSOrderItem>();
-            string strUom;
-
-            DbSmsProduct dbProduct;
-
-            try
-            {
-                pricing = SMSPricing.Create(scPcsConnection, stPcsTransaction, scSmsConnection, stSmsTransaction);
-
-                //Do not ignore inactive products as this will be set to false automatically if the company using the importer is inactive!
-                pricing.IgnoreInactiveProducts = blnIgnoreInactiveProducts;
-
-                // The fallback employee is kept local and the payload is not changed.
-                intEmployeeID = soOrder.EmployeeID <= 0 ? pricing.ImportEmployeeID : soOrder.EmployeeID;
-
-                if (!pricing.SmsCompanyExists(soOrder.CustomerID))
-                {
-                    throw new SMSImportCustomerNotFoundException(soOrder);
-                }
-
-
-                // Resolve all products in the soOrder and change the productIDs to match the current IDs.  Inactive prodcuts can be
-                // left intact as the order will have been checked for active products already.
-                //
-                var failedOrderItemsList = pricing.ResolveProducts(soOrder);
-
-
-                // If we didn't manage to find at least one product then we have nothing to do so throw an error
-                //
-                if ((failedOrderItemsList.Count > 0) && (!blnIgnoreMissingProducts))
-                {
-                    throw new SMSImportProductsNotFoundException(soOrder, failedOrderItemsList);
-                }
-
-                dsoOrder =  Database.CreateOrder(soOrder, intEmployeeID, pricing.ImportLocationID);
-                lstOrderDetails = new List<DbSmsOrderDetail>();
-
-                // Convert the list back to a list of order items for compatibility with the following logic
-                lstFailedItems = failedOrderItemsList.Select(fii => fii.OrderLine).ToList();
-
-
-                if (soOrder.DeliveryDetails != null)
-                {
-                    dodDelivery = Database.CreateOrderDelivery(soOrder.DeliveryDetails);
-                }
-                foreach (var item in soOrder.OrderItems)
-                {
-                    if (!lstFailedItems.Contains(item))
-                    {
-                        dbProduct = pricing.GetSmsProduct(item.ProductID);
-
-                        // Override Price if it is not set, which could have happened when inserting AND Ignoring Inactive Products
-                        if (Convert.ToDouble(Math.Abs(item.PriceExTax)) < 0.005)
-                        {
-                            // Price Item
-                            item.PriceExTax = pricing.PriceItem(soOrder.CustomerID, item.ProductID, DateTime.Now);
-                        }
-
-
-                        if (dicUomTransform != null && dicUomTransform.ContainsKey(item.ItemType))
-                        {
-                            // Transform the uom
-                            strUom = dicUomTransform[item.ItemType];
-                        }
-                        else
-                        {
-                            // We shouldn't need to do any transforming if the source system is SMS
-                            strUom = item.ItemType;
-                        }
-                        lstOrderDetails.Add(Database.CreateOrderItem(item, strUom, dbProduct.ProductWeightBased, dbProduct.ProductCost ?? 0));
-                    }
-                }
-
-
-                // The order ID is only valid after this save completes.
-                await Database.SaveOrderAsync(dsoOrder, lstOrderDetails, dodDelivery, pricing.InvoiceNoPrefix, scSmsConnection, stSmsTransaction);
-
                 soOrder.OrderID = dsoOrder.OrderID;
 
                 imrResult = new ImportResult(soOrder.OrderID, lstFailedItems);
