@@ -467,7 +467,7 @@ namespace C1.Win.C1Themes
 			// for this instance regardless of initialization order.
 			SetCurrentAssemblyName();
 
-			C1.Util.Licensing.ProviderInfo.Validate(typeof(C1ThemeController), this);
+			C1.Util.Licensing.ProviderInfo.GetLicenseInteractive(typeof(C1ThemeController), this);
 
 			// Each calling assembly's configuration is read at most once, tracked in
 			// m_unknownTargets, and only while no application theme has been set yet; the first
