@@ -1,0 +1,194 @@
+using System.Drawing;
+using FarPoint.Win.Spread.CellType;
+
+namespace FarPoint.Win.Spread
+{
+    /// <summary>One cell of a sheet; what it does not set itself it takes from the sheet's DefaultStyle.</summary>
+    public class Cell
+    {
+        private readonly SheetView sheet;
+
+        internal Cell(SheetView sheet, int row, int column)
+        {
+            sheet.CheckCell(row, column);
+            this.sheet = sheet;
+            Row = row;
+            Column = column;
+        }
+
+        public int Row { get; }
+        public int Column { get; }
+
+        public object Value
+        {
+            get { return sheet.GetValue(Row, Column); }
+            set { sheet.SetValue(Row, Column, value); }
+        }
+
+        public string Text
+        {
+            get { return sheet.GetText(Row, Column); }
+            set { sheet.SetText(Row, Column, value); }
+        }
+
+        public string Formula
+        {
+            get { return sheet.GetFormula(Row, Column); }
+            set { sheet.SetFormula(Row, Column, value); }
+        }
+
+        public string Note
+        {
+            get { return sheet.Find(Row, Column)?.Note; }
+            set { sheet.Get(Row, Column).Note = value; }
+        }
+
+        public Color BackColor
+        {
+            get { Color c = sheet.Find(Row, Column)?.BackColor ?? Color.Empty; return c.IsEmpty ? sheet.DefaultStyle.BackColor : c; }
+            set { sheet.Get(Row, Column).BackColor = value; sheet.Parent?.Invalidate(); }
+        }
+
+        public Color ForeColor
+        {
+            get { Color c = sheet.Find(Row, Column)?.ForeColor ?? Color.Empty; return c.IsEmpty ? sheet.DefaultStyle.ForeColor : c; }
+            set { sheet.Get(Row, Column).ForeColor = value; sheet.Parent?.Invalidate(); }
+        }
+
+        public Font Font
+        {
+            get { return sheet.Find(Row, Column)?.Font ?? sheet.DefaultStyle.Font; }
+            set { sheet.Get(Row, Column).Font = value; sheet.Parent?.Invalidate(); }
+        }
+
+        public CellHorizontalAlignment HorizontalAlignment
+        {
+            get { var a = sheet.Find(Row, Column)?.HorizontalAlignment ?? CellHorizontalAlignment.General; return a == CellHorizontalAlignment.General ? sheet.DefaultStyle.HorizontalAlignment : a; }
+            set { sheet.Get(Row, Column).HorizontalAlignment = value; sheet.Parent?.Invalidate(); }
+        }
+
+        public CellVerticalAlignment VerticalAlignment
+        {
+            get { var a = sheet.Find(Row, Column)?.VerticalAlignment ?? CellVerticalAlignment.General; return a == CellVerticalAlignment.General ? sheet.DefaultStyle.VerticalAlignment : a; }
+            set { sheet.Get(Row, Column).VerticalAlignment = value; sheet.Parent?.Invalidate(); }
+        }
+
+        public BaseCellType CellType
+        {
+            get { return sheet.GetCellType(Row, Column); }
+            set { sheet.Get(Row, Column).CellType = value; sheet.Parent?.Invalidate(); }
+        }
+
+        public bool Locked
+        {
+            get { return sheet.Find(Row, Column)?.Locked ?? sheet.DefaultStyle.Locked; }
+            set { sheet.Get(Row, Column).Locked = value; }
+        }
+
+        public int RowSpan
+        {
+            get { return sheet.GetSpanCell(Row, Column)?.RowCount ?? 1; }
+            set { Respan(value, ColumnSpan); }
+        }
+
+        public int ColumnSpan
+        {
+            get { return sheet.GetSpanCell(Row, Column)?.ColumnCount ?? 1; }
+            set { Respan(RowSpan, value); }
+        }
+
+        private void Respan(int rows, int columns)
+        {
+            sheet.RemoveSpanCell(Row, Column);
+            if (rows > 1 || columns > 1)
+                sheet.AddSpanCell(Row, Column, rows, columns);
+        }
+    }
+
+    /// <summary>The cells of a sheet by row and column.</summary>
+    public class Cells
+    {
+        private readonly SheetView sheet;
+
+        internal Cells(SheetView sheet)
+        {
+            this.sheet = sheet;
+        }
+
+        public Cell this[int row, int column] => new Cell(sheet, row, column);
+
+        public Cell Get(int row, int column) => this[row, column];
+    }
+
+    public class Row
+    {
+        private readonly SheetView sheet;
+
+        internal Row(SheetView sheet, int index)
+        {
+            this.sheet = sheet;
+            Index = index;
+        }
+
+        public int Index { get; }
+
+        public int Height
+        {
+            get { return sheet.GetRowHeight(Index); }
+            set { sheet.SetRowHeight(Index, value); sheet.Parent?.Invalidate(); }
+        }
+
+        public string Label
+        {
+            get { return sheet.GetRowLabel(Index); }
+            set { sheet.SetRowLabel(Index, value); sheet.Parent?.Invalidate(); }
+        }
+    }
+
+    public class Column
+    {
+        private readonly SheetView sheet;
+
+        internal Column(SheetView sheet, int index)
+        {
+            this.sheet = sheet;
+            Index = index;
+        }
+
+        public int Index { get; }
+
+        public int Width
+        {
+            get { return sheet.GetColumnWidth(Index); }
+            set { sheet.SetColumnWidth(Index, value); sheet.Parent?.Invalidate(); }
+        }
+
+        public string Label
+        {
+            get { return sheet.GetColumnLabel(Index); }
+            set { sheet.SetColumnLabel(Index, value); sheet.Parent?.Invalidate(); }
+        }
+    }
+
+    public class Rows
+    {
+        private readonly SheetView sheet;
+        internal Rows(SheetView sheet) { this.sheet = sheet; }
+        public int Count => sheet.RowCount;
+        public Row this[int index] => new Row(sheet, CheckIndex(index, sheet.RowCount));
+        internal static int CheckIndex(int index, int count)
+        {
+            if (index < 0 || index >= count)
+                throw new System.ArgumentOutOfRangeException(nameof(index));
+            return index;
+        }
+    }
+
+    public class Columns
+    {
+        private readonly SheetView sheet;
+        internal Columns(SheetView sheet) { this.sheet = sheet; }
+        public int Count => sheet.ColumnCount;
+        public Column this[int index] => new Column(sheet, Rows.CheckIndex(index, sheet.ColumnCount));
+    }
+}

@@ -1,0 +1,326 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.Windows.Forms;
+using FarPoint.Win.Spread.Model;
+
+namespace FarPoint.Win.Spread
+{
+    /// <summary>
+    /// The spreadsheet grid control: holds sheets, shows the active one with its headers, grid
+    /// lines, cell values, styles and spans, moves the active cell with the mouse and keys, and
+    /// edits a cell in a text box (F2 or typing; Enter keeps, Escape drops).
+    /// </summary>
+    public class RalraNo : Control
+    {
+        private const int RowHeaderWidth = 40;
+        private const int ColumnHeaderHeight = 20;
+        private int activeSheetIndex;
+        private TextBox editor;
+
+        public RalraNo()
+        {
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.Selectable, true);
+            Sheets = new SheetViewCollection(this);
+            Sheets.Add(new SheetView());
+        }
+
+        public SheetViewCollection Sheets { get; }
+
+        public event EventHandler ActiveSheetChanged;
+
+        public int ActiveSheetIndex
+        {
+            get { return activeSheetIndex; }
+            set
+            {
+                if (value < 0 || value >= Sheets.Count)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+                if (value == activeSheetIndex)
+                    return;
+                StopCellEditing();
+                activeSheetIndex = value;
+                Invalidate();
+                ActiveSheetChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public SheetView ActiveSheet
+        {
+            get { return Sheets.Count == 0 ? null : Sheets[Math.Min(activeSheetIndex, Sheets.Count - 1)]; }
+            set { ActiveSheetIndex = Sheets.IndexOf(value); }
+        }
+
+        public bool EditMode => editor != null;
+
+        /// <summary>The rectangle of a cell (of its whole span) in client coordinates.</summary>
+        public Rectangle GetCellRectangle(int row, int column)
+        {
+            SheetView sheet = ActiveSheet;
+            CellRange span = sheet.GetSpanCell(row, column) ?? new CellRange(row, column, 1, 1);
+            int x = Left0(sheet), y = Top0(sheet);
+            for (int c = 0; c < span.Column; c++) x += sheet.GetColumnWidth(c);
+            for (int r = 0; r < span.Row; r++) y += sheet.GetRowHeight(r);
+            int w = 0, h = 0;
+            for (int c = span.Column; c < span.Column + span.ColumnCount; c++) w += sheet.GetColumnWidth(c);
+            for (int r = span.Row; r < span.Row + span.RowCount; r++) h += sheet.GetRowHeight(r);
+            return new Rectangle(x, y, w, h);
+        }
+
+        /// <summary>The cell under a client point, or (-1, -1) over the headers or past the last cell.</summary>
+        public Point HitTest(Point p)
+        {
+            SheetView sheet = ActiveSheet;
+            int row = -1, column = -1;
+            for (int c = 0, x = Left0(sheet); c < sheet.ColumnCount && x <= p.X; x += sheet.GetColumnWidth(c), c++)
+                if (p.X < x + sheet.GetColumnWidth(c)) column = c;
+            for (int r = 0, y = Top0(sheet); r < sheet.RowCount && y <= p.Y; y += sheet.GetRowHeight(r), r++)
+                if (p.Y < y + sheet.GetRowHeight(r)) row = r;
+            return row < 0 || column < 0 ? new Point(-1, -1) : new Point(column, row);
+        }
+
+        public void StartCellEditing()
+        {
+            SheetView sheet = ActiveSheet;
+            if (editor != null || sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0)
+                return;
+            Cell cell = sheet.ActiveCell;
+            editor = new TextBox { BorderStyle = BorderStyle.None, Font = cell.Font, Bounds = Rectangle.Inflate(GetCellRectangle(cell.Row, cell.Column), -1, -1) };
+            string formula = cell.Formula;
+            editor.Text = formula.Length > 0 ? "=" + formula : cell.Text;
+            editor.KeyDown += EditorKeyDown;
+            Controls.Add(editor);
+            editor.Focus();
+            editor.SelectionStart = editor.Text.Length;
+        }
+
+        /// <summary>Ends editing and stores the text ("=..." as a formula); text the cell type rejects keeps the editor open.</summary>
+        public bool StopCellEditing()
+        {
+            if (editor == null)
+                return true;
+            SheetView sheet = ActiveSheet;
+            string text = editor.Text;
+            try
+            {
+                if (text.StartsWith("=", StringComparison.Ordinal))
+                    sheet.SetFormula(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
+                else
+                    sheet.SetText(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, text);
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            CancelCellEditing();
+            return true;
+        }
+
+        public void CancelCellEditing()
+        {
+            if (editor == null)
+                return;
+            TextBox box = editor;
+            editor = null;
+            Controls.Remove(box);
+            box.Dispose();
+            Focus();
+            Invalidate();
+        }
+
+        private void EditorKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter && StopCellEditing())
+            {
+                ActiveSheet.SetActiveCell(ActiveSheet.ActiveRowIndex + 1, ActiveSheet.ActiveColumnIndex);
+                e.Handled = e.SuppressKeyPress = true;
+            }
+            else if (e.KeyCode == Keys.Escape)
+            {
+                CancelCellEditing();
+                e.Handled = e.SuppressKeyPress = true;
+            }
+        }
+
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & Keys.KeyCode)
+            {
+                case Keys.Up: case Keys.Down: case Keys.Left: case Keys.Right: case Keys.Tab: case Keys.Enter:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            SheetView sheet = ActiveSheet;
+            if (sheet == null)
+                return;
+            CellRange span = sheet.GetSpanCell(sheet.ActiveRowIndex, sheet.ActiveColumnIndex) ?? new CellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1);
+            switch (e.KeyCode)
+            {
+                case Keys.Up: sheet.SetActiveCell(span.Row - 1, span.Column); break;
+                case Keys.Down: case Keys.Enter: sheet.SetActiveCell(span.Row + span.RowCount, span.Column); break;
+                case Keys.Left: sheet.SetActiveCell(span.Row, span.Column - 1); break;
+                case Keys.Right: case Keys.Tab: sheet.SetActiveCell(span.Row, span.Column + span.ColumnCount); break;
+                case Keys.F2: StartCellEditing(); break;
+                case Keys.Delete: sheet.SetValue(span.Row, span.Column, null); break;
+                default: return;
+            }
+            e.Handled = true;
+        }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+            if (editor == null && !char.IsControl(e.KeyChar))
+            {
+                StartCellEditing();
+                editor.Text = e.KeyChar.ToString();
+                editor.SelectionStart = 1;
+                e.Handled = true;
+            }
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            Focus();
+            Point cell = HitTest(e.Location);
+            if (cell.X >= 0 && StopCellEditing())
+                ActiveSheet.SetActiveCell(cell.Y, cell.X);
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (HitTest(e.Location).X >= 0)
+                StartCellEditing();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Graphics g = e.Graphics;
+            SheetView sheet = ActiveSheet;
+            g.Clear(SystemColors.AppWorkspace);
+            if (sheet == null)
+                return;
+            int left = Left0(sheet), top = Top0(sheet);
+            using (var gridPen = new Pen(sheet.GridLineColor))
+            using (var headerBrush = new SolidBrush(SystemColors.Control))
+            {
+                // cells, row by row, skipping the covered parts of spans
+                for (int r = 0, y = top; r < sheet.RowCount && y < ClientSize.Height; y += sheet.GetRowHeight(r), r++)
+                {
+                    for (int c = 0, x = left; c < sheet.ColumnCount && x < ClientSize.Width; x += sheet.GetColumnWidth(c), c++)
+                    {
+                        CellRange span = sheet.GetSpanCell(r, c);
+                        if (span != null && (span.Row != r || span.Column != c))
+                            continue;
+                        Rectangle rect = span == null ? new Rectangle(x, y, sheet.GetColumnWidth(c), sheet.GetRowHeight(r)) : GetCellRectangle(r, c);
+                        Cell cell = sheet.Cells[r, c];
+                        using (var back = new SolidBrush(cell.BackColor))
+                            g.FillRectangle(back, rect);
+                        g.DrawRectangle(gridPen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+                        cell.CellType.PaintCell(g, rect, cell, cell.Value);
+                    }
+                }
+                foreach (CellRange selection in sheet.GetSelections())
+                {
+                    Rectangle a = GetCellRectangle(selection.Row, selection.Column), b = GetCellRectangle(selection.Row + selection.RowCount - 1, selection.Column + selection.ColumnCount - 1);
+                    using (var tint = new SolidBrush(Color.FromArgb(40, SystemColors.Highlight)))
+                        g.FillRectangle(tint, Rectangle.Union(a, b));
+                }
+                if (sheet.RowCount > 0 && sheet.ColumnCount > 0)
+                {
+                    Rectangle active = GetCellRectangle(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
+                    using (var pen = new Pen(SystemColors.Highlight, 2))
+                        g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
+                }
+                // headers
+                if (sheet.ColumnHeaderVisible)
+                    for (int c = 0, x = left; c < sheet.ColumnCount && x < ClientSize.Width; x += sheet.GetColumnWidth(c), c++)
+                        Header(g, headerBrush, gridPen, new Rectangle(x, 0, sheet.GetColumnWidth(c), ColumnHeaderHeight), sheet.GetColumnLabel(c));
+                if (sheet.RowHeaderVisible)
+                    for (int r = 0, y = top; r < sheet.RowCount && y < ClientSize.Height; y += sheet.GetRowHeight(r), r++)
+                        Header(g, headerBrush, gridPen, new Rectangle(0, y, RowHeaderWidth, sheet.GetRowHeight(r)), sheet.GetRowLabel(r));
+                if (sheet.RowHeaderVisible && sheet.ColumnHeaderVisible)
+                    Header(g, headerBrush, gridPen, new Rectangle(0, 0, RowHeaderWidth, ColumnHeaderHeight), string.Empty);
+            }
+            base.OnPaint(e);
+        }
+
+        private void Header(Graphics g, Brush brush, Pen pen, Rectangle r, string text)
+        {
+            g.FillRectangle(brush, r);
+            g.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
+            TextRenderer.DrawText(g, text, Font, r, SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
+        }
+
+        private static int Left0(SheetView sheet) => sheet.RowHeaderVisible ? RowHeaderWidth : 0;
+        private static int Top0(SheetView sheet) => sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0;
+
+        internal void OnSheetsChanged()
+        {
+            if (activeSheetIndex >= Sheets.Count)
+                activeSheetIndex = Math.Max(0, Sheets.Count - 1);
+            Invalidate();
+        }
+    }
+
+    /// <summary>The sheets of a grid control; a sheet belongs to one control at a time.</summary>
+    public class SheetViewCollection : Collection<SheetView>
+    {
+        private readonly RalraNo owner;
+
+        internal SheetViewCollection(RalraNo owner)
+        {
+            this.owner = owner;
+        }
+
+        /// <summary>A sheet by its name (ignoring case), or null.</summary>
+        public SheetView Find(string sheetName)
+        {
+            foreach (SheetView sheet in this)
+                if (string.Equals(sheet.SheetName, sheetName, StringComparison.OrdinalIgnoreCase))
+                    return sheet;
+            return null;
+        }
+
+        protected override void InsertItem(int index, SheetView item)
+        {
+            if (item == null)
+                throw new ArgumentNullException(nameof(item));
+            if (item.Parent != null)
+                throw new InvalidOperationException($"Sheet '{item.SheetName}' already belongs to a control.");
+            if (Find(item.SheetName) != null)
+                throw new ArgumentException($"A sheet named '{item.SheetName}' already exists.", nameof(item));
+            item.Parent = owner;
+            base.InsertItem(index, item);
+            owner.OnSheetsChanged();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Parent = null;
+            base.RemoveItem(index);
+            owner.OnSheetsChanged();
+        }
+
+        protected override void SetItem(int index, SheetView item)
+        {
+            RemoveItem(index);
+            InsertItem(index, item);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (SheetView sheet in this)
+                sheet.Parent = null;
+            base.ClearItems();
+            owner.OnSheetsChanged();
+        }
+    }
+}

@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using FarPoint.Win.Spread.CellType;
+using FarPoint.Win.Spread.Model;
+
+namespace FarPoint.Win.Spread
+{
+    public enum CellHorizontalAlignment { General, Left, Center, Right }
+
+    public enum CellVerticalAlignment { General, Top, Center, Bottom }
+
+    /// <summary>
+    /// One sheet of the grid: its size, the cells' values, formulas, styles and cell types, the
+    /// row heights and column widths, the spans and the active cell and selections.
+    /// </summary>
+    public class SheetView
+    {
+        internal sealed class CellData
+        {
+            public object Value;
+            public string Formula;
+            public string Note;
+            public Color BackColor = Color.Empty;
+            public Color ForeColor = Color.Empty;
+            public Font Font;
+            public CellHorizontalAlignment HorizontalAlignment;
+            public CellVerticalAlignment VerticalAlignment;
+            public BaseCellType CellType;
+            public bool? Locked;
+        }
+
+        private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
+        private readonly List<CellRange> spans = new List<CellRange>();
+        private readonly List<CellRange> selections = new List<CellRange>();
+        private readonly Dictionary<int, int> rowHeights = new Dictionary<int, int>();
+        private readonly Dictionary<int, int> columnWidths = new Dictionary<int, int>();
+        private readonly Dictionary<int, string> rowLabels = new Dictionary<int, string>();
+        private readonly Dictionary<int, string> columnLabels = new Dictionary<int, string>();
+        private int rowCount;
+        private int columnCount;
+        private int activeRow;
+        private int activeColumn;
+
+        public SheetView() : this("Sheet1")
+        {
+        }
+
+        public SheetView(string sheetName)
+        {
+            SheetName = sheetName;
+            rowCount = 500;
+            columnCount = 26;
+            Cells = new Cells(this);
+            Rows = new Rows(this);
+            Columns = new Columns(this);
+            DefaultStyle = new StyleInfo();
+        }
+
+        /// <summary>The control that shows this sheet, or null while it is in no control.</summary>
+        public RalraNo Parent { get; internal set; }
+
+        public string SheetName { get; set; }
+
+        public Cells Cells { get; }
+
+        public Rows Rows { get; }
+
+        public Columns Columns { get; }
+
+        /// <summary>Colours, font and alignment of cells that set none of their own, and the cell type of cells without one.</summary>
+        public StyleInfo DefaultStyle { get; set; }
+
+        public int DefaultRowHeight { get; set; } = 20;
+
+        public int DefaultColumnWidth { get; set; } = 64;
+
+        public bool RowHeaderVisible { get; set; } = true;
+
+        public bool ColumnHeaderVisible { get; set; } = true;
+
+        public Color GridLineColor { get; set; } = Color.FromArgb(218, 220, 221);
+
+        public int RowCount
+        {
+            get { return rowCount; }
+            set
+            {
+                if (value < 0)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+                rowCount = value;
+                Trim();
+            }
+        }
+
+        public int ColumnCount
+        {
+            get { return columnCount; }
+            set
+            {
+                if (value < 0)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+                columnCount = value;
+                Trim();
+            }
+        }
+
+        public int ActiveRowIndex
+        {
+            get { return activeRow; }
+            set { SetActiveCell(value, activeColumn); }
+        }
+
+        public int ActiveColumnIndex
+        {
+            get { return activeColumn; }
+            set { SetActiveCell(activeRow, value); }
+        }
+
+        public Cell ActiveCell
+        {
+            get { return rowCount == 0 || columnCount == 0 ? null : Cells[activeRow, activeColumn]; }
+        }
+
+        /// <summary>Moves the active cell, clamped to the sheet; a cell inside a span moves to the span's anchor.</summary>
+        public void SetActiveCell(int row, int column)
+        {
+            row = Math.Max(0, Math.Min(row, rowCount - 1));
+            column = Math.Max(0, Math.Min(column, columnCount - 1));
+            CellRange span = GetSpanCell(row, column);
+            if (span != null)
+            {
+                row = span.Row;
+                column = span.Column;
+            }
+            activeRow = row;
+            activeColumn = column;
+            Parent?.Invalidate();
+        }
+
+        // values, text and formulas
+
+        public object GetValue(int row, int column)
+        {
+            CheckCell(row, column);
+            return Find(row, column)?.Value;
+        }
+
+        public void SetValue(int row, int column, object value)
+        {
+            CheckCell(row, column);
+            CellData data = Get(row, column);
+            data.Value = value;
+            data.Formula = null;
+            Parent?.Invalidate();
+        }
+
+        /// <summary>The value as the cell's type shows it.</summary>
+        public string GetText(int row, int column)
+        {
+            return GetCellType(row, column).GetDisplayText(GetValue(row, column));
+        }
+
+        /// <summary>Reads the text with the cell's type and stores what it gives; text the type rejects leaves the cell unchanged.</summary>
+        public void SetText(int row, int column, string text)
+        {
+            BaseCellType type = GetCellType(row, column);
+            object value = type.Parse(text);
+            if (!type.IsValid(value))
+                throw new FormatException($"'{text}' is not valid in cell {row},{column}.");
+            SetValue(row, column, value);
+        }
+
+        public string GetFormula(int row, int column)
+        {
+            CheckCell(row, column);
+            return Find(row, column)?.Formula ?? string.Empty;
+        }
+
+        /// <summary>Keeps the formula text (without a leading '='); its result is the calculation engine's to set.</summary>
+        public void SetFormula(int row, int column, string formula)
+        {
+            CheckCell(row, column);
+            Get(row, column).Formula = string.IsNullOrEmpty(formula) ? null : formula.TrimStart('=');
+            Parent?.Invalidate();
+        }
+
+        public BaseCellType GetCellType(int row, int column)
+        {
+            return Find(row, column)?.CellType ?? DefaultStyle.CellType ?? GeneralCellType;
+        }
+
+        private static readonly BaseCellType GeneralCellType = new GeneralCellType();
+
+        // spans
+
+        /// <summary>Joins a block of cells into one; blocks may not overlap another span.</summary>
+        public void AddSpanCell(int row, int column, int rowCount, int columnCount)
+        {
+            if (rowCount < 1 || columnCount < 1)
+                throw new ArgumentOutOfRangeException(rowCount < 1 ? nameof(rowCount) : nameof(columnCount));
+            CheckCell(row, column);
+            CheckCell(row + rowCount - 1, column + columnCount - 1);
+            var range = new CellRange(row, column, rowCount, columnCount);
+            if (spans.Exists(s => s.Intersects(range)))
+                throw new InvalidOperationException($"Span {range} overlaps another span.");
+            spans.Add(range);
+            Parent?.Invalidate();
+        }
+
+        /// <summary>The span whose block holds the cell, or null.</summary>
+        public CellRange GetSpanCell(int row, int column)
+        {
+            return spans.Find(s => s.Contains(row, column));
+        }
+
+        public void RemoveSpanCell(int row, int column)
+        {
+            spans.RemoveAll(s => s.Row == row && s.Column == column);
+            Parent?.Invalidate();
+        }
+
+        internal IEnumerable<CellRange> Spans => spans;
+
+        // selections
+
+        public int SelectionCount => selections.Count;
+
+        public CellRange GetSelection(int index)
+        {
+            return selections[index];
+        }
+
+        public CellRange[] GetSelections()
+        {
+            return selections.ToArray();
+        }
+
+        public void AddSelection(int row, int column, int rowCount, int columnCount)
+        {
+            selections.Add(new CellRange(row, column, rowCount, columnCount));
+            Parent?.Invalidate();
+        }
+
+        public void ClearSelection()
+        {
+            selections.Clear();
+            Parent?.Invalidate();
+        }
+
+        // sizes and labels, used through Rows and Columns
+
+        internal int GetRowHeight(int row) => rowHeights.TryGetValue(row, out int h) ? h : DefaultRowHeight;
+        internal void SetRowHeight(int row, int height) => rowHeights[row] = Math.Max(0, height);
+        internal int GetColumnWidth(int column) => columnWidths.TryGetValue(column, out int w) ? w : DefaultColumnWidth;
+        internal void SetColumnWidth(int column, int width) => columnWidths[column] = Math.Max(0, width);
+
+        internal string GetRowLabel(int row) => rowLabels.TryGetValue(row, out string s) ? s : (row + 1).ToString();
+        internal void SetRowLabel(int row, string label) => rowLabels[row] = label;
+        internal string GetColumnLabel(int column) => columnLabels.TryGetValue(column, out string s) ? s : ColumnName(column);
+        internal void SetColumnLabel(int column, string label) => columnLabels[column] = label;
+
+        /// <summary>A, B, ... Z, AA, AB, ...</summary>
+        public static string ColumnName(int column)
+        {
+            string name = string.Empty;
+            for (int n = column + 1; n > 0; n = (n - 1) / 26)
+                name = (char)('A' + (n - 1) % 26) + name;
+            return name;
+        }
+
+        internal CellData Find(int row, int column)
+        {
+            cells.TryGetValue(Key(row, column), out CellData data);
+            return data;
+        }
+
+        internal CellData Get(int row, int column)
+        {
+            long key = Key(row, column);
+            if (!cells.TryGetValue(key, out CellData data))
+                cells[key] = data = new CellData();
+            return data;
+        }
+
+        internal void CheckCell(int row, int column)
+        {
+            if (row < 0 || row >= rowCount)
+                throw new ArgumentOutOfRangeException(nameof(row), row, $"The sheet has {rowCount} rows.");
+            if (column < 0 || column >= columnCount)
+                throw new ArgumentOutOfRangeException(nameof(column), column, $"The sheet has {columnCount} columns.");
+        }
+
+        private static long Key(int row, int column) => ((long)row << 32) | (uint)column;
+
+        /// <summary>Drops the cells, spans and selections that lie outside a smaller sheet.</summary>
+        private void Trim()
+        {
+            var outside = new List<long>();
+            foreach (long key in cells.Keys)
+                if ((int)(key >> 32) >= rowCount || (int)(key & 0xffffffff) >= columnCount)
+                    outside.Add(key);
+            outside.ForEach(k => cells.Remove(k));
+            spans.RemoveAll(s => s.Row + s.RowCount > rowCount || s.Column + s.ColumnCount > columnCount);
+            selections.RemoveAll(s => s.Row >= rowCount || s.Column >= columnCount);
+            if (rowCount > 0 && columnCount > 0)
+                SetActiveCell(activeRow, activeColumn);
+            else
+                activeRow = activeColumn = 0;
+        }
+    }
+
+    /// <summary>Shows a value with the current culture and reads text back as a number, date or text.</summary>
+    public class GeneralCellType : BaseCellType
+    {
+    }
+
+    /// <summary>Style that cells fall back on.</summary>
+    public class StyleInfo
+    {
+        public Color BackColor { get; set; } = SystemColors.Window;
+        public Color ForeColor { get; set; } = SystemColors.WindowText;
+        public Font Font { get; set; } = System.Windows.Forms.Control.DefaultFont;
+        public CellHorizontalAlignment HorizontalAlignment { get; set; }
+        public CellVerticalAlignment VerticalAlignment { get; set; } = CellVerticalAlignment.Center;
+        public BaseCellType CellType { get; set; }
+        public bool Locked { get; set; } = true;
+    }
+}
