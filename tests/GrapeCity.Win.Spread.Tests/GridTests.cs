@@ -1,0 +1,147 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    public class GridTests
+    {
+        [Fact]
+        public void SheetHoldsValuesTextAndFormulas()
+        {
+            using (var spread = new RalraNo())
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[0, 0].Value = 12.5;
+                sheet.Cells[1, 0].Text = "30";
+                sheet.Cells[2, 0].Text = "apples";
+                sheet.Cells[3, 0].Formula = "=SUM(A1:A2)";
+
+                Assert.Equal(12.5, sheet.GetValue(0, 0));
+                Assert.Equal(30.0, sheet.Cells[1, 0].Value);
+                Assert.Equal("apples", sheet.Cells[2, 0].Value);
+                Assert.Equal("SUM(A1:A2)", sheet.Cells[3, 0].Formula);
+                // a value replaces the formula
+                sheet.Cells[3, 0].Value = 1;
+                Assert.Equal(string.Empty, sheet.Cells[3, 0].Formula);
+            }
+        }
+
+        [Fact]
+        public void CellsOutsideTheSheetAreRefused()
+        {
+            var sheet = new SheetView { RowCount = 3, ColumnCount = 2 };
+            Assert.Throws<ArgumentOutOfRangeException>(() => sheet.Cells[3, 0]);
+            Assert.Throws<ArgumentOutOfRangeException>(() => sheet.SetValue(0, 2, 1));
+            Assert.Throws<ArgumentOutOfRangeException>(() => sheet.RowCount = -1);
+
+            sheet.SetValue(2, 1, "x");
+            sheet.RowCount = 2;
+            sheet.RowCount = 3;
+            Assert.Null(sheet.GetValue(2, 1));
+        }
+
+        [Fact]
+        public void SpansJoinCellsAndMayNotOverlap()
+        {
+            var sheet = new SheetView();
+            sheet.AddSpanCell(1, 1, 2, 3);
+            Assert.Equal(2, sheet.Cells[1, 1].RowSpan);
+            Assert.Equal(3, sheet.GetSpanCell(2, 3).ColumnCount);
+            Assert.Null(sheet.GetSpanCell(3, 1));
+            Assert.Throws<InvalidOperationException>(() => sheet.AddSpanCell(2, 3, 2, 2));
+
+            // the active cell inside a span moves to its anchor
+            sheet.SetActiveCell(2, 2);
+            Assert.Equal(1, sheet.ActiveRowIndex);
+            Assert.Equal(1, sheet.ActiveColumnIndex);
+
+            sheet.Cells[1, 1].ColumnSpan = 1;
+            Assert.Equal(1, sheet.GetSpanCell(2, 1).ColumnCount);
+            Assert.Null(sheet.GetSpanCell(1, 2));
+        }
+
+        [Fact]
+        public void CellStyleFallsBackOnTheSheetDefault()
+        {
+            var sheet = new SheetView();
+            sheet.DefaultStyle.BackColor = Color.Linen;
+            sheet.Cells[0, 1].BackColor = Color.Gold;
+            Assert.Equal(Color.Linen, sheet.Cells[0, 0].BackColor);
+            Assert.Equal(Color.Gold, sheet.Cells[0, 1].BackColor);
+            sheet.DefaultStyle.HorizontalAlignment = CellHorizontalAlignment.Center;
+            sheet.Cells[0, 1].HorizontalAlignment = CellHorizontalAlignment.Right;
+            Assert.Equal(CellHorizontalAlignment.Center, sheet.Cells[0, 0].HorizontalAlignment);
+            Assert.Equal(CellHorizontalAlignment.Right, sheet.Cells[0, 1].HorizontalAlignment);
+        }
+
+        [Fact]
+        public void SheetsHaveUniqueNamesAndOneOwner()
+        {
+            using (var spread = new RalraNo())
+            using (var other = new RalraNo())
+            {
+                var second = new SheetView("Data");
+                spread.Sheets.Add(second);
+                spread.ActiveSheetIndex = 1;
+                Assert.Same(second, spread.ActiveSheet);
+                Assert.Same(second, spread.Sheets.Find("data"));
+                Assert.Throws<ArgumentException>(() => spread.Sheets.Add(new SheetView("DATA")));
+                Assert.Throws<InvalidOperationException>(() => other.Sheets.Add(second));
+                Assert.Throws<ArgumentOutOfRangeException>(() => spread.ActiveSheetIndex = 2);
+
+                spread.Sheets.RemoveAt(1);
+                Assert.Equal(0, spread.ActiveSheetIndex);
+                other.Sheets.Add(second);
+            }
+        }
+
+        [Fact]
+        public void EditingStoresTextOrFormulaAndKeepsBadInputOpen()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[0, 0].CellType = new RejectingCellType();
+                spread.StartCellEditing();
+                spread.Controls[0].Text = "bad";
+                Assert.False(spread.StopCellEditing());
+                Assert.True(spread.EditMode);
+                spread.CancelCellEditing();
+
+                sheet.SetActiveCell(1, 0);
+                spread.StartCellEditing();
+                spread.Controls[0].Text = "=A1*2";
+                Assert.True(spread.StopCellEditing());
+                Assert.False(spread.EditMode);
+                Assert.Equal("A1*2", sheet.Cells[1, 0].Formula);
+            }
+        }
+
+        [Fact]
+        public void ClickMovesTheActiveCellAndPaints()
+        {
+            using (var spread = new RalraNo { Size = new Size(400, 300) })
+            using (var bitmap = new Bitmap(400, 300))
+            {
+                SheetView sheet = spread.ActiveSheet;
+                sheet.Cells[0, 0].Value = "Total";
+                sheet.Cells[0, 0].BackColor = Color.Red;
+                Rectangle cell = spread.GetCellRectangle(2, 1);
+                Assert.Equal(new Point(1, 2), spread.HitTest(new Point(cell.X + 3, cell.Y + 3)));
+                Assert.Equal(new Point(-1, -1), spread.HitTest(new Point(5, 5)));
+
+                spread.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+                Rectangle a1 = spread.GetCellRectangle(0, 0);
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(a1.Right - 4, a1.Bottom - 4).ToArgb());
+            }
+        }
+
+        private class RejectingCellType : FarPoint.Win.Spread.CellType.BaseCellType
+        {
+            public override bool IsValid(object value) => !"bad".Equals(value);
+        }
+    }
+}
