@@ -26,7 +26,7 @@ namespace Infragistics.Documents.Excel
     #region Sheet Class
 
     [DebuggerDisplay("Sheet: {name}")]
-    public abstract class Sheet : INotifyPropertyChanged, IRaisePropChangeEvent, IWorkbookProvider
+    public abstract partial class Sheet : INotifyPropertyChanged, IRaisePropChangeEvent, IWorkbookProvider
     {
         #region Sheet ChangeInfos
 

@@ -12,7 +12,7 @@ namespace Infragistics.Documents.Excel
     /// A collection of <see cref="WorksheetRow"/>.
     /// </summary>
     
-    public class WorksheetRowCollection : RowColumnCollectionBase<WorksheetRow>
+    public partial class WorksheetRowCollection : RowColumnCollectionBase<WorksheetRow>
     {
         /// <summary>
         /// These IDs index into _ChangeInfos. NextID is the array length.

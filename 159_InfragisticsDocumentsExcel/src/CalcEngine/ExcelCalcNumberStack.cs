@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Infragistics.Documents.Excel.CalcEngine
+{
+    /// <summary>
+    /// The operand stack a formula is evaluated on: a function pops its arguments (last first) and
+    /// the evaluator pushes its result.
+    /// </summary>
+    public class ExcelCalcNumberStack
+    {
+        private readonly List<ExcelCalcValue> values = new List<ExcelCalcValue>();
+        private readonly Workbook workbook;
+        private readonly CultureInfo culture;
+
+        internal ExcelCalcNumberStack(Workbook workbook, CultureInfo culture)
+        {
+            this.workbook = workbook;
+            this.culture = culture ?? CultureInfo.CurrentCulture;
+        }
+
+        public CultureInfo Culture { get { return this.culture; } }
+
+        public Workbook Workbook { get { return this.workbook; } }
+
+        public int Count { get { return this.values.Count; } }
+
+        public void Push(ExcelCalcValue value)
+        {
+            value.Culture = this.culture;
+            value.Workbook = this.workbook;
+            this.values.Add(value);
+        }
+
+        public ExcelCalcValue Pop()
+        {
+            int last = this.values.Count - 1;
+            ExcelCalcValue value = this.values[last];
+            this.values.RemoveAt(last);
+            return value;
+        }
+
+        public ExcelCalcValue Peek()
+        {
+            return this.values[this.values.Count - 1];
+        }
+    }
+}

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace Infragistics.Documents.Excel.Serialization.BIFF8
+{
+    /// <summary>The record types of the BIFF8 workbook stream that this library reads and writes.</summary>
+    internal enum BIFF8RecordType : ushort
+    {
+        FORMULA = 0x0006,
+        EOF = 0x000A,
+        EXTERNSHEET = 0x0017,
+        DATEMODE = 0x0022,
+        FONT = 0x0031,
+        CONTINUE = 0x003C,
+        WINDOW1 = 0x003D,
+        CODEPAGE = 0x0042,
+        BOUNDSHEET = 0x0085,
+        MULRK = 0x00BD,
+        XF = 0x00E0,
+        SST = 0x00FC,
+        LABELSST = 0x00FD,
+        DIMENSIONS = 0x0200,
+        NUMBER = 0x0203,
+        LABEL = 0x0204,
+        BOOLERR = 0x0205,
+        STRING = 0x0207,
+        WINDOW2 = 0x023E,
+        RK = 0x027E,
+        STYLE = 0x0293,
+        SUPBOOK = 0x01AE,
+        BOF = 0x0809,
+    }
+
+    /// <summary>
+    /// The data of one record: written into a buffer and then framed with its type and length, or
+    /// read from the record's data (its CONTINUE records appended, with the places they begin).
+    /// </summary>
+    internal sealed class Biff8RecordStream
+    {
+        internal const int MaxRecordDataLength = 8224;
+
+        private readonly BinaryReader reader;
+        private readonly BinaryWriter writer;
+        private readonly MemoryStream buffer;
+        private readonly List<int> continueOffsets;
+
+        internal Biff8RecordStream(BIFF8RecordType type)
+        {
+            this.RecordType = type;
+            this.buffer = new MemoryStream();
+            this.writer = new BinaryWriter(this.buffer);
+        }
+
+        internal Biff8RecordStream(BIFF8RecordType type, byte[] data, List<int> continueOffsets)
+        {
+            this.RecordType = type;
+            this.buffer = new MemoryStream(data, false);
+            this.reader = new BinaryReader(this.buffer);
+            this.continueOffsets = continueOffsets;
+        }
+
+        internal BIFF8RecordType RecordType { get; private set; }
+
+        internal long Position { get { return this.buffer.Position; } }
+
+        internal long Length { get { return this.buffer.Length; } }
+
+        internal byte ReadByte() { return this.reader.ReadByte(); }
+        internal ushort ReadUInt16() { return this.reader.ReadUInt16(); }
+        internal uint ReadUInt32() { return this.reader.ReadUInt32(); }
+        internal double ReadDouble() { return this.reader.ReadDouble(); }
+        internal byte[] ReadBytes(int count) { return this.reader.ReadBytes(count); }
+
+        internal void Write(byte value) { this.writer.Write(value); }
+        internal void Write(ushort value) { this.writer.Write(value); }
+        internal void Write(uint value) { this.writer.Write(value); }
+        internal void Write(double value) { this.writer.Write(value); }
+        internal void Write(byte[] value) { this.writer.Write(value); }
+
+        /// <summary>
+        /// Reads an XLUnicodeString: a 16-bit character count (8-bit in the short form), a flags
+        /// byte and the characters, one byte each when compressed, else two. Where a CONTINUE
+        /// record begins inside the characters, a new flags byte tells how the rest is stored.
+        /// </summary>
+        internal string ReadUnicodeString(bool shortForm = false)
+        {
+            int length = shortForm ? this.ReadByte() : this.ReadUInt16();
+            byte flags = this.ReadByte();
+            int runs = (flags & 0x08) != 0 ? this.ReadUInt16() : 0;
+            int extended = (flags & 0x04) != 0 ? (int)this.ReadUInt32() : 0;
+
+            StringBuilder text = new StringBuilder(length);
+            bool wide = (flags & 0x01) != 0;
+            while (text.Length < length)
+            {
+                if (this.continueOffsets != null && this.continueOffsets.Contains((int)this.Position) && text.Length > 0)
+                    wide = (this.ReadByte() & 0x01) != 0;
+
+                text.Append(wide ? (char)this.ReadUInt16() : (char)this.ReadByte());
+            }
+
+            this.ReadBytes(runs * 4 + extended);
+            return text.ToString();
+        }
+
+        /// <summary>Writes an XLUnicodeString as UTF-16, with the 8-bit count in the short form.</summary>
+        internal void WriteUnicodeString(string text, bool shortForm = false)
+        {
+            if (shortForm)
+                this.Write((byte)text.Length);
+            else
+                this.Write((ushort)text.Length);
+
+            this.Write((byte)0x01);
+            this.Write(Encoding.Unicode.GetBytes(text));
+        }
+
+        /// <summary>Writes the record, split into CONTINUE records past the BIFF8 record size.</summary>
+        internal void WriteTo(BinaryWriter output)
+        {
+            byte[] data = this.buffer.ToArray();
+            BIFF8RecordType type = this.RecordType;
+            int offset = 0;
+            do
+            {
+                int length = Math.Min(MaxRecordDataLength, data.Length - offset);
+                output.Write((ushort)type);
+                output.Write((ushort)length);
+                output.Write(data, offset, length);
+                offset += length;
+                type = BIFF8RecordType.CONTINUE;
+            }
+            while (offset < data.Length);
+        }
+
+        /// <summary>Reads the record at the reader's position, with the CONTINUE records after it.</summary>
+        internal static Biff8RecordStream Read(BinaryReader input)
+        {
+            BIFF8RecordType type = (BIFF8RecordType)input.ReadUInt16();
+            int length = input.ReadUInt16();
+            MemoryStream data = new MemoryStream();
+            data.Write(ReadExactly(input, length), 0, length);
+
+            List<int> continueOffsets = new List<int>();
+            while (input.BaseStream.Position + 4 <= input.BaseStream.Length)
+            {
+                if ((BIFF8RecordType)input.ReadUInt16() != BIFF8RecordType.CONTINUE)
+                {
+                    input.BaseStream.Position -= 2;
+                    break;
+                }
+                length = input.ReadUInt16();
+                continueOffsets.Add((int)data.Length);
+                data.Write(ReadExactly(input, length), 0, length);
+            }
+            return new Biff8RecordStream(type, data.ToArray(), continueOffsets);
+        }
+
+        private static byte[] ReadExactly(BinaryReader input, int count)
+        {
+            byte[] bytes = input.ReadBytes(count);
+            if (bytes.Length != count)
+                throw new EndOfStreamException();
+            return bytes;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using Infragistics.Documents.Excel;
+using Infragistics.Documents.Excel.CalcEngine;
+using Xunit;
+
+namespace Infragistics.Documents.Excel.Tests
+{
+    public class WorkbookTests
+    {
+        private static Workbook CreateWorkbook(WorkbookFormat format)
+        {
+            Workbook workbook = new Workbook(format);
+            Worksheet sheet = workbook.Worksheets.Add("Data");
+            sheet.Rows[0].Cells[0].Value = 3.0;
+            sheet.Rows[1].Cells[0].Value = 5.0;
+            sheet.Rows[2].Cells[0].Value = 10.0;
+            sheet.Rows[0].Cells[1].Value = "Total";
+            sheet.Rows[1].Cells[1].ApplyFormula("=A1*2+MEDIAN(A1:A3)");
+            sheet.Rows[2].Cells[1].ApplyFormula("=B1&\" \"&FACT(A1)");
+            return workbook;
+        }
+
+        private static Workbook SaveAndLoad(Workbook workbook)
+        {
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            stream.Position = 0;
+            return Workbook.Load(stream);
+        }
+
+        [Theory]
+        [InlineData(WorkbookFormat.Excel2007)]
+        [InlineData(WorkbookFormat.Excel97To2003)]
+        public void SavedWorkbookLoadsBackWithValuesAndCalculatedFormulas(WorkbookFormat format)
+        {
+            Workbook loaded = SaveAndLoad(CreateWorkbook(format));
+
+            Assert.Equal(format, loaded.CurrentFormat);
+            Worksheet sheet = loaded.Worksheets["Data"];
+            Assert.Equal(10.0, sheet.GetCell("A3").Value);
+            Assert.Equal("Total", sheet.GetCell("B1").Value);
+            Assert.Equal("=A1*2+MEDIAN(A1:A3)", sheet.GetCell("B2").Formula.ToString());
+            Assert.Equal(11.0, sheet.GetCell("B2").Value);
+            Assert.Equal("Total 6", sheet.GetCell("B3").Value);
+
+            // The loaded formula is live: it follows a changed input.
+            sheet.GetCell("A1").Value = 4.0;
+            Assert.Equal(13.0, sheet.GetCell("B2").Value);
+        }
+
+        [Fact]
+        public void BadFileGivesTheLibrarysError()
+        {
+            MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("this is not a workbook"));
+            Assert.Throws<ArgumentException>(() => Workbook.Load(stream));
+
+            // A package signature over broken contents is refused the same way.
+            byte[] brokenZip = { 0x50, 0x4B, 0x03, 0x04, 1, 2, 3, 4, 5, 6, 7, 8 };
+            Assert.Throws<ArgumentException>(() => Workbook.Load(new MemoryStream(brokenZip)));
+        }
+    }
+}
