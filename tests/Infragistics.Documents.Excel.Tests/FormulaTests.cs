@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using Infragistics.Documents.Excel;
+using Infragistics.Documents.Excel.CalcEngine;
+using Xunit;
+
+namespace Infragistics.Documents.Excel.Tests
+{
+    public class FormulaTests
+    {
+        private static object Calculate(string formula, params object[] columnA)
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("Sheet1");
+            for (int i = 0; i < columnA.Length; i++)
+                sheet.Rows[i].Cells[0].Value = columnA[i];
+            sheet.GetCell("C1").ApplyFormula(formula);
+            return sheet.GetCell("C1").Value;
+        }
+
+        private static ExcelCalcErrorCode ErrorOf(object value)
+        {
+            return Assert.IsType<ExcelCalcErrorValue>(value).Code;
+        }
+
+        [Fact]
+        public void OperatorsFollowExcelPrecedenceAndErrors()
+        {
+            // Negation binds tighter than ^ in Excel: -2^2 is 4.
+            Assert.Equal(9.0, Calculate("=-2^2*2+1"));
+            Assert.Equal(0.5, Calculate("=50%"));
+            Assert.Equal(true, Calculate("=\"b\">\"A\""));
+            Assert.Equal(ExcelCalcErrorCode.Div, ErrorOf(Calculate("=A1/A2", 1.0, 0.0)));
+            Assert.Equal(ExcelCalcErrorCode.Value, ErrorOf(Calculate("=A1+1", "text")));
+            Assert.Equal(ExcelCalcErrorCode.Name, ErrorOf(Calculate("=NOSUCHFUNCTION(1)")));
+            Assert.Equal(ExcelCalcErrorCode.Num, ErrorOf(Calculate("=FACT(A1)", -1.0)));
+        }
+
+        [Fact]
+        public void RegionArgumentsAreFlattenedOnlyWhereTheFunctionTakesThem()
+        {
+            // MEDIAN skips text in a region; FACT takes one value, so a region is an error.
+            Assert.Equal(2.0, Calculate("=MEDIAN(A1:A4)", 1.0, "x", 2.0, 3.0));
+            Assert.Equal(ExcelCalcErrorCode.Value, ErrorOf(Calculate("=FACT(A1:A2)", 1.0, 2.0)));
+        }
+
+        [Fact]
+        public void CircularReferenceGivesZero()
+        {
+            Assert.Equal(1.0, Calculate("=C1+1"));
+        }
+
+        [Fact]
+        public void InvalidFormulaTextIsRefused()
+        {
+            Assert.Throws<FormulaParseException>(() => Formula.Parse("A1+1", CellReferenceMode.A1));
+            Assert.Throws<FormulaParseException>(() => Formula.Parse("=SUM(A1", CellReferenceMode.A1));
+            Assert.Throws<FormulaParseException>(() => Formula.Parse("=\"open", CellReferenceMode.A1));
+        }
+
+        [Fact]
+        public void XlsKeepsReferencesToOtherSheetsAndRefusesFunctionsItCantStore()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel97To2003);
+            workbook.Worksheets.Add("Sheet1").GetCell("A1").ApplyFormula("='Other data'!B2*2");
+            workbook.Worksheets.Add("Other data").GetCell("B2").Value = 21.0;
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            stream.Position = 0;
+            Workbook loaded = Workbook.Load(stream);
+            Assert.Equal("='Other data'!B2*2", loaded.Worksheets[0].GetCell("A1").Formula.ToString());
+            Assert.Equal(42.0, loaded.Worksheets[0].GetCell("A1").Value);
+
+            // XOR came after the 97-2003 format: it has no number there.
+            workbook.Worksheets[0].GetCell("A2").ApplyFormula("=XOR(TRUE,FALSE)");
+            Assert.Equal(true, workbook.Worksheets[0].GetCell("A2").Value);
+            Assert.Throws<NotSupportedException>(() => workbook.Save(new MemoryStream()));
+        }
+
+        [Fact]
+        public void FormatChangeToXlsIsRefusedPastItsRows()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("Sheet1").Rows[70000].Cells[0].Value = 1.0;
+            Assert.Throws<InvalidOperationException>(() => workbook.SetCurrentFormat(WorkbookFormat.Excel97To2003));
+            Assert.Equal(WorkbookFormat.Excel2007, workbook.CurrentFormat);
+        }
+    }
+}
