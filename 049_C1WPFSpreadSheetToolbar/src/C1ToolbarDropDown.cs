@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.ComponentModel;
-using C1.WPF.SpreadSheet.Toolbar.RibbonControl;
 
 namespace C1.WPF.SpreadSheet.Toolbar
 {

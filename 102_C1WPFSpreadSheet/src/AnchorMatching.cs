@@ -1,4 +1,3 @@
-using C1.WPF.SpreadSheet.Anchoring;
 
 namespace C1.WPF.SpreadSheet
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using C1.WPF.SpreadSheet.Internal;
 
 namespace C1.WPF.SpreadSheet
 {

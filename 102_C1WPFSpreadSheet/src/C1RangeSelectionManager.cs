@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using C1.WPF.SpreadSheet.Selection;
 
 namespace C1.WPF.SpreadSheet
 {

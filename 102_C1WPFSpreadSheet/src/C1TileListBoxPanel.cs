@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
-using C1.WPF.SpreadSheet.SheetView.Cells;
 
 namespace C1.WPF.SpreadSheet
 {

@@ -136,13 +136,7 @@ namespace C1.WPF.SpreadSheet
 		GrowHorizontally
 	}
 
-	public enum BreakLine : byte
-	{
-		None,
-		After,
-		Before,
-		AfterAndBefore
-	}
+	// BreakLine is built from C1WrapPanel.cs, the same four values.
 
 	public enum BrushBuilderExtrapolationMethod
 	{

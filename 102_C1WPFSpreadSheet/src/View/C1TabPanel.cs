@@ -13,32 +13,7 @@ namespace C1.WPF.SpreadSheet.View
 namespace C1.WPF.SpreadSheet
 #endif
 {
-    /// <summary>
-    /// Specifies the direction of one tab item covering another.
-    /// </summary>
-    internal enum C1TabPanelOverlapDirection
-    {
-        /// <summary>
-        /// Tab items are not overlapping.
-        /// </summary>
-        None,
-
-        /// <summary>
-        /// Tab items are covering each other from left to right.
-        /// </summary>
-        Right,
-
-        /// <summary>
-        /// Tab items are covering each other from right to left.
-        /// </summary>
-        Left,
-
-        /// <summary>
-        /// Tab items that would be visible after the selected tab are covering each other from right to left and the selected tab, 
-        /// and the tab items hidden before it are covering them from left to right.
-        /// </summary>
-        RightLeftFromSelected
-    }
+    // C1TabPanelOverlapDirection is built from Enums.cs, which its callers' values fit.
 
     /// <summary>
     /// Represents a panel that has TabItems.

@@ -3,16 +3,7 @@ using System;
 namespace C1.Util.Licensing
 {
 	#region LicenseStatus
-	/// <summary>
-	/// This enum is declared in C1.Util.Licensing, not the chart namespace, so ChartTypes.cs
-	/// imports that namespace.
-	/// </summary>
-	internal enum LicenseStatus
-	{
-		Valid,
-		Expired,
-		Unlicensed
-	}
+	// LicenseStatus is built from 102's C1/Util/Licensing/LicenseStatus.cs, the same enum.
 	#endregion
 }
 
