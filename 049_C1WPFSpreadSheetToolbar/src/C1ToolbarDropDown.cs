@@ -179,20 +179,20 @@ namespace C1.WPF.SpreadSheet.Toolbar
             {
                 Menu.StaysOpen = !AutoClose;
                 ContextMenuService.SetPlacementTarget(Menu, this);
-                // Right maps to Top and Left maps to Bottom, so horizontal directions still place
-                // the menu above or below the button.
+                // The direction is the inherited C1DropDownButton one: AboveOrBelow maps to Top and BelowOrAbove
+                // to Bottom, as ForceAbove and ForceBelow do.
                 switch (DropDownDirection)
                 {
-                    case DropDownDirection.Up:
+                    case DropDownDirection.ForceAbove:
                         ContextMenuService.SetPlacement(Menu, PlacementMode.Top);
                         break;
-                    case DropDownDirection.Down:
+                    case DropDownDirection.ForceBelow:
                         ContextMenuService.SetPlacement(Menu, PlacementMode.Bottom);
                         break;
-                    case DropDownDirection.Right:
+                    case DropDownDirection.AboveOrBelow:
                         ContextMenuService.SetPlacement(Menu, PlacementMode.Top);
                         break;
-                    case DropDownDirection.Left:
+                    case DropDownDirection.BelowOrAbove:
                         ContextMenuService.SetPlacement(Menu, PlacementMode.Bottom);
                         break;
                 }

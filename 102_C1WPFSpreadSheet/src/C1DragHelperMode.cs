@@ -27,7 +27,10 @@ namespace C1.WPF.SpreadSheet
 		TranslateRailX = 0x08,
 
 		/// <summary> Special translate-behavior that preserves the start touch point at the translation rail. </summary>
-		TranslateRailY  = 0x10
+		TranslateRailY  = 0x10,
+
+		/// <summary> Every translation, the rails and inertia. </summary>
+		All = TranslateXY | Inertia | TranslateRailX | TranslateRailY
 	}
 	#endregion
 }

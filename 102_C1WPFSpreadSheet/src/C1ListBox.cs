@@ -329,7 +329,7 @@ namespace C1.WPF.SpreadSheet
     {
       foreach (UIElement item in Panel.Children)
       {
-        Panel.SetZIndex(item, item == listBoxItem ? 1 : 0);
+        System.Windows.Controls.Panel.SetZIndex(item, item == listBoxItem ? 1 : 0);
       }
     }
     #endregion

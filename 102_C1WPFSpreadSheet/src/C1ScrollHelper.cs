@@ -130,7 +130,7 @@ namespace C1.WPF.SpreadSheet
             }
         }
 
-        private void OnMouseWheel(object sender, MouseWheelEventArgs e)
+        private void OnMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
             // When avoidIfCtrlPressed is set, a Ctrl+wheel is ignored completely and left
             // unhandled for other listeners.

@@ -64,7 +64,7 @@ namespace C1.WPF.SpreadSheet
         }
 
         // One wheel event is a whole zoom gesture: started, one delta and completed.
-        private void OnMouseWheel(object sender, MouseWheelEventArgs e)
+        private void OnMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
             if (!KeyboardUtil.Ctrl)
                 return;

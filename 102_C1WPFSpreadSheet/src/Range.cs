@@ -8,10 +8,9 @@ namespace C1.WPF.SpreadSheet
     /// A closed range [LowerBound..UpperBound] of ordered values, such as the indexes of a block of
     /// selected items.
     /// </summary>
-    public struct Range<T> where T : IComparable<T>
+    public class Range<T> : IComparable<Range<T>> where T : IComparable<T>
     {
         public Range(T lowerBound, T upperBound)
-            : this()
         {
             LowerBound = lowerBound;
             UpperBound = upperBound;
@@ -49,6 +48,40 @@ namespace C1.WPF.SpreadSheet
 
             if (UpperBound.CompareTo(other.UpperBound) > 0)
                 yield return new Range<T>(next(other.UpperBound), UpperBound);
+        }
+
+        /// <summary>True when the two ranges overlap or one starts right after the other ends.</summary>
+        public bool IsContiguousWith(Range<T> other)
+        {
+            long lower = Convert.ToInt64(LowerBound, CultureInfo.InvariantCulture), upper = Convert.ToInt64(UpperBound, CultureInfo.InvariantCulture);
+            long otherLower = Convert.ToInt64(other.LowerBound, CultureInfo.InvariantCulture), otherUpper = Convert.ToInt64(other.UpperBound, CultureInfo.InvariantCulture);
+            return otherLower <= upper + 1 && otherUpper + 1 >= lower;
+        }
+
+        /// <summary>The range from the lower of the two lower bounds to the higher of the upper ones.</summary>
+        public static Range<T> operator |(Range<T> range1, Range<T> range2)
+        {
+            return new Range<T>(
+                range1.LowerBound.CompareTo(range2.LowerBound) <= 0 ? range1.LowerBound : range2.LowerBound,
+                range1.UpperBound.CompareTo(range2.UpperBound) >= 0 ? range1.UpperBound : range2.UpperBound);
+        }
+
+        /// <summary>Orders by lower bound, then by upper bound.</summary>
+        public int CompareTo(Range<T> other)
+        {
+            int result = LowerBound.CompareTo(other.LowerBound);
+            return result != 0 ? result : UpperBound.CompareTo(other.UpperBound);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as Range<T>;
+            return other != null && CompareTo(other) == 0;
+        }
+
+        public override int GetHashCode()
+        {
+            return LowerBound.GetHashCode() ^ (UpperBound.GetHashCode() * 31);
         }
 
         public override string ToString()

@@ -445,7 +445,7 @@ namespace C1.WPF.SpreadSheet
         /// </summary>
         public IList<string> GetTextSymbols(MaskFormat maskFormat, bool promptsAsSpaces)
         {
-            bool includePrompts = maskFormat == MaskFormat.ExcludeLiterals ||
+            bool includePrompts = maskFormat == MaskFormat.IncludePrompt ||
                                   maskFormat == MaskFormat.IncludePromptAndLiterals;
             bool includeLiterals = maskFormat == MaskFormat.IncludeLiterals ||
                                    maskFormat == MaskFormat.IncludePromptAndLiterals;
