@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TeslaDb.Common
+{
+	[Flags]
+	public enum Operations
+	{
+		None = 0,
+		Read = 1,
+		Write = 2,
+		Create = 4,
+		Delete = 8,
+		All = Read | Write | Create | Delete
+	}
+
+	public interface IUser
+	{
+		string Key { get; }
+		string Name { get; }
+		string Email { get; }
+		IEnumerable<string> Roles { get; }
+	}
+
+	/// <summary>
+	/// The operations a role is granted on an object: a collection name, or "$root" for all.
+	/// </summary>
+	public sealed class Permission
+	{
+		public string Object { get; set; }
+		public Operations Ops { get; set; }
+	}
+
+	public sealed class Role
+	{
+		/// <summary>
+		/// Prefix of the role that each user has alone, followed by the user's key.
+		/// </summary>
+		public const string UserRolePrefix = "$user:";
+
+		public const string RootObject = "$root";
+
+		public string Name { get; set; }
+
+		public Permission[] Permissions { get; set; }
+
+		/// <summary>
+		/// A root role holds a permission on "$root", which covers every object.
+		/// </summary>
+		public bool IsRoot()
+		{
+			return (Permissions ?? new Permission[0]).Any(p => string.Equals(p.Object, RootObject, StringComparison.Ordinal));
+		}
+	}
+
+	/// <summary>
+	/// The users the store itself knows.
+	/// </summary>
+	public static class Users
+	{
+		public static readonly IUser LocalAdmin = new SystemUser("$local_admin", "Administrator");
+
+		public static readonly IUser Anonymous = new SystemUser("$anonymous", "Anonymous");
+
+		private sealed class SystemUser : IUser
+		{
+			public SystemUser(string key, string role)
+			{
+				Key = key;
+				Name = key;
+				Roles = new[] { role };
+			}
+
+			public string Key { get; private set; }
+			public string Name { get; private set; }
+			public string Email { get { return null; } }
+			public IEnumerable<string> Roles { get; private set; }
+		}
+	}
+}
