@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="login.ashx.cs" Class="WebReport.login" %>

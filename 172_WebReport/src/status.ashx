@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="status.ashx.cs" Class="WebReport.status" %>
