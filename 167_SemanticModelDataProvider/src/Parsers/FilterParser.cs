@@ -4,9 +4,7 @@ using System.Linq;
 using SemanticModelDataProvider.Parsers.Bases;
 using SemanticModelDataProvider.Parsers.Models;
 using SemanticModelDataProvider.Resources;
-using SemNet = QuaveRen.DataModel.SemanticProvider;
-using SemanticModelDataProvider.Sprache;
-using static SemanticModelDataProvider.Sprache.Parse;
+using Sprache;
 using static SemanticModelDataProvider.Sprache.ParserExtensions;
 
 namespace SemanticModelDataProvider.Parsers
@@ -79,9 +77,9 @@ namespace SemanticModelDataProvider.Parsers
 
         private Parser<WhereItem> Attribute =>
             from leading in Parse.WhiteSpace.Many()
-            from open in Parse.Char(OpenSquareBracket)
+            from open in Parse.Char(LeftSquareBracketSymbol)
             from fullName in NameWithBrackets.Or(NameWithoutBrackets).DelimitedBy(Dot)
-            from close in Parse.Char(CloseSquareBracket)
+            from close in Parse.Char(RightSquareBracketSymbol)
             from trailing in Parse.WhiteSpace.Many()
             select new WhereItem(GetFullName(fullName), ExpressionType.Attribute);
 
@@ -89,7 +87,7 @@ namespace SemanticModelDataProvider.Parsers
         /// The brackets are put back around a bracketed name part, so GetFullName can still tell
         /// which parts were bracketed.
         /// </summary>
-        protected override Parser<String> NameWithBrackets => base.NameWithBrackets.Select(nameInBrackets => $@"{OpenSquareBracket}{nameInBrackets}{CloseSquareBracket}");
+        protected override Parser<String> NameWithBrackets => base.NameWithBrackets.Select(nameInBrackets => $@"{LeftSquareBracketSymbol}{nameInBrackets}{RightSquareBracketSymbol}");
 
         private Parser<WhereItem> Parameter =>
             from leading in Parse.WhiteSpace.Many()

@@ -4,7 +4,7 @@ using System.Linq;
 using SemanticModelDataProvider.Parsers.Bases;
 using SemanticModelDataProvider.Parsers.Models;
 using SemanticModelDataProvider.Resources;
-using SemanticModelDataProvider.Sprache;
+using Sprache;
 
 namespace SemanticModelDataProvider.Parsers
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SemanticModelDataProvider.Resources;
-using SemanticModelDataProvider.Sprache;
+using Sprache;
 
 namespace SemanticModelDataProvider.Parsers.Bases
 {

@@ -1,0 +1,16 @@
+namespace SemanticModelDataProvider.Parsers.Models
+{
+    /// <summary>
+    /// The kind of a node of a parsed filter (<see cref="WhereItem"/>).
+    /// </summary>
+    internal enum ExpressionType
+    {
+        Constant,
+        Null,
+        Attribute,
+        Parameter,
+        Function,
+        UnaryOperator,
+        BinaryOperator
+    }
+}
