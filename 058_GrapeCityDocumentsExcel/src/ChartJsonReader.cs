@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel
     /// model; every object reader starts with the reader positioned on the object's StartObject and
     /// returns once the matching EndObject has been consumed.
     /// </summary>
-    internal class ChartJsonReader
+    internal partial class ChartJsonReader
     {
         public static OoLongRangeA ReadInt64Pair(JsonReader2 reader)
         {

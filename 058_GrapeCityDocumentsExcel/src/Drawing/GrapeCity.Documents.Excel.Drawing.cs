@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
-    internal class PresetGeometryFactory
+    internal partial class PresetGeometryFactory
     {
         private ChartModel BuildGeometry11()
         {

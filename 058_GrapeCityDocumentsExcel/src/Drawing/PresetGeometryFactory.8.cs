@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
-    class PresetGeometryFactory
+    partial class PresetGeometryFactory
     {
         public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
 

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Holds the built-in geometry definition for a seven-pointed star that spreadsheet drawings
     /// can use. All coordinates are given as guide names resolved against the shape's own box.
     /// </summary>
-    internal class PresetGeometryFactory
+    internal partial class PresetGeometryFactory
     {
         /// <summary>
         /// A single shared factory instance; the method keeps no state between calls.

@@ -21,7 +21,7 @@ namespace GrapeCity.Spreadsheet
 		/// stored at heap slot ArrayIndex + i of the heap chosen by DataType, for i in [0, Length).
 		/// </summary>
 		[StructLayout(LayoutKind.Auto)]
-		internal struct DataEntry
+		internal partial struct DataEntry
 		{
 			public int RowIndex;
 
