@@ -32,7 +32,7 @@ namespace DataVisualization
 		/// <summary>
 		/// Returns null for any other value definition type.
 		/// </summary>
-		protected override _CartesianSeries _createSeries(List<object> items,_CartesianValueDefinition valueDefinition,_DetailDimension detailDimension, Group group=null)
+		protected override _CartesianSeries _createSeries(List<object> items,_CartesianValueDefinition valueDefinition,_DetailDimension detailDimension, Group group)
 		{
 			if( valueDefinition is _AggregateCartesianValueDefinition)
 			{

@@ -96,7 +96,7 @@ namespace DataVisualization
         /// Copies only the style properties that are set onto the engine, so unset or empty values
         /// keep whatever the engine already holds.
         /// </summary>
-        public static void _applyStyle(RenderEngine.IRender engine, object style)
+        public static void _applyStyle(IRender engine, object style)
         {
             if (style == null) return;
 
@@ -142,7 +142,7 @@ namespace DataVisualization
         /// Draws nothing for an empty or negative size, or when there is neither a visible fill nor
         /// a positive stroke.
         /// </summary>
-        public static void _fillRectangle(RenderEngine.IRender engine, RectangleF rectangle)
+        public static void _fillRectangle(IRender engine, RectangleF rectangle)
         {
             if (rectangle.Width <= 0 || rectangle.Height <= 0)
                 return;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using DataVisualization.options;
 using DataVisualization.models;
-using GrapeCity.DataVisualization.Chart;
 
 
 namespace DataVisualization

@@ -3,7 +3,6 @@ using System.Linq;
 using DataVisualization.models;
 using DataVisualization.options;
 using System.Drawing;
-using GrapeCity.DataVisualization.Chart;
 
 
 namespace DataVisualization

@@ -1,5 +1,4 @@
 using System.Drawing;
-using GrapeCity.DataVisualization.Chart;
 
 
 namespace DataVisualization

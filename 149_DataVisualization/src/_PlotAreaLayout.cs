@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using sd;
 using DataVisualization.models;
 using DataVisualization.options;
 using DataVisualization.plugins;

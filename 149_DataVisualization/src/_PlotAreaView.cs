@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using sd;
 using DataVisualization.models;
 using DataVisualization.options;
 using DataVisualization.plugins;

@@ -1,5 +1,4 @@
 using DataVisualization.options;
-using sd;
 using System.Drawing;
 
 // Element template, implment _View's virtual functions 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using DataVisualization.options;
-using sd;
 using System.Linq;
 
 namespace DataVisualization

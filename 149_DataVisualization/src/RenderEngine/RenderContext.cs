@@ -1,5 +1,4 @@
 using System.Drawing;
-using DataVisualization.helpers;
 using DataVisualization.options;
 
 namespace DataVisualization.RenderEngine

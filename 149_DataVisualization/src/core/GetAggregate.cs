@@ -1,4 +1,3 @@
-using DataVisualization.option;
 using System;
 using System.Collections.Generic;
 

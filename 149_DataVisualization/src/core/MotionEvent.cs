@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace DataVisualization.core
+namespace DataVisualization
 {
     /// <summary>
     /// Pointer or mouse event carrying an action code and a position.

@@ -1,7 +1,5 @@
 using DataVisualization.core;
 using DataVisualization.core.collections;
-using DataVisualization.data;
-using DataVisualization.data.analytics;
 using DataVisualization.models;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,6 +1,5 @@
 using DataVisualization.core;
 using DataVisualization.core.collections;
-using DataVisualization.core.compat;
 using DataVisualization.options;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using L = unituP.L;
-using Label = unituP.Label;
 using DataVisualization;
 using DataVisualization.core;
 using static DataVisualization.core.Utils;

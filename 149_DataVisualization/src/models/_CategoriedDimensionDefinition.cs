@@ -1,8 +1,5 @@
 using DataVisualization.core;
 using DataVisualization.core.collections;
-using DataVisualization.core.events;
-using DataVisualization.core.utils;
-using DataVisualization.core.visuals;
 using DataVisualization.options;
 using DataVisualization.plugins;
 using System;

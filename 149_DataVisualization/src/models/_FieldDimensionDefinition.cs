@@ -1,7 +1,5 @@
 using DataVisualization.core;
 using DataVisualization.core.collections;
-using DataVisualization.core.events;
-using DataVisualization.core.utils;
 using DataVisualization.options;
 using System;
 using System.Collections.Generic;

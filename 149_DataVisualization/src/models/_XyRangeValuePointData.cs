@@ -1,6 +1,5 @@
 using DataVisualization.core;
 using DataVisualization.core.collections;
-using DataVisualization.core.compat;
 using System;
 using System.Collections.Generic;
 using System.Linq;

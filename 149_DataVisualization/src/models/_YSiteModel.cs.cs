@@ -22,7 +22,7 @@ namespace DataVisualization.models
         /// Merges the y sites of all series: the names are joined, and the range is the union of
         /// each site's min and max.
         /// </summary>
-        public _YSiteModel(List<_CartesianSeries> seriesList, DataVisualization.options.ShowNulls showNulls)
+        public _YSiteModel(List<_CartesianSeries> seriesList, ShowNulls showNulls)
         {
             ___min = double.NaN;
             ___minValue = double.NaN;
@@ -73,7 +73,7 @@ namespace DataVisualization.models
 
                     // When nulls are shown as zeros, zero must be visible, so a positive minimum
                     // is lowered to 0.
-                    if (___min > 0 && showNulls == DataVisualization.options.ShowNulls.Zeros && series._containsNull())
+                    if (___min > 0 && showNulls == ShowNulls.Zeros && series._containsNull())
                     {
                         ___min = 0;
                         ___minValue = ___min;

@@ -1,4 +1,3 @@
-using DataVisualization.views;
 using DataVisualization.models;
 using DataVisualization.options;
 

@@ -1,5 +1,3 @@
-using DataVisualization.binding;
-using DataVisualization.views;
 using DataVisualization.options;
 
 namespace DataVisualization.plugins

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DataVisualization.binding;
-using DataVisualization.views;
 using DataVisualization.models;
 using DataVisualization.options;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataVisualization.core.parsing;
 
 using DataVisualization.core;
 using DataVisualization.options;

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using DataVisualization.core.parsing;
 using System.Reflection;
 
 using DataVisualization.core;
 using DataVisualization.core.collections;
 using DataVisualization.options;
 using DataVisualization.models;
-using DataVisualization.colors;
-using DataVisualization.utils;
 
 using DateTime = DataVisualization.core.DateTime;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using DataVisualization.colors;
 using DataVisualization.core;
 using DataVisualization.options;
 using DataVisualization.models;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DataVisualization.core.templating;
 
 using DataVisualization.options;
 using DataVisualization.models;
