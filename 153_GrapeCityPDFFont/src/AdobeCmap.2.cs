@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 namespace GrapeCity.PDF.Font
 {
-  [EditorBrowsable(EditorBrowsableState.Never)]
   public partial class AdobeCmap
   {
     /// <summary>

@@ -17,7 +17,6 @@ namespace GrapeCity.PDF.Font
     /// https://adobe-type-tools.github.io/font-tech-notes/pdfs/5014.CIDFont_Spec.pdf
     /// 
     /// </summary>
-    [EditorBrowsable(EditorBrowsableState.Never)]
     public partial class AdobeCmap
     {
         internal partial class AdobeCmapJapan1 : AdobeCmapBase

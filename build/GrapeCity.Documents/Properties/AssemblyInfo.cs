@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// Most document classes are internal in the main copy (154); the program of 106 and the tests reach them.
+[assembly: InternalsVisibleTo("EldeRaProcessor")]
+[assembly: InternalsVisibleTo("GrapeCity.Documents.Tests")]
