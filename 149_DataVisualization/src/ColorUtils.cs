@@ -73,7 +73,7 @@ namespace DataVisualization
 				return sColorChange.ToArray();
 			}
 			else
-				throw new Exception("Invalid color");
+				throw new System.Exception("Invalid color");
 
 		}
 

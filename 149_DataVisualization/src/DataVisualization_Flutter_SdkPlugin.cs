@@ -137,7 +137,7 @@ namespace DataVisualization
                     }
                     else
                     {
-                        throw new Exception("not support");
+                        throw new System.Exception("not support");
                     }
                 }
             }

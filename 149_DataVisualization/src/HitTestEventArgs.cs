@@ -21,7 +21,7 @@ namespace DataVisualization
 
         internal MotionEvent montionEvent { get; set; }
 
-        internal HitTestEventArgs(PointF pt, IModel model, _PlotView plot, object element, List<ElementType> elementype, _SelectionAdorners selection, string field)
+        internal HitTestEventArgs(PointF pt, IModel model, _PlotView plot, object element, List<ElementType> elementype, _SelectionAdorners selection = null, string field = null)
         {
             this.hitPoint = pt;
             this.model = model;

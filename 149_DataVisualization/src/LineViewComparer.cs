@@ -6,8 +6,8 @@ using System.Collections;
 namespace DataVisualization
 {
         /// <summary>
-        /// Orders axis lines so that the Min type comes last. Lines of equal type compare equal,
-        /// and any two different types other than Min compare as -1 in both directions.
+        /// Orders axis lines so that the Y type comes last. Lines of equal type compare equal,
+        /// and any two different types other than Y compare as -1 in both directions.
         /// </summary>
         internal class LineViewComparer : IComparer<_LineAxis>
         {
@@ -17,7 +17,7 @@ namespace DataVisualization
                         {
                                 return 0;
                         }
-                        if (a._type() == LineType.Min)
+                        if (a._type() == AxisType.Y)
                         {
                                 return 1;
                         }

@@ -737,12 +737,12 @@ namespace DataVisualization
         }
 
         /// <summary>
-        /// Auto gives no fixed side. Otherwise, Near puts X at the bottom and Y on the left, and
+        /// None gives no fixed side. Otherwise, Near puts X at the bottom and Y on the left, and
         /// Far puts them on the opposite sides.
         /// </summary>
         public virtual Position? getPosition()
         {
-            if (position == AxisPosition.Auto)
+            if (position == AxisPosition.None)
             {
                 return null;
             }

@@ -76,7 +76,7 @@ namespace DataVisualization
         /// </summary>
         protected override _BaseAxisView _createAxisView(AxisType type, _AxisOption option)
         {
-            if (type == AxisType.x)
+            if (type == AxisType.X)
             {
                 return core.Utils.find(this.LayoutView()._cellView()._trellisView()._getColumnView(this.LayoutView()._cellView().columnIndex)._axes(), delegate(_LineAxis item)
                 {

@@ -324,7 +324,7 @@ namespace DataVisualization
         {
             get
             {
-                return this._plotViews().Select(plot => plot._data()).ToList();
+                return this._plotViews().Select(plot => (IPlotModel)plot._data()).ToList();
             }
         }
 

@@ -159,7 +159,7 @@ namespace DataVisualization
 					_XyValuePointData xyPoint = point as _XyValuePointData;
 					if(xyPoint != null)
 					{
-						if(showNulls == ShowNulls.Skip)
+						if(showNulls == ShowNulls.Gaps)
 						{
 							if(!double.IsNaN(xyPoint._yValue()))
 							{

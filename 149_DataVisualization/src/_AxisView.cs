@@ -4,6 +4,7 @@ using DataVisualization.plugins;
 using System.Collections.Generic;
 using System.Drawing;
 
+using DataVisualization.models;
 namespace DataVisualization
 {
     /// <summary>
@@ -116,7 +117,7 @@ namespace DataVisualization
             foreach (object tick in scale.ticks)
             {
                 // The scale value is computed but not used when building the label.
-                double value = scale.value(tick);
+                var value = scale.value(tick);
                 var formatedTitle = formatting.format(format, tick);
                 _AxisLabelView label = this._createAxisLabelView(formatedTitle, tick);
                 // A null label is skipped rather than stored.

@@ -91,7 +91,7 @@ namespace DataVisualization
             int clusterCount = 0;
             foreach (_CartesianSeries seriesData in Data()._seriesList())
             {
-                if (seriesData._group == SeriesStackType.Cluster)
+                if (seriesData._group == Group.Cluster)
                     clusterCount++;
             }
             return clusterCount;
@@ -313,7 +313,7 @@ namespace DataVisualization
                     }
                 }
 
-                if (s._group == SeriesStackType.Cluster)
+                if (s._group == Group.Cluster)
                 {
                     j++;
                 }

@@ -61,11 +61,11 @@ internal class _BarPointView : _CartesianPointView {
             {
                 if (Data()._selected())
                 {
-                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _DataVisualizationOption).selectedStyle);
+                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _ConfigOption).selectedStyle);
                 }
                 else
                 {
-                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _DataVisualizationOption).unselectedStyle);
+                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _ConfigOption).unselectedStyle);
                 }
             }
             if (_hover())

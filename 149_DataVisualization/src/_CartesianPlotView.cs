@@ -1189,7 +1189,7 @@ namespace DataVisualization
 			// With an outside or default position, a connecting line and a non-negative offset,
 			// the label is pushed out to the outer radius. The line is then drawn back to the
 			// point.
-			if (position == TextPosition.Outside || position == TextPosition.Default)
+			if (position == TextPosition.Outside || position == TextPosition.Auto)
 			{
 				if (offset >= 0.0 && connectingLine != null)
 				{
@@ -1364,7 +1364,7 @@ namespace DataVisualization
 			dataLabelPosition.pt2 = new PointF(x, y);
 			TextPosition textPosition = _data()._option().config.text.position;
 			// Default is treated as Outside for straight axes.
-			if (textPosition == TextPosition.Default)
+			if (textPosition == TextPosition.Auto)
 			{
 				textPosition = TextPosition.Outside;
 			}

@@ -36,12 +36,12 @@ namespace DataVisualization
             if(op!=null)
             {
                 var detailLevel = op.detailLevel;
-                // Without a fixed value, points are aggregated. Basic detail gives one group and
+                // Without a fixed value, points are aggregated. Group detail gives one group and
                 // one line per series; other levels pool all series into a single group and a
                 // single line.
                 if (op.value == null)
                 {
-                    if (detailLevel == DetailLevel.Basic)
+                    if (detailLevel == DetailLevel.Group)
                     {
                         var plot = this._plotview()._data() as _CartesianPlot;
                         if (plot != null)

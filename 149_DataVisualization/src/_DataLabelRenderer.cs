@@ -160,7 +160,7 @@ namespace DataVisualization
             RectangleF rect = pos.rect;
             //处理数据标签重叠
 
-            if (plot._option().config != null && plot._option().config.text != null && plot._option().config.text.overlappingLabels == options.overlappingLabels._enum_hide)
+            if (plot._option().config != null && plot._option().config.text != null && plot._option().config.text.overlappingLabels == OverlappingLabels.Auto)
             {
                 for (int i = 0; i < this._labelRectangles.Count; i++)
                 {

@@ -70,11 +70,11 @@ ___xs = xs;
             {
                 if (Data()._selected())
                 {
-                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _DataVisualizationOption).selectedStyle);
+                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _ConfigOption).selectedStyle);
                 }
                 else
                 {
-                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _DataVisualizationOption).unselectedStyle);
+                    _applyStyle(render, (Data()._series()._plot()._plotView()._plotAreaView()._dvView()._option() as _ConfigOption).unselectedStyle);
                 }
             }
             if (_hover())

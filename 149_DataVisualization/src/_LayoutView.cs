@@ -138,7 +138,7 @@ namespace DataVisualization
                     {
                         if(dict.ContainsKey(plotName) == false)
                         {
-                            var plotOption = Utils.find<_PlotOption>(plotOptions, (value) => 
+                            var plotOption = core.Utils.find<_PlotOption>(plotOptions, (value) => 
                             {
                                 return value.name == plotName;
                             });

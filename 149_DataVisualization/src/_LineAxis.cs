@@ -454,7 +454,7 @@ namespace DataVisualization
 
 							// minorUnit is given in days on a time axis and is turned into
 							// milliseconds here to match the tick values.
-							var mu = this._isTimeAxis ? (this._timeSpan.fromDays(this.minorUnit).TotalSeconds * 1000) : this.minorUnit;
+							var mu = this._isTimeAxis ? (_timeSpan.fromDays(this.minorUnit).TotalSeconds * 1000) : this.minorUnit;
 							// A minor unit smaller than 1% of the scale span is dropped in favour
 							// of the default. This also catches a NaN unit, which compares false
 							// and is then handled below.
@@ -579,7 +579,7 @@ namespace DataVisualization
 						// Near side.
 						lineViewmode.majorTickLine = new RotateLine((float)xnum2, (float)r, (float)majorTickHeight, (float)(majorTickSize - majorTickHeight), (float)(double)Convert.ToSingle((Math.PI / 2) * (isLeft ? -1 : 1)));
 
-						var mu = this._isTimeAxis ? (this._timeSpan.fromDays(this.minorUnit).TotalSeconds * 1000) : this.minorUnit;
+						var mu = this._isTimeAxis ? (_timeSpan.fromDays(this.minorUnit).TotalSeconds * 1000) : this.minorUnit;
 						if (Math.Abs(mu) < Math.Abs(this._scale().max - this._scale().min) / 100)
 						{
 							mu = double.NaN;

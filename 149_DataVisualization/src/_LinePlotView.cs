@@ -175,7 +175,7 @@ namespace DataVisualization
                     // A missing y ends the current segment and starts a new one, which leaves a
                     // visible gap. Consecutive missing values add empty segments, and these are
                     // dropped later because they have fewer than two points.
-                    case ShowNulls.Ignore:
+                    case ShowNulls.Gaps:
                         if (double.IsNaN(xyValusePoint._yValue()))
                         {
                             result.Add(xsys);
@@ -193,7 +193,7 @@ namespace DataVisualization
                         xsys.ys.Add((double.IsNaN(xyValusePoint._yValue()) ? 0 : xyValusePoint._yValue()));
                         break;
                     // A missing y is skipped, so its neighbors are joined directly by one segment.
-                    case ShowNulls.Interpolate:
+                    case ShowNulls.Connected:
                         if (!double.IsNaN(xyValusePoint._yValue()))
                         {
                             xsys.xs.Add(xNum);

@@ -3,6 +3,7 @@ using System.Drawing;
 using DataVisualization.models;
 using DataVisualization.options;
 
+using DataVisualization.core;
 namespace DataVisualization
 {
     class _ParallelAxisView : _AxisView

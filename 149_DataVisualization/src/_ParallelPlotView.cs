@@ -79,7 +79,7 @@ namespace DataVisualization
         protected List<_ParallelAxisView> _createAxisViews(List<_ParallelDimension> dimensions, List<_AxisOption> options)
         {
             var axisViews = new List<_ParallelAxisView>();
-            dimensions.Select((o, i) => new aa<_ParallelDimension, int>(o, i)).ToList().ForEach(o =>
+            dimensions.Select((o, i) => new { value = o, index = i }).ToList().ForEach(o =>
             {
                 var value = o.value;
                 var i = o.index;

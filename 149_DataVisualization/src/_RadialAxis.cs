@@ -669,7 +669,7 @@ namespace DataVisualization
                     }
                     engine.restoreTransform();
                 }
-                if (majorTicks != TickMarks.None)
+                if (majorTicks != TickMark.None)
                 {
                     engine.beginTransform();
                     Utils._applyStyle(engine, _defaultMajorTickStyle());
@@ -677,7 +677,7 @@ namespace DataVisualization
                     engine.drawLine(item.majorTickLine.startPoint.X, item.majorTickLine.startPoint.Y, item.majorTickLine.endPoint.X, item.majorTickLine.endPoint.Y, tickMajorClassName);
                     engine.restoreTransform();
                 }
-                if (minorTicks != TickMarks.None)
+                if (minorTicks != TickMark.None)
                 {
                     engine.beginTransform();
                     Utils._applyStyle(engine, _defaultMinorTickStyle());

@@ -220,7 +220,7 @@ namespace DataVisualization
 	}
 	public enum AxisType
 	{
-		X, Y
+		X, Y, Z
 	}
 
 	public enum ShapeType

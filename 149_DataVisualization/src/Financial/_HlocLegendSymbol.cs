@@ -18,7 +18,7 @@ namespace DataVisualization.Financial
             render.beginTransform();
             // Defaults come first and this._style is merged over them, so a symbol style can
             // override the 1-pixel stroke.
-            Utils._applyStyle(render,DataVisualization.core.Utils.merge(new _DataPointStyleOption() { stroke = stroke,  strokeWidth = 1},this._style));
+            DataVisualization.Utils._applyStyle(render,DataVisualization.core.Utils.merge(new _DataPointStyleOption() { stroke = stroke,  strokeWidth = 1},this._style));
             // One horizontal line through the vertical middle of the legend box stands for the
             // whole series.
             render.drawLine(rectangle.Left, rectangle.Top + rectangle.Height / 2, rectangle.Right,

@@ -171,13 +171,13 @@ namespace DataVisualization.Financial
             if (context._hasSelectionInPlotArea())
             {
                 if (this.Data()._selected())
-                    Utils._applyStyle(engine, option.selectedStyle);
+                    DataVisualization.Utils._applyStyle(engine, option.selectedStyle);
                 else
-                    Utils._applyStyle(engine, option.unselectedStyle);
+                    DataVisualization.Utils._applyStyle(engine, option.unselectedStyle);
             }
 
             if (this._hover())
-                Utils._applyStyle(
+                DataVisualization.Utils._applyStyle(
                     engine, this.Data()._series()._plot()._option().config.hoverStyle);
             if (!double.IsNaN(this.opacity))
                 engine.opacity = this.opacity;
@@ -201,7 +201,7 @@ namespace DataVisualization.Financial
 
         private void _applyStyle(IRender engine, IDataPointStyleOption style)
         {
-            Utils._applyStyle(engine, style);
+            DataVisualization.Utils._applyStyle(engine, style);
         }
 
         _CartesianPoint _model;

@@ -62,14 +62,14 @@ namespace DataVisualization.Map
                 // an x range of 0 to 200, leaving 100 px of spare width.
                 if (scale2 > scale)
                 {
-                    xScale2._domain(new List<MultiType>() { minX, maxX })._range(rectangle.Left, rectangle.Height * scale + rectangle.Left);
+                    xScale2._domain(new List<MultiType>() { new MultiType(minX), new MultiType(maxX) })._range(rectangle.Left, rectangle.Height * scale + rectangle.Left);
                     // Y is inverted so larger projected Y maps to a smaller screen Y.
-                    yScale2._domain(new List<MultiType>() { minY, maxY })._range(rectangle.Top + rectangle.Height, rectangle.Top);
+                    yScale2._domain(new List<MultiType>() { new MultiType(minY), new MultiType(maxY) })._range(rectangle.Top + rectangle.Height, rectangle.Top);
                 }
                 else
                 {
-                    xScale2._domain(new List<MultiType>() { minX, maxX })._range(rectangle.Left, rectangle.Width + rectangle.Left);
-                    yScale2._domain(new List<MultiType>() { minY, maxY })._range(rectangle.Top + rectangle.Width / scale, rectangle.Top);
+                    xScale2._domain(new List<MultiType>() { new MultiType(minX), new MultiType(maxX) })._range(rectangle.Left, rectangle.Width + rectangle.Left);
+                    yScale2._domain(new List<MultiType>() { new MultiType(minY), new MultiType(maxY) })._range(rectangle.Top + rectangle.Width / scale, rectangle.Top);
                 }
                 double left = xScale2._value(minX);
                 double right = xScale2._value(maxX);

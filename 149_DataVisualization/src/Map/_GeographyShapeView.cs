@@ -157,7 +157,7 @@ namespace DataVisualization.Map
         }
         private void _applyStyle(IRender engine, IDataPointStyleOption style)
         {
-            Utils._applyStyle(engine, style);
+            DataVisualization.Utils._applyStyle(engine, style);
         }
         public override void refresh()
         {

@@ -152,9 +152,9 @@ namespace DataVisualization.Map
         }
         protected override void _applyStyle(IRender engine)
         {
-            Utils._applyStyle(engine, _datamodel._option().config.textStyle);
-            Utils._applyStyle(engine, _datamodel._option().config.text.style);
-            Utils._applyStyle(engine, _datamodel._option().config.text.textStyle);
+            DataVisualization.Utils._applyStyle(engine, _datamodel._option().config.textStyle);
+            DataVisualization.Utils._applyStyle(engine, _datamodel._option().config.text.style);
+            DataVisualization.Utils._applyStyle(engine, _datamodel._option().config.text.textStyle);
         }
     }
 }

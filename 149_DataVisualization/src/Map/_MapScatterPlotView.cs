@@ -139,7 +139,7 @@ namespace DataVisualization.Map
                 //default
                 if (engine.fill == null || engine.fill == "none")
                 {
-                    Utils._applyStyle(engine, new _DataPointStyleOption() { fill = mdata.parent._plotView()._plotAreaView()._dvView()._colorProvider().getColor() });
+                    DataVisualization.Utils._applyStyle(engine, new _DataPointStyleOption() { fill = mdata.parent._plotView()._plotAreaView()._dvView()._colorProvider().getColor() });
                 }
                 // selection
                 if (context._hasSelectionInPlotArea())
@@ -164,7 +164,7 @@ namespace DataVisualization.Map
                 symbol.render(engine, rect, new _DataPointStyleOption() { fill=engine.fill.ToString(),stroke=engine.stroke,strokeWidth=engine.strokeWidth,strokeDasharray=engine.strokeDasharray});
                 if (!hidelabel && !string.IsNullOrEmpty(label))
                 {
-                    engine.drawString(label, new PointF(labelrect.Left, labelrect.Top), Utils.___Constant_Core_Label_ClassName, labelstyle);
+                    engine.drawString(label, new PointF(labelrect.Left, labelrect.Top), DataVisualization.Utils.___Constant_Core_Label_ClassName, labelstyle);
                 }
                 engine.restoreTransform();
             }
@@ -181,7 +181,7 @@ namespace DataVisualization.Map
             }
             if (!string.IsNullOrEmpty(style.GetProperty<string>("symbolFill")))
             {
-                engine.fill = Utils.convertFill(style.GetProperty<string>("symbolFill"));
+                engine.fill = DataVisualization.Utils.convertFill(style.GetProperty<string>("symbolFill"));
             }
             if (!string.IsNullOrEmpty(style.GetProperty<string>("symbolStroke")))
             {

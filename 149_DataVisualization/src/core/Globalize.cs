@@ -45,8 +45,8 @@ namespace DataVisualization.core
                 return formatNumber(n, format, trim, truncate);
             }
 
-            if (value as DateTime? != null){
-                var datetime = value as DateTime?;
+            if (value as System.DateTime? != null){
+                var datetime = value as System.DateTime?;
                 if (string.IsNullOrEmpty(format)){
                     format = "d";
                 }

@@ -5,6 +5,6 @@ namespace DataVisualization.models
 	/// </summary>
 	internal interface IColorProvider
 	{
-		string getColor(double index);
+		string getColor(double index = 0);
 	}
 }

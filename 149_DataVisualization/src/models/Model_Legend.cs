@@ -197,7 +197,7 @@ namespace DataVisualization.models
             else
             {
                 // Any other definition type has no range rule and throws.
-                throw new Exception("Not Support.");
+                throw new System.Exception("Not Support.");
             }
         }
 
@@ -887,7 +887,7 @@ namespace DataVisualization.models
                 if (symbol != null)
                 {
                     symbol.color = this.color;
-                    Utils._applyStyle(render, Utils.merge(
+                    Utils._applyStyle(render, core.Utils.merge(
                         new _DataPointStyleOption() { fill = this.color, stroke = this.color, strokeWidth = 0 },
                         styleOption
                     ));
@@ -898,7 +898,7 @@ namespace DataVisualization.models
 
             //Default Symbol
             float minEdge = rectangle.Width < rectangle.Height ? rectangle.Width / 2 : rectangle.Height / 2;
-            Utils._applyStyle(render, Utils.merge(
+            Utils._applyStyle(render, core.Utils.merge(
                 new _DataPointStyleOption() { fill = this.color, stroke = this.color, strokeWidth = 0 },
                 styleOption
             ));

@@ -27,7 +27,7 @@ namespace DataVisualization.models
             var dimension = this._dimension();
             var dimensionFieldDefinition = dimension._fieldDefinition();
             // Finds the value field matching this dimension; if none matches, the value is NaN.
-            var current = Utils.find(definition._fieldDefinitions(), score =>
+            var current = core.Utils.find(definition._fieldDefinitions(), score =>
             {
                if (score._equals(dimensionFieldDefinition))
                 {

@@ -69,7 +69,7 @@ namespace DataVisualization.models
                                 }
                                 else
                                 {
-                                    throw new Exception("not support.");
+                                    throw new System.Exception("not support.");
                                 }
 
                                 // This check comes after the range and bin branches, and any other
@@ -104,7 +104,7 @@ namespace DataVisualization.models
                                     // value of the point's items rather than the raw item. The
                                     // lookup in the last pass uses the same choice, so that both
                                     // sides see identical keys.
-                                    if (definition._aggregate != Aggregate.NONE)
+                                    if (definition._aggregate != Aggregate.List)
                                     {
                                         itemizedRangePointLegend._add(new MultiType(definition._fieldDefinition()._field()._aggregate(point._items(), definition._aggregate)));
                                     }
@@ -116,7 +116,7 @@ namespace DataVisualization.models
                                 else if (itemizedRangePointLegend._definition().IsType<_BinItemizedRangeLegendDefinition>())
                                 {
                                     var definition = itemizedRangePointLegend._definition().GetValue<_BinItemizedRangeLegendDefinition>();
-                                    if (definition._aggregate != Aggregate.NONE)
+                                    if (definition._aggregate != Aggregate.List)
                                     {
                                         itemizedRangePointLegend._add(new MultiType(definition._fieldDefinition()._field()._aggregate(point._items(), definition._aggregate)));
                                     }
@@ -127,7 +127,7 @@ namespace DataVisualization.models
                                 }
                                 else
                                 {
-                                    throw new Exception("not support.");
+                                    throw new System.Exception("not support.");
                                 }
                             }
                         }
@@ -222,7 +222,7 @@ namespace DataVisualization.models
                                 }
                                 else
                                 {
-                                    throw new Exception("not support.");
+                                    throw new System.Exception("not support.");
                                 }
                             }
                             else if (colorLegend is _ItemizedValuePointLegend itemizedValuePointLegend)
@@ -267,7 +267,7 @@ namespace DataVisualization.models
                                 if (itemizedRangePointLegend._definition().IsType<_ItemizedRangeLegendDefinition>())
                                 {
                                     var definition = itemizedRangePointLegend._definition().GetValue<_ItemizedRangeLegendDefinition>();
-                                    if (definition._aggregate != Aggregate.NONE)
+                                    if (definition._aggregate != Aggregate.List)
                                     {
                                         legendItem = itemizedRangePointLegend._findLegendItem(new MultiType(definition._fieldDefinition()._field()._aggregate(point._items(), definition._aggregate)));
                                     }
@@ -279,7 +279,7 @@ namespace DataVisualization.models
                                 else if (itemizedRangePointLegend._definition().IsType<_BinItemizedRangeLegendDefinition>())
                                 {
                                     var definition = itemizedRangePointLegend._definition().GetValue<_BinItemizedRangeLegendDefinition>();
-                                    if (definition._aggregate != Aggregate.NONE)
+                                    if (definition._aggregate != Aggregate.List)
                                     {
                                         legendItem = itemizedRangePointLegend._findLegendItem(new MultiType(definition._fieldDefinition()._field()._aggregate(point._items(), definition._aggregate)));
                                     }
@@ -290,7 +290,7 @@ namespace DataVisualization.models
                                 }
                                 else
                                 {
-                                    throw new Exception("not support.");
+                                    throw new System.Exception("not support.");
                                 }
                             }
                             if (legendItem != null)

@@ -418,7 +418,7 @@ namespace DataVisualization.models
             }
             else if (option.aggregate.HasValue)
             {
-                return _AggregateCartesianValueDefinition._parse(option, fields);
+                return _AggregateCartesianValueDefinition._parse(option, fields, null);
             }
             else
             {

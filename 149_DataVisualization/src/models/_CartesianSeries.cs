@@ -334,7 +334,7 @@ namespace DataVisualization.models
             {
                 // Without an axis, an aggregating definition collapses all items into a single
                 // point; otherwise each item gets its own point.
-                if (valueDefinition is _AggregateCartesianValueDefinition aggregateDefinition && aggregateDefinition._aggregate != tMeasureAggregateOption.none)
+                if (valueDefinition is _AggregateCartesianValueDefinition aggregateDefinition && aggregateDefinition._aggregate != Aggregate.List)
                 {
                     points.Add(_createPoint(_items(), new _ZeroDimension()));
                 }

@@ -71,7 +71,7 @@ namespace DataVisualization.models
 				{
 					if (optionformat != null)
 					{
-						formats = ___Constant_Core_Default_Date_Formats;
+						formats = DataVisualization.Utils.___Constant_Core_Default_Date_Formats;
 					}
 					else
 					{
@@ -105,7 +105,7 @@ namespace DataVisualization.models
 						else if (value is DateTime || value is System.DateTime) { fields[p] = new _DateFieldInfo(p, new List<DateTime>(), _dateParser()); }
 						else if (value is bool) { fields[p] = new _BooleanFieldInfo(p, null); }
 						else if (value == null) { fields[p] = new _NullFieldInfo(p); }
-						else { throw new Exception("unknown type"); }
+						else { throw new System.Exception("unknown type"); }
 					}
 
 					var fi = fields[p];

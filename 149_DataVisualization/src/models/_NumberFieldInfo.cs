@@ -95,7 +95,7 @@ namespace DataVisualization.models
             {
                 var value = ReflectionExtends.GetProperty(a, _name);
 
-                if (value != null && Utils.isNumber(value))
+                if (value != null && core.Utils.isNumber(value))
                 {
                     da = System.Convert.ToDouble(value);
                 }
@@ -106,7 +106,7 @@ namespace DataVisualization.models
             {
                 var value = ReflectionExtends.GetProperty(b, _name);
 
-                if (value != null && Utils.isNumber(value))
+                if (value != null && core.Utils.isNumber(value))
                 {
                     db = System.Convert.ToDouble(value);
                 }
@@ -144,7 +144,7 @@ namespace DataVisualization.models
         {
 			MultiType item= _toItem(items);
 
-			if (Utils.isNumber(item))
+			if (core.Utils.isNumber(item))
 			{
 				return item.GetValue<double>();
 			}

@@ -66,7 +66,7 @@ namespace DataVisualization.models
             var valudDefinition = this.Series()._valueDefinition();
             var dimension = this._dimension();
             var dimensionFieldDefinition = dimension._fieldDefinition();
-            var current = Utils.find(valudDefinition._fieldDefinitions(), score =>
+            var current = core.Utils.find(valudDefinition._fieldDefinitions(), score =>
             {
                 if (score._equals(dimensionFieldDefinition))
                 {                  

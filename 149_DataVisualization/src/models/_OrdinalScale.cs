@@ -59,8 +59,8 @@ namespace DataVisualization.models
 		private double _indexOfDomains(MultiType domain)
 		{
 			int result = -1;
-			_domains().Select((o , i) => new c<MultiType, int>(o, i)).Any(
-				(c<MultiType, int> obj) =>{
+			_domains().Select((o , i) => new { Value = o, Index = i }).Any(
+				(obj) =>{
 					if (domain == obj.Value) { result = obj.Index; return true; }
 					// Dates compare by their numeric value, so equal dates held in different
 					// instances still match.

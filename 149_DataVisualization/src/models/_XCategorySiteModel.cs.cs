@@ -26,7 +26,7 @@ namespace DataVisualization.models
             name = categoriedDimensionDefinition._label();
             dataType = categoriedDimensionDefinition._categoryFieldDefinitions[0]._field()._type;
             isOrdinal = true;
-            tCategoriedDimensionDefinitionAnalysisResult analysisResult = categoriedDimensionDefinition._analyse(items, valueDefinitions);
+            var analysisResult = categoriedDimensionDefinition._analyse(items, valueDefinitions);
             groups = analysisResult.groups;
             _values = analysisResult.dimensions.Select(p => new tValueIndex() { value = new MultiType(p._value()), index = p._index() }).ToList();
         }

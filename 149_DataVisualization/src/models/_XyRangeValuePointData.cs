@@ -179,7 +179,7 @@ namespace DataVisualization.models
             set
             {
                 // Ordinal mode is fixed for ranges, so any attempt to set it throws.
-                throw new Exception("Not support!");
+                throw new System.Exception("Not support!");
             }
         }
 

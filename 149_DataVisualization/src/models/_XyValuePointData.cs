@@ -142,7 +142,7 @@ namespace DataVisualization.models
             }
 			set
 			{
-                throw new Exception("Not support!");
+                throw new System.Exception("Not support!");
 			}
         }
 
@@ -286,7 +286,7 @@ namespace DataVisualization.models
                             return _values.GetValue<string>();
                         }
                         else{
-                            throw new Exception("Not support!");
+                            throw new System.Exception("Not support!");
                         }
                     }
                     else if (_field is _BooleanFieldInfo)
@@ -296,7 +296,7 @@ namespace DataVisualization.models
                             return _values.GetValue<bool>().ToString();
                         }
                         else{
-                            throw new Exception("Not support!");
+                            throw new System.Exception("Not support!");
                         }
                     }
                 }
@@ -311,7 +311,7 @@ namespace DataVisualization.models
                             return _values.GetValue<string>();
                     }
                     else{
-                            throw new Exception("Not support!");
+                            throw new System.Exception("Not support!");
                     }
                 }
                 else if (_field is _BooleanFieldInfo)
@@ -321,7 +321,7 @@ namespace DataVisualization.models
 							return _values.GetValue<bool>().ToString();
                     }
                     else{
-                        throw new Exception("Not support!");
+                        throw new System.Exception("Not support!");
                     }
                 }
             }

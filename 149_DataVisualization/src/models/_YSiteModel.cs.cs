@@ -112,7 +112,7 @@ namespace DataVisualization.models
             set
             {
                 // The ordinal state comes only from the series and cannot be set.
-                throw new Exception("Not support!");
+                throw new System.Exception("Not support!");
             }
         }
 

@@ -18,7 +18,7 @@ namespace DataVisualization.models
             // The caller's style is merged over the defaults, so it can override fill and stroke
             // width.
             render.drawRect((rectangle.Right + rectangle.Left) / 2 - side / 2, rectangle.Top, side, side, null,
-            Utils.merge(new tFillStrokeStrokewidth { fill = color, strokeWidth = 0D }, style));
+            core.Utils.merge(new tFillStrokeStrokewidth { fill = color, strokeWidth = 0D }, style));
         }
     }
 
@@ -35,7 +35,7 @@ namespace DataVisualization.models
             };
            
             // The dash fits inside the shorter side and is drawn through the vertical centre.
-            object finalStyle = Utils.merge(new tStrokeStrokewidthStrokedasharray
+            object finalStyle = core.Utils.merge(new tStrokeStrokewidthStrokedasharray
             {
                 stroke = color,
                 strokeWidth = 2D,
@@ -66,7 +66,7 @@ namespace DataVisualization.models
             List<double> xs = new double[] { center.X, center.X + side * 0.5, center.X, center.X - side * 0.5 }.ToList();
             List<double> ys = new double[] { center.Y - side * 0.5, center.Y, center.Y + side * 0.5, center.Y }.ToList();
             render.drawPolygon(xs, ys, null, 
-            Utils.merge(new tFillStrokeStrokewidth { fill = color, strokeWidth = 0D}, style));
+            core.Utils.merge(new tFillStrokeStrokewidth { fill = color, strokeWidth = 0D}, style));
         }
     }
 
@@ -79,7 +79,7 @@ namespace DataVisualization.models
             // take the symbol colour.
             float radius = rectangle.Width < rectangle.Height ? rectangle.Width / 2 : rectangle.Height / 2;
             render.drawEllipse((rectangle.Right + rectangle.Left) / 2, (rectangle.Top + rectangle.Bottom) / 2, radius, radius, null,
-            Utils.merge(new Dictionary<string, dynamic> { { "fill", color }, { "stroke", color }, { "strokeWidth", 0 } }, style));
+            core.Utils.merge(new Dictionary<string, dynamic> { { "fill", color }, { "stroke", color }, { "strokeWidth", 0 } }, style));
         }
     }
 
@@ -96,7 +96,7 @@ namespace DataVisualization.models
             };
             // Both arms span the shorter side; strokeWidth is forced to 2 after the merge, so a
             // caller cannot thin the lines.
-            object finalStyle = Utils.merge(new tFillStrokeStrokewidth { stroke = color, strokeWidth = 2D }, style);
+            object finalStyle = core.Utils.merge(new tFillStrokeStrokewidth { stroke = color, strokeWidth = 2D }, style);
             ReflectionExtends.SetProperty(finalStyle, "strokeWidth", 2);
             render.drawLine(center.X, center.Y - side * 0.5, center.X, center.Y + side * 0.5, null, finalStyle);
             render.drawLine(center.X - side * 0.5, center.Y, center.X + side * 0.5, center.Y, null, finalStyle);
@@ -137,7 +137,7 @@ namespace DataVisualization.models
             ys.Add(vertex0.Y);
             ys.Add(vertex1.Y);
             ys.Add(vertex2.Y);
-            render.drawPolygon(xs, ys, null, Utils.merge(new tFillStrokeStrokewidth { fill = color, strokeWidth = 0 }, style));
+            render.drawPolygon(xs, ys, null, core.Utils.merge(new tFillStrokeStrokewidth { fill = color, strokeWidth = 0 }, style));
         }
     }
 
@@ -155,7 +155,7 @@ namespace DataVisualization.models
 
             // Diagonals span a square of the shorter side around the centre; strokeWidth is forced
             // to 2 after the merge.
-            object finalStyle = Utils.merge(new tFillStrokeStrokewidth
+            object finalStyle = core.Utils.merge(new tFillStrokeStrokewidth
             {
                 stroke = color,
                 strokeWidth = 2D

@@ -13,7 +13,7 @@ namespace DataVisualization.models {
     /// Returns the format used when none is given for a value of the given data type. percentage
     /// asks for the percentage form.
     /// </summary>
-    string defaultFormat(DataVisualization.core.DataType dataType, bool percentage);
+    string defaultFormat(DataVisualization.core.DataType dataType, bool percentage = false);
   }
   internal interface ISymbol {
     string color { get; set; } 

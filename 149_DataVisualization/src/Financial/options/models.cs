@@ -253,7 +253,7 @@ namespace DataVisualization.Financial.models
                 var lowField = _NumberFieldDefinition._parse(op.low, fields);
                 var openField = _NumberFieldDefinition._parse(op.open, fields);
                 var closeField = _NumberFieldDefinition._parse(op.close, fields);
-                var ___xfield = _DateFieldDefinition._parse(op.x, fields);
+                _FieldDefinition ___xfield = _DateFieldDefinition._parse(op.x, fields);
                 if (___xfield == null)
                     ___xfield = _StringFieldDefinition._parse(op.x, fields);
                 if (dimensionDefinition != null)

@@ -16,7 +16,7 @@ namespace DataVisualization.Map.models
 		public _GeographicalSource(IMapConfigOption option)
 		{
 			___features = new List<_Feature>();
-			___projection = Utils.projectionPlugin(option.projection.ToString()).create();
+			___projection = Map.plugins.Utils.projectionPlugin(option.projection.ToString()).create();
 			___option = option;
 
 			// Options are applied before the features are parsed, because each feature is handed
