@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using DataVisualization.options;
 using DataVisualization.models;
-using GrapeCity.DataVisualization.Chart;
 
 
 namespace DataVisualization
@@ -37,12 +36,12 @@ namespace DataVisualization
             if(op!=null)
             {
                 var detailLevel = op.detailLevel;
-                // Without a fixed value, points are aggregated. Basic detail gives one group and
+                // Without a fixed value, points are aggregated. Group detail gives one group and
                 // one line per series; other levels pool all series into a single group and a
                 // single line.
                 if (op.value == null)
                 {
-                    if (detailLevel == DetailLevel.Basic)
+                    if (detailLevel == DetailLevel.Group)
                     {
                         var plot = this._plotview()._data() as _CartesianPlot;
                         if (plot != null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using DataVisualization.behaviors;
 
 namespace DataVisualization.core
 {
@@ -46,8 +45,8 @@ namespace DataVisualization.core
                 return formatNumber(n, format, trim, truncate);
             }
 
-            if (value as DateTime? != null){
-                var datetime = value as DateTime?;
+            if (value as System.DateTime? != null){
+                var datetime = value as System.DateTime?;
                 if (string.IsNullOrEmpty(format)){
                     format = "d";
                 }

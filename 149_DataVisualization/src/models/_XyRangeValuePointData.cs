@@ -1,6 +1,5 @@
 using DataVisualization.core;
 using DataVisualization.core.collections;
-using DataVisualization.core.compat;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -180,7 +179,7 @@ namespace DataVisualization.models
             set
             {
                 // Ordinal mode is fixed for ranges, so any attempt to set it throws.
-                throw new Exception("Not support!");
+                throw new System.Exception("Not support!");
             }
         }
 
