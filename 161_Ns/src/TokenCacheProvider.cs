@@ -40,9 +40,9 @@ public static class TokenCacheProvider
         // share one cache file.
         string user = NsSystem.GetRdpUserName() ?? "|NsNext";
         using var sha = SHA256.Create();
-        return Convert.ToHexString(
+        return BitConverter.ToString(
             sha.ComputeHash(Encoding.UTF8.GetBytes(user))
-        ).ToLower();
+        ).Replace("-", "").ToLower();
     }
 
     private static string GetCachePath()

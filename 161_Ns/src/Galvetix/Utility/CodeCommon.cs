@@ -1,5 +1,5 @@
 using System.Data;
-using Galvetix.Common;
+using Ns.Common;
 
 namespace Galvetix.Utility
 {
@@ -199,13 +199,13 @@ namespace Galvetix.Utility
                 strCodeKey = NsConvert.toString(strCodeKey).Replace("，", ",");
                 strCodeKey = NsConvert.toString(strCodeKey).Replace("：", ":");
 
-                strCode = strCodeKey.Split(",");
+                strCode = strCodeKey.Split(',');
 
                 if (strCode != null && strCode.Length > 0)
                 {
                     for (int i = 0; i < strCode.Length; i++)
                     {
-                        strValue = NsConvert.toString(strCode[i]).Split(":");
+                        strValue = NsConvert.toString(strCode[i]).Split(':');
 
                         if (strValue != null && strValue.Length > 0)
                         {
@@ -277,13 +277,13 @@ namespace Galvetix.Utility
                 strCodeName = NsConvert.toString(strCodeName).Replace("，", ",");
                 strCodeName = NsConvert.toString(strCodeName).Replace("：", ":");
 
-                strCode = strCodeName.Split(",");
+                strCode = strCodeName.Split(',');
 
                 if (strCode != null && strCode.Length > 0)
                 {
                     for (int i = 0; i < strCode.Length; i++)
                     {
-                        strValue = NsConvert.toString(strCode[i]).Split(":");
+                        strValue = NsConvert.toString(strCode[i]).Split(':');
 
                         if (strValue != null && strValue.Length > 0)
                         {

@@ -1,9 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Galvetix.Common;
+using Ns.Common;
 using Azure.Security.KeyVault.Secrets;
 using Azure.Core;
-using Galvetix.Common.Utility;
 
 namespace Galvetix.Utility
 {

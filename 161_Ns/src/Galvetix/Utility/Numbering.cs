@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Galvetix.Common;
+using Ns.Common;
 
 namespace Galvetix.Utility
 {

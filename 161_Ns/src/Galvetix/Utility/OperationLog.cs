@@ -1,5 +1,5 @@
-using Galvetix.Common;
-using Galvetix.Common.OperationLog;
+using Ns.Common;
+using Ns.Common.OperationLog;
 
 namespace Galvetix.Utility
 {

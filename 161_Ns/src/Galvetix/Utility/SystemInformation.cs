@@ -1,5 +1,5 @@
 using System.Text;
-using Galvetix.Common;
+using Ns.Common;
 
 namespace Galvetix.Utility
 {

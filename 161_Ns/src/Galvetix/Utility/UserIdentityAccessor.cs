@@ -1,5 +1,5 @@
-using Galvetix.Common.NsLog;
-using Galvetix.Common.User;
+using Ns.Common.NsLog;
+using Ns.Common.User;
 using System.Data;
 using System.Net.Http.Headers;
 using System.Text;

@@ -1,6 +1,6 @@
-using Galvetix.Common;
-using Galvetix.Common.NsLog;
-using Galvetix.Common.User;
+using Ns.Common;
+using Ns.Common.NsLog;
+using Ns.Common.User;
 
 namespace Galvetix.Utility
 {

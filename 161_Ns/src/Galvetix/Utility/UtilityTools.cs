@@ -1,4 +1,4 @@
-using Galvetix.Common.NsLog;
+using Ns.Common.NsLog;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.IO;
 using System.Reflection;
-using Galvetix.Common.NsLog;
+using Ns.Common.NsLog;
 
 namespace Galvetix.Utility
 {

@@ -242,10 +242,9 @@ public class DatabaseHelper : IDisposable
     {
         try
         {
-            // The null-forgiving operator is safe here because the state check has already proven
-            // the connection exists.
+            // .NET Framework's connections have no CloseAsync; Close does the same work.
             if (_connection?.State == ConnectionState.Open)
-                await _connection?.CloseAsync()!;
+                _connection?.Close();
         }
         catch (Exception ex)
         {
