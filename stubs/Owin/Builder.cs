@@ -26,6 +26,9 @@ namespace Microsoft.Owin.Builder
         {
             var func = middleware as Func<AppFunc, AppFunc>;
             var type = middleware as Type;
+            var handler = middleware as Func<IOwinContext, Func<Task>, Task>;
+            if (handler != null)
+                func = next => env => handler(new OwinContext(env), () => next(env));
             if (func == null && type != null && typeof(OwinMiddleware).IsAssignableFrom(type))
                 func = next => (AppFunc)(env => ((OwinMiddleware)Activator.CreateInstance(type, new object[] { new NextMiddleware(next) }.Concat(args).ToArray())).Invoke(new OwinContext(env)));
             if (func == null)

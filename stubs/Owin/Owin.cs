@@ -24,8 +24,7 @@ namespace Owin
     {
         public static IAppBuilder Use(this IAppBuilder app, Func<IOwinContext, Func<Task>, Task> handler)
         {
-            Func<AppFunc, AppFunc> middleware = next => env => handler(new OwinContext(env), () => next(env));
-            return app.Use(middleware);
+            return app.Use((object)handler);
         }
 
         public static void Run(this IAppBuilder app, Func<IOwinContext, Task> handler)
