@@ -20,10 +20,10 @@ namespace Custom
                 var cab = Path.Combine(siteRootDir, "Samples.cab");
                 var cabarc = Path.Combine(siteRootDir, "cabarc.exe");
 
-                // The relative ".\\" target and the cab name rely on workingDirectory being the
+                // The relative ".\\" target and the cab name rely on cwd being the
                 // site root.
                 Executor.Run(new FileInfo(cabarc), "-r -p -o x Samples.cab .\\", session.Log,
-                    workingDirectory: siteRootDir);
+                    cwd: siteRootDir);
                 File.Delete(cab);
                 File.Delete(cabarc);
             });

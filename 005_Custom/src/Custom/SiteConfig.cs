@@ -848,11 +848,11 @@ namespace Custom
                 // listing is logged before it to help diagnose the failure.
                 var site = sites.First(s => s.Name == siteName);
                 var crossDomainManager = new CrossDomainManager(site.RootPhysicalPath);
-                // Only the NeedToCreate result causes any action; other results leave the existing
+                // Only a missing file (NotFound) causes any action; other results leave the existing
                 // file untouched.
                 switch (crossDomainManager.Validate())
                 {
-                    case CrossDomainValidationResult.NeedToCreate:
+                    case CrossDomainState.NotFound:
                         crossDomainManager.Create();
                         break;
                 }
