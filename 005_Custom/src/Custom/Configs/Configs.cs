@@ -3,7 +3,7 @@ namespace Custom.Configs
 	/// <summary>
 	/// The shipped configuration files that PatchConfigs merges into the installed ones. The
 	/// product's own files are not in the sources; these hold, empty, each section that the patch
-	/// steps copy from them.
+	/// steps copy from them, and httpRuntime with the framework's default values.
 	/// </summary>
 	internal static class Configs
 	{
@@ -13,7 +13,7 @@ namespace Custom.Configs
   <connectionStrings />
   <quaveRen.server><dataModel><dataProviders /></dataModel></quaveRen.server>
   <system.web>
-    <httpRuntime />
+    <httpRuntime requestValidationMode=""4.0"" relaxedUrlToFileSystemMapping=""false"" maxRequestLength=""4096"" executionTimeout=""110"" />
     <compilation><assemblies /></compilation>
     <httpHandlers />
     <authentication />
