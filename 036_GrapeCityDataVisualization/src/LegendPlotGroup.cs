@@ -1,7 +1,6 @@
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Data;
 internal class LegendPlotGroup{
 private IPlotDefinition _plot;
 private int _index;

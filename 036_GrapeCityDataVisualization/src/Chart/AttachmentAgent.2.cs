@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

@@ -2,7 +2,6 @@ using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Resource;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,7 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart {
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.ComponentModel;
 public class _CartesianLineCoordinateAnnotationOverlayView : _CartesianAnnotationOverlayView<ICartesianPlotView> {
 public _CartesianLineCoordinateAnnotationOverlayView(ICartesianPlotView ownerView, ILineAnnotationDefinition definition) : base(ownerView, definition) {
 }

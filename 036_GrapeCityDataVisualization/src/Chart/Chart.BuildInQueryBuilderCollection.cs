@@ -1,7 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Collection;
-using GrapeCity.DataVisualization.Chart.Layout;
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;

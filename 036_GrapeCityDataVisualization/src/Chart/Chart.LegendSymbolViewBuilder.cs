@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Collection;
 using GrapeCity.DataVisualization.Options;
 
 using GrapeCity.DataVisualization.TypeScript;

@@ -1,14 +1,5 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Collection;
-using GrapeCity.DataVisualization.Chart.Common;
-using GrapeCity.DataVisualization.Chart.Legend;
-using GrapeCity.DataVisualization.Common;
-using GrapeCity.DataVisualization.Core;
-using GrapeCity.DataVisualization.Data;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Interfaces;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Plugins;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 namespace GrapeCity.DataVisualization.Chart

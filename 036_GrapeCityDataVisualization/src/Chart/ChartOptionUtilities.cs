@@ -1,16 +1,6 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Chart.Palettes;
 using System.Linq.Expressions;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Annotations;
-using GrapeCity.DataVisualization.Chart.CartesianChart.Options;
-using GrapeCity.DataVisualization.Chart.CartesianChart.Styles;
-using GrapeCity.DataVisualization.Chart.CartesianChart.Models;
-using GrapeCity.DataVisualization.Chart.CartesianChart.Interfaces;
 using StringHelper = GrapeCity.DataVisualization.Interop.StringHelper;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Options.MultiFunctionalDataLabel;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

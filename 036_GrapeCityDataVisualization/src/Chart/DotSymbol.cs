@@ -1,7 +1,5 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Infographics;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infographics.Implementations;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,7 +1,5 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Infographics;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infographics.Implementations;
 using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Style;
 using static GrapeCity.DataVisualization.Chart.Style._LexicalAnalyzer;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,17 +1,7 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart.Layout;
-    using GrapeCity.DataVisualization.Chart.Layout.Advanced;
-    using GrapeCity.DataVisualization.Chart.Layout.Advanced.Legends;
-    using GrapeCity.DataVisualization.Chart.Reporting;
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Rendering;
-    using GrapeCity.DataVisualization.Rendering.Graphics;
-    using GrapeCity.DataVisualization.Rendering.Uwp;
-    using GrapeCity.DataVisualization.Rendering.Win2D;
-    using GrapeCity.DataVisualization.SimpleJson;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Typography;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Text.Json;

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart._Internal;
     /// <skip/> <internal/>
     public class GeneralPointDataLabelFrame : _PointDataLabelFrame<ILabelShapePrototype>
     {

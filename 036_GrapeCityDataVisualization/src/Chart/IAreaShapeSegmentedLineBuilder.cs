@@ -1,6 +1,4 @@
-using GrapeCity.DataVisualization.Infrastructure;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Style;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Infrastructure;
 using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart

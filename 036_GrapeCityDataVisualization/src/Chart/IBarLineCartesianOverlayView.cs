@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Style;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.TypeScript.JSON;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.Primitives.Chart._Profile;
-using GrapeCity.Primitives.Chart._Version;
-using GrapeCity.Primitives.Chart._Angle;
-using GrapeCity.Primitives.Chart._Base;
 
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
 
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Layout;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Components.Background;
-using GrapeCity.DataVisualization.Mosaic;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;

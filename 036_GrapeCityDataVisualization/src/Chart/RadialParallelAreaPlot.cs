@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 
-using GrapeCity.DataVisualization.Chart.CoordinateSystem;
-using GrapeCity.DataVisualization.Chart.Styles.Symbols;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.CoordinateSystem.Parallel;
-using GrapeCity.DataVisualization.Core;
 
 namespace GrapeCity.DataVisualization.Chart
 {

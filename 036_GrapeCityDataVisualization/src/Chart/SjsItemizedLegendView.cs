@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.TypeScript.useful;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

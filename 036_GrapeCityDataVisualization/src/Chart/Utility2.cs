@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Devices.Data;
-using GrapeCity.DataVisualization.Devices.Shapes;
-using GrapeCity.DataVisualization.Devices.Range;
-using GrapeCity.DataVisualization.Devices;
 using ShapeTextWritingMode = GrapeCity.DataVisualization.Drawing.TextWritingMode;
 
 namespace GrapeCity.DataVisualization.Chart

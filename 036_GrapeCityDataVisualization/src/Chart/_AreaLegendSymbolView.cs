@@ -1,7 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Styles.Base;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Drawing.Internal;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.TypeScript.__Internal;
 using DataValueType = GrapeCity.DataVisualization.Options.DataValueType;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Charting;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

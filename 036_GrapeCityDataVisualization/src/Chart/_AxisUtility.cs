@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart.Layout;
     using GrapeCity.DataVisualization.Options;
 
     #region ## 类 AxisUtility

@@ -1,6 +1,5 @@
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Svg;
 using System.Collections.Generic;
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.CodeGeneration;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

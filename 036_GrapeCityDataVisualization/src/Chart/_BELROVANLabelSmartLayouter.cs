@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;

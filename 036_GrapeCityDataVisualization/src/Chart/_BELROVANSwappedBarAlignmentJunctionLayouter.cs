@@ -1,6 +1,4 @@
 using Options = GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.CoordinateSystem;
-using GrapeCity.DataVisualization.Chart.Utility;
 
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,8 +1,5 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Common.Drawing;
-using GrapeCity.DataVisualization.Chart.Components.Views;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart {
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.ComponentModel;
 public class _BarLineOverlayDefinition : _BaseOverlayDefinition<GrapeCity.DataVisualization.Options.IBarLineOverlayOption>, IBarLineOverlayDefinition {
 public _BarLineOverlayDefinition(IPlotDefinition plotDefinition, GrapeCity.DataVisualization.Options.IBarLineOverlayOption option) : base(plotDefinition, option, option.display._toNonNullEnum(GrapeCity.DataVisualization.Options.OverlayDisplay.OverPlot)) {
 }

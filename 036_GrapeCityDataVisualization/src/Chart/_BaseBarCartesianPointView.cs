@@ -3,7 +3,6 @@ using static GrapeCity.DataVisualization.TypeScript.Functions;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using GrapeCity.DataVisualization.Chart.Components.Axes;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,9 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart._Internal;
-    using GrapeCity.DataVisualization.Chart.Utilities;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Chart.Options;
 
     /// <skip/> <internal/>
     public abstract class _BaseDataLabelFrame<TShape> : _TemplateAnnotation<TShape>, IDataLabelFrame

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.Serialization;
 
 namespace GrapeCity.DataVisualization.Chart
 {

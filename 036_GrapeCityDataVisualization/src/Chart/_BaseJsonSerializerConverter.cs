@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Options;
 using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart

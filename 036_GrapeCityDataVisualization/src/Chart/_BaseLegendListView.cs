@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Legends;
-using GrapeCity.DataVisualization.Chart.Styles;
 using Double = System.Double;
 using Object = System.Object;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

@@ -4,8 +4,6 @@ using Size = GrapeCity.DataVisualization.TypeScript.Size;
 using StringBuilder = GrapeCity.DataVisualization.TypeScript.StringBuilder;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Drawing;
 
 using System;
 using System.Text;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Core;
 
 namespace GrapeCity.DataVisualization.Chart
 {

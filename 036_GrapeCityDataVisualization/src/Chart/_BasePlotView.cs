@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Overlay.DataLabel;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Chart.Components.Doms;
-using GrapeCity.DataVisualization.Chart.Overlay;
 
 namespace GrapeCity.DataVisualization.Chart
 {

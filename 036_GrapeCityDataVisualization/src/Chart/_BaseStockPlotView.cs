@@ -1,10 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Chart.Style.Interfaces;
-using GrapeCity.DataVisualization.Chart.Style.Visually;
-using GrapeCity.DataVisualization.Chart.Style.Visually.Specification;
-using GrapeCity.DataVisualization.Chart.Style.Visually.Specification.Interfaces;
-using GrapeCity.DataVisualization.Chart.Utilities;
 
 namespace GrapeCity.DataVisualization.Chart
 {

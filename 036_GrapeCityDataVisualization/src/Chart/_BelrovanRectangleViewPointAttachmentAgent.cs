@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.DataVisualization.CodeGeneration;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

@@ -1,13 +1,7 @@
-using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Views;
-using GrapeCity.DataVisualization.Chart.Styles;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Text.Json;
 
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Data;
-using GrapeCity.DataVisualization.Chart.Designer;
-using GrapeCity.DataVisualization.Chart.Drawing;
 
 
 namespace GrapeCity.DataVisualization.Chart

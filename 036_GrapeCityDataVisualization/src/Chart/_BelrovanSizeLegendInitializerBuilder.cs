@@ -1,12 +1,6 @@
-using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Views;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Chart.Components.Views.Legends;
-using GrapeCity.DataVisualization.Chart.Data;
-using GrapeCity.DataVisualization.Chart.Designer;
-using GrapeCity.DataVisualization.Chart.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

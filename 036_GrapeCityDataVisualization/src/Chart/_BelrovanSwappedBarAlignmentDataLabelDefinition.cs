@@ -1,8 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.CoordinateSystem;
-using GrapeCity.DataVisualization.Chart.Overlay;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Util;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Overlay;
 
 namespace GrapeCity.DataVisualization.Chart
 {

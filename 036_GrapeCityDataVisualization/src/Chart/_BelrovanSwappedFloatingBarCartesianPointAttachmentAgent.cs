@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.CoordinateSystem;
 
 namespace GrapeCity.DataVisualization.Chart
 {

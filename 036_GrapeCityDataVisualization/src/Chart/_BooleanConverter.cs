@@ -1,6 +1,4 @@
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Chart.Options;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.Rendering;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Styles.Base;
-using GrapeCity.DataVisualization.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

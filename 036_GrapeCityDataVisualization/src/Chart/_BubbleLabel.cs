@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Infragistics;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.CSharp;
 using GrapeCity.DataVisualization.TypeScript;
 
 using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Components.Base;
-using GrapeCity.DataVisualization.Chart.Plugin;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GrapeCity.DataVisualization.Data;
 using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart{
 public class _BuildInStringFormatBuilderCollection:_BuildInObjectCollection<IStringFormatBuilder>{

@@ -1,11 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Title;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.ComponentModel;
-using GrapeCity.DataVisualization.Chart.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
 using static GrapeCity.DataVisualization.Chart._SeriesTargetElementAction;
 using GrapeCity.DataVisualization.TypeScript;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

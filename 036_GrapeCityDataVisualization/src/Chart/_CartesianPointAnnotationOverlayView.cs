@@ -1,7 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart {
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.ComponentModel;
 public class _CartesianPointAnnotationOverlayView : _CartesianAnnotationOverlayView<ICartesianPlotView>, IBoxBounded, IQueryInterface {
 public _CartesianPointAnnotationOverlayView(ICartesianPlotView ownerView, IAnnotationOverlayDefinition definition) : base(ownerView, definition) {
 }

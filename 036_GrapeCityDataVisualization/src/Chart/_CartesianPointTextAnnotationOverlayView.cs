@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart {
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.ComponentModel;
 public class _CartesianPointTextAnnotationOverlayView : _CartesianPointAnnotationOverlayView {
 public _CartesianPointTextAnnotationOverlayView(ICartesianPlotView ownerView, ITextAnnotationOverlayDefinition definition) : base(ownerView, definition) {
 }

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

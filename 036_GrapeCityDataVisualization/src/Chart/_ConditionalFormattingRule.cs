@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Graphics;
-using GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

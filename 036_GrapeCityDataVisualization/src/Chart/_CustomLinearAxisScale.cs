@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Common;
     using GrapeCity.DataVisualization.TypeScript;
 
     /// <summary>

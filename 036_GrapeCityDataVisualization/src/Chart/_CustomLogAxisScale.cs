@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Common;
 
     /// <summary>
     /// Logarithmic scale whose rounding is skipped on any side with a user bound.

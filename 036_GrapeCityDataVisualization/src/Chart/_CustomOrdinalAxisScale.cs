@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Common;
 
     /// <summary>
     /// Category scale that applies user bounds to the index range before ticks are made.

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Common;
 
     /// <summary>
     /// Time scale that applies user bounds, then converts them to the active date mode.

@@ -1,10 +1,7 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Chart;
-    using GrapeCity.DataVisualization.Chart.Drawing;
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Infrastructure;
-    using GrapeCity.DataVisualization.ComponentModel;
     using GrapeCity.DataVisualization.TypeScript;
     using static GrapeCity.DataVisualization.Infrastructure.insight;
     public class _DataItemIdentifierProxy : IIdentifierProxy {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using System.Text.Json;
-using GrapeCity.DataVisualization.TD.Json;
 
 namespace GrapeCity.DataVisualization.Chart
 {

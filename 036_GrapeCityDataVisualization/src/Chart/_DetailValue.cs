@@ -1,9 +1,6 @@
-using GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
-using GrapeCity.DataVisualization.ComponentModel;
-using GrapeCity.DataVisualization.Chart.Options;
 using DataValueType = GrapeCity.DataVisualization.Options.DataValueType;
 
 namespace GrapeCity.DataVisualization.Chart

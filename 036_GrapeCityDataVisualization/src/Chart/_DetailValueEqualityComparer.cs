@@ -1,6 +1,3 @@
-using GrapeCity.DataVisualization.ComponentModel;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Drawing;
-using GrapeCity.DataVisualization.Chart.HitTest;
-using GrapeCity.DataVisualization.Chart.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

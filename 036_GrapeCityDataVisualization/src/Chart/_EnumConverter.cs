@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.DataVisualization.Chart.Options._Internal;
-using GrapeCity.DataVisualization.Chart.Options;
 using System.Text.Json;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Cgml.Json;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

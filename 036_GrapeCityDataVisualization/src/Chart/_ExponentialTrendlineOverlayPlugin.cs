@@ -1,7 +1,6 @@
 using GrapeCity.DataVisualization.Options;
 
 #if !__MOBILE__
-using GrapeCity.DataVisualization.JavaScript;
 
 using OptionsJS = GrapeCity.DataVisualization.JavaScript._Overlay;
 #endif

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Expressions;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System;

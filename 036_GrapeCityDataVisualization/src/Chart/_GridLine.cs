@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.ComponentModel;
-using GrapeCity.DataVisualization.Chart.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Components.Text;
-using GrapeCity.DataVisualization.Chart.Components.Text.RichText;
-using GrapeCity.DataVisualization.Chart.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

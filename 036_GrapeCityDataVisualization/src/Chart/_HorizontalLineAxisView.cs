@@ -5,7 +5,6 @@ namespace GrapeCity.DataVisualization.Chart
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using GrapeCity.DataVisualization.Drawing;
 
     public class _HorizontalLineAxisView<TCoordinateSystemView> : _BaseLineAxisView<TCoordinateSystemView> where TCoordinateSystemView : ICoordinateSystemView
     {

@@ -1,6 +1,4 @@
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Polar;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Infographics;
-using GrapeCity.DataVisualization.Infographics.Implementations;
 using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 namespace GrapeCity.DataVisualization.Chart

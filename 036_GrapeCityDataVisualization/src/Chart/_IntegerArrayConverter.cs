@@ -1,7 +1,5 @@
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 using System.Text.Json;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Options;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,7 +1,5 @@
 using System.Text.Json;
-using GrapeCity.DataVisualization.Chart.Options;
 using System;
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 namespace GrapeCity.DataVisualization.Chart
 {
 	/// <summary>

@@ -1,16 +1,8 @@
-using GrapeCity.DataVisualization.Chart.CSharp;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 
 using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Chart.Series.Base;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Base;
-using GrapeCity.DataVisualization.Chart.Styles.Base;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

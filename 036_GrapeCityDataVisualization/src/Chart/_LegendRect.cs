@@ -1,6 +1,5 @@
 using GrapeCity.DataVisualization;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 using System.Text.Json;
-using GrapeCity.DataVisualization.TypeScript.Json;
 namespace GrapeCity.DataVisualization.Chart
 {
     ///<summary>

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Drawing;
     using GrapeCity.DataVisualization.Options;
 
     public class _LineAnnotationDefinition : _BaseAnnotationOverlayDefinition<ILineOverlayOption>,

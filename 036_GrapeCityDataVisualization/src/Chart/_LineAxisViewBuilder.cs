@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.CoordinatesSystem;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,12 +1,7 @@
-using GrapeCity.DataVisualization.Chart.CSharp;
 using GrapeCity.DataVisualization.TypeScript;
 
 using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Chart.Styles.Base;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Drawing.Internal;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Parallel;
-using GrapeCity.DataVisualization.Components;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Components;
 
 namespace GrapeCity.DataVisualization.Chart
 {

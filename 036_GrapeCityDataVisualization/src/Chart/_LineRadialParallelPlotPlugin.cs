@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.DataVisualization.Components;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

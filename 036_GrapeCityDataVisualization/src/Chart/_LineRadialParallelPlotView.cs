@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Parallel;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Parallel;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,11 +1,7 @@
-using GrapeCity.DataVisualization.Chart.Core;
-using GrapeCity.DataVisualization.ComponentModel;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Basic;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.BasicShapes;
 
 namespace GrapeCity.DataVisualization.Chart
 {

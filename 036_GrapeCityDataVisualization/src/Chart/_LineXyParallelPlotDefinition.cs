@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Parallel;
 
 namespace GrapeCity.DataVisualization.Chart
 {

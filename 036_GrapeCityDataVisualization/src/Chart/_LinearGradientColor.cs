@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Mathematics;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Ticks;
 using GrapeCity.DataVisualization.TypeScript;
 using static GrapeCity.DataVisualization.TypeScript.Functions;
 

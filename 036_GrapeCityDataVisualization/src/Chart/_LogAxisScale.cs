@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.ComponentModel.Errors;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

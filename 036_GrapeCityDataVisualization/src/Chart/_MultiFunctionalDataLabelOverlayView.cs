@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Mapping;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

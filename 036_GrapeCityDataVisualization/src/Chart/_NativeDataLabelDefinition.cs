@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Chart

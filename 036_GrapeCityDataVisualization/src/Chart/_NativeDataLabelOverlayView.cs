@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Common;
 
 namespace GrapeCity.DataVisualization.Chart
 {

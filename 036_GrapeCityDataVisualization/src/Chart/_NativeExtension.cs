@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Text.Json.Serialization;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
 using System;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,13 +1,7 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Layout;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
-using GrapeCity.Primitives.Chart._Angle;
-using GrapeCity.Primitives.Chart._Base;
-using GrapeCity.Primitives.Chart._Version;
-using GrapeCity.Primitives.Chart._Profile;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.TD.Json;
 using System.Text.Json;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 using System.Text.Json;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.TypeScript.Json;
 using System.Text.Json;
 using static GrapeCity.DataVisualization.TypeScript.ExceptionExtension;
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Options;
 using System;

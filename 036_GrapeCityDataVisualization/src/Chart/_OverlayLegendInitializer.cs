@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

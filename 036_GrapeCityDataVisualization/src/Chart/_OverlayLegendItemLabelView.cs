@@ -1,8 +1,5 @@
 using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Drawing.Internal;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,9 +1,7 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Rendering.Graphics;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Typography;
     using System;
     using System.Collections.Generic;
 

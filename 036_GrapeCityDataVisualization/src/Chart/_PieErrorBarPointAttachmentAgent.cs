@@ -1,9 +1,5 @@
 using System;
-using GrapeCity.DataVisualization.Chart.CartesianChart.Axis;
-using GrapeCity.DataVisualization.Chart.CartesianChart.Series;
-using GrapeCity.DataVisualization.Chart.CartesianChart.View;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Themes;
 using GrapeCity.DataVisualization.TypeScript;
 using _ViewUtility = GrapeCity.DataVisualization.Chart._ViewUtility;
 

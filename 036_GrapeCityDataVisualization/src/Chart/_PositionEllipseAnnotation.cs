@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Drawing;
 
     public class _PositionEllipseAnnotation : _PositionRectangleAnnotation
     {

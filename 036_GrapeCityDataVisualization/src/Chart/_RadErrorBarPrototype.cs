@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Themes;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

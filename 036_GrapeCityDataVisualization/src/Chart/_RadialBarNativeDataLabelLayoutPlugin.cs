@@ -3,7 +3,6 @@ using static GrapeCity.DataVisualization.SR;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infrastructure.Json;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.PlugIns.RadarChart;
-using GrapeCity.DataVisualization.Chart.Radar;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Util.HTMLParser.ParsingBlocks.Text;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,11 +1,6 @@
 using System;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.PolarChart;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Chart.Interactions;
-using GrapeCity.DataVisualization.Chart.SVGRender;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 
 

@@ -1,32 +1,9 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Geometry;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Chart.Styles.Visual;
-using GrapeCity.DataVisualization.Chart.Limitations;
-using GrapeCity.DataVisualization.Chart.Options.Converters;
 using System.Linq;
-using GrapeCity.DataVisualization.Chart.Services;
-using GrapeCity.DataVisualization.Chart.Palettes;
-using GrapeCity.DataVisualization.Chart.Utilities;
-using GrapeCity.DataVisualization.Chart.Utilities.Converters;
-using GrapeCity.DataVisualization.Chart.Data;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Series;
-using GrapeCity.DataVisualization.Chart.Annotation;
-using GrapeCity.DataVisualization.Chart.Annotation.AnnotationObject;
-using GrapeCity.DataVisualization.Chart.Layer;
-using GrapeCity.DataVisualization.Chart.Axis;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
-using GrapeCity.DataVisualization.Chart._Interaction;
-using GrapeCity.DataVisualization.Chart.Trend;
-using GrapeCity.DataVisualization.Chart.ErrorBar;
-using GrapeCity.DataVisualization.Chart.ToolTip;
-using GrapeCity.DataVisualization.Chart.Animations;
-using GrapeCity.DataVisualization.Chart.MarkerType;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using static GrapeCity.DataVisualization.TypeScript.Functions;

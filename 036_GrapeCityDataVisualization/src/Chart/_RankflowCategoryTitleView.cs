@@ -3,10 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
     using GrapeCity.DataVisualization.Options;
 
     using System;
-    using GrapeCity.DataVisualization.Infographics;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Chart.Models;
-    using GrapeCity.DataVisualization.Chart.Axes;
     using GrapeCity.DataVisualization.Options;
 
     public class _RankflowCategoryTitleView : _BaseRankflowLabelView<IRankflowPlotView> 

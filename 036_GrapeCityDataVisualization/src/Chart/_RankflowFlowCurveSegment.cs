@@ -1,6 +1,4 @@
-using GrapeCity.DataVisualization.Drawing;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Components;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.Rendering;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Utilities;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Runtime.CompilerServices;
 using static GrapeCity.DataVisualization.TypeScript.Functions;

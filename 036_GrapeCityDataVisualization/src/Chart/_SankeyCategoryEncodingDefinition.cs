@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.DataVisualization.Plot;
 using static GrapeCity.DataVisualization.TypeScript.Booleans;
 using static GrapeCity.DataVisualization.TypeScript.Numbers;
 using static GrapeCity.DataVisualization.TypeScript.Strings;

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using static GrapeCity.DataVisualization.TypeScript.Extensions;

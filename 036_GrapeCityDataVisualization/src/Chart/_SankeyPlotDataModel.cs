@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Plot;
 using static GrapeCity.DataVisualization.TypeScript.Booleans;
 using static GrapeCity.DataVisualization.TypeScript.Numbers;
 using static GrapeCity.DataVisualization.TypeScript.Strings;

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Plot;
 using static GrapeCity.DataVisualization.TypeScript.Booleans;
 using static GrapeCity.DataVisualization.TypeScript.Numbers;
 using static GrapeCity.DataVisualization.TypeScript.Strings;

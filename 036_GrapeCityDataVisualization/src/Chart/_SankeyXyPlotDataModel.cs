@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Plot;
 using static GrapeCity.DataVisualization.TypeScript.Booleans;
 using static GrapeCity.DataVisualization.TypeScript.Numbers;
 using static GrapeCity.DataVisualization.TypeScript.Strings;

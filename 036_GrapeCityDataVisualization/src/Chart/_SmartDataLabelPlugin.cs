@@ -1,7 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using System;
-    using TS;
     using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
     public class _SmartDataLabelPlugin : IDataLabelDefinitionBuilder, IQueryInterface, IPlugin

@@ -1,6 +1,5 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
 using System.Collections.Generic;
 
 using GrapeCity.DataVisualization.TypeScript;

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 namespace GrapeCity.DataVisualization.Chart
 {
     public class _StockLegendEncodingDefinitionBuilder : _LegendEncodingDefinitionBuilder, IPlugin, IQueryInterface

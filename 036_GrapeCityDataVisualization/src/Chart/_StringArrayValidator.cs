@@ -1,7 +1,5 @@
 using System.Text.Json;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,4 @@
 using System.Text.Json;
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 namespace GrapeCity.DataVisualization.Chart
 {
 	/// <summary>

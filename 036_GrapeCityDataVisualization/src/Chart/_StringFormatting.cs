@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Data;
 namespace GrapeCity.DataVisualization.Chart{
 public class _StringFormatting:IStringFormatting,IStringFormatBuilder,IQueryInterface{
 public IStringFormatting build(){

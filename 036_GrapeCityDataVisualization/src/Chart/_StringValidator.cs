@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Options._Internal;
 namespace GrapeCity.DataVisualization.Chart
 {
 	/// <summary>

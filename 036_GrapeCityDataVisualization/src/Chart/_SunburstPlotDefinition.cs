@@ -1,7 +1,4 @@
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Toolkit.CustomAttributes;
 
-using GrapeCity.DataVisualization.Chart.Components.CoordinateSystem.PolarCoordinateSystem;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Style;
 
 namespace GrapeCity.DataVisualization.Chart
 {

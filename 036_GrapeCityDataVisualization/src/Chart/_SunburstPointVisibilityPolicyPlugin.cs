@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.COM;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>

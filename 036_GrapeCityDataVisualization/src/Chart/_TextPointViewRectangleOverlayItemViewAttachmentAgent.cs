@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Core;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 #if JS

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.PluginTools;
 using Options = GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Infrastructure;
-using GrapeCity.DataVisualization.Infrastructure;
 using System;
 
 

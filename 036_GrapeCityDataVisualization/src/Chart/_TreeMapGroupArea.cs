@@ -1,7 +1,4 @@
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.COM;
 
 namespace GrapeCity.DataVisualization.Chart
 {

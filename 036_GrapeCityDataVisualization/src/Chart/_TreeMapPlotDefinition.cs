@@ -1,8 +1,4 @@
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.COM;
-using GrapeCity.DataVisualization.Chart._2DProvide;
 
 namespace GrapeCity.DataVisualization.Chart
 {

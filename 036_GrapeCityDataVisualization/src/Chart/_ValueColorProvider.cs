@@ -1,7 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Rendering.Graphics;
     using GrapeCity.DataVisualization.TypeScript;
     using System.Collections.Generic;
 

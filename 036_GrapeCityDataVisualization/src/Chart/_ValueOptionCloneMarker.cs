@@ -1,7 +1,5 @@
 using GrapeCity.DataVisualization.Options;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Ordinal;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.PluginTools;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,9 +1,7 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
 using static GrapeCity.DataVisualization.TypeScript.Globals;
 using Options = GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {

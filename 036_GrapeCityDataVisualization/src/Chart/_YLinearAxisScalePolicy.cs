@@ -3,10 +3,8 @@ using Size = GrapeCity.DataVisualization.TypeScript.Size;
 using StringBuilder = GrapeCity.DataVisualization.TypeScript.StringBuilder;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Style;
 using System;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

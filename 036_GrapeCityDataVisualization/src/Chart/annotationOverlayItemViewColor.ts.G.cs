@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using TS;
 
     public class _AnnotationOverlayItemViewColorBuilder
     {

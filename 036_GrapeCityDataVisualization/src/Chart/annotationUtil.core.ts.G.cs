@@ -3,7 +3,6 @@ namespace GrapeCity.DataVisualization.Chart
     using System;
     using System.Collections.Generic;
     using Math = TypeScript.Math;
-    using TS;
     using TypeScript;
 
     public class AnnotationLib

@@ -2,14 +2,9 @@ using GrapeCity.DataVisualization.Chart;
 using System;
 using System.Text.Json;
 using GrapeCity.Common;
-using GrapeCity.Compatibility;
-using GrapeCity.Compatibility.FSharp.Core;
-using GrapeCity.Compatibility.FSharp.Collections;
 using static GrapeCity.Compatibility.FSharp.Core.OperatorIntrinsics;
 using static GrapeCity.Compatibility.FSharp.Core.ExtraTopLevelOperators;
-using GrapeCity.DataVisualization.Chart.Components.FSharpJson;
 using System.Text.Json.Serialization;
-using GrapeCity.DataVisualization.Chart.InternalExtensions;
 
 namespace GrapeCity.DataVisualization.Options {
 public class _StockFieldOption : _Option, IStockFieldOption /* Implements IOption */

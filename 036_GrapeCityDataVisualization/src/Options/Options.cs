@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Chart.Components.Options.Options2;
 
 namespace GrapeCity.DataVisualization.Options
 {
