@@ -58,6 +58,22 @@ namespace GrapeCity.SpreadSheet.Design.Common
         }
 
         /// <summary>
+        /// Runs the handlers as <see cref="InvokeCommand"/> does; the first handler's exception faults the returned task.
+        /// </summary>
+        public RemoteTask InvokeCommandAsync(GlobalCommandExecutedEventArgs e)
+        {
+            try
+            {
+                SafeInvokeCommandExecuted(e);
+                return RemoteTask.CompletedTask;
+            }
+            catch (Exception ex)
+            {
+                return System.Threading.Tasks.Task.FromException(ex).AsRemoteTask();
+            }
+        }
+
+        /// <summary>
         /// Starts the server.
         /// </summary>
         public void StartServer()
