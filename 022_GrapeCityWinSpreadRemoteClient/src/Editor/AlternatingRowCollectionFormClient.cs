@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
@@ -29,5 +30,8 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _getUpdatedAlternatingRowItem = Client.Protocol.GetEndpoint<GetUpdatedAlternatingRowEndpoint>().GetSender(Client);
             _okClick = Client.Protocol.GetEndpoint<AlternatingRowCollectionOKClickEndpoint>().GetSender(Client);
         }
+        public AlternatingRowItem[] GetItems() => _getAlternatingRowItems.Send(new GetAlternatingRowCollectionRequest(ViewModel)).Items.Select(AlternatingRowItem.FromData).ToArray();
+        public AlternatingRowItem GetUpdatedItem(int index) => AlternatingRowItem.FromData(_getUpdatedAlternatingRowItem.Send(new GetUpdatedAlternatingRowRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new AlternatingRowCollectionOKClickRequest(ViewModel));
     }
 }

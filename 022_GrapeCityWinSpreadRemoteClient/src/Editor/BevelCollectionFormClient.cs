@@ -1,3 +1,4 @@
+using System.Linq;
 namespace GrapeCity.Win.Spread.RemoteClient.Editor
 {
     using Microsoft.DotNet.DesignTools.Client.Views;
@@ -31,5 +32,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveDownBevelItem = Client.Protocol.GetEndpoint<MoveDownBevelEndpoint>().GetSender(Client);
             
         }
+        public BevelItem AddItem(string type) => BevelItem.FromData(_addBevelItem.Send(new AddBevelRequest(ViewModel, type)).Item);
+        public BevelItem[] GetItems() => _getBevelItems.Send(new GetBevelCollectionRequest(ViewModel)).Items.Select(BevelItem.FromData).ToArray();
+        public BevelItem GetUpdatedItem(int index) => BevelItem.FromData(_getUpdatedBevelItem.Send(new GetUpdatedBevelRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new BevelCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeBevelItem.Send(new RemoveBevelRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpBevelItem.Send(new MoveUpBevelRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownBevelItem.Send(new MoveDownBevelRequest(ViewModel, index));
     }
 }

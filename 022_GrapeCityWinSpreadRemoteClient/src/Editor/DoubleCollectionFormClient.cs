@@ -1,3 +1,4 @@
+using System.Linq;
 namespace GrapeCity.Win.Spread.RemoteClient.Editor
 {
     using Microsoft.DotNet.DesignTools.Client.Views;
@@ -31,5 +32,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveDownDoubleItem = Client.Protocol.GetEndpoint<MoveDownDoubleEndpoint>().GetSender(Client);
            
         }
+        public DoubleItem AddItem() => DoubleItem.FromData(_addDoubleItem.Send(new AddDoubleRequest(ViewModel)).Item);
+        public DoubleItem[] GetItems() => _getDoubleItems.Send(new GetDoubleCollectionRequest(ViewModel)).Items.Select(DoubleItem.FromData).ToArray();
+        public void UpdateItem(int index, double value) => _updateDoubleItem.Send(new UpdateDoubleRequest(ViewModel, index, value));
+        public void OKClick() => _okClick.Send(new DoubleCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeDoubleItem.Send(new RemoveDoubleRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpDoubleItem.Send(new MoveUpDoubleRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownDoubleItem.Send(new MoveDownDoubleRequest(ViewModel, index));
     }
 }

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
+using CollectionEditor = Microsoft.DotNet.DesignTools.Client.Editors.CollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints;
 
 namespace GrapeCity.Win.Spread.RemoteClient.Editor

@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Win.Spread.Protocol.Endpoints;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
@@ -34,5 +35,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveUpFillItem = (Endpoint<MoveUpFillRequest, MoveUpFillResponse>.Sender)base.Client.Protocol.GetEndpoint<MoveUpFillEndpoint>().GetSender(base.Client);
             _moveDownFillItem = (Endpoint<MoveDownFillRequest, MoveDownFillResponse>.Sender)base.Client.Protocol.GetEndpoint<MoveDownFillEndpoint>().GetSender(base.Client);
         }
+        public FillItem AddItem(string type) => FillItem.FromData(_addFillItem.Send(new AddFillRequest(ViewModel, type)).Item);
+        public FillItem[] GetItems() => _getFillItems.Send(new GetFillCollectionRequest(ViewModel)).Items.Select(FillItem.FromData).ToArray();
+        public FillItem GetUpdatedItem(int index) => FillItem.FromData(_getUpdatedFillItem.Send(new GetUpdatedFillRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new FillCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeFillItem.Send(new RemoveFillRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpFillItem.Send(new MoveUpFillRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownFillItem.Send(new MoveDownFillRequest(ViewModel, index));
     }
 }

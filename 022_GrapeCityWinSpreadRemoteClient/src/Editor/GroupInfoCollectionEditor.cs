@@ -246,5 +246,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveDownGroupInfoItem = Client.Protocol.GetEndpoint<GroupInfoCollection.MoveDownGroupInfoEndpoint>().GetSender(Client);
         }
 
+        public GroupInfoItem AddItem() => GroupInfoItem.FromData(_addGroupInfoItem.Send(new GroupInfoCollection.AddGroupInfoRequest(ViewModel)).Item);
+        public GroupInfoItem[] GetItems() => _getGroupInfoItems.Send(new GroupInfoCollection.GetGroupInfoCollectionRequest(ViewModel)).Items.Select(GroupInfoItem.FromData).ToArray();
+        public GroupInfoItem GetUpdatedItem(int index) => GroupInfoItem.FromData(_getUpdatedGroupInfoItem.Send(new GroupInfoCollection.GetUpdatedGroupInfoRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new GroupInfoCollection.GroupInfoCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeGroupInfoItem.Send(new GroupInfoCollection.RemoveGroupInfoRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpGroupInfoItem.Send(new GroupInfoCollection.MoveUpGroupInfoRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownGroupInfoItem.Send(new GroupInfoCollection.MoveDownGroupInfoRequest(ViewModel, index));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
@@ -36,5 +37,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveDownLabelAreaItem = Client.Protocol.GetEndpoint<MoveDownLabelAreaEndpoint>().GetSender(Client);
         }
 
+        public LabelAreaItem AddItem() => LabelAreaItem.FromData(_addLabelAreaItem.Send(new AddLabelAreaRequest(ViewModel)).Item);
+        public LabelAreaItem[] GetItems() => _getLabelAreaItems.Send(new GetLabelAreaCollectionRequest(ViewModel)).Items.Select(LabelAreaItem.FromData).ToArray();
+        public LabelAreaItem GetUpdatedItem(int index) => LabelAreaItem.FromData(_getUpdatedLabelAreaItem.Send(new GetUpdatedLabelAreaRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new LabelAreaCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeLabelAreaItem.Send(new RemoveLabelAreaRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpLabelAreaItem.Send(new MoveUpLabelAreaRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownLabelAreaItem.Send(new MoveDownLabelAreaRequest(ViewModel, index));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
@@ -35,5 +36,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveDownLegendAreaItem = Client.Protocol.GetEndpoint<MoveDownLegendAreaEndpoint>().GetSender(Client);
         }
 
+        public LegendAreaItem AddItem() => LegendAreaItem.FromData(_addLegendAreaItem.Send(new AddLegendAreaRequest(ViewModel)).Item);
+        public LegendAreaItem[] GetItems() => _getLegendAreaItems.Send(new GetLegendAreaCollectionRequest(ViewModel)).Items.Select(LegendAreaItem.FromData).ToArray();
+        public LegendAreaItem GetUpdatedItem(int index) => LegendAreaItem.FromData(_getUpdatedLegendAreaItem.Send(new GetUpdatedLegendAreaRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new LegendAreaCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeLegendAreaItem.Send(new RemoveLegendAreaRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpLegendAreaItem.Send(new MoveUpLegendAreaRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownLegendAreaItem.Send(new MoveDownLegendAreaRequest(ViewModel, index));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Win.Spread.Protocol.Endpoints.LightCollection;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -31,5 +32,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveUpLightItem = Client.Protocol.GetEndpoint<MoveUpLightEndpoint>().GetSender(Client);
             _moveDownLightItem = Client.Protocol.GetEndpoint<MoveDownLightEndpoint>().GetSender(Client);
         }
+        public LightItem AddItem(string type) => LightItem.FromData(_addLightItem.Send(new AddLightRequest(ViewModel, type)).Item);
+        public LightItem[] GetItems() => _getLightItems.Send(new GetLightCollectionRequest(ViewModel)).Items.Select(LightItem.FromData).ToArray();
+        public LightItem GetUpdatedItem(int index) => LightItem.FromData(_getUpdatedLightItem.Send(new GetUpdatedLightRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new LightCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeLightItem.Send(new RemoveLightRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpLightItem.Send(new MoveUpLightRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownLightItem.Send(new MoveDownLightRequest(ViewModel, index));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Win.Spread.Protocol.Endpoints.LineCollection;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -30,5 +31,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveUpLineItem = Client.Protocol.GetEndpoint<MoveUpLineEndpoint>().GetSender(Client);
             _moveDownLineItem = Client.Protocol.GetEndpoint<MoveDownLineEndpoint>().GetSender(Client);
         }
+        public LineItem AddItem(string type) => LineItem.FromData(_addLineItem.Send(new AddLineRequest(ViewModel, type)).Item);
+        public LineItem[] GetItems() => _getLineItems.Send(new GetLineCollectionRequest(ViewModel)).Items.Select(LineItem.FromData).ToArray();
+        public LineItem GetUpdatedItem(int index) => LineItem.FromData(_getUpdatedLineItem.Send(new GetUpdatedLineRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new LineCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeLineItem.Send(new RemoveLineRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpLineItem.Send(new MoveUpLineRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownLineItem.Send(new MoveDownLineRequest(ViewModel, index));
     }
 }

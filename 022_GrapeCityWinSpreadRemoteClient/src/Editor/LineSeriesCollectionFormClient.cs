@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client;
 using Microsoft.DotNet.DesignTools.Client.Editors;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -37,5 +38,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         private readonly Endpoint<RemoveLineSeriesRequest, RemoveLineSeriesResponse>.Sender _removeLineSeriesItem;
         private readonly Endpoint<MoveUpLineSeriesRequest, MoveUpLineSeriesResponse>.Sender _moveUpLineSeriesItem;
         private readonly Endpoint<MoveDownLineSeriesRequest, MoveDownLineSeriesResponse>.Sender _moveDownLineSeriesItem;
+        public LineSeriesItem AddItem() => LineSeriesItem.FromData(_addLineSeriesItem.Send(new AddLineSeriesRequest(ViewModel)).Item);
+        public LineSeriesItem[] GetItems() => _getLineSeriesItems.Send(new GetLineSeriesCollectionRequest(ViewModel)).Items.Select(LineSeriesItem.FromData).ToArray();
+        public LineSeriesItem GetUpdatedItem(int index) => LineSeriesItem.FromData(_getUpdatedLineSeriesItem.Send(new GetUpdatedLineSeriesRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new LineSeriesCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeLineSeriesItem.Send(new RemoveLineSeriesRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpLineSeriesItem.Send(new MoveUpLineSeriesRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownLineSeriesItem.Send(new MoveDownLineSeriesRequest(ViewModel, index));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client;
 using Microsoft.DotNet.DesignTools.Client.Editors;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -36,5 +37,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         private readonly Endpoint<RemoveMarkerRequest, RemoveMarkerResponse>.Sender _removeMarkerItem;
         private readonly Endpoint<MoveUpMarkerRequest, MoveUpMarkerResponse>.Sender _moveUpMarkerItem;
         private readonly Endpoint<MoveDownMarkerRequest, MoveDownMarkerResponse>.Sender _moveDownMarkerItem;
+        public MarkerItem AddItem(string type) => MarkerItem.FromData(_addMarkerItem.Send(new AddMarkerRequest(ViewModel, type)).Item);
+        public MarkerItem[] GetItems() => _getMarkerItems.Send(new GetMarkerCollectionRequest(ViewModel)).Items.Select(MarkerItem.FromData).ToArray();
+        public MarkerItem GetUpdatedItem(int index) => MarkerItem.FromData(_getUpdatedMarkerItem.Send(new GetUpdatedMarkerRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new MarkerCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeMarkerItem.Send(new RemoveMarkerRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpMarkerItem.Send(new MoveUpMarkerRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownMarkerItem.Send(new MoveDownMarkerRequest(ViewModel, index));
     }
 }

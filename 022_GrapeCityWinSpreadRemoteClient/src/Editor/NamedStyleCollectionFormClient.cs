@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Win.Spread.Protocol.Endpoints.NamedStyleCollection;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -42,5 +43,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveUpNamedStyleItem = Client.Protocol.GetEndpoint<MoveUpNamedStyleEndpoint>().GetSender(Client);
             _moveDownNamedStyleItem = Client.Protocol.GetEndpoint<MoveDownNamedStyleEndpoint>().GetSender(Client);
         }
+        public NamedStyleItem AddItem() => NamedStyleItem.FromData(_addNamedStyleItem.Send(new AddNamedStyleRequest(ViewModel)).Item);
+        public NamedStyleItem[] GetItems() => _getNamedStyleItems.Send(new GetNamedStyleCollectionRequest(ViewModel)).Items.Select(NamedStyleItem.FromData).ToArray();
+        public NamedStyleItem GetUpdatedItem(int index) => NamedStyleItem.FromData(_getUpdatedNamedStyleItem.Send(new GetUpdatedNamedStyleRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new NamedStyleCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeNamedStyleItem.Send(new RemoveNamedStyleRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpNamedStyleItem.Send(new MoveUpNamedStyleRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownNamedStyleItem.Send(new MoveDownNamedStyleRequest(ViewModel, index));
     }
 }

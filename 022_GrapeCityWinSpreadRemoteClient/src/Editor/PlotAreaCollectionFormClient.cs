@@ -54,7 +54,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         // Public Core Functions //
         public PlotAreaItem[] GetItems()
             => _getPlotAreaItems
-                .Send(new GetPlotAreaCollectionRequest())
+                .Send(new GetPlotAreaCollectionRequest(ViewModel))
                 .Items
                 .Select(i => PlotAreaItem.FromData(i))
                 .ToArray();
@@ -66,7 +66,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         public PlotAreaItem GetUpdatedItem(int itemIndex)
             => PlotAreaItem.FromData(
                 _getUpdatedPlotAreaItem
-                    .Send(new GetUpdatedPlotAreaRequest { ItemIndex = itemIndex })
+                    .Send(new GetUpdatedPlotAreaRequest(ViewModel, itemIndex))
                     .Item
             );
 
@@ -77,7 +77,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         public PlotAreaItem AddItem(string itemType)
             => PlotAreaItem.FromData(
                 _addPlotAreaItem
-                    .Send(new AddPlotAreaRequest { Type = itemType })
+                    .Send(new AddPlotAreaRequest(ViewModel, itemType))
                     .Item
             );
 
@@ -87,7 +87,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         /// </summary>
         public void RemoveItem(int index)
             => _removePlotAreaItem
-                .Send(new RemovePlotAreaRequest { Index = index });
+                .Send(new RemovePlotAreaRequest(ViewModel, index));
 
         /// <summary>
         /// Tells the server to commit the edits; the form sets its DialogResult only after this
@@ -95,14 +95,14 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         /// </summary>
         public void OKClick()
             => _okClick
-                .Send(new PlotAreaCollectionOKClickRequest());
+                .Send(new PlotAreaCollectionOKClickRequest(ViewModel));
 
         /// <summary>
         /// Callers must not pass index 0 to MoveUp or the last index to MoveDown, because the form
         /// mirrors the swap locally without checking.
         /// </summary>
-        public void MoveUp(int index) => _moveUpPlotAreaItem.Send(new MoveUpPlotAreaRequest { Index = index });
+        public void MoveUp(int index) => _moveUpPlotAreaItem.Send(new MoveUpPlotAreaRequest(ViewModel, index));
 
-        public void MoveDown(int index) => _moveDownPlotAreaItem.Send(new MoveDownPlotAreaRequest { Index = index });
+        public void MoveDown(int index) => _moveDownPlotAreaItem.Send(new MoveDownPlotAreaRequest(ViewModel, index));
     }
 }

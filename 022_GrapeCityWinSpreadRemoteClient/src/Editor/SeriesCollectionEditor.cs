@@ -61,7 +61,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
                 Name = "SeriesCollectionEditor";
 
                 // Get the type of object
-                var type = client.Context.Instance.GetTypeIdentity().FullName;
+                var type = Context.Instance.GetTypeIdentity().FullName;
                 // The types offered for new series depend on the plot area being edited. The names
                 // are sent to the server as they are, so each one must be a series type the server
                 // can create.

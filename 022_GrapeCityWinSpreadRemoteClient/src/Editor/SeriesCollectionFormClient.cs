@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
@@ -35,5 +36,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveDownSeriesItem = Client.Protocol.GetEndpoint<MoveDownSeriesEndpoint>().GetSender(Client);
 
         }
+        public SeriesItem AddItem(string type) => SeriesItem.FromData(_addSeriesItem.Send(new AddSeriesRequest(ViewModel, type)).Item);
+        public SeriesItem[] GetItems() => _getSeriesItems.Send(new GetSeriesCollectionRequest(ViewModel)).Items.Select(SeriesItem.FromData).ToArray();
+        public SeriesItem GetUpdatedItem(int index) => SeriesItem.FromData(_getUpdatedSeriesItem.Send(new GetUpdatedSeriesRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new SeriesCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeSeriesItem.Send(new RemoveSeriesRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpSeriesItem.Send(new MoveUpSeriesRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownSeriesItem.Send(new MoveDownSeriesRequest(ViewModel, index));
    }
 }

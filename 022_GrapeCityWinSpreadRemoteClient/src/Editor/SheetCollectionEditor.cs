@@ -16,7 +16,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
     /// Collection editor for a workbook's sheets. While the workbook structure is protected,
     /// adding, removing and reordering sheets are blocked.
     /// </summary>
-    public class SheetCollectionEditor : CollectionEditor
+    public partial class SheetCollectionEditor : CollectionEditor
     {
         public SheetCollectionEditor(Type collectionType)
             : base(collectionType)

@@ -65,7 +65,7 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
 
         public SpreadChartItem[] GetItems()
         {
-            Ja.GetSpreadChartCollectionResponse response = _getSpreadChartItems(new Ja.GetSpreadChartCollectionRequest());
+            Ja.GetSpreadChartCollectionResponse response = _getSpreadChartItems.Send(new Ja.GetSpreadChartCollectionRequest(ViewModel));
             // This keeps the server order, which the index-based calls below rely on.
             return response.Items.Select(i => SpreadChartItem.FromData(i)).ToArray();
         }
@@ -74,29 +74,29 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         /// The index is the item's position before the move, and the response is not used.
         /// </summary>
         public void MoveUp(int index) =>
-            _ = _moveUpSpreadChartItem(new Ja.MoveUpSpreadChartRequest(index));
+            _ = _moveUpSpreadChartItem.Send(new Ja.MoveUpSpreadChartRequest(ViewModel, index));
 
         public void MoveDown(int index) =>
-            _ = _moveDownSpreadChartItem(new Ja.MoveDownSpreadChartRequest(index));
+            _ = _moveDownSpreadChartItem.Send(new Ja.MoveDownSpreadChartRequest(ViewModel, index));
 
         public SpreadChartItem GetUpdatedItem(int index)
         {
-            Ja.GetUpdatedSpreadChartResponse response = _getUpdatedSpreadChartItem(new Ja.GetUpdatedSpreadChartRequest(index));
+            Ja.GetUpdatedSpreadChartResponse response = _getUpdatedSpreadChartItem.Send(new Ja.GetUpdatedSpreadChartRequest(ViewModel, index));
             return SpreadChartItem.FromData(response.Item);
         }
 
         public SpreadChartItem AddItem(string itemType)
         {
-            Ja.AddSpreadChartResponse response = _addSpreadChartItem(new Ja.AddSpreadChartRequest(itemType));
+            Ja.AddSpreadChartResponse response = _addSpreadChartItem.Send(new Ja.AddSpreadChartRequest(ViewModel, itemType));
             return SpreadChartItem.FromData(response.Item);
         }
 
         public void RemoveItem(int index) =>
-            _ = _removeSpreadChartItem(new Ja.RemoveSpreadChartRequest(index));
+            _ = _removeSpreadChartItem.Send(new Ja.RemoveSpreadChartRequest(ViewModel, index));
 
         public void OKClick()
         {
-            _ = _okClick(new Ja.SpreadChartCollectionOKClickRequest());
+            _ = _okClick.Send(new Ja.SpreadChartCollectionOKClickRequest(ViewModel));
         }
     }
 }

@@ -159,6 +159,11 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
                 _getStringItems = Client.Protocol.GetEndpoint<Ja.GetStringCollectionEndpoint>().GetSender(Client);
                 _okClick = Client.Protocol.GetEndpoint<Ja.StringCollectionOKClickEndpoint>().GetSender(Client);
             }
+
+            public string GetText() => _getStringItems.Send(new Ja.GetStringCollectionRequest(ViewModel)).Text;
+
+            /// <summary>Sends the edited text; false when the server did not accept it.</summary>
+            public bool OKClick(string text) => _okClick.Send(new Ja.StringCollectionOKClickRequest(ViewModel, text)).Completed;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -36,5 +37,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveUpStripeItem = Client.Protocol.GetEndpoint<MoveUpStripeEndpoint>().GetSender(Client);
             _moveDownStripeItem = Client.Protocol.GetEndpoint<MoveDownStripeEndpoint>().GetSender(Client);
         }
+        public StripeItem AddItem() => StripeItem.FromData(_addStripeItem.Send(new AddStripeRequest(ViewModel)).Item);
+        public StripeItem[] GetItems() => _getStripeItems.Send(new GetStripeCollectionRequest(ViewModel)).Items.Select(StripeItem.FromData).ToArray();
+        public StripeItem GetUpdatedItem(int index) => StripeItem.FromData(_getUpdatedStripeItem.Send(new GetUpdatedStripeRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new StripeCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeStripeItem.Send(new RemoveStripeRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpStripeItem.Send(new MoveUpStripeRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownStripeItem.Send(new MoveDownStripeRequest(ViewModel, index));
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.DotNet.DesignTools.Client;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -35,5 +36,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
             _moveUpTouchZoomSnapPointItem = Client.Protocol.GetEndpoint<MoveUpTouchZoomSnapPointEndpoint>().GetSender(Client);
             _moveDownTouchZoomSnapPointItem = Client.Protocol.GetEndpoint<MoveDownTouchZoomSnapPointEndpoint>().GetSender(Client);
         }
+        public TouchZoomSnapPointItem AddItem() => TouchZoomSnapPointItem.FromData(_addTouchZoomSnapPointItem.Send(new AddTouchZoomSnapPointRequest(ViewModel)).Item);
+        public TouchZoomSnapPointItem[] GetItems() => _getTouchZoomSnapPointItems.Send(new GetTouchZoomSnapPointsRequest(ViewModel)).Items.Select(TouchZoomSnapPointItem.FromData).ToArray();
+        public void UpdateItem(int index, float value) => _updateTouchZoomSnapPointItem.Send(new UpdateTouchZoomSnapPointRequest(ViewModel, index, value));
+        public void OKClick() => _okClick.Send(new TouchZoomSnapPointsOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeTouchZoomSnapPointItem.Send(new RemoveTouchZoomSnapPointRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpTouchZoomSnapPointItem.Send(new MoveUpTouchZoomSnapPointRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownTouchZoomSnapPointItem.Send(new MoveDownTouchZoomSnapPointRequest(ViewModel, index));
     }
 }

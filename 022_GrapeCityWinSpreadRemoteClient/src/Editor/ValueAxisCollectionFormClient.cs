@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Win.Spread.Protocol.Endpoints.ValueAxisCollection;
 using Microsoft.DotNet.DesignTools.Client.Proxies;
 using Microsoft.DotNet.DesignTools.Client.Views;
@@ -38,5 +39,12 @@ namespace GrapeCity.Win.Spread.RemoteClient.Editor
         private readonly Endpoint<RemoveValueAxisRequest, RemoveValueAxisResponse>.Sender _removeValueAxisItem;
         private readonly Endpoint<MoveUpValueAxisRequest, MoveUpValueAxisResponse>.Sender _moveUpValueAxisItem;
         private readonly Endpoint<MoveDownValueAxisRequest, MoveDownValueAxisResponse>.Sender _moveDownValueAxisItem;
+        public ValueAxisItem AddItem() => ValueAxisItem.FromData(_addValueAxisItem.Send(new AddValueAxisRequest(ViewModel)).Item);
+        public ValueAxisItem[] GetItems() => _getValueAxisItems.Send(new GetValueAxisCollectionRequest(ViewModel)).Items.Select(ValueAxisItem.FromData).ToArray();
+        public ValueAxisItem GetUpdatedItem(int index) => ValueAxisItem.FromData(_getUpdatedValueAxisItem.Send(new GetUpdatedValueAxisRequest(ViewModel, index)).Item);
+        public void OKClick() => _okClick.Send(new ValueAxisCollectionOKClickRequest(ViewModel));
+        public void RemoveItem(int index) => _removeValueAxisItem.Send(new RemoveValueAxisRequest(ViewModel, index));
+        public void MoveUp(int index) => _moveUpValueAxisItem.Send(new MoveUpValueAxisRequest(ViewModel, index));
+        public void MoveDown(int index) => _moveDownValueAxisItem.Send(new MoveDownValueAxisRequest(ViewModel, index));
     }
 }
