@@ -5,4 +5,3 @@ namespace Microsoft.DotNet.DesignTools.Client.Proxies.Members { internal static 
 namespace Microsoft.DotNet.DesignTools.Commands { internal static class NamespaceMarker { } }
 namespace Microsoft.DotNet.DesignTools.Utilities.Serializers { internal static class NamespaceMarker { } }
 namespace Microsoft.DotNet.DesignTools.Protocol.Notifications.Wrappers { internal static class NamespaceMarker { } }
-namespace Microsoft.DotNet.DesignTools.Designers.Actions { internal static class NamespaceMarker { } }

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.TouchZoomSnapPointsEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.TouchZoomSnapPointsEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.TouchZoomSnapPoints;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

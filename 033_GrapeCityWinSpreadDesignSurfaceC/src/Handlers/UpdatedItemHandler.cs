@@ -1,5 +1,5 @@
 using System;
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.TouchZoomSnapPointsEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.TouchZoomSnapPointsEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints;
 using GrapeCity.Win.Spread.Protocol.Endpoints.TouchZoomSnapPoints;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;

@@ -1,5 +1,5 @@
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.NamedStyleCollectionEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.NamedStyleCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.NamedStyleCollection;
 using GrapeCity.Win.Spread.Protocol.Endpoints;
 

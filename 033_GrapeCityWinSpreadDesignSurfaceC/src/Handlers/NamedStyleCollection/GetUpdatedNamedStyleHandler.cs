@@ -1,4 +1,4 @@
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.NamedStyleCollectionEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.NamedStyleCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.NamedStyleCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

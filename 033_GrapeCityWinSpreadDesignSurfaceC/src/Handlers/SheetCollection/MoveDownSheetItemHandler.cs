@@ -1,4 +1,4 @@
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.SheetCollectionEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.SheetCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SheetCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.SmartPrintRuleCollectionEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.SmartPrintRuleCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SmartPrintRuleCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Spread.Design.Surface.Core.Editors.SpreadChartCollectionEditor;
+using static GrapeCity.Win.Spread.Design.Surface.Core.Editors.SpreadChartCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SpreadChartCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.DoubleCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.DoubleCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.DoubleCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 using System;

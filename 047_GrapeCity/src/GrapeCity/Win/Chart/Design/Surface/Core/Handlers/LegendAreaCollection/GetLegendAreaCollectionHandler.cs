@@ -1,5 +1,5 @@
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.LegendAreaCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.LegendAreaCollectionEditor;
 
 namespace GrapeCity.Win.Chart.Design.Surface.Core.Handlers.LegendAreaCollection
 {

@@ -1,5 +1,5 @@
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.LineCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.LineCollectionEditor;
 
 namespace GrapeCity.Win.Chart.Design.Surface.Core.Handlers.LineCollection
 {

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.LineSeriesCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.LineSeriesCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.LineSeriesCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

@@ -1,5 +1,5 @@
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.LineSeriesCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.LineSeriesCollectionEditor;
 
 namespace GrapeCity.Win.Chart.Design.Surface.Core.Handlers.LineSeriesCollection
 {

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.MarkerCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.MarkerCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.MarkerCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 using System;

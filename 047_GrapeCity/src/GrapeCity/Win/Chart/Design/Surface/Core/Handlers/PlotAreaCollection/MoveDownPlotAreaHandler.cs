@@ -1,4 +1,4 @@
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.PlotAreaCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.PlotAreaCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.PlotAreaCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 using System;

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.SeriesCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.SeriesCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.SeriesCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

@@ -1,4 +1,4 @@
-using GrapeCity.Win.Chart.Design.Surface.Core.Editors.StringCollectionEditor;
+using static GrapeCity.Win.Chart.Design.Surface.Core.Editors.StringCollectionEditor;
 using GrapeCity.Win.Spread.Protocol.Endpoints.StringCollection;
 using Microsoft.DotNet.DesignTools.Protocol.Endpoints;
 

@@ -1,0 +1,99 @@
+// Stand-in for the server-side design types of the designer SDK (Microsoft.DotNet.DesignTools.Designers,
+// .Designers.Actions, .Serialization, .Undo, .Services): on the design server they play the part that
+// System.Design's designers, action lists and CodeDom serializers play in process, so here they hand on to those.
+using System;
+using System.CodeDom;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Reflection;
+
+namespace Microsoft.DotNet.DesignTools.Designers
+{
+    public class ComponentDesigner : System.ComponentModel.Design.ComponentDesigner { }
+
+    public class ControlDesigner : System.Windows.Forms.Design.ControlDesigner { }
+}
+
+namespace Microsoft.DotNet.DesignTools.Designers.Actions
+{
+    public class DesignerActionList : System.ComponentModel.Design.DesignerActionList
+    {
+        public DesignerActionList(IComponent component) : base(component) { }
+    }
+
+    public class DesignerActionListCollection : System.ComponentModel.Design.DesignerActionListCollection { }
+
+    public class DesignerActionItemCollection : System.ComponentModel.Design.DesignerActionItemCollection { }
+
+    public class DesignerActionMethodItem : System.ComponentModel.Design.DesignerActionMethodItem
+    {
+        public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName)
+            : base(actionList, memberName, displayName) { }
+        public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, string category)
+            : base(actionList, memberName, displayName, category) { }
+        public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, string category, string description)
+            : base(actionList, memberName, displayName, category, description) { }
+        public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, string category, string description, bool includeAsDesignerVerb)
+            : base(actionList, memberName, displayName, category, description, includeAsDesignerVerb) { }
+        public DesignerActionMethodItem(System.ComponentModel.Design.DesignerActionList actionList, string memberName, string displayName, bool includeAsDesignerVerb)
+            : base(actionList, memberName, displayName, includeAsDesignerVerb) { }
+    }
+
+    /// <summary>A property shown in a smart-tag panel (System.Design's own is sealed).</summary>
+    public class DesignerActionPropertyItem : DesignerActionItem
+    {
+        public DesignerActionPropertyItem(string memberName, string displayName) : this(memberName, displayName, null, null) { }
+        public DesignerActionPropertyItem(string memberName, string displayName, string category) : this(memberName, displayName, category, null) { }
+        public DesignerActionPropertyItem(string memberName, string displayName, string category, string description)
+            : base(displayName, category, description) => MemberName = memberName;
+
+        public string MemberName { get; }
+    }
+
+    /// <summary>A heading in a smart-tag panel (System.Design's own is sealed).</summary>
+    public class DesignerActionHeaderItem : DesignerActionTextItem
+    {
+        public DesignerActionHeaderItem(string displayName) : base(displayName, displayName) { }
+        public DesignerActionHeaderItem(string displayName, string category) : base(displayName, category) { }
+    }
+
+    /// <summary>Refreshes the smart-tag panels of a component (System.Design's own is sealed).</summary>
+    public class DesignerActionUIService
+    {
+        public event EventHandler<ComponentEventArgs> Refreshed;
+        public void Refresh(IComponent component) => Refreshed?.Invoke(this, new ComponentEventArgs(component));
+    }
+}
+
+namespace Microsoft.DotNet.DesignTools.Serialization
+{
+    public class CodeDomSerializer : System.ComponentModel.Design.Serialization.CodeDomSerializer { }
+
+    public class CollectionCodeDomSerializer : System.ComponentModel.Design.Serialization.CollectionCodeDomSerializer { }
+
+    /// <summary>The expression that the serializer is writing for an object (System.Design's own is sealed).</summary>
+    public sealed class ExpressionContext
+    {
+        public ExpressionContext(CodeExpression expression, Type expressionType, object owner) : this(expression, expressionType, owner, null) { }
+        public ExpressionContext(CodeExpression expression, Type expressionType, object owner, object presetValue)
+        {
+            Expression = expression ?? throw new ArgumentNullException(nameof(expression));
+            ExpressionType = expressionType ?? throw new ArgumentNullException(nameof(expressionType));
+            Owner = owner ?? throw new ArgumentNullException(nameof(owner));
+            PresetValue = presetValue;
+        }
+
+        public CodeExpression Expression { get; }
+        public Type ExpressionType { get; }
+        public object Owner { get; }
+        public object PresetValue { get; }
+    }
+}
+
+namespace Microsoft.DotNet.DesignTools.Undo
+{
+    public abstract class UndoEngine : System.ComponentModel.Design.UndoEngine
+    {
+        protected UndoEngine(IServiceProvider provider) : base(provider) { }
+    }
+}
