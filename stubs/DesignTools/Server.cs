@@ -30,8 +30,8 @@ namespace Microsoft.DotNet.DesignTools.Runtime.Infrastructure
 
         public class NamedMetadata
         {
-            public string EndpointName { get; set; }
-            public string EditorName { get; set; }
+            [System.ComponentModel.DefaultValue(null)] public string EndpointName { get; set; }
+            [System.ComponentModel.DefaultValue(null)] public string EditorName { get; set; }
         }
 
         /// <param name="protocol">The endpoints both sides share.</param>

@@ -86,7 +86,7 @@ namespace FarPoint.Win.Chart.Design
             };
             form.FormClosed += (sender, args) =>
             {
-                component.Site.GetRequiredService<INotificationService>().SendObjectNotification("FarPoint.Win.Spread.RalraNo/BeginModalMessageLoop", component, new EndModalMessageLoopNotification.Data());
+                component.Site.GetRequiredService<INotificationService>().SendObjectNotification("FarPoint.Win.Spread.RalraNo/EndModalMessageLoop", component, new EndModalMessageLoopNotification.Data());
 
                 // Runs after the designer has been notified that the loop ended. A null callback
                 // is allowed.
