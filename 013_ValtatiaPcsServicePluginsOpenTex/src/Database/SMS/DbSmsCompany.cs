@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 namespace Valtatia.PcsServicePlugins.OpenText.Database.SMS
 {
     /// <summary>
-    /// The SMS companies that trade by EDI: active [Company] rows with an EDI address.
+    /// The SMS companies that trade by EDI: active [Company] rows whose [Group] has an EDI address.
     /// </summary>
     public class DbSmsCompany
     {
@@ -36,7 +36,9 @@ namespace Valtatia.PcsServicePlugins.OpenText.Database.SMS
             var byName = new Dictionary<string, CompanyDetails>();
             var byVendorNo = new Dictionary<string, CompanyDetails>();
 
-            using var cmd = new SqlCommand("SELECT [CompanyID], [CompanyName], [VendorNo], [EdiAddress], [GroupEdiAddress] FROM [Company] WHERE [CompanyInactive] = 0 AND ISNULL([EdiAddress], '') <> ''", sqlConnection);
+            // A company trades by EDI through its group: the group's EDI address is the sender of the
+            // group's orders and the receiver of the responses.
+            using var cmd = new SqlCommand("SELECT c.[CompanyID], c.[CompanyName], c.[VendorNo], g.[GroupEDIAddress], g.[GroupEDIAddress] FROM [Company] c INNER JOIN [Group] g ON c.[GroupID] = g.[GroupID] WHERE c.[CompanyInactive] = 0 AND ISNULL(g.[GroupEDIAddress], '') <> ''", sqlConnection);
             using var reader = await cmd.ExecuteReaderAsync();
             while (await reader.ReadAsync())
             {
