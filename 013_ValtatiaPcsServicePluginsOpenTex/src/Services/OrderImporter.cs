@@ -40,7 +40,7 @@ public class OrderImporter : IOrderImporter
     /// </summary>
     public async Task<Result> ImportOrdersAsync(List<EdiInterchange> ediInterchanges, bool isAutoApproved = false)
     {
-        if (ediInterchanges.Count == 0)
+        if (ediInterchanges == null || ediInterchanges.Count == 0)
         {
             return Ok.Ok().WithSuccess("No orders to import.");
         }
@@ -192,9 +192,11 @@ public class OrderImporter : IOrderImporter
                     lstSuccesses.Add(new Success($"Order ID {importResult.OrderID} For {ediInterchange.BuyerName} Successfully imported!"));
                     // The FA row is written after commit, with no transaction, and is what
                     // LantetiaFunctionalAckSender later picks up and sends.
+                    // Like the PO row, the received interchange reference goes in "from"; the sender
+                    // reads it from there for the UCI segment.
                     await Database.SMS.DbSMSEDIControlMessages.InsertEdiControlMessage(new EdiControlMessage(
-                        string.Empty,
                         ediInterchange.InterchangeControlRefFrom,
+                        string.Empty,
                         ediInterchange.EdiAddressReceiver, // reversed as we are sending back to the vendor who sent the orders
                         ediInterchange.EdiAddressSender,
                         "FA",

@@ -33,8 +33,8 @@ namespace Valtatia.PcsServicePlugins.OpenText.Services.Orchestrators
 
             results.Add(sharedOrchestratorResult);
 
-            // ediInterchanges is null when no messages were downloaded, so ImportOrdersAsync
-            // receives null in that case.
+            // ediInterchanges is null when no messages were downloaded, which ImportOrdersAsync
+            // takes as no orders.
             var orderImportResult = await orderImporter.ImportOrdersAsync(ediInterchanges, false);
             results.Add(orderImportResult);
 
