@@ -205,8 +205,8 @@ namespace Valtatia.EmailTemplate
         [SuppressMessage("Microsoft.VisualBasic.Performance", "CA1822")]
         public MailMessage AsMailMessage(string strFrom,
                                                                         string strTo,
-                                                                        string strCC,
-                                                                        string strBCC)
+                                                                        string strCC = null,
+                                                                        string strBCC = null)
         {
             // The returned message owns the attachment streams, and disposing it disposes them.
             MailMessage mmNewMessage = new MailMessage();

@@ -75,7 +75,7 @@ namespace PcsServiceHost
         public static string Describe(Type tTask)
         {
             ScheduledTask2Attribute staTask = TaskAttribute(tTask);
-            string strText = $"{tTask.FullName}: \"{staTask.Name}\"{(staTask.SupportsDryRun ? " (dry run)" : "")}{Environment.NewLine}";
+            string strText = $"{tTask.FullName}: \"{staTask.Name}\"{(staTask.IsAsync ? " (async)" : "")}{Environment.NewLine}";
             foreach (ScheduledTask2ParamAttribute stpParam in tTask.GetCustomAttributes<ScheduledTask2ParamAttribute>())
                 strText += $"  {stpParam.Name} ({stpParam.Type.Name}{(stpParam.IsRequired ? ", required" : "")}): {stpParam.Description}{Environment.NewLine}";
             return strText;

@@ -6,15 +6,12 @@ using System.Net.Http.Headers;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Contracts.Responses;
-using Valtatia.PcsService.CommonLib.FluentResults;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Syrelix.Config;
 using Valtatia.PcsServicePlugins.Syrelix.Contracts.Request;
 using Valtatia.PcsServicePlugins.Syrelix.Contracts.Response;
 using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Valtatia.PcsServicePlugins.Syrelix.Extensions;
-using Valtatia.PcsServicePlugins.Syrelix.Helpers;
 using Valtatia.PcsServicePlugins.Syrelix.Services;
 using FluentResults;
 
@@ -233,7 +230,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Api
       }
     }
 
-    public async Task<(List<CustomersResponse> customerResponses, List<Result> errors)> DownloadCustomers(CustomerConfig customerConfig)
+    public async Task<(List<CustomersResponse> customersResponse, List<Result> errorResponses)> DownloadCustomers(CustomerConfig customerConfig)
     {
       try
       {

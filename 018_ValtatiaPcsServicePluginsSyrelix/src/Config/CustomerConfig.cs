@@ -19,6 +19,6 @@ public class CustomerConfig : TaskConfigBase
         CustomersEndpoint = ParamsHelper.GetParamString(parameters, nameof(CustomersEndpoint));
         DefaultCustomerTruckRun = ParamsHelper.GetParamInt(parameters, nameof(DefaultCustomerTruckRun));
 
-        CustomersQueryString = ParamsHelper.GetOptionalParamString(parameters, nameof(CustomersQueryString), string.Empty);
+        CustomersQueryString = ParamsHelper.GetOptionalParamString(parameters, "CustomerQueryString", string.Empty);
     }
 }

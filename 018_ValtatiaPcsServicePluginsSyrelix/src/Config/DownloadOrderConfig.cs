@@ -62,7 +62,7 @@ public class DownloadOrderConfig : TaskConfigBase
         using var conn = new SqlConnection(dbPluginService.SmsConnectionString);
         conn.Open();
 
-        var smsEmployee = ParamsHelper.GetParamInt(parameters, nameof(SmsEmployee));
+        var smsEmployee = ParamsHelper.GetParamInt(parameters, "EmployeeCode");
         SmsEmployee = DbSmsEmployee.LoadByCode(smsEmployee, conn);
 
         if (SmsEmployee == null)
@@ -70,7 +70,7 @@ public class DownloadOrderConfig : TaskConfigBase
             throw new System.ApplicationException($"Employee code {smsEmployee} was not found in the SMS database");
         }
 
-        var salesRepEmployee = ParamsHelper.GetParamInt(parameters, nameof(SmsSalesRep));
+        var salesRepEmployee = ParamsHelper.GetParamInt(parameters, "SalesRepCode");
         SmsSalesRep = DbSmsEmployee.LoadByCode(salesRepEmployee, conn);
 
         if (SmsSalesRep == null)

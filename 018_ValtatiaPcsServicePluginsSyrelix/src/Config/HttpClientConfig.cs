@@ -9,9 +9,8 @@ public class HttpClientConfig : TaskConfigBase
         // A blank value uses the default, but a non-integer throws, unlike GetOptionalParamInt.
         TimeoutSeconds = ParamsHelper.GetNonRequiredParamInt(parameters, nameof(TimeoutSeconds)) ?? 100;
         MaxRetryAttempts = ParamsHelper.GetNonRequiredParamInt(parameters, nameof(MaxRetryAttempts)) ?? 3;
-        // The parameter is named ResendTimeoutSeconds, not the property name.
-        ResendDelaySeconds = ParamsHelper.GetNonRequiredParamInt(parameters, "ResendTimeoutSeconds") ?? 2;
-        ApiKey = ParamsHelper.GetParamString(parameters, nameof(ApiKey));
+        ResendDelaySeconds = ParamsHelper.GetNonRequiredParamInt(parameters, nameof(ResendDelaySeconds)) ?? 2;
+        ApiKey = ParamsHelper.GetParamString(parameters, "APIKey");
         SupplierId = ParamsHelper.GetParamString(parameters, nameof(SupplierId));
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Syrelix.Api;
 using Valtatia.PcsServicePlugins.Syrelix.Config;
 using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;

@@ -1,5 +1,5 @@
 using Valtatia.EmailTemplate;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Syrelix.Tasks;
 using PlantControlSystem.Service.DataContracts;
 using System;

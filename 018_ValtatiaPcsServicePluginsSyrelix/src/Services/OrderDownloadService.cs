@@ -1,4 +1,4 @@
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Syrelix.Api;
 using Valtatia.PcsServicePlugins.Syrelix.Config;
 using Valtatia.PcsServicePlugins.Syrelix.Contracts.Response;
@@ -29,7 +29,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Services
             _eventualConsistencyService = eventualConsistencyService;
         }
 
-        public async Task<(Result downloadOrderResult, List<(int orderId, SMSOrder smsOrder)> orderDetailResults)> DownloadAndProcessOrders(DownloadOrderConfig orderConfig, IPluginDatabaseService pluginDatabaseService)
+        public async Task<(Result result, List<(int orderId, SMSOrder smsOrder)> importActions)> DownloadAndProcessOrders(DownloadOrderConfig orderConfig, IPluginDatabaseService pluginDatabaseService)
         {
             List<Result> orderResults = new();
             (List<OrdersResponse> result, List<Result> errors) = await _syrelixClient.DownloadOrders(orderConfig);

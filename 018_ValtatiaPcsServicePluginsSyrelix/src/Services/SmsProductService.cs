@@ -2,7 +2,7 @@ using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Valtatia.PcsServicePlugins.Syrelix.Lookups;
 using Valtatia.PcsServicePlugins.Syrelix.Config;
 using Valtatia.PcsServicePlugins.Syrelix.ProductTemplates;
-using Valtatia.PcsService.CommonLib.DataStructures;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Services
 {

@@ -1,7 +1,7 @@
 using Valtatia.PcsServicePlugins.Syrelix.Api;
 using Valtatia.PcsServicePlugins.Syrelix.Config;
 using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 using System;

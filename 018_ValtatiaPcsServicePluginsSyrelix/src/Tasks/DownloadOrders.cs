@@ -102,7 +102,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
 
                 // Resolution must follow initialisation. The lock and delivery services are
                 // resolved even on runs where their steps are skipped.
-                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.CommonLib.Interfaces.INotificationService>();
+                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.Common.INotificationService>();
                 var orderDownloadService = AutofacProviderService.Instance.ResolveRequiredDependency<IOrderDownloadService>();
                 var lockOrderService = AutofacProviderService.Instance.ResolveRequiredDependency<ILockOrderService>();
                 var deliveryService = AutofacProviderService.Instance.ResolveRequiredDependency<IDeliveryService>();

@@ -6,7 +6,7 @@ using PlantControlSystem.Service.DataContracts;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
 {
@@ -70,7 +70,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
                     await AutofacProviderService.Instance.Initialise(dicParameters, pluginDatabaseService, _unitTestServices);
                 }
 
-                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.CommonLib.Interfaces.INotificationService>();
+                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.Common.INotificationService>();
                 var binLocationService = AutofacProviderService.Instance.ResolveRequiredDependency<IBinLocationService>();
                 // Built from this run's parameters, so settings read here follow the current task
                 // even when the container was built by another task.

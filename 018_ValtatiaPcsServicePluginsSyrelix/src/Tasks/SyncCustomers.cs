@@ -6,7 +6,7 @@ using PlantControlSystem.Service.DataContracts;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
 {
@@ -73,7 +73,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
                     await AutofacProviderService.Instance.Initialise(dicParameters, pluginDatabaseService, _unitTestServices);
                 }
 
-                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.CommonLib.Interfaces.INotificationService>();
+                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.Common.INotificationService>();
 
                 // Resolution must come after initialisation. Despite the variable name, this is
                 // the customer sync service.

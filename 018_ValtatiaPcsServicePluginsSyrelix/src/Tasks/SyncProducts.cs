@@ -6,7 +6,7 @@ using PlantControlSystem.Service.DataContracts;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
 {
@@ -83,7 +83,7 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Tasks
                 // Both services must be resolved after initialisation. Their order relative to
                 // each other does not matter here.
                 var syncProducts = AutofacProviderService.Instance.ResolveRequiredDependency<IProductSyncService>();
-                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.CommonLib.Interfaces.INotificationService>();
+                var notificationService = AutofacProviderService.Instance.ResolveRequiredDependency<PcsService.Common.INotificationService>();
 
                 // ProductConfig is built from this run's parameters only, unlike the order
                 // download configs, which also take the database service.

@@ -1,4 +1,4 @@
-using Valtatia.PcsService.CommonLib;
+using Valtatia.PcsService.Common;
 using System;
 using System.ComponentModel;
 using System.Data.SqlClient;

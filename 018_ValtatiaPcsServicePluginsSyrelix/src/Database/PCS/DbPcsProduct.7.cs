@@ -1,15 +1,7 @@
-using Valtatia.PcsServicePlugins.Syrelix.Database.PCS.Enums;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System;
 using System.Data.SqlClient;
-using Valtatia.PcsServicePlugins.Syrelix.WebApi.ResourceClasses.NotificationSystem;
-using Valtatia.PcsServicePlugins.Syrelix.Database.PCS.Stored_Procedures;
-using Database.Common.DatabaseUtilities.SqlBatchHelper;
-using Database.Common.DatabaseUtilities;
-using Valtatia.PcsServicePlugins.Syrelix.Database.PCS.InputTypes;
-using Valtatia.Convert;
-using Valtatia.Logging.Interfaces;
 using Autofac;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Database.PCS {

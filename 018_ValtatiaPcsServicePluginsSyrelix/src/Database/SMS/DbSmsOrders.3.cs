@@ -1,9 +1,8 @@
-using Valtatia.PcsService.CommonLib.Extensions;
+using Valtatia.PcsService.Common;
 using System;
 using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
-using DBState = Valtatia.PcsService.CommonLib.DatabaseState;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Database.SMS
 {

@@ -1,0 +1,25 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+namespace Valtatia.PcsServicePlugins.Syrelix.Database.SMS
+{
+    /// <summary>
+    /// An SMS [Employee] row, found by its operator code.
+    /// </summary>
+    public class DbSmsEmployee
+    {
+        public int EmployeeID { get; private set; }
+
+        /// <summary>
+        /// Null when no employee has the code.
+        /// </summary>
+        public static DbSmsEmployee LoadByCode(int employeeCode, SqlConnection sqlConnection)
+        {
+            using var cmd = new SqlCommand("SELECT TOP (1) [EmployeeID] FROM [Employee] WHERE [EmployeeCode] = @EmployeeCode", sqlConnection);
+            cmd.Parameters.Add("@EmployeeCode", SqlDbType.Int).Value = employeeCode;
+            var value = cmd.ExecuteScalar();
+            return value == null || value is DBNull ? null : new DbSmsEmployee { EmployeeID = Convert.ToInt32(value) };
+        }
+    }
+}
