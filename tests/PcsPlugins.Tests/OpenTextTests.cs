@@ -106,12 +106,6 @@ namespace PcsPlugins.Tests
             }
         }
 
-        /// <summary>The PCS [Config] addresses of the summary mail (SQL Server is not here).</summary>
-        private class MailAddresses : IPcsConfigService
-        {
-            public Task<string> GetValue(string strConfigKey, string strConnectionString) => Task.FromResult(strConfigKey == "SMTPEmailTo" ? "ops@x.test" : "pcs@x.test");
-        }
-
         [Fact]
         public async Task FailingMailboxCallEndsTheDownloadWithItsErrorLoggedAndMailed()
         {
@@ -122,10 +116,8 @@ namespace PcsPlugins.Tests
                 SharedOrchestratorService sosShared = new SharedOrchestratorService(Client(dicParameters), host.Services.GetService<IPluginDatabaseService>());
                 FluentResults.Result rDownload = await new LanteviaEdiOrchestrator(sosShared, null).RetrieveAndParseEdis(new DownloadConfig(dicParameters));
 
-                TextWriter twOut = Console.Out;
-                Console.SetOut(host.Output);
-                try { await new CommonNotificationService(new MailAddresses()).LogAndSendEmail(rDownload.Errors, rDownload.Successes, "Download EDI Messages Task Completed", host.Services); }
-                finally { Console.SetOut(twOut); }
+                using (new CapturedLog(host.Output))
+                    await new CommonNotificationService(new MailAddresses()).LogAndSendEmail(rDownload.Errors, rDownload.Successes, "Download EDI Messages Task Completed", host.Services);
 
                 Assert.True(rDownload.IsFailed);
                 Assert.Single(api.Requests);
