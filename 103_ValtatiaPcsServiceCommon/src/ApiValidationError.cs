@@ -10,9 +10,9 @@ namespace Valtatia.PcsService.Common
     {
         PackOrderValidationErrorResponse _ValidationError;
 
-        public ApiValidationError( string strReason,PackOrderValidationErrorResponse validationError ):base( strReason )
+        public ApiValidationError( string message,PackOrderValidationErrorResponse data ):base( message )
         {
-            this.ValidationError = validationError;
+            this.ValidationError = data;
         }
 
         /// <summary>

@@ -9,8 +9,8 @@ using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Garronor.Config;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Request;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Response;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
-using Valtatia.PcsServicePlugins.Garronor.Extensions;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Extensions;
 using Valtatia.PcsServicePlugins.Garronor.Services;
 using FluentResults;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Microsoft.Win32;
 using PlantControlSystem.Service.DataContracts;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Microsoft.Extensions.Http;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Config

@@ -1,4 +1,4 @@
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Lookups;
 

@@ -1,15 +1,14 @@
 using System.Data.SqlClient;
 using Valtatia.PcsService.Common;
-using Valtatia.PcsServicePlugins.Garronor.AppConfig;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Response;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
-using Valtatia.PcsServicePlugins.Garronor.DataStructures;
-using Valtatia.PcsServicePlugins.Garronor.Extensions;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.DataStructures;
+using Valtatia.PcsServicePlugins.Syrelix.Extensions;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 using Valtatia.PcsServicePlugins.Garronor.Api;
 using Valtatia.PcsServicePlugins.Garronor.Config;
-using DbSmsCompany = Valtatia.PcsServicePlugins.Garronor.Database.SMS.DbSmsCompany;
+using DbSmsCompany = Valtatia.PcsServicePlugins.Syrelix.Database.SMS.DbSmsCompany;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services;
 

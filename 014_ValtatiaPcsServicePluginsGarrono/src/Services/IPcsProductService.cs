@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
 using Valtatia.PcsServicePlugins.Garronor.Lookups;
-using Valtatia.PcsServicePlugins.Garronor.ProductTemplates;
+using Valtatia.PcsServicePlugins.Syrelix.ProductTemplates;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services;
 

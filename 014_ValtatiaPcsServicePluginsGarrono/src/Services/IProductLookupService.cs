@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
 using Valtatia.PcsServicePlugins.Garronor.Enums;
 using Valtatia.PcsServicePlugins.Garronor.Lookups;
 using PlantControlSystem.Service.DataContracts;

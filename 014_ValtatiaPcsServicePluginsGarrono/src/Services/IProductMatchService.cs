@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Response;
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Valtatia.PcsServicePlugins.Garronor.Lookups;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services;

@@ -1,4 +1,3 @@
-using Valtatia.PcsService.Common.Plugins;
 using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Garronor.Api;
 using Valtatia.PcsServicePlugins.Garronor.Config;
@@ -10,10 +9,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
-using Valtatia.Barcoding.Common.Enums;
-using Valtatia.PcsServicePlugins.Garronor.Database;
-using Valtatia.PcsServicePlugins.Garronor.Database.Models;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services
 {

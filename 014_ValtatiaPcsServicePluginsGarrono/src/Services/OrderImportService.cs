@@ -1,7 +1,6 @@
-using Valtatia.PcsService.Common.Helpers;
 using Valtatia.PcsServicePlugins.Garronor.Config;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Response;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Valtatia.SMSOrders;
 using Valtatia.SMSOrders.Data;
 using FluentResults;

@@ -1,10 +1,9 @@
-using Valtatia.PcsService.Common.Helpers;
 using Valtatia.PcsServicePlugins.Garronor.Api;
 using Valtatia.PcsServicePlugins.Garronor.Config;
 using Valtatia.PcsServicePlugins.Garronor.Contracts;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Request;
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 using System;

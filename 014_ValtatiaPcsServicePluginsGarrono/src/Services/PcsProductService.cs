@@ -3,9 +3,9 @@ namespace Valtatia.PcsServicePlugins.Garronor.Services
     using System;
     using System.Collections.Generic;
     using System.Data.SqlClient;
-    using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
+    using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
     using Valtatia.PcsServicePlugins.Garronor.Lookups;
-    using Valtatia.PcsServicePlugins.Garronor.ProductTemplates;
+    using Valtatia.PcsServicePlugins.Syrelix.ProductTemplates;
 
     public class PcsProductService : IPcsProductService
     {

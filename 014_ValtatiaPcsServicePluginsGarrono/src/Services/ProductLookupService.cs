@@ -8,7 +8,7 @@ using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.Garronor.Lookups;
 using PlantControlSystem.Service.DataContracts;
 using Microsoft.Extensions.DependencyInjection;
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
 using Valtatia.PcsServicePlugins.Garronor.Processing;
 using Valtatia.PcsServicePlugins.Garronor.Enums;
 using Valtatia.PcsServicePlugins.Garronor.Api;

@@ -1,13 +1,11 @@
-using Valtatia.PcsService.Common.Helpers;
 using Valtatia.PcsServicePlugins.Garronor.Api;
 using Valtatia.PcsServicePlugins.Garronor.Config;
 using Valtatia.PcsServicePlugins.Garronor.Contracts;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Request;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Response;
-using Valtatia.PcsServicePlugins.Garronor.Database.PCS;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.PCS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Valtatia.PcsServicePlugins.Garronor.Lookups;
-using Valtatia.PcsServicePlugins.Garronor.Utilities;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;

@@ -1,6 +1,6 @@
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using Valtatia.PcsServicePlugins.Garronor.Lookups;
-using Valtatia.PcsServicePlugins.Garronor.ProductTemplates;
+using Valtatia.PcsServicePlugins.Syrelix.ProductTemplates;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services;
 

@@ -8,13 +8,13 @@ using System.Threading.Tasks;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Extensions;
 
-internal static class HttpClientExtensions
+public static class HttpClientExtensions
 {
     /// <summary>
     /// Serializes the payload to UTF-8 JSON in memory and posts it as a stream with an
     /// application/json content type.
     /// </summary>
-    internal static async Task<HttpResponseMessage> PostAsStreamAsync<T>(this HttpClient httpClient, Uri uri, T payload) where T : class
+    public static async Task<HttpResponseMessage> PostAsStreamAsync<T>(this HttpClient httpClient, Uri uri, T payload) where T : class
     {
         var serializedPayload = SerializeJson(payload);
 
@@ -33,7 +33,7 @@ internal static class HttpClientExtensions
         return await httpClient.SendAsync(httpRequestMessage);
     }
 
-    internal static async Task<HttpResponseMessage> GetWithSendAsync(this HttpClient httpClient, HttpRequestMessage httpRequestMessage)
+    public static async Task<HttpResponseMessage> GetWithSendAsync(this HttpClient httpClient, HttpRequestMessage httpRequestMessage)
     {
         return await httpClient.SendAsync(httpRequestMessage);
     }

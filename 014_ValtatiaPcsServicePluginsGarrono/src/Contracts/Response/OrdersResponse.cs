@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using Valtatia.PcsServicePlugins.Garronor.Converters;
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using FluentResults;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Contracts.Response

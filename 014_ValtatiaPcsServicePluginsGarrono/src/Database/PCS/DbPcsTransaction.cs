@@ -1,7 +1,7 @@
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
 using System.Data.SqlClient;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Request;
-using Valtatia.PcsServicePlugins.Garronor.Extensions;
+using Valtatia.PcsServicePlugins.Syrelix.Extensions;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Database.PCS
 {

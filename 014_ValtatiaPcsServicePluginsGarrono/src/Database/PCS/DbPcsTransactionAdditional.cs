@@ -1,5 +1,5 @@
 using System.Data.SqlClient;
-using Valtatia.PcsServicePlugins.Garronor.Extensions;
+using Valtatia.PcsServicePlugins.Syrelix.Extensions;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Database.PCS
 {

@@ -1,5 +1,5 @@
-using Valtatia.PcsServicePlugins.Garronor.Database.SMS;
-using Valtatia.PcsServicePlugins.Garronor.Extensions;
+using Valtatia.PcsServicePlugins.Syrelix.Database.SMS;
+using Valtatia.PcsServicePlugins.Syrelix.Extensions;
 using System.Data.SqlClient;
 using Valtatia.PcsServicePlugins.Garronor.Contracts.Request;
 

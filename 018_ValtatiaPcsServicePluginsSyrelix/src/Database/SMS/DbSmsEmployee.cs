@@ -14,9 +14,9 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Database.SMS
         /// <summary>
         /// Null when no employee has the code.
         /// </summary>
-        public static DbSmsEmployee LoadByCode(int employeeCode, SqlConnection sqlConnection)
+        public static DbSmsEmployee LoadByCode(int employeeCode, SqlConnection sqlConnection, SqlTransaction sqlTransaction = null)
         {
-            using var cmd = new SqlCommand("SELECT TOP (1) [EmployeeID] FROM [Employee] WHERE [EmployeeCode] = @EmployeeCode", sqlConnection);
+            using var cmd = new SqlCommand("SELECT TOP (1) [EmployeeID] FROM [Employee] WHERE [EmployeeCode] = @EmployeeCode", sqlConnection, sqlTransaction);
             cmd.Parameters.Add("@EmployeeCode", SqlDbType.Int).Value = employeeCode;
             var value = cmd.ExecuteScalar();
             return value == null || value is DBNull ? null : new DbSmsEmployee { EmployeeID = Convert.ToInt32(value) };

@@ -121,6 +121,13 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Database.SMS
 
         public int OrderID => _paramOrderID;
 
+        public string OrderInstructions => _paramOrderInstructions;
+
+        /// <summary>The order's customer; loaded with the lines by GetOrdersForUploadAsync.</summary>
+        public DbSmsCompany Customer { get; private set; }
+
+        public List<DbSmsOrdersDetails> OrderLines { get; private set; } = new List<DbSmsOrdersDetails>();
+
         public string ExternalOrderID { get => _paramExternalOrderID; set => Set(ref _paramExternalOrderID, value, nameof(ExternalOrderID)); }
 
         public bool? ExportedSyrelix { get => _paramExportedSyrelix; set => Set(ref _paramExportedSyrelix, value, nameof(ExportedSyrelix)); }
@@ -171,13 +178,33 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Database.SMS
             return ordersByCompanyCode;
         }
 
-        private static async Task<List<DbSmsOrders>> LoadAsync(string sql, SqlConnection sqlConnection, DateTime startDate, DateTime endDate) =>
-            (await LoadAsync(sql, sqlConnection, startDate, endDate, null)).ConvertAll(x => x.order);
+        /// <summary>
+        /// The packed orders downloaded from SyreLix (they carry its order id), ordered between
+        /// startDate and endDate, that are not uploaded there yet; with their customer and lines
+        /// (each with its product) when withLines is set.
+        /// </summary>
+        public static async Task<List<DbSmsOrders>> GetOrdersForUploadAsync(SqlConnection sqlConnection, DateTime startDate, DateTime endDate, SqlTransaction transaction, bool withLines)
+        {
+            var orders = await LoadAsync("SELECT * FROM [Orders] WHERE ISNULL([ExternalOrderID], '') <> '' AND [OrderPackaged] = 1 AND [OrderInactive] = 0 AND ISNULL([ExportedSyrelix], 0) = 0 AND [OrderedDate] BETWEEN @StartDate AND @EndDate",
+                sqlConnection, startDate, endDate, transaction);
+            if (withLines)
+            {
+                foreach (var order in orders)
+                {
+                    order.Customer = order._paramCompanyID.HasValue ? await DbSmsCompany.LoadByIDAsync(order._paramCompanyID.Value, sqlConnection, transaction) : null;
+                    order.OrderLines = await DbSmsOrdersDetails.LoadByOrderIDAsync(order.OrderID, sqlConnection, transaction);
+                }
+            }
+            return orders;
+        }
 
-        private static async Task<List<(DbSmsOrders order, string extra)>> LoadAsync(string sql, SqlConnection sqlConnection, DateTime startDate, DateTime endDate, string extraColumn)
+        private static async Task<List<DbSmsOrders>> LoadAsync(string sql, SqlConnection sqlConnection, DateTime startDate, DateTime endDate, SqlTransaction transaction = null) =>
+            (await LoadAsync(sql, sqlConnection, startDate, endDate, null, transaction)).ConvertAll(x => x.order);
+
+        private static async Task<List<(DbSmsOrders order, string extra)>> LoadAsync(string sql, SqlConnection sqlConnection, DateTime startDate, DateTime endDate, string extraColumn, SqlTransaction transaction = null)
         {
             var orders = new List<(DbSmsOrders, string)>();
-            using var cmd = new SqlCommand(sql, sqlConnection) { CommandTimeout = SQLTIMEOUT };
+            using var cmd = new SqlCommand(sql, sqlConnection, transaction) { CommandTimeout = SQLTIMEOUT };
             cmd.Parameters.Add("@StartDate", SqlDbType.DateTime).Value = startDate;
             cmd.Parameters.Add("@EndDate", SqlDbType.DateTime).Value = endDate;
             using var reader = await cmd.ExecuteReaderAsync();

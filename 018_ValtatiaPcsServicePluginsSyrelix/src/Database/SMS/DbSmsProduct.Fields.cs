@@ -335,6 +335,12 @@ namespace Valtatia.PcsServicePlugins.Syrelix.Database.SMS
             return products;
         }
 
+        public static async Task<DbSmsProduct> LoadByIDAsync(int productId, SqlConnection conn, SqlTransaction trans = null)
+        {
+            Ordinals ords = null;
+            return (await LoadAsync("SELECT * FROM [Product] WHERE [ProductID] = @ProductID", r => new DbSmsProduct(r, ords ??= new Ordinals(r)), conn, trans, ("@ProductID", productId))).FirstOrDefault();
+        }
+
         public static Task SaveAsync(List<DbSmsProduct> records, SqlConnection conn, SqlTransaction trans) => SaveAsync<DbSmsProduct>(records, conn, trans);
 
         private static Task<List<DbSmsProduct>> LoadWhereAsync(string strWhere, SqlConnection conn, SqlTransaction trans)
