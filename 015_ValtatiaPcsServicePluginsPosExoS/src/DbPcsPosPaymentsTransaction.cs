@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace Valtatia.PcsServicePlugins.PosExoSaleExport;
 
-public class DbPcsPosPaymentsTransaction
+public partial class DbPcsPosPaymentsTransaction
 {
     /// <summary>
     /// SqlCommand.CommandTimeout is in seconds, so this value allows 30000 seconds, not 30.

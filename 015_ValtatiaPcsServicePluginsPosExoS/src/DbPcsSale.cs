@@ -8,13 +8,13 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace Valtatia.PcsServicePlugins.PosExoSaleExport {
     /// <summary>
-    /// A row of the PCS [Sales] table: the columns the export reads, and the two it writes back
-    /// (fldSaleExported, ExternalSaleID).
+    /// A row of the PCS [Sales] table: the columns the exports read, and the ones they write back
+    /// (fldSaleExported, ExternalSaleID, LastExportError).
     /// </summary>
     public class DbPcsSale {
         public const int SQLTIMEOUT = 30000;
 
-        private const string SELECT_FIELDS = "[fldSaleID], [fldCustomerID], [fldDiscountTypeID], [fldSaleComputerName], [fldSaleDateTime], [fldSaleExported], [ExternalSaleID]";
+        private const string SELECT_FIELDS = "[fldSaleID], [fldCustomerID], [fldDiscountTypeID], [fldSaleComputerName], [fldSaleDateTime], [fldSaleExported], [ExternalSaleID], [fldSalesShiftID], [LastExportError]";
 
         public long fldSaleID { get; private set; }
 
@@ -26,9 +26,13 @@ namespace Valtatia.PcsServicePlugins.PosExoSaleExport {
 
         public DateTime fldSaleDateTime { get; private set; }
 
-        public bool fldSaleExported { get; set; }
+        public bool? fldSaleExported { get; set; }
 
         public string ExternalSaleID { get; set; }
+
+        public long? fldSalesShiftID { get; private set; }
+
+        public string LastExportError { get; set; }
 
         protected DbPcsSale(SqlDataReader drReader)
         {
@@ -37,18 +41,38 @@ namespace Valtatia.PcsServicePlugins.PosExoSaleExport {
             this.fldDiscountTypeID = drReader.IsDBNull(2) ? default(long?) : Conversions.ToLong(drReader[2]);
             this.fldSaleComputerName = Conversions.ToString(drReader.IsDBNull(3) ? null : drReader[3]);
             this.fldSaleDateTime = Conversions.ToDate(drReader[4]);
-            this.fldSaleExported = !drReader.IsDBNull(5) && Conversions.ToBoolean(drReader[5]);
+            this.fldSaleExported = drReader.IsDBNull(5) ? default(bool?) : Conversions.ToBoolean(drReader[5]);
             this.ExternalSaleID = Conversions.ToString(drReader.IsDBNull(6) ? null : drReader[6]);
+            this.fldSalesShiftID = drReader.IsDBNull(7) ? default(long?) : Conversions.ToLong(drReader[7]);
+            this.LastExportError = Conversions.ToString(drReader.IsDBNull(8) ? null : drReader[8]);
         }
 
         /// <summary>
         /// Completed sales whose exported flag equals blnExported, from dtmStart (inclusive) to
         /// dtmEnd (exclusive); a null bound leaves that side open.
         /// </summary>
-        public static async Task<List<DbPcsSale>> LoadAllByDateExportedCompleteAsync(DateTime? dtmStart, DateTime? dtmEnd, bool blnExported, SqlConnection scConnection, SqlTransaction stTransaction = null)
+        public static Task<List<DbPcsSale>> LoadAllByDateExportedCompleteAsync(DateTime? dtmStart, DateTime? dtmEnd, bool blnExported, SqlConnection scConnection, SqlTransaction stTransaction = null)
+            => LoadAllParamsAsync(dtmStart, dtmEnd, blnExported, true, scConnection, stTransaction);
+
+        /// <summary>
+        /// The sales from startDate (inclusive) to endDate (exclusive), exported or not, complete or
+        /// not; a null argument leaves that condition out.
+        /// </summary>
+        public static async Task<List<DbPcsSale>> LoadAllParamsAsync(DateTime? startDate, DateTime? endDate, bool? exported, bool? complete, SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            List<string> lstWhere = new List<string> { "[fldSaleComplete] = 1", "ISNULL([fldSaleExported], 0) = @fldSaleExported" };
-            List<SqlParameter> lstParams = new List<SqlParameter> { new SqlParameter("@fldSaleExported", SqlDbType.Bit) { Value = blnExported } };
+            DateTime? dtmStart = startDate, dtmEnd = endDate;
+            List<string> lstWhere = new List<string>();
+            List<SqlParameter> lstParams = new List<SqlParameter>();
+            if (complete.HasValue)
+            {
+                lstWhere.Add("ISNULL([fldSaleComplete], 0) = @fldSaleComplete");
+                lstParams.Add(new SqlParameter("@fldSaleComplete", SqlDbType.Bit) { Value = complete.Value });
+            }
+            if (exported.HasValue)
+            {
+                lstWhere.Add("ISNULL([fldSaleExported], 0) = @fldSaleExported");
+                lstParams.Add(new SqlParameter("@fldSaleExported", SqlDbType.Bit) { Value = exported.Value });
+            }
 
             if (dtmStart.HasValue)
             {
@@ -62,7 +86,7 @@ namespace Valtatia.PcsServicePlugins.PosExoSaleExport {
                 lstParams.Add(new SqlParameter("@dtmEnd", SqlDbType.DateTime) { Value = dtmEnd.Value });
             }
 
-            string strQuery = "SELECT " + SELECT_FIELDS + "\r\nFROM [Sales]\r\nWHERE (" + string.Join(")\r\nAND (", lstWhere) + ")\r\nORDER BY [fldSaleID]";
+            string strQuery = "SELECT " + SELECT_FIELDS + "\r\nFROM [Sales]\r\n" + (lstWhere.Count > 0 ? "WHERE (" + string.Join(")\r\nAND (", lstWhere) + ")\r\n" : "") + "ORDER BY [fldSaleID]";
             List<DbPcsSale> objList = new List<DbPcsSale>();
 
             using (SqlCommand scCommand = new SqlCommand(strQuery, scConnection, stTransaction) { CommandTimeout = SQLTIMEOUT })
@@ -86,13 +110,20 @@ namespace Valtatia.PcsServicePlugins.PosExoSaleExport {
         /// </summary>
         public async Task SaveAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
-            using (SqlCommand scCommand = new SqlCommand("UPDATE [Sales] SET [fldSaleExported] = @fldSaleExported, [ExternalSaleID] = @ExternalSaleID WHERE [fldSaleID] = @fldSaleID", scConnection, stTransaction) { CommandTimeout = SQLTIMEOUT })
+            using (SqlCommand scCommand = new SqlCommand("UPDATE [Sales] SET [fldSaleExported] = @fldSaleExported, [ExternalSaleID] = @ExternalSaleID, [LastExportError] = @LastExportError WHERE [fldSaleID] = @fldSaleID", scConnection, stTransaction) { CommandTimeout = SQLTIMEOUT })
             {
-                scCommand.Parameters.Add(new SqlParameter("@fldSaleExported", SqlDbType.Bit) { Value = this.fldSaleExported });
+                scCommand.Parameters.Add(new SqlParameter("@fldSaleExported", SqlDbType.Bit) { Value = (object)this.fldSaleExported ?? DBNull.Value });
+                scCommand.Parameters.Add(new SqlParameter("@LastExportError", SqlDbType.NVarChar) { Value = (object)this.LastExportError ?? DBNull.Value });
                 scCommand.Parameters.Add(new SqlParameter("@ExternalSaleID", SqlDbType.VarChar) { Value = (object)this.ExternalSaleID ?? DBNull.Value });
                 scCommand.Parameters.Add(new SqlParameter("@fldSaleID", SqlDbType.BigInt) { Value = this.fldSaleID });
                 await scCommand.ExecuteNonQueryAsync();
             }
+        }
+
+        public static async Task SaveAsync(List<DbPcsSale> lstSales, SqlConnection scConnection, SqlTransaction stTransaction = null)
+        {
+            foreach (DbPcsSale sSale in lstSales)
+                await sSale.SaveAsync(scConnection, stTransaction);
         }
     }
 }

@@ -8,7 +8,7 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace Valtatia.PcsServicePlugins.PosExoSaleExport
 {
-    public class DbPcsSalesProduct
+    public partial class DbPcsSalesProduct
     {
         public const int SQLTIMEOUT = 30000;
         protected const string BULK_MERGE_MODIFIED_FLAG_FIELD = "__MODIFIED__";

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using Valtatia.PcsServicePlugins.PosExoSaleExport;
+using DbPcsSaleProduct = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsSalesProduct;
+using DbPcsPosPaymentTransaction = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsPosPaymentsTransaction;
 
 namespace Valtatia.PcsServicePlugins.PosXeroSalesUpload
 {

@@ -3,6 +3,7 @@ using Valtatia.OAuth2.Core;
 using Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal;
 using Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal.XeroConfigSettings;
 using PlantControlSystem.Service.DataContracts;
+using Valtatia.PcsServicePlugins.PosExoSaleExport;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -13,6 +13,11 @@ namespace PlantControlSystem.Service.DataContracts
         string get_SmsConfigValue(string strKey);
 
         /// <summary>
+        /// The PCS value of the key (the default indexed property), as get_PcsConfigValue.
+        /// </summary>
+        string this[string strKey] { get; }
+
+        /// <summary>
         /// The PCS value converted to T, or tDefault when the key is missing or empty.
         /// </summary>
         T GetPcsTypedValue<T>(string strKey, T tDefault = default(T));

@@ -135,6 +135,8 @@ namespace PcsServiceHost
 
         public string get_SmsConfigValue(string strKey) => m_sSettings["Sms." + strKey];
 
+        public string this[string strKey] => get_PcsConfigValue(strKey);
+
         public T GetPcsTypedValue<T>(string strKey, T tDefault = default(T)) => Settings.Convert(get_PcsConfigValue(strKey), tDefault);
     }
 

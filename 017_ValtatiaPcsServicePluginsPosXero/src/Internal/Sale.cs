@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Valtatia.PcsServicePlugins.PosExoSaleExport;
+using DbPcsSaleProduct = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsSalesProduct;
+using DbPcsPosPaymentTransaction = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsPosPaymentsTransaction;
 
 namespace Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal
 {

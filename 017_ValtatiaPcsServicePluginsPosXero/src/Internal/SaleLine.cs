@@ -1,4 +1,6 @@
 using System;
+using Valtatia.PcsServicePlugins.PosExoSaleExport;
+using DbPcsSaleProduct = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsSalesProduct;
 
 namespace Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal
 {

@@ -1,3 +1,6 @@
+using Valtatia.PcsServicePlugins.PosExoSaleExport;
+using DbPcsPosPaymentTransaction = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsPosPaymentsTransaction;
+
 namespace Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal
 {
 	internal class SalePayment

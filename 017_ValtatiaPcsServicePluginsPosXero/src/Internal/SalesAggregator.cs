@@ -3,8 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Valtatia.EmailTemplate;
+using Valtatia.Data.Strings;
 using PlantControlSystem.Service.DataContracts;
 using Xero.NetStandard.OAuth2.Model.Accounting;
+using Valtatia.PcsServicePlugins.PosExoSaleExport;
+using DbPcsSaleProduct = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsSalesProduct;
+using DbPcsPosPaymentTransaction = Valtatia.PcsServicePlugins.PosExoSaleExport.DbPcsPosPaymentsTransaction;
 
 namespace Valtatia.PcsServicePlugins.PosXeroSalesUpload.Internal
 {
