@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Core.Rdl;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.QuaveRen.Rdl;

@@ -1,5 +1,5 @@
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {

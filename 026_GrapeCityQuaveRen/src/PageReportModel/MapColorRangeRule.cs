@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {

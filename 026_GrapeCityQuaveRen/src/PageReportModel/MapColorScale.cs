@@ -1,6 +1,6 @@
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;

@@ -1,4 +1,4 @@
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.ComponentModel;
 

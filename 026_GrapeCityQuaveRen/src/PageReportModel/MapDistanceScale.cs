@@ -1,5 +1,5 @@
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {

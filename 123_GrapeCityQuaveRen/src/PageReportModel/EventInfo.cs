@@ -10,6 +10,12 @@ namespace GrapeCity.QuaveRen.PageReportModel
         
     }
 
-	internal delegate void ItemCollectionEventHandler<T>(object sender, ItemCollectionEventArgs<T> e);
+	/// <summary>
+	/// The name the report items and styles give <see cref="IExpressionContainer"/>.
+	/// </summary>
+	internal interface ExpressionSource : IExpressionContainer
+	{
+	}
+
 
 }

@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// Explicit implementation so expression tooling reads the same Name as the public
 		/// property.
 		/// </summary>
-		string ExpressionSource.Name
+		string IExpressionContainer.Name
 		{
 			get { return Name; }
 		}

@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// Only the style's expressions are reported here; expressions of the contained report
 		/// items are not included.
 		/// </summary>
-		GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[] ExpressionSource.GetExpressions()
+		GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[] IExpressionContainer.GetExpressions()
 		{
 			return ((ExpressionSource)this.Style).GetExpressions();
 		}

@@ -11,6 +11,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
     /// <summary>
     /// A surrogate for the chart report item.
     /// </summary>

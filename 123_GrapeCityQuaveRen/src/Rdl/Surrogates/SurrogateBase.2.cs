@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using Enumerable = System.Linq.Enumerable;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Enterprise.Data.Expressions.Tools
+{
+	/// <summary>
+	/// Walks hierarchies of expressions, groupings and other trees.
+	/// </summary>
+	public static class EnumerableExtensions
+	{
+		/// <summary>Each item, followed by all of its descendants (depth first).</summary>
+		public static IEnumerable<T> Flatten<T>(this IEnumerable<T> source, Func<T, IEnumerable<T>> childSelector)
+		{
+			foreach (var item in source)
+				foreach (var each in item.Flatten(childSelector))
+					yield return each;
+		}
+
+		/// <summary>The item, followed by all of its descendants (depth first).</summary>
+		public static IEnumerable<T> Flatten<T>(this T source, Func<T, IEnumerable<T>> childSelector)
+		{
+			yield return source;
+			var children = childSelector(source);
+			if (children == null)
+				yield break;
+			foreach (var child in children)
+				foreach (var each in child.Flatten(childSelector))
+					yield return each;
+		}
+	}
+}
