@@ -27,5 +27,21 @@ namespace GrapeCity.Enterprise.Data.Expressions.Tools
 				foreach (var each in child.Flatten(childSelector))
 					yield return each;
 		}
+	
+
+		/// <summary>Pairs the items of two sequences, up to the end of the shorter one.</summary>
+		public static IEnumerable<TR> ZipEx<T1, T2, TR>(this IEnumerable<T1> first, IEnumerable<T2> second, Func<T1, T2, TR> selector)
+		{
+			if (first == null)
+				throw new ArgumentNullException(nameof(first));
+			if (second == null)
+				throw new ArgumentNullException(nameof(second));
+			using (var e1 = first.GetEnumerator())
+			using (var e2 = second.GetEnumerator())
+			{
+				while (e1.MoveNext() && e2.MoveNext())
+					yield return selector(e1.Current, e2.Current);
+			}
+		}
 	}
 }

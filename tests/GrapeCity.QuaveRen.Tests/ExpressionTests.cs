@@ -1,0 +1,57 @@
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	public class ExpressionTests
+	{
+		[Fact]
+		public void ParsesFieldsArithmeticAndAggregates()
+		{
+			var sum = ExpressionInfo.Parse("=Sum(Fields!Amount.Value) * 2 + 1");
+			Assert.True(sum.IsValid());
+			var plus = Assert.IsType<CompoundExpressionInfo>(sum);
+			Assert.Equal(OperatorType.Plus, plus.OperatorType);
+			var times = Assert.IsType<CompoundExpressionInfo>(plus.InfoLeft);
+			Assert.Equal(OperatorType.Multiply, times.OperatorType);
+			var call = Assert.IsType<FunctionExpressionInfo>(times.InfoLeft);
+			Assert.Equal("Sum", call.MethodName);
+			var value = Assert.IsType<IdentifierExpressionInfo>(Assert.Single(call.Arguments));
+			Assert.Equal("Value", value.Identifier);
+			Assert.Equal("=Sum(Fields!Amount.Value) * 2 + 1", sum.ToString());
+		}
+
+		[Fact]
+		public void PowerBindsTighterThanSignAndConcatenationLooserThanPlus()
+		{
+			var neg = Assert.IsType<CompoundExpressionInfo>(ExpressionInfo.Parse("=-2 ^ 2"));
+			Assert.Equal(OperatorType.Negate, neg.OperatorType);
+			var concat = Assert.IsType<CompoundExpressionInfo>(ExpressionInfo.Parse("=\"a\" & 1 + 2"));
+			Assert.Equal(OperatorType.Concatenate, concat.OperatorType);
+			var cmp = Assert.IsType<CompoundExpressionInfo>(ExpressionInfo.Parse("=Len(\"ab\"\"c\") >= 4 And Not False"));
+			Assert.Equal(OperatorType.And, cmp.OperatorType);
+		}
+
+		[Theory]
+		[InlineData("=1 +")]
+		[InlineData("=Sum(Fields!Amount.Value")]
+		[InlineData("=Fields!Amount.Value )")]
+		[InlineData("=\"unclosed")]
+		public void InvalidExpressionIsReported(string text)
+		{
+			var expression = ExpressionInfo.Parse(text);
+			var result = expression.Validate();
+			Assert.False(result.IsValid);
+			Assert.NotEmpty(result.ErrorDetails);
+		}
+
+		[Fact]
+		public void TextWithoutEqualsSignIsAConstant()
+		{
+			var constant = ExpressionInfo.Parse("Total: 1 +");
+			Assert.False(constant.IsExpression);
+			Assert.True(constant.IsValid());
+		}
+	}
+}
