@@ -1,4 +1,5 @@
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions;
 using Xunit;
 
@@ -52,6 +53,22 @@ namespace GrapeCity.QuaveRen.Tests
 			var constant = ExpressionInfo.Parse("Total: 1 +");
 			Assert.False(constant.IsExpression);
 			Assert.True(constant.IsValid());
+		}
+	
+
+		[Fact]
+		public void ConstantExpressionsEvaluate()
+		{
+			Assert.Equal(7, System.Convert.ToInt32(ExpressionInfo.Parse("=1 + 2 * 3").EvalConst()));
+			Assert.Equal("a3", ExpressionInfo.Parse("=\"a\" & 1 + 2").EvalConstString());
+			Assert.Equal(true, ExpressionInfo.Parse("=2 ^ 3 = 8 And Not 1 > 2").EvalConst());
+			Assert.Equal("12pt", ExpressionInfo.Parse("12pt").EvalConstString());
+		}
+
+		[Fact]
+		public void InvalidExpressionEvaluatesToNothing()
+		{
+			Assert.Null(ExpressionInfo.Parse("=1 +").EvalConst());
 		}
 	}
 }

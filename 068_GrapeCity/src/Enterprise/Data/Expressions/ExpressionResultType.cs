@@ -43,5 +43,6 @@ namespace GrapeCity.Enterprise.Data.Expressions
         /// Expression is error.
         /// </summary>
         Error,
+        Auto,
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
-namespace GrapeCity.Enterprise.Data.DataEngine
+namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 {
 	/// <summary>
 	/// Explicit layout lets one 8-byte-offset slot hold whichever scalar the variant carries, so

@@ -1,8 +1,6 @@
-using GrapeCity.Enterprise.Data.BaseTypes;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using System;
-using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Intermediate;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing

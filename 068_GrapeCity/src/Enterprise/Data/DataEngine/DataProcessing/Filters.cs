@@ -8,6 +8,9 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
+using StringType = Microsoft.VisualBasic.CompilerServices.StringType;
+using CompareMethod = Microsoft.VisualBasic.CompareMethod;
+using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 {

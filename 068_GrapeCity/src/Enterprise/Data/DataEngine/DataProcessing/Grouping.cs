@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
+using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 {
    internal static class FilterValidationExt

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing

@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.Expressions;
 
 

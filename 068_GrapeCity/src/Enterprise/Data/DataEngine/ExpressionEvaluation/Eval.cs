@@ -15,6 +15,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
+using StringType = Microsoft.VisualBasic.CompilerServices.StringType;
 using static GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunctions;
 using OperatorType = GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions.OperatorType;
 

@@ -1,4 +1,4 @@
-using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation

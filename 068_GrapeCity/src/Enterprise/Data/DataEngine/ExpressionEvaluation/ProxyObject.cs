@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Security;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 

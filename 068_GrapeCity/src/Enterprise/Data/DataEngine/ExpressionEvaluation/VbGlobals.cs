@@ -5,6 +5,12 @@ using System.Reflection;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
+using Constants = Microsoft.VisualBasic.Constants;
+using Strings = Microsoft.VisualBasic.Strings;
+using Conversion = Microsoft.VisualBasic.Conversion;
+using DateAndTime = Microsoft.VisualBasic.DateAndTime;
+using Information = Microsoft.VisualBasic.Information;
+using Interaction = Microsoft.VisualBasic.Interaction;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 {

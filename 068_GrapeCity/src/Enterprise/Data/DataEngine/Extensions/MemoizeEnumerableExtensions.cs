@@ -3,7 +3,6 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using GrapeCity.Enterprise.Data.DataEngine.Awaiting;
     using GrapeCity.Enterprise.Data.DataEngine.Collections;
 
     public static class MemoizeEnumerableExtensions

@@ -6,6 +6,8 @@ using System.Security;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
+using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
+using StringType = Microsoft.VisualBasic.CompilerServices.StringType;
 
 namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 {

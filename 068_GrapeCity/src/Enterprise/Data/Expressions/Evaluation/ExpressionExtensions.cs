@@ -4,6 +4,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
+using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 
 namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 {

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
+using DateInterval = Microsoft.VisualBasic.DateInterval;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace GrapeCity.Enterprise.Data.DataEngine.Expressions.Parser
+namespace GrapeCity.Enterprise.Data.Expressions.Parser
 {
     /// <summary>
     /// Position in source text; Line and Column of zero mark an unset location, as in Empty.

@@ -1,6 +1,6 @@
 using System;
 
-namespace GrapeCity.Enterprise.Data.DataEngine.Expressions.Parser
+namespace GrapeCity.Enterprise.Data.Expressions.Parser
 {
     /// <summary>
     /// Range between two locations; valid only when both ends are set.
