@@ -6,16 +6,11 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
-using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.DataEngine.Query;
 using GrapeCity.QuaveRen.Core.Rdl;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.QuaveRen;
-using GrapeCity.QuaveRen.Common;
-using GrapeCity.QuaveRen.Rdl.Extensibility;
-using GrapeCity.QuaveRen.Rdl.Rendering;
 using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.PageReportModel

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
+using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
 

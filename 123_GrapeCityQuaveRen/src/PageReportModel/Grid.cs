@@ -5,7 +5,6 @@ using System.ComponentModel;
 
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.QuaveRen.Rdl.Validation;
-using GrapeCity.QuaveRen.PageReportModel.Serialization;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
 

@@ -1,7 +1,7 @@
 #region Using Directives
 
 
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 #endregion
 

@@ -12,6 +12,8 @@ using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 
 namespace GrapeCity.QuaveRen.Import.Converters
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+
   internal static class RdlChartConverter
   {
     public static Chart ConvertToDV(Import.Models.Chart chart)

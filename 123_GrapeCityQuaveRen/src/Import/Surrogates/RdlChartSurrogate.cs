@@ -15,6 +15,8 @@ using Action = GrapeCity.QuaveRen.PageReportModel.Action;
 
 namespace GrapeCity.QuaveRen.Import.Surrogates
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	/// <summary>
 	/// Reads one chart element and its children into a Chart model. When the options ask for it, it
 	/// also produces a converted report item.

@@ -6,13 +6,16 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.Rdl.Extensions;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+	using PlotArea = GrapeCity.QuaveRen.PageReportModel.DV.PlotArea;
+	using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
+
 	sealed partial class DVChartSurrogate : DataRegionSurrogate<Chart>
 	{
 		/// <summary>

@@ -6,6 +6,10 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+	using PlotArea = GrapeCity.QuaveRen.PageReportModel.DV.PlotArea;
+	using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
+
 	partial class DVChartSurrogate
 	{
 		/// <summary>

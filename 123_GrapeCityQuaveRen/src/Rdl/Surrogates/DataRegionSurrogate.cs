@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.QuaveRen.IO.Rdl;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.Rdl.Tools;

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Rdl.Exceptions;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Xml;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using GrapeCity.QuaveRen.Rdl.Resources;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Rdl.Persistence;

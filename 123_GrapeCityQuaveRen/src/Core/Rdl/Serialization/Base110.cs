@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         }
 
         /// <inheritdoc />
-        protected sealed override object ReadXmlCore(NamespaceMappingXmlReader reader)
+        protected sealed override object ReadCore(NamespaceMappingXmlReader reader)
         {
             if (reader == null)
             {

@@ -14,6 +14,8 @@ using DV = GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+
 	static class ChartConverter
 	{
 		public static DV.Chart ConvertToDV(ChartRegion chart)

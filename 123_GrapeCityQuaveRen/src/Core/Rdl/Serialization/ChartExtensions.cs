@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	/// <summary>
 	/// Lookup tables of the subtypes that each chart type may carry when it is converted. Any pair
 	/// not listed here makes IsSubtypeValidFor return false.

@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+
 	/// <summary>
 	/// Reads and writes the Chart element. Reading converts single-axis layouts into the
 	/// ChartValueAxes form. Writing emits only values that differ from their defaults, in a fixed

@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// A collection already on top of the context stack is filled and popped; otherwise a new
         /// collection is created, so the caller may prefill the target.
         /// </summary>
-        protected override object __n7251274eafa01bbf49e54d46(
+        protected override object ReadCore(
             NamespaceMappingXmlReader reader)
         {
             IList ioDMEmbeddedModel = null;

@@ -16,6 +16,8 @@ using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
+
 	/// <summary>
 	/// Reads and writes the definition of the DV chart.
 	/// </summary>

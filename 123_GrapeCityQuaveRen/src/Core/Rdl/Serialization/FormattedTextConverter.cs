@@ -6,6 +6,8 @@ using GrapeCity.QuaveRen.Rdl.Json.Mapper;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+    using FormattedText = GrapeCity.QuaveRen.PageReportModel.FormattedText;
+
     /// <summary>
     /// Maps formatted text; besides Html and the encode flag, every other custom property is
     /// treated as a mail-merge field.

@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			}
 		}
 
-		protected override object __n7251274eafa01bbf49e54d46(NamespaceMappingXmlReader reader)
+		protected override object ReadCore(NamespaceMappingXmlReader reader)
 		{
 			LocalizationResourceCollection localizationResources = null;
 			// A collection placed on the context stack by the caller is popped and filled in

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.Rdl.Surrogates.Common;
-using GrapeCity.QuaveRen.Rdl.Surrogates.Report;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates.SharedReportParts

@@ -5,6 +5,8 @@ using FormattedText = GrapeCity.QuaveRen.Rdl.Json.Design.FormattedText;
 
 namespace GrapeCity.QuaveRen.Rdl.Json.Mapper.CustomReportItems
 {
+    using FormattedText = GrapeCity.QuaveRen.Rdl.Json.Design.FormattedText;
+
 	internal static class FormattedTextMapper
 	{
 		private const string EncodeMailMergeFields = "EncodeMailMergeFields";
