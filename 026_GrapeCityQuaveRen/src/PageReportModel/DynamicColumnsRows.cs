@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			return new[] { Visibility.Hidden }
 				.Concat(Sorting.Select(s => s.SortExpression))
 				.Concat(Grouping == null ? Enumerable.Empty<ExpressionInfo>() : Grouping.GetExpressions())
-				.Concat(Subtotal == null ? Enumerable.Empty<ExpressionInfo>() : ((IExpressionSource)Subtotal).GetExpressions())
+				.Concat(Subtotal == null ? Enumerable.Empty<ExpressionInfo>() : ((IExpressionContainer)Subtotal).GetExpressions())
 				.ToArray();
 		}
 		#endregion

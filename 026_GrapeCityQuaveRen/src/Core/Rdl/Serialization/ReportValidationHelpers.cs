@@ -7,8 +7,8 @@ using System.Text;
 using System.Xml;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions.Parser;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Parser;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization

@@ -1,12 +1,10 @@
-using GrapeCity.QuaveRen.Rdl.Dom;
-using GrapeCity.QuaveRen.Common;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
   internal interface IExpressionSource
   {
     string Name { get; }
-    GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo[] GetExpressions();
+    GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[] GetExpressions();
   }
   internal interface IXmlNodeSerializer
   {

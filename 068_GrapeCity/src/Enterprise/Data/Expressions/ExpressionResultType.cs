@@ -44,5 +44,6 @@ namespace GrapeCity.Enterprise.Data.Expressions
         /// </summary>
         Error,
         Auto,
+        Number = Float,
     }
 }
