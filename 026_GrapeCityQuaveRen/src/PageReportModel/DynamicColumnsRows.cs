@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Core.Rdl;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.QuaveRen.Rdl;
@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			return new[] { Visibility.Hidden }
 				.Concat(Sorting.Select(s => s.SortExpression))
 				.Concat(Grouping == null ? Enumerable.Empty<ExpressionInfo>() : Grouping.GetExpressions())
-				.Concat(Subtotal == null ? Enumerable.Empty<ExpressionInfo>() : ((IExpressionSource)Subtotal).GetExpressions())
+				.Concat(Subtotal == null ? Enumerable.Empty<ExpressionInfo>() : ((IExpressionContainer)Subtotal).GetExpressions())
 				.ToArray();
 		}
 		#endregion

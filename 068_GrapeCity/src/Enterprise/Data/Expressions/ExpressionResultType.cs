@@ -43,5 +43,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
         /// Expression is error.
         /// </summary>
         Error,
+        Auto,
+        Number = Float,
     }
 }
