@@ -316,10 +316,10 @@ namespace C1.WPF.SpreadSheet.DorviRo3D
                         {
                             list.Add(new PolygonProjection(new PointCollection
                             {
-                                new Point(pt1._x, pt1._y),
-                                new Point(pt2._x, pt2._y),
-                                new Point(pt3._x, pt3._y),
-                                new Point(pt1._x, pt1._y)
+                                new Point(pt1.X, pt1.Y),
+                                new Point(pt2.X, pt2.Y),
+                                new Point(pt3.X, pt3.Y),
+                                new Point(pt1.X, pt1.Y)
                             }, null, fill, zorder));
                             // Same seam line along pt3 to pt1 as in RenderSimple.
                             list.Add(new LineProjection(pt3.X, pt3.Y, pt1.X, pt1.Y, zorder, fill));
@@ -565,9 +565,9 @@ namespace C1.WPF.SpreadSheet.DorviRo3D
             // Freezing makes the figure read-only, so the geometry can be shared by projections
             // and drawn repeatedly.
             pathFigure.Freeze();
-            Vector3D v1 = new Vector3D(pt1._x, pt1._y, pt1._z);
-            Vector3D v2 = new Vector3D(pt2._x, pt2._y, pt2._z);
-            Vector3D v3 = new Vector3D(pt3._x, pt3._y, pt3._z);
+            Vector3D v1 = new Vector3D(pt1.X, pt1.Y, pt1.Z);
+            Vector3D v2 = new Vector3D(pt2.X, pt2.Y, pt2.Z);
+            Vector3D v3 = new Vector3D(pt3.X, pt3.Y, pt3.Z);
             // Normal of the projected triangle; its winding decides which side faces the eye.
             Vector3D up = Vector3D.CrossProduct(v2 - v1, v3 - v1);
             // Above 90 degrees the normal points away from the eye, so the back brushes are used.
