@@ -3,6 +3,10 @@ using System.Windows;
 
 namespace C1.WPF.SpreadSheet.DorviRo
 {
+	// The event data of chart annotations, which no part holds: nothing raises these events and
+	// their Annotation class is missing, so they stay out. AnnoCreatedEventArgs below is also
+	// another version of the axis-label one in ValueLabel.cs, which is the one built.
+#if ANNOTATION_EVENTS
 	/// <summary>
 	/// Provides data for the <see cref="AnnotationChanged"/> event.
 	/// </summary>
@@ -52,6 +56,7 @@ namespace C1.WPF.SpreadSheet.DorviRo
 		/// </summary>
 		public Annotation Annotation { get; internal set; }
 	}
+#endif
 
 	/// <summary>
 	/// Provides data for the <see cref="AxisRangeChanged"/> event.
