@@ -242,13 +242,16 @@ namespace Infragistics.Documents.Excel
             if (sheet == null)
                 return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Reference));
 
-            List<ExcelCalcValue> values = new List<ExcelCalcValue>();
-            for (int row = Math.Min(token.Row, token.Row2); row <= Math.Max(token.Row, token.Row2); row++)
+            // The array is indexed by column, then row, as the calculation engine's arrays are.
+            int firstRow = Math.Min(token.Row, token.Row2), lastRow = Math.Max(token.Row, token.Row2);
+            int firstColumn = Math.Min(token.Column, token.Column2), lastColumn = Math.Max(token.Column, token.Column2);
+            ExcelCalcValue[,] values = new ExcelCalcValue[lastColumn - firstColumn + 1, lastRow - firstRow + 1];
+            for (int row = firstRow; row <= lastRow; row++)
             {
-                for (int column = Math.Min(token.Column, token.Column2); column <= Math.Max(token.Column, token.Column2); column++)
-                    values.Add(new ExcelCalcValue(GetReferencedValue(sheet, row, (short)column)));
+                for (int column = firstColumn; column <= lastColumn; column++)
+                    values[column - firstColumn, row - firstRow] = new ExcelCalcValue(GetReferencedValue(sheet, row, (short)column));
             }
-            return new ExcelCalcValue(values.ToArray());
+            return new ExcelCalcValue(new CLRArrayProxy(values));
         }
 
         private static ExcelCalcValue EvaluateUnary(string op, ExcelCalcValue operand)
@@ -369,18 +372,11 @@ namespace Infragistics.Documents.Excel
                 return;
             }
 
-            // A region given to an argument that takes one value is an error.
-            ExcelCalcValue[] arguments = new ExcelCalcValue[token.ArgumentCount];
-            for (int i = arguments.Length - 1; i >= 0; i--)
-                arguments[i] = stack.Pop();
-            for (int i = 0; i < arguments.Length; i++)
-            {
-                if (arguments[i].IsArray && !function.CanParameterBeEnumerable(i))
-                    arguments[i] = new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Value));
-                stack.Push(arguments[i]);
-            }
+            // A region stays an array: a function that reads it as one value (such as FACT) gets
+            // #VALUE! from the conversion, one that reads it as a range (such as PROB) gets its
+            // items.
 
-            function.PerformEvaluation(stack, arguments.Length);
+            function.PerformEvaluation(stack, token.ArgumentCount);
         }
 
         #endregion // Calculate

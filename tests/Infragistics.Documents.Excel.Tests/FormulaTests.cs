@@ -79,6 +79,51 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void ProbabilityOfARangeReadsBothRegionsItemByItem()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("Sheet1");
+            double[] values = { 1, 2, 3, 4 };
+            double[] probabilities = { 0.1, 0.2, 0.3, 0.4 };
+            for (int i = 0; i < values.Length; i++)
+            {
+                sheet.Rows[i].Cells[0].Value = values[i];
+                sheet.Rows[i].Cells[1].Value = probabilities[i];
+            }
+
+            sheet.GetCell("D1").ApplyFormula("=PROB(A1:A4,B1:B4,2,3)");
+            Assert.Equal(0.5, Convert.ToDouble(sheet.GetCell("D1").Value), 12);
+
+            // Without an upper limit only the lower limit's own value counts.
+            sheet.GetCell("D2").ApplyFormula("=PROB(A1:A4,B1:B4,4)");
+            Assert.Equal(0.4, Convert.ToDouble(sheet.GetCell("D2").Value), 12);
+
+            // Probabilities that do not add up to 1, and regions of different sizes, are errors.
+            sheet.Rows[3].Cells[1].Value = 0.5;
+            Assert.Equal(ExcelCalcErrorCode.Num, ErrorOf(sheet.GetCell("D1").Value));
+            sheet.GetCell("D3").ApplyFormula("=PROB(A1:A4,B1:B3,1)");
+            Assert.Equal(ExcelCalcErrorCode.NA, ErrorOf(sheet.GetCell("D3").Value));
+        }
+
+        [Fact]
+        public void YearFractionFollowsTheDayCountBasis()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("Sheet1");
+            sheet.GetCell("A1").Value = new DateTime(2012, 1, 1);
+            sheet.GetCell("A2").Value = new DateTime(2012, 7, 30);
+
+            sheet.GetCell("B1").ApplyFormula("=YEARFRAC(A1,A2)");
+            Assert.Equal(209 / 360.0, Convert.ToDouble(sheet.GetCell("B1").Value), 12);
+            sheet.GetCell("B2").ApplyFormula("=YEARFRAC(A2,A1,1)");
+            Assert.Equal(211 / 366.0, Convert.ToDouble(sheet.GetCell("B2").Value), 12);
+            sheet.GetCell("B3").ApplyFormula("=YEARFRAC(A1,A2,3)");
+            Assert.Equal(211 / 365.0, Convert.ToDouble(sheet.GetCell("B3").Value), 12);
+            sheet.GetCell("B4").ApplyFormula("=YEARFRAC(A1,A2,5)");
+            Assert.Equal(ExcelCalcErrorCode.Num, ErrorOf(sheet.GetCell("B4").Value));
+        }
+
+        [Fact]
         public void FormatChangeToXlsIsRefusedPastItsRows()
         {
             Workbook workbook = new Workbook(WorkbookFormat.Excel2007);

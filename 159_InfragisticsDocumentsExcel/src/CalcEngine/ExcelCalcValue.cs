@@ -5,7 +5,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
 {
     /// <summary>
     /// A value that the calculation engine works on: a number, text, boolean, date, error, an array
-    /// of values flattened out of a region, or nothing.
+    /// of values (an <see cref="ArrayProxy"/>, such as the values of a region), or nothing.
     /// </summary>
     public class ExcelCalcValue
     {
@@ -50,7 +50,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
         public bool IsString { get { return this.value is string; } }
         public bool IsBoolean { get { return this.value is bool; } }
         public bool IsDateTime { get { return this.value is DateTime; } }
-        public bool IsArray { get { return this.value is ExcelCalcValue[]; } }
+        public bool IsArray { get { return this.value is ArrayProxy; } }
 
         public bool IsNumber
         {
@@ -61,7 +61,25 @@ namespace Infragistics.Documents.Excel.CalcEngine
             }
         }
 
-        internal ExcelCalcValue[] ToArray() { return this.value as ExcelCalcValue[]; }
+        /// <summary>The values of an array, column by column; null for a single value.</summary>
+        internal ExcelCalcValue[] ToArray()
+        {
+            ArrayProxy proxy = this.value as ArrayProxy;
+            return proxy == null ? null : new System.Collections.Generic.List<ExcelCalcValue>(proxy).ToArray();
+        }
+
+        /// <summary>The array, or a one-item array of a single value.</summary>
+        public ArrayProxy ToArrayProxy()
+        {
+            ArrayProxy proxy = this.value as ArrayProxy;
+            return proxy ?? new CLRArrayProxy(this);
+        }
+
+        /// <summary>The calculation the value takes part in, handed on to the values of an array.</summary>
+        internal object CalculationContext { get; set; }
+
+        /// <summary>Whether the value came from a reference that is resolved while calculating.</summary>
+        internal bool IsDynamicReference { get; set; }
 
         public ExcelCalcErrorValue ToErrorValue()
         {
@@ -112,7 +130,7 @@ namespace Infragistics.Documents.Excel.CalcEngine
                 }
                 return false;
             }
-            if (this.value is IConvertible && !(this.value is ExcelCalcValue[]))
+            if (this.value is IConvertible && !(this.value is ArrayProxy))
             {
                 result = Convert.ToDouble(this.value, CultureInfo.InvariantCulture);
                 return true;
@@ -191,6 +209,8 @@ namespace Infragistics.Documents.Excel.CalcEngine
         {
             if (this.IsNull)
                 return string.Empty;
+            if (this.IsArray)
+                throw new UltraCalcErrorException(new ExcelCalcErrorValue(ExcelCalcErrorCode.Value));
             if (this.value is bool)
                 return (bool)this.value ? "TRUE" : "FALSE";
             if (this.value is double)
