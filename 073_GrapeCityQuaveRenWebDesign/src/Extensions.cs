@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 			{
 				// The main window handle is used as the owner so the dialog stays modal to the
 				// IDE.
-				MessageBox.Show(Control.FromHandle(new IntPtr(project.DTE.MainWindow.HWnd)), message, "QuaveRen Web Design", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(Control.FromHandle(project.DTE.MainWindow.HWnd), message, "QuaveRen Web Design", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 
 		static void AddCoreService(Project project)
 		{
-			var sPath = Env.GetPropertyValueSafe(project.Properties, "FullPath");
+			var sPath = Extensions.GetPropertyValueSafe(project.Properties, "FullPath");
 			DirectoryInfo path = new DirectoryInfo(sPath);
 			// A project whose folder path does not exist is skipped without any message.
 			if (path.Exists)
@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 				}
 				catch (Exception ex)
 				{
-					Env.ReportError(project, "QuaveRen could not add a new QuaveRen.ReportService.asmx file to the project. Additional Information:\n" + ex.Message);
+					Extensions.ReportError(project, "QuaveRen could not add a new QuaveRen.ReportService.asmx file to the project. Additional Information:\n" + ex.Message);
 				}
 				finally
 				{
@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 
 		internal static bool HasCoreService(Project project)
 		{
-			return !string.IsNullOrEmpty(LicensesLicxEditor.FindFileInProject(project, CoreServiceName));
+			return !string.IsNullOrEmpty(Tools.ProjectExtensions.FindFile(project, CoreServiceName));
 		}
 	}
 }

@@ -400,7 +400,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 
 			// Entries are keyed by the short assembly name taken from the full name. Two entries
 			// with the same short name would make this initializer throw.
-			IDictionary<string, string> neededAssemblies = new Dictionary<string, string>
+			IDictionary<string, string> neededAssemblies = new[]
 				{
 					asmName(AssemblyNames.GetAssemblyFullName("GrapeCity.QuaveRen.Chart")),
 					asmName(AssemblyNames.GetAssemblyFullName("GrapeCity.QuaveRen.Document")),
@@ -410,7 +410,7 @@ namespace GrapeCity.QuaveRen.Web.Design
 					asmName(AssemblyNames.GetAssemblyFullName("GrapeCity.QuaveRen")),
 					asmName(AssemblyNames.GetAssemblyFullName("GrapeCity.QuaveRen.Web")),
 					asmName("System.Web.Extensions, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31BF3856AD364E35"),
-				};
+				}.ToDictionary(pair => pair.Key, pair => pair.Value);
 
 			IDictionary<string, string> notExistedAssemblyElements = new Dictionary<string, string>();
 			foreach (KeyValuePair<string, string> nae in neededAssemblies)
