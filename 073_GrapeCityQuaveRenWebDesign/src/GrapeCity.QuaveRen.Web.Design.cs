@@ -247,7 +247,7 @@ namespace GrapeCity.QuaveRen.Web.Design.Tools
 
         /// <summary>
         /// Results are cached per culture name. If loading the satellite throws, a specific culture
-        /// inherits its parent's answer; neutral cultures answer false.
+        /// inherits its parent's answer; neutral cultures and the invariant culture (its own parent) answer false.
         /// </summary>
         private bool SatelliteAssemblyExists(System.Globalization.CultureInfo cultureInfo)
         {
@@ -263,7 +263,7 @@ namespace GrapeCity.QuaveRen.Web.Design.Tools
             }
             catch
             {
-                result = !cultureInfo.IsNeutralCulture && SatelliteAssemblyExists(cultureInfo.Parent);
+                result = !cultureInfo.IsNeutralCulture && !cultureInfo.Equals(System.Globalization.CultureInfo.InvariantCulture) && SatelliteAssemblyExists(cultureInfo.Parent);
             }
             _customSatellitesPresence.TryAdd(GetCultureName(cultureInfo), result);
             return result;
