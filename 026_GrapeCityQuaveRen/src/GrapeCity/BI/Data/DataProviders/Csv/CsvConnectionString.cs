@@ -86,6 +86,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
             new[] {"\"", "&quot;"}
         };
         private static readonly Regex _escapeChars = new Regex(@"[&<>""]", RegexOptions.Compiled);
+        private static readonly Regex _pairs = new Regex(@"[^;]+", RegexOptions.Compiled);
         private static char[] _assignValueSeparators = new[] { '=' };
 
         #region ConnectionString init methods.
@@ -94,7 +95,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
             if (string.IsNullOrEmpty(cs))
                 return;
 
-            var matches = _escapeChars.Matches(cs).OfType<Match>().Select(m => m.Captures[0].ToString()).ToArray();
+            var matches = _pairs.Matches(cs).OfType<Match>().Select(m => m.Captures[0].ToString()).ToArray();
             for (int i = 0; i < matches.Length; i++)
             {
                 // A limit of 2 keeps any later '=' inside the value.

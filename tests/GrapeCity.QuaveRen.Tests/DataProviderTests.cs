@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
+using GrapeCity.BI.Data.DataProviders;
+using GrapeCity.BI.Data.DataProviders.Csv;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	public class DataProviderTests : IDisposable
+	{
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "quaveren-tests-" + Guid.NewGuid().ToString("N"));
+
+		public DataProviderTests() => Directory.CreateDirectory(_folder);
+
+		public void Dispose() => Directory.Delete(_folder, true);
+
+		private static List<string[]> ReadAll(DbConnection connection, string query = "")
+		{
+			var rows = new List<string[]>();
+			using (var command = connection.CreateCommand())
+			{
+				command.CommandText = query;
+				using (var reader = command.ExecuteReader())
+				{
+					while (reader.Read())
+					{
+						var row = new string[reader.FieldCount];
+						for (int i = 0; i < row.Length; i++)
+							row[i] = reader.GetName(i) + "=" + Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture);
+						rows.Add(row);
+					}
+				}
+			}
+			return rows;
+		}
+
+		[Fact]
+		public void CsvDataSourceGivesTheRows()
+		{
+			var file = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\n\"Bob, Jr.\",25\r\n");
+			var connection = CsvDataProviderFactory.Instance.CreateConnection();
+			// The default separators are numbered strings of the product's hidden table, so the
+			// connection string names them.
+			connection.ConnectionString = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
+			((IResourceLocatorEnabled)connection).ResourceLocator = File.OpenRead;
+
+			var rows = ReadAll(connection);
+
+			Assert.Equal(2, rows.Count);
+			Assert.Equal(new[] { "Customer=Alice", "Amount=10" }, rows[0]);
+			Assert.Equal(new[] { "Customer=Bob, Jr.", "Amount=25" }, rows[1]);
+		}
+
+		[Fact]
+		public void CsvDataSourceWithoutAResourceLocatorIsRefused()
+		{
+			var connection = CsvDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = "Path=" + Path.Combine(_folder, "missing.csv");
+			Assert.Throws<InvalidOperationException>(() => ReadAll(connection));
+		}
+	}
+}
