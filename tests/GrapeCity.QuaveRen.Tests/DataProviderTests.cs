@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.IO;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.QuaveRen.Core.DataProviders.Support;
 using Xunit;
 
 namespace GrapeCity.QuaveRen.Tests
@@ -60,6 +61,33 @@ namespace GrapeCity.QuaveRen.Tests
 			var connection = CsvDataProviderFactory.Instance.CreateConnection();
 			connection.ConnectionString = "Path=" + Path.Combine(_folder, "missing.csv");
 			Assert.Throws<InvalidOperationException>(() => ReadAll(connection));
+		}
+	
+
+		private static DbConnection XmlConnection()
+		{
+			var connection = XmlDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = "XmlData=<Orders><Order><Customer>Alice</Customer><Amount>10</Amount></Order>"
+				+ "<Order><Customer>Bob</Customer><Amount>25</Amount></Order></Orders>";
+			return connection;
+		}
+
+		[Fact]
+		public void XmlDataSourceGivesTheRows()
+		{
+			var rows = ReadAll(XmlConnection(), "//Order");
+
+			// Each row holds the selected element itself, then its child elements.
+			Assert.Equal(2, rows.Count);
+			Assert.Equal(new[] { "Order=Alice10", "Customer=Alice", "Amount=10" }, rows[0]);
+			Assert.Equal(new[] { "Order=Bob25", "Customer=Bob", "Amount=25" }, rows[1]);
+		}
+
+		[Fact]
+		public void XmlDataSourceRefusesABadQuery()
+		{
+			Assert.ThrowsAny<System.Xml.XPath.XPathException>(() => ReadAll(XmlConnection(), "//Order["));
+			Assert.ThrowsAny<Exception>(() => ReadAll(XmlConnection(), ""));
 		}
 	}
 }

@@ -10,6 +10,8 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
         /// </summary>
         ChildDataSetOnly = 0x0001,
         SingleValue = 0x0002,
-        MultpleValues = 0x0004
+        MultpleValues = 0x0004,
+        SimpleValue = 0x0008,
+        DataReader = 0x0010
     }
 }
