@@ -8,6 +8,8 @@ using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// Define column group we can place matrix cells in
     /// </summary>

@@ -4,6 +4,8 @@ using System.ComponentModel;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// Defines the contents of the upper-left corner of a matrix.
     /// </summary>

@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	[Serializable]
 	public sealed class DefaultValue : IValidateable
 	{

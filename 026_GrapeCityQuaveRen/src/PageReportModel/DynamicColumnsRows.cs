@@ -10,6 +10,8 @@ using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Represents the DynamicColumns / DynamicRows element
 	/// </summary>

@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// One value and label pair inside a list of valid values. Both default to the empty-string
 	/// expression.

@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 
   /// <summary>
   /// The Report component automatically added to new reports. The Report items collection
@@ -23,7 +25,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
   /// The report implements one-to-many relationships between its data sets and its report items.
   /// </summary>
   [ToolboxItem(false)]
-  public sealed class Report : ReportComponent, IReportComponentContainer, IValidateable
+  public sealed partial class Report : ReportComponent, IReportComponentContainer, IValidateable
   {
     /// <summary>
     /// Creates a report with an empty body.

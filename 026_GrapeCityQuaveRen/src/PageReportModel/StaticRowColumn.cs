@@ -9,6 +9,8 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Represents the StaticColumn \ StaticRow element in the Tablix tree.
 	/// </summary>

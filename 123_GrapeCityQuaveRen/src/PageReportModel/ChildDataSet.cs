@@ -8,6 +8,8 @@ using GrapeCity.QuaveRen.Rdl.Validation;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Defines the columns that are returned by a query.
 	/// </summary>

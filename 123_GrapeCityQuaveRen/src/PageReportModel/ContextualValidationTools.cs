@@ -12,6 +12,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// Validation helpers that walk the report component tree to check layout rules and the scope
     /// of report item references in expressions.

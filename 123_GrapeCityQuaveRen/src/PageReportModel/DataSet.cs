@@ -14,6 +14,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Defines a dataset that can be bound to a data-bound report item, such as a table. 
 	/// The dataset contains data fields and a query that supplies data to the report.

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Rdl.Validation;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Specifies the data source to use when a report is run.
 	/// </summary>

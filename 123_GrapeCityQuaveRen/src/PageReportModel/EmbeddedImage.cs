@@ -8,6 +8,8 @@ using System.Collections.ObjectModel;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// The embedded image is a DataElement containing a binary that represents an image file. 
 	/// <para>Most report items can reference an embedded image.</para>

@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
   /// <summary>
   /// Validate collects every problem as an error or warning entry instead of stopping at the first;
   /// only a null context throws.

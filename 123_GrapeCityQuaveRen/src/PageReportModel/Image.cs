@@ -12,6 +12,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Image defines a static image in a report.
 	/// </summary>

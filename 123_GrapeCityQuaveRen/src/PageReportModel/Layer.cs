@@ -7,6 +7,10 @@ using GrapeCity.QuaveRen.Rdl.Validation;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
 	/// <summary>
 	/// Represents the unit of reporting model's organization.
 	/// </summary>

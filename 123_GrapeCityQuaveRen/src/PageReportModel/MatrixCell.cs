@@ -7,6 +7,10 @@ using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
     /// <include file="Documentation/doc.xml" path="doc/elements[@name='MatrixCell']/*" />
     [ToolboxItem(false)]
     public sealed class MatrixCell : ReportComponentContainer, IRdlContainer

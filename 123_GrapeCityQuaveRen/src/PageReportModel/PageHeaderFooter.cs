@@ -6,6 +6,10 @@ using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
 #if EXPOSE_EXPRESSION_PROVIDER
 		/// <include file="Documentation/doc.xml" path="doc/elements[@name='PageHeaderFooter']/*" />
 #endif

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
     /// <summary>
     /// The report item is an abstract base class that can have a visual representation on a report. Report items include tables, matrices, charts, images, rectangles, subreports, and text boxes.
     /// </summary>

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
 	/// <summary>
 	/// Represents a report parameter in a report.
 	/// </summary>

@@ -10,6 +10,8 @@ using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
 	[Serializable]
 	public sealed class Style : ExpressionSource, IValidateable, ICloneable
 	{

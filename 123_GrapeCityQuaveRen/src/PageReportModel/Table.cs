@@ -9,6 +9,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// A container defining a group of related report items. Items are placed as tables cells in the designer,
     /// the styling of items is done by selecting a range of cells and setting a property for that range.

@@ -6,6 +6,8 @@ using GrapeCity.QuaveRen.Rdl.Validation;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// A cell in a TableRow that produces a container with one report item.
     /// Style of an individual cell should match one of the panes defined in the Table: TableHeader, TableDetail, TableFooter.

@@ -10,6 +10,8 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// A corner cell of a tablix
     /// </summary>

@@ -9,6 +9,8 @@ using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     /// <summary>
     /// Tablix.
     /// </summary>

@@ -64,4 +64,6 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 	public enum DetailLevel { Total }
 
 	public enum ReferenceLineAggregateType { Average }
+
+	public enum TickMark { None, Inside, Outside, Cross }
 }

@@ -13,6 +13,8 @@ using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Stateless helpers used during layout validation; state shared between calls lives only in
 	/// the ValidationContext passed in.

@@ -7,6 +7,8 @@ using System.ComponentModel;
 using System.Linq;
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	internal sealed class Validator2
 	{
 		#region Integer

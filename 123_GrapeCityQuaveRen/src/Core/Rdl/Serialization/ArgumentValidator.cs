@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     internal sealed class ArgumentValidator
     {
         public static int ValidateInteger(int value, int min, int max)

@@ -16,11 +16,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		public NamespaceMappingXmlReader(XmlReader reader, SerializationContext context, XmlSchema[] schemas = null)
 		{
 			_reader = reader ?? throw new ArgumentNullException(nameof(reader));
-			Context = context ?? throw new ArgumentNullException(nameof(context));
+			Manager = context ?? throw new ArgumentNullException(nameof(context));
 			Schemas = schemas ?? new XmlSchema[0];
 		}
 
-		public SerializationContext Context { get; }
+		public SerializationContext Manager { get; }
 
 		public XmlSchema[] Schemas { get; }
 

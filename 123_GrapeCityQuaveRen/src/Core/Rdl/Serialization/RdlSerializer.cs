@@ -49,6 +49,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
         internal SerializationContext Manager2 => _manager;
 
+        // The name some serializers give the context.
+        internal SerializationContext RdlContext => _manager;
+
         public string NamespaceURI => _manager.NamespaceUri;
 
         public bool IsRdl2008 => _manager.IsRdl2008;

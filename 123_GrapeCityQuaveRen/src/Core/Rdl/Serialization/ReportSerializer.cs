@@ -11,6 +11,8 @@ using GrapeCity.QuaveRen.Rdl.Persistence;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Represents a class that can read and write PageReportModel objects from and to an XML representation.
 	/// To read the contents of an RDL file, use the 

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 
+using XmlMapper = GrapeCity.QuaveRen.Rdl.Surrogates.Schema;
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
     internal sealed class ReportSurrogate : RdlSerializer
