@@ -11,5 +11,8 @@ namespace GrapeCity.Common
         ProductExpired,
         TrialActivated,
         TrialExpired,
+        Trial,
+        DeploymentActivated,
+        DeploymentExpired,
     }
 }

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Security;
 using System.Security.Permissions;
 
 namespace GrapeCity.Licenses
@@ -324,26 +325,26 @@ namespace GrapeCity.Licenses
             // also fails the Exist check.
             if (licenseInfo.IsEmpty)
             {
-                text = string.Format(Strings.Exception_NoLicense, productName);
+                text = string.Format(QuaveRen.Licensing.Strings.Exception_NoLicense, productName);
             }
             else if (!licenseInfo.Exist)
             {
-                text = string.Format(Strings.Exception_LicenseNotExist, productName);
+                text = string.Format(QuaveRen.Licensing.Strings.Exception_LicenseNotExist, productName);
             }
             else if (!licenseInfo.Valid)
             {
-                text = string.Format(Strings.Exception_LicenseInvalid, productName);
+                text = string.Format(QuaveRen.Licensing.Strings.Exception_LicenseInvalid, productName);
             }
             else if (licenseInfo.Expired)
             {
-                text = Strings.Exception_LicenseExpired;
+                text = QuaveRen.Licensing.Strings.Exception_LicenseExpired;
             }
             return text;
         }
 
         internal virtual void OnError(LicenseUsageMode actualUsageMode, Type type)
         {
-            string text = Strings.ErrorCodeMessage;
+            string text = QuaveRen.Licensing.Strings.ErrorCodeMessage;
             throw new LicenseException(type, null, text);
         }
 

@@ -52,7 +52,7 @@ namespace GrapeCity.Licenses
 			{
 				return baseMessage;
 			}
-			return string.Format(Strings.Exception_WebLicenseMessage, baseMessage);
+			return string.Format(QuaveRen.Licensing.Strings.Exception_WebLicenseMessage, baseMessage);
 		}
 
 		/// <summary>
@@ -71,13 +71,13 @@ namespace GrapeCity.Licenses
 		/// </summary>
 		private static string GetWebErrorCodeMessage()
 		{
-			string errorMessage = Strings.ErrorCodeMessage;
+			string errorMessage = QuaveRen.Licensing.Strings.ErrorCodeMessage;
 			if (string.IsNullOrEmpty(errorMessage))
 			{
 				return errorMessage;
 			}
 
-			return string.Format(Strings.Exception_WebLicenseMessage, errorMessage);
+			return string.Format(QuaveRen.Licensing.Strings.Exception_WebLicenseMessage, errorMessage);
 		}
 
 		internal override GcLicenseInfo GetRunTimeLicense(Type componentType)
