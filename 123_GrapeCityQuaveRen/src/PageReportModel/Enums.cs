@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum ChartType
 	{
 		Column, Bar, Line, Pie, Scatter, Bubble, Area, Doughnut, Stock, Candlestick, HighLowOpenClose, Funnel, Pyramid, Gantt,
-		Kagi, PointAndFigure, DotPlot
+		Kagi, PointAndFigure, DotPlot, Gauge
 	}
 
 	/// <summary>The chart subtypes of the classic chart (Subtype).</summary>

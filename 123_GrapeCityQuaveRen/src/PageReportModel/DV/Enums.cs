@@ -65,5 +65,4 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 
 	public enum ReferenceLineAggregateType { Average }
 
-	public enum TickMark { None, Inside, Outside, Cross }
 }

@@ -68,12 +68,12 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                     // read without ColumnSpacing and saved again stays without it.
                     if (!b.ColumnSpacing.IsUndefined && b.ColumnSpacing != COLUMN_SPACING_LENGTH)
                     {
-                        writer.WriteElementString("ColumnSpacing", b.ColumnSpacing);
+                        writer.WriteElementString("ColumnSpacing", (string)b.ColumnSpacing);
                     }
 
                     // Height is always written, even when undefined, unlike the optional column
                     // settings.
-                    writer.WriteElementString("Height", b.Height);
+                    writer.WriteElementString("Height", (string)b.Height);
                     // An empty collection writes no ReportItems element at all.
                     if (b.ReportItems.Count > 0)
                     {

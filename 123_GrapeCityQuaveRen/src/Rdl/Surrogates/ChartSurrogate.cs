@@ -1636,7 +1636,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             // A size that is undefined or equal to "0in" is left out.
             if (!marker.Size.IsUndefined && (string)marker.Size != "0in")
             {
-                writer.WriteElementString("Size", marker.Size);
+                writer.WriteElementString("Size", (string)marker.Size);
             }
             Write(writer, marker.Style);
 

@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 	using PlotArea = GrapeCity.QuaveRen.PageReportModel.DV.PlotArea;
 	using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
+	using Elements = DataRegionSurrogateBase.Elements;
 
 	sealed partial class DVChartSurrogate : DataRegionSurrogate<Chart>
 	{

@@ -9,6 +9,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 	using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 	using PlotArea = GrapeCity.QuaveRen.PageReportModel.DV.PlotArea;
 	using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
+	using Elements = DataRegionSurrogateBase.Elements;
 
 	partial class DVChartSurrogate
 	{

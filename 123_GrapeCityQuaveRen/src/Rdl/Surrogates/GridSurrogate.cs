@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             foreach (GridRow listRow in gridRows)
             {
                 writer.WriteStartElement(SPM.GridRow);
-				writer.WriteElementString(SPM.Height, listRow.Height);
+				writer.WriteElementString(SPM.Height, (string)listRow.Height);
 				// XmlConvert writes the index in invariant format, so the file does not depend on
 				// the current culture.
 				writer.WriteElementString(SPM.Index, XmlConvert.ToString(listRow.Index));
@@ -165,7 +165,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             foreach (GridColumn listColumn in gridColumns)
             {
                 writer.WriteStartElement(SPM.GridColumn);
-                writer.WriteElementString(SPM.Width, listColumn.Width);
+                writer.WriteElementString(SPM.Width, (string)listColumn.Width);
                 writer.WriteElementString(SPM.Index, XmlConvert.ToString(listColumn.Index));                
                 writer.WriteEndElement();
             }

@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			// Undefined or invalid lengths are left out entirely rather than written as empty
 			// elements.
 			if (!line.Height.IsUndefined && line.Height.IsValid)
-				writer.WriteElementString("Height", line.Height);
+				writer.WriteElementString("Height", (string)line.Height);
 
 			WriteIf(writer, "Label", line.Label, IsNotEmpty);
 			WriteLengthIf(writer, line.Left, "Left", Condition.SkipDefault);
@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			WriteUsingSurrogate(line.Visibility, "Visibility", writer);
 
 			if (!line.Width.IsUndefined && line.Width.IsValid)
-				writer.WriteElementString("Width", line.Width);
+				writer.WriteElementString("Width", (string)line.Width);
 
 			if (line.ZIndex != Manager.Defaults.ZIndexDefault)
 				writer.WriteElementString("ZIndex", XmlConvert.ToString(line.ZIndex));

@@ -157,10 +157,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				writer.WriteDDElementString("NewSection", XmlConvert.ToString(list.NewSection), Manager);
 
 			if (!list.FixedHeight.IsUndefined && list.FixedHeight.IsValid)
-				writer.WriteDDElementString("FixedHeight", list.FixedHeight, Manager);
+				writer.WriteDDElementString("FixedHeight", (string)list.FixedHeight, Manager);
 
 			if (!list.FixedWidth.IsUndefined && list.FixedWidth.IsValid)
-				writer.WriteDDElementString("FixedWidth", list.FixedWidth, Manager);
+				writer.WriteDDElementString("FixedWidth", (string)list.FixedWidth, Manager);
 
 			if (!string.IsNullOrEmpty(list.OverflowName))
 				writer.WriteDDElementString("OverflowName", list.OverflowName, Manager);

@@ -54,10 +54,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				case "MapBorderSkin":
 					// Sub-elements are built through ReadElement, which always creates a new
 					// instance. A second occurrence of the element replaces the first.
-					map.MapBorderSkin = ReadElement(reader, ReadMapBorderSkin);
+					map.MapBorderSkin = ReadElement<MapBorderSkin>(reader, ReadMapBorderSkin);
 					break;
 				case "MapColorScale":
-					map.MapColorScale = ReadElement(reader, ReadMapColorScale);
+					map.MapColorScale = ReadElement<MapColorScale>(reader, ReadMapColorScale);
 					break;
 				case "MapDataRegions":
 					// Collections are appended to, not replaced. Reading into a map that already
@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					map.MapDataRegions.AddRange(ReadCollection(reader, "MapDataRegion", (item, name) => item.Name = name, ReadMapDataRegion));
 					break;
 				case "MapDistanceScale":
-					map.MapDistanceScale = ReadElement(reader, ReadMapDistanceScale);
+					map.MapDistanceScale = ReadElement<MapDistanceScale>(reader, ReadMapDistanceScale);
 					break;
 				case "MapLayers":
 					map.MapLayers.AddRange(ReadMapLayers(reader));
@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					map.MapTitles.AddRange(ReadCollection(reader, "MapTitle", (item, name) => item.Name = name, ReadMapTitle));
 					break;
 				case "MapViewport":
-					map.MapViewport = ReadElement(reader, ReadMapViewport);
+					map.MapViewport = ReadElement<MapViewport>(reader, ReadMapViewport);
 					break;
 				case "MaximumSpatialElementCount":
 					// Both element counts are read as integers within 0 to int.MaxValue. Handling
@@ -288,7 +288,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapViewportItem.ProjectionCenterY = ExpressionInfo.Parse(reader.ReadString(), ExpressionResultType.Float);
 					break;
 				case "MapLimits":
-					mapViewportItem.MapLimits = ReadElement(reader, ReadMapLimits);
+					mapViewportItem.MapLimits = ReadElement<MapLimits>(reader, ReadMapLimits);
 					break;
 				case "MaximumZoom":
 					mapViewportItem.MaximumZoom = ExpressionInfo.Parse(reader.ReadString(), ExpressionResultType.Float);
@@ -299,22 +299,22 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				// The three view elements all set the same MapView property, so whichever appears
 				// last in the file wins.
 				case "MapCustomView":
-					mapViewportItem.MapView = ReadElement(reader, ReadMapCustomView);
+					mapViewportItem.MapView = ReadElement<MapCustomView>(reader, ReadMapCustomView);
 					break;
 				case "MapElementView":
-					mapViewportItem.MapView = ReadElement(reader, ReadMapElementView);
+					mapViewportItem.MapView = ReadElement<MapElementView>(reader, ReadMapElementView);
 					break;
 				case "MapDataBoundView":
-					mapViewportItem.MapView = ReadElement(reader, ReadMapDataBoundView);
+					mapViewportItem.MapView = ReadElement<MapDataBoundView>(reader, ReadMapDataBoundView);
 					break;
 				case "ContentMargin":
 					mapViewportItem.ContentMargin = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapMeridians":
-					mapViewportItem.MapMeridians = ReadElement(reader, ReadMapGridLines);
+					mapViewportItem.MapMeridians = ReadElement<MapGridLines>(reader, ReadMapGridLines);
 					break;
 				case "MapParallels":
-					mapViewportItem.MapParallels = ReadElement(reader, ReadMapGridLines);
+					mapViewportItem.MapParallels = ReadElement<MapGridLines>(reader, ReadMapGridLines);
 					break;
 				case "GridUnderContent":
 					mapViewportItem.GridUnderContent = ExpressionInfo.Parse(reader.ReadString());
@@ -453,7 +453,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapElementView.LayerName = reader.ReadString();
 					break;
 				case "MapBindingFieldPairs":
-					mapElementView.MapBindingFieldPairs.AddRange(ReadCollection(reader, "MapBindingFieldPair", null, ReadMapBindingFieldPair));
+					mapElementView.MapBindingFieldPairs.AddRange(ReadCollection<MapBindingFieldPair>(reader, "MapBindingFieldPair", null, ReadMapBindingFieldPair));
 					break;
 				default:
 					return false;
@@ -596,10 +596,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapSubItem.BottomMargin = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapSize":
-					mapSubItem.MapSize = ReadElement(reader, ReadMapSize);
+					mapSubItem.MapSize = ReadElement<MapSize>(reader, ReadMapSize);
 					break;
 				case "MapLocation":
-					mapSubItem.MapLocation = ReadElement(reader, ReadMapLocation);
+					mapSubItem.MapLocation = ReadElement<MapLocation>(reader, ReadMapLocation);
 					break;
 				case "ZIndex":
 					mapSubItem.ZIndex = ExpressionInfo.Parse(reader.ReadString(), ExpressionResultType.Integer);
@@ -617,7 +617,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapColorScaleTitle":
-					mapColorScaleItem.MapColorScaleTitle = ReadElement(reader, ReadMapColorScaleTitle);
+					mapColorScaleItem.MapColorScaleTitle = ReadElement<MapColorScaleTitle>(reader, ReadMapColorScaleTitle);
 					break;
 				case "TickMarkLength":
 					mapColorScaleItem.TickMarkLength = ExpressionInfo.Parse(reader.ReadString());
@@ -738,7 +738,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapLegend.Layout = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapLegendTitle":
-					mapLegend.MapLegendTitle = ReadElement(reader, ReadMapLegendTitle);
+					mapLegend.MapLegendTitle = ReadElement<MapLegendTitle>(reader, ReadMapLegendTitle);
 					break;
 				case "AutoFitTextDisabled":
 					mapLegend.AutoFitTextDisabled = ExpressionInfo.Parse(reader.ReadString());
@@ -856,19 +856,19 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapVectorLayer.MapDataRegionName = reader.ReadString();
 					break;
 				case "MapBindingFieldPairs":
-					mapVectorLayer.MapBindingFieldPairs.AddRange(ReadCollection(reader, "MapBindingFieldPair", null, ReadMapBindingFieldPair));
+					mapVectorLayer.MapBindingFieldPairs.AddRange(ReadCollection<MapBindingFieldPair>(reader, "MapBindingFieldPair", null, ReadMapBindingFieldPair));
 					break;
 				case "MapFieldDefinitions":
 					mapVectorLayer.MapFieldDefinitions.AddRange(ReadCollection(reader, "MapFieldDefinition", (field, s) => field.Name = s, ReadMapFieldDefinition));
 					break;
 				case "MapSpatialDataSet":
-					mapVectorLayer.MapSpatialData = ReadElement(reader, ReadMapSpatialDataSet);
+					mapVectorLayer.MapSpatialData = ReadElement<MapSpatialDataSet>(reader, ReadMapSpatialDataSet);
 					break;
 				case "MapSpatialDataRegion":
-					mapVectorLayer.MapSpatialData = ReadElement(reader, ReadMapSpatialDataRegion);
+					mapVectorLayer.MapSpatialData = ReadElement<MapSpatialDataRegion>(reader, ReadMapSpatialDataRegion);
 					break;
 				case "MapShapefile":
-					mapVectorLayer.MapSpatialData = ReadElement(reader, ReadMapShapefile);
+					mapVectorLayer.MapSpatialData = ReadElement<MapShapefile>(reader, ReadMapShapefile);
 					break;
 				case "DataElementName":
 					mapVectorLayer.DataElementName = reader.ReadString();
@@ -889,19 +889,19 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapPolygonTemplate":
-					mapPolygonLayer.MapPolygonTemplate = ReadElement(reader, ReadPolygonTemplate);
+					mapPolygonLayer.MapPolygonTemplate = ReadElement<MapPolygonTemplate>(reader, ReadPolygonTemplate);
 					break;
 				case "MapPolygonRules":
-					mapPolygonLayer.MapPolygonRules = ReadElement(reader, ReadMapPolygonRules);
+					mapPolygonLayer.MapPolygonRules = ReadElement<MapPolygonRules>(reader, ReadMapPolygonRules);
 					break;
 				case "MapMarkerTemplate":
-					mapPolygonLayer.MapCenterPointTemplate = ReadElement(reader, ReadMapMarkerTemplate);
+					mapPolygonLayer.MapCenterPointTemplate = ReadElement<MapMarkerTemplate>(reader, ReadMapMarkerTemplate);
 					break;
 				case "MapCenterPointRules":
-					mapPolygonLayer.MapCenterPointRules = ReadElement(reader, ReadMapPointRules);
+					mapPolygonLayer.MapCenterPointRules = ReadElement<MapPointRules>(reader, ReadMapPointRules);
 					break;
 				case "MapPolygons":
-					mapPolygonLayer.MapPolygons.AddRange(ReadCollection(reader, "MapPolygon", null, ReadMapPolygon));
+					mapPolygonLayer.MapPolygons.AddRange(ReadCollection<MapPolygon>(reader, "MapPolygon", null, ReadMapPolygon));
 					break;
 				default:
 					return false;
@@ -939,16 +939,16 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 						switch (reader.Name)
 						{
 							case "MapPolygonLayer":
-								mapLayer = ReadElement(reader, ReadMapPolygonLayer);
+								mapLayer = ReadElement<MapPolygonLayer>(reader, ReadMapPolygonLayer);
 								break;
 							case "MapPointLayer":
-								mapLayer = ReadElement(reader, ReadMapPointLayer);
+								mapLayer = ReadElement<MapPointLayer>(reader, ReadMapPointLayer);
 								break;
 							case "MapLineLayer":
-								mapLayer = ReadElement(reader, ReadMapLineLayer);
+								mapLayer = ReadElement<MapLineLayer>(reader, ReadMapLineLayer);
 								break;
 							case "MapTileLayer":
-								mapLayer = ReadElement(reader, ReadMapTileLayer);
+								mapLayer = ReadElement<MapTileLayer>(reader, ReadMapTileLayer);
 								break;
 						}
 						// Unrecognised layer kinds create no object and so vanish from the model.
@@ -1041,13 +1041,13 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapMarkerTemplate":
-					mapPointLayer.MapPointTemplate = ReadElement(reader, ReadMapMarkerTemplate);
+					mapPointLayer.MapPointTemplate = ReadElement<MapMarkerTemplate>(reader, ReadMapMarkerTemplate);
 					break;
 				case "MapPointRules":
-					mapPointLayer.MapPointRules = ReadElement(reader, ReadMapPointRules);
+					mapPointLayer.MapPointRules = ReadElement<MapPointRules>(reader, ReadMapPointRules);
 					break;
 				case "MapPoints":
-					mapPointLayer.MapPoints.AddRange(ReadCollection(reader, "MapPoint", null, ReadMapPoint));
+					mapPointLayer.MapPoints.AddRange(ReadCollection<MapPoint>(reader, "MapPoint", null, ReadMapPoint));
 					break;
 				default:
 					return false;
@@ -1071,13 +1071,13 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapLineTemplate":
-					mapLineLayer.MapLineTemplate = ReadElement(reader, ReadMapLineTemplate);
+					mapLineLayer.MapLineTemplate = ReadElement<MapLineTemplate>(reader, ReadMapLineTemplate);
 					break;
 				case "MapLineRules":
-					mapLineLayer.MapLineRules = ReadElement(reader, ReadMapLineRules);
+					mapLineLayer.MapLineRules = ReadElement<MapLineRules>(reader, ReadMapLineRules);
 					break;
 				case "MapLines":
-					mapLineLayer.MapLines.AddRange(ReadCollection(reader, "MapLine", null, ReadMapLine));
+					mapLineLayer.MapLines.AddRange(ReadCollection<MapLine>(reader, "MapLine", null, ReadMapLine));
 					break;
 				default:
 					return false;
@@ -1170,7 +1170,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapPoint.UseCustomPointTemplate = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapMarkerTemplate":
-					mapPoint.MapPointTemplate = ReadElement(reader, ReadMapMarkerTemplate);
+					mapPoint.MapPointTemplate = ReadElement<MapMarkerTemplate>(reader, ReadMapMarkerTemplate);
 					break;
 				default:
 					return false;
@@ -1221,7 +1221,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			if (ReadMapPointTemplate(reader, mapMarkerTemplate))
 				return true;
 			if (reader.LocalName == "MapMarker")
-				mapMarkerTemplate.MapMarker = ReadElement(reader, ReadMapMarker);
+				mapMarkerTemplate.MapMarker = ReadElement<MapMarker>(reader, ReadMapMarker);
 			else
 				return false;
 			return true;
@@ -1318,19 +1318,19 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapColorRangeRule":
-					mapPointRules.MapColorRule = ReadElement(reader, ReadMapColorRangeRule);
+					mapPointRules.MapColorRule = ReadElement<MapColorRangeRule>(reader, ReadMapColorRangeRule);
 					break;
 				case "MapColorPaletteRule":
-					mapPointRules.MapColorRule = ReadElement(reader, ReadMapColorPaletteRule);
+					mapPointRules.MapColorRule = ReadElement<MapColorPaletteRule>(reader, ReadMapColorPaletteRule);
 					break;
 				case "MapCustomColorRule":
-					mapPointRules.MapColorRule = ReadElement(reader, ReadMapCustomColorRule);
+					mapPointRules.MapColorRule = ReadElement<MapCustomColorRule>(reader, ReadMapCustomColorRule);
 					break;
 				case "MapMarkerRule":
-					mapPointRules.MapMarkerRule = ReadElement(reader, ReadMapMarkerRule);
+					mapPointRules.MapMarkerRule = ReadElement<MapMarkerRule>(reader, ReadMapMarkerRule);
 					break;
 				case "MapSizeRule":
-					mapPointRules.MapSizeRule = ReadElement(reader, ReadMapSizeRule);
+					mapPointRules.MapSizeRule = ReadElement<MapSizeRule>(reader, ReadMapSizeRule);
 					break;
 				default:
 					return false;
@@ -1370,7 +1370,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapAppearanceRule.EndValue = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapBuckets":
-					mapAppearanceRule.MapBuckets.AddRange(ReadCollection(reader, "MapBucket", null, ReadMapBucket));
+					mapAppearanceRule.MapBuckets.AddRange(ReadCollection<MapBucket>(reader, "MapBucket", null, ReadMapBucket));
 					break;
 				case "LegendName":
 					mapAppearanceRule.LegendName = ExpressionInfo.Parse(reader.ReadString());
@@ -1395,7 +1395,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			if (ReadMapAppearanceRule(reader, markerRule))
 				return true;
 			if (reader.LocalName == "MapMarkers")
-				markerRule.MapMarkers.AddRange(ReadCollection(reader, "MapMarker", null, ReadMapMarker));
+				markerRule.MapMarkers.AddRange(ReadCollection<MapMarker>(reader, "MapMarker", null, ReadMapMarker));
 			else
 				return false;
 			return true;
@@ -1437,7 +1437,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapMarker.MapMarkerStyle = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapMarkerImage":
-					mapMarker.MapMarkerImage = ReadElement(reader, ReadMapMarkerImage);
+					mapMarker.MapMarkerImage = ReadElement<MapMarkerImage>(reader, ReadMapMarkerImage);
 					break;
 				default:
 					return false;
@@ -1518,16 +1518,16 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapColorRangeRule":
-					mapLineRules.MapColorRule = ReadElement(reader, ReadMapColorRangeRule);
+					mapLineRules.MapColorRule = ReadElement<MapColorRangeRule>(reader, ReadMapColorRangeRule);
 					break;
 				case "MapColorPaletteRule":
-					mapLineRules.MapColorRule = ReadElement(reader, ReadMapColorPaletteRule);
+					mapLineRules.MapColorRule = ReadElement<MapColorPaletteRule>(reader, ReadMapColorPaletteRule);
 					break;
 				case "MapCustomColorRule":
-					mapLineRules.MapColorRule = ReadElement(reader, ReadMapCustomColorRule);
+					mapLineRules.MapColorRule = ReadElement<MapCustomColorRule>(reader, ReadMapCustomColorRule);
 					break;
 				case "MapSizeRule":
-					mapLineRules.MapSizeRule = ReadElement(reader, ReadMapSizeRule);
+					mapLineRules.MapSizeRule = ReadElement<MapSizeRule>(reader, ReadMapSizeRule);
 					break;
 				default:
 					return false;
@@ -1737,13 +1737,13 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			switch (reader.LocalName)
 			{
 				case "MapColorRangeRule":
-					mapPolygonRules.MapColorRule = ReadElement(reader, ReadMapColorRangeRule);
+					mapPolygonRules.MapColorRule = ReadElement<MapColorRangeRule>(reader, ReadMapColorRangeRule);
 					break;
 				case "MapColorPaletteRule":
-					mapPolygonRules.MapColorRule = ReadElement(reader, ReadMapColorPaletteRule);
+					mapPolygonRules.MapColorRule = ReadElement<MapColorPaletteRule>(reader, ReadMapColorPaletteRule);
 					break;
 				case "MapCustomColorRule":
-					mapPolygonRules.MapColorRule = ReadElement(reader, ReadMapCustomColorRule);
+					mapPolygonRules.MapColorRule = ReadElement<MapCustomColorRule>(reader, ReadMapCustomColorRule);
 					break;
 				default:
 					return false;
@@ -1912,10 +1912,10 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapPolygon.UseCustomCenterPointTemplate = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapPolygonTemplate":
-					mapPolygon.MapPolygonTemplate = ReadElement(reader, ReadPolygonTemplate);
+					mapPolygon.MapPolygonTemplate = ReadElement<MapPolygonTemplate>(reader, ReadPolygonTemplate);
 					break;
 				case "MapMarkerTemplate":
-					mapPolygon.MapCenterPointTemplate = ReadElement(reader, ReadMapMarkerTemplate);
+					mapPolygon.MapCenterPointTemplate = ReadElement<MapMarkerTemplate>(reader, ReadMapMarkerTemplate);
 					break;
 				default:
 					return false;
@@ -1946,7 +1946,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapLine.UseCustomLineTemplate = ExpressionInfo.Parse(reader.ReadString());
 					break;
 				case "MapLineTemplate":
-					mapLine.MapLineTemplate = ReadElement(reader, ReadMapLineTemplate);
+					mapLine.MapLineTemplate = ReadElement<MapLineTemplate>(reader, ReadMapLineTemplate);
 					break;
 				default:
 					return false;
@@ -2024,7 +2024,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapDataRegion.Filters.AddRange(ReadUsingSurrogate<IList<Filter>>("Filters", reader));
 					break;
 				case "MapMember":
-					mapDataRegion.MapMember = ReadElement(reader, ReadMapMember);
+					mapDataRegion.MapMember = ReadElement<MapMember>(reader, ReadMapMember);
 					break;
 				default:
 					return false;
@@ -2059,7 +2059,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 					mapMember.Group = ReadUsingSurrogate<Grouping>("Grouping", reader);
 					break;
 				case "MapMember":
-					mapMember.ChildMember = ReadElement(reader, ReadMapMember);
+					mapMember.ChildMember = ReadElement<MapMember>(reader, ReadMapMember);
 					break;
 				default:
 					return false;

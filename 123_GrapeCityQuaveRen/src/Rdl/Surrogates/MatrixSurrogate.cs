@@ -410,9 +410,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			// Fixed sizes are written only when set and valid. Undefined or invalid lengths are
 			// dropped on save.
 			if (!matrix.FixedHeight.IsUndefined && matrix.FixedHeight.IsValid)
-				writer.WriteDDElementString("FixedHeight", matrix.FixedHeight, Manager);
+				writer.WriteDDElementString("FixedHeight", (string)matrix.FixedHeight, Manager);
 			if (!matrix.FixedWidth.IsUndefined && matrix.FixedWidth.IsValid)
-				writer.WriteDDElementString("FixedWidth", matrix.FixedWidth, Manager);
+				writer.WriteDDElementString("FixedWidth", (string)matrix.FixedWidth, Manager);
 			if (!string.IsNullOrEmpty(matrix.OverflowName))
 				writer.WriteDDElementString("OverflowName", matrix.OverflowName, Manager);
 			// The write order here fixes the element order in the file. RowGroupings comes after
@@ -447,7 +447,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				WriteDynamicColumnsRows(colGrouping.DynamicColumns, writer, "DynamicColumns");
 				// Height is always written for each column grouping, even when the grouping has no
 				// dynamic or static part.
-				writer.WriteElementString("Height", colGrouping.Height);
+				writer.WriteElementString("Height", (string)colGrouping.Height);
 				WriteStaticRowsColumns(colGrouping.StaticColumns, writer, "StaticColumns");
 				writer.WriteEndElement();
 			}
@@ -512,7 +512,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			foreach (var matrixCol in matrixColumns)
 			{
 				writer.WriteStartElement("MatrixColumn");
-				writer.WriteElementString("Width", matrixCol.Width);
+				writer.WriteElementString("Width", (string)matrixCol.Width);
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
@@ -526,7 +526,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			foreach (var matrixRow in matrixRows)
 			{
 				writer.WriteStartElement("MatrixRow");
-				writer.WriteElementString("Height", matrixRow.Height);
+				writer.WriteElementString("Height", (string)matrixRow.Height);
 				WriteMatrixCells(matrixRow.MatrixCells, writer);
 				writer.WriteEndElement();
 			}
@@ -572,7 +572,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 				WriteDynamicColumnsRows(rowGrouping.DynamicRows, writer, "DynamicRows");
 				// Width is always written for each row grouping, matching Height for column
 				// groupings.
-				writer.WriteElementString("Width", rowGrouping.Width);
+				writer.WriteElementString("Width", (string)rowGrouping.Width);
 				WriteStaticRowsColumns(rowGrouping.StaticRows, writer, "StaticRows");
 				writer.WriteEndElement();
 			}

@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
                 rootElementName = ElementName;
             writer.WriteStartElement(rootElementName);
                 // Height is always written, even when empty.
-                writer.WriteElementString(R.Element.Height, pageHeaderFooter.Height);
+                writer.WriteElementString(R.Element.Height, (string)pageHeaderFooter.Height);
                 // The print flags are written only when they differ from the manager's defaults.
                 WriteIf(writer, R.Element.PrintOnFirstPage, pageHeaderFooter.PrintOnFirstPage, IsNotDefault(Manager.Defaults.PrintOnFirstPageDefault));
                 WriteIf(writer, R.Element.PrintOnLastPage, pageHeaderFooter.PrintOnLastPage, IsNotDefault(Manager.Defaults.PrintOnLastPageDefault));

@@ -788,33 +788,33 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 
 				// A margin is written only when it is defined and non-zero.
 				if (report.BottomMargin.IsUndefined == false && report.BottomMargin != ZERO_LENGTH)
-                    writer.WriteElementString("BottomMargin", report.BottomMargin);
+                    writer.WriteElementString("BottomMargin", (string)report.BottomMargin);
 
 				if (report.LeftMargin.IsUndefined == false && report.LeftMargin != ZERO_LENGTH)
-					writer.WriteElementString("LeftMargin", report.LeftMargin);
+					writer.WriteElementString("LeftMargin", (string)report.LeftMargin);
 
 				if (report.RightMargin.IsUndefined == false && report.RightMargin != ZERO_LENGTH)
-					writer.WriteElementString("RightMargin", report.RightMargin);
+					writer.WriteElementString("RightMargin", (string)report.RightMargin);
                 
 				if (report.TopMargin.IsUndefined == false && report.TopMargin != ZERO_LENGTH)
-					writer.WriteElementString("TopMargin", report.TopMargin);
+					writer.WriteElementString("TopMargin", (string)report.TopMargin);
 
 				if (report.PageHeight.IsUndefined == false)
-					writer.WriteElementString("PageHeight", report.PageHeight);
+					writer.WriteElementString("PageHeight", (string)report.PageHeight);
 
 				if (report.PageWidth.IsUndefined == false)
-					writer.WriteElementString("PageWidth", report.PageWidth);
+					writer.WriteElementString("PageWidth", (string)report.PageWidth);
 
 				// Interactive sizes are written only when they differ from the page size.
 				if (report.InteractiveWidth != report.PageWidth)
-					writer.WriteElementString("InteractiveWidth", report.InteractiveWidth);
+					writer.WriteElementString("InteractiveWidth", (string)report.InteractiveWidth);
 
 				if (report.InteractiveHeight != report.PageHeight)
-					writer.WriteElementString("InteractiveHeight", report.InteractiveHeight);
+					writer.WriteElementString("InteractiveHeight", (string)report.InteractiveHeight);
 
 				// Width is always written in the body-level layout, even when it holds its
 				// default.
-				writer.WriteElementString("Width", report.Width);
+				writer.WriteElementString("Width", (string)report.Width);
 			}
 
 			if (report.Code.Length > 0)

@@ -404,9 +404,9 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             if (table.NewSection != Manager.Defaults.NewSectionDefault)
                 writer.WriteDDElementString("NewSection", XmlConvert.ToString(table.NewSection), Manager);
             if (!table.FixedHeight.IsUndefined && table.FixedHeight.IsValid)
-                writer.WriteDDElementString("FixedHeight", table.FixedHeight, Manager);
+                writer.WriteDDElementString("FixedHeight", (string)table.FixedHeight, Manager);
             if (!table.FixedWidth.IsUndefined && table.FixedWidth.IsValid)
-                writer.WriteDDElementString("FixedWidth", table.FixedWidth, Manager);
+                writer.WriteDDElementString("FixedWidth", (string)table.FixedWidth, Manager);
             if (!string.IsNullOrEmpty(table.OverflowName))
                 writer.WriteDDElementString("OverflowName", table.OverflowName, Manager);
             if (table.RepeatToFill != Manager.Defaults.RepeatToFillDefault)
@@ -452,7 +452,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             {
                 // Height is written for every row, with no default check, because each row needs
                 // an explicit height.
-                w.WriteElementString("Height", tableRow.Height);
+                w.WriteElementString("Height", (string)tableRow.Height);
                 if (tableRow.TableCells != null)
                     WriteTableCells(tableRow.TableCells, w);
                 WriteUsingSurrogate(tableRow.Visibility, "Visibility", w);
@@ -515,7 +515,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             {
                 // Width is always written, like a row's Height, while the other column settings
                 // are written only when they differ from their defaults.
-                w.WriteElementString("Width", tableColumn.Width);
+                w.WriteElementString("Width", (string)tableColumn.Width);
                 WriteIf(w, "FixedHeader", tableColumn.FixedHeader, IsNotDefault(Manager.Defaults.FixedHeaderDefault));
                 WriteIf(w, "AutoWidth", tableColumn.AutoWidth, IsNotDefault(AutoWidth.None));
                 WriteUsingSurrogate(tableColumn.Visibility ?? new Visibility(), "Visibility", w);

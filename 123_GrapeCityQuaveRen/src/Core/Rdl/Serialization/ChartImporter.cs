@@ -854,6 +854,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			}
 		}
 
+		/// <summary>
+		/// The import region only exists while a chart is read: it is replaced by the converted
+		/// chart, so it is never written back.
+		/// </summary>
+		protected override void WriteItemContent2(XmlWriter writer, ChartRegion item)
+		{
+			throw new NotSupportedException("A chart import region is not written; the converted chart is.");
+		}
+
 		private sealed class SeriesReaderState
 		{
 			public ChartRegion chart;

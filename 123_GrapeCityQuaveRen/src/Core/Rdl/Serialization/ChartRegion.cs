@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.ObjectModel;
+using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
@@ -32,5 +34,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         public Collection<ExpressionInfo> CustomPaletteColors = new Collection<ExpressionInfo>();
 
         public PageBreak PageBreak = new PageBreak();
+
+        /// <summary>
+        /// The import region holds no report items of its own: the importer turns it into a chart
+        /// before the report is used, so it has no items or child scopes in scope.
+        /// </summary>
+        public override IEnumerable ReportItemsInScope => Enumerable.Empty<object>();
+
+        /// <inheritdoc cref="ReportItemsInScope"/>
+        public override IEnumerable ChildScopes => Enumerable.Empty<object>();
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 		public PlotChartSubtype PlotChartSubType;
 
-		public DetailEncoding.GroupType DetailGroupType;
+		public ValueAggregateEncoding.DetailEncoding.GroupType DetailGroupType;
 
 		public SortType DefaultSortType;
 

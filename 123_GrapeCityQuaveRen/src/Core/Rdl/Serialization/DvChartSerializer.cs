@@ -13,6 +13,7 @@ using Custom = GrapeCity.QuaveRen.PageReportModel.Custom;
 using Filter = GrapeCity.QuaveRen.PageReportModel.Filter;
 using StartNewPage = GrapeCity.QuaveRen.PageReportModel.StartNewPage;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
+using TickMark = GrapeCity.QuaveRen.PageReportModel.TickMark;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {

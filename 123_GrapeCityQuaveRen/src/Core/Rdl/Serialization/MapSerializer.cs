@@ -2234,6 +2234,17 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			WriteElement(writer, item, expr, isNullable, null);
 		}
 
+		// The default may be given as text or as a number; a value equal to it is left out.
+		private void WriteElement<T0>(XmlWriter writer, T0 item, Expression<Func<T0, ExpressionInfo>> expr, string defaultValue)
+		{
+			WriteElement(writer, item, expr, false, defaultValue);
+		}
+
+		private void WriteElement<T0>(XmlWriter writer, T0 item, Expression<Func<T0, ExpressionInfo>> expr, double defaultValue)
+		{
+			WriteElement(writer, item, expr, false, defaultValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		}
+
 		private void WriteElement<T0>(XmlWriter writer, T0 item, Expression<Func<T0, ExpressionInfo>> expr, bool isNullable, string defaultValue)
 		{
 			var value = expr.Compile().Invoke(item);

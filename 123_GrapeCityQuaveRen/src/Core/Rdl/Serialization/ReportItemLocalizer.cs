@@ -1,5 +1,6 @@
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {

@@ -703,31 +703,31 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 // Undefined and zero margins are both omitted.
                 if ((!obj.BottomMargin.IsUndefined) && (obj.BottomMargin != ZERO_LENGTH))
                 {
-                    writer.WriteElementString("BottomMargin", obj.BottomMargin);
+                    writer.WriteElementString("BottomMargin", (string)obj.BottomMargin);
                 }
                 if ((!obj.LeftMargin.IsUndefined) && (obj.LeftMargin != ZERO_LENGTH))
                 {
-                    writer.WriteElementString("LeftMargin", obj.LeftMargin);
+                    writer.WriteElementString("LeftMargin", (string)obj.LeftMargin);
                 }
                 if ((!obj.RightMargin.IsUndefined) && (obj.RightMargin != ZERO_LENGTH))
                 {
-                    writer.WriteElementString("RightMargin", obj.RightMargin);
+                    writer.WriteElementString("RightMargin", (string)obj.RightMargin);
                 }
                 if ((!obj.TopMargin.IsUndefined) && (obj.TopMargin != ZERO_LENGTH))
                 {
-                    writer.WriteElementString("TopMargin", obj.TopMargin);
+                    writer.WriteElementString("TopMargin", (string)obj.TopMargin);
                 }
-                if (!obj.PageHeight.IsUndefined) writer.WriteElementString("PageHeight", obj.PageHeight);
-                if (!obj.PageWidth.IsUndefined) writer.WriteElementString("PageWidth", obj.PageWidth);
+                if (!obj.PageHeight.IsUndefined) writer.WriteElementString("PageHeight", (string)obj.PageHeight);
+                if (!obj.PageWidth.IsUndefined) writer.WriteElementString("PageWidth", (string)obj.PageWidth);
                 // Interactive sizes are written only when they differ from the page sizes; for
                 // example, a page width of 8.5in with an equal interactive width writes no
                 // InteractiveWidth.
                 if (obj.InteractiveWidth != obj.PageWidth)
-                    writer.WriteElementString("InteractiveWidth", obj.InteractiveWidth);
+                    writer.WriteElementString("InteractiveWidth", (string)obj.InteractiveWidth);
                 if (obj.InteractiveHeight != obj.PageHeight)
-                    writer.WriteElementString("InteractiveHeight", obj.InteractiveHeight);
+                    writer.WriteElementString("InteractiveHeight", (string)obj.InteractiveHeight);
                 // Width is always written in the non-section layout, even when empty or zero.
-                writer.WriteElementString("Width", obj.Width);
+                writer.WriteElementString("Width", (string)obj.Width);
             }
 
             if (obj.Code.Length > 0) writer.WriteElementString("Code", obj.Code);

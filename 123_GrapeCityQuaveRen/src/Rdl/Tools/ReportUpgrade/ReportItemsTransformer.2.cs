@@ -1,7 +1,5 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModel.I;
-using GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade.Transformers;
 
 namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
 {
