@@ -64,4 +64,5 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 	public enum DetailLevel { Total }
 
 	public enum ReferenceLineAggregateType { Average }
+
 }
