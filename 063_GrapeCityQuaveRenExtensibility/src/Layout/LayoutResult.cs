@@ -94,9 +94,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		{
 			get
 			{
-				// Checked by bit, so a status holding Laidout or Complete alongside other flags
+				// Checked by bit, so a status holding SomeContent or Complete alongside other flags
 				// still has content.
-				return ((layoutStatus & LayoutStatus.Laidout) == LayoutStatus.Laidout) || ((layoutStatus & LayoutStatus.Complete) == LayoutStatus.Complete);
+				return ((layoutStatus & LayoutStatus.SomeContent) == LayoutStatus.SomeContent) || ((layoutStatus & LayoutStatus.Complete) == LayoutStatus.Complete);
 			}
 		}
 
@@ -104,26 +104,26 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		{
 			get
 			{
-				return ((layoutStatus & LayoutStatus.InProgressHorizontal) == LayoutStatus.InProgressHorizontal);
+				return ((layoutStatus & LayoutStatus.ContinueHorizontally) == LayoutStatus.ContinueHorizontally);
 			}
 			set
 			{
 				if (value)
 				{
 					// Continuing means the item is no longer finished, so Complete is swapped for
-					// Laidout before the in-progress bit is set.
+					// SomeContent before the in-progress bit is set.
 					if ((layoutStatus & LayoutStatus.Complete) == LayoutStatus.Complete)
 					{
 						layoutStatus &= ~LayoutStatus.Complete;
-						layoutStatus |= LayoutStatus.Laidout;
+						layoutStatus |= LayoutStatus.SomeContent;
 					}
-					layoutStatus |= LayoutStatus.InProgressHorizontal;
+					layoutStatus |= LayoutStatus.ContinueHorizontally;
 				}
 				else
 				{
-					// Clearing leaves the Laidout bit set by a previous true, so Complete is not
+					// Clearing leaves the SomeContent bit set by a previous true, so Complete is not
 					// restored.
-					layoutStatus &= ~LayoutStatus.InProgressHorizontal;
+					layoutStatus &= ~LayoutStatus.ContinueHorizontally;
 				}
 			}
 		}
@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		{
 			get
 			{
-				return ((layoutStatus & LayoutStatus.InProgressVertical) == LayoutStatus.InProgressVertical);
+				return ((layoutStatus & LayoutStatus.ContinueVertically) == LayoutStatus.ContinueVertically);
 			}
 			set
 			{
@@ -141,13 +141,13 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 					if ((layoutStatus & LayoutStatus.Complete) == LayoutStatus.Complete)
 					{
 						layoutStatus &= ~LayoutStatus.Complete;
-						layoutStatus |= LayoutStatus.Laidout;
+						layoutStatus |= LayoutStatus.SomeContent;
 					}
-					layoutStatus |= LayoutStatus.InProgressVertical;
+					layoutStatus |= LayoutStatus.ContinueVertically;
 				}
 				else
 				{
-					layoutStatus &= ~LayoutStatus.InProgressVertical;
+					layoutStatus &= ~LayoutStatus.ContinueVertically;
 				}
 			}
 		}
@@ -159,8 +159,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 				// A vertical break is implied only when nothing was placed, vertical work is still
 				// pending and no break was forced.
 				return ((layoutStatus & LayoutStatus.NoContent) == LayoutStatus.NoContent) &&
-							   ((layoutStatus & LayoutStatus.InProgressVertical) == LayoutStatus.InProgressVertical) &&
-							   ((layoutStatus & LayoutStatus.ForcedVerticalBreak) != LayoutStatus.ForcedVerticalBreak);
+							   ((layoutStatus & LayoutStatus.ContinueVertically) == LayoutStatus.ContinueVertically) &&
+							   ((layoutStatus & LayoutStatus.ForcedVerticalPageBreak) != LayoutStatus.ForcedVerticalPageBreak);
 			}
 		}
 
@@ -168,7 +168,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		{
 			get
 			{
-				return (layoutStatus & LayoutStatus.ForcedVerticalBreak) == LayoutStatus.ForcedVerticalBreak;
+				return (layoutStatus & LayoutStatus.ForcedVerticalPageBreak) == LayoutStatus.ForcedVerticalPageBreak;
 			}
 		}
 

@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using System.IO;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Extensibility;
-using GrapeCity.QuaveRen.Extensibility.Native.Printing;
 
 namespace GrapeCity.QuaveRen.Extensibility.Printing
 {

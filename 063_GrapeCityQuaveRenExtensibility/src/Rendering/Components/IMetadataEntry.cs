@@ -1,6 +1,6 @@
 namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 {
-	using Drawing;
+	using GrapeCity.QuaveRen.Extensibility.Drawing;
 
 	/// <summary>
 	/// Interface for embedded metadata used in FPL/SPL to provide area or item metadata.

@@ -22,6 +22,17 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Drawing
     }
 
     /// <summary>
+    /// Specifies how two consecutive lines of a pen are joined (values as in System.Drawing.Drawing2D.LineJoin).
+    /// </summary>
+    public enum LineJoin
+    {
+        Miter = 0,
+        Bevel = 1,
+        Round = 2,
+        MiterClipped = 3,
+    }
+
+    /// <summary>
     /// Specifies how the interior of a path is filled.
     /// </summary>
     public enum FillModeEx
