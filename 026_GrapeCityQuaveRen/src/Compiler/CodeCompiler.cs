@@ -20,8 +20,8 @@ namespace GrapeCity.QuaveRen.Compiler
             assembly = null;
             compilationResults = null;
 
-            // Any language other than C is compiled as VB.
-            CodeDomProvider provider = language == Language.C
+            // Any language other than CS (C#) is compiled as VB.
+            CodeDomProvider provider = language == Language.CS
                 ? new CSharpCodeProvider() as CodeDomProvider
                 : new VBCodeProvider();
 
