@@ -11,7 +11,7 @@ using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Responses;
 
 namespace Valtatia.BusinessCentral
 {
-    public class BusinessCentralNotificationService : INotificationService
+    public class BusinessCentralNotificationService : Valtatia.PcsService.Common.INotificationService
     {
         private readonly IPcsConfigService m_PcsConfigProvider;
 

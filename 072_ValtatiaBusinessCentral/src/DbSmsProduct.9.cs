@@ -103,24 +103,24 @@ namespace Valtatia.BusinessCentral
             DbSmsProduct existingItem;
             List<DbSmsProduct> loadedItems;
 
-            loadedItems = await LoadFromCommandAsync(CreateSelect(new object[] { null, Sql("[ProductPLUCode] <> ''") }, null, 0L, 0L, null, null, scConnection, stTransaction));
+            loadedItems = await LoadFromCommandListAsync(CreateSelect(new[] { "[ProductPLUCode] <> ''" }, null, null, scConnection, stTransaction));
             foreach (DbSmsProduct loadedItem in loadedItems)
             {
                 // The dictionary uses the default ordinal, case-sensitive comparer, so codes
                 // differing only in case are kept as separate keys.
-                existingItem = productsByPLU.ContainsKey(loadedItem.FieldProductPLUCode) ? productsByPLU[loadedItem.FieldProductPLUCode] : null;
+                existingItem = productsByPLU.ContainsKey(loadedItem.ProductPLUCode) ? productsByPLU[loadedItem.ProductPLUCode] : null;
                 if (existingItem == null)
                 {
-                    productsByPLU.Add(loadedItem.FieldProductPLUCode, loadedItem);
+                    productsByPLU.Add(loadedItem.ProductPLUCode, loadedItem);
                 }
                 else
                 {
                     // Replaces an entry only when a carton row gives way to a non-carton row. For
                     // the sequence carton A, non-carton B, non-carton C, B is kept: once a
                     // non-carton row is in place it is never replaced.
-                    if (existingItem.FieldIsEnableCarton && loadedItem.FieldIsEnableCarton == false)
+                    if (existingItem.IsEnableCarton == true && loadedItem.IsEnableCarton != true)
                     {
-                        productsByPLU[loadedItem.FieldProductPLUCode] = loadedItem;
+                        productsByPLU[loadedItem.ProductPLUCode] = loadedItem;
                     }
                 }
             }
