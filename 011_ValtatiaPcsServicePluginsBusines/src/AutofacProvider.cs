@@ -6,7 +6,6 @@ using Valtatia.BusinessCentral.Api.Extensions;
 using Valtatia.PcsService.Common;
 using Microsoft.Extensions.DependencyInjection;
 using PlantControlSystem.Service.DataContracts;
-using PlantControlSystem.Service.DataContracts.DataTypes;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -9,7 +9,6 @@ using Valtatia.BusinessCentral.Api.Services.Api;
 using FluentResults;
 using Valtatia.BusinessCentral;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.FluentResults;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
@@ -140,7 +139,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
     }
     
     public async Task<Result> CreateSalesInvoices(
-        List<SyncService.SyncSalesInvoiceResult> lstPurchaseInvoiceRequest,
+        List<SyncSalesInvoiceResult> lstPurchaseInvoiceRequest,
         string strSqlConnectionString)
     {
         // One connection is opened for the whole batch and shared by every order save in the loop.
@@ -239,7 +238,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
     }
 
     public async Task<Result> CreateSalesInvoiceLines(
-        List<SyncService.SyncSalesInvoiceResult> lstSalesInvoiceRequests,
+        List<SyncSalesInvoiceResult> lstSalesInvoiceRequests,
         string strSqlConnectionString)
     {
         // An empty batch returns success without opening a database connection.
@@ -392,7 +391,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
     }
     
      public async Task<Result> PatchRemoteProducts(
-        SyncService.SyncProductResult sprSyncProductResult)
+        SyncProductResult sprSyncProductResult)
     {
         List<FluentResults.Result> lstResults = [];
         
@@ -408,7 +407,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
     }
     
     public async Task<Result> CreateRemoteProducts(
-        SyncService.SyncProductResult sprSyncProductResult)
+        SyncProductResult sprSyncProductResult)
     {
         List<IError> lstErrors = [];
         List<ISuccess> lstSuccess = [];
@@ -510,7 +509,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
     }
 
      public async Task<Result> CreatePurchaseInvoices(
-       List<SyncService.SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequest,
+       List<SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequest,
        string strSqlConnectionString)
    {
        using var sqlConnection = new SqlConnection(strSqlConnectionString);
@@ -601,7 +600,7 @@ public class BusinessCentralApiService : IBusinessCentralApiService
    }
 
    public async Task<Result> CreatePurchaseInvoiceLines(
-       List<SyncService.SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequests,
+       List<SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequests,
        string strSqlConnectionString)
    {
        // An empty batch returns success without opening a database connection.

@@ -1,10 +1,9 @@
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.BusinessCentral.Api.Services.Api;
 using Valtatia.BusinessCentral.Api.FluentResults;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using System.Collections.Generic;
 using System.Text.Json;

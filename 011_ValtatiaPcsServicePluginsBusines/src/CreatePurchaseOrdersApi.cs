@@ -6,9 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses.DataServices.PurchaseOrders;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
-using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Contracts;
 using Valtatia.BusinessCentral.Api.Exceptions;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.BusinessCentral.Api.FluentResults;
@@ -17,10 +15,9 @@ using FluentResults;
 using Microsoft.Extensions.Logging;
 using System.Text.Json;
 using Valtatia.Logging;
-using Valtatia.InterfaceConverterFactory;
 using System.Data.SqlClient;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Requests.DataServices.PurchaseOrders;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
+using Valtatia.InterfaceConverterFactory;
 
 #endregion
 

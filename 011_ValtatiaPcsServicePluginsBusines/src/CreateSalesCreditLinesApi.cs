@@ -6,8 +6,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using AutoMapper;
 
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
-using Valtatia.InterfaceConverterFactory;
 using Microsoft.VisualBasic.CompilerServices;
 using FluentResults;
 
@@ -15,7 +13,8 @@ using Valtatia.BusinessCentral.Api.Services.Api;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
+using Valtatia.InterfaceConverterFactory;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -6,14 +6,13 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.InterfaceConverterFactory;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using FluentResults;
+using Valtatia.InterfaceConverterFactory;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -1,12 +1,10 @@
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Responses;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.InterfaceConverterFactory;
 using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using AutoMapper;
 using FluentResults;
 using System;
@@ -20,6 +18,7 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.VisualBasic.CompilerServices;
+using Valtatia.InterfaceConverterFactory;
 
 
 #pragma warning disable CS1591

@@ -1,11 +1,8 @@
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Requests;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.BusinessCentral.Api.Types.Api;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Valtatia.BusinessCentral.Api;
 using Valtatia.Logging;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 using Valtatia.SMSOrders;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.VisualBasic.CompilerServices;

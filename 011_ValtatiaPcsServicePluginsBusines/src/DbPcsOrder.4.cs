@@ -45,58 +45,6 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 
         #endregion
 
-        #region " LoadByCommand "
-
-        internal static async Task<DbPcsOrder> LoadFromCommandAsync(SqlCommand command)
-        {
-            DbPcsOrder ret = null;
-            using (SqlDataReader reader = await command.ExecuteReaderAsync())
-            {
-                try
-                {
-                    // Only the first row is read; no row gives a null result.
-                    if (await reader.ReadAsync())
-                    {
-                        ret = new DbPcsOrder(reader);
-                    }
-                }
-                finally
-                {
-                    reader.Close();
-                }
-            }
-            return ret;
-        }
-
-        #endregion
-
-        #region " LoadListByCommand "
-
-        /// <summary>
-        /// No rows give an empty list, never null.
-        /// </summary>
-        internal static async Task<List<DbPcsOrder>> LoadFromCommandListAsync(SqlCommand command)
-        {
-            List<DbPcsOrder> ret = new List<DbPcsOrder>();
-            using (SqlDataReader reader = await command.ExecuteReaderAsync())
-            {
-                try
-                {
-                    while (await reader.ReadAsync())
-                    {
-                        ret.Add(new DbPcsOrder(reader));
-                    }
-                }
-                finally
-                {
-                    reader.Close();
-                }
-            }
-            return ret;
-        }
-
-        #endregion
-
         public static async Task<List<DbPcsOrder>> LoadForBCExportTxnAsync(SqlConnection connection,
             SqlTransaction transaction)
         {

@@ -6,7 +6,6 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
     using System.ComponentModel;
     using System.Data.SqlClient;
     using PlantControlSystem.Service.DataContracts;
-    using PlantControlSystem.Service.DataContracts.Parameters;
     #endregion
 
     public partial class DbPcsProduct : INotifyPropertyChanged

@@ -4,8 +4,7 @@
     using System.ComponentModel;
     using PlantControlSystem.Service.DataContracts;
     using FluentResults;
-    using Valtatia.PcsService.CommonLib.General;
-    using Valtatia.PcsService.CommonLib.ExceptionHandling;
+    using Valtatia.PcsService.Common;
     using Valtatia.Logging;
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General{
     #region "DbPcsProduct"

@@ -82,48 +82,6 @@ public partial class DbSmsCompany : INotifyPropertyChanged
         return await command.ExecuteScalarAsync();
     }
 
-    public static async Task<DbSmsCompany> LoadFromCommandAsync(SqlCommand command)
-    {
-        DbSmsCompany result = null;
-        using (SqlDataReader reader = await command.ExecuteReaderAsync())
-        {
-            try
-            {
-                // Only the first row is read. The result stays null when the query returns
-                // nothing.
-                if (await reader.ReadAsync())
-                {
-                    result = new DbSmsCompany(reader);
-                }
-            }
-            finally
-            {
-                reader.Close();
-            }
-        }
-        return result;
-    }
-
-    public static async Task<List<DbSmsCompany>> LoadFromCommandListAsync(SqlCommand command)
-    {
-        List<DbSmsCompany> result = new List<DbSmsCompany>();
-        using (SqlDataReader reader = await command.ExecuteReaderAsync())
-        {
-            try
-            {
-                while (await reader.ReadAsync())
-                {
-                    result.Add(new DbSmsCompany(reader));
-                }
-            }
-            finally
-            {
-                reader.Close();
-            }
-        }
-        return result;
-    }
-
     public static async Task<Dictionary<string, DbSmsCompany>> LoadByIntegrationSystemCompanyIDAsync(SqlConnection conn, SqlTransaction tran)
     {
         string[] where = new string[]

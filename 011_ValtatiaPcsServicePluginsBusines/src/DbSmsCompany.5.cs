@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.ComponentModel;
-using Valtatia.PcsService.CommonLib;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

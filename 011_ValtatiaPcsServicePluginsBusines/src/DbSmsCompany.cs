@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.ComponentModel;
 
-using Valtatia.PcsService.CommonLib;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

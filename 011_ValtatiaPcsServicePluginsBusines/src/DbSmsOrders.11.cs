@@ -1,4 +1,4 @@
-using Valtatia.PcsService.CommonLib.WebApp.Reports;
+using Valtatia.PcsService.Common;
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -194,7 +194,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         /// The connection and transaction are optional and are passed straight to the command
         /// builders, so a caller can include this save in a wider transaction.
         /// </summary>
-        private async System.Threading.Tasks.Task SaveAsync(SqlConnection sqlConn = null, SqlTransaction sqlTran = null)
+        public async System.Threading.Tasks.Task SaveAsync(SqlConnection sqlConn = null, SqlTransaction sqlTran = null)
         {
             if (m_blnIsNew)
             {
@@ -241,20 +241,6 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     // failed update can be retried.
                     m_blnIsNew = false;
                     m_blnIsDirty = false;
-                }
-            }
-        }
-
-        private async System.Threading.Tasks.Task DeleteAsync(SqlConnection sqlConn = null, SqlTransaction sqlTran = null)
-        {
-            // A record that was never inserted has no row to remove, so no command is issued. The
-            // new and dirty flags are left unchanged after a delete.
-            if (!m_blnIsNew)
-            {
-                using (SqlCommand sqlCmd = CreateDelete(sqlConn, sqlTran))
-                {
-                    SetParamsDelete(sqlCmd);
-                    await sqlCmd.ExecuteNonQueryAsync();
                 }
             }
         }

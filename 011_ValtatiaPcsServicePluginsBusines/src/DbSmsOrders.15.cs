@@ -54,7 +54,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 cmd.Parameters.Add("@EndDate", SqlDbType.DateTime2).Value = EndDate.Date;
                 var list = await LoadFromCommandListAsync(cmd);
                 // Orders whose CompanyID is not a key here are skipped and not exported.
-                var companies = await DbSmsCompany.LoadCompanyByClientIDActiveOnlyAsync(cn, null);
+                var companies = await new DbSmsCompany().GetActiveBcCompaniesAsync(cn, null);
                 foreach (var row in list)
                 {
                     if (companies.ContainsKey(row.CompanyID.Value))

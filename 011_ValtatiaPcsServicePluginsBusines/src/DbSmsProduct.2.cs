@@ -1,6 +1,4 @@
 using Valtatia.BusinessCentral.Api;
-using Valtatia.PcsServicePlugins.General;
-using PlantControlSystem.Service.CommonLib;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

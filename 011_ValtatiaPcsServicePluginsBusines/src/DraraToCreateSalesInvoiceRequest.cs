@@ -1,4 +1,3 @@
-using Valtatia.BusinessCentral.Api.ODataApi.Models.SalesInvoice;
 using FluentResults;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;

@@ -1,15 +1,8 @@
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
-using Valtatia.BusinessCentral.Api.Exceptions.Authorisation.Base;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.InterfaceConverterFactory;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.Contracts.Api.Customers;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Contracts.Api;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Features.Customers.Contracts.Api;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Features.Customers.GetCustomers.PlantControlSystem.Contracts;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 using System;
@@ -20,7 +13,8 @@ using System.Net.Http;
 using System.Text.Json;
 
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
+using Valtatia.InterfaceConverterFactory;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

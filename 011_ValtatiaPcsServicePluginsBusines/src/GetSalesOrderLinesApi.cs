@@ -1,13 +1,9 @@
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
-using Valtatia.BusinessCentral.Api.Exceptions.Authorisation.Base;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.InterfaceConverterFactory;
 
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Features.Orders.Contracts.Api;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 using System;
@@ -18,7 +14,8 @@ using System.Net.Http;
 using System.Text.Json;
 
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
+using Valtatia.InterfaceConverterFactory;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

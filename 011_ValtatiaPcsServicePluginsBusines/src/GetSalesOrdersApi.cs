@@ -1,18 +1,17 @@
 #pragma warning disable CS8618
 
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.InterfaceConverterFactory;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Valtatia.InterfaceConverterFactory;
 using Error = FluentResults.Error;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;

@@ -15,20 +15,20 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         /// Despite its parameter name, this takes sales invoice results; the connection string is
         /// passed on to the implementation.
         /// </summary>
-        Task<Result> CreateSalesInvoices(List<SyncService.SyncSalesInvoiceResult> lstPurchaseInvoiceRequest, string strSqlConnectionString);
+        Task<Result> CreateSalesInvoices(List<SyncSalesInvoiceResult> lstPurchaseInvoiceRequest, string strSqlConnectionString);
         Task<Result<ProductsResponse>> GetProducts();
-        Task<Result> PatchRemoteProducts(SyncService.SyncProductResult sprSyncProductResult);
-        Task<Result> CreateRemoteProducts(SyncService.SyncProductResult sprSyncProductResult);
+        Task<Result> PatchRemoteProducts(SyncProductResult sprSyncProductResult);
+        Task<Result> CreateRemoteProducts(SyncProductResult sprSyncProductResult);
         /// <summary>
         /// Lines are a separate call from headers, so the headers the lines refer to have to be
         /// created first.
         /// </summary>
-        Task<Result> CreateSalesInvoiceLines(List<SyncService.SyncSalesInvoiceResult> lstSalesInvoiceRequests, string strSqlConnectionString);
+        Task<Result> CreateSalesInvoiceLines(List<SyncSalesInvoiceResult> lstSalesInvoiceRequests, string strSqlConnectionString);
         Task<Result<SuppliersResponse>> GetSuppliers();
-        Task<Result> CreatePurchaseInvoices(List<SyncService.SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequest, string strSqlConnectionString);
+        Task<Result> CreatePurchaseInvoices(List<SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequest, string strSqlConnectionString);
         /// <summary>
         /// The same header-before-lines order applies to purchase invoices.
         /// </summary>
-        Task<Result> CreatePurchaseInvoiceLines(List<SyncService.SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequests, string strSqlConnectionString);
+        Task<Result> CreatePurchaseInvoiceLines(List<SyncPurchaseInvoiceResult> lstPurchaseInvoiceRequests, string strSqlConnectionString);
     }
 }

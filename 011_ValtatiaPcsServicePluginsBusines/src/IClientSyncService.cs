@@ -1,9 +1,8 @@
 using FluentResults;
-using PlantControlSystem.Service.DataContracts.Implementation.DatabaseDataTypes;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.Enums;
+using Valtatia.PcsService.Common;
 using Valtatia.SMSOrders;
 using PlantControlSystem.Service.DataContracts;
 

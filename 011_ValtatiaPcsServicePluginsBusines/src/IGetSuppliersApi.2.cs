@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FluentResults;
-using PlantControlSystem.Service.DataContracts.Implementation.DatabaseDataTypes;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -1,5 +1,4 @@
 using PlantControlSystem.Service.DataContracts;
-using PlantControlSystem.Service.DataContracts.Implementation.DatabaseDataTypes;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FluentResults;

@@ -7,17 +7,12 @@ using System.Collections.Generic;
 using Valtatia.BusinessCentral.Api;
 using Valtatia.BusinessCentral.Api.Exceptions;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
-using Valtatia.BusinessCentralIntegration.Configuration;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
-using Valtatia.BusinessCentral.Api.Services.AccessToken;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.BusinessCentralIntegration.Plugins.Interfaces;
-using Valtatia.BusinessCentralIntegration.Plugins.Dto;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Responses;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using FluentResults;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

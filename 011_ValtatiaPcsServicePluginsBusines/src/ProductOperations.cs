@@ -10,21 +10,14 @@ using System.Text.Json.Serialization;
 using FluentResults;
 using Valtatia.BusinessCentral.Api;
 using Valtatia.BusinessCentral.Api.Exceptions;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
-using Valtatia.BusinessCentral.Api.Services.AccessToken;
 using Valtatia.BusinessCentral.Api.Services.Api;
-using Valtatia.PluginsIntegration.General;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.Plugin.Configuration;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
-using Valtatia.PluginsIntegration.General.Dto.PluginsDtos;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Responses;
 using Valtatia.BusinessCentral.Api.Extensions;
-using Valtatia.BusinessCentral.Api.Http;
-using Valtatia.BusinessCentral.Api.Http.ErrorTypes;
 using Valtatia.BusinessCentral.Api.FluentResults;
+using Valtatia.PcsService.Common;
 using Valtatia.InterfaceConverterFactory;
-using Valtatia.PcsService.CommonLib.Services;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 
@@ -61,7 +61,7 @@ public class RenvariaSyncService : IClientSyncService, ISalesOrdersSyncService, 
 
         List<DbSmsOrders> lstOrdersToImport = [];
 
-        Dictionary<string, DbSmsCompany> dcCompanies = await DbSmsCompany.LoadCompanyByClientIDByDictionaryAsync(scSmsConnection, null);
+        Dictionary<string, DbSmsCompany> dcCompanies = await DbSmsCompany.LoadByIntegrationSystemCompanyIDAsync(scSmsConnection, null);
 
         foreach (DbSmsOrders smsOrder in lstSalesOrders)
         {

@@ -1,9 +1,9 @@
 using System;
 using Valtatia.EmailTemplate;
 using Valtatia.SMSOrders;
-using Valtatia.InterfaceConverterFactory;
 using System.Data.SqlClient;
 using PlantControlSystem.Service.DataContracts;
+using Valtatia.InterfaceConverterFactory;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 

@@ -1,5 +1,4 @@
 using AutoMapper;
-using Valtatia.BusinessCentralIntegration.General;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using PlantControlSystem.Service.DataContracts;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 using Valtatia.Logging;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General

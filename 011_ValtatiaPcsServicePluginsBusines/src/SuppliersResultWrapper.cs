@@ -1,4 +1,3 @@
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

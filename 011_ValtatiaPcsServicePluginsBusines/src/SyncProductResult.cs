@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Valtatia.BusinessCentral.Api.TaskParams;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

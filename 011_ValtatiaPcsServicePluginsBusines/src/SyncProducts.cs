@@ -6,7 +6,7 @@ using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 using Valtatia.Logging;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -1,4 +1,3 @@
-using Valtatia.BusinessCentral.Api.TaskParams;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 

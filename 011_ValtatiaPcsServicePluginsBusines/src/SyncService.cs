@@ -1,5 +1,5 @@
 using Valtatia.BusinessCentral.Api.FluentResults;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 using FluentResults;
 using Microsoft.VisualBasic;
@@ -25,7 +25,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             {
                 await db.OpenAsync();
 
-                var dicCustomers = await DbSmsCompany.LoadCompanyByClientIDAsync(db);
+                var dicCustomers = await DbSmsCompany.LoadByIntegrationSystemCompanyIDAsync(db, null);
                 var dicSuburbsByPostcode = await DbSmsSuburb.LoadSuburbByPostcodeAsync(db);
                 var dicStates = await DbSmsState.LoadStateByNameAsync(db);
 

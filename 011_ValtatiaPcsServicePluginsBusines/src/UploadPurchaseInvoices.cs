@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Valtatia.BusinessCentral.Api.PcsApi;
-using Valtatia.BusinessCentral.Api.PcsApi.CreatePurchaseInvoicesApi;
-using Valtatia.EmailTemplate.CreatingEmails;
 using Valtatia.Logging;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using Microsoft.Extensions.DependencyInjection;
 using PlantControlSystem.Service.DataContracts;
 using Valtatia.SMSOrders;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.SessionObjects;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {
@@ -104,7 +100,7 @@ Task parameters:
 
                   await sqlConnection.OpenAsync();
 
-                  lstOrdersForUpload = await DbPcsOrder.GetOrdersForUploadAsync(sqlConnection);
+                  lstOrdersForUpload = await DbPcsOrder.LoadForBCExportTxnAsync(sqlConnection, null);
                }
 
                // This list is shared by the header upload, the failure filter and the line upload,

@@ -8,7 +8,7 @@ using Autofac.Core;
 using Autofac.Core.Registration;
 using Valtatia.BusinessCentral.Api;
 using Valtatia.PcsServicePlugins.BusinessCentralIntegration;
-using Valtatia.PcsService.CommonLib.Interfaces;
+using Valtatia.PcsService.Common;
 using PlantControlSystem.Service.DataContracts;
 using System.Data.SqlClient;
 using FluentResults;

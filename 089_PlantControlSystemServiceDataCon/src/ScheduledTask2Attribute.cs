@@ -8,16 +8,19 @@ namespace PlantControlSystem.Service.DataContracts
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
     public class ScheduledTask2Attribute : Attribute
     {
-        public ScheduledTask2Attribute(string strName, string strDescription = null, bool blnSupportsDryRun = false)
+        public ScheduledTask2Attribute(string strName, string strDescription = null, bool blnIsAsync = false, bool dryRunSupported = false)
         {
             Name = strName;
             Description = strDescription;
-            SupportsDryRun = blnSupportsDryRun;
+            IsAsync = blnIsAsync;
+            SupportsDryRun = dryRunSupported;
         }
 
         public string Name { get; }
 
         public string Description { get; }
+
+        public bool IsAsync { get; }
 
         public bool SupportsDryRun { get; }
     }

@@ -1,6 +1,4 @@
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Requests;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Requests;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Profiles.DraraTo;
 

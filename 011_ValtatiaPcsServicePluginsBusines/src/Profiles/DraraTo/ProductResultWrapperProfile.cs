@@ -1,7 +1,6 @@
 #region using directives
 
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Models.Profiles.DraraTo;
 
 #endregion
 

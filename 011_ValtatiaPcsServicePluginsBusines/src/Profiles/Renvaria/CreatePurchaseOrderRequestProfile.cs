@@ -1,5 +1,4 @@
 using AutoMapper;
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Requests;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Profiles.Renvaria
 {

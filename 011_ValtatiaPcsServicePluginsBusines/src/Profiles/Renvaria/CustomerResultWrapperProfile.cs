@@ -1,4 +1,3 @@
-using Valtatia.PcsServicePlugins.BusinessCentralIntegration.General.Models;
 using Valtatia.SMSOrders;
 
 using AutoMapper;
