@@ -99,9 +99,9 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 
             // Added before the branch, so the mapper is registered even when spAction replaces the
             // default registrations.
-            sc.AddAutoMapper(a => { a.LicenseKey = "YOUR_AUTOMAPPER_LICENSE_KEY"; a.AddMaps(Assembly.Load("Valtatia.PcsServicePlugins.BusinessCentralIntegration.General")); });
+            sc.AddAutoMapper(a => { a.AddMaps(Assembly.Load("Valtatia.PcsServicePlugins.BusinessCentralIntegration.General")); });
 
-            var taskConfig = new TaskConfigBase(parameters, _dbPluginService);
+            var taskConfig = new TaskConfigBase(parameters);
 
             // When spAction is supplied, it alone decides the registrations. TaskConfigBase is
             // still built, but nothing below uses it.
@@ -120,7 +120,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     sc.AddTransient<ICreatePurchaseOrderLinesApi, CreatePurchaseOrderLinesApi<DraraToPurchaseInvoiceLineResponse, DraraToCreatePurchaseInvoiceLineRequest>>();
                     sc.AddTransient<ISalesInvoicesApi, CreateSalesInvoicesApi<DraraToSalesInvoiceResponse, DraraToCreateSalesInvoiceRequest>>();
                     sc.AddTransient<ISalesInvoiceLinesApi, CreateSalesInvoiceLinesApi<DraraToSalesInvoiceLineResponse, DraraToCreateSalesInvoiceLineRequest>>();
-                    sc.AddTransient<ISyncService, DraraToSyncService>();
+                    sc.AddTransient<ISyncService, SyncService>();
                 }
                 else if (taskConfig.CurrentClient == TaskConfigBase.Client.Renvaria)
                 {
@@ -137,17 +137,17 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                     sc.AddTransient<IGetSalesOrderLinesApi, GetSalesOrderLinesApi<RenvariaSalesOrderLinesResponse, ISalesOrderLinesResponse<RenvariaSalesOrderLineResponse>>>();
                     sc.AddTransient<ICreateSalesCreditsApi, CreateSalesCreditsApi<RenvariaSalesCreditResponse, RenvariaCreateSalesCreditRequest>>();
                     sc.AddTransient<ICreateSalesCreditLinesApi, CreateSalesCreditLinesApi<RenvariaSalesCreditLineResponse, RenvariaCreateSalesCreditLineRequest>>();
-                    // Each of these three registrations is transient, so every interface resolves
-                    // to its own RenvariaSyncService instance.
-                    sc.AddTransient<ISyncService, RenvariaSyncService>();
+                    // These registrations are transient, so each interface resolves to its own
+                    // RenvariaSyncService instance around the shared SyncService.
+                    sc.AddTransient<ISyncService, SyncService>();
                     sc.AddTransient<ISalesOrdersSyncService, RenvariaSyncService>();
                     sc.AddTransient<ISalesCreditSyncService, RenvariaSyncService>();
                 }
 
-                sc.AddTransient<INotificationService, BusinessCentralNotificationService>();
+                sc.AddTransient<Valtatia.PcsService.Common.INotificationService, BusinessCentralNotificationService>();
                 sc.AddTransient<IJsonService, JsonService>();
                 // Singletons last only until the next Initialise disposes the provider.
-                sc.AddSingleton<IPcsConfigService, PcsConfigService>();
+                sc.AddSingleton<Valtatia.BusinessCentral.IPcsConfigService, Valtatia.BusinessCentral.PcsConfigService>();
                 sc.AddSingleton<IUriBuilderService, UriBuilderService>();
                 sc.AddBusinessCentralAuthorisation();
                 sc.AddBusinessCentralApi(new BusinessCentralApiOptions()

@@ -10,6 +10,7 @@ using FluentResults;
 using Valtatia.BusinessCentral;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly;
 using Valtatia.BusinessCentral.Api.FluentResults;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 

@@ -15,6 +15,7 @@ using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.PcsService.Common;
 using Valtatia.InterfaceConverterFactory;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -13,6 +13,7 @@ using Valtatia.BusinessCentral.Api.Services.Api;
 using Valtatia.PcsService.Common;
 using FluentResults;
 using Valtatia.InterfaceConverterFactory;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -13,6 +13,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.InterfaceConverterFactory;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -63,16 +63,16 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 				IPluginDatabaseService ipdsDatabaseService = (IPluginDatabaseService)pspServiceProvider.GetService(typeof(IPluginDatabaseService));
 
 				Log.LogDebug("Initialise service container...");
-				//Most systems will only generate one instance of the customer download plugin, therefore AutofacProviderService.IsInitialised will be false
+				//Most systems will only generate one instance of the customer download plugin, therefore AutofacProvider.IsInitialised will be false
 				//Unit tests will create more than one instance of the plugin and so IsInitialised is true
-				if(AutofacProviderService.IsInitialised == false || this.m_actionTestServices != null)
-					AutofacProviderService.Initialise(dicParameters, ipdsDatabaseService, this.m_actionTestServices);
+				if(AutofacProvider.IsInitialised == false || this.m_actionTestServices != null)
+					AutofacProvider.Initialise(dicParameters, ipdsDatabaseService, this.m_actionTestServices);
 
 				// These resolves come after Initialise. Moving them earlier would touch the
 				// container before it is built on the first run.
-				var customersApi = AutofacProviderService.ResolveRequiredDependency<ICustomersApi>();
-				var notificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
-				var syncService = AutofacProviderService.ResolveRequiredDependency<ISyncService>();
+				var customersApi = AutofacProvider.ResolveRequiredDependency<ICustomersApi>();
+				var notificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
+				var syncService = AutofacProvider.ResolveRequiredDependency<ISyncService>();
 				// Builds the config from the same raw parameters the container was given, so both
 				// see one set of task settings.
 				CustomerConfig customerConfig = new CustomerConfig(dicParameters);

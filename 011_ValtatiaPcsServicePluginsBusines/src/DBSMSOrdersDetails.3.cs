@@ -221,7 +221,7 @@ public partial class DbSmsOrdersDetails : INotifyPropertyChanged {
     protected void RaisePropertyChanged(string strPropertyName) {
         // Copying the delegate to a local first means that a handler removed on another thread
         // between the check and the call cannot leave a null to invoke.
-        var evt = PropertyChangedEvent;
+        var evt = PropertyChanged;
         if (evt != null) {
             // The name is passed on unchecked, so it must match the property name that listeners
             // look for.

@@ -7,8 +7,9 @@ using Valtatia.PcsService.Common;
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {
     /// <summary>
-    /// A row of the PCS [Supplier] table, keyed by its supplier code. MobilePhoneNo is not stored:
-    /// it carries the ERP vendor's mobile number into the phone number the sync writes.
+    /// A row of the PCS [Supplier] table, keyed by its supplier code. MobilePhoneNo and Blocked are
+    /// not stored: they carry the ERP vendor's mobile number (into the phone number the sync
+    /// writes) and its blocked state.
     /// </summary>
     public class DbPcsSupplier : SqlTableRecord
     {
@@ -32,6 +33,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public bool? fldSupplierCredited { get; set; }
         public string fldIntegrationSystemSupplierID { get; set; }
         public string MobilePhoneNo { get; set; }
+        public string Blocked { get; set; }
 
         protected override string TableName => "Supplier";
 

@@ -109,7 +109,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 		public static int GetCount(SqlConnection scConnection, SqlTransaction stTransaction = null)
 		{
 			int functionReturnValue;
-			using (SqlCommand cmdCommand = CreateCount(scConnection: scConnection, stTransaction: stTransaction))
+			using (SqlCommand cmdCommand = CreateCount(null, null, scConnection, stTransaction))
 			{
 				functionReturnValue = Conversions.ToInteger(LoadFromScalar(cmdCommand));
 			}
@@ -119,7 +119,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 		public static async Task<int> GetCountAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
 		{
 			int functionReturnValue;
-			using (SqlCommand cmdCommand = CreateCount(scConnection: scConnection, stTransaction: stTransaction))
+			using (SqlCommand cmdCommand = CreateCount(null, null, scConnection, stTransaction))
 			{
 				functionReturnValue = Conversions.ToInteger(await LoadFromScalarAsync(cmdCommand).ConfigureAwait(false));
 			}
@@ -129,7 +129,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 		public static List<DbSmsCompany> LoadAll(SqlConnection scConnection, SqlTransaction stTransaction = null)
 		{
 			List<DbSmsCompany> functionReturnValue;
-			using (SqlCommand cmdCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction))
+			using (SqlCommand cmdCommand = CreateSelect(null, null, null, scConnection, stTransaction))
 			{
 				functionReturnValue = LoadFromCommandList(cmdCommand);
 			}
@@ -139,7 +139,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 		public static async Task<List<DbSmsCompany>> LoadAllAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
 		{
 			List<DbSmsCompany> functionReturnValue;
-			using (SqlCommand cmdCommand = CreateSelect(scConnection: scConnection, stTransaction: stTransaction))
+			using (SqlCommand cmdCommand = CreateSelect(null, null, null, scConnection, stTransaction))
 			{
 				functionReturnValue = await LoadFromCommandListAsync(cmdCommand).ConfigureAwait(false);
 			}
@@ -394,7 +394,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 
 				UploadMergeRecordsToTemp(atRecords, scConnection, stTransaction);
 
-				using (SqlCommand cmdMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, timeout: null, scConnection: scConnection, stTransaction: stTransaction))
+				using (SqlCommand cmdMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, null, scConnection, stTransaction))
 				{
 					functionReturnValue = ProcessMerge(atRecords, cmdMerge, scConnection, stTransaction);
 				}
@@ -449,7 +449,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 
 				await UploadMergeRecordsToTempAsync(atRecords, scConnection, stTransaction).ConfigureAwait(false);
 
-				using (SqlCommand cmdMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, timeout: null, scConnection: scConnection, stTransaction: stTransaction))
+				using (SqlCommand cmdMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, null, scConnection, stTransaction))
 				{
 					functionReturnValue = await ProcessMergeAsync(atRecords, cmdMerge, scConnection, stTransaction);
 				}

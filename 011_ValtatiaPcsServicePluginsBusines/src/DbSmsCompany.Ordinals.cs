@@ -7,6 +7,12 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
     public partial class DbSmsCompany
     {
         /// <summary>
+        /// The customer's state name as the ERP sends it; not stored (the sync turns it into
+        /// StateID), like MobilePhoneNo and Suburb.
+        /// </summary>
+        public string State { get; set; }
+
+        /// <summary>
         /// The index of each field in a reader, -1 where the reader lacks it; names are matched
         /// without regard to case, after the optional prefix.
         /// </summary>

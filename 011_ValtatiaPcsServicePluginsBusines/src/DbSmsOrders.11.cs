@@ -313,7 +313,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             // The ordinals object is created once and shared by every row the reader callback
             // handles.
             var osOrdinals = new OrderSearchOrdinals();
-            return await SqlAsyncHelper.GetCollectionAsync<DbSmsOrders, OrderSearchOrdinals>(scConnection, stTransaction, new Valtatia.PcsService.CommonLib.DbParametersCollection
+            return await SqlAsyncHelper.GetCollectionAsync<DbSmsOrders, OrderSearchOrdinals>(scConnection, stTransaction, new DbParametersCollection
                 {
                     { "@StartDate", dtStartDate},
                     { "@EndDate",  dtEndDate }
@@ -350,7 +350,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             var osOrdinals = new OrderSearchOrdinals();
             // The dictionary keys come from the helper's grouping of the result set, not from any
             // code shown here.
-            return await SqlAsyncHelper.GetDictionaryCollectionAsync<DbSmsOrders, OrderSearchOrdinals>(scConnection, stTransaction, new Valtatia.PcsService.CommonLib.DbParametersCollection
+            return await SqlAsyncHelper.GetDictionaryCollectionAsync<DbSmsOrders, OrderSearchOrdinals>(scConnection, stTransaction, new DbParametersCollection
                 {
                     { "@IntegrationSystemTypeID", (int)IntegrationSystemCompany.IntegrationSystemTypeID.BusinessCentral},
                     { "@StartDate", dtStartDate},

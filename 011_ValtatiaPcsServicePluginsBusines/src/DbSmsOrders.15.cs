@@ -13,7 +13,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public static async Task<List<DbSmsOrders>> GetMissingSalesOrdersInBusinessCentral(DateTime StartDate, DateTime EndDate, SqlConnection cn = null, SqlTransaction tran = null)
         {
             string[] whereParts = { "OrderCheckoutDate >= @StartDate AND OrderCheckoutDate <= @EndDate AND OrderInactive = 1 AND (OrderExportedBC IS NULL OR OrderExportedBC = 0)" };
-            using (var cmd = CreateSelect(whereParts, cn: cn, tran: tran))
+            using (var cmd = CreateSelect(whereParts, null, null, cn, tran))
             {
                 // Both bounds are cut to midnight, so with EndDate 2:30 pm on a day, only
                 // checkouts up to 00:00 of that day match.
@@ -48,7 +48,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         {
             var res = new Dictionary<string, List<DbSmsOrders>>();
             string[] whereParts = { "OrderedDate >= @StartDate AND OrderedDate <= @EndDate" };
-            using (var cmd = CreateSelect(whereParts, cn: cn, tran: tran))
+            using (var cmd = CreateSelect(whereParts, null, null, cn, tran))
             {
                 cmd.Parameters.Add("@StartDate", SqlDbType.DateTime2).Value = StartDate.Date;
                 cmd.Parameters.Add("@EndDate", SqlDbType.DateTime2).Value = EndDate.Date;

@@ -140,7 +140,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             {
                 // Upload records to temp table
                 UploadMergeRecordsToTemp(atRecords, scConnection, stTransaction);
-                using (SqlCommand scCommand = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, scMergeOutput: null, scConnection, stTransaction))
+                using (SqlCommand scCommand = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, null, scConnection, stTransaction))
                 {
                     objChanges = ProcessMerge(atRecords, scCommand, scConnection, stTransaction);
                 }
@@ -208,7 +208,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             {
                 // Upload records to temp table
                 await UploadMergeRecordsToTempAsync(atRecords, scConnection, stTransaction);
-                using (SqlCommand scCommand = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, scMergeOutput: null, scConnection, stTransaction))
+                using (SqlCommand scCommand = CreateBulkMerge(blnInsert, blnUpdate, blnDelete, null, scConnection, stTransaction))
                 {
                     objChanges = await ProcessMergeAsync(atRecords, scCommand, scConnection, stTransaction);
                 }

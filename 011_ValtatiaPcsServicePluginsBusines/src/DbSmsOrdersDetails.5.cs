@@ -86,7 +86,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public static int GetCount(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
             int returnValue;
-            using (SqlCommand scSelect = CreateCount(scConnection: scConnection, stTransaction: stTransaction))
+            using (SqlCommand scSelect = CreateCount(null, null, scConnection, stTransaction))
             {
                 // The scalar count is converted with the Visual Basic runtime conversion rules
                 // rather than a direct cast.
@@ -99,7 +99,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public static async Task<int> GetCountAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
             int returnValue;
-            using (SqlCommand scSelect = CreateCount(scConnection: scConnection, stTransaction: stTransaction))
+            using (SqlCommand scSelect = CreateCount(null, null, scConnection, stTransaction))
             {
                 returnValue = Conversions.ToInteger(await DbSmsOrdersDetails.LoadFromScalarAsync(scSelect));
             }
@@ -114,7 +114,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public static List<DbSmsOrdersDetails> LoadAll(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
             List<DbSmsOrdersDetails> returnValue;
-            using (SqlCommand scSelect = CreateSelect(scConnection: scConnection, stTransaction: stTransaction))
+            using (SqlCommand scSelect = CreateSelect(null, null, null, scConnection, stTransaction))
             {
                 returnValue = DbSmsOrdersDetails.LoadFromCommandList(scSelect);
             }
@@ -125,7 +125,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public static async Task<List<DbSmsOrdersDetails>> LoadAllAsync(SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
             List<DbSmsOrdersDetails> returnValue;
-            using (SqlCommand scSelect = CreateSelect(scConnection: scConnection, stTransaction: stTransaction))
+            using (SqlCommand scSelect = CreateSelect(null, null, null, scConnection, stTransaction))
             {
                 returnValue = await DbSmsOrdersDetails.LoadFromCommandListAsync(scSelect);
             }
@@ -137,15 +137,15 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         {
             DbSmsOrdersDetails returnValue;
             // Key values travel as Int parameters, not text spliced into the WHERE clause.
-            using (SqlCommand scSelect = CreateSelect(asWhere: new[]
+            using (SqlCommand scSelect = CreateSelect(new[]
             {
                 "[OrderID] = @OrderID",
                 "[ProductID] = @ProductID"
-            }, apParameters: new[]
+            }, new[]
             {
                 CreateParam("@OrderID", SqlDbType.Int, intOrderID),
                 CreateParam("@ProductID", SqlDbType.Int, intProductID)
-            }, scConnection: scConnection, stTransaction: stTransaction))
+            }, null, scConnection, stTransaction))
             {
                 returnValue = DbSmsOrdersDetails.LoadFromCommand(scSelect);
             }
@@ -157,15 +157,15 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             SqlConnection scConnection, SqlTransaction stTransaction = null)
         {
             DbSmsOrdersDetails returnValue;
-            using (SqlCommand scSelect = CreateSelect(asWhere: new[]
+            using (SqlCommand scSelect = CreateSelect(new[]
             {
                 "[OrderID] = @OrderID",
                 "[ProductID] = @ProductID"
-            }, apParameters: new[]
+            }, new[]
             {
                 CreateParam("@OrderID", SqlDbType.Int, intOrderID),
                 CreateParam("@ProductID", SqlDbType.Int, intProductID)
-            }, scConnection: scConnection, stTransaction: stTransaction))
+            }, null, scConnection, stTransaction))
             {
                 returnValue = await DbSmsOrdersDetails.LoadFromCommandAsync(scSelect);
             }
@@ -346,7 +346,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 // The merge command is built only after the upload finishes, so it reads a fully
                 // populated #Source.
                 using (SqlCommand scMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete,
-                           scConnection: scConnection, stTransaction: stTransaction))
+                           null, scConnection, stTransaction))
                 {
                     returnValue = DbSmsOrdersDetails.ProcessMerge(atRecords, scMerge, scConnection: scConnection,
                         stTransaction: stTransaction);
@@ -399,7 +399,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
             {
                 UploadMergeRecordsToTemp(atRecords, scConnection: scConnection, stTransaction: stTransaction);
                 using (SqlCommand scMerge = CreateBulkMerge(blnInsert, blnUpdate, blnDelete,
-                           scConnection: scConnection, stTransaction: stTransaction))
+                           null, scConnection, stTransaction))
                 {
                     returnValue = await DbSmsOrdersDetails.ProcessMergeAsync(atRecords, scMerge, scConnection: scConnection,
                         stTransaction: stTransaction);

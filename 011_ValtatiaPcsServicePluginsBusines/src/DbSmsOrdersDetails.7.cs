@@ -243,9 +243,9 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 		/// </summary>
 		public static async Task<List<DbSmsOrdersDetails>> LoadByOrderIDAsync(int intOrderID, SqlConnection scConnection, SqlTransaction stTransaction = null)
 		{
-			using (SqlCommand cmdSelect = CreateSelectByOrderID(intOrderID, scConnection, stTransaction))
+			using (SqlCommand cmdSelect = CreateSelect(new[] { "[OrderID] = @OrderID" }, new[] { CreateParam("@OrderID", SqlDbType.Int, intOrderID) }, null, scConnection, stTransaction))
 			{
-				return LoadFromCommand(cmdSelect);
+				return await LoadFromCommandListAsync(cmdSelect);
 			}
 		}
 

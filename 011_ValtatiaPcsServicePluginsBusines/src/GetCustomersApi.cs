@@ -15,6 +15,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Valtatia.PcsService.Common;
 using Valtatia.InterfaceConverterFactory;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -12,6 +12,7 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Valtatia.InterfaceConverterFactory;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Error = FluentResults.Error;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;

@@ -13,6 +13,7 @@ using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Responses;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using FluentResults;
 using Valtatia.PcsService.Common;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -18,6 +18,7 @@ using Valtatia.BusinessCentral.Api.Extensions;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.PcsService.Common;
 using Valtatia.InterfaceConverterFactory;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General;
 

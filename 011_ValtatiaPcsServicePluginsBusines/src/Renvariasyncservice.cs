@@ -201,7 +201,7 @@ public class RenvariaSyncService : IClientSyncService, ISalesOrdersSyncService, 
 
             // The product dictionary is reloaded for every order, since this method runs once per
             // order.
-            Dictionary<string, DbSmsProduct> dcProducts = await DbSmsProduct.LoadProductByPLUAsync(scSmsConnection, scConnection, null);
+            Dictionary<string, DbSmsProduct> dcProducts = await DbSmsProduct.LoadAllWithPcsProductAsync(scSmsConnection, scConnection, null);
 
             foreach (DbSmsOrdersDetails orderLine in lstOrderLines)
             {

@@ -82,12 +82,12 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 // Autofac is set up once per process and reused on later runs. Passing test
                 // services forces it to be set up again so test registrations replace the earlier
                 // ones.
-                if (!AutofacProviderService.IsInitialised || this.m_actionTestServices != null) AutofacProviderService.Initialise(dicParameters, databaseService, this.m_actionTestServices);
+                if (!AutofacProvider.IsInitialised || this.m_actionTestServices != null) AutofacProvider.Initialise(dicParameters, databaseService, this.m_actionTestServices);
                 List<Error> errorList = new List<Error>();
-                var salesOrdersSyncService = AutofacProviderService.ResolveRequiredDependency<ISalesOrdersSyncService>();
-                var bcApi = AutofacProviderService.ResolveRequiredDependency<IGetSalesOrdersApi>();
-                var salesOrderLinesBcApi = AutofacProviderService.ResolveRequiredDependency<IGetSalesOrderLinesApi>();
-                var notificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
+                var salesOrdersSyncService = AutofacProvider.ResolveRequiredDependency<ISalesOrdersSyncService>();
+                var bcApi = AutofacProvider.ResolveRequiredDependency<IGetSalesOrdersApi>();
+                var salesOrderLinesBcApi = AutofacProvider.ResolveRequiredDependency<IGetSalesOrderLinesApi>();
+                var notificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
                 var salesOrdersConfig = new SalesOrdersConfig(dicParameters, databaseService);
                 var bcData = await bcApi.GetSalesOrders(salesOrdersConfig);
                 // If the header download fails, nothing else runs: no database check, no lines, no

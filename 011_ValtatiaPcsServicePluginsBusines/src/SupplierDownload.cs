@@ -86,15 +86,15 @@ Task parameters:
 
 				// The container is static and shared with the product task. Whichever task runs
 				// first decides its registrations, unless a test action is supplied.
-				if (!AutofacProviderService.IsInitialised || m_actionTestServices != null)
-					AutofacProviderService.Initialise(dicParameters, dsDatabaseService, m_actionTestServices);
+				if (!AutofacProvider.IsInitialised || m_actionTestServices != null)
+					AutofacProvider.Initialise(dicParameters, dsDatabaseService, m_actionTestServices);
 
 				// setup additional dependency injected plugins
-				var getSuppliersApi = AutofacProviderService.ResolveRequiredDependency<IGetSuppliersApi>();
+				var getSuppliersApi = AutofacProvider.ResolveRequiredDependency<IGetSuppliersApi>();
 				// Resolution happens before any download. A missing service throws into the catch
 				// block, so no email is sent.
-				var notificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
-				var syncService = AutofacProviderService.ResolveRequiredDependency<ISyncService>();
+				var notificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
+				var syncService = AutofacProvider.ResolveRequiredDependency<ISyncService>();
 
 				// Configuration is rebuilt from the raw parameters on every run.
 				var configData = new SupplierDownloadConfig(dicParameters);

@@ -1,3 +1,4 @@
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -87,18 +87,18 @@ Task parameters:
 				// The container is static and shared between tasks. Outside tests it is built only
 				// by the first task to run, so parameter changes made by later runs do not reach
 				// services that were already registered.
-				if (!AutofacProviderService.IsInitialised || m_actionTestServices != null)
-					AutofacProviderService.Initialise(dicParameters, dbService, m_actionTestServices);
+				if (!AutofacProvider.IsInitialised || m_actionTestServices != null)
+					AutofacProvider.Initialise(dicParameters, dbService, m_actionTestServices);
 
 				// setup additional dependency injected plugins
-				var getProductApi = AutofacProviderService.ResolveRequiredDependency<IGetProductsApi>();
+				var getProductApi = AutofacProvider.ResolveRequiredDependency<IGetProductsApi>();
 				// Every dependency is resolved before any remote call. A missing registration
 				// therefore stops the run before it does any work and ends up in the catch block,
 				// not in the emailed report.
-				var PatchProductsApi = AutofacProviderService.ResolveRequiredDependency<IPatchProductsApi>();
-				var CreateProductsApi = AutofacProviderService.ResolveRequiredDependency<ICreateProductsApi>();
-				var notificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
-				var syncService = AutofacProviderService.ResolveRequiredDependency<ISyncService>();
+				var PatchProductsApi = AutofacProvider.ResolveRequiredDependency<IPatchProductsApi>();
+				var CreateProductsApi = AutofacProvider.ResolveRequiredDependency<ICreateProductsApi>();
+				var notificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
+				var syncService = AutofacProvider.ResolveRequiredDependency<ISyncService>();
 				// Parameters are read from the raw dictionary on every run, so configuration
 				// changes apply to the next run without rebuilding the container.
 				var syncProductsConfig = new SyncProductsConfig(dicParameters);

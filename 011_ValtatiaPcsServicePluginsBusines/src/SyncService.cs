@@ -270,7 +270,7 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
                 // use the same form. Products with a blank id are dropped first, so they are never
                 // matched.
                 var dicURBProductsById = lstSMSProducts.Where(x => !string.IsNullOrWhiteSpace(x.IntegrationSystemProductID)).ToDictionary(x => x.IntegrationSystemProductID.Trim().ToLower());
-                var dicSMSProductsByPLUClean = await DbSmsProduct.LoadProductByPLUCleanAsync(db);
+                var dicSMSProductsByPLUClean = await DbSmsProduct.LoadAllAsDictionaryAsync(db, null);
 
                 foreach (var product in dicSMSProductsByPLUClean)
                 {

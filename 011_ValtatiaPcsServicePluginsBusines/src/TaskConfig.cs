@@ -228,6 +228,12 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 			}
 		}
 
+		/// <summary>
+		/// The API's base address from Scheme, Host, Port (when set) and Path, without a trailing
+		/// slash.
+		/// </summary>
+		public string BaseUri => new UriBuilder { Scheme = Scheme, Host = Host, Port = Port ?? -1, Path = Path }.Uri.ToString().TrimEnd('/');
+
 		public string Host
 		{
 			get

@@ -78,16 +78,16 @@ Task parameters:
                var pdsDatabase = pspServiceProvider.GetService<IPluginDatabaseService>();
 
                // sets up the Dependency injection container for us OR overrides the services for testing...
-               if ( !AutofacProviderService.IsInitialised || m_actionTestServices != null)
-                  AutofacProviderService.Initialise(dicParameters, pdsDatabase, m_actionTestServices);
+               if ( !AutofacProvider.IsInitialised || m_actionTestServices != null)
+                  AutofacProvider.Initialise(dicParameters, pdsDatabase, m_actionTestServices);
 
                // SET UP NOTIFICATION SERVICE =================================================================================
-               var NotificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
+               var NotificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
 
-               var createPurchaseOrdersApi = AutofacProviderService.ResolveRequiredDependency<ICreatePurchaseOrdersApi>();
-               var createPurchaseInvoiceLinesApi = AutofacProviderService.ResolveRequiredDependency<ICreatePurchaseOrderLinesApi>();
+               var createPurchaseOrdersApi = AutofacProvider.ResolveRequiredDependency<ICreatePurchaseOrdersApi>();
+               var createPurchaseInvoiceLinesApi = AutofacProvider.ResolveRequiredDependency<ICreatePurchaseOrderLinesApi>();
 
-               var syncService = AutofacProviderService.ResolveRequiredDependency<ISyncService>();
+               var syncService = AutofacProvider.ResolveRequiredDependency<ISyncService>();
 
                // Task parameters are read here, before the database is touched, so a failure while
                // building the config skips the whole upload and is handled by the catch below.

@@ -78,17 +78,17 @@ public class UploadSalesCredits : IScheduledTask2
 		IPluginDatabaseService pluginDbService = pspServiceProvider.GetService<IPluginDatabaseService>();
 		// Initialises the container on the first run, and again on every run when test services
 		// are supplied so each test run gets its own registrations.
-		if (!AutofacProviderService.IsInitialised || m_actionTestServices != null)
+		if (!AutofacProvider.IsInitialised || m_actionTestServices != null)
 		{
-			AutofacProviderService.Initialise(dicParameters, pluginDbService, m_actionTestServices);
+			AutofacProvider.Initialise(dicParameters, pluginDbService, m_actionTestServices);
 		}
 
 		// Resolved outside the try block, so a missing registration throws out of the task instead
 		// of being logged by the catch below.
-		var notificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
-		var createSalesCreditApi = AutofacProviderService.ResolveRequiredDependency<ICreateSalesCreditsApi>();
-		var createSalesCreditLinesApi = AutofacProviderService.ResolveRequiredDependency<ICreateSalesCreditLinesApi>();
-		var salesCreditSyncService = AutofacProviderService.ResolveRequiredDependency<ISalesCreditSyncService>();
+		var notificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
+		var createSalesCreditApi = AutofacProvider.ResolveRequiredDependency<ICreateSalesCreditsApi>();
+		var createSalesCreditLinesApi = AutofacProvider.ResolveRequiredDependency<ICreateSalesCreditLinesApi>();
+		var salesCreditSyncService = AutofacProvider.ResolveRequiredDependency<ISalesCreditSyncService>();
 		
 
         try

@@ -101,13 +101,13 @@ Task parameters:
 
                 // The container is built once per process and reused by later runs, unless test
                 // services are supplied, in which case it is rebuilt each time.
-                if (!AutofacProviderService.IsInitialised || m_actionTestServices != null)
-                    AutofacProviderService.Initialise(dicParameters, pdsDatabase, m_actionTestServices);
+                if (!AutofacProvider.IsInitialised || m_actionTestServices != null)
+                    AutofacProvider.Initialise(dicParameters, pdsDatabase, m_actionTestServices);
 
-                var nsNotificationService = AutofacProviderService.ResolveRequiredDependency<INotificationService>();
-                var sialApi = AutofacProviderService.ResolveRequiredDependency<ISalesInvoicesApi>();
-                var silApi = AutofacProviderService.ResolveRequiredDependency<ISalesInvoiceLinesApi>();
-                var syncService = AutofacProviderService.ResolveRequiredDependency<ISyncService>();
+                var nsNotificationService = AutofacProvider.ResolveRequiredDependency<INotificationService>();
+                var sialApi = AutofacProvider.ResolveRequiredDependency<ISalesInvoicesApi>();
+                var silApi = AutofacProvider.ResolveRequiredDependency<ISalesInvoiceLinesApi>();
+                var syncService = AutofacProvider.ResolveRequiredDependency<ISyncService>();
 
                 // Built from the same parameter dictionary as the container, so the endpoints and
                 // cutoff come from this run's parameters.
