@@ -86,8 +86,8 @@ namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
         public CustomerConfig(Dictionary<string, string> parameters) : base(parameters)
         {
             //All configs will be read from parameters
-            CustomersEndPoint = ParamsHelper.GetParamString(parameters, "CustomersEndPoint");
-            CustomersQueryString = ParamsHelper.GetParamString(parameters, "CustomersQueryString");
+            CustomersEndPoint = ParamsHelper.GetParamString(parameters, "CustomersEndpoint");
+            CustomersQueryString = ParamsHelper.GetOptionalParamString(parameters, "CustomersQueryString", string.Empty);
             DefaultCustomerType = ParamsHelper.GetParamString(parameters, "DefaultCustomerType");
 
             // Default suburb and state IDs used for imported customers are taken as integers from

@@ -46,7 +46,7 @@ public class SyncProductsConfig : TaskConfigBase
     {
         ProductsEndPoint = ParamsHelper.GetParamString(parameters, "ProductsEndPoint");
         // Must be present as a key, though its value may still be empty or null.
-        ProductsQueryString = ParamsHelper.GetParamString(parameters, "ProductsQueryString");
+        ProductsQueryString = ParamsHelper.GetOptionalParamString(parameters, "ProductsQueryString", string.Empty);
         // Optional; empty when not configured.
         GenProdPostingGroup = ParamsHelper.GetOptionalParamString(parameters, "GenProdPostingGroup", string.Empty);
         // Required; a missing product type stops construction with a message naming it.
