@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Threading.Tasks;
+using Valtatia.PcsServicePlugins.POSTillSummaryInvoiceCreator;
+using Xunit;
+
+namespace PcsPlugins.Tests
+{
+    public class POSTillSummaryInvoiceCreatorTests
+    {
+        private static Dictionary<string, string> Parameters(string strMappings) => new Dictionary<string, string>
+        {
+            ["StartDateFormula"] = "Today() - NewTimeSpan(1, 0, 0, 0)", ["EndDateFormula"] = "", ["CompanyCode"] = "POS", ["PaymentTypeProductCodes"] = strMappings
+        };
+
+        [Fact]
+        public async Task TillSummaryTaskEvaluatesItsDateFormulaAndReadsTheTakingsFromPcs()
+        {
+            using (TestHost host = new TestHost())
+            {
+                Exception ex = await host.RunAsync(typeof(POSTillSummaryInvoiceCreatorTask).Assembly, "POSTillSummaryInvoiceCreatorTask", Parameters("CASH=P1; OVERUNDER=P2;SURCHARGE=P3"));
+
+                Assert.IsType<SqlException>(ex);
+                Assert.Contains("Starting POS Till Summary Invoice Creator Task", host.Output.ToString());
+            }
+        }
+
+        [Fact]
+        public async Task PaymentTypeWithoutProductCodeStopsTheRunBeforeAnyDatabaseWork()
+        {
+            using (TestHost host = new TestHost())
+            {
+                Exception ex = await host.RunAsync(typeof(POSTillSummaryInvoiceCreatorTask).Assembly, "POSTillSummaryInvoiceCreatorTask", Parameters("CASH=P1;EFTPOS"));
+
+                Assert.IsType<ArgumentOutOfRangeException>(ex);
+                Assert.DoesNotContain("Starting", host.Output.ToString());
+            }
+        }
+    }
+}
