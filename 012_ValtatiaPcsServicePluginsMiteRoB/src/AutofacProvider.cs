@@ -2,9 +2,7 @@ using System;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
 using Valtatia.BusinessCentral.Api.Extensions;
-using Valtatia.BusinessCentral.Api.Interfaces;
-using Valtatia.PcsService.CommonLib.Interfaces;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral

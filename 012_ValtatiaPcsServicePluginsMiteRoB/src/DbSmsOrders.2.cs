@@ -5,8 +5,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Threading;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib;
+using Valtatia.PcsService.Common;
 using FluentResults;
+using Valtatia.SMSOrders;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
 {

@@ -157,16 +157,6 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
 				_Product = value;
 			}
 		}
-		/// <summary>
-		/// The command is disposed after loading. ToList materialises the rows before disposal.
-		/// </summary>
-		public static async Task<List<DbSmsOrdersDetails>> LoadByOrderIDAsync(int intOrderID, SqlConnection scConnection, SqlTransaction stTransaction = null)
-		{
-			using (SqlCommand scmdLoad = CreateLoadByOrderID(intOrderID, scConnection, stTransaction))
-			{
-				return (await LoadAsync(scmdLoad)).ToList();
-			}
-		}
 
 		/// <summary>
 		/// Passes null for both leading arguments of CreateCount. The scalar result is converted to

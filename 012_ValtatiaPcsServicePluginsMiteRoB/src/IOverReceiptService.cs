@@ -24,7 +24,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
         /// <returns>
         /// Объект <see cref="Result"/> со значением <see langword="int"/>.
         /// </returns>
-        Result<int> CreateOverReceiptLines(RequestDictionary<List<(PatchRetailReceivingLine patchLine, RetailReceivingLine originalLine)>> dicLinesToPatch,
+        Result<int> CreateOverReceiptLines(RequestDictionary<List<(PatchRetailReceivingLine p, RetailReceivingLine o)>> dicLinesToPatch,
             RequestDictionary<List<CreateRetailReceivingLineOverReceipt>> dicLinesToCreate,
             TaskData tdTaskData);
     }

@@ -1,7 +1,6 @@
 using Valtatia.PcsServicePlugins.MiteRo.BusinessCentral;
 
-using Valtatia.PcsService.CommonLib;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

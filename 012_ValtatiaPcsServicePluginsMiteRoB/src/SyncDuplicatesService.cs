@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FluentResults;
 using Valtatia.SMSOrders;
-using Valtatia.BusinessCentral.Api.Models.RetailReceiving;
 using Microsoft.VisualBasic.CompilerServices;
-using Valtatia.BusinessCentral.MiteRo.Api.DataContracts;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral;
 

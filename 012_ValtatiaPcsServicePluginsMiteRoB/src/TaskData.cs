@@ -5,8 +5,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Valtatia.BusinessCentral.Api.Constants;
 using PlantControlSystem.Service.DataContracts;
-using Valtatia.PcsService.CommonLib;
+using Valtatia.PcsService.Common;
 using System.Data.SqlClient;
+using Valtatia.SMSOrders;
 
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral

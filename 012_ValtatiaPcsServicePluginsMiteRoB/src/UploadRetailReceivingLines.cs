@@ -1,15 +1,10 @@
 using Autofac;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Models;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Requests;
 using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
 using Valtatia.Logging;
-using Valtatia.PcsService.CommonLib;
-using Valtatia.PcsService.CommonLib.FluentResults;
-using Valtatia.PcsService.CommonLib.Interfaces;
-using Valtatia.SMSOrders.Dal;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.VisualBasic.CompilerServices;
@@ -21,6 +16,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Valtatia.SMSOrders;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral;
 

@@ -10,7 +10,7 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace Valtatia.SMSOrders
 {
-	internal partial class DbSmsCompany : INotifyPropertyChanged
+	public partial class DbSmsCompany : INotifyPropertyChanged
 	{
 		#region Merge
 

@@ -6,7 +6,7 @@ namespace Valtatia.SMSOrders
 	/// <summary>
 	/// DbSmsCompany
 	/// </summary>
-	internal partial class DbSmsCompany: INotifyPropertyChanged
+	public partial class DbSmsCompany: INotifyPropertyChanged
 	{
 		#region Properties
 		#region Properties

@@ -6,7 +6,7 @@ using Microsoft.VisualBasic.CompilerServices;
 namespace Valtatia.SMSOrders
 {
 
-	internal partial class DbSmsCompany : INotifyPropertyChanged
+	public partial class DbSmsCompany : INotifyPropertyChanged
 	{
 
 		/// <summary>

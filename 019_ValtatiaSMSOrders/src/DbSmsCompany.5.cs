@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace Valtatia.SMSOrders
 {
-    internal partial class DbSmsCompany : INotifyPropertyChanged
+    public partial class DbSmsCompany : INotifyPropertyChanged
     {
         #region public methods		
         /// <summary>

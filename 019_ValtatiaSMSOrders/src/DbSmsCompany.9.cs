@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 namespace Valtatia.SMSOrders
 {
 
-    internal partial class DbSmsCompany : System.ComponentModel.INotifyPropertyChanged
+    public partial class DbSmsCompany : System.ComponentModel.INotifyPropertyChanged
     {
         #region Generated Code
 

@@ -6,7 +6,7 @@ namespace Valtatia.SMSOrders
     /// <summary>
     /// A row of the SMS Employee table; only the key is read.
     /// </summary>
-    internal class DbSmsEmployee
+    public class DbSmsEmployee
     {
         public int EmployeeID { get; private set; }
 

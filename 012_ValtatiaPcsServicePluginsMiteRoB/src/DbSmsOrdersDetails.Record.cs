@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
+{
+    public partial class DbSmsOrdersDetails
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+    }
+}
