@@ -83,7 +83,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
                 services.AddTransient<ISyncDuplicatesService, SyncDuplicatesService>();
                 services.AddTransient<IOverReceiptService, OverReceiptService>();
                 services.AddTransient<IProductService, ProductService>();
-                services.AddSingleton<INotificationService, NotificationService>();
+                services.AddSingleton<INotificationService, CommonNotificationService>();
                 services.AddSingleton<IPcsConfigService, PcsConfigService>();
                 // The HTTP client retries up to 5 times, with a delay setting of 10 seconds.
                 services.AddBusinessCentralApi(new Valtatia.BusinessCentral.Api.Extensions.BusinessCentralApiOptions { LogPayload = blnAddPayloadLogging, HttpClientMaxRetries = 5, HttpClientRetryDelay = TimeSpan.FromSeconds(10) });

@@ -228,7 +228,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             // Previously imported orders are looked for from DuplicatePurchaseOrderStartDateCutOff
             // days ago up to five days ahead, whole dates only. An order imported outside that
             // range would not be caught and could be imported again.
-            Dictionary<string, List<DbSmsOrders>> dicPreviouslyImportedOrders = await DbSmsOrders.GetOrdersByIntegrationSystemCompanyID(scSmsConnection, DateTime.Now.AddDays(0 - tdTaskData.DuplicatePurchaseOrderStartDateCutOff).Date, DateTime.Now.AddDays(5).Date, null);
+            Dictionary<string, List<DbSmsOrders>> dicPreviouslyImportedOrders = await DbSmsOrders.LoadByDateRangeAsync(scSmsConnection, DateTime.Now.AddDays(0 - tdTaskData.DuplicatePurchaseOrderStartDateCutOff).Date, DateTime.Now.AddDays(5).Date, null);
             Dictionary<string, List<PurchaseOrder>> dicPurchaseOrdersByCompany = new Dictionary<string, List<PurchaseOrder>>();
 
             // Orders are grouped by LocationCode so that each one is compared only with SMS orders

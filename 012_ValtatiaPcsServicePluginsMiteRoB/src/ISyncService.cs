@@ -23,8 +23,8 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
         /// <returns>
         /// Значение <see cref="Result"/> с <see cref="Result"/> с объектом-тюплом.
         /// </returns>
-        ValueTuple<Result, Result<(RequestDictionary<List<PatchRetailReceivingLine>> dicLinesToPatch,
-            RequestDictionary<List<CreateRetailReceivingLineOverReceipt>> dicLinesToCreate)>> SyncOrders(
+        ValueTuple<Result, Result<(RequestDictionary<List<PatchRetailReceivingLine>> Patches,
+            RequestDictionary<List<CreateRetailReceivingLineOverReceipt>> OverReceipts)>> SyncOrders(
             Dictionary<string, DbSmsOrders> dicDbOrdersByPurchaseOrderNumber,
             ReceivingLinesDictionary<ReceivingLineList> dicRetailReceivingLines,
             ReceivingLinesDictionary<ReceivingLineList> dicDuplicateRetailReceivingLines,

@@ -25,7 +25,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             List<ISuccess> successes = new List<ISuccess>();
 
 
-            var lstActualProducts = await DbSmsProduct.LoadAllActiveAsync(true, scSmsConnection);
+            var lstActualProducts = await DbSmsProduct.GetActiveProductsAsync(scSmsConnection);
 
 
             // Only IDs held by more than one active product, ignoring blank IDs.

@@ -1,3 +1,4 @@
+using Microsoft.VisualBasic.CompilerServices;
 using FluentResults;
 using Microsoft.VisualBasic;
 using System;
@@ -65,6 +66,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
         public DbSmsEmployee SmsSalesRep => _SmsSalesRep;
 
         public string BaseUri => _BaseUri;
+        public int Port { get; private set; }
 
         public string User => _User;
 
@@ -168,8 +170,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             string strDownloadPeriodEndTime = Conversions.ToString(modGlobals.GetParamString(dicParameters, "DownloadPeriodEndTime"));
 
             string strBaseUri = Conversions.ToString(modGlobals.GetParamString(dicParameters, "BaseUri"));
-            // Port is read with a default of 7048 but never passed to the constructor, so BaseUri
-            // must already carry any port the caller needs.
+            // Port defaults to 7048; the API addresses are built from BaseUri with this port.
             int intPort = Conversions.ToInteger(modGlobals.GetParamInt(dicParameters, "Port", 7048));
             string strUser = Conversions.ToString(modGlobals.GetParamString(dicParameters, "User"));
             string strPass = Conversions.ToString(modGlobals.GetParamString(dicParameters, "Pass"));
@@ -248,7 +249,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             // Arguments are positional and several neighbours share a type, so the order here must
             // match the constructor exactly; swapping two int cut-offs would compile without
             // error.
-            TaskData result = new TaskData(strBaseUri, strUser, strPass, intMaxDownloadIterations, intMaxThreadsPerBatch, dicParameters, lstCompanies, strOrderSource, eSmsEmployee, eSmsSalesRep, intAccuracyDigits, strCompanyId, strPurchaseOrderStatus, strSendTo, blnEnableEmail, strVendorNumber, strEnvironment, intPurchaseOrderUploadCutOff, intPurchaseOrderDownloadCutOff, intDuplicatePurchaseOrderStartDateCutOff, enumTokenRequestType, blnEnableSuccessMessages, intPurchaseOrderDownloadCutOffEnd, intUploadEndDateCutOff, blnSplitOverreceiptLines, strOverreceiptCode, blnLogPayloads, blnSplitDuplicateReceivalLines, blnIsManualRun, strDownloadPeriodStartTime, strDownloadPeriodEndTime);
+            TaskData result = new TaskData(strBaseUri, strUser, strPass, intMaxDownloadIterations, intMaxThreadsPerBatch, dicParameters, lstCompanies, strOrderSource, eSmsEmployee, eSmsSalesRep, intAccuracyDigits, strCompanyId, strPurchaseOrderStatus, strSendTo, blnEnableEmail, strVendorNumber, strEnvironment, intPurchaseOrderUploadCutOff, intPurchaseOrderDownloadCutOff, intDuplicatePurchaseOrderStartDateCutOff, enumTokenRequestType, blnEnableSuccessMessages, intPurchaseOrderDownloadCutOffEnd, intUploadEndDateCutOff, blnSplitOverreceiptLines, strOverreceiptCode, blnLogPayloads, blnSplitDuplicateReceivalLines, blnIsManualRun, strDownloadPeriodStartTime, strDownloadPeriodEndTime) { Port = intPort };
             return result;
         }
     }

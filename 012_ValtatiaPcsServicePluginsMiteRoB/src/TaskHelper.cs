@@ -16,7 +16,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
         public static List<(string Key, Uri Value)> GetPurchaseOrderLineGetUris(string strPurchaseOrderLinesTemplate, string strPurchaseOrderLineQuery, TaskData tdTaskData, PurchaseOrders bcpoPurchaseOrderHeader)
         {
             List<(string, Uri)> list = new List<(string, Uri)>();
-            foreach (PurchaseOrder purchaseOrder in bcpoPurchaseOrderHeader.Value)
+            foreach (PurchaseOrder purchaseOrder in bcpoPurchaseOrderHeader.PurchaseOrderList)
             {
                 // The filter value is escaped before formatting into the query, so quotes or
                 // ampersands in a number cannot split the query string.

@@ -103,7 +103,7 @@ public class UploadRetailReceivingLines : IScheduledTask2
             plsLoggerService.LogDebug("Retrieving Purchase Order Lines from SMS DB......");
             // The cutoff is applied in minutes and then cut to midnight, so a 600 minute cutoff at
             // 09:00 starts from midnight of the day before.
-            var dicOrders = await DbSmsOrders.GetOrdersForUploadAsync(scSmsConnection, DateTime.Now.AddMinutes(-1 * taskData.PurchaseOrderUploadCutOffInMins).Date, DateTime.Now);
+            var dicOrders = await DbSmsOrders.LoadBCOrdersByDateRangeAsync(scSmsConnection, DateTime.Now.AddMinutes(-1 * taskData.PurchaseOrderUploadCutOffInMins).Date, DateTime.Now);
             if (dicOrders == null || dicOrders.Count == 0)
             {
                 plsLoggerService.LogInfo("No Orders/Order Lines for upload......");

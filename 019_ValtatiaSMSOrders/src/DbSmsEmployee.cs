@@ -21,5 +21,18 @@ namespace Valtatia.SMSOrders
                 return objID == null || objID == DBNull.Value ? null : new DbSmsEmployee { EmployeeID = Convert.ToInt32(objID) };
             }
         }
+
+        /// <summary>
+        /// The employee with the operator code, or null.
+        /// </summary>
+        public static async System.Threading.Tasks.Task<DbSmsEmployee> LoadByCodeAsync(int intEmployeeCode, SqlConnection scConnection, SqlTransaction stTransaction = null)
+        {
+            using (var scCommand = new SqlCommand("SELECT TOP 1 [EmployeeID] FROM [Employee] WHERE [EmployeeCode] = @EmployeeCode", scConnection, stTransaction))
+            {
+                scCommand.Parameters.Add("@EmployeeCode", System.Data.SqlDbType.Int).Value = intEmployeeCode;
+                object objID = await scCommand.ExecuteScalarAsync();
+                return objID == null || objID == DBNull.Value ? null : new DbSmsEmployee { EmployeeID = Convert.ToInt32(objID) };
+            }
+        }
     }
 }
