@@ -1,15 +1,15 @@
 using AutoMapper;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.Exceptions.Authorisation;
 using Valtatia.BusinessCentral.Api.Services.Api;
 using Valtatia.BusinessCentral.Api.FluentResults;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using System.Collections.Generic;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System;
+using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 
 namespace Valtatia.PcsServicePlugins.BusinessCentralIntegration.General
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 
@@ -61,7 +61,7 @@ public class RenvariaSyncService : IClientSyncService, ISalesOrdersSyncService, 
 
         List<DbSmsOrders> lstOrdersToImport = [];
 
-        Dictionary<string, DbSmsCompany> dcCompanies = await DbSmsCompany.LoadCompanyByClientIDByDictionaryAsync(scSmsConnection, null);
+        Dictionary<string, DbSmsCompany> dcCompanies = await DbSmsCompany.LoadByIntegrationSystemCompanyIDAsync(scSmsConnection, null);
 
         foreach (DbSmsOrders smsOrder in lstSalesOrders)
         {
@@ -201,7 +201,7 @@ public class RenvariaSyncService : IClientSyncService, ISalesOrdersSyncService, 
 
             // The product dictionary is reloaded for every order, since this method runs once per
             // order.
-            Dictionary<string, DbSmsProduct> dcProducts = await DbSmsProduct.LoadProductByPLUAsync(scSmsConnection, scConnection, null);
+            Dictionary<string, DbSmsProduct> dcProducts = await DbSmsProduct.LoadAllWithPcsProductAsync(scSmsConnection, scConnection, null);
 
             foreach (DbSmsOrdersDetails orderLine in lstOrderLines)
             {

@@ -1,15 +1,10 @@
 using Autofac;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Models;
-using Valtatia.BusinessCentral.Api.Contracts.Api.Requests;
 using Valtatia.BusinessCentral.Api.Contracts.Api.Responses;
 using Valtatia.BusinessCentral.Api.Contracts.Authorisation.Assembly.Requests;
 using Valtatia.BusinessCentral.Api.FluentResults;
 using Valtatia.BusinessCentral.Api.Services.Api;
 using Valtatia.Logging;
-using Valtatia.PcsService.CommonLib;
-using Valtatia.PcsService.CommonLib.FluentResults;
-using Valtatia.PcsService.CommonLib.Interfaces;
-using Valtatia.SMSOrders.Dal;
+using Valtatia.PcsService.Common;
 using FluentResults;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.VisualBasic.CompilerServices;
@@ -21,6 +16,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Valtatia.SMSOrders;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral;
 
@@ -107,7 +103,7 @@ public class UploadRetailReceivingLines : IScheduledTask2
             plsLoggerService.LogDebug("Retrieving Purchase Order Lines from SMS DB......");
             // The cutoff is applied in minutes and then cut to midnight, so a 600 minute cutoff at
             // 09:00 starts from midnight of the day before.
-            var dicOrders = await DbSmsOrders.GetOrdersForUploadAsync(scSmsConnection, DateTime.Now.AddMinutes(-1 * taskData.PurchaseOrderUploadCutOffInMins).Date, DateTime.Now);
+            var dicOrders = await DbSmsOrders.LoadBCOrdersByDateRangeAsync(scSmsConnection, DateTime.Now.AddMinutes(-1 * taskData.PurchaseOrderUploadCutOffInMins).Date, DateTime.Now);
             if (dicOrders == null || dicOrders.Count == 0)
             {
                 plsLoggerService.LogInfo("No Orders/Order Lines for upload......");

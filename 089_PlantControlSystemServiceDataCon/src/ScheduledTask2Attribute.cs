@@ -8,11 +8,12 @@ namespace PlantControlSystem.Service.DataContracts
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
     public class ScheduledTask2Attribute : Attribute
     {
-        public ScheduledTask2Attribute(string strName, string strDescription = null, bool blnIsAsync = false)
+        public ScheduledTask2Attribute(string strName, string strDescription = null, bool blnIsAsync = false, bool dryRunSupported = false)
         {
             Name = strName;
             Description = strDescription;
             IsAsync = blnIsAsync;
+            SupportsDryRun = dryRunSupported;
         }
 
         public string Name { get; }
@@ -20,5 +21,7 @@ namespace PlantControlSystem.Service.DataContracts
         public string Description { get; }
 
         public bool IsAsync { get; }
+
+        public bool SupportsDryRun { get; }
     }
 }
