@@ -8,7 +8,7 @@ using System.Security.Permissions;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Framework.Spread.InputMan.CellType.Input.Ime;
+using static GrapeCity.Framework.Spread.InputMan.CellType.Input.Ime;
 using GrapeCity.Framework.Text.Layout;
 using GrapeCity.Framework.Resources;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;

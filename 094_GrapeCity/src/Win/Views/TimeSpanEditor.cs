@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using GrapeCity.Framework.Spread.InputMan.CellType.FlagSet;
+using static GrapeCity.Framework.Spread.InputMan.CellType.FlagSet;
 using GrapeCity.Views;
 using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;

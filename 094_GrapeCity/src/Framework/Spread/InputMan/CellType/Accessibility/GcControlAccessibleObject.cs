@@ -1,4 +1,4 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
+using static GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
 using Wf = System.Windows.Forms;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Accessibility

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
+using View = GrapeCity.Framework.Spread.InputMan.CellType.Views.View;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 {

@@ -23,7 +23,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 		/// Grows the rectangle outward by each padding side; e.g. (10,10,20,20) with padding 2 all
 		/// round gives (8,8,24,24).
 		/// </summary>
-		public static Rectangle InflateRectangle(Rectangle rectangle, Padding padding)
+		public static Rectangle InflateRectangle(this Rectangle rectangle, Padding padding)
 		{
 			return Rectangle.FromLTRB(
 				rectangle.Left - padding.Left,
@@ -36,7 +36,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 		/// Shrinks the rectangle inward by each padding side; padding larger than the size yields
 		/// negative width or height, which is not clamped.
 		/// </summary>
-		public static Rectangle DeflateRectangle(Rectangle rectangle, Padding padding)
+		public static Rectangle DeflateRectangle(this Rectangle rectangle, Padding padding)
 		{
 			return Rectangle.FromLTRB(
 				rectangle.Left + padding.Left,
@@ -122,7 +122,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 				(int)Math.Round(size.Height * zoomFactor));
 		}
 
-		public static Rectangle Align(Rectangle outer, Rectangle inner, ContentAlignment alignment)
+		public static Rectangle Align(this Rectangle outer, Rectangle inner, ContentAlignment alignment)
 		{
 			Rectangle _outer = NormalizeRectangle(outer);
 			Rectangle _inner = NormalizeRectangle(inner);
@@ -180,7 +180,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 			return Align(new Rectangle(Point.Empty, outer), new Rectangle(Point.Empty, inner), alignment).Location;
 		}
 
-		public static HorizontalAlignment TranslateToHorizontalAlignment(ContentAlignment contentAlignment)
+		public static HorizontalAlignment TranslateToHorizontalAlignment(this ContentAlignment contentAlignment)
 		{
 			// Right is tested before Center, so a combined flag value containing any right flag
 			// reports Right.
@@ -191,7 +191,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 			return HorizontalAlignment.Left;
 		}
 
-		public static VerticalAlignment TranslateToVerticalAlignment(ContentAlignment contentAlignment)
+		public static VerticalAlignment TranslateToVerticalAlignment(this ContentAlignment contentAlignment)
 		{
 			// Bottom is tested before Middle, so combined flags containing any bottom flag report
 			// Bottom.
@@ -324,7 +324,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 		/// Left, Right, Top) is first refined so the attachment lines up with the content alignment
 		/// along that side.
 		/// </summary>
-		public static void Align(Rectangle outer, ref Rectangle innerCore, ref Rectangle innerAttachment, ContentAlignment alignment, AttachAlignment attachAlignment, int space)
+		public static void Align(this Rectangle outer, ref Rectangle innerCore, ref Rectangle innerAttachment, ContentAlignment alignment, AttachAlignment attachAlignment, int space)
 		{
 			switch (attachAlignment)
 			{

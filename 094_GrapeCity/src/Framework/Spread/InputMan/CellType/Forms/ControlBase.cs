@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using System.Diagnostics;
 using Debug = System.Diagnostics.Debug;
-using GrapeCity.Framework.Spread.InputMan.CellType.Serializations;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Framework.Spread.InputMan.Dependent.Interop;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Forms

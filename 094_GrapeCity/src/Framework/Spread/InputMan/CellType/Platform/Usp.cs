@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe;
-using GrapeCity.Framework.Globalization;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
 {

@@ -4,7 +4,6 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
     using System.ComponentModel;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Security;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
     using MessageRoutePolicy = GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows.MessageRoutePolicy;
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
+using Font = System.Drawing.Font;
 
 #endregion
 

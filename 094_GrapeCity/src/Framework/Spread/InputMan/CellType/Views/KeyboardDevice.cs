@@ -4,9 +4,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
     using GrapeCity.Framework.Spread.InputMan.CellType.Input;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Security;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows.Interop;
 
     /// <summary>
     /// Specifies a <see cref="Cosmic"/> keyboard device in element scope, 

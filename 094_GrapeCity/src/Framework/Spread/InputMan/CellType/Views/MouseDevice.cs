@@ -4,7 +4,6 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
     using System.Drawing;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Views.Data;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 
     /// <summary>

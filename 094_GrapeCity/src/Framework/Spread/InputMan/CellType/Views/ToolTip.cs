@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
-using GrapeCity.Framework.Spread.InputMan.CellType.UI;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 
 

@@ -123,7 +123,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         public Font(string fontName, float size, FontStyle style, byte charSet)
         {
             System.Drawing.Font gdiplusFont = new System.Drawing.Font(fontName,
-                size, style, GraphicsUnit.Point, charSet);
+                size, style, System.Drawing.GraphicsUnit.Point, charSet);
 
             // The constructor call above never yields null, so the Control.DefaultFont branch is
             // not reached from here.
@@ -355,7 +355,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
             {
                 Font font = new Font(logFont);
                 // The unit is kept so ToGdiplusFont can convert back to the original unit.
-                font._graphicsUnit = gdiplusFont?.Unit ?? Control.DefaultFont.Unit;
+                font._graphicsUnit = (GraphicsUnit)(gdiplusFont?.Unit ?? Control.DefaultFont.Unit);
                 return font;
             }
             finally

@@ -38,6 +38,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         /// DontCare or don't know/don't care
         /// </summary>
         Default = GraphicsConst.FF_DONTCARE,
+        DontCare = GraphicsConst.FF_DONTCARE,
         /// <summary>
         /// With serifs
         /// </summary>

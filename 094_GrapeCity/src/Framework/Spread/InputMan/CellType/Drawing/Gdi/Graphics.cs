@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Mathematics;
-using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Fonts.Font;
+using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
@@ -259,7 +259,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 			Point[] pts = { new Point(100, 100), Point.Empty };
 			gdiplusGraphics.TransformPoints(CoordinateSpace.World, CoordinateSpace.Device, pts);
 			float pageScale = gdiplusGraphics.PageScale;
-			GraphicsUnit pageUnit = gdiplusGraphics.PageUnit;
+			GraphicsUnit pageUnit = (GraphicsUnit)gdiplusGraphics.PageUnit;
 			var transform = (TransformMatrix)gdiplusGraphics.Transform;
 			var clipBounds = gdiplusGraphics.ClipBounds;
 			if (pts[0] != new Point(100, 100) ||
@@ -301,7 +301,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 			Point[] pts = { new Point(100, 100), Point.Empty };
 			gdiplusGraphics.TransformPoints(CoordinateSpace.World, CoordinateSpace.Device, pts);
 			float pageScale = gdiplusGraphics.PageScale;
-			GraphicsUnit pageUnit = gdiplusGraphics.PageUnit;
+			GraphicsUnit pageUnit = (GraphicsUnit)gdiplusGraphics.PageUnit;
 			var transform = (TransformMatrix)gdiplusGraphics.Transform;
 			if (pts[0] != new Point(100, 100) ||
 				pageUnit != GraphicsUnit.Pixel ||
@@ -684,7 +684,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 					throw new NotSupportedException();
 			}
 			// handle text direction
-			if ((format.FormatFlags & StringFormatFlags.DirectionRightToLeft) != 0)
+			if ((format.FormatFlags & System.Drawing.StringFormatFlags.DirectionRightToLeft) != 0)
 				textFormat |= TextFormat.RightToLeft;
 			// handle hotkey
 			switch (format.HotkeyPrefix)

@@ -1,4 +1,3 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Exceptions;
 using System;
 using System.Drawing;
 

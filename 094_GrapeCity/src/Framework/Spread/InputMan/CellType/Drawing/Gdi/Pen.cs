@@ -1,5 +1,4 @@
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
-using GrapeCity.Framework.Spread.InputMan.CellType.Exceptions;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System;
 using System.Drawing;

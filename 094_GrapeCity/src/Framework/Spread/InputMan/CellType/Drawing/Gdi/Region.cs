@@ -614,8 +614,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 
             // GetHrgn needs a Graphics for its world transform; a 1x1 bitmap gives an
             // untransformed one.
-            using (Bitmap bitmap = new Bitmap(1, 1))
-            using (Graphics graphics = Graphics.FromImage(bitmap))
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(1, 1))
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
             {
                 // GetHrgn returns a new handle, which this Region then owns.
                 return new Region(gdiplusRegion.GetHrgn(graphics));

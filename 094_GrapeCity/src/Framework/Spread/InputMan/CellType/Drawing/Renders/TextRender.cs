@@ -7,6 +7,10 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using WF = System.Windows.Forms;
 using Text = System.Drawing.Text;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
+using StringFormat = System.Drawing.StringFormat;
+using StringFormatFlags = System.Drawing.StringFormatFlags;
+using StringTrimming = System.Drawing.StringTrimming;
+using StringAlignment = System.Drawing.StringAlignment;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 {
@@ -254,9 +258,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 
 			// HotkeyPrefix.Show adds no flag, because TextRenderer by default underlines the
 			// character after an ampersand.
-			if (format.HotkeyPrefix == Text.HotkeyPrefix.None)
+			if (format.HotkeyPrefix == System.Drawing.Text.HotkeyPrefix.None)
 				flags |= WF.TextFormatFlags.NoPrefix;
-			else if (format.HotkeyPrefix == Text.HotkeyPrefix.Hide)
+			else if (format.HotkeyPrefix == System.Drawing.Text.HotkeyPrefix.Hide)
 				flags |= WF.TextFormatFlags.HidePrefix;
 			if (format.AutoEllipsis)
 				flags |= WF.TextFormatFlags.EndEllipsis;

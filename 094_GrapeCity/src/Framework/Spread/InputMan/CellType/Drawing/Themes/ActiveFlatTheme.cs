@@ -6,6 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using ComponentRender = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentRender;
+using ButtonState = System.Windows.Forms.ButtonState;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
 {
@@ -238,7 +239,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
       // this deflates by Padding.Empty unless a subclass overrides it.
       Rectangle contentBounds = Alignmentor.DeflateRectangle(bounds, this.GetEdgesSize((ThemeElement) element, bounds));
       Rectangle symbolBounds = Alignmentor.DeflateRectangle(contentBounds, element.Padding);
-      GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SymbolRender.Draw(graphics, symbolBounds, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.Arrow, this.ConvertThemeDirectionToSymbolDirection(element.Direction), GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ActiveFlatTheme.ActiveFlatColorTable.GetPushButtonForeColor(SystemColors.Control, SystemColors.ControlText, element.State), (element.State & ThemeState.Disabled) == ThemeState.Disabled);
+      GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SymbolRender.Draw(graphics, symbolBounds, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.Arrow, this.ConvertThemeDirectionToSymbolDirection(element.Direction), GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ActiveFlatTheme.ActiveFlatColorTable.GetPushButtonForeColor(SystemColors.Control, SystemColors.ControlText, element.State), (element.State & ThemeState.Disabled) == ThemeState.Disabled);
     }
 
     /// <summary>
@@ -343,37 +344,37 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
         foreColor = element.Color;
       switch (element.Symbol)
       {
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.None:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.None:
           return;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.Arrow:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.Arrow:
           ActiveFlatTheme.SymbolHelper.DrawSingleArrow(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ArrowUnderline:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ArrowUnderline:
           ActiveFlatTheme.SymbolHelper.DrawArrowUnderline(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ArrowDoubleUnderline:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ArrowDoubleUnderline:
           ActiveFlatTheme.SymbolHelper.DrawArrowDoubleUnderline(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ArrowThickUnderline:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ArrowThickUnderline:
           ActiveFlatTheme.SymbolHelper.DrawArrowThickUnderline(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ArrowOverline:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ArrowOverline:
           ActiveFlatTheme.SymbolHelper.DrawArrowOverline(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ArrowDoubleOverline:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ArrowDoubleOverline:
           ActiveFlatTheme.SymbolHelper.DrawArrowDoubleOverline(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ArrowThickOverline:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ArrowThickOverline:
           ActiveFlatTheme.SymbolHelper.DrawArrowThickOverline(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.DoubleArrow:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.DoubleArrow:
           ActiveFlatTheme.SymbolHelper.DrawDoubleArrow(graphics, bounds, element.Direction, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.Dot:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.Dot:
           ActiveFlatTheme.SymbolHelper.DrawDot(graphics, bounds, foreColor);
           break;
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ZoomIn:
-        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.ZoomOut:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ZoomIn:
+        case GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.ZoomOut:
           // ZoomIn and ZoomOut are the only symbols that get the disabled flag. The other symbols
           // show a disabled state only through the colour the caller passes in.
           GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SymbolRender.Draw(graphics, bounds, element.Symbol, element.Direction, foreColor, (element.State & ThemeState.Disabled) == ThemeState.Disabled);
@@ -424,7 +425,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
       bounds = Alignmentor.DeflateRectangle(bounds, element.Padding);
       // The arrow colour uses the system Control and ControlText colours rather than the colour
       // table's own back and fore colours.
-      GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SymbolRender.Draw(graphics, bounds, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Symbols.Arrow, this.ConvertThemeDirectionToSymbolDirection(element.Direction), GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ActiveFlatTheme.ActiveFlatColorTable.GetPushButtonForeColor(SystemColors.Control, SystemColors.ControlText, element.State), (element.State & ThemeState.Disabled) == ThemeState.Disabled);
+      GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SymbolRender.Draw(graphics, bounds, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols.Arrow, this.ConvertThemeDirectionToSymbolDirection(element.Direction), GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.ActiveFlatTheme.ActiveFlatColorTable.GetPushButtonForeColor(SystemColors.Control, SystemColors.ControlText, element.State), (element.State & ThemeState.Disabled) == ThemeState.Disabled);
     }
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
 	using System.Drawing;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-	using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.Systems;
 
 	/// <summary>
 	/// Paints cell parts through an Office2007SkinPaint built once from the skin given to the

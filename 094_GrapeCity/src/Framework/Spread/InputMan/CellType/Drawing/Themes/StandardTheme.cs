@@ -1,5 +1,4 @@
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.Painters;
 using System;
 using System.Drawing;
 

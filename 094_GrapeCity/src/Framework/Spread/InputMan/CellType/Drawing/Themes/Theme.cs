@@ -3,6 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
+using CaptionButton = System.Windows.Forms.CaptionButton;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Contexts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 

@@ -13,7 +13,6 @@ using System.Windows.Forms.Design;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Input;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 

@@ -1,11 +1,7 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Elements;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Brushes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Config;
 using System.ComponentModel.Design;
-using GrapeCity.Framework.Spread.InputMan.CellType.Description;
 
 #if !GC_ONLY
 using FarPoint.Win;

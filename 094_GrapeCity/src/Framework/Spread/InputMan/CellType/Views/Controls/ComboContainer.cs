@@ -1,8 +1,5 @@
 using System;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Elements;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Events;
-using GrapeCity.Framework.Spread.InputMan.CellType.Config;
 using System.Security.Permissions;
 using System.ComponentModel.Design;
 

@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Elements;
-using GrapeCity.Framework.Spread.InputMan.CellType.Description;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using System.Drawing;
 using System.Windows.Forms;

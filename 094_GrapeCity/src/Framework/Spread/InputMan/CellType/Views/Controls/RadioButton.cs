@@ -835,7 +835,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             ImageRender.Draw(e.Context.GdiplusGraphics, this.BackgroundImage, view, this.BackgroundImageLayout);
             view = view.DeflateRectangle(this.Padding);
             // Nothing more is drawn when Padding leaves no usable area.
-            if (!view.IsValidBounds())
+            if (!ComponentRender.IsValidBounds(view))
             {
                 return;
             }
@@ -889,7 +889,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 }
 
                 view = view.DeflateRectangle(radioPadding);
-                if (!view.IsValidBounds())
+                if (!ComponentRender.IsValidBounds(view))
                 {
                     return;
                 }

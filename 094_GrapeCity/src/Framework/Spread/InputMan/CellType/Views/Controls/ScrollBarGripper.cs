@@ -1,11 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.ComponentModel;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
-using GrapeCity.Framework.Spread.InputMan.CellType.Rendering;
-using GrapeCity.Framework.Spread.InputMan.CellType.TouchGestures;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
 {

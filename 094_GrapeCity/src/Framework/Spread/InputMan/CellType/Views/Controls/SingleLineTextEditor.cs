@@ -3,13 +3,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
     using System;
     using System.Drawing;
     using System.Windows.Forms;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Resources;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
     using GrapeCity.Framework.Spread.InputMan.CellType.Input;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Input.Ime;
+    using static GrapeCity.Framework.Spread.InputMan.CellType.Input.Ime;
+    using ImeSentenceMode = GrapeCity.Framework.Spread.InputMan.CellType.Input.ImeSentenceMode;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents;
     using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;
     using Brush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Brush;

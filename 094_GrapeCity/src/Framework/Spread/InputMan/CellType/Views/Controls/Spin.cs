@@ -1,4 +1,3 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Utilities;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Presenter;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Presenter;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls {

@@ -1693,7 +1693,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 		}
 
 		#region Implementation
-		class ElementMessageDispatcher : GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows.IElementMessageDispatcher
+		class ElementMessageDispatcher : IElementMessageDispatcher
 		{
 			ElementContainerControl _owner;
 

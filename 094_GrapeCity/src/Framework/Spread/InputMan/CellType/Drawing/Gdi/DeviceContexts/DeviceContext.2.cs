@@ -5,6 +5,9 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts
 {
+    using Graphics = System.Drawing.Graphics;
+    using Bitmap = System.Drawing.Bitmap;
+
     /// <summary>
     /// Wraps a specified handle to a device context into an object.
     /// </summary>

@@ -1,0 +1,86 @@
+using System.Drawing;
+using System.Windows.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
+
+namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
+{
+    /// <summary>
+    /// Draws a push button face with the theme: the face in its state, drawn as the default
+    /// button while focused, and a focus rectangle inside the content when asked for.
+    /// </summary>
+    internal class ButtonRender : ContentComponentRender
+    {
+        public bool Focused;
+        public bool ShowFocusRectangle;
+
+        public ButtonRender()
+        {
+        }
+
+        public ButtonRender(Theme theme, ComponentState state, bool focused, bool showFocusRectangle)
+        {
+            Theme = theme;
+            State = state;
+            Focused = focused;
+            ShowFocusRectangle = showFocusRectangle;
+        }
+
+        protected virtual ThemeElement CreateThemeElement()
+        {
+            return new PushButtonThemeElement((ThemeState)State, Focused);
+        }
+
+        public override void Draw(Graphics graphics, Rectangle bounds)
+        {
+            if (!IsValidBounds(bounds))
+                return;
+            Theme.Draw(graphics, CreateThemeElement(), bounds);
+            base.Draw(graphics, bounds);
+            if (Focused && ShowFocusRectangle)
+            {
+                Rectangle focus = BoundsComponentToContent(bounds);
+                if (IsValidBounds(focus))
+                    new FocusRectangleRender().Draw(graphics, focus);
+            }
+        }
+
+        public override Rectangle BoundsComponentToContent(Rectangle bounds)
+        {
+            Padding edges = Theme.GetEdgesSize(CreateThemeElement(), bounds);
+            return Alignmentor.DeflateRectangle(bounds, edges);
+        }
+
+        public override Rectangle BoundsContentToComponent(Rectangle bounds)
+        {
+            Padding edges = Theme.GetEdgesSize(CreateThemeElement(), bounds);
+            return Alignmentor.InflateRectangle(bounds, edges);
+        }
+    }
+
+    /// <summary>A push button face that stays pushed while checked.</summary>
+    internal class CheckButtonRender : ButtonRender
+    {
+        public CheckState CheckState;
+
+        protected override ThemeElement CreateThemeElement()
+        {
+            return new CheckButtonThemeElement((ThemeState)State, Focused, CheckState);
+        }
+    }
+
+    /// <summary>Draws the check glyph of a check box in its state.</summary>
+    internal class CheckBoxRender : ComponentRender
+    {
+        public CheckState CheckState;
+
+        public override void Draw(Graphics graphics, Rectangle bounds)
+        {
+            Theme.Draw(graphics, new CheckBoxThemeElement((ThemeState)State, CheckState), bounds);
+        }
+
+        public virtual Size GetPreferredSize(Size proposedSize)
+        {
+            return Theme.GetPreferredSize(new CheckBoxThemeElement((ThemeState)State, CheckState), proposedSize);
+        }
+    }
+}
