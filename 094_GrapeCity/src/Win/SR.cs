@@ -16,7 +16,7 @@ namespace GrapeCity.Win
     [SuppressMessage("Microsoft.Performance", "CA1810:InitializeReferenceTypeStaticFieldsInline", Justification = "Decided post SSE03 LUC and FXCop review to leave as is.")]
     internal class SR
     {
-        private static GrapeCity.Framework.Spread.InputMan.ResourceReader StringsResource = Resources.Strings;
+        private static GrapeCity.Framework.Spread.InputMan.ResourceReader StringsResource = GrapeCity.Framework.Spread.InputMan.Resources.Strings;
         private static string ImageResourcePath = "GrapeCity.Win.Resources";
 
         public static string GetString(string name)
@@ -159,7 +159,7 @@ namespace GrapeCity.Win
     internal class CellTypeSR
     {
 
-        private static GrapeCity.Framework.Spread.InputMan.ResourceReader CellTypeResource = Resources.CellTypeStrings;
+        private static GrapeCity.Framework.Spread.InputMan.ResourceReader CellTypeResource = GrapeCity.Framework.Spread.InputMan.Resources.CellTypeStrings;
 
         public static string GetString(string name)
         {

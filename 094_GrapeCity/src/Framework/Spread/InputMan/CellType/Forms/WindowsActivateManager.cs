@@ -30,7 +30,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Forms
             return false;
         }
 
-        public int Register(IntPtr[] windowHandles)
+        public int Register(params IntPtr[] windowHandles)
         {
             if (windowHandles == null)
             {
@@ -123,7 +123,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Forms
             }
             if (default_bool_return)
             {
-                object result = null;
+                IntPtr result = IntPtr.Zero;
                 // Keys are copied first because a managed window that is destroyed during the
                 // sends removes itself from the dictionary.
                 IntPtr[] windowsArray = new IntPtr[_managedWindows.Keys.Count];

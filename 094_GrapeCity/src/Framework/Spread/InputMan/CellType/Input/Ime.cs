@@ -16,6 +16,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 	/// </summary>
 	internal sealed class Ime : IDisposable
 	{
+		internal const int WM_IME_NOTIFY = 0x0282;
+
 		private IWin32Window _window;
 
 		private ImeType _imeType;

@@ -32,7 +32,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Mathematics
         /// <summary>Divides numerator and denominator by their greatest common divisor; the sign goes to the numerator.</summary>
         public void Simplify()
         {
-            long a = Math.Abs(_numerator), b = Math.Abs(_denominator);
+            long a = System.Math.Abs(_numerator), b = System.Math.Abs(_denominator);
             while (b != 0)
             {
                 long t = a % b;
@@ -71,12 +71,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Mathematics
         {
             long denominator = 1;
             double scaled = value;
-            while (Math.Abs(scaled - Math.Round(scaled)) > 1e-6 && denominator < 1000000)
+            while (System.Math.Abs(scaled - System.Math.Round(scaled)) > 1e-6 && denominator < 1000000)
             {
                 scaled *= 10;
                 denominator *= 10;
             }
-            Fraction<T> result = new Fraction<T>((long)Math.Round(scaled), denominator);
+            Fraction<T> result = new Fraction<T>((long)System.Math.Round(scaled), denominator);
             result.Simplify();
             return result;
         }

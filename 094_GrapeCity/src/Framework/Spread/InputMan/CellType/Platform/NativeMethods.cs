@@ -330,10 +330,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         [StructLayout(LayoutKind.Sequential)]
         public struct BP_ANIMATIONPARAMS
         {
-            public int CBSize;
-            public int DWFlags;
+            public uint CBSize;
+            public uint DWFlags;
             public BP_ANIMATIONSTYLE Style;
-            public int DWDuration;
+            public uint DWDuration;
         }
     }
 
@@ -356,6 +356,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         {
             SRCCOPY = 0x00CC0020,
         }
+    }
+
+    /// <summary>Focus messages.</summary>
+    internal static class WindowsMessage
+    {
+        public const int WM_SETFOCUS = 0x0007;
+        public const int WM_KILLFOCUS = 0x0008;
     }
 
     /// <summary>Windows message numbers used with SendMessage.</summary>
@@ -386,20 +393,6 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         public const int PS_GEOMETRIC = 0x00010000;
     }
 
-    /// <summary>The words of a message parameter.</summary>
-    internal static class NumberTranslator
-    {
-        public static int LowWord(IntPtr value) => (short)(value.ToInt64() & 0xFFFF);
-
-        public static int LowWord(int value) => (short)(value & 0xFFFF);
-
-        public static int HighWord(int value) => (short)((value >> 16) & 0xFFFF);
-
-        public static int HighWord(IntPtr value) => (short)((value.ToInt64() >> 16) & 0xFFFF);
-
-        public static int MakeDoubleWord(int low, int high) => (high << 16) | (low & 0xFFFF);
-    }
-
     /// <summary>The gdi32, user32, kernel32, imm32 and uxtheme functions the framework calls.</summary>
     internal class UnsafeNativeMethods
     {
@@ -425,7 +418,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
 
         // user32: hooks, windows, messages
         [DllImport("user32.dll", SetLastError = true)]
-        public static extern IntPtr SetWindowsHookEx(HookType hookType, HookProc hookProc, IntPtr module, int threadId);
+        public static extern IntPtr SetWindowsHookEx(Forms.HookType hookType, HookProc hookProc, IntPtr module, int threadId);
         [DllImport("user32.dll")]
         public static extern bool UnhookWindowsHookEx(IntPtr hook);
         [DllImport("user32.dll")]
@@ -475,7 +468,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         [DllImport("user32.dll")]
         public static extern int SetWindowRgn(IntPtr hWnd, IntPtr region, bool redraw);
         [DllImport("user32.dll")]
-        public static extern int ScrollWindowEx(IntPtr hWnd, int dx, int dy, ref NativeMethods.RECT scroll, ref NativeMethods.RECT clip, IntPtr updateRegion, IntPtr updateRect, int flags);
+        public static extern int ScrollWindowEx(IntPtr hWnd, int dx, int dy, ref NativeMethods.RECT scroll, ref NativeMethods.RECT clip, IntPtr updateRegion, IntPtr updateRect, uint flags);
         [DllImport("user32.dll")]
         public static extern int GetKeyboardLayout(int threadId);
         [DllImport("user32.dll")]
@@ -807,12 +800,29 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         [DllImport("imm32.dll")]
         public static extern bool ImmSetCandidateWindow(IntPtr context, ref NativeMethods.CANDIDATEFORM form);
         [DllImport("imm32.dll", CharSet = CharSet.Unicode)]
-        public static extern int ImmGetCandidateListCount(IntPtr context, ref int listCount);
+        public static extern int ImmGetCandidateListCount(IntPtr context, IntPtr listCount);
         [DllImport("imm32.dll", CharSet = CharSet.Unicode)]
         public static extern int ImmGetCandidateList(IntPtr context, int index, IntPtr candidateList, int bufferLength);
         [DllImport("imm32.dll", CharSet = CharSet.Unicode)]
         public static extern int ImmGetConversionList(int keyboardLayout, IntPtr context, string source, IntPtr destination, int bufferLength, int flag);
         [DllImport("imm32.dll")]
         public static extern bool ImmSimulateHotKey(IntPtr hWnd, int hotKey);
+    }
+}
+
+namespace GrapeCity.Framework.Spread.InputMan.CellType
+{
+    /// <summary>The words of a message parameter.</summary>
+    internal static class NumberTranslator
+    {
+        public static int LowWord(IntPtr value) => (short)(value.ToInt64() & 0xFFFF);
+
+        public static int LowWord(int value) => (short)(value & 0xFFFF);
+
+        public static int HighWord(int value) => (short)((value >> 16) & 0xFFFF);
+
+        public static int HighWord(IntPtr value) => (short)((value.ToInt64() >> 16) & 0xFFFF);
+
+        public static IntPtr MakeDoubleWord(int low, int high) => new IntPtr((high << 16) | (low & 0xFFFF));
     }
 }

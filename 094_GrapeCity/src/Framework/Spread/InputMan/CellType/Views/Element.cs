@@ -251,6 +251,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
     {
         Inherit,
         NoControl,
+        /// <summary>The sentence mode is left alone, as NoControl.</summary>
+        None = NoControl,
         Normal,
         BiasForNames,
         BiasForSpeech,

@@ -27,6 +27,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
         private bool __parentLock = false;
 
 
+        internal const int WM_RUNPUMP = DispatchingElementMessagePumpImpl.WM_RUNPUMP;
+
         public static readonly ElementMessage ReDispatchMessage = ViewSystem.ElementMessageManager.Register("ReDispatch", typeof(EventArgs), new DummyElementMessageTranslator());
         public static readonly ElementMessage AsynDispatchMessage = ViewSystem.ElementMessageManager.Register("AsynDispatch", typeof(EventArgs), new DummyElementMessageTranslator());
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
+using Control = System.Windows.Forms.Control;
 
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views;

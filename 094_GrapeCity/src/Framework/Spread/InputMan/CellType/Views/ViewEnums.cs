@@ -107,10 +107,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Forms
 
     /// <summary>Sees a window message before the window; true stops it.</summary>
     internal delegate bool PreProcessMessage(ref System.Windows.Forms.Message m);
-}
 
-namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
-{
     /// <summary>Windows hook types (WH_*) given to SetWindowsHookEx.</summary>
     internal enum HookType
     {
@@ -118,6 +115,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         CallWindowProcedure = 4,
     }
 
+    /// <summary>Hook codes (HC_*): Action means the hook must process the message.</summary>
+    internal enum HookCode
+    {
+        Action = 0,
+    }
+}
+
+namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
+{
     /// <summary>A hook procedure (HOOKPROC).</summary>
     internal delegate int HookProc(int code, IntPtr wParam, IntPtr lParam);
 }
@@ -138,6 +144,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
     {
         ElementContent,
         ObjectContent,
+    }
+
+    /// <summary>When a scrollable container shows a scroll bar.</summary>
+    internal enum ScrollBarMode
+    {
+        Automatic,
+        Shown,
+        Hidden,
+        Fixed,
     }
 
     internal enum ScrollBarType
@@ -166,6 +181,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
     }
 
     internal delegate void ValueChangingEventHandler(object sender, ValueChangingEventArgs e);
+
+    internal delegate void LinkLabelLinkClickedEventHandler(object sender, LinkLabelLinkClickedEventArgs e);
+
+    /// <summary>The modifier keys as Keys flags, to test KeyboardDevice.Modifiers.</summary>
+    internal static class KeyboardModifiers
+    {
+        public const System.Windows.Forms.Keys Shift = System.Windows.Forms.Keys.Shift;
+        public const System.Windows.Forms.Keys Control = System.Windows.Forms.Keys.Control;
+    }
 }
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents
@@ -233,6 +257,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Xml.Serialization
 {
+    /// <summary>An object that writes and reads its own XML.</summary>
+    internal interface IXmlSerializable
+    {
+        void Serialize(System.Xml.XmlWriter writer, XmlWriterContext context, AttributeAnalysis customAttributeAnalysis);
+
+        void Deserialize(System.Xml.XmlReader reader, XmlReaderContext context, AttributeAnalysis customAttributeAnalysis);
+    }
+
     /// <summary>How a type or member is marked in the XML.</summary>
     internal enum XmlIndicator
     {
@@ -245,5 +277,16 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons
     internal interface IPattern
     {
         int Match(string text, int startIndex);
+    }
+}
+
+namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
+{
+    /// <summary>An element that carries out element commands routed to it.</summary>
+    internal interface IElementCommandExecutable
+    {
+        void PreviewExecuteElementCommand(ExecuteElementCommandArgs args, ElementMessageContext context);
+
+        void ExecuteElementCommand(ExecuteElementCommandArgs args, ElementMessageContext context);
     }
 }

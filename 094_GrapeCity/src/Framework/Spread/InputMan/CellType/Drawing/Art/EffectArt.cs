@@ -142,7 +142,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Art
         public override void Draw(Graphics graphics, GraphicsPath path)
         {
             Region oldClip = null;
-            if (Mode == GlowingMode.Outher)
+            if (Mode == GlowingMode.Outer)
             {
                 oldClip = graphics.Clip;
                 graphics.ExcludeClip(new Region(path));

@@ -401,7 +401,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
                         break;
                     }
             }
-            return new System.Drawing.Font(font.Name, size, font.Style, font._graphicsUnit, font.CharSet);
+            return new System.Drawing.Font(font.Name, size, font.Style, (System.Drawing.GraphicsUnit)font._graphicsUnit, font.CharSet);
         }
 
 

@@ -684,7 +684,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 					throw new NotSupportedException();
 			}
 			// handle text direction
-			if ((format.FormatFlags & System.Drawing.StringFormatFlags.DirectionRightToLeft) != 0)
+			if ((format.FormatFlags & StringFormatFlags.DirectionRightToLeft) != 0)
 				textFormat |= TextFormat.RightToLeft;
 			// handle hotkey
 			switch (format.HotkeyPrefix)

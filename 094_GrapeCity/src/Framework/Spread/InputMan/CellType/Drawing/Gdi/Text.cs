@@ -22,6 +22,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
     internal enum StringFormatFlags
     {
         Nothing = 0,
+        DirectionRightToLeft = 0x0001,
         LineLimit = 0x0100,
         MultiLine = 0x0200,
         NoWrap = 0x0400,

@@ -2,6 +2,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
     using System;
     using GrapeCity.Framework.Spread.InputMan.CellType.Mathematics;
+    using Math = System.Math;
     using DGdi = System.Drawing.Drawing2D;
 
     /// <summary>

@@ -84,3 +84,49 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         }
     }
 }
+
+namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
+{
+    /// <summary>Draws the border of a box with the theme.</summary>
+    internal class BorderRender : ComponentRender
+    {
+        public BorderRender(Theme theme, ComponentState state)
+        {
+            Theme = theme;
+            State = state;
+        }
+
+        public override void Draw(Graphics graphics, Rectangle bounds)
+        {
+            Draw(graphics, bounds, false);
+        }
+
+        public void Draw(Graphics graphics, Rectangle bounds, bool useVistaVisualStyle)
+        {
+            if (IsValidBounds(bounds))
+                Theme.Draw(graphics, new BorderThemeElement((ThemeState)State, useVistaVisualStyle, true), bounds);
+        }
+
+        /// <summary>The thickness of the border on each side.</summary>
+        public Padding BorderSize => Theme.GetEdgesSize(new BorderThemeElement((ThemeState)State), new Rectangle(0, 0, 100, 100));
+    }
+
+    /// <summary>Draws a caption button (close, minimize, ...) with the theme.</summary>
+    internal class CaptionButtonRender : ComponentRender
+    {
+        public CaptionButton ButtonType;
+
+        public CaptionButtonRender(Theme theme, ComponentState state, CaptionButton buttonType)
+        {
+            Theme = theme;
+            State = state;
+            ButtonType = buttonType;
+        }
+
+        public override void Draw(Graphics graphics, Rectangle bounds)
+        {
+            if (IsValidBounds(bounds))
+                Theme.Draw(graphics, new CaptionButtonThemeElement(ButtonType, (ThemeState)State), bounds);
+        }
+    }
+}

@@ -110,13 +110,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         internal enum ChunkSizeMode
         {
             Auto,
-            Fixed
+            Fixed,
+            RelativeToAvailableSpace
         }
 
         internal enum ChunkStyle
         {
             Blocks,
-            Continuous
+            Continuous,
+            FullWidth
         }
     }
 }

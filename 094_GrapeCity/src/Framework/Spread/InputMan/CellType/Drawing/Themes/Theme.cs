@@ -472,7 +472,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
         internal enum ChunkSizeMode
         {
             Auto,
-            Fixed
+            Fixed,
+            RelativeToAvailableSpace
         }
         /// <summary>
         /// ChunkSize and ChunkSpaceSize are stored as given, with no range check. The short

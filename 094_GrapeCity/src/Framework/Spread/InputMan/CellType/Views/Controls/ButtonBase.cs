@@ -18,6 +18,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         private bool _mousePushed;
         private bool _keyPushed;
         private FlatButtonAppearance _flatButtonAppearance;
+        private Timer _repeatTimer;
 
         public ButtonBase()
         {
@@ -45,6 +46,40 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         private void SetFlag(ButtonState flag, bool on)
         {
             ButtonState = on ? _buttonState | flag : _buttonState & ~flag;
+        }
+
+        /// <summary>The wait in milliseconds before a held button starts repeating its click.</summary>
+        public int Delay { get; set; }
+
+        /// <summary>The time in milliseconds between the repeated clicks of a held button; 0 clicks once on release.</summary>
+        public int Interval { get; set; }
+
+        private bool Repeats => Interval > 0;
+
+        private void StartRepeat()
+        {
+            if (_repeatTimer == null)
+            {
+                _repeatTimer = new Timer();
+                _repeatTimer.Tick += OnRepeatTick;
+            }
+            _repeatTimer.Interval = Math.Max(1, Delay > 0 ? Delay : Interval);
+            _repeatTimer.Start();
+        }
+
+        private void StopRepeat()
+        {
+            _repeatTimer?.Stop();
+        }
+
+        /// <summary>After the delay the timer switches to the interval and clicks while the button stays pushed under the mouse.</summary>
+        private void OnRepeatTick(object sender, EventArgs e)
+        {
+            _repeatTimer.Interval = Math.Max(1, Interval);
+            if (_mousePushed && _mouseOver && Enabled)
+                OnClick(EventArgs.Empty);
+            else if (!_mousePushed)
+                StopRepeat();
         }
 
         /// <summary>Maps the button state to the state the theme draws; the last matching rule wins.</summary>
@@ -100,6 +135,11 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 _mousePushed = true;
                 Capture = true;
                 SetFlag(ButtonState.Pushed, true);
+                if (Repeats)
+                {
+                    OnClick(EventArgs.Empty);
+                    StartRepeat();
+                }
             }
             base.OnMouseDown(e);
         }
@@ -107,7 +147,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         /// <summary>Releasing the left button over the button clicks it.</summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            bool click = _mousePushed && e.Button == MouseButtons.Left && Contains(e.Location);
+            bool click = _mousePushed && e.Button == MouseButtons.Left && Contains(e.Location) && !Repeats;
+            StopRepeat();
             if (_mousePushed)
             {
                 _mousePushed = false;
@@ -173,6 +214,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         protected override AccessibleObject CreateAccessibleInstance()
         {
             return new ButtonBaseAccessibleObject(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _repeatTimer?.Dispose();
+            base.Dispose(disposing);
         }
 
         /// <summary>The accessible object of a button; its default action clicks it.</summary>

@@ -90,7 +90,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
 
         #region TextEffect
 
-        private TextEffect _textEffect = null;
+        private TextEffect _textEffect;
 
         /// <summary>
         /// 텍스트에 적용하는 효과를 제공합니다

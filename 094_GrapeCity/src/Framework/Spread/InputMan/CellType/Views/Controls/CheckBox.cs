@@ -59,7 +59,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         
         private bool _useVisualStyleBackColor = true;
         
-        private TextEffect _textEffect = null;
+        private TextEffect _textEffect;
         private static readonly object EventCheckedChanged = new object();
         private static readonly object EventCheckStateChanged = new object();
         public bool AutoEllipsis
@@ -752,7 +752,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             if (this.Appearance == Appearance.Button)
             {
                 var button = this.CreateButton();
-                return ((GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout.IArrangedElement)button).GetPreferredSize(proposedSize);
+                return ((GrapeCity.Framework.Spread.InputMan.CellType.Views.IArrangedElement)button).GetPreferredSize(proposedSize);
             }
             Image image = this.Image;
             if (this.ImageList != null && this.ImageIndex >= 0 && this.ImageIndex < this.ImageList.Images.Count)

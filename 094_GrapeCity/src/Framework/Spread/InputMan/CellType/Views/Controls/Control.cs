@@ -157,6 +157,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             }
         }
 
+        /// <summary>Stores the text without raising TextChanged; the caller reports the change.</summary>
+        protected void SetPureText(string text)
+        {
+            _text = text ?? string.Empty;
+        }
+
         public virtual Font Font
         {
             get { return GetInherited<Font>(ElementEnvironment.Variables.Font) ?? Control.DefaultFont; }

@@ -1328,7 +1328,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 return;
             }
 
-            KeyboardContext keybord = Container.Keyboard;
+            KeyboardDevice keybord = Container.Keyboard;
             if ((keybord.Modifiers & KeyboardModifiers.Control) == 0 && (keybord.Modifiers & KeyboardModifiers.Shift) == 0)
             {
                 if (this.VerticalScrollBar.Visible)

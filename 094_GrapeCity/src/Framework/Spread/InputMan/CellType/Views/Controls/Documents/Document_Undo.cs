@@ -137,7 +137,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents
         /// Folds a sequence of changes into one. It stops at the first change that starts past the
         /// first change's start, or that ends before the merged start.
         /// </summary>
-        public static TextChanging MergeChangings(TextChanging[] changings)
+        public static TextChanging MergeChangings(params TextChanging[] changings)
         {
             if (changings.Length == 1)
                 return changings[0];
