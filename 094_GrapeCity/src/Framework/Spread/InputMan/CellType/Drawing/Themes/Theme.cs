@@ -3,6 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
+using CaptionButton = System.Windows.Forms.CaptionButton;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
 {
     /// <summary>
@@ -471,7 +472,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes
         internal enum ChunkSizeMode
         {
             Auto,
-            Fixed
+            Fixed,
+            RelativeToAvailableSpace
         }
         /// <summary>
         /// ChunkSize and ChunkSpaceSize are stored as given, with no range check. The short
