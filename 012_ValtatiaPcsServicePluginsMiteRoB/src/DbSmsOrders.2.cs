@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Valtatia.PcsService.Common;
 using FluentResults;
-using Valtatia.SMSOrders;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
 {

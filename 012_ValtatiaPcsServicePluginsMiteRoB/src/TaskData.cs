@@ -8,7 +8,6 @@ using Valtatia.BusinessCentral.Api.Constants;
 using PlantControlSystem.Service.DataContracts;
 using Valtatia.PcsService.Common;
 using System.Data.SqlClient;
-using Valtatia.SMSOrders;
 
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral

@@ -16,7 +16,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Valtatia.SMSOrders;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral;
 

@@ -10,7 +10,7 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace Valtatia.SMSOrders
 {
-	public partial class DbSmsCompany : INotifyPropertyChanged
+	internal partial class DbSmsCompany : INotifyPropertyChanged
 	{
 		#region Merge
 

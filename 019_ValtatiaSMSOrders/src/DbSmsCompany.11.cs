@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace Valtatia.SMSOrders
 {
-    public partial class DbSmsCompany : INotifyPropertyChanged
+    internal partial class DbSmsCompany : INotifyPropertyChanged
     {
         #region " Public Static Methods"
 

@@ -6,7 +6,7 @@ namespace Valtatia.SMSOrders
 	/// <summary>
 	/// DbSmsCompany
 	/// </summary>
-	public partial class DbSmsCompany: INotifyPropertyChanged
+	internal partial class DbSmsCompany: INotifyPropertyChanged
 	{
 		#region Properties
 		#region Properties

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 
 namespace Valtatia.SMSOrders
 {
-    public partial class DbSmsCompany : INotifyPropertyChanged
+    internal partial class DbSmsCompany : INotifyPropertyChanged
     {
         /// <summary>
         /// The reader must be positioned on a row before this runs. Every column is read by

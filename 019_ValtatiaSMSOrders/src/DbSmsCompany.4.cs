@@ -6,7 +6,7 @@ using Microsoft.VisualBasic.CompilerServices;
 namespace Valtatia.SMSOrders
 {
 
-	public partial class DbSmsCompany : INotifyPropertyChanged
+	internal partial class DbSmsCompany : INotifyPropertyChanged
 	{
 
 		/// <summary>

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace Valtatia.SMSOrders
 {
-    public partial class DbSmsCompany : INotifyPropertyChanged
+    internal partial class DbSmsCompany : INotifyPropertyChanged
     {
         #region public methods		
         /// <summary>

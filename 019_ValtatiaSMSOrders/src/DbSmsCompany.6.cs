@@ -12,7 +12,7 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace Valtatia.SMSOrders
 {
-    public partial class DbSmsCompany : INotifyPropertyChanged
+    internal partial class DbSmsCompany : INotifyPropertyChanged
     {
         /// <summary>
         /// Copies the fields into a staging row by column position, not by name. The index order

@@ -11,7 +11,7 @@ namespace Valtatia.SMSOrders
     /// <summary>
     /// Provides an object representation of the <c>dbo.Company</c> table.
     /// </summary>
-    public partial class DbSmsCompany : INotifyPropertyChanged
+    partial class DbSmsCompany : INotifyPropertyChanged
     {
 
         /// <summary>

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Valtatia.SMSOrders
 {
-	public partial class DbSmsCompany : INotifyPropertyChanged
+	internal partial class DbSmsCompany : INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Builds the single-row insert. Every column except CompanyID is supplied, and the command

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 namespace Valtatia.SMSOrders
 {
 
-    public partial class DbSmsCompany : System.ComponentModel.INotifyPropertyChanged
+    internal partial class DbSmsCompany : System.ComponentModel.INotifyPropertyChanged
     {
         #region Generated Code
 

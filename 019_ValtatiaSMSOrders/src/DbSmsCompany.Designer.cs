@@ -8,7 +8,7 @@ namespace Valtatia.SMSOrders {
     ///Represents a strongly typed entity for Company.
     ///</summary>
     // Begin DataMapEntity Class ======================================================================================
-    public partial class DbSmsCompany : System.ComponentModel.INotifyPropertyChanged {
+    internal partial class DbSmsCompany : System.ComponentModel.INotifyPropertyChanged {
         
         protected void SetParamsUpdate(System.Data.SqlClient.SqlCommand scCommand) {
             scCommand.Parameters[0].Value = this.m_intCompanyID;

@@ -4,7 +4,7 @@ using System.Xml.Linq;
 
 namespace Valtatia.SMSOrders
 {
-	public partial class DbSmsCompany: INotifyPropertyChanged
+	internal partial class DbSmsCompany: INotifyPropertyChanged
 	{
 		#region Implement interface INotifyPropertyChanged
 		private PropertyChangedEventHandler PropertyChangedEvent;
