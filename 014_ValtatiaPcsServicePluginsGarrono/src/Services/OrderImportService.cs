@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.Threading.Tasks;
-using DbSmsCompany = Valtatia.PcsServicePlugins.Syrelix.Database.SMS.DbSmsCompany;
 
 namespace Valtatia.PcsServicePlugins.Garronor.Services
 {

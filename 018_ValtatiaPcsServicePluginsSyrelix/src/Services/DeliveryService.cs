@@ -13,7 +13,6 @@ using FluentResults;
 using PlantControlSystem.Service.DataContracts;
 
 using Error = FluentResults.Error;
-using DbSmsCompany = Valtatia.PcsServicePlugins.Syrelix.Database.SMS.DbSmsCompany;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Services
 {

@@ -10,7 +10,6 @@ using Valtatia.SMSOrders;
 using Valtatia.SMSOrders.Data;
 using FluentResults;
 using PlantControlSystem.Service.DataContracts;
-using DbSmsCompany = Valtatia.PcsServicePlugins.Syrelix.Database.SMS.DbSmsCompany;
 
 namespace Valtatia.PcsServicePlugins.Syrelix.Services
 {
