@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Drawing.Gdi.RText;
 using System.ComponentModel;
 
 namespace GrapeCity.QuaveRen

@@ -30,11 +30,4 @@ namespace GrapeCity.QuaveRen.Document.Section
     internal delegate void RowAddedEventHandler(object sender, RowEventArgs e);
 
     internal delegate void RowRemovedEventHandler(object sender, RowEventArgs e);
-
-    internal delegate void DataAvailableEventHandler(object sender, DataAvailableEventArgs e);
-
-    /// <summary>
-    /// Public, unlike the table events declared above it.
-    /// </summary>
-    public delegate void UrlErrorEventHandler(object sender, UrlErrorEventArgs e);
 }

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Document.Collections;
 using System;
 using System.ComponentModel.Design;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Document.Section.Table;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.IO;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {

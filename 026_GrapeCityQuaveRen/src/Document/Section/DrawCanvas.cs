@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Drawing.Drawing2D;
-using GrapeCity.QuaveRen.Drawing.Drawing2D.Utility;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.Document.Section

@@ -5,14 +5,11 @@ using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Export.Html;
 using GrapeCity.QuaveRen.Export.Pdf.Page;
 using GrapeCity.QuaveRen.Export.Word.Section;
-using GrapeCity.QuaveRen.Interfaces;
 using GrapeCity.QuaveRen.Rendering;
-using GrapeCity.QuaveRen.Rendering.Hebrew;
 using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using GrapeCity.QuaveRen.Export.Html.Section.Elements;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {

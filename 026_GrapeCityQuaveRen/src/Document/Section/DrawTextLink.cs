@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Text;
 using System.IO;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Interfaces;
 namespace GrapeCity.QuaveRen.Document.Section
 {
 	/// <summary>

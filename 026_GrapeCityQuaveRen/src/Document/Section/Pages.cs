@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
-using GrapeCity.QuaveRen.Document.Section.Rendering;
 using GrapeCity.QuaveRen.Document.Section.ResourceStorage;
 using DataDynamics.QuaveRen;
 

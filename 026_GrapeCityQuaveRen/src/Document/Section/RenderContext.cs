@@ -33,19 +33,19 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 		public Color currentFore;
 
-		public WrapMode WrapMode;
+		public GrapeCity.QuaveRen.Drawing.WrapMode WrapMode;
 
 		public bool EnableKinsoku;
 
 		public uint textAngle;
 
-		public Drawing.TextAlignment alignment;
+		public GrapeCity.QuaveRen.Drawing.TextAlignment alignment;
 
 		public bool rightToLeft;
 
-		public Drawing.VerticalTextAlignment vertAlignment;
+		public GrapeCity.QuaveRen.Drawing.VerticalTextAlignment vertAlignment;
 
-		public Drawing.TextJustify textJustify;
+		public GrapeCity.QuaveRen.Drawing.TextJustify textJustify;
 
 		public bool backStyleTransparent;
 
@@ -655,7 +655,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// </summary>
 		/// <value>Type of <see cref="GrapeCity.QuaveRen.Drawing.WrapMode"/>. </value>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public WrapMode WrapMode
+		public GrapeCity.QuaveRen.Drawing.WrapMode WrapMode
 		{
 			get { return renderState.WrapMode; }
 			set { renderState.WrapMode = value; }

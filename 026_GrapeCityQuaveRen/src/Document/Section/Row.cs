@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using DataDynamics.Utility;
-using DesignUtility = DataDynamics.Utility.DesignUtility;
 using System.Security.Permissions;
 using System.Xml;
 using System.Reflection;

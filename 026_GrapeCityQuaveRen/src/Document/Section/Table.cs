@@ -4,8 +4,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Text;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Types;
-using GrapeCity.QuaveRen.Export.Html.Section.Elements;
 namespace GrapeCity.QuaveRen.Document.Section
 {
 	/// <summary>

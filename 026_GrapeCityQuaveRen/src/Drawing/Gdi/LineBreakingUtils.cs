@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 using System.Text;
-using GrapeCity.QuaveRen.SectionReportModel.Spacing;
 using GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases;
 using GrapeCity.QuaveRen.Drawing.Gdi.Tools;
 

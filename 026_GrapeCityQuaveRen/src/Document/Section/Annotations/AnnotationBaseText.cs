@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
-using GrapeCity.QuaveRen.Ui.VisualInheritance;
 using System.ComponentModel;
 
 namespace GrapeCity.QuaveRen.Document.Section.Annotations

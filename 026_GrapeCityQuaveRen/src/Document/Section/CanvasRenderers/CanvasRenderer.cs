@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Interfaces.Export;
 
 namespace GrapeCity.QuaveRen.Document.Section.CanvasRenderers
 {

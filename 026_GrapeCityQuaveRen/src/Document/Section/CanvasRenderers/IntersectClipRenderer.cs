@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Interfaces.Export;
 
 namespace GrapeCity.QuaveRen.Document.Section.CanvasRenderers
 {

@@ -5,7 +5,6 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Extensibility.Document;
 using GrapeCity.QuaveRen.Printing;
 
 namespace GrapeCity.QuaveRen.Document.Section.Printing

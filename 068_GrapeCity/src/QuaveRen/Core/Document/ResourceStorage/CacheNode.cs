@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Threading;
 
-namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
 	/// <summary>
 	/// Cache node implementing Least-Recently-Used semantics.

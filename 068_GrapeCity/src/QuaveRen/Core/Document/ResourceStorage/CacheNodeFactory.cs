@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 
-namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
 	/// <summary>
 	/// Abstract cache node factory that can be used to create a concrete new node depending on certain behavior.

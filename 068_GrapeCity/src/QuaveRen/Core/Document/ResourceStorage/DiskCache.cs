@@ -9,7 +9,7 @@ using System.Threading;
 using System.Diagnostics;
 using GrapeCity.QuaveRen.Core.Document.Support;
 
-namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
     /// <summary>
     /// Stores each item by appending it to one temporary file and keeps only the key-to-offset map

@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.Core.Document.Support;
 
 // ReSharper disable UnusedTypeParameter
 
-namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
   /// <summary>
   /// Thread-safe, size-limited cache: when an add pushes space used above capacity, the oldest

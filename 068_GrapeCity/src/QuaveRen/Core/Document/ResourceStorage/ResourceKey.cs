@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.QuaveRen.Core.Document.Support;
 
-namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
     internal struct ResourceKey : IEquatable<ResourceKey>
     {

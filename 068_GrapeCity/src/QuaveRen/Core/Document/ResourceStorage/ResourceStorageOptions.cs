@@ -1,4 +1,4 @@
-namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
 	/// <summary>
 	/// Содержит параметры инициализации хранилища ресурсов
