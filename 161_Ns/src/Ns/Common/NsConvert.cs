@@ -29,4 +29,52 @@ public static class NsConvert
     {
         return int.TryParse(toString(value).Trim(), out int result) ? result : DBNull.Value;
     }
+
+    public static long toLong(object? value)
+    {
+        return long.TryParse(toString(value).Trim(), out long result) ? result : 0;
+    }
+
+    public static float toFloat(object? value)
+    {
+        return float.TryParse(toString(value).Trim(), out float result) ? result : 0;
+    }
+
+    public static double toDouble(object? value)
+    {
+        return double.TryParse(toString(value).Trim(), out double result) ? result : 0;
+    }
+
+    public static decimal toDecimal(object? value)
+    {
+        return decimal.TryParse(toString(value).Trim(), out decimal result) ? result : 0;
+    }
+
+    /// <summary>"1", "true" (any case) are true; anything else is false.</summary>
+    public static bool toBool(object? value)
+    {
+        string text = toString(value).Trim();
+        return text == "1" || bool.TryParse(text, out bool result) && result;
+    }
+
+    /// <summary>
+    /// A date, or text read as a date (also in the given .NET date format, e.g. "D"); anything
+    /// else gives DateTime.MinValue.
+    /// </summary>
+    public static DateTime toDateTime(object? value, string format = "")
+    {
+        if (value is DateTime date)
+            return date;
+        string text = toString(value).Trim();
+        if (DateTime.TryParse(text, out date))
+            return date;
+        return format.Length != 0 && DateTime.TryParseExact(text, format, null, System.Globalization.DateTimeStyles.None, out date) ? date : DateTime.MinValue;
+    }
+
+    /// <summary>DateTime.MinValue (a date never set) and null become DBNull.</summary>
+    public static object ToDBDate(object? value)
+    {
+        DateTime date = toDateTime(value);
+        return date == DateTime.MinValue ? DBNull.Value : date;
+    }
 }

@@ -4,7 +4,7 @@ using FarPoint.Win.Spread.CellType;
 namespace FarPoint.Win.Spread
 {
     /// <summary>One cell of a sheet; what it does not set itself it takes from the sheet's DefaultStyle.</summary>
-    public class Cell
+    public partial class Cell
     {
         private readonly SheetView sheet;
 
@@ -106,7 +106,7 @@ namespace FarPoint.Win.Spread
     }
 
     /// <summary>The cells of a sheet by row and column.</summary>
-    public class Cells
+    public partial class Cells
     {
         private readonly SheetView sheet;
 
@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
         public Cell Get(int row, int column) => this[row, column];
     }
 
-    public class Row
+    public partial class Row
     {
         private readonly SheetView sheet;
 
@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread
         }
     }
 
-    public class Column
+    public partial class Column
     {
         private readonly SheetView sheet;
 
@@ -170,11 +170,11 @@ namespace FarPoint.Win.Spread
         }
     }
 
-    public class Rows
+    public partial class Rows
     {
         private readonly SheetView sheet;
         internal Rows(SheetView sheet) { this.sheet = sheet; }
-        public int Count => sheet.RowCount;
+        public int Count { get => sheet.RowCount; set => sheet.RowCount = value; }
         public Row this[int index] => new Row(sheet, CheckIndex(index, sheet.RowCount));
         internal static int CheckIndex(int index, int count)
         {
@@ -184,11 +184,11 @@ namespace FarPoint.Win.Spread
         }
     }
 
-    public class Columns
+    public partial class Columns
     {
         private readonly SheetView sheet;
         internal Columns(SheetView sheet) { this.sheet = sheet; }
-        public int Count => sheet.ColumnCount;
+        public int Count { get => sheet.ColumnCount; set => sheet.ColumnCount = value; }
         public Column this[int index] => new Column(sheet, Rows.CheckIndex(index, sheet.ColumnCount));
     }
 }

@@ -11,7 +11,7 @@ namespace FarPoint.Win.Spread
     /// lines, cell values, styles and spans, moves the active cell with the mouse and keys, and
     /// edits a cell in a text box (F2 or typing; Enter keeps, Escape drops).
     /// </summary>
-    public class RalraNo : Control
+    public partial class RalraNo : Control
     {
         private const int RowHeaderWidth = 40;
         private const int ColumnHeaderHeight = 20;
@@ -72,6 +72,8 @@ namespace FarPoint.Win.Spread
         {
             SheetView sheet = ActiveSheet;
             int row = -1, column = -1;
+            if (p.Y < (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0))
+                return new Point(-1, -1);
             for (int c = 0, x = Left0(sheet); c < sheet.ColumnCount && x <= p.X; x += sheet.GetColumnWidth(c), c++)
                 if (p.X < x + sheet.GetColumnWidth(c)) column = c;
             for (int r = 0, y = Top0(sheet); r < sheet.RowCount && y <= p.Y; y += sheet.GetRowHeight(r), r++)
@@ -196,6 +198,8 @@ namespace FarPoint.Win.Spread
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
+            if (RaiseCellEvent(CellDoubleClick, e))
+                return;
             if (HitTest(e.Location).X >= 0)
                 StartCellEditing();
         }
@@ -224,6 +228,7 @@ namespace FarPoint.Win.Spread
                         using (var back = new SolidBrush(cell.BackColor))
                             g.FillRectangle(back, rect);
                         g.DrawRectangle(gridPen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
+                        sheet.GetBorder(r, c)?.Paint(g, rect);
                         cell.CellType.PaintCell(g, rect, cell, cell.Value);
                     }
                 }
@@ -236,8 +241,11 @@ namespace FarPoint.Win.Spread
                 if (sheet.RowCount > 0 && sheet.ColumnCount > 0)
                 {
                     Rectangle active = GetCellRectangle(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
-                    using (var pen = new Pen(SystemColors.Highlight, 2))
-                        g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
+                    if (FocusRenderer != null)
+                        FocusRenderer.Paint(g, active);
+                    else
+                        using (var pen = new Pen(SystemColors.Highlight, 2))
+                            g.DrawRectangle(pen, active.X + 1, active.Y + 1, active.Width - 2, active.Height - 2);
                 }
                 // headers
                 if (sheet.ColumnHeaderVisible)
@@ -260,7 +268,7 @@ namespace FarPoint.Win.Spread
         }
 
         private static int Left0(SheetView sheet) => sheet.RowHeaderVisible ? RowHeaderWidth : 0;
-        private static int Top0(SheetView sheet) => sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0;
+        private int Top0(SheetView sheet) => (sheet.ColumnHeaderVisible ? ColumnHeaderHeight : 0) - ViewportOffset(sheet);
 
         internal void OnSheetsChanged()
         {

@@ -14,7 +14,7 @@ namespace FarPoint.Win.Spread
     /// One sheet of the grid: its size, the cells' values, formulas, styles and cell types, the
     /// row heights and column widths, the spans and the active cell and selections.
     /// </summary>
-    public class SheetView
+    public partial class SheetView
     {
         internal sealed class CellData
         {
@@ -36,7 +36,6 @@ namespace FarPoint.Win.Spread
         private readonly Dictionary<int, int> rowHeights = new Dictionary<int, int>();
         private readonly Dictionary<int, int> columnWidths = new Dictionary<int, int>();
         private readonly Dictionary<int, string> rowLabels = new Dictionary<int, string>();
-        private readonly Dictionary<int, string> columnLabels = new Dictionary<int, string>();
         private int rowCount;
         private int columnCount;
         private int activeRow;
@@ -187,7 +186,7 @@ namespace FarPoint.Win.Spread
 
         public BaseCellType GetCellType(int row, int column)
         {
-            return Find(row, column)?.CellType ?? DefaultStyle.CellType ?? GeneralCellType;
+            return Find(row, column)?.CellType ?? (columnInfos.TryGetValue(column, out ColumnInfo info) ? info.CellType : null) ?? DefaultStyle.CellType ?? GeneralCellType;
         }
 
         private static readonly BaseCellType GeneralCellType = new GeneralCellType();
@@ -250,15 +249,14 @@ namespace FarPoint.Win.Spread
 
         // sizes and labels, used through Rows and Columns
 
+        // row -1 is Rows.Default; a hidden column takes no room
         internal int GetRowHeight(int row) => rowHeights.TryGetValue(row, out int h) ? h : DefaultRowHeight;
-        internal void SetRowHeight(int row, int height) => rowHeights[row] = Math.Max(0, height);
-        internal int GetColumnWidth(int column) => columnWidths.TryGetValue(column, out int w) ? w : DefaultColumnWidth;
-        internal void SetColumnWidth(int column, int width) => columnWidths[column] = Math.Max(0, width);
+        internal void SetRowHeight(int row, int height) { if (row < 0) DefaultRowHeight = Math.Max(0, height); else rowHeights[row] = Math.Max(0, height); }
+        internal int GetColumnWidth(int column) => !IsColumnVisible(column) ? 0 : Owner.columnWidths.TryGetValue(column, out int w) ? w : Owner.DefaultColumnWidth;
+        internal void SetColumnWidth(int column, int width) => Owner.columnWidths[column] = Math.Max(0, width);
 
         internal string GetRowLabel(int row) => rowLabels.TryGetValue(row, out string s) ? s : (row + 1).ToString();
         internal void SetRowLabel(int row, string label) => rowLabels[row] = label;
-        internal string GetColumnLabel(int column) => columnLabels.TryGetValue(column, out string s) ? s : ColumnName(column);
-        internal void SetColumnLabel(int column, string label) => columnLabels[column] = label;
 
         /// <summary>A, B, ... Z, AA, AB, ...</summary>
         public static string ColumnName(int column)

@@ -194,7 +194,7 @@ namespace Ns.Utility.Provider
 
       // The sequence is taken before the transaction opens, so a rollback below does not return
       // it.
-      dispItemSetSeq = await Ns.Utility.Provider.Numbering.ExecuteAsync(UserInfo.CustomerId, "SY01", 1);
+      dispItemSetSeq = await Numbering.ExecuteAsync(UserInfo.CustomerId, "SY01", 1);
       await dbCon.BeginTransaction();
 
       try
@@ -257,7 +257,7 @@ namespace Ns.Utility.Provider
         if (isNew)
         {
           // A new sequence is taken only for a new setting; an update reuses the SEQ on prmModel.
-          dispItemSetSeq = await Ns.Utility.Provider.Numbering.ExecuteAsync(UserInfo.CustomerId, "CN01", 1);
+          dispItemSetSeq = await Numbering.ExecuteAsync(UserInfo.CustomerId, "CN01", 1);
 
 
           await dbCon.BeginTransaction();

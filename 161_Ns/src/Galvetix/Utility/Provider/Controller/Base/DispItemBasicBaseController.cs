@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using Galvetix.Common;
-using Galvetix.Common.Interface.Model;
-using Galvetix.Utility.Provider.Common;
-namespace Galvetix.Utility.Provider.Controller.Base
+using Ns.Common;
+using Ns.Common.Interface.Model;
+using Ns.Utility.Provider.Common;
+namespace Ns.Utility.Provider.Controller.Base
 {
     /// <summary>
     /// Data access for the 表示項目基礎 table, keyed by プログラムID, リストID and 表示項目ID. Every method takes an
@@ -50,7 +50,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             {
                 flgNull = true;
                 con = new DBCommon();
-                await con.Open(tranFlag: true);
+                await con.Open(true);
             }
 
             try
@@ -61,7 +61,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             {
                 // Runs whether or not the query throws, so a connection opened here is never left
                 // open. A caller's connection is left untouched.
-                if (flgNull) con.Close(tranFlag: true);
+                if (flgNull) con.Close(true);
             }
         }
         /// <summary>
@@ -96,7 +96,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             {
                 flgNull = true;
                 con = new DBCommon();
-                await con.Open(tranFlag: true);
+                await con.Open(true);
             }
 
             try
@@ -105,7 +105,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             }
             finally
             {
-                if (flgNull) con.Close(tranFlag: true);
+                if (flgNull) con.Close(true);
             }
 
         }
@@ -219,7 +219,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             {
                 flgNull = true;
                 con = new DBCommon();
-                await con.BeginTransaction(tranFlag: true);
+                await con.BeginTransaction(true);
             }
             try
             {
@@ -237,7 +237,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             }
             finally
             {
-                if (flgNull) con.Close(tranFlag: true);
+                if (flgNull) con.Close(true);
             }
             // Always true when reached; a failed insert surfaces as an exception, not as false.
             return true;
@@ -304,7 +304,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             {
                 flgNull = true;
                 con = new DBCommon();
-                await con.BeginTransaction(tranFlag: true);
+                await con.BeginTransaction(true);
             }
 
             try
@@ -321,7 +321,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             }
             finally
             {
-                if (flgNull) con.Close(tranFlag: true);
+                if (flgNull) con.Close(true);
             }
 
 
@@ -357,7 +357,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             {
                 flgNull = true;
                 con = new DBCommon();
-                await con.BeginTransaction(tranFlag: true);
+                await con.BeginTransaction(true);
             }
 
             try
@@ -374,7 +374,7 @@ namespace Galvetix.Utility.Provider.Controller.Base
             }
             finally
             {
-                if (flgNull) con.Close(tranFlag: true);
+                if (flgNull) con.Close(true);
             }
         }
 

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 using System.Threading.Tasks;
-using Galvetix.Common;
-using Galvetix.Common.Interface.Model;
-using Galvetix.Common.Interface.Model.Base;
-using Galvetix.Utility.Provider.Common;
-namespace Galvetix.Utility.Provider.Controller.Base {
+using Ns.Common;
+using Ns.Common.Interface.Model;
+using Ns.Common.Interface.Model.Base;
+using Ns.Utility.Provider.Common;
+namespace Ns.Utility.Provider.Controller.Base {
     /// <summary>
     /// Data access for the 表示項目設定 table. Every row is keyed by CustomerId, プログラムID, リストID and
     /// 表示項目設定SEQ, and each public method accepts an optional DBCommon so it can join a caller's
@@ -24,10 +24,10 @@ namespace Galvetix.Utility.Provider.Controller.Base {
             // same key.
             sql = "SELECT * FROM 表示項目設定 WHERE CustomerId = @CustomerId AND プログラムID = @プログラムID AND リストID = @リストID AND 表示項目設定SEQ = @表示項目設定SEQ AND 削除フラグ = '0' ORDER BY CustomerId,プログラムID,リストID,表示項目設定SEQ";
             parameters = new Dictionary<string, object>();
-            parameters["@CustomerId"] = Galvetix.Common.NsConvert.ToDBString( model.CustomerId );
-            parameters["@プログラムID"] = Galvetix.Common.NsConvert.ToDBString( model.プログラムID );
-            parameters["@リストID"] = Galvetix.Common.NsConvert.ToDBString( model.リストID );
-            parameters["@表示項目設定SEQ"] = Galvetix.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
+            parameters["@CustomerId"] = Ns.Common.NsConvert.ToDBString( model.CustomerId );
+            parameters["@プログラムID"] = Ns.Common.NsConvert.ToDBString( model.プログラムID );
+            parameters["@リストID"] = Ns.Common.NsConvert.ToDBString( model.リストID );
+            parameters["@表示項目設定SEQ"] = Ns.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
             // When no connection is passed, this method owns one: it opens it here and closes it
             // in finally, even if the query throws. A caller-supplied connection is left open and
             // untouched.
@@ -57,10 +57,10 @@ namespace Galvetix.Utility.Provider.Controller.Base {
             // returned too; use this before inserting to detect any row already holding the key.
             sql = "SELECT * FROM 表示項目設定 WHERE CustomerId = @CustomerId AND プログラムID = @プログラムID AND リストID = @リストID AND 表示項目設定SEQ = @表示項目設定SEQ ORDER BY CustomerId,プログラムID,リストID,表示項目設定SEQ";
             parameters = new Dictionary<string, object>();
-            parameters["@CustomerId"] = Galvetix.Common.NsConvert.ToDBString( model.CustomerId );
-            parameters["@プログラムID"] = Galvetix.Common.NsConvert.ToDBString( model.プログラムID );
-            parameters["@リストID"] = Galvetix.Common.NsConvert.ToDBString( model.リストID );
-            parameters["@表示項目設定SEQ"] = Galvetix.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
+            parameters["@CustomerId"] = Ns.Common.NsConvert.ToDBString( model.CustomerId );
+            parameters["@プログラムID"] = Ns.Common.NsConvert.ToDBString( model.プログラムID );
+            parameters["@リストID"] = Ns.Common.NsConvert.ToDBString( model.リストID );
+            parameters["@表示項目設定SEQ"] = Ns.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
             if (con == null)
             {
                 flgNull = true;
@@ -105,20 +105,20 @@ namespace Galvetix.Utility.Provider.Controller.Base {
             bool flgNull = false;
             sql = "INSERT INTO 表示項目設定 ( CustomerId,プログラムID,リストID,表示項目設定SEQ,表示項目設定名称,適用フラグ,デフォルト有無,削除フラグ,削除日時,削除者ID,作成日時,作成者ID,更新日時,更新者ID) VALUES( @CustomerId,@プログラムID,@リストID,@表示項目設定SEQ,@表示項目設定名称,@適用フラグ,@デフォルト有無,@削除フラグ,@削除日時,@削除者ID,@作成日時,@作成者ID,@更新日時,@更新者ID)";
             parameters = new Dictionary<string, object>();
-            parameters["@CustomerId"] = Galvetix.Common.NsConvert.ToDBString( model.CustomerId );
-            parameters["@プログラムID"] = Galvetix.Common.NsConvert.ToDBString( model.プログラムID );
-            parameters["@リストID"] = Galvetix.Common.NsConvert.ToDBString( model.リストID );
-            parameters["@表示項目設定SEQ"] = Galvetix.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
-            parameters["@表示項目設定名称"] = Galvetix.Common.NsConvert.ToDBString( model.表示項目設定名称 );
-            parameters["@適用フラグ"] = Galvetix.Common.NsConvert.ToDBString( model.適用フラグ );
-            parameters["@デフォルト有無"] = Galvetix.Common.NsConvert.ToDBString( model.デフォルト有無 );
-            parameters["@削除フラグ"] = Galvetix.Common.NsConvert.ToDBString( model.削除フラグ );
-            parameters["@削除日時"] = Galvetix.Common.NsConvert.ToDBDate( model.削除日時 );
-            parameters["@削除者ID"] = Galvetix.Common.NsConvert.ToDBString( model.削除者ID );
-            parameters["@作成日時"] = Galvetix.Common.NsConvert.ToDBDate( model.作成日時 );
-            parameters["@作成者ID"] = Galvetix.Common.NsConvert.ToDBString( model.作成者ID );
-            parameters["@更新日時"] = Galvetix.Common.NsConvert.ToDBDate( model.更新日時 );
-            parameters["@更新者ID"] = Galvetix.Common.NsConvert.ToDBString( model.更新者ID );
+            parameters["@CustomerId"] = Ns.Common.NsConvert.ToDBString( model.CustomerId );
+            parameters["@プログラムID"] = Ns.Common.NsConvert.ToDBString( model.プログラムID );
+            parameters["@リストID"] = Ns.Common.NsConvert.ToDBString( model.リストID );
+            parameters["@表示項目設定SEQ"] = Ns.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
+            parameters["@表示項目設定名称"] = Ns.Common.NsConvert.ToDBString( model.表示項目設定名称 );
+            parameters["@適用フラグ"] = Ns.Common.NsConvert.ToDBString( model.適用フラグ );
+            parameters["@デフォルト有無"] = Ns.Common.NsConvert.ToDBString( model.デフォルト有無 );
+            parameters["@削除フラグ"] = Ns.Common.NsConvert.ToDBString( model.削除フラグ );
+            parameters["@削除日時"] = Ns.Common.NsConvert.ToDBDate( model.削除日時 );
+            parameters["@削除者ID"] = Ns.Common.NsConvert.ToDBString( model.削除者ID );
+            parameters["@作成日時"] = Ns.Common.NsConvert.ToDBDate( model.作成日時 );
+            parameters["@作成者ID"] = Ns.Common.NsConvert.ToDBString( model.作成者ID );
+            parameters["@更新日時"] = Ns.Common.NsConvert.ToDBDate( model.更新日時 );
+            parameters["@更新者ID"] = Ns.Common.NsConvert.ToDBString( model.更新者ID );
             // A connection created here gets its own transaction, committed on success and rolled
             // back on any exception before rethrowing. With a caller-supplied connection, commit
             // and rollback are left entirely to the caller, so several writes can share one
@@ -163,20 +163,20 @@ namespace Galvetix.Utility.Provider.Controller.Base {
             // carry the original creation values or they are replaced by whatever it holds.
             sql = "UPDATE 表示項目設定 SET 表示項目設定名称 = @表示項目設定名称,適用フラグ = @適用フラグ,デフォルト有無 = @デフォルト有無,削除フラグ = @削除フラグ,削除日時 = @削除日時,削除者ID = @削除者ID,作成日時 = @作成日時,作成者ID = @作成者ID,更新日時 = @更新日時,更新者ID = @更新者ID WHERE CustomerId = @CustomerId AND プログラムID = @プログラムID AND リストID = @リストID AND 表示項目設定SEQ = @表示項目設定SEQ";
             parameters = new Dictionary<string, object>();
-            parameters["@CustomerId"] = Galvetix.Common.NsConvert.ToDBString( model.CustomerId );
-            parameters["@プログラムID"] = Galvetix.Common.NsConvert.ToDBString( model.プログラムID );
-            parameters["@リストID"] = Galvetix.Common.NsConvert.ToDBString( model.リストID );
-            parameters["@表示項目設定SEQ"] = Galvetix.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
-            parameters["@表示項目設定名称"] = Galvetix.Common.NsConvert.ToDBString( model.表示項目設定名称 );
-            parameters["@適用フラグ"] = Galvetix.Common.NsConvert.ToDBString( model.適用フラグ );
-            parameters["@デフォルト有無"] = Galvetix.Common.NsConvert.ToDBString( model.デフォルト有無 );
-            parameters["@削除フラグ"] = Galvetix.Common.NsConvert.ToDBString( model.削除フラグ );
-            parameters["@削除日時"] = Galvetix.Common.NsConvert.ToDBDate( model.削除日時 );
-            parameters["@削除者ID"] = Galvetix.Common.NsConvert.ToDBString( model.削除者ID );
-            parameters["@作成日時"] = Galvetix.Common.NsConvert.ToDBDate( model.作成日時 );
-            parameters["@作成者ID"] = Galvetix.Common.NsConvert.ToDBString( model.作成者ID );
-            parameters["@更新日時"] = Galvetix.Common.NsConvert.ToDBDate( model.更新日時 );
-            parameters["@更新者ID"] = Galvetix.Common.NsConvert.ToDBString( model.更新者ID );
+            parameters["@CustomerId"] = Ns.Common.NsConvert.ToDBString( model.CustomerId );
+            parameters["@プログラムID"] = Ns.Common.NsConvert.ToDBString( model.プログラムID );
+            parameters["@リストID"] = Ns.Common.NsConvert.ToDBString( model.リストID );
+            parameters["@表示項目設定SEQ"] = Ns.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
+            parameters["@表示項目設定名称"] = Ns.Common.NsConvert.ToDBString( model.表示項目設定名称 );
+            parameters["@適用フラグ"] = Ns.Common.NsConvert.ToDBString( model.適用フラグ );
+            parameters["@デフォルト有無"] = Ns.Common.NsConvert.ToDBString( model.デフォルト有無 );
+            parameters["@削除フラグ"] = Ns.Common.NsConvert.ToDBString( model.削除フラグ );
+            parameters["@削除日時"] = Ns.Common.NsConvert.ToDBDate( model.削除日時 );
+            parameters["@削除者ID"] = Ns.Common.NsConvert.ToDBString( model.削除者ID );
+            parameters["@作成日時"] = Ns.Common.NsConvert.ToDBDate( model.作成日時 );
+            parameters["@作成者ID"] = Ns.Common.NsConvert.ToDBString( model.作成者ID );
+            parameters["@更新日時"] = Ns.Common.NsConvert.ToDBDate( model.更新日時 );
+            parameters["@更新者ID"] = Ns.Common.NsConvert.ToDBString( model.更新者ID );
             if (con == null)
             {
                 flgNull = true;
@@ -215,10 +215,10 @@ namespace Galvetix.Utility.Provider.Controller.Base {
             // 削除日時 and 削除者ID.
             sql = "DELETE FROM 表示項目設定 WHERE CustomerId = @CustomerId AND プログラムID = @プログラムID AND リストID = @リストID AND 表示項目設定SEQ = @表示項目設定SEQ";
             parameters = new Dictionary<string, object>();
-            parameters["@CustomerId"] = Galvetix.Common.NsConvert.ToDBString( model.CustomerId );
-            parameters["@プログラムID"] = Galvetix.Common.NsConvert.ToDBString( model.プログラムID );
-            parameters["@リストID"] = Galvetix.Common.NsConvert.ToDBString( model.リストID );
-            parameters["@表示項目設定SEQ"] = Galvetix.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
+            parameters["@CustomerId"] = Ns.Common.NsConvert.ToDBString( model.CustomerId );
+            parameters["@プログラムID"] = Ns.Common.NsConvert.ToDBString( model.プログラムID );
+            parameters["@リストID"] = Ns.Common.NsConvert.ToDBString( model.リストID );
+            parameters["@表示項目設定SEQ"] = Ns.Common.NsConvert.ToDBInteger( model.表示項目設定SEQ );
             if (con == null)
             {
                 flgNull = true;
@@ -286,20 +286,20 @@ namespace Galvetix.Utility.Provider.Controller.Base {
         /// </summary>
         public DispItemSetModel GetModelForDataRow(DataRow row) {
             DispItemSetModel model = new DispItemSetModel();
-            model.CustomerId = Galvetix.Common.NsConvert.toString(row["CustomerId"]);
-            model.プログラムID = Galvetix.Common.NsConvert.toString(row["プログラムID"]);
-            model.リストID = Galvetix.Common.NsConvert.toString(row["リストID"]);
-            model.表示項目設定SEQ = Galvetix.Common.NsConvert.toInt(row["表示項目設定SEQ"]);
-            model.表示項目設定名称 = Galvetix.Common.NsConvert.toString(row["表示項目設定名称"]);
-            model.適用フラグ = Galvetix.Common.NsConvert.toString(row["適用フラグ"]);
-            model.デフォルト有無 = Galvetix.Common.NsConvert.toString(row["デフォルト有無"]);
-            model.削除フラグ = Galvetix.Common.NsConvert.toString(row["削除フラグ"]);
-            model.削除日時 = Galvetix.Common.NsConvert.toDateTime(row["削除日時"], "D");
-            model.削除者ID = Galvetix.Common.NsConvert.toString(row["削除者ID"]);
-            model.作成日時 = Galvetix.Common.NsConvert.toDateTime(row["作成日時"], "D");
-            model.作成者ID = Galvetix.Common.NsConvert.toString(row["作成者ID"]);
-            model.更新日時 = Galvetix.Common.NsConvert.toDateTime(row["更新日時"], "D");
-            model.更新者ID = Galvetix.Common.NsConvert.toString(row["更新者ID"]);
+            model.CustomerId = Ns.Common.NsConvert.toString(row["CustomerId"]);
+            model.プログラムID = Ns.Common.NsConvert.toString(row["プログラムID"]);
+            model.リストID = Ns.Common.NsConvert.toString(row["リストID"]);
+            model.表示項目設定SEQ = Ns.Common.NsConvert.toInt(row["表示項目設定SEQ"]);
+            model.表示項目設定名称 = Ns.Common.NsConvert.toString(row["表示項目設定名称"]);
+            model.適用フラグ = Ns.Common.NsConvert.toString(row["適用フラグ"]);
+            model.デフォルト有無 = Ns.Common.NsConvert.toString(row["デフォルト有無"]);
+            model.削除フラグ = Ns.Common.NsConvert.toString(row["削除フラグ"]);
+            model.削除日時 = Ns.Common.NsConvert.toDateTime(row["削除日時"], "D");
+            model.削除者ID = Ns.Common.NsConvert.toString(row["削除者ID"]);
+            model.作成日時 = Ns.Common.NsConvert.toDateTime(row["作成日時"], "D");
+            model.作成者ID = Ns.Common.NsConvert.toString(row["作成者ID"]);
+            model.更新日時 = Ns.Common.NsConvert.toDateTime(row["更新日時"], "D");
+            model.更新者ID = Ns.Common.NsConvert.toString(row["更新者ID"]);
             return model;
         }
         public List<DispItemSetModel> GetModelListForEx(DataTable? dt) {
@@ -333,7 +333,7 @@ namespace Galvetix.Utility.Provider.Controller.Base {
                 flgfound = false;
                 foreach (DataColumn cln in cols)
                 {
-                    if (Galvetix.Common.NsConvert.toString(pi.Name) == Galvetix.Common.NsConvert.toString(cln.ColumnName))
+                    if (Ns.Common.NsConvert.toString(pi.Name) == Ns.Common.NsConvert.toString(cln.ColumnName))
                     {
                         flgfound = true;
                         break;
@@ -345,28 +345,28 @@ namespace Galvetix.Utility.Provider.Controller.Base {
                 }
                 // The comparison is against the full CLR type name, such as "System.Int32". This
                 // means int? and other wrappers fall through the switch without a value being set.
-                switch(Galvetix.Common.NsConvert.toString(pi.PropertyType))
+                switch(Ns.Common.NsConvert.toString(pi.PropertyType))
                 {
                     case "System.Int32":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toInt(row[pi.Name]));
+                        pi.SetValue(model,Ns.Common.NsConvert.toInt(row[pi.Name]));
                         break;
                     case "System.Int64":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toLong(row[pi.Name]));
+                        pi.SetValue(model,Ns.Common.NsConvert.toLong(row[pi.Name]));
                         break;
                     case "System.Single":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toFloat(row[pi.Name]));
+                        pi.SetValue(model,Ns.Common.NsConvert.toFloat(row[pi.Name]));
                         break;
                     case "System.Double":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toDouble(row[pi.Name]));
+                        pi.SetValue(model,Ns.Common.NsConvert.toDouble(row[pi.Name]));
                         break;
                     case "System.Decimal":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toDecimal(row[pi.Name]));
+                        pi.SetValue(model,Ns.Common.NsConvert.toDecimal(row[pi.Name]));
                         break;
                     case "System.DateTime":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toDateTime(row[pi.Name], "D"));
+                        pi.SetValue(model,Ns.Common.NsConvert.toDateTime(row[pi.Name], "D"));
                         break;
                     case "System.String":
-                        pi.SetValue(model,Galvetix.Common.NsConvert.toString(row[pi.Name]));
+                        pi.SetValue(model,Ns.Common.NsConvert.toString(row[pi.Name]));
                         break;
                 }
             }

@@ -1,0 +1,160 @@
+using System.Collections;
+using System.Drawing;
+using FarPoint.Win.Spread.CellType;
+using FarPoint.Win.Spread.Model;
+
+namespace FarPoint.Win.Spread
+{
+    public partial class Cell
+    {
+        private readonly int lastRow = -1, lastColumn = -1;
+
+        /// <summary>A block of cells (Cells[row, column, row2, column2]); settings apply to each.</summary>
+        internal Cell(SheetView sheet, int row, int column, int row2, int column2) : this(sheet, row, column)
+        {
+            sheet.CheckCell(row2, column2);
+            lastRow = row2;
+            lastColumn = column2;
+        }
+
+        public ComplexBorder Border
+        {
+            get { return sheet.GetBorder(Row, Column); }
+            set { sheet.SetBorder(Row, Column, value); }
+        }
+
+        /// <summary>Drops the cell's (or block's) own back colour, so it shows its row's or the sheet's again.</summary>
+        public void ResetBackColor()
+        {
+            for (int r = Row; r <= System.Math.Max(Row, lastRow); r++)
+                for (int c = Column; c <= System.Math.Max(Column, lastColumn); c++)
+                {
+                    SheetView.CellData data = sheet.Find(r, c);
+                    if (data != null)
+                        data.BackColor = Color.Empty;
+                }
+            sheet.Parent?.Invalidate();
+        }
+    }
+
+    public partial class Cells
+    {
+        public Cell this[int row, int column, int row2, int column2] => new Cell(sheet, row, column, row2, column2);
+    }
+
+    public partial class Row
+    {
+        /// <summary>Setting it colours each cell of the row.</summary>
+        public Color BackColor
+        {
+            get { return Index < 0 ? sheet.DefaultStyle.BackColor : sheet.Cells[Index, 0].BackColor; }
+            set
+            {
+                for (int c = 0; c < sheet.ColumnCount; c++)
+                    sheet.Cells[Index, c].BackColor = value;
+            }
+        }
+
+        /// <summary>Setting it sets the font of each cell of the row.</summary>
+        public Font Font
+        {
+            get { return sheet.Cells[Index, 0].Font; }
+            set
+            {
+                for (int c = 0; c < sheet.ColumnCount; c++)
+                    sheet.Cells[Index, c].Font = value;
+            }
+        }
+    }
+
+    public partial class Rows
+    {
+        /// <summary>The row that stands for rows with no height of their own.</summary>
+        public Row Default => new Row(sheet, -1);
+
+        /// <summary>Removes rows; the rows below move up.</summary>
+        public void Remove(int row, int count)
+        {
+            CheckIndex(row, sheet.RowCount);
+            CheckIndex(row + count - 1, sheet.RowCount);
+            int total = sheet.RowCount;
+            sheet.RemapCells((r, c) => (r >= row + count ? r - count : r >= row ? total + r : r, c));
+            sheet.RowCount = total - count;
+        }
+    }
+
+    public partial class Column
+    {
+        private ColumnInfo Shared => sheet.Owner.Info(Index);
+
+        public object Tag
+        {
+            get { return Shared.Tag; }
+            set { Shared.Tag = value; }
+        }
+
+        public bool Visible
+        {
+            get { return Shared.Visible; }
+            set { Shared.Visible = value; sheet.Owner.Parent?.Invalidate(); }
+        }
+
+        public bool Resizable
+        {
+            get { return Shared.Resizable; }
+            set { Shared.Resizable = value; }
+        }
+
+        public bool AllowAutoSort
+        {
+            get { return Shared.AllowAutoSort; }
+            set { Shared.AllowAutoSort = value; }
+        }
+
+        public SortIndicator SortIndicator
+        {
+            get { return Shared.SortIndicator; }
+            set { Shared.SortIndicator = value; }
+        }
+
+        /// <summary>The cell type of the column's cells that have none of their own.</summary>
+        public BaseCellType CellType
+        {
+            get { return sheet.Info(Index).CellType; }
+            set { sheet.Info(Index).CellType = value; sheet.Parent?.Invalidate(); }
+        }
+
+        /// <summary>Setting it sets the font of each cell of the column.</summary>
+        public Font Font
+        {
+            get { return sheet.Info(Index).Font ?? sheet.DefaultStyle.Font; }
+            set
+            {
+                sheet.Info(Index).Font = value;
+                for (int r = 0; r < sheet.RowCount; r++)
+                    sheet.Cells[r, Index].Font = value;
+            }
+        }
+
+        /// <summary>Setting it colours each cell of the column.</summary>
+        public Color BackColor
+        {
+            get { Color c = sheet.Info(Index).BackColor; return c.IsEmpty ? sheet.DefaultStyle.BackColor : c; }
+            set
+            {
+                sheet.Info(Index).BackColor = value;
+                for (int r = 0; r < sheet.RowCount; r++)
+                    sheet.Cells[r, Index].BackColor = value;
+            }
+        }
+    }
+
+    public partial class Columns : IEnumerable
+    {
+        public IEnumerator GetEnumerator()
+        {
+            for (int c = 0; c < sheet.ColumnCount; c++)
+                yield return this[c];
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using ExcelCellType = NPOI.SS.UserModel.CellType;
+
+namespace FarPoint.Win.Spread
+{
+    /// <summary>Excel workbooks in and out of the grid, through NPOI (.xls and .xlsx).</summary>
+    internal static class ExcelFile
+    {
+        /// <summary>One worksheet a sheet: the column labels in the first row, then the values.</summary>
+        public static bool Save(RalraNo spread, string fileName, bool openXml)
+        {
+            IWorkbook book = openXml ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
+            foreach (SheetView sheet in spread.Sheets)
+            {
+                ISheet target = book.CreateSheet(sheet.SheetName);
+                IRow header = target.CreateRow(0);
+                for (int c = 0; c < sheet.ColumnCount; c++)
+                    header.CreateCell(c).SetCellValue(sheet.Columns[c].Label);
+                for (int r = 0; r < sheet.RowCount; r++)
+                {
+                    IRow row = target.CreateRow(r + 1);
+                    for (int c = 0; c < sheet.ColumnCount; c++)
+                    {
+                        object value = sheet.GetValue(r, c);
+                        ICell cell = row.CreateCell(c);
+                        if (value is bool b) cell.SetCellValue(b);
+                        else if (value is DateTime d) cell.SetCellValue(d.ToString("yyyy/MM/dd HH:mm:ss"));
+                        else if (value != null && value != DBNull.Value && IsNumber(value)) cell.SetCellValue(Convert.ToDouble(value));
+                        else if (value != null && value != DBNull.Value) cell.SetCellValue(sheet.GetText(r, c));
+                    }
+                }
+            }
+            try
+            {
+                using (var file = File.Create(fileName))
+                    book.Write(file, false);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Reads one worksheet of a workbook into the sheet, which takes its size.</summary>
+        public static bool Open(SheetView sheet, string fileName, int sheetIndex)
+        {
+            IWorkbook book;
+            try
+            {
+                using (var file = File.OpenRead(fileName))
+                    book = WorkbookFactory.Create(file);
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is NPOI.POIFS.FileSystem.NotOLE2FileException || e is InvalidDataException)
+            {
+                return false;
+            }
+            if (sheetIndex < 0 || sheetIndex >= book.NumberOfSheets)
+                return false;
+            ISheet source = book.GetSheetAt(sheetIndex);
+            int columns = 0;
+            for (int r = 0; r <= source.LastRowNum; r++)
+                columns = Math.Max(columns, source.GetRow(r)?.LastCellNum ?? 0);
+            sheet.RowCount = 0;
+            sheet.RowCount = source.LastRowNum + 1;
+            sheet.ColumnCount = columns;
+            for (int r = 0; r <= source.LastRowNum; r++)
+            {
+                IRow row = source.GetRow(r);
+                for (int c = 0; row != null && c < row.LastCellNum; c++)
+                {
+                    ICell cell = row.GetCell(c);
+                    if (cell == null)
+                        continue;
+                    ExcelCellType type = cell.CellType == ExcelCellType.Formula ? cell.CachedFormulaResultType : cell.CellType;
+                    object value = type == ExcelCellType.Numeric ? (DateUtil.IsCellDateFormatted(cell) ? (object)cell.DateCellValue : cell.NumericCellValue)
+                        : type == ExcelCellType.Boolean ? cell.BooleanCellValue
+                        : type == ExcelCellType.String ? cell.StringCellValue : null;
+                    sheet.SetValue(r, c, value);
+                }
+            }
+            return true;
+        }
+
+        private static bool IsNumber(object value)
+        {
+            return value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long || value is ulong || value is float || value is double || value is decimal;
+        }
+    }
+
+    public partial class SheetView
+    {
+        /// <summary>Reads a worksheet (by position) of an .xls or .xlsx file into this sheet; false when it can't be read.</summary>
+        public bool OpenExcel(string fileName, int sheetIndex)
+        {
+            return ExcelFile.Open(this, fileName, sheetIndex);
+        }
+    }
+}

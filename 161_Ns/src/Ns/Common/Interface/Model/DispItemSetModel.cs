@@ -1,0 +1,7 @@
+using Ns.Common.Interface.Model.Base;
+
+namespace Ns.Common.Interface.Model;
+
+public class DispItemSetModel : DispItemSetBaseModel
+{
+}
