@@ -78,3 +78,15 @@ public static class NsConvert
         return date == DateTime.MinValue ? DBNull.Value : date;
     }
 }
+
+/// <summary>The conversions of NsConvert called on the value (value.toString(), value.ToDBString()).</summary>
+public static class NsConvertExtensions
+{
+    public static string toString(this object? value) => NsConvert.toString(value);
+
+    public static object ToDBString(this object? value) => NsConvert.ToDBString(value);
+
+    public static object ToDBInteger(this object? value) => NsConvert.ToDBInteger(value);
+
+    public static object ToDBDate(this object? value) => NsConvert.ToDBDate(value);
+}

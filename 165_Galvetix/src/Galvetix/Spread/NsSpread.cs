@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Galvetix.Common;
+using Ns.Common;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
@@ -10,6 +10,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Collections;
 using System.Linq;
+using Ns.Spread;
 
 namespace Galvetix.Spread
 {

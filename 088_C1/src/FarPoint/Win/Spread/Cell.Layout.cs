@@ -87,6 +87,18 @@ namespace FarPoint.Win.Spread
     {
         private ColumnInfo Shared => sheet.Owner.Info(Index);
 
+        /// <summary>The width that shows the label and every cell's text whole.</summary>
+        public int GetPreferredWidth()
+        {
+            int width = System.Windows.Forms.TextRenderer.MeasureText(Label ?? string.Empty, sheet.DefaultStyle.Font).Width;
+            for (int r = 0; r < sheet.RowCount; r++)
+            {
+                Cell cell = sheet.Cells[r, Index];
+                width = System.Math.Max(width, System.Windows.Forms.TextRenderer.MeasureText(cell.Text ?? string.Empty, cell.Font).Width);
+            }
+            return width + 8;
+        }
+
         public object Tag
         {
             get { return Shared.Tag; }

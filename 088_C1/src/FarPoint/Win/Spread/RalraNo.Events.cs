@@ -256,7 +256,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>Scrolls so that the row is the first shown.</summary>
-        public void SetViewportTopRow(int rowViewportIndex, int row)
+        public void SetViewportTopRow(int rowViewportIndex, int columnViewportIndex, int row)
         {
             viewportTopRow = Math.Max(0, Math.Min(row, ActiveSheet.RowCount - 1));
             Invalidate();
@@ -270,12 +270,12 @@ namespace FarPoint.Win.Spread
             int active = sheet.ActiveRowIndex;
             switch (vertical)
             {
-                case VerticalPosition.Top: SetViewportTopRow(0, active); break;
-                case VerticalPosition.Center: SetViewportTopRow(0, active - shown / 2); break;
-                case VerticalPosition.Bottom: SetViewportTopRow(0, active - shown + 1); break;
+                case VerticalPosition.Top: SetViewportTopRow(0, 0, active); break;
+                case VerticalPosition.Center: SetViewportTopRow(0, 0, active - shown / 2); break;
+                case VerticalPosition.Bottom: SetViewportTopRow(0, 0, active - shown + 1); break;
                 default:
                     if (active < viewportTopRow || active >= viewportTopRow + shown)
-                        SetViewportTopRow(0, active < viewportTopRow ? active : active - shown + 1);
+                        SetViewportTopRow(0, 0, active < viewportTopRow ? active : active - shown + 1);
                     break;
             }
         }
@@ -292,7 +292,7 @@ namespace FarPoint.Win.Spread
         {
             base.OnMouseWheel(e);
             if (ActiveSheet != null && ActiveSheet.RowCount > 0)
-                SetViewportTopRow(0, viewportTopRow - Math.Sign(e.Delta) * VerticalScrollBarSmallChange);
+                SetViewportTopRow(0, 0, viewportTopRow - Math.Sign(e.Delta) * VerticalScrollBarSmallChange);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)

@@ -29,4 +29,15 @@ public static class NsFunctions
             .Where(mac => mac.Length != 0)
             .ToList();
     }
+
+    /// <summary>Opens a web address or HTML file in the default browser.</summary>
+    public static void OpenBrowser(string url) => OpenWithDefaultApp(url);
+
+    public static void OpenPDF(string path) => OpenWithDefaultApp(path);
+
+    /// <summary>Opens a file or address with the program the system has for it.</summary>
+    public static void OpenWithDefaultApp(string path)
+    {
+        using (System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true })) { }
+    }
 }

@@ -12,4 +12,7 @@ public class UserContract
 public static class UserSetting
 {
     public static UserContract? UserContract { get; set; }
+
+    /// <summary>The establishment (事業所SEQ) the user works on.</summary>
+    public static int SelectedJgy { get; set; }
 }

@@ -2,8 +2,8 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 
-using Galvetix.Common;
-using Galvetix.Common.Data;
+using Ns.Common;
+using Ns.Common.Data;
 using Galvetix.Utility;
 
 using Galvetix.Controls.DB.HelpData;
@@ -23,7 +23,7 @@ namespace Galvetix.Controls.DB
 
             HelpDataController controller = new HelpDataController();
 
-            Common.Data.HelpData.SetHelpData(await controller.GetHelpMasterList());
+            Ns.Common.Data.HelpData.SetHelpData(await controller.GetHelpMasterList());
         }
 
     }

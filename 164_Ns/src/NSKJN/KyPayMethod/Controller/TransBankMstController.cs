@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Data;
-using Galvetix.Utility.Provider.Common;
+using Ns.Utility.Provider.Common;
 
 namespace NSKJN.KyPayMethod.Controller
 {
     /// <summary>
     /// Loads the company's banks for the selected office as CODE/VALUE pairs for a selection list.
     /// </summary>
-    public class TransBankMstController : Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base.TransBankMstBaseController
+    public class TransBankMstController : Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base.TransBankMstBaseController
     {
         /// <summary>
         /// 検索
@@ -17,7 +17,7 @@ namespace NSKJN.KyPayMethod.Controller
         /// <param name="model">モデル</param>
         /// <param name="dbCon">トランザクション用</param>
         /// <returns>データテーブル</returns>
-        public async System.Threading.Tasks.Task<DataTable> searchList(Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.TransBankMstModel model , DBCommon dbCon  = null)
+        public async System.Threading.Tasks.Task<DataTable> searchList(Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.TransBankMstModel model , DBCommon dbCon  = null)
         {
             // SQL作成
             StringBuilder sb = new StringBuilder();
@@ -47,8 +47,8 @@ namespace NSKJN.KyPayMethod.Controller
             // パラメータセット
             Dictionary<string, object> parameters = new Dictionary<string, object>
             {
-                {"@CustomerId", Galvetix.Common.NsConvert.ToDBString(model.CustomerId) },
-                {"@事業所SEQ", Galvetix.Common.NsConvert.ToDBInteger(model.事業所SEQ) }
+                {"@CustomerId", Ns.Common.NsConvert.ToDBString(model.CustomerId) },
+                {"@事業所SEQ", Ns.Common.NsConvert.ToDBInteger(model.事業所SEQ) }
             };
 
             // A connection passed in by the caller belongs to the caller and is left open. Only a
@@ -58,7 +58,7 @@ namespace NSKJN.KyPayMethod.Controller
             {
                 // 接続が渡されていない場合はこの場で接続を作成する
                 isCreateNew = true;
-                dbCon = new Galvetix.Utility.Provider.Common.DBCommon();
+                dbCon = new Ns.Utility.Provider.Common.DBCommon();
                 // トランザクションモードで接続
                 await dbCon.Open(false);
             }

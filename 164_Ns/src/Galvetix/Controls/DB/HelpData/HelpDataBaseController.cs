@@ -2,10 +2,10 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 
-using Galvetix.Common;
-using Galvetix.Common.User;
+using Ns.Common;
+using Ns.Common.User;
 using Galvetix.Utility;
-using Galvetix.Common.Data;
+using Ns.Common.Data;
 
 namespace Galvetix.Controls.DB.HelpData
 {

@@ -2,10 +2,11 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 
-using Galvetix.Common;
-using Galvetix.Common.User;
+using Ns.Common;
+using Ns.Common.User;
 using Galvetix.Utility;
-using Galvetix.Common.Data;
+using Ns.Common.Data;
+using Ns.Utility;
 
 namespace Galvetix.Controls.DB.HelpData
 {

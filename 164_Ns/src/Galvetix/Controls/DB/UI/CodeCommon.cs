@@ -5,8 +5,7 @@ using System.Data;
 using System.Threading.Tasks;
 
 using Galvetix.Utility;
-using Galvetix.Utility.Provider.Common;
-using Galvetix.Utility.Provider.Yaxa;
+using Ns.Utility.Provider.Common;
 
 namespace Galvetix.Controls.DB.UI
 {
@@ -562,8 +561,8 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateKyokaiKenpoList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.InsurerMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.InsurerMstModel();
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.InsurerMstController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.InsurerMstController();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.InsurerMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.InsurerMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.InsurerMstController controller = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.InsurerMstController();
             DataTable dt = new DataTable();
 
             // 保険者区分を入れる
@@ -579,8 +578,8 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateKumiaiList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.KenpoUnionMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.KenpoUnionMstModel();
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.KenpoUnionMstController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.KenpoUnionMstController();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.KenpoUnionMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.KenpoUnionMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.KenpoUnionMstController controller = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.KenpoUnionMstController();
             DataTable dt = new DataTable();
 
             // モデル用項目入力
@@ -594,7 +593,7 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>基金リスト</returns>
         public static async Task<DataTable> CreateKikinList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.KikinOrgMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.KikinOrgMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.KikinOrgMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.KikinOrgMstModel();
             Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.KikinOrgMstController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.KikinOrgMstController();
             DataTable dt = new DataTable();
 
@@ -621,7 +620,7 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateTaikeiGroupList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.TaikeiGroupModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.TaikeiGroupModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.TaikeiGroupModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.TaikeiGroupModel();
             Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.TaikeiGroupController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.TaikeiGroupController();
             DataTable dt = new DataTable();
 
@@ -629,7 +628,7 @@ namespace Galvetix.Controls.DB.UI
             model.CustomerId = Galvetix.Utility.UserInfo.CustomerId;
             // Lists scoped to an office use the office currently selected in UserSetting. Changing
             // the selection needs a reload to refresh them.
-            model.事業所SEQ = Galvetix.Common.User.UserSetting.SelectedJgy;
+            model.事業所SEQ = Ns.Common.User.UserSetting.SelectedJgy;
             return await controller.searchList(model);
         }
 
@@ -639,13 +638,13 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateSyoteiMstList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.JgySyoteiMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.JgySyoteiMstModel();
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgySyoteiMstController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgySyoteiMstController();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.JgySyoteiMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.JgySyoteiMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgySyoteiMstController controller = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgySyoteiMstController();
             DataTable dt = new DataTable();
 
             // モデルにデータ入力
             model.CustomerId = Galvetix.Utility.UserInfo.CustomerId;
-            model.事業所SEQ = Galvetix.Common.User.UserSetting.SelectedJgy;
+            model.事業所SEQ = Ns.Common.User.UserSetting.SelectedJgy;
             return await controller.searchList(model);
         }
 
@@ -655,13 +654,13 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateLocationMstList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.JgyLocationMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.JgyLocationMstModel();
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgyLocationMstController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgyLocationMstController();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.JgyLocationMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.JgyLocationMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgyLocationMstController controller = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.JgyLocationMstController();
             DataTable dt = new DataTable();
 
             // モデルにデータ入力
             model.CustomerId = Galvetix.Utility.UserInfo.CustomerId;
-            model.事業所SEQ = Galvetix.Common.User.UserSetting.SelectedJgy;
+            model.事業所SEQ = Ns.Common.User.UserSetting.SelectedJgy;
             return await controller.searchList(model);
         }
 
@@ -671,8 +670,8 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateJimuUnionList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.JimuUnionMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.JimuUnionMstModel();
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.JimuUnionMstController controller = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.JimuUnionMstController();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.JimuUnionMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.JimuUnionMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.JimuUnionMstController controller = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.JimuUnionMstController();
             DataTable dt = new DataTable();
 
             // モデル用項目入力
@@ -709,13 +708,13 @@ namespace Galvetix.Controls.DB.UI
         /// <returns>データテーブル</returns>
         public static async Task<DataTable> CreateTransBankMstList()
         {
-            Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.TransBankMstModel model = new Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model.TransBankMstModel();
+            Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.TransBankMstModel model = new Ns.Controls.DB.UI.Import.ImportLinkToItem.Model.TransBankMstModel();
             NSKJN.KyPayMethod.Controller.TransBankMstController controller = new NSKJN.KyPayMethod.Controller.TransBankMstController();
             DataTable dt = new DataTable();
 
             // モデル用項目入力
             model.CustomerId = Galvetix.Utility.UserInfo.CustomerId;
-            model.事業所SEQ = Galvetix.Common.User.UserSetting.SelectedJgy;
+            model.事業所SEQ = Ns.Common.User.UserSetting.SelectedJgy;
             return await controller.searchList(model);
         }
 
@@ -743,7 +742,7 @@ namespace Galvetix.Controls.DB.UI
             for (int k = offset; k <= (dt.Rows.Count + offset) - 1; k++)
             {
                 // The table must have a VALUE column.
-                arr[k] = Galvetix.Common.NsConvert.toString(dt.Rows[k - offset]["VALUE"]);
+                arr[k] = Ns.Common.NsConvert.toString(dt.Rows[k - offset]["VALUE"]);
             }
 
             return arr;
@@ -774,7 +773,7 @@ namespace Galvetix.Controls.DB.UI
             for (int k = offset; k <= (dt.Rows.Count + offset) - 1; k++)
             {
                 // The table must have a CODE column.
-                arr[k] = Galvetix.Common.NsConvert.toString(dt.Rows[k - offset]["CODE"]);
+                arr[k] = Ns.Common.NsConvert.toString(dt.Rows[k - offset]["CODE"]);
             }
 
             return arr;
@@ -799,10 +798,10 @@ namespace Galvetix.Controls.DB.UI
             {
                 // The comparison relies on NsConvert.toInt for codes that are not numeric, such as
                 // "99" or other text.
-                if (Galvetix.Common.NsConvert.toInt(dt.Rows[i]["CODE"]) == value)
+                if (Ns.Common.NsConvert.toInt(dt.Rows[i]["CODE"]) == value)
                 {
                     // 一致したのでnameを取る
-                    ret = Galvetix.Common.NsConvert.toString(dt.Rows[i]["VALUE"]);
+                    ret = Ns.Common.NsConvert.toString(dt.Rows[i]["VALUE"]);
                     break;
                 }
             }

@@ -38,11 +38,11 @@ namespace Galvetix.Controls.DB.UI
             this.spContainer = new System.Windows.Forms.SplitContainer();
             this.pnlRoundedSearch = new RoundedPanel();
             this.pnlSearch = new System.Windows.Forms.Panel();
-            this.txtJobCenterName = new Galvetix.Controls.ucTextBox();
+            this.txtJobCenterName = new Ns.Controls.ucTextBox();
             this.gcLabel2 = new GrapeCity.Win.Buttons.GcLabel();
-            this.cmbPref = new Galvetix.Controls.ucComboBox();
+            this.cmbPref = new Ns.Controls.ucComboBox();
             this.gcLabel1 = new GrapeCity.Win.Buttons.GcLabel();
-            this.btnSearch = new Galvetix.Controls.ucButton();
+            this.btnSearch = new Ns.Controls.ucButton();
             this.spList = new FarPoint.Win.Spread.RalraNo(FarPoint.Win.Spread.LegacyBehaviors.None, resources.GetObject("spContainer.Panel2.Controls"));
             this.spList_Sheet1 = this.spList.GetSheet(0);
             this.pnlWrapper.SuspendLayout();
@@ -206,7 +206,7 @@ namespace Galvetix.Controls.DB.UI
             // 
             // btnSearch
             // 
-            this.btnSearch.ApplyStyle = Galvetix.Controls.ucButton.ButtonStyle.BtnFocusColor;
+            this.btnSearch.ApplyStyle = Ns.Controls.ucButton.ButtonStyle.BtnFocusColor;
             this.btnSearch.AutoShrink = true;
             this.btnSearch.BackColorSet.Disable = System.Drawing.Color.FromArgb(((int)(((byte)(35)))), ((int)(((byte)(37)))), ((int)(((byte)(65)))));
             this.btnSearch.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(91)))), ((int)(((byte)(160)))));

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Galvetix.Common.Enums;
-using Galvetix.Controls.DB.UI.Search.JobCenterSearch.Controller;
-using Galvetix.Controls.DB.UI.Search.JobCenterSearch.Model;
+using Ns.Common.Enums;
+using Ns.Controls.DB.UI.Search.JobCenterSearch.Controller;
+using Ns.Controls.DB.UI.Search.JobCenterSearch.Model;
 using Galvetix.Spread;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
-using Galvetix.Common;
+using Ns.Common;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {

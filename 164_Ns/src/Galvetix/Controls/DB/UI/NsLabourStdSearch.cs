@@ -1,10 +1,9 @@
 using Microsoft.VisualBasic;
-using Galvetix.Common;
-using Galvetix.Common.Enums;
-using Galvetix.Included.Supprot;
-using Galvetix.Properties.Listing;
+using Ns.Common;
+using Ns.Common.Enums;
 using Galvetix.Spread;
 using System.Data;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {
@@ -81,7 +80,7 @@ namespace Galvetix.Controls.DB.UI
         public async Task setScreen(string prefCode = "")
         {
             // 都道府県マスタから値を取得する
-            dtTodoFuKen = await new Search.LabourStdSearch.Controller.MasterController().searchMasterListNowData("都道府県マスタ", "都道府県コード, 都道府県名",
+            dtTodoFuKen = await new Ns.Controls.DB.UI.Search.LabourStdSearch.Controller.MasterController().searchMasterListNowData("都道府県マスタ", "都道府県コード, 都道府県名",
                                                                                               "", "CAST(都道府県コード AS INT)");
             // コンボボックスに表示する
             cmbPref.ShowControl(dtTodoFuKen);
@@ -101,8 +100,8 @@ namespace Galvetix.Controls.DB.UI
         private async Task searchProcess()
         {
             // 検索
-            Search.LabourStdSearch.Model.MasterModel masterModel = new Search.LabourStdSearch.Model.MasterModel();
-            Search.LabourStdSearch.Controller.MasterController masterController = new Search.LabourStdSearch.Controller.MasterController();
+            Ns.Controls.DB.UI.Search.LabourStdSearch.Model.MasterModel masterModel = new Ns.Controls.DB.UI.Search.LabourStdSearch.Model.MasterModel();
+            Ns.Controls.DB.UI.Search.LabourStdSearch.Controller.MasterController masterController = new Ns.Controls.DB.UI.Search.LabourStdSearch.Controller.MasterController();
             // This local hides the field of the same name, so the prefecture list loaded in
             // setScreen is left untouched; here it holds office rows.
             DataTable dtTodoFuKen = new();

@@ -1,14 +1,15 @@
-using Galvetix.Common;
-using Galvetix.Common.Enums;
-using Galvetix.Controls.DB.UI.Search.BankSearch;
-using Galvetix.Controls.DB.UI.Search.NenkinOfficeSearch.Controller;
-using Galvetix.Controls.DB.UI.Search.NenkinOfficeSearch.Model;
+using Ns.Common;
+using Ns.Common.Enums;
+using Ns.Controls.DB.UI.Search.BankSearch;
+using Ns.Controls.DB.UI.Search.NenkinOfficeSearch.Controller;
+using Ns.Controls.DB.UI.Search.NenkinOfficeSearch.Model;
 using Galvetix.Spread;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {

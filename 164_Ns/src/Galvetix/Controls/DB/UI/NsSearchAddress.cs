@@ -9,13 +9,13 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Win.Buttons;
-using Galvetix.Common;
-using Galvetix.Common.Enums;
-using Galvetix.Controls.DB.UI.Master.LogonMaster.Common;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Controller;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Model;
-using Galvetix.Controls.Utility.NsControlUtility.UserControls;
+using Ns.Common;
+using Ns.Common.Enums;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Controller;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Model;
+using Ns.Controls;
 using Galvetix.Spread;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {

@@ -5,12 +5,13 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Controller;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Model;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Controller;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Model;
 using Galvetix.Spread;
-using Galvetix.Common.Enums;
-using Galvetix.Common;
+using Ns.Common.Enums;
+using Ns.Common;
 using FarPoint.Win;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {

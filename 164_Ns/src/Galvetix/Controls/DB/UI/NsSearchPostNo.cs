@@ -11,11 +11,12 @@ using FarPoint.Win.Spread;
 using GrapeCity.Win.Buttons;
 using GrapeCity.Win.Common;
 using GrapeCity.Win.Editors;
-using Galvetix.Common;
-using Galvetix.Common.Enums;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Controller;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Model;
+using Ns.Common;
+using Ns.Common.Enums;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Controller;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Model;
 using Galvetix.Spread;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {
@@ -411,13 +412,13 @@ namespace Galvetix.Controls.DB.UI
             if (行数 == -1)
             {
                 //行を選択してないときメッセージを表示
-                Galvetix.Controls.NsMessageBox.ShowCustomDialog((global::System.Windows.Forms.Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK);
+                Ns.Controls.NsMessageBox.ShowCustomDialog((global::System.Windows.Forms.Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK);
                 return;
             }
             else if (列数 == 0)
             {
                 //行を選択してないときメッセージを表示
-                Galvetix.Controls.NsMessageBox.ShowCustomDialog((global::System.Windows.Forms.Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK);
+                Ns.Controls.NsMessageBox.ShowCustomDialog((global::System.Windows.Forms.Form)this.TopLevelControl, "住所を選択してください。", "警告", NsMessageBoxIcon.Warning, NsMessageButtons.OK);
                 return;
             }
             else

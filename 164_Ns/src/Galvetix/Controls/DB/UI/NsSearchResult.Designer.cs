@@ -127,7 +127,7 @@ namespace Galvetix.Controls.DB.UI
             btnSearchAddrKana.IconColorSet.Hover = System.Drawing.Color.Empty;
             btnSearchAddrKana.IconColorSet.Normal = System.Drawing.Color.FromArgb(65, 109, 191);
             btnSearchAddrKana.IconColorSet.Selected = System.Drawing.Color.Empty;
-            btnSearchAddrKana.IconKey = Galvetix.Common.IconKey.Key;
+            btnSearchAddrKana.IconKey = Ns.Common.IconKey.Key;
             btnSearchAddrKana.IconSize = new System.Drawing.Size(20, 20);
             btnSearchAddrKana.IconTextSpace = 0;
             btnSearchAddrKana.Location = new System.Drawing.Point(310, 70);
@@ -170,7 +170,7 @@ namespace Galvetix.Controls.DB.UI
             btnSearchAddr.IconColorSet.Hover = System.Drawing.Color.Empty;
             btnSearchAddr.IconColorSet.Normal = System.Drawing.Color.FromArgb(65, 109, 191);
             btnSearchAddr.IconColorSet.Selected = System.Drawing.Color.Empty;
-            btnSearchAddr.IconKey = Galvetix.Common.IconKey.Key;
+            btnSearchAddr.IconKey = Ns.Common.IconKey.Key;
             btnSearchAddr.IconSize = new System.Drawing.Size(20, 20);
             btnSearchAddr.IconTextSpace = 0;
             btnSearchAddr.Location = new System.Drawing.Point(180, 70);
@@ -213,7 +213,7 @@ namespace Galvetix.Controls.DB.UI
             btnSearchPostNo.IconColorSet.Hover = System.Drawing.Color.Empty;
             btnSearchPostNo.IconColorSet.Normal = System.Drawing.Color.FromArgb(65, 109, 191);
             btnSearchPostNo.IconColorSet.Selected = System.Drawing.Color.Empty;
-            btnSearchPostNo.IconKey = Galvetix.Common.IconKey.Key;
+            btnSearchPostNo.IconKey = Ns.Common.IconKey.Key;
             btnSearchPostNo.IconSize = new System.Drawing.Size(20, 20);
             btnSearchPostNo.IconTextSpace = 0;
             btnSearchPostNo.Location = new System.Drawing.Point(20, 70);
@@ -256,7 +256,7 @@ namespace Galvetix.Controls.DB.UI
             btnCancel.IconColorSet.Hover = System.Drawing.Color.Empty;
             btnCancel.IconColorSet.Normal = System.Drawing.Color.FromArgb(65, 109, 191);
             btnCancel.IconColorSet.Selected = System.Drawing.Color.Empty;
-            btnCancel.IconKey = Galvetix.Common.IconKey.Key;
+            btnCancel.IconKey = Ns.Common.IconKey.Key;
             btnCancel.IconSize = new System.Drawing.Size(20, 20);
             btnCancel.IconTextSpace = 0;
             btnCancel.Location = new System.Drawing.Point(180, 20);
@@ -299,7 +299,7 @@ namespace Galvetix.Controls.DB.UI
             btnDecision.IconColorSet.Hover = System.Drawing.Color.Empty;
             btnDecision.IconColorSet.Normal = System.Drawing.Color.White;
             btnDecision.IconColorSet.Selected = System.Drawing.Color.Empty;
-            btnDecision.IconKey = Galvetix.Common.IconKey.Key;
+            btnDecision.IconKey = Ns.Common.IconKey.Key;
             btnDecision.IconSize = new System.Drawing.Size(20, 20);
             btnDecision.IconTextSpace = 0;
             btnDecision.Location = new System.Drawing.Point(20, 20);

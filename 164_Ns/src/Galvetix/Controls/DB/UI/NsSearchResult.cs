@@ -1,10 +1,10 @@
-using Galvetix.Common.Enums;
-using Galvetix.Common.Functions;
-using Galvetix.Controls.DB.UI.Search.PostNoSearch.Controller;
+using Ns.Common.Enums;
+using Ns.Common.Function;
+using Ns.Controls.DB.UI.Search.PostNoSearch.Controller;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
-using Galvetix.Common;
+using Ns.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Galvetix.Spread;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {
@@ -94,13 +95,7 @@ namespace Galvetix.Controls.DB.UI
 
             // Sorting is turned off here, and header clicks are sorted by the CellClick handler
             // instead.
-            spList.SetSpreadStyle(
-                nosort: true,
-                readOnly: true,
-                textWrap: false,
-                clickSound: true,
-                editInput: false,
-                tooltip: true);
+            spList.SetSpreadStyle(AllowOrder: false);
 
             // 行を単位に選択を設定します。
             spList.ActiveSheet.SelectionUnit = SelectionUnit.Row;
@@ -125,7 +120,7 @@ namespace Galvetix.Controls.DB.UI
         {
 
             // マスタ検索用の変数
-            Galvetix.Controls.DB.UI.Search.PostNoSearch.Controller.MasterController mstctrl = new Galvetix.Controls.DB.UI.Search.PostNoSearch.Controller.MasterController();
+            Ns.Controls.DB.UI.Search.PostNoSearch.Controller.MasterController mstctrl = new Ns.Controls.DB.UI.Search.PostNoSearch.Controller.MasterController();
 
             // データテーブル格納用
             DataTable dt = new DataTable();

@@ -3,7 +3,7 @@ using GrapeCity.Win.Buttons;
 using Microsoft.VisualBasic.FileIO;
 using Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Model;
 using Galvetix.Spread;
-using Galvetix.Common;
+using Ns.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Controller;
+using Ns.Spread;
 
 namespace Galvetix.Controls.DB.UI
 {
@@ -128,7 +129,7 @@ namespace Galvetix.Controls.DB.UI
             {
                 // Returns before the grid is refilled, so the rows from the previous search stay
                 // on screen.
-                NsMessageBox.ShowCustomDialog(this.TopLevelControl as Form, "予期せぬエラーが発生しました。", "エラー", Galvetix.Common.Enums.NsMessageBoxIcon.Error, Galvetix.Common.Enums.NsMessageButtons.Ok, null);
+                NsMessageBox.ShowCustomDialog(this.TopLevelControl as Form, "予期せぬエラーが発生しました。", "エラー", Ns.Common.Enums.NsMessageBoxIcon.Error, Ns.Common.Enums.NsMessageButtons.Ok, null);
                 return;
             }
 

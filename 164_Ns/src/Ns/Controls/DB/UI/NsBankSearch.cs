@@ -9,6 +9,7 @@ using System.Data;
 using System.Windows.Forms;
 using Ns.Common;
 using Ns.Common.Enums;
+using Galvetix.Spread;
 
 namespace Ns.Controls.DB.UI;
 

@@ -9,6 +9,7 @@ using Ns.Controls.DB.UI.Search.LocalGovOrgSearch.Model;
 using Ns.Controls.DB.UI.Search.LocalGovOrgSearch.Controller;
 using Ns.Utility;
 using Ns.Common;
+using Galvetix.Spread;
 
 namespace Ns.Controls.DB.UI
 {

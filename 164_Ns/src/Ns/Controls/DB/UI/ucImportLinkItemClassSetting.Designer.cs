@@ -128,7 +128,7 @@ namespace Ns.Controls.DB.UI
             this.btnCancel.IconColorSet.Hover = System.Drawing.Color.Empty;
             this.btnCancel.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnCancel.IconColorSet.Selected = System.Drawing.Color.Empty;
-            this.btnCancel.IconKey = GrapeCity.Win.Buttons.IconKey.None;
+            this.btnCancel.IconKey = Ns.Common.IconKey.None;
             this.btnCancel.IconSize = new System.Drawing.Size(20, 20);
             this.btnCancel.IconTextSpace = 0;
             this.btnCancel.Location = new System.Drawing.Point(20, 510);
@@ -173,7 +173,7 @@ namespace Ns.Controls.DB.UI
             this.btnBack.IconColorSet.Hover = System.Drawing.Color.Empty;
             this.btnBack.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnBack.IconColorSet.Selected = System.Drawing.Color.Empty;
-            this.btnBack.IconKey = GrapeCity.Win.Buttons.IconKey.None;
+            this.btnBack.IconKey = Ns.Common.IconKey.None;
             this.btnBack.IconSize = new System.Drawing.Size(20, 20);
             this.btnBack.IconTextSpace = 0;
             this.btnBack.Location = new System.Drawing.Point(495, 510);
@@ -218,7 +218,7 @@ namespace Ns.Controls.DB.UI
             this.btnNext.IconColorSet.Hover = System.Drawing.Color.Empty;
             this.btnNext.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnNext.IconColorSet.Selected = System.Drawing.Color.Empty;
-            this.btnNext.IconKey = GrapeCity.Win.Buttons.IconKey.None;
+            this.btnNext.IconKey = Ns.Common.IconKey.None;
             this.btnNext.IconSize = new System.Drawing.Size(20, 20);
             this.btnNext.IconTextSpace = 0;
             this.btnNext.Location = new System.Drawing.Point(580, 510);

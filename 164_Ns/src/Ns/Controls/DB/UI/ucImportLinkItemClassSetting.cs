@@ -14,6 +14,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Galvetix.Controls.DB.UI;
 
 namespace Ns.Controls.DB.UI
 {
@@ -103,7 +104,7 @@ namespace Ns.Controls.DB.UI
         public async Task SetImportLinkItemClassSetting(SheetView sheetLinkData, SheetView sheetTargetData, Dictionary<int, List<int>> dicList)
         {
             // コードライザ定義の初期化
-            CodeCommon.codeCon = new CodeCommon();
+            CodeCommon.codeCon = new Galvetix.Utility.CodeCommon();
             // Code definitions must be loaded before GetTargetItem is called in SetScreen and
             // SaveProcess.
             await CodeCommon.codeCon.Initialize("ja");

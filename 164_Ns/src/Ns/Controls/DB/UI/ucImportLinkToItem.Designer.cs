@@ -32,13 +32,13 @@ namespace Ns.Controls.DB.UI
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ucImportLinkToItem));
             this.panel1 = new System.Windows.Forms.Panel();
             this.lblTitle = new GrapeCity.Win.Buttons.GcLabel();
-            this.btnSelectLinkItemSetting = new Ns.Controls.DB.UI.ucButton();
-            this.btnLinkRelease = new Ns.Controls.DB.UI.ucButton();
+            this.btnSelectLinkItemSetting = new Ns.Controls.ucButton();
+            this.btnLinkRelease = new Ns.Controls.ucButton();
             this.panel3 = new System.Windows.Forms.Panel();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.btnSaveLinkItemSetting = new Ns.Controls.DB.UI.ucButton();
-            this.btnImportStart = new Ns.Controls.DB.UI.ucButton();
-            this.btnCancel = new Ns.Controls.DB.UI.ucButton();
+            this.btnSaveLinkItemSetting = new Ns.Controls.ucButton();
+            this.btnImportStart = new Ns.Controls.ucButton();
+            this.btnCancel = new Ns.Controls.ucButton();
             this.gcLabel3 = new GrapeCity.Win.Buttons.GcLabel();
             this.gcLabel2 = new GrapeCity.Win.Buttons.GcLabel();
             this.lblAnnotation = new GrapeCity.Win.Buttons.GcLabel();
@@ -100,7 +100,7 @@ namespace Ns.Controls.DB.UI
             // 
             // btnSelectLinkItemSetting
             // 
-            this.btnSelectLinkItemSetting.ApplyStyle = Ns.Controls.DB.UI.ucButton.ButtonStyle.非選択ボタン;
+            this.btnSelectLinkItemSetting.ApplyStyle = Ns.Controls.ucButton.ButtonStyle.非選択ボタン;
             this.btnSelectLinkItemSetting.BackColor = System.Drawing.SystemColors.Control;
             this.btnSelectLinkItemSetting.BackColorSet.Disable = System.Drawing.SystemColors.ControlDark;
             this.btnSelectLinkItemSetting.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
@@ -114,7 +114,7 @@ namespace Ns.Controls.DB.UI
             this.btnSelectLinkItemSetting.IconColorSet.Hover = System.Drawing.Color.White;
             this.btnSelectLinkItemSetting.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnSelectLinkItemSetting.IconColorSet.Selected = System.Drawing.Color.White;
-            this.btnSelectLinkItemSetting.IconKey = Ns.Controls.DB.UI.IconKey.ADD;
+            this.btnSelectLinkItemSetting.IconKey = Ns.Common.IconKey.ADD;
             this.btnSelectLinkItemSetting.IconSize = new System.Drawing.Size(20, 20);
             this.btnSelectLinkItemSetting.Location = new System.Drawing.Point(30, 135);
             this.btnSelectLinkItemSetting.Margin = new System.Windows.Forms.Padding(0);
@@ -132,7 +132,7 @@ namespace Ns.Controls.DB.UI
             // 
             // btnLinkRelease
             // 
-            this.btnLinkRelease.ApplyStyle = Ns.Controls.DB.UI.ucButton.ButtonStyle.非選択ボタン;
+            this.btnLinkRelease.ApplyStyle = Ns.Controls.ucButton.ButtonStyle.非選択ボタン;
             this.btnLinkRelease.BackColor = System.Drawing.SystemColors.Control;
             this.btnLinkRelease.BackColorSet.Disable = System.Drawing.SystemColors.ControlDark;
             this.btnLinkRelease.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
@@ -146,7 +146,7 @@ namespace Ns.Controls.DB.UI
             this.btnLinkRelease.IconColorSet.Hover = System.Drawing.Color.White;
             this.btnLinkRelease.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnLinkRelease.IconColorSet.Selected = System.Drawing.Color.White;
-            this.btnLinkRelease.IconKey = Ns.Controls.DB.UI.IconKey.ADD;
+            this.btnLinkRelease.IconKey = Ns.Common.IconKey.ADD;
             this.btnLinkRelease.IconSize = new System.Drawing.Size(20, 20);
             this.btnLinkRelease.Location = new System.Drawing.Point(211, 135);
             this.btnLinkRelease.Margin = new System.Windows.Forms.Padding(0);
@@ -190,7 +190,7 @@ namespace Ns.Controls.DB.UI
             // btnSaveLinkItemSetting
             // 
             this.btnSaveLinkItemSetting.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnSaveLinkItemSetting.ApplyStyle = Ns.Controls.DB.UI.ucButton.ButtonStyle.非選択ボタン;
+            this.btnSaveLinkItemSetting.ApplyStyle = Ns.Controls.ucButton.ButtonStyle.非選択ボタン;
             this.btnSaveLinkItemSetting.BackColor = System.Drawing.SystemColors.Control;
             this.btnSaveLinkItemSetting.BackColorSet.Disable = System.Drawing.SystemColors.ControlDark;
             this.btnSaveLinkItemSetting.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
@@ -204,7 +204,7 @@ namespace Ns.Controls.DB.UI
             this.btnSaveLinkItemSetting.IconColorSet.Hover = System.Drawing.Color.White;
             this.btnSaveLinkItemSetting.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnSaveLinkItemSetting.IconColorSet.Selected = System.Drawing.Color.White;
-            this.btnSaveLinkItemSetting.IconKey = Ns.Controls.DB.UI.IconKey.ADD;
+            this.btnSaveLinkItemSetting.IconKey = Ns.Common.IconKey.ADD;
             this.btnSaveLinkItemSetting.IconSize = new System.Drawing.Size(20, 20);
             this.btnSaveLinkItemSetting.Location = new System.Drawing.Point(690, 10);
             this.btnSaveLinkItemSetting.Margin = new System.Windows.Forms.Padding(0, 10, 20, 10);
@@ -224,7 +224,7 @@ namespace Ns.Controls.DB.UI
             // 
             this.btnImportStart.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnImportStart.ApplyStyle = Ns.Controls.DB.UI.ucButton.ButtonStyle.アクティブボタン;
+            this.btnImportStart.ApplyStyle = Ns.Controls.ucButton.ButtonStyle.アクティブボタン;
             this.btnImportStart.BackColor = System.Drawing.SystemColors.Control;
             this.btnImportStart.BackColorSet.Disable = System.Drawing.Color.FromArgb(((int)(((byte)(35)))), ((int)(((byte)(37)))), ((int)(((byte)(65)))));
             this.btnImportStart.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(42)))), ((int)(((byte)(73)))), ((int)(((byte)(130)))));
@@ -238,7 +238,7 @@ namespace Ns.Controls.DB.UI
             this.btnImportStart.IconColorSet.Hover = System.Drawing.Color.Empty;
             this.btnImportStart.IconColorSet.Normal = System.Drawing.Color.White;
             this.btnImportStart.IconColorSet.Selected = System.Drawing.Color.Empty;
-            this.btnImportStart.IconKey = Ns.Controls.DB.UI.IconKey.ADD;
+            this.btnImportStart.IconKey = Ns.Common.IconKey.ADD;
             this.btnImportStart.IconSize = new System.Drawing.Size(20, 20);
             this.btnImportStart.Location = new System.Drawing.Point(820, 10);
             this.btnImportStart.Margin = new System.Windows.Forms.Padding(0, 10, 20, 10);
@@ -256,7 +256,7 @@ namespace Ns.Controls.DB.UI
             // 
             // btnCancel
             // 
-            this.btnCancel.ApplyStyle = Ns.Controls.DB.UI.ucButton.ButtonStyle.非選択ボタン;
+            this.btnCancel.ApplyStyle = Ns.Controls.ucButton.ButtonStyle.非選択ボタン;
             this.btnCancel.BackColor = System.Drawing.SystemColors.Control;
             this.btnCancel.BackColorSet.Disable = System.Drawing.SystemColors.ControlDark;
             this.btnCancel.BackColorSet.Hover = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
@@ -270,7 +270,7 @@ namespace Ns.Controls.DB.UI
             this.btnCancel.IconColorSet.Hover = System.Drawing.Color.White;
             this.btnCancel.IconColorSet.Normal = System.Drawing.Color.FromArgb(((int)(((byte)(65)))), ((int)(((byte)(109)))), ((int)(((byte)(191)))));
             this.btnCancel.IconColorSet.Selected = System.Drawing.Color.White;
-            this.btnCancel.IconKey = Ns.Controls.DB.UI.IconKey.ADD;
+            this.btnCancel.IconKey = Ns.Common.IconKey.ADD;
             this.btnCancel.IconSize = new System.Drawing.Size(20, 20);
             this.btnCancel.Location = new System.Drawing.Point(20, 10);
             this.btnCancel.Margin = new System.Windows.Forms.Padding(20, 10, 0, 10);

@@ -14,6 +14,8 @@ using GrapeCity.Win.Editors;
 using Ns.Common;
 using Ns.Common.Enums;
 using Ns.Spread;
+using Galvetix.Controls.DB.UI;
+using Galvetix.Spread;
 
 namespace Ns.Controls.DB.UI
 {
@@ -341,7 +343,7 @@ namespace Ns.Controls.DB.UI
             spImportData.ActiveSheet.ColumnCount = spImportData.ActiveSheet.GetLastNonEmptyColumn(NonEmptyItemFlag.Data) + 1;
             try
             {
-                DtImportData = spImportData.ActiveSheet.ConvertSpreadToDataTable(idxStartRowHandling);
+                DtImportData = NsSpread.ConvertSpreadToDataTable(spImportData.ActiveSheet, idxStartRowHandling);
             }
             catch (DuplicateNameException e)
             {
@@ -376,7 +378,7 @@ namespace Ns.Controls.DB.UI
             string targetSetting = GetLinkState(idxLinkItemRow);
             if (targetSetting == null || targetSetting == "")
             {
-                div = GetLinkSetting(idxLinkItemRow).Split(",");
+                div = GetLinkSetting(idxLinkItemRow).Split(',');
                 foreach (string s in div)
                 {
                     switch (s)
@@ -385,7 +387,7 @@ namespace Ns.Controls.DB.UI
                             // The parent/child column lists row indexes of this link list. If any
                             // of them is already linked, the link is refused. Otherwise they are
                             // shown in silver as not linkable.
-                            divs = GetLinkParentChild(idxLinkItemRow).Split(",");
+                            divs = GetLinkParentChild(idxLinkItemRow).Split(',');
                             foreach (string c in divs)
                             {
                                 if (dicLink.ContainsKey(NsConvert.toInt(c)))
@@ -405,7 +407,7 @@ namespace Ns.Controls.DB.UI
                             break;
                         case "4":
                             // Same rule as code 3, reported as ErrorChild.
-                            divs = GetLinkParentChild(idxLinkItemRow).Split(",");
+                            divs = GetLinkParentChild(idxLinkItemRow).Split(',');
                             foreach (string c in divs)
                             {
                                 if (dicLink.ContainsKey(NsConvert.toInt(c)))
@@ -448,7 +450,7 @@ namespace Ns.Controls.DB.UI
             }
             else
             {
-                div = GetLinkSetting(idxLinkItemRow).Split(",");
+                div = GetLinkSetting(idxLinkItemRow).Split(',');
                 // Codes 5 to 8 allow joining more than one import column into this item. Any other
                 // already-linked row returns ErrorMulti.
                 if (div.Contains("5") || div.Contains("6") || div.Contains("8") || div.Contains("7"))
@@ -497,6 +499,17 @@ namespace Ns.Controls.DB.UI
         /// 個人マスターと取込みデータの紐づけを解除する
         /// </summary>
         /// <param name="idxImportDataRow">取込データ一覧行</param>
+        private ActiveRowChangeType ReleaseProcess(int idxLinkItemRow, bool stay)
+        {
+            // Releases a linked item row: every import row linked to it is released as
+            // ReleaseProcess_OLD does. A release by button moves on to the next item row.
+            foreach (int idxImportDataRow in new List<int>(dicLink[idxLinkItemRow]))
+            {
+                ReleaseProcess_OLD(idxImportDataRow);
+            }
+            return stay ? ActiveRowChangeType.None : ActiveRowChangeType.LinkChange;
+        }
+
         private void ReleaseProcess_OLD(int idxImportDataRow)
         {
             SheetView sheetLink = new SheetView();
@@ -510,13 +523,13 @@ namespace Ns.Controls.DB.UI
             var relationsList = dicLink.Where(pair => pair.Value.Contains(idxImportDataRow)).Select(pair => pair.Key).ToList();
             foreach (int idxLinkItemRow in relationsList)
             {
-                div = GetLinkSetting(idxLinkItemRow).Split(",");
+                div = GetLinkSetting(idxLinkItemRow).Split(',');
                 foreach (string s in div)
                 {
                     switch (s)
                     {
                         case "3":
-                            div = GetLinkParentChild(idxLinkItemRow).Split(",");
+                            div = GetLinkParentChild(idxLinkItemRow).Split(',');
                             foreach (string c in div)
                             {
                                 for (int k = 0; k <= sheetLink.Columns.Count - 1; k++)
@@ -528,10 +541,10 @@ namespace Ns.Controls.DB.UI
                             }
                             break;
                         case "4":
-                            div = GetLinkParentChild(idxLinkItemRow).Split(",");
+                            div = GetLinkParentChild(idxLinkItemRow).Split(',');
                             foreach (string c in div)
                             {
-                                div = GetLinkParentChild(NsConvert.toInt(c)).Split(",");
+                                div = GetLinkParentChild(NsConvert.toInt(c)).Split(',');
                                 if (div != null && div.Length >= 1)
                                 {
                                     foreach (string i in div)
@@ -643,7 +656,7 @@ namespace Ns.Controls.DB.UI
 
             for (int i = 0; i <= sheetLink.Rows.Count - 1; i++)
             {
-                if (GetLinkSetting(i).Split(",").Contains("2"))
+                if (GetLinkSetting(i).Split(',').Contains("2"))
                 {
                     list.Add(i);
                 }
@@ -710,7 +723,7 @@ namespace Ns.Controls.DB.UI
         private List<string> GetTargetSetting(int target)
         {
             var value = spLinkItemList.ActiveSheet.Cells[target, idxColLinkSetting].Value;
-            return NsConvert.toString(value).Split(",").ToList();
+            return NsConvert.toString(value).Split(',').ToList();
         }
         /// <summary>
         /// 個人マスタードロップ時の設定を取得
@@ -720,7 +733,7 @@ namespace Ns.Controls.DB.UI
         private List<string> GetLinkClass(int target)
         {
             var value = spLinkItemList.ActiveSheet.Cells[target, idxColLinkSetting].Value;
-            return NsConvert.toString(value).Split(",").ToList();
+            return NsConvert.toString(value).Split(',').ToList();
         }
         /// <summary>
         /// 個人マスターの紐づけられている項目名を取得

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Ns.Common;
+using Galvetix.Controls.DB.UI;
 
 namespace Ns.Controls.DB.UI
 {

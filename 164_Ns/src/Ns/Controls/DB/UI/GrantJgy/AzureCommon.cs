@@ -7,6 +7,8 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Ns.Utility;
 using NLog;
+using Galvetix.Utility;
+using Ns.Common;
 
 namespace Ns.Controls.DB.UI.GrantJgy
 {
@@ -121,7 +123,7 @@ namespace Ns.Controls.DB.UI.GrantJgy
         private static async Task<DataTable> GetCustomerAccountData(string customerId)
         {
             //認証情報
-            var azureCredential = await new CredentialHelper().GetToken(CledentialStoreTarget.AZURE);
+            var azureCredential = await new CredentialHelper().GetToken(CledentialStoreTarget.Graph);
             string? accessToken = azureCredential?.Token;
 
             // A missing token is sent as an empty bearer value; the request then fails at the

@@ -2,12 +2,14 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread;
 using Ns.Common;
 using Ns.Common.Enums;
-using Ns.Controls.DB.UI.GrantJgy.Controller.@base;
-using Ns.Controls.DB.UI.GrantJgy.Model;
+using Galvetix.Controls.DB.UI.GrantJgy.Controller.@base;
+using Galvetix.Controls.DB.UI.GrantJgy.Model;
 using Ns.Spread;
 using Ns.Utility;
 using Ns.Utility.Provider.Common;
 using System.Data;
+using Galvetix.Utility;
+using Galvetix.Controls.DB.UI.GrantJgy.Controller;
 
 namespace Ns.Controls.DB.UI.GrantJgy
 {
@@ -104,12 +106,12 @@ namespace Ns.Controls.DB.UI.GrantJgy
             // ユーザーモードにする
             nowProcType = "1";
             // 選択用スプレッド列の見出し文字初期化 → 中でUserIdで再描画される
-            spSelectorList.SetSpreadStyle(canCopy: true, canFilter: true, canFix: true, isFormSpreadButtonsVisible: false, isSortButtonsVisible: false, isNotReadGrid: true, isRowSortingEnabled: false, isBannedSelection: false);
+            spSelectorList.SetSpreadStyle(AllowOrder: false);
             // Selection styling is turned off because the selected entry is shown by the row
             // background set in SetSelectingRowHighlight.
             spSelectorList.ActiveSheet.SelectionStyle = SelectionStyles.None;
             spSelectorList.CellClick += SpSelectorList_CellClick;
-            spAuthorityList.SetSpreadStyle(canCopy: true, canFilter: true, canFix: true, isFormSpreadButtonsVisible: false, isSortButtonsVisible: false, isNotReadGrid: true, isRowSortingEnabled: false, isBannedSelection: false);
+            spAuthorityList.SetSpreadStyle(AllowOrder: false);
             // Save and Back stay hidden until the load finishes, so neither can act on a grid
             // whose BeforeEditData is not yet set.
             btnBack.Visible = false;
@@ -129,10 +131,10 @@ namespace Ns.Controls.DB.UI.GrantJgy
             // 事業所モードにする
             nowProcType = "2";
             // 選択用スプレッド列の見出し文字初期化 → 中でUserIdで再描画される
-            spSelectorList.SetSpreadStyle(canCopy: true, canFilter: true, canFix: true, isFormSpreadButtonsVisible: false, isSortButtonsVisible: false, isNotReadGrid: true, isRowSortingEnabled: false, isBannedSelection: false);
+            spSelectorList.SetSpreadStyle(AllowOrder: false);
             spSelectorList.ActiveSheet.SelectionStyle = SelectionStyles.None;
             spSelectorList.CellClick += SpSelectorList_CellClick;
-            spAuthorityList.SetSpreadStyle(canCopy: true, canFilter: true, canFix: true, isFormSpreadButtonsVisible: false, isSortButtonsVisible: false, isNotReadGrid: true, isRowSortingEnabled: false, isBannedSelection: false);
+            spAuthorityList.SetSpreadStyle(AllowOrder: false);
             btnBack.Visible = false;
             btnSave.Visible = false;
 
@@ -790,7 +792,7 @@ namespace Ns.Controls.DB.UI.GrantJgy
                 // empty label at index 2 becomes "Column3". The diff keys in GetDifferenceProc and
                 // the field reads in the save methods depend on these names.
                 var columnName = sheet.Columns[col].CellType is CheckBoxCellType ? "権限有無" : sheet.Columns[col].Label;
-                columnName = columnName.StartsWith('@') ? columnName[1..] : columnName;
+                columnName = columnName.StartsWith("@") ? columnName.Substring(1) : columnName;
                 if (string.IsNullOrEmpty(columnName))
                 {
                     columnName = $"Column{col + 1}";  // ヘッダーが空の場合はデフォルトの列名を生成
@@ -966,7 +968,7 @@ namespace Ns.Controls.DB.UI.GrantJgy
             }
             else
             {
-                column.Width = minimumWid;
+                column.Width = (int)minimumWid;
             }
         }
 

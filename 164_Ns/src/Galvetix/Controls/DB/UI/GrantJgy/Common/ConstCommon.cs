@@ -1,4 +1,4 @@
-using Galvetix.Common;
+using Ns.Common;
 using Galvetix.Controls.DB.UI.GrantJgy.Model;
 using Galvetix.Utility;
 using System.Reflection.Emit;

@@ -1,9 +1,9 @@
 using Galvetix.Controls.DB.UI.GrantJgy.Model;
 using Galvetix.Controls.DB.UI.GrantJgy.Controller.@base;
-using Galvetix.Utility.Provider.Common;
+using Ns.Utility.Provider.Common;
 using System.Data;
 using System.Text;
-using Galvetix.Common;
+using Ns.Common;
 
 namespace Galvetix.Controls.DB.UI.GrantJgy.Controller
 {

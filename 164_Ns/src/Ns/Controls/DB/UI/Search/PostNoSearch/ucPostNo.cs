@@ -3,6 +3,7 @@ using Ns.Common;
 using Ns.Common.Data;
 using Ns.Common.Function;
 using Ns.Controls.DB.UI.Search.PostNoSearch.Model;
+using Galvetix.Controls.DB.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 using Galvetix.Controls.DB.UI.GrantJgy.Model;
-using Galvetix.Utility.Provider.Common;
+using Ns.Utility.Provider.Common;
 using System.Data;
-using Galvetix.Common;
+using Ns.Common;
 using System.Text;
 
 namespace Galvetix.Controls.DB.UI.GrantJgy.Controller.@base

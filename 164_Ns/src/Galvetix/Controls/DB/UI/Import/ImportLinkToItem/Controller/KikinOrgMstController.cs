@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Threading.Tasks;
-using Galvetix.Common;
-using Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base;
-using Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model;
-using Galvetix.Spread.Extensions;
-using Galvetix.Utility.Provider.Common;
+using Ns.Common;
+using Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base;
+using Ns.Controls.DB.UI.Import.ImportLinkToItem.Model;
+using Ns.Utility.Provider.Common;
 
 namespace Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller
 {

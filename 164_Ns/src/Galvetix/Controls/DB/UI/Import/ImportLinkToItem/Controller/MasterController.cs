@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Threading.Tasks;
-using Galvetix.Utility.Provider.Common;
+using Ns.Utility.Provider.Common;
 
 namespace Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller
 {
@@ -58,7 +58,7 @@ namespace Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller
             try
             {
                 await dbCon.Open();
-                return await dbCon.GetDataAsync(sbSQL.ToString()) ?? new DataTable();
+                return await dbCon.GetDataAsync(sbSQL.ToString(), new Dictionary<string, object>()) ?? new DataTable();
             }
             finally
             {

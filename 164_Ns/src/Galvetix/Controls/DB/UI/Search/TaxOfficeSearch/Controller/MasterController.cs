@@ -8,10 +8,10 @@ using System.Data;
 using NLog;
 using Newtonsoft.Json;
 
-using Galvetix.Utility.Provider.Common;
+using Ns.Utility.Provider.Common;
 
 using Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Model;
-using Galvetix.Common;
+using Ns.Common;
 
 namespace Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Controller
 {
@@ -36,7 +36,7 @@ namespace Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Controller
 			{
 				await dbCon.Open();
 
-				DataTable? dt = await dbCon.GetDataAsync(sb: sb.ToString(), queryParameters: new Dictionary<string, object?>());
+				DataTable? dt = await dbCon.GetDataAsync(sb.ToString(), new Dictionary<string, object>());
 
 				// A null result becomes an empty table, so these methods never return null.
 				if (dt == null)
@@ -79,7 +79,7 @@ namespace Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Controller
 			{
 				await dbCon.Open();
 
-				DataTable? dt = await dbCon.GetDataAsync(sb: sb.ToString(), queryParameters: new Dictionary<string, object?>());
+				DataTable? dt = await dbCon.GetDataAsync(sb.ToString(), new Dictionary<string, object>());
 
 				if (dt == null)
 				{
@@ -128,7 +128,7 @@ namespace Galvetix.Controls.DB.UI.Search.TaxOfficeSearch.Controller
 			{
 				await dbCon.Open();
 
-				DataTable? dt = await dbCon.GetDataAsync(sb: sb.ToString(), queryParameters: new Dictionary<string, object?>());
+				DataTable? dt = await dbCon.GetDataAsync(sb.ToString(), new Dictionary<string, object>());
 
 				if (dt == null)
 				{

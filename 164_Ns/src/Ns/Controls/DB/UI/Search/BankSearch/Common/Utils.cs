@@ -1,5 +1,4 @@
 using Ns.Common;
-using Ns.Common.IbisLogic;
 using Ns.Controls;
 using System;
 using System.ComponentModel;

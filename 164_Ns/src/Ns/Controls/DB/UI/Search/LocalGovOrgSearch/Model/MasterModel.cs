@@ -1,5 +1,4 @@
 using Ns.Common;
-using Ns.Common.IbisLogic;
 using Ns.Common.Interface;
 
 namespace Ns.Controls.DB.UI.Search.LocalGovOrgSearch.Model

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using Galvetix.Utility.Provider.Common;
-using Galvetix.Common;
-using Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Model;
-namespace Galvetix.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base
+using Ns.Utility.Provider.Common;
+using Ns.Common;
+using Ns.Controls.DB.UI.Import.ImportLinkToItem.Model;
+namespace Ns.Controls.DB.UI.Import.ImportLinkToItem.Controller.@base
 {
     /// <summary>
     /// Data access for the health insurance society master table, keyed by CustomerId and 健保組合SEQ.
