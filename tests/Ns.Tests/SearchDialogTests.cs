@@ -1,0 +1,70 @@
+using System;
+using System.Data;
+using System.Reflection;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using Galvetix.Spread;
+using Ns.Controls.DB.UI;
+using Xunit;
+
+namespace Ns.Tests
+{
+    public class SearchDialogTests
+    {
+        /// <summary>The rows MasterController.searchFinance returns (金融機関マスタ joined with its branches).</summary>
+        private static DataTable Banks()
+        {
+            var table = new DataTable();
+            foreach (string column in new[] { "全銀コード", "金融機関名称", "金融機関カナ名", "全銀支店コード", "金融機関支店名称", "金融機関支店カナ名" })
+                table.Columns.Add(column);
+            table.Rows.Add("0001", "みずほ銀行", "ﾐｽﾞﾎ", "001", "東京営業部", "ﾄｳｷｮｳ");
+            table.Rows.Add("0005", "三菱ＵＦＪ銀行", "ﾐﾂﾋﾞｼﾕｰｴﾌｼﾞｴｲ", "002", "丸の内支店", "ﾏﾙﾉｳﾁ");
+            return table;
+        }
+
+        [Fact]
+        public void BankSearchShowsTheFoundBranchesAndADoubleClickPicksOne()
+        {
+            using (var host = new Form { Size = new System.Drawing.Size(1000, 700) })
+            {
+                var search = new NsBankSearch();
+                host.Controls.Add(search);
+                host.Show();
+                bool closed = false;
+                search.spDoubleClick_FormClose_Eve += (s, e) => closed = true;
+
+                // the grid is filled the way the search button fills it with the controller's rows
+                RalraNo grid = UiHelper.Find<RalraNo>(search, "spList");
+                NsSpread.SetSpreadData(ref grid, Banks());
+                Assert.Equal(2, grid.ActiveSheet.RowCount);
+                Assert.Equal("丸の内支店", grid.ActiveSheet.Cells[1, 4].Text);
+
+                System.Drawing.Rectangle cell = grid.GetCellRectangle(1, 2);
+                UiHelper.Mouse(grid, "OnMouseDoubleClick", cell.X + 2, cell.Y + 2, 2);
+
+                Assert.True(search.booNormalEnd);
+                Assert.True(closed);
+                Assert.Equal("0005", search.valueBankCode);
+                Assert.Equal("三菱ＵＦＪ銀行", search.valueBankName);
+                Assert.Equal("002", search.valueBranchCode);
+                Assert.Equal("ﾏﾙﾉｳﾁ", search.valueBranchNameKana);
+            }
+        }
+
+        [Fact]
+        public void BankSearchWithoutNamesWarnsAndSearchesNothing()
+        {
+            using (var host = new Form())
+            {
+                var search = new NsBankSearch();
+                host.Controls.Add(search);
+                host.Show();
+                var button = UiHelper.Find<Ns.Controls.ucButton>(search, "btnSearch");
+                var dialogs = UiHelper.AnswerDialogs(host, () => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty }));
+                Assert.Single(dialogs);
+                Assert.Contains("銀行名または支店名を入力してください。", dialogs[0]);
+                Assert.False(search.booNormalEnd);
+            }
+        }
+    }
+}
