@@ -44,6 +44,22 @@ namespace GrapeCity.Enterprise.Data.Expressions
         /// </summary>
         Error,
         Auto,
+        /// <summary>
+        /// Expression is text shown as it is (formats, labels); a constant is kept as a string.
+        /// </summary>
+        Text,
+        /// <summary>
+        /// Expression evaluates to a string (prompts).
+        /// </summary>
+        StringEvaluation,
+        /// <summary>
+        /// Expression is a number of any kind.
+        /// </summary>
+        Numeric,
+        /// <summary>
+        /// Expression is the name of an enumeration value.
+        /// </summary>
+        Enum,
         Number = Float,
     }
 }
