@@ -31,14 +31,14 @@ namespace GrapeCity.QuaveRen.PageReportModel
             _dynamicColumns.Parent = this;
 
             // must attach event so that when StaticColumn added - we set StaticColumn.Parent = this
-            StaticColumns.ItemAdded += new ItemAddedHandler<StaticRowColumn>(this.StaticColumns_ItemAdded);
+            StaticColumns.ItemAdded += new CollectionItemAddedHandler<StaticRowColumn>(this.StaticColumns_ItemAdded);
         }
 
         /// <summary>
         /// Items added to StaticColumns get this grouping as parent, which their scope lookups rely
         /// on.
         /// </summary>
-        void StaticColumns_ItemAdded(object sender, ItemEventArgs<StaticRowColumn> e)
+        void StaticColumns_ItemAdded(object sender, ItemChangeArgs<StaticRowColumn> e)
         {
             e.Value.Parent = this;
         }

@@ -127,7 +127,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			// make the report invalid.
 			if (Parent is ColumnGrouping)
 			{
-				if (Grouping.PageBreakAtEnd || Grouping.PageBreakAtStart)
+				// This model keeps the grouping's page breaks in PageBreak.BreakLocation (the
+				// PageBreakAtStart and PageBreakAtEnd flags are folded into it when read).
+				if (Grouping.PageBreak != null && Grouping.PageBreak.BreakLocation != BreakLocation.None)
 				{
 					string message = Resources.MatrixPageBreaksIgnored;
 					entries.Add(new ValidationEntry(Severity.Warning, message, this));

@@ -146,7 +146,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     AntiAliasing,
                 })
                 .Concat(PageBreak.IfNotNull(pageBreak => new[] { pageBreak.Disabled, pageBreak.ResetPageNumber }) ?? Enumerable.Empty<ExpressionInfo>())
-                .Concat(MapBorderSkin.IfNotNull(borderSkin =>
+                .Concat(GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(MapBorderSkin, borderSkin =>
                     borderSkin.Style?.GetExpressions().Append(borderSkin.MapBorderSkinType)) ?? Enumerable.Empty<ExpressionInfo>())
                 .Concat(ActionInfo?.GetExpressions() ?? Enumerable.Empty<ExpressionInfo>())
                 .Concat(subItems.Where(subItem => subItem != null)

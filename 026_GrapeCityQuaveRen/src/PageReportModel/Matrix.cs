@@ -45,26 +45,26 @@ namespace GrapeCity.QuaveRen.PageReportModel
             // set directly.
             _corner.Parent = this;
             // must attach event so that when MatrixRows added - we set MatrixRow.Parent = this
-            MatrixRows.ItemAdded += new ItemAddedHandler<MatrixRow>(this.MatrixRows_ItemAdded);
-            ColumnGroupings.ItemAdded += new ItemAddedHandler<ColumnGrouping>(this.ColumnGroupings_ItemAdded);
-            RowGroupings.ItemAdded += new ItemAddedHandler<RowGrouping>(this.RowGroupings_ItemAdded);
+            MatrixRows.ItemAdded += new CollectionItemAddedHandler<MatrixRow>(this.MatrixRows_ItemAdded);
+            ColumnGroupings.ItemAdded += new CollectionItemAddedHandler<ColumnGrouping>(this.ColumnGroupings_ItemAdded);
+            RowGroupings.ItemAdded += new CollectionItemAddedHandler<RowGrouping>(this.RowGroupings_ItemAdded);
         }
 
         /// <summary>
         /// Items added to MatrixRows get this matrix as parent; Components and scope lookups rely
         /// on Parent being set.
         /// </summary>
-        private void MatrixRows_ItemAdded(object sender, ItemEventArgs<MatrixRow> e)
+        private void MatrixRows_ItemAdded(object sender, ItemChangeArgs<MatrixRow> e)
         {
             e.Value.Parent = this;
         }
 
-        private void ColumnGroupings_ItemAdded(object sender, ItemEventArgs<ColumnGrouping> e)
+        private void ColumnGroupings_ItemAdded(object sender, ItemChangeArgs<ColumnGrouping> e)
         {
             e.Value.Parent = this;
         }
 
-        private void RowGroupings_ItemAdded(object sender, ItemEventArgs<RowGrouping> e)
+        private void RowGroupings_ItemAdded(object sender, ItemChangeArgs<RowGrouping> e)
         {
             e.Value.Parent = this;
         }

@@ -68,7 +68,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 			{
 				// The value must name a BorderDrawingStyle member; "Transparent" is passed as an
 				// extra accepted value.
-				ArgumentValidator.ValidateEnum(value, typeof (BorderDrawingStyle), "Transparent");
+				ArgumentValidator.ValidateEnum(value, typeof (BorderDrawingStyle), new[] { "Transparent" });
 				_style = value;
 			}
 		}

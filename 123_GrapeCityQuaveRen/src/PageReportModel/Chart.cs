@@ -213,7 +213,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				}
 				catch
 				{
-					return ChartPalette.Default;
+					return PageReportModel.ChartPalette.Default;
 				}
 			}
 			set

@@ -100,7 +100,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		/// Enumerator
 		/// </summary>
 		/// <returns></returns>
-		public IEnumerator GetEnumerator()
+		IEnumerator IEnumerable.GetEnumerator()
 		{
 			return this._components.GetEnumerator();
 		}

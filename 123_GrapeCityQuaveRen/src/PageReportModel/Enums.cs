@@ -148,4 +148,17 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
 		ValidationEntry[] Validate(ValidationContext context);
 	}
+
+	/// <summary>How an image is placed across its box (HorizontalAlignment); Left is the default.</summary>
+	internal enum HorizontalAlignment { Left, Center, Right }
+
+	/// <summary>The calendars of the report definition language (Calendar); Gregorian is the default.</summary>
+	internal enum CalendarType
+	{
+		Gregorian, GregorianArabic, GregorianMiddleEastFrench, GregorianTransliteratedEnglish, GregorianTransliteratedFrench,
+		GregorianUSEnglish, Hebrew, Hijri, Japanese, Korea, Taiwan, ThaiBuddhist
+	}
+
+	/// <summary>How a background image is repeated (BackgroundRepeat in the 2005 dialect); Repeat is the default.</summary>
+	internal enum BackgroundRepeatType { Repeat, NoRepeat, RepeatX, RepeatY }
 }

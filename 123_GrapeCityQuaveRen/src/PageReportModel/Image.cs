@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             set
             {
                 // Additional runtime validation.
-                value.ValidateEnum(typeof(VerticalAlign));
+                ValidationUtils.ValidateEnum(value, typeof(VerticalAlign));
 
                 _verticalAlignment = value;
             }
@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             set
             {
                 // Additional runtime validation.
-                value.ValidateEnum(typeof(HorizontalAlignment));
+                ValidationUtils.ValidateEnum(value, typeof(PageReportModel.HorizontalAlignment));
 
                 _horizontalAlignment = value;
             }

@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			return _resources.GetEnumerator();
 		}
 
-		public System.Collections.IEnumerator GetEnumerator() {
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
 			return ((IEnumerable<KeyValuePair<string, LocalizationResource>>)this).GetEnumerator();
 		}
 

@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             {
                 // Each margin setter passes the value through ValidateLength before storing it,
                 // and stores what that returns. All four margins behave the same way.
-                _leftMargin = value.ValidateLength();
+                _leftMargin = ValidationUtils.ValidateLength(value);
             }
         }
 
@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             }
             set
             {
-                _rightMargin = value.ValidateLength();
+                _rightMargin = ValidationUtils.ValidateLength(value);
             }
         }
 
@@ -131,7 +131,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             }
             set
             {
-                _topMargin = value.ValidateLength();
+                _topMargin = ValidationUtils.ValidateLength(value);
             }
         }
 
@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             }
             set
             {
-                _bottomMargin = value.ValidateLength();
+                _bottomMargin = ValidationUtils.ValidateLength(value);
             }
         }
 	}

@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		}
 
 		/// <include file="Documentation/doc.xml" path="doc/GetEnumerator/*" />
-		public System.Collections.IEnumerator GetEnumerator()
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
 			return _list.GetEnumerator();
 		}

@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// As this class is generated, manual changes might be overwritten.
         /// </summary>
         /// <returns></returns>
-        public IEnumerator GetEnumerator() => _list.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => _list.GetEnumerator();
 
 
         /// <summary>

@@ -136,7 +136,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// </summary>
         /// <param name="components">Enumerable collection of components.</param>
         /// <returns>Enumerable collection of report items.</returns>
-        internal static System.Collections.IEnumerable GetReportItemsFromScopeRecursively(System.Collections.IEnumerable components)
+        internal static System.Collections.IEnumerable GetReportItemsFromScopeRecursively(this System.Collections.IEnumerable components)
         {
             // Scope definitions are skipped entirely and not descended into, while containers that
             // are not scopes are expanded. The result order is not tree order, because a stack
@@ -202,7 +202,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// </summary>
         /// <param name="reportComponent">The report component.</param>
         /// <returns>Report section the sprecified report component is placed in.</returns>
-        internal static IReportComponent GetParentSection(IReportComponent reportComponent)
+        internal static IReportComponent GetParentSection(this IReportComponent reportComponent)
         {
             // Stops at the nearest page header, footer or body; returns null when none is an
             // ancestor.
@@ -221,7 +221,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <param name="components">Collection of enumerable components to search in.</param>
         /// <param name="soughtReportItemName">Name of the report item to find.</param>
         /// <returns>Report item if such exists, otherwise null.</returns>
-        public static ReportItem FindReportItemRecursively(IEnumerable components, string soughtReportItemName)
+        public static ReportItem FindReportItemRecursively(this IEnumerable components, string soughtReportItemName)
         {
             // Depth-first search with the first match winning; names are compared
             // case-insensitively with the invariant culture.
@@ -367,7 +367,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// <param name="propertyName">Name of the property.</param>
         /// <param name="converter">Delegate used to convert string to T.</param>
         /// <returns>Array of localized all values.</returns>
-        public static T[] GetAllLocalizedValues<T>(ReportItem reportItem, string propertyName, FromStringConverter<T> converter)
+        public static T[] GetAllLocalizedValues<T>(this ReportItem reportItem, string propertyName, FromStringConverter<T> converter)
         {
             var report = reportItem.GetReportFromComponent();
 

@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             {
                 // Checks the expression against ShapeStyle before storing it; a value that fails
                 // the check leaves the previous style in place.
-                GrapeCity.QuaveRen.Core.Rdl.Serialization.ArgumentValidator.ValidateEnum(value, typeof(ShapeStyle));
+                GrapeCity.QuaveRen.Core.Rdl.Serialization.ArgumentValidator.ValidateEnum(value, typeof(GrapeCity.QuaveRen.Extensibility.Rendering.Components.ShapeStyle));
                 _shapeStyle = value;
             }
         }

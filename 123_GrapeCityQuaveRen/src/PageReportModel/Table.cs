@@ -239,7 +239,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                 bool hasHeaderOrFooter = false;
                 foreach (TableGroup tg in TableGroups)
                 {
-                    if (tg.Grouping.PageBreak.BreakLocation != BreakLocations.None)
+                    if (tg.Grouping.PageBreak.BreakLocation != BreakLocation.None)
                         hasBreakLocation = true;
                     if ((tg.Header != null && tg.Header.TableRows.Count > 0) ||
                          (tg.Footer != null && tg.Footer.TableRows.Count > 0))

@@ -342,7 +342,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	{
 		None,
 		Simple,
-		Real
+		Real,
+		Matte
 	}
 
 	public enum TickMark
@@ -375,6 +376,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum ValidationMode
 	{
 		BeforeProcessing,
+		/// <summary>Also checks the numbers of filters and queries (used by the newer model).</summary>
+		Strict,
 		DesignTime = 10
 	}
 

@@ -120,7 +120,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 			Header.SetHeaderDefault();
 			Footer.SetFooterDefault();
 			Legend.SetDefault();
-			Plots?.ForEach(x => x.SetDefault());
+			if (Plots != null) FunctionalExtensions.ForEach(Plots, x => x.SetDefault());
 			return this;
 		}
 
@@ -288,8 +288,8 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 			Style.FontSize = Chart.DefaultFontSize;
             // Null entries in the collections are skipped rather than failing the whole default
             // pass.
-            Legends?.ForEach(x => x?.SetDefault());
-			Axes?.ForEach(x => x?.SetDefault());
+            if (Legends != null) FunctionalExtensions.ForEach(Legends, x => x?.SetDefault());
+			if (Axes != null) FunctionalExtensions.ForEach(Axes, x => x?.SetDefault());
 			return this;
         }
     }

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
         /// Gets ExpressionValues from SimpleField
         /// </summary>
         [System.Obsolete("This method is obsolete, use GetFieldItems instead")]
-        public ExpressionInfo[] GetExpressions() => Field.Value.ToArray();
+        public ExpressionInfo[] GetExpressions() => Field.Items.Select(item => item.Value).ToArray();
 
         /// <summary>
         /// Gets or sets SimpleField

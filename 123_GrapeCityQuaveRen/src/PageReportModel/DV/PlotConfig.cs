@@ -6,6 +6,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel.DV
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Configuration options.
 	/// </summary>

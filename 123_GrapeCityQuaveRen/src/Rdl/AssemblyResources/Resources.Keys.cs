@@ -596,5 +596,17 @@ namespace GrapeCity.QuaveRen.Rdl.AssemblyResources {
                 return ResourceManager.GetString("eqh", Culture);
             }
         }
+    
+        internal static string Chart_NumericPropertyOutOfRange {
+            get {
+                return ResourceManager.GetString("Chart_NumericPropertyOutOfRange", Culture);
+            }
+        }
+
+        internal static string Chart_NumericPropertyLessThanZero {
+            get {
+                return ResourceManager.GetString("Chart_NumericPropertyLessThanZero", Culture);
+            }
+        }
     }
 }

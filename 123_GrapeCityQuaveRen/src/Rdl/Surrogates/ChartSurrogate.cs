@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {
+	using Action = GrapeCity.QuaveRen.PageReportModel.Action;
     using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
     /// <summary>

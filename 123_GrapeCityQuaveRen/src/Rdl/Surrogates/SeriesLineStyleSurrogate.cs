@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 						case "Default":
 							// The width is checked against the range 0.25 to 20 on read, so values
 							// outside that range never reach the model unchecked.
-							parent.Default = reader.ReadString().ValidateLengthExpression("Default", min:0.25f, max:20f);
+							parent.Default = SurrogateCommon.ValidateLengthExpression(reader.ReadString(), "Default", 0.25f, 20f);
 							break;
 						default:
 							reader.Skip();

@@ -483,7 +483,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
 			/// Passes any non-zero length and a zero in a unit other than points. Only a zero in
 			/// points, taken as the default, is dropped.
 			/// </summary>
-			public static Predicate<Length> SkipDefault = new Predicate<Length>(len => !len.IsZero || len.OriginalUnit != LengthUnit.Pt);
+			public static Predicate<Length> SkipDefault = new Predicate<Length>(len => !len.IsZero || len.OriginalUnit != Length.Unit.Points);
 			/// <summary>
 			/// Ignores the length and returns a fixed answer, so a decision made once can be mixed
 			/// in with per-value conditions.

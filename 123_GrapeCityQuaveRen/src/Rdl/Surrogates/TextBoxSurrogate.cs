@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {
+	using Action = GrapeCity.QuaveRen.PageReportModel.Action;
 	internal class TextBoxSurrogate : ReportItemSurrogate<TextBox>
 	{
 		protected IEnumerable<XElement> TextBoxParagraphs;

@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// container itself is not null-checked; passing null throws NullReferenceException.
 			if (container.Components != null)
 			{
-				IEnumerator components = container.Components.GetEnumerator();
+				IEnumerator components = ((IEnumerable)container.Components).GetEnumerator();
 				try
 				{
 					while (components.MoveNext())
@@ -194,7 +194,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// Unlike the container overload, a null collection yields an empty string.
 			if (items != null)
 			{
-				IEnumerator components = items.GetEnumerator();
+				IEnumerator components = ((IEnumerable)items).GetEnumerator();
 				try
 				{
 					while (components.MoveNext())

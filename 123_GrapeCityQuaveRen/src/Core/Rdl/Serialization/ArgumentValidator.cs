@@ -242,6 +242,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             }
         }
 
+        /// <summary>
+        /// A constant text angle must be a number of degrees from -360 to 360 (the range the
+        /// section report text wizard accepts); renderers fold it into one turn.
+        /// </summary>
+        public static void ValidateTextAngle(ExpressionInfo expression)
+        {
+            ValidateDouble(expression, -360, 360);
+        }
+
         public static void ValidateBoolean(ExpressionInfo expression)
         {
             if (expression == null || !expression.IsConstant)

@@ -820,7 +820,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             /// If length is zero value then false, otherwise true.
             /// </summary>
             public static Predicate<P.Length> SkipDefault =
-                (P.Length len) => !len.IsZero || len.OriginalUnit != P.Unit.Pixel;
+                (P.Length len) => !len.IsZero || len.OriginalUnit != P.Length.Unit.Points;
         }
 
         /// <summary>

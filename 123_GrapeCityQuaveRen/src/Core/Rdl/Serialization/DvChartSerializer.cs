@@ -14,6 +14,9 @@ using Filter = GrapeCity.QuaveRen.PageReportModel.Filter;
 using StartNewPage = GrapeCity.QuaveRen.PageReportModel.StartNewPage;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 using TickMark = GrapeCity.QuaveRen.PageReportModel.TickMark;
+using ChartType = GrapeCity.QuaveRen.PageReportModel.ChartType;
+using ChartPalette = GrapeCity.QuaveRen.PageReportModel.ChartPalette;
+using Position = GrapeCity.QuaveRen.PageReportModel.Position;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
     /// <summary>
     /// Orders items in layout order: by Top, then PageBreakAtStart, Height, Left, Width and
     /// LayerName. Used with ReportItemCollection.Sort.

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.QuaveRen.Rdl.Import;
 using GrapeCity.QuaveRen.Rdl.Persistence;
+using ISurrogate = GrapeCity.QuaveRen.Rdl.Surrogates.ISurrogate;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
