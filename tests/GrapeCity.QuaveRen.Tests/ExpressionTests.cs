@@ -66,6 +66,33 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void OperatorsConversionsAndMembersEvaluateWithoutAReport()
+		{
+			Assert.Equal(1L, ExpressionInfo.Parse("=10 Mod 3").EvalConst());
+			Assert.Equal(3L, ExpressionInfo.Parse("=7 \\ 2").EvalConst());
+			Assert.Equal(true, ExpressionInfo.Parse("=\"abc\" Like \"a*\"").EvalConst());
+			Assert.Equal(double.PositiveInfinity, ExpressionInfo.Parse("=1/0").EvalConst());
+			Assert.Equal(42, ExpressionInfo.Parse("=CInt(\"42\")").EvalConst());
+			Assert.Equal(5.0, ExpressionInfo.Parse("=CDbl(\"2.5\") * 2").EvalConst());
+			Assert.Equal("X", ExpressionInfo.Parse("=\"x\".ToUpper()").EvalConst());
+			// IIf evaluates only the branch it picks.
+			Assert.Equal("b", ExpressionInfo.Parse("=IIf(1 > 2, \"a\", \"b\")").EvalConst());
+		}
+
+		[Theory]
+		[InlineData("=Len(\"abc\")")]
+		[InlineData("=Mid(\"hello\", 2, 3)")]
+		[InlineData("=Format(1234.5, \"0.00\")")]
+		public void GlobalFunctionsNeedTheReportsContext(string text)
+		{
+			// Global functions are called on the running report's context; without one (a
+			// constant evaluation) they give nothing.
+			var expression = ExpressionInfo.Parse(text);
+			Assert.True(expression.IsValid());
+			Assert.Null(expression.EvalConst());
+		}
+
+		[Fact]
 		public void InvalidExpressionEvaluatesToNothing()
 		{
 			Assert.Null(ExpressionInfo.Parse("=1 +").EvalConst());
