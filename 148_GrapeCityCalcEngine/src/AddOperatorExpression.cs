@@ -195,17 +195,17 @@ namespace GrapeCity.CalcEngine
 
         internal override ExpressionFlags ReturnedType()
         {
-            return this.BinaryReturnedType();
+            return this.ReturnArrayOrOtherType();
         }
 
         internal override Expression AddImplicitIntersectionOperatorIfNeeded(FormulaEngine engine)
         {
-            return this.BinaryAddImplicitIntersectionOperatorIfNeeded(engine);
+            return this.AddImplicitIntersectionToThis(engine);
         }
 
         internal override Expression AddImplicitIntersectionOperator()
         {
-            return this.BinaryAddImplicitIntersectionOperator();
+            return this.AddImplicitIntersectionToChildren();
         }
 
         internal override bool ShouldWrapBySingleFunction(int expressionIndex)

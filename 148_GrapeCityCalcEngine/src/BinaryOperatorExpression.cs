@@ -735,8 +735,8 @@ namespace GrapeCity.CalcEngine
             if (firstOperand._valueType == ValueType.ValuesArray)
             {
                 var arrayConstants = firstOperand.GetValuesArray();
-                if (arrayConstants._mode == ArrayModes.NewArray)
-                    arrayConstants._mode = ArrayModes.Array;
+                if (arrayConstants._mode == ArrayConstants.ArrayMode.NewArray)
+                    arrayConstants._mode = ArrayConstants.ArrayMode.Array;
             }
             Value secondOperandLocal = context.Values[operandValue + 1];
             secondOperandLocal.SetValue(context, (PrimitiveValue)secondOperand);
@@ -744,8 +744,8 @@ namespace GrapeCity.CalcEngine
             if (secondOperand._valueType == ValueType.ValuesArray)
             {
                 var arrayConstants = secondOperand.GetValuesArray();
-                if (arrayConstants._mode == ArrayModes.NewArray)
-                    arrayConstants._mode = ArrayModes.Array;
+                if (arrayConstants._mode == ArrayConstants.ArrayMode.NewArray)
+                    arrayConstants._mode = ArrayConstants.ArrayMode.Array;
             }
 
             // Update mode per operand: 0 re-evaluates the operand expression for every row and
@@ -870,15 +870,15 @@ namespace GrapeCity.CalcEngine
             if (firstOperand._valueType == ValueType.ValuesArray)
             {
                 var arrayConstants = firstOperand.GetValuesArray();
-                if (arrayConstants._mode == ArrayModes.Array)
-                    arrayConstants._mode = ArrayModes.NewArray;
+                if (arrayConstants._mode == ArrayConstants.ArrayMode.Array)
+                    arrayConstants._mode = ArrayConstants.ArrayMode.NewArray;
             }
             firstOperand.IsSingleCellsEvaluating = false;
             if (secondOperand._valueType == ValueType.ValuesArray)
             {
                 var arrayConstants = secondOperand.GetValuesArray();
-                if (arrayConstants._mode == ArrayModes.Array)
-                    arrayConstants._mode = ArrayModes.NewArray;
+                if (arrayConstants._mode == ArrayConstants.ArrayMode.Array)
+                    arrayConstants._mode = ArrayConstants.ArrayMode.NewArray;
             }
             secondOperand.IsSingleCellsEvaluating = false;
 

@@ -595,5 +595,11 @@ namespace GrapeCity.CalcEngine
 		/// here.
 		/// </summary>
 		IMAGE = 652,
+		/// <summary>
+		/// The data table function TABLE(row_input, column_input) and the macro function EVALUATE,
+		/// which only some hosts allow (Function.TABLE_FUNCTION, Function.EVALUATE_FUNCTION).
+		/// </summary>
+		TABLE = 655,
+		EVALUATE = 656,
 	}
 }

@@ -24,6 +24,8 @@ namespace GrapeCity.CalcEngine
 		/// <summary>
 		/// Disables all caching.
 		/// </summary>
-		None = 0x0
+		None = 0x0,
+
+		Off = None
 	}
 }

@@ -73,5 +73,18 @@ namespace GrapeCity.CalcEngine
     /// An external function gave an Error.
     /// </summary>
     External = 19,
+    // Other names of the errors above, and errors the engine raises itself.
+    Success = None,
+    Ref = Reference,
+    NA = NotAvailable,
+    Div0 = DivideByZero,
+    NameOrRef = Reference,
+    InvalidCellReference = Reference,
+    SpilledInMergedCells = 16,
+    InvalidOperation = 17,
+    NotImplemented = 18,
+    NoValue = 20,
+    Exception = 21,
+    Error = 22,
   }
 }

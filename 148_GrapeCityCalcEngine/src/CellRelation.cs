@@ -13,5 +13,8 @@ namespace GrapeCity.CalcEngine
     ColumnRelative = 1,
     RowRelative = 2,
     Relative = 3,
+    // Other names of the relations above.
+    AbsoluteAll = Absolute,
+    Row = RowRelative,
   }
 }

@@ -1,7 +1,5 @@
 using System;
 using GrapeCity.CalcEngine.BuiltInFunctions;
-using GrapeCity.CalcEngine.Internalized;
-using FunctionIndex = GrapeCity.CalcEngine.BuiltInFunctions.FunctionIndex;
 
 namespace GrapeCity.CalcEngine
 {

@@ -95,9 +95,9 @@ namespace GrapeCity.CalcEngine
                     if (value._valueType == ValueType.ValuesArray)
                     {
                         ArrayConstants array = value.GetValuesArray();
-                        if (array._mode == ArrayConstantsMode.None)
+                        if (array._mode == ArrayConstants.ArrayMode.None)
                         {
-                            array._mode = ArrayConstantsMode.IsSingleCellsEvaluating;
+                            array._mode = ArrayConstants.ArrayMode.IsSingleCellsEvaluating;
                         }
                     }
                 }
@@ -175,9 +175,9 @@ namespace GrapeCity.CalcEngine
                     if (contextValues[startIndex + i]._valueType == ValueType.ValuesArray)
                     {
                         ArrayConstants array = contextValues[startIndex + i].GetValuesArray();
-                        if (array._mode == ArrayConstantsMode.IsSingleCellsEvaluating)
+                        if (array._mode == ArrayConstants.ArrayMode.IsSingleCellsEvaluating)
                         {
-                            array._mode = ArrayConstantsMode.None;
+                            array._mode = ArrayConstants.ArrayMode.None;
                         }
                     }
                     contextValues[firstValueIndex + i].ReleaseInSingleCellsEvaluating();

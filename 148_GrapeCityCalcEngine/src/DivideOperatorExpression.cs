@@ -267,15 +267,15 @@ namespace GrapeCity.CalcEngine
         #region  For ArrayFormulars
         internal override ExpressionFlags ReturnedType()
         {
-            return ReturnedType_General();
+            return ReturnArrayOrOtherType();
         }
         internal override Expression AddImplicitIntersectionOperatorIfNeeded(FormulaEngine engine)
         {
-            return AddImplicitIntersectionOperatorIfNeeded_General(engine);
+            return AddImplicitIntersectionToThis(engine);
         }
         internal override Expression AddImplicitIntersectionOperator()
         {
-            return AddImplicitIntersectionOperator_General();
+            return AddImplicitIntersectionToChildren();
         }
         internal override bool ShouldWrapBySingleFunction(int expressionIndex)
         {

@@ -78,12 +78,13 @@ namespace GrapeCity.CalcEngine
         /// <param name="count">The number of elements to set.</param>
         public static void Fill<T>(T[] array, T value, int startIndex, int count)
         {
-            Array.Fill(array, value, startIndex, count);
+            for (int i = startIndex, end = startIndex + count; i < end; i++)
+                array[i] = value;
         }
 
         internal static void Clear(Array array)
         {
-            Array.Clear(array);
+            Array.Clear(array, 0, array.Length);
         }
 
         /// <summary>

@@ -5749,7 +5749,7 @@ namespace GrapeCity.CalcEngine
         case ValueType.Number: return Format(value._number);
         case ValueType.DateTime: return Format(value._date);
         case ValueType.TimeSpan: return Format(value._timeSpan);
-        case ValueType.Object: return Format(value._object);
+        case ValueType.Object: return Format(value._obj);
       }
 
       Error = CalcError.Value; return null;

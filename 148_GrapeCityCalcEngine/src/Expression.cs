@@ -211,10 +211,11 @@ namespace GrapeCity.CalcEngine
 				}
 				// The walk ends when nothing is left to pop. When no stack was ever created, only
 				// the single-child path has been followed.
-				if (stack == null || !stack.TryPop(out expression))
+				if (stack == null || stack.Count == 0)
 				{
 					break;
 				}
+				expression = stack.Pop();
 			}
 			// Only nodes from the length recorded at entry onward are marked, so precedents from
 			// before the walk keep their flags.
@@ -237,14 +238,14 @@ namespace GrapeCity.CalcEngine
 			{
 			case ValueType.ValuesArray:
 			{
-				ValuesArray valuesArray = result.GetValuesArray();
+				var valuesArray = result.GetValuesArray();
 				num = valuesArray._rowCount;
 				num2 = valuesArray._columnCount;
 				break;
 			}
 			case ValueType.Reference:
 			case ValueType.AdjustableReference:
-				num = result.GetRowCount(context, allowArray: false);
+				num = result.GetRowCount(context);
 				num2 = result.GetColumnCount(context);
 				break;
 			default:
@@ -276,14 +277,14 @@ namespace GrapeCity.CalcEngine
 			{
 			case ValueType.ValuesArray:
 			{
-				ValuesArray valuesArray = result.GetValuesArray();
+				var valuesArray = result.GetValuesArray();
 				num = valuesArray._rowCount;
 				num2 = valuesArray._columnCount;
 				break;
 			}
 			case ValueType.Reference:
 			case ValueType.AdjustableReference:
-				num = result.GetRowCount(context, allowArray: false);
+				num = result.GetRowCount(context);
 				num2 = result.GetColumnCount(context);
 				break;
 			default:
@@ -692,7 +693,7 @@ namespace GrapeCity.CalcEngine
 				BinaryOperatorExpression binaryOperatorExpression3 = Unsafe.As<BinaryOperatorExpression>(this);
 				Expression leftExpr = binaryOperatorExpression3._leftExpr.ToAbsoluteExpression(engine);
 				Expression expression = binaryOperatorExpression3._rightExpr.ToAbsoluteExpression(engine);
-				if ((sourceOperatorExpression = SourceOperatorExpression.Create(engine, ref leftExpr, expression)) == null)
+				if ((sourceOperatorExpression = SourceOperatorExpression.Create(engine, ref leftExpr, expression) as SourceOperatorExpression) == null)
 				{
 					return SourceOperatorExpression.Create(engine, ref leftExpr, expression);
 				}
@@ -712,7 +713,7 @@ namespace GrapeCity.CalcEngine
 					rangeAbsoluteReferenceExpression2._exprFlags |= ExpressionFlags.AbsoluteReference;
 					return rangeAbsoluteReferenceExpression2;
 				}
-				return RangeOperatorExpression.Create(engine, binaryOperatorExpression2._leftExpr.ToAbsoluteExpression(engine), binaryOperatorExpression2._rightExpr.ToAbsoluteExpression(engine), checkArea: false);
+				return RangeOperatorExpression.Create(engine, binaryOperatorExpression2._leftExpr.ToAbsoluteExpression(engine), binaryOperatorExpression2._rightExpr.ToAbsoluteExpression(engine), false);
 			}
 			case ExpressionTypes.UnionOperator when CanOptimizeAsConstant():
 			{

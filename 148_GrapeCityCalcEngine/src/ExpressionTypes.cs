@@ -221,5 +221,16 @@ namespace GrapeCity.CalcEngine
     /// hex comment matches its decimal value.
     /// </summary>
     CellCoverReference = 51, // 0x00000033
+    // Other names of the types above.
+    Error = CalcError,
+    Logical = Boolean,
+    Text = String,
+    Number = Double,
+    Reference3D = Reference3DOperator,
+    MissingOperator = Missing,
+    // Types that nodes of other hosts take.
+    Constant = 52,
+    VirtualFormula1 = 53,
+    VirtualFormula2 = 54,
   }
 }

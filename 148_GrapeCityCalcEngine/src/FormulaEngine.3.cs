@@ -10,7 +10,7 @@ namespace GrapeCity.CalcEngine
         /// object, because ids not listed here fall through to the default branch rather than
         /// throwing.
         /// </summary>
-        internal virtual FunctionExpression CreateFunction(Function function, Expression[] args, bool preventSharing)
+        internal virtual FunctionExpression CreateFunction(Function function, Expression[] args, bool preventSharing = false)
         {
 
             // Several ids map to the same class, such as the B variants, the legacy and dotted

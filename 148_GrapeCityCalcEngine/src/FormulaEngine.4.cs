@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using GrapeCity.CalcEngine.Functions;
-using GrapeCity.CalcEngine.RichText;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 using System.Security;

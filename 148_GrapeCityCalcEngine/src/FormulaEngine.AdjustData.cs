@@ -1,5 +1,4 @@
 using GrapeCity.CalcEngine.BuiltInFunctions;
-using GrapeCity.CalcEngine.Internalized;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -8,7 +8,7 @@ namespace GrapeCity.CalcEngine
 	public partial class FormulaEngine
 	{
 		[System.Security.SecuritySafeCritical]
-		private bool _AddOperator(ref Token token, ref Expression[] expressions, ref int expressionsCount, ref int top, Token[] tokens, ref int tokenIndex, ref ParsingContext context, ref Dictionary<string, FormulaEngine.LetNameArgument> letNameArguments, bool reconstruction, bool unsafePerformance)
+		private bool ParseToken(ref Token token, ref Expression[] expressions, ref int expressionsCount, ref int top, Token[] tokens, ref int tokenIndex, ref FormulaScope context, ref Dictionary<string, FormulaEngine.LetNameArgument> letNameArguments, bool reconstruction, bool unsafePerformance)
 		{
 			// An empty stack (top == -1) has no operand for any operator.
 			if ((top == -1))
@@ -90,7 +90,7 @@ namespace GrapeCity.CalcEngine
 							{
 								int leftCharIndex = leftExpr.CharIndex;
 								int leftCharLength = leftExpr.CharLength;
-								context.m_FixUpOffsetForRangeReferenceH(ref leftExpr, false, unsafePerformance, letNameArguments);
+								context.ResolveCellCoverReference(ref leftExpr, false, unsafePerformance, letNameArguments);
 								if (leftExpr != null)
 								{
 									leftExpr.SetHighlightText2(leftCharIndex, leftCharLength);
@@ -98,7 +98,7 @@ namespace GrapeCity.CalcEngine
 							}
 							else
 							{
-								context.m_FixUpOffsetForRangeReferenceH(ref leftExpr, false, unsafePerformance, letNameArguments);
+								context.ResolveCellCoverReference(ref leftExpr, false, unsafePerformance, letNameArguments);
 							}
 							if (leftExpr == null)
 							{
@@ -119,7 +119,7 @@ namespace GrapeCity.CalcEngine
 							{
 								int rightCharIndex = rightExpr.CharIndex;
 								int rightCharLength = rightExpr.CharLength;
-								context.m_FixUpOffsetForRangeReferenceH(ref rightExpr, false, unsafePerformance, letNameArguments);
+								context.ResolveCellCoverReference(ref rightExpr, false, unsafePerformance, letNameArguments);
 								if (rightExpr != null)
 								{
 									rightExpr.SetHighlightText2(rightCharIndex, rightCharLength);
@@ -127,7 +127,7 @@ namespace GrapeCity.CalcEngine
 							}
 							else
 							{
-								context.m_FixUpOffsetForRangeReferenceH(ref rightExpr, false, unsafePerformance, letNameArguments);
+								context.ResolveCellCoverReference(ref rightExpr, false, unsafePerformance, letNameArguments);
 							}
 							if (rightExpr == null)
 							{
@@ -147,7 +147,7 @@ namespace GrapeCity.CalcEngine
 								// in the cases below.
 								if (this._s)
 								{
-									Expression expr = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Exponentiation, leftExpr, rightExpr);
+									Expression expr = this.ResolveOperation(OperatorType.Exponentiation, leftExpr, rightExpr);
 									if (expr != null)
 									{
 										expressions[top] = expr;
@@ -161,7 +161,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr2 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Multiplication, leftExpr, rightExpr);
+									Expression expr2 = this.ResolveOperation(OperatorType.Multiplication, leftExpr, rightExpr);
 									if (expr2 != null)
 									{
 										expressions[top] = expr2;
@@ -175,7 +175,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr3 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Division, leftExpr, rightExpr);
+									Expression expr3 = this.ResolveOperation(OperatorType.Division, leftExpr, rightExpr);
 									if (expr3 != null)
 									{
 										expressions[top] = expr3;
@@ -189,7 +189,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr4 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Addition, leftExpr, rightExpr);
+									Expression expr4 = this.ResolveOperation(OperatorType.Addition, leftExpr, rightExpr);
 									if (expr4 != null)
 									{
 										expressions[top] = expr4;
@@ -203,7 +203,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr5 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Subtraction, leftExpr, rightExpr);
+									Expression expr5 = this.ResolveOperation(OperatorType.Subtraction, leftExpr, rightExpr);
 									if (expr5 != null)
 									{
 										expressions[top] = expr5;
@@ -217,7 +217,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr6 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Concatenation, leftExpr, rightExpr);
+									Expression expr6 = this.ResolveOperation(OperatorType.Concatenation, leftExpr, rightExpr);
 									if (expr6 != null)
 									{
 										expressions[top] = expr6;
@@ -231,7 +231,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr7 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Equals, leftExpr, rightExpr);
+									Expression expr7 = this.ResolveOperation(OperatorType.Equals, leftExpr, rightExpr);
 									if (expr7 != null)
 									{
 										expressions[top] = expr7;
@@ -245,7 +245,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr8 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.GreaterThan, leftExpr, rightExpr);
+									Expression expr8 = this.ResolveOperation(OperatorType.GreaterThan, leftExpr, rightExpr);
 									if (expr8 != null)
 									{
 										expressions[top] = expr8;
@@ -259,7 +259,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr9 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.GreaterThanOrEquals, leftExpr, rightExpr);
+									Expression expr9 = this.ResolveOperation(OperatorType.GreaterThanOrEquals, leftExpr, rightExpr);
 									if (expr9 != null)
 									{
 										expressions[top] = expr9;
@@ -273,7 +273,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr10 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.LessThan, leftExpr, rightExpr);
+									Expression expr10 = this.ResolveOperation(OperatorType.LessThan, leftExpr, rightExpr);
 									if (expr10 != null)
 									{
 										expressions[top] = expr10;
@@ -287,7 +287,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr11 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.LessThanOrEquals, leftExpr, rightExpr);
+									Expression expr11 = this.ResolveOperation(OperatorType.LessThanOrEquals, leftExpr, rightExpr);
 									if (expr11 != null)
 									{
 										expressions[top] = expr11;
@@ -301,7 +301,7 @@ namespace GrapeCity.CalcEngine
 							{
 								if (this._s)
 								{
-									Expression expr12 = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.DoesNotEquals, leftExpr, rightExpr);
+									Expression expr12 = this.ResolveOperation(OperatorType.DoesNotEquals, leftExpr, rightExpr);
 									if (expr12 != null)
 									{
 										expressions[top] = expr12;
@@ -420,7 +420,7 @@ namespace GrapeCity.CalcEngine
 											// The same pattern appears at every reconstruction
 											// branch below.
 											int index1 = leftExpr._indexData;
-											leftRow = context.m_FixOffsetH(ref leftExpr, out left_relation);
+											leftRow = context.GetRowIndex(ref leftExpr, out left_relation);
 											leftExpr._indexData = index1;
 											// Row-relative rows are stored as offsets from
 											// ContextRow. For example, row 7 with ContextRow 5 is
@@ -432,7 +432,7 @@ namespace GrapeCity.CalcEngine
 										}
 										else
 										{
-											leftRow = context.m_FixOffsetH(ref leftExpr, out left_relation);
+											leftRow = context.GetRowIndex(ref leftExpr, out left_relation);
 											if ((left_relation == CellRelation.RowRelative))
 											{
 												leftRow -= context._formulaEngine.ContextRow;
@@ -441,7 +441,7 @@ namespace GrapeCity.CalcEngine
 										if (reconstruction)
 										{
 											int num5 = rightExpr._indexData;
-											rightRow = context.m_FixOffsetH(ref rightExpr, out right_relation);
+											rightRow = context.GetRowIndex(ref rightExpr, out right_relation);
 											rightExpr._indexData = num5;
 											if ((right_relation == CellRelation.RowRelative))
 											{
@@ -450,7 +450,7 @@ namespace GrapeCity.CalcEngine
 										}
 										else
 										{
-											rightRow = context.m_FixOffsetH(ref rightExpr, out right_relation);
+											rightRow = context.GetRowIndex(ref rightExpr, out right_relation);
 											if ((right_relation == CellRelation.RowRelative))
 											{
 												rightRow -= context._formulaEngine.ContextRow;
@@ -472,7 +472,7 @@ namespace GrapeCity.CalcEngine
 										// it, so all four subtypes share the range logic.
 										if (!isPlainRange)
 										{
-											expr = this.m_ConvertTrimRefsExpression(expr, token.SubType);
+											expr = this.CreateTrimRefs(expr, token.SubType);
 										}
 										if (this.ReserveWhitespaces)
 										{
@@ -538,7 +538,7 @@ namespace GrapeCity.CalcEngine
 											{
 												int expectedOffset = leftExpr._indexData;
 												int actualOffset = rightExpr._indexData;
-												context.m_AdjustTypeCoverExpr(ref leftExpr, ref rightExpr, true);
+												context.TransformColumnCovers(ref leftExpr, ref rightExpr, true);
 												if (leftExpr != null)
 												{
 													leftExpr._indexData = expectedOffset;
@@ -550,7 +550,7 @@ namespace GrapeCity.CalcEngine
 											}
 											else
 											{
-												context.m_AdjustTypeCoverExpr(ref leftExpr, ref rightExpr, true);
+												context.TransformColumnCovers(ref leftExpr, ref rightExpr, true);
 											}
 											CellReferenceExpression leftCell = (CellReferenceExpression) (leftExpr);
 											CellReferenceExpression rightCell = (CellReferenceExpression) (rightExpr);
@@ -568,7 +568,7 @@ namespace GrapeCity.CalcEngine
 											Expression expr = RangeReferenceExpression.Create(ref rangeReference, null);
 											if (!isPlainRange)
 											{
-												expr = this.m_ConvertTrimRefsExpression(expr, token.SubType);
+												expr = this.CreateTrimRefs(expr, token.SubType);
 											}
 											if (this.ReserveWhitespaces)
 											{
@@ -623,11 +623,11 @@ namespace GrapeCity.CalcEngine
 											// DefinedName/CellCoverReference case can read it as a
 											// column.
 											bool isDefinedNameCase = ((left_exprType == ExpressionTypes.DefinedName) 
-														&& this.m_IsValidOperatandCase(((DefinedNameExpression) (leftExpr)).GetDefinedName().Name));
+														&& this.IsValidNameToCreate(((DefinedNameExpression) (leftExpr)).GetDefinedName().Name));
 											if (reconstruction)
 											{
 												int num4 = rightExpr._indexData;
-												context.m_FixUpOffsetForRangeReferenceH(ref rightExpr, isDefinedNameCase, unsafePerformance, letNameArguments);
+												context.ResolveCellCoverReference(ref rightExpr, isDefinedNameCase, unsafePerformance, letNameArguments);
 												if (rightExpr != null)
 												{
 													rightExpr._indexData = num4;
@@ -635,7 +635,7 @@ namespace GrapeCity.CalcEngine
 											}
 											else
 											{
-												context.m_FixUpOffsetForRangeReferenceH(ref rightExpr, isDefinedNameCase, unsafePerformance, letNameArguments);
+												context.ResolveCellCoverReference(ref rightExpr, isDefinedNameCase, unsafePerformance, letNameArguments);
 											}
 											if ((rightExpr == null))
 											{
@@ -678,13 +678,13 @@ namespace GrapeCity.CalcEngine
 											// structured reference name. The left type is kept as
 											// CellCoverReference so the later switch can pair it.
 											bool isFieldNameCase = ((right_exprType == ExpressionTypes.DefinedName) 
-														&& this.m_IsValidOperatandCase(((DefinedNameExpression) (rightExpr)).GetDefinedName().Name)) 
+														&& this.IsValidNameToCreate(((DefinedNameExpression) (rightExpr)).GetDefinedName().Name)) 
 														|| ((right_exprType == ExpressionTypes.StructuredReference) 
-														&& this.m_IsValidOperatandCase(((StructuredReferenceExpression) (rightExpr)).StructuredObject.Name));
+														&& this.IsValidNameToCreate(((StructuredReferenceExpression) (rightExpr)).StructuredObject.Name));
 											if (reconstruction)
 											{
 												int expectedOffset = leftExpr._indexData;
-												context.m_FixUpOffsetForRangeReferenceH(ref leftExpr, isFieldNameCase, unsafePerformance, letNameArguments);
+												context.ResolveCellCoverReference(ref leftExpr, isFieldNameCase, unsafePerformance, letNameArguments);
 												if (leftExpr != null)
 												{
 													leftExpr._indexData = expectedOffset;
@@ -692,7 +692,7 @@ namespace GrapeCity.CalcEngine
 											}
 											else
 											{
-												context.m_FixUpOffsetForRangeReferenceH(ref leftExpr, isFieldNameCase, unsafePerformance, letNameArguments);
+												context.ResolveCellCoverReference(ref leftExpr, isFieldNameCase, unsafePerformance, letNameArguments);
 											}
 											if ((leftExpr == null))
 											{
@@ -732,13 +732,13 @@ namespace GrapeCity.CalcEngine
 										if (right_exprType == ExpressionTypes.DefinedName && left_exprType == ExpressionTypes.DefinedName)
 										{
 											string leftName = ((DefinedNameExpression) (leftExpr)).GetDefinedName().Name;
-											if (this.m_IsValidOperatandCase(leftName))
+											if (this.IsValidNameToCreate(leftName))
 											{
 												string rightName = ((DefinedNameExpression) (rightExpr)).GetDefinedName().Name;
-												if (this.m_IsValidOperatandCase(rightName))
+												if (this.IsValidNameToCreate(rightName))
 												{
 													RangeReference combinedReference = default(RangeReference);
-													if (this.TryParseA1ReferenceInternal(leftName + ":" + rightName, this.ContextRow, this.ContextColumn, ref combinedReference))
+													if (TryParseA1ReferenceInternal(leftName + ":" + rightName, this.ContextRow, this.ContextColumn, ref combinedReference))
 													{
 														top--;
 														tokenIndex--;
@@ -813,18 +813,18 @@ namespace GrapeCity.CalcEngine
 													// leftColumn is captured before the second parse
 													// overwrites it.
 													string leftName = ((DefinedNameExpression) (leftExpr)).GetDefinedName().Name;
-													if (this.m_IsValidOperatandCase(leftName))
+													if (this.IsValidNameToCreate(leftName))
 													{
 														string rightName = ((DefinedNameExpression) (rightExpr)).GetDefinedName().Name;
-														if (this.m_IsValidOperatandCase(rightName))
+														if (this.IsValidNameToCreate(rightName))
 														{
 															int contextRow = this.ContextRow;
 															int contextColumn = this.ContextColumn;
 															RangeReference rangeReference = default(RangeReference);
-															if (this.TryParseA1ReferenceInternal(leftName, contextRow, contextColumn, ref rangeReference))
+															if (TryParseA1ReferenceInternal(leftName, contextRow, contextColumn, ref rangeReference))
 															{
 																int leftColumn = rangeReference.Column;
-																if (this.TryParseA1ReferenceInternal(rightName, contextRow, contextColumn, ref rangeReference))
+																if (TryParseA1ReferenceInternal(rightName, contextRow, contextColumn, ref rangeReference))
 																{
 																	expressions[top] = RangeReferenceExpression.Create(new RangeReference(-1, leftColumn, CellRelation.AbsoluteAll, -1, rangeReference.Column, CellRelation.AbsoluteAll), null);
 																	rangeBuilt = true;
@@ -838,7 +838,7 @@ namespace GrapeCity.CalcEngine
 												{
 													string leftName = ((DefinedNameExpression) (leftExpr)).GetDefinedName().Name;
 													RangeReference rangeReference = default(RangeReference);
-													if (this.m_IsValidOperatandCase(leftName) && this.TryParseA1ReferenceInternal(leftName, this.ContextRow, this.ContextColumn, ref rangeReference))
+													if (this.IsValidNameToCreate(leftName) && TryParseA1ReferenceInternal(leftName, this.ContextRow, this.ContextColumn, ref rangeReference))
 													{
 														CellReference rightCellReference = ((CellReferenceExpression) (rightExpr)).ConstantValue;
 														expressions[top] = RangeReferenceExpression.Create(new RangeReference(-1, rangeReference.Column, CellRelation.AbsoluteAll, -1, rightCellReference.Column, rightCellReference._relation), null);
@@ -901,7 +901,7 @@ namespace GrapeCity.CalcEngine
 												{
 													RangeReference rangeReference = default(RangeReference);
 													string rightName = ((DefinedNameExpression) (rightExpr)).GetDefinedName().Name;
-													if (this.m_IsValidOperatandCase(rightName) && this.TryParseA1ReferenceInternal(rightName, this.ContextRow, this.ContextColumn, ref rangeReference))
+													if (this.IsValidNameToCreate(rightName) && TryParseA1ReferenceInternal(rightName, this.ContextRow, this.ContextColumn, ref rangeReference))
 													{
 														// The cover keeps its own relation; the name side is
 														// always absolute.
@@ -915,7 +915,7 @@ namespace GrapeCity.CalcEngine
 												{
 													RangeReference rangeReference = default(RangeReference);
 													string rightName = ((StructuredReferenceExpression) (rightExpr)).StructuredObject.Name;
-													if (this.m_IsValidOperatandCase(rightName) && this.TryParseA1ReferenceInternal(rightName, this.ContextRow, this.ContextColumn, ref rangeReference))
+													if (this.IsValidNameToCreate(rightName) && TryParseA1ReferenceInternal(rightName, this.ContextRow, this.ContextColumn, ref rangeReference))
 													{
 														CellReference leftCellReference = ((CellReferenceExpression) (leftExpr)).ConstantValue;
 														expressions[top] = RangeReferenceExpression.Create(new RangeReference(-1, leftCellReference.Column, leftCellReference._relation, -1, rangeReference.Column, CellRelation.AbsoluteAll), null);
@@ -929,7 +929,7 @@ namespace GrapeCity.CalcEngine
 										case ExpressionTypes.StructuredReference:
 										{
 											string leftName = ((StructuredReferenceExpression) (leftExpr)).StructuredObject.Name;
-											if (this.m_IsValidOperatandCase(leftName))
+											if (this.IsValidNameToCreate(leftName))
 											{
 												// rightName stays null for any other right type, and
 												// m_IsValidOperatandCase then decides whether the
@@ -943,15 +943,15 @@ namespace GrapeCity.CalcEngine
 												{
 													rightName = ((DefinedNameExpression) (rightExpr)).GetDefinedName().Name;
 												}
-												if (this.m_IsValidOperatandCase(rightName))
+												if (this.IsValidNameToCreate(rightName))
 												{
 													int contextRow = this.ContextRow;
 													int contextColumn = this.ContextColumn;
 													RangeReference rangeReference = default(RangeReference);
-													if (this.TryParseA1ReferenceInternal(leftName, contextRow, contextColumn, ref rangeReference))
+													if (TryParseA1ReferenceInternal(leftName, contextRow, contextColumn, ref rangeReference))
 													{
 														int leftColumn = rangeReference.Column;
-														if (this.TryParseA1ReferenceInternal(rightName, contextRow, contextColumn, ref rangeReference))
+														if (TryParseA1ReferenceInternal(rightName, contextRow, contextColumn, ref rangeReference))
 														{
 															expressions[top] = RangeReferenceExpression.Create(new RangeReference(-1, leftColumn, CellRelation.AbsoluteAll, -1, rangeReference.Column, CellRelation.AbsoluteAll), null);
 															rangeBuilt = true;
@@ -969,7 +969,7 @@ namespace GrapeCity.CalcEngine
 										expressions[top] = RangeOperatorExpression.Create(this, leftExpr, rightExpr, context.RequiredTokenLocation);
 										if (!isPlainRange)
 										{
-											expressions[top] = this.m_ConvertTrimRefsExpression(expressions[top], token.SubType);
+											expressions[top] = this.CreateTrimRefs(expressions[top], token.SubType);
 										}
 									}
 								}
@@ -1115,7 +1115,7 @@ namespace GrapeCity.CalcEngine
 						Expression sourceExpr = null;
 						if (this._s)
 						{
-							sourceExpr = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.ReferenceSource, leftExpr, rightExpr);
+							sourceExpr = this.ResolveOperation(OperatorType.ReferenceSource, leftExpr, rightExpr);
 						}
 						if (sourceExpr != null)
 						{
@@ -1161,7 +1161,7 @@ namespace GrapeCity.CalcEngine
 						if (reconstruction)
 						{
 							int indexData = operand._indexData;
-							context.m_FixUpOffsetForRangeReferenceH(ref operand, false, unsafePerformance, letNameArguments);
+							context.ResolveCellCoverReference(ref operand, false, unsafePerformance, letNameArguments);
 							if (operand != null)
 							{
 								operand._indexData = indexData;
@@ -1169,7 +1169,7 @@ namespace GrapeCity.CalcEngine
 						}
 						else
 						{
-							context.m_FixUpOffsetForRangeReferenceH(ref operand, false, unsafePerformance, letNameArguments);
+							context.ResolveCellCoverReference(ref operand, false, unsafePerformance, letNameArguments);
 						}
 						if (operand == null)
 						{
@@ -1182,7 +1182,7 @@ namespace GrapeCity.CalcEngine
 						{
 							if (this._s)
 							{
-								Expression percentExpr = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Percentage, operand, null);
+								Expression percentExpr = this.ResolveOperation(OperatorType.Percentage, operand, null);
 								if (percentExpr != null)
 								{
 									expressions[top] = percentExpr;
@@ -1218,7 +1218,7 @@ namespace GrapeCity.CalcEngine
 				{
 					if ((operand = expressions[top])._exprType == ExpressionTypes.CellCoverReference)
 					{
-						context.m_FixUpOffsetForRangeReferenceH(ref operand, false, unsafePerformance, letNameArguments);
+						context.ResolveCellCoverReference(ref operand, false, unsafePerformance, letNameArguments);
 						if (operand == null)
 						{
 							return false;
@@ -1236,7 +1236,7 @@ namespace GrapeCity.CalcEngine
 						{
 							if (this._s)
 							{
-								Expression plusExpr = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Plus, null, operand);
+								Expression plusExpr = this.ResolveOperation(OperatorType.Plus, null, operand);
 								if (plusExpr != null)
 								{
 									expressions[top] = plusExpr;
@@ -1250,7 +1250,7 @@ namespace GrapeCity.CalcEngine
 						{
 							if (this._s)
 							{
-								Expression negateExpr = this.m_CreateBinaryOperatorExpanderExpression(OperatorType.Negation, null, operand);
+								Expression negateExpr = this.ResolveOperation(OperatorType.Negation, null, operand);
 								if (negateExpr != null)
 								{
 									expressions[top] = negateExpr;

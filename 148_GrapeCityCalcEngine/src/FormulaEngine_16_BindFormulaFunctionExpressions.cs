@@ -12,7 +12,7 @@ return null;}
 internal virtual Expression ResolveIndexer(string name, string itemName, bool quote){
 return null;}
 [SecuritySafeCritical]
-unsafe Expression ResolveEtaLambdaFunction(char* formula, Token token){
+unsafe Expression ResolveEtaLambda(char* formula, Token token){
 Expression expression;string name=new string(formula, token.Index+7, token.Length-7);Function function=this.ResolveFunction(name);if(!function.IsUnknownFunction()){expression=new EtaLambdaFunctionExpression(function);}else{expression=this.GetUndefinedExpression(new string(formula, token.Index, token.Length), false);}return expression;}
 void PushExpression(ref Expression[] stack, ref int capacity, ref int top, Expression expression){
 top++;
@@ -21,7 +21,7 @@ capacity = capacity << 1;
 Array.Resize<Expression>(ref stack, capacity);
 }
 stack[top] = expression;}
-void PushEmptyExpression(ref Expression[] stack, ref int capacity, ref int top, int charIndex){
+void AttachEmptyExpression(ref Expression[] stack, ref int capacity, ref int top, int charIndex){
 top++;
 if (top == capacity){
 capacity = capacity << 1;
@@ -31,7 +31,7 @@ EmptyExpression emptyExpression = new EmptyExpression();
 emptyExpression.SetHighlightText2(charIndex, 0);
 stack[top] = emptyExpression;}
 [SecuritySafeCritical]
-unsafe Expression ResolveLetName(char* formula, ref Tokenizer tokenizer, ref Token token, bool quoted, bool duplicate, bool editing, bool resolveFlag, Dictionary<string, LetNameArgument> letNames, LetNameArgument letFunction, int inputIndex, int level, Token[] tokens, int tokenTop){
+unsafe Expression ParseParameter(char* formula, ref Tokenizer tokenizer, ref Token token, bool quoted, bool duplicate, bool editing, bool resolveFlag, Dictionary<string, LetNameArgument> letNames, LetNameArgument letFunction, int inputIndex, int level, Token[] tokens, int tokenTop){
 // Only a name written directly inside a LET/LAMBDA call's argument list, at a position the
 // function treats as an input name, is a declaration; anything else is looked up as an ordinary
 // name.
@@ -75,13 +75,13 @@ void EnsureUnshared(ref Expression expression){
 switch (expression._exprType){case ExpressionTypes.Empty:expression=new EmptyExpression();return;case ExpressionTypes.Integer:expression=expression.Duplicate();return;case ExpressionTypes.Boolean:expression=expression.Duplicate();return;case ExpressionTypes.CalcError:expression=expression.Duplicate();return;
 }}
 [SecuritySafeCritical]
-unsafe void SetPrefixWhitespace(ref Expression expression, char* formula, int index, int length){
-this.EnsureUnshared(ref expression);expression._prefixWhitespace=this.NormalizeWhitespace(formula, index, length);}
+unsafe void AttachPrefixWhitespace(ref Expression expression, char* formula, int index, int length){
+this.EnsureUnshared(ref expression);expression._prefixWhitespace=this.CreateWhitespace(formula, index, length);}
 [SecuritySafeCritical]
-unsafe void SetSuffixWhitespace(ref Expression expression, char* formula, int index, int length){
-this.EnsureUnshared(ref expression);expression._suffixWhitespace=this.NormalizeWhitespace(formula, index, length);}
+unsafe void AttachSuffixWhitespace(ref Expression expression, char* formula, int index, int length){
+this.EnsureUnshared(ref expression);expression._suffixWhitespace=this.CreateWhitespace(formula, index, length);}
 [SecuritySafeCritical]
-unsafe string NormalizeWhitespace(char* formula, int start, int length){
+unsafe string CreateWhitespace(char* formula, int start, int length){
 // Tabs are rewritten as spaces; the first loop avoids allocating when no tab is present. Assumes
 // length is at least 1, since the first character is read unconditionally.
 int index = start;int end = start + length;bool hasTab;do{hasTab=formula[index]=='\t';index++;}while(!hasTab && index<end);if(!hasTab){return new string(formula, start, length);}StringBuilder stringBuilder= StringBuilderCache.Acquire(length);do{char c = formula[start];if (c == '\t'){stringBuilder.Append(' ');}else{stringBuilder.Append(c);}start++;}while(start<end);return StringBuilderCache.GetStringAndRelease(stringBuilder);}
@@ -93,11 +93,11 @@ int row = rangeReference._topLeft._row;if (row < 0){if ((rangeReference._topLeft
 int column=rangeReference._topLeft._column;if (column < 0){if ((rangeReference._topLeft._relation & CellRelation.ColumnRelative)!= 0){return true;}}else if (column >= ((referenceSource==null)? 16384 : referenceSource.ColumnCount)){return true;}
 if (!rangeReference._bottomRight.IsEmpty()){int bottomRow = rangeReference._bottomRight._row;if (bottomRow < 0){if((rangeReference._bottomRight._relation & CellRelation.RowRelative)!= 0){return true;}}else if (bottomRow >= ((referenceSource == null)? 1048576 : referenceSource.RowCount)){return true;}
 int rightColumn = rangeReference._bottomRight._column;if (rightColumn < 0){if ((rangeReference._bottomRight._relation & CellRelation.ColumnRelative) != 0){return true;}}else if (rightColumn >= ((referenceSource==null)? 16384 : referenceSource.ColumnCount)){return true;}}return false;}
-[SecuritySafeCritical]unsafe Expression ParseReferenceSource(ref Tokenizer tokenizer, int level, int inputIndex){
+[SecuritySafeCritical]unsafe Expression ParseStructuredReference(ref Tokenizer tokenizer, int level, int inputIndex){
 // Bit 30 of the operand length is a flag and is cleared before the length is used.
 if (!tokenizer.ReadBracketSymbolToken(true)){return null;}int index = tokenizer._currentToken.Index;int length = tokenizer._currentToken.Length;if (!tokenizer.ReadToken(level, inputIndex)){return null;}if (tokenizer._currentToken.Type!= TokenType.Operand){return null;}string @string = new string(tokenizer._formula, index, length);TokenSubType subType = tokenizer._currentToken.SubType;if (subType != TokenSubType.SymbolOr3DRef&& subType != TokenSubType.ReferenceSource){return null;}index = tokenizer._currentToken.Index;length = tokenizer._currentToken.Length;if ((length & 1073741824) != 0){length &= -1073741825;}IReferenceSource referenceSource;if ((referenceSource = this.ResolveReferenceSource("", @string, new string(tokenizer._formula, index, length)))!=null){return referenceSource.GetReferenceExpression(this);}return null;}
 [MethodImpl(MethodImplOptions.AggressiveInlining)]internal Expression GetUndefinedNameExpression(ref CellReference cellRef, string name){if(cellRef._relation!=CellRelation.ColumnRelative){return null;}return this.GetUndefinedExpression(name, false);}
-[SecuritySafeCritical]unsafe bool ParseStructuredReference(ref Tokenizer tokenizer, StructuredReferenceExpression reference, bool readFirst){bool hasUnion = false;bool isWorksheet=reference is StructuredWorksheetExpression;int currentCharIndex = tokenizer.CurrentCharIndex;
+[SecuritySafeCritical]unsafe bool ParseExplicitStructuredReferenceItem(ref Tokenizer tokenizer, StructuredReferenceExpression reference, bool readFirst){bool hasUnion = false;bool isWorksheet=reference is StructuredWorksheetExpression;int currentCharIndex = tokenizer.CurrentCharIndex;
 if (!tokenizer.ReadStructuredObjectToken(isWorksheet, readFirst)){tokenizer._previousToken.Type = TokenType.Exception;tokenizer.CurrentCharIndex = currentCharIndex;return false;}
 while (true){TokenType type = tokenizer._currentToken.Type;
 if (type == TokenType.StructuredReference){
@@ -136,21 +136,21 @@ case TokenType.Operand:currentColumns++;switch (token.SubType){case TokenSubType
 case TokenType.Argument:case TokenType.Whitespace:break;
 default:arrayConstants=null;return false;}}
 arrayConstants=null;return false;}
-unsafe bool CloseParentheses(char* formula, ref Token closeToken, Expression[] stack, ref int top, Token[] tokens, ref int tokenTop, ref int capacity, ref int argCount, ref int inputNameIndex, ref bool inInputNameFuncDirect, bool forEditing){
+unsafe bool ParseBraces(char* formula, ref Token closeToken, Expression[] stack, ref int top, Token[] tokens, ref int tokenTop, ref int capacity, ref int argCount, ref int inputNameIndex, ref bool inInputNameFuncDirect, bool forEditing){
 if(tokenTop>=0){Token token= tokens[tokenTop--];if(argCount==0)return false;Expression expression=stack[top];CellCoverReferenceExpression cellCoverReferenceExpression;
 // A bare cell-like token in parentheses becomes #REF! or an undefined name; the highlight spans
 // from the open to the close parenthesis.
-if(expression._exprType== ExpressionTypes.CellCoverReference){cellCoverReferenceExpression=(CellCoverReferenceExpression)expression;if(cellCoverReferenceExpression.IsRefExpression()){expression=ErrorExpression.Get(CalcError.InvalidCellReference);}else if((expression=this.GetUndefinedNameExpression(ref cellCoverReferenceExpression.ConstantValue, new string(formula, cellCoverReferenceExpression._startIndex, cellCoverReferenceExpression._length)))==null){return false;}if(forEditing){expression._indexData= stack[top]._indexData;}}stack[top]= new ParenthesesExpression(expression);if(this.ReserveWhitespaces){if(tokenTop>=0&&tokens[tokenTop].Type==TokenType.Whitespace){this.SetPrefixWhitespace(ref stack[top], formula, tokens[tokenTop].Index, tokens[tokenTop].Length);tokenTop=(tokenTop-1);}stack[top].SetHighlightText(token.Index, closeToken.Index2);}else if(forEditing){stack[top].SetHighlightText(token.Index, closeToken.Index2);}
+if(expression._exprType== ExpressionTypes.CellCoverReference){cellCoverReferenceExpression=(CellCoverReferenceExpression)expression;if(cellCoverReferenceExpression.IsRefExpression()){expression=ErrorExpression.Get(CalcError.InvalidCellReference);}else if((expression=this.GetUndefinedNameExpression(ref cellCoverReferenceExpression.ConstantValue, new string(formula, cellCoverReferenceExpression._startIndex, cellCoverReferenceExpression._length)))==null){return false;}if(forEditing){expression._indexData= stack[top]._indexData;}}stack[top]= new ParenthesesExpression(expression);if(this.ReserveWhitespaces){if(tokenTop>=0&&tokens[tokenTop].Type==TokenType.Whitespace){this.AttachPrefixWhitespace(ref stack[top], formula, tokens[tokenTop].Index, tokens[tokenTop].Length);tokenTop=(tokenTop-1);}stack[top].SetHighlightText(token.Index, closeToken.Index2);}else if(forEditing){stack[top].SetHighlightText(token.Index, closeToken.Index2);}
 argCount=((token.Value==0)? 1 : token.Value);inputNameIndex=token.InputNameIndex;inInputNameFuncDirect=token.InInputNameFuncDirect;return true;}return false;}
 /// <summary>
 /// A name ending in a space is rejected unless trailing space is allowed. While importing, a
 /// function of the Xlfn type written without its prefix becomes an unknown function; hidden
 /// functions resolve to null otherwise.
 /// </summary>
-[SecuritySafeCritical]unsafe Function ResolveFunctionToken(char* formula, ref Token token, bool allowTrailingSpace){if(!allowTrailingSpace && formula[token.Index+ token.Length-1]== ' '){return null;}string text=new string(formula, token.Index, token.Length);if(string.Equals(text, "TABLE", StringComparison.OrdinalIgnoreCase)){if(this._allowTableFunction){return TableFunctionExpression.TABLE_FUNCTION;}return null;}if(string.Equals(text, "EVALUATE", StringComparison.OrdinalIgnoreCase)){if(this._x){return EvaluateFunctionExpression.EVALUATE_FUNCTION;}return null;}Function function=(this._q? this.ResolveFunctionByResolvers(text): this.ResolveFunction(text));if(this.IsImporting){if(function._functionType==FunctionType.Xlfn&&!CoreRT.StartsWithOrdinal(text, XlfnFunction.PREFIX, 0)){function=new Function.UnknownFunction(text);}}else if(function.Hidden){return null;}
+[SecuritySafeCritical]unsafe Function ParseFunctionName(char* formula, ref Token token, bool allowTrailingSpace){if(!allowTrailingSpace && formula[token.Index+ token.Length-1]== ' '){return null;}string text=new string(formula, token.Index, token.Length);if(string.Equals(text, "TABLE", StringComparison.OrdinalIgnoreCase)){if(this._allowTableFunction){return TableFunctionExpression.TABLE_FUNCTION;}return null;}if(string.Equals(text, "EVALUATE", StringComparison.OrdinalIgnoreCase)){if(this._x){return EvaluateFunctionExpression.EVALUATE_FUNCTION;}return null;}Function function=(this._q? this.ResolveFunctionByResolvers(text): this.ResolveFunction(text));if(this.IsImporting){if(function._functionType==FunctionType.Xlfn&&!CoreRT.StartsWithOrdinal(text, XlfnFunction.PREFIX, 0)){function=new Function.UnknownFunction(text);}}else if(function.Hidden){return null;}
 return function;}
 [SecuritySafeCritical]
-unsafe int CloseFunctionCall(char* formula, ref Token closeToken, ref Expression[] stack, ref int top, Token[] tokens, ref int tokenTop, ref int capacity, ref int argCount, ref int inputNameIndex, ref bool inInputNameFuncDirect, ref Dictionary<string, LetNameArgument> letNames, bool forEditing){
+unsafe int ParseParentheses(char* formula, ref Token closeToken, ref Expression[] stack, ref int top, Token[] tokens, ref int tokenTop, ref int capacity, ref int argCount, ref int inputNameIndex, ref bool inInputNameFuncDirect, ref Dictionary<string, LetNameArgument> letNames, bool forEditing){
 // Returns -1 when the call cannot be closed (too few operands, bad argument count outside import,
 // missing argument outside editing), -2 for a malformed LET/LAMBDA, and 1 on success after
 // restoring the enclosing call's argCount and input-name state.
@@ -194,7 +194,7 @@ num5+= letArgCount;}if(namesValid){if(letArgCount==2){for(int k= 0;k<num4;k+=2){
 // For LAMBDA the body may reference names that were undefined while it was parsed; they are
 // resolved now that the parameters are known.
 Expression expression3= array[num4];if((expression3._exprFlags& ExpressionFlags.UndefinedName)!= 0){array[num4]= this.ResolveUndefinedNames(expression3);}}
-if(this.IsImporting){this.m_v(array, letArgCount, ref array[num4]);}else{this.m_u(array, letArgCount, ref array[num4], forEditing);}
+if(this.IsImporting){this.ResolveEvaluatedNames(array, letArgCount, ref array[num4]);}else{this.ResolveDefinedNames(array, letArgCount, ref array[num4], forEditing);}
 // Once an optional parameter is seen, every following one must also be optional, otherwise the
 // call is malformed.
 bool flag3=false;List<string> list=new List<string>(num4/ letArgCount);int l= 0;while(l<num4){
@@ -265,5 +265,5 @@ void InitEvaluatedNameContent(Expression nameExpression, Expression[] arguments,
 EvaluatedNameExpression evaluatedNameExpression=(EvaluatedNameExpression)nameExpression;
 // Content is filled from the argument list only when it has not already been assigned.
 if(evaluatedNameExpression.ContentExpression == null){
-EvaluatedNameExpression evaluatedNameExpression2=this.m_w(arguments, count, evaluatedNameExpression._name);if(evaluatedNameExpression2 !=null){evaluatedNameExpression.ContentExpression=evaluatedNameExpression2.ContentExpression;}}}
+EvaluatedNameExpression evaluatedNameExpression2=this.FindEvaluatedName(arguments, count, evaluatedNameExpression._name);if(evaluatedNameExpression2 !=null){evaluatedNameExpression.ContentExpression=evaluatedNameExpression2.ContentExpression;}}}
 }}

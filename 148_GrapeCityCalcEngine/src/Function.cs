@@ -1,8 +1,6 @@
 #nullable disable
 
 using NetUtils = GrapeCity.CalcEngine.CoreRT;
-using GrapeCity.CalcEngine.Exceptions;
-using GrapeCity.CalcEngine.Specialized;
 using System;
 
 namespace GrapeCity.CalcEngine

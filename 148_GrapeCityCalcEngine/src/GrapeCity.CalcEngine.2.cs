@@ -1,4 +1,3 @@
-using GrapeCity.Windows.SpreadSheet.Data;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

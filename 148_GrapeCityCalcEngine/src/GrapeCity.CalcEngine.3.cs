@@ -1148,7 +1148,7 @@ namespace GrapeCity.CalcEngine
 						// During import, a known let name becomes a new binding only at an
 						// input-name position that is directly followed by an argument separator.
 						// Otherwise it refers to the existing binding.
-						if (lastFunc != null && lastFunc.SupportsInputNames() && lastFunc.IsInputName(recentFunctionCount - 1) && tokenizer.TryFetchToken(out var tok, true, nestedFunctionLevel, inputNameIndex) && tok.Type == TokenType.Argument)
+						if (lastFunc != null && lastFunc.SupportsInputNames() && lastFunc.IsInputName(recentFunctionCount - 1, int.MaxValue) && tokenizer.TryFetchToken(out var tok, true, nestedFunctionLevel, inputNameIndex) && tok.Type == TokenType.Argument)
 						{
 							var argName = new EvaluatedNameExpression(name2, isOptionalParameter);
 							optArg.Override(argName, nestedFunctionLevel, inputNameIndex);
@@ -1206,7 +1206,7 @@ namespace GrapeCity.CalcEngine
 			// stop all pending operators
 			//====================================
 			StopPendingOperators:
-				formulaScope.StopPendingOperators = currentToken.SubType < TokenSubType.Equal || currentToken.SubType > TokenSubType.GreaterThanOrEqual;
+				formulaScope.StopPendingOperators = currentToken.SubType < TokenSubType.LessThan || currentToken.SubType > TokenSubType.Equals;
 				while (tokenCount >= 0)
 				{
 					var pendingToken = tokenStack[tokenCount];

@@ -94,7 +94,7 @@ namespace GrapeCity.CalcEngine
                         // put in, not the old reference.
                         if (reserveWhitespaces && child._exprType == ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         child = binary._rightExpr;
@@ -128,7 +128,7 @@ namespace GrapeCity.CalcEngine
 
                         if (reserveWhitespaces && child._exprType == ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         return changed;
@@ -172,7 +172,7 @@ namespace GrapeCity.CalcEngine
                         else if (this.ReserveWhitespaces && child._exprType ==
                                  ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         break;
@@ -191,7 +191,7 @@ namespace GrapeCity.CalcEngine
                         else if (this.ReserveWhitespaces && child._exprType ==
                                  ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         break;
@@ -232,7 +232,7 @@ namespace GrapeCity.CalcEngine
                         else if (this.ReserveWhitespaces && child._exprType ==
                                  ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         break;
@@ -313,7 +313,7 @@ namespace GrapeCity.CalcEngine
                                 if (reserveWhitespaces && child._exprType ==
                                     ExpressionTypes.EvaluatedName)
                                 {
-                                    this.m_t(child, nameTable, stride);
+                                    this.InitEvaluatedNameContent(child, nameTable, stride);
                                 }
                             }
 
@@ -419,7 +419,7 @@ namespace GrapeCity.CalcEngine
 
                         if (reserveWhitespaces && child._exprType == ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         child = binary._rightExpr;
@@ -441,7 +441,7 @@ namespace GrapeCity.CalcEngine
 
                         if (reserveWhitespaces && child._exprType == ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                         }
 
                         return changed;
@@ -473,7 +473,7 @@ namespace GrapeCity.CalcEngine
                         else if (this.ReserveWhitespaces && child._exprType ==
                                  ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                             break;
                         }
 
@@ -495,7 +495,7 @@ namespace GrapeCity.CalcEngine
                         else if (this.ReserveWhitespaces && child._exprType ==
                                  ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                             break;
                         }
 
@@ -524,7 +524,7 @@ namespace GrapeCity.CalcEngine
                         else if (this.ReserveWhitespaces && child._exprType ==
                                  ExpressionTypes.EvaluatedName)
                         {
-                            this.m_t(child, nameTable, stride);
+                            this.InitEvaluatedNameContent(child, nameTable, stride);
                             break;
                         }
 
@@ -580,7 +580,7 @@ namespace GrapeCity.CalcEngine
 
                                 if (reserveWhitespaces && child._exprType == ExpressionTypes.EvaluatedName)
                                 {
-                                    this.m_t(child, nameTable, stride);
+                                    this.InitEvaluatedNameContent(child, nameTable, stride);
                                 }
                             }
 

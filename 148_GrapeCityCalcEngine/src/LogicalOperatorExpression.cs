@@ -1,4 +1,3 @@
-using BuiltInDatas;
 
 namespace GrapeCity.CalcEngine
 {
@@ -140,7 +139,7 @@ namespace GrapeCity.CalcEngine
             return 0;
         }
 
-        internal override ExpressionFlags ReturnedType() => GetLogicalReturnedType();
+        internal override ExpressionFlags ReturnedType() => ReturnArrayOrOtherType();
 
         /// <summary>
         /// Used when the left operand is a constant error. The node is flagged constant because its

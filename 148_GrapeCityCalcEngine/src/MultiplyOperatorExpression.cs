@@ -381,17 +381,17 @@ namespace GrapeCity.CalcEngine
 
 		internal override ExpressionFlags ReturnedType()
 		{
-			return BinaryReturnedType();
+			return ReturnArrayOrOtherType();
 		}
 
 		internal override Expression AddImplicitIntersectionOperatorIfNeeded(FormulaEngine engine)
 		{
-			return BinaryAddImplicitIntersectionOperatorIfNeeded(engine);
+			return AddImplicitIntersectionToThis(engine);
 		}
 
 		internal override Expression AddImplicitIntersectionOperator()
 		{
-			return BinaryAddImplicitIntersectionOperator();
+			return AddImplicitIntersectionToChildren();
 		}
 
 		internal override bool ShouldWrapBySingleFunction(int expressionIndex)

@@ -103,7 +103,7 @@ namespace GrapeCity.CalcEngine
             {
                 // The non-short-circuit & evaluates the single-cell check even when spilling is
                 // not allowed.
-                if (IsRequiredSingleCell(context, Argument, startArgsIndex: 0, operandIndex: operandIndex) & allowSpilling)
+                if (IsRequiredSingleCell(context, Argument, 0, operandIndex) & allowSpilling)
                 {
                     EvaluateAsSingleCells(context, operand, result);
                 }
@@ -148,9 +148,9 @@ namespace GrapeCity.CalcEngine
                 if (operand._valueType == ValueType.ValuesArray)
                 {
                     ArrayConstants operandArray = operand.GetValuesArray();
-                    if (operandArray._mode == ArrayConstantsMode.None)
+                    if (operandArray._mode == ArrayConstants.ArrayMode.None)
                     {
-                        operandArray._mode = ArrayConstantsMode.IsSingleCellsEvaluating;
+                        operandArray._mode = ArrayConstants.ArrayMode.IsSingleCellsEvaluating;
                     }
                 }
 
@@ -214,9 +214,9 @@ namespace GrapeCity.CalcEngine
                 if (operand._valueType == ValueType.ValuesArray)
                 {
                     ArrayConstants operandArray = operand.GetValuesArray();
-                    if (operandArray._mode == ArrayConstantsMode.IsSingleCellsEvaluating)
+                    if (operandArray._mode == ArrayConstants.ArrayMode.IsSingleCellsEvaluating)
                     {
-                        operandArray._mode = ArrayConstantsMode.None;
+                        operandArray._mode = ArrayConstants.ArrayMode.None;
                     }
                 }
                 operand.IsSingleCellsEvaluating = false;

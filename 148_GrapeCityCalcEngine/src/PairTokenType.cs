@@ -19,5 +19,11 @@ namespace GrapeCity.CalcEngine
         public TokenType Type;
         [FieldOffset(1)]
         public TokenSubType SubType;
+
+        // Pairs the parser compares Token.CombineTokenType with (type in the low byte, subtype in the high one).
+        internal const ushort Colon = (ushort)TokenType.OperatorInfix | ((ushort)TokenSubType.Range << 8);
+        internal const ushort Intersect = (ushort)TokenType.OperatorInfix | ((ushort)TokenSubType.Intersect << 8);
+        internal const ushort InvalidAfterWhitespace = (ushort)TokenType.OperatorPostfix | ((ushort)TokenSubType.Anchor << 8);
+        internal const ushort StructuredReference_Operand = (ushort)TokenType.StructuredReference | ((ushort)TokenSubType.Table << 8);
     }
 }

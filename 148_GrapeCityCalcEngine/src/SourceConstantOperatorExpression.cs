@@ -105,7 +105,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.Swap(ref adjustData);
             }
@@ -122,7 +122,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.Move(ref adjustData);
             }
@@ -139,7 +139,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.Translate(ref adjustData);
             }
@@ -156,7 +156,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.InsertColumns(ref adjustData);
             }
@@ -173,7 +173,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.InsertRows(ref adjustData);
             }
@@ -190,7 +190,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.RemoveRows(ref adjustData);
             }
@@ -207,7 +207,7 @@ namespace GrapeCity.CalcEngine
                 || (refSource != null
                     && (_leftExpr._exprFlags & ExpressionFlags.ExternalReference) != 0
                     && refSource is ICalcWorksheet extWorksheet
-                    && extWorksheet.IsReferredTo(changingRefSource)))
+                    && extWorksheet.IsReferredTo(changingRefSource as ICalcWorksheet)))
             {
                 return base.RemoveColumns(ref adjustData);
             }

@@ -7,6 +7,7 @@ namespace GrapeCity.CalcEngine
     public enum StructuredItemSpecifiers : byte
     {
         Default = 0,
+        None = Default,
         All = 142,
         Data = 4,
         Headers = 2,

@@ -339,13 +339,13 @@ namespace GrapeCity.CalcEngine
             {
                 // The row input takes its trial value from the header row above the table (num was
                 // already decremented), at the current array column num4.
-                context.GetValue(calcWorksheet, num, num4, injectedValue, resolveSingleCellReference: true);
+                context.GetValue(calcWorksheet, num, num4, injectedValue);
             }
             if (injectedValue2 != null)
             {
                 // The column input takes its trial value from the header column to the left
                 // (num2), at the current array row num3.
-                context.GetValue(calcWorksheet, num3, num2, injectedValue2, resolveSingleCellReference: true);
+                context.GetValue(calcWorksheet, num3, num2, injectedValue2);
             }
             // After injection num3/num4 are reused as the formula cell whose value is read: the
             // top-left corner for two inputs, the left column for a row-only table, the top row
@@ -378,12 +378,12 @@ namespace GrapeCity.CalcEngine
                     RangeReference accessibleReference = result.GetAccessibleReference(context);
                     if (accessibleReference.IsOneCell())
                     {
-                        context.GetValue(calcWorksheet2, accessibleReference.Row, accessibleReference.Column, result, resolveSingleCellReference: true);
+                        context.GetValue(calcWorksheet2, accessibleReference.Row, accessibleReference.Column, result);
                     }
                     else
                     {
                         ArrayConstants valuesArray = result.CreateValuesArray(accessibleReference.RowCount, accessibleReference.ColumnCount);
-                        context.GetValues(calcWorksheet2, in accessibleReference, valuesArray);
+                        context.GetValues(calcWorksheet2, ref accessibleReference, valuesArray);
                         result.SetValue(valuesArray);
                     }
                 }

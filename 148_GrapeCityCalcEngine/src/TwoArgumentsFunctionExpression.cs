@@ -105,9 +105,9 @@ namespace GrapeCity.CalcEngine
           // An array operand with no mode is marked explicit for the duration of the per-cell
           // loop; the matching reset after the loop only undoes ExplicitArray, so an array that
           // already had another mode keeps it.
-          if (valuesArray._mode == ArrayValueModes.None)
+          if (valuesArray._mode == ArrayConstants.ArrayMode.None)
           {
-            valuesArray._mode = ArrayValueModes.ExplicitArray;
+            valuesArray._mode = ArrayConstants.ArrayMode.ExplicitArray;
           }
         }
 
@@ -117,9 +117,9 @@ namespace GrapeCity.CalcEngine
         if (operand2._valueType == ValueType.ValuesArray)
         {
           var valuesArray = operand2.GetValuesArray();
-          if (valuesArray._mode == ArrayValueModes.None)
+          if (valuesArray._mode == ArrayConstants.ArrayMode.None)
           {
-            valuesArray._mode = ArrayValueModes.ExplicitArray;
+            valuesArray._mode = ArrayConstants.ArrayMode.ExplicitArray;
           }
         }
 
@@ -195,9 +195,9 @@ namespace GrapeCity.CalcEngine
         if (operand1._valueType == ValueType.ValuesArray)
         {
           var valuesArray = operand1.GetValuesArray();
-          if (valuesArray._mode == ArrayValueModes.ExplicitArray)
+          if (valuesArray._mode == ArrayConstants.ArrayMode.ExplicitArray)
           {
-            valuesArray._mode = ArrayValueModes.None;
+            valuesArray._mode = ArrayConstants.ArrayMode.None;
           }
         }
         operand1.IsSingleCellsEvaluating = false;
@@ -205,9 +205,9 @@ namespace GrapeCity.CalcEngine
         if (operand2._valueType == ValueType.ValuesArray)
         {
           var valuesArray = operand2.GetValuesArray();
-          if (valuesArray._mode == ArrayValueModes.ExplicitArray)
+          if (valuesArray._mode == ArrayConstants.ArrayMode.ExplicitArray)
           {
-            valuesArray._mode = ArrayValueModes.None;
+            valuesArray._mode = ArrayConstants.ArrayMode.None;
           }
         }
         operand2.IsSingleCellsEvaluating = false;

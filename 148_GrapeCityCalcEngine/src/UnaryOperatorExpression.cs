@@ -120,9 +120,9 @@ namespace GrapeCity.CalcEngine
                 if(operand._valueType == ValueType.ValuesArray)
                 {
                     ArrayConstants operandConst = operand.GetValuesArray();
-                    if(operandConst._mode == ArrayConstantsModes.Normal)
+                    if(operandConst._mode == ArrayConstants.ArrayMode.Normal)
                     {
-                        operandConst._mode = ArrayConstantsModes.OperandInSingleCells;
+                        operandConst._mode = ArrayConstants.ArrayMode.OperandInSingleCells;
                     }
                 }
                 bool prevSingleCellEvaluating = context.RequestSingleCellEvaluating();
@@ -161,9 +161,9 @@ namespace GrapeCity.CalcEngine
                 if(operand._valueType == ValueType.ValuesArray)
                 {
                     ArrayConstants operandConst = operand.GetValuesArray();
-                    if(operandConst._mode == ArrayConstantsModes.OperandInSingleCells)
+                    if(operandConst._mode == ArrayConstants.ArrayMode.OperandInSingleCells)
                     {
-                        operandConst._mode = ArrayConstantsModes.Normal;
+                        operandConst._mode = ArrayConstants.ArrayMode.Normal;
                     }
                 }
                 operand.IsSingleCellsEvaluating = false;

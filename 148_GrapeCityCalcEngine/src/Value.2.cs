@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.CalcEngine.Functions;
-using GrapeCity.CalcEngine.Functions.Annotations;
 using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
 

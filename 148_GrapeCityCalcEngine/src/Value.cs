@@ -1349,6 +1349,8 @@ namespace GrapeCity.CalcEngine
             }
         }
 
+        public IReferenceSource GetReferenceSource(IEvaluationContext context) => GetReferenceSource(context, 0);
+
         public IReferenceSource GetReferenceSource(IEvaluationContext context, int index)
         {
             switch (_valueType)

@@ -32,5 +32,29 @@ namespace GrapeCity.CalcEngine
         AdjustableReference = 19,
         MultiReference = 20,
         Reference3D = 21,
+
+        // Other names of the kinds above: bounds of the non-primitive kinds and the reference kinds.
+        ArrayBase = ValuesArray,
+        Range = ValuesArray,
+        ReadOnlyRange = ValuesArray,
+        List = ValuesArray,
+        SourceReference = Reference,
+        RangeReference = AdjustableReference,
+        ReferenceWithSource = AdjustableReference,
+        Array = AdjustableReference,
+        // Kinds that the callers test for and that no value of this engine takes.
+        Decimal = 9,
+        Name = 10,
+        Missing = 11,
+        Literal = 13,
+        IndirectReference = 22,
+        ReferencesArray = 23,
+        FunctionReference = 24,
+        ReferenceList = 25,
+        SingleCells = 26,
+        SingleCellsRebuild = 27,
+        PrimitiveArray = 28,
+        ArrayFormula = 29,
+        FlatArray = 30,
     }
 }

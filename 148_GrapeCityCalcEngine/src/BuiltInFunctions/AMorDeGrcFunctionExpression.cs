@@ -31,7 +31,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 basis = 0;
             }
             // Reads _calcError directly where the siblings use the Error property.
-            if (context._calcError == CalcError.Null) {
+            if (context._calcError == CalcError.None) {
                 result.SetValue(context.AMorDeGrc(cost, datePurchased, firstPeriodEndDate, salvage, period, rate, basis));
             }
         }

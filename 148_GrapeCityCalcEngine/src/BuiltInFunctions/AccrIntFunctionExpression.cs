@@ -39,7 +39,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 basis = 0;
                 calcMethod = true;
             }
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 result.SetValue(context.ACCRINT(argumentStartDate, argumentEndDate, firstInterestDate, rate, parValue, frequency, basis, calcMethod));
             }
         }

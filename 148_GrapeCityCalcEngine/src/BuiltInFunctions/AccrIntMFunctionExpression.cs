@@ -16,7 +16,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             double rate = context.GetValue(startIndex + 2).GetOneCellAvailableNumberExceptLogical(context);
             double par = context.GetValue(startIndex + 3).GetOneCellAvailableNumberExceptLogical(context);
             int basis = (ExpressionCount != 4) ? context.CastToInt(context.GetValue(startIndex + 4).GetOneCellAvailableNumberExceptLogical(context)) : 0;
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 result.SetValue(context.AccrIntM(argumentStartDate, argumentMaturityDate, rate, par, basis));
             }
         }

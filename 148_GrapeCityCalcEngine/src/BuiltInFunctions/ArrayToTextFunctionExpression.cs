@@ -231,7 +231,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                                         valueType = item._valueType;
                                         // Range cells can hold wrapped primitives; their reported
                                         // type decides quoting just like a native text cell.
-                                        if (valueType == ValueType.Object && item._object is IReadonlyPrimitiveValue primitive)
+                                        if (valueType == ValueType.Object && item._obj is IReadonlyPrimitiveValue primitive)
                                         {
                                             valueType = (ValueType)primitive.ValueType;
                                         }
@@ -248,7 +248,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                                     source.GetValue(context, row, maxColumn, ref item);
                                     text = context.Format(ref item);
                                     valueType = item._valueType;
-                                    if (valueType == ValueType.Object && item._object is IReadonlyPrimitiveValue primitive2)
+                                    if (valueType == ValueType.Object && item._obj is IReadonlyPrimitiveValue primitive2)
                                     {
                                         valueType = (ValueType)primitive2.ValueType;
                                     }

@@ -26,7 +26,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             int minLength = -1;
 
             // An explicitly empty third argument counts as absent, so no zero padding is applied.
-            if (_arguments.Length == 3 && _arguments[2]._exprType != ExpressionType.EmptyArgument)
+            if (_arguments.Length == 3 && _arguments[2]._exprType != ExpressionTypes.Empty)
             {
                 minLength = context.CastToInt(context.GetValue(startIndex + 2).GetNumber(context));
             }

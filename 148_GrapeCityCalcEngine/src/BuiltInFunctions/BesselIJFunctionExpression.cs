@@ -21,7 +21,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             var val2 = context.CastToInt(operand2.GetOneCellAvailableNumberExceptLogical(context));
             // Errors from reading either argument are already set on the context, so evaluation
             // stops here.
-            if (context.Error != CalcError.Null) { return; }
+            if (context.Error != CalcError.None) { return; }
             if (val2 < 0)
             {
                 context.Error = CalcError.Number;

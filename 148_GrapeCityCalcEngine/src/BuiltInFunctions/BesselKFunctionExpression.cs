@@ -16,7 +16,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
         {
             var val1 = operand1.GetOneCellAvailableNumberExceptLogical(context);
             var val2 = context.CastToInt(operand2.GetOneCellAvailableNumberExceptLogical(context));
-            if (context.Error != CalcError.Null) { return; }
+            if (context.Error != CalcError.None) { return; }
             //If x <= 0, this function fails and returns #NUM.
             if (val1 <= 0d || val2 < 0)
             {

@@ -36,7 +36,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 lowerBound = 0.0;
                 upperBound = 1.0;
             }
-            if (context.Error == CalcError.Null)
+            if (context.Error == CalcError.None)
             {
                 if (alpha <= 0.0d || beta <= 0.0d || x < lowerBound || upperBound < x || lowerBound == upperBound)
                 {

@@ -28,7 +28,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             } else {
                 b = 1.0;
             }
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 result.SetValue(context.Beta_Dist(x, alpha, beta, cumulative, a, b));
             }
         }

@@ -46,7 +46,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                         result.SetValue(num);
                         return;
                     }
-                    if ((this._arguments.Length < 3) || (this._arguments[2].ExpressionType == ExpressionType.Empty))
+                    if ((this._arguments.Length < 3) || (this._arguments[2]._exprType == ExpressionTypes.Empty))
                     {
                         num3 = 1;
                     }

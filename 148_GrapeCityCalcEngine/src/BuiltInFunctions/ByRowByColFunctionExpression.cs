@@ -2,6 +2,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 {
     using GrapeCity.CalcEngine;
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// BYROW and BYCOL: applies a lambda to each row or column and collects the results as an N x 1
@@ -164,7 +165,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             default:
                 // A scalar is passed to the lambda once as is, and that single result is returned
                 // without an array wrapper.
-                value.AssignValue(context, @delegate._parameters[0], forArray: false);
+                value.AssignValue(context, @delegate._parameters[0]);
                 context.Evaluate(@delegate, result, rebuild);
                 break;
             }

@@ -38,7 +38,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                     cumulative = operand2.GetNumber(context, true) != 0;
                     break;
                 default:
-                    operand2.ReadValueFromNonPrimitive(context, forArray: false);
+                    operand2.ReadValueFromNonPrimitive(context);
                     continue;
                 }
                 break;

@@ -16,7 +16,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             int frequency = context.CastToInt(context.GetValue(startIndex + 2).GetOneCellAvailableNumberExceptLogical(context));
             // Basis defaults to 0 when only three arguments are given.
             int basis = (ExpressionCount != 3) ? context.CastToInt(context.GetValue(startIndex + 3).GetOneCellAvailableNumberExceptLogical(context)) : 0;
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 switch (_function._functionId) {
                     case BuiltinFunction.COUPDAYBS:
                         result.SetValue(context.Coupdaybs(argumentStartDate, argumentEndDate, frequency, basis));

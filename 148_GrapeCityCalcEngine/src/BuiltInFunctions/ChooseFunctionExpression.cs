@@ -1,6 +1,7 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions
 {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// CHOOSE(index, v1, v2, ...); returns the argument at the given 1-based index unchanged, so a

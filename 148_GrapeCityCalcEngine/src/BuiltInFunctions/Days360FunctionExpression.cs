@@ -16,7 +16,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             double argumentEndDate = context.CastToInt(context.GetValue(startIndex + 1).GetNumber(context, true));
             // The method flag is read only when a third argument is given, and is false otherwise.
             bool method = ExpressionCount == 3 && context.GetValue(startIndex + 2).GetLogical(context, true);
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 result.SetValue(context.Days360(argumentStartDate, argumentEndDate, method));
             }
         }

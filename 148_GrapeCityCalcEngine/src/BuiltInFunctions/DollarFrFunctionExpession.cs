@@ -28,7 +28,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             double num = operand1.GetOneCellAvailableNumberExceptLogical(context);
             double num2 = operand2.GetOneCellAvailableNumberExceptLogical(context);
             // Computes only when both reads succeeded.
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 result.SetValue(context.DollarFr(num, num2));
             }
         }

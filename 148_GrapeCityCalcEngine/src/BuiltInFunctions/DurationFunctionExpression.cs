@@ -40,7 +40,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             // Basis defaults to 0 when only five arguments are given.
             int b = (ExpressionCount != 5) ? context.CastToInt(context.GetValue(startIndex + 5).GetOneCellAvailableNumberExceptLogical(context)) : 0;
             // Computes only when no argument read raised an error.
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 if (_modifiedMacauleyDuration) {
                     double num6 = context.Duration(num, num2, num3, num4, num5, b);
                     // Modified duration is D / (1 + yld/freq); for example, D=4, yld=0.08, freq=2

@@ -13,7 +13,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             double x = context.GetValue(startIndex).GetOneCellAvailableNumberExceptLogical(context);
             // An omitted second argument, written as an empty slot, counts as the one-argument
             // form.
-            if (_arguments.Length == 2 && _arguments[1]._exprType != ExpressionType.Empty)
+            if (_arguments.Length == 2 && _arguments[1]._exprType != ExpressionTypes.Empty)
             {
                 double lowerLimit = context.GetValue(startIndex + 1).GetOneCellAvailableNumberExceptLogical(context);
                 result.SetValue(context, ERF_Precise(lowerLimit) - ERF_Precise(x));

@@ -54,7 +54,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                             value = context.GetValue(startIndex + 4);
                             // A sheet name given by a binary expression is ignored and no sheet
                             // prefix is written.
-                            if (this._arguments[4]._exprType != Expression.ExprType.Binary)
+                            if (!(this._arguments[4] is BinaryOperatorExpression))
                                 text = value.GetText(context, true);
                         }
                     }

@@ -10,7 +10,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
         {
             double value = context.GetValue(startIndex).GetNumber(context, true);
             int cnt;
-            if (ExpressionCount >= 2 && _arguments[1]._exprType != ExpressionType.Empty)
+            if (ExpressionCount >= 2 && _arguments[1]._exprType != ExpressionTypes.Empty)
             {
                 double parms = context.GetValue(startIndex + 1).GetNumber(context, true);
                 // The check runs before the cast, so 128 or more gives #VALUE! whatever CastToInt

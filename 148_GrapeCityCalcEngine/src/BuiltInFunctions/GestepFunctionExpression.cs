@@ -28,7 +28,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
             var numberRange = _arguments[0];
             // An omitted first argument gives #N/A, not a comparison against zero.
-            if ((numberRange._exprType == ExpressionType.None))
+            if ((numberRange._exprType == ExpressionTypes.Empty))
             {
                 context.Error = CalcError.NotAvailable;
                 return;

@@ -16,7 +16,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             context.SetErrorDirect(CalcError.None);
 
             int resultLength;
-            bool isResultLengthSpecified = ExpressionCount == 2 && _arguments[1]._exprType != ExpressionType.None;
+            bool isResultLengthSpecified = ExpressionCount == 2 && _arguments[1]._exprType != ExpressionTypes.Empty;
             if (isResultLengthSpecified)
             {
                 resultLength = context.CastToInt(context.GetValue(startIndex + 1).GetNumber(context, true));
@@ -27,7 +27,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             }
 
             var numberRange = _arguments[0];
-            if ((numberRange._exprType == ExpressionType.None))
+            if ((numberRange._exprType == ExpressionTypes.Empty))
             {
                 context.Error = CalcError.NotAvailable;
                 return;

@@ -1,4 +1,4 @@
-using static GrapeCity.CalcEngine.BuiltInFunctions.CalcHelper;
+using static GrapeCity.CalcEngine.CalcHelper;
 
 namespace GrapeCity.CalcEngine.BuiltInFunctions
 {

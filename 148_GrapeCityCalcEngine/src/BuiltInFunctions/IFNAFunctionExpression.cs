@@ -13,7 +13,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 
 		#region Override functions
 
-		protected override void EvaluateAsMultiCellsCore(Core.EvaluationContext context, Core.Value operand1, Core.Value operand2, ref Core.CellValue result) {
+		protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand1, Value operand2, ref CellValue result) {
 			for (; ; ) {
 				switch (operand1._valueType) {
 					case ValueType.Empty:

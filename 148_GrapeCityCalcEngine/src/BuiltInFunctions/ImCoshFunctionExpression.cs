@@ -13,7 +13,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 		/// <summary>
 		/// Complex hyperbolic cosine, returned as text formatted by the context.
 		/// </summary>
-		protected override void EvaluateAsMultiCellsCore(Core.EvaluationContext context, Core.Value operand, ref Core.CellValue result) {
+		protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result) {
 			bool operandReference = operand._valueType == ValueType.AdjustableReference || operand._valueType == ValueType.Reference || operand._valueType == ValueType.Reference3D;
 			string operand1 = operand.GetOneCellAvailableTextExceptLogical(context);
 			if (operandReference && operand._valueType == ValueType.Empty) {
@@ -29,7 +29,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 			}
 		}
 
-		internal override bool IsSingleCellAllowable(Core.EvaluationContext context, int expressionIndex, int firstArgResultIndex) {
+		internal override bool IsSingleCellAllowable(EvaluationContext context, int expressionIndex, int firstArgResultIndex) {
 			return FunctionIsSingleCellAllowable(context, expressionIndex, firstArgResultIndex);
 		}
 

@@ -10,7 +10,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 		
 		#region Override functions
 
-		protected override void EvaluateAsMultiCellsCore(Core.EvaluationContext context, Core.Value operand, ref Core.CellValue result) {
+		protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result) {
 			string operand1 = operand.GetOneCellAvailableTextExceptLogical(context);
 			if (context.Error == CalcError.None) {
 				if (Complex.TryParse(operand1, context.Culture, out var complex, context.ExcelDateTimeCompatible, context.Date1904)) {
@@ -28,7 +28,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions {
 			}
 		}
 
-		internal override bool IsSingleCellAllowable(Core.EvaluationContext context, int expressionIndex, int firstArgResultIndex) {
+		internal override bool IsSingleCellAllowable(EvaluationContext context, int expressionIndex, int firstArgResultIndex) {
 			return FunctionIsSingleCellAllowable(context, expressionIndex, firstArgResultIndex);
 		}
 

@@ -1,5 +1,6 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Computes IMPOWER: raises the complex number in the first argument to the real power in the

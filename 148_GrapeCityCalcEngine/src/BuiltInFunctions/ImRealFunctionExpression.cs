@@ -1,5 +1,6 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Computes IMREAL: returns the real part of complex-number text as a number, not as text.

@@ -1,5 +1,6 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Computes IMSQRT: the principal square root of a complex number, returned as text.

@@ -1,5 +1,6 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Computes IMSINH: the hyperbolic sine of a complex number, returned as text.

@@ -1,5 +1,6 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Computes IMSUB: subtracts the second complex number from the first and returns the

@@ -1,4 +1,3 @@
-using GrapeCity.CalcEngine.InternalExtension;
 using System;
 using System.Runtime.CompilerServices;
 using System.Security;
@@ -293,7 +292,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
                         // A parsed A1 reference is used only when the general parse gave no
                         // structured or named result and the context accepts the range.
-                        if (valid && context.IsValidReference(ref rampRef))
+                        if (valid && context.IsValidReference(ref rampRef, context._contextRefSource))
                         {
                             var cell1 = rampRef._topLeft._row;
                             var col1 = rampRef._topLeft._column;

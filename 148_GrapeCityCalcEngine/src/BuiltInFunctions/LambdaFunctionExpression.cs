@@ -155,7 +155,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             /// Accepts 1 to 255 arguments: up to 254 parameter names followed by one body.
             /// </summary>
             public LambdaFunction()
-             : base(BuiltInFunctionIndex.Lambda, "LAMBDA",
+             : base(BuiltinFunction.LAMBDA, "LAMBDA",
                    1, 255,
                    ExpressionFlags.Spillable | ExpressionFlags.EvaluatedNameValue | ExpressionFlags.Variant)
             {

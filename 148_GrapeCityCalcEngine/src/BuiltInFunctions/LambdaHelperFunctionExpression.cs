@@ -344,7 +344,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 			case ValueType.ValuesArray:
 			case ValueType.Reference:
 			case ValueType.AdjustableReference:
-				if (result.GetRowCount(context, throwForError: false) > 1 || result.GetColumnCount(context) > 1)
+				if (result.GetRowCount(context) > 1 || result.GetColumnCount(context) > 1)
 				{
 					context.Error = CalcError.Calc;
 					return false;

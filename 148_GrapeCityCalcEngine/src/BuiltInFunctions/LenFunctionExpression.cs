@@ -48,7 +48,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 				case ValueType.ValuesArray:
 				case ValueType.Reference:
 				case ValueType.AdjustableReference:
-					operand.ReadValueFromNonPrimitive(context, allowFullRowColumnReferences: false);
+					operand.ReadValueFromNonPrimitive(context);
 					continue;
 				default:
 					context.Error = CalcError.Value;

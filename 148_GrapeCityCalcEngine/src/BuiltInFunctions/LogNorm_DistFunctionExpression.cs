@@ -12,7 +12,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
         protected override void EvaluateAsMultiCellsCore(EvaluationContext context, int startIndex, ref CellValue result, bool rebuild) {
             // The error is checked before any argument is read, so errors raised while reading are
             // not rechecked here.
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 double a = context.GetValue(startIndex).GetNumber(context, true);
                 double num = context.GetValue(startIndex + 1).GetNumber(context, true);
                 double num2 = context.GetValue(startIndex + 2).GetNumber(context, true);

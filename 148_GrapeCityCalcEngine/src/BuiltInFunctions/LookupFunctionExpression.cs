@@ -100,7 +100,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 				case ValueType.Reference:
 				case ValueType.AdjustableReference:
 				case ValueType.ValuesArray:
-					if (value2.GetRowCount(context, throwForError: false) > 1 && value2.GetColumnCount(context) > 1)
+					if (value2.GetRowCount(context) > 1 && value2.GetColumnCount(context) > 1)
 					{
 						context.Error = CalcError.NotAvailable;
 						return;
@@ -123,7 +123,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 		/// </summary>
 		internal virtual int GetResultIndexNumber(EvaluationContext context, Value result)
 		{
-			int rowCount = result.GetRowCount(context, throwForError: false);
+			int rowCount = result.GetRowCount(context);
 			int columnCount = result.GetColumnCount(context);
 			if (rowCount >= columnCount)
 			{
@@ -230,7 +230,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
 		private void GetResultFromReference(Value targetContainer, int offset, EvaluationContext context)
 		{
-			int rowCount = targetContainer.GetRowCount(context, throwForError: false);
+			int rowCount = targetContainer.GetRowCount(context);
 			int columnCount = targetContainer.GetColumnCount(context);
 			bool num = FindVertical(rowCount, columnCount);
 			IReferenceSource referenceSource = targetContainer.ReferenceSource ?? context._contextRefSource;

@@ -9,7 +9,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
 
 		protected override void EvaluateAsMultiCellsCore(EvaluationContext context, Value operand, ref CellValue result)
 		{
-			operand.ReadValueFromNonPrimitive(context, allowFullRowColumnReferences: true);
+			operand.ReadValueFromNonPrimitive(context);
 			// Rich values cannot be lowered as text and give #VALUE!.
 			if (operand._valueType == ValueType.Object && operand._obj is IRichValue)
 			{

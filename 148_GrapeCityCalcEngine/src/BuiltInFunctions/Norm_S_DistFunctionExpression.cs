@@ -13,7 +13,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
             double a = operand1.GetNumber(context, true);
             bool logical = operand2.GetLogical(context, true);
             // Computes only after both arguments have been read without error.
-            if (context.Error == CalcError.Null) {
+            if (context.Error == CalcError.None) {
                 result.SetValue(context.Norm_S_Dist(a, logical));
             }
         }

@@ -1,6 +1,7 @@
 namespace GrapeCity.CalcEngine.BuiltInFunctions
 {
     using System;
+    using ValueType = GrapeCity.CalcEngine.ValueType;
 
     /// <summary>
     /// Returns the reference found by moving a base reference by a number of rows and columns and

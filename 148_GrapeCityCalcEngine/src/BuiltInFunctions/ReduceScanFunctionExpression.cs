@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 
-using PrimitiveValue = GrapeCity.CalcEngine.BuiltInFunctions.CommonTypes.PrimitiveValue;
 
 namespace GrapeCity.CalcEngine.BuiltInFunctions
 {

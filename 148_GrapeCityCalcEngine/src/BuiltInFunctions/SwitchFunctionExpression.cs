@@ -82,7 +82,7 @@ internal sealed class SwitchFunctionExpression : MultiArgumentsFunctionExpressio
             resultValue.ReadValueFromNonPrimitive(context, true);
           }
 
-          resultValue.AssignValue(context, ref result, isFromNameDef: true, isFromSwitch: true);
+          resultValue.AssignValue(context, ref result);
           return;
         }
       }
@@ -92,7 +92,7 @@ internal sealed class SwitchFunctionExpression : MultiArgumentsFunctionExpressio
       if (ExpressionCount % 2 == 0)
       {
         var value = context.GetValue(ExpressionCount);
-        value.AssignValue(context, ref result, isFromNameDef: true, isFromSwitch: true);
+        value.AssignValue(context, ref result);
       }
       else
       {

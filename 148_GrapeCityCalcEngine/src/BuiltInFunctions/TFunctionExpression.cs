@@ -13,7 +13,7 @@ internal sealed class TFunctionExpression : NFunctionExpression
       // copied.
       Value spillableValue = context.AllocValue();
       EvaluateAsMultiCells(context, operand, spillableValue);
-      spillableValue.AssignValue(context, ref result, isFromNameDef: true, isFromSwitch: true);
+      spillableValue.AssignValue(context, ref result);
       context.DeallocValue();
     }
 

@@ -31,7 +31,7 @@ namespace GrapeCity.CalcEngine.BuiltInFunctions
                 int argumentEndDate = context.CastToInt(context.GetValue(startIndex + 1).GetOneCellAvailableNumberExceptLogical(context));
                 // Basis defaults to 0 when only two arguments are given.
                 int basis = (ExpressionCount == 3) ? context.CastToInt(context.GetValue(startIndex + 2).GetOneCellAvailableNumberExceptLogical(context)) : 0;
-                if (context.Error == CalcError.Null) {
+                if (context.Error == CalcError.None) {
                     result.SetValue(context.YearFrac(argumentStartDate, argumentEndDate, basis));
                 }
             } else

@@ -44,7 +44,7 @@ internal sealed class FFT
 		// with 3 zeros.
 		if (zeroPaddingLength < 0)
 		{
-			double log2 = Math.Log2(dataLength);
+			double log2 = Math.Log(dataLength, 2);
 			log2Length = (int)Math.Ceiling(log2);
 			length = (int)Math.Pow(2.0, log2Length);
 			zeroPaddingLength = length - dataLength;

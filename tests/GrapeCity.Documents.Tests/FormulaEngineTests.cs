@@ -1,0 +1,95 @@
+using System;
+using GrapeCity.CalcEngine;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class FormulaEngineTests
+    {
+        // The engine reads cells through IReferenceSource, which its host (a worksheet) hands in;
+        // this sheet holds a few numbers and texts.
+        private sealed class Sheet : IReferenceSource
+        {
+            private readonly object[,] _cells = new object[10, 10];
+
+            public object this[int row, int column] { set => _cells[row, column] = value; }
+
+            public string Name => "Sheet1";
+            public bool Supports3DReference => false;
+            public int RowCount => 1048576;
+            public int ColumnCount => 16384;
+            public bool Date1904 => false;
+            public WorkbookCompatibility Compatibility => WorkbookCompatibility.Version1;
+            public bool IsUndefined() => false;
+            public int Get3DReferenceIndex() => -1;
+            public int CompareTo(object obj) => ReferenceEquals(obj, this) ? 0 : 1;
+
+            private object Cell(int row, int column) => row < 10 && column < 10 ? _cells[row, column] : null;
+
+            public void GetValue(IEvaluationContext context, int row, int column, IPrimitiveValue result) => result.SetValue(Cell(row, column));
+            public void GetValue(IEvaluationContext context, int row, int column, ref CellValue result) => result.SetValue(Cell(row, column));
+
+            public void GetValue(IEvaluationContext context, int row, int column, int row2, int column2, IValuesArray result, bool keepEmptyValue = false)
+            {
+                for (int r = row; r <= row2; r++)
+                    for (int c = column; c <= column2; c++)
+                        result[r - row, c - column].SetValue(Cell(r, c));
+            }
+
+            public void GetValue(IEvaluationContext context, int row, int column, int row2, int column2, CellValue[] result, int index = 0)
+            {
+                for (int r = row; r <= row2; r++)
+                    for (int c = column; c <= column2; c++)
+                        result[index++].SetValue(Cell(r, c));
+            }
+
+            public string GetText(IEvaluationContext context, int row, int column) => Cell(row, column)?.ToString();
+            public void EnsureCalculated(IEvaluationContext context, int row, int column, int row2, int column2) { }
+            public Expression GetReferenceExpression(FormulaEngine formulaEngine) => null;
+            public Expression GetReferenceExpression(FormulaEngine formulaEngine, IStructuredObject structuredObject, StructuredItemSpecifiers itemSpecifiers, int columnId, int columnId2) => null;
+            public Expression GetReferenceExpression(FormulaEngine formulaEngine, IStructuredObject structuredObject, Expression expression) => null;
+        }
+
+        private static object Evaluate(string formula, Sheet sheet, FormulaEngine engine = null)
+        {
+            engine = engine ?? new FormulaEngine();
+            engine.EnterContext(sheet, 5, 5);
+            Assert.True(engine.Parse(formula, out Expression expression, true), formula);
+            var context = new EvaluationContext(null, null);
+            context.EnterContext(sheet, 5, 5);
+            var result = new Value();
+            expression.EvaluateCore(context, result);
+            if (result._valueType >= GrapeCity.CalcEngine.ValueType.ValuesArray)
+                result.ReadValueFromNonPrimitive(context);
+            return context.Error != CalcError.None ? context.Error : result.GetValue();
+        }
+
+        [Fact]
+        public void FormulaWithReferencesAndFunctionsIsParsedUnparsedAndEvaluated()
+        {
+            var sheet = new Sheet { [0, 0] = 1d, [1, 0] = 2d, [2, 0] = 4d, [0, 1] = "abc" };
+            var engine = new FormulaEngine();
+            engine.EnterContext(sheet, 5, 5);
+            Assert.True(engine.Parse("=INDEX(A1:A3,3)*2+LEN(B1)", out Expression expression, true));
+            Assert.Equal("INDEX(A1:A3,3)*2+LEN(B1)", engine.Unparse(expression));
+
+            Assert.Equal(11d, Evaluate("=INDEX(A1:A3,3)*2+LEN(B1)", sheet));
+            Assert.Equal(7d, Evaluate("=1+2*3", sheet));
+            Assert.Equal("abcX", Evaluate("=B1&\"X\"", sheet));
+            Assert.Equal(true, Evaluate("=IF(A2>A1,TRUE,FALSE)", sheet));
+            Assert.Equal(0.5, Evaluate("=50%", sheet));
+        }
+
+        [Fact]
+        public void ErrorsOfFormulas()
+        {
+            var sheet = new Sheet { [0, 0] = 0d };
+            var engine = new FormulaEngine();
+            Assert.False(engine.Parse("=1+", out _, true));
+            Assert.False(engine.Parse("=SUM(1", out _, true));
+            Assert.False(engine.Parse("=)", out _, true));
+            Assert.Equal(CalcError.DivideByZero, Evaluate("=1/A1", sheet));
+            Assert.Equal(CalcError.Value, Evaluate("=\"a\"+1", sheet));
+        }
+    }
+}
