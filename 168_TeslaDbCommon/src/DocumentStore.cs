@@ -101,7 +101,8 @@ namespace TeslaDb.Common
 
 	public enum DocumentStatus
 	{
-		None = 0
+		None = 0,
+		Ready = 1
 	}
 
 	public enum SharingBehavior

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Owin;
+using Owin.Routing;
 using Newtonsoft.Json;
 using TeslaDb.Common;
 using TeslaDb.Server;

@@ -20,7 +20,7 @@ namespace QuaveRen.Server.RestApi.Handlers
     using Microsoft.Owin;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Converters;
-    using Routing;
+    using global::Owin.Routing;
     using System.Collections.Generic;
     using TeslaDb.Common;
     using TeslaDb.Server;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using Microsoft.Owin;
+using Owin.Routing;
 using TeslaDb.Common;
 using TeslaDb.Server;
 using Newtonsoft.Json;

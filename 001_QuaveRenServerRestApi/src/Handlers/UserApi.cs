@@ -4,6 +4,7 @@ using TeslaDb.Common;
 using TeslaDb.Linq;
 using TeslaDb.Server;
 using Microsoft.Owin;
+using Owin.Routing;
 using Newtonsoft.Json;
 using QuaveRen.Server.Security;
 using QuaveRen.Server.Documents;

@@ -1,0 +1,46 @@
+// Stand-in for the report server's helper extensions (QuaveRen.Server.CommonExtensions) that the
+// REST API calls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace QuaveRen.Server
+{
+    public static class CommonExtensions
+    {
+        public static TResult IfNotNull<T, TResult>(this T value, Func<T, TResult> selector, TResult defaultValue = default(TResult)) where T : class
+        {
+            return value != null ? selector(value) : defaultValue;
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+                action(item);
+        }
+
+        public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
+        {
+            TValue value;
+            return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        public static byte[] ToByteArray(this Stream stream)
+        {
+            var memory = stream as MemoryStream;
+            if (memory != null && memory.Position == 0)
+                return memory.ToArray();
+            using (var copy = new MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return copy.ToArray();
+            }
+        }
+
+        public static string ConvertToJson(this object value)
+        {
+            return JsonConvert.SerializeObject(value);
+        }
+    }
+}
