@@ -94,6 +94,15 @@ namespace TeslaDb.Common
 		protected TeslaDbException(SerializationInfo info, StreamingContext context) : base(info, context) { }
 	}
 
+	/// <summary>
+	/// A document that would repeat another's unique value, such as a name.
+	/// </summary>
+	[Serializable]
+	public sealed class DuplicateDocumentException : TeslaDbException
+	{
+		public DuplicateDocumentException(string message) : base(message) { }
+	}
+
 	[Serializable]
 	public sealed class InformationException : TeslaDbException
 	{

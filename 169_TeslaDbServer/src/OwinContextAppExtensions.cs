@@ -52,6 +52,15 @@ namespace TeslaDb.Server
         }
 
         /// <summary>
+        /// The request's token as UseTokenResolve finds it; null without a resolver.
+        /// </summary>
+        public static string GetAuthToken(this IOwinContext ctx)
+        {
+            var resolveToken = ctx.Get<Func<IOwinContext, string>>(TokenKey);
+            return resolveToken == null ? null : resolveToken(ctx);
+        }
+
+        /// <summary>
         /// Anonymous when no authentication is set up.
         /// </summary>
         public static IUser GetCurrentUser(this IOwinContext ctx)
@@ -60,8 +69,7 @@ namespace TeslaDb.Server
             if (user != null)
                 return user;
             var authenticate = ctx.Get<Func<IDocumentEngine, string, IUser>>(AuthenticateKey);
-            var resolveToken = ctx.Get<Func<IOwinContext, string>>(TokenKey);
-            user = authenticate == null ? Users.Anonymous : authenticate(ctx.GetDocumentStore(), resolveToken == null ? null : resolveToken(ctx));
+            user = authenticate == null ? Users.Anonymous : authenticate(ctx.GetDocumentStore(), ctx.GetAuthToken());
             ctx.Set(UserKey, user);
             return user;
         }

@@ -25,7 +25,7 @@ namespace Microsoft.Owin
         string Scheme { get; }
         PathString PathBase { get; set; }
         PathString Path { get; set; }
-        QueryString QueryString { get; }
+        QueryString QueryString { get; set; }
         IReadableStringCollection Query { get; }
         IHeaderDictionary Headers { get; }
         RequestCookieCollection Cookies { get; }
@@ -118,7 +118,7 @@ namespace Microsoft.Owin
         public string Scheme => Get<string>("owin.RequestScheme");
         public PathString PathBase { get => new PathString(Get<string>("owin.RequestPathBase")); set => _env["owin.RequestPathBase"] = value.Value ?? ""; }
         public PathString Path { get => new PathString(Get<string>("owin.RequestPath")); set => _env["owin.RequestPath"] = value.Value ?? ""; }
-        public QueryString QueryString => new QueryString(Get<string>("owin.RequestQueryString"));
+        public QueryString QueryString { get => new QueryString(Get<string>("owin.RequestQueryString")); set => _env["owin.RequestQueryString"] = value.Value ?? ""; }
         public IReadableStringCollection Query => new ReadableStringCollection(QueryString.Parse());
         public IHeaderDictionary Headers => new HeaderDictionary(Get<IDictionary<string, string[]>>("owin.RequestHeaders"));
         public RequestCookieCollection Cookies => new RequestCookieCollection(Headers["Cookie"]);

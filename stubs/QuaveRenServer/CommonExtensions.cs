@@ -38,6 +38,10 @@ namespace QuaveRen.Server
             }
         }
 
+        public static byte[] GetBytes(this string text) => System.Text.Encoding.UTF8.GetBytes(text);
+
+        public static string GetString(this byte[] data) => System.Text.Encoding.UTF8.GetString(data);
+
         public static string ConvertToJson(this object value)
         {
             return JsonConvert.SerializeObject(value);

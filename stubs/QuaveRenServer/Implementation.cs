@@ -11,3 +11,17 @@ namespace QuaveRen.Server.Implementation
         void CancelRender(Guid requestId);
     }
 }
+
+namespace QuaveRen.Server.Implementation
+{
+    /// <summary>The error of a failed job, as an agent reports it.</summary>
+    [System.Runtime.Serialization.DataContract]
+    public class TaskFault
+    {
+        [System.Runtime.Serialization.DataMember] public string ErrorCode { get; set; }
+        [System.Runtime.Serialization.DataMember] public string Message { get; set; }
+        [System.Runtime.Serialization.DataMember] public string[] ErrorData { get; set; }
+        [System.Runtime.Serialization.DataMember] public string Type { get; set; }
+        [System.Runtime.Serialization.DataMember] public string StackTrace { get; set; }
+    }
+}

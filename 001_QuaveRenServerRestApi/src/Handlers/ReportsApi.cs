@@ -13,7 +13,6 @@ using QuaveRen.Server.Documents;
 using QuaveRen.Server.Errors;
 using QuaveRen.Server.RestApi.DataContracts;
 using QuaveRen.Server.RestApi.Extensions;
-using QuaveRen.Server.RestApi.Validations;
 using QuaveRen.Server.Storage;
 using QuaveRen.Server.Validation.Describe;
 using Akka.IO.Buffers;

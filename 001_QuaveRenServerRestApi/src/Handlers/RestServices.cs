@@ -6,6 +6,7 @@ using System.Reflection;
 using QuaveRen.Server.RestApi.Resources;
 using QuaveRen.Server.Servicing;
 using Microsoft.Owin;
+using Owin;
 using Owin.Routing;
 using IServiceProvider = QuaveRen.Server.Servicing.IServiceProvider;
 

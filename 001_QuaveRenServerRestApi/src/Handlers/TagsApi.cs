@@ -7,7 +7,6 @@ using QuaveRen.Server.Core.Security;
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.Errors;
 using QuaveRen.Server.Extensibility.PortalConfiguration;
-using QuaveRen.Server.RestApi.Documents;
 using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.RestApi.Resources;
 using QuaveRen.Server.Storage;

@@ -8,7 +8,6 @@ using Owin.Routing;
 using Newtonsoft.Json;
 using QuaveRen.Server.Security;
 using QuaveRen.Server.Documents;
-using QuaveRen.Server.RestApi.Users;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {

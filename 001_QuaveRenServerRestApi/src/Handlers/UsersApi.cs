@@ -23,7 +23,7 @@ namespace QuaveRen.Server.RestApi.Handlers
     [RoutePrefix("api/users")]
     internal class UsersApi : BaseApi
     {
-        public UsersApi(IOwinContext owinContext, Servicing.IServiceProvider serviceProvider)
+        public UsersApi(IOwinContext owinContext, QuaveRen.Server.Servicing.IServiceProvider serviceProvider)
             : base(owinContext)
         {
             if (serviceProvider == null)
@@ -41,7 +41,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             }
         }
 
-        public Servicing.IServiceProvider ServiceProvider { get; private set; }
+        public QuaveRen.Server.Servicing.IServiceProvider ServiceProvider { get; private set; }
 
         /// <summary>
         /// Gets all users

@@ -1,0 +1,80 @@
+// Stand-in for the report server's remoting contracts (QuaveRen.Server.Remoting.*): the WCF
+// services of the controller (jobs, caches, policies, licences), which commands the rendering
+// agents, and of the agents' runners, which keep the rendered results. Neither is rebuilt here:
+// these are the contracts only, as the REST API calls them.
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+
+namespace QuaveRen.Server.Remoting
+{
+    public static class BindingExtensions
+    {
+        /// <summary>Lifts the message and reader quotas of a binding read from service metadata to their maximum.</summary>
+        public static void ExtendReadLimits(this Binding binding)
+        {
+            var basic = binding as BasicHttpBinding;
+            if (basic != null)
+            {
+                basic.MaxReceivedMessageSize = int.MaxValue;
+                basic.ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max;
+            }
+            var net = binding as NetTcpBinding;
+            if (net != null)
+            {
+                net.MaxReceivedMessageSize = int.MaxValue;
+                net.ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max;
+            }
+        }
+    }
+}
+
+namespace QuaveRen.Server.Remoting.Controller
+{
+    /// <summary>A cache entry as the controller knows it: where it lies (the runner's metadata).</summary>
+    [DataContract]
+    public class Cache
+    {
+        [DataMember] public string Key { get; set; }
+        [DataMember] public string MetaData { get; set; }
+        /// <summary>Set when no entry has the key asked for.</summary>
+        [DataMember] public string NonExistentKey { get; set; }
+    }
+
+    [ServiceContract]
+    public interface IControllerService
+    {
+        [OperationContract]
+        Cache LookupCache(string key);
+    }
+}
+
+namespace QuaveRen.Server.Remoting.Runner
+{
+    [DataContract]
+    public class CacheKey
+    {
+        [DataMember] public string Value { get; set; }
+        [DataMember] public long StartPosition { get; set; }
+        [DataMember] public int Length { get; set; }
+    }
+
+    [MessageContract]
+    public class CacheValue
+    {
+        [MessageBodyMember] public Stream Value { get; set; }
+    }
+
+    [ServiceContract]
+    public interface IRunnerService
+    {
+        [OperationContract]
+        CacheValue Get(CacheKey key);
+    }
+
+    public interface IRunnerServiceChannel : IRunnerService, IClientChannel
+    {
+    }
+}
