@@ -32,6 +32,16 @@ namespace TeslaDb.Common
 		Type GetDocumentType(string collectionName);
 
 		void ApplyChanges();
+
+		/// <summary>
+		/// The user whose rights this session has.
+		/// </summary>
+		IUser GetCurrentUser();
+
+		/// <summary>
+		/// A session on the same store with the rights of user.
+		/// </summary>
+		IDocumentSession Impersonate(IUser user);
 	}
 
 	public interface IDocumentCollection<T> : IEnumerable<T>

@@ -130,6 +130,14 @@ namespace TeslaDb.Server
         /// <summary>
         /// The query value converted to T, or defaultValue when absent.
         /// </summary>
+        /// <summary>
+        /// The query value of key, or defaultValue when the query has none.
+        /// </summary>
+        public static string Get(this IReadableStringCollection query, string key, string defaultValue)
+        {
+            return query.Get(key) ?? defaultValue;
+        }
+
         public static T Get<T>(this IReadableStringCollection query, string key, T defaultValue)
         {
             var value = query.Get(key);

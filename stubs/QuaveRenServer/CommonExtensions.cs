@@ -14,6 +14,12 @@ namespace QuaveRen.Server
             return value != null ? selector(value) : defaultValue;
         }
 
+        public static void IfNotNull<T>(this T value, Action<T> action) where T : class
+        {
+            if (value != null)
+                action(value);
+        }
+
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items)

@@ -96,6 +96,10 @@ namespace TeslaDbHost
 
             public void ApplyChanges() { }
 
+            public IUser GetCurrentUser() => _user;
+
+            public IDocumentSession Impersonate(IUser user) => new Session(_engine, user);
+
             public void Dispose() { }
         }
 

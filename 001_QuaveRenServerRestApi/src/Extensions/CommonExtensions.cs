@@ -200,7 +200,7 @@ namespace QuaveRen.Server.RestApi.Extensions
 		/// <returns></returns>
 		public static T GetDocument<T>(this IOwinContext ctx, string id) where T : Document
 		{
-			var idVersion = ParseVersion(id, false);
+			var idVersion = Tools.ParseVersion(id, false);
 			return ctx.OpenDocumentSession(session => session.Load<T>(idVersion.DocumentId, idVersion.Version));
 		}
 		
