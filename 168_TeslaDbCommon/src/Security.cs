@@ -12,15 +12,7 @@ namespace TeslaDb.Common
 		Write = 2,
 		Create = 4,
 		Delete = 8,
-		All = Read | Write | Create | Delete,
-		Null = None,
-		AllOperations = All
-	}
-
-	public enum RoleType
-	{
-		Group,
-		Master
+		All = Read | Write | Create | Delete
 	}
 
 	public interface IUser
@@ -36,14 +28,6 @@ namespace TeslaDb.Common
 	/// </summary>
 	public sealed class Permission
 	{
-		public Permission() { }
-
-		public Permission(string obj, Operations ops)
-		{
-			Object = obj;
-			Ops = ops;
-		}
-
 		public string Object { get; set; }
 		public Operations Ops { get; set; }
 	}
@@ -57,19 +41,12 @@ namespace TeslaDb.Common
 
 		public const string RootObject = "$root";
 
-		public Role() { }
-
-		public Role(string name, Permission[] permissions)
-		{
-			Name = name;
-			Permissions = permissions;
-		}
-
+		/// <summary>
+		/// The number by which other documents refer to the role.
+		/// </summary>
 		public int Id { get; set; }
 
 		public string Name { get; set; }
-
-		public RoleType Type { get; set; }
 
 		public Permission[] Permissions { get; set; }
 
