@@ -4,6 +4,7 @@ using QuaveRen.Server.Implementation;
 using QuaveRen.Server.Servicing;
 using Akka.Actor;
 using Microsoft.AspNet.SignalR;
+using SelsaLor.Facade.Messages;
 
 namespace QuaveRen.Server.RestApi
 {

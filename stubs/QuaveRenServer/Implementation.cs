@@ -25,3 +25,15 @@ namespace QuaveRen.Server.Implementation
         [System.Runtime.Serialization.DataMember] public string StackTrace { get; set; }
     }
 }
+
+namespace QuaveRen.Server.Implementation
+{
+    /// <summary>Where the server's actors are found in its actor system.</summary>
+    public static class ArsActors
+    {
+        /// <summary>The name under /user of the actor that knows the agents' workers (SelsaLor's Master).</summary>
+        public const string AgentWatcherName = "agentWatcher";
+
+        public static ActorSelection SelectAgentWatcher(this ActorSystem system) => system.ActorSelection("/user/" + AgentWatcherName);
+    }
+}
