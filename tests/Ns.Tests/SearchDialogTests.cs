@@ -4,7 +4,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using Galvetix.Spread;
+using Galvetix.Controls.DB.UI;
 using Ns.Controls.DB.UI;
+using Ns.Spread;
 using Xunit;
 
 namespace Ns.Tests
@@ -64,6 +66,35 @@ namespace Ns.Tests
                 Assert.Single(dialogs);
                 Assert.Contains("銀行名または支店名を入力してください。", dialogs[0]);
                 Assert.False(search.booNormalEnd);
+            }
+        }
+
+        [Fact]
+        public void AddressSearchPicksARowAndLeavesOutTheNotListedPlaceholder()
+        {
+            var rows = new DataTable();
+            foreach (string column in new[] { "郵便番号", "都道府県コード", "都道府県名", "都道府県カナ名", "住所1", "住所2", "住所カナ1", "住所カナ2", "住所", "住所カナ" })
+                rows.Columns.Add(column);
+            // the rows searchMasterListNowData returns from 郵便番号マスタ
+            rows.Rows.Add("1000001", "13", "東京都", "ﾄｳｷｮｳﾄ", "千代田区", "千代田", "ﾁﾖﾀﾞｸ", "ﾁﾖﾀﾞ", "千代田区千代田", "ﾁﾖﾀﾞｸﾁﾖﾀﾞ");
+            rows.Rows.Add("1000000", "13", "東京都", "ﾄｳｷｮｳﾄ", "千代田区", "以下に掲載がない場合", "ﾁﾖﾀﾞｸ", "ｲｶﾆｹｲｻｲｶﾞﾅｲﾊﾞｱｲ", "千代田区", "ﾁﾖﾀﾞｸ");
+            using (var host = new Form { Size = new System.Drawing.Size(1000, 700) })
+            {
+                var search = new NsSearchAddress();
+                host.Controls.Add(search);
+                host.Show();
+                RalraNo grid = UiHelper.Find<RalraNo>(search, "spList");
+                NsSpread.SetSpreadData(ref grid, rows);
+
+                System.Drawing.Rectangle cell = grid.GetCellRectangle(1, grid.ActiveSheet.GetColumnIndexFromColumnName("郵便番号"));
+                UiHelper.Mouse(grid, "OnMouseDoubleClick", cell.X + 2, cell.Y + 2, 2);
+
+                Assert.True(search.booNormalEnd);
+                Assert.Equal("1000000", search.result.郵便番号);
+                Assert.Equal("千代田区", search.result.住所1);
+                Assert.Equal("", search.result.住所2);
+                Assert.Equal("", search.valueAddressKana2);
+                Assert.Equal("東京都", search.valuePrefName);
             }
         }
     }
