@@ -26,6 +26,11 @@ namespace Infragistics.Documents.Excel
 
         internal List<FormulaToken> Tokens { get { return this.tokens; } }
 
+        internal virtual Formula Clone() { throw null; }
+        internal virtual Formula FormulaOwningTokensToEvaluate { get { throw null; } }
+        internal virtual bool IsArrayInteriorFormula { get { throw null; } }
+        public virtual bool IsTargetThePrimaryOwnerOfValue { get { throw null; } }
+
         #region Parse
 
         public static Formula Parse(string value, CellReferenceMode cellReferenceMode)

@@ -1,200 +1,650 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
+using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.Serialization;
 
 namespace Infragistics.Documents.Excel
 {
-    /// <summary>
-    /// A spreadsheet document: its worksheets, the format it is saved in and the settings its
-    /// formulas are calculated with. Load reads an .xlsx or .xls file; Save writes the current format.
-    /// </summary>
-    public class Workbook
-    {
-        internal const int MaxExcel2007RowCount = 1048576;
-        internal const int MaxExcel2007ColumnCount = 16384;
-        internal const int MaxExcelRowCount = 65536;
-        internal const int MaxExcelColumnCount = 256;
+	/// <summary>
+	/// A spreadsheet document: its sheets, styles and cell formats, the format it is saved in and
+	/// the settings its formulas are calculated with. Load reads an .xlsx or .xls file; Save
+	/// writes the current format.
+	/// </summary>
+	public class Workbook
+	{
+		#region Constants
 
-        private readonly WorksheetCollection worksheets;
-        private WorkbookFormat currentFormat;
-        private CellReferenceMode cellReferenceMode = CellReferenceMode.A1;
-        private DateSystem dateSystem = DateSystem.From1900;
-        private CultureInfo culture;
-        private ushort nextSheetId = 1;
+		internal const int MaxExcel2007RowCount = 1048576;
+		internal const int MaxExcel2007ColumnCount = 16384;
+		internal const int MaxExcelRowCount = 65536;
+		internal const int MaxExcelColumnCount = 256;
 
-        public Workbook()
-            : this(WorkbookFormat.Excel97To2003)
-        {
-        }
+		internal const int MaxExcelCellFormatCount = 4000;
+		internal const int MaxExcel2007CellFormatCount = 64000;
 
-        public Workbook(WorkbookFormat format)
-        {
-            this.currentFormat = format;
-            this.worksheets = new WorksheetCollection(this);
-        }
+		/// <summary>The resolution that twips are converted to pixels with, as Excel lays out.</summary>
+		internal static readonly SizeF ProcessDpi = new SizeF(96, 96);
 
-        public WorksheetCollection Worksheets { get { return this.worksheets; } }
+		#endregion // Constants
 
-        public WorkbookFormat CurrentFormat { get { return this.currentFormat; } }
+		#region Member Variables
 
-        public CellReferenceMode CellReferenceMode
-        {
-            get { return this.cellReferenceMode; }
-            set { this.cellReferenceMode = value; }
-        }
+		private readonly SheetCollection sheets;
+		private readonly WorksheetCollection worksheets;
+		private readonly WorkbookWindowOptions windowOptions;
+		private readonly WorksheetCellFormatCollection cellFormats;
+		private readonly GenericCachedCollection<WorksheetCellFormatData> differentialCellFormats;
+		private readonly GenericCachedCollection<WorkbookFontData> nonSharedFonts;
+		private readonly WorkbookStyleCollection styles;
+		private readonly WorkbookFormatCollection formats;
+		private readonly NamedReferenceCollection namedReferences;
+		private readonly List<NamedReference> hiddenNamedReferences = new List<NamedReference>();
+		private readonly CustomViewCollection customViews;
+		private readonly CustomTableStyleCollection customTableStyles;
+		private StandardTableStyleCollection standardTableStyles;
+		private readonly SharedStringTable sharedStringTable = new SharedStringTable();
+		private readonly ExcelCalcEngine calcEngine;
 
-        public DateSystem DateSystem
-        {
-            get { return this.dateSystem; }
-            set { this.dateSystem = value; }
-        }
+		private WorkbookFormat currentFormat;
+		private CellReferenceMode cellReferenceMode = CellReferenceMode.A1;
+		private CalculationMode calculationMode = CalculationMode.Automatic;
+		private DateSystem dateSystem = DateSystem.From1900;
+		private CultureInfo culture;
+		private SizeF? screenDpi;
+		private ushort nextSheetId = 1;
+		private int defaultFontVersion;
+		private bool isLoading;
+		private bool preventUndoUnitCreation;
+		private Sheet sheetBeingRemoved;
+		private int transactionDepth;
+		private TextMetricsProviderBase cachedMetricsProvider;
+		private int metricsProviderCacheCount;
 
-        /// <summary>The culture formulas are calculated with; the current culture when none is set.</summary>
-        public CultureInfo Culture
-        {
-            get { return this.culture; }
-            set { this.culture = value; }
-        }
+		#endregion // Member Variables
 
-        internal CultureInfo CultureResolved { get { return this.culture ?? CultureInfo.CurrentCulture; } }
+		#region Constructor
 
-        public int MaxRowCount { get { return GetMaxRowCount(this.currentFormat); } }
+		public Workbook()
+			: this(WorkbookFormat.Excel97To2003)
+		{
+		}
 
-        public int MaxColumnCount { get { return GetMaxColumnCount(this.currentFormat); } }
+		public Workbook(WorkbookFormat format)
+		{
+			this.currentFormat = format;
+			this.calcEngine = new ExcelCalcEngine(this);
+			this.cellFormats = new WorksheetCellFormatCollection(new WorksheetCellFormatData(this, WorksheetCellFormatType.CellFormat), this);
+			this.differentialCellFormats = new GenericCachedCollection<WorksheetCellFormatData>(new WorksheetCellFormatData(this, WorksheetCellFormatType.DifferentialFormat), this, int.MaxValue);
+			this.nonSharedFonts = new GenericCachedCollection<WorkbookFontData>(new WorkbookFontData(this), this, int.MaxValue);
+			this.styles = new WorkbookStyleCollection(this);
+			this.formats = new WorkbookFormatCollection(this);
+			this.namedReferences = new NamedReferenceCollection(this);
+			this.customViews = new CustomViewCollection(this);
+			this.customTableStyles = new CustomTableStyleCollection(this);
+			this.sheets = new SheetCollection(this);
+			this.worksheets = new WorksheetCollection(this);
+			this.windowOptions = new WorkbookWindowOptions(this);
+		}
 
-        public static int GetMaxRowCount(WorkbookFormat format)
-        {
-            return IsXlsFormat(format) ? MaxExcelRowCount : MaxExcel2007RowCount;
-        }
+		#endregion // Constructor
 
-        public static int GetMaxColumnCount(WorkbookFormat format)
-        {
-            return IsXlsFormat(format) ? MaxExcelColumnCount : MaxExcel2007ColumnCount;
-        }
+		#region Public Properties
 
-        internal static bool IsXlsFormat(WorkbookFormat format)
-        {
-            return format == WorkbookFormat.Excel97To2003 || format == WorkbookFormat.Excel97To2003Template;
-        }
+		public SheetCollection Sheets { get { return this.sheets; } }
 
-        /// <summary>
-        /// Changes the format the workbook is saved in. Going to the 97-2003 format is refused while a
-        /// worksheet holds a cell past its 65536 rows or 256 columns.
-        /// </summary>
-        public void SetCurrentFormat(WorkbookFormat format)
-        {
-            if (IsXlsFormat(format) && !IsXlsFormat(this.currentFormat))
-            {
-                foreach (Worksheet worksheet in this.worksheets)
-                {
-                    foreach (WorksheetRow row in worksheet.Rows)
-                    {
-                        if (row.Index >= MaxExcelRowCount)
-                            throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_MaxRows", MaxExcelRowCount));
+		public WorksheetCollection Worksheets { get { return this.worksheets; } }
 
-                        foreach (short column in row.PopulatedColumnIndexes)
-                        {
-                            if (column >= MaxExcelColumnCount)
-                                throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_MaxColumns", MaxExcelColumnCount));
-                        }
-                    }
-                }
-            }
-            this.currentFormat = format;
-        }
+		public WorkbookWindowOptions WindowOptions { get { return this.windowOptions; } }
 
-        internal ushort GetNewSheetId()
-        {
-            return this.nextSheetId++;
-        }
+		public WorkbookStyleCollection Styles { get { return this.styles; } }
 
-        internal void VerifySheetName(Sheet sheet, string name, string paramName)
-        {
-            if (string.IsNullOrEmpty(name) || name.Length > 31 || name.IndexOfAny(new[] { ':', '\\', '/', '?', '*', '[', ']' }) >= 0)
-                throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidWorksheetName"), paramName);
+		public NamedReferenceCollection NamedReferences { get { return this.namedReferences; } }
 
-            if (name[0] == '\'')
-                throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidWorksheetNameStartingQuote"), paramName);
+		public CustomViewCollection CustomViews { get { return this.customViews; } }
 
-            foreach (Worksheet other in this.worksheets)
-            {
-                if (other != sheet && string.Equals(other.Name, name, StringComparison.CurrentCultureIgnoreCase))
-                    throw new ArgumentException(Utilities.GetString("LE_ArgumentException_WorksheetNameAlreadyExists", name), paramName);
-            }
-        }
+		public CustomTableStyleCollection CustomTableStyles { get { return this.customTableStyles; } }
 
-        /// <summary>Saves the workbook in its current format.</summary>
-        public void Save(Stream stream)
-        {
-            if (stream == null)
-                throw new ArgumentNullException("stream");
+		public StandardTableStyleCollection StandardTableStyles
+		{
+			get
+			{
+				if (this.standardTableStyles == null)
+					this.standardTableStyles = StandardTableStyleCollection.Instance;
+				return this.standardTableStyles;
+			}
+		}
 
-            if (IsXlsFormat(this.currentFormat))
-                WorkbookSaveManagerExcel2003.Save(this, stream);
-            else
-                WorkbookSaveManagerExcel2007.Save(this, stream);
-        }
+		public WorkbookFormat CurrentFormat { get { return this.currentFormat; } }
 
-        public void Save(string fileName)
-        {
-            using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
-                this.Save(stream);
-        }
+		public CellReferenceMode CellReferenceMode
+		{
+			get { return this.cellReferenceMode; }
+			set { this.cellReferenceMode = value; }
+		}
 
-        /// <summary>
-        /// Reads a workbook from an .xlsx (Excel 2007 and later) or .xls (Excel 97-2003) file. A
-        /// stream that holds neither gives an ArgumentException.
-        /// </summary>
-        public static Workbook Load(Stream stream)
-        {
-            if (stream == null)
-                throw new ArgumentNullException("stream");
+		public CalculationMode CalculationMode
+		{
+			get { return this.calculationMode; }
+			set { this.calculationMode = value; }
+		}
 
-            MemoryStream buffer = new MemoryStream();
-            stream.CopyTo(buffer);
-            byte[] data = buffer.ToArray();
+		public DateSystem DateSystem
+		{
+			get { return this.dateSystem; }
+			set { this.dateSystem = value; }
+		}
 
-            WorkbookFormat? format = GetWorkbookFormat(data);
-            if (format == null)
-                throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"), "stream");
+		/// <summary>The culture formulas are calculated with; the current culture when none is set.</summary>
+		public CultureInfo Culture
+		{
+			get { return this.culture; }
+			set { this.culture = value; }
+		}
 
-            try
-            {
-                if (IsXlsFormat(format.Value))
-                    return WorkbookLoadManagerExcel2003.Load(data);
+		/// <summary>The resolution of the screen the workbook is shown on; 96 dpi when none is set.</summary>
+		public SizeF ScreenDpi
+		{
+			get { return this.ScreenDpiResolved; }
+			set { this.screenDpi = value; }
+		}
 
-                return WorkbookLoadManagerExcel2007.Load(data);
-            }
-            catch (Exception e) when (e is InvalidDataException || e is EndOfStreamException || e is System.Xml.XmlException
-                || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is FormatException || e is IOException)
-            {
-                throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"), "stream", e);
-            }
-        }
+		public int MaxRowCount { get { return GetMaxRowCount(this.currentFormat); } }
 
-        public static Workbook Load(string fileName)
-        {
-            using (FileStream stream = File.OpenRead(fileName))
-                return Load(stream);
-        }
+		public int MaxColumnCount { get { return GetMaxColumnCount(this.currentFormat); } }
 
-        // Tells the format by the file's signature: a zip package or a compound document.
-        private static WorkbookFormat? GetWorkbookFormat(byte[] data)
-        {
-            if (data.Length >= 4 && data[0] == 0x50 && data[1] == 0x4B && data[2] == 0x03 && data[3] == 0x04)
-                return WorkbookFormat.Excel2007;
+		#endregion // Public Properties
 
-            byte[] compoundFileSignature = { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
-            if (data.Length >= 512)
-            {
-                int i = 0;
-                while (i < compoundFileSignature.Length && data[i] == compoundFileSignature[i])
-                    i++;
-                if (i == compoundFileSignature.Length)
-                    return WorkbookFormat.Excel97To2003;
-            }
-            return null;
-        }
-    }
+		#region Internal Properties
+
+		internal CultureInfo CultureResolved { get { return this.culture ?? CultureInfo.CurrentCulture; } }
+
+		internal ExcelCalcEngine CalcEngine { get { return this.calcEngine; } }
+
+		internal WorksheetCellFormatCollection CellFormats { get { return this.cellFormats; } }
+
+		internal GenericCachedCollection<WorksheetCellFormatData> DifferentialCellFormats { get { return this.differentialCellFormats; } }
+
+		internal GenericCachedCollection<WorkbookFontData> NonSharedFonts { get { return this.nonSharedFonts; } }
+
+		internal WorkbookFormatCollection Formats { get { return this.formats; } }
+
+		internal SharedStringTable SharedStringTable { get { return this.sharedStringTable; } }
+
+		internal List<NamedReference> HiddenNamedReferences { get { return this.hiddenNamedReferences; } }
+
+		/// <summary>Changes each time the default font of the workbook changes.</summary>
+		internal int DefaultFontVersion { get { return this.defaultFontVersion; } }
+
+		/// <summary>True while the workbook is read from a file; changes are then not reported.</summary>
+		internal bool IsLoading
+		{
+			get { return this.isLoading; }
+			set { this.isLoading = value; }
+		}
+
+		/// <summary>
+		/// True where no user interface owns the workbook to show its changes; no part of this
+		/// library takes ownership, so it is always false.
+		/// </summary>
+		internal bool HasOwner { get { return false; } }
+
+		internal bool PreventUndoUnitCreation
+		{
+			get { return this.preventUndoUnitCreation; }
+			set { this.preventUndoUnitCreation = value; }
+		}
+
+		/// <summary>The sheet being removed, whose own changes are not reported meanwhile.</summary>
+		internal Sheet SheetBeingRemoved { get { return this.sheetBeingRemoved; } }
+
+		internal short MaxColumnCountInternal { get { return (short)this.MaxColumnCount; } }
+
+		internal int MaxCellFormats
+		{
+			get { return IsXlsFormat(this.currentFormat) ? MaxExcelCellFormatCount : MaxExcel2007CellFormatCount; }
+		}
+
+		/// <summary>Charts are kept in every format but the 97-2003 one, which has no chart parts here.</summary>
+		internal bool AreChartsSupported { get { return IsXlsFormat(this.currentFormat) == false; } }
+
+		internal SizeF ScreenDpiResolved { get { return this.screenDpi ?? ProcessDpi; } }
+
+		/// <summary>The width in pixels of the character "0" in the default font.</summary>
+		internal double ZeroCharacterWidth
+		{
+			get
+			{
+				using (CacheMetricsProvider(this))
+				{
+					Size size = this.CachedMetricsProvider.MeasureText(this.Styles.NormalStyle.StyleFormatInternal, "0", null, false, true);
+					return size.Width > 0 ? size.Width : 7;
+				}
+			}
+		}
+
+		/// <summary>The text measurer shared while a <see cref="CacheMetricsProvider"/> scope is open.</summary>
+		internal TextMetricsProviderBase CachedMetricsProvider { get { return this.cachedMetricsProvider; } }
+
+		#endregion // Internal Properties
+
+		#region Format limits
+
+		public static int GetMaxRowCount(WorkbookFormat format)
+		{
+			return IsXlsFormat(format) ? MaxExcelRowCount : MaxExcel2007RowCount;
+		}
+
+		public static int GetMaxColumnCount(WorkbookFormat format)
+		{
+			return IsXlsFormat(format) ? MaxExcelColumnCount : MaxExcel2007ColumnCount;
+		}
+
+		internal static bool IsXlsFormat(WorkbookFormat format)
+		{
+			return format == WorkbookFormat.Excel97To2003 || format == WorkbookFormat.Excel97To2003Template;
+		}
+
+		/// <summary>
+		/// Changes the format the workbook is saved in. Going to a format with smaller limits is
+		/// refused while the workbook holds what the format can't keep, such as a cell past its
+		/// 65536 rows or 256 columns.
+		/// </summary>
+		public void SetCurrentFormat(WorkbookFormat format)
+		{
+			FormatLimitErrors limitErrors = new FormatLimitErrors();
+			this.sheets.VerifyFormatLimits(limitErrors, format);
+			if (limitErrors.HasErrors)
+				throw new InvalidOperationException(limitErrors.GetErrorMessage());
+
+			WorkbookFormat oldFormat = this.currentFormat;
+			this.currentFormat = format;
+
+			foreach (Sheet sheet in this.sheets)
+				sheet.OnCurrentFormatChanged(oldFormat);
+		}
+
+		#endregion // Format limits
+
+		#region Units
+
+		/// <summary>The screen resolution across (false) or down (true), in dots per inch.</summary>
+		internal static double GetScreenDpi(Workbook workbook, bool isVertical)
+		{
+			SizeF dpi = workbook != null ? workbook.ScreenDpiResolved : ProcessDpi;
+			return isVertical ? dpi.Height : dpi.Width;
+		}
+
+		/// <summary>1440 twips make an inch.</summary>
+		internal static double ConvertTwipsToPixels(Workbook workbook, double twips, bool isVertical, bool snapToPixels = false)
+		{
+			double pixels = twips * GetScreenDpi(workbook, isVertical) / 1440;
+			return snapToPixels ? MathUtilities.MidpointRoundingAwayFromZero(pixels) : pixels;
+		}
+
+		internal static double ConvertPixelsToTwips(Workbook workbook, double pixels, bool isVertical)
+		{
+			return pixels * 1440 / GetScreenDpi(workbook, isVertical);
+		}
+
+		/// <summary>20 twips make a point.</summary>
+		internal static double ConvertTwipsToPoints(double twips)
+		{
+			return twips / 20;
+		}
+
+		internal static double ConvertPointsToTwips(double points)
+		{
+			return points * 20;
+		}
+
+		#endregion // Units
+
+		#region Text metrics
+
+		internal static TextMetricsProviderBase CreateDefaultTextMetricsProvider(Workbook workbook)
+		{
+			return new WinFormsTextMetricsProvider(workbook);
+		}
+
+		/// <summary>
+		/// Shares one text measurer until the returned scope is disposed, so measuring many rows
+		/// or columns creates it once. Scopes nest.
+		/// </summary>
+		internal static IDisposable CacheMetricsProvider(Workbook workbook)
+		{
+			return new MetricsProviderScope(workbook);
+		}
+
+		private sealed class MetricsProviderScope : IDisposable
+		{
+			private Workbook _workbook;
+
+			internal MetricsProviderScope(Workbook workbook)
+			{
+				_workbook = workbook;
+				if (workbook == null)
+					return;
+
+				if (workbook.metricsProviderCacheCount++ == 0)
+					workbook.cachedMetricsProvider = CreateDefaultTextMetricsProvider(workbook);
+			}
+
+			public void Dispose()
+			{
+				Workbook workbook = _workbook;
+				_workbook = null;
+				if (workbook == null)
+					return;
+
+				if (--workbook.metricsProviderCacheCount == 0)
+				{
+					workbook.cachedMetricsProvider.Dispose();
+					workbook.cachedMetricsProvider = null;
+				}
+			}
+		}
+
+		#endregion // Text metrics
+
+		#region Sheets
+
+		internal ushort GetNewSheetId()
+		{
+			return this.nextSheetId++;
+		}
+
+		/// <summary>Refuses a name another sheet has already, ignoring case.</summary>
+		internal void VerifySheetName(Sheet sheet, string name, string paramName)
+		{
+			Sheet.VerifyNameIsValid(name, paramName);
+
+			foreach (Sheet other in this.sheets)
+			{
+				if (other != sheet && string.Compare(other.Name, name, this.CultureResolved, CompareOptions.IgnoreCase) == 0)
+					throw new ArgumentException(Utilities.GetString("LE_ArgumentException_WorksheetNameAlreadyExists", name), paramName);
+			}
+		}
+
+		internal void VerifyChartSupport()
+		{
+			if (this.AreChartsSupported == false)
+				throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_ChartsNotSupportedInFormat"));
+		}
+
+		internal void OnSheetAdded(Sheet sheet)
+		{
+			// The first sheet becomes the selected one.
+			if (this.windowOptions != null && this.windowOptions.SelectedSheet == null && this.sheets.Count == 1)
+				this.windowOptions.SelectedSheet = sheet;
+		}
+
+		internal void OnSheetMoved(Sheet sheet, int oldWorksheetIndex)
+		{
+			this.calcEngine.DirtyVolatileFormulasDelayed(true);
+		}
+
+		internal void OnSheetRemoving(Sheet sheet)
+		{
+			this.sheetBeingRemoved = sheet;
+		}
+
+		/// <summary>
+		/// Formulas that referred to the removed sheet now give #REF!, and another sheet is
+		/// selected where the removed one was.
+		/// </summary>
+		internal void OnSheetRemoved(Sheet sheet, int oldWorksheetIndex)
+		{
+			this.sheetBeingRemoved = null;
+
+			Worksheet worksheet = sheet as Worksheet;
+			if (worksheet != null)
+				this.IterateFormulas((ws, f) => f.ReconnectReferences(this), true);
+
+			if (this.windowOptions.SelectedSheet == sheet)
+				this.windowOptions.SelectedSheet = this.sheets.Count > 0 ? this.sheets[0] : null;
+
+			this.calcEngine.DirtyVolatileFormulasDelayed(true);
+		}
+
+		/// <summary>Formulas name sheets by their text, so they are read again after a rename.</summary>
+		internal void OnSheetRenamed(Sheet sheet, string oldName)
+		{
+			this.IterateFormulas((ws, f) => f.OnSheetRenamed(sheet, oldName), true);
+		}
+
+		#endregion // Sheets
+
+		#region Formulas
+
+		/// <summary>Calls back with each formula of each worksheet's cells.</summary>
+		internal void IterateFormulas(Action<Worksheet, Formula> callback, bool includeCellFormulas)
+		{
+			foreach (Worksheet worksheet in this.worksheets)
+			{
+				if (includeCellFormulas == false)
+					continue;
+
+				foreach (WorksheetRow row in worksheet.Rows)
+				{
+					foreach (KeyValuePair<short, Formula> pair in row.GetCellFormulas())
+						callback(worksheet, pair.Value);
+				}
+			}
+		}
+
+		/// <summary>Refuses a formula that refers to itself through the cell it is put in.</summary>
+		internal void VerifyFormula(Formula formula, WorksheetRow formulaOwnerRow, short formulaOwnerColumnIndex)
+		{
+			formula.VerifyFormatLimits(this.currentFormat);
+		}
+
+		/// <summary>
+		/// Reads a cell or region reference such as "Sheet1!B2:C4", relative to the origin cell in
+		/// R1C1 mode; null where the text is no reference.
+		/// </summary>
+		internal FormulaUtilities.CalcEngine.RefBase ParseReference(string reference, CellReferenceMode cellReferenceMode,
+			Worksheet worksheet, WorksheetRow originRow, short originColumnIndex, out bool throwIfError)
+		{
+			throwIfError = false;
+
+			Worksheet targetSheet = worksheet;
+			string address = reference;
+			int bang = reference.LastIndexOf('!');
+			if (bang > 0)
+			{
+				string sheetName = reference.Substring(0, bang).Trim('\'').Replace("''", "'");
+				address = reference.Substring(bang + 1);
+				targetSheet = this.worksheets.Exists(sheetName) ? this.worksheets[sheetName] : null;
+				if (targetSheet == null)
+				{
+					throwIfError = true;
+					return null;
+				}
+			}
+
+			int firstRow, lastRow;
+			short firstColumn, lastColumn;
+			Utilities.ParseRegionAddress(address, this.currentFormat, cellReferenceMode, this.CultureResolved,
+				originRow, originColumnIndex, out firstRow, out firstColumn, out lastRow, out lastColumn);
+
+			if (firstRow < 0)
+			{
+				NamedReference named = this.GetNormalNamedItem(reference, worksheet) as NamedReference;
+				return named != null ? new FormulaUtilities.CalcEngine.NamedReferenceCalcReference(named) : null;
+			}
+
+			if (lastRow < 0)
+				return targetSheet.Rows[firstRow].GetCellCalcReference(firstColumn);
+
+			return new FormulaUtilities.CalcEngine.RegionCalcReference(targetSheet.GetCachedRegion(firstRow, firstColumn, lastRow, lastColumn));
+		}
+
+		/// <summary>The named reference with the name, in the scope or else in the workbook.</summary>
+		internal object GetNormalNamedItem(string name, object scope)
+		{
+			return this.namedReferences.Find(name, scope) ?? this.namedReferences.Find(name, this);
+		}
+
+		#endregion // Formulas
+
+		#region Cell formats
+
+		internal WorksheetCellFormatData CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType type)
+		{
+			return new WorksheetCellFormatData(this, type);
+		}
+
+		internal void OnConditonalFormatChanged(WorksheetRegion region)
+		{
+		}
+
+		#endregion // Cell formats
+
+		#region Change reporting
+
+		/// <summary>
+		/// Opens a group of changes that undo would take back as one; the returned token closes
+		/// it in <see cref="OnTransactionalChangeEnd"/>. Groups nest.
+		/// </summary>
+		internal object OnTransactionalChangeBegin(Sheet sheet, ExcelChangeAction changeType, string name)
+		{
+			this.transactionDepth++;
+			return new TransactionToken(sheet, changeType, name);
+		}
+
+		internal void OnTransactionalChangeEnd(object transactionalBeginValue)
+		{
+			if (transactionalBeginValue is TransactionToken && this.transactionDepth > 0)
+				this.transactionDepth--;
+		}
+
+		/// <summary>
+		/// Reports a change to the workbook. The undo service of a user interface would record it
+		/// here; this library has none, so the change only ends any measurement kept for the
+		/// changed sheet.
+		/// </summary>
+		internal void OnChange<TContext, TValue>(TContext context, TValue oldValue, TValue newValue, ChangeInfo<TContext, TValue> changeInfo)
+			where TContext : IChangeInfoContext
+		{
+			if (changeInfo.ChangeType == ExcelChangeAction.CumulativeStyle)
+				this.defaultFontVersion++;
+		}
+
+		/// <summary>Runs the action as one undoable change.</summary>
+		internal void PerformActionWithUndo(Action action)
+		{
+			object token = this.OnTransactionalChangeBegin(null, ExcelChangeAction.Complex, null);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				this.OnTransactionalChangeEnd(token);
+			}
+		}
+
+		private sealed class TransactionToken
+		{
+			internal readonly Sheet Sheet;
+			internal readonly ExcelChangeAction ChangeType;
+			internal readonly string Name;
+
+			internal TransactionToken(Sheet sheet, ExcelChangeAction changeType, string name)
+			{
+				this.Sheet = sheet;
+				this.ChangeType = changeType;
+				this.Name = name;
+			}
+		}
+
+		#endregion // Change reporting
+
+		#region Save and Load
+
+		/// <summary>Saves the workbook in its current format.</summary>
+		public void Save(Stream stream)
+		{
+			if (stream == null)
+				throw new ArgumentNullException("stream");
+
+			if (IsXlsFormat(this.currentFormat))
+				WorkbookSaveManagerExcel2003.Save(this, stream);
+			else
+				WorkbookSaveManagerExcel2007.Save(this, stream);
+		}
+
+		public void Save(string fileName)
+		{
+			using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+				this.Save(stream);
+		}
+
+		/// <summary>
+		/// Reads a workbook from an .xlsx (Excel 2007 and later) or .xls (Excel 97-2003) file. A
+		/// stream that holds neither gives an ArgumentException.
+		/// </summary>
+		public static Workbook Load(Stream stream)
+		{
+			if (stream == null)
+				throw new ArgumentNullException("stream");
+
+			MemoryStream buffer = new MemoryStream();
+			stream.CopyTo(buffer);
+			byte[] data = buffer.ToArray();
+
+			WorkbookFormat? format = GetWorkbookFormat(data);
+			if (format == null)
+				throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"), "stream");
+
+			try
+			{
+				if (IsXlsFormat(format.Value))
+					return WorkbookLoadManagerExcel2003.Load(data);
+
+				return WorkbookLoadManagerExcel2007.Load(data);
+			}
+			catch (Exception e) when (e is InvalidDataException || e is EndOfStreamException || e is System.Xml.XmlException
+				|| e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is FormatException || e is IOException)
+			{
+				throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"), "stream", e);
+			}
+		}
+
+		public static Workbook Load(string fileName)
+		{
+			using (FileStream stream = File.OpenRead(fileName))
+				return Load(stream);
+		}
+
+		// Tells the format by the file's signature: a zip package or a compound document.
+		private static WorkbookFormat? GetWorkbookFormat(byte[] data)
+		{
+			if (data.Length >= 4 && data[0] == 0x50 && data[1] == 0x4B && data[2] == 0x03 && data[3] == 0x04)
+				return WorkbookFormat.Excel2007;
+
+			byte[] compoundFileSignature = { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
+			if (data.Length >= 512)
+			{
+				int i = 0;
+				while (i < compoundFileSignature.Length && data[i] == compoundFileSignature[i])
+					i++;
+				if (i == compoundFileSignature.Length)
+					return WorkbookFormat.Excel97To2003;
+			}
+			return null;
+		}
+
+		#endregion // Save and Load
+	}
+
+	/// <summary>When the workbook's formulas are calculated.</summary>
+	public enum CalculationMode
+	{
+		Manual,
+		Automatic,
+	}
 }

@@ -6,8 +6,6 @@ using Infragistics.Documents.Excel.Filtering;
 using Infragistics.Documents.Excel.Filtering.Internal;
 using Infragistics.Documents.Excel.Filtering.CustomExcel;
 
-using XONLF = Infragistics.Documents.Excel.Serialization.Xlsx.XlsxNamespaces.Ooxml_LatestFormat;
-using LayoutType = Infragistics.Documents.Excel.Serialization.Excel1997_2003.LayoutType;
 using Infragistics.Documents.Excel.Serialization.Xlsx;
 using Infragistics.Documents.Excel.Serialization.Xlsx.Structures;
 using Infragistics.Documents.Excel.Shapes;

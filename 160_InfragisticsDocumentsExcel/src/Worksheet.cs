@@ -57,7 +57,7 @@ namespace Infragistics.Documents.Excel
         // SIMPLE STORAGE FIELDS
         private Dictionary<WorksheetCellAddress, WorksheetMergedCellsRegion> cellOwnedAssociatedMergedCellsRegions;
         private Dictionary<WorksheetCellAddress, WorksheetCellComment> cellOwnedComments;
-        private Dictionary<Infragistics.Documents.Core.ValueTuple<WorksheetRow, short>, object> cellValues;
+        private Dictionary<ValueTuple<WorksheetRow, short>, object> cellValues;
         private List<WorksheetColumnBlock> columnBlocks = new List<WorksheetColumnBlock>();
         internal bool hasExplicitlyLoadedDefaultColumnWidth = false;
         private WorksheetColumnCollection columns;
@@ -586,7 +586,7 @@ namespace Infragistics.Documents.Excel
                 CellDataBarInfo dataBarMatch = null;
                 CellIconInfo iconMatch = null;
 
-                CalcEngine.RefBase cellRefForMatchEval = null;
+                FormulaUtilities.CalcEngine.RefBase cellRefForMatchEval = null;
 
                 bool anyMatches = false;
 
@@ -603,7 +603,7 @@ namespace Infragistics.Documents.Excel
                             continue;
 
                         if (sharedCondition.RequiresCellReference)
-                            cellRefForMatchEval = new CalcEngine.TempCellCalcReference(true, this, new WorksheetCellAddress(rowIndex, columnIndex));
+                            cellRefForMatchEval = new FormulaUtilities.CalcEngine.TempCellCalcReference(true, this, new WorksheetCellAddress(rowIndex, columnIndex));
                     }
 
                     ConditionMatchResult formatValuesFromMatch = sharedCondition.MeetsCriteria(cellValue, rowIndex, columnIndex, cellRefForMatchEval);
@@ -1016,7 +1016,7 @@ namespace Infragistics.Documents.Excel
                     {
                         for (short column = firstColumnIndex; column <= lastColumnIndex; column++)
                         {
-                            CalcEngine.CellCalcReference cellCalcReference = row.TryGetCellCalcReference(column, false);
+                            FormulaUtilities.CalcEngine.CellCalcReference cellCalcReference = row.TryGetCellCalcReference(column, false);
                             if (cellCalcReference != null)
                             {
                                 // During a shift, formula references and validation rules do not

@@ -3,25 +3,20 @@ using System.Collections.Generic;
 namespace Infragistics.Documents.Excel
 {
     /// <summary>A row of a worksheet; it keeps the values and formulas of its cells by column.</summary>
-    public class WorksheetRow
+    public class WorksheetRow : RowColumnBase
     {
-        private readonly Worksheet worksheet;
-        private readonly int index;
         private readonly SortedDictionary<short, object> cellValues = new SortedDictionary<short, object>();
         private readonly WorksheetCellCollection cells;
 
         internal WorksheetRow(Worksheet worksheet, int index)
+            : base(worksheet, index)
         {
-            this.worksheet = worksheet;
-            this.index = index;
             this.cells = new WorksheetCellCollection(this);
         }
 
         public WorksheetCellCollection Cells { get { return this.cells; } }
 
-        public int Index { get { return this.index; } }
-
-        public Worksheet Worksheet { get { return this.worksheet; } }
+        public override bool Hidden { get; set; }
 
         /// <summary>The column indexes that hold a value or a formula, in order.</summary>
         internal IEnumerable<short> PopulatedColumnIndexes { get { return this.cellValues.Keys; } }
@@ -32,7 +27,7 @@ namespace Infragistics.Documents.Excel
             object value = this.GetCellValueRaw((short)columnIndex);
             Formula formula = value as Formula;
             if (formula != null)
-                return formula.Calculate(this.worksheet, this.index, (short)columnIndex);
+                return formula.Calculate(this.Worksheet, this.Index, (short)columnIndex);
 
             return value;
         }
@@ -40,7 +35,7 @@ namespace Infragistics.Documents.Excel
         /// <summary>Sets the cell's value; a Formula becomes the cell's formula, null clears it.</summary>
         public void SetCellValue(int columnIndex, object value)
         {
-            if (columnIndex < 0 || columnIndex >= this.worksheet.Workbook.MaxColumnCount)
+            if (columnIndex < 0 || columnIndex >= this.Worksheet.Workbook.MaxColumnCount)
                 throw new System.ArgumentOutOfRangeException("columnIndex");
 
             if (value == null)

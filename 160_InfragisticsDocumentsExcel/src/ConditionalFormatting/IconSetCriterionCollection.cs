@@ -12,7 +12,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
     /// <summary>
     /// This class is used to manage IconCriterion objects that are used by IconSet condition based Conditional Formats.
     /// </summary>
-    public class IconSetCriterionCollection : IEnumerable<IconCriterion>, Infragistics.Documents.Excel.Serialization.ISupportFormulaShifts
+    public class IconSetCriterionCollection : IEnumerable<IconCriterion>, ISupportFormulaShifts
     {
         #region Constants
 

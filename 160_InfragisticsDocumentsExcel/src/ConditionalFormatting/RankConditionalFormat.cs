@@ -5,7 +5,6 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 	using System.Diagnostics;
 	using System.Linq;
 
-	using XlSerializationManager = Infragistics.Documents.Excel.Serialization.OOXML.XlSerializationManager;
 
 	/// <summary>
 	/// Represents a rank conditional format.

@@ -4,7 +4,6 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using XlSerializationManager = Infragistics.Documents.Excel.Serialization.OOXML.XlSerializationManager;
 
 	/// <summary>
 	/// The base class for a conditional formatting rule that has threshold values.

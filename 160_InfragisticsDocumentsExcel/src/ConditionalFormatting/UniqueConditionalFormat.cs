@@ -4,7 +4,6 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using XlSerializationManager = Infragistics.Documents.Excel.Serialization.OOXML.XlSerializationManager;
 
 	/// <summary>
 	/// Represents a unique conditional format.
