@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
+using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
