@@ -102,7 +102,7 @@ namespace Infragistics.Documents.Excel
 		/// being removed. PropertyChanged is still raised in those cases if the context supports
 		/// it.
 		/// </summary>
-		public void OnChange(TContext context, TValue oldValue, TValue newValue)
+		public void OnChange(TContext context, TValue oldValue = default(TValue), TValue newValue = default(TValue))
 		{
 			Workbook book = this.GetWorkbook(context);
 			if (book != null && !book.IsLoading)
@@ -121,6 +121,11 @@ namespace Infragistics.Documents.Excel
 		/// <summary>
 		/// The before-set hook runs ahead of both the permission check and the setter.
 		/// </summary>
+		public void OnChangeProcessed(TContext context)
+		{
+			this.OnChange(context);
+		}
+
 		public void SetValue(TContext context, TValue value)
 		{
 			if (this._beforeSetValue != null)
@@ -182,7 +187,7 @@ namespace Infragistics.Documents.Excel
 		/// Returns null when no transaction was begun. OnAfterChange treats null as nothing to end,
 		/// so both must be given the same value.
 		/// </summary>
-		internal object OnBeforeChange(Workbook book, Sheet sheet, string name)
+		internal object OnBeforeChange(Workbook book, Sheet sheet, string name = null)
 		{
 			if (book != null && !book.IsLoading)
 			{
@@ -193,7 +198,7 @@ namespace Infragistics.Documents.Excel
 			return null;
 		}
 
-		internal void OnChangeProcessed<TContext, TValue>(TContext context, TValue oldValue, TValue value)
+		internal void OnChangeProcessed<TContext, TValue>(TContext context, TValue oldValue, TValue value = default(TValue))
 			where TContext : IChangeInfoContext
 		{
 			// The type arguments must match those this instance was created with, otherwise the as
@@ -204,6 +209,11 @@ namespace Infragistics.Documents.Excel
 		}
 
 		internal static void PopulateArray(ChangeInfo[] changeInfos, int index, ChangeInfo changeInfo)
+		{
+			changeInfos[index] = changeInfo;
+		}
+
+		internal static void PopulateArray<TContext>(ChangeInfo[] changeInfos, int index, ChangeInfo changeInfo)
 		{
 			changeInfos[index] = changeInfo;
 		}

@@ -152,6 +152,7 @@ namespace Infragistics.Documents.Excel
 	{
 		None,
 		ShiftedOffWorksheetBottom,
+		ShiftUpCoveredAddress,
 	}
 
 	/// <summary>Options for a cell format change.</summary>
@@ -160,5 +161,17 @@ namespace Infragistics.Documents.Excel
 	{
 		DefaultBehavior = 0,
 		PreventCellToMergedRegionSyncronization = 1,
+	}
+}
+
+namespace Infragistics.Documents.Excel
+{
+	/// <summary>A pane of a worksheet window split or frozen into up to four panes.</summary>
+	public enum PaneLocation
+	{
+		BottomRight = 0,
+		TopRight = 1,
+		BottomLeft = 2,
+		TopLeft = 3,
 	}
 }

@@ -4,32 +4,91 @@ using System.Globalization;
 using System.Text;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.CalcEngine.Internal;
+using Infragistics.Documents.Excel.FormulaUtilities;
+using Infragistics.Documents.Excel.FormulaUtilities.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 
 namespace Infragistics.Documents.Excel
 {
     /// <summary>
-    /// A parsed formula: its tokens in evaluation order. Parse reads the A1 text of a formula,
-    /// ApplyTo puts it in a cell, and the cell's value is then the formula's calculated result.
+    /// A parsed formula: its tokens in evaluation (postfix) order. <see cref="Parse(string, CellReferenceMode)"/>
+    /// reads the text of a formula; <see cref="ApplyTo(WorksheetCell)"/> puts it in a cell, whose
+    /// value is then the formula's calculated result. References without $ are relative to the
+    /// cell the formula was written for (its origin), so a formula evaluated for another cell
+    /// reads the cells at the same distance from it.
     /// </summary>
-    public class Formula
+    public abstract class Formula
     {
         [ThreadStatic]
-        private static HashSet<string> cellsInCalculation;
+        private static HashSet<Formula> formulasInCalculation;
 
-        private readonly List<FormulaToken> tokens;
+        private FormulaToken[] postfixTokenList;
+        private readonly FormulaType type;
+        private readonly byte creationCellReferenceMode;
+        private object sharedGroupKey;
+        private int originRowIndex;
+        private short originColumnIndex;
 
-        internal Formula(List<FormulaToken> tokens)
+        #region Constructors
+
+        internal Formula(byte creationCellReferenceModeEncoded, FormulaType type)
         {
-            this.tokens = tokens;
+            this.creationCellReferenceMode = creationCellReferenceModeEncoded;
+            this.type = type;
+            this.postfixTokenList = new FormulaToken[0];
         }
 
-        internal List<FormulaToken> Tokens { get { return this.tokens; } }
+        /// <summary>A copy of the formula with copies of its tokens.</summary>
+        internal Formula(Formula formula, bool keepSharedGroup)
+        {
+            this.creationCellReferenceMode = formula.creationCellReferenceMode;
+            this.type = formula.type;
+            this.originRowIndex = formula.originRowIndex;
+            this.originColumnIndex = formula.originColumnIndex;
+            this.postfixTokenList = CloneTokens(formula.postfixTokenList);
+            if (keepSharedGroup)
+                this.sharedGroupKey = formula.sharedGroupKey;
+        }
 
-        internal virtual Formula Clone() { throw null; }
-        internal virtual Formula FormulaOwningTokensToEvaluate { get { throw null; } }
-        internal virtual bool IsArrayInteriorFormula { get { throw null; } }
-        public virtual bool IsTargetThePrimaryOwnerOfValue { get { throw null; } }
+        #endregion // Constructors
+
+        #region Properties
+
+        /// <summary>The tokens in evaluation order.</summary>
+        internal FormulaToken[] PostfixTokenList
+        {
+            get { return this.postfixTokenList; }
+            set { this.postfixTokenList = value ?? new FormulaToken[0]; }
+        }
+
+        internal IList<FormulaToken> Tokens { get { return this.postfixTokenList; } }
+
+        internal FormulaType Type { get { return this.type; } }
+
+        internal virtual Formula FormulaOwningTokensToEvaluate { get { return this; } }
+
+        internal virtual bool IsArrayInteriorFormula { get { return false; } }
+
+        internal virtual bool IsDataTableInteriorFormula { get { return false; } }
+
+        /// <summary>True where the cell the formula is in holds its value (not a part of an array's).</summary>
+        public virtual bool IsTargetThePrimaryOwnerOfValue { get { return true; } }
+
+        /// <summary>True while the formula is one of a group of cells that share it.</summary>
+        internal bool IsSharedFormula { get { return this.sharedGroupKey != null; } }
+
+        /// <summary>The key of the group of cells sharing the formula; null for a formula of its own.</summary>
+        internal object SharedGroupKey
+        {
+            get { return this.sharedGroupKey; }
+            set { this.sharedGroupKey = value; }
+        }
+
+        internal int OriginRowIndex { get { return this.originRowIndex; } }
+
+        internal short OriginColumnIndex { get { return this.originColumnIndex; } }
+
+        #endregion // Properties
 
         #region Parse
 
@@ -38,11 +97,34 @@ namespace Infragistics.Documents.Excel
             return Parse(value, cellReferenceMode, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>
-        /// Parses formula text that starts with "=". Numbers and argument separators are read the
-        /// invariant way ("1.5", ","). Only A1 references are read.
-        /// </summary>
         public static Formula Parse(string value, CellReferenceMode cellReferenceMode, CultureInfo culture)
+        {
+            return Parse(value, cellReferenceMode, FormulaType.Formula, WorkbookFormat.Excel2007, culture, null);
+        }
+
+        internal static Formula Parse(string value, CellReferenceMode cellReferenceMode, FormulaType formulaType,
+            WorkbookFormat format, CultureInfo culture, System.Collections.IList indexedReferencesDuringLoad)
+        {
+            FormulaParseException exception;
+            Formula formula = FormulaParser.ParseFormula(value, cellReferenceMode, formulaType, format, culture, indexedReferencesDuringLoad, 0, 0, out exception);
+            if (exception != null)
+                throw exception;
+
+            return formula;
+        }
+
+        public static bool TryParse(string value, CellReferenceMode cellReferenceMode, out Formula formula)
+        {
+            FormulaParseException exception;
+            formula = FormulaParser.ParseFormula(value, cellReferenceMode, FormulaType.Formula, WorkbookFormat.Excel2007, CultureInfo.InvariantCulture, null, 0, 0, out exception);
+            return exception == null;
+        }
+
+        /// <summary>
+        /// Reads formula text that starts with "=" into tokens. Numbers and argument separators
+        /// are read the invariant way ("1.5", ","); only A1 references are read.
+        /// </summary>
+        internal static FormulaToken[] ParseTokens(string value, CellReferenceMode cellReferenceMode)
         {
             if (value == null)
                 throw new ArgumentNullException("value");
@@ -55,36 +137,109 @@ namespace Infragistics.Documents.Excel
                 throw new FormulaParseException(value, 0, Utilities.GetString("LE_FormulaParseException_NoEquals"));
 
             Parser parser = new Parser(value, value.IndexOf('=') + 1);
-            return new Formula(parser.ParseFormula());
-        }
-
-        public static bool TryParse(string value, CellReferenceMode cellReferenceMode, out Formula formula)
-        {
-            try
-            {
-                formula = Parse(value, cellReferenceMode);
-                return true;
-            }
-            catch (FormulaParseException)
-            {
-                formula = null;
-                return false;
-            }
+            return parser.ParseFormula().ToArray();
         }
 
         #endregion // Parse
 
+        #region ApplyTo
+
         /// <summary>Puts the formula in the cell in place of its value.</summary>
-        public void ApplyTo(WorksheetCell cell)
+        public virtual void ApplyTo(WorksheetCell cell)
         {
-            cell.Row.SetCellValue(cell.ColumnIndex, this);
+            if (cell == null)
+                throw new ArgumentNullException("cell");
+
+            SingleTargetFormula cellFormula = this.CreateFormulaForCell(cell.Row.Index, cell.ColumnIndexInternal, 0, 0);
+            cell.Row.SetCellValue(cell.ColumnIndexInternal, cellFormula);
         }
+
+        /// <summary>
+        /// Puts the formula in each cell of the region; relative references move with the cell,
+        /// as when the formula of the top left cell is filled over the region.
+        /// </summary>
+        public virtual void ApplyTo(WorksheetRegion region)
+        {
+            if (region == null)
+                throw new ArgumentNullException("region");
+
+            Worksheet worksheet = region.Worksheet;
+            for (int rowIndex = region.FirstRow; rowIndex <= region.LastRow; rowIndex++)
+            {
+                WorksheetRow row = worksheet.Rows[rowIndex];
+                for (int columnIndex = region.FirstColumn; columnIndex <= region.LastColumn; columnIndex++)
+                {
+                    SingleTargetFormula cellFormula = this.CreateFormulaForCell(rowIndex, (short)columnIndex, rowIndex - region.FirstRow, columnIndex - region.FirstColumn);
+                    row.SetCellValue((short)columnIndex, cellFormula);
+                }
+            }
+        }
+
+        // A copy for the cell, written as if filled from the formula's own cell by the offsets.
+        private SingleTargetFormula CreateFormulaForCell(int rowIndex, short columnIndex, int rowOffset, int columnOffset)
+        {
+            SingleTargetFormula formula = new SingleTargetFormula(this, false);
+            if (rowOffset != 0 || columnOffset != 0)
+                formula.OffsetRelativeReferences(rowOffset, columnOffset);
+
+            formula.SetOrigin(rowIndex, columnIndex);
+            return formula;
+        }
+
+        /// <summary>Moves the relative parts of the references, as filling the formula to another cell does.</summary>
+        internal void OffsetRelativeReferences(int rowOffset, int columnOffset)
+        {
+            foreach (FormulaToken token in this.postfixTokenList)
+            {
+                ReferenceToken reference = token as ReferenceToken;
+                if (reference == null)
+                    continue;
+
+                if (reference.RowAbsolute == false)
+                    reference.Row += rowOffset;
+                if (reference.ColumnAbsolute == false)
+                    reference.Column = (short)(reference.Column + columnOffset);
+                if (reference.IsArea)
+                {
+                    if (reference.Row2Absolute == false)
+                        reference.Row2 += rowOffset;
+                    if (reference.Column2Absolute == false)
+                        reference.Column2 = (short)(reference.Column2 + columnOffset);
+                }
+            }
+        }
+
+        /// <summary>Sets the cell the relative references were written for.</summary>
+        internal void SetOrigin(int rowIndex, short columnIndex)
+        {
+            this.originRowIndex = rowIndex;
+            this.originColumnIndex = columnIndex;
+        }
+
+        #endregion // ApplyTo
+
+        #region ToString
 
         /// <summary>The formula's A1 text, starting with "=".</summary>
         public override string ToString()
         {
+            return this.ToString(CellReferenceMode.A1, CultureInfo.InvariantCulture);
+        }
+
+        public string ToString(CellReferenceMode cellReferenceMode)
+        {
+            return this.ToString(cellReferenceMode, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The formula's text; R1C1 text writes relative references as offsets from the cell the
+        /// formula is written for.
+        /// </summary>
+        public string ToString(CellReferenceMode cellReferenceMode, CultureInfo culture)
+        {
+            Formula owner = this.FormulaOwningTokensToEvaluate;
             Stack<string> operands = new Stack<string>();
-            foreach (FormulaToken token in this.tokens)
+            foreach (FormulaToken token in owner.postfixTokenList)
             {
                 switch (token.Type)
                 {
@@ -112,71 +267,283 @@ namespace Infragistics.Documents.Excel
                         operands.Push(token.Text + "(" + string.Join(",", arguments) + ")");
                         break;
 
+                    case FormulaTokenType.Reference:
+                    case FormulaTokenType.Area:
+                        operands.Push(owner.GetReferenceText((ReferenceToken)token, cellReferenceMode));
+                        break;
+
                     default:
                         operands.Push(token.ToOperandString());
                         break;
                 }
             }
-            return "=" + operands.Pop();
+            return "=" + (operands.Count > 0 ? operands.Pop() : string.Empty);
         }
+
+        private string GetReferenceText(ReferenceToken token, CellReferenceMode cellReferenceMode)
+        {
+            string sheetName = token.WorksheetReference != null ? token.WorksheetReference.Name : token.SheetName;
+            string text = CellAddress.GetSheetPrefix(sheetName)
+                + CellAddress.GetCellReferenceString(token.Row, token.Column, token.ColumnAbsolute == false, token.RowAbsolute == false,
+                    WorkbookFormat.Excel2007, this.originRowIndex, this.originColumnIndex, cellReferenceMode);
+
+            if (token.IsArea)
+            {
+                text += ":" + CellAddress.GetCellReferenceString(token.Row2, token.Column2, token.Column2Absolute == false, token.Row2Absolute == false,
+                    WorkbookFormat.Excel2007, this.originRowIndex, this.originColumnIndex, cellReferenceMode);
+            }
+            return text;
+        }
+
+        #endregion // ToString
+
+        #region Clone
+
+        internal abstract Formula Clone();
+
+        private static FormulaToken[] CloneTokens(FormulaToken[] tokens)
+        {
+            FormulaToken[] copy = new FormulaToken[tokens.Length];
+            for (int i = 0; i < tokens.Length; i++)
+                copy[i] = tokens[i].Clone();
+            return copy;
+        }
+
+        #endregion // Clone
+
+        #region References
+
+        /// <summary>
+        /// Ties each reference that names a sheet to the workbook's sheet of that name; a name no
+        /// sheet has any more gives #REF! when calculated.
+        /// </summary>
+        internal void ReconnectReferences(Workbook workbook)
+        {
+            foreach (FormulaToken token in this.postfixTokenList)
+            {
+                ReferenceToken reference = token as ReferenceToken;
+                if (reference == null || reference.SheetName == null)
+                    continue;
+
+                string name = reference.WorksheetReference != null ? reference.WorksheetReference.Name : reference.SheetName;
+                Worksheet worksheet = workbook != null && workbook.Worksheets.Exists(name) ? workbook.Worksheets[name] : null;
+
+                // A sheet that was removed from the workbook keeps no reference to it.
+                if (worksheet == null && reference.WorksheetReference != null && reference.WorksheetReference.Worksheet != null
+                    && reference.WorksheetReference.Worksheet.Workbook == workbook)
+                    worksheet = reference.WorksheetReference.Worksheet;
+
+                reference.WorksheetReference = worksheet != null
+                    ? (WorksheetReference)new WorksheetReferenceLocal(worksheet)
+                    : new WorksheetReferenceSingleUnconnected(name);
+            }
+        }
+
+        /// <summary>Lets go of the sheets the references were tied to; their names stay.</summary>
+        internal void DisconnectReferences()
+        {
+            foreach (FormulaToken token in this.postfixTokenList)
+            {
+                ReferenceToken reference = token as ReferenceToken;
+                if (reference != null && reference.WorksheetReference != null)
+                {
+                    reference.SheetName = reference.WorksheetReference.Name;
+                    reference.WorksheetReference = null;
+                }
+            }
+        }
+
+        /// <summary>References to the renamed sheet take its new name.</summary>
+        internal void OnSheetRenamed(Sheet sheet, string oldName)
+        {
+            foreach (FormulaToken token in this.postfixTokenList)
+            {
+                ReferenceToken reference = token as ReferenceToken;
+                if (reference == null || reference.SheetName == null)
+                    continue;
+
+                if (reference.WorksheetReference != null && reference.WorksheetReference.Worksheet == sheet)
+                    reference.SheetName = sheet.Name;
+                else if (string.Equals(reference.SheetName, oldName, StringComparison.CurrentCultureIgnoreCase))
+                    reference.SheetName = sheet.Name;
+            }
+        }
+
+        /// <summary>The sheet a reference token points to: the one it names, or the formula's own.</summary>
+        internal static Worksheet ResolveWorksheet(ReferenceToken reference, Worksheet formulaSheet)
+        {
+            if (reference.SheetName == null)
+                return formulaSheet;
+
+            if (reference.WorksheetReference != null)
+                return reference.WorksheetReference.Worksheet;
+
+            Workbook workbook = formulaSheet != null ? formulaSheet.Workbook : null;
+            if (workbook != null && workbook.Worksheets.Exists(reference.SheetName))
+                return workbook.Worksheets[reference.SheetName];
+
+            return null;
+        }
+
+        /// <summary>True where a reference of the formula reads a cell of the region on the worksheet.</summary>
+        internal bool IsReferencingAnythingInRegion(Workbook workbook, Worksheet worksheet, WorksheetRegionAddress regionAddress)
+        {
+            foreach (WorksheetRegionAddress address in this.GetAllReferencedRegions(workbook, worksheet))
+            {
+                if (address.IntersectsWith(regionAddress))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The regions on the worksheet that the formula's references read, in the order written.</summary>
+        internal WorksheetRegionAddress[] GetAllReferencedRegions(Workbook workbook, Worksheet worksheet)
+        {
+            Worksheet formulaSheet = this.GetFormulaWorksheet();
+            List<WorksheetRegionAddress> regions = new List<WorksheetRegionAddress>();
+            foreach (FormulaToken token in this.FormulaOwningTokensToEvaluate.postfixTokenList)
+            {
+                ReferenceToken reference = token as ReferenceToken;
+                if (reference == null)
+                    continue;
+
+                Worksheet referencedSheet = ResolveWorksheet(reference, formulaSheet);
+                if (referencedSheet != worksheet && (reference.SheetName != null || formulaSheet != null))
+                    continue;
+
+                regions.Add(new WorksheetRegionAddress(reference.FirstRow, reference.LastRow, reference.FirstColumn, reference.LastColumn));
+            }
+            return regions.ToArray();
+        }
+
+        /// <summary>The worksheet the formula's references without a sheet name read.</summary>
+        internal virtual Worksheet GetFormulaWorksheet()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Moves the references to cells that a shift on the worksheet moved; a reference to cells
+        /// that were deleted becomes #REF!. Returns true when a reference changed.
+        /// </summary>
+        internal bool OnCellsShifted(Sheet formulaSheet, CellShiftOperation shiftOperation, ReferenceShiftType shiftType)
+        {
+            bool modified = false;
+            Worksheet worksheet = formulaSheet as Worksheet;
+            FormulaToken[] tokens = this.postfixTokenList;
+            for (int i = 0; i < tokens.Length; i++)
+            {
+                ReferenceToken reference = tokens[i] as ReferenceToken;
+                if (reference == null)
+                    continue;
+
+                if (ResolveWorksheet(reference, worksheet) != shiftOperation.Worksheet)
+                    continue;
+
+                WorksheetRegionAddress address = new WorksheetRegionAddress(reference.FirstRow, reference.LastRow, reference.FirstColumn, reference.LastColumn);
+                ShiftAddressResult result = shiftOperation.ShiftRegionAddress(ref address, reference.IsArea == false);
+                if (result.DidShift == false)
+                    continue;
+
+                modified = true;
+                if (result.IsDeleted)
+                {
+                    tokens[i] = new FormulaToken { Type = FormulaTokenType.Error, Error = ExcelCalcErrorCode.Reference };
+                    continue;
+                }
+
+                reference.Row = address.FirstRowIndex;
+                reference.Column = address.FirstColumnIndex;
+                if (reference.IsArea)
+                {
+                    reference.Row2 = address.LastRowIndex;
+                    reference.Column2 = address.LastColumnIndex;
+                }
+            }
+
+            // The formula's own cell moved with the shift where it lay in the moved block.
+            if (worksheet == shiftOperation.Worksheet && shiftOperation.RowInstancesShift == false)
+            {
+                int originRow = this.originRowIndex;
+                short originColumn = this.originColumnIndex;
+                if (shiftOperation.ShiftCellAddress(ref originRow, ref originColumn).DidShift)
+                    this.SetOrigin(originRow, originColumn);
+            }
+
+            return modified;
+        }
+
+        /// <summary>The shared formula becomes a formula of its cell alone.</summary>
+        internal void ConvertToNonShared(Workbook workbook)
+        {
+            this.sharedGroupKey = null;
+        }
+
+        /// <summary>Refuses a formula that names cells past the limits of the format.</summary>
+        internal void VerifyFormatLimits(WorkbookFormat format)
+        {
+            FormatLimitErrors limitErrors = new FormatLimitErrors();
+            this.VerifyFormatLimits(limitErrors, format);
+            if (limitErrors.HasErrors)
+                throw new InvalidOperationException(limitErrors.GetErrorMessage());
+        }
+
+        internal void VerifyFormatLimits(FormatLimitErrors limitErrors, WorkbookFormat format)
+        {
+            int maxRow = Workbook.GetMaxRowCount(format) - 1;
+            int maxColumn = Workbook.GetMaxColumnCount(format) - 1;
+            foreach (FormulaToken token in this.postfixTokenList)
+            {
+                ReferenceToken reference = token as ReferenceToken;
+                if (reference != null && (reference.LastRow > maxRow || reference.LastColumn > maxColumn))
+                {
+                    limitErrors.AddError(Utilities.GetString("LE_FormatLimitError_FormulaReference", this.ToString()));
+                    return;
+                }
+            }
+        }
+
+        #endregion // References
 
         #region Calculate
 
         /// <summary>
-        /// Calculates the formula for the cell it stands in. A formula that reaches its own cell
-        /// again through its references gives 0 there, as Excel does for a circular reference.
+        /// Calculates the formula for the target cell: references without a sheet name read the
+        /// target's sheet, and relative references are read from the target as they were written
+        /// from the formula's origin. A reference result is replaced by its value when
+        /// resolveReferences is true.
         /// </summary>
-        internal object Calculate(Worksheet worksheet, int rowIndex, short columnIndex)
+        internal ExcelCalcValue Evaluate(Workbook workbook, Worksheet worksheet, int targetRowIndex, short targetColumnIndex, bool resolveReferences)
         {
-            string key = worksheet.Name + "!" + rowIndex.ToString(CultureInfo.InvariantCulture) + ":" + columnIndex.ToString(CultureInfo.InvariantCulture);
-            if (cellsInCalculation == null)
-                cellsInCalculation = new HashSet<string>();
+            if (formulasInCalculation == null)
+                formulasInCalculation = new HashSet<Formula>();
 
-            if (!cellsInCalculation.Add(key))
-                return 0d;
+            // A formula that reaches itself again through its references gives 0 there, as Excel
+            // does for a circular reference.
+            if (formulasInCalculation.Add(this) == false)
+                return new ExcelCalcValue(0d);
 
             try
             {
-                ExcelCalcValue result = this.Evaluate(worksheet);
-                if (result.IsArray)
-                {
-                    ExcelCalcValue[] array = result.ToArray();
-                    result = array.Length > 0 ? array[0] : new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Value));
-                }
-                return ToCellValue(result);
+                ExcelCalcValue result = this.FormulaOwningTokensToEvaluate.EvaluateTokens(workbook, worksheet,
+                    targetRowIndex - this.originRowIndex, targetColumnIndex - this.originColumnIndex);
+
+                if (resolveReferences)
+                    result = ResolveReference(result);
+
+                return result;
             }
             finally
             {
-                cellsInCalculation.Remove(key);
+                formulasInCalculation.Remove(this);
             }
         }
 
-        private static object ToCellValue(ExcelCalcValue value)
+        private ExcelCalcValue EvaluateTokens(Workbook workbook, Worksheet worksheet, int rowOffset, int columnOffset)
         {
-            object result = value.Value;
-            if (result == null || result is string || result is bool || result is ExcelCalcErrorValue)
-                return result ?? (object)0d;
+            ExcelCalcNumberStack stack = new ExcelCalcNumberStack(workbook, workbook != null ? workbook.CultureResolved : CultureInfo.CurrentCulture);
 
-            if (result is DateTime)
-                return ExcelCalcValue.DateTimeToExcelDate(value.Workbook, (DateTime)result) ?? 0d;
-
-            double number = Convert.ToDouble(result, CultureInfo.InvariantCulture);
-            if (double.IsNaN(number) || double.IsInfinity(number))
-                return new ExcelCalcErrorValue(ExcelCalcErrorCode.Num);
-
-            return number;
-        }
-
-        private ExcelCalcValue Evaluate(Worksheet worksheet)
-        {
-            Workbook workbook = worksheet.Workbook;
-            ExcelCalcNumberStack stack = new ExcelCalcNumberStack(workbook, workbook.CultureResolved);
-
-            // Regions stay unresolved until an operator or a function takes them, so that a
-            // function can tell which arguments were regions.
-            List<FormulaToken> pendingAreas = new List<FormulaToken>();
-
-            foreach (FormulaToken token in this.tokens)
+            foreach (FormulaToken token in this.postfixTokenList)
             {
                 switch (token.Type)
                 {
@@ -193,25 +560,18 @@ namespace Infragistics.Documents.Excel
                         stack.Push(new ExcelCalcValue(new ExcelCalcErrorValue(token.Error)));
                         break;
                     case FormulaTokenType.Reference:
-                    {
-                        Worksheet sheet = ResolveSheet(worksheet, token.SheetName);
-                        stack.Push(sheet == null
-                            ? new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Reference))
-                            : new ExcelCalcValue(GetReferencedValue(sheet, token.Row, token.Column)));
-                        break;
-                    }
                     case FormulaTokenType.Area:
-                        stack.Push(GetAreaValues(worksheet, token));
+                        stack.Push(GetReferenceValue((ReferenceToken)token, worksheet, rowOffset, columnOffset));
                         break;
                     case FormulaTokenType.Parentheses:
                         break;
                     case FormulaTokenType.Operator:
                         if (token.IsUnary)
-                            stack.Push(EvaluateUnary(token.Text, stack.Pop()));
+                            stack.Push(EvaluateUnary(token.Text, ResolveReference(stack.Pop())));
                         else
                         {
-                            ExcelCalcValue right = stack.Pop();
-                            stack.Push(EvaluateBinary(token.Text, stack.Pop(), right));
+                            ExcelCalcValue right = ResolveReference(stack.Pop());
+                            stack.Push(EvaluateBinary(token.Text, ResolveReference(stack.Pop()), right));
                         }
                         break;
                     case FormulaTokenType.Function:
@@ -219,44 +579,62 @@ namespace Infragistics.Documents.Excel
                         break;
                 }
             }
-            return stack.Pop();
+            return stack.Count > 0 ? stack.Pop() : new ExcelCalcValue();
         }
 
-        private static Worksheet ResolveSheet(Worksheet worksheet, string sheetName)
+        // The reference to the cell or region a token reads, for the target cell.
+        private static ExcelCalcValue GetReferenceValue(ReferenceToken token, Worksheet worksheet, int rowOffset, int columnOffset)
         {
-            if (sheetName == null)
-                return worksheet;
+            Worksheet sheet = ResolveWorksheet(token, worksheet);
+            if (sheet == null || sheet.Workbook == null)
+                return new ExcelCalcValue(ExcelCalcErrorValue.ReferenceError);
 
-            foreach (Worksheet sheet in worksheet.Workbook.Worksheets)
+            int row = token.RowAbsolute ? token.Row : token.Row + rowOffset;
+            int column = token.ColumnAbsolute ? token.Column : token.Column + columnOffset;
+            int maxRow = sheet.Rows.MaxCount - 1;
+            int maxColumn = sheet.Columns.MaxCount - 1;
+
+            if (token.IsArea == false)
             {
-                if (string.Equals(sheet.Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
-                    return sheet;
+                if (row < 0 || column < 0 || row > maxRow || column > maxColumn)
+                    return new ExcelCalcValue(ExcelCalcErrorValue.ReferenceError);
+
+                return new ExcelCalcValue(GetCellReference(sheet, row, (short)column));
             }
-            return null;
+
+            int row2 = token.Row2Absolute ? token.Row2 : token.Row2 + rowOffset;
+            int column2 = token.Column2Absolute ? token.Column2 : token.Column2 + columnOffset;
+            int firstRow = Math.Min(row, row2), lastRow = Math.Max(row, row2);
+            int firstColumn = Math.Min(column, column2), lastColumn = Math.Max(column, column2);
+            if (firstRow < 0 || firstColumn < 0 || lastRow > maxRow || lastColumn > maxColumn)
+                return new ExcelCalcValue(ExcelCalcErrorValue.ReferenceError);
+
+            return new ExcelCalcValue(new RegionCalcReference(sheet.GetCachedRegion(firstRow, firstColumn, lastRow, lastColumn)));
         }
 
-        private static object GetReferencedValue(Worksheet sheet, int rowIndex, short columnIndex)
+        /// <summary>The reference of a cell: the one that holds its formula, or a passing one.</summary>
+        internal static RefBase GetCellReference(Worksheet sheet, int rowIndex, short columnIndex)
         {
             WorksheetRow row = sheet.Rows.GetIfCreated(rowIndex);
-            return row == null ? null : row.GetCellValue(columnIndex);
+            if (row != null)
+            {
+                CellCalcReference cellReference = row.TryGetCellCalcReference(columnIndex, false);
+                if (cellReference != null)
+                    return cellReference;
+            }
+
+            return new TempCellCalcReference(true, sheet, new WorksheetCellAddress(rowIndex, columnIndex));
         }
 
-        private static ExcelCalcValue GetAreaValues(Worksheet worksheet, FormulaToken token)
+        /// <summary>A cell reference gives the cell's value and a region reference the array of its values.</summary>
+        internal static ExcelCalcValue ResolveReference(ExcelCalcValue value)
         {
-            Worksheet sheet = ResolveSheet(worksheet, token.SheetName);
-            if (sheet == null)
-                return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Reference));
+            if (value.IsReference == false)
+                return value;
 
-            // The array is indexed by column, then row, as the calculation engine's arrays are.
-            int firstRow = Math.Min(token.Row, token.Row2), lastRow = Math.Max(token.Row, token.Row2);
-            int firstColumn = Math.Min(token.Column, token.Column2), lastColumn = Math.Max(token.Column, token.Column2);
-            ExcelCalcValue[,] values = new ExcelCalcValue[lastColumn - firstColumn + 1, lastRow - firstRow + 1];
-            for (int row = firstRow; row <= lastRow; row++)
-            {
-                for (int column = firstColumn; column <= lastColumn; column++)
-                    values[column - firstColumn, row - firstRow] = new ExcelCalcValue(GetReferencedValue(sheet, row, (short)column));
-            }
-            return new ExcelCalcValue(new CLRArrayProxy(values));
+            IExcelCalcReference reference = value.ToReference();
+            ExcelCalcValue resolved = reference.Value;
+            return resolved.IsReference ? ResolveReference(resolved) : resolved;
         }
 
         private static ExcelCalcValue EvaluateUnary(string op, ExcelCalcValue operand)
@@ -276,7 +654,8 @@ namespace Infragistics.Documents.Excel
             }
         }
 
-        private static ExcelCalcValue EvaluateBinary(string op, ExcelCalcValue left, ExcelCalcValue right)
+        /// <summary>Applies a binary operator, such as "+", "&amp;" or "&lt;=", to two values.</summary>
+        internal static ExcelCalcValue EvaluateBinary(string op, ExcelCalcValue left, ExcelCalcValue right)
         {
             if (left.IsArray || right.IsArray)
                 return new ExcelCalcValue(new ExcelCalcErrorValue(ExcelCalcErrorCode.Value));
@@ -288,15 +667,14 @@ namespace Infragistics.Documents.Excel
             if (op == "&")
                 return new ExcelCalcValue(TextOf(left) + TextOf(right));
 
-            int comparison;
             switch (op)
             {
                 case "=": return new ExcelCalcValue(Compare(left, right) == 0);
                 case "<>": return new ExcelCalcValue(Compare(left, right) != 0);
                 case "<": return new ExcelCalcValue(Compare(left, right) < 0);
-                case "<=": comparison = Compare(left, right); return new ExcelCalcValue(comparison <= 0);
+                case "<=": return new ExcelCalcValue(Compare(left, right) <= 0);
                 case ">": return new ExcelCalcValue(Compare(left, right) > 0);
-                case ">=": comparison = Compare(left, right); return new ExcelCalcValue(comparison >= 0);
+                case ">=": return new ExcelCalcValue(Compare(left, right) >= 0);
             }
 
             double x, y;
@@ -377,9 +755,14 @@ namespace Infragistics.Documents.Excel
                 return;
             }
 
-            // A region stays an array: a function that reads it as one value (such as FACT) gets
-            // #VALUE! from the conversion, one that reads it as a range (such as PROB) gets its
-            // items.
+            // A cell reference gives the function the cell's value and a region reference the
+            // array of its values: a function that reads an argument as one value (such as FACT)
+            // gets #VALUE! for an array, one that reads it as a range (such as PROB) its items.
+            ExcelCalcValue[] arguments = new ExcelCalcValue[token.ArgumentCount];
+            for (int i = arguments.Length - 1; i >= 0; i--)
+                arguments[i] = ResolveReference(stack.Pop());
+            foreach (ExcelCalcValue argument in arguments)
+                stack.Push(argument);
 
             function.PerformEvaluation(stack, token.ArgumentCount);
         }
@@ -544,14 +927,22 @@ namespace Infragistics.Documents.Excel
                     return;
                 }
 
-                FormulaToken reference = new FormulaToken { Type = FormulaTokenType.Reference, SheetName = sheetName };
-                if (!ReadCell(word, out reference.Row, out reference.Column, out reference.RowAbsolute, out reference.ColumnAbsolute))
+                int row;
+                short column;
+                bool rowAbsolute, columnAbsolute;
+                if (!ReadCell(word, out row, out column, out rowAbsolute, out columnAbsolute))
                     throw this.Error("LE_FormulaParseException_InvalidReference");
 
-                if (this.Peek() == ':')
+                bool isArea = this.Peek() == ':';
+                ReferenceToken reference = FormulaToken.CreateReference(isArea ? FormulaTokenType.Area : FormulaTokenType.Reference, sheetName);
+                reference.Row = row;
+                reference.Column = column;
+                reference.RowAbsolute = rowAbsolute;
+                reference.ColumnAbsolute = columnAbsolute;
+
+                if (isArea)
                 {
                     this.position++;
-                    reference.Type = FormulaTokenType.Area;
                     if (!ReadCell(this.ReadWord(), out reference.Row2, out reference.Column2, out reference.Row2Absolute, out reference.Column2Absolute))
                         throw this.Error("LE_FormulaParseException_InvalidReference");
                 }
@@ -588,7 +979,7 @@ namespace Infragistics.Documents.Excel
             private static bool ReadCell(string word, out int row, out short column, out bool rowAbsolute, out bool columnAbsolute)
             {
                 rowAbsolute = columnAbsolute = false;
-                if (!Worksheet.TryParseCellAddress(word, out row, out column))
+                if (!Utilities.TryParseCellAddress(word, out row, out column))
                     return false;
 
                 columnAbsolute = word.StartsWith("$", StringComparison.Ordinal);
@@ -679,6 +1070,13 @@ namespace Infragistics.Documents.Excel
         #endregion // Parser
     }
 
+    /// <summary>How the references of a formula follow cells that move.</summary>
+    internal enum ReferenceShiftType
+    {
+        /// <summary>A reference keeps pointing at the cells it named, wherever they move.</summary>
+        MaintainReference,
+    }
+
     /// <summary>Formula text that can't be parsed; tells where the parser stopped.</summary>
     public class FormulaParseException : FormatException
     {
@@ -690,6 +1088,11 @@ namespace Infragistics.Documents.Excel
         {
             this.formulaValue = formulaValue;
             this.charIndexOfError = charIndexOfError;
+        }
+
+        public FormulaParseException(string message)
+            : this(null, -1, message)
+        {
         }
 
         public string FormulaValue { get { return this.formulaValue; } }

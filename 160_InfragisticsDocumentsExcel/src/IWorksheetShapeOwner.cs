@@ -52,6 +52,11 @@ namespace Infragistics.Documents.Excel
 	/// </summary>
 	internal interface IRegionBlockingValue
 	{
+		/// <summary>The cells the value spans; null once it spans none.</summary>
+		WorksheetRegion BlockedRegion { get; }
+
+		/// <summary>Refuses a change to part of the value's cells.</summary>
+		void ThrowBlockingException();
 	}
 
 	/// <summary>The value a cell holds as one part of an <see cref="IRegionBlockingValue"/>.</summary>

@@ -1,7 +1,6 @@
 // Namespaces that the library's files import with using directives but whose types the built
 // files do not use (yet). Declaring them lets those using directives compile.
 namespace Infragistics.Documents.Core.Packaging { }
-namespace Infragistics.Documents.Core.Utilities { }
 namespace Infragistics.Documents.Excel.CalcEngine.CellValues { }
 namespace Infragistics.Documents.Excel.Calculations.External.XLL { }
 namespace Infragistics.Documents.Excel.Charts.Serialization.Xlsx { }

@@ -125,6 +125,16 @@ namespace Infragistics.Documents.Excel
 			this.Tree.ApplyChangeHistoryToTree();
 		}
 
+		/// <summary>
+		/// Brings the items' indexes up to date after a shift of rows or columns. The tree moves
+		/// its items when the shift happens and keeps no history of it, so this only makes sure the
+		/// tree has applied everything.
+		/// </summary>
+		internal void ApplyChangeHistoryIfNecessary(CellShiftOperation shiftOperation)
+		{
+			this.ApplyChangeHistoryToTree();
+		}
+
 		/// <summary>Throws the error a failed insert or removal of cells stands for.</summary>
 		internal void ProcessCellShiftResult(CellShiftResult result)
 		{

@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.ConditionalFormatting;
 
 namespace Infragistics.Documents.Excel
 {
     /// <summary>Shared helpers of the library; only the members its callers use.</summary>
-    internal static class Utilities
+    internal static partial class Utilities
     {
         /// <summary>
         /// Returns the library's text for a resource key. The string resources are not part of the

@@ -290,6 +290,12 @@ namespace Infragistics.Documents.Excel
             {
                 return MeasureTextSafe(graphics, text, font, maxSize, formatFlags, true);
             }
+            catch (Exception ex) when (ex is TypeInitializationException || ex is PlatformNotSupportedException)
+            {
+                // Windows Forms can't start without a display (Mono on a server); GDI+ alone
+                // measures then.
+                return MeasureTextSafe(graphics, text, font, maxSize, formatFlags, true);
+            }
         }
 
         private static Size MeasureTextSafe(

@@ -368,7 +368,7 @@ namespace Infragistics.Documents.Excel
 
 	        DisplayOptionsBase displayOptions = this.GetDisplayOptionsForSheet( this.selectedSheet );
 			// A sheet without display options, or one that is visible, is kept as it is.
-			if ( displayOptions == null || displayOptions.Visibility == SheetVisibility.Visible )
+			if ( displayOptions == null || displayOptions.Visibility == WorksheetVisibility.Visible )
 				return;
 
             // A negative index means the sheet is no longer in the workbook; the forward loop then
@@ -387,7 +387,7 @@ namespace Infragistics.Documents.Excel
 	        {
 	            Sheet sheet = this.workbook.Sheets[i];
 	            displayOptions = this.GetDisplayOptionsForSheet( sheet );
-				if ( displayOptions.Visibility == SheetVisibility.Visible )
+				if ( displayOptions.Visibility == WorksheetVisibility.Visible )
 	            {
 	                this.selectedSheet = sheet;
 	                return;
@@ -398,7 +398,7 @@ namespace Infragistics.Documents.Excel
 	        {
 	            Sheet sheet = this.workbook.Sheets[i];
 	            displayOptions = this.GetDisplayOptionsForSheet( sheet );
-				if ( displayOptions.Visibility == SheetVisibility.Visible )
+				if ( displayOptions.Visibility == WorksheetVisibility.Visible )
 	            {
 	                this.selectedSheet = sheet;
 	                return;
@@ -479,7 +479,7 @@ namespace Infragistics.Documents.Excel
 
 					// A sheet without display options is allowed; only a sheet known to be hidden
 					// is refused.
-					if ( displayOptions != null && displayOptions.Visibility != SheetVisibility.Visible )
+					if ( displayOptions != null && displayOptions.Visibility != WorksheetVisibility.Visible )
 						throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_HiddenWorksheetCannotBeSelected"));
 				}
 

@@ -36,7 +36,7 @@ namespace Infragistics.Documents.Excel
 		private readonly WorksheetCollection worksheets;
 		private readonly WorkbookWindowOptions windowOptions;
 		private readonly WorksheetCellFormatCollection cellFormats;
-		private readonly GenericCachedCollection<WorksheetCellFormatData> differentialCellFormats;
+		private readonly GenericCachedCollectionEx<WorksheetCellFormatData> differentialCellFormats;
 		private readonly GenericCachedCollection<WorkbookFontData> nonSharedFonts;
 		private readonly WorkbookStyleCollection styles;
 		private readonly WorkbookFormatCollection formats;
@@ -77,7 +77,7 @@ namespace Infragistics.Documents.Excel
 			this.currentFormat = format;
 			this.calcEngine = new ExcelCalcEngine(this);
 			this.cellFormats = new WorksheetCellFormatCollection(new WorksheetCellFormatData(this, WorksheetCellFormatType.CellFormat), this);
-			this.differentialCellFormats = new GenericCachedCollection<WorksheetCellFormatData>(new WorksheetCellFormatData(this, WorksheetCellFormatType.DifferentialFormat), this, int.MaxValue);
+			this.differentialCellFormats = new GenericCachedCollectionEx<WorksheetCellFormatData>(new WorksheetCellFormatData(this, WorksheetCellFormatType.DifferentialFormat), this, int.MaxValue);
 			this.nonSharedFonts = new GenericCachedCollection<WorkbookFontData>(new WorkbookFontData(this), this, int.MaxValue);
 			this.styles = new WorkbookStyleCollection(this);
 			this.formats = new WorkbookFormatCollection(this);
@@ -165,7 +165,7 @@ namespace Infragistics.Documents.Excel
 
 		internal WorksheetCellFormatCollection CellFormats { get { return this.cellFormats; } }
 
-		internal GenericCachedCollection<WorksheetCellFormatData> DifferentialCellFormats { get { return this.differentialCellFormats; } }
+		internal GenericCachedCollectionEx<WorksheetCellFormatData> DifferentialCellFormats { get { return this.differentialCellFormats; } }
 
 		internal GenericCachedCollection<WorkbookFontData> NonSharedFonts { get { return this.nonSharedFonts; } }
 
@@ -213,7 +213,7 @@ namespace Infragistics.Documents.Excel
 		internal SizeF ScreenDpiResolved { get { return this.screenDpi ?? ProcessDpi; } }
 
 		/// <summary>The width in pixels of the character "0" in the default font.</summary>
-		internal double ZeroCharacterWidth
+		internal int ZeroCharacterWidth
 		{
 			get
 			{
@@ -419,14 +419,23 @@ namespace Infragistics.Documents.Excel
 
 		#region Formulas
 
-		/// <summary>Calls back with each formula of each worksheet's cells.</summary>
-		internal void IterateFormulas(Action<Worksheet, Formula> callback, bool includeCellFormulas)
+		/// <summary>
+		/// Calls back with each formula of the workbook and the sheet it stands on: those of the
+		/// named references, and where includeCellFormulas is true those of the cells.
+		/// </summary>
+		internal void IterateFormulas(Action<Sheet, Formula> callback, bool includeCellFormulas)
 		{
+			foreach (NamedReference namedReference in this.namedReferences.AllReferences)
+			{
+				if (namedReference.FormulaInternal != null)
+					callback(namedReference.Scope as Sheet, namedReference.FormulaInternal);
+			}
+
+			if (includeCellFormulas == false)
+				return;
+
 			foreach (Worksheet worksheet in this.worksheets)
 			{
-				if (includeCellFormulas == false)
-					continue;
-
 				foreach (WorksheetRow row in worksheet.Rows)
 				{
 					foreach (KeyValuePair<short, Formula> pair in row.GetCellFormulas())
@@ -509,7 +518,7 @@ namespace Infragistics.Documents.Excel
 		/// Opens a group of changes that undo would take back as one; the returned token closes
 		/// it in <see cref="OnTransactionalChangeEnd"/>. Groups nest.
 		/// </summary>
-		internal object OnTransactionalChangeBegin(Sheet sheet, ExcelChangeAction changeType, string name)
+		internal object OnTransactionalChangeBegin(Sheet sheet, ExcelChangeAction changeType, string name = null)
 		{
 			this.transactionDepth++;
 			return new TransactionToken(sheet, changeType, name);

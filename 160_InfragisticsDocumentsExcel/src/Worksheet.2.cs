@@ -100,7 +100,7 @@ namespace Infragistics.Documents.Excel
 		internal double ConvertCharactersPaddingExcludedToPixels(double displayWidth)
 		{
 			double zeroCharacterWidth = this.ZeroCharacterWidth;
-			int padding = this.GetColumnWidthPadding(zeroCharacterWidth);
+			int padding = GetColumnWidthPadding(zeroCharacterWidth);
 			double paddedZeroCharacterWidth = zeroCharacterWidth + padding;
 			
 			double result;
@@ -208,7 +208,7 @@ namespace Infragistics.Documents.Excel
 				pixels = Math.Floor(pixels / 2);
 
 			double zeroCharacterWidth = this.ZeroCharacterWidth;
-			int padding = this.GetColumnWidthPadding(zeroCharacterWidth);
+			int padding = GetColumnWidthPadding(zeroCharacterWidth);
 			double paddedZeroCharacterWidth = zeroCharacterWidth + padding;
 			
 			double result;
@@ -697,7 +697,7 @@ namespace Infragistics.Documents.Excel
 
 		internal int GetColumnWidthPadding()
 		{
-			return this.GetColumnWidthPadding((double)this.ZeroCharacterWidth);
+			return GetColumnWidthPadding((double)this.ZeroCharacterWidth);
 		} 
 		#endregion //GetColumnWidthPadding
 

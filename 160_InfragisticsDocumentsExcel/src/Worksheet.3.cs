@@ -315,7 +315,7 @@ namespace Infragistics.Documents.Excel
                     region.CellFormatInternal.OnUnrooted();
             }
 
-            this.UnrootStringsInShapes(this);
+            UnrootStringsInShapes(this);
 
             foreach (WorksheetTable table in this.Tables)
                 table.OnRemovedFromWorkbook(wb);

@@ -1307,7 +1307,7 @@ namespace Infragistics.Documents.Excel
             // The field must change before the height cache resets, so recomputed heights see the
             // new hidden state; the context closes last to apply the shape adjustment.
             this.defaultRowHidden = value;
-            this.Rows.ResetHeightCache(shouldResetResolvedHeightWhileShapesAreActive: true);
+            this.Rows.ResetHeightCache(onlyVisibilityChanged: true);
 
 
             if (context != null)

@@ -41,7 +41,7 @@ namespace Infragistics.Documents.Excel
             /// Reverses a hide or unhide by toggling the hidden state of every row or column block
             /// in the changed ranges, so running it twice restores the original state.
             /// </summary>
-            public void Undo(ChangeInfo oppositeChangeInfo, bool newHiddenState)
+            public void Undo(ChangeInfo oppositeChangeInfo, bool isHiding)
             {
                 bool isRows = _isRows;
 

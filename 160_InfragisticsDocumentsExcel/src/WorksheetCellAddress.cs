@@ -57,10 +57,16 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The A1 text of the address, such as "B3".</summary>
 		public override string ToString()
 		{
+			return this.ToString(true, true, WorkbookFormat.Excel2007, CellReferenceMode.A1);
+		}
+
+		/// <summary>The text of the address; relative parts are written without $ in A1 mode.</summary>
+		public string ToString(bool useRelativeColumn, bool useRelativeRow, WorkbookFormat format, CellReferenceMode cellReferenceMode)
+		{
 			if (this.IsValid == false)
 				return "#REF!";
 
-			return FormulaUtilities.CellAddress.GetColumnString(_columnIndex, true, WorkbookFormat.Excel2007, _columnIndex, false, CellReferenceMode.A1) + (_rowIndex + 1).ToString(CultureInfo.InvariantCulture);
+			return FormulaUtilities.CellAddress.GetCellReferenceString(_rowIndex, _columnIndex, useRelativeColumn, useRelativeRow, format, 0, 0, cellReferenceMode);
 		}
 	}
 }

@@ -26,11 +26,6 @@ namespace Infragistics.Documents.Excel
 			_lastColumnIndex = lastColumnIndex;
 		}
 
-		public WorksheetRegionAddress(int firstRowIndex, int lastRowIndex, int firstColumnIndex, int lastColumnIndex)
-			: this(firstRowIndex, lastRowIndex, (short)firstColumnIndex, (short)lastColumnIndex)
-		{
-		}
-
 		public WorksheetRegionAddress(WorksheetCellAddress firstCell, WorksheetCellAddress lastCell)
 			: this(firstCell.RowIndex, lastCell.RowIndex, firstCell.ColumnIndex, lastCell.ColumnIndex)
 		{
@@ -69,6 +64,46 @@ namespace Infragistics.Documents.Excel
 		{
 			return _firstRowIndex <= address._firstRowIndex && address._lastRowIndex <= _lastRowIndex
 				&& _firstColumnIndex <= address._firstColumnIndex && address._lastColumnIndex <= _lastColumnIndex;
+		}
+
+		public bool ContainsRows(int firstRowIndex, int lastRowIndex)
+		{
+			return _firstRowIndex <= firstRowIndex && lastRowIndex <= _lastRowIndex;
+		}
+
+		public bool ContainsColumns(short firstColumnIndex, short lastColumnIndex)
+		{
+			return _firstColumnIndex <= firstColumnIndex && lastColumnIndex <= _lastColumnIndex;
+		}
+
+		public bool IntersectsWithRows(int firstRowIndex, int lastRowIndex)
+		{
+			return _firstRowIndex <= lastRowIndex && firstRowIndex <= _lastRowIndex;
+		}
+
+		public bool IntersectsWithColumns(short firstColumnIndex, short lastColumnIndex)
+		{
+			return _firstColumnIndex <= lastColumnIndex && firstColumnIndex <= _lastColumnIndex;
+		}
+
+		/// <summary>True where the address spans every row of the sheet, as a whole-column reference does.</summary>
+		public bool IsFullColumnAddress(Workbook workbook)
+		{
+			WorkbookFormat format = workbook != null ? workbook.CurrentFormat : WorkbookFormat.Excel2007;
+			return _firstRowIndex == 0 && _lastRowIndex == Workbook.GetMaxRowCount(format) - 1;
+		}
+
+		/// <summary>True where the address spans every column of the sheet, as a whole-row reference does.</summary>
+		public bool IsFullRowAddress(Workbook workbook)
+		{
+			WorkbookFormat format = workbook != null ? workbook.CurrentFormat : WorkbookFormat.Excel2007;
+			return _firstColumnIndex == 0 && _lastColumnIndex == Workbook.GetMaxColumnCount(format) - 1;
+		}
+
+		/// <summary>The address is a value; a copy is the same address.</summary>
+		public WorksheetRegionAddress Clone()
+		{
+			return this;
 		}
 
 		public bool IntersectsWith(WorksheetRegionAddress address)
@@ -137,14 +172,19 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The A1 text of the address: "B3" for one cell, "B3:D7" for more.</summary>
 		public override string ToString()
 		{
-			if (this.IsValid == false)
-				return "#REF!";
+			return this.ToString(true, true, WorkbookFormat.Excel2007, CellReferenceMode.A1);
+		}
 
-			string first = this.TopLeft.ToString();
-			if (this.IsSingleCell)
-				return first;
+		/// <summary>The text of the address; relative parts are written without $ in A1 mode.</summary>
+		public string ToString(bool useRelativeColumn, bool useRelativeRow, WorkbookFormat format, CellReferenceMode cellReferenceMode)
+		{
+			return FormulaUtilities.CellAddress.GetRegionReferenceString(this, useRelativeColumn, useRelativeRow, format, 0, 0, cellReferenceMode);
+		}
 
-			return first + ":" + new WorksheetCellAddress(_lastRowIndex, _lastColumnIndex).ToString();
+		/// <summary>The text of the address after the sheet name, where one is given.</summary>
+		public string ToString(bool useRelativeColumn, bool useRelativeRow, WorkbookFormat format, CellReferenceMode cellReferenceMode, string sheetName)
+		{
+			return FormulaUtilities.CellAddress.GetSheetPrefix(sheetName) + this.ToString(useRelativeColumn, useRelativeRow, format, cellReferenceMode);
 		}
 	}
 }

@@ -18,9 +18,10 @@ namespace Infragistics.Documents.Excel.Tests
             return sheet.GetCell("C1").Value;
         }
 
-        private static ExcelCalcErrorCode ErrorOf(object value)
+        /// <summary>A cell holding an error gives one of the ErrorValue instances.</summary>
+        private static ErrorValue ErrorOf(object value)
         {
-            return Assert.IsType<ExcelCalcErrorValue>(value).Code;
+            return Assert.IsType<ErrorValue>(value);
         }
 
         [Fact]
@@ -30,10 +31,10 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(9.0, Calculate("=-2^2*2+1"));
             Assert.Equal(0.5, Calculate("=50%"));
             Assert.Equal(true, Calculate("=\"b\">\"A\""));
-            Assert.Equal(ExcelCalcErrorCode.Div, ErrorOf(Calculate("=A1/A2", 1.0, 0.0)));
-            Assert.Equal(ExcelCalcErrorCode.Value, ErrorOf(Calculate("=A1+1", "text")));
-            Assert.Equal(ExcelCalcErrorCode.Name, ErrorOf(Calculate("=NOSUCHFUNCTION(1)")));
-            Assert.Equal(ExcelCalcErrorCode.Num, ErrorOf(Calculate("=FACT(A1)", -1.0)));
+            Assert.Same(ErrorValue.DivisionByZero, ErrorOf(Calculate("=A1/A2", 1.0, 0.0)));
+            Assert.Same(ErrorValue.WrongOperandType, ErrorOf(Calculate("=A1+1", "text")));
+            Assert.Same(ErrorValue.WrongFunctionName, ErrorOf(Calculate("=NOSUCHFUNCTION(1)")));
+            Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(Calculate("=FACT(A1)", -1.0)));
         }
 
         [Fact]
@@ -41,7 +42,7 @@ namespace Infragistics.Documents.Excel.Tests
         {
             // MEDIAN skips text in a region; FACT takes one value, so a region is an error.
             Assert.Equal(2.0, Calculate("=MEDIAN(A1:A4)", 1.0, "x", 2.0, 3.0));
-            Assert.Equal(ExcelCalcErrorCode.Value, ErrorOf(Calculate("=FACT(A1:A2)", 1.0, 2.0)));
+            Assert.Same(ErrorValue.WrongOperandType, ErrorOf(Calculate("=FACT(A1:A2)", 1.0, 2.0)));
         }
 
         [Fact]
@@ -100,9 +101,9 @@ namespace Infragistics.Documents.Excel.Tests
 
             // Probabilities that do not add up to 1, and regions of different sizes, are errors.
             sheet.Rows[3].Cells[1].Value = 0.5;
-            Assert.Equal(ExcelCalcErrorCode.Num, ErrorOf(sheet.GetCell("D1").Value));
+            Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(sheet.GetCell("D1").Value));
             sheet.GetCell("D3").ApplyFormula("=PROB(A1:A4,B1:B3,1)");
-            Assert.Equal(ExcelCalcErrorCode.NA, ErrorOf(sheet.GetCell("D3").Value));
+            Assert.Same(ErrorValue.ArgumentOrFunctionNotAvailable, ErrorOf(sheet.GetCell("D3").Value));
         }
 
         [Fact]
@@ -120,7 +121,7 @@ namespace Infragistics.Documents.Excel.Tests
             sheet.GetCell("B3").ApplyFormula("=YEARFRAC(A1,A2,3)");
             Assert.Equal(211 / 365.0, Convert.ToDouble(sheet.GetCell("B3").Value), 12);
             sheet.GetCell("B4").ApplyFormula("=YEARFRAC(A1,A2,5)");
-            Assert.Equal(ExcelCalcErrorCode.Num, ErrorOf(sheet.GetCell("B4").Value));
+            Assert.Same(ErrorValue.ValueRangeOverflow, ErrorOf(sheet.GetCell("B4").Value));
         }
 
         [Fact]

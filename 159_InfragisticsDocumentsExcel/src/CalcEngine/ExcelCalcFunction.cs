@@ -28,6 +28,11 @@ namespace Infragistics.Documents.Excel.CalcEngine
             return false;
         }
 
+        internal void PerformEvaluationInternal(ExcelCalcNumberStack numberStack, int argumentCount)
+        {
+            this.PerformEvaluation(numberStack, argumentCount);
+        }
+
         /// <summary>Pops the arguments, evaluates the function and pushes its result.</summary>
         internal void PerformEvaluation(ExcelCalcNumberStack numberStack, int argumentCount)
         {
@@ -84,6 +89,65 @@ namespace Infragistics.Documents.Excel.CalcEngine
                 }
             }
             return values.ToArray();
+        }
+
+        /// <summary>
+        /// Adds the single values of one value to the list: the cells of a referenced region row by
+        /// row (leaving out hidden rows and columns when skipHiddenCells is set), the items of an
+        /// array when expandArrays is set, or the value itself. Empty cells are left out when
+        /// skipEmptyValues is set.
+        /// </summary>
+        internal static void GetArguments(List<ExcelCalcValue> arguments, ExcelCalcValue value, bool skipEmptyValues, bool skipHiddenCells, bool expandArrays)
+        {
+            if (value.IsReference)
+            {
+                FormulaUtilities.CalcEngine.IExcelCalcReference reference = value.ToReference();
+                FormulaUtilities.CalcEngine.RegionCalcReferenceBase regionReference = reference as FormulaUtilities.CalcEngine.RegionCalcReferenceBase;
+                if (regionReference != null && regionReference.Region != null && regionReference.Region.Worksheet != null)
+                {
+                    WorksheetRegion region = regionReference.Region;
+                    Worksheet worksheet = region.Worksheet;
+                    for (int rowIndex = region.FirstRow; rowIndex <= region.LastRow; rowIndex++)
+                    {
+                        WorksheetRow row = worksheet.Rows.GetIfCreated(rowIndex);
+                        if (skipHiddenCells && row != null && row.Hidden)
+                            continue;
+
+                        for (int columnIndex = region.FirstColumn; columnIndex <= region.LastColumn; columnIndex++)
+                        {
+                            if (skipHiddenCells && worksheet.GetColumnBlock((short)columnIndex).Hidden)
+                                continue;
+
+                            object cellValue = row != null ? row.GetCellValue(columnIndex) : null;
+                            if (cellValue == null && skipEmptyValues)
+                                continue;
+
+                            arguments.Add(CalcUtilities.CreateExcelCalcValue(cellValue));
+                        }
+                    }
+                    return;
+                }
+
+                GetArguments(arguments, reference.Value, skipEmptyValues, skipHiddenCells, expandArrays);
+                return;
+            }
+
+            if (expandArrays && value.IsArray)
+            {
+                foreach (ExcelCalcValue item in value.ToArray())
+                {
+                    if (skipEmptyValues && item.IsNull)
+                        continue;
+
+                    arguments.Add(item);
+                }
+                return;
+            }
+
+            if (skipEmptyValues && value.IsNull)
+                return;
+
+            arguments.Add(value);
         }
 
         /// <summary>Fills the list with the arguments in the order they were written.</summary>

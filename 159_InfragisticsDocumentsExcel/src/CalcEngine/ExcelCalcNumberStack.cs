@@ -19,6 +19,13 @@ namespace Infragistics.Documents.Excel.CalcEngine
             this.culture = culture ?? CultureInfo.CurrentCulture;
         }
 
+        /// <summary>A stack for evaluating a formula for the reference: its workbook's culture is used.</summary>
+        internal ExcelCalcNumberStack(FormulaUtilities.CalcEngine.RefBase reference, SingleTargetFormula formula)
+            : this(reference != null ? reference.Workbook : formula != null ? formula.Workbook : null,
+                  reference != null && reference.Workbook != null ? reference.Workbook.CultureResolved : null)
+        {
+        }
+
         public CultureInfo Culture { get { return this.culture; } }
 
         public Workbook Workbook { get { return this.workbook; } }

@@ -52,6 +52,31 @@ namespace Infragistics.Documents.Excel.CalcEngine
         public bool IsDateTime { get { return this.value is DateTime; } }
         public bool IsArray { get { return this.value is ArrayProxy; } }
 
+        /// <summary>True where the value is a reference to cells, not yet read.</summary>
+        internal bool IsReference { get { return this.value is FormulaUtilities.CalcEngine.IExcelCalcReference; } }
+
+        internal FormulaUtilities.CalcEngine.IExcelCalcReference ToReference()
+        {
+            return this.value as FormulaUtilities.CalcEngine.IExcelCalcReference;
+        }
+
+        /// <summary>True for TRUE, a number other than 0 or text that reads as either.</summary>
+        internal bool IsTrue(CultureInfo culture)
+        {
+            if (this.IsError || this.IsArray || this.IsReference)
+                return false;
+
+            if (this.value is string)
+            {
+                bool result;
+                if (bool.TryParse((string)this.value, out result))
+                    return result;
+            }
+
+            double number;
+            return this.ToDouble(out number) && number != 0 && (this.value is string == false || double.TryParse((string)this.value, NumberStyles.Float, culture ?? this.Culture, out number));
+        }
+
         public bool IsNumber
         {
             get

@@ -82,6 +82,28 @@ namespace Infragistics.Documents.Excel.Charts
 
         #endregion // Constructors
 
+        #region Owner
+
+        /// <summary>The series the values are the values (or bubble sizes) of.</summary>
+        internal Series Owner { get; private set; }
+
+        /// <summary>Ties the values to the series they were given to.</summary>
+        internal void InitializeOwner(Series owner)
+        {
+            this.Owner = owner;
+        }
+
+        /// <summary>A shifted or restored formula changes what the series shows.</summary>
+        internal override void OnFormulaChanged()
+        {
+            base.OnFormulaChanged();
+
+            if (this.Owner != null)
+                ((IChartObject)this.Owner).OnPropertyChanged();
+        }
+
+        #endregion // Owner
+
         #region Base class overrides
 
         /// <summary>

@@ -216,6 +216,16 @@ namespace Infragistics.Documents.Excel.Charts
             ((IChartObject)this).OnPropertyChanged();
         }
 
+        internal void SetProperty<T>(int propId, ref T existingValue, T newValue, Action<T> validate = null)
+        {
+            this.SetProperty(this, propId, ref existingValue, newValue, validate);
+        }
+
+        internal void SetEnumProperty<T>(int propId, ref T existingValue, T newValue) where T : struct
+        {
+            this.SetEnumProperty(this, propId, ref existingValue, newValue);
+        }
+
         /// <summary>
         /// Rejects enum values that are not defined members of T before any change is recorded.
         /// </summary>

@@ -257,7 +257,7 @@ namespace Infragistics.Documents.Excel.Charts
                     change.OnAfterChange( wb, state );
                 }
 
-                this.OnPropertyChanged();
+                ((IChartObject)this).OnPropertyChanged();
             }
         }
 
@@ -318,7 +318,7 @@ namespace Infragistics.Documents.Excel.Charts
             }
 
             // Unlike InternalInsert, this is raised even during loading or initializing.
-            this.OnPropertyChanged();
+            ((IChartObject)this).OnPropertyChanged();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

@@ -793,7 +793,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
                 return ConditionMatchResult.NoMatch;
 
             // Non-numeric cells come back as NaN and get no bar.
-            double numericValue = GetCellValueForComparision(this.Workbook, cellValue, cellRef);
+            double numericValue = GetCellValueForComparision(this.Workbook, cellValue, cellRef, null);
             if (double.IsNaN(numericValue))
                 return ConditionMatchResult.NoMatch;
 

@@ -853,7 +853,7 @@ namespace Infragistics.Documents.Excel.ConditionalFormatting
 			{
 				var criterion = criteria[criteriaIndex];
 				double compareAgainst = compareAgainsts[criteriaIndex];
-				bool greaterThanEqual = criterion.Comparison == ValueComparison.GreaterThanOrEqualTo;
+				bool greaterThanEqual = criterion.Comparison == ThresholdComparison.GreaterThanOrEqualTo;
 
 				bool match = greaterThanEqual
 					? comparisonValue >= compareAgainst

@@ -192,17 +192,15 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 }
                 else if (baseCode == PtgRef || baseCode == PtgRef3d)
                 {
-                    token.Type = FormulaTokenType.Reference;
-                    if (baseCode == PtgRef3d)
-                        token.SheetName = sheetNames(reader.ReadUInt16());
+                    token = FormulaToken.CreateReference(FormulaTokenType.Reference,
+                        baseCode == PtgRef3d ? sheetNames(reader.ReadUInt16()) : null);
                     token.Row = reader.ReadUInt16();
                     ReadColumnField(reader.ReadUInt16(), out token.Column, out token.RowAbsolute, out token.ColumnAbsolute);
                 }
                 else if (baseCode == PtgArea || baseCode == PtgArea3d)
                 {
-                    token.Type = FormulaTokenType.Area;
-                    if (baseCode == PtgArea3d)
-                        token.SheetName = sheetNames(reader.ReadUInt16());
+                    token = FormulaToken.CreateReference(FormulaTokenType.Area,
+                        baseCode == PtgArea3d ? sheetNames(reader.ReadUInt16()) : null);
                     token.Row = reader.ReadUInt16();
                     token.Row2 = reader.ReadUInt16();
                     ReadColumnField(reader.ReadUInt16(), out token.Column, out token.RowAbsolute, out token.ColumnAbsolute);
@@ -214,7 +212,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 }
                 tokens.Add(token);
             }
-            return new Formula(tokens);
+            Formula formula = new SingleTargetFormula((byte)CellReferenceMode.A1, FormulaType.Formula);
+            formula.PostfixTokenList = tokens.ToArray();
+            return formula;
         }
 
         private static void ReadColumnField(ushort field, out short column, out bool rowAbsolute, out bool columnAbsolute)

@@ -12,15 +12,15 @@ namespace Infragistics.Documents.Excel.Serialization
     /// references; each sheet's section gives its cells. Formulas are calculated again from the
     /// loaded cells; one whose expression uses what this library can't read keeps its last result.
     /// </summary>
-    internal sealed class WorkbookLoadManagerExcel2003
+    internal sealed class WorkbookLoadManagerExcel2003 : WorkbookLoadManager
     {
         private readonly BinaryReader input;
-        private readonly Workbook workbook = new Workbook(WorkbookFormat.Excel97To2003);
         private readonly List<string> sharedStrings = new List<string>();
         private readonly List<ushort> sheetReferences = new List<ushort>();
         private readonly List<KeyValuePair<string, uint>> sheets = new List<KeyValuePair<string, uint>>();
 
         private WorkbookLoadManagerExcel2003(BinaryReader input)
+            : base(new Workbook(WorkbookFormat.Excel97To2003))
         {
             this.input = input;
         }
@@ -54,14 +54,14 @@ namespace Infragistics.Documents.Excel.Serialization
             // All sheets exist before any formula is read, so that references between them resolve.
             List<Worksheet> worksheets = new List<Worksheet>();
             foreach (KeyValuePair<string, uint> sheet in this.sheets)
-                worksheets.Add(this.workbook.Worksheets.Add(sheet.Key));
+                worksheets.Add(this.Workbook.Worksheets.Add(sheet.Key));
 
             for (int i = 0; i < this.sheets.Count; i++)
             {
                 this.input.BaseStream.Position = this.sheets[i].Value;
                 this.ReadWorksheet(worksheets[i]);
             }
-            return this.workbook;
+            return this.Workbook;
         }
 
         private void ReadGlobals()
@@ -76,7 +76,7 @@ namespace Infragistics.Documents.Excel.Serialization
 
                     case BIFF8RecordType.DATEMODE:
                         if (record.ReadUInt16() == 1)
-                            this.workbook.DateSystem = DateSystem.From1904;
+                            this.Workbook.DateSystem = DateSystem.From1904;
                         break;
 
                     case BIFF8RecordType.BOUNDSHEET:
@@ -184,7 +184,7 @@ namespace Infragistics.Documents.Excel.Serialization
                         byte value = record.ReadByte();
                         row.SetCellValue(column, record.ReadByte() == 0
                             ? (object)(value != 0)
-                            : new CalcEngine.ExcelCalcErrorValue(Biff8FormulaTokens.GetErrorCode(value)));
+                            : ErrorValue.FromCalcErrorCode(Biff8FormulaTokens.GetErrorCode(value)));
                         break;
 
                     case BIFF8RecordType.FORMULA:
@@ -219,7 +219,7 @@ namespace Infragistics.Documents.Excel.Serialization
             switch (result[0])
             {
                 case 1: return result[2] != 0;
-                case 2: return new CalcEngine.ExcelCalcErrorValue(Biff8FormulaTokens.GetErrorCode(result[2]));
+                case 2: return ErrorValue.FromCalcErrorCode(Biff8FormulaTokens.GetErrorCode(result[2]));
                 default: return null;
             }
         }

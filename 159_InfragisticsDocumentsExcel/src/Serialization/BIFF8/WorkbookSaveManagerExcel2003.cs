@@ -13,19 +13,18 @@ namespace Infragistics.Documents.Excel.Serialization
     /// then one section a worksheet with its cells; a formula cell keeps its parsed expression
     /// and its calculated value.
     /// </summary>
-    internal sealed class WorkbookSaveManagerExcel2003
+    internal sealed class WorkbookSaveManagerExcel2003 : WorkbookSaveManager
     {
         internal const string WorkbookStreamName = "Workbook";
 
         // Cells use the first cell format, after the 15 style formats that BIFF8 requires.
         private const ushort CellFormatIndex = 15;
 
-        private readonly Workbook workbook;
         private readonly BinaryWriter output;
 
         private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output)
+            : base(workbook)
         {
-            this.workbook = workbook;
             this.output = output;
         }
 
@@ -50,7 +49,7 @@ namespace Infragistics.Documents.Excel.Serialization
                 foreach (ushort value in new ushort[] { 0, 0, 0x4000, 0x2000, 0x0038, 0, 0, 1, 600 })
                     r.Write(value);
             });
-            this.WriteRecord(BIFF8RecordType.DATEMODE, r => r.Write((ushort)(this.workbook.DateSystem == DateSystem.From1904 ? 1 : 0)));
+            this.WriteRecord(BIFF8RecordType.DATEMODE, r => r.Write((ushort)(this.Workbook.DateSystem == DateSystem.From1904 ? 1 : 0)));
 
             // BIFF8 readers expect four fonts (the fifth index is never used).
             for (int i = 0; i < 4; i++)
@@ -87,7 +86,7 @@ namespace Infragistics.Documents.Excel.Serialization
 
             // The sheets' stream offsets are known once they are written: they are filled in then.
             List<long> offsetPositions = new List<long>();
-            foreach (Worksheet worksheet in this.workbook.Worksheets)
+            foreach (Worksheet worksheet in this.Workbook.Worksheets)
             {
                 offsetPositions.Add(this.output.BaseStream.Position + 4);
                 this.WriteRecord(BIFF8RecordType.BOUNDSHEET, r =>
@@ -99,7 +98,7 @@ namespace Infragistics.Documents.Excel.Serialization
             }
 
             // One sheet reference a worksheet, in order, for formulas that name a sheet.
-            int sheetCount = this.workbook.Worksheets.Count;
+            int sheetCount = this.Workbook.Worksheets.Count;
             this.WriteRecord(BIFF8RecordType.SUPBOOK, r =>
             {
                 r.Write((ushort)sheetCount);
@@ -123,7 +122,7 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.output.BaseStream.Position = offsetPositions[i];
                 this.output.Write((uint)sheetStart);
                 this.output.BaseStream.Position = sheetStart;
-                this.WriteWorksheet(this.workbook.Worksheets[i]);
+                this.WriteWorksheet(this.Workbook.Worksheets[i]);
             }
             this.output.Flush();
         }
@@ -222,7 +221,7 @@ namespace Infragistics.Documents.Excel.Serialization
                     r.WriteUnicodeString((string)value);
                 });
             }
-            else if (value is bool || value is ExcelCalcErrorValue)
+            else if (value is bool || value is ErrorValue)
             {
                 this.WriteRecord(BIFF8RecordType.BOOLERR, r =>
                 {
@@ -232,7 +231,7 @@ namespace Infragistics.Documents.Excel.Serialization
             }
             else
             {
-                double number = WorkbookSaveManagerExcel2007.ToDouble(this.workbook, value);
+                double number = WorkbookSaveManagerExcel2007.ToDouble(this.Workbook, value);
                 this.WriteRecord(BIFF8RecordType.NUMBER, r =>
                 {
                     writeAddress(r);
@@ -250,7 +249,7 @@ namespace Infragistics.Documents.Excel.Serialization
             }
             else
             {
-                r.Write(Biff8FormulaTokens.GetErrorNumber(((ExcelCalcErrorValue)value).Code));
+                r.Write(Biff8FormulaTokens.GetErrorNumber(((ErrorValue)value).Code));
                 r.Write((byte)1);
             }
         }
@@ -270,7 +269,7 @@ namespace Infragistics.Documents.Excel.Serialization
             if (value is string)
                 r.Write((byte)0);
             else
-                r.Write(value is bool ? (byte)((bool)value ? 1 : 0) : Biff8FormulaTokens.GetErrorNumber(((ExcelCalcErrorValue)value).Code));
+                r.Write(value is bool ? (byte)((bool)value ? 1 : 0) : Biff8FormulaTokens.GetErrorNumber(((ErrorValue)value).Code));
             r.Write((byte)0);
             r.Write((ushort)0);
             r.Write((ushort)0xFFFF);
@@ -278,9 +277,9 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private ushort GetSheetReferenceIndex(string sheetName)
         {
-            for (int i = 0; i < this.workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
             {
-                if (string.Equals(this.workbook.Worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
+                if (string.Equals(this.Workbook.Worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
                     return (ushort)i;
             }
             throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_SheetNotFound", sheetName));

@@ -16,7 +16,7 @@ namespace Infragistics.Documents.Excel.Serialization
     /// each worksheet part through the workbook's, and fills the cells with their values and
     /// formulas. Formulas are calculated again from the loaded cells.
     /// </summary>
-    internal sealed class WorkbookLoadManagerExcel2007
+    internal sealed class WorkbookLoadManagerExcel2007 : WorkbookLoadManager
     {
         private static readonly XNamespace Main = PackagePartNames.SpreadsheetMLNamespace;
         private static readonly XNamespace Relationships = PackagePartNames.RelationshipsNamespace;
@@ -26,8 +26,19 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<string> sharedStrings = new List<string>();
 
         private WorkbookLoadManagerExcel2007(ZipArchive package)
+            : base(new Workbook(WorkbookFormat.Excel2007))
         {
             this.package = package;
+        }
+
+        /// <summary>
+        /// Fills the list with Excel's built-in table styles. Their definitions (the preset table
+        /// styles of Office Open XML) are data this library does not carry, so the list stays
+        /// empty and tables use no built-in style.
+        /// </summary>
+        internal static Infragistics.Documents.Core.WorkItem InitializeStandardTableStyles(List<WorksheetTableStyle> standardTableStyles)
+        {
+            return Infragistics.Documents.Core.WorkItem.Completed;
         }
 
         internal static Workbook Load(byte[] data)
@@ -43,7 +54,7 @@ namespace Infragistics.Documents.Excel.Serialization
             if (workbookXml == null)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
-            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Workbook workbook = this.Workbook;
             XElement properties = workbookXml.Root.Element(Main + "workbookPr");
             if (properties != null && IsTrue((string)properties.Attribute("date1904")))
                 workbook.DateSystem = DateSystem.From1904;
@@ -117,7 +128,7 @@ namespace Infragistics.Documents.Excel.Serialization
             {
                 int rowIndex;
                 short columnIndex;
-                if (!Worksheet.TryParseCellAddress((string)cell.Attribute("r"), out rowIndex, out columnIndex))
+                if (!Utilities.TryParseCellAddress((string)cell.Attribute("r"), out rowIndex, out columnIndex))
                     throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidCellAddress"));
 
                 WorksheetRow row = worksheet.Rows[rowIndex];
@@ -153,7 +164,7 @@ namespace Infragistics.Documents.Excel.Serialization
                     return IsTrue(text);
                 case "e":
                     int code = Array.IndexOf(FormulaToken.ErrorTexts, text);
-                    return new ExcelCalcErrorValue(code < 0 ? ExcelCalcErrorCode.Value : (ExcelCalcErrorCode)code);
+                    return ErrorValue.FromCalcErrorCode(code < 0 ? ExcelCalcErrorCode.Value : (ExcelCalcErrorCode)code);
                 default:
                     return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
             }

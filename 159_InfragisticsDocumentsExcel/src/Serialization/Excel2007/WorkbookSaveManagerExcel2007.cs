@@ -16,15 +16,14 @@ namespace Infragistics.Documents.Excel.Serialization
     /// strings, with their relationships and content types. A formula cell keeps its text and its
     /// calculated value.
     /// </summary>
-    internal sealed class WorkbookSaveManagerExcel2007
+    internal sealed class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
     {
-        private readonly Workbook workbook;
         private readonly List<string> sharedStrings = new List<string>();
         private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
 
         private WorkbookSaveManagerExcel2007(Workbook workbook)
+            : base(workbook)
         {
-            this.workbook = workbook;
         }
 
         internal static void Save(Workbook workbook, Stream stream)
@@ -37,8 +36,8 @@ namespace Infragistics.Documents.Excel.Serialization
             using (ZipArchive package = new ZipArchive(stream, ZipArchiveMode.Create, true))
             {
                 // The worksheets are written first: they fill the shared string table.
-                for (int i = 0; i < this.workbook.Worksheets.Count; i++)
-                    WritePart(package, SheetPartName(i), writer => this.WriteWorksheet(writer, this.workbook.Worksheets[i]));
+                for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
+                    WritePart(package, SheetPartName(i), writer => this.WriteWorksheet(writer, this.Workbook.Worksheets[i]));
 
                 WritePart(package, PackagePartNames.SharedStringsPart, this.WriteSharedStrings);
                 WritePart(package, PackagePartNames.WorkbookPart, this.WriteWorkbook);
@@ -71,7 +70,7 @@ namespace Infragistics.Documents.Excel.Serialization
             WriteDefault(writer, "xml", "application/xml");
             WriteOverride(writer, PackagePartNames.WorkbookPart, PackagePartNames.WorkbookContentType);
             WriteOverride(writer, PackagePartNames.SharedStringsPart, PackagePartNames.SharedStringsContentType);
-            for (int i = 0; i < this.workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
                 WriteOverride(writer, SheetPartName(i), PackagePartNames.WorksheetContentType);
             writer.WriteEndElement();
         }
@@ -102,7 +101,7 @@ namespace Infragistics.Documents.Excel.Serialization
         private void WriteWorkbookRelationships(XmlWriter writer)
         {
             writer.WriteStartElement("Relationships", PackagePartNames.PackageRelationshipsNamespace);
-            for (int i = 0; i < this.workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
                 WriteRelationship(writer, SheetRelationshipId(i), PackagePartNames.WorksheetRelationshipType, SheetPartName(i).Substring(3));
             WriteRelationship(writer, "rIdStrings", PackagePartNames.SharedStringsRelationshipType, "sharedStrings.xml");
             writer.WriteEndElement();
@@ -126,16 +125,16 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             writer.WriteStartElement("workbook", PackagePartNames.SpreadsheetMLNamespace);
             writer.WriteAttributeString("xmlns", "r", null, PackagePartNames.RelationshipsNamespace);
-            if (this.workbook.DateSystem == DateSystem.From1904)
+            if (this.Workbook.DateSystem == DateSystem.From1904)
             {
                 writer.WriteStartElement("workbookPr", PackagePartNames.SpreadsheetMLNamespace);
                 writer.WriteAttributeString("date1904", "1");
                 writer.WriteEndElement();
             }
             writer.WriteStartElement("sheets", PackagePartNames.SpreadsheetMLNamespace);
-            for (int i = 0; i < this.workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
             {
-                Worksheet worksheet = this.workbook.Worksheets[i];
+                Worksheet worksheet = this.Workbook.Worksheets[i];
                 writer.WriteStartElement("sheet", PackagePartNames.SpreadsheetMLNamespace);
                 writer.WriteAttributeString("name", worksheet.Name);
                 writer.WriteAttributeString("sheetId", worksheet.SheetId.ToString(CultureInfo.InvariantCulture));
@@ -176,7 +175,7 @@ namespace Infragistics.Documents.Excel.Serialization
             object value = row.GetCellValue(column);
 
             writer.WriteStartElement("c", PackagePartNames.SpreadsheetMLNamespace);
-            writer.WriteAttributeString("r", Worksheet.GetColumnString(column) + (row.Index + 1).ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("r", FormulaUtilities.CellAddress.GetColumnLetters(column) + (row.Index + 1).ToString(CultureInfo.InvariantCulture));
 
             string type;
             string text;
@@ -198,15 +197,15 @@ namespace Infragistics.Documents.Excel.Serialization
                 type = "b";
                 text = (bool)value ? "1" : "0";
             }
-            else if (value is ExcelCalcErrorValue)
+            else if (value is ErrorValue)
             {
                 type = "e";
-                text = FormulaToken.GetErrorText(((ExcelCalcErrorValue)value).Code);
+                text = FormulaToken.GetErrorText(((ErrorValue)value).Code);
             }
             else
             {
                 type = null;
-                text = ToDouble(this.workbook, value).ToString("R", CultureInfo.InvariantCulture);
+                text = ToDouble(this.Workbook, value).ToString("R", CultureInfo.InvariantCulture);
             }
 
             if (type != null)

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Infragistics.Documents.Excel.Serialization
+{
+	/// <summary>
+	/// The kind of sheet a BIFF substream holds, from the type field of its BOF record.
+	/// </summary>
+	internal enum BiffSheetType
+	{
+		/// <summary>A worksheet or a dialog sheet (0x0010).</summary>
+		Worksheet = 0x0010,
+
+		/// <summary>A chart sheet (0x0020).</summary>
+		Chart = 0x0020,
+
+		/// <summary>An Excel 4.0 macro sheet (0x0040).</summary>
+		MacroSheet = 0x0040,
+
+		/// <summary>A Visual Basic module (0x0006).</summary>
+		VisualBasicModule = 0x0006,
+	}
+
+	/// <summary>
+	/// What the readers of the file formats share: the workbook being filled and the fonts in the
+	/// order of the file, which other records refer to by index.
+	/// </summary>
+	internal abstract class WorkbookLoadManager
+	{
+		private readonly Workbook workbook;
+		private readonly List<WorkbookFontData> fonts = new List<WorkbookFontData>();
+
+		protected WorkbookLoadManager(Workbook workbook)
+		{
+			this.workbook = workbook;
+		}
+
+		internal Workbook Workbook { get { return this.workbook; } }
+
+		/// <summary>The fonts read so far, by their index in the file.</summary>
+		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
+
+		/// <summary>
+		/// The target of a hyperlink from the external target (a URL or file) and the location in
+		/// the document. Without an external target the location is resolved in the workbook: a
+		/// cell, a region or a named reference. A location that can't be resolved, or one that goes
+		/// with an external target, stays text ("target#location").
+		/// </summary>
+		internal static object CombineHyperlinkTargetAndLocation(Workbook workbook, string target, string location)
+		{
+			if (string.IsNullOrEmpty(location))
+				return target;
+
+			if (string.IsNullOrEmpty(target) == false)
+				return target + "#" + location;
+
+			object resolved = ResolveHyperlinkLocation(workbook, location);
+			return resolved ?? location;
+		}
+
+		private static object ResolveHyperlinkLocation(Workbook workbook, string location)
+		{
+			if (workbook == null)
+				return null;
+
+			string address = location.Trim();
+			if (address.StartsWith("#", StringComparison.Ordinal))
+				address = address.Substring(1);
+
+			int bang = address.LastIndexOf('!');
+			if (bang <= 0)
+			{
+				// No sheet: a named reference of the workbook.
+				return workbook.GetNormalNamedItem(address, workbook) as NamedReference;
+			}
+
+			string sheetName = address.Substring(0, bang);
+			if (sheetName.Length >= 2 && sheetName[0] == '\'' && sheetName[sheetName.Length - 1] == '\'')
+				sheetName = sheetName.Substring(1, sheetName.Length - 2).Replace("''", "'");
+
+			if (workbook.Worksheets.Exists(sheetName) == false)
+				return null;
+
+			Worksheet worksheet = workbook.Worksheets[sheetName];
+			string regionText = address.Substring(bang + 1);
+
+			int firstRow, lastRow;
+			short firstColumn, lastColumn;
+			Utilities.ParseRegionAddress(regionText, workbook.CurrentFormat, CellReferenceMode.A1, CultureInfo.InvariantCulture,
+				null, 0, out firstRow, out firstColumn, out lastRow, out lastColumn);
+
+			if (firstRow < 0)
+				return workbook.GetNormalNamedItem(regionText, worksheet) as NamedReference;
+
+			if (lastRow < 0)
+				return worksheet.Rows[firstRow].Cells[firstColumn];
+
+			return worksheet.GetCachedRegion(firstRow, firstColumn, lastRow, lastColumn);
+		}
+	}
+
+	/// <summary>
+	/// What the writers of the file formats share: the workbook being written and the fonts in the
+	/// order they are written, which other records refer to by index.
+	/// </summary>
+	internal abstract class WorkbookSaveManager
+	{
+		private readonly Workbook workbook;
+		private readonly List<WorkbookFontData> fonts = new List<WorkbookFontData>();
+
+		protected WorkbookSaveManager(Workbook workbook)
+		{
+			this.workbook = workbook;
+		}
+
+		internal Workbook Workbook { get { return this.workbook; } }
+
+		/// <summary>The fonts written, by their index in the file.</summary>
+		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
+	}
+}

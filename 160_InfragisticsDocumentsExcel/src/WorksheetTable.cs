@@ -1,0 +1,417 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using Infragistics.Documents.Core;
+
+namespace Infragistics.Documents.Excel
+{
+	/// <summary>
+	/// A table over a region of a worksheet: an optional header row of column names and the data
+	/// rows below it. Its cells can't be split by a shift; inserted rows inside it widen it.
+	/// </summary>
+	public class WorksheetTable
+	{
+		#region Member Variables
+
+		private readonly WorksheetTableCollection _collection;
+		private readonly List<WorksheetTableColumn> _columns = new List<WorksheetTableColumn>();
+		private Worksheet _worksheet;
+		private WorksheetRegionAddress _wholeTableAddress;
+		private bool _isHeaderRowVisible;
+		private WorksheetTableStyle _style;
+		private string _name;
+
+		#endregion // Member Variables
+
+		#region Constructor
+
+		internal WorksheetTable(WorksheetTableCollection collection, Worksheet worksheet, string name, WorksheetRegionAddress address, bool isHeaderRowVisible, WorksheetTableStyle style)
+		{
+			_collection = collection;
+			_worksheet = worksheet;
+			_name = name;
+			_wholeTableAddress = address;
+			_isHeaderRowVisible = isHeaderRowVisible;
+			_style = style;
+
+			for (int column = address.FirstColumnIndex; column <= address.LastColumnIndex; column++)
+				_columns.Add(new WorksheetTableColumn(this, column - address.FirstColumnIndex));
+		}
+
+		#endregion // Constructor
+
+		#region Properties
+
+		public string Name { get { return _name; } }
+
+		public Worksheet Worksheet { get { return _worksheet; } }
+
+		public IList<WorksheetTableColumn> Columns { get { return _columns.AsReadOnly(); } }
+
+		public bool IsHeaderRowVisible { get { return _isHeaderRowVisible; } }
+
+		public WorksheetTableStyle Style { get { return _style; } }
+
+		internal WorksheetRegionAddress WholeTableAddress { get { return _wholeTableAddress; } }
+
+		public WorksheetRegion WholeTableRegion { get { return _worksheet.GetCachedRegion(_wholeTableAddress); } }
+
+		/// <summary>The header row; null where the table shows none.</summary>
+		public WorksheetRegion HeaderRowRegion
+		{
+			get
+			{
+				if (_isHeaderRowVisible == false)
+					return null;
+
+				return _worksheet.GetCachedRegion(_wholeTableAddress.FirstRowIndex, _wholeTableAddress.FirstColumnIndex, _wholeTableAddress.FirstRowIndex, _wholeTableAddress.LastColumnIndex);
+			}
+		}
+
+		/// <summary>The rows of data, below any header row.</summary>
+		public WorksheetRegion DataAreaRegion
+		{
+			get
+			{
+				int firstRow = _wholeTableAddress.FirstRowIndex + (_isHeaderRowVisible ? 1 : 0);
+				return _worksheet.GetCachedRegion(Math.Min(firstRow, _wholeTableAddress.LastRowIndex), _wholeTableAddress.FirstColumnIndex, _wholeTableAddress.LastRowIndex, _wholeTableAddress.LastColumnIndex);
+			}
+		}
+
+		/// <summary>A table grows with rows and columns inserted inside it, so a shift may resize it.</summary>
+		internal bool IsResizing { get { return true; } }
+
+		#endregion // Properties
+
+		#region Methods
+
+		internal bool Contains(int rowIndex, short columnIndex)
+		{
+			return _worksheet != null && _wholeTableAddress.Contains(rowIndex, columnIndex);
+		}
+
+		/// <summary>Gives the cell the format of the table style's area it is in.</summary>
+		internal void ApplyStyleAreaFormatsToCell(int rowIndex, short columnIndex, WorksheetCellFormatProxy proxy)
+		{
+			if (_style == null || this.Contains(rowIndex, columnIndex) == false)
+				return;
+
+			bool isHeader = _isHeaderRowVisible && rowIndex == _wholeTableAddress.FirstRowIndex;
+			WorksheetCellFormatData areaFormat = _style.GetAreaFormat(isHeader);
+			if (areaFormat == null)
+				return;
+
+			foreach (CellFormatValue value in new[] { CellFormatValue.Fill, CellFormatValue.TopBorderStyle, CellFormatValue.BottomBorderStyle })
+			{
+				object areaValue = areaFormat.GetValue(value);
+				if (WorksheetCellFormatData.IsValueDefault(value, proxy.Element.GetValue(value)) && WorksheetCellFormatData.IsValueDefault(value, areaValue) == false)
+					proxy.SetValue(value, areaValue);
+			}
+		}
+
+		/// <summary>
+		/// A table whose cells are all about to be deleted leaves the worksheet; true where it did.
+		/// A table partly on deleted cells keeps the cells that stay.
+		/// </summary>
+		internal bool OnBeforeShift(CellShiftOperation shiftOperation, WorksheetRegionAddress deletedRegionAddress)
+		{
+			if (deletedRegionAddress.Contains(_wholeTableAddress))
+			{
+				_collection.RemoveInternal(this);
+				return true;
+			}
+
+			return false;
+		}
+
+		/// <summary>Moves and resizes the table with a shift of cells.</summary>
+		internal ShiftAddressResult ShiftTable(CellShiftOperation shiftOperation, ICellShiftOperationOverride operationOverride, bool canResize)
+		{
+			if (_worksheet != shiftOperation.Worksheet)
+				return ShiftAddressResult.NoShiftResult;
+
+			WorksheetRegionAddress address = _wholeTableAddress;
+			ShiftAddressResult result = shiftOperation.ShiftRegionAddress(ref address, canResize == false);
+			if (result.DidShift == false)
+				return result;
+
+			if (result.IsDeleted)
+			{
+				_collection.RemoveInternal(this);
+				return result;
+			}
+
+			_wholeTableAddress = address;
+			this.SyncColumns();
+			return result;
+		}
+
+		private void SyncColumns()
+		{
+			int count = _wholeTableAddress.Width;
+			while (_columns.Count > count)
+				_columns.RemoveAt(_columns.Count - 1);
+			while (_columns.Count < count)
+				_columns.Add(new WorksheetTableColumn(this, _columns.Count));
+		}
+
+		/// <summary>
+		/// The table's worksheet left the workbook. Table names are looked up through the
+		/// workbook's worksheets, so the name is free again without more to do.
+		/// </summary>
+		internal void OnRemovedFromWorkbook(Workbook workbook)
+		{
+		}
+
+		internal void OnRemovedFromWorksheet()
+		{
+			_worksheet = null;
+		}
+
+		public override string ToString()
+		{
+			return _name;
+		}
+
+		#endregion // Methods
+	}
+
+	/// <summary>A column of a table.</summary>
+	public class WorksheetTableColumn
+	{
+		private readonly WorksheetTable _table;
+		private readonly int _index;
+		private int _suspendCount;
+
+		internal WorksheetTableColumn(WorksheetTable table, int index)
+		{
+			_table = table;
+			_index = index;
+		}
+
+		public WorksheetTable Table { get { return _table; } }
+
+		public int Index { get { return _index; } }
+
+		/// <summary>The column's name: the text of its header cell, or "Column" and its number.</summary>
+		public string Name
+		{
+			get
+			{
+				if (_table.IsHeaderRowVisible && _table.Worksheet != null)
+				{
+					WorksheetRegionAddress address = _table.WholeTableAddress;
+					WorksheetRow row = _table.Worksheet.Rows.GetIfCreated(address.FirstRowIndex);
+					object value = row != null ? row.GetCellValue(address.FirstColumnIndex + _index) : null;
+					if (value != null)
+						return value.ToString();
+				}
+				return "Column" + (_index + 1).ToString(CultureInfo.InvariantCulture);
+			}
+		}
+
+		/// <summary>True while changes of the column's cells are not taken over into its formula.</summary>
+		internal bool AreCellValueSynchronizationsSuspended { get { return _suspendCount > 0; } }
+
+		internal void SuspendCellValueSynchronizations()
+		{
+			_suspendCount++;
+		}
+
+		internal void ResumeCellValueSynchronizations()
+		{
+			if (_suspendCount > 0)
+				_suspendCount--;
+		}
+	}
+
+	/// <summary>The tables of a worksheet.</summary>
+	public class WorksheetTableCollection : IEnumerable<WorksheetTable>
+	{
+		private readonly Worksheet _worksheet;
+		private readonly List<WorksheetTable> _tables = new List<WorksheetTable>();
+
+		internal WorksheetTableCollection(Worksheet worksheet)
+		{
+			_worksheet = worksheet;
+		}
+
+		public int Count { get { return _tables.Count; } }
+
+		public WorksheetTable this[int index] { get { return _tables[index]; } }
+
+		/// <summary>
+		/// Makes a table over the region. Without headers in the region, a header row is taken
+		/// above it. A source table gives the new one its column names.
+		/// </summary>
+		internal WorksheetTable Add(WorksheetRegion region, bool tableHasHeaders, WorksheetTableStyle style, WorksheetTable source, bool keepSourceFormatting)
+		{
+			if (region == null)
+				throw new ArgumentNullException("region");
+
+			WorksheetRegionAddress address = region.Address;
+			if (tableHasHeaders == false)
+			{
+				if (address.FirstRowIndex == 0)
+					throw new ArgumentException(Utilities.GetString("LE_ArgumentException_NoRoomForTableHeader"), "region");
+
+				address = address.WithFirstRowIndex(address.FirstRowIndex - 1);
+			}
+
+			foreach (WorksheetTable table in _tables)
+			{
+				if (table.WholeTableAddress.IntersectsWith(address))
+					throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_TablesOverlap"));
+			}
+
+			WorksheetTable newTable = new WorksheetTable(this, _worksheet, this.GetNewTableName(), address, true, style);
+			if (tableHasHeaders == false)
+			{
+				WorksheetRow headerRow = _worksheet.Rows[address.FirstRowIndex];
+				for (int i = 0; i < address.Width; i++)
+				{
+					string name = source != null && i < source.Columns.Count ? source.Columns[i].Name : newTable.Columns[i].Name;
+					headerRow.SetCellValue(address.FirstColumnIndex + i, name);
+				}
+			}
+
+			_tables.Add(newTable);
+			return newTable;
+		}
+
+		// "Table1", "Table2"...: the first number no table of the workbook has.
+		private string GetNewTableName()
+		{
+			Workbook workbook = _worksheet.Workbook;
+			for (int number = 1; ; number++)
+			{
+				string name = "Table" + number.ToString(CultureInfo.InvariantCulture);
+				bool exists = false;
+				if (workbook != null)
+				{
+					foreach (Worksheet worksheet in workbook.Worksheets)
+					{
+						foreach (WorksheetTable table in worksheet.Tables)
+							exists |= string.Equals(table.Name, name, StringComparison.OrdinalIgnoreCase);
+					}
+				}
+				if (exists == false)
+					return name;
+			}
+		}
+
+		internal void RemoveInternal(WorksheetTable table)
+		{
+			if (_tables.Remove(table))
+				table.OnRemovedFromWorksheet();
+		}
+
+		internal bool IsCellInTable(int rowIndex, int columnIndex)
+		{
+			foreach (WorksheetTable table in _tables)
+			{
+				if (table.Contains(rowIndex, (short)columnIndex))
+					return true;
+			}
+			return false;
+		}
+
+		public IEnumerator<WorksheetTable> GetEnumerator()
+		{
+			return _tables.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return this.GetEnumerator();
+		}
+	}
+
+	/// <summary>The look of a table: the formats of its header row and of its other rows.</summary>
+	public class WorksheetTableStyle
+	{
+		private readonly string _name;
+		private readonly bool _isCustom;
+		private readonly WorksheetCellFormatData _headerRowFormat;
+		private readonly WorksheetCellFormatData _wholeTableFormat;
+
+		internal WorksheetTableStyle(string name, bool isCustom, WorksheetCellFormatData headerRowFormat, WorksheetCellFormatData wholeTableFormat)
+		{
+			_name = name;
+			_isCustom = isCustom;
+			_headerRowFormat = headerRowFormat;
+			_wholeTableFormat = wholeTableFormat;
+		}
+
+		public string Name { get { return _name; } }
+
+		/// <summary>True for a style of the workbook; false for one Excel has built in.</summary>
+		public bool IsCustom { get { return _isCustom; } }
+
+		internal WorksheetCellFormatData GetAreaFormat(bool isHeaderRow)
+		{
+			return isHeaderRow && _headerRowFormat != null ? _headerRowFormat : _wholeTableFormat;
+		}
+
+		/// <summary>A custom copy of the style under the name; the formats are copied where asked, else left empty.</summary>
+		internal WorksheetTableStyle Clone(string name, bool keepSourceFormatting)
+		{
+			return new WorksheetTableStyle(name, true,
+				keepSourceFormatting && _headerRowFormat != null ? _headerRowFormat.CloneInternal() : null,
+				keepSourceFormatting && _wholeTableFormat != null ? _wholeTableFormat.CloneInternal() : null);
+		}
+
+		public override string ToString()
+		{
+			return _name;
+		}
+	}
+
+	/// <summary>The table styles a workbook defines itself.</summary>
+	public class CustomTableStyleCollection : IEnumerable<WorksheetTableStyle>
+	{
+		private readonly Workbook _workbook;
+		private readonly List<WorksheetTableStyle> _styles = new List<WorksheetTableStyle>();
+
+		internal CustomTableStyleCollection(Workbook workbook)
+		{
+			_workbook = workbook;
+		}
+
+		/// <summary>The style of the name, ignoring case; null where there is none.</summary>
+		public WorksheetTableStyle this[string name]
+		{
+			get
+			{
+				foreach (WorksheetTableStyle style in _styles)
+				{
+					if (StringUtilities.StringCompare(style.Name, name, _workbook.CultureResolved, CompareOptions.IgnoreCase) == 0)
+						return style;
+				}
+				return null;
+			}
+		}
+
+		public void Add(WorksheetTableStyle style)
+		{
+			if (style == null)
+				throw new ArgumentNullException("style");
+
+			if (this[style.Name] != null)
+				throw new ArgumentException(Utilities.GetString("LE_ArgumentException_TableStyleNameAlreadyExists", style.Name), "style");
+
+			_styles.Add(style);
+		}
+
+		public IEnumerator<WorksheetTableStyle> GetEnumerator()
+		{
+			return _styles.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return this.GetEnumerator();
+		}
+	}
+}
