@@ -175,3 +175,55 @@ namespace Infragistics.Documents.Excel
 		TopLeft = 3,
 	}
 }
+
+namespace Infragistics.Documents.Excel
+{
+	/// <summary>What a formula is for, which decides how it is parsed and stored.</summary>
+	internal enum FormulaType
+	{
+		Array, DataTable, Shared, ArrayFormula, ConditionalFormatFormula, Excel97RGCE, ExternalName, ExternalNamedReferenceFormula, Formula, Name, NamedRef, NamedReferenceFormula, NonArrayFormula, Normal, R1C1, Reference, SharedFormula, StandardNamed
+	}
+
+	/// <summary>How the objects (shapes, charts, pictures) of a workbook show.</summary>
+	public enum ObjectDisplayStyle { ShowAll, ShowPlaceholders, HideAll }
+
+	/// <summary>The orientation of the printed page; Default leaves it to the printer.</summary>
+	public enum Orientation { Default, Portrait, Landscape }
+
+	/// <summary>Where the page numbers of a printed worksheet start.</summary>
+	public enum PageNumbering { Automatic, UseStartPageNumber }
+
+	/// <summary>The paper sizes; the numbers are those the file formats store.</summary>
+	public enum PaperSize
+	{
+		Undefined = 0,
+		Letter = 1, LetterSmall = 2, Tabloid = 3, Ledger = 4, Legal = 5, Statement = 6, Executive = 7,
+		A3 = 8, A4 = 9, A4Small = 10, A5 = 11, B4 = 12, B5 = 13, Folio = 14, Quarto = 15,
+		Size10x14 = 16, Size11x17 = 17, Note = 18,
+		Envelope9 = 19, Envelope10 = 20, Envelope11 = 21, Envelope12 = 22, Envelope14 = 23,
+		CSheet = 24, DSheet = 25, ESheet = 26,
+		EnvelopeDL = 27, EnvelopeC5 = 28, EnvelopeC3 = 29, EnvelopeC4 = 30, EnvelopeC6 = 31, EnvelopeC65 = 32,
+		EnvelopeB4 = 33, EnvelopeB5 = 34, EnvelopeB6 = 35, EnvelopeItaly = 36, EnvelopeMonarch = 37, EnvelopePersonal = 38,
+		FanfoldUS = 39, FanfoldStdGerman = 40, FanfoldLegalGerman = 41,
+	}
+
+	/// <summary>How cells with errors print.</summary>
+	public enum PrintErrors { PrintAsDisplayed, DontPrint, PrintAsDashes, PrintAsNA }
+
+	/// <summary>Whether and where cell comments print.</summary>
+	public enum PrintNotes { DontPrint, PrintAsDisplayed, PrintAtEndOfSheet }
+
+	/// <summary>The scroll bars of the workbook window.</summary>
+	public enum ScrollBars { None, Horizontal, Vertical, Both }
+
+	/// <summary>
+	/// The chart groups of a combo chart: chart types that can share one group, such as a line
+	/// with or without markers.
+	/// </summary>
+	public enum SeriesChartTypeGroup
+	{
+		Area, AreaStacked, AreaStacked100, BarClustered, BarOfPie, BarStacked, BarStacked100, ColClustered, ColStacked,
+		ColStacked100, Doughnut, Line, LineStacked, LineStacked100, Pie, PieOfPie, Radar, RadarFilled, ScatterSmooth,
+		ScatterStraight, Unsupported,
+	}
+}

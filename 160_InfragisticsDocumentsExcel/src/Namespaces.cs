@@ -1,6 +1,5 @@
 // Namespaces that the library's files import with using directives but whose types the built
 // files do not use (yet). Declaring them lets those using directives compile.
-namespace Infragistics.Documents.Core.Packaging { }
 namespace Infragistics.Documents.Excel.CalcEngine.CellValues { }
 namespace Infragistics.Documents.Excel.Calculations.External.XLL { }
 namespace Infragistics.Documents.Excel.Charts.Serialization.Xlsx { }
@@ -40,3 +39,5 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.Chart { }
 namespace Infragistics.Documents.Excel.Serialization.Noxl9 { }
 namespace Infragistics.Documents.Excel.Serialization.Excel1997_2003.Serializers { }
 namespace Infragistics.Documents.Excel.Serialization.Xlsx.SpreadsheetML { }
+namespace Infragistics.Documents.Excel.Serialization.DXF { }
+namespace Infragistics.Documents.Core.Serialization.OpenXml { }

@@ -2461,7 +2461,7 @@ namespace Infragistics.Documents.Excel
                 else if (split1 != null)
                 {
                     int nonStringCount = this.CountCellsWithStrings(split1.Item1, split1.Item2);
-                    xValueDataType = nonStringCount == 0 ? Charts.XValuesDataType.StringArray : Charts.XValuesDataType.Numeric;
+                    xValueDataType = nonStringCount == 0 ? Charts.XValuesDataType.StringArray : Charts.XValuesDataType.Number;
                     sheetName = Utilities.CreateReferenceString(null, split1.Item1.Name);
                     series.SetXValues(new Charts.XValues(
                         split1.Item1, plotByRows, xValueDataType, sheetName + split1.Item2.ToString(false, false, sheet.Workbook.CurrentFormat, CellReferenceMode.A1),
