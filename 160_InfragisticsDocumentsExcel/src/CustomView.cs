@@ -19,6 +19,7 @@ namespace Infragistics.Documents.Excel
 		private readonly bool savePrintOptions;
 		private readonly bool saveHiddenRowsAndColumns;
 		private string name;
+		private CustomViewWindowOptions windowOptions;
 
 		private readonly Dictionary<Sheet, DisplayOptionsBase> displayOptions = new Dictionary<Sheet, DisplayOptionsBase>();
 		private readonly Dictionary<Sheet, PrintOptionsBase> printOptions = new Dictionary<Sheet, PrintOptionsBase>();
@@ -69,6 +70,18 @@ namespace Infragistics.Documents.Excel
 
 		internal Guid Id { get { return this.id; } }
 
+		/// <summary>The window settings the view keeps: the selected sheet, the window's size and bars.</summary>
+		public CustomViewWindowOptions WindowOptions
+		{
+			get
+			{
+				if (this.windowOptions == null)
+					this.windowOptions = new CustomViewWindowOptions(this);
+
+				return this.windowOptions;
+			}
+		}
+
 		internal Workbook Workbook { get { return this.workbook; } }
 
 		#endregion // Properties
@@ -76,7 +89,7 @@ namespace Infragistics.Documents.Excel
 		#region Methods
 
 		/// <summary>The display options the view keeps for the sheet; null if none and not asked to create them.</summary>
-		internal DisplayOptionsBase GetDisplayOptions(Sheet sheet, bool createIfMissing)
+		internal DisplayOptionsBase GetSheetDisplayOptions(Sheet sheet, bool createIfMissing)
 		{
 			DisplayOptionsBase options;
 			if (this.displayOptions.TryGetValue(sheet, out options) == false && createIfMissing)
@@ -91,7 +104,7 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The display options the view keeps for the worksheet.</summary>
 		public CustomViewDisplayOptions GetDisplayOptions(Worksheet worksheet)
 		{
-			return (CustomViewDisplayOptions)this.GetDisplayOptions(worksheet, false);
+			return (CustomViewDisplayOptions)this.GetSheetDisplayOptions(worksheet, false);
 		}
 
 		/// <summary>
@@ -153,9 +166,11 @@ namespace Infragistics.Documents.Excel
 		/// <summary>Takes the current settings of every sheet into the view.</summary>
 		internal void CaptureCurrentSettings()
 		{
+			this.WindowOptions.InitializeFrom(this.workbook.WindowOptions, true);
+
 			foreach (Sheet sheet in (IEnumerable<Sheet>)this.workbook.Sheets)
 			{
-				this.GetDisplayOptions(sheet, true).InitializeFrom(sheet.DisplayOptionsInternal);
+				this.GetSheetDisplayOptions(sheet, true).InitializeFrom(sheet.DisplayOptionsInternal);
 
 				PrintOptionsBase sheetPrintOptions = this.GetSheetPrintOptions(sheet, true);
 				if (sheetPrintOptions != null)
@@ -189,6 +204,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>Puts the settings the view keeps back on the sheets.</summary>
 		public void Apply()
 		{
+			if (this.windowOptions != null)
+				this.workbook.WindowOptions.InitializeFrom(this.windowOptions, true);
+
 			foreach (KeyValuePair<Sheet, DisplayOptionsBase> pair in this.displayOptions)
 			{
 				if (pair.Key.Workbook == this.workbook)

@@ -59,9 +59,18 @@ namespace Infragistics.Documents.Excel
 		// As in Excel's protect dialog: only selecting cells is allowed until told otherwise.
 		private Permissions allowed = Permissions.SelectLockedCells | Permissions.SelectUnlockedCells;
 
+		private readonly WorksheetProtectedRangeCollection allowedEditRanges;
+
 		internal WorksheetProtection(Worksheet worksheet)
 			: base(worksheet)
 		{
+			this.allowedEditRanges = new WorksheetProtectedRangeCollection(worksheet);
+		}
+
+		/// <summary>The ranges that can still be edited while the worksheet is protected.</summary>
+		public WorksheetProtectedRangeCollection AllowedEditRanges
+		{
+			get { return this.allowedEditRanges; }
 		}
 
 		#region Properties

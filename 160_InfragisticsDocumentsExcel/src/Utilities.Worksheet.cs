@@ -575,6 +575,21 @@ namespace Infragistics.Documents.Excel
 
 		/// <summary>The font's color; the theme color given where the font sets none.</summary>
 		/// <summary>
+		/// The color as the platform of this build draws it. This build draws with System.Drawing,
+		/// so the color is returned as it is.
+		/// </summary>
+		internal static Color ToNative(Color color)
+		{
+			return color;
+		}
+
+		/// <summary>True for the Excel 97-2003 formats, whose sheets have 65536 rows and 256 columns.</summary>
+		internal static bool Is2003Format(WorkbookFormat format)
+		{
+			return Workbook.IsXlsFormat(format);
+		}
+
+		/// <summary>
 		/// A GDI+ font for the settings; the size is in points. Both underline styles of accounting
 		/// formats and the double ones draw as a plain underline, the only one GDI+ has.
 		/// </summary>
