@@ -17,6 +17,12 @@ namespace Infragistics.Documents.Excel
 
         private const int MinRowHeight = 7;
 
+        /// <summary>
+        /// Measuring goes one thread at a time: GDI+ as libgdiplus (Mono) implements it is not
+        /// safe to call from several threads at once, even on separate Graphics objects.
+        /// </summary>
+        private static readonly object MeasureLock = new object();
+
         public WinFormsTextMetricsProvider(Workbook workbook, bool isForDisplay = false, float fontScaleFactor = 1.0f)
             : base(workbook)
         {
@@ -45,6 +51,7 @@ namespace Infragistics.Documents.Excel
             // Fonts are cached per format and owned by this provider, which disposes them, so
             // callers must not dispose them. Every cached font keeps the scale factor that was set
             // at construction.
+            lock (MeasureLock)
             if (!this._cachedFonts.TryGetValue(format, out font))
             {
                 // FontHeightResolved is divided by 20 before scaling. For example, 220 becomes 11
@@ -64,6 +71,7 @@ namespace Infragistics.Documents.Excel
             var addUnderlineHeight = ShouldAddUnderlineHeight(format.FontUnderlineStyleResolved);
             // Only these three exceptions fall back to managed measurement. Any other exception
             // propagates to the caller.
+            lock (MeasureLock)
             try
             {
                 return this.GetMeasuredRowHeightUnsafe(font, addUnderlineHeight);
@@ -170,7 +178,8 @@ namespace Infragistics.Documents.Excel
         public override double GetUnderlineHeight(WorksheetCellFormatData format)
         {
             var font = GetFont(format);
-            return this.GetUnderlineHeight(font);
+            lock (MeasureLock)
+                return this.GetUnderlineHeight(font);
         }
 
         private double GetUnderlineHeight(Font font)
@@ -248,7 +257,9 @@ namespace Infragistics.Documents.Excel
                 formatFlags |= TextFormatFlags.SingleLine;
 
             var font = this.GetFont(format);
-            var size = MeasureTextCore(this._graphics, text, font, formatFlags, proposedSize);
+            Size size;
+            lock (MeasureLock)
+                size = MeasureTextCore(this._graphics, text, font, formatFlags, proposedSize);
 
             if (TextMetricsProviderBase.ShouldAddUnderlineHeight(format.FontUnderlineStyleResolved))
             {
