@@ -36,6 +36,11 @@ namespace TeslaDb.Common
 			collection.Update(id, document, null, comment, newVersion);
 		}
 
+		public static System.Collections.Generic.IEnumerable<IDocumentEnvelope<T>> Find<T>(this IDocumentCollection<T> collection)
+		{
+			return collection.Scan();
+		}
+
 		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0", Justification = "In fact, we are.")]
 		public static DocumentId Add<T>(this IDocumentCollection<T> collection, T document, string comment = "", DocumentStatus status = DocumentStatus.None)
 		{

@@ -31,6 +31,8 @@ namespace TeslaDb.Common
 		/// </summary>
 		Type GetDocumentType(string collectionName);
 
+		IEnumerable<string> GetCollections();
+
 		void ApplyChanges();
 
 		/// <summary>
@@ -42,6 +44,11 @@ namespace TeslaDb.Common
 		/// A session on the same store with the rights of user.
 		/// </summary>
 		IDocumentSession Impersonate(IUser user);
+
+		/// <summary>
+		/// Reads an attachment (a document's content) by the number its envelope lists.
+		/// </summary>
+		Stream OpenAttachmentRead(int attachmentId);
 	}
 
 	public interface IDocumentCollection<T> : IEnumerable<T>
@@ -63,7 +70,7 @@ namespace TeslaDb.Common
 		/// <summary>
 		/// Documents whose properties equal every property of the selector.
 		/// </summary>
-		IEnumerable<IDocumentEnvelope<T>> Find(JObject selector);
+		IDocumentEnvelope<T>[] Find(JObject selector);
 
 		IEnumerable<IDocumentEnvelope<T>> Scan();
 
@@ -89,6 +96,8 @@ namespace TeslaDb.Common
 		IEnumerable<AccessControlEntry> RetrieveAcl(DocumentId id);
 
 		void ReplaceAcl(DocumentId id, IEnumerable<AccessControlEntry> acl);
+
+		void ChangeStatus(DocumentId id, DocumentStatus status);
 	}
 
 	public interface IDocumentInfo
@@ -112,7 +121,9 @@ namespace TeslaDb.Common
 	public enum DocumentStatus
 	{
 		None = 0,
-		Ready = 1
+		Ready = 1,
+		/// <summary>Kept out of scans and searches; read by its id only.</summary>
+		Hidden = 2
 	}
 
 	public enum SharingBehavior

@@ -12,7 +12,9 @@ namespace TeslaDb.Common
 		Write = 2,
 		Create = 4,
 		Delete = 8,
-		All = Read | Write | Create | Delete
+		/// <summary>Using an object that is no document, such as assigning system tags.</summary>
+		Use = 16,
+		All = Read | Write | Create | Delete | Use
 	}
 
 	public interface IUser
@@ -28,6 +30,16 @@ namespace TeslaDb.Common
 	/// </summary>
 	public sealed class Permission
 	{
+		public Permission()
+		{
+		}
+
+		public Permission(string securityObject, Operations ops)
+		{
+			Object = securityObject;
+			Ops = ops;
+		}
+
 		public string Object { get; set; }
 		public Operations Ops { get; set; }
 	}
@@ -41,6 +53,16 @@ namespace TeslaDb.Common
 
 		public const string RootObject = "$root";
 
+		public Role()
+		{
+		}
+
+		public Role(string name, Permission[] permissions)
+		{
+			Name = name;
+			Permissions = permissions;
+		}
+
 		/// <summary>
 		/// The number by which other documents refer to the role.
 		/// </summary>
@@ -51,11 +73,45 @@ namespace TeslaDb.Common
 		public Permission[] Permissions { get; set; }
 
 		/// <summary>
+		/// Master roles are the roles that each user has alone; they are not listed as roles.
+		/// </summary>
+		public RoleType Type { get; set; }
+
+		/// <summary>
 		/// A root role holds a permission on "$root", which covers every object.
 		/// </summary>
 		public bool IsRoot()
 		{
 			return (Permissions ?? new Permission[0]).Any(p => string.Equals(p.Object, RootObject, StringComparison.Ordinal));
+		}
+	}
+
+	public enum RoleType
+	{
+		Custom,
+		Master
+	}
+
+	public static class RoleExtensions
+	{
+		/// <summary>
+		/// Whether one of the roles holds all of the operations on the object, or a permission on "$root".
+		/// </summary>
+		public static bool Can(this IEnumerable<Role> roles, string securityObject, Operations ops)
+		{
+			return roles.Any(role => (role.Permissions ?? new Permission[0]).Any(p =>
+				string.Equals(p.Object, Role.RootObject, StringComparison.Ordinal)
+				|| (string.Equals(p.Object, securityObject, StringComparison.Ordinal) && (p.Ops & ops) == ops)));
+		}
+
+		public static bool CanCreate(this IEnumerable<Role> roles, string collection)
+		{
+			return roles.Can(collection, Operations.Create);
+		}
+
+		public static IDocumentEnvelope<Role> GetRoleByName(this IDocumentSession session, string name)
+		{
+			return session.GetCollection<Role>().Scan().FirstOrDefault(r => string.Equals(r.Value.Name, name, StringComparison.OrdinalIgnoreCase));
 		}
 	}
 

@@ -8,7 +8,7 @@ namespace TeslaDb.Impl
         /// Merges patch into a copy of document: a null value removes the property, an object is
         /// merged into the object of the same name, any other value replaces it.
         /// </summary>
-        public static JObject ApplyPatch(JObject document, JObject patch)
+        public static JObject ApplyPatch(this JObject document, JObject patch)
         {
             var result = (JObject)document.DeepClone();
             foreach (var property in patch.Properties())

@@ -37,5 +37,10 @@ namespace TeslaDb.Server
             if (value != null)
                 action(value);
         }
+
+        public static TResult IfNotNull<T, TResult>(this T value, Func<T, TResult> selector, TResult defaultValue = default(TResult)) where T : class
+        {
+            return value != null ? selector(value) : defaultValue;
+        }
     }
 }

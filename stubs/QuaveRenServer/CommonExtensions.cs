@@ -44,6 +44,38 @@ namespace QuaveRen.Server
             }
         }
 
+        /// <summary>The value of the key, or the default of the value type.</summary>
+        public static TValue GetSafe<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            TValue value;
+            return key != null && dictionary.TryGetValue(key, out value) ? value : default(TValue);
+        }
+
+        /// <summary>The setting of the key converted to T (enums by name), or the default when it is missing or doesn't convert.</summary>
+        public static T GetSafe<T>(this IDictionary<string, string> settings, string key, T defaultValue)
+        {
+            string text;
+            if (!settings.TryGetValue(key, out text) || text == null)
+                return defaultValue;
+            try
+            {
+                var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                return (T)(type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException)
+            {
+                return defaultValue;
+            }
+        }
+
+        public static T ToEnum<T>(this string value) where T : struct => (T)Enum.Parse(typeof(T), value, true);
+
+        public static byte[] DecompressGZip(this byte[] data)
+        {
+            using (var input = new System.IO.Compression.GZipStream(new MemoryStream(data), System.IO.Compression.CompressionMode.Decompress))
+                return input.ToByteArray();
+        }
+
         public static byte[] GetBytes(this string text) => System.Text.Encoding.UTF8.GetBytes(text);
 
         public static string GetString(this byte[] data) => System.Text.Encoding.UTF8.GetString(data);

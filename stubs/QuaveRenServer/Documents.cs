@@ -38,6 +38,7 @@ namespace QuaveRen.Server.Documents
     public class Report : Document
     {
         public ReportType Type { get; set; }
+        public bool HasEmbeddedDataSource { get; set; }
         public bool IsTemplate { get; set; }
         public bool IsCpl { get; set; }
         public string ModelId { get; set; }
@@ -48,7 +49,13 @@ namespace QuaveRen.Server.Documents
 
     public enum ReportType
     {
-        Invoice
+        Invoice,
+        RDLE
+    }
+
+    /// <summary>A semantic model.</summary>
+    public class Model : Document
+    {
     }
 
     public class ReportStyle : Document
@@ -61,9 +68,55 @@ namespace QuaveRen.Server.Documents
 
     public class User : Document
     {
+        public string Email { get; set; }
+        public string Comment { get; set; }
+        public string[] Roles { get; set; }
+        public bool IsApproved { get; set; }
+        public bool IsLockedOut { get; set; }
+        public string PasswordSalt { get; set; }
+        public string PasswordHash { get; set; }
+        public string PasswordRecoveryKey { get; set; }
+
+        /// <summary>Keeps a salted hash of the password, never the password.</summary>
+        public void UpdatePassword(string password)
+        {
+            var salt = new byte[16];
+            using (var random = System.Security.Cryptography.RandomNumberGenerator.Create())
+                random.GetBytes(salt);
+            PasswordSalt = Convert.ToBase64String(salt);
+            PasswordHash = HashPassword(password, PasswordSalt);
+        }
+
+        public bool CheckPassword(string password) => PasswordHash != null && PasswordHash == HashPassword(password, PasswordSalt);
+
+        static string HashPassword(string password, string salt)
+        {
+            using (var hash = new System.Security.Cryptography.Rfc2898DeriveBytes(password, Convert.FromBase64String(salt), 10000))
+                return Convert.ToBase64String(hash.GetBytes(32));
+        }
     }
 
-    public class UiSetting : Document
+    /// <summary>A file kept for the sites and reports (an image, an assembly); its content is the file.</summary>
+    public class Resource : Document
     {
+        public string MimeType { get; set; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>The server's resource settings: the theme new reports get.</summary>
+    public class ResourceSetting : Document
+    {
+        public DocumentId DefaultThemeId { get; set; }
+    }
+
+}
+
+namespace QuaveRen.Server.Extensions
+{
+    /// <summary>An image kept for reports (its content is the picture). Its callers find it in this namespace.</summary>
+    public class Image : QuaveRen.Server.Documents.Document
+    {
+        public string MimeType { get; set; }
+        public string Description { get; set; }
     }
 }

@@ -25,10 +25,10 @@ namespace QuaveRen.Server.Security
     }
 
     /// <summary>Named values that the security provider knows of a user.</summary>
-    public class UserContext
+    public class UserContext : Dictionary<string, string>
     {
-        public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
+        public Dictionary<string, string> Properties => this;
 
-        public string Serialize() => JsonConvert.SerializeObject(Properties);
+        public string Serialize() => JsonConvert.SerializeObject(this);
     }
 }

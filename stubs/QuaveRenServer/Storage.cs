@@ -1,17 +1,23 @@
 // Stand-in for the report server's storage layer (QuaveRen.Server.Storage): the collections of its
 // documents in the TeslaDb store, by the names the REST API uses.
+using System.Linq;
 using TeslaDb.Common;
 using QuaveRen.Server.Documents;
+using QuaveRen.Server.Extensions;
 
-namespace QuaveRen.Server.Storage
+namespace QuaveRen.Server.Documents
 {
+    /// <summary>The names of the storage's collections (their callers find them beside the documents).</summary>
     public static class ArsCollections
     {
         public static readonly string Reports = Conventions.GetCollectionName<Report>();
         public static readonly string ReportSchedules = "reportschedules";
         public static readonly string Tags = Conventions.GetCollectionName<Tag>();
     }
+}
 
+namespace QuaveRen.Server.Storage
+{
     public static class ArsDocumentCollections
     {
         public static IDocumentCollection<Report> Reports(this IDocumentSession session) => session.GetCollection<Report>();
@@ -19,7 +25,53 @@ namespace QuaveRen.Server.Storage
         public static IDocumentCollection<DocumentTag> DocumentTags(this IDocumentSession session) => session.GetCollection<DocumentTag>();
         public static IDocumentCollection<Role> Roles(this IDocumentSession session) => session.GetCollection<Role>();
         public static IDocumentCollection<Theme> Themes(this IDocumentSession session) => session.GetCollection<Theme>();
-        public static IDocumentCollection<UiSetting> UiSettings(this IDocumentSession session) => session.GetCollection<UiSetting>();
+        /// <summary>The one settings document of the sites' look, or null.</summary>
+        public static IDocumentEnvelope<UiSetting> UiSettings(this IDocumentSession session) => session.GetCollection<UiSetting>().Scan().FirstOrDefault();
+        public static IDocumentCollection<Resource> Resources(this IDocumentSession session) => session.GetCollection<Resource>();
+        public static IDocumentCollection<Image> Images(this IDocumentSession session) => session.GetCollection<Image>();
+
+        /// <summary>The documents of all collections, as the storage's document index lists them.</summary>
+        public static DocumentIndex Documents(this IDocumentSession session) => new DocumentIndex(session);
+
+        /// <summary>Makes the theme the default one, in the one resource settings document.</summary>
+        public static void UpdateDefaultTheme(this IDocumentSession session, DocumentId themeId)
+        {
+            var settings = session.GetCollection<ResourceSetting>();
+            var current = settings.Scan().FirstOrDefault();
+            if (current == null)
+                settings.Add(new ResourceSetting { DefaultThemeId = themeId });
+            else
+            {
+                current.Value.DefaultThemeId = themeId;
+                settings.Update(current.Id, current.Value);
+            }
+        }
         public static IDocumentCollection<User> Users(this IDocumentSession session) => session.GetCollection<User>();
+    }
+}
+
+namespace QuaveRen.Server.Storage
+{
+    public sealed class IndexedDocument
+    {
+        public DocumentId Id { get; set; }
+        public string Collection { get; set; }
+    }
+
+    public sealed class DocumentIndex
+    {
+        readonly IDocumentSession _session;
+
+        public DocumentIndex(IDocumentSession session)
+        {
+            _session = session;
+        }
+
+        public System.Collections.Generic.IEnumerable<IndexedDocument> Find(System.Func<IndexedDocument, bool> predicate)
+        {
+            return _session.GetCollections()
+                .SelectMany(name => _session.GetCollection(name).Scan().Select(doc => new IndexedDocument { Id = doc.Id, Collection = name }))
+                .Where(predicate).ToArray();
+        }
     }
 }

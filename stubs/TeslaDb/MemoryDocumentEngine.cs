@@ -2,7 +2,8 @@
 // plain in-memory store. Writes take effect at once (ApplyChanges has nothing left to do).
 // Access: administrators may do everything; other users get the operations that the document's ACL
 // grants to their roles, to their own user role and to Everyone. A new document grants all
-// operations to its creator's user role.
+// operations to its creator's user role. The content of each revision is an attachment, numbered
+// across the store; hidden documents are left out of scans.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ namespace TeslaDbHost
     {
         readonly Dictionary<string, Dictionary<string, StoredDocument>> _collections = new Dictionary<string, Dictionary<string, StoredDocument>>();
         readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
+        readonly Dictionary<int, Revision> _attachments = new Dictionary<int, Revision>();
 
         public IDocumentSession OpenSession(IUser user) => new Session(this, user);
 
@@ -36,15 +38,23 @@ namespace TeslaDbHost
             return documents;
         }
 
+        Revision Attach(Revision revision)
+        {
+            revision.Attachment = _attachments.Count + 1;
+            _attachments[revision.Attachment] = revision;
+            return revision;
+        }
+
         sealed class StoredDocument
         {
             public readonly List<Revision> Revisions = new List<Revision>();
             public List<AccessControlEntry> Acl = new List<AccessControlEntry>();
+            public DocumentStatus Status;
         }
 
         sealed class Revision
         {
-            public int Version;
+            public int Version, Attachment;
             public JObject Json;
             public byte[] Content = new byte[0];
             public DateTime Created, Modified;
@@ -94,11 +104,19 @@ namespace TeslaDbHost
                     return _engine._types.TryGetValue(collectionName, out var type) ? type : typeof(JObject);
             }
 
+            public IEnumerable<string> GetCollections() => _engine.GetCollections();
+
             public void ApplyChanges() { }
 
             public IUser GetCurrentUser() => _user;
 
             public IDocumentSession Impersonate(IUser user) => new Session(_engine, user);
+
+            public Stream OpenAttachmentRead(int attachmentId)
+            {
+                lock (_engine)
+                    return new MemoryStream(_engine._attachments[attachmentId].Content, false);
+            }
 
             public void Dispose() { }
         }
@@ -158,7 +176,7 @@ namespace TeslaDbHost
                 ModifiedBy = revision.ModifiedBy,
                 Comment = revision.Comment,
                 EffectiveOps = Ops(doc),
-                Attachments = new int[0],
+                Attachments = new[] { revision.Attachment },
                 Value = typeof(T) == typeof(JObject) ? (T)(object)revision.Json.DeepClone() : revision.Json.ToObject<T>()
             };
 
@@ -174,21 +192,21 @@ namespace TeslaDbHost
                 }
             }
 
-            public IEnumerable<IDocumentEnvelope<T>> Find(JObject selector)
+            public IDocumentEnvelope<T>[] Find(JObject selector)
             {
                 var properties = selector.Properties().ToArray();
                 return Scan().Where(e =>
                 {
                     var json = JObject.FromObject(e.Value);
                     return properties.All(p => JToken.DeepEquals(json[p.Name], p.Value));
-                });
+                }).ToArray();
             }
 
             public IEnumerable<IDocumentEnvelope<T>> Scan()
             {
                 lock (_engine)
                     return _engine.Documents(Name)
-                        .Where(d => (Ops(d.Value) & Operations.Read) != 0)
+                        .Where(d => d.Value.Status != DocumentStatus.Hidden && (Ops(d.Value) & Operations.Read) != 0)
                         .Select(d => Wrap(d.Key, d.Value, d.Value.Revisions.Last()))
                         .ToArray();
             }
@@ -219,12 +237,15 @@ namespace TeslaDbHost
                 var revision = new Revision { Version = 1, Json = JObject.FromObject(document), Created = now, Modified = now, CreatedBy = _user.Name, ModifiedBy = _user.Name, Comment = comment };
                 if (writeContent != null)
                     revision.Content = Write(writeContent);
-                var doc = new StoredDocument();
+                var doc = new StoredDocument { Status = status };
                 doc.Revisions.Add(revision);
                 doc.Acl.Add(new AccessControlEntry(_user.UserRole(), Operations.All));
                 var key = Guid.NewGuid().ToString("N");
                 lock (_engine)
+                {
                     _engine.Documents(Name)[key] = doc;
+                    _engine.Attach(revision);
+                }
                 return key;
             }
 
@@ -236,7 +257,7 @@ namespace TeslaDbHost
                     var doc = Find(id, Operations.Write);
                     var revision = doc.Revisions.Last();
                     if (newVersion)
-                        doc.Revisions.Add(revision = revision.Next(revision.Version + 1));
+                        doc.Revisions.Add(revision = _engine.Attach(revision.Next(revision.Version + 1)));
                     revision.Json = JObject.FromObject(document);
                     revision.Content = content ?? revision.Content;
                     revision.Modified = DateTime.UtcNow;
@@ -272,6 +293,12 @@ namespace TeslaDbHost
                     var doc = Find(document.Id, Operations.Read);
                     return new MemoryStream(doc.Revisions.First(r => r.Version == document.Version).Content, false);
                 }
+            }
+
+            public void ChangeStatus(DocumentId id, DocumentStatus status)
+            {
+                lock (_engine)
+                    Find(id, Operations.Write).Status = status;
             }
 
             public IEnumerable<AccessControlEntry> RetrieveAcl(DocumentId id)

@@ -110,5 +110,26 @@ namespace QuaveRen.Server.RestApi.Handlers
             });
             SetStatusCode(HttpStatusCode.NoContent);
         }
+
+        /// <summary>
+        /// Turns the dates that JObject.Parse read from a selector back into the ISO text the stored
+        /// documents hold, so that they compare equal.
+        /// </summary>
+        protected static JToken SquashDateTok(JToken token)
+        {
+            if (token.Type == JTokenType.Date)
+                return new JValue(JsonConvert.SerializeObject(((JValue)token).Value).Trim('"'));
+            var container = token as JContainer;
+            if (container != null)
+                foreach (var child in container.Children().ToArray())
+                {
+                    var property = child as JProperty;
+                    if (property != null)
+                        property.Value = SquashDateTok(property.Value);
+                    else
+                        child.Replace(SquashDateTok(child));
+                }
+            return token;
+        }
     }
 }

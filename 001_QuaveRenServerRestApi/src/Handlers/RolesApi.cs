@@ -263,12 +263,12 @@ namespace QuaveRen.Server.RestApi.Handlers
 
 			// Each call sets or clears only its own flag: assigning system tags toggles all
 			// operations on its object, while uploading and scheduling toggle only Create.
-			check("assign_system_tags", "assignSystemTags", Operations.AllOperations);
+			check("assign_system_tags", "assignSystemTags", Operations.All);
 			check(ArsCollections.Reports, "uploadReports", Operations.Create);
 			check(ArsCollections.ReportSchedules, "scheduleReports", Operations.Create);
 			// Objects left with no operations are dropped, so clearing all three API permissions
 			// removes their entries rather than storing empty ones.
-			return perm.Where(kvp => kvp.Value != Operations.Null).Select(kvp => new Permission(kvp.Key, kvp.Value)).ToArray();
+			return perm.Where(kvp => kvp.Value != Operations.None).Select(kvp => new Permission(kvp.Key, kvp.Value)).ToArray();
 		}
 
 		private static Operations SetOperation(Operations ops, Operations flag, bool isSet)
@@ -297,12 +297,12 @@ namespace QuaveRen.Server.RestApi.Handlers
 
 		private static bool CanAssignSystemTags(Role role)
 		{
-			return role.Permissions.Any(p => p.Object.Equals("$root", StringComparison.Ordinal) || (p.Object.Equals("assign_system_tags", StringComparison.Ordinal) && (p.Ops & Operations.AllOperations) != 0));
+			return role.Permissions.Any(p => p.Object.Equals("$root", StringComparison.Ordinal) || (p.Object.Equals("assign_system_tags", StringComparison.Ordinal) && (p.Ops & Operations.All) != 0));
 		}
 
 		private static DocumentId GetRootTagId(IDocumentSession session, Role role)
 		{
-			return session.GetCollection<RoleRootTag>().FirstOrDefault(x => x.Role.Equals(role.Name, StringComparison.OrdinalIgnoreCase))?.RootTagId;
+			return session.GetCollection<RoleRootTag>().FirstOrDefault(x => x.Role.Equals(role.Name, StringComparison.OrdinalIgnoreCase))?.RootTagId ?? DocumentId.Null;
 		}
 
 		private static void UpdateRootTag(IDocumentSession session, Role role, string rootTagId)

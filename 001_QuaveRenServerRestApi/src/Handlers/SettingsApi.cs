@@ -25,6 +25,7 @@ namespace QuaveRen.Server.RestApi.Handlers
     using TeslaDb.Common;
     using TeslaDb.Server;
     using Resources;
+    using ConfigurationSection = QuaveRen.Server.Configuration.ConfigurationSection;
 
     [RoutePrefix("api/settings")]
     internal class SettingsApi : BaseApi

@@ -43,7 +43,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 
             // All three operations must be granted on assign_system_tags for EditSystemTags to be
             // true.
-            var canAssignTags = roles.Can("assign_system_tags", Operations.Get | Operations.Create | Operations.Update);
+            var canAssignTags = roles.Can("assign_system_tags", Operations.Read | Operations.Create | Operations.Write);
             return new
             {
                 Id = arsUser.IfNotNull(a => a.Id.ToString()),

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.RestApi.DataContracts;
+using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.Security;
 using Microsoft.Owin;
 using Newtonsoft.Json;
