@@ -89,7 +89,8 @@ namespace TeslaDb.Common
 	public enum RoleType
 	{
 		Custom,
-		Master
+		Master,
+		Group
 	}
 
 	public static class RoleExtensions

@@ -16,6 +16,8 @@ namespace QuaveRen.Server.Errors
             Parameters = parameters;
         }
 
+        public static ArsException LicenseException(string message) => new ArsException("LicenseError", message);
+
         public string ErrorCode { get; }
         public string[] Parameters { get; }
     }

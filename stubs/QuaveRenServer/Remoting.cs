@@ -48,6 +48,9 @@ namespace QuaveRen.Server.Remoting.Controller
     {
         [OperationContract]
         Cache LookupCache(string key);
+
+        [OperationContract]
+        void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state);
     }
 }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using QuaveRen.Server.Execution;
 using QuaveRen.Server.Implementation;
 using QuaveRen.Server.Journal;

@@ -4,6 +4,7 @@ using System.Linq;
 using QuaveRen.Server.Errors;
 using QuaveRen.Server.RestApi.DataContracts;
 using MessageType = QuaveRen.Server.RestApi.DataContracts.MessageType;
+using ValidationResult = QuaveRen.Server.Errors.ValidationResult;
 
 namespace QuaveRen.Server.RestApi.Extensions
 {

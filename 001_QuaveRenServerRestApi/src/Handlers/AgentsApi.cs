@@ -8,6 +8,7 @@ using QuaveRen.Server.Remoting.Controller;
 using QuaveRen.Server.RestApi.DataContracts;
 using QuaveRen.Server.RestApi.Json;
 using QuaveRen.Server.Servicing;
+using SelsaLor.Facade.Messages;
 using Akka.Actor;
 using Microsoft.Owin;
 using Newtonsoft.Json;

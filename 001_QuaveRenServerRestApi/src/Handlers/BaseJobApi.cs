@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using QuaveRen.Server.Auditing;
 using QuaveRen.Server.Common;
 using QuaveRen.Server.Configuration;

@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using IServiceProvider = QuaveRen.Server.Servicing.IServiceProvider;
 using Job = QuaveRen.Server.Implementation.Job;
 
