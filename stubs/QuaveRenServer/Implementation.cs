@@ -16,8 +16,9 @@ namespace QuaveRen.Server.Implementation
 {
     /// <summary>The error of a failed job, as an agent reports it.</summary>
     [System.Runtime.Serialization.DataContract]
-    public class TaskFault
+    public class TaskFault : QuaveRen.Server.Execution.ITaskResult
     {
+        [System.Runtime.Serialization.DataMember] public System.ServiceModel.ExceptionDetail Details { get; set; }
         [System.Runtime.Serialization.DataMember] public string ErrorCode { get; set; }
         [System.Runtime.Serialization.DataMember] public string Message { get; set; }
         [System.Runtime.Serialization.DataMember] public string[] ErrorData { get; set; }
@@ -35,5 +36,12 @@ namespace QuaveRen.Server.Implementation
         public const string AgentWatcherName = "agentWatcher";
 
         public static ActorSelection SelectAgentWatcher(this ActorSystem system) => system.ActorSelection("/user/" + AgentWatcherName);
+
+        /// <summary>The name under /user of 001's ChunkTracker actor, which the server starts.</summary>
+        public const string ChunkTrackerName = "chunkTracker";
+
+        /// <summary>The chunk tracker of the node (this one when null).</summary>
+        public static ActorSelection SelectChunkTracker(ActorSystem system, Address node) =>
+            system.ActorSelection((node == null ? "" : node.ToString()) + "/user/" + ChunkTrackerName);
     }
 }

@@ -49,6 +49,16 @@ namespace QuaveRen.Server.Remoting.Controller
         [OperationContract]
         Cache LookupCache(string key);
 
+        /// <summary>Throws when the server holds no valid licence.</summary>
+        [OperationContract]
+        void CheckLicense();
+
+        [OperationContract]
+        QuaveRen.Server.Journal.JournalEntryHandle InsertJournalEntry(JournalEntry entry);
+
+        [OperationContract]
+        void DeleteJournalEntry(QuaveRen.Server.Journal.JournalEntryHandle handle);
+
         [OperationContract]
         void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state);
     }
@@ -67,6 +77,7 @@ namespace QuaveRen.Server.Remoting.Runner
     [MessageContract]
     public class CacheValue
     {
+        [MessageHeader] public System.Collections.Generic.Dictionary<string, string> MetaData { get; set; }
         [MessageBodyMember] public Stream Value { get; set; }
     }
 
