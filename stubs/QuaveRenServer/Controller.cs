@@ -340,5 +340,3 @@ namespace QuaveRen.Server.Licensing
         static LicensingException Refused() => new LicensingException("The licence server refused the request.");
     }
 }
-namespace QuaveRen.Server.RestApi.StatApi { class NsMarker { } }
-namespace QuaveRen.Server.RestApi.Json { class NsMarker { } }

@@ -97,3 +97,5 @@ namespace QuaveRen.Server.Validation.Helpers { class NsMarker { } }
 namespace QuaveRen.Server.Validation.ValidateImpl { class NsMarker { } }
 namespace TeslaDb.Saas { class NsMarker {} } namespace TeslaDb.Client { class NsMarker {} } namespace TeslaDb.Utils { class NsMarker {} } namespace TeslaDb.Mailer { class NsMarker {} } namespace TeslaDb.Querying.Service { class NsMarker {} } namespace TeslaDb.Common.Options { class NsMarker {} } namespace TeslaDb.Common.Cluster { class NsMarker {} } namespace TeslaDb.Abstractions.Querying { class NsMarker {} } namespace TeslaDb.Server.Rest { class NsMarker {} } namespace Microsoft.Owin.Infrastructure { class NsMarker {} }
 namespace QuaveRen.Server.Authorization { class NsMarker { } }
+namespace QuaveRen.Server.RestApi.StatApi { class NsMarker { } }
+namespace QuaveRen.Server.RestApi.Json { class NsMarker { } }
