@@ -102,8 +102,9 @@ namespace QuaveRen.Server
             var host = _settings.Get(Settings.Host);
             if (string.IsNullOrEmpty(host))
                 throw new InvalidOperationException("No SMTP server is set.");
-            if (message.From == null && !string.IsNullOrEmpty(_settings.Get(Settings.From)))
-                message.From = new MailAddress(_settings.Get(Settings.From).Replace("<>", "").Trim());
+            var from = _settings.Get(Settings.From);
+            if (message.From == null && from != null && from.Contains("@"))
+                message.From = new MailAddress(from);
             int port;
             bool ssl;
             using (var client = new SmtpClient(host, int.TryParse(_settings.Get(Settings.Port), out port) ? port : 25))
