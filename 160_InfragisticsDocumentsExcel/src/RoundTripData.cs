@@ -20,12 +20,6 @@ namespace Infragistics.Documents.Excel
 	internal abstract class WorkbookReferenceBase { }
 }
 
-namespace Infragistics.Documents.Core.Packaging
-{
-	/// <summary>A relationship between parts of a package, kept from a loaded file.</summary>
-	internal interface IPackageRelationship { }
-}
-
 namespace Infragistics.Documents.Excel.Serialization.BIFF8.EscherRecords
 {
 	/// <summary>A record of the Office drawing format (Escher), kept from a loaded file.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Infragistics.Documents.Excel
 {
@@ -98,6 +99,15 @@ namespace Infragistics.Documents.Excel
 		internal virtual IEnumerable<T> GetItemsInRange(int startIndex, int endIndex, bool enumerateForwards = true)
 		{
 			return this.GetTreeItemsInRange(startIndex, endIndex, enumerateForwards);
+		}
+
+		/// <summary>Every item from the first index to that of the last created one, created where missing.</summary>
+		internal IEnumerable<T> GetAllItemsEnumerator()
+		{
+			T last = this.GetTreeItemsInRange(0, this.MaxCount - 1, false).FirstOrDefault();
+			int lastIndex = last == null ? -1 : this.GetItemIndex(last);
+			for (int i = 0; i <= lastIndex; i++)
+				yield return this.GetItem(i, true);
 		}
 
 		/// <summary>The items held in the tree from the first index to the last.</summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Security;
+using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.Serialization;
 
@@ -47,6 +49,9 @@ namespace Infragistics.Documents.Excel
 		private StandardTableStyleCollection standardTableStyles;
 		private readonly SharedStringTable sharedStringTable = new SharedStringTable();
 		private readonly ExcelCalcEngine calcEngine;
+		private readonly WorkbookProtection protection;
+		private readonly DocumentProperties documentProperties;
+		private readonly WorkbookPasswordInfo openPasswordInfo = new WorkbookPasswordInfo();
 
 		private WorkbookFormat currentFormat;
 		private CellReferenceMode cellReferenceMode = CellReferenceMode.A1;
@@ -87,6 +92,8 @@ namespace Infragistics.Documents.Excel
 			this.sheets = new SheetCollection(this);
 			this.worksheets = new WorksheetCollection(this);
 			this.windowOptions = new WorkbookWindowOptions(this);
+			this.protection = new WorkbookProtection(this);
+			this.documentProperties = new DocumentProperties(this);
 		}
 
 		#endregion // Constructor
@@ -118,6 +125,16 @@ namespace Infragistics.Documents.Excel
 		}
 
 		public WorkbookFormat CurrentFormat { get { return this.currentFormat; } }
+
+		/// <summary>What may still be changed while the workbook is protected.</summary>
+		public WorkbookProtection Protection { get { return this.protection; } }
+
+		public bool IsProtected { get { return this.protection.PasswordInfo.IsProtected; } }
+
+		public bool HasProtectionPassword { get { return this.protection.PasswordInfo.HasPassword; } }
+
+		/// <summary>The title, author and other properties saved with the document.</summary>
+		public DocumentProperties DocumentProperties { get { return this.documentProperties; } }
 
 		public CellReferenceMode CellReferenceMode
 		{
@@ -572,24 +589,101 @@ namespace Infragistics.Documents.Excel
 
 		#endregion // Change reporting
 
+		#region Protection
+
+		/// <summary>
+		/// Protects the structure (adding, removing, hiding and renaming sheets) unless
+		/// allowEditStructure is true, and the windows unless allowEditWindows is true. A workbook
+		/// already protected keeps its protection.
+		/// </summary>
+		public void Protect(bool allowEditStructure = false, bool allowEditWindows = true)
+		{
+			this.protection.Protect(null, allowEditStructure, allowEditWindows);
+		}
+
+		/// <summary>Protects the workbook with a password that <see cref="Unprotect(string)"/> needs.</summary>
+		public void Protect(string password, bool allowEditStructure = false, bool allowEditWindows = true)
+		{
+			this.protection.Protect(password, allowEditStructure, allowEditWindows);
+		}
+
+		public void Protect(SecureString password, bool allowEditStructure = false, bool allowEditWindows = true)
+		{
+			this.protection.Protect(password, allowEditStructure, allowEditWindows);
+		}
+
+		/// <summary>Lifts the protection; a wrong password gives an InvalidPasswordException.</summary>
+		public void Unprotect(string password = null)
+		{
+			this.protection.PasswordInfo.Unprotect(password);
+		}
+
+		public void Unprotect(SecureString password)
+		{
+			this.protection.PasswordInfo.Unprotect(password);
+		}
+
+		internal void OnIsProtectedChanged()
+		{
+		}
+
+		/// <summary>The password the workbook was opened with, kept for the file it is saved to.</summary>
+		internal void SetOpenPassword(string password)
+		{
+			this.openPasswordInfo.SetPassword(password);
+		}
+
+		internal void SetOpenPassword(SecureString password)
+		{
+			this.openPasswordInfo.SetPassword(password);
+		}
+
+		internal static void ValidateScreenDpi(SizeF screenDpi)
+		{
+			if (screenDpi.Width < 0 || screenDpi.Height < 0 || float.IsNaN(screenDpi.Width) || float.IsNaN(screenDpi.Height))
+				throw new ArgumentOutOfRangeException("screenDpi", screenDpi, Utilities.GetString("LE_ArgumentOutOfRangeException_InvalidScreenDpi"));
+		}
+
+		#endregion // Protection
+
 		#region Save and Load
 
 		/// <summary>Saves the workbook in its current format.</summary>
 		public void Save(Stream stream)
 		{
+			this.Save(stream, null);
+		}
+
+		/// <summary>
+		/// Saves the workbook in its current format; the options give the package factory of an
+		/// .xlsx file.
+		/// </summary>
+		public void Save(Stream stream, WorkbookSaveOptions saveOptions)
+		{
 			if (stream == null)
 				throw new ArgumentNullException("stream");
 
+			WorkbookSaveFilter filter = WorkbookSaveOptions.GetFilter(saveOptions);
 			if (IsXlsFormat(this.currentFormat))
-				WorkbookSaveManagerExcel2003.Save(this, stream);
-			else
-				WorkbookSaveManagerExcel2007.Save(this, stream);
+			{
+				WorkbookSaveManagerExcel2003.Save(this, stream, filter);
+				return;
+			}
+
+			IPackageFactory packageFactory = (saveOptions ?? new WorkbookSaveOptions()).PackageFactoryResolved;
+			using (IPackage package = packageFactory.Open(stream, FileMode.Create))
+				WorkbookSaveManagerExcel2007.Save(this, package, filter);
 		}
 
 		public void Save(string fileName)
 		{
-			using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
-				this.Save(stream);
+			this.Save(fileName, null);
+		}
+
+		public void Save(string fileName, WorkbookSaveOptions saveOptions)
+		{
+			using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+				this.Save(stream, saveOptions);
 		}
 
 		/// <summary>
@@ -598,8 +692,30 @@ namespace Infragistics.Documents.Excel
 		/// </summary>
 		public static Workbook Load(Stream stream)
 		{
+			return Load(stream, null);
+		}
+
+		public static Workbook Load(string fileName)
+		{
+			return Load(fileName, null);
+		}
+
+		public static Workbook Load(string fileName, WorkbookLoadOptions loadOptions)
+		{
+			using (FileStream stream = File.OpenRead(fileName))
+				return Load(stream, loadOptions);
+		}
+
+		/// <summary>
+		/// Reads a workbook with the options' culture and screen resolution, its .xlsx package
+		/// opened through their package factory.
+		/// </summary>
+		public static Workbook Load(Stream stream, WorkbookLoadOptions loadOptions)
+		{
 			if (stream == null)
 				throw new ArgumentNullException("stream");
+
+			loadOptions = loadOptions ?? new WorkbookLoadOptions();
 
 			MemoryStream buffer = new MemoryStream();
 			stream.CopyTo(buffer);
@@ -609,24 +725,29 @@ namespace Infragistics.Documents.Excel
 			if (format == null)
 				throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"), "stream");
 
+			Workbook workbook = new Workbook(format.Value);
+			workbook.Culture = loadOptions.Culture;
+			if (loadOptions.ScreenDpi.IsEmpty == false)
+				workbook.ScreenDpi = loadOptions.ScreenDpi;
+			loadOptions.SetOpenPasswordOnWorkbook(workbook);
+
 			try
 			{
 				if (IsXlsFormat(format.Value))
-					return WorkbookLoadManagerExcel2003.Load(data);
+				{
+					WorkbookLoadManagerExcel2003.Load(workbook, data);
+					return workbook;
+				}
 
-				return WorkbookLoadManagerExcel2007.Load(data);
+				using (WorkbookLoadCache loadCache = new WorkbookLoadCache(loadOptions))
+					WorkbookLoadManagerExcel2007.Load(workbook, loadCache.Open(new MemoryStream(data), FileMode.Open));
+				return workbook;
 			}
 			catch (Exception e) when (e is InvalidDataException || e is EndOfStreamException || e is System.Xml.XmlException
 				|| e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is FormatException || e is IOException)
 			{
 				throw new ArgumentException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"), "stream", e);
 			}
-		}
-
-		public static Workbook Load(string fileName)
-		{
-			using (FileStream stream = File.OpenRead(fileName))
-				return Load(stream);
 		}
 
 		// Tells the format by the file's signature: a zip package or a compound document.

@@ -59,5 +59,44 @@ namespace Infragistics.Documents.Excel.Tests
             byte[] brokenZip = { 0x50, 0x4B, 0x03, 0x04, 1, 2, 3, 4, 5, 6, 7, 8 };
             Assert.Throws<ArgumentException>(() => Workbook.Load(new MemoryStream(brokenZip)));
         }
+
+        [Theory]
+        [InlineData(WorkbookFormat.Excel2007)]
+        [InlineData(WorkbookFormat.Excel97To2003)]
+        public void ProtectedWorkbookKeepsItsPasswordThroughSaveAndLoad(WorkbookFormat format)
+        {
+            Workbook workbook = CreateWorkbook(format);
+            workbook.Protect("secret", allowEditStructure: false, allowEditWindows: true);
+
+            Workbook loaded = SaveAndLoad(workbook);
+
+            Assert.True(loaded.IsProtected);
+            Assert.True(loaded.HasProtectionPassword);
+            Assert.False(loaded.Protection.AllowEditStructure);
+            Assert.True(loaded.Protection.AllowEditWindows);
+            Assert.Throws<InvalidPasswordException>(() => loaded.Unprotect("wrong"));
+            Assert.True(loaded.IsProtected);
+
+            loaded.Unprotect("secret");
+            Assert.False(loaded.IsProtected);
+            Assert.True(loaded.Protection.AllowEditStructure);
+        }
+
+        [Fact]
+        public void DocumentPropertiesSurviveSaveAndLoadOfXls()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            workbook.DocumentProperties.Title = "Quarterly figures";
+            workbook.DocumentProperties.Author = "  Ana Lima  ";
+            workbook.DocumentProperties.Company = "Société Générale";
+
+            DocumentProperties loaded = SaveAndLoad(workbook).DocumentProperties;
+
+            Assert.Equal("Quarterly figures", loaded.Title);
+            // The author is saved trimmed.
+            Assert.Equal("Ana Lima", loaded.Author);
+            Assert.Equal("Société Générale", loaded.Company);
+            Assert.Null(loaded.Subject);
+        }
     }
 }

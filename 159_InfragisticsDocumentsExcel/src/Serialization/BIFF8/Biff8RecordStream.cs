@@ -10,7 +10,10 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
     {
         FORMULA = 0x0006,
         EOF = 0x000A,
+        PROTECT = 0x0012,
+        PASSWORD = 0x0013,
         EXTERNSHEET = 0x0017,
+        WINDOWPROTECT = 0x0019,
         DATEMODE = 0x0022,
         FONT = 0x0031,
         CONTINUE = 0x003C,

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.Serialization.BIFF8;
-using OpenMcdf;
+using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Core.StructuredStorage;
+using Infragistics.Documents.Core.StructuredStorage.FileTypes;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -19,28 +21,34 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<ushort> sheetReferences = new List<ushort>();
         private readonly List<KeyValuePair<string, uint>> sheets = new List<KeyValuePair<string, uint>>();
 
-        private WorkbookLoadManagerExcel2003(BinaryReader input)
-            : base(new Workbook(WorkbookFormat.Excel97To2003))
+        // The password hash of the PASSWORD record and the locks of PROTECT and WINDOWPROTECT.
+        private ushort passwordHash;
+        private bool lockStructure;
+        private bool lockWindows;
+
+        private WorkbookLoadManagerExcel2003(Workbook workbook, BinaryReader input)
+            : base(workbook)
         {
             this.input = input;
         }
 
-        internal static Workbook Load(byte[] data)
+        /// <summary>Reads the workbook stream and the document properties' streams.</summary>
+        internal static void Load(Workbook workbook, byte[] data)
         {
-            MemoryStream workbookStream = new MemoryStream();
-            using (RootStorage root = RootStorage.Open(new MemoryStream(data), StorageModeFlags.None))
+            Stream workbookStream;
+            using (StructuredStorageManager storage = StructuredStorageManager.Open(new MemoryStream(data)))
             {
-                CfbStream stream;
                 // Files of Excel 5 and 95 name the stream "Book"; their records are not BIFF8.
-                if (!root.TryOpenStream(WorkbookSaveManagerExcel2003.WorkbookStreamName, out stream))
+                workbookStream = storage.OpenFile(WorkbookSaveManagerExcel2003.WorkbookStreamName);
+                if (workbookStream == null)
                     throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
-                using (stream)
-                    stream.CopyTo(workbookStream);
+                workbook.DocumentProperties.Load(
+                    new SummaryInformation(storage.OpenFile("\u0005SummaryInformation")),
+                    new DocumentSummaryInformation(storage.OpenFile("\u0005DocumentSummaryInformation")));
             }
 
-            workbookStream.Position = 0;
-            return new WorkbookLoadManagerExcel2003(new BinaryReader(workbookStream)).Load();
+            new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream)).Load();
         }
 
         private Workbook Load()
@@ -50,6 +58,16 @@ namespace Infragistics.Documents.Excel.Serialization
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
             this.ReadGlobals();
+
+            if (this.lockStructure || this.lockWindows)
+            {
+                WorkbookProtection protection = this.Workbook.Protection;
+                protection.AllowEditStructure = !this.lockStructure;
+                protection.AllowEditWindows = !this.lockWindows;
+                if (this.passwordHash != 0)
+                    protection.PasswordInfo.PendingValidationInfo = ProtectionValidationInfo.Create(this.passwordHash);
+                protection.PasswordInfo.InitializeIsProtected(true);
+            }
 
             // All sheets exist before any formula is read, so that references between them resolve.
             List<Worksheet> worksheets = new List<Worksheet>();
@@ -73,6 +91,18 @@ namespace Infragistics.Documents.Excel.Serialization
                 {
                     case BIFF8RecordType.EOF:
                         return;
+
+                    case BIFF8RecordType.PROTECT:
+                        this.lockStructure = record.ReadUInt16() != 0;
+                        break;
+
+                    case BIFF8RecordType.WINDOWPROTECT:
+                        this.lockWindows = record.ReadUInt16() != 0;
+                        break;
+
+                    case BIFF8RecordType.PASSWORD:
+                        this.passwordHash = record.ReadUInt16();
+                        break;
 
                     case BIFF8RecordType.DATEMODE:
                         if (record.ReadUInt16() == 1)

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.Serialization.BIFF8;
-using OpenMcdf;
+using System.Linq;
+using Infragistics.Documents.Core.StructuredStorage;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -21,22 +22,27 @@ namespace Infragistics.Documents.Excel.Serialization
         private const ushort CellFormatIndex = 15;
 
         private readonly BinaryWriter output;
+        private readonly WorkbookSaveFilter filter;
+        private readonly List<Worksheet> worksheets;
 
-        private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output)
+        private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output, WorkbookSaveFilter filter)
             : base(workbook)
         {
             this.output = output;
+            this.filter = filter;
+            this.worksheets = filter.GetSheets(workbook).OfType<Worksheet>().ToList();
         }
 
-        internal static void Save(Workbook workbook, Stream stream)
+        /// <summary>Writes the workbook stream and the document properties' streams.</summary>
+        internal static void Save(Workbook workbook, Stream stream, WorkbookSaveFilter filter)
         {
             MemoryStream workbookStream = new MemoryStream();
-            new WorkbookSaveManagerExcel2003(workbook, new BinaryWriter(workbookStream)).Save();
+            new WorkbookSaveManagerExcel2003(workbook, new BinaryWriter(workbookStream), filter).Save();
 
-            using (RootStorage root = RootStorage.Create(stream, OpenMcdf.Version.V3, StorageModeFlags.LeaveOpen))
+            using (StructuredStorageManager storage = StructuredStorageManager.Create(stream))
             {
-                using (CfbStream cfbStream = root.CreateStream(WorkbookStreamName))
-                    workbookStream.WriteTo(cfbStream);
+                workbookStream.WriteTo(storage.AddFile(WorkbookStreamName));
+                workbook.DocumentProperties.Save(storage);
             }
         }
 
@@ -49,6 +55,7 @@ namespace Infragistics.Documents.Excel.Serialization
                 foreach (ushort value in new ushort[] { 0, 0, 0x4000, 0x2000, 0x0038, 0, 0, 1, 600 })
                     r.Write(value);
             });
+            this.WriteProtection();
             this.WriteRecord(BIFF8RecordType.DATEMODE, r => r.Write((ushort)(this.Workbook.DateSystem == DateSystem.From1904 ? 1 : 0)));
 
             // BIFF8 readers expect four fonts (the fifth index is never used).
@@ -86,7 +93,7 @@ namespace Infragistics.Documents.Excel.Serialization
 
             // The sheets' stream offsets are known once they are written: they are filled in then.
             List<long> offsetPositions = new List<long>();
-            foreach (Worksheet worksheet in this.Workbook.Worksheets)
+            foreach (Worksheet worksheet in this.worksheets)
             {
                 offsetPositions.Add(this.output.BaseStream.Position + 4);
                 this.WriteRecord(BIFF8RecordType.BOUNDSHEET, r =>
@@ -98,7 +105,7 @@ namespace Infragistics.Documents.Excel.Serialization
             }
 
             // One sheet reference a worksheet, in order, for formulas that name a sheet.
-            int sheetCount = this.Workbook.Worksheets.Count;
+            int sheetCount = this.worksheets.Count;
             this.WriteRecord(BIFF8RecordType.SUPBOOK, r =>
             {
                 r.Write((ushort)sheetCount);
@@ -122,9 +129,23 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.output.BaseStream.Position = offsetPositions[i];
                 this.output.Write((uint)sheetStart);
                 this.output.BaseStream.Position = sheetStart;
-                this.WriteWorksheet(this.Workbook.Worksheets[i]);
+                this.WriteWorksheet(this.worksheets[i]);
             }
             this.output.Flush();
+        }
+
+        /// <summary>
+        /// The structure lock (PROTECT), the windows lock (WINDOWPROTECT) and the 16-bit hash of
+        /// the password (PASSWORD), the only kind this format keeps.
+        /// </summary>
+        private void WriteProtection()
+        {
+            WorkbookProtection protection = this.Workbook.Protection;
+            bool isProtected = protection.PasswordInfo.IsProtected;
+            this.WriteRecord(BIFF8RecordType.WINDOWPROTECT, r => r.Write((ushort)(isProtected && !protection.AllowEditWindows ? 1 : 0)));
+            this.WriteRecord(BIFF8RecordType.PROTECT, r => r.Write((ushort)(isProtected && !protection.AllowEditStructure ? 1 : 0)));
+            ushort? password = isProtected ? protection.PasswordInfo.GetXorPasswordValue() : null;
+            this.WriteRecord(BIFF8RecordType.PASSWORD, r => r.Write(password ?? 0));
         }
 
         private void WriteBof(ushort substreamType)
@@ -143,7 +164,7 @@ namespace Infragistics.Documents.Excel.Serialization
         private void WriteWorksheet(Worksheet worksheet)
         {
             int firstRow = int.MaxValue, lastRow = -1, firstColumn = int.MaxValue, lastColumn = -1;
-            foreach (WorksheetRow row in worksheet.Rows)
+            foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
             {
                 foreach (short column in row.PopulatedColumnIndexes)
                 {
@@ -166,7 +187,7 @@ namespace Infragistics.Documents.Excel.Serialization
             });
             this.WriteRecord(BIFF8RecordType.WINDOW2, r =>
             {
-                r.Write((ushort)(worksheet.Workbook.Worksheets.IndexOf(worksheet) == 0 ? 0x06B6 : 0x00B6));
+                r.Write((ushort)(this.worksheets.IndexOf(worksheet) == 0 ? 0x06B6 : 0x00B6));
                 r.Write((ushort)0);
                 r.Write((ushort)0);
                 r.Write((uint)64);
@@ -175,7 +196,7 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((uint)0);
             });
 
-            foreach (WorksheetRow row in worksheet.Rows)
+            foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
             {
                 foreach (short column in row.PopulatedColumnIndexes)
                     this.WriteCell(row, column);
@@ -277,9 +298,9 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private ushort GetSheetReferenceIndex(string sheetName)
         {
-            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.worksheets.Count; i++)
             {
-                if (string.Equals(this.Workbook.Worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
+                if (string.Equals(this.worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
                     return (ushort)i;
             }
             throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_SheetNotFound", sheetName));

@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
+using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using Infragistics.Documents.Excel.Serialization.OPC;
@@ -20,13 +21,12 @@ namespace Infragistics.Documents.Excel.Serialization
     {
         private static readonly XNamespace Main = PackagePartNames.SpreadsheetMLNamespace;
         private static readonly XNamespace Relationships = PackagePartNames.RelationshipsNamespace;
-        private static readonly XNamespace PackageRelationships = PackagePartNames.PackageRelationshipsNamespace;
 
-        private readonly ZipArchive package;
+        private readonly IPackage package;
         private readonly List<string> sharedStrings = new List<string>();
 
-        private WorkbookLoadManagerExcel2007(ZipArchive package)
-            : base(new Workbook(WorkbookFormat.Excel2007))
+        private WorkbookLoadManagerExcel2007(Workbook workbook, IPackage package)
+            : base(workbook)
         {
             this.package = package;
         }
@@ -41,15 +41,14 @@ namespace Infragistics.Documents.Excel.Serialization
             return Infragistics.Documents.Core.WorkItem.Completed;
         }
 
-        internal static Workbook Load(byte[] data)
+        internal static void Load(Workbook workbook, IPackage package)
         {
-            using (ZipArchive package = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
-                return new WorkbookLoadManagerExcel2007(package).Load();
+            new WorkbookLoadManagerExcel2007(workbook, package).Load();
         }
 
-        private Workbook Load()
+        private void Load()
         {
-            string workbookPart = this.GetRelationshipTargets("", PackagePartNames.OfficeDocumentRelationshipType).Values.FirstOrDefault();
+            Uri workbookPart = GetTargets(this.package.GetRelationshipsByType(PackagePartNames.OfficeDocumentRelationshipType)).Values.FirstOrDefault();
             XDocument workbookXml = workbookPart == null ? null : this.ReadPart(workbookPart);
             if (workbookXml == null)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
@@ -59,53 +58,72 @@ namespace Infragistics.Documents.Excel.Serialization
             if (properties != null && IsTrue((string)properties.Attribute("date1904")))
                 workbook.DateSystem = DateSystem.From1904;
 
-            string sharedStringsPart = this.GetRelationshipTargets(workbookPart, PackagePartNames.SharedStringsRelationshipType).Values.FirstOrDefault();
+            IPackagePart workbookPackagePart = this.package.GetPart(workbookPart);
+            Uri sharedStringsPart = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.SharedStringsRelationshipType)).Values.FirstOrDefault();
             if (sharedStringsPart != null)
                 this.ReadSharedStrings(this.ReadPart(sharedStringsPart));
 
-            Dictionary<string, string> sheetParts = this.GetRelationshipTargets(workbookPart, PackagePartNames.WorksheetRelationshipType);
+            Dictionary<string, Uri> sheetParts = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.WorksheetRelationshipType));
             foreach (XElement sheet in workbookXml.Root.Elements(Main + "sheets").Elements(Main + "sheet"))
             {
                 Worksheet worksheet = workbook.Worksheets.Add((string)sheet.Attribute("name"));
-                string partName;
+                Uri partName;
                 if (sheetParts.TryGetValue((string)sheet.Attribute(Relationships + "id") ?? string.Empty, out partName))
                     this.ReadWorksheet(worksheet, this.ReadPart(partName));
             }
-            return workbook;
+
+            XElement protection = workbookXml.Root.Element(Main + "workbookProtection");
+            if (protection != null)
+                LoadWorkbookProtection(workbook.Protection, protection);
         }
 
-        private XDocument ReadPart(string partName)
+        private XDocument ReadPart(Uri partName)
         {
-            ZipArchiveEntry entry = this.package.GetEntry(partName);
-            if (entry == null)
+            if (!this.package.PartExists(partName))
                 return null;
 
-            using (Stream stream = entry.Open())
+            using (Stream stream = this.package.GetPart(partName).GetStream(FileMode.Open, FileAccess.Read))
                 return XDocument.Load(stream);
         }
 
-        // Maps relationship ids of the part to the package names of their targets of the type.
-        private Dictionary<string, string> GetRelationshipTargets(string sourcePart, string type)
+        // Maps the relationships' ids to the part names of their targets.
+        private static Dictionary<string, Uri> GetTargets(IEnumerable<IPackageRelationship> relationships)
         {
-            string folder = sourcePart.Contains("/") ? sourcePart.Substring(0, sourcePart.LastIndexOf('/') + 1) : string.Empty;
-            string fileName = sourcePart.Substring(folder.Length);
-            Dictionary<string, string> targets = new Dictionary<string, string>();
-
-            XDocument relationships = this.ReadPart(folder + "_rels/" + fileName + ".rels");
-            if (relationships == null)
-                return targets;
-
-            foreach (XElement relationship in relationships.Root.Elements(PackageRelationships + "Relationship"))
-            {
-                if ((string)relationship.Attribute("Type") != type)
-                    continue;
-
-                string target = (string)relationship.Attribute("Target");
-                targets[(string)relationship.Attribute("Id")] = target.StartsWith("/", StringComparison.Ordinal)
-                    ? target.Substring(1)
-                    : folder + target;
-            }
+            Dictionary<string, Uri> targets = new Dictionary<string, Uri>();
+            foreach (IPackageRelationship relationship in relationships)
+                targets[relationship.Id] = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
             return targets;
+        }
+
+        /// <summary>
+        /// The structure and windows locks, and the password's hash: the legacy 16-bit one or the
+        /// one of a hash algorithm with its salt and spin count, kept to check a password given to
+        /// unprotect.
+        /// </summary>
+        private static void LoadWorkbookProtection(WorkbookProtection protection, XElement element)
+        {
+            bool lockStructure = IsTrue((string)element.Attribute("lockStructure"));
+            bool lockWindows = IsTrue((string)element.Attribute("lockWindows"));
+
+            ProtectionValidationInfo validationInfo = null;
+            string legacyPassword = (string)element.Attribute("workbookPassword");
+            string algorithmName = (string)element.Attribute("workbookAlgorithmName");
+            if (algorithmName != null)
+            {
+                validationInfo = ProtectionValidationInfo.Create(algorithmName,
+                    Convert.FromBase64String((string)element.Attribute("workbookHashValue")),
+                    Convert.FromBase64String((string)element.Attribute("workbookSaltValue")),
+                    uint.Parse((string)element.Attribute("workbookSpinCount"), CultureInfo.InvariantCulture));
+            }
+            else if (legacyPassword != null)
+            {
+                validationInfo = ProtectionValidationInfo.Create(ushort.Parse(legacyPassword, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+            }
+
+            protection.AllowEditStructure = !lockStructure;
+            protection.AllowEditWindows = !lockWindows;
+            protection.PasswordInfo.PendingValidationInfo = validationInfo;
+            protection.PasswordInfo.InitializeIsProtected(lockStructure || lockWindows);
         }
 
         private void ReadSharedStrings(XDocument document)

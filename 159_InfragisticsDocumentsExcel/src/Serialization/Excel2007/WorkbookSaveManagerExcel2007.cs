@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
+using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.Serialization.OPC;
 
 namespace Infragistics.Documents.Excel.Serialization
@@ -21,30 +22,45 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<string> sharedStrings = new List<string>();
         private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
 
-        private WorkbookSaveManagerExcel2007(Workbook workbook)
+        private readonly WorkbookSaveFilter filter;
+
+        private WorkbookSaveManagerExcel2007(Workbook workbook, WorkbookSaveFilter filter)
             : base(workbook)
         {
+            this.filter = filter;
         }
 
-        internal static void Save(Workbook workbook, Stream stream)
+        internal static void Save(Workbook workbook, IPackage package, WorkbookSaveFilter filter)
         {
-            new WorkbookSaveManagerExcel2007(workbook).Save(stream);
+            new WorkbookSaveManagerExcel2007(workbook, filter).Save(package);
         }
 
-        private void Save(Stream stream)
+        private List<Worksheet> worksheets;
+
+        private void Save(IPackage package)
         {
-            using (ZipArchive package = new ZipArchive(stream, ZipArchiveMode.Create, true))
+            this.worksheets = this.filter.GetSheets(this.Workbook).OfType<Worksheet>().ToList();
+
+            package.CreateRelationship(PartUri(PackagePartNames.WorkbookPart), PackagePartNames.OfficeDocumentRelationshipType, "rId1");
+            IPackagePart workbookPart = package.CreatePart(PartUri(PackagePartNames.WorkbookPart), PackagePartNames.WorkbookContentType);
+
+            // The worksheets are written first: they fill the shared string table.
+            for (int i = 0; i < this.worksheets.Count; i++)
             {
-                // The worksheets are written first: they fill the shared string table.
-                for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
-                    WritePart(package, SheetPartName(i), writer => this.WriteWorksheet(writer, this.Workbook.Worksheets[i]));
-
-                WritePart(package, PackagePartNames.SharedStringsPart, this.WriteSharedStrings);
-                WritePart(package, PackagePartNames.WorkbookPart, this.WriteWorkbook);
-                WritePart(package, PackagePartNames.WorkbookRelationshipsPart, this.WriteWorkbookRelationships);
-                WritePart(package, PackagePartNames.RootRelationshipsPart, WriteRootRelationships);
-                WritePart(package, PackagePartNames.ContentTypesPart, this.WriteContentTypes);
+                IPackagePart sheetPart = package.CreatePart(PartUri(SheetPartName(i)), PackagePartNames.WorksheetContentType);
+                workbookPart.CreateRelationship(new Uri(SheetPartName(i).Substring(3), UriKind.Relative), PackagePartNames.WorksheetRelationshipType, SheetRelationshipId(i));
+                WritePart(sheetPart, writer => this.WriteWorksheet(writer, this.worksheets[i]));
             }
+
+            IPackagePart sharedStringsPart = package.CreatePart(PartUri(PackagePartNames.SharedStringsPart), PackagePartNames.SharedStringsContentType);
+            workbookPart.CreateRelationship(new Uri("sharedStrings.xml", UriKind.Relative), PackagePartNames.SharedStringsRelationshipType, "rIdStrings");
+            WritePart(sharedStringsPart, this.WriteSharedStrings);
+            WritePart(workbookPart, this.WriteWorkbook);
+        }
+
+        private static Uri PartUri(string partName)
+        {
+            return new Uri("/" + partName, UriKind.Relative);
         }
 
         internal static string SheetPartName(int index)
@@ -52,9 +68,9 @@ namespace Infragistics.Documents.Excel.Serialization
             return "xl/worksheets/sheet" + (index + 1).ToString(CultureInfo.InvariantCulture) + ".xml";
         }
 
-        private static void WritePart(ZipArchive package, string name, Action<XmlWriter> write)
+        private static void WritePart(IPackagePart part, Action<XmlWriter> write)
         {
-            using (Stream partStream = package.CreateEntry(name).Open())
+            using (Stream partStream = part.GetStream(FileMode.Create, FileAccess.Write))
             using (XmlWriter writer = XmlWriter.Create(partStream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
             {
                 writer.WriteStartDocument(true);
@@ -63,62 +79,9 @@ namespace Infragistics.Documents.Excel.Serialization
             }
         }
 
-        private void WriteContentTypes(XmlWriter writer)
-        {
-            writer.WriteStartElement("Types", PackagePartNames.ContentTypesNamespace);
-            WriteDefault(writer, "rels", PackagePartNames.RelationshipsContentType);
-            WriteDefault(writer, "xml", "application/xml");
-            WriteOverride(writer, PackagePartNames.WorkbookPart, PackagePartNames.WorkbookContentType);
-            WriteOverride(writer, PackagePartNames.SharedStringsPart, PackagePartNames.SharedStringsContentType);
-            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
-                WriteOverride(writer, SheetPartName(i), PackagePartNames.WorksheetContentType);
-            writer.WriteEndElement();
-        }
-
-        private static void WriteDefault(XmlWriter writer, string extension, string contentType)
-        {
-            writer.WriteStartElement("Default", PackagePartNames.ContentTypesNamespace);
-            writer.WriteAttributeString("Extension", extension);
-            writer.WriteAttributeString("ContentType", contentType);
-            writer.WriteEndElement();
-        }
-
-        private static void WriteOverride(XmlWriter writer, string partName, string contentType)
-        {
-            writer.WriteStartElement("Override", PackagePartNames.ContentTypesNamespace);
-            writer.WriteAttributeString("PartName", "/" + partName);
-            writer.WriteAttributeString("ContentType", contentType);
-            writer.WriteEndElement();
-        }
-
-        private static void WriteRootRelationships(XmlWriter writer)
-        {
-            writer.WriteStartElement("Relationships", PackagePartNames.PackageRelationshipsNamespace);
-            WriteRelationship(writer, "rId1", PackagePartNames.OfficeDocumentRelationshipType, PackagePartNames.WorkbookPart);
-            writer.WriteEndElement();
-        }
-
-        private void WriteWorkbookRelationships(XmlWriter writer)
-        {
-            writer.WriteStartElement("Relationships", PackagePartNames.PackageRelationshipsNamespace);
-            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
-                WriteRelationship(writer, SheetRelationshipId(i), PackagePartNames.WorksheetRelationshipType, SheetPartName(i).Substring(3));
-            WriteRelationship(writer, "rIdStrings", PackagePartNames.SharedStringsRelationshipType, "sharedStrings.xml");
-            writer.WriteEndElement();
-        }
-
         private static string SheetRelationshipId(int index)
         {
             return "rId" + (index + 1).ToString(CultureInfo.InvariantCulture);
-        }
-
-        private static void WriteRelationship(XmlWriter writer, string id, string type, string target)
-        {
-            writer.WriteStartElement("Relationship", PackagePartNames.PackageRelationshipsNamespace);
-            writer.WriteAttributeString("Id", id);
-            writer.WriteAttributeString("Type", type);
-            writer.WriteAttributeString("Target", target);
-            writer.WriteEndElement();
         }
 
         private void WriteWorkbook(XmlWriter writer)
@@ -131,10 +94,11 @@ namespace Infragistics.Documents.Excel.Serialization
                 writer.WriteAttributeString("date1904", "1");
                 writer.WriteEndElement();
             }
+            this.WriteWorkbookProtection(writer);
             writer.WriteStartElement("sheets", PackagePartNames.SpreadsheetMLNamespace);
-            for (int i = 0; i < this.Workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.worksheets.Count; i++)
             {
-                Worksheet worksheet = this.Workbook.Worksheets[i];
+                Worksheet worksheet = this.worksheets[i];
                 writer.WriteStartElement("sheet", PackagePartNames.SpreadsheetMLNamespace);
                 writer.WriteAttributeString("name", worksheet.Name);
                 writer.WriteAttributeString("sheetId", worksheet.SheetId.ToString(CultureInfo.InvariantCulture));
@@ -145,11 +109,39 @@ namespace Infragistics.Documents.Excel.Serialization
             writer.WriteEndElement();
         }
 
+        /// <summary>
+        /// The structure and windows locks with the hash of the password: that of the workbook's
+        /// hash algorithm, with its salt and spin count.
+        /// </summary>
+        private void WriteWorkbookProtection(XmlWriter writer)
+        {
+            WorkbookProtection protection = this.Workbook.Protection;
+            if (protection.PasswordInfo.IsProtected == false)
+                return;
+
+            writer.WriteStartElement("workbookProtection", PackagePartNames.SpreadsheetMLNamespace);
+            string algorithmName;
+            byte[] hash, salt;
+            uint? spinCount;
+            if (protection.PasswordInfo.GetStrictPasswordValue(out algorithmName, out hash, out salt, out spinCount))
+            {
+                writer.WriteAttributeString("workbookAlgorithmName", algorithmName);
+                writer.WriteAttributeString("workbookHashValue", Convert.ToBase64String(hash));
+                writer.WriteAttributeString("workbookSaltValue", Convert.ToBase64String(salt));
+                writer.WriteAttributeString("workbookSpinCount", spinCount.Value.ToString(CultureInfo.InvariantCulture));
+            }
+            if (protection.AllowEditStructure == false)
+                writer.WriteAttributeString("lockStructure", "1");
+            if (protection.AllowEditWindows == false)
+                writer.WriteAttributeString("lockWindows", "1");
+            writer.WriteEndElement();
+        }
+
         private void WriteWorksheet(XmlWriter writer, Worksheet worksheet)
         {
             writer.WriteStartElement("worksheet", PackagePartNames.SpreadsheetMLNamespace);
             writer.WriteStartElement("sheetData", PackagePartNames.SpreadsheetMLNamespace);
-            foreach (WorksheetRow row in worksheet.Rows)
+            foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
             {
                 bool rowStarted = false;
                 foreach (short column in row.PopulatedColumnIndexes)

@@ -3,14 +3,9 @@ namespace Infragistics.Documents.Excel.Serialization.OPC
     /// <summary>Names, content types and relationship types of the parts of an .xlsx package.</summary>
     internal static class PackagePartNames
     {
-        internal const string ContentTypesPart = "[Content_Types].xml";
-        internal const string RootRelationshipsPart = "_rels/.rels";
         internal const string WorkbookPart = "xl/workbook.xml";
-        internal const string WorkbookRelationshipsPart = "xl/_rels/workbook.xml.rels";
         internal const string SharedStringsPart = "xl/sharedStrings.xml";
 
-        internal const string PackageRelationshipsNamespace = "http://schemas.openxmlformats.org/package/2006/relationships";
-        internal const string ContentTypesNamespace = "http://schemas.openxmlformats.org/package/2006/content-types";
         internal const string SpreadsheetMLNamespace = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
         internal const string RelationshipsNamespace = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
 
@@ -21,6 +16,5 @@ namespace Infragistics.Documents.Excel.Serialization.OPC
         internal const string WorkbookContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml";
         internal const string WorksheetContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml";
         internal const string SharedStringsContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml";
-        internal const string RelationshipsContentType = "application/vnd.openxmlformats-package.relationships+xml";
     }
 }
