@@ -16,8 +16,27 @@ namespace Infragistics.Documents.Excel
 	/// <summary>The legacy (VML) drawing data of a shape, kept from a loaded file.</summary>
 	internal interface ILegacyShapeData { }
 
-	/// <summary>A workbook that formulas of a file being loaded refer to by index.</summary>
-	internal abstract class WorkbookReferenceBase { }
+	/// <summary>A workbook that formulas refer to, its sheets by index.</summary>
+	internal abstract class WorkbookReferenceBase
+	{
+		internal abstract FormulaUtilities.WorksheetReference GetWorksheetReference(int worksheetIndex);
+	}
+
+	/// <summary>The formulas' own workbook.</summary>
+	internal sealed class CurrentWorkbookReference : WorkbookReferenceBase
+	{
+		private readonly Workbook _workbook;
+
+		internal CurrentWorkbookReference(Workbook workbook)
+		{
+			_workbook = workbook;
+		}
+
+		internal override FormulaUtilities.WorksheetReference GetWorksheetReference(int worksheetIndex)
+		{
+			return new FormulaUtilities.WorksheetReferenceLocal(_workbook.Worksheets[worksheetIndex]);
+		}
+	}
 }
 
 namespace Infragistics.Documents.Excel.Serialization.BIFF8.EscherRecords

@@ -33,6 +33,12 @@ namespace Infragistics.Documents.Excel
 		{
 		}
 
+		/// <summary>A result cell of a what-if data table: it has no tokens of its own.</summary>
+		internal SingleTargetFormula(WorksheetDataTable dataTable)
+			: base(0, FormulaType.DataTable)
+		{
+		}
+
 		/// <summary>A formula of a cell that takes its tokens from a formula over many cells, such as an array formula.</summary>
 		internal SingleTargetFormula(Formula owningFormula)
 			: base(0, owningFormula.Type)
@@ -106,6 +112,16 @@ namespace Infragistics.Documents.Excel
 		internal override Worksheet GetFormulaWorksheet()
 		{
 			return this.Sheet as Worksheet;
+		}
+
+		/// <summary>
+		/// Registers the formula again with the target that owns it, so that its value is
+		/// calculated anew.
+		/// </summary>
+		internal virtual void RefreshInCalcNetwork()
+		{
+			if (_targetReference != null && _targetReference.Formula == this)
+				_targetReference.SetFormula(this, false, true, false);
 		}
 
 		/// <summary>
@@ -250,7 +266,9 @@ namespace Infragistics.Documents.Excel
 			try
 			{
 				FormulaToken[] tokens = Formula.ParseTokens(value, cellReferenceMode);
-				SingleTargetFormula formula = new SingleTargetFormula((byte)cellReferenceMode, formulaType);
+				SingleTargetFormula formula = formulaType == FormulaType.NamedReferenceFormula
+					? new NamedReferenceFormula((byte)cellReferenceMode, formulaType)
+					: new SingleTargetFormula((byte)cellReferenceMode, formulaType);
 				formula.PostfixTokenList = tokens;
 				formula.SetOrigin(sourceRowIndex, sourceColumnIndex);
 				formula.VerifyFormatLimits(format);

@@ -180,6 +180,9 @@ namespace Infragistics.Documents.Excel
 
 		internal ExcelCalcEngine CalcEngine { get { return this.calcEngine; } }
 
+		/// <summary>The workbook itself as formulas refer to it.</summary>
+		internal CurrentWorkbookReference CurrentWorkbookReference { get { return new CurrentWorkbookReference(this); } }
+
 		internal WorksheetCellFormatCollection CellFormats { get { return this.cellFormats; } }
 
 		internal GenericCachedCollectionEx<WorksheetCellFormatData> DifferentialCellFormats { get { return this.differentialCellFormats; } }

@@ -33,6 +33,29 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 
 		internal bool HasRelativeAddresses { get { return _rowAddressIsRelative || _columnAddressIsRelative; } }
 
+		/// <summary>
+		/// The address with its relative parts as cell indexes: offsets from the formula's cell
+		/// are added to it where relativeAddressesAreOffsets is true, else the address is one
+		/// already.
+		/// </summary>
+		internal CellAddress ToAbsolute(FormulaContext context, bool relativeAddressesAreOffsets)
+		{
+			if (relativeAddressesAreOffsets == false)
+				return this;
+
+			return new CellAddress(
+				_rowAddressIsRelative ? _row + context.OriginRowIndex : _row, _rowAddressIsRelative,
+				_columnAddressIsRelative ? (short)(_column + context.OriginColumnIndex) : _column, _columnAddressIsRelative);
+		}
+
+		/// <summary>The address with its relative parts as offsets from the formula's cell.</summary>
+		internal CellAddress ToOffset(FormulaContext context)
+		{
+			return new CellAddress(
+				_rowAddressIsRelative ? _row - context.OriginRowIndex : _row, _rowAddressIsRelative,
+				_columnAddressIsRelative ? (short)(_column - context.OriginColumnIndex) : _column, _columnAddressIsRelative);
+		}
+
 		#region Text
 
 		/// <summary>
@@ -137,6 +160,16 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 		internal bool HasRelativeAddresses
 		{
 			get { return _topLeftCellAddress.HasRelativeAddresses || _bottomRightCellAddress.HasRelativeAddresses; }
+		}
+
+		internal CellAddressRange ToAbsolute(FormulaContext context, bool relativeAddressesAreOffsets)
+		{
+			return new CellAddressRange(_topLeftCellAddress.ToAbsolute(context, relativeAddressesAreOffsets), _bottomRightCellAddress.ToAbsolute(context, relativeAddressesAreOffsets));
+		}
+
+		internal CellAddressRange ToOffset(FormulaContext context)
+		{
+			return new CellAddressRange(_topLeftCellAddress.ToOffset(context), _bottomRightCellAddress.ToOffset(context));
 		}
 	}
 

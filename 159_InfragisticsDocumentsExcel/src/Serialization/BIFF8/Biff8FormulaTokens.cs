@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.FormulaUtilities;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 
 namespace Infragistics.Documents.Excel.Serialization.BIFF8
@@ -19,17 +20,6 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         private static readonly string[] BinaryOperators = { null, null, null, "+", "-", "*", "/", "^", "&", "<", "<=", "=", ">=", ">", "<>" };
         private static readonly Dictionary<string, byte> UnaryOperators = new Dictionary<string, byte> { { "+", 0x12 }, { "-", 0x13 }, { "%", 0x14 } };
         private static readonly byte[] ErrorCodes = { 0x17, 0x0F, 0x07, 0x2A, 0x24, 0x00, 0x1D };
-
-        // The BIFF8 numbers of the functions this library calculates.
-        private static readonly Dictionary<string, ushort> FunctionNumbers = new Dictionary<string, ushort>(StringComparer.OrdinalIgnoreCase)
-        {
-            { "STDEV", 12 }, { "VAR", 46 }, { "DATE", 65 }, { "TIME", 66 }, { "DAY", 67 }, { "MONTH", 68 }, { "YEAR", 69 },
-            { "HOUR", 71 }, { "MINUTE", 72 }, { "SECOND", 73 }, { "TYPE", 86 }, { "ISNUMBER", 128 }, { "N", 131 },
-            { "DATEVALUE", 140 }, { "TIMEVALUE", 141 }, { "CLEAN", 162 }, { "FACT", 184 }, { "DAYS360", 220 },
-            { "MEDIAN", 227 }, { "INFO", 244 }, { "ERROR.TYPE", 261 }, { "BINOMDIST", 273 }, { "COMBIN", 276 },
-            { "CRITBINOM", 278 }, { "FISHER", 283 }, { "FISHERINV", 284 }, { "STANDARDIZE", 297 }, { "PERMUT", 299 },
-            { "SKEW", 322 }, { "RADIANS", 342 }, { "DEGREES", 343 },
-        };
 
         internal static byte GetErrorNumber(ExcelCalcErrorCode code)
         {
@@ -100,12 +90,12 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                         writer.Write(token.IsUnary ? UnaryOperators[token.Text] : (byte)Array.IndexOf(BinaryOperators, token.Text));
                         break;
                     case FormulaTokenType.Function:
-                        ushort number;
-                        if (!FunctionNumbers.TryGetValue(token.Text, out number))
+                        Function function = Function.GetFunction(token.Text);
+                        if (function == null || function.IsAddIn)
                             throw new NotSupportedException(Utilities.GetString("LE_NotSupportedException_FunctionNotInFormat", token.Text));
                         writer.Write(PtgFuncVar);
                         writer.Write((byte)token.ArgumentCount);
-                        writer.Write(number);
+                        writer.Write((ushort)function.ID);
                         break;
                 }
             }
@@ -179,16 +169,13 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 {
                     // ptgFunc holds a function of fixed argument count: the count is not stored.
                     token.Type = FormulaTokenType.Function;
-                    token.ArgumentCount = baseCode == 0x22 ? reader.ReadByte() & 0x7F : -1;
-                    ushort number = (ushort)(reader.ReadUInt16() & 0x7FFF);
-                    token.Text = null;
-                    foreach (KeyValuePair<string, ushort> pair in FunctionNumbers)
-                    {
-                        if (pair.Value == number)
-                            token.Text = pair.Key;
-                    }
-                    if (token.Text == null || token.ArgumentCount < 0)
+                    int argumentCount = baseCode == 0x22 ? reader.ReadByte() & 0x7F : -1;
+                    int number = reader.ReadUInt16() & 0x7FFF;
+                    Function function = Function.GetFunction(number);
+                    if (function == null)
                         throw new NotSupportedException(Utilities.GetString("LE_NotSupportedException_FunctionNotInFormat", number));
+                    token.Text = function.Name;
+                    token.ArgumentCount = argumentCount < 0 ? function.MinParams : argumentCount;
                 }
                 else if (baseCode == PtgRef || baseCode == PtgRef3d)
                 {

@@ -118,6 +118,26 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.CalcEngine
 		{
 		}
 
+		/// <summary>
+		/// Puts the formula in the reference. Where addToCalcNetwork is true the workbook's
+		/// formulas are calculated again (not while loading); where calculateNow is true this
+		/// one at once.
+		/// </summary>
+		internal void SetFormula(SingleTargetFormula formula, bool calculateNow, bool addToCalcNetwork, bool isLoading)
+		{
+			this.SetFormula(formula);
+
+			Workbook workbook = this.Workbook;
+			if (workbook == null || formula == null)
+				return;
+
+			if (addToCalcNetwork && isLoading == false)
+				workbook.CalcEngine.DirtyAllFormulas();
+
+			if (calculateNow)
+				formula.Evaluate(workbook);
+		}
+
 		/// <summary>Stores the calculated value where the reference owns a formula.</summary>
 		internal void SetValueInternal(ExcelCalcValue value)
 		{

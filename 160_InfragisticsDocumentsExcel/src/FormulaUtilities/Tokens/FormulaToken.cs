@@ -18,6 +18,17 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
     }
 
     /// <summary>
+    /// What an operand token gives: a reference to cells, their value, or an array of values (the
+    /// class bits of the BIFF8 operand codes).
+    /// </summary>
+    internal enum TokenClass
+    {
+        Reference,
+        Value,
+        Array,
+    }
+
+    /// <summary>
     /// One token of a formula in evaluation (postfix) order, as both file formats store it: an
     /// operand, an operator, a function call with its argument count, or parentheses around the
     /// operand before it.
@@ -47,6 +58,12 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
         internal virtual FormulaToken Clone()
         {
             return (FormulaToken)this.MemberwiseClone();
+        }
+
+        /// <summary>Calls the visitor's method for the kind of the token.</summary>
+        internal virtual TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor)
+        {
+            return visitor.DefaultVisit(this);
         }
 
         /// <summary>
@@ -128,17 +145,46 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
     /// <summary>
     /// A token that refers to cells: one cell or an area, on the formula's own sheet or, when it
     /// names a sheet, on that sheet. <see cref="WorksheetReference"/> is the named sheet once the
-    /// formula is connected to its workbook.
+    /// formula is connected to its workbook. In the offset forms (the N tokens of shared formulas)
+    /// the relative rows and columns are offsets from the cell the formula is in.
     /// </summary>
     internal abstract class ReferenceToken : FormulaToken
     {
         private Infragistics.Documents.Excel.FormulaUtilities.WorksheetReference worksheetReference;
+
+        internal TokenClass TokenClass = TokenClass.Reference;
+
+        protected ReferenceToken()
+        {
+        }
+
+        protected ReferenceToken(Infragistics.Documents.Excel.FormulaUtilities.WorksheetReference worksheet, CellAddress first, CellAddress second, TokenClass tokenClass)
+        {
+            this.Type = second == null ? FormulaTokenType.Reference : FormulaTokenType.Area;
+            this.worksheetReference = worksheet;
+            this.SheetName = worksheet != null ? worksheet.Name : null;
+            this.TokenClass = tokenClass;
+            this.Row = first.Row;
+            this.Column = first.Column;
+            this.RowAbsolute = first.RowAddressIsRelative == false;
+            this.ColumnAbsolute = first.ColumnAddressIsRelative == false;
+            if (second != null)
+            {
+                this.Row2 = second.Row;
+                this.Column2 = second.Column;
+                this.Row2Absolute = second.RowAddressIsRelative == false;
+                this.Column2Absolute = second.ColumnAddressIsRelative == false;
+            }
+        }
 
         internal Infragistics.Documents.Excel.FormulaUtilities.WorksheetReference WorksheetReference
         {
             get { return this.worksheetReference; }
             set { this.worksheetReference = value; }
         }
+
+        /// <summary>True in the offset forms: relative parts are offsets from the formula's cell.</summary>
+        internal virtual bool AreRelativeAddressesOffsets { get { return false; } }
 
         internal bool IsArea { get { return this.Type == FormulaTokenType.Area; } }
 
@@ -147,12 +193,18 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
         internal short FirstColumn { get { return System.Math.Min(this.Column, this.IsArea ? this.Column2 : this.Column); } }
         internal short LastColumn { get { return System.Math.Max(this.Column, this.IsArea ? this.Column2 : this.Column); } }
 
+        /// <summary>The cell of a cell token, the first corner of an area.</summary>
+        internal CellAddress CellAddress
+        {
+            get { return new CellAddress(this.Row, this.RowAbsolute == false, this.Column, this.ColumnAbsolute == false); }
+        }
+
         /// <summary>The cells the token refers to, corner to corner.</summary>
         internal CellAddressRange CellAddressRange
         {
             get
             {
-                CellAddress first = new CellAddress(this.Row, this.RowAbsolute == false, this.Column, this.ColumnAbsolute == false);
+                CellAddress first = this.CellAddress;
                 CellAddress second = this.IsArea
                     ? new CellAddress(this.Row2, this.Row2Absolute == false, this.Column2, this.Column2Absolute == false)
                     : first;
@@ -162,14 +214,132 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
     }
 
     /// <summary>A cell on the formula's own sheet.</summary>
-    internal sealed class RefToken : ReferenceToken { }
+    internal sealed class RefToken : ReferenceToken
+    {
+        internal RefToken() { }
+        internal RefToken(CellAddress address, TokenClass tokenClass) : base(null, address, null, tokenClass) { }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitRefToken(this); }
+    }
 
     /// <summary>An area on the formula's own sheet.</summary>
-    internal sealed class AreaToken : ReferenceToken { }
+    internal sealed class AreaToken : ReferenceToken
+    {
+        internal AreaToken() { }
+        internal AreaToken(CellAddressRange range, TokenClass tokenClass) : base(null, range.TopLeftCellAddress, range.BottomRightCellAddress, tokenClass) { }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitAreaToken(this); }
+    }
 
     /// <summary>A cell on a named sheet.</summary>
-    internal sealed class Ref3DToken : ReferenceToken { }
+    internal sealed class Ref3DToken : ReferenceToken
+    {
+        internal Ref3DToken() { }
+        internal Ref3DToken(WorksheetReference worksheet, CellAddress address, TokenClass tokenClass) : base(worksheet, address, null, tokenClass) { }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitRef3DToken(this); }
+    }
 
     /// <summary>An area on a named sheet.</summary>
-    internal sealed class Area3DToken : ReferenceToken { }
+    internal sealed class Area3DToken : ReferenceToken
+    {
+        internal Area3DToken() { }
+        internal Area3DToken(WorksheetReference worksheet, CellAddressRange range, TokenClass tokenClass) : base(worksheet, range.TopLeftCellAddress, range.BottomRightCellAddress, tokenClass) { }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitArea3DToken(this); }
+    }
+
+    /// <summary>A cell of the formula's own sheet, its relative parts as offsets.</summary>
+    internal sealed class RefNToken : ReferenceToken
+    {
+        internal RefNToken(CellAddress address, TokenClass tokenClass) : base(null, address, null, tokenClass) { }
+        internal override bool AreRelativeAddressesOffsets { get { return true; } }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitRefNToken(this); }
+    }
+
+    /// <summary>An area of the formula's own sheet, its relative parts as offsets.</summary>
+    internal sealed class AreaNToken : ReferenceToken
+    {
+        internal AreaNToken(CellAddressRange range, TokenClass tokenClass) : base(null, range.TopLeftCellAddress, range.BottomRightCellAddress, tokenClass) { }
+        internal override bool AreRelativeAddressesOffsets { get { return true; } }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitAreaNToken(this); }
+    }
+
+    /// <summary>A cell of a named sheet, its relative parts as offsets.</summary>
+    internal sealed class Ref3DNToken : ReferenceToken
+    {
+        internal Ref3DNToken(WorksheetReference worksheet, CellAddress address, TokenClass tokenClass) : base(worksheet, address, null, tokenClass) { }
+        internal override bool AreRelativeAddressesOffsets { get { return true; } }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitRef3DNToken(this); }
+    }
+
+    /// <summary>An area of a named sheet, its relative parts as offsets.</summary>
+    internal sealed class Area3DNToken : ReferenceToken
+    {
+        internal Area3DNToken(WorksheetReference worksheet, CellAddressRange range, TokenClass tokenClass) : base(worksheet, range.TopLeftCellAddress, range.BottomRightCellAddress, tokenClass) { }
+        internal override bool AreRelativeAddressesOffsets { get { return true; } }
+        internal override TResult Accept<TResult>(FormulaTokenVisitor<TResult> visitor) { return visitor.VisitArea3DNToken(this); }
+    }
+
+    /// <summary>
+    /// Goes over tokens by their kind: each Visit method falls back to <see cref="DefaultVisit"/>.
+    /// A visitor works in the context of the formula whose tokens it visits.
+    /// </summary>
+    internal abstract class FormulaTokenVisitor<TResult>
+    {
+        internal FormulaContext Context { get; set; }
+
+        /// <summary>Lets go of the formula the visitor worked for.</summary>
+        internal void Reset()
+        {
+            this.Context = null;
+        }
+
+        public abstract TResult DefaultVisit(FormulaToken token);
+
+        public virtual TResult VisitRefToken(RefToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitAreaToken(AreaToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitRef3DToken(Ref3DToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitArea3DToken(Area3DToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitRefNToken(RefNToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitAreaNToken(AreaNToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitRef3DNToken(Ref3DNToken token) { return this.DefaultVisit(token); }
+        public virtual TResult VisitArea3DNToken(Area3DNToken token) { return this.DefaultVisit(token); }
+    }
+
+    /// <summary>Gives a copy of each token, so that a formula built from another shares no token with it.</summary>
+    internal sealed class CloneTokenVisitor : FormulaTokenVisitor<FormulaToken>
+    {
+        internal static readonly CloneTokenVisitor Instance = new CloneTokenVisitor();
+
+        public override FormulaToken DefaultVisit(FormulaToken token)
+        {
+            return token.Clone();
+        }
+    }
+}
+
+namespace Infragistics.Documents.Excel.FormulaUtilities
+{
+    /// <summary>
+    /// The formula whose tokens are worked on, with its workbook, its worksheet and the cell its
+    /// relative references are written for.
+    /// </summary>
+    internal sealed class FormulaContext
+    {
+        internal FormulaContext(Workbook workbook, SingleTargetFormula formula)
+        {
+            this.Workbook = workbook;
+            this.Formula = formula;
+            this.Worksheet = formula.Sheet as Worksheet;
+            this.OriginRowIndex = formula.OriginRowIndex;
+            this.OriginColumnIndex = formula.OriginColumnIndex;
+        }
+
+        internal Workbook Workbook { get; private set; }
+
+        internal Formula Formula { get; private set; }
+
+        internal Worksheet Worksheet { get; private set; }
+
+        internal int OriginRowIndex { get; private set; }
+
+        internal short OriginColumnIndex { get; private set; }
+    }
 }
