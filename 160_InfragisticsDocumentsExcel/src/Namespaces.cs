@@ -41,3 +41,6 @@ namespace Infragistics.Documents.Excel.Serialization.Excel1997_2003.Serializers 
 namespace Infragistics.Documents.Excel.Serialization.Xlsx.SpreadsheetML { }
 namespace Infragistics.Documents.Excel.Serialization.DXF { }
 namespace Infragistics.Documents.Core.Serialization.OpenXml { }
+namespace Infragistics.Documents.Excel.CalcEngine.FormulaParsing { }
+namespace Infragistics.Documents.Excel.Serialization.BIFF8.FormulaObjects { }
+namespace Infragistics.Documents.Excel.Serialization.OpenXml.Workbook { }

@@ -19,7 +19,25 @@ namespace Infragistics.Documents.Excel
 	/// <summary>A workbook that formulas refer to, its sheets by index.</summary>
 	internal abstract class WorkbookReferenceBase
 	{
-		internal abstract FormulaUtilities.WorksheetReference GetWorksheetReference(int worksheetIndex);
+		/// <summary>The name of the sheet of the index; null where the workbook has none.</summary>
+		internal abstract string GetWorksheetName(int worksheetIndex);
+
+		/// <summary>The sheet of the index as formulas refer to it.</summary>
+		internal virtual WorksheetReferenceSingle GetWorksheetReference(int worksheetIndex)
+		{
+			return new WorksheetReferenceSingle(this, worksheetIndex);
+		}
+
+		/// <summary>The sheets from the first to the last as one reference.</summary>
+		internal WorksheetReference GetMultiSheetReference(WorksheetReferenceSingle firstReference, WorksheetReferenceSingle lastReference)
+		{
+			return new WorksheetReferenceMulti(firstReference, lastReference);
+		}
+
+		internal virtual Worksheet GetWorksheet(int worksheetIndex)
+		{
+			return null;
+		}
 	}
 
 	/// <summary>The formulas' own workbook.</summary>
@@ -32,10 +50,134 @@ namespace Infragistics.Documents.Excel
 			_workbook = workbook;
 		}
 
-		internal override FormulaUtilities.WorksheetReference GetWorksheetReference(int worksheetIndex)
+		internal override string GetWorksheetName(int worksheetIndex)
 		{
-			return new FormulaUtilities.WorksheetReferenceLocal(_workbook.Worksheets[worksheetIndex]);
+			Worksheet worksheet = this.GetWorksheet(worksheetIndex);
+			return worksheet != null ? worksheet.Name : null;
 		}
+
+		internal override Worksheet GetWorksheet(int worksheetIndex)
+		{
+			return worksheetIndex >= 0 && worksheetIndex < _workbook.Worksheets.Count ? _workbook.Worksheets[worksheetIndex] : null;
+		}
+	}
+
+	/// <summary>
+	/// Another workbook that formulas refer to, by its file name and the names of its sheets: its
+	/// cells are not read, so references to it give #REF!.
+	/// </summary>
+	internal sealed class ExternalWorkbookReference : WorkbookReferenceBase
+	{
+		private readonly string _fileName;
+		private readonly System.Collections.Generic.IList<string> _sheetNames;
+
+		internal ExternalWorkbookReference(string fileName, System.Collections.Generic.IList<string> sheetNames)
+		{
+			_fileName = fileName;
+			_sheetNames = sheetNames;
+		}
+
+		internal override string GetWorksheetName(int worksheetIndex)
+		{
+			string sheetName = worksheetIndex >= 0 && worksheetIndex < _sheetNames.Count ? _sheetNames[worksheetIndex] : string.Empty;
+			return "[" + _fileName + "]" + sheetName;
+		}
+	}
+
+	/// <summary>The sheet a formula reference names, once the formula is connected to its workbook.</summary>
+	internal abstract class WorksheetReference
+	{
+		internal abstract string Name { get; }
+
+		/// <summary>The worksheet, or null where the named sheet is not in the workbook.</summary>
+		internal virtual Worksheet Worksheet { get { return null; } }
+
+		/// <summary>The workbook the sheet is in; null where it is in none.</summary>
+		internal abstract WorkbookReferenceBase WorkbookReference { get; }
+
+		internal abstract int FirstWorksheetIndex { get; }
+
+		internal virtual int LastWorksheetIndex { get { return this.FirstWorksheetIndex; } }
+	}
+
+	/// <summary>One sheet of a workbook, by its index.</summary>
+	internal class WorksheetReferenceSingle : WorksheetReference
+	{
+		private readonly WorkbookReferenceBase _workbookReference;
+		private readonly int _worksheetIndex;
+
+		internal WorksheetReferenceSingle(WorkbookReferenceBase workbookReference, int worksheetIndex)
+		{
+			_workbookReference = workbookReference;
+			_worksheetIndex = worksheetIndex;
+		}
+
+		internal override string Name { get { return _workbookReference.GetWorksheetName(_worksheetIndex); } }
+
+		internal override Worksheet Worksheet { get { return _workbookReference.GetWorksheet(_worksheetIndex); } }
+
+		internal override WorkbookReferenceBase WorkbookReference { get { return _workbookReference; } }
+
+		internal override int FirstWorksheetIndex { get { return _worksheetIndex; } }
+	}
+
+	/// <summary>A sheet of the formula's own workbook.</summary>
+	internal sealed class WorksheetReferenceLocal : WorksheetReferenceSingle
+	{
+		private readonly Worksheet _worksheet;
+
+		internal WorksheetReferenceLocal(Worksheet worksheet)
+			: base(worksheet.Workbook.CurrentWorkbookReference, worksheet.Index)
+		{
+			_worksheet = worksheet;
+		}
+
+		internal override string Name { get { return _worksheet.Name; } }
+
+		internal override Worksheet Worksheet { get { return _worksheet; } }
+
+		internal override int FirstWorksheetIndex { get { return _worksheet.Index; } }
+	}
+
+	/// <summary>The sheets from one to another of a workbook, as "Sheet1:Sheet3" names them.</summary>
+	internal sealed class WorksheetReferenceMulti : WorksheetReference
+	{
+		private readonly WorksheetReferenceSingle _first;
+		private readonly WorksheetReferenceSingle _last;
+
+		internal WorksheetReferenceMulti(WorksheetReferenceSingle first, WorksheetReferenceSingle last)
+		{
+			_first = first;
+			_last = last;
+		}
+
+		internal override string Name { get { return _first.Name + ":" + _last.Name; } }
+
+		internal override WorkbookReferenceBase WorkbookReference { get { return _first.WorkbookReference; } }
+
+		internal override int FirstWorksheetIndex { get { return _first.FirstWorksheetIndex; } }
+
+		internal override int LastWorksheetIndex { get { return _last.FirstWorksheetIndex; } }
+	}
+
+	/// <summary>A sheet name that no sheet of the workbook has (such as a removed sheet's).</summary>
+	internal sealed class WorksheetReferenceSingleUnconnected : WorksheetReference
+	{
+		// The sheet index files give a reference to a sheet that is not there.
+		private const int DeletedWorksheetIndex = -2;
+
+		private readonly string _name;
+
+		internal WorksheetReferenceSingleUnconnected(string name)
+		{
+			_name = name;
+		}
+
+		internal override string Name { get { return _name; } }
+
+		internal override WorkbookReferenceBase WorkbookReference { get { return null; } }
+
+		internal override int FirstWorksheetIndex { get { return DeletedWorksheetIndex; } }
 	}
 }
 

@@ -29,6 +29,17 @@ namespace Infragistics.Documents.Core
 
 		internal bool IsCompleted { get { return this.isCompleted; } }
 
+		/// <summary>Work that runs this work, then the next.</summary>
+		internal WorkItem Then(Action next)
+		{
+			WorkItem first = this;
+			return new WorkItem(() =>
+			{
+				first.Run();
+				next();
+			});
+		}
+
 		/// <summary>Runs the work once; later calls do nothing.</summary>
 		internal void Run()
 		{
@@ -41,6 +52,15 @@ namespace Infragistics.Documents.Core
 				pending();
 
 			this.isCompleted = true;
+		}
+	}
+
+	/// <summary>Chooses between pieces of work; a piece may give no work (null).</summary>
+	internal static class Async
+	{
+		internal static WorkItem If(bool condition, Func<WorkItem> whenTrue, Func<WorkItem> whenFalse)
+		{
+			return condition ? whenTrue() : whenFalse();
 		}
 	}
 

@@ -52,6 +52,8 @@ namespace Infragistics.Documents.Excel
 		private readonly WorkbookProtection protection;
 		private readonly DocumentProperties documentProperties;
 		private readonly WorkbookPasswordInfo openPasswordInfo = new WorkbookPasswordInfo();
+		private CurrentWorkbookReference currentWorkbookReference;
+		private double maxChangeInIteration = 0.001;
 
 		private WorkbookFormat currentFormat;
 		private CellReferenceMode cellReferenceMode = CellReferenceMode.A1;
@@ -181,7 +183,22 @@ namespace Infragistics.Documents.Excel
 		internal ExcelCalcEngine CalcEngine { get { return this.calcEngine; } }
 
 		/// <summary>The workbook itself as formulas refer to it.</summary>
-		internal CurrentWorkbookReference CurrentWorkbookReference { get { return new CurrentWorkbookReference(this); } }
+		internal CurrentWorkbookReference CurrentWorkbookReference
+		{
+			get
+			{
+				if (this.currentWorkbookReference == null)
+					this.currentWorkbookReference = new CurrentWorkbookReference(this);
+				return this.currentWorkbookReference;
+			}
+		}
+
+		/// <summary>The largest change between two rounds of an iterative calculation.</summary>
+		public double MaxChangeInIteration
+		{
+			get { return this.maxChangeInIteration; }
+			set { this.maxChangeInIteration = value; }
+		}
 
 		internal WorksheetCellFormatCollection CellFormats { get { return this.cellFormats; } }
 

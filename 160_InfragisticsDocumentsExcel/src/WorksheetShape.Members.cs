@@ -487,6 +487,17 @@ namespace Infragistics.Documents.Excel
 			return chart;
 		}
 
+		/// <summary>Removes the shapes a loaded file left without cells to stand on.</summary>
+		internal void RemoveInvalidShapes()
+		{
+			for (int i = _shapes.Count - 1; i >= 0; i--)
+			{
+				WorksheetShape shape = _shapes[i];
+				if (shape.TopLeftCornerCellInternal.IsValid == false || shape.BottomRightCornerCellInternal.IsValid == false)
+					this.Remove(shape);
+			}
+		}
+
 		public bool Remove(WorksheetShape shape)
 		{
 			if (_shapes.Remove(shape) == false)

@@ -98,5 +98,19 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal("Société Générale", loaded.Company);
             Assert.Null(loaded.Subject);
         }
+
+        [Fact]
+        public void XlsKeepsIterationDeltaAndDefaultColumnWidth()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            workbook.MaxChangeInIteration = 0.05;
+            workbook.Worksheets["Data"].SetDefaultColumnWidth(12, WorksheetColumnWidthUnit.CharacterPaddingExcluded);
+
+            Workbook loaded = SaveAndLoad(workbook);
+
+            Assert.Equal(0.05, loaded.MaxChangeInIteration);
+            // The file keeps whole characters; the loaded width is laid out on whole 8 pixels, as Excel does.
+            Assert.Equal(12, (int)loaded.Worksheets["Data"].GetDefaultColumnWidth(WorksheetColumnWidthUnit.CharacterPaddingExcluded));
+        }
     }
 }

@@ -172,41 +172,4 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 			return new CellAddressRange(_topLeftCellAddress.ToOffset(context), _bottomRightCellAddress.ToOffset(context));
 		}
 	}
-
-	/// <summary>The sheet a formula reference names, once the formula is connected to its workbook.</summary>
-	internal abstract class WorksheetReference
-	{
-		internal abstract string Name { get; }
-
-		/// <summary>The worksheet, or null where the named sheet is not in the workbook.</summary>
-		internal virtual Worksheet Worksheet { get { return null; } }
-	}
-
-	/// <summary>A sheet of the formula's own workbook.</summary>
-	internal sealed class WorksheetReferenceLocal : WorksheetReference
-	{
-		private readonly Worksheet _worksheet;
-
-		internal WorksheetReferenceLocal(Worksheet worksheet)
-		{
-			_worksheet = worksheet;
-		}
-
-		internal override string Name { get { return _worksheet.Name; } }
-
-		internal override Worksheet Worksheet { get { return _worksheet; } }
-	}
-
-	/// <summary>A sheet name that no sheet of the workbook has (such as a removed sheet's).</summary>
-	internal sealed class WorksheetReferenceSingleUnconnected : WorksheetReference
-	{
-		private readonly string _name;
-
-		internal WorksheetReferenceSingleUnconnected(string name)
-		{
-			_name = name;
-		}
-
-		internal override string Name { get { return _name; } }
-	}
 }

@@ -119,4 +119,42 @@ namespace Infragistics.Documents.Excel.Serialization
 		/// <summary>The fonts written, by their index in the file.</summary>
 		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
 	}
+
+	/// <summary>
+	/// What a writer works out once about a worksheet: the range of its cells, its first row and
+	/// column and those one past its last ("the undefined tail"), all zero for an empty sheet.
+	/// </summary>
+	internal sealed class WorksheetSerializationCache
+	{
+		internal WorksheetSerializationCache(Worksheet worksheet, WorkbookSaveFilter filter)
+		{
+			int firstRow = int.MaxValue, lastRow = -1, firstColumn = int.MaxValue, lastColumn = -1;
+			foreach (WorksheetRow row in filter.GetRows(worksheet, false))
+			{
+				foreach (short column in row.PopulatedColumnIndexes)
+				{
+					firstRow = Math.Min(firstRow, row.Index);
+					lastRow = Math.Max(lastRow, row.Index);
+					firstColumn = Math.Min(firstColumn, column);
+					lastColumn = Math.Max(lastColumn, column);
+				}
+			}
+
+			if (lastRow < 0)
+				return;
+
+			this.FirstRow = (uint)firstRow;
+			this.FirstRowInUndefinedTail = (uint)(lastRow + 1);
+			this.FirstColumn = (ushort)firstColumn;
+			this.FirstColumnInUndefinedTail = (ushort)(lastColumn + 1);
+		}
+
+		internal uint FirstRow { get; private set; }
+
+		internal uint FirstRowInUndefinedTail { get; private set; }
+
+		internal ushort FirstColumn { get; private set; }
+
+		internal ushort FirstColumnInUndefinedTail { get; private set; }
+	}
 }

@@ -10,6 +10,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
     {
         FORMULA = 0x0006,
         EOF = 0x000A,
+        DELTA = 0x0010,
         PROTECT = 0x0012,
         PASSWORD = 0x0013,
         EXTERNSHEET = 0x0017,
@@ -18,7 +19,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         FONT = 0x0031,
         CONTINUE = 0x003C,
         WINDOW1 = 0x003D,
+        BACKUP = 0x0040,
         CODEPAGE = 0x0042,
+        DEFCOLWIDTH = 0x0055,
         BOUNDSHEET = 0x0085,
         MULRK = 0x00BD,
         XF = 0x00E0,
@@ -32,7 +35,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         WINDOW2 = 0x023E,
         RK = 0x027E,
         STYLE = 0x0293,
+        DSF = 0x0161,
         SUPBOOK = 0x01AE,
+        EXCEL9FILE = 0x01C0,
         BOF = 0x0809,
     }
 
@@ -72,12 +77,14 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
         internal byte ReadByte() { return this.reader.ReadByte(); }
         internal ushort ReadUInt16() { return this.reader.ReadUInt16(); }
+        internal short ReadInt16() { return this.reader.ReadInt16(); }
         internal uint ReadUInt32() { return this.reader.ReadUInt32(); }
         internal double ReadDouble() { return this.reader.ReadDouble(); }
         internal byte[] ReadBytes(int count) { return this.reader.ReadBytes(count); }
 
         internal void Write(byte value) { this.writer.Write(value); }
         internal void Write(ushort value) { this.writer.Write(value); }
+        internal void Write(short value) { this.writer.Write(value); }
         internal void Write(uint value) { this.writer.Write(value); }
         internal void Write(double value) { this.writer.Write(value); }
         internal void Write(byte[] value) { this.writer.Write(value); }

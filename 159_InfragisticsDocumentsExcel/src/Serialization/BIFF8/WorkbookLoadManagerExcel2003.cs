@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.Serialization.BIFF8;
+using Infragistics.Documents.Core;
 using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
 using Infragistics.Documents.Core.StructuredStorage;
 using Infragistics.Documents.Core.StructuredStorage.FileTypes;
 
@@ -18,8 +21,15 @@ namespace Infragistics.Documents.Excel.Serialization
     {
         private readonly BinaryReader input;
         private readonly List<string> sharedStrings = new List<string>();
-        private readonly List<ushort> sheetReferences = new List<ushort>();
         private readonly List<KeyValuePair<string, uint>> sheets = new List<KeyValuePair<string, uint>>();
+        // The names of all the file's sheets, by their index in the file, which references use.
+        private readonly List<string> sheetNamesInFile = new List<string>();
+        private readonly ContextStack contextStack = new ContextStack();
+        private readonly List<WorkbookReferenceBase> workbookReferences = new List<WorkbookReferenceBase>();
+        private readonly List<WorksheetReference> worksheetReferences = new List<WorksheetReference>();
+        private readonly Dictionary<WorksheetCellAddress, Formula> sharedFormulasInCurrentWorksheet = new Dictionary<WorksheetCellAddress, Formula>();
+        private readonly Dictionary<WorksheetCellAddress, ExcelCalcValue> pendingSharedFormulaRoots = new Dictionary<WorksheetCellAddress, ExcelCalcValue>();
+        private Biff8RecordStream currentRecordStream;
 
         // The password hash of the PASSWORD record and the locks of PROTECT and WINDOWPROTECT.
         private ushort passwordHash;
@@ -51,14 +61,38 @@ namespace Infragistics.Documents.Excel.Serialization
             new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream)).Load();
         }
 
-        private Workbook Load()
+        #region Record context
+
+        /// <summary>The record being loaded.</summary>
+        internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
+
+        /// <summary>The workbook while its globals are read; a worksheet, on its rows and display options, while it is read.</summary>
+        internal ContextStack ContextStack { get { return this.contextStack; } }
+
+        /// <summary>The workbooks that the sheet references name (SUPBOOK records), in file order.</summary>
+        internal List<WorkbookReferenceBase> WorkbookReferences { get { return this.workbookReferences; } }
+
+        /// <summary>The sheet references that formulas name by index (the EXTERNSHEET record).</summary>
+        internal List<WorksheetReference> WorksheetReferences { get { return this.worksheetReferences; } }
+
+        /// <summary>The index of the worksheet read next.</summary>
+        internal int NextWorksheetIndex { get; set; }
+
+        /// <summary>The shared formulas of the worksheet being read, by the cell they were written for.</summary>
+        internal Dictionary<WorksheetCellAddress, Formula> SharedFormulasInCurrentWorksheet { get { return this.sharedFormulasInCurrentWorksheet; } }
+
+        /// <summary>Cells of the worksheet being read whose formula is given by a later record, with their last results.</summary>
+        internal Dictionary<WorksheetCellAddress, ExcelCalcValue> PendingSharedFormulaRoots { get { return this.pendingSharedFormulaRoots; } }
+
+        /// <summary>Work that ends once the globals' formats are read: they are read in order, so it is done.</summary>
+        internal WorkItem VerifyFormatsLoaded()
         {
-            Biff8RecordStream bof = Biff8RecordStream.Read(this.input);
-            if (bof.RecordType != BIFF8RecordType.BOF || bof.ReadUInt16() != 0x0600)
-                throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
+            return WorkItem.Completed;
+        }
 
-            this.ReadGlobals();
-
+        /// <summary>Applies what the globals said about the workbook as a whole: its protection.</summary>
+        internal void OnAfterLoadGlobalSettings()
+        {
             if (this.lockStructure || this.lockWindows)
             {
                 WorkbookProtection protection = this.Workbook.Protection;
@@ -68,6 +102,34 @@ namespace Infragistics.Documents.Excel.Serialization
                     protection.PasswordInfo.PendingValidationInfo = ProtectionValidationInfo.Create(this.passwordHash);
                 protection.PasswordInfo.InitializeIsProtected(true);
             }
+        }
+
+        /// <summary>
+        /// Loads the record through its record class, where this library has one; false where it
+        /// has none.
+        /// </summary>
+        private bool LoadRecord(Biff8RecordStream recordStream)
+        {
+            Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(recordStream.RecordType);
+            if (record == null)
+                return false;
+
+            this.currentRecordStream = recordStream;
+            WorkItemScheduler.Synchronous().Execute(record.LoadAsync(this));
+            this.currentRecordStream = null;
+            return true;
+        }
+
+        #endregion // Record context
+
+        private Workbook Load()
+        {
+            Biff8RecordStream bof = Biff8RecordStream.Read(this.input);
+            if (bof.RecordType != BIFF8RecordType.BOF || bof.ReadUInt16() != 0x0600)
+                throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
+
+            this.contextStack.Push(this.Workbook);
+            this.ReadGlobals();
 
             // All sheets exist before any formula is read, so that references between them resolve.
             List<Worksheet> worksheets = new List<Worksheet>();
@@ -87,10 +149,15 @@ namespace Infragistics.Documents.Excel.Serialization
             while (true)
             {
                 Biff8RecordStream record = Biff8RecordStream.Read(this.input);
+                if (this.LoadRecord(record))
+                {
+                    if (record.RecordType == BIFF8RecordType.EOF)
+                        return;
+                    continue;
+                }
+
                 switch (record.RecordType)
                 {
-                    case BIFF8RecordType.EOF:
-                        return;
 
                     case BIFF8RecordType.PROTECT:
                         this.lockStructure = record.ReadUInt16() != 0;
@@ -115,6 +182,7 @@ namespace Infragistics.Documents.Excel.Serialization
                         byte sheetType = record.ReadByte();
                         string name = record.ReadUnicodeString(true);
                         // Only worksheets are read; chart and macro sheets are skipped.
+                        this.sheetNamesInFile.Add(name);
                         if (sheetType == 0)
                             this.sheets.Add(new KeyValuePair<string, uint>(name, offset));
                         break;
@@ -126,23 +194,46 @@ namespace Infragistics.Documents.Excel.Serialization
                             this.sharedStrings.Add(record.ReadUnicodeString());
                         break;
 
-                    case BIFF8RecordType.EXTERNSHEET:
-                        ushort references = record.ReadUInt16();
-                        for (int i = 0; i < references; i++)
-                        {
-                            record.ReadUInt16();
-                            this.sheetReferences.Add(record.ReadUInt16());
-                            record.ReadUInt16();
-                        }
+                    case BIFF8RecordType.SUPBOOK:
+                        this.workbookReferences.Add(ReadSupBook(record, this.Workbook));
                         break;
                 }
             }
         }
 
+        /// <summary>
+        /// The workbook a SUPBOOK record names: this one (0x0401 after the sheet count), or another
+        /// file with its sheet names. Add-in functions (0x3A01) stand in no sheet.
+        /// </summary>
+        private static WorkbookReferenceBase ReadSupBook(Biff8RecordStream record, Workbook workbook)
+        {
+            ushort sheetCount = record.ReadUInt16();
+            if (record.Length == 4)
+            {
+                ushort marker = record.ReadUInt16();
+                if (marker == 0x0401)
+                    return workbook.CurrentWorkbookReference;
+
+                return new ExternalWorkbookReference(string.Empty, new string[0]);
+            }
+
+            string fileName = record.ReadUnicodeString();
+            List<string> sheetNames = new List<string>();
+            for (int i = 0; i < sheetCount; i++)
+                sheetNames.Add(record.ReadUnicodeString());
+            return new ExternalWorkbookReference(fileName, sheetNames);
+        }
+
+        // References to this workbook name its sheets by their index in the file.
         private string GetReferencedSheetName(ushort referenceIndex)
         {
-            ushort sheetIndex = this.sheetReferences[referenceIndex];
-            return this.sheets[sheetIndex].Key;
+            WorksheetReference reference = this.worksheetReferences[referenceIndex];
+            if (reference.WorkbookReference == this.Workbook.CurrentWorkbookReference && reference.FirstWorksheetIndex == reference.LastWorksheetIndex)
+            {
+                int index = reference.FirstWorksheetIndex;
+                return index >= 0 && index < this.sheetNamesInFile.Count ? this.sheetNamesInFile[index] : null;
+            }
+            return reference.Name;
         }
 
         private void ReadWorksheet(Worksheet worksheet)
@@ -151,13 +242,21 @@ namespace Infragistics.Documents.Excel.Serialization
             if (bof.RecordType != BIFF8RecordType.BOF)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
+            this.contextStack.Push(worksheet.Rows);
+            this.contextStack.Push(worksheet.DisplayOptions);
+            this.contextStack.Push(worksheet);
+
             WorksheetRow pendingStringRow = null;
             short pendingStringColumn = 0;
             while (true)
             {
                 Biff8RecordStream record = Biff8RecordStream.Read(this.input);
-                if (record.RecordType == BIFF8RecordType.EOF)
-                    return;
+                if (this.LoadRecord(record))
+                {
+                    if (record.RecordType == BIFF8RecordType.EOF)
+                        return;
+                    continue;
+                }
 
                 if (record.RecordType == BIFF8RecordType.STRING)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.Serialization.BIFF8;
+using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
 using System.Linq;
 using Infragistics.Documents.Core.StructuredStorage;
 
@@ -24,6 +25,11 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly BinaryWriter output;
         private readonly WorkbookSaveFilter filter;
         private readonly List<Worksheet> worksheets;
+        private readonly ContextStack contextStack = new ContextStack();
+        private readonly List<WorkbookReferenceBase> workbookReferences = new List<WorkbookReferenceBase>();
+        private readonly List<WorksheetReference> worksheetReferences = new List<WorksheetReference>();
+        private readonly Dictionary<Worksheet, WorksheetSerializationCache> serializationCaches = new Dictionary<Worksheet, WorksheetSerializationCache>();
+        private Biff8RecordStream currentRecordStream;
 
         private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output, WorkbookSaveFilter filter)
             : base(workbook)
@@ -31,7 +37,48 @@ namespace Infragistics.Documents.Excel.Serialization
             this.output = output;
             this.filter = filter;
             this.worksheets = filter.GetSheets(workbook).OfType<Worksheet>().ToList();
+
+            // One sheet reference a saved worksheet, in order, for formulas that name a sheet.
+            this.workbookReferences.Add(workbook.CurrentWorkbookReference);
+            for (int i = 0; i < this.worksheets.Count; i++)
+                this.worksheetReferences.Add(workbook.CurrentWorkbookReference.GetWorksheetReference(i));
         }
+
+        #region Record context
+
+        /// <summary>The record being saved.</summary>
+        internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
+
+        /// <summary>The workbook while its globals are written, and the worksheet while it is written.</summary>
+        internal ContextStack ContextStack { get { return this.contextStack; } }
+
+        internal List<WorkbookReferenceBase> WorkbookReferences { get { return this.workbookReferences; } }
+
+        internal List<WorksheetReference> WorksheetReferences { get { return this.worksheetReferences; } }
+
+        /// <summary>What is worked out once about a worksheet for saving it: the range of its cells.</summary>
+        internal WorksheetSerializationCache GetSerializationCache(Worksheet worksheet)
+        {
+            WorksheetSerializationCache cache;
+            if (this.serializationCaches.TryGetValue(worksheet, out cache) == false)
+            {
+                cache = new WorksheetSerializationCache(worksheet, this.filter);
+                this.serializationCaches.Add(worksheet, cache);
+            }
+            return cache;
+        }
+
+        /// <summary>Writes the record of the type through its record class.</summary>
+        private void WriteRecord(BIFF8RecordType type)
+        {
+            Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(type);
+            this.currentRecordStream = new Biff8RecordStream(type);
+            record.Save(this);
+            this.currentRecordStream.WriteTo(this.output);
+            this.currentRecordStream = null;
+        }
+
+        #endregion // Record context
 
         /// <summary>Writes the workbook stream and the document properties' streams.</summary>
         internal static void Save(Workbook workbook, Stream stream, WorkbookSaveFilter filter)
@@ -48,14 +95,18 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private void Save()
         {
+            this.contextStack.Push(this.Workbook);
             this.WriteBof(0x0005);
             this.WriteRecord(BIFF8RecordType.CODEPAGE, r => r.Write((ushort)1200));
+            this.WriteRecord(BIFF8RecordType.DSF);
+            this.WriteRecord(BIFF8RecordType.EXCEL9FILE);
             this.WriteRecord(BIFF8RecordType.WINDOW1, r =>
             {
                 foreach (ushort value in new ushort[] { 0, 0, 0x4000, 0x2000, 0x0038, 0, 0, 1, 600 })
                     r.Write(value);
             });
             this.WriteProtection();
+            this.WriteRecord(BIFF8RecordType.BACKUP);
             this.WriteRecord(BIFF8RecordType.DATEMODE, r => r.Write((ushort)(this.Workbook.DateSystem == DateSystem.From1904 ? 1 : 0)));
 
             // BIFF8 readers expect four fonts (the fifth index is never used).
@@ -104,24 +155,15 @@ namespace Infragistics.Documents.Excel.Serialization
                 });
             }
 
-            // One sheet reference a worksheet, in order, for formulas that name a sheet.
             int sheetCount = this.worksheets.Count;
             this.WriteRecord(BIFF8RecordType.SUPBOOK, r =>
             {
                 r.Write((ushort)sheetCount);
                 r.Write((ushort)0x0401);
             });
-            this.WriteRecord(BIFF8RecordType.EXTERNSHEET, r =>
-            {
-                r.Write((ushort)sheetCount);
-                for (int i = 0; i < sheetCount; i++)
-                {
-                    r.Write((ushort)0);
-                    r.Write((ushort)i);
-                    r.Write((ushort)i);
-                }
-            });
-            this.WriteRecord(BIFF8RecordType.EOF, r => { });
+            this.WriteRecord(BIFF8RecordType.EXTERNSHEET);
+            this.WriteRecord(BIFF8RecordType.EOF);
+            this.contextStack.Pop();
 
             for (int i = 0; i < sheetCount; i++)
             {
@@ -163,28 +205,18 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private void WriteWorksheet(Worksheet worksheet)
         {
-            int firstRow = int.MaxValue, lastRow = -1, firstColumn = int.MaxValue, lastColumn = -1;
+            this.contextStack.Push(worksheet);
+            this.WriteBof(0x0010);
+            this.WriteRecord(BIFF8RecordType.DELTA);
+            this.WriteRecord(BIFF8RecordType.DEFCOLWIDTH);
+            this.WriteRecord(BIFF8RecordType.DIMENSIONS);
+
             foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
             {
                 foreach (short column in row.PopulatedColumnIndexes)
-                {
-                    firstRow = Math.Min(firstRow, row.Index);
-                    lastRow = Math.Max(lastRow, row.Index);
-                    firstColumn = Math.Min(firstColumn, column);
-                    lastColumn = Math.Max(lastColumn, column);
-                }
+                    this.WriteCell(row, column);
             }
 
-            this.WriteBof(0x0010);
-            // The used range's ends are one past the last used row and column.
-            this.WriteRecord(BIFF8RecordType.DIMENSIONS, r =>
-            {
-                r.Write((uint)(lastRow < 0 ? 0 : firstRow));
-                r.Write((uint)(lastRow + 1));
-                r.Write((ushort)(lastColumn < 0 ? 0 : firstColumn));
-                r.Write((ushort)(lastColumn + 1));
-                r.Write((ushort)0);
-            });
             this.WriteRecord(BIFF8RecordType.WINDOW2, r =>
             {
                 r.Write((ushort)(this.worksheets.IndexOf(worksheet) == 0 ? 0x06B6 : 0x00B6));
@@ -195,13 +227,8 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((ushort)0);
                 r.Write((uint)0);
             });
-
-            foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
-            {
-                foreach (short column in row.PopulatedColumnIndexes)
-                    this.WriteCell(row, column);
-            }
-            this.WriteRecord(BIFF8RecordType.EOF, r => { });
+            this.WriteRecord(BIFF8RecordType.EOF);
+            this.contextStack.Pop();
         }
 
         private void WriteCell(WorksheetRow row, short column)
@@ -296,12 +323,13 @@ namespace Infragistics.Documents.Excel.Serialization
             r.Write((ushort)0xFFFF);
         }
 
+        // The index of the sheet's reference: the references stand for the saved worksheets in order.
         private ushort GetSheetReferenceIndex(string sheetName)
         {
             for (int i = 0; i < this.worksheets.Count; i++)
             {
                 if (string.Equals(this.worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
-                    return (ushort)i;
+                    return (ushort)this.worksheetReferences.FindIndex(reference => reference.FirstWorksheetIndex == i);
             }
             throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_SheetNotFound", sheetName));
         }

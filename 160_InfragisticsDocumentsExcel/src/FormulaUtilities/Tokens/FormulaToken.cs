@@ -150,7 +150,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
     /// </summary>
     internal abstract class ReferenceToken : FormulaToken
     {
-        private Infragistics.Documents.Excel.FormulaUtilities.WorksheetReference worksheetReference;
+        private Infragistics.Documents.Excel.WorksheetReference worksheetReference;
 
         internal TokenClass TokenClass = TokenClass.Reference;
 
@@ -158,7 +158,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
         {
         }
 
-        protected ReferenceToken(Infragistics.Documents.Excel.FormulaUtilities.WorksheetReference worksheet, CellAddress first, CellAddress second, TokenClass tokenClass)
+        protected ReferenceToken(Infragistics.Documents.Excel.WorksheetReference worksheet, CellAddress first, CellAddress second, TokenClass tokenClass)
         {
             this.Type = second == null ? FormulaTokenType.Reference : FormulaTokenType.Area;
             this.worksheetReference = worksheet;
@@ -177,7 +177,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
             }
         }
 
-        internal Infragistics.Documents.Excel.FormulaUtilities.WorksheetReference WorksheetReference
+        internal Infragistics.Documents.Excel.WorksheetReference WorksheetReference
         {
             get { return this.worksheetReference; }
             set { this.worksheetReference = value; }
