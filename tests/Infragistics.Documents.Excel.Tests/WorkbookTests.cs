@@ -112,5 +112,24 @@ namespace Infragistics.Documents.Excel.Tests
             // The file keeps whole characters; the loaded width is laid out on whole 8 pixels, as Excel does.
             Assert.Equal(12, (int)loaded.Worksheets["Data"].GetDefaultColumnWidth(WorksheetColumnWidthUnit.CharacterPaddingExcluded));
         }
+
+        [Fact]
+        public void XlsSharedStringsSpanningContinueRecordsLoadBack()
+        {
+            // Enough text for the shared string table to go on in CONTINUE records, one long
+            // string split among them.
+            Workbook workbook = new Workbook(WorkbookFormat.Excel97To2003);
+            Worksheet sheet = workbook.Worksheets.Add("Text");
+            string longText = new string('x', 5000) + "é" + new string('y', 5000);
+            sheet.GetCell("A1").Value = longText;
+            for (int i = 1; i < 600; i++)
+                sheet.Rows[i].Cells[0].Value = "Item " + (i % 300);
+
+            Worksheet loaded = SaveAndLoad(workbook).Worksheets["Text"];
+
+            Assert.Equal(longText, loaded.GetCell("A1").Value);
+            Assert.Equal("Item 299", loaded.Rows[599].Cells[0].Value);
+            Assert.Equal("Item 1", loaded.Rows[301].Cells[0].Value);
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         XF = 0x00E0,
         SST = 0x00FC,
         LABELSST = 0x00FD,
+        EXTSST = 0x00FF,
         DIMENSIONS = 0x0200,
         NUMBER = 0x0203,
         LABEL = 0x0204,
@@ -71,6 +72,14 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
         internal BIFF8RecordType RecordType { get; private set; }
 
+        /// <summary>Where the record's header begins in the workbook stream it was read from.</summary>
+        private long startOfRecord;
+
+        internal long GetStartOfRecord()
+        {
+            return this.startOfRecord;
+        }
+
         internal long Position { get { return this.buffer.Position; } }
 
         internal long Length { get { return this.buffer.Length; } }
@@ -105,7 +114,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             bool wide = (flags & 0x01) != 0;
             while (text.Length < length)
             {
-                if (this.continueOffsets != null && this.continueOffsets.Contains((int)this.Position) && text.Length > 0)
+                if (this.continueOffsets != null && this.continueOffsets.Contains((int)this.Position))
                     wide = (this.ReadByte() & 0x01) != 0;
 
                 text.Append(wide ? (char)this.ReadUInt16() : (char)this.ReadByte());
@@ -148,6 +157,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         /// <summary>Reads the record at the reader's position, with the CONTINUE records after it.</summary>
         internal static Biff8RecordStream Read(BinaryReader input)
         {
+            long startOfRecord = input.BaseStream.Position;
             BIFF8RecordType type = (BIFF8RecordType)input.ReadUInt16();
             int length = input.ReadUInt16();
             MemoryStream data = new MemoryStream();
@@ -165,7 +175,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 continueOffsets.Add((int)data.Length);
                 data.Write(ReadExactly(input, length), 0, length);
             }
-            return new Biff8RecordStream(type, data.ToArray(), continueOffsets);
+            Biff8RecordStream record = new Biff8RecordStream(type, data.ToArray(), continueOffsets);
+            record.startOfRecord = startOfRecord;
+            return record;
         }
 
         private static byte[] ReadExactly(BinaryReader input, int count)

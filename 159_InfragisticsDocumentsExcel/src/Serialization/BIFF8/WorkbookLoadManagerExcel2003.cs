@@ -75,6 +75,18 @@ namespace Infragistics.Documents.Excel.Serialization
         /// <summary>The sheet references that formulas name by index (the EXTERNSHEET record).</summary>
         internal List<WorksheetReference> WorksheetReferences { get { return this.worksheetReferences; } }
 
+        /// <summary>The shared strings read from the SST record, which LABELSST records name by index.</summary>
+        internal List<string> SharedStringTable { get { return this.sharedStrings; } }
+
+        /// <summary>
+        /// Where the SST record is, when its reading is put off until the cells need it; this
+        /// loader reads it where it stands, so it is never put off.
+        /// </summary>
+        internal long? DeferredSstRecordPosition { get { return null; } }
+
+        /// <summary>Where the EXTSST record is, when the SST record's reading is put off.</summary>
+        internal long? DeferredExtSstRecordPosition { get; set; }
+
         /// <summary>The index of the worksheet read next.</summary>
         internal int NextWorksheetIndex { get; set; }
 

@@ -30,6 +30,10 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<WorksheetReference> worksheetReferences = new List<WorksheetReference>();
         private readonly Dictionary<Worksheet, WorksheetSerializationCache> serializationCaches = new Dictionary<Worksheet, WorksheetSerializationCache>();
         private Biff8RecordStream currentRecordStream;
+        private readonly List<string> sharedStrings = new List<string>();
+        private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
+        private readonly List<ExtSstItem> extSstData = new List<ExtSstItem>();
+        private int totalSharedStringCount;
 
         private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output, WorkbookSaveFilter filter)
             : base(workbook)
@@ -66,6 +70,22 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.serializationCaches.Add(worksheet, cache);
             }
             return cache;
+        }
+
+        /// <summary>How many text cells the shared strings stand in, repeats counted.</summary>
+        internal int TotalSharedStringCount { get { return this.totalSharedStringCount; } }
+
+        /// <summary>Where each eighth shared string starts, for the EXTSST record.</summary>
+        internal List<ExtSstItem> ExtSstData { get { return this.extSstData; } }
+
+        /// <summary>
+        /// The start of a shared string in the workbook stream, and its offset in the SST or
+        /// CONTINUE record it starts in, the record's header included.
+        /// </summary>
+        internal struct ExtSstItem
+        {
+            internal long AbsolutePosition;
+            internal int OffsetInRecordBlock;
         }
 
         /// <summary>Writes the record of the type through its record class.</summary>
@@ -162,6 +182,8 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((ushort)0x0401);
             });
             this.WriteRecord(BIFF8RecordType.EXTERNSHEET);
+            this.WriteSharedStringTable();
+            this.WriteRecord(BIFF8RecordType.EXTSST);
             this.WriteRecord(BIFF8RecordType.EOF);
             this.contextStack.Pop();
 
@@ -174,6 +196,79 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.WriteWorksheet(this.worksheets[i]);
             }
             this.output.Flush();
+        }
+
+        /// <summary>
+        /// The shared string table (SST): the text of the text cells, each text once, which the
+        /// cells' LABELSST records name by index. A string that does not fit in the record goes on
+        /// in a CONTINUE record, whose first byte repeats the string's flags.
+        /// </summary>
+        private void WriteSharedStringTable()
+        {
+            foreach (Worksheet worksheet in this.worksheets)
+            {
+                foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
+                {
+                    foreach (short column in row.PopulatedColumnIndexes)
+                    {
+                        string text = row.GetCellValueRaw(column) is Formula ? null : row.GetCellValue(column) as string;
+                        if (text == null)
+                            continue;
+
+                        this.totalSharedStringCount++;
+                        if (this.sharedStringIndexes.ContainsKey(text) == false)
+                        {
+                            this.sharedStringIndexes.Add(text, this.sharedStrings.Count);
+                            this.sharedStrings.Add(text);
+                        }
+                    }
+                }
+            }
+
+            MemoryStream block = new MemoryStream();
+            BinaryWriter blockWriter = new BinaryWriter(block);
+            BIFF8RecordType blockType = BIFF8RecordType.SST;
+            Action flush = () =>
+            {
+                this.output.Write((ushort)blockType);
+                this.output.Write((ushort)block.Length);
+                this.output.Write(block.ToArray());
+                block.SetLength(0);
+                blockType = BIFF8RecordType.CONTINUE;
+            };
+
+            blockWriter.Write((uint)this.totalSharedStringCount);
+            blockWriter.Write((uint)this.sharedStrings.Count);
+            for (int i = 0; i < this.sharedStrings.Count; i++)
+            {
+                string text = this.sharedStrings[i];
+
+                // The string's character count and flags stay in one record.
+                if (block.Length + 3 > Biff8RecordStream.MaxRecordDataLength)
+                    flush();
+
+                if (i % 8 == 0)
+                {
+                    this.extSstData.Add(new ExtSstItem
+                    {
+                        AbsolutePosition = this.output.BaseStream.Position + 4 + block.Length,
+                        OffsetInRecordBlock = (int)block.Length + 4,
+                    });
+                }
+
+                blockWriter.Write((ushort)text.Length);
+                blockWriter.Write((byte)0x01);
+                foreach (char c in text)
+                {
+                    if (block.Length + 2 > Biff8RecordStream.MaxRecordDataLength)
+                    {
+                        flush();
+                        blockWriter.Write((byte)0x01);
+                    }
+                    blockWriter.Write((ushort)c);
+                }
+            }
+            flush();
         }
 
         /// <summary>
@@ -263,10 +358,10 @@ namespace Infragistics.Documents.Excel.Serialization
 
             if (value is string)
             {
-                this.WriteRecord(BIFF8RecordType.LABEL, r =>
+                this.WriteRecord(BIFF8RecordType.LABELSST, r =>
                 {
                     writeAddress(r);
-                    r.WriteUnicodeString((string)value);
+                    r.Write((uint)this.sharedStringIndexes[(string)value]);
                 });
             }
             else if (value is bool || value is ErrorValue)
