@@ -27,6 +27,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         XF = 0x00E0,
         SST = 0x00FC,
         LABELSST = 0x00FD,
+        AUTOFILTERINFO = 0x009D,
         EXTSST = 0x00FF,
         DIMENSIONS = 0x0200,
         NUMBER = 0x0203,
