@@ -44,3 +44,5 @@ namespace Infragistics.Documents.Core.Serialization.OpenXml { }
 namespace Infragistics.Documents.Excel.CalcEngine.FormulaParsing { }
 namespace Infragistics.Documents.Excel.Serialization.BIFF8.FormulaObjects { }
 namespace Infragistics.Documents.Excel.Serialization.OpenXml.Workbook { }
+namespace Infragistics.Documents.OpenXml.Packaging { }
+namespace Infragistics.Documents.Core.Dml { }
