@@ -59,5 +59,77 @@ namespace Infragistics.Documents.Excel.Tests
             byte[] brokenZip = { 0x50, 0x4B, 0x03, 0x04, 1, 2, 3, 4, 5, 6, 7, 8 };
             Assert.Throws<ArgumentException>(() => Workbook.Load(new MemoryStream(brokenZip)));
         }
+
+        [Theory]
+        [InlineData(WorkbookFormat.Excel2007)]
+        [InlineData(WorkbookFormat.Excel97To2003)]
+        public void ProtectedWorkbookKeepsItsPasswordThroughSaveAndLoad(WorkbookFormat format)
+        {
+            Workbook workbook = CreateWorkbook(format);
+            workbook.Protect("secret", allowEditStructure: false, allowEditWindows: true);
+
+            Workbook loaded = SaveAndLoad(workbook);
+
+            Assert.True(loaded.IsProtected);
+            Assert.True(loaded.HasProtectionPassword);
+            Assert.False(loaded.Protection.AllowEditStructure);
+            Assert.True(loaded.Protection.AllowEditWindows);
+            Assert.Throws<InvalidPasswordException>(() => loaded.Unprotect("wrong"));
+            Assert.True(loaded.IsProtected);
+
+            loaded.Unprotect("secret");
+            Assert.False(loaded.IsProtected);
+            Assert.True(loaded.Protection.AllowEditStructure);
+        }
+
+        [Fact]
+        public void DocumentPropertiesSurviveSaveAndLoadOfXls()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            workbook.DocumentProperties.Title = "Quarterly figures";
+            workbook.DocumentProperties.Author = "  Ana Lima  ";
+            workbook.DocumentProperties.Company = "Société Générale";
+
+            DocumentProperties loaded = SaveAndLoad(workbook).DocumentProperties;
+
+            Assert.Equal("Quarterly figures", loaded.Title);
+            // The author is saved trimmed.
+            Assert.Equal("Ana Lima", loaded.Author);
+            Assert.Equal("Société Générale", loaded.Company);
+            Assert.Null(loaded.Subject);
+        }
+
+        [Fact]
+        public void XlsKeepsIterationDeltaAndDefaultColumnWidth()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            workbook.MaxChangeInIteration = 0.05;
+            workbook.Worksheets["Data"].SetDefaultColumnWidth(12, WorksheetColumnWidthUnit.CharacterPaddingExcluded);
+
+            Workbook loaded = SaveAndLoad(workbook);
+
+            Assert.Equal(0.05, loaded.MaxChangeInIteration);
+            // The file keeps whole characters; the loaded width is laid out on whole 8 pixels, as Excel does.
+            Assert.Equal(12, (int)loaded.Worksheets["Data"].GetDefaultColumnWidth(WorksheetColumnWidthUnit.CharacterPaddingExcluded));
+        }
+
+        [Fact]
+        public void XlsSharedStringsSpanningContinueRecordsLoadBack()
+        {
+            // Enough text for the shared string table to go on in CONTINUE records, one long
+            // string split among them.
+            Workbook workbook = new Workbook(WorkbookFormat.Excel97To2003);
+            Worksheet sheet = workbook.Worksheets.Add("Text");
+            string longText = new string('x', 5000) + "é" + new string('y', 5000);
+            sheet.GetCell("A1").Value = longText;
+            for (int i = 1; i < 600; i++)
+                sheet.Rows[i].Cells[0].Value = "Item " + (i % 300);
+
+            Worksheet loaded = SaveAndLoad(workbook).Worksheets["Text"];
+
+            Assert.Equal(longText, loaded.GetCell("A1").Value);
+            Assert.Equal("Item 299", loaded.Rows[599].Cells[0].Value);
+            Assert.Equal("Item 1", loaded.Rows[301].Cells[0].Value);
+        }
     }
 }

@@ -33,6 +33,29 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 
 		internal bool HasRelativeAddresses { get { return _rowAddressIsRelative || _columnAddressIsRelative; } }
 
+		/// <summary>
+		/// The address with its relative parts as cell indexes: offsets from the formula's cell
+		/// are added to it where relativeAddressesAreOffsets is true, else the address is one
+		/// already.
+		/// </summary>
+		internal CellAddress ToAbsolute(FormulaContext context, bool relativeAddressesAreOffsets)
+		{
+			if (relativeAddressesAreOffsets == false)
+				return this;
+
+			return new CellAddress(
+				_rowAddressIsRelative ? _row + context.OriginRowIndex : _row, _rowAddressIsRelative,
+				_columnAddressIsRelative ? (short)(_column + context.OriginColumnIndex) : _column, _columnAddressIsRelative);
+		}
+
+		/// <summary>The address with its relative parts as offsets from the formula's cell.</summary>
+		internal CellAddress ToOffset(FormulaContext context)
+		{
+			return new CellAddress(
+				_rowAddressIsRelative ? _row - context.OriginRowIndex : _row, _rowAddressIsRelative,
+				_columnAddressIsRelative ? (short)(_column - context.OriginColumnIndex) : _column, _columnAddressIsRelative);
+		}
+
 		#region Text
 
 		/// <summary>
@@ -138,42 +161,15 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 		{
 			get { return _topLeftCellAddress.HasRelativeAddresses || _bottomRightCellAddress.HasRelativeAddresses; }
 		}
-	}
 
-	/// <summary>The sheet a formula reference names, once the formula is connected to its workbook.</summary>
-	internal abstract class WorksheetReference
-	{
-		internal abstract string Name { get; }
-
-		/// <summary>The worksheet, or null where the named sheet is not in the workbook.</summary>
-		internal virtual Worksheet Worksheet { get { return null; } }
-	}
-
-	/// <summary>A sheet of the formula's own workbook.</summary>
-	internal sealed class WorksheetReferenceLocal : WorksheetReference
-	{
-		private readonly Worksheet _worksheet;
-
-		internal WorksheetReferenceLocal(Worksheet worksheet)
+		internal CellAddressRange ToAbsolute(FormulaContext context, bool relativeAddressesAreOffsets)
 		{
-			_worksheet = worksheet;
+			return new CellAddressRange(_topLeftCellAddress.ToAbsolute(context, relativeAddressesAreOffsets), _bottomRightCellAddress.ToAbsolute(context, relativeAddressesAreOffsets));
 		}
 
-		internal override string Name { get { return _worksheet.Name; } }
-
-		internal override Worksheet Worksheet { get { return _worksheet; } }
-	}
-
-	/// <summary>A sheet name that no sheet of the workbook has (such as a removed sheet's).</summary>
-	internal sealed class WorksheetReferenceSingleUnconnected : WorksheetReference
-	{
-		private readonly string _name;
-
-		internal WorksheetReferenceSingleUnconnected(string name)
+		internal CellAddressRange ToOffset(FormulaContext context)
 		{
-			_name = name;
+			return new CellAddressRange(_topLeftCellAddress.ToOffset(context), _bottomRightCellAddress.ToOffset(context));
 		}
-
-		internal override string Name { get { return _name; } }
 	}
 }
