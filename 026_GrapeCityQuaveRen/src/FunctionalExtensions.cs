@@ -30,7 +30,8 @@ namespace GrapeCity.QuaveRen
 			return BreadthFindFirst<T>(childs, getChildren, predicate);
 		}
 
-		internal static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+		// Called by name: as an extension it repeats CoreExtensions.ForEach in the same namespace.
+		internal static void ForEach<T>(IEnumerable<T> source, Action<T> action)
 		{
 			if (source == null)
 				throw new ArgumentNullException("source");

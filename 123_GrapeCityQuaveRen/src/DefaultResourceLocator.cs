@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
 namespace GrapeCity.QuaveRen
 {
@@ -607,7 +608,7 @@ namespace GrapeCity.QuaveRen
                         return null;
                     }
 
-                    Image image = theme.Theme.Images[imageName];
+                    var image = theme.Theme.Images[imageName];
 
                     if (image == null || image.ImageData == null)
                     {

@@ -99,6 +99,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         public ExpressionInfo PageName { get; set; }
 
+        /// <summary>
+        /// Accessible description of the map, read and written by the map serializers.
+        /// </summary>
+        public ExpressionInfo AccessibleDescription { get; set; } = ExpressionInfo.EmptyString;
+
         public ExpressionInfo DocumentMapLabel { get; set; }
 
         public PageBreak PageBreak

@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 				if (surrogate == null) {
 					throw new InvalidOperationException("Failed to obtain surrogate");
 				}
-				XmlReader xmlReader = new NamespaceMappingXmlReader(new XmlTextReader(fromStream), _manager);
+				NamespaceMappingXmlReader xmlReader = new NamespaceMappingXmlReader(new XmlTextReader(fromStream), _manager);
 				xmlReader.MoveToContent();
 				xmlReader.ReadStartElement();
 				xmlReader.MoveToContent();
@@ -205,7 +205,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			/// </summary>
 			public object Deserialize(Stream fromStream) {
 				RdlSerializer surrogate = _manager.Surrogates.GetSurrogate(typeof(T));
-				using XmlReader xmlReader = new NamespaceMappingXmlReader(new XmlTextReader(fromStream), _manager);
+				using NamespaceMappingXmlReader xmlReader = new NamespaceMappingXmlReader(new XmlTextReader(fromStream), _manager);
 				xmlReader.Read();
 				return surrogate.Read(xmlReader);
 			}

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		private ReportSectionsCollection _reportSections = new ReportSectionsCollection();
 
 		/// <summary>The report's sections; a report without sections has one body and page.</summary>
-		public ReportSectionsCollection ReportSections => _reportSections;
+		public ReportSectionsCollection ReportSections { get => _reportSections; set => _reportSections = value; }
 
 		/// <summary>The libraries the report takes shared report parts from.</summary>
 		public LibrariesCollection Libraries { get; set; } = new LibrariesCollection();

@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions.QueryBuilding;
 
 
 namespace GrapeCity.QuaveRen.Rendering.Tools

@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 
 	public enum VAlign { Middle }
 
-	public enum SymbolShape { Auto, Default, None, Box, Diamond, Triangle, X }
+	public enum SymbolShape { Auto, Default, None, Box, Diamond, Triangle, X, Dot }
 
 	public enum LineAspect { Default, Line, Linear, Polyline, Smooth, Smoothed, Spline, Height }
 

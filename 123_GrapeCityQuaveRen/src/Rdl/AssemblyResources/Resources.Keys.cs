@@ -608,5 +608,23 @@ namespace GrapeCity.QuaveRen.Rdl.AssemblyResources {
                 return ResourceManager.GetString("Chart_NumericPropertyLessThanZero", Culture);
             }
         }
+
+        internal static string UnsupportedChartType {
+            get {
+                return ResourceManager.GetString("UnsupportedChartType", Culture);
+            }
+        }
+
+        internal static string MessageResourceNameCannotBeEmptyOrNull {
+            get {
+                return ResourceManager.GetString("MessageResourceNameCannotBeEmptyOrNull", Culture);
+            }
+        }
+
+        internal static string MessageNoSuitableStreamLocatorFound {
+            get {
+                return ResourceManager.GetString("MessageNoSuitableStreamLocatorFound", Culture);
+            }
+        }
     }
 }

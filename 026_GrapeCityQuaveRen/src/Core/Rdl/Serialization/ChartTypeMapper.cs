@@ -10,18 +10,18 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <summary>
 		/// Picks how detail values are grouped in the plot from the plot subtype.
 		/// </summary>
-		private static DV.DetailEncoding.GroupType GetDetailGroupType(DV.PlotChartSubtype plotChartSubtype)
+		private static DV.ValueAggregateEncoding.DetailEncoding.GroupType GetDetailGroupType(DV.PlotChartSubtype plotChartSubtype)
 		{
 			switch (plotChartSubtype)
 			{
 				case DV.PlotChartSubtype.Clustered:
-					return DV.DetailEncoding.GroupType.Cluster;
+					return DV.ValueAggregateEncoding.DetailEncoding.GroupType.Cluster;
 				case DV.PlotChartSubtype.Stacked:
-					return DV.DetailEncoding.GroupType.Stack;
+					return DV.ValueAggregateEncoding.DetailEncoding.GroupType.Stack;
 				case DV.PlotChartSubtype.Plain:
 				// Plain and any unlisted subtype both mean no grouping.
 				default:
-					return DV.DetailEncoding.GroupType.None;
+					return DV.ValueAggregateEncoding.DetailEncoding.GroupType.None;
 			}
 		}
 
@@ -53,10 +53,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						// A candlestick is built on the Bar chart type and takes its own plot type
 						// from StockPlotChartTypeMap.
 						case Core.ChartSubtype.Candlestick:
-							result.Type = DV.ChartType.Bar;
+							result.Type = Core.ChartType.Bar;
 							break;
 						default:
-							result.Type = DV.ChartType.HighLowOpenClose;
+							result.Type = Core.ChartType.HighLowOpenClose;
 							break;
 					}
 					// Only Candlestick, OpenHighLowClose and HighLowClose are keys here, so any
@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		internal static DV.PlotChartSubtype GetPlotChartSubtype(Core.ChartType fieldType, Core.ChartSubtype fieldSubType)
 		{
 			// Invalid type and subtype pairs throw instead of falling back to a default subtype.
-			if (!ChartTypeExtensions2.IsSubtypeValid(fieldType, fieldSubType))
+			if (!fieldType.IsSubtypeValidFor(fieldSubType))
 			{
 				throw new Exception(string.Format("Field type '{0}' and '{1}' cannot be converted to DV chart corretly since it is an invalid combination", fieldType, fieldSubType));
 			}
@@ -135,21 +135,21 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			{Core.MarkerType.Square, DV.SymbolShape.Box},
 			{Core.MarkerType.Triangle, DV.SymbolShape.Triangle},
 		};
-		internal static Dictionary<Core.ChartType, DV.ChartType> ChartTypeMap = new Dictionary<Core.ChartType, DV.ChartType>()
+		internal static Dictionary<Core.ChartType, Core.ChartType> ChartTypeMap = new Dictionary<Core.ChartType, Core.ChartType>()
 		{
-			{Core.ChartType.Area, DV.ChartType.Area},
-			{Core.ChartType.Bar, DV.ChartType.Bar},
-			{Core.ChartType.Bubble, DV.ChartType.Scatter},
-			{Core.ChartType.Column, DV.ChartType.Bar},
-			{Core.ChartType.DotPlot, DV.ChartType.Scatter},
-			{Core.ChartType.Doughnut, DV.ChartType.Bar},
-			{Core.ChartType.Funnel, DV.ChartType.Bar},
-			{Core.ChartType.Gantt, DV.ChartType.Bar},
-			{Core.ChartType.Line, DV.ChartType.Line},
-			{Core.ChartType.Pie, DV.ChartType.Bar},
-			{Core.ChartType.Pyramid, DV.ChartType.Bar},
-			{Core.ChartType.Scatter, DV.ChartType.Scatter},
-			{Core.ChartType.Stock, DV.ChartType.HighLowOpenClose},
+			{Core.ChartType.Area, Core.ChartType.Area},
+			{Core.ChartType.Bar, Core.ChartType.Bar},
+			{Core.ChartType.Bubble, Core.ChartType.Scatter},
+			{Core.ChartType.Column, Core.ChartType.Bar},
+			{Core.ChartType.DotPlot, Core.ChartType.Scatter},
+			{Core.ChartType.Doughnut, Core.ChartType.Bar},
+			{Core.ChartType.Funnel, Core.ChartType.Bar},
+			{Core.ChartType.Gantt, Core.ChartType.Bar},
+			{Core.ChartType.Line, Core.ChartType.Line},
+			{Core.ChartType.Pie, Core.ChartType.Bar},
+			{Core.ChartType.Pyramid, Core.ChartType.Bar},
+			{Core.ChartType.Scatter, Core.ChartType.Scatter},
+			{Core.ChartType.Stock, Core.ChartType.HighLowOpenClose},
 		};
 		internal static Dictionary<Core.ChartType, DV.PlotChartType> PlotChartTypeMap = new Dictionary<Core.ChartType, DV.PlotChartType>()
 		{
@@ -179,20 +179,20 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			{Core.TitlePosition.Near, DV.HAlign.Left},
 			{Core.TitlePosition.Far, DV.HAlign.Right},
 		};
-		internal static Dictionary<Core.LegendPosition, DV.Position> LegendPositionMap = new Dictionary<Core.LegendPosition, DV.Position>()
+		internal static Dictionary<Core.LegendPosition, Core.Position> LegendPositionMap = new Dictionary<Core.LegendPosition, Core.Position>()
 		{
-			{Core.LegendPosition.BottomLeft,  DV.Position.Bottom},
-			{Core.LegendPosition.BottomRight, DV.Position.Bottom},
-			{Core.LegendPosition.BottomCenter, DV.Position.Bottom},
-			{Core.LegendPosition.RightBottom, DV.Position.Right},
-			{Core.LegendPosition.RightCenter, DV.Position.Right},
-			{Core.LegendPosition.RightTop, DV.Position.Right},
-			{Core.LegendPosition.LeftBottom, DV.Position.Left},
-			{Core.LegendPosition.LeftCenter, DV.Position.Left},
-			{Core.LegendPosition.LeftTop, DV.Position.Left},
-			{Core.LegendPosition.TopCenter, DV.Position.Top},
-			{Core.LegendPosition.TopLeft, DV.Position.Top},
-			{Core.LegendPosition.TopRight, DV.Position.Top},
+			{Core.LegendPosition.BottomLeft,  Core.Position.Bottom},
+			{Core.LegendPosition.BottomRight, Core.Position.Bottom},
+			{Core.LegendPosition.BottomCenter, Core.Position.Bottom},
+			{Core.LegendPosition.RightBottom, Core.Position.Right},
+			{Core.LegendPosition.RightCenter, Core.Position.Right},
+			{Core.LegendPosition.RightTop, Core.Position.Right},
+			{Core.LegendPosition.LeftBottom, Core.Position.Left},
+			{Core.LegendPosition.LeftCenter, Core.Position.Left},
+			{Core.LegendPosition.LeftTop, Core.Position.Left},
+			{Core.LegendPosition.TopCenter, Core.Position.Top},
+			{Core.LegendPosition.TopLeft, Core.Position.Top},
+			{Core.LegendPosition.TopRight, Core.Position.Top},
 		};
 		internal static Dictionary<Core.LegendLayout, DV.Orientation> LegendOrientationMap = new Dictionary<Core.LegendLayout, DV.Orientation>()
 		{

@@ -466,7 +466,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			ExpressionInfo expression,
 			IList validationEntries)
 		{
-			string[] referencedReportItems = expression.GetExpressionReferences(ExpressionReferenceType.ReportItems);
+			string[] referencedReportItems = expression.GetReferencedReportItems();
 			// Most expressions reference no report items, so this early return skips the scope
 			// walk.
 			if (referencedReportItems.Length == 0)
@@ -516,8 +516,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					}
 				}
 				else if (expression.GetReferencedFields().Length > 0
-					|| expression.GetExpressionReferences(ExpressionReferenceType.DataSet).Length > 0
-					|| expression.GetExpressionReferences(ExpressionReferenceType.DataSource).Length > 0)
+					|| expression.ReferencesDataSets()
+					|| expression.ReferencesDataSource())
 				{
 					CheckReportItemExpressionReferencesItemInSchemaList(
 						reportItemReferenced, itemForWhichExpressionIsUsed,

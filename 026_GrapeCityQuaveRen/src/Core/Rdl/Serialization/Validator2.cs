@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

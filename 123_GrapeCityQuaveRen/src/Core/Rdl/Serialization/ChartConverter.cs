@@ -11,6 +11,11 @@ using static GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding;
 using static GrapeCity.QuaveRen.PageReportModel.DV.PlotConfig;
 using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 using DV = GrapeCity.QuaveRen.PageReportModel.DV;
+using PlotArea = GrapeCity.QuaveRen.PageReportModel.DV.PlotArea;
+using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
+using CategoryEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.CategoryEncoding;
+using DetailEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
+using AggregateEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEncoding.AggregateEncoding;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
@@ -230,7 +235,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				StartAngle = 0,
 				SwapAxes = UseSwappedAxes(seriesInfo),
 				ShowNulls = ShowNulls.Gaps,
-				AxisMode = seriesInfo.IsRadial() ? DV.AxisMode.RadialAxis : DV.AxisMode.CartesianAxis
+				AxisMode = seriesInfo.IsRadial() ? DV.AxisMode.Radial : DV.AxisMode.Cartesian
 			};
 			// A series with no data points keeps the plain defaults above: no style, symbols,
 			// tooltip or labels.
@@ -486,7 +491,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			{
 				dvChart.Palette = ChartPalette.Custom;
 				dvChart.CustomPalette = new ExpressionInfoCollection();
-				chart.CustomPaletteColors.ForEach(a => { dvChart.CustomPalette.Add(a); });
+				global::GrapeCity.QuaveRen.Rdl.Tools.CollectionExtensions.ForEach(chart.CustomPaletteColors, a => { dvChart.CustomPalette.Add(a); });
 			}
 			else if (Enum.TryParse(chart.Palette, ignoreCase: true, out ChartPalette palette))
 			{
@@ -619,7 +624,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// into one detail encoding, sorted by the first sort found in either hierarchy.
 			if (!chartType.SupportsCategoryEncoding())
 			{
-				var items = new Collection<FieldItem>().AddRange(
+				var items = global::GrapeCity.QuaveRen.Rdl.Tools.CollectionExtensions.AddRange(new Collection<FieldItem>(), 
 					chart.ChartSeriesHierarchy.ChartMembers.SelectMany(c => c.Grouping.GroupExpressions.Select(s => new FieldItem(s)))
 					.Concat(chart.ChartCategoryHierarchy.ChartMembers.SelectMany(c => c.Grouping.GroupExpressions.Select(s => new FieldItem(s)))));
 				var sorts = chart.ChartSeriesHierarchy.ChartMembers.SelectMany(s => s.SortExpressions)
@@ -633,7 +638,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						},
 						Group = chartType.DetailGroupType,
 						SortingField = (sorts.Any()) ? sorts.First().Value : ExpressionInfo.EmptyString,
-						Sort = (sorts.Any()) ? ClassicToDvMappings.SortByDirectionToDVSortType[sorts.First().Direction] : chartType.DefaultSortType,
+						Sort = (sorts.Any()) ? ChartTypeMapper.SortDirectionMap[sorts.First().Direction] : chartType.DefaultSortType,
 						SortingAggregate = (sorts.Any()) ? GetAggregateType(sorts.First().Value.ToString()) : AggregateType.None
 					});
 				return result;
@@ -650,11 +655,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					{
 						Field = new SimpleField()
 						{
-							Items = new Collection<FieldItem>().AddRange(new[] { new FieldItem(i) })
+							Items = global::GrapeCity.QuaveRen.Rdl.Tools.CollectionExtensions.AddRange(new Collection<FieldItem>(), new[] { new FieldItem(i) })
 						},
 						Group = chartType.DetailGroupType,
 						SortingField = sorting?.Value ?? ExpressionInfo.EmptyString,
-						Sort = (DV.SortType)(sorting != null ? ClassicToDvMappings.SortByDirectionToDVSortType[sorting.Direction] : DV.SortType.None),
+						Sort = (DV.SortType)(sorting != null ? ChartTypeMapper.SortDirectionMap[sorting.Direction] : DV.SortType.None),
 						SortingAggregate = sorting != null ? GetAggregateType(sorting.Value.ToString()) : AggregateType.None
 					});
 				});
@@ -672,7 +677,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			if (sorting != null)
 			{
 				encoding.SortingField = sorting.SortExpressions[0].Value;
-				encoding.Sort = ClassicToDvMappings.SortByDirectionToDVSortType[sorting.SortExpressions[0].Direction];
+				encoding.Sort = ChartTypeMapper.SortDirectionMap[sorting.SortExpressions[0].Direction];
 				encoding.SortingAggregate = GetAggregateType(sorting.SortExpressions[0].Value.ToString());
 			}
 			return encoding;
@@ -741,26 +746,26 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			{
 				categoryEncoding.Field = new SimpleField();
 			}
-			var items = new Collection<FieldItem>().AddRange(
+			var items = global::GrapeCity.QuaveRen.Rdl.Tools.CollectionExtensions.AddRange(new Collection<FieldItem>(), 
 				   chartMembers.SelectMany(c => c.Grouping.GroupExpressions.Select(s => new FieldItem(s))));
 			categoryEncoding.Field.Items.AddRange(items);
 			PopulateEncoding(categoryEncoding, chartMembers.FirstOrDefault().ChartMembers);
 		}
 
-		public static DV.Position ConvertLegendPosition(string rdlPosition)
+		public static PageReportModel.Position ConvertLegendPosition(string rdlPosition)
 		{
 			// A missing position defaults to the right; "Top" and "Bottom" are checked before
 			// "Right" and "Left", so corner positions follow the vertical side.
 			var rdlPos = rdlPosition ?? "Right";
 			if (rdlPos.Contains("Top"))
-				return DV.Position.Top;
+				return PageReportModel.Position.Top;
 			if (rdlPos.Contains("Bottom"))
-				return DV.Position.Bottom;
+				return PageReportModel.Position.Bottom;
 			if (rdlPos.Contains("Right"))
-				return DV.Position.Right;
+				return PageReportModel.Position.Right;
 			if (rdlPos.Contains("Left"))
-				return DV.Position.Left;
-			return DV.Position.Right;
+				return PageReportModel.Position.Left;
+			return PageReportModel.Position.Right;
 		}
 
 		private static IEnumerable<LegendOption> ConvertLegends(Chart dvChart, ChartRegion chart)

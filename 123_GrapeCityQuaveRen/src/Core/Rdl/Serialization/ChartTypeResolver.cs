@@ -1,6 +1,7 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.Expressions;
+using ChartType = GrapeCity.QuaveRen.PageReportModel.ChartType;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {

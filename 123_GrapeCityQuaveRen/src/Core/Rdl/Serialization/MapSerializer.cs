@@ -2240,6 +2240,12 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			WriteElement(writer, item, expr, false, defaultValue);
 		}
 
+		// An enum default is compared by its member name.
+		private void WriteElement<T0>(XmlWriter writer, T0 item, Expression<Func<T0, ExpressionInfo>> expr, Enum defaultValue)
+		{
+			WriteElement(writer, item, expr, false, defaultValue.ToString());
+		}
+
 		private void WriteElement<T0>(XmlWriter writer, T0 item, Expression<Func<T0, ExpressionInfo>> expr, double defaultValue)
 		{
 			WriteElement(writer, item, expr, false, defaultValue.ToString(System.Globalization.CultureInfo.InvariantCulture));

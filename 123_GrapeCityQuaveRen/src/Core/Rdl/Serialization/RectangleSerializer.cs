@@ -32,11 +32,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 			GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier namespaceUriIdentifier = a.Manager.NamespaceId;
 
-			// In the RdlEx2009 to RdlEx2021 namespaces, the legacy CanGrow flag is folded into
+			// In the Ar2022 to Ar2023_04 namespaces, the legacy CanGrow flag is folded into
 			// Overflow=Grow and cleared. Old Visible and Hidden values are then mapped to Auto and
 			// Clip. For example, CanGrow=true with Overflow=Hidden becomes Overflow=Grow, since
 			// Grow is set first and then passes through the default branch.
-			if (namespaceUriIdentifier >= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.RdlEx2009 && namespaceUriIdentifier <= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.RdlEx2021)
+			if (namespaceUriIdentifier >= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.Ar2022 && namespaceUriIdentifier <= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.Ar2023_04)
 			{
 				if (b.CanGrow)
 				{
@@ -68,8 +68,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		}
 
 		/// <summary>
-		/// Shared shape elements are tried first. CanGrow is accepted only in the RdlEx2009 to
-		/// RdlEx2021 range, and Overflow only in the AR namespace. Otherwise these elements fall
+		/// Shared shape elements are tried first. CanGrow is accepted only in the Ar2022 to
+		/// Ar2023_04 range, and Overflow only in the AR namespace. Otherwise these elements fall
 		/// through to false.
 		/// </summary>
 		private static bool ReadRectangleElement(GrapeCity.QuaveRen.PageReportModel.Container a, GrapeCity.QuaveRen.Core.Rdl.Serialization.NamespaceMappingXmlReader b, GrapeCity.QuaveRen.Core.Rdl.Serialization.ReportElementSerializer<GrapeCity.QuaveRen.PageReportModel.Container> c)
@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					{
 						GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier namespaceUriIdentifier = b.Manager.NamespaceId;
 
-						if (namespaceUriIdentifier >= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.RdlEx2009 && namespaceUriIdentifier <= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.RdlEx2021)
+						if (namespaceUriIdentifier >= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.Ar2022 && namespaceUriIdentifier <= GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.Ar2023_04)
 						{
 							a.CanGrow = b.ReadBool();
 

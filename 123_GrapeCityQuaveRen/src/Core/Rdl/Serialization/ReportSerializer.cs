@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.QuaveRen.Rdl.Import;
 using GrapeCity.QuaveRen.Rdl.Persistence;
-using ISurrogate = GrapeCity.QuaveRen.Rdl.Surrogates.ISurrogate;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
@@ -84,7 +83,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				}
 				else
 				{
-					ISurrogate surrogate = manager.Surrogates.GetSurrogate(reader.LocalName, reader.NamespaceURI);
+					RdlSerializer surrogate = manager.Surrogates.GetSurrogate(reader.LocalName, reader.NamespaceURI);
 					returnValue = surrogate.Read(reader);
 				}
 			}
@@ -173,7 +172,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 ns = RdlSchemaRegistry.GetRdlNamespaceUri(GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.Ar2023_08);
 
             SerializationContext manager = new SerializationContext(componentFactory, ns, null, null, null);
-            ISurrogate surrogate = manager.Surrogates.GetSurrogate("Report", manager.NamespaceUri);
+            RdlSerializer surrogate = manager.Surrogates.GetSurrogate("Report", manager.NamespaceUri);
             surrogate.Write(report, writer);
         }
     } // class ReportSerializer

@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // A Tablix is walked through its corner, column hierarchy, row hierarchy and body, in
             // that order, rather than through its Components list.
             var components = component is Tablix tablix ?
-                new IReportComponent[] { tablix.TablixCorner, tablix.TablixColumnHierarchy, tablix.TablixRowHierarchy, tablix.TablixBody } :
+                (System.Collections.Generic.IEnumerable<IReportComponent>)new IReportComponent[] { tablix.TablixCorner, tablix.TablixColumnHierarchy, tablix.TablixRowHierarchy, tablix.TablixBody } :
                 container.Components;
 
             (components ?? Enumerable.Empty<IReportComponent>()).ForEach(_ => Traverse(_, Action));

@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
               RdlSerializer surrogate1 = Manager2.Surrogates.GetSurrogate("Action", Manager2.NamespaceUri);
               if (surrogate1 == null)
                 continue;
-              b.Action = surrogate1.Read((XmlReader) a) as GrapeCity.QuaveRen.PageReportModel.Action;
+              b.Action = surrogate1.Read(a) as GrapeCity.QuaveRen.PageReportModel.Action;
               break;
             case "CanGrow":
               b.CanGrow = RdlReaderExtensions.Read(a, b.CanGrow);
@@ -184,7 +184,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         using (NamespaceMappingXmlReader r1 = new NamespaceMappingXmlReader(r, Manager2))
         {
           r1.Read();
-          b.Style = styleSerializer.Read((XmlReader) r1) as Style;
+          b.Style = styleSerializer.Read(r1) as Style;
         }
       }
     }

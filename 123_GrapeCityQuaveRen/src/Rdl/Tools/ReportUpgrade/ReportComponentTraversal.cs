@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
 		/// Visits the component before its children, depth first; a null component or a null child
 		/// is skipped.
 		/// </summary>
-		public static void Traverse(IReportComponent component, Action<IReportComponent> Action)
+		public static void Traverse(this IReportComponent component, Action<IReportComponent> Action)
 		{
 			if (component == null)
 				return;

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using Axis = GrapeCity.QuaveRen.PageReportModel.Axis;
 using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
@@ -18,6 +19,7 @@ using DV = GrapeCity.QuaveRen.PageReportModel.DV;
 namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
 {
     using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
+    using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
 
     public class ReportItemsTransformer
     {
@@ -1542,7 +1544,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                 using (var stream = new MemoryStream())
                 {
                     serializationService.Serialize(reportItem, stream);
-                    xamlText = Encoding.UTF8.GetString(stream.ToArray());
+                    xamlText = System.Text.Encoding.UTF8.GetString(stream.ToArray());
                 }
 
                 if (string.IsNullOrEmpty(xamlText))
@@ -1551,7 +1553,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                 }
 
                 var result =
-                    serializationService.Deserialize(new MemoryStream(Encoding.UTF8.GetBytes(xamlText))) as ReportItem;
+                    serializationService.Deserialize(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xamlText))) as ReportItem;
                 if (result == null)
                 {
                     throw new Exception(string.Format("Cannot deserialize {0}.", type.FullName));
@@ -1784,7 +1786,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
             // modern default palette applies.
             if (chart.Palette == ChartPalette.Custom)
             {
-                dvChart.Palette = DV.ChartPalette.Custom;
+                dvChart.Palette = ChartPalette.Custom;
                 dvChart.CustomPalette = new ExpressionInfoCollection().AddRange(chart.ChartCustomPaletteColors);
             }
             CopyDataRegionProperties(dvChart, chart);
@@ -1816,7 +1818,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
 
             // Stock charts need a subtype with a known modern mapping. Gauge, funnel, pyramid and
             // kagi are rejected, and the chart is then kept unconverted by Transform.
-            if (chart.Type == ChartType.Stock && !ClassicToDvMappings.StockChartSubTypeToDVPlotChartType.ContainsKey(chart.Subtype))
+            if (chart.Type == ChartType.Stock && !ChartTypeMapper.StockPlotChartTypeMap.ContainsKey(chart.Subtype))
             {
                 throw new Exception(string.Format("Chart type '{0}' and subtype '{1}' are incompatible.", chart.Type, chart.Subtype));
             }
@@ -1878,9 +1880,9 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
         {
             // The global legend is hidden exactly when the classic legend is not visible.
             var globalLegendOption = new GlobalLegendOption { Hidden = !classicLegend.Visible, Style = classicLegend.Style };
-            var position = ClassicToDvMappings.LegendPositionToDvPosition[classicLegend.Position];
+            var position = ChartTypeMapper.LegendPositionMap[classicLegend.Position];
             globalLegendOption.Position = position;
-            globalLegendOption.Orientation = ClassicToDvMappings.ClassicLegendLayoutToDvOrientation[classicLegend.Layout];
+            globalLegendOption.Orientation = ChartTypeMapper.LegendOrientationMap[classicLegend.Layout];
             CopyTextStyle(globalLegendOption.TextStyle, classicLegend.Style);
             CopyTextStyle(globalLegendOption.TitleStyle, classicLegend.Style);
             return globalLegendOption;
@@ -1891,7 +1893,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
             var header = dvChart.CreateHeader();
             header.Title = chart.Title.Caption;
             header.Style = chart.Title.Style;
-            header.HAlign = ClassicToDvMappings.TitlePositionToPadding[chart.Title.Position];
+            header.HAlign = ChartTypeMapper.TitleAlignMap[chart.Title.Position];
             CopyTextStyle(header.TextStyle, chart.Title.Style);
             return header;
         }
@@ -1901,7 +1903,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
             // When series subtypes are supported, each series' own type and subtype decide the
             // plot type. Otherwise the chart type with a plain subtype is used.
             var isSeries = ChartExtensions.IsSubtypeSupported(chart);
-            var plotMatchPair = ClassicToDvMappings.GetChartTypeMatch(isSeries ? field.Type : chart.Type, isSeries ? field.Subtype : ChartSubtype.Plain);
+            var plotMatchPair = ChartTypeMapper.ConvertToDvChartProperties(isSeries ? field.Type : chart.Type, isSeries ? field.Subtype : ChartSubtype.Plain);
             var plot = new Plot
             {
                 Config = CreatePlotConfig(chart, field),
@@ -2036,7 +2038,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
             if (sortedGrouping != null)
             {
                 categoryEncoding.SortingField = sortedGrouping.DynamicCategories.Sorting[0].SortExpression;
-                categoryEncoding.Sort = ClassicToDvMappings.SortByDirectionToDVSortType[sortedGrouping.DynamicCategories.Sorting[0].Direction];
+                categoryEncoding.Sort = ChartTypeMapper.SortDirectionMap[sortedGrouping.DynamicCategories.Sorting[0].Direction];
             }
 
             return categoryEncoding;
@@ -2074,7 +2076,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                                          : ExpressionInfo.EmptyString),
                                 Sort =
                                     (chart.SeriesGroupings.SelectMany(s => s.DynamicSeries.Sorting).Concat(chart.CategoryGroupings.SelectMany(s => s.DynamicCategories.Sorting)).Any()
-                                         ? ClassicToDvMappings.SortByDirectionToDVSortType[
+                                         ? ChartTypeMapper.SortDirectionMap[
                                              chart.SeriesGroupings.SelectMany(s => s.DynamicSeries.Sorting).Concat(
                                                  chart.CategoryGroupings.SelectMany(s => s.DynamicCategories.Sorting)).First(
                                                      ).Direction]
@@ -2107,7 +2109,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                                 Sort =
                                     (sorting == null
                                          ? SortType.None
-                                         : ClassicToDvMappings.SortByDirectionToDVSortType[sorting.Direction])
+                                         : ChartTypeMapper.SortDirectionMap[sorting.Direction])
                             }));
                 });
             return result;
@@ -2155,7 +2157,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                 }
 
                 var marker = field.DataPoints[0].Marker;
-                plotConfig.SymbolShape = ClassicToDvMappings.MarkerTypeToDVSymbolType[field.DataPoints[0].Marker.Type];
+                plotConfig.SymbolShape = ChartTypeMapper.MarkerShapeMap[field.DataPoints[0].Marker.Type];
                 // Symbols are turned on for any marker type other than None.
                 if (marker.Type != MarkerType.None)
                 {
@@ -2181,7 +2183,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
                     {
                         Style = field.DataPoints[0].DataLabel.Style,
                         Template = field.DataPoints[0].DataLabel.Visible ? "{valueField.value}" : "",
-                        TextPosition = ClassicToDvMappings.ClassicLabelPositionToDvLabelPosition[field.DataPoints[0].DataLabel.Position],
+                        TextPosition = ChartTypeMapper.LabelPositionMap[field.DataPoints[0].DataLabel.Position],
                         ConnectingLine = new Style
                         {
                             Border = new Border
@@ -2242,7 +2244,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
             int theResult;
             // A numeric style angle wins. Otherwise the angle comes from the label text
             // orientation.
-            dvAxis.LabelAngle = Int32.TryParse((string)axis.Style.Angle, out theResult) ? theResult : ClassicToDvMappings.LabelTextOrientationToAngle[axis.LabelsTextOrientation];
+            dvAxis.LabelAngle = Int32.TryParse((string)axis.Style.Angle, out theResult) ? theResult : ChartTypeMapper.LabelAngleMap[axis.LabelsTextOrientation];
 
             dvAxis.MajorGrid = axis.MajorGridLines.ShowGridLines;
             dvAxis.MajorGridStyle = axis.MajorGridLines.Style;
@@ -2323,15 +2325,15 @@ namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
         {
             if (XReversed)
             {
-                return YLocation == Axis.AxisLocation.Min ? AxisPosition.Far : AxisPosition.Near;
+                return YLocation == Axis.AxisLocation.Left ? AxisPosition.Far : AxisPosition.Near;
             }
-            return YLocation == Axis.AxisLocation.Min ? AxisPosition.Near : AxisPosition.Far;
+            return YLocation == Axis.AxisLocation.Left ? AxisPosition.Near : AxisPosition.Far;
         }
 
         private IEnumerable<LegendOption> CreatePlotLegends(DV.Chart dvChart, Legend classicLegend)
         {
-            var layout = ClassicToDvMappings.ClassicLegendLayoutToDvOrientation[classicLegend.Layout];
-            var position = ClassicToDvMappings.LegendPositionToDvPosition[classicLegend.Position];
+            var layout = ChartTypeMapper.LegendOrientationMap[classicLegend.Layout];
+            var position = ChartTypeMapper.LegendPositionMap[classicLegend.Position];
             // Legends are numbered Legend1, Legend2 in dictionary order among the kinds that
             // apply.
             var legendOptions = supportedPlotTypes.Where

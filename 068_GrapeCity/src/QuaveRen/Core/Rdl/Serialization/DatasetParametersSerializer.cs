@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Holds methods and properties to support serializing and deserializing objects of
 	/// type <see cref="List{Parameter}"/>.
 	/// </summary>
-	internal sealed class DatasetParametersSerializer : ElementSerializer<List<Parameter>>
+	internal sealed class DatasetParametersSerializer : ReportElementSerializer<List<Parameter>>
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="DatasetParametersSerializer"/> class.
@@ -30,19 +30,19 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <param name="parameters">
 		/// The <see cref="List{Parameter}"/> object to be serialized.
 		/// </param>
-		protected override void WriteContent(XmlWriter writer, List<Parameter> parameters)
+		protected override void WriteItemContent2(XmlWriter writer, List<Parameter> parameters)
 		{
 			// A null or empty list writes nothing, not even an empty wrapper element. The message
 			// says "null" in both cases.
 			if (parameters == null || parameters.Count == 0)
 			{
-				bcbg.RegisterVerbose("DatasetParameters object passing in is null.", Array.Empty<object>());
+				Manager2.RegisterVerbose("DatasetParameters object passing in is null.", Array.Empty<object>());
 				return;
 			}
 
 			// Each parameter is written as a Parameter child inside a single DatasetParameters
 			// element.
-			wvs(writer, ElementName, "Parameter", parameters, (w, parameter) =>
+			WriteCollection(writer, ElementName, "Parameter", parameters, (w, parameter) =>
 			{
 				w.WriteElementString("Name", parameter.Name);
 				// An empty value is left out, while the name is always written.
@@ -57,16 +57,16 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Reads and deserializes an object of type <see cref="List{Parameter}"/>.
 		/// </summary>
 		/// <param name="reader">
-		/// The <see cref="XmlElementReader"/> object that contains the RDL definition.
+		/// The <see cref="NamespaceMappingXmlReader"/> object that contains the RDL definition.
 		/// </param>
 		/// <param name="parameters">
 		/// An instance of <see cref="List{Parameter}"/> to hold the deserialized state.
 		/// </param>
-		protected override void ReadContent(XmlElementReader reader, List<Parameter> parameters)
+		protected override void ReadItemContent2(NamespaceMappingXmlReader reader, List<Parameter> parameters)
 		{
 			// Each Parameter child becomes one entry added to the list. The reading callback
 			// matches on the outer reader's LocalName, which is the same position as r.
-			wvq(reader, parameters, "Parameter", (parameter, r, s) =>
+			ReadCollection(reader, parameters, "Parameter", (parameter, r, s) =>
 			{
 				switch (reader.LocalName)
 				{

@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Holds methods and properties to support serializing and
 	/// deserializing objects of type <see cref="GrapeCity.QuaveRen.PageReportModel.NavigationItem"/>
 	/// </summary>
-	internal sealed class NavigationItemSerializer : ElementSerializer<NavigationItem>
+	internal sealed class NavigationItemSerializer : ReportElementSerializer<NavigationItem>
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="NavigationItemSerializer"/> class.
@@ -26,29 +26,29 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Reads and deserializes an object of type <see cref="NavigationItem"/>.
 		/// </summary>
 		/// <param name="reader">
-		/// The <see cref="XmlElementReader"/> object that contains the RDL definition.
+		/// The <see cref="NamespaceMappingXmlReader"/> object that contains the RDL definition.
 		/// </param>
 		/// <param name="navigationItem">
 		/// An instance of <see cref="NavigationItem"/>
 		/// to hold the deserialized state.
 		/// </param>
-		protected override void ReadContent(XmlElementReader reader, NavigationItem navigationItem)
+		protected override void ReadItemContent2(NamespaceMappingXmlReader reader, NavigationItem navigationItem)
 		{
 			// Each child element is handed to this callback. Returning false for a name means this
 			// method does not handle it, and the base reader deals with it.
-			wvk(reader, navigationItem, (item, r, surr) =>
+			ReadAttributesAndChildren(reader, navigationItem, (item, r, surr) =>
 			{
 				switch (r.LocalName)
 				{
 					case "ReportItem":
-						ReportItem ri = surr.wuv<ReportItem>(r.LocalName, r);
+						ReportItem ri = surr.ReadSurrogateNamed<ReportItem>(r.LocalName, r);
 
 						// A null result means the nested report item could not be read. The error
 						// is recorded and any item already assigned is left as it is, so reading
 						// goes on after a bad child.
 						if (ri == null)
 						{
-							surr.bcbg.RegisterError("ReportItem deserialization failed for element: [{0}].", surr.NamespaceURI + ":" + r.LocalName);
+							surr.Manager2.RegisterError("ReportItem deserialization failed for element: [{0}].", surr.NamespaceURI + ":" + r.LocalName);
 						}
 						else
 						{
@@ -78,15 +78,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <param name="navigationItem">
 		/// The <see cref="NavigationItem"/> object to be serialized.
 		/// </param>
-		protected override void WriteContent(XmlWriter writer, NavigationItem navigationItem)
+		protected override void WriteItemContent2(XmlWriter writer, NavigationItem navigationItem)
 		{
-			wvp<NavigationItem>(writer, "NavigationItem", navigationItem, (w, item, surr) =>
+			WriteNode<NavigationItem>(writer, "NavigationItem", navigationItem, (w, item, surr) =>
 			{
 				if (null != item.ReportItem)
 				{
 					// If no surrogate is registered for the runtime type of the item, nothing is
 					// written for it, so that item does not survive a save.
-					var si = surr.bcbg.Surrogates.GetSurrogate(item.ReportItem);
+					var si = surr.Manager2.Surrogates.GetSurrogate(item.ReportItem);
 
 					if (null != si)
 					{

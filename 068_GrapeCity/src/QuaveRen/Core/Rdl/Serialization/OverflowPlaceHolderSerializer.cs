@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Holds methods and properties to support the serialization and deserialization
 	/// of objects of type <see cref="OverflowPlaceHolder"/>.
 	/// </summary>
-	internal sealed class OverflowPlaceHolderSerializer : ElementSerializer<OverflowPlaceHolder>
+	internal sealed class OverflowPlaceHolderSerializer : ReportElementSerializer<OverflowPlaceHolder>
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="OverflowPlaceHolderSerializer"/> class.
@@ -28,20 +28,20 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Reads and deserializes an object of type <see cref="OverflowPlaceHolder"/>.
 		/// </summary>
 		/// <param name="reader">
-		/// The <see cref="XmlElementReader"/> object that contains the RDL definition.
+		/// The <see cref="NamespaceMappingXmlReader"/> object that contains the RDL definition.
 		/// </param>
 		/// <param name="element">
 		/// An instance of <see cref="OverflowPlaceHolder"/>
 		/// to hold the deserialized state.
 		/// </param>
-		protected override void ReadContent(XmlElementReader reader, OverflowPlaceHolder element)
+		protected override void ReadItemContent2(NamespaceMappingXmlReader reader, OverflowPlaceHolder element)
 		{
-			wvk(reader, element, (region, r, surr) =>
+			ReadAttributesAndChildren(reader, element, (region, r, surr) =>
 			{
 				// Elements in the extension namespace are matched only by their own names. A
 				// "Height" in that namespace therefore falls through to the default handling
 				// instead of setting the size.
-				if (surr.bcbg.IsDDRdlExtensionNamespace(r.NamespaceURI))
+				if (surr.Manager2.IsDDRdlExtensionNamespace(r.NamespaceURI))
 				{
 					if (r.LocalName == "LayerName")
 					{
@@ -58,19 +58,19 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						// All four size and position values are read through the same wvi call
 						// with the same 0 and 160 arguments. Keep them in step if any one of them
 						// changes.
-						region.Height = wvi(r, 0, 160);
+						region.Height = ReadLength(r, 0, 160);
 						return true;
 
 					case "Left":
-						region.Left = wvi(r, 0, 160);
+						region.Left = ReadLength(r, 0, 160);
 						return true;
 
 					case "Top":
-						region.Top = wvi(r, 0, 160);
+						region.Top = ReadLength(r, 0, 160);
 						return true;
 
 					case "Width":
-						region.Width = wvi(r, 0, 160);
+						region.Width = ReadLength(r, 0, 160);
 						return true;
 
 					case "OverflowName":
@@ -92,31 +92,31 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <param name="region">
 		/// The placeholder to be serialized.
 		/// </param>
-		protected override void WriteContent(XmlWriter writer, OverflowPlaceHolder region)
+		protected override void WriteItemContent2(XmlWriter writer, OverflowPlaceHolder region)
 		{
 			writer.WriteStartElement(ElementName);
 			writer.WriteAttributeString("Name", region.Name);
 
 			if (!region.Height.IsUndefined && region.Height.IsValid)
 			{
-				writer.WriteElementString("Height", region.Height);
+				writer.WriteElementString("Height", (string)region.Height);
 			}
 
 			// A zero Left offset is left out when writing. Height and Width have no such check, so
 			// a zero size is still written.
 			if ((!region.Left.IsUndefined) && (region.Left.IsValid) && region.Left.ToTwips() != 0)
 			{
-				writer.WriteElementString("Left", region.Left);
+				writer.WriteElementString("Left", (string)region.Left);
 			}
 
 			if ((!region.Top.IsUndefined) && (region.Top.IsValid) && region.Top.ToTwips() != 0)
 			{
-				writer.WriteElementString("Top", region.Top);
+				writer.WriteElementString("Top", (string)region.Top);
 			}
 
 			if (!region.Width.IsUndefined && region.Width.IsValid)
 			{
-				writer.WriteElementString("Width", region.Width);
+				writer.WriteElementString("Width", (string)region.Width);
 			}
 
 			if (!string.IsNullOrEmpty(region.OverflowName))
@@ -129,7 +129,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// of layouts that never set a layer.
 			if (!string.IsNullOrEmpty(region.LayerName) && !string.Equals(region.LayerName, "default", StringComparison.InvariantCultureIgnoreCase))
 			{
-				writer.WriteElementString("dd", "LayerName", bcbg.GetNamespaceUri(NamespaceUriIdentifier.RdlExtension), region.LayerName);
+				writer.WriteElementString("dd", "LayerName", Manager2.GetNamespaceUri(NamespaceUriIdentifier.RdlExtension), region.LayerName);
 			}
 
 			writer.WriteEndElement();

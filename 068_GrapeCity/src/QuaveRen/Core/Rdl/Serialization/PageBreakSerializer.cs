@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Holds methods and properties to support serializing and deserializing objects of
 	/// type <see cref="PageBreak"/>.
 	/// </summary>
-	internal sealed class PageBreakSerializer : ElementSerializer<PageBreak>
+	internal sealed class PageBreakSerializer : ReportElementSerializer<PageBreak>
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PageBreakSerializer"/> class.
@@ -25,14 +25,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Reads and deserializes an object of type <see cref="PageBreak"/>.
 		/// </summary>
 		/// <param name="reader">
-		/// The <see cref="XmlElementReader"/> object that contains the RDL definition.
+		/// The <see cref="NamespaceMappingXmlReader"/> object that contains the RDL definition.
 		/// </param>
 		/// <param name="pageBreak">
 		/// An instance of <see cref="PageBreak"/> to hold the deserialized state.
 		/// </param>
-		protected override void ReadContent(XmlElementReader reader, PageBreak pageBreak)
+		protected override void ReadItemContent2(NamespaceMappingXmlReader reader, PageBreak pageBreak)
 		{
-			wvk(reader, pageBreak, (p, r, s) =>
+			ReadAttributesAndChildren(reader, pageBreak, (p, r, s) =>
 			{
 				// This reads from the outer reader rather than r, and it assigns to pageBreak
 				// rather than p. Both names refer to the same objects as the callback parameters.
@@ -40,15 +40,15 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				switch (localName)
 				{
 					case "BreakLocation":
-						pageBreak.BreakLocation = EnumReader.ReadEnum(reader, pageBreak.BreakLocation, false);
+						pageBreak.BreakLocation = RdlReaderExtensions.ReadEnum(reader, pageBreak.BreakLocation, false);
 						break;
 
 					case "Disabled":
-						pageBreak.Disabled = wvg(reader);
+						pageBreak.Disabled = ReadBooleanExpression(reader);
 						break;
 
 					case "ResetPageNumber":
-						pageBreak.ResetPageNumber = wvg(reader);
+						pageBreak.ResetPageNumber = ReadBooleanExpression(reader);
 						break;
 					default:
 						return false;
@@ -67,13 +67,13 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <param name="pageBreak">
 		/// The <see cref="PageBreak"/> object to be serialized.
 		/// </param>
-		protected override void WriteContent(XmlWriter writer, PageBreak pageBreak)
+		protected override void WriteItemContent2(XmlWriter writer, PageBreak pageBreak)
 		{
 			// A break whose location is None writes no element at all, even if Disabled or
 			// ResetPageNumber is set. Those settings are dropped on save.
 			if (pageBreak.BreakLocation == BreakLocation.None)
 			{
-				bcbg.RegisterVerbose("PageBreak object passing in is empty.", Array.Empty<object>());
+				Manager2.RegisterVerbose("PageBreak object passing in is empty.", Array.Empty<object>());
 				return;
 			}
 

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Holds methods and properties to support serializing and deserializing objects of
 	/// type <see cref="Page"/>.
 	/// </summary>
-	internal sealed class PageSerializer : ElementSerializer<Page>
+	internal sealed class PageSerializer : ReportElementSerializer<Page>
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PageSerializer"/> class.
@@ -24,25 +24,25 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Reads and deserializes an object of type <see cref="Page"/>.
 		/// </summary>
 		/// <param name="reader">
-		/// The <see cref="XmlElementReader"/> object that contains the RDL definition.
+		/// The <see cref="NamespaceMappingXmlReader"/> object that contains the RDL definition.
 		/// </param>
 		/// <param name="page">
 		/// An instance of <see cref="Page"/> to hold the deserialized state.
 		/// </param>
-		protected override void ReadContent(XmlElementReader reader, Page page)
+		protected override void ReadItemContent2(NamespaceMappingXmlReader reader, Page page)
 		{
-			wvk(reader, page, (p, r, s) =>
+			ReadAttributesAndChildren(reader, page, (p, r, s) =>
 			{
 				switch (reader.LocalName)
 				{
 					case "ReportItems":
 						// Items are appended to what the page already holds, so reading into a
 						// page that already has items keeps both sets.
-						page.ReportItems.AddRange(s.wuv<IList<ReportItem>>("ReportItems", reader));
+						page.ReportItems.AddRange(s.ReadSurrogateNamed<IList<ReportItem>>("ReportItems", reader));
 						break;
 
 					case "Style":
-						page.Style = s.wuw<Style>(reader);
+						page.Style = s.ReadSurrogate<Style>(reader);
 						break;
 
 					case "ThrowIfPlaceHoldersEmpty":
@@ -68,9 +68,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <param name="page">
 		/// The <see cref="Page"/> object to be serialized.
 		/// </param>
-		protected override void WriteContent(XmlWriter writer, Page page)
+		protected override void WriteItemContent2(XmlWriter writer, Page page)
 		{
-			wvp(writer, ElementName, page, (w, p, surr) =>
+			WriteNode(writer, ElementName, page, (w, p, surr) =>
 			{
 				int pageItemCount = p.ReportItems.Count;
 
@@ -78,10 +78,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				// produced.
 				if (pageItemCount > 0)
 				{
-					surr.wuy(p.ReportItems, "ReportItems", w);
+					surr.WriteSurrogateNamed(p.ReportItems, "ReportItems", w);
 				}
 
-				surr.wuy(p.Style, "Style", w);
+				surr.WriteSurrogateNamed(p.Style, "Style", w);
 
 				// The flag is written only when it is true, as "True". False is the value assumed
 				// when the element is missing.

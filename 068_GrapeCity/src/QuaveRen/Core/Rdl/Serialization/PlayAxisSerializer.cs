@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Holds methods and properties to support serializing and deserializing objects of
 	/// type <see cref="PlayAxis"/>.
 	/// </summary>
-	internal sealed class PlayAxisSerializer : ElementSerializer<PlayAxis>
+	internal sealed class PlayAxisSerializer : ReportElementSerializer<PlayAxis>
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PlayAxisSerializer"/> class.
@@ -23,21 +23,21 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Reads and deserializes an object of type <see cref="PlayAxis"/>.
 		/// </summary>
 		/// <param name="reader">
-		/// The <see cref="XmlElementReader"/> object that contains the RDL definition.
+		/// The <see cref="NamespaceMappingXmlReader"/> object that contains the RDL definition.
 		/// </param>
 		/// <param name="playAxis">
 		/// An instance of <see cref="PlayAxis"/> to hold the deserialized state.
 		/// </param>
-		protected override void ReadContent(XmlElementReader reader, PlayAxis playAxis)
+		protected override void ReadItemContent2(NamespaceMappingXmlReader reader, PlayAxis playAxis)
 		{
-			wvk(reader, playAxis, (p, r, s) =>
+			ReadAttributesAndChildren(reader, playAxis, (p, r, s) =>
 			{
 				switch (r.LocalName)
 				{
 					case "Slider":
 						// If the slider cannot be read, the property receives whatever wuv
 						// returns. No error is recorded here, unlike the navigation item reader.
-						p.Slider = s.wuv<Slider>(r.LocalName, r);
+						p.Slider = s.ReadSurrogateNamed<Slider>(r.LocalName, r);
 						break;
 
 					case "DockingOption":
@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// <param name="playAxis">
 		/// The <see cref="PlayAxis"/> object to be serialized.
 		/// </param>
-		protected override void WriteContent(XmlWriter writer, PlayAxis playAxis)
+		protected override void WriteItemContent2(XmlWriter writer, PlayAxis playAxis)
 		{
 			writer.WriteStartElement("PlayAxis");
 
@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// A missing slider is simply left out of the output.
 			if (playAxis.Slider != null)
 			{
-				wuy(playAxis.Slider, "Slider", writer);
+				WriteSurrogateNamed(playAxis.Slider, "Slider", writer);
 			}
 
 			writer.WriteEndElement();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 // Disable warning CS1591 Missing XML comment for publicly visible type or member 'Type_or_Member'
 #pragma warning disable 1591

@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes
 				DiagContext.Data.TraceError("Unable to load Theme. themeUri is null or empty");
 				return new Theme();
 			}
-			var themeRes = locator.GetResource(new ResourceInfo(themeUri));
+			var themeRes = locator.GetResource(new ResourceInfo(themeUri, ResourceType.Other));
 			// A missing resource gives an empty Theme with a warning instead of an exception.
 			if (themeRes.Value == null)
 			{
