@@ -151,7 +151,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// Created on first read, so items that never touch CustomProperties don't allocate a
         /// collection.
         /// </summary>
-        private readonly Lazy<CustomPropertyDefinitionCollection> _lazyCustomProperties = new Lazy<CustomPropertyDefinitionCollection>();
+        private readonly System.Lazy<CustomPropertyDefinitionCollection> _lazyCustomProperties = new System.Lazy<CustomPropertyDefinitionCollection>();
 		/// <summary>
 		/// Gets the type-specific settings for the control. <br/>
 		/// </summary>

@@ -238,7 +238,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // matches names case-sensitively.
             if (temp.Length > 0)
             {
-                ValidateEnum(temp, type);
+                ValidateEnum((object)temp, type);
             }
         }
 

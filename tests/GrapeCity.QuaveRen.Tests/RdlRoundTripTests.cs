@@ -1,0 +1,53 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Rdl.Persistence;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	public class RdlRoundTripTests
+	{
+		private static string DataFile(string name) => Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Data", name);
+
+		private static Report Load(string rdl) => PersistenceFilter.Load(new StringReader(rdl), new DefaultResourceLocator());
+
+		private static string Save(Report report)
+		{
+			var text = new StringBuilder();
+			using (var writer = XmlWriter.Create(text, new XmlWriterSettings { Indent = true }))
+				new PersistenceFilter(ReportComponentFactory.Instance, report, new DefaultResourceLocator()).SerializeRoot(report, writer);
+			return text.ToString();
+		}
+
+		[Fact]
+		public void ReportLoadsSavesAndLoadsAgainUnchanged()
+		{
+			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));
+
+			Assert.Equal("Orders", report.DataSources.Single().Name);
+			var dataSet = report.DataSets.Single();
+			Assert.Equal("OrderLines", dataSet.Name);
+			Assert.Equal(new[] { "Customer", "Amount" }, dataSet.Fields.Select(f => f.Name));
+			var table = report.Body.ReportItems.OfType<Table>().Single();
+			Assert.Equal("OrderLines", table.DataSetName);
+
+			var saved = Save(report);
+			var again = Load(saved);
+			Assert.Equal(saved, Save(again));
+			var detail = again.Body.ReportItems.OfType<Table>().Single().Details.TableRows[0].TableCells[1].ReportItems.OfType<TextBox>().Single();
+			Assert.Equal("=Fields!Amount.Value * 2", detail.Value.ToString());
+		}
+
+		[Theory]
+		[InlineData("<Document xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\" />", PersistenceException.ErrorCodes.UnrecognizedFileFormat)]
+		[InlineData("<Report><Width>1in</Width></Report>", PersistenceException.ErrorCodes.MissingNamespaceURI)]
+		public void DefinitionThatIsNoReportIsRefused(string rdl, PersistenceException.ErrorCodes code)
+		{
+			var error = Assert.Throws<PersistenceException>(() => Load(rdl));
+			Assert.Equal(code, error.ErrorCode);
+		}
+	}
+}
