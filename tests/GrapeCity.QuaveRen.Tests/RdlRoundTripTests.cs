@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Rdl.Json;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using Xunit;
 
@@ -39,6 +40,26 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(saved, Save(again));
 			var detail = again.Body.ReportItems.OfType<Table>().Single().Details.TableRows[0].TableCells[1].ReportItems.OfType<TextBox>().Single();
 			Assert.Equal("=Fields!Amount.Value * 2", detail.Value.ToString());
+		}
+
+		[Fact]
+		public void ReportGoesThroughTheJsonDesignFormat()
+		{
+			var report = Load(File.ReadAllText(DataFile("Orders.rdlx")));
+
+			// The design format fills in the designer's defaults (report name, page size), so the
+			// second trip through it is the one that must change nothing.
+			var fromJson = ReportJsonSerializer.Deserialize(ReportJsonSerializer.Serialize(report));
+			var json = ReportJsonSerializer.Serialize(fromJson);
+			Assert.Equal(json, ReportJsonSerializer.Serialize(ReportJsonSerializer.Deserialize(json)));
+
+			Assert.Equal("Orders", fromJson.DataSources.Single().Name);
+			Assert.Equal("Customer,Amount(Double)", fromJson.DataSets.OfType<DataSet>().Single().Query.CommandText.ToString());
+			var table = fromJson.Body.ReportItems.OfType<Table>().Single();
+			Assert.Equal("OrderLines", table.DataSetName);
+			var detail = table.Details.TableRows[0].TableCells[1].ReportItems.OfType<TextBox>().Single();
+			Assert.Equal("=Fields!Amount.Value * 2", detail.Value.ToString());
+			Assert.Equal("N2", detail.Style.Format.ToString());
 		}
 
 		[Theory]

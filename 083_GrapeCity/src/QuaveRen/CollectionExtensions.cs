@@ -14,8 +14,7 @@ namespace GrapeCity.QuaveRen
 				collection.Add(item);
 		}
 
-		// Called by name: as an extension it repeats CoreExtensions.ForEach in the same namespace.
-		public static void ForEach<T>(IEnumerable<T> enumerable, System.Action<T> action)
+		public static void ForEach<T>(this IEnumerable<T> enumerable, System.Action<T> action)
 		{
 			foreach (var item in enumerable)
 				action(item);

@@ -228,7 +228,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json
 		public static readonly KeepWithGroup KeepWithGroup = KeepWithGroup.None;
 
 		// Document
-		public static readonly LayoutDirection LayoutDirection = LayoutDirection.Ltr;
+		public static readonly LayoutDirection LayoutDirection = LayoutDirection.LTR;
 
 		// ExpressionInfo
 		public static readonly ExpressionInfo HorizontalAlignment = ExpressionInfo.Parse("Left");

@@ -4,7 +4,7 @@ using System.IO;
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Persistence;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
 namespace GrapeCity.QuaveRen.Rdl.Json
 {
@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json
                 var imageSource = ImageSource.Database;
                 var mimeType = string.Empty;
 
-                if (item is Image defaultImage)
+                if (item is PageReportModel.Image defaultImage)
                 {
                     value = defaultImage.Value.ToString();
                     imageSource = defaultImage.Source;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.QuaveRen.Rdl.Json.Mapper;
 
 // ReSharper disable once CheckNamespace

@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization

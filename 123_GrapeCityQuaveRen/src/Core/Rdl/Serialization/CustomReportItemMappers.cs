@@ -1,6 +1,5 @@
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Ast;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,14 +15,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         public static OverflowPlaceHolder Convert(PageReportModel.OverflowPlaceHolder oph)
         {
             var ret = new OverflowPlaceHolder { OverflowName = oph.OverflowName };
-            ret.ConvertReportItem(oph);
+            ReportConverter.ConvertReportItem(ret, oph);
             return ret;
         }
 
         public static PageReportModel.OverflowPlaceHolder Convert(OverflowPlaceHolder oph)
         {
             var ret = new PageReportModel.OverflowPlaceHolder { OverflowName = oph.OverflowName };
-            ret.ConvertReportItem(oph);
+            ReportConverter.ConvertReportItem(ret, oph);
             return ret;
         }
     }
@@ -38,10 +37,10 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         public static PageReportModel.Container Convert(Rectangle rectangle)
         {
             var container = new PageReportModel.Container();
-            container.ConvertReportItem(rectangle);
+            ReportConverter.ConvertReportItem(container, rectangle);
             // One page-break value expands to the separate start and end flags used by the
             // container.
-            var pageBreak = (rectangle.PageBreak ?? ReportDefaults2.PageBreak).ConvertPageBreak();
+            var pageBreak = ReportConverter.ConvertPageBreak(rectangle.PageBreak ?? ReportDefaults2.PageBreak);
             container.PageBreakAtStart = pageBreak.AtStart;
             container.PageBreakAtEnd = pageBreak.AtEnd;
             container.NewPage = rectangle.NewPage.GetValueOrDefault();
@@ -60,14 +59,14 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         public static Rectangle Convert(PageReportModel.Container container)
         {
             var newRectangle = new Rectangle();
-            newRectangle.ConvertReportItem(container);
+            ReportConverter.ConvertReportItem(newRectangle, container);
             newRectangle.ReportItems = container.ReportItems.ToArray();
             // The start and end flags are folded back into the single page-break value.
-            newRectangle.PageBreak = container.PageBreakAtStart.ConvertPageBreak(container.PageBreakAtEnd);
+            newRectangle.PageBreak = ReportConverter.ConvertPageBreak(container.PageBreakAtStart, container.PageBreakAtEnd);
             newRectangle.NewPage = container.NewPage;
             // The radius is normalized instead of copied as is, so the output may differ from the
             // container's value.
-            newRectangle.RoundingRadius = container.RoundingRadius.NormalizeRoundingRadius();
+            newRectangle.RoundingRadius = ReportConverter.NormalizeRoundingRadius(container.RoundingRadius);
             newRectangle.KeepTogether = container.KeepTogether;
             newRectangle.ConsumeWhiteSpace = container.ConsumeWhiteSpace;
             newRectangle.LinkToChild = container.LinkToChild;

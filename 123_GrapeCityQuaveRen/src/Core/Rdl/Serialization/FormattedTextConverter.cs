@@ -1,12 +1,12 @@
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.QuaveRen.Rdl.Json.Mapper;
 
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
-    using FormattedText = GrapeCity.QuaveRen.PageReportModel.FormattedText;
+    using FormattedText = GrapeCity.QuaveRen.Rdl.Json.Design.FormattedText;
 
     /// <summary>
     /// Maps formatted text; besides Html and the encode flag, every other custom property is

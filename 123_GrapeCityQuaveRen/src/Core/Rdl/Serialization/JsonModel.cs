@@ -4,6 +4,14 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
 	/// <summary>
+	/// A JSON value of the coders: string, number, object, array, true, false, null, or the
+	/// undefined value (NullValue) that leaves a member out.
+	/// </summary>
+	internal interface RdlValue
+	{
+	}
+
+	/// <summary>
 	/// Equality and hashing use the default string comparer, which is ordinal and case-sensitive; a
 	/// null Value is allowed.
 	/// </summary>

@@ -13,21 +13,21 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// Expects an object; array items are decoded by this too, so arrays of scalars or nested
 		/// arrays throw from EnumerateObject.
 		/// </summary>
-		private static JsonVariant Decode(JsonElement el)
+		private static RdlValue Decode(JsonElement el)
 		{
 			var elts = el.EnumerateObject().Select(e =>
 			{
 				var name = e.Name;
-				JsonVariant k2;
+				RdlValue k2;
 				switch (e.Value.ValueKind)
 				{
 					case JsonValueKind.String:
-						k2 = new JsonStringVariant(e.Value.GetString());
+						k2 = new JsonString(e.Value.GetString());
 						break;
 					case JsonValueKind.Number:
 						// Numbers are held as single precision, so large or fine values lose
 						// precision, e.g. 16777217 reads as 16777216.
-						k2 = new JsonNumberVariant(e.Value.GetSingle());
+						k2 = new JsonNumber(e.Value.GetSingle());
 						break;
 					case JsonValueKind.Object:
 						k2 = Decode(e.Value);
@@ -45,23 +45,23 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 						k2 = JsonVariants.Null;
 						break;
 					case JsonValueKind.Array:
-						k2 = new JsonArrayVariant(e.Value.EnumerateArray().Select(f => Decode(f)).ToArray());
+						k2 = new JsonArray(e.Value.EnumerateArray().Select(f => Decode(f)).ToArray());
 						break;
 					default:
 						throw new ArgumentException("Unknown json value kind: " + e.Value.ValueKind);
 				}
-				return new JsonVariantProperty(name, k2);
+				return new PropertyValue(name, k2);
 			}).ToList();
-			return new JsonObjectVariant(elts.AsReadOnly());
+			return new ObjectValue(elts.AsReadOnly());
 		}
 
-		public static T Read<T>(this JsonElement jsonDocElt, JsonDecoder<T> coder)
+		public static T Read<T>(this JsonElement jsonDocElt, ValueCoder<T> coder)
 		{
 			var decoded = Decode(jsonDocElt);
 			return coder.Decode(decoded);
 		}
 
-		public static string Write(this JsonVariant variant)
+		public static string Write(this RdlValue variant)
 		{
 			// The writer must be disposed, which flushes it, before the buffer is read.
 			var memoryStream = new MemoryStream();
@@ -72,18 +72,18 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			return Encoding.UTF8.GetString(memoryStream.ToArray());
 		}
 
-		public static void Write(this JsonVariant variant, Utf8JsonWriter writer)
+		public static void Write(this RdlValue variant, Utf8JsonWriter writer)
 		{
 			// Variants of any other type, including an undefined value outside an object, write
 			// nothing.
 			switch (variant)
 			{
-				case JsonObjectVariant o:
+				case ObjectValue o:
 					writer.WriteStartObject();
 					foreach (var prop in o.Properties)
 					{
 						// When writing undefined values skip them
-						if (prop.Value is JsonUndefinedVariant)
+						if (prop.Value is NullValue)
 							continue;
 
 						writer.WritePropertyName(prop.Name);
@@ -102,27 +102,27 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 
 					break;
 
-				case JsonStringVariant os:
+				case JsonString os:
 					writer.WriteStringValue(os.Value);
 					break;
 
-				case JsonNumberVariant on:
+				case JsonNumber on:
 					writer.WriteNumberValue(on.Value);
 					break;
 
-				case JsonTrueVariant _:
+				case JsonTrue _:
 					writer.WriteBooleanValue(true);
 					break;
 
-				case JsonFalseVariant _:
+				case JsonFalse _:
 					writer.WriteBooleanValue(false);
 					break;
 
-				case JsonNullVariant _:
+				case JsonNull _:
 					writer.WriteNullValue();
 					break;
 
-				case JsonArrayVariant oa:
+				case JsonArray oa:
 					writer.WriteStartArray();
 					foreach (var item in oa.Items)
 						item.Write(writer);
@@ -138,11 +138,11 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		/// These fields are never assigned here, so they hold null; the writer's switch matches no
 		/// case for null and writes nothing for them.
 		/// </summary>
-		public static JsonUndefinedVariant Undefined;
-		public static JsonFalseVariant False;
-		public static JsonTrueVariant True;
-		public static JsonNullVariant Null;
+		public static NullValue Undefined;
+		public static JsonFalse False;
+		public static JsonTrue True;
+		public static JsonNull Null;
 
-		public static JsonStringVariant String(string str) => new JsonStringVariant(str);
+		public static JsonString String(string str) => new JsonString(str);
 	}
 }

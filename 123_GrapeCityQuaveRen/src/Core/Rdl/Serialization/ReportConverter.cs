@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using PmExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;

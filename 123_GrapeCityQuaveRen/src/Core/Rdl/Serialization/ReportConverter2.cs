@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			PageReportModel.FixedPage fixedPage = Enumerable.FirstOrDefault(Enumerable.OfType<PageReportModel.FixedPage>(section.Body.ReportItems));
 			ReportSection reportSection = new ReportSection
 			{
-				Type = ((fixedPage == null) ? ReportSectionType.Section : ReportSectionType.FixedPage),
+				Type = ((fixedPage == null) ? ReportSectionType.Continuous : ReportSectionType.FixedPage),
 				Page = ReportConverter2.ConvertSectionPage(section.Page),
 				Width = section.Width,
 				DataElementName = section.DataElementName,
@@ -486,9 +486,9 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				Label = (section.Label ?? section.DisplayName),
 				Visibility = (section.Visibility ?? new PageReportModel.Visibility())
 			};
-			// Any type other than Section is treated as fixed page, which requires
+			// Any type other than Continuous is treated as fixed page, which requires
 			// section.FixedPage to be non-null.
-			if (section.Type == ReportSectionType.Section)
+			if (section.Type == ReportSectionType.Continuous)
 			{
 				PageReportModel.Body body = new PageReportModel.Body();
 				Length? height = section.Body.Height;

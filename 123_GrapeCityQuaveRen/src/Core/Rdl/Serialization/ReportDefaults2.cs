@@ -1,5 +1,5 @@
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 
@@ -629,7 +629,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
         /// <summary>
         /// Default value for LayoutDirection.
         /// </summary>
-        public static readonly LayoutDirection LayoutDirection = LayoutDirection.Ltr;
+        public static readonly LayoutDirection LayoutDirection = LayoutDirection.LTR;
 
         /// <summary>
         /// Default value for HorizontalAlignment.

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Converters;
+
 using GrapeCity.QuaveRen.Rdl.Json.Mapper;
-using Design = GrapeCity.QuaveRen.Rdl.Json.Design;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Design = GrapeCity.QuaveRen.Rdl.Json.Design;
+
 	/// <summary>
 	/// Picks the concrete design type of a report item from its "Type" member on read, and maps
 	/// model items to design items on write.

@@ -2,7 +2,7 @@ using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using ReportParameter = GrapeCity.QuaveRen.Rdl.Json.Design.ReportParameter;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization

@@ -1,4 +1,4 @@
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using PRM = GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization

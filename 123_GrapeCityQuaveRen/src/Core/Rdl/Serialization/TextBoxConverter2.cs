@@ -1,4 +1,4 @@
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using PRM = GrapeCity.QuaveRen.PageReportModel;
 

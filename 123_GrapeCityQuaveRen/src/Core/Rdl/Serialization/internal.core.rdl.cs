@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Json.Design;
+using static GrapeCity.QuaveRen.Rdl.Json.Design;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using RDL = GrapeCity.QuaveRen.Rdl.Json.Design;

@@ -8,7 +8,10 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
     using Tools;
     using AutoInst = Core.Rdl.Serialization;
     using System;
-    using Design;
+    using static Design;
+    using Chart = PageReportModel.DV.Chart;
+    using Axis = PageReportModel.DV.Axis;
+    using PlotArea = PageReportModel.DV.PlotArea;
     using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
     using ExpressionInfoCollection = GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection;
 

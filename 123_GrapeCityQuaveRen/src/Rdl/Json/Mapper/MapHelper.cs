@@ -568,7 +568,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 			{ "barcode", typeof(CustomReportItem) },
 			{ "bullet", typeof(CustomReportItem) },
 			{ "calendar", typeof(CustomReportItem) },
-			{ "chart", typeof(Chart) },
+			{ "chart", typeof(PageReportModel.Chart) },
 			{ "dvchart", typeof(PageReportModel.DV.Chart) },
 			{ "checkbox", typeof(CheckBox) },
 			{ "rectangle", typeof(Container) },

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Reads and writes any T through its public instance properties; on write it leaves out
 	/// excluded names, obsolete and buffered types, defaults and empty values.
 	/// </summary>
-	internal class ReflectiveObjectConverter<T> : JsonConverter<T>
+	internal class ReflectiveJsonConverter<T> : JsonConverter<T>
 	{
         public override bool CanConvert(Type typeToConvert)
         {
@@ -240,7 +240,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					if (property.Type == typeof(TextItem))
 						return true;
 
-					if (property.Property.GetCustomAttributes(typeof(MarkerAttribute), false).Any())
+					if (property.Property.GetCustomAttributes(typeof(DefaultsMarkerAttribute), false).Any())
 						return true;
 
 					return false;
@@ -267,7 +267,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			{
 				// Collections whose type carries the marker attribute are always written, even
 				// when empty; other collections only when they hold an item.
-				if (property.Type.GetCustomAttributes(typeof(MarkerAttribute), true).Any())
+				if (property.Type.GetCustomAttributes(typeof(DefaultsMarkerAttribute), true).Any())
 					return true;
 
 				return ((IEnumerable) property.Value)?.Cast<object>().Any() ?? false;

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// <summary>
 	/// Routes data sets through the design-time DataSet shape in both directions.
 	/// </summary>
-	class DataSetConverter2 : JsonConverter<DataSet>
+	class DataSetJsonConverter : JsonConverter<DataSet>
 	{
 		public override DataSet Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
 		{
@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 		}
 	}
 
-	class ExpressionInfoConverter : JsonConverter<ExpressionInfo>
+	class ExpressionInfoJsonConverter : JsonConverter<ExpressionInfo>
 	{
         public override bool CanConvert(Type typeToConvert)
         {
@@ -68,7 +68,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 }
                 // An unknown or missing unit yields null rather than an error; a missing _value
                 // gives 0.
-                if (!LengthConverter.Units.TryGetValue(unit, out var lengthUnit))
+                if (!LengthJsonConverter.Units.TryGetValue(unit, out var lengthUnit))
                     return null;
                 return (ExpressionInfo)new Length(val, lengthUnit).ToString();
             }
@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 	/// Routes pages through FixedPageItem, mapping only style, report items and the placeholder
 	/// flag.
 	/// </summary>
-	class PageConverter : JsonConverter<GrapeCity.QuaveRen.PageReportModel.Page>
+	class PageJsonConverter : JsonConverter<GrapeCity.QuaveRen.PageReportModel.Page>
 	{
 		public override GrapeCity.QuaveRen.PageReportModel.Page Read(ref Utf8JsonReader reader,
 			Type typeToConvert,

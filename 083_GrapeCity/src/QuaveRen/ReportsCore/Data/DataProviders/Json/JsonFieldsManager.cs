@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders.Json
 {
