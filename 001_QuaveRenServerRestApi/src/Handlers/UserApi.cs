@@ -4,10 +4,10 @@ using TeslaDb.Common;
 using TeslaDb.Linq;
 using TeslaDb.Server;
 using Microsoft.Owin;
+using Owin.Routing;
 using Newtonsoft.Json;
 using QuaveRen.Server.Security;
 using QuaveRen.Server.Documents;
-using QuaveRen.Server.RestApi.Users;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {
