@@ -598,7 +598,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         /// Replaces references to fields with given delegate (e.g. Fields!f1.Value -> =1+2.
         /// This used in DataRegionSerializer to replace fields with dummy expressions while generating cs code.
         /// </summary>
-        public static ExpressionInfo ReplaceFields(ExpressionInfo expression, Func<ExpressionInfo, ExpressionInfo, ExpressionInfo> replaceField)
+        public static ExpressionInfo ReplaceFields(this ExpressionInfo expression, Func<ExpressionInfo, ExpressionInfo, ExpressionInfo> replaceField)
         {
             if (expression == null)
             {

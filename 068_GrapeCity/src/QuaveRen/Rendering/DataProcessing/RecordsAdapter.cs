@@ -11,17 +11,18 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.BI.Data.DataProviders.Xml;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Evaluation.Functions;
 using GrapeCity.Enterprise.Data.Expressions.Parser;
-using GrapeCity.Enterprise.Data.Internal;
 using System.Data.OleDb;
 
 namespace GrapeCity.QuaveRen.Rendering.DataProcessing
 {
+    using Field = GrapeCity.QuaveRen.PageReportModel.Field;
+    using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+
     /// <summary>
     /// Enumerable over the rows of one command execution; each enumeration runs the command again,
     /// so callers wrap it in a buffer to read the rows only once.

@@ -14,9 +14,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine
     {
         public sealed class Snapshot
         {
-            public readonly Definitions.Report Definition;
+            public readonly DataDefinitions.Report Definition;
             public readonly Scope Data;
-            public Snapshot(Definitions.Report definition, Scope data)
+            public Snapshot(DataDefinitions.Report definition, Scope data)
             {
                 Definition = definition;
                 Data = data;

@@ -36,7 +36,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 			return null;
 		}
 
-		internal static AggregateInfo Describe(FunctionExpressionInfo expr)
+		internal static AggregateInfo Describe(this FunctionExpressionInfo expr)
 		{
 			// A qualified call such as X.Sum(...) is not an aggregate.
 			if (expr == null || expr.Qualifier != null)

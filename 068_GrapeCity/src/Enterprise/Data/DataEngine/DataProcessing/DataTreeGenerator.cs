@@ -158,10 +158,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
                 {
                     // Parameter values are evaluated against the host context, and then a separate
                     // expression context is built for the subreport.
-                    var pars = def.Parameters.Select(p => new {p.Name, Eval = p.Value.Compile()}).ToArray()
+                    var pars = def.Parameters.Select(p => new {p.Name, Eval = ExpressionEvaluation.Eval.Compile(p.Value)}).ToArray()
                         .Select(p => new DataParameter(p.Name, p.Eval(ctx).ToObject())).ToArray();
                     var subctx = _makeContext(def.Report, pars);
-                    var subList = new Aggregate.List(groupScope);
+                    var subList = new Aggregate.List(groupScope, (Aggregate.Scope[])null);
                     var items = reportFn(new EvalContext(subList, null, expressionContext: subctx.ExpressionContext));
                     groups = new[] {items.Scope};
                 }
@@ -237,7 +237,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
         private static EvalFn CompileField(CompileContext compileContext, ExpressionInfo expression, IList<ScopeCellAggregateKey> cellRunningValues)
         {
             Compile(compileContext, expression, cellRunningValues);
-            return expression.Compile();
+            return ExpressionEvaluation.Eval.Compile(expression);
         }
 
         private static void Compile(CompileContext compileContext, ExpressionInfo expression, IList<ScopeCellAggregateKey> cellRunningValues)
@@ -868,7 +868,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
                 // inward, in the same order.
                 searchKeys.Reverse();
 
-                path = path.Reverse().ToArray();
+                path = Enumerable.Reverse(path).ToArray();
 
                 var evalCtx = scope;
                 var targetDataScope = scope.Scope;

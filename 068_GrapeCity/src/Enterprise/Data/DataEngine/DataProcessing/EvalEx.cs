@@ -7,7 +7,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 {
     static class EvalEx
     {
-        public static Eval.CompileContext MakeCompileContext(DataDefinitions.DataSet dataSet)
+        public static Eval.CompileContext MakeCompileContext(this DataDefinitions.DataSet dataSet)
         { 
             // With no data set or no field names, callers get a null context rather than an empty
             // lookup.

@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
 using StringType = Microsoft.VisualBasic.CompilerServices.StringType;
 using CompareMethod = Microsoft.VisualBasic.CompareMethod;

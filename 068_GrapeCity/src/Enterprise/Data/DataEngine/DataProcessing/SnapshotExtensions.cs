@@ -15,7 +15,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
             // become an empty array.
             var transformed = DataTreeGenerator.Generate(
                 resultDef, aggregateTree.Definition,
-                new DataTree<Aggregate>.List(aggregateTree.Data, null, null),
+                new DataTree<Aggregate>.List(aggregateTree.Data, (DataTree<Aggregate>.Scope[])null, null),
                 interactiveSorts, makeContext?.Invoke(resultDef, dataParameters ?? new DataParameter[0]).ExpressionContext, makeContext);
 
             // The result snapshot carries resultDef as its definition, not the aggregate tree's

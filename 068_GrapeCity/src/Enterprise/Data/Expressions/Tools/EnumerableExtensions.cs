@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.Enterprise.Data.Expressions.Tools
 {
@@ -8,6 +9,14 @@ namespace GrapeCity.Enterprise.Data.Expressions.Tools
 	/// </summary>
 	public static class EnumerableExtensions
 	{
+		/// <summary>Each item paired with its position in the sequence, counting from 0.</summary>
+		public static IEnumerable<OrderedItem<T>> AsIndexed<T>(this IEnumerable<T> items)
+		{
+			var index = 0;
+			foreach (var item in items)
+				yield return new OrderedItem<T>(index++, item);
+		}
+
 		/// <summary>Each item, followed by all of its descendants (depth first).</summary>
 		public static IEnumerable<T> Flatten<T>(this IEnumerable<T> source, Func<T, IEnumerable<T>> childSelector)
 		{
@@ -28,6 +37,13 @@ namespace GrapeCity.Enterprise.Data.Expressions.Tools
 					yield return each;
 		}
 	
+
+		/// <summary>Pairs the items of two sequences with their position, up to the end of the shorter one.</summary>
+		public static IEnumerable<TR> ZipEx<T1, T2, TR>(this IEnumerable<T1> first, IEnumerable<T2> second, Func<int, T1, T2, TR> selector)
+		{
+			var index = 0;
+			return first.ZipEx(second, (a, b) => selector(index++, a, b));
+		}
 
 		/// <summary>Pairs the items of two sequences, up to the end of the shorter one.</summary>
 		public static IEnumerable<TR> ZipEx<T1, T2, TR>(this IEnumerable<T1> first, IEnumerable<T2> second, Func<T1, T2, TR> selector)

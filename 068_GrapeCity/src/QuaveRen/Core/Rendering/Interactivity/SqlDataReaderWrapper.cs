@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using GrapeCity.QuaveRen.Rendering.DataProcessing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 {
@@ -252,9 +253,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 					// The raw serialized bytes of the column go to the decoder. Only
 					// SpatialDecodeException is caught, so any other error still propagates to the
 					// caller.
-					return SpatialDecoder.Decode((isGeometry ? SpatialDecoder.SpatialDataType.SqlGeometry : SpatialDecoder.SpatialDataType.SqlGeography), this.sqlDataReader.GetSqlBytes(i).Buffer);
+					return SpatialDataDecoder.Decode((isGeometry ? SpatialDataDecoder.SpatialDataType.Geometry : SpatialDataDecoder.SpatialDataType.Geography), this.sqlDataReader.GetSqlBytes(i).Buffer);
 				}
-				catch (SpatialDecoder.SpatialDecodeException)
+				catch (SpatialDataDecoder.SpatialDecoderException)
 				{
 					// A value that cannot be decoded becomes null, so one bad row does not stop
 					// the rest of the read.

@@ -195,7 +195,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
             // arguments it needs: steps=2, axis=0, recursive=0 gives "=GetAggregate(i,2)", and all
             // zero gives "=GetAggregate(i)". Order matters because a middle zero is kept: steps=0,
             // axis=0, recursive=1 gives ",0,0,1".
-            var parts = new[] { steps, axis, recursive }.Reverse().SkipWhile(t => t == 0).Reverse()
+            var parts = Enumerable.Reverse(new[] { steps, axis, recursive }).SkipWhile(t => t == 0).Reverse()
                 .Select(t => t.ToString(CultureInfo.InvariantCulture)).ToArray();
             var addition = parts.Length != 0 ? ("," + string.Join(",", parts)) : "";
             return (ExpressionInfo)$"=GetAggregate({aggIndex}{addition})";

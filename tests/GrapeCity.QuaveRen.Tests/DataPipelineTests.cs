@@ -1,0 +1,72 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Threading;
+using GrapeCity.BI.Data.DataProviders;
+using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Core.DataProviders.Support;
+using GrapeCity.QuaveRen.Rendering.DataProcessing;
+using Xunit;
+using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using Field = GrapeCity.QuaveRen.PageReportModel.Field;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	public class DataPipelineTests : IDisposable
+	{
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "quaveren-tests-" + Guid.NewGuid().ToString("N"));
+
+		public DataPipelineTests() => Directory.CreateDirectory(_folder);
+
+		public void Dispose() => Directory.Delete(_folder, true);
+
+		private RecordSet ReadOrders(params Field[] extraFields)
+		{
+			var file = Path.Combine(_folder, "orders.csv");
+			File.WriteAllText(file, "Customer,Amount\r\nAlice,10\r\nBob,25\r\n");
+			var connection = CsvDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = "Path=" + file + ";ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True";
+			((IResourceLocatorEnabled)connection).ResourceLocator = File.OpenRead;
+			var command = connection.CreateCommand();
+			command.CommandText = "Customer,Amount(Double)";
+			var fields = new Collection<Field>
+			{
+				new Field { Name = "Customer", DataField = "Customer" },
+				new Field { Name = "Amount", DataField = "Amount" },
+				new Field { Name = "Twice", Value = ExpressionInfo.Parse("=Fields!Amount.Value * 2") },
+			};
+			foreach (var field in extraFields)
+				fields.Add(field);
+			return new RecordSet(RecordsAdapter.FromDbCommand(command, fields, null, CancellationToken.None));
+		}
+
+		private static object Evaluate(RecordSet data, string expression)
+		{
+			return Eval.Compile(ExpressionInfo.Parse(expression))(new Eval.Context(data)).ToObject();
+		}
+
+		[Fact]
+		public void AggregatesAndFunctionsEvaluateOverTheDataSetsRows()
+		{
+			var data = ReadOrders();
+
+			Assert.Equal(35.0, Convert.ToDouble(Evaluate(data, "=Sum(Fields!Amount.Value)")));
+			Assert.Equal(2L, Convert.ToInt64(Evaluate(data, "=Count(Fields!Customer.Value)")));
+			Assert.Equal(70.0, Convert.ToDouble(Evaluate(data, "=Sum(Fields!Twice.Value)")));
+			Assert.Equal(7, Convert.ToInt32(Evaluate(data, "=Len(First(Fields!Customer.Value)) + 2")));
+			Assert.Equal("Bob", Evaluate(data, "=Last(Fields!Customer.Value)"));
+		}
+
+		[Fact]
+		public void CalculatedFieldsThatReferToEachOtherAreRefused()
+		{
+			var data = ReadOrders(
+				new Field { Name = "A", Value = ExpressionInfo.Parse("=Fields!B.Value + 1") },
+				new Field { Name = "B", Value = ExpressionInfo.Parse("=Fields!A.Value + 1") });
+
+			Assert.Throws<InvalidOperationException>(() => System.Linq.Enumerable.ToList(data));
+		}
+	}
+}
