@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.Serialization.BIFF8;
-using OpenMcdf;
+using Infragistics.Documents.Core;
+using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
+using Infragistics.Documents.Core.StructuredStorage;
+using Infragistics.Documents.Core.StructuredStorage.FileTypes;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -16,32 +21,118 @@ namespace Infragistics.Documents.Excel.Serialization
     {
         private readonly BinaryReader input;
         private readonly List<string> sharedStrings = new List<string>();
-        private readonly List<ushort> sheetReferences = new List<ushort>();
         private readonly List<KeyValuePair<string, uint>> sheets = new List<KeyValuePair<string, uint>>();
+        // The names of all the file's sheets, by their index in the file, which references use.
+        private readonly List<string> sheetNamesInFile = new List<string>();
+        private readonly ContextStack contextStack = new ContextStack();
+        private readonly List<WorkbookReferenceBase> workbookReferences = new List<WorkbookReferenceBase>();
+        private readonly List<WorksheetReference> worksheetReferences = new List<WorksheetReference>();
+        private readonly Dictionary<WorksheetCellAddress, Formula> sharedFormulasInCurrentWorksheet = new Dictionary<WorksheetCellAddress, Formula>();
+        private readonly Dictionary<WorksheetCellAddress, ExcelCalcValue> pendingSharedFormulaRoots = new Dictionary<WorksheetCellAddress, ExcelCalcValue>();
+        private Biff8RecordStream currentRecordStream;
 
-        private WorkbookLoadManagerExcel2003(BinaryReader input)
-            : base(new Workbook(WorkbookFormat.Excel97To2003))
+        // The password hash of the PASSWORD record and the locks of PROTECT and WINDOWPROTECT.
+        private ushort passwordHash;
+        private bool lockStructure;
+        private bool lockWindows;
+
+        private WorkbookLoadManagerExcel2003(Workbook workbook, BinaryReader input)
+            : base(workbook)
         {
             this.input = input;
         }
 
-        internal static Workbook Load(byte[] data)
+        /// <summary>Reads the workbook stream and the document properties' streams.</summary>
+        internal static void Load(Workbook workbook, byte[] data)
         {
-            MemoryStream workbookStream = new MemoryStream();
-            using (RootStorage root = RootStorage.Open(new MemoryStream(data), StorageModeFlags.None))
+            Stream workbookStream;
+            using (StructuredStorageManager storage = StructuredStorageManager.Open(new MemoryStream(data)))
             {
-                CfbStream stream;
                 // Files of Excel 5 and 95 name the stream "Book"; their records are not BIFF8.
-                if (!root.TryOpenStream(WorkbookSaveManagerExcel2003.WorkbookStreamName, out stream))
+                workbookStream = storage.OpenFile(WorkbookSaveManagerExcel2003.WorkbookStreamName);
+                if (workbookStream == null)
                     throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
-                using (stream)
-                    stream.CopyTo(workbookStream);
+                workbook.DocumentProperties.Load(
+                    new SummaryInformation(storage.OpenFile("\u0005SummaryInformation")),
+                    new DocumentSummaryInformation(storage.OpenFile("\u0005DocumentSummaryInformation")));
             }
 
-            workbookStream.Position = 0;
-            return new WorkbookLoadManagerExcel2003(new BinaryReader(workbookStream)).Load();
+            new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream)).Load();
         }
+
+        #region Record context
+
+        /// <summary>The record being loaded.</summary>
+        internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
+
+        /// <summary>The workbook while its globals are read; a worksheet, on its rows and display options, while it is read.</summary>
+        internal ContextStack ContextStack { get { return this.contextStack; } }
+
+        /// <summary>The workbooks that the sheet references name (SUPBOOK records), in file order.</summary>
+        internal List<WorkbookReferenceBase> WorkbookReferences { get { return this.workbookReferences; } }
+
+        /// <summary>The sheet references that formulas name by index (the EXTERNSHEET record).</summary>
+        internal List<WorksheetReference> WorksheetReferences { get { return this.worksheetReferences; } }
+
+        /// <summary>The shared strings read from the SST record, which LABELSST records name by index.</summary>
+        internal List<string> SharedStringTable { get { return this.sharedStrings; } }
+
+        /// <summary>
+        /// Where the SST record is, when its reading is put off until the cells need it; this
+        /// loader reads it where it stands, so it is never put off.
+        /// </summary>
+        internal long? DeferredSstRecordPosition { get { return null; } }
+
+        /// <summary>Where the EXTSST record is, when the SST record's reading is put off.</summary>
+        internal long? DeferredExtSstRecordPosition { get; set; }
+
+        /// <summary>The index of the worksheet read next.</summary>
+        internal int NextWorksheetIndex { get; set; }
+
+        /// <summary>The shared formulas of the worksheet being read, by the cell they were written for.</summary>
+        internal Dictionary<WorksheetCellAddress, Formula> SharedFormulasInCurrentWorksheet { get { return this.sharedFormulasInCurrentWorksheet; } }
+
+        /// <summary>Cells of the worksheet being read whose formula is given by a later record, with their last results.</summary>
+        internal Dictionary<WorksheetCellAddress, ExcelCalcValue> PendingSharedFormulaRoots { get { return this.pendingSharedFormulaRoots; } }
+
+        /// <summary>Work that ends once the globals' formats are read: they are read in order, so it is done.</summary>
+        internal WorkItem VerifyFormatsLoaded()
+        {
+            return WorkItem.Completed;
+        }
+
+        /// <summary>Applies what the globals said about the workbook as a whole: its protection.</summary>
+        internal void OnAfterLoadGlobalSettings()
+        {
+            if (this.lockStructure || this.lockWindows)
+            {
+                WorkbookProtection protection = this.Workbook.Protection;
+                protection.AllowEditStructure = !this.lockStructure;
+                protection.AllowEditWindows = !this.lockWindows;
+                if (this.passwordHash != 0)
+                    protection.PasswordInfo.PendingValidationInfo = ProtectionValidationInfo.Create(this.passwordHash);
+                protection.PasswordInfo.InitializeIsProtected(true);
+            }
+        }
+
+        /// <summary>
+        /// Loads the record through its record class, where this library has one; false where it
+        /// has none.
+        /// </summary>
+        private bool LoadRecord(Biff8RecordStream recordStream)
+        {
+            Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(recordStream.RecordType);
+            if (record == null)
+                return false;
+
+            this.currentRecordStream = recordStream;
+            WorkItemScheduler.Synchronous().Execute(record.LoadAsync(this));
+            this.currentRecordStream = null;
+            return true;
+        }
+
+        #endregion // Record context
 
         private Workbook Load()
         {
@@ -49,6 +140,7 @@ namespace Infragistics.Documents.Excel.Serialization
             if (bof.RecordType != BIFF8RecordType.BOF || bof.ReadUInt16() != 0x0600)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
+            this.contextStack.Push(this.Workbook);
             this.ReadGlobals();
 
             // All sheets exist before any formula is read, so that references between them resolve.
@@ -69,10 +161,27 @@ namespace Infragistics.Documents.Excel.Serialization
             while (true)
             {
                 Biff8RecordStream record = Biff8RecordStream.Read(this.input);
+                if (this.LoadRecord(record))
+                {
+                    if (record.RecordType == BIFF8RecordType.EOF)
+                        return;
+                    continue;
+                }
+
                 switch (record.RecordType)
                 {
-                    case BIFF8RecordType.EOF:
-                        return;
+
+                    case BIFF8RecordType.PROTECT:
+                        this.lockStructure = record.ReadUInt16() != 0;
+                        break;
+
+                    case BIFF8RecordType.WINDOWPROTECT:
+                        this.lockWindows = record.ReadUInt16() != 0;
+                        break;
+
+                    case BIFF8RecordType.PASSWORD:
+                        this.passwordHash = record.ReadUInt16();
+                        break;
 
                     case BIFF8RecordType.DATEMODE:
                         if (record.ReadUInt16() == 1)
@@ -85,6 +194,7 @@ namespace Infragistics.Documents.Excel.Serialization
                         byte sheetType = record.ReadByte();
                         string name = record.ReadUnicodeString(true);
                         // Only worksheets are read; chart and macro sheets are skipped.
+                        this.sheetNamesInFile.Add(name);
                         if (sheetType == 0)
                             this.sheets.Add(new KeyValuePair<string, uint>(name, offset));
                         break;
@@ -96,23 +206,46 @@ namespace Infragistics.Documents.Excel.Serialization
                             this.sharedStrings.Add(record.ReadUnicodeString());
                         break;
 
-                    case BIFF8RecordType.EXTERNSHEET:
-                        ushort references = record.ReadUInt16();
-                        for (int i = 0; i < references; i++)
-                        {
-                            record.ReadUInt16();
-                            this.sheetReferences.Add(record.ReadUInt16());
-                            record.ReadUInt16();
-                        }
+                    case BIFF8RecordType.SUPBOOK:
+                        this.workbookReferences.Add(ReadSupBook(record, this.Workbook));
                         break;
                 }
             }
         }
 
+        /// <summary>
+        /// The workbook a SUPBOOK record names: this one (0x0401 after the sheet count), or another
+        /// file with its sheet names. Add-in functions (0x3A01) stand in no sheet.
+        /// </summary>
+        private static WorkbookReferenceBase ReadSupBook(Biff8RecordStream record, Workbook workbook)
+        {
+            ushort sheetCount = record.ReadUInt16();
+            if (record.Length == 4)
+            {
+                ushort marker = record.ReadUInt16();
+                if (marker == 0x0401)
+                    return workbook.CurrentWorkbookReference;
+
+                return new ExternalWorkbookReference(string.Empty, new string[0]);
+            }
+
+            string fileName = record.ReadUnicodeString();
+            List<string> sheetNames = new List<string>();
+            for (int i = 0; i < sheetCount; i++)
+                sheetNames.Add(record.ReadUnicodeString());
+            return new ExternalWorkbookReference(fileName, sheetNames);
+        }
+
+        // References to this workbook name its sheets by their index in the file.
         private string GetReferencedSheetName(ushort referenceIndex)
         {
-            ushort sheetIndex = this.sheetReferences[referenceIndex];
-            return this.sheets[sheetIndex].Key;
+            WorksheetReference reference = this.worksheetReferences[referenceIndex];
+            if (reference.WorkbookReference == this.Workbook.CurrentWorkbookReference && reference.FirstWorksheetIndex == reference.LastWorksheetIndex)
+            {
+                int index = reference.FirstWorksheetIndex;
+                return index >= 0 && index < this.sheetNamesInFile.Count ? this.sheetNamesInFile[index] : null;
+            }
+            return reference.Name;
         }
 
         private void ReadWorksheet(Worksheet worksheet)
@@ -121,13 +254,21 @@ namespace Infragistics.Documents.Excel.Serialization
             if (bof.RecordType != BIFF8RecordType.BOF)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
+            this.contextStack.Push(worksheet.Rows);
+            this.contextStack.Push(worksheet.DisplayOptions);
+            this.contextStack.Push(worksheet);
+
             WorksheetRow pendingStringRow = null;
             short pendingStringColumn = 0;
             while (true)
             {
                 Biff8RecordStream record = Biff8RecordStream.Read(this.input);
-                if (record.RecordType == BIFF8RecordType.EOF)
-                    return;
+                if (this.LoadRecord(record))
+                {
+                    if (record.RecordType == BIFF8RecordType.EOF)
+                        return;
+                    continue;
+                }
 
                 if (record.RecordType == BIFF8RecordType.STRING)
                 {
