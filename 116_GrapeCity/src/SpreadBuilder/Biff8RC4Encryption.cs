@@ -76,7 +76,7 @@ namespace GrapeCity.SpreadBuilder
             
             // BoundSheet8 is checked first. Its first 4 body bytes are left plain and only the
             // rest is written encrypted. This assumes recLen is at least 4.
-            if (((short)recID) == (short)BiffRecordID.BoundSheet8)
+            if (((short)recID) == (short)BiffRecordID.BoundSheet)
             {
                 _bw.Seek(startPos + 4, SeekOrigin.Begin);
                 

@@ -78,6 +78,9 @@ namespace GrapeCity.SpreadBuilder
     }
 
 	#region Workbook
+#if WINDOW2_FLAGS_128
+	// Another version of 139's Window2Flags (SpreadBuilder/FileEnums.cs), whose names the BIFF
+	// writer uses; left out of the build.
 
 	/// <summary>
 	/// Combine flags with |; Empty clears all of them.
@@ -119,5 +122,6 @@ namespace GrapeCity.SpreadBuilder
 		HighlightSelection = 0x0400,
 		DisplayInPageBreakView = 0x0800,
 	}
+#endif
 	#endregion
 }

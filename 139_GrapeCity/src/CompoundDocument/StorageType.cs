@@ -6,6 +6,16 @@ namespace GrapeCity.CompoundDocument
     internal enum StorageType
     {
         /// <summary>
+        /// The managed compound document writer (Managed.Storage); the default.
+        /// </summary>
+        Managed,
+
+        /// <summary>
+        /// Same as <see cref="Managed"/>.
+        /// </summary>
+        Default = Managed,
+
+        /// <summary>
         /// Takes all structure as ordinary storage with named streams.
         /// </summary>
         ContentOnly,

@@ -949,7 +949,7 @@ namespace GrapeCity.SpreadBuilder
 					if (bIsFirstContinueRecord)
 					{
 						//Writing the header for the Continue-Record.
-						binWriter.Write((ushort)BiffRecordID.SST);
+						binWriter.Write((ushort)BiffRecordID.Sst);
 						// The SST length is the 8 bytes of the two counts plus the buffered string
 						// data.
 						binWriter.Write((ushort)(8 + outboundSSTData.Position));
@@ -986,7 +986,7 @@ namespace GrapeCity.SpreadBuilder
 		/// <param name="binWriter"></param>
 		private void ExporteExtSst(BinaryWriter binWriter, SharedStrings sharedStrings, long sstStreamPosition)
 		{
-			binWriter.Write((ushort)BiffRecordID.ExtSST);
+			binWriter.Write((ushort)BiffRecordID.ExtSst);
 			binWriter.Write((ushort)0x0A);
 			binWriter.Write((ushort)((sharedStrings.Values.Count)));
 			binWriter.Write((int)sstStreamPosition);
@@ -1023,7 +1023,7 @@ namespace GrapeCity.SpreadBuilder
 		{
 			foreach (BiffStyle oStyle in styles)
 			{
-				ushort sid = (ushort)BiffRecordID.StyleRecord;
+				ushort sid = (ushort)BiffRecordID.Style;
 				binWriter.Write(sid);
 				ushort record_len = 0x04;
 				binWriter.Write(record_len);
@@ -1041,7 +1041,7 @@ namespace GrapeCity.SpreadBuilder
 		private void ExportXFRecord8(BinaryWriter binWriter, XFRecord8 xf)
 		{
 			// write the header and length
-			binWriter.Write((ushort)BiffRecordID.ExcelXF);
+			binWriter.Write((ushort)BiffRecordID.XF);
 
 			// length 0x14, 20 bytes
 			if (_fileFormat == FileFormat.Xls)
@@ -1668,7 +1668,7 @@ namespace GrapeCity.SpreadBuilder
 				// Each MERGECELLS record holds at most 1024 ranges, which is 2 + 1024 × 8 = 8194
 				// bytes. For example, 2500 ranges are written as 1024, 1024 and 452.
 				int batchCount = Math.Min(count - start, 1024);
-				biffWriter.Write((ushort)BiffRecordID.MergeCells);
+				biffWriter.Write((ushort)BiffRecordID.MergeAreas);
 				biffWriter.Write((ushort)(2 + batchCount * 8));
 				biffWriter.Write((ushort)batchCount);
 				for (int i = start; i < start + batchCount; i++)
@@ -1704,7 +1704,7 @@ namespace GrapeCity.SpreadBuilder
 					excel_hyperlink_serialGUID.Length +
 					excel_hyperlink_serialVersion.Length +
 					excel_hyperlink_uriFlags.Length + 2;
-				binWriter.Write((ushort)BiffRecordID.HyperLink);
+				binWriter.Write((ushort)BiffRecordID.HLink);
 				// The record length adds the fixed part (HYPERLINK_DATALEN) to the variable part.
 				binWriter.Write((ushort)(HYPERLINK_DATALEN + len));
 				// The row is written twice and then the column twice, so the link covers a range
@@ -1958,7 +1958,7 @@ namespace GrapeCity.SpreadBuilder
             if (this._fileFormat == FileFormat.Xls)
             {
                 // record type
-                binWriter.Write((ushort)BiffRecordID.LabelSST);
+                binWriter.Write((ushort)BiffRecordID.LabelSst);
 
                 // record length 10
                 ushort record_len = 0x000A;
@@ -2025,7 +2025,7 @@ namespace GrapeCity.SpreadBuilder
         private ushort ExportCellNumber(BinaryWriter binWriter, CellNumber cellNumber, int rowIndex)
         {
             // write record type
-            binWriter.Write((ushort)BiffRecordID.NumberCell);
+            binWriter.Write((ushort)BiffRecordID.Number);
 
             // record length
             ushort record_len = 0x0E;
@@ -2051,7 +2051,7 @@ namespace GrapeCity.SpreadBuilder
         private ushort ExportCellError(BinaryWriter binWriter, CellError cellError, int rowIndex)
         {
             //Write record type
-            binWriter.Write((ushort)BiffRecordID.BoolErrCell);
+            binWriter.Write((ushort)BiffRecordID.BoolErr);
             ushort record_len = 0x08;
             binWriter.Write(record_len);
 
@@ -2076,7 +2076,7 @@ namespace GrapeCity.SpreadBuilder
         private ushort ExportCellBool(BinaryWriter binWriter, CellBool cellBool, int rowIndex)
         {
             // write record type
-            binWriter.Write((ushort)BiffRecordID.BoolErrCell);
+            binWriter.Write((ushort)BiffRecordID.BoolErr);
             ushort record_len = 0x08;
             binWriter.Write(record_len);
             binWriter.Write((ushort)rowIndex);
@@ -2129,7 +2129,7 @@ namespace GrapeCity.SpreadBuilder
 		/// <param name="dim"></param>
 		private void ExportDimensions(BinaryWriter binWriter, BiffDimensions8 dim)
 		{
-			binWriter.Write((ushort)BiffRecordID.Dimension);
+			binWriter.Write((ushort)BiffRecordID.Dimensions);
 
 			// BIFF5 stores row bounds in 16 bits, so the 32-bit values are narrowed, and the
 			// record is 4 bytes shorter.
@@ -2246,7 +2246,7 @@ namespace GrapeCity.SpreadBuilder
                     //scalingFactor
                     biffWriter.Write(pageSetup.Zoom);
 
-                    if (pageSetup.FirstPageNumber == PrintConstants.START_PAGE_NUMBER_AUTO)
+                    if (pageSetup.FirstPageNumber == Printing.PageSetup.FirstPageNumberAuto)
                         biffWriter.Write((ushort)1); //we simply write it as 1, even if print buildings use auto page numbering
                     else
                         biffWriter.Write(pageSetup.FirstPageNumber);
@@ -2271,7 +2271,7 @@ namespace GrapeCity.SpreadBuilder
                     if (pageSetup.PrintNotes == true)
                         sOptions |= 0x0020;
 
-                    if (pageSetup.FirstPageNumber != PrintConstants.START_PAGE_NUMBER_AUTO)
+                    if (pageSetup.FirstPageNumber != Printing.PageSetup.FirstPageNumberAuto)
                         sOptions |= 0x0080;
 
                     biffWriter.Write(sOptions);
@@ -2323,7 +2323,7 @@ namespace GrapeCity.SpreadBuilder
             // fRowSumsRight
             wsBoolValue |= 0x0400;
 
-            biffWriter.Write((ushort)BiffRecordID.WsBool);
+            biffWriter.Write((ushort)BiffRecordID.WSBool);
             biffWriter.Write((ushort)0x02);
             biffWriter.Write(wsBoolValue);
         }
@@ -2551,7 +2551,7 @@ namespace GrapeCity.SpreadBuilder
             System.IO.MemoryStream ms = new MemoryStream((int)length_field);
             System.IO.BinaryWriter binWriter = new BinaryWriter(ms);
 
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
 
             // write MsofbtDggContainer
             msofbh.ver = 0x0F;
@@ -2798,7 +2798,7 @@ namespace GrapeCity.SpreadBuilder
             binWriter.Write(record_len);
 
             // MsofbtSpContainer
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
             msofbh.ver = 0x0F;
             msofbh.inst = 0x0000;
             msofbh.fbt = 0xF004;
@@ -2966,7 +2966,7 @@ namespace GrapeCity.SpreadBuilder
             // 138 bytes of master headers plus the first shape's property block.
             binWriter.Write((ushort)(138 + size));
 
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
             msofbh.ver = 0x0F;
             msofbh.inst = 0x0000;
             msofbh.fbt = 0xF002;
@@ -3642,7 +3642,7 @@ namespace GrapeCity.SpreadBuilder
             this.ExportMSOFBH(biffWriter, msofbh);
 
             //cropping data fopte
-            FOPTE fopte;
+            FOPTE fopte = new FOPTE();
 
             //  msoTrue, In Biff8, it equal that  FixedPoint.fixed == 0 and FixedPoint.float != 0
             //  In order to simplified, use msoTrue to represent fixed point value greate than zero
@@ -3855,7 +3855,7 @@ namespace GrapeCity.SpreadBuilder
 
             int posOffset;
             posOffset = (int)biffWriter.Seek(0, SeekOrigin.Current);
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
             uint inst;
 
             // 8 entries are always written for a line. Line style, dashing and arrowheads add to

@@ -35,7 +35,7 @@ namespace GrapeCity.SpreadBuilder
             // its end still exports completely.
             inputStream.Position = 0L;
             var stg =
-                (CompoundStorageFactory.CreateStorage(StorageType.EncryptionOnly));
+                (Storage.CreateStorage(StorageType.EncryptionOnly));
             // When no storage can be created, the package is copied out unencrypted and the
             // password is not applied.
             if (stg == null)
@@ -55,7 +55,7 @@ namespace GrapeCity.SpreadBuilder
             }
         }
 
-        private static void ExportCore(Stream inputStream, ICompoundStorage stg, string password)
+        private static void ExportCore(Stream inputStream, IStorage stg, string password)
         {
             byte[] salt, pwv, pwvh;
             // Salt, encrypted verifier and encrypted verifier hash come back from encryption and
@@ -69,18 +69,18 @@ namespace GrapeCity.SpreadBuilder
             CreateDataSpaces(stg);
         }
 
-        private static void CreateDataSpaces(ICompoundStorage stg)
+        private static void CreateDataSpaces(IStorage stg)
         {
             // The storage name starts with the control character 0x06, which is part of the
             // required name.
-            ICompoundStorage dataSpaces = stg.CreateStorage(@"" + "\x0006" + "DataSpaces");
+            IStorage dataSpaces = stg.CreateStorage(@"" + "\x0006" + "DataSpaces");
             CreateDataSpaceMap(dataSpaces);
             CreateDataSpaceInfo(dataSpaces);
             CreateTransformInfo(dataSpaces);
             CreateVersion(dataSpaces);
         }
 
-        private static void CreateVersion(ICompoundStorage stg)
+        private static void CreateVersion(IStorage stg)
         {
 
             using (BinaryWriter binWriter = new BinaryWriter(stg.CreateStream("Version"),
@@ -105,17 +105,17 @@ namespace GrapeCity.SpreadBuilder
             }
         }
 
-        private static void CreateTransformInfo(ICompoundStorage stg)
+        private static void CreateTransformInfo(IStorage stg)
         {
             CreateStrongEncryptionTransform(stg.CreateStorage("TransformInfo"));
         }
 
-        private static void CreateStrongEncryptionTransform(ICompoundStorage stg)
+        private static void CreateStrongEncryptionTransform(IStorage stg)
         {
             CreatePrimary(stg.CreateStorage("StrongEncryptionTransform"));
         }
 
-        private static void CreatePrimary(ICompoundStorage stg)
+        private static void CreatePrimary(IStorage stg)
         {
             using (BinaryWriter binWriter = new BinaryWriter(stg.CreateStream(@"" + "\x0006" + "Primary"),
                 System.Text.Encoding.Unicode, true))
@@ -146,11 +146,11 @@ namespace GrapeCity.SpreadBuilder
             }
         }
 
-        private static void CreateDataSpaceInfo(ICompoundStorage stg)
+        private static void CreateDataSpaceInfo(IStorage stg)
         {
             CreateStrongEncryptionDataSpace(stg.CreateStorage("StrongEncryptionDataSpace"));
         }
-        private static void CreateStrongEncryptionDataSpace(ICompoundStorage stg)
+        private static void CreateStrongEncryptionDataSpace(IStorage stg)
         {
             using (BinaryWriter binWriter = new BinaryWriter(stg.CreateStream("TransformInfoHeader"),
                 System.Text.Encoding.Unicode, true))
@@ -164,7 +164,7 @@ namespace GrapeCity.SpreadBuilder
                 CreateUNICODELPP4("StrongEncryptionTransform", binWriter);
             }
         }
-        private static void CreateDataSpaceMap(ICompoundStorage stg)
+        private static void CreateDataSpaceMap(IStorage stg)
         {
             using (BinaryWriter binWriter = new BinaryWriter(stg.CreateStream("DataSpaceMap"),
                 System.Text.Encoding.Unicode, true))
@@ -218,7 +218,7 @@ namespace GrapeCity.SpreadBuilder
                 binWriter.Write((ushort)0);
         }
 
-        private static void CreateEncryptionInfo(ICompoundStorage stg, byte[] salt, byte[] pwv, byte[] pwvh)
+        private static void CreateEncryptionInfo(IStorage stg, byte[] salt, byte[] pwv, byte[] pwvh)
         {
             using (BinaryWriter binWriter = new BinaryWriter(stg.CreateStream("EncryptionInfo"),
                 System.Text.Encoding.Unicode, true))
@@ -251,7 +251,7 @@ namespace GrapeCity.SpreadBuilder
                 binWriter.Write(pwvh); //EncryptedHash
             }
         }
-        private static void CreateEncryptedPackage(ICompoundStorage stg, byte[] encrypted, long length)
+        private static void CreateEncryptedPackage(IStorage stg, byte[] encrypted, long length)
         {
             using (BinaryWriter binWriter = new BinaryWriter(stg.CreateStream("EncryptedPackage"),
                 System.Text.Encoding.Unicode, true))

@@ -42,7 +42,7 @@ namespace GrapeCity.SpreadBuilder
 	public enum FileFormat
 	{
 		/// <summary>Excel 97 and later binary format.</summary>
-		Xls97Plus = 0,
+		Xls = 0,
 		/// <summary>Excel 95 binary format.</summary>
 		[EditorBrowsable( EditorBrowsableState.Never )]
 		[Obsolete( "Doesn't work under .NET Core" )]

@@ -34,13 +34,13 @@ namespace GrapeCity.SpreadBuilder
             {
                 // Stored units are 1/256 of a character; converting back rounds to the nearest
                 // whole width.
-                return (int)global::System.Math.Round((double)OwnerSheet.ColInfos.GetColumnWidth(m_column) * QuaveRen.SpreadBuilder.Compression.ExcelMetrics.EXCELTWIPSPERCHARACTERWIDTH / 256, 0);
+                return (int)global::System.Math.Round((double)OwnerSheet.ColInfos.GetColumnWidth(m_column) * BiffColInfos.EXCELTWIPSPERCHARACTERWIDTH / 256, 0);
             }
             set
             {
                 // Inverse of the getter; a width of EXCELTWIPSPERCHARACTERWIDTH maps to 256 units,
                 // one character.
-                double units = value * 256.0 / QuaveRen.SpreadBuilder.Compression.ExcelMetrics.EXCELTWIPSPERCHARACTERWIDTH;
+                double units = value * 256.0 / BiffColInfos.EXCELTWIPSPERCHARACTERWIDTH;
                 // Stored width is 16 bits, so anything over 65535 units is rejected rather than
                 // wrapped.
                 if (units > 65535)

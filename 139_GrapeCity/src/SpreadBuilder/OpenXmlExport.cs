@@ -38,6 +38,7 @@ using LineCapValues = DocumentFormat.OpenXml.Drawing.LineCapValues;
 using PresetLineDashValues = DocumentFormat.OpenXml.Drawing.PresetLineDashValues;
 using LineEndValues = DocumentFormat.OpenXml.Drawing.LineEndValues;
 using LineEndWidthValues = DocumentFormat.OpenXml.Drawing.LineEndWidthValues;
+using static GrapeCity.QuaveRen.SpreadBuilder.Compression.OpenXmlEnumExtensions;
 using LineEndLengthValues = DocumentFormat.OpenXml.Drawing.LineEndLengthValues;
 
 namespace GrapeCity.SpreadBuilder
@@ -51,7 +52,7 @@ namespace GrapeCity.SpreadBuilder
         /// Indexed by (int)CellValueType, so the order of these six entries must follow the order
         /// of that enum. Adding a value type needs a matching entry here.
         /// </summary>
-        static readonly EnumValue<CellValues>[] _dataTypes = _dataTypes = new[] { CellValues.String, CellValues.String, CellValues.Number, CellValues.Number, CellValues.Boolean, CellValues.String }.Select(v=> new EnumValue<CellValues>(v)).ToArray();
+        static readonly EnumValue<CellValues>[] _dataTypes = _dataTypes = new[] { CellValues.String, CellValues.SharedString, CellValues.Number, CellValues.Number, CellValues.Boolean, CellValues.String }.Select(v=> new EnumValue<CellValues>(v)).ToArray();
         Workbook _workbook;
         CellValue[] _labelValues;
         OpenXmlStandard _openXmlStandard;
@@ -369,16 +370,16 @@ namespace GrapeCity.SpreadBuilder
             cellFormat.FormatId = (uint)xf.xfParent;
             // Alignment is created only when some value differs from the defaults (general,
             // bottom, no rotation, no wrap), so default formats carry no Alignment element.
-            if (xf.hAlignment != HorizontalAlignmentValues.General)
+            if (xf.hAlignment != XFRecord8_hAlignments.General)
             {
                 cellFormat.Alignment = new Alignment();
-                cellFormat.Alignment.Horizontal = xf.hAlignment;
+                cellFormat.Alignment.Horizontal = xf.hAlignment.ToHorizontalAlignmentValues();
             }
             if (xf.vAlignment != XFRecord8_vAlignments.Bottom)
             {
                 if (cellFormat.Alignment == null)
                     cellFormat.Alignment = new Alignment();
-                cellFormat.Alignment.Vertical = xf.vAlignment;
+                cellFormat.Alignment.Vertical = xf.vAlignment.ToVerticalAlignmentValues();
             }
             if (xf.textRotation != 0)
             {
@@ -536,7 +537,7 @@ namespace GrapeCity.SpreadBuilder
                 Fill fill = sse.Fills.AppendChild<Fill>(new Fill());
                 fill.PatternFill = new DocumentFormat.OpenXml.Spreadsheet.PatternFill();
                 fill.PatternFill.ForegroundColor = (ForegroundColor)SetColorRgb(new ForegroundColor(), patternFill.ForeColor);
-                fill.PatternFill.PatternType = patternFill.PatternType;
+                fill.PatternFill.PatternType = patternFill.PatternType.ToPatternValues();
             }
         }
 
@@ -565,7 +566,7 @@ namespace GrapeCity.SpreadBuilder
 
                 BorderAttribute border = sse.Borders.AppendChild<BorderAttribute>(new BorderAttribute());
                 border.LeftBorder = new LeftBorder();
-                BorderStyleValues borderStyleValues = currentBorder.Left.Style;
+                BorderStyleValues borderStyleValues = currentBorder.Left.Style.ToBorderStyleValues();
                 if (borderStyleValues != BorderStyleValues.None)
                 {
                     border.LeftBorder.Color = (SpreadsheetColor)SetColorRgb(new SpreadsheetColor(), currentBorder.Left.Color);
@@ -573,7 +574,7 @@ namespace GrapeCity.SpreadBuilder
                 }
 
                 border.TopBorder = new TopBorder();
-                borderStyleValues = currentBorder.Top.Style;
+                borderStyleValues = currentBorder.Top.Style.ToBorderStyleValues();
                 if (borderStyleValues != BorderStyleValues.None)
                 {
                     border.TopBorder.Color = (SpreadsheetColor)SetColorRgb(new SpreadsheetColor(), currentBorder.Top.Color);
@@ -581,7 +582,7 @@ namespace GrapeCity.SpreadBuilder
                 }
 
                 border.RightBorder = new RightBorder();
-                borderStyleValues = currentBorder.Right.Style;
+                borderStyleValues = currentBorder.Right.Style.ToBorderStyleValues();
                 if (borderStyleValues != BorderStyleValues.None)
                 {
                     border.RightBorder.Color = (SpreadsheetColor)SetColorRgb(new SpreadsheetColor(), currentBorder.Right.Color);
@@ -589,7 +590,7 @@ namespace GrapeCity.SpreadBuilder
                 }
 
                 border.BottomBorder = new BottomBorder();
-                borderStyleValues = currentBorder.Bottom.Style;
+                borderStyleValues = currentBorder.Bottom.Style.ToBorderStyleValues();
                 if (borderStyleValues != BorderStyleValues.None)
                 {
                     border.BottomBorder.Color = (SpreadsheetColor)SetColorRgb(new SpreadsheetColor(), currentBorder.Bottom.Color);
@@ -597,7 +598,7 @@ namespace GrapeCity.SpreadBuilder
                 }
 
                 border.DiagonalBorder = new DiagonalBorder();
-                borderStyleValues = currentBorder.Diagonal.Style;
+                borderStyleValues = currentBorder.Diagonal.Style.ToBorderStyleValues();
                 if (borderStyleValues != BorderStyleValues.None)
                 {
                     // A diagonal is written only when its style is set and at least one direction
@@ -790,7 +791,7 @@ namespace GrapeCity.SpreadBuilder
             var PageSetup = new DocumentFormat.OpenXml.Spreadsheet.PageSetup();
             PageSetup.FitToHeight = (uint)pageSetup.FitToPagesTall;
             PageSetup.FitToWidth = (uint)pageSetup.FitToPagesWide;
-            PageSetup.Orientation = pageSetup.Orientation;
+            PageSetup.Orientation = pageSetup.Orientation.ToOrientationValues();
             // The paper size is cast through int to reach the enum's numeric value.
             PageSetup.PaperSize = (uint)(int)pageSetup.PaperSize;
             PageSetup.BlackAndWhite = pageSetup.BlackAndWhite ? true : (bool?)null;
@@ -807,8 +808,8 @@ namespace GrapeCity.SpreadBuilder
             }
 
             // DownThenOver is the default order and is not written.
-            if (pageSetup.Order != PageOrderValues.DownThenOver)
-                ps.PageOrder = pageSetup.Order;
+            if (pageSetup.Order != GrapeCity.SpreadBuilder.Printing.PagePrintOrder.DownThenOver)
+                ps.PageOrder = pageSetup.Order.ToPageOrderValues();
             writer.WriteElement(ps);
         }
 
@@ -1106,8 +1107,8 @@ namespace GrapeCity.SpreadBuilder
                     var headEnd = new DocumentFormat.OpenXml.Drawing.HeadEnd
                     {
                         Type = (EnumValue<LineEndValues>)SpreadUtility.ToLineEndValues(lineArrowheadStyle),
-                        Width = (LineEndWidthValues)(int)currentLineInfo.ah.startwidth,
-                        Length = (LineEndLengthValues)(int)currentLineInfo.ah.startlength
+                        Width = currentLineInfo.ah.startwidth.ToLineEndWidthValues(),
+                        Length = currentLineInfo.ah.startlength.ToLineEndLengthValues()
                     };
 
                     shapeOutline.Append(headEnd);
@@ -1119,8 +1120,8 @@ namespace GrapeCity.SpreadBuilder
                     var headEnd = new DocumentFormat.OpenXml.Drawing.TailEnd
                     {
                         Type = (EnumValue<LineEndValues>)SpreadUtility.ToLineEndValues(lineArrowheadStyle),
-                        Width = (LineEndWidthValues)(int)currentLineInfo.ah.endwidth,
-                        Length = (LineEndLengthValues)(int)currentLineInfo.ah.endlength
+                        Width = currentLineInfo.ah.endwidth.ToLineEndWidthValues(),
+                        Length = currentLineInfo.ah.endlength.ToLineEndLengthValues()
                     };
 
                     shapeOutline.Append(headEnd);

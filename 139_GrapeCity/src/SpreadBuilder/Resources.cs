@@ -21,7 +21,7 @@ namespace GrapeCity.SpreadBuilder {
         internal static System.Resources.ResourceManager ResourceManager {
             get {
                 if ((resourceMan == null)) {
-                    System.Resources.ResourceManager temp = new System.Resources.ResourceManager(ResourceStrings.GetString(9885), typeof(Resources).Assembly);
+                    System.Resources.ResourceManager temp = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager(ResourceStrings.GetString(9885), typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -707,6 +707,404 @@ namespace GrapeCity.SpreadBuilder {
         internal static string LocalizedText112 {
             get {
                 return ResourceManager.GetString(ResourceStrings.GetString(6727), resourceCulture);
+            }
+        }
+
+        // Messages read by name (the message table is not part of the sources, so each gives back its name).
+
+        internal static string ARGUMENTCANNOTBENULL {
+            get {
+                return ResourceManager.GetString("ARGUMENTCANNOTBENULL", resourceCulture);
+            }
+        }
+
+        internal static string ARGUMENTOUTOFRANGECANNOTBENEGATIVE {
+            get {
+                return ResourceManager.GetString("ARGUMENTOUTOFRANGECANNOTBENEGATIVE", resourceCulture);
+            }
+        }
+
+        internal static string ARGUMENTOUTSIDEOFBOUNDS {
+            get {
+                return ResourceManager.GetString("ARGUMENTOUTSIDEOFBOUNDS", resourceCulture);
+            }
+        }
+
+        internal static string BEGINNINGOFFILENOTSUPPORTED {
+            get {
+                return ResourceManager.GetString("BEGINNINGOFFILENOTSUPPORTED", resourceCulture);
+            }
+        }
+
+        internal static string BIFFVERSIONNOTYETIMPL {
+            get {
+                return ResourceManager.GetString("BIFFVERSIONNOTYETIMPL", resourceCulture);
+            }
+        }
+
+        internal static string BOFTYPENOTSUPPORTED {
+            get {
+                return ResourceManager.GetString("BOFTYPENOTSUPPORTED", resourceCulture);
+            }
+        }
+
+        internal static string COLUMNFROMRANGE {
+            get {
+                return ResourceManager.GetString("COLUMNFROMRANGE", resourceCulture);
+            }
+        }
+
+        internal static string ERRORCOMPRESSINGMETAFILE {
+            get {
+                return ResourceManager.GetString("ERRORCOMPRESSINGMETAFILE", resourceCulture);
+            }
+        }
+
+        internal static string ERRORCONVERTIMAGETOMETAFILE {
+            get {
+                return ResourceManager.GetString("ERRORCONVERTIMAGETOMETAFILE", resourceCulture);
+            }
+        }
+
+        internal static string ERRORSERIALIZINGMARGINS {
+            get {
+                return ResourceManager.GetString("ERRORSERIALIZINGMARGINS", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKFILEPASS {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKFILEPASS", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKFILESHARING {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKFILESHARING", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALBOUNDSHEET {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALBOUNDSHEET", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALEOF {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALEOF", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALFONTRECORDS {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALFONTRECORDS", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALFORMAT {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALFORMAT", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALPASSWORD {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALPASSWORD", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALPROTECT {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALPROTECT", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALSACCESSRECORD {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALSACCESSRECORD", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALSBOF {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALSBOF", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALSCODEPAGE {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALSCODEPAGE", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALSDSF {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALSDSF", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALSTABID {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALSTABID", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALSTYLE {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALSTYLE", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALWINDOW1 {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALWINDOW1", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALWINDOWPROTECT {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALWINDOWPROTECT", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWORKBOOKGLOBALXF {
+            get {
+                return ResourceManager.GetString("ERRORWORKBOOKGLOBALXF", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWRITEACCESS {
+            get {
+                return ResourceManager.GetString("ERRORWRITEACCESS", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWRITINGSERUPRECORD {
+            get {
+                return ResourceManager.GetString("ERRORWRITINGSERUPRECORD", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWRITINGSHAREDSTRINGTABLE {
+            get {
+                return ResourceManager.GetString("ERRORWRITINGSHAREDSTRINGTABLE", resourceCulture);
+            }
+        }
+
+        internal static string ERRORWRITINGWORKBOOKGLOBALS {
+            get {
+                return ResourceManager.GetString("ERRORWRITINGWORKBOOKGLOBALS", resourceCulture);
+            }
+        }
+
+        internal static string ERRRORWRITINGSHEETSCOLLECTION {
+            get {
+                return ResourceManager.GetString("ERRRORWRITINGSHEETSCOLLECTION", resourceCulture);
+            }
+        }
+
+        internal static string Exception_InvalidMargin {
+            get {
+                return ResourceManager.GetString("Exception_InvalidMargin", resourceCulture);
+            }
+        }
+
+        internal static string FORMATRECORDDONOTSUPPORTTHISVERSION {
+            get {
+                return ResourceManager.GetString("FORMATRECORDDONOTSUPPORTTHISVERSION", resourceCulture);
+            }
+        }
+
+        internal static string IMAGETYPEERROR {
+            get {
+                return ResourceManager.GetString("IMAGETYPEERROR", resourceCulture);
+            }
+        }
+
+        internal static string INDEXERROR {
+            get {
+                return ResourceManager.GetString("INDEXERROR", resourceCulture);
+            }
+        }
+
+        internal static string INDEXOUTSIDEOFBOUNDS {
+            get {
+                return ResourceManager.GetString("INDEXOUTSIDEOFBOUNDS", resourceCulture);
+            }
+        }
+
+        internal static string INVALIDMARGINRECORD {
+            get {
+                return ResourceManager.GetString("INVALIDMARGINRECORD", resourceCulture);
+            }
+        }
+
+        internal static string INVALIDMSOBLIPTYPE {
+            get {
+                return ResourceManager.GetString("INVALIDMSOBLIPTYPE", resourceCulture);
+            }
+        }
+
+        internal static string InvalidURIError {
+            get {
+                return ResourceManager.GetString("InvalidURIError", resourceCulture);
+            }
+        }
+
+        internal static string MSOFBTOPT {
+            get {
+                return ResourceManager.GetString("MSOFBTOPT", resourceCulture);
+            }
+        }
+
+        internal static string MSOFBTOPTDATA {
+            get {
+                return ResourceManager.GetString("MSOFBTOPTDATA", resourceCulture);
+            }
+        }
+
+        internal static string OBJMETAFILE {
+            get {
+                return ResourceManager.GetString("OBJMETAFILE", resourceCulture);
+            }
+        }
+
+        internal static string ProtectedBy_Default {
+            get {
+                return ResourceManager.GetString("ProtectedBy_Default", resourceCulture);
+            }
+        }
+
+        internal static string RESERVEDVALUE {
+            get {
+                return ResourceManager.GetString("RESERVEDVALUE", resourceCulture);
+            }
+        }
+
+        internal static string ROWFROMRANGE {
+            get {
+                return ResourceManager.GetString("ROWFROMRANGE", resourceCulture);
+            }
+        }
+
+        internal static string SHEETCOLINFOERROR {
+            get {
+                return ResourceManager.GetString("SHEETCOLINFOERROR", resourceCulture);
+            }
+        }
+
+        internal static string SHEETDRAWINGLINEERROR {
+            get {
+                return ResourceManager.GetString("SHEETDRAWINGLINEERROR", resourceCulture);
+            }
+        }
+
+        internal static string SHEETINDEXERROR {
+            get {
+                return ResourceManager.GetString("SHEETINDEXERROR", resourceCulture);
+            }
+        }
+
+        internal static string SHEETLINEERROR {
+            get {
+                return ResourceManager.GetString("SHEETLINEERROR", resourceCulture);
+            }
+        }
+
+        internal static string SHEETNAMENOTFOUND {
+            get {
+                return ResourceManager.GetString("SHEETNAMENOTFOUND", resourceCulture);
+            }
+        }
+
+        internal static string SHEETNOTFOUND {
+            get {
+                return ResourceManager.GetString("SHEETNOTFOUND", resourceCulture);
+            }
+        }
+
+        internal static string SHEETPAGEBREAKERROR {
+            get {
+                return ResourceManager.GetString("SHEETPAGEBREAKERROR", resourceCulture);
+            }
+        }
+
+        internal static string SPECIFYPAGEBREAKS {
+            get {
+                return ResourceManager.GetString("SPECIFYPAGEBREAKS", resourceCulture);
+            }
+        }
+
+        internal static string THESTRING {
+            get {
+                return ResourceManager.GetString("THESTRING", resourceCulture);
+            }
+        }
+
+        internal static string UNEXCEPTEDIMAGETYPE {
+            get {
+                return ResourceManager.GetString("UNEXCEPTEDIMAGETYPE", resourceCulture);
+            }
+        }
+
+        internal static string UNEXPECTEDERRORBOFRECORD {
+            get {
+                return ResourceManager.GetString("UNEXPECTEDERRORBOFRECORD", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT12 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT12", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT14 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT14", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT1BYTE {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT1BYTE", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT2 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT2", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT3 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT3", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT4 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT4", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT6 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT6", resourceCulture);
+            }
+        }
+
+        internal static string VALUEMUSTFIT7 {
+            get {
+                return ResourceManager.GetString("VALUEMUSTFIT7", resourceCulture);
+            }
+        }
+
+        internal static string VERSIONNOTIMPLBIFFCELLLABEL {
+            get {
+                return ResourceManager.GetString("VERSIONNOTIMPLBIFFCELLLABEL", resourceCulture);
             }
         }
     }

@@ -144,7 +144,7 @@ namespace GrapeCity.SpreadBuilder
                 fontStyle |= FontStyle.Strikeout;
             }
 
-            if (ddCell.FontUnderlineStyle != UnderlineStyle.None)
+            if (ddCell.FontUnderlineStyle != FontUnderlineStyles.None)
             {
                 // Every underline style other than None maps to a single GDI+ underline.
                 fontStyle |= FontStyle.Underline;

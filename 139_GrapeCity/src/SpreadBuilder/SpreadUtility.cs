@@ -233,7 +233,7 @@ namespace GrapeCity.SpreadBuilder
         /// <summary>
         /// Any blip type not listed, including an unknown one, is written as a BMP part.
         /// </summary>
-        internal static ImagePartType MSOBLIPTYPEToImagePartType(Imaging.MSOBLIPTYPE type)
+        internal static PartTypeInfo MSOBLIPTYPEToImagePartType(Imaging.MSOBLIPTYPE type)
         {
             switch (type)
             {

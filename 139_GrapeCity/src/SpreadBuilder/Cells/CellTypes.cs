@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.SpreadBuilder.Formulas.Functions.Information;
 
 namespace GrapeCity.SpreadBuilder.Cells
 {

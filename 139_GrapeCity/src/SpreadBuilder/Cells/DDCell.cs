@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
-using GrapeCity.QuaveRen.SpreadBuilder.Compression;
 using GrapeCity.SpreadBuilder.Style;
-using GrapeCity.SpreadBuilder.Structure;
 namespace GrapeCity.SpreadBuilder.Cells
 {
     /// <summary>
@@ -82,7 +80,7 @@ namespace GrapeCity.SpreadBuilder.Cells
         /// <param name="dblValue">The double value that will be written to the cell.</param>
         public void SetValue(double dblValue)
         {
-            ParentSheet.BiffRows[m_row].BiffCells.SetNumber(m_column, dblValue);
+            ParentSheet.BiffRows[m_row, true].BiffCells.SetCellNumber(m_column, dblValue);
         }
 
         /// <summary>
@@ -95,11 +93,11 @@ namespace GrapeCity.SpreadBuilder.Cells
             // Both null and "" clear the cell instead of storing an empty string.
             if (sValue == null || sValue.Length < 1)
             {
-                ParentSheet.BiffRows[m_row].BiffCells.SetBlank(m_column);
+                ParentSheet.BiffRows[m_row, true].BiffCells.SetCellBlank(m_column);
             }
             else
             {
-                ParentSheet.BiffRows[m_row].BiffCells.SetString(m_column, sValue);
+                ParentSheet.BiffRows[m_row, true].BiffCells.SetCellLabel(m_column, sValue);
             }
         }
 
@@ -114,16 +112,16 @@ namespace GrapeCity.SpreadBuilder.Cells
             switch (boolerrValue)
             {
                 case BiffCellBoolErrValues.True:
-                    ParentSheet.BiffRows[m_row].BiffCells.SetBool(m_column, true);
+                    ParentSheet.BiffRows[m_row, true].BiffCells.SetCellBoolean(m_column, true);
                     break;
 
                 case BiffCellBoolErrValues.False:
-                    ParentSheet.BiffRows[m_row].BiffCells.SetBool(m_column, false);
+                    ParentSheet.BiffRows[m_row, true].BiffCells.SetCellBoolean(m_column, false);
                     break;
 
                 // Every value other than True and False is stored as an error code.
                 default:
-                    ParentSheet.BiffRows[m_row].BiffCells.SetError(m_column, boolerrValue);
+                    ParentSheet.BiffRows[m_row, true].BiffCells.SetCellError(m_column, boolerrValue);
                     break;
             }
         }
@@ -133,7 +131,7 @@ namespace GrapeCity.SpreadBuilder.Cells
         /// </summary>
         public void SetValueBlank()
         {
-            ParentSheet.BiffRows[m_row].BiffCells.SetBlank(m_column);
+            ParentSheet.BiffRows[m_row, true].BiffCells.SetCellBlank(m_column);
         }
 
         /// <summary>
@@ -148,18 +146,18 @@ namespace GrapeCity.SpreadBuilder.Cells
             switch (cell.CellValueType)
             {
                 case CellValueTypes.Error:
-                    return ((BoolErrorCell)cell).ValueError;
+                    return ((CellError)cell).ValueError;
 
                 case CellValueTypes.Boolean:
                     // Booleans are returned as the same enum that SetValue accepts, so a value
                     // read here can be written straight back.
-                    return (((BoolCell)cell).ValueBool ? BiffCellBoolErrValues.True : BiffCellBoolErrValues.False);
+                    return (((CellBool)cell).ValueBool ? BiffCellBoolErrValues.True : BiffCellBoolErrValues.False);
 
                 case CellValueTypes.SharedString:
-                    return ((LabelCell)cell).ValueText;
+                    return ((CellLabel)cell).ValueText;
 
                 case CellValueTypes.Number:
-                    return ((NumberCell)cell).ValueNumber;
+                    return ((CellNumber)cell).ValueNumber;
             }
             return null;
         }
@@ -238,9 +236,9 @@ namespace GrapeCity.SpreadBuilder.Cells
         {
             get
             {
-                XFRecord xf = ParentSheet.GetCellXF(m_row, m_column);
+                XFRecord8 xf = ParentSheet.GetCellXF(m_row, m_column);
 
-                return xf.fsBorderBottom;
+                return xf.bottomblStyle;
             }
             set
             {
@@ -257,20 +255,20 @@ namespace GrapeCity.SpreadBuilder.Cells
                 UInt16 xfId = (UInt16)cell.XFIndex;
 
                 // read original XF
-                XFRecord xf = ParentSheet.ParentSheets.OwnerBook.XFRecords[xfId];
+                XFRecord8 xf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRec(xfId);
                 // Nothing is cloned or added when the style already matches, so repeated
                 // assignments of the same value do not grow the workbook's XF record list.
-                if (value == xf.fsBorderBottom)
+                if (value == xf.bottomblStyle)
                     return;
 
                 // clone XF
-                XFRecord newXF = xf.Clone();
+                XFRecord8 newXF = xf.Clone();
 
                 // assign new explicite cell XF
-                newXF.fsBorderBottom = value;
+                newXF.bottomblStyle = value;
 
                 // exted XF records with new XF
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.Add(newXF);
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.MapXFRecord(newXF);
             }
         }
 
@@ -282,9 +280,9 @@ namespace GrapeCity.SpreadBuilder.Cells
         {
             get
             {
-                XFRecord xf = ParentSheet.GetCellXF(m_row, m_column);
+                XFRecord8 xf = ParentSheet.GetCellXF(m_row, m_column);
 
-                return (BorderLineStyle)xf.fsBorderDiag;
+                return (BorderLineStyle)xf.dgDiag;
             }
             set
             {
@@ -299,20 +297,20 @@ namespace GrapeCity.SpreadBuilder.Cells
                 UInt16 xfId = (UInt16)cell.XFIndex;
 
                 // read original XF
-                XFRecord xf = ParentSheet.ParentSheets.OwnerBook.XFRecords[xfId];
+                XFRecord8 xf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRec(xfId);
                 // The diagonal style is held as a UInt16 in the XF record, so both the comparison
                 // and the assignment cast the enum value.
-                if ((UInt16)value == xf.fsBorderDiag)
+                if ((UInt16)value == xf.dgDiag)
                     return;
 
                 // clone XF
-                XFRecord newXF = xf.Clone();
+                XFRecord8 newXF = xf.Clone();
 
                 // assign new explicite cell XF
-                newXF.fsBorderDiag = (UInt16)value;
+                newXF.dgDiag = (UInt16)value;
 
                 // exted XF records with new XF
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.Add(newXF);
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.MapXFRecord(newXF);
             }
         }
 
@@ -340,9 +338,9 @@ namespace GrapeCity.SpreadBuilder.Cells
         {
             get
             {
-                XFRecord xf = ParentSheet.GetCellXF(m_row, m_column);
+                XFRecord8 xf = ParentSheet.GetCellXF(m_row, m_column);
 
-                return xf.fsBorderLeft;
+                return xf.leftblStyle;
             }
             set
             {
@@ -355,19 +353,19 @@ namespace GrapeCity.SpreadBuilder.Cells
                 UInt16 xfId = (UInt16)cell.XFIndex;
 
                 // read original XF
-                XFRecord xf = ParentSheet.ParentSheets.OwnerBook.XFRecords[xfId];
+                XFRecord8 xf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRec(xfId);
                 // An unchanged value returns early, so the XF list is not extended for no effect.
-                if (value == xf.fsBorderLeft)
+                if (value == xf.leftblStyle)
                     return;
 
                 // clone XF
-                XFRecord newXF = xf.Clone();
+                XFRecord8 newXF = xf.Clone();
 
                 // assign new explicite cell XF
-                newXF.fsBorderLeft = value;
+                newXF.leftblStyle = value;
 
                 // exted XF records with new XF
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.Add(newXF);
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.MapXFRecord(newXF);
             }
         }
 
@@ -379,9 +377,9 @@ namespace GrapeCity.SpreadBuilder.Cells
         {
             get
             {
-                XFRecord xf = ParentSheet.GetCellXF(m_row, m_column);
+                XFRecord8 xf = ParentSheet.GetCellXF(m_row, m_column);
 
-                return xf.fsBorderRight;
+                return xf.rightblStyle;
             }
             set
             {
@@ -394,19 +392,19 @@ namespace GrapeCity.SpreadBuilder.Cells
                 UInt16 xfId = (UInt16)cell.XFIndex;
 
                 // read original XF
-                XFRecord xf = ParentSheet.ParentSheets.OwnerBook.XFRecords[xfId];
+                XFRecord8 xf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRec(xfId);
                 // An unchanged value returns early, so the XF list is not extended for no effect.
-                if (value == xf.fsBorderRight)
+                if (value == xf.rightblStyle)
                     return;
 
                 // clone XF
-                XFRecord newXF = xf.Clone();
+                XFRecord8 newXF = xf.Clone();
 
                 // assign new explicite cell XF
-                newXF.fsBorderRight = value;
+                newXF.rightblStyle = value;
 
                 // exted XF records with new XF
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.Add(newXF);
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.MapXFRecord(newXF);
             }
         }
 
@@ -418,9 +416,9 @@ namespace GrapeCity.SpreadBuilder.Cells
         {
             get
             {
-                XFRecord xf = ParentSheet.GetCellXF(m_row, m_column);
+                XFRecord8 xf = ParentSheet.GetCellXF(m_row, m_column);
 
-                return xf.fsBorderTop;
+                return xf.topblStyle;
             }
             set
             {
@@ -433,19 +431,19 @@ namespace GrapeCity.SpreadBuilder.Cells
                 UInt16 xfId = (UInt16)cell.XFIndex;
 
                 // read original XF
-                XFRecord xf = ParentSheet.ParentSheets.OwnerBook.XFRecords[xfId];
+                XFRecord8 xf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRec(xfId);
                 // An unchanged value returns early, so the XF list is not extended for no effect.
-                if (value == xf.fsBorderTop)
+                if (value == xf.topblStyle)
                     return;
 
                 // clone XF
-                XFRecord newXF = xf.Clone();
+                XFRecord8 newXF = xf.Clone();
 
                 // assign new explicite cell XF
-                newXF.fsBorderTop = value;
+                newXF.topblStyle = value;
 
                 // exted XF records with new XF
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.Add(newXF);
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.MapXFRecord(newXF);
             }
         }
 
@@ -461,9 +459,9 @@ namespace GrapeCity.SpreadBuilder.Cells
             }
             set
             {
-                // Each colour setter converts the Color to the sheet's BorderColor type before
+                // Each colour setter converts the Color to the sheet's COLORREF type before
                 // storing it; each getter converts back the other way.
-                BorderColor col = (BorderColor)value;
+                COLORREF col = (COLORREF)value;
                 ParentSheet.SetBorderColor(m_row, m_column, col, WhichBorder.Bottom);
             }
         }
@@ -480,7 +478,7 @@ namespace GrapeCity.SpreadBuilder.Cells
             }
             set
             {
-                BorderColor col = (BorderColor)value;
+                COLORREF col = (COLORREF)value;
                 ParentSheet.SetBorderColor(m_row, m_column, col, WhichBorder.Diagonal);
             }
         }
@@ -497,7 +495,7 @@ namespace GrapeCity.SpreadBuilder.Cells
             }
             set
             {
-                BorderColor col = (BorderColor)value;
+                COLORREF col = (COLORREF)value;
                 ParentSheet.SetBorderColor(m_row, m_column, col, WhichBorder.Left);
             }
         }
@@ -514,7 +512,7 @@ namespace GrapeCity.SpreadBuilder.Cells
             }
             set
             {
-                BorderColor col = (BorderColor)value;
+                COLORREF col = (COLORREF)value;
                 ParentSheet.SetBorderColor(m_row, m_column, col, WhichBorder.Right);
             }
         }
@@ -531,7 +529,7 @@ namespace GrapeCity.SpreadBuilder.Cells
             }
             set
             {
-                BorderColor col = (BorderColor)value;
+                COLORREF col = (COLORREF)value;
                 ParentSheet.SetBorderColor(m_row, m_column, col, WhichBorder.Top);
             }
         }
@@ -650,7 +648,7 @@ namespace GrapeCity.SpreadBuilder.Cells
 
                 // The size is snapped to a 0.5 point step, so 10.3 becomes 10.5 if RoundToMultiple
                 // rounds to the nearest step.
-                value = MathUtil.RoundToMultiple(value, 0.5);
+                value = Tools.DDMath.RoundNear(value, 0.5);
 
                 // Sizes that are positive but below 1, such as 0.2, are raised to 1 after
                 // rounding, so the stored size is never less than 1 point.

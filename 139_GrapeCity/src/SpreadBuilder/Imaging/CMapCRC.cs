@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Resources;
-using GrapeCity.SpreadBuilder.Common;
 using GrapeCity.SpreadBuilder;
 using System;
 

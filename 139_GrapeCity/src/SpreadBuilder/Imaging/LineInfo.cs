@@ -180,7 +180,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
             // This getter casts to short, unlike RowTop, ColumnRight and RowBottom, so column
             // indexes above 32767 come back wrapped.
             get { return (short)this._columnLeft; }
-            set { GrapeCity.QuaveRen.SpreadBuilder.Compression.da.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6958)); this._columnLeft = value; }
+            set { ArgumentValidator.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6958)); this._columnLeft = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -199,7 +199,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
         public int RowTop
         {
             get { return this._rowTop; }
-            set { GrapeCity.QuaveRen.SpreadBuilder.Compression.da.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6965)); this._rowTop = value; }
+            set { ArgumentValidator.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6965)); this._rowTop = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -218,7 +218,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
         public int ColumnRight
         {
             get { return this._columnRight; }
-            set { GrapeCity.QuaveRen.SpreadBuilder.Compression.da.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6918)); this._columnRight = value; }
+            set { ArgumentValidator.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6918)); this._columnRight = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -237,7 +237,7 @@ namespace GrapeCity.SpreadBuilder.Imaging
         public int RowBottom
         {
             get { return this._rowBottom; }
-            set { GrapeCity.QuaveRen.SpreadBuilder.Compression.da.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6930)); this._rowBottom = value; }
+            set { ArgumentValidator.EnsurePostive(value, GrapeCity.QuaveRen.SpreadBuilder.Compression.ResourceStrings.GetString(6930)); this._rowBottom = value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]

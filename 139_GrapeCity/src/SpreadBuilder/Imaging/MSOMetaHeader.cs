@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Resources;
-using GrapeCity.SpreadBuilder.Common;
 using GrapeCity.SpreadBuilder;
 
 namespace GrapeCity.SpreadBuilder.Imaging

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Resources;
 using System.Drawing;
 using System.Drawing.Imaging;
-using GrapeCity.SpreadBuilder.Common;
 using DataDynamics.ZLib;
 using GrapeCity.SpreadBuilder;
 using System;

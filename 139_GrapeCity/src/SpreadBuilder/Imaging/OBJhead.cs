@@ -1,5 +1,4 @@
 using System.Resources;
-using GrapeCity.SpreadBuilder.Common;
 using GrapeCity.SpreadBuilder;
 
 namespace GrapeCity.SpreadBuilder.Imaging

@@ -2,7 +2,6 @@
 
 
 using System.Resources;
-using GrapeCity.SpreadBuilder.Common;
 using GrapeCity.SpreadBuilder;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Resources;
-using GrapeCity.SpreadBuilder.Common;
 namespace GrapeCity.SpreadBuilder.Printing
 {
     using System;

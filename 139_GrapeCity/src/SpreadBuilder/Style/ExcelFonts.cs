@@ -1,4 +1,3 @@
-using GrapeCity.SpreadBuilder.Commons;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using System;
 
-using GrapeCity.SpreadBuilder.Commons;
 
 namespace GrapeCity.SpreadBuilder.Style
 {

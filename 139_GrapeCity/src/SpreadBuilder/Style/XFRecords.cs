@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Resources;
-using GrapeCity.SpreadBuilder.Common;
 
 
 namespace GrapeCity.SpreadBuilder.Style
@@ -121,7 +120,7 @@ namespace GrapeCity.SpreadBuilder.Style
             item = null;
 
             // add builtin styles
-            int[] styles = System.Globalization.CultureInfo.CurrentCulture.LCID == SpreadUtility.JAPANESE_LCID ?
+            ushort[] styles = System.Globalization.CultureInfo.CurrentCulture.LCID == SpreadUtility.JAPANESE_LCID ?
                 SpreadUtility.DEFAULT_BUILTINSTYLES_FORMATINDEXES_JP :
                 SpreadUtility.DEFAULT_BUILTINSTYLES_FORMATINDEXES;
 

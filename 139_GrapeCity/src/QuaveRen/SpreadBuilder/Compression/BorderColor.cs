@@ -31,9 +31,9 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 
 		public static implicit operator Color(BorderColor cRef)
 		{
-			int g = ColorBits.GetGValue(cRef.val);
-			int r = ColorBits.GetRValue(cRef.val);
-			int b = ColorBits.GetBValue(cRef.val);
+			int g = GrapeCity.SpreadBuilder.Style.ColorStuff.GetGValue(cRef.val);
+			int r = GrapeCity.SpreadBuilder.Style.ColorStuff.GetRValue(cRef.val);
+			int b = GrapeCity.SpreadBuilder.Style.ColorStuff.GetBValue(cRef.val);
 			// The three-argument overload always gives an opaque color, so the source alpha never
 			// comes back.
 			return Color.FromArgb(r, g, b);

@@ -124,7 +124,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 			mRC4 = new Rc4Cipher();
 
 			// Block 0 key; ReadEncryptedBiffByte re-keys when crossing each 1024-byte boundary.
-			byte[] key = EncryptionHelper.GetRC4Key(mSalt, mPassword, mBlockIndex);
+			byte[] key = GrapeCity.SpreadBuilder.EncryptionTools.GetRC4Key(mSalt, mPassword, mBlockIndex);
 			mRC4.SetKey(key);
 		}
 
@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 			// Position after the four header bytes, where the record body starts.
 			int currpos = (int)mWriter.BaseStream.Position;
 
-			bool isExcludedRec = EncryptionHelper.IsExcludedRecord((GrapeCity.SpreadBuilder.BiffRecordID)(short)recordId);
+			bool isExcludedRec = GrapeCity.SpreadBuilder.EncryptionTools.IsRecordNeedEncrypt((GrapeCity.SpreadBuilder.BiffRecordID)(short)recordId);
 
 			//read the encrypted data
 			byte[] encryptedData = new byte[size];
@@ -197,7 +197,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 				// counting from the stream start.
 				mBlockSize = (mBlockIndex + 1) * 1024;
                 
-				var key = EncryptionHelper.GetRC4Key(mSalt, mPassword, mBlockIndex);
+				var key = GrapeCity.SpreadBuilder.EncryptionTools.GetRC4Key(mSalt, mPassword, mBlockIndex);
 				mRC4.SetKey(key);
 			}
 

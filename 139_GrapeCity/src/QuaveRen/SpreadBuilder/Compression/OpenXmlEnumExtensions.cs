@@ -12,6 +12,9 @@ using PatternValues = DocumentFormat.OpenXml.Spreadsheet.PatternValues;
 
 namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 {
+    // The writer's own style enums, not the report engine's of the same names in GrapeCity.QuaveRen.
+    using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
+    using PatternType = GrapeCity.SpreadBuilder.Style.PatternType;
     /// <summary>
     /// Maps the builder's style, print and line-end enums onto the Open XML spreadsheet and drawing
     /// enums, case by case. Any value not listed throws instead of falling back to a default, so a

@@ -144,13 +144,13 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 				// to 3 bytes are never checksummed. For example, 10 bytes give chunks of 2 bytes
 				// at offsets 0, 2, 4 and 6, and bytes 8 and 9 are left out.
 				int chunkLength = data.Length >> 2;
-				bp checksum = new bp();
+				DataDynamics.ZLib.Adler32 checksum = new DataDynamics.ZLib.Adler32();
 				int offset = 0;
 				// Each chunk checksum is truncated to int and written as 4 bytes, so the result is
 				// always 16 bytes long.
 				for (int i = 0; i < 4; i++)
 				{
-					long value = checksum.py(0L, data, offset, chunkLength);
+					long value = checksum.Calculate(0L, data, offset, chunkLength);
 					binaryWriter.Write((int)value);
 					offset += chunkLength;
 				}

@@ -13,6 +13,9 @@ using DocumentFormat.OpenXml.Drawing;
 
 namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
 {
+    // The writer's own style enums, not the report engine's of the same names in GrapeCity.QuaveRen.
+    using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
+    using PatternType = GrapeCity.SpreadBuilder.Style.PatternType;
     internal static class SpreadsheetHelpers
     {
         internal readonly static ushort[] DEFAULT_BUILTINSTYLES_FORMATINDEXES;
@@ -234,7 +237,7 @@ namespace GrapeCity.QuaveRen.SpreadBuilder.Compression
             switch (bErr)
             {
                 case BiffCellBoolErrValues.Null:return ResourceStrings.GetString(6704);
-                case BiffCellBoolErrValues.DivZero:return ResourceStrings.GetString(6748);
+                case BiffCellBoolErrValues.Div0:return ResourceStrings.GetString(6748);
                 case BiffCellBoolErrValues.Value:return ResourceStrings.GetString(6663);
                 case BiffCellBoolErrValues.Ref:return ResourceStrings.GetString(6717);
                 case BiffCellBoolErrValues.Name:return ResourceStrings.GetString(6697);
