@@ -757,24 +757,20 @@ namespace GrapeCity.SpreadBuilder
 					ushort sid = 0x5C;
 					ushort reclen = 0x70; // 112 bytes used for the Author's name.
 
-					// The author text is padded below so that the record body always fills exactly
-					// 0x70 bytes. The write at the end copies only the first 0x70 bytes of the
-					// encoded string, which also cuts off longer names.
-					StringBuilder stb = new StringBuilder(author, 112);
-
-					int iStringByteLength = Biff8StringWriter.GetBiff8UnicodeStringByteCount(stb.ToString());
-
-					// Pad with spaces based on the encoded byte count, so that encoded text
-					// shorter than 0x70 bytes still fills the record.
-					if (iStringByteLength < 0x70)
-					{
-						string spaces = new string(' ', (0x70 - iStringByteLength));
-						stb.Append(spaces);
-					}
+					// The name is a BIFF8 Unicode string (3 header bytes, 2 bytes a character), so
+					// 54 characters fit; the rest of the 0x70 bytes is filled with spaces that are
+					// not part of the string.
+					if (author.Length > 54)
+						author = author.Substring(0, 54);
+					byte[] body = new byte[0x70];
+					for (int i = 0; i < body.Length; i++)
+						body[i] = 0x20;
+					byte[] name = Biff8StringWriter.GetBiff8UnicodeStringBytes(author);
+					Array.Copy(name, body, name.Length);
 
 					binWriter.Write(sid);
 					binWriter.Write(reclen);
-					binWriter.Write(Biff8StringWriter.GetBiff8UnicodeStringBytes(stb.ToString()), 0, 0x70);
+					binWriter.Write(body);
 				}
 				catch (Exception e)
 				{
