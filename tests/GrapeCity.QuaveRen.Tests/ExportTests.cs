@@ -91,6 +91,26 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		[Fact]
+		public void PasswordProtectedXlsxIsEncryptedAndOpensWithThePassword()
+		{
+			var workbook = new Workbook { FileFormat = FileFormat.Xlsx };
+			workbook.Sheets.AddNew().Cell(0, 0).SetValue("secret text");
+			workbook.Security.Password = "pw";
+			var stream = new MemoryStream();
+			workbook.Save(stream);
+
+			// The package goes into a compound file with the encryption info and the encrypted
+			// package stream; a reader decrypts it with the password only.
+			stream.Position = 0;
+			var file = new NPOI.POIFS.FileSystem.POIFSFileSystem(stream);
+			var decryptor = NPOI.POIFS.Crypt.Decryptor.GetInstance(new NPOI.POIFS.Crypt.EncryptionInfo(file));
+			Assert.False(decryptor.VerifyPassword("wrong"));
+			Assert.True(decryptor.VerifyPassword("pw"));
+			var read = new NPOI.XSSF.UserModel.XSSFWorkbook(decryptor.GetDataStream(file));
+			Assert.Equal("secret text", read.GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
+		}
+
+		[Fact]
 		public void CellStylesAreSharedAndReadBackThroughTheCell()
 		{
 			var workbook = new Workbook();
