@@ -521,8 +521,8 @@ namespace GrapeCity.Documents.Word
             // The Start and End markers are replaced, not reused.
             Start = new Marker(this, MarkerType.Start);
             End = new Marker(this, MarkerType.End);
-            MarkerOrder.b(Start);
-            MarkerOrder.c(End);
+            MarkerOrder.AddStart(Start);
+            MarkerOrder.AddEnd(End);
             CreateInitialSection();
         }
 

@@ -3,6 +3,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Mirror of the forward case: used when the end template is a later child, so the marker
     /// rollback goes toward the previous row.

@@ -9,15 +9,6 @@ namespace GrapeCity.Documents.Core
   /// </summary>
   internal partial class BuiltInEquationBuilder
   {
-    /// <summary>
-    /// Numbering part being read or written.
-    /// </summary>
-    private DocumentFormat.OpenXml.Packaging.OpenXmlPart currentPart;
-    /// <summary>
-    /// Parts still listed here have not been consumed. Each is removed only after its content has
-    /// been read successfully.
-    /// </summary>
-    private System.Collections.Generic.HashSet<DocumentFormat.OpenXml.Packaging.OpenXmlPart> pendingParts;
 
     /// <summary>
     /// Converts the specified source font to target font.

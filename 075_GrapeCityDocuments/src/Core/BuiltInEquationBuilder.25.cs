@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Core
     #endregion
     #region OfficeMath
 
-    private OMath ReadOMath(OfficeMath officeMath, ContentObject addFlag, Body localBody, InsertLocation? insertLocation = null)
+    private OMath ReadOMath(DocumentFormat.OpenXml.Math.OfficeMath officeMath, ContentObject addFlag, Body localBody, InsertLocation? insertLocation = null)
     {
       var mathObj = new OMath(localBody);
       mathObj.Insert(addFlag, insertLocation);
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Core
       return mathObj;
     }
 
-    private OfficeMath WriteOMath(OpenXmlElement el, OMath om)
+    private DocumentFormat.OpenXml.Math.OfficeMath WriteOMath(OpenXmlElement el, OMath om)
     {
       var om2 = new OfficeMath();
       el.Append(om2);

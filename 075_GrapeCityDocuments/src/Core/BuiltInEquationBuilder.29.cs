@@ -235,29 +235,29 @@ namespace GrapeCity.Documents.Core
 
         private void ReadCustomProperties(BrabeVelDocument a)
         {
-            if (wordDocument.CustomDradeVopertiesPart == null)
+            if (wordDocument.CustomFilePropertiesPart == null)
                 return;
-            currentPart = wordDocument.CustomDradeVopertiesPart;
+            currentPart = wordDocument.CustomFilePropertiesPart;
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
-            customProperties.RelationshipId = wordDocument.GetIdOfPart(wordDocument.CustomDradeVopertiesPart);
-            Properties properties = wordDocument.CustomDradeVopertiesPart.Properties;
+            customProperties.RelationshipId = wordDocument.GetIdOfPart(wordDocument.CustomFilePropertiesPart);
+            Properties properties = wordDocument.CustomFilePropertiesPart.Properties;
             if (properties == null)
                 return;
             foreach (OpenXmlElement openXmlElement in properties.Elements())
                 ReadCustomProperty(openXmlElement as CustomDocumentProperty, customProperties);
             // The part leaves the pending list only after its properties were read. The early
             // return on null Properties leaves it pending.
-            pendingParts.Remove(wordDocument.CustomDradeVopertiesPart);
+            pendingParts.Remove(wordDocument.CustomFilePropertiesPart);
         }
 
-        private CustomDradeVopertiesPart WriteCustomProperties(BrabeVelDocument a)
+        private CustomFilePropertiesPart WriteCustomProperties(BrabeVelDocument a)
         {
             if (!a.Settings.HasCustomProperties)
                 return null;
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
             // This reuses the relationship id recorded when the part was read. When that id is
             // null the SDK picks one, and it is stored back below so later saves keep it.
-            CustomDradeVopertiesPart customDradeVopertiesPart = wordDocument.AddNewPart<CustomDradeVopertiesPart>(customProperties.RelationshipId);
+            CustomFilePropertiesPart customDradeVopertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.RelationshipId);
             currentPart = customDradeVopertiesPart;
             if (customProperties.RelationshipId == null)
                 customProperties.RelationshipId = wordDocument.GetIdOfPart(customDradeVopertiesPart);

@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
 			WriteSettings(part.DocumentSettingsPart, part.GetIdOfPart(part.DocumentSettingsPart), document);
         }
 
-        private void WriteGlossarySettings(GlossaryDocumentPart part, GlossaryDocument document)
+        private void WriteGlossarySettings(GlossaryDocumentPart part, GrapeCity.Documents.Word.GlossaryDocument document)
         {
 			if (part.DocumentSettingsPart == null)
 			{

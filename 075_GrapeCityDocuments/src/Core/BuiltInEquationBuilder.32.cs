@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Core
 {
     internal partial class BuiltInEquationBuilder
     {
-        void ImportAnchor(Anchor anchor, ShapeBase shape)
+        void ImportAnchor(DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor anchor, ShapeBase shape)
         {
             // Wrapping defaults to Square before the null check, so a shape without an anchor
             // still ends up with Square wrapping.
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Core
                 ImportAnchorChild(child, shape, useSimplePosition);
         }
 
-        void ExportAnchor(Anchor anchor, ShapeBase shape)
+        void ExportAnchor(DocumentFormat.OpenXml.Drawing.Wordprocessing.Anchor anchor, ShapeBase shape)
         {
             if (shape.Hidden)
                 anchor.Hidden = true;

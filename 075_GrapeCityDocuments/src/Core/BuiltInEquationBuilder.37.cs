@@ -465,9 +465,9 @@ namespace GrapeCity.Documents.Core
 			{
 				return container.AddNewPart<ExtendedDradeVopertiesPart>(node.m, node.l);
 			}
-			if (node.k == typeof(CustomDradeVopertiesPart))
+			if (node.k == typeof(CustomFilePropertiesPart))
 			{
-				return container.AddNewPart<CustomDradeVopertiesPart>(node.m, node.l);
+				return container.AddNewPart<CustomFilePropertiesPart>(node.m, node.l);
 			}
 			if (node.k == typeof(ThumbnailPart))
 			{

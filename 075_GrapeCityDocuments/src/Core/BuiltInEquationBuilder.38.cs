@@ -10,6 +10,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
 #nullable enable
   internal partial class BuiltInEquationBuilder
   {
@@ -336,9 +337,9 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IIndexMapper
   {
-    void Reset();
+    void Build();
 
-    uint Mix(uint value);
+    uint Map(uint value);
   }
 }
 
@@ -358,13 +359,13 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IFormattingHandler
   {
-    void Flush();
+    void Initialize();
 
-    string Escape(string text);
+    string MapStyle(string styleId);
 
-    void WriteParagraph(Paragraph paragraph);
+    void CopyFormatting(Paragraph paragraph);
 
-    void WriteRun(Run run);
+    void CopyFormatting(Run run);
   }
 }
 
@@ -394,14 +395,14 @@ namespace GrapeCity.Documents.Core
 {
 #nullable enable
   /// <summary>
-  /// An enumerator that can also move between pages; both page moves return whether the move
-  /// succeeded.
+  /// An enumerator that can also restart from either end; both restarts return whether an item
+  /// was found.
   /// </summary>
   internal interface ContentSource<T> : IEnumerator<T>, IDisposable, IEnumerator
   {
-    bool MoveToNextPage();
+    bool RestartForward();
 
-    bool MoveToPreviousPage();
+    bool RestartBackward();
   }
 }
 
@@ -659,7 +660,7 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface ISchemeIndexed
   {
-    int Index
+    int Level
     {
       get;
       set;
@@ -675,11 +676,11 @@ namespace GrapeCity.Documents.Core
     /// <summary>
     /// When propertyName is omitted, the compiler supplies the calling member's name.
     /// </summary>
-    bool ConvertFlag(bool value, [CallerMemberName] string propertyName = "");
+    bool GetFormatting(bool defaultValue, [CallerMemberName] string propertyName = "");
 
-    bool SetFlag(string name, bool value);
+    bool GetFormatting(string propertyName, bool defaultValue);
 
-    bool SetFlagWithIndex(string name, bool value, out int index);
+    bool GetFormatting(string propertyName, bool defaultValue, out int foundInLevel);
   }
 }
 
@@ -707,28 +708,28 @@ namespace GrapeCity.Documents.Core
       get;
     }
 
-    Dictionary<string, object> Properties
+    Dictionary<string, object> DirectFormatting
     {
       get;
     }
 
     bool HasDirectFormatting(string name);
 
-    void CopyFrom(IFormattingSource2 value);
+    void CopyDirectFormattingTo(IFormattingSource2 target);
 
-    T GetStyleValue<T>(string name, T targetValue);
+    T GetProperty<T>(string name, T defaultValue);
 
-    T GetStyleValueWithIndex<T>(string name, T targetValue, out int desiredIndex);
+    T GetProperty<T>(string name, T defaultValue, out int foundInLevel);
 
-    Dictionary<string, object>? GetStyle(string featurePath);
+    Dictionary<string, object>? GetProperties(string prefix);
 
-    void SetValue(string name, object value);
+    void SetDirectFormatting(string name, object value);
 
-    void RemoveStyle(string name);
+    void RemoveDirectFormatting(string name);
 
-    int GetIntValue(string name);
+    int GetFormattingLevel(string name);
 
-    IFormattingSource2 Derive(string featurePath);
+    IFormattingSource2 GetFormattingSource(string name);
   }
 }
 
@@ -737,11 +738,11 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IFlagFormattable
   {
-    bool GetFlag(string name, bool value);
+    bool GetFlag(string name, bool defaultValue);
 
-    Dictionary<string, object>? GetProperties(string featurePath);
+    Dictionary<string, object>? GetFlagsWithPrefix(string prefix);
 
-    bool TryGetFlag(string name, bool value, out int index);
+    bool GetFlag(string name, bool defaultValue, out int foundInLevel);
   }
 }
 
@@ -750,20 +751,20 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IFormattingChain : IFormattingSource2
   {
-    List<Dictionary<string, object>> GetRows(bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
+    List<Dictionary<string, object>> GetInheritedFormattingLayers(bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
 
-    bool ResolveProperty<T>(string name, T queryValue, out T fetchedValue, out IFormattingSource2 owner, ref int relativePosition, bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
+    bool TryGetPropertyValue<T>(string name, T queryValue, out T fetchedValue, out IFormattingSource2 owner, ref int relativePosition, bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
   }
 }
 
 namespace GrapeCity.Documents.Core
 {
 #nullable enable
-  internal interface IStyleBuilder : IFlagFormattable
+  internal interface IToggleFormatting : IFlagFormattable
   {
-    bool TrySetProperty<T>(string name, T queryValue, out T fetchedValue, out IFormattingSource2 owner, ref int relativePosition);
+    bool TryGetToggleValue<T>(string name, T defaultValue, out T valueFound, out IFormattingSource2 source, ref int foundInLevel);
 
-    FieldRecord CreateContext();
+    FieldRecord BuildToggleCache();
   }
 }
 
@@ -777,13 +778,13 @@ namespace GrapeCity.Documents.Core
       get;
     }
 
-    string Label
+    string StyleName
     {
       get;
       set;
     }
 
-    bool IsEnabled
+    bool HasOwnFont
     {
       get;
     }

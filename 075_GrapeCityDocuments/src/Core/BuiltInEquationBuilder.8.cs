@@ -2,11 +2,11 @@ using System;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Office2010.Drawing;
 using DocumentFormat.OpenXml.Office2013.Word.Drawing;
-using Drawing = DocumentFormat.OpenXml.Drawing;
 using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+  using Drawing = DocumentFormat.OpenXml.Drawing;
   internal partial class BuiltInEquationBuilder
   {
     /// <summary>
@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Core
     /// its value was set directly, so unset values stay out of the markup instead of being written
     /// as defaults.
     /// </summary>
-    private ImageEffect CreateImageEffect(FormattingEffect effect)
+    private DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect CreateImageEffect(FormattingEffect effect)
     {
       ImageEffect imageEffect = new ImageEffect();
       // Visible is copied only when c is set, so an unset flag leaves the attribute out.

@@ -222,7 +222,7 @@ namespace GrapeCity.Documents.Core
 
 		#region VML
 
-		private void ReadPictureBullet(DW.PictureBulletBase openXmlElement, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadPictureBullet(DW.PictureBulletBase openXmlElement, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			if (openXmlElement == null) return;
 			// A deep copy of the whole bullet is kept so CreatePictureBulletBase can reproduce it;
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ReadPictureBulletElement(OpenXmlElement openXmlElement, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadPictureBulletElement(OpenXmlElement openXmlElement, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			switch (openXmlElement.LocalName)
 			{
@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private DW.PictureBulletBase CreatePictureBulletBase(PictureBullet serverComponentObject)
+		private DW.PictureBulletBase CreatePictureBulletBase(GrapeCity.Documents.Word.PictureBullet serverComponentObject)
 		{
 			if (serverComponentObject.SecondaryFormat != null)
 			{
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ReadVmlShape(DV.Shape DVS, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadVmlShape(DV.Shape DVS, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			if (DVS == null)
 				return;
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ReadVmlShapeElement(OpenXmlElement openXmlElement, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadVmlShapeElement(OpenXmlElement openXmlElement, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			if (openXmlElement.LocalName == "imagedata")
 			{
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private DV.Shape CreateVmlShape(PictureBullet serverComponentObject)
+		private DV.Shape CreateVmlShape(GrapeCity.Documents.Word.PictureBullet serverComponentObject)
 		{
 			DV.Shape DVS = new DV.Shape();
 

@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Core
         /// Collects formatting dictionaries nearest first: this resolver's own entries, then those
         /// of each base style in turn.
         /// </summary>
-        List<Dictionary<string, object>> IFormattingChain.aq(bool includeConditional, bool includeStyle, TableStyleOverride type)
+        List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool includeConditional, bool includeStyle, TableStyleOverride type)
         {
             // Flags are rebuilt from the style's current overrides before each walk so they
             // reflect later edits.
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Core
         /// Searches for key up the style chain; level rises by one per step, so its final value
         /// shows how far up the value was found.
         /// </summary>
-        bool IFormattingChain.aq<T>(string key, T defaultValue, out T value, out IFormattingSource2 se, ref int level, bool includeDirect, bool includeStyle, TableStyleOverride type)
+        bool IFormattingChain.TryGetPropertyValue<T>(string key, T defaultValue, out T value, out IFormattingSource2 se, ref int level, bool includeDirect, bool includeStyle, TableStyleOverride type)
         {
             UpdateConditionals();
             level++;
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Core
             return false;
         }
 
-        void IFormattingSource2.ai(IFormattingSource2 into)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 into)
         {
             if (!((IFormattingSource2)this).HasDirectFormatting(null))
                 return;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        T IFormattingSource2.al<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
             return ((IFormattingSource2)this).al(key, defaultValue, out level);
@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Core
         /// cascaded is int.MaxValue when the key is not found, so any value found sorts ahead of
         /// the default.
         /// </summary>
-        T IFormattingSource2.al<T>(string key, T defaultValue, out int cascaded)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int cascaded)
         {
             cascaded = 0;
             T value;
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        Dictionary<string, object> IFormattingSource2.al(string bagKey)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string bagKey)
         {
             var bag = new Dictionary<string, object>();
             var formatting = FormattingCache;
@@ -319,12 +319,12 @@ namespace GrapeCity.Documents.Core
             return bag;
         }
 
-        void IFormattingSource2.am(string key, object value)
+        void IFormattingSource2.SetDirectFormatting(string key, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
-        void IFormattingSource2.an(string key)
+        void IFormattingSource2.RemoveDirectFormatting(string key)
         {
             if (!((IFormattingSource2)this).DirectFormatting.ContainsKey(key))
                 return;
@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Core
 
         // 返回样式级别.
         // 因为格式类型的属性都不设置默认值. 所以这个方法仅用于属性为枚举, bool, 数值类型时才有意义.
-        int IFormattingSource2.ao(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             // The search starts with a null default, so the level comes only from a value that is
             // stored somewhere.
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Core
             return level;
         }
 
-        IFormattingSource2 IFormattingSource2.ap(string key)
+        IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
         {
             int level = 0;
             object value;

@@ -5,7 +5,7 @@ using System.Resources;
 
 namespace GrapeCity.Documents.Core
 {
-	internal class DateFormatter : bk
+	internal class DateFormatter : IDateFormatter
 	{
 		/// <summary>
 		/// Throws when no storage format is set; a null date yields an empty string, and only the

@@ -3,6 +3,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Handles a conditional block whose end template is the section's first child, so the removed
     /// range runs forward from the section start.

@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Core
       }
     }
 
-    public override object SelectValue(string path, List<(string, int)> indices)
+    public override object GetValue(string path, List<(string, int)> indices)
     {
       string[] parts = path.Split('.');
       if (parts.Length == 0)
@@ -217,9 +217,9 @@ namespace GrapeCity.Documents.Core
       return JsonDocumentSource.ToClrValue(jsonElement);
     }
 
-    public override int? SelectCount(string path, List<(string, int)> indices)
+    public override int? GetCount(string path, List<(string, int)> indices)
     {
-      object obj = this.SelectValue(path, indices);
+      object obj = this.GetValue(path, indices);
       if (obj is JsonElement)
       {
         JsonElement jsonElement = (JsonElement) obj;

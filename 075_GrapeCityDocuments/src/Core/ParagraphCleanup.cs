@@ -5,6 +5,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Removes the paragraphs that enclose a template node when they hold nothing else.
     /// </summary>

@@ -2,6 +2,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Used when the markers do not lie in matching cells: only the marked text is deleted and rows
     /// are always kept.

@@ -5,6 +5,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
   /// <summary>
   /// Base for removing a marked block that spans table rows or cells, together with its start and
   /// end tags.

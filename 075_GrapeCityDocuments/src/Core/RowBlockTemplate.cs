@@ -2,6 +2,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Handles a section with a single child: whole rows are removed when the markers share their
     /// rows with nothing else.

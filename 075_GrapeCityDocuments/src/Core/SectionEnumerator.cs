@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Core
 	using Word;
 
 	/// <summary>
-	/// Walks the sections that overlap a range, forward with MoveNext or backward with MoveLast. A
+	/// Walks the sections that overlap a range, forward with MoveNext or backward with RestartBackward. A
 	/// null current means "not started", so Reset only has to clear it.
 	/// </summary>
 	internal class SectionEnumerator : ContentSource<Section>, IEnumerator<Section>, IDisposable, IEnumerator
@@ -20,12 +20,12 @@ namespace GrapeCity.Documents.Core
 
 		public Section Current => current;
 
-		public bool MoveFirst()
+		public bool RestartForward()
 		{
 			Reset();
 			return MoveNext();
 		}
-		public bool MoveLast()
+		public bool RestartBackward()
 		{
 			Reset();
 			return Prev();

@@ -33,6 +33,7 @@ namespace GrapeCity.Documents.Core
 		protected abstract bool TryResolveFromBase<T>(string key,T defaultValue,out T value,out IFormattingSource2 source,ref int level);
 		protected abstract List<Dictionary<string, object>> GetAdditionalLayers();
 		protected abstract bool HasKey(string key);
+		protected abstract void SetUnsupportedValue(string key, object value);
 
 		#endregion
 
@@ -229,7 +230,7 @@ namespace GrapeCity.Documents.Core
 
 		private const FormatLayer baseLayer=FormatLayer.Direct;
 
-		List<Dictionary<string, object>> IFormattingChain.aq(bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
+		List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
 		{
 			// Order matters: index 0 is direct, 1 inherited, 2 theme, and ao and ap map those
 			// indexes to sources.
@@ -264,7 +265,7 @@ namespace GrapeCity.Documents.Core
 			return cachedLayers;
 		}
 
-		bool IFormattingChain.aq<T>(string key, T defaultValue, out T value, out IFormattingSource2 source, ref int level, bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
+		bool IFormattingChain.TryGetPropertyValue<T>(string key, T defaultValue, out T value, out IFormattingSource2 source, ref int level, bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
 		{
 			// Outside the Direct layer, or in direct-only mode, only the current layer is
 			// searched; a miss reports level int.MaxValue.
@@ -348,7 +349,7 @@ namespace GrapeCity.Documents.Core
 			return false;
 		}
 
-		void IFormattingSource2.ai(IFormattingSource2 target)
+		void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 target)
 		{
 			if (!((IFormattingSource2)this).HasDirectFormatting(null))
 			{
@@ -362,13 +363,13 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		T IFormattingSource2.al<T>(string key, T defaultValue)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int level;
 			return (this as IFormattingSource2).al<T>(key, defaultValue, out level);
 		}
 
-		T IFormattingSource2.al<T>(string key, T defaultValue, out int level)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int level)
 		{
 			var document = (this as IFormattingSource2).Document;
 			if (!document.o)
@@ -400,7 +401,7 @@ namespace GrapeCity.Documents.Core
 			return value;
 		}
 
-		Dictionary<string, object> IFormattingSource2.al(string prefix)
+		Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
 		{
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			List<Dictionary<string, object>> allLayers = GetLayers();
@@ -430,7 +431,7 @@ namespace GrapeCity.Documents.Core
 			return directSuffixes.Any(suffix => key.ToLower().EndsWith(suffix));
 		}
 
-		void IFormattingSource2.am(string key, object value)
+		void IFormattingSource2.SetDirectFormatting(string key, object value)
 		{
 			// Keys ending in FinalRGB, and any write outside the base layer, go straight to the
 			// current layer.
@@ -442,7 +443,7 @@ namespace GrapeCity.Documents.Core
 			SetUnsupportedValue(key, value);
 		}
 
-		void IFormattingSource2.an(string key)
+		void IFormattingSource2.RemoveDirectFormatting(string key)
 		{
 			((IFormattingSource2)this).DirectFormatting.Remove(key);
 			// When the last direct entry is removed in the base layer the local cache is dropped
@@ -453,7 +454,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		int IFormattingSource2.ao(string key)
+		int IFormattingSource2.GetFormattingLevel(string key)
 		{
 			var document = (this as IFormattingSource2).Document;
 			if (!document.o)
@@ -476,7 +477,7 @@ namespace GrapeCity.Documents.Core
 			return int.MaxValue;
 		}
 
-		IFormattingSource2 IFormattingSource2.ap(string key)
+		IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
 		{
 			// Indexes 0 and 1 both belong to the shape; 2 is the theme format scheme; anything
 			// else yields null.

@@ -2,6 +2,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Picks the removal strategy from where the section and end template lie within the table.
     /// </summary>

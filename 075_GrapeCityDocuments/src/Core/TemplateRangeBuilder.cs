@@ -3,6 +3,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Tracks one template range from its opening tag to its closing tag and classifies each tagged
     /// text met while walking it. Holds at most one open child node besides the root.

@@ -9,6 +9,7 @@ using GrapeCity.Documents.Word.Templates;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
 	/// <summary>
 	/// Turns matched template tags into tree nodes and wraps repeat and condition blocks in
 	/// inserted phantom markers that delimit their ranges.

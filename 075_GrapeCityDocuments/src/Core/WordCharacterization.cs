@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Core {
         /// <summary>
         /// Registered only for Structure content; any other kind reaching this handler throws.
         /// </summary>
-        void IContentRenderer.i(ContentKind kind, Word.ContentObject oldContent, Word.ContentObject newContent, CopyOptions options) {
+        void IContentRenderer.AfterMove(ContentKind kind, Word.ContentObject oldContent, Word.ContentObject newContent, CopyOptions options) {
             if (kind != ContentKind.Structure) {
                 throw new InvalidOperationException();
             }
@@ -363,20 +363,20 @@ namespace GrapeCity.Documents.Core {
             structure.LoadChildren();
         }
 
-        void IContentRenderer.i(ContentKind kind, Word.ContentObject content, CopyOptions options) {
+        void IContentRenderer.BeforeMove(ContentKind kind, Word.ContentObject content, CopyOptions options) {
         }
     }
 }
 namespace GrapeCity.Documents.Core {
     internal class ElementValidator : IContentRenderer {
-        void IContentRenderer.i(ContentKind kind, Word.ContentObject oldContent, Word.ContentObject newContent, CopyOptions options) {
+        void IContentRenderer.AfterMove(ContentKind kind, Word.ContentObject oldContent, Word.ContentObject newContent, CopyOptions options) {
         }
 
         /// <summary>
         /// Formatting of a non-Item OMath element in default mode is rejected unless the options
         /// enable it.
         /// </summary>
-        void IContentRenderer.i(ContentKind kind, Word.ContentObject content, CopyOptions options) {
+        void IContentRenderer.BeforeMove(ContentKind kind, Word.ContentObject content, CopyOptions options) {
             if (kind != ContentKind.at) {
                 throw new InvalidOperationException();
             }

@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <summary>
-        /// Returns 1 for Licensed and -1 for Evaluation. It returns -2 for Evaluation when base.a.i
+        /// Returns 1 for Licensed and -1 for Evaluation. It returns -2 for Evaluation when base.Info.IsExpired
         /// is set, and that state gets the expired-evaluation notice. It returns 0 for everything
         /// else.
         /// </summary>
@@ -52,11 +52,11 @@ namespace GrapeCity.Documents.Core
         {
             get
             {
-                global::LicenseState state = base.a.h;
+                global::LicenseState state = base.Info.State;
                 switch (state)
                 {
                     case global::LicenseState.Evaluation:
-                        if (base.a.i)
+                        if (base.Info.IsExpired)
                             return -2;
                         return -1;
                     case global::LicenseState.Licensed:
@@ -68,18 +68,18 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <summary>
-        /// Unlimited (int.MaxValue) when licensed, or in evaluation while base.a.i is unset.
+        /// Unlimited (int.MaxValue) when licensed, or in evaluation while base.Info.IsExpired is unset.
         /// Otherwise the limit is TrialParagraphLimit, the same number quoted in the notices.
         /// </summary>
         public int ParagraphLimit
         {
             get
             {
-                global::LicenseState state = base.a.h;
+                global::LicenseState state = base.Info.State;
                 switch (state)
                 {
                     case global::LicenseState.Evaluation:
-                        if (base.a.i)
+                        if (base.Info.IsExpired)
                             return TrialParagraphLimit;
                         return int.MaxValue;
                     case global::LicenseState.Licensed:

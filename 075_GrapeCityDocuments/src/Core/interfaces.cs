@@ -378,9 +378,9 @@ namespace GrapeCity.Documents.Core
 
 	internal interface IContentRenderer
 	{
-		void Render(ContentKind kind, GrapeCity.Documents.Word.ContentObject source, GrapeCity.Documents.Word.ContentObject target, CopyOptions options);
+		void AfterMove(ContentKind kind, GrapeCity.Documents.Word.ContentObject source, GrapeCity.Documents.Word.ContentObject target, CopyOptions options);
 
-		void Render(ContentKind kind, GrapeCity.Documents.Word.ContentObject content, CopyOptions options);
+		void BeforeMove(ContentKind kind, GrapeCity.Documents.Word.ContentObject content, CopyOptions options);
 	}
 
 	internal enum ToggleMode

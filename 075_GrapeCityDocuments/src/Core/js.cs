@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Core
     /// for the prefix so far. Example: "a.b.c" with "a" an array uses the index stored under "a",
     /// then reads "b", then "c".
     /// </summary>
-    public override object SelectValue(string path, List<(string, int)> indices)
+    public override object GetValue(string path, List<(string, int)> indices)
     {
       string[] parts = path.Split('.');
       // String.Split never returns an empty array, so this throw is not reachable through Split.
@@ -157,9 +157,9 @@ namespace GrapeCity.Documents.Core
       return NewtonsoftJsonSource.ToClrValue(token);
     }
 
-    public override int? SelectCount(string path, List<(string, int)> indices)
+    public override int? GetCount(string path, List<(string, int)> indices)
     {
-      JArray jarray = this.SelectValue(path, indices) as JArray;
+      JArray jarray = this.GetValue(path, indices) as JArray;
       return jarray != null ? new int?(jarray.Count) : new int?();
     }
 
@@ -220,12 +220,12 @@ namespace GrapeCity.Documents.Core
       return this.data;
     }
 
-    public override object SelectValue(string path, List<(string, int)> indices)
+    public override object GetValue(string path, List<(string, int)> indices)
     {
       return this.GetValue();
     }
 
-    public override int? SelectCount(string path, List<(string, int)> indices)
+    public override int? GetCount(string path, List<(string, int)> indices)
     {
       return new int?(1);
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using C1.DocumentModel.OpenXml;
 using DocumentFormat.OpenXml;
 using GrapeCity.Documents.Core;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Security.Cryptography;
-using C1.DocumentModel.OpenXml;
 using DocumentFormat.OpenXml;
 using GrapeCity.Documents.Core;
 

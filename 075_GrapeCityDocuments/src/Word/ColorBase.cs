@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal void RefreshRgb()
+    internal virtual void RefreshRgb()
     {
       ApplyRgb(IntRgb);
     }

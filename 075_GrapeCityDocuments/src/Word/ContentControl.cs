@@ -744,7 +744,7 @@ namespace GrapeCity.Documents.Word
         /// Copies every direct formatting entry into the target's direct formatting. Clone uses it
         /// to pass formatting to the copy.
         /// </summary>
-        void IFormattingSource2.SaveToStyle(IFormattingSource2 style)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 style)
         {
             if(!((IFormattingSource2)this).HasDirectFormatting(null))
                 return;
@@ -812,7 +812,7 @@ namespace GrapeCity.Documents.Word
             return result;
         }
 
-        Dictionary<string, object> IFormattingSource2.Combined(string name)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string name)
         {
             var comb = new Dictionary<string, object>();
             var props = GetFormattingLayers();
@@ -836,17 +836,17 @@ namespace GrapeCity.Documents.Word
             return comb;
         }
 
-        void IFormattingSource2.SetProperty(string name, object value)
+        void IFormattingSource2.SetDirectFormatting(string name, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[name] = value;
         }
 
-        void IFormattingSource2.DeleteProperty(string name)
+        void IFormattingSource2.RemoveDirectFormatting(string name)
         {
             ((IFormattingSource2)this).DirectFormatting.Remove(name);
         }
 
-        int IFormattingSource2.GetNesting(string name)
+        int IFormattingSource2.GetFormattingLevel(string name)
         {
             if(!((IFormattingSource2)this).Document.CacheFormatting)
             {
@@ -1010,7 +1010,7 @@ namespace GrapeCity.Documents.Word
             return defaultValue;
         }
 
-        Dictionary<string, object> IFlagFormattable.GetFlags(string name)
+        Dictionary<string, object> IFlagFormattable.GetFlagsWithPrefix(string name)
         {
             var record = GetFieldRecord();
             var flags = new Dictionary<string, object>();

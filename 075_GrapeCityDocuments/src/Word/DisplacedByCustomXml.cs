@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Word.Drawing.Charts;
 
 namespace GrapeCity.Documents.Word
 {

@@ -34,9 +34,9 @@ namespace GrapeCity.Documents.Word
         private AdjustValueCollection _extensionList;
         private ulong _version;
 
-        internal abstract IEnumerable<Comment> Comments { get; }
-        internal abstract IEnumerable<Footnote> Footnotes { get; }
-        internal abstract IEnumerable<Endnote> Endnotes { get; }
+        internal abstract IEnumerable<Comment> AllComments { get; }
+        internal abstract IEnumerable<Footnote> AllFootnotes { get; }
+        internal abstract IEnumerable<Endnote> AllEndnotes { get; }
 
         /// <summary>
         /// Runs once, before the type is first used, and fills the shared built-in document whose
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Word
         /// Returns the bodies of all comments, footnotes and endnotes of this document.
         /// </summary>
         /// <returns>An array with the bodies of all comments, footnotes and endnotes.</returns>
-        internal virtual RangeBase[] GetNoteBodies()
+        internal virtual RangeBase[] GetAllRanges()
         {
             // Reading the three stores creates empty ones when absent, so a fresh document yields
             // an empty array.

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using GrapeCity.Documents.Imaging;
-using GrapeCity.Documents.Word.Toc;
-using GrapeCity.Documents.Word.Drawing;
-using GrapeCity.Documents.Word.Drawing.Effects;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml;
 using System.Globalization;
-using GrapeCity.Documents.Word.LayoutFormats;
 
 namespace GrapeCity.Documents.Word
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Documents.Imaging;
 using System.Globalization;
-using GrapeCity.Documents.Word.Drawing;
-using GrapeCity.Documents.Word.Drawing.Effects;
 using System.Runtime.CompilerServices;
 
 namespace GrapeCity.Documents.Word

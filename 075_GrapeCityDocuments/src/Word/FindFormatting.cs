@@ -313,10 +313,10 @@ namespace GrapeCity.Documents.Word
 
     DocumentBase IFormattingSource2.Document => _document;
 
-    void IFormattingSource2.Set(string key, object value) => ((IFormattingSource2)this).DirectFormatting[key] = value;
-    void IFormattingSource2.Remove(string key) => ((IFormattingSource2)this).DirectFormatting.Remove(key);
+    void IFormattingSource2.SetDirectFormatting(string key, object value) => ((IFormattingSource2)this).DirectFormatting[key] = value;
+    void IFormattingSource2.RemoveDirectFormatting(string key) => ((IFormattingSource2)this).DirectFormatting.Remove(key);
 
-    void IFormattingSource2.ApplyTo(IFormattingSource2 target)
+    void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 target)
     {
       if (!((IFormattingSource2)this).HasDirectFormatting(null))
         return;
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Word
     /// Depth 0 means this object defines the key directly; int.MaxValue means it does not define
     /// it.
     /// </summary>
-    int IFormattingSource2.GetDepth(string key)
+    int IFormattingSource2.GetFormattingLevel(string key)
     {
       // do not check child objects; just direct properties
       if (!_bag.ContainsKey(key))

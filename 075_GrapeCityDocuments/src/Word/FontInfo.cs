@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Word
         /// Always returns a new array, so callers may change it; when FontData is null the font is
         /// read from FontPath.
         /// </summary>
-        internal static byte[] ReadFontBytes(Text.Font font)
+        internal static byte[] ReadFontBytes(GrapeCity.Documents.Text.Font font)
         {
             byte[] newFontData;
 
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Word
             return GetFontStyle(formattingFont.Bold, formattingFont.Italic);
         }
 
-        internal static EmbeddedFontType GetEmbeddedFontTypeOfFont(Text.Font fontInfo)
+        internal static EmbeddedFontType GetEmbeddedFontTypeOfFont(GrapeCity.Documents.Text.Font fontInfo)
         {
             return GetFontStyle(fontInfo.FontBold, fontInfo.FontItalic);
         }

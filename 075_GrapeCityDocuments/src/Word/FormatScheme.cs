@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Word
 
         void IFormattingSource2.RemoveDirectFormatting(string key) => ((IFormattingSource2)this).DirectFormatting.Remove(key);
 
-        void IFormattingSource2.Inherit(IFormattingSource2 parent)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 parent)
         {
             // A scheme with no direct properties copies nothing.
             if (!((IFormattingSource2)this).HasDirectFormatting(null))
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Word
             return this;
         }
 
-        int IFormattingSource2.GetTreeLevel(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             if (!dictProps.ContainsKey(key))
             {
@@ -209,13 +209,13 @@ namespace GrapeCity.Documents.Word
             return false;
         }
 
-        T IFormattingSource2.GetPropertyFormattingHelper<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
             return ((IFormattingSource2)this).GetPropertyFormattingHelper(key, defaultValue, out level);
         }
 
-        T IFormattingSource2.GetPropertyFormattingHelper<T>(string key, T defaultValue, out int treeLevel)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int treeLevel)
         {
             if (dictProps.ContainsKey(key))
             {
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Word
             return defaultValue;
         }
 
-        Dictionary<string, object> IFormattingSource2.GetAllDirectProperties(string rootKey)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string rootKey)
         {
             var newDict = new Dictionary<string, object>();
             foreach (var key in dictProps.Keys)

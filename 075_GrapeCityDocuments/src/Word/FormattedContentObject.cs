@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Word
             return false;
         }
 
-        void IFormattingSource2.ApplyDirectFormattingTo(IFormattingSource2 other)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 other)
         {
             if (!((IFormattingSource2)this).HasDirectFormatting(null))
                 return;
@@ -173,13 +173,13 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        T IFormattingSource2.FindFormattingValue<T>(string name, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string name, T defaultValue)
         {
             int _;
             return ((IFormattingSource2)this).FindFormattingValue(name, defaultValue, out _);
         }
 
-        T IFormattingSource2.FindFormattingValue<T>(string name, T defaultValue, out int level)
+        T IFormattingSource2.GetProperty<T>(string name, T defaultValue, out int level)
         {
             // When format resolution is off, the chain is searched lazily instead of building the
             // full list. Level counts the steps taken, and int.MaxValue means no source defines
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Word
             return val;
         }
 
-        Dictionary<string, object> IFormattingSource2.FindAllFormattingValuesWithPrefx(string prefix)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
         {
             var result = new Dictionary<string, object>();
             List<Dictionary<string, object>> fmts = GetInheritedFormatting();
@@ -232,12 +232,12 @@ namespace GrapeCity.Documents.Word
             return result;
         }
 
-        void IFormattingSource2.SetValue(string name, object value)
+        void IFormattingSource2.SetDirectFormatting(string name, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[name] = value;
         }
 
-        void IFormattingSource2.RemoveValue(string name)
+        void IFormattingSource2.RemoveDirectFormatting(string name)
         {
             ((IFormattingSource2)this).DirectFormatting.Remove(name);
         }
@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Word
         }
         #endregion
 
-        List<Dictionary<string, object>> IFormattingChain.GetFormattingInfo(bool checkParas, bool considerTableStyle, TableStyleOverride excludeTableStyleOverride)
+        List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool checkParas, bool considerTableStyle, TableStyleOverride excludeTableStyleOverride)
         {
             var fmts = new List<Dictionary<string, object>>();
             // 1. my direct formatting 
@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Word
             return fmts;
         }
 
-        bool IFormattingChain.Find<T>(string name, T defaultValue, out T foundValue, 
+        bool IFormattingChain.TryGetPropertyValue<T>(string name, T defaultValue, out T foundValue, 
             out IFormattingSource2 foundProvider, ref int level, bool checkParas, 
             bool considerTableStyle, TableStyleOverride excludeTableStyleOverride)
         {

@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Word
     /// Nothing is copied when this mark has no direct formatting. Only keys already present in this
     /// mark's bag are taken from the source.
     /// </summary>
-    void IFormattingSource2.Copy(IFormattingSource2 source)
+    void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 source)
     {
       if (!((IFormattingSource2)this).HasDirectFormatting(null))
       {
@@ -187,12 +187,12 @@ namespace GrapeCity.Documents.Word
       return result;
     }
 
-    void IFormattingSource2.SetProperty(string name, object value)
+    void IFormattingSource2.SetDirectFormatting(string name, object value)
     {
       ((IFormattingSource2)this).DirectFormatting[name] = value;
     }
 
-    void IFormattingSource2.ClearProperty(string name)
+    void IFormattingSource2.RemoveDirectFormatting(string name)
     {
       ((IFormattingSource2)this).DirectFormatting.Remove(name);
     }
@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Word
     /// The index is the nesting depth of the first list that defines the name. int.MaxValue means
     /// no level defines it.
     /// </summary>
-    int IFormattingSource2.GetPropertyDefaultLevel(string name)
+    int IFormattingSource2.GetFormattingLevel(string name)
     {
       if (!((IFormattingSource2)this).Document.CacheFormattings)
       {
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Word
     /// formatting parent, then document defaults. GetProperty and GetProperties depend on this
     /// order.
     /// </summary>
-    List<Dictionary<string, object>> IFormattingChain.CollectFormattings(bool includeDefaults, bool includeStyles, TableStyleOverride tableStyleOverride)
+    List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool includeDefaults, bool includeStyles, TableStyleOverride tableStyleOverride)
     {
       var formattings = new List<Dictionary<string, object>>();
       if (((IFormattingSource2)this).HasDirectFormatting(null))
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Word
       return formattings;
     }
 
-    bool IFormattingChain.TryGetProperty<T>(string name, T defaultValue, out T value, out IFormattingSource2 owner, ref int defaultLevelCounter, bool fDefaults, bool fStyles, TableStyleOverride tableStyleOverride)
+    bool IFormattingChain.TryGetPropertyValue<T>(string name, T defaultValue, out T value, out IFormattingSource2 owner, ref int defaultLevelCounter, bool fDefaults, bool fStyles, TableStyleOverride tableStyleOverride)
     {
       // Each level tried raises the counter, so the final value tells how deep the property was
       // found.

@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Word.Drawing;
 
 namespace GrapeCity.Documents.Word
 {

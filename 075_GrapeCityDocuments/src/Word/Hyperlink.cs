@@ -639,7 +639,7 @@ namespace GrapeCity.Documents.Word
         /// Copies every direct formatting entry from this hyperlink into other; nothing is copied
         /// when none is set.
         /// </summary>
-        void IFormattingSource2.ai(IFormattingSource2 other)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 other)
         {
             if (!((IFormattingSource2)this).HasDirectFormatting(null))
             {
@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        T IFormattingSource2.al<T>(string key, T noDataValue)
+        T IFormattingSource2.GetProperty<T>(string key, T noDataValue)
         {
             int result;
             return ((IFormattingSource2)this).al(key, noDataValue, out result);
@@ -663,7 +663,7 @@ namespace GrapeCity.Documents.Word
         /// Only direct formatting is consulted: order 0 means the value is found here, int.MaxValue
         /// means not found. The stored value must be of type T or the cast throws.
         /// </summary>
-        T IFormattingSource2.al<T>(string key, T noDataValue, out int order)
+        T IFormattingSource2.GetProperty<T>(string key, T noDataValue, out int order)
         {
             if (directFormatting != null && directFormatting.ContainsKey(key))
             {
@@ -678,7 +678,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Unlike HasDirectFormatting, the prefix is matched as given, without wrapping.
         /// </summary>
-        Dictionary<string, object> IFormattingSource2.al(string prefix)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
         {
             Dictionary<string, object> map = new Dictionary<string, object>();
             if (directFormatting != null)
@@ -694,12 +694,12 @@ namespace GrapeCity.Documents.Word
             return map;
         }
 
-        void IFormattingSource2.am(string key, object value)
+        void IFormattingSource2.SetDirectFormatting(string key, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
-        void IFormattingSource2.an(string key)
+        void IFormattingSource2.RemoveDirectFormatting(string key)
         {
             ((IFormattingSource2)this).DirectFormatting.Remove(key);
         }
@@ -707,7 +707,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Uses the same order scheme as al: 0 when the key is set here, int.MaxValue otherwise.
         /// </summary>
-        int IFormattingSource2.ao(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             if (directFormatting != null && directFormatting.ContainsKey(key))
             {
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Word
         /// The hyperlink itself is the only source, so this returns this when the key is set here
         /// and null otherwise.
         /// </summary>
-        IFormattingSource2 IFormattingSource2.ap(string key)
+        IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
         {
             if (directFormatting == null || !directFormatting.ContainsKey(key))
             {

@@ -364,13 +364,13 @@ namespace GrapeCity.Documents.Word
 			}
 		}
 
-		T IFormattingSource2.GetDirectFormatting<T>(string key, T defaultValue)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int level;
 			return ((IFormattingSource2)this).GetDirectFormatting(key, defaultValue, out level);
 		}
 
-		T IFormattingSource2.GetDirectFormatting<T>(string key, T defaultValue, out int inheritLevel)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int inheritLevel)
 		{
 			// Values live only on this level, so a hit is inheritance level 0 and a miss is
 			// int.MaxValue; there is no parent chain.
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Word
 
 		/// <summary> Gets all direct formattings which key name starts with specified text.
 		/// </summary>
-		Dictionary<string, object> IFormattingSource2.GetDirectFormattings(string startWithKey)
+		Dictionary<string, object> IFormattingSource2.GetProperties(string startWithKey)
 		{
 			var dic = new Dictionary<string, object>();
 
@@ -415,12 +415,12 @@ namespace GrapeCity.Documents.Word
 			((IFormattingSource2)this).DirectFormatting.Remove(key);
 		}
 
-		int IFormattingSource2.GetDirectFormattingLevel(string key)
+		int IFormattingSource2.GetFormattingLevel(string key)
 		{
 			return _values != null && _values.ContainsKey(key) ? 0 : int.MaxValue;
 		}
 
-		IFormattingSource2 IFormattingSource2.GetContainerDirectlyAtKey(string key)
+		IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
 		{
 			return (_values != null && _values.ContainsKey(key)) ? this : null;
 		}

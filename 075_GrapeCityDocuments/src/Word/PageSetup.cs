@@ -644,7 +644,7 @@ namespace GrapeCity.Documents.Word
         FormattingBag.CopyFormattingEntry(source, destination, key);
     }
 
-    T IFormattingSource2.GetFormattingValue<T>(string key, T defaultValue)
+    T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
     {
       int level;
       return ((IFormattingSource2)this).GetFormattingValue<T>(key, defaultValue, out level);
@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Word
     /// default is returned. The stored value is cast to T, so a type mismatch throws
     /// InvalidCastException.
     /// </summary>
-    T IFormattingSource2.GetFormattingValue<T>(string key, T defaultValue, out int level)
+    T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int level)
     {
       if (this.formattingProperties != null && this.formattingProperties.ContainsKey(key))
       {
@@ -670,7 +670,7 @@ namespace GrapeCity.Documents.Word
     /// Always returns a new dictionary, empty when nothing matches; the prefix is compared without
     /// wrapping, unlike HasDirectFormatting.
     /// </summary>
-    Dictionary<string, object> IFormattingSource2.GetFormattingValues(string prefix)
+    Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
     {
       Dictionary<string, object> values = new Dictionary<string, object>();
       if (this.formattingProperties != null)
@@ -684,12 +684,12 @@ namespace GrapeCity.Documents.Word
       return values;
     }
 
-    void IFormattingSource2.SetFormattingValue(string key, object value)
+    void IFormattingSource2.SetDirectFormatting(string key, object value)
     {
       ((IFormattingSource2)this).DirectFormatting[key] = value;
     }
 
-    void IFormattingSource2.RemoveFormattingValue(string key)
+    void IFormattingSource2.RemoveDirectFormatting(string key)
     {
       ((IFormattingSource2)this).DirectFormatting.Remove(key);
     }

@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Word
             return false;
         }
 
-        void IFormattingSource2.AssignFormatting(IFormattingSource2 o)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 o)
         {
             // Nothing is copied when this bullet has no formatting. Target entries for keys absent
             // here are left as they are.
@@ -109,13 +109,13 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        T IFormattingSource2.GetDirectFormatting<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int indexer;
             return ((IFormattingSource2)this).GetDirectFormatting(key, defaultValue, out indexer);
         }
 
-        T IFormattingSource2.GetDirectFormatting<T>(string key, T defaultValue, out int indexer)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int indexer)
         {
             // An indexer of 0 marks a value found on this source. int.MaxValue marks "not found",
             // with the default returned.
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Word
             return defaultValue;
         }
 
-        Dictionary<string, object> IFormattingSource2.GetDirectFormattings(string root)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string root)
         {
             var dict = new Dictionary<string, object>();
             if (_formatting != null)
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        void IFormattingSource2.ClearFormatting(string key)
+        void IFormattingSource2.RemoveDirectFormatting(string key)
         {
             ((IFormattingSource2)this).DirectFormatting.Remove(key);
             if (!IsCopying)
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        int IFormattingSource2.GetIndexer(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             if (_formatting != null && _formatting.ContainsKey(key))
             {

@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Word
         internal bool HasLocalFormatting => _f != null || ((IFormattingSource2)this).HasDirectFormatting(FontBase.FontKey);
         bool IStyleFormatting.HasOwnFont => HasLocalFormatting;
 
-        T IFormattingSource2.GetPropertyValue<T>(string propertyKey, T defaultValue, out int foundInLevel)
+        T IFormattingSource2.GetProperty<T>(string propertyKey, T defaultValue, out int foundInLevel)
         {
             // Outside print mode, nothing is cached. Toggle flags are resolved from the XOR chain,
             // and other properties walk the formatting chain. A level of int.MaxValue means the
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Word
             return valueFound2;
         }
 
-        Dictionary<string, object> IFormattingSource2.GetPropertiesWithPrefix(string prefix)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
         {
             var dictionary = new Dictionary<string, object>();
             List<Dictionary<string, object>> inheritedFormatting = GetInheritedFormatting();
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Word
             return dictionary;
         }
 
-        int IFormattingSource2.GetFormattingLevelForProperty(string propertyKey)
+        int IFormattingSource2.GetFormattingLevel(string propertyKey)
         {
             if (!Document.IsPrint)
             {

@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Word
             return false;
         }
 
-        void IFormattingSource2.CopyFormattingTo(IFormattingSource2 dest)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 dest)
         {
             // Returning early avoids creating the destination's dictionary when there is nothing
             // to copy.
@@ -492,7 +492,7 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        T IFormattingSource2.GetFormatting<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int expDirLevel;
             return ((IFormattingSource2)this).GetFormatting(key, defaultValue, out expDirLevel);
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Word
         /// Level 0 means the value is stored directly on this object. int.MaxValue means it is not
         /// set, so the default was returned.
         /// </summary>
-        T IFormattingSource2.GetFormatting<T>(string key, T defaultValue, out int expDirLevel)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int expDirLevel)
         {
             if (_formatting != null)
             {
@@ -517,7 +517,7 @@ namespace GrapeCity.Documents.Word
             return defaultValue;
         }
 
-        Dictionary<string, object> IFormattingSource2.GetFormatting(string keyPrefix)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string keyPrefix)
         {
             var ret = new Dictionary<string, object>();
             if (_formatting != null)
@@ -534,17 +534,17 @@ namespace GrapeCity.Documents.Word
             return ret;
         }
 
-        void IFormattingSource2.SetFormatting(string key, object value)
+        void IFormattingSource2.SetDirectFormatting(string key, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
-        void IFormattingSource2.RemoveFormatting(string key)
+        void IFormattingSource2.RemoveDirectFormatting(string key)
         {
             ((IFormattingSource2)this).DirectFormatting.Remove(key);
         }
 
-        int IFormattingSource2.LocalDirectFormattingLevel(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             if (_formatting != null)
             {
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Word
             return int.MaxValue;
         }
 
-        IFormattingSource2 IFormattingSource2.GetHostOfLocalDirectFormatting(string key)
+        IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
         {
             if(_formatting==null || !_formatting.ContainsKey(key))
             {

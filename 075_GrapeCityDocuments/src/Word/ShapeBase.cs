@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Word {
             return false;
         }
 
-        void IFormattingSource2.CloneFormattingTo(IFormattingSource2 clone) {
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 clone) {
 
             // Nothing to copy when no direct formatting is set, and the styler states are skipped
             // as well.
@@ -303,11 +303,11 @@ namespace GrapeCity.Documents.Word {
             if (_effectsFormatting != null) ((IFormattingSource2)_effectsFormatting).CloneFormattingTo(clone);
         }
 
-        M IFormattingSource2.GetFormatting<M>(string key, M defaultValue) {
+        M IFormattingSource2.GetProperty<M>(string key, M defaultValue) {
             return ((IFormattingSource2)this).GetFormatting(key, defaultValue, out _);
         }
 
-        M IFormattingSource2.GetFormatting<M>(string key, M defaultValue, out int distance) {
+        M IFormattingSource2.GetProperty<M>(string key, M defaultValue, out int distance) {
             // Without the cache, the value is looked up through the chain; a miss reports distance
             // int.MaxValue and the default value.
             if (!((IFormattingSource2)this).Document.UseCache)
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Word {
 
         }
 
-        Dictionary<string, object> IFormattingSource2.GetFormattings(string preRootKey) {
+        Dictionary<string, object> IFormattingSource2.GetProperties(string preRootKey) {
 
             Dictionary<string, object> ret = new Dictionary<string, object>();
 
@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Word {
             return ret;
         }
 
-        void IFormattingSource2.SetFormatting(string key, object value) {
+        void IFormattingSource2.SetDirectFormatting(string key, object value) {
             IShapeFormat shapeFormat = this as IShapeFormat;
             if (shapeFormat != null) {
                 // Writing any fill, line or effect style key bumps that style's counter before the
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Word {
             RefreshFormatting(false);
         }
 
-        void IFormattingSource2.RemoveFormatting(string key) {
+        void IFormattingSource2.RemoveDirectFormatting(string key) {
             // Removing an absent key is a no-op and does not trigger a refresh.
             if (((IFormattingSource2)this).DirectFormatting.ContainsKey(key)) {
                 ((IFormattingSource2)this).DirectFormatting.Remove(key);
@@ -386,7 +386,7 @@ namespace GrapeCity.Documents.Word {
             }
         }
 
-        int IFormattingSource2.GetFormattingDistance(string key) {
+        int IFormattingSource2.GetFormattingLevel(string key) {
             var distance = 0;
             if (!((IFormattingChain)this).TryGetFormatting<object>(key, null,
                 out _, out _, ref distance, true, true, TableStyleOverride.WholeTable))
@@ -395,7 +395,7 @@ namespace GrapeCity.Documents.Word {
             return distance;
         }
 
-        List<Dictionary<string, object>> IFormattingChain.GetFormattingLayers(bool effective, bool download, TableStyleOverride tableStyleOverride) {
+        List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool effective, bool download, TableStyleOverride tableStyleOverride) {
 
             // Layer 0 is always the shape's own direct formatting.
             var ret = new List<Dictionary<string, object>> {
@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Word {
         }
 
         bool IFormattingChain.
-            TryGetFormatting<M>(string key, M defaultValue, out M result, out IFormattingSource2 source, ref int distanceParent, bool effective, bool download, TableStyleOverride tableStyleOverride) {
+            TryGetPropertyValue<M>(string key, M defaultValue, out M result, out IFormattingSource2 source, ref int distanceParent, bool effective, bool download, TableStyleOverride tableStyleOverride) {
             // A direct value always wins and is reported at the current distance without
             // incrementing it.
             if (((IFormattingSource2)this).HasDirectFormatting(null) && ((IFormattingSource2)this).DirectFormatting.ContainsKey(key)) {

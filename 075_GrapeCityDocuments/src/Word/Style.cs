@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Word
         if (!BuiltIn)
           return true;
 
-        foreach (var range in Document.GetRanges())
+        foreach (var range in Document.GetAllRanges())
         {
           switch (Type)
           {
@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Word
 
       var ls = LinkStyle;
 
-      foreach (var r in Document.GetRanges())
+      foreach (var r in Document.GetAllRanges())
       {
         switch (Type)
         {
@@ -661,13 +661,13 @@ namespace GrapeCity.Documents.Word
         FormattingBag.CopyFormattingEntry(tFm, oFm, key);
     }
 
-    T Core.IFormattingSource2.GetFormatting<T>(string rootKey, T defaultValue)
+    T Core.IFormattingSource2.GetProperty<T>(string rootKey, T defaultValue)
     {
       int layer;
       return ((Core.IFormattingSource2)this).GetFormatting(rootKey, defaultValue, out layer);
     }
 
-    T Core.IFormattingSource2.GetFormatting<T>(string rootKey, T defaultValue, out int layer)
+    T Core.IFormattingSource2.GetProperty<T>(string rootKey, T defaultValue, out int layer)
     {
       layer = 0;
       if (!((Core.IFormattingSource2)this).Document.FreezeLayout)
@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Word
       return defaultValue;
     }
 
-    Dictionary<string, object> Core.IFormattingSource2.GetFormattings(string rootKey)
+    Dictionary<string, object> Core.IFormattingSource2.GetProperties(string rootKey)
     {
       var dic = new Dictionary<string, object>();
       foreach (var layer in GetCachedLayers())
@@ -711,7 +711,7 @@ namespace GrapeCity.Documents.Word
     /// ValidateBaseName runs before any write, so while editStyles is off a style named as one of
     /// the three default styles is rejected and left unchanged.
     /// </summary>
-    void Core.IFormattingSource2.SetF(string rootKey, object value)
+    void Core.IFormattingSource2.SetDirectFormatting(string rootKey, object value)
     {
       ValidateBaseName(Name);
       object oldValue;
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Word
       NotifyLinkStyleValueChange(rootKey, value, oldValue);
     }
 
-    void Core.IFormattingSource2.RemoveF(string rootKey)
+    void Core.IFormattingSource2.RemoveDirectFormatting(string rootKey)
     {
       var style = this;
       object oldValue;
@@ -733,7 +733,7 @@ namespace GrapeCity.Documents.Word
     /// Layer indices differ by mode. The live path returns the 1-based counter from
     /// TryGetFormatting, while the frozen path returns a 0-based list index.
     /// </summary>
-    int Core.IFormattingSource2.GetLayerPosition(string key)
+    int Core.IFormattingSource2.GetFormattingLevel(string key)
     {
       if (!((Core.IFormattingSource2)this).Document.FreezeLayout)
       {
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Word
     /// scan front to back. An earlier entry shadows a later one, so the order of these steps sets
     /// precedence.
     /// </summary>
-    List<Dictionary<string, object>> Core.IFormattingChain.GetLayers(bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
+    List<Dictionary<string, object>> Core.IFormattingChain.GetInheritedFormattingLayers(bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
     {
       var list = new List<Dictionary<string, object>>();
 
@@ -794,7 +794,7 @@ namespace GrapeCity.Documents.Word
     /// formatting, own direct formatting, base style chain, then document defaults. The layer
     /// counter is advanced on entry, so callers see the 1-based depth at which the value was found.
     /// </summary>
-    bool Core.IFormattingChain.TryGetFormatting<T>(string rootKey, T defaultValue, out T value, out Core.IFormattingSource2 parent, ref int layer, bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
+    bool Core.IFormattingChain.TryGetPropertyValue<T>(string rootKey, T defaultValue, out T value, out Core.IFormattingSource2 parent, ref int layer, bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
     {
       layer++;
 

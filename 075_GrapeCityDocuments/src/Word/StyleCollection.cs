@@ -865,7 +865,7 @@ namespace GrapeCity.Documents.Word
 			});
 		}
 
-		void IFormattingSource2.ai(IFormattingSource2 target)
+		void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 target)
 		{
 			if (((IFormattingSource2)this).HasDirectFormatting(null))
 			{
@@ -878,13 +878,13 @@ namespace GrapeCity.Documents.Word
 			}
 		}
 
-		T IFormattingSource2.al<T>(string key, T defaultValue)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int num;
 			return ((IFormattingSource2)this).al<T>(key, defaultValue, out num);
 		}
 
-		T IFormattingSource2.al<T>(string key, T defaultValue, out int level)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int level)
 		{
 			// Level 0 means this collection's own value; int.MaxValue means not found.
 			if (this.directFormatting != null && this.directFormatting.ContainsKey(key))
@@ -896,7 +896,7 @@ namespace GrapeCity.Documents.Word
 			return defaultValue;
 		}
 
-		Dictionary<string, object> IFormattingSource2.al(string prefix)
+		Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
 		{
 			Dictionary<string, object> dictionary = new Dictionary<string, object>();
 			if (this.directFormatting != null)
@@ -912,17 +912,17 @@ namespace GrapeCity.Documents.Word
 			return dictionary;
 		}
 
-		void IFormattingSource2.am(string key, object value)
+		void IFormattingSource2.SetDirectFormatting(string key, object value)
 		{
 			((IFormattingSource2)this).DirectFormatting[key] = value;
 		}
 
-		void IFormattingSource2.an(string key)
+		void IFormattingSource2.RemoveDirectFormatting(string key)
 		{
 			((IFormattingSource2)this).DirectFormatting.Remove(key);
 		}
 
-		int IFormattingSource2.ao(string key)
+		int IFormattingSource2.GetFormattingLevel(string key)
 		{
 			if (!((IFormattingSource2)this).Document.o)
 			{
@@ -952,7 +952,7 @@ namespace GrapeCity.Documents.Word
 			return (!((IFormattingChain)this).aq<object>(key, null, out obj, out source, ref num, true, true, TableStyleOverride.WholeTable)) ? null : source;
 		}
 
-		List<Dictionary<string, object>> IFormattingChain.aq(bool includeStyles, bool includeDefaults, TableStyleOverride tableOverride)
+		List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool includeStyles, bool includeDefaults, TableStyleOverride tableOverride)
 		{
 			return new List<Dictionary<string, object>>
 			{
@@ -960,7 +960,7 @@ namespace GrapeCity.Documents.Word
 			};
 		}
 
-		bool IFormattingChain.aq<T>(string key, T defaultValue, out T value, out IFormattingSource2 source, ref int level, bool includeStyles, bool includeDefaults, TableStyleOverride tableOverride)
+		bool IFormattingChain.TryGetPropertyValue<T>(string key, T defaultValue, out T value, out IFormattingSource2 source, ref int level, bool includeStyles, bool includeDefaults, TableStyleOverride tableOverride)
 		{
 			// The level is incremented first, so the depth counts this collection as one layer.
 			level++;

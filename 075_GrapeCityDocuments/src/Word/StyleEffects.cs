@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Linq;
 using GrapeCity.Documents.Core;
-using GrapeCity.Documents.Word.Model;
 
 namespace GrapeCity.Documents.Word
 {

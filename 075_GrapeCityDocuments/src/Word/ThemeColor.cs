@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Word
             IsCustomized = false;
         }
 
-        internal override int ComputeValue()
+        internal override int ResolveRgb()
         {
             // Latent formatting is applied before the cached value is returned, and the change
             // count is recorded so later changes can be detected.
@@ -64,9 +64,9 @@ namespace GrapeCity.Documents.Word
             return CachedValue;
         }
 
-        internal override void ApplyLatentFormatting()
+        internal override void RefreshRgb()
         {
-            base.ApplyLatentFormatting();
+            base.RefreshRgb();
             // Applying latent formatting always marks the color as customized.
             IsCustomized = true;
         }
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Word
 
         void IFormattingSource2.RemoveDirectFormatting(string key) => ((IFormattingSource2)this).DirectFormatting.Remove(key);
 
-        void IFormattingSource2.Inherit(IFormattingSource2 parent)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 parent)
         {
             // A color without direct properties copies nothing.
             if (!((IFormattingSource2)this).HasDirectFormatting(null))
@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Word
             return this;
         }
 
-        int IFormattingSource2.GetTreeLevel(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             if (!dictProps.ContainsKey(key))
             {
@@ -135,13 +135,13 @@ namespace GrapeCity.Documents.Word
             return false;
         }
 
-        T IFormattingSource2.GetPropertyFormattingHelper<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
             return ((IFormattingSource2)this).GetPropertyFormattingHelper(key, defaultValue, out level);
         }
 
-        T IFormattingSource2.GetPropertyFormattingHelper<T>(string key, T defaultValue, out int treeLevel)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int treeLevel)
         {
             if (dictProps.ContainsKey(key))
             {
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Word
             return defaultValue;
         }
 
-        Dictionary<string, object> IFormattingSource2.GetAllDirectProperties(string rootKey)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string rootKey)
         {
             var newDict = new Dictionary<string, object>();
             foreach (var key in dictProps.Keys)

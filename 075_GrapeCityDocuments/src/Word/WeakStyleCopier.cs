@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Word
             merger = new Core.StyleMerger(styles.First().Owner, toDocument.Styles);
         }
 
-        void Core.IFormattingHandler.h()
+        void Core.IFormattingHandler.Initialize()
         {
             // With no styles the merger was never built, so this returns before using it.
             if (!styles.Any())
@@ -55,15 +55,15 @@ namespace GrapeCity.Documents.Word
             merger.ApplyMappings();
         }
 
-        void Core.IFormattingHandler.j(Run run)
+        void Core.IFormattingHandler.CopyFormatting(Run run)
         {
         }
 
-        void Core.IFormattingHandler.j(Paragraph paragraph)
+        void Core.IFormattingHandler.CopyFormatting(Paragraph paragraph)
         {
         }
 
-        string Core.IFormattingHandler.k(string name)
+        string Core.IFormattingHandler.MapStyle(string name)
         {
             if (merger == null)
             {
