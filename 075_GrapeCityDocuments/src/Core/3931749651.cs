@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Core
                 return false;
             }
 
-            return range.g<GrapeCity.Documents.Word.ContentObject>(range.Start, range.End, null, false) != startParent;
+            return range.subcontent<GrapeCity.Documents.Word.ContentObject>(range.Start, range.End, null, false) != startParent;
         }
     }
 }
@@ -130,9 +130,9 @@ namespace GrapeCity.Documents.Word
 
         #region ** object model
 
-        public UnknownContent Previous => ParentBody.r<UnknownContent>(Start, null, MarkerType.End);
+        public UnknownContent Previous => ParentBody.findPreviousContentByDoubleLinkedList<UnknownContent>(Start, null, MarkerType.End);
 
-        public UnknownContent Next => ParentBody.s<UnknownContent>(End, null, MarkerType.Start);
+        public UnknownContent Next => ParentBody.findNextContentByDoubleLinkedList<UnknownContent>(End, null, MarkerType.Start);
 
         /// <summary>
         /// Null when no markup source has been attached.
@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Word
 
         public virtual BidirectionalOverride Split(ContentObject child, InsertLocation location)
         {
-            return ParentBody.j(this, child, location);
+            return ParentBody.splitRight(this, child, location);
         }
 
         public SimpleField AddSimpleField(string code)
@@ -348,9 +348,9 @@ namespace GrapeCity.Documents.Word
             return GetRange().ContentControls.Add(type, fillContent);
         }
 
-        public BidirectionalOverride Previous => ParentBody.r<BidirectionalOverride>(Start, null, MarkerType.End);
+        public BidirectionalOverride Previous => ParentBody.findPreviousContentByDoubleLinkedList<BidirectionalOverride>(Start, null, MarkerType.End);
 
-        public BidirectionalOverride Next => ParentBody.s<BidirectionalOverride>(End, null, MarkerType.Start);
+        public BidirectionalOverride Next => ParentBody.findNextContentByDoubleLinkedList<BidirectionalOverride>(End, null, MarkerType.Start);
 
         /// <summary>
         /// The font is created on first access. HasCustomFont can therefore tell an untouched
@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Word
             {
                 // The neighbouring bookmark is found through its start mark and the mark's owning
                 // bookmark. Null means there is none.
-                var l = ParentBody.r<BookmarkStart>(Start.Start);
+                var l = ParentBody.findPreviousContentByDoubleLinkedList<BookmarkStart>(Start.Start);
                 if (l == null) return null;
                 return (Bookmark)l.Owner;
             }
@@ -781,7 +781,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                var l = ParentBody.s<BookmarkStart>(Start.Start);
+                var l = ParentBody.findNextContentByDoubleLinkedList<BookmarkStart>(Start.Start);
                 if (l == null) return null;
                 return (Bookmark)l.Owner;
             }

@@ -25,9 +25,9 @@ namespace GrapeCity.Documents.Core
             // Create main document part
             DOX.Wordprocessing.Document item = a.Document = new DOX.Wordprocessing.Document();
             AddRootNamespaces(item);
-            if (b.uriRewriter != null)
+            if (b.ExtensionList != null)
             {
-                item.DocumentBackground = (DOX.Wordprocessing.DocumentBackground)b.uriRewriter.a().b;
+                item.DocumentBackground = (DOX.Wordprocessing.DocumentBackground)b.ExtensionList.Clone().Element;
             }
             item.Body = new DOX.Wordprocessing.Body();
             WriteMainDocumentParts(a, b);
@@ -221,9 +221,9 @@ namespace GrapeCity.Documents.Core
             this.currentSection = null;
             this.lastSection = b.Sections.Last;
 
-            WordLicenseNotice docProp = b.Document.a.y;
+            WordLicenseNotice docProp = b.Document.Document.LicenseContextProperty;
 
-            if (!docProp.b)
+            if (!docProp.IsValid)
             {
                 bool flag;
                 string text = docProp.GetLicenseMessage(out flag);
@@ -345,9 +345,9 @@ namespace GrapeCity.Documents.Core
             return alternateContentFallback.Elements();
         }
 
-        private T CloneFromSource<T>(PassthroughSetting a) where T : DOX.OpenXmlElement, new()
+        private T CloneFromSource<T>(AdjustValueCollection a) where T : DOX.OpenXmlElement, new()
         {
-            return this.CopyElement<T>((DOX.OpenXmlElement)a.a().b);
+            return this.CopyElement<T>((DOX.OpenXmlElement)a.Clone().Element);
         }
 
         private T CopyElement<T>(DOX.OpenXmlElement a) where T : DOX.OpenXmlElement, new()
@@ -427,8 +427,8 @@ namespace GrapeCity.Documents.Core
             // parts are added before the custom parts.
             customXmlParts.ClearParts();
             // With no package both property parts are still created, from default XML.
-            AddBuiltInPropertiesPart(wordDocument?.CoreDradeVopertiesPart, "{6C3C8BC8-F283-45AE-878A-BAB7291924A1}", customXmlParts);
-            AddBuiltInPropertiesPart(wordDocument?.ExtendedDradeVopertiesPart, "{6668398D-A668-4E3E-A5EB-62B293D839F1}", customXmlParts);
+            AddBuiltInPropertiesPart(wordDocument?.CoreFilePropertiesPart, "{6C3C8BC8-F283-45AE-878A-BAB7291924A1}", customXmlParts);
+            AddBuiltInPropertiesPart(wordDocument?.ExtendedFilePropertiesPart, "{6668398D-A668-4E3E-A5EB-62B293D839F1}", customXmlParts);
             foreach (DOX.Packaging.CustomXmlPart part in a.CustomXmlParts)
             {
                 string id = a.GetIdOfPart(part);
@@ -462,10 +462,10 @@ namespace GrapeCity.Documents.Core
         private DOX.Packaging.CustomXmlPart[] CreateCustomXmlParts(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
         {
             // Write document properties.
-            AddPropertiesPart<DOX.Packaging.CoreDradeVopertiesPart>(b.CustomXmlParts["{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"]);
+            AddPropertiesPart<DOX.Packaging.CoreFilePropertiesPart>(b.CustomXmlParts["{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"]);
             // Property parts are written before custom XML parts; both are looked up under the
             // keys AddBuiltInPropertiesPart used when loading.
-            AddPropertiesPart<DOX.Packaging.ExtendedDradeVopertiesPart>(b.CustomXmlParts["{6668398D-A668-4E3E-A5EB-62B293D839F1}"]);
+            AddPropertiesPart<DOX.Packaging.ExtendedFilePropertiesPart>(b.CustomXmlParts["{6668398D-A668-4E3E-A5EB-62B293D839F1}"]);
 
             // collect the custom XML parts that are added.
             List<DOX.Packaging.CustomXmlPart> list = new List<DOX.Packaging.CustomXmlPart>();

@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Core
                     // effectDag is not modelled. A deep clone keeps the whole subtree detached
                     // from the source document, so WriteEffects can append it to another tree
                     // unchanged.
-                    effects.NeedsKeySuffix = new PassthroughSetting(e.CloneNode(true));
+                    effects.NeedsKeySuffix = new AdjustValueCollection(e.CloneNode(true));
                     break;
                 case "effectLst":
                     // If the element is not typed as EffectList, `as` yields null and
@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Core
             // A stored effectDag is written instead of an effect list, never alongside one.
             if (effects.NeedsKeySuffix != null)
             {
-                e.AppendChild((DocumentFormat.OpenXml.Drawing.EffectDag)effects.NeedsKeySuffix.Save().EffectDag);
+                e.AppendChild((DocumentFormat.OpenXml.Drawing.EffectDag)effects.NeedsKeySuffix.Clone().Element);
             }
             else
             {
@@ -560,7 +560,7 @@ namespace GrapeCity.Documents.Core
 
             // An absent preset attribute leaves s.Type unchanged.
             if(b.Preset?.HasValue ?? false)
-                s.Type = b.Preset.Value;
+                s.Type = (GrapeCity.Documents.Word.PresetShadowType)(b.Preset.Value);
             ReadShadowBase(b, s);
         }
 
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Core
                 res.Direction = UnitsToSixtyThousandths(b.Angle);
 
             // The preset is always written, whether or not Type was set directly.
-            res.Preset = b.Type;
+            res.Preset = (DocumentFormat.OpenXml.Drawing.PresetShadowValues)(b.Type);
 
             // Same rule as the outer shadow: a preset shadow needs a direct colour.
             if (!b.HasDirectColor)

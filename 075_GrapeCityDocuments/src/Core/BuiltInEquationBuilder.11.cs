@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Core
           case "extLst":
             // The node is deep-cloned so the model does not hold an element still attached to the
             // source tree.
-            format.ExtensionList = new PassthroughSetting(el.CloneNode(true));
+            format.ExtensionList = new AdjustValueCollection(el.CloneNode(true));
             break;
         }
       }
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Core
             ReadBackdrop(el as OXD.Backdrop, scene.Backdrop);
             break;
           case "extLst":
-            scene.ExtensionList = new PassthroughSetting(el.CloneNode(true));
+            scene.ExtensionList = new AdjustValueCollection(el.CloneNode(true));
             break;
         }
       }
@@ -535,7 +535,7 @@ namespace GrapeCity.Documents.Core
             ReadVector3D(el as OXD.Vector3DType, backdrop.UpVector);
             break;
           case "extLst":
-            backdrop.ExtensionList = new PassthroughSetting(el.CloneNode(true));
+            backdrop.ExtensionList = new AdjustValueCollection(el.CloneNode(true));
             break;
         }
       }

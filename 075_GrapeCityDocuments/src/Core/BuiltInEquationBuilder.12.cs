@@ -28,12 +28,12 @@ namespace GrapeCity.Documents.Core
             if (a.HasDirectAnimation)
                 b.TextEffect = new DocumentFormat.OpenXml.Wordprocessing.TextEffect()
                 {
-                    Val = a.DirectAnimation
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.TextEffectValues)(a.DirectAnimation)
                 };
             if (a.HasDirectEmphasisMark)
                 b.Emphasis = new DocumentFormat.OpenXml.Wordprocessing.Emphasis()
                 {
-                    Val = a.DirectEmphasisMark
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.EmphasisMarkValues)(a.DirectEmphasisMark)
                 };
             // Kern is measured in half-points, so a 10 pt threshold is written as 20. The value is
             // cast to uint, which must not be negative.
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Core
             if (a.HasDirectVerticalPosition)
                 b.VerticalTextAlignment = new DocumentFormat.OpenXml.Wordprocessing.VerticalTextAlignment()
                 {
-                    Val = a.DirectVerticalPosition
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.VerticalPositionValues)(a.DirectVerticalPosition)
                 };
             // On/off pattern used by every flag below: a bare element means on, and val=false is
             // written only for off. An explicit off element is still emitted so that it can
@@ -371,15 +371,15 @@ namespace GrapeCity.Documents.Core
             if (a.HighAnsi != null)
                 b.NameOther = a.HighAnsi;
             if (a.AsciiTheme != null)
-                b.ThemeAscii = a.AsciiTheme.Value;
+                b.ThemeAscii = (GrapeCity.Documents.Word.ThemeFontType)(a.AsciiTheme.Value);
             if (a.ComplexScriptTheme != null)
-                b.ThemeBi = a.ComplexScriptTheme.Value;
+                b.ThemeBi = (GrapeCity.Documents.Word.ThemeFontType)(a.ComplexScriptTheme.Value);
             if (a.EastAsiaTheme != null)
-                b.ThemeFarEast = a.EastAsiaTheme.Value;
+                b.ThemeFarEast = (GrapeCity.Documents.Word.ThemeFontType)(a.EastAsiaTheme.Value);
             if (a.HighAnsiTheme != null)
-                b.ThemeOther = a.HighAnsiTheme.Value;
+                b.ThemeOther = (GrapeCity.Documents.Word.ThemeFontType)(a.HighAnsiTheme.Value);
             if (a.Hint != null)
-                b.HintType = a.Hint.Value;
+                b.HintType = (GrapeCity.Documents.Word.FontHintType)(a.Hint.Value);
         }
 
         /// <summary>
@@ -412,27 +412,27 @@ namespace GrapeCity.Documents.Core
             if (a.HasDirectThemeAscii)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.AsciiTheme = a.DirectThemeAscii;
+                b.AsciiTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeAscii);
             }
             if (a.HasDirectThemeBi)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.ComplexScriptTheme = a.DirectThemeBi;
+                b.ComplexScriptTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeBi);
             }
             if (a.HasDirectThemeFarEast)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.EastAsiaTheme = a.DirectThemeFarEast;
+                b.EastAsiaTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeFarEast);
             }
             if (a.HasDirectThemeOther)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.HighAnsiTheme = a.DirectThemeOther;
+                b.HighAnsiTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeOther);
             }
             if (a.HasDirectHintType)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.Hint = a.DirectHintType;
+                b.Hint = (DocumentFormat.OpenXml.Wordprocessing.FontTypeHintValues)(a.DirectHintType);
             }
             return b;
         }
@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Core
             if (a == null)
                 return;
             if (a.Val != null)
-                b.Texture = a.Val.Value;
+                b.Texture = (GrapeCity.Documents.Word.TexturePattern)(a.Val.Value);
             if (a.Color != null)
             {
                 if (int.TryParse(a.Color.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var res))

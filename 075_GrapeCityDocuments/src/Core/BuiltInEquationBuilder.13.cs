@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Core
                 eal.TwoLinesInOne = src.Combine;
 
             if (src.CombineBrackets != null)
-                eal.TwoLinesInOneBrackets = src.CombineBrackets;
+                eal.TwoLinesInOneBrackets = (GrapeCity.Documents.Word.TwoLinesInOneBrackets)(src.CombineBrackets);
 
             if (src.Vertical != null)
                 eal.HorizontalInVertical = src.Vertical;
@@ -343,7 +343,7 @@ namespace GrapeCity.Documents.Core
                 dest.Combine = src.TwoLinesInOne;
 
                 if (src.HasDirectTwoLinesInOneBrackets)
-                    dest.CombineBrackets = src.DirectTwoLinesInOneBrackets;
+                    dest.CombineBrackets = (DocumentFormat.OpenXml.Wordprocessing.CombineBracketValues)(src.DirectTwoLinesInOneBrackets);
             }
 
             if (src.HasDirectHorizontalInVertical)
@@ -490,7 +490,7 @@ namespace GrapeCity.Documents.Core
 
         void WriteFontTable(OpenXmlPart part, DocumentBase document)
         {
-            if (!document.IsLinked)
+            if (!document.CacheFormatting)
                 return;
 
             var fontTable = document.Fonts;
@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Core
             var font = dest.Add(name);
 
             if (src.FontFamily?.Val?.Value != null)
-                font.Family = src.FontFamily.Val.Value;
+                font.Family = (GrapeCity.Documents.Word.FontFamily)(src.FontFamily.Val.Value);
 
             // With NotTrueType present, a missing Val counts as true, so TrueType becomes false;
             // only an explicit false Val gives TrueType true. An absent element leaves TrueType
@@ -532,7 +532,7 @@ namespace GrapeCity.Documents.Core
                 font.TrueType = src.NotTrueType.Val?.Value == false;
 
             if (src.Pitch?.Val?.Value != null)
-                font.Pitch = src.Pitch.Val.Value;
+                font.Pitch = (GrapeCity.Documents.Word.FontPitch)(src.Pitch.Val.Value);
 
             ReadFontCharSet(src.FontCharSet, font);
             ReadAlternateNames(src.AltName, font.AlternateNames);

@@ -25,11 +25,11 @@ namespace GrapeCity.Documents.Core
         Name = source.Name
       };
       if (source.HasFamilySetting)
-        font.FontFamily = new DocumentFormat.OpenXml.Wordprocessing.FontFamily() { Val = source.Family };
+        font.FontFamily = new DocumentFormat.OpenXml.Wordprocessing.FontFamily() { Val = (DocumentFormat.OpenXml.Wordprocessing.FontFamilyValues)(source.Family) };
       if (source.HasTrueTypeSetting)
         font.NotTrueType = new DocumentFormat.OpenXml.Wordprocessing.NotTrueType() { Val = !source.TrueType };
       if (source.HasPitchSetting)
-        font.Pitch = new DocumentFormat.OpenXml.Wordprocessing.Pitch() { Val = source.Pitch };
+        font.Pitch = new DocumentFormat.OpenXml.Wordprocessing.Pitch() { Val = (DocumentFormat.OpenXml.Wordprocessing.FontPitchValues)(source.Pitch) };
 
       // One charset element carries both the code and the strict name. It is emitted if either is
       // set, and each attribute is written only when its own setting is present.
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Core
       // The strict charset is read independently, so either attribute can be present without the
       // other.
       if (source?.StrictCharacterSet?.HasValue == true)
-        target.CharSet = source.StrictCharacterSet.Value;
+        target.CharSet = (GrapeCity.Documents.Word.FontCharSet)(source.StrictCharacterSet.Value);
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.FontCharSet CreateFontCharSet(GrapeCity.Documents.Word.FontInfo source)
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Core
       if (source.HasCharSetCodeSetting)
         charSet.Val = source.CharSetCode.ToString("X2");
       if (source.HasCharSetSetting)
-        charSet.StrictCharacterSet = source.CharSet;
+        charSet.StrictCharacterSet = (DocumentFormat.OpenXml.Wordprocessing.StrictCharacterSet)(source.CharSet);
 
       return charSet;
     }

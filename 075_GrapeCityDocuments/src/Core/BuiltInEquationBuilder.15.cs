@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Core
             }
             // Writes only a start override when the differing clone holds one entry and that entry
             // is the start value, or when nothing differs but the level is real.
-            if (result != null && ((FormattingBag)result).Store.bx.Count == 1 &&
+            if (result != null && ((FormattingBag)result).Store.DirectFormatting.Count == 1 &&
                  result.HasDirectStartAt || result == null)
             {
                 M.LevelOverride le = new M.LevelOverride()
@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Core
                     var v = element as M.LevelJustification;
                     if (v == null || v.Val == null)
                         return;
-                    listLevel.DirectAlignment = v.Val.Value;
+                    listLevel.DirectAlignment = (GrapeCity.Documents.Word.ListLevelAlignment)(v.Val.Value);
                     break;
                 }
                 case "lvlPicBulletId":
@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.Core
                     var v = element as M.LevelSuffix;
                     if (v == null || v.Val == null)
                         return;
-                    listLevel.TrailingCharacter = v.Val.Value;
+                    listLevel.TrailingCharacter = (GrapeCity.Documents.Word.ListTrailingCharacter)(v.Val.Value);
                     break;
                 }
                 case "lvlText":
@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Core
 
                     if (v.Val != null)
                     {
-                        listLevel.NumberStyle = v.Val.Value;
+                        listLevel.NumberStyle = (GrapeCity.Documents.Word.NumberStyle)(v.Val.Value);
                     }
                                     
                     if (v.Format != null)
@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Core
                 M.NumberingFormat numberingFormat = new M.NumberingFormat();
                 level.NumberingFormat = numberingFormat;
                 if (listLevel.HasDirectNumberStyle)
-                    numberingFormat.Val = listLevel.DirectNumberStyle;
+                    numberingFormat.Val = (DocumentFormat.OpenXml.Wordprocessing.NumberFormatValues)(listLevel.DirectNumberStyle);
                 if (listLevel.HasDirectCustomNumberStyle)
                     numberingFormat.Format = listLevel.DirectCustomNumberStyle;
             }
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Core
             if (listLevel.HasDirectIsLegal)
                 level.IsLegalNumberingStyle = new M.IsLegalNumberingStyle() {Val = listLevel.DirectIsLegal};
             if (listLevel.HasDirectTrailingCharacter)
-                level.LevelSuffix = new M.LevelSuffix() {Val = listLevel.DirectTrailingCharacter};
+                level.LevelSuffix = new M.LevelSuffix() {Val = (DocumentFormat.OpenXml.Wordprocessing.LevelSuffixValues)(listLevel.DirectTrailingCharacter)};
             if (listLevel.HasDirectNumberFormat)
             {
                 M.LevelText levelText = new M.LevelText();
@@ -395,7 +395,7 @@ namespace GrapeCity.Documents.Core
             if (listLevel.HasDirectPictureBulletId)
                 level.LevelPictureBulletId = new M.LevelPictureBulletId() {Val = listLevel.DirectPictureBulletId};
             if (listLevel.HasDirectAlignment)
-                level.LevelJustification = new M.LevelJustification(){Val=listLevel.DirectAlignment};
+                level.LevelJustification = new M.LevelJustification(){Val=(DocumentFormat.OpenXml.Wordprocessing.LevelJustificationValues)(listLevel.DirectAlignment)};
             if (listLevel.HasDirectParagraphFormat)
                 level.PreviousParagraphProperties = CreatePreviousParagraphProperties(listLevel.ParagraphFormat);
             if (listLevel.HasDirectFont)

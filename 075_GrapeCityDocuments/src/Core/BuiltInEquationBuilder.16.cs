@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Core
                     this.ReadPictureBullet(element as PictureBulletBase, bullet, keepAlt);
                     break;
                 case "drawing":
-                    bullet.PrimaryFormat = new PassthroughSetting(element.CloneNode(true));
+                    bullet.PrimaryFormat = new AdjustValueCollection(element.CloneNode(true));
                     break;
             }
         }
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Core
             result.NumberingPictureBulletId = bullet.Id;
             if (bullet.PrimaryFormat != null)
             {
-                result.Drawing = (DocumentFormat.OpenXml.Wordprocessing.Drawing)bullet.PrimaryFormat.CreateCopy().Element;
+                result.Drawing = (DocumentFormat.OpenXml.Wordprocessing.Drawing)bullet.PrimaryFormat.Clone().Element;
             }
             else
             {
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    format.Alignment = justificationValue.Value;
+                    format.Alignment = (GrapeCity.Documents.Word.ParagraphAlignment)(justificationValue.Value);
                     break;
                 case "keepLines":
                     var keepLines = element as KeepLines;
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    format.BaseLineAlignment = textAlignmentValue.Value;
+                    format.BaseLineAlignment = (GrapeCity.Documents.Word.BaseLineAlignment)(textAlignmentValue.Value);
                     break;
                 case "textboxTightWrap":
                     var tightWrap = element as TextBoxTightWrap;
@@ -393,7 +393,7 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    format.TextboxTightWrap = tightWrapValue.Value;
+                    format.TextboxTightWrap = (GrapeCity.Documents.Word.TextboxTightWrap)(tightWrapValue.Value);
                     break;
                 case "textDirection":
                     var rotation = this.ToTextFlowRotation(element as TextDirection);
@@ -455,16 +455,16 @@ namespace GrapeCity.Documents.Core
                 case "divId":
                     // These four elements are not interpreted. Deep clones are kept so the
                     // settings do not stay attached to the source tree.
-                    format.DivIdData = new PassthroughSetting(element.CloneNode(true));
+                    format.DivIdData = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "framePr":
-                    format.FrameData = new PassthroughSetting(element.CloneNode(true));
+                    format.FrameData = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "pPrChange":
-                    format.PropertiesChangeData = new PassthroughSetting(element.CloneNode(true));
+                    format.PropertiesChangeData = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "suppressOverlap":
-                    format.SuppressOverlapData = new PassthroughSetting(element.CloneNode(true));
+                    format.SuppressOverlapData = new AdjustValueCollection(element.CloneNode(true));
                     break;
             }
         }

@@ -21,10 +21,10 @@ namespace GrapeCity.Documents.Core
       if (pFormat.ShadingSet) pp.Shading = ConvertShading(pFormat.Shading);
       if (pFormat.SpacingSet) pp.SpacingBetweenLines = CreateSpacingBetweenLines(pFormat.Spacing);
       if (pFormat.TabStopSet) pp.Tabs = CreateTabs(pFormat.TabStops);
-      if (pFormat.AlignmentSet) pp.Justification = new Justification() { Val = pFormat.Alignment };
+      if (pFormat.AlignmentSet) pp.Justification = new Justification() { Val = (DocumentFormat.OpenXml.Wordprocessing.JustificationValues)(pFormat.Alignment) };
       if (pFormat.HasAnyFormatting) pp.TextAlignment = new w.TextAlignment() { Val = pFormat.FontAlignment };
       if (pFormat.OutlineLevelSet) pp.OutlineLevel = new w.OutlineLevel { Val = (int)pFormat.OutlineLevel };
-      if (pFormat.TextboxTightWrapSet) pp.TextBoxTightWrap = new TextBoxTightWrap() { Val = pFormat.TextboxTightWrap };
+      if (pFormat.TextboxTightWrapSet) pp.TextBoxTightWrap = new TextBoxTightWrap() { Val = (DocumentFormat.OpenXml.Wordprocessing.TextBoxTightWrapValues)(pFormat.TextboxTightWrap) };
       if (pFormat.TextDirectionSet) pp.TextDirection = new w.TextDirection() { Val = ToOpenXmlTextDirection(pFormat.TextDirection)};
       // These on/off elements mean true when they have no val. So val=false is written only to
       // turn the setting off explicitly.
@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Core
       if (pFormat.FrameProperties != null)
         pp.FrameProperties = (w.FrameProperties)pFormat.FrameProperties.a().b;
       if(pFormat.SuppressOverlap!=null)
-        pp.SuppressOverlap = (SuppressOverlap)pFormat.SuppressOverlap.a().b;
+        pp.SuppressOverlap = (SuppressOverlap)pFormat.SuppressOverlap.Clone().Element;
       // An empty pPr is never returned. Callers get null when no property was written, and can
       // then omit the element.
       if (!pp.HasChildren)
@@ -327,10 +327,10 @@ namespace GrapeCity.Documents.Core
         // The revision elements are deep-cloned with CloneNode(true). The stored copy therefore
         // has no parent and can be attached to a new tree when saving.
         case "ins":
-          renlabexListFmt.FormatStateA = new PassthroughSetting(e.CloneNode(true));
+          renlabexListFmt.FormatStateA = new AdjustValueCollection(e.CloneNode(true));
           break;
         case "numberingChange":
-          renlabexListFmt.FormatStateB = new PassthroughSetting(e.CloneNode(true));
+          renlabexListFmt.FormatStateB = new AdjustValueCollection(e.CloneNode(true));
           break;
       }
     }
@@ -354,12 +354,12 @@ namespace GrapeCity.Documents.Core
       if (renlabexListFmt.FormatStateA != null)
       {
         oxmlListFmt = oxmlListFmt ?? new NumberingProperties();
-        oxmlListFmt.Inserted = (Inserted)renlabexListFmt.FormatStateA.a().b;
+        oxmlListFmt.Inserted = (Inserted)renlabexListFmt.FormatStateA.Clone().Element;
       }
       if (renlabexListFmt.FormatStateB != null)
       {
         oxmlListFmt = oxmlListFmt ?? new NumberingProperties();
-        oxmlListFmt.NumberingChange = (NumberingChange)renlabexListFmt.FormatStateB.a().b;
+        oxmlListFmt.NumberingChange = (NumberingChange)renlabexListFmt.FormatStateB.Clone().Element;
       }
       return oxmlListFmt;
     }
@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.Core
       // rather than one left on renlabexSpBtn.
       if (oxmlSpBtn.LineRule != null)
       {
-        renlabexSpBtn.LineSpacingRule = oxmlSpBtn.LineRule.Value;
+        renlabexSpBtn.LineSpacingRule = (GrapeCity.Documents.Word.LineSpacingRule)(oxmlSpBtn.LineRule.Value);
       }
       if (oxmlSpBtn.Line != null)
       {
@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Core
       if (renlabexSpBtn.LineSpacingRuleSet)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
-        oxmlSpBtn.LineRule = renlabexSpBtn.LineSpacingRule;
+        oxmlSpBtn.LineRule = (DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues)(renlabexSpBtn.LineSpacingRule);
       }
       if (renlabexSpBtn.LineSpacingSet)
       {

@@ -53,8 +53,8 @@ namespace GrapeCity.Documents.Core
                     // untouched. CreateTabs appends these clones again right after that stop.
                     if (hasL)
                     {
-                        var removeValWhenConflict = tabStop.RemoveValWhenConflict ?? new List<PassthroughSetting>();
-                        removeValWhenConflict.Add(new PassthroughSetting(elem.CloneNode(true)));
+                        var removeValWhenConflict = tabStop.RemoveValWhenConflict ?? new List<AdjustValueCollection>();
+                        removeValWhenConflict.Add(new AdjustValueCollection(elem.CloneNode(true)));
                         tabStop.RemoveValWhenConflict = removeValWhenConflict;
                     }
                     else if (tabStop != null)
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Core
                                     break;
                             }
                         if (docxTabStop.Leader != null)
-                            tabStop.Leader = docxTabStop.Leader.Value;
+                            tabStop.Leader = (GrapeCity.Documents.Word.TabStopLeader)(docxTabStop.Leader.Value);
                     }
                 }
             }
@@ -165,30 +165,30 @@ namespace GrapeCity.Documents.Core
                     case "conflictDel":
                         // Cloning detaches the node from the source tree. An OpenXml element that
                         // already has a parent cannot be appended elsewhere.
-                        outMark.ConflictDeletion = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.ConflictDeletion = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "conflictIns":
-                        outMark.ConflictInsertion = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.ConflictInsertion = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "ins":
-                        outMark.Inserted = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.Inserted = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "del":
                         // The deletion marker is stored in HasAnyFormatting, and
                         // CreateParagraphMarkRunProperties casts it back to W.Deleted.
-                        outMark.HasAnyFormatting = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.HasAnyFormatting = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "moveFrom":
-                        outMark.MoveFrom = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.MoveFrom = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "moveTo":
-                        outMark.MoveTo = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.MoveTo = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "oMath":
-                        outMark.Math = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.Math = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "rPrChange":
-                        outMark.RunPropertyChange = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.RunPropertyChange = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     default:
                         ApplyRunPropertyToFont(elem, outMark.Font, outMark);
@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Core
 
             if (paraMark.HasAnyFormatting != null)
             {
-                elems.Add((W.Deleted)paraMark.HasAnyFormatting.GetRemovedTabStops().Data);
+                elems.Add((W.Deleted)paraMark.HasAnyFormatting.Clone().Element);
             }
 
             // Returning null avoids writing an empty paragraph mark rPr.
@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Core
                 case "type":
                     if (elem is W.SectionType docxType && docxType.Val is var val2 && val2 != null)
                     {
-                        outPageSetup.SectionStart = val2.Value;
+                        outPageSetup.SectionStart = (GrapeCity.Documents.Word.SectionStart)(val2.Value);
                     }
                     break;
                 case "noEndnote":
@@ -343,7 +343,7 @@ namespace GrapeCity.Documents.Core
                 case "vAlign":
                     if (elem is W.VerticalTextAlignmentOnPage docxAlign && docxAlign.Val is var val3 && val3 != null)
                     {
-                        outPageSetup.VerticalAlignment = val3.Value;
+                        outPageSetup.VerticalAlignment = (GrapeCity.Documents.Word.VerticalAlignment)(val3.Value);
                     }
                     break;
                 case "textDirection":
@@ -395,10 +395,10 @@ namespace GrapeCity.Documents.Core
                 case "printerSettings":
                     // Printer settings and tracked section changes are carried through as cloned
                     // XML in PrimaryStyle and SecondaryStyle, not read into the model.
-                    outPageSetup.PrimaryStyle = new PassthroughSetting(elem.CloneNode(true));
+                    outPageSetup.PrimaryStyle = new AdjustValueCollection(elem.CloneNode(true));
                     break;
                 case "sectPrChange":
-                    outPageSetup.SecondaryStyle = new PassthroughSetting(elem.CloneNode(true));
+                    outPageSetup.SecondaryStyle = new AdjustValueCollection(elem.CloneNode(true));
                     break;
             }
         }

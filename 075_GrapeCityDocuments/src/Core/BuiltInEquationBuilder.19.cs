@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Core
         return;
       // Attributes absent from the file leave the model's existing values unchanged.
       if (a.Orient != null)
-        b.Orientation = a.Orient.Value;
+        b.Orientation = (GrapeCity.Documents.Word.PageOrientation)(a.Orient.Value);
       // The file stores twentieths of a point, so a width of 12240 corresponds to 612 pt.
       if ((UInt32Value) a.Width != null)
         b.Width = this.TwipsToPoints((float) (uint) a.Width);
@@ -224,9 +224,9 @@ namespace GrapeCity.Documents.Core
       if (a == null)
         return;
       if (a.Display != null)
-        b.AppliesTo = a.Display.Value;
+        b.AppliesTo = (GrapeCity.Documents.Word.PageBorderAppliesTo)(a.Display.Value);
       if (a.OffsetFrom != null)
-        b.OffsetFrom = a.OffsetFrom.Value;
+        b.OffsetFrom = (GrapeCity.Documents.Word.PageBorderOffsetFrom)(a.OffsetFrom.Value);
       // An absent ZOrder keeps the model's current AlwaysInFront.
       if (a.ZOrder != null)
         b.AlwaysInFront = a.ZOrder.Value == PageBorderZOrderValues.Front;
@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Core
       if (a.LinePitch != null)
         b.LinePitch = new float?(this.TwipsToPoints(a.LinePitch.Value));
       if (a.Type != null)
-        b.LayoutMode = a.Type.Value;
+        b.LayoutMode = (GrapeCity.Documents.Word.LayoutMode)(a.Type.Value);
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.DocGrid CreateDocGrid(GrapeCity.Documents.Word.PageGrid a)
@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Core
       if (a.Distance != null && float.TryParse(a.Distance.Value, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
         b.DistanceFromText = this.TwipsToPoints(result);
       if (a.Restart != null)
-        b.RestartMode = a.Restart.Value;
+        b.RestartMode = (GrapeCity.Documents.Word.LineNumberRestartMode)(a.Restart.Value);
       // The file's Start is one below the first number shown, so Start 0 gives StartingNumber 1
       // and Start 4 gives 5. CreateLineNumbering subtracts the 1 again.
       if (a.Start != null)
@@ -386,11 +386,11 @@ namespace GrapeCity.Documents.Core
       if (a == null)
         return;
       if (a.ChapterSeparator != null)
-        b.ChapterPageSeparator = a.ChapterSeparator.Value;
+        b.ChapterPageSeparator = (GrapeCity.Documents.Word.ChapterSeparator)(a.ChapterSeparator.Value);
       if (a.ChapterStyle != null)
         b.HeadingLevelForChapter = a.ChapterStyle.Value;
       if (a.Format != null)
-        b.NumberStyle = a.Format.Value;
+        b.NumberStyle = (GrapeCity.Documents.Word.NumberStyle)(a.Format.Value);
       // Page numbers are copied as-is, with no offset like the one applied to line numbers.
       if (a.Start != null)
         b.StartingNumber = a.Start.Value;

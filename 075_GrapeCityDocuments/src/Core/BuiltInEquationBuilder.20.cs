@@ -337,13 +337,13 @@ namespace GrapeCity.Documents.Core
                 case "personal":
                     // These three elements are kept as deep clones so the model holds no node that
                     // belongs to the source tree.
-                    style.FontLinkValue = new PassthroughSetting(element.CloneNode(true));
+                    style.FontLinkValue = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "personalCompose":
-                    style.ParagraphLinkValue = new PassthroughSetting(element.CloneNode(true));
+                    style.ParagraphLinkValue = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "personalReply":
-                    style.TableLinkValue = new PassthroughSetting(element.CloneNode(true));
+                    style.TableLinkValue = new AdjustValueCollection(element.CloneNode(true));
                     break;
             }
         }

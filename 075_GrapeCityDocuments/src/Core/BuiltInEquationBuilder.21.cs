@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Core
             foreach (var e in s.Elements())
             {
                 if (e.LocalName == "rPrChange")
-                    ps.FontChangeTrack = new DimensionValue(e.CloneNode(true));
+                    ps.FontChangeTrack = new AdjustValueCollection(e.CloneNode(true));
                 else
                     ApplyRunPropertyToFont(e, ps, null);
             }
@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Core
                         break;
                     case "tblGridChange":
                         // The grid's tracked change is kept as a raw clone for round-tripping.
-                        tf.DirectAllowAutoFit = new DimensionValue(f.CloneNode(true));
+                        tf.DirectAllowAutoFit = new AdjustValueCollection(f.CloneNode(true));
                         break;
                 }
             }
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Core
 
                 // tblGridChange is appended after all gridCol elements, as the schema requires.
                 if (tf != null && tf.DirectAllowAutoFit != null)
-                    p.AppendChild(tf.DirectAllowAutoFit.Convert().Element as DocumentFormat.OpenXml.Wordprocessing.TableGridChange);
+                    p.AppendChild(tf.DirectAllowAutoFit.Clone().Element as DocumentFormat.OpenXml.Wordprocessing.TableGridChange);
             }
 
             return p;
@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Core
                     break;
                 // The tracked table-property change is kept as a raw clone.
                 case "tblPrChange":
-                    tp.DirectIndent = new DimensionValue(pce.CloneNode(true));
+                    tp.DirectIndent = new AdjustValueCollection(pce.CloneNode(true));
                     break;
                 default:
                     ReadTableElement(pce, tp);
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Core
 
                 // The stored change must convert to a TablePropertiesChange, or the cast throws.
                 if (tp.DirectIndent != null)
-                    p.TablePropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.TablePropertiesChange)tp.DirectIndent.Convert().Element;
+                    p.TablePropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.TablePropertiesChange)tp.DirectIndent.Clone().Element;
 
             }
 

@@ -29,20 +29,20 @@ namespace GrapeCity.Documents.Core
             if (source.TablePositionY != null)
                 dest.Vertical.Offset = TwipsToPoints(source.TablePositionY.Value);
             if (source.HorizontalAnchor != null)
-                dest.Horizontal.RelativeTo = source.HorizontalAnchor.Value;
+                dest.Horizontal.RelativeTo = (GrapeCity.Documents.Word.TableHorizontalRelativePosition)(source.HorizontalAnchor.Value);
             if (source.VerticalAnchor != null)
-                dest.Vertical.RelativeTo = source.VerticalAnchor.Value;
+                dest.Vertical.RelativeTo = (GrapeCity.Documents.Word.TableVerticalRelativePosition)(source.VerticalAnchor.Value);
             // The presence of an alignment switches the type to Alignment. Without one, the type
             // keeps whatever value dest already holds.
             if (source.TablePositionXAlignment != null)
             {
                 dest.Horizontal.Type = _.TablePositionType.Alignment;
-                dest.Horizontal.Alignment = source.TablePositionXAlignment.Value;
+                dest.Horizontal.Alignment = (GrapeCity.Documents.Word.TableHorizontalRelativeAlignment)(source.TablePositionXAlignment.Value);
             }
             if (source.TablePositionYAlignment != null)
             {
                 dest.Vertical.Type = _.TablePositionType.Alignment;
-                dest.Vertical.Alignment = source.TablePositionYAlignment.Value;
+                dest.Vertical.Alignment = (GrapeCity.Documents.Word.TableVerticalRelativeAlignment)(source.TablePositionYAlignment.Value);
             }
         }
         #endregion
@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (r == null)
                         r = new TablePositionProperties();
-                    r.HorizontalAnchor = h.DirectRelativeTo;
+                    r.HorizontalAnchor = (DocumentFormat.OpenXml.Wordprocessing.HorizontalAnchorValues)(h.DirectRelativeTo);
                 }
                 // An alignment is written only when the direct type is Alignment. The offset is
                 // written independently of the type.
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (r == null)
                         r = new TablePositionProperties();
-                    r.VerticalAnchor = v.DirectRelativeTo;
+                    r.VerticalAnchor = (DocumentFormat.OpenXml.Wordprocessing.VerticalAnchorValues)(v.DirectRelativeTo);
                 }
                 if (v.HasDirectAlignment && v.DirectType == _.TablePositionType.Alignment)
                 {
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Core
             if (source == null)
                 return;
             if (source.Type != null)
-                dest.Type = source.Type.Value;
+                dest.Type = (GrapeCity.Documents.Word.PreferredWidthType)(source.Type.Value);
             float f;
             // TrimEnd lets a value such as "50%" parse. The raw string is checked again below to
             // decide its unit.
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Core
             if (source.HasDirectType)
             {
                 r = new f();
-                r.Type = source.DirectType;
+                r.Type = (DocumentFormat.OpenXml.Wordprocessing.TableWidthUnitValues)(source.DirectType);
             }
             if (source.HasDirectValue)
             {
@@ -377,7 +377,7 @@ namespace GrapeCity.Documents.Core
                     var jc = ce as TableJustification;
                     if (jc?.Val is { } jv)
                     {
-                        dest.Alignment = jv.Value;
+                        dest.Alignment = (GrapeCity.Documents.Word.TableAlignment)(jv.Value);
                     }
                     break;
                 case "tblCellSpacing":

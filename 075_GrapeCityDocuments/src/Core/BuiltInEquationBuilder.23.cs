@@ -60,25 +60,25 @@ namespace GrapeCity.Documents.Core
                     return;
                 case "divId":
                     // A deep clone keeps the stored node separate from the source document tree.
-                    f.BorderExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.BorderExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "gridBefore":
-                    f.GridBefore = new PassthroughSetting(item.CloneNode(true));
+                    f.GridBefore = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "gridAfter":
-                    f.GridAfter = new PassthroughSetting(item.CloneNode(true));
+                    f.GridAfter = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "wBefore":
-                    f.WidthBeforeTableRow = new PassthroughSetting(item.CloneNode(true));
+                    f.WidthBeforeTableRow = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "wAfter":
-                    f.WidthAfterTableRow = new PassthroughSetting(item.CloneNode(true));
+                    f.WidthAfterTableRow = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "trHeight":
                     ReadRowHeight(item as TableRowHeight, f);
                     return;
                 case "hidden":
-                    f.Hidden = new PassthroughSetting(item.CloneNode(true));
+                    f.Hidden = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cantSplit":
                     bool b = true;
@@ -143,23 +143,23 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    f.Alignment = tjv.Value;
+                    f.Alignment = (GrapeCity.Documents.Word.TableAlignment)(tjv.Value);
                     return;
 
                 case "ins":
-                    f.CellExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.CellExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "del":
-                    f.ShadingExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.ShadingExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "trPrChange":
-                    f.RowExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.RowExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "conflictIns":
-                    f.CharacterExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.CharacterExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "conflictDel":
-                    f.ParagraphExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.ParagraphExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
             }
         }
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
 
             if (trh.HeightType != null)
             {
-                f.HeightRule = trh.HeightType.Value;
+                f.HeightRule = (GrapeCity.Documents.Word.HeightRule)(trh.HeightType.Value);
             }
         }
 
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Core
 
             if (f.HasAnyFormatting)
             {
-                (trh = trh ?? new TableRowHeight()).HeightType = f.DirectHeightRule;
+                (trh = trh ?? new TableRowHeight()).HeightType = (DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues)(f.DirectHeightRule);
             }
 
             return trh;
@@ -428,22 +428,22 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    f.VerticalAlignment = tcvav.Value;
+                    f.VerticalAlignment = (GrapeCity.Documents.Word.CellVerticalAlignment)(tcvav.Value);
                     return;
                 case "hideMark":
-                    f.HideMark = new PassthroughSetting(item.CloneNode(true));
+                    f.HideMark = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cellIns":
-                    f.LeftMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.LeftMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cellDel":
-                    f.RightMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.RightMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cellMerge":
-                    f.TopMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.TopMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "tcPrChange":
-                    f.BottomMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.BottomMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
             }
         }

@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Core
                 // Appended after the supplemental fonts so the extension list stays last, as the
                 // font collection schema requires. The major and minor collections both come
                 // through this generic method.
-                a.AppendChild((A.ExtensionList)gcFonts.Extras.a().b);
+                a.AppendChild((A.ExtensionList)gcFonts.Extras.Clone().Element);
             }
 
             return (something)a;
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Core
                 a.AppendChild(CreateThemeColor(gcColorScheme[id]));
             }
             if (gcColorScheme.Extensions != null)
-                a.ExtensionList = (A.ExtensionList)gcColorScheme.Extensions.a().b;
+                a.ExtensionList = (A.ExtensionList)gcColorScheme.Extensions.Clone().Element;
             return a;
         }
 
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Core
                 case "extLst":
                     // Kept as a deep copy and written back unchanged, since the model does not
                     // interpret extensions.
-                    gcColorScheme.Extensions = new PassthroughSetting(other.CloneNode(true));
+                    gcColorScheme.Extensions = new AdjustValueCollection(other.CloneNode(true));
                     break;
             }
         }
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Core
             var ourBB = dom.GlossaryDocument;
             // Keeps the relationship id of the glossary part. The save path passes it back to
             // AddNewPart so the part can keep its id.
-            ourBB.styleMap = c.GetIdOfPart(c.GlossaryDocumentPart);
+            ourBB.Name = c.GetIdOfPart(c.GlossaryDocumentPart);
 
             this.CollectGlossaryNumberingParts(bbPart, ourBB, false);
 
@@ -388,38 +388,38 @@ namespace GrapeCity.Documents.Core
             if (!dom.HasBuildingBlocks)
                 return;
 
-            var bbPart = d.AddNewPart<GlossaryDocumentPart>(dom.GlossaryDocument.styleMap);
+            var bbPart = d.AddNewPart<GlossaryDocumentPart>(dom.GlossaryDocument.Name);
             this.currentPart = bbPart;
 
             var ourGlossary = dom.GlossaryDocument;
             // When no id was recorded on load, the id the new part received is kept instead.
-            if (ourGlossary.styleMap == null)
-                ourGlossary.styleMap = d.GetIdOfPart(bbPart);
+            if (ourGlossary.Name == null)
+                ourGlossary.Name = d.GetIdOfPart(bbPart);
 
-            if (ourGlossary.g)
+            if (ourGlossary.HasSettings)
             {
                 this.CreateSettingsPart(bbPart, ourGlossary);
             }
-            if (ourGlossary.h)
+            if (ourGlossary.HasStyles)
             {
                 this.CreateStyleDefinitionsPart(bbPart, ourGlossary);
             }
-            if (ourGlossary.i)
+            if (ourGlossary.HasListTemplates)
             {
                 this.EnsureNumberingPart(bbPart, ourGlossary);
             }
 
             WriteGlossaryContent(bbPart, ourGlossary);
 
-            if (ourGlossary.j)
+            if (ourGlossary.HasCommentStore)
             {
                 this.WriteCommentsPart(bbPart, ourGlossary);
             }
-            if (ourGlossary.k)
+            if (ourGlossary.HasFootnoteStore)
             {
                 this.WriteFootnotes(bbPart, ourGlossary);
             }
-            if (ourGlossary.l)
+            if (ourGlossary.HasEndnoteStore)
             {
                 this.WriteEndnotes(bbPart, ourGlossary);
             }
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Core
 
             // The document background is kept as a deep copy and written back as is.
             if (other.DocumentBackground != null)
-                gcBB.f = new PassthroughSetting(other.DocumentBackground.CloneNode(true));
+                gcBB.ExtensionList = new AdjustValueCollection(other.DocumentBackground.CloneNode(true));
             if (other.DocParts != null)
                 this.ReadDocParts(other.DocParts, gcBB.BuildingBlocks);
         }
@@ -445,8 +445,8 @@ namespace GrapeCity.Documents.Core
 
             this.WriteImageParts(this.currentPart, gcBB.StyleMap);
 
-            if (gcBB.f != null)
-                gc.DocumentBackground = (W.DocumentBackground)gcBB.f.a().b;
+            if (gcBB.ExtensionList != null)
+                gc.DocumentBackground = (W.DocumentBackground)gcBB.ExtensionList.Clone().Element;
             // DocParts is always written, even when the collection is empty.
             gc.DocParts = CreateDocParts(gcBB.BuildingBlocks);
             // Commits the new glossary tree to the part stream.

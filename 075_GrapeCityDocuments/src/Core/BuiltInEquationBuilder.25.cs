@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Core
           case "gallery":
             if (e is Gallery gallery && gallery.Val != null)
             {
-              category.Gallery = gallery.Val.Value;
+              category.Gallery = (GrapeCity.Documents.Word.BuildingBlockGallery)(gallery.Val.Value);
             }
             break;
         }
@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Core
       return new DocumentFormat.OpenXml.Wordprocessing.Category()
       {
         Name = new DocumentFormat.OpenXml.Wordprocessing.Name() { Val = category.Name ?? string.Empty },
-        Gallery = new Gallery() { Val = category.Gallery },
+        Gallery = new Gallery() { Val = (DocumentFormat.OpenXml.Wordprocessing.DocPartGalleryValues)(category.Gallery) },
       };
     }
 
@@ -380,7 +380,7 @@ namespace GrapeCity.Documents.Core
             }
             // The control properties are deep-cloned so the model does not share the node with the
             // source tree. When they are absent, RunFormat stays unset.
-            sObj.RunFormat = new PassthroughSetting(sPr.ControlProperties.CloneNode(true));
+            sObj.RunFormat = new AdjustValueCollection(sPr.ControlProperties.CloneNode(true));
             break;
           case "e":
             ReadArgumentProperties(m as Base, sObj.Base, localBody);
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Core
             {
               break;
             }
-            subObj.RunFormat = new PassthroughSetting(sPr.ControlProperties.CloneNode(true));
+            subObj.RunFormat = new AdjustValueCollection(sPr.ControlProperties.CloneNode(true));
             break;
           case "e":
             ReadArgumentProperties(m as Base, subObj.Base, localBody);
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Core
             {
               break;
             }
-            ssObj.RunFormat = new PassthroughSetting(sssPr.ControlProperties.CloneNode(true));
+            ssObj.RunFormat = new AdjustValueCollection(sssPr.ControlProperties.CloneNode(true));
             break;
           case "e":
             ReadArgumentProperties(m as Base, ssObj.Base, localBody);
@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Core
             {
               break;
             }
-            psObj.RunFormat = new PassthroughSetting(psPr.ControlProperties.CloneNode(true));
+            psObj.RunFormat = new AdjustValueCollection(psPr.ControlProperties.CloneNode(true));
             break;
           case "sub":
             ReadArgumentProperties(m as SubArgument, psObj.Subscript, localBody);

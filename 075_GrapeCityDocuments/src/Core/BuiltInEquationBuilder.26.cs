@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Core
                     case "ctrlPr":
                         // CloneNode(true) stores a deep copy. The model keeps no reference to a
                         // node that still belongs to the source document tree.
-                        ocNary.RunFormat = new DimensionValue(((M.ControlProperties)el).CloneNode(true));
+                        ocNary.RunFormat = new AdjustValueCollection(((M.ControlProperties)el).CloneNode(true));
                         break;
                 }
             }
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Core
                         ocPhantom.ZeroWidth = IsOnOffEnabled((el as M.ZeroWidth).Val, true);
                         break;
                     case "ctrlPr":
-                        ocPhantom.RunFormat = new DimensionValue(((M.ControlProperties)el).CloneNode(true));
+                        ocPhantom.RunFormat = new AdjustValueCollection(((M.ControlProperties)el).CloneNode(true));
                         break;
                 }
             }
@@ -335,7 +335,7 @@ namespace GrapeCity.Documents.Core
                         ocBorderBox.StrikeTopLeftToBottomRight = IsOnOffEnabled((el as M.StrikeTopLeftToBottomRight).Val, true);
                         break;
                     case "ctrlPr":
-                        ocBorderBox.RunFormat = new DimensionValue(((M.ControlProperties)el).CloneNode(true));
+                        ocBorderBox.RunFormat = new AdjustValueCollection(((M.ControlProperties)el).CloneNode(true));
                         break;
                 }
             }
@@ -457,7 +457,7 @@ namespace GrapeCity.Documents.Core
                         ocBox.BreakAt = brk.Val != null ? (int)brk.Val.Value : 0;
                         break;
                     case "ctrlPr":
-                        ocBox.RunFormat = new DimensionValue(((M.ControlProperties)el).CloneNode(true));
+                        ocBox.RunFormat = new AdjustValueCollection(((M.ControlProperties)el).CloneNode(true));
                         break;
                 }
             }

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Core
                     // The whole ctrlPr subtree is deep-cloned, so the model keeps its own copy
                     // that is independent of the source document's tree.
                     case "ctrlPr":
-                        ((OMathStruct)groupChar).RunFormat = new PassthroughSetting(((OpenXmlElement)(openXmlElement as ControlProperties)).CloneNode(true));
+                        ((OMathStruct)groupChar).RunFormat = new AdjustValueCollection(((OpenXmlElement)(openXmlElement as ControlProperties)).CloneNode(true));
                         break;
                 }
             }
@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Core
                 result = groupCharProperties7;
                 // The control properties stored when reading are written back as a
                 // ControlProperties element. Any other element type here would fail the cast.
-                result.ControlProperties = (ControlProperties)((OMathStruct)groupChar).RunFormat.a().b;
+                result.ControlProperties = (ControlProperties)((OMathStruct)groupChar).RunFormat.Clone().Element;
             }
             return result;
         }
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Core
                             break;
                         }
                     case "ctrlPr":
-                        ((OMathStruct)delimiter).RunFormat = new PassthroughSetting((openXmlElement as ControlProperties).CloneNode(true));
+                        ((OMathStruct)delimiter).RunFormat = new AdjustValueCollection((openXmlElement as ControlProperties).CloneNode(true));
                         break;
                 }
             }
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Core
                     delimiterProperties11 = new DelimiterProperties();
                 }
                 result = delimiterProperties11;
-                result.ControlProperties = (ControlProperties)((OMathStruct)delimiter).RunFormat.a().b;
+                result.ControlProperties = (ControlProperties)((OMathStruct)delimiter).RunFormat.Clone().Element;
             }
             return result;
         }
@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Core
                             {
                                 verticalAlignmentValues = VerticalAlignmentValues.Bottom;
                             }
-                            equationArray.VerticalAlignment = verticalAlignmentValues;
+                            equationArray.VerticalAlignment = (GrapeCity.Documents.Word.OMathVerticalAlignment)(verticalAlignmentValues);
                             break;
                         }
                     case "rSpRule":
@@ -311,7 +311,7 @@ namespace GrapeCity.Documents.Core
                         equationArray.ObjectDistribution = IsOnOffEnabled((openXmlElement as ObjectDistribution).Val, true);
                         break;
                     case "ctrlPr":
-                        ((OMathStruct)equationArray).RunFormat = new PassthroughSetting((openXmlElement as ControlProperties).CloneNode(true));
+                        ((OMathStruct)equationArray).RunFormat = new AdjustValueCollection((openXmlElement as ControlProperties).CloneNode(true));
                         break;
                 }
             }
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Core
                 result = equationArrayProperties;
                 EquationArrayProperties equationArrayProperties2 = result;
                 BaseJustification baseJustification = new BaseJustification();
-                baseJustification.Val = equationArray.VerticalAlignment;
+                baseJustification.Val = (DocumentFormat.OpenXml.Math.VerticalAlignmentValues)(equationArray.VerticalAlignment);
                 equationArrayProperties2.BaseJustification = baseJustification;
             }
             if (equationArray.HasRowSpacingRule)
@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Core
                     equationArrayProperties13 = new EquationArrayProperties();
                 }
                 result = equationArrayProperties13;
-                result.ControlProperties = (ControlProperties)((OMathStruct)equationArray).RunFormat.a().b;
+                result.ControlProperties = (ControlProperties)((OMathStruct)equationArray).RunFormat.Clone().Element;
             }
             return result;
         }
@@ -478,7 +478,7 @@ namespace GrapeCity.Documents.Core
                         {
                             verticalAlignmentValues = VerticalAlignmentValues.Bottom;
                         }
-                        matrix.VerticalAlignment = verticalAlignmentValues;
+                        matrix.VerticalAlignment = (GrapeCity.Documents.Word.OMathVerticalAlignment)(verticalAlignmentValues);
                         break;
                     }
                     case "rSpRule":
@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
                     case "ctrlPr":
-                        ((OMathStruct) matrix).RunFormat = new PassthroughSetting(((OpenXmlElement) (openXmlElement as ControlProperties)).CloneNode(true));
+                        ((OMathStruct) matrix).RunFormat = new AdjustValueCollection(((OpenXmlElement) (openXmlElement as ControlProperties)).CloneNode(true));
                         break;
                 }
             }

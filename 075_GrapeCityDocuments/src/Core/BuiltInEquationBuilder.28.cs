@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Core
                 prop ??= new MatrixProperties();
 
                 prop.ControlProperties =
-                    (ControlProperties)((DC.OMathStruct)mElem).RunFormat.a().b;
+                    (ControlProperties)((DC.OMathStruct)mElem).RunFormat.Clone().Element;
             }
 
             return prop;
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Core
                         {
                             // Argument control properties are not interpreted. A deep clone is
                             // kept and written back unchanged when building.
-                            mElem.LayoutData = new PassthroughSetting(child.CloneNode(true));
+                            mElem.LayoutData = new AdjustValueCollection(child.CloneNode(true));
                             break;
                         }
                     // Every other child is real argument content and is converted into the model
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Core
 
             // Stored control properties are appended after all converted content.
             if (mElem.LayoutData != null)
-                element.AppendChild((ControlProperties)mElem.LayoutData.a().b);
+                element.AppendChild((ControlProperties)mElem.LayoutData.Clone().Element);
 
             return element;
         }
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Core
                             // continue moves on to the next child.
                             if (p.Val == null)
                                 continue;
-                            format.MathStyle = p.Val.Value;
+                            format.MathStyle = (GrapeCity.Documents.Word.OMathStyle)(p.Val.Value);
                             break;
                         }
                     case "scr":
@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.Core
                             var p = (Script)child;
                             if (p.Val == null)
                                 continue;
-                            format.Script = p.Val.Value;
+                            format.Script = (GrapeCity.Documents.Word.OMathScript)(p.Val.Value);
                             break;
                         }
                     case "brk":

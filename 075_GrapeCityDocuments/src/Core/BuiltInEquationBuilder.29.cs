@@ -257,11 +257,11 @@ namespace GrapeCity.Documents.Core
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
             // This reuses the relationship id recorded when the part was read. When that id is
             // null the SDK picks one, and it is stored back below so later saves keep it.
-            CustomFilePropertiesPart customDradeVopertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.RelationshipId);
-            currentPart = customDradeVopertiesPart;
+            CustomFilePropertiesPart customFilePropertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.RelationshipId);
+            currentPart = customFilePropertiesPart;
             if (customProperties.RelationshipId == null)
-                customProperties.RelationshipId = wordDocument.GetIdOfPart(customDradeVopertiesPart);
-            Properties properties = customDradeVopertiesPart.Properties = new Properties();
+                customProperties.RelationshipId = wordDocument.GetIdOfPart(customFilePropertiesPart);
+            Properties properties = customFilePropertiesPart.Properties = new Properties();
             // The vt prefix is declared once on the root, where the typed value elements written
             // below can use it.
             properties.AddNamespaceDeclaration("vt", "http://schemas.openxmlformats.org/officeDocument/2006/docPropsVTypes");
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Core
             foreach (DocumentProperty documentProperty in customProperties)
                 WriteCustomProperty(documentProperty, properties);
             properties.Save();
-            return customDradeVopertiesPart;
+            return customFilePropertiesPart;
         }
 
         private void ReadCustomProperty(CustomDocumentProperty a, CustomPropertyCollection b)

@@ -40,9 +40,9 @@ namespace GrapeCity.Documents.Core
 		private Word.Tab ConvertPositionalTab(PositionalTab element, ContentObject parent, Body body, InsertLocation? location = null)
 		{
 			var tab = new Word.Tab(body);
-			if (element.Alignment != null) tab.Alignment = element.Alignment.Value;
-			if (element.Leader != null) tab.Leader = element.Leader.Value;
-			if (element.RelativeTo != null) tab.RelativeTo = element.RelativeTo.Value;
+			if (element.Alignment != null) tab.Alignment = (GrapeCity.Documents.Word.TabAlignment)(element.Alignment.Value);
+			if (element.Leader != null) tab.Leader = (GrapeCity.Documents.Word.TabLeader)(element.Leader.Value);
+			if (element.RelativeTo != null) tab.RelativeTo = (GrapeCity.Documents.Word.TabRelativeTo)(element.RelativeTo.Value);
 			tab.Insert(parent, location);
 			return tab;
 		}
@@ -50,17 +50,17 @@ namespace GrapeCity.Documents.Core
 		private PositionalTab AppendPositionalTab(OpenXmlElement parent, Word.Tab tab)
 		{
 			var element = parent.AppendChild(new PositionalTab());
-			element.Alignment = tab.Alignment;
-			element.Leader = tab.Leader;
-			element.RelativeTo = tab.RelativeTo;
+			element.Alignment = (DocumentFormat.OpenXml.Wordprocessing.AbsolutePositionTabAlignmentValues)(tab.Alignment);
+			element.Leader = (DocumentFormat.OpenXml.Wordprocessing.AbsolutePositionTabLeaderCharValues)(tab.Leader);
+			element.RelativeTo = (DocumentFormat.OpenXml.Wordprocessing.AbsolutePositionTabPositioningBaseValues)(tab.RelativeTo);
 			return element;
 		}
 
 		private Word.Break ConvertBreak(DocumentFormat.OpenXml.Wordprocessing.Break element, ContentObject parent, Body body, InsertLocation? location = null)
 		{
 			var brk = new Word.Break(body);
-			if (element.Type != null) brk.Type = element.Type.Value;
-			if (element.Clear != null) brk.Clear = element.Clear.Value;
+			if (element.Type != null) brk.Type = (GrapeCity.Documents.Word.BreakType)(element.Type.Value);
+			if (element.Clear != null) brk.Clear = (GrapeCity.Documents.Word.BreakClear)(element.Clear.Value);
 			brk.Insert(parent, location);
 			return brk;
 		}
@@ -71,9 +71,9 @@ namespace GrapeCity.Documents.Core
 			// Text wrapping is the default break type and None the default clear, so neither is
 			// written; a plain line break round-trips as a bare break element.
 			if (brk.Type != BreakType.TextWrapping)
-				element.Type = brk.Type;
+				element.Type = (DocumentFormat.OpenXml.Wordprocessing.BreakValues)(brk.Type);
 			if (brk.Clear != BreakTextRestartLocationValues.None)
-				element.Clear = brk.Clear;
+				element.Clear = (DocumentFormat.OpenXml.Wordprocessing.BreakTextRestartLocationValues)(brk.Clear);
 			return element;
 		}
 
@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Core
 			{
 				if (paragraph.CommentNumber == 0)
 				{
-					paragraph.CommentNumber = paragraph.Document.c.b();
+					paragraph.CommentNumber = paragraph.Document.CommentStore.GenerateSI1ID();
 				}
 				commentIds[CurrentComment] = paragraph.CommentNumber;
 			}
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Core
 			}
 			if (element.FormFieldData != null)
 			{
-				fieldChar.Reference = new PassthroughSetting(element.FormFieldData);
+				fieldChar.Reference = new AdjustValueCollection(element.FormFieldData);
 			}
 			foreach (var child in element.Elements())
 			{
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Core
 		{
 			ComplexField field = fieldChar.Field;
 			var element = new DocumentFormat.OpenXml.Wordprocessing.FieldChar();
-			element.FieldCharType = fieldChar.Type;
+			element.FieldCharType = (DocumentFormat.OpenXml.Wordprocessing.FieldCharValues)(fieldChar.Type);
 			// Lock, dirty, custom data and form data go only on the begin character. Separator and
 			// end characters get just their type.
 			if (fieldChar.Type == FieldCharType.Begin && field != null)
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Core
 				}
 				if (fieldChar.Reference != null)
 				{
-					element.FormFieldData = (FormFieldData)fieldChar.Reference.a().b;
+					element.FormFieldData = (FormFieldData)fieldChar.Reference.Clone().Element;
 				}
 			}
 			parent.AppendChild(element);

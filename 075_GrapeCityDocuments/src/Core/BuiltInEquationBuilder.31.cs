@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Core
 			// Settings kept as raw XML from the read go in first, so they are written back next to
 			// the settings the model knows. Their order here does not matter, because the whole
 			// list is sorted below.
-			System.Collections.Generic.List<DocumentFormat.OpenXml.OpenXmlElement> elements = System.Linq.Enumerable.ToList<DocumentFormat.OpenXml.OpenXmlElement>(System.Linq.Enumerable.Select<System.Collections.Generic.KeyValuePair<string, PassthroughSetting>, DocumentFormat.OpenXml.OpenXmlElement>(options.UnparsedXml, DelegateCache.EntryElement2 ?? (DelegateCache.EntryElement2 = new System.Func<System.Collections.Generic.KeyValuePair<string, PassthroughSetting>, DocumentFormat.OpenXml.OpenXmlElement>(DelegateCache.Instance.GetSecondElement))));
+			System.Collections.Generic.List<DocumentFormat.OpenXml.OpenXmlElement> elements = System.Linq.Enumerable.ToList<DocumentFormat.OpenXml.OpenXmlElement>(System.Linq.Enumerable.Select<System.Collections.Generic.KeyValuePair<string, AdjustValueCollection>, DocumentFormat.OpenXml.OpenXmlElement>(options.UnparsedXml, DelegateCache.EntryElement2 ?? (DelegateCache.EntryElement2 = new System.Func<System.Collections.Generic.KeyValuePair<string, AdjustValueCollection>, DocumentFormat.OpenXml.OpenXmlElement>(DelegateCache.Instance.GetSecondElement))));
 			elements.AddRange(CreateCompatibilitySettings(options));
 			if (options.AdjustLineHeightInTable)
 			{
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Core
 				// Any name not handled above is kept as a deep clone, detached from the source
 				// tree, keyed by its name text. A second setting with the same name replaces the
 				// first, so only the last one survives the round trip.
-				options.UnparsedXml[((DocumentFormat.OpenXml.OpenXmlSimpleType)setting.Name).InnerText] = new PassthroughSetting(((DocumentFormat.OpenXml.OpenXmlElement)setting).CloneNode(true));
+				options.UnparsedXml[((DocumentFormat.OpenXml.OpenXmlSimpleType)setting.Name).InnerText] = new AdjustValueCollection(((DocumentFormat.OpenXml.OpenXmlElement)setting).CloneNode(true));
 				break;
 			}
 		}
@@ -501,7 +501,7 @@ namespace GrapeCity.Documents.Core
 			}
 			// The three special references are appended in the order j, k, l. Each one is written
 			// only when its object is not null, and each carries that object's ID.
-			if (options.Document.e.j != null)
+			if (options.Document.EndnoteStore.SeparatorBody != null)
 			{
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties firstTarget = properties;
 				if ((DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties)properties == null)
@@ -511,10 +511,10 @@ namespace GrapeCity.Documents.Core
 				properties = firstTarget;
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties firstParent = properties;
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference firstReference = new DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference();
-				((DocumentFormat.OpenXml.Wordprocessing.FootnoteEndnoteSeparatorReferenceType)firstReference).Id = (DocumentFormat.OpenXml.IntegerValue)options.Document.e.j.ID;
+				((DocumentFormat.OpenXml.Wordprocessing.FootnoteEndnoteSeparatorReferenceType)firstReference).Id = (DocumentFormat.OpenXml.IntegerValue)options.Document.EndnoteStore.SeparatorBody.ID;
 				((DocumentFormat.OpenXml.OpenXmlCompositeElement)firstParent).AppendChild<DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference>(firstReference);
 			}
-			if (options.Document.e.k != null)
+			if (options.Document.EndnoteStore.ContinuationSeparatorBody != null)
 			{
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties secondTarget = properties;
 				if ((DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties)properties == null)
@@ -524,10 +524,10 @@ namespace GrapeCity.Documents.Core
 				properties = secondTarget;
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties secondParent = properties;
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference secondReference = new DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference();
-				((DocumentFormat.OpenXml.Wordprocessing.FootnoteEndnoteSeparatorReferenceType)secondReference).Id = (DocumentFormat.OpenXml.IntegerValue)options.Document.e.k.ID;
+				((DocumentFormat.OpenXml.Wordprocessing.FootnoteEndnoteSeparatorReferenceType)secondReference).Id = (DocumentFormat.OpenXml.IntegerValue)options.Document.EndnoteStore.ContinuationSeparatorBody.ID;
 				((DocumentFormat.OpenXml.OpenXmlCompositeElement)secondParent).AppendChild<DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference>(secondReference);
 			}
-			if (options.Document.e.l != null)
+			if (options.Document.EndnoteStore.ContinuationNoticeBody != null)
 			{
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties thirdTarget = properties;
 				if ((DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties)properties == null)
@@ -537,7 +537,7 @@ namespace GrapeCity.Documents.Core
 				properties = thirdTarget;
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteProperties thirdParent = properties;
 				DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference thirdReference = new DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference();
-				((DocumentFormat.OpenXml.Wordprocessing.FootnoteEndnoteSeparatorReferenceType)thirdReference).Id = (DocumentFormat.OpenXml.IntegerValue)options.Document.e.l.ID;
+				((DocumentFormat.OpenXml.Wordprocessing.FootnoteEndnoteSeparatorReferenceType)thirdReference).Id = (DocumentFormat.OpenXml.IntegerValue)options.Document.EndnoteStore.ContinuationNoticeBody.ID;
 				((DocumentFormat.OpenXml.OpenXmlCompositeElement)thirdParent).AppendChild<DocumentFormat.OpenXml.Wordprocessing.EndnoteSpecialReference>(thirdReference);
 			}
 			return properties;

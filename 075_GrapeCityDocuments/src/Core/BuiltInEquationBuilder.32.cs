@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Core
             anchor.AppendChild(ExportDocProperties(shape));
 
             if (shape.NonVisualGraphicFrameDrawingProperties != null)
-                anchor.AppendChild((DocumentFormat.OpenXml.Drawing.Wordprocessing.NonVisualGraphicFrameDrawingProperties)shape.NonVisualGraphicFrameDrawingProperties.a().b);
+                anchor.AppendChild((DocumentFormat.OpenXml.Drawing.Wordprocessing.NonVisualGraphicFrameDrawingProperties)shape.NonVisualGraphicFrameDrawingProperties.Clone().Element);
 
             anchor.AppendChild(BuildGraphic(shape));
 
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Core
             if (properties.HasHyperlinkOnHover)
                 docProperties.HyperlinkOnHover = ConvertHyperlinkOnHover(properties.HyperlinkOnHover);
             if (properties.Parent != null)
-                docProperties.NonVisualDrawingPropertiesExtensionList = (NonVisualDrawingPropertiesExtensionList)properties.Parent.a().b;
+                docProperties.NonVisualDrawingPropertiesExtensionList = (NonVisualDrawingPropertiesExtensionList)properties.Parent.Clone().Element;
             return docProperties;
         }
 
@@ -308,9 +308,9 @@ namespace GrapeCity.Documents.Core
             if (context.hyperlinkOnAction.Target != null)
                 hyperlinkOnClick.TargetFrame = context.hyperlinkOnAction.Target;
             if (context.hyperlinkOnAction.HasAnyFormatting != null)
-                hyperlinkOnClick.HyperlinkSound = (HyperlinkSound)context.hyperlinkOnAction.HasAnyFormatting.a().b;
+                hyperlinkOnClick.HyperlinkSound = (HyperlinkSound)context.hyperlinkOnAction.HasAnyFormatting.Clone().Element;
             if (context.hyperlinkOnAction.ExtensionList != null)
-                hyperlinkOnClick.HyperlinkExtensionList = (HyperlinkExtensionList)context.hyperlinkOnAction.ExtensionList.a().b;
+                hyperlinkOnClick.HyperlinkExtensionList = (HyperlinkExtensionList)context.hyperlinkOnAction.ExtensionList.Clone().Element;
             return hyperlinkOnClick;
         }
 

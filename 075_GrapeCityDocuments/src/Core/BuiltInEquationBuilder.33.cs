@@ -97,12 +97,12 @@ namespace GrapeCity.Documents.Core
 
             if (action.HasAnyFormatting != null)
             {
-                hover.HyperlinkSound = (DocumentFormat.OpenXml.Drawing.HyperlinkSound)action.HasAnyFormatting.a().b;
+                hover.HyperlinkSound = (DocumentFormat.OpenXml.Drawing.HyperlinkSound)action.HasAnyFormatting.Clone().Element;
             }
 
             if (action.ExtensionList != null)
             {
-                hover.HyperlinkExtensionList = (DocumentFormat.OpenXml.Drawing.HyperlinkExtensionList)action.ExtensionList.a().b;
+                hover.HyperlinkExtensionList = (DocumentFormat.OpenXml.Drawing.HyperlinkExtensionList)action.ExtensionList.Clone().Element;
             }
 
             return hover;
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Core
                         {
                             InnerText = alignment.InnerText,
                         };
-                        shape.Position.Horizontal.Alignment = alignmentValue.Value;
+                        shape.Position.Horizontal.Alignment = (GrapeCity.Documents.Word.ShapeHorizontalRelativeAlignment)(alignmentValue.Value);
                         shape.Position.Horizontal.Type = GrapeCity.Documents.Word.ShapePositionType.Alignment;
                         break;
 
@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Core
                         {
                             InnerText = alignment.InnerText,
                         };
-                        shape.Position.Vertical.Alignment = alignmentValue.Value;
+                        shape.Position.Vertical.Alignment = (GrapeCity.Documents.Word.ShapeVerticalRelativeAlignment)(alignmentValue.Value);
                         shape.Position.Vertical.Type = GrapeCity.Documents.Word.ShapePositionType.Alignment;
                         break;
 

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Core
             if (a == null) return;
 
             if (a.ObjectId != null)
-                b.RelativeTo = a.ObjectId.Value;
+                b.RelativeTo = (GrapeCity.Documents.Word.SizeRelativeHorizontally)(a.ObjectId.Value);
             if (a.PercentageWidth != null)
             {
                 // The percentage is re-parsed from its text as an integer. A value of 0 is treated
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Core
             if (a.RelativeTo == SizeRelativeHorizontally.None)
                 return null;
             var rw = new WP14.RelativeWidth();
-            rw.ObjectId = a.RelativeTo;
+            rw.ObjectId = (DocumentFormat.OpenXml.Office2010.Word.Drawing.SizeRelativeHorizontallyValues)(a.RelativeTo);
             var b= UnitsToThousandths(a.Relative);
             // Invariant culture keeps the number free of locale-specific separators in the XML.
             rw.PercentageWidth = new WP14.PercentageWidth(b.ToString(CultureInfo.InvariantCulture));
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Core
             // don't need the clone. A plain ShapeBase is written back from this clone through the
             // default branch there.
             if (b.GetType() == typeof(ShapeBase))
-                b.Graphic = new PassthroughSetting(a.CloneNode(true));
+                b.Graphic = new AdjustValueCollection(a.CloneNode(true));
             foreach (var item in a.Elements())
             {
                 ReadGraphicElement(item, b);
@@ -262,10 +262,10 @@ namespace GrapeCity.Documents.Core
                     break;
                 case "cNvCnPr":
                     // Connector properties are kept verbatim; they are not mapped onto the model.
-                    b.ConnectorProperties = new PassthroughSetting(a.CloneNode(true));
+                    b.ConnectorProperties = new AdjustValueCollection(a.CloneNode(true));
                     break;
                 case "extLst":
-                    b.OfficeArtExtensionList = new PassthroughSetting(a.CloneNode(true));
+                    b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(true));
                     break;
                 case "style":
                     ApplyShapeStyle(a as DSP.ShapeStyle, b.Style);
@@ -331,7 +331,7 @@ namespace GrapeCity.Documents.Core
                     ApplyNonVisualDrawingProperties(a as WPG.NonVisualDrawingProperties, b);
                     break;
                 case "extLst":
-                    b.OfficeArtExtensionList = new PassthroughSetting(a.CloneNode(true));
+                    b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(true));
                     break;
                 default:
                     ConvertElement(a, b, b.ParentBody);
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Core
                     ApplyWholeFormatting(a as WPC.WholeFormatting, b);
                     break;
                 case "extLst":
-                    b.OfficeArtExtensionList = new PassthroughSetting(a.CloneNode(true));
+                    b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(true));
                     break;
                 case "wgp":
                     // A group inside a canvas becomes a new GroupShape child of the canvas rather
@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Core
             }
             if(a.BlackWhiteMode != null)
             {
-                b.BlackWhiteMode = a.BlackWhiteMode.Value;
+                b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)(a.BlackWhiteMode.Value);
             }
             if(a.Transform2D != null)
             {
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Core
             // Called even when the element is absent, so any null handling happens in the callee.
             ApplyInkShapeProperties(a.WordNonVisualContentPartShapeProperties,b);
             if (a.OfficeArtExtensionList != null)
-                b.OfficeArtExtensionList = new PassthroughSetting(a.OfficeArtExtensionList.CloneNode(true));
+                b.OfficeArtExtensionList = new AdjustValueCollection(a.OfficeArtExtensionList.CloneNode(true));
         }
 
         private DW.ContentPart CreateContentPart(InkShape a)
@@ -423,7 +423,7 @@ namespace GrapeCity.Documents.Core
             DW.ContentPart reall=new DW.ContentPart
             {
                 RelationshipId = ci.ExplicitId,
-                BlackWhiteMode = a.BlackWhiteMode,
+                BlackWhiteMode = (DocumentFormat.OpenXml.Drawing.BlackWhiteModeValues)(a.BlackWhiteMode),
                 Transform2D = CreateTransform<DW.Transform2D>(a),
                 WordNonVisualContentPartShapeProperties = new DW.WordNonVisualContentPartShapeProperties
                 {
@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Core
                 return;
             // The whole element is kept so that children this method does not interpret still
             // survive a round trip. Only xfrm and cNvPr are mapped onto the model below.
-            b.GraphicFrame = new PassthroughSetting(a.CloneNode(true));
+            b.GraphicFrame = new AdjustValueCollection(a.CloneNode(true));
             foreach (var item in a)
             {
                 switch (item.LocalName)

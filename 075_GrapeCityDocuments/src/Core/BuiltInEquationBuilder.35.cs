@@ -99,10 +99,10 @@ namespace GrapeCity.Documents.Core
 				case "extLst":
 					// Extension lists and locks are deep-cloned, so the model never holds nodes of
 					// the source document. They are written back unchanged.
-					b.bi_ = new PassthroughSetting(item.CloneNode(deep: true));
+					b.bi_ = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "spLocks":
-					b.d = new PassthroughSetting(item.CloneNode(deep: true));
+					b.d = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -119,10 +119,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualGroupDrawingShapePropsExtensionList = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualGroupDrawingShapePropsExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "grpSpLocks":
-					b.GroupShapeLocks = new PassthroughSetting(item.CloneNode(deep: true));
+					b.GroupShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -145,10 +145,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.e = new PassthroughSetting(item.CloneNode(deep: true));
+					b.e = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "picLocks":
-					b.c = new PassthroughSetting(item.CloneNode(deep: true));
+					b.c = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -170,10 +170,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualInkContentPartPropertiesExtensionList = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualInkContentPartPropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "cpLocks":
-					b.ContentPartLocks = new PassthroughSetting(item.CloneNode(deep: true));
+					b.ContentPartLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Core
 				ApplyShapeStyle(a as Office2010.Drawing.Pictures.ShapeStyle, b.Style);
 				break;
 			case "extLst":
-				b.d = new PassthroughSetting(a.CloneNode(deep: true));
+				b.d = new AdjustValueCollection(a.CloneNode(deep: true));
 				break;
 			}
 		}
@@ -354,7 +354,7 @@ namespace GrapeCity.Documents.Core
 			case "custGeom":
 				// The custom geometry is kept verbatim in Anchor and written back by
 				// AppendGeometry. A prstGeom met later in the same spPr overrides GeometryType.
-				b.Anchor = new PassthroughSetting(a.CloneNode(deep: true));
+				b.Anchor = new AdjustValueCollection(a.CloneNode(deep: true));
 				b.GeometryType = GeometryType.Custom;
 				break;
 			case "ln":
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Core
 			if (a.LocalName == "extLst")
 			{
 				// An extLst found among fill and effect children is kept verbatim in Transform.
-				b.Transform = new PassthroughSetting(a.CloneNode(deep: true));
+				b.Transform = new AdjustValueCollection(a.CloneNode(deep: true));
 			}
 			else
 			{
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Core
 						// fontRef is stored whole and written back verbatim by CreateShapeStyle.
 						// StyleId is read from a clone, so the source tree is not referenced.
 						OpenXmlElement openXmlElement = fontReference.CloneNode(deep: true);
-						b.FontReference = new PassthroughSetting(openXmlElement);
+						b.FontReference = new AdjustValueCollection(openXmlElement);
 						ApplyFontReferenceColor(openXmlElement, b);
 					}
 					break;
@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Core
 			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.b;
 			if (a.FontReference != null)
 			{
-				val.AppendChild((FontReference)a.FontReference.a().b);
+				val.AppendChild((FontReference)a.FontReference.Clone().Element);
 			}
 			else
 			{
@@ -674,7 +674,7 @@ namespace GrapeCity.Documents.Core
 					OpenXmlElement openXmlElement = ((OpenXmlElement)a.AdjustValueList).CloneNode(deep: true);
 					// The whole avLst is kept verbatim in Position, and CreatePresetGeometry
 					// writes it back from there. AdjustmentValues only mirrors the parsed numbers.
-					b.Position = new PassthroughSetting(openXmlElement);
+					b.Position = new AdjustValueCollection(openXmlElement);
 					ApplyAdjustValues(openXmlElement, b);
 				}
 			}
@@ -782,7 +782,7 @@ namespace GrapeCity.Documents.Core
 					break;
 				case "extLst":
 					// The cNvPr extension list is kept verbatim in Parent.
-					b.Parent = new PassthroughSetting(item.CloneNode(deep: true));
+					b.Parent = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}

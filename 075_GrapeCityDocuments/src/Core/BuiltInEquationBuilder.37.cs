@@ -264,9 +264,9 @@ namespace GrapeCity.Documents.Core
 
 			public static Func<string, int> KeyToIndex2;
 
-			public static Func<KeyValuePair<string, PassthroughSetting>, OpenXmlElement> EntryElement1;
+			public static Func<KeyValuePair<string, AdjustValueCollection>, OpenXmlElement> EntryElement1;
 
-			public static Func<KeyValuePair<string, PassthroughSetting>, OpenXmlElement> EntryElement2;
+			public static Func<KeyValuePair<string, AdjustValueCollection>, OpenXmlElement> EntryElement2;
 
 			public static Action<DocumentNode> ProcessItem1;
 
@@ -384,43 +384,43 @@ namespace GrapeCity.Documents.Core
 			{
 				OpenXmlPart openXmlPart = null;
 				// A part cached by an earlier visit is reused. Its bytes are not fed again.
-				if (item.s != null)
+				if (item.WrittenPart != null)
 				{
-					openXmlPart = (OpenXmlPart)item.s;
+					openXmlPart = (OpenXmlPart)item.WrittenPart;
 				}
-				else if (item.t == null)
+				else if (item.Data == null)
 				{
 					// With no bytes of its own (t is null), the node stands for a part that
 					// already exists in this container under id l. The part found is cached for
 					// later visits.
-					openXmlPart = container.GetPartById(item.l);
-					item.s = openXmlPart;
+					openXmlPart = container.GetPartById(item.Id);
+					item.WrittenPart = openXmlPart;
 				}
 				// Only parts that are not yet written get created here, and their content is the
 				// raw bytes in t.
 				if (openXmlPart == null)
 				{
 					openXmlPart = this.CreatePartForItem(item, container);
-					item.s = openXmlPart;
-					using (MemoryStream stream = new MemoryStream(item.t))
+					item.WrittenPart = openXmlPart;
+					using (MemoryStream stream = new MemoryStream(item.Data))
 					{
 						openXmlPart.FeedData(stream);
 					}
 				}
-				else if (item.t != null)
+				else if (item.Data != null)
 				{
 					// The part was already written under another parent. AddPart relates it to
 					// this container under id l, so one part is shared instead of stored twice.
-					container.AddPart(openXmlPart, item.l);
+					container.AddPart(openXmlPart, item.Id);
 				}
 				// Relationships and children need the part as their container, so they must come
 				// after it is created or looked up.
 				this.WriteRelationships(item, openXmlPart);
-				if (item.p.Count > 0)
+				if (item.Children.Count > 0)
 				{
 					// Child ids resolve against the part just written, not against the outer
 					// container.
-					this.WriteParts(item.p, openXmlPart);
+					this.WriteParts(item.Children, openXmlPart);
 				}
 			}
 		}
@@ -431,12 +431,12 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		private void WriteRelationships(DocumentNode node, OpenXmlPartContainer container)
 		{
-			foreach (var item in node.q)
+			foreach (var item in node.ExternalRelationships)
 			{
 				// The argument order follows the SDK: relationship type, target URI, then id.
 				container.AddExternalRelationship(item.e, item.f, item.d);
 			}
-			foreach (var item2 in node.r)
+			foreach (var item2 in node.HyperlinkRelationships)
 			{
 				// The hyperlink overload takes the URI first, then the external flag, then the id,
 				// so the same field letters appear in a different order here.
@@ -451,351 +451,351 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		private OpenXmlPart CreatePartForItem(DocumentNode node, OpenXmlPartContainer container)
 		{
-			if (node.k == typeof(ExtendedPart))
+			if (node.PartType == typeof(ExtendedPart))
 			{
 				// ExtendedPart has no fixed relationship type, so n supplies it along with the
 				// content type.
-				return container.AddExtendedPart(node.n, node.m, node.l);
+				return container.AddExtendedPart(node.RelationshipType, node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CoreDradeVopertiesPart))
+			if (node.PartType == typeof(CoreFilePropertiesPart))
 			{
-				return container.AddNewPart<CoreDradeVopertiesPart>(node.m, node.l);
+				return container.AddNewPart<CoreFilePropertiesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ExtendedDradeVopertiesPart))
+			if (node.PartType == typeof(ExtendedFilePropertiesPart))
 			{
-				return container.AddNewPart<ExtendedDradeVopertiesPart>(node.m, node.l);
+				return container.AddNewPart<ExtendedFilePropertiesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomFilePropertiesPart))
+			if (node.PartType == typeof(CustomFilePropertiesPart))
 			{
-				return container.AddNewPart<CustomFilePropertiesPart>(node.m, node.l);
+				return container.AddNewPart<CustomFilePropertiesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ThumbnailPart))
+			if (node.PartType == typeof(ThumbnailPart))
 			{
-				return container.AddNewPart<ThumbnailPart>(node.m, node.l);
+				return container.AddNewPart<ThumbnailPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DigitalSignatureOriginPart))
+			if (node.PartType == typeof(DigitalSignatureOriginPart))
 			{
-				return container.AddNewPart<DigitalSignatureOriginPart>(node.m, node.l);
+				return container.AddNewPart<DigitalSignatureOriginPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(XmlSignaturePart))
+			if (node.PartType == typeof(XmlSignaturePart))
 			{
-				return container.AddNewPart<XmlSignaturePart>(node.m, node.l);
+				return container.AddNewPart<XmlSignaturePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(MainDocumentPart))
+			if (node.PartType == typeof(MainDocumentPart))
 			{
-				return container.AddNewPart<MainDocumentPart>(node.m, node.l);
+				return container.AddNewPart<MainDocumentPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomizationPart))
+			if (node.PartType == typeof(CustomizationPart))
 			{
-				return container.AddNewPart<CustomizationPart>(node.m, node.l);
+				return container.AddNewPart<CustomizationPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WordAttachedToolbarsPart))
+			if (node.PartType == typeof(WordAttachedToolbarsPart))
 			{
-				return container.AddNewPart<WordAttachedToolbarsPart>(node.m, node.l);
+				return container.AddNewPart<WordAttachedToolbarsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(AlternativeFormatImportPart))
+			if (node.PartType == typeof(AlternativeFormatImportPart))
 			{
-				return container.AddNewPart<AlternativeFormatImportPart>(node.m, node.l);
+				return container.AddNewPart<AlternativeFormatImportPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WordprocessingCommentsPart))
+			if (node.PartType == typeof(WordprocessingCommentsPart))
 			{
-				return container.AddNewPart<WordprocessingCommentsPart>(node.m, node.l);
+				return container.AddNewPart<WordprocessingCommentsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DocumentSettingsPart))
+			if (node.PartType == typeof(DocumentSettingsPart))
 			{
-				return container.AddNewPart<DocumentSettingsPart>(node.m, node.l);
+				return container.AddNewPart<DocumentSettingsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(EndnotesPart))
+			if (node.PartType == typeof(EndnotesPart))
 			{
-				return container.AddNewPart<EndnotesPart>(node.m, node.l);
+				return container.AddNewPart<EndnotesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(FontTablePart))
+			if (node.PartType == typeof(FontTablePart))
 			{
-				return container.AddNewPart<FontTablePart>(node.m, node.l);
+				return container.AddNewPart<FontTablePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(FooterPart))
+			if (node.PartType == typeof(FooterPart))
 			{
-				return container.AddNewPart<FooterPart>(node.m, node.l);
+				return container.AddNewPart<FooterPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(FootnotesPart))
+			if (node.PartType == typeof(FootnotesPart))
 			{
-				return container.AddNewPart<FootnotesPart>(node.m, node.l);
+				return container.AddNewPart<FootnotesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(GlossaryDocumentPart))
+			if (node.PartType == typeof(GlossaryDocumentPart))
 			{
-				return container.AddNewPart<GlossaryDocumentPart>(node.m, node.l);
+				return container.AddNewPart<GlossaryDocumentPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(HeaderPart))
+			if (node.PartType == typeof(HeaderPart))
 			{
-				return container.AddNewPart<HeaderPart>(node.m, node.l);
+				return container.AddNewPart<HeaderPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(NumberingDefinitionsPart))
+			if (node.PartType == typeof(NumberingDefinitionsPart))
 			{
-				return container.AddNewPart<NumberingDefinitionsPart>(node.m, node.l);
+				return container.AddNewPart<NumberingDefinitionsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WebSettingsPart))
+			if (node.PartType == typeof(WebSettingsPart))
 			{
-				return container.AddNewPart<WebSettingsPart>(node.m, node.l);
+				return container.AddNewPart<WebSettingsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(MailMergeRecipientDataPart))
+			if (node.PartType == typeof(MailMergeRecipientDataPart))
 			{
-				return container.AddNewPart<MailMergeRecipientDataPart>(node.m, node.l);
+				return container.AddNewPart<MailMergeRecipientDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ChartPart))
+			if (node.PartType == typeof(ChartPart))
 			{
-				return container.AddNewPart<ChartPart>(node.m, node.l);
+				return container.AddNewPart<ChartPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ChartDrawingPart))
+			if (node.PartType == typeof(ChartDrawingPart))
 			{
-				return container.AddNewPart<ChartDrawingPart>(node.m, node.l);
+				return container.AddNewPart<ChartDrawingPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DiagramColorsPart))
+			if (node.PartType == typeof(DiagramColorsPart))
 			{
-				return container.AddNewPart<DiagramColorsPart>(node.m, node.l);
+				return container.AddNewPart<DiagramColorsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DiagramDataPart))
+			if (node.PartType == typeof(DiagramDataPart))
 			{
-				return container.AddNewPart<DiagramDataPart>(node.m, node.l);
+				return container.AddNewPart<DiagramDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DiagramLayoutDefinitionPart))
+			if (node.PartType == typeof(DiagramLayoutDefinitionPart))
 			{
-				return container.AddNewPart<DiagramLayoutDefinitionPart>(node.m, node.l);
+				return container.AddNewPart<DiagramLayoutDefinitionPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DiagramStylePart))
+			if (node.PartType == typeof(DiagramStylePart))
 			{
-				return container.AddNewPart<DiagramStylePart>(node.m, node.l);
+				return container.AddNewPart<DiagramStylePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ThemePart))
+			if (node.PartType == typeof(ThemePart))
 			{
-				return container.AddNewPart<ThemePart>(node.m, node.l);
+				return container.AddNewPart<ThemePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ThemeOverridePart))
+			if (node.PartType == typeof(ThemeOverridePart))
 			{
-				return container.AddNewPart<ThemeOverridePart>(node.m, node.l);
+				return container.AddNewPart<ThemeOverridePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(TableStylesPart))
+			if (node.PartType == typeof(TableStylesPart))
 			{
-				return container.AddNewPart<TableStylesPart>(node.m, node.l);
+				return container.AddNewPart<TableStylesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomXmlPart))
+			if (node.PartType == typeof(CustomXmlPart))
 			{
-				return container.AddNewPart<CustomXmlPart>(node.m, node.l);
+				return container.AddNewPart<CustomXmlPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomXmlPropertiesPart))
+			if (node.PartType == typeof(CustomXmlPropertiesPart))
 			{
-				return container.AddNewPart<CustomXmlPropertiesPart>(node.m, node.l);
+				return container.AddNewPart<CustomXmlPropertiesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(EmbeddedControlPersistencePart))
+			if (node.PartType == typeof(EmbeddedControlPersistencePart))
 			{
-				return container.AddNewPart<EmbeddedControlPersistencePart>(node.m, node.l);
+				return container.AddNewPart<EmbeddedControlPersistencePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(EmbeddedObjectPart))
+			if (node.PartType == typeof(EmbeddedObjectPart))
 			{
-				return container.AddNewPart<EmbeddedObjectPart>(node.m, node.l);
+				return container.AddNewPart<EmbeddedObjectPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(EmbeddedPackagePart))
+			if (node.PartType == typeof(EmbeddedPackagePart))
 			{
-				return container.AddNewPart<EmbeddedPackagePart>(node.m, node.l);
+				return container.AddNewPart<EmbeddedPackagePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(FontPart))
+			if (node.PartType == typeof(FontPart))
 			{
-				return container.AddNewPart<FontPart>(node.m, node.l);
+				return container.AddNewPart<FontPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WordprocessingPrinterSettingsPart))
+			if (node.PartType == typeof(WordprocessingPrinterSettingsPart))
 			{
-				return container.AddNewPart<WordprocessingPrinterSettingsPart>(node.m, node.l);
+				return container.AddNewPart<WordprocessingPrinterSettingsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ImagePart))
+			if (node.PartType == typeof(ImagePart))
 			{
-				return container.AddNewPart<ImagePart>(node.m, node.l);
+				return container.AddNewPart<ImagePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(VmlDrawingPart))
+			if (node.PartType == typeof(VmlDrawingPart))
 			{
-				return container.AddNewPart<VmlDrawingPart>(node.m, node.l);
+				return container.AddNewPart<VmlDrawingPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(EmbeddedControlPersistenceBinaryDataPart))
+			if (node.PartType == typeof(EmbeddedControlPersistenceBinaryDataPart))
 			{
-				return container.AddNewPart<EmbeddedControlPersistenceBinaryDataPart>(node.m, node.l);
+				return container.AddNewPart<EmbeddedControlPersistenceBinaryDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(VbaProjectPart))
+			if (node.PartType == typeof(VbaProjectPart))
 			{
-				return container.AddNewPart<VbaProjectPart>(node.m, node.l);
+				return container.AddNewPart<VbaProjectPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(VbaDataPart))
+			if (node.PartType == typeof(VbaDataPart))
 			{
-				return container.AddNewPart<VbaDataPart>(node.m, node.l);
+				return container.AddNewPart<VbaDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(MacroSheetPart))
+			if (node.PartType == typeof(MacroSheetPart))
 			{
-				return container.AddNewPart<MacroSheetPart>(node.m, node.l);
+				return container.AddNewPart<MacroSheetPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(InternationalMacroSheetPart))
+			if (node.PartType == typeof(InternationalMacroSheetPart))
 			{
-				return container.AddNewPart<InternationalMacroSheetPart>(node.m, node.l);
+				return container.AddNewPart<InternationalMacroSheetPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DiagramPersistLayoutPart))
+			if (node.PartType == typeof(DiagramPersistLayoutPart))
 			{
-				return container.AddNewPart<DiagramPersistLayoutPart>(node.m, node.l);
+				return container.AddNewPart<DiagramPersistLayoutPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(RibbonAndBackstageCustomizationsPart))
+			if (node.PartType == typeof(RibbonAndBackstageCustomizationsPart))
 			{
-				return container.AddNewPart<RibbonAndBackstageCustomizationsPart>(node.m, node.l);
+				return container.AddNewPart<RibbonAndBackstageCustomizationsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ControlPropertiesPart))
+			if (node.PartType == typeof(ControlPropertiesPart))
 			{
-				return container.AddNewPart<ControlPropertiesPart>(node.m, node.l);
+				return container.AddNewPart<ControlPropertiesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomDataPropertiesPart))
+			if (node.PartType == typeof(CustomDataPropertiesPart))
 			{
-				return container.AddNewPart<CustomDataPropertiesPart>(node.m, node.l);
+				return container.AddNewPart<CustomDataPropertiesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomDataPart))
+			if (node.PartType == typeof(CustomDataPart))
 			{
-				return container.AddNewPart<CustomDataPart>(node.m, node.l);
+				return container.AddNewPart<CustomDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SlicerCachePart))
+			if (node.PartType == typeof(SlicerCachePart))
 			{
-				return container.AddNewPart<SlicerCachePart>(node.m, node.l);
+				return container.AddNewPart<SlicerCachePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SlicersPart))
+			if (node.PartType == typeof(SlicersPart))
 			{
-				return container.AddNewPart<SlicersPart>(node.m, node.l);
+				return container.AddNewPart<SlicersPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WebExtensionPart))
+			if (node.PartType == typeof(WebExtensionPart))
 			{
-				return container.AddNewPart<WebExtensionPart>(node.m, node.l);
+				return container.AddNewPart<WebExtensionPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WebExTaskpanesPart))
+			if (node.PartType == typeof(WebExTaskpanesPart))
 			{
-				return container.AddNewPart<WebExTaskpanesPart>(node.m, node.l);
+				return container.AddNewPart<WebExTaskpanesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WordprocessingCommentsExPart))
+			if (node.PartType == typeof(WordprocessingCommentsExPart))
 			{
-				return container.AddNewPart<WordprocessingCommentsExPart>(node.m, node.l);
+				return container.AddNewPart<WordprocessingCommentsExPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ChartStylePart))
+			if (node.PartType == typeof(ChartStylePart))
 			{
-				return container.AddNewPart<ChartStylePart>(node.m, node.l);
+				return container.AddNewPart<ChartStylePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(ChartColorStylePart))
+			if (node.PartType == typeof(ChartColorStylePart))
 			{
-				return container.AddNewPart<ChartColorStylePart>(node.m, node.l);
+				return container.AddNewPart<ChartColorStylePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(TimeLinePart))
+			if (node.PartType == typeof(TimeLinePart))
 			{
-				return container.AddNewPart<TimeLinePart>(node.m, node.l);
+				return container.AddNewPart<TimeLinePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(TimeLineCachePart))
+			if (node.PartType == typeof(TimeLineCachePart))
 			{
-				return container.AddNewPart<TimeLineCachePart>(node.m, node.l);
+				return container.AddNewPart<TimeLineCachePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WordprocessingPeoplePart))
+			if (node.PartType == typeof(WordprocessingPeoplePart))
 			{
-				return container.AddNewPart<WordprocessingPeoplePart>(node.m, node.l);
+				return container.AddNewPart<WordprocessingPeoplePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomUIPart))
+			if (node.PartType == typeof(CustomUIPart))
 			{
-				return container.AddNewPart<CustomUIPart>(node.m, node.l);
+				return container.AddNewPart<CustomUIPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(StylesPart))
+			if (node.PartType == typeof(StylesPart))
 			{
-				return container.AddNewPart<StylesPart>(node.m, node.l);
+				return container.AddNewPart<StylesPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(MailMergeRecipientDataPart))
+			if (node.PartType == typeof(MailMergeRecipientDataPart))
 			{
-				return container.AddNewPart<MailMergeRecipientDataPart>(node.m, node.l);
+				return container.AddNewPart<MailMergeRecipientDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SlidePart))
+			if (node.PartType == typeof(SlidePart))
 			{
-				return container.AddNewPart<SlidePart>(node.m, node.l);
+				return container.AddNewPart<SlidePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(LegacyDiagramTextPart))
+			if (node.PartType == typeof(LegacyDiagramTextPart))
 			{
-				return container.AddNewPart<LegacyDiagramTextPart>(node.m, node.l);
+				return container.AddNewPart<LegacyDiagramTextPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(NotesSlidePart))
+			if (node.PartType == typeof(NotesSlidePart))
 			{
-				return container.AddNewPart<NotesSlidePart>(node.m, node.l);
+				return container.AddNewPart<NotesSlidePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(NotesMasterPart))
+			if (node.PartType == typeof(NotesMasterPart))
 			{
-				return container.AddNewPart<NotesMasterPart>(node.m, node.l);
+				return container.AddNewPart<NotesMasterPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(UserDefinedTagsPart))
+			if (node.PartType == typeof(UserDefinedTagsPart))
 			{
-				return container.AddNewPart<UserDefinedTagsPart>(node.m, node.l);
+				return container.AddNewPart<UserDefinedTagsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SlideLayoutPart))
+			if (node.PartType == typeof(SlideLayoutPart))
 			{
-				return container.AddNewPart<SlideLayoutPart>(node.m, node.l);
+				return container.AddNewPart<SlideLayoutPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SlideMasterPart))
+			if (node.PartType == typeof(SlideMasterPart))
 			{
-				return container.AddNewPart<SlideMasterPart>(node.m, node.l);
+				return container.AddNewPart<SlideMasterPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SlideSyncDataPart))
+			if (node.PartType == typeof(SlideSyncDataPart))
 			{
-				return container.AddNewPart<SlideSyncDataPart>(node.m, node.l);
+				return container.AddNewPart<SlideSyncDataPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WorksheetPart))
+			if (node.PartType == typeof(WorksheetPart))
 			{
-				return container.AddNewPart<WorksheetPart>(node.m, node.l);
+				return container.AddNewPart<WorksheetPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(DrawingsPart))
+			if (node.PartType == typeof(DrawingsPart))
 			{
-				return container.AddNewPart<DrawingsPart>(node.m, node.l);
+				return container.AddNewPart<DrawingsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(PivotTablePart))
+			if (node.PartType == typeof(PivotTablePart))
 			{
-				return container.AddNewPart<PivotTablePart>(node.m, node.l);
+				return container.AddNewPart<PivotTablePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(PivotTableCacheDefinitionPart))
+			if (node.PartType == typeof(PivotTableCacheDefinitionPart))
 			{
-				return container.AddNewPart<PivotTableCacheDefinitionPart>(node.m, node.l);
+				return container.AddNewPart<PivotTableCacheDefinitionPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(PivotTableCacheRecordsPart))
+			if (node.PartType == typeof(PivotTableCacheRecordsPart))
 			{
-				return container.AddNewPart<PivotTableCacheRecordsPart>(node.m, node.l);
+				return container.AddNewPart<PivotTableCacheRecordsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(SingleCellTablePart))
+			if (node.PartType == typeof(SingleCellTablePart))
 			{
-				return container.AddNewPart<SingleCellTablePart>(node.m, node.l);
+				return container.AddNewPart<SingleCellTablePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(TableDefinitionPart))
+			if (node.PartType == typeof(TableDefinitionPart))
 			{
-				return container.AddNewPart<TableDefinitionPart>(node.m, node.l);
+				return container.AddNewPart<TableDefinitionPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(QueryTablePart))
+			if (node.PartType == typeof(QueryTablePart))
 			{
-				return container.AddNewPart<QueryTablePart>(node.m, node.l);
+				return container.AddNewPart<QueryTablePart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(CustomPropertyPart))
+			if (node.PartType == typeof(CustomPropertyPart))
 			{
-				return container.AddNewPart<CustomPropertyPart>(node.m, node.l);
+				return container.AddNewPart<CustomPropertyPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WorksheetSortMapPart))
+			if (node.PartType == typeof(WorksheetSortMapPart))
 			{
-				return container.AddNewPart<WorksheetSortMapPart>(node.m, node.l);
+				return container.AddNewPart<WorksheetSortMapPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(StyleDefinitionsPart))
+			if (node.PartType == typeof(StyleDefinitionsPart))
 			{
-				return container.AddNewPart<StyleDefinitionsPart>(node.m, node.l);
+				return container.AddNewPart<StyleDefinitionsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(StylesWithEffectsPart))
+			if (node.PartType == typeof(StylesWithEffectsPart))
 			{
-				return container.AddNewPart<StylesWithEffectsPart>(node.m, node.l);
+				return container.AddNewPart<StylesWithEffectsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(QuickAccessToolbarCustomizationsPart))
+			if (node.PartType == typeof(QuickAccessToolbarCustomizationsPart))
 			{
-				return container.AddNewPart<QuickAccessToolbarCustomizationsPart>(node.m, node.l);
+				return container.AddNewPart<QuickAccessToolbarCustomizationsPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(RibbonExtensibilityPart))
+			if (node.PartType == typeof(RibbonExtensibilityPart))
 			{
-				return container.AddNewPart<RibbonExtensibilityPart>(node.m, node.l);
+				return container.AddNewPart<RibbonExtensibilityPart>(node.ContentType, node.Id);
 			}
-			if (node.k == typeof(WordprocessingCommentsIdsPart))
+			if (node.PartType == typeof(WordprocessingCommentsIdsPart))
 			{
-				return container.AddNewPart<WordprocessingCommentsIdsPart>(node.m, node.l);
+				return container.AddNewPart<WordprocessingCommentsIdsPart>(node.ContentType, node.Id);
 			}
 			// A part class missing from the list fails here, before anything is fed. Add new kinds
 			// above this line.

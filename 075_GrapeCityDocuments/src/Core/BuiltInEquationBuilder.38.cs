@@ -39,41 +39,41 @@ namespace GrapeCity.Documents.Core
         return int.Parse(value, CultureInfo.InvariantCulture);
       }
 
-      internal OpenXmlElement GetFirstElement(KeyValuePair<string, PassthroughSetting> entry)
+      internal OpenXmlElement GetFirstElement(KeyValuePair<string, AdjustValueCollection> entry)
       {
         // A null b passes through as null, but any other non-element type throws
         // InvalidCastException.
-        return (OpenXmlElement)entry.Value.a().b;
+        return (OpenXmlElement)entry.Value.Clone().Element;
       }
 
-      internal OpenXmlElement GetSecondElement(KeyValuePair<string, PassthroughSetting> entry)
+      internal OpenXmlElement GetSecondElement(KeyValuePair<string, AdjustValueCollection> entry)
       {
-        return (OpenXmlElement)entry.Value.a().b;
+        return (OpenXmlElement)entry.Value.Clone().Element;
       }
 
       internal void ClearPartReference(DocumentNode node)
       {
-        node.s = null;
+        node.WrittenPart = null;
       }
 
       internal bool HasNoPartReference(DocumentNode node)
       {
-        return node.s == null;
+        return node.WrittenPart == null;
       }
 
       internal bool HasNoPartLink(DocumentNode node)
       {
-        return node.s == null;
+        return node.WrittenPart == null;
       }
 
       internal bool HasNoLinkTarget(DocumentNode node)
       {
-        return node.l == null;
+        return node.Id == null;
       }
 
       internal void ResetPartReference(DocumentNode node)
       {
-        node.s = null;
+        node.WrittenPart = null;
       }
     }
 
@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Core
       {
         // The cast to object forces reference equality, so only the same part instance matches,
         // never an equal part loaded separately.
-        return node.s == (object)part;
+        return node.WrittenPart == (object)part;
       }
     }
 
@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Core
 
       internal bool Matches(DocumentNode node)
       {
-        return node.s == (object)part;
+        return node.WrittenPart == (object)part;
       }
     }
   }
@@ -348,9 +348,9 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum CursorState
   {
-    Off,
-    On,
-    Auto
+    BeforeRange,
+    InsideRange,
+    OutsideRange
   }
 }
 
@@ -374,9 +374,10 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum BoundaryState
   {
-    None,
-    Bulleted,
-    Numbered
+    Block,
+    Inline,
+    Neutral,
+    b = Block
   }
 }
 
@@ -385,9 +386,16 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum ContentCategory
   {
-    Plain,
-    Header,
-    Footer
+    None,
+    Container,
+    Block,
+    Inline,
+    Atomic,
+    Trimmable,
+    Partial,
+    Cell,
+    Contains,
+    c = Container
   }
 }
 
@@ -589,7 +597,13 @@ namespace GrapeCity.Documents.Core
     Arrow,
     Triangle,
     Diamond,
-    Polygon
+    Polygon,
+    None,
+    Automatic,
+    RGB = Arrow,
+    Custom = Arrow,
+    g = Rectangle,
+    a = Arrow
   }
 }
 
@@ -600,7 +614,10 @@ namespace GrapeCity.Documents.Core
   {
     Default,
     First,
-    Last
+    Last,
+    LuminanceModulation,
+    LuminanceOffset,
+    Saturation
   }
 }
 
@@ -610,7 +627,13 @@ namespace GrapeCity.Documents.Core
   internal enum ThemeDefaults
   {
     Portrait,
-    Landscape
+    Landscape,
+    Default,
+    Direct,
+    Inherit,
+    FillTransparency,
+    a = Direct,
+    b = Inherit
   }
 }
 
@@ -630,7 +653,11 @@ namespace GrapeCity.Documents.Core
     /// <summary>
     /// All sets every defined bit, so it equals 15.
     /// </summary>
-    All = Bold | Italic | Underline | Strike
+    All = Bold | Italic | Underline | Strike,
+    Default = All,
+    Accent1 = All,
+    f = All,
+    h = All
   }
 }
 
@@ -639,8 +666,8 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum MarkKind
   {
-    Top,
-    Bottom
+    Background,
+    Foreground
   }
 }
 
@@ -649,9 +676,10 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum FillKind
   {
-    None,
-    Square,
-    Tight
+    Normal,
+    Background,
+    Empty,
+    Automatic
   }
 }
 

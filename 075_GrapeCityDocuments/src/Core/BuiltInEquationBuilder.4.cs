@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Core
 						{
 							break;
 						}
-						control.Appearance = appearance.Val.Value;
+						control.Appearance = (GrapeCity.Documents.Word.ContentControlAppearance)(appearance.Val.Value);
 					}
 					break;
 				case "color":
@@ -413,7 +413,7 @@ namespace GrapeCity.Documents.Core
 			{
 				properties.AppendChild<DocumentFormat.OpenXml.Office2013.Word.Appearance>(new DocumentFormat.OpenXml.Office2013.Word.Appearance
 				{
-					Val = control.Appearance
+					Val = (DocumentFormat.OpenXml.Office2013.Word.SdtAppearance)(control.Appearance)
 				});
 			}
 			// At most one web-extension element is written. None means neither.

@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Core
             if (cryptoSpinCount == 0 && protection.SpinCount != null)
                 spinCount = Convert.ToInt32(protection.SpinCount.Value);
 
-            if (protection.Edit != null) ctrl.EditProtection.EditMode = protection.Edit.Value;
+            if (protection.Edit != null) ctrl.EditProtection.EditMode = (GrapeCity.Documents.Word.EditProtectionMode)(protection.Edit.Value);
 
             ctrl.EditProtection.LimitFormattingToUnlockedStyles = protection.Formatting?.Value ?? false;
             ctrl.EditProtection.AllowAutoformatToOverrideFormatRestrictions = protection.Formatting?.Value ?? false;
@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Core
             if (protection.EditMode != DocumentProtectionValues.None)
             {
                 hasSettings = true;
-                ctrl.Edit = protection.EditMode;
+                ctrl.Edit = (DocumentFormat.OpenXml.Wordprocessing.DocumentProtectionValues)(protection.EditMode);
             }
 
             ctrl.Enforcement = protection.IsActive;
@@ -343,12 +343,12 @@ namespace GrapeCity.Documents.Core
         {
             // Body images use the body's own relationship map, while numbering images use
             // relationshipIdMap, so ids from the two parts stay apart.
-            CollectPartImages(part, document.Body.ImageDefinitions, document.Body.ImageRelationshipMap, false);
+            CollectPartImages(part, document.Body.NamedItemMap, document.Body.NamedValueMap, false);
         }
 
         private void WriteMainDocumentParts(MainDocumentPart part, GrapeCity.Documents.Word.BrabeVelDocument document)
         {
-            WriteImageParts(part, document.Body.ImageDefinitions);
+            WriteImageParts(part, document.Body.NamedItemMap);
         }
 
         // Copies the images of the Numbering Definitions part into a document

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Core
                         // effect container still comes back on save as an empty alphaMod.
                         if (a1.EffectContainer == null) break;
 
-                        d.EffectContainerData = new PassthroughSetting(a.CloneNode(true));
+                        d.EffectContainerData = new AdjustValueCollection(a.CloneNode(true));
                     }
                     break;
 
@@ -390,8 +390,8 @@ namespace GrapeCity.Documents.Core
                                  // extLst is needed. A deep clone keeps the whole subtree, so the
                                  // extension can be written back without this code knowing its
                                  // schema.
-                                 var extList = b.UnknownExtensions ?? new List<PassthroughSetting>();
-                                 extList.Add(new PassthroughSetting(e.CloneNode(true)));
+                                 var extList = b.UnknownExtensions ?? new List<AdjustValueCollection>();
+                                 extList.Add(new AdjustValueCollection(e.CloneNode(true)));
                                  b.UnknownExtensions = extList;
                                  break;
                         }

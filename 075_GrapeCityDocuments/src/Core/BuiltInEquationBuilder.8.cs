@@ -632,15 +632,15 @@ namespace GrapeCity.Documents.Core
       // Each attribute is independent, and one that is absent leaves the current value in place.
       if (TryGetEnumAttribute<Drawing.CompoundLineValues>(element, "cmpd", out var compoundType))
       {
-        lineFormat.CompoundType = compoundType;
+        lineFormat.CompoundType = (GrapeCity.Documents.Word.CompoundLineType)(compoundType);
       }
       if (TryGetEnumAttribute<Drawing.LineCapValues>(element, "cap", out var capType))
       {
-        lineFormat.CapType = capType;
+        lineFormat.CapType = (GrapeCity.Documents.Word.LineCapType)(capType);
       }
       if (TryGetEnumAttribute<Drawing.PenAlignmentValues>(element, "algn", out var alignment))
       {
-        lineFormat.Alignment = alignment;
+        lineFormat.Alignment = (GrapeCity.Documents.Word.PenAlignment)(alignment);
       }
     }
 
@@ -670,7 +670,7 @@ namespace GrapeCity.Documents.Core
           {
             // The extension list is kept as a deep clone detached from the source tree, so it
             // outlives the document it was read from. A later extLst replaces an earlier one.
-            lineFormat.Color = new PassthroughSetting(element.CloneNode(true));
+            lineFormat.Color = new AdjustValueCollection(element.CloneNode(true));
             break;
           }
         default:

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Core
 						// A missing or unparsable val leaves DashType unchanged.
 						if (!TryGetEnumAttribute(openXmlElement, "val", out lineDashType))
 							break;
-						serverComponentObject.DashType = lineDashType;
+						serverComponentObject.DashType = (GrapeCity.Documents.Word.LineDashType)(lineDashType);
 						break;
 					}
 				// The join type is Miter even without lim; MiterJoinLimit then keeps its current
@@ -109,19 +109,19 @@ namespace GrapeCity.Documents.Core
 				linePropertyType.Width = PointsToEmu(serverComponentObject.Width);
 
 			if (serverComponentObject.HasDirectCompoundType)
-				linePropertyType.CompoundLineType = serverComponentObject.CompoundType;
+				linePropertyType.CompoundLineType = (DocumentFormat.OpenXml.Drawing.CompoundLineValues)(serverComponentObject.CompoundType);
 
 			if (serverComponentObject.HasDirectCapType)
-				linePropertyType.CapType = serverComponentObject.CapType;
+				linePropertyType.CapType = (DocumentFormat.OpenXml.Drawing.LineCapValues)(serverComponentObject.CapType);
 
 			if (serverComponentObject.HasDirectAlignment)
-				linePropertyType.Alignment = serverComponentObject.Alignment;
+				linePropertyType.Alignment = (DocumentFormat.OpenXml.Drawing.PenAlignmentValues)(serverComponentObject.Alignment);
 
 			// Custom dashes are written by the caller as custDash; prstDash and custDash are
 			// alternatives. Without any formatting no prstDash is written.
 			if (serverComponentObject.DashType != LineDashType.Custom && serverComponentObject.HasAnyFormatting)
 			{
-				linePropertyType.AppendChild(new PresetDash { Val = serverComponentObject.DashType });
+				linePropertyType.AppendChild(new PresetDash { Val = (DocumentFormat.OpenXml.Drawing.PresetLineDashValues)(serverComponentObject.DashType) });
 			}
 
 
@@ -154,11 +154,11 @@ namespace GrapeCity.Documents.Core
 			if (endPropertyType == null)
 				return;
 			if (endPropertyType.Type != null)
-				lineEnd.Type = endPropertyType.Type.Value;
+				lineEnd.Type = (GrapeCity.Documents.Word.LineEndType)(endPropertyType.Type.Value);
 			if (endPropertyType.Width != null)
-				lineEnd.Width = endPropertyType.Width.Value;
+				lineEnd.Width = (GrapeCity.Documents.Word.LineEndWidth)(endPropertyType.Width.Value);
 			if (endPropertyType.Length != null)
-				lineEnd.Length = endPropertyType.Length.Value;
+				lineEnd.Length = (GrapeCity.Documents.Word.LineEndLength)(endPropertyType.Length.Value);
 		}
 
 		/// <summary>
@@ -168,11 +168,11 @@ namespace GrapeCity.Documents.Core
 		{
 			var endPropertyType = new T();
 			if (lineEnd.HasDirectType)
-				endPropertyType.Type = lineEnd.Type;
+				endPropertyType.Type = (DocumentFormat.OpenXml.Drawing.LineEndValues)(lineEnd.Type);
 			if (lineEnd.HasDirectWidth)
-				endPropertyType.Width = lineEnd.Width;
+				endPropertyType.Width = (DocumentFormat.OpenXml.Drawing.LineEndWidthValues)(lineEnd.Width);
 			if (lineEnd.HasDirectLength)
-				endPropertyType.Length = lineEnd.Length;
+				endPropertyType.Length = (DocumentFormat.OpenXml.Drawing.LineEndLengthValues)(lineEnd.Length);
 			return endPropertyType;
 		}
 
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Core
 			if (openXmlElement == null) return;
 			// A deep copy of the whole bullet is kept so CreatePictureBulletBase can reproduce it;
 			// later changes to the source element do not reach it.
-			serverComponentObject.SecondaryFormat = new PassthroughSetting(openXmlElement.CloneNode(true));
+			serverComponentObject.SecondaryFormat = new AdjustValueCollection(openXmlElement.CloneNode(true));
 
 			foreach (var element in openXmlElement.Elements())
 			{
@@ -253,7 +253,7 @@ namespace GrapeCity.Documents.Core
 			{
 				// The stored clone is written back as it was, so markup this class does not model
 				// survives; only the image relationship ids are replaced.
-				DW.PictureBulletBase pictureBullet = (DW.PictureBulletBase)serverComponentObject.SecondaryFormat.GetValue().Element;
+				DW.PictureBulletBase pictureBullet = (DW.PictureBulletBase)serverComponentObject.SecondaryFormat.Clone().Element;
 				if (serverComponentObject.ImageData._RelId != null)
 				{
 					var dvImageDatas = pictureBullet.Descendants<DV.ImageData>();

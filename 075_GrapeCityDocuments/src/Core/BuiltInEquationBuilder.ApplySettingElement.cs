@@ -124,12 +124,12 @@ namespace GrapeCity.Documents.Core
                 case "view":
                     var view = stg as View;
                     if (view?.Val != null)
-                        settings.ViewOptions.ViewType = view.Val.Value;
+                        settings.ViewOptions.ViewType = (GrapeCity.Documents.Word.ViewType)(view.Val.Value);
                     break;
                 case "zoom":
                     var zoom = stg as Zoom;
                     if (zoom.Val != null)
-                        settings.ViewOptions.ZoomType = zoom.Val.Value;
+                        settings.ViewOptions.ZoomType = (GrapeCity.Documents.Word.ZoomType)(zoom.Val.Value);
                     // Percent may carry a trailing '%', so "150%" gives 150. Text that does not
                     // parse leaves the zoom unchanged.
                     if (zoom.Percent != null && int.TryParse(zoom.Percent.Value.TrimEnd('%'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int value))
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Core
                 case "characterSpacingControl":
                     var csc = stg as CharacterSpacingControl;
                     if (csc?.Val != null)
-                        settings.EastAsianTypography.JustificationMode = csc.Val.Value;
+                        settings.EastAsianTypography.JustificationMode = (GrapeCity.Documents.Word.JustificationMode)(csc.Val.Value);
                     break;
                 case "noPunctuationKerning":
                     var npk = stg as NoPunctuationKerning;
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Core
                     // A deep clone detaches the stored copy from the source tree, so it can be
                     // written back on save. The dictionary is keyed by local name, so a repeated
                     // unknown element replaces the earlier one.
-                    settings.UnparsedXmlParts[stg.LocalName] = new PassthroughSetting(stg.CloneNode(true));
+                    settings.UnparsedXmlParts[stg.LocalName] = new AdjustValueCollection(stg.CloneNode(true));
                     break;
             }
         }

@@ -98,12 +98,12 @@ namespace GrapeCity.Documents.Core
 					case "calendar":
 						var calendar = (DocumentFormat.OpenXml.Wordprocessing.Calendar)x;
 						if (calendar.Val != null)
-							b.DateCalendar = calendar.Val.Value;
+							b.DateCalendar = (GrapeCity.Documents.Word.CalendarType)(calendar.Val.Value);
 						break;
 					case "storeMappedDataAs":
 						var storeMappedDataAs = (SdtDateMappingType)x;
 						if (storeMappedDataAs.Val != null)
-							b.DateStorageFormat = storeMappedDataAs.Val.Value;
+							b.DateStorageFormat = (GrapeCity.Documents.Word.DateStorageFormat)(storeMappedDataAs.Val.Value);
 						break;
 				}
 			}
@@ -124,9 +124,9 @@ namespace GrapeCity.Documents.Core
 			if (!string.IsNullOrWhiteSpace(a.DateLocale))
 				wr.LanguageId = new LanguageId { Val = a.DateLocale };
 			if (a.HasDateCalendarValue)
-				wr.Calendar = new DocumentFormat.OpenXml.Wordprocessing.Calendar { Val = a.DateCalendar };
+				wr.Calendar = new DocumentFormat.OpenXml.Wordprocessing.Calendar { Val = (DocumentFormat.OpenXml.Wordprocessing.CalendarValues)(a.DateCalendar) };
 			if (a.HasDateStorageValue)
-				wr.SdtDateMappingType = new SdtDateMappingType { Val = a.DateStorageFormat };
+				wr.SdtDateMappingType = new SdtDateMappingType { Val = (DocumentFormat.OpenXml.Wordprocessing.DateFormatValues)(a.DateStorageFormat) };
 			return wr;
 		}
 
@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Core
 				return;
 
 			if (doc.DocumentBackground != null)
-				b.uriRewriter = new PassthroughSetting(doc.DocumentBackground.CloneNode(true));
+				b.ExtensionList = new AdjustValueCollection(doc.DocumentBackground.CloneNode(true));
 			if (doc.Body != null)
 				this.ReadBodyElements(doc.Body, b.Body);
 		}

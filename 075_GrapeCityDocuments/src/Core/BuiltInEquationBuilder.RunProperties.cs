@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Core
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.EmphasisMarkValues> emphasisValue=emphasis.Val;
           if(emphasisValue==null)
           break;
-          font.EmphasisMark=emphasisValue.Value;
+          font.EmphasisMark=(GrapeCity.Documents.Word.EmphasisMark)(emphasisValue.Value);
         break;
         case"sz":
           fontSize=element as DocumentFormat.OpenXml.Wordprocessing.FontSize;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Core
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.TextEffectValues> textEffectValue=textEffect.Val;
           if(textEffectValue==null)
           break;
-          font.Animation=textEffectValue.Value;
+          font.Animation=(GrapeCity.Documents.Word.TextAnimation)(textEffectValue.Value);
         break;
         case"u":
           ApplyUnderline(element as DocumentFormat.OpenXml.Wordprocessing.Underline,font);
@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Core
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.VerticalPositionValues> verticalPositionValue=verticalAlignment.Val;
           if(verticalPositionValue==null)
           break;
-          font.VerticalPosition=verticalPositionValue.Value;
+          font.VerticalPosition=(GrapeCity.Documents.Word.VerticalTextPosition)(verticalPositionValue.Value);
         break;
         case"webHidden":
           webHidden=element as DocumentFormat.OpenXml.Wordprocessing.WebHidden;
@@ -324,25 +324,25 @@ namespace GrapeCity.Documents.Core
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.HighlightColorValues> highlight=this.CopyElement<DocumentFormat.OpenXml.Wordprocessing.Highlight>(element).Val;
           if(highlight==null)
           break;
-          font.HighlightColor=highlight.Value;
+          font.HighlightColor=(GrapeCity.Documents.Word.HighlightColor)(highlight.Value);
         break;
         case"ligatures":
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Office2010.Word.LigaturesValues> ligatures=this.CopyElement<DocumentFormat.OpenXml.Office2010.Word.Ligatures>(element).Val;
           if(ligatures==null)
           break;
-          font.Ligatures=ligatures.Value;
+          font.Ligatures=(GrapeCity.Documents.Word.Ligatures)(ligatures.Value);
         break;
         case"numForm":
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Office2010.Word.NumberFormValues> numberForm=this.CopyElement<DocumentFormat.OpenXml.Office2010.Word.NumberingFormat>(element).Val;
           if(numberForm==null)
           break;
-          font.NumberForm=numberForm.Value;
+          font.NumberForm=(GrapeCity.Documents.Word.NumberForm)(numberForm.Value);
         break;
         case"numSpacing":
           DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Office2010.Word.NumberSpacingValues> numberSpacing=this.CopyElement<DocumentFormat.OpenXml.Office2010.Word.NumberSpacing>(element).Val;
           if(numberSpacing==null)
           break;
-          font.NumberSpacing=numberSpacing.Value;
+          font.NumberSpacing=(GrapeCity.Documents.Word.NumberSpacing)(numberSpacing.Value);
         break;
         case"rtl":
           DocumentFormat.OpenXml.OnOffValue rightToLeft=this.CopyElement<DocumentFormat.OpenXml.Wordprocessing.RightToLeftText>(element).Val;
@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Core
           // no formatting object is passed.
           if(styleName==null||formatting==null)
           break;
-          formatting.Label=styleName.Value;
+          formatting.StyleName=styleName.Value;
         break;
         case"stylisticSets":
           ApplyStylisticSets(this.CopyElement<DocumentFormat.OpenXml.Office2010.Word.StylisticSets>(element),font);
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Core
           }
         break;
         case"rPrChange":
-          font.RunPropertiesChange=new PassthroughSetting(element.CloneNode(true));
+          font.RunPropertiesChange=new AdjustValueCollection(element.CloneNode(true));
         break;
         // Names not handled above go to the shared handler, which leaves the font unchanged for
         // names it does not know.
@@ -408,19 +408,19 @@ namespace GrapeCity.Documents.Core
     private DocumentFormat.OpenXml.Wordprocessing.RunProperties BuildRunProperties(IStyleFormatting formatting)
     {
       DocumentFormat.OpenXml.Wordprocessing.RunProperties properties=null;
-      if(formatting.IsEnabled)
+      if(formatting.HasOwnFont)
       {
         properties=BuildFontRunProperties(formatting.Font);
       }
       // A blank or whitespace-only label is treated as no style.
-      if(!string.IsNullOrWhiteSpace(formatting.Label))
+      if(!string.IsNullOrWhiteSpace(formatting.StyleName))
       {
         // Reuses the font properties when they were built, so the style reference sits beside them
         // in one element.
         properties=properties??new DocumentFormat.OpenXml.Wordprocessing.RunProperties();
         DocumentFormat.OpenXml.Wordprocessing.RunProperties target=properties;
         DocumentFormat.OpenXml.Wordprocessing.RunStyle runStyle=new DocumentFormat.OpenXml.Wordprocessing.RunStyle();
-        runStyle.Val=formatting.Label;
+        runStyle.Val=formatting.StyleName;
         target.RunStyle=runStyle;
       }
       return properties;
@@ -440,28 +440,28 @@ namespace GrapeCity.Documents.Core
       {
         DocumentFormat.OpenXml.Wordprocessing.RunProperties highlightTarget=properties;
         DocumentFormat.OpenXml.Wordprocessing.Highlight highlight=new DocumentFormat.OpenXml.Wordprocessing.Highlight();
-        highlight.Val=font.HasDirectEngrave;
+        highlight.Val=(DocumentFormat.OpenXml.Wordprocessing.HighlightColorValues)(font.HasDirectEngrave);
         highlightTarget.Highlight=highlight;
       }
       if(font.HasDirectLigatures)
       {
         DocumentFormat.OpenXml.Wordprocessing.RunProperties ligaturesTarget=properties;
         DocumentFormat.OpenXml.Office2010.Word.Ligatures ligatures=new DocumentFormat.OpenXml.Office2010.Word.Ligatures();
-        ligatures.Val=font.DirectLigatures;
+        ligatures.Val=(DocumentFormat.OpenXml.Office2010.Word.LigaturesValues)(font.DirectLigatures);
         ligaturesTarget.Ligatures=ligatures;
       }
       if(font.HasDirectNumberForm)
       {
         DocumentFormat.OpenXml.Wordprocessing.RunProperties numberFormTarget=properties;
         DocumentFormat.OpenXml.Office2010.Word.NumberingFormat numberForm=new DocumentFormat.OpenXml.Office2010.Word.NumberingFormat();
-        numberForm.Val=font.HasDirectFitTextWidth;
+        numberForm.Val=(DocumentFormat.OpenXml.Office2010.Word.NumberFormValues)(font.HasDirectFitTextWidth);
         numberFormTarget.NumberingFormat=numberForm;
       }
       if(font.HasAnyFormatting)
       {
         DocumentFormat.OpenXml.Wordprocessing.RunProperties numberSpacingTarget=properties;
         DocumentFormat.OpenXml.Office2010.Word.NumberSpacing numberSpacing=new DocumentFormat.OpenXml.Office2010.Word.NumberSpacing();
-        numberSpacing.Val=font.HasDirectHidden;
+        numberSpacing.Val=(DocumentFormat.OpenXml.Office2010.Word.NumberSpacingValues)(font.HasDirectHidden);
         numberSpacingTarget.NumberSpacing=numberSpacing;
       }
       if(font.HasDirectBidi)

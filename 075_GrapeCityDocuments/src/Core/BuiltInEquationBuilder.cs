@@ -220,11 +220,11 @@ namespace GrapeCity.Documents.Core
       // Cleared here because ReadCommentsExPart, which runs right after this method, looks up
       // comments in it by paragraph id.
       this.commentsById.Clear();
-      document.CommentInfo.CommentsPartId = partId;
-      this.CollectPartImages(part, document.CommentInfo.Images, document.CommentInfo.ImageRelationships, false);
+      document.CommentStore.ID = partId;
+      this.CollectPartImages(part, document.CommentStore.StyleNodeForExtension, document.CommentStore.LatentStyleXmlString, false);
       if (part.Comments != null)
       {
-        Dictionary<long, Comment> dictionary = document.CommentInfo.CommentsById;
+        Dictionary<long, Comment> dictionary = document.CommentStore.Comments;
         foreach (DocumentFormat.OpenXml.Wordprocessing.Comment item in part.Comments)
         {
           long num;
@@ -265,16 +265,16 @@ namespace GrapeCity.Documents.Core
 
     private void WriteCommentsPart(OpenXmlPart parentPart, GrapeCity.Documents.Word.DocumentBase document)
     {
-      if (document.CommentInfo.CommentsById.Count != 0)
+      if (document.CommentStore.Comments.Count != 0)
       {
         // When no id was read for the comments part, the id given to the new part is recorded
         // below, so later saves reuse it.
-        WordprocessingCommentsPart wordprocessingCommentsPart = parentPart.AddNewPart<WordprocessingCommentsPart>(document.CommentInfo.CommentsPartId);
+        WordprocessingCommentsPart wordprocessingCommentsPart = parentPart.AddNewPart<WordprocessingCommentsPart>(document.CommentStore.ID);
         this.currentPart = wordprocessingCommentsPart;
-        this.WriteImageParts(wordprocessingCommentsPart, document.CommentInfo.Images);
-        if (document.CommentInfo.CommentsPartId == null)
+        this.WriteImageParts(wordprocessingCommentsPart, document.CommentStore.StyleNodeForExtension);
+        if (document.CommentStore.ID == null)
         {
-          document.CommentInfo.CommentsPartId = parentPart.GetIdOfPart(wordprocessingCommentsPart);
+          document.CommentStore.ID = parentPart.GetIdOfPart(wordprocessingCommentsPart);
         }
         DocumentFormat.OpenXml.Wordprocessing.Comments comments = wordprocessingCommentsPart.Comments = new DocumentFormat.OpenXml.Wordprocessing.Comments();
         this.AddRootNamespaces(comments);
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Core
 
     private void ReadCommentsExPart(WordprocessingCommentsExPart part, string partId, GrapeCity.Documents.Word.DocumentBase document)
     {
-      document.CommentInfo.CommentsExPartId = partId;
+      document.CommentStore.Author = partId;
       if (part.CommentsEx != null)
       {
         foreach (var openXmlElement in part.CommentsEx)
@@ -356,12 +356,12 @@ namespace GrapeCity.Documents.Core
 
     private void WriteCommentsExPart(OpenXmlPart parentPart, GrapeCity.Documents.Word.DocumentBase document, Comment[] comments)
     {
-      if (document.CommentInfo.CommentsById.Count != 0)
+      if (document.CommentStore.Comments.Count != 0)
       {
-        WordprocessingCommentsExPart wordprocessingCommentsExPart = parentPart.AddNewPart<WordprocessingCommentsExPart>(document.CommentInfo.CommentsExPartId);
-        if (document.CommentInfo.CommentsExPartId == null)
+        WordprocessingCommentsExPart wordprocessingCommentsExPart = parentPart.AddNewPart<WordprocessingCommentsExPart>(document.CommentStore.Author);
+        if (document.CommentStore.Author == null)
         {
-          document.CommentInfo.CommentsExPartId = parentPart.GetIdOfPart(wordprocessingCommentsExPart);
+          document.CommentStore.Author = parentPart.GetIdOfPart(wordprocessingCommentsExPart);
         }
         CommentsEx commentsEx = wordprocessingCommentsExPart.CommentsEx = new CommentsEx();
         this.AddRootNamespaces(commentsEx);
@@ -402,7 +402,7 @@ namespace GrapeCity.Documents.Core
         location = null;
         isNew = true;
       }
-      else if (range.TryResolveInsertLocation(insertLocation, out contentObject, out insertLocation))
+      else if (range.ExtndWhileAt(insertLocation, out contentObject, out insertLocation))
       {
         location = new InsertLocation?(insertLocation);
       }

@@ -17,14 +17,14 @@ namespace GrapeCity.Documents.Core
 		{
 			mappedIndex = 0;
 			// Inside the same document, indices stay the same.
-			if (SourceDocument.WordDocument == other.WordDocument)
+			if (SourceDocument.Document == other.Document)
 			{
 				mappedIndex = index;
 				return true;
 			}
 
-			var effects = SourceDocument.WordDocument.Theme.FormatScheme.Effects[(int)index - 1];
-			var effectsList = other.WordDocument.Theme.FormatScheme.Effects;
+			var effects = SourceDocument.Document.Theme.FormatScheme.Effects[(int)index - 1];
+			var effectsList = other.Document.Theme.FormatScheme.Effects;
 			for (int i = 0, n = effectsList.Count; i != n; i++)
 			{
 				var candidate = effectsList[i];
@@ -41,8 +41,8 @@ namespace GrapeCity.Documents.Core
 
 		protected override uint AddIndex(uint index)
 		{
-			var effectsList = other.WordDocument.Theme.FormatScheme.Effects;
-			var sourceEffects = SourceDocument.WordDocument.Theme.FormatScheme.Effects[(int)index - 1];
+			var effectsList = other.Document.Theme.FormatScheme.Effects;
+			var sourceEffects = SourceDocument.Document.Theme.FormatScheme.Effects[(int)index - 1];
 			// The new entry is appended, so its one-based index is the new count.
 			var effects = effectsList.Add();
 			effects.ClearFormatting();
@@ -61,15 +61,15 @@ namespace GrapeCity.Documents.Core
 		protected override bool TryMapIndex(uint index, out uint mappedIndex)
 		{
 			mappedIndex = 0;
-			if (SourceDocument.WordDocument == other.WordDocument)
+			if (SourceDocument.Document == other.Document)
 			{
 				mappedIndex = index;
 				return true;
 			}
 
 			// Index 0 would read entry -1 and throw; callers pass only nonzero indices here.
-			var col = SourceDocument.WordDocument.Theme.FormatScheme.Fills[(int)index - 1];
-			var presetColorlist = other.WordDocument.Theme.FormatScheme.Fills;
+			var col = SourceDocument.Document.Theme.FormatScheme.Fills[(int)index - 1];
+			var presetColorlist = other.Document.Theme.FormatScheme.Fills;
 			for (int i = 0, n = presetColorlist.Count; i != n; i++)
 			{
 				var colorlist = presetColorlist[i];
@@ -84,8 +84,8 @@ namespace GrapeCity.Documents.Core
 
 		protected override uint AddIndex(uint index)
 		{
-			var fillList = other.WordDocument.Theme.FormatScheme.Fills;
-			var otherColorDef = SourceDocument.WordDocument.Theme.FormatScheme.Fills[(int)index - 1];
+			var fillList = other.Document.Theme.FormatScheme.Fills;
+			var otherColorDef = SourceDocument.Document.Theme.FormatScheme.Fills[(int)index - 1];
 			var fill = fillList.Add();
 			fill.ClearFormatting();
 			CopyEntry(otherColorDef, fill);
@@ -103,15 +103,15 @@ namespace GrapeCity.Documents.Core
 		protected override bool TryMapIndex(uint index, out uint mappedIndex)
 		{
 			mappedIndex = 0;
-			if (SourceDocument.WordDocument == other.WordDocument)
+			if (SourceDocument.Document == other.Document)
 			{
 				mappedIndex = index;
 				return true;
 			}
 			// Background fill indices arrive without the 1000 offset that MapBackgroundFill adds
 			// on the way out.
-			var col = SourceDocument.WordDocument.Theme.FormatScheme.BackgroundFills[(int)index - 1];
-			var presetColorlist = other.WordDocument.Theme.FormatScheme.BackgroundFills;
+			var col = SourceDocument.Document.Theme.FormatScheme.BackgroundFills[(int)index - 1];
+			var presetColorlist = other.Document.Theme.FormatScheme.BackgroundFills;
 			for (int i = 0, n = presetColorlist.Count; i != n; i++)
 			{
 				var colorlist = presetColorlist[i];
@@ -126,8 +126,8 @@ namespace GrapeCity.Documents.Core
 
 		protected override uint AddIndex(uint index)
 		{
-			var fillList = other.WordDocument.Theme.FormatScheme.BackgroundFills;
-			var otherColorDef = SourceDocument.WordDocument.Theme.FormatScheme.BackgroundFills[(int)index - 1];
+			var fillList = other.Document.Theme.FormatScheme.BackgroundFills;
+			var otherColorDef = SourceDocument.Document.Theme.FormatScheme.BackgroundFills[(int)index - 1];
 			var fill = fillList.Add();
 			fill.ClearFormatting();
 			CopyEntry(otherColorDef, fill);
@@ -145,14 +145,14 @@ namespace GrapeCity.Documents.Core
 		protected override bool TryMapIndex(uint index, out uint mappedIndex)
 		{
 			mappedIndex = 0;
-			if (SourceDocument.WordDocument == other.WordDocument)
+			if (SourceDocument.Document == other.Document)
 			{
 				mappedIndex = index;
 				return true;
 			}
 
-			var col = SourceDocument.WordDocument.Theme.FormatScheme.Lines[(int)index - 1];
-			var presetColorlist = other.WordDocument.Theme.FormatScheme.Lines;
+			var col = SourceDocument.Document.Theme.FormatScheme.Lines[(int)index - 1];
+			var presetColorlist = other.Document.Theme.FormatScheme.Lines;
 			for (int i = 0, n = presetColorlist.Count; i != n; i++)
 			{
 				var colorlist = presetColorlist[i];
@@ -167,8 +167,8 @@ namespace GrapeCity.Documents.Core
 
 		protected override uint AddIndex(uint index)
 		{
-			var lineList = other.WordDocument.Theme.FormatScheme.Lines;
-			var otherLinestyle = SourceDocument.WordDocument.Theme.FormatScheme.Lines[(int)index - 1];
+			var lineList = other.Document.Theme.FormatScheme.Lines;
+			var otherLinestyle = SourceDocument.Document.Theme.FormatScheme.Lines[(int)index - 1];
 			var line = lineList.Add();
 			line.ClearFormatting();
 			CopyEntry(otherLinestyle, line);

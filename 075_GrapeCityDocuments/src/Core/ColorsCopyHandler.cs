@@ -59,10 +59,10 @@ namespace GrapeCity.Documents.Core
 		protected static void CopyEntry(FormattingBag bag1, FormattingBag bag2)
 		{
 			bag2.ClearFormatting();
-			bag1.CopyFormattingValues(bag1.Store.Values, bag2.Store.Values);
+			bag1.CopyFormattingValues(bag1.Store.DirectFormatting, bag2.Store.DirectFormatting);
 			// Copied keys still carry the source parent prefix and are renamed to the new entry's
 			// prefix.
-			FillHelper.RenameKeyPrefix(bag2.Store.Values, bag1.ParentKey, bag2.ParentKey);
+			FillHelper.RenameKeyPrefix(bag2.Store.DirectFormatting, bag1.ParentKey, bag2.ParentKey);
 		}
 	}
 

@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Core
                 }
                 if (view.ViewType != ViewValues.None)
                 {
-                    nodes.Add(new W.View() { Val = view.ViewType });
+                    nodes.Add(new W.View() { Val = (DocumentFormat.OpenXml.Wordprocessing.ViewValues)(view.ViewType) });
                 }
                 // One Zoom element carries either or both attributes. Only the attributes that
                 // were set directly are filled in.
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Core
                     Zoom zoomXml = new Zoom();
                     if (view.HasDirectZoomType)
                     {
-                        zoomXml.Val = view.ZoomType;
+                        zoomXml.Val = (DocumentFormat.OpenXml.Wordprocessing.PresetZoomValues)(view.ZoomType);
                     }
                     if (view.HasDirectZoom)
                     {
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Core
                 // when other flags are at their defaults.
                 nodes.Add(new CharacterSpacingControl()
                 {
-                    Val = ea.JustificationMode
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.CharacterSpacingValues)(ea.JustificationMode)
                 });
                 if (!ea.KerningByAlgorithm)
                 {

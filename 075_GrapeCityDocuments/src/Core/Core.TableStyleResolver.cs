@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Core
             {
                 // Base styles are asked with includeConditional false, so conditional entries are
                 // taken only from the style first asked.
-                lstFormatting.AddRange(((IFormattingChain)baseStyle.Table.Resolver).aq(false, includeStyle, type));
+                lstFormatting.AddRange(((IFormattingChain)baseStyle.Table.Resolver).GetInheritedFormattingLayers(false, includeStyle, type));
             }
             return lstFormatting;
         }
@@ -215,7 +215,7 @@ namespace GrapeCity.Documents.Core
             Style baseStyle = ((Style)_tableStyle.Store).BaseStyle;
             // Assumes every base style has a Table; a base style that is not a table style would
             // throw here.
-            if (baseStyle != null && ((IFormattingChain)baseStyle.Table.Resolver).aq(key, defaultValue, out value, out se, ref level, false, includeStyle, type))
+            if (baseStyle != null && ((IFormattingChain)baseStyle.Table.Resolver).TryGetPropertyValue(key, defaultValue, out value, out se, ref level, false, includeStyle, type))
             {
                 return true;
             }
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Core
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
-            return ((IFormattingSource2)this).al(key, defaultValue, out level);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out level);
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Core
             cascaded = 0;
             T value;
             IFormattingSource2 x;
-            if (((IFormattingChain)this).aq(key, defaultValue, out value, out x, ref cascaded, true, true, TableStyleOverride.WholeTable))
+            if (((IFormattingChain)this).TryGetPropertyValue(key, defaultValue, out value, out x, ref cascaded, true, true, TableStyleOverride.WholeTable))
                 return value;
             cascaded = int.MaxValue;
             return defaultValue;
@@ -283,17 +283,17 @@ namespace GrapeCity.Documents.Core
                 var doc = ((IFormattingSource2)this).Document;
                 // When the document does not allow caching, the cache is dropped and the list
                 // rebuilt on every read.
-                if (!doc.o)
+                if (!doc.CacheFormatting)
                 {
                     _formatting = null;
-                    return ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+                    return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
                 }
                 // The list is rebuilt only when the document version changes; edits that do not
                 // bump it return stale data.
-                if (_version != doc.n)
+                if (_version != doc.Version)
                 {
-                    _version = ((IFormattingSource2)this).Document.n;
-                    _formatting = ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+                    _version = ((IFormattingSource2)this).Document.Version;
+                    _formatting = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
                 }
                 return _formatting;
             }
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Core
             int level = 0;
             object value;
             IFormattingSource2 z;
-            if (!((IFormattingChain)this).aq<object>(key, null, out value, out z, ref level, true, true, TableStyleOverride.WholeTable))
+            if (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out value, out z, ref level, true, true, TableStyleOverride.WholeTable))
                 return int.MaxValue;
             return level;
         }
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Core
             int level = 0;
             object value;
             IFormattingSource2 fo;
-            if (!((IFormattingChain)this).aq<object>(key, null, out value, out fo, ref level, true, true, TableStyleOverride.WholeTable))
+            if (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out value, out fo, ref level, true, true, TableStyleOverride.WholeTable))
                 return null;
             return fo;
         }
@@ -372,16 +372,16 @@ namespace GrapeCity.Documents.Core
         {
             var doc = ((IFormattingSource2)this).Document;
             // With caching off a fresh snapshot is built on each call.
-            if (!doc.o)
+            if (!doc.CacheFormatting)
             {
                 return new ConditionalFlags(_firstRow, _lastRow, _firstColumn, _lastColumn, _band1Vertical, _band2Vertical, _band1Horizontal,
                     _band2Horizontal, _northEastCell, _northWestCell, _southEastCell, _southWestCell);
             }
             // This shares _version with FormattingCache, so whichever runs first after a change
             // can make the other keep an old cached value.
-            if (_version != doc.n)
+            if (_version != doc.Version)
             {
-                _version = ((IFormattingSource2)this).Document.n;
+                _version = ((IFormattingSource2)this).Document.Version;
                 _availableConditionals = new ConditionalFlags(_firstRow, _lastRow, _firstColumn, _lastColumn, _band1Vertical, _band2Vertical, _band1Horizontal,
                     _band2Horizontal, _northEastCell, _northWestCell, _southEastCell, _southWestCell);
             }

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Core
       value = bagValue;
       if (!context.HasDirectFormatting(null))
         return false;
-      var bag = context.DFBag;
+      var bag = context.DirectFormatting;
       if (bag.TryGetValue(bagEntryName, out var bagValueObj))
       {
         // The cast throws if the stored object is not a T.

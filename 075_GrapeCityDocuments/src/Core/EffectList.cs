@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Core
         private static FormattingEffect CreateEffect(IFormattingSource2 drawingAttributesCache, string rootKey)
         {
             string key = JoinKeyPath(new string[] { rootKey, "EffectType" });
-            if (!drawingAttributesCache.Values.TryGetValue(key, out var value))
+            if (!drawingAttributesCache.DirectFormatting.TryGetValue(key, out var value))
             {
                 throw new Exception();
             }

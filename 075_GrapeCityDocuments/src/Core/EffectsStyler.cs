@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Core
 		protected override bool IsExcluded(IShapeFormat format)
 		{
 			var styleEffects = SetIntFormat("StyleEffects", format.Style.Effects.NestingLevel);
-			var schemeEffects = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Owner.Theme.FormatScheme).Index);
+			var schemeEffects = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Index);
 			var groupEffects = SetIntFormat("GroupShape", GetOrder());
 			// Non-short-circuit '&' so all three SetIntFormat calls always run.
 			return styleEffects & schemeEffects & groupEffects;
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Core
 					var parentGroupShape = GetGroupShapeEffects();
 					if (parentGroupShape != null)
 					{
-						((IFormattingSource2)parentGroupShape).SetValue(key, value);
+						((IFormattingSource2)parentGroupShape).SetDirectFormatting(key, value);
 						return;
 					}
 				}
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Core
 				// does not override them afterwards.
 				ResetThemeFormats();
 			}
-			((IFormattingSource2)this).Values[key] = value;
+			((IFormattingSource2)this).DirectFormatting[key] = value;
 		}
 		void ResetThemeFormats()
 		{
@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Core
 					var chain = parentGroupShape as IFormattingChain;
 					// Stops at the first group with effects: if it cannot resolve the key, higher
 					// groups are not tried.
-					if (chain != null && chain.TryResolveValue(key, value, out themeValue, out source, ref overrideOrder, true, true, TableStyleOverride.WholeTable))
+					if (chain != null && chain.TryGetPropertyValue(key, value, out themeValue, out source, ref overrideOrder, true, true, TableStyleOverride.WholeTable))
 						return true;
 					break;
 				}
@@ -347,8 +347,8 @@ namespace GrapeCity.Documents.Core
 			Predicate<string> threeDSceneFN = key => key.StartsWith(currentEffects.ThreeDScene.RootKey);
 			Predicate<string> threeDFormatFN = key => key.StartsWith(currentEffects.ThreeDFormat.RootKey);
 			// Copies only 3D scene or 3D format keys, and only the groups the shape has not kept.
-			currentEffects.CopyFormattingValuesWhere(currentEffects.Store.Values, sourceEffects.Store.Values, threedSceneOrFormatFN);
-			FillHelper.RenameKeyPrefix(sourceEffects.Store.Values, currentEffects.ParentKey, sourceEffects.ParentKey);
+			currentEffects.CopyFormattingValuesWhere(currentEffects.Store.DirectFormatting, sourceEffects.Store.DirectFormatting, threedSceneOrFormatFN);
+			FillHelper.RenameKeyPrefix(sourceEffects.Store.DirectFormatting, currentEffects.ParentKey, sourceEffects.ParentKey);
 
 			if (keepThreeDFormat)
 				return;
@@ -429,9 +429,9 @@ namespace GrapeCity.Documents.Core
 			if (currentEffects == null)
 				return;
 
-			currentEffects.CopyFormattingValues(currentEffects.Store.Values, sourceEffects.Store.Values);
+			currentEffects.CopyFormattingValues(currentEffects.Store.DirectFormatting, sourceEffects.Store.DirectFormatting);
 			// Keys are renamed to an empty prefix, turning them relative to the effects root.
-			FillHelper.RenameKeyPrefix(sourceEffects.Store.Values, currentEffects.ParentKey, "");
+			FillHelper.RenameKeyPrefix(sourceEffects.Store.DirectFormatting, currentEffects.ParentKey, "");
 			if (sourceEffects.HasInnerShadow)
 			{
 				// Transformations are cleared first because the theme colour's transformations are
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Core
 		static void UpdateColorsWithPhClr(SolidColor sourceColor, SolidColor currentColor, SolidColor userColor)
 		{
 			userColor.CopyValueTo(userColor, sourceColor);
-			FillHelper.RenameKeyPrefix(sourceColor.Store.Values, userColor.RootKey, sourceColor.RootKey);
+			FillHelper.RenameKeyPrefix(sourceColor.Store.DirectFormatting, userColor.RootKey, sourceColor.RootKey);
 			// Theme transformations are applied on top of the copied placeholder colour.
 			foreach (var t in currentColor.Transformations)
 				sourceColor.Transformations.Modify(t.Kind, t.Value, t.Argument);

@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Core
 
 			var doc = ((FormattingBag)font).Store.Document;
 			// Fonts from the glossary part are kept apart from the main document's fonts.
-			var dic = (doc == doc._rootDocument) ? _wordFontDictionary : _glossaryFontDictionary;
+			var dic = (doc == doc.Document) ? _wordFontDictionary : _glossaryFontDictionary;
 			if (font.HasDirectNameAscii)
 			{
 				this.Add(font.DirectNameAscii, getFontType(font), dic);
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Core
 			var availableFonts = document.Settings.SaveOptions.AvailableFonts;
 
 			// dictionary に登録済みだったフォント情報でベースフォントコレクションから取得できるフォント情報を取得する
-			var dic = (document._rootDocument == document) ? DocumentFontMap : AllFontMap;
+			var dic = (document.Document == document) ? DocumentFontMap : AllFontMap;
 			var usedFonts = GetAvailableFonts(dic, availableFonts);
 
 			//　文書に登録するフォント情報に共通フォント名情報を渡して取得する
@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Core
 			FontBase defaultFormattingFont = document.Styles.DefaultFont;
 			this.RegisterFontUsage(defaultFormattingFont);
 
-			var doc = document._rootDocument;
+			var doc = document.Document;
 			var fontType = FontInfo.GetEmbeddedFontType(defaultFormattingFont);
 			var theme = doc.Theme;
 			var fontScheme = theme.FontScheme;

@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Core
             placeholderColor.b(placeholderColor, target);
             // Placeholder keys are moved under the target's root, then the source's modifiers are
             // added on top.
-            RenameKeyPrefix(target.Store.bx, placeholderColor.ParentKey, target.RootKey);
+            RenameKeyPrefix(target.Store.DirectFormatting, placeholderColor.ParentKey, target.RootKey);
             foreach (var _kvp in source.m)
             {
                 target.m.a(_kvp.a, _kvp.b, _kvp.c);

@@ -55,13 +55,13 @@ namespace GrapeCity.Documents.Core
             }
             ClearCaches();
 
-            ((IFormattingSource2)this).bx[key] = value;
+            ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
         protected override bool IsExcluded(IShapeFormat format)
         {
             bool r1 = SetIntFormat("StyleFill", format.Style.Fill.NestingLevel);
-            bool r2 = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.a.Theme.FormatScheme).g);
+            bool r2 = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).g);
             // The non-short-circuit & makes both formats get set even when the first call returns
             // false.
             return r1 & r2;
@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Core
                     if (gh.Fill.cj_ == ThemeDefaults.a)
                     {
                         if (cont is IFormattingChain chain)
-                            return chain.aq(true, true, TableStyleOverride.WholeTable);
+                            return chain.GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
                         break;
                     }
                     else
@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (gh.Fill.cj_ == ThemeDefaults.a)
                     {
-                        if (cont is IFormattingChain chain && chain.aq(key, defaultValue, out value, out source, ref depth, true, true, TableStyleOverride.WholeTable))
+                        if (cont is IFormattingChain chain && chain.TryGetPropertyValue(key, defaultValue, out value, out source, ref depth, true, true, TableStyleOverride.WholeTable))
                             return true;
                         break;
                     }
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Core
                 }
 
                 if (cont != null)
-                    (cont as IShapeFormatBase).Fill.CopyFormattingValues((cont as IShapeFormatBase).Fill.Store.bx, this.DirectFormats);
+                    (cont as IShapeFormatBase).Fill.CopyFormattingValues((cont as IShapeFormatBase).Fill.Store.DirectFormatting, this.DirectFormats);
             }
 
             this.InheritedFormats.Clear();

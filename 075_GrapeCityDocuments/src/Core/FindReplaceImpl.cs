@@ -626,7 +626,7 @@ namespace GrapeCity.Documents.Core
 		{
 			// Finds the run that contains the insertion point; null means the point is outside any
 			// run.
-			Word.Run currentParent = position.Content.ParentBody.g<Word.Run>(position, position.Next, null, false);
+			Word.Run currentParent = position.Content.ParentBody.subcontent<Word.Run>(position, position.Next, null, false);
 			Word.Run run = null;
 
 			if (currentParent == null)
@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.Core
 		{
 			if (start == null)
 			{
-				var paragraph = sectionBreak.GetRange().r<Word.Paragraph>(sectionBreak.Start, sectionBreak.ParentBody.Start, Word.MarkerType.End);
+				var paragraph = sectionBreak.GetRange().findPreviousContentByDoubleLinkedList<Word.Paragraph>(sectionBreak.Start, sectionBreak.ParentBody.Start, Word.MarkerType.End);
 				start = paragraph.End.Previous;
             }
             sectionBreak.Delete();
@@ -1171,10 +1171,10 @@ namespace GrapeCity.Documents.Core
 				_doc = doc;
 				// Only the lock that set the flag clears it, so nested locks leave the outer
 				// lock's state as it was.
-				_preformattingRetrievalDone = _doc.o;
+				_preformattingRetrievalDone = _doc.CacheFormatting;
 				if (!_preformattingRetrievalDone)
 				{
-					_doc.o = true;
+					_doc.CacheFormatting = true;
 				}
 			}
 
@@ -1182,7 +1182,7 @@ namespace GrapeCity.Documents.Core
 			{
 				if (!_preformattingRetrievalDone)
 				{
-					_doc.o = false;
+					_doc.CacheFormatting = false;
 				}
 			}
 		}

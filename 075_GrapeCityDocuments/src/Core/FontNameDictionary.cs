@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Core
 
         #region IDictionary imp
 
-        public bool IsReadOnly => owner.Document.Owner.IsReadOnly;
+        public bool IsReadOnly => owner.Document.Document.IsReadOnly;
 
         public string this[string key]
         {
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Core
 
                 // Reloads the scheme of the document's owner theme, since cached names depend on
                 // these entries.
-                owner.Document.Owner.Theme.FontScheme.LoadFontNames();
+                owner.Document.Document.Theme.FontScheme.LoadFontNames();
             }
         }
 
@@ -93,14 +93,14 @@ namespace GrapeCity.Documents.Core
             // A duplicate key throws ArgumentException before any reload happens.
             data.Add(key, value);
 
-            owner.Document.Owner.Theme.FontScheme.LoadFontNames();
+            owner.Document.Document.Theme.FontScheme.LoadFontNames();
         }
 
         public void Clear()
         {
             if (IsReadOnly) throw new InReadingModeException();
             data.Clear();
-            owner.Document.Owner.Theme.FontScheme.LoadFontNames();
+            owner.Document.Document.Theme.FontScheme.LoadFontNames();
         }
 
         public bool ContainsKey(string key)
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Core
             bool ret = data.Remove(key);
             // Reloads only when something was actually removed.
             if (ret)
-                owner.Document.Owner.Theme.FontScheme.LoadFontNames();
+                owner.Document.Document.Theme.FontScheme.LoadFontNames();
             return ret;
         }
 
@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Core
             if (string.IsNullOrWhiteSpace(item.Value))
                 throw new ArgumentNullException("Value");
             ((ICollection<KeyValuePair<string, string>>)data).Add(item);
-            owner.Document.Owner.Theme.FontScheme.LoadFontNames();
+            owner.Document.Document.Theme.FontScheme.LoadFontNames();
         }
 
         bool ICollection<KeyValuePair<string, string>>.Contains(KeyValuePair<string, string> item)
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Core
             if (IsReadOnly) throw new InReadingModeException();
             bool ret = ((ICollection<KeyValuePair<string, string>>)data).Remove(item);
             if (ret)
-                owner.Document.Owner.Theme.FontScheme.LoadFontNames();
+                owner.Document.Document.Theme.FontScheme.LoadFontNames();
             return ret;
         }
         #endregion IDictionary imp

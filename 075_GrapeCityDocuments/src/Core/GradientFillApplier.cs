@@ -11,8 +11,8 @@ namespace GrapeCity.Documents.Core
         public static void ApplyGradientFill(FillFormat target, FillFormat source, SolidColor placeholderColor, bool option = false)
         {
             // All source values are copied first, and stop colors are patched afterwards.
-            source.CopyFormattingValues(source.Store.bx, target.Store.bx);
-            FillHelper.RenameKeyPrefix(target.Store.bx, source.GradientFill.ParentKey, target.GradientFill.ParentKey);
+            source.CopyFormattingValues(source.Store.DirectFormatting, target.Store.DirectFormatting);
+            FillHelper.RenameKeyPrefix(target.Store.DirectFormatting, source.GradientFill.ParentKey, target.GradientFill.ParentKey);
             ApplyGradientColors(target, source, placeholderColor);
             FillHelper.NormalizeFill(target);
         }

@@ -59,25 +59,25 @@ namespace GrapeCity.Documents.Core
             }
 
             // special references
-            if (options.Document.d.j != null)
+            if (options.Document.FootnoteStore.Separator != null)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
-                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.d.j.ID });
+                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.FootnoteStore.Separator.ID });
             }
 
-            if (options.Document.d.k != null)
+            if (options.Document.FootnoteStore.ContinuationSeparator != null)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
-                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.d.k.ID });
+                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.FootnoteStore.ContinuationSeparator.ID });
             }
 
-            if (options.Document.d.l != null)
+            if (options.Document.FootnoteStore.ContinuationNotice != null)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
-                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.d.l.ID });
+                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.FootnoteStore.ContinuationNotice.ID });
             }
 
             return fp;
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Core
                     {
                         // The deep clone keeps the stored fallback independent of the source tree
                         // after that tree is discarded.
-                        shape.Fallback = new PassthroughSetting(fallback.CloneNode(true));
+                        shape.Fallback = new AdjustValueCollection(fallback.CloneNode(true));
 
                         // Requires is taken only when a fallback exists, so a shape never has
                         // Requires without Fallback.
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Core
 
             // The stored fallback markup is written back as it was read, except for the text box
             // content replaced below.
-            var mcFallback = mc.AppendChild((DOXml.AlternateContentFallback)shape.Fallback.a().b);
+            var mcFallback = mc.AppendChild((DOXml.AlternateContentFallback)shape.Fallback.Clone().Element);
 
             // The copied fallback still holds the text read from the file, so its first text box
             // content is rebuilt from the current text frame to match edits made in the model.
@@ -494,7 +494,7 @@ namespace GrapeCity.Documents.Core
             {
                 // The non-visual frame properties are written back from the markup stored by
                 // ReadInlineChild, not rebuilt from the model.
-                inline.NonVisualGraphicFrameDrawingProperties = (DrawingLayout.NonVisualGraphicFrameDrawingProperties)(shape.NonVisualGraphicFrameDrawingProperties.a().b);
+                inline.NonVisualGraphicFrameDrawingProperties = (DrawingLayout.NonVisualGraphicFrameDrawingProperties)(shape.NonVisualGraphicFrameDrawingProperties.Clone().Element);
             }
             inline.Graphic = BuildGraphic(shape);
 
@@ -519,7 +519,7 @@ namespace GrapeCity.Documents.Core
                     break;
                 case "cNvGraphicFramePr":
                     // Kept as a deep clone so WriteInline can reproduce it unchanged.
-                    shape.NonVisualGraphicFrameDrawingProperties = new PassthroughSetting(child.CloneNode(true));
+                    shape.NonVisualGraphicFrameDrawingProperties = new AdjustValueCollection(child.CloneNode(true));
                     break;
                 default:
                     break;

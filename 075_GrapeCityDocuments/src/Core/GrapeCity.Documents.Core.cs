@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Core
                 // a name use the same key.
                 default:
                     // keep any element not handled above as raw markup so it is written back unchanged
-                    nzCompat.UnparsedXml[mzElement.LocalName] = new PassthroughSetting(mzElement.CloneNode(true));
+                    nzCompat.UnparsedXml[mzElement.LocalName] = new AdjustValueCollection(mzElement.CloneNode(true));
                     break;
             }
         }

@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Core {
                     // Only references that carry an Id attribute are recorded. The id becomes a
                     // key with a null value, and a repeated id writes the same key again.
                     if (reference != null && reference.Id != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null) {
-                        options.Document.e.i[reference.Id.Value] = null;
+                        options.Document.EndnoteStore.NotesById[reference.Id.Value] = null;
                     }
                     break;
             }
@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Core {
                 case "footnote":
                     DocumentFormat.OpenXml.Wordprocessing.FootnoteSpecialReference reference = element as DocumentFormat.OpenXml.Wordprocessing.FootnoteSpecialReference;
                     if (reference != null && reference.Id != (DocumentFormat.OpenXml.OpenXmlComparableSimpleValue<long>)null) {
-                        options.Document.d.i[reference.Id.Value] = null;
+                        options.Document.FootnoteStore.NotesById[reference.Id.Value] = null;
                     }
                     break;
             }

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Core
           if (context.hyperlink.HasOwnAddress && context.hyperlink.Address != null)
           {
               var address = context.hyperlink.Address;
-              var rewriter = context.hyperlink.Document.a.MalformedUriRewriter;
+              var rewriter = context.hyperlink.Document.Document.MalformedUriRewriter;
               if (rewriter != null && rewriter.OnSaveUri != null && !address.OriginalString.Contains("sales@vendor.example"))
               {
                   address = rewriter.OnSaveUri(context.hyperlink.Address);
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Core
       private BidirectionalOverride ReadBidirectionalOverride(Wp.BidirectionalOverride element, ContentObject parent, Body body, InsertLocation? location = null)
       {
           var bidiOverride = new BidirectionalOverride(body);
-          bidiOverride.Value = element.Val;
+          bidiOverride.Value = (GrapeCity.Documents.Word.BiDirection)(element.Val);
           // The override is placed in its parent before its children are converted into it.
           bidiOverride.Insert(parent, location);
 
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Core
       private Wp.BidirectionalOverride WriteBidirectionalOverride(OpenXmlElement parent, BidirectionalOverride bidiOverride)
       {
           var element = parent.AppendChild(new Wp.BidirectionalOverride());
-          element.Val = bidiOverride.Value;
+          element.Val = (DocumentFormat.OpenXml.Wordprocessing.DirectionValues)(bidiOverride.Value);
           foreach (var child in bidiOverride.Children)
               this.ConvertContent(element, child);
           return element;
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Core
               case "tblPrEx":
                   // Table property exceptions are kept as a deep copy, detached from the source
                   // tree, and written back as they were.
-                  row.Format.k = new PassthroughSetting(element.CloneNode(true));
+                  row.Format.k = new AdjustValueCollection(element.CloneNode(true));
                   break;
               default:
                   this.ConvertElement(element, row, body);
@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Core
           if (Int32.TryParse(element.Id.Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var id) == false)
               return null;
           // A start whose id is already registered is ignored, so the first start for an id wins.
-          if (body.Document.c.k.ContainsKey(id) == true)
+          if (body.Document.CommentStore.Comments.ContainsKey(id) == true)
               return null;
           var comment = new Comment(body, id);
           if (parent != null)
@@ -379,9 +379,9 @@ namespace GrapeCity.Documents.Core
           if (Int32.TryParse(element.Id.Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var id) == false)
               return null;
           Comment comment = null;
-          if (body.Document.c.k.ContainsKey(id) == true)
+          if (body.Document.CommentStore.Comments.ContainsKey(id) == true)
           {
-              comment = body.Document.c.k[id];
+              comment = body.Document.CommentStore.Comments[id];
               // An end arriving after the comment's reference is dropped.
               if (comment.Reference != null)
                   return null;
@@ -423,9 +423,9 @@ namespace GrapeCity.Documents.Core
           if (Int32.TryParse(element.Id.Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var id) == false)
               return null;
           Comment comment = null;
-          if (body.Document.c.k.ContainsKey(id) == true)
+          if (body.Document.CommentStore.Comments.ContainsKey(id) == true)
           {
-              comment = body.Document.c.k[id];
+              comment = body.Document.CommentStore.Comments[id];
               // Each comment takes one reference only. A second reference to the same id is
               // dropped.
               if (comment.Reference != null)

@@ -47,12 +47,12 @@ namespace GrapeCity.Documents.Core
 
 		void IFormattingHandler.CopyFormatting(Run dst)
 		{
-			characterPropertyCopier?.MergeFormatting(((IFormattingSource2)dst).Values);
+			characterPropertyCopier?.MergeFormatting(((IFormattingSource2)dst).DirectFormatting);
 		}
 
 		void IFormattingHandler.CopyFormatting(Paragraph dst)
 		{
-			paragraphPropertyCopier?.MergeFormatting(((IFormattingSource2)dst).Values);
+			paragraphPropertyCopier?.MergeFormatting(((IFormattingSource2)dst).DirectFormatting);
 		}
 
 		string IFormattingHandler.MapStyle(string styleName)

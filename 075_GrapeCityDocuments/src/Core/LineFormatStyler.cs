@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Core
 			// direct ones so the rest of the fill keeps its look.
 			if (!IsDirectOnly() && CurrentLayer == FormatLayer.Direct && HasKey(key))
 				UpdateFillKeys();
-			((IFormattingSource2)this).Values[key] = value;
+			((IFormattingSource2)this).DirectFormatting[key] = value;
 		}
 		void UpdateSolidFillKeys()
 		{
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Core
 		protected override bool IsExcluded(IShapeFormat format)
 		{
 			var styleFill = SetIntFormat("StyleFill", format.Style.Line.NestingLevel);
-			var schemeFill = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Owner.Theme.FormatScheme).Index);
+			var schemeFill = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Index);
 			// Non-short-circuit '&' so both SetIntFormat calls always run and record their values
 			// even when the first returns false.
 			return styleFill & schemeFill;
@@ -251,8 +251,8 @@ namespace GrapeCity.Documents.Core
 		{
 			// Copies theme line entries other than its fill keys, then renames the copied keys
 			// from the theme line's parent prefix to this line's.
-			CopyUnmatchedEntries(sourceLine.Store.Values, themeLine.Store.Values, key => key.StartsWith(themeLine.Fill.RootKey));
-			FillHelper.RenameKeyPrefix(sourceLine.Store.Values, themeLine.ParentKey, sourceLine.ParentKey);
+			CopyUnmatchedEntries(sourceLine.Store.DirectFormatting, themeLine.Store.DirectFormatting, key => key.StartsWith(themeLine.Fill.RootKey));
+			FillHelper.RenameKeyPrefix(sourceLine.Store.DirectFormatting, themeLine.ParentKey, sourceLine.ParentKey);
 		}
 
 		protected void ApplyPatternFill(FillFormat sourceFill, StyleLine currentLine)

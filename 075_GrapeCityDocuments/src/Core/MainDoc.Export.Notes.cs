@@ -25,13 +25,13 @@ namespace GrapeCity.Documents.Core
 
             // Storing relId here lets WriteEndnotes pass the same id to AddNewPart, so the
             // relationship id survives a round trip.
-            document.e.h = relId;
+            document.EndnoteStore.Label = relId;
 
-            CollectPartImages(endnotesPart, document.e.m, document.e.n, false);
+            CollectPartImages(endnotesPart, document.EndnoteStore.NamedParts, document.EndnoteStore.NameValues, false);
 
             if (endnotesPart.Endnotes != null)
             {
-                var endnoteDic = document.e.i;
+                var endnoteDic = document.EndnoteStore.NotesById;
                 foreach (DW.Endnote endnoteXml in endnotesPart.Endnotes)
                 {
                     if (endnoteXml.Id == null)
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Core
                             break;
                         case DW.FootnoteEndnoteValues.Separator:
                             var endSep = new SeparatorNote(document, id, BodyType.EndnoteSeparator);
-                            document.e.j = endSep;
+                            document.EndnoteStore.SeparatorBody = endSep;
                             endSep.IsInitialized = true;
                             // Replacing the dictionary value with the SeparatorNote keeps it out
                             // of the removal pass, which only deletes Endnote instances.
@@ -69,14 +69,14 @@ namespace GrapeCity.Documents.Core
                             break;
                         case DW.FootnoteEndnoteValues.ContinuationSeparator:
                             var conSep = new SeparatorNote(document, id, BodyType.EndnoteContinuationSeparator);
-                            document.e.k = conSep;
+                            document.EndnoteStore.ContinuationSeparatorBody = conSep;
                             conSep.IsInitialized = true;
                             endnoteDic[id] = conSep;
                             ReadBodyElements(endnoteXml, conSep.Body);
                             break;
                         case DW.FootnoteEndnoteValues.ContinuationNotice:
                             var conNot = new SeparatorNote(document, id, BodyType.EndnoteContinuationNotice);
-                            document.e.l = conNot;
+                            document.EndnoteStore.ContinuationNoticeBody = conNot;
                             conNot.IsInitialized = true;
                             endnoteDic[id] = conNot;
                             ReadBodyElements(endnoteXml, conNot.Body);
@@ -107,17 +107,17 @@ namespace GrapeCity.Documents.Core
         private void WriteEndnotes(OpenXmlPart mainDocumentPart, DocumentBase document)
         {
             // With no registered notes, no endnotes part is created at all.
-            if (document.e.i.Count == 0)
+            if (document.EndnoteStore.NotesById.Count == 0)
                 return;
 
             // A null id lets the SDK pick one; the id it picked is stored back below so later
             // writes reuse it.
-            var endnotesPart = mainDocumentPart.AddNewPart<EndnotesPart>(document.e.h);
+            var endnotesPart = mainDocumentPart.AddNewPart<EndnotesPart>(document.EndnoteStore.Label);
             currentPart = endnotesPart;
-            WriteImageParts(endnotesPart, document.e.m);
+            WriteImageParts(endnotesPart, document.EndnoteStore.NamedParts);
 
-            if (document.e.h == null)
-                document.e.h = mainDocumentPart.GetIdOfPart(endnotesPart);
+            if (document.EndnoteStore.Label == null)
+                document.EndnoteStore.Label = mainDocumentPart.GetIdOfPart(endnotesPart);
 
 
             // A new root replaces whatever content the new part had.
@@ -127,9 +127,9 @@ namespace GrapeCity.Documents.Core
 
             // The special entries are written before the normal notes. WriteEndnote skips any that
             // are null.
-            WriteEndnote(endnotesXml, document.e.j, DW.FootnoteEndnoteValues.Separator);
-            WriteEndnote(endnotesXml, document.e.k, DW.FootnoteEndnoteValues.ContinuationSeparator);
-            WriteEndnote(endnotesXml, document.e.l, DW.FootnoteEndnoteValues.ContinuationNotice);
+            WriteEndnote(endnotesXml, document.EndnoteStore.SeparatorBody, DW.FootnoteEndnoteValues.Separator);
+            WriteEndnote(endnotesXml, document.EndnoteStore.ContinuationSeparatorBody, DW.FootnoteEndnoteValues.ContinuationSeparator);
+            WriteEndnote(endnotesXml, document.EndnoteStore.ContinuationNoticeBody, DW.FootnoteEndnoteValues.ContinuationNotice);
 
             // The notes are enumerated from a snapshot, so writing them cannot change the sequence
             // mid-loop.
@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Core
             // Registering the reference by id is what lets ImportEndnotes accept that id later.
             // With a duplicate id, the last reference read replaces the earlier one in the
             // dictionary.
-            result.Document.e.i[result.ID] = result;
+            result.Document.EndnoteStore.NotesById[result.ID] = result;
             return result;
         }
 
@@ -229,13 +229,13 @@ namespace GrapeCity.Documents.Core
             currentPart = footnotesPart;
 
             // Storing relId here lets WriteFootnotes pass the same id to AddNewPart on export.
-            document.d.h = relId;
+            document.FootnoteStore.Tag = relId;
 
-            CollectPartImages(footnotesPart, document.d.m, document.d.n, false);
+            CollectPartImages(footnotesPart, document.FootnoteStore.StyleSets, document.FootnoteStore.Aliases, false);
 
             if (footnotesPart.Footnotes != null)
             {
-                var footnoteDic = document.d.i;
+                var footnoteDic = document.FootnoteStore.NotesById;
                 foreach (DW.Footnote footnoteXml in footnotesPart.Footnotes)
                 {
                     if (footnoteXml.Id == null)
@@ -261,7 +261,7 @@ namespace GrapeCity.Documents.Core
                             break;
                         case DW.FootnoteEndnoteValues.Separator:
                             var footSep = new SeparatorNote(document, id, BodyType.FootnoteSeparator);
-                            document.d.j = footSep;
+                            document.FootnoteStore.Separator = footSep;
                             footSep.IsInitialized = true;
                             // Once swapped in, the SeparatorNote is no longer a Footnote, so the
                             // removal pass leaves it alone.
@@ -270,14 +270,14 @@ namespace GrapeCity.Documents.Core
                             break;
                         case DW.FootnoteEndnoteValues.ContinuationSeparator:
                             var conSep = new SeparatorNote(document, id, BodyType.FootnoteContinuationSeparator);
-                            document.d.k = conSep;
+                            document.FootnoteStore.ContinuationSeparator = conSep;
                             conSep.IsInitialized = true;
                             footnoteDic[id] = conSep;
                             ReadBodyElements(footnoteXml, conSep.Body);
                             break;
                         case DW.FootnoteEndnoteValues.ContinuationNotice:
                             var conNot = new SeparatorNote(document, id, BodyType.FootnoteContinuationNotice);
-                            document.d.l = conNot;
+                            document.FootnoteStore.ContinuationNotice = conNot;
                             conNot.IsInitialized = true;
                             footnoteDic[id] = conNot;
                             ReadBodyElements(footnoteXml, conNot.Body);
@@ -307,16 +307,16 @@ namespace GrapeCity.Documents.Core
         private void WriteFootnotes(OpenXmlPart mainDocumentPart, DocumentBase document)
         {
             // With no registered notes, no footnotes part is created.
-            if (document.d.i.Count == 0)
+            if (document.FootnoteStore.NotesById.Count == 0)
                 return;
 
-            var footnotesPart = mainDocumentPart.AddNewPart<FootnotesPart>(document.d.h);
+            var footnotesPart = mainDocumentPart.AddNewPart<FootnotesPart>(document.FootnoteStore.Tag);
             currentPart = footnotesPart;
-            WriteImageParts(footnotesPart, document.d.m);
+            WriteImageParts(footnotesPart, document.FootnoteStore.StyleSets);
 
             // Stores the generated id when none was imported, so later writes reuse it.
-            if (document.d.h == null)
-                document.d.h = mainDocumentPart.GetIdOfPart(footnotesPart);
+            if (document.FootnoteStore.Tag == null)
+                document.FootnoteStore.Tag = mainDocumentPart.GetIdOfPart(footnotesPart);
 
 
             var footnotesXml = footnotesPart.Footnotes = new DW.Footnotes();
@@ -324,9 +324,9 @@ namespace GrapeCity.Documents.Core
 
 
             // The special entries come before the normal notes; null ones are skipped.
-            WriteFootnote(footnotesXml, document.d.j, DW.FootnoteEndnoteValues.Separator);
-            WriteFootnote(footnotesXml, document.d.k, DW.FootnoteEndnoteValues.ContinuationSeparator);
-            WriteFootnote(footnotesXml, document.d.l, DW.FootnoteEndnoteValues.ContinuationNotice);
+            WriteFootnote(footnotesXml, document.FootnoteStore.Separator, DW.FootnoteEndnoteValues.Separator);
+            WriteFootnote(footnotesXml, document.FootnoteStore.ContinuationSeparator, DW.FootnoteEndnoteValues.ContinuationSeparator);
+            WriteFootnote(footnotesXml, document.FootnoteStore.ContinuationNotice, DW.FootnoteEndnoteValues.ContinuationNotice);
 
             foreach (var footnote in document.AllFootnotes.ToArray())
                 WriteFootnote(footnotesXml, footnote, DW.FootnoteEndnoteValues.Normal);
@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Core
                 result.IsAuto = footnoteReference.CustomMarkFollows.Value == false;
             result.Insert(parent, insertLocationOverride);
             // The last reference read with a given id is the one kept in the dictionary.
-            result.Document.d.i[result.ID] = result;
+            result.Document.FootnoteStore.NotesById[result.ID] = result;
             return result;
         }
 

@@ -18,12 +18,12 @@ namespace GrapeCity.Documents.Core
             Predicate<string> isForeColorKey = _k => _k.StartsWith(source.PatternFill.ForeColor.RootKey);
             Predicate<string> isBackColorKey = _k => _k.StartsWith(source.PatternFill.BackColor.RootKey);
 
-            source.CopyFormattingValuesExcept(source.Store.bx, target.Store.bx,
+            source.CopyFormattingValuesExcept(source.Store.DirectFormatting, target.Store.DirectFormatting,
                 _k => (keepForeColor && isForeColorKey(_k)) || (keepBackColor && isBackColorKey(_k)));
 
             // Copied keys still carry the source's pattern prefix, so they are renamed to the
             // target's pattern prefix.
-            FillHelper.RenameKeyPrefix(target.Store.bx, source.PatternFill.ParentKey, target.PatternFill.ParentKey);
+            FillHelper.RenameKeyPrefix(target.Store.DirectFormatting, source.PatternFill.ParentKey, target.PatternFill.ParentKey);
 
             ApplyPatternColors(target, source, placeholderColor);
 

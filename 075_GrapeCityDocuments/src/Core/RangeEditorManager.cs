@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.Core
             if (startExcludingTarget - end == 1)
                 end += 1;
 
-            return RangeBase.RelativeLocation(start, end, startExcludingTarget, endExcludingTarget);
+            return RangeBase.GetLocationRelationship(start, end, startExcludingTarget, endExcludingTarget);
         }
 
         LocationRelation RelativeLocation(RangeBase range1, RangeBase range2)
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Core
             }
             end2 = m2.Position;
 
-            return RangeBase.RelativeLocation(start, end, start2, end2);
+            return RangeBase.GetLocationRelationship(start, end, start2, end2);
         }
     }
 }

@@ -249,18 +249,18 @@ namespace GrapeCity.Documents.Core
 		private List<Dictionary<string, object>> GetLayers()
 		{
 			var document = (this as IFormattingSource2).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				cachedLayers = null;
-				return (this as IFormattingChain).aq(true, true, TableStyleOverride.WholeTable);
+				return (this as IFormattingChain).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			}
-			if (cachedVersion != document.n)
+			if (cachedVersion != document.Version)
 			{
 				// Update runs before the rebuild so the layers captured reflect the current
 				// source.
 				Update(Shape);
-				cachedVersion = (this as IFormattingSource2).Document.n;
-				cachedLayers = (this as IFormattingChain).aq(true, true, TableStyleOverride.WholeTable);
+				cachedVersion = (this as IFormattingSource2).Document.Version;
+				cachedLayers = (this as IFormattingChain).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			}
 			return cachedLayers;
 		}
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Core
 				if (ThemeFormats.ContainsKey(key))
 				{
 					value=(T)(ThemeFormats[key]);
-					source=(this as IFormattingSource2).Document.a.Theme.FormatScheme;
+					source=(this as IFormattingSource2).Document.Document.Theme.FormatScheme;
 					level+=2;
 					return true;
 				}
@@ -366,18 +366,18 @@ namespace GrapeCity.Documents.Core
 		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int level;
-			return (this as IFormattingSource2).al<T>(key, defaultValue, out level);
+			return (this as IFormattingSource2).GetProperty<T>(key, defaultValue, out level);
 		}
 
 		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int level)
 		{
 			var document = (this as IFormattingSource2).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				level = 0;
 				T resolved;
 				IFormattingSource2 source;
-				if ((this as IFormattingChain).aq<T>(key, defaultValue, out resolved, out source, ref level, true, true, TableStyleOverride.WholeTable))
+				if ((this as IFormattingChain).TryGetPropertyValue<T>(key, defaultValue, out resolved, out source, ref level, true, true, TableStyleOverride.WholeTable))
 				{
 					return resolved;
 				}
@@ -457,12 +457,12 @@ namespace GrapeCity.Documents.Core
 		int IFormattingSource2.GetFormattingLevel(string key)
 		{
 			var document = (this as IFormattingSource2).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				int level = 0;
 				IFormattingSource2 source;
 				object value;
-				return (this as IFormattingChain).aq<object>(key, null, out value, out source, ref level, true, true, TableStyleOverride.WholeTable) ? level : int.MaxValue;
+				return (this as IFormattingChain).TryGetPropertyValue<object>(key, null, out value, out source, ref level, true, true, TableStyleOverride.WholeTable) ? level : int.MaxValue;
 			}
 			var allLayers = GetLayers();
 			// Front-to-back here, returning the first layer index holding the key, consistent with
@@ -481,14 +481,14 @@ namespace GrapeCity.Documents.Core
 		{
 			// Indexes 0 and 1 both belong to the shape; 2 is the theme format scheme; anything
 			// else yields null.
-			switch ((this as IFormattingSource2).ao(key))
+			switch ((this as IFormattingSource2).GetFormattingLevel(key))
 			{
 				case 0:
 					return Shape as IFormattingSource2;
 				case 1:
 					return Shape as IFormattingSource2;
 				case 2:
-					return (this as IFormattingSource2).Document.a.Theme.FormatScheme;
+					return (this as IFormattingSource2).Document.Document.Theme.FormatScheme;
 				default:
 					return null;
 			}

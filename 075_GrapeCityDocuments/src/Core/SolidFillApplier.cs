@@ -19,10 +19,10 @@ namespace GrapeCity.Documents.Core
 
         private static void CopySolidFill(FillFormat f, FillFormat thisFill)
         {
-            thisFill.SolidFill.CopyFormattingValues(thisFill.Store.bx, f.Store.bx);
+            thisFill.SolidFill.CopyFormattingValues(thisFill.Store.DirectFormatting, f.Store.DirectFormatting);
             // Solid keys are moved under the fill root; the copied modifier list is emptied so the
             // color steps can fill it again.
-            FillHelper.RenameKeyPrefix(f.Store.bx, thisFill.SolidFill.ParentKey, f.RootKey);
+            FillHelper.RenameKeyPrefix(f.Store.DirectFormatting, thisFill.SolidFill.ParentKey, f.RootKey);
             f.SolidFill.m.Clear();
 
         }

@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Core
         {
             // The range's common ancestor in the body decides whether run copying fits; paragraph
             // items, tables and table rows are accepted.
-            var oc = start.Text.Document.Model.Body
-                .FindCommonAncestor<ContentObject>(start.Text.Start, end.Text.End, null, false);
+            var oc = start.Text.Document.Document.Body
+                .subcontent<ContentObject>(start.Text.Start, end.Text.End, null, false);
 
             // No common ancestor means the range cannot be copied as runs.
             if (oc == null)

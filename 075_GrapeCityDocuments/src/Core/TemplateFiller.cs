@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Core
             // template, so each repeat stacks at the same insertion point.
             var orgm = this.regionBuilder.PreviousRange != null ? this.regionBuilder.PreviousRange : t.FullRange;
 
-            return t.FullRange.c(orgm, InsertLocation.Before,
+            return t.FullRange.copyTo(orgm, InsertLocation.Before,
                 FormattingCopyStrategy.Copy, matchingCondition, ToggleMode.On);
         }
 

@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Core
 				// A fresh branch starts with the key's own full range; a continuing one grows from
 				// its start to the new key's end.
 				if (!hasSpan)
-					Span = new GrapeCity.Documents.Word.PersistentRange(r.ParentBody, r.Start, r.End);
+					Span = new GrapeCity.Documents.Word.PersistentRange(r.OwnerBody, r.Start, r.End);
 				else
 					Span = extendCurrentBranchRange(newKey);
 
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
 			/// </summary>
 			GrapeCity.Documents.Word.PersistentRange extendCurrentBranchRange(TemplateNode newKey)
 			{
-				return new GrapeCity.Documents.Word.PersistentRange(newKey.FullRange.ParentBody, StartMarker, newKey.FullRange.End);
+				return new GrapeCity.Documents.Word.PersistentRange(newKey.FullRange.OwnerBody, StartMarker, newKey.FullRange.End);
 			}
 
 			/// <summary>

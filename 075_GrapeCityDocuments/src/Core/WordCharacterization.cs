@@ -78,11 +78,11 @@ namespace GrapeCity.Documents.Core {
         }
 
         private void OnContentCopied(Word.ContentObject oldContent, Word.ContentObject newContent, CopyOptions state) {
-            Dispatch(newContent, state.Mode, (kind, handler) => handler.i(kind, oldContent, newContent, state));
+            Dispatch(newContent, state.Mode, (kind, handler) => handler.AfterMove(kind, oldContent, newContent, state));
         }
 
         private void OnContentFormatted(Word.ContentObject content, CopyOptions state) {
-            Dispatch(content, state.Mode, (kind, handler) => handler.i(kind, content, state));
+            Dispatch(content, state.Mode, (kind, handler) => handler.BeforeMove(kind, content, state));
         }
 
         /// <summary>

@@ -115,10 +115,10 @@ namespace GrapeCity.Documents.Core
 			{
 				if (result == null)
 					result = new Shading();
-				result.Val = shading.DirectTexture;
+				result.Val = (DocumentFormat.OpenXml.Wordprocessing.ShadingPatternValues)(shading.DirectTexture);
 			}
 			else if (result != null)
-				result.Val = shading.Texture;
+				result.Val = (DocumentFormat.OpenXml.Wordprocessing.ShadingPatternValues)(shading.Texture);
 
 			return result;
 		}
@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Core
 				return;
 
 			if (underline.Val != null)
-				font.Underline = underline.Val.Value;
+				font.Underline = (GrapeCity.Documents.Word.Underline)(underline.Val.Value);
 
 			if (underline.Color != null)
 			{
@@ -397,7 +397,7 @@ namespace GrapeCity.Documents.Core
 			{
 				if (result == null)
 					result = new Underline();
-				result.Val = font.DirectUnderline;
+				result.Val = (DocumentFormat.OpenXml.Wordprocessing.UnderlineValues)(font.DirectUnderline);
 			}
 
 			if (font.HasDirectUnderlineColor)

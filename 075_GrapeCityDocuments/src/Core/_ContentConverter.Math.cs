@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Core
                         if (rp.HideDegree != null)
                             result.HideDegree = IsOnOffEnabled(rp.HideDegree.Val, true);
                         if (rp.ControlProperties != null)
-                            result.ControlPropertiesSetting = new PassthroughSetting(rp.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(rp.ControlProperties.CloneNode(true));
                         break;
 
                     case "deg":
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Core
                         }
                         if (ap.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new PassthroughSetting(ap.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(ap.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Core
                         }
                         if (bp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new PassthroughSetting(bp.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(bp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -384,7 +384,7 @@ namespace GrapeCity.Documents.Core
                         }
                         if (fp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new PassthroughSetting(fp.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(fp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "num":
@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Core
                         FunctionProperties fp = child as FunctionProperties;
                         if (fp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new PassthroughSetting(fp.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(fp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "fName":
@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Core
                         LimitLowerProperties llp = child as LimitLowerProperties;
                         if (llp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new PassthroughSetting(llp.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(llp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -584,7 +584,7 @@ namespace GrapeCity.Documents.Core
                         LimitUpperProperties lup = child as LimitUpperProperties;
                         if (lup.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new PassthroughSetting(lup.ControlProperties.CloneNode(true));
+                            result.ControlPropertiesSetting = new AdjustValueCollection(lup.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":

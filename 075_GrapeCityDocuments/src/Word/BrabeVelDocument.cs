@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Word
             // The notice keeps the key and origin and is shared by documents created through merge
             // and split.
             _licenseNotice = new WordLicenseNotice(licenseKey, isCreatedFromClientCode);
-            base.RootDocument = this;
+            base.Document = this;
 
             Init(false);
 
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Word
         internal BrabeVelDocument(bool builtIn)
         {
             IsBuilding = true;
-            base.RootDocument = this;
+            base.Document = this;
 
             Theme = new Theme(this);
 
@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Word
         internal BrabeVelDocument(WordLicenseNotice licenseNotice)
         {
             _licenseNotice = licenseNotice;
-            base.RootDocument = this;
+            base.Document = this;
 
             Init(false);
 
@@ -366,10 +366,10 @@ namespace GrapeCity.Documents.Word
             _idCounter = 0;
             _glossaryDocument = null;
             _rangeCopier = null;
-            base.CachedValues.Clear();
-            base.CachedObjects.Clear();
-            base.IdCount = 0;
-            base.ChangeProcessed = false;
+            base.UintIds.Clear();
+            base.UshortIds.Clear();
+            base.Version = 0;
+            base.IsModified = false;
 
             // Each part is copied from the built-in template document, so a new or reloaded
             // document starts from the same defaults.
@@ -380,9 +380,9 @@ namespace GrapeCity.Documents.Word
             ListTemplates.PictureBullets = new PictureBulletCollection(this, BuiltInDocument.ListTemplates.PictureBullets);
             CustomXmlParts = new CustomXmlPartCollection(BuiltInDocument.CustomXmlParts);
 
-            base.Registry = new DocumentRegistry();
-            base.Notes = new DocumentNotes();
-            base.NoteStore = new NoteStore();
+            base.CommentStore = new DocumentRegistry();
+            base.FootnoteStore = new DocumentNotes();
+            base.EndnoteStore = new NoteStore();
             // When loading, fonts start empty and are filled from the file; a new document copies
             // the built-in font list instead.
             Fonts = loadImplicitDocuments ? new FontInfoCollection(this) : new FontInfoCollection(this, BuiltInDocument.Fonts);

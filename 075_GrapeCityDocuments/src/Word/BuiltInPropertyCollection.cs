@@ -439,7 +439,7 @@ namespace GrapeCity.Documents.Word
         DocumentProperty GetValueCore<T>(string name, T defaultValue, string xmlName = default)
         {
             BuiltInPropertyAttribute attr = GetType().GetMember(name)[0].GetCustomAttribute<BuiltInPropertyAttribute>(false);
-            XmlNode node = XmlMapping.FindMappedNode(attr.XPath, attr.Namespaces, attr.StoreId, _doc.typed.CustomXmlParts);
+            XmlNode node = XmlMapping.FindMappedNode(attr.XPath, attr.Namespaces, attr.StoreId, _doc.Document.CustomXmlParts);
             if (node == null)
             {
                 // When the XML node is absent the cached entry is dropped as well, so a property
@@ -591,11 +591,11 @@ namespace GrapeCity.Documents.Word
             // The attribute lookup runs after the collection is updated, so the in-memory value
             // changes even when no XML node exists or can be created.
             BuiltInPropertyAttribute attr = GetType().GetMember(name)[0].GetCustomAttribute<BuiltInPropertyAttribute>(false);
-            XmlNode node = XmlMapping.FindMappedNode(attr.XPath, attr.Namespaces, attr.StoreId, _doc.typed.CustomXmlParts);
+            XmlNode node = XmlMapping.FindMappedNode(attr.XPath, attr.Namespaces, attr.StoreId, _doc.Document.CustomXmlParts);
             // A node is only created for a non-null value; setting null on a missing node leaves
             // the XML untouched.
             if (node == null && value != null)
-                node = XmlMapping.CreateMappedNode(attr.XPath, attr.Namespaces, attr.StoreId, _doc.typed.CustomXmlParts, attr.Condition);
+                node = XmlMapping.CreateMappedNode(attr.XPath, attr.Namespaces, attr.StoreId, _doc.Document.CustomXmlParts, attr.Condition);
             if (node == null)
                 return;
             // A null value removes the mapped element from its parent rather than leaving an empty

@@ -27,13 +27,13 @@ namespace GrapeCity.Documents.Word
 		/// Returns the <see cref="CanvasShape"/> instance that represents the previous canvas relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public CanvasShape Previous => ParentBody.r<CanvasShape>(Start, null, MarkerType.Start);
+		public CanvasShape Previous => ParentBody.findPreviousContentByDoubleLinkedList<CanvasShape>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Returns the <see cref="CanvasShape"/> instance that represents the next canvas relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public CanvasShape Next => ParentBody.s<CanvasShape>(Start, null, MarkerType.Start);
+		public CanvasShape Next => ParentBody.findNextContentByDoubleLinkedList<CanvasShape>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Indicates fill format of the current <see cref="CanvasShape"/> object.
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Word
 
 			ns.Copying = true;
 
-			((IFormattingSource2)this).ai(ns);
+			((IFormattingSource2)this).CopyDirectFormattingTo(ns);
 
 			// A clone copies a fill or line format only if the source already created one, so
 			// formats never touched on the source stay unset on the copy.

@@ -25,13 +25,13 @@ namespace GrapeCity.Documents.Word
 		/// Gets the previous cell.
 		/// </summary>
 		[NavigationAttribute]
-		public Cell Previous => ParentBody.FindPrevious<Cell>(Start, null, MarkerType.End);
+		public Cell Previous => ParentBody.findPreviousContentByDoubleLinkedList<Cell>(Start, null, MarkerType.End);
 
 		/// <summary>
 		/// Gets the next cell.
 		/// </summary>
 		[NavigationAttribute]
-		public Cell Next => ParentBody.FindNext<Cell>(End, null, MarkerType.Start);
+		public Cell Next => ParentBody.findNextContentByDoubleLinkedList<Cell>(End, null, MarkerType.Start);
 
 		internal override ContentObject Split2()
 		{
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Word
 		internal override ContentObject Clone(Body ownerBody)
 		{
 			var cell = new Cell(ownerBody);
-			((IFormattingSource2)this).FCOCopyContentsTo(cell);
+			((IFormattingSource2)this).CopyDirectFormattingTo(cell);
 			return cell;
 		}
 
@@ -548,7 +548,7 @@ namespace GrapeCity.Documents.Word
 			propName = propName.Remove(0, firstPart.Length);
 			propName = propName.Insert(0, secondPart);
 			// The lookup goes through the table's whole-table conditional using the renamed key.
-			return ((IFormattingChain)Table).GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+			return ((IFormattingChain)Table).TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 				false, true, TableStyleOverride.WholeTable);
 		}
 

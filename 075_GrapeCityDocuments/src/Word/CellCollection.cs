@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Word
                 return rangeFactory();
             if (_row != null)
                 return new ContentEnumerator<Cell>(_row);
-            return new RangeContentSource2<Cell>(Range);
+            return new RangeObjectEnumerator<Cell>(Range);
         }
 
         /// <summary>

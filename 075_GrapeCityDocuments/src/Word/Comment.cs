@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Word
             {
                 // Navigation goes by comment references in document order, so it needs a
                 // Reference; a comment without one cannot navigate.
-                return ParentBody.FindPrevious<CommentReference>(Reference.Start)?.Comment;
+                return ParentBody.findPreviousContentByDoubleLinkedList<CommentReference>(Reference.Start)?.Comment;
             }
         }
 
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.FindNext<CommentReference>(Reference.Start)?.Comment;
+                return ParentBody.findNextContentByDoubleLinkedList<CommentReference>(Reference.Start)?.Comment;
             }
         }
 
@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Word
             var lastReplyInThread = _replies.Count == 0 ? this : _replies[_replies.Count - 1];
             // Finds the first content object after the start mark of the last thread item, bounded
             // by its end mark.
-            var lastInLastThread = ParentBody.FindNext<ContentObject>(lastReplyInThread.Start.End, lastReplyInThread.End.Start);
+            var lastInLastThread = ParentBody.findNextContentByDoubleLinkedList<ContentObject>(lastReplyInThread.Start.End, lastReplyInThread.End.Start);
             // The reply covers from that object to the end of the run holding the last item's
             // reference, and is inserted as a whole-range comment.
             using (var pr = new PersistentRange(ParentBody, lastInLastThread.Start, lastReplyInThread.Reference.ParentContent.End))
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal Comment CloneTo(Body toBody, FormattingCopyStrategy copyStrategy)
         {
-            var comment = new Comment(toBody, toBody.Document.DocumentInfo.GenerateCommentID());
+            var comment = new Comment(toBody, toBody.Document.CommentStore.GenerateCommentID());
             comment.Author = Author;
             comment.Date = Date;
             comment.Initials = Initials;
@@ -328,14 +328,14 @@ namespace GrapeCity.Documents.Word
         {
             // Adding or replacing by id; a second comment with the same id replaces the first
             // entry.
-            Document.DocumentInfo.Comments[this.ID] = this;
+            Document.CommentStore.Comments[this.ID] = this;
         }
 
         internal override void ResetState()
         {
-            if (Document.DocumentInfo.Comments.ContainsKey(this.ID))
+            if (Document.CommentStore.Comments.ContainsKey(this.ID))
             {
-                Document.DocumentInfo.Comments.Remove(this.ID);
+                Document.CommentStore.Comments.Remove(this.ID);
             }
         }
 

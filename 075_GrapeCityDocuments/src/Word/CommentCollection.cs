@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Word
 		public Comment GetByID(long id)
         {
             // Throws KeyNotFoundException when the id is not registered in the document.
-            var ret = Range.Document.DocumentInfo.Comments[id];
+            var ret = Range.Document.CommentStore.Comments[id];
             // The registry is document-wide, so the comment is also checked to belong to this
             // collection's range.
             foreach (var comment in this)
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Word
 		public bool Contains(long id)
         {
             // The registry check runs first as a cheap rejection before scanning the range.
-            if (!Range.Document.DocumentInfo.Comments.ContainsKey(id))
+            if (!Range.Document.CommentStore.Comments.ContainsKey(id))
             {
                 return false;
             }
@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Word
                 new CommentInfo(commentBody).Insert(run, InsertLocation.End, false, false);
             }
 
-            var runBefore = Range.GetInsertLocation(location, true);
+            var runBefore = Range.ConvertRangeLocation(location, true);
             // The reference run is placed at the insert location before the range marks are
             // computed, because the end marker depends on it.
             var crRun = Range.Runs.Insert4(new Run(Range.OwnerBody), runBefore);
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Word
 
         internal bool TryRemove(RangeLocation location, out Exception e)
         {
-            var insertLocation = Range.GetInsertLocation(location, true);
+            var insertLocation = Range.ConvertRangeLocation(location, true);
             if (!Range.Runs.DeleteInternal(insertLocation, out e))
             {
                 return false;
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Word
 
         private long GetID()
         {
-            return Range.Document.DocumentInfo.GenerateCommentID();
+            return Range.Document.CommentStore.GenerateCommentID();
         }
     }
 }

@@ -21,14 +21,14 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.FindPrevious<CommentInfo>(Start);
+                return ParentBody.findPreviousContentByDoubleLinkedList<CommentInfo>(Start);
             }
         }
 
         [Navigation]
         public CommentInfo Next
         {
-            get { return ParentBody.FindNext<CommentInfo>(End); }
+            get { return ParentBody.findNextContentByDoubleLinkedList<CommentInfo>(End); }
         }
 
         /// <summary>

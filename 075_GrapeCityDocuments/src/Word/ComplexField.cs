@@ -32,12 +32,12 @@ namespace GrapeCity.Documents.Word
 			get
 			{
 				var type = this.BeginChar;
-				type = ParentBody.previousContent<FieldChar>(type.Start);
+				type = ParentBody.findPreviousContentByDoubleLinkedList<FieldChar>(type.Start);
 				// Separator and end chars also appear as FieldChars, so only a Begin char marks
 				// another field.
 				while (type != null && type.Type != FieldCharType.Begin)
 				{
-					type = ParentBody.previousContent<FieldChar>(type.Start);
+					type = ParentBody.findPreviousContentByDoubleLinkedList<FieldChar>(type.Start);
 				}
 				return type?.Field;
 			}
@@ -54,10 +54,10 @@ namespace GrapeCity.Documents.Word
 				var type = this.BeginChar;
 				// Searches from the end of the begin char, so this field's own begin char is
 				// skipped.
-				type = ParentBody.nextContent<FieldChar>(type.End);
+				type = ParentBody.findNextContentByDoubleLinkedList<FieldChar>(type.End);
 				while (type != null && type.Type != FieldCharType.Begin)
 				{
-					type = ParentBody.nextContent<FieldChar>(type.Start);
+					type = ParentBody.findNextContentByDoubleLinkedList<FieldChar>(type.Start);
 				}
 				return type?.Field;
 			}

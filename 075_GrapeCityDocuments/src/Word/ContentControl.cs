@@ -85,13 +85,13 @@ namespace GrapeCity.Documents.Word
         {
             // Looks only at top-level controls found from Start marks, so a control nested inside
             // this one is not returned.
-            get { return ParentBody.GetPreviousTopLevelInSet<ContentControl>(Start, null, MarkerType.Start); }
+            get { return ParentBody.findPreviousContentByDoubleLinkedList<ContentControl>(Start, null, MarkerType.Start); }
         }
         
         /// <summary>Next ContentControl</summary>
         public ContentControl Next
         {
-            get { return ParentBody.GetNextTopLevelInSet<ContentControl>(Start, null, MarkerType.Start); }
+            get { return ParentBody.findNextContentByDoubleLinkedList<ContentControl>(Start, null, MarkerType.Start); }
         }
 
         /// <summary>Content Control ID</summary>
@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Word
                 // Matches by name among the glossary building blocks of the
                 // ContentControlPlaceholder type. The first match wins if names repeat.
                 if(ControlType != ContentControlType.RepeatingSection && PlaceholderName != null)
-                    return Document.MainDocument.GlossaryDocument.BuildingBlocks.FirstOrDefault(Match);
+                    return Document.Document.GlossaryDocument.BuildingBlocks.FirstOrDefault(Match);
                 return null;
             }
             set
@@ -327,7 +327,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 var style = GetCharacterStyle();
-                return Document.MainDocument.HideLinkedCharacterStyles ? style?.LinkStyle ?? style : style;
+                return Document.Document.HideLinkedCharacterStyles ? style?.LinkStyle ?? style : style;
             }
             set
             {
@@ -818,7 +818,7 @@ namespace GrapeCity.Documents.Word
             var props = GetFormattingLayers();
             // Flags are resolved first. The layer loop below skips flag keys, so the resolved
             // flags are not overwritten by raw layer values.
-            foreach(var flag in ((IFlagFormattable)this).GetFlags(name))
+            foreach(var flag in ((IFlagFormattable)this).GetFlagsWithPrefix(name))
             {
                 comb[flag.Key] = flag.Value;
             }
@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Word
                 var csr = GetCharacterStyle();
                 if(csr != null)
                 {
-                    result.AddRange(((IFormattingChain)csr).GetChain(false, true, tableStyleOverride));
+                    result.AddRange(((IFormattingChain)csr).GetInheritedFormattingLayers(false, true, tableStyleOverride));
                 }
             }
 
@@ -955,7 +955,7 @@ namespace GrapeCity.Documents.Word
             if (first)
             {
                 var csr = GetCharacterStyle();
-                if (csr != null && ((IFormattingChain)csr).TryGetChainValue<T>(name, defaultValue, out val, out comb, ref nesting, false, true, tableStyleOverride))
+                if (csr != null && ((IFormattingChain)csr).TryGetPropertyValue<T>(name, defaultValue, out val, out comb, ref nesting, false, true, tableStyleOverride))
                 {
                     return true;
                 }
@@ -964,7 +964,7 @@ namespace GrapeCity.Documents.Word
             // 5. Document Default properties.
             if (allDocument)
             {
-                if (((IFormattingChain)Document.Styles).TryGetChainValue<T>(name, defaultValue, out val, out comb, ref nesting, false, true, TableStyleOverride.WholeTable))
+                if (((IFormattingChain)Document.Styles).TryGetPropertyValue<T>(name, defaultValue, out val, out comb, ref nesting, false, true, TableStyleOverride.WholeTable))
                 {
                     return true;
                 }
@@ -986,9 +986,9 @@ namespace GrapeCity.Documents.Word
             {
                 // The cache is keyed on the document version. Any edit that bumps the version
                 // forces a rebuild.
-                if(formattingTreeRev != document.DocumentVersion)
+                if(formattingTreeRev != document.Version)
                 {
-                    formattingTreeRev = ((IFormattingSource2)this).Document.DocumentVersion;
+                    formattingTreeRev = ((IFormattingSource2)this).Document.Version;
                     formattingTree = GetPropertiesImpl(true, true, TableStyleOverride.WholeTable);
                 }
                 return formattingTree;
@@ -1060,13 +1060,13 @@ namespace GrapeCity.Documents.Word
 
         private FieldRecord CreateFieldRecord()
         {
-            var defaults = ((IFormattingChain)Document.Styles).GetChain(false, true, TableStyleOverride.WholeTable);
+            var defaults = ((IFormattingChain)Document.Styles).GetInheritedFormattingLayers(false, true, TableStyleOverride.WholeTable);
             var style = GetCharacterStyle();
-            var styleLayers = style == null ? null : ((IFormattingChain)style).GetChain(false, true, TableStyleOverride.WholeTable);
+            var styleLayers = style == null ? null : ((IFormattingChain)style).GetInheritedFormattingLayers(false, true, TableStyleOverride.WholeTable);
             // The record captures direct formatting, style layers and defaults, together with the
             // document version it was built for. GetFieldRecord compares that version to decide
             // when to rebuild.
-            return new FieldRecord(((IFormattingSource2)this).DirectFormatting, styleLayers, null, null, defaults, ((IFormattingSource2)this).Document.DocumentVersion);
+            return new FieldRecord(((IFormattingSource2)this).DirectFormatting, styleLayers, null, null, defaults, ((IFormattingSource2)this).Document.Version);
         }
 
         /// <summary>
@@ -1083,11 +1083,11 @@ namespace GrapeCity.Documents.Word
                 return true;
             }
             int defaultsNesting = int.MaxValue;
-            bool inDefaults = ((IFormattingChain)Document.Styles).TryGetChainValue<T>(name, defaultValue, out T defaultsValue, out comb, ref defaultsNesting, false, true, TableStyleOverride.WholeTable);
+            bool inDefaults = ((IFormattingChain)Document.Styles).TryGetPropertyValue<T>(name, defaultValue, out T defaultsValue, out comb, ref defaultsNesting, false, true, TableStyleOverride.WholeTable);
             var style = GetCharacterStyle();
             int styleNesting = int.MaxValue;
             T styleValue = default(T);
-            bool inStyle = style != null && ((IFormattingChain)style).TryGetChainValue<T>(name, defaultValue, out styleValue, out comb, ref styleNesting, false, true, TableStyleOverride.WholeTable);
+            bool inStyle = style != null && ((IFormattingChain)style).TryGetPropertyValue<T>(name, defaultValue, out styleValue, out comb, ref styleNesting, false, true, TableStyleOverride.WholeTable);
             bool result = false;
             if(inStyle)
                 result ^= (bool)(object)styleValue;
@@ -1095,7 +1095,7 @@ namespace GrapeCity.Documents.Word
                 result |= (bool)(object)defaultsValue;
             val = (T)(object)result;
             // Nesting is taken from GetNesting, not from the two lookups above.
-            nesting = ((IFormattingSource2)this).GetNesting(name);
+            nesting = ((IFormattingSource2)this).GetFormattingLevel(name);
             bool found = inStyle | inDefaults;
             if(!found)
             {
@@ -1116,7 +1116,7 @@ namespace GrapeCity.Documents.Word
             }
             // The record is rebuilt when there is none yet or when the document changed since it
             // was built.
-            if(fieldRecord == null || fieldRecord.Id != document.DocumentVersion)
+            if(fieldRecord == null || fieldRecord.Id != document.Version)
                 fieldRecord = CreateFieldRecord();
             return fieldRecord;
         }
@@ -1236,12 +1236,12 @@ namespace GrapeCity.Documents.Word
                 if(!ReferenceEquals(contentControl.Document, Document))
                 {
                     contentControl._placeholderText = PlaceholderText
-                            .CopyInto(newContainer.Document.MainDocument.GlossaryDocument).Name;
+                            .CopyInto(newContainer.Document.Document.GlossaryDocument).Name;
                 }
                 else
                     contentControl._placeholderText = PlaceholderText.Name;
             }
-            ((IFormattingSource2)this).SaveToStyle(contentControl);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(contentControl);
             return contentControl;
         }
         
@@ -2029,7 +2029,7 @@ namespace GrapeCity.Documents.Word
 
         private bool IsTopLevelRun(Run run)
         {
-            return ReferenceEquals(ParentBody.GetParentContainer<ControlContent>(run, Content, false), Content);
+            return ReferenceEquals(ParentBody.subcontentByDoubleLinkedList<ControlContent>(run, Content, false), Content);
         }
 
         /// <summary>

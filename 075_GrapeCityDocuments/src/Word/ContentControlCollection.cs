@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Word
 			if (bbName == null)
 				return null;
 
-			var glossaryDocument = Range.Document.Part.GlossaryDocument;
+			var glossaryDocument = Range.Document.Document.GlossaryDocument;
 			var buildingBlocks = glossaryDocument.BuildingBlocks;
 			// Both type and name must match; a same-named block of another type is ignored and a
 			// new one is added.

@@ -494,7 +494,7 @@ namespace GrapeCity.Documents.Word
             // the body at top level.
             Marker left = parentContent?.Start ?? ParentBody.Start;
             Marker right = parentContent?.End ?? ParentBody.End;
-            ParentBody.InsertContentObject(this, left, right, location);
+            ParentBody.InsertContent(this, left, right, location);
             // The parent link is set only after the markers are placed, and on a validation
             // failure neither step happens.
             ParentContent = newParettentContent;
@@ -509,17 +509,17 @@ namespace GrapeCity.Documents.Word
             // overload.
             Marker left = parentContent?.Start ?? ParentBody.Start;
             Marker right = parentContent?.End ?? ParentBody.End;
-            ParentBody.InsertContentObject(this, left, right, location);
+            ParentBody.InsertContent(this, left, right, location);
         }
 
         internal virtual bool CanAddAt(Type contentObjectType, InsertLocation location, out Exception ex)
         {
-            return GetRange()._CanAdd(contentObjectType, location, out ex);
+            return GetRange().CheckInsertPositionIsValid(contentObjectType, location, out ex);
         }
 
         internal bool CanAddControlAt(ContentControlType type, InsertLocation location, out Exception ex)
         {
-            return GetRange()._CanAddContentControl(type, location, out ex);
+            return GetRange().CheckInsertPosition(type, location, out ex);
         }
 
         internal virtual void OnDetached()
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Word
                 mngr.InsertBefore(anchor, at, false);
             else
                 mngr.InsertAfter(anchor, at, false);
-            at.Content.ParentContent = at.Content.ParentBody.GetParentContentOrDefault<ContentObject>(at.Content, null, false);
+            at.Content.ParentContent = at.Content.ParentBody.subcontentByDoubleLinkedList<ContentObject>(at.Content, null, false);
             anchor.MoveAllRangesTo(at);
         }
 

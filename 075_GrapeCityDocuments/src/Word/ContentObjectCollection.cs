@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Word
             }
             else
             {
-                return new RangeContentSource2<T>(Range);
+                return new RangeObjectEnumerator<T>(Range);
             }
         }
 
@@ -222,7 +222,7 @@ namespace GrapeCity.Documents.Word
         {
             // The innermost object enclosing the gap between left and right is what the content
             // will be nested under.
-            ContentObject owner = range.GetAncestorContentObjectOrDefault<ContentObject>(left, right, null, false);
+            ContentObject owner = range.subcontent<ContentObject>(left, right, null, false);
             if (validateParent && !content.ValidateChild(owner, true, out var ex))
             {
                 throw ex;
@@ -248,23 +248,23 @@ namespace GrapeCity.Documents.Word
             {
                 // For a row inside a section, the search for an enclosing row is bounded by that
                 // section.
-                pContent = (ContentObject)range.GetAncestorContentObjectOrDefault<T>(left, right, owner, false);
+                pContent = (ContentObject)range.subcontent<T>(left, right, owner, false);
             }
             else if (contentType == ContentKind.Cell2 && ownerType  == ContentKind.Row)
             {
                 // For a cell inside a row, the search is bounded by the row's parent.
-                pContent = (ContentObject)range.GetAncestorContentObjectOrDefault<T>(left, right, owner.ParentContent, false);
+                pContent = (ContentObject)range.subcontent<T>(left, right, owner.ParentContent, false);
             }
             else
             {
-                pContent = (ContentObject)range.GetAncestorContentObjectOrDefault<T>(left, right, null, true);
+                pContent = (ContentObject)range.subcontent<T>(left, right, null, true);
             }
 
             if (pContent != null)
             {
                 // Splitting pContent at the gap returns the new second part; getting pContent
                 // itself back means no split happened.
-                ContentObject cacheParentContent = range.UnsplitContentObject(pContent, left, right);
+                ContentObject cacheParentContent = range.splitRightInt(pContent, left, right);
                 if (cacheParentContent == pContent)
                 {
                     pContent = null;
@@ -278,17 +278,17 @@ namespace GrapeCity.Documents.Word
                 }
             }
 
-            range.InsertContentObject(content, left, right, InsertLocation.Start);
+            range.InsertContent(content, left, right, InsertLocation.Start);
             // A split parent's own parent becomes the new content's parent, since the content now
             // sits beside the two halves.
             content.ParentContent = pContent != null ? pContent.ParentContent
-                    : range.GetParentContentOrDefault<ContentObject>(content, null, false);
+                    : range.subcontentByDoubleLinkedList<ContentObject>(content, null, false);
             return content;
         }
 
         internal static bool TryInsertMarkers(T content, Marker left, Marker right, RangeBase range, out Exception ex, bool checkParent = true)
         {
-            ContentObject owner = range.GetAncestorContentObjectOrDefault<ContentObject>(left, right, null, false);
+            ContentObject owner = range.subcontent<ContentObject>(left, right, null, false);
             if (checkParent && !content.ValidateChild(owner, true, out ex))
             {
                 return false;
@@ -313,20 +313,20 @@ namespace GrapeCity.Documents.Word
             }
             else if (contentType == ContentKind.Row && ownerType  == ContentKind.Section2)
             {
-                pContent = (ContentObject)range.GetAncestorContentObjectOrDefault<T>(left, right, owner, false);
+                pContent = (ContentObject)range.subcontent<T>(left, right, owner, false);
             }
             else if (contentType == ContentKind.Cell2 && ownerType  == ContentKind.Row)
             {
-                pContent = (ContentObject)range.GetAncestorContentObjectOrDefault<T>(left, right, owner.ParentContent, false);
+                pContent = (ContentObject)range.subcontent<T>(left, right, owner.ParentContent, false);
             }
             else
             {
-                pContent = (ContentObject)range.GetAncestorContentObjectOrDefault<T>(left, right, null, true);
+                pContent = (ContentObject)range.subcontent<T>(left, right, null, true);
             }
 
             if (pContent != null)
             {
-                if (!range.CanUnsplitContentObject(pContent, left, right, out var removability, out ex))
+                if (!range.tryTrimContent(pContent, left, right, out var removability, out ex))
                 {
                     return false;
                 }

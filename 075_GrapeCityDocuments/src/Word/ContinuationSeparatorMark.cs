@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Word
             {
                 // Searches the parent body backward from this mark's start for the nearest mark of
                 // the same type.
-                return ParentBody.r<ContinuationSeparatorMark>(this.Start, null, default(MarkerType?));
+                return ParentBody.findPreviousContentByDoubleLinkedList<ContinuationSeparatorMark>(this.Start, null, default(MarkerType?));
             }
         }
 
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 // Searches the parent body forward from this mark's end.
-                return ParentBody.s<ContinuationSeparatorMark>(this.End, null, default(MarkerType?));
+                return ParentBody.findNextContentByDoubleLinkedList<ContinuationSeparatorMark>(this.End, null, default(MarkerType?));
             }
         }
 

@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Word
             {
                 startObject = range.Start.Content;
                 endObject = range.End.Content;
-                commonObject = range.g<ContentObject>(range.Start, range.End, null, false);
+                commonObject = range.subcontent<ContentObject>(range.Start, range.End, null, false);
                 startChain = CopyService.BuildAncestorChain(range.Start.Content, commonObject);
                 endChain = CopyService.BuildAncestorChain(range.End.Content, commonObject);
             }
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Word
             ContentObject contentObject;
             if (reuseStructure && source.BoundaryKind == BoundaryState.b)
             {
-                contentObject = target.g<ContentObject>(target.Start, target.End, null, false);
+                contentObject = target.subcontent<ContentObject>(target.Start, target.End, null, false);
                 if (contentObject == null)
                 {
                     throw new InvalidOperationException();
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Word
                     if (!target.Headers.d.Keys.Contains(current))
                     {
                         HeaderFooter headerFooter = source.Headers[current];
-                        HeaderFooter headerFooter2 = target.Headers.a(new HeaderFooter.HeaderFooterStory(target.Document.a, true, null), current);
+                        HeaderFooter headerFooter2 = target.Headers.a(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current);
                         CopyService copyService = new CopyService(FormattingCopyStrategy.Copy);
                         copyService.CopyTo(headerFooter.Story.f, headerFooter2.Story.f, InsertLocation.End);
                     }
@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Word
                     if (!target.Footers.d.Keys.Contains(current2))
                     {
                         HeaderFooter headerFooter3 = source.Footers[current2];
-                        HeaderFooter headerFooter4 = target.Footers.a(new HeaderFooter.HeaderFooterStory(target.Document.a, true, null), current2);
+                        HeaderFooter headerFooter4 = target.Footers.a(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current2);
                         CopyService copyService2 = new CopyService(FormattingCopyStrategy.Copy);
                         copyService2.CopyTo(headerFooter3.Story.f, headerFooter4.Story.f, InsertLocation.End);
                     }
@@ -1047,7 +1047,7 @@ namespace GrapeCity.Documents.Word
             }
             else
             {
-                target.m(commentReference, InsertLocation.End);
+                target.Insert4(commentReference, InsertLocation.End);
             }
             return commentReference;
         }
@@ -1086,7 +1086,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         private ValueTuple<ContentObject, LinkedList<ContentObject>> GetCommonContentChain(RangeBase range)
         {
-            ContentObject contentObject = range.g<ContentObject>(range.Start, range.End, null, false);
+            ContentObject contentObject = range.subcontent<ContentObject>(range.Start, range.End, null, false);
             if (contentObject == null)
             {
                 return new ValueTuple<ContentObject, LinkedList<ContentObject>>(contentObject, CopyService.BuildAncestorChain(range.Start.Content, contentObject));
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Word
             // The target is first reduced to the insertion point given by the location. The copy
             // is built between the returned start and end markers, and the range returned at the
             // end is the one strictly inside them.
-            target.a(null, location, out start, out end);
+            target.ResolveMarkers(null, location, out start, out end);
             target = new Range(target.OwnerBody, start, end);
             while (true)
             {
@@ -1209,7 +1209,7 @@ namespace GrapeCity.Documents.Word
             // last section has no settings, the source's last section properties are cloned onto
             // the target. Without this, a copy that ends at a body end would lose the final
             // section's page setup, headers and footers.
-            if (source.OwnerBody.ae_ && target.OwnerBody.ae_ && source.End == source.OwnerBody.End && target.End == target.OwnerBody.End && target.End.EndSection.HasNoSettings())
+            if (source.OwnerBody.IsMainBody && target.OwnerBody.IsMainBody && source.End == source.OwnerBody.End && target.End == target.OwnerBody.End && target.End.EndSection.HasNoSettings())
             {
                 Section section = source.OwnerBody.Sections.Last.CloneInto(target.OwnerBody);
                 AttachSection(target.OwnerBody.Sections.Last, section);
@@ -1253,7 +1253,7 @@ namespace GrapeCity.Documents.Word
         {
             section.Start = existing.Start;
             section.End = existing.End;
-            SectionBreak sectionBreak = section.ParentBody.r<SectionBreak>(section.ParentBody.End, section.ParentBody.Start, new MarkerType?(MarkerType.End));
+            SectionBreak sectionBreak = section.ParentBody.findPreviousContentByDoubleLinkedList<SectionBreak>(section.ParentBody.End, section.ParentBody.Start, new MarkerType?(MarkerType.End));
             if (sectionBreak != null)
             {
                 sectionBreak.End.StartSection = section;

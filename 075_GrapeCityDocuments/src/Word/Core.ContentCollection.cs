@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 var cursor = CreateCursor();
-                if (cursor.v())
+                if (cursor.RestartForward())
                     return cursor.Current;
                 return null;
             }
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 var cursor = CreateCursor();
-                if (cursor.w())
+                if (cursor.RestartBackward())
                     return cursor.Current;
                 return null;
             }

@@ -190,6 +190,12 @@ namespace GrapeCity.Documents.Word
             get { return _fonts != null && _fonts.Count > 0; }
         }
 
+        /// <summary>
+        /// While set, formatting resolved from styles and parents is cached; it is set while the
+        /// document is read as a whole (find, save), when the formatting cannot change.
+        /// </summary>
+        internal bool CacheFormatting { get; set; }
+
         internal ulong Version
         {
             get { return _version; }
@@ -240,7 +246,7 @@ namespace GrapeCity.Documents.Word
             // an empty array.
             var ranges = new List<RangeBase>();
 
-            foreach (Comment comment in CommentStore.CommentsById.Values)
+            foreach (Comment comment in CommentStore.Comments.Values)
             {
                 ranges.Add(comment.Body);
             }

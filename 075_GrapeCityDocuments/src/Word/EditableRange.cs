@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Word
             {
                 // Navigation goes through the start markers in the body, so the result is
                 // whichever range starts before this one, not one nested inside it.
-                var prevStart = ParentBody.Previous<EditableRangeStart>(Start.Start);
+                var prevStart = ParentBody.findPreviousContentByDoubleLinkedList<EditableRangeStart>(Start.Start);
                 return prevStart == null ? null : (EditableRange)prevStart.Owner;
             }
         }
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                var nextStart = ParentBody.Next<EditableRangeStart>(Start.Start);
+                var nextStart = ParentBody.findNextContentByDoubleLinkedList<EditableRangeStart>(Start.Start);
                 return nextStart == null ? null : (EditableRange)nextStart.Owner;
             }
         }

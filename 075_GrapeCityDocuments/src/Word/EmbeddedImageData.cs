@@ -307,12 +307,12 @@ namespace GrapeCity.Documents.Word
                 return Store.Document.ListTemplates.ImageStore;
             }
 
-            var rpr = Store.GetIntValue(GetFormattingKey("FillType"));
+            var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
             // A FillType value above 1, other than int.MaxValue, sends the lookup to the theme's
             // format scheme.
             if (rpr > 1 && rpr != int.MaxValue)
             {
-                return Store.Document.ThemeManager.Theme.FormatScheme.FillDefinitions;
+                return Store.Document.Document.Theme.FormatScheme.FillDefinitions;
             }
 
             var parentBody = ((ContentObject)Store).ParentBody;
@@ -346,10 +346,10 @@ namespace GrapeCity.Documents.Word
                 return fs.FillNames;
             }
 
-            var rpr = Store.GetIntValue(GetFormattingKey("FillType"));
+            var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
             if (rpr > 1 && rpr != int.MaxValue)
             {
-                return Store.Document.ThemeManager.Theme.FormatScheme.FillNames;
+                return Store.Document.Document.Theme.FormatScheme.FillNames;
             }
 
             var parentBody = ((ContentObject)Store).ParentBody;

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.Previous<Endnote>(Start);
+                return ParentBody.findPreviousContentByDoubleLinkedList<Endnote>(Start);
             }
         }
 
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 // The search starts from End, whereas Previous searches from Start.
-                return ParentBody.Next<Endnote>(End);
+                return ParentBody.findNextContentByDoubleLinkedList<Endnote>(End);
             }
         }
 
@@ -97,21 +97,21 @@ namespace GrapeCity.Documents.Word
             base.Insert(dest, insertLocation, removeListNumbering, cloneIfRange);
             // Registers the endnote with the renderer under its ID after insertion, replacing any
             // existing entry with that ID.
-            Document._Renderer._Endnotes[ID] = this;
+            Document.EndnoteStore.NotesById[ID] = this;
         }
 
         internal override void Remove(bool removeEMArt)
         {
             base.Remove(removeEMArt);
-            if (Document._Renderer._Endnotes.ContainsKey(ID))
-                Document._Renderer._Endnotes.Remove(ID);
+            if (Document.EndnoteStore.NotesById.ContainsKey(ID))
+                Document.EndnoteStore.NotesById.Remove(ID);
         }
 
         internal override ContentObject Clone(Body parent)
         {
             // The clone receives a new ID from the renderer rather than the source's ID, so both
             // can stay registered at once.
-            var result = new Endnote(parent, parent.Document._Renderer._GetNextID());
+            var result = new Endnote(parent, parent.Document.EndnoteStore.NextId());
 
             // The note text is copied into the clone's own body with formatting included.
             this.Body.CopyTo(result.Body, InsertLocation.Start, FormattingCopyStrategy.Copy);

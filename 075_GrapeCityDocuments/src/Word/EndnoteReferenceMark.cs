@@ -17,13 +17,13 @@ namespace GrapeCity.Documents.Word
 		/// Gets the previous endnote reference mark in the owner <see cref="Body"/>.
 		/// </summary>
 		[Navigation]
-		public EndnoteReferenceMark Previous => ParentBody.previousContent<EndnoteReferenceMark>(Start);
+		public EndnoteReferenceMark Previous => ParentBody.findPreviousContentByDoubleLinkedList<EndnoteReferenceMark>(Start);
 
 		/// <summary>
 		/// Gets the next endnote reference mark in the owner <see cref="Body"/>.
 		/// </summary>
 		[Navigation]
-		public EndnoteReferenceMark Next => ParentBody.nextContent<EndnoteReferenceMark>(End);
+		public EndnoteReferenceMark Next => ParentBody.findNextContentByDoubleLinkedList<EndnoteReferenceMark>(End);
 
 		/// <summary>
 		/// Gets the owner <see cref="Run"/> of this object.

@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Word
                         // font name from the package theme, while the East Asian branch and the
                         // per-script getters return a theme reference instead.
                         if (d1 >= d2)
-                            return Store.Document.Package.Theme.FontScheme.GetFontName(theme);
+                            return Store.Document.Document.Theme.FontScheme.GetFontName(theme);
                         return name;
                     }
                     default:
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Word
                         if (d1 == d2 && d2 == int.MaxValue)
                             return DefaultFontName;
                         if (d1 >= d2)
-                            return Store.Document.Package.Theme.FontScheme.GetFontName(theme);
+                            return Store.Document.Document.Theme.FontScheme.GetFontName(theme);
                         return name;
                     }
                 }
@@ -1249,7 +1249,7 @@ namespace GrapeCity.Documents.Word
         {
             // Reads through the store's flag interface, which fills in the depth where the value
             // was found.
-            return ((object)this.Store as IFlagFormattable).GetFormatting(GetFormattingKey(name), defaultValue, out d);
+            return ((object)this.Store as IFlagFormattable).GetFlag(GetFormattingKey(name), defaultValue, out d);
         }
 
         internal bool HasDirectAllCaps => HasDirectPropertyFormatting("HasDirectAllCaps");

@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Read-only state comes from the owning document, not from the scheme itself.
         /// </summary>
-        public bool IsReadOnly => Document.Owner.IsReadOnly;
+        public bool IsReadOnly => Document.Document.IsReadOnly;
 
         /// <summary>
         /// The name of the font scheme.
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Word
         private protected void AssignChecked<T>(ref T property, T value)
         {
             // All public setters route through here, so writes fail in read-only documents.
-            if (Document.Owner.IsReadOnly) throw new InReadingModeException();
+            if (Document.Document.IsReadOnly) throw new InReadingModeException();
             property = value;
         }
     }

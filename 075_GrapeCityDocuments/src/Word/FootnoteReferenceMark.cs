@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Word
             {
                 // Looks backward in the same body from this mark's start for the previous
                 // reference mark.
-                return ParentBody.r<FootnoteReferenceMark>(this.Start, null, default(MarkerType?));
+                return ParentBody.findPreviousContentByDoubleLinkedList<FootnoteReferenceMark>(this.Start, null, default(MarkerType?));
             }
         }
 
@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 // Looks forward in the same body from this mark's end.
-                return ParentBody.s<FootnoteReferenceMark>(this.End, null, default(MarkerType?));
+                return ParentBody.findNextContentByDoubleLinkedList<FootnoteReferenceMark>(this.End, null, default(MarkerType?));
             }
         }
 

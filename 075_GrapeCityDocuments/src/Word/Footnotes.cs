@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.r<Footnote>(this.Start, null, default(MarkerType?));
+                return ParentBody.findPreviousContentByDoubleLinkedList<Footnote>(this.Start, null, default(MarkerType?));
             }
         }
 
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.s<Footnote>(this.End, null, default(MarkerType?));
+                return ParentBody.findNextContentByDoubleLinkedList<Footnote>(this.End, null, default(MarkerType?));
             }
         }
 
@@ -111,22 +111,22 @@ namespace GrapeCity.Documents.Word
             // Registers the footnote by ID once it is placed. A later entry with the same ID
             // overwrites the earlier one.
             base.Insert(target, location, c, d);
-            this.Document.d.NotesById[this.ID] = this;
+            this.Document.FootnoteStore.NotesById[this.ID] = this;
         }
 
         internal override void Remove(bool a)
         {
             base.Remove(a);
             // The check keeps removal harmless when the footnote was never registered.
-            if (this.Document.d.NotesById.ContainsKey(this.ID))
-                this.Document.d.NotesById.Remove(this.ID);
+            if (this.Document.FootnoteStore.NotesById.ContainsKey(this.ID))
+                this.Document.FootnoteStore.NotesById.Remove(this.ID);
         }
 
         internal override ContentObject Clone(Body parentBody)
         {
             // A clone gets a new free ID so it cannot collide with the source in NotesById. Its
             // body content is copied with formatting.
-            Footnote copy = new Footnote(parentBody, parentBody.Document.d.NextFreeId());
+            Footnote copy = new Footnote(parentBody, parentBody.Document.FootnoteStore.NextFreeId());
             this.Body.CopyTo(copy.Body, InsertLocation.Start, FormattingCopyStrategy.Copy);
             copy.IsAuto = this.IsAuto;
             copy.IsAttached = this.IsAttached;
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Word
                 // Reading this property creates the separator note on first access, so a getter
                 // can change the document.
                 this.EnsureSeparator(BodyType.FootnoteSeparator);
-                return this.Range.Document.d.Separator.Body;
+                return this.Range.Document.FootnoteStore.Separator.Body;
             }
         }
 
@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 this.EnsureSeparator(BodyType.FootnoteContinuationSeparator);
-                return this.Range.Document.d.ContinuationSeparator.Body;
+                return this.Range.Document.FootnoteStore.ContinuationSeparator.Body;
             }
         }
 
@@ -198,7 +198,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 this.EnsureSeparator(BodyType.FootnoteContinuationNotice);
-                return this.Range.Document.d.ContinuationNotice.Body;
+                return this.Range.Document.FootnoteStore.ContinuationNotice.Body;
             }
         }
 
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Word
         public Footnote GetByID(long id)
         {
             // Throws KeyNotFoundException when the ID is not registered at all.
-            var footnote = this.Range.Document.d.NotesById[id];
+            var footnote = this.Range.Document.FootnoteStore.NotesById[id];
             
             // we should not return any cloned or from a paragraph deleted footnote
             foreach (Footnote f in this)
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Word
         public bool Contains(long id)
         {
             // Checks the table first so that IDs that were never registered skip the scan.
-            if (!this.Range.Document.d.NotesById.ContainsKey(id))
+            if (!this.Range.Document.FootnoteStore.NotesById.ContainsKey(id))
                 return false;
             
             // we should not return any cloned or from a paragraph deleted footnote
@@ -422,7 +422,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         private Core.SeparatorNote EnsureSeparator(BodyType type)
         {
-            Core.DocumentNotes notes = this.Range.Document.d;
+            Core.DocumentNotes notes = this.Range.Document.FootnoteStore;
             Core.SeparatorNote note = null;
             switch (type)
             {
@@ -467,7 +467,7 @@ namespace GrapeCity.Documents.Word
 
         private long NextNoteId()
         {
-            return this.Range.Document.d.NextFreeId();
+            return this.Range.Document.FootnoteStore.NextFreeId();
         }
     }
 }

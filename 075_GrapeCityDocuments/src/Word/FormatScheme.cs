@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Word
 
         internal FormatScheme(DocumentBase document, FormatScheme formatScheme) : this(document)
         {
-            ((IFormattingSource2)formatScheme).Inherit(this);
+            ((IFormattingSource2)formatScheme).CopyDirectFormattingTo(this);
             // Shallow copies: the definitions themselves are shared with the source scheme.
             this.fillDefinitions = new Dictionary<string, FormatDefinition>(formatScheme.fillDefinitions);
             this.fillNames = new Dictionary<string, string>(formatScheme.fillNames);
@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Word
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
-            return ((IFormattingSource2)this).GetPropertyFormattingHelper(key, defaultValue, out level);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out level);
         }
 
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int treeLevel)

@@ -85,11 +85,11 @@ namespace GrapeCity.Documents.Word
                 IFormattingSource2 source = this;
                 if (value != null)
                 {
-                    source.SetValue(StyleKey, value);
+                    source.SetDirectFormatting(StyleKey, value);
                     return;
                 }
                 if (source.DirectFormatting.ContainsKey(StyleKey))
-                    source.RemoveValue(StyleKey);
+                    source.RemoveDirectFormatting(StyleKey);
             }
         }
 
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Word
         T IFormattingSource2.GetProperty<T>(string name, T defaultValue)
         {
             int _;
-            return ((IFormattingSource2)this).FindFormattingValue(name, defaultValue, out _);
+            return ((IFormattingSource2)this).GetProperty(name, defaultValue, out _);
         }
 
         T IFormattingSource2.GetProperty<T>(string name, T defaultValue, out int level)
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Word
             // When format resolution is off, the chain is searched lazily instead of building the
             // full list. Level counts the steps taken, and int.MaxValue means no source defines
             // the name.
-            if(!Document.IsFormatResolutionNeeded)
+            if(!Document.CacheFormatting)
             {
                 level = 0;
                 if (((IFormattingChain)this).Find(name, defaultValue, out T value1, out IFormattingSource2 _, ref level, true, true, TableStyleOverride.WholeTable))
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Word
         {
             // This mirrors FindFormattingValue: a lazy chain search when resolution is off,
             // otherwise the first cached entry that holds the name.
-            if (!Document.IsFormatResolutionNeeded)
+            if (!Document.CacheFormatting)
             {
                 int level = 0;
                 if(((IFormattingChain)this).Find(name, (object)null, out object _, out IFormattingSource2 _, ref level, true, true, TableStyleOverride.WholeTable))
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Word
                 Style myStyle = GetBaseStyle();
                 if (myStyle != null)
                 {
-                    fmts.AddRange(((IFormattingChain)myStyle).GetFormattingInfo(false, true, excludeTableStyleOverride));
+                    fmts.AddRange(((IFormattingChain)myStyle).GetInheritedFormattingLayers(false, true, excludeTableStyleOverride));
                 }
                 // After the base style is added, table styles are passed on to parents only while
                 // this chain still reports its formatting as incomplete.
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Word
                     // Only the nearest formatting parent is asked, and it walks its own parents in
                     // turn. Passing false for checkParas keeps document defaults from being added
                     // more than once.
-                    fmts.AddRange(((IFormattingChain)f).GetFormattingInfo(false, considerTableStyle, excludeTableStyleOverride));
+                    fmts.AddRange(((IFormattingChain)f).GetInheritedFormattingLayers(false, considerTableStyle, excludeTableStyleOverride));
                     break;
                 }
                 else if (c is ShapeBase) // don't look for the formatting outside the shape content
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Word
                 {
                     // Passing false for checkParas here means document defaults are checked only
                     // once, at the end of this search.
-                    if((myStyle as IFormattingChain).Find<T>(name, defaultValue, out foundValue, out foundProvider, ref level, false, true, excludeTableStyleOverride))
+                    if((myStyle as IFormattingChain).TryGetPropertyValue<T>(name, defaultValue, out foundValue, out foundProvider, ref level, false, true, excludeTableStyleOverride))
                     {
                         return true;
                     }
@@ -437,20 +437,20 @@ namespace GrapeCity.Documents.Word
         {
             DocumentBase doc = Document;
 
-            if (!doc.IsFormatResolutionNeeded)
+            if (!doc.CacheFormatting)
             {
                 // The cache is dropped when resolution is off, so the list is rebuilt on every
                 // call.
                 _inheritedFormatting = null;
-                return ((IFormattingChain)this).GetFormattingInfo(true, true, TableStyleOverride.WholeTable);
+                return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
             }
 
             // The cache is valid only for the FormatResolutionState it was built under. Any change
             // to that state forces a rebuild.
-            if (_ufv != doc.FormatResolutionState)
+            if (_ufv != doc.Version)
             {
-                _ufv = Document.FormatResolutionState;
-                _inheritedFormatting = ((IFormattingChain)this).GetFormattingInfo(true, true, TableStyleOverride.WholeTable);
+                _ufv = Document.Version;
+                _inheritedFormatting = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
             }
 
             return _inheritedFormatting;

@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Word
       {
         var s = ResolveCharacterStyle();
 
-        if (!Store.Document.DocSettings.HideLinkedCharacterStyles)
+        if (!Store.Document.Document.HideLinkedCharacterStyles)
           return s;
 
         return s?.LinkStyle ?? s;
@@ -140,10 +140,10 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     T IFormattingSource2.GetProperty<T>(string name, T defaultValue, out int d)
     {
-      if (!((IFormattingSource2)this).Document.CacheFormattings)
+      if (!((IFormattingSource2)this).Document.CacheFormatting)
       {
         d = 0;
-        if (((IFormattingChain)this).TryGetProperty(name, defaultValue, out T value, out _, ref d, true, true, TableStyleOverride.WholeTable))
+        if (((IFormattingChain)this).TryGetPropertyValue(name, defaultValue, out T value, out _, ref d, true, true, TableStyleOverride.WholeTable))
           return value;
         d = int.MaxValue;
         return defaultValue;
@@ -203,10 +203,10 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     int IFormattingSource2.GetFormattingLevel(string name)
     {
-      if (!((IFormattingSource2)this).Document.CacheFormattings)
+      if (!((IFormattingSource2)this).Document.CacheFormatting)
       {
         int d = 0;
-        if (!((IFormattingChain)this).TryGetProperty<object>(name, null, out _, out _, ref d, true, true, TableStyleOverride.WholeTable))
+        if (!((IFormattingChain)this).TryGetPropertyValue<object>(name, null, out _, out _, ref d, true, true, TableStyleOverride.WholeTable))
           return int.MaxValue;
         return d;
       }
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Word
     IFormattingSource2 IFormattingSource2.GetFormattingSource(string name)
     {
       int d = 0;
-      if (((IFormattingChain)this).TryGetProperty<object>(name, null, out _, out var owner, ref d, true, true, TableStyleOverride.WholeTable))
+      if (((IFormattingChain)this).TryGetPropertyValue<object>(name, null, out _, out var owner, ref d, true, true, TableStyleOverride.WholeTable))
         return owner;
       return null;
     }
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Word
       {
         var s = ResolveCharacterStyle();
         if (s != null)
-          formattings.AddRange(((IFormattingChain)s).CollectFormattings(false, true, tableStyleOverride));
+          formattings.AddRange(((IFormattingChain)s).GetInheritedFormattingLayers(false, true, tableStyleOverride));
       }
 
       // Only the first ancestor that is a formatting chain contributes, because it collects its
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Word
         var f = c as IFormattingChain;
         if (f != null)
         {
-          formattings.AddRange(f.CollectFormattings(false, includeStyles, tableStyleOverride));
+          formattings.AddRange(f.GetInheritedFormattingLayers(false, includeStyles, tableStyleOverride));
           break;
         }
 
@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Word
       {
         var s = ResolveCharacterStyle();
         if (s != null && 
-          ((IFormattingChain)s).TryGetProperty(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, tableStyleOverride))
+          ((IFormattingChain)s).TryGetPropertyValue(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, tableStyleOverride))
         {
           return true;
         }
@@ -304,7 +304,7 @@ namespace GrapeCity.Documents.Word
         {
           // The first formatting ancestor answers for the whole chain above it, so its failure
           // ends the climb instead of trying higher parents.
-          if (!f.TryGetProperty(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, fStyles, tableStyleOverride))
+          if (!f.TryGetPropertyValue(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, fStyles, tableStyleOverride))
             break;
           else
             return true;
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Word
           break;
       }
 
-      if (fDefaults && ((IFormattingChain)_content.Document.Styles).TryGetProperty(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, TableStyleOverride.WholeTable))
+      if (fDefaults && ((IFormattingChain)_content.Document.Styles).TryGetPropertyValue(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, TableStyleOverride.WholeTable))
       {
         return true;
       }
@@ -330,16 +330,16 @@ namespace GrapeCity.Documents.Word
     private List<Dictionary<string, object>> GetCachedFormattings()
     {
       var doc = ((IFormattingSource2)this).Document;
-      if (!doc.CacheFormattings)
+      if (!doc.CacheFormatting)
       {
         _cachedFormattings = null;
-        return ((IFormattingChain)this).CollectFormattings(true, true, TableStyleOverride.WholeTable);
+        return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
 
-      if (_docVersion != doc.FormatVersion)
+      if (_docVersion != doc.Version)
       {
-        _docVersion = ((IFormattingSource2)this).Document.FormatVersion;
-        _cachedFormattings = ((IFormattingChain)this).CollectFormattings(true, true, TableStyleOverride.WholeTable);
+        _docVersion = ((IFormattingSource2)this).Document.Version;
+        _cachedFormattings = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
 
       return _cachedFormattings;
@@ -373,11 +373,11 @@ namespace GrapeCity.Documents.Word
         IFormattingSource2 f = this;
         if (value != null)
         {
-          f.SetProperty(CharacterStyleKey, value);
+          f.SetDirectFormatting(CharacterStyleKey, value);
           return;
         }
         if (f.DirectFormatting.ContainsKey(CharacterStyleKey))
-          f.ClearProperty(CharacterStyleKey);
+          f.RemoveDirectFormatting(CharacterStyleKey);
       }
     }
 

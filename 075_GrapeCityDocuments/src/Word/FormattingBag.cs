@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Word
             bool changed = false;
 
             // Keys are snapshotted first because entries are removed during the loop.
-            string[] keys = _formatting.Properties.Keys.ToArray();
+            string[] keys = _formatting.DirectFormatting.Keys.ToArray();
             foreach (string key in keys)
             {
                 if (IsMyKey(key))
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Word
 
         internal static void ResolveThemeColors(IFormattingSource2 formatting, Settings settings, HashSet<ThemeColorId> themeColorIdsToUpdate)
         {
-            var props = formatting.Properties;
+            var props = formatting.DirectFormatting;
             const string thcTag = "ThemeColor";
             string thcSuffix = "#WordColor#" + thcTag;
             // Keys are copied to an array because SetDirectValue writes into the same dictionary
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Word
                                 rgb = HslColor.Lighten(rgb, (byte)props[tintKey]);
                             }
 
-                            formatting.SetDirectValue(rgbKey, rgb);
+                            formatting.SetDirectFormatting(rgbKey, rgb);
                         }
                     }
                 }
@@ -201,18 +201,18 @@ namespace GrapeCity.Documents.Word
 
         internal IFormattingSource2 Store { get => _formatting; }
 
-        internal virtual bool HasAnyFormatting { get => this.Store.GetValues(this.RootKey).Any(); }
+        internal virtual bool HasAnyFormatting { get => this.Store.GetProperties(this.RootKey).Any(); }
 
         internal Dictionary<string, object> SnapshotFormatting()
         {
             var formatting = new Dictionary<string, object>();
-            this.CopyFormattingValues(_formatting.Properties, formatting);
+            this.CopyFormattingValues(_formatting.DirectFormatting, formatting);
             return formatting;
         }
 
         internal virtual void CopyFormattingsTo(IFormattingSource2 otherFormatting)
         {
-            this.CopyFormattingValues(_formatting.Properties, otherFormatting.Properties);
+            this.CopyFormattingValues(_formatting.DirectFormatting, otherFormatting.DirectFormatting);
         }
 
         internal void CopyFormattingValues(Dictionary<string, object> from, Dictionary<string, object> to)
@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Word
 
         internal bool MatchesStore(IFormattingSource2 otherFormatting)
         {
-            var props = _formatting.Properties;
-            var otherProps = otherFormatting.Properties;
+            var props = _formatting.DirectFormatting;
+            var otherProps = otherFormatting.DirectFormatting;
             // A match requires both stores to hold the same set of keys owned by this bag, with
             // equal values. Keys outside the bag are ignored.
             foreach (var key in props.Keys.ToArray())
@@ -288,8 +288,8 @@ namespace GrapeCity.Documents.Word
         internal Dictionary<string, object> GetFormattingDifferences(IFormattingSource2 otherFormatting)
         {
             var diff = new Dictionary<string, object>();
-            var props = _formatting.Properties;
-            var otherProps = otherFormatting.Properties;
+            var props = _formatting.DirectFormatting;
+            var otherProps = otherFormatting.DirectFormatting;
             foreach (var key in props.Keys.ToArray())
             {
                 if (IsMyKey(key))
@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Word
                 // store.
                 if (_uniqueKey == null) return false;
                 if (!_formatting.HasDirectFormatting(null)) return false;
-                return _formatting.Properties.ContainsKey(DirectValuesKey);
+                return _formatting.DirectFormatting.ContainsKey(DirectValuesKey);
             }
         }
 
@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Word
                 return retVal2;
             }
 
-            var retVal = _formatting.GetValue<T>(fullKey, defaultValue, out level);
+            var retVal = _formatting.GetProperty<T>(fullKey, defaultValue, out level);
             return retVal;
         }
 
@@ -444,12 +444,12 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         protected internal virtual void SetFormatting(string key, object value, bool tryRemoveInheritance = true)
         {
-            _formatting.SetDirectValue(this.GetFormattingKey(key), value);
+            _formatting.SetDirectFormatting(this.GetFormattingKey(key), value);
             if (_syncParentKeys != null)
             {
                 foreach (var parentKey in _syncParentKeys)
                 {
-                    _formatting.SetDirectValue(this.ToFullKey(key, parentKey), value);
+                    _formatting.SetDirectFormatting(this.ToFullKey(key, parentKey), value);
                 }
             }
 
@@ -522,7 +522,7 @@ namespace GrapeCity.Documents.Word
 
             if (_formatting.HasDirectFormatting(null))
             {
-                if (_formatting.Properties.TryGetValue(key, out object boxedValue))
+                if (_formatting.DirectFormatting.TryGetValue(key, out object boxedValue))
                 {
                     if (value is DeletedValueMarker) return false;
                     value = (T)boxedValue;
@@ -571,7 +571,7 @@ namespace GrapeCity.Documents.Word
         protected internal bool HasDirectFormatting([CallerMemberName] string key = "")
         {
             var fullKey = this.GetFormattingKey(key);
-            return _formatting.HasDirectFormatting(null) && _formatting.Properties.ContainsKey(fullKey);
+            return _formatting.HasDirectFormatting(null) && _formatting.DirectFormatting.ContainsKey(fullKey);
         }
 
         protected internal bool HasDirectPropertyFormatting([CallerMemberName] string key = "")
@@ -585,19 +585,19 @@ namespace GrapeCity.Documents.Word
             // The trailing delimiter keeps "#A#Fill" from also matching keys such as
             // "#A#FillFormat#...".
             var fullKeyPattern = string.Format(CultureInfo.InvariantCulture, KeyFormat, parentKey, baseKey) + KeyDelimiter;
-            return _formatting.HasDirectFormatting(null) && _formatting.Properties.Keys.FirstOrDefault(x => x.StartsWith(fullKeyPattern)) != null;
+            return _formatting.HasDirectFormatting(null) && _formatting.DirectFormatting.Keys.FirstOrDefault(x => x.StartsWith(fullKeyPattern)) != null;
         }
 
         protected internal bool HasDirectFormattingWithIgnore(string baseKey, string ignoredKeyPart)
         {
             var fullKeyPattern = string.Format(CultureInfo.InvariantCulture, KeyFormat, string.Empty, baseKey) + KeyDelimiter;
-            return _formatting.HasDirectFormatting(null) && _formatting.Properties.Keys.FirstOrDefault(x => x.StartsWith(fullKeyPattern) && !x.Contains(ignoredKeyPart)) != null;
+            return _formatting.HasDirectFormatting(null) && _formatting.DirectFormatting.Keys.FirstOrDefault(x => x.StartsWith(fullKeyPattern) && !x.Contains(ignoredKeyPart)) != null;
         }
 
         protected internal bool HasDirectFormattingWithIgnore(string parentKey, string baseKey, string ignoredKeyPart)
         {
             var fullKeyPattern = string.Format(CultureInfo.InvariantCulture, KeyFormat, parentKey, baseKey) + KeyDelimiter;
-            return _formatting.HasDirectFormatting(null) && _formatting.Properties.Keys.FirstOrDefault(x => x.StartsWith(fullKeyPattern) && !x.Contains(ignoredKeyPart)) != null;
+            return _formatting.HasDirectFormatting(null) && _formatting.DirectFormatting.Keys.FirstOrDefault(x => x.StartsWith(fullKeyPattern) && !x.Contains(ignoredKeyPart)) != null;
         }
 
         internal virtual int GetFormattingLevel(string key)
@@ -605,7 +605,7 @@ namespace GrapeCity.Documents.Word
             string fullKey = this.GetFormattingKey(key);
             if (!this.IsSyncFormatting(fullKey))
             {
-                return _formatting.GetValueWalkDepth(fullKey);
+                return _formatting.GetFormattingLevel(fullKey);
             }
 
             if (this.HasDirectFormatting(key))
@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Word
                 return _formatting.GetFormattingSource(key);
             }
 
-            if (!_formatting.HasDirectFormatting(null) || !_formatting.Properties.ContainsKey(key)) return null;
+            if (!_formatting.HasDirectFormatting(null) || !_formatting.DirectFormatting.ContainsKey(key)) return null;
 
             return _formatting;
         }
@@ -640,8 +640,8 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal void RemoveMatchingFormatting(IFormattingSource2 from)
         {
-            var otherProps = from.Properties;
-            var props = _formatting.Properties;
+            var otherProps = from.DirectFormatting;
+            var props = _formatting.DirectFormatting;
             // The other store's keys are walked while entries are removed from this store only.
             foreach (var key in otherProps.Keys)
             {
@@ -671,7 +671,7 @@ namespace GrapeCity.Documents.Word
             this.ClearFormatting();
             if (isUsedDirectValues)
             {
-                _formatting.SetDirectValue(this.DirectValuesKey, true);
+                _formatting.SetDirectFormatting(this.DirectValuesKey, true);
             }
         }
 
@@ -749,7 +749,7 @@ namespace GrapeCity.Documents.Word
             {
                 this.GetFormattingFor_UseDirectValues().FixInheritedValues();
             }
-            _formatting.SetDirectValue(this.DirectValuesKey, true);
+            _formatting.SetDirectFormatting(this.DirectValuesKey, true);
             return true;
         }
 
@@ -762,7 +762,7 @@ namespace GrapeCity.Documents.Word
             if (!this.UsesDirectValues) return true;
 
             var useDirectValuesKey = this.DirectValuesKey;
-            foreach (var fullKey in _formatting.Properties.Keys)
+            foreach (var fullKey in _formatting.DirectFormatting.Keys)
             {
                 if (fullKey.StartsWith(_uniqueKey) && fullKey != useDirectValuesKey)
                 {

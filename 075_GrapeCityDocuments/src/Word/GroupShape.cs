@@ -25,13 +25,13 @@ namespace GrapeCity.Documents.Word
 		/// Returns the <see cref="GroupShape"/> instance that represents the previous group shape relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public GroupShape Previous => ParentBody.r<GroupShape>(Start, null, MarkerType.Start);
+		public GroupShape Previous => ParentBody.findPreviousContentByDoubleLinkedList<GroupShape>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Returns the <see cref="GroupShape"/> instance that represents the next group shape relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public GroupShape Next => ParentBody.s<GroupShape>(Start, null, MarkerType.Start);
+		public GroupShape Next => ParentBody.findNextContentByDoubleLinkedList<GroupShape>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Indicates fill format of the current <see cref="GroupShape"/> object.
@@ -308,9 +308,9 @@ namespace GrapeCity.Documents.Word
 
 			ns.Copying = true;
 
-			((IFormattingSource2)this).ai(ns);
+			((IFormattingSource2)this).CopyDirectFormattingTo(ns);
 
-			Fill.Store.ai(ns.Fill.Store);
+			Fill.Store.CopyDirectFormattingTo(ns.Fill.Store);
 
 			ns.Fill.cj_ = Fill.cj_;
 

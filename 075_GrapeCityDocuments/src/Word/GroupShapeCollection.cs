@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Word
 			}
 			else
 			{
-				Insert4(shape, Range.v(location, false));
+				Insert4(shape, Range.ConvertRangeLocation(location, false));
 				return;
 			}
 
@@ -119,12 +119,12 @@ namespace GrapeCity.Documents.Word
 					toRemove = toRemove.Next;
 			}
 
-			Range.n(shape.Start, shape.Start, shapeMarkerStart_new, shapeMarkerEnd_new, InsertLocation.Start);
-			Range.n(shape.End, shape.End, bodyContentMarkerStart, bodyContentMarkerEnd, InsertLocation.End);
+			Range.InsertContent(shape.Start, shape.Start, shapeMarkerStart_new, shapeMarkerEnd_new, InsertLocation.Start);
+			Range.InsertContent(shape.End, shape.End, bodyContentMarkerStart, bodyContentMarkerEnd, InsertLocation.End);
 
 			// The new markers are placed first. Parents are assigned after that, so the group and
 			// its children link up in the new tree.
-			shape.ParentContent = Range.OwnerBody.f<ContentObject>(shape, null, false);
+			shape.ParentContent = Range.OwnerBody.subcontentByDoubleLinkedList<ContentObject>(shape, null, false);
 
 			// These totals are computed but never read.
 			float groupWidth = 0;

@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Word
 
                 // Only the first section reaches this point, so the created entry stays unlinked
                 // and ends the chain for later sections.
-                return collection.Add(new HeaderFooter.HeaderFooterStory(section.Document.a, IsHeader, null), type);
+                return collection.Add(new HeaderFooter.HeaderFooterStory(section.Document.Document, IsHeader, null), type);
             }
         }
     }

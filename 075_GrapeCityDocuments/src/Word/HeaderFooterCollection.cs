@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Word
                     // A header or footer created on demand is linked to the previous section, so
                     // reading it through the indexer does not change the visible layout until
                     // LinkToPrevious is cleared.
-                    Add(new HeaderFooter.HeaderFooterStory(section.Document.a, isHeader, null), type).LinkToPrevious = true;
+                    Add(new HeaderFooter.HeaderFooterStory(section.Document.Document, isHeader, null), type).LinkToPrevious = true;
                 }
 
                 return headersFooters[type];

@@ -63,20 +63,20 @@ namespace GrapeCity.Documents.Word
             document = body.Document;
             formatting = new HyperlinkFormatting(this, string.Empty);
             IFormattingSource2 fa = source;
-            fa.ai(this);
+            fa.CopyDirectFormattingTo(this);
         }
 
         /// <summary>
         /// Gets the previous Hyperlink field.
         /// </summary>
         [Navigation]
-        public Hyperlink Previous => ParentBody.r<Hyperlink>(Start, null, MarkerType.End);
+        public Hyperlink Previous => ParentBody.findPreviousContentByDoubleLinkedList<Hyperlink>(Start, null, MarkerType.End);
 
         /// <summary>
         /// Gets the next Hyperlink field.
         /// </summary>
         [Navigation]
-        public Hyperlink Next => ParentBody.s<Hyperlink>(End, null, MarkerType.Start);
+        public Hyperlink Next => ParentBody.findNextContentByDoubleLinkedList<Hyperlink>(End, null, MarkerType.Start);
 
         /// <summary>
         /// Gets or sets the URL that the hyperlink jumps to when me hyperlink is 
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Word
         T IFormattingSource2.GetProperty<T>(string key, T noDataValue)
         {
             int result;
-            return ((IFormattingSource2)this).al(key, noDataValue, out result);
+            return ((IFormattingSource2)this).GetProperty(key, noDataValue, out result);
         }
 
         /// <summary>

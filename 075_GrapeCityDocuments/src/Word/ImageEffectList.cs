@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Word
         {
             var typeKey = FormattingBag.JoinKeyPath(new[] { key, nameof(ImageEffect.EffectType) });
             object o;
-            if (!owner.Properties.TryGetValue(typeKey, out o))
+            if (!owner.DirectFormatting.TryGetValue(typeKey, out o))
                 throw new Exception();
             ImageEffectType type;
             // Only an actual ImageEffectType value is accepted; an int or string stored under the

@@ -15,13 +15,13 @@ namespace GrapeCity.Documents.Word
 		/// Returns the <see cref="InkShape"/> instance that represents the previous ink shape relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public InkShape Previous => ParentBody.r<InkShape>(Start, null, null);
+		public InkShape Previous => ParentBody.findPreviousContentByDoubleLinkedList<InkShape>(Start, null, null);
 
 		/// <summary>
 		/// Returns the <see cref="InkShape"/> instance that represents the next ink shape relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public InkShape Next => ParentBody.s<InkShape>(End, null, null);
+		public InkShape Next => ParentBody.findNextContentByDoubleLinkedList<InkShape>(End, null, null);
 
 		/// <summary>
 		/// Returns Content of this <see cref="InkShape"/> object.
@@ -40,12 +40,12 @@ namespace GrapeCity.Documents.Word
 		{
 			var ns = new InkShape(body);
 
-			((IFormattingSource2)this).ai(ns);
+			((IFormattingSource2)this).CopyDirectFormattingTo(ns);
 
 			// Within the same package, the clone shares the part, and the ContentPartId setter
 			// raises its reference count. Across packages, an identical part is reused if one
 			// exists, and otherwise the part is copied.
-			if (Document.a == ns.Document.a)
+			if (Document.Document == ns.Document.Document)
 			{
 				ns.ContentPartId = ContentPartId;
 				return ns;
@@ -56,13 +56,13 @@ namespace GrapeCity.Documents.Word
 				return ns;
 
 			CustomXmlPart part2;
-			if (ns.Document.a.CustomXmlParts.e(part1, out part2))
+			if (ns.Document.Document.CustomXmlParts.e(part1, out part2))
 			{
 				ns.ContentPartId = part2.GeneratedId;
 				return ns;
 			}
 
-			var newPart = ns.Document.a.CustomXmlParts.Add(part1.XmlDocument, null, part1.Schemas.ToArray(), part1.ContentType);
+			var newPart = ns.Document.Document.CustomXmlParts.Add(part1.XmlDocument, null, part1.Schemas.ToArray(), part1.ContentType);
 			ns.ContentPartId = newPart.GeneratedId;
 
 			return ns;
@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Word
 			part.Order--;
 
 			if (part.Order == 0)
-				Document.a.CustomXmlParts.Remove(part);
+				Document.Document.CustomXmlParts.Remove(part);
 		}
 
 		internal string ContentPartId 
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Word
 
 		internal CustomXmlPart FindAncestor()
 		{
-			Document.a.CustomXmlParts.d(ContentPartId, out var part);
+			Document.Document.CustomXmlParts.d(ContentPartId, out var part);
 			return part;
 		}
 

@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Word
 		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int level;
-			return ((IFormattingSource2)this).GetDirectFormatting(key, defaultValue, out level);
+			return ((IFormattingSource2)this).GetProperty(key, defaultValue, out level);
 		}
 
 		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int inheritLevel)

@@ -47,9 +47,9 @@ namespace GrapeCity.Documents.Word
 		/// Searches the body from this element's start marker, so the result depends on document
 		/// order rather than on the parent.
 		/// </summary>
-		public OMath Previous => ParentBody.GetPrevious<OMath>(Start, null, MarkerType.Start);
+		public OMath Previous => ParentBody.findPreviousContentByDoubleLinkedList<OMath>(Start, null, MarkerType.Start);
 
-		public OMath Next => ParentBody.GetNext<OMath>(Start, null, MarkerType.Start);
+		public OMath Next => ParentBody.findNextContentByDoubleLinkedList<OMath>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Null when the parent is not an equation paragraph, for example when the zone sits

@@ -44,12 +44,12 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Gets the previous element.
         /// </summary>
-        public OMathElement Previous => ParentBody.PreviousOrDefault<OMathElement>(Start, null, MarkerType.Start);
+        public OMathElement Previous => ParentBody.findPreviousContentByDoubleLinkedList<OMathElement>(Start, null, MarkerType.Start);
 
         /// <summary>
         /// Gets the next element.
         /// </summary>
-        public OMathElement Next => ParentBody.NextOrDefault<OMathElement>(Start, null, MarkerType.Start);
+        public OMathElement Next => ParentBody.findNextContentByDoubleLinkedList<OMathElement>(Start, null, MarkerType.Start);
 
         /// <summary>
         /// Gets a value indicating the type of the element.

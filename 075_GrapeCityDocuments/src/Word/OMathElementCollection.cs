@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Word
                 return rangeFactory();
             if (_parentContent != null)
                 return new ContentEnumerator<OMathElement>(_parentContent);
-            return new RangeContentSource2<OMathElement>(Range);
+            return new RangeObjectEnumerator<OMathElement>(Range);
         }
 
         internal OMathElement AddCell(string text, OMathMatrixRow row)

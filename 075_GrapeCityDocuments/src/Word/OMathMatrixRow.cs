@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         public OMathMatrixRow Previous
         {
-            get => ParentBody.FindPrevious<OMathMatrixRow>(Start, null, MarkerType.Start);
+            get => ParentBody.findPreviousContentByDoubleLinkedList<OMathMatrixRow>(Start, null, MarkerType.Start);
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         public OMathMatrixRow Next
         {
-            get => ParentBody.FindNext<OMathMatrixRow>(Start, null, MarkerType.Start);
+            get => ParentBody.findNextContentByDoubleLinkedList<OMathMatrixRow>(Start, null, MarkerType.Start);
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Word
             else if (_group != null)
                 return new ContentEnumerator<OMathMatrixRow>(_group);
             else
-                return new RangeContentSource2<OMathMatrixRow>(Range);
+                return new RangeObjectEnumerator<OMathMatrixRow>(Range);
         }
 
         internal bool TryInsert(InsertLocation location, out Exception error)

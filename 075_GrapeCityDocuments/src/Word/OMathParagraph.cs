@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         public OMathParagraph Previous
         {
-            get => ParentBody.FindPrevious<OMathParagraph>(Start, null, MarkerType.Start);
+            get => ParentBody.findPreviousContentByDoubleLinkedList<OMathParagraph>(Start, null, MarkerType.Start);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         public OMathParagraph Next
         {
-            get => ParentBody.FindNext<OMathParagraph>(Start, null, MarkerType.Start);
+            get => ParentBody.findNextContentByDoubleLinkedList<OMathParagraph>(Start, null, MarkerType.Start);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.r<OMathStruct>(Start, null, MarkerType.Start);
+                return ParentBody.findPreviousContentByDoubleLinkedList<OMathStruct>(Start, null, MarkerType.Start);
             }
         }
 
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
-                return ParentBody.s<OMathStruct>(Start, null, MarkerType.Start);
+                return ParentBody.findNextContentByDoubleLinkedList<OMathStruct>(Start, null, MarkerType.Start);
             }
         }
 

@@ -647,7 +647,7 @@ namespace GrapeCity.Documents.Word
     T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
     {
       int level;
-      return ((IFormattingSource2)this).GetFormattingValue<T>(key, defaultValue, out level);
+      return ((IFormattingSource2)this).GetProperty<T>(key, defaultValue, out level);
     }
 
     /// <summary>

@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>The new paragraph that holds the content after the split.</returns>
         public Paragraph Split(ContentObject child, InsertLocation location)
         {
-            return ParentBody.SplitAt<Paragraph>(this, child, location);
+            return ParentBody.splitRight<Paragraph>(this, child, location);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Word
         {
             var clone = new Paragraph(parentBody);
             clone.StyleName = StyleName;
-            ((IFormattingSource2)this).CopyFormattingTo(clone);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(clone);
             if (_mark != null)
                 clone._mark = _mark.Clone(clone);
             return clone;

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Word
             IsLinked = fmt.IsLinked;
             PrimaryFormat = fmt.PrimaryFormat?.Clone();
             SecondaryFormat = fmt.SecondaryFormat?.Clone();
-            ((IFormattingSource2)fmt).AssignFormatting(this);
+            ((IFormattingSource2)fmt).CopyDirectFormattingTo(this);
             // Image data is copied last, after the formatting has been assigned to this instance.
             _imageData = new ImageData(this, string.Empty, fmt.ImageData);
             IsCopying = false;
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Word
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int indexer;
-            return ((IFormattingSource2)this).GetDirectFormatting(key, defaultValue, out indexer);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out indexer);
         }
 
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int indexer)

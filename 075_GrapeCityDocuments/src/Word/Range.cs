@@ -20,5 +20,20 @@ namespace GrapeCity.Documents.Word
         {
             ClearRange(true);
         }
+
+        /// <summary>
+        /// Gets the innermost run that contains this range, or null.
+        /// </summary>
+        public Run ParentRun => OwnerBody.subcontent<Run>(Start, End);
+
+        /// <summary>
+        /// Gets the innermost cell that contains this range, or null.
+        /// </summary>
+        public Cell ParentCell => OwnerBody.subcontent<Cell>(Start, End);
+
+        /// <summary>
+        /// Gets the section in which this range starts, or null outside a main body.
+        /// </summary>
+        public Section ParentSection => Sections?.First;
     }
 }

@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Word
             {
                 var fo = o as FormattedContentObject;
                 if (fo != null)
-                    ((IFormattingChain)fo).Formatting.Clear();
+                    ((IFormattingChain)fo).DirectFormatting.Clear();
                 if (o is Table t)
                 {
                     t.StyleName = null;
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Word
             RangeBase source = this;
             if (RangeInsertionRules.CanInsertRange(source, to, insertLocation))
             {
-                source = to.Document.OwnerDocument.CopyRange(source, copyStrategy, false);
+                source = to.Document.Document.CopyRange(source, copyStrategy, false);
             }
 
             CopyService cs = new CopyService(copyStrategy);
@@ -906,7 +906,7 @@ namespace GrapeCity.Documents.Word
                 ClearRange(true);
                 return result;
             }
-            source = to.Document.OwnerDocument.CopyRange(source, copyStrategy, false);
+            source = to.Document.Document.CopyRange(source, copyStrategy, false);
 
             var result2 = source.copyTo(to, insertLocation, copyStrategy, copyCallback);
             ClearRange(true);
@@ -1493,7 +1493,7 @@ namespace GrapeCity.Documents.Word
             return ContentControls.TryInsert(type, location, out exception);
         }
 
-        internal T findPreviousContentByDoubleLinkedList<T>(Marker marker, Marker lastMarker, MarkerType? requiredType) where T : ContentObject
+        internal T findPreviousContentByDoubleLinkedList<T>(Marker marker, Marker lastMarker = null, MarkerType? requiredType = null) where T : ContentObject
         {
             var lastNode = lastMarker != null ? lastMarker.ListNode : null;
             var node = findNearestContent<T>(marker.ListNode, lastNode, false);
@@ -1510,7 +1510,7 @@ namespace GrapeCity.Documents.Word
             return null;
         }
 
-        internal T findNextContentByDoubleLinkedList<T>(Marker marker, Marker lastMarker, MarkerType? requiredType) where T : ContentObject
+        internal T findNextContentByDoubleLinkedList<T>(Marker marker, Marker lastMarker = null, MarkerType? requiredType = null) where T : ContentObject
         {
             var lastNode = lastMarker != null ? lastMarker.ListNode : null;
             var node = findNearestContent<T>(marker.ListNode, lastNode, true);
@@ -1816,144 +1816,144 @@ namespace GrapeCity.Documents.Word
 
         private ContentSource<f> GetWeakEnumerable<f>() where f : ContentObject
         {
-            return new RangeContentSource<f>(Range);
+            return new RangeObjectEnumerator<f>(Range);
         }
 
         private ContentSource<UnknownContent> GetWeakEnumerableUnknownContents<f>() where f : ContentObject
         {
-            return new RangeContentSource<UnknownContent>(Range);
+            return new RangeObjectEnumerator<UnknownContent>(Range);
         }
 
         private ContentSource<BidirectionalOverride> GetWeakEnumerableBidirectionalOvereride<f>() where f : ContentObject
         {
-            return new RangeContentSource<BidirectionalOverride>(Range);
+            return new RangeObjectEnumerator<BidirectionalOverride>(Range);
         }
 
         private ContentSource<ContentControl> GetWeakEnumerableContentControls<f>() where f : ContentObject
         {
-            return new RangeContentSource<ContentControl>(Range);
+            return new RangeObjectEnumerator<ContentControl>(Range);
         }
 
         private ContentSource<FieldCode> GetWeakEnumerableFieldChars<f>() where f : ContentObject
         {
-            return new RangeContentSource<FieldCode>(Range);
+            return new RangeObjectEnumerator<FieldCode>(Range);
         }
 
         private ContentSource<SimpleField> GetWeakEnumerableSimpleField<f>() where f : ContentObject
         {
-            return new RangeContentSource<SimpleField>(Range);
+            return new RangeObjectEnumerator<SimpleField>(Range);
         }
 
         private ContentSource<Hyperlink> GetWeakEnumerableHyperlink<f>() where f : ContentObject
         {
-            return new RangeContentSource<Hyperlink>(Range);
+            return new RangeObjectEnumerator<Hyperlink>(Range);
         }
 
         private ContentSource<Paragraph> GetWeakEnumerableParagraph<f>() where f : ContentObject
         {
-            return new RangeContentSource<Paragraph>(Range);
+            return new RangeObjectEnumerator<Paragraph>(Range);
         }
 
         private ContentSource<Run> GetWeakEnumerableRun<f>() where f : ContentObject
         {
-            return new RangeContentSource<Run>(Range);
+            return new RangeObjectEnumerator<Run>(Range);
         }
 
         private ContentSource<Picture> GetWeakEnumerablePicture<f>() where f : ContentObject
         {
-            return new RangeContentSource<Picture>(Range);
+            return new RangeObjectEnumerator<Picture>(Range);
         }
 
         private ContentSource<Cell> GetWeakEnumerableCell<f>() where f : ContentObject
         {
-            return new RangeContentSource<Cell>(Range);
+            return new RangeObjectEnumerator<Cell>(Range);
         }
 
         private ContentSource<Row> GetWeakEnumerableRow<f>() where f : ContentObject
         {
-            return new RangeContentSource<Row>(Range);
+            return new RangeObjectEnumerator<Row>(Range);
         }
 
         private ContentSource<Table> GetWeakEnumerableTable<f>() where f : ContentObject
         {
-            return new RangeContentSource<Table>(Range);
+            return new RangeObjectEnumerator<Table>(Range);
         }
 
         private ContentSource<Text> GetWeakEnumerableText<f>() where f : ContentObject
         {
-            return new RangeContentSource<Text>(Range);
+            return new RangeObjectEnumerator<Text>(Range);
         }
 
         private ContentSource<OMathParagraph> GetWeakEnumerableMathParagraph<f>() where f : ContentObject
         {
-            return new RangeContentSource<OMathParagraph>(Range);
+            return new RangeObjectEnumerator<OMathParagraph>(Range);
         }
 
         private ContentSource<OMath> GetWeakEnumerableMath<f>() where f : ContentObject
         {
-            return new RangeContentSource<OMath>(Range);
+            return new RangeObjectEnumerator<OMath>(Range);
         }
 
         private ContentSource<OMathStruct> GetWeakEnumerableMathStruct<f>() where f : ContentObject
         {
-            return new RangeContentSource<OMathStruct>(Range);
+            return new RangeObjectEnumerator<OMathStruct>(Range);
         }
 
         private ContentSource<OMathElement> GetWeakEnumerableMathElement<f>() where f : ContentObject
         {
-            return new RangeContentSource<OMathElement>(Range);
+            return new RangeObjectEnumerator<OMathElement>(Range);
         }
 
         private ContentSource<OMathMatrixRow> GetWeakEnumerableMathMatrixRow<f>() where f : ContentObject
         {
-            return new RangeContentSource<OMathMatrixRow>(Range);
+            return new RangeObjectEnumerator<OMathMatrixRow>(Range);
         }
 
         private ContentSource<Footnote> GetWeakEnumerableFootnote<f>() where f : ContentObject
         {
-            return new RangeContentSource<Footnote>(Range);
+            return new RangeObjectEnumerator<Footnote>(Range);
         }
 
         private ContentSource<Endnote> GetWeakEnumerableEndnote<f>() where f : ContentObject
         {
-            return new RangeContentSource<Endnote>(Range);
+            return new RangeObjectEnumerator<Endnote>(Range);
         }
 
         private ContentSource<CanvasShape> GetWeakEnumerableCanvasShape<f>() where f : ContentObject
         {
-            return new RangeContentSource<CanvasShape>(Range);
+            return new RangeObjectEnumerator<CanvasShape>(Range);
         }
 
         private ContentSource<GroupShape> GetWeakEnumerableGroupShape<f>() where f : ContentObject
         {
-            return new RangeContentSource<GroupShape>(Range);
+            return new RangeObjectEnumerator<GroupShape>(Range);
         }
 
         private ContentSource<InkShape> GetWeakEnumerableInkShape<f>() where f : ContentObject
         {
-            return new RangeContentSource<InkShape>(Range);
+            return new RangeObjectEnumerator<InkShape>(Range);
         }
 
         private ContentSource<Shape> GetWeakEnumerableShape<f>() where f : ContentObject
         {
-            return new RangeContentSource<Shape>(Range);
+            return new RangeObjectEnumerator<Shape>(Range);
         }
 
         private ContentSource<TextFrame> GetWeakEnumerableTextFrame<f>() where f : ContentObject
         {
-            return new RangeContentSource<TextFrame>(Range);
+            return new RangeObjectEnumerator<TextFrame>(Range);
         }
 
         private ContentSource<LinkedTextFrame> GetWeakEnumerableLinkedTextFrame<f>() where f : ContentObject
         {
-            return new RangeContentSource<LinkedTextFrame>(Range);
+            return new RangeObjectEnumerator<LinkedTextFrame>(Range);
         }
 
 
         private ContentSource<f> GetWeakEnumerableGeneratedType<f>() where f : ContentObject
 
         {
-            return new RangeContentSource<f>(Range);
+            return new RangeObjectEnumerator<f>(Range);
         }
     }
 }

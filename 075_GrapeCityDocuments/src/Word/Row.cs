@@ -31,14 +31,14 @@ namespace GrapeCity.Documents.Word
         /// or <see langword="null"/> if this is the first row of the table.
         /// </summary>
         [Navigation]
-        public Row Previous => ParentBody.GetPrevious<Row>(Start, null, MarkerType.End);
+        public Row Previous => ParentBody.findPreviousContentByDoubleLinkedList<Row>(Start, null, MarkerType.End);
 
         /// <summary>
         /// Gets the next <see cref="Row"/> object that follows the current row
         /// or <see langword="null"/> if this is the last row of the table.
         /// </summary>
         [Navigation]
-        public Row Next => ParentBody.GetNext<Row>(End, null, MarkerType.Start);
+        public Row Next => ParentBody.findNextContentByDoubleLinkedList<Row>(End, null, MarkerType.Start);
 
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Word
         internal override ContentObject Clone(Body newParent)
         {
             var result = new Row(newParent);
-            ((IFormattingSource2)this).AssignContentReference(result);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(result);
             return result;
         }
 

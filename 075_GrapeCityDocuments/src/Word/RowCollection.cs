@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Word
                 return rangeFactory();
             if (_table != null)
                 return new ContentEnumerator<Row>(_table);
-            return new RangeContentSource2<Row>(Range);
+            return new RangeObjectEnumerator<Row>(Range);
         }
 
         /// <summary>

@@ -32,12 +32,12 @@ namespace GrapeCity.Documents.Word
         /// The previous Run is found by scanning back from this Run's start marker to the nearest
         /// end marker of a Run. The result is null when none exists.
         /// </summary>
-        public Run Previous => ParentBody.GetPreviousContent<Run>(Start, null, MarkerType.End);
+        public Run Previous => ParentBody.findPreviousContentByDoubleLinkedList<Run>(Start, null, MarkerType.End);
         /// <summary>
         /// The next Run is found by scanning forward from this Run's end marker to the nearest
         /// start marker of a Run.
         /// </summary>
-        public Run Next => ParentBody.GetNextContent<Run>(End, null, MarkerType.Start);
+        public Run Next => ParentBody.findNextContentByDoubleLinkedList<Run>(End, null, MarkerType.Start);
 
         Font _f;
 
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Word
                 // When linked character styles are hidden, the getter reports the paragraph style
                 // linked to the character style instead. If there is no link, it falls back to the
                 // character style itself.
-                if (!Document.TrackingBuilder.HideLinkedCharacterStyles)
+                if (!Document.Document.HideLinkedCharacterStyles)
                     return style;
                 var linkStyle = style?.LinkStyle;
                 return linkStyle ?? style;
@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Word
         {
             // The split itself is done by the body. This Run keeps the content on one side of the
             // child, and a new Run holds the rest.
-            return ParentBody.SplitAt<Run>(this, child, location);
+            return ParentBody.splitRight<Run>(this, child, location);
         }
 
         public GroupShape AddGroupShape()
@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Word
             clone.StyleName = StyleName;
             if (_oMathFormat != null)
                 clone._oMathFormat = new OMathFormat(_oMathFormat);
-            ((IFormattingSource2)this).CopyFormattingTo(clone);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(clone);
             return clone;
         }
 
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Word
             // Outside print mode, nothing is cached. Toggle flags are resolved from the XOR chain,
             // and other properties walk the formatting chain. A level of int.MaxValue means the
             // value was not found.
-            if (!Document.IsPrint)
+            if (!Document.CacheFormatting)
             {
                 foundInLevel = 0;
                 if (FieldRecord.KnownFontFlags.Contains(propertyKey) && ((IToggleFormatting)this).TryGetToggleValue<T>(propertyKey, defaultValue, out T toggleValue, out _, ref foundInLevel))
@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Word
 
         int IFormattingSource2.GetFormattingLevel(string propertyKey)
         {
-            if (!Document.IsPrint)
+            if (!Document.CacheFormatting)
             {
                 var foundInLevel = 0;
                 if (FieldRecord.KnownFontFlags.Contains(propertyKey))
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Word
             valueFound = (T)(object)result;
             // The level reported here is recomputed by GetFormattingLevelForProperty and is not
             // derived from the per-source levels found above.
-            foundInLevel = ((IFormattingSource2)this).GetFormattingLevelForProperty(propertyKey);
+            foundInLevel = ((IFormattingSource2)this).GetFormattingLevel(propertyKey);
             var found = foundInRunStyle | foundInParagraph | foundInCell | foundInDocument;
             if (!found)
             {
@@ -588,7 +588,7 @@ namespace GrapeCity.Documents.Word
             // cell, document. TryGetCachedToggle reads them back as Parameters, Instructions,
             // Entries and Results.
             var runStyleFormatting = ((IFormattingChain)GetBaseStyle()).GetInheritedFormattingLayers(false, true, TableStyleOverride.WholeTable);
-            return new FieldRecord(((IFormattingSource2)this).DirectFormatting, runStyleFormatting, paragraphFormatting, cellFormatting, documentFormatting, Document.LastEdited);
+            return new FieldRecord(((IFormattingSource2)this).DirectFormatting, runStyleFormatting, paragraphFormatting, cellFormatting, documentFormatting, Document.Version);
         }
 
         FieldRecord GetToggleCache()
@@ -596,12 +596,12 @@ namespace GrapeCity.Documents.Word
             var document = Document;
             // Outside print mode, the cache is dropped and rebuilt on every call, so a stale
             // snapshot is never served.
-            if (!document.IsPrint)
+            if (!document.CacheFormatting)
             {
                 _toggleCache = null;
                 return ((IToggleFormatting)this).BuildToggleCache();
             }
-            if (_toggleCache == null || _toggleCache.Id != document.LastEdited)
+            if (_toggleCache == null || _toggleCache.Id != document.Version)
                 _toggleCache = ((IToggleFormatting)this).BuildToggleCache();
             return _toggleCache;
         }

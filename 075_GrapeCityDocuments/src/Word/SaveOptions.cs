@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Word
             // and reading the fonts the builder recorded along the way.
             using (var stream = new MemoryStream())
             {
-                var renriNo = Store.Document.RenriNo;
+                var renriNo = Store.Document.Document;
                 // Macro-enabled documents are saved as a template so that the pass matches the
                 // real save type.
                 var docType = renriNo.Settings.HasMacros

@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Word
         /// </returns>
         public bool CanAdd(Type contentObjectType, out Exception ex)
         {
-            return GetRange().CanAdd(contentObjectType, InsertLocation.End, out ex);
+            return GetRange().CheckInsertPositionIsValid(contentObjectType, InsertLocation.End, out ex);
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace GrapeCity.Documents.Word
         /// </returns>
         public bool CanAddContentControl(ContentControlType type, out Exception ex)
         {
-            return GetRange().CanAddContentControl(type, InsertLocation.End, out ex);
+            return GetRange().CheckInsertPosition(type, InsertLocation.End, out ex);
         }
 
         internal virtual Section CloneInto(Body parentBody)

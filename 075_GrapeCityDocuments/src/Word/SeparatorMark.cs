@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Word
     {
       get
       {
-        return this.ParentBody.r<SeparatorMark>(this.Start, new int?(), new MarkerType?());
+        return this.ParentBody.findPreviousContentByDoubleLinkedList<SeparatorMark>(this.Start, new int?(), new MarkerType?());
       }
     }
 
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Word
     {
       get
       {
-        return this.ParentBody.s<SeparatorMark>(this.End, new int?(), new MarkerType?());
+        return this.ParentBody.findNextContentByDoubleLinkedList<SeparatorMark>(this.End, new int?(), new MarkerType?());
       }
     }
 

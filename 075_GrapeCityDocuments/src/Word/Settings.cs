@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal Settings(DocumentBase doc, Settings opt): this(doc)
         {
-            ((IFormattingSource2)opt).CopyFormattingTo(this);
+            ((IFormattingSource2)opt).CopyDirectFormattingTo(this);
             // Sub-objects are copied only if the source has already created them. Ones never
             // created stay null here too, so the Has* checks keep giving the same answers as for
             // the source.
@@ -397,7 +397,7 @@ namespace GrapeCity.Documents.Word
             // as Text1/Text2/Background1/Background2. Every normalised id is present from
             // construction, so the indexer does not throw for the ids covered by the map.
             var spId = _colorScheme[NormalizeThemeColorId(id)];
-            return _doc.RenriNo.Theme.ColorScheme[spId];
+            return _doc.Document.Theme.ColorScheme[spId];
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Word
         public void RemoveMacros()
         {
             // VbaProjectPart can be null here when the document has no macros.
-            _doc.RenriNo.RemoveNode(VbaProjectPart);
+            _doc.Document.RemoveNode(VbaProjectPart);
         }
 
         DocumentBase IFormattingSource2.Document => _doc;
@@ -495,7 +495,7 @@ namespace GrapeCity.Documents.Word
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int expDirLevel;
-            return ((IFormattingSource2)this).GetFormatting(key, defaultValue, out expDirLevel);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out expDirLevel);
         }
 
         /// <summary>
@@ -663,7 +663,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 // PendingNodes can be null; that is treated the same as having no VBA part.
-                var parts = _doc.RenriNo.PendingNodes;
+                var parts = _doc.Document.PendingNodes;
                 if (parts == null)
                 {
                     return null;

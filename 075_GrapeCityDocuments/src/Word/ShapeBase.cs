@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Word {
             // strip them part way; clearing it afterwards lets the fill, line and effect stylers
             // update once.
             Copying = true;
-            ((IFormattingSource2)source).CloneFormattingTo(this);
+            ((IFormattingSource2)source).CopyDirectFormattingTo(this);
             Copying = false;
         }
 
@@ -114,18 +114,18 @@ namespace GrapeCity.Documents.Word {
                 // Release the old id first so the shape does not collide with itself when the pool
                 // is checked.
                 if (_id != 0)
-                    ParentBody.Document.ShapeIds.Remove(_id);
+                    ParentBody.Document.UintIds.Remove(_id);
 
                 // Duplicate ids are never stored: a value already used by another shape is
                 // replaced by the next free id.
-                if (ParentBody.Document.ShapeIds.Contains(value))
+                if (ParentBody.Document.UintIds.Contains(value))
                     _id = NextFreeId();
                 else
                     _id = value;
 
                 // Every stored id, including a replacement, is added to the document pool so later
                 // shapes skip it.
-                ParentBody.Document.ShapeIds.Add(_id);
+                ParentBody.Document.UintIds.Add(_id);
             }
         }
 
@@ -298,22 +298,22 @@ namespace GrapeCity.Documents.Word {
 
             // Only stylers that have already been created carry state to clone; unused ones stay
             // lazy.
-            if (_fillFormatting != null) ((IFormattingSource2)_fillFormatting).CloneFormattingTo(clone);
-            if (_lineFormatting != null) ((IFormattingSource2)_lineFormatting).CloneFormattingTo(clone);
-            if (_effectsFormatting != null) ((IFormattingSource2)_effectsFormatting).CloneFormattingTo(clone);
+            if (_fillFormatting != null) ((IFormattingSource2)_fillFormatting).CopyDirectFormattingTo(clone);
+            if (_lineFormatting != null) ((IFormattingSource2)_lineFormatting).CopyDirectFormattingTo(clone);
+            if (_effectsFormatting != null) ((IFormattingSource2)_effectsFormatting).CopyDirectFormattingTo(clone);
         }
 
         M IFormattingSource2.GetProperty<M>(string key, M defaultValue) {
-            return ((IFormattingSource2)this).GetFormatting(key, defaultValue, out _);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out _);
         }
 
         M IFormattingSource2.GetProperty<M>(string key, M defaultValue, out int distance) {
             // Without the cache, the value is looked up through the chain; a miss reports distance
             // int.MaxValue and the default value.
-            if (!((IFormattingSource2)this).Document.UseCache)
+            if (!((IFormattingSource2)this).Document.CacheFormatting)
             {
                 distance = 0;
-                if (((IFormattingChain)this).TryGetFormatting(key, defaultValue, out M direct, out _, ref distance, true, true, TableStyleOverride.WholeTable))
+                if (((IFormattingChain)this).TryGetPropertyValue(key, defaultValue, out M direct, out _, ref distance, true, true, TableStyleOverride.WholeTable))
                     return direct;
 
                 distance = int.MaxValue;
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Word {
 
         int IFormattingSource2.GetFormattingLevel(string key) {
             var distance = 0;
-            if (!((IFormattingChain)this).TryGetFormatting<object>(key, null,
+            if (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null,
                 out _, out _, ref distance, true, true, TableStyleOverride.WholeTable))
                 return int.MaxValue;
 
@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Word {
                     break;
 
                 list.AddRange(
-                    parentEffective.GetFormattingLayers(false, false, TableStyleOverride.WholeTable));
+                    parentEffective.GetInheritedFormattingLayers(false, false, TableStyleOverride.WholeTable));
 
                 break;
             }
@@ -453,7 +453,7 @@ namespace GrapeCity.Documents.Word {
 
         IFormattingSource2 IFormattingSource2.GetFormattingSource(string key) {
             var outDistance = 0;
-            var res = ((IFormattingChain)this).TryGetFormatting<object>(key, null, out object _, out IFormattingSource2 directFormattingSource, ref outDistance, true, true, TableStyleOverride.WholeTable);
+            var res = ((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out object _, out IFormattingSource2 directFormattingSource, ref outDistance, true, true, TableStyleOverride.WholeTable);
             return res ? directFormattingSource : null;
         }
 
@@ -478,19 +478,19 @@ namespace GrapeCity.Documents.Word {
                 // allow that category.
                 if ((ths.IsVisible || ths.IsClosed) && key.StartsWith(ths.Fill.RootKey)) {
                     if (_fillFormatting != null
-                    && ((IFormattingChain)_fillFormatting).TryGetFormatting(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                    && ((IFormattingChain)_fillFormatting).TryGetPropertyValue(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                         return true;
                 }
 
                 if ((ths.IsFilled || ths.IsClosed) && key.StartsWith(ths.Line.RootKey)) {
                     if (_lineFormatting != null
-                        && ((IFormattingChain)_lineFormatting).TryGetFormatting<M>(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                        && ((IFormattingChain)_lineFormatting).TryGetPropertyValue<M>(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                         return true;
                 }
 
                 if ((ths.IsLocked || ths.IsClosed) && key.StartsWith(ths.Effects.RootKey)) {
                     if (_effectsFormatting != null
-                        && ((IFormattingChain)_effectsFormatting).TryGetFormatting(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                        && ((IFormattingChain)_effectsFormatting).TryGetPropertyValue(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                         return true;
                 }
             }
@@ -514,7 +514,7 @@ namespace GrapeCity.Documents.Word {
                         }
 
                         if (parent is IFormattingChain parentChain
-                            && parentChain.TryGetFormatting(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                            && parentChain.TryGetPropertyValue(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                             return true;
 
                         break;
@@ -533,19 +533,19 @@ namespace GrapeCity.Documents.Word {
         private List<Dictionary<string, object>> GetCachedLayers() {
 
             var d = ((IFormattingSource2)this).Document;
-            if (!d.UseCache)
+            if (!d.CacheFormatting)
             {
                 // Drop the cache when caching is off so stale layers are not reused if it is
                 // turned back on.
                 _cachedLayers = null;
-                return ((IFormattingChain)this).GetFormattingLayers(true, true, TableStyleOverride.WholeTable);
+                return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
             }
 
             // Layers are rebuilt whenever the document's formatting version moves past the one
             // cached.
-            if (_cachedVersion != d.FormattingVersion) {
-                _cachedVersion = ((IFormattingSource2)this).Document.FormattingVersion;
-                _cachedLayers = ((IFormattingChain)this).GetFormattingLayers(true, true, TableStyleOverride.WholeTable);
+            if (_cachedVersion != d.Version) {
+                _cachedVersion = ((IFormattingSource2)this).Document.Version;
+                _cachedLayers = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
             }
 
             return _cachedLayers;
@@ -555,10 +555,10 @@ namespace GrapeCity.Documents.Word {
 
             // Search starts just above the pool size. With ids {1, 2, 5}, the count is 3, so 4 is
             // tried first and returned; with {1, 2, 3, 4}, 5 is returned.
-            uint id = (uint)ParentBody.Document.ShapeIds.Count;
+            uint id = (uint)ParentBody.Document.UintIds.Count;
             HashSet<uint> idList;
             do {
-                idList = ParentBody.Document.ShapeIds;
+                idList = ParentBody.Document.UintIds;
                 id = id + 1;
             } while (idList.Contains(id));
 
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Word {
             ShapeBase ret = new ShapeBase(parent);
 
             ret.Copying = true;
-            ((IFormattingSource2)this).CloneFormattingTo(ret);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(ret);
             ret.Copying = false;
             return ret;
         }
@@ -722,7 +722,7 @@ namespace GrapeCity.Documents.Word {
 
         internal override void Remove(bool pureDelete) {
             // Releases the id before detaching so it can be reused by NextFreeId.
-            ParentBody.Document.ShapeIds.Remove(_id);
+            ParentBody.Document.UintIds.Remove(_id);
             base.Remove(pureDelete);
         }
 

@@ -24,13 +24,13 @@ namespace GrapeCity.Documents.Word
 		/// Gets the previous <see cref="SimpleField"/> in the client owner <see cref="Body"/>.
 		/// </summary>
 		[Navigation]
-		public SimpleField Previous => ParentBody.previousContent<SimpleField>(Start, null, MarkerType.Start);
+		public SimpleField Previous => ParentBody.findPreviousContentByDoubleLinkedList<SimpleField>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Gets the next <see cref="SimpleField"/> in the client owner <see cref="Body"/>.
 		/// </summary>
 		[Navigation]
-		public SimpleField Next => ParentBody.nextContent<SimpleField>(Start, null, MarkerType.Start);
+		public SimpleField Next => ParentBody.findNextContentByDoubleLinkedList<SimpleField>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Gets or sets a value which indicates whether the field's contents must be recalculated so they are up to date.

@@ -306,8 +306,8 @@ namespace GrapeCity.Documents.Word
 			switch (propertyName)
 			{
 				case nameof(RGB):
-					var selfResolveColorModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(RGB)));
-					themeColorResolveModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(ThemeColor)));
+					var selfResolveColorModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(RGB)));
+					themeColorResolveModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(ThemeColor)));
 
 					// RGB reports its own source only when its level is below the theme color's.
 					// Otherwise the lowest of the theme, brightness and tint or shade levels
@@ -381,8 +381,8 @@ namespace GrapeCity.Documents.Word
 			switch (propertyName)
 			{
 				case nameof(RGB):
-					var selfResolveColorModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(RGB)));
-					themeColorResolveModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(ThemeColor)));
+					var selfResolveColorModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(RGB)));
+					themeColorResolveModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(ThemeColor)));
 
 					if (selfResolveColorModType < themeColorResolveModType)
 						return selfResolveColorModType;
@@ -454,8 +454,8 @@ namespace GrapeCity.Documents.Word
 				var bkModifier = ColorAdjustments.FirstOrDefault(m =>
 					m.Action == ColorSpace.LumMod && m.Mode == ColorChannel.First);
 				var whResolveModType =
-					whModifier == null ? int.MaxValue : Store.GetIntValue(ConcateKeys(whModifier.RootKey, "Type"));
-				return (bkModifier == null ? int.MaxValue : Store.GetIntValue(ConcateKeys(bkModifier.RootKey, "Type")),
+					whModifier == null ? int.MaxValue : Store.GetFormattingLevel(ConcateKeys(whModifier.RootKey, "Type"));
+				return (bkModifier == null ? int.MaxValue : Store.GetFormattingLevel(ConcateKeys(bkModifier.RootKey, "Type")),
 					whResolveModType);
 			}
 			else
@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Word
 				var wtModifier = ColorAdjustments.FirstOrDefault(m =>
 					m.Action == ColorSpace.LumMod && m.Mode == ColorChannel.First);
 
-				return (Store.GetIntValue(ConcateKeys(wtModifier.RootKey, "Type")), int.MaxValue);
+				return (Store.GetFormattingLevel(ConcateKeys(wtModifier.RootKey, "Type")), int.MaxValue);
 			}
 		}
 
@@ -480,12 +480,12 @@ namespace GrapeCity.Documents.Word
 			if (TintAndShade > 0)
 			{
 				var tint = ColorAdjustments.First(m => m.Action == ColorSpace.Tint && m.Mode == ColorChannel.Default);
-				return (Store.GetIntValue(ConcateKeys(tint.RootKey, "Value")), int.MaxValue);
+				return (Store.GetFormattingLevel(ConcateKeys(tint.RootKey, "Value")), int.MaxValue);
 			}
 			else
 			{
 				var shade = ColorAdjustments.First(m => m.Action == ColorSpace.Shade && m.Mode == ColorChannel.Default);
-				var hiResSchemeColorModType = Store.GetIntValue(ConcateKeys(shade.RootKey, "Value"));
+				var hiResSchemeColorModType = Store.GetFormattingLevel(ConcateKeys(shade.RootKey, "Value"));
 				return (int.MaxValue, hiResSchemeColorModType);
 			}
 		}
@@ -495,7 +495,7 @@ namespace GrapeCity.Documents.Word
 			if (Transparency == 0)
 				return int.MaxValue;
 			var alphaMod = ColorAdjustments.FirstOrDefault(m => m.Action == default(ColorSpace) && m.Mode == ColorChannel.Default);
-			return Store.GetIntValue(ConcateKeys(alphaMod.RootKey, "Value"));
+			return Store.GetFormattingLevel(ConcateKeys(alphaMod.RootKey, "Value"));
 		}
 
 		private void MakeCopyOfParentColor()

@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Word
           return null;
         return (string)source.DirectFormatting[key];
       }
-      set { ((Core.IFormattingSource2) this).SetF(KeyForType(Type), value); }
+      set { ((Core.IFormattingSource2) this).SetDirectFormatting(KeyForType(Type), value); }
     }
 
     internal static string KeyForType(StyleType type)
@@ -664,15 +664,15 @@ namespace GrapeCity.Documents.Word
     T Core.IFormattingSource2.GetProperty<T>(string rootKey, T defaultValue)
     {
       int layer;
-      return ((Core.IFormattingSource2)this).GetFormatting(rootKey, defaultValue, out layer);
+      return ((Core.IFormattingSource2)this).GetProperty(rootKey, defaultValue, out layer);
     }
 
     T Core.IFormattingSource2.GetProperty<T>(string rootKey, T defaultValue, out int layer)
     {
       layer = 0;
-      if (!((Core.IFormattingSource2)this).Document.FreezeLayout)
+      if (!((Core.IFormattingSource2)this).Document.CacheFormatting)
       {
-        if (((Core.IFormattingChain)this).TryGetFormatting(rootKey, defaultValue, out T value, out Core.IFormattingSource2 parent, ref layer,
+        if (((Core.IFormattingChain)this).TryGetPropertyValue(rootKey, defaultValue, out T value, out Core.IFormattingSource2 parent, ref layer,
           true, true, TableStyleOverride.WholeTable))
           return value;
       }
@@ -735,10 +735,10 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     int Core.IFormattingSource2.GetFormattingLevel(string key)
     {
-      if (!((Core.IFormattingSource2)this).Document.FreezeLayout)
+      if (!((Core.IFormattingSource2)this).Document.CacheFormatting)
       {
         var idx = 0;
-        if (!((Core.IFormattingChain)this).TryGetFormatting(key, null as object, out object v, out Core.IFormattingSource2 a, ref idx,
+        if (!((Core.IFormattingChain)this).TryGetPropertyValue(key, null as object, out object v, out Core.IFormattingSource2 a, ref idx,
           true, true, TableStyleOverride.WholeTable))
           return int.MaxValue;
         return idx;
@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Word
     Core.IFormattingSource2 Core.IFormattingSource2.GetFormattingSource(string key)
     {
       var idx = 0;
-      if (!((Core.IFormattingChain)this).TryGetFormatting(key, null as object, out object val, out Core.IFormattingSource2 parent, ref idx,
+      if (!((Core.IFormattingChain)this).TryGetPropertyValue(key, null as object, out object val, out Core.IFormattingSource2 parent, ref idx,
         true, true, TableStyleOverride.WholeTable))
         return null;
       return parent;
@@ -781,7 +781,7 @@ namespace GrapeCity.Documents.Word
 
       var bs = BaseStyle;
       if (bs != null)
-        list.AddRange(((Core.IFormattingChain)bs).GetLayers(false, includeParentStyle, tableOverride));
+        list.AddRange(((Core.IFormattingChain)bs).GetInheritedFormattingLayers(false, includeParentStyle, tableOverride));
 
       if (includeDefaultStyle && ((Core.IFormattingSource2)Owner).HasDirectFormatting(null))
         list.Add(((Core.IFormattingSource2)Owner).DirectFormatting);
@@ -817,9 +817,9 @@ namespace GrapeCity.Documents.Word
       var bs = BaseStyle;
       // Base styles are searched with includeDefaultStyle set to false, so document defaults are
       // consulted only once, by the outermost style, after the whole base chain.
-      if (bs != null && ((Core.IFormattingChain)bs).TryGetFormatting(rootKey, defaultValue, out value, out parent, ref layer, false, includeParentStyle, tableOverride))
+      if (bs != null && ((Core.IFormattingChain)bs).TryGetPropertyValue(rootKey, defaultValue, out value, out parent, ref layer, false, includeParentStyle, tableOverride))
         return true;
-      if (includeDefaultStyle && ((Core.IFormattingChain) Owner).TryGetFormatting(rootKey, defaultValue, out value, out parent,
+      if (includeDefaultStyle && ((Core.IFormattingChain) Owner).TryGetPropertyValue(rootKey, defaultValue, out value, out parent,
           ref layer, false, true, TableStyleOverride.WholeTable))
         return true;
       
@@ -923,15 +923,15 @@ namespace GrapeCity.Documents.Word
     private List<Dictionary<string, object>> GetCachedLayers()
     {
       var updated = ((Core.IFormattingSource2) this).Document;
-      if (!updated.FreezeLayout)
+      if (!updated.CacheFormatting)
       {
         managerLayers = null;
-        return ((Core.IFormattingChain) this).GetLayers(true, true, TableStyleOverride.WholeTable);
+        return ((Core.IFormattingChain) this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
-      if (managerVersion != updated.FreezeVersion)
+      if (managerVersion != updated.Version)
       {
-        managerVersion = ((Core.IFormattingSource2) this).Document.FreezeVersion;
-        managerLayers = ((Core.IFormattingChain) this).GetLayers(true, true, TableStyleOverride.WholeTable);
+        managerVersion = ((Core.IFormattingSource2) this).Document.Version;
+        managerLayers = ((Core.IFormattingChain) this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
       return managerLayers;
     }

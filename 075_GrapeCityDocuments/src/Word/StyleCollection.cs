@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Word
 			this.styles = new Dictionary<string, Style>();
 			this.hiddenStyles = new Dictionary<string, Style>();
 			this.defaultStyles = new Dictionary<StyleType, Style>();
-			this.hideLinkedCharacterStyles = document.a.HideLinkedCharacterStyles;
+			this.hideLinkedCharacterStyles = document.Document.HideLinkedCharacterStyles;
 		}
 
 		internal StyleCollection(DocumentBase document, StyleCollection source)
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Word
 			this.Document = document;
 			this.nextSortIndex = source.nextSortIndex;
 			this.defaultTabStop = source.defaultTabStop;
-			this.hideLinkedCharacterStyles = document.a.HideLinkedCharacterStyles;
+			this.hideLinkedCharacterStyles = document.Document.HideLinkedCharacterStyles;
 			this.styleKeys = new SortedSet<string>();
 			this.styles = new Dictionary<string, Style>();
 			this.hiddenStyles = new Dictionary<string, Style>();
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Word
 			// point back into the source collection.
 			this.defaultStyles = source.defaultStyles.ToDictionary(pair => pair.Key, this.ResolveDefaultStyle);
 			this.formatting = ((source.formatting != null) ? new FormatLayerCollection(source.Formatting) : null);
-			((IFormattingSource2)source).ai(this);
+			((IFormattingSource2)source).CopyDirectFormattingTo(this);
 		}
 
 		[Navigation]
@@ -599,7 +599,7 @@ namespace GrapeCity.Documents.Word
 		internal Style[] GetAllUsedStyles()
 		{
 			HashSet<string> hashSet = new HashSet<string>();
-			foreach (RangeBase range in this.Document.bd())
+			foreach (RangeBase range in this.Document.GetAllRanges())
 			{
 				this.CollectStyleNames(range, hashSet);
 			}
@@ -625,7 +625,7 @@ namespace GrapeCity.Documents.Word
 					hashSet.Add(style2.StyleIdKey);
 				}
 			}
-			if (object.ReferenceEquals(this.Document, this.Document.a) && !this.Document.a.y.b)
+			if (object.ReferenceEquals(this.Document, this.Document.Document) && !this.Document.Document.LicenseContextProperty.b)
 			{
 				hashSet.Add(this[BuiltInStyleId.Hyperlink].StyleIdKey);
 			}
@@ -881,7 +881,7 @@ namespace GrapeCity.Documents.Word
 		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int num;
-			return ((IFormattingSource2)this).al<T>(key, defaultValue, out num);
+			return ((IFormattingSource2)this).GetProperty<T>(key, defaultValue, out num);
 		}
 
 		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int level)
@@ -924,16 +924,16 @@ namespace GrapeCity.Documents.Word
 
 		int IFormattingSource2.GetFormattingLevel(string key)
 		{
-			if (!((IFormattingSource2)this).Document.o)
+			if (!((IFormattingSource2)this).Document.CacheFormatting)
 			{
 				int num = 0;
 				object obj;
 				IFormattingSource2 source;
 				// Without caching, a failed lookup returns int.MaxValue; with caching it returns
 				// the first layer index that holds the key.
-				return (!((IFormattingChain)this).aq<object>(key, null, out obj, out source, ref num, true, true, TableStyleOverride.WholeTable)) ? int.MaxValue : num;
+				return (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out obj, out source, ref num, true, true, TableStyleOverride.WholeTable)) ? int.MaxValue : num;
 			}
-			List<Dictionary<string, object>> list = ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+			List<Dictionary<string, object>> list = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].ContainsKey(key))
@@ -949,7 +949,7 @@ namespace GrapeCity.Documents.Word
 			int num = 0;
 			object obj;
 			IFormattingSource2 source;
-			return (!((IFormattingChain)this).aq<object>(key, null, out obj, out source, ref num, true, true, TableStyleOverride.WholeTable)) ? null : source;
+			return (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out obj, out source, ref num, true, true, TableStyleOverride.WholeTable)) ? null : source;
 		}
 
 		List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool includeStyles, bool includeDefaults, TableStyleOverride tableOverride)
@@ -977,17 +977,17 @@ namespace GrapeCity.Documents.Word
 		private List<Dictionary<string, object>> GetCachedFormattingLayers()
 		{
 			DocumentBase document = ((IFormattingSource2)this).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				this.cachedLayers = null;
-				return ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+				return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			}
 			// Layers are rebuilt only when the document version changes; with caching off, no
 			// cache is kept.
-			if (this.cachedVersion != document.n)
+			if (this.cachedVersion != document.Version)
 			{
-				this.cachedVersion = ((IFormattingSource2)this).Document.n;
-				this.cachedLayers = ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+				this.cachedVersion = ((IFormattingSource2)this).Document.Version;
+				this.cachedLayers = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			}
 			return this.cachedLayers;
 		}

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Word
 				if (x == -1 || x == 0)
 					return null;
 				x--;
-				var effects = Store.Document.WordModel.Theme.FormatScheme.Effects;
+				var effects = Store.Document.Document.Theme.FormatScheme.Effects;
 				// An index past the end of the theme's list yields null.
 				if (x >= effects.Count)
 					return null;
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Word
 					return;
 				}
 
-				var i = Store.Document.WordModel.Theme.FormatScheme.Effects.IndexOf(value);
+				var i = Store.Document.Document.Theme.FormatScheme.Effects.IndexOf(value);
 				// Only an effect style from this document's theme can be assigned.
 				if (i == -1)
 					throw new System.ArgumentException(LocalizedMessages.Message173);
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Word
 					return null;
 				// The source of ThemeEffects is the theme's effect list, and only while a style is
 				// selected.
-				return Store.Document.WordModel.Theme.FormatScheme.Effects;
+				return Store.Document.Document.Theme.FormatScheme.Effects;
 			}
 			return GetFormattingSource(propertyName, false);
 		}

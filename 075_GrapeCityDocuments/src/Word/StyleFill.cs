@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Word
                 // 1000, which the next steps map to 0 in BackgroundFills.
                 index--;
 
-                var formatScheme = Store.Document.Owner.Theme.FormatScheme;
+                var formatScheme = Store.Document.Document.Theme.FormatScheme;
 
                 FillFormatList fillList = index < BackgroundFillOffset ? formatScheme.Fills : formatScheme.BackgroundFills;
 
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Word
                     return;
                 }
 
-                var formatScheme = Store.Document.Owner.Theme.FormatScheme;
+                var formatScheme = Store.Document.Document.Theme.FormatScheme;
 
 
                 // Fills is searched before BackgroundFills, so a format found in both lists is
@@ -163,9 +163,9 @@ namespace GrapeCity.Documents.Word
 
                 // Index 1000 itself never reaches here, because ThemeFill is null for it.
                 if (ThemeFillIndex < 1000)
-                    return Store.Document.Owner.Theme.FormatScheme.Fills;
+                    return Store.Document.Document.Theme.FormatScheme.Fills;
 
-                return Store.Document.Owner.Theme.FormatScheme.BackgroundFills;
+                return Store.Document.Document.Theme.FormatScheme.BackgroundFills;
             }
 
             return GetFormattingSource(name, false);

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Word
                 // Stored indexes are one-based, so 1 selects the first entry in the theme's Lines.
                 index--;
 
-                LineFormatList lineList = Store.Document.Owner.Theme.FormatScheme.Lines;
+                LineFormatList lineList = Store.Document.Document.Theme.FormatScheme.Lines;
 
                 // An index past the end of the theme's line list gives null rather than throwing.
                 if (index >= lineList.Count)
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Word
                     return;
                 }
 
-                LineFormatList lineList = Store.Document.Owner.Theme.FormatScheme.Lines;
+                LineFormatList lineList = Store.Document.Document.Theme.FormatScheme.Lines;
 
                 int indx = lineList.IndexOf(value);
                 // Only line formats that belong to the current theme's format scheme can be
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Word
                     return null;
                 }
 
-                return Store.Document.Owner.Theme.FormatScheme.Lines;
+                return Store.Document.Document.Theme.FormatScheme.Lines;
             }
 
             return GetFormattingSource(name, false);

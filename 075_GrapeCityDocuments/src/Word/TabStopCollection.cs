@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Word
             // Store keys use the invariant culture so that, for example, 36.5 always becomes
             // "36.5" and never "36,5".
             var key = ConcateKeys(RootKey, position.ToString(CultureInfo.InvariantCulture));
-            return Store.Table.ContainsKey(key);
+            return Store.DirectFormatting.ContainsKey(key);
         }
 
         internal TabStop EnsureTabStop(float position)
@@ -236,17 +236,17 @@ namespace GrapeCity.Documents.Word
 
             // A key without a cached instance is removed and added again so the store entry and
             // the cache agree.
-            if (Store.Table.ContainsKey(key))
+            if (Store.DirectFormatting.ContainsKey(key))
             {
                 if (_tabStops != null && _tabStops.ContainsKey(position))
                     return _tabStops[position];
-                Store.Table.Remove(key);
+                Store.DirectFormatting.Remove(key);
                 _tabStops?.Remove(position);
             }
 
             // The key must be added before CreateTabStopInstance, because IsDefaultTabStop is
             // derived from whether the key is in the table.
-            Store.Table.Add(key, null);
+            Store.DirectFormatting.Add(key, null);
 
             var ts = CreateTabStopInstance(key, position);
 
@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Word
         /// A tab stop counts as default when its own key is absent from the table, so tab stops
         /// made by EnsureTabStop are never default.
         /// </summary>
-        private TabStop CreateTabStopInstance(string key, float pos) => new TabStop(Store, RootKey, pos) { IsDefaultTabStop = !Store.Table.ContainsKey(key) };
+        private TabStop CreateTabStopInstance(string key, float pos) => new TabStop(Store, RootKey, pos) { IsDefaultTabStop = !Store.DirectFormatting.ContainsKey(key) };
 
         List<TabStop> TabStopList
         {
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Word
                 var key = ConcateKeys(RootKey, pos.ToString(CultureInfo.InvariantCulture));
                 // A position whose sub-table is empty has no formatting left, so it is no longer a
                 // tab stop.
-                if (Store.GetSubTable(key).Count == 0)
+                if (Store.GetProperties(key).Count == 0)
                 {
                     _tabStops.Remove(pos);
                 }
@@ -308,7 +308,7 @@ namespace GrapeCity.Documents.Word
 
         private void LoadUncachedTabStops()
         {
-            foreach (var subKey in Store.GetSubTable(RootKey).Keys)
+            foreach (var subKey in Store.GetProperties(RootKey).Keys)
             {
                 float pos;
                 // Child keys that do not parse as a float are skipped, so non-position entries

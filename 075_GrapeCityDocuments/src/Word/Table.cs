@@ -25,14 +25,14 @@ namespace GrapeCity.Documents.Word
         /// or <see langword="null"/> if this is the first table in the document.
         /// </summary>
         [Navigation]
-        public Table Previous => ParentBody.GetPrevious<Table>(Start, null, MarkerType.End);
+        public Table Previous => ParentBody.findPreviousContentByDoubleLinkedList<Table>(Start, null, MarkerType.End);
 
         /// <summary>
         /// Gets the next <see cref="Table"/> object that follows the current table
         /// or <see langword="null"/> if this is the last table in the document.
         /// </summary>
         [Navigation]
-        public Table Next => ParentBody.GetNext<Table>(End, null, MarkerType.Start);
+        public Table Next => ParentBody.findNextContentByDoubleLinkedList<Table>(End, null, MarkerType.Start);
 
         /// <summary>
         /// Gets the row collection of this table.
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Word
             if (row == null && location != InsertLocation.Start && location != InsertLocation.End)
                 throw new InvalidSplitPositionException(LocalizedMessages.Message053);
 
-            return ParentBody.SplitTable<Table>(this, row, location);
+            return ParentBody.splitRight<Table>(this, row, location);
 
         }
 
@@ -215,7 +215,7 @@ namespace GrapeCity.Documents.Word
         {
             Table result = new Table(newParent);
             result.StyleName = StyleName;
-            ((IFormattingSource2)this).AssignContentReference(result);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(result);
             return result;
         }
 

@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Word
 		[Navigation]
 		public Text Previous
 		{
-			get { return ParentBody.FindExactlyPreviousContent<Text>(Start); }
+			get { return ParentBody.findPreviousContentByDoubleLinkedList<Text>(Start); }
 		}
 
 		/// <summary>
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Word
 		[Navigation]
 		public Text Next
 		{
-			get { return ParentBody.FindExactlyNextContent<Text>(End); }
+			get { return ParentBody.findNextContentByDoubleLinkedList<Text>(End); }
 		}
 
         #endregion
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Word
 			s.ParentContent = this.ParentContent;
 			// The new Text is placed right after this one inside the same parent, and this Text's
 			// end is then merged with the new end, so both stay within the original span.
-			ParentBody.AddOrInsertContent(s, Start, End, InsertLocation.After);
+			ParentBody.InsertContent(s, Start, End, InsertLocation.After);
 			End.Combine(s.End);
 
 			// Values are assigned only after the insert, so the checkbox single-character rule in

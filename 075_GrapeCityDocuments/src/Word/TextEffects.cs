@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Word
             // below runs only when there is something to scan.
             if (!parentCollection.HasDirectFormatting(null))
                 return false;
-            foreach (var key in parentCollection.Formattings.Keys)
+            foreach (var key in parentCollection.DirectFormatting.Keys)
             {
                 // Keys are compared with the culture-sensitive overloads of StartsWith and
                 // EndsWith because no StringComparison is passed.

@@ -32,14 +32,14 @@ namespace GrapeCity.Documents.Word {
         /// </summary>
         [Navigation]
         public TextFrame Previous {
-            get { return ParentBody.FindPrevious<TextFrame>(Start, null, MarkerType.Start); }
+            get { return ParentBody.findPreviousContentByDoubleLinkedList<TextFrame>(Start, null, MarkerType.Start); }
         }
         /// <summary>
         /// Gets the next TextFrame in this document.
         /// </summary>
         [Navigation]
         public TextFrame Next {
-            get { return ParentBody.FindNext<TextFrame>(Start, null, MarkerType.Start); }
+            get { return ParentBody.findNextContentByDoubleLinkedList<TextFrame>(Start, null, MarkerType.Start); }
         }
         #endregion // Previous / Next API
 
@@ -60,12 +60,12 @@ namespace GrapeCity.Documents.Word {
                     return;
 
                 if (_id != 0)
-                    ParentBody.Document.TextFrameIds.Remove(_id);
+                    ParentBody.Document.UshortIds.Remove(_id);
 
                 // An id already present in the pool is replaced with the next free one, so ids
                 // stay unique per document.
-                _id = ParentBody.Document.TextFrameIds.Contains(value) ? NextFreeId() : value;
-                ParentBody.Document.TextFrameIds.Add(_id);
+                _id = ParentBody.Document.UshortIds.Contains(value) ? NextFreeId() : value;
+                ParentBody.Document.UshortIds.Add(_id);
             }
         }
 
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Word {
             // empty; Start.Next and End.Previous leave out the frame's own markers.
             if (LinkedFrames != null && LinkedFrames.Count != 0 && !GetRange().IsEmpty) {
                 using (PersistentRange range = ParentBody.GetPersistentRange(Start.Next, End.Previous)) {
-                    _detachedContent = Document.Owner.CopyRange(range, FormattingCopyStrategy.Copy, false);
+                    _detachedContent = Document.Document.CopyRange(range, FormattingCopyStrategy.Copy, false);
                 }
             }
             base.OnDetached();
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Word {
         internal override void Remove(bool pureDelete) {
             if (pureDelete)
                 OnDetached();
-            ParentBody.Document.TextFrameIds.Remove(ID);
+            ParentBody.Document.UshortIds.Remove(ID);
 
             TextFrame sharedTextFrame = null;
 
@@ -325,10 +325,10 @@ namespace GrapeCity.Documents.Word {
         internal ushort NextFreeId() {
             // Search starts just above the pool size. With ids {1, 3}, 3 is tried, found, and 4 is
             // returned. The cast means that, with 65535 or more ids, the value wraps.
-            ushort id = (ushort)ParentBody.Document.TextFrameIds.Count;
+            ushort id = (ushort)ParentBody.Document.UshortIds.Count;
             HashSet<ushort> idList;
             do {
-                idList = ParentBody.Document.TextFrameIds;
+                idList = ParentBody.Document.UshortIds;
                 id = (ushort)(id + 1);
             } while (idList.Contains(id));
 

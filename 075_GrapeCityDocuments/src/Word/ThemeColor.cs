@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Word
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
-            return ((IFormattingSource2)this).GetPropertyFormattingHelper(key, defaultValue, out level);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out level);
         }
 
         T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int treeLevel)

@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Word
 			var attributes = memberExpr.Member.GetCustomAttributes(typeof(BuiltInPropertyCollection.BuiltInPropertyAttribute), false);
 			if (attributes == null || attributes.Length == 0)
 				throw new ArgumentException(LocalizedMessages.Message083);
-			var customXmlParts = _contentControl.Document.Part.CustomXmlParts;
+			var customXmlParts = _contentControl.Document.Document.CustomXmlParts;
 			var databinding = (BuiltInPropertyCollection.BuiltInPropertyAttribute)attributes[0];
 			// The target node is created in the part only if it does not already exist, so
 			// repeated calls do not add duplicate elements.
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Word
 
 		private XmlNode ResolveWordprocessingML()
 		{
-			return FindMappedNode(XPath, PrefixMappings, CustomXmlPartId, _contentControl.Document.Part.CustomXmlParts);
+			return FindMappedNode(XPath, PrefixMappings, CustomXmlPartId, _contentControl.Document.Document.CustomXmlParts);
 		}
 
 		private static System.Xml.XmlNamespaceManager XmlNamespaceManager(string prefixMappings)

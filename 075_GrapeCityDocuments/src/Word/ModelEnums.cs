@@ -1,0 +1,1028 @@
+namespace GrapeCity.Documents.Word
+{
+    public enum CellFormatFlags
+    {
+        None,
+        FirstRow,
+        LastRow,
+        Band1Horizontal,
+        Band2Horizontal,
+        NorthWestCell,
+        NorthEastCell,
+        SouthWestCell,
+        SouthEastCell,
+        RowFirstRow,
+        RowLastRow,
+        CellFirstColumn,
+        CellLastColumn,
+        ColumnBand1,
+        ColumnBand2,
+        RowBand1,
+        RowBand2,
+    }
+
+    public enum EffectKind
+    {
+        BrightnessContrast2,
+        ColorTemperature2,
+        Saturation2,
+        SharpenSoften2,
+        Blur2,
+        Crack,
+        StepPressure,
+        Pressure,
+        ShadeCount,
+        Grain,
+        Scaling,
+        Intensity,
+        Smoothness,
+        Grid,
+        PencilSize,
+        Size,
+        BrushPressure,
+        BrushSize,
+        SoftIntensity,
+        ScalingTexture,
+        PencilSizeSketch,
+        PressureSketch,
+        Detail,
+        SmoothnessPaint,
+        ScalingGlass,
+        BrushSizeStroke,
+        Cement,
+        ChalkSketch,
+        CrisscrossEtching,
+        Cutout,
+        FilmGrain,
+        Glass,
+        GlowDiffused,
+        GlowEdges,
+        LightScreen,
+        LineDrawing,
+        Marker2,
+        MosaicBubbles,
+        PaintBrush,
+        PaintStrokes,
+        PastelsSmooth,
+        PencilGrayscale,
+        PencilSketch,
+        Photocopy,
+        PlasticWrap,
+        Texturizer,
+        WatercolorSponge,
+        BackgroundRemoval2,
+        Blur,
+        EdgeOffsets,
+        Chalk,
+        Amount,
+    }
+
+    public enum GeometryType
+    {
+        Custom,
+        Rectangle,
+    }
+
+    public enum HighlightColor
+    {
+        Black = 0,
+        Blue = 1,
+        Cyan = 2,
+        Green = 3,
+        Magenta = 4,
+        Red = 5,
+        Yellow = 6,
+        White = 7,
+        DarkBlue = 8,
+        DarkCyan = 9,
+        DarkGreen = 10,
+        DarkMagenta = 11,
+        DarkRed = 12,
+        DarkYellow = 13,
+        DarkGray = 14,
+        LightGray = 15,
+        None = 16,
+    }
+
+    public enum LightRigDirection
+    {
+        Top,
+    }
+
+    public enum LocationRelation
+    {
+        InsideStart,
+        OverlapsBefore,
+        InsideEnd,
+        OverlapsAfter,
+        Inside,
+        Before,
+        AdjacentBefore,
+        After,
+        AdjacentAfter,
+        Unrelated,
+        ContainsStart,
+        ContainsEnd,
+        Contains,
+        Equal,
+    }
+
+    public enum NumberStyle
+    {
+        Decimal = 0,
+        UpperRoman = 1,
+        LowerRoman = 2,
+        UpperLetter = 3,
+        LowerLetter = 4,
+        Ordinal = 5,
+        CardinalText = 6,
+        OrdinalText = 7,
+        Hex = 8,
+        Chicago = 9,
+        IdeographDigital = 10,
+        JapaneseCounting = 11,
+        Aiueo = 12,
+        Iroha = 13,
+        DecimalFullWidth = 14,
+        DecimalHalfWidth = 15,
+        JapaneseLegal = 16,
+        JapaneseDigitalTenThousand = 17,
+        DecimalEnclosedCircle = 18,
+        DecimalFullWidth2 = 19,
+        AiueoFullWidth = 20,
+        IrohaFullWidth = 21,
+        DecimalZero = 22,
+        Bullet = 23,
+        Ganada = 24,
+        Chosung = 25,
+        DecimalEnclosedFullstop = 26,
+        DecimalEnclosedParen = 27,
+        DecimalEnclosedCircleChinese = 28,
+        IdeographEnclosedCircle = 29,
+        IdeographTraditional = 30,
+        IdeographZodiac = 31,
+        IdeographZodiacTraditional = 32,
+        TaiwaneseCounting = 33,
+        IdeographLegalTraditional = 34,
+        TaiwaneseCountingThousand = 35,
+        TaiwaneseDigital = 36,
+        ChineseCounting = 37,
+        ChineseLegalSimplified = 38,
+        ChineseCountingThousand = 39,
+        KoreanDigital = 40,
+        KoreanCounting = 41,
+        KoreanLegal = 42,
+        KoreanDigital2 = 43,
+        VietnameseCounting = 44,
+        RussianLower = 45,
+        RussianUpper = 46,
+        None = 47,
+        NumberInDash = 48,
+        Hebrew1 = 49,
+        Hebrew2 = 50,
+        ArabicAlpha = 51,
+        ArabicAbjad = 52,
+        HindiVowels = 53,
+        HindiConsonants = 54,
+        HindiNumbers = 55,
+        HindiCounting = 56,
+        ThaiLetters = 57,
+        ThaiNumbers = 58,
+        ThaiCounting = 59,
+        BahtText = 60,
+        DollarText = 61,
+        Custom = 62,
+        Heading = 63,
+    }
+
+    public enum OMathElementType
+    {
+        Subscript,
+        Superscript,
+        Base,
+        Numerator,
+        Denominator,
+        FunctionName,
+        Limit,
+        Degree,
+        Item,
+        Cell,
+    }
+
+    public enum OMathFractionType
+    {
+    }
+
+    public enum OMathHorizontalAlignment
+    {
+        Center,
+    }
+
+    public enum OMathJustification
+    {
+        CenterGroup,
+    }
+
+    public enum OMathLimitLocation
+    {
+        SubscriptSuperscript,
+        UnderOver,
+    }
+
+    public enum OMathMode
+    {
+        Inline,
+        Display,
+    }
+
+    public enum OMathScript
+    {
+        Roman = 0,
+        Script = 1,
+        Fraktur = 2,
+        DoubleStruck = 3,
+        SansSerif = 4,
+        Monospace = 5,
+        None = 6,
+    }
+
+    public enum OMathShapeDelimiter
+    {
+        Match,
+    }
+
+    public enum OMathSpacingRule
+    {
+        Single,
+        OneAndHalf,
+        Double,
+        Exactly,
+        Multiple,
+    }
+
+    public enum OMathStructType
+    {
+        PreSubSuperscript,
+        GroupCharacter,
+        Box,
+        Fraction,
+        SubSuperscript,
+        Accent,
+        Bar,
+        BorderBox,
+        Delimiter,
+        EquationArray,
+        Function,
+        LimitLower,
+        LimitUpper,
+        Matrix,
+        Nary,
+        Phantom,
+        Radical,
+        Subscript,
+        Superscript,
+    }
+
+    public enum OMathStyle
+    {
+        Plain = 0,
+        Bold = 1,
+        Italic = 2,
+        BoldItalic = 3,
+        None = 4,
+    }
+
+    public enum OMathVerticalAlignment
+    {
+        Top = 0,
+        Center = 1,
+        Bottom = 2,
+        Bot = 3,
+    }
+
+    public enum OMathVerticalJustification
+    {
+        Bottom,
+    }
+
+    public enum OMathBuiltInEquation
+    {
+    }
+
+    public enum OutlineLevel
+    {
+        Level1,
+        Level9,
+        BodyText,
+    }
+
+    public enum PageBorderAppliesTo
+    {
+        AllPages = 0,
+        FirstPage = 1,
+        NotFirstPage = 2,
+    }
+
+    public enum PageBorderOffsetFrom
+    {
+        Page = 0,
+        Text = 1,
+        PageEdge = Page,
+    }
+
+    public enum PageOrientation
+    {
+        Portrait = 0,
+        Landscape = 1,
+    }
+
+    public enum PaperSize
+    {
+        Custom,
+        Paper10x14,
+        Paper11x17,
+        PaperLetter,
+        PaperLetterSmall,
+        PaperLegal,
+        PaperExecutive,
+        PaperA3,
+        PaperA4,
+        PaperA4Small,
+        PaperA5,
+        PaperB4,
+        PaperB5,
+        PaperCSheet,
+        PaperDSheet,
+        PaperESheet,
+        PaperFanfoldLegalGerman,
+        PaperFanfoldStdGerman,
+        PaperFanfoldUS,
+        PaperFolio,
+        PaperLedger,
+        PaperNote,
+        PaperQuarto,
+        PaperStatement,
+        PaperTabloid,
+        PaperEnvelope9,
+        PaperEnvelope10,
+        PaperEnvelope11,
+        PaperEnvelope12,
+        PaperEnvelope14,
+        PaperEnvelopeB4,
+        PaperEnvelopeB5,
+        PaperEnvelopeB6,
+        PaperEnvelopeC3,
+        PaperEnvelopeC4,
+        PaperEnvelopeC5,
+        PaperEnvelopeC6,
+        PaperEnvelopeC65,
+        PaperEnvelopeDL,
+        PaperEnvelopeItaly,
+        PaperEnvelopeMonarch,
+        PaperEnvelopePersonal,
+        PaperCustom,
+    }
+
+    public enum PaperTray
+    {
+        DefaultBin,
+    }
+
+    public enum ParagraphAlignment
+    {
+        Left = 0,
+        Start = 1,
+        Center = 2,
+        Right = 3,
+        End = 4,
+        Both = 5,
+        MediumKashida = 6,
+        Distribute = 7,
+        NumTab = 8,
+        HighKashida = 9,
+        LowKashida = 10,
+        ThaiDistribute = 11,
+    }
+
+    public enum PatternFillType
+    {
+        Percent5,
+    }
+
+    public enum PenAlignment
+    {
+        Center = 0,
+        Insert = 1,
+    }
+
+    public enum PreferredWidthType
+    {
+        Nil = 0,
+        Pct = 1,
+        Dxa = 2,
+        Auto = 3,
+        Percent = Pct,
+        Points = Dxa,
+    }
+
+    public enum PresetShadowType
+    {
+        TopLeftDropShadow = 0,
+        TopRightDropShadow = 1,
+        BackLeftPerspectiveShadow = 2,
+        BackRightPerspectiveShadow = 3,
+        BottomLeftDropShadow = 4,
+        BottomRightDropShadow = 5,
+        FrontLeftPerspectiveShadow = 6,
+        FrontRightPerspectiveShadow = 7,
+        TopLeftSmallDropShadow = 8,
+        TopLeftLargeDropShadow = 9,
+        BackLeftLongPerspectiveShadow = 10,
+        BackRightLongPerspectiveShadow = 11,
+        TopLeftDoubleDropShadow = 12,
+        BottomRightSmallDropShadow = 13,
+        FrontLeftLongPerspectiveShadow = 14,
+        FrontRightLongPerspectiveShadow = 15,
+        ThreeDimensionalOuterBoxShadow = 16,
+        ThreeDimensionalInnerBoxShadow = 17,
+        BackCenterPerspectiveShadow = 18,
+        FrontBottomShadow = 19,
+        NoShadow = 20,
+    }
+
+    public enum PropertyFormat
+    {
+        Bool,
+        Date,
+        Double,
+        Int32,
+        Lpwstr,
+        Array,
+        Vector,
+        Empty,
+        Null,
+        VStream,
+        Lpstr,
+        Blob,
+        BString,
+        Byte,
+        ClassId,
+        ClipboardData,
+        Currency,
+        Decimal,
+        Error,
+        FileTime,
+        Float,
+        Int64,
+        Integer,
+        OBlob,
+        Ostorage,
+        OStream,
+        Short,
+        Storage,
+        Stream,
+        UByte,
+        UInt32,
+        UInt64,
+        UInteger,
+        UShort,
+    }
+
+    public enum RangeLocation
+    {
+        Before = 0,
+        After = 1,
+        Start = 2,
+        End = 3,
+        Content = 4,
+        Whole = 5,
+    }
+
+    public enum RangeProtectionResult
+    {
+        NoProtection,
+        NoChange,
+        Success,
+    }
+
+    public enum RecolorType
+    {
+        Grayscale,
+        Sepia,
+        Washout,
+        BlackAndWhite25,
+        BlackAndWhite50,
+        BlackAndWhite75,
+        Text2Dark,
+        Accent1Dark,
+        Accent2Dark,
+        Accent3Dark,
+        Accent4Dark,
+        Accent5Dark,
+        Accent6Dark,
+        Background2Light,
+        Accent1Light,
+        Accent2Light,
+        Accent3Light,
+        Accent4Light,
+        Accent5Light,
+        Accent6Light,
+    }
+
+    public enum RectangleAlignment
+    {
+        TopLeft,
+        Top,
+        TopRight,
+        Left,
+        Center,
+        Right,
+        BottomLeft,
+        Bottom,
+        BottomRight,
+    }
+
+    public enum ReplaceAction
+    {
+        SkipWholeMatch,
+        Replace,
+        SkipCurrentCapture,
+        Stop,
+    }
+
+    public enum SaveFontInfos
+    {
+        SaveMissing,
+        SaveNone,
+        SaveNothing,
+        SaveAll,
+    }
+
+    public enum SectionStart
+    {
+        NextPage = 0,
+        NextColumn = 1,
+        Continuous = 2,
+        EvenPage = 3,
+        OddPage = 4,
+        NewPage = NextPage,
+    }
+
+    public enum ShapeHorizontalRelativeAlignment
+    {
+        Left = 0,
+        Right = 1,
+        Center = 2,
+        Inside = 3,
+        Outside = 4,
+    }
+
+    public enum ShapeHorizontalRelativePosition
+    {
+        Column,
+        Page,
+    }
+
+    public enum ShapePositionType
+    {
+        Points,
+        Alignment,
+        Percent,
+    }
+
+    public enum ShapePresetFillType
+    {
+        SolidColor,
+        Gradient,
+    }
+
+    public enum ShapeVerticalRelativeAlignment
+    {
+        Top = 0,
+        Bottom = 1,
+        Center = 2,
+        Inside = 3,
+        Outside = 4,
+    }
+
+    public enum ShapeVerticalRelativePosition
+    {
+        Paragraph,
+        Page,
+    }
+
+    public enum SizeRelativeHorizontally
+    {
+        Margin = 0,
+        Page = 1,
+        LeftMargin = 2,
+        RightMargin = 3,
+        InsideMargin = 4,
+        OutsideMargin = 5,
+        None = 6,
+    }
+
+    public enum SizeRelativeVertically
+    {
+        None,
+    }
+
+    public enum StyleType
+    {
+        Character,
+        Table,
+        List,
+        Paragraph,
+    }
+
+    public enum StyleVisibility
+    {
+        Visible,
+        Hidden,
+        SemiHidden,
+    }
+
+    public enum StylisticSets
+    {
+        Default,
+        Set01,
+        Set02,
+        Set03,
+        Set04,
+        Set05,
+        Set06,
+        Set07,
+        Set08,
+        Set09,
+        Set10,
+        Set11,
+        Set12,
+        Set13,
+        Set14,
+        Set15,
+        Set16,
+        Set17,
+        Set18,
+        Set19,
+        Set20,
+    }
+
+    public enum TabAlignment
+    {
+        Left = 0,
+        Center = 1,
+        Right = 2,
+    }
+
+    public enum TabLeader
+    {
+        None = 0,
+        Dot = 1,
+        Hyphen = 2,
+        Underscore = 3,
+        MiddleDot = 4,
+    }
+
+    public enum TabRelativeTo
+    {
+        Margin = 0,
+        Indent = 1,
+    }
+
+    public enum TabStopAlignment
+    {
+        Left,
+        Clear,
+        Center,
+        Right,
+        Decimal,
+        Bar,
+        List,
+    }
+
+    public enum TabStopLeader
+    {
+        None = 0,
+        Dot = 1,
+        Hyphen = 2,
+        Underscore = 3,
+        Heavy = 4,
+        MiddleDot = 5,
+    }
+
+    public enum TableAlignment
+    {
+        Left = 0,
+        Center = 1,
+        Right = 2,
+    }
+
+    public enum TableHorizontalRelativeAlignment
+    {
+        Left = 0,
+        Center = 1,
+        Right = 2,
+        Inside = 3,
+        Outside = 4,
+    }
+
+    public enum TableHorizontalRelativePosition
+    {
+        Text = 0,
+        Margin = 1,
+        Page = 2,
+        Column = Text,
+    }
+
+    public enum TablePositionType
+    {
+        Alignment,
+        Points,
+    }
+
+    public enum TableStyleOptions
+    {
+        Default,
+        None,
+        FirstRow,
+        LastRow,
+        RowBands,
+        FirstColumn,
+        LastColumn,
+        ColumnBands,
+    }
+
+    public enum TableStyleOverride
+    {
+        WholeTable,
+        FirstRow,
+        LastRow,
+        Band1Horizontal,
+        Band2Horizontal,
+        NorthWestCell,
+        NorthEastCell,
+        SouthWestCell,
+        SouthEastCell,
+        FirstColumn,
+        LastColumn,
+        Band1Vertical,
+        Band2Vertical,
+    }
+
+    public enum TableVerticalRelativeAlignment
+    {
+        Inline = 0,
+        Top = 1,
+        Center = 2,
+        Bottom = 3,
+        Inside = 4,
+        Outside = 5,
+    }
+
+    public enum TableVerticalRelativePosition
+    {
+        Text = 0,
+        Margin = 1,
+        Page = 2,
+        Paragraph = Text,
+    }
+
+    public enum TemplateCopyModeEnum
+    {
+        Default,
+        ParagraphOnly,
+        RunOnly,
+        None,
+    }
+
+    public enum TemplateType
+    {
+        Value,
+        Range,
+        End,
+        SingleTag,
+    }
+
+    public enum TextAnimation
+    {
+        BlinkBackground = 0,
+        Lights = 1,
+        AntsBlack = 2,
+        AntsRed = 3,
+        Shimmer = 4,
+        Sparkle = 5,
+        None = 6,
+    }
+
+    public enum TextFlowDirection
+    {
+        LefToRightTopToBottom,
+        BottomToTopLeftToRight,
+        LeftToRightTopToBottomRotated,
+        TopToBottomLeftToRightRotated,
+        TopToBottomRightToLeftRotated,
+        TopToBottomRightToLeft,
+    }
+
+    public enum TextboxTightWrap
+    {
+        None = 0,
+        AllLines = 1,
+        FirstAndLastLine = 2,
+        FirstLineOnly = 3,
+        LastLineOnly = 4,
+    }
+
+    public enum TexturePattern
+    {
+        Nil = 0,
+        Clear = 1,
+        Solid = 2,
+        HorizontalStripe = 3,
+        VerticalStripe = 4,
+        ReverseDiagonalStripe = 5,
+        DiagonalStripe = 6,
+        HorizontalCross = 7,
+        DiagonalCross = 8,
+        ThinHorizontalStripe = 9,
+        ThinVerticalStripe = 10,
+        ThinReverseDiagonalStripe = 11,
+        ThinDiagonalStripe = 12,
+        ThinHorizontalCross = 13,
+        ThinDiagonalCross = 14,
+        Percent5 = 15,
+        Percent10 = 16,
+        Percent12 = 17,
+        Percent15 = 18,
+        Percent20 = 19,
+        Percent25 = 20,
+        Percent30 = 21,
+        Percent35 = 22,
+        Percent37 = 23,
+        Percent40 = 24,
+        Percent45 = 25,
+        Percent50 = 26,
+        Percent55 = 27,
+        Percent60 = 28,
+        Percent62 = 29,
+        Percent65 = 30,
+        Percent70 = 31,
+        Percent75 = 32,
+        Percent80 = 33,
+        Percent85 = 34,
+        Percent87 = 35,
+        Percent90 = 36,
+        Percent95 = 37,
+    }
+
+    public enum ThemeColorId
+    {
+        None,
+        Accent1,
+        Accent2,
+        Accent3,
+        Accent4,
+        Accent5,
+        Accent6,
+        Hyperlink,
+        FollowedHyperlink,
+        Text1,
+        Text2,
+        Background1,
+        Background2,
+        Dark1,
+        Dark2,
+        Light1,
+        Light2,
+    }
+
+    public enum ThemeColorSchemeId
+    {
+        Accent1,
+        Accent2,
+        Accent3,
+        Accent4,
+        Accent5,
+        Accent6,
+        Hyperlink,
+        FollowedHyperlink,
+        Dark1,
+        Dark2,
+        Light1,
+        Light2,
+    }
+
+    public enum ThemeFontType
+    {
+        MajorEastAsia = 0,
+        MajorBidi = 1,
+        MajorAscii = 2,
+        MajorHighAnsi = 3,
+        MinorEastAsia = 4,
+        MinorBidi = 5,
+        MinorAscii = 6,
+        MinorHighAnsi = 7,
+    }
+
+    public enum TileFlipMode
+    {
+        None,
+    }
+
+    public enum TwoLinesInOneBrackets
+    {
+        None = 0,
+        Round = 1,
+        Square = 2,
+        Angle = 3,
+        Curly = 4,
+    }
+
+    public enum Underline
+    {
+        Single = 0,
+        Words = 1,
+        Double = 2,
+        Thick = 3,
+        Dotted = 4,
+        DottedHeavy = 5,
+        Dash = 6,
+        DashedHeavy = 7,
+        DashLong = 8,
+        DashLongHeavy = 9,
+        DotDash = 10,
+        DashDotHeavy = 11,
+        DotDotDash = 12,
+        DashDotDotHeavy = 13,
+        Wave = 14,
+        WavyHeavy = 15,
+        WavyDouble = 16,
+        None = 17,
+    }
+
+    public enum ValidationResult
+    {
+        Ok,
+        LevelParentChildMismatch,
+        InvalidChildCount,
+        InvalidContentControlLevelChildResult,
+        ParentChildMismatch,
+        InvalidCheckBoxChild,
+        InvalidChildResult,
+        InvalidChildControl,
+    }
+
+    public enum VerticalAlignment
+    {
+        Top = 0,
+        Center = 1,
+        Both = 2,
+        Bottom = 3,
+    }
+
+    public enum VerticalTextPosition
+    {
+        Baseline = 0,
+        Superscript = 1,
+        Subscript = 2,
+    }
+
+    public enum ViewType
+    {
+        None = 0,
+        Print = 1,
+        Outline = 2,
+        MasterPages = 3,
+        Normal = 4,
+        Web = 5,
+    }
+
+    public enum WebExtensionRelationship
+    {
+        Created,
+        None,
+        Linked,
+    }
+
+    public enum WordVersion
+    {
+        Word2016,
+    }
+
+    public enum ZoomType
+    {
+        None = 0,
+        FullPage = 1,
+        BestFit = 2,
+        TextFit = 3,
+    }
+
+    public enum ShapeEffectsPreset
+    {
+    }
+
+    public enum PicturePreset
+    {
+    }
+
+}
