@@ -38,9 +38,9 @@ namespace GrapeCity.Documents.Core
             if(!t.HasState)
                 return string.IsNullOrWhiteSpace(t.Value);
             // template type
-            if(t.State.IsEmbedded)
+            if(t.State.HasScope)
             {
-                switch(t.State.Embedded.Kind)
+                switch(t.State.Scope.Kind)
                 {
                     case MarkerKind.Section:
                         return true;
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Core
             }
 
             // not embedded field
-            return t.State.TemplateType != TemplateType.Value || string.IsNullOrWhiteSpace(t.Value);
+            return t.State.Type != TemplateType.Value || string.IsNullOrWhiteSpace(t.Value);
         }
 
         protected override bool IsEndTextAllowed(Text t)
@@ -61,9 +61,9 @@ namespace GrapeCity.Documents.Core
                 return string.IsNullOrWhiteSpace(t.Value);
 
             // template type
-            if(t.State.IsEmbedded)
+            if(t.State.HasScope)
             {
-                switch(t.State.Embedded.Kind)
+                switch(t.State.Scope.Kind)
                 {
                     case MarkerKind.End:
                         // Only the section's own end marker may follow the block in the same row.
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Core
 
             // not embedded field
             // condition type
-            switch(t.State.TemplateType)
+            switch(t.State.Type)
             {
                 case TemplateType.Range:
                     return false;
@@ -183,9 +183,9 @@ namespace GrapeCity.Documents.Core
                         if(!t.HasState && !string.IsNullOrEmpty(t.Value))
                             return (false, null, null);
 
-                        if(!t.State.IsEmbedded)
+                        if(!t.State.HasScope)
                             return (false, null, null);
-                        switch(t.State.Embedded.Kind)
+                        switch(t.State.Scope.Kind)
                         {
                             case MarkerKind.Section:
                                 if(f1)

@@ -29,11 +29,11 @@ namespace GrapeCity.Documents.Core
             // that channel at 0.
             var color3 = System.Drawing.Color.FromArgb(0, r, g, b);
 
-            dest.ColorMode = ColorSource.Triangle;
-            dest.RGBInternal = color3.ToArgb();
+            dest.ColorType = ColorSource.Triangle;
+            dest.IntRgb = color3.ToArgb();
 
             if (color != null && color.HasChildren)
-                ReadColorTransforms(color, dest.Effects);
+                ReadColorTransforms(color, dest.ColorAdjustments);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Core
             rgbColor.GreenPortion = ByteToThousandths(rgb.G);
             rgbColor.BluePortion = ByteToThousandths(rgb.B);
 
-            rgbColor.Append(WriteColorTransforms(dest.Effects));
+            rgbColor.Append(WriteColorTransforms(dest.ColorAdjustments));
 
             return rgbColor;
         }
@@ -56,20 +56,20 @@ namespace GrapeCity.Documents.Core
         {
             // The mode is set even when the element is null. In that case the name, RGB value and
             // transforms are left as they were.
-            dest.ColorMode = ColorSource.Diamond;
+            dest.ColorType = ColorSource.Diamond;
             if (color != null)
             {
                 if (color.Val != null)
-                    dest.SystemColorName = color.Val.InnerText;
+                    dest.SystemColor = color.Val.InnerText;
                 // lastClr is plain hex with no prefix, parsed with the invariant culture. For
                 // example, "FF8000" becomes 16744448. If the attribute is missing or unparsable,
                 // RGBInternal keeps its previous value.
                 if (color.LastColor != null && int.TryParse(color.LastColor.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var col))
                 {
-                    dest.RGBInternal = col;
+                    dest.IntRgb = col;
                 }
                 if (color.HasChildren)
-                    ReadColorTransforms(color, dest.Effects);
+                    ReadColorTransforms(color, dest.ColorAdjustments);
             }
         }
 
@@ -79,11 +79,11 @@ namespace GrapeCity.Documents.Core
             // text with the stored name, so any name read by ReadSystemColor is written back as it
             // was.
             var x = new DocumentFormat.OpenXml.Drawing.SystemColor() { Val = DocumentFormat.OpenXml.Drawing.SystemColorValues.ActiveBorder };
-            x.Val.InnerText = dest.SystemColorName;
+            x.Val.InnerText = dest.SystemColor;
             // "X6" pads to at least six hex digits, so 255 is written as "0000FF".
-            x.LastColor = dest.RGBInternal.ToString("X6", CultureInfo.InvariantCulture);
+            x.LastColor = dest.IntRgb.ToString("X6", CultureInfo.InvariantCulture);
 
-            x.Append(WriteColorTransforms(dest.Effects));
+            x.Append(WriteColorTransforms(dest.ColorAdjustments));
 
             return x;
         }
@@ -125,92 +125,92 @@ namespace GrapeCity.Documents.Core
             switch (e.LocalName)
             {
                 case "alpha":
-                    effects.Add(ColorSpace.alpha, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.alpha, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "alphaMod":
-                    effects.Add(ColorSpace.alpha, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.alpha, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "alphaOff":
-                    effects.Add(ColorSpace.alpha, ColorChannel.Last, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.alpha, ColorChannel.Last, ThousandthsToUnits(val));
                     break;
                 case "blue":
-                    effects.Add(ColorSpace.blue, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.blue, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "blueMod":
-                    effects.Add(ColorSpace.blue, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.blue, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "blueOff":
-                    effects.Add(ColorSpace.blue, ColorChannel.Last, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.blue, ColorChannel.Last, ThousandthsToUnits(val));
                     break;
                 case "comp":
                     // Flag transforms carry no value; 1 only records their presence, and
                     // CreateColorTransform ignores it when writing.
-                    effects.Add(ColorSpace.comp, ColorChannel.Default, 1f);
+                    effects.AddAdjustment(ColorSpace.comp, ColorChannel.Default, 1f);
                     break;
                 case "gamma":
-                    effects.Add(ColorSpace.gamma, ColorChannel.Default, 1f);
+                    effects.AddAdjustment(ColorSpace.gamma, ColorChannel.Default, 1f);
                     break;
                 case "gray":
-                    effects.Add(ColorSpace.gray, ColorChannel.Default, 1f);
+                    effects.AddAdjustment(ColorSpace.gray, ColorChannel.Default, 1f);
                     break;
                 case "green":
-                    effects.Add(ColorSpace.green, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.green, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "greenMod":
-                    effects.Add(ColorSpace.green, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.green, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "greenOff":
-                    effects.Add(ColorSpace.green, ColorChannel.Last, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.green, ColorChannel.Last, ThousandthsToUnits(val));
                     break;
                 case "hue":
                     // hue and hueOff are angles in 60000ths of a degree, e.g. 5400000 = 90°.
                     // hueMod is a percentage in thousandths, e.g. 100000 = 100%.
-                    effects.Add(ColorSpace.hue, ColorChannel.Default, SixtyThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.hue, ColorChannel.Default, SixtyThousandthsToUnits(val));
                     break;
                 case "hueMod":
-                    effects.Add(ColorSpace.hue, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.hue, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "hueOff":
-                    effects.Add(ColorSpace.hue, ColorChannel.Last, SixtyThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.hue, ColorChannel.Last, SixtyThousandthsToUnits(val));
                     break;
                 case "inv":
-                    effects.Add(ColorSpace.inv, ColorChannel.Default, 1f);
+                    effects.AddAdjustment(ColorSpace.inv, ColorChannel.Default, 1f);
                     break;
                 case "invGamma":
-                    effects.Add(ColorSpace.invGamma, ColorChannel.Default, 1f);
+                    effects.AddAdjustment(ColorSpace.invGamma, ColorChannel.Default, 1f);
                     break;
                 case "lum":
-                    effects.Add(ColorSpace.lum, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.lum, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "lumMod":
-                    effects.Add(ColorSpace.lum, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.lum, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "lumOff":
-                    effects.Add(ColorSpace.lum, ColorChannel.Last, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.lum, ColorChannel.Last, ThousandthsToUnits(val));
                     break;
                 case "red":
-                    effects.Add(ColorSpace.red, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.red, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "redMod":
-                    effects.Add(ColorSpace.red, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.red, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "redOff":
-                    effects.Add(ColorSpace.red, ColorChannel.Last, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.red, ColorChannel.Last, ThousandthsToUnits(val));
                     break;
                 case "sat":
-                    effects.Add(ColorSpace.sat, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.sat, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "satMod":
-                    effects.Add(ColorSpace.sat, ColorChannel.First, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.sat, ColorChannel.First, ThousandthsToUnits(val));
                     break;
                 case "satOff":
-                    effects.Add(ColorSpace.sat, ColorChannel.Last, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.sat, ColorChannel.Last, ThousandthsToUnits(val));
                     break;
                 case "shade":
-                    effects.Add(ColorSpace.shade, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.shade, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
                 case "tint":
-                    effects.Add(ColorSpace.tint, ColorChannel.Default, ThousandthsToUnits(val));
+                    effects.AddAdjustment(ColorSpace.tint, ColorChannel.Default, ThousandthsToUnits(val));
                     break;
             }
         }
@@ -220,17 +220,17 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         private OpenXmlElement? CreateColorTransform(ColorTransform x)
         {
-            switch (x.mEffect)
+            switch (x.Action)
             {
                 case ColorSpace.alpha:
                     switch (x.Mode)
                     {
                         case ColorChannel.Default:
-                            return new Alpha() { Val = UnitsToThousandths(x.Value) };
+                            return new Alpha() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new AlphaModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new AlphaModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new AlphaOffset() { Val = UnitsToThousandths(x.Value) };
+                            return new AlphaOffset() { Val = UnitsToThousandths(x.Amount) };
                     }
 
                     break;
@@ -238,11 +238,11 @@ namespace GrapeCity.Documents.Core
                     switch (x.Mode)
                     {
                         case ColorChannel.Default:
-                            return new Blue() { Val = UnitsToThousandths(x.Value) };
+                            return new Blue() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new BlueModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new BlueModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new BlueOffset() { Val = UnitsToThousandths(x.Value) };
+                            return new BlueOffset() { Val = UnitsToThousandths(x.Amount) };
                     }
 
                     break;
@@ -256,11 +256,11 @@ namespace GrapeCity.Documents.Core
                     switch (x.Mode)
                     {
                         case ColorChannel.Default:
-                            return new Green() { Val = UnitsToThousandths(x.Value) };
+                            return new Green() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new GreenModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new GreenModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new GreenOffset() { Val = UnitsToThousandths(x.Value) };
+                            return new GreenOffset() { Val = UnitsToThousandths(x.Amount) };
                     }
 
                     break;
@@ -271,11 +271,11 @@ namespace GrapeCity.Documents.Core
                             // The hue value and hue offset go back to 60000ths of a degree, while
                             // hue modulation goes back to thousandths, matching
                             // ReadColorTransform.
-                            return new Hue() { Val = UnitsToSixtyThousandths(x.Value) };
+                            return new Hue() { Val = UnitsToSixtyThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new HueModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new HueModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new HueOffset() { Val = UnitsToSixtyThousandths(x.Value) };
+                            return new HueOffset() { Val = UnitsToSixtyThousandths(x.Amount) };
                     }
 
                     break;
@@ -287,11 +287,11 @@ namespace GrapeCity.Documents.Core
                     switch (x.Mode)
                     {
                         case ColorChannel.Default:
-                            return new Luminance() { Val = UnitsToThousandths(x.Value) };
+                            return new Luminance() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new LuminanceModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new LuminanceModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new LuminanceOffset() { Val = UnitsToThousandths(x.Value) };
+                            return new LuminanceOffset() { Val = UnitsToThousandths(x.Amount) };
                     }
 
                     break;
@@ -299,11 +299,11 @@ namespace GrapeCity.Documents.Core
                     switch (x.Mode)
                     {
                         case ColorChannel.Default:
-                            return new Red() { Val = UnitsToThousandths(x.Value) };
+                            return new Red() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new RedModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new RedModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new RedOffset() { Val = UnitsToThousandths(x.Value) };
+                            return new RedOffset() { Val = UnitsToThousandths(x.Amount) };
                     }
 
                     break;
@@ -311,18 +311,18 @@ namespace GrapeCity.Documents.Core
                     switch (x.Mode)
                     {
                         case ColorChannel.Default:
-                            return new Saturation() { Val = UnitsToThousandths(x.Value) };
+                            return new Saturation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.First:
-                            return new SaturationModulation() { Val = UnitsToThousandths(x.Value) };
+                            return new SaturationModulation() { Val = UnitsToThousandths(x.Amount) };
                         case ColorChannel.Last:
-                            return new SaturationOffset() { Val = UnitsToThousandths(x.Value) };
+                            return new SaturationOffset() { Val = UnitsToThousandths(x.Amount) };
                     }
 
                     break;
                 case ColorSpace.shade:
-                    return new Shade() { Val = UnitsToThousandths(x.Value) };
+                    return new Shade() { Val = UnitsToThousandths(x.Amount) };
                 case ColorSpace.tint:
-                    return new Tint() { Val = UnitsToThousandths(x.Value) };
+                    return new Tint() { Val = UnitsToThousandths(x.Amount) };
             }
             
             return null;

@@ -250,10 +250,10 @@ namespace GrapeCity.Documents.Core
                     case "themeShade":
                         // Unlike val, there is no fallback here. Non-hex text throws
                         // FormatException, and a value above FF throws OverflowException.
-                        b.ThemeShadeValue = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        b.ThemeShade = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                         break;
                     case "themeTint":
-                        b.ThemeTintValue = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        b.ThemeTint = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Core
                 c.SetAttribute(new OpenXmlAttribute("val", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", rgb.ToString("X6", CultureInfo.InvariantCulture)));
                 if (a.ThemeColor != ThemeColorId.None)
                 {
-                    var enValue = new EnumValue<ThemeColorValues>(a.ThemeColor);
+                    var enValue = new EnumValue<ThemeColorValues>((DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues)(a.ThemeColor));
                     c.SetAttribute(new OpenXmlAttribute("themeColor", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", enValue.ToString()));
                 }
                 return c;
@@ -286,15 +286,15 @@ namespace GrapeCity.Documents.Core
                 c.SetAttribute(new OpenXmlAttribute("themeColor", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", enValue.ToString()));
             }
             // A shade of 255 is never written. The same rule applies to tint below.
-            if (a.HasThemeShade && a.ThemeShadeValue != 255)
+            if (a.HasThemeShade && a.ThemeShade != 255)
             {
                 c = c ?? new F();
-                c.SetAttribute(new OpenXmlAttribute("themeShade", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeShadeValue.ToString("X2", CultureInfo.InvariantCulture)));
+                c.SetAttribute(new OpenXmlAttribute("themeShade", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeShade.ToString("X2", CultureInfo.InvariantCulture)));
             }
-            if (a.HasThemeTint && a.ThemeTintValue != 255)
+            if (a.HasThemeTint && a.ThemeTint != 255)
             {
                 c = c ?? new F();
-                c.SetAttribute(new OpenXmlAttribute("themeTint", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeTintValue.ToString("X2", CultureInfo.InvariantCulture)));
+                c.SetAttribute(new OpenXmlAttribute("themeTint", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeTint.ToString("X2", CultureInfo.InvariantCulture)));
             }
             // A val attribute is always written once any theme attribute is present, even without
             // a raw RGB. RawRgb of -1 is written as "auto", matching the -1 that
@@ -461,9 +461,9 @@ namespace GrapeCity.Documents.Core
             if (a.ThemeColor != null)
                 b.ForegroundPatternColor.ThemeColorValue = a.ThemeColor.Value;
             if (a.ThemeShade != null)
-                b.ForegroundPatternColor.ThemeShadeValue = byte.Parse(a.ThemeShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.ForegroundPatternColor.ThemeShade = byte.Parse(a.ThemeShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (a.ThemeTint != null)
-                b.ForegroundPatternColor.ThemeTintValue = byte.Parse(a.ThemeTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.ForegroundPatternColor.ThemeTint = byte.Parse(a.ThemeTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (a.Fill != null)
             {
                 if (int.TryParse(a.Fill.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var res))
@@ -478,9 +478,9 @@ namespace GrapeCity.Documents.Core
             if (a.ThemeFill != null)
                 b.BackgroundPatternColor.ThemeColorValue = a.ThemeFill.Value;
             if (a.ThemeFillShade != null)
-                b.BackgroundPatternColor.ThemeShadeValue = byte.Parse(a.ThemeFillShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.BackgroundPatternColor.ThemeShade = byte.Parse(a.ThemeFillShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (a.ThemeFillTint != null)
-                b.BackgroundPatternColor.ThemeTintValue = byte.Parse(a.ThemeFillTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.BackgroundPatternColor.ThemeTint = byte.Parse(a.ThemeFillTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         }
     }
 }

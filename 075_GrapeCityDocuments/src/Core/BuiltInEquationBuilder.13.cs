@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Core
                 return;
 
             if (src.Val != null)
-                dest.LineStyle = src.Val;
+                dest.LineStyle = (GrapeCity.Documents.Word.LineStyle)(src.Val).Value;
 
             // The width depends on the line style, so it is converted only after Val has been
             // applied and is skipped for None.
@@ -145,16 +145,16 @@ namespace GrapeCity.Documents.Core
                 // "auto", becomes -1, the sentinel written back as "auto".
                 if (int.TryParse(src.Color, System.Globalization.NumberStyles.HexNumber, null, out var color))
                 {
-                    dest.Color._RGB = color;
+                    dest.Color.RawRgb = color;
                 }
                 else
                 {
-                    dest.Color._RGB = -1;
+                    dest.Color.RawRgb = -1;
                 }
             }
 
             if (src.ThemeColor != null)
-                dest.Color.ThemeColor = src.ThemeColor;
+                dest.Color.ThemeColor = (GrapeCity.Documents.Word.ThemeColorId)(src.ThemeColor).Value;
 
             // byte.Parse throws on a value that is not one or two hex digits.
             if (src.ThemeShade != null)
@@ -173,13 +173,13 @@ namespace GrapeCity.Documents.Core
             if (src.LineStyle == LineStyle.None)
                 return null;
 
-            var ret = new T { Val = src.LineStyle };
+            var ret = new T { Val = (DocumentFormat.OpenXml.Wordprocessing.BorderValues)(src.LineStyle) };
 
-            if (src.HoldingColor)
+            if (src.HasColor)
             {
                 var c = src.Color;
                 if (c.ThemeColor != ThemeColorId.None)
-                    ret.ThemeColor = c.ThemeColor;
+                    ret.ThemeColor = (DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues)(c.ThemeColor);
 
                 if (c.ThemeShade != 255)
                     ret.ThemeShade = c.ThemeShade.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
@@ -187,9 +187,9 @@ namespace GrapeCity.Documents.Core
                 if (c.ThemeTint != 255)
                     ret.ThemeTint = c.ThemeTint.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
 
-                if (c._RGB != -1)
+                if (c.RawRgb != -1)
                 {
-                    int color = c._RGB;
+                    int color = c.RawRgb;
                     ret.Color = color.ToString("X6", System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
@@ -222,42 +222,42 @@ namespace GrapeCity.Documents.Core
         {
             T ret = null;
 
-            if (src.HoldingColor)
+            if (src.HasColor)
             {
                 var c = src.Color;
 
-                if (c.HoldingThemeColor)
+                if (c.HasThemeColorValue)
                 {
                     if (ret == null)
                         ret = new T();
-                    ret.ThemeColor = c.ThemeColor;
+                    ret.ThemeColor = (DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues)(c.ThemeColor);
                 }
 
-                if (c.HoldingThemeShade && c.ThemeShade != 255)
+                if (c.HasThemeShade && c.ThemeShade != 255)
                 {
                     if (ret == null)
                         ret = new T();
                     ret.ThemeShade = c.ThemeShade.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                if (c.HoldingThemeTint && c.ThemeTint != 255)
+                if (c.HasThemeTint && c.ThemeTint != 255)
                 {
                     if (ret == null)
                         ret = new T();
                     ret.ThemeTint = c.ThemeTint.ToString("X2", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
-                if (c.HoldingRGB)
+                if (c.HasRawRgb)
                 {
                     if (ret == null)
                         ret = new T();
-                    int color = c._RGB;
+                    int color = c.RawRgb;
                     // -1 is the automatic color sentinel from ReadBorder and goes out as "auto".
                     ret.Color = color != -1 ? color.ToString("X6", System.Globalization.CultureInfo.InvariantCulture) : "auto";
                 }
             }
 
-            if (src.HoldingLineWidth)
+            if (src.HasLineWidth)
             {
                 if (ret == null)
                     ret = new T();
@@ -265,21 +265,21 @@ namespace GrapeCity.Documents.Core
                 ret.Size = (UInt32)(src.LineWidth * scale);
             }
 
-            if (src.HoldingShadow)
+            if (src.HasShadow)
             {
                 if (ret == null)
                     ret = new T();
                 ret.Shadow = src.Shadow;
             }
 
-            if (src.HoldingSpace)
+            if (src.HasSpace)
             {
                 if (ret == null)
                     ret = new T();
                 ret.Space = src.Space;
             }
 
-            if (src.HoldingFrameEffect)
+            if (src.HasFrameEffect)
             {
                 if (ret == null)
                     ret = new T();
@@ -288,15 +288,15 @@ namespace GrapeCity.Documents.Core
 
             // Val is written whenever an element exists, even if the line style is not held,
             // because the border element needs a style attribute.
-            if (src.HoldingLineStyle)
+            if (src.HasLineStyle)
             {
                 if (ret == null)
                     ret = new T();
-                ret.Val = src.LineStyle;
+                ret.Val = (DocumentFormat.OpenXml.Wordprocessing.BorderValues)(src.LineStyle);
             }
             else if (ret != null)
             {
-                ret.Val = src.LineStyle;
+                ret.Val = (DocumentFormat.OpenXml.Wordprocessing.BorderValues)(src.LineStyle);
             }
 
             return ret;
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Core
                 eal.TwoLinesInOne = src.Combine;
 
             if (src.CombineBrackets != null)
-                eal.TwoLinesInOneBrackets = (GrapeCity.Documents.Word.TwoLinesInOneBrackets)(src.CombineBrackets);
+                eal.TwoLinesInOneBrackets = (GrapeCity.Documents.Word.TwoLinesInOneBrackets)(src.CombineBrackets).Value;
 
             if (src.Vertical != null)
                 eal.HorizontalInVertical = src.Vertical;

@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Core
                     format.Indentation.MirrorIndents = mirrorIndentsValue != null ? mirrorIndentsValue.Value : true;
                     break;
                 case "numPr":
-                    this.ApplyNumberingProperties(element as NumberingProperties, format.NumberingFormat);
+                    this.ApplyNumberingProperties(element as NumberingProperties, format.ListFormatInternal);
                     break;
                 case "outlineLvl":
                     var outlineLevel = element as OutlineLevel;
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Core
                     // null drop it.
                     if (styleIdValue != null && paragraph != null)
                     {
-                        paragraph.StyleId = styleIdValue.Value;
+                        paragraph.StyleName = styleIdValue.Value;
                     }
 
                     break;
@@ -450,21 +450,21 @@ namespace GrapeCity.Documents.Core
                     sectionProperties.Remove();
                     break;
                 case "cnfStyle":
-                    format.ConditionalFormat = ReadConditionalFormat(element as ConditionalFormatStyle);
+                    format._formatFlags = ReadConditionalFormat(element as ConditionalFormatStyle);
                     break;
                 case "divId":
                     // These four elements are not interpreted. Deep clones are kept so the
                     // settings do not stay attached to the source tree.
-                    format.DivIdData = new AdjustValueCollection(element.CloneNode(true));
+                    format._cnfStyle = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "framePr":
-                    format.FrameData = new AdjustValueCollection(element.CloneNode(true));
+                    format.FramePropertiesInternal = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "pPrChange":
-                    format.PropertiesChangeData = new AdjustValueCollection(element.CloneNode(true));
+                    format._numPr = new AdjustValueCollection(element.CloneNode(true));
                     break;
                 case "suppressOverlap":
-                    format.SuppressOverlapData = new AdjustValueCollection(element.CloneNode(true));
+                    format.SuppressOverlap = new AdjustValueCollection(element.CloneNode(true));
                     break;
             }
         }
@@ -493,30 +493,30 @@ namespace GrapeCity.Documents.Core
                 properties.ParagraphMarkRunProperties = this.CreateParagraphMarkRunProperties(paragraph.Mark);
             }
 
-            if (!string.IsNullOrEmpty(paragraph.StyleId))
+            if (!string.IsNullOrEmpty(paragraph.StyleName))
             {
                 properties = properties ?? new ParagraphProperties();
-                properties.ParagraphStyleId = new ParagraphStyleId() { Val = paragraph.StyleId };
+                properties.ParagraphStyleId = new ParagraphStyleId() { Val = paragraph.StyleName };
             }
 
             // A value of zero means no conditional formatting. This and the two blocks below are
             // only reached when the paragraph has formatting, since the format is null otherwise.
-            if (format != null && format.ConditionalFormat != 0)
+            if (format != null && format._formatFlags != 0)
             {
                 properties = properties ?? new ParagraphProperties();
-                properties.ConditionalFormatStyle = this.CreateConditionalFormatStyle(format.ConditionalFormat);
+                properties.ConditionalFormatStyle = this.CreateConditionalFormatStyle(format._formatFlags);
             }
 
-            if (format?.DivIdData != null)
+            if (format?._cnfStyle != null)
             {
                 properties = properties ?? new ParagraphProperties();
-                properties.DivId = (DivId)format.DivIdData.CreateCopy().Element;
+                properties.DivId = (DivId)format._cnfStyle.CreateCopy().Element;
             }
 
-            if (format?.PropertiesChangeData != null)
+            if (format?._numPr != null)
             {
                 properties = properties ?? new ParagraphProperties();
-                properties.ParagraphPropertiesChange = (ParagraphPropertiesChange)format.PropertiesChangeData.CreateCopy().Element;
+                properties.ParagraphPropertiesChange = (ParagraphPropertiesChange)format._numPr.CreateCopy().Element;
             }
 
             return properties;

@@ -15,86 +15,86 @@ namespace GrapeCity.Documents.Core
       // A null format gives a null result, so the caller writes no pPr.
       if (pFormat == null) return null;
       var pp = new ParagraphProperties();
-      if (pFormat.ParaBordersSet) pp.ParagraphBorders = WriteBorderCollection<ParagraphBorders>(pFormat.Borders);
-      if (pFormat.IndentationSet) pp.Indentation = CreateIndentation(pFormat.Indentation);
-      if (pFormat.ListFormatSet) pp.NumberingProperties = CreateNumberingProperties(pFormat.ListFormatInt);
-      if (pFormat.ShadingSet) pp.Shading = ConvertShading(pFormat.Shading);
-      if (pFormat.SpacingSet) pp.SpacingBetweenLines = CreateSpacingBetweenLines(pFormat.Spacing);
-      if (pFormat.TabStopSet) pp.Tabs = CreateTabs(pFormat.TabStops);
-      if (pFormat.AlignmentSet) pp.Justification = new Justification() { Val = (DocumentFormat.OpenXml.Wordprocessing.JustificationValues)(pFormat.Alignment) };
-      if (pFormat.HasAnyFormatting) pp.TextAlignment = new w.TextAlignment() { Val = pFormat.FontAlignment };
-      if (pFormat.OutlineLevelSet) pp.OutlineLevel = new w.OutlineLevel { Val = (int)pFormat.OutlineLevel };
-      if (pFormat.TextboxTightWrapSet) pp.TextBoxTightWrap = new TextBoxTightWrap() { Val = (DocumentFormat.OpenXml.Wordprocessing.TextBoxTightWrapValues)(pFormat.TextboxTightWrap) };
-      if (pFormat.TextDirectionSet) pp.TextDirection = new w.TextDirection() { Val = ToOpenXmlTextDirection(pFormat.TextDirection)};
+      if (pFormat.IsBordersDirect) pp.ParagraphBorders = WriteBorderCollection<ParagraphBorders>(pFormat.Borders);
+      if (pFormat.IsIndentDirect) pp.Indentation = CreateIndentation(pFormat.Indentation);
+      if (pFormat.IsListFormatDirect) pp.NumberingProperties = CreateNumberingProperties(pFormat.ListFormatInternal);
+      if (pFormat.IsShadingDirect) pp.Shading = ConvertShading(pFormat.Shading);
+      if (pFormat.IsSpacingDirect) pp.SpacingBetweenLines = CreateSpacingBetweenLines(pFormat.Spacing);
+      if (pFormat.IsTabStopsDirect) pp.Tabs = CreateTabs(pFormat.TabStops);
+      if (pFormat.HasDirectAlignment) pp.Justification = new Justification() { Val = (DocumentFormat.OpenXml.Wordprocessing.JustificationValues)(pFormat.Alignment) };
+      if (pFormat.HasAnyFormatting) pp.TextAlignment = new w.TextAlignment() { Val = (DocumentFormat.OpenXml.Wordprocessing.VerticalTextAlignmentValues)(pFormat.DirectBaseLineAlignment) };
+      if (pFormat.HasDirectOutlineLevel) pp.OutlineLevel = new w.OutlineLevel { Val = (int)pFormat.OutlineLevel };
+      if (pFormat.HasDirectTextboxTightWrap) pp.TextBoxTightWrap = new TextBoxTightWrap() { Val = (DocumentFormat.OpenXml.Wordprocessing.TextBoxTightWrapValues)(pFormat.TextboxTightWrap) };
+      if (pFormat.HasDirectTextFlowDirection) pp.TextDirection = new w.TextDirection() { Val = ToOpenXmlTextDirection(pFormat.DirectTextFlowDirection)};
       // These on/off elements mean true when they have no val. So val=false is written only to
       // turn the setting off explicitly.
-      if (pFormat.BiDiSet)
+      if (pFormat.HasDirectBidi)
       {
         pp.BiDi = new BiDi();
-        if (!pFormat.BiDi)
+        if (!pFormat.DirectBidi)
           pp.BiDi.Val = false;
       }
-      if (pFormat.SnapToGridSet)
+      if (pFormat.HasDirectDisableLineHeightGrid)
       {
         pp.SnapToGrid = new SnapToGrid();
-        if (pFormat.SnapToGrid)
+        if (pFormat.DirectDisableLineHeightGrid)
           pp.SnapToGrid.Val = false;
       }
-      if (pFormat.KinsokuSet)
+      if (pFormat.HasDirectFarEastLineBreakControl)
       {
         pp.Kinsoku= new Kinsoku();
-        if (!pFormat.Kinsoku)
+        if (!pFormat.DirectFarEastLineBreakControl)
           pp.Kinsoku.Val = false;
       }
-      if (pFormat.TopLinePunctuationSet)
+      if (pFormat.HasDirectHalfWidthPunctuationOnTopOfLine)
       {
         pp.TopLinePunctuation = new TopLinePunctuation();
-        if (!pFormat.TopLinePunctuation)
+        if (!pFormat.DirectHalfWidthPunctuationOnTopOfLine)
           pp.TopLinePunctuation.Val = false;
       }
-      if (pFormat.OverflowPunctuationSet)
+      if (pFormat.HasDirectHangingPunctuation)
       {
         pp.OverflowPunctuation = new OverflowPunctuation();
-        if (!pFormat.OverflowPunctuation)
+        if (!pFormat.DirectHangingPunctuation)
           pp.OverflowPunctuation.Val = false;
       }
-      if (pFormat.SuppressAutoHyphensSet)
+      if (pFormat.HasDirectHyphenation)
       {
         pp.SuppressAutoHyphens = new SuppressAutoHyphens();
-        if (pFormat.SuppressAutoHyphens)
+        if (pFormat.DirectHyphenation)
           pp.SuppressAutoHyphens.Val = false;
       }
-      if (pFormat.KeepLinesSet)
+      if (pFormat.HasDirectKeepTogether)
       {
         pp.KeepLines = new KeepLines();
-        if (!pFormat.KeepLines)
+        if (!pFormat.DirectKeepTogether)
           pp.KeepLines.Val = false;
       }
-      if (pFormat.KeepWithNextSet)
+      if (pFormat.HasDirectKeepWithNext)
       {
         pp.KeepNext = new KeepNext();
         if (!pFormat.KeepWithNext)
           pp.KeepNext.Val = false;
       }
-      if (pFormat.SuppressLineNumbersSet)
+      if (pFormat.HasDirectNoLineNumber)
       {
         pp.SuppressLineNumbers = new SuppressLineNumbers();
-        if (!pFormat.SuppressLineNumbers)
+        if (!pFormat.DirectNoLineNumber)
           pp.SuppressLineNumbers.Val = false;
       }
-      if (pFormat.PageBreakBeforeSet)
+      if (pFormat.HasDirectPageBreakBefore)
       {
         pp.PageBreakBefore = new PageBreakBefore();
         if (!pFormat.PageBreakBefore)
           pp.PageBreakBefore.Val = false;
       }
-      if (pFormat.WidowControlSet)
+      if (pFormat.HasDirectWidowControl)
       {
         pp.WidowControl = new WidowControl();
         if (!pFormat.WidowControl)
           pp.WidowControl.Val = false;
       }
-      if (pFormat.WordWrapSet)
+      if (pFormat.HasDirectWordWrap)
       {
         pp.WordWrap = new WordWrap();
         if (!pFormat.WordWrap)
@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Core
 
       // AdjustRightIndent and MirrorIndents are kept on the Indentation model. They are written
       // only when indentation is set, even though they are separate children of pPr.
-      if (pFormat.IndentationSet)
+      if (pFormat.IsIndentDirect)
       {
 
         if (pFormat.Indentation.HasAutoAdjustRightIndent)
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Core
       }
       // The auto-space flags are kept on the Spacing model, so they depend on SpacingSet in the
       // same way.
-      if (pFormat.SpacingSet)
+      if (pFormat.IsSpacingDirect)
       {
         if (pFormat.Spacing.SpaceAtBeginEnableSet)
         {
@@ -143,8 +143,8 @@ namespace GrapeCity.Documents.Core
         }
       }
 
-      if (pFormat.FrameProperties != null)
-        pp.FrameProperties = (w.FrameProperties)pFormat.FrameProperties.a().b;
+      if (pFormat.FramePropertiesInternal != null)
+        pp.FrameProperties = (w.FrameProperties)pFormat.FramePropertiesInternal.a().b;
       if(pFormat.SuppressOverlap!=null)
         pp.SuppressOverlap = (SuppressOverlap)pFormat.SuppressOverlap.Clone().Element;
       // An empty pPr is never returned. Callers get null when no property was written, and can

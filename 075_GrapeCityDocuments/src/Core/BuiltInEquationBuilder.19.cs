@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Core
       // Zero is the model's default and is omitted. The cast relies on the model enum and
       // SectionMarkValues sharing numeric values.
       if (pageSetup.SectionStart != 0)
-        sectionProperties.AppendChild<SectionType>(new SectionType()).Val = (EnumValue<SectionMarkValues>) pageSetup.SectionStart;
+        sectionProperties.AppendChild<SectionType>(new SectionType()).Val = (SectionMarkValues) pageSetup.SectionStart;
       // Size, margins, columns and the grid are always written, even when they hold default
       // values.
       sectionProperties.AppendChild<Wordprocessing.PageSize>(this.CreatePageSize(pageSetup.Size));
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Core
       if (a.ProtectedForForms)
         sectionProperties.AppendChild<FormProtection>(new FormProtection());
       if (pageSetup.VerticalAlignment != 0)
-        sectionProperties.AppendChild<VerticalTextAlignmentOnPage>(new VerticalTextAlignmentOnPage()).Val = (EnumValue<VerticalJustificationValues>) pageSetup.VerticalAlignment;
+        sectionProperties.AppendChild<VerticalTextAlignmentOnPage>(new VerticalTextAlignmentOnPage()).Val = (VerticalJustificationValues) pageSetup.VerticalAlignment;
       if (pageSetup.SuppressEndnotes)
         sectionProperties.AppendChild<NoEndnote>(new NoEndnote());
       if (pageSetup.DifferentFirstPageHeaderFooter)
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Core
       {
         Width = (UInt32Value) (uint) this.PointsToTwips(a.Width),
         Height = (UInt32Value) (uint) this.PointsToTwips(a.Height),
-        Orient = a.Orientation == 0 ? (EnumValue<PageOrientationValues>) null : (EnumValue<PageOrientationValues>) a.Orientation,
+        Orient = a.Orientation == 0 ? (EnumValue<PageOrientationValues>) null : (PageOrientationValues) a.Orientation,
         Code = a.Code == 0 ? (UInt16Value) null : (UInt16Value) (ushort) a.Code
       };
     }
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Core
         if (pageBorders == null)
           pageBorders1 = new PageBorders();
         pageBorders = pageBorders1;
-        pageBorders.Display = (EnumValue<PageBorderDisplayValues>) a.AppliesTo;
+        pageBorders.Display = (PageBorderDisplayValues) a.AppliesTo;
       }
       // Text is the default offset and is not written.
       if (a.OffsetFrom != GrapeCity.Documents.Word.PageBorderOffsetFrom.Text)
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Core
         if (pageBorders == null)
           pageBorders2 = new PageBorders();
         pageBorders = pageBorders2;
-        pageBorders.OffsetFrom = (EnumValue<PageBorderOffsetValues>) a.OffsetFrom;
+        pageBorders.OffsetFrom = (PageBorderOffsetValues) a.OffsetFrom;
       }
       // Only the non-default Back value is ever written here. Front is the default and is left
       // out.
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Core
       if (a.CharsLineScale.HasValue)
         docGrid.CharacterSpace = (Int32Value) this.UnitsToFixedPoint(a.CharsLineScale.Value);
       if (a.LayoutMode != 0)
-        docGrid.Type = (EnumValue<DocGridValues>) a.LayoutMode;
+        docGrid.Type = (DocGridValues) a.LayoutMode;
       return docGrid;
     }
 
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Core
         lineNumberType1.Distance = (StringValue) str;
       }
       if (a.RestartMode != 0)
-        lineNumberType.Restart = (EnumValue<LineNumberRestartValues>) a.RestartMode;
+        lineNumberType.Restart = (LineNumberRestartValues) a.RestartMode;
       // StartingNumber 1 maps to Start 0, the default, so it is omitted.
       if (a.StartingNumber != 1)
         lineNumberType.Start = (Int16Value) (short) (a.StartingNumber - 1);

@@ -279,21 +279,21 @@ namespace GrapeCity.Documents.Core
                 gcFormatScheme.Name = other.Name.Value;
             foreach (OpenXmlElement a in other.FillStyleList.Elements())
             {
-                this.TryReadFill(a, gcFormatScheme.Fills.a());
+                this.TryReadFill(a, gcFormatScheme.Fills.AddNew());
             }
             foreach (OpenXmlElement a in other.BackgroundFillStyleList.Elements())
             {
-                this.TryReadFill(a, gcFormatScheme.BackgroundFills.a());
+                this.TryReadFill(a, gcFormatScheme.BackgroundFills.AddNew());
             }
 
             foreach (A.Outline e in other.LineStyleList.Elements())
             {
-                this.ReadLineProperties(e, gcFormatScheme.Lines.a());
+                this.ReadLineProperties(e, gcFormatScheme.Lines.AddNew());
             }
 
             foreach (A.EffectStyle f in other.EffectStyleList.Elements())
             {
-                ReadEffectStyle(f, gcFormatScheme.Effects.a());
+                ReadEffectStyle(f, gcFormatScheme.Effects.AddNew());
             }
         }
 

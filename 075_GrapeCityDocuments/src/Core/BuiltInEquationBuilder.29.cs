@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Core
             // b set to true. An element at the top level is read with false.
             if (a.LocalName == "variant")
                 return CreateDocumentProperty((a as Variant).FirstOrDefault(), true);
-            PropertyFormat format = DocumentProperty.ParseFormat(a.LocalName);
+            PropertyFormat format = DocumentProperty.LocalName2Format(a.LocalName);
             switch (format)
             {
                 case PropertyFormat.Array:
@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Core
                     // attribute.
                     return new DocumentProperty(a.InnerText, format, b)
                     {
-                        VStreamVersion = (a as VTVStreamData).Version?.Value
+                        VersionOfVStream = (a as VTVStreamData).Version?.Value
                     };
                 default:
                     // Scalar values keep their raw inner text. The format parsed from the element

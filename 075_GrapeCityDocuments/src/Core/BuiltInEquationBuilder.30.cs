@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Core
 			}
 			if (allowVariant)
 			{
-				if (property.IsVariant)
+				if (property.IsTypePropOfVariant)
 				{
 					Variant variant = parent.AppendChild(new Variant());
 					// The inner call passes false so the value is written as its concrete type
@@ -38,75 +38,75 @@ namespace GrapeCity.Documents.Core
 			case PropertyFormat.Array:
 				return WriteArray(parent, property);
 			case PropertyFormat.Blob:
-				return parent.AppendChild(new VTBlob(property.Text));
+				return parent.AppendChild(new VTBlob(property.InnerText));
 			case PropertyFormat.Bool:
-				return parent.AppendChild(new VTBool(property.Text));
+				return parent.AppendChild(new VTBool(property.InnerText));
 			case PropertyFormat.BString:
-				return parent.AppendChild(new VTBString(property.Text));
+				return parent.AppendChild(new VTBString(property.InnerText));
 			case PropertyFormat.Byte:
-				return parent.AppendChild(new VTByte(property.Text));
+				return parent.AppendChild(new VTByte(property.InnerText));
 			case PropertyFormat.ClassId:
-				return parent.AppendChild(new VTClassId(property.Text));
+				return parent.AppendChild(new VTClassId(property.InnerText));
 			case PropertyFormat.ClipboardData:
-				return parent.AppendChild(new VTClipboardData(property.Text));
+				return parent.AppendChild(new VTClipboardData(property.InnerText));
 			case PropertyFormat.Currency:
-				return parent.AppendChild(new VTCurrency(property.Text));
+				return parent.AppendChild(new VTCurrency(property.InnerText));
 			case PropertyFormat.Date:
-				return parent.AppendChild(new VTDate(property.Text));
+				return parent.AppendChild(new VTDate(property.InnerText));
 			case PropertyFormat.Decimal:
-				return parent.AppendChild(new VTDecimal(property.Text));
+				return parent.AppendChild(new VTDecimal(property.InnerText));
 			case PropertyFormat.Double:
-				return parent.AppendChild(new VTDouble(property.Text));
+				return parent.AppendChild(new VTDouble(property.InnerText));
 			case PropertyFormat.Empty:
 				return parent.AppendChild(new VTEmpty());
 			case PropertyFormat.Error:
-				return parent.AppendChild(new VTError(property.Text));
+				return parent.AppendChild(new VTError(property.InnerText));
 			case PropertyFormat.FileTime:
-				return parent.AppendChild(new VTFileTime(property.Text));
+				return parent.AppendChild(new VTFileTime(property.InnerText));
 			case PropertyFormat.Float:
-				return parent.AppendChild(new VTFloat(property.Text));
+				return parent.AppendChild(new VTFloat(property.InnerText));
 			case PropertyFormat.Int32:
-				return parent.AppendChild(new VTInt32(property.Text));
+				return parent.AppendChild(new VTInt32(property.InnerText));
 			case PropertyFormat.Int64:
-				return parent.AppendChild(new VTInt64(property.Text));
+				return parent.AppendChild(new VTInt64(property.InnerText));
 			case PropertyFormat.Integer:
-				return parent.AppendChild(new VTInteger(property.Text));
+				return parent.AppendChild(new VTInteger(property.InnerText));
 			case PropertyFormat.Lpstr:
-				return parent.AppendChild(new VTLPSTR(property.Text));
+				return parent.AppendChild(new VTLPSTR(property.InnerText));
 			case PropertyFormat.Lpwstr:
-				return parent.AppendChild(new VTLPWSTR(property.Text));
+				return parent.AppendChild(new VTLPWSTR(property.InnerText));
 			case PropertyFormat.Null:
 				return parent.AppendChild(new VTNull());
 			case PropertyFormat.OBlob:
-				return parent.AppendChild(new VTOBlob(property.Text));
+				return parent.AppendChild(new VTOBlob(property.InnerText));
 			case PropertyFormat.Ostorage:
-				return parent.AppendChild(new VTOStorage(property.Text));
+				return parent.AppendChild(new VTOStorage(property.InnerText));
 			case PropertyFormat.OStream:
-				return parent.AppendChild(new VTOStreamData(property.Text));
+				return parent.AppendChild(new VTOStreamData(property.InnerText));
 			case PropertyFormat.Short:
-				return parent.AppendChild(new VTShort(property.Text));
+				return parent.AppendChild(new VTShort(property.InnerText));
 			case PropertyFormat.Storage:
-				return parent.AppendChild(new VTStorage(property.Text));
+				return parent.AppendChild(new VTStorage(property.InnerText));
 			case PropertyFormat.Stream:
-				return parent.AppendChild(new VTStreamData(property.Text));
+				return parent.AppendChild(new VTStreamData(property.InnerText));
 			case PropertyFormat.UByte:
-				return parent.AppendChild(new VTUnsignedByte(property.Text));
+				return parent.AppendChild(new VTUnsignedByte(property.InnerText));
 			case PropertyFormat.UInt32:
-				return parent.AppendChild(new VTUnsignedInt32(property.Text));
+				return parent.AppendChild(new VTUnsignedInt32(property.InnerText));
 			case PropertyFormat.UInt64:
-				return parent.AppendChild(new VTUnsignedInt64(property.Text));
+				return parent.AppendChild(new VTUnsignedInt64(property.InnerText));
 			case PropertyFormat.UInteger:
-				return parent.AppendChild(new VTUnsignedInteger(property.Text));
+				return parent.AppendChild(new VTUnsignedInteger(property.InnerText));
 			case PropertyFormat.UShort:
-				return parent.AppendChild(new VTUnsignedShort(property.Text));
+				return parent.AppendChild(new VTUnsignedShort(property.InnerText));
 			case PropertyFormat.Vector:
 				return WriteVector(parent, property);
 			case PropertyFormat.VStream:
-				VTVStreamData vTVStreamData = parent.AppendChild(new VTVStreamData(property.Text));
+				VTVStreamData vTVStreamData = parent.AppendChild(new VTVStreamData(property.InnerText));
 				// Version is written only when the property has one.
-				if (property.StreamVersion != null)
+				if (property.VersionOfVStream != null)
 				{
-					vTVStreamData.Version = property.StreamVersion;
+					vTVStreamData.Version = property.VersionOfVStream;
 				}
 				return vTVStreamData;
 			// An unrecognised format appends nothing and returns null.
@@ -119,20 +119,20 @@ namespace GrapeCity.Documents.Core
         {
 			// A variant base has no single element format, so Null stands in as the format.
 			bool flag = vector.BaseType.InnerText == "variant";
-			PropertyFormat format = (flag ? PropertyFormat.Null : DocumentProperty.ParseFormat(vector.BaseType.InnerText));
+			PropertyFormat format = (flag ? PropertyFormat.Null : DocumentProperty.LocalName2Format(vector.BaseType.InnerText));
 			DocumentProperty documentProperty = new DocumentProperty(PropertyFormat.Vector, isTyped, format, flag);
 			List<DocumentProperty> list = new List<DocumentProperty>();
 			foreach (OpenXmlElement item in (OpenXmlElement)vector)
 			{
 				list.Add(CreateDocumentProperty(item, false));
 			}
-			documentProperty.Values = list.ToArray();
+			documentProperty.Array = list.ToArray();
 			return documentProperty;
         }
 
         private OpenXmlElement WriteVector(OpenXmlElement parent, DocumentProperty property)
         {
-			Array array = property.Values;
+			Array array = property.Array;
 			// With no values, no VTVector is appended.
 			if (array == null)
 			{
@@ -149,11 +149,11 @@ namespace GrapeCity.Documents.Core
 			// The base type starts as variant and is overwritten with the concrete format name
 			// unless the base is variant.
 			vTVector.BaseType = VectorBaseValues.Variant;
-			if (!property.IsVariantBase)
+			if (!property.IsTypeOfVariant)
 			{
-				vTVector.BaseType.InnerText = DocumentProperty.GetFormatName(property.BaseFormat);
+				vTVector.BaseType.InnerText = DocumentProperty.GetLocalName(property.TypeFormat);
 			}
-			foreach (DocumentProperty element in property.Values)
+			foreach (DocumentProperty element in property.Array)
 			{
 				// Each element keeps allowVariant at its default, so variant elements get their
 				// own Variant wrapper.
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Core
 				currentElement = vtArray.FirstChild
 			}.NextProperty;
 			bool flag = vtArray.BaseType.InnerText == "variant";
-			PropertyFormat format = DocumentProperty.ParseFormat(vtArray.BaseType.InnerText);
+			PropertyFormat format = DocumentProperty.LocalName2Format(vtArray.BaseType.InnerText);
 			DocumentProperty documentProperty = new DocumentProperty(PropertyFormat.Array, isTyped, format, flag);
 			// Bounds are comma-separated, one per dimension. For example, "0,0" and "1,2" give a
 			// 2-by-3 array.
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Core
 			{
 				','
 			}).Select<string, int>(DelegateCache.Instance.ParseIntText).ToArray();
-			documentProperty.Values = DocumentProperty.CreateArray(lowerBounds, upperBounds, func);
+			documentProperty.Array = DocumentProperty.ToArray(lowerBounds, upperBounds, func);
 			return documentProperty;
         }
 
@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Core
         {
 			ArrayWriteState state = new ArrayWriteState();
 			state.owner = this;
-			state.values = property.Values;
+			state.values = property.Array;
 			// The null check comes before AppendChild so that no empty VTArray is left in the
 			// parent.
 			if (state.values == null)
@@ -212,14 +212,14 @@ namespace GrapeCity.Documents.Core
 			state.vtArray.LowerBounds.InnerText = string.Join(",", array2);
 			state.vtArray.UpperBounds.InnerText = string.Join(",", array3);
 			state.vtArray.BaseType = ArrayBaseValues.Variant;
-			if (!property.IsVariantBase)
+			if (!property.IsTypeOfVariant)
 			{
-				state.vtArray.BaseType.InnerText = DocumentProperty.GetFormatName(property.BaseFormat);
+				state.vtArray.BaseType.InnerText = DocumentProperty.GetLocalName(property.TypeFormat);
 			}
 			// CreateArray is used here only to walk every index; its result is discarded and
 			// NextVariant appends one child per index. ReadArrayProperty reads children in that
 			// same order, so the two traversals must stay matched.
-			DocumentProperty.CreateArray(array2, array3, new Func<int[], OpenXmlElement>(state.NextVariant));
+			DocumentProperty.ToArray(array2, array3, new Func<int[], OpenXmlElement>(state.NextVariant));
 			return state.vtArray;
         }
 

@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Core
 			{
 				// Unrecognised bwMode values are ignored, and the property keeps its current
 				// value.
-				if (attribute.LocalName == "bwMode" && HashHelper<BlackWhiteModeValues>.aoi(attribute.Value, out var v))
+				if (attribute.LocalName == "bwMode" && HashHelper<BlackWhiteModeValues>.TryParse(attribute.Value, out var v))
 				{
 					b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)v;
 				}
@@ -301,7 +301,7 @@ namespace GrapeCity.Documents.Core
 			if (a.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
 			{
 				BlackWhiteModeValues value = (BlackWhiteModeValues)a.BlackWhiteMode;
-				val.SetAttribute(new OpenXmlAttribute("bwMode", null, HashHelper<BlackWhiteModeValues>.b(value)));
+				val.SetAttribute(new OpenXmlAttribute("bwMode", null, HashHelper<BlackWhiteModeValues>.GetText(value)));
 			}
 			val.AppendChild(CreateTransform<Transform2D>(a));
 			AppendGeometry(val, a as IShapeFormat);

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Core
                 case "alphaBiLevel":
                 {
                         var a1 = a as A.AlphaBiLevel;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
                         // Each attribute is copied only when present, so a missing attribute
                         // leaves the model's value as it was. DrawingML stores percentages in
                         // thousandths of a percent, so 50000 means 50%.
@@ -30,20 +30,20 @@ namespace GrapeCity.Documents.Core
 
                 case "alphaCeiling":
                     {
-                        var effect = b.Effects.GetOrAdd(ImageEffectType.AlphaCeiling);
+                        var effect = b.Effects.AddEffect(ImageEffectType.AlphaCeiling);
                     }
                     break;
 
                 case "alphaFloor":
                     {
-                        var effect = b.Effects.GetOrAdd(ImageEffectType.AlphaFloor);
+                        var effect = b.Effects.AddEffect(ImageEffectType.AlphaFloor);
                     }
                     break;
 
                 case "alphaInv":
                     {
                         var a1 = a as A.AlphaInverse;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaInverse) as AlphaInverse;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaInverse) as AlphaInverse;
                         ReadSolidColorChildren(a1, d.Color);
                     }
                     break;
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Core
                 case "alphaMod":
                     {
                         var a1 = a as A.AlphaModulationEffect;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
 
                         // The effect entry is already added above, so an alphaMod without an
                         // effect container still comes back on save as an empty alphaMod.
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Core
                             break;
 
                         var a1 = a as A.AlphaModulationFixed;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaModulation) as AlphaModulation;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaModulation) as AlphaModulation;
                         if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
                         break;
                     }
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Core
                 case "alphaRepl":
                     {
                         var a1 = a as A.AlphaReplace;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaReplace) as AlphaReplace;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaReplace) as AlphaReplace;
                         if (a1.Alpha != null) d.Alpha = ThousandthsToFraction(a1.Alpha.Value);
                     }
                     break;
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Core
                 case "biLevel":
                     {
                         var a1 = a as A.BiLevel;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.BiLevel) as BiLevel;
+                        var d = b.Effects.AddEffect(ImageEffectType.BiLevel) as BiLevel;
                         if (a1.Threshold != null) d.Threshold = ThousandthsToFraction(a1.Threshold.Value);
                     }
                     break;
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Core
                 case "blur":
                     {
                         var a1 = a as A.Blur;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Blur) as Blur;
+                        var d = b.Effects.AddEffect(ImageEffectType.Blur) as Blur;
                         ReadBlur(a1, d, false);
                     }
                     break;
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Core
                 case "clrChange":
                     {
                         var a1 = a as A.ColorChange;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.ColorChange) as ColorChange;
+                        var d = b.Effects.AddEffect(ImageEffectType.ColorChange) as ColorChange;
 
                         if (a1.UseAlpha != null) d.UseAlpha = a1.UseAlpha.Value;
 
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Core
                 case "clrRepl":
                     {
                         var a1 = a as A.ColorReplacement;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.ColorReplacement) as ColorReplacement;
+                        var d = b.Effects.AddEffect(ImageEffectType.ColorReplacement) as ColorReplacement;
                         ReadSolidColorChildren(a1, d.Color);
                     }
                     break;
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Core
                 case "duotone":
                     {
                         var a1 = a as A.Duotone;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Duotone) as Duotone;
+                        var d = b.Effects.AddEffect(ImageEffectType.Duotone) as Duotone;
 
                         // Duotone holds two color children with no wrapper, so only their position
                         // tells Color1 from Color2. The writer keeps the same order.
@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Core
                 case "fillOverlay":
                     {
                         var a1 = a as A.FillOverlay;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.FillOverlay) as FillOverlay;
+                        var d = b.Effects.AddEffect(ImageEffectType.FillOverlay) as FillOverlay;
 
                         ReadFillOverlay(a1, d);
                     }
@@ -146,14 +146,14 @@ namespace GrapeCity.Documents.Core
 
                 case "grayscl":
                     {
-                        var effect = b.Effects.GetOrAdd(ImageEffectType.Grayscale);
+                        var effect = b.Effects.AddEffect(ImageEffectType.Grayscale);
                     }
                     break;
 
                 case "hsl":
                     {
                         var a1 = a as A.Hsl;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Hsl) as HslEffect;
+                        var d = b.Effects.AddEffect(ImageEffectType.Hsl) as HslEffect;
 
                         // Angles are stored in 60000ths of a degree, so 5400000 means 90 degrees.
                         if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Core
                 case "lum":
                     {
                         var a1 = a as A.LuminanceEffect;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Luminance) as Luminance;
+                        var d = b.Effects.AddEffect(ImageEffectType.Luminance) as Luminance;
 
                         if (a1.Brightness != null) d.Brightness = ThousandthsToFraction(a1.Brightness.Value);
                         if (a1.Contrast != null) d.Contrast = ThousandthsToFraction(a1.Contrast.Value);
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Core
                 case "tint":
                     {
                         var a1 = a as A.TintEffect;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Tint) as Tint;
+                        var d = b.Effects.AddEffect(ImageEffectType.Tint) as Tint;
 
                         if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
                         if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);

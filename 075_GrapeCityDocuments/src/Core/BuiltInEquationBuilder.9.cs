@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Core
 				serverComponentObject.ThemeColor = ToThemeColorId(schemeColorValues);
 			}
 			if (openXmlElement.HasChildren)
-				ReadColorTransforms(openXmlElement, serverComponentObject.ColorTransform);
+				ReadColorTransforms(openXmlElement, serverComponentObject.ColorAdjustments);
 		}
 
 		private SchemeColor CreateSchemeColor(SolidColor serverComponentObject)
@@ -459,7 +459,7 @@ namespace GrapeCity.Documents.Core
 			{
 				Val = ToSchemeColorValues(serverComponentObject.ThemeColor)
 			};
-			schemeColor.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			schemeColor.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 			return schemeColor;
 		}
 
@@ -656,15 +656,15 @@ namespace GrapeCity.Documents.Core
 				}
 			}
 
-			serverComponentObject.HSLColor = new HslColor(hueInDegrees, saturationInPercentage, luminanceInPercentage);
+			serverComponentObject.Hsl = new HslColor(hueInDegrees, saturationInPercentage, luminanceInPercentage);
 
 			if (hslColor != null && hslColor.HasChildren)
-				ReadColorTransforms(hslColor, serverComponentObject.ColorTransform);
+				ReadColorTransforms(hslColor, serverComponentObject.ColorAdjustments);
 
 		}
 		private CT.HslColor CreateHslColor(ColorBase serverComponentObject)
 		{
-			HslColor hsl = serverComponentObject.HSLColor;
+			HslColor hsl = serverComponentObject.Hsl;
 			var hslColor = new CT.HslColor
 			{
 				HueValue = UnitsToSixtyThousandths(hsl.Hue),
@@ -672,7 +672,7 @@ namespace GrapeCity.Documents.Core
 				LumValue = UnitsToThousandths(hsl.Lightness)
 			};
 
-			hslColor.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			hslColor.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 
 			return hslColor;
 		}
@@ -688,11 +688,11 @@ namespace GrapeCity.Documents.Core
 				{
 					// InnerText keeps the name as a string, so names outside PresetColorValues are
 					// kept too.
-					serverComponentObject.PresetColor = presetColor.Val.InnerText;
+					serverComponentObject.Preset = presetColor.Val.InnerText;
 				}
 
 				if (presetColor.HasChildren)
-					ReadColorTransforms(presetColor, serverComponentObject.ColorTransform);
+					ReadColorTransforms(presetColor, serverComponentObject.ColorAdjustments);
 			}
 		}
 		private PresetColor CreatePresetColor(ColorBase serverComponentObject)
@@ -702,8 +702,8 @@ namespace GrapeCity.Documents.Core
 			// back as it was.
 			var presetColor = new PresetColor { Val = PresetColorValues.AliceBlue };
 
-			presetColor.Val.InnerText = serverComponentObject.PresetColor;
-			presetColor.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			presetColor.Val.InnerText = serverComponentObject.Preset;
+			presetColor.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 
 			return presetColor;
 		}
@@ -720,19 +720,19 @@ namespace GrapeCity.Documents.Core
 
 				if (TryGetHexAttribute(openXmlElement, "val", out rgb))
 				{
-					serverComponentObject.RGBColor = rgb;
+					serverComponentObject.IntRgb = rgb;
 				}
 				if (openXmlElement.HasChildren)
-					ReadColorTransforms(openXmlElement, serverComponentObject.ColorTransform);
+					ReadColorTransforms(openXmlElement, serverComponentObject.ColorAdjustments);
 			}
 		}
 		private RgbColorModelHex CreateRgbColorHex(ColorBase serverComponentObject)
 		{
 			// X6 writes at least six upper-case hex digits, e.g. 0xFF8000 gives "FF8000" and 255
 			// gives "0000FF".
-			var rgbColorModelHex = new RgbColorModelHex { Val = serverComponentObject.RGBColor.ToString("X6", CultureInfo.InvariantCulture) };
+			var rgbColorModelHex = new RgbColorModelHex { Val = serverComponentObject.IntRgb.ToString("X6", CultureInfo.InvariantCulture) };
 
-			rgbColorModelHex.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			rgbColorModelHex.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 
 			return rgbColorModelHex;
 		}

@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Core
     public override int GetHashCode()
     {
       // Hashes the same fields that Equals compares.
-      return HashHelper.d(this.Action, this.Mode, this.Amount);
+      return HashHelper.Combine(this.Action, this.Mode, this.Amount);
     }
   }
 

@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Core
 			{
 				Scope =
 				{
-					Marker = MarkerKind.Condition
+					Kind = MarkerKind.Condition
 				}
 			};
 			return tag;

@@ -152,12 +152,12 @@ namespace GrapeCity.Documents.Core
             if (para.StyleName != null)
             {
                 var style = para.Style;
-                if (style.HasParagraphFormatting && style.ParagraphFormat.HasListFormat && style.EnsureParagraphFormat().ListFormatCore._list != 0)
+                if (style.HasParagraphFormatting && style.ParagraphFormat.IsListFormatDirect && style.EnsureParagraphFormat().ListFormatInternal._list != 0)
                 {
                     return !unstyledNumberStyle.Contains(para.Style.ListFormat.Level.NumberStyle);
                 }
             }
-            if (para.Format.HasListFormat)
+            if (para.Format.IsListFormatDirect)
             {
                 return true;
             }

@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Core
             lt.StyleDefinitionId = null;
             lt.StyleReferenceId = null;
             target.Document.ListTemplates.a(lt);
-            target.EnsureParagraphFormat().ei_.Template = lt;
+            target.EnsureParagraphFormat().ListFormatInternal.Template = lt;
             // Set only after the template is added to the document and attached.
             lt.StyleDefinitionId = target.StyleIdKey;
         }

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Core
             // a value source yields null.
             if (!table.TryGetValue(identityString, out var desc))
             {
-                throw new InvalidTemplateStructureException(ErrorMessages.FormatForNode(node, string.Format(LocalizedMessages.Label004, identityString)));
+                throw new InvalidTemplateStructureException(ErrorMessages.ForNode(node, string.Format(LocalizedMessages.Label004, identityString)));
             }
             return desc as ValueSourceBase;
         }

@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Core
 			bool flag = array.Length != 2;
 			if (flag)
 			{
-				throw new ArgumentException(ErrorMessages.a(string.Format(LocalizedMessages.Label013, name)));
+				throw new ArgumentException(ErrorMessages.Format(string.Format(LocalizedMessages.Label013, name)));
 			}
 			string text = array[0];
 			string columnName = array[1];
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Core
 			}
 			else
 			{
-				throw new ArgumentException(ErrorMessages.a(string.Format(LocalizedMessages.Label008, text)));
+				throw new ArgumentException(ErrorMessages.Format(string.Format(LocalizedMessages.Label008, text)));
 			}
 			return result;
 		}

@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Core
 			bool flag4 = column == null;
 			if (flag4)
 			{
-				throw new NullReferenceException(ErrorMessages.a(string.Format(LocalizedMessages.Label011, name)));
+				throw new NullReferenceException(ErrorMessages.Format(string.Format(LocalizedMessages.Label011, name)));
 			}
 			return column;
 		}

@@ -437,28 +437,28 @@ namespace GrapeCity.Documents.Core
 				// Transformations are cleared first because the theme colour's transformations are
 				// added back by UpdateColorsWithPhClr; without this they would pile up on each
 				// apply.
-				sourceEffects.InnerShadow.Color.Transformations.Clear();
+				sourceEffects.InnerShadow.Color.ColorAdjustments.Clear();
 				UpdateEffectsColor(sourceEffects.InnerShadow.Color, currentEffects.InnerShadow.Color, userColor);
 				FillHelper.FlagColorChanged(sourceEffects.InnerShadow.Color);
 			}
 
 			if (((TextEffects)sourceEffects).HasOuterShadow)
 			{
-				sourceEffects.Shadow.Color.Transformations.Clear();
+				sourceEffects.Shadow.Color.ColorAdjustments.Clear();
 				UpdateEffectsColor(sourceEffects.Shadow.Color, currentEffects.Shadow.Color, userColor);
 				FillHelper.FlagColorChanged(sourceEffects.Shadow.Color);
 			}
 
 			if (sourceEffects.HasReflection)
 			{
-				sourceEffects.PresetShadow.Color.Transformations.Clear();
+				sourceEffects.PresetShadow.Color.ColorAdjustments.Clear();
 				UpdateEffectsColor(sourceEffects.PresetShadow.Color, currentEffects.PresetShadow.Color, userColor);
 				FillHelper.FlagColorChanged(sourceEffects.PresetShadow.Color);
 			}
 
 			if (((TextEffects)sourceEffects).HasGlow)
 			{
-				sourceEffects.Glow.Color.Transformations.Clear();
+				sourceEffects.Glow.Color.ColorAdjustments.Clear();
 				UpdateEffectsColor(sourceEffects.Glow.Color, currentEffects.Glow.Color, userColor);
 				FillHelper.FlagColorChanged(sourceEffects.Glow.Color);
 			}
@@ -475,11 +475,11 @@ namespace GrapeCity.Documents.Core
 		}
 		static void UpdateColorsWithPhClr(SolidColor sourceColor, SolidColor currentColor, SolidColor userColor)
 		{
-			userColor.CopyValueTo(userColor, sourceColor);
+			userColor.LinkParent(userColor, sourceColor);
 			FillHelper.RenameKeyPrefix(sourceColor.Store.DirectFormatting, userColor.RootKey, sourceColor.RootKey);
 			// Theme transformations are applied on top of the copied placeholder colour.
-			foreach (var t in currentColor.Transformations)
-				sourceColor.Transformations.Modify(t.Kind, t.Value, t.Argument);
+			foreach (var t in currentColor.ColorAdjustments)
+				sourceColor.ColorAdjustments.AddAdjustment(t.Action, t.Mode, t.Amount);
 		}
 		#endregion
 

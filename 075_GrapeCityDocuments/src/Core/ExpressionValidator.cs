@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Core
             else if (value is JToken)
                 value = NewtonsoftJsonSource.ToClrValue((JToken) value);
             Type type = value.GetType();
-            if (!types.Contains(type) && engine.Options.ExpressionIncompatibleTypesHandling == DataTemplateExpressionIncompatibleTypesHandling.ThrowException)
+            if (!types.Contains(type) && engine.Options.ExpressionIncompatibleTypesHandling == DataTemplateExpressionIncompatibleTypesHandling.Strict)
             {
                 if (node == null)
                     throw new ArgumentException(ErrorMessages.Format(string.Format(LocalizedMessages.Label086, (object) field.ScopeName, (object) type.ToString())));

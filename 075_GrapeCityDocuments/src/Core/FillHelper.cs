@@ -8,9 +8,9 @@ namespace GrapeCity.Documents.Core
     //
     internal static class FillHelper
     {
-        public static bool IsUnthemedDefaultSolid(SolidColor color) => color.d == ColorSource.g && color.ThemeColor == ThemeColorId.None;
+        public static bool IsUnthemedDefaultSolid(SolidColor color) => color.ColorType == ColorSource.g && color.ThemeColor == ThemeColorId.None;
 
-        public static bool IsUnthemedAlternateSolid(SolidColor color) => color.ThemeColor == ThemeColorId.None && color.d == ColorSource.a;
+        public static bool IsUnthemedAlternateSolid(SolidColor color) => color.ThemeColor == ThemeColorId.None && color.ColorType == ColorSource.a;
 
         public static void RenameKeyPrefix(Dictionary<string, object> formattings, string oldPrefix, string newPrefix)
         {
@@ -74,22 +74,22 @@ namespace GrapeCity.Documents.Core
         {
             // Reading RGB before setting the flag makes the color resolve its value first.
             _ = color.RGB;
-            color.cd_ = true;
+            color.UseCache = true;
         }
 
         public static void CopySolidColor(SolidColor target, SolidColor source, SolidColor placeholderColor)
         {
-            target.a(false);
+            target.ReapplyFormatting(false);
             // The target is cleared before the placeholder's entries are copied in, so no stale
             // values stay behind.
             target.ClearFormatting();
-            placeholderColor.b(placeholderColor, target);
+            placeholderColor.LinkParent(placeholderColor, target);
             // Placeholder keys are moved under the target's root, then the source's modifiers are
             // added on top.
             RenameKeyPrefix(target.Store.DirectFormatting, placeholderColor.ParentKey, target.RootKey);
-            foreach (var _kvp in source.m)
+            foreach (var _kvp in source.ColorAdjustments)
             {
-                target.m.a(_kvp.a, _kvp.b, _kvp.c);
+                target.ColorAdjustments.AddAdjustment(_kvp.Action, _kvp.Mode, _kvp.Amount);
             }
         }
 
@@ -99,14 +99,14 @@ namespace GrapeCity.Documents.Core
             // instance.
             pf.ci_ = new SolidColor(pf.Store, pf.RootKey, false);
 
-            placeholderColor.b(placeholderColor, pf.ci_);
+            placeholderColor.LinkParent(placeholderColor, pf.ci_);
             // When no root key is given the fill's own root is used; pattern colors pass their own
             // parent key instead.
             RenameKeyPrefix(pf.ci_.Store.bx, placeholderColor.ParentKey, rootKey ?? pf.RootKey);
 
-            foreach (var _kvp in source.m)
+            foreach (var _kvp in source.ColorAdjustments)
             {
-                pf.ci_.m.a(_kvp.a, _kvp.b, _kvp.c);
+                pf.ci_.m.a(_kvp.Action, _kvp.Mode, _kvp.Amount);
             }
         }
 

@@ -40,11 +40,11 @@ namespace GrapeCity.Documents.Core
                 // modifiers.
                 if (FillHelper.IsUnthemedDefaultSolid(bStop.Color))
                 {
-                    placeholderColor.b(placeholderColor, aStop.Color);
+                    placeholderColor.LinkParent(placeholderColor, aStop.Color);
                     FillHelper.RenameKeyPrefix(a.ci_.Store.bx, placeholderColor.ParentKey, aStop.RootKey);
-                    foreach (var kvp in bStop.Color.m)
+                    foreach (var kvp in bStop.Color.ColorAdjustments)
                     {
-                        aStop.Color.m.a(kvp.a, kvp.b, kvp.c);
+                        aStop.Color.ColorAdjustments.AddAdjustment(kvp.Action, kvp.Mode, kvp.Amount);
                     }
                 }
             }

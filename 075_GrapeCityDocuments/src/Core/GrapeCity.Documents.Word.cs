@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Core
       private BidirectionalOverride ReadBidirectionalOverride(Wp.BidirectionalOverride element, ContentObject parent, Body body, InsertLocation? location = null)
       {
           var bidiOverride = new BidirectionalOverride(body);
-          bidiOverride.Value = (GrapeCity.Documents.Word.BiDirection)(element.Val);
+          bidiOverride.Value = (GrapeCity.Documents.Word.BiDirection)(element.Val).Value;
           // The override is placed in its parent before its children are converted into it.
           bidiOverride.Insert(parent, location);
 

@@ -78,9 +78,9 @@ namespace GrapeCity.Documents.Core
         {
             int v = 0;
             if (HasDirectOriginal)
-                v = HashHelper.c(Image, v);
+                v = HashHelper.Combine(Image, v);
             if (HasDirectLayerEffects)
-                v = HashHelper.c(LayerEffects, v);
+                v = HashHelper.Combine(LayerEffects, v);
             return v;
         }
     }

@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Core
 
     public override int GetHashCode()
     {
-      return HashHelper.Hash(Hue, Saturation, Lightness);
+      return HashHelper.Combine(Hue, Saturation, Lightness);
     }
 
     public Color ToColor()

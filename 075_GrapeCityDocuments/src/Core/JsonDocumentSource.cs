@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Core
           this.root = jsonDocument.RootElement;
         }
         else
-          throw new ArgumentException(ErrorMessages.a("data"));
+          throw new ArgumentException(ErrorMessages.Format("data"));
       }
     }
 
@@ -190,28 +190,28 @@ namespace GrapeCity.Documents.Core
     {
       string[] parts = path.Split('.');
       if (parts.Length == 0)
-        throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+        throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
       JsonElement jsonElement = this.root;
       string prefix = string.Empty;
       for (int index = 1; index < parts.Length; ++index)
       {
         prefix += parts[index - 1];
         if (jsonElement.ValueKind != JsonValueKind.Array && jsonElement.ValueKind != JsonValueKind.Object)
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, prefix)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, prefix)));
         bool inArray = false;
         if (jsonElement.ValueKind == JsonValueKind.Array)
         {
           if (!this.TryGetArrayItem(jsonElement, prefix, indices, Comparer, out jsonElement))
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
           inArray = true;
         }
         if (jsonElement.ValueKind == JsonValueKind.Object)
         {
           if (!jsonElement.TryGetProperty(parts[index], out jsonElement))
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         }
         else if (inArray && (index != parts.Length - 1 || parts[index] != ValueSourceBase.ValueName))
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         prefix += ".";
       }
       return JsonDocumentSource.ToClrValue(jsonElement);

@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Core
             {
                 float leftIndent = listParagraph.ListFormat.Level.ParagraphFormat.Indentation.LeftIndent;
                 GrapeCity.Documents.Word.Paragraph previous = listParagraph.Previous;
-                while (previous != null && previous.Format.z && previous.ListFormat.Template != null)
+                while (previous != null && previous.Format.IsListFormatDirect && previous.ListFormat.Template != null)
                 {
                     if (previous.ListFormat.Level.ParagraphFormat.Indentation.LeftIndent < leftIndent)
                         return true;
@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Core
                     return true;
                 if (listParagraph.Style.ListFormat.Template != null)
                     return true;
-                if (!listParagraph.Format.z)
+                if (!listParagraph.Format.IsListFormatDirect)
                     return false;
                 return listParagraph.ListFormat.Template != null;
             }

@@ -526,7 +526,7 @@ namespace GrapeCity.Documents.Core
             // position given by CreateStop.
             foreach (OpenXmlElement c in a.Elements())
             {
-                GradientStop stop = b.CreateStop();
+                GradientStop stop = b.AddNew();
                 int j;
                 if (TryGetIntAttribute(c, "pos", out j))
                 {

@@ -173,6 +173,6 @@ namespace GrapeCity.Documents.Core
 
     protected static Cell GetCell(Text text) => text.FindAncestor<Cell>();
 
-    private bool IsPlaceholderText(Text text) => text.HasState && text.State.ab && text.State.s.f == MarkerKind.d;
+    private bool IsPlaceholderText(Text text) => text.HasState && text.State.HasScope && text.State.Scope.Kind == MarkerKind.d;
   }
 }

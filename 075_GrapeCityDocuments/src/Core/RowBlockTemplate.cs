@@ -35,9 +35,9 @@ namespace GrapeCity.Documents.Core
             if(!t.HasState)
                 return string.IsNullOrWhiteSpace(t.Value);
             // template type
-            if(t.State.IsEmbedded)
+            if(t.State.HasScope)
             {
-                var kind = t.State.Embedded.Kind;
+                var kind = t.State.Scope.Kind;
                 // Any embedded marker other than Inline keeps the row, because the row holds other
                 // template structure.
                 if(kind != MarkerKind.None)
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Core
             }
 
             // not embedded field
-            return t.State.TemplateType != TemplateType.Value || string.IsNullOrWhiteSpace(t.Value);
+            return t.State.Type != TemplateType.Value || string.IsNullOrWhiteSpace(t.Value);
         }
 
         protected override bool IsEndTextAllowed(Text t)
@@ -54,16 +54,16 @@ namespace GrapeCity.Documents.Core
                 return string.IsNullOrWhiteSpace(t.Value);
 
             // template type
-            if(t.State.IsEmbedded)
+            if(t.State.HasScope)
             {
-                var kind = t.State.Embedded.Kind;
+                var kind = t.State.Scope.Kind;
                 if(kind != MarkerKind.None)
                     return kind == MarkerKind.Inline;
             }
 
             // not embedded field
             // condition type
-            switch(t.State.TemplateType)
+            switch(t.State.Type)
             {
                 case TemplateType.Range:
                     return false;

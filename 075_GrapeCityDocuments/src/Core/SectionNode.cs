@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Core
         {
             if (endNode == null)
             {
-                throw new System.ArgumentException(ErrorMessages.FormatForText(node.Text.Value, LocalizedMessages.Label046));
+                throw new System.ArgumentException(ErrorMessages.ForText(node.Text.Value, LocalizedMessages.Label046));
             }
             this.endNode = endNode;
             this.mode = mode;

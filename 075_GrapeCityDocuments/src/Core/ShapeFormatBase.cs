@@ -508,24 +508,24 @@ namespace GrapeCity.Documents.Core
 			target.CopyFormattingValues(target.Store.DirectFormatting, InheritedFormats);
 			currentLayer = FormatLayer.Inherited;
 			// Counts and flags are read before any removal, since trimming changes target.m.Count.
-			int referenceCount = reference.m.Count;
+			int referenceCount = reference.ColorAdjustments.Count;
 			bool hasIntRgb = reference.HasDirectFormatting("IntRGB");
 			bool hasFinalRgb = reference.HasDirectFormatting("FinalRGB");
-			int targetCount = target.m.Count;
-			if (target.m.Count != reference.m.Count)
+			int targetCount = target.ColorAdjustments.Count;
+			if (target.ColorAdjustments.Count != reference.ColorAdjustments.Count)
 			{
 				// Trims trailing items until target has no more than the reference; e.g. 5 against
 				// 3 removes indexes 4 and 3.
-				while (target.m.Count > referenceCount)
+				while (target.ColorAdjustments.Count > referenceCount)
 				{
-					target.m.Remove(target.m.Count - 1);
+					target.ColorAdjustments.Remove(target.ColorAdjustments.Count - 1);
 				}
 			}
 			// Uses the count captured before trimming, so Items is dropped only when items were
 			// actually removed.
 			if (targetCount > referenceCount)
 			{
-				target.m.RemoveDirectFormatting("Items");
+				target.ColorAdjustments.RemoveDirectFormatting("Items");
 			}
 			if (!hasIntRgb)
 			{

@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Core
             // Solid keys are moved under the fill root; the copied modifier list is emptied so the
             // color steps can fill it again.
             FillHelper.RenameKeyPrefix(f.Store.DirectFormatting, thisFill.SolidFill.ParentKey, f.RootKey);
-            f.SolidFill.m.Clear();
+            f.SolidFill.ColorAdjustments.Clear();
 
         }
 

@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Core
                         // misplaced-filter message instead of the unknown-filter one.
                         if (TemplateFactory.CreateBlockHandler(name, args, culture, source) == null)
                         {
-                            string message = ErrorMessages.c(source, string.Format(LocalizedMessages.Label018, name));
+                            string message = ErrorMessages.WithSource(source, string.Format(LocalizedMessages.Label018, name));
                             if (onError == null)
                                 throw new ArgumentException(message);
                             onError(message);
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Core
                         }
                         else
                         {
-                            string message = ErrorMessages.c(source, string.Format(LocalizedMessages.Label055, name));
+                            string message = ErrorMessages.WithSource(source, string.Format(LocalizedMessages.Label055, name));
                             if (onError == null)
                                 throw new ArgumentException(message);
                             onError(message);
@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Core
                     {
                         if (TemplateFactory.CreateValueHandler(name, args, culture, source) == null)
                         {
-                            string message = ErrorMessages.c(source, string.Format(LocalizedMessages.Label018, name));
+                            string message = ErrorMessages.WithSource(source, string.Format(LocalizedMessages.Label018, name));
                             if (onError == null)
                                 throw new ArgumentException(message);
                             onError(message);
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Core
                         }
                         else
                         {
-                            string message = ErrorMessages.c(source, string.Format(LocalizedMessages.Label054, name));
+                            string message = ErrorMessages.WithSource(source, string.Format(LocalizedMessages.Label054, name));
                             if (onError == null)
                                 throw new ArgumentException(message);
                             onError(message);
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Core
                     filter = TemplateFactory.CreatePhantomHandler(name, args, culture, source);
                     if (filter == null)
                     {
-                        string message = ErrorMessages.c(source,
+                        string message = ErrorMessages.WithSource(source,
                             string.Format(LocalizedMessages.Label056, Enum.GetName(typeof(GrapeCity.Documents.Word.TemplateType), type)));
                         if (onError == null)
                             throw new ArgumentException(message);
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Core
                 }
                 default:
                 {
-                    string message = ErrorMessages.c(source,
+                    string message = ErrorMessages.WithSource(source,
                         string.Format(LocalizedMessages.Label056, Enum.GetName(typeof(GrapeCity.Documents.Word.TemplateType), type)));
                     if (onError == null)
                         throw new ArgumentException(message);

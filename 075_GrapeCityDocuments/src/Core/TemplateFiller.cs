@@ -81,8 +81,8 @@ namespace GrapeCity.Documents.Core
             // Conditional nodes take a separate path and never open or close a region here.
             if (current.HasFormattingOverride())
             {
-                if (current.Formatting.f == MarkerKind.c ||
-                    current.Formatting.f == MarkerKind.f)
+                if (current.Formatting.Kind == MarkerKind.c ||
+                    current.Formatting.Kind == MarkerKind.f)
                 {
                     return this.RenderConditional(t, current);
                 }
@@ -153,14 +153,14 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         public int GetRepeatCount(TemplateNode wt)
         {
-            ErrorMessages.c = wt;
+            ErrorMessages.CurrentNode = wt;
 
             if (wt.Type != TemplateType.Range)
             {
-                throw new InvalidTemplateStructureException(ErrorMessages.b(wt, string.Format(LocalizedMessages.Label033, wt.Text.Value)));
+                throw new InvalidTemplateStructureException(ErrorMessages.ForNode(wt, string.Format(LocalizedMessages.Label033, wt.Text.Value)));
             }
 
-            if (wt.Formatting.f != MarkerKind.a)
+            if (wt.Formatting.Kind != MarkerKind.a)
             {
                 return 1;
             }
@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Core
 
                 if (provider.Kind == FieldKind.Date && !usedTagUnit)
                 {
-                    throw new InvalidTemplateStructureException(ErrorMessages.b(wt, string.Format(LocalizedMessages.Label064, wt.RootName, wt.Expression)));
+                    throw new InvalidTemplateStructureException(ErrorMessages.ForNode(wt, string.Format(LocalizedMessages.Label064, wt.RootName, wt.Expression)));
                 }
 
 
@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Core
             {
                 if (this.options.MissingFieldsHandling == DataTemplateMissingFieldsHandling.Strict)
                 {
-                    throw new KeyNotFoundException(ErrorMessages.b(wt, string.Format(LocalizedMessages.Label057, wt.Expression)));
+                    throw new KeyNotFoundException(ErrorMessages.ForNode(wt, string.Format(LocalizedMessages.Label057, wt.Expression)));
                 }
             }
             return 0;
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         public void ApplyValue(TemplateNode t, object val)
         {
-            if (t.HasFormattingOverride() && t.Formatting.f == MarkerKind.h)
+            if (t.HasFormattingOverride() && t.Formatting.Kind == MarkerKind.h)
             {
                 t.Text.SetValueTracked("");
                 return;
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Core
 
         private void SetErrorContext(TemplateNode t)
         {
-            ErrorMessages.c = t;
+            ErrorMessages.CurrentNode = t;
         }
 
         /// <summary>
@@ -245,21 +245,21 @@ namespace GrapeCity.Documents.Core
         {
             Object val = null;
 
-            if (t.Formatting.f == MarkerKind.h)
+            if (t.Formatting.Kind == MarkerKind.h)
             {
                 return val;
             }
-            if (t.Formatting.f == MarkerKind.d)
+            if (t.Formatting.Kind == MarkerKind.d)
             {
                 return val;
             }
 
-            if (t.Formatting.f == MarkerKind.b)
+            if (t.Formatting.Kind == MarkerKind.b)
             {
                 return this.EvaluateExpression(t);
             }
 
-            ErrorMessages.c = t;
+            ErrorMessages.CurrentNode = t;
 
             var segments = this.rangeManager.GetEntries(t, false, false);
 
@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.Core
                 // value stays null.
                 if(this.options.MissingFieldsHandling != DataTemplateMissingFieldsHandling.Relaxed)
                 {
-                    throw new KeyNotFoundException(ErrorMessages.b(t, string.Format(LocalizedMessages.Label057, t.Expression)));
+                    throw new KeyNotFoundException(ErrorMessages.ForNode(t, string.Format(LocalizedMessages.Label057, t.Expression)));
                 }
             }
 
@@ -362,7 +362,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         private void ApplyArray(TemplateNode t, Array valueArray)
         {
-            ErrorMessages.c = t;
+            ErrorMessages.CurrentNode = t;
 
             if (valueArray.Length == 0)
             {
@@ -510,7 +510,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (!t.Expression.StartsWith(t2.State.o))
                     {
-                        throw new InvalidTemplateStructureException(ErrorMessages.b(t, LocalizedMessages.Label034));
+                        throw new InvalidTemplateStructureException(ErrorMessages.ForNode(t, LocalizedMessages.Label034));
                     }
                 }
             }
@@ -572,7 +572,7 @@ namespace GrapeCity.Documents.Core
                 // A range is dropped when an empty-reject filter sees at most one item, or when
                 // the j formatting flag is set.
                 if ((t.Modifiers is EmptyRejectFilter && t2 <= 1)
-                    || (t.HasFormattingOverride() && t.Formatting.j))
+                    || (t.HasFormattingOverride() && t.Formatting.IsEnabled))
                 {
                     this.RemoveRange(t, true);
                     return true;
@@ -610,7 +610,7 @@ namespace GrapeCity.Documents.Core
 
             foreach (var c2 in crrWt.Children)
             {
-                if (c2.Text.State.o != null)
+                if (c2.Text.State.Key != null)
                 {
                     this.RenderNode(t, c2, 0);
                 }
@@ -635,7 +635,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         private Marker RenderConditional(TemplateNode t, TemplateNode current)
         {
-            if (current.Formatting.f == MarkerKind.f)
+            if (current.Formatting.Kind == MarkerKind.f)
             {
                 return this.RenderInner(t, current);
             }
@@ -652,7 +652,7 @@ namespace GrapeCity.Documents.Core
 
             if (!(val is Boolean))
             {
-                throw new InvalidTemplateStructureException(ErrorMessages.b(current, LocalizedMessages.Label088));
+                throw new InvalidTemplateStructureException(ErrorMessages.ForNode(current, LocalizedMessages.Label088));
             }
 
             var cond = (bool)val;
@@ -707,7 +707,7 @@ namespace GrapeCity.Documents.Core
 
             foreach (var c2 in crrWt.Children)
             {
-                if (c2.Text.State.o != null)
+                if (c2.Text.State.Key != null)
                 {
                     this.RenderNode(t, c2, 0);
                 }
@@ -744,7 +744,7 @@ namespace GrapeCity.Documents.Core
         {
             if (t.Type != TemplateType.Range)
             {
-                throw new InvalidTemplateStructureException(ErrorMessages.b(t, string.Format(LocalizedMessages.Label033, t.Text.Value)));
+                throw new InvalidTemplateStructureException(ErrorMessages.ForNode(t, string.Format(LocalizedMessages.Label033, t.Text.Value)));
             }
 
             Func<CopyService, bool> matchingCondition = null;
@@ -778,7 +778,7 @@ namespace GrapeCity.Documents.Core
             var wt = t;
             if (t.Type != TemplateType.Range)
             {
-                throw new InvalidTemplateStructureException(ErrorMessages.b(t, string.Format(LocalizedMessages.Label033, t.Text.Value)));
+                throw new InvalidTemplateStructureException(ErrorMessages.ForNode(t, string.Format(LocalizedMessages.Label033, t.Text.Value)));
             }
 
             this.rangeBuilder.BeginRange(wt);
@@ -800,13 +800,13 @@ namespace GrapeCity.Documents.Core
                     continue;
                 }
 
-                if (text.State.o != null)
+                if (text.State.Key != null)
                 {
                     var p = this.rangeBuilder.Classify(text);
                     switch (p)
                     {
                         case RevisionKind.None:
-                            if (text.State.v)
+                            if (text.State.IsResolved)
                             {
                                 this.changeTracker.Record(new TemplateNode(text));
                             }
@@ -870,7 +870,7 @@ namespace GrapeCity.Documents.Core
         private object EvaluateExpression(TemplateNode t)
         {
             this.expressionEngine.Expression = t.Text.Value;
-            ErrorMessages.c = t;
+            ErrorMessages.CurrentNode = t;
 
             foreach (var p in this.expressionEngine.ParseFields())
             {
@@ -887,7 +887,7 @@ namespace GrapeCity.Documents.Core
                         continue;
                     }
 
-                    var hyperTarget = t.Formatting.b(src, false);
+                    var hyperTarget = t.Formatting.FindByKey(src, false);
 
                     if (hyperTarget == null)
                     {
@@ -905,7 +905,7 @@ namespace GrapeCity.Documents.Core
                 else
                 {
                     var ri = ValidatingExpressionEngine.IsSpecialName(p.ScopeName);
-                    var txtTarget = t.Formatting.b(exp, ri);
+                    var txtTarget = t.Formatting.FindByKey(exp, ri);
                     // Concatenated entries are requested only for single-segment paths or special
                     // names.
                     var effectiveConcat = p.Path.Count == 1 || ri;
@@ -922,17 +922,17 @@ namespace GrapeCity.Documents.Core
             {
                 var val = this.expressionEngine.Evaluate();
 
-                ErrorMessages.c = null;
+                ErrorMessages.CurrentNode = null;
 
                 return val;
             }
             catch (NotImplementedException)
             {
-                throw new ArgumentException(ErrorMessages.b(t, LocalizedMessages.Label089));
+                throw new ArgumentException(ErrorMessages.ForNode(t, LocalizedMessages.Label089));
             }
             catch (Exception ex)
             {
-                throw new InvalidTemplateFormatException(ErrorMessages.b(t, ex.Message));
+                throw new InvalidTemplateFormatException(ErrorMessages.ForNode(t, ex.Message));
             }
         }
 

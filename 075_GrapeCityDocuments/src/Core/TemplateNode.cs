@@ -457,22 +457,22 @@ namespace GrapeCity.Documents.Core
 		public void AddChild(TemplateNode d)
 		{
 			if (Type != TemplateType.Range)
-				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.b(d, string.Format(LocalizedMessages.Label021, Text.Value)));
+				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.ForNode(d, string.Format(LocalizedMessages.Label021, Text.Value)));
 			if (d.Type == TemplateType.End)
-				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.b(d, string.Format(LocalizedMessages.Label022, d.Text.Value)));
+				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.ForNode(d, string.Format(LocalizedMessages.Label022, d.Text.Value)));
 			Children.Add(d);
 		}
 
 		public void SetEnd(TemplateNode closingTag)
 		{
 			if (Type != TemplateType.Range)
-				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.b(closingTag, string.Format(LocalizedMessages.Label021, Text.Value)));
+				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.ForNode(closingTag, string.Format(LocalizedMessages.Label021, Text.Value)));
 			if (closingTag.Type != TemplateType.End)
-				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.b(closingTag, string.Format(LocalizedMessages.Label025, Text.Value)));
+				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.ForNode(closingTag, string.Format(LocalizedMessages.Label025, Text.Value)));
 			// The end tag must match both the key and the Id, so nested tags with the same key are
 			// not crossed.
 			if (Expression != closingTag.Expression || Id != closingTag.Id)
-				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.b(closingTag, string.Format(LocalizedMessages.Label026, closingTag.Text.Value, Text.Value)));
+				throw new GrapeCity.Documents.Word.InvalidTemplateStructureException(ErrorMessages.ForNode(closingTag, string.Format(LocalizedMessages.Label026, closingTag.Text.Value, Text.Value)));
 			_range_endText = closingTag.Text;
 			// The content runs from the end of the start tag to the start of the end tag, without
 			// the tags themselves.

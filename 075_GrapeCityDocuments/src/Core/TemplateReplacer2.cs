@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Core
 
                 // Only the b and c kinds carry an expression to validate; the d and e kinds are
                 // skipped.
-                if (item.Formatting.f == MarkerKind.b || item.Formatting.f == MarkerKind.c)
+                if (item.Formatting.Kind == MarkerKind.b || item.Formatting.Kind == MarkerKind.c)
                 {
                     foreach (var item2 in this.ValidateExpression(item))
                         this.errorCollector.Add(item2);
@@ -167,22 +167,22 @@ namespace GrapeCity.Documents.Core
             {
                 case MarkerKind.b:
                     {
-                        TemplateTag value = new TemplateTag("calc", "", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value.Scope.f = MarkerKind.b;
+                        TemplateTag value = new TemplateTag("calc", "", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value.Scope.Kind = MarkerKind.b;
                         return new TemplateNode(text, value, this.culture);
                     }
                 case MarkerKind.c:
                     {
-                        TemplateTag value2 = new TemplateTag("cond", "#", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value2.Scope.f = MarkerKind.c;
+                        TemplateTag value2 = new TemplateTag("cond", "#", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value2.Scope.Kind = MarkerKind.c;
                         return new TemplateNode(text, value2, this.culture);
                     }
                 case MarkerKind.d:
                     {
-                        TemplateTag value3 = new TemplateTag("else", "", "", "", this.culture, this.data, null); value3.Scope.f = MarkerKind.d;
+                        TemplateTag value3 = new TemplateTag("else", "", "", "", this.culture, this.data, null); value3.Scope.Kind = MarkerKind.d;
                         return new TemplateNode(text, value3, this.culture);
                     }
                 case MarkerKind.e:
                     {
-                        TemplateTag value4 = new TemplateTag("cond", "/", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value4.Scope.f = MarkerKind.e;
+                        TemplateTag value4 = new TemplateTag("cond", "/", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value4.Scope.Kind = MarkerKind.e;
                         return new TemplateNode(text, value4, this.culture);
                     }
                 default:
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Core
         {
             // ErrorMessages.c is set before validation, presumably so messages built later can
             // refer to this node.
-            ErrorMessages.c = item;
+            ErrorMessages.CurrentNode = item;
             var node = this.engine;
             node.Expression = item.Text.Value;
             var variables = node.ParseFields().Select(x => x.GetPath(true));
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Core
         /// <returns></returns>
         private TemplateError ValidateTemplate(TemplateNode item)
         {
-            ErrorMessages.c = item;
+            ErrorMessages.CurrentNode = item;
             try
             {
                 var value = DataResolver.ResolveItem(this.data, item);
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Core
             {
                 // Null or missing-key failures are reported as an unknown-field message instead of
                 // the raw exception.
-                var ex2 = new KeyNotFoundException(ErrorMessages.b(item, string.Format(LocalizedMessages.Label057, item.Expression)));
+                var ex2 = new KeyNotFoundException(ErrorMessages.ForNode(item, string.Format(LocalizedMessages.Label057, item.Expression)));
                 return new TemplateError(item, ex2, MatchMode.Suffix);
             }
             catch (Exception ex)

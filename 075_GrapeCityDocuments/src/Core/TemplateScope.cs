@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
@@ -126,6 +127,11 @@ namespace GrapeCity.Documents.Core
 
             return null;
         }
+
+        /// <summary>
+        /// The copy mode given to this scope; None unless set.
+        /// </summary>
+        public TemplateCopyModeEnum CopyMode { get; set; } = TemplateCopyModeEnum.None;
 
         public bool IsEnabled
         {

@@ -308,7 +308,7 @@ namespace GrapeCity.Documents.Core
 				}
 				GrapeCity.Documents.Word.Text text = candidate.Text.GetRange().Texts.Insert("{{/" + value.Expression + "}}", GrapeCity.Documents.Word.InsertLocation.After);
 				text.State.Type = GrapeCity.Documents.Word.TemplateType.End;
-				text.State.Expression = value.Expression;
+				text.State.Key = value.Expression;
 				TemplateNode endNode = new TemplateNode(text);
 				TemplateCopier.ValidateCopy(scope.Current, value, endNode);
 				// The generated end shares the start's Id so the two are paired, just as
@@ -472,7 +472,7 @@ namespace GrapeCity.Documents.Core
 			{
 				GrapeCity.Documents.Word.Text text = linkedListNode.Value.Text.GetRange().Texts.Insert("{{#" + item + "}}", GrapeCity.Documents.Word.InsertLocation.Before);
 				text.State.Type = GrapeCity.Documents.Word.TemplateType.Range;
-				text.State.Expression = item;
+				text.State.Key = item;
 				TemplateNode startNode = new TemplateNode(text);
 				startNode.CopyMode = copyMode;
 				// Each start is placed before the previous one, so the list, which runs innermost

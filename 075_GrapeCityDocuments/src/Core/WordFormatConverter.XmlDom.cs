@@ -24,14 +24,14 @@ namespace GrapeCity.Documents.Core
 			if (shading.HasDirectForegroundPatternColor)
 			{
 				var foreColor = shading.ForegroundPatternColor;
-				if (foreColor.d)
+				if (foreColor.HasThemeColorValue)
 				{
 					if (result == null)
 						result = new Shading();
-					result.ThemeColor = foreColor.h;
+					result.ThemeColor = foreColor.ThemeColorValue;
 				}
 
-				if (foreColor.e && foreColor.i != 0xff)
+				if (foreColor.HasThemeShade && foreColor.ThemeShade != 0xff)
 				{
 					// Shade and tint are kept unless ThemeColor was just set to None, so
 					// ThemeColor must be assigned before these checks.
@@ -41,25 +41,25 @@ namespace GrapeCity.Documents.Core
 							result = new Shading();
 						// Written as two uppercase hex digits, for example 0xBF becomes "BF"; a
 						// value of 0xFF is not written at all.
-						result.ThemeShade = foreColor.i.ToString("X2", CultureInfo.InvariantCulture);
+						result.ThemeShade = foreColor.ThemeShade.ToString("X2", CultureInfo.InvariantCulture);
 					}
 				}
 
-				if (foreColor.f && foreColor.j != 0xff)
+				if (foreColor.HasThemeTint && foreColor.ThemeTint != 0xff)
 				{
 					if (result?.ThemeColor == null || result.ThemeColor != ThemeColorValues.None)
 					{
 						if (result == null)
 							result = new Shading();
-						result.ThemeTint = foreColor.j.ToString("X2", CultureInfo.InvariantCulture);
+						result.ThemeTint = foreColor.ThemeTint.ToString("X2", CultureInfo.InvariantCulture);
 					}
 				}
 
-				if (foreColor.du_)
+				if (foreColor.HasRawRgb)
 				{
 					if (result == null)
 						result = new Shading();
-					var rgb = foreColor.g;
+					var rgb = foreColor.RawRgb;
 					// X6 pads to six digits, so 0x0000FF becomes "0000FF"; -1 is written as
 					// "auto", which ApplyUnderline reads back as -1.
 					result.Color = rgb != -1 ? rgb.ToString("X6", CultureInfo.InvariantCulture) : "auto"; ;
@@ -69,14 +69,14 @@ namespace GrapeCity.Documents.Core
 			if (shading.HasDirectBackgroundPatternColor)
 			{
 				var backColor = shading.BackgroundPatternColor;
-				if (backColor.d)
+				if (backColor.HasThemeColorValue)
 				{
 					if (result == null)
 						result = new Shading();
-					result.ThemeFill = backColor.h;
+					result.ThemeFill = backColor.ThemeColorValue;
 				}
 
-				if (backColor.e && backColor.i != 0xff)
+				if (backColor.HasThemeShade && backColor.ThemeShade != 0xff)
 				{
 					// The same rule as the foreground colour: ThemeFill must be assigned before
 					// these checks, and a ThemeFill of None suppresses shade and tint.
@@ -84,25 +84,25 @@ namespace GrapeCity.Documents.Core
 					{
 						if (result == null)
 							result = new Shading();
-						result.ThemeFillShade = backColor.i.ToString("X2", CultureInfo.InvariantCulture);
+						result.ThemeFillShade = backColor.ThemeShade.ToString("X2", CultureInfo.InvariantCulture);
 					}
 				}
 
-				if (backColor.f && backColor.j != 0xff)
+				if (backColor.HasThemeTint && backColor.ThemeTint != 0xff)
 				{
 					if (result?.ThemeFill == null || result.ThemeFill != ThemeColorValues.None)
 					{
 						if (result == null)
 							result = new Shading();
-						result.ThemeFillTint = backColor.j.ToString("X2", CultureInfo.InvariantCulture);
+						result.ThemeFillTint = backColor.ThemeTint.ToString("X2", CultureInfo.InvariantCulture);
 					}
 				}
 
-				if (backColor.du_)
+				if (backColor.HasRawRgb)
 				{
 					if (result == null)
 						result = new Shading();
-					var fill = backColor.g;
+					var fill = backColor.RawRgb;
 					// The same encoding as Color: six hex digits, or "auto" for -1.
 					result.Fill = fill != -1 ? fill.ToString("X6",CultureInfo.InvariantCulture) : "auto";
 				}
@@ -366,23 +366,23 @@ namespace GrapeCity.Documents.Core
 						NumberStyles.HexNumber,
 						CultureInfo.InvariantCulture, out var rgb))
 				{
-					font.UnderlineColor.g = rgb;
+					font.UnderlineColor.RawRgb = rgb;
 				}
 				else
 				{
-					font.UnderlineColor.g = -1;
+					font.UnderlineColor.RawRgb = -1;
 				}
 			}
 
 			if (underline.ThemeColor != null)
-				font.UnderlineColor.h = underline.ThemeColor.Value;
+				font.UnderlineColor.ThemeColorValue = underline.ThemeColor.Value;
 
 			// byte.Parse throws when the value is not hex, and also when it is above FF.
 			if (underline.ThemeShade != null)
-				font.UnderlineColor.i = byte.Parse(underline.ThemeShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+				font.UnderlineColor.ThemeShade = byte.Parse(underline.ThemeShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 
 			if (underline.ThemeTint != null)
-				font.UnderlineColor.j = byte.Parse(underline.ThemeTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+				font.UnderlineColor.ThemeTint = byte.Parse(underline.ThemeTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -403,33 +403,33 @@ namespace GrapeCity.Documents.Core
 			if (font.HasDirectUnderlineColor)
 			{
 				var color = font.UnderlineColor;
-				if (color.d)
+				if (color.HasThemeColorValue)
 				{
 					if (result == null)
 						result = new Underline();
-					result.ThemeColor = color.h;
+					result.ThemeColor = color.ThemeColorValue;
 				}
 
 				// Unlike ConvertShading, shade and tint are written here whatever ThemeColor
 				// holds. A value of 0xFF is not written.
-				if (color.e && color.i != 0xff)
+				if (color.HasThemeShade && color.ThemeShade != 0xff)
 				{
 					if (result == null)
 						result = new Underline();
-					result.ThemeShade = color.i.ToString("X2", CultureInfo.InvariantCulture);
+					result.ThemeShade = color.ThemeShade.ToString("X2", CultureInfo.InvariantCulture);
 				}
-				if (color.f && color.j != 0xff)
+				if (color.HasThemeTint && color.ThemeTint != 0xff)
 				{
 					if (result == null)
 						result = new Underline();
-					result.ThemeTint = color.j.ToString("X2", CultureInfo.InvariantCulture);
+					result.ThemeTint = color.ThemeTint.ToString("X2", CultureInfo.InvariantCulture);
 				}
 
-				if (color.du_)
+				if (color.HasRawRgb)
 				{
 					if (result == null)
 						result = new Underline();
-					var rgb = color.g;
+					var rgb = color.RawRgb;
 					// Six hex digits, or "auto" for -1, matching what ApplyUnderline parses.
 					result.Color = rgb != -1 ? rgb.ToString("X6", CultureInfo.InvariantCulture) : "auto";
 				}

@@ -129,29 +129,29 @@ namespace GrapeCity.Documents.Core
       string[] parts = path.Split('.');
       // String.Split never returns an empty array, so this throw is not reachable through Split.
       if (parts.Length == 0)
-        throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+        throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
       JToken token = this.root;
       string prefix = string.Empty;
       for (int index = 1; index < parts.Length; ++index)
       {
         prefix += parts[index - 1];
         if (token.Type != JTokenType.Array && token.Type != JTokenType.Object)
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, prefix)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, prefix)));
         bool inArray = false;
         if (token.Type == JTokenType.Array)
         {
           if (!this.TryGetArrayItem(token, prefix, indices, Comparer, out token))
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
           inArray = true;
         }
         if (token.Type == JTokenType.Object)
         {
           token = token[parts[index]];
           if (token == null)
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         }
         else if (inArray && (index != parts.Length - 1 || parts[index] != ValueSourceBase.ValueName))
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         prefix += ".";
       }
       return NewtonsoftJsonSource.ToClrValue(token);
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
     public ObjectSource(object value)
     {
       if (!ObjectSource.IsSimpleType(value?.GetType()))
-        throw new InvalidCastException(ErrorMessages.a(""));
+        throw new InvalidCastException(ErrorMessages.Format(""));
       this.data = value;
       this.Value = value;
     }

@@ -330,8 +330,8 @@ namespace GrapeCity.Documents.Word
                     var d = Effects.AddEffect(ImageEffectType.Duotone) as Duotone;
                     d.Color1.Preset = "black";
                     d.Color2.RGB = Color.FromArgb(255, 0xD9, 0xC3, 0xA5);
-                    d.Color2.ColorAdjustments.Add(ColorSpace.HueModulation, ColorChannel.Default, 50);
-                    d.Color2.ColorAdjustments.Add(ColorSpace.Luminance, ColorChannel.First, 180);
+                    d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.HueModulation, ColorChannel.Default, 50);
+                    d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.Luminance, ColorChannel.First, 180);
                     break;
                 case RecolorType.Washout:
                     Effects.AddLuminance(0.7f, -0.7f);
@@ -636,8 +636,8 @@ namespace GrapeCity.Documents.Word
             var d = (Duotone)Effects.AddEffect(ImageEffectType.Duotone);
             d.Color1.Preset = "black";
             d.SetColor2(color);
-            d.Color2.ColorAdjustments.Add(ColorSpace.HueModulation, ColorChannel.Default, 45);
-            d.Color2.ColorAdjustments.Add(ColorSpace.Luminance, ColorChannel.First, 400);
+            d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.HueModulation, ColorChannel.Default, 45);
+            d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.Luminance, ColorChannel.First, 400);
         }
 
         private void RecolorLightFor(UserColor color)
@@ -645,8 +645,8 @@ namespace GrapeCity.Documents.Word
             // Builds a duotone from the given color to white.
             var d = (Duotone)Effects.AddEffect(ImageEffectType.Duotone);
             d.SetColor1(color);
-            d.Color1.ColorAdjustments.Add(ColorSpace.Tint, ColorChannel.Default, 45);
-            d.Color1.ColorAdjustments.Add(ColorSpace.Luminance, ColorChannel.First, 135);
+            d.Color1.ColorAdjustments.AddAdjustment(ColorSpace.Tint, ColorChannel.Default, 45);
+            d.Color1.ColorAdjustments.AddAdjustment(ColorSpace.Luminance, ColorChannel.First, 135);
             d.Color2.Preset = "white";
         }
 

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Word
 
         public override int GetHashCode()
         {
-            return HashHelper.Hash(EffectType);
+            return HashHelper.Combine(EffectType);
         }
     }
 

@@ -686,7 +686,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         XmlNode DocPropToNode(XmlNode parentNode, DocumentProperty dp, bool createVariantSubnode = true)
         {
-            if (dp.IsNull)
+            if (dp.IsUndefined)
             {
                 return null;
             }

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Word
         internal CellBorderCollection Clone(IFormattingSource2 doc, string pKey)
         {
             var b = new CellBorderCollection(doc, pKey);
-            a(b);
+            CopyFormattingTo(b);
             return b;
         }
 
@@ -44,11 +44,11 @@ namespace GrapeCity.Documents.Word
         {
             // Fills the shared list through the base call when it is missing; the diagonals are
             // then added to that list.
-            if (dd == null)
+            if (_borders == null)
                 base.GetBorders();
-            dd.Add(TopLeftToBottomRight);
-            dd.Add(TopRightToBottomLeft);
-            return dd;
+            _borders.Add(TopLeftToBottomRight);
+            _borders.Add(TopRightToBottomLeft);
+            return _borders;
         }
 
         // 判断borders的属性

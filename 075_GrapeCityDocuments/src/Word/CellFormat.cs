@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Word
         }
 
         // 以下与Borders一样
-        internal bool HasBorders => _borders != null || HasDirectFormatting(ConcateKeys(ParentKey, BaseKey), BorderCollection.dr_);
+        internal bool HasBorders => _borders != null || HasDirectFormatting(ConcateKeys(ParentKey, BaseKey), BorderCollection.BordersKey);
 
         // direct formatting
         internal bool HasDirectFitText => HasDirectPropertyFormatting("HasDirectFitText");

@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Word
     internal TableBorderCollection Clone(IFormattingSource2 assembler, String parentKey)
     {
       TableBorderCollection clone = new TableBorderCollection(assembler, parentKey);
-      this.Clone(clone);
+      this.CopyFormattingTo(clone);
       return clone;
     }
 
@@ -1465,7 +1465,7 @@ namespace GrapeCity.Documents.Word
       get
       {
         // Having created the collection counts as direct formatting even before any border is set.
-        return this._borders != null || this.HasDirectFormatting(RootKey, BorderCollection.BorderCollectionKey);
+        return this._borders != null || this.HasDirectFormatting(RootKey, BorderCollection.BordersKey);
       }
     }
 

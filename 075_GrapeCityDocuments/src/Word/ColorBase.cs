@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Word
     public override int GetHashCode()
     {
       // Hashes the same three values that Equals compares, so equal colors hash alike.
-      return HashHelper.d(RGB, ColorType, ColorAdjustments);
+      return HashHelper.Combine(RGB, ColorType, ColorAdjustments);
     }
   }
 }

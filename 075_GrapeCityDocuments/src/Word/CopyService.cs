@@ -876,7 +876,7 @@ namespace GrapeCity.Documents.Word
                 // Only paragraphs whose list template is set directly get a target template. Each
                 // source template is mapped at most once per pass through ListTemplateCopies, so
                 // all paragraphs of one list share one copied template.
-                if (paragraph2.HasFormatting && paragraph2.Format.z && paragraph2.Format.ei_.HasDirectTemplateId && paragraph2.ListFormat.Template != null)
+                if (paragraph2.HasFormatting && paragraph2.Format.IsListFormatDirect && paragraph2.Format.ListFormatInternal.HasDirectTemplateId && paragraph2.ListFormat.Template != null)
                 {
                     ListTemplate listTemplate;
                     if (ListTemplateCopies.TryGetValue(paragraph2.ListFormat.Template, out listTemplate))

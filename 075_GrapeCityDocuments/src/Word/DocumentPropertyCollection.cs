@@ -107,18 +107,18 @@ namespace GrapeCity.Documents.Word
       int max = Math.Max(2, _list.Count);
       foreach (var property in _list)
       {
-        if (property.Pid == 0)
+        if (property.PropertyId == 0)
         {
           int index;
           // This skips every value already in use, including Pids assigned earlier in this loop,
           // so no two properties end up sharing a Pid.
-          while (_list.FirstOrDefault(a => a.Pid == max) != null)
+          while (_list.FirstOrDefault(a => a.PropertyId == max) != null)
           {
             index = max;
             max = index + 1;
           }
 
-          property.Pid = max;
+          property.PropertyId = max;
         }
       }
     }

@@ -273,16 +273,16 @@ namespace GrapeCity.Documents.Word
       int hashCode = 0;
 
       if (HasDirectBottom)
-        hashCode = HashHelper.c(BottomEdge, hashCode);
+        hashCode = HashHelper.Combine(BottomEdge, hashCode);
 
       if (HasDirectLeft)
-        hashCode = HashHelper.c(LeftEdge, hashCode);
+        hashCode = HashHelper.Combine(LeftEdge, hashCode);
 
       if (HasDirectTop)
-        hashCode = HashHelper.c(TopEdge, hashCode);
+        hashCode = HashHelper.Combine(TopEdge, hashCode);
 
       if (HasAnyFormatting)
-        hashCode = HashHelper.c(RightEdge, hashCode);
+        hashCode = HashHelper.Combine(RightEdge, hashCode);
 
       return hashCode;
     }

@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Word
         {
             // When no sub-fill has been created yet, the hash covers only the level and the group
             // fill.
-            var r = HashHelper.Hash(_effectiveDataFlag);
+            var r = HashHelper.Combine(_effectiveDataFlag);
             r = HashHelper.Combine(r, _groupShapeFill);
 
             if (HasFormatting == false)

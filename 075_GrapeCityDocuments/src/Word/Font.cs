@@ -631,7 +631,7 @@ namespace GrapeCity.Documents.Word
 		private protected override WordColor GetColor()
 		{
 			var proxy = base.GetColor();
-			proxy.ds_ = this._GetFillFormat;
+			proxy.ColorSource = this._GetFillFormat;
 			return proxy;
 		}
 

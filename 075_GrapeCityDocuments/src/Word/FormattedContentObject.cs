@@ -475,7 +475,7 @@ namespace GrapeCity.Documents.Word
             if (para == null || !para.HasFormatting)
                 return;
 
-            Dictionary<string, object> paraStyle = para.Format.ParaStyleFormatting as Dictionary<string, object>;
+            Dictionary<string, object> paraStyle = para.Format.listFormatDic as Dictionary<string, object>;
             if (paraStyle == null)
                 return;
 
@@ -496,7 +496,7 @@ namespace GrapeCity.Documents.Word
             if (para == null || !para.HasFormatting)
                 return false;
 
-            Dictionary<string, object> paraStyle = para.Format.ParaStyleFormatting as Dictionary<string, object>;
+            Dictionary<string, object> paraStyle = para.Format.listFormatDic as Dictionary<string, object>;
             if (paraStyle == null)
                 return false;
 
@@ -504,7 +504,7 @@ namespace GrapeCity.Documents.Word
                 return false;
 
             foundValue = (T)paraStyle[name];
-            foundProvider = para.Format.ParaStyle;
+            foundProvider = para.Format.DirectListLevel;
             return true;
         }
     }

@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Word
                         {
                             var shadeKey = keyBase + "ThemeShade";
                             var tintKey = keyBase + "ThemeTint";
-                            var rgb = settings.GetThemeColor((ThemeColorId)props[key]).ComputeValue();
+                            var rgb = settings.GetThemeColor((ThemeColorId)props[key]).ResolveRgb();
                             if (props.ContainsKey(shadeKey))
                             {
                                 rgb = HslColor.Darken(rgb, (byte)props[shadeKey]);

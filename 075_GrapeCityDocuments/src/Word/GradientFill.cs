@@ -197,21 +197,21 @@ namespace GrapeCity.Documents.Word
           var stop = Stops.Add(themeColor, 0);
           // Each stop's RGB adjustments are cleared before the luminance modulation and offset are
           // set, so only the preset values apply.
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(5);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(95);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(5);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(95);
           stop = Stops.Add(themeColor, 74f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(45);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(55);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(45);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(55);
           stop = Stops.Add(themeColor, 83f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(45);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(55);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(45);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(55);
           stop = Stops.Add(themeColor, 100);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(30);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(70);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(30);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(70);
           Angle = 90;
           AngleScaled = true;
           Type = GradientType.Linear;
@@ -220,17 +220,17 @@ namespace GrapeCity.Documents.Word
         case GradientPreset.TopSpotlight:
         {
           var stop = Stops.Add(themeColor, 0);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(0);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(100);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(0);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(100);
           stop = Stops.Add(themeColor, 35f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(0);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(100);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(0);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(100);
 
           stop = Stops.Add(themeColor, 100f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(100);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(100);
 
           // Left and right at 50 centre the spot horizontally; a negative top and a bottom above
           // 100 move the centre toward the top edge.
@@ -244,16 +244,16 @@ namespace GrapeCity.Documents.Word
         case GradientPreset.Medium:
         {
           var stop = Stops.Add(themeColor, 0);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(67);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(67);
           stop = Stops.Add(themeColor, 48f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(97);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(3);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(97);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(3);
           stop = Stops.Add(themeColor, 100f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(60);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(40);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(60);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(40);
           Angle = 270;
           AngleScaled = true;
           Type = GradientType.Linear;
@@ -262,16 +262,16 @@ namespace GrapeCity.Documents.Word
         case GradientPreset.BottomSpotlight:
         {
           var stop = Stops.Add(themeColor, 0);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(40);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(60);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(40);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(60);
           stop = Stops.Add(themeColor, 46f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(95);
-          stop.Color.RGBFull.SetHSLLuminanceOffset(5);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(95);
+          stop.Color.ColorAdjustments.SetHSLLuminanceOffset(5);
           stop = Stops.Add(themeColor, 100f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(60);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(60);
 
           FillRectangle.LeftEdge = 50;
           FillRectangle.RightEdge = 50;
@@ -284,17 +284,17 @@ namespace GrapeCity.Documents.Word
         case GradientPreset.Radial:
         {
           var stop = Stops.Add(themeColor, 0);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(89);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(89);
           stop = Stops.Add(themeColor, 23f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(89);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(89);
           stop = Stops.Add(themeColor, 69f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(75);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(75);
           stop = Stops.Add(themeColor, 97f);
-          stop.Color.RGBFull.ClearFormatting();
-          stop.Color.RGBFull.SetHSLLuminanceModulation(70);
+          stop.Color.ColorAdjustments.ClearFormatting();
+          stop.Color.ColorAdjustments.SetHSLLuminanceModulation(70);
 
           FillRectangle.AllEdges = 50f;
           Type = GradientType.Circle;

@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Word
         // colour instead of its own; writes to the returned object then go to that shared colour.
         if (_expandedSolidColor != null
             && _expandedSolidColor.RGB != System.Drawing.Color.Empty
-            && _color.ThemeColorValueType == ColorSource.None 
+            && _color.ColorType == ColorSource.None 
             && _color.ThemeColor == ThemeColorId.None)
           return _expandedSolidColor;
         return _color;

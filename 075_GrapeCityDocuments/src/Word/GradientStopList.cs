@@ -8,6 +8,12 @@ namespace GrapeCity.Documents.Word
   /// </summary>
   public class GradientStopList : FormattingBagList<GradientStop>
   {
+    internal GradientStopList(IFormattingSource2 store, string rootKey, bool useStopsNotExpandedThemeColor,
+      SolidColor expandedSolidColor, bool isReadOnly, string formattingKey)
+      : base(store, rootKey, (s, k) => new GradientStop(s, k, useStopsNotExpandedThemeColor, expandedSolidColor, isReadOnly, formattingKey))
+    {
+    }
+
     /// <summary>
     /// Adds a <see cref="GradientStop"/> at the end of this collection.
     /// </summary>

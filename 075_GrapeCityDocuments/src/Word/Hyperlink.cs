@@ -551,30 +551,30 @@ namespace GrapeCity.Documents.Word
 
             if (HasOwnAddress)
             {
-                res = HashHelper.c<Uri, int>(Address, res);
+                res = HashHelper.Combine<Uri, int>(Address, res);
             }
             if (HasOwnAnchor)
             {
-                res = HashHelper.c<string, int>(Anchor, res);
+                res = HashHelper.Combine<string, int>(Anchor, res);
             }
             if (HasOwnScreenTip)
             {
-                res = HashHelper.c<string, int>(ScreenTip, res);
+                res = HashHelper.Combine<string, int>(ScreenTip, res);
             }
             if (HasOwnTarget)
             {
-                res = HashHelper.c<string, int>(Target, res);
+                res = HashHelper.Combine<string, int>(Target, res);
             }
             if (HasOwnLocation)
             {
-                res = HashHelper.c<string, int>(Location, res);
+                res = HashHelper.Combine<string, int>(Location, res);
             }
             if (HasOwnViewed)
             {
-                res = HashHelper.c<bool, int>(Viewed, res);
+                res = HashHelper.Combine<bool, int>(Viewed, res);
             }
 
-            return HashHelper.c<int, int>(res, base.GetHashCode());
+            return HashHelper.Combine<int, int>(res, base.GetHashCode());
         }
 
         #endregion

@@ -8,6 +8,11 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     public class ImageEffectList : FormattingBagList<ImageEffect>
     {
+        internal ImageEffectList(IFormattingSource2 store, string rootKey, bool useRgba, SolidColor overrideColor)
+            : base(store, rootKey, new EffectCreationContext { AlphaFlag = useRgba, OverrideColor = overrideColor }.Restore)
+        {
+        }
+
         /// <summary>
         /// Adds alpha bi-level effect to the end of the list.
         /// </summary>

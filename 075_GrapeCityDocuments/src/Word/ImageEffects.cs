@@ -64,8 +64,8 @@ namespace GrapeCity.Documents.Word
         public override int GetHashCode()
         {
             if (HasDirectAmount )
-                return HashHelper.c(Amount,base.GetHashCode());
-            return HashHelper.b(base.GetHashCode());
+                return HashHelper.Combine(Amount,base.GetHashCode());
+            return HashHelper.Combine(base.GetHashCode());
         }
     }
 
@@ -133,8 +133,8 @@ namespace GrapeCity.Documents.Word
         public override int GetHashCode()
         {
             if (HasDirectAlpha )
-                return HashHelper.c(Alpha,base.GetHashCode());
-            return HashHelper.b(base.GetHashCode());
+                return HashHelper.Combine(Alpha,base.GetHashCode());
+            return HashHelper.Combine(base.GetHashCode());
         }
     }
 
@@ -184,8 +184,8 @@ namespace GrapeCity.Documents.Word
         public override int GetHashCode()
         {
             if (HasDirectThreshold )
-                return HashHelper.c(Threshold,base.GetHashCode());
-            return HashHelper.b(base.GetHashCode());
+                return HashHelper.Combine(Threshold,base.GetHashCode());
+            return HashHelper.Combine(base.GetHashCode());
         }
     }
 
@@ -303,8 +303,8 @@ namespace GrapeCity.Documents.Word
         public override int GetHashCode()
         {
             if (HasDirectUseAlpha)
-                return HashHelper.e(UseAlpha,ColorFrom.GetHashCode(),ColorTo.GetHashCode(), base.GetHashCode());
-            return HashHelper.d(ColorFrom.GetHashCode(), ColorTo.GetHashCode(), base.GetHashCode());
+                return HashHelper.Combine(UseAlpha,ColorFrom.GetHashCode(),ColorTo.GetHashCode(), base.GetHashCode());
+            return HashHelper.Combine(ColorFrom.GetHashCode(), ColorTo.GetHashCode(), base.GetHashCode());
         }
     }
 
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Word
         }
         public override int GetHashCode()
         {
-            return HashHelper.c(Color.GetHashCode(), base.GetHashCode());
+            return HashHelper.Combine(Color.GetHashCode(), base.GetHashCode());
         }
     }
 
@@ -449,7 +449,7 @@ namespace GrapeCity.Documents.Word
         }
         public override int GetHashCode()
         {
-            return HashHelper.d(Color1.GetHashCode(),Color2.GetHashCode(), base.GetHashCode());
+            return HashHelper.Combine(Color1.GetHashCode(),Color2.GetHashCode(), base.GetHashCode());
         }
     }
 
@@ -562,11 +562,11 @@ namespace GrapeCity.Documents.Word
         {
             var h = base.GetHashCode();
             if ( HasDirectHue )
-                h = HashHelper.c(h, Hue);
+                h = HashHelper.Combine(h, Hue);
             if (HasDirectSaturation)
-                h = HashHelper.c(h, Saturation);
+                h = HashHelper.Combine(h, Saturation);
             if (HasDirectLuminance)
-                h = HashHelper.c(h, Luminance);
+                h = HashHelper.Combine(h, Luminance);
             return h;
         }
     }
@@ -640,9 +640,9 @@ namespace GrapeCity.Documents.Word
         {
             var h = base.GetHashCode();
             if (HasDirectBrightness)
-                h = HashHelper.c(h, Brightness);
+                h = HashHelper.Combine(h, Brightness);
             if (HasDirectContrast)
-                h = HashHelper.c(h, Contrast);
+                h = HashHelper.Combine(h, Contrast);
             return h;
         }
     }
@@ -717,9 +717,9 @@ namespace GrapeCity.Documents.Word
         {
             var h = base.GetHashCode();
             if (HasDirectAmount)
-                h = HashHelper.c(h, Amount);
+                h = HashHelper.Combine(h, Amount);
             if (HasDirectHue)
-                h = HashHelper.c(h, Hue);
+                h = HashHelper.Combine(h, Hue);
             return h;
         }
     }

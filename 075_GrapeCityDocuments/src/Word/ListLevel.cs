@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Word
 		{
 			// The number sits at the text position plus the first-line indent, e.g. left indent 36
 			// with first-line -18 gives 18. Without direct indentation the offset is 0.
-			get { return TextPosition + (HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation ? ParagraphFormat.Indentation.FirstLineIndent : 0); }
+			get { return TextPosition + (HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect ? ParagraphFormat.Indentation.FirstLineIndent : 0); }
 			// Stored as a first-line indent relative to TextPosition, so set TextPosition first:
 			// with TextPosition 36, setting 18 stores -18. Changing TextPosition later moves the
 			// number too.
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Word
 			get
 			{
 				// Only the first direct tab stop counts; with none the position reads 0.
-				return (HasDirectParagraphFormat && ParagraphFormat.HasDirectTabStops &&
+				return (HasDirectParagraphFormat && ParagraphFormat.IsTabStopsDirect &&
 						ParagraphFormat.TabStops.Count > 0)
 					? ParagraphFormat.TabStops[0].Position
 					: 0;
@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Word
 		{
 			get
 			{
-				return (HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation)
+				return (HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect)
 					  ? ParagraphFormat.Indentation.LeftIndent
 					  : 0;
 			}
@@ -495,15 +495,15 @@ namespace GrapeCity.Documents.Word
 				case "NumberPosition":
 					// Derived positions take their source from the paragraph indentation, or none
 					// when no direct indentation exists.
-					return HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation ?
+					return HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect ?
 							ParagraphFormat.Indentation.GetFormattingSource("FirstLineIndent") : null;
 				case "TextPosition":
-					return HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation ?
+					return HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect ?
 						ParagraphFormat.Indentation.GetFormattingSource("LeftIndent") : null;
 				case "PictureBullet":
 					return base.GetFormattingSource("PictureBulletId");
 				case "TabPosition":
-					return (HasDirectParagraphFormat && ParagraphFormat.HasDirectTabStops &&
+					return (HasDirectParagraphFormat && ParagraphFormat.IsTabStopsDirect &&
 							   ParagraphFormat.TabStops.Count > 0) ?
 							ParagraphFormat.TabStops[0].GetFormattingSource("Position")
 							: null;

@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Word
             var tmpStyle = _styleIdMapping[styleId];
             var buildInId = (int)tmpStyle.BuiltInId;
 
-            tmpStyle.EnsureParagraphFormat()._listDefinition.TemplateId = buildInId;
+            tmpStyle.EnsureParagraphFormat().ListFormatInternal.TemplateId = buildInId;
             // The template is moved in _simpleIndex from listPosition to the style's built-in id,
             // and its ListIndex and Id change to match. Throws if listPosition is absent.
             var tmpList = _simpleIndex[listPosition];

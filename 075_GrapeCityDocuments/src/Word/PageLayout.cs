@@ -557,7 +557,7 @@ namespace GrapeCity.Documents.Word
     internal PageBorderCollection CreateCopy(IFormattingSource2 store, string parentKey)
     {
       var p = new PageBorderCollection(store, parentKey, _docSettings);
-      CloneProperties(p);
+      CopyFormattingTo(p);
       return p;
     }
 

@@ -71,6 +71,11 @@ namespace GrapeCity.Documents.Word
         }
 
         /// <summary>
+        /// Gets the list formatting of this paragraph.
+        /// </summary>
+        public ListFormat ListFormat => Format.ListFormatInternal;
+
+        /// <summary>
         /// Gets the revision identifiers of this paragraph.
         /// </summary>
         public ParagraphRevisionId RevisionId => _revisionId ?? (_revisionId = new ParagraphRevisionId());
@@ -116,6 +121,39 @@ namespace GrapeCity.Documents.Word
         public Paragraph Split(ContentObject child, InsertLocation location)
         {
             return ParentBody.splitRight<Paragraph>(this, child, location);
+        }
+
+        /// <summary>
+        /// Ends the section after this paragraph and starts a new section with the start type.
+        /// </summary>
+        /// <returns>The new section that follows the break.</returns>
+        public Section AddSectionBreak(SectionStart start)
+        {
+            var section = new Section(ParentBody);
+            return InsertSectionBreak(section, start);
+        }
+
+        /// <summary>
+        /// Ends the section after this paragraph; the section given follows the break. The section
+        /// that held the paragraph keeps the content before the break.
+        /// </summary>
+        internal Section InsertSectionBreak(Section next, SectionStart start)
+        {
+            var sectionBreak = new SectionBreak(ParentBody);
+            sectionBreak.Insert(this, InsertLocation.After);
+            var marker = sectionBreak.Start;
+            var previousStart = marker.Previous;
+            while (previousStart.StartSection == null)
+                previousStart = previousStart.Previous;
+            var current = previousStart.StartSection;
+            next.Start = marker;
+            next.End = current.End;
+            current.End.EndSection = next;
+            current.End = marker;
+            marker.EndSection = current;
+            marker.StartSection = next;
+            next.PageSetup.SectionStart = start;
+            return next;
         }
 
         /// <summary>

@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Word
         internal bool IsBordersDirect
         {
             // Reading Borders even once makes this true, whether or not any border was ever set.
-            get { return _paraBdrs != null || HasDirectFormatting(RootKey, BorderCollection._bordersKey); }
+            get { return _paraBdrs != null || HasDirectFormatting(RootKey, BorderCollection.BordersKey); }
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Word
         {
             // Defaults are applied only when the fore color supports empty or has no concrete RGB
             // value (-1). Otherwise existing colors are left untouched.
-            if (!ForeColor.SupportEmpty && ForeColor.AsRGBValue() != -1)
+            if (!ForeColor.SupportEmpty && ForeColor.ResolveRgb() != -1)
             {
                 return;
             }
@@ -115,8 +115,8 @@ namespace GrapeCity.Documents.Word
         internal void SetColorFlags(bool v)
         {
             // Both colors always receive the same flag.
-            BackColor._isInverterInHost = v;
-            ForeColor._isInverterInHost = v;
+            BackColor.UseCache = v;
+            ForeColor.UseCache = v;
         }
 
         internal bool HasDirectForeColor => HasDirectFormatting(RootKey, nameof(ForeColor));

@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     // Transparency is a fraction here: 0.6f means 60 percent. The inner presets
                     // use 0.5f.
                     outer.Color.Transparency = 0.6f;
@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 case BuiltInShadowId.OffsetBottomLeft:
@@ -253,7 +253,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 // No Angle is set, so the angle keeps whatever value Reset left.
@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 // Neither Angle nor Distance is set. The shadow is scaled to 102 percent in X and
@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Word
                     outer.ScaleY = 102;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 case BuiltInShadowId.OffsetLeft:
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 case BuiltInShadowId.OffsetTopRight:
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 // No Alignment is set, so it keeps the value left by Reset. Every other offset
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 case BuiltInShadowId.OffsetTopLeft:
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Word
                     outer.Distance = 3;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.6f;
                     break;
                 
@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 case BuiltInShadowId.InsideTop:
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 case BuiltInShadowId.InsideTopRight:
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 case BuiltInShadowId.InsideLeft:
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 // Sets no Angle, Distance or Transparency, so those keep their reset values. Only
@@ -360,14 +360,14 @@ namespace GrapeCity.Documents.Word
                 case BuiltInShadowId.InsideCenter:
                     inner.Blur = 9;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     break;
                 // No Angle is set, so the direction is the one left by Reset.
                 case BuiltInShadowId.InsideRight:
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 case BuiltInShadowId.InsideBottomLeft:
@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 case BuiltInShadowId.InsideBottom:
@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 case BuiltInShadowId.InsideBottomRight:
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Word
                     inner.Blur = 5;
                     inner.Distance = 4;
                     inner.Color.ColorType = ColorSource.Custom;
-                    inner.Color.Color = black;
+                    inner.Color.RGB = black;
                     inner.Color.Transparency = 0.5f;
                     break;
                 
@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Word
                     outer.SkewX = 20;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.8f;
                     break;
                 case BuiltInShadowId.ProspectiveUpperRight:
@@ -417,7 +417,7 @@ namespace GrapeCity.Documents.Word
                     outer.SkewX = -20;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.8f;
                     break;
                 case BuiltInShadowId.ProspectiveBelow:
@@ -430,7 +430,7 @@ namespace GrapeCity.Documents.Word
                     outer.ScaleY = -19;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.85f;
                     break;
                 case BuiltInShadowId.ProspectiveLowerLeft:
@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Word
                     outer.SkewX = 13.34f;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.8f;
                     break;
                 case BuiltInShadowId.ProspectiveLowerRight:
@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Word
                     outer.SkewX = -13.34f;
                     outer.RotateWithObject = false;
                     outer.Color.ColorType = ColorSource.Custom;
-                    outer.Color.Color = black;
+                    outer.Color.RGB = black;
                     outer.Color.Transparency = 0.8f;
                     break;
             }
@@ -599,180 +599,180 @@ namespace GrapeCity.Documents.Word
                     // The list is cleared before the theme color is set, so the single saturation
                     // adjustment added below is the only one it holds. Without the clear, applying
                     // a preset again would keep the earlier adjustments.
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent1;
                     glow.Color.Transparency = 0.6f;
                     // Adds an HSL saturation adjustment of 175 on top of the accent color. Every
                     // glow preset uses 60 percent transparency and differs only in Radius (5, 8,
                     // 11 or 18) and accent number.
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent2:
                     glow.Radius = 5;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent2;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent3:
                     glow.Radius = 5;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent3;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent4:
                     glow.Radius = 5;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent4;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent5:
                     glow.Radius = 5;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent5;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent6:
                     glow.Radius = 5;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent6;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 
                 // Radius 8
                 case BuiltInGlowId.Radius8Accent1:
                     glow.Radius = 8;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent1;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent2:
                     glow.Radius = 8;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent2;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent3:
                     glow.Radius = 8;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent3;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent4:
                     glow.Radius = 8;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent4;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent5:
                     glow.Radius = 8;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent5;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent6:
                     glow.Radius = 8;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent6;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 
                 // Radius 11
                 case BuiltInGlowId.Radius11Accent1:
                     glow.Radius = 11;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent1;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent2:
                     glow.Radius = 11;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent2;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent3:
                     glow.Radius = 11;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent3;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent4:
                     glow.Radius = 11;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent4;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent5:
                     glow.Radius = 11;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent5;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent6:
                     glow.Radius = 11;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent6;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 
                 // Radius 18
                 case BuiltInGlowId.Radius18Accent1:
                     glow.Radius = 18;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent1;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent2:
                     glow.Radius = 18;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent2;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent3:
                     glow.Radius = 18;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent3;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent4:
                     glow.Radius = 18;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent4;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent5:
                     glow.Radius = 18;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent5;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent6:
                     glow.Radius = 18;
-                    glow.Color.CustomRgb.Clear();
+                    glow.Color.ColorAdjustments.Clear();
                     glow.Color.ThemeColor = ThemeColorId.Accent6;
                     glow.Color.Transparency = 0.6f;
-                    glow.Color.CustomRgb.SetNext(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    glow.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
             }
         }
@@ -847,23 +847,23 @@ namespace GrapeCity.Documents.Word
             int code = base.GetHashCode();
             if (HasInnerShadow)
             {
-                code = HashHelper.CombineHashCode(code, InnerShadow);
+                code = HashHelper.Combine(code, InnerShadow);
             }
             if (HasReflection)
             {
-                code = HashHelper.CombineHashCode(code, PresetShadow);
+                code = HashHelper.Combine(code, PresetShadow);
             }
             if (HasGlow)
             {
-                code = HashHelper.CombineHashCode(code, SoftEdge);
+                code = HashHelper.Combine(code, SoftEdge);
             }
             if (HasThreeDFormat)
             {
-                code = HashHelper.CombineHashCode(code, Blur);
+                code = HashHelper.Combine(code, Blur);
             }
             if (HasAnyFormatting)
             {
-                code = HashHelper.CombineHashCode(code, FillOverlay);
+                code = HashHelper.Combine(code, FillOverlay);
             }
             return code;
         }

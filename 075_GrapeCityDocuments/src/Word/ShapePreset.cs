@@ -109,17 +109,17 @@ namespace GrapeCity.Documents.Word
             var gs = fill.GradientFill;
             var gs1 = gs.Stops.Add(themeColor, 0f);
             // First stop: luminance modulated to 67, with no offset, giving the darkest end.
-            gs1.Color.ActiveOndIColorFormat.Change(ColorSpace.Hsl, ColorChannel.LuminanceModulation, 67);
+            gs1.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.LuminanceModulation, 67);
             var gs2 = gs.Stops.Add(themeColor, 48f);
             // Middle stop at 48: modulation 97 plus offset 3, which keeps it close to the base
             // colour.
-            gs2.Color.ActiveOndIColorFormat.Change(ColorSpace.Hsl, ColorChannel.LuminanceModulation, 97);
-            gs2.Color.ActiveOndIColorFormat.Change(ColorSpace.Hsl, ColorChannel.LuminanceOffset, 3);
+            gs2.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.LuminanceModulation, 97);
+            gs2.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.LuminanceOffset, 3);
             var gs3 = gs.Stops.Add(themeColor, 100f);
             // Last stop: modulation 60 plus offset 40, which lightens it the most. For example,
             // with these values a base luminance of 50 gives 50 × 0.60 + 40 = 70.
-            gs3.Color.ActiveOndIColorFormat.Change(ColorSpace.Hsl, ColorChannel.LuminanceModulation, 60);
-            gs3.Color.ActiveOndIColorFormat.Change(ColorSpace.Hsl, ColorChannel.LuminanceOffset, 40);
+            gs3.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.LuminanceModulation, 60);
+            gs3.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.LuminanceOffset, 40);
             // With an angle of 270 the gradient runs vertically, with stop 0 at one end and stop
             // 100 at the other.
             gs.Angle = 270;

@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Word
 		public override int GetHashCode()
 		{
 			// Hashes only the radius so that it agrees with Equals.
-			return HashHelper.b(this.Radius);
+			return HashHelper.Combine(this.Radius);
 		}
 	}
 }

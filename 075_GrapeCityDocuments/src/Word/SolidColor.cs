@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Word
 				ColorAdjustments.RemoveAll(m => m.Action == ColorSpace.AlphaMod);
 				if (_isForeColor)
 					value = 1 - value;
-				ColorAdjustments.Add(ColorSpace.AlphaMod, ColorChannel.Default, GetGDIValue(value));
+				ColorAdjustments.AddAdjustment(ColorSpace.AlphaMod, ColorChannel.Default, GetGDIValue(value));
 			}
 		}
 
@@ -203,11 +203,11 @@ namespace GrapeCity.Documents.Word
 				// values use First only: -0.4 gives First 60, which reads back as 0.6 - 1.
 				if (value > 0)
 				{
-					ColorAdjustments.Add(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - value));
-					ColorAdjustments.Add(ColorSpace.LumMod, ColorChannel.Last, GetGDIValue(value));
+					ColorAdjustments.AddAdjustment(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - value));
+					ColorAdjustments.AddAdjustment(ColorSpace.LumMod, ColorChannel.Last, GetGDIValue(value));
 				}
 				else
-					ColorAdjustments.Add(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - Math.Abs(value)));
+					ColorAdjustments.AddAdjustment(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - Math.Abs(value)));
 			}
 		}
 
@@ -254,9 +254,9 @@ namespace GrapeCity.Documents.Word
 				// 0.25 is stored as Tint 75 and -0.25 as Shade 75. The getter maps these back with
 				// 1 - 0.75 and 0.75 - 1.
 				if (value > 0)
-					ColorAdjustments.Add(ColorSpace.Tint, ColorChannel.Default, GetGDIValue(1 - value));
+					ColorAdjustments.AddAdjustment(ColorSpace.Tint, ColorChannel.Default, GetGDIValue(1 - value));
 				else
-					ColorAdjustments.Add(ColorSpace.Shade, ColorChannel.Default, GetGDIValue(1 - Math.Abs(value)));
+					ColorAdjustments.AddAdjustment(ColorSpace.Shade, ColorChannel.Default, GetGDIValue(1 - Math.Abs(value)));
 			}
 		}
 
@@ -295,9 +295,9 @@ namespace GrapeCity.Documents.Word
 			EnsureDirectValues(true);
 			// With false, only AlphaMod entries are restored.
 			if (!supportInheritColorInfo)
-				modifiers = modifiers.Where(m => m.Item1 == ColorSpace.AlphaMod);
+				modifiers = modifiers.Where(m => m.Action == ColorSpace.AlphaMod);
 			foreach (var m in modifiers)
-				ColorAdjustments.Add(m.Item1, m.Item2, m.Item3);
+				ColorAdjustments.AddAdjustment(m.Action, m.Mode, m.Amount);
 		}
 
 		internal override object GetFormattingSource(string propertyName)
@@ -573,7 +573,7 @@ namespace GrapeCity.Documents.Word
 		}
 
 		/// <inheritdoc/>
-		public override int GetHashCode() => HashHelper.Hash<bool, bool, ThemeColorId, ColorBase>(_isForeColor, IsInherited, ThemeColor, this);
+		public override int GetHashCode() => HashHelper.Combine<bool, bool, ThemeColorId, ColorBase>(_isForeColor, IsInherited, ThemeColor, this);
 
 		#endregion
 	}

@@ -199,13 +199,13 @@ namespace GrapeCity.Documents.Word
       {
         if (Type != StyleType.List)
           return null;
-        var tid = EnsureParagraphFormat().ListFormat.TemplateId;
+        var tid = EnsureParagraphFormat().ListFormatInternal.TemplateId;
         // A template id of 0 means no template.
         return tid == 0 ? null : Document.ListTemplates.GetById(tid);
       }
     }
 
-    public ListFormat ListFormat => Type != StyleType.Paragraph ? null : ParagraphFormat.ListFormat;
+    public ListFormat ListFormat => Type != StyleType.Paragraph ? null : ParagraphFormat.ListFormatInternal;
 
     public bool Locked
     {
@@ -610,9 +610,9 @@ namespace GrapeCity.Documents.Word
         if (!HasParagraphFormatting)
           return 0;
         var pFmt = EnsureParagraphFormat();
-        if (!pFmt.HasListFormat)
+        if (!pFmt.IsListFormatDirect)
           return 0;
-        return pFmt.ListFormat.DirectTemplateId;
+        return pFmt.ListFormatInternal.DirectTemplateId;
       }
     }
 
@@ -943,7 +943,7 @@ namespace GrapeCity.Documents.Word
       if (!style.HasParagraphFormatting)
         return;
       var pFmt = style.ParagraphFormat;
-      var directFormatting = pFmt.directFormatting;
+      var directFormatting = pFmt.listFormatDic;
       if (directFormatting == null)
         return;
       queue.Add(directFormatting);
@@ -962,13 +962,13 @@ namespace GrapeCity.Documents.Word
         return false;
       if (!style.HasParagraphFormatting)
         return false;
-      var directFormatting = style.paragraphFormat?.directFormatting;
+      var directFormatting = style.paragraphFormat?.listFormatDic;
       if (directFormatting == null)
         return false;
       if (!directFormatting.ContainsKey(key))
         return false;
       value = (T)directFormatting[key];
-      parent = style.paragraphFormat.parent;
+      parent = style.paragraphFormat.DirectListLevel;
       return true;
     }
 

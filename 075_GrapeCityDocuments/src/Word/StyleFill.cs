@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Word
         internal void ResetFill()
         {
             ThemeFillIndex = 0;
-            PlaceholderColor.State = ColorSource.Automatic;
+            PlaceholderColor.ColorType = ColorSource.Automatic;
             PlaceholderColor.RGB = System.Drawing.Color.Black;
             NestingLevel = 0;
         }

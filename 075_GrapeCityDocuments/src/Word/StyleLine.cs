@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Word
         internal void ResetLine()
         {
             ThemeLineIndex = 0;
-            PlaceholderColor.State = ColorSource.Automatic;
+            PlaceholderColor.ColorType = ColorSource.Automatic;
             PlaceholderColor.RGB = System.Drawing.Color.Black;
         }
 

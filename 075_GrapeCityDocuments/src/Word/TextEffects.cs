@@ -823,7 +823,7 @@ namespace GrapeCity.Documents.Word
                     g.Radius = 0;
                     // Nodes are cleared before the colour is set, so the transformations from an
                     // earlier colour never carry over.
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.RGB = Color.Black;
                     g.Color.Transparency = 0;
                     break;
@@ -832,173 +832,173 @@ namespace GrapeCity.Documents.Word
                     // The accent presets follow one pattern: clear the nodes, pick a theme accent,
                     // apply 0.6 transparency, then add an HSL saturation node of 175. The presets
                     // differ only in radius (5, 8, 11 or 18) and accent number.
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent1;
                     g.Color.Transparency = 0.6f;
                     // The saturation node is added after the theme colour is set, so it applies to
                     // the accent just chosen.
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent2:
                     g.Radius = 5;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent2;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent3:
                     g.Radius = 5;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent3;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent4:
                     g.Radius = 5;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent4;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent5:
                     g.Radius = 5;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent5;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius5Accent6:
                     g.Radius = 5;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent6;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent1:
                     g.Radius = 8;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent1;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent2:
                     g.Radius = 8;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent2;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent3:
                     g.Radius = 8;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent3;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent4:
                     g.Radius = 8;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent4;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent5:
                     g.Radius = 8;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent5;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius8Accent6:
                     g.Radius = 8;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent6;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent1:
                     g.Radius = 11;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent1;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent2:
                     g.Radius = 11;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent2;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent3:
                     g.Radius = 11;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent3;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent4:
                     g.Radius = 11;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent4;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent5:
                     g.Radius = 11;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent5;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius11Accent6:
                     g.Radius = 11;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent6;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent1:
                     g.Radius = 18;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent1;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent2:
                     g.Radius = 18;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent2;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent3:
                     g.Radius = 18;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent3;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent4:
                     g.Radius = 18;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent4;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent5:
                     g.Radius = 18;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent5;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
                 case BuiltInGlowId.Radius18Accent6:
                     g.Radius = 18;
-                    g.Color.Nodes.Clear();
+                    g.Color.ColorAdjustments.Clear();
                     g.Color.ThemeColor = ThemeColorId.Accent6;
                     g.Color.Transparency = 0.6f;
-                    g.Color.Nodes.Add(ColorSpace.Hsl, ColorChannel.Saturation, 175);
+                    g.Color.ColorAdjustments.AddAdjustment(ColorSpace.Hsl, ColorChannel.Saturation, 175);
                     break;
             }
         }

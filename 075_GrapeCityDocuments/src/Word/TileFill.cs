@@ -233,32 +233,32 @@ namespace GrapeCity.Documents.Word
 
 			if (HasDirectAlignment)
 			{
-				hashCode = HashHelper.c(Alignment, hashCode);
+				hashCode = HashHelper.Combine(Alignment, hashCode);
 			}
 
 			if (HasDirectFlip)
 			{
-				hashCode = HashHelper.c(Flip, hashCode);
+				hashCode = HashHelper.Combine(Flip, hashCode);
 			}
 
 			if (HasDirectHorizontalScale)
 			{
-				hashCode = HashHelper.c(HorizontalScale, hashCode);
+				hashCode = HashHelper.Combine(HorizontalScale, hashCode);
 			}
 
 			if (HasDirectVerticalScale)
 			{
-				hashCode = HashHelper.c(VerticalScale, hashCode);
+				hashCode = HashHelper.Combine(VerticalScale, hashCode);
 			}
 
 			if (HasAnyFormatting)
 			{
-				hashCode = HashHelper.c(HorizontalOffset, hashCode);
+				hashCode = HashHelper.Combine(HorizontalOffset, hashCode);
 			}
 
 			if (HasDirectVerticalOffset)
 			{
-				hashCode = HashHelper.c(VerticalOffset, hashCode);
+				hashCode = HashHelper.Combine(VerticalOffset, hashCode);
 			}
 
 			return hashCode;

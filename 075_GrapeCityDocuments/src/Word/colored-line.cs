@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Word
     /// <inheritdoc/>
     public override int GetHashCode()
     {
-      return HashHelper.c(DashLength, SpaceLength);
+      return HashHelper.Combine(DashLength, SpaceLength);
     }
   }
 
@@ -137,10 +137,10 @@ namespace GrapeCity.Documents.Word
     {
       // Seeded with the count and folded in order, matching the order-sensitive comparison in
       // Equals.
-      int hash = HashHelper.b(Count);
+      int hash = HashHelper.Combine(Count);
       foreach (var ds in this)
       {
-        hash = HashHelper.c(hash, ds.GetHashCode());
+        hash = HashHelper.Combine(hash, ds.GetHashCode());
       }
       return hash;
     }
