@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Word
         {
             // Keeps the kind and the whole flag and copies the markup source, so the clone
             // serializes to the same XML.
-            return new UnknownContent(body, base.IsWhole, this.Kind) { XmlSource = XmlSource?.a() };
+            return new UnknownContent(body, base.IsWhole, this.Kind) { XmlSource = XmlSource?.Clone() };
         }
 
         internal override bool MatchesStructure(ContentObject other)

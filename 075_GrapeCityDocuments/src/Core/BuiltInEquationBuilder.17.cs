@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Core
       }
 
       if (pFormat.FramePropertiesInternal != null)
-        pp.FrameProperties = (w.FrameProperties)pFormat.FramePropertiesInternal.a().b;
+        pp.FrameProperties = (w.FrameProperties)pFormat.FramePropertiesInternal.Clone().b;
       if(pFormat.SuppressOverlap!=null)
         pp.SuppressOverlap = (SuppressOverlap)pFormat.SuppressOverlap.Clone().Element;
       // An empty pPr is never returned. Callers get null when no property was written, and can

@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Core
 
             if (wrap.WrapText != null)
             {
-                shape.WrapFormat.Side = wrap.WrapText.Value;
+                shape.WrapFormat.Side = (GrapeCity.Documents.Word.WrapSide)(wrap.WrapText.Value);
             }
 
             foreach (OpenXmlElement child in wrap.Elements())
@@ -441,7 +441,7 @@ namespace GrapeCity.Documents.Core
 
             if (wrap.WrapText != null)
             {
-                shape.WrapFormat.Side = wrap.WrapText.Value;
+                shape.WrapFormat.Side = (GrapeCity.Documents.Word.WrapSide)(wrap.WrapText.Value);
             }
 
             foreach (OpenXmlElement child in wrap.Elements())
@@ -473,7 +473,7 @@ namespace GrapeCity.Documents.Core
 
             if (wrap.WrapText != null)
             {
-                shape.WrapFormat.Side = wrap.WrapText.Value;
+                shape.WrapFormat.Side = (GrapeCity.Documents.Word.WrapSide)(wrap.WrapText.Value);
             }
 
             foreach (OpenXmlElement child in wrap.Elements())

@@ -99,10 +99,10 @@ namespace GrapeCity.Documents.Core
 				case "extLst":
 					// Extension lists and locks are deep-cloned, so the model never holds nodes of
 					// the source document. They are written back unchanged.
-					b.bi_ = new AdjustValueCollection(item.CloneNode(deep: true));
+					b.DrawingShapeExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "spLocks":
-					b.d = new AdjustValueCollection(item.CloneNode(deep: true));
+					b.ShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -138,17 +138,17 @@ namespace GrapeCity.Documents.Core
 			{
 				// PreferRelativeResize is copied only when present, so an absent attribute keeps
 				// the model's current value.
-				b.bf_ = a.PreferRelativeResize;
+				b.PreferRelativeResize = a.PreferRelativeResize;
 			}
 			foreach (OpenXmlElement item in a.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.e = new AdjustValueCollection(item.CloneNode(deep: true));
+					b.NonVisualPicturePropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "picLocks":
-					b.c = new AdjustValueCollection(item.CloneNode(deep: true));
+					b.PictureLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
 			{
 				picture.ShapeStyle = CreateShapeStyle<Office2010.Drawing.Pictures.ShapeStyle>(b.Style);
 			}
-			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.d?.a().b;
+			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.OfficeArtExtensionList?.a().b;
 			return picture;
 		}
 
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Core
 				ApplyShapeStyle(a as Office2010.Drawing.Pictures.ShapeStyle, b.Style);
 				break;
 			case "extLst":
-				b.d = new AdjustValueCollection(a.CloneNode(deep: true));
+				b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(deep: true));
 				break;
 			}
 		}
@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Core
 				NonVisualDrawingProperties = BuildNonVisualProperties<NonVisualDrawingProperties>(a.ImageData)
 			};
 			NonVisualPictureDrawingProperties drawingProperties = (properties.NonVisualPictureDrawingProperties = new NonVisualPictureDrawingProperties());
-			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.e?.a().b;
-			drawingProperties.PictureLocks = (PictureLocks)a.c?.a().b;
+			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.NonVisualPicturePropertiesExtensionList?.a().b;
+			drawingProperties.PictureLocks = (PictureLocks)a.PictureLocks?.a().b;
 			return properties;
 		}
 
@@ -372,12 +372,12 @@ namespace GrapeCity.Documents.Core
 			a.AppendChild(CreatePresetGeometry(b));
 			if (b.GeometryType == GeometryType.Custom)
 			{
-				a.AppendChild((CustomGeometry)b.Anchor?.a().b);
+				a.AppendChild((CustomGeometry)b.Anchor?.Clone().b);
 			}
 			AppendExtensionList(a, b);
 			// This comes after the fill and outline from AppendExtensionList, so extLst ends the
 			// element.
-			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.a().b);
+			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.Clone().b);
 		}
 
 		private void ApplyGroupChild(OpenXmlElement a, IShapeEffectsFormat b)
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Core
 			// it twice.
 			if (!(b is IShapeFormat))
 			{
-				a.AppendChild((ExtensionList)b.Transform?.a().b);
+				a.AppendChild((ExtensionList)b.Transform?.Clone().b);
 			}
 		}
 
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Core
 				Preset = (ShapeTypeValues)geometryType
 			};
 			// When no avLst was read, an empty one is written.
-			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.a().b ?? new AdjustValueList();
+			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.Clone().b ?? new AdjustValueList();
 			return presetGeometry;
 		}
 

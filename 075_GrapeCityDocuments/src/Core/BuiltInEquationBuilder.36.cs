@@ -150,9 +150,9 @@ namespace GrapeCity.Documents.Core
             if (properties.UpRight != null)
                 format.NoTextRotation = properties.UpRight.Value;
             if (properties.Vertical != null)
-                format.DirectOrientation = properties.Vertical.Value;
+                format.Orientation = (GrapeCity.Documents.Word.TextOrientation)(properties.Vertical.Value);
             if (properties.Anchor != null)
-                format.VerticalAnchor = properties.Anchor.Value;
+                format.VerticalAnchor = (GrapeCity.Documents.Word.TextVerticalAnchor)(properties.Anchor.Value);
             if (properties.AnchorCenter != null)
                 format.HorizontalAnchor = properties.AnchorCenter.Value ? LayoutMode2.Flexible : LayoutMode2.Fixed;
             if (properties.ColumnCount != null)
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Core
             if (properties.CompatibleLineSpacing != null)
                 format.CompatibleLineSpacing = properties.CompatibleLineSpacing.Value;
             if (properties.ForceAntiAlias != null)
-                format.HasAnyFormatting = properties.ForceAntiAlias.Value;
+                format.ForceAntiAlias = properties.ForceAntiAlias.Value;
             if (properties.FromWordArt != null)
                 format.FromWordArt = properties.FromWordArt.Value;
             if (properties.UseParagraphSpacing != null)
@@ -193,8 +193,8 @@ namespace GrapeCity.Documents.Core
                 TopInset = PointsToEmu(format.Margin.TopEdge),
                 Wrap = format.WordWrap ? DocumentFormat.OpenXml.Drawing.TextWrappingValues.Square : DocumentFormat.OpenXml.Drawing.TextWrappingValues.None,
                 UpRight = format.NoTextRotation,
-                Vertical = format.DirectOrientation,
-                Anchor = format.VerticalAnchor,
+                Vertical = (DocumentFormat.OpenXml.Drawing.TextVerticalValues)(format.Orientation),
+                Anchor = (DocumentFormat.OpenXml.Drawing.TextAnchoringTypeValues)(format.VerticalAnchor),
                 AnchorCenter = format.HorizontalAnchor == LayoutMode2.Flexible,
                 ColumnCount = format.TextBody.ColumnCount,
                 ColumnSpacing = PointsToEmu(format.TextBody.ColumnSpacing),
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Core
                 HorizontalOverflow = format.HorizontalOverflow,
                 VerticalOverflow = format.VerticalOverflow,
                 CompatibleLineSpacing = format.CompatibleLineSpacing,
-                ForceAntiAlias = format.HasAnyFormatting,
+                ForceAntiAlias = format.ForceAntiAlias,
                 FromWordArt = format.FromWordArt,
                 UseParagraphSpacing = format.UseFirstLastParagraphSpacing,
                 Rotation = UnitsToSixtyThousandths(format.Rotation)

@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Core
 			{
 				// Keeps definitions whose n flag is false. TestNotExcludedEntry applies the same
 				// rule to dictionary entries.
-				return !definition.n;
+				return !definition.IsExcluded;
 			}
 
 			internal bool TestAcceptNumberingPart(NumberingDefinitionsPart part)
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Core
 
 			internal bool TestNotExcludedEntry(KeyValuePair<string, FormatDefinition> entry)
 			{
-				return !entry.Value.n;
+				return !entry.Value.IsExcluded;
 			}
 
 			internal string GetEntryKey(KeyValuePair<string, FormatDefinition> entry)

@@ -624,16 +624,21 @@ namespace GrapeCity.Documents.Core
 namespace GrapeCity.Documents.Core
 {
 #nullable enable
+  /// <summary>
+  /// Where a fill takes its values from: its own settings, the enclosing group's fill, or the
+  /// theme (outline fills).
+  /// </summary>
   internal enum ThemeDefaults
   {
     Portrait,
     Landscape,
-    Default,
-    Direct,
-    Inherit,
     FillTransparency,
-    a = Direct,
-    b = Inherit
+    // Other names of the same three levels used by callers.
+    a = Portrait,
+    b = Landscape,
+    Direct = Portrait,
+    Inherit = Landscape,
+    Default = FillTransparency
   }
 }
 

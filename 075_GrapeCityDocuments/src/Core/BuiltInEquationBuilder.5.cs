@@ -480,22 +480,22 @@ namespace GrapeCity.Documents.Core
                 {
                     var ctrl2 = part.AddExternalRelationship(
                         "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image",
-                        new Uri(ctrl.Key, UriKind.Absolute), entry.RelationshipId);
+                        new Uri(ctrl.Key, UriKind.Absolute), entry.Name);
 
                     // With no stored id the package assigns one, which is written back into the
                     // entry for later references.
-                    if (entry.RelationshipId == null) entry.RelationshipId = ctrl2.Id;
+                    if (entry.Name == null) entry.Name = ctrl2.Id;
                 }
                 else
                 {
                     OpenXmlPart ctrl3;
-                    if (entry.Kind == BorderKind.Double)
+                    if (entry.Border == BorderKind.Double)
                     {
-                        ctrl3 = part.AddExtendedPart(entry.RelationshipType, entry.ContentType, entry.Extension, entry.RelationshipId);
+                        ctrl3 = part.AddExtendedPart(entry.RelationshipType, entry.Description, entry.Extension, entry.Name);
                     }
                     else
                     {
-                        ctrl3 = part.AddNewPart<ImagePart>(entry.ContentType, entry.RelationshipId);
+                        ctrl3 = part.AddNewPart<ImagePart>(entry.Description, entry.Name);
                     }
 
                     using (var stream = new MemoryStream(entry.Data))
@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Core
                         ctrl3.FeedData(stream);
                     }
 
-                    if (entry.RelationshipId == null) entry.RelationshipId = part.GetIdOfPart(ctrl3);
+                    if (entry.Name == null) entry.Name = part.GetIdOfPart(ctrl3);
 
                 }
             }

@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Core
                 case FillType.NoFill:
                     break;
             }
-            fill.a(true);
+            fill.SetFixed(true);
         }
 
         public static void FlagColorChanged(SolidColor color)
@@ -97,16 +97,16 @@ namespace GrapeCity.Documents.Core
         {
             // A fresh color is created at the fill's root each time, replacing any earlier
             // instance.
-            pf.ci_ = new SolidColor(pf.Store, pf.RootKey, false);
+            pf.GroupSolidFill = new SolidColor(pf.Store, pf.RootKey, false);
 
-            placeholderColor.LinkParent(placeholderColor, pf.ci_);
+            placeholderColor.LinkParent(placeholderColor, pf.GroupSolidFill);
             // When no root key is given the fill's own root is used; pattern colors pass their own
             // parent key instead.
-            RenameKeyPrefix(pf.ci_.Store.bx, placeholderColor.ParentKey, rootKey ?? pf.RootKey);
+            RenameKeyPrefix(pf.GroupSolidFill.Store.bx, placeholderColor.ParentKey, rootKey ?? pf.RootKey);
 
             foreach (var _kvp in source.ColorAdjustments)
             {
-                pf.ci_.m.a(_kvp.Action, _kvp.Mode, _kvp.Amount);
+                pf.GroupSolidFill.m.a(_kvp.Action, _kvp.Mode, _kvp.Amount);
             }
         }
 

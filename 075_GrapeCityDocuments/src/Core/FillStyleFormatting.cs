@@ -29,17 +29,17 @@ namespace GrapeCity.Documents.Core
         /// Inheritance from a group runs only when the fill's mode is ThemeDefaults.b.
         /// </summary>
         protected override bool IsInheritanceEnabled()
-            => Fill != null && Fill.cj_ == ThemeDefaults.b;
+            => Fill != null && Fill.FillLevel == ThemeDefaults.b;
 
         /// <summary>
         /// With no fill, or when the fill's cl_ flag is set, only direct values are used.
         /// </summary>
-        protected override bool IsDirectOnly() => Fill == null || Fill.cl_;
+        protected override bool IsDirectOnly() => Fill == null || Fill.IsFixed;
 
         protected override void ClearCaches()
         {
             if (Fill != null)
-                Fill.cj_ = ThemeDefaults.a;
+                Fill.FillLevel = ThemeDefaults.a;
         }
 
         protected override void SetUnsupportedValue(string key, object value)
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Core
 
             // Only fills in ThemeDefaults.b mode inherit from a group; otherwise there is no extra
             // layer.
-            if (shapeFormat == null || shapeFormat.Fill.cj_ != ThemeDefaults.b)
+            if (shapeFormat == null || shapeFormat.Fill.FillLevel != ThemeDefaults.b)
                 return new List<Dictionary<string, object>>();
 
             ContentObject cont = (this.Shape as ContentObject).ParentContent;
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Core
             {
                 if (cont is GroupShape gh)
                 {
-                    if (gh.Fill.cj_ == ThemeDefaults.a)
+                    if (gh.Fill.FillLevel == ThemeDefaults.a)
                     {
                         if (cont is IFormattingChain chain)
                             return chain.GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Core
 
             // Keys outside the fill root are never resolved through groups. A failure reports
             // depth as int.MaxValue, so it ranks lowest.
-            if (shapeFormat == null || shapeFormat.Fill.cj_ != ThemeDefaults.b || !key.StartsWith(shapeFormat.Fill.RootKey))
+            if (shapeFormat == null || shapeFormat.Fill.FillLevel != ThemeDefaults.b || !key.StartsWith(shapeFormat.Fill.RootKey))
             {
                 value = default(T);
                 source = null;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Core
             {
                 if (cont is GroupShape gh)
                 {
-                    if (gh.Fill.cj_ == ThemeDefaults.a)
+                    if (gh.Fill.FillLevel == ThemeDefaults.a)
                     {
                         if (cont is IFormattingChain chain && chain.TryGetPropertyValue(key, defaultValue, out value, out source, ref depth, true, true, TableStyleOverride.WholeTable))
                             return true;
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (c2 is GroupShape gh)
                     {
-                        if (gh.Fill.cj_ == ThemeDefaults.a)
+                        if (gh.Fill.FillLevel == ThemeDefaults.a)
                         {
                             cont = c2;
                             break;

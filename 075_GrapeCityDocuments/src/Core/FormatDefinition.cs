@@ -44,5 +44,30 @@ namespace GrapeCity.Documents.Core
         public bool IsDefault { get; set; }
         public string Key { get; set; }
         public string Source { get; set; }
+
+        /// <summary>
+        /// The relationship type of the part the data was read from.
+        /// </summary>
+        public string RelationshipType { get; set; }
+
+        /// <summary>
+        /// The file extension of the part the data was read from (for example "png").
+        /// </summary>
+        public string Extension { get; set; }
+
+        /// <summary>
+        /// How many objects use the data; the entry is dropped when none does.
+        /// </summary>
+        public int ReferenceCount { get; set; }
+
+        /// <summary>
+        /// A mandatory entry is kept whatever uses it.
+        /// </summary>
+        public bool IsMandatory { get; set; }
+
+        /// <summary>
+        /// An excluded entry is not written.
+        /// </summary>
+        public bool IsExcluded { get; set; }
     }
 }

@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Core
 
         private static void CopyStopColors(FillFormat a, FillFormat b, SolidColor placeholderColor)
         {
-            a.ci_ = new SolidColor(a.Store, a.RootKey, false);
+            a.GroupSolidFill = new SolidColor(a.Store, a.RootKey, false);
 
             // Walks the source's stop count and indexes target stops with the same index, so the
             // target needs at least as many stops as the source.
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Core
                 if (FillHelper.IsUnthemedDefaultSolid(bStop.Color))
                 {
                     placeholderColor.LinkParent(placeholderColor, aStop.Color);
-                    FillHelper.RenameKeyPrefix(a.ci_.Store.bx, placeholderColor.ParentKey, aStop.RootKey);
+                    FillHelper.RenameKeyPrefix(a.GroupSolidFill.Store.bx, placeholderColor.ParentKey, aStop.RootKey);
                     foreach (var kvp in bStop.Color.ColorAdjustments)
                     {
                         aStop.Color.ColorAdjustments.AddAdjustment(kvp.Action, kvp.Mode, kvp.Amount);

@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Core
 
             var drawing = container.AppendChild(new W.Drawing());
             // Inline shapes are written as wp:inline and every other wrap type as wp:anchor.
-            if (shape.WrapFormat.Type == GrapeCity.Documents.Word.ShapeWrapType.Inline)
+            if (shape.WrapFormat.Type == GrapeCity.Documents.Word.WrapType.Inline)
             {
                 drawing.Inline = new DrawingLayout.Inline();
                 WriteInline(drawing.Inline, shape);

@@ -46,13 +46,13 @@ namespace GrapeCity.Documents.Core
 		protected override bool IsInheritanceEnabled() => false;
 		protected override void ClearCaches()
 		{
-			Fill.ThemeDefault = ThemeDefaults.Default;
+			Fill.FillLevel = ThemeDefaults.Default;
 		}
 		protected override bool IsDirectOnly()
 		{
 			// With no fill there is nothing to resolve from the theme, so only direct values
 			// count.
-			return Fill == null ? true : Fill.HasValue;
+			return Fill == null ? true : Fill.IsFixed;
 		}
 		protected override void SetUnsupportedValue(string key, object value)
 		{

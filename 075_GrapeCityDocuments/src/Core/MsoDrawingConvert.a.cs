@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Core
         void WriteFillAndOutline(OpenXmlElement a, IShapeFormatBase b)
         {
             // The fill is written when the format is visible or uses the group fill.
-            if (b.IsVisible || b.Fill.cj_ == ThemeDefaults.Landscape)
+            if (b.IsVisible || b.Fill.FillLevel == ThemeDefaults.Landscape)
             {
                 a.AppendChild(CreateFillElement(b.Fill));
             }
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Core
                     b.Type = FillType.NoFill;
                     break;
                 case "grpFill":
-                    b.cj_ = ThemeDefaults.Landscape;
+                    b.FillLevel = ThemeDefaults.Landscape;
                     break;
                 case "solidFill":
                     b.Type = FillType.Solid;
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         OpenXmlElement CreateFillElement(FillFormat a)
         {
-            switch (a.cj_)
+            switch (a.FillLevel)
             {
                 case ThemeDefaults.Portrait:
                     switch (a.Type)

@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         internal static bool IsRotated(Picture picture)
         {
-            return picture.h && Math.Abs(picture.Rotation.Angle / 360.0) != 0;
+            return picture.HasDirectRotation && Math.Abs(picture.Rotation.Angle / 360.0) != 0;
         }
     }
 }

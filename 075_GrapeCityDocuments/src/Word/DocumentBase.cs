@@ -196,6 +196,18 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal bool CacheFormatting { get; set; }
 
+        /// <summary>
+        /// True while the document is being built (loaded or initialized); changes made then are
+        /// taken as they are, without the follow-up updates an edit makes.
+        /// </summary>
+        internal bool IsLoading => _document != null && _document.IsBuilding;
+
+        /// <summary>
+        /// The built-in document (the source of default styles, fonts and settings) cannot be
+        /// changed once built.
+        /// </summary>
+        internal bool IsReadOnly => ReferenceEquals(_document, _builtInDocument) && !IsLoading;
+
         internal ulong Version
         {
             get { return _version; }

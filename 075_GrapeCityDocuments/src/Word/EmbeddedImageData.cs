@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Word
             {
                 // The content type comes from the source's store, so the source hash must be
                 // present there.
-                SetImage(source.ImageBytes, source.GetImageStore()[source.BytesHash].ContentType);
+                SetImage(source.ImageBytes, source.GetImageStore()[source.BytesHash].Description);
             }
             ;
             if (source.SourceUri != null)
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Word
                 // A hash whose entry has left the store yields null instead of a lookup failure.
                 if (!GetImageStore().ContainsKey(BytesHash))
                     return null;
-                return GetImageStore()[BytesHash].Bytes;
+                return GetImageStore()[BytesHash].Data;
             }
         }
 
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Word
                 {
                     return null;
                 }
-                return dic[BytesHash].ContentType;
+                return dic[BytesHash].Description;
             }
         }
 
@@ -319,17 +319,17 @@ namespace GrapeCity.Documents.Word
             switch (parentBody.Type)
             {
                 case BodyType.Comment:
-                    return Store.Document.CommentsPart.ImageStore;
+                    return Store.Document.CommentStore.StyleNodeForExtension;
                 case BodyType.Footnote:
                 case BodyType.FootnoteSeparator:
                 case BodyType.FootnoteContinuationSeparator:
                 case BodyType.FootnoteContinuationNotice:
-                    return Store.Document.FootnotesPart.ImageStore;
+                    return Store.Document.FootnoteStore.StyleSets;
                 case BodyType.Endnote:
                 case BodyType.EndnoteSeparator:
                 case BodyType.EndnoteContinuationSeparator:
                 case BodyType.EndnoteContinuationNotice:
-                    return Store.Document.EndnotesPart.ImageStore;
+                    return Store.Document.EndnoteStore.NamedParts;
                 default:
                     return parentBody.NamedItemMap;
             }
@@ -356,17 +356,17 @@ namespace GrapeCity.Documents.Word
             switch (parentBody.Type)
             {
                 case BodyType.Comment:
-                    return Store.Document.CommentsPart.ContentTypeMap;
+                    return Store.Document.CommentStore.LatentStyleXmlString;
                 case BodyType.Footnote:
                 case BodyType.FootnoteSeparator:
                 case BodyType.FootnoteContinuationSeparator:
                 case BodyType.FootnoteContinuationNotice:
-                    return Store.Document.FootnotesPart.ContentTypeMap;
+                    return Store.Document.FootnoteStore.Aliases;
                 case BodyType.Endnote:
                 case BodyType.EndnoteSeparator:
                 case BodyType.EndnoteContinuationSeparator:
                 case BodyType.EndnoteContinuationNotice:
-                    return Store.Document.EndnotesPart.ContentTypeMap;
+                    return Store.Document.EndnoteStore.NameValues;
                 default:
                     return parentBody.NamedValueMap;
             }

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Word
 				// Creates the separator body on first access, so the getter never returns through
 				// a null SeparatorBody.
 				initializeSeparators(BodyType.EndnoteSeparator);
-				return Range.Document.Internal.SeparatorBody.Body;
+				return Range.Document.EndnoteStore.SeparatorBody.Body;
 			}
 		}
 
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Word
 			get
 			{
 				initializeSeparators(BodyType.EndnoteContinuationSeparator);
-				return Range.Document.Internal.ContinuationSeparatorBody.Body;
+				return Range.Document.EndnoteStore.ContinuationSeparatorBody.Body;
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Word
 			get
 			{
 				initializeSeparators(BodyType.EndnoteContinuationNotice);
-				return Range.Document.Internal.ContinuationNoticeBody.Body;
+				return Range.Document.EndnoteStore.ContinuationNoticeBody.Body;
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Word
 		{
 			// Throws KeyNotFoundException straight from the dictionary when the ID is unknown,
 			// before any enumeration.
-			NoteEntry ar = Range.Document.Internal.NotesById[id];
+			NoteEntry ar = Range.Document.EndnoteStore.NotesById[id];
 
 			// The ID may belong to a footnote or a separator note, so it also has to match an
 			// endnote inside this range's enumeration.
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Word
 		public bool Contains(long id)
 		{
 			// Cheap dictionary check first, so an unknown ID never enumerates the range.
-			if (!Range.Document.Internal.NotesById.ContainsKey(id))
+			if (!Range.Document.EndnoteStore.NotesById.ContainsKey(id))
 			{
 				return false;
 			}
@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Word
 		/// </summary>
 		SeparatorNote initializeSeparators(BodyType type)
 		{
-			var document = Range.Document.Internal;
+			var document = Range.Document.EndnoteStore;
 			SeparatorNote separator = null;
 			switch (type)
 			{
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Word
 
 		long getID()
 		{
-			return Range.Document.Internal.NextId();
+			return Range.Document.EndnoteStore.NextId();
 		}
 	}
 }

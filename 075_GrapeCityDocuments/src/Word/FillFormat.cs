@@ -465,6 +465,20 @@ namespace GrapeCity.Documents.Word
 
         internal bool IsCreating => _isInFormatGenerator;
 
+        /// <summary>
+        /// True once the picture fill object has been created.
+        /// </summary>
+        internal bool HasImageFill => _imageFill != null;
+
+        /// <summary>
+        /// The color a new solid fill starts from (an outline's color).
+        /// </summary>
+        internal WordColor DefaultColor
+        {
+            get => _defaultColor;
+            set => _defaultColor = value;
+        }
+
         internal bool HasFormatting =>
             _patternFill != null || _solidFill != null || _gradientFill != null || _imageFill != null;
 

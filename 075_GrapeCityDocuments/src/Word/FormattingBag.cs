@@ -433,9 +433,9 @@ namespace GrapeCity.Documents.Word
             return retVal;
         }
 
-        protected internal T GetPropertyFormatting<T>(T defaultValue, [CallerMemberName] string key = "")
+        protected internal T GetPropertyFormatting<T>(T defaultValue, [CallerMemberName] string propName = "")
         {
-            return this.GetFormatting<T>(key, defaultValue);
+            return this.GetFormatting<T>(propName, defaultValue);
         }
 
         /// <summary>
@@ -745,7 +745,7 @@ namespace GrapeCity.Documents.Word
             if (_uniqueKey == null) return false;
             if (this.UsesDirectValues) return true;
 
-            if (!_formatting.Document.Context.IsFormattingBuilding && !forceFix)
+            if (!_formatting.Document.IsLoading && !forceFix)
             {
                 this.GetFormattingFor_UseDirectValues().FixInheritedValues();
             }

@@ -130,9 +130,9 @@ namespace GrapeCity.Documents.Word
 
 					// A child that was using the group fill (b) is switched to its own fill (a)
 					// and given a copy of the group's fill formatting.
-					if (childShape.Fill.cj_ == ThemeDefaults.b)
+					if (childShape.Fill.FillLevel == ThemeDefaults.b)
 					{
-						childShape.Fill.cj_ = ThemeDefaults.a;
+						childShape.Fill.FillLevel = ThemeDefaults.a;
 						Fill.CopyFormattingsTo(childShape.Fill.Store);
 					}
 				}
@@ -312,11 +312,11 @@ namespace GrapeCity.Documents.Word
 
 			Fill.Store.CopyDirectFormattingTo(ns.Fill.Store);
 
-			ns.Fill.cj_ = Fill.cj_;
+			ns.Fill.FillLevel = Fill.FillLevel;
 
-			if (Fill.cm_ && Fill.cj_ == ThemeDefaults.a && Fill.Type == FillType.Image)
+			if (Fill.HasImageFill && Fill.FillLevel == ThemeDefaults.a && Fill.Type == FillType.Image)
 			{
-				ns.Fill.d(Fill.ImageFill);
+				ns.Fill.SetImageFill(Fill.ImageFill);
 			}
 
 			ns.Copying = false;

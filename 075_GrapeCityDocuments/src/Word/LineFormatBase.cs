@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Word
                 }
                 // This runs on every read, so a Color assigned later is picked up by the fill the
                 // next time Fill is accessed.
-                _fillFormat._docColor = _color;
+                _fillFormat.DefaultColor = _color;
                 return _fillFormat;
             }
         }

@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Word
 		/// <summary>
 		/// Text Frame Format of the container shape.
 		/// </summary>
-		public TextFrameFormat Format => ParentShape.bg_;
+		public TextFrameFormat Format => ParentShape.TextBodyFormat;
 
 		internal override ContentKind ContentKind => ContentKind.ap;
 
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Word
 		/// <summary>
 		/// The clone shares the same TextFrame reference and copies the formatting through a().
 		/// </summary>
-		internal override ContentObject Clone(Body body) => new LinkedTextFrame(body) { LinkIndex = LinkIndex, Index = Index, textFrame = textFrame, Formatting = Formatting?.a() };
+		internal override ContentObject Clone(Body body) => new LinkedTextFrame(body) { LinkIndex = LinkIndex, Index = Index, textFrame = textFrame, Formatting = Formatting?.Clone() };
 
 		/// <summary>
 		/// Unlinks from the shared text before leaving the tree, so the TextFrame never keeps a

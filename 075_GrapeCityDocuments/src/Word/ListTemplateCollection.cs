@@ -283,11 +283,11 @@ namespace GrapeCity.Documents.Word
                 // bullet id.
                 if (tmpLevel.HasDirectPictureBulletId)
                 {
-                    var imageData = _pictureBulletInfo[tmpLevel.PictureBullet.ImageData._type];
+                    var imageData = _pictureBulletInfo[tmpLevel.PictureBullet.ImageData.BytesHash];
                     // The shared FormatDefinition is changed in place. This affects every later
                     // use of the same image type.
-                    imageData._procured = false;
-                    PictureBullet q = PictureBullets.Add(imageData._imageBytes, imageData._name);
+                    imageData.IsExcluded = false;
+                    PictureBullet q = PictureBullets.Add(imageData.Data, imageData.Description);
                     q.PrimaryFormat = tmpLevel.PictureBullet.PrimaryFormat?.Clone();
                     q.SecondaryFormat = tmpLevel.PictureBullet.SecondaryFormat?.Clone();
                     levelSource.PictureBulletId = q.Id;

@@ -685,9 +685,9 @@ namespace GrapeCity.Documents.Word
         /// Options count as present once created, or when the document's note collection holds
         /// direct formatting.
         /// </summary>
-        internal bool HasEndnotes => _endnoteOptions != null || _doc.Endnotes.HasDirectFormatting;
+        internal bool HasEndnotes => _endnoteOptions != null || _doc.EndnoteStore.HasSeparators;
 
-        internal bool HasFootnotes => _footnoteOptions != null || _doc.Footnotes.HasDirectFormatting;
+        internal bool HasFootnotes => _footnoteOptions != null || _doc.FootnoteStore.HasNotes;
 
         internal bool HasMultiPagePrinting => _multiPageLayout != null || HasDirectFormatting(BaseKey, nameof(MultiPagePrinting));
 

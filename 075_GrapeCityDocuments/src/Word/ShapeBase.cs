@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Word {
 
                 var fillBag = _fillFormatting != null ? (ShapeFormatBase)((FormattingBag)ths.Fill).Store : null;
                 // The line layer is left out when the fill is inherited.
-                var lineBag = _lineFormatting != null && ths.Fill.FillKind != ThemeDefaults.Inherit ? (ShapeFormatBase)((FormattingBag)ths.Line).Store : null;
+                var lineBag = _lineFormatting != null && ths.Fill.FillLevel != ThemeDefaults.Inherit ? (ShapeFormatBase)((FormattingBag)ths.Line).Store : null;
                 var effectBag = _effectsFormatting != null ? (ShapeFormatBase)((FormattingBag)ths.Effects).Store : null;
 
                 // When any styler bag exists, the direct layer is replaced by the merged set built
@@ -420,7 +420,7 @@ namespace GrapeCity.Documents.Word {
 
             // An inherited fill appends the layers of the nearest group ancestor whose fill is set
             // directly.
-            if (this is IShapeFormatBase ths2 && ths2.Fill.FillKind == ThemeDefaults.Inherit) {
+            if (this is IShapeFormatBase ths2 && ths2.Fill.FillLevel == ThemeDefaults.Inherit) {
                 AddGroupFillLayers(ret);
             }
 
@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.Word {
                 if (!(parent is GroupShape parentGroup))
                     break;
 
-                if (parentGroup.Fill.FillKind != ThemeDefaults.Direct) {
+                if (parentGroup.Fill.FillLevel != ThemeDefaults.Direct) {
                     parent = parent.ParentContent;
                     continue;
                 }
@@ -501,14 +501,14 @@ namespace GrapeCity.Documents.Word {
                 // whose fill is direct, like AddGroupFillLayers.
                 if (ths2 != null && ths2.IsVisible &&
                     key.StartsWith(ths2.Fill.RootKey) &&
-                    ths2.Fill.FillKind == ThemeDefaults.Inherit) {
+                    ths2.Fill.FillLevel == ThemeDefaults.Inherit) {
                     //X_ap_ShapeFillプロパティが「継承」の場合は、親グループの設定を反映する
                     ContentObject parent = ParentContent;
                     while (true) {
                         if (!(parent is GroupShape parentGroup))
                             break;
 
-                        if (parentGroup.Fill.FillKind != ThemeDefaults.Direct) {
+                        if (parentGroup.Fill.FillLevel != ThemeDefaults.Direct) {
                             parent = parent.ParentContent;
                             continue;
                         }
@@ -628,7 +628,10 @@ namespace GrapeCity.Documents.Word {
 
         internal override bool IsWholeOnly => false;
 
-        internal bool IsVisible {
+        /// <summary>
+        /// True when the rotation is set directly on the shape.
+        /// </summary>
+        internal bool HasDirectRotation {
             get {
                 return ((IFormattingSource2)this).HasDirectFormatting(nameof(ShapeRotation));
             }
@@ -643,9 +646,9 @@ namespace GrapeCity.Documents.Word {
                 string.Empty, key, ignore);
         }
 
-        internal bool IsLocked => ((IHyperlinkShape)this).HasHyperlinkOnClick;
+        internal bool HasHyperlinkOnClick => ((IHyperlinkShape)this).HasHyperlinkOnClick;
 
-        internal bool Transform => ((IHyperlinkShape)this).HasHyperlinkOnHover;
+        internal bool HasHyperlinkOnHover => ((IHyperlinkShape)this).HasHyperlinkOnHover;
 
         private static readonly Type[] _allowedParentTypes = new Type[] {
             typeof(Run),

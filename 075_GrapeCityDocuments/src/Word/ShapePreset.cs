@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Word
             // The reset has to happen before ClearFormatting and before any stop or colour is
             // added; otherwise the new settings would be layered over whatever the fill held
             // before.
-            fill.OndIFillFormat = ThemeDefaults.Default;
+            fill.FillLevel = ThemeDefaults.Default;
             fill.ClearFormatting();
             if (preset.FillType == ShapePresetFillType.SolidColor)
             {

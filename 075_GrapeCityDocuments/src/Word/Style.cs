@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Word
       set
       {
         priority = value;
-        if (Document.Info.editStyles)
+        if (Document.IsLoading)
           return;
         var linkSyle = LinkStyle;
         if (linkSyle == null)
@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Word
       set
       {
         visibility = (int)value;
-        if (Document.Info.editStyles)
+        if (Document.IsLoading)
           return;
         var linkSyle = LinkStyle;
         if (linkSyle == null)
@@ -974,7 +974,7 @@ namespace GrapeCity.Documents.Word
 
     private void ValidateBaseName(string styleName)
     {
-      if (Document.Info.editStyles)
+      if (Document.IsLoading)
         return;
       if (string.IsNullOrEmpty(styleName))
         return;
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     private void NotifyLinkStyleValueChange(string key, object newValue, object oldValue)
     {
-      if (Document.Info.editStyles)
+      if (Document.IsLoading)
         return;
       if (!key.StartsWith(FormattingBag.WrapKey(FontBase.FontKey)))
         return;
@@ -1012,7 +1012,7 @@ namespace GrapeCity.Documents.Word
 
     private void NotifyLinkStyleValueRemoval(string key, object oldValue)
     {
-      if (Document.Info.editStyles)
+      if (Document.IsLoading)
         return;
       if (!key.StartsWith(FormattingBag.WrapKey(FontBase.FontKey)))
         return;

@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Word {
         /// Gets the format of the this TextFrame.
         /// </summary>
         public TextFrameFormat Format {
-            get { return ParentShape.TextFrameFormatting; }
+            get { return ParentShape.TextBodyFormat; }
         }
 
         /// <summary>

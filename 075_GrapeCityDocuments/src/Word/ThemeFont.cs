@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Word
     /// <summary>
     /// Indicates whether the document is in read-only mode.
     /// </summary>
-    public bool IsReadOnly => Document._fs.IsReadOnly;
+    public bool IsReadOnly => Document.IsReadOnly;
 
     /// <summary>
     /// Gets or sets the font name.
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Word
     private protected void AssignWritable<T>(ref T oldVal, T newVal)
     {
       // Every property write passes through here, so none can change a read-only document.
-      if (Document._fs.IsReadOnly)
+      if (Document.IsReadOnly)
         throw new InReadingModeException();
       oldVal = newVal;
     }

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Word
     /// <summary>
     /// Indicates whether the document is in read-only mode.
     /// </summary>
-    public bool IsReadOnly => Document._fs.IsReadOnly;
+    public bool IsReadOnly => Document.IsReadOnly;
 
     /// <summary>
     /// Returns the complex script typeface definition.
