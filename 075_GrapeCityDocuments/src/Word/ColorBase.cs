@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal void RefreshRgb()
+    internal virtual void RefreshRgb()
     {
       ApplyRgb(IntRgb);
     }
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Word
     public override int GetHashCode()
     {
       // Hashes the same three values that Equals compares, so equal colors hash alike.
-      return HashHelper.d(RGB, ColorType, ColorAdjustments);
+      return HashHelper.Combine(RGB, ColorType, ColorAdjustments);
     }
   }
 }

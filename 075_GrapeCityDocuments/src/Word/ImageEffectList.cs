@@ -8,6 +8,11 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     public class ImageEffectList : FormattingBagList<ImageEffect>
     {
+        internal ImageEffectList(IFormattingSource2 store, string rootKey, bool useRgba, SolidColor overrideColor)
+            : base(store, rootKey, new EffectCreationContext { AlphaFlag = useRgba, OverrideColor = overrideColor }.Restore)
+        {
+        }
+
         /// <summary>
         /// Adds alpha bi-level effect to the end of the list.
         /// </summary>
@@ -403,7 +408,7 @@ namespace GrapeCity.Documents.Word
         {
             var typeKey = FormattingBag.JoinKeyPath(new[] { key, nameof(ImageEffect.EffectType) });
             object o;
-            if (!owner.Properties.TryGetValue(typeKey, out o))
+            if (!owner.DirectFormatting.TryGetValue(typeKey, out o))
                 throw new Exception();
             ImageEffectType type;
             // Only an actual ImageEffectType value is accepted; an int or string stored under the

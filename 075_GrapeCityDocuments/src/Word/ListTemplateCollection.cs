@@ -283,11 +283,11 @@ namespace GrapeCity.Documents.Word
                 // bullet id.
                 if (tmpLevel.HasDirectPictureBulletId)
                 {
-                    var imageData = _pictureBulletInfo[tmpLevel.PictureBullet.ImageData._type];
+                    var imageData = _pictureBulletInfo[tmpLevel.PictureBullet.ImageData.BytesHash];
                     // The shared FormatDefinition is changed in place. This affects every later
                     // use of the same image type.
-                    imageData._procured = false;
-                    PictureBullet q = PictureBullets.Add(imageData._imageBytes, imageData._name);
+                    imageData.IsExcluded = false;
+                    PictureBullet q = PictureBullets.Add(imageData.Data, imageData.Description);
                     q.PrimaryFormat = tmpLevel.PictureBullet.PrimaryFormat?.Clone();
                     q.SecondaryFormat = tmpLevel.PictureBullet.SecondaryFormat?.Clone();
                     levelSource.PictureBulletId = q.Id;
@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Word
             var tmpStyle = _styleIdMapping[styleId];
             var buildInId = (int)tmpStyle.BuiltInId;
 
-            tmpStyle.EnsureParagraphFormat()._listDefinition.TemplateId = buildInId;
+            tmpStyle.EnsureParagraphFormat().ListFormatInternal.TemplateId = buildInId;
             // The template is moved in _simpleIndex from listPosition to the style's built-in id,
             // and its ListIndex and Id change to match. Throws if listPosition is absent.
             var tmpList = _simpleIndex[listPosition];

@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal Settings(DocumentBase doc, Settings opt): this(doc)
         {
-            ((IFormattingSource2)opt).CopyFormattingTo(this);
+            ((IFormattingSource2)opt).CopyDirectFormattingTo(this);
             // Sub-objects are copied only if the source has already created them. Ones never
             // created stay null here too, so the Has* checks keep giving the same answers as for
             // the source.
@@ -397,7 +397,7 @@ namespace GrapeCity.Documents.Word
             // as Text1/Text2/Background1/Background2. Every normalised id is present from
             // construction, so the indexer does not throw for the ids covered by the map.
             var spId = _colorScheme[NormalizeThemeColorId(id)];
-            return _doc.RenriNo.Theme.ColorScheme[spId];
+            return _doc.Document.Theme.ColorScheme[spId];
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Word
         public void RemoveMacros()
         {
             // VbaProjectPart can be null here when the document has no macros.
-            _doc.RenriNo.RemoveNode(VbaProjectPart);
+            _doc.Document.RemoveNode(VbaProjectPart);
         }
 
         DocumentBase IFormattingSource2.Document => _doc;
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Word
             return false;
         }
 
-        void IFormattingSource2.CopyFormattingTo(IFormattingSource2 dest)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 dest)
         {
             // Returning early avoids creating the destination's dictionary when there is nothing
             // to copy.
@@ -492,17 +492,17 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        T IFormattingSource2.GetFormatting<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int expDirLevel;
-            return ((IFormattingSource2)this).GetFormatting(key, defaultValue, out expDirLevel);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out expDirLevel);
         }
 
         /// <summary>
         /// Level 0 means the value is stored directly on this object. int.MaxValue means it is not
         /// set, so the default was returned.
         /// </summary>
-        T IFormattingSource2.GetFormatting<T>(string key, T defaultValue, out int expDirLevel)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int expDirLevel)
         {
             if (_formatting != null)
             {
@@ -517,7 +517,7 @@ namespace GrapeCity.Documents.Word
             return defaultValue;
         }
 
-        Dictionary<string, object> IFormattingSource2.GetFormatting(string keyPrefix)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string keyPrefix)
         {
             var ret = new Dictionary<string, object>();
             if (_formatting != null)
@@ -534,17 +534,17 @@ namespace GrapeCity.Documents.Word
             return ret;
         }
 
-        void IFormattingSource2.SetFormatting(string key, object value)
+        void IFormattingSource2.SetDirectFormatting(string key, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
-        void IFormattingSource2.RemoveFormatting(string key)
+        void IFormattingSource2.RemoveDirectFormatting(string key)
         {
             ((IFormattingSource2)this).DirectFormatting.Remove(key);
         }
 
-        int IFormattingSource2.LocalDirectFormattingLevel(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             if (_formatting != null)
             {
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Word
             return int.MaxValue;
         }
 
-        IFormattingSource2 IFormattingSource2.GetHostOfLocalDirectFormatting(string key)
+        IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
         {
             if(_formatting==null || !_formatting.ContainsKey(key))
             {
@@ -663,7 +663,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 // PendingNodes can be null; that is treated the same as having no VBA part.
-                var parts = _doc.RenriNo.PendingNodes;
+                var parts = _doc.Document.PendingNodes;
                 if (parts == null)
                 {
                     return null;
@@ -685,9 +685,9 @@ namespace GrapeCity.Documents.Word
         /// Options count as present once created, or when the document's note collection holds
         /// direct formatting.
         /// </summary>
-        internal bool HasEndnotes => _endnoteOptions != null || _doc.Endnotes.HasDirectFormatting;
+        internal bool HasEndnotes => _endnoteOptions != null || _doc.EndnoteStore.HasSeparators;
 
-        internal bool HasFootnotes => _footnoteOptions != null || _doc.Footnotes.HasDirectFormatting;
+        internal bool HasFootnotes => _footnoteOptions != null || _doc.FootnoteStore.HasNotes;
 
         internal bool HasMultiPagePrinting => _multiPageLayout != null || HasDirectFormatting(BaseKey, nameof(MultiPagePrinting));
 
