@@ -39,7 +39,7 @@ namespace GrapeCity.Win
 				if (flag)
 				{
 					// The BUTTON theme class must also open, and its handle is closed right away.
-					IntPtr hTheme = Win.Platform.UnsafeNativeMethods.OpenThemeData( IntPtr.Zero, "BUTTON" );
+					IntPtr hTheme = GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.OpenThemeData( IntPtr.Zero, "BUTTON" );
 					if (hTheme != IntPtr.Zero)
 					{
 						CloseThemeData( hTheme );

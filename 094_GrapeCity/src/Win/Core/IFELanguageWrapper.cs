@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Core

@@ -54,10 +54,10 @@ namespace GrapeCity.Win.Core
         {
             // Shift is held down while the second key is pressed, then released last, giving one
             // shifted character.
-            GrapeCity.Win.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[0], (byte)(0), 0, IntPtr.Zero);
-            GrapeCity.Win.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[1], (byte)(0), 0, IntPtr.Zero);
-            GrapeCity.Win.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[1], (byte)(0), NativeConstants.KEYEVENTF_KEYUP, IntPtr.Zero);
-            GrapeCity.Win.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[0], (byte)(0), NativeConstants.KEYEVENTF_KEYUP, IntPtr.Zero);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[0], (byte)(0), 0, IntPtr.Zero);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[1], (byte)(0), 0, IntPtr.Zero);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[1], (byte)(0), NativeConstants.KEYEVENTF_KEYUP, IntPtr.Zero);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.keybd_event((byte)_codes[0], (byte)(0), NativeConstants.KEYEVENTF_KEYUP, IntPtr.Zero);
         }
 
         void RaiseKeyboardEvnetOneByOne()

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Core
 {
@@ -64,7 +64,7 @@ namespace GrapeCity.Win.Core
         public static IntPtr GetKeyboardFoucsHandle()
         {
             IntPtr foregroundWindow = UnsafeNativeMethods.GetForegroundWindow();
-            GrapeCity.Win.Platform.NativeMethods.GUITHREADINFO guiInfo = new GrapeCity.Win.Platform.NativeMethods.GUITHREADINFO();
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.GUITHREADINFO guiInfo = new GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.GUITHREADINFO();
             guiInfo.cbSize = Marshal.SizeOf(guiInfo);
             // Thread id 0 asks for the foreground thread's GUI info, so the focus handle can
             // belong to another process; foregroundWindow is not used.

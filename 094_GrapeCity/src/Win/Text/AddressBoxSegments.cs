@@ -1,8 +1,5 @@
 using System;
 using System.Text;
-using GrapeCity.Framework.Windows.Forms;
-using GrapeCity.Framework.Windows.Drawing.Design;
-using GrapeCity.Framework.Windows.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 namespace GrapeCity.Win.Text
 {

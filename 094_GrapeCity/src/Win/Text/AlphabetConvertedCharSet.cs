@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using GrapeCity.Framework.Windows;
-using GrapeCity.Framework.Windows.Input;
 
 namespace GrapeCity.Win.Text
 {

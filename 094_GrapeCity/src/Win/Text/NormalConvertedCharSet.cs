@@ -1,7 +1,5 @@
 using System;
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using GrapeCity.Framework.Windows;
-using GrapeCity.Framework.Windows.Input;
 
 namespace GrapeCity.Win.Text
 {

@@ -5,7 +5,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Globalization;
-using GrapeCity.Win.PluginInputMan;
 
 using Math = System.Math;
 #endregion

@@ -1,6 +1,5 @@
 using System.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.CellType.Properties;
 
 namespace GrapeCity.Win.Views
 {

@@ -1,6 +1,6 @@
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Win.MultiTouch.Common;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System;
 using System.Text;
 using System.Windows.Forms;

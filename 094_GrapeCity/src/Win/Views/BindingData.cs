@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Forms;
-using GrapeCity.Win.EventArgs;
-using GC.Win.PluginFramework;
-using GrapeCity.Win.Spread.Plugin;
-using GrapeCity.Win.Spread.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views

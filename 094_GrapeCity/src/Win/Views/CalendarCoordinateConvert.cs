@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Views
 {

@@ -17,12 +17,10 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Framework.Spread.InputMan.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.CellType.Configurations;
 using GrapeCity.Win.Value.Date;
 using GrapeCity.Win.Views.Drawing;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using Brush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Brush;

@@ -1,9 +1,6 @@
 using System;
-using GrapeCity.Framework.Spread.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Interop;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
-using GrapeCity.Framework.FarpointDrawing;
 
 using System.Drawing;
 using System.Windows.Forms;
@@ -15,8 +12,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Framework.Spread.InputMan.CellType.Interop.Win;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using ScrollBar = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar;
 using ControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ControlStyles;
 using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.PaintEventArgs;
@@ -661,7 +657,7 @@ namespace GrapeCity.Win.Views
         {
             if ((e.Button & MouseButtons.Left) != MouseButtons.Left && Parent != null)
             {
-                if (GrapeCity.Win.Platform.NativeMethods.KeyState(Keys.Control))
+                if (GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.KeyState(Keys.Control))
                 {
                     Parent.Scroll(e.Delta > 0 ? -12 : 12, CalendarUnitView.ScrollLevel.Month, true, false);
                     return;
@@ -676,7 +672,7 @@ namespace GrapeCity.Win.Views
             // This also checks CanMouseWheelScroll, which the button wheel handler does not check.
             if ((e.Button & MouseButtons.Left) != MouseButtons.Left && Parent != null && Parent.CanMouseWheelScroll)
             {
-                if (GrapeCity.Win.Platform.NativeMethods.KeyState(Keys.Control))
+                if (GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.KeyState(Keys.Control))
                 {
                     Parent.Scroll(e.Delta > 0 ? -12 : 12, CalendarUnitView.ScrollLevel.Month, true, false);
                 }
@@ -890,7 +886,7 @@ namespace GrapeCity.Win.Views
             cp.Height = size.Height;
             _calendarToolTip.CreateHandle(cp);
             // HWND_TOPMOST, SWP_NOSIZE | SWP_NOMOVE | SWP_NOACTIVATE | SWP_SHOWWINDOW
-            GrapeCity.Win.Platform.UnsafeNativeMethods.SetWindowPos(_calendarToolTip.Handle, -1, 0, 0, 0, 0, 0x53u);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetWindowPos(_calendarToolTip.Handle, -1, 0, 0, 0, 0, 0x53u);
         }
 
         /// <summary>

@@ -1,10 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Platform;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using Bitmap = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Bitmap;
 using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;
@@ -63,7 +62,7 @@ namespace GrapeCity.Win.Views
 		/// </summary>
 		public void Destory()
 		{
-			GrapeCity.Win.Platform.UnsafeNativeMethods.DestroyWindow(base.Handle);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.DestroyWindow(base.Handle);
 			base.DestroyHandle();
 		}
 
@@ -87,7 +86,7 @@ namespace GrapeCity.Win.Views
 						var g32 = new Graphics(deviceContext);
 
 						var bitmap = new Bitmap(graphics, _size.Width, _size.Height);
-						IntPtr previousObj = GrapeCity.Win.Platform.UnsafeNativeMethods.SelectObject(g32.DeviceContext.Handle, bitmap.Handle);
+						IntPtr previousObj = GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SelectObject(g32.DeviceContext.Handle, bitmap.Handle);
 
 						g32.SetClip(new Rectangle(0, 0, _size.Width, _size.Height));
 						Paint(g32);
@@ -96,7 +95,7 @@ namespace GrapeCity.Win.Views
 
 						// Restores the previous bitmap to the device context before the bitmap is
 						// disposed, so the context never keeps a destroyed object selected.
-						GrapeCity.Win.Platform.UnsafeNativeMethods.SelectObject(g32.DeviceContext.Handle, previousObj);
+						GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SelectObject(g32.DeviceContext.Handle, previousObj);
 
 						bitmap.Dispose();
 						g32.Dispose();
@@ -138,10 +137,10 @@ namespace GrapeCity.Win.Views
 		/// </summary>
 		protected void Refresh()
 		{
-			var rc = new GrapeCity.Win.Platform.NativeMethods.RECT(0, 0, _size.Width, _size.Height);
+			var rc = new GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.RECT(0, 0, _size.Width, _size.Height);
 			// Marks the whole client area dirty with erase, so a paint message follows and redraws
 			// the new text.
-			GrapeCity.Win.Platform.UnsafeNativeMethods.InvalidateRect(Handle, ref rc, true);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.InvalidateRect(Handle, ref rc, true);
 		}
 	}
 }

@@ -6,7 +6,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.CellType.CharBox;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Text.Filters;
 using GrapeCity.Win.Views.Documents;

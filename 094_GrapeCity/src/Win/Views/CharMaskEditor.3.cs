@@ -3,7 +3,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System;
 using System.ComponentModel;

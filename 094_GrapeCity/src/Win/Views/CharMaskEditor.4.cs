@@ -7,24 +7,18 @@ using System.Windows.Forms;
 
 
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.InputFilters;
 using GrapeCity.Win.Spread.InputMan;
 
 namespace GrapeCity.Win.Views
 {
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Framework.Spread.InputMan.InputFilters;
 using GrapeCity.Win.MultiTouch;
 using Text = GrapeCity.Win.Text;
-using GrapeCity.Framework.Spread.InputMan.Globalization;
-    using GrapeCity.Framework.Spread.FarPoint.CalcEngine;
-    using GrapeCity.Framework.Win.Spread.InputMan.CellType.Views.Controls.Dropdown;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-    using GrapeCity.Win.Platform;
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
-    using GrapeCity.Framework.Win.Spread.InputMan.CellType.Views.Windows;
 
-    using Platform = GrapeCity.Win.Platform;
+    using Platform = GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
     internal partial class CharMaskEditor : Control, ITextEditor, IElement, IChaos, ITouchEditor
     {

@@ -1,14 +1,10 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using GrapeCity.Win.Spread.InputMan.CellType.Events;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System.Drawing.Imaging;
 using System.Text;
-using GrapeCity.Win.Spread.InputMan.Events;
 #if !GRIDCONTROL
-using GrapeCity.Win.Views.Presenters;
-using GrapeCity.Win.Views.Collections;
 using GrapeCity.Win.Views.Documents;
 #else
 using GcPresenters = GrapeCity.Win.Spread.InputMan.Views.Presenters;

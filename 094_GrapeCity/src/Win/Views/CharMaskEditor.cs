@@ -7,7 +7,6 @@ namespace GrapeCity.Win.Views
 	using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
 	using GrapeCity.Framework.Spread.InputMan.CellType;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Clipboard;
     using System.Windows.Forms.Design;
 	using System.Drawing.Design;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;

@@ -1,6 +1,6 @@
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

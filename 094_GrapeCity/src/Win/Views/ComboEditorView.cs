@@ -7,11 +7,9 @@ using System.Reflection;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
-using GrapeCity.Framework.Spread.InputMan.CellType.Skins;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Renderers;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views

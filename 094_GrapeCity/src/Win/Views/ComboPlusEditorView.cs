@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using GcColor = System.Drawing.Color;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.Documents;
-using GrapeCity.Win.Views.Layouts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;

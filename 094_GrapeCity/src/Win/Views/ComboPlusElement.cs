@@ -1,4 +1,5 @@
 using System;
+using static GrapeCity.Win.MultiTouch.User32;
 using System.Collections;
 using System.ComponentModel;
 using System.Text;
@@ -8,8 +9,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Win.MultiTouch.User32;
-using GrapeCity.Win.Primitives.User32;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views

@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.Utility;
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using GrapeCity.Framework.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Value.Date;
 using System.ComponentModel;
 using System.Drawing.Design;
-using GrapeCity.Win.Text.Date;
 
 namespace GrapeCity.Win.Views
 {

@@ -1,4 +1,3 @@
-using GrapeCity.Win.Spread.Internal.Converter;
 using GrapeCity.Win.Spread.InputMan;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;

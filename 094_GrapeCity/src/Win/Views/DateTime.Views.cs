@@ -1,31 +1,22 @@
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using System;
-using GrapeCity.Text;
 using GrapeCity.Win.Spread.InputMan;
 using GrapeCity.Win.Text;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows.Native;
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Framework.Spread.InputMan.CellType.View;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.RichText;
 using System.Globalization;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Drawing.TextElement;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Data;
 using GrapeCity.Framework.Spread.InputMan;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Win.Types;
 using static GrapeCity.Win.Spread.InputMan.CellType.DropDownPicker;
-using GrapeCity.Win.InputMan;
 namespace GrapeCity.Win.Views
 {
 	internal class DateView : InputComboView

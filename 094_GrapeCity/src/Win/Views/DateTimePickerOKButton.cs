@@ -1,7 +1,6 @@
 namespace GrapeCity.Win.Views
 {
     using System.Windows.Forms;
-    using GrapeCity.Framework.Drawing;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;

@@ -7,7 +7,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Win.Primitives.User32;
 
 namespace GrapeCity.Win.Views
 {

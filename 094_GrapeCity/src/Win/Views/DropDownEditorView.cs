@@ -1,4 +1,5 @@
 using System;
+using static GrapeCity.Win.MultiTouch.User32;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
@@ -6,7 +7,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.Views.Documents;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.MultiTouch.User32;
 using StringHelper = GrapeCity.Framework.Spread.InputMan.CellType.StringHelper;
 
 namespace GrapeCity.Win.Views

@@ -20,7 +20,7 @@ using Point = System.Drawing.Point;
 using Region = System.Drawing.Region;
 using Element = GrapeCity.Framework.Spread.InputMan.CellType.Views.Element;
 
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views

@@ -12,7 +12,7 @@ namespace GrapeCity.Win.Views
 	using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 	using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-	using Win.Platform;
+	using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 	using Win.Spread.InputMan.CellType;
 	using Win.Views.Drawing;
 	using Control = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;

@@ -6,15 +6,10 @@ using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Art;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-using GrapeCity.Framework.Spread.InputMan.CellType.Precompile;
-using GrapeCity.Framework.Spread.InputMan.CellType.Properties;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Framework;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Spreadsheet.Event;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.CellType.Properties;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Views.MVC;
 
@@ -22,7 +17,7 @@ namespace GrapeCity.Win.Views
 {
     using System.Collections.Generic;
     using System.ComponentModel;
-    using GrapeCity.Win.Platform;
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     using GrapeCity.Spreadsheet;
 
     internal class ListController : Controller, IDisposable

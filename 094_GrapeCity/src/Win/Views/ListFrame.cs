@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 
-using GrapeCity.Framework.Spread.InputMan.CellType.Core;
-using GrapeCity.Framework.Spread.InputMan.CellType.Framework;
-using GrapeCity.Framework.Spread.InputMan.CellType.Utilities;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Microsoft;
 
 namespace GrapeCity.Win.Views
 {

@@ -8,7 +8,7 @@ namespace GrapeCity.Win.Views
   using GrapeCity.Framework.Spread.InputMan.CellType;
   using GrapeCity.Framework.Spread.InputMan.CellType.Views;
   using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-  using GrapeCity.Win.Platform;
+  using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
   using GrapeCity.Win.Spread.InputMan.CellType;
   using GrapeCity.Win.Text;
 

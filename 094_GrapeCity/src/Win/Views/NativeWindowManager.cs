@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Control = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
 using Borders = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Borders;
 

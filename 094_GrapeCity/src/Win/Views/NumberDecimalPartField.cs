@@ -3,7 +3,6 @@ namespace GrapeCity.Win.Views
 	using System;
 	using System.ComponentModel;
 	using System.Drawing;
-	using GrapeCity.Win.Spread.InputMan.BaseCellTypes;
 	using GrapeCity.Win.Text;
 	using GrapeCity.Win.Views.Drawing;
 	using GrapeCity.Win.Spread.InputMan.CellType;

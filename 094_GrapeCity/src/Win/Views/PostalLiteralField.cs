@@ -1,4 +1,3 @@
-using GrapeCity.Win.Spread.InputMan.BaseCellTypes;
 using GrapeCity.Win.Text;
 
 namespace GrapeCity.Win.Views

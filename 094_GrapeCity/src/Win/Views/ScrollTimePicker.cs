@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;

@@ -7,7 +7,7 @@ using System.ComponentModel.Design;
 
 using System.Windows.Forms;
 
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;

@@ -1,4 +1,3 @@
-using GrapeCity.Win.Spread.InputMan.Calendar;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Text;
 using System;

@@ -2,7 +2,6 @@ namespace GrapeCity.Win.Views
 {
 	using System.ComponentModel;
 	using System.Drawing;
-	using GrapeCity.Win.Spread.InputMan.BaseCellTypes;
 	using GrapeCity.Win.Text;
 	using GrapeCity.Win.Spread.InputMan.CellType;
 

@@ -6,10 +6,8 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
-using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using static GrapeCity.Framework.Spread.InputMan.CellType.FlagSet;
-using GrapeCity.Views;
 using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;

@@ -1,7 +1,6 @@
 namespace GrapeCity.Win.Views
 {
 	using System;
-	using GrapeCity.Win.Spread.InputMan.BaseCellTypes;
 	using GrapeCity.Win.Text;
 
 	/// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Views
 {

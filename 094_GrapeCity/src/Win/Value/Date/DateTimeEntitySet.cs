@@ -5,7 +5,6 @@ using System.Text;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan;
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using GrapeCity.Framework.Spread.InputMan.CellType.DateTimeCalendar;
 using GrapeCity.Win;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Views;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.Win.Spread.InputMan;
+using CellType = GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Value.Date
 {

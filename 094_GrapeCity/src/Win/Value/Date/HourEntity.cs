@@ -1,4 +1,5 @@
 using GrapeCity.Win.Spread.InputMan;
+using CellType = GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Value.Date
 {

@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.Win.Spread.InputMan;
+using CellType = GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Value.Date
 {

@@ -1,4 +1,3 @@
-using GrapeCity.Framework.Spread.Common;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System;

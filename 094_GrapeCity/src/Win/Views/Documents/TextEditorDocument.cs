@@ -1452,7 +1452,7 @@ namespace GrapeCity.Win.Views.Documents
 				GrapeCity.Framework.Spread.InputMan.CellType.OSInfo info = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
 				// Uniscribe is only used when it is supported and the OS is known to be at least
 				// VistaSP2. Otherwise the simpler TextFlyer path draws the line.
-				if (!GrapeCity.Win.Core.Uniscribe.Script.IsSupported
+				if (!GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported
 					|| !info.IsAvailable
 					|| info.Name < GrapeCity.Framework.Spread.InputMan.CellType.OSName.VistaSP2)
 				{
@@ -1613,15 +1613,15 @@ namespace GrapeCity.Win.Views.Documents
 					// characters from there are shaped and drawn.
 					while (displayTextLength - displayTextCharIndex >= 5120)
 					{
-						GrapeCity.Win.Core.Uniscribe.TextContext temp = new GrapeCity.Win.Core.Uniscribe.TextContext();
-						GrapeCity.Win.Core.Uniscribe.Tab tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext temp = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 						tab.TabStops = new int[] { this.TabSizeInPixel };
 						tab.TabOrigin = xOrigin;
 						tab.Scale = 4;
-						GrapeCity.Win.Core.Uniscribe.Text.Analyse(temp, graphics.DeviceContext, displayText.Substring(displayTextCharIndex, 5120), -1, GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link, 0, null, null, tab);
-						System.Drawing.Size size = GrapeCity.Win.Core.Uniscribe.Text.GetSize(temp);
-						GrapeCity.Win.Core.Uniscribe.LogicalAttribute[] attrs = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(temp);
-						int[] widths = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalWidths(temp);
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(temp, graphics.DeviceContext, displayText.Substring(displayTextCharIndex, 5120), -1, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link, 0, null, null, tab);
+						System.Drawing.Size size = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(temp);
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.LogicalAttribute[] attrs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(temp);
+						int[] widths = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalWidths(temp);
 						temp.Dispose();
 
 						if (xOrigin <= rectangle.Left && xOrigin > rectangle.Right)
@@ -1682,21 +1682,21 @@ namespace GrapeCity.Win.Views.Documents
 					}
 
 					displayText = displayText.Substring(displayTextCharIndex, System.Math.Min(5120, displayTextLength - displayTextCharIndex));
-					GrapeCity.Win.Core.Uniscribe.TextContext context = new GrapeCity.Win.Core.Uniscribe.TextContext();
-					GrapeCity.Win.Core.Uniscribe.Tab uniscribeTab = new GrapeCity.Win.Core.Uniscribe.Tab();
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext context = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab uniscribeTab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 					uniscribeTab.TabStops = new int[] { this.TabSizeInPixel };
 					uniscribeTab.Scale = 4;
 					// The tab origin is shifted by the skipped width so that tab stops in the
 					// drawn part line up with the full line.
 					uniscribeTab.TabOrigin = xOrigin;
 
-					GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags textAnalyseFlags = GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link;
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags textAnalyseFlags = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link;
 					if (GrapeCity.Win.Views.Drawing.TextRenderHelper.PrintMetafile)
 					{
-						textAnalyseFlags |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Metafile;
+						textAnalyseFlags |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Metafile;
 					}
 
-					GrapeCity.Win.Core.Uniscribe.Text.Analyse(
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(
 						context,
 						graphics.DeviceContext,
 						displayText,
@@ -1723,19 +1723,19 @@ namespace GrapeCity.Win.Views.Documents
 								// Passing the selection range lets Uniscribe draw the highlight
 								// itself. Offsets are made relative to the drawn substring by
 								// subtracting both the line start and the skipped characters.
-								GrapeCity.Win.Core.Uniscribe.Text.TextOut(context, rect.Location, rect, intersection.Start - range.Start - displayTextCharIndex, intersection.End - range.Start - displayTextCharIndex, false, drawDisableState);
+								GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(context, rect.Location, rect, intersection.Start - range.Start - displayTextCharIndex, intersection.End - range.Start - displayTextCharIndex, false, drawDisableState);
 							}
 							else
 							{
-								GrapeCity.Win.Core.Uniscribe.Text.TextOut(context, rect.Location, rect, intersection.Start - range.Start - displayTextCharIndex, intersection.End - range.Start - displayTextCharIndex, false, drawDisableState);
+								GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(context, rect.Location, rect, intersection.Start - range.Start - displayTextCharIndex, intersection.End - range.Start - displayTextCharIndex, false, drawDisableState);
 
 								int selectionStart = intersection.Start - displayTextCharIndex;
 								int selectionEnd = intersection.End - displayTextCharIndex;
-								int selectionStartPoint = contentX + GrapeCity.Win.Core.Uniscribe.Text.CPToX(context, (selectionStart - range.Start), false);
+								int selectionStartPoint = contentX + GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.CPToX(context, (selectionStart - range.Start), false);
 								// The end point is taken at the trailing edge of the last selected
 								// character, and one pixel is added to the width below, so the
 								// whole glyph is covered.
-								int selectionEndPoint = contentX + GrapeCity.Win.Core.Uniscribe.Text.CPToX(context, (selectionEnd - range.Start) - 1, true);
+								int selectionEndPoint = contentX + GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.CPToX(context, (selectionEnd - range.Start) - 1, true);
 								// ユニスクライブだとカレット位置が文字の途中だったり端数でいかない
 								System.IntPtr lastClip = graphics.DeviceContext.ClippingRegion;
 								System.Drawing.Rectangle rectSel = new System.Drawing.Rectangle(selectionStartPoint, contentY, selectionEndPoint - selectionStartPoint + 1, lineHeight);
@@ -1826,7 +1826,7 @@ namespace GrapeCity.Win.Views.Documents
 
 								// ユニスクライブの文字列色描画変更
 								System.Drawing.Color tempColor = graphics.DeviceContext.SetForegroundColor(drawDisableState ? this.ForeColor : this.SelectionForeColor);
-								GrapeCity.Win.Core.Uniscribe.Text.TextOut(context, rect.Location, rect, false, drawDisableState);
+								GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(context, rect.Location, rect, false, drawDisableState);
 								graphics.DeviceContext.SetForegroundColor(tempColor);
 								graphics.DeviceContext.ClippingRegion = lastClip;
 								GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts.DeviceContext.DeleteObject(lastClip);
@@ -1834,12 +1834,12 @@ namespace GrapeCity.Win.Views.Documents
 						}
 						else
 						{
-							GrapeCity.Win.Core.Uniscribe.Text.TextOut(context, rect.Location, rect, false, drawDisableState);
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(context, rect.Location, rect, false, drawDisableState);
 						}
 					}
 					else
 					{
-						GrapeCity.Win.Core.Uniscribe.Text.TextOut(context, rect.Location, rect, false, drawDisableState);
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(context, rect.Location, rect, false, drawDisableState);
 					}
 
 					uniscribeTab.Dispose();
@@ -2143,7 +2143,7 @@ namespace GrapeCity.Win.Views.Documents
 				else
 				{
 					GrapeCity.Framework.Spread.InputMan.CellType.OSInfo info = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
-					if (!GrapeCity.Win.Core.Uniscribe.Script.IsSupported
+					if (!GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported
 						|| !info.IsAvailable
 						|| info.Name < GrapeCity.Framework.Spread.InputMan.CellType.OSName.VistaSP2)
 					{
@@ -2166,15 +2166,15 @@ namespace GrapeCity.Win.Views.Documents
 
 						while (displayTextLength - displayTextCharIndex >= 5120)
 						{
-							GrapeCity.Win.Core.Uniscribe.TextContext temp = new GrapeCity.Win.Core.Uniscribe.TextContext();
-							GrapeCity.Win.Core.Uniscribe.Tab tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext temp = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 							tab.TabStops = new int[] { this.TabSizeInPixel };
 							tab.TabOrigin = xOrigin;
 							tab.Scale = 4;
-							GrapeCity.Win.Core.Uniscribe.Text.Analyse(temp, graphics.DeviceContext, displayText.Substring(displayTextCharIndex, 5120), -1, GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link, 0, null, null, tab);
-							System.Drawing.Size size = GrapeCity.Win.Core.Uniscribe.Text.GetSize(temp);
-							GrapeCity.Win.Core.Uniscribe.LogicalAttribute[] attrs = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(temp);
-							int[] widths = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalWidths(temp);
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(temp, graphics.DeviceContext, displayText.Substring(displayTextCharIndex, 5120), -1, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link, 0, null, null, tab);
+							System.Drawing.Size size = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(temp);
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.LogicalAttribute[] attrs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(temp);
+							int[] widths = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalWidths(temp);
 							temp.Dispose();
 
 							if (xOrigin <= rectangle.Left && xOrigin > rectangle.Right)
@@ -2230,19 +2230,19 @@ namespace GrapeCity.Win.Views.Documents
 						}
 
 						displayText = displayText.Substring(displayTextCharIndex, System.Math.Min(5120, displayTextLength - displayTextCharIndex));
-						GrapeCity.Win.Core.Uniscribe.TextContext context = new GrapeCity.Win.Core.Uniscribe.TextContext();
-						GrapeCity.Win.Core.Uniscribe.Tab uniscribeTab = new GrapeCity.Win.Core.Uniscribe.Tab();
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext context = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab uniscribeTab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 						uniscribeTab.TabStops = new int[] { this.TabSizeInPixel };
 						uniscribeTab.Scale = 4;
 						uniscribeTab.TabOrigin = xOrigin;
 
-						GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags textAnalyseFlags = GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link;
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags textAnalyseFlags = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link;
 						if (GrapeCity.Win.Views.Drawing.TextRenderHelper.PrintMetafile)
 						{
-							textAnalyseFlags |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Metafile;
+							textAnalyseFlags |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Metafile;
 						}
 
-						GrapeCity.Win.Core.Uniscribe.Text.Analyse(
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(
 							context,
 							graphics.DeviceContext,
 							displayText,
@@ -2257,7 +2257,7 @@ namespace GrapeCity.Win.Views.Documents
 						// Here rectangle.X and Y are added to the offset, because positions are
 						// relative to the rectangle origin.
 						rect.Offset(rectangle.X + contentX + xOrigin, rectangle.Y + contentY);
-						GrapeCity.Win.Core.Uniscribe.Text.TextOut(context, rect.Location, rect, false, false);
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(context, rect.Location, rect, false, false);
 
 						uniscribeTab.Dispose();
 						context.Dispose();
@@ -3296,11 +3296,11 @@ namespace GrapeCity.Win.Views.Documents
 			System.IntPtr hdc = gr.GetHdc();
 			// Selects the font into the shared DC only to read its metrics. The previous font is
 			// restored and the HDC released before returning.
-			System.IntPtr fh = GrapeCity.Win.Platform.UnsafeNativeMethods.SelectObject(hdc, font.Handle);
-			GrapeCity.Win.Platform.NativeMethods.TEXTMETRIC lptm;
-			GrapeCity.Win.Platform.UnsafeNativeMethods.GetTextMetrics(hdc, out lptm);
+			System.IntPtr fh = GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SelectObject(hdc, font.Handle);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.TEXTMETRIC lptm;
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.GetTextMetrics(hdc, out lptm);
 			height = lptm.Height;
-			GrapeCity.Win.Platform.UnsafeNativeMethods.SelectObject(hdc, fh);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SelectObject(hdc, fh);
 			gr.ReleaseHdc();
 			font.Dispose();
 			return height;

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using GrapeCity.Win.Core.Uniscribe;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 
@@ -57,19 +57,19 @@ namespace GrapeCity.Win.Views.Documents
                 OSInfo.Current.Name >= OSName.VistaSP1
             )
             {
-                GrapeCity.Win.Core.Uniscribe.Text.Analyse(
+                GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(
                     context,
                     Graphics.Default.DeviceContext,
                     str,
                     -1,
                     TextAnalyseFlags.Fallback | TextAnalyseFlags.Break | TextAnalyseFlags.Glyphs | TextAnalyseFlags.Link );
-                logicalAttribute = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes( context );
+                logicalAttribute = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes( context );
                 logicalCount = logicalAttribute.Length;
             }
             else
             {
                 Tab tab = new Tab();
-                Win.Platform.Usp.ScriptStringAnalyse(
+                GrapeCity.Framework.Spread.InputMan.CellType.Platform.Usp.ScriptStringAnalyse(
                     Graphics.Default.DeviceContext.Handle,
                     str,
                     logicalCount + 1,
@@ -83,7 +83,7 @@ namespace GrapeCity.Win.Views.Documents
                     ref tab,
                     null,
                     ref context.TextAnalysis );
-                logicalAttribute = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes( context );
+                logicalAttribute = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes( context );
                 // Clamps the scan limit so indexing never runs past the returned attributes.
                 if( logicalAttribute.Length < logicalCount )
                 {
@@ -162,7 +162,7 @@ namespace GrapeCity.Win.Views.Documents
             }
 
             TextContext context = new TextContext();
-            GrapeCity.Win.Core.Uniscribe.Text.Analyse(
+            GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(
                 context,
                 Graphics.Default.DeviceContext,
                 str,
@@ -176,7 +176,7 @@ namespace GrapeCity.Win.Views.Documents
                 return ( characterLength != 0 );
             }
 
-            LogicalAttribute[] logicalAttribute = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes( context );
+            LogicalAttribute[] logicalAttribute = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes( context );
             context.Dispose();
 
             if( !logicalAttribute[characterStart].CharStop )
@@ -249,14 +249,14 @@ namespace GrapeCity.Win.Views.Documents
             }
 
             TextContext context = new TextContext();
-            GrapeCity.Win.Core.Uniscribe.Text.Analyse(
+            GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(
                 context,
                 Graphics.Default.DeviceContext,
                 str,
                 -1,
                 TextAnalyseFlags.Fallback | TextAnalyseFlags.Break | TextAnalyseFlags.Glyphs | TextAnalyseFlags.Link );
 
-            LogicalAttribute[] logicalAttribute = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes( context );
+            LogicalAttribute[] logicalAttribute = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes( context );
             context.Dispose();
 
             if( !logicalAttribute[elementStart].CharStop )
@@ -326,14 +326,14 @@ namespace GrapeCity.Win.Views.Documents
             }
 
             TextContext context = new TextContext();
-            GrapeCity.Win.Core.Uniscribe.Text.Analyse(
+            GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(
                 context,
                 Graphics.Default.DeviceContext,
                 str,
                 -1,
                 TextAnalyseFlags.Fallback | TextAnalyseFlags.Break | TextAnalyseFlags.Glyphs | TextAnalyseFlags.Link );
 
-            LogicalAttribute[] logicalAttribute = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes( context );
+            LogicalAttribute[] logicalAttribute = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes( context );
             context.Dispose();
 
             bool isSuccess = false;

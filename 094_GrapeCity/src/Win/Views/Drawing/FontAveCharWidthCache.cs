@@ -1,4 +1,4 @@
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Drawing;
 
 namespace GrapeCity.Win.Views.Drawing

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Drawing;
 using System.Collections.Generic;
 

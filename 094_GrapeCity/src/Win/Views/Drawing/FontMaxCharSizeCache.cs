@@ -1,4 +1,4 @@
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Drawing.Drawing2D;

@@ -1,7 +1,7 @@
 using System.Runtime.ConstrainedExecution;
 using System.Drawing;
 using System;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Views.Drawing
 {

@@ -7,7 +7,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using SolidBrush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.SolidBrush;
 namespace GrapeCity.Win.Views.Drawing; internal class SymbolHelper { 

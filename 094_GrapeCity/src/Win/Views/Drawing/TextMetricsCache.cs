@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Runtime.ConstrainedExecution;
 
 namespace GrapeCity.Win.Views.Drawing

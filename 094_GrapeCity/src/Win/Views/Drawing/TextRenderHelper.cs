@@ -39,7 +39,7 @@ namespace GrapeCity.Win.Views.Drawing
 			var hfont = g.DeviceContext.SelectObject(safeFontHandle.Handle);
 			TextLineInfo[] result = null;
 			var osInfo = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
-			if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported && osInfo.IsAvailable)
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported && osInfo.IsAvailable)
 			{
 				result = UniscribeMeasure(g.DeviceContext, text, tabSizeInPixel, maxWidth, wrapPolicy);
 			}
@@ -331,7 +331,7 @@ namespace GrapeCity.Win.Views.Drawing
 
 			var textLines = new System.Collections.Generic.List<TextLineInfo>();
 
-			GrapeCity.Win.Core.Uniscribe.Item[] items;
+			GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Item[] items;
 			// Items are found only over [begin, end), so the trailing new line never reaches
 			// shaping.
 			int itemCount = Itemize(text, begin, end, out items);
@@ -386,19 +386,19 @@ namespace GrapeCity.Win.Views.Drawing
 					int runLength = runString.Length;
 					if (runLength < UniscribeMeasureAPILimit)
 					{
-						var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
+						var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
 						Analyse(textContext, deviceContext, runString,
-							GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link,
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link,
 							0, null);
 						int runWidth = MeasureRun(textContext);
 						if (sizeInCurrentLine + runWidth > maxWidth)
 						{
 							//行内溢れの場合
 							int[] logicalWidths;
-							GrapeCity.Win.Core.Uniscribe.LogicalAttribute[] logicalAttributes;
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.LogicalAttribute[] logicalAttributes;
 
 							//SparkleXのFormattedTextBlockではBreak関数がメモリーリークするためverifyOSで32[bit]、64[bit]に割り振る
 							//verifyOS = 32と64で固定にする
@@ -406,16 +406,16 @@ namespace GrapeCity.Win.Views.Drawing
 								BreakRun(textContext, out logicalWidths, out logicalAttributes);
 							else
 							{
-								var tempContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-								var pTabDef = new GrapeCity.Win.Core.Uniscribe.Tab();
+								var tempContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+								var pTabDef = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 								// Buffer sizes follow the usual ScriptStringAnalyse glyph estimate
 								// of 1.5 × length + 1.
-								GrapeCity.Win.Platform.Usp.ScriptStringAnalyse(deviceContext.Handle, runString, runString.Length + 1,
+								GrapeCity.Framework.Spread.InputMan.CellType.Platform.Usp.ScriptStringAnalyse(deviceContext.Handle, runString, runString.Length + 1,
 									runString.Length * 3 / 2 + 1, -1,
-									GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-										| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break
-										| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-										| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link,
+									GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+										| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break
+										| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+										| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link,
 									0, null, null, null, ref pTabDef, null,
 									ref tempContext.TextAnalysis);
 
@@ -507,19 +507,19 @@ namespace GrapeCity.Win.Views.Drawing
 							int lengthBuff = 0;
 
 							var sReturn = runString.Substring(indexInRun, Math.Min(UniscribeMeasureAPILimit, runLength - indexInRun));
-							var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
+							var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
 							Analyse(textContext, deviceContext, sReturn,
-								GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-								| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break
-								| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-								| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link, 0, null);
+								GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+								| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break
+								| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+								| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link, 0, null);
 							var width = MeasureRun(textContext);
 
 							if (sizeInCurrentLine + width > maxWidth)
 							{
 								//行内溢れの場合
 								int[] logicalWidths;
-								GrapeCity.Win.Core.Uniscribe.LogicalAttribute[] logicalAttributes;
+								GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.LogicalAttribute[] logicalAttributes;
 
 								//SparkleXのFormattedTextBlockではBreak関数がメモリーリークするためverifyOSで32[bit]、64[bit]に割り振る
 								//verifyOS = 32と64で固定にする
@@ -527,14 +527,14 @@ namespace GrapeCity.Win.Views.Drawing
 									BreakRun(textContext, out logicalWidths, out logicalAttributes);
 								else
 								{
-									var tempContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-									var pTabDef = new GrapeCity.Win.Core.Uniscribe.Tab();
-									GrapeCity.Win.Platform.Usp.ScriptStringAnalyse(deviceContext.Handle, sReturn, sReturn.Length + 1,
+									var tempContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+									var pTabDef = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
+									GrapeCity.Framework.Spread.InputMan.CellType.Platform.Usp.ScriptStringAnalyse(deviceContext.Handle, sReturn, sReturn.Length + 1,
 										runString.Length * 3 / 2 + 1, -1,
-										GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-											| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break
-											| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-											| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link,
+										GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+											| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break
+											| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+											| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link,
 										0, null, null, null, ref pTabDef, null,
 										ref tempContext.TextAnalysis);
 
@@ -636,25 +636,25 @@ namespace GrapeCity.Win.Views.Drawing
 			return textLines.ToArray();
 		}
 
-		private static void Analyse(GrapeCity.Win.Core.Uniscribe.TextContext textContext, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts.DeviceContext deviceContext, string text, GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags flags, int requiredWidth, GrapeCity.Win.Core.Uniscribe.Tab? tabDef)
+		private static void Analyse(GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext textContext, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts.DeviceContext deviceContext, string text, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags flags, int requiredWidth, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab? tabDef)
 		{
-			GrapeCity.Win.Core.Uniscribe.Text.Analyse(textContext, deviceContext, text, -1, flags, requiredWidth, null, null, tabDef);
+			GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(textContext, deviceContext, text, -1, flags, requiredWidth, null, null, tabDef);
 		}
 
 		/// <summary>
 		/// Returns the item count, or 0 when itemization fails. Positions are shifted by start so
 		/// they index into s, not into the substring.
 		/// </summary>
-		private static int Itemize(string s, int start, int end, out GrapeCity.Win.Core.Uniscribe.Item[] items)
+		private static int Itemize(string s, int start, int end, out GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Item[] items)
 		{
-			GrapeCity.Win.Core.Uniscribe.Control scriptControl = new GrapeCity.Win.Core.Uniscribe.Control();
-			GrapeCity.Win.Core.Uniscribe.State scriptState = new GrapeCity.Win.Core.Uniscribe.State();
+			GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Control scriptControl = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Control();
+			GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.State scriptState = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.State();
 			scriptControl.NumericOverride = true;
 			scriptState.DigitSubstitute = true;
 			scriptControl.DefualtLanguage = (ushort)(System.Globalization.CultureInfo.CurrentCulture.LCID);
 			int itemCount;
 			string itemizeTarget = s.Substring(start, end - start);
-			if (GrapeCity.Win.Core.Uniscribe.Script.Itemize(itemizeTarget, scriptControl, scriptState, out items, out itemCount))
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.Itemize(itemizeTarget, scriptControl, scriptState, out items, out itemCount))
 			{
 				if (start != 0)
 				{
@@ -668,19 +668,19 @@ namespace GrapeCity.Win.Views.Drawing
 			return 0;
 		}
 
-		private static int MeasureRun(GrapeCity.Win.Core.Uniscribe.TextContext textContext)
+		private static int MeasureRun(GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext textContext)
 		{
-			return GrapeCity.Win.Core.Uniscribe.Text.GetSize(textContext).Width;
+			return GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(textContext).Width;
 		}
 
-		private static void BreakRun(GrapeCity.Win.Core.Uniscribe.TextContext context, out int[] logicalWidths, out GrapeCity.Win.Core.Uniscribe.LogicalAttribute[] logicalAttributes)
+		private static void BreakRun(GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext context, out int[] logicalWidths, out GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.LogicalAttribute[] logicalAttributes)
 		{
-			logicalWidths = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalWidths(context);
-			logicalAttributes = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(context);
+			logicalWidths = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalWidths(context);
+			logicalAttributes = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(context);
 		}
 
 		//論理幅の表示測幅に対する差の最小値を求める
-		private static void FitLine(string run, int[] logicalWidths, GrapeCity.Win.Core.Uniscribe.LogicalAttribute[]
+		private static void FitLine(string run, int[] logicalWidths, GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.LogicalAttribute[]
 			logicalAttributes, int start, int maxWidth, WrapPolicy wrapPolicy,
 			bool needCluster, out int length, out int width)
 		{
@@ -778,28 +778,28 @@ namespace GrapeCity.Win.Views.Drawing
 			}
 
 			var osInfo = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
-			if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported && osInfo.IsAvailable && (int)osInfo.Name >= 131)
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported && osInfo.IsAvailable && (int)osInfo.Name >= 131)
 			{
 				int length = text.Length;
 				if (length < UniscribeMeasureAPILimit)
 				{
-					var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-					var tabDef = new GrapeCity.Win.Core.Uniscribe.Tab();
+					var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+					var tabDef = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 					// A Scale of 4 tells Uniscribe the tab stop is in pixels and not in dialog
 					// units.
 					tabDef.Scale = 4;
 					tabDef.TabStops = new int[] { tabSizeInPixel };
 					Analyse(textContext, deviceContext, text,
-						GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab
-						| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-						| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break
-						| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-						| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link, 0, tabDef);
+						GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab
+						| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+						| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break
+						| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+						| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link, 0, tabDef);
 					bool fTrailing;
-					int charPosition = GrapeCity.Win.Core.Uniscribe.Text.XToCP(textContext, x, out fTrailing);
+					int charPosition = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.XToCP(textContext, x, out fTrailing);
 					if (fTrailing)
 					{
-						var attributes = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(textContext);
+						var attributes = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(textContext);
 						charPosition++;
 						for (; charPosition < attributes.Length; charPosition++)
 						{
@@ -823,24 +823,24 @@ namespace GrapeCity.Win.Views.Drawing
 					// tab origin follows the width already passed.
 					while (startIndex < length)
 					{
-						var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-						var tabDef = new GrapeCity.Win.Core.Uniscribe.Tab();
+						var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+						var tabDef = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 						tabDef.Scale = 4;
 						tabDef.TabStops = new int[] { tabSizeInPixel };
 						tabDef.TabOrigin = sumWidth;
 						Analyse(textContext, deviceContext, text.Substring(startIndex, Math.Min(UniscribeMeasureAPILimit, length - startIndex)),
-							GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-							| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link, 0, tabDef);
-						var textSize = GrapeCity.Win.Core.Uniscribe.Text.GetSize(textContext);
+							GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+							| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link, 0, tabDef);
+						var textSize = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(textContext);
 
 						if (x > textSize.Width)
 						{
 							//指定された位置20480文字に計算が達していない場合、最大の20480文字までで切れるので、分割してインデックスをずらして計算する
-							var attributes = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(textContext);
-							var widths = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalWidths(textContext);
+							var attributes = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(textContext);
+							var widths = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalWidths(textContext);
 							var tempStartIndex = attributes.Length;
 							var tempSumWidth = 0;
 							for (var i = attributes.Length - 1; i >= 0; i--)
@@ -860,10 +860,10 @@ namespace GrapeCity.Win.Views.Drawing
 						{
 							//指定された位置の文字が、20480文字以内で見つかった場合
 							bool isTrailing;
-							int characterPosition = GrapeCity.Win.Core.Uniscribe.Text.XToCP(textContext, x, out isTrailing)/*指定位置の文字(LogicalAttributesの添字)*/;
+							int characterPosition = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.XToCP(textContext, x, out isTrailing)/*指定位置の文字(LogicalAttributesの添字)*/;
 							if (isTrailing)
 							{
-								var attr = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(textContext);
+								var attr = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(textContext);
 								characterPosition++;
 								for (; characterPosition < attr.Length; characterPosition++)
 								{
@@ -914,47 +914,47 @@ namespace GrapeCity.Win.Views.Drawing
 			}
 
 			var osInfo = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
-			if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported && osInfo.IsAvailable)
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported && osInfo.IsAvailable)
 			{
-				var analyzeF = GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-					 | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-					| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link;
+				var analyzeF = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+					 | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+					| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link;
 				if (expandTab)
 				{
-					analyzeF |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab;
+					analyzeF |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab;
 				}
 
 				int length = text.Length;
 				if (length <= UniscribeMeasureAPILimit)
 				{
-					var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-					var tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+					var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+					var tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 
 					tab.Scale = 4;
 					tab.TabStops = new int[] { tabSizeInPixel };
 
 					// An int.MaxValue width means Uniscribe never clips or fits the line.
 					Analyse(textContext, deviceContext, text, analyzeF, int.MaxValue, tab);
-					var result = GrapeCity.Win.Core.Uniscribe.Text.GetSize(textContext);
+					var result = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(textContext);
 					textContext.Dispose();
 					return result;
 				}
 				else
 				{
-					analyzeF |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Break;
+					analyzeF |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Break;
 
 					//SparkleXのAnalyze関数が検索上限を超えないよう制限をつけて計算
 					//指定された位置のアイテム、文字を超えても行内、テキスト末までは計算を続ける
 					int startIndex = 0, sumWidth = 0, height = 0;
 					while (startIndex < length)
 					{
-						var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-						var tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+						var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+						var tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 						tab.Scale = 4;
 						tab.TabStops = new int[] { tabSizeInPixel };
 						tab.TabOrigin = sumWidth;
 						Analyse(textContext, deviceContext, text.Substring(startIndex, Math.Min(length - startIndex, UniscribeMeasureAPILimit)), analyzeF, int.MaxValue, tab);
-						var textSize = GrapeCity.Win.Core.Uniscribe.Text.GetSize(textContext);
+						var textSize = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(textContext);
 						height = textSize.Height;
 
 						// The last chunk is added in full. Every earlier chunk is added without
@@ -969,8 +969,8 @@ namespace GrapeCity.Win.Views.Drawing
 						else
 						{
 							//指定された位置20480文字に計算が達していない場合、最大の20480文字までで切れるので、分割してインデックスをずらして計算する
-							var attributes = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalAttributes(textContext);
-							var widths = GrapeCity.Win.Core.Uniscribe.Text.GetLogicalWidths(textContext);
+							var attributes = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalAttributes(textContext);
+							var widths = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetLogicalWidths(textContext);
 							var tempStartIndex = attributes.Length;
 							var tempSumWidth = 0;
 							for (var i = attributes.Length - 1; i >= 0; i--)
@@ -1005,28 +1005,28 @@ namespace GrapeCity.Win.Views.Drawing
 			}
 
 			var osInfo = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
-			if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported && osInfo.IsAvailable && (int)osInfo.Name >= 131)
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported && osInfo.IsAvailable && (int)osInfo.Name >= 131)
 			{
-				var analyzeF = GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-					| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-					| GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link;
+				var analyzeF = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+					| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+					| GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link;
 				if (expandTab)
 				{
-					analyzeF |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab;
+					analyzeF |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab;
 				}
 				if (PrintMetafile)
 				{
-					analyzeF |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Metafile;
+					analyzeF |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Metafile;
 				}
 
-				var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-				var tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+				var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+				var tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 
 				tab.Scale = 4;
 				tab.TabStops = new int[] { tabSizeInPixel };
 
 				Analyse(textContext, deviceContext, text, analyzeF, Int32.MaxValue, tab);
-				GrapeCity.Win.Core.Uniscribe.Text.TextOut(textContext, point);
+				GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(textContext, point);
 				textContext.Dispose();
 			}
 			else
@@ -1046,23 +1046,23 @@ namespace GrapeCity.Win.Views.Drawing
 			int preferredFontHeight)
 		{
 			var osInfo = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
-			if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported && osInfo.IsAvailable && ((int)osInfo.Name >= 131))
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported && osInfo.IsAvailable && ((int)osInfo.Name >= 131))
 			{
-				var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-				var tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+				var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+				var tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 				tab.TabStops = new int[] { tabSizeInPixel };
 				tab.Scale = 4;
 
-				var analyzeF = GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab |
-					GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-											 | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-											 | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link;
+				var analyzeF = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab |
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+											 | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+											 | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link;
 				if (PrintMetafile)
 				{
-					analyzeF |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Metafile;
+					analyzeF |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Metafile;
 				}
 
-				GrapeCity.Win.Core.Uniscribe.Text.Analyse(textContext, deviceContext, text, -1, analyzeF, 0,
+				GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(textContext, deviceContext, text, -1, analyzeF, 0,
 					null, null, tab);
 
 				// The 65535 width places almost no horizontal limit. The height is clipped to
@@ -1071,12 +1071,12 @@ namespace GrapeCity.Win.Views.Drawing
 				if (drawSelection && (selectionLength > 0))
 				{
 					int selectionEnd = selectionStart + selectionLength;
-					GrapeCity.Win.Core.Uniscribe.Text.TextOut(textContext, point, rect, selectionStart, selectionEnd,
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(textContext, point, rect, selectionStart, selectionEnd,
 						false, disbled);
 				}
 				else
 				{
-					GrapeCity.Win.Core.Uniscribe.Text.TextOut(textContext, point, rect);
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(textContext, point, rect);
 				}
 
 				textContext.Dispose();
@@ -1149,7 +1149,7 @@ namespace GrapeCity.Win.Views.Drawing
 			GrapeCity.Framework.Spread.InputMan.CellType.OSInfo current = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
 			if (current.IsAvailable)
 			{
-				if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported)
+				if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported)
 				{
 					Size result = Size.Empty;
 					int startIndex = 0;
@@ -1592,43 +1592,43 @@ namespace GrapeCity.Win.Views.Drawing
 				return;
 			}
 
-			if (GrapeCity.Win.Core.Uniscribe.Script.IsSupported)
+			if (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Script.IsSupported)
 			{
-				var textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-				var tab = new GrapeCity.Win.Core.Uniscribe.Tab();
+				var textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+				var tab = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Tab();
 				tab.Scale = 4;
 				tab.TabStops = new int[] { tabSizeInPixel };
 				IntPtr oldFont = g32.DeviceContext.SelectObject(safeFontHandle.Handle);
 
-				var analyseFlags = GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Tab
-					   | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fallback
-					   | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Glyphs
-					   | GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Link;
+				var analyseFlags = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Tab
+					   | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fallback
+					   | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Glyphs
+					   | GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Link;
 
 				if (displayHAlign == GrapeCity.Win.Spread.InputMan.CellType.DisplayAlignment.Distributed
 					|| displayHAlign == GrapeCity.Win.Spread.InputMan.CellType.DisplayAlignment.DistributedWithWhiteSpace)
 				{
-					analyseFlags |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Fit;
+					analyseFlags |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Fit;
 				}
 				if (PrintMetafile)
 				{
-					analyseFlags |= GrapeCity.Win.Core.Uniscribe.TextAnalyseFlags.Metafile;
+					analyseFlags |= GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextAnalyseFlags.Metafile;
 				}
 
-				GrapeCity.Win.Core.Uniscribe.Text.Analyse(textContext, g32.DeviceContext, text, -1, analyseFlags, rectangle.Width, null, null, tab);
+				GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(textContext, g32.DeviceContext, text, -1, analyseFlags, rectangle.Width, null, null, tab);
 
 				// For DistributedWithWhiteSpace, the rectangle is shrunk on both sides by one gap,
 				// then the text is fitted again. For example, a 100 px box, 70 px of text and 5
 				// characters give 30 / 6 = 5, so the text fits into 90 px.
 				if (displayHAlign == GrapeCity.Win.Spread.InputMan.CellType.DisplayAlignment.DistributedWithWhiteSpace)
 				{
-					int count = GrapeCity.Win.Core.Uniscribe.Text.GetOutChars(textContext);
-					int width = GrapeCity.Win.Core.Uniscribe.Text.GetSize(textContext).Width;
+					int count = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetOutChars(textContext);
+					int width = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.GetSize(textContext).Width;
 					int space = (int)((rectangle.Width - width) / (count + 1) + 0.5f);
 					rectangle.Inflate(-space, 0);
 					textContext.Dispose();
-					textContext = new GrapeCity.Win.Core.Uniscribe.TextContext();
-					GrapeCity.Win.Core.Uniscribe.Text.Analyse(textContext, g32.DeviceContext, text, -1, analyseFlags, rectangle.Width, null, null, tab);
+					textContext = new GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.TextContext();
+					GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.Analyse(textContext, g32.DeviceContext, text, -1, analyseFlags, rectangle.Width, null, null, tab);
 				}
 				tab.Dispose();
 
@@ -1642,7 +1642,7 @@ namespace GrapeCity.Win.Views.Drawing
 				var p = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Alignmentor.Align(rectangle.Size, sz,
 					GetContentAlignment(GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment.Left, vertical));
 				p.Offset(rectangle.Location);
-				GrapeCity.Win.Core.Uniscribe.Text.TextOut(textContext, p);
+				GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe.Text.TextOut(textContext, p);
 
 				g32.DeviceContext.SelectObject(oldFont);
 				textContext.Dispose();
@@ -1670,15 +1670,15 @@ namespace GrapeCity.Win.Views.Drawing
 		}
 
 		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, UnmanagedCode = true)]
-		public static GrapeCity.Win.Platform.NativeMethods.TEXTMETRIC GetTextMetrics(SafeFontHandle fontHandle)
+		public static GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.TEXTMETRIC GetTextMetrics(SafeFontHandle fontHandle)
 		{
 			System.Drawing.IDeviceContext dc = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics.Default.DeviceContext;
 			IntPtr hdc = dc.GetHdc();
-			IntPtr oldFont = GrapeCity.Win.Platform.UnsafeNativeMethods.SelectObject(hdc, fontHandle.Handle);
-			GrapeCity.Win.Platform.NativeMethods.TEXTMETRIC tm;
+			IntPtr oldFont = GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SelectObject(hdc, fontHandle.Handle);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods.TEXTMETRIC tm;
 
-			GrapeCity.Win.Platform.UnsafeNativeMethods.GetTextMetrics(hdc, out tm);
-			GrapeCity.Win.Platform.UnsafeNativeMethods.SelectObject(hdc, oldFont);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.GetTextMetrics(hdc, out tm);
+			GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SelectObject(hdc, oldFont);
 			dc.ReleaseHdc();
 			return tm;
 		}

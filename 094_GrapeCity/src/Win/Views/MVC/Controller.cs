@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Design;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Views.MVC;
 using GrapeCity.Framework.Spread.InputMan.CellType;

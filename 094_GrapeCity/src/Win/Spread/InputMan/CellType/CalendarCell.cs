@@ -7,12 +7,7 @@ using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Design;
 using GrapeCity.Win.Views;
-using GrapeCity.Win.Views.Design;
-using GrapeCity.Win.Views.DateViewBase.Navigation;
-using GrapeCity.Win.Views.Design.DateViewBase;
-using GrapeCity.Win.Views.Properties;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

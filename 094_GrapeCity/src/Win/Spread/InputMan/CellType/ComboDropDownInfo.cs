@@ -1,4 +1,3 @@
-using GrapeCity.Win.Views.InputComboContainer;
 using System;
 using System.Drawing;
 using System.ComponentModel;

@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using FarPoint.Win;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.NameSpace;
 
 //CellType
 using FarPoint.Win.Spread.CellType;

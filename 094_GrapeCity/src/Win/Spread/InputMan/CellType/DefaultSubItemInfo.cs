@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 using FarPoint.Win;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Win.Spread.InputMan.CellType.Features;
 using GrapeCity.Win.Views;
 using FxPadding = System.Windows.Forms.Padding;
 

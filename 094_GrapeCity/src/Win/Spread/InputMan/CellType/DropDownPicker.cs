@@ -7,8 +7,6 @@ using System.Windows.Forms.VisualStyles;
 using System.Security.Permissions;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using GrapeCity.Win.Spread.InputMan.CellType.Drawing.Themes;
-using GrapeCity.Win.Spread.InputMan.CellType.Localization;
 using GrapeCity.Win.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;

@@ -8,14 +8,9 @@ using System.Globalization;
 
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Data;
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Windows;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uxtheme;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Shapes;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Brushes;
 using System.Diagnostics.CodeAnalysis;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

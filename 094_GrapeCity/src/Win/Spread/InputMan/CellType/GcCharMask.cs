@@ -11,8 +11,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using System.Security.Authentication;
     using System.Windows.Forms;
     using GrapeCity.Framework;
-    using GrapeCity.Framework.Win;
-    using GrapeCity.Framework.Win.Design;
     using Microsoft.Win32;
     using GrapeCity.Win.Core;
 

@@ -10,8 +10,6 @@ using System.Windows.Forms;
 using System.Xml;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.DPISupporting;
-using FarPoint.Win.VisualStyles;
 using GrapeCity.CalcEngine;
 using GrapeCity.Win.Spread.InputMan.CellType.FormatHelper;
 

@@ -10,8 +10,7 @@ using FarPoint.Win.Spread.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Views.CharMaskEditor;
-using GrapeCity.Win.Platform;
-using FarPoint.Win.Resources;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -8,10 +8,8 @@ using GrapeCity.Win.Views;
 using FrameworkInputMan = GrapeCity.Framework.Spread.InputMan;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Core;
-using GrapeCity.Win.Spread.InputMan.CellType.Accessibility;
 using System.Reflection;
 using System.Collections.Generic;
-using GrapeCity.Framework.Spread.InputMan.CellType.Attributes;
 using System.Resources;
 using System.Globalization;
 using System.Security.Permissions;
@@ -1929,7 +1927,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     // WM_SETREDRAW (0xb) with wParam 0 stops the window from repainting while
                     // updates are batched. Only the outermost BeginUpdate sends it; EndUpdate
                     // turns redraw back on with a nonzero wParam once the counter returns to 0.
-                    GrapeCity.Win.Platform.UnsafeNativeMethods.SendMessage(this.Handle, 0xb, IntPtr.Zero, IntPtr.Zero);
+                    GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SendMessage(this.Handle, 0xb, IntPtr.Zero, IntPtr.Zero);
                 }
                 ComboPlusElement.ListRender.ClearScrollToCache();
             }
@@ -1979,7 +1977,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     }
                     // Redraw is enabled again (wParam -1 is nonzero) before Refresh, so the whole
                     // control repaints once with the batched changes.
-                    GrapeCity.Win.Platform.UnsafeNativeMethods.SendMessage(this.Handle, 0xb, new IntPtr(-1), IntPtr.Zero);
+                    GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SendMessage(this.Handle, 0xb, new IntPtr(-1), IntPtr.Zero);
                     Refresh();
                 }
             }
@@ -2611,7 +2609,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 Graphics wndGrap = Graphics.FromHwnd(this.Handle);
                 IntPtr sourcedc = wndGrap.GetHdc();
                 IntPtr targedc = bufGrap.Graphics.GetHdc();
-                GrapeCity.Win.Platform.UnsafeNativeMethods.BitBlt(targedc, 0, 0, this.Width, this.Height, sourcedc, 0, 0, 0xcc0020);
+                GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.BitBlt(targedc, 0, 0, this.Width, this.Height, sourcedc, 0, 0, 0xcc0020);
                 // Each HDC must be released before its Graphics is used again or disposed. The
                 // window Graphics is disposed here, because it is not covered by the using block.
                 bufGrap.Graphics.ReleaseHdc(targedc);

@@ -17,7 +17,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using GrapeCity.Win.MultiTouch;
     using GrapeCity.Win.Spread.InputMan.CellType.Design;
     using GrapeCity.Win.Views;
-    using GrapeCity.Win.Views.ComboBaseElement;
     using Appearance = FarPoint.Win.Spread.Appearance;
 
     /// <summary>

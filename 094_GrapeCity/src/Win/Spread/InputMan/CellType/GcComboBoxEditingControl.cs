@@ -1,13 +1,13 @@
 using System;
+using FarPoint.Win.Touch;
+using static FarPoint.Win.SuperEdit;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using FarPoint.Win;
-using FarPoint.Win.SuperEdit;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using FarPoint.Win.Touch;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -1,5 +1,6 @@
 using System;
 
+using static FarPoint.Win.SuperEdit;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
@@ -8,11 +9,9 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
-using FarPoint.Win.SuperEdit;
 
 using System.Security.Permissions;
-using GrapeCity.Win.ElementsDesign;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

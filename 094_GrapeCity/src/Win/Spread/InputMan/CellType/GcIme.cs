@@ -8,13 +8,14 @@ using System.Windows.Forms;
 using System.Security.Permissions;
 using System.Drawing;
 
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Text.Filters;
 using GrapeCity.Win.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType;
+using InputScopeNameValue = FarPoint.Win.InputScopeNameValue;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -1,5 +1,5 @@
 using GrapeCity.Win.Accessibility;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Views.MVC;
 using System;

@@ -8,16 +8,12 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Runtime.InteropServices;
 
-using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Accessibility;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Views;
-using GrapeCity.Win.Views.Controls;
 using WinEventContainer = GrapeCity.Win.Core.EventContainer;
-using GrapeCity.Win.Spread.InputMan.CellType.Platform;
-using GrapeCity.Win.Combined.Delegates;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -14,7 +14,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using GrapeCity.Win.Text;
     using FarPoint.Win.Spread.CellType;
     using GrapeCity.Win.Spread.InputMan.CellType.Fields;
-    using GrapeCity.Win.Spread.InputMan.CellType.Properties;
 
     using IElement = GrapeCity.Framework.Spread.InputMan.CellType.Views.IElement;
     using Visual = GrapeCity.Framework.Spread.InputMan.CellType.Views.Visual;
@@ -510,7 +509,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             // One input scope is applied to the whole control handle, not to each field; reading
             // Handle creates the window handle if it does not exist yet.
-            GrapeCity.Win.Platform.UnsafeNativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetInputScope(this.Handle, inputScopeNameValue);
         }
 
         #endregion

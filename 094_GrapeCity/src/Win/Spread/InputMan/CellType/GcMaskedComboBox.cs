@@ -1,4 +1,5 @@
 using System;
+using static GrapeCity.Win.MultiTouch.User32;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -12,8 +13,7 @@ using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Accessibility;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Win.Core;
-using GrapeCity.Win.MultiTouch.User32;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Views;

@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using FarPoint.Win.Editors;
 
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win.Core;

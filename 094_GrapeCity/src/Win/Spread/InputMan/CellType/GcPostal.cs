@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
-using GrapeCity.Win.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

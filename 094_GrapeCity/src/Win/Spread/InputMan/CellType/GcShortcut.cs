@@ -12,7 +12,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
     using System.Windows.Forms;
 	using FarPoint.Win.Spread.CellType;
     using GrapeCity.Win.Core;
-    using GrapeCity.Win.Platform;
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     using GrapeCity.Win.Views;
 
     /// <summary>

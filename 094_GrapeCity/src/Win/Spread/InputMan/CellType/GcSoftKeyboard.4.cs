@@ -1,6 +1,5 @@
-using GrapeCity.Win.InputMan;
 using GrapeCity.Win.Core;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using GrapeCity.Win.Core;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.MultiTouch;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

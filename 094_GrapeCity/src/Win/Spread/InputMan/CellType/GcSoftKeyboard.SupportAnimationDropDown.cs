@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.Win.Core;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Views = GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

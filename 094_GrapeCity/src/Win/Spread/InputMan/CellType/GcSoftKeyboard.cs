@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using System.Diagnostics;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using System.Runtime.InteropServices;
 using GrapeCity.Win.Core;

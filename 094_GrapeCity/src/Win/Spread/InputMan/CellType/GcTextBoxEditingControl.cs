@@ -1,13 +1,13 @@
 using System;
+using FarPoint.Win.Touch;
+using static FarPoint.Win.SuperEdit;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using FarPoint.Win;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread;
-using FarPoint.Win.SuperEdit;
-using FarPoint.Win.Touch;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Spread.InputMan.CellType;
 

@@ -30,7 +30,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         void IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
         {
-            GrapeCity.Win.Platform.UnsafeNativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
         }
 
 

@@ -6,8 +6,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
     using System.Windows.Forms;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Serialization;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Serialization.Cells;
 
     [Serializable()]
     [TypeConverter(typeof(GridConverter))]

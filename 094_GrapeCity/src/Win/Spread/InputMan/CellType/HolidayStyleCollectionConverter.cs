@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.Win.Spread.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System.ComponentModel;
 using System.Xml;

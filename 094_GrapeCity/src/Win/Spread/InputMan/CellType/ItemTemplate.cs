@@ -6,8 +6,6 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using Drawing = System.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ColorUtil;
-using GrapeCity.Framework.Localization;
 using System.Windows.Forms;
 using System.ComponentModel.Design.Serialization;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;

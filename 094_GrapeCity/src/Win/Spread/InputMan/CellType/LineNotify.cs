@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
-using GrapeCity.Win.Spread.InputMan.CellType.Validation;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 

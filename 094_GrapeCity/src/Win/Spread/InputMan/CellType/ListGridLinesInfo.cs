@@ -1,6 +1,5 @@
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
-    using FarPoint.Win.Spread.UpgradeHelpers;
     using System;
     using System.Drawing;
     using System.Runtime.Serialization;

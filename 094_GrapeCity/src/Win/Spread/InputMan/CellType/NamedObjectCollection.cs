@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using GrapeCity.Framework.Win;
 
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

@@ -5,7 +5,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using System.Globalization;
-using GrapeCity.Win.Spread.FpUiUtility;
 using System.Threading;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using GrapeCity.Win.Spread.FpUiUtility;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using GrapeCity.Win.Spread.FpUiUtility;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -2,10 +2,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
 	using System;
 	using System.ComponentModel.Design.Serialization;
-	using GrapeCity.Win.Spread.Design;
 	using GrapeCity.Win.Spread.InputMan.CellType.Design;
     using GrapeCity.Win.Spread.InputMan.CellType;
-	using GrapeCity.Win.Spread.InputMan.CellType.Serializers;
 
 	/// <summary>
 	/// Represents and handles the day part of the DateTime object in an editing control.

@@ -5,9 +5,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 	using System.ComponentModel.Design.Serialization;
 	using GrapeCity.Win.Spread.InputMan.CellType.Design;
     using GrapeCity.Win.Spread.InputMan.CellType;
-    using GrapeCity.Win.Spread.InputMan.CellType.Win;
-	using GrapeCity.Win.Spread.InputMan.CellType.Serializers;
-	using GrapeCity.Win.Spread.Design;
 
 	/// <summary>
 	/// Represents and handles the hour part of the DateTime object in an editing control.

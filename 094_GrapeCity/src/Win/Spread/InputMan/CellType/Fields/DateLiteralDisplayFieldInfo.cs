@@ -5,7 +5,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 	using System.ComponentModel.Design.Serialization;
 	using GrapeCity.Win.Spread.InputMan.CellType.Design;
     using GrapeCity.Win.Spread.InputMan.CellType;
-	using GrapeCity.Win.Spread.Design;
 
 	/// <summary>
 	/// Represents and handles string identifiers in the DateTime object that is displayed in an editing control.

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using GrapeCity.Win.Shared;
 using GrapeCity.Win.Views;
 using SR = GrapeCity.Win.Spread.InputMan.CellType.SR;
 

@@ -7,7 +7,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 	using GrapeCity.Win.Text;
 	using System.ComponentModel;
 	using System.Collections.Generic;
-	using GrapeCity.Win.Spread.InputMan.Localize;
 
 	/// <summary>
 	/// Represent a display field which use to display the content.

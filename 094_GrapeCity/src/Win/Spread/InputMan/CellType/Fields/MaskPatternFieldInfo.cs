@@ -4,7 +4,6 @@ using FarPoint.Win;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Text.Filters;
-using GrapeCity.Win.Text.AutoCorrects;
 using System.Runtime.Serialization;
 using System.Xml;
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.Win.Text.AutoCorrects;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

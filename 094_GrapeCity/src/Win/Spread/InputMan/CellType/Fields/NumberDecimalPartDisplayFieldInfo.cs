@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.Win.Text;
-using GrapeCity.Win.Text.AutoCorrects;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -3,7 +3,6 @@ using System.Text;
 using System.ComponentModel;
 using System.Threading;
 using GrapeCity.Win.Text;
-using GrapeCity.Win.Text.AutoCorrects;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -1,0 +1,81 @@
+using System.ComponentModel;
+
+namespace GrapeCity.Win.Spread.InputMan.CellType
+{
+    // Event data and small contracts of the input editors, written from their callers.
+
+    public delegate void TextChangingEventHandler(object sender, TextChangingEventArgs e);
+
+    /// <summary>Raised before a drop-down opens; setting Cancel keeps it closed.</summary>
+    public class DropDownOpeningEventArgs : CancelEventArgs
+    {
+        public DropDownOpeningEventArgs()
+        {
+        }
+
+        public DropDownOpeningEventArgs(bool cancel)
+            : base(cancel)
+        {
+        }
+    }
+
+    /// <summary>Raised before a drop-down closes; setting Cancel keeps it open.</summary>
+    public class DropDownClosingEventArgs : CancelEventArgs
+    {
+        public DropDownClosingEventArgs()
+        {
+        }
+
+        public DropDownClosingEventArgs(bool cancel)
+            : base(cancel)
+        {
+        }
+    }
+
+    /// <summary>Raised before a pop-up (such as the calculator) opens; setting Cancel keeps it closed.</summary>
+    public class PopUpOpeningEventArgs : CancelEventArgs
+    {
+        public PopUpOpeningEventArgs()
+        {
+        }
+
+        public PopUpOpeningEventArgs(bool cancel)
+            : base(cancel)
+        {
+        }
+    }
+
+    /// <summary>Raised before a pop-up closes: whether its value goes back to the editor, and that value.</summary>
+    public class PopUpClosingEventArgs : CancelEventArgs
+    {
+        public PopUpClosingEventArgs(bool syncData, decimal value)
+        {
+            SyncData = syncData;
+            Value = value;
+        }
+
+        /// <summary>Whether the pop-up's value is written back to the editor when it closes.</summary>
+        public bool SyncData { get; set; }
+
+        /// <summary>The pop-up's value.</summary>
+        public decimal Value { get; }
+    }
+
+    /// <summary>An editing control whose shortcut keys the cell type sets.</summary>
+    internal interface IShortcutControl
+    {
+        GcShortcut Shortcut { get; }
+    }
+
+    /// <summary>A cell type used to paint a text that the input cell type has already formatted.</summary>
+    internal interface IPaintHelper
+    {
+        string FormatText { get; set; }
+    }
+}
+
+namespace GrapeCity.Win.Views
+{
+    /// <summary>Asks the owner whether a side button paints the visual-style back colour.</summary>
+    internal delegate bool ShouldSideButtonViewUseVisualStyleBackColorDelegate();
+}
