@@ -25,10 +25,10 @@ namespace GrapeCity.Win.Views
 					return fields.ToArray();
 				}
 				System.Text.StringBuilder tempLiteral = new System.Text.StringBuilder();
-				GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.MatchCollection matches = CellType.Fields.DateDisplayFormatLexicons.Lexicon.BuildMatches(format);
+				C1.Framework.Text.Lexicons.Lexicon.MatchCollection matches = CellType.Fields.DateDisplayFormatLexicons.Lexicon.BuildMatches(format);
 				for (int i = 0; i < matches.Count; i++)
 				{
-					if (matches[i].ID == GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.LiteralsID)
+					if (matches[i].ID == C1.Framework.Text.Lexicons.Lexicon.LiteralsID)
 						tempLiteral.Append(matches[i].Text);
 					else
 					{

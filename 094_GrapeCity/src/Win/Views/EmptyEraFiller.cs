@@ -15,14 +15,14 @@ namespace GrapeCity.Win.Views
 			/// Top level: text inside braces is a filling string, and backslash escapes; everything
 			/// else is literal.
 			/// </summary>
-			public static GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon Lexicon
+			public static C1.Framework.Text.Lexicons.Lexicon Lexicon
 			{
 				get
 				{
 					if (_lexicon == null)
 					{
-						_lexicon = new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon('\\', GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.LiteralsID);
-						_lexicon.Add(new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.LexiconItem(FillingStringID, new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.LexiconCharacterQuotationPattern('\\', '{', '}', SubLexicon)));
+						_lexicon = new C1.Framework.Text.Lexicons.Lexicon('\\', C1.Framework.Text.Lexicons.Lexicon.LiteralsID);
+						_lexicon.Add(new C1.Framework.Text.Lexicons.LexiconItem(FillingStringID, new C1.Framework.Text.Lexicons.LexiconCharacterQuotationPattern('\\', '{', '}', SubLexicon)));
 					}
 					return _lexicon;
 				}
@@ -32,17 +32,17 @@ namespace GrapeCity.Win.Views
 			/// Inside the braces, text in square brackets is a date pattern. Quotes inside it make
 			/// literals, and braces are forbidden there.
 			/// </summary>
-			public static GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon SubLexicon
+			public static C1.Framework.Text.Lexicons.Lexicon SubLexicon
 			{
 				get
 				{
 					if (_subLexicon == null)
 					{
-						GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon fillingFieldsSubLexicon = new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon();
-						fillingFieldsSubLexicon.Add(new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.LexiconItem(GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.LiteralsID, new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.CharacterQuotationPattern('\\', '\'', '\'', false)));
-						fillingFieldsSubLexicon.Add(new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.LexiconItem(GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.AssertionID, new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.ExcludeStringsPattern(new string[] { "{", "}" }, "Should not contains '{' or '}' between the '[' and ']'.")));
-						_subLexicon = new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon('\\', GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.LiteralsID);
-						_subLexicon.Add(new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.LexiconItem(FillingFieldsID, new GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.LexiconCharacterQuotationPattern('\\', '[', ']', fillingFieldsSubLexicon)));
+						C1.Framework.Text.Lexicons.Lexicon fillingFieldsSubLexicon = new C1.Framework.Text.Lexicons.Lexicon();
+						fillingFieldsSubLexicon.Add(new C1.Framework.Text.Lexicons.LexiconItem(C1.Framework.Text.Lexicons.Lexicon.LiteralsID, new C1.Framework.Text.Lexicons.CharacterQuotationPattern('\\', '\'', '\'', false)));
+						fillingFieldsSubLexicon.Add(new C1.Framework.Text.Lexicons.LexiconItem(C1.Framework.Text.Lexicons.Lexicon.AssertionID, new C1.Framework.Text.Lexicons.ExcludeStringsPattern(new string[] { "{", "}" }, "Should not contains '{' or '}' between the '[' and ']'.")));
+						_subLexicon = new C1.Framework.Text.Lexicons.Lexicon('\\', C1.Framework.Text.Lexicons.Lexicon.LiteralsID);
+						_subLexicon.Add(new C1.Framework.Text.Lexicons.LexiconItem(FillingFieldsID, new C1.Framework.Text.Lexicons.LexiconCharacterQuotationPattern('\\', '[', ']', fillingFieldsSubLexicon)));
 					}
 					return _subLexicon;
 				}
@@ -50,16 +50,16 @@ namespace GrapeCity.Win.Views
 			/// <summary>
 			/// Built lazily on first use and then cached for all instances.
 			/// </summary>
-			private static GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon _lexicon = null;
-			private static GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon _subLexicon = null;
+			private static C1.Framework.Text.Lexicons.Lexicon _lexicon = null;
+			private static C1.Framework.Text.Lexicons.Lexicon _subLexicon = null;
 		}
 
 		public static EmptyEraFiller CreateEmptyEraFiller(string format)
 		{
 			if (string.IsNullOrEmpty(format))
 				return null;
-			GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.MatchCollection matches = EmptyEraFormatLexicons.Lexicon.BuildMatches(format);
-			GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons.Lexicon.Match idMatch = null;
+			C1.Framework.Text.Lexicons.Lexicon.MatchCollection matches = EmptyEraFormatLexicons.Lexicon.BuildMatches(format);
+			C1.Framework.Text.Lexicons.Lexicon.Match idMatch = null;
 			// At most one braced filling string is allowed; a second one throws.
 			for (int i = 0; i < matches.Count; i++)
 			{

@@ -45,7 +45,7 @@ namespace GrapeCity.Win.Views
                 // both.
                 if (value < 0 || value > MaxDigits)
                 {
-                    throw new System.ArgumentOutOfRangeException("MinDigits", global::GrapeCity.Win.Spread.InputMan.CellType.SR.GetString("ArgumentOutOfRangeException.InvalidBoundArgument", "MinDigits", value.ToString(), 0, MaxDigits));
+                    throw new System.ArgumentOutOfRangeException("MinDigits", global::GrapeCity.Win.SR.GetString("ArgumentOutOfRangeException.InvalidBoundArgument", "MinDigits", value.ToString(), 0, MaxDigits));
                 }
                 if (_minDigits != value)
                 {
@@ -65,7 +65,7 @@ namespace GrapeCity.Win.Views
                 // MaxDigits must stay within MinDigits..DecimalMaxLength.
                 if (value < MinDigits || value > global::GrapeCity.Win.Text.NumberSegments.DecimalMaxLength)
                 {
-                    throw new System.ArgumentOutOfRangeException("MaxDigits", global::GrapeCity.Win.Spread.InputMan.CellType.SR.GetString("ArgumentOutOfRangeException.InvalidBoundArgument", "MaxDigits", value.ToString(), MinDigits, global::GrapeCity.Win.Text.NumberSegments.DecimalMaxLength));
+                    throw new System.ArgumentOutOfRangeException("MaxDigits", global::GrapeCity.Win.SR.GetString("ArgumentOutOfRangeException.InvalidBoundArgument", "MaxDigits", value.ToString(), MinDigits, global::GrapeCity.Win.Text.NumberSegments.DecimalMaxLength));
                 }
                 if (_maxDigits != value)
                 {

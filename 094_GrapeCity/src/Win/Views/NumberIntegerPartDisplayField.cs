@@ -105,7 +105,7 @@ namespace GrapeCity.Win.Views
             {
                 if (value < 0)
                 {
-                    throw new System.ArgumentOutOfRangeException("MinDigits", global::GrapeCity.Win.Spread.InputMan.CellType.SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument", "MinDigits", value.ToString(), 0));
+                    throw new System.ArgumentOutOfRangeException("MinDigits", global::GrapeCity.Win.SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument", "MinDigits", value.ToString(), 0));
                 }
                 if (_minDigits != value)
                 {

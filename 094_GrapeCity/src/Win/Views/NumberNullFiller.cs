@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 using GrapeCity.Win.Text;
 
 namespace GrapeCity.Win.Views

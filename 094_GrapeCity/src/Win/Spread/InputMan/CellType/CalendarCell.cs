@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.Design;
 using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

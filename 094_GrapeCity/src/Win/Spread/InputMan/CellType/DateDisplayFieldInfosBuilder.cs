@@ -3,7 +3,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using System;
     using System.Text;
     using System.Runtime.CompilerServices;
-    using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+    using C1.Framework.Text.Lexicons;
     using System.Collections.Generic;
     using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 

@@ -2,7 +2,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
   using System;
   using System.Collections.Generic;
   using System.Text;
-  using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+  using C1.Framework.Text.Lexicons;
   using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 
   /// <summary>

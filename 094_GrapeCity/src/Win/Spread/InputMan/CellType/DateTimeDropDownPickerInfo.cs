@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Win.Spread.InputMan;
 using SrDateTimeDropDown = GrapeCity.Win.Spread.InputMan.CellType.DateTimeDropDownPicker.ScrollDateTimePicker;
-using SrTemp = GrapeCity.Win.Spread.InputMan.CellType.SR;
+using SrTemp = GrapeCity.Win.SR;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

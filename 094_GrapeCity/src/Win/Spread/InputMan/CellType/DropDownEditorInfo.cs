@@ -59,7 +59,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				// color must be fully opaque, so an alpha below 255 throws.
 				if (!value.IsEmpty && value.A < 255)
 				{
-					throw new ArgumentException(global::GrapeCity.Win.Spread.InputMan.CellType.SR.GetString("ArgumentException.ColorException", new object[]
+					throw new ArgumentException(global::GrapeCity.Win.SR.GetString("ArgumentException.ColorException", new object[]
 					{
 					"BackColor"
 					}));
@@ -268,7 +268,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				// in BackColor.
 				if (value == Color.Transparent)
 				{
-					throw new ArgumentException(global::GrapeCity.Win.Spread.InputMan.CellType.SR.GetString("ArgumentException.ColorException", new object[]
+					throw new ArgumentException(global::GrapeCity.Win.SR.GetString("ArgumentException.ColorException", new object[]
 					{
 						"SingleBorderColor"
 					}));

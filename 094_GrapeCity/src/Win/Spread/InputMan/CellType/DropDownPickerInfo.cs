@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan;
 using GrapeCity.Win.Views;
-using SrTemp = GrapeCity.Win.Spread.InputMan.CellType.SR;
+using SrTemp = GrapeCity.Win.SR;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {

@@ -6,6 +6,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
     public delegate void TextChangingEventHandler(object sender, TextChangingEventArgs e);
 
+    public delegate void KeyExitEventHandler(object sender, KeyExitEventArgs e);
+
     /// <summary>Raised before a drop-down opens; setting Cancel keeps it closed.</summary>
     public class DropDownOpeningEventArgs : CancelEventArgs
     {

@@ -122,9 +122,13 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     public enum DateDropDownType { Calendar, Picker }
 
     [Serializable]
-    public enum DateSpinMode { Field, Value }
+    public enum DateSpinMode { Field, Value, ActiveField = Field }
 
     /// <summary>Sunday to Saturday cast to System.DayOfWeek unchanged; NotSet has no counterpart there.</summary>
+    /// <summary>What a number editor does with a decimal part it has no digits for: refuses it (Filter) or cuts it off (Cut).</summary>
+    [Serializable]
+    public enum DecimalMode { Filter, Cut }
+
     [Serializable]
     public enum DayOfWeek { NotSet = -1, Sunday, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday }
 
@@ -281,7 +285,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     public enum LengthUnit { Char, Byte }
 
     [Serializable]
-    public enum LineStyle { None, Single, Double, Thick, Inset, Raised, Dotted, Dashed, DashDot, DashDotDot, Hair }
+    public enum LineStyle
+    {
+        None, Single, Double, Thick, Inset, Raised, Dotted, Dashed, DashDot, DashDotDot, Hair,
+        Dot, Dash, Solid, DotDashDot, ThickDashDot, DoubleLine, Outline, Embossed, Engraved, Hatch, Wave, ZigZag, CustomDash, Disabled,
+    }
 
     [Serializable]
     public enum MaxMinBehavior { AdjustToMaxMin, Clear, Restore, CancelInput, Keep }
@@ -328,6 +336,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         None = Default,
         Undefined = Default,
     }
+
+    /// <summary>How a number spins: the field at the caret by Increment (Loop), by IncrementValue (Value), or the digit at the caret (Digits).</summary>
+    [Serializable]
+    public enum NumberSpinMode { Loop, Value, Digits, Increment = Loop, IncrementValue = Value }
 
     [Serializable]
     public enum NavigatorOrientation { Left, Top, Right, Bottom }

@@ -23,7 +23,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 	[DefaultEvent("ValueChanged")]
 	[DefaultBindingProperty("Value")]
 	[Editor("GrapeCity.Win.Spread.InputMan.CellType.Design.DateControlEditor,GrapeCity.Win.PluginInputMan.Design, Version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", typeof(ComponentEditor))]
-	[GrapeCity.Win.Spread.InputMan.CellType.SRDescription("ToolboxItemDescription.GcDate")]
+	[GrapeCity.Win.SRDescription("ToolboxItemDescription.GcDate")]
 	#region [Hide members]
 	internal class GcDate : GcDateTime
 	{

@@ -767,7 +767,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                    this.Spin.Increment != 1 ||
                    !this.Spin.SpinOnKeys ||
                    !this.Spin.Wrap ||
-                   this.Spin.SpinMode != SpinMode.ActiveField ||
+                   this.Spin.SpinMode != DateSpinMode.ActiveField ||
                    !this.Spin.SpinOnWheel ||
                    this.Spin.ShouldSerializeIncrementValue();
         }

@@ -1435,7 +1435,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 Spin.Increment != 1 ||
                 Spin.SpinOnKeys != true ||
                 Spin.Wrap != true ||
-                Spin.SpinMode != SpinMode.Loop ||
+                Spin.SpinMode != NumberSpinMode.Loop ||
                 Spin.SpinOnWheel != true ||
                 Spin.ShouldSerializeIncrementValue();
         }

@@ -323,7 +323,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         [
         SRDescription("ItemTemplate.Image"),
         DefaultValue(DEFAULT_IMAGE),
-        EditorAttribute("GrapeCity.Win.Spread.InputMan.CellType.Design.ImageObjectEditor, GrapeCity.Win.PluginInputMan.Design, Version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", typeof(Drawing.Design.UITypeEditor)),
+        EditorAttribute("GrapeCity.Win.Spread.InputMan.CellType.Design.ImageObjectEditor, GrapeCity.Win.PluginInputMan.Design, Version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", typeof(System.Drawing.Design.UITypeEditor)),
         Design.ImageListMemberInfo("ImageList"),
         TypeConverter(typeof(Design.ImageObjectTypeConverter))
         ]

@@ -1,4 +1,4 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using System;

@@ -14,7 +14,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// StatusBarInfoの定義
     /// </summary>
     [Serializable]
-    [TypeConverter(typeof(GrapeCity.Win.Spread.CellTypeExpandableObjectConverter))]
+    [TypeConverter(typeof(GrapeCity.Win.Spread.InputMan.CellType.CellTypeExpandableObjectConverter))]
     public class StatusBarInfo : ISerializable, FarPoint.Win.ISerializeSupport
     {
         #region Member Field

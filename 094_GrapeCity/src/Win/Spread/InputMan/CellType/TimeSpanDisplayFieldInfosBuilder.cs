@@ -1,6 +1,6 @@
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
-    using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+    using C1.Framework.Text.Lexicons;
     using GrapeCity.Win.Spread.InputMan.CellType.Fields;
     using GrapeCity.Win.Views;
     using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using System.Globalization;

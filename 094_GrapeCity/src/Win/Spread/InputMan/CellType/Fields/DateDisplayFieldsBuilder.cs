@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.Framework.Spread.InputMan.CellType.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -6,7 +6,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Views;
-using SR = GrapeCity.Win.Spread.InputMan.CellType.SR;
+using SR = GrapeCity.Win.SR;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

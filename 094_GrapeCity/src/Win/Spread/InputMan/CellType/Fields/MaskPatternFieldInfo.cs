@@ -350,7 +350,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             return true;
         }
        
-        internal override Spread.Field CreateEditingControlObject()
+        internal override Field CreateEditingControlObject()
         {
             return new MaskPatternField();
         }

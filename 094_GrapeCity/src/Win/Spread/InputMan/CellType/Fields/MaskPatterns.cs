@@ -4,7 +4,7 @@ using System.Text;
 using System.Globalization;
 
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

@@ -76,7 +76,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             numberDecimalGeneralFormatDisplayField.Pattern = this.Pattern;
         }
 
-        internal override Spread.DisplayField CreateEditingControlObject()
+        internal override DisplayField CreateEditingControlObject()
         {
             return new NumberDecimalGeneralFormatDisplayField();
         }

@@ -115,7 +115,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             numberDecimalPartDisplayField.MinDigits = this.MinDigits;
         }
 
-        internal override Spread.DisplayField CreateEditingControlObject()
+        internal override DisplayField CreateEditingControlObject()
         {
             return new NumberDecimalPartDisplayField();
         }

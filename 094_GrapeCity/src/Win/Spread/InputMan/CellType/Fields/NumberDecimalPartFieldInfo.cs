@@ -178,7 +178,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             }
         }
 
-        internal override Spread.Field CreateEditingControlObject()
+        internal override Field CreateEditingControlObject()
         {
             // This info has no standalone control; it always applies to an existing
             // NumberDecimalPartField.

@@ -70,7 +70,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             numberDecimalSeparatorField.DecimalSeparator = this.DecimalSeparator;
         }
 
-        internal override Spread.Field CreateEditingControlObject()
+        internal override Field CreateEditingControlObject()
         {
             // Only configures a supplied NumberDecimalSeparatorField; it never creates one.
             throw new System.NotSupportedException();

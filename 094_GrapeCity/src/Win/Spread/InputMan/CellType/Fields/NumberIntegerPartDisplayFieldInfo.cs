@@ -189,7 +189,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 
         }
 
-        internal override Spread.DisplayField CreateEditingControlObject()
+        internal override DisplayField CreateEditingControlObject()
         {
             return new NumberIntegerPartDisplayField();
         }

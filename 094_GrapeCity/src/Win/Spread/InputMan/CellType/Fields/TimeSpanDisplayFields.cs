@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.Win.Views;
-using SR = GrapeCity.Win.Spread.InputMan.CellType.SR;
+using SR = GrapeCity.Win.SR;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

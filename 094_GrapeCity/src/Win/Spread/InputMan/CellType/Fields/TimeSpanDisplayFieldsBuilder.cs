@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

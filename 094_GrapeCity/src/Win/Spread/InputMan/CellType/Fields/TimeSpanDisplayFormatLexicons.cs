@@ -1,5 +1,5 @@
 using GrapeCity.Framework.Spread.InputMan.CellType.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 

@@ -1,4 +1,4 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
