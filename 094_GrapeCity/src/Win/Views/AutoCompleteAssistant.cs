@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Input.AutoComplete;
+using static GrapeCity.Framework.Spread.InputMan.CellType.Input.AutoComplete;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;

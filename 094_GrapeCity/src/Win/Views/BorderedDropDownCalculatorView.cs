@@ -1,13 +1,11 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using FpDropDownBorder = GrapeCity.Framework.Spread.InputMan.CellType.Views.DropDownBorder;
 using FpDropDownCalculatorView = GrapeCity.Framework.Spread.InputMan.CellType.Views.DropDownCalculatorView;
 using FpControl = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
 using FpUITheme = GrapeCity.Framework.Spread.InputMan.CellType.Views.UITheme;
 using FpControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ControlStyles;
 using GcTheme = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes.Theme;
-using FpCalculatorView = GrapeCity.Framework.Spread.InputMan.CellType.Views.CalculatorView;
 
 namespace GrapeCity.Win.Views
 {

@@ -12,6 +12,8 @@ using GrapeCity.Win.Views.Drawing;
 using GrapeCity.Win.Value.Date;
 using Gdi = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 
+using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
+
 namespace GrapeCity.Win.Views
 {
 	/// <summary>

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Accessibility;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;

@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType;
+using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Value.Date;
 using System.ComponentModel;

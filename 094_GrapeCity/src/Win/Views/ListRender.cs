@@ -4,7 +4,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.MVC;
-using GrapeCity.Win.Views.MVC.Sandbox;
+using static GrapeCity.Win.Views.MVC.Sandbox;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -13,11 +13,13 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType;
-using XPThemes = GrapeCity.Framework.Spread.InputMan.CellType.XPThemes;
+using XPThemes = GrapeCity.Win.Views.XPThemes;
 using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using DayOfWeek = GrapeCity.Win.Spread.InputMan.CellType.DayOfWeek;
 using ButtonState = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ButtonState;
+
+using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 
 namespace GrapeCity.Win.Views
 {

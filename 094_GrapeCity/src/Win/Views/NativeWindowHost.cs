@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Control = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
-using Borders = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Borders;
 
 namespace GrapeCity.Win.Views
 {

@@ -12,7 +12,7 @@ using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Text;
-using GrapeCity.Win.Text.Segments;
+using static GrapeCity.Win.Text.Segments;
 
 namespace GrapeCity.Win.Views {
     internal class TimeSpanEditor : FieldsEditor {

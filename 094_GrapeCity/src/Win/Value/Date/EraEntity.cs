@@ -2,7 +2,7 @@ namespace GrapeCity.Win.Value.Date
 {
 	using System;
 	using System.Collections.Generic;
-	using GrapeCity.Win.Views.CalendarHelper;
+	using static GrapeCity.Win.Views.CalendarHelper;
 
 	/// <summary>
 	/// Represents an entity of DateTime object's era value.

@@ -9,7 +9,7 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Views;
-using GrapeCity.Win.Views.CharMaskEditor;
+using static GrapeCity.Win.Views.CharMaskEditor;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

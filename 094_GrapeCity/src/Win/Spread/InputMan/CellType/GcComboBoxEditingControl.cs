@@ -1,4 +1,5 @@
 using System;
+using static GrapeCity.Win.MultiTouch.User32;
 using FarPoint.Win.Touch;
 using static FarPoint.Win.SuperEdit;
 using System.Drawing;

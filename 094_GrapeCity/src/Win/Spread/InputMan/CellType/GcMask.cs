@@ -13,7 +13,6 @@ using GrapeCity.Win.Core;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using GrapeCity.Win.Views;
-using WinEventContainer = GrapeCity.Win.Core.EventContainer;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
