@@ -27,6 +27,14 @@ namespace FarPoint.Win.Spread
 
         public SheetViewCollection Sheets { get; }
 
+        private SpreadView rootWorkbook;
+
+        /// <summary>The view of the whole grid, which the grid's commands run on.</summary>
+        public SpreadView GetRootWorkbook()
+        {
+            return rootWorkbook ?? (rootWorkbook = new SpreadView(this));
+        }
+
         public event EventHandler ActiveSheetChanged;
 
         public int ActiveSheetIndex

@@ -6,9 +6,9 @@ using FarPoint.Win.Spread.Model;
 
 namespace FarPoint.Win.Spread
 {
-    public enum CellHorizontalAlignment { General, Left, Center, Right }
+    public enum CellHorizontalAlignment { General, Left, Center, Right, Distributed, Justify }
 
-    public enum CellVerticalAlignment { General, Top, Center, Bottom }
+    public enum CellVerticalAlignment { General, Top, Center, Bottom, Distributed, Justify }
 
     /// <summary>
     /// One sheet of the grid: its size, the cells' values, formulas, styles and cell types, the

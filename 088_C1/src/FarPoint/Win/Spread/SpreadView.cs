@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+
+namespace FarPoint.Win.Spread
+{
+    /// <summary>A grid command that acts on a view of the grid (moving the active cell, for one).</summary>
+    public abstract class Action
+    {
+        public abstract void PerformAction(object sender);
+    }
+
+    /// <summary>The names of the grid's commands.</summary>
+    public static class SpreadActions
+    {
+        public static readonly object MoveToNextColumnWrap = "MoveToNextColumnWrap";
+        public static readonly object MoveToPreviousColumnWrap = "MoveToPreviousColumnWrap";
+    }
+
+    /// <summary>The grid's commands by name.</summary>
+    public class ActionMap
+    {
+        private readonly Dictionary<object, Action> actions = new Dictionary<object, Action>();
+
+        public Action Get(object key)
+        {
+            Action action;
+            return key != null && actions.TryGetValue(key, out action) ? action : null;
+        }
+
+        public void Put(object key, Action action)
+        {
+            actions[key] = action;
+        }
+    }
+
+    /// <summary>A grid as its commands see it: the grid and its active sheet.</summary>
+    public class SpreadView
+    {
+        private readonly ActionMap actionMap = new ActionMap();
+
+        internal SpreadView(RalraNo owner)
+        {
+            Owner = owner;
+            actionMap.Put(SpreadActions.MoveToNextColumnWrap, new MoveActiveCellAction(1));
+            actionMap.Put(SpreadActions.MoveToPreviousColumnWrap, new MoveActiveCellAction(-1));
+        }
+
+        public RalraNo Owner { get; }
+
+        public SheetView Sheet => Owner.ActiveSheet;
+
+        public ActionMap GetActionMap()
+        {
+            return actionMap;
+        }
+
+        /// <summary>
+        /// Moves the active cell one column forward or back, going on to the next or previous row at
+        /// the end of a row and round from the last cell to the first; an open editor is closed first.
+        /// </summary>
+        private sealed class MoveActiveCellAction : Action
+        {
+            private readonly int step;
+
+            public MoveActiveCellAction(int step)
+            {
+                this.step = step;
+            }
+
+            public override void PerformAction(object sender)
+            {
+                SpreadView view = sender as SpreadView;
+                SheetView sheet = view?.Sheet;
+                if (sheet == null || sheet.RowCount == 0 || sheet.ColumnCount == 0)
+                    return;
+                if (view.Owner.EditMode && !view.Owner.StopCellEditing())
+                    return;
+                int count = sheet.RowCount * sheet.ColumnCount;
+                int index = sheet.ActiveRowIndex * sheet.ColumnCount + sheet.ActiveColumnIndex;
+                index = ((index + step) % count + count) % count;
+                sheet.SetActiveCell(index / sheet.ColumnCount, index % sheet.ColumnCount);
+                view.Owner.Invalidate();
+            }
+        }
+    }
+}
