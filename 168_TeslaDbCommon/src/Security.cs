@@ -41,6 +41,11 @@ namespace TeslaDb.Common
 
 		public const string RootObject = "$root";
 
+		/// <summary>
+		/// The number by which other documents refer to the role.
+		/// </summary>
+		public int Id { get; set; }
+
 		public string Name { get; set; }
 
 		public Permission[] Permissions { get; set; }
