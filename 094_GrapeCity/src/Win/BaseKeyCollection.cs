@@ -43,18 +43,28 @@ namespace GrapeCity.Win
             get { return _items.Count; }
         }
 
+        /// <summary>The item at the position; setting replaces it and keeps its key.</summary>
         public object this[int index]
         {
             get { return _items[index]; }
+            set { _items[index] = value; }
         }
 
-        /// <summary>The item with the key, or null.</summary>
+        /// <summary>The item with the key, or null; setting replaces the item of a known key and adds a new key at the end.</summary>
         public object this[string key]
         {
             get
             {
                 int index = IndexOf(key);
                 return index < 0 ? null : _items[index];
+            }
+            set
+            {
+                int index = IndexOf(key);
+                if (index < 0)
+                    Add(key, value);
+                else
+                    _items[index] = value;
             }
         }
 

@@ -59,7 +59,7 @@ namespace GrapeCity.Win.Accessibility
         {
         }
 
-        public override Drawing.Rectangle Bounds
+        public override System.Drawing.Rectangle Bounds
         {
             get
             {
@@ -67,7 +67,7 @@ namespace GrapeCity.Win.Accessibility
                 // location to screen coordinates.
                 if (null != ListBox)
                 {
-                    Drawing.Rectangle bounds = new Drawing.Rectangle(ListBox.ListData.ListHeaderPane.Bounds.Location,
+                    System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(ListBox.ListData.ListHeaderPane.Bounds.Location,
                         new Drawing.Size(ListBox.ListRender.Size.Width, ListBox.ListData.ListHeaderPane.Height)
                         );
 
@@ -76,7 +76,7 @@ namespace GrapeCity.Win.Accessibility
                 }
                 else
                 {
-                    return new Drawing.Rectangle(
+                    return new System.Drawing.Rectangle(
                             new Drawing.Point(0, 0),
                             this.ListBox.ListHeaderPane.Bounds.Size
                             );

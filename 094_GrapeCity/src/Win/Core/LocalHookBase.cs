@@ -81,6 +81,6 @@ internal abstract class LocalHookBase : IDisposable
 
 	protected virtual IntPtr CoreHookProc(int code, IntPtr wParam, IntPtr lParam)
 	{
-		return UnsafeNativeMethods.CallNextHookEx(_hHook, code, wParam, lParam);
+		return UnsafeNativeMethods.CallNextHookExPtr(_hHook, code, wParam, lParam);
 	}
 }

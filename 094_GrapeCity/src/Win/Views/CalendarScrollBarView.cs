@@ -18,6 +18,8 @@ using ControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Control
 using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.PaintEventArgs;
 using Control = System.Windows.Forms.Control;
 
+using Symbols = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols;
+using SymbolDirection = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.SymbolDirection;
 namespace GrapeCity.Win.Views
 {
     internal class CalendarScrollBarView : ScrollBar

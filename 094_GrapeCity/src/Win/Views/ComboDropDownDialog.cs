@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Win.Views
 {
-	internal class ComboDropDownDialog : Win.InputComboContainer.DropDownDialog
+	internal class ComboDropDownDialog : InputComboContainer.DropDownDialog
 	{
 		public ComboDropDownDialog(IElement owner)
 			: base(owner)

@@ -32,7 +32,7 @@ namespace GrapeCity.Win.Views
                     if ((object)sandbox == (object)context.Destination && !context.Handled)
                     {
                         MouseDevice mouse = sandbox.Container.Mouse;
-                        IElement newCapturedElement = Visual.HitTest(sandbox, DisplayDevice.PointContainerToElement(sandbox, new Point(arguments.X, arguments.Y)));
+                        IElement newCapturedElement = GrapeCity.Framework.Spread.InputMan.CellType.Views.Visual.HitTest(sandbox, DisplayDevice.PointContainerToElement(sandbox, new Point(arguments.X, arguments.Y)));
                         // Capture moves to the element under the pointer only when no capture is
                         // held or no element is captured, so a capture already in progress is
                         // kept.

@@ -5,11 +5,19 @@ using GrapeCity.Win.Value.Date;
 namespace GrapeCity.Win.Views
 {
     /// <summary>
+    /// A display field of a date editor: the base of the date part fields and the literal field,
+    /// the only kind a date display field collection takes.
+    /// </summary>
+    internal abstract class DateDisplayField : DisplayField
+    {
+    }
+
+    /// <summary>
     /// A display field of a date editor that shows one part of the date (year, month, day, hour ...)
     /// as a number: the part's value from <see cref="GetValue"/>, padded with zeros to MaxDigits when
     /// ShowLeadingZero is set, or the prompt character MinDigits times when there is no date.
     /// </summary>
-    internal abstract class DateInputDisplayField : DisplayField
+    internal abstract class DateInputDisplayField : DateDisplayField
     {
         private bool _showLeadingZero;
 
@@ -82,7 +90,7 @@ namespace GrapeCity.Win.Views
     }
 
     /// <summary>A display field of a date editor that shows fixed text (a separator such as "/" or "年").</summary>
-    internal class DateLiteralDisplayField : DisplayField
+    internal class DateLiteralDisplayField : DateDisplayField
     {
         private string _literalText;
 

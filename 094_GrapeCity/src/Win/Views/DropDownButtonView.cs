@@ -180,7 +180,7 @@ namespace GrapeCity.Win.Views
         /// Pushed state is forced only for the flat and Office 2007 edit styles listed, so the
         /// button stays looking pressed while the list is open.
         /// </summary>
-        protected internal override InternalButtonState ButtonState
+        public override InternalButtonState ButtonState
         {
             get
             {

@@ -5,6 +5,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using SolidBrush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.SolidBrush;
+using LinearGradientBrush = System.Drawing.Drawing2D.LinearGradientBrush;
 
 namespace GrapeCity.Win.Views
 {

@@ -17,9 +17,9 @@ namespace GrapeCity.Win.Views
         /// <summary>
         /// Requires a non-null IME device.
         /// </summary>
-        void StartEditing([NotNull] Ime imeDevice);
+        void StartEditing(Ime imeDevice);
         void EndEditing();
-        void UpdateImeDevice([NotNull] Ime imeDevice);
+        void UpdateImeDevice(Ime imeDevice);
         void Initiate();
     }
 }

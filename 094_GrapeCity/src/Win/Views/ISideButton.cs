@@ -7,6 +7,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
+using FlatButtonAppearance = GrapeCity.Win.Spread.InputMan.CellType.FlatButtonAppearance;
 namespace GrapeCity.Win.Views
 {
     /// <summary>

@@ -15,6 +15,10 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using BaseSpin = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Spin;
 
+using ButtonState = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ButtonState;
+using FlatButtonAppearance = GrapeCity.Win.Spread.InputMan.CellType.FlatButtonAppearance;
+using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.PaintEventArgs;
+using SymbolDirection = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.SymbolDirection;
 namespace GrapeCity.Win.Views
 {
     internal class SpinButtonView : BaseSpin, ISideButton, IVisual

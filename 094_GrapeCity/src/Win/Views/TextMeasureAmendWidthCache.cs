@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 
+using Font = System.Drawing.Font;
 namespace GrapeCity.Win.Views
 {
     /// <summary>

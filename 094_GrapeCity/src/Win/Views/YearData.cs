@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System.ComponentModel;
+using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 
 
 namespace GrapeCity.Win.Views

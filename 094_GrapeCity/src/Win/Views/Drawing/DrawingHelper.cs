@@ -8,6 +8,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using LineStyle = GrapeCity.Win.Spread.InputMan.CellType.LineStyle;
 using GradientElement = GrapeCity.Win.Spread.InputMan.CellType.Drawing.GradientElement;
 
+using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
 namespace GrapeCity.Win.Views.Drawing
 {
     /// <summary>

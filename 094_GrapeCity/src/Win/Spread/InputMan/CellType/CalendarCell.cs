@@ -10,6 +10,9 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    // the views' calendar helper, not the global one of 088
+    using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
+
     #region WeekdaysStyle
 
     [Serializable]

@@ -8,6 +8,9 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    // the views' calendar helper, not the global one of 088
+    using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
+
     [TypeConverter(typeof(DayOfWeekHolidayPolicyConverter))]
     [Serializable]
     public struct DayOfWeekHolidayPolicy

@@ -124,11 +124,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     [Serializable]
     public enum DateSpinMode { Field, Value, ActiveField = Field }
 
-    /// <summary>Sunday to Saturday cast to System.DayOfWeek unchanged; NotSet has no counterpart there.</summary>
     /// <summary>What a number editor does with a decimal part it has no digits for: refuses it (Filter) or cuts it off (Cut).</summary>
     [Serializable]
     public enum DecimalMode { Filter, Cut }
 
+    /// <summary>Sunday to Saturday cast to System.DayOfWeek unchanged; NotSet has no counterpart there.</summary>
     [Serializable]
     public enum DayOfWeek { NotSet = -1, Sunday, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday }
 

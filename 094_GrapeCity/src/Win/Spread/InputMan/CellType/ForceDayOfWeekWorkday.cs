@@ -263,7 +263,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             }
         }
 
-        private DayOfWeekFlags ParseDayOfWeek(DayOfWeek dayOfWeek)
+        private DayOfWeekFlags ParseDayOfWeek(System.DayOfWeek dayOfWeek)
         {
             switch (dayOfWeek)
             {

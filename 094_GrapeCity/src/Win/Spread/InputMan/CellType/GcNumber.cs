@@ -26,7 +26,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     DefaultBindingProperty("Value"),
     Designer("GrapeCity.Win.Spread.InputMan.CellType.Design.GcNumberDesigner, " + AssemblyRef.PluginInputManDesign),
     Editor("GrapeCity.Win.Spread.InputMan.CellType.Design.NumberControlEditor," + AssemblyRef.PluginInputManDesign,
-        typeof(System.ComponentModel.Design.ComponentEditor)), SRDescription("ToolboxItemDescription.GcNumber")]
+        typeof(System.ComponentModel.ComponentEditor)), SRDescription("ToolboxItemDescription.GcNumber")]
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class GcNumber : FieldsEditorControl
     {

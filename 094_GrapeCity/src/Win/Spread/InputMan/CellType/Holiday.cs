@@ -6,6 +6,9 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    // the views' calendar helper, not the global one of 088
+    using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
+
     /// <summary>
     /// This yearly rule matches one month/day, or a span of them, in every year. No year is stored.
     /// </summary>

@@ -67,7 +67,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 // discarded and recreated until a positive handle is obtained.
                 if (forGdi && (IntPtr.Size == 8))
                 {
-                    nint handle = this._newGraphics.GetHdc();
+                    IntPtr handle = this._newGraphics.GetHdc();
                     if (handle.ToInt32() < 0)
                     {
                         flag = true;

@@ -4,6 +4,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using System.Windows.Forms;
     using CellTypeViews = GrapeCity.Framework.Spread.InputMan.CellType;
     using Views = GrapeCity.Win.Views;
+    using GrapeCity.Win.Views;
 
     /// <summary>
     /// サイドボタンの基本クラスを表現します。

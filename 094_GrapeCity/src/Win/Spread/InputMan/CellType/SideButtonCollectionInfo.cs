@@ -27,7 +27,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// Existing buttons are cleared first, so the live collection ends up mirroring this
         /// collection exactly and in the same order.
         /// </summary>
-        internal void InitializeEditingControl(SideButtonCollection sideButtonCollection)
+        internal void InitializeEditingControl(GrapeCity.Win.Views.SideButtonCollection sideButtonCollection)
         {
             SideButtonBaseInfo sideButtonInfo;
             SideButtonBase sideButton;

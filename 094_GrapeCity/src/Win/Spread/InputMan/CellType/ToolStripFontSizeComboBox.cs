@@ -6,6 +6,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using System.Windows.Forms;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.MultiTouch;
+using FarPoint.Win.Touch;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType

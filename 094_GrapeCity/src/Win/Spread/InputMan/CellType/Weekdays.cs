@@ -56,7 +56,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             this._sat = daysOfWeek[6];
         }
 
-        public DayOfWeekHolidayPolicy this[DayOfWeek dayOfWeek]
+        public DayOfWeekHolidayPolicy this[System.DayOfWeek dayOfWeek]
         {
             get
             {

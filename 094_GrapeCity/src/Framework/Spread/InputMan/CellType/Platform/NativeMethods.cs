@@ -11,6 +11,16 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         public const int WM_GESTURE = 0x0119;
         public const int WM_GESTURENOTIFY = 0x011A;
         public const int WM_TABLET_QUERYSYSTEMGESTURESTATUS = 0x02CC;
+
+        /// <summary>The high 16 bits of a message parameter (HIWORD).</summary>
+        public static int HiWord(IntPtr n) => (int)(((long)n >> 16) & 0xFFFF);
+
+        public static int HiWord(int n) => (n >> 16) & 0xFFFF;
+
+        /// <summary>The low 16 bits of a message parameter (LOWORD).</summary>
+        public static int LoWord(IntPtr n) => (int)((long)n & 0xFFFF);
+
+        public static int LoWord(int n) => n & 0xFFFF;
         private static int _msimeReconvert, _atokReconvert;
 
         /// <summary>The registered reconversion message of the Microsoft IME; -1 (no message) where user32 cannot register it.</summary>
@@ -368,7 +378,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
     /// <summary>Windows message numbers used with SendMessage.</summary>
     internal static class NativeConstants
     {
+        public const int WM_DESTROY = 0x0002;
         public const int WM_SETCURSOR = 0x0020;
+        // SetWindowPos flags (SWP_*)
+        public const int SWP_NOSIZE = 0x0001;
+        public const int SWP_NOMOVE = 0x0002;
+        public const int SWP_NOZORDER = 0x0004;
+        public const int SWP_NOACTIVATE = 0x0010;
         public const int WM_MOUSEMOVE = 0x0200;
     }
 
@@ -419,6 +435,20 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         // user32: hooks, windows, messages
         [DllImport("user32.dll", SetLastError = true)]
         public static extern IntPtr SetWindowsHookEx(Forms.HookType hookType, HookProc hookProc, IntPtr module, int threadId);
+        // the input controls' own hooks (GrapeCity.Win.Core), whose procedures return the LRESULT as a pointer
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern IntPtr SetWindowsHookEx(GrapeCity.Win.Core.HookType hookType, GrapeCity.Win.Core.HookProc hookProc, IntPtr module, int threadId);
+        [DllImport("user32.dll", EntryPoint = "CallNextHookEx")]
+        public static extern IntPtr CallNextHookExPtr(IntPtr hook, int code, IntPtr wParam, IntPtr lParam);
+
+        // uxtheme
+        [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr OpenThemeData(IntPtr hWnd, string classList);
+        [DllImport("uxtheme.dll")]
+        public static extern int CloseThemeData(IntPtr hTheme);
+        // The name buffers are strings the caller fills beforehand; uxtheme writes the names into them.
+        [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+        public static extern int GetCurrentThemeName(string themeFileName, int maxNameChars, string colorBuffer, int maxColorChars, string sizeBuffer, int maxSizeChars);
         [DllImport("user32.dll")]
         public static extern bool UnhookWindowsHookEx(IntPtr hook);
         [DllImport("user32.dll")]
@@ -465,6 +495,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         public static extern IntPtr GetWindow(IntPtr hWnd, int command);
         [DllImport("user32.dll")]
         public static extern bool SetWindowPos(IntPtr hWnd, int insertAfter, int x, int y, int width, int height, uint flags);
+        [DllImport("user32.dll")]
+        public static extern bool SetWindowPos(IntPtr hWnd, IntPtr insertAfter, int x, int y, int width, int height, uint flags);
+        // keyboard translation
+        [DllImport("user32.dll")]
+        public static extern uint MapVirtualKey(uint code, uint mapType);
+        [DllImport("user32.dll")]
+        public static extern bool GetKeyboardState(byte[] keyState);
+        [DllImport("user32.dll")]
+        public static extern int ToAscii(uint virtKey, uint scanCode, byte[] keyState, byte[] charBuffer, uint flags);
         [DllImport("user32.dll")]
         public static extern int SetWindowRgn(IntPtr hWnd, IntPtr region, bool redraw);
         [DllImport("user32.dll")]

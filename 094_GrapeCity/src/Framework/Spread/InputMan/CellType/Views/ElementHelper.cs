@@ -86,11 +86,66 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
             }
         }
 
+        private SpecialityCollection _specialities;
+
+        /// <summary>
+        /// Objects that answer Query for this element (its visual, input handler, view ...); they
+        /// take precedence over the element itself, the last added first.
+        /// </summary>
+        public SpecialityCollection Specialities => _specialities ?? (_specialities = new SpecialityCollection());
+
+        /// <summary>
+        /// The specialities are asked from the last added to the first: one that is T answers, an
+        /// IChaos one is asked in turn (unless it is this element). The element itself answers last.
+        /// </summary>
         public virtual T Query<T>()
         {
+            if (_specialities != null)
+            {
+                for (int index = _specialities.Count - 1; index >= 0; index--)
+                {
+                    object speciality = _specialities[index];
+                    if (speciality is IChaos chaos)
+                    {
+                        if (!ReferenceEquals(speciality, this))
+                        {
+                            T result = chaos.Query<T>();
+                            if (result != null)
+                                return result;
+                        }
+                    }
+                    else if (speciality is T)
+                    {
+                        return (T)speciality;
+                    }
+                }
+            }
             if (this is T)
                 return (T)(object)this;
             return default(T);
+        }
+
+        /// <summary>The specialities of an element, in the order they were added.</summary>
+        public sealed class SpecialityCollection
+        {
+            private readonly List<object> _items = new List<object>();
+
+            public int Count => _items.Count;
+
+            public object this[int index] => _items[index];
+
+            public void Add(object speciality)
+            {
+                if (speciality == null)
+                    throw new ArgumentNullException(nameof(speciality));
+                _items.Add(speciality);
+            }
+
+            public bool Remove(object speciality) => _items.Remove(speciality);
+
+            public bool Contains(object speciality) => _items.Contains(speciality);
+
+            public void Clear() => _items.Clear();
         }
 
         protected EventHandlerList Events => _events ?? (_events = new EventHandlerList());

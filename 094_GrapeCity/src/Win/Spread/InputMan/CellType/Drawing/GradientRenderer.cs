@@ -4,6 +4,9 @@ using System.Drawing.Drawing2D;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Drawing
 {
+  // the brush's wrap mode, not the cell types' text WrapMode
+  using WrapMode = System.Drawing.Drawing2D.WrapMode;
+
   /// <summary>
   /// Fills a rectangle with the gradient described by its GradientElement.
   /// </summary>

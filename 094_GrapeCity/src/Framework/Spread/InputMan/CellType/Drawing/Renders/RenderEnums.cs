@@ -56,10 +56,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         Raised,
     }
 
-    /// <summary>The dash pattern of a drawn line.</summary>
+    /// <summary>The dash pattern of a drawn line; Hair is a line of alternate pixels.</summary>
     internal enum LineDash
     {
         Solid,
+        Dotted,
+        Dashed,
+        DashDot,
+        DashDotDot,
+        Hair,
     }
 
     /// <summary>How the end of a line meets a crossing line.</summary>

@@ -65,6 +65,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         private static readonly object EventClick = new object();
         private static readonly object EventDoubleClick = new object();
         private static readonly object EventPaddingChanged = new object();
+        private static readonly object EventCursorChanged = new object();
 
         private readonly ValueTable _environment = new ValueTable();
         private ControlStyles _styles = ControlStyles.UserPaint | ControlStyles.StandardClick | ControlStyles.Selectable | ControlStyles.UseTextForAccessibility;
@@ -233,7 +234,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         public virtual Cursor Cursor
         {
             get { return GetInherited<Cursor>(ElementEnvironment.Variables.Cursor) ?? Cursors.Default; }
-            set { SetElementVariable(ElementEnvironment.Variables.Cursor, value); }
+            set
+            {
+                Cursor old = Cursor;
+                SetElementVariable(ElementEnvironment.Variables.Cursor, value);
+                if (old != Cursor)
+                    OnCursorChanged(EventArgs.Empty);
+            }
         }
 
         public virtual RightToLeft RightToLeft
@@ -520,6 +527,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             remove { Events.RemoveHandler(EventDoubleClick, value); }
         }
 
+        public event EventHandler CursorChanged
+        {
+            add { Events.AddHandler(EventCursorChanged, value); }
+            remove { Events.RemoveHandler(EventCursorChanged, value); }
+        }
+
         public event EventHandler PaddingChanged
         {
             add { Events.AddHandler(EventPaddingChanged, value); }
@@ -556,6 +569,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
         {
             Invalidate();
             (Events[EventEnabledChanged] as EventHandler)?.Invoke(this, e);
+        }
+
+        /// <summary>Raised when this control's own Cursor setting changes what Cursor returns.</summary>
+        protected virtual void OnCursorChanged(EventArgs e)
+        {
+            (Events[EventCursorChanged] as EventHandler)?.Invoke(this, e);
         }
 
         protected virtual void OnPaddingChanged(EventArgs e)

@@ -273,6 +273,18 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 			get { return _messagePipe; }
 		}
 
+		/// <summary>The elements this container holds.</summary>
+		internal IElementCollection Children
+		{
+			get { return ((IElement)this).Children; }
+		}
+
+		/// <summary>The pipe the container's element messages go through.</summary>
+		internal DispatchingElementMessagePipe MessagePipe
+		{
+			get { return _messagePipe; }
+		}
+
 		GestureDevice IElementContainer.Gesture
 		{
 			get { return _gesture; }

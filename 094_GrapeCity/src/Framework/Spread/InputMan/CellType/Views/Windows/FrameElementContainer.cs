@@ -89,6 +89,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
         /// <summary>The grip that resizes the frame; null while SizeGripStyle hides it.</summary>
         public System.Windows.Forms.Control SizeGrip => _sizeGrip;
 
+        /// <summary>The grip's bounds in the frame's client coordinates; empty while the grip is hidden.</summary>
+        public Rectangle GetSizeGripBounds()
+        {
+            return _sizeGrip != null && _sizeGrip.Visible ? _sizeGrip.Bounds : Rectangle.Empty;
+        }
+
         /// <summary>True while the user drags the size grip.</summary>
         public bool InChangingSizeBySizeGrip => _sizeGrip != null && _sizeGrip.Dragging;
 
