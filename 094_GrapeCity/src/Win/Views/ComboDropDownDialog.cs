@@ -1,13 +1,13 @@
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace GrapeCity.Win.Views
 {
-	internal class ComboDropDownDialog : Win.InputComboContainer.DropDownDialog
+	internal class ComboDropDownDialog : InputComboContainer.DropDownDialog
 	{
 		public ComboDropDownDialog(IElement owner)
 			: base(owner)

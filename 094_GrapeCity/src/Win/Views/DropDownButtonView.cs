@@ -3,7 +3,6 @@ using System.Linq;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
@@ -13,7 +12,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using GrapeCity.Win.Spread.InputMan.CellType.ScrollableControlEditor.Settings;
 using InternalButtonState = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ButtonState;
 using VistaVisual = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.VistaVisualStyleElement;
 using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.PaintEventArgs;
@@ -182,7 +180,7 @@ namespace GrapeCity.Win.Views
         /// Pushed state is forced only for the flat and Office 2007 edit styles listed, so the
         /// button stays looking pressed while the list is open.
         /// </summary>
-        protected internal override InternalButtonState ButtonState
+        public override InternalButtonState ButtonState
         {
             get
             {

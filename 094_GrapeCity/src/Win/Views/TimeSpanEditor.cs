@@ -6,15 +6,13 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
-using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using static GrapeCity.Framework.Spread.InputMan.CellType.FlagSet;
-using GrapeCity.Views;
 using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Text;
-using GrapeCity.Win.Text.Segments;
+using static GrapeCity.Win.Text.Segments;
 
 namespace GrapeCity.Win.Views {
     internal class TimeSpanEditor : FieldsEditor {

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Text.Lexicons;
+using C1.Framework.Text.Lexicons;
 using GrapeCity.Win.Views;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using System.Globalization;
-using GrapeCity.Win.Spread.FpUiUtility;
 using System.Threading;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
