@@ -4,6 +4,7 @@ using System.Globalization;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ToC;
 
 
 namespace GrapeCity.QuaveRen.Drawing

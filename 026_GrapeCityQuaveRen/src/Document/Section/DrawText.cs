@@ -4,7 +4,6 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Export.Html;
 using GrapeCity.QuaveRen.Export.Pdf.Page;
-using GrapeCity.QuaveRen.Export.Word.Section;
 using GrapeCity.QuaveRen.Rendering;
 using System;
 using System.ComponentModel;

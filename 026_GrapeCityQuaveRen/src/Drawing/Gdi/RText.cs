@@ -1582,6 +1582,15 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 				return IsEmpty ? "Empty" : string.Format(System.Globalization.CultureInfo.CurrentUICulture, "{0}-{1}", Start, End);
 			}
 
+			/// <summary>
+			/// Orders ranges by start, then by length.
+			/// </summary>
+			public int CompareTo(object obj)
+			{
+				var other = (SelectionRange)obj;
+				return Start != other.Start ? Start.CompareTo(other.Start) : Length.CompareTo(other.Length);
+			}
+
 			public static readonly SelectionRange Empty = new SelectionRange(0, 0);
 		}
 

@@ -22,14 +22,14 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		/// Native fonts come from this cache and are owned by it; Dispose releases them, so callers
 		/// must not dispose fonts obtained here.
 		/// </summary>
-		private readonly Core.Drawing.Gdi.Canvases.FontCache2 _fonts = new Core.Drawing.Gdi.Canvases.FontCache2();
+		private readonly FontCache2 _fonts = new FontCache2();
 		/// <summary>
 		/// Metrics are computed once per FontInfo and reused; GetOrAdd may run the factory more
 		/// than once under contention, but only one result is kept.
 		/// </summary>
 		private readonly ConcurrentDictionary<FontInfo, FontMetrics> _metrics = new ConcurrentDictionary<FontInfo, FontMetrics>();
 
-		internal Core.Drawing.Gdi.Canvases.FontCache2 Fonts => _fonts;
+		internal FontCache2 Fonts => _fonts;
 
 		/// <summary>
 		/// Measures the string with a particular font and format in a particular width and height

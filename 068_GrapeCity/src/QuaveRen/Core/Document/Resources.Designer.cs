@@ -46,6 +46,17 @@ namespace GrapeCity.QuaveRen.Core.Document
 			}
 		}
 
+		/// <summary>
+		/// Looks up descriptions by name (LocalizedDescriptionAttribute). The table of texts is not
+		/// part of the sources, so a lookup gives back its key.
+		/// </summary>
+		internal static KeyLookup bbvn { get; } = new KeyLookup();
+
+		internal sealed class KeyLookup
+		{
+			public string GetString(string key) => key;
+		}
+
 		internal static string LocalizedString01 => Manager.GetString(ResourceStrings.GetString(36689), resourceCulture);
 
 		internal static string LocalizedString02 => Manager.GetString(ResourceStrings.GetString(36792), resourceCulture);

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
+using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Internal;
 using DrawingRectangleF = System.Drawing.RectangleF;
 

@@ -4,6 +4,7 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
+using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Internal;
 
 namespace GrapeCity.QuaveRen.Document.Section.Annotations

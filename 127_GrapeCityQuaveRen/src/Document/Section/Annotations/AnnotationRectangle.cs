@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
+using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Internal;
 
 namespace GrapeCity.QuaveRen.Document.Section.Annotations

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
     /// Stores each item by appending it to one temporary file and keeps only the key-to-offset map
     /// in memory. Items are read back from the file on every Get.
     /// </summary>
-    internal sealed class DiskCache<TKey, TItem> : ICache<TKey, TItem>, IDisposable
+    internal sealed class DiskCache<TKey, TItem> : IDiskCache<TKey, TItem>, IDisposable
         where TKey : IEquatable<TKey>
     {
         /// <summary>
@@ -95,6 +95,8 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
                     Monitor.Exit(__readWriteLock);
             }
         }
+
+        void IDiskCache<TKey, TItem>.Get(TKey id, out TItem objectToCache) => objectToCache = Get(id);
 
         public TItem Get(TKey id)
         {

@@ -1,11 +1,12 @@
 using System;
+using GrapeCity.QuaveRen.Core.Document.Support;
 
-namespace GrapeCity.QuaveRen.Core.Document.Support
+namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
 {
   /// <summary>
   /// Cache that stores nothing: adds and removes are ignored, and it always reports empty.
   /// </summary>
-  internal sealed class NullCache<TKey, TValue> : ICache<TKey, TValue>, IDisposable
+  internal sealed class NullDiskCache<TKey, TValue> : IDiskCache<TKey, TValue>, IDisposable
   {
     public void Dispose() {}
 
@@ -16,7 +17,7 @@ namespace GrapeCity.QuaveRen.Core.Document.Support
     /// <summary>
     /// Since Contains is always false, callers must check it before calling Get.
     /// </summary>
-    public TValue Get(TKey id)
+    public void Get(TKey id, out TValue objectToCache)
     {
       throw new InvalidOperationException(ResourceStrings.GetString(33584));
     }
