@@ -6,6 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using System.IO;
 using System.Xml;
+using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document.Internal;
 

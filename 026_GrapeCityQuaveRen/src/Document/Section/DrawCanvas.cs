@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using FontStyle = System.Drawing.FontStyle;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using GrapeCity.QuaveRen.SectionReportModel;

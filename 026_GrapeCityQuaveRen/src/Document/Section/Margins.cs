@@ -15,22 +15,22 @@ namespace GrapeCity.QuaveRen.Document.Section
 		public Margins(float left, float top, float right, float bottom)
 		{
 			// m_puUnits is still its Inches default here, so the arguments are treated as inches.
-			float fx = Document.Section.DrawCanvas.ConvertUnitsToInchesX(m_puUnits, left);
+			float fx = DrawCanvas.ConvertUnitsToInchesX(m_puUnits, left);
 			if (fx < 0.0f)
 				throw new ArgumentException("Left margin value must be greater than 0");
 			m_fLeft = fx;
 
-			fx = Document.Section.DrawCanvas.ConvertUnitsToInchesY(m_puUnits, top);
+			fx = DrawCanvas.ConvertUnitsToInchesY(m_puUnits, top);
 			if (fx < 0.0f)
 				throw new ArgumentException("Top margin value must be greater than 0");
 			m_fTop = fx;
 			
-			fx = Document.Section.DrawCanvas.ConvertUnitsToInchesX(m_puUnits, right);
+			fx = DrawCanvas.ConvertUnitsToInchesX(m_puUnits, right);
 			if (fx < 0.0f)
 				throw new ArgumentException("Right margin value must be greater than 0");
 			m_fRight = fx;
 
-			fx = Document.Section.DrawCanvas.ConvertUnitsToInchesY(m_puUnits, bottom);
+			fx = DrawCanvas.ConvertUnitsToInchesY(m_puUnits, bottom);
 			if (fx < 0.0f)
 				throw new ArgumentException("Bottom margin value must be greater than 0");
 			m_fBottom = fx;
@@ -100,10 +100,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 		[DefaultValue(1f)]
 		public float Left
 		{
-			get { return Document.Section.DrawCanvas.ConvertInchesToUnitsX(m_puUnits, m_fLeft);}
+			get { return DrawCanvas.ConvertInchesToUnitsX(m_puUnits, m_fLeft);}
 			set
 			{
-				float fx = Document.Section.DrawCanvas.ConvertUnitsToInchesX(m_puUnits, value);
+				float fx = DrawCanvas.ConvertUnitsToInchesX(m_puUnits, value);
 				// Zero is accepted. Only negative results throw.
 				if (fx < 0.0f)
 					throw new ArgumentException("Left margin value must be greater than 0");
@@ -114,10 +114,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 		[DefaultValue(1f)]
 		public float Top
 		{
-			get { return Document.Section.DrawCanvas.ConvertInchesToUnitsY(m_puUnits,m_fTop); }
+			get { return DrawCanvas.ConvertInchesToUnitsY(m_puUnits,m_fTop); }
 			set
 			{
-				float fx = Document.Section.DrawCanvas.ConvertUnitsToInchesY(m_puUnits, value);
+				float fx = DrawCanvas.ConvertUnitsToInchesY(m_puUnits, value);
 				if (fx < 0.0f)
 					throw new ArgumentException("Top margin value must be greater than 0");
 				m_fTop = fx;
@@ -127,10 +127,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 		[DefaultValue(1f)]
 		public float Right
 		{
-			get { return Document.Section.DrawCanvas.ConvertInchesToUnitsX(m_puUnits,m_fRight); } 
+			get { return DrawCanvas.ConvertInchesToUnitsX(m_puUnits,m_fRight); } 
 			set
 			{
-				float fx = Document.Section.DrawCanvas.ConvertUnitsToInchesX(m_puUnits, value);
+				float fx = DrawCanvas.ConvertUnitsToInchesX(m_puUnits, value);
 				if (fx < 0.0f)
 					throw new ArgumentException("Right margin value must be greater than 0");
 				m_fRight = fx;
@@ -140,10 +140,10 @@ namespace GrapeCity.QuaveRen.Document.Section
 		[DefaultValue(1f)]
 		public float Bottom
 		{
-			get { return Document.Section.DrawCanvas.ConvertInchesToUnitsY(m_puUnits,m_fBottom); }
+			get { return DrawCanvas.ConvertInchesToUnitsY(m_puUnits,m_fBottom); }
 			set
 			{
-				float fx = Document.Section.DrawCanvas.ConvertUnitsToInchesY(m_puUnits,value);
+				float fx = DrawCanvas.ConvertUnitsToInchesY(m_puUnits,value);
 				if (fx < 0.0f)
 					throw new ArgumentException("Bottom margin value must be greater than 0");
 				m_fBottom = fx;

@@ -2,12 +2,16 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using FontStyle = System.Drawing.FontStyle;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 using System.Drawing.Drawing2D;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {
+	using Drawing = GrapeCity.QuaveRen.Drawing;
+
 	//Struct is internal to hide it from the user
 	//It contains the graphics information used during reporting
 	//The information varies between reporting time and printing time

@@ -234,7 +234,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		{
 			FontFamily fcont = font.FontFamily;
 			// Baseline is the cell ascent in twips, rounded to nearest.
-			return (int)Math.Round(font.SizeInPoints * fcont.GetCellAscent(font.Style) / font.FontFamily.GetEmHeight(FontStyle.Regular) * TwipsPerPoint);
+			return (int)Math.Round(font.SizeInPoints * fcont.GetCellAscent(font.Style) / font.FontFamily.GetEmHeight(System.Drawing.FontStyle.Regular) * TwipsPerPoint);
 		}
 
 		private static int GetMaxCharWidth(Font font)
@@ -292,7 +292,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			}
 			try
 			{
-				using (var font = new Font(fontName, 10f, FontStyle.Bold | FontStyle.Italic))
+				using (var font = new Font(fontName, 10f, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic))
 				{
 					// The name is read for language id 1033 so the comparison does not depend on
 					// the UI culture.

@@ -69,6 +69,9 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
     {
         Unmanaged,
         Managed,
-        ManagedNoDispose
+        ManagedNoDispose,
+        // Other names of Unmanaged that the resource manager and the canvas use.
+        None = Unmanaged,
+        Native = Unmanaged
     }
 }

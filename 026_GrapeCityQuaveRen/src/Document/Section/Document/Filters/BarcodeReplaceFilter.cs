@@ -10,6 +10,8 @@ using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.Document.Section.Document.Filters
 {
+    using Drawing = GrapeCity.QuaveRen.Drawing;
+
     /// <summary>
     ///   Converts barcodes to images for export to formats that do not support barcodes.
     /// </summary>

@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Document.Section.ResourceStorage
             }
         }
 
-        void IDiskCache<TKey, TItem>.Get(TKey id, out TItem objectToCache) => objectToCache = Get(id);
+        public void Get(TKey id, out TItem objectToCache) => objectToCache = Get(id);
 
         public TItem Get(TKey id)
         {
