@@ -9,6 +9,8 @@ using System.Xml;
 using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document.Internal;
+using ColorHelper = DataDynamics.Utility.DrawingUtility;
+using XMLHelper = DataDynamics.Utility.XmlUtility;
 
 
 namespace GrapeCity.QuaveRen

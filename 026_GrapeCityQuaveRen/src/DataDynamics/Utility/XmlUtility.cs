@@ -4,7 +4,7 @@ using System.Xml;
 
 namespace DataDynamics.Utility
 {
-  internal class XmlUtility
+  internal static class XmlUtility
   {
     /// <summary>
     /// Returns -1 when the attribute is absent, so a stored -1 cannot be told apart from a missing
@@ -18,7 +18,7 @@ namespace DataDynamics.Utility
       return int.Parse(node.Value);
     }
 
-    internal static void WriteI4Attr(XmlElement elm, string name, int val)
+    internal static void WriteI4Attr(this XmlElement elm, string name, int val)
     {
       XmlAttribute attr = elm.OwnerDocument.CreateAttribute(name);
       attr.Value = val.ToString();
@@ -38,7 +38,7 @@ namespace DataDynamics.Utility
       return true;
     }
 
-    public static bool ReadBool(XmlNode node, string attribName, ref bool val)
+    public static bool ReadBool(this XmlNode node, string attribName, ref bool val)
     {
       node = node.Attributes.GetNamedItem(attribName);
       if (node == null)
@@ -56,7 +56,7 @@ namespace DataDynamics.Utility
       return true;
     }
 
-    public static bool ReadInt32(XmlNode node, string attribName, ref Int32 val)
+    public static bool ReadInt32(this XmlNode node, string attribName, ref Int32 val)
     {
       node = node.Attributes.GetNamedItem(attribName);
       if (node == null)
@@ -79,7 +79,7 @@ namespace DataDynamics.Utility
     /// Name and size are both required; style defaults to Regular when absent. font stays unchanged
     /// on false.
     /// </summary>
-    internal static bool ReadFont(XmlNode controlNode, ref Font font)
+    internal static bool ReadFont(this XmlNode controlNode, ref Font font)
     {
       XmlNode attr = controlNode.Attributes.GetNamedItem("Font");
 
@@ -107,7 +107,7 @@ namespace DataDynamics.Utility
       return true;
     }
 
-    public static void WriteFontAttr(XmlElement elm, Font font)
+    public static void WriteFontAttr(this XmlElement elm, Font font)
     {
       XmlAttribute attr = elm.OwnerDocument.CreateAttribute("Font");
       attr.Value = font.Name;
@@ -128,7 +128,7 @@ namespace DataDynamics.Utility
     }
 
 
-    public static void WriteBoolAttr(XmlElement elm, string name, bool flag)
+    public static void WriteBoolAttr(this XmlElement elm, string name, bool flag)
     {
       XmlAttribute attr = elm.OwnerDocument.CreateAttribute(name);
       // Writes 1 or 0, which ReadBool accepts through its numeric branch.
@@ -159,7 +159,7 @@ namespace DataDynamics.Utility
     /// Writes full ARGB including alpha, a different layout from WriteColorAttr, so it is not read
     /// by RGBIntToColor.
     /// </summary>
-    public static void WriteColorAttr2(XmlElement elm, string name, Color color)
+    public static void WriteColorAttr2(this XmlElement elm, string name, Color color)
     {
       WriteI4Attr(elm, name, color.ToArgb());
     }

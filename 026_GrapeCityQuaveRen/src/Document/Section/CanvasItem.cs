@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using DataDynamics.QuaveRen;
 using GrapeCity.QuaveRen.Drawing.Gdi;
+using SafeGraphics = GrapeCity.QuaveRen.Drawing.Gdi.SafeGraphics;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {

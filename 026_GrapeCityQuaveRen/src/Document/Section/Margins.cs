@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			}
 		}
 
-		private Units m_puUnits = Document.Section.Units.Inches;//default
+		private Units m_puUnits = Units.Inches;//default
 
 		[DefaultValue(1f)]
 		public float Left

@@ -10,6 +10,11 @@ namespace GrapeCity.QuaveRen.Drawing
     public enum StringFormatFlagsEx
     {
         /// <summary>
+        /// No flags: the format the section document's generic default uses.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// Text is displayed from right to left.
         /// </summary>
         DirectionRightToLeft = 1,

@@ -7,6 +7,8 @@ using System.Drawing;
 using System.IO;
 using System.Xml.Serialization;
 using GrapeCity.QuaveRen.Core.Document.ResourceStorage;
+using GrapeCity.QuaveRen.Document.Section.ResourceStorage;
+using ResourceManager = GrapeCity.QuaveRen.Core.Document.ResourceStorage.ResourceManager;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document.Section.Annotations;
 using System.Diagnostics.CodeAnalysis;

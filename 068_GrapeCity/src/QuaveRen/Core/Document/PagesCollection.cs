@@ -7,6 +7,8 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using GrapeCity.QuaveRen.Core.Document.ResourceStorage;
+using GrapeCity.QuaveRen.Document.Section.ResourceStorage;
+using ResourceManager = GrapeCity.QuaveRen.Core.Document.ResourceStorage.ResourceManager;
 using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Section;
 

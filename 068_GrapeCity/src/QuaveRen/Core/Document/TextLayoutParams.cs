@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Core.Document
 {

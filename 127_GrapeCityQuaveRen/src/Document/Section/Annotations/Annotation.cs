@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Internal;
+using DisplayMetrics = GrapeCity.QuaveRen.Document.Section.Globals;
+using UnitConverter = GrapeCity.QuaveRen.Document.Section.Annotations.Utilities;
 using DrawingRectangleF = System.Drawing.RectangleF;
 
 namespace GrapeCity.QuaveRen.Document.Section.Annotations

@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Internal;
+using DisplayMetrics = GrapeCity.QuaveRen.Document.Section.Globals;
+using GraphicsUnitConverter = GrapeCity.QuaveRen.Document.Section.Annotations.Utilities;
 
 namespace GrapeCity.QuaveRen.Document.Section.Annotations
 {

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Internal;
+using Gdi = GrapeCity.QuaveRen.Document.Section.Annotations.Utilities;
 
 namespace GrapeCity.QuaveRen.Document.Section.Annotations
 {

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
       return new StringFormat(StringFormat.GenericTypographic)
       {
         Alignment = (StringAlignment) sfex.Alignment,
-        FormatFlags = (StringFormatFlags) sfex.FormatFlags | (sfex.WrapMode == StringWrapMode.NoWrap ? StringFormatFlags.NoWrap : 0),
+        FormatFlags = (StringFormatFlags) sfex.FormatFlags | (sfex.WrapMode == WrapMode.NoWrap ? StringFormatFlags.NoWrap : 0),
         LineAlignment = (StringAlignment) sfex.LineAlignment,
         Trimming = (StringTrimming) sfex.Trimming
       };

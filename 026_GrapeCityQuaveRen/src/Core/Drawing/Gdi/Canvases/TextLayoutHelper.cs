@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 				text,
 				font,
 				textColor,
-				(stringFormat.TabStops ?? Enumerable.Empty<GrapeCity.QuaveRen.Extensibility.Rendering.Components.TabStop>()).Select(x => new GrapeCity.QuaveRen.Drawing.Gdi.RText.TabStop(x.Position / TwipsPerInch, (GrapeCity.QuaveRen.Drawing.Gdi.RText.TabType)(byte)x.Type, x.LeadingChar)))
+				(stringFormat.TabStops ?? Enumerable.Empty<GrapeCity.QuaveRen.Extensibility.Rendering.Components.TabStop>()).Select(x => new GrapeCity.QuaveRen.Drawing.Gdi.RText.TabStop(x.Position.ToTwips() / TwipsPerInch, (GrapeCity.QuaveRen.Drawing.Gdi.RText.TabType)(byte)x.Type, x.LeadingChar)))
 			{
 				RightToLeft = (stringFormat.FormatFlags & StringFormatFlagsEx.DirectionRightToLeft) != 0
 			};

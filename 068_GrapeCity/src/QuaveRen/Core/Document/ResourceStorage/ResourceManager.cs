@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Document.Section.ResourceStorage;
 
 namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 {
@@ -70,7 +71,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 				GdiPoolNodeFactory.Instance);
 
 			_memoryPool = new GenericCache<InnerKey, MemorizedResource>(options.MemoryPoolFillFactor, options.MemoryPoolCapacity, MemoryPoolNodeFactory.Instance);
-			_unmanagedItems = new Dictionary<InnerKey, IStorableResource>();
+			_unmanagedItems = new Dictionary<InnerKey, IResource>();
 			_resourceMap = new Dictionary<ResourceKey, InnerKey>();
 			_resourceFactory = new ImageResource.Factory();
 
@@ -105,7 +106,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 		private ResourceKey Add(ImageResource resource, ResourceKey key)
 		{
 			var storageType = resource.StorageType;
-			InnerKey innerKey = LocateResource<IStorableResource>(resource, _unmanagedItems);
+			InnerKey innerKey = LocateResource<IResource>(resource, _unmanagedItems);
 
 			if (!innerKey.IsEmpty)
 			{
@@ -173,7 +174,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 			if (innerKey.IsEmpty)
 				throw new ArgumentException(ResourceStrings.GetString(33774), ResourceStrings.GetString(33730));
 
-			IStorableResource resource;
+			IResource resource;
 			if (!_unmanagedItems.TryGetValue(innerKey, out resource))
 			{
 				// The shared _tempImageService field carries the caller's service into the fetch
@@ -459,7 +460,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 			public override bool FitsInCache(long requiredSpace) => SpaceUsed + requiredSpace <= TargetCapacityOnPurge && ItemCount <= _itemsCountThreshold;
 		}
 
-		internal sealed class ImageResource : IStorableResource, IEquatable<IStorableResource>, ICloneable, IEquatable<ImageResource>
+		internal sealed class ImageResource : IResource, IEquatable<IResource>, ICloneable, IEquatable<ImageResource>
 		{
 			private Image _image;
 			private ResourceStorageType _storageType;
@@ -543,7 +544,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 			/// Equality compares image object references, not pixel content. Duplicate detection in
 			/// the GDI pool therefore matches only the very same Image instance.
 			/// </summary>
-			public bool Equals(IStorableResource other)
+			public bool Equals(IResource other)
 			{
 				var otherImage = other as ImageResource;
 				return otherImage != null && _image == otherImage._image;
@@ -648,7 +649,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 			}
 		}
 
-		internal sealed class MemorizedResource : IEquatable<MemorizedResource>, IStorableResource, IEquatable<IStorableResource>
+		internal sealed class MemorizedResource : IEquatable<MemorizedResource>, IResource, IEquatable<IResource>
 		{
 			/// <summary>
 			/// Used by the <see cref="ResourceManager"/> to manage items moved from or added to the cache.
@@ -658,7 +659,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 			private byte[] _uniqueIdentifier;
 			private bool _released;
 
-			public static MemorizedResource CreateFor(IStorableResource resource)
+			public static MemorizedResource CreateFor(IResource resource)
 			{
 				return new MemorizedResource(resource.ToByteArray());
 			}
@@ -723,7 +724,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 				return EqualsImpl(other);
 			}
 
-			public bool Equals(IStorableResource other)
+			public bool Equals(IResource other)
 			{
 				return EqualsImpl(other as MemorizedResource);
 			}
@@ -860,7 +861,7 @@ namespace GrapeCity.QuaveRen.Core.Document.ResourceStorage
 		private readonly GenericCache<InnerKey, ImageResource> _gdiImagePool;
 		private readonly GenericCache<InnerKey, MemorizedResource> _memoryPool;
 		private ICache<InnerKey, MemorizedResource> _diskCache;
-		private readonly Dictionary<InnerKey, IStorableResource> _unmanagedItems;
+		private readonly Dictionary<InnerKey, IResource> _unmanagedItems;
 		private readonly Dictionary<ResourceKey, InnerKey> _resourceMap;
 		private readonly ImageResource.Factory _resourceFactory;
 		private IImagePersistenceService _tempImageService;

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Core.Document.ResourceStorage;
+using GrapeCity.QuaveRen.Document.Section.ResourceStorage;
 using System;
 using System.Collections.Generic;
 

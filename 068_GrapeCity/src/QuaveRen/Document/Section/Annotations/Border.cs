@@ -85,6 +85,32 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 			set { this.bounds = value; }
 		}
 
+		/// <summary>
+		/// Draws the border at the annotation's location; bounds are in inches. Printing uses the
+		/// printing scale of the annotation utilities.
+		/// </summary>
+		internal virtual void Render(Graphics graphics, PointF location, bool printing)
+		{
+		}
+
+		internal void Save(BinaryWriter writer, short version) => WriteBorder(writer, version);
+
+		internal void Load(BinaryReader reader, short version) => ReadBorder(reader, version);
+
+		/// <summary>
+		/// Device bounds of the border at the location, with a pen 1/144 inch wide; false when the
+		/// border has no colour.
+		/// </summary>
+		protected bool GetDeviceBounds(Graphics graphics, PointF location, bool printing, out Rectangle bounds, out float penWidth)
+		{
+			RectangleF inches = this.bounds;
+			inches.Offset(location);
+			RectangleF device = Utilities.InchesToDevice(graphics, inches, printing);
+			bounds = new Rectangle(Point.Ceiling(device.Location), Size.Truncate(device.Size));
+			penWidth = Utilities.InchesToDeviceX(graphics, 1f / 144f, printing);
+			return this.borderColor != Color.Empty;
+		}
+
 		#region Serializaton
 		/// <summary>
 		/// The write order is color, X, Y, Width, Height, and ReadBorder must read them in that
@@ -138,6 +164,14 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		public BorderCircle()
 		{
 		}
+
+		internal override void Render(Graphics graphics, PointF location, bool printing)
+		{
+			if (!GetDeviceBounds(graphics, location, printing, out var bounds, out var penWidth))
+				return;
+			using (var pen = new Pen(Color, penWidth))
+				graphics.DrawEllipse(pen, bounds);
+		}
 	}
 
 	/// <summary>
@@ -151,6 +185,14 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		/// </summary>
 		public BorderRectangle()
 		{
+		}
+
+		internal override void Render(Graphics graphics, PointF location, bool printing)
+		{
+			if (!GetDeviceBounds(graphics, location, printing, out var bounds, out var penWidth))
+				return;
+			using (var pen = new Pen(Color, penWidth) { Alignment = System.Drawing.Drawing2D.PenAlignment.Inset })
+				graphics.DrawRectangle(pen, bounds);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using System.Drawing.Text;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Document.Section;
 
-namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Text
+namespace GrapeCity.QuaveRen.Drawing.Gdi
 {
     /// <summary>
     /// Text renderer that makes its content fit the output box, either by shrinking the font or by
