@@ -412,7 +412,7 @@ namespace GrapeCity.QuaveRen
                 // to the int converter.
                 var stringArray = s.Split(culture.TextInfo.ListSeparator[0]);
                 if (stringArray.Length != 4)
-                    throw new ArgumentException(String.Format(Resources.CannotConvertToDDPadding, s,
+                    throw new ArgumentException(String.Format(Document.Section.Resources.CannotConvertToDDPadding, s,
                                                               culture.TextInfo.ListSeparator[0].ToString()));
                 var valueArray = new int[stringArray.Length];
                 var converter = TypeDescriptor.GetConverter(typeof(int));

@@ -75,5 +75,10 @@ namespace GrapeCity.QuaveRen
     /// Solid border, a bit thicker than the ThickSolid border line.
     /// </summary>
     ExtraThickSolid = 13,
+
+    /// <summary>
+    /// Other name of None that the section document's tables use for an edge without a line.
+    /// </summary>
+    NotSet = None,
   }
 }

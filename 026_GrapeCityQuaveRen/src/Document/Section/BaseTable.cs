@@ -8,6 +8,8 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using Control = System.Windows.Forms.Control;
+using BorderSide = GrapeCity.QuaveRen.BorderEdges;
+using BorderStyle = GrapeCity.QuaveRen.BorderLineStyle;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {

@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			// The list is rebuilt from scratch, so bookmarks added directly to this collection are
 			// discarded.
 			List.Clear();
-			foreach (var page in _pages)
+			foreach (Page page in _pages)
 			{
 				AddBookmarksFromPage(page);
 			}

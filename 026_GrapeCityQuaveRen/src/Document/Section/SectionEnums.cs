@@ -14,7 +14,9 @@ namespace GrapeCity.QuaveRen.Document.Section
         /// </summary>
         Near = 0,
         Center = 1,
-        Far = 2
+        Far = 2,
+        // The table cells' initial alignment, before one is set; it reads as Near.
+        NotSet = Near
     }
 
     /// <summary>

@@ -6,6 +6,8 @@ using System.Xml;
 using System.Text;
 using System.Collections;
 using GrapeCity.QuaveRen.Document.Internal;
+using IInternalCellSite = GrapeCity.QuaveRen.Document.Section.CellSite;
+using IInternalRenderContext = GrapeCity.QuaveRen.Document.Section.CellPageRenderContext;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {
@@ -499,7 +501,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 			{
 				for (int i = 0; i < count; i++)
 				{
-					CanvasItem.ReadAndCreateCanvasItem(reader, fileVersion, Page.CanvasItemsInternal, Page.IsEval, Page);
+					CanvasItem.ReadAndCreateCanvasItem(reader, fileVersion, (CanvasItemCollection)Page.CanvasItemsInternal, Page.IsEval, Page);
 				}
 			}
 			else

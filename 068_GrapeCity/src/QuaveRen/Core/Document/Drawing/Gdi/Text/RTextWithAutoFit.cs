@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
             Graphics g = cache.Graphics;
             // Only wrapped, justified text shrinks the font; every other case is scaled through
             // the transform below.
-            if (!((_wrapMode == Section.WrapMode.NoWrap || _align != Section.TextAlignment.Justify)))
+            if (!((_wrapMode == WrapMode.NoWrap || _align != TextAlignment.Justify)))
             {
                 Font = FormatTextShrinkToFit(cache, Font, outRect.Width, outRect.Height, false);
                 return;
@@ -114,7 +114,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 
             // Lays the text out with unlimited width, so each paragraph stays on one line before
             // it is measured.
-            FormatText(cache, Font, float.MaxValue, false, false);
+            FormatText(cache, Font, float.MaxValue, false);
 
             SizeF layoutSize = outRectDev.Size;
             SizeF textSize = MeasureContent(cache);
@@ -151,19 +151,19 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
                 float scaledX = outRectDev.X * quantErrFix + 0.5f;
                 // Centred and right-aligned text is moved by half or all of the box width freed by
                 // the shrink.
-                if (Alignment == Section.TextAlignment.Center)
+                if (Alignment == TextAlignment.Center)
                     scaledX += layoutSize.Width * quantErrFix / 2.0f;
-                else if (Alignment == Section.TextAlignment.Right)
+                else if (Alignment == TextAlignment.Right)
                     scaledX += layoutSize.Width * quantErrFix;
 
                 float scaledY = outRectDev.Y * quantErrFix + 0.5f;
                 // Top alignment needs no extra vertical shift.
                 switch (VertAlignment)
                 {
-                    case Section.VerticalTextAlignment.Middle:
+                    case VerticalTextAlignment.Middle:
                         scaledY += layoutSize.Height * quantErrFix / 2.0f;
                         break;
-                    case Section.VerticalTextAlignment.Bottom:
+                    case VerticalTextAlignment.Bottom:
                         scaledY += layoutSize.Height * quantErrFix;
                         break;
                 }
