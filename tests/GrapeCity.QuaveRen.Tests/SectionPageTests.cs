@@ -1,0 +1,93 @@
+using System.Drawing;
+using System.IO;
+using GrapeCity.QuaveRen.Document.Section;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// Pages of the section document: drawn through the GDI+ back end (libgdiplus under Mono),
+	/// saved and loaded in the document's binary form.
+	/// </summary>
+	public class SectionPageTests
+	{
+		private static Page MakePage()
+		{
+			var page = new Page();
+			page.Font = new Font(FontFamily.GenericSansSerif, 28f, FontStyle.Bold);
+			page.ForeColor = Color.Black;
+			page.DrawText("Quarterly sales", 1f, 1f, 5f, 1f);
+			page.PenWidth = 3;
+			page.DrawLine(1f, 2.5f, 7.5f, 2.5f);
+			return page;
+		}
+
+		private static int DarkPixels(Bitmap bitmap, Rectangle area)
+		{
+			int count = 0;
+			for (int y = area.Top; y < area.Bottom; y++)
+				for (int x = area.Left; x < area.Right; x++)
+				{
+					var c = bitmap.GetPixel(x, y);
+					if (c.R + c.G + c.B < 300)
+						count++;
+				}
+			return count;
+		}
+
+		private static Bitmap Render(Page page)
+		{
+			// Drawing reads the desktop's font smoothing from the registry. Windows always has the
+			// key; Mono's own registry has it only once made.
+			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").Dispose();
+			// The 8.5 x 11 inch page at 100 pixels per inch; Draw takes its bounds in inches.
+			var bitmap = new Bitmap(850, 1100);
+			bitmap.SetResolution(100, 100);
+			using (var g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				page.Draw(g, new RectangleF(0, 0, 8.5f, 11f));
+			}
+			return bitmap;
+		}
+
+		[Fact]
+		public void PageWithTextAndLineDrawsToImage()
+		{
+			using (var page = MakePage())
+			using (var bitmap = Render(page))
+			{
+				Assert.True(DarkPixels(bitmap, new Rectangle(100, 100, 500, 100)) > 200, "text");
+				Assert.True(DarkPixels(bitmap, new Rectangle(100, 245, 650, 10)) > 500, "line");
+				Assert.Equal(0, DarkPixels(bitmap, new Rectangle(100, 400, 650, 500)));
+			}
+		}
+
+		[Fact]
+		public void PageSavedAndLoadedDrawsTheSame()
+		{
+			using (var page = MakePage())
+			using (var stream = new MemoryStream())
+			{
+				Assert.True(page.Save(stream));
+				stream.Position = 0;
+				using (var loaded = new Page())
+				{
+					Assert.True(loaded.Load(stream));
+					Assert.Equal(page.CanvasItems.Count, loaded.CanvasItems.Count);
+					using (var a = Render(page))
+					using (var b = Render(loaded))
+						Assert.Equal(DarkPixels(a, new Rectangle(0, 0, 850, 400)), DarkPixels(b, new Rectangle(0, 0, 850, 400)));
+				}
+			}
+		}
+
+		[Fact]
+		public void PageOfAnotherFormatVersionIsRefused()
+		{
+			using (var stream = new MemoryStream(new byte[] { 99, 0, 0, 0 }))
+			using (var page = new Page())
+				Assert.False(page.Load(stream));
+		}
+	}
+}
