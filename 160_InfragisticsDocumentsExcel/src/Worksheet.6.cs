@@ -6,8 +6,6 @@ using Infragistics.Documents.Excel.Filtering;
 using Infragistics.Documents.Excel.Filtering.Internal;
 using Infragistics.Documents.Excel.Filtering.CustomExcel;
 
-using XONLF = Infragistics.Documents.Excel.Serialization.Xlsx.XlsxNamespaces.Ooxml_LatestFormat;
-using LayoutType = Infragistics.Documents.Excel.Serialization.Excel1997_2003.LayoutType;
 using Infragistics.Documents.Excel.Serialization.Xlsx;
 using Infragistics.Documents.Excel.Serialization.Xlsx.Structures;
 using Infragistics.Documents.Excel.Shapes;
@@ -43,7 +41,7 @@ namespace Infragistics.Documents.Excel
             /// Reverses a hide or unhide by toggling the hidden state of every row or column block
             /// in the changed ranges, so running it twice restores the original state.
             /// </summary>
-            public void Undo(ChangeInfo oppositeChangeInfo, bool newHiddenState)
+            public void Undo(ChangeInfo oppositeChangeInfo, bool isHiding)
             {
                 bool isRows = _isRows;
 

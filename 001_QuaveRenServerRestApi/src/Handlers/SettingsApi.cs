@@ -20,11 +20,12 @@ namespace QuaveRen.Server.RestApi.Handlers
     using Microsoft.Owin;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Converters;
-    using Routing;
+    using global::Owin.Routing;
     using System.Collections.Generic;
     using TeslaDb.Common;
     using TeslaDb.Server;
     using Resources;
+    using ConfigurationSection = QuaveRen.Server.Configuration.ConfigurationSection;
 
     [RoutePrefix("api/settings")]
     internal class SettingsApi : BaseApi
