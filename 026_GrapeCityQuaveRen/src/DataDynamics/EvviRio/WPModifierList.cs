@@ -307,6 +307,7 @@ namespace DataDynamics.EvviRio
 		{
 			// CHP
 
+			None            = 0,
 			Bold            = 1<<0, 
 			Caps            = 1<<1, 
 			Italic          = 1<<2,
@@ -342,6 +343,7 @@ namespace DataDynamics.EvviRio
 		[Flags]
 		public enum FormatOverrideFlag : uint
 		{
+			None            = 0,
 			Justify         = 1<<0,
 			FSpec           = 1<<1,
 			LineSpacing     = 1<<2,

@@ -114,6 +114,11 @@ namespace DataDynamics.EvviRio
 		public string m_name;
 		public int m_nextStyleID;
 		public ParaFormat ParagraphFormat;
+
+		/// <summary>
+		/// Other name of ParagraphFormat that the rich text document and formatter use.
+		/// </summary>
+		public ParaFormat m_pap { get => ParagraphFormat; set => ParagraphFormat = value; }
 		public StyleKind m_type;
 
 

@@ -366,4 +366,27 @@ namespace DataDynamics.EvviRio.Decoder
         sbkOdd,
         sbkPg
     }
+
+    /// <summary>
+    /// Character position values of the HTML decoder, as the RTF decoder and encoder store them in
+    /// CharFormat.supersubscript.
+    /// </summary>
+    internal enum Superscript
+    {
+        None = 0,
+        Super = 1,
+        Sub = 2
+    }
+
+    /// <summary>
+    /// Paragraph alignment values of the HTML decoder, as the RTF decoder stores them in
+    /// ParaFormat.jc (\ql, \qc, \qr, \qj).
+    /// </summary>
+    internal enum WPParaAlign
+    {
+        paLeft = 0,
+        paCenter = 1,
+        paRight = 2,
+        paJustify = 3
+    }
 }

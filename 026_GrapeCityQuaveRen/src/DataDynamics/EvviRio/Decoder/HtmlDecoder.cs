@@ -2865,7 +2865,6 @@ namespace DataDynamics.EvviRio.Decoder
 
                 case CssEnum.BorderColor:
                     {
-                        int i;
                         StringCollection values = GetValuesFromParameter(attVal);
                         for (i = 0; i < values.Count; i++)
                         {

@@ -8,6 +8,17 @@ namespace DataDynamics.EvviRio.Decoder
 	internal class RTFKeywords
 	{
 		/// <summary>
+		/// Paragraph numbering levels beside the outline levels 1 to 9, as the RTF encoder writes
+		/// them back: 0 continues, 10 is body numbering, 11 a bullet.
+		/// </summary>
+		internal enum PNLANGUAGE
+		{
+			pnlvlcont = 0,
+			pnlvlbody = 10,
+			pnlvlbullet = 11
+		}
+
+		/// <summary>
 		/// Values for the row-justify words. They are stored into ipropTableRowJustify and must
 		/// match what the reader expects.
 		/// </summary>

@@ -433,7 +433,7 @@ namespace DataDynamics.EvviRio.Encoder
 				fNoFlags = false;
 				if( chpBase.fSpec == 0 )
 				{
-					RichText.PictureTable.PictItem pict = chpBase.pict;
+					var pict = chpBase.pict;
 				}
 
 				if ( chpBase.supersubscript != 0 ) 
@@ -1010,7 +1010,7 @@ namespace DataDynamics.EvviRio.Encoder
 			}
 			if( charFormat.fSpec == 0 )
 			{
-				RichText.PictureTable.PictItem pict = charFormat.pict;
+				var pict = charFormat.pict;
 			}
 			if ( charDiff.OverridesSuperSubScript() )
 			{
