@@ -1,0 +1,57 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using GrapeCity.QuaveRen.Document;
+using GrapeCity.QuaveRen.Document.Section;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The section report document saved to its RDF stream and loaded back.
+	/// </summary>
+	public class SectionDocumentTests
+	{
+		[Fact]
+		public void DocumentPagesRoundTripThroughRdf()
+		{
+			using (var stream = new MemoryStream())
+			{
+				using (var document = new SectionDocument("sales"))
+				{
+					foreach (var text in new[] { "North: 120", "South: 80" })
+					{
+						var page = new Page();
+						page.Font = new Font(FontFamily.GenericSansSerif, 12f);
+						page.DrawText(text, 1f, 1f, 3f, 0.5f);
+						document.Pages.Add(page);
+					}
+					document.Save(stream);
+				}
+				stream.Position = 0;
+				using (var loaded = new SectionDocument())
+				{
+					loaded.Load(stream);
+					Assert.Equal(2, loaded.Pages.Count);
+					var texts = Enumerable.Range(0, 2)
+						.Select(i => loaded.Pages[i].CanvasItems.Cast<object>().Last().ToString())
+						.ToArray();
+					Assert.EndsWith("Text: North: 120", texts[0]);
+					Assert.EndsWith("Text: South: 80", texts[1]);
+				}
+			}
+		}
+
+		[Fact]
+		public void StreamThatIsNoRdfIsRefused()
+		{
+			using (var stream = new MemoryStream(new byte[64]))
+			using (var document = new SectionDocument())
+			{
+				var error = Assert.Throws<ApplicationException>(() => document.Load(stream));
+				Assert.Equal("File format does not support reading report definition.", error.Message);
+			}
+		}
+	}
+}
