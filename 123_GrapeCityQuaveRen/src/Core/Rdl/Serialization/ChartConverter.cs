@@ -14,6 +14,8 @@ using DV = GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
     using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 
 	static class ChartConverter

@@ -4,6 +4,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
 	internal static class PlotStyleDefaults
 	{
 		/// <summary>

@@ -8,6 +8,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+    using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
 	#region Report
 
     /// <summary>

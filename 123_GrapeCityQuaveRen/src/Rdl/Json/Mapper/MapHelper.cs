@@ -12,6 +12,8 @@ using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 
 namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
 	internal static class MapHelper
 	{
 		#region Pagination

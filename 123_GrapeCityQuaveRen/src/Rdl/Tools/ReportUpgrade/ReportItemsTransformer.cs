@@ -17,6 +17,8 @@ using DV = GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
 {
+    using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
     using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
     public class ReportItemsTransformer
