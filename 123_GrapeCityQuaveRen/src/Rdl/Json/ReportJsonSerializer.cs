@@ -8,6 +8,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rdl.Json
 {
+    using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
     /// <summary>
     /// Converts reports to and from JSON with one shared option set, so every entry point reads and
     /// writes the same shape.

@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
 	/// <summary>
 	/// Reads and writes any T through its public instance properties; on write it leaves out
 	/// excluded names, obsolete and buffered types, defaults and empty values.
