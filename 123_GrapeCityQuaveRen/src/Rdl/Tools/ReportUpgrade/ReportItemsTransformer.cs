@@ -18,6 +18,8 @@ using DV = GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Rdl.Tools.ReportUpgrade
 {
+    using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
     using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
     using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
 
