@@ -409,7 +409,7 @@ namespace GrapeCity.QuaveRen.Chart
             // Re-raises the series' XYValueChanged through SeriesCollectionChangedHandler. The
             // handler is unsubscribed again in OnRemoveComplete.
             if (newSeries != null)
-                newSeries.XYValueChanged += SeriesCollectionChangedHandler_;
+                newSeries.ValueChanged += SeriesCollectionChangedHandler_;
         }
 
         /// <summary>
@@ -471,7 +471,7 @@ namespace GrapeCity.QuaveRen.Chart
                 base.OnRemoveComplete(index, value);
                 Series series = (Series)value;
                 if (series != null)
-                    series.XYValueChanged -= SeriesCollectionChangedHandler_;
+                    series.ValueChanged -= SeriesCollectionChangedHandler_;
             }
             catch (ArgumentException e)
             {
@@ -511,9 +511,9 @@ namespace GrapeCity.QuaveRen.Chart
             {
                 if (series != excludedSeries)
                 {
-                    if (series.ResolvedDataProviders.Contains(excludedSeries))
+                    if (series.DataSources.Contains(excludedSeries))
                     {
-                        series.MarkBindDataDirty(false);
+                        series.UpdateBindGeneration(false);
                     }
                 }
             }
@@ -533,7 +533,7 @@ namespace GrapeCity.QuaveRen.Chart
                 if (names.Contains(name))
                 {
                     throw new ArgumentException(
-                        String.Format(Globalization.strings.LocalizedString341, "Series", name), "Series");
+                        String.Format(Globalization.strings.LocalizedText341, "Series", name), "Series");
                 }
                 else
                 {

@@ -32,11 +32,11 @@ namespace GrapeCity.QuaveRen.Chart
 
 
         /// <summary>
-        /// The cached rendering state and its version are not serialized. GetCachedState rebuilds
+        /// The cached rendering state and its version are not serialized. GetRenderState rebuilds
         /// them when they are missing.
         /// </summary>
         [NonSerialized]
-        private GrapeCity.QuaveRen.Chart.Rendering.LineStyle2 cachedState;
+        private GrapeCity.QuaveRen.Chart.Rendering.LineSettings cachedState;
 
         [NonSerialized]
         private int version;
@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Chart
                  .ToArray();
         }
 
-        internal override PropertyInfo[] __n7251274eafa01bbf49e54d46(GraphXmlSerializationContext context)
+        internal override PropertyInfo[] GetSerializableProperties(GraphXmlSerializationContext context)
         {
             return AllProperties;
         }
@@ -210,7 +210,7 @@ namespace GrapeCity.QuaveRen.Chart
                 // Zero is allowed. Only negative values are rejected.
                 if (value < 0.0)
                 {
-                    throw new ArgumentException(string.Format(Globalization.strings.LocalizedString332, value, "step"), "step");
+                    throw new ArgumentException(string.Format(Globalization.strings.LocalizedText332, value, "step"), "step");
                 }
 
                 if (this.step != value)
@@ -236,7 +236,7 @@ namespace GrapeCity.QuaveRen.Chart
             {
                 if (value < MIN_TICKLEN_VALUE || value > MAX_TICKLEN_VALUE)
                 {
-                    throw new ArgumentException(string.Format(Globalization.strings.LocalizedString331, value, "length", MIN_TICKLEN_VALUE, MAX_TICKLEN_VALUE), "length");
+                    throw new ArgumentException(string.Format(Globalization.strings.LocalizedText331, value, "length", MIN_TICKLEN_VALUE, MAX_TICKLEN_VALUE), "length");
                 }
                 if (this.length != value)
                 {
@@ -270,7 +270,7 @@ namespace GrapeCity.QuaveRen.Chart
         #endregion
         #region PUBLIC FUNCTIONS
 
-        internal GrapeCity.QuaveRen.Chart.Rendering.LineStyle2 GetCachedState(int stateVersion)
+        internal GrapeCity.QuaveRen.Chart.Rendering.LineSettings GetRenderState(int stateVersion)
         {
             // Non-short-circuit operators, so every condition is evaluated. A stateVersion of 0
             // never forces a rebuild on its own, while any other value that differs from the
@@ -278,13 +278,13 @@ namespace GrapeCity.QuaveRen.Chart
             if (((IGraphItem)this).IsDirty | this.cachedState == null
                     | (stateVersion != 0 & stateVersion != this.version))
             {
-                this.cachedState = new GrapeCity.QuaveRen.Chart.Rendering.LineStyle2();
-                // The tick values are copied into LineStyle2 fields: the grid line as EndLine, the
-                // tick line as StartLine, the step as Offset and the length as Thickness.
+                this.cachedState = new GrapeCity.QuaveRen.Chart.Rendering.LineSettings();
+                // The tick values are copied into LineSettings fields: the grid line as EndLine, the
+                // tick line as StartLine, the step as Offset and the length as LineWidth.
                 this.cachedState.EndLine = this.GridLine;
                 this.cachedState.StartLine = this.Line;
                 this.cachedState.Offset = this.Step;
-                this.cachedState.Thickness = this.Length;
+                this.cachedState.LineWidth = this.Length;
                 this.cachedState.IsVisible = this.Visible;
 
                 ((IGraphItem)this).IsDirty = false;
@@ -369,7 +369,7 @@ namespace GrapeCity.QuaveRen.Chart
                 {
                     
                     // If the factory returns null, conversion falls back to the base converter.
-                    InstanceDescriptor id = GrapeCity.QuaveRen.Chart.Rendering.InstanceDescriptorFactory.afy(value, typeof(Tick));
+                    InstanceDescriptor id = ConverterHelper.knb(value, typeof(Tick));
                     if (id != null)
                         return id;
 

@@ -8,11 +8,21 @@ namespace GrapeCity.QuaveRen.Chart
 {
 	internal class SharpGraphPropertyHolder : IGraphItem, ICloneable
 	{
+		// The names the chart parts use for the owning chart and its state.
+		internal ISharpGraph Control => control;
+		internal ISharpGraph Graph => control;
+		internal ISharpGraph SharpGraph => control;
+		internal ISharpGraph afk => control;
+		internal ISharpGraph kmm => control;
+		internal bool IsDesignTime => IsDesignMode;
+		internal bool IsLoading => IsSupressInitialize;
+		internal bool IsInitializing { get => IsSupressInitialize; set => IsSupressInitialize = value; }
+
 		internal bool IsSupressInitialize;
 
 		internal bool IsDesignMode;
 
-		internal SharpGraph control;
+		internal ISharpGraph control;
 
 		private bool isDirty = true;
 
@@ -28,7 +38,7 @@ namespace GrapeCity.QuaveRen.Chart
 
 		private bool autoRefresh = false;
 
-		private UIOptions uiOptions = null;
+		private UIOptions uiOptions = UIOptions.None;
 
 		private DeviceModes deviceMode;
 
@@ -106,7 +116,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 		}
 
-		public SharpGraphPropertyHolder(SharpGraph control)
+		public SharpGraphPropertyHolder(ISharpGraph control)
 		{
 			this.control = control;
 		}
@@ -352,7 +362,7 @@ namespace GrapeCity.QuaveRen.Chart
 					colorPalette = value;
 					foreach (Series series in Series)
 					{
-						series.ReconfigureCustomProperties();
+						series.ApplyPropertyDefaults();
 					}
 
 					notifyOnAnyPropertyChange(value);
@@ -549,13 +559,28 @@ namespace GrapeCity.QuaveRen.Chart
 		}
 	}
 
-	internal sealed class Util
+	internal sealed class ConverterHelper
 	{
 		internal const string NameAuto = "Auto";
 
-		private Util()
+		private ConverterHelper()
 		{
 		}
+		// The helpers below are the names the chart classes call these members by.
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor knb(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor CreateInstanceDescriptor(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor MakeInstanceDescriptor(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor CreateCloneDescriptor(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor CloneToInstanceDescriptor(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor GetInstanceDescriptor(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static System.ComponentModel.Design.Serialization.InstanceDescriptor GetDefaultCodeDomValue(object obj, Type type) => GetBestConstructor(obj, type);
+		internal static PropertyDescriptorCollection kng(PropertyDescriptorCollection properties, params string[] names) => excludeProperties(properties, names);
+		internal static PropertyDescriptorCollection Exclude(PropertyDescriptorCollection properties, string[] names) => excludeProperties(properties, names);
+		internal static System.Reflection.PropertyInfo[] RemoveProperties(System.Reflection.PropertyInfo[] properties, string[] names) => excludeProperties(properties, names);
+		internal static TypeConverter.StandardValuesCollection BuildStandardValuesCollection(ITypeDescriptorContext context, TypeConverter converter, TypeConverter.StandardValuesCollection values) => filterStandardValuesByValidity(context, converter, values);
+		internal static TypeConverter.StandardValuesCollection WrapConverterWithAuto(ITypeDescriptorContext context, TypeConverter converter, TypeConverter.StandardValuesCollection values) => filterStandardValuesByValidity(context, converter, values);
+		internal static object CloneValue(object obj) => RecreateObject(obj);
+
 
 		public static System.ComponentModel.Design.Serialization.InstanceDescriptor GetBestConstructor(object obj, Type type)
 		{
@@ -586,7 +611,7 @@ namespace GrapeCity.QuaveRen.Chart
 			IComparableByProperties icbpStyle = obj1 as IComparableByProperties;
 			if (icbpStyle != null)
 			{
-				return icbpStyle.EqualsByProperties(obj2);
+				return icbpStyle.MatchesProperties(obj2);
 			}
 
 			return obj1.Equals(obj2);

@@ -389,6 +389,10 @@ namespace GrapeCity.QuaveRen.Chart.Globalization
 			return loader;
 		}
 
+		internal static string Exception_CantCallMouseHandlingProperty => GetString(nameof(Exception_CantCallMouseHandlingProperty));
+
+		internal static string Exception_CantCallBackdropEffectsProperty => GetString(nameof(Exception_CantCallBackdropEffectsProperty));
+
 		public static string GetString(string name, params object[] args) 
 		{
 			return GetString(null, name, args);

@@ -195,7 +195,7 @@ namespace GrapeCity.QuaveRen.Chart
 							break;
 						case MAX_STD_AXES_COUNT:
 							SetStdAxName( stdAxis, StringTable.GetString( 34215 ) );
-							stdAxis.Direction = AxisDirection.Y2;
+							stdAxis.Direction = AxisDirection.Y;
 							break;
 					}
 				}

@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Chart
 		}
 
 		/// <exclude/>
-		internal override ElementBase __n7251274eafa01bbf49e54d46( int dirtyOption )
+		internal override ElementBase DrawCore( int dirtyOption )
 		{
 			// Rebuild when dirty, when no model exists yet, or when a nonzero option differs from
 			// the last one. Option 0 never forces a rebuild by itself.

@@ -707,9 +707,9 @@ namespace GrapeCity.QuaveRen.Chart
 			retVal.Title = this.Title;
 			retVal.TitleStyle = this.TitleFont.GetSnapshot(controlFontScale);
 			retVal.MajorTicks = MajorTick.GetRenderState(controlFontScale);
-			retVal.MajorTicks.Step = MajorTick.Step;
+			retVal.MajorTicks.Offset = MajorTick.Step;
 			retVal.MinorTicks = MinorTick.GetRenderState(controlFontScale);
-			retVal.MinorTicks.Step = MinorTick.Step;
+			retVal.MinorTicks.Offset = MinorTick.Step;
 			retVal.AxisLine = this.Line;
 			retVal.ArrowStyle = (Core.Objects.ArrowType)this.Arrow;
 			retVal.LabelStyle = this.LabelFont.GetSnapshot(controlFontScale);

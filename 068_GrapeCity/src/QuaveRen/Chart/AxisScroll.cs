@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.Chart
 		[GrapeCity.QuaveRen.Chart.Rendering.LocalizedDescription("Description_AxisScroll_Position")]
 		[DefaultValue(0d)]
 		[RefreshProperties(RefreshProperties.All)]
-		[TypeConverter(typeof(GrapeCity.QuaveRen.Chart.DoubleConverter))]
+		[TypeConverter(typeof(DoubleConverter))]
 		public double ScrollPosition
 		{
 			get { return scrollPosition; }
@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Chart
 		[GrapeCity.QuaveRen.Chart.Rendering.LocalizedDescription("Description_AxisScroll_Length")]
 		[DefaultValue(0d)]
 		[RefreshProperties(RefreshProperties.All)]
-		[TypeConverter(typeof(GrapeCity.QuaveRen.Chart.DoubleConverter))]
+		[TypeConverter(typeof(DoubleConverter))]
 		public double ScrollLength
 		{
 			get { return scrollLength; }
@@ -112,7 +112,7 @@ namespace GrapeCity.QuaveRen.Chart
 		[GrapeCity.QuaveRen.Chart.Rendering.LocalizedDescription("Description_AxisScroll_StepSize")]
 		[DefaultValue(1.0)]
 		[RefreshProperties(RefreshProperties.All)]
-		[TypeConverter(typeof(GrapeCity.QuaveRen.Chart.DoubleConverter))]
+		[TypeConverter(typeof(DoubleConverter))]
 		public double ScrollStepSize
 		{
 			get { return scrollStepSize; }

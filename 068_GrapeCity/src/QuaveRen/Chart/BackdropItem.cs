@@ -470,12 +470,12 @@ namespace GrapeCity.QuaveRen.Chart
         }
 
         #endregion
-        internal override ElementBase ExposeChartElement(int actionLevel)
+        internal override ElementBase DrawCore(int actionLevel)
         {
             // The cast assumes the base class always exposes a BackdropElement, and the next line
             // assumes that element is also a MouseAwareElement; either cast throws
             // InvalidCastException otherwise.
-            var baseElement = (BackdropElement)base.ExposeChartElement(actionLevel);
+            var baseElement = (BackdropElement)base.DrawCore(actionLevel);
             var handler = ((MouseAwareElement)baseElement).MouseHandler;
 
             // An existing handler is kept, so a handler attached by the base class or an earlier

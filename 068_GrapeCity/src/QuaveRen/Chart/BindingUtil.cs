@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			// The series' provider list is cleared before any early return, so an empty Y member
 			// leaves the series with no providers from an earlier binding.
-			series.azbh.Clear();
+			series.DataProviders.Clear();
 
 			if (string.IsNullOrEmpty(yValueMember))
 				return null;
@@ -147,7 +147,7 @@ namespace GrapeCity.QuaveRen.Chart
 			ArrayList yMembers;
 			IIndexedCollection compiledX = ResolveMemberItem(xValueMember, dataSource, sc,
 				yValueMember, dataSource2, out yMembers, providers);
-			series.azbh.AddRange(providers);
+			series.DataProviders.AddRange(providers);
 
 			// The point count is the largest provider count, so a shorter provider is still
 			// indexed up to that count and must cope with indexes past its own data.

@@ -70,7 +70,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			// Each side is copied to its own LayoutMetrics field (bottom, left, right, top), so
 			// changing either side's field order does not need a matching change here.
-			return new Rendering.LayoutMetrics{mcg = Bottom, mcd = Left, mce = Right, mcf = Top};
+			return new Rendering.LayoutMetrics{Bottom = Bottom, Left = Left, Right = Right, Top = Top};
 		}
 	}
 }

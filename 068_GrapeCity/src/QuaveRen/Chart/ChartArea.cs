@@ -595,7 +595,7 @@ namespace GrapeCity.QuaveRen.Chart
 			return ca;
 		}
 
-		internal override ElementBase __n7251274eafa01bbf49e54d46(int uid)
+		internal override ElementBase DrawCore(int uid)
 		{
 			// Rebuilds the cached plot area when this item is dirty, when nothing is cached yet,
 			// or when a nonzero uid differs from the one used for the last build. A uid of 0
@@ -633,7 +633,7 @@ namespace GrapeCity.QuaveRen.Chart
 				_cai.Projection = this.Projection.ProjectionType;
 				_cai.BarWidthRatio = this.ZDepthRatio;
 
-				if (_cai.Projection == Graphics.ProjectionType.None)
+				if (_cai.Projection == Graphics.ProjectionType.Identical)
 				{
 					_cai.RotationX = 0;
 					_cai.RotationY = 0;
@@ -699,10 +699,10 @@ namespace GrapeCity.QuaveRen.Chart
 						_cai.ShadowOffset = 0f;
 						break;
 					case LightType.InfiniteDirectional:
-					case LightType.Directional:
+					case LightType.FiniteDirectional:
 						_cai.ShadowOffset = this.Light.DirectionalRatio;
 						_cai.ShowBorder = LightType.InfiniteDirectional == this.Light.Type;
-						_cai.LightDirection = this.Light.Source.kuy();
+						_cai.LightDirection = this.Light.Source.ToVector3();
 						break;
 				}
 
@@ -731,13 +731,13 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				// Swapped axes reverse both X axes and leave both Y axes normal. Without swapping
 				// it is the other way round. IsVertical mirrors the flag.
-				_cai.XAxis.Direction = _cai.SecondaryXAxis.Direction = Core.Objects.AxisDirection.Reversed;
-				_cai.YAxis.Direction = _cai.SecondaryYAxis.Direction = Core.Objects.AxisDirection.Normal;
+				_cai.XAxis.Direction = _cai.SecondaryXAxis.Direction = Core.Objects.AxisDirection.Y;
+				_cai.YAxis.Direction = _cai.SecondaryYAxis.Direction = Core.Objects.AxisDirection.X;
 			}
 			else
 			{
-				_cai.XAxis.Direction = _cai.SecondaryXAxis.Direction = Core.Objects.AxisDirection.Normal;
-				_cai.YAxis.Direction = _cai.SecondaryYAxis.Direction = Core.Objects.AxisDirection.Reversed;
+				_cai.XAxis.Direction = _cai.SecondaryXAxis.Direction = Core.Objects.AxisDirection.X;
+				_cai.YAxis.Direction = _cai.SecondaryYAxis.Direction = Core.Objects.AxisDirection.Y;
 			}
 
 			_cai.IsVertical = swapAxes;

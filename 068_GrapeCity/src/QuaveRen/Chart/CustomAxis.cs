@@ -223,7 +223,7 @@ namespace GrapeCity.QuaveRen.Chart
 
 		#region cachedChartAxis
 
-		internal override ElementBase __n7251274eafa01bbf49e54d46( int dirtyOption )
+		internal override ElementBase DrawCore( int dirtyOption )
 		{
 			if ( ( (IGraphItem)this ).IsDirty || PlotContext == null || ( dirtyOption != 0 && dirtyOption != lastDirtyOption ) )
 			{

@@ -58,6 +58,13 @@ namespace GrapeCity.QuaveRen.Chart
         public event CustomDrawEventHandler PostDraw;
 
         /// <summary>
+        /// The names the chart parts call <see cref="Draw(int)"/> by.
+        /// </summary>
+        internal ElementBase __nbc07fdc0d074166add6118ab(int index) => Draw(index);
+
+        internal ElementBase GetRenderElement(int index) => Draw(index);
+
+        /// <summary>
         /// Hooks the custom-draw handlers only on the first RenderElement drawn; elements from
         /// later calls are returned without them, so PreDraw and PostDraw fire only from the first
         /// element.

@@ -50,8 +50,8 @@ namespace GrapeCity.QuaveRen.Chart
                 // next step is not the value in the array.
                 var points = new[] { sourcePoint };
                 shapeArea.InvertedTransform.TransformPoints(points);
-                if (shapeArea.DrawParams.ksv != null)
-                    return shapeArea.DrawParams.ksv.Transform(sourcePoint);
+                if (shapeArea.DrawParams.source != null)
+                    return shapeArea.DrawParams.source.Transform(sourcePoint);
             }
 
             // A user point of (0, 0) is ambiguous because it can also mean that no mapping was

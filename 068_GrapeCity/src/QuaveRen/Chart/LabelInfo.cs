@@ -5,7 +5,6 @@ namespace GrapeCity.QuaveRen.Chart
   using System.Xml;
   using GrapeCity.QuaveRen.Chart.Core.Objects;
   using GrapeCity.QuaveRen.Chart.Graphics;
-  using GrapeCity.QuaveRen.Chart.Serialization;
   using GrapeCity.QuaveRen.Chart.Styling;
   using Rendering;
 
@@ -250,7 +249,7 @@ namespace GrapeCity.QuaveRen.Chart
       }
     }
 
-    internal override ElementBase __n7251274eafa01bbf49e54d46(int id)
+    internal override ElementBase DrawCore(int id)
     {
       // Rebuild when the label is dirty, nothing is cached yet, or a nonzero id differs from the
       // cached one; id 0 always accepts whatever is cached.

@@ -5,10 +5,7 @@ namespace GrapeCity.QuaveRen.Chart
   using System.ComponentModel.Design.Serialization;
   using System.Xml;
   using GrapeCity.QuaveRen.Chart.Core.Objects;
-  using GrapeCity.QuaveRen.Chart.Geometry;
   using GrapeCity.QuaveRen.Chart.Graphics;
-  using GrapeCity.QuaveRen.Chart.Graphics.Core;
-  using GrapeCity.QuaveRen.Chart.Serialization;
   using GrapeCity.QuaveRen.Chart.Styling;
   using Rendering;
 
@@ -396,7 +393,7 @@ namespace GrapeCity.QuaveRen.Chart
       }
     }
 
-    internal override ElementBase __n7251274eafa01bbf49e54d46(int id)
+    internal override ElementBase DrawCore(int id)
     {
       // Same rule as the label cache: dirty state, no cached element, or a nonzero id that differs
       // forces a rebuild; id 0 reuses the cache.
@@ -428,7 +425,7 @@ namespace GrapeCity.QuaveRen.Chart
         ((IGraphItem)this).IsDirty = false;
         this.cachedID = id;
       }
-      kei(this.cachedObject);
+      ApplyAntiAliasMode(this.cachedObject);
       return this.cachedObject;
     }
 

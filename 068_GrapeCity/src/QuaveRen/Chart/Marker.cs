@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Graphics.Drawing;
 using GrapeCity.QuaveRen.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Chart.Rendering;
 using System;
@@ -313,7 +312,7 @@ namespace GrapeCity.QuaveRen.Chart
 			}
 		}
 
-		internal override ElementBase __n7251274eafa01bbf49e54d46(int version)
+		internal override ElementBase DrawCore(int version)
 		{
 			// Rebuilds when the marker is dirty, nothing is cached yet, or a nonzero version
 			// differs from the cached one; version 0 reuses any cached element that is not dirty.
@@ -325,7 +324,7 @@ namespace GrapeCity.QuaveRen.Chart
 				fastItem.Kind = (LegendMarker.MarkerType)style;
 				fastItem.Backdrop = (BackdropElement)(object)backdrop.__nbc07fdc0d074166add6118ab(version);
 				fastItem.Outline = line;
-				fastItem.Decoration = (AlignedTextElement)(object)label.__n7251274eafa01bbf49e54d46(version);
+				fastItem.Decoration = (AlignedTextElement)(object)label.Draw(version);
 				// The label distance factor is carried in the element's Thickness.
 				fastItem.Thickness = LabelDistanceFactor;
 				fastItem.ShowMarker = true;

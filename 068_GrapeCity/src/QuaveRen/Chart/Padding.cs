@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Xml;
-using GrapeCity.QuaveRen.Chart.Properties;
 using GrapeCity.QuaveRen.Chart.Rendering;
 
 namespace GrapeCity.QuaveRen.Chart
@@ -370,7 +369,7 @@ namespace GrapeCity.QuaveRen.Chart
 						};
 						// Output like "1, 2, 3, 4" round-trips through ConvertFrom in the same
 						// culture.
-						return string.Join(culture.TextInfo.ListSeparator + TX.Space, values);
+						return string.Join(culture.TextInfo.ListSeparator + " ", values);
 					}
 				}
 				return base.ConvertTo(context, culture, value, destinationType);

@@ -4,12 +4,10 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using System.Globalization;
 using System.Xml;
-using GrapeCity.QuaveRen.Chart.Drawing;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Interaction;
-using GrapeCity.QuaveRen.Chart.Properties;
 using GrapeCity.QuaveRen.Chart.Rendering;
 using GrapeCity.QuaveRen.Chart.Styling;
+using GrapeCity.QuaveRen.Chart.Globalization;
 
 namespace GrapeCity.QuaveRen.Chart
 {
@@ -261,7 +259,7 @@ namespace GrapeCity.QuaveRen.Chart
 			{
 				_visualItem = new AxisSpanAnnotation(zFactor, depthFactor);
 				_visualItem.IsVisible = Visible;
-				_visualItem.Backdrop = (BackdropElement)this.Backdrop.Get3DTool(chartSeriesZDepth);
+				_visualItem.Backdrop = (BackdropElement)this.Backdrop.Draw(chartSeriesZDepth);
 				_visualItem.Spacing = Width;
 				if (((IMouseEnabled)this).NeedMouseHandling())
 				{
@@ -306,9 +304,9 @@ namespace GrapeCity.QuaveRen.Chart
 		/// <summary>
 		/// A plane is drawn through BuildRenderItem, so the base 3D tool entry points throw.
 		/// </summary>
-		internal override ElementBase Get3DTool(int zDepth) => throw new InvalidOperationException(SR.Exception_CantCallMouseHandlingProperty);
+		internal override ElementBase Draw(int zDepth) => throw new InvalidOperationException(SR.Exception_CantCallMouseHandlingProperty);
 
-		internal override ElementBase GetEffects3DTool(int zDepth) => throw new InvalidOperationException(SR.Exception_CantCallBackdropEffectsProperty);
+		internal override ElementBase DrawCore(int zDepth) => throw new InvalidOperationException(SR.Exception_CantCallBackdropEffectsProperty);
 
 		#endregion
 

@@ -2,7 +2,6 @@ namespace GrapeCity.QuaveRen.Chart
 {
 	using GrapeCity.QuaveRen.Chart.Annotations;
 	using GrapeCity.QuaveRen.Chart.Core.Objects;
-	using GrapeCity.QuaveRen.Chart.Exceptions;
 	using GrapeCity.QuaveRen.Chart.Globalization;
 	using GrapeCity.QuaveRen.Chart.Graphics;
 	using GrapeCity.QuaveRen.Chart.Rendering;
@@ -1085,7 +1084,7 @@ namespace GrapeCity.QuaveRen.Chart
 			// This branch runs only when the chart's own tooltips are off; it drives the host's
 			// system tooltip instead. The last shown index is remembered so that the text is not
 			// set again on every move over the same point.
-			if ((graph.UIOptions & UIOptions.ChartTooltips) == 0)
+			if ((graph.UIOptions & UIOptions.UseCustomTooltips) == 0)
 			{
 				ChartLayer layer = this._dataSeries.Owner;
 				int index = e.PointIndex;
@@ -1115,7 +1114,7 @@ namespace GrapeCity.QuaveRen.Chart
 			ISharpGraph graph = e.Graph;
 			// When the chart's own tooltips are on, hovering stores the point and a rendered label
 			// on the owning layer, and then invalidates the graph so that it draws the tooltip.
-			if ((graph.UIOptions & UIOptions.ChartTooltips) != 0)
+			if ((graph.UIOptions & UIOptions.UseCustomTooltips) != 0)
 			{
 				int index = e.PointIndex;
 				if (index < 0)
@@ -1130,7 +1129,7 @@ namespace GrapeCity.QuaveRen.Chart
 						this._dataSeries.Owner.PointIndex = index;
 						this._dataSeries.Owner.LabelLocation = (PointF)e.SourcePoint;
 						this._dataSeries.Owner.Data = this._dataSeries;
-						this._dataSeries.Owner.Label = (AlignedTextElement)tooltip.CreateElement(this._renderIndex);
+						this._dataSeries.Owner.Label = (AlignedTextElement)tooltip.Draw(this._renderIndex);
 						graph.Invalidate();
 					}
 				}
@@ -1157,7 +1156,7 @@ namespace GrapeCity.QuaveRen.Chart
 			base.OnMouseLeave(e);
 		}
 
-		internal override ElementBase CreateElement(int index)
+		internal override ElementBase DrawCore(int index)
 		{
 			throw new InvalidOperationException(StringTable.GetString(36489));
 		}
@@ -1395,7 +1394,7 @@ namespace GrapeCity.QuaveRen.Chart
 		{
 			SeriesCollection col = (SeriesCollection)((IGraphItem)this).Parent;
 			if (null != col)
-				col.InvalidateReferencingSeries(this);
+				col.DetachReferencingSeries(this);
 		}
 
 		#region dataworkings
@@ -1447,9 +1446,9 @@ namespace GrapeCity.QuaveRen.Chart
 
 		private bool NeedsWorkingData(ChartType chartType)
 		{
-			if (chartType == ChartType.Candlestick ||
-				chartType == ChartType.HighLowOpenClose ||
-				chartType == ChartType.LineBreak ||
+			if (chartType == ChartType.Kagi ||
+				chartType == ChartType.Kagi3D ||
+				chartType == ChartType.ThreeLineBreak ||
 				chartType == ChartType.ThreeLineBreak ||
 				chartType == ChartType.ThreeLineBreak3D ||
 				chartType == ChartType.Renko ||
@@ -1779,7 +1778,7 @@ namespace GrapeCity.QuaveRen.Chart
 			}
 
 			properties.Colorer = PaletteManager.GetColorer(palette);
-			properties.PaletteHandler = config.PaletteHandler;
+			properties.PaletteHandler = config.ColorPaletteHandler;
 		}
 
 		internal ChartLayer CreateRenderer(ISharpGraph graph, int index, GrapeCity.QuaveRen.Chart.Graphics.Line line)
@@ -1797,8 +1796,8 @@ namespace GrapeCity.QuaveRen.Chart
 
 			float zOrder = this.ZOrder;
 			ChartLayer layer = new ChartLayer(
-				(AxisBase2)this.AxisX.CreateRenderAxis(index),
-				(AxisBase2)this.AxisY.CreateRenderAxis(index),
+				(AxisBase2)this.AxisX.Draw(index),
+				(AxisBase2)this.AxisY.Draw(index),
 				zOrder,
 				new ChartExtensions.ChartFormatProvider(base.RootItem as SharpGraphPropertyHolder),
 				line);
@@ -1860,7 +1859,7 @@ namespace GrapeCity.QuaveRen.Chart
 			if (HasProperty(effectiveProperties, CustomPropertyType.Marker))
 			{
 				Marker marker = effectiveProperties[GetPropertyKey(CustomPropertyType.Marker)] as Marker;
-				this._dataSeries.Marker = (LegendMarker)marker.CreateElement(index);
+				this._dataSeries.Marker = (LegendMarker)marker.Draw(index);
 			}
 
 			this._dataSeries.Presentation.ItemProvider = new MarkerItemProvider(this, this._dataSeries.Style, this._dataSeries.Marker);
@@ -1932,7 +1931,7 @@ namespace GrapeCity.QuaveRen.Chart
 					break;
 				case ChartType.PointAndFigure:
 					financial = new PointAndFigureSeries(series.Style as GridLineStyle, series.Labels, series.Points[1], values);
-					reversalValues = (financial as PointAndFigureSeries).ReversalValues;
+					reversalValues = (financial as PointAndFigureSeries).MaxValues;
 					break;
 				default:
 					financial = null;
@@ -1947,14 +1946,14 @@ namespace GrapeCity.QuaveRen.Chart
 			// already a ChartSeriesBase.
 			if (!(series.Labels is ChartSeriesBase))
 			{
-				series.Labels = financial.XValues;
+				series.Labels = financial.Provider;
 			}
 			if (reversalValues != null)
 			{
 				series.Points.Add(new SeriesView(reversalValues));
 			}
-			series.Points.Add(new SeriesView(financial.StartValues));
-			series.Points.Add(new SeriesView(financial.EndValues));
+			series.Points.Add(new SeriesView(financial.Values));
+			series.Points.Add(new SeriesView(financial.Categories));
 		}
 
 		private void PrepareLabelFormats(DataSeries series)
@@ -2041,13 +2040,13 @@ namespace GrapeCity.QuaveRen.Chart
 				Color color;
 				if (e.Colorer != null)
 				{
-					color = e.Colorer.GetColor(colorIndex);
+					color = e.Colorer.GetNextColor(colorIndex);
 				}
 				else
 				{
 					color = Color.Transparent;
 				}
-				e.PaletteHandler.Apply(e, color);
+				e.PaletteHandler.ApplyColor(e, color);
 			}
 
 			BorderStyle2 borderStyle = style as BorderStyle2;
@@ -2187,7 +2186,7 @@ namespace GrapeCity.QuaveRen.Chart
 					string amount = e[GetPropertyKey(CustomPropertyType.ReversalAmount)].ToString().Trim();
 					if (amount.EndsWith(StringTable.GetString(36363)))
 					{
-						reversalStyle.AmountType = ReversalStyle.ReversalAmountType.Percent;
+						reversalStyle.AmountType = ReversalStyle.ReversalAmountType.Percentage;
 						reversalStyle.Amount = Convert.ToSingle(amount.TrimEnd(new char[] { '%' }));
 					}
 					else
@@ -2440,6 +2439,9 @@ namespace GrapeCity.QuaveRen.Chart
 
 		private class XValueSeries : IAxisValues
 		{
+			int IAxisValues.FirstIndex => 0;
+			int IAxisValues.LastIndex => Count;
+			bool IAxisValues.IsSorted => IsDateTimeX;
 			private Series series;
 
 			private XValueSeries()
@@ -2547,6 +2549,9 @@ namespace GrapeCity.QuaveRen.Chart
 
 		private class YValueSeries : IAxisValues
 		{
+			int IAxisValues.FirstIndex => 0;
+			int IAxisValues.LastIndex => Count;
+			bool IAxisValues.IsSorted => IsDateTimeY;
 			private Series series;
 			private int valueIndex;
 
@@ -3119,6 +3124,9 @@ namespace GrapeCity.QuaveRen.Chart
 
 			internal class FormatArguments : IAxisValues
 			{
+				int IAxisValues.FirstIndex => 0;
+				int IAxisValues.LastIndex => Count;
+				bool IAxisValues.IsSorted => IsDateTime;
 				private static int nextId;
 				private int id;
 				private object[] values;
@@ -3299,7 +3307,7 @@ namespace GrapeCity.QuaveRen.Chart
 				if (separateMarker)
 				{
 					Marker pointMarker = (effectiveProperties == null ? point.Properties[Series.GetPropertyKey(CustomPropertyType.Marker)] : effectiveProperties[Series.GetPropertyKey(CustomPropertyType.Marker)]) as Marker;
-					binding.Descriptor = (LegendMarker)pointMarker.CreateElement(markerIndex);
+					binding.Descriptor = (LegendMarker)pointMarker.Draw(markerIndex);
 				}
 				else
 				{

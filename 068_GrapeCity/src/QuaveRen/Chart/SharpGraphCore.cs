@@ -184,7 +184,7 @@ namespace GrapeCity.QuaveRen.Chart
             engine.CurrentBar = new Graphics.Bar(rect.Width, rect.Height, 100);
             engine.ClipBounds = new Rectangle(0, 0, rect.Width, rect.Height);
 
-            _core.Renderer = engine;
+            _core.PaintGraphics = engine;
             try
             {
                 // The layout tree is rebuilt only when dirty. Otherwise the previous build in
@@ -194,7 +194,7 @@ namespace GrapeCity.QuaveRen.Chart
                     BuildChartLayout(_core);
                     ((IGraphItem)_propertyHolder).IsDirty = false;
                 }
-                _core.DrawContent(rect, drawItemsP);
+                _core.Render(rect, drawItemsP);
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace GrapeCity.QuaveRen.Chart
             Rendering.ProjectedRenderer engine = new Rendering.ProjectedRenderer(new Rendering.GdiCanvas(graphics));
             // The hit map is cleared and refilled only when points are drawn. Other draw passes
             // leave the previous map intact, so HitTest keeps working after a tooltip-only pass.
-            if ((drawItems & Core.DrawParts.Points) != 0)
+            if ((drawItems & Core.DrawParts.Chart) != 0)
             {
                 if (_imageMap != null)
                     _imageMap.Clear();
@@ -255,7 +255,7 @@ namespace GrapeCity.QuaveRen.Chart
                 // backColor, or a fixed grey when backColor is empty.
                 if (Backdrop.Style == Graphics.BackdropStyle.Picture &&
                     (Backdrop.Picture == null ||
-                     (Backdrop.PictureAlignment != Graphics.PicturePutStyle.Stretch &&
+                     (Backdrop.PictureAlignment != Graphics.PicturePutStyle.Stretched &&
                       Backdrop.PictureAlignment != Graphics.PicturePutStyle.Tiled)))
                     using (Brush brush =
                         new SolidBrush(!backColor.IsEmpty ? backColor : Color.FromArgb(236, 233, 216)))
@@ -277,21 +277,21 @@ namespace GrapeCity.QuaveRen.Chart
 
         internal void BuildChartLayout(Rendering.DataSeries2 engine)
         {
-            Rendering.ElementWrapper drawData = engine.Root;
+            Rendering.ElementWrapper drawData = engine.Bounds;
 
             // Backdrop and border are attached to the root before docking, so titles and legends
             // lay out inside the bordered area.
             drawData.Background = (Rendering.BackdropElement)Backdrop.GetRenderElement(_refreshToken);
-            ((Rendering.ChartElement)engine.Root).Layout = Border.GetSnapshot(_refreshToken);
+            ((Rendering.ChartElement)engine.Bounds).Layout = Border.GetSnapshot(_refreshToken);
             if (ChartCustomBorderDrawer != null)
             {
-                engine.Root.Host = new Rendering.CustomBorderDrawerAdapter(ChartCustomBorderDrawer);
+                engine.Bounds.Host = new Rendering.CustomBorderDrawerAdapter(ChartCustomBorderDrawer);
             }
 
             Rendering.ChartElement gridArea = null;
             // Chart-level titles dock first and legends then dock into the remaining inner area.
             // This order puts titles outermost. Chart areas fill whatever is left.
-            GroupDockedItems(Titles, null, engine.Root, out gridArea);
+            GroupDockedItems(Titles, null, engine.Bounds, out gridArea);
             GroupDockedItems(Legends, null, gridArea, out gridArea);
             LayoutChartAreas(gridArea);
             LayoutLegends(null, gridArea);
@@ -317,7 +317,7 @@ namespace GrapeCity.QuaveRen.Chart
                 ApplyChartAreaSeries(area);
             }
 
-            engine.IsPrepared = true;
+            engine.SuppressOverlayText = true;
         }
 
         internal static bool IsFunnelOrPyramid(ChartType ct)
@@ -362,9 +362,9 @@ namespace GrapeCity.QuaveRen.Chart
                 noData.IsVisible = true;
                 noData.Alignment = Core.Objects.Alignment.Center;
 
-                alAreasLayout.DataSource.AddAligned(new Rendering.ScaledChartElement(), Rendering.LegendLayout2.Alignment.Fixed);
-                alAreasLayout.DataSource.AddAligned(noData, Rendering.LegendLayout2.Alignment.Fixed);
-                alAreasLayout.DataSource.AddAligned(new Rendering.ScaledChartElement(), Rendering.LegendLayout2.Alignment.Fixed);
+                alAreasLayout.DataSource.AddAligned(new Rendering.ScaledChartElement(), Rendering.LegendLayout2.Alignment.Start);
+                alAreasLayout.DataSource.AddAligned(noData, Rendering.LegendLayout2.Alignment.Start);
+                alAreasLayout.DataSource.AddAligned(new Rendering.ScaledChartElement(), Rendering.LegendLayout2.Alignment.Start);
                 return;
             }
 
@@ -376,7 +376,7 @@ namespace GrapeCity.QuaveRen.Chart
             for (int j = 0; j < GridLayout.Columns; j++)
             {
                 Rendering.ChartElement columnArea = new Rendering.ScaledChartElement();
-                alAreasLayout.DataSource.AddAligned(columnArea, Rendering.LegendLayout2.Alignment.Fixed);
+                alAreasLayout.DataSource.AddAligned(columnArea, Rendering.LegendLayout2.Alignment.Start);
                 columnArea.DataSource = new Rendering.LegendLayout2(Rendering.LegendLayout2.Orientation.Horizontal);
 
                 for (int k = 0; k < GridLayout.Rows; k++)
@@ -416,19 +416,19 @@ namespace GrapeCity.QuaveRen.Chart
                         // is added directly without a wrapper.
                         if (alItemsLayout == alItems && HasInsideLegendFor(a) == false)
                         {
-                            rowArea.DataSource.AddAligned(areaLayout, Rendering.LegendLayout2.Alignment.Fixed);
+                            rowArea.DataSource.AddAligned(areaLayout, Rendering.LegendLayout2.Alignment.Start);
                         }
                         else
                         {
                             alItems.DataSource = new Rendering.LegendLayout2(Rendering.LegendLayout2.Orientation.Horizontal);
-                            alItems.DataSource.AddAligned(areaLayout, Rendering.LegendLayout2.Alignment.Fixed);
-                            rowArea.DataSource.AddAligned(alItemsLayout, Rendering.LegendLayout2.Alignment.Fixed);
+                            alItems.DataSource.AddAligned(areaLayout, Rendering.LegendLayout2.Alignment.Start);
+                            rowArea.DataSource.AddAligned(alItemsLayout, Rendering.LegendLayout2.Alignment.Start);
                         }
 
                         LayoutLegends(a, alItems);
                     }
 
-                    columnArea.DataSource.AddAligned(rowArea, Rendering.LegendLayout2.Alignment.Fixed);
+                    columnArea.DataSource.AddAligned(rowArea, Rendering.LegendLayout2.Alignment.Start);
                 }
             }
         }
@@ -471,11 +471,11 @@ namespace GrapeCity.QuaveRen.Chart
                 // spacers.
                 if (legend.Alignment != Alignment.TopRight &&
                     legend.Alignment != Alignment.TopLeft)
-                    alLegend.DataSource.AddAligned(new Rendering.ScaledChartElement(50.0f), Rendering.LegendLayout2.Alignment.Fixed);
-                alLegend.DataSource.AddAligned(alLegendParentLayout, Rendering.LegendLayout2.Alignment.Fixed);
+                    alLegend.DataSource.AddAligned(new Rendering.ScaledChartElement(50.0f), Rendering.LegendLayout2.Alignment.Start);
+                alLegend.DataSource.AddAligned(alLegendParentLayout, Rendering.LegendLayout2.Alignment.Start);
                 if (legend.Alignment != Alignment.BottomRight &&
                     legend.Alignment != Alignment.BottomLeft)
-                    alLegend.DataSource.AddAligned(new Rendering.ScaledChartElement(50.0f), Rendering.LegendLayout2.Alignment.Fixed);
+                    alLegend.DataSource.AddAligned(new Rendering.ScaledChartElement(50.0f), Rendering.LegendLayout2.Alignment.Start);
                 alLegend.IsVisible = legend.Visible;
                 return alLegend;
             }
@@ -645,7 +645,7 @@ namespace GrapeCity.QuaveRen.Chart
 
                 if (series.Annotations != null)
                 {
-                    Rendering.ElementRenderer annotation = series.Annotations.AsSeriesArea(_refreshToken);
+                    Rendering.ElementRenderer annotation = series.Annotations.GetRenderItems(_refreshToken);
                     if (annotation != null)
                     {
                         // The first annotation set becomes the layer painter. Later series append
@@ -682,7 +682,7 @@ namespace GrapeCity.QuaveRen.Chart
             for (int i = 0; i < chartAreaLayout.Series.Count; i++)
             {
                 Rendering.ChartLayer brLayer = chartAreaLayout.Series.GetLayer(i);
-                foreach (Rendering.DataSeries seriesLayout in brLayer.IndexMap.GetItems())
+                foreach (Rendering.DataSeries seriesLayout in brLayer.IndexMap.GetSeries())
                 {
                     Series series = null;
                     bool seriesFound = false;
@@ -716,7 +716,7 @@ namespace GrapeCity.QuaveRen.Chart
                 foreach (Rendering.ChartElement alItem in alItems)
                 {
                     if (((int)pos[alItem] == i))
-                        row.AddAligned(alItem, Rendering.LegendLayout2.Alignment.Fixed);
+                        row.AddAligned(alItem, Rendering.LegendLayout2.Alignment.Start);
                 }
             }
         }
@@ -1024,7 +1024,7 @@ namespace GrapeCity.QuaveRen.Chart
         /// <param name="controlNode">The XML element to write the XML serialization of current <see cref="SharpGraphCore"/> instance.</param>
         public void WriteXml(XmlElement controlNode)
         {
-            Persistence.ToXml(this, controlNode, true);
+            Exchange.Persistence.ToXml(this, controlNode, true);
         }
 
         /// <summary>
@@ -1033,7 +1033,7 @@ namespace GrapeCity.QuaveRen.Chart
         /// <param name="controlNode">The XML element to be used to deserialize the chart configuration for this <see cref="SharpGraphCore"/>.</param>
         public void ReadXml(XmlElement controlNode)
         {
-            Persistence.FromXml(this, controlNode);
+            Exchange.Persistence.FromXml(this, controlNode);
         }
 
         /// <summary>
@@ -1047,7 +1047,7 @@ namespace GrapeCity.QuaveRen.Chart
             var doc = new XmlDocument();
             var root = doc.CreateElement(Rendering.StringTable.GetString(36688));
             doc.AppendChild(root);
-            Persistence.ToXml(this, root, true);
+            Exchange.Persistence.ToXml(this, root, true);
             MemoryStream stream = new MemoryStream();
             doc.Save(stream);
             byte[] buffer = stream.GetBuffer();
@@ -1071,7 +1071,7 @@ namespace GrapeCity.QuaveRen.Chart
             doc.Load(stream);
             XmlElement root = doc.FirstChild as XmlElement;
 
-            Persistence.FromXml(this, root);
+            Exchange.Persistence.FromXml(this, root);
         }
 
         /// <summary>

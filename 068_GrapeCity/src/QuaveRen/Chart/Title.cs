@@ -368,7 +368,7 @@ namespace GrapeCity.QuaveRen.Chart
             }
         }
 
-        internal override ElementBase GetSnapshot(int seed)
+        internal override ElementBase DrawCore(int seed)
         {
             // The cached snapshot is rebuilt when the title is dirty, when nothing has been
             // rendered yet, or when a nonzero seed differs from the seed of the last build. A seed
@@ -389,7 +389,7 @@ namespace GrapeCity.QuaveRen.Chart
 
         internal void FillRenderData(TextAnnotation annotation, int seed)
         {
-            annotation.Background = (BackdropElement)Backdrop.GetSnapshot(seed);
+            annotation.Background = (BackdropElement)Backdrop.Draw(seed);
             annotation.Layout = this.Border.GetSnapshot(seed);
             annotation.Style = Font.GetSnapshot(seed);
             annotation.Text = Text;

@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Chart
 
             // Axes are added by reference, so the clone and the original refer to the same axis
             // objects.
-            foreach (var axisBase in adjacentAxes)
+            foreach (AxisBase axisBase in adjacentAxes)
                 clonedWallRange.adjacentAxes.Add(axisBase);
 
             // Clearing the cache forces the first render of the clone to build its own annotation
@@ -299,7 +299,7 @@ namespace GrapeCity.QuaveRen.Chart
         /// was built for. A tag of 0 reuses any existing cache. For example, a cache built for tag
         /// 5 is rebuilt for tag 7 but is returned as-is for tag 0.
         /// </summary>
-        internal override ElementBase __n7251274eafa01bbf49e54d46(int drawingTag)
+        internal override ElementBase DrawCore(int drawingTag)
         {
             if (((IGraphItem)this).IsDirty || cachedSerieInfo == null || (drawingTag != 0 && drawingTag != cachedDrawingTag))
             {
@@ -354,7 +354,7 @@ namespace GrapeCity.QuaveRen.Chart
                     if (AdjacentAxes.Count != wr.AdjacentAxes.Count)
                         return false;
 
-                    foreach (var axis in AdjacentAxes)
+                    foreach (AxisBase axis in AdjacentAxes)
                     {
                         if (!wr.AdjacentAxes.Contains(axis))
                             return false;

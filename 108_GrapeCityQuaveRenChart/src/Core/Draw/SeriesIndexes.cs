@@ -1,11 +1,8 @@
 namespace GrapeCity.QuaveRen.Chart.Core.Draw
 {
-    using Drawing;
-    using Maps;
     using Draw;
 
     using GrapeCity.QuaveRen.Chart.Core.Objects;
-    using GrapeCity.QuaveRen.Chart.Core.Draw.Connectors;
 
     /// <summary>
     /// Slots used to read series values; Count is at index 0.

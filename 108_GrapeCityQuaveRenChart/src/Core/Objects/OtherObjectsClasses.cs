@@ -1,8 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Chart.Core.Drawing;
-using GrapeCity.QuaveRen.Chart.Core.Drawing.Gradients;
-using GrapeCity.QuaveRen.Chart.Core.Runtime;
-using GrapeCity.QuaveRen.Chart.Core.Errors;
 
 namespace GrapeCity.QuaveRen.Chart.Core.Objects
 {

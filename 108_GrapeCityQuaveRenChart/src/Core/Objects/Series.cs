@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Chart.Core.Runtime;
 
 namespace GrapeCity.QuaveRen.Chart.Core.Objects
 {

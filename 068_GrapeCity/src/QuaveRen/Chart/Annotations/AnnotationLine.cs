@@ -269,7 +269,7 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
         GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
     }
 
-    internal override ElementBase CreateLayouterTag(int key)
+    internal override ElementBase DrawCore(int key)
     {
       // The shape is rebuilt when dirty, when none is cached, or when a nonzero key differs from
       // the last one; anti-alias mode is applied on every call, even when the cached shape is

@@ -246,7 +246,7 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
             this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
-        internal override Rendering.ElementBase CreateRenderElement(int token)
+        internal override Rendering.ElementBase DrawCore(int token)
         {
             // The cached shape is rebuilt when a property changed, when none exists yet, or when a
             // nonzero token differs from the one it was built with. Token 0 always reuses an
@@ -259,7 +259,7 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
                 this.renderShape.Y = AnchorPoint.Y;
                 // Backdrop and font go in as snapshots for this token. The outline is the live
                 // Line object itself.
-                this.renderShape.Backdrop = (Rendering.BackdropElement)Backdrop.GetSnapshot(token);
+                this.renderShape.Backdrop = (Rendering.BackdropElement)Backdrop.Draw(token);
                 this.renderShape.Outline = Line;
                 this.renderShape.Style = Font.GetSnapshot(token);
                 this.renderShape.Height = Height;

@@ -338,7 +338,7 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
         {
           // Each call to LayouterTag here uses the same key as the line pass below, so a line's
           // connection resolves to the same anchored element that was added here.
-          AnnotationBase element = ((AnnotationBase) ann.LayouterTag(key));
+          AnnotationBase element = ((AnnotationBase) ann.Draw(key));
           if (element is AnchoredAnnotation)
             _taggedAnn.Elements.Add(element);
         }
@@ -349,13 +349,13 @@ namespace GrapeCity.QuaveRen.Chart.Annotations
           if (ann is AnnotationLine)
           {
             AnnotationLine aline = (AnnotationLine) ann;
-            TwoAnchorShape cout = (TwoAnchorShape) aline.LayouterTag(key);
+            TwoAnchorShape cout = (TwoAnchorShape) aline.Draw(key);
             _taggedAnn.Elements.Add(cout);
 
             AnchoredAnnotation anchor1 = (aline.StartConnection != null) ?
-              (AnchoredAnnotation) aline.StartConnection.LayouterTag(key) : null;
+              (AnchoredAnnotation) aline.StartConnection.Draw(key) : null;
             AnchoredAnnotation anchor2 = (aline.EndConnection != null) ?
-              (AnchoredAnnotation) aline.EndConnection.LayouterTag(key) : null;
+              (AnchoredAnnotation) aline.EndConnection.Draw(key) : null;
 
             // auto connect is by a index
             if (anchor1 != null)

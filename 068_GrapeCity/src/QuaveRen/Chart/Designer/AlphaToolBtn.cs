@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using GrapeCity.QuaveRen.Design.Chart.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer
 {

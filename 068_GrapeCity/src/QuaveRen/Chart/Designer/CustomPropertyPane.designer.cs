@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 using Grape = GrapeCity.QuaveRen.Chart.Globalization;
 
 

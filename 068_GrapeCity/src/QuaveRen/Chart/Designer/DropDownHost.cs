@@ -5,7 +5,6 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Chart.Styling;
 using System.ComponentModel;
 using System.Threading;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer
 {

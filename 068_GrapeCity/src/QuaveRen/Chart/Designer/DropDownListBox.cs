@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 using System;
 
 namespace GrapeCity.QuaveRen.Chart.Designer

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer
 {

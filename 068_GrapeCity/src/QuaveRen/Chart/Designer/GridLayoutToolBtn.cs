@@ -6,7 +6,6 @@ namespace GrapeCity.QuaveRen.Chart.Designer
   using System.Drawing.Drawing2D;
   using System.Windows.Forms;
   using GrapeCity.QuaveRen.Chart.Globalization;
-  using GrapeCity.QuaveRen.VisualStudio.Internal;
 
   /// <summary>
   /// Represents a toolstrip button that adjusts its size based on

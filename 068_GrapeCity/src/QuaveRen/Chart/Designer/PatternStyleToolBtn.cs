@@ -5,7 +5,6 @@ namespace GrapeCity.QuaveRen.Chart.Designer
   using System.Windows.Forms;
   using System.Drawing;
   using System.Drawing.Drawing2D;
-  using GrapeCity.QuaveRen.VisualStudio.Internal;
 
   /// <summary>
   /// Drop-down listing every HatchStyle with a swatch. The last pick is kept in the HatchStyle

@@ -3,7 +3,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer
 {

@@ -5,7 +5,6 @@ namespace GrapeCity.QuaveRen.Chart.Designer
   using System.ComponentModel;
   using System.Drawing;
   using System.Windows.Forms;
-  using GrapeCity.QuaveRen.VisualStudio.Internal;
 
   internal class PicturePicker : System.Windows.Forms.UserControl
   {

@@ -6,11 +6,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Chart.Annotations;
-using GrapeCity.QuaveRen.Chart.Designer.Common;
-using GrapeCity.QuaveRen.Chart.Elements;
 using GrapeCity.QuaveRen.Chart.Globalization;
-using GrapeCity.QuaveRen.VisualStudio.Design.PropertyEditor;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer
 {

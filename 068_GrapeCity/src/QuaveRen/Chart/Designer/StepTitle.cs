@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 using System.Windows.Forms;
 
 namespace GrapeCity.QuaveRen.Chart.Designer

@@ -4,12 +4,8 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.Enterprise.SharpDataGrid;
 
-using GrapeCity.QuaveRen.Chart.Designer.Internal;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 using GrapeCity.QuaveRen.Chart;
-using GrapeCity.QuaveRen.Chart.Data;
 using GrapeCity.QuaveRen.Chart.Globalization;
 using fpe = GrapeCity.QuaveRen.VisualStudio.Internal.fpe;
 

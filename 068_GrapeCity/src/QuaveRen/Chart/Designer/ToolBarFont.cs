@@ -6,7 +6,6 @@ using System.Security;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Chart.Globalization;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer {
 	using System.Runtime.CompilerServices;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms; 
 using GrapeCity.QuaveRen.Chart.Globalization;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Designer {
 	using System.Runtime.CompilerServices;

@@ -4,8 +4,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
-using GrapeCity.QuaveRen.Design.Chart;
-using GrapeCity.QuaveRen.Design.Chart.Internal;
 using GrapeCity.QuaveRen.Chart.Globalization;
 
 namespace GrapeCity.QuaveRen.Chart.Designer

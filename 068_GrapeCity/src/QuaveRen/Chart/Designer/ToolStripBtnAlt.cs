@@ -11,10 +11,7 @@ namespace GrapeCity.QuaveRen.Chart.Designer
 	using System.Windows.Forms;
 
 	using GrapeCity.QuaveRen.Chart.Graphics;
-	using GrapeCity.QuaveRen.Chart.Selections;
 	using GrapeCity.QuaveRen.Chart.Globalization;
-	using GrapeCity.QuaveRen.VisualStudio.Internal;
-	using GrapeCity.QuaveRen.VisualStudio.ReportDesigner.Chart;
 
 	#endregion
 

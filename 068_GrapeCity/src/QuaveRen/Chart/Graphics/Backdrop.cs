@@ -12,8 +12,6 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
-using GrapeCity.QuaveRen.Chart.Data;
-using GrapeCity.QuaveRen.Chart.Design;
 using GrapeCity.QuaveRen.Chart.Rendering;
 using GrapeCity.QuaveRen.Chart.Styling;
 
@@ -919,7 +917,7 @@ namespace GrapeCity.QuaveRen.Chart.Graphics
 
         #region IGraphItem Members
 
-        internal override ElementBase GetRenderElement(int optimizationID)
+        internal override ElementBase DrawCore(int optimizationID)
         {
             // The render element is rebuilt when the item is dirty, when no element is cached yet,
             // or when a non-zero optimizationID differs from the one used last time. An ID of 0

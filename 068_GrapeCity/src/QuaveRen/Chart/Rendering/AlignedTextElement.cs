@@ -5,8 +5,17 @@ using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
+    using Alignment = GrapeCity.QuaveRen.Chart.Core.Objects.Alignment;
+
     internal class AlignedTextElement : RenderElement
     {
+    	// The names the renderers use for these members.
+    	internal Line Border => Line;
+    	internal BackdropElement Background => Placement;
+    	internal TextStyle2 TextStyle => Style;
+    	internal string Content => Text;
+    	internal string Format => Text;
+
         public Line Line
         {
             get { return line; }
@@ -79,7 +88,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
         private static TextLabel CreateLabel (ChartRendererBase a, AlignedTextElement b, PointF c, string d, float e, RectangleF f, out RectangleF g)
         {
-            TextStyle3 p = b.style.ToTextFormat ();
+            Shape2 p = b.style.ToTextFormat ();
             int i, j;
             GetAnchor (b.Alignment, out TextAnchor textAnchor, out i, out j);
             bool k = a.IsMirrored;
@@ -119,28 +128,28 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             string h = d.Owner.FormatLabelText (d, b, g.Text);
             TextLabel j = CreateLabel (a, g, c, h, f.Size, e, out _);
             PointF[] k = a.TransformPoints (new PointF[] { j.Position });
-            return a.Canvas.__n42bd1dde214cb91c1c829313 (h, k[0], j.Style).azen;
+            return a.Canvas.GetTextBounds (h, k[0], j.Style).azen;
         }
 
         /// <summary>
         /// c and d give the unit direction of the offset. The anchor is on the side facing the
-        /// point, so the text sits away from it. Middle and Top get no offset, and None throws.
+        /// point, so the text sits away from it. Center and Auto get no offset.
         /// </summary>
         private static void GetAnchor (Alignment a, out TextAnchor b, out int c, out int d)
         {
             c = d = 0;
             switch (a)
             {
-                case Alignment.TopLeft: b = TextAnchor.BottomMiddle; d = 1; return;
+                case Alignment.Top: b = TextAnchor.BottomMiddle; d = 1; return;
                 case Alignment.Bottom: b = TextAnchor.TopMiddle; d = -1; return;
-                case Alignment.LeftBottom: b = TextAnchor.TopRight; c = -1; d = -1; return;
-                case Alignment.RightBottom: b = TextAnchor.TopLeft; c = 1; d = -1; return;
-                case Alignment.Middle: b = TextAnchor.Center; return;
-                case Alignment.Left: b = TextAnchor.MiddleLeft; c = 1; return;
-                case Alignment.Right: b = TextAnchor.MiddleRight; c = -1; return;
-                case Alignment.Top: b = TextAnchor.BottomMiddle; return;
-                case Alignment.LeftTop: b = TextAnchor.BottomLeft; c = 1; d = 1; return;
-                case Alignment.RightTop: b = TextAnchor.BottomRight; c = -1; d = 1; return;
+                case Alignment.BottomLeft: b = TextAnchor.TopRight; c = -1; d = -1; return;
+                case Alignment.BottomRight: b = TextAnchor.TopLeft; c = 1; d = -1; return;
+                case Alignment.Center: b = TextAnchor.Center; return;
+                case Alignment.Right: b = TextAnchor.MiddleLeft; c = 1; return;
+                case Alignment.Left: b = TextAnchor.MiddleRight; c = -1; return;
+                case Alignment.Auto: b = TextAnchor.BottomMiddle; return;
+                case Alignment.TopRight: b = TextAnchor.BottomLeft; c = 1; d = 1; return;
+                case Alignment.TopLeft: b = TextAnchor.BottomRight; c = -1; d = 1; return;
                 default: throw new InvalidOperationException("Cannot use None");
             }
         }

@@ -4,6 +4,18 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 {
     internal abstract class AxisBase2 : StyledElement, IPointTransformer
     {
+    	// The names the series renderers use for these members.
+    	internal OrientationKind Axis => Orientation;
+    	internal float baal => Length;
+    	internal float mid => extent;
+    	internal float Transform(double value) => ValueToPosition(value);
+    	internal float ToScreen(double value) => ValueToPosition(value);
+    	internal void GetPointRange(int index, out float start, out float end) => GetLabelSize(index, out start, out end);
+    	internal void GetBounds(int index, out float start, out float end) => GetLabelSize(index, out start, out end);
+    	internal void GetEdges(int index, out float start, out float end) => GetLabelSize(index, out start, out end);
+    	internal void GetVisibleRange(out int first, out int count) => GetLabelRange(out first, out count);
+    	internal void NumberRange(out int first, out int count) => GetLabelRange(out first, out count);
+
         /// <summary>
         /// The default spacing of the axis
         /// </summary>
@@ -46,7 +58,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         private string title = string.Empty;
         private TextStyle2 titleStyle = new TextStyle2();
         private Line axisLine = new Line();
-        private Core.Objects.ArrowType arrowStyle = Core.Objects.ArrowType.End;
+        private Core.Objects.ArrowType arrowStyle = Core.Objects.ArrowType.Triangle;
         protected LineSettings majorTicks = new LineSettings();
         protected LineSettings minorTicks = new LineSettings();
         private double offset = double.NaN;
@@ -505,13 +517,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 switch (Direction)
                 {
                     case Core.Objects.AxisDirection.X:
-                        return OrientationKind.Horizontal;
+                        return OrientationKind.XAxis;
                     case Core.Objects.AxisDirection.Y:
-                        return OrientationKind.Vertical;
+                        return OrientationKind.YAxis;
                     case Core.Objects.AxisDirection.Z:
-                        return OrientationKind.Depth;
+                        return OrientationKind.ZAxis;
                     default:
-                        return OrientationKind.None;
+                        return OrientationKind.Origin;
                 }
             }
         }
@@ -716,7 +728,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// </summary>
         private void DrawAxisLine(ChartRendererBase renderer, ref LabelSpan span)
         {
-            if (axisLine == null || axisLine.Style == Core.Objects.LineType.None)
+            if (axisLine == null || axisLine.Style == GrapeCity.QuaveRen.Chart.Graphics.LineStyle.None)
                 return;
             float weight = axisLine.Weight;
             // Half the line weight, rounded down, is added so a thick line sits outside the span
@@ -742,10 +754,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                             };
                 switch (ArrowStyle)
                 {
-                    case Core.Objects.ArrowType.End:
+                    case Core.Objects.ArrowType.Triangle:
                         renderer.FillBackdrop(new Backdrop(axisLine.Color), arrow);
                         break;
-                    case Core.Objects.ArrowType.Start:
+                    case Core.Objects.ArrowType.Lines:
                         renderer.StrokePolyline(new Line(axisLine.Color, 1), arrow, false);
                         break;
                 }
@@ -846,7 +858,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             if (!ticks.IsVisible || ticks.Offset <= 0d || ticks.StartLine == null)
                 return;
-            if (ticks.StartLine.Style == Core.Objects.LineType.None || ticks.LineWidth <= 0f)
+            if (ticks.StartLine.Style == GrapeCity.QuaveRen.Chart.Graphics.LineStyle.None || ticks.LineWidth <= 0f)
                 return;
             var line = new FilledPolyline(ticks.StartLine, System.Drawing.PointF.Empty, System.Drawing.PointF.Empty);
             GetTickStart(ticks, out var value, out var index);

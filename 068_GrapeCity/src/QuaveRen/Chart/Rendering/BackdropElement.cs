@@ -6,6 +6,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 	internal sealed class BackdropElement : DrawableElement, ICloneable
 	{
+		// The name the renderers use for this member.
+		internal Backdrop babj => Backdrop;
+
 		private Backdrop backdrop;
 		public Backdrop Backdrop
 		{

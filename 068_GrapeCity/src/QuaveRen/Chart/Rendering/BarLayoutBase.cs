@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Services.DataPointBinding;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
@@ -23,7 +22,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		}
 
 		#region Custom Attributes Applying
-		protected override void __n2cc80beabc2f430b2bac018e(ChartRendererBase renderer, DataSeries series, int seriesIndex, ref SeriesPointBuffer buffer)
+		protected override void RenderSeries(ChartRendererBase renderer, DataSeries series, int seriesIndex, ref SeriesPointBuffer buffer)
 		{
 			IAxisValues values = series.FirstPoint;
 			AxisBase2 axis = Context.SourceSpace;
@@ -146,7 +145,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			var style = series.Style as WallStyle;
 			// The legend gets two rectangle markers: the rising (wall) one first and the falling
 			// (floor) one second.
-			return CreateMarkers(StdLegendMarkers.Rectangle, style.BaseLine, new BackdropElement(style.WallBackdrop ?? CreateBackdrop(Direction.Up)), StdLegendMarkers.Rectangle, style.BaseLine, new BackdropElement(style.FloorBackdrop ?? CreateBackdrop(Direction.Down)), LegendRendererBase.GetSeriesName(series));
+			return CreateMarkers(StdLegendMarkers.Bar, style.BaseLine, new BackdropElement(style.WallBackdrop ?? CreateBackdrop(Direction.Up)), StdLegendMarkers.Bar, style.BaseLine, new BackdropElement(style.FloorBackdrop ?? CreateBackdrop(Direction.Down)), LegendRendererBase.GetSeriesName(series));
 		}
 		#endregion Custom Legend Support
 	}
@@ -173,6 +172,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// </summary>
 		private class BarElement: ChartItem, MarkerLegendBase.IPositioned
 		{
+			PointF MarkerLegendBase.IPositioned.Position => Center;
 			private readonly ChartItem shape;
 			private readonly PointF center;
 
@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// Draws the bar.
 			/// </summary>
 			/// <param name="renderer">Renderer.</param>
-			protected override void Draw(ChartRendererBase renderer)
+			protected override void Render(ChartRendererBase renderer)
 			{
 				renderer.AddItem(shape);
 			}
@@ -246,10 +246,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 			// There is one horizontal position per point, at the midpoint of its label, starting
 			// from the first label in range.
-			float[] positions = new float[nsv];
-			double[] sums = new double[nsv];
+			float[] positions = new float[PointCount];
+			double[] sums = new double[PointCount];
 
-			for (int index = 0; index < nsv; ++index)
+			for (int index = 0; index < PointCount; ++index)
 			{
 				sums[index] = 0.0;
 
@@ -266,25 +266,25 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				if (series.MouseHandler != null)
 					renderer.ResetViewport();
 
-				// The first series closes on the zero baseline, which takes nsv + 2 vertices.
-				// Later series close on the previous stack top, which takes nsv * 2 vertices.
-				var points = new PointF[previous == null ? nsv + 2 : nsv * 2];
+				// The first series closes on the zero baseline, which takes PointCount + 2 vertices.
+				// Later series close on the previous stack top, which takes PointCount * 2 vertices.
+				var points = new PointF[previous == null ? PointCount + 2 : PointCount * 2];
 				int count = 0;
 				if (previous == null)
 				{
 					// The baseline runs right to left, so the polygon then continues left to right
 					// along the new top.
-					points[count++] = new PointF(positions[nsv - 1], baseY);
+					points[count++] = new PointF(positions[PointCount - 1], baseY);
 					points[count++] = new PointF(positions[0], baseY);
 				}
-				else for (int index = nsv; --index >= 0; )
+				else for (int index = PointCount; --index >= 0; )
 					points[count++] = new PointF(positions[index], scale.ValueToPosition(sums[index]));
 
-				for (int index = 0; index < nsv; ++index) {
+				for (int index = 0; index < PointCount; ++index) {
 					sums[index] += values[seriesIndex, index];
 				}
 
-				for (int index = 0; index < nsv; ++index) {
+				for (int index = 0; index < PointCount; ++index) {
 					var point = new PointF(positions[index], scale.ValueToPosition(sums[index]));
 					points[count++] = point;
 					// The buffer records the top of the stack after this series.
@@ -320,7 +320,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 					// The fill is fitted to a box from the first to the last point position,
 					// spanning the band's vertical extent.
-					var bounds = new RectangleF(positions[0], top, positions[nsv - 1] - positions[0], bottom - top);
+					var bounds = new RectangleF(positions[0], top, positions[PointCount - 1] - positions[0], bottom - top);
 					style.Fill.Backdrop.InvertedY = true;
 					style.Fill.Backdrop.FitToRectangle(bounds);
 					var backdrop = style.Fill.Backdrop;
@@ -345,7 +345,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <inheritdoc/>
 		public override LegendEntryBase[] CreateLegendEntries(DataSeries series)
 		{
-			return GetEntries(series, StdLegendMarkers.Polygon);
+			return GetEntries(series, StdLegendMarkers.Area);
 		}
 		#endregion Custom Legend Support
 	}
@@ -803,6 +803,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	/// </summary>
 	internal class ClusteredColumnSeriesBase: SeriesDataProcessor, IScalable
 	{
+		float IScalable.Scale { get => GapPercent; set => GapPercent = value; }
 		private float gapPercent = 100f;
 
 		public ClusteredColumnSeriesBase(ChartLayer layer): base(layer, false)
@@ -834,9 +835,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			var outlines = new System.Collections.Generic.List<System.Collections.Generic.List<PointF>>();
 
 			int point;
-			var entries = new ArrayList(nsv * Context.DataView.Count);
+			var entries = new ArrayList(PointCount * Context.DataView.Count);
 			PolylineRenderer line;
-			for (point = 0; point < nsv; ++point)
+			for (point = 0; point < PointCount; ++point)
 			{
 				// Positive and negative values stack separately from zero. Values 3, -2, 4 give
 				// bars 0..3, 0..-2 and 3..7.
@@ -864,7 +865,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 						bounds.Height = scale.ValueToPosition(negative) - bounds.Y;
 					}
 
-					int index = nsu + point;
+					int index = FirstIndex + point;
 					float start, end;
 					axis.GetLabelSize(index, out start, out end);
 					bounds.X = (start + end) / 2 - barWidth / 2;
@@ -913,7 +914,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			}
 			// Entries are sorted by the viewing position, reversed when the axis does not run down
 			// to up. Each entry is added in its own draw scope with its point index.
-			bool reversed = axis.Direction != AxisDirection.DownToUp;
+			bool reversed = axis.Direction != AxisDirection.Y;
 			entries.Sort(new SpikeEntry.PositionComparer(renderer.GetPosition(), reversed));
 			foreach (SpikeEntry entry in entries)
 				using (new ChartExtensions.DrawScope(entry.Series.MouseHandler, renderer, entry.PointIndex))
@@ -948,7 +949,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <inheritdoc/>
 		public override LegendEntryBase[] CreateLegendEntries(DataSeries series)
 		{
-			return GetEntries(series, StdLegendMarkers.Rectangle);
+			return GetEntries(series, StdLegendMarkers.Bar);
 		}
 		#endregion Custom Legend Support
 

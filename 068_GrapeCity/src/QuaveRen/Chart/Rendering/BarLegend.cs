@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
             foreach (ChartItem item in list)
             {
-                item.Paint(context);
+                item.Draw(context);
             }
 
             // Labels are handed to the context after the bars are painted.
@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             {
                 PointF[] points = new PointF[2];
 
-                if (style.LabelPlacement == LabelsPlacement.Outside)
+                if (style.LabelPlacement == LabelsPlacement.Right)
                 {
                     // This x is the midpoint of the segment's slanted right edge, between (X + W)
                     // and (X + W * (1 + k) / 2), plus 3. The leader runs from there to the right
@@ -184,7 +184,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 anchor = TextAnchor.Center;
             }
 
-            TextStyle3 textStyle = new TextStyle3();
+            Shape2 textStyle = new Shape2();
             textStyle.Anchor = anchor;
             textStyle.Color = marker.Decoration.TextStyle.Color;
             textStyle.Font = marker.Decoration.TextStyle.Font;
@@ -261,7 +261,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             /// Draws a trapezoid with the full width on top and widthCoeff times the width at the
             /// bottom, centred.
             /// </summary>
-            protected override void Draw(ChartRendererBase context)
+            protected override void Render(ChartRendererBase context)
             {
                 float x = bounds.X;
                 float y = bounds.Y;

@@ -17,14 +17,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		public override LegendEntryBase[] CreateLegendEntries(DataSeries series)
 		{
-			return GetEntries(series, StdLegendMarkers.Rectangle);
+			return GetEntries(series, StdLegendMarkers.Bar);
 		}
 
 		/// <summary>
 		/// Builds a rectangle legend marker from ShadowStyle fill, stroke and border; other styles
 		/// get a marker with only text and label.
 		/// </summary>
-		public override LegendEntryBase CreateLegendEntry(StdLegendMarkers markers, ElementStyle style, string text, LegendMarker label)
+		public override LegendEntryBase CreateEntry(StdLegendMarkers markers, ElementStyle style, string text, LegendMarker label)
 		{
 			LegendItem2 item = new LegendItem2();
 			item.Markers = markers;

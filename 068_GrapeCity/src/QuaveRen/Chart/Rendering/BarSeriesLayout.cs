@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				FunnelSeriesStyle style = series.Style as FunnelSeriesStyle;
 				if( style != null )
 				{
-					baseKind = style.BaseKind;
+					baseKind = (Si.BaseStyle)style.BaseKind;
 					rotation = style.Rotation;
 				}
 			}
@@ -136,7 +136,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// Renders this slice.
 			/// </summary>
 			/// <param name="renderer">Coordinate rotator and state storage.</param>
-			protected override void Draw( ChartRendererBase renderer )
+			protected override void Render( ChartRendererBase renderer )
 			{
 				float lowerWidth = this.lowerFraction * this.bounds.Width;
 				float upperWidth = this.upperFraction * this.bounds.Width;
@@ -220,7 +220,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// <returns>The body.</returns>
 			protected ChartItem CreateMarker( RectangleF bounds, float ratio )
 			{
-				if( this.baseKind == Si.BaseStyle.Square )
+				if( this.baseKind == Si.BaseStyle.SquareBase )
 				{
 					// A square base is drawn as a four-sided spike whose Inset sets how narrow the
 					// far edge is.
@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// <returns>The body.</returns>
 			protected ChartItem CreateBandedMarker( RectangleF bounds, float width )
 			{
-				if( this.baseKind == Si.BaseStyle.Square )
+				if( this.baseKind == Si.BaseStyle.SquareBase )
 				{
 					return new SpikeBubble( this.Line, this.Backdrop, bounds ){
 						Inset = 1f,
@@ -273,7 +273,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// <returns>The body, or <c>null</c> when nothing can be drawn.</returns>
 			protected ChartItem CreateRangeShape( RectangleF bounds, float capWidth, float capHeight )
 			{
-				if( this.baseKind == Si.BaseStyle.Square )
+				if( this.baseKind == Si.BaseStyle.SquareBase )
 				{
 					return new SpikeBubble( this.Line, this.Backdrop, bounds ){
 						Inset = capWidth / bounds.Width,
@@ -315,7 +315,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// <summary>
 			/// Shape of the base.
 			/// </summary>
-			private Si.BaseStyle baseKind = Si.BaseStyle.Square;
+			private Si.BaseStyle baseKind = Si.BaseStyle.SquareBase;
 
 			/// <summary>
 			/// Rotation.
@@ -395,7 +395,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// Renders the element.
 			/// </summary>
 			/// <param name="renderer">Coordinate rotator and state storage.</param>
-			protected override void Draw( ChartRendererBase renderer )
+			protected override void Render( ChartRendererBase renderer )
 			{
 				using( new ChartRendererBase.StateScope( renderer ) )
 				{

@@ -1,8 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
-using GrapeCity.QuaveRen.Chart.Graphics.Primitives;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Graphics.DataLabels;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering {
 	/// <summary>

@@ -184,7 +184,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				// A rectangular gradient is swapped for a solid fill in its second colour. Any
 				// other fill is fitted to the face bounds. The gradient case leaves the shared
 				// backdrop untouched; the other case refits the shared backdrop in place.
-				if (backdrop.GraphicsBackdropStyle == GrapeCity.QuaveRen.Chart.Graphics.BackdropStyle.Gradient && (int)backdrop.Gradient == (int)GrapeCity.QuaveRen.Chart.Graphics.GradientStyle.Rectangular)
+				if (backdrop.GraphicsBackdropStyle == GrapeCity.QuaveRen.Chart.Graphics.BackdropStyle.Gradient && (int)backdrop.Gradient == (int)GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical)
 				{
 					backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop( backdrop.GraphicsColor2 );
 				}
@@ -216,7 +216,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				var
 					backdrop = style.Fill.Backdrop;
 
-				if (backdrop.GraphicsBackdropStyle == GrapeCity.QuaveRen.Chart.Graphics.BackdropStyle.Gradient && (int)backdrop.Gradient == (int)GrapeCity.QuaveRen.Chart.Graphics.GradientStyle.Rectangular)
+				if (backdrop.GraphicsBackdropStyle == GrapeCity.QuaveRen.Chart.Graphics.BackdropStyle.Gradient && (int)backdrop.Gradient == (int)GrapeCity.QuaveRen.Chart.Graphics.GradientType.Vertical)
 				{
 					backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop( backdrop.GraphicsColor2 );
 				}

@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       // The style lookup adds FirstIndex to the index, while the values are read at the index as
       // given.
       this.errorBar.ErrorBar = this.series.Presentation[this.FirstIndex + index].bacr as ErrorBarStyle;
-      this.errorBar.__ndd6b025d7072e87f6c1a2599(a);
+      this.errorBar.Draw(a);
       // The returned location is the position of values[0].
       p1 = new PointF(p, (float) num1);
     }
@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     public override int MapSeriesIndex(SeriesIndexes a)
     {
       // Low maps to index 4, past the four views that form the bar.
-      if (a == SeriesIndexes.Low)
+      if (a == SeriesIndexes.Count)
         return 4;
       return base.MapSeriesIndex(a);
     }

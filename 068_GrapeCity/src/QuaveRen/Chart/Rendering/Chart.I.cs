@@ -266,6 +266,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 {
   internal class LegendMarkerLayout : MarkerLegendBase, IScalable
   {
+    float IScalable.Scale { get => MarkerRatioPercent; set => MarkerRatioPercent = value; }
     private float markerRatio = 0.9f;
 
     public float MarkerRatioPercent
@@ -344,10 +345,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         ChartItem item = this.CreateMarkerShape(bounds, direction, series.Style);
         if (item != null)
         {
-          item.MouseHandler = series.MouseHandler;
+          item.Item = series.MouseHandler;
           // Point indices are one ahead because marker i describes the move into value i + 1. Slot
           // 0 of the buffer holds PointF.Empty, so no marker is drawn there.
-          item.PointIndex = pointIndex + 1;
+          item.Id = pointIndex + 1;
           items.Add((object) item);
         }
         PointF center = new PointF(x + width / 2f, y + height / 2f);
@@ -377,7 +378,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     public override LegendEntryBase[] CreateLegendEntries(DataSeries series)
     {
       PlotAreaStyle style = series.Style as PlotAreaStyle;
-      return this.CreateMarkers(StdLegendMarkers.Rectangle, style.Border, new BackdropElement(style.Backdrop), StdLegendMarkers.Rectangle, style.Border, new BackdropElement(style.AlternateBackdrop), LegendRendererBase.GetSeriesName(series));
+      return this.CreateMarkers(StdLegendMarkers.Bar, style.Border, new BackdropElement(style.Backdrop), StdLegendMarkers.Bar, style.Border, new BackdropElement(style.AlternateBackdrop), LegendRendererBase.GetSeriesName(series));
     }
   }
 }
@@ -403,6 +404,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
     private sealed class LegendMarkerShape : ChartItem, MarkerLegendBase.IPositioned
     {
+      PointF MarkerLegendBase.IPositioned.Position => Center;
       private RectangleF bounds;
       private PointF center;
       private Line line;
@@ -446,7 +448,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         this.center = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
       }
 
-      protected override void Draw(ChartRendererBase renderer)
+      protected override void Render(ChartRendererBase renderer)
       {
         SideFaceRenderer sideFace = new SideFaceRenderer(this.Line, this.Backdrop, this.bounds);
         // Depth equals the width, and the offset centres the side face in the marker's footprint.

@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Rendering;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Controls;
 using System;
 using System.Collections;
 using System.Drawing;
@@ -10,8 +9,6 @@ using System.Windows.Forms;
 
 using Graphics = System.Drawing.Graphics;
 using Matrix = System.Drawing.Drawing2D.Matrix;
-using GrapeCity.QuaveRen.Chart.Formulas.Statistics;
-using GrapeCity.QuaveRen.Chart.Graphics.DataLabels;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering {
 	/// <summary>
@@ -19,6 +16,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
 	/// or the host's layout when a host is set.
 	/// </summary>
 	internal class ChartElement : StyledElement, IMeasurable, IRenderHost {
+		float IMeasurable.LeftMargin => LeftPadding;
+		float IMeasurable.RightMargin => TopPadding;
+		SizeF IMeasurable.Extent => MeasuredSize;
+		IRenderable IRenderHost.Renderer { get => Host; set => Host = value; }
 		private LineBorder layout;
 		public LineBorder Layout {
 			get {

@@ -70,7 +70,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			}
 		}
 		
-		public virtual float GetChange()
+		public virtual float GetBottom()
 		{
 			return 0;
 		}

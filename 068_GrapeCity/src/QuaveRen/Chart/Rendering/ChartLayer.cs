@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Graphics;
 using System.Drawing;
 using System.Text.RegularExpressions;
+using Vector = GrapeCity.QuaveRen.Chart.Rendering.OrientationKind;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
@@ -271,7 +272,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             // With no IndexMap or an empty template there is nothing to format.
             if (IndexMap == null || c == null || c.Length == 0) return string.Empty;
 
-            if (b < a.MinimumValue && a.Points.Count < IndexMap.MapSeriesIndex (SeriesIndexes.X))
+            if (b < a.MinimumValue && a.Points.Count < IndexMap.MapSeriesIndex (SeriesIndexes.Count))
                 return string.Empty;
 
             var colNames = new ChartExtensions.StringCollection2 ();
@@ -292,7 +293,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	                special.Add (name);
 	        }
 
-            int colI = count, colX = IndexMap.MapSeriesIndex (SeriesIndexes.X);
+            int colI = count, colX = IndexMap.MapSeriesIndex (SeriesIndexes.Value);
             // colNames must stay in step with objArgs: a name's index in colNames is the slot it
             // is rewritten to below. Optional entries such as InfoTag shift every later slot.
             SetArgument (objArgs, colNames, colI++, "i", (double) b);
@@ -303,10 +304,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             else
                 SetArgument (objArgs, colNames, colI++, "x", a.Points [colX][b]);
             object arg;
-	        if (IndexMap.MapSeriesIndex (SeriesIndexes.Value) >= 0)
+	        if (IndexMap.MapSeriesIndex (SeriesIndexes.XValue) >= 0)
             {
-                var v = a.Points[IndexMap.MapSeriesIndex(SeriesIndexes.Value)][b];
-                if (a.Points [IndexMap.MapSeriesIndex (SeriesIndexes.Value)].azyv)
+                var v = a.Points[IndexMap.MapSeriesIndex(SeriesIndexes.XValue)][b];
+                if (a.Points [IndexMap.MapSeriesIndex (SeriesIndexes.XValue)].azyv)
                     arg = DateTime.FromOADate (v);
                 else
                     arg = v;
@@ -314,11 +315,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             else
                 arg = (double) b;
             SetArgument (objArgs, colNames, colI++, "y", arg);
-            if (IndexMap.MapSeriesIndex (SeriesIndexes.Start) >= 0)
+            if (IndexMap.MapSeriesIndex (SeriesIndexes.YValue) >= 0)
             {
-                var v = a.Points [IndexMap.MapSeriesIndex (SeriesIndexes.Start)][b];
+                var v = a.Points [IndexMap.MapSeriesIndex (SeriesIndexes.YValue)][b];
                 
-                if (a.Points [IndexMap.MapSeriesIndex (SeriesIndexes.Start)].azyv)
+                if (a.Points [IndexMap.MapSeriesIndex (SeriesIndexes.YValue)].azyv)
                     arg = DateTime.FromOADate (v);
                 else
                     arg = v;
@@ -356,7 +357,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 for (var i = 0 ; i < a.PointArray.Length; ++i)
                 {
                     var v = a.PointArray [i][b];
-                    if (a.PointArray [i].azyi)
+                    if (a.PointArray [i].IsSorted)
                         arg = DateTime.FromOADate (v);
                     else
                         arg = v;
@@ -420,6 +421,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		public int IndexOfLayer (ChartLayer a)
 		{
 			return base.List.IndexOf(a);
+		}
+
+		/// <summary>
+		/// Orders the layers by ascending position, the order in which the plot area draws them.
+		/// </summary>
+		public void Sort()
+		{
+			InnerList.Sort(new ChartLayer.LayerComparer(true));
 		}
 
 		protected override void OnInsertComplete(int index, object value)

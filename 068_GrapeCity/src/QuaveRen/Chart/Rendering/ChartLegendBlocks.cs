@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.Text;
 
 using GrapeCity.QuaveRen.Chart;
-using GrapeCity.QuaveRen.Chart.Core.Base;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Graphics;
 using BlockAlignment = GrapeCity.QuaveRen.Chart.Core.Objects.Alignment;
@@ -26,7 +25,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		public LegendLayout2.Alignment LayoutAlignment;
 
 		// Precise alignment
-		public Alignment ObjectAlignment;
+		public BlockAlignment ObjectAlignment;
 
 		// Offset of a block upper-left corner along the horizontal direction
 		public int OffsetX;
@@ -40,11 +39,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			IsPositioned = false;
 			LayoutAlignment = alignment;
-			ObjectAlignment = Alignment.None;
+			ObjectAlignment = BlockAlignment.Auto;
 			OffsetX = OffsetY = 0;
 		}
 
-		public LegendItemLayout(Alignment alignment, int offsetX, int offsetY)
+		public LegendItemLayout(BlockAlignment alignment, int offsetX, int offsetY)
 		{
 			IsPositioned = true;
 			ObjectAlignment = alignment;
@@ -66,6 +65,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	// controlling how blocks are positions within the set bounds during final layout
     internal class LegendLayout2 : IMeasurable
 	{
+		float IMeasurable.LeftMargin => StackedWidth;
+		float IMeasurable.RightMargin => StackedHeight;
+		SizeF IMeasurable.Extent => PaddedSize;
 		//- Internal types -----------------------------------------------------
 		internal enum Orientation
 		{
@@ -178,31 +180,31 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					RectangleF rect = new RectangleF(bounds.Location,size);
 
 					// Horizontal aligment
-					if (layout.ObjectAlignment == BlockAlignment.None       ||
+					if (layout.ObjectAlignment == BlockAlignment.Auto       ||
 						layout.ObjectAlignment == BlockAlignment.Left       ||
-						layout.ObjectAlignment == BlockAlignment.LeftBottom ||
-						layout.ObjectAlignment == BlockAlignment.LeftTop    ) 
+						layout.ObjectAlignment == BlockAlignment.BottomLeft ||
+						layout.ObjectAlignment == BlockAlignment.TopLeft    )
 						rect.Offset(layout.OffsetX, 0);
 
 					else if (layout.ObjectAlignment == BlockAlignment.Right       ||
-						layout.ObjectAlignment == BlockAlignment.RightBottom ||
-						layout.ObjectAlignment == BlockAlignment.RightTop    ) 
+						layout.ObjectAlignment == BlockAlignment.BottomRight ||
+						layout.ObjectAlignment == BlockAlignment.TopRight    )
 						rect.Offset(bounds.Width-rect.Width - layout.OffsetX, 0);
 
 					
 					// Vertical aligment
-					if (layout.ObjectAlignment == BlockAlignment.None     ||
+					if (layout.ObjectAlignment == BlockAlignment.Auto     ||
 						layout.ObjectAlignment == BlockAlignment.Top      ||
-						layout.ObjectAlignment == BlockAlignment.LeftTop  ||
-						layout.ObjectAlignment == BlockAlignment.RightTop ) 
+						layout.ObjectAlignment == BlockAlignment.TopLeft  ||
+						layout.ObjectAlignment == BlockAlignment.TopRight )
                     {
                         rect.Offset(0, layout.OffsetY);
 
                       }
 					
 					else if (layout.ObjectAlignment == BlockAlignment.Bottom      ||
-						layout.ObjectAlignment == BlockAlignment.RightBottom ||
-						layout.ObjectAlignment == BlockAlignment.LeftBottom  ) 
+						layout.ObjectAlignment == BlockAlignment.BottomRight ||
+						layout.ObjectAlignment == BlockAlignment.BottomLeft  )
 						rect.Offset(0,  bounds.Height-rect.Height-layout.OffsetY);
 						
 
@@ -232,7 +234,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					rect.Width = (float) Math.Ceiling(rect.Width);
 					rect.Height = (float) Math.Ceiling(rect.Height);
 
-					element.Place(renderer,rect);
+					element.__n3114c4ff5dc468eb97abec67(renderer,rect);
 				}
 				else
 				{					
@@ -321,7 +323,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					// Finish alignment: ensure that whole block is aligned correctly
 					cell.Width = Math.Max(cell.Width,2);
 					cell.Height = Math.Max(cell.Height,2);
-					element.Place(renderer, cell);
+					element.__n3114c4ff5dc468eb97abec67(renderer, cell);
 					
 					// The cursor moves past the placed cell and its extent resets, so the next
 					// stacked element starts right after this one.
@@ -907,7 +909,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				}
 					break;
 				case StdLegendMarkers.Bar:
-				case StdLegendMarkers.HLC:
+				case StdLegendMarkers.Area:
 				{
 					GrapeCity.QuaveRen.Chart.Graphics.Line border = entry.Layout != null && entry.Layout.Line != null
 						? entry.Layout.Line.Clone() as GrapeCity.QuaveRen.Chart.Graphics.Line
@@ -935,7 +937,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 						polygon.Fill = entry.Placement.Backdrop;
 					}
 					// HLC markers set FirstPoint to the middle of the left edge.
-					if (entry.Markers == StdLegendMarkers.HLC)
+					if (entry.Markers == StdLegendMarkers.Area)
 						polygon.FirstPoint = new PointF(bounds.X,bounds.Y + bounds.Height/2);
 					
 					symbol = polygon;
@@ -967,7 +969,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		private DataSeries series;
 
 		//- Constructors -------------------------------------------------------
-		public LegendShapeEntry(DataSeries series,string text) : base(StdLegendMarkers.Marker,series,text)
+		public LegendShapeEntry(DataSeries series,string text) : base(StdLegendMarkers.None,series,text)
 		{
 			this.series = series;
 		}
@@ -1004,7 +1006,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		private bool showMarks;
 
 		//- Constructors -------------------------------------------------------
-		public LegendBarEntry(DataSeries series,string text,bool showMarks) : base(StdLegendMarkers.Marker,series,text)
+		public LegendBarEntry(DataSeries series,string text,bool showMarks) : base(StdLegendMarkers.None,series,text)
 		{
 			this.series = series;
 			this.showMarks = showMarks;
@@ -1048,7 +1050,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		//- Public data members ------------------------------------------------
 		internal enum MarkerType
-		{None,Circle,Square,Diamond,Triangle,Cross,Plus,Star,Dot}
+		{None,Point,Square,Circle,Triangle,InvTriangle,Diamond,Pyramid,Cross}
 
 		//- Constructors -------------------------------------------------------
 		public LegendMarker()

@@ -1,3 +1,4 @@
+using Vector = GrapeCity.QuaveRen.Chart.Rendering.OrientationKind;
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
 	using System;
@@ -5,7 +6,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	using System.Drawing;
 	using System.Text;
 
-	using GrapeCity.QuaveRen.Chart.Core.Geometry;
 	using GrapeCity.QuaveRen.Chart.Core.Objects;
 	using GrapeCity.QuaveRen.Chart.Graphics;
 
@@ -82,7 +82,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		internal abstract void DrawWithHandler(IMouseHandler a, DrawParams b);
 
-		internal abstract ProjectionResult Project(TextLabel a);
+		internal abstract ProjectedPoint Project(TextLabel a);
+
+		// The names the renderers measure text labels by.
+		internal ProjectedPoint Measure(TextLabel label) => Project(label);
+		internal ProjectedPoint MeasureItem(TextLabel label) => Project(label);
+		internal ProjectedPoint MeasureText(TextLabel label) => Project(label);
+		internal ProjectedPoint __neac246d156cce3167223053c(TextLabel label) => Project(label);
 
 		protected abstract void AddRange(ICollection a);
 
@@ -104,7 +110,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		protected abstract void DrawBackdropPath(Line a, Backdrop b, float c, float d, PointF[] e);
 
-		protected abstract void DrawText(TextStyle3 a, PointF b, string c, Line d, Backdrop e);
+		protected abstract void DrawText(Shape2 a, PointF b, string c, Line d, Backdrop e);
 
 		protected abstract Vector ComputePosition();
 
@@ -303,18 +309,18 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		}
 
 		/// <summary>
-		/// Default leaves the current mode alone; ResetAntiAlias must be given the same mode so the
+		/// Auto leaves the current mode alone; ResetAntiAlias must be given the same mode so the
 		/// restore pairs with the set.
 		/// </summary>
 		internal void ApplyAntiAlias(AntiAliasMode a)
 		{
-			if (a != AntiAliasMode.Default)
+			if (a != AntiAliasMode.Auto)
 				SetAntiAlias(a);
 		}
 
 		internal void ResetAntiAlias(AntiAliasMode a)
 		{
-			if (a != AntiAliasMode.Default)
+			if (a != AntiAliasMode.Auto)
 				RestoreAntiAlias();
 		}
 
@@ -393,10 +399,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			DrawWithHandler(a, new DrawParams(b, null));
 		}
 
-		internal void AddItem(ChartElement a)
+		internal void AddItem(ChartItem a)
 		{
 			if (a != null)
-				AddItems(new ChartElement[] { a });
+				AddItems(new ChartItem[] { a });
 		}
 
 		internal void AddItems(ICollection a)
@@ -478,7 +484,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				transformer.Apply(b, ShouldTransform), c, d, e);
 		}
 
-		internal void DrawTextAt(TextStyle3 a, PointF b, string c, Line d, Backdrop e)
+		internal void DrawTextAt(Shape2 a, PointF b, string c, Line d, Backdrop e)
 		{
 			DrawText(transformer.Apply(a, ShouldTransform), b, c, d, transformer.Apply(e, ShouldTransform));
 		}

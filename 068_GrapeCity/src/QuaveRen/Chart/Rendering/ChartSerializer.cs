@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         public static void RenderChart(ISharpGraph self, ChartRendererBase renderer, int width, int height)
         {
             var se = new DataSeries2();
-            se.Renderer = renderer;
+            se.PaintGraphics = renderer;
             // The Bar is sized to the target, with a third argument of 100.
             renderer.CurrentBar = new Bar(width, height, 100);
             renderer.ClipBounds = new System.Drawing.Rectangle(0, 0, width, height);
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             // source graph.
             self.TransferToCore(se);
 
-            se.Draw(new System.Drawing.RectangleF(0, 0, width, height));
+            se.Render(new System.Drawing.RectangleF(0, 0, width, height));
         }
 
         public static XmlNode SerializeToXml(object obj, string name, GraphXmlSerializationContext ctx)

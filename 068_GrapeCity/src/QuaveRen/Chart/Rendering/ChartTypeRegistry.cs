@@ -1,10 +1,7 @@
 using System.Collections;
 using System.Drawing;
-using GrapeCity.QuaveRen.Chart.Axes;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Objects;
-using GrapeCity.QuaveRen.Chart.Utilities;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
@@ -18,6 +15,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			return (string)propertyNames[propertyType];
 		}
+
+		private static Backdrop CreateBackdrop(Color color) => new Backdrop(color);
 
 		public static ChartTypeConfig GetChartTypeConfig(ChartType chartType)
 		{

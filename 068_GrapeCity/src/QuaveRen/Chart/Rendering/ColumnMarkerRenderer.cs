@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       out SeriesView data2)
     {
       int count = a.Points.Count;
-      int num = this.MapSeriesIndex(SeriesIndexes.Low);
+      int num = this.MapSeriesIndex(SeriesIndexes.Count);
       if (count < num)
         throw new InvalidOperationException(string.Format((IFormatProvider) CultureInfo.CurrentCulture, StringTable.GetString(50729), (object) 3));
       // X is a made-up range starting at 0.5, so each marker sits at the centre of its category.
@@ -44,13 +44,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       int num;
       switch (a)
       {
-        case SeriesIndexes.Low:
+        case SeriesIndexes.Count:
           num = 2;
           break;
-        case SeriesIndexes.High:
+        case SeriesIndexes.Value:
           num = 1;
           break;
-        case SeriesIndexes.Close:
+        case SeriesIndexes.YValue:
           num = 1;
           break;
         default:

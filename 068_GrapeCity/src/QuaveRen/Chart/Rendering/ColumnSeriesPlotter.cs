@@ -29,13 +29,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			switch( dimension )
 			{
-			case Sd.SeriesIndexes.Y:
+			case Sd.SeriesIndexes.Count:
 
 				// The Y value count is 2, the low and high values.
 				return 2;
 
-			case Sd.SeriesIndexes.X:
-			case Sd.SeriesIndexes.X2:
+			case Sd.SeriesIndexes.Value:
+			case Sd.SeriesIndexes.YValue:
 
 				return 0;
 			}
@@ -52,12 +52,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			// The Y value count also sets how many indexes X gets. Here it is 2, giving indexes 0
 			// and 1.
-			int count = this.MapSeriesIndex( Sd.SeriesIndexes.Y );
+			int count = this.MapSeriesIndex( Sd.SeriesIndexes.Count );
 
 			switch( dimension )
 			{
-			case Sd.SeriesIndexes.X:
-			case Sd.SeriesIndexes.X2:
+			case Sd.SeriesIndexes.Value:
+			case Sd.SeriesIndexes.YValue:
 				int[] indexes = new int[ count ];
 				for( int index = 0 ; index < count ; index++ )
 				{

@@ -50,11 +50,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       int num;
       switch (a)
       {
-        case SeriesIndexes.Low:
+        case SeriesIndexes.Count:
           num = 1;
           break;
-        case SeriesIndexes.High:
-        case SeriesIndexes.Close:
+        case SeriesIndexes.Value:
+        case SeriesIndexes.YValue:
           num = 0;
           break;
         default:

@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			if (engine == null)
 				return;
 			_functionHandle = engine.GetCount();
-			engine.AddFunction(_functionHandle, _name);
+			engine.SetProperty(_functionHandle, _name);
 		}
 
 		public override int Count
@@ -67,7 +67,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				object[] args = new object[]{_children, index};
 				object result = null;
 				if (_engine != null)
-					_engine.Invoke(_functionHandle, args, out result);
+					_engine.CalculateOverXYDimensions(_functionHandle, args, out result);
 				return result;
 			}
 		}

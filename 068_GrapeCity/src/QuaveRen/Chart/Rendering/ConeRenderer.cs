@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             area = _vertex;
         }
 
-        protected override void Draw(ChartRendererBase _context)
+        protected override void Render(ChartRendererBase _context)
         {
             using (new ChartRendererBase.StateScope(_context))
             {
@@ -174,7 +174,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             }
         }
 
-        public override float GetLowerEdge()
+        public override float GetBottom()
         {
             return area.Bottom;
         }

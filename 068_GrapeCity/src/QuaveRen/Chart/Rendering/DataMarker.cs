@@ -82,7 +82,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// Nothing is drawn when Size is zero, the type is None, or there is neither fill nor
 		/// outline.
 		/// </summary>
-		protected override void Draw(ChartRendererBase renderer)
+		protected override void Render(ChartRendererBase renderer)
 		{
 			if (this.Size == 0f)
 			{
@@ -124,7 +124,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				array = array2;
 				break;
 			case LegendMarker.MarkerType.Triangle:
-			case LegendMarker.MarkerType.Up:
+			case LegendMarker.MarkerType.Pyramid:
 				// Apex sits two offsets from the centre and the base one offset on the other side,
 				// which keeps the centre at the triangle's centroid.
 				array = new PointF[]
@@ -134,7 +134,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					new PointF(this.Location.X - num4, this.Location.Y - num5)
 				};
 				break;
-			case LegendMarker.MarkerType.Down:
+			case LegendMarker.MarkerType.InvTriangle:
 				array = new PointF[]
 				{
 					new PointF(this.Location.X, this.Location.Y - 2f * num5),
@@ -173,7 +173,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			case LegendMarker.MarkerType.Circle:
 				renderer.FillGradientOval(this.outline, this.backdrop, this.Location, 0f, 0f, num4, num4, 0f, 6.28318548f, false);
 				break;
-			case LegendMarker.MarkerType.Dot:
+			case LegendMarker.MarkerType.Point:
 				// A dot is filled solid in the outline colour rather than the backdrop.
 				renderer.FillGradientOval(null, new Backdrop(this.Outline.Color), this.Location, 0f, 0f, num4, num4, 0f, 6.28318548f, true);
 				break;

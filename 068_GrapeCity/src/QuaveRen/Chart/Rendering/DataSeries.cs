@@ -1,9 +1,7 @@
 using System;
 using System.Drawing;
-using GrapeCity.QuaveRen.Chart.Formulas.Statistics;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Graphics.DataLabels;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering{
     /// <summary>

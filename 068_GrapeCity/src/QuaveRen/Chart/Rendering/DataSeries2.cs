@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				{
                     // Drawing, layout and paint run in this order on the same renderer.
                     this.bounds.Draw(this.paintGraphics);
-                    this.bounds.Layout( this.paintGraphics, rect);
+                    this.bounds.__n3114c4ff5dc468eb97abec67( this.paintGraphics, rect);
                     this.bounds.Paint(this.paintGraphics);
                     
                     if (!this.SuppressOverlayText)
@@ -172,7 +172,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 return false;
         	
             // Scan over the tooltips.
-			foreach (StyledElement component in element.DataSource.Elements)
+			foreach (StyledElement component in element.DataSource.Items)
 			{
 				PlotArea2 tooltips = component as PlotArea2;
 				if (tooltips != null)

@@ -37,7 +37,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		protected override void RenderSlices(ChartRendererBase graphicsManager, System.Drawing.PointF center, float radiussq, DataSeries series, int seriesIndex, ref SeriesPointBuffer rect)
 		{
 			int numberOfPoints = series.FirstPoint.azys;
-			double valuenssum = series.FirstPoint.mer(GrapeCity.QuaveRen.Chart.Core.AggregateFunc.tle);
+			double valuenssum = series.FirstPoint.mer(GrapeCity.QuaveRen.Chart.Core.AggregateFunc.PosSum);
 			if (numberOfPoints <= 0 || valuenssum <= 0 || (series.Style == null && !series.Presentation.bacy))
 			{
 				return;

@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <summary>
 		/// Stores the bounds only. Overrides may also use the renderer.
 		/// </summary>
-		public virtual void SetLayoutBounds (ChartRendererBase a, System.Drawing.RectangleF b)
+		public virtual void __n3114c4ff5dc468eb97abec67 (ChartRendererBase a, System.Drawing.RectangleF b)
         {
             Bounds = b;
         }

@@ -186,7 +186,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             SpikeSegment[] segments = new SpikeSegment[_sideCount + 2];
             // Inward puts the inset cap on top (origin + height); otherwise the inset cap is at
             // the bottom.
-            if (Direction == Graphics.Shapes.SpikeDirections.Inward)
+            if (Direction == Graphics.Shapes.SpikeDirections.Up)
             {
                 segments[0] = new SpikeSegment(origin + height, halfWidth * _inset, depth * _inset);
                 segments[1] = new SpikeSegment(origin, -halfWidth, depth);
@@ -241,7 +241,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             FilledPolyline shape;
             switch (direction)
             {
-                case Graphics.Shapes.SpikeDirections.Inward:
+                case Graphics.Shapes.SpikeDirections.Up:
                     shape = new FilledPolyline(new[]
                     {
                         new System.Drawing.PointF(-1, 0), new System.Drawing.PointF(1, 0),

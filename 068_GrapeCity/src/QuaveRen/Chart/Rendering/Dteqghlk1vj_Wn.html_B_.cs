@@ -62,7 +62,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             this.Rectangle = rectangle;
         }
 
-        protected override void Draw(ChartRendererBase renderer)
+        protected override void Render(ChartRendererBase renderer)
         {
             // If any corner repeats, as with zero width or height, the rectangle is degenerate and
             // nothing is drawn.
@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 distinctPoints.Add(current);
             }
 
-            base.Draw(renderer);
+            base.Render(renderer);
         }
     }
 }

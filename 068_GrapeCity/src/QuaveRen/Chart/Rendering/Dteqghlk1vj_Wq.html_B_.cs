@@ -8,6 +8,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     /// </summary>
     internal sealed class RadialMarker : ChartItem
     {
+    	// The names the sector drawing uses for the mouse handler and its index.
+    	internal IMouseHandler azem { get => Item; set => Item = value; }
+    	internal int azel { get => Id; set => Id = value; }
+
         private GrapeCity.QuaveRen.Chart.Graphics.Line _line;
         private GrapeCity.QuaveRen.Chart.Graphics.Backdrop _backdrop;
         private System.Drawing.PointF _center;

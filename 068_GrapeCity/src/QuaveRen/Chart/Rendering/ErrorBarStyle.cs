@@ -1,6 +1,5 @@
 using GrapeCity.QuaveRen.Chart.Graphics;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
-using GrapeCity.QuaveRen.Chart.Graphics.DataLabels;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering {
 	/// <summary>

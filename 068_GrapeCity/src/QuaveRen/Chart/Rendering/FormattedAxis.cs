@@ -68,7 +68,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			}
 		}
 
-		protected override float __nddb2ee5d167e3970d20fedf3(double value)
+		protected override float GetLabelPosition(double value)
 		{
 			// The half-unit shift places a label at the middle of its category slot.
 			return ValueToPosition(value + 0.5);
@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			var r = string.Empty;
 			// Runs at most once; no label is made when value lies within half a major tick of
 			// ScaleMax.
-			for (; ScaleMax - value > 0.5 * majorTicks.azzc; value += 1)
+			for (; ScaleMax - value > 0.5 * majorTicks.Offset; value += 1)
 			{
 				var label = layoutInfo[index];
 				if ((label.Length == 0) && (labelProvider != null))

@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			functions.Remove(functionHandle);
 		}
-		public override void Invoke(int _functionHandle, object[] _args, out Object _retVal)
+		public override void CalculateOverXYDimensions(int _functionHandle, object[] _args, out Object _retVal)
 		{
 			FormulaEntry fd = functions[_functionHandle] as FormulaEntry;
 			try
@@ -151,7 +151,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			}
 		}
 
-		public override void AddFunction(int _functionHandle, string _funcExpression)
+		public override void SetProperty(int _functionHandle, string _funcExpression)
 		{
 			FormulaEntry fd = functions[_functionHandle] as FormulaEntry;
 			fd.expression = _funcExpression;

@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		protected SeriesRendererBase( ChartLayer series ) : base(series)
 		{}
 
-		public override IEnumerable GetAllSeriesItems()
+		public override IEnumerable GetEnabledSeries()
 		{
 			ArrayList result = new ArrayList();
 			foreach( DataSeries values in this.Context.DataView )
@@ -37,16 +37,16 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		protected sealed override void RenderItems( ChartRendererBase graphicsContainer, ref RenderContext e )
 		{
-			foreach( DataSeries values in GetAllSeriesItems() )
+			foreach( DataSeries values in GetEnabledSeries() )
 			{
 				if ( values == null )
 				{
 					break;
 				}
 				System.Drawing.PointF[] labelPos = new System.Drawing.PointF[values.FirstPoint.Count];
-				if ( values.Points.Count < MapSeriesIndex( SeriesIndexes.INDEX_FIRST ) )
+				if ( values.Points.Count < MapSeriesIndex( SeriesIndexes.Count ) )
 				{
-					throw new InvalidOperationException( string.Format( System.Globalization.CultureInfo.CurrentCulture, StringTable.GetString( 51077 ), MapSeriesIndex( SeriesIndexes.INDEX_FIRST ) ) );
+					throw new InvalidOperationException( string.Format( System.Globalization.CultureInfo.CurrentCulture, StringTable.GetString( 51077 ), MapSeriesIndex( SeriesIndexes.Count ) ) );
 				}
 				BeginPoint( graphicsContainer, values );
 
@@ -76,12 +76,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		public override int[] GetIndexes(GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes index)
 		{
-			int n = MapSeriesIndex( SeriesIndexes.INDEX_FIRST );
+			int n = MapSeriesIndex( SeriesIndexes.Count );
 
 			switch ( index )
 			{
-				case SeriesIndexes.INDEX_VALUES:
-				case SeriesIndexes.INDEX_ALL:
+				case SeriesIndexes.Value:
+				case SeriesIndexes.YValue:
 				{
 					int[] result = new int[n];
 					for ( int i=0; i < n; i++ )
@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			m_labelLineBottom = (float)rBY;
 		}
 
-		protected override void Draw( ChartRendererBase graph2D )
+		protected override void Render( ChartRendererBase graph2D )
 		{
 			if ( m_dataLabel == null )
 			{
@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			m_midY = (float)midY;
 		}
 
-		protected override void Draw( ChartRendererBase graph2D )
+		protected override void Render( ChartRendererBase graph2D )
 		{
 			if ( m_style == null || m_style.LeadLine == null )
 			{

@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 		protected override void DrawLabel( ChartRendererBase graphicsContainer, ChartLayer series, PointF center, float width, float height, DataSeries seriesData )
 		{
-			if ( (seriesData.Style as FunnelSeriesStyle).Form == FunnelStyle.VerticalSlope )
+			if ( (seriesData.Style as FunnelSeriesStyle).Form == FunnelStyle.YIsHeight )
 			{
 				DrawStackedSlices( graphicsContainer, series, center, width, height, seriesData );
 			}
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		public override LegendEntryBase[] CreateLegendEntries(DataSeries seriesData)
 		{
 			FunnelStyle style = (seriesData.Style as FunnelSeriesStyle).Form;
-			if ( style == FunnelStyle.VerticalSlope )
+			if ( style == FunnelStyle.YIsHeight )
 			{
 				seriesData.IsSelected = false;
 			}
@@ -137,7 +137,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 				foreach ( object item in itemTypes )
 				{
-					((ChartItem)item).Paint( graphicsContainer );
+					((ChartItem)item).Draw( graphicsContainer );
 				}
 
 				if ( labelsList.Count > 0 )
@@ -233,7 +233,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 				foreach ( object item in itemTypes )
 				{
-					((ChartItem)item).Paint( graphicsContainer );
+					((ChartItem)item).Draw( graphicsContainer );
 				}
 
 				if ( labelsList.Count > 0 )
@@ -436,7 +436,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			/// Draws a funnel.
 			/// </summary>
 			/// <param name="graph2D">Graph2D</param>
-			protected override void Draw( ChartRendererBase graph2D )
+			protected override void Render( ChartRendererBase graph2D )
 			{
 				float left = m_rectangle.X;
 				float top = m_rectangle.Y;

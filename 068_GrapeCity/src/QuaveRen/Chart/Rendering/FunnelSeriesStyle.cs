@@ -36,7 +36,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
 			}
 		}
 
-		private BaseStyle baseKind = BaseStyle.Classic;
+		private BaseStyle baseKind = BaseStyle.SquareBase;
 		public BaseStyle BaseKind {
 			get {
 				return baseKind;
@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
 			}
 		}
 
-		private LabelsPlacement labelPlacement = LabelsPlacement.Place;
+		private LabelsPlacement labelPlacement = LabelsPlacement.Right;
 		public LabelsPlacement LabelPlacement {
 			get {
 				return labelPlacement;
@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
 			}
 		}
 
-		private FunnelStyle form = FunnelStyle.EqualHeight;
+		private FunnelStyle form = FunnelStyle.YIsHeight;
 		public FunnelStyle Form {
 			get {
 				return form;

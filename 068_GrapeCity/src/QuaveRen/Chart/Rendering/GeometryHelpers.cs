@@ -5,7 +5,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	using System.Linq;
 	using System.Text;
 
-	using GrapeCity.QuaveRen.Chart.Core.Geometry;
 	using GrapeCity.QuaveRen.Chart.Graphics;
 
 	internal sealed class GeometryHelpers

@@ -19,6 +19,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering {
         /// <summary>
         /// When true, values run from high to low along the axis.
         /// </summary>
-        bool IsReversed { get; }
+        bool IsSorted { get; }
     }
 }

@@ -1,9 +1,9 @@
 namespace GrapeCity.QuaveRen.Chart.Rendering {
     /// <summary>
-    /// DataReset signals the data was replaced, and DataChanged signals it was edited.
+    /// AfterRender signals the data was replaced, and BeforeRender signals it was edited.
     /// </summary>
     internal interface IDataEvents {
-        event DataChangedHandler DataChanged;
-        event DataChangedHandler DataReset;
+        event DataChangedHandler BeforeRender;
+        event DataChangedHandler AfterRender;
     }
 }

@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 // properties are hidden.
                 if (graphItem.Parent is Legend)
                 {
-                    return properties.Remove(
+                    return ConverterHelper.kng(properties,
                         "MinimumWidth",
                         "MinimumHeight",
                         "LocationFlags");
@@ -129,7 +129,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             // Points are hidden when the series reports nothing to serialize, so the designer does
             // not show or write them.
             if (value is Series s && !s.ShouldSerializePoints())
-                return properties.Remove("Points");
+                return ConverterHelper.kng(properties, "Points");
             return properties;
         }
     }

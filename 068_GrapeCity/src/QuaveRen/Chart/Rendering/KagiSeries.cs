@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 			double t = this.source.Amount;
 			
-			if ( this.source.AmountType == ThresholdMethod.Percent )
+			if ( this.source.AmountType == ReversalStyle.ReversalAmountType.Percentage )
 			{
 				// With a percent threshold, 5 percent of a first value of 200 gives a threshold of
 				// 10.
@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				double val = test[i];
 				double seriesThreshold = global;
 
-				if ( this.source.AmountType == ThresholdMethod.Percent )
+				if ( this.source.AmountType == ReversalStyle.ReversalAmountType.Percentage )
 				{
 					// A percent threshold is recomputed from the latest end value, so the reversal
 					// size follows the price level.

@@ -5,6 +5,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     /// </summary>
     internal class LabelBinding
     {
+    	// The names the renderers use for these members.
+    	internal LegendMarker Label => Descriptor;
+    	internal LegendMarker Marker => Descriptor;
+    	internal LegendMarker bacq => Descriptor;
+    	internal ElementStyle Style => Binding;
+    	internal ElementStyle bacr => Binding;
+
         public LabelBinding ()
         {
         }

@@ -5,6 +5,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     /// </summary>
     internal class LabelBindings
     {
+    	// The names the renderers use for these members.
+    	internal bool HasBindings => HasTable;
+    	internal bool HasItems => HasTable;
+    	internal bool bacy => HasTable;
+    	internal IItemLookup ItemProvider { get => Table; set => Table = value; }
+    	internal bool Contains(int index) => HasBinding(index);
+    	internal bool mtl(int index) => HasBinding(index);
+
         public LabelBindings ()
         {
             Current = null;

@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			{
 				pieLayout.LabelSize = new SizeF(context.ClipBounds.Right, context.ClipBounds.Bottom);
 			}
-			hasLabelText = series != null && series.Marker != null && series.Marker.Label != null && !string.IsNullOrEmpty(series.Marker.Label.Text);
+			hasLabelText = series != null && series.Marker != null && series.Marker.Decoration != null && !string.IsNullOrEmpty(series.Marker.Decoration.Text);
 			items = new List<LayoutItem>();
 		}
 
@@ -389,7 +389,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 						SizeF sizeF2 = FindSidePlacement(rectangleF, previousBounds, nextBounds, area, labels[0].IsLeftSide ? (-1) : 1);
 						if (!sizeF2.IsEmpty)
 						{
-							labels[i].Move(sizeF2, PieLabelLayout.PieLabel.MoveOption.Blocked);
+							labels[i].Move(sizeF2, PieLabelLayout.PieLabel.MoveOption.KeepAnchor);
 							flag = true;
 						}
 					}

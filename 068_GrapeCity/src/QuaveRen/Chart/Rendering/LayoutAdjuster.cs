@@ -23,9 +23,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             LayoutMetrics c = content.GetContent();
             int d = b ? 1 : -1;
 
-            a.Offset ( c.mcd*d, c.mcf*d );
-            a.Width -= (c.mcd + c.mce) * d;
-            a.Height -= (c.mcf + c.mcg) * d;
+            a.Offset ( c.Left*d, c.Top*d );
+            a.Width -= (c.Left + c.Right) * d;
+            a.Height -= (c.Top + c.Bottom) * d;
         }
 
         protected override void DrawContent (ChartRendererBase a)

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       return GetEntries(a, StdLegendMarkers.Area);
     }
 
-    public override LegendEntryBase __nf581dfef8831c1633ffe6f53(StdLegendMarkers a, ElementStyle b, string c, LegendMarker d)
+    public override LegendEntryBase CreateEntry(StdLegendMarkers a, ElementStyle b, string c, LegendMarker d)
     {
       LegendItem2 e = new LegendItem2();
       e.Markers = a;

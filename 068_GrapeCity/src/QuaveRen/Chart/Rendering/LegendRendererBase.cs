@@ -32,6 +32,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             return list;
         }
 
+        public IEnumerable GetSeries() => GetEnabledSeries();
+
+        public IEnumerable __n8cd7613cbba05ca501511efb() => GetEnabledSeries();
+
         public virtual bool IsEnabled { get { return true; } }
 
         public virtual LegendEntryBase[] CreateLegendEntries(DataSeries def)

@@ -26,14 +26,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             switch (seriesIndex)
             {
-                case SeriesIndexes.Chart:
+                case SeriesIndexes.Count:
                     return 2;
 
-                case SeriesIndexes.Primary:
-                case SeriesIndexes.Both:
+                case SeriesIndexes.Value:
+                case SeriesIndexes.YValue:
                     return 0;
 
-                case SeriesIndexes.Secondary:
+                case SeriesIndexes.DataPointIndex:
                     return 2;
 
                 default:
@@ -47,9 +47,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// </summary>
         public override int[] GetIndexes(GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes seriesIndex)
         {
-            int count = MapSeriesIndex(SeriesIndexes.Chart);
+            int count = MapSeriesIndex(SeriesIndexes.Count);
 
-            if (seriesIndex == SeriesIndexes.Primary || seriesIndex == SeriesIndexes.Both)
+            if (seriesIndex == SeriesIndexes.Value || seriesIndex == SeriesIndexes.YValue)
             {
                 int[] indexes = new int[count];
 
@@ -138,8 +138,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
                 if (item != null)
                 {
-                    item.MouseHandler = def.MouseHandler;
-                    item.Index = idx;
+                    item.Item = def.MouseHandler;
+                    item.Id = idx;
 
                     list.Add(item);
                 }
@@ -161,7 +161,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
             foreach (ChartItem item in list)
             {
-                item.Paint(context);
+                item.Draw(context);
             }
         }
 
@@ -211,7 +211,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             LegendMarker markerUp = new LegendMarker();
             markerUp.Outline = options.MajorLine ?? GetDefaultLine(Direction.Primary);
             markerUp.Backdrop = backdrop;
-            markerUp.Kind = LegendMarker.MarkerType.Triangle0;
+            markerUp.Kind = LegendMarker.MarkerType.Triangle;
             markerUp.ShowMarker = true;
             // With an empty series name the entry shows the caption alone. Otherwise the name and
             // caption are joined by the string-table separator.
@@ -222,7 +222,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             LegendMarker markerDown = new LegendMarker();
             markerDown.Outline = options.MinorLine ?? GetDefaultLine(Direction.Secondary);
             markerDown.Backdrop = backdrop;
-            markerDown.Kind = LegendMarker.MarkerType.Triangle180;
+            markerDown.Kind = LegendMarker.MarkerType.InvTriangle;
             markerDown.ShowMarker = true;
             LegendEntryBase legendDown = new LegendMarkerEntry(StdLegendMarkers.Line, null, name == string.Empty ? down : name + StringTable.GetString(51330) + down, markerDown);
 
@@ -255,7 +255,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 this.count = count;
             }
 
-            protected override void Draw(ChartRendererBase ce)
+            protected override void Render(ChartRendererBase ce)
             {
                 float x = bounds.X;
                 float top = bounds.Y;

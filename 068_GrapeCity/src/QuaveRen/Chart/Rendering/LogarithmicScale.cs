@@ -124,9 +124,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			});
 		}
 
-		protected override string GetTitle()
+		protected override string GetTitleText()
 		{
-			string text = base.GetTitle();
+			string text = base.GetTitleText();
 			if (this.powerStep != 1.0 && this.ShowStep)
 			{
 				text = text + StringTable.GetString(50617) + this.powerStep.ToString();

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Chart.Core.Draw;
 using GrapeCity.QuaveRen.Chart.Core.Objects;
 using GrapeCity.QuaveRen.Chart.Graphics;
 using GrapeCity.QuaveRen.Chart.Globalization;
+using Vector = GrapeCity.QuaveRen.Chart.Rendering.OrientationKind;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
@@ -17,7 +18,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         protected enum Direction
         {
             Primary = 1,
-            Secondary = 2
+            Secondary = 2,
+            // The names the bar series use for the two directions.
+            Up = Primary,
+            Down = Secondary
         }
 
         internal interface IPositioned
@@ -114,14 +118,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             switch (seriesIndex)
             {
-                case SeriesIndexes.Chart:
+                case SeriesIndexes.Count:
                     return 1;
 
-                case SeriesIndexes.Primary:
-                case SeriesIndexes.Both:
+                case SeriesIndexes.Value:
+                case SeriesIndexes.YValue:
                     return 0;
 
-                case SeriesIndexes.Secondary:
+                case SeriesIndexes.DataPointIndex:
                     return 1;
 
                 default:

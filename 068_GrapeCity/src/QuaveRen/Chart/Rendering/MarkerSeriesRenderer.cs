@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
           double min;
           double max;
-          c.Points[this.MapSeriesIndex(SeriesIndexes.High)].GetMinMax(out min, out max);
+          c.Points[this.MapSeriesIndex(SeriesIndexes.Value)].GetMinMax(out min, out max);
           if (double.IsNaN(num1))
             num1 = max;
           if (double.IsNaN(num2))
@@ -131,16 +131,16 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
       int num;
       switch (a)
       {
-        case SeriesIndexes.Low:
+        case SeriesIndexes.Count:
           num = 3;
           break;
-        case SeriesIndexes.High:
+        case SeriesIndexes.Value:
           num = 2;
           break;
-        case SeriesIndexes.Open:
+        case SeriesIndexes.XValue:
           num = 0;
           break;
-        case SeriesIndexes.Close:
+        case SeriesIndexes.YValue:
           num = 1;
           break;
         default:
@@ -174,7 +174,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
     public override LegendEntryBase[] CreateLegendEntries(DataSeries a)
     {
-      return this.GetEntries(a, StdLegendMarkers.Marker);
+      return this.GetEntries(a, StdLegendMarkers.Bar);
     }
   }
 }

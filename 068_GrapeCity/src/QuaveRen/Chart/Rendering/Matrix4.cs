@@ -1,4 +1,5 @@
 using System;
+using Vector = GrapeCity.QuaveRen.Chart.Rendering.OrientationKind;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {

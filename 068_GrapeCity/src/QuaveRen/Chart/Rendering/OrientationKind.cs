@@ -8,6 +8,20 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	/// </summary>
 	internal struct OrientationKind
 	{
+		// The names the renderers use for these members.
+		internal float azfa { get => X; set => X = value; }
+		internal float azfb { get => Y; set => Y = value; }
+		internal float azfc { get => Z; set => Z = value; }
+		internal float azfd => Length;
+		internal static OrientationKind kxb => Origin;
+		internal static OrientationKind kxc => XAxis;
+		internal static OrientationKind kxd => YAxis;
+		internal static OrientationKind kxe => ZAxis;
+		internal static OrientationKind Zero => Origin;
+		internal static OrientationKind UnitX => XAxis;
+		internal static OrientationKind UnitY => YAxis;
+		internal static OrientationKind UnitZ => ZAxis;
+
 		private float x;
 
 		public float X

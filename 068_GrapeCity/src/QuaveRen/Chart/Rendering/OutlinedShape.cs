@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// normal, and draws hidden faces before visible ones. At least two points are required,
         /// since source[1] is read and the band needs end segments.
         /// </summary>
-        protected override void Draw(ChartRendererBase _context)
+        protected override void Render(ChartRendererBase _context)
         {
             PointF[] source = base.Points;
             int count = source.Length;
@@ -514,7 +514,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             amplitude = _depth;
         }
 
-        protected override void Draw(ChartRendererBase _context)
+        protected override void Render(ChartRendererBase _context)
         {
             _context.DrawBackdropPathAt(Edge, Fill, Width, Amplitude, base.Points);
         }
@@ -612,7 +612,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// Only closed figures are filled; an open figure with a fill draws just its outline, and
         /// only when Edge is set.
         /// </summary>
-        protected override void Draw(ChartRendererBase _context)
+        protected override void Render(ChartRendererBase _context)
         {
             if (fill != null)
             {

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <summary>
 		/// Returns at most one series, the first enabled one; a pie shows a single series.
 		/// </summary>
-		public override System.Collections.IEnumerable __n8cd7613cbba05ca501511efb()
+		public override System.Collections.IEnumerable GetEnabledSeries()
 		{
 			System.Collections.ArrayList r = new System.Collections.ArrayList();
 			foreach (DataSeries dataSeries in this.Context.DataView)
@@ -66,9 +66,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			int num = -1;
 			switch (seriesIndex)
 			{
-				case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.nie:
+				case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.Count:
 					return 1;
-				case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.nif:
+				case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.Value:
 					return 0;
 			}
 			return num;
@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		
 		public override LegendEntryBase[] CreateLegendEntries(DataSeries series)
 		{
-			return this.CollectEntries(series, GrapeCity.QuaveRen.Chart.Core.Objects.StdLegendMarkers.kgy);
+			return this.CollectEntries(series, GrapeCity.QuaveRen.Chart.Core.Objects.StdLegendMarkers.Bar);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					{
 						AlignedTextElement n = l.Decoration;
 						int strokeWidth = 0;
-						if (n.Line != null && n.Line.Style != GrapeCity.QuaveRen.Chart.Fills.BorderStyle.nte)
+						if (n.Line != null && n.Line.Style != GrapeCity.QuaveRen.Chart.Graphics.LineStyle.None)
 						{
 							strokeWidth = n.Line.Weight;
 						}
@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		protected virtual void RenderSlices(ChartRendererBase graphicsManager, System.Drawing.PointF center, float radiussq, DataSeries series, int seriesIndex, ref SeriesPointBuffer rect)
 		{
 			int numberOfPoints = series.FirstPoint.azys;
-			double valuenssum = series.FirstPoint.mer(GrapeCity.QuaveRen.Chart.Core.AggregateFunc.tle);
+			double valuenssum = series.FirstPoint.mer(GrapeCity.QuaveRen.Chart.Core.AggregateFunc.PosSum);
 			// Nothing is drawn with no points, a non-positive total, or no style at all.
 			if (numberOfPoints <= 0 || valuenssum <= 0d || (series.Style == null && !series.Presentation.bacy))
 			{

@@ -466,11 +466,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             series = new ChartLayerCollection(this);
 
-            xAxis = new FormattedAxis(this, AxisDirection.XAxisDir, formatProvider);
-            secondaryXAxis = new LogarithmicScale(this, AxisDirection.XAxisDir, formatProvider);
-            this.yAxis = new LogarithmicScale(this, AxisDirection.YAxisDir, formatProvider);
-            this.secondaryYAxis = new LogarithmicScale(this, AxisDirection.YAxisDir, formatProvider);
-            zAxis = new LogarithmicScale(this, AxisDirection.ZAxisDir, formatProvider);
+            xAxis = new FormattedAxis(this, AxisDirection.X, formatProvider);
+            secondaryXAxis = new LogarithmicScale(this, AxisDirection.X, formatProvider);
+            this.yAxis = new LogarithmicScale(this, AxisDirection.Y, formatProvider);
+            this.secondaryYAxis = new LogarithmicScale(this, AxisDirection.Y, formatProvider);
+            zAxis = new LogarithmicScale(this, AxisDirection.Z, formatProvider);
 
             // Rückseite (auf der x- und y-Achse beschränkt)
             this.FrontPlane = new AxisSpanAnnotation(XAxis, YAxis);
@@ -601,8 +601,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 foreach (AxisBase2 axis in axes)
                 {
                     SeriesIndexes indexKind = (axis == layer.SourceSpace
-                                              ? SeriesIndexes.ForXAxis
-                                              : SeriesIndexes.ForYAxis);
+                                              ? SeriesIndexes.XValue
+                                              : SeriesIndexes.YValue);
 
                     if (!axisGroups.Contains(axis))
                         axisGroups.Add(axis, new SeriesGroup());
@@ -612,7 +612,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                     foreach (DataSeries dataSeries in layer.IndexMap.__n8cd7613cbba05ca501511efb())
                     {
                         // Series with fewer points than the renderer needs are skipped entirely.
-                        if (dataSeries.Points.Count < layer.IndexMap.MapSeriesIndex(SeriesIndexes.AllRows))
+                        if (dataSeries.Points.Count < layer.IndexMap.MapSeriesIndex(SeriesIndexes.Count))
                             continue;
 
                         // den richtigen Wertennamen holen...
@@ -729,8 +729,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             // yields a negative step.
             double majorStep = GetNiceStep(range / (spacing - 1), true, out minorCount);
 
-            if (scale.MajorTicks != null) scale.MajorTicks.azzc = majorStep;
-            if (scale.MinorTicks != null) scale.MinorTicks.azzc = majorStep / minorCount;
+            if (scale.MajorTicks != null) scale.MajorTicks.Offset = majorStep;
+            if (scale.MinorTicks != null) scale.MinorTicks.Offset = majorStep / minorCount;
 
             // The bounds are widened outward to whole multiples of the major step. Example: step
             // 20, data 13 to 87, gives 0 to 100.
@@ -803,9 +803,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                     }
 
                     // Bei Bedarf die Grenzwerte auffüllen...
-                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.LowerLimitDirection) == 0)
+                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.Min) == 0)
                         min = axis.UserMin;
-                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.UpperLimitDirection) == 0)
+                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.Max) == 0)
                         max = axis.UserMax;
 
                     // die Hauptskala zuweisen...
@@ -913,14 +913,14 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                     max += endPos;
 
                     // Bei Bedarf die Grenzwerte auffüllen...
-                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.LowerLimitDirection) == 0)
+                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.Min) == 0)
                         min = axis.UserMin;
-                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.UpperLimitDirection) == 0)
+                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.Max) == 0)
                         max = axis.UserMax;
 
                     // The cast returns null if the axis is not a logarithmic scale.
                     // SetLogarithmicScale then fails when it reads the spacing.
-                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.LogarithmicModeling) != 0)
+                    if ((axis.AutoScaleType & GrapeCity.QuaveRen.Chart.Core.Objects.AutoScaleType.SmartLabels) != 0)
                         SetLogarithmicScale(axis as LogarithmicScale, min, max);
                     else
                     {
@@ -929,8 +929,8 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                         {
                             // Without a positive major step, the bounds are rounded to whole
                             // numbers.
-                            if (axis.MajorTicks.azzc > 0)
-                                wt = axis.MajorTicks.azzc;
+                            if (axis.MajorTicks.Offset > 0)
+                                wt = axis.MajorTicks.Offset;
                         }
 
                         // die Skala zuweisen...
@@ -1174,10 +1174,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 }
 
                 // Ränder der Achse...
-                marginLeft = Math.Max(marginLeft, axis.margins.azze);
-                marginRight = Math.Max(marginRight, axis.margins.azzf);
-                marginTop = Math.Max(marginTop, axis.margins.azzg);
-                marginBottom = Math.Max(marginBottom, axis.margins.azzh);
+                marginLeft = Math.Max(marginLeft, axis.margins.Left);
+                marginRight = Math.Max(marginRight, axis.margins.Right);
+                marginTop = Math.Max(marginTop, axis.margins.Top);
+                marginBottom = Math.Max(marginBottom, axis.margins.Bottom);
             }
 
             // Axis margins are a lower bound per side. They take the larger of themselves and the

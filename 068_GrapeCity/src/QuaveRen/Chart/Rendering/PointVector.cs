@@ -8,6 +8,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	/// </summary>
 	internal struct PointVector
 	{
+		// The names the renderers use for these members.
+		internal float azex { get => X; set => X = value; }
+		internal float azey { get => Y; set => Y = value; }
+		internal float azez => Length;
+
 		/// <summary>
 		/// Left at the default, which is (0, 0).
 		/// </summary>

@@ -56,7 +56,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// Fewer than two points cannot form a segment, so null, empty or single-point arrays draw
         /// nothing.
         /// </summary>
-        protected override void Draw(ChartRendererBase _context)
+        protected override void Render(ChartRendererBase _context)
         {
             if (points != null && points.Length > 1)
                 _context.DrawSegmentsAt(Edge, this.Width, points);

@@ -8,6 +8,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	/// </summary>
 	internal sealed class ProjectedPoint
 	{
+		// The name the renderers use for the source bounds.
+		internal RectangleF Bounds => azen;
+
 		private RectangleF sourceBounds;
 		private RectangleF targetBounds;
 
@@ -19,7 +22,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			this.targetBounds = targetBounds;
 		}
 
-		public RectangleF SourceBounds
+		public RectangleF azen
 		{
 			get
 			{

@@ -1,3 +1,5 @@
+using Vector = GrapeCity.QuaveRen.Chart.Rendering.OrientationKind;
+using Vector22 = GrapeCity.QuaveRen.Chart.Rendering.PointVector;
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
 	using System;
@@ -124,12 +126,12 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			hitMap.AddArea(s);
 		}
 
-		internal override ProjectionResult __neac246d156cce3167223053c(TextLabel label)
+		internal override ProjectedPoint Project(TextLabel label)
 		{
 			return canvas.GetTextBounds(label.Text, label.Position, label.Style);
 		}
 
-		protected override void DrawText(TextStyle3 vertical, PointF location, string text, Line line, Backdrop textBackdrop)
+		protected override void DrawText(Shape2 vertical, PointF location, string text, Line line, Backdrop textBackdrop)
 		{
 			PointF pt = TransformPoints( new PointF[] { location } )[0];
 			TextBounds bounds = canvas.LayoutText(text, pt, vertical);
@@ -151,7 +153,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			canvas.SetAntiAliasMode(a);
 		}
 
-		protected override void __nff8c0dca41cfb35f2bafe21d()
+		protected override void RestoreAntiAlias()
 		{
 			canvas.Reset();
 		}
@@ -175,10 +177,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			float containerHeight = this.ClipBounds.Height;
 
 			//поворот
-			Matrix4 rotationX = Matrix4.kug( this.Left );
+			Matrix4 rotationX = Matrix4.RotationX( this.Left );
 			// Perspective uses the opposite sign of Top and applies the rotations in the other
 			// order. Changing either turns the chart differently in one mode only.
-			Matrix4 rotationY = Matrix4.kuh( Projection == ProjectionType.Perspective ? -Top : Top );
+			Matrix4 rotationY = Matrix4.RotationY( Projection == ProjectionType.Perspective ? -Top : Top );
 			Matrix4 transform;
 			if( Projection == ProjectionType.Perspective )
 				transform = rotationY * rotationX;
@@ -186,9 +188,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				transform = rotationX * rotationY;
 
 			//трансформация
-			transform = Matrix4.kui( -width / 2, -height / 2, -depth / 2 ) * transform * Matrix4.kui( width / 2, height / 2, depth / 2 );
+			transform = Matrix4.Translate( -width / 2, -height / 2, -depth / 2 ) * transform * Matrix4.Translate( width / 2, height / 2, depth / 2 );
 			// z is flipped and shifted by depth, so z = 0 maps to depth and z = depth maps to 0.
-			Matrix4 scaleZ = Matrix4.kuj( 1f, 1f, -1f ) * Matrix4.kui( 0, 0, depth );
+			Matrix4 scaleZ = Matrix4.Scale( 1f, 1f, -1f ) * Matrix4.Translate( 0, 0, depth );
 			transform *= scaleZ;
 
 			//центр проекции
@@ -212,15 +214,15 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			switch( Projection )
 			{
 				case ProjectionType.Identical:
-					projection = Matrix4.ktn;
+					projection = Matrix4.Identity;
 					break;
 				case ProjectionType.Orthogonal:
-					projection = Matrix4.kul( Right, Bottom );
+					projection = Matrix4.Skew( Right, Bottom );
 					break;
 				case ProjectionType.Perspective:
-					projection = Matrix4.kui( -this.projectionCenter.azfa, -this.projectionCenter.azfb, 0 );
-					projection *= Matrix4.kuk( FocalLength / this.projectionCenter.azfc );
-					projection *= Matrix4.kui( this.projectionCenter.azfa, this.projectionCenter.azfb, 0 );
+					projection = Matrix4.Translate( -this.projectionCenter.azfa, -this.projectionCenter.azfb, 0 );
+					projection *= Matrix4.TranslateZ( FocalLength / this.projectionCenter.azfc );
+					projection *= Matrix4.Translate( this.projectionCenter.azfa, this.projectionCenter.azfb, 0 );
 					break;
 				default:
 					throw new NotImplementedException( StringTable.GetString(39398) );
@@ -235,18 +237,18 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			if( width / height > containerWidth / containerHeight )
 			{
 				borderMult = ( Single )(containerWidth / width);
-				maximize = Matrix4.kui( 0, ( containerHeight - height * borderMult ) / 2, 0 );
+				maximize = Matrix4.Translate( 0, ( containerHeight - height * borderMult ) / 2, 0 );
 			}
 			else
 			{
 				borderMult = ( Single )(containerHeight / height);
-				maximize = Matrix4.kui( ( containerWidth - width * borderMult ) / 2, 0, 0 );
+				maximize = Matrix4.Translate( ( containerWidth - width * borderMult ) / 2, 0, 0 );
 			}
 
-			Matrix4 scaleF = Matrix4.kuj( borderMult, borderMult, 1 );
+			Matrix4 scaleF = Matrix4.Scale( borderMult, borderMult, 1 );
 			// y is flipped and moved down by the container height, because screen y grows
 			// downward.
-			Matrix4 translate = Matrix4.kuj( 1, -1, 1 ) * Matrix4.kui( this.ClipBounds.X, this.ClipBounds.Y + containerHeight, 0 );
+			Matrix4 translate = Matrix4.Scale( 1, -1, 1 ) * Matrix4.Translate( this.ClipBounds.X, this.ClipBounds.Y + containerHeight, 0 );
 
 			// ProjectionMatrix stops before the screen mapping, so Project and ContainsTriangle
 			// work in projected space, independent of the viewport.
@@ -261,9 +263,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				light.azfc /= this.FocalLength;
 
 			if( this.Projection == ProjectionType.Perspective )
-				this.EyePoint = light * transform.kus();
+				this.EyePoint = light * transform.Inverse();
 			else
-				this.EyePoint = light * this.ProjectionMatrix.kus();
+				this.EyePoint = light * this.ProjectionMatrix.Inverse();
 		}
 
 		internal override void SetViewport(RectangleF a)
@@ -274,11 +276,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <summary>
 		/// Сохраняет состояние объекта в стек.
 		/// </summary>
-		internal override void __nb50c70715eb4c08cb9cacfe3(Stack a)
+		internal override void PushState(Stack a)
 		{
 			// Pushes after the base class and pops before it, so the two stack entries stay in
 			// matching order.
-			base.__nb50c70715eb4c08cb9cacfe3(a);
+			base.PushState(a);
 			a.Push(state);
 		}
 
@@ -312,7 +314,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			Matrix4 m = this.PlaneMatrix * this.CombinedMatrix;
 			// Only six elements are kept, so ScreenTransform is an affine mapping. This is why
 			// TransformPoints does not use it for Perspective.
-			this.ScreenTransform = new Matrix( m.azdq, m.azdr, m.azdu, m.azdv, m.azec, m.azed );
+			this.ScreenTransform = new Matrix( m.M11, m.M12, m.M21, m.M22, m.M41, m.M42 );
 
 			// Returns false when the two edges land on one line on screen, that is, the projected
 			// triangle has no area.
@@ -337,7 +339,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			}
 		}
 
-		protected override Vector __n7097acaff887f30a1ada2cdc()
+		protected override Vector ComputePosition()
 		{
 			return this.EyePoint;
 		}
@@ -600,9 +602,9 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				// If building the matrix throws, the identity is used so that drawing continues.
 				try
 				{
-					Matrix4 proj = izom.kus() * tex;
+					Matrix4 proj = izom.Inverse() * tex;
 
-					result = new Matrix( proj.azdq, proj.azdr, proj.azdu, proj.azdv, proj.azdy, proj.azdz );
+					result = new Matrix( proj.M11, proj.M12, proj.M21, proj.M22, proj.M31, proj.M32 );
 				}
 				catch
 				{
@@ -624,13 +626,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		protected override void AddRange(ICollection vav)
 		{
 			ArrayList blts = new ArrayList();
-			foreach(ChartElement va in vav)
+			foreach(ChartItem va in vav)
 			{
 				RadialMarker bolt = va as RadialMarker;
 				if(bolt != null)
 					blts.Add( bolt );
 				else
-					va.__ndd6b025d7072e87f6c1a2599( this );
+					va.Draw( this );
 			}
 
 			if(blts.Count > 0)
@@ -743,7 +745,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			this.ShadeRing(line, backdrop, eSector, this.DrawArcShape, sz);
 		}
 
-		protected override void __n41ada064598cacdc267014e0(Line line, Backdrop backdrop, Single depth, Single tension, PointF[] path)
+		protected override void DrawBackdropPath(Line line, Backdrop backdrop, Single depth, Single tension, PointF[] path)
 		{
 			SurfaceRenderer ssy = new SurfaceRenderer( this );
 			ssy.DrawSurface(line, backdrop, tension, depth, path);
@@ -2444,10 +2446,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				Vector projectedBase = basePoint * projection, projectedApex = apex * projection;
 
 				Double D0 = projectedApex.azfa - projectedBase.azfa, D1 = projectedApex.azfb - projectedBase.azfb;
-				Double G11 = m.azdq, G12 = m.azdr, G14 = m.azdt;
-				Double G21 = m.azdu, G22 = m.azdv, G24 = m.azdx;
-				Double G31 = m.azdy, G32 = m.azdz, G34 = m.azeb;
-				Double G41 = m.azec, G42 = m.azed, G44 = m.azef;
+				Double G11 = m.M11, G12 = m.M12, G14 = m.M14;
+				Double G21 = m.M21, G22 = m.M22, G24 = m.M24;
+				Double G31 = m.M31, G32 = m.M32, G34 = m.M34;
+				Double G41 = m.M41, G42 = m.M42, G44 = m.M44;
 
 				Double z0, z1, z2;
 				if(renderer.Projection == ProjectionType.Orthogonal)
@@ -2531,10 +2533,10 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				Double px = projectedApex.azfa;
 				Double py = projectedApex.azfb;
 
-				Double G11 = m.azdq, G12 = m.azdr, G14 = m.azdt;
-				Double G21 = m.azdu, G22 = m.azdv, G24 = m.azdx;
-				Double G31 = m.azdy, G32 = m.azdz, G34 = m.azeb;
-				Double G41 = m.azec, G42 = m.azed, G44 = m.azef;
+				Double G11 = m.M11, G12 = m.M12, G14 = m.M14;
+				Double G21 = m.M21, G22 = m.M22, G24 = m.M24;
+				Double G31 = m.M31, G32 = m.M32, G34 = m.M34;
+				Double G41 = m.M41, G42 = m.M42, G44 = m.M44;
 
 				Double o6, o7, o8;
 				if(renderer.Projection == ProjectionType.Orthogonal)

@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			// stays with that point's style.
 			this.pointRenderer.Style.TrailLine = null;
 			this.pointRenderer.Style.MidLine = null;
-			this.pointRenderer.__ndd6b025d7072e87f6c1a2599( renderer );
+			this.pointRenderer.Draw( renderer );
 
 			location = new PointF( x, ( float )first );
 		}
@@ -46,13 +46,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			switch( dimension )
 			{
-			case Sd.SeriesIndexes.Y:
+			case Sd.SeriesIndexes.Count:
 
 				// The two values per point map to Y count 2.
 				return 2;
 
-			case Sd.SeriesIndexes.X:
-			case Sd.SeriesIndexes.X2:
+			case Sd.SeriesIndexes.Value:
+			case Sd.SeriesIndexes.YValue:
 
 				return 0;
 			}

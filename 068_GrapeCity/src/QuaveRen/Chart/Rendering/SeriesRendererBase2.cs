@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// Gets the series that can be rendered in this cluster.
 		/// </summary>
 		/// <returns>The first enabled series.</returns>
-		public override IEnumerable __n8cd7613cbba05ca501511efb()
+		public override IEnumerable GetEnabledSeries()
 		{
 			var result = new ArrayList();
 
@@ -140,11 +140,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			switch( dimension )
 			{
-			case Sd.SeriesIndexes.Y:
+			case Sd.SeriesIndexes.Count:
 
 				return 1;
 
-			case Sd.SeriesIndexes.X:
+			case Sd.SeriesIndexes.YValue:
 
 				return 0;
 			}
@@ -199,7 +199,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			int count = series.FirstPoint.Count;
 			// Only positive values are summed, and that sum is the base for the minimum slice
 			// size.
-			double sum = series.FirstPoint.Aggregate( AggregateFunc.SumPositive );
+			double sum = series.FirstPoint.Aggregate( AggregateFunc.PosSum );
 			var stacks = new ArrayList( count );
 			var style = series.Style as FunnelSeriesStyle;
 

@@ -7,6 +7,15 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     /// </summary>
     internal sealed class SeriesView : IAxisValues
     {
+    	// The names the pie and label code use for these members.
+    	internal int azys => Count;
+    	internal bool azyv => IsHidden;
+    	internal double mer(AggregateFunc func) => Aggregate(func);
+    	internal bool __nac604c3ff41ee254e6d5d064(int index) => IsSelected(index);
+
+        int IAxisValues.FirstIndex => StartIndex;
+        int IAxisValues.LastIndex => Count;
+        bool IAxisValues.IsSorted => IsHidden;
         /// <summary>
         /// gets or sets the wrapped <see cref="IAxisValues" />. When setting to null, is equivalent to <see cref="NullSeries"/>.
         /// </summary>
@@ -14,13 +23,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         {
             // The sentinel NullSeries.meh is reported as null, so callers never see it as a real
             // source.
-            get { return !source.Equals(NullSeries.meh) ? source : null; }
+            get { return !source.Equals(NullSeries.Instance) ? source : null; }
             // Assigning null stores the sentinel instead, so members that read through source
             // still have an object to call.
-            set { source = value ?? NullSeries.meh; }
+            set { source = value ?? NullSeries.Instance; }
         }
 
-        private IAxisValues source = NullSeries.meh;
+        private IAxisValues source = NullSeries.Instance;
 
         public SeriesView(IAxisValues wrapped)
         {
@@ -84,7 +93,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                         result += this[index + offset];
                     }
                     break;
-                case AggregateFunc.Average:
+                case AggregateFunc.PosSum:
                     for (var index = count - 1; index >= 0; index--)
                     {
                         if (IsSelected(index + offset))
@@ -149,7 +158,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
         public bool IsHidden
         {
-            get { return source.IsReversed; }
+            get { return source.IsSorted; }
         }
 
         #endregion

@@ -43,6 +43,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// </summary>
 		private class ShadedSegment : ChartItem, MarkerLegendBase.IPositioned
 		{
+			PointF MarkerLegendBase.IPositioned.Position => LabelAnchor;
 			private ChartItem ribbon;
 			private PointF anchor;
 
@@ -61,7 +62,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 				anchor = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
 			}
 
-			protected override void Draw(ChartRendererBase renderer)
+			protected override void Render(ChartRendererBase renderer)
 			{
 				renderer.AddItem(ribbon);
 			}

@@ -6,6 +6,22 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 {
 	internal sealed class Shape2 : ICloneable, IDisposable
 	{
+		// The names the renderers use for these members.
+		internal int MaxWidth { get => OffsetX; set => OffsetX = value; }
+		internal int azep { get => OffsetX; set => OffsetX = value; }
+		internal int MaxHeight { get => OffsetY; set => OffsetY = value; }
+		internal int azeq { get => OffsetY; set => OffsetY = value; }
+		internal Font azer { get => Font; set => Font = value; }
+		internal bool azes { get => Enabled; set => Enabled = value; }
+		internal bool Effect { get => Enabled; set => Enabled = value; }
+		internal TextAnchor azet { get => Anchor; set => Anchor = value; }
+		internal TextAnchor Attachment { get => Anchor; set => Anchor = value; }
+		internal TextAlign azeu { get => Alignment; set => Alignment = value; }
+		internal TextAlign Align { get => Alignment; set => Alignment = value; }
+		internal Color azev { get => ForeColor; set => ForeColor = value; }
+		internal Color Color { get => ForeColor; set => ForeColor = value; }
+		internal float azew { get => Angle; set => Angle = value; }
+
 		private int offsetX;
 		private int offsetY;
 		/// <summary>

@@ -103,7 +103,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// Projects a box whose front rectangle is Area on the context plane, pushed forward by
         /// Offset and extruded by Depth. Nothing is drawn when Fill is null.
         /// </summary>
-        protected override void Draw(ChartRendererBase _context)
+        protected override void Render(ChartRendererBase _context)
         {
             if (fill == null)
                 return;

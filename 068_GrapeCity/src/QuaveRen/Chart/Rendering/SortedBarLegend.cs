@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Chart.Graphics;
 using System;
 using System.Collections;
 using System.Drawing;
+using Vector = GrapeCity.QuaveRen.Chart.Rendering.OrientationKind;
 
 namespace GrapeCity.QuaveRen.Chart.Rendering
 {
@@ -79,7 +80,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 }
             }
 
-            private BaseStyle baseKind = BaseStyle.Advanced;
+            private BaseStyle baseKind = BaseStyle.SquareBase;
 
             public SortedBarLegendItem(RectangleF rc, float ret, int index, DataSeries def)
                 : base(index, def.MouseHandler)
@@ -97,13 +98,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
                 }
             }
 
-            protected override void Draw(ChartRendererBase context)
+            protected override void Render(ChartRendererBase context)
             {
                 ChartItem shape;
 
                 // Advanced gives a four-sided SpikeBubble using widthCoeff as the inset. Any other
                 // base gives a cone that narrows from widthCoeff to 1.
-                if (baseKind == BaseStyle.Advanced)
+                if (baseKind == BaseStyle.SquareBase)
                 {
                     shape = new SpikeBubble(Outline, Backdrop, bounds)
                     {

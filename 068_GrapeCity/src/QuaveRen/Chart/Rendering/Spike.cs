@@ -236,6 +236,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     /// </summary>
     internal abstract class SeriesLayoutBase : LegendRendererBase, IScalable
     {
+        float IScalable.Scale { get => BarWidthPercent; set => BarWidthPercent = value; }
         #region Fields (8) 
 
         protected int firstIndex;
@@ -329,7 +330,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
             }
 
             var
-                swapAxes = this.Context.SourceSpace.Direction == GrapeCity.QuaveRen.Chart.Core.Objects.AxisDirection.Vertical;
+                swapAxes = this.Context.SourceSpace.Direction == GrapeCity.QuaveRen.Chart.Core.Objects.AxisDirection.Y;
 
             // Sorts farthest-first by anchor distance from the view position, so nearer shapes are
             // added last and paint over the others. For a vertical axis, X and Y are swapped
@@ -352,7 +353,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
         public override GrapeCity.QuaveRen.Chart.Rendering.LegendEntryBase[] CreateLegendEntries(GrapeCity.QuaveRen.Chart.Rendering.DataSeries series)
         {
-            return this.GetEntries(series, GrapeCity.QuaveRen.Chart.Core.Objects.StdLegendMarkers.Marker);
+            return this.GetEntries(series, GrapeCity.QuaveRen.Chart.Core.Objects.StdLegendMarkers.Bar);
         }
 
         public override int MapSeriesIndex(GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes index)
@@ -362,11 +363,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
             switch (index)
             {
-                case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.Argument:
+                case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.Count:
                     result = 1;
                     break;
                 case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.Value:
-                case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.Size:
+                case GrapeCity.QuaveRen.Chart.Core.Draw.SeriesIndexes.YValue:
                     result = 0;
                     break;
             }

@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// Splits the series into polylines at each reversal so rising and falling runs get their
 		/// own line style; records every drawn point in the buffer for hit testing.
 		/// </summary>
-		protected override void DrawSeries(ChartRendererBase renderer, DataSeries series, int seriesIndex, ref SeriesPointBuffer buffer)
+		protected override void RenderSeries(ChartRendererBase renderer, DataSeries series, int seriesIndex, ref SeriesPointBuffer buffer)
 		{
 			OrientationKind basePoint = renderer.BasePoint;
 			// Shifts the origin right by half the category width so steps start at category

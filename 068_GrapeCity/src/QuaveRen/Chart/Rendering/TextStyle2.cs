@@ -8,6 +8,16 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
     /// </summary>
     internal class TextStyle2 
     {
+    	// Text alignment and the vertical flag of label text; the label code copies them into the
+    	// text format it draws with.
+    	internal GrapeCity.QuaveRen.Chart.Graphics.TextAlign Alignment { get; set; }
+    	internal bool Effect { get; set; }
+
+    	// The names the renderers use for these members.
+    	internal float baby => Size;
+    	internal Color babz => Color;
+    	internal Font mqy => Font;
+
         private float size = 0;
         public Font Font;
         private Color color = Color.Black;
@@ -18,11 +28,11 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         }
 
         /// <summary>
-        /// Copies Size, Font and Color into a TextStyle3. The Font instance is shared, not copied.
+        /// Copies Size, Font and Color into a Shape2. The Font instance is shared, not copied.
         /// </summary>
-        public TextStyle3 ToTextFormat ()
+        public Shape2 ToTextFormat ()
         {
-            return new TextStyle3
+            return new Shape2
             {
                 azew = size,
                 azer = Font,

@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// <returns>Index of the value.</returns>
 		public override int MapSeriesIndex( Sd.SeriesIndexes dimension )
 		{
-			if( dimension != Sd.SeriesIndexes.Y )
+			if( dimension != Sd.SeriesIndexes.Count )
 			{
 				return base.MapSeriesIndex( dimension );
 			}
@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			// Always true here, since Y maps to 4; a subclass that remaps Y gets the two-value
 			// legend.
-			bool fourValues = this.MapSeriesIndex( Sd.SeriesIndexes.Y ) == 4;
+			bool fourValues = this.MapSeriesIndex( Sd.SeriesIndexes.Count ) == 4;
 			LegendEntryBase entry = new LegendBarEntry( series, LegendRendererBase.GetSeriesName( series ), fourValues );
 			return new LegendEntryBase[]{ entry };
 		}
@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 
 			// Styles are looked up by absolute point index, hence FirstIndex plus row.
 			this.pointRenderer.Style = series.Presentation[this.FirstIndex + row].bacr as LeaderLineStyle;
-			this.pointRenderer.__ndd6b025d7072e87f6c1a2599( renderer );
+			this.pointRenderer.Draw( renderer );
 
 			// The reported location is the position of the first value.
 			location = new PointF( x, ( float )first );

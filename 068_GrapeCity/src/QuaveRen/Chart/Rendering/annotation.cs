@@ -368,7 +368,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					else if (flag1)
 						outline = new RectanglePolygon((GrapeCity.QuaveRen.Chart.Graphics.Line)null, originalBackdrop, fillrect);
 					if (outline != null)
-						outline.Render(renderer);
+						outline.Draw(renderer);
 				}
 				if (num1 > 0f && renderer.Projection != 0)
 				{
@@ -479,7 +479,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 										fillregion = new sd::RectangleF(num1, s.StartPos, num2, s.Length + 1f);
 									else
 										fillregion = new sd::RectangleF(s.StartPos, num1, s.Length + 1f, num2);
-									index.Arrange(renderer, fillregion);
+									index.__n3114c4ff5dc468eb97abec67(renderer, fillregion);
 									index.Paint(renderer);
 								}
 							}
@@ -798,7 +798,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 	/// </summary>
 	internal abstract class AnchoredAnnotation : AnnotationBase
 	{
-		internal abstract sd::PointF GetPointPosition(int index);
+		internal abstract sd::PointF GetAnchorPoint(int index);
 	
 		
 		public abstract int PointCount
@@ -914,7 +914,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		/// </summary>
 		internal PointVector LocateAnchor(PointVector point)
 		{
-			PointVector vector = PointVector.Zero;
+			PointVector vector = PointVector.Empty;
 			switch (Placement)
 			{
 				case GrapeCity.QuaveRen.Chart.Core.Objects.Annotations.AnchorPlacementType.Top:
@@ -1037,7 +1037,7 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 					{
 						AnchorPoint anchorPoint = (AnchorPoint)wr.Target;
 						if (anchorPoint != null)
-							anchorPoint.Point = this.GetPointPosition(index);
+							anchorPoint.Point = this.GetAnchorPoint(index);
 						else
 						{
 							arrayList.Remove((object)wr);

@@ -141,13 +141,13 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 		{
 			switch (index)
 			{
-				case SeriesIndexes.Category:
+				case SeriesIndexes.Count:
 					return 2;
 				case SeriesIndexes.Value:
 					return 1;
-				case SeriesIndexes.Series:
+				case SeriesIndexes.XValue:
 					return 0;
-				case SeriesIndexes.Label:
+				case SeriesIndexes.YValue:
 					return 1;
 				default:
 					return -1;

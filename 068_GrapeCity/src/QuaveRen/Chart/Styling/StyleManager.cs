@@ -245,7 +245,7 @@ namespace GrapeCity.QuaveRen.Chart.Styling
 
         public static string GetName(object obj, object defaultValue = null)
         { 
-            if(obj.GenericEquals(defaultValue ?? GetDefaultValue(obj.GetType())))
+            if(Equals(obj, defaultValue ?? GetDefaultValue(obj.GetType())))
                 return StringTable.GetString(37676);
 
             // Гарантирует загрузку словарей из хранилища.

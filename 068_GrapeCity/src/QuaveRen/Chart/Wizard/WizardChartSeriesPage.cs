@@ -1,13 +1,11 @@
 namespace GrapeCity.QuaveRen.Chart.Wizard
 {
-	using GrapeCity.QuaveRen.VisualStudio.Internal;
 	using GrapeCity.QuaveRen.Chart.Designer;
 	using System;
 	using System.Data;
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using GrapeCity.QuaveRen.Chart.ChartText;
 	using GrapeCity.QuaveRen.Chart.Graphics;
 	using GrapeCity.QuaveRen.Chart.Globalization;
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Chart.Globalization;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Wizard
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Chart.Designer;
-using GrapeCity.QuaveRen.VisualStudio.Internal;
 
 namespace GrapeCity.QuaveRen.Chart.Wizard
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Chart.Designer;
-using GrapeCity.QuaveRen.VisualStudio.Internal.Util;
 using GrapeCity.QuaveRen.Chart.Globalization;
 
 namespace GrapeCity.QuaveRen.Chart.Wizard

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using GrapeCity.QuaveRen.Chart.Designer;
-using GrapeCity.QuaveRen.VisualStudio.Internal.Util;
 
 namespace GrapeCity.QuaveRen.Chart.Wizard
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Chart.Win.Common;
 using GrapeCity.QuaveRen.Chart.Win.Designer;
 using GrapeCity.QuaveRen.Chart.Win.Wizard;
 using System;

@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using GrapeCity.QuaveRen.Chart.Win.Designer;
-using GrapeCity.QuaveRen.Chart.Win.Designer.Adorner;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 
 

@@ -4,7 +4,6 @@ using System.Drawing;
 
 using GrapeCity.QuaveRen.Chart;
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Util;
 using GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 

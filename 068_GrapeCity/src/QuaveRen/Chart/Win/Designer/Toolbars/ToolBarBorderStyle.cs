@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using GrapeCity.QuaveRen.Chart.Graphics;
-using GrapeCity.QuaveRen.Chart.Util;
 using GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 using LineStyle = GrapeCity.QuaveRen.Chart.Graphics.LineStyle;
