@@ -676,9 +676,9 @@ namespace GrapeCity.QuaveRen.Chart
                 else if ((int)series.AntiAliasMode > (int)((Rendering.RenderElement)brLayer).AntiAlias)
                     ((Rendering.RenderElement)brLayer).AntiAlias = series.AntiAliasMode;
             }
-            // After sorting, each series render cache is matched back to its Series by reference
+            // After positions are assigned, each series render cache is matched back to its Series by reference
             // so its legend receives the marker. This is O(layers x items x series).
-            chartAreaLayout.Series.Sort();
+            chartAreaLayout.Series.NormalizePositions();
             for (int i = 0; i < chartAreaLayout.Series.Count; i++)
             {
                 Rendering.ChartLayer brLayer = chartAreaLayout.Series.GetLayer(i);

@@ -423,14 +423,6 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
 			return base.List.IndexOf(a);
 		}
 
-		/// <summary>
-		/// Orders the layers by ascending position, the order in which the plot area draws them.
-		/// </summary>
-		public void Sort()
-		{
-			InnerList.Sort(new ChartLayer.LayerComparer(true));
-		}
-
 		protected override void OnInsertComplete(int index, object value)
 		{
 			ChartLayer layer = value as ChartLayer;
