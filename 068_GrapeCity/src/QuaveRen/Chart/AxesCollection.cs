@@ -174,7 +174,7 @@ namespace GrapeCity.QuaveRen.Chart
 
 					this.curStdAxesCount++;
 					Axis stdAxis = (Axis)value;
-					// Slot order by count: 1 and 2 are X, 3 and 4 are Y, 5 is Y2.
+					// Slot order by count: 1 and 2 are X, 3 and 4 are Y, 5 is Z.
 					switch ( this.curStdAxesCount )
 					{
 						case 1:
@@ -195,7 +195,7 @@ namespace GrapeCity.QuaveRen.Chart
 							break;
 						case MAX_STD_AXES_COUNT:
 							SetStdAxName( stdAxis, StringTable.GetString( 34215 ) );
-							stdAxis.Direction = AxisDirection.Y;
+							stdAxis.Direction = AxisDirection.Z;
 							break;
 					}
 				}
