@@ -223,7 +223,7 @@ namespace TeslaDb.Server
             return acl;
         }
 
-        public static async Task GetAcl(IOwinContext ctx, string collectionName)
+        public static async Task GetAcl(this IOwinContext ctx, string collectionName)
         {
             // Ids come from the route, then the query string, then the body. A collection-level
             // request therefore needs "id" in the query or body.

@@ -70,12 +70,6 @@ namespace QuaveRen.Server
 
         public static T ToEnum<T>(this string value) where T : struct => (T)Enum.Parse(typeof(T), value, true);
 
-        public static byte[] DecompressGZip(this byte[] data)
-        {
-            using (var input = new System.IO.Compression.GZipStream(new MemoryStream(data), System.IO.Compression.CompressionMode.Decompress))
-                return input.ToByteArray();
-        }
-
         public static byte[] GetBytes(this string text) => System.Text.Encoding.UTF8.GetBytes(text);
 
         public static string GetString(this byte[] data) => System.Text.Encoding.UTF8.GetString(data);

@@ -223,29 +223,6 @@ namespace QuaveRen.Server.Implementation
     }
 }
 
-namespace QuaveRen.Server.Documents
-{
-    public enum ReportEngineType { Native, QuaveRen, DataDynamics }
-}
-
-namespace QuaveRen.Server.Scheduling
-{
-    public enum ScheduleType { Execute, Print }
-    public enum ExistingFileBehavior { Overwrite }
-    public class DistributionMethod { }
-    public class RecurrenceSet { }
-    public class CachePolicy
-    {
-        /// <summary>How long past the schedule's run a cached result is kept.</summary>
-        public TimeSpan AbsoluteExpirationAppendage { get; set; }
-    }
-    public class PrintingOptions { }
-    public class FileShareDistribution : DistributionMethod { }
-    public class EMailDistribution : DistributionMethod { }
-    public class DistributionMethodConverter { }
-    public class ScheduleHistoryItem { }
-}
-
 namespace QuaveRen.Server.Remoting.Controller
 {
     [DataContract]
@@ -255,12 +232,7 @@ namespace QuaveRen.Server.Remoting.Controller
     }
 
     public enum MergePolicy { None, NoMerge, Merge, MergeWithPending, RunAlways }
-    public class Policy
-    {
-        public QuaveRen.Server.Scheduling.DistributionMethod Distribution { get; set; }
-    }
-    public class PolicyHistoryEntry { }
-    public enum JournalEntryPriority { BelowNormal, Normal, High, Immediate, UserPriority }
+    public enum JournalEntryPriority { BelowNormal, Normal, High, Immediate, UserPriority, Interactive }
 
     [DataContract]
     public class Task
@@ -284,17 +256,6 @@ namespace QuaveRen.Server.Remoting.Controller
         [DataMember] public DateTime ScheduledTime { get; set; }
         [DataMember] public Job Job { get; set; }
     }
-    public class ReportTask { }
-}
-
-namespace QuaveRen.Server.Storage
-{
-    public class SharedPolicyTemplateData
-    {
-        public QuaveRen.Server.Scheduling.CachePolicy CachePolicy { get; set; }
-    }
-    public class ScheduleTemplate : QuaveRen.Server.Documents.Document { }
-    public class ReportSchedule : QuaveRen.Server.Documents.Document { }
 }
 
 namespace QuaveRen.Server.Licensing

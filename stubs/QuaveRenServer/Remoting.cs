@@ -59,6 +59,19 @@ namespace QuaveRen.Server.Remoting.Controller
         [OperationContract]
         void DeleteJournalEntry(QuaveRen.Server.Journal.JournalEntryHandle handle);
 
+        /// <summary>Keeps the policy under a new id, which it returns.</summary>
+        [OperationContract]
+        Guid InsertPolicy(string token, Policy policy);
+
+        [OperationContract]
+        void UpdatePolicy(string token, Policy policy);
+
+        [OperationContract]
+        void DeletePolicy(string token, Guid policyId);
+
+        [OperationContract]
+        PolicyQueryResult SelectPolicies(string token, PolicyQuery query);
+
         [OperationContract]
         void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state);
     }

@@ -1,7 +1,9 @@
 // Stand-in for the report server's security layer (QuaveRen.Server.Security): the provider that
 // checks user names and passwords, hands out tokens and tells who holds a token.
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace QuaveRen.Server.Security
 {
@@ -30,5 +32,41 @@ namespace QuaveRen.Server.Security
         public Dictionary<string, string> Properties => this;
 
         public string Serialize() => JsonConvert.SerializeObject(this);
+    }
+
+    /// <summary>A user's named values, each with one value or several, as report tasks carry them.</summary>
+    public class UserContextImpl
+    {
+        readonly Dictionary<string, string[]> _values = new Dictionary<string, string[]>();
+
+        public IEnumerable<string> Keys => _values.Keys;
+
+        /// <summary>The value of a key with one value; null for a key with several or none.</summary>
+        public string GetValue(string key) => _values.TryGetValue(key, out var values) && values.Length == 1 ? values[0] : null;
+
+        public string[] GetValues(string key) => _values.TryGetValue(key, out var values) ? values : null;
+
+        public void SetValue(string key, string value) => _values[key] = new[] { value };
+
+        public void SetValues(string key, string[] values) => _values[key] = values;
+
+        /// <summary>Keys with one value as strings, with several as arrays (the form UserContext writes).</summary>
+        public string Serialize() => JsonConvert.SerializeObject(_values.ToDictionary(p => p.Key, p => p.Value.Length == 1 ? (object)p.Value[0] : p.Value));
+    }
+
+    public static class UserContextExtensions
+    {
+        public static UserContextImpl Deserialize(this string serialized)
+        {
+            var context = new UserContextImpl();
+            foreach (var property in JObject.Parse(serialized).Properties())
+            {
+                if (property.Value is JArray values)
+                    context.SetValues(property.Name, values.Values<string>().ToArray());
+                else
+                    context.SetValue(property.Name, (string)property.Value);
+            }
+            return context;
+        }
     }
 }

@@ -47,6 +47,20 @@ namespace QuaveRen.Server.Storage
             }
         }
         public static IDocumentCollection<User> Users(this IDocumentSession session) => session.GetCollection<User>();
+        public static IDocumentCollection<ScheduleTemplate> ScheduleTemplates(this IDocumentSession session) => session.GetCollection<ScheduleTemplate>();
+
+        /// <summary>Whether the session's user may read the document.</summary>
+        public static bool CanRead<T>(this IDocumentSession session, string id)
+        {
+            try
+            {
+                return session.GetCollection<T>().Get(id) != null;
+            }
+            catch (AccessDeniedException)
+            {
+                return false;
+            }
+        }
     }
 }
 

@@ -26,6 +26,7 @@ using TeslaDb.Server;
 using QuaveRen.Server.RestApi.StatApi;
 using JournalEntry = QuaveRen.Server.Remoting.Controller.JournalEntry;
 using Task = QuaveRen.Server.Remoting.Controller.Task;
+using Job = QuaveRen.Server.Remoting.Controller.Job;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {
