@@ -14,6 +14,11 @@ namespace QuaveRen.Server
             return value != null ? selector(value) : defaultValue;
         }
 
+        public static TResult IfNotNull<T, TResult>(this T? value, Func<T, TResult> selector) where T : struct
+        {
+            return value.HasValue ? selector(value.Value) : default(TResult);
+        }
+
         public static void IfNotNull<T>(this T value, Action<T> action) where T : class
         {
             if (value != null)

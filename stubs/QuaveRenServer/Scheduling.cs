@@ -145,7 +145,7 @@ namespace QuaveRen.Server.Scheduling
     {
         public QuaveRen.Server.Caching.CacheItemPriority Priority { get; set; }
         /// <summary>How long past the schedule's run a cached result is kept.</summary>
-        public TimeSpan AbsoluteExpirationAppendage { get; set; }
+        public TimeSpan? AbsoluteExpirationAppendage { get; set; }
     }
 
     /// <summary>The printer and its settings that a print task uses, as the admin site sends them.</summary>
