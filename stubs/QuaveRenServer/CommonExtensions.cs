@@ -25,6 +25,8 @@ namespace QuaveRen.Server
                 action(value);
         }
 
+        public static bool NotIn<T>(this T value, IEnumerable<T> items) => !System.Linq.Enumerable.Contains(items, value);
+
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items)

@@ -32,6 +32,8 @@ namespace QuaveRen.Server.Security
         public Dictionary<string, string> Properties => this;
 
         public string Serialize() => JsonConvert.SerializeObject(this);
+
+        public Dictionary<string, string> ToDictionary() => new Dictionary<string, string>(this);
     }
 
     /// <summary>A user's named values, each with one value or several, as report tasks carry them.</summary>
@@ -68,5 +70,45 @@ namespace QuaveRen.Server.Security
             }
             return context;
         }
+    }
+
+    public class Role
+    {
+        public Role(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    /// <summary>A setting of a security provider.</summary>
+    public class Setting
+    {
+        public string Name { get; set; }
+        public string Value { get; set; }
+    }
+
+    /// <summary>A security provider plug-in made from its settings, as the registry tries it out.</summary>
+    public interface ICustomSecurityProvider
+    {
+        UserContext GetAdminContext();
+        /// <summary>A new token for the user, or null when the name or password is wrong.</summary>
+        string CreateToken(string user, string password);
+        UserContext GetUserContext(string token);
+        UserDescription GetUserDescription(string token);
+        /// <summary>Those of the roles that the token's user has.</summary>
+        IEnumerable<Role> FilterRoles(string token, Role[] roles);
+        void DisposeToken(string token);
+    }
+
+    /// <summary>The security providers the server knows (key and name), the one in use and their settings.</summary>
+    public interface ISecurityProvidersRegistry
+    {
+        IEnumerable<KeyValuePair<string, string>> GetProviderList();
+        string CurrentProviderKey { get; set; }
+        IDictionary<string, Setting> ReadSettings(string providerKey);
+        void SaveSetting(string providerKey, string name, string value);
+        ICustomSecurityProvider CreateCustomProvider(string providerKey, IDictionary<string, string> settings);
     }
 }

@@ -15,6 +15,7 @@ using TeslaDb.Server;
 using Newtonsoft.Json.Linq;
 using QuaveRen.Server.Servicing;
 using QuaveRen.Server.Storage;
+using Role = TeslaDb.Common.Role;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {
