@@ -25,6 +25,25 @@ namespace QuaveRen.Server
                 action(value);
         }
 
+        /// <summary>The parts of the text between the separators; a backslash takes the next character as it is.</summary>
+        public static IEnumerable<string> SplitEscaped(this string text, char separator)
+        {
+            var part = new System.Text.StringBuilder();
+            for (var i = 0; i < text.Length; i++)
+            {
+                if (text[i] == '\\' && i + 1 < text.Length)
+                    part.Append(text[++i]);
+                else if (text[i] == separator)
+                {
+                    yield return part.ToString();
+                    part.Clear();
+                }
+                else
+                    part.Append(text[i]);
+            }
+            yield return part.ToString();
+        }
+
         public static bool NotIn<T>(this T value, IEnumerable<T> items) => !System.Linq.Enumerable.Contains(items, value);
 
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)

@@ -111,6 +111,13 @@ namespace QuaveRen.Server.Journal
             Tasks = job.Tasks.Select(task => new QuaveRen.Server.Remoting.Controller.Task { Definition = task.GetProperties() }).ToArray()
         };
     }
+    /// <summary>Where jobs wait for the controller to hand them to an agent.</summary>
+    public interface IJobQueue
+    {
+        /// <summary>Puts the entry in the journal; returns its request id and gives its accession code.</summary>
+        Guid Enqueue(JobEntry entry, out string accessionCode);
+    }
+
     public interface IJournalCleaner
     {
         /// <summary>Removes the journal entries that are past their keeping time.</summary>

@@ -397,6 +397,9 @@ namespace QuaveRen.Server.Implementation
         public PrintReportTask CreatePrintReportTask() => CopyTo(new PrintReportTask());
     }
 
+    /// <summary>Reads the report's parameters, their valid values and state for the values given.</summary>
+    public class PopulateParametersTask : ReportTask { }
+
     /// <summary>Prints the report on an agent's printer.</summary>
     public class PrintReportTask : ReportTask
     {

@@ -15,6 +15,7 @@ using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.RestApi.Resources;
 using QuaveRen.Server.Journal;
 using QuaveRen.Server.Remoting.Controller;
+using Job = QuaveRen.Server.Implementation.Job;
 using QuaveRen.Server.Remoting.Extensions;
 using QuaveRen.Server.RestApi.Handlers;
 using QuaveRen.Server.Diagnostics;
