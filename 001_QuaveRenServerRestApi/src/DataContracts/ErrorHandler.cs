@@ -191,7 +191,7 @@ namespace QuaveRen.Server.RestApi.DataContracts
 
             // A null result is treated as success, so its errors and warnings can be read without
             // null checks.
-            var validationResult = validationException.Result ?? ValidationResult.Success;
+            var validationResult = validationException.Result ?? Errors.ValidationResult.Success;
 
             return new ErrorInfo
             {
