@@ -79,10 +79,10 @@ namespace TeslaDb.Common
 		DocumentId Add(T document, Action<Stream> writeContent, string comment = "", DocumentStatus status = DocumentStatus.None);
 
 		/// <summary>
-		/// A null writeContent keeps the stored content. With newVersion the update is stored as a
+		/// A null writeContent keeps the stored content. With isNewVersion the update is stored as a
 		/// new version; otherwise it replaces the latest one.
 		/// </summary>
-		void Update(DocumentId id, T document, Action<Stream> writeContent, string comment, bool newVersion);
+		void Update(DocumentId id, T document, Action<Stream> writeContent, string comment, bool isNewVersion = false);
 
 		void Remove(DocumentId id);
 

@@ -72,3 +72,5 @@ namespace Owin.Routing
         }
     }
 }
+
+namespace Owin.Routing.RoutingConstraints { class NsMarker { } }

@@ -129,13 +129,6 @@ namespace QuaveRen.Server.Journal
         [DataMember] public Guid Id { get; set; }
         [DataMember] public string AccessionCode { get; set; }
     }
-
-    public class JobResultInfo
-    {
-        public JournalEntryStatus Status { get; set; }
-        public string Error { get; set; }
-        public string Data { get; set; }
-    }
 }
 
 namespace QuaveRen.Server.Execution
@@ -239,7 +232,7 @@ namespace QuaveRen.Server.Remoting.Controller
     }
 
     public enum MergePolicy { None, NoMerge, Merge, MergeWithPending, RunAlways }
-    public enum JournalEntryPriority { BelowNormal, Normal, High, Immediate, UserPriority, Interactive }
+    public enum JournalEntryPriority { BelowNormal, Normal, High, Immediate, UserPriority, Interactive, Low }
 
     [DataContract]
     public class Task

@@ -53,6 +53,7 @@ namespace QuaveRen.Server.Documents
         RDLE
     }
 
+
     /// <summary>A semantic model.</summary>
     public class Model : Document
     {

@@ -59,3 +59,11 @@ namespace QuaveRen.Server.Errors
         public ValidationResult Result { get; }
     }
 }
+
+namespace QuaveRen.Server
+{
+    public static class ErrorCodes
+    {
+        public const string NoAgentsAvailable = "NoAgentsAvailable";
+    }
+}

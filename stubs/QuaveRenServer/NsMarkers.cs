@@ -99,3 +99,4 @@ namespace TeslaDb.Saas { class NsMarker {} } namespace TeslaDb.Client { class Ns
 namespace QuaveRen.Server.Authorization { class NsMarker { } }
 namespace QuaveRen.Server.RestApi.StatApi { class NsMarker { } }
 namespace QuaveRen.Server.RestApi.Json { class NsMarker { } }
+namespace QuaveRen.Server.RestApi.Exceptions { class NsMarker { } }

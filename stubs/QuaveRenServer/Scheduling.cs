@@ -42,6 +42,12 @@ namespace QuaveRen.Server.Documents
     public enum ReportParameterDomain { Predefined }
 
     /// <summary>The values a run of a report takes for one of its parameters.</summary>
+    /// <summary>A printer that the agents (AgentIds; any agent when null) print on.</summary>
+    public class Printer : Document
+    {
+        public string[] AgentIds { get; set; }
+    }
+
     public class ReportParameter
     {
         public ReportParameter() { }
@@ -150,6 +156,14 @@ namespace QuaveRen.Server.Scheduling
 
     /// <summary>The printer and its settings that a print task uses, as the admin site sends them.</summary>
     public class PrintingOptions
+    {
+        /// <summary>The id of the printer document.</summary>
+        public string PrinterId { get; set; }
+        [JsonExtensionData] public IDictionary<string, JToken> Values { get; set; }
+    }
+
+    /// <summary>What a printer of an agent offers (paper sizes, trays, ...), as the agent reports it.</summary>
+    public class PrinterOptions
     {
         [JsonExtensionData] public IDictionary<string, JToken> Values { get; set; }
     }
@@ -399,6 +413,13 @@ namespace QuaveRen.Server.Implementation
 
     /// <summary>Reads the report's parameters, their valid values and state for the values given.</summary>
     public class PopulateParametersTask : ReportTask { }
+
+    /// <summary>Asks an agent what its printer of that name offers.</summary>
+    public class GetPrinterOptionsTask : TaskDefinition
+    {
+        public string PrinterName { get; set; }
+        public string UrlTemplate { get; set; }
+    }
 
     /// <summary>Prints the report on an agent's printer.</summary>
     public class PrintReportTask : ReportTask

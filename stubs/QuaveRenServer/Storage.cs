@@ -47,6 +47,8 @@ namespace QuaveRen.Server.Storage
             }
         }
         public static IDocumentCollection<User> Users(this IDocumentSession session) => session.GetCollection<User>();
+        public static IDocumentCollection<DataSource> SharedDataSources(this IDocumentSession session) => session.GetCollection<DataSource>();
+        public static IDocumentCollection<DataSet> SharedDataSets(this IDocumentSession session) => session.GetCollection<DataSet>();
         public static IDocumentCollection<ScheduleTemplate> ScheduleTemplates(this IDocumentSession session) => session.GetCollection<ScheduleTemplate>();
 
         /// <summary>Whether the session's user may read the document.</summary>

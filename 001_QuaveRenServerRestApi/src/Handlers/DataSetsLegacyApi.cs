@@ -7,6 +7,7 @@ using QuaveRen.Server.Execution;
 using QuaveRen.Server.Implementation;
 using QuaveRen.Server.Journal;
 using QuaveRen.Server.Remoting.Controller;
+using Job = QuaveRen.Server.Implementation.Job;
 using QuaveRen.Server.RestApi.DataContracts;
 using QuaveRen.Server.RestApi.Exceptions;
 using QuaveRen.Server.RestApi.Extensions;

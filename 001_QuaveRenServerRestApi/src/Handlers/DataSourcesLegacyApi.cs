@@ -17,6 +17,7 @@ using Microsoft.Owin;
 using Newtonsoft.Json;
 using Owin.Routing;
 using QuaveRen.Server.Remoting.Controller;
+using Job = QuaveRen.Server.Implementation.Job;
 using QuaveRen.Server.Remoting.Extensions;
 using TeslaDb.Common;
 using TeslaDb.Server;

@@ -66,7 +66,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 			// ReSharper disable once EmptyGeneralCatchClause
 			catch //nop
 			{ }
-			return new DiagnosticService(new ConfigurationProvider(tests.ToArray()), RestServices.GetService<Servicing.IServiceProvider>(ctx));
+			return new DiagnosticService(new ConfigurationProvider(tests.ToArray()), RestServices.GetService<QuaveRen.Server.Servicing.IServiceProvider>(ctx));
 		}
 
 		private IDictionary<string, string> GetParameters()

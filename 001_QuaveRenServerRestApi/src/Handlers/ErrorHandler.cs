@@ -152,7 +152,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 
         private static ErrorInfo GetValidationError(ValidationException validationException)
         {
-            Diagnostics.DiagContext.Storage.TraceError("Validation exception occured: {0}", validationException.Message);
+            QuaveRen.Server.Diagnostics.DiagContext.Storage.TraceError("Validation exception occured: {0}", validationException.Message);
             var result = validationException.Result ?? ValidationResult.Success;
             return new ErrorInfo
             {

@@ -137,7 +137,7 @@ namespace QuaveRen.Server.RestApi.Handlers
 
             // The job is started without waiting, so the caller gets 201 with the job id and polls
             // GetPrintResult with it as requestId.
-            var job = JobFacade.StartJob(task, wait: false, priority: JobEntryPriority.UserPriority);
+            var job = JobFacade.StartJob(task, useCache: false, jobEntryPriority: JobEntryPriority.UserPriority);
             SetStatusCode(HttpStatusCode.Created);
 
             return new { requestId = job.Id };

@@ -6,6 +6,7 @@ using QuaveRen.Server.Documents;
 using QuaveRen.Server.Errors;
 using QuaveRen.Server.Execution;
 using QuaveRen.Server.Implementation;
+using QuaveRen.Server.Journal;
 using QuaveRen.Server.RestApi.DataContracts;
 using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.RestApi.Servicing;
