@@ -4,6 +4,7 @@ using System.Linq;
 using QuaveRen.DataModel.SemanticModeling.Definition;
 using QuaveRen.DataModel.SemanticModeling.Extensibility;
 using QuaveRen.Server.RestApi.DataContracts;
+using QuaveRen.Server.RestApi.Servicing;
 using QuaveRen.Server.Servicing;
 
 namespace QuaveRen.Server.RestApi
@@ -63,7 +64,7 @@ namespace QuaveRen.Server.RestApi
         /// depth-first through its nested arguments. Returns "" when there is no GetUserValue call
         /// or no plain string literal argument.
         /// </summary>
-        public static string GetUserContextKey(FunctionNode function)
+        public static string GetUserContextKey(this FunctionNode function)
         {
             function = IsGetUserValueFunction(function) ? function : GetUserValueFunction(function);
             if (function == null)

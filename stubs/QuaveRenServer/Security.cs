@@ -1,5 +1,6 @@
 // Stand-in for the report server's security layer (QuaveRen.Server.Security): the provider that
 // checks user names and passwords, hands out tokens and tells who holds a token.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -34,6 +35,9 @@ namespace QuaveRen.Server.Security
         public string Serialize() => JsonConvert.SerializeObject(this);
 
         public Dictionary<string, string> ToDictionary() => new Dictionary<string, string>(this);
+
+        /// <summary>The value of the key, or null.</summary>
+        public string GetValue(string key) => TryGetValue(key, out var value) ? value : null;
     }
 
     /// <summary>A user's named values, each with one value or several, as report tasks carry them.</summary>
@@ -69,6 +73,18 @@ namespace QuaveRen.Server.Security
                     context.SetValue(property.Name, (string)property.Value);
             }
             return context;
+        }
+    }
+
+    public static class TokenReplacer
+    {
+        /// <summary>Replaces each prefix+name in the text (UserContext.Region) by the value lookup gives for the name; a name it gives no value for stays.</summary>
+        public static string ReplaceTokens(string text, string prefix, Func<string, string> lookup)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            return System.Text.RegularExpressions.Regex.Replace(text, System.Text.RegularExpressions.Regex.Escape(prefix) + @"(\w+)",
+                match => lookup(match.Groups[1].Value) ?? match.Value);
         }
     }
 

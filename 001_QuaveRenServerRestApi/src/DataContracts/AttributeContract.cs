@@ -4,7 +4,6 @@ namespace QuaveRen.Server.RestApi.DataContracts
     using System.Linq;
 
     using QuaveRen.DataModel.SemanticModeling.Definition;
-    using QuaveRen.Server.RestApi.Model;
 
     using JetBrains.Annotations;
 

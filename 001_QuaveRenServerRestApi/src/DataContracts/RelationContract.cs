@@ -3,7 +3,6 @@ namespace QuaveRen.Server.RestApi.DataContracts
     using System;
 
     using QuaveRen.DataModel.SemanticModeling.Definition;
-    using QuaveRen.Server.RestApi.Model;
 
     using JetBrains.Annotations;
 

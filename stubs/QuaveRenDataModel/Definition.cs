@@ -1,0 +1,275 @@
+// Stand-in for the semantic-model library's definition (QuaveRen.DataModel.SemanticModeling.Definition),
+// which no part holds: a model of entities with attributes and roles (the two ends of a relation)
+// bound to the tables and relations of a data source view, with expressions over attributes.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace QuaveRen.DataModel.SemanticModeling.Definition
+{
+    using QuaveRen.DataModel.SemanticModeling;
+
+    public enum DataType { Null, String, Boolean, Bool = Boolean, Int, Integer = Int, Long, Int64 = Long, Float, Double, Decimal, Currency, DateTime, Binary, Image }
+
+    public enum Cardinality { One, ZeroOrOne, OneToOne, OneToMany, ManyToOne, Many }
+
+    public enum ValueSelection { None, ValueOnly, Entire }
+
+    /// <summary>A named value kept with a model item.</summary>
+    public class CustomProperty
+    {
+        public CustomProperty(string name, object value)
+        {
+            Name = name;
+            Value = value;
+        }
+
+        public string Name { get; }
+        public object Value { get; set; }
+    }
+
+    public class CustomPropertyCollection : List<CustomProperty>
+    {
+        public CustomProperty Find(string name) => this.FirstOrDefault(p => p.Name == name);
+    }
+
+    /// <summary>What a model item reads from the data source view: a table, a column, a relation.</summary>
+    public abstract class Binding
+    {
+        protected Binding(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; set; }
+    }
+
+    public class TableBinding : Binding { public TableBinding(string name) : base(name) { } }
+    public class ColumnBinding : Binding { public ColumnBinding(string name) : base(name) { } }
+    public class RelationBinding : Binding { public RelationBinding(string name) : base(name) { } }
+
+    public abstract class ModelItem
+    {
+        public Guid Id { get; set; } = Guid.NewGuid();
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public CustomPropertyCollection CustomProperties { get; } = new CustomPropertyCollection();
+    }
+
+    /// <summary>An attribute or a role of an entity.</summary>
+    public abstract class Field : ModelItem
+    {
+        [JsonIgnore] public Entity Entity { get; internal set; }
+        public bool Hidden { get; set; }
+        public Binding Binding { get; set; }
+        [JsonIgnore] public SemanticModel SemanticModel => Entity?.SemanticModel;
+    }
+
+    /// <summary>The fields of an entity; a field added is the entity's.</summary>
+    public class FieldCollection : Collection<Field>
+    {
+        readonly Entity _owner;
+
+        public FieldCollection(Entity owner)
+        {
+            _owner = owner;
+        }
+
+        protected override void InsertItem(int index, Field item)
+        {
+            item.Entity = _owner;
+            base.InsertItem(index, item);
+        }
+    }
+
+    public class Attribute : Field
+    {
+        public DataType DataType { get; set; }
+        public string Format { get; set; }
+        public bool DiscourageGrouping { get; set; }
+        public bool IsAggregate { get; set; }
+        public bool Nullable { get; set; }
+        public bool SupportsBlank { get; set; }
+        public bool SupportsNull { get; set; }
+        public ValueSelection ValueSelection { get; set; }
+        /// <summary>The attribute this one is a variation of (a date's year, month, ...).</summary>
+        public Attribute VariationOf { get; set; }
+        public List<Attribute> Variations { get; } = new List<Attribute>();
+        /// <summary>The calculation, for an attribute that no column holds.</summary>
+        public Expression Expression { get; set; }
+    }
+
+    /// <summary>One end of a relation between two entities.</summary>
+    public class Role : Field
+    {
+        public Role RelatedRole { get; set; }
+        public Cardinality Cardinality { get; set; }
+        public Entity RelatedEntity => RelatedRole?.Entity;
+    }
+
+    /// <summary>An attribute reached from an entity through the roles of the path.</summary>
+    public class AttributeReference
+    {
+        public AttributeReference(Attribute attribute, params RolePathItem[] path)
+        {
+            Attribute = attribute;
+            Path = path;
+        }
+
+        public Attribute Attribute { get; set; }
+        public RolePathItem[] Path { get; set; }
+    }
+
+    public class RolePathItem
+    {
+        public RolePathItem(Guid roleId)
+        {
+            RoleId = roleId;
+        }
+
+        public Guid RoleId { get; }
+    }
+
+    public class Entity : ModelItem
+    {
+        public Entity()
+        {
+            Fields = new FieldCollection(this);
+        }
+
+        [JsonIgnore] public SemanticModel SemanticModel { get; internal set; }
+        public FieldCollection Fields { get; }
+        public IEnumerable<Attribute> Attributes => Fields.OfType<Attribute>();
+        public IEnumerable<Role> Roles => Fields.OfType<Role>();
+        public Binding Binding { get; set; }
+        public bool Hidden { get; set; }
+        public string CollectionName { get; set; }
+        /// <summary>The filter that limits the rows a user sees, by an attribute of the user's values.</summary>
+        public AttributeReference DefaultSecurityFilter { get; set; }
+    }
+
+    /// <summary>The entities of a model; an entity added is the model's.</summary>
+    public class EntityCollection : Collection<Entity>
+    {
+        readonly SemanticModel _owner;
+
+        public EntityCollection(SemanticModel owner)
+        {
+            _owner = owner;
+        }
+
+        protected override void InsertItem(int index, Entity item)
+        {
+            item.SemanticModel = _owner;
+            base.InsertItem(index, item);
+        }
+    }
+
+    public class SemanticModel : ModelItem
+    {
+        public SemanticModel()
+        {
+            Entities = new EntityCollection(this);
+        }
+
+        public EntityCollection Entities { get; }
+        public DataSourceView DataSourceView { get; set; }
+
+        /// <summary>A copy with the same ids, sharing nothing with this model.</summary>
+        public SemanticModel Clone()
+        {
+            using (var stream = new System.IO.MemoryStream())
+            {
+                new SemanticModelDefinition(this).Save(stream);
+                stream.Position = 0;
+                return new SemanticModelDefinition(stream).Model;
+            }
+        }
+    }
+
+    /// <summary>A calculation: a node tree, or a name alone.</summary>
+    public class Expression
+    {
+        public string Name { get; set; }
+        public ExpressionNode Node { get; set; }
+    }
+
+    public abstract class ExpressionNode { }
+
+    public class NullNode : ExpressionNode
+    {
+        public override string ToString() => "NULL";
+    }
+
+    public class FunctionNode : ExpressionNode
+    {
+        public FunctionNode(string functionName)
+        {
+            FunctionName = functionName;
+        }
+
+        public string FunctionName { get; }
+        public List<Expression> Arguments { get; } = new List<Expression>();
+
+        public override string ToString() => FunctionName + "(" + string.Join(", ", Arguments.Select(a => a.Node?.ToString() ?? a.Name)) + ")";
+    }
+
+    public class AttributeReferenceNode : ExpressionNode
+    {
+        public Attribute Attribute { get; set; }
+    }
+
+    /// <summary>A constant; its data type follows its value unless one is set.</summary>
+    public class LiteralNode : ExpressionNode
+    {
+        DataType? _dataType;
+
+        public object Value { get; set; }
+        public bool IsArray { get; set; }
+
+        public DataType DataType
+        {
+            get => _dataType ?? TypeOf(Value);
+            set => _dataType = value;
+        }
+
+        static DataType TypeOf(object value)
+        {
+            switch (Type.GetTypeCode(value?.GetType()))
+            {
+                case TypeCode.Empty: return DataType.Null;
+                case TypeCode.Boolean: return DataType.Boolean;
+                case TypeCode.Byte: case TypeCode.Int16: case TypeCode.Int32: case TypeCode.Int64: return DataType.Int64;
+                case TypeCode.Single: case TypeCode.Double: return DataType.Double;
+                case TypeCode.Decimal: return DataType.Decimal;
+                case TypeCode.DateTime: return DataType.DateTime;
+                default: return DataType.String;
+            }
+        }
+
+        public override string ToString() => Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>A connection of a data source view.</summary>
+    public class DataSource
+    {
+        public string Name { get; set; }
+        /// <summary>The ADO.NET provider's invariant name (or a short name such as SQLITE).</summary>
+        public string Provider { get; set; }
+        public string ConnectionString { get; set; }
+    }
+
+    /// <summary>What a model is built on: its data sources and the items read from them.</summary>
+    public abstract class DataSourceView
+    {
+        public List<DataSource> DataSources { get; } = new List<DataSource>();
+    }
+
+    /// <summary>The data source view with its connection strings' tokens replaced, until it is disposed.</summary>
+    public interface IDataSourceViewState : IDisposable
+    {
+        DataSourceView DataSourceView { get; set; }
+    }
+}
