@@ -14,11 +14,37 @@ namespace QuaveRen.Server
             return value != null ? selector(value) : defaultValue;
         }
 
+        public static TResult IfNotNull<T, TResult>(this T? value, Func<T, TResult> selector) where T : struct
+        {
+            return value.HasValue ? selector(value.Value) : default(TResult);
+        }
+
         public static void IfNotNull<T>(this T value, Action<T> action) where T : class
         {
             if (value != null)
                 action(value);
         }
+
+        /// <summary>The parts of the text between the separators; a backslash takes the next character as it is.</summary>
+        public static IEnumerable<string> SplitEscaped(this string text, char separator)
+        {
+            var part = new System.Text.StringBuilder();
+            for (var i = 0; i < text.Length; i++)
+            {
+                if (text[i] == '\\' && i + 1 < text.Length)
+                    part.Append(text[++i]);
+                else if (text[i] == separator)
+                {
+                    yield return part.ToString();
+                    part.Clear();
+                }
+                else
+                    part.Append(text[i]);
+            }
+            yield return part.ToString();
+        }
+
+        public static bool NotIn<T>(this T value, IEnumerable<T> items) => !System.Linq.Enumerable.Contains(items, value);
 
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
@@ -69,12 +95,6 @@ namespace QuaveRen.Server
         }
 
         public static T ToEnum<T>(this string value) where T : struct => (T)Enum.Parse(typeof(T), value, true);
-
-        public static byte[] DecompressGZip(this byte[] data)
-        {
-            using (var input = new System.IO.Compression.GZipStream(new MemoryStream(data), System.IO.Compression.CompressionMode.Decompress))
-                return input.ToByteArray();
-        }
 
         public static byte[] GetBytes(this string text) => System.Text.Encoding.UTF8.GetBytes(text);
 

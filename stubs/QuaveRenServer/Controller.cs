@@ -111,6 +111,13 @@ namespace QuaveRen.Server.Journal
             Tasks = job.Tasks.Select(task => new QuaveRen.Server.Remoting.Controller.Task { Definition = task.GetProperties() }).ToArray()
         };
     }
+    /// <summary>Where jobs wait for the controller to hand them to an agent.</summary>
+    public interface IJobQueue
+    {
+        /// <summary>Puts the entry in the journal; returns its request id and gives its accession code.</summary>
+        Guid Enqueue(JobEntry entry, out string accessionCode);
+    }
+
     public interface IJournalCleaner
     {
         /// <summary>Removes the journal entries that are past their keeping time.</summary>
@@ -121,13 +128,6 @@ namespace QuaveRen.Server.Journal
     {
         [DataMember] public Guid Id { get; set; }
         [DataMember] public string AccessionCode { get; set; }
-    }
-
-    public class JobResultInfo
-    {
-        public JournalEntryStatus Status { get; set; }
-        public string Error { get; set; }
-        public string Data { get; set; }
     }
 }
 
@@ -223,29 +223,6 @@ namespace QuaveRen.Server.Implementation
     }
 }
 
-namespace QuaveRen.Server.Documents
-{
-    public enum ReportEngineType { Native, QuaveRen, DataDynamics }
-}
-
-namespace QuaveRen.Server.Scheduling
-{
-    public enum ScheduleType { Execute, Print }
-    public enum ExistingFileBehavior { Overwrite }
-    public class DistributionMethod { }
-    public class RecurrenceSet { }
-    public class CachePolicy
-    {
-        /// <summary>How long past the schedule's run a cached result is kept.</summary>
-        public TimeSpan AbsoluteExpirationAppendage { get; set; }
-    }
-    public class PrintingOptions { }
-    public class FileShareDistribution : DistributionMethod { }
-    public class EMailDistribution : DistributionMethod { }
-    public class DistributionMethodConverter { }
-    public class ScheduleHistoryItem { }
-}
-
 namespace QuaveRen.Server.Remoting.Controller
 {
     [DataContract]
@@ -255,12 +232,7 @@ namespace QuaveRen.Server.Remoting.Controller
     }
 
     public enum MergePolicy { None, NoMerge, Merge, MergeWithPending, RunAlways }
-    public class Policy
-    {
-        public QuaveRen.Server.Scheduling.DistributionMethod Distribution { get; set; }
-    }
-    public class PolicyHistoryEntry { }
-    public enum JournalEntryPriority { BelowNormal, Normal, High, Immediate, UserPriority }
+    public enum JournalEntryPriority { BelowNormal, Normal, High, Immediate, UserPriority, Interactive, Low }
 
     [DataContract]
     public class Task
@@ -284,17 +256,6 @@ namespace QuaveRen.Server.Remoting.Controller
         [DataMember] public DateTime ScheduledTime { get; set; }
         [DataMember] public Job Job { get; set; }
     }
-    public class ReportTask { }
-}
-
-namespace QuaveRen.Server.Storage
-{
-    public class SharedPolicyTemplateData
-    {
-        public QuaveRen.Server.Scheduling.CachePolicy CachePolicy { get; set; }
-    }
-    public class ScheduleTemplate : QuaveRen.Server.Documents.Document { }
-    public class ReportSchedule : QuaveRen.Server.Documents.Document { }
 }
 
 namespace QuaveRen.Server.Licensing
