@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using GrapeCity.QuaveRen.Drawing;
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
