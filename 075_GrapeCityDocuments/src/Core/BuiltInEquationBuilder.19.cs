@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Core
       // Zero is the model's default and is omitted. The cast relies on the model enum and
       // SectionMarkValues sharing numeric values.
       if (pageSetup.SectionStart != 0)
-        sectionProperties.AppendChild<SectionType>(new SectionType()).Val = (EnumValue<SectionMarkValues>) pageSetup.SectionStart;
+        sectionProperties.AppendChild<SectionType>(new SectionType()).Val = (SectionMarkValues) pageSetup.SectionStart;
       // Size, margins, columns and the grid are always written, even when they hold default
       // values.
       sectionProperties.AppendChild<Wordprocessing.PageSize>(this.CreatePageSize(pageSetup.Size));
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Core
       if (a.ProtectedForForms)
         sectionProperties.AppendChild<FormProtection>(new FormProtection());
       if (pageSetup.VerticalAlignment != 0)
-        sectionProperties.AppendChild<VerticalTextAlignmentOnPage>(new VerticalTextAlignmentOnPage()).Val = (EnumValue<VerticalJustificationValues>) pageSetup.VerticalAlignment;
+        sectionProperties.AppendChild<VerticalTextAlignmentOnPage>(new VerticalTextAlignmentOnPage()).Val = (VerticalJustificationValues) pageSetup.VerticalAlignment;
       if (pageSetup.SuppressEndnotes)
         sectionProperties.AppendChild<NoEndnote>(new NoEndnote());
       if (pageSetup.DifferentFirstPageHeaderFooter)
@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Core
         return;
       // Attributes absent from the file leave the model's existing values unchanged.
       if (a.Orient != null)
-        b.Orientation = a.Orient.Value;
+        b.Orientation = (GrapeCity.Documents.Word.PageOrientation)(a.Orient.Value);
       // The file stores twentieths of a point, so a width of 12240 corresponds to 612 pt.
       if ((UInt32Value) a.Width != null)
         b.Width = this.TwipsToPoints((float) (uint) a.Width);
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Core
       {
         Width = (UInt32Value) (uint) this.PointsToTwips(a.Width),
         Height = (UInt32Value) (uint) this.PointsToTwips(a.Height),
-        Orient = a.Orientation == 0 ? (EnumValue<PageOrientationValues>) null : (EnumValue<PageOrientationValues>) a.Orientation,
+        Orient = a.Orientation == 0 ? (EnumValue<PageOrientationValues>) null : (PageOrientationValues) a.Orientation,
         Code = a.Code == 0 ? (UInt16Value) null : (UInt16Value) (ushort) a.Code
       };
     }
@@ -224,9 +224,9 @@ namespace GrapeCity.Documents.Core
       if (a == null)
         return;
       if (a.Display != null)
-        b.AppliesTo = a.Display.Value;
+        b.AppliesTo = (GrapeCity.Documents.Word.PageBorderAppliesTo)(a.Display.Value);
       if (a.OffsetFrom != null)
-        b.OffsetFrom = a.OffsetFrom.Value;
+        b.OffsetFrom = (GrapeCity.Documents.Word.PageBorderOffsetFrom)(a.OffsetFrom.Value);
       // An absent ZOrder keeps the model's current AlwaysInFront.
       if (a.ZOrder != null)
         b.AlwaysInFront = a.ZOrder.Value == PageBorderZOrderValues.Front;
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Core
         if (pageBorders == null)
           pageBorders1 = new PageBorders();
         pageBorders = pageBorders1;
-        pageBorders.Display = (EnumValue<PageBorderDisplayValues>) a.AppliesTo;
+        pageBorders.Display = (PageBorderDisplayValues) a.AppliesTo;
       }
       // Text is the default offset and is not written.
       if (a.OffsetFrom != GrapeCity.Documents.Word.PageBorderOffsetFrom.Text)
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Core
         if (pageBorders == null)
           pageBorders2 = new PageBorders();
         pageBorders = pageBorders2;
-        pageBorders.OffsetFrom = (EnumValue<PageBorderOffsetValues>) a.OffsetFrom;
+        pageBorders.OffsetFrom = (PageBorderOffsetValues) a.OffsetFrom;
       }
       // Only the non-default Back value is ever written here. Front is the default and is left
       // out.
@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Core
       if (a.LinePitch != null)
         b.LinePitch = new float?(this.TwipsToPoints(a.LinePitch.Value));
       if (a.Type != null)
-        b.LayoutMode = a.Type.Value;
+        b.LayoutMode = (GrapeCity.Documents.Word.LayoutMode)(a.Type.Value);
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.DocGrid CreateDocGrid(GrapeCity.Documents.Word.PageGrid a)
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Core
       if (a.CharsLineScale.HasValue)
         docGrid.CharacterSpace = (Int32Value) this.UnitsToFixedPoint(a.CharsLineScale.Value);
       if (a.LayoutMode != 0)
-        docGrid.Type = (EnumValue<DocGridValues>) a.LayoutMode;
+        docGrid.Type = (DocGridValues) a.LayoutMode;
       return docGrid;
     }
 
@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Core
       if (a.Distance != null && float.TryParse(a.Distance.Value, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
         b.DistanceFromText = this.TwipsToPoints(result);
       if (a.Restart != null)
-        b.RestartMode = a.Restart.Value;
+        b.RestartMode = (GrapeCity.Documents.Word.LineNumberRestartMode)(a.Restart.Value);
       // The file's Start is one below the first number shown, so Start 0 gives StartingNumber 1
       // and Start 4 gives 5. CreateLineNumbering subtracts the 1 again.
       if (a.Start != null)
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Core
         lineNumberType1.Distance = (StringValue) str;
       }
       if (a.RestartMode != 0)
-        lineNumberType.Restart = (EnumValue<LineNumberRestartValues>) a.RestartMode;
+        lineNumberType.Restart = (LineNumberRestartValues) a.RestartMode;
       // StartingNumber 1 maps to Start 0, the default, so it is omitted.
       if (a.StartingNumber != 1)
         lineNumberType.Start = (Int16Value) (short) (a.StartingNumber - 1);
@@ -386,11 +386,11 @@ namespace GrapeCity.Documents.Core
       if (a == null)
         return;
       if (a.ChapterSeparator != null)
-        b.ChapterPageSeparator = a.ChapterSeparator.Value;
+        b.ChapterPageSeparator = (GrapeCity.Documents.Word.ChapterSeparator)(a.ChapterSeparator.Value);
       if (a.ChapterStyle != null)
         b.HeadingLevelForChapter = a.ChapterStyle.Value;
       if (a.Format != null)
-        b.NumberStyle = a.Format.Value;
+        b.NumberStyle = (GrapeCity.Documents.Word.NumberStyle)(a.Format.Value);
       // Page numbers are copied as-is, with no offset like the one applied to line numbers.
       if (a.Start != null)
         b.StartingNumber = a.Start.Value;

@@ -99,10 +99,10 @@ namespace GrapeCity.Documents.Core
 				case "extLst":
 					// Extension lists and locks are deep-cloned, so the model never holds nodes of
 					// the source document. They are written back unchanged.
-					b.bi_ = new PassthroughSetting(item.CloneNode(deep: true));
+					b.DrawingShapeExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "spLocks":
-					b.d = new PassthroughSetting(item.CloneNode(deep: true));
+					b.ShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -119,10 +119,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualGroupDrawingShapePropsExtensionList = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualGroupDrawingShapePropsExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "grpSpLocks":
-					b.GroupShapeLocks = new PassthroughSetting(item.CloneNode(deep: true));
+					b.GroupShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -138,17 +138,17 @@ namespace GrapeCity.Documents.Core
 			{
 				// PreferRelativeResize is copied only when present, so an absent attribute keeps
 				// the model's current value.
-				b.bf_ = a.PreferRelativeResize;
+				b.PreferRelativeResize = a.PreferRelativeResize;
 			}
 			foreach (OpenXmlElement item in a.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.e = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualPicturePropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "picLocks":
-					b.c = new PassthroughSetting(item.CloneNode(deep: true));
+					b.PictureLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -170,10 +170,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualInkContentPartPropertiesExtensionList = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualInkContentPartPropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "cpLocks":
-					b.ContentPartLocks = new PassthroughSetting(item.CloneNode(deep: true));
+					b.ContentPartLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
 			{
 				picture.ShapeStyle = CreateShapeStyle<Office2010.Drawing.Pictures.ShapeStyle>(b.Style);
 			}
-			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.d?.a().b;
+			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.OfficeArtExtensionList?.a().b;
 			return picture;
 		}
 
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Core
 				ApplyShapeStyle(a as Office2010.Drawing.Pictures.ShapeStyle, b.Style);
 				break;
 			case "extLst":
-				b.d = new PassthroughSetting(a.CloneNode(deep: true));
+				b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(deep: true));
 				break;
 			}
 		}
@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Core
 				NonVisualDrawingProperties = BuildNonVisualProperties<NonVisualDrawingProperties>(a.ImageData)
 			};
 			NonVisualPictureDrawingProperties drawingProperties = (properties.NonVisualPictureDrawingProperties = new NonVisualPictureDrawingProperties());
-			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.e?.a().b;
-			drawingProperties.PictureLocks = (PictureLocks)a.c?.a().b;
+			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.NonVisualPicturePropertiesExtensionList?.a().b;
+			drawingProperties.PictureLocks = (PictureLocks)a.PictureLocks?.a().b;
 			return properties;
 		}
 
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Core
 			{
 				// Unrecognised bwMode values are ignored, and the property keeps its current
 				// value.
-				if (attribute.LocalName == "bwMode" && HashHelper<BlackWhiteModeValues>.aoi(attribute.Value, out var v))
+				if (attribute.LocalName == "bwMode" && HashHelper<BlackWhiteModeValues>.TryParse(attribute.Value, out var v))
 				{
 					b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)v;
 				}
@@ -301,7 +301,7 @@ namespace GrapeCity.Documents.Core
 			if (a.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
 			{
 				BlackWhiteModeValues value = (BlackWhiteModeValues)a.BlackWhiteMode;
-				val.SetAttribute(new OpenXmlAttribute("bwMode", null, HashHelper<BlackWhiteModeValues>.b(value)));
+				val.SetAttribute(new OpenXmlAttribute("bwMode", null, HashHelper<BlackWhiteModeValues>.GetText(value)));
 			}
 			val.AppendChild(CreateTransform<Transform2D>(a));
 			AppendGeometry(val, a as IShapeFormat);
@@ -354,7 +354,7 @@ namespace GrapeCity.Documents.Core
 			case "custGeom":
 				// The custom geometry is kept verbatim in Anchor and written back by
 				// AppendGeometry. A prstGeom met later in the same spPr overrides GeometryType.
-				b.Anchor = new PassthroughSetting(a.CloneNode(deep: true));
+				b.Anchor = new AdjustValueCollection(a.CloneNode(deep: true));
 				b.GeometryType = GeometryType.Custom;
 				break;
 			case "ln":
@@ -372,12 +372,12 @@ namespace GrapeCity.Documents.Core
 			a.AppendChild(CreatePresetGeometry(b));
 			if (b.GeometryType == GeometryType.Custom)
 			{
-				a.AppendChild((CustomGeometry)b.Anchor?.a().b);
+				a.AppendChild((CustomGeometry)b.Anchor?.Clone().b);
 			}
 			AppendExtensionList(a, b);
 			// This comes after the fill and outline from AppendExtensionList, so extLst ends the
 			// element.
-			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.a().b);
+			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.Clone().b);
 		}
 
 		private void ApplyGroupChild(OpenXmlElement a, IShapeEffectsFormat b)
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Core
 			if (a.LocalName == "extLst")
 			{
 				// An extLst found among fill and effect children is kept verbatim in Transform.
-				b.Transform = new PassthroughSetting(a.CloneNode(deep: true));
+				b.Transform = new AdjustValueCollection(a.CloneNode(deep: true));
 			}
 			else
 			{
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Core
 			// it twice.
 			if (!(b is IShapeFormat))
 			{
-				a.AppendChild((ExtensionList)b.Transform?.a().b);
+				a.AppendChild((ExtensionList)b.Transform?.Clone().b);
 			}
 		}
 
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Core
 						// fontRef is stored whole and written back verbatim by CreateShapeStyle.
 						// StyleId is read from a clone, so the source tree is not referenced.
 						OpenXmlElement openXmlElement = fontReference.CloneNode(deep: true);
-						b.FontReference = new PassthroughSetting(openXmlElement);
+						b.FontReference = new AdjustValueCollection(openXmlElement);
 						ApplyFontReferenceColor(openXmlElement, b);
 					}
 					break;
@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Core
 			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.b;
 			if (a.FontReference != null)
 			{
-				val.AppendChild((FontReference)a.FontReference.a().b);
+				val.AppendChild((FontReference)a.FontReference.Clone().Element);
 			}
 			else
 			{
@@ -674,7 +674,7 @@ namespace GrapeCity.Documents.Core
 					OpenXmlElement openXmlElement = ((OpenXmlElement)a.AdjustValueList).CloneNode(deep: true);
 					// The whole avLst is kept verbatim in Position, and CreatePresetGeometry
 					// writes it back from there. AdjustmentValues only mirrors the parsed numbers.
-					b.Position = new PassthroughSetting(openXmlElement);
+					b.Position = new AdjustValueCollection(openXmlElement);
 					ApplyAdjustValues(openXmlElement, b);
 				}
 			}
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Core
 				Preset = (ShapeTypeValues)geometryType
 			};
 			// When no avLst was read, an empty one is written.
-			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.a().b ?? new AdjustValueList();
+			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.Clone().b ?? new AdjustValueList();
 			return presetGeometry;
 		}
 
@@ -782,7 +782,7 @@ namespace GrapeCity.Documents.Core
 					break;
 				case "extLst":
 					// The cNvPr extension list is kept verbatim in Parent.
-					b.Parent = new PassthroughSetting(item.CloneNode(deep: true));
+					b.Parent = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}

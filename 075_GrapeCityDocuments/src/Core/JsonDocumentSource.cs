@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Core
           this.root = jsonDocument.RootElement;
         }
         else
-          throw new ArgumentException(ErrorMessages.a("data"));
+          throw new ArgumentException(ErrorMessages.Format("data"));
       }
     }
 
@@ -186,40 +186,40 @@ namespace GrapeCity.Documents.Core
       }
     }
 
-    public override object SelectValue(string path, List<(string, int)> indices)
+    public override object GetValue(string path, List<(string, int)> indices)
     {
       string[] parts = path.Split('.');
       if (parts.Length == 0)
-        throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+        throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
       JsonElement jsonElement = this.root;
       string prefix = string.Empty;
       for (int index = 1; index < parts.Length; ++index)
       {
         prefix += parts[index - 1];
         if (jsonElement.ValueKind != JsonValueKind.Array && jsonElement.ValueKind != JsonValueKind.Object)
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, prefix)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, prefix)));
         bool inArray = false;
         if (jsonElement.ValueKind == JsonValueKind.Array)
         {
           if (!this.TryGetArrayItem(jsonElement, prefix, indices, Comparer, out jsonElement))
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
           inArray = true;
         }
         if (jsonElement.ValueKind == JsonValueKind.Object)
         {
           if (!jsonElement.TryGetProperty(parts[index], out jsonElement))
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         }
         else if (inArray && (index != parts.Length - 1 || parts[index] != ValueSourceBase.ValueName))
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         prefix += ".";
       }
       return JsonDocumentSource.ToClrValue(jsonElement);
     }
 
-    public override int? SelectCount(string path, List<(string, int)> indices)
+    public override int? GetCount(string path, List<(string, int)> indices)
     {
-      object obj = this.SelectValue(path, indices);
+      object obj = this.GetValue(path, indices);
       if (obj is JsonElement)
       {
         JsonElement jsonElement = (JsonElement) obj;

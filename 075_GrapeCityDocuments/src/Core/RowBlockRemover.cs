@@ -5,6 +5,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
   /// <summary>
   /// Base for removing a marked block that spans table rows or cells, together with its start and
   /// end tags.
@@ -172,6 +173,6 @@ namespace GrapeCity.Documents.Core
 
     protected static Cell GetCell(Text text) => text.FindAncestor<Cell>();
 
-    private bool IsPlaceholderText(Text text) => text.HasState && text.State.ab && text.State.s.f == MarkerKind.d;
+    private bool IsPlaceholderText(Text text) => text.HasState && text.State.HasScope && text.State.Scope.Kind == MarkerKind.d;
   }
 }

@@ -2,6 +2,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
     /// <summary>
     /// Handles a section with a single child: whole rows are removed when the markers share their
     /// rows with nothing else.
@@ -34,9 +35,9 @@ namespace GrapeCity.Documents.Core
             if(!t.HasState)
                 return string.IsNullOrWhiteSpace(t.Value);
             // template type
-            if(t.State.IsEmbedded)
+            if(t.State.HasScope)
             {
-                var kind = t.State.Embedded.Kind;
+                var kind = t.State.Scope.Kind;
                 // Any embedded marker other than Inline keeps the row, because the row holds other
                 // template structure.
                 if(kind != MarkerKind.None)
@@ -44,7 +45,7 @@ namespace GrapeCity.Documents.Core
             }
 
             // not embedded field
-            return t.State.TemplateType != TemplateType.Value || string.IsNullOrWhiteSpace(t.Value);
+            return t.State.Type != TemplateType.Value || string.IsNullOrWhiteSpace(t.Value);
         }
 
         protected override bool IsEndTextAllowed(Text t)
@@ -53,16 +54,16 @@ namespace GrapeCity.Documents.Core
                 return string.IsNullOrWhiteSpace(t.Value);
 
             // template type
-            if(t.State.IsEmbedded)
+            if(t.State.HasScope)
             {
-                var kind = t.State.Embedded.Kind;
+                var kind = t.State.Scope.Kind;
                 if(kind != MarkerKind.None)
                     return kind == MarkerKind.Inline;
             }
 
             // not embedded field
             // condition type
-            switch(t.State.TemplateType)
+            switch(t.State.Type)
             {
                 case TemplateType.Range:
                     return false;

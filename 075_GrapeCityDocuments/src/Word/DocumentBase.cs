@@ -34,9 +34,9 @@ namespace GrapeCity.Documents.Word
         private AdjustValueCollection _extensionList;
         private ulong _version;
 
-        internal abstract IEnumerable<Comment> Comments { get; }
-        internal abstract IEnumerable<Footnote> Footnotes { get; }
-        internal abstract IEnumerable<Endnote> Endnotes { get; }
+        internal abstract IEnumerable<Comment> AllComments { get; }
+        internal abstract IEnumerable<Footnote> AllFootnotes { get; }
+        internal abstract IEnumerable<Endnote> AllEndnotes { get; }
 
         /// <summary>
         /// Runs once, before the type is first used, and fills the shared built-in document whose
@@ -190,6 +190,24 @@ namespace GrapeCity.Documents.Word
             get { return _fonts != null && _fonts.Count > 0; }
         }
 
+        /// <summary>
+        /// While set, formatting resolved from styles and parents is cached; it is set while the
+        /// document is read as a whole (find, save), when the formatting cannot change.
+        /// </summary>
+        internal bool CacheFormatting { get; set; }
+
+        /// <summary>
+        /// True while the document is being built (loaded or initialized); changes made then are
+        /// taken as they are, without the follow-up updates an edit makes.
+        /// </summary>
+        internal bool IsLoading => _document != null && _document.IsBuilding;
+
+        /// <summary>
+        /// The built-in document (the source of default styles, fonts and settings) cannot be
+        /// changed once built.
+        /// </summary>
+        internal bool IsReadOnly => ReferenceEquals(_document, _builtInDocument) && !IsLoading;
+
         internal ulong Version
         {
             get { return _version; }
@@ -234,13 +252,13 @@ namespace GrapeCity.Documents.Word
         /// Returns the bodies of all comments, footnotes and endnotes of this document.
         /// </summary>
         /// <returns>An array with the bodies of all comments, footnotes and endnotes.</returns>
-        internal virtual RangeBase[] GetNoteBodies()
+        internal virtual RangeBase[] GetAllRanges()
         {
             // Reading the three stores creates empty ones when absent, so a fresh document yields
             // an empty array.
             var ranges = new List<RangeBase>();
 
-            foreach (Comment comment in CommentStore.CommentsById.Values)
+            foreach (Comment comment in CommentStore.Comments.Values)
             {
                 ranges.Add(comment.Body);
             }

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Word
             {
                 // The content type comes from the source's store, so the source hash must be
                 // present there.
-                SetImage(source.ImageBytes, source.GetImageStore()[source.BytesHash].ContentType);
+                SetImage(source.ImageBytes, source.GetImageStore()[source.BytesHash].Description);
             }
             ;
             if (source.SourceUri != null)
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Word
                 // A hash whose entry has left the store yields null instead of a lookup failure.
                 if (!GetImageStore().ContainsKey(BytesHash))
                     return null;
-                return GetImageStore()[BytesHash].Bytes;
+                return GetImageStore()[BytesHash].Data;
             }
         }
 
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Word
                 {
                     return null;
                 }
-                return dic[BytesHash].ContentType;
+                return dic[BytesHash].Description;
             }
         }
 
@@ -307,29 +307,29 @@ namespace GrapeCity.Documents.Word
                 return Store.Document.ListTemplates.ImageStore;
             }
 
-            var rpr = Store.GetIntValue(GetFormattingKey("FillType"));
+            var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
             // A FillType value above 1, other than int.MaxValue, sends the lookup to the theme's
             // format scheme.
             if (rpr > 1 && rpr != int.MaxValue)
             {
-                return Store.Document.ThemeManager.Theme.FormatScheme.FillDefinitions;
+                return Store.Document.Document.Theme.FormatScheme.FillDefinitions;
             }
 
             var parentBody = ((ContentObject)Store).ParentBody;
             switch (parentBody.Type)
             {
                 case BodyType.Comment:
-                    return Store.Document.CommentsPart.ImageStore;
+                    return Store.Document.CommentStore.StyleNodeForExtension;
                 case BodyType.Footnote:
                 case BodyType.FootnoteSeparator:
                 case BodyType.FootnoteContinuationSeparator:
                 case BodyType.FootnoteContinuationNotice:
-                    return Store.Document.FootnotesPart.ImageStore;
+                    return Store.Document.FootnoteStore.StyleSets;
                 case BodyType.Endnote:
                 case BodyType.EndnoteSeparator:
                 case BodyType.EndnoteContinuationSeparator:
                 case BodyType.EndnoteContinuationNotice:
-                    return Store.Document.EndnotesPart.ImageStore;
+                    return Store.Document.EndnoteStore.NamedParts;
                 default:
                     return parentBody.NamedItemMap;
             }
@@ -346,27 +346,27 @@ namespace GrapeCity.Documents.Word
                 return fs.FillNames;
             }
 
-            var rpr = Store.GetIntValue(GetFormattingKey("FillType"));
+            var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
             if (rpr > 1 && rpr != int.MaxValue)
             {
-                return Store.Document.ThemeManager.Theme.FormatScheme.FillNames;
+                return Store.Document.Document.Theme.FormatScheme.FillNames;
             }
 
             var parentBody = ((ContentObject)Store).ParentBody;
             switch (parentBody.Type)
             {
                 case BodyType.Comment:
-                    return Store.Document.CommentsPart.ContentTypeMap;
+                    return Store.Document.CommentStore.LatentStyleXmlString;
                 case BodyType.Footnote:
                 case BodyType.FootnoteSeparator:
                 case BodyType.FootnoteContinuationSeparator:
                 case BodyType.FootnoteContinuationNotice:
-                    return Store.Document.FootnotesPart.ContentTypeMap;
+                    return Store.Document.FootnoteStore.Aliases;
                 case BodyType.Endnote:
                 case BodyType.EndnoteSeparator:
                 case BodyType.EndnoteContinuationSeparator:
                 case BodyType.EndnoteContinuationNotice:
-                    return Store.Document.EndnotesPart.ContentTypeMap;
+                    return Store.Document.EndnoteStore.NameValues;
                 default:
                     return parentBody.NamedValueMap;
             }

@@ -25,13 +25,13 @@ namespace GrapeCity.Documents.Word
 		/// Returns the <see cref="GroupShape"/> instance that represents the previous group shape relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public GroupShape Previous => ParentBody.r<GroupShape>(Start, null, MarkerType.Start);
+		public GroupShape Previous => ParentBody.findPreviousContentByDoubleLinkedList<GroupShape>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Returns the <see cref="GroupShape"/> instance that represents the next group shape relative to the current one within the same <see cref="Body"/> object.
 		/// </summary>
 		[Navigation]
-		public GroupShape Next => ParentBody.s<GroupShape>(Start, null, MarkerType.Start);
+		public GroupShape Next => ParentBody.findNextContentByDoubleLinkedList<GroupShape>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Indicates fill format of the current <see cref="GroupShape"/> object.
@@ -130,9 +130,9 @@ namespace GrapeCity.Documents.Word
 
 					// A child that was using the group fill (b) is switched to its own fill (a)
 					// and given a copy of the group's fill formatting.
-					if (childShape.Fill.cj_ == ThemeDefaults.b)
+					if (childShape.Fill.FillLevel == ThemeDefaults.b)
 					{
-						childShape.Fill.cj_ = ThemeDefaults.a;
+						childShape.Fill.FillLevel = ThemeDefaults.a;
 						Fill.CopyFormattingsTo(childShape.Fill.Store);
 					}
 				}
@@ -308,15 +308,15 @@ namespace GrapeCity.Documents.Word
 
 			ns.Copying = true;
 
-			((IFormattingSource2)this).ai(ns);
+			((IFormattingSource2)this).CopyDirectFormattingTo(ns);
 
-			Fill.Store.ai(ns.Fill.Store);
+			Fill.Store.CopyDirectFormattingTo(ns.Fill.Store);
 
-			ns.Fill.cj_ = Fill.cj_;
+			ns.Fill.FillLevel = Fill.FillLevel;
 
-			if (Fill.cm_ && Fill.cj_ == ThemeDefaults.a && Fill.Type == FillType.Image)
+			if (Fill.HasImageFill && Fill.FillLevel == ThemeDefaults.a && Fill.Type == FillType.Image)
 			{
-				ns.Fill.d(Fill.ImageFill);
+				ns.Fill.SetImageFill(Fill.ImageFill);
 			}
 
 			ns.Copying = false;

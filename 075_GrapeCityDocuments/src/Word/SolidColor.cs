@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Word
 				ColorAdjustments.RemoveAll(m => m.Action == ColorSpace.AlphaMod);
 				if (_isForeColor)
 					value = 1 - value;
-				ColorAdjustments.Add(ColorSpace.AlphaMod, ColorChannel.Default, GetGDIValue(value));
+				ColorAdjustments.AddAdjustment(ColorSpace.AlphaMod, ColorChannel.Default, GetGDIValue(value));
 			}
 		}
 
@@ -203,11 +203,11 @@ namespace GrapeCity.Documents.Word
 				// values use First only: -0.4 gives First 60, which reads back as 0.6 - 1.
 				if (value > 0)
 				{
-					ColorAdjustments.Add(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - value));
-					ColorAdjustments.Add(ColorSpace.LumMod, ColorChannel.Last, GetGDIValue(value));
+					ColorAdjustments.AddAdjustment(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - value));
+					ColorAdjustments.AddAdjustment(ColorSpace.LumMod, ColorChannel.Last, GetGDIValue(value));
 				}
 				else
-					ColorAdjustments.Add(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - Math.Abs(value)));
+					ColorAdjustments.AddAdjustment(ColorSpace.LumMod, ColorChannel.First, GetGDIValue(1 - Math.Abs(value)));
 			}
 		}
 
@@ -254,9 +254,9 @@ namespace GrapeCity.Documents.Word
 				// 0.25 is stored as Tint 75 and -0.25 as Shade 75. The getter maps these back with
 				// 1 - 0.75 and 0.75 - 1.
 				if (value > 0)
-					ColorAdjustments.Add(ColorSpace.Tint, ColorChannel.Default, GetGDIValue(1 - value));
+					ColorAdjustments.AddAdjustment(ColorSpace.Tint, ColorChannel.Default, GetGDIValue(1 - value));
 				else
-					ColorAdjustments.Add(ColorSpace.Shade, ColorChannel.Default, GetGDIValue(1 - Math.Abs(value)));
+					ColorAdjustments.AddAdjustment(ColorSpace.Shade, ColorChannel.Default, GetGDIValue(1 - Math.Abs(value)));
 			}
 		}
 
@@ -295,9 +295,9 @@ namespace GrapeCity.Documents.Word
 			EnsureDirectValues(true);
 			// With false, only AlphaMod entries are restored.
 			if (!supportInheritColorInfo)
-				modifiers = modifiers.Where(m => m.Item1 == ColorSpace.AlphaMod);
+				modifiers = modifiers.Where(m => m.Action == ColorSpace.AlphaMod);
 			foreach (var m in modifiers)
-				ColorAdjustments.Add(m.Item1, m.Item2, m.Item3);
+				ColorAdjustments.AddAdjustment(m.Action, m.Mode, m.Amount);
 		}
 
 		internal override object GetFormattingSource(string propertyName)
@@ -306,8 +306,8 @@ namespace GrapeCity.Documents.Word
 			switch (propertyName)
 			{
 				case nameof(RGB):
-					var selfResolveColorModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(RGB)));
-					themeColorResolveModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(ThemeColor)));
+					var selfResolveColorModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(RGB)));
+					themeColorResolveModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(ThemeColor)));
 
 					// RGB reports its own source only when its level is below the theme color's.
 					// Otherwise the lowest of the theme, brightness and tint or shade levels
@@ -381,8 +381,8 @@ namespace GrapeCity.Documents.Word
 			switch (propertyName)
 			{
 				case nameof(RGB):
-					var selfResolveColorModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(RGB)));
-					themeColorResolveModType = Store.GetIntValue(ConcateKeys(RootKey, nameof(ThemeColor)));
+					var selfResolveColorModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(RGB)));
+					themeColorResolveModType = Store.GetFormattingLevel(ConcateKeys(RootKey, nameof(ThemeColor)));
 
 					if (selfResolveColorModType < themeColorResolveModType)
 						return selfResolveColorModType;
@@ -454,8 +454,8 @@ namespace GrapeCity.Documents.Word
 				var bkModifier = ColorAdjustments.FirstOrDefault(m =>
 					m.Action == ColorSpace.LumMod && m.Mode == ColorChannel.First);
 				var whResolveModType =
-					whModifier == null ? int.MaxValue : Store.GetIntValue(ConcateKeys(whModifier.RootKey, "Type"));
-				return (bkModifier == null ? int.MaxValue : Store.GetIntValue(ConcateKeys(bkModifier.RootKey, "Type")),
+					whModifier == null ? int.MaxValue : Store.GetFormattingLevel(ConcateKeys(whModifier.RootKey, "Type"));
+				return (bkModifier == null ? int.MaxValue : Store.GetFormattingLevel(ConcateKeys(bkModifier.RootKey, "Type")),
 					whResolveModType);
 			}
 			else
@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Word
 				var wtModifier = ColorAdjustments.FirstOrDefault(m =>
 					m.Action == ColorSpace.LumMod && m.Mode == ColorChannel.First);
 
-				return (Store.GetIntValue(ConcateKeys(wtModifier.RootKey, "Type")), int.MaxValue);
+				return (Store.GetFormattingLevel(ConcateKeys(wtModifier.RootKey, "Type")), int.MaxValue);
 			}
 		}
 
@@ -480,12 +480,12 @@ namespace GrapeCity.Documents.Word
 			if (TintAndShade > 0)
 			{
 				var tint = ColorAdjustments.First(m => m.Action == ColorSpace.Tint && m.Mode == ColorChannel.Default);
-				return (Store.GetIntValue(ConcateKeys(tint.RootKey, "Value")), int.MaxValue);
+				return (Store.GetFormattingLevel(ConcateKeys(tint.RootKey, "Value")), int.MaxValue);
 			}
 			else
 			{
 				var shade = ColorAdjustments.First(m => m.Action == ColorSpace.Shade && m.Mode == ColorChannel.Default);
-				var hiResSchemeColorModType = Store.GetIntValue(ConcateKeys(shade.RootKey, "Value"));
+				var hiResSchemeColorModType = Store.GetFormattingLevel(ConcateKeys(shade.RootKey, "Value"));
 				return (int.MaxValue, hiResSchemeColorModType);
 			}
 		}
@@ -495,7 +495,7 @@ namespace GrapeCity.Documents.Word
 			if (Transparency == 0)
 				return int.MaxValue;
 			var alphaMod = ColorAdjustments.FirstOrDefault(m => m.Action == default(ColorSpace) && m.Mode == ColorChannel.Default);
-			return Store.GetIntValue(ConcateKeys(alphaMod.RootKey, "Value"));
+			return Store.GetFormattingLevel(ConcateKeys(alphaMod.RootKey, "Value"));
 		}
 
 		private void MakeCopyOfParentColor()
@@ -573,7 +573,7 @@ namespace GrapeCity.Documents.Word
 		}
 
 		/// <inheritdoc/>
-		public override int GetHashCode() => HashHelper.Hash<bool, bool, ThemeColorId, ColorBase>(_isForeColor, IsInherited, ThemeColor, this);
+		public override int GetHashCode() => HashHelper.Combine<bool, bool, ThemeColorId, ColorBase>(_isForeColor, IsInherited, ThemeColor, this);
 
 		#endregion
 	}

@@ -22,14 +22,14 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		/// Native fonts come from this cache and are owned by it; Dispose releases them, so callers
 		/// must not dispose fonts obtained here.
 		/// </summary>
-		private readonly Core.Drawing.Gdi.Canvases.FontCache2 _fonts = new Core.Drawing.Gdi.Canvases.FontCache2();
+		private readonly FontCache2 _fonts = new FontCache2();
 		/// <summary>
 		/// Metrics are computed once per FontInfo and reused; GetOrAdd may run the factory more
 		/// than once under contention, but only one result is kept.
 		/// </summary>
 		private readonly ConcurrentDictionary<FontInfo, FontMetrics> _metrics = new ConcurrentDictionary<FontInfo, FontMetrics>();
 
-		internal Core.Drawing.Gdi.Canvases.FontCache2 Fonts => _fonts;
+		internal FontCache2 Fonts => _fonts;
 
 		/// <summary>
 		/// Measures the string with a particular font and format in a particular width and height
@@ -234,7 +234,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 		{
 			FontFamily fcont = font.FontFamily;
 			// Baseline is the cell ascent in twips, rounded to nearest.
-			return (int)Math.Round(font.SizeInPoints * fcont.GetCellAscent(font.Style) / font.FontFamily.GetEmHeight(FontStyle.Regular) * TwipsPerPoint);
+			return (int)Math.Round(font.SizeInPoints * fcont.GetCellAscent(font.Style) / font.FontFamily.GetEmHeight(System.Drawing.FontStyle.Regular) * TwipsPerPoint);
 		}
 
 		private static int GetMaxCharWidth(Font font)
@@ -292,7 +292,7 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			}
 			try
 			{
-				using (var font = new Font(fontName, 10f, FontStyle.Bold | FontStyle.Italic))
+				using (var font = new Font(fontName, 10f, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic))
 				{
 					// The name is read for language id 1033 so the comparison does not depend on
 					// the UI culture.

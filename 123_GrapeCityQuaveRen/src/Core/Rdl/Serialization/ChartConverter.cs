@@ -19,6 +19,8 @@ using AggregateEncoding = GrapeCity.QuaveRen.PageReportModel.DV.ValueAggregateEn
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
     using Chart = GrapeCity.QuaveRen.PageReportModel.DV.Chart;
 
 	static class ChartConverter

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.Win.Text;
-using GrapeCity.Win.Text.AutoCorrects;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
@@ -179,7 +178,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             }
         }
 
-        internal override Spread.Field CreateEditingControlObject()
+        internal override Field CreateEditingControlObject()
         {
             // This info has no standalone control; it always applies to an existing
             // NumberDecimalPartField.
