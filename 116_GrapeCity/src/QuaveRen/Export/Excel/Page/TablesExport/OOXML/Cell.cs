@@ -116,7 +116,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
                 var partType = GetImageType(mimeType);
                 if (partType == null)
                     return;
-                _context.UniqueImages.Add(hash, new Tuple<byte[], ImagePartType, SizeF>(data, partType.Value, size));
+                _context.UniqueImages.Add(hash, new Tuple<byte[], PartTypeInfo, SizeF>(data, partType.Value, size));
             }
 
             if (!string.IsNullOrEmpty(hyperlink))
@@ -130,7 +130,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
             _writer.WriteElement(_context.CellElement);
         }
 
-        private static ImagePartType? GetImageType(string mimeType)
+        private static PartTypeInfo? GetImageType(string mimeType)
         {
             if (mimeType == "image/png")
                 return ImagePartType.Png;

@@ -21,6 +21,8 @@ using NonVisualPictureDrawingProperties = DocumentFormat.OpenXml.Drawing.Spreads
 using NonVisualPictureProperties = DocumentFormat.OpenXml.Drawing.Spreadsheet.NonVisualPictureProperties;
 using WorksheetDrawing = DocumentFormat.OpenXml.Drawing.Spreadsheet.WorksheetDrawing;
 using SheetDrawing = DocumentFormat.OpenXml.Spreadsheet.Drawing;
+using FromMarker = DocumentFormat.OpenXml.Drawing.Spreadsheet.FromMarker;
+using ToMarker = DocumentFormat.OpenXml.Drawing.Spreadsheet.ToMarker;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
 {
@@ -65,7 +67,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
 		public readonly IOrderedDictionary SharedStrings;
 		public readonly IDictionary<CellStyle, int> CellStyles;
 		public readonly IList<MergedRange> MergedRanges = new List<MergedRange>();
-		public readonly IDictionary<string, Tuple<byte[], ImagePartType, SizeF>> UniqueImages = new Dictionary<string, Tuple<byte[], ImagePartType, SizeF>>();
+		public readonly IDictionary<string, Tuple<byte[], PartTypeInfo, SizeF>> UniqueImages = new Dictionary<string, Tuple<byte[], PartTypeInfo, SizeF>>();
 		public readonly IDictionary<MergedRange, string> ImageRanges = new Dictionary<MergedRange, string>();
 		public readonly IDictionary<MergedRange, string> ImageHyperlinks = new Dictionary<MergedRange, string>();
 		public readonly IDictionary<MergedRange, string> Hyperlinks = new Dictionary<MergedRange, string>();

@@ -14,6 +14,10 @@ using DSpreadsheetDocument = DocumentFormat.OpenXml.Packaging.SpreadsheetDocumen
 
 namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
 {
+    // Open XML elements, not the report engine's types of the same names in GrapeCity.QuaveRen.
+    using Border = DocumentFormat.OpenXml.Spreadsheet.Border;
+    using Text = DocumentFormat.OpenXml.Spreadsheet.Text;
+
     internal sealed class WorkBook : IWorkBook, IDisposable
     {
         internal const int PreservedCellFormatCount = 1;
@@ -254,7 +258,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
 
         private static bool ApplyAlignment(DocumentFormat.OpenXml.Spreadsheet.CellFormat xfe, CellStyleFormat cellStyleFormat)
         {
-            if (cellStyleFormat.HAlign == HAlign.Unknown
+            if (cellStyleFormat.HAlign == HAlign.General
                 && cellStyleFormat.VAlign == VAlign.Bottom
                 && cellStyleFormat.Orientation == 0
                 && !cellStyleFormat.Rtl 
@@ -269,7 +273,7 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.OOXML
             }
 
             xfe.ApplyAlignment = true;
-            if (cellStyleFormat.HAlign != HAlign.Unknown)
+            if (cellStyleFormat.HAlign != HAlign.General)
             {
                 switch (cellStyleFormat.HAlign)
                 {

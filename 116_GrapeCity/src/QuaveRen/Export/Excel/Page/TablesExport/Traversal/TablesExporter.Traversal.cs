@@ -182,9 +182,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.Traversal
             }
             else if (item is ITableHeaderFooterRows hfRows)
             {
-                foreach (var row in hfRows)
+                foreach (ITableRow row in hfRows)
                 {
-                    foreach (var cell in row.Cells)
+                    foreach (ITableCell cell in row.Cells)
                     {
                         foreach (var cellItem in cell.ReportItems)
                         {
@@ -195,9 +195,9 @@ namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport.Traversal
             }
             else if (item is ITableDetail detail)
             {
-                foreach (var row in detail.Rows)
+                foreach (ITableRow row in detail.Rows)
                 {
-                    foreach (var cell in row.Cells)
+                    foreach (ITableCell cell in row.Cells)
                     {
                         foreach (var cellItem in cell.ReportItems)
                         {
