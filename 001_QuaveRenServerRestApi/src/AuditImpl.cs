@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaveRen.Server.Auditing;
-using QuaveRen.Server.Definition;
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.Extensibility.Documents;
 using QuaveRen.Server.RestApi.Handlers;

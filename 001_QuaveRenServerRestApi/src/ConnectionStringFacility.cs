@@ -12,7 +12,7 @@ namespace QuaveRen.Server.RestApi
 		/// Replaces user tokens in every data source's connection string in place; the returned
 		/// state must be disposed to restore the originals.
 		/// </summary>
-		public static IDataSourceViewState ProcessConnectionStringTokens(DataSourceView dataSourceView, IUserContextProvider userContextProvider)
+		public static IDataSourceViewState ProcessConnectionStringTokens(this DataSourceView dataSourceView, IUserContextProvider userContextProvider)
 		{
 			if (dataSourceView == null)  throw new ArgumentNullException(nameof(dataSourceView));
 

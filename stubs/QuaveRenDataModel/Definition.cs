@@ -48,7 +48,19 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class TableBinding : Binding { public TableBinding(string name) : base(name) { } }
     public class ColumnBinding : Binding { public ColumnBinding(string name) : base(name) { } }
-    public class RelationBinding : Binding { public RelationBinding(string name) : base(name) { } }
+
+    /// <summary>Which end of the view's relation a role stands at.</summary>
+    public enum RelationEnd { From, To }
+
+    public class RelationBinding : Binding
+    {
+        public RelationBinding(string name, RelationEnd relationEnd) : base(name)
+        {
+            RelationEnd = relationEnd;
+        }
+
+        public RelationEnd RelationEnd { get; set; }
+    }
 
     public abstract class ModelItem
     {
@@ -58,13 +70,38 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public CustomPropertyCollection CustomProperties { get; } = new CustomPropertyCollection();
     }
 
+    /// <summary>A model item bound to an item of the data source view.</summary>
+    public abstract class BindableItem : ModelItem
+    {
+        public Binding Binding { get; set; }
+    }
+
     /// <summary>An attribute or a role of an entity.</summary>
-    public abstract class Field : ModelItem
+    public abstract class Field : BindableItem
     {
         [JsonIgnore] public Entity Entity { get; internal set; }
         public bool Hidden { get; set; }
-        public Binding Binding { get; set; }
         [JsonIgnore] public SemanticModel SemanticModel => Entity?.SemanticModel;
+    }
+
+    /// <summary>A field that a role hides from its related entity's fields.</summary>
+    public class FieldFolderItem
+    {
+        public Field Field { get; set; }
+        public Guid FieldId => Field.Id;
+    }
+
+    /// <summary>How a role follows its relation repeatedly (a parent-child hierarchy).</summary>
+    public class Recursion
+    {
+        public Recursion(bool recursive, bool includeSelf)
+        {
+            Recursive = recursive;
+            IncludeSelf = includeSelf;
+        }
+
+        public bool Recursive { get; set; }
+        public bool IncludeSelf { get; set; }
     }
 
     /// <summary>The fields of an entity; a field added is the entity's.</summary>
@@ -76,6 +113,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         {
             _owner = owner;
         }
+
+        public Field Find(string name) => this.FirstOrDefault(f => f.Name == name);
 
         protected override void InsertItem(int index, Field item)
         {
@@ -106,7 +145,9 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     {
         public Role RelatedRole { get; set; }
         public Cardinality Cardinality { get; set; }
-        public Entity RelatedEntity => RelatedRole?.Entity;
+        [JsonIgnore] public Entity RelatedEntity => RelatedRole?.Entity;
+        public List<FieldFolderItem> HiddenFields { get; } = new List<FieldFolderItem>();
+        public Recursion Recursion { get; set; }
     }
 
     /// <summary>An attribute reached from an entity through the roles of the path.</summary>
@@ -132,7 +173,17 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public Guid RoleId { get; }
     }
 
-    public class Entity : ModelItem
+    /// <summary>A parameter of an entity bound to a procedure or query.</summary>
+    public class EntityParameter : ModelItem
+    {
+        public DataType Type { get; set; }
+        public Expression Value { get; set; }
+        public Expression DefaultValue { get; set; }
+        public string Prompt { get; set; }
+        public bool AllowNull { get; set; }
+    }
+
+    public class Entity : BindableItem
     {
         public Entity()
         {
@@ -143,7 +194,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public FieldCollection Fields { get; }
         public IEnumerable<Attribute> Attributes => Fields.OfType<Attribute>();
         public IEnumerable<Role> Roles => Fields.OfType<Role>();
-        public Binding Binding { get; set; }
+        public List<EntityParameter> Parameters { get; } = new List<EntityParameter>();
         public bool Hidden { get; set; }
         public string CollectionName { get; set; }
         /// <summary>The filter that limits the rows a user sees, by an attribute of the user's values.</summary>
@@ -176,6 +227,24 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
         public EntityCollection Entities { get; }
         public DataSourceView DataSourceView { get; set; }
+
+        /// <summary>The entity, attribute (or variation) or role with the id, or null.</summary>
+        public T FindItem<T>(Guid id) where T : ModelItem => Items().OfType<T>().FirstOrDefault(item => item.Id == id);
+
+        IEnumerable<ModelItem> Items()
+        {
+            foreach (var entity in Entities)
+            {
+                yield return entity;
+                foreach (var field in entity.Fields)
+                {
+                    yield return field;
+                    if (field is Attribute attribute)
+                        foreach (var variation in attribute.Variations)
+                            yield return variation;
+                }
+            }
+        }
 
         /// <summary>A copy with the same ids, sharing nothing with this model.</summary>
         public SemanticModel Clone()
@@ -256,9 +325,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     public class DataSource
     {
         public string Name { get; set; }
-        /// <summary>The ADO.NET provider's invariant name (or a short name such as SQLITE).</summary>
+        /// <summary>The provider's short name (SQLCLIENT, POSTGRESQL, SQLITE, ...).</summary>
         public string Provider { get; set; }
         public string ConnectionString { get; set; }
+
+        /// <summary>A connection to the data source; throws InvalidOperationException when its provider isn't registered.</summary>
+        public QuaveRen.DataModel.SemanticModeling.Data.IDbConnection CreateConnection() =>
+            (QuaveRen.DataModel.SemanticModeling.Data.DataProviderRegistry.GetFactory(Provider)
+             ?? throw new InvalidOperationException($"Data provider '{Provider}' is not registered.")).CreateConnection(ConnectionString);
     }
 
     /// <summary>What a model is built on: its data sources and the items read from them.</summary>

@@ -15,7 +15,6 @@ namespace QuaveRen.Server.Core.Security { class NsMarker { } }
 namespace QuaveRen.Server.CredentialsStorage { class NsMarker { } }
 namespace QuaveRen.Server.DataContracts { class NsMarker { } }
 namespace QuaveRen.Server.DataSources { class NsMarker { } }
-namespace QuaveRen.Server.Definition { class NsMarker { } }
 namespace QuaveRen.Server.DesignerModels { class NsMarker { } }
 namespace QuaveRen.Server.Diagnostics { class NsMarker { } }
 namespace QuaveRen.Server.Documents { class NsMarker { } }

@@ -3,6 +3,7 @@ using System.Linq;
 
 using QuaveRen.DataModel.RelationalProvider.Definition;
 using QuaveRen.DataModel.RelationalProvider.Generation;
+using DataSourceViewTools = QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools;
 using QuaveRen.DataModel.SemanticModeling.Definition;
 using QuaveRen.Server.RestApi.Servicing;
 using QuaveRen.DataModel.SemanticModeling.Extensibility.Generation;

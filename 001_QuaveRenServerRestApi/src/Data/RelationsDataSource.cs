@@ -15,6 +15,7 @@ using QuaveRen.DataModel.SemanticModeling.Extensibility.Generation;
 using QuaveRen.DataModel.SemanticModeling.RelationalModel.Definition;
 using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.RestApi.Servicing;
+using Column = QuaveRen.DataModel.RelationalProvider.Definition.Column;
 
 namespace QuaveRen.Server.RestApi.Data
 {

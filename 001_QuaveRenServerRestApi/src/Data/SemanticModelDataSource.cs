@@ -15,7 +15,7 @@ namespace QuaveRen.Server.RestApi.Data
     /// <summary>
     /// Complex accessor methods for semantic model.
     /// </summary>
-    internal class SemanticModelDataSource : ISemanticModelDataSource
+    internal partial class SemanticModelDataSource : ISemanticModelDataSource
     {
         /// <summary>
         /// Selects all attributes.

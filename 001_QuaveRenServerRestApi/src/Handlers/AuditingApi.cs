@@ -10,6 +10,7 @@ using QuaveRen.DataModel.SemanticModeling.Definition;
 using QuaveRen.Server.Auditing;
 using QuaveRen.Server.Configuration;
 using QuaveRen.Server.Documents;
+using DataSource = QuaveRen.DataModel.SemanticModeling.Definition.DataSource;
 using QuaveRen.Server.RestApi.Resources;
 using QuaveRen.Server.Security;
 using QuaveRen.Server.Servicing;

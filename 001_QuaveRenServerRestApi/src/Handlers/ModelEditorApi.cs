@@ -31,6 +31,7 @@ using Newtonsoft.Json.Converters;
 using Owin.Routing;
 using TeslaDb.Common;
 using TeslaDb.Server;
+using Role = QuaveRen.DataModel.SemanticModeling.Definition.Role;
 using Attribute = QuaveRen.DataModel.SemanticModeling.Definition.Attribute;
 using IServiceProvider = QuaveRen.Server.Servicing.IServiceProvider;
 using ValidationResult = QuaveRen.Server.RestApi.DataContracts.ValidationResult;

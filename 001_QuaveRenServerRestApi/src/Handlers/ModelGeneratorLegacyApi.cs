@@ -8,13 +8,13 @@ using QuaveRen.Server.Execution;
 using QuaveRen.Server.Implementation;
 using QuaveRen.Server.ModelGenerator.Implementation;
 using QuaveRen.Server.RestApi.DataContracts;
-using QuaveRen.Server.RestApi.Handlers.Filters;
 using QuaveRen.Server.RestApi.Servicing;
 using QuaveRen.Server.Security;
 using QuaveRen.Server.Utilities;
 using Microsoft.Owin;
 using Newtonsoft.Json;
 using QuaveRen.Server.Remoting.Controller;
+using Job = QuaveRen.Server.Implementation.Job;
 using QuaveRen.Server.Journal;
 using Owin.Routing;
 
