@@ -40,8 +40,29 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
 
     public class TableItem : RelationalSchemaItem
     {
-        public bool IsView { get; set; }
         public List<Column> Columns { get; } = new List<Column>();
+    }
+
+    public class View : TableItem { }
+
+    /// <summary>One column pair of a foreign key: the referencing and the referenced column.</summary>
+    public class ForeignKeyColumn
+    {
+        public ColumnReference Source { get; set; }
+        public ColumnReference Target { get; set; }
+    }
+
+    public class ColumnReference
+    {
+        public string TableSchema { get; set; }
+        public string TableName { get; set; }
+        public string ColumnName { get; set; }
+    }
+
+    /// <summary>A foreign key of the database, by its column pairs.</summary>
+    public class ForeignKey : RelationalSchemaItem
+    {
+        public List<ForeignKeyColumn> Relations { get; } = new List<ForeignKeyColumn>();
     }
 
     public class Procedure : RelationalSchemaItem
@@ -133,7 +154,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
     }
 
     /// <summary>Connection strings that name their provider: "Provider=POSTGRESQL;Host=...".</summary>
-    public static class DbConnectionFactory
+    public class DbConnectionFactory : QuaveRen.DataModel.SemanticModeling.Extensibility.Generation.IDbConnectionFactory
     {
         const string ProviderKey = "Provider";
 
@@ -153,7 +174,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
         }
 
         /// <summary>A connection of the string's provider over the rest of the string; throws InvalidOperationException for a provider that isn't registered.</summary>
-        public static IDbConnection Create(string connectionString, int? commandTimeout)
+        public IDbConnection Create(string connectionString, int? commandTimeout)
         {
             var builder = new DbConnectionStringBuilder { ConnectionString = connectionString };
             var provider = ParseProvider(connectionString);
@@ -206,7 +227,13 @@ namespace QuaveRen.DataModel.SemanticModeling.Data
         IEnumerable<RelationalSchemaItem> ReadTables()
         {
             var tables = _connection.GetSchema("Tables").Rows.Cast<System.Data.DataRow>()
-                .Select(row => new TableItem { Schema = Text(row, "TABLE_SCHEMA", "TABLE_SCHEM"), Name = Text(row, "TABLE_NAME"), IsView = (Text(row, "TABLE_TYPE") ?? "").Contains("VIEW") })
+                .Select(row =>
+                {
+                    var table = (Text(row, "TABLE_TYPE") ?? "").Contains("VIEW") ? new View() : new TableItem();
+                    table.Schema = Text(row, "TABLE_SCHEMA", "TABLE_SCHEM");
+                    table.Name = Text(row, "TABLE_NAME");
+                    return table;
+                })
                 .ToArray();
             foreach (System.Data.DataRow row in _connection.GetSchema("Columns").Rows)
             {

@@ -17,6 +17,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public enum ValueSelection { None, ValueOnly, Entire }
 
+    public enum Alignment { Automatic, Left, Center, Right }
+
     /// <summary>A named value kept with a model item.</summary>
     public class CustomProperty
     {
@@ -116,6 +118,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
         public Field Find(string name) => this.FirstOrDefault(f => f.Name == name);
 
+        public Field Find(Guid id) => this.FirstOrDefault(f => f.Id == id);
+
         protected override void InsertItem(int index, Field item)
         {
             item.Entity = _owner;
@@ -125,6 +129,17 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class Attribute : Field
     {
+        public Attribute() { }
+
+        public Attribute(Guid id, string name)
+        {
+            Id = id;
+            Name = name;
+        }
+
+        public Alignment Alignment { get; set; }
+        /// <summary>The culture the attribute's values are formatted in (null: the user's).</summary>
+        public string DataCulture { get; set; }
         public DataType DataType { get; set; }
         public string Format { get; set; }
         public bool DiscourageGrouping { get; set; }
@@ -153,6 +168,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     /// <summary>An attribute reached from an entity through the roles of the path.</summary>
     public class AttributeReference
     {
+        public AttributeReference() { }
+
         public AttributeReference(Attribute attribute, params RolePathItem[] path)
         {
             Attribute = attribute;
@@ -160,17 +177,46 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         }
 
         public Attribute Attribute { get; set; }
+        /// <summary>The entity the path starts from.</summary>
+        public Entity Entity { get; set; }
         public RolePathItem[] Path { get; set; }
     }
 
+    /// <summary>A step of a path: the role followed.</summary>
     public class RolePathItem
     {
-        public RolePathItem(Guid roleId)
+        public RolePathItem() { }
+
+        public RolePathItem(Role role)
         {
-            RoleId = roleId;
+            Role = role;
         }
 
-        public Guid RoleId { get; }
+        public Role Role { get; set; }
+        [JsonIgnore] public Guid RoleId => Role.Id;
+    }
+
+    /// <summary>A value a parameter may take, with the text shown for it.</summary>
+    public class ParameterValue
+    {
+        public Expression Value { get; set; }
+        public Expression Label { get; set; }
+    }
+
+    public class ParameterValueCollection : List<ParameterValue> { }
+
+    /// <summary>The values of an attribute reached from an entity, as a parameter's valid values.</summary>
+    public class LookupReference
+    {
+        public Guid BaseEntityId { get; set; }
+        public AttributeReference Reference { get; set; }
+    }
+
+    /// <summary>A parameter's valid values: a fixed list, or those an attribute takes.</summary>
+    public class ValidValues
+    {
+        public ParameterValueCollection Values { get; set; }
+        public LookupReference LookupReference { get; set; }
     }
 
     /// <summary>A parameter of an entity bound to a procedure or query.</summary>
@@ -181,6 +227,7 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public Expression DefaultValue { get; set; }
         public string Prompt { get; set; }
         public bool AllowNull { get; set; }
+        public ValidValues ValidValues { get; set; }
     }
 
     public class Entity : BindableItem
@@ -195,6 +242,9 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public IEnumerable<Attribute> Attributes => Fields.OfType<Attribute>();
         public IEnumerable<Role> Roles => Fields.OfType<Role>();
         public List<EntityParameter> Parameters { get; } = new List<EntityParameter>();
+        public List<AttributeReference> IdentifyingAttributes { get; } = new List<AttributeReference>();
+        public List<AttributeReference> DefaultDetailAttributes { get; } = new List<AttributeReference>();
+        public List<AttributeReference> DefaultAggregateAttributes { get; } = new List<AttributeReference>();
         public bool Hidden { get; set; }
         public string CollectionName { get; set; }
         /// <summary>The filter that limits the rows a user sees, by an attribute of the user's values.</summary>
@@ -261,8 +311,18 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     /// <summary>A calculation: a node tree, or a name alone.</summary>
     public class Expression
     {
+        public Expression() { }
+
+        public Expression(string name, ExpressionNode node)
+        {
+            Name = name;
+            Node = node;
+        }
+
         public string Name { get; set; }
         public ExpressionNode Node { get; set; }
+        /// <summary>The roles followed from the expression's entity to the one it reads.</summary>
+        public List<RolePathItem> Path { get; } = new List<RolePathItem>();
     }
 
     public abstract class ExpressionNode { }
@@ -287,6 +347,13 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class AttributeReferenceNode : ExpressionNode
     {
+        public AttributeReferenceNode() { }
+
+        public AttributeReferenceNode(Attribute attribute)
+        {
+            Attribute = attribute;
+        }
+
         public Attribute Attribute { get; set; }
     }
 

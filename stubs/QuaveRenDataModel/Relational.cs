@@ -14,6 +14,8 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
     /// <summary>A table's name with its schema; a binding names it as "schema.table".</summary>
     public class DbTableName : IEquatable<DbTableName>
     {
+        public DbTableName(string tableName) : this(null, tableName) { }
+
         public DbTableName(string schemaName, string tableName)
         {
             SchemaName = schemaName;
@@ -44,8 +46,18 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
         /// <summary>The SQL of a logical (calculated) column.</summary>
         public string Expression { get; set; }
         public Type DataType { get; set; }
+        /// <summary>The column's data type (the same as DataType).</summary>
+        [JsonIgnore] public Type Type => DataType;
+        public ColumnType ColumnType { get; set; }
+        /// <summary>The name the column goes by as a model element.</summary>
+        [JsonIgnore] public string ElementName => Name;
         [JsonIgnore] public Table Table { get; internal set; }
     }
+
+    public enum ColumnType { Data, Key, Calculated }
+
+    /// <summary>A column calculated by an SQL expression, which the database doesn't hold.</summary>
+    public class LogicalColumn : Column { }
 
     public class ColumnCollection : Collection<Column>
     {
@@ -76,6 +88,8 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
         public bool IsPrimaryKey { get; set; }
     }
 
+    public class ForeignKeyConstraint : Constraint { }
+
     /// <summary>A table, view, query or procedure of the view; a binding names it as "schema.table".</summary>
     public class Table
     {
@@ -94,25 +108,38 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
         public ColumnCollection Columns { get; }
         public List<Constraint> Constraints { get; } = new List<Constraint>();
         public IEnumerable<UniqueConstraint> UniqueConstraints => Constraints.OfType<UniqueConstraint>();
+        public IEnumerable<ForeignKeyConstraint> ForeignKeyConstraints => Constraints.OfType<ForeignKeyConstraint>();
         [JsonIgnore] public RelationalDataSourceView DataSourceView { get; internal set; }
 
         public string Name => new DbTableName(DbSchemaName, DbTableName).ToString();
     }
 
+    /// <summary>A table made by a query, which the database doesn't hold.</summary>
+    public class LogicalTable : Table { }
+
     public class StoredProcedureTable : Table
     {
-        public List<Parameter> Parameters { get; } = new List<Parameter>();
+        public List<FunctionParameter> Parameters { get; } = new List<FunctionParameter>();
     }
 
-    public enum ParameterModes { Input, Output, InputOutput, ReturnValue }
+    [Flags]
+    public enum ParameterModes { None = 0, In = 1, Out = 2, InOut = In | Out, ReturnValue = 4 }
 
-    /// <summary>A parameter of a stored procedure.</summary>
+    /// <summary>A parameter of a stored procedure as the database describes it.</summary>
     public class Parameter
     {
         public string Name { get; set; }
         public Type DataType { get; set; }
+        /// <summary>The database's name of the parameter's type.</summary>
+        public string NativeDataType { get; set; }
         public ParameterModes Mode { get; set; }
         public bool HasDefault { get; set; }
+    }
+
+    /// <summary>A parameter of a procedure table of the view.</summary>
+    public class FunctionParameter : Parameter
+    {
+        public string NativeType { get => NativeDataType; set => NativeDataType = value; }
     }
 
     public class TableCollection : Collection<Table>
@@ -151,15 +178,20 @@ namespace QuaveRen.DataModel.RelationalProvider.Definition
         public List<Column> DestinationColumns { get; } = new List<Column>();
     }
 
+    /// <summary>A relation made by hand, which the database's keys don't hold.</summary>
+    public class LogicalRelation : Relation
+    {
+        /// <summary>The unique constraint of the destination table that the relation's columns point at, if any.</summary>
+        public UniqueConstraint DestinationConstraint { get; set; }
+    }
+
     public class RelationCollection : List<Relation>
     {
         public Relation Find(string name) => this.FirstOrDefault(r => r.Name == name);
-    }
-}
 
-namespace QuaveRen.DataModel.SemanticModeling.Definition
-{
-    using QuaveRen.DataModel.RelationalProvider.Definition;
+        /// <summary>The relations from or to the table.</summary>
+        public IEnumerable<Relation> Find(Table table) => this.Where(r => r.SourceTable == table || r.DestinationTable == table).ToArray();
+    }
 
     /// <summary>A data source view over a relational database: its tables and the relations between them.</summary>
     public class RelationalDataSourceView : DataSourceView

@@ -4,6 +4,7 @@ using System.Linq;
 using QuaveRen.DataModel.RelationalProvider.Definition;
 using QuaveRen.DataModel.RelationalProvider.Definition.Api;
 using QuaveRen.DataModel.RelationalProvider.Generation;
+using DataSourceViewTools = QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools;
 using QuaveRen.DataModel.RelationalProvider.Generation.Api;
 using QuaveRen.DataModel.RelationalProvider.Generation.Api.Contracts;
 using QuaveRen.DataModel.RelationalProvider.Generation.Extensibility;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using QuaveRen.DataModel.RelationalProvider.Definition;
 using QuaveRen.DataModel.SemanticModeling.Definition;
 using QuaveRen.Server.RestApi.Servicing;
 

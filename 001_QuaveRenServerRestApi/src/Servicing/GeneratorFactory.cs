@@ -4,6 +4,7 @@ using System.Linq;
 using QuaveRen.DataModel.RelationalProvider;
 using QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools;
 using QuaveRen.DataModel.RelationalProvider.Generation.SemanticModelTools;
+using QuaveRen.DataModel.SemanticModeling.Data;
 using QuaveRen.DataModel.SemanticModeling.Definition;
 using QuaveRen.DataModel.SemanticModeling.Extensibility;
 using QuaveRen.DataModel.SemanticModeling.Extensibility.Generation;
