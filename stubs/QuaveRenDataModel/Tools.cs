@@ -12,6 +12,9 @@ using Attribute = QuaveRen.DataModel.SemanticModeling.Definition.Attribute;
 
 namespace QuaveRen.DataModel.RelationalProvider.Generation.SemanticModelTools
 {
+    /// <summary>The part of a date a variation takes.</summary>
+    public enum DateTimeVariationType { Day, Week, Month, Quarter, Year }
+
     static class ModelTables
     {
         public static Table TableOf(Entity entity) =>

@@ -1,3 +1,5 @@
+// Marker types for the namespaces that 001 names in using directives but takes no type from (the
+// report server's and 001's own empty ones).
 namespace QuaveRen.Core.Monads { class NsMarker { } }
 namespace QuaveRen.CoreServiceInterface { class NsMarker { } }
 namespace QuaveRen.Server { class NsMarker { } }
