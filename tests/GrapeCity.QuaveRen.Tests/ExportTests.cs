@@ -38,12 +38,11 @@ namespace GrapeCity.QuaveRen.Tests
 			return workbook;
 		}
 
-		private static IWorkbook SaveAndRead(Workbook workbook)
+		private static byte[] Save(Workbook workbook)
 		{
 			var stream = new MemoryStream();
 			workbook.Save(stream);
-			stream.Position = 0;
-			return WorkbookFactory.Create(stream);
+			return stream.ToArray();
 		}
 
 		private static NPOI.SS.UserModel.BorderStyle BottomBorder(IWorkbook book, ICellStyle style)
@@ -62,7 +61,8 @@ namespace GrapeCity.QuaveRen.Tests
 		[InlineData(FileFormat.Xlsx)]
 		public void WorkbookWithCellsStylesAndMergeIsReadBack(FileFormat format)
 		{
-			IWorkbook read = SaveAndRead(MakeWorkbook(format));
+			byte[] file = Save(MakeWorkbook(format));
+			IWorkbook read = WorkbookFactory.Create(new MemoryStream(file));
 
 			Assert.Equal(2, read.NumberOfSheets);
 			Assert.Equal("Sheet1", read.GetSheetName(1));
@@ -88,6 +88,17 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(NPOI.SS.UserModel.BorderStyle.Thin, BottomBorder(read, style));
 			Assert.False(read.GetFontAt(sheet.GetRow(1).GetCell(0).CellStyle.FontIndex).IsBold);
 			Assert.Equal("#,##0.00", sheet.GetRow(1).GetCell(1).CellStyle.GetDataFormatString());
+
+			if (format == FileFormat.Xlsx)
+			{
+				// Every cell format names an existing cell style format, or Excel repairs the file.
+				using (var package = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(new MemoryStream(file), false))
+				{
+					var styles = package.WorkbookPart.WorkbookStylesPart.Stylesheet;
+					int styleFormats = styles.CellStyleFormats.ChildElements.Count;
+					Assert.All(styles.CellFormats.Elements<DocumentFormat.OpenXml.Spreadsheet.CellFormat>(), f => Assert.True(f.FormatId.Value < styleFormats));
+				}
+			}
 		}
 
 		[Fact]

@@ -367,7 +367,9 @@ namespace GrapeCity.SpreadBuilder
             cellFormat.FillId = (uint)xf.fillIndex;
             cellFormat.FontId = (uint)xf.fontIndex;
             cellFormat.NumberFormatId = (uint)xf.formatIndex;
-            cellFormat.FormatId = (uint)xf.xfParent;
+            // A style record's parent is 0xFFF ("none" in BIFF); the package holds one cell style
+            // format, so such records refer to it.
+            cellFormat.FormatId = xf.xfParent == 0xFFF ? 0u : (uint)xf.xfParent;
             // Alignment is created only when some value differs from the defaults (general,
             // bottom, no rotation, no wrap), so default formats carry no Alignment element.
             if (xf.hAlignment != XFRecord8_hAlignments.General)
