@@ -1313,7 +1313,7 @@ namespace GrapeCity.SharpCells {
     /// collection holds a separate list that does not see the change by itself.
     /// </summary>
     internal void Remove(Hyperlink hyperlink) {
-      worksheet.Hyperlinks.Remove(hyperlink);
+      worksheet.Hyperlinks.Remove(hyperlink.impl);
       if (range==null)
         hyperlinks = worksheet.Hyperlinks;
       else

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using GrapeCity.SharpCells;
-using MS = GrapeCity.SharpCells.MSApi;
 using ss=GrapeCity.SharpCells.Implementation;
 using GrapeCity.SharpCells.Implementation;
 using System.Linq;
@@ -11,6 +10,8 @@ using System.Linq;
 using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
 namespace GrapeCity.SharpCells
 {
+    using MS = GrapeCity.SharpCells.MSApi;
+
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class Range : System.Collections.IEnumerable
     {
@@ -83,9 +84,9 @@ namespace GrapeCity.SharpCells
         {
             get { return impl.AllowEdit; }
         }
-        internal AreaCollection Areas
+        internal Areas Areas
         {
-            get { return new AreaCollection(impl.Areas); }
+            get { return new Areas(impl.Areas); }
         }
         public Borders Borders
         {
@@ -168,9 +169,9 @@ namespace GrapeCity.SharpCells
             get { return impl.Direction; }
             set { impl.Direction = value; }
         }
-        internal HyperlinkCollection Hyperlinks
+        internal Hyperlinks Hyperlinks
         {
-            get { return new HyperlinkCollection(this); }
+            get { return new Hyperlinks(this); }
         }
 
         public void Insert()
@@ -253,9 +254,9 @@ namespace GrapeCity.SharpCells
             get { return impl.MergeCells; }
             set { impl.MergeCells = value; }
         }
-        internal Name Name
+        internal MS.Name Name
         {
-            get { return new Name(impl.Name); }
+            get { return impl.Name; }
         }
         public string NumberFormat
         {
@@ -312,7 +313,7 @@ namespace GrapeCity.SharpCells
         }
         public object Style
         {
-            get { return new StyleWrapper(impl.Style); }
+            get { return new Style(impl.Style); }
             set
             {
                 // Only a style name string changes anything; any other value type is ignored, and
@@ -417,11 +418,11 @@ namespace GrapeCity.SharpCells
                 enumerator.Reset();
             }
         }
-        internal FormatConditionCollection FormatConditions
+        internal FormatConditions FormatConditions
         {
             get
             {
-                return new FormatConditionCollection(new MS.FormatConditions(this.Worksheet.wsImpl, impl.CellReferences));
+                return new FormatConditions(new MS.FormatConditions(this.Worksheet.wsImpl, impl.CellReferences));
             }
         }
 
@@ -441,15 +442,19 @@ namespace GrapeCity.SharpCells
         {
             // The lookup goes through the whole workbook's named ranges, not only the given
             // worksheet's.
-            return new Range(MSApi.Range.FindNamedRange(sheetName, rangeName, new NamedRangeCollection(ws.wsImpl.Workbook)));
+            return new Range(MSApi.Range.FindNamedRange(sheetName, rangeName, new MSApi.WorkbookNames(ws.wsImpl.Workbook)));
         }
 
         public static bool ContainsNamedRange(string rangeName, Worksheet ws)
         {
-            return new NamedRangeCollection(ws.wsImpl.Workbook).Contains(rangeName);
+            return new MSApi.WorkbookNames(ws.wsImpl.Workbook).Contains(rangeName);
         }
     }
 }
+// The chart series, series collection and legend entry wrappers below are another version of
+// Series, SeriesCollection and the legend classes beside this file (same members over the chart
+// engine under other names); nothing calls them, so they stay out of the build.
+#if CHART_SERIES_WRAPPERS
 namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
 {
     internal class ChartSeriesWrapper
@@ -840,3 +845,4 @@ namespace GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal
     }
 
 }
+#endif

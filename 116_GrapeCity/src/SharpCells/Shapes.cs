@@ -10,10 +10,10 @@ namespace GrapeCity.SharpCells
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class Shape
     {
-        internal GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ShapeAnchor impl;
+        internal Implementation.Shape impl;
         private readonly Shapes shapes;
 
-        internal Shape(GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ShapeAnchor impl, Shapes shapes)
+        internal Shape(Implementation.Shape impl, Shapes shapes)
         {
             this.impl = impl;
             this.shapes = shapes;
@@ -111,7 +111,7 @@ namespace GrapeCity.SharpCells
             get
             {
                 // Takes a 1-based index; shape 1 is element 0 of the worksheet's shape list.
-                return new Shape((GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ShapeAnchor)this.ws.Shapes[index - 1], this);
+                return new Shape((Implementation.Shape)this.ws.Shapes[index - 1], this);
             }
         }
 
@@ -127,7 +127,7 @@ namespace GrapeCity.SharpCells
         public Shape AddImage(byte[] imageData,
             int firstRow, int leftInCell, int firstColumn, int topInCell, int lastRow, int rightInCell, int lastColumn, int botttomInCell, bool autoSize = true)
         {
-            GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ImageShapeData shape = new GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ImageShapeData(imageData, this.ws.Workbook.UniqueImages, autoSize);
+            Implementation.ImageShape shape = new Implementation.ImageShape(imageData, this.ws.Workbook.UniqueImages, autoSize);
             return AddShape(shape, firstRow, leftInCell, firstColumn, topInCell, lastRow, rightInCell, lastColumn, botttomInCell);
         }
 
@@ -142,14 +142,14 @@ namespace GrapeCity.SharpCells
             int firstRow, int leftInCell, int firstColumn, int topInCell, int lastRow, int rightInCell, int lastColumn, int botttomInCell,
             int compoundStyle = 0)
         {
-            GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.LineShapeData shape = new GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.LineShapeData(colorIndex, lineStyle, lineCap, lineWidth, flip, compoundStyle);
+            Implementation.LineShape shape = new Implementation.LineShape(colorIndex, lineStyle, lineCap, lineWidth, flip, compoundStyle);
             // A horizontal line ends one row earlier and a vertical line one column earlier, so a
             // horizontal line given rows 2 to 3 ends on row 2.
             return AddShape(shape, firstRow, leftInCell, firstColumn, topInCell,
                 lastRow - (isHorizontal ? 1 : 0), rightInCell,
                 lastColumn - (isVertical ? 1 : 0), botttomInCell);
         }
-        private Shape AddShape(GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ShapeAnchor shape, int firstRow, int leftInCell, int firstColumn, int topInCell,
+        private Shape AddShape(Implementation.Shape shape, int firstRow, int leftInCell, int firstColumn, int topInCell,
             int lastRow, int rightInCell, int lastColumn, int botttomInCell)
         {
             // The anchor is filled in completely before the shape is added to the worksheet.
@@ -195,7 +195,7 @@ namespace GrapeCity.SharpCells
             {
                 get
                 {
-                    return new Shape((GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.ShapeAnchor)this.parentEnumerator.Current, this.shapes);
+                    return new Shape((Implementation.Shape)this.parentEnumerator.Current, this.shapes);
                 }
             }
 
@@ -234,9 +234,9 @@ namespace GrapeCity.SharpCells
         {
             get { return impl.Type; }
         }
-        internal GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.SheetWindowCollection Windows
+        internal Windows Windows
         {
-            get { return new GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.SheetWindowCollection(new GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.SheetWindowSource(this.impl)); }
+            get { return new Windows(new MSApi.SheetWindows(this.impl)); }
         }
         #endregion
     }

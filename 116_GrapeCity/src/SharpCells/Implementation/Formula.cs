@@ -72,7 +72,7 @@ namespace GrapeCity.SharpCells.Implementation
 				throw new FormatException(String.Format(CultureInfo.InvariantCulture, Resources.GetString("IsNot"), "string", "formula"));
 			}
 
-			Parser p = new Parser(new Context(wb, ws, rs, row, col));
+			Parser p = new Parser(new Formulas.Parsing.Context(wb, ws, rs, row, col));
 			return new Formula(p.Parse(sr), wb);
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.SharpCells.Implementation.Biff;
-using GrapeCity.SharpCells.Implementation.Formats;
 
 namespace GrapeCity.SharpCells.Implementation
 {

@@ -52,7 +52,7 @@ namespace GrapeCity.SharpCells.Implementation
 		/// <summary>
 		/// Windows is never null, so callers add to the list and need no null check.
 		/// </summary>
-		internal IList<um> Windows { get; } = new List<um>();
+		internal IList<Window2Data> Windows { get; } = new List<Window2Data>();
 
 		internal SheetType type;
 		internal SheetType Type
@@ -202,8 +202,8 @@ namespace GrapeCity.SharpCells.Implementation
 			}
 		}
 
-		PageSetup2 pageSetup;
-		internal PageSetup2 PageSetup
+		PageSetupData pageSetup;
+		internal PageSetupData PageSetup
 		{
 			get
 			{
@@ -211,8 +211,8 @@ namespace GrapeCity.SharpCells.Implementation
 				// read to get Landscape.
 				if(pageSetup==null)
 				{
-					pageSetup = new PageSetup2(this);
-					if(type==SheetType.ChartSheet)
+					pageSetup = new PageSetupData(this);
+					if(type==SheetType.Chart)
 					{
 						pageSetup.PageOrientation = SharpCells.PageOrientation.Landscape;
 						pageSetup.PaperSize = PaperSize.A4;

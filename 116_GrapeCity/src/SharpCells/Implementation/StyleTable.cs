@@ -278,7 +278,7 @@ namespace GrapeCity.SharpCells.Implementation
                                         "Built-in style " + name));
 			}
 
-			StyleData style = new BuiltInStyleData(BuiltInStyles.DefineStyle(name), 0xff, xf);
+			StyleData style = new BuiltInStyleData(BuiltInStyles.DefineStyle(name), 0xff, xf) { Name = name };
 			Add(style);
 		}
 

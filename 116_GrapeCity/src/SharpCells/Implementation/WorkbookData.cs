@@ -10,19 +10,19 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 
-using Internal = GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
-
 namespace GrapeCity.SharpCells.Implementation
 {
+    using Internal = GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
+
     /// <summary>
     /// Internal use only.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class WorkbookData : Internal.ISheetNameSource
+    public class WorkbookData : Internal.ISheetNameSource, ExternalData.IWorkbookDataProvider
     {
         #region Fields
         private FileFormat _fileFormat = FileFormat.WorkbookNormal;
-        private Internal.StyleTable styleTable;
+        private StyleTable styleTable;
         public bool Protect;
         public bool WindowProtect;
         public string WriteAccess = "";
@@ -30,10 +30,10 @@ namespace GrapeCity.SharpCells.Implementation
         internal string codeName = "ThisWorkbook";
 
         public IList<SheetData> Sheets { get; } = new List<SheetData>();
-        internal IList<Internal.ChartSheetData> Charts { get; } = new List<Internal.ChartSheetData>();
+        internal IList<Charts.ChartData> Charts { get; } = new List<Charts.ChartData>();
         public IList<WorksheetData> Worksheets { get; } = new List<WorksheetData>();
         private IDictionary<string, SheetData> _sheetsByNames { get; } = new Dictionary<string, SheetData>();
-        private IDictionary<string, Internal.ChartSheetData> _chartsByNames { get; } = new Dictionary<string, Internal.ChartSheetData>() ;
+        private IDictionary<string, Charts.ChartData> _chartsByNames { get; } = new Dictionary<string, Charts.ChartData>() ;
         private IDictionary<string, WorksheetData> _worksheetsByNames { get; } = new Dictionary<string, WorksheetData>();
         public ArrayList Windows { get; } = new ArrayList();
         public SortedList Names { get; } = new SortedList();
@@ -55,7 +55,7 @@ namespace GrapeCity.SharpCells.Implementation
         public void Save(Stream workbookStream)
         {
             // Output is written in the format last set through FileFormat.
-            var workbookWriter = new Internal.WorkbookWriteDirector(new Internal.WorkbookWriter());
+            var workbookWriter = new Biff.WorkbookWriteDirector(new Biff.Biff8.WorkbookBuilder());
             var workbookContext = new Biff.WorkbookContext(null){ Workbook = this };
             workbookWriter.Compose(Biff.SerializationManager.GetManager(_fileFormat, workbookStream), workbookContext);
         }
@@ -68,7 +68,7 @@ namespace GrapeCity.SharpCells.Implementation
             GC.WaitForPendingFinalizers();
             GC.Collect(GC.MaxGeneration);
 
-            CompoundDocument.IStorage storage = CompoundDocument.Storage.CreateStorage();
+            CompoundDocument.IStorage storage = CompoundDocument.Managed.Storage.CreateStorage();
             Stream workbookStream = null;
             // An absolute URI gives its unescaped path. A relative one is used as written.
             string filePath = uri.IsAbsoluteUri ? Uri.UnescapeDataString(uri.AbsolutePath) : uri.ToString();
@@ -88,7 +88,7 @@ namespace GrapeCity.SharpCells.Implementation
                 try { workbookStream = storage.OpenStream("Workbook"); }
                 catch { }
                 if (workbookStream == null)
-                    throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, Internal.ErrorMessages.GetString("FileFormatError"), "workbook stream"), e);
+                    throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, ErrorMessages.GetString("FileFormatError"), "workbook stream"), e);
             }
 
             this.Save(workbookStream);
@@ -106,7 +106,7 @@ namespace GrapeCity.SharpCells.Implementation
 
             Name = System.IO.Path.GetFileNameWithoutExtension(filename);
             this.Path = System.IO.Path.GetDirectoryName(filename);
-            var storage = CompoundDocument.Storage.CreateStorage(filename);
+            var storage = CompoundDocument.Managed.Storage.CreateStorage(filename);
             Stream workbookStream = null;
             // Same create-then-open fallback as in SaveToStream.
             try { workbookStream = storage.CreateStream("Workbook"); }
@@ -115,7 +115,7 @@ namespace GrapeCity.SharpCells.Implementation
                 try { workbookStream = storage.OpenStream("Workbook"); }
                 catch { }
                 if (workbookStream == null)
-                    throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, Internal.ErrorMessages.GetString("FileFormatError"), "workbook stream"), e);
+                    throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, ErrorMessages.GetString("FileFormatError"), "workbook stream"), e);
             }
 
             this.Save(workbookStream);
@@ -132,7 +132,7 @@ namespace GrapeCity.SharpCells.Implementation
         
         public static WorkbookData Open(string filename, bool readOnly)
         {
-            CompoundDocument.IStorage storage = CompoundDocument.Storage.OpenStorage(filename, readOnly);
+            CompoundDocument.IStorage storage = CompoundDocument.Managed.Storage.OpenStorage(filename, readOnly);
             Stream workbookStream = storage.OpenStream("Workbook");
             var workbookReadDirector = new Biff.WorkbookReadDirector(new Biff.WorkbookReader());
             var workbookContext = new Biff.WorkbookContext(null);
@@ -166,16 +166,16 @@ namespace GrapeCity.SharpCells.Implementation
                 // the current format.
                 if (value == FileFormat.Excel7 || value == FileFormat.WorkbookNormal)
                     _fileFormat = value;
-                else throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Internal.ErrorMessages.GetString("UnsupportedBiff"), "setting file format"));
+                else throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, ErrorMessages.GetString("UnsupportedBiff"), "setting file format"));
             }
         }
 
-        internal Internal.StyleTable StyleTable
+        internal StyleTable StyleTable
         {
             get
             {
                 if (styleTable == null)
-                    styleTable = new Internal.StyleTable(this);
+                    styleTable = new StyleTable(this);
                 return styleTable;
             }
         }
@@ -211,7 +211,7 @@ namespace GrapeCity.SharpCells.Implementation
                 // Right-to-left workbooks give each new worksheet a window with Arabic set.
                 if (RightToleft)
                 {
-                    worksheetData.Windows.Add(new Internal.SheetWindow(){ Arabic = true});
+                    worksheetData.Windows.Add(new Window2Data(){ Arabic = true});
                 }
 
                 // If a sheet with this name is still in the list, it is replaced. The old entry is
@@ -283,13 +283,13 @@ namespace GrapeCity.SharpCells.Implementation
             return new WorksheetData(this, index, name);
         }
 
-        internal Internal.ChartSheetData AddChart()
+        internal Charts.ChartData AddChart()
         {
             lock (_sync)
             {
                 // The chart name and index both come from _sheetCounter, so "Chart4" gets index 4.
                 // Dictionary.Add throws ArgumentException if a sheet already has that name.
-                var chart = new Internal.ChartSheetData(this, _sheetCounter, string.Format(CultureInfo, "Chart{0}", _sheetCounter));
+                var chart = new Charts.ChartData(this, _sheetCounter, string.Format(CultureInfo, "Chart{0}", _sheetCounter));
                 Charts.Add(chart);
                 _chartsByNames.Add(chart.Name, chart);
                 Sheets.Add(chart);
@@ -360,7 +360,7 @@ namespace GrapeCity.SharpCells.Implementation
                 return null;
             }
         }
-        internal Internal.ChartSheetData GetChart(string name)
+        internal Charts.ChartData GetChart(string name)
         {
             lock (_sync)
             {
@@ -375,7 +375,7 @@ namespace GrapeCity.SharpCells.Implementation
                 return null;
             }
         }
-        internal Internal.ChartSheetData GetChartByNames(string name)
+        internal Charts.ChartData GetChartByNames(string name)
         {
             lock (_sync)
             {
@@ -426,7 +426,7 @@ namespace GrapeCity.SharpCells.Implementation
             UpdateSheetCounterToMaxIndex();
             UpdatePageNameIndex();
         }
-        internal void DeleteChart(Internal.ChartSheetData chart) 
+        internal void DeleteChart(Charts.ChartData chart) 
         {
             lock (_sync)
             {
@@ -523,7 +523,7 @@ namespace GrapeCity.SharpCells.Implementation
                     {
                         if (sheet.Windows.Count == 0)
                         {
-                            var window = new Internal.SheetWindow();
+                            var window = new Window2Data();
                             window.Selected = true;
                             sheet.Windows.Add(window);
                         }
@@ -543,19 +543,19 @@ namespace GrapeCity.SharpCells.Implementation
 
         public CultureInfo CultureInfo = CultureInfo.InvariantCulture;
 
-        internal Internal.ColorPalette Colors
+        internal Colors Colors
         {
             get
             {
                 if (_colors == null)
                 {
-                    _colors = new Internal.ColorPalette();
+                    _colors = new Colors();
                 }
 
                 return _colors;
             }
         }
-        private Internal.ColorPalette _colors;
+        private Colors _colors;
 
         private FontTable _fontTable;
         public FontTable FontTable
@@ -602,15 +602,29 @@ namespace GrapeCity.SharpCells.Implementation
         }
 
         public bool ReadOnly;
-        internal Internal.ExternalData ExternalData { get; set; }
+        /// <summary>
+        /// The links to sheets that formulas and names refer to; a workbook that has none yet
+        /// gets an empty set on first use.
+        /// </summary>
+        internal ExternalData.ExternalDataBlock ExternalData
+        {
+            get
+            {
+                if (_externalData == null)
+                    _externalData = new Biff.Biff8.ExternalData.Biff8ExternalData().ToExternalDataBlock(this);
+                return _externalData;
+            }
+            set { _externalData = value; }
+        }
+        private ExternalData.ExternalDataBlock _externalData;
         internal DisplayDrawingObjects DisplayDrawingObjects { get; set; }
-        internal Internal.MsoDrawingGroupData MsoDrawingGroup;
+        internal ShapeGroupHelper MsoDrawingGroup;
         public bool ReadOnlyRecommended { get; set; }
         public string Password { get; set; }
         public string WritePassword { get; set; }
         public bool RightToleft { get; set; }
 
-        internal ushort WriteProtectPasswordHash { get; private set; }
+        internal ushort WriteProtectPasswordHash { get; set; }
 
         public void DeleteNumberFormat(string format)
         {
@@ -655,6 +669,11 @@ namespace GrapeCity.SharpCells.Implementation
         /// <summary>
         /// Names are returned in the order of Sheets, which covers both worksheets and charts.
         /// </summary>
+        string[] ExternalData.IWorkbookDataProvider.SheetNames
+        {
+            get { return ((Internal.ISheetNameSource)this).SheetNames; }
+        }
+
         string[] Internal.ISheetNameSource.SheetNames
         {
             get
@@ -668,16 +687,16 @@ namespace GrapeCity.SharpCells.Implementation
             }
         }
 
-        internal Internal.ShapeGroupHelper ShapeGroupHelper { get; set; }
-        private Internal.UniqueImageCollection uniqueImages;
+        internal ShapeGroupHelper ShapeGroupHelper { get; set; }
+        private ImageTable uniqueImages;
         
-        internal Internal.UniqueImageCollection UniqueImages
+        internal ImageTable UniqueImages
         {
             get
             {
                 if (uniqueImages == null)
                 {
-                    uniqueImages = new Internal.UniqueImageCollection();
+                    uniqueImages = new ImageTable();
                 }
 
                 return uniqueImages;

@@ -18,8 +18,8 @@ namespace GrapeCity.SharpCells.Implementation
 		ArrayList table = new ArrayList();
         Hashtable uniqueXfs = new Hashtable();
 		WorkbookData workbook;
-        private XFStyle followedHyperlinkXf = null;
-        private XFStyle hyperlinkXf = null;
+        private StyleXf followedHyperlinkXf = null;
+        private StyleXf hyperlinkXf = null;
         /// <summary>
         /// These default arrays are shared by every new record. Setters clone an array before
         /// writing to it, so the shared defaults are never modified.
@@ -217,9 +217,9 @@ namespace GrapeCity.SharpCells.Implementation
             return (XfData)table[index];
         }
 
-        internal StyleXfData GetStyleImpl(NamedStyle style)
+        internal StyleXfData GetStyleImpl(BuiltInStyleData style)
         {
-            switch( style.NamedStyleType )
+            switch( style.BuiltInStyle )
             {
                 case BuiltInStyle.Normal:
                     return (StyleXfData)GetAt( 0 );
@@ -242,19 +242,19 @@ namespace GrapeCity.SharpCells.Implementation
                 case BuiltInStyle.RowLevelN:
                     // Outline styles are interleaved: row level 0 is at index 1, row level 1 at 3,
                     // and column level 0 at 2, column level 1 at 4.
-                    return (StyleXfData)GetAt( style.OutlineLevel * 2 + 1 );
+                    return (StyleXfData)GetAt( style.Level * 2 + 1 );
 
                 case BuiltInStyle.ColLevelN:
-                    return (StyleXfData)GetAt( style.OutlineLevel * 2 + 2 );
+                    return (StyleXfData)GetAt( style.Level * 2 + 2 );
 
                 case BuiltInStyle.Hyperlink:
-                    return GetHyperlinkStyle().Data;
+                    return GetHyperlinkStyle().impl;
 
                 case BuiltInStyle.FollowedHyperlink:
-                    return GetFollowedHyperlinkStyle().Data;
+                    return GetFollowedHyperlinkStyle().impl;
 
                 default:
-                    throw new System.ApplicationException( string.Format( CultureInfo.InvariantCulture, ErrorMessages.GetString( "InternalError" ), 161, "Unknown Built-in style " + style.NamedStyleType.ToString() ) );
+                    throw new System.ApplicationException( string.Format( CultureInfo.InvariantCulture, ErrorMessages.GetString( "InternalError" ), 161, "Unknown Built-in style " + style.BuiltInStyle.ToString() ) );
             }
 		}
 
@@ -272,7 +272,7 @@ namespace GrapeCity.SharpCells.Implementation
         /// Each read creates a new wrapper around the stored record. Wrappers from separate reads
         /// are different objects even for the same index.
         /// </summary>
-        internal ICellFormat this[int index]
+        internal IXf this[int index]
 		{
 			get
             {
@@ -280,9 +280,9 @@ namespace GrapeCity.SharpCells.Implementation
                 // record's Protection field.
                 XfData data = GetAt(index);
                 if (data.IsStyle)
-                    return new XFStyle(this, (StyleXfData)data);
+                    return new StyleXf(this, (StyleXfData)data);
                 else
-                    return new CellFormat3(this, (CellXfData)data);
+                    return new CellXf(this, (CellXfData)data);
             }
 		}
 
@@ -291,37 +291,37 @@ namespace GrapeCity.SharpCells.Implementation
             return (XfData)table[index];
         }
 
-        internal XFStyle this[NamedStyle style]
+        internal StyleXf this[BuiltInStyleData style]
         {
             get
             {
-                switch( style.NamedStyleType )
+                switch( style.BuiltInStyle )
                 {
                     case BuiltInStyle.Normal:
-                        return (XFStyle)this[ 0 ];
+                        return (StyleXf)this[ 0 ];
 
                     case BuiltInStyle.Comma:
-                        return (XFStyle)this[ 16 ];
+                        return (StyleXf)this[ 16 ];
 
                     case BuiltInStyle.Comma0:
-                        return (XFStyle)this[ 17 ];
+                        return (StyleXf)this[ 17 ];
 
                     case BuiltInStyle.Currency:
-                        return (XFStyle)this[ 18 ];
+                        return (StyleXf)this[ 18 ];
 
                     case BuiltInStyle.Currency0:
-                        return (XFStyle)this[ 19 ];
+                        return (StyleXf)this[ 19 ];
 
                     case BuiltInStyle.Percent:
-                        return (XFStyle)this[ 20 ];
+                        return (StyleXf)this[ 20 ];
 
                     case BuiltInStyle.RowLevelN:
                         // The same interleaving as GetStyleImpl: row level n maps to 2n+1 and
                         // column level n to 2n+2.
-                        return (XFStyle)this[ style.OutlineLevel * 2 + 1 ];
+                        return (StyleXf)this[ style.Level * 2 + 1 ];
 
                     case BuiltInStyle.ColLevelN:
-                        return (XFStyle)this[ style.OutlineLevel * 2 + 2 ];
+                        return (StyleXf)this[ style.Level * 2 + 2 ];
 
                     case BuiltInStyle.Hyperlink:
                         return this.GetHyperlinkStyle();
@@ -330,11 +330,11 @@ namespace GrapeCity.SharpCells.Implementation
                         return this.GetFollowedHyperlinkStyle();
 
                     default:
-                        throw new System.ApplicationException( string.Format( CultureInfo.InvariantCulture, ErrorMessages.GetString( "InternalError" ), 161, "Unknown Built-in style " + style.NamedStyleType.ToString() ) );
+                        throw new System.ApplicationException( string.Format( CultureInfo.InvariantCulture, ErrorMessages.GetString( "InternalError" ), 161, "Unknown Built-in style " + style.BuiltInStyle.ToString() ) );
                 }
             }
         }
-        internal XFStyle GetFollowedHyperlinkStyle()
+        internal StyleXf GetFollowedHyperlinkStyle()
         {
             // Created once on first use and cached. Later calls return the same wrapper and
             // record.
@@ -350,11 +350,11 @@ namespace GrapeCity.SharpCells.Implementation
                 styleXF.UsedAttrib = ~XfUsedAttrib.Font;
 
                 this.AddNewItem( styleXF );
-                followedHyperlinkXf = new XFStyle(this, styleXF);
+                followedHyperlinkXf = new StyleXf(this, styleXF);
             }
             return followedHyperlinkXf;
         }
-        internal XFStyle GetHyperlinkStyle()
+        internal StyleXf GetHyperlinkStyle()
         {
             if (hyperlinkXf == null)
             {
@@ -362,23 +362,23 @@ namespace GrapeCity.SharpCells.Implementation
                 StyleXfData styleXF = new StyleXfData();
                 styleXF.Font = workbook.FontTable.CreateFont();
                 styleXF.Font.Underline = UnderlineStyle.Single;
-                styleXF.Font.ColorIndex = ColorTable.TransformIndexFromBiff( 0x0C );
+                styleXF.Font.ColorIndex = Colors.TransformIndexFromBiff( 0x0C );
                 styleXF.NumberFormat = workbook.NumberFormatTable[1];
                 // Every used-attribute flag is set except Font, as in the followed-hyperlink
                 // style.
                 styleXF.UsedAttrib = ~XfUsedAttrib.Font;
 
                 this.AddNewItem( styleXF );
-                hyperlinkXf = new XFStyle( this, styleXF );
+                hyperlinkXf = new StyleXf( this, styleXF );
             }
             return hyperlinkXf;
         }
 
-        internal CellFormat3 CreateCellXf()
+        internal CellXf CreateCellXf()
         {
             // Slot 15 serves as the starting cell record, so the table must already hold at least
             // 16 entries.
-            return new CellFormat3(this, (CellXfData)GetAt(15));
+            return new CellXf(this, (CellXfData)GetAt(15));
         }
 
         internal CellXfData SetFont(CellXfData of, Font value)
@@ -578,7 +578,7 @@ namespace GrapeCity.SharpCells.Implementation
 			return Replace(of, xfNew);
 		}
 
-		internal CellXfData SetParent(CellXfData of, XFStyle parent)
+		internal CellXfData SetParent(CellXfData of, StyleXf parent)
 		{
 			// The record is rebuilt from a new font rather than cloned. Only the old number format
 			// carries over, and every other attribute comes from the parent where the parent
@@ -595,9 +595,9 @@ namespace GrapeCity.SharpCells.Implementation
 			}
 			if( parent.IncludeBorders )
 			{
-				xfNew.BorderColors = (int[])parent.Data.BorderColors.Clone();
-				xfNew.BorderLineStyles = (BorderLineStyle[])parent.Data.BorderLineStyles.Clone();
-				xfNew.BorderWeights = (BorderWeight[])parent.Data.BorderWeights.Clone();
+				xfNew.BorderColors = (int[])parent.impl.BorderColors.Clone();
+				xfNew.BorderLineStyles = (BorderLineStyle[])parent.impl.BorderLineStyles.Clone();
+				xfNew.BorderWeights = (BorderWeight[])parent.impl.BorderWeights.Clone();
 			}
 			if( parent.IncludeFont )
 			{
@@ -621,8 +621,8 @@ namespace GrapeCity.SharpCells.Implementation
 			if( parent.IncludePatterns )
 			{
 				xfNew.Pattern = parent.Interior.Pattern;
-				xfNew.PatternBgColorIndex = parent.Data.PatternBgColorIndex;
-				xfNew.PatternFgColorIndex = parent.Data.PatternFgColorIndex;
+				xfNew.PatternBgColorIndex = parent.impl.PatternBgColorIndex;
+				xfNew.PatternFgColorIndex = parent.impl.PatternFgColorIndex;
 			}
 			if( parent.IncludeProtection )
 			{
@@ -642,7 +642,7 @@ namespace GrapeCity.SharpCells.Implementation
 				xfNew.ShrinkToFit = parent.ShrinkToFit;
 				// The used-attribute mask is copied from the parent only when the parent includes
 				// the text format.
-				xfNew.UsedAttrib = parent.Data.UsedAttrib;
+				xfNew.UsedAttrib = parent.impl.UsedAttrib;
 			}
 			return Replace(of, xfNew);
 		}
@@ -1010,7 +1010,7 @@ namespace GrapeCity.SharpCells.Implementation
         /// </summary>
         internal sealed class StyleXfData : XfData
         {
-            private CellStyle2 style;
+            private StyleData style;
 
             #region ctor
             public StyleXfData()
@@ -1034,7 +1034,7 @@ namespace GrapeCity.SharpCells.Implementation
             #endregion
 
             #region properties
-            public CellStyle2 Style
+            public StyleData Style
             {
                 get { return this.style; }
                 set { this.style = value; }
@@ -1051,7 +1051,7 @@ namespace GrapeCity.SharpCells.Implementation
             #region private field
             public bool Lotus123 = false;
 
-            public XFStyle Parent = null;
+            public StyleXf Parent = null;
 
             // hashCode is for better Replace() performance
             private int hashCode = 0;

@@ -127,6 +127,14 @@ namespace GrapeCity.SharpCells.MSApi
 			}
 		}
 		
+		/// <summary>
+		/// The conditional formats of this block (the whole-sheet range asks a block for its own).
+		/// </summary>
+		public override FormatConditions FormatConditions
+		{
+			get { return new FormatConditions(Worksheet, CellReferences); }
+		}
+
         internal WorksheetData.AreaAddress GetAddress()
 		{
 			return new WorksheetData.AreaAddress(row, row + height - 1, column, column + width - 1);

@@ -43,7 +43,7 @@ namespace GrapeCity.SharpCells.MSApi
 			string address;
 			// Row and Column are zero-based, so the A1 text adds one: row 0, column 2 gives "C1",
 			// or "$C$1" with both absolute.
-			if (referenceStyle == ReferenceStyle.xlA1)
+			if (referenceStyle == ReferenceStyle.A1)
 			{
 				string colStr = Utilities.GetLetter(Column);
 				string rowStr = (Row + 1).ToString(Worksheet.Workbook.CultureInfo);

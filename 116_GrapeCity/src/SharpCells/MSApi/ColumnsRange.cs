@@ -826,7 +826,7 @@ namespace GrapeCity.SharpCells.MSApi
         {
             get
             {
-                foreach (VPageBreak pb in Worksheet.VPageBreaks)
+                foreach (Implementation.VPageBreak pb in Worksheet.VPageBreaks)
                 {
                     if (pb.Column == Column
                         && pb.FirstRow == Row
@@ -845,14 +845,14 @@ namespace GrapeCity.SharpCells.MSApi
                 if (value == PageBreak.None)
                 {
                     ArrayList arr = new ArrayList();
-                    foreach (VPageBreak pb in Worksheet.VPageBreaks)
+                    foreach (Implementation.VPageBreak pb in Worksheet.VPageBreaks)
                     {
                         if (pb.Column == Column)
                         {
                             arr.Add(pb);
                         }
                     }
-                    foreach (VPageBreak pb in arr)
+                    foreach (Implementation.VPageBreak pb in arr)
                     {
                         worksheet.VPageBreaks.Remove(pb);
                     }
@@ -861,7 +861,7 @@ namespace GrapeCity.SharpCells.MSApi
                 {
                     // Adds a new break without first checking for one at the same column, so
                     // repeated sets can add more than one entry.
-                    Worksheet.VPageBreaks.Add(new VPageBreak(Column));
+                    Worksheet.VPageBreaks.Add(new Implementation.VPageBreak(Column));
                 }
             }
         }

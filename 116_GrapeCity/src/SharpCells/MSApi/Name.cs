@@ -11,13 +11,13 @@ namespace GrapeCity.SharpCells.MSApi
 		/// <summary>
 		/// The names dictionary is keyed by TheName, so each key must match the name it holds.
 		/// </summary>
-		DefinedName name;
+		GrapeCity.SharpCells.Implementation.Name name;
 		GrapeCity.SharpCells.Implementation.WorkbookData workbook;
 		System.Collections.IDictionary names;
 		GrapeCity.SharpCells.MSApi.Range _refersToRange;
 		bool visible = true;
 
-		internal Name(DefinedName name, System.Collections.IDictionary names, GrapeCity.SharpCells.Implementation.WorkbookData workbook)
+		internal Name(GrapeCity.SharpCells.Implementation.Name name, System.Collections.IDictionary names, GrapeCity.SharpCells.Implementation.WorkbookData workbook)
 		{
 			this.name = name;
 			this.names = names;
@@ -81,7 +81,7 @@ namespace GrapeCity.SharpCells.MSApi
 			}
 			set
 			{
-				name.Formula = GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.FormulaExpression.Parse(value,workbook,null,ReferenceStyle.A1,0,0);
+				name.Formula = GrapeCity.SharpCells.Implementation.Formula.Parse(value,workbook,null,ReferenceStyle.A1,0,0);
 				// The cached range is dropped so the next read parses it from the new formula.
 				_refersToRange = null;
 			}
@@ -100,7 +100,7 @@ namespace GrapeCity.SharpCells.MSApi
 					{
 						_refersToRange = GrapeCity.SharpCells.MSApi.Range.Parse(this.workbook,
 							name.Formula.ToString().Substring(1),
-							GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.CellAddress2.Cell.TopLeft);
+							GrapeCity.SharpCells.Implementation.CellReference.Cell.TopLeft);
 					}
 				}
 				catch(System.ArgumentException){return null;}
@@ -110,12 +110,12 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				// The address is written absolute in both directions and with its sheet, so the
 				// name keeps pointing at the same cells.
-				name.Formula = GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.FormulaExpression.Parse("="+value.Address(true,true,ReferenceStyle.A1,true,null),workbook,null,ReferenceStyle.A1,0,0);
+				name.Formula = GrapeCity.SharpCells.Implementation.Formula.Parse("="+value.Address(true,true,ReferenceStyle.A1,true,null),workbook,null,ReferenceStyle.A1,0,0);
 				_refersToRange = value;
 			}
 		}
 
-		internal void UpdateFormula(ShiftDirection shift, GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.CellAddress2 cr)
+		internal void UpdateFormula(ShiftDirection shift, GrapeCity.SharpCells.Implementation.CellReference cr)
 		{
 			// Right and Down are insertions and Left and Up are deletions; any other direction
 			// leaves the formula as it is.
@@ -182,7 +182,7 @@ namespace GrapeCity.SharpCells.MSApi
 			}
 		}
 
-		internal GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.FormulaExpression Formula
+		internal GrapeCity.SharpCells.Implementation.Formula Formula
 		{
 			get
 			{

@@ -43,7 +43,7 @@ namespace GrapeCity.SharpCells.MSApi
 			// The address spans column 0 through the last column, so a single row reads as a
 			// full-width row reference.
 			string rangeFirst = Range.GetRange(Worksheet, top, 0, top, 0).Address(rowAbsolute, columnAbsolute, ReferenceStyle, false, RelativeTo);
-		    string rangeLast = Range.GetRange(Worksheet, bottom, SheetLimits.MaxColumnNumber, bottom, SheetLimits.MaxColumnNumber).Address(rowAbsolute, columnAbsolute, ReferenceStyle, false, RelativeTo);
+		    string rangeLast = Range.GetRange(Worksheet, bottom, WorksheetLimits.MaxColumnNumber, bottom, WorksheetLimits.MaxColumnNumber).Address(rowAbsolute, columnAbsolute, ReferenceStyle, false, RelativeTo);
 		    string result = rangeFirst + ":" + rangeLast;
 			if (External)
 				result = Worksheet.Name + "!" + result;
@@ -54,7 +54,7 @@ namespace GrapeCity.SharpCells.MSApi
 		{
 			get
 			{
-                return SheetLimits.MaxColumnNumber;
+                return WorksheetLimits.MaxColumnNumber;
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace GrapeCity.SharpCells.MSApi
 		/// <include file='Doc/Excel.xml' path='/SC/Classes/Class[@name="RowsRange"]/Property[@name="Column"]'/>
 		public override int Width
 		{
-			get { return SheetLimits.MaxColumnsCount; }
+			get { return WorksheetLimits.MaxColumnsCount; }
 		}
 
 		/// <include file='Doc/Excel.xml' path='/SC/Classes/Class[@name="RowsRange"]/Property[@name="Height"]'/>
@@ -291,16 +291,16 @@ namespace GrapeCity.SharpCells.MSApi
 				get
 				{
 					// Returns -1 as soon as one format's color differs from the first.
-					int index = ((CellFormat3)xfs[0]).Interior.ColorIndex;
+					int index = ((CellXf)xfs[0]).Interior.ColorIndex;
 					for (int i = 0; i < xfs.Count; i++)
-						if (index != ((CellFormat3)xfs[i]).Interior.ColorIndex)
+						if (index != ((CellXf)xfs[i]).Interior.ColorIndex)
 							return -1;
 
 					return index;
 				}
 				set
 				{
-					foreach (CellFormat3 xfItem in xfs)
+					foreach (CellXf xfItem in xfs)
 						xfItem.Interior.ColorIndex = value;
 				}
 			}
@@ -309,16 +309,16 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper invertIfNegative = ((CellFormat3)xfs[0]).Interior.InvertIfNegative;
+					BooleanWrapper invertIfNegative = ((CellXf)xfs[0]).Interior.InvertIfNegative;
 					for (int i = 0; i < xfs.Count; i++)
-						if (invertIfNegative != ((CellFormat3)xfs[i]).Interior.InvertIfNegative)
+						if (invertIfNegative != ((CellXf)xfs[i]).Interior.InvertIfNegative)
 							return BooleanWrapper.Undefined;
 
 					return invertIfNegative;
 				}
 				set
 				{
-					foreach (CellFormat3 xfItem in xfs)
+					foreach (CellXf xfItem in xfs)
 						xfItem.Interior.InvertIfNegative = value;
 				}
 			}
@@ -327,8 +327,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					Pattern pattern = ((CellFormat3)xfs[0]).Interior.Pattern;
-					foreach (CellFormat3 xfItem in xfs)
+					Pattern pattern = ((CellXf)xfs[0]).Interior.Pattern;
+					foreach (CellXf xfItem in xfs)
 						if (pattern != xfItem.Interior.Pattern)
 							return Pattern.Undefined;
 
@@ -336,7 +336,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 xfItem in xfs)
+					foreach (CellXf xfItem in xfs)
 						xfItem.Interior.Pattern = value;
 				}
 			}
@@ -359,8 +359,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int index = ((CellFormat3)xfs[0]).Interior.PatternColorIndex;
-					foreach (CellFormat3 xfItem in xfs)
+					int index = ((CellXf)xfs[0]).Interior.PatternColorIndex;
+					foreach (CellXf xfItem in xfs)
 						if (index != xfItem.Interior.PatternColorIndex)
 							return -1;
 
@@ -368,7 +368,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 xfItem in xfs)
+					foreach (CellXf xfItem in xfs)
 						xfItem.Interior.PatternColorIndex = value;
 				}
 			}
@@ -396,8 +396,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					Background bg = ((CellFormat3)xfs[0]).Font.Background;
-					foreach (CellFormat3 cursor in xfs)
+					Background bg = ((CellXf)xfs[0]).Font.Background;
+					foreach (CellXf cursor in xfs)
 						if (bg != cursor.Font.Background)
 							return GrapeCity.SharpCells.Background.Undefined;
 
@@ -405,7 +405,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Background = value;
 				}
 			}
@@ -414,8 +414,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper bold = ((CellFormat3)xfs[0]).Font.Bold;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper bold = ((CellXf)xfs[0]).Font.Bold;
+					foreach (CellXf cursor in xfs)
 						if (bold != cursor.Font.Bold)
 							return BooleanWrapper.Undefined;
 
@@ -423,7 +423,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Bold = value;
 				}
 			}
@@ -448,8 +448,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int colorIndex = ((CellFormat3)xfs[0]).Font.ColorIndex;
-					foreach (CellFormat3 item in xfs)
+					int colorIndex = ((CellXf)xfs[0]).Font.ColorIndex;
+					foreach (CellXf item in xfs)
 						if (colorIndex != item.Font.ColorIndex)
 							return -1;
 
@@ -457,7 +457,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.ColorIndex = value;
 				}
 			}
@@ -466,8 +466,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					string fontStyle = ((CellFormat3)xfs[0]).Font.FontStyle;
-					foreach (CellFormat3 cursor in xfs)
+					string fontStyle = ((CellXf)xfs[0]).Font.FontStyle;
+					foreach (CellXf cursor in xfs)
 						if (fontStyle != cursor.Font.FontStyle)
 							return null;
 
@@ -475,7 +475,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.FontStyle = value;
 				}
 			}
@@ -484,8 +484,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper italic = ((CellFormat3)xfs[0]).Font.Italic;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper italic = ((CellXf)xfs[0]).Font.Italic;
+					foreach (CellXf cursor in xfs)
 						if (italic != cursor.Font.Italic)
 							return BooleanWrapper.Undefined;
 
@@ -493,7 +493,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Italic = value;
 				}
 			}
@@ -502,8 +502,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper outlineFont = ((CellFormat3)xfs[0]).Font.OutlineFont;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper outlineFont = ((CellXf)xfs[0]).Font.OutlineFont;
+					foreach (CellXf cursor in xfs)
 						if (outlineFont != cursor.Font.OutlineFont)
 							return BooleanWrapper.Undefined;
 
@@ -511,7 +511,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.OutlineFont = value;
 				}
 			}
@@ -520,8 +520,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper shadow = ((CellFormat3)xfs[0]).Font.Shadow;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper shadow = ((CellXf)xfs[0]).Font.Shadow;
+					foreach (CellXf cursor in xfs)
 						if (shadow != cursor.Font.Shadow)
 							return BooleanWrapper.Undefined;
 
@@ -529,7 +529,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Shadow = value;
 				}
 			}
@@ -538,8 +538,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					double size = ((CellFormat3)xfs[0]).Font.Size;
-					foreach (CellFormat3 item in xfs)
+					double size = ((CellXf)xfs[0]).Font.Size;
+					foreach (CellXf item in xfs)
 						if (size != item.Font.Size)
 							return double.NaN;
 
@@ -547,7 +547,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Size = value;
 				}
 			}
@@ -556,8 +556,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper strikethrough = ((CellFormat3)xfs[0]).Font.Strikethrough;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper strikethrough = ((CellXf)xfs[0]).Font.Strikethrough;
+					foreach (CellXf cursor in xfs)
 						if (strikethrough != cursor.Font.Strikethrough)
 							return BooleanWrapper.Undefined;
 
@@ -565,7 +565,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Strikethrough = value;
 				}
 			}
@@ -574,8 +574,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper subscript = ((CellFormat3)xfs[0]).Font.Subscript;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper subscript = ((CellXf)xfs[0]).Font.Subscript;
+					foreach (CellXf cursor in xfs)
 						if (subscript != cursor.Font.Subscript)
 							return BooleanWrapper.Undefined;
 
@@ -583,7 +583,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Subscript = value;
 				}
 			}
@@ -592,8 +592,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper superscript = ((CellFormat3)xfs[0]).Font.Superscript;
-					foreach (CellFormat3 cursor in xfs)
+					BooleanWrapper superscript = ((CellXf)xfs[0]).Font.Superscript;
+					foreach (CellXf cursor in xfs)
 						if (superscript != cursor.Font.Superscript)
 							return BooleanWrapper.Undefined;
 
@@ -601,7 +601,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Superscript = value;
 				}
 			}
@@ -610,8 +610,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					UnderlineStyle underline = ((CellFormat3)xfs[0]).Font.Underline;
-					foreach (CellFormat3 cursor in xfs)
+					UnderlineStyle underline = ((CellXf)xfs[0]).Font.Underline;
+					foreach (CellXf cursor in xfs)
 						if (underline != cursor.Font.Underline)
 							return UnderlineStyle.Undefined;
 
@@ -619,7 +619,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Font.Underline = value;
 				}
 			}
@@ -629,8 +629,8 @@ namespace GrapeCity.SharpCells.MSApi
 				get
 				{
 					// A mismatch returns -4142, not -1 as the color getters do.
-					int index = ((CellFormat3)xfs[0]).Font.Index;
-					foreach (CellFormat3 cursor in xfs)
+					int index = ((CellXf)xfs[0]).Font.Index;
+					foreach (CellXf cursor in xfs)
 						if (index != cursor.Font.Index)
 							return -4142;
 					
@@ -643,7 +643,7 @@ namespace GrapeCity.SharpCells.MSApi
 			/// </summary>
 			public void Rebind(int index)
 			{
-				foreach (CellFormat3 item in xfs)
+				foreach (CellXf item in xfs)
 				{
 					item.Font.Rebind(index);
 				}
@@ -704,7 +704,7 @@ namespace GrapeCity.SharpCells.MSApi
 					}
 
                     // Past the last column, -1 marks the end and stops the search.
-                    if (currentColumn > SheetLimits.MaxColumnNumber)
+                    if (currentColumn > WorksheetLimits.MaxColumnNumber)
 					{
 						currentColumn = -1;
 						break;
@@ -781,15 +781,15 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int colorIndex = ((CellFormat3)xfs[0]).Borders.ColorIndex;
-					foreach (CellFormat3 cellXf in xfs)
+					int colorIndex = ((CellXf)xfs[0]).Borders.ColorIndex;
+					foreach (CellXf cellXf in xfs)
 						if (colorIndex != cellXf.Borders.ColorIndex)
 							return -1;
 					return colorIndex;
 				}
 				set
 				{
-					foreach (CellFormat3 xfItem in xfs)
+					foreach (CellXf xfItem in xfs)
 						xfItem.Borders.ColorIndex = value;
 				}
 			}
@@ -798,15 +798,15 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BorderLineStyle lineStyle = ((CellFormat3)xfs[0]).Borders.LineStyle;
-					foreach (CellFormat3 cursor in xfs)
+					BorderLineStyle lineStyle = ((CellXf)xfs[0]).Borders.LineStyle;
+					foreach (CellXf cursor in xfs)
 						if (lineStyle != cursor.Borders.LineStyle)
 							return BorderLineStyle.Undefined;
 					return lineStyle;
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Borders.LineStyle = value;
 				}
 			}
@@ -815,8 +815,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BorderWeight weight = ((CellFormat3)xfs[0]).Borders.Weight;
-					foreach (CellFormat3 cursor in xfs)
+					BorderWeight weight = ((CellXf)xfs[0]).Borders.Weight;
+					foreach (CellXf cursor in xfs)
 						if (weight != cursor.Borders.Weight)
 							return BorderWeight.Undefined;
 
@@ -824,7 +824,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (CellFormat3 item in xfs)
+					foreach (CellXf item in xfs)
 						item.Borders.Weight = value;
 				}
 			}
@@ -833,7 +833,7 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				if (this.GetColorIndex(index) == -1)
 					return Color.Empty;
-				return ((CellFormat3)xfs[0]).Borders.GetColor(index);
+				return ((CellXf)xfs[0]).Borders.GetColor(index);
 			}
 
 			public void SetColor(BordersIndex index, Color color)
@@ -843,8 +843,8 @@ namespace GrapeCity.SharpCells.MSApi
 
 			public int GetColorIndex(BordersIndex index)
 			{
-				int colorIndex = ((CellFormat3)xfs[0]).Borders.GetColorIndex(index);
-				foreach (CellFormat3 cellXf in xfs)
+				int colorIndex = ((CellXf)xfs[0]).Borders.GetColorIndex(index);
+				foreach (CellXf cellXf in xfs)
 					if (colorIndex != cellXf.Borders.GetColorIndex(index))
 						return -1;
 				return colorIndex;
@@ -852,14 +852,14 @@ namespace GrapeCity.SharpCells.MSApi
 
 			public void SetColorIndex(BordersIndex index, int colorIndex)
 			{
-				foreach (CellFormat3 xfItem in xfs)
+				foreach (CellXf xfItem in xfs)
 					xfItem.Borders.SetColorIndex(index, colorIndex);
 			}
 
 			public BorderLineStyle GetLineStyle(BordersIndex index)
 			{
-				BorderLineStyle lineStyle = ((CellFormat3)xfs[0]).Borders.GetLineStyle(index);
-				foreach (CellFormat3 cursor in xfs)
+				BorderLineStyle lineStyle = ((CellXf)xfs[0]).Borders.GetLineStyle(index);
+				foreach (CellXf cursor in xfs)
 					if (lineStyle != cursor.Borders.GetLineStyle(index))
 						return BorderLineStyle.Undefined;
 				return lineStyle;
@@ -867,14 +867,14 @@ namespace GrapeCity.SharpCells.MSApi
 
 			public void SetLineStyle(BordersIndex index, BorderLineStyle lineStyle)
 			{
-				foreach (CellFormat3 item in xfs)
+				foreach (CellXf item in xfs)
 					item.Borders.SetLineStyle(index, lineStyle);
 			}
 
 			public BorderWeight GetWeight(BordersIndex index)
 			{
-				BorderWeight weight = ((CellFormat3)xfs[0]).Borders.GetWeight(index);
-				foreach (CellFormat3 cursor in xfs)
+				BorderWeight weight = ((CellXf)xfs[0]).Borders.GetWeight(index);
+				foreach (CellXf cursor in xfs)
 					if (weight != cursor.Borders.GetWeight(index))
 						return BorderWeight.Undefined;
 
@@ -883,7 +883,7 @@ namespace GrapeCity.SharpCells.MSApi
 
 			public void SetWeight(BordersIndex index, BorderWeight borderWeight)
 			{
-				foreach (CellFormat3 item in xfs)
+				foreach (CellXf item in xfs)
 					item.Borders.SetWeight(index, borderWeight);
 			}
 		}
@@ -989,7 +989,7 @@ namespace GrapeCity.SharpCells.MSApi
 		{
 			get
 			{
-				foreach (PageBreakInfo item in this.Worksheet.HPageBreaks)
+				foreach (Implementation.HPageBreak item in this.Worksheet.HPageBreaks)
 				{
 					// Reports Manual only for a break on this row whose column span matches this
 					// range's full width.
@@ -1006,7 +1006,7 @@ namespace GrapeCity.SharpCells.MSApi
 				if ((int)value == (int)PageBreak.None)
 				{
 					ArrayList delItems = new ArrayList();
-					foreach (PageBreakInfo item in this.Worksheet.HPageBreaks)
+					foreach (Implementation.HPageBreak item in this.Worksheet.HPageBreaks)
 					{
 						if (item.Row == this.Row)
 						{
@@ -1014,7 +1014,7 @@ namespace GrapeCity.SharpCells.MSApi
 						}
 					}
 
-					foreach (PageBreakInfo item in delItems)
+					foreach (Implementation.HPageBreak item in delItems)
 					{
 						worksheet.HPageBreaks.Remove(item);
 					}
@@ -1023,7 +1023,7 @@ namespace GrapeCity.SharpCells.MSApi
 				else if (value == PageBreak.Manual)
 				{
 					// Setting Manual adds a break without checking for one already on this row.
-					this.Worksheet.HPageBreaks.Add(new PageBreakInfo(this.Row));
+					this.Worksheet.HPageBreaks.Add(new Implementation.HPageBreak(this.Row));
 				}
 			}
 		}
@@ -1032,7 +1032,7 @@ namespace GrapeCity.SharpCells.MSApi
 		public override void Merge(bool across)
 		{
             // Merges from column 0 through the last column for every row in the span.
-            RangeMerger range = new RangeMerger(this.Worksheet, top, 0, bottom, SheetLimits.MaxColumnNumber);
+            AreaRange range = new AreaRange(this.Worksheet, top, 0, bottom, WorksheetLimits.MaxColumnNumber);
 			range.Merge(across);
 		}
 

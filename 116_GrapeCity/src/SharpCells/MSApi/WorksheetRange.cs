@@ -17,9 +17,9 @@ namespace GrapeCity.SharpCells.MSApi
       this.worksheet = worksheet;
     }
 
-    public override int Width => SheetLimits.MaxColumnNumber;
+    public override int Width => WorksheetLimits.MaxColumnNumber;
 
-    public override int Height => SheetLimits.MaxRowNumber;
+    public override int Height => WorksheetLimits.MaxRowNumber;
 
     public override Range Cells => this;
 
@@ -40,14 +40,14 @@ namespace GrapeCity.SharpCells.MSApi
     public override void Merge(bool across)
     {
       // The merger spans the whole sheet, from row and column 0 to the sheet maximums.
-      new RangeMerger(this.Worksheet, 0, 0, SheetLimits.MaxRowNumber, SheetLimits.MaxColumnNumber).Merge(across);
+      new AreaRange(this.Worksheet, 0, 0, WorksheetLimits.MaxRowNumber, WorksheetLimits.MaxColumnNumber).Merge(across);
     }
 
     public override FormatConditions FormatConditions
     {
       get
       {
-        return new RangeMerger(this.Worksheet, 0, 0, SheetLimits.MaxRowNumber, SheetLimits.MaxColumnNumber).FormatConditions;
+        return new AreaRange(this.Worksheet, 0, 0, WorksheetLimits.MaxRowNumber, WorksheetLimits.MaxColumnNumber).FormatConditions;
       }
     }
 
@@ -86,7 +86,7 @@ namespace GrapeCity.SharpCells.MSApi
     /// <summary>
     /// This is the full sheet size, not the number of cells the enumerator yields.
     /// </summary>
-    public override int Count => SheetLimits.MaxRowsCount * SheetLimits.MaxColumnsCount;
+    public override int Count => WorksheetLimits.MaxRowsCount * WorksheetLimits.MaxColumnsCount;
 
     private sealed class Enumerator : 
       IEnumerator<Cell>,

@@ -35,7 +35,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			bw.Write(Id);
 			bw.Write((short)6);
 
-			GrapeCity.SharpCells.Implementation.Cells.Cell cell=((CellContext)context).Cell;
+			Cell cell=((CellContext)context).Cell;
 			
 
             bw.Write((ushort)cell.Row );

@@ -22,7 +22,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			bool isError = (br.ReadByte() == 1);
 			br.ReadBytes(recordSize - 8);
             
-			GrapeCity.SharpCells.Implementation.Cells.Cell cell = wc.Worksheet.GetCell(row, column);
+			Cell cell = wc.Worksheet.GetCell(row, column);
 
 			if (isError)
 			{
@@ -39,7 +39,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 		public override void Write(SerializationManager manager, Context context)
 		{
 			BinaryWriter bw = manager.BinaryWriter;
-			GrapeCity.SharpCells.Implementation.Cells.Cell cell = ((CellContext)context).Cell;
+			Cell cell = ((CellContext)context).Cell;
             byte bValue;
             byte iserr = 0;
 

@@ -26,13 +26,13 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			while((recordId = manager.BinaryReader.ReadInt16()) != (short)RecordId.Eof)
 			{
 				// handle special data types
-				if (recordId == (short)RecordId.ChartFbi)
+				if (recordId == (short)RecordId.Fbi)
 				{
 					ChartBlock.Read(manager.BinaryReader, context.Chart);
 					continue;
 				}
 
-				if (recordId == (short)RecordId.SIIndexRecords)
+				if (recordId == (short)RecordId.SiIndex)
 				{
 					SiIndexTable.Read(context.Chart, manager.BinaryReader);
 					continue;

@@ -18,7 +18,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			short executedRecordId = manager.BinaryReader.ReadInt16();
 			RecordSerializer headerSerializer  = manager.GetSerializer(executedRecordId);
 
-			if (executedRecordId != (short)RecordId.ChartFbi && headerSerializer != null)
+			if (executedRecordId != (short)RecordId.Fbi && headerSerializer != null)
 			{
 				headerSerializer.Read(manager, context);
 			}

@@ -1,9 +1,6 @@
 using System;
-using GrapeCity.SharpCells.Implementation.Collections;
 using GrapeCity.SharpCells.Implementation.Formulas;
 using GrapeCity.SharpCells.Implementation.Charts;
-using GrapeCity.SharpCells.Extended;
-using GrapeCity.SharpCells.Options;
 using GrapeCity.SharpCells.Implementation;
 
 namespace GrapeCity.SharpCells.Implementation.Biff

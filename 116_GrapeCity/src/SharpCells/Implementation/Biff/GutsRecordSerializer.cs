@@ -1,4 +1,3 @@
-using GrapeCity.SharpCells.Implementation.Collections;
 
 namespace GrapeCity.SharpCells.Implementation.Biff
 {

@@ -1,5 +1,4 @@
 using GrapeCity.SharpCells.Implementation.Biff.Formulas;
-using GrapeCity.SharpCells.Implementation.Collections;
 using GrapeCity.SharpCells.Implementation.Formulas;
 using System;
 

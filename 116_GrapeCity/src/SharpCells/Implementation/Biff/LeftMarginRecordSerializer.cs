@@ -1,7 +1,5 @@
-using GrapeCity.SharpCells.Implementation.IO;
 
 using System.IO;
-using GrapeCity.SharpCells.Drawing;
 
 namespace GrapeCity.SharpCells.Implementation.Biff
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using GrapeCity.SharpCells.Implementation.IO;
 
 namespace GrapeCity.SharpCells.Implementation.Biff
 {

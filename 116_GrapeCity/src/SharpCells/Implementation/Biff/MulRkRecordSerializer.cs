@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GrapeCity.SharpCells.Implementation.IO;
 
 namespace GrapeCity.SharpCells.Implementation.Biff
 {

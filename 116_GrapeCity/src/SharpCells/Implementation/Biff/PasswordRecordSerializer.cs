@@ -1,4 +1,3 @@
-using GrapeCity.SharpCells.Implementation.IO;
 
 using System.IO;
 
@@ -10,7 +9,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 	/// </summary>
 	internal class PasswordRecordSerializer:RecordSerializer
 	{
-		public PasswordRecordSerializer():base(RecordId.Password)
+		public PasswordRecordSerializer():base(RecordId.PassWord)
 		{}
 
 		public override void Write(SerializationManager manager, Context context)

@@ -1,4 +1,3 @@
-using GrapeCity.SharpCells.Implementation.IO;
 
 using System;
 using System.Collections;

@@ -1,6 +1,4 @@
-using GrapeCity.SharpCells.Implementation.IO;
 
-using GrapeCity.SharpCells.Drawing;
 
 namespace GrapeCity.SharpCells.Implementation.Biff
 {

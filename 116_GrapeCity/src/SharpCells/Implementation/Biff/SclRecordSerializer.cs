@@ -1,8 +1,6 @@
-using GrapeCity.SharpCells.Implementation.IO;
 
 using System;
 using System.IO;
-using GrapeCity.SharpCells.Drawing;
 
 namespace GrapeCity.SharpCells.Implementation.Biff
 {

@@ -7,6 +7,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
     using System.IO;
     using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
     using GrapeCity.SharpCells.Implementation.Formulas;
+    using GrapeCity.SharpCells.Implementation.Biff.Formulas;
 
     /// <summary>
     /// Abstract base class for Biff record serialization managers.
@@ -26,7 +27,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
         private BinaryReader binaryReader;
         private Stream stream;
         private BinaryWriter binaryWriter;
-        private FormulaSerializer formulaFormatter;
+        private FormulaFormatter formulaFormatter;
         
         internal abstract BiffExternalData CreateBiffExternalData();
 
@@ -46,7 +47,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
             // than returning null.
             if (fileFormat == FileFormat.Excel7 || fileFormat == FileFormat.WorkbookNormal)
             {
-                return new WorkbookSerializationManager(stream);
+                return new Biff8.WorkbookSerializationManager(stream);
             }
 
             throw new ArgumentOutOfRangeException(string.Format(CultureInfo.InvariantCulture, ErrorMessages.GetString("UnsupportedBiff"), "serialization manager"));
@@ -61,7 +62,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
         {
             if (biffVersion == 8)
             {
-                return new WorkbookSerializationManager(stream);
+                return new Biff8.WorkbookSerializationManager(stream);
             }
 
             throw new ArgumentOutOfRangeException(string.Format(CultureInfo.InvariantCulture, ErrorMessages.GetString("UnsupportedBiff"), "serialization manager"));
@@ -118,18 +119,18 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 
             // One instance is shared across several ids, so these serializers must hold no
             // per-token state.
-            OperandTokenSerializer serializer4Token = new OperandTokenSerializer();
-            ReferenceTokenSerializer serializer3Token = new ReferenceTokenSerializer();
-            AreaTokenSerializer serializer0Token = new AreaTokenSerializer();
-            ParenthesesTokenSerializer serializer1Token = new ParenthesesTokenSerializer();
-            FunctionTokenSerializer serializer2Token = new FunctionTokenSerializer();
-            NameTokenSerializer serializer5Token = new NameTokenSerializer();
-            UnaryOperatorTokenSerializer serializer1RefToken = new UnaryOperatorTokenSerializer();
-            BinaryOperatorTokenSerializer serializer2RefToken = new BinaryOperatorTokenSerializer();
-            ArrayTokenSerializer serializer6Token = new ArrayTokenSerializer();
+            SimpleFormulaTokenSerializer serializer4Token = new SimpleFormulaTokenSerializer();
+            RefFormulaTokenSerializer serializer3Token = new RefFormulaTokenSerializer();
+            AreaFormulaTokenSerializer serializer0Token = new AreaFormulaTokenSerializer();
+            ExpTblFormulaTokenSerializer serializer1Token = new ExpTblFormulaTokenSerializer();
+            ArrayFormulaTokenSerializer serializer2Token = new ArrayFormulaTokenSerializer();
+            NameFormulaTokenSerializer serializer5Token = new NameFormulaTokenSerializer();
+            Ref3dFormulaTokenSerializer serializer1RefToken = new Ref3dFormulaTokenSerializer();
+            Area3dFormulaTokenSerializer serializer2RefToken = new Area3dFormulaTokenSerializer();
+            MemFormulaTokenSerializer serializer6Token = new MemFormulaTokenSerializer();
 
-            // Ids 0x01 and 0x02 share the parentheses serializer, and 0x03 through 0x16 all go to
-            // the operand serializer.
+            // Ids 0x01 and 0x02 (Exp, Tbl) share one serializer, and 0x03 through 0x16 (operators,
+            // parentheses, missing argument) all go to the simple one.
             result[0x00] = null;
             result[0x01] = serializer1Token;
             result[0x02] = serializer1Token;
@@ -153,20 +154,20 @@ namespace GrapeCity.SharpCells.Implementation.Biff
             result[0x14] = serializer4Token;
             result[0x15] = serializer4Token;
             result[0x16] = serializer4Token;
-            result[0x17] = new IntegerTokenSerializer();
+            result[0x17] = new StrFormulaTokenSerializer();
             result[0x18] = null;
-            result[0x19] = new NumberTokenSerializer();
+            result[0x19] = new AttrFormulaTokenSerializer();
             result[0x1a] = null;
             result[0x1b] = null;
-            result[0x1c] = new StringTokenSerializer();
-            result[0x1d] = new BooleanTokenSerializer();
-            result[0x1e] = new ErrorTokenSerializer();
-            result[0x1f] = new MissingArgumentTokenSerializer();
+            result[0x1c] = new ErrFormulaTokenSerializer();
+            result[0x1d] = new BoolFormulaTokenSerializer();
+            result[0x1e] = new IntFormulaTokenSerializer();
+            result[0x1f] = new NumFormulaTokenSerializer();
             // From 0x20 upward the table holds the base-class slot of each operand token. Ids with
             // bit 0x40 set are folded back onto these same slots.
             result[0x20] = serializer2Token;
-            result[0x21] = new ExternalNameTokenSerializer();
-            result[0x22] = new ExternalReferenceTokenSerializer();
+            result[0x21] = new FuncFormulaTokenSerializer();
+            result[0x22] = new FuncVarFormulaTokenSerializer();
             result[0x23] = serializer5Token;
             result[0x24] = serializer3Token;
             result[0x25] = serializer0Token;
@@ -189,9 +190,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff
             result[0x36] = null;
             result[0x37] = null;
             result[0x38] = null;
-            // 0x3a to 0x3d alternate between the unary and binary operator serializers, and 0x3e
-            // and 0x3f stay empty.
-            result[0x39] = new ExtendedTokenSerializer();
+            // 0x3a to 0x3d alternate between the 3D cell and 3D area serializers, and 0x3e and 0x3f
+            // stay empty.
+            result[0x39] = new NameXFormulaTokenSerializer();
             result[0x3a] = serializer1RefToken;
             result[0x3b] = serializer2RefToken;
             result[0x3c] = serializer1RefToken;
@@ -213,9 +214,14 @@ namespace GrapeCity.SharpCells.Implementation.Biff
             }
         }
 
-        internal BiffRecord GetSerializer(short id)
+        internal RecordSerializer GetSerializer(short id)
         {
             return recordSerializerFactory.GetSerializer(id);
+        }
+
+        internal RecordSerializer GetSerializer(RecordId id)
+        {
+            return GetSerializer((short)id);
         }
 
         /// <summary>Obtiene el lector binario del flujo asociado.</summary>
@@ -293,21 +299,21 @@ namespace GrapeCity.SharpCells.Implementation.Biff
         // specific for handling Worksheets for each BIFF version.
         internal virtual WorksheetWriteDirector GetWorksheetWriteDirector()
         {
-            return new WorksheetWriteDirector(new WorksheetWriteDirectorContext());
+            return new WorksheetWriteDirector();
         }
 
-        internal virtual ChartStreamWriter GetChartWriteDirector()
+        internal virtual ChartWriteDirector GetChartWriteDirector()
         {
-            return new ChartStreamWriter();
+            return new ChartWriteDirector();
         }
 
         // all managers for all biff versions have same formula token rules
-        internal virtual FormulaSerializer CreateFormulaFormatter()
+        internal virtual FormulaFormatter CreateFormulaFormatter()
         {
-            return new FormulaSerializer();
+            return new FormulaFormatter();
         }
 
-        internal FormulaSerializer FormulaFormatter
+        internal FormulaFormatter FormulaFormatter
         {
             get
             {

@@ -94,7 +94,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			}
 		}
 
-		internal GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.BiffExternalData BiffExternalData
+		internal BiffExternalData BiffExternalData
 		{
 			get
 			{
@@ -161,7 +161,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 				set;
 			}
 
-			public abstract GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.BiffExternalData BiffExternalData
+			public abstract BiffExternalData BiffExternalData
 			{
 				get;
 				set;
@@ -192,7 +192,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			/// </summary>
 			private int windowNumber = -1;
 
-			private GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.BiffExternalData biffExternalData;
+			private BiffExternalData biffExternalData;
 
 			public override WorkbookData Workbook
 			{
@@ -262,7 +262,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 				}
 			}
 
-			public override GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.BiffExternalData BiffExternalData
+			public override BiffExternalData BiffExternalData
 			{
 				get
 				{
@@ -361,7 +361,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 				}
 			}
 
-			public override GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal.BiffExternalData BiffExternalData
+			public override BiffExternalData BiffExternalData
 			{
 				get
 				{

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using GrapeCity.SharpCells.Implementation.Biff;
 using System.Collections;
-using GrapeCity.SharpCells.Charts;
 
 namespace GrapeCity.SharpCells.Implementation.Charts
 {

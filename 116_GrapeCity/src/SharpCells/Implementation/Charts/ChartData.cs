@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using GrapeCity.SharpCells.Implementation.Shapes;
-using GrapeCity.SharpCells.Implementation.PropertyFormats;
 using System.Linq;
 using System.Windows.Markup;
 
@@ -64,7 +62,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
                                 if (downBars == null)
-                                    downBars = new DownBars(wb);
+                                    downBars = new DownBars(workbook);
 
                                 return downBars;
 			}
@@ -75,7 +73,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
 				if (dropLines == null)
-					dropLines = new DropLines(wb);
+					dropLines = new DropLines(workbook);
 
 				return dropLines;
 			}
@@ -170,7 +168,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
 				if (hiLoLines == null)
-					hiLoLines = new HiLoLines(wb);
+					hiLoLines = new HiLoLines(workbook);
 
 				return hiLoLines;
 			}
@@ -192,7 +190,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		{
 			get {
                                 if (seriesLines == null)
-                                    seriesLines = new SeriesLines(wb, this);
+                                    seriesLines = new SeriesLines(workbook, this);
 
                                 return seriesLines; }
 		}
@@ -226,7 +224,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
                                 if (upBars == null)
-                                    upBars = new UpBars(wb);
+                                    upBars = new UpBars(workbook);
 
 				return upBars;
 			}
@@ -261,7 +259,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
 				if (chartArea == null)
-					chartArea = new ChartArea(wb);
+					chartArea = new ChartArea(workbook);
 
 				return chartArea;
 			}
@@ -272,7 +270,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
 				if (chartTitle == null)
-					chartTitle = new ChartTitle(wb);
+					chartTitle = new ChartTitle(workbook);
 
 				return chartTitle;
 			}
@@ -497,7 +495,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
 				if (floor == null)
-					floor = new Floor(wb);
+					floor = new Floor(workbook);
 
 				return floor;
 			}
@@ -571,7 +569,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		{
 			get {
                                 if (legend == null)
-                                    legend = new Legend(wb, this);
+                                    legend = new Legend(workbook, this);
 
                                 HasLegend = true;
 
@@ -595,7 +593,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
 				if (plotArea == null)
-					plotArea = new PlotArea(wb);
+					plotArea = new PlotArea(workbook);
 
 				return plotArea;
 			}
@@ -630,7 +628,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 			get
 			{
                                 if (walls == null)
-                                    walls = new Walls(wb);
+                                    walls = new Walls(workbook);
 
                                 return walls;
 			}
@@ -659,7 +657,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		{
 			if (axes == null)
 			{
-				this.axes = new Axes(wb, this);
+				this.axes = new Axes(workbook, this);
 				axes.NewAxis(AxisType.Category, AxisGroup.Primary);
 				axes.NewAxis(AxisType.Value, AxisGroup.Primary);
 			}
@@ -669,7 +667,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		public SeriesCollection SeriesCollection()
 		{
 			if (seriesCollection == null)
-				seriesCollection = new SeriesCollection(wb, this);
+				seriesCollection = new SeriesCollection(workbook, this);
 			return seriesCollection;
 		}
 
@@ -680,7 +678,7 @@ namespace GrapeCity.SharpCells.Implementation.Charts
 		public Series SeriesCollection(int index)
 		{
 			if (seriesCollection == null)
-				seriesCollection = new SeriesCollection(wb, this);
+				seriesCollection = new SeriesCollection(workbook, this);
 			return seriesCollection[index];
 		}
 

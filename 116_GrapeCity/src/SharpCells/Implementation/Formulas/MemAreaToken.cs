@@ -5,7 +5,7 @@ using System.Globalization;
 namespace GrapeCity.SharpCells.Implementation.Formulas
 {
 	/// <summary>
-	/// Memory area token: it holds the rectangle list and reflen, and cannot be named.
+	/// Memory area token: it holds the rectangle list and reflen, and cannot be named; it adds no text.
 	/// </summary>
 	internal class MemAreaToken : ClassifiedToken
 	{
@@ -25,6 +25,14 @@ namespace GrapeCity.SharpCells.Implementation.Formulas
 			this.reflen = reflen;
 			// The list is freshly created, so this Clear has no effect.
 			RectanglesArray.Clear();
+		}
+
+		/// <summary>
+		/// A memory token only tells how long the subexpression after it is; that subexpression
+		/// renders itself, so nothing is added here.
+		/// </summary>
+		public override void EvaluateString( EvaluationContext context, CultureInfo culture )
+		{
 		}
 
 		public override string GetName( CultureInfo culture )

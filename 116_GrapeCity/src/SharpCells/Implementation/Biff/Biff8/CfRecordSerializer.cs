@@ -13,14 +13,14 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 	{
 		#region constructors
 		public CfRecordSerializer()
-			: base( RecordId.FormatCondition )
+			: base( RecordId.CF )
 		{
 		}
 		#endregion
 
 		#region methods
 
-		public override void Write( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context )
+		public override void Write( SerializationManager manager, Context context )
 		{
 			FormatConditionContext tempContext = (FormatConditionContext)context;
 
@@ -59,7 +59,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 
 		private void WriteFormula( Formula formula, SerializationManager manager )
 		{
-			GrapeCity.SharpCells.Implementation.Biff.Biff8.FormulaFormatter ff = new GrapeCity.SharpCells.Implementation.Biff.Biff8.FormulaFormatter();
+			FormulaFormatter ff = new FormulaFormatter();
 			ff.Write( manager, formula );			
 		}
 
@@ -216,7 +216,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 			bw.Write( data );
 		}
 
-		public override void Read( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context )
+		public override void Read( SerializationManager manager, Context context )
 		{
 			BinaryReader br = manager.BinaryReader;
 			FormatConditionContext fcContext = (FormatConditionContext)context;

@@ -22,7 +22,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8 {
 		/// The workbook code name is used for a WorkbookContext; any other context must be a
 		/// WorksheetContext.
 		/// </summary>
-		public override void Write( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context )
+		public override void Write( SerializationManager manager, Context context )
 		{
 			string name;
 
@@ -41,7 +41,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8 {
 			rlabel.WriteInt16( bw );
 		}
 
-		public override void Read( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context )
+		public override void Read( SerializationManager manager, Context context )
 		{
 			BinaryReader br = manager.BinaryReader;
 			br.ReadUInt16();

@@ -1,7 +1,6 @@
 using System.IO;
 using System;
 using GrapeCity.SharpCells.Implementation;
-using GrapeCity.SharpCells.Implementation.Biff.ChartRecords;
 using GrapeCity.SharpCells.Implementation.Formulas;
 using GrapeCity.SharpCells.Implementation.Biff.ChartBlocks;
 
@@ -26,12 +25,12 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 
         #region constructors
         public BofRecordSerializer()
-            : base( RecordId.Bof ) {
+            : base( RecordId.BofBiff8 ) {
         }
         #endregion
 
         #region methods
-        public override void Read( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context ) {
+        public override void Read( SerializationManager manager, Context context ) {
             BinaryReader br = manager.BinaryReader;
 
             // The body is skipped entirely, so nothing from it is read into the model.
@@ -41,7 +40,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
             }
         }
 
-        public override void Write( SerializationManager manager,GrapeCity.SharpCells.Implementation.Context context ) {
+        public override void Write( SerializationManager manager,Context context ) {
             bool isSheetContext = context is SheetContext;
             BinaryWriter bw = manager.BinaryWriter;
 
@@ -101,7 +100,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
         /// <summary>
         /// Any sheet type other than 0 or 2 leaves dt null and fails at the name assignment.
         /// </summary>
-        public override void Read( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context ) {
+        public override void Read( SerializationManager manager, Context context ) {
             WorkbookContext tempContext = (WorkbookContext)context;
             BinaryReader sr = manager.BinaryReader;
 
@@ -136,7 +135,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
             tempContext.SheetPositions.Add( dt.CodeName, pos );
         }
 
-        public override void Write( SerializationManager manager, GrapeCity.SharpCells.Implementation.Context context ) {
+        public override void Write( SerializationManager manager, Context context ) {
             WorkbookIndexedItemContext tempContext = (WorkbookIndexedItemContext)context;
             SheetData worksheet = tempContext.Workbook.Sheets[tempContext.Index];
 

@@ -17,7 +17,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
             binaryWriter.Write(this.Id);
             binaryWriter.Write((short) ((4 * colors.Count) + 2));
             binaryWriter.Write((short) colors.Count);
-            for (int i = 0; i < colors.Count; i++)
+            // Colour indexes run from 1, palette entries from 0.
+            for (int i = 1; i <= colors.Count; i++)
             {
                 byte r = colors[i].R;
                 byte g = colors[i].G;
@@ -45,7 +46,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
                 byte alpha = binaryReader.ReadByte();
                 if (i < colors.Count)
                 {
-                    colors[i] = Color.FromArgb(alpha, red, green, blue);
+                    colors[i + 1] = Color.FromArgb(0xFF, red, green, blue);
                 }
             }
         }

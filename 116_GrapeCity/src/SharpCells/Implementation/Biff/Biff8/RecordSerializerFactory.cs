@@ -40,6 +40,11 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
             this.Assign(new CodeNameRecordSerializer());
             this.Assign(new WriteProtectionRecordSerializer());
             this.Assign(new FileSharingRecordSerializer());
+            // Workbook options the globals always write: no double stream, no natural language
+            // formulas, no revision protection.
+            this.Assign(new ShortRecordSerializer(RecordId.Dsf, 0));
+            this.Assign(new BooleanRecordSerializer(RecordId.UsesElfs, false));
+            this.Assign(new BooleanRecordSerializer(RecordId.Prot4Rev, false));
         }
     }
 }

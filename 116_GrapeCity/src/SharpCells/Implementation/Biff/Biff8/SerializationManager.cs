@@ -2,16 +2,16 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 {
     using System.IO;
 
-    internal class SerializationManager : Biff.SerializationManager
+    internal class WorkbookSerializationManager : Biff.SerializationManager
     {
-        public SerializationManager(Stream stream) : base(new RecordSerializerFactory(), stream)
+        public WorkbookSerializationManager(Stream stream) : base(new RecordSerializerFactory(), stream)
         {
         }
 
         internal override Biff.FormulaFormatter CreateFormulaFormatter() =>
             new FormulaFormatter();
 
-        internal override Biff.ExternalData.BiffExternalData CreateBiffExternalData() =>
+        internal override BiffExternalData CreateBiffExternalData() =>
             new ExternalData.Biff8ExternalData();
 
         public override int BiffVersion =>

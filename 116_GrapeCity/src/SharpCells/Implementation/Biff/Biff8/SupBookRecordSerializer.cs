@@ -5,7 +5,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 
     internal class SupBookRecordSerializer : RecordSerializer
     {
-        public SupBookRecordSerializer() : base(RecordId.Supbook)
+        public SupBookRecordSerializer() : base(RecordId.SupBook)
         {
         }
 

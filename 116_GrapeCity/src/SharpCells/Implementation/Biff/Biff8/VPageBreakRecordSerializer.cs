@@ -5,7 +5,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 
     internal class VPageBreakRecordSerializer : RecordSerializer
     {
-        public VPageBreakRecordSerializer() : base(RecordId.VPageBreaks)
+        public VPageBreakRecordSerializer() : base(RecordId.VerticalPageBreaks)
         {
         }
 

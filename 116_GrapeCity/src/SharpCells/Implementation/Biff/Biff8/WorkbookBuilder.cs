@@ -74,6 +74,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 			if (context.Workbook.ExternalData != null)
 			{
 				Biff8ExternalData externalData = Biff8ExternalData.FromExternalDataBlock(context.Workbook.ExternalData);
+				// A workbook without links to sheets (no names, no 3D references) writes none.
+				if (externalData.SupBooks.Count == 0)
+					return;
 				// The converted data is stored on the context so the per-index record serializers
 				// can reach it through contx.
 				context.BiffExternalData = externalData;

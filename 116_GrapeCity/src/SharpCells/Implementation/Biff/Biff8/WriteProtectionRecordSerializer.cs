@@ -5,7 +5,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 	internal class WriteProtectionRecordSerializer : RecordSerializer
 	{
 		public WriteProtectionRecordSerializer()
-			: base(RecordId.WriteProtection)
+			: base(RecordId.WriteProt)
 		{
 		}
 

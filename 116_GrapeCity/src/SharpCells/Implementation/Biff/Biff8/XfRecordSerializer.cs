@@ -20,7 +20,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Biff8
 		private bool hasDiagonalDown = false;
 
 		public XfRecordSerializer()
-			: base(RecordId.Xf)
+			: base(RecordId.XF)
 		{
 		}
 

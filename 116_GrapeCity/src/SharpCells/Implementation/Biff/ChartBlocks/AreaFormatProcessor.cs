@@ -3,7 +3,6 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 	using System.IO;
 
 	using GrapeCity.SharpCells.Implementation.Charts;
-	using Interior = GrapeCity.SharpCells.Implementation.Charts.Interior;
 
 	/// <summary>
 	/// Writes and reads AreaFormat, the fill of a chart area, as pattern, flags and two color

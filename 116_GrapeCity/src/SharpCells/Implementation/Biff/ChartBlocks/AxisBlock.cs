@@ -42,7 +42,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			// Loops until AxisEnd; unknown records are skipped whole, so their order does not
 			// matter.
 			RecordId nextRecord = (RecordId) br.ReadUInt16();//get first RecordID
-			while( nextRecord != RecordId.AxisEnd ) 
+			while( nextRecord != RecordId.End ) 
 			{
 				switch( nextRecord )
 				{
@@ -108,14 +108,14 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 
 		static public void WriteBegin( BinaryWriter bw )
 		{
-			bw.Write( (ushort) RecordId.AxisBegin );//Axis begin length
+			bw.Write( (ushort) RecordId.Begin );//Axis begin length
 			bw.Write( (ushort) 0 );
 		}
 
 		static private void ReadBegin( BinaryReader br )
 		{
 			RecordId record = (RecordId) br.ReadUInt16();
-			if( record != RecordId.AxisBegin )
+			if( record != RecordId.Begin )
 				throw new ApplicationException( string.Format( CultureInfo.InvariantCulture, Resources.GetString( "FileFormatError" ), "begin of axis block" ) );
 			ushort len = br.ReadUInt16();
 			br.ReadBytes( len );
@@ -123,7 +123,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 
 		static public void WriteEnd( BinaryWriter bw )
 		{
-            bw.Write( (ushort) RecordId.AxisEnd );//AxisEnd length
+            bw.Write( (ushort) RecordId.End );//AxisEnd length
 			bw.Write( (ushort) 0 );
 		}
 	}

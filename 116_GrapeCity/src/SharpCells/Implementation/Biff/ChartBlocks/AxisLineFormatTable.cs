@@ -72,15 +72,9 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 				type == ChartType.Area3DStacked ||
 				type == ChartType.Area3DStacked100 ||
 				type == ChartType.Area3D ||
-				type == ChartType.Pie3DClustered ||
-				type == ChartType.Pie3DOfPie ||
-				type == ChartType.Doughnut3D ||
-				type == ChartType.Doughnut3DAuto ||
-				type == ChartType.Doughnut3DExploded ||
-				type == ChartType.Doughnut3DExplodedAuto ||
-				type == ChartType.Doughnut3DExplodeSliced ||
-				type == ChartType.PieOfPie3D ||
-				type == ChartType.PieOfPie3DExploded
+				// The 3D pie kinds, under the names the chart types have.
+				type == ChartType.Pie3D ||
+				type == ChartType.Pie3DExploded
 				)
 				return true;
 			return false;

@@ -1,10 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Contains definitions for various axes.
 	/// </summary>

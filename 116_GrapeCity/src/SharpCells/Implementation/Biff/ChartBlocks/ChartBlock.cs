@@ -1,10 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Top-level chart container; it writes scale, growth, frame, series, properties and the axis
 	/// parent block in a fixed order.

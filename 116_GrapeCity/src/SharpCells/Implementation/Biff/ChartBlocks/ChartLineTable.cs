@@ -1,8 +1,8 @@
-using GrapeCity.SharpCells.Implementation.Charts;
 using System.IO;
 
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	internal class ChartLineTable
 	{
 		/// <summary>

@@ -7,6 +7,7 @@ using System.Globalization;
 
 using GrapeCity.SharpCells.Implementation.Charts;
 using GrapeCity.SharpCells.Common;
+using Trendline = GrapeCity.SharpCells.Implementation.Charts.Trendline;
 #endregion references
 
 	/// <summary>
@@ -320,7 +321,7 @@ using GrapeCity.SharpCells.Common;
 			Unknown4191Processor.WriteItem(series.BarShape, bw);
 			LineFormatProcessor.WriteItem(pointNumber == 65535 ? series.Border : series.Points[pointNumber].Border, bw);
 			AreaFormatProcessor.WriteItem(pointNumber == 65535 ? series.Interior : series.Points[pointNumber].Interior, bw);
-			PieFormatProcessor.WriteItem(pointNumber == 65535 ? series.Explosion : series.Points[pointNumber].Explosion, bw);
+			PieFormatProcessor.WriteItem((int)(pointNumber == 65535 ? series.Explosion : series.Points[pointNumber].Explosion), bw);
 			MarkerFormatProcessor.WriteItem(pointNumber == 65535 ?
 				series.MarkerBackgroundColorIndex : series.Points[pointNumber].MarkerBackgroundColorIndex,
 				pointNumber == 65535 ?

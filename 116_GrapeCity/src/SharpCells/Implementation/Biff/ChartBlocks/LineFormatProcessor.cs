@@ -158,7 +158,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 	{
 		public static void WriteItem(ChartData chart, BinaryWriter bw)
 		{
-			bw.Write((ushort)RecordId.Lines);
+			bw.Write((ushort)RecordId.Line);
 			bw.Write((ushort)2);
 			ushort data = 0;
 			switch (chart.ChartType)

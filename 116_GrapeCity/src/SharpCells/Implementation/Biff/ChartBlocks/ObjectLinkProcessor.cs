@@ -1,6 +1,5 @@
 using System.IO;
 
-using TextBlock = GrapeCity.SharpCells.Implementation.Charts.TextBlock;
 
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {

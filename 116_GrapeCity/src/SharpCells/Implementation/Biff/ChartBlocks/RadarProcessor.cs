@@ -1,9 +1,7 @@
 using System.IO;
-
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	internal class RadarProcessor
 	{
 		public static void WriteItem(Charts.ChartData chart, BinaryWriter bw)

@@ -15,7 +15,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 
 
 			short options = 0;
-			if (chart.ChartType == Charts.ChartType.Bubble || chart.ChartType == Charts.ChartType.Bubble3DEffect)
+			if (chart.ChartType == ChartType.Bubble || chart.ChartType == ChartType.Bubble3DEffect)
 			{
 				bw.Write((short)chart.BubbleScale);
 				bw.Write((short)chart.SizeRepresents);
@@ -45,7 +45,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			ushort sz = br.ReadUInt16();
 
 			short bubbleScale = br.ReadInt16();
-			Charts.SizeRepresents sizeReperesents = (Charts.SizeRepresents)br.ReadInt16();
+			SizeRepresents sizeReperesents = (SizeRepresents)br.ReadInt16();
 
 			short options = br.ReadInt16(); //options
 			bool hasBubbles = ((options & 0x0001) != 0);
@@ -54,11 +54,11 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			// Skips bytes past the first six that the declared size covers.
 			br.ReadBytes(sz - 6);
 
-			chart.ChartType = Charts.ChartType.XYScatterLines;
+			chart.ChartType = ChartType.XYScatterLines;
 			// Without the bubble bit, every scatter record reads as XYScatterLines.
 			if (hasBubbles)
 			{
-				chart.ChartType = Charts.ChartType.Bubble;
+				chart.ChartType = ChartType.Bubble;
 				chart.bubbleScale = bubbleScale;
 				chart.sizeReperesents = sizeReperesents;
 				chart.showNegativeBubbles = showNegativeBubbles;

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	internal class SerAuxTrendProcessor
 	{
 		/// <summary>
@@ -78,7 +76,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 			br.ReadUInt16();
 
 			//now read ser aux trend
-			Charts.TrendlineType type = TrendlineType.Linear;
+			TrendlineType type = TrendlineType.Linear;
 			byte t = br.ReadByte();
 			switch (t)
 			{

@@ -1,9 +1,7 @@
 using System.IO;
-
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	internal class SerFormatProcessor
 	{
 		public static void WriteItem(Series series, int pointNumber, BinaryWriter bw)

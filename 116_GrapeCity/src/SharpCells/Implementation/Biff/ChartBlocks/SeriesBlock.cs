@@ -2,12 +2,9 @@ using System;
 using System.Text;
 using System.IO;
 using System.Globalization;
-
-
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	internal class SeriesBlock
 	{
 		/// <summary>

@@ -17,7 +17,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 
 		public static void WriteItem(Charts.ChartData chart, BinaryWriter bw)
 		{
-			bw.Write((ushort)RecordId.SheetProperties);
+			bw.Write((ushort)RecordId.SheettProps);
 			DisplayBlanksAs displayBlanksAs = chart.DisplayBlanksAs;
 			bw.Write((ushort)4);
 			// The options word is always 14, whatever the chart state.

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	internal class SiIndexTable
 	{
 		/// <summary>

@@ -4,10 +4,9 @@ using System.IO;
 using System.Drawing;
 using System.Globalization;
 using GrapeCity.SharpCells;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Reads and writes one Text record group: a fixed Text header record, a Begin record, nested
 	/// records, then an End record.

@@ -1,8 +1,7 @@
 using System.IO;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Reads and writes the ThreeD record, which holds the 3D view angles and the flags word.
 	/// </summary>

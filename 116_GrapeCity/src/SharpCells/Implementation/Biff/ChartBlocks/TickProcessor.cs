@@ -1,9 +1,8 @@
 using System;
 using System.IO;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Reads and writes the Tick record; only the tick marks and label position are kept.
 	/// </summary>

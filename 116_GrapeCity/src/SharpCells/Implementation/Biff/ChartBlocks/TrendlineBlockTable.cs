@@ -2,10 +2,9 @@ using System;
 using System.Xml.Serialization;
 using System.IO;
 using GrapeCity.SharpCells;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Writes one extra series group for each trendline after the chart's series. Trendline series
 	/// indexes continue on from the real series count.
@@ -62,7 +61,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 
 		private static void WriteSeriesHeader(BinaryWriter bw)
 		{
-			bw.Write((ushort)RecordId.Serie);
+			bw.Write((ushort)RecordId.Series);
 			int cValx = 0x001B;
 			int cValy = 0x001B;
 			int cValz = 0x0001b;

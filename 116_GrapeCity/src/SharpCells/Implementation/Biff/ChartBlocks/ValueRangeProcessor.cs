@@ -1,9 +1,8 @@
 using System.Xml.Serialization;
 using System.IO;
-using GrapeCity.SharpCells.Implementation.Charts;
-
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks
 {
+	using GrapeCity.SharpCells.Implementation.Charts;
 	/// <summary>
 	/// Reads and writes the ValueRange record: five doubles and a flags word.
 	/// </summary>

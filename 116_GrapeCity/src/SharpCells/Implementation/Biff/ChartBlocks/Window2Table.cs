@@ -4,7 +4,6 @@ using System.IO;
 using GrapeCity.SharpCells.Implementation.Biff;
 using GrapeCity.SharpCells.Implementation.Biff.Biff8;
 using GrapeCity.SharpCells.Implementation.Biff.ChartBlocks;
-using GrapeCity.SharpCells.Implementation.Biff.ChartRecords;
 using GrapeCity.SharpCells.Implementation.Formulas;
 
 namespace GrapeCity.SharpCells.Implementation.Biff.ChartBlocks {

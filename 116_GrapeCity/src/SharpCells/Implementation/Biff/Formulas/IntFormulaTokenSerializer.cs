@@ -19,7 +19,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Formulas
 
     public override Token Read(SerializationManager manager, FormulaSerializationContext context, FormulaTokenId id)
     {
-      return (Token) new IntToken((int) manager.BinaryReader.ReadUInt16());
+      return (Token) new IntToken(manager.BinaryReader.ReadUInt16());
     }
   }
 }

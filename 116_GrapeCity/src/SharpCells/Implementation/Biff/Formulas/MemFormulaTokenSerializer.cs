@@ -59,15 +59,15 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Formulas
         case FormulaTokenId.MemArea:
           // Skips four bytes that the token does not use.
           binaryReader.ReadBytes(4);
-          MemAreaToken tkn = new MemAreaToken((int) binaryReader.ReadUInt16());
+          MemAreaToken tkn = new MemAreaToken(binaryReader.ReadUInt16());
           // Rectangles live after the formula's token stream, not inline. Reading them must not
           // disturb the main token cursor.
           this.ReadPostData(binaryReader, tkn, context);
           return (Token) tkn;
         case FormulaTokenId.MemAreaN:
-          return (Token) new MemAreaToken((int) binaryReader.ReadUInt16());
+          return (Token) new MemAreaToken(binaryReader.ReadUInt16());
         case FormulaTokenId.MemFunc:
-          return (Token) new MemFuncToken((int) binaryReader.ReadUInt16());
+          return (Token) new MemFuncToken(binaryReader.ReadUInt16());
         default:
           throw new ArgumentException(string.Format((IFormatProvider) CultureInfo.InvariantCulture, Resources.GetString("FormulaReadToken"), (object) id, (object) nameof (MemFormulaTokenSerializer)));
       }
@@ -89,7 +89,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Formulas
       // afterwards. This lets successive MemArea tokens consume their post data in order.
       long position = br.BaseStream.Position;
       br.BaseStream.Position = context.LastPostDataPosition;
-      tkn.RectNum = (int) br.ReadUInt16();
+      tkn.RectNum = br.ReadUInt16();
       for (int index = 0; index < tkn.RectNum; ++index)
         tkn.RectanglesArray.Add((object) this.ReadRectangle(br));
       // The cursor advances past these rectangles, so the next MemArea reads the block that

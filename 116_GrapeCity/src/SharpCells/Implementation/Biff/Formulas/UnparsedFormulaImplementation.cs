@@ -4,7 +4,6 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Formulas
 	using System.Globalization;
 	using System.Collections;
 
-	using GrapeCity.SharpCells.Implementation.Shared;
 	using GrapeCity.SharpCells.Implementation.Formulas;
 	using GrapeCity.SharpCells.Implementation.ExternalData;
 

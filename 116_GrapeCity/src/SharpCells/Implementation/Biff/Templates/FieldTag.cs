@@ -1,4 +1,3 @@
-using GrapeCity.SharpCells.Implementation.Templates;
 
 namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 {

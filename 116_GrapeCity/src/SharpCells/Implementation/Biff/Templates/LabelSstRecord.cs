@@ -1,4 +1,3 @@
-using GrapeCity.SharpCells.Implementation.Templates;
 using System;
 using System.IO;
 

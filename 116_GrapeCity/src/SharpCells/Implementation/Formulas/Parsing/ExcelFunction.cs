@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.SharpCells.Implementation.Formulas.Objects;
 using System.Globalization;
 
 namespace GrapeCity.SharpCells.Implementation.Formulas.Parsing

@@ -1,7 +1,4 @@
-using GrapeCity.SharpCells.Implementation.Formulas.ExcelFunctions;
-using GrapeCity.SharpCells.Implementation.Formulas.Contracts;
 using System.Linq;
-using GrapeCity.SharpCells.Implementation.Formulas.Functions;
 using System;
 using System.Globalization;
 using System.Collections.Specialized;
