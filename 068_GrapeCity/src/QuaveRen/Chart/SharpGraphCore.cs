@@ -465,7 +465,8 @@ namespace GrapeCity.QuaveRen.Chart
             else
             {
                 Rendering.ChartElement alLegend = new Rendering.ChartElement();
-                alLegend.DataSource = new Rendering.LegendLayout2(vertical ? Rendering.LegendLayout2.Orientation.Vertical : Rendering.LegendLayout2.Orientation.Horizontal);
+                // A legend docked at the top or bottom runs along that edge, between its spacers.
+                alLegend.DataSource = new Rendering.LegendLayout2(vertical ? Rendering.LegendLayout2.Orientation.Horizontal : Rendering.LegendLayout2.Orientation.Vertical);
                 // A 50-unit spacer goes before the legend unless it is top-aligned and one goes
                 // after it unless it is bottom-aligned, so a centred legend sits between two equal
                 // spacers.
@@ -532,20 +533,22 @@ namespace GrapeCity.QuaveRen.Chart
                 if (dockable.DockArea != area || dockable is Legend legend1 && legend1.DockInsideArea)
                     continue;
 
+                // Items docked at the top or bottom are stacked above and below the rest, those
+                // docked left or right side by side with it.
                 Rendering.LegendLayout2.Orientation currOrien =
                     (dockable.Docking == DockType.Top || dockable.Docking == DockType.Bottom)
-                        ? Rendering.LegendLayout2.Orientation.Horizontal
-                        : Rendering.LegendLayout2.Orientation.Vertical;
+                        ? Rendering.LegendLayout2.Orientation.Vertical
+                        : Rendering.LegendLayout2.Orientation.Horizontal;
                 Rendering.StyledElement layout =
                     (Rendering.StyledElement)((dockable as DrawCustomizableItem).GetRenderElement(_refreshToken));
                 if (layout is Rendering.TextAnnotation noData)
                 {
-                    noData.IsInverted = currOrien == Rendering.LegendLayout2.Orientation.Vertical;
+                    noData.IsInverted = currOrien == Rendering.LegendLayout2.Orientation.Horizontal;
                 }
                 else if (dockable is Legend)
                 {
                     layout = CreateLegendNode(dockable as Legend, layout as Rendering.ChartElement,
-                        currOrien == Rendering.LegendLayout2.Orientation.Horizontal);
+                        currOrien == Rendering.LegendLayout2.Orientation.Vertical);
                 }
 
                 if (itemsOrien != (int)currOrien)

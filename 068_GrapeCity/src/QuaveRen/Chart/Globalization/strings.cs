@@ -25,7 +25,8 @@ namespace GrapeCity.QuaveRen.Chart.Globalization
 			{
 				if (resourceMan == null)
 				{
-					resourceMan = new ResourceManager(GrapeCity.QuaveRen.Chart.Rendering.StringTable.GetString(39603), typeof(strings).Assembly);
+					// The table is not part of the sources, so a text is given back as its key.
+					resourceMan = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager(GrapeCity.QuaveRen.Chart.Rendering.StringTable.GetString(39603), typeof(strings).Assembly);
 				}
 				return resourceMan;
 			}

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using GrapeCity.QuaveRen.Chart;
+using GrapeCity.QuaveRen.Chart.Core;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The chart engine (068's model, SharpGraphCore and GDI+ renderer): a bar series laid out and
+	/// drawn into a bitmap, the hit map of the drawn chart, the legend, and the checks of the model.
+	/// </summary>
+	public class ChartTests
+	{
+		private static readonly Color BarColor = Color.FromArgb(200, 30, 30);
+		private static readonly double[] Values = { 3, 5, 2 };
+
+		private static SharpGraphCore NewBarChart(out Series series, Legend legend = null)
+		{
+			var chart = new SharpGraphCore();
+			chart.UIOptions = UIOptions.ForceHitTesting;
+			var area = new ChartArea(true);
+			chart.ChartAreas.Add(area);
+			series = new Series
+			{
+				Type = ChartType.Bar2D,
+				ChartArea = area,
+				AxisX = area.Axes[0],
+				AxisY = area.Axes[2],
+				Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(BarColor),
+			};
+			foreach (var value in Values)
+				series.Points.AddY(value);
+			if (legend != null)
+			{
+				legend.DockArea = area;
+				chart.Legends.Add(legend);
+				series.Legend = legend;
+				series.LegendText = "Sales";
+			}
+			chart.Series.Add(series);
+			return chart;
+		}
+
+		private static bool IsBar(Color c) => Math.Abs(c.R - BarColor.R) < 8 && Math.Abs(c.G - BarColor.G) < 8 && Math.Abs(c.B - BarColor.B) < 8;
+
+		/// <summary>The runs of bar colour along a row of the bitmap: (first x, last x).</summary>
+		private static List<(int From, int To)> BarRuns(Bitmap bmp, int y, int fromX = 0)
+		{
+			var runs = new List<(int, int)>();
+			int start = -1;
+			for (int x = fromX; x <= bmp.Width; x++)
+			{
+				bool bar = x < bmp.Width && IsBar(bmp.GetPixel(x, y));
+				if (bar && start < 0)
+					start = x;
+				else if (!bar && start >= 0)
+				{
+					runs.Add((start, x - 1));
+					start = -1;
+				}
+			}
+			return runs;
+		}
+
+		/// <summary>The lowest row that has bar colour in it (the bars stand on the x axis).</summary>
+		private static int BarBase(Bitmap bmp)
+		{
+			for (int y = bmp.Height - 1; y >= 0; y--)
+				if (BarRuns(bmp, y).Count > 0)
+					return y;
+			return -1;
+		}
+
+		/// <summary>The height of the bar-coloured column above the base at x.</summary>
+		private static int Height(Bitmap bmp, int x, int baseY)
+		{
+			int y = baseY;
+			while (y >= 0 && IsBar(bmp.GetPixel(x, y)))
+				y--;
+			return baseY - y;
+		}
+
+		[Fact]
+		public void BarSeriesIsDrawnIntoABitmapWithBarsInProportion()
+		{
+			var chart = NewBarChart(out _);
+			using (var bmp = new Bitmap(400, 300))
+			using (var g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.White);
+				chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
+
+				int baseY = BarBase(bmp);
+				Assert.InRange(baseY, 150, 299);
+				var bars = BarRuns(bmp, baseY - 2);
+				Assert.Equal(3, bars.Count);
+				// The bars are equally wide, left to right in point order, with the white plot area
+				// between them.
+				int width = bars[0].To - bars[0].From;
+				Assert.True(width > 10, "bar width " + width);
+				foreach (var bar in bars)
+					Assert.InRange(bar.To - bar.From, width - 1, width + 1);
+				Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(bars[0].To + 3, baseY - 2).ToArgb());
+
+				// Heights follow the values 3 : 5 : 2.
+				var heights = new int[3];
+				for (int i = 0; i < 3; i++)
+					heights[i] = Height(bmp, (bars[i].From + bars[i].To) / 2, baseY);
+				double unit = heights[1] / Values[1];
+				Assert.True(unit > 10, "pixels per unit " + unit);
+				for (int i = 0; i < 3; i++)
+					Assert.InRange(heights[i], Values[i] * unit - 2, Values[i] * unit + 2);
+			}
+		}
+
+		[Fact]
+		public void HitTestFindsTheSeriesPointUnderTheMouse()
+		{
+			var chart = NewBarChart(out var series);
+			using (var bmp = new Bitmap(400, 300))
+			using (var g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.White);
+				// Nothing has been drawn yet, so nothing is hit.
+				Assert.Null(chart.HitTest(200, 200));
+
+				var map = chart.SgDrawContent(g, new Rectangle(0, 0, 400, 300), DrawParts.Chart);
+				Assert.NotNull(map);
+
+				int baseY = BarBase(bmp);
+				var bars = BarRuns(bmp, baseY - 2);
+				Assert.Equal(3, bars.Count);
+				for (int i = 0; i < 3; i++)
+				{
+					var hit = chart.HitTest((bars[i].From + bars[i].To) / 2, baseY - 5);
+					Assert.NotNull(hit);
+					Assert.Same(series, hit.Item);
+					Assert.Equal(i, hit.ItemCount);
+				}
+				// The chart's own background is no series point.
+				var corner = chart.HitTest(bmp.Width - 3, 3);
+				Assert.True(corner == null || !(corner.Item is Series));
+			}
+		}
+
+		[Fact]
+		public void LegendShowsTheSeriesMarkerBesideThePlotArea()
+		{
+			var chart = NewBarChart(out _, new Legend());
+			using (var bmp = new Bitmap(400, 300))
+			using (var g = System.Drawing.Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.White);
+				chart.DrawContent(g, new Rectangle(0, 0, 400, 300));
+
+				int baseY = BarBase(bmp);
+				var bars = BarRuns(bmp, baseY - 2);
+				Assert.Equal(3, bars.Count);
+				// The legend (aligned top left, so docked left) holds a marker in the series colour
+				// near the top, left of the bars.
+				var marker = new List<(int From, int To)>();
+				int markerY = -1;
+				for (int y = 0; y < 60 && marker.Count == 0; y++)
+				{
+					marker = BarRuns(bmp, y);
+					markerY = y;
+				}
+				Assert.Single(marker);
+				Assert.True(marker[0].To < bars[0].From, "legend marker at x " + marker[0].From + ".." + marker[0].To);
+				Assert.InRange(marker[0].To - marker[0].From, 3, 60);
+				Assert.True(markerY < baseY - 100);
+			}
+		}
+
+		[Fact]
+		public void ModelChecksRefuseBadValues()
+		{
+			var area = new ChartArea(true);
+			// Five standard axes (X, X top, Y, Y right, Z): a sixth is refused; the message is a
+			// numbered text of the product's hidden table, so it reads as its number.
+			var sixth = Assert.Throws<InvalidOperationException>(() => area.Axes.Add(new Axis()));
+			Assert.Equal("33868", sixth.Message);
+
+			// The depth ratio lies between 0 and 1; the message table is not in the sources, so the
+			// text is its key.
+			Assert.Throws<ArgumentException>(() => area.ZDepthRatio = 2f);
+			area.ZDepthRatio = 0.5f;
+			Assert.Equal(0.5f, area.ZDepthRatio);
+
+			var legend = new Legend();
+			Assert.Throws<System.ComponentModel.InvalidEnumArgumentException>(() => legend.Alignment = (Alignment)1000);
+
+			var series = new Series();
+			Assert.Throws<ArgumentNullException>(() => series.Points.DataBindXY(null, new[] { 1.0 }));
+			// One X value for each point; the named message reads as its name.
+			var count = Assert.Throws<ArgumentException>(() => series.Points.DataBindXY(new object[] { "a", "b" }, new[] { 1.0 }));
+			Assert.StartsWith("ErrArgXValueCount", count.Message);
+			series.Points.DataBindXY(new object[] { "a", "b" }, new[] { 1.0, 2.0 });
+			Assert.Equal(2, series.Points.Count);
+		}
+	}
+}
