@@ -6,13 +6,13 @@ using System.Xml;
 using GrapeCity.QuaveRen.Chart.Win.Designer;
 using GrapeCity.QuaveRen.Chart.Win.Globalization;
 
-namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
+namespace GrapeCity.QuaveRen.Chart.Win.Support
 {
-	internal sealed class ChartUtilities
+	internal sealed class UiHelpers
 	{
 		public const string CNONE_LISTITEM = "(none)";
 
-		private ChartUtilities() { }
+		private UiHelpers() { }
 
 		public static void PopulateComboBox(IList items, ComboBox comboBox, bool includeNone)
 		{
@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			return (object[])result.ToArray();
 		}
 
-		public static void ReplaceChildControl(Control container, Control child)
+		public static void ReplaceContent(Control container, Control child)
 		{
 			// Replace container's content with child
 			Control layoutTarget = container;
@@ -95,15 +95,15 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 		public static SharpGraph CloneGraph(SharpGraph source)
 		{
 			var clone = new SharpGraph(null);
-			CopyGraph(source, clone);
+			CopyGraphSettings(source, clone);
 			return clone;
 		}
 
 		/// <summary>
-		/// Settings travel through an XML round trip; data source, design mode and canvas factory
-		/// are copied separately afterwards.
+		/// Settings travel through an XML round trip; data source and design mode are copied
+		/// separately afterwards.
 		/// </summary>
-		public static void CopyGraph(SharpGraph source, SharpGraph target)
+		public static void CopyGraphSettings(SharpGraph source, SharpGraph target)
 		{
 			var document = new XmlDocument();
 			System.Xml.XmlElement created = document.CreateElement("SharpGraph");
@@ -118,7 +118,6 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 				Exchange.Persistence.FromXml((ISharpGraph)target, element);
 				target.DataSource = source.DataSource;
 				target.IsDesignMode = tmp;
-				target.SetCanvasFactory(source.CanvasFactory);
 			}
 			catch (System.Exception ex)
 			{
@@ -133,14 +132,14 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			}
 		}
 
-		public class EnumItem
+		public class TypedValueWrapper
 		{
 			private object value;
 			private string displayText;
 			private System.Type enumType;
 
 
-			public EnumItem(object value, System.Type enumType)
+			public TypedValueWrapper(object value, System.Type enumType)
 			{
 				this.value = value;
 				this.enumType = enumType;
@@ -160,17 +159,17 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			{
 				if (displayText.Length == 0)
 				{
-					displayText = ResolveDisplayText(value, enumType);
+					displayText = FormatValue(value, enumType);
 				}
 				return displayText;
 			}
 
 			public override bool Equals(object obj)
 			{
-				if (obj is EnumItem)
+				if (obj is TypedValueWrapper)
 				{
 
-					EnumItem other = obj as EnumItem;
+					TypedValueWrapper other = obj as TypedValueWrapper;
 					return Value.Equals(other.Value);
 				}
 				else if (obj.GetType() == enumType)
@@ -189,11 +188,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			/// Falls back to the value's own name when the resource lookup returns null or an empty
 			/// string.
 			/// </summary>
-			public static string ResolveDisplayText(object value, System.Type enumType)
+			public static string FormatValue(object value, System.Type enumType)
 			{
 				string text = value.ToString();
 				string result = text;
-				string tmp = strings.ResourceManager.GetString(string.Format(strings.bsh, enumType.Name, text));
+				string tmp = strings.Resources.GetString(string.Format(strings.bsh, enumType.Name, text));
 				if (tmp != null && tmp.Length > 0)
 				{
 					result = tmp;
@@ -202,9 +201,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			}
 		}
 
-		public static string SplitPascalCase(string text)
+		public static string SplitCamelCase(string text)
 		{
-			string tmp = strings.ResourceManager.GetString(string.Format(strings.bsi, text));
+			string tmp = strings.Resources.GetString(string.Format(strings.bsi, text));
 			if (tmp != null && tmp.Length > 0)
 			{
 				return tmp;
@@ -223,7 +222,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			return builder.ToString();
 		}
 
-		public static string ResolveItemName(string baseName, CollectionEditor editor)
+		public static string GetUniqueItemName(string baseName, CollectionEditor editor)
 		{
 			return editor == null || editor.ItemList == null ? baseName : MakeUniqueName(baseName, editor.ItemList);
 		}
@@ -259,12 +258,12 @@ namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 			"{%name}"
 		};
 
-		public static string[] GetStdLabelsFormats()
+		public static string[] GetPresetNames()
 		{
 			return stdLabelsFormats;
 		}
 
-		public static void ForceMarkerRefresh(GrapeCity.QuaveRen.Chart.Marker marker)
+		public static void RefreshMarker(GrapeCity.QuaveRen.Chart.Marker marker)
 		{
 			// Changing the size and restoring it leaves the value unchanged but triggers the
 			// marker's size setter twice.

@@ -1,4 +1,4 @@
-namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
+namespace GrapeCity.QuaveRen.Chart.Win.Support
 {
 	internal sealed class NamedValue
 	{

@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
     /// <summary>
     /// Summary description for WallRangeEditor.
     /// </summary>
-    internal class WallRangeEditor : System.Windows.Forms.UserControl, Descriptors.IDesignerPage
+    internal class WallRangeEditor : System.Windows.Forms.UserControl, Support.IDesignerItemHost
     {
         #region AOL
 

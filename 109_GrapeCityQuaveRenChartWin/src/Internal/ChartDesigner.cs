@@ -56,17 +56,17 @@ namespace GrapeCity.QuaveRen.Chart.Win.Internal
 
     private void OnLoadXML( object sender, System.EventArgs e )
     {
-      this.sg.DoCommand( UICommand.Load );
+      this.sg.DoCommand( UICommand.OpenXml );
     }
 
     private void OnSaveXML( object sender, System.EventArgs e )
     {
-      this.sg.DoCommand( UICommand.Save );
+      this.sg.DoCommand( UICommand.SaveXml );
     }
 
     private void OnCustomize( object sender, System.EventArgs e )
     {
-      this.sg.DoCommand( UICommand.CustomizeChart );
+      this.sg.DoCommand( UICommand.Designer );
     }
 
     private void OnWizard( object sender, System.EventArgs e )
@@ -92,7 +92,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Internal
 
     private void InitializeFromDefaultTemplate( )
     {
-      this.sg.DoCommand( UICommand.DefaultTemplate );
+      this.sg.DoCommand( UICommand.New );
     }
 
     #region IChartDesigner Members

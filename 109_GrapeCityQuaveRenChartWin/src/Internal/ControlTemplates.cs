@@ -60,6 +60,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Internal
             }
         }
 
+        // The name the 068 control uses for the template.
+        internal static string LocalizedText => TemplateText;
+
         internal static string TemplateText
         {
             get

@@ -35,7 +35,6 @@ namespace GrapeCity.QuaveRen.Chart.Win.Styling
     public StyleNameForm( )
     {
       InitializeComponent();
-      this.Font = DefaultFontFactory.DefaultWinFormsFont;
     }
 
     #region Windows Form Designer generated code

@@ -7,11 +7,11 @@ using System.Drawing;
 using System.Reflection;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Chart.Win.Globalization;
-using Persistence = GrapeCity.QuaveRen.Chart.Exchange.Persistence;
 using ProjectionType = GrapeCity.QuaveRen.Chart.Graphics.ProjectionType;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Persistence = GrapeCity.QuaveRen.Chart.Exchange.Persistence;
 	/// <summary>
 	/// 3D View point projection
 	/// </summary>
@@ -49,13 +49,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 		private FlatNumericUpDown nudHR;
 		private FlatNumericUpDown nudVR;
 		private System.Windows.Forms.ErrorProvider errorProvider;
-		private System.Func<System.Drawing.Graphics, Graphics.Canvas> _canvasFactory;
 		private Projection _projection;
-
-		internal void SetCanvasFactory(System.Func<System.Drawing.Graphics, Graphics.Canvas> canvasFactory)
-		{
-			_canvasFactory = canvasFactory;
-		}
 
 		Point _lastMousePos = Point.Empty;
 		public ViewPointProjectionCtl()
@@ -66,7 +60,6 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 			nudDY.BringToFront();
 			labelVerticalRotation.BringToFront();
 			nudPerspRatio.BringToFront();
-			Font = DefaultFontFactory.DefaultWinFormsFont;
 			LocalizeComponent();
 			// The preview keeps the same margin below as above.
 			panelViewPoint.Height = Height - panelViewPoint.Top * 2;
@@ -81,13 +74,12 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 			nudHR.Minimum = nudVR.Minimum = -90;
 
 			sgrph = new SharpGraph(null) { };
-			sgrph.SetCanvasFactory(_canvasFactory);
 			try
 			{
-				// The resource base name is the assembly name followed by the template suffix.
-				ResourceManager resources = new ResourceManager(Assembly.GetExecutingAssembly().GetName().Name + Res.designer_ProjectionTemplate, GetType().Assembly);
+				// Like the light editor, the preview chart comes from the ChartStrings table.
+				ResourceManager resources = new ResourceManager("ChartStrings", GetType().Assembly);
 				System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-				string projection = resources.GetString(Res.Define_ProjectionTemplateItemId, culture);
+				string projection = resources.GetString("DefaultXmlForProjection", culture);
 				XmlDocument document = new XmlDocument();
 				StringReader reader = new StringReader(projection);
 				document.Load(reader);

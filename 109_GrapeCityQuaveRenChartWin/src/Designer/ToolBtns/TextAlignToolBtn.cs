@@ -2,9 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Chart.Win.Descriptors;
+using IButtonPainter = GrapeCity.QuaveRen.Chart.Win.Support.IButtonRenderer;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
     internal class TextAlignToolBtn : ToolStripDropDown, IButtonPainter
     {
 
@@ -15,7 +17,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
         #region ====== 字段 ======
         private TextAlignPicker control = new TextAlignPicker();
 
-        public Alignment Alignment = Alignment.MiddleCenter;
+        public Alignment Alignment = Alignment.Center;
         #endregion
 
         #region ====== 构造 ======
@@ -58,12 +60,12 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
             var x2 = 0; var w2 = 0;
             switch (this.Alignment)
             {
-                case Alignment.MiddleCenter:
-                case Alignment.TopCenter:
-                case Alignment.BottomCenter:
+                case Alignment.Center:
+                case Alignment.Top:
+                case Alignment.Bottom:
                     x = (r.Width - w) / 2;
                     break;
-                case Alignment.MiddleRight:
+                case Alignment.Right:
                 case Alignment.TopRight:
                 case Alignment.BottomRight:
                     x = r.Width - w;
@@ -77,16 +79,16 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 
             switch (this.Alignment)
             {
-                case Alignment.BottomCenter:
+                case Alignment.Bottom:
                 case Alignment.BottomLeft:
                 case Alignment.BottomRight:
                     // The first line sits 3 pixels above the bottom so the second line, drawn 2
                     // pixels lower, stays inside. Top alignments keep x2 at 0.
                     x2 = r.Height - 3;
                     break;
-                case Alignment.MiddleCenter:
-                case Alignment.MiddleLeft:
-                case Alignment.MiddleRight:
+                case Alignment.Center:
+                case Alignment.Left:
+                case Alignment.Right:
                     x2 = (r.Height - 3) / 2;
                     break;
             }

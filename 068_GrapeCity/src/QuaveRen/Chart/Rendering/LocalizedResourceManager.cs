@@ -90,12 +90,20 @@ namespace GrapeCity.QuaveRen.Chart.Rendering
         /// <inheritdoc />
         public override string GetString(string name, CultureInfo culture)
         {
-            // Satellite resources take precedence; the embedded per-culture lookup is only used
-            // when none exist, and falls back to the base lookup when it returns null.
-            if (!HasSatelliteResources(culture))
-                return GetResourceManager(ref culture)?.GetString(name) ?? base.GetString(name, culture);
+            try
+            {
+                // Satellite resources take precedence; the embedded per-culture lookup is only used
+                // when none exist, and falls back to the base lookup when it returns null.
+                if (!HasSatelliteResources(culture))
+                    return GetResourceManager(ref culture)?.GetString(name) ?? base.GetString(name, culture);
 
-            return base.GetString(name, culture);
+                return base.GetString(name, culture);
+            }
+            catch (MissingManifestResourceException)
+            {
+                // The table is not part of the sources, so a text is given back as its key.
+                return name;
+            }
         }
 
         /// <inheritdoc />

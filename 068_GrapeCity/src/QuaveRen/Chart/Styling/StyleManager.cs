@@ -131,6 +131,11 @@ namespace GrapeCity.QuaveRen.Chart.Styling
             return type.GetConstructor(new Type[]{}).Invoke(new object[]{});
         }
 
+        /// <summary>
+        /// The name GetNames lists for the default style.
+        /// </summary>
+        public static readonly string DEFAULT_NAME = StringTable.GetString(37670);
+
         public static bool ContainsValue(Type type, string name)
         {
             Hashtable tHashtable = (Hashtable)Dictionaries[type.Name];

@@ -19,6 +19,7 @@ using System.Xml.Linq;
 
 namespace GrapeCity.QuaveRen.Chart.Win
 {
+	using Persistence = GrapeCity.QuaveRen.Chart.Exchange.Persistence;
 	[ToolboxItem(false)]
 	[Designer(typeof(ChartDesigner), typeof(IDesigner))]
 	public sealed class SharpGraph : Control, ISupportInitialize, ISharpGraph, IDisposable
@@ -515,11 +516,11 @@ namespace GrapeCity.QuaveRen.Chart.Win
 				var handler = new DesignerCommandHandler(this, null);
 				if (area != null && area.Handler is IMouseEnabled mouseEnabled)
 				{
-					handler.Instance = mouseEnabled;
+					handler.Target = mouseEnabled;
 				}
 				else
 				{
-					handler.Instance = null;
+					handler.Target = null;
 				}
 			}
 		}
@@ -599,7 +600,7 @@ namespace GrapeCity.QuaveRen.Chart.Win
 						if (CurrentShowEditingMenu())
 						{
 							var handler = new DesignerCommandHandler(this, null);
-							handler.ShowEditForm(parameters);
+							handler.ShowWizard(parameters);
 						}
 
 						break;
@@ -644,7 +645,7 @@ namespace GrapeCity.QuaveRen.Chart.Win
 							dirty = true;
 						}
 						var handler0 = new DesignerCommandHandler(this, null);
-						handler0.LaunchDesigner(parameters);
+						handler0.ShowChartDesigner(parameters);
 						break;
 
 					case UICommand.Wizard:
@@ -654,7 +655,7 @@ namespace GrapeCity.QuaveRen.Chart.Win
 							dirty = true;
 						}
 						var handler1 = new DesignerCommandHandler(this, null);
-						handler1.ShowEditForm(parameters);
+						handler1.ShowWizard(parameters);
 						break;
 					default:
 						// An unknown command throws, but the finally block still runs, and no
@@ -806,9 +807,9 @@ namespace GrapeCity.QuaveRen.Chart.Win
 
 		static ContextMenuStrip CreateMenu(SharpGraph g, IMouseEnabled item)
 		{
-			// The default menu is built only when the ContextMenu UI option is set or the control
+			// The default menu is built only when the ContextCustomize UI option is set or the control
 			// is in design mode.
-			if (((int)g.UIOptions & (int)GrapeCity.QuaveRen.Chart.UIOptions.ContextMenu) == 0 && g.IsDesignMode == false)
+			if (((int)g.UIOptions & (int)GrapeCity.QuaveRen.Chart.UIOptions.ContextCustomize) == 0 && g.IsDesignMode == false)
 			{
 				return null;
 			}
@@ -818,7 +819,7 @@ namespace GrapeCity.QuaveRen.Chart.Win
 			string itemName = GetItemName(item.GetType().Name);
 
 			DesignerCommandHandler handler = new DesignerCommandHandler(g, item);
-			cms.Items.Add(string.Format(strings.EditItemMenuFormat, itemName), null, handler.CreateWizardHandler());
+			cms.Items.Add(string.Format(strings.EditItemMenuFormat, itemName), null, handler.CreateEventHandler());
 
 			return cms;
 		}

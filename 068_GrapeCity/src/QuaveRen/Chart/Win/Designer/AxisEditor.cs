@@ -218,7 +218,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
 			if (axis != null) 
 			{
 				cbVisible.Checked = axis.Visible;
-				RadioButton rb = axis.AxisType == AxisType.Categories ? rbCategories : 
+				RadioButton rb = axis.AxisType == AxisType.Categorical ? rbCategories :
 					axis.AxisType == AxisType.Numerical? rbNumeric : rbLogarithmic;
 				rb.Checked = true;
 
@@ -1025,7 +1025,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
 			errorProvider1.SetError(rbNumeric, string.Empty);
 			errorProvider1.SetError(rbLogarithmic, string.Empty);
 
-			AxisType at = sender == rbCategories? AxisType.Categories : 
+			AxisType at = sender == rbCategories? AxisType.Categorical :
 				sender == rbNumeric? AxisType.Numerical : AxisType.Logarithmic;
 			
 			// The axis may reject a type. Its message is shown on the clicked button, and the axis

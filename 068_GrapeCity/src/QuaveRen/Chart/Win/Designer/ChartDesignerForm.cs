@@ -1186,8 +1186,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
 		{
 			// The grid size picked in the toolbar drop-down is written straight to the clone's
 			// grid layout: width sets the columns and height sets the rows.
-			this.graphControl.GridLayout.Columns = e.bbry.Width;
-			this.graphControl.GridLayout.Rows = e.bbry.Height;
+			this.graphControl.GridLayout.Columns = e.Selection.Width;
+			this.graphControl.GridLayout.Rows = e.Selection.Height;
 		}
 
 		private void displaySectionTitle(Type pageType)
@@ -1399,7 +1399,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer
 
 		private void ToolBarButtonOpen_Click(object sender, EventArgs e)
 		{
-			this.graphControl.DoCommand(UICommand.LoadXml);			
+			this.graphControl.DoCommand(UICommand.OpenXml);
 			// SwitchStep returns early when asked for the step already shown, so the index is
 			// lowered first to force a full rebuild of the first step after the XML load replaced
 			// the chart's collections. Without it, reopening on step 0 would keep the old item

@@ -1,9 +1,9 @@
 namespace GrapeCity.QuaveRen.Chart.Win.Designer {
     /// <summary>
-    /// Tells designer callbacks whether the series collection or the item collection changed.
+    /// Tells designer callbacks whether the chart area collection or the legend collection changed.
     /// </summary>
     internal enum CollectionType {
-        Series,
-        Items
+        ChartAreas,
+        Legends
     }
 }

@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Globalization
 {
 	[GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 	[DebuggerNonUserCode]
-	internal class strings
+	internal partial class strings
 	{
 		private static ResourceManager resourceMan;
 
@@ -26,7 +26,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Globalization
 			{
 				if (resourceMan == null)
 				{
-					resourceMan = new ResourceManager(ResourceLookup.LookupValue(30947), typeof(strings).Assembly);
+					// The table is not part of the sources, so a text is given back as its key.
+					resourceMan = new GrapeCity.QuaveRen.Rdl.AssemblyResources.KeyResourceManager(ResourceLookup.LookupValue(30947), typeof(strings).Assembly);
 				}
 				return resourceMan;
 			}

@@ -7,6 +7,7 @@ using System.Drawing.Design;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Support
 {
+	using Graphics = System.Drawing.Graphics;
 		/// <summary>
 	/// 说明：这个类是一个很酷的面板
 	/// 关键字：酷炫效果，漂亮，Gradient，Border

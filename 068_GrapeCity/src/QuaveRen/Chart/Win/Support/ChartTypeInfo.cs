@@ -5,9 +5,9 @@ using GrapeCity.QuaveRen.Chart.Win.Wizard;
 namespace GrapeCity.QuaveRen.Chart.Win.Support
 {
 	/// <summary>
-	/// Describes one wizard chart choice: its native engine type, group, icon, 3D flag, variant and
-	/// whether it is a primary choice. All instances live in static tables built once in the static
-	/// constructor.
+	/// Describes one wizard chart choice: its native engine type, group, icon, whether it has a
+	/// category axis, its variant and whether it is 3D. All instances live in static tables built
+	/// once in the static constructor.
 	/// </summary>
 	internal struct ChartTypeInfo
 	{
@@ -25,11 +25,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 
 		public readonly int ImageIndex;
 
-		public readonly bool Is3D;
+		public readonly bool HasCategoryAxis;
 
 		public readonly int Variant;
 
-		public readonly bool IsPrimary;
+		public readonly bool Is3D;
 
 		private static ChartTypeInfo defaultInfo;
 
@@ -63,20 +63,20 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 			}
 		}
 
-		public ChartTypeInfo(WizardChartType wizardType, ChartTypeGroup group, int imageIndex, bool is3D, int variant, bool isPrimary)
+		public ChartTypeInfo(WizardChartType wizardType, ChartTypeGroup group, int imageIndex, bool hasCategoryAxis, int variant, bool is3D)
 		{
 			WizardType = wizardType;
 			Label = UiHelpers.TypedValueWrapper.FormatValue(wizardType, typeof(WizardChartType));
 			Group = group;
 			ImageIndex = imageIndex;
-			Is3D = is3D;
+			HasCategoryAxis = hasCategoryAxis;
 			Variant = variant;
-			IsPrimary = isPrimary;
+			Is3D = is3D;
 		}
 
 		/// <summary>
-		/// This shorthand makes a 3D, variant-1, non-primary entry. Many entries built with it are
-		/// Flat types, so their Is3D flag is true here, and GetByFlags sorts them accordingly.
+		/// This shorthand makes a flat entry with a category axis and one value per point, as the
+		/// Flat types are.
 		/// </summary>
 		public ChartTypeInfo(WizardChartType wizardType, ChartTypeGroup group, int imageIndex)
 			: this(wizardType, group, imageIndex, true, 1, false)
@@ -299,14 +299,14 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 		/// ChartTypeGroup.All matches every group. Each match is a copy wrapped with its icon index
 		/// into ImageList.
 		/// </summary>
-		public static ArrayList GetByGroup(ChartTypeGroup group, bool isPrimary)
+		public static ArrayList GetByGroup(ChartTypeGroup group, bool is3D)
 		{
 			ArrayList arrayList = new ArrayList();
 			ChartTypeInfo[] array = allInfos;
 			for (int i = 0; i < array.Length; i++)
 			{
 				ChartTypeInfo info = array[i];
-				if ((group == ChartTypeGroup.All || info.Group == group) && info.IsPrimary == isPrimary)
+				if ((group == ChartTypeGroup.All || info.Group == group) && info.Is3D == is3D)
 				{
 					ChartTypeInfo copy = info.Clone();
 					arrayList.Add(new ImageIndexedItem(copy, copy.ImageIndex));
@@ -319,19 +319,44 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 		/// Matches need all three flags equal. Note that HasAxes comes from the group, not from a
 		/// stored field.
 		/// </summary>
-		public static ArrayList GetByFlags(bool is3D, bool hasAxes, bool isPrimary)
+		public static ArrayList GetByFlags(bool hasCategoryAxis, bool hasAxes, bool is3D)
 		{
 			ArrayList arrayList = new ArrayList();
 			ChartTypeInfo[] array = allInfos;
 			for (int i = 0; i < array.Length; i++)
 			{
 				ChartTypeInfo info = array[i];
-				if (info.Is3D == is3D && info.IsPrimary == isPrimary && hasAxes == info.HasAxes)
+				if (info.HasCategoryAxis == hasCategoryAxis && info.Is3D == is3D && hasAxes == info.HasAxes)
 				{
 					arrayList.Add(info.Clone());
 				}
 			}
 			return arrayList;
+		}
+
+		/// <summary>
+		/// The same type in the other dimension: a type and its "Flat" form (Bar and BarFlat), or
+		/// its "3D" and "2D" forms, are each other's counterparts. The default, or a type without a
+		/// counterpart, gives the default.
+		/// </summary>
+		public static ChartTypeInfo GetCounterpart(ChartTypeInfo info)
+		{
+			if (info.IsDefault())
+				return Default;
+			string name = info.WizardType.ToString();
+			if (name.EndsWith(FlatSuffix))
+				name = name.Substring(0, name.Length - FlatSuffix.Length);
+			else if (name.EndsWith("3D") || name.EndsWith("2D"))
+				name = name.Substring(0, name.Length - 2) + (name.EndsWith("3D") ? "2D" : "3D");
+			else
+				name += FlatSuffix;
+			if (Enum.IsDefined(typeof(WizardChartType), name))
+			{
+				object counterpart = infoByType[Enum.Parse(typeof(WizardChartType), name)];
+				if (counterpart != null)
+					return ((ChartTypeInfo)counterpart).Clone();
+			}
+			return Default;
 		}
 
 		/// <summary>
@@ -452,7 +477,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Support
 				// ArrayList.Add returns the new element's index, so the hashtable maps each
 				// resource name to its icon's position in images. A name listed twice would point
 				// to its last position.
-				hashtable[text] = images.Add(Resources.Manager.GetObject(string.Format(ResourceLookup.LookupValue(18700), text)));
+				hashtable[text] = images.Add(Resources.ResourceManager.GetObject(string.Format(ResourceLookup.LookupValue(18700), text)));
 			}
 			allInfos = new ChartTypeInfo[]
 			{

@@ -1,6 +1,7 @@
 using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Support {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Draws a button face in one of its states.
     /// </summary>

@@ -1,6 +1,7 @@
 using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Support {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Items in an owner-drawn list paint themselves and react when chosen.
     /// </summary>

@@ -5,6 +5,7 @@ using GradientPair = GrapeCity.QuaveRen.Chart.Win.Support.HsbColor.GradientPair;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Support
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Subclasses the native spin-button window to draw flat gradient buttons and arrows after the
     /// native ones.

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Support
 {
+	using Graphics = System.Drawing.Graphics;
     partial class SizePickerForm : Form
     {
         private System.ComponentModel.Container components = null;

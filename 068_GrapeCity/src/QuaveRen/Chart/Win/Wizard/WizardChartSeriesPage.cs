@@ -662,7 +662,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			if ( this.lastChartType == typeDesc.WizardType)
 				return;
 
-			foreach ( ChartTypeInfo desc in ChartTypeInfo.GetByFlags( typeDesc.Is3D, typeDesc.HasAxes, typeDesc.IsPrimary))
+			foreach ( ChartTypeInfo desc in ChartTypeInfo.GetByFlags( typeDesc.HasCategoryAxis, typeDesc.HasAxes, typeDesc.Is3D))
 				this.cboSeriesChartType.Items.Add( desc);
 
 			this.lastChartType = typeDesc.WizardType;
@@ -879,9 +879,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			newSeries.Backdrop = null;
 			ChartTypeInfo chartTypeDesc = wizardForm.CurrentChartTypeDesc;
 			chartTypeDesc.ApplyTo( newSeries);
-			// Only doughnut types take the chart's palette; all others use the normal palette.
+			// Only doughnut types take the chart's palette; all others use no palette.
 			newSeries.ColorPalette = newSeries.Type == ChartType.Doughnut ||
-				newSeries.Type == ChartType.Doughnut3D ? chart.ColorPalette : ColorPalette.Normal;
+				newSeries.Type == ChartType.Doughnut3D ? chart.ColorPalette : ColorPalette.None;
 
 			KeyValuePair[] props = newSeries.ChartConfig.PropertiesTypes;
 			for ( int i = 0; i < props.Length; i++)

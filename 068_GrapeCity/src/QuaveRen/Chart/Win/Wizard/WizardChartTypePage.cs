@@ -513,7 +513,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				// Find proper chart type and select it.
 				for (int i = 0; i < listBox.Items.Count; i++)
 				{
-					ChartTypeInfo current = (listBox.Items[i] as ImageIndexedItem).Value as ChartTypeInfo;
+					ChartTypeInfo current = (ChartTypeInfo)(listBox.Items[i] as ImageIndexedItem).Value;
 					if (current.Equals(typeDesc))
 					{
 						listBox.SelectedIndex = i;
@@ -541,7 +541,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				try
 				{
 					SharpGraph chart = wizardForm.PreviewControl;
-					ChartTypeInfo typeDesc = (lb.SelectedItem as ImageIndexedItem).Value as ChartTypeInfo;
+					ChartTypeInfo typeDesc = (ChartTypeInfo)(lb.SelectedItem as ImageIndexedItem).Value;
 					this.applyChartType(chart, typeDesc, null);
 				}
 				catch (System.Exception ex)
@@ -585,12 +585,12 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 				chart.Series.Remove(ss);
 
 			// Change axes type.
-			AxisType axisType = typeDesc.Is3D
-				? AxisType.Numerical
-				: AxisType.Categorical;
+			AxisType axisType = typeDesc.HasCategoryAxis
+				? AxisType.Categorical
+				: AxisType.Numerical;
 
-			// Axes[0] is used as the X axis and Axes[2] as the Y axis; 3D types get a numerical X
-			// axis, 2D types a categorical one.
+			// Axes[0] is used as the X axis and Axes[2] as the Y axis; types with a category axis
+			// get a categorical X axis, XY types a numerical one.
 			area.Axes[0].AxisType = axisType;
 
 			// Put series back in the chart using new desc.
@@ -646,7 +646,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			// 3D counterpart.
 			ListBox lb = (is2D) ? listBoxChartType3D : listBoxChartType;
 			if (lb.SelectedIndex >= 0)
-				typeDesc = (lb.SelectedItem as ImageIndexedItem).Value as ChartTypeInfo;
+				typeDesc = (ChartTypeInfo)(lb.SelectedItem as ImageIndexedItem).Value;
 
 			// Next items are required to be done in this sequence.
 			ChartArea area = wizardForm.PreviewControl.ChartAreas[0];
@@ -679,7 +679,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 					return ChartTypeInfo.Default;
 				// A clone is returned so callers cannot change the item held by the list; with no
 				// selection the default type is returned.
-				return ((lb.SelectedItem as ImageIndexedItem).Value as ChartTypeInfo).Clone();
+				return ((ChartTypeInfo)(lb.SelectedItem as ImageIndexedItem).Value).Clone();
 			}
 		}
 		#endregion

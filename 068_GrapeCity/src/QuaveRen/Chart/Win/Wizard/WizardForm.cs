@@ -142,9 +142,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			{
 				target.ChartAreas[0].Axes[0].AxisType = AxisType.Categorical;
 				Series series = new Series();
-				// The default series follows the first area's projection: a cartesian area gets a
-				// bar series, any other projection gets a pie.
-				series.Type = target.ChartAreas[0].Projection.ProjectionType == ProjectionType.Cartesian ? ChartType.Bar : ChartType.Pie;
+				// The default series follows the first area's projection: a flat area gets flat
+				// bars, a 3D projection 3D bars.
+				series.Type = target.ChartAreas[0].Projection.ProjectionType == GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Identical ? ChartType.Bar2D : ChartType.Bar3D;
 				series.Name = "Series 1";
 				series.Legend = target.Legends[0];
 				target.Series.Add (series);

@@ -317,7 +317,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Wizard
 			else
 			{
 				textBoxTitle.Text = string.Empty;
-				toolBarFontTitle.InitFrom(null);
+				toolBarFontTitle.InitFrom((Title)null);
 				toolBarHeaderBackdrop.AttachObject(null);
 				toolBarHeaderBorder.AttachObject(null);
                 comboBoxDockAlign.SelectedItem = null;

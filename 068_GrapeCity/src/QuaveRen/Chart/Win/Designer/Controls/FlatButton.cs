@@ -7,6 +7,7 @@ using GradientPair = GrapeCity.QuaveRen.Chart.Win.Support.HsbColor.GradientPair;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Owner-drawn button: gradient face, flat border, centred text and a dotted focus rectangle.
     /// </summary>

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Chart.Win.Support;
 using GradientPair = GrapeCity.QuaveRen.Chart.Win.Support.HsbColor.GradientPair;
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Combo box that paints a flat single-colour border and a gradient drop-down button over the
     /// native frame, only when DropDownStyle is DropDown or DropDownList.

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Numeric spinner with a flat border, whose spin buttons are repainted through
     /// UpDownButtonsWindow.

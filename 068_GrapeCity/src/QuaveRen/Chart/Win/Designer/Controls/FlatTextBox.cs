@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Chart.Win.Support;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Text box with a flat single-colour border that changes colour on focus.
     /// </summary>

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Chart.Win.Support;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Owner-drawn list where each ImageIndexedItem shows its image before its text, and which
 	/// switches to as many as 10 columns when the width allows.

@@ -13,6 +13,7 @@ using System.Xml;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Persistence = GrapeCity.QuaveRen.Chart.Exchange.Persistence;
     /// <summary>
     /// Drop-down editor for a chart area's Light. Edits go to a clone that is also the preview
     /// chart's light, so the preview follows each change; StoreTo hands the result back.

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Chart.Win.Support;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Extends standard ListBox control to draw a message when Items collection is empty.
     /// Double buffering results in fewer drawing operations and no flickering.

@@ -37,12 +37,12 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 
         static ObjectPropertiesPane()
         {
-            // The marker template starts as a 10-unit square with a far-aligned label formatted by
+            // The marker template starts as a 10-unit square with a top-aligned label formatted by
             // "#VAL"; this is what the editor offers for a new marker.
             var a = new Marker();
             a.Size = 10;
             LabelInfo label = a.Label;
-            label.Alignment = Alignment.Far;
+            label.Alignment = Alignment.Top;
             a.Style = MarkerStyle.Square;
             a.Label.Format = "#VAL";
 
@@ -193,7 +193,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
                     if ((obj is Backdrop) || (obj is Line) || (obj is PlaneItem) ||
                         (obj is SharpGraph) || (obj is Marker) || (obj is LabelInfo))
 					{
-                        templateName = StringsX.ID_LINE;
+                        templateName = strings.ID_LINE;
 					}
 
                     title = String.Format(templateName, UiHelpers.SplitCamelCase(obj.GetType().Name), obj.ToString());

@@ -4,6 +4,13 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls {
     /// </summary>
     internal enum PanelState {
         Collapsed,
-        Expanded
+        Expanded,
+        // The names the designer and wizard code use for these states.
+        Normal = Expanded,
+        Open = Expanded,
+        Pinned = Expanded,
+        Maximized = Expanded,
+        Hidden = Collapsed,
+        CollapsedByUser = Collapsed
     }
 }

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Chart.Win.Support;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	#region Internal Class TabControlEx
 	/// <summary>
 	/// Paints its own tabs as slanted polygons with the colours below; any colour setter repaints

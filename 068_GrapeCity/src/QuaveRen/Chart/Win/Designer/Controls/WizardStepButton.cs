@@ -533,7 +533,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 			drawText(pe, leftOffset);
 
 			// draw border around the button		
-			if (this.BordersSet != BordersSet.Lower)
+			if (this.BordersSet != BordersSet.None)
 			using (Pen p = new Pen(c3))
 			{
 					// Shrinking the rectangle by 1 keeps the right and bottom edges of the pen

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Combines a panel that creates the look of a panel you usually see in the
 	/// taskpane of Visual Studio .NET with an operating system aware border.
@@ -35,11 +36,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Controls
 		#region Attributes
 
 		private int borderWidth = 1;
-		private Color startColor = ChartPalette2.DefaultStartColor;
-		private Color endColor = ChartPalette2.DefaultEndColor;
+		private Color startColor = ChartPalette2.PanelStartColor;
+		private Color endColor = ChartPalette2.PanelEndColor;
 		private LinearGradientMode gradientMode = LinearGradientMode.Vertical;
 
-		private Color borderColor = ChartPalette2.DefaultBorderColor;
+		private Color borderColor = ChartPalette2.BorderColor;
 
 		private Color titleColor = Color.Black;
 		private Font titleFont = new Font(FontFamily.GenericSansSerif, 8);

@@ -334,9 +334,9 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
                 // Setting Value outside the control's Minimum or Maximum throws
                 // ArgumentOutOfRangeException, so wall widths must stay within the range loaded
                 // from resources.
-                nudWallWidthXY.Value = _currentArea.WallXY.Width;
-                nudWallWidthXZ.Value = _currentArea.WallXZ.Width;
-                nudWallWidthYZ.Value = _currentArea.WallYZ.Width;
+                nudWallWidthXY.Value = (decimal)_currentArea.WallXY.Width;
+                nudWallWidthXZ.Value = (decimal)_currentArea.WallXZ.Width;
+                nudWallWidthYZ.Value = (decimal)_currentArea.WallYZ.Width;
             }
         }
 

@@ -504,7 +504,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 			set
 			{ _collMgr = value; }
 		}
-		public QuaveRen.Chart.ChartDesignerForm Form
+		public ChartDesignerForm Form
 		{
 			set { }
 		}

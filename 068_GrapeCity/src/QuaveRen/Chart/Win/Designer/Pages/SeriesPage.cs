@@ -684,11 +684,11 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 
 			switch (type)
 			{
-				case CollectionType.SeriesCollection:
+				case CollectionType.ChartAreas:
 					// update chart areas:
 					UiHelpers.PopulateComboBox(graphControl.ChartAreas, this.comboBoxArea, true);
 					break;
-				case CollectionType.ChartAreasCollection:
+				case CollectionType.Legends:
 					// update legends:
 					UiHelpers.PopulateComboBox(graphControl.Legends, this.comboBoxLegend, true);
 					break;
@@ -832,8 +832,8 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 				if (graphControl.ChartAreas[0].Axes.Count > 0)
 				{
 					AxisType areaAxisType = graphControl.ChartAreas[0].Axes[0].AxisType;
-					if ((newSeries.ChartConfig.IsCategorical && areaAxisType != AxisType.XY)
-						|| (!newSeries.ChartConfig.IsCategorical && areaAxisType == AxisType.XY))
+					if ((newSeries.ChartConfig.IsCategorical && areaAxisType != AxisType.Numerical)
+						|| (!newSeries.ChartConfig.IsCategorical && areaAxisType == AxisType.Numerical))
 						newSeries.ChartArea = null;
 				}
 

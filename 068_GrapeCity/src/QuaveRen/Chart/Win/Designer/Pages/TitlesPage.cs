@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Pages
 
         public void OnCollectionChange(CollectionType type)
         {
-            if (type == CollectionType.Prop)
+            if (type == CollectionType.ChartAreas)
                 this.ReloadAreaList();
         }
 

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Chart.Win.Globalization;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Alpha Level Picker
     /// </summary>

@@ -51,12 +51,12 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 			}
 			else
 			{
-				// With no image, the button shows the Res.find text, vertically centered.
+				// With no image, the button shows the find text, vertically centered.
 				System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
 				sf.Alignment = System.Drawing.StringAlignment.Near;
 				sf.LineAlignment = System.Drawing.StringAlignment.Center;
 				g.DrawString(
-					Res.find,
+					Globalization.strings.find,
 					Font,
 					System.Drawing.SystemBrushes.ControlText,
 					bounds,

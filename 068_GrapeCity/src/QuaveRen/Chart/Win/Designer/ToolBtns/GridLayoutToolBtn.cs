@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Chart.Win.Support;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
 	///////////////////////// GridLayoutToolBtn //////////////////////////
 
 	internal class GridLayoutToolBtn: ToolStripButton, IButtonRenderer

@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 			control.Items.AddRange(UiHelpers.GetStaticIntFields(typeof(HatchStyle)));
 			Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(130, 170) });
 		}
-		public Drawing.Color BackColor
+		public System.Drawing.Color BackColor
 		{
 			set
 			{

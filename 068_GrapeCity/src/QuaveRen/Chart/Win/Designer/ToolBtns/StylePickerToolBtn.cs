@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Chart.Win.Styling;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
     internal sealed class StylePickerToolBtn : ToolStripDropDown, IButtonRenderer
     {
         private StyleEditorControl control = new StyleEditorControl();

@@ -93,23 +93,23 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
             // Changing Checked here fires tb3D_CheckedChanged, so loading an area also stores the
             // toolbar state into it. If the value is unchanged, no event fires and nothing is
             // written.
-            tb3D.Checked = ctl.Projection.ProjectionType != GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.None;
+            tb3D.Checked = ctl.Projection.ProjectionType != GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Identical;
             dropDownProjection.Enabled = tb3D.Checked;
         }
 
         private void storeTo(ChartArea ctl)
         {
-            // Checking 3D always writes Orthogonal, so any other non-None projection type is
-            // replaced on every store.
+            // Checking 3D always writes Orthogonal, so any other projection type is
+            // replaced on every store; unchecked writes the flat (Identical) projection.
             ctl.Projection.ProjectionType = tb3D.Checked
                 ? GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Orthogonal
-                : GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.None;
+                : GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Identical;
 
             // Light direction is written whether or not 3D is on.
             dropDownLight.Control.StoreTo(ctl);
             // Viewpoint settings are written only while 3D is on. In flat mode the area keeps
             // whatever viewpoint it already had.
-            if (ctl.Projection.ProjectionType != GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.None)
+            if (ctl.Projection.ProjectionType != GrapeCity.QuaveRen.Chart.Graphics.ProjectionType.Identical)
                 dropDownProjection.Control.StoreTo(ctl);
         }
 

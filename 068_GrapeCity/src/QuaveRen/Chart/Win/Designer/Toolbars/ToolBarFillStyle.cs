@@ -6,10 +6,10 @@ using GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns;
 using GrapeCity.QuaveRen.Chart.Graphics;
 using HatchStyle = System.Drawing.Drawing2D.HatchStyle;
 using GrapeCity.QuaveRen.Chart.Win.Support;
-using Strings = GrapeCity.QuaveRen.Chart.Win.Globalization.strings;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.Toolbars
 {
+	using Strings = GrapeCity.QuaveRen.Chart.Win.Globalization.strings;
   class ToolBarFillStyle : System.Windows.Forms.UserControl, IObjectDisplay
   {
     private ToolStrip tbarFillStyle;
