@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 using GrapeCity.QuaveRen.Chart;
 using GrapeCity.QuaveRen.Chart.Core;
 using Xunit;
@@ -199,6 +200,80 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.StartsWith("ErrArgXValueCount", count.Message);
 			series.Points.DataBindXY(new object[] { "a", "b" }, new[] { 1.0, 2.0 });
 			Assert.Equal(2, series.Points.Count);
+		}
+	}
+
+	/// <summary>
+	/// The WinForms chart control (068 Chart/Win SharpGraph) on a form: it paints the chart, and
+	/// its hit test finds the points of the last paint.
+	/// </summary>
+	public class ChartControlTests
+	{
+		[Fact]
+		public void ControlOnAFormPaintsTheBarsAndHitTestsThem()
+		{
+			using (var form = new Form { ClientSize = new Size(400, 300) })
+			{
+				var chart = new GrapeCity.QuaveRen.Chart.Win.SharpGraph { Dock = DockStyle.Fill };
+				var area = new ChartArea(true);
+				chart.ChartAreas.Add(area);
+				var series = new Series
+				{
+					Name = "Sales",
+					Type = ChartType.Bar2D,
+					ChartArea = area,
+					AxisX = area.Axes[0],
+					AxisY = area.Axes[2],
+					Backdrop = new GrapeCity.QuaveRen.Chart.Graphics.Backdrop(Color.FromArgb(200, 30, 30)),
+				};
+				series.Points.AddY(3);
+				series.Points.AddY(5);
+				series.Points.AddY(2);
+				chart.Series.Add(series);
+				form.Controls.Add(chart);
+				form.Show();
+				Application.DoEvents();
+
+				using (var bmp = new Bitmap(chart.Width, chart.Height))
+				{
+					chart.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+					// The middle bar (5) is the tallest: scan its column from the bottom.
+					int x = -1, bottom = -1;
+					for (int y = bmp.Height - 1; y >= 0 && x < 0; y--)
+						for (int i = 0; i < bmp.Width; i++)
+							if (bmp.GetPixel(i, y).ToArgb() == Color.FromArgb(200, 30, 30).ToArgb())
+							{
+								x = i;
+								bottom = y;
+								break;
+							}
+					Assert.True(x >= 0, "no bar drawn");
+					var runs = new List<int>();
+					for (int i = 0; i < bmp.Width; i++)
+						if (bmp.GetPixel(i, bottom - 1).ToArgb() == Color.FromArgb(200, 30, 30).ToArgb() && (i == 0 || bmp.GetPixel(i - 1, bottom - 1).ToArgb() != Color.FromArgb(200, 30, 30).ToArgb()))
+							runs.Add(i);
+					Assert.Equal(3, runs.Count);
+
+					// The hit map of the paint leads back to the series and the point's index.
+					for (int i = 0; i < runs.Count; i++)
+					{
+						var hit = chart.HitTest(runs[i] + 3, bottom - 3);
+						Assert.NotNull(hit);
+						Assert.Same(series, hit.Item);
+						Assert.Equal(i, hit.ItemCount);
+					}
+				}
+			}
+		}
+
+		[Fact]
+		public void ControlRefusesAnUnknownCommand()
+		{
+			using (var chart = new GrapeCity.QuaveRen.Chart.Win.SharpGraph())
+			{
+				var error = Assert.Throws<System.ComponentModel.InvalidEnumArgumentException>(() => chart.DoCommand((UICommand)99));
+				Assert.Contains("19185", error.Message);
+			}
 		}
 	}
 }
