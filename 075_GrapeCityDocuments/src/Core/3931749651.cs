@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Null when no markup source has been attached.
         /// </summary>
-        public string OuterXml => XmlSource?.c;
+        public string OuterXml => XmlSource?.OuterXml;
 
         #endregion ** object model
 
@@ -618,7 +618,7 @@ namespace GrapeCity.Documents.Word
         {
             // Checks whether the given content type could be appended at the end of this body. The
             // reason for a refusal is returned through ex.
-            return p(contentObjectType, InsertLocation.End, out ex);
+            return CheckInsertPositionIsValid(contentObjectType, InsertLocation.End, out ex);
         }
 
         public bool CanAddContentControl(ContentControlType type)
@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Word
 
         public bool CanAddContentControl(ContentControlType type, out Exception ex)
         {
-            return q(type, InsertLocation.End, out ex);
+            return CheckInsertPosition(type, InsertLocation.End, out ex);
         }
 
 
@@ -752,6 +752,11 @@ namespace GrapeCity.Documents.Word
         private int lastCoveredColumn = -1;
 
         #region ** ctor
+
+        /// <summary>
+        /// The id the bookmark has in the file (w:id), which pairs its start and end.
+        /// </summary>
+        internal string XmlId { get; set; }
 
         internal Bookmark(Body parentBody, string name) : base(parentBody)
         {

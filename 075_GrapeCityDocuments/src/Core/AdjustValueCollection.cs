@@ -19,6 +19,11 @@ namespace GrapeCity.Documents.Core
         internal OpenXmlElement Element { get; }
 
         /// <summary>
+        /// The element's XML.
+        /// </summary>
+        internal string OuterXml => Element?.OuterXml;
+
+        /// <summary>
         /// Gets a holder of a deep copy of the element, so the copy can be attached to another
         /// document tree.
         /// </summary>

@@ -58,11 +58,11 @@ namespace GrapeCity.Documents.Core
                 HeaderFooter.HeaderFooterStory headerInfo = new HeaderFooter.HeaderFooterStory(b, true, key);
                 // Images of the part are gathered into the story's maps before the header body is
                 // read.
-                CollectPartImages(header, headerInfo.f.NamedItemMap, headerInfo.f.NamedValueMap, false);
+                CollectPartImages(header, headerInfo.Body.NamedItemMap, headerInfo.Body.NamedValueMap, false);
 
                 if (header.Header != null)
                 {
-                    ReadBodyElements(header.Header, headerInfo.f);
+                    ReadBodyElements(header.Header, headerInfo.Body);
                 }
 
                 headerParts.Add(key, headerInfo);
@@ -86,30 +86,30 @@ namespace GrapeCity.Documents.Core
                     {
                         // Header types absent from the section are skipped, and so are headers
                         // without content, so no empty header parts are written.
-                        if (!section.Headers.d.ContainsKey(headerFooterType))
+                        if (!section.Headers.Entries.ContainsKey(headerFooterType))
                             continue;
                         HeaderFooter header = section.Headers[headerFooterType];
                         if (!header.HasContent)
                             continue;
 
                         // New header
-                        DOX.Packaging.HeaderPart headerPart = a.AddNewPart<DOX.Packaging.HeaderPart>(header.Story.e);
+                        DOX.Packaging.HeaderPart headerPart = a.AddNewPart<DOX.Packaging.HeaderPart>(header.Story.Key);
                         this.currentPart = headerPart;
 
-                        WriteImageParts(headerPart, header.Story.f.NamedItemMap);
+                        WriteImageParts(headerPart, header.Story.Body.NamedItemMap);
 
-                        if (header.Story.e == null)
+                        if (header.Story.Key == null)
                         {
                             // The generated id is stored back on the story, which is then passed
                             // to AddNewPart on the next save.
-                            header.Story.e = a.GetIdOfPart(headerPart);
+                            header.Story.Key = a.GetIdOfPart(headerPart);
                         }
 
                         // Create header
                         DOX.Wordprocessing.Header item = headerPart.Header = new DOX.Wordprocessing.Header();
 
                         AddRootNamespaces(item);
-                        WriteBodyContent(item, header.Story.f);
+                        WriteBodyContent(item, header.Story.Body);
                         item.Save();
                     }
                 }
@@ -136,11 +136,11 @@ namespace GrapeCity.Documents.Core
                 // Footers use the relationship id as key, the same as headers.
                 string key = a.GetIdOfPart(footer);
                 HeaderFooter.HeaderFooterStory footerInfo = new HeaderFooter.HeaderFooterStory(b, false, key);
-                CollectPartImages(footer, footerInfo.f.NamedItemMap, footerInfo.f.NamedValueMap, false);
+                CollectPartImages(footer, footerInfo.Body.NamedItemMap, footerInfo.Body.NamedValueMap, false);
 
                 if (footer.Footer != null)
                 {
-                    ReadBodyElements(footer.Footer, footerInfo.f);
+                    ReadBodyElements(footer.Footer, footerInfo.Body);
                 }
 
                 footerParts.Add(key, footerInfo);
@@ -163,27 +163,27 @@ namespace GrapeCity.Documents.Core
                     {
                         // Same rules as for headers: absent types and footers without content
                         // produce no part.
-                        if (!section.Footers.d.ContainsKey(headerFooterType))
+                        if (!section.Footers.Entries.ContainsKey(headerFooterType))
                             continue;
                         HeaderFooter footer = section.Footers[headerFooterType];
                         if (!footer.HasContent)
                             continue;
 
-                        DOX.Packaging.FooterPart footerPart = a.AddNewPart<DOX.Packaging.FooterPart>(footer.Story.e);
+                        DOX.Packaging.FooterPart footerPart = a.AddNewPart<DOX.Packaging.FooterPart>(footer.Story.Key);
                         this.currentPart = footerPart;
 
-                        WriteImageParts(footerPart, footer.Story.f.NamedItemMap);
+                        WriteImageParts(footerPart, footer.Story.Body.NamedItemMap);
 
-                        if (footer.Story.e == null)
+                        if (footer.Story.Key == null)
                         {
                             // The generated id is kept on the story, as in WriteSectionHeaders.
-                            footer.Story.e = a.GetIdOfPart(footerPart);
+                            footer.Story.Key = a.GetIdOfPart(footerPart);
                         }
 
                         // Create footer
                         DOX.Wordprocessing.Footer item = footerPart.Footer = new DOX.Wordprocessing.Footer();
                         AddRootNamespaces(item);
-                        WriteBodyContent(item, footer.Story.f);
+                        WriteBodyContent(item, footer.Story.Body);
                         item.Save();
                     }
                 }

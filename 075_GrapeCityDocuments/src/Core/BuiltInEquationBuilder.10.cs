@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Core
                 e.AppendChild(CreateEffectList(effects));
             }
 
-            if (((Word.TextEffects)effects).HasAnyFormatting)
+            if (((Word.TextEffects)effects).HasDirectThreeDScene)
                 e.AppendChild(BuildScene3D(effects.ThreeDScene));
 
             if (((Word.TextEffects)effects).HasThreeDFormat)
@@ -423,7 +423,7 @@ namespace GrapeCity.Documents.Core
 
             if (x.HasThreeDFormat)
                 res.Blur = BuildBlur(x.Blur, true);
-            if (x.HasAnyFormatting)
+            if (x.HasDirectFillOverlay)
                 res.FillOverlay = BuildFillOverlay(x.FillOverlay);
 
             if (((Word.TextEffects)x).HasGlow)
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Core
                 res.VerticalRatio = UnitsToThousandths(b.ScaleY);
             if (b.HasDirectSkewX)
                 res.HorizontalSkew = UnitsToSixtyThousandths(b.SkewX);
-            if (b.HasAnyFormatting)
+            if (b.HasDirectSkewY)
                 res.VerticalSkew = UnitsToSixtyThousandths(b.SkewY);
             if (b.HasDirectRotateWithObject)
                 res.RotateWithShape = b.RotateWithObject;

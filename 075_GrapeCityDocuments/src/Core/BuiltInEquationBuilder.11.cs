@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Core
         }
       }
 
-      if (effect.HasAnyFormatting)
+      if (effect.HasDirectScaleX)
       {
         reflection.HorizontalRatio = UnitsToThousandths(effect.ScaleX);
       }
@@ -108,14 +108,14 @@ namespace GrapeCity.Documents.Core
     OXD.Glow BuildGlow(Glow source)
     {
       var glow = new OXD.Glow();
-      if (source.IsRadiusSet)
+      if (source.HasDirectRadius)
       {
         glow.Radius = ((long)PointsToEmu(source.Radius));
       }
 
       // A glow must have a color child, so an unset color throws instead of writing an incomplete
       // element.
-      if (!source.IsColorSet)
+      if (!source.HasDirectSolidColor)
         throw new ShapeEffectAbsentColorException("Glow");
       WriteSolidColorChild(glow, source.Color);
 
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Core
     OXD.Blur BuildBlur(Blur source, bool isInput = true)
     {
       var blur = new OXD.Blur();
-      if (source.IsRadiusSet)
+      if (source.HasDirectRadius)
       {
         var val = source.Radius;
         if (isInput)
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Core
         // 3.5 gives 4 here and 3 by cast.
         blur.Radius = Convert.ToInt64(val);
       }
-      if (source.IsGrowBoundsSet)
+      if (source.HasDirectGrowBounds)
       {
         blur.Grow = source.GrowBounds;
       }
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Core
         return;
       // WarmMatte is set before prstMaterial is read, so it is the material whenever the attribute
       // is absent.
-      format.material = MaterialType.WarmMatte;
+      format.Material = MaterialType.WarmMatte;
 
       if (TryGetAttributeValue(element, "prstMaterial", out var val))
       {
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Core
     OXD.Shape3DType BuildShape3D(ThreeDFormat format)
     {
       var shape3D = new OXD.Shape3DType();
-      if (format.IsMaterialSet)
+      if (format.HasDirectMaterial)
       {
         var material = format.Material;
         if (material != MaterialType.NoMaterial && material != MaterialType.Mixed)
@@ -279,32 +279,32 @@ namespace GrapeCity.Documents.Core
           shape3D.PresetMaterial.InnerText = "none";
         }
       }
-      if (format.IsContourSet && format.Contour.IsWidthSet)
+      if (format.HasDirectContour && format.Contour.HasDirectWidth)
       {
         shape3D.ContourWidth = ((long)PointsToEmu(format.Contour.Width));
       }
-      if (format.IsDepthSet && format.Depth.IsWidthSet)
+      if (format.HasDirectDepth && format.Depth.HasDirectWidth)
       {
         shape3D.ExtrusionHeight = ((long)PointsToEmu(format.Depth.Width));
       }
-      if (format.IsDistanceFromGroundSet)
+      if (format.HasDirectDistanceFromGround)
       {
         shape3D.Z = ((long)PointsToEmu(format.DistanceFromGround));
       }
-      if (format.IsTopBevelSet)
+      if (format.HasDirectTopBevel)
       {
         shape3D.BevelTop = BuildBevelType<OXD.BevelTop>(format.TopBevel);
       }
-      if (format.IsBottomBevelSet)
+      if (format.HasDirectBottomBevel)
       {
         shape3D.BevelBottom = BuildBevelType<OXD.BevelBottom>(format.BottomBevel);
       }
 
-      if (format.IsDepthSet && format.Depth.IsColorSet)
+      if (format.HasDirectDepth && format.Depth.HasDirectColor)
       {
         shape3D.ExtrusionColor = CreateSolidColorElement<OXD.ExtrusionColor>(format.Depth.Color);
       }
-      if (format.IsContourSet && format.Contour.IsColorSet)
+      if (format.HasDirectContour && format.Contour.HasDirectColor)
       {
         shape3D.ContourColor = CreateSolidColorElement<OXD.ContourColor>(format.Contour.Color);
       }
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Core
       scene3DType.Camera = BuildCamera(scene.Camera);
       scene3DType.LightRig = BuildLightRig(scene.Lighting);
 
-      if (scene.IsBackdropSet)
+      if (scene.HasDirectBackdrop)
       {
         scene3DType.Backdrop = BuildBackdrop(scene.Backdrop);
       }
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Core
     void ReadBevel(OX.OpenXmlElement? element, Bevel bevel)
     {
       // Circle is the bevel type whenever prst is absent or unparseable.
-      bevel.type = BevelType.Circle;
+      bevel.Type = BevelType.Circle;
 
       if (TryGetIntAttribute(element, "w", out var val))
       {
@@ -386,15 +386,15 @@ namespace GrapeCity.Documents.Core
     TBevelType BuildBevelType<TBevelType>(Bevel bevel) where TBevelType : OXD.BevelType, new()
     {
       var bevelType = new TBevelType();
-      if (bevel.IsWidthSet)
+      if (bevel.HasDirectWidth)
       {
         bevelType.Width = ((long)PointsToEmu(bevel.Width));
       }
-      if (bevel.IsHeightSet)
+      if (bevel.HasDirectHeight)
       {
         bevelType.Height = ((long)PointsToEmu(bevel.Height));
       }
-      if (bevel.IsTypeSet)
+      if (bevel.HasDirectType)
       {
         bevelType.Preset = (OXD.BevelPresetValues)bevel.Type;
       }
@@ -478,16 +478,16 @@ namespace GrapeCity.Documents.Core
       var camera = new OXD.Camera();
 
       // The preset is always written, read from the backing field.
-      camera.Preset = (OXD.PresetCameraValues)source.preset;
-      if (source.IsPerspectiveSet)
+      camera.Preset = (OXD.PresetCameraValues)source.Preset;
+      if (source.HasDirectPerspective)
       {
         camera.FieldOfView = (int)UnitsToSixtyThousandths(source.Perspective);
       }
-      if (source.IsZoomSet)
+      if (source.HasDirectZoom)
       {
         camera.Zoom = UnitsToThousandths(source.Zoom);
       }
-      if (source.IsRotationSet)
+      if (source.HasDirectRotation)
       {
         camera.Rotation = BuildRotation(source.Rotation);
       }
@@ -674,9 +674,9 @@ namespace GrapeCity.Documents.Core
       if (range != null)
       {
         if (content != null)
-          range.InsertEditableRangeEnd(content, location);
+          range.InsertEnd(content, location);
         else
-          range.InsertEditableRangeEnd(currentSection, location);
+          range.InsertEnd(currentSection, location);
         // The displacement is recorded only after the end has been inserted into the matching
         // range.
         if (matcher.permEnd.DisplacedByCustomXml != null)

@@ -402,7 +402,7 @@ namespace GrapeCity.Documents.Core
             if (src.HasReflection)
                 dest.Reflection = WriteReflection(src.Reflection);
 
-            if (src.HasAnyFormatting)
+            if (src.HasDirectThreeDScene)
                 dest.Scene3D = WriteScene3D(src.ThreeDScene);
 
             if (src.HasThreeDFormat)

@@ -24,16 +24,16 @@ namespace GrapeCity.Documents.Core
       {
         Name = source.Name
       };
-      if (source.HasFamilySetting)
+      if (source.HasFamily)
         font.FontFamily = new DocumentFormat.OpenXml.Wordprocessing.FontFamily() { Val = (DocumentFormat.OpenXml.Wordprocessing.FontFamilyValues)(source.Family) };
       if (source.HasTrueTypeSetting)
         font.NotTrueType = new DocumentFormat.OpenXml.Wordprocessing.NotTrueType() { Val = !source.TrueType };
-      if (source.HasPitchSetting)
+      if (source.HasPitch)
         font.Pitch = new DocumentFormat.OpenXml.Wordprocessing.Pitch() { Val = (DocumentFormat.OpenXml.Wordprocessing.FontPitchValues)(source.Pitch) };
 
       // One charset element carries both the code and the strict name. It is emitted if either is
       // set, and each attribute is written only when its own setting is present.
-      if (source.HasCharSetSetting || source.HasCharSetCodeSetting)
+      if (source.IsCharSetExplicit || source.HasCharSetCode)
       {
         font.FontCharSet = CreateFontCharSet(source);
       }
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Core
       if (source.AlternateNames.Count > 0)
         font.AltName = new DocumentFormat.OpenXml.Wordprocessing.AltName() { Val = string.Join(",", source.AlternateNames) };
 
-      if (source.HasPanoseSetting)
+      if (source.IsPanoseFixed)
         font.Panose1Number = new DocumentFormat.OpenXml.Wordprocessing.Panose1Number() { Val = ToHexString(source.Panose) };
       if (source.Signature.HasChanges)
       {
@@ -101,9 +101,9 @@ namespace GrapeCity.Documents.Core
     {
       var charSet = new DocumentFormat.OpenXml.Wordprocessing.FontCharSet();
 
-      if (source.HasCharSetCodeSetting)
+      if (source.HasCharSetCode)
         charSet.Val = source.CharSetCode.ToString("X2");
-      if (source.HasCharSetSetting)
+      if (source.IsCharSetExplicit)
         charSet.StrictCharacterSet = (DocumentFormat.OpenXml.Wordprocessing.StrictCharacterSet)(source.CharSet);
 
       return charSet;
@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Core
 
       // A null label lets the package assign a new id. That id is read back below and stored in
       // the label, so later saves reuse it.
-      var fontPart = fontTablePart.AddFontPart(source.DataType, source.Label);
+      var fontPart = fontTablePart.AddFontPart((DocumentFormat.OpenXml.Packaging.FontPartType)source.DataType, source.Label);
       using (var stream = new System.IO.MemoryStream(source.ProcessedData))
         fontPart.FeedData(stream);
 

@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Core
                 return;
             if (level.LevelIndex.Value == 0)
             {
-                listTemplate.ListLevels.a(new ListLevel(listTemplate, 0));
+                listTemplate.ListLevels.Add(new ListLevel(listTemplate, 0));
             }
             else
             {
@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Core
 
             if (level.Tentative != null)
             {
-                l.HasAnyFormatting = level.Tentative.Value;
+                l.Tentative = level.Tentative.Value;
             }
             // The template code is read as hex, so "0000001A" gives 26. A value that does not
             // parse leaves the code as ClearFormatting left it.

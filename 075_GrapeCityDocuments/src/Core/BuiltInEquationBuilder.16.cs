@@ -28,12 +28,12 @@ namespace GrapeCity.Documents.Core
             // culture.
             if (legacyNumbering.LegacyIndent != null && float.TryParse(legacyNumbering.LegacyIndent.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float indent))
             {
-                format.Indentation.FirstLineIndent = this.TwipsToPoints(indent);
+                format.Indentation.FirstLineIndent = TwipsToPoints(indent);
             }
 
             if (legacyNumbering.LegacySpace != null && float.TryParse(legacyNumbering.LegacySpace.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float space))
             {
-                format.Indentation.LeftIndent = this.TwipsToPoints(space);
+                format.Indentation.LeftIndent = TwipsToPoints(space);
             }
         }
 
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Core
             }
 
             bullet.IsCopying = false;
-            templates.PictureBullets.AddBullet(bullet);
+            templates.PictureBullets.AppendBullet(bullet);
         }
 
         /// <summary>
@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Core
                     sectionProperties.Remove();
                     break;
                 case "cnfStyle":
-                    format._formatFlags = ReadConditionalFormat(element as ConditionalFormatStyle);
+                    format._formatFlags = ReadConditionalFormatStyle(element as ConditionalFormatStyle);
                     break;
                 case "divId":
                     // These four elements are not interpreted. Deep clones are kept so the
@@ -510,13 +510,13 @@ namespace GrapeCity.Documents.Core
             if (format?._cnfStyle != null)
             {
                 properties = properties ?? new ParagraphProperties();
-                properties.DivId = (DivId)format._cnfStyle.CreateCopy().Element;
+                properties.DivId = (DivId)format._cnfStyle.Clone().Element;
             }
 
             if (format?._numPr != null)
             {
                 properties = properties ?? new ParagraphProperties();
-                properties.ParagraphPropertiesChange = (ParagraphPropertiesChange)format._numPr.CreateCopy().Element;
+                properties.ParagraphPropertiesChange = (ParagraphPropertiesChange)format._numPr.Clone().Element;
             }
 
             return properties;

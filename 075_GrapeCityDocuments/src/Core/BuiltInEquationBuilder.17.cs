@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Core
       if (pFormat.IsSpacingDirect) pp.SpacingBetweenLines = CreateSpacingBetweenLines(pFormat.Spacing);
       if (pFormat.IsTabStopsDirect) pp.Tabs = CreateTabs(pFormat.TabStops);
       if (pFormat.HasDirectAlignment) pp.Justification = new Justification() { Val = (DocumentFormat.OpenXml.Wordprocessing.JustificationValues)(pFormat.Alignment) };
-      if (pFormat.HasAnyFormatting) pp.TextAlignment = new w.TextAlignment() { Val = (DocumentFormat.OpenXml.Wordprocessing.VerticalTextAlignmentValues)(pFormat.DirectBaseLineAlignment) };
+      if (pFormat.HasDirectBaseLineAlignment) pp.TextAlignment = new w.TextAlignment() { Val = (DocumentFormat.OpenXml.Wordprocessing.VerticalTextAlignmentValues)(pFormat.DirectBaseLineAlignment) };
       if (pFormat.HasDirectOutlineLevel) pp.OutlineLevel = new w.OutlineLevel { Val = (int)pFormat.OutlineLevel };
       if (pFormat.HasDirectTextboxTightWrap) pp.TextBoxTightWrap = new TextBoxTightWrap() { Val = (DocumentFormat.OpenXml.Wordprocessing.TextBoxTightWrapValues)(pFormat.TextboxTightWrap) };
       if (pFormat.HasDirectTextFlowDirection) pp.TextDirection = new w.TextDirection() { Val = ToOpenXmlTextDirection(pFormat.DirectTextFlowDirection)};
@@ -123,28 +123,28 @@ namespace GrapeCity.Documents.Core
       // same way.
       if (pFormat.IsSpacingDirect)
       {
-        if (pFormat.Spacing.SpaceAtBeginEnableSet)
+        if (pFormat.Spacing.HasDirectAddSpaceBetweenFarEastAndAlpha)
         {
           pp.AutoSpaceDE = new AutoSpaceDE();
-          if (!pFormat.Spacing.AutoSpaceDE)
+          if (!pFormat.Spacing.AddSpaceBetweenFarEastAndAlpha)
             pp.AutoSpaceDE.Val = false;
         }
-        if (pFormat.Spacing.SpaceAtBeginSet)
+        if (pFormat.Spacing.HasDirectAddSpaceBetweenFarEastAndDigit)
         {
           pp.AutoSpaceDN = new AutoSpaceDN();
-          if (!pFormat.Spacing.AutoSpaceDN)
+          if (!pFormat.Spacing.AddSpaceBetweenFarEastAndDigit)
             pp.AutoSpaceDN.Val = false;
         }
-        if (pFormat.Spacing.HasAnyFormatting)
+        if (pFormat.Spacing.HasDirectNoSpaceBetweenParagraphsOfSameStyle)
         {
           pp.ContextualSpacing = new ContextualSpacing();
-          if (!pFormat.Spacing.ContextualSpacing)
+          if (!pFormat.Spacing.NoSpaceBetweenParagraphsOfSameStyle)
             pp.ContextualSpacing.Val = false;
         }
       }
 
       if (pFormat.FramePropertiesInternal != null)
-        pp.FrameProperties = (w.FrameProperties)pFormat.FramePropertiesInternal.Clone().b;
+        pp.FrameProperties = (w.FrameProperties)pFormat.FramePropertiesInternal.Clone().Element;
       if(pFormat.SuppressOverlap!=null)
         pp.SuppressOverlap = (SuppressOverlap)pFormat.SuppressOverlap.Clone().Element;
       // An empty pPr is never returned. Callers get null when no property was written, and can
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Core
         oxmlInd = oxmlInd ?? new w.Indentation();
         oxmlInd.RightChars = UnitsToHundredths(renlabexInd.DirectCharacterUnitRightIndent);
       }
-      if (renlabexInd.HasAnyFormatting)
+      if (renlabexInd.HasDirectFirstLineIndent)
       {
         oxmlInd = oxmlInd ?? new w.Indentation();
         float v = renlabexInd.DirectFirstLineIndent;
@@ -349,7 +349,7 @@ namespace GrapeCity.Documents.Core
       if (renlabexListFmt.HasDirectLevelNumber)
       {
         oxmlListFmt = oxmlListFmt ?? new NumberingProperties();
-        oxmlListFmt.NumberingLevelReference = new NumberingLevelReference() { Val = renlabexListFmt.HasAnyFormatting };
+        oxmlListFmt.NumberingLevelReference = new NumberingLevelReference() { Val = renlabexListFmt.DirectLevelNumber };
       }
       if (renlabexListFmt.FormatStateA != null)
       {
@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Core
           // With the auto rule, Line counts 240ths of a single line; with exact or atLeast it
           // counts twips, 20 per point. So Line="360" reads as 1.5 lines under auto, and
           // Line="240" reads as 12 points otherwise.
-          int multiple = renlabexSpBtn.LineSpacingRule == LineSpacingRuleValues.Auto ? 240 : 20;
+          int multiple = renlabexSpBtn.LineSpacingRule == LineSpacingRule.Auto ? 240 : 20;
           renlabexSpBtn.LineSpacing = v / multiple;
         }
       }
@@ -421,48 +421,48 @@ namespace GrapeCity.Documents.Core
       SpacingBetweenLines oxmlSpBtn = null;
 
 
-      if (renlabexSpBtn.SpaceAfterSet)
+      if (renlabexSpBtn.HasDirectSpaceAfter)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.After = PointsToTwips(renlabexSpBtn.SpaceAfter).ToString(CultureInfo.InvariantCulture);
       }
 
-      if (renlabexSpBtn.SpaceAfterAutoSet)
+      if (renlabexSpBtn.HasDirectSpaceAfterAuto)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.AfterAutoSpacing = renlabexSpBtn.SpaceAfterAuto;
       }
-      if (renlabexSpBtn.LineUnitAfterSet)
+      if (renlabexSpBtn.HasDirectLineUnitAfter)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.AfterLines = UnitsToHundredths(renlabexSpBtn.LineUnitAfter);
       }
-      if (renlabexSpBtn.SpaceBeforeSet)
+      if (renlabexSpBtn.HasDirectSpaceBefore)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.Before = PointsToTwips(renlabexSpBtn.SpaceBefore).ToString(CultureInfo.InvariantCulture);
       }
-      if (renlabexSpBtn.SpaceBeforeAutoSet)
+      if (renlabexSpBtn.HasDirectSpaceBeforeAuto)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.BeforeAutoSpacing = renlabexSpBtn.SpaceBeforeAuto;
       }
-      if (renlabexSpBtn.LineUnitBeforeSet)
+      if (renlabexSpBtn.HasDirectLineUnitBefore)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.BeforeLines = UnitsToHundredths(renlabexSpBtn.LineUnitBefore);
       }
-      if (renlabexSpBtn.LineSpacingRuleSet)
+      if (renlabexSpBtn.HasDirectLineSpacingRule)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         oxmlSpBtn.LineRule = (DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues)(renlabexSpBtn.LineSpacingRule);
       }
-      if (renlabexSpBtn.LineSpacingSet)
+      if (renlabexSpBtn.HasDirectLineSpacing)
       {
         oxmlSpBtn = oxmlSpBtn ?? new SpacingBetweenLines();
         // This is the inverse of the scaling in ApplySpacing, so LineSpacingRule must already hold
         // the rule the value was given in. For example, 1.15 lines under auto gives 276.
-        int multiple = renlabexSpBtn.LineSpacingRule == LineSpacingRuleValues.Auto ? 240 : 20;
+        int multiple = renlabexSpBtn.LineSpacingRule == LineSpacingRule.Auto ? 240 : 20;
         // The cast truncates toward zero: 1.158 lines gives 277.92, which is written as 277.
         int d = (int)(renlabexSpBtn.LineSpacing * multiple);
         oxmlSpBtn.Line = d.ToString(CultureInfo.InvariantCulture);

@@ -53,9 +53,9 @@ namespace GrapeCity.Documents.Core
                     // untouched. CreateTabs appends these clones again right after that stop.
                     if (hasL)
                     {
-                        var removeValWhenConflict = tabStop.RemoveValWhenConflict ?? new List<AdjustValueCollection>();
+                        var removeValWhenConflict = tabStop.UnparsedXml ?? new List<AdjustValueCollection>();
                         removeValWhenConflict.Add(new AdjustValueCollection(elem.CloneNode(true)));
-                        tabStop.RemoveValWhenConflict = removeValWhenConflict;
+                        tabStop.UnparsedXml = removeValWhenConflict;
                     }
                     else if (tabStop != null)
                     {
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Core
         {
             // Only stops that differ from the default setting are written. When none remain, null
             // is returned so no empty tabs element is emitted.
-            var list = tabStopCollection.Where(tabStop => tabStop.TabSetting != TabSetting.UseDefault).ToArray();
+            var list = tabStopCollection.Where(tabStop => !tabStop.IsDefaultTabStop).ToArray();
             if (list == null || list.Length == 0)
             {
                 return null;
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Core
                 var docxTabStop = tabs.AppendChild(new W.TabStop());
                 docxTabStop.Position = PointsToTwips(tabStop.Position);
                 // A value outside these cases leaves val unset on the written tab stop.
-                switch (tabStop.HasAnyFormatting)
+                switch (tabStop.DirectAlignment)
                 {
                     case TabStopAlignment.Clear:
                         docxTabStop.Val = W.TabStopValues.Clear;
@@ -139,13 +139,13 @@ namespace GrapeCity.Documents.Core
 
                 // The leader is written only when it was explicitly set, so an unset leader is not
                 // emitted as a default value.
-                if (tabStop.IsLeaderSet)
-                    docxTabStop.Leader = tabStop.Leader;
-                if (tabStop.RemoveValWhenConflict != null)
+                if (tabStop.HasDirectLeader)
+                    docxTabStop.Leader = (DocumentFormat.OpenXml.Wordprocessing.TabStopLeaderCharValues)(tabStop.Leader);
+                if (tabStop.UnparsedXml != null)
                 {
-                    foreach (var rm in tabStop.RemoveValWhenConflict)
+                    foreach (var rm in tabStop.UnparsedXml)
                     {
-                        tabs.AppendChild(rm.GetRemovedTabStops().Data as OpenXmlElement);
+                        tabs.AppendChild(rm.Clone().Element as OpenXmlElement);
                     }
                 }
             }
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Core
                     case "del":
                         // The deletion marker is stored in HasAnyFormatting, and
                         // CreateParagraphMarkRunProperties casts it back to W.Deleted.
-                        outMark.HasAnyFormatting = new AdjustValueCollection(elem.CloneNode(true));
+                        outMark.Deleted = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "moveFrom":
                         outMark.MoveFrom = new AdjustValueCollection(elem.CloneNode(true));
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Core
                         outMark.MoveTo = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "oMath":
-                        outMark.Math = new AdjustValueCollection(elem.CloneNode(true));
+                        outMark.OfficeMath = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "rPrChange":
                         outMark.RunPropertyChange = new AdjustValueCollection(elem.CloneNode(true));
@@ -211,40 +211,40 @@ namespace GrapeCity.Documents.Core
             if (paraMark.ConflictDeletion != null)
             {
                 // The cast throws if the stored node is not of the expected element type.
-                elems.Add((WP.ConflictDeletion)paraMark.ConflictDeletion.GetRemovedTabStops().Data);
+                elems.Add((WP.ConflictDeletion)paraMark.ConflictDeletion.Clone().Element);
             }
             if (paraMark.ConflictInsertion != null)
             {
-                elems.Add((WP.ConflictInsertion)paraMark.ConflictInsertion.GetRemovedTabStops().Data);
+                elems.Add((WP.ConflictInsertion)paraMark.ConflictInsertion.Clone().Element);
             }
             if (paraMark.Inserted != null)
             {
-                elems.Add((W.Inserted)paraMark.Inserted.GetRemovedTabStops().Data);
+                elems.Add((W.Inserted)paraMark.Inserted.Clone().Element);
             }
 
             if (paraMark.MoveFrom != null)
             {
-                elems.Add((W.MoveFrom)paraMark.MoveFrom.GetRemovedTabStops().Data);
+                elems.Add((W.MoveFrom)paraMark.MoveFrom.Clone().Element);
             }
 
             if (paraMark.MoveTo != null)
             {
-                elems.Add((W.MoveTo)paraMark.MoveTo.GetRemovedTabStops().Data);
+                elems.Add((W.MoveTo)paraMark.MoveTo.Clone().Element);
             }
 
-            if (paraMark.Math != null)
+            if (paraMark.OfficeMath != null)
             {
-                elems.Add((W.OfficeMath)paraMark.Math.GetRemovedTabStops().Data);
+                elems.Add((W.OfficeMath)paraMark.OfficeMath.Clone().Element);
             }
 
             if (paraMark.RunPropertyChange != null)
             {
-                elems.Add((W.ParagraphMarkRunPropertiesChange)paraMark.RunPropertyChange.GetRemovedTabStops().Data);
+                elems.Add((W.ParagraphMarkRunPropertiesChange)paraMark.RunPropertyChange.Clone().Element);
             }
 
-            if (paraMark.HasAnyFormatting != null)
+            if (paraMark.Deleted != null)
             {
-                elems.Add((W.Deleted)paraMark.HasAnyFormatting.Clone().Element);
+                elems.Add((W.Deleted)paraMark.Deleted.Clone().Element);
             }
 
             // Returning null avoids writing an empty paragraph mark rPr.
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Core
                     var direction = ToTextFlowRotation(elem as W.TextDirection);
                     // When the direction cannot be mapped, the previous value is kept.
                     if (direction != null)
-                        outPageSetup.TextFlowDirection = direction.Value;
+                        outPageSetup.TextFlowDirection = (TextFlowDirection)direction.Value;
                     break;
                 case "footnoteColumns":
                     if (elem is W15.FootnoteColumns docxFtCols && docxFtCols.Val is var v && v != null)

@@ -35,9 +35,9 @@ namespace GrapeCity.Documents.Core
       GrapeCity.Documents.Word.PageSetup pageSetup = a.PageSetup;
       // Written when either the section or the document settings carry options. Both are passed so
       // the builder can combine them.
-      if (pageSetup.HasFootnoteOptions || a.Document.Settings.HasFootnoteOptions)
+      if (pageSetup.HasFootnoteOptions || a.Document.Settings.HasFootnotes)
         sectionProperties.AppendChild<FootnoteProperties>(this.BuildFootnoteProperties(pageSetup.FootnoteOptions, a.Document.Settings.FootnoteOptions));
-      if (pageSetup.HasEndnoteOptions || a.Document.Settings.HasEndnoteOptions)
+      if (pageSetup.HasEndnoteOptions || a.Document.Settings.HasEndnotes)
         sectionProperties.AppendChild<EndnoteProperties>(this.BuildEndnoteProperties(pageSetup.EndnoteOptions, a.Document.Settings.EndnoteOptions));
       // Zero is the model's default and is omitted. The cast relies on the model enum and
       // SectionMarkValues sharing numeric values.
@@ -91,11 +91,11 @@ namespace GrapeCity.Documents.Core
         b.Orientation = (GrapeCity.Documents.Word.PageOrientation)(a.Orient.Value);
       // The file stores twentieths of a point, so a width of 12240 corresponds to 612 pt.
       if ((UInt32Value) a.Width != null)
-        b.Width = this.TwipsToPoints((float) (uint) a.Width);
+        b.Width = TwipsToPoints((float) (uint) a.Width);
       if ((UInt32Value) a.Height != null)
-        b.Height = this.TwipsToPoints((float) (uint) a.Height);
+        b.Height = TwipsToPoints((float) (uint) a.Height);
       if ((UInt16Value) a.Code != null)
-        b.Code = (int) a.Code.Value;
+        b.Code = (ushort) a.Code.Value;
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.PageSize CreatePageSize(
@@ -104,8 +104,8 @@ namespace GrapeCity.Documents.Core
       // A zero orientation or code is the default and is omitted rather than written.
       return new DocumentFormat.OpenXml.Wordprocessing.PageSize()
       {
-        Width = (UInt32Value) (uint) this.PointsToTwips(a.Width),
-        Height = (UInt32Value) (uint) this.PointsToTwips(a.Height),
+        Width = (UInt32Value) (uint) PointsToTwips(a.Width),
+        Height = (UInt32Value) (uint) PointsToTwips(a.Height),
         Orient = a.Orientation == 0 ? (EnumValue<PageOrientationValues>) null : (PageOrientationValues) a.Orientation,
         Code = a.Code == 0 ? (UInt16Value) null : (UInt16Value) (ushort) a.Code
       };
@@ -118,19 +118,19 @@ namespace GrapeCity.Documents.Core
       if (a == null)
         return;
       if (a.Top != null)
-        b.Top = this.TwipsToPoints((float) a.Top.Value);
+        b.Top = TwipsToPoints((float) a.Top.Value);
       if (a.Bottom != null)
-        b.Bottom = this.TwipsToPoints((float) a.Bottom.Value);
+        b.Bottom = TwipsToPoints((float) a.Bottom.Value);
       if (a.Left != null)
-        b.Left = this.TwipsToPoints((float) a.Left.Value);
+        b.Left = TwipsToPoints((float) a.Left.Value);
       if (a.Right != null)
-        b.Right = this.TwipsToPoints((float) a.Right.Value);
+        b.Right = TwipsToPoints((float) a.Right.Value);
       if (a.Header != null)
-        b.Header = this.TwipsToPoints((float) a.Header.Value);
+        b.Header = TwipsToPoints((float) a.Header.Value);
       if (a.Footer != null)
-        b.Footer = this.TwipsToPoints((float) a.Footer.Value);
+        b.Footer = TwipsToPoints((float) a.Footer.Value);
       if (a.Gutter != null)
-        b.Gutter = this.TwipsToPoints((float) a.Gutter.Value);
+        b.Gutter = TwipsToPoints((float) a.Gutter.Value);
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.PageMargin CreatePageMargin(
@@ -140,13 +140,13 @@ namespace GrapeCity.Documents.Core
       // differing casts.
       return new DocumentFormat.OpenXml.Wordprocessing.PageMargin()
       {
-        Top = (Int32Value) this.PointsToTwips(a.Top),
-        Bottom = (Int32Value) this.PointsToTwips(a.Bottom),
-        Left = (UInt32Value) (uint) this.PointsToTwips(a.Left),
-        Right = (UInt32Value) (uint) this.PointsToTwips(a.Right),
-        Header = (UInt32Value) (uint) this.PointsToTwips(a.Header),
-        Footer = (UInt32Value) (uint) this.PointsToTwips(a.Footer),
-        Gutter = (UInt32Value) (uint) this.PointsToTwips(a.Gutter)
+        Top = (Int32Value) PointsToTwips(a.Top),
+        Bottom = (Int32Value) PointsToTwips(a.Bottom),
+        Left = (UInt32Value) (uint) PointsToTwips(a.Left),
+        Right = (UInt32Value) (uint) PointsToTwips(a.Right),
+        Header = (UInt32Value) (uint) PointsToTwips(a.Header),
+        Footer = (UInt32Value) (uint) PointsToTwips(a.Footer),
+        Gutter = (UInt32Value) (uint) PointsToTwips(a.Gutter)
       };
     }
 
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Core
       float result;
       // Spacing is stored as a string of twips. An unparseable value is skipped rather than reset.
       if (a.Space != null && float.TryParse(a.Space.Value, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-        b.Spacing = this.TwipsToPoints(result);
+        b.Spacing = TwipsToPoints(result);
       // EqualWidth is read before the branch below so that the branch sees the file's value. When
       // the attribute is absent, the model's previous setting decides.
       if (a.EqualWidth != null)
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Core
         b.LineBetween = a.Separator.Value;
       if (b.EvenlySpaced && a.ColumnCount != null)
       {
-        b.SetCount((int) a.ColumnCount.Value);
+        b.SetCount((short) a.ColumnCount.Value);
       }
       else
       {
@@ -181,9 +181,9 @@ namespace GrapeCity.Documents.Core
           {
             GrapeCity.Documents.Word.TextColumn textColumn = num == 0 ? b[0] : b.Add();
             if (column.Space != null && float.TryParse(column.Space.Value, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-              textColumn.SpaceAfter = this.TwipsToPoints(result);
+              textColumn.SpaceAfter = TwipsToPoints(result);
             if (column.Width != null && float.TryParse(column.Width.Value, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-              textColumn.Width = this.TwipsToPoints(result);
+              textColumn.Width = TwipsToPoints(result);
             ++num;
           }
         }
@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Core
     {
       Wordprocessing.Columns columns = new Wordprocessing.Columns();
       // Spacing is always written. The count is omitted when it is 1, which is the schema default.
-      columns.Space = (StringValue) this.PointsToTwips(a.Spacing).ToString((IFormatProvider) CultureInfo.InvariantCulture);
+      columns.Space = (StringValue) PointsToTwips(a.Spacing).ToString((IFormatProvider) CultureInfo.InvariantCulture);
       if (a.Count != 1)
         columns.ColumnCount = (Int16Value) (short) a.Count;
       if (a.LineBetween)
@@ -208,10 +208,10 @@ namespace GrapeCity.Documents.Core
         {
           Wordprocessing.Column column = columns.AppendChild<Wordprocessing.Column>(new Wordprocessing.Column());
           GrapeCity.Documents.Word.TextColumn textColumn = a[index];
-          column.Width = (StringValue) this.PointsToTwips(textColumn.Width).ToString((IFormatProvider) CultureInfo.InvariantCulture);
+          column.Width = (StringValue) PointsToTwips(textColumn.Width).ToString((IFormatProvider) CultureInfo.InvariantCulture);
           // A zero space after a column is omitted.
           if ((double) textColumn.SpaceAfter != 0.0)
-            column.Space = (StringValue) this.PointsToTwips(textColumn.SpaceAfter).ToString((IFormatProvider) CultureInfo.InvariantCulture);
+            column.Space = (StringValue) PointsToTwips(textColumn.SpaceAfter).ToString((IFormatProvider) CultureInfo.InvariantCulture);
         }
       }
       return columns;
@@ -314,9 +314,9 @@ namespace GrapeCity.Documents.Core
       // Each grid value stays null in the model unless the file provides it. CreateDocGrid writes
       // only the values that are set.
       if (a.CharacterSpace != null)
-        b.CharsLineScale = new float?(this.FixedPointToUnits(a.CharacterSpace.Value));
+        b.CharsLineScale = new float?(FixedPointToUnits(a.CharacterSpace.Value));
       if (a.LinePitch != null)
-        b.LinePitch = new float?(this.TwipsToPoints(a.LinePitch.Value));
+        b.LinePitch = new float?(TwipsToPoints(a.LinePitch.Value));
       if (a.Type != null)
         b.LayoutMode = (GrapeCity.Documents.Word.LayoutMode)(a.Type.Value);
     }
@@ -325,9 +325,9 @@ namespace GrapeCity.Documents.Core
     {
       DocumentFormat.OpenXml.Wordprocessing.DocGrid docGrid = new DocumentFormat.OpenXml.Wordprocessing.DocGrid();
       if (a.LinePitch.HasValue)
-        docGrid.LinePitch = (Int32Value) this.PointsToTwips(a.LinePitch.Value);
+        docGrid.LinePitch = (Int32Value) PointsToTwips(a.LinePitch.Value);
       if (a.CharsLineScale.HasValue)
-        docGrid.CharacterSpace = (Int32Value) this.UnitsToFixedPoint(a.CharsLineScale.Value);
+        docGrid.CharacterSpace = (Int32Value) UnitsToFixedPoint(a.CharsLineScale.Value);
       if (a.LayoutMode != 0)
         docGrid.Type = (DocGridValues) a.LayoutMode;
       return docGrid;
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Core
         b.CountBy = a.CountBy.Value;
       float result;
       if (a.Distance != null && float.TryParse(a.Distance.Value, NumberStyles.Float, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-        b.DistanceFromText = this.TwipsToPoints(result);
+        b.DistanceFromText = TwipsToPoints(result);
       if (a.Restart != null)
         b.RestartMode = (GrapeCity.Documents.Word.LineNumberRestartMode)(a.Restart.Value);
       // The file's Start is one below the first number shown, so Start 0 gives StartingNumber 1
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Core
       if ((double) a.DistanceFromText != 0.0)
       {
         DocumentFormat.OpenXml.Wordprocessing.LineNumberType lineNumberType1 = lineNumberType;
-        int num = this.PointsToTwips(a.DistanceFromText);
+        int num = PointsToTwips(a.DistanceFromText);
         string str = num.ToString((IFormatProvider) CultureInfo.InvariantCulture);
         lineNumberType1.Distance = (StringValue) str;
       }

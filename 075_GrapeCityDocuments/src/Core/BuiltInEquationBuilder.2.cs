@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Core
         /// already carries its children inside the clone, and writing them again would duplicate
         /// them.
         /// </summary>
-        private DocumentFormat.OpenXml.OpenXmlElement AppendUnknownContent(DocumentFormat.OpenXml.OpenXmlElement parent, GrapeCity.Documents.Word.UnknownContent content) { DocumentFormat.OpenXml.OpenXmlElement element = null; AdjustValueCollection setting = content.XmlSource; element = parent.AppendChild((DocumentFormat.OpenXml.OpenXmlElement)setting.Copy().Value); if (!content.IsWhole) { foreach (GrapeCity.Documents.Word.ContentObject child in content.Children) { ConvertContent(element, child); } } return element; }
+        private DocumentFormat.OpenXml.OpenXmlElement AppendUnknownContent(DocumentFormat.OpenXml.OpenXmlElement parent, GrapeCity.Documents.Word.UnknownContent content) { DocumentFormat.OpenXml.OpenXmlElement element = null; AdjustValueCollection setting = content.XmlSource; element = parent.AppendChild((DocumentFormat.OpenXml.OpenXmlElement)setting.Clone().Element); if (!content.IsWhole) { foreach (GrapeCity.Documents.Word.ContentObject child in content.Children) { ConvertContent(element, child); } } return element; }
 
         /// <summary>
         /// The local name "r" is shared by w:r and m:r, so the concrete type picks the run form. If

@@ -441,7 +441,7 @@ namespace GrapeCity.Documents.Core
                 style.PersonalReply = (DocumentFormat.OpenXml.Wordprocessing.PersonalReply) source.TableLinkValue.Clone().Element;
             // The cell properties element is also written when the table format has direct shading
             // or direct cell margins, even if there is no cell format.
-            if (source.HasTableFormatting && (source.Table.HasCellFormat || ((GrapeCity.Documents.Word.TableStyleBase) source.Table).HasTableFormat && (source.Table.TableFormat.HasDirectShading || source.Table.TableFormat.HasDirectCellMargins)))
+            if (source.HasTableFormatting && (source.Table.HasCellFormat || ((GrapeCity.Documents.Word.TableStyleBase) source.Table).HasTableFormat && (source.Table.TableFormat.HasDirectShading || source.Table.TableFormat.HasDirectPadding)))
                 style.StyleTableCellProperties = this.BuildTableCellProperties(source.Table.CellFormat);
             if (source.HasTableFormatting)
                 style.StyleTableProperties = this.BuildTableStyleProperties(source.Table);

@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Core
             foreach (var e in s.Elements())
             {
                 if (e.LocalName == "rPrChange")
-                    ps.FontChangeTrack = new AdjustValueCollection(e.CloneNode(true));
+                    ps.RunPropertiesChange = new AdjustValueCollection(e.CloneNode(true));
                 else
                     ApplyRunPropertyToFont(e, ps, null);
             }
@@ -101,11 +101,11 @@ namespace GrapeCity.Documents.Core
 
             // A tracked change alone is enough to emit rPr, so an empty RunProperties is created
             // when the font produced none.
-            if (ps.FontChangeTrack != null)
+            if (ps.RunPropertiesChange != null)
             {
                 p = p ?? new DocumentFormat.OpenXml.Wordprocessing.RunProperties();
                 // The stored element must be a RunPropertiesChange, or this cast throws.
-                p.RunPropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.RunPropertiesChange)ps.FontChangeTrack.Convert().Element;
+                p.RunPropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.RunPropertiesChange)ps.RunPropertiesChange.Clone().Element;
             }
 
             if (p == null)
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Core
                 if (p == null)
                     pp = new DocumentFormat.OpenXml.Wordprocessing.StyleTableProperties();
                 p = pp;
-                p.TableStyleColumnBandSize = new DocumentFormat.OpenXml.Wordprocessing.TableStyleColumnBandSize() { Val = (Int32Value)(int)ts.HasAnyFormatting };
+                p.TableStyleColumnBandSize = new DocumentFormat.OpenXml.Wordprocessing.TableStyleColumnBandSize() { Val = (Int32Value)(int)ts.DirectColumnStripe };
             }
 
             if (((TableStyleBase)ts).HasTableFormat)
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Core
                     });
                 }
 
-                if (tf.HasAnyFormatting)
+                if (tf.HasDirectIndent)
                 {
                     var pp = p;
                     if (p == null)
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Core
                 }
             }
 
-            if (c.HasAnyFormatting)
+            if (c.HasTablePadding)
             {
                 var pp = p;
                 if (p == null)
@@ -492,7 +492,7 @@ namespace GrapeCity.Documents.Core
                     var a = ts.Val;
                     if (a == null)
                         break;
-                    t.TableStyleId = a.Value;
+                    t.StyleName = a.Value;
                     break;
                 // A tblpPr element makes the table floating even if its position attributes are
                 // all absent.
@@ -548,8 +548,8 @@ namespace GrapeCity.Documents.Core
         {
             DocumentFormat.OpenXml.Wordprocessing.TableProperties p = new DocumentFormat.OpenXml.Wordprocessing.TableProperties();
 
-            if (t.TableStyleId != null)
-                p.TableStyle = new DocumentFormat.OpenXml.Wordprocessing.TableStyle() { Val = t.TableStyleId };
+            if (t.StyleName != null)
+                p.TableStyle = new DocumentFormat.OpenXml.Wordprocessing.TableStyle() { Val = t.StyleName };
 
             var tp = t.HasFormatting ? t.Format : null;
 

@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (r == null)
                         r = new TablePositionProperties();
-                    r.TablePositionXAlignment = h.DirectAlignment;
+                    r.TablePositionXAlignment = (DocumentFormat.OpenXml.Wordprocessing.HorizontalAlignmentValues)(h.DirectAlignment);
                 }
             }
             if (source.HasDirectVerticalPosition)
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (r == null)
                         r = new TablePositionProperties();
-                    r.TablePositionYAlignment = v.DirectAlignment;
+                    r.TablePositionYAlignment = (DocumentFormat.OpenXml.Wordprocessing.VerticalAlignmentValues)(v.DirectAlignment);
                 }
             }
             return r;

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Core
             // undoes the doubling when rows are read. For example, 10 pt becomes 200 twips, and
             // 100 is written.
             if (f.HasDirectSpacing) { p.AppendChild(new W.TableCellSpacing() { Type = TableWidthUnitValues.Dxa, Width = (PointsToTwips(f.DirectSpacing) / 2).ToString(CultureInfo.InvariantCulture) }); }
-            if (f.HasAnyFormatting) { p.AppendChild(new W.TableIndentation() { Type = TableWidthUnitValues.Dxa, Width = PointsToTwips(f.DirectIndent) }); }
+            if (f.HasDirectIndent) { p.AppendChild(new W.TableIndentation() { Type = TableWidthUnitValues.Dxa, Width = PointsToTwips(f.DirectIndent) }); }
             if (f.HasDirectBorders) { p.AppendChild(WriteBorderCollection<W.TableBorders>(f.Borders)); }
             if (f.HasDirectShading) { p.AppendChild(ConvertShading(f.Shading)); }
             // When autofit is not allowed, the layout is written as Fixed. Otherwise it is
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Core
                 (trh = trh ?? new TableRowHeight()).Val = (uint)PointsToTwips(f.DirectHeight);
             }
 
-            if (f.HasAnyFormatting)
+            if (f.HasDirectHeightRule)
             {
                 (trh = trh ?? new TableRowHeight()).HeightType = (DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues)(f.DirectHeightRule);
             }
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Core
                     var hmv = hm.Val;
                     // A hMerge with no Val maps to CellMerge.None. Otherwise the schema value is
                     // cast directly to CellMerge.
-                    f.HorizontalMerge = hmv != null ? (CellMerge)hmv.Value : CellMerge.None;
+                    f.HorizontalMerge = hmv != null ? (GrapeCity.Documents.Word.CellMerge)hmv.Value : GrapeCity.Documents.Word.CellMerge.None;
                     return;
 
                 case "vMerge":
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Core
                     var vmv = vm.Val;
                     // A vMerge with no Val maps to CellMerge.None. Otherwise the schema value is
                     // cast directly.
-                    f.VerticalMerge = vmv != null ? (CellMerge)vmv.Value : CellMerge.None;
+                    f.VerticalMerge = vmv != null ? (GrapeCity.Documents.Word.CellMerge)vmv.Value : GrapeCity.Documents.Word.CellMerge.None;
                     return;
 
                 case "tcBorders":

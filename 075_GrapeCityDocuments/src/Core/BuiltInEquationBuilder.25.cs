@@ -11,6 +11,7 @@ using ParagraphProperties = DocumentFormat.OpenXml.Math.ParagraphProperties;
 using Justification = DocumentFormat.OpenXml.Math.Justification;
 using JustificationValues = DocumentFormat.OpenXml.Math.JustificationValues;
 using BooleanValues = DocumentFormat.OpenXml.Math.BooleanValues;
+using OfficeMath = DocumentFormat.OpenXml.Math.OfficeMath;
 
 namespace GrapeCity.Documents.Core
 {
@@ -38,7 +39,7 @@ namespace GrapeCity.Documents.Core
         // AutoExp|Normal yields two children.
         if (content.Type.HasFlag(BuildingBlockType.AutoExp))
         {
-          result.AppendChild(new DocPartType() { Val = DocPartValues.AutoText });
+          result.AppendChild(new DocPartType() { Val = DocPartValues.AutoExp });
         }
         if (content.Type.HasFlag(BuildingBlockType.FormField))
         {
@@ -46,7 +47,7 @@ namespace GrapeCity.Documents.Core
         }
         if (content.Type.HasFlag(BuildingBlockType.ContentControlPlaceholder))
         {
-          result.AppendChild(new DocPartType() { Val = DocPartValues.BBPlcHolder });
+          result.AppendChild(new DocPartType() { Val = DocPartValues.SdtPlaceholder });
         }
         if (content.Type.HasFlag(BuildingBlockType.Normal))
         {

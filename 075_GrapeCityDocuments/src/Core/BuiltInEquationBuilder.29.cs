@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Core
                     Val = a.Font
                 }
             };
-            if (a.HasAnyFormatting)
+            if (a.HasDirectBreakBinaryOperator)
             {
                 mathProperties.BreakBinary = new BreakBinary
                 {
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Core
                 return;
             currentPart = wordDocument.CustomFilePropertiesPart;
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
-            customProperties.RelationshipId = wordDocument.GetIdOfPart(wordDocument.CustomFilePropertiesPart);
+            customProperties.Label = wordDocument.GetIdOfPart(wordDocument.CustomFilePropertiesPart);
             Properties properties = wordDocument.CustomFilePropertiesPart.Properties;
             if (properties == null)
                 return;
@@ -257,15 +257,15 @@ namespace GrapeCity.Documents.Core
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
             // This reuses the relationship id recorded when the part was read. When that id is
             // null the SDK picks one, and it is stored back below so later saves keep it.
-            CustomFilePropertiesPart customFilePropertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.RelationshipId);
+            CustomFilePropertiesPart customFilePropertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.Label);
             currentPart = customFilePropertiesPart;
-            if (customProperties.RelationshipId == null)
-                customProperties.RelationshipId = wordDocument.GetIdOfPart(customFilePropertiesPart);
+            if (customProperties.Label == null)
+                customProperties.Label = wordDocument.GetIdOfPart(customFilePropertiesPart);
             Properties properties = customFilePropertiesPart.Properties = new Properties();
             // The vt prefix is declared once on the root, where the typed value elements written
             // below can use it.
             properties.AddNamespaceDeclaration("vt", "http://schemas.openxmlformats.org/officeDocument/2006/docPropsVTypes");
-            customProperties.UpdateBeforeSave();
+            customProperties.AssignRanks();
             foreach (DocumentProperty documentProperty in customProperties)
                 WriteCustomProperty(documentProperty, properties);
             properties.Save();

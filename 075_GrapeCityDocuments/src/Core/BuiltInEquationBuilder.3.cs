@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Core
 			// written; a plain line break round-trips as a bare break element.
 			if (brk.Type != BreakType.TextWrapping)
 				element.Type = (DocumentFormat.OpenXml.Wordprocessing.BreakValues)(brk.Type);
-			if (brk.Clear != BreakTextRestartLocationValues.None)
+			if (brk.Clear != BreakClear.None)
 				element.Clear = (DocumentFormat.OpenXml.Wordprocessing.BreakTextRestartLocationValues)(brk.Clear);
 			return element;
 		}
@@ -296,11 +296,11 @@ namespace GrapeCity.Documents.Core
 					field = complexFieldStack.Peek();
 					fieldChar = new Word.FieldChar(body, field, FieldCharType.Separator);
 					fieldChar.Insert(parent, location);
-					field.d(fieldChar.End, false);
+					field.SetSeparator(fieldChar.End, false);
 					break;
 				case DocumentFormat.OpenXml.Wordprocessing.FieldCharValues.End:
 					field = complexFieldStack.Pop();
-					field.b(parent, location);
+					field.InsertEnd(parent, location);
 					fieldChar = (Word.FieldChar)field.End;
 					break;
 			}

@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Core
 			// currentPart must be set before the settings are applied, because
 			// ConvertToUnknownElement creates its elements through it.
 			currentPart = part;
-			Settings settings = document.Settings;
+			GrapeCity.Documents.Word.Settings settings = document.Settings;
 			// The part id is stored even when the part has no Settings element.
 			settings.LocaleNameStore = partId;
 			DocumentFormat.OpenXml.Wordprocessing.Settings settings2 = part.Settings;
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Core
 				return;
 			}
 			// View options are reset only when there is a Settings element to apply.
-			settings.ViewOptions.Reset();
+			settings.ViewOptions.RemoveAllDirectFormatting();
 			foreach (OpenXmlElement item in (OpenXmlElement)settings2)
 			{
 				ApplySettingElement(item, settings, document.Styles);

@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Core
             // the relative width and height. Reordering the appends produces a sequence that
             // consumers may reject.
             anchor.Extent = CreateExtent(shape.Size);
-            if (shape.Size.a)
+            if (shape.Size.HasEdgeExtent)
                 anchor.EffectExtent = CreateEffectExtent(shape.Size.EffectExtent);
 
             anchor.AppendChild(CreateWrapElement(shape.WrapFormat));
@@ -253,7 +253,7 @@ namespace GrapeCity.Documents.Core
             // The sound element is kept as a deep clone in HasAnyFormatting and cast back to
             // HyperlinkSound on export.
             if (context.hyperlinkOnClick.HyperlinkSound != null)
-                hyperlinkOnAction.HasAnyFormatting = new AdjustValueCollection(context.hyperlinkOnClick.HyperlinkSound.CloneNode(true));
+                hyperlinkOnAction.Sound = new AdjustValueCollection(context.hyperlinkOnClick.HyperlinkSound.CloneNode(true));
             if (context.hyperlinkOnClick.HyperlinkExtensionList != null)
                 hyperlinkOnAction.ExtensionList = new AdjustValueCollection(context.hyperlinkOnClick.HyperlinkExtensionList.CloneNode(true));
         }
@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Core
             if (context.hyperlinkOnAction != null && context.hyperlinkOnAction.Address != null)
             {
                 var uri = context.hyperlinkOnAction.Address;
-                var malformedUriRewriter = context.hyperlinkOnAction.dm_.Document.a.MalformedUriRewriter;
+                var malformedUriRewriter = context.hyperlinkOnAction.Store.Document.Document.MalformedUriRewriter;
                 if (malformedUriRewriter != null && malformedUriRewriter.OnSaveUri != null && !uri.OriginalString.Contains("sales@publisher.example"))
                 {
                     uri = malformedUriRewriter.OnSaveUri(context.hyperlinkOnAction.Address);
@@ -307,8 +307,8 @@ namespace GrapeCity.Documents.Core
                 hyperlinkOnClick.Tooltip = context.hyperlinkOnAction.ScreenTip;
             if (context.hyperlinkOnAction.Target != null)
                 hyperlinkOnClick.TargetFrame = context.hyperlinkOnAction.Target;
-            if (context.hyperlinkOnAction.HasAnyFormatting != null)
-                hyperlinkOnClick.HyperlinkSound = (HyperlinkSound)context.hyperlinkOnAction.HasAnyFormatting.Clone().Element;
+            if (context.hyperlinkOnAction.Sound != null)
+                hyperlinkOnClick.HyperlinkSound = (HyperlinkSound)context.hyperlinkOnAction.Sound.Clone().Element;
             if (context.hyperlinkOnAction.ExtensionList != null)
                 hyperlinkOnClick.HyperlinkExtensionList = (HyperlinkExtensionList)context.hyperlinkOnAction.ExtensionList.Clone().Element;
             return hyperlinkOnClick;
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Core
             if (context.hyperlinkOnHover.TargetFrame != null)
                 hyperlinkOnAction.Target = context.hyperlinkOnHover.TargetFrame.Value;
             if (context.hyperlinkOnHover.HyperlinkSound != null)
-                hyperlinkOnAction.HasAnyFormatting = new AdjustValueCollection(context.hyperlinkOnHover.HyperlinkSound.CloneNode(true));
+                hyperlinkOnAction.Sound = new AdjustValueCollection(context.hyperlinkOnHover.HyperlinkSound.CloneNode(true));
             if (context.hyperlinkOnHover.HyperlinkExtensionList != null)
                 hyperlinkOnAction.ExtensionList = new AdjustValueCollection(context.hyperlinkOnHover.HyperlinkExtensionList.CloneNode(true));
         }

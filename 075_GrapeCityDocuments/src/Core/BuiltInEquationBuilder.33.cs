@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Core
             if (action != null && action.Address != null)
             {
                 Uri address = action.Address;
-                GrapeCity.Documents.Word.IMalformedUriRewriter rewriter = action.dm_.Document.a.MalformedUriRewriter;
+                GrapeCity.Documents.Word.IMalformedUriRewriter rewriter = action.Store.Document.Document.MalformedUriRewriter;
                 // The save-time rewriter runs only when one is configured with an OnSaveUri
                 // callback, and only for addresses without the fixed substring checked here. If
                 // the callback returns null, the address as stored on the action is written.
@@ -95,9 +95,9 @@ namespace GrapeCity.Documents.Core
                 hover.TargetFrame = action.Target;
             }
 
-            if (action.HasAnyFormatting != null)
+            if (action.Sound != null)
             {
-                hover.HyperlinkSound = (DocumentFormat.OpenXml.Drawing.HyperlinkSound)action.HasAnyFormatting.Clone().Element;
+                hover.HyperlinkSound = (DocumentFormat.OpenXml.Drawing.HyperlinkSound)action.Sound.Clone().Element;
             }
 
             if (action.ExtensionList != null)

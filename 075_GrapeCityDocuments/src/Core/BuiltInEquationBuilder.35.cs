@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
 			{
 				picture.ShapeStyle = CreateShapeStyle<Office2010.Drawing.Pictures.ShapeStyle>(b.Style);
 			}
-			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.OfficeArtExtensionList?.a().b;
+			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.OfficeArtExtensionList?.Clone().Element;
 			return picture;
 		}
 
@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Core
 				NonVisualDrawingProperties = BuildNonVisualProperties<NonVisualDrawingProperties>(a.ImageData)
 			};
 			NonVisualPictureDrawingProperties drawingProperties = (properties.NonVisualPictureDrawingProperties = new NonVisualPictureDrawingProperties());
-			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.NonVisualPicturePropertiesExtensionList?.a().b;
-			drawingProperties.PictureLocks = (PictureLocks)a.PictureLocks?.a().b;
+			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.NonVisualPicturePropertiesExtensionList?.Clone().Element;
+			drawingProperties.PictureLocks = (PictureLocks)a.PictureLocks?.Clone().Element;
 			return properties;
 		}
 
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Core
 			{
 				// Unrecognised bwMode values are ignored, and the property keeps its current
 				// value.
-				if (attribute.LocalName == "bwMode" && HashHelper<BlackWhiteModeValues>.TryParse(attribute.Value, out var v))
+				if (attribute.LocalName == "bwMode" && EnumParser<BlackWhiteModeValues>.TryParse(attribute.Value, out var v))
 				{
 					b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)v;
 				}
@@ -301,7 +301,7 @@ namespace GrapeCity.Documents.Core
 			if (a.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
 			{
 				BlackWhiteModeValues value = (BlackWhiteModeValues)a.BlackWhiteMode;
-				val.SetAttribute(new OpenXmlAttribute("bwMode", null, HashHelper<BlackWhiteModeValues>.GetText(value)));
+				val.SetAttribute(new OpenXmlAttribute("bwMode", null, EnumParser<BlackWhiteModeValues>.GetText(value)));
 			}
 			val.AppendChild(CreateTransform<Transform2D>(a));
 			AppendGeometry(val, a as IShapeFormat);
@@ -372,12 +372,12 @@ namespace GrapeCity.Documents.Core
 			a.AppendChild(CreatePresetGeometry(b));
 			if (b.GeometryType == GeometryType.Custom)
 			{
-				a.AppendChild((CustomGeometry)b.Anchor?.Clone().b);
+				a.AppendChild((CustomGeometry)b.Anchor?.Clone().Element);
 			}
 			AppendExtensionList(a, b);
 			// This comes after the fill and outline from AppendExtensionList, so extLst ends the
 			// element.
-			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.Clone().b);
+			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.Clone().Element);
 		}
 
 		private void ApplyGroupChild(OpenXmlElement a, IShapeEffectsFormat b)
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Core
 			// it twice.
 			if (!(b is IShapeFormat))
 			{
-				a.AppendChild((ExtensionList)b.Transform?.Clone().b);
+				a.AppendChild((ExtensionList)b.Transform?.Clone().Element);
 			}
 		}
 
@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Line.b = lineReference.Index;
+					b.Line.ThemeLineIndex = lineReference.Index;
 					if (item.HasChildren)
 					{
 						ReadSolidColorChildren(item, b.Line.PlaceholderColor);
@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Fill.b = fillReference.Index;
+					b.Fill.ThemeFillIndex = fillReference.Index;
 					if (item.HasChildren)
 					{
 						ReadSolidColorChildren(item, b.Fill.PlaceholderColor);
@@ -471,7 +471,7 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Effects.b = effectReference.Index;
+					b.Effects.ThemeEffectsIndex = effectReference.Index;
 					if (item.HasChildren)
 					{
 						ReadSolidColorChildren(item, b.Effects.PlaceholderColor);
@@ -520,9 +520,9 @@ namespace GrapeCity.Documents.Core
 			TElement val = new TElement();
 			// Line, fill and effect references are always written, even when none were read. Their
 			// indexes come from the stored values.
-			val.AppendChild(CreateSolidColorElement<LineReference>(a.Line.PlaceholderColor)).Index = a.Line.b;
-			val.AppendChild(CreateSolidColorElement<FillReference>(a.Fill.PlaceholderColor)).Index = a.Fill.b;
-			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.b;
+			val.AppendChild(CreateSolidColorElement<LineReference>(a.Line.PlaceholderColor)).Index = a.Line.ThemeLineIndex;
+			val.AppendChild(CreateSolidColorElement<FillReference>(a.Fill.PlaceholderColor)).Index = a.Fill.ThemeFillIndex;
+			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.ThemeEffectsIndex;
 			if (a.FontReference != null)
 			{
 				val.AppendChild((FontReference)a.FontReference.Clone().Element);
@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Core
 			TElement val = new TElement();
 			// Rotation and flips are written only for visible objects and only when set. An absent
 			// attribute means no rotation and no flip.
-			if (a.IsVisible)
+			if (a.HasDirectRotation)
 			{
 				if (a.Rotation.Angle != 0f)
 				{
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Core
 				Preset = (ShapeTypeValues)geometryType
 			};
 			// When no avLst was read, an empty one is written.
-			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.Clone().b ?? new AdjustValueList();
+			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.Clone().Element ?? new AdjustValueList();
 			return presetGeometry;
 		}
 

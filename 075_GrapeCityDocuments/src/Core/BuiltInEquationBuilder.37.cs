@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Core
 			internal bool TestTabStopNotHidden(TabStop tabStop)
 			{
 				// Keeps only tab stops whose el_ flag is false.
-				return !tabStop.el_;
+				return !tabStop.IsDefaultTabStop;
 			}
 
 			internal OpenXmlElement CloneElement14(OpenXmlElement element)
@@ -434,13 +434,13 @@ namespace GrapeCity.Documents.Core
 			foreach (var item in node.ExternalRelationships)
 			{
 				// The argument order follows the SDK: relationship type, target URI, then id.
-				container.AddExternalRelationship(item.e, item.f, item.d);
+				container.AddExternalRelationship(item.RelationshipType, item.Uri, item.Id);
 			}
 			foreach (var item2 in node.HyperlinkRelationships)
 			{
 				// The hyperlink overload takes the URI first, then the external flag, then the id,
 				// so the same field letters appear in a different order here.
-				container.AddHyperlinkRelationship(item2.f, item2.e, item2.d);
+				container.AddHyperlinkRelationship(item2.Uri, item2.IsExternal, item2.Id);
 			}
 		}
 

@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Core
       internal bool Matches(Bookmark bookmark)
       {
         // Bookmarks are matched by numeric id, not by name.
-        return bookmark.v_ == bookmarkEnd.Id.Value;
+        return bookmark.XmlId == bookmarkEnd.Id.Value;
       }
     }
 

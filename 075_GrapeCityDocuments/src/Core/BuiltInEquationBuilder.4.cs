@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Core
 			}
 			// BoundingBox is treated as the default appearance and is not written. The read side
 			// leaves Appearance untouched when the element is absent or has no value.
-			if (control.Appearance != DocumentFormat.OpenXml.Office2013.Word.SdtAppearance.BoundingBox)
+			if (control.Appearance != ContentControlAppearance.BoundingBox)
 			{
 				properties.AppendChild<DocumentFormat.OpenXml.Office2013.Word.Appearance>(new DocumentFormat.OpenXml.Office2013.Word.Appearance
 				{

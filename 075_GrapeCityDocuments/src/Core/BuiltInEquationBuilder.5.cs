@@ -220,10 +220,10 @@ namespace GrapeCity.Documents.Core
             // non-zero plain spin count is written instead.
             if (!ctrl1.CryptoSettings.IsDefault())
             {
-                ctrl.CryptographicAlgorithmClass = ctrl1.CryptoSettings.Mode;
+                ctrl.CryptographicAlgorithmClass = (CryptAlgorithmClassValues)(int)ctrl1.CryptoSettings.Mode;
                 ctrl.CryptographicAlgorithmSid = (int)ctrl1.CryptoSettings.AlgorithmSid;
-                ctrl.CryptographicAlgorithmType = ctrl1.CryptoSettings.Scheme;
-                ctrl.CryptographicProviderType = ctrl1.CryptoSettings.Level;
+                ctrl.CryptographicAlgorithmType = (CryptAlgorithmValues)(int)ctrl1.CryptoSettings.Scheme;
+                ctrl.CryptographicProviderType = (CryptProviderValues)(int)ctrl1.CryptoSettings.Level;
 
                 // The provider extensibility attributes are written only when a provider name
                 // exists.
@@ -260,7 +260,7 @@ namespace GrapeCity.Documents.Core
 
             var ctrl = new DocumentProtection();
 
-            if (protection.EditMode != DocumentProtectionValues.None)
+            if (protection.EditMode != GrapeCity.Documents.Word.EditProtectionMode.NoProtection)
             {
                 hasSettings = true;
                 ctrl.Edit = (DocumentFormat.OpenXml.Wordprocessing.DocumentProtectionValues)(protection.EditMode);
@@ -310,14 +310,14 @@ namespace GrapeCity.Documents.Core
 
             if (ctrl1.CryptoSettings != null)
             {
-                ctrl.CryptographicAlgorithmClass = ctrl1.CryptoSettings.Mode;
+                ctrl.CryptographicAlgorithmClass = (CryptAlgorithmClassValues)(int)ctrl1.CryptoSettings.Mode;
                 ctrl.CryptographicAlgorithmSid = (int)ctrl1.CryptoSettings.AlgorithmSid;
-                ctrl.CryptographicAlgorithmType = ctrl1.CryptoSettings.Scheme;
+                ctrl.CryptographicAlgorithmType = (CryptAlgorithmValues)(int)ctrl1.CryptoSettings.Scheme;
 
                 if (!string.IsNullOrEmpty(ctrl1.CryptoSettings.Password))
                 {
                     ctrl.CryptographicProvider = ctrl1.CryptoSettings.Password;
-                    ctrl.CryptographicProviderType = ctrl1.CryptoSettings.Level;
+                    ctrl.CryptographicProviderType = (CryptProviderValues)(int)ctrl1.CryptoSettings.Level;
                     if (!String.IsNullOrEmpty(ctrl1.CryptoSettings.Salt))
                         ctrl.CryptographicProviderTypeExtensibility = ctrl1.CryptoSettings.Salt;
                     if (!String.IsNullOrEmpty(ctrl1.CryptoSettings.Hash))
@@ -355,13 +355,13 @@ namespace GrapeCity.Documents.Core
         private void CollectMainNumberingParts(MainDocumentPart part, GrapeCity.Documents.Word.BrabeVelDocument document, bool flag)
         {
             if (part.NumberingDefinitionsPart == null) return;
-            CollectPartImages(part.NumberingDefinitionsPart, document.ListTemplates.ImageDefinitions, relationshipIdMap, flag);
+            CollectPartImages(part.NumberingDefinitionsPart, document.ListTemplates.ImageDataByName, relationshipIdMap, flag);
         }
 
         private void CollectGlossaryNumberingParts(GlossaryDocumentPart part, GrapeCity.Documents.Word.GlossaryDocument document, bool flag)
         {
             if (part.NumberingDefinitionsPart == null) return;
-            CollectPartImages(part.NumberingDefinitionsPart, document.ListTemplates.ImageDefinitions, relationshipIdMap, flag);
+            CollectPartImages(part.NumberingDefinitionsPart, document.ListTemplates.ImageDataByName, relationshipIdMap, flag);
         }
 
         // Copies the images from one container to another
@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.Core
                 bs = stream.ToArray();
             }
 
-            var key = GrapeCity.Documents.Word.EmbeddedImageData.GetHashKey(bs);
+            var key = GrapeCity.Documents.Word.EmbeddedImageData.ComputeBase64Hash(bs);
 
             if (images.ContainsKey(key))
             {

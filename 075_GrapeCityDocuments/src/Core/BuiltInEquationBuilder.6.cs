@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Core
                         // effect container still comes back on save as an empty alphaMod.
                         if (a1.EffectContainer == null) break;
 
-                        d.EffectContainerData = new AdjustValueCollection(a.CloneNode(true));
+                        d.Container = new AdjustValueCollection(a.CloneNode(true));
                     }
                     break;
 
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as AlphaModulation;
                         var e = a.AppendChild(new A.AlphaModulationFixed());
-                        if (c.HasAmount)
+                        if (c.HasDirectAmount)
                             e.Amount = UnitsToPercentThousandths(c.Amount);
                     }
                     break;
@@ -246,8 +246,8 @@ namespace GrapeCity.Documents.Core
                         var e = a.AppendChild(new A.AlphaModulationEffect());
                         // When no container data was read, the alphaMod element is written with no
                         // effect container.
-                        if (c.EffectContainerData != null)
-                            e.EffectContainer = c.EffectContainerData.GetCopy().Element as A.EffectContainer;
+                        if (c.Container != null)
+                            e.EffectContainer = c.Container.Clone().Element as A.EffectContainer;
                     }
                     break;
 
@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Core
                         var c = b as ColorChange;
                         var e = a.AppendChild(new A.ColorChange());
 
-                        if (c.HasUseAlpha)
+                        if (c.HasDirectUseAlpha)
                             e.UseAlpha = c.UseAlpha;
 
                         e.ColorFrom = CreateSolidColorElement<A.ColorFrom>(c.ColorFrom);
@@ -322,11 +322,11 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as HslEffect;
                         var e = a.AppendChild(new A.Hsl());
-                        if (c.HasHue)
+                        if (c.HasDirectHue)
                             e.Hue = UnitsToSixtyThousandths(c.Hue);
-                        if (c.HasLuminance)
+                        if (c.HasDirectLuminance)
                             e.Luminance = UnitsToPercentThousandths(c.Luminance);
-                        if (c.HasSaturation)
+                        if (c.HasDirectSaturation)
                             e.Saturation = UnitsToPercentThousandths(c.Saturation);
                     }
                     break;
@@ -335,9 +335,9 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as Luminance;
                         var e = a.AppendChild(new A.LuminanceEffect());
-                        if (c.HasBrightness)
+                        if (c.HasDirectBrightness)
                             e.Brightness = UnitsToPercentThousandths(c.Brightness);
-                        if (c.HasContrast)
+                        if (c.HasDirectContrast)
                             e.Contrast = UnitsToPercentThousandths(c.Contrast);
                     }
                     break;
@@ -346,9 +346,9 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as Tint;
                         var e = a.AppendChild(new A.TintEffect());
-                        if (c.HasAmount)
+                        if (c.HasDirectAmount)
                             e.Amount = UnitsToPercentThousandths(c.Amount);
-                        if (c.HasHue)
+                        if (c.HasDirectHue)
                             e.Hue = UnitsToSixtyThousandths(c.Hue);
                     }
                     break;
@@ -390,9 +390,9 @@ namespace GrapeCity.Documents.Core
                                  // extLst is needed. A deep clone keeps the whole subtree, so the
                                  // extension can be written back without this code knowing its
                                  // schema.
-                                 var extList = b.UnknownExtensions ?? new List<AdjustValueCollection>();
+                                 var extList = b.UnparsedExtensions ?? new List<AdjustValueCollection>();
                                  extList.Add(new AdjustValueCollection(e.CloneNode(true)));
-                                 b.UnknownExtensions = extList;
+                                 b.UnparsedExtensions = extList;
                                  break;
                         }
                     }
@@ -408,24 +408,24 @@ namespace GrapeCity.Documents.Core
         private A.BlipExtensionList BuildBlipExtensionList(ImageData a)
         {
             A.BlipExtensionList e = null;
-            if (a.HasImageProperties)
+            if (a.HasDirectImageAdjustments)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{BEBA8EAE-BF5A-486C-A8C5-ECC9F3942E4B}";
-                 s.AppendChild(CreateImageProperties(a.LayerData));
+                 s.AppendChild(CreateImageProperties(a.ImageAdjustments));
             }
 
-            if (a.HasUseLocalDpi)
+            if (a.HasDirectUseLocalCompression)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{28A0092B-C50C-407E-A947-70E740481C1C}";
 
-                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = a.UseLocalDpi });
+                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = a.UseLocalCompression });
             }
 
-            if (a.HasWebVideoProperties)
+            if (a.HasDirectWebVideoProperties)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Core
                  s.AppendChild(CreateWebVideoProperty(a.WebVideoProperties));
             }
 
-            if (a.HasComplementaryVectorData)
+            if (a.HasComplementaryImage)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
@@ -443,12 +443,12 @@ namespace GrapeCity.Documents.Core
                  s.AppendChild(CreateSvgBlip(a.ComplementaryVectorData));
             }
 
-            if (a.UnknownExtensions != null)
+            if (a.UnparsedExtensions != null)
             {
                 e = e ?? new A.BlipExtensionList();
-                foreach (var ext in a.UnknownExtensions)
+                foreach (var ext in a.UnparsedExtensions)
                 {
-                    e.AppendChild(ext.GetCopy().Element as DocumentFormat.OpenXml.OpenXmlElement);
+                    e.AppendChild(ext.Clone().Element as DocumentFormat.OpenXml.OpenXmlElement);
                 }
             }
 
@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Core
                             // A useLocalDpi element without a val attribute counts as true. The
                             // writer always sets Val explicitly, so a saved file never depends on
                             // this default.
-                            b.UseLocalDpi = e1.Val == null ? true : e1.Val.Value;
+                            b.UseLocalCompression = e1.Val == null ? true : e1.Val.Value;
                         }
                         break;
                     case "webVideoPr":
@@ -514,13 +514,13 @@ namespace GrapeCity.Documents.Core
                     var layer = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer;
                     if (layer != null)
                     {
-                        ReadImageLayer(layer, b.LayerData);
+                        ReadImageLayer(layer, b.ImageAdjustments);
                     }
                 }
             }
         }
 
-        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageLayerData a)
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageFormatting a)
         {
             return new DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties()
             {
@@ -532,10 +532,10 @@ namespace GrapeCity.Documents.Core
         /// The r:embed key becomes an image index only when it is known. An unknown key leaves
         /// ImageIndex unchanged.
         /// </summary>
-        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer a, ImageLayerData b)
+        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer a, ImageFormatting b)
         {
             if (a.Embed != null)
-                ResolveEmbeddedImage(a.Embed.Value, b.EmbeddedImage);
+                ResolveEmbeddedImage(a.Embed.Value, b.Image);
 
             foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
             {
@@ -543,19 +543,19 @@ namespace GrapeCity.Documents.Core
                 {
                     var effect = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect;
                     if (effect != null)
-                        ReadImageEffect(effect, b.Effects);
+                        ReadImageEffect(effect, b.LayerEffects);
                 }
             }
         }
 
-        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageLayerData a)
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageFormatting a)
         {
             var e = new DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer();
-            var s = GetEmbedKey(a.EmbeddedImage);
+            var s = GetEmbedKey(a.Image);
             if (s != null)
                 e.Embed = s;
             // Image effects are written in the order the collection holds them.
-            foreach (var p in a.Effects)
+            foreach (var p in a.LayerEffects)
             {
                 e.AppendChild(CreateImageEffect(p));
             }
@@ -564,8 +564,8 @@ namespace GrapeCity.Documents.Core
 
         private void ResolveEmbeddedImage(string a, EmbeddedImageData b)
         {
-            if (b.GetIndexByEmbedKey().ContainsKey(a))
-                b.ImageIndex = b.GetIndexByEmbedKey()[a];
+            if (b.GetContentTypeMap().ContainsKey(a))
+                b.BytesHash = b.GetContentTypeMap()[a];
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Core
         {
             if (!a.HasImage)
                 return null;
-            return a.GetImages()[a.ImageIndex].EmbedKey;
+            return a.GetImageStore()[a.BytesHash].Name;
         }
 	}
 }

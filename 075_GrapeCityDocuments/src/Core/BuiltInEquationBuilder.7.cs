@@ -1,5 +1,6 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Office2010.Drawing;
+using EffectKind = GrapeCity.Documents.Word.EffectKind;
 
 namespace GrapeCity.Documents.Core
 {
@@ -124,7 +125,7 @@ namespace GrapeCity.Documents.Core
 																												bool flag = !(saturation.SaturationAmount != null);
 																												if (!flag)
 																												{
-																													glassEffect.Category = ThousandthsToFraction(saturation.SaturationAmount.Value);
+																													glassEffect.Amount = ThousandthsToFraction(saturation.SaturationAmount.Value);
 																												}
 																											}
 																										}
@@ -139,7 +140,7 @@ namespace GrapeCity.Documents.Core
 																												// The temperature is stored as read. Saturation,
 																												// brightness and contrast, by contrast, all pass
 																												// through ThousandthsToFraction.
-																												cutoutEffect.Category = colorTemperature.ColorTemperatureValue.Value;
+																												cutoutEffect.Temperature = colorTemperature.ColorTemperatureValue.Value;
 																											}
 																										}
 																									}
@@ -154,7 +155,7 @@ namespace GrapeCity.Documents.Core
 																										bool flag = !(brightnessContrast.Bright != null);
 																										if (!flag)
 																										{
-																											chalkEffect.Category = ThousandthsToFraction(brightnessContrast.Bright.Value);
+																											chalkEffect.Brightness = ThousandthsToFraction(brightnessContrast.Bright.Value);
 																										}
 																										bool flag2 = !(brightnessContrast.Contrast != null);
 																										if (!flag2)
@@ -163,7 +164,7 @@ namespace GrapeCity.Documents.Core
 																											// the method. That step writes effect.Visible
 																											// afterwards whenever the ImageEffect element
 																											// carries a Visible value.
-																											chalkEffect.Visible = ThousandthsToFraction(brightnessContrast.Contrast.Value);
+																											chalkEffect.Contrast = ThousandthsToFraction(brightnessContrast.Contrast.Value);
 																										}
 																									}
 																								}
@@ -559,7 +560,7 @@ namespace GrapeCity.Documents.Core
 				bool flag = !(blur.Radius != null);
 				if (!flag)
 				{
-					blurEffect.Category = blur.Radius.Value;
+					blurEffect.Radius = blur.Radius.Value;
 				}
 			}
 			// Visibility is applied only when a branch produced an effect and the element has a

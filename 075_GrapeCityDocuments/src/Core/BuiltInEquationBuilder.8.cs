@@ -17,13 +17,13 @@ namespace GrapeCity.Documents.Core
     /// </summary>
     private DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect CreateImageEffect(FormattingEffect effect)
     {
-      ImageEffect imageEffect = new ImageEffect();
+      var imageEffect = new DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect();
       // Visible is copied only when c is set, so an unset flag leaves the attribute out.
-      if (effect.c)
+      if (effect.HasDirectVisible)
       {
-        imageEffect.Visible = effect.b;
+        imageEffect.Visible = effect.Visible;
       }
-      switch (effect.a)
+      switch (effect.Category)
       {
         case EffectKind.Blur2:
           {
@@ -31,9 +31,9 @@ namespace GrapeCity.Documents.Core
             // yields null, and the first member access then throws NullReferenceException.
             BlurEffect source = effect as BlurEffect;
             ArtisticBlur blurEffect = imageEffect.AppendChild<ArtisticBlur>(new ArtisticBlur());
-            if (source.b)
+            if (source.HasDirectRadius)
             {
-              blurEffect.Radius = source.a;
+              blurEffect.Radius = source.Radius;
             }
             break;
           }
@@ -339,13 +339,13 @@ namespace GrapeCity.Documents.Core
             BrightnessContrast elem = imageEffect.AppendChild<BrightnessContrast>(new BrightnessContrast());
             // Brightness and contrast are guarded separately, so either can be written without the
             // other.
-            if (source.c)
+            if (source.HasDirectBrightness)
             {
-              elem.Bright = UnitsToPercentThousandths(source.a);
+              elem.Bright = UnitsToPercentThousandths(source.Brightness);
             }
-            if (source.d)
+            if (source.HasDirectContrast)
             {
-              elem.Contrast = UnitsToPercentThousandths(source.b);
+              elem.Contrast = UnitsToPercentThousandths(source.Contrast);
             }
             break;
           }
@@ -353,11 +353,11 @@ namespace GrapeCity.Documents.Core
           {
             CutoutEffect source = effect as CutoutEffect;
             ColorTemperature elem = imageEffect.AppendChild<ColorTemperature>(new ColorTemperature());
-            if (source.b)
+            if (source.HasDirectTemperature)
             {
               // Color temperature is copied as is, unlike the saturation and sharpen amounts,
               // which pass through UnitsToPercentThousandths.
-              elem.ColorTemperatureValue = source.a;
+              elem.ColorTemperatureValue = source.Temperature;
             }
             break;
           }
@@ -365,9 +365,9 @@ namespace GrapeCity.Documents.Core
           {
             GlassEffect source = effect as GlassEffect;
             Saturation elem = imageEffect.AppendChild<Saturation>(new Saturation());
-            if (source.b)
+            if (source.HasDirectAmount)
             {
-              elem.SaturationAmount = UnitsToPercentThousandths(source.a);
+              elem.SaturationAmount = UnitsToPercentThousandths(source.Amount);
             }
             break;
           }
@@ -423,13 +423,13 @@ namespace GrapeCity.Documents.Core
         {
           case "backgroundMark":
             {
-              PathSegment segment = offsets.Points.a(MarkKind.Background);
+              PathSegment segment = offsets.Points.Add(MarkKind.Background);
               ReadMarkAttributes(child, segment);
               break;
             }
           case "foregroundMark":
             {
-              PathSegment segment = offsets.Points.a(MarkKind.Foreground);
+              PathSegment segment = offsets.Points.Add(MarkKind.Foreground);
               ReadMarkAttributes(child, segment);
               break;
             }
@@ -489,7 +489,7 @@ namespace GrapeCity.Documents.Core
             segment.X2 = FixedPointToUnits(ParseIntValue(attribute));
             break;
           case "y2":
-            segment.HasAnyFormatting = FixedPointToUnits(ParseIntValue(attribute));
+            segment.Y2 = FixedPointToUnits(ParseIntValue(attribute));
             break;
         }
       }
@@ -506,7 +506,7 @@ namespace GrapeCity.Documents.Core
       elem.SetAttribute(new OpenXmlAttribute("x1", default, UnitsToFixedPoint(segment.X1).ToString()));
       elem.SetAttribute(new OpenXmlAttribute("y1", default, UnitsToFixedPoint(segment.Y1).ToString()));
       elem.SetAttribute(new OpenXmlAttribute("x2", default, UnitsToFixedPoint(segment.X2).ToString()));
-      elem.SetAttribute(new OpenXmlAttribute("y2", default, UnitsToFixedPoint(segment.HasAnyFormatting).ToString()));
+      elem.SetAttribute(new OpenXmlAttribute("y2", default, UnitsToFixedPoint(segment.Y2).ToString()));
       return elem;
     }
 
@@ -535,13 +535,13 @@ namespace GrapeCity.Documents.Core
       {
         elem.EmbeddedHtml = properties.EmbeddedHtml;
       }
-      if (properties.a)
+      if (properties.HasDirectHeight)
       {
         // Likewise, a negative Height or Width wraps to a large unsigned value under the unchecked
         // cast.
         elem.Height = (uint)properties.Height;
       }
-      if (properties.b)
+      if (properties.HasDirectWidth)
       {
         elem.Width = (uint)properties.Width;
       }
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Core
       // Embed and Link are read independently, and when both are present both are kept.
       if (blip.Embed != (StringValue)null)
       {
-        ResolveEmbeddedImage(blip.Embed.Value, vectorGraphicImageData.b);
+        ResolveEmbeddedImage(blip.Embed.Value, vectorGraphicImageData.EmbeddedImage);
       }
       if (blip.Link != (StringValue)null)
       {
@@ -575,7 +575,7 @@ namespace GrapeCity.Documents.Core
         // The empty catch then leaves the link unset and loading continues.
         try
         {
-          vectorGraphicImageData.b.cf_ = currentPart.GetExternalRelationship(blip.Link.Value).Uri;
+          vectorGraphicImageData.EmbeddedImage.SourceUri = currentPart.GetExternalRelationship(blip.Link.Value).Uri;
         }
         catch { }
       }
@@ -584,15 +584,15 @@ namespace GrapeCity.Documents.Core
     private DocumentFormat.OpenXml.Office2019.Drawing.SVG.SVGBlip CreateSvgBlip(VectorGraphicImageData vectorData)
     {
       var elem = new DocumentFormat.OpenXml.Office2019.Drawing.SVG.SVGBlip();
-      if (vectorData.b.v != null)
+      if (vectorData.EmbeddedImage.BytesHash != null)
       {
-        elem.Embed = vectorData.b.b()[vectorData.b.v].j;
+        elem.Embed = vectorData.EmbeddedImage.GetImageStore()[vectorData.EmbeddedImage.BytesHash].Name;
       }
       // Embed and Link are each written only when their source is non-null, so the element may
       // carry both, one or neither.
-      if (vectorData.b.cf_ != null)
+      if (vectorData.EmbeddedImage.SourceUri != null)
       {
-        elem.Link = vectorData.b.cf_.ToString();
+        elem.Link = vectorData.EmbeddedImage.SourceUri.ToString();
       }
       return elem;
     }

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Core
 				LinePropertyType.AppendChild(CreateLineEndElement<TailEnd>(serverComponentObject.TailEnd));
 			}
 
-			LinePropertyType.AppendChild((OpenXmlElement)serverComponentObject.Color?.GetValue().Element);
+			LinePropertyType.AppendChild((OpenXmlElement)serverComponentObject.Color?.Clone().Element);
 
 			return LinePropertyType;
 		}
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Core
 
 			// Custom dashes are written by the caller as custDash; prstDash and custDash are
 			// alternatives. Without any formatting no prstDash is written.
-			if (serverComponentObject.DashType != LineDashType.Custom && serverComponentObject.HasAnyFormatting)
+			if (serverComponentObject.DashType != LineDashType.Custom && serverComponentObject.HasDirectDashType)
 			{
 				linePropertyType.AppendChild(new PresetDash { Val = (DocumentFormat.OpenXml.Drawing.PresetLineDashValues)(serverComponentObject.DashType) });
 			}
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Core
 				// The stored clone is written back as it was, so markup this class does not model
 				// survives; only the image relationship ids are replaced.
 				DW.PictureBulletBase pictureBullet = (DW.PictureBulletBase)serverComponentObject.SecondaryFormat.Clone().Element;
-				if (serverComponentObject.ImageData._RelId != null)
+				if (serverComponentObject.ImageData.BytesHash != null)
 				{
 					var dvImageDatas = pictureBullet.Descendants<DV.ImageData>();
 					var imageData = serverComponentObject.ImageData;
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Core
 					{
 						// Every imagedata under the bullet gets the same id, the id that the
 						// linked part has in the package being written.
-						dvImageData.RelationshipId = imageData.GetPartInfo()[imageData._RelId]._Id;
+						dvImageData.RelationshipId = imageData.GetImageStore()[imageData.BytesHash].Name;
 					}
 				}
 				return pictureBullet;
@@ -317,13 +317,13 @@ namespace GrapeCity.Documents.Core
 			if (DVID.Picture != null && relationshipIdMap.ContainsKey(BuildRelationshipKey(DVID.Picture.Value, isNormalPicture))
 				)
 			{
-				serverComponentObject._RelId = relationshipIdMap[BuildRelationshipKey(DVID.Picture.Value, isNormalPicture)];
+				serverComponentObject.BytesHash = relationshipIdMap[BuildRelationshipKey(DVID.Picture.Value, isNormalPicture)];
 			}
 			// Checked after Picture, so when both attributes resolve, RelationshipId decides
 			// _RelId.
 			if (DVID.RelationshipId != null && relationshipIdMap.ContainsKey(BuildRelationshipKey(DVID.RelationshipId.Value, isNormalPicture)))
 			{
-				serverComponentObject._RelId = relationshipIdMap[BuildRelationshipKey(DVID.RelationshipId.Value, isNormalPicture)];
+				serverComponentObject.BytesHash = relationshipIdMap[BuildRelationshipKey(DVID.RelationshipId.Value, isNormalPicture)];
 			}
 			if (DVID.RelHref != null)
 			{
@@ -351,12 +351,12 @@ namespace GrapeCity.Documents.Core
 			if (serverComponentObject.Source != null)
 			{
 				// Source is used as the key into the part info, as a string.
-				DVID.RelHref = serverComponentObject.GetPartInfo()[serverComponentObject.Source.ToString()]._Id;
+				DVID.RelHref = serverComponentObject.GetImageStore()[serverComponentObject.Source.ToString()].Name;
 			}
 
-			if (serverComponentObject._RelId != null)
+			if (serverComponentObject.BytesHash != null)
 			{
-				DVID.RelationshipId = serverComponentObject.GetPartInfo()[serverComponentObject._RelId]._Id;
+				DVID.RelationshipId = serverComponentObject.GetImageStore()[serverComponentObject.BytesHash].Name;
 			}
 			// Title is always written, as an empty string when none is set.
 			DVID.Title = ((IDrawingProperties)serverComponentObject).Title ?? string.Empty;

@@ -82,12 +82,12 @@ namespace GrapeCity.Documents.Core
                 case "printTwoOnOne":
                     var pto = stg as PrintTwoOnOne;
                     if (pto != null)
-                        settings.MultiPageOptions.Type = pto.Val != null ? pto.Val.Value ? Word.MultiPagePrintingType.PrintTwoOnOne : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.PrintTwoOnOne;
+                        settings.MultiPageOptions.Type = pto.Val != null ? pto.Val.Value ? Word.MultiPagePrintingType.TwoPagesPerSheet : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.TwoPagesPerSheet;
                     break;
                 case "mirrorMargins":
                     var mm = stg as MirrorMargins;
                     if (mm != null)
-                        settings.MultiPageOptions.Type = mm.Val != null ? mm.Val.Value ? Word.MultiPagePrintingType.MirroredPages : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.MirroredPages;
+                        settings.MultiPageOptions.Type = mm.Val != null ? mm.Val.Value ? Word.MultiPagePrintingType.MirrorMargins : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.MirrorMargins;
                     break;
                 case "compat":
                     LoadCompatibility(stg as Compatibility, settings.CompatibilityOptions);
@@ -267,12 +267,12 @@ namespace GrapeCity.Documents.Core
                     var dac = stg as DoNotAutoCompressPictures;
                     // This is applied even when the cast fails. A missing element value or a
                     // failed cast both give true.
-                    settings.SaveOptions.DoNotAutoCompressPictures = dac?.Val != null ? dac.Val.Value : true;
+                    settings.SaveOptions.DoNotAutoCompressImages = dac?.Val != null ? dac.Val.Value : true;
                     break;
                 case "defaultImageDpi":
                     var did = stg as DocumentFormat.OpenXml.Office2010.Word.DefaultImageDpi;
                     if (did?.Val != null)
-                        settings.SaveOptions.DefaultImageDpi = did.Val.Value;
+                        settings.SaveOptions.DefaultImageCompression = did.Val.Value;
                     break;
                 case "discardImageEditingData":
                     var dced = stg as DocumentFormat.OpenXml.Office2010.Word.DiscardImageEditingData;

@@ -172,17 +172,17 @@ namespace GrapeCity.Documents.Core
 			if (a.HasCheckedSymbolOverride)
 			{
 				wr.CheckedState = new W14.CheckedState();
-				if (a.CheckedState.CharacterSet)
+				if (a.CheckedState.HasCharacter)
 					wr.CheckedState.Val = Convert.ToInt32(a.CheckedState.Character).ToString("X4", CultureInfo.InvariantCulture);
-				if (a.CheckedState.FontNameSet)
+				if (a.CheckedState.HasFontName)
 					wr.CheckedState.Font = a.CheckedState.FontName;
 			}
 			if (a.HasUncheckedSymbolOverride)
 			{
 				wr.UncheckedState = new W14.UncheckedState();
-				if (a.UncheckedState.CharacterSet)
+				if (a.UncheckedState.HasCharacter)
 					wr.UncheckedState.Val = Convert.ToInt32(a.UncheckedState.Character).ToString("X4", CultureInfo.InvariantCulture);
-				if (a.UncheckedState.FontNameSet)
+				if (a.UncheckedState.HasFontName)
 					wr.UncheckedState.Font = a.UncheckedState.FontName;
 			}
 			return wr;

@@ -457,7 +457,7 @@ namespace GrapeCity.Documents.Core
         numberForm.Val=(DocumentFormat.OpenXml.Office2010.Word.NumberFormValues)(font.HasDirectFitTextWidth);
         numberFormTarget.NumberingFormat=numberForm;
       }
-      if(font.HasAnyFormatting)
+      if(font.HasDirectNumberSpacing)
       {
         DocumentFormat.OpenXml.Wordprocessing.RunProperties numberSpacingTarget=properties;
         DocumentFormat.OpenXml.Office2010.Word.NumberSpacing numberSpacing=new DocumentFormat.OpenXml.Office2010.Word.NumberSpacing();

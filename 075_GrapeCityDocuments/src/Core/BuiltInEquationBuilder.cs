@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Core
       }
       else
       {
-        result = HashHelper<T>.TryParse(text, out value);
+        result = EnumParser<T>.TryParse(text, out value);
       }
       return result;
     }
@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Core
     private T ParseEnumValue<T>(OpenXmlAttribute x) where T : struct
     {
       T result;
-      if (HashHelper<T>.TryParse(x.Value, out result))
+      if (EnumParser<T>.TryParse(x.Value, out result))
       {
         return result;
       }

@@ -43,13 +43,13 @@ namespace GrapeCity.Documents.Core
 		{
 			// A tag already resolved is skipped, so a node is recorded at most once per resolution
 			// and keeps its first value.
-			if (item.Text.Tag.IsResolved)
+			if (item.Text.State.IsResolved)
 			{
 				return;
 			}
 
-			item.Text.Tag.IsResolved = true;
-			item.Text.Tag.Data = value;
+			item.Text.State.IsResolved = true;
+			item.Text.State.Data = value;
 
 			var tmp = new TrackedItem(item, value);
 			this.items.Add(tmp);
@@ -61,12 +61,12 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		public void Record(TemplateNode item)
 		{
-			if (!item.Text.Tag.IsResolved)
+			if (!item.Text.State.IsResolved)
 			{
 				return;
 			}
 
-			var value = item.Text.Tag.Data;
+			var value = item.Text.State.Data;
 			var tmp = new TrackedItem(item, value);
 			this.items.Add(tmp);
 		}
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Core
 		{
 			foreach (var item in this.items)
 			{
-				if (item.Item.Text.Tag != null && !item.Item.Text.Tag.IsDisabled)
+				if (item.Item.Text.State != null && !item.Item.Text.State.IsDisabled)
 				{
 					this.callback(item.Item, item.Value);
 				}

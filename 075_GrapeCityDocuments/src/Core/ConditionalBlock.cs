@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Core
 					
 					// The value is fetched with index -1 so the whole value can be tested for
 					// being an enumerable.
-					var value = binding.GetValue(path, -1);
+					var value = binding.GetObject(path, -1);
 					return value is IEnumerable<object> ? (true, true) : (true, false);
 
 				case FieldKind.None:

@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Core
 
         internal bool Register(CopyService copyService)
         {
-            copyService.CopyHandlers.RegisterHandler(this, ContentKind.ParagraphMark, PartKind.Header);
+            copyService.CopyHandlers.Register(this, ContentKind.ParagraphMark, PartKind.Header);
             return true;
         }
 
@@ -82,12 +82,12 @@ namespace GrapeCity.Documents.Core
             // same new list and numbering continues across the copied paragraphs.
             if (TemplateMap.TryGetValue(src.ListFormat.Template.Id, out var id))
             {
-                dest.ListFormat._list = id;
+                dest.ListFormat.TemplateId = id;
                 return;
             }
             // The first time a template is met it is deep-copied as a new list and recorded, so
             // the id map stays from source list id to new list id.
-            var newTemplate = src.Document.ListTemplates.DeepCopyAsNew(src.ListFormat.Template, false);
+            var newTemplate = src.Document.ListTemplates.CloneTemplate(src.ListFormat.Template, false);
             dest.ListFormat.Template = newTemplate;
             TemplateMap[src.ListFormat.Template.Id] = newTemplate.Id;
         }
@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Core
             if (para.StyleName != null)
             {
                 var style = para.Style;
-                if (style.HasParagraphFormatting && style.ParagraphFormat.IsListFormatDirect && style.EnsureParagraphFormat().ListFormatInternal._list != 0)
+                if (style.HasParagraphFormatting && style.ParagraphFormat.IsListFormatDirect && style.EnsureParagraphFormat().ListFormatInternal.TemplateId != 0)
                 {
                     return !unstyledNumberStyle.Contains(para.Style.ListFormat.Level.NumberStyle);
                 }

@@ -118,19 +118,19 @@ namespace GrapeCity.Documents.Core
                 nodes.Add(new EvenAndOddHeaders());
             }
 
-            if (settings.SaveOptions.SaveFormsData)
+            if (settings.SaveOptions.DoNotAutoCompressImages)
             {
                 nodes.Add(new DoNotAutoCompressPictures());
             }
 
-            if (settings.SaveOptions.SaveSVGBlipsAsSVGExtensions)
+            if (settings.SaveOptions.DiscardImageEditingData)
             {
                 nodes.Add(new W14.DiscardImageEditingData());
             }
 
-            if (settings.SaveOptions.SaveImageDataDpiSet)
+            if (settings.SaveOptions.HasDirectDefaultImageCompression)
             {
-                nodes.Add(new W14.DefaultImageDpi() { Val = settings.SaveOptions.SaveImageDataDpi });
+                nodes.Add(new W14.DefaultImageDpi() { Val = settings.SaveOptions.DefaultImageCompression });
             }
 
             // Subset mode writes SaveSubsetFonts alongside EmbedTrueTypeFonts, not in place of it.
@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Core
                 {
                     nodes.Add(new FormsDesign());
                 }
-                if (view.ViewType != ViewValues.None)
+                if (view.ViewType != ViewType.None)
                 {
                     nodes.Add(new W.View() { Val = (DocumentFormat.OpenXml.Wordprocessing.ViewValues)(view.ViewType) });
                 }
@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         private OpenXmlElement[] CreateMultiPagePrintingElements(MultiPagePrinting data)
         {
-            if (data.Type == Docs.Word.MultiPagePrintingType.None)
+            if (data.Type == Docs.Word.MultiPagePrintingType.Normal)
             {
                 return new OpenXmlElement[0];
             }

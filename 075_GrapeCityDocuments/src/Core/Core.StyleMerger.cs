@@ -98,12 +98,12 @@ namespace GrapeCity.Documents.Core
             lt.MergeFrom(style.ListTemplate);
             // The clone needs a fresh id and cleared index and style links so it does not alias
             // the source template.
-            lt.Id = target.Document.ListTemplates.i();
+            lt.Id = target.Document.ListTemplates.NextTemplateId();
             lt.Code = 0;
             lt.ListIndex = -1;
             lt.StyleDefinitionId = null;
             lt.StyleReferenceId = null;
-            target.Document.ListTemplates.a(lt);
+            target.Document.ListTemplates.AddTemplate(lt);
             target.EnsureParagraphFormat().ListFormatInternal.Template = lt;
             // Set only after the template is added to the document and attached.
             lt.StyleDefinitionId = target.StyleIdKey;

@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Core
             }
             catch (Exception)
             {
-                if (handling == DataTemplateMissingFieldsHandling.ThrowExceptionOnMissingField)
+                if (handling == DataTemplateMissingFieldsHandling.Strict)
                     throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, FormatPath(path, true))));
                 return null;
             }

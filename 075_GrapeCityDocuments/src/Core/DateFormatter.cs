@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		public string FormatDate(DateTime? date, string formatting, DateStorageFormat storageFormat, string locale)
 		{
-			if (storageFormat == DateStorageFormat.None)
+			if (!System.Enum.IsDefined(typeof(DateStorageFormat), storageFormat))
 			{
 				throw new InvalidOperationException();
 			}

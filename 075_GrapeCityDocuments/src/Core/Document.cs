@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Core
         /// Evaluated on every call, so the same collection turns read-only and back as the
         /// document's mode changes.
         /// </summary>
-        public bool IsReadOnly => Document.Document.IsReadingMode;
+        public bool IsReadOnly => Document.Document.IsReadOnly;
 
         public ICollection<T0> Keys => _src.Keys;
         public ICollection<T1> Values => _src.Values;
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Core
 
         public DocumentBase Document => _doc;
 
-        public bool IsReadOnly => Document.Document.IsReadingMode;
+        public bool IsReadOnly => Document.Document.IsReadOnly;
 
         public int Count => _src.Count;
 

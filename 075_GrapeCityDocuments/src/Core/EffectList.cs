@@ -29,14 +29,14 @@ namespace GrapeCity.Documents.Core
             // Each item gets a fresh GUID as its key segment, so inserted items never share stored
             // keys.
             string text = JoinKeyPath(new string[] { RootKey, guid.ToString(), "EffectType" });
-            Store.Values[text] = effect;
+            Store.DirectFormatting[text] = effect;
             try
             {
                 return Insert(index, guid);
             }
             catch (Exception ex)
             {
-                Store.Values.Remove(text);
+                Store.DirectFormatting.Remove(text);
                 throw ex;
             }
         }

@@ -45,8 +45,8 @@ namespace GrapeCity.Documents.Core
 
 		protected override bool IsExcluded(IShapeFormat format)
 		{
-			var styleEffects = SetIntFormat("StyleEffects", format.Style.Effects.NestingLevel);
-			var schemeEffects = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Index);
+			var styleEffects = SetIntFormat("StyleEffects", format.Style.Effects.StackLevel);
+			var schemeEffects = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Level);
 			var groupEffects = SetIntFormat("GroupShape", GetOrder());
 			// Non-short-circuit '&' so all three SetIntFormat calls always run.
 			return styleEffects & schemeEffects & groupEffects;
@@ -77,9 +77,9 @@ namespace GrapeCity.Documents.Core
 				// Counted before the check, so the group that carries effects is included in the
 				// depth.
 				++nthGrpShape;
-				if (((TextEffects)gs.Effects).HasAnyFormatting)
+				if (((TextEffects)gs.Effects).HasDirectThreeDScene)
 				{
-					order = ((ISchemeIndexed)gs).Index;
+					order = ((ISchemeIndexed)gs).Level;
 					break;
 				}
 				parentGroupShape = parentGroupShape.ParentContent;
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Core
 				var gs = parentGroupShape as GroupShape;
 				if (gs == null)
 					break;
-				if (((TextEffects)gs.Effects).HasAnyFormatting)
+				if (((TextEffects)gs.Effects).HasDirectThreeDScene)
 					return gs;
 				parentGroupShape = parentGroupShape.ParentContent;
 			} while (true);
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Core
 				var gs = parentGroupShape as GroupShape;
 				if (gs == null)
 					break;
-				if (((TextEffects)gs.Effects).HasAnyFormatting)
+				if (((TextEffects)gs.Effects).HasDirectThreeDScene)
 				{
 					var chain = parentGroupShape as IFormattingChain;
 					// Stops at the first group with effects: if it cannot resolve the key, higher
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Core
 				var gs = parentGroupShape as GroupShape;
 				if (gs == null)
 					break;
-				if (((TextEffects)gs.Effects).HasAnyFormatting)
+				if (((TextEffects)gs.Effects).HasDirectThreeDScene)
 				{
 					// Adds an empty layer for each group level passed without effects, then the
 					// effects group's scene snapshot, so layer positions line up with nesting
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Core
 		{
 			// Inside a group with effects, the shape's own 3D scene is cleared so the group scene
 			// applies.
-			if (GetGroupShapeEffects() != null && ((TextEffects)format.Effects).HasAnyFormatting)
+			if (GetGroupShapeEffects() != null && ((TextEffects)format.Effects).HasDirectThreeDScene)
 			{
 				format.Effects.ThreeDScene.ClearFormatting();
 				return true;
@@ -222,7 +222,7 @@ namespace GrapeCity.Documents.Core
 			if (!format.IsClosed || format.Style.Effects.ThemeEffects == null)
 				return false;
 
-			var keepThreeDScene = ((TextEffects)format.Effects).HasAnyFormatting;
+			var keepThreeDScene = ((TextEffects)format.Effects).HasDirectThreeDScene;
 			var keepThreeDFormat = ((TextEffects)format.Effects).HasThreeDFormat;
 
 			// If both 3D scene and 3D format are already set by the shape, the theme has nothing
@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Core
 				return false;
 
 			var r = false;
-			if (format.Style.Effects.ThemeEffects.HasAnyFormatting)
+			if (format.Style.Effects.ThemeEffects.HasDirectFillOverlay)
 				r = ApplyThemeFillOverlay(format);
 
 			// A locked shape keeps its own effect colours; only the fill overlay is applied.
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Core
 			var themeFill = format.Style.Effects.ThemeEffects.FillOverlay.Fill;
 			var privateFill = format.Effects.FillOverlay.Fill;
 
-			if (format.Style.Effects.ThemeEffects.FillOverlay.HasBlendMode)
+			if (format.Style.Effects.ThemeEffects.FillOverlay.HasDirectBlendMode)
 			{
 				var blendMode = format.Style.Effects.ThemeEffects.FillOverlay.BlendMode;
 				CurrentLayer = FormatLayer.Theme;
@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Core
 					}
 				case FillType.Gradient:
 					{
-						if (privateFill.GradientFill.HasValue)
+						if (privateFill.GradientFill.HasDirectStops)
 							return false;
 
 						CurrentLayer = FormatLayer.Theme;
@@ -304,11 +304,11 @@ namespace GrapeCity.Documents.Core
 					}
 				case FillType.Pattern:
 					{
-						var bg = privateFill.PatternFill.BackColorEditable;
-						var fg = privateFill.PatternFill.ForeColorEditable;
+						var bg = privateFill.PatternFill.HasDirectBackColor;
+						var fg = privateFill.PatternFill.HasDirectForeColor;
 						// Non-short-circuit test: skipped only when the pattern has a value and
 						// both colours are editable.
-						if (privateFill.PatternFill.HasValue & bg & fg)
+						if (privateFill.PatternFill.HasDirectType & bg & fg)
 							return false;
 
 						CurrentLayer = FormatLayer.Theme;
@@ -321,9 +321,9 @@ namespace GrapeCity.Documents.Core
 					}
 				case FillType.Image:
 					{
-						var fe = privateFill.ImageFill.EffectsOverridableEditable;
-						var t = privateFill.ImageFill.TransparencyEditable;
-						var other = privateFill.ImageFill.OtherOverridableEditable;
+						var fe = privateFill.ImageFill.HasDirectStretch;
+						var t = privateFill.ImageFill.HasDirectCrop;
+						var other = privateFill.ImageFill.HasDirectTile;
 
 						CurrentLayer = FormatLayer.Theme;
 						CopyFillFormat(privateFill, themeFill, fe, t, other);
@@ -354,12 +354,12 @@ namespace GrapeCity.Documents.Core
 				return;
 			// Contour and depth colours that are still the unthemed default solid take the
 			// placeholder colour.
-			if (currentEffects.ThreeDFormat.HasContour && FillHelper.IsUnthemedDefaultSolid(currentEffects.ThreeDFormat.Contour.Color))
+			if (currentEffects.ThreeDFormat.HasDirectContour && FillHelper.IsUnthemedDefaultSolid(currentEffects.ThreeDFormat.Contour.Color))
 			{
 				FillHelper.CopySolidColor(sourceEffects.ThreeDFormat.Contour.Color, currentEffects.ThreeDFormat.Contour.Color, styleEffects.PlaceholderColor);
 				FillHelper.FlagColorChanged(sourceEffects.ThreeDFormat.Contour.Color);
 			}
-			if (currentEffects.ThreeDFormat.HasDepth && FillHelper.IsUnthemedDefaultSolid(currentEffects.ThreeDFormat.Depth.Color))
+			if (currentEffects.ThreeDFormat.HasDirectDepth && FillHelper.IsUnthemedDefaultSolid(currentEffects.ThreeDFormat.Depth.Color))
 			{
 				FillHelper.CopySolidColor(sourceEffects.ThreeDFormat.Depth.Color, currentEffects.ThreeDFormat.Depth.Color, styleEffects.PlaceholderColor);
 				FillHelper.FlagColorChanged(sourceEffects.ThreeDFormat.Depth.Color);

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Core
 				return;
 			}
 
-			bool isEmbedMode = (documentOption.FontEmbedMode != EmbedMode.NoEmbedding);
+			bool isEmbedMode = (documentOption.FontEmbedMode != FontEmbedMode.None);
 			bool embedSystemFonts = isEmbedMode && documentOption.EmbedSystemFonts;
 			var availableFonts = document.Settings.SaveOptions.AvailableFonts;
 
@@ -199,19 +199,19 @@ namespace GrapeCity.Documents.Core
 			var settings = document.Settings;
 			// Theme fonts are registered with the style of the default font, not with separate
 			// styles of their own.
-			this.Add(fontScheme.MinorFont.GetFont(settings.LocaleName, ThemeFontType.MinorAscii), fontType, dic);
-			this.Add(fontScheme.MinorFont.GetFont(settings.LocaleName, ThemeFontType.MinorHighAnsi), fontType, dic);
-			this.Add(fontScheme.MajorFont.GetFont(settings.LocaleName, ThemeFontType.MajorAscii), fontType, dic);
-			this.Add(fontScheme.MajorFont.GetFont(settings.LocaleName, ThemeFontType.MajorHighAnsi), fontType, dic);
+			this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MinorAscii), fontType, dic);
+			this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MinorHighAnsi), fontType, dic);
+			this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MajorAscii), fontType, dic);
+			this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MajorHighAnsi), fontType, dic);
 			if (!string.IsNullOrEmpty(settings.LocaleNameBi))
 			{
-				this.Add(fontScheme.MinorFont.GetFont(settings.LocaleNameBi, ThemeFontType.MinorBidi), fontType, dic);
-				this.Add(fontScheme.MajorFont.GetFont(settings.LocaleNameBi, ThemeFontType.MajorBidi), fontType, dic);
+				this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleNameBi, ThemeFontType.MinorBidi), fontType, dic);
+				this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleNameBi, ThemeFontType.MajorBidi), fontType, dic);
 			}
 			if (!string.IsNullOrEmpty(settings.LocaleNameFarEast))
 			{
-				this.Add(fontScheme.MinorFont.GetFont(settings.LocaleNameFarEast, ThemeFontType.MinorEastAsia), fontType, dic);
-				this.Add(fontScheme.MajorFont.GetFont(settings.LocaleNameFarEast, ThemeFontType.MajorEastAsia), fontType, dic);
+				this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleNameFarEast, ThemeFontType.MinorEastAsia), fontType, dic);
+				this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleNameFarEast, ThemeFontType.MajorEastAsia), fontType, dic);
 			}
 		}
 

@@ -102,11 +102,11 @@ namespace GrapeCity.Documents.Core
             placeholderColor.LinkParent(placeholderColor, pf.GroupSolidFill);
             // When no root key is given the fill's own root is used; pattern colors pass their own
             // parent key instead.
-            RenameKeyPrefix(pf.GroupSolidFill.Store.bx, placeholderColor.ParentKey, rootKey ?? pf.RootKey);
+            RenameKeyPrefix(pf.GroupSolidFill.Store.DirectFormatting, placeholderColor.ParentKey, rootKey ?? pf.RootKey);
 
             foreach (var _kvp in source.ColorAdjustments)
             {
-                pf.GroupSolidFill.m.a(_kvp.Action, _kvp.Mode, _kvp.Amount);
+                pf.GroupSolidFill.ColorAdjustments.AddAdjustment(_kvp.Action, _kvp.Mode, _kvp.Amount);
             }
         }
 

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Core
         protected override bool IsExcluded(IShapeFormat format)
         {
             bool r1 = SetIntFormat("StyleFill", format.Style.Fill.NestingLevel);
-            bool r2 = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).g);
+            bool r2 = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Level);
             // The non-short-circuit & makes both formats get set even when the first call returns
             // false.
             return r1 & r2;
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Core
                     }
                     break;
                 case FillType.Gradient:
-                    if (!format.Fill.GradientFill.h)
+                    if (!format.Fill.GradientFill.HasDirectStops)
                     {
                         CurrentLayer = FormatLayer.Theme;
 
@@ -103,11 +103,11 @@ namespace GrapeCity.Documents.Core
                     }
                     break;
                 case FillType.Pattern:
-                    bool keepForeColor = format.Fill.PatternFill.db_;
-                    bool keepBackColor = format.Fill.PatternFill.dc_;
+                    bool keepForeColor = format.Fill.PatternFill.HasDirectForeColor;
+                    bool keepBackColor = format.Fill.PatternFill.HasDirectBackColor;
                     // The theme is skipped only when the pattern is set directly and both colors
                     // are kept.
-                    if (!(format.Fill.PatternFill.c && keepForeColor && keepBackColor))
+                    if (!(format.Fill.PatternFill.HasDirectType && keepForeColor && keepBackColor))
                     {
                         CurrentLayer = FormatLayer.Theme;
 
@@ -119,9 +119,9 @@ namespace GrapeCity.Documents.Core
                     }
                     break;
                 case FillType.Image:
-                    bool imageFlag1 = format.Fill.ImageFill.cw_;
-                    bool imageFlag2 = format.Fill.ImageFill.ct_;
-                    bool imageFlag3 = format.Fill.ImageFill.cv_;
+                    bool imageFlag1 = format.Fill.ImageFill.HasDirectStretch;
+                    bool imageFlag2 = format.Fill.ImageFill.HasDirectCrop;
+                    bool imageFlag3 = format.Fill.ImageFill.HasDirectTile;
                     CurrentLayer = FormatLayer.Theme;
                     // Image fills are always copied from the theme, with the three image flags
                     // deciding which parts are kept.
@@ -184,12 +184,12 @@ namespace GrapeCity.Documents.Core
                     string l = Fill.GetFormattingKey("Type");
                     return key != l;
                 case FillType.Gradient:
-                    if (Fill.GradientFill.h)
+                    if (Fill.GradientFill.HasDirectStops)
                         return false;
                     return key.StartsWith(Fill.GradientFill.RootKey);
                 case FillType.Pattern:
                     // A directly kept fore or back color makes no pattern key count.
-                    if (Fill.PatternFill.db_ || Fill.PatternFill.dc_)
+                    if (Fill.PatternFill.HasDirectForeColor || Fill.PatternFill.HasDirectBackColor)
                         return false;
                     return key.StartsWith(Fill.PatternFill.ForeColor.RootKey) || key.StartsWith(Fill.PatternFill.BackColor.RootKey);
                 case FillType.Image:

@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Core
 				{
 					// The formatted ranges are read while the document lock is held; the
 					// replacements that follow run after the lock is released.
-					formattingRanges = options.FormattingOptions.a(currentRange);
+					formattingRanges = options.FormattingOptions.FindRanges(currentRange);
 
 					if (formattingRanges == null || formattingRanges.Count() == 0)
 					{
@@ -427,8 +427,8 @@ namespace GrapeCity.Documents.Core
 				yield break;
 
 			var matchingRanges = options.SearchBackwards
-				? Enumerable.Reverse(options.FormattingOptions.a(range))
-				: options.FormattingOptions.a(range);
+				? Enumerable.Reverse(options.FormattingOptions.FindRanges(range))
+				: options.FormattingOptions.FindRanges(range);
 
 			// This is the matching formatting search:
 			foreach (var matchingRange in matchingRanges)
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Core
 			if (options == null || !options.FormattingOptions.HasValue)
 				return true;
 
-			var formattingRanges = options.FormattingOptions.a(range).ToList();
+			var formattingRanges = options.FormattingOptions.FindRanges(range).ToList();
 			// The match must cover exactly one formatted range with the same start and end; a
 			// partial overlap or several ranges is rejected.
 			return formattingRanges != null && formattingRanges.Count == 1 && range.Start == formattingRanges.First().Start && range.End == formattingRanges.First().End;
@@ -468,7 +468,7 @@ namespace GrapeCity.Documents.Core
 
 			using (new DocumentLock(reader.Document))
 			{
-				return options.FormattingOptions.b(reader.GetSegments(start, length).Select(x => x.Item1), false);
+				return options.FormattingOptions.AllMatch(reader.GetSegments(start, length).Select(x => x.Item1), false);
 			}
 		}
 
@@ -552,7 +552,7 @@ namespace GrapeCity.Documents.Core
 
 						// If the paragraph already ends a section, no second section break is
 						// added.
-						if (Word.ParagraphFindReplaceExtensions.a(para))
+						if (Word.ParagraphFindReplaceExtensions.IsLastInSection(para))
 						{
 							// Current paragraph already breaks a section.
 							continue;
@@ -941,7 +941,7 @@ namespace GrapeCity.Documents.Core
 
 			// A paragraph that ends a section is merged with the next section before it is
 			// removed.
-			if (Word.ParagraphFindReplaceExtensions.a(paragraph)) //this is a paragraph divider for secion break, merge it with its next para
+			if (Word.ParagraphFindReplaceExtensions.IsLastInSection(paragraph)) //this is a paragraph divider for secion break, merge it with its next para
 				paragraph.GetRange().ParentSection.MergeWithNext();
 
 			// The last paragraph of a Body is never merged; returning null tells the caller

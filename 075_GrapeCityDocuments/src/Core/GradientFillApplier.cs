@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Core
                 if (FillHelper.IsUnthemedDefaultSolid(bStop.Color))
                 {
                     placeholderColor.LinkParent(placeholderColor, aStop.Color);
-                    FillHelper.RenameKeyPrefix(a.GroupSolidFill.Store.bx, placeholderColor.ParentKey, aStop.RootKey);
+                    FillHelper.RenameKeyPrefix(a.GroupSolidFill.Store.DirectFormatting, placeholderColor.ParentKey, aStop.RootKey);
                     foreach (var kvp in bStop.Color.ColorAdjustments)
                     {
                         aStop.Color.ColorAdjustments.AddAdjustment(kvp.Action, kvp.Mode, kvp.Amount);

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Core
             // Returns null when every option has its default value. Each child element is created
             // only for an option that differs from its default.
             W.FootnoteProperties fp = null;
-            if (options.Location != FootnotePosition.PageBottom)
+            if (options.Location != FootnoteLocation.BottomOfPage)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Core
             }
             // A custom number style forces a numFmt element even when the style is Arabic
             // numerals, because the custom format is carried as an attribute of that element.
-            if (options.NumberStyle != AutoNumberStyle.ArabicNumbers || !string.IsNullOrEmpty(options.CustomNumberStyle))
+            if (options.NumberStyle != NumberStyle.Decimal || !string.IsNullOrEmpty(options.CustomNumberStyle))
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Core
                 fp.NumberingStart = new W.NumberingStart();
                 fp.NumberingStart.Val = (ushort)options.StartingNumber;
             }
-            if (options.NumberingRule != ResetRule.RestartLocation)
+            if (options.NumberingRule != FootnoteNumberingRule.Continuous)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Core
             inline.Extent = CreateExtent(shape.Size);
             // The effect extent is written only when this flag is set; the extent is always
             // written.
-            if (shape.Size.a)
+            if (shape.Size.HasEdgeExtent)
             {
                 inline.EffectExtent = CreateEffectExtent(shape.Size.EffectExtent);
             }

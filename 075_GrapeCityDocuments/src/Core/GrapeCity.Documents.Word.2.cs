@@ -261,7 +261,7 @@ namespace GrapeCity.Documents.Core {
                 // Cast by numeric value, so HeaderFooterType must keep the schema's numbering.
                 type = (GrapeCity.Documents.Word.HeaderFooterType)reference.Type.Value;
             }
-            section.Headers.a(headerParts[id], type);
+            section.Headers.Add(headerParts[id], type);
         }
         private void WriteHeaderReferences(DocumentFormat.OpenXml.Wordprocessing.SectionProperties properties, GrapeCity.Documents.Word.Section section) {
             if (!section.HasHeaders) {
@@ -276,7 +276,7 @@ namespace GrapeCity.Documents.Core {
                     DocumentFormat.OpenXml.Wordprocessing.HeaderReference reference = properties.AppendChild(new DocumentFormat.OpenXml.Wordprocessing.HeaderReference());
                     // Story.e is written as the relationship id, so it must match the id of a
                     // header part related to the main part.
-                    reference.Id = (DocumentFormat.OpenXml.StringValue)header.Story.e;
+                    reference.Id = (DocumentFormat.OpenXml.StringValue)header.Story.Key;
                     reference.Type = (DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues)header.Type;
                 }
             }
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Core {
             if ((object)reference.Type != null) {
                 type = (GrapeCity.Documents.Word.HeaderFooterType)reference.Type.Value;
             }
-            section.Footers.a(footerParts[id], type);
+            section.Footers.Add(footerParts[id], type);
         }
         private void WriteFooterReferences(DocumentFormat.OpenXml.Wordprocessing.SectionProperties properties, GrapeCity.Documents.Word.Section section) {
             if (!section.HasFooters) {
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Core {
                 GrapeCity.Documents.Word.HeaderFooter footer = section.Footers[type];
                 if (footer.HasContent) {
                     DocumentFormat.OpenXml.Wordprocessing.FooterReference reference = properties.AppendChild(new DocumentFormat.OpenXml.Wordprocessing.FooterReference());
-                    reference.Id = (DocumentFormat.OpenXml.StringValue)footer.Story.e;
+                    reference.Id = (DocumentFormat.OpenXml.StringValue)footer.Story.Key;
                     reference.Type = (DocumentFormat.OpenXml.Wordprocessing.HeaderFooterValues)footer.Type;
                 }
             }
@@ -414,10 +414,10 @@ namespace GrapeCity.Documents.Core {
                 // templates.
                 if (style.NumberingLevel < 0) {
                     GrapeCity.Documents.Word.ListTemplate template = style.ListFormat.Template;
-                    template.Id = document.ListTemplates.i();
+                    template.Id = document.ListTemplates.NextTemplateId();
                     template.ListIndex = -1;
-                    document.ListTemplates.a(template);
-                    style.ListFormat.dy_ = template.Id;
+                    document.ListTemplates.AddTemplate(template);
+                    style.ListFormat.TemplateId = template.Id;
                 }
                 root.AppendChild(CreateStyle(style));
             }

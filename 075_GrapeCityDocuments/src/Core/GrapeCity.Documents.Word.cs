@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Core
               case "tblPrEx":
                   // Table property exceptions are kept as a deep copy, detached from the source
                   // tree, and written back as they were.
-                  row.Format.k = new AdjustValueCollection(element.CloneNode(true));
+                  row.Format.TablePropertyExceptions = new AdjustValueCollection(element.CloneNode(true));
                   break;
               default:
                   this.ConvertElement(element, row, body);
@@ -207,8 +207,8 @@ namespace GrapeCity.Documents.Core
           {
               // The exceptions are written before the row properties are built, and only when the
               // row has its own formatting.
-              if (row.Format.k != null)
-                  element.TablePropertyExceptions = (Wp.TablePropertyExceptions)row.Format.k.a().b;
+              if (row.Format.TablePropertyExceptions != null)
+                  element.TablePropertyExceptions = (Wp.TablePropertyExceptions)row.Format.TablePropertyExceptions.Clone().Element;
               element.TableRowProperties = this.BuildRowProperties<Wp.TableRowProperties>(row.Format);
           }
           bool isEmpty = true;
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Core
           if (!string.IsNullOrWhiteSpace(cell.ID))
               ((OpenXmlElement)element).SetAttribute(new OpenXmlAttribute("id", null, cell.ID));
           if (cell.HasCellFormatting)
-              element.TableCellProperties = this.tx<Wp.TableCellProperties>(cell.Format);
+              element.TableCellProperties = this.BuildCellProperties<Wp.TableCellProperties>(cell.Format);
           // Writing mutates the model. A cell that is empty, or whose last child is not an end
           // marker (kind e or ac), first gets a new paragraph, and that paragraph stays in the
           // document after saving.
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
               bookmark.Insert(parent, location);
           else
               bookmark.Insert(currentSection, location);
-          bookmark.v_ = element.Id.Value;
+          bookmark.XmlId = element.Id.Value;
           if (element.ColumnFirst != null)
               bookmark.FirstCoveredColumn = element.ColumnFirst;
           if (element.ColumnLast != null)
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Core
       {
           var element = parent.AppendChild(new Wp.BookmarkStart());
           var bookmark = (Bookmark)start.Owner;
-          element.Id = bookmark.v_;
+          element.Id = bookmark.XmlId;
           element.Name = bookmark.Name;
           // -1 marks a column bound as unset, so no attribute is written.
           if (bookmark.FirstCoveredColumn != -1)
@@ -325,9 +325,9 @@ namespace GrapeCity.Documents.Core
           if (bookmark != null)
           {
               if (parent != null)
-                  bookmark.b(parent, location);
+                  bookmark.InsertEnd(parent, location);
               else
-                  bookmark.c(currentSection, location);
+                  bookmark.InsertEnd(currentSection, location);
               if (context.bookmarkEnd.DisplacedByCustomXml != null)
                   bookmark.EndDisplacedByCustomXml = (DisplacedByCustomXml)context.bookmarkEnd.DisplacedByCustomXml.Value;
           }
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Core
       {
           var element = parent.AppendChild(new Wp.BookmarkEnd());
           var bookmark = (Bookmark)end.Owner;
-          element.Id = bookmark.v_;
+          element.Id = bookmark.XmlId;
           if (bookmark.EndDisplacedByCustomXml != DisplacedByCustomXml.None)
               element.DisplacedByCustomXml = (Wp.DisplacedByCustomXmlValues)bookmark.EndDisplacedByCustomXml;
           return element;
@@ -387,9 +387,9 @@ namespace GrapeCity.Documents.Core
                   return null;
 
               if (parent != null)
-                  comment.b(parent, location);
+                  comment.InsertEnd(parent, location);
               else
-                  comment.c(currentSection, location);
+                  comment.InsertEnd(currentSection, location);
           }
           else
           {

@@ -39,12 +39,12 @@ namespace GrapeCity.Documents.Core
     /// the text given by their EnumString attributes (e.g. "clear" for BlackWhiteModeValues.Clear),
     /// for other enums the member name.
     /// </summary>
-    internal static class HashHelper<T> where T : struct
+    internal static class EnumParser<T> where T : struct
     {
         private static readonly Dictionary<string, T> s_byText = new Dictionary<string, T>(StringComparer.Ordinal);
         private static readonly Dictionary<T, string> s_textOf = new Dictionary<T, string>();
 
-        static HashHelper()
+        static EnumParser()
         {
             if (!typeof(T).IsEnum)
                 return;

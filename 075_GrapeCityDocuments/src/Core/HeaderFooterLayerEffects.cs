@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Core
         {
         }
 
-        public new int Category
+        public int Radius
         {
             get
             {
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        internal new bool Visible
+        internal bool HasDirectRadius
             => HasDirectPropertyFormatting("HasDirectRadius");
     }
 
@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Core
         {
         }
 
-        public new float Category
+        public float Brightness
         {
             get => GetPropertyFormatting<float>(0, "Brightness");
             set
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public new float Visible
+        public float Contrast
         {
             get => GetPropertyFormatting<float>(0, "Contrast");
             set
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        internal new bool HasDirectVisible
+        internal bool HasDirectBrightness
             => HasDirectPropertyFormatting("HasDirectBrightness");
 
         internal bool HasDirectContrast
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Core
         {
         }
 
-        public new int Category
+        public int Temperature
         {
             // This stores "Temperature", default 6500. The setter accepts 1500 to 11500 inclusive.
             get => GetPropertyFormatting<int>(6500, "Temperature");
@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        internal new bool Visible
+        internal bool HasDirectTemperature
             => HasDirectPropertyFormatting("HasDirectTemperature");
     }
 
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Core
         {
         }
 
-        public new float Category
+        public float Amount
         {
             // This stores "Amount", default 1. The setter accepts 0 to 4 inclusive.
             get => GetPropertyFormatting<float>(1, "Amount");
@@ -218,7 +218,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        internal new bool Visible 
+        internal bool HasDirectAmount 
             => HasDirectPropertyFormatting("HasDirectAmount");
     }
 }

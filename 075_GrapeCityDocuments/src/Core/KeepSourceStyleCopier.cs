@@ -145,15 +145,15 @@ namespace GrapeCity.Documents.Core
 				return false;
 			foreach (TableStyleOverride ovr in Enum.GetValues(typeof(TableStyleOverride)))
 			{
-				bool hasOverrideOfCurrent = current.Table.Conditionals.Has(ovr);
-				var hasOverrideOfLocated = style.Table.Conditionals.Has(ovr);
+				bool hasOverrideOfCurrent = current.Table.Conditionals.HasOverride(ovr);
+				var hasOverrideOfLocated = style.Table.Conditionals.HasOverride(ovr);
 				// An override that exists but holds no values counts as absent on either side.
 				if (hasOverrideOfCurrent)
 					hasOverrideOfCurrent =
-						((FormattingBag)current.Table.Conditionals[ovr]).Store.Values.Any();
+						((FormattingBag)current.Table.Conditionals[ovr]).Store.DirectFormatting.Any();
 				if (hasOverrideOfLocated)
 					hasOverrideOfLocated =
-						((FormattingBag)style.Table.Conditionals[ovr]).Store.Values.Any();
+						((FormattingBag)style.Table.Conditionals[ovr]).Store.DirectFormatting.Any();
 				if (hasOverrideOfCurrent != hasOverrideOfLocated)
 					return false;
 				if (hasOverrideOfCurrent && !current.Table.Conditionals[ovr].MatchesFormatting(style.Table.Conditionals[ovr]))

@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Core
 		protected override bool IsExcluded(IShapeFormat format)
 		{
 			var styleFill = SetIntFormat("StyleFill", format.Style.Line.NestingLevel);
-			var schemeFill = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Index);
+			var schemeFill = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Level);
 			// Non-short-circuit '&' so both SetIntFormat calls always run and record their values
 			// even when the first returns false.
 			return styleFill & schemeFill;
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Core
 					// Changing only the type key does not need a merge.
 					return changedValueKey != fillTypeKey;
 				case FillType.Gradient:
-					if (Fill.GradientFill.HasValue)
+					if (Fill.GradientFill.HasDirectStops)
 						return false;
 					// Only keys under the gradient root matter, and only while no direct gradient
 					// exists.
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Core
 						var fillFormat = format.Line.Fill;
 						// Same rule for gradients: a direct gradient on the shape blocks the theme
 						// one.
-						if (fillFormat.GradientFill.HasValue == false)
+						if (fillFormat.GradientFill.HasDirectStops == false)
 						{
 							CurrentLayer = FormatLayer.Theme;
 							GradientFillApplier.ApplyGradientFill(Line.Fill, format.Style.Line.ThemeLine.Fill, format.Style.Line.PlaceholderColor, false);

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Core
             {
                 ValidateParagraph(listParagraph);
                 DocumentBase d = listParagraph.ParentBody.Document;
-                if (listParagraph.Style.ListFormat.d)
+                if (listParagraph.Style.ListFormat.HasDirectTemplateId)
                 {
                     RestartStyleList(d, listParagraph, startAt);
                 }
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Core
                     return listTemplate1;
                 float leftIndent = (float)listTemplate1.ListLevels[0].ParagraphFormat.Indentation.LeftIndent;
                 listTemplate1.ListLevels[0].ClearFormatting();
-                listTemplate1.ListLevels[level].bl(listTemplate1.ListLevels[0]);
+                listTemplate1.ListLevels[level].CopyTo(listTemplate1.ListLevels[0]);
                 // Placeholders are renumbered relative to the new top level. For example, at level
                 // 2, "%3.%4" becomes "%1.%2".
                 listTemplate1.ListLevels[0].NumberFormat = ShiftLevelPlaceholders(level, listTemplate1.ListLevels[0].NumberFormat);
@@ -140,9 +140,9 @@ namespace GrapeCity.Documents.Core
                                 if (paragraph.ListFormat.LevelNumber > num)
                                     continue;
                             }
-                            if (paragraph.ListFormat.dy_ == id)
+                            if (paragraph.ListFormat.TemplateId == id)
                             {
-                                paragraph.ListFormat.dy_ = listTemplate.Id;
+                                paragraph.ListFormat.TemplateId = listTemplate.Id;
                                 // Nested paragraphs move to level 0, because the copy's level 0
                                 // mirrors their old level.
                                 if (num != 0)
@@ -179,8 +179,8 @@ namespace GrapeCity.Documents.Core
                     {
                         // The range starts at p, so p itself is moved along with everything after
                         // it.
-                        if (IsListParagraph(paragraph) && paragraph.ListFormat.dy_ == id)
-                            paragraph.ListFormat.dy_ = listTemplate.Id;
+                        if (IsListParagraph(paragraph) && paragraph.ListFormat.TemplateId == id)
+                            paragraph.ListFormat.TemplateId = listTemplate.Id;
                     }
                 }
             }
@@ -197,8 +197,8 @@ namespace GrapeCity.Documents.Core
                 {
                     foreach (GrapeCity.Documents.Word.Paragraph paragraph in (IEnumerable<GrapeCity.Documents.Word.Paragraph>)persistentRange.Paragraphs)
                     {
-                        if (IsListParagraph(paragraph) && paragraph.ListFormat.dy_ == id)
-                            paragraph.ListFormat.dy_ = listTemplate.Id;
+                        if (IsListParagraph(paragraph) && paragraph.ListFormat.TemplateId == id)
+                            paragraph.ListFormat.TemplateId = listTemplate.Id;
                     }
                 }
             }
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Core
                 {
                     foreach (GrapeCity.Documents.Word.Paragraph paragraph in (IEnumerable<GrapeCity.Documents.Word.Paragraph>)persistentRange.Paragraphs)
                     {
-                        if (IsListParagraph(paragraph) && paragraph.ListFormat.dy_ == templateId)
+                        if (IsListParagraph(paragraph) && paragraph.ListFormat.TemplateId == templateId)
                             return ReferenceEquals(paragraph, listParagraph);
                     }
                 }
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Core
                 {
                     foreach (GrapeCity.Documents.Word.Paragraph paragraph in (IEnumerable<GrapeCity.Documents.Word.Paragraph>)persistentRange.Paragraphs)
                     {
-                        if (IsListParagraph(paragraph) && paragraph.ListFormat.dy_ == templateId)
+                        if (IsListParagraph(paragraph) && paragraph.ListFormat.TemplateId == templateId)
                             counter.Advance(paragraph.ListFormat.LevelNumber);
                     }
                 }

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Core
 		public static ILogger CreateLogger<T>()
 		{
 			ILoggerFactory loggerFactory = LoggerProvider.LoggerFactory;
-			return ((loggerFactory != null) ? loggerFactory.CreateLogger<T>() : null) ?? NullLogger.Instance;
+			return ((loggerFactory != null) ? (ILogger)loggerFactory.CreateLogger<T>() : null) ?? NullLogger.Instance;
 		}
 	}
 }

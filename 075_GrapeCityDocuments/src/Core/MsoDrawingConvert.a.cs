@@ -168,12 +168,12 @@ namespace GrapeCity.Documents.Core
         {
             var r = new f();
             // dpi and rotWithShape are written only when their flags are set.
-            if (a.cy_)
+            if (a.HasDirectDpi)
             {
                 r.SetAttribute(new OpenXmlAttribute("dpi", null, a.Dpi.ToString()));
             }
 
-            if (a.j)
+            if (a.HasDirectRotateWithObject)
             {
                 r.SetAttribute(new OpenXmlAttribute("rotWithShape", null, BoolToOnOffString(a.RotateWithObject)));
             }
@@ -657,9 +657,9 @@ namespace GrapeCity.Documents.Core
                 r.CompressionState = (DocumentFormat.OpenXml.Drawing.BlipCompressionValues)a.Compression;
             }
 
-            if (a.v != null)
+            if (a.BytesHash != null)
             {
-                r.Embed = a.b()[a.v].j;
+                r.Embed = a.GetImageStore()[a.BytesHash].Name;
             }
 
             if (a.Source != null)

@@ -103,12 +103,12 @@ namespace GrapeCity.Documents.Core
 			// neither operand has side effects.
 			if (node.Type == TemplateType.Value & useParent)
 			{
-				return this.nodes[node.ParentId].GetIndexes(!reverse);
+				return this.nodes[node.ParentId].GetPath(!reverse);
 			}
 
 			// A node of the default type reads its parent's indexes; any other node reads its own.
 			// The reverse flag is passed to GetIndexes inverted.
-			return (node.Type == default(TemplateType)) ? this.nodes[node.ParentId].GetIndexes(!reverse) : this.nodes[node.Id].GetIndexes(!reverse);
+			return (node.Type == default(TemplateType)) ? this.nodes[node.ParentId].GetPath(!reverse) : this.nodes[node.Id].GetPath(!reverse);
 		}
 
 		public SpanMode GetRepeatItem(TemplateNode node, int index)

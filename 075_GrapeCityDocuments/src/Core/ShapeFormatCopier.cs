@@ -66,28 +66,28 @@ namespace GrapeCity.Documents.Core
 		private void CopyShapeColorOutline(IShapeFormat shape, IShapeFormat shape1)
 		{
 			// Index 0 means no theme line, so the destination index is left as is.
-			if (shape.Style.Line.Index == 0)
+			if (shape.Style.Line.ThemeLineIndex == 0)
 				return;
-			shape1.Style.Line.Index = MapLine(shape.Style.Line.Index);
+			shape1.Style.Line.ThemeLineIndex = MapLine(shape.Style.Line.ThemeLineIndex);
 		}
 
 		private void CopyShapeEffect(IShapeFormat shape, IShapeFormat shape1)
 		{
-			if (shape.Style.Effects.Index == 0)
+			if (shape.Style.Effects.ThemeEffectsIndex == 0)
 				return;
-			shape1.Style.Effects.Index = MapEffects(shape.Style.Effects.Index);
+			shape1.Style.Effects.ThemeEffectsIndex = MapEffects(shape.Style.Effects.ThemeEffectsIndex);
 		}
 
 		private void CopyFillColorDefine(IShapeFormat shape, IShapeFormat shape1)
 		{
-			switch (shape.Style.Fill.Kind)
+			switch (shape.Style.Fill.FillState)
 			{
 				case FillKind.Normal:
 					// This needs a built map holding the index, so BuildMappings must run first.
-					shape1.Style.Fill.Index = MapFill(shape.Style.Fill.Index);
+					shape1.Style.Fill.ThemeFillIndex = MapFill(shape.Style.Fill.ThemeFillIndex);
 					return;
 				case FillKind.Background:
-					shape1.Style.Fill.Index = MapBackgroundFill(shape.Style.Fill.Index);
+					shape1.Style.Fill.ThemeFillIndex = MapBackgroundFill(shape.Style.Fill.ThemeFillIndex);
 					return;
 				case FillKind.Automatic:
 					return;
@@ -133,22 +133,22 @@ namespace GrapeCity.Documents.Core
 
 		public static List<uint> CollectFillIndices(RangeBase range)
 		{
-			return CollectIndices(range, s => s.Style.Fill.Kind == FillKind.Normal, s => s.Style.Fill.Index);
+			return CollectIndices(range, s => s.Style.Fill.FillState == FillKind.Normal, s => s.Style.Fill.ThemeFillIndex);
 		}
 
 		public static List<uint> CollectBackgroundFillIndices(RangeBase range)
 		{
-			return CollectIndices(range, s => s.Style.Fill.Kind == FillKind.Background, s => s.Style.Fill.Index);
+			return CollectIndices(range, s => s.Style.Fill.FillState == FillKind.Background, s => s.Style.Fill.ThemeFillIndex);
 		}
 
 		public static List<uint> CollectLineIndices(RangeBase range)
 		{
-			return CollectIndices(range, s => s.Style.Line.Index != 0, s => s.Style.Line.Index);
+			return CollectIndices(range, s => s.Style.Line.ThemeLineIndex != 0, s => s.Style.Line.ThemeLineIndex);
 		}
 
 		public static List<uint> CollectEffectIndices(RangeBase range)
 		{
-			return CollectIndices(range, s => s.Style.Effects.Index != 0, s => s.Style.Effects.Index);
+			return CollectIndices(range, s => s.Style.Effects.ThemeEffectsIndex != 0, s => s.Style.Effects.ThemeEffectsIndex);
 		}
 	}
 }

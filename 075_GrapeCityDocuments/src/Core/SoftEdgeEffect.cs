@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Core
         /// Despite its name this property reads and writes the stored "Y2" key, the second point's
         /// vertical coordinate, with the same 0 to 100 range.
         /// </summary>
-        public float HasAnyFormatting
+        public float Y2
         {
             get => GetPropertyFormatting(0f, "Y2");
             set

@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Core
                 {
                     // Tags without a position get a message built from their expression, since no
                     // location can be reported.
-                    ex = start.Scope == Position.None
+                    ex = start.Text == null
                         ? new InvalidTemplateStructureException(
                             string.Format(LocalizedMessages.Label068, start.Expression))
                         : new InvalidTemplateStructureException(
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Core
             // fails too.
             if (cellB == null || cellB != cellC)
             {
-                ex = start.Scope == Position.None
+                ex = start.Text == null
                     ? new InvalidTemplateStructureException(
                         string.Format(LocalizedMessages.Label068, start.Expression))
                     : new InvalidTemplateStructureException(

@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Core
         private static void AppendError(Comment comment, TemplateError error)
         {
             // Errors are appended to the first text of the comment body, one per line.
-            Text text = comment.Body.Texts.First;
+            GrapeCity.Documents.Word.Text text = comment.Body.Texts.First;
             string value = text.Value;
             text.Value = value + "\r\n" + FormatError(error.ErrorDescription);
         }

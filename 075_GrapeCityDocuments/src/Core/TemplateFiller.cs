@@ -232,6 +232,14 @@ namespace GrapeCity.Documents.Core
             }
         }
 
+        /// <summary>
+        /// Writes a value that is neither a picture, a hyperlink nor a shape as the tag's text.
+        /// </summary>
+        private void ApplyPlainValue(TemplateNode t, object value)
+        {
+            t.Text.SetValueTracked(value == null ? string.Empty : TemplateValueFilter.ConvertToString(value, this.culture));
+        }
+
         private void SetErrorContext(TemplateNode t)
         {
             ErrorMessages.CurrentNode = t;
@@ -506,9 +514,9 @@ namespace GrapeCity.Documents.Core
             {
                 // Every non-end tag in the shape's text must share a prefix with this image
                 // expression. Otherwise the template structure error is thrown.
-                if (t2.State.o != null && t2.State.x != TemplateType.End)
+                if (t2.State.Key != null && t2.State.Type != TemplateType.End)
                 {
-                    if (!t.Expression.StartsWith(t2.State.o))
+                    if (!t.Expression.StartsWith(t2.State.Key))
                     {
                         throw new InvalidTemplateStructureException(ErrorMessages.ForNode(t, LocalizedMessages.Label034));
                     }
@@ -559,7 +567,7 @@ namespace GrapeCity.Documents.Core
             }
             fc.InsertText(hlink.Label, hlink.Index);
 
-            cf.Code = fc.Field.f;
+            cf.Code = fc.Field.Result;
 
             t.Text.Delete();
         }

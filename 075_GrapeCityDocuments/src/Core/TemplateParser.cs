@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Core
 				}
 
 				var (keyType, keyLength) = TagScanner.ScanTag(matches["keyPart"].Value.AsSpan());
-				var typeError = GetError(keyType);
+				var typeError = GetError((TagScanStatus)keyType);
 				if (typeError != null)
 				{
 					// The message gets the whole matched tag and the column where the key scan
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Core
 				}
 
 				var (format, formatEndIndex) = FormatScanner.ScanFormat(matches["formatterPart"].Value.AsSpan());
-				var formatError = GetError(format);
+				var formatError = GetError((FormatScanStatus)format);
 				if (formatError != null)
 				{
 					// The format column is offset by the key length so it counts from the start of

@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Core
 			};
 			Action<ReplacedArgs> action = delegate (ReplacedArgs args)
 			{
-				Text text = args.ReplacedRange.Texts.First;
+				GrapeCity.Documents.Word.Text text = args.ReplacedRange.Texts.First;
 				// A marked tag gets its backslash back in front after replacement, so the escape
 				// survives in the output.
 				if (state.IsMarked)
@@ -240,12 +240,12 @@ namespace GrapeCity.Documents.Core
 				{
 					field = new FieldBase(complexField.Code);
 				}
-				MatchCollection matchCollection = TagRegex.Matches(field.Field.Argument);
-				var (argument, list, list2) = ExtractTags(field.Field.Argument, matchCollection);
+				MatchCollection matchCollection = TagRegex.Matches(field.Field.Value);
+				var (argument, list, list2) = ExtractTags(field.Field.Value, matchCollection);
 				if (list != null)
 				{
-					field.Field.Argument = argument;
-					complexField.Code = field.Field.Code;
+					field.Field.Value = argument;
+					complexField.Code = field.Field.Result;
 					Range target = complexField.GetResultRange();
 					target = target.Runs.Insert(InsertLocation.Start).GetRange();
 					foreach (string item in list)

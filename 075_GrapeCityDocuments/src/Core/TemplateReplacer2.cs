@@ -29,11 +29,11 @@ namespace GrapeCity.Documents.Core
         private ValidatingExpressionEngine engine;
         private PendingNameReporter pendingNames;
 
-        public TemplateReplacer2(sys.IDictionary<string, object> data, bool resolverOption, CultureInfo culture)
+        public TemplateReplacer2(sys.IDictionary<string, object> data, bool detailedChecking, CultureInfo culture)
         {
             this.data = data;
             this.culture = culture;
-            this.resolver = new TemplateResolver(data, resolverOption);
+            this.resolver = new TemplateResolver(data, detailedChecking);
             this.errorCollector = new TemplateErrorCollector();
             this.blocks = new BlockStack();
             this.pendingNames = new PendingNameReporter(this.errorCollector);
@@ -163,16 +163,16 @@ namespace GrapeCity.Documents.Core
         {
             // Each marker kind maps to a fixed tag name and prefix: "#" opens a cond and "/"
             // closes one. Any other kind throws.
-            switch (descriptor.TemplateDescriptor.t)
+            switch (descriptor.TemplateDescriptor.IfType)
             {
                 case MarkerKind.b:
                     {
-                        TemplateTag value = new TemplateTag("calc", "", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value.Scope.Kind = MarkerKind.b;
+                        TemplateTag value = new TemplateTag("calc", "", "", descriptor.TemplateDescriptor.Condition, this.culture, this.data, null); value.Scope.Kind = MarkerKind.b;
                         return new TemplateNode(text, value, this.culture);
                     }
                 case MarkerKind.c:
                     {
-                        TemplateTag value2 = new TemplateTag("cond", "#", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value2.Scope.Kind = MarkerKind.c;
+                        TemplateTag value2 = new TemplateTag("cond", "#", "", descriptor.TemplateDescriptor.Condition, this.culture, this.data, null); value2.Scope.Kind = MarkerKind.c;
                         return new TemplateNode(text, value2, this.culture);
                     }
                 case MarkerKind.d:
@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Core
                     }
                 case MarkerKind.e:
                     {
-                        TemplateTag value4 = new TemplateTag("cond", "/", "", descriptor.TemplateDescriptor.s, this.culture, this.data, null); value4.Scope.Kind = MarkerKind.e;
+                        TemplateTag value4 = new TemplateTag("cond", "/", "", descriptor.TemplateDescriptor.Condition, this.culture, this.data, null); value4.Scope.Kind = MarkerKind.e;
                         return new TemplateNode(text, value4, this.culture);
                     }
                 default:

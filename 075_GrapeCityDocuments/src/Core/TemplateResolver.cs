@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Core
 
 		public OperationResult<bool> Resolve(TemplateNode node)
 		{
-			var r = this.ResolveTag(node, node.Text.Tag);
+			var r = this.ResolveTag(node, node.Text.State);
 			if (r.Error == null)
 			{
 				this.ApplyCulture(node);

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Core
                         if (rp.HideDegree != null)
                             result.HideDegree = IsOnOffEnabled(rp.HideDegree.Val, true);
                         if (rp.ControlProperties != null)
-                            result.ControlPropertiesSetting = new AdjustValueCollection(rp.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(rp.ControlProperties.CloneNode(true));
                         break;
 
                     case "deg":
@@ -117,14 +117,14 @@ namespace GrapeCity.Documents.Core
                 if (!source.HideDegree)
                     hd.Val = BooleanValues.Zero;
             }
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 // Reuses the radPr created above, if there is one, so both settings end up in a
                 // single properties element.
                 rp = result.RadicalProperties = rp ?? new RadicalProperties();
                 // The stored element is cloned, because the setting keeps its own element and an
                 // Open XML element can have only one parent.
-                rp.ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element;
+                rp.ControlProperties = (ControlProperties)source.RunFormat.Clone().Element;
             }
             // The order is deg before e, as the schema requires.
             ConvertContent(result, source.Degree);
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Core
                         }
                         if (ap.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new AdjustValueCollection(ap.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(ap.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -215,11 +215,11 @@ namespace GrapeCity.Documents.Core
                 ap = result.AccentProperties = new AccentProperties();
                 ap.AccentChar = new AccentChar() { Val = source.Character };
             }
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 // Shares one accPr with the character setting when both are present.
                 ap = result.AccentProperties = ap ?? new AccentProperties();
-                ap.ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element;
+                ap.ControlProperties = (ControlProperties)source.RunFormat.Clone().Element;
             }
 
             ConvertContent(result, source.Base);
@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Core
                         }
                         if (bp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new AdjustValueCollection(bp.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(bp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -278,11 +278,11 @@ namespace GrapeCity.Documents.Core
                     Position = new Position() { Val = (VerticalJustificationValues)source.Position }
                 };
             }
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 // Shares one barPr with the position when both are present.
                 result.BarProperties = bp = bp ?? new BarProperties();
-                bp.ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element;
+                bp.ControlProperties = (ControlProperties)source.RunFormat.Clone().Element;
             }
 
             ConvertContent(result, source.Base);
@@ -384,7 +384,7 @@ namespace GrapeCity.Documents.Core
                         }
                         if (fp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new AdjustValueCollection(fp.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(fp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "num":
@@ -414,11 +414,11 @@ namespace GrapeCity.Documents.Core
                     FractionType = new FractionType() { Val = (FractionTypeValues)source.FractionType }
                 };
             }
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 // Shares one fPr with the fraction type when both are present.
                 result.FractionProperties = fp = fp ?? new FractionProperties();
-                fp.ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element;
+                fp.ControlProperties = (ControlProperties)source.RunFormat.Clone().Element;
             }
             // The numerator must come before the denominator: the schema order is fPr, num, den.
             ConvertContent(result, source.Numerator);
@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Core
                         FunctionProperties fp = child as FunctionProperties;
                         if (fp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new AdjustValueCollection(fp.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(fp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "fName":
@@ -466,11 +466,11 @@ namespace GrapeCity.Documents.Core
 
             // funcPr is written only to carry control properties; the shown code reads no other
             // function setting.
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 result.FunctionProperties = new FunctionProperties()
                 {
-                    ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element
+                    ControlProperties = (ControlProperties)source.RunFormat.Clone().Element
                 };
             }
             // The order is fName before e, as the schema requires.
@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Core
                         LimitLowerProperties llp = child as LimitLowerProperties;
                         if (llp.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new AdjustValueCollection(llp.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(llp.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -554,11 +554,11 @@ namespace GrapeCity.Documents.Core
             result = new LimitLower();
             parent.AppendChild(result);
 
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 result.LimitLowerProperties = new LimitLowerProperties()
                 {
-                    ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element
+                    ControlProperties = (ControlProperties)source.RunFormat.Clone().Element
                 };
             }
             // Base first, then lim, following the schema order for limLow.
@@ -584,7 +584,7 @@ namespace GrapeCity.Documents.Core
                         LimitUpperProperties lup = child as LimitUpperProperties;
                         if (lup.ControlProperties != null)
                         {
-                            result.ControlPropertiesSetting = new AdjustValueCollection(lup.ControlProperties.CloneNode(true));
+                            result.RunFormat = new AdjustValueCollection(lup.ControlProperties.CloneNode(true));
                         }
                         break;
                     case "e":
@@ -605,11 +605,11 @@ namespace GrapeCity.Documents.Core
             result = new LimitUpper();
             parent.AppendChild(result);
 
-            if (source.ControlPropertiesSetting != null)
+            if (source.RunFormat != null)
             {
                 result.LimitUpperProperties = new LimitUpperProperties()
                 {
-                    ControlProperties = (ControlProperties)source.ControlPropertiesSetting.Clone().Element
+                    ControlProperties = (ControlProperties)source.RunFormat.Clone().Element
                 };
             }
             // Base first, then lim, following the schema order for limUpp.

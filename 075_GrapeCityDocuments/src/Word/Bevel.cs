@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Word
         }
         #endregion
 
-        private protected bool HasAnyFormatting
+        private protected bool IsRoot
         {
             get { return _isRoot; }
         }

@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Word
                 // A layer effect takes precedence over a Luminance effect. With neither present, 0
                 // is returned.
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.BrightnessContrast2) is ChalkEffect luminance)
-                    return luminance.Category;
+                    return luminance.Brightness;
 
                 if (Effects.FirstOrDefault(a => a.EffectType == ImageEffectType.Luminance) is Luminance lum)
                     return lum.Brightness;
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.BrightnessContrast2) is ChalkEffect luminance)
-                    return luminance.Visible;
+                    return luminance.Contrast;
 
                 if (Effects.FirstOrDefault(a => a.EffectType == ImageEffectType.Luminance) is Luminance lum)
                     return lum.Contrast;
@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.ColorTemperature2) is CutoutEffect temperature)
-                    return temperature.Category;
+                    return temperature.Temperature;
                 return 6500;
             }
         }
@@ -233,7 +233,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.Saturation2) is GlassEffect saturation)
-                    return saturation.Category;
+                    return saturation.Amount;
                 return 1;
             }
         }
@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Word
 
         internal List<AdjustValueCollection> UnparsedExtensions
         {
-            get => this.GetPropertyFormatting<List<AdjustValueCollection>>();
+            get => this.GetPropertyFormatting<List<AdjustValueCollection>>(null);
             set => SetPropertyFormatting(value);
         }
 

@@ -660,7 +660,7 @@ namespace GrapeCity.Documents.Word
                     // recursion, unless MapToAttribute names a single property to print instead.
                     if (valinfo.IsClass && valinfo.Namespace.StartsWith("GrapeCity.Documents.Word") && val != null)
                     {
-                        var prop = i.GetCustomAttribute<MapToAttribute>()?.PropertyName;
+                        var prop = i.GetCustomAttribute<MapToAttribute>()?.Name;
                         if (!string.IsNullOrEmpty(prop))
                         {
                             sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0}: {1}", i.Name,

@@ -75,49 +75,49 @@ namespace GrapeCity.Documents.Word
 			// formatting counts as incomplete.
 			if (exclusivityInfo == 0)
 				return false;
-			var opts = tableStyle.Resolver.ConditionalFlags;
+			var opts = tableStyle.Resolver.CurrentConditionalFlags;
 			bool noConditionalStyle = true;
 			// noConditionalStyle is still true here and is passed through. Later regions receive
 			// false once an earlier region has added entries.
 			if (exclusivityInfo.HasFlag(CellFormatFlags.NorthWestCell) && opts.NorthWestCell)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.NorthWestCell])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.NorthWestCell));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.NorthWestCell));
 				noConditionalStyle = false;
 				return !noConditionalStyle;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.NorthEastCell) && opts.NorthEastCell)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.NorthEastCell])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.NorthEastCell));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.NorthEastCell));
 				noConditionalStyle = false;
 				return !noConditionalStyle;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.SouthWestCell) && opts.SouthWestCell)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.SouthWestCell])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.SouthWestCell));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.SouthWestCell));
 				noConditionalStyle = false;
 				return !noConditionalStyle;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.SouthEastCell) && opts.SouthEastCell)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.SouthEastCell])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.SouthEastCell));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.SouthEastCell));
 				noConditionalStyle = false;
 				return !noConditionalStyle;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.RowFirstRow) && opts.FirstRow)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstRow])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.FirstRow));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.FirstRow));
 				noConditionalStyle = false;
 				return !noConditionalStyle;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.RowLastRow) && opts.LastRow)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastRow])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.LastRow));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.LastRow));
 				noConditionalStyle = false;
 				return !noConditionalStyle;
 			}
@@ -126,37 +126,37 @@ namespace GrapeCity.Documents.Word
 			if (exclusivityInfo.HasFlag(CellFormatFlags.CellFirstColumn) && opts.FirstColumn)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstColumn])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.FirstColumn));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.FirstColumn));
 				noConditionalStyle = false;
 			}
 			else if (exclusivityInfo.HasFlag(CellFormatFlags.CellLastColumn) && opts.LastColumn)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastColumn])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.LastColumn));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.LastColumn));
 				noConditionalStyle = false;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.ColumnBand1) && opts.Band1Vertical)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Vertical])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.Band1Vertical));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.Band1Vertical));
 				noConditionalStyle = false;
 			}
 			else if (exclusivityInfo.HasFlag(CellFormatFlags.ColumnBand2) && opts.Band2Vertical)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Vertical])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.Band2Vertical));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.Band2Vertical));
 				noConditionalStyle = false;
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.RowBand1) && opts.Band1Horizontal)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Horizontal])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.Band1Horizontal));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.Band1Horizontal));
 				noConditionalStyle = false;
 			}
 			else if (exclusivityInfo.HasFlag(CellFormatFlags.RowBand2) && opts.Band2Horizontal)
 			{
 				conditionalList.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Horizontal])
-					.GetBorderConditionalsForRegion(false, noConditionalStyle, TableStyleOverride.Band2Horizontal));
+					.GetInheritedFormattingLayers(false, noConditionalStyle, TableStyleOverride.Band2Horizontal));
 				noConditionalStyle = false;
 			}
 			return !noConditionalStyle;
@@ -178,54 +178,54 @@ namespace GrapeCity.Documents.Word
 			var exclusivityInfo = GetTableStyleOverrides(tableStyle);
 			if (exclusivityInfo == 0)
 				return false;
-			var opts = tableStyle.Resolver.ConditionalFlags;
+			var opts = tableStyle.Resolver.CurrentConditionalFlags;
 			if (exclusivityInfo.HasFlag(CellFormatFlags.NorthWestCell) && opts.NorthWestCell)
 			{
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.NorthWestCell])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, true, TableStyleOverride.NorthWestCell);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.NorthEastCell) && opts.NorthEastCell)
 			{
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.NorthEastCell])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.NorthEastCell);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.SouthWestCell) && opts.SouthWestCell)
 			{
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.SouthWestCell])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.SouthWestCell);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.SouthEastCell) && opts.SouthEastCell)
 			{
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.SouthEastCell])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.SouthEastCell);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.RowFirstRow) && opts.FirstRow)
 			{
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstRow])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.FirstRow);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.RowLastRow) && opts.LastRow)
 			{
 				useBaseStyle = false;
 				return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastRow])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.LastRow);
 			}
 			if (exclusivityInfo.HasFlag(CellFormatFlags.CellFirstColumn) && opts.FirstColumn)
 			{
 				useBaseStyle = false;
 				if (((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstColumn])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.FirstColumn))
 				{
 					return true;
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Word
 			{
 				useBaseStyle = false;
 				if (((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastColumn])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.LastColumn))
 				{
 					return true;
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Word
 			{
 				useBaseStyle = false;
 				if (((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Vertical])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.Band1Vertical))
 				{
 					return true;
@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Word
 			{
 				useBaseStyle = false;
 				if (((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Vertical])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.Band2Vertical))
 				{
 					return true;
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Word
 			{
 				useBaseStyle = false;
 				if (((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Horizontal])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.Band1Horizontal))
 				{
 					return true;
@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Word
 			{
 				useBaseStyle = false;
 				if (((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Horizontal])
-					.GetStyleConditionals(propName, value, out outValue, out outStyle, ref level,
+					.TryGetPropertyValue(propName, value, out outValue, out outStyle, ref level,
 						false, useBaseStyle, TableStyleOverride.Band2Horizontal))
 				{
 					return true;
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Word
 			if (tableStyle == null) return exclusivityInfo;
 			exclusivityInfo = Row.GetConditionalStyleFlags(tableStyle);
 			var styleOpts = Table.Format.DirectStyleOptions;
-			var opts = tableStyle.Resolver.ConditionalFlags;
+			var opts = tableStyle.Resolver.CurrentConditionalFlags;
 			bool hasFirstColOption = styleOpts.HasFlag(TableStyleOptions.FirstColumn);
 			if (hasFirstColOption && ReferenceEquals(Row.Cells.First, this))
 				exclusivityInfo |= CellFormatFlags.CellFirstColumn;
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Word
 					--columnBand;
 
 				// ColumnStripe must be nonzero, or this division throws.
-				int colStripe = columnBand / tableStyle.ColumnStripe;
+				int colStripe = (int)(columnBand / tableStyle.ColumnStripe);
 				if (colStripe % 2 == 0)
 				{
 					if (opts.Band1Vertical)

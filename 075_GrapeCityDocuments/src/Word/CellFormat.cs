@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Word
         internal bool HasDirectHorizontalMerge => HasDirectPropertyFormatting("HasDirectHorizontalMerge");
 
         // tableformat属性需要判断
-        internal bool HasAnyFormatting => HasShadingOrPadding && TableFormat.HasDirectPadding;
+        internal bool HasTablePadding => HasShadingOrPadding && TableFormat.HasDirectPadding;
 
         internal bool HasPreferredWidth => _preferredWidth != null || HasDirectFormatting(RootKey, "PreferredWidth");
         internal bool HasDirectTextFlowDirection => HasDirectPropertyFormatting("HasDirectTextFlowDirection");

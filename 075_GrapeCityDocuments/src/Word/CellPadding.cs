@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal new float HasAnyFormatting
+    internal float DirectBottom
     {
       get
       {
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Word
         return HasDirectPropertyFormatting(nameof(HasDirectHeight));
       }
     }
-    internal new bool HasAnyFormatting
+    internal bool HasDirectHeightRule
     {
       get
       {
@@ -1065,7 +1065,7 @@ namespace GrapeCity.Documents.Word
     {
       // Reads the directly set horizontal alignment, defaulting to Left when none is set, so an
       // inherited value never suppresses the write below.
-      TableHorizontalRelativeAlignment hAlign = this.Position.Horizontal.HasAnyFormatting;
+      TableHorizontalRelativeAlignment hAlign = this.Position.Horizontal.DirectAlignment;
       switch (alignment)
       {
         case TableAlignment.Center:
@@ -1469,7 +1469,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal new bool HasAnyFormatting
+    internal bool HasDirectIndent
     {
       get
       {
@@ -1723,7 +1723,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal new TableHorizontalRelativeAlignment HasAnyFormatting
+    internal TableHorizontalRelativeAlignment DirectAlignment
     {
       get
       {
@@ -1876,7 +1876,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal new TableVerticalRelativeAlignment HasAnyFormatting
+    internal TableVerticalRelativeAlignment DirectAlignment
     {
       get
       {

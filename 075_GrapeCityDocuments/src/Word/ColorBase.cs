@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Word
       {
         var c = ResolveRgb();
         if (c != UnsetValue)
-          return Color.FromArgb(255, Color.FromArgb(HasAnyFormatting));
+          return Color.FromArgb(255, Color.FromArgb(FinalRgb));
 
         // For an unset color, the result is Empty when empty is supported and White otherwise.
         if (_supportEmpty)
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal int HasAnyFormatting
+    internal int FinalRgb
     {
       get
       {
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Word
       if (!UseCache)
         ApplyRgb(value);
 
-      return HasAnyFormatting;
+      return FinalRgb;
     }
 
     internal HslColor Hsl
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Word
     {
       SetFormatting(nameof(ColorType), ColorType, false);
       SetFormatting("IntRGB", IntRgb, UnsetValue, false);
-      SetFormatting("FinalRGB", HasAnyFormatting, UnsetValue, false);
+      SetFormatting("FinalRGB", FinalRgb, UnsetValue, false);
       ColorAdjustments.FixInheritedValues();
     }
 

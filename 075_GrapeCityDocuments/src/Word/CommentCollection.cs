@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Word
         internal bool TryRemove(RangeLocation location, out Exception e)
         {
             var insertLocation = Range.ConvertRangeLocation(location, true);
-            if (!Range.Runs.DeleteInternal(insertLocation, out e))
+            if (!Range.Runs.TryInsert(insertLocation, out e))
             {
                 return false;
             }

@@ -276,6 +276,23 @@ namespace GrapeCity.Documents.Word
 			EndChar.Remove(true);
 		}
 
+		/// <summary>
+		/// Makes the field character at <paramref name="marker"/> the separator between the
+		/// field's code and its result.
+		/// </summary>
+		/// <param name="marker">A marker of the separator character.</param>
+		/// <param name="replaceExisting">When false, an existing separator is kept.</param>
+		internal void SetSeparator(Marker marker, bool replaceExisting)
+		{
+			var separatorChar = marker?.Content as FieldChar;
+			if (separatorChar == null)
+				throw new ArgumentException(nameof(marker));
+			if (separator != null && !replaceExisting)
+				return;
+			separator = separatorChar;
+			separatorChar.Field = this;
+		}
+
 		internal bool IsDirtySet { get => dirty != null; }
 		internal bool IsLockedSet { get => locked != null; }
 	}

@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Word
 
 		internal bool CanInsert(InsertLocation location, out Exception lastException)
 		{
-			return Range.Runs.CanInsert(location, out lastException);
+			return Range.Runs.TryInsert(location, out lastException);
 		}
 	}
 }

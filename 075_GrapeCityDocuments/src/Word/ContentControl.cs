@@ -1143,7 +1143,7 @@ namespace GrapeCity.Documents.Word
             // Non-character styles are ignored, and an unknown or missing key falls back to the
             // default character style. The result can still be null if the document has no default
             // character style.
-            var style = StyleKey != null ? Document.Styles.GetStyle(StyleKey) : null;
+            var style = StyleKey != null ? Document.Styles.FindStyle(StyleKey) : null;
             if(style != null && style.Type != StyleType.Character)
                 style = null;
 

@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Word
 					}
 					var picRange = contentRange.Runs.Add().GetRange();
 					// Placeholder image is added at 150 by 150 with a PNG content type.
-					var pic = picRange.Pictures.Add(Word.Images.PicturePlaceholder, "image/png", 150, 150);
+					var pic = picRange.Pictures.Add(Word.Images.DefaultPlaceholder, "image/png", 150, 150);
 					pic.Name = LocalizedMessages.Message144;
 					break;
 

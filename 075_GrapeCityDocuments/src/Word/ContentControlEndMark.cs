@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Word
             var p = new ContentControlEndMark(parentCc);
             // The new mark takes this mark's formatting, so the copy starts out formatted the same
             // way.
-            CopyTo(p);
+            CopyFormattingsTo(p);
             return p;
         }
     }

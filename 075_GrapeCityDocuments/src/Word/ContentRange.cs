@@ -13,8 +13,8 @@ namespace GrapeCity.Documents.Word
     public abstract class ContentRange
     {
         private readonly Body _parentBody;
-        private readonly ContentMark _start;
-        private readonly ContentMark _end;
+        private ContentMark _start;
+        private ContentMark _end;
 
         /// <summary>
         /// The marks are created here, so a new range already has its Start and End, but they are
@@ -33,13 +33,13 @@ namespace GrapeCity.Documents.Word
         /// Gets the mark at the start of this range.
         /// </summary>
         [Navigation]
-        public ContentMark Start => _start;
+        public ContentMark Start { get => _start; internal set => _start = value; }
 
         /// <summary>
         /// Gets the mark at the end of this range.
         /// </summary>
         [Navigation]
-        public ContentMark End => _end;
+        public ContentMark End { get => _end; internal set => _end = value; }
 
         /// <summary>
         /// Gets the body that contains this range.

@@ -737,27 +737,27 @@ namespace GrapeCity.Documents.Word
         {
             if (source.HasHeaders)
             {
-                foreach (HeaderFooterType current in source.Headers.d.Keys)
+                foreach (HeaderFooterType current in source.Headers.Entries.Keys)
                 {
-                    if (!target.Headers.d.Keys.Contains(current))
+                    if (!target.Headers.Entries.Keys.Contains(current))
                     {
                         HeaderFooter headerFooter = source.Headers[current];
-                        HeaderFooter headerFooter2 = target.Headers.a(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current);
+                        HeaderFooter headerFooter2 = target.Headers.Add(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current);
                         CopyService copyService = new CopyService(FormattingCopyStrategy.Copy);
-                        copyService.CopyTo(headerFooter.Story.f, headerFooter2.Story.f, InsertLocation.End);
+                        copyService.CopyTo(headerFooter.Story.Body, headerFooter2.Story.Body, InsertLocation.End);
                     }
                 }
             }
             if (source.HasFooters)
             {
-                foreach (HeaderFooterType current2 in source.Footers.d.Keys)
+                foreach (HeaderFooterType current2 in source.Footers.Entries.Keys)
                 {
-                    if (!target.Footers.d.Keys.Contains(current2))
+                    if (!target.Footers.Entries.Keys.Contains(current2))
                     {
                         HeaderFooter headerFooter3 = source.Footers[current2];
-                        HeaderFooter headerFooter4 = target.Footers.a(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current2);
+                        HeaderFooter headerFooter4 = target.Footers.Add(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current2);
                         CopyService copyService2 = new CopyService(FormattingCopyStrategy.Copy);
-                        copyService2.CopyTo(headerFooter3.Story.f, headerFooter4.Story.f, InsertLocation.End);
+                        copyService2.CopyTo(headerFooter3.Story.Body, headerFooter4.Story.Body, InsertLocation.End);
                     }
                 }
             }
@@ -827,7 +827,7 @@ namespace GrapeCity.Documents.Word
         private void CopyFormatting(ContentObject source, ContentObject copy)
         {
             FormattingCopyStrategy formattingCopyStrategy = FormattingCopy;
-            if (formattingCopyStrategy != FormattingCopyStrategy.NoFormatting)
+            if (formattingCopyStrategy != FormattingCopyStrategy.Clear)
             {
                 // This matches Copy and the value right after it in the enumeration, which is an
                 // unsigned-style range check. Any other strategy except NoFormatting throws.
@@ -889,7 +889,7 @@ namespace GrapeCity.Documents.Word
                     if (paragraph2.ListFormat.Template.StyleReferenceId != null)
                     {
                         ListTemplate copiedTemplate = CreateListTemplateCopy(paragraph.Document, paragraph2.ListFormat.Template);
-                        paragraph.Document.ListTemplates.a(copiedTemplate);
+                        paragraph.Document.ListTemplates.AddTemplate(copiedTemplate);
                         paragraph.ListFormat.Template = copiedTemplate;
                         formattingCopier.CopyListTemplateFormatting(paragraph2.ListFormat.Template, paragraph.ListFormat.Template);
                         if (copiedTemplate.Name != null && copiedTemplate.Document.ListTemplates.FirstOrDefault(listTemplate2 => copiedTemplate.Name.Equals(listTemplate2.Name)) != null)
@@ -917,7 +917,7 @@ namespace GrapeCity.Documents.Word
                     // This fallback copy is not cached. Each later paragraph with the same source
                     // template repeats the equivalence search and finds this copy.
                     ListTemplate listTemplate4 = CreateListTemplateCopy(paragraph.Document, paragraph2.ListFormat.Template);
-                    paragraph.Document.ListTemplates.a(listTemplate4);
+                    paragraph.Document.ListTemplates.AddTemplate(listTemplate4);
                     paragraph.ListFormat.Template = listTemplate4;
                     return;
                 }
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Word
             // The copy is registered with a fresh id from the target list. The -1 list index
             // appears to mark that it has no assigned position yet.
             listTemplate.ListIndex = -1;
-            listTemplate.Id = document.ListTemplates.i();
+            listTemplate.Id = document.ListTemplates.NextTemplateId();
             return listTemplate;
         }
 
@@ -1000,7 +1000,7 @@ namespace GrapeCity.Documents.Word
         private EditableRange CopyEditableRange(EditableRange source, RangeBase target)
         {
             EditableRange editableRange = source.Clone(target.OwnerBody);
-            target.EditableRanges.m(editableRange, RangeLocation.End, target);
+            target.EditableRanges.InsertAtLocation(editableRange, RangeLocation.End, target);
             editableRange.ClearState();
             return editableRange;
         }
@@ -1014,11 +1014,11 @@ namespace GrapeCity.Documents.Word
             Comment comment = source.CloneTo(target.OwnerBody, FormattingCopy);
             if (before)
             {
-                target.Comments.m(comment, RangeLocation.Before, target);
+                target.Comments.InsertAtLocation(comment, RangeLocation.Before, target);
             }
             else
             {
-                target.Comments.m(comment, RangeLocation.End, target);
+                target.Comments.InsertAtLocation(comment, RangeLocation.End, target);
             }
             comment.ClearState();
             return comment;
@@ -1074,7 +1074,7 @@ namespace GrapeCity.Documents.Word
             {
                 return bookmark;
             }
-            target.Bookmarks.m(bookmark, RangeLocation.End, target);
+            target.Bookmarks.InsertAtLocation(bookmark, RangeLocation.End, target);
             bookmark.ClearState();
             return bookmark;
         }

@@ -361,7 +361,7 @@ namespace GrapeCity.Documents.Word
                 }
             }
 
-            foreach (var range in GetNoteBodies())
+            foreach (var range in GetAllRanges())
             {
                 // Only content objects that implement IFormattingSource2 are resolved, and all
                 // others are passed over.

@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Word
         /// Only the direct two-lines-in-one flag is checked, so other direct settings alone do not
         /// make this true.
         /// </summary>
-        internal new bool HasAnyFormatting => GetDirectPropertyFormatting(false, "DirectTwoLinesInOne");
+        internal bool DirectTwoLinesInOne => GetDirectPropertyFormatting(false, "DirectTwoLinesInOne");
 
         internal TwoLinesInOneBrackets DirectTwoLinesInOneBrackets => GetDirectPropertyFormatting(TwoLinesInOneBrackets.None);
 

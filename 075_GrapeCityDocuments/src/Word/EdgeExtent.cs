@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal bool HasAnyFormatting
+    internal bool HasDirectRightEdge
     {
       get
       {
@@ -240,10 +240,10 @@ namespace GrapeCity.Documents.Word
       if (HasDirectTop && !TopEdge.Equals(other.TopEdge))
         return false;
 
-      if (HasAnyFormatting != other.HasAnyFormatting)
+      if (HasDirectRightEdge != other.HasDirectRightEdge)
         return false;
 
-      if (HasAnyFormatting && !RightEdge.Equals(other.RightEdge))
+      if (HasDirectRightEdge && !RightEdge.Equals(other.RightEdge))
         return false;
 
       return true;
@@ -281,11 +281,16 @@ namespace GrapeCity.Documents.Word
       if (HasDirectTop)
         hashCode = HashHelper.Combine(TopEdge, hashCode);
 
-      if (HasAnyFormatting)
+      if (HasDirectRightEdge)
         hashCode = HashHelper.Combine(RightEdge, hashCode);
 
       return hashCode;
     }
+
+    /// <summary>
+    /// True when every edge is 0.
+    /// </summary>
+    internal bool IsEmpty => LeftEdge == 0 && TopEdge == 0 && RightEdge == 0 && BottomEdge == 0;
   }
 
 }

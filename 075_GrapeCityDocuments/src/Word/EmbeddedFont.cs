@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Word
 		/// <summary>
 		/// 表示是否禁止修改属性。
 		/// </summary>
-		public bool IsReadOnly => Document.Document.ReadMode;
+		public bool IsReadOnly => Document.Document.IsReadOnly;
 
 		/// <summary>
 		/// 获取和设置是否使用子集化的字体嵌入到文档。

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Word
 		/// <summary>
 		/// コレクションが読み取り専用かどうかを表す値を取得します。
 		/// </summary>
-		public bool IsReadOnly => Document.Document.ReadMode;
+		public bool IsReadOnly => Document.Document.IsReadOnly;
 
 		/// <summary>
 		/// 指定した<see cref="EmbeddedFontType"/>に対応する<see cref="EmbeddedFont"/>を取得します。

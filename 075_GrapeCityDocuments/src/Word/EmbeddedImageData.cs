@@ -212,9 +212,12 @@ namespace GrapeCity.Documents.Word
         /// <param name="image">The <see cref="GrapeCity.Documents.Drawing.Image"/> source image.</param>
         public void SetImage(GrapeCity.Documents.Drawing.Image image)
         {
-            using (var ms = image.ToStream())
+            using (var s = image.ToStream())
+            using (var ms = new MemoryStream())
             {
-                ms.Position = 0;
+                if (s.CanSeek)
+                    s.Position = 0;
+                s.CopyTo(ms);
                 // ToMimeType throws ArgumentException for an encoding outside its list.
                 SetImage(ms.ToArray(), ToMimeType(image.Encoding));
             }
@@ -304,7 +307,7 @@ namespace GrapeCity.Documents.Word
 
             if (IsPictureBullet)
             {
-                return Store.Document.ListTemplates.ImageStore;
+                return Store.Document.ListTemplates.ImageDataByName;
             }
 
             var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
@@ -382,15 +385,15 @@ namespace GrapeCity.Documents.Word
                     return "image/x-icon";
                 case ImageEncoding.Gif:
                     return "image/gif";
-                case ImageEncoding.Jpg:
+                case ImageEncoding.Jpeg:
                     return "image/jpeg";
-                case ImageEncoding.Jp2:
+                case ImageEncoding.Jpeg2k:
                     return "image/jp2";
                 case ImageEncoding.Png:
                     return "image/png";
                 case ImageEncoding.Tiff:
                     return "image/tiff";
-                case ImageEncoding.WebP:
+                case ImageEncoding.Webp:
                     return "image/webp";
                 default:
                     throw new ArgumentException(nameof(encoding));

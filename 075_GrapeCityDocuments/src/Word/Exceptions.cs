@@ -202,6 +202,12 @@ namespace GrapeCity.Documents.Word
     {
         internal InvalidContentControlParentChildException(ContentControl control, ContentObject parent, Type childType)
             : base(string.Format(LocalizedMessages.Message093, control.ControlType, parent.GetType().Name, childType.Name)) { }
+
+        /// <summary>
+        /// The message names every child type the control refused.
+        /// </summary>
+        internal InvalidContentControlParentChildException(ContentControl control, ContentObject parent, Type[] childTypes)
+            : base(string.Format(LocalizedMessages.Message093, control.ControlType, parent.GetType().Name, string.Join(", ", System.Linq.Enumerable.Select(childTypes, t => t.Name)))) { }
     }
 
     /// <summary>

@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Word
                 // While IsNoFillOverride is set, NoFill is reported whatever value is stored.
                 if (_isFromShapeStyle)
                     return FillType.NoFill;
-                return this.GetPropertyFormatting("Type", _defaultType);
+                return this.GetPropertyFormatting(_defaultType, "Type");
             }
             set
             {
@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Word
 
             imgFill.FillType = ImageFillType.Stretch;
             imgFill.Stretch.AllEdges = 0;
-            imgFill.Tile.ApplyDefaults();
+            imgFill.Tile.ResetToDefaults();
         }
 
         internal void SetImageFill(ImageData src)

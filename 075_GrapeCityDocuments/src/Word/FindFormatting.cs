@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Word
       get
       {
         // Any style that is neither a character nor a paragraph style reads as null.
-        var style = StyleName != null ? _document.Styles.GetStyle(StyleName) : null;
+        var style = StyleName != null ? _document.Styles.FindStyle(StyleName) : null;
         if (!IsCharOrParaStyle(style))
           style = null;
 

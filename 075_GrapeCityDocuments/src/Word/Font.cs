@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Word
 
 		internal bool HasDirectNumberForm => HasDirectPropertyFormatting("HasDirectNumberForm");
 
-		internal bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectNumberSpacing");
+		internal bool HasDirectNumberSpacing => HasDirectPropertyFormatting("HasDirectNumberSpacing");
 
 		internal bool HasDirectRightToLeft => HasDirectPropertyFormatting("HasDirectRightToLeft");
 

@@ -144,6 +144,15 @@ namespace GrapeCity.Documents.Word
             fontNames.Add(ThemeFontType.MinorEastAsia, MinorFont.ResolveFontName(settings.LocaleNameFarEast, ThemeFontType.MinorEastAsia));
         }
 
+        /// <summary>
+        /// Drops the cached font names, so the next lookup resolves them again from the current
+        /// fonts and locales.
+        /// </summary>
+        internal void Refresh()
+        {
+            this.fontNames = null;
+        }
+
         internal AdjustValueCollection Extensions
         {
             get => this.mcKey;

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Word
 		/// True when either list holds data flagged by Has, which lets unchanged signatures be told
 		/// apart.
 		/// </summary>
-		internal bool HasChanges => usb.Has || csb.Has;
+		internal bool HasChanges => usb.IsModified || csb.IsModified;
 
 		private readonly FixedList<uint> usb;
 		private readonly FixedList<uint> csb;

@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Word
 
         internal bool TryInsert(InsertLocation location, out Exception error)
         {
-            return this.Range.Runs.a(location, out error);
+            return this.Range.Runs.TryInsert(location, out error);
         }
 
         private Footnote CreateFootnote(string reference, InsertLocation location)

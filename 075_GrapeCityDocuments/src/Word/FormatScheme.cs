@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         public string Name
         {
-            get => this.GetPropertyFormatting<string>();
+            get => this.GetPropertyFormatting<string>(null);
             set => this.SetPropertyFormatting(value);
         }
 

@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Word
             if(!Document.CacheFormatting)
             {
                 level = 0;
-                if (((IFormattingChain)this).Find(name, defaultValue, out T value1, out IFormattingSource2 _, ref level, true, true, TableStyleOverride.WholeTable))
+                if (((IFormattingChain)this).TryGetPropertyValue(name, defaultValue, out T value1, out IFormattingSource2 _, ref level, true, true, TableStyleOverride.WholeTable))
                     return value1;
                 else
                 {
@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Word
             if (!Document.CacheFormatting)
             {
                 int level = 0;
-                if(((IFormattingChain)this).Find(name, (object)null, out object _, out IFormattingSource2 _, ref level, true, true, TableStyleOverride.WholeTable))
+                if(((IFormattingChain)this).TryGetPropertyValue(name, (object)null, out object _, out IFormattingSource2 _, ref level, true, true, TableStyleOverride.WholeTable))
                 {
                     return level;
                 }
@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Word
             int level = 0;
             // The search always starts at level 0 and covers the whole table style, with document
             // defaults included.
-            if(!((IFormattingChain)this).Find(name, (object)null, out object _, out IFormattingSource2 result, ref level, true, true, TableStyleOverride.WholeTable))
+            if(!((IFormattingChain)this).TryGetPropertyValue(name, (object)null, out object _, out IFormattingSource2 result, ref level, true, true, TableStyleOverride.WholeTable))
             {
                 return null;
             }
@@ -413,7 +413,7 @@ namespace GrapeCity.Documents.Word
                     if (ContentKind == ContentKind.Section2)
                         break;
 
-                    if(f.Find(name, defaultValue, out foundValue, out foundProvider, ref level, false, considerTableStyle, excludeTableStyleOverride))
+                    if(f.TryGetPropertyValue(name, defaultValue, out foundValue, out foundProvider, ref level, false, considerTableStyle, excludeTableStyleOverride))
                         return true;
                     break;
                 }else if (c.ContentKind == ContentKind.Table2)
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Word
             // document defaults
             if (checkParas)
             {
-                if ((Document.Styles as IFormattingChain).Find(name, defaultValue, out foundValue, out foundProvider, ref level, 
+                if ((Document.Styles as IFormattingChain).TryGetPropertyValue(name, defaultValue, out foundValue, out foundProvider, ref level, 
                     false, true, TableStyleOverride.WholeTable))
                     return true;
             }
@@ -787,7 +787,7 @@ namespace GrapeCity.Documents.Core
         public static bool TryMatchControl<TResult>(ContentControlLevel lvl, ref LinkedListNode<Marker> skipMarker, ref LinkedListNode<Marker> current 
             )
         {
-            if (lvl == ContentControlLevel.Nil)
+            if (!System.Enum.IsDefined(typeof(ContentControlLevel), lvl))
                 return false;
             var (result, marker) = CheckConditionAndMoveToResult<TResult>(lvl, current);
             if (!result)

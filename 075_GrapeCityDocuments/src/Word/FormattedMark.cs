@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     internal Style ResolveCharacterStyle()
     {
-      Style s = !string.IsNullOrEmpty(StyleName) ? Store.Document.Styles.GetLocalStyle(StyleName) : null;
+      Style s = !string.IsNullOrEmpty(StyleName) ? Store.Document.Styles.FindStyle(StyleName) : null;
       if (s != null && s.Type != StyleType.Character)
         s = null;
       return s

@@ -467,7 +467,7 @@ namespace GrapeCity.Documents.Word
             {
                 // Increments by one unless an explicit version is given. Stores that are not
                 // scheme-indexed are not versioned.
-                indexed.VersionId = newValue ?? indexed.VersionId + 1;
+                indexed.Level = newValue ?? indexed.Level + 1;
             }
         }
 

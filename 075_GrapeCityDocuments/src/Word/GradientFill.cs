@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Word
     /// This hides the base HasAnyFormatting and only checks the fill rectangle key, so
     /// HasDirectGeometry includes fill-rectangle formatting through it.
     /// </summary>
-    internal new bool HasAnyFormatting =>
+    internal bool HasDirectFillRectangle =>
       HasDirectPropertyFormatting("HasDirectFillRectangle");
 
     internal bool HasDirectTileRectangle =>
@@ -359,7 +359,7 @@ namespace GrapeCity.Documents.Word
     internal bool HasDirectGeometry => HasDirectRotateWithObject
                                          || HasDirectAngle
                                          || HasDirectAngleScaled
-                                         || HasAnyFormatting
+                                         || HasDirectFillRectangle
                                          || HasDirectTileRectangle;
 
     internal void SetStopColorsLocked(bool expand)
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Word
       // Touches every stop's Color, which may return the shared expanded colour instead of the
       // stop's own.
       foreach (var stop in Stops)
-        stop.Color._isColorPropertyExpanded = expand;
+        stop.Color.UseCache = expand;
     }
 
     internal void ApplyPathDirection(GradientType type, GradientPathDirection direction)

@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Word
         /// Gets or sets If specified, this element shall specify the relationship identifier of the sound or media file to play when this action occurs. 
         /// If this attribute is not specified, then no sound is played when this action is triggered.
         /// </summary>
-        internal AdjustValueCollection HasAnyFormatting
+        internal AdjustValueCollection Sound
         {
             // The storage key is "Sound", not the property name, so HasOwn checks by property name
             // do not cover it.

@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Word
             // the same type.
             var g= Guid.NewGuid();
             var k = FormattingBag.JoinKeyPath(new[] { RootKey, g.ToString(), nameof(ImageEffect.EffectType) });
-            Store.Properties[k] = type;
+            Store.DirectFormatting[k] = type;
             try
             {
                 return Insert(index, g);
@@ -394,7 +394,7 @@ namespace GrapeCity.Documents.Word
             {
                 // This removes the type entry so that a failed insert leaves no stray type record,
                 // then rethrows.
-                Store.Properties.Remove(k);
+                Store.DirectFormatting.Remove(k);
                 throw ex;
             }
         }

@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// This hides the base HasAnyFormatting, yet it checks only the direct first-line indent.
         /// </summary>
-        internal new bool HasAnyFormatting
+        internal bool HasDirectFirstLineIndent
         {
             get
             {

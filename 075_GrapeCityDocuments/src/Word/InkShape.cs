@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Word
 				return ns;
 
 			CustomXmlPart part2;
-			if (ns.Document.Document.CustomXmlParts.e(part1, out part2))
+			if (ns.Document.Document.CustomXmlParts.TryFindPart(part1, out part2))
 			{
 				ns.ContentPartId = part2.GeneratedId;
 				return ns;
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Word
 
 		internal CustomXmlPart FindAncestor()
 		{
-			Document.Document.CustomXmlParts.d(ContentPartId, out var part);
+			Document.Document.CustomXmlParts.TryGetPartById(ContentPartId, out var part);
 			return part;
 		}
 

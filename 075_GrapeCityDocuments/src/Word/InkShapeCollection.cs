@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Word
 		{
 			// The part is created before insertion and is removed again if the insert fails, so a
 			// failed insert never leaves an orphaned part.
-			var part = Range.Document.Document.CustomXmlParts.c(content, null, "application/inkml+xml", null);
+			var part = Range.Document.Document.CustomXmlParts.CreatePart(content, null, "application/inkml+xml", null);
 			var newInk = new InkShape(Range.OwnerBody);
 
 			try

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Word
             // With nothing stored, the type defaults to ThreePoints if direction or rotation
             // differ from their defaults; otherwise it comes from the resolver, or NoLight if
             // there is none.
-            get => GetPropertyFormatting(HasAnyFormatting);
+            get => GetPropertyFormatting(EffectiveRigType);
             set
             {
                 // Setting NoLight first clears all lighting formatting, including direction and
@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Word
         {
             // Type is written before direction and rotation, using the same derived default the
             // getter uses.
-            SetFormatting(nameof(Type), Type, HasAnyFormatting);
+            SetFormatting(nameof(Type), Type, EffectiveRigType);
             SetFormatting(nameof(Direction), Direction, LightRigDirection.Top);
             Rotation.FixInheritedValues();
         }
@@ -104,6 +104,6 @@ namespace GrapeCity.Documents.Word
         /// Example: direction Top, default rotation and no resolver give NoLight; direction Left
         /// gives ThreePoints.
         /// </summary>
-        internal LightRigType HasAnyFormatting => (Direction != LightRigDirection.Top || Rotation.HasNonDefaultValues) ? LightRigType.ThreePoints : TypeResolver?.Invoke() ?? LightRigType.NoLight;
+        internal LightRigType EffectiveRigType => (Direction != LightRigDirection.Top || Rotation.HasNonDefaultValues) ? LightRigType.ThreePoints : TypeResolver?.Invoke() ?? LightRigType.NoLight;
     }
 }

@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Word
                 }
                 // This runs on every read, so a Color assigned later is picked up by the fill the
                 // next time Fill is accessed.
-                _fillFormat.DefaultColor = _color;
+                _fillFormat.DefaultColor = _color?.SourceColor;
                 return _fillFormat;
             }
         }
@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Word
 
         internal bool HasDirectWidth => HasDirectPropertyFormatting(nameof(HasDirectWidth));
 
-        internal bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectDashType");
+        internal bool HasDirectDashType => HasDirectPropertyFormatting("HasDirectDashType");
 
         internal bool HasDirectCompoundType => HasDirectPropertyFormatting(nameof(HasDirectCompoundType));
         

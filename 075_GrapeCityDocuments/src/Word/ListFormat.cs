@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Word
 			{
 				// A template id of 0 means no list.
 				if (TemplateId == 0) return null;
-				return Store.Document.ListTemplates.FindById(TemplateId);
+				return Store.Document.ListTemplates.FindTemplateById(TemplateId);
 			}
 			set
 			{
@@ -72,6 +72,14 @@ namespace GrapeCity.Documents.Word
 		internal static string ListLevelKey => "ListLevel";
 		internal int TemplateId { get { return GetPropertyFormatting(0); } set { SetPropertyFormatting(value); } }
 
+		/// <summary>
+		/// True when both formats refer to the same template and level.
+		/// </summary>
+		internal bool ValueEquals(ListFormat other)
+		{
+			return other != null && TemplateId == other.TemplateId && LevelNumber == other.LevelNumber;
+		}
+
 		internal ListFormat CreateListFormat(IFormattingSource2 element, string name)
 		{
 			var rv = new ListFormat(element, name);
@@ -105,9 +113,9 @@ namespace GrapeCity.Documents.Word
 		}
 		internal bool HasDirectLevelNumber => HasDirectPropertyFormatting(nameof(HasDirectLevelNumber));
 		internal bool HasDirectTemplateId => HasDirectPropertyFormatting(nameof(HasDirectTemplateId));
-		internal int HasAnyFormatting => GetDirectPropertyFormatting(0, "DirectLevelNumber");
+		internal int DirectLevelNumber => GetDirectPropertyFormatting(0, "DirectLevelNumber");
 		internal int DirectTemplateId => GetDirectPropertyFormatting(0);
-		internal ListLevel CurrentLevel => FindListLevel(DirectTemplateId, HasAnyFormatting);
+		internal ListLevel CurrentLevel => FindListLevel(DirectTemplateId, DirectLevelNumber);
 		internal AdjustValueCollection FormatStateA
 		{
 			get => formatStateA;
@@ -125,7 +133,7 @@ namespace GrapeCity.Documents.Word
 			// Each check returns null instead of throwing, so a dangling id or out-of-range level
 			// simply means no level.
 			if (templateId == -1) return null;
-			var mlt = Store.Document.ListTemplates.FindById(templateId);
+			var mlt = Store.Document.ListTemplates.FindTemplateById(templateId);
 			if (mlt == null) return null;
 			if (levelNumber < 0) return null;
 			// Non-multi-level templates accept only level 0 even if they hold more levels.

@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Word
 			{
 				// An empty or unknown LinkedStyleId yields null from the lookup; a style of
 				// another type is also reported as null.
-				var style = ListTemplate.Document.Styles.FindByID(LinkedStyleId);
+				var style = ListTemplate.Document.Styles.FindStyle(LinkedStyleId);
 
 				if (style != null && style.Type != StyleType.Paragraph)
 					return null;
@@ -453,6 +453,15 @@ namespace GrapeCity.Documents.Word
 		{
 			get { return GetPropertyFormatting<bool>(false); }
 			set { SetPropertyFormatting(value); }
+		}
+
+		/// <summary>
+		/// Copies this level's own formatting to <paramref name="target"/> (each level is its own
+		/// store, so the keys are the same).
+		/// </summary>
+		internal void CopyTo(ListLevel target)
+		{
+			((IFormattingSource2)this).CopyDirectFormattingTo(target);
 		}
 
 		internal ListLevel CloneWithoutRealLevel(ListLevel previousLevel)

@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Word
 					// Names are unique, ignoring case, across both the document's templates and
 					// those read from the Word document; only a different Id counts as a clash.
 					var found1 = Document.ListTemplates.FirstOrDefault(s => string.Equals(s.Name, newValue, StringComparison.CurrentCultureIgnoreCase));
-					var found2 = found1 ?? Document.ListTemplates.FromWordDocument.FirstOrDefault(s => string.Equals(s.Name, newValue, StringComparison.CurrentCultureIgnoreCase));
+					var found2 = found1 ?? Document.ListTemplates.Definitions.FirstOrDefault(s => string.Equals(s.Name, newValue, StringComparison.CurrentCultureIgnoreCase));
 					if (found2 != null && found2.Id != Id)
 						throw new ArgumentException(string.Format(LocalizedMessages.Message037, newValue));
 				}
@@ -54,18 +54,18 @@ namespace GrapeCity.Documents.Word
 				{
 					// When other templates share this Word id, renaming splits it off: a clone
 					// keeps the old name and this template takes a new Word id.
-					if (Document.ListTemplates.GetAllById(_idWord).Length > 1)
+					if (Document.ListTemplates.FindTemplatesByKey(_idWord).Length > 1)
 					{
 						var newTemplate = Clone();
 						newTemplate._name = newValue;
-						newTemplate._idWord = Document.ListTemplates.GetValidIdWord();
+						newTemplate._idWord = Document.ListTemplates.NextDefinitionKey();
 						_idWord = newTemplate._idWord;
 					}
 					else
 					{
 						// Otherwise the imported template with this id is renamed to keep both
 						// names in step.
-						var template = Document.ListTemplates.GetByImportedId(_idWord);
+						var template = Document.ListTemplates.FindDefinitionByKey(_idWord);
 						if (template != null)
 							template._name = newValue;
 					}
@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Word
 				if (_styleDef == null)
 					return null;
 
-				var style = Document.Styles.FindByID(_styleDef);
+				var style = Document.Styles.FindStyle(_styleDef);
 				if (style == null || style.Type != StyleType.List)
 					return null;
 
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Word
 				if (_styleRef == null)
 					return null;
 
-				var style = Document.Styles.FindByID(_styleRef);
+				var style = Document.Styles.FindStyle(_styleRef);
 				if (style == null || style.Type != StyleType.List)
 					return null;
 
@@ -281,11 +281,11 @@ namespace GrapeCity.Documents.Word
 				{
 					// The image is looked up in the source document and marked as not owned, then
 					// a new bullet is registered in this document and its formats copied.
-					var bi = template.Document.ListTemplates.Images[level.PictureBullet.ImageData.Id];
-					bi.Owned = false;
-					var id = Document.ListTemplates.PictureBullets.Add(bi.Width, bi.Height);
-					id.PrimaryFormat = level.PictureBullet.PrimaryFormat?.Copy();
-					id.SecondaryFormat = level.PictureBullet.SecondaryFormat?.Copy();
+					var bi = template.Document.ListTemplates.ImageDataByName[level.PictureBullet.ImageData.BytesHash];
+					bi.IsExcluded = false;
+					var id = Document.ListTemplates.PictureBullets.Add(bi.Data, bi.Description);
+					id.PrimaryFormat = level.PictureBullet.PrimaryFormat?.Clone();
+					id.SecondaryFormat = level.PictureBullet.SecondaryFormat?.Clone();
 
 					_listLevels[level.Index].PictureBulletId = id.Id;
 				}

@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Word
                 HexValueAttribute hexValue = typeInfo.GetMember(templateId.ToString()).First().GetCustomAttribute<HexValueAttribute>();
                 if (hexValue != null)
                 {
-                    _builtInId.Add(hexValue.Value, templateId);
+                    _builtInId.Add(hexValue.Index, templateId);
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Word
             listTemplate.Id = NextTemplateId();
             listTemplate.Name = name;
             // the first level attribute is accessible even for simple list
-            listTemplate.ListLevels.AddInternal(new ListLevel(listTemplate, 0));
+            listTemplate.ListLevels.Add(new ListLevel(listTemplate, 0));
             listTemplate.IsMultiLevel = isMultiLevel;
             _listTemplates.Add(listTemplate);
             return listTemplate;
@@ -468,6 +468,16 @@ namespace GrapeCity.Documents.Word
         {
             return _listTemplates.Where(l => l.ListIndex == key).ToArray();
         }
+
+        /// <summary>
+        /// Returns an enumerator over the list templates.
+        /// </summary>
+        public IEnumerator<ListTemplate> GetEnumerator() => _listTemplates.GetEnumerator();
+
+        /// <summary>
+        /// The list definitions read from the file.
+        /// </summary>
+        internal IEnumerable<ListTemplate> Definitions => _multiIndex;
 
         internal ListTemplate[] AllKeyedTemplates
         {

@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Word
         {
             // Takes the first created object as the OMath; this assumes the builder produced at
             // least one.
-            return (OMath)FromMathML(mathML, to.GetRange(), BuiltInEquationBuilder.CreateRangeContent, null)[0];
+            return (OMath)FromMathML(mathML, to.GetRange(), BuiltInEquationBuilder.TryInsertOMath, null)[0];
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Word
         /// <returns>The array of <see cref="ContentObject"/>s that were created.</returns>
         public ContentObject[] FromMathML(XmlReader mathML, RangeBase range, InsertLocation location = InsertLocation.End)
         {
-            return FromMathML(mathML, range, BuiltInEquationBuilder.CreateRangeContent, location);
+            return FromMathML(mathML, range, BuiltInEquationBuilder.TryInsertOMath, location);
         }
 
         private ContentObject[] FromMathML(XmlReader mathML, RangeBase range, Func<RangeBase, InsertLocation, ContentObject> create, InsertLocation? location)
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Word
             // OfficeMath element so its children can be rebuilt as content objects.
             var officeMath = new OfficeMath(GetMathMLStringFromXmlReader(mathML));
             BuiltInEquationBuilder helper = new BuiltInEquationBuilder();
-            return helper.AddRangeContent(officeMath.Elements(), range, create, location);
+            return helper.InsertElements(officeMath.Elements(), range, create, location);
         }
 
         private void Transform(OpenXmlElement element, XmlWriter result)
@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Word
             // element is what gets transformed.
             var baseElement = new OpenXmlUnknownElement("dummy");
             BuiltInEquationBuilder converter = new BuiltInEquationBuilder();
-            var element = converter.WriteContentObject(baseElement, source);
+            var element = converter.ConvertContent(baseElement, source);
             return element;
         }
 
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Word
         {
             var baseElement = new OpenXmlUnknownElement("range");
             BuiltInEquationBuilder converter = new BuiltInEquationBuilder();
-            return converter.WriteRange(baseElement, source) ? baseElement : null;
+            return converter.TryConvertRange(baseElement, source) ? baseElement : null;
         }
 
         static XslCompiledTransform LoadTransform(string xsltName)

@@ -1,24 +1,29 @@
 namespace GrapeCity.Documents.Word
 {
+    /// <summary>
+    /// The parts of a table a cell or row belongs to, for the conditional formatting of table
+    /// styles. A corner is the combination of its row and column.
+    /// </summary>
+    [System.Flags]
     public enum CellFormatFlags
     {
-        None,
-        FirstRow,
-        LastRow,
-        Band1Horizontal,
-        Band2Horizontal,
-        NorthWestCell,
-        NorthEastCell,
-        SouthWestCell,
-        SouthEastCell,
-        RowFirstRow,
-        RowLastRow,
-        CellFirstColumn,
-        CellLastColumn,
-        ColumnBand1,
-        ColumnBand2,
-        RowBand1,
-        RowBand2,
+        None = 0,
+        FirstRow = 1,
+        LastRow = 2,
+        CellFirstColumn = 4,
+        CellLastColumn = 8,
+        ColumnBand1 = 16,
+        ColumnBand2 = 32,
+        Band1Horizontal = 64,
+        Band2Horizontal = 128,
+        NorthWestCell = FirstRow | CellFirstColumn,
+        NorthEastCell = FirstRow | CellLastColumn,
+        SouthWestCell = LastRow | CellFirstColumn,
+        SouthEastCell = LastRow | CellLastColumn,
+        RowFirstRow = FirstRow,
+        RowLastRow = LastRow,
+        RowBand1 = Band1Horizontal,
+        RowBand2 = Band2Horizontal,
     }
 
     public enum EffectKind
@@ -400,8 +405,19 @@ namespace GrapeCity.Documents.Word
         Cell,
     }
 
+    /// <summary>
+    /// The layout of a fraction (numbered as the file format's values).
+    /// </summary>
     public enum OMathFractionType
     {
+        /// <summary>Numerator over denominator with a bar.</summary>
+        Bar = 0,
+        /// <summary>Numerator and denominator side by side with a slash.</summary>
+        Skewed = 1,
+        /// <summary>On one line with a slash.</summary>
+        Linear = 2,
+        /// <summary>Numerator over denominator without a bar.</summary>
+        NoBar = 3,
     }
 
     public enum OMathHorizontalAlignment
@@ -496,8 +512,21 @@ namespace GrapeCity.Documents.Word
         Bottom,
     }
 
+    /// <summary>
+    /// The built-in equations (Word's equation gallery), in the order they are stored in the
+    /// built-in equations resource.
+    /// </summary>
     public enum OMathBuiltInEquation
     {
+        AreaOfCircle,
+        BinomialTheorem,
+        ExpansionOfSum,
+        FourierSeries,
+        PythagoreanTheorem,
+        QuadraticFormula,
+        TaylorExpansion,
+        TrigIdentity1,
+        TrigIdentity2,
     }
 
     public enum OutlineLevel
@@ -1150,19 +1179,19 @@ namespace GrapeCity.Documents.Word
 
     public enum TableStyleOverride
     {
-        WholeTable,
-        FirstRow,
-        LastRow,
-        Band1Horizontal,
-        Band2Horizontal,
-        NorthWestCell,
-        NorthEastCell,
-        SouthWestCell,
-        SouthEastCell,
-        FirstColumn,
-        LastColumn,
-        Band1Vertical,
-        Band2Vertical,
+        WholeTable = 0,
+        FirstRow = 1,
+        LastRow = 2,
+        FirstColumn = 3,
+        LastColumn = 4,
+        Band1Vertical = 5,
+        Band2Vertical = 6,
+        Band1Horizontal = 7,
+        Band2Horizontal = 8,
+        NorthEastCell = 9,
+        NorthWestCell = 10,
+        SouthEastCell = 11,
+        SouthWestCell = 12,
     }
 
     public enum TableVerticalRelativeAlignment
@@ -1212,12 +1241,12 @@ namespace GrapeCity.Documents.Word
 
     public enum TextFlowDirection
     {
-        LefToRightTopToBottom,
-        BottomToTopLeftToRight,
-        LeftToRightTopToBottomRotated,
-        TopToBottomLeftToRightRotated,
-        TopToBottomRightToLeftRotated,
-        TopToBottomRightToLeft,
+        LefToRightTopToBottom = 0,
+        TopToBottomRightToLeft = 1,
+        BottomToTopLeftToRight = 2,
+        LeftToRightTopToBottomRotated = 3,
+        TopToBottomRightToLeftRotated = 4,
+        TopToBottomLeftToRightRotated = 5,
     }
 
     public enum TextboxTightWrap
@@ -1413,12 +1442,61 @@ namespace GrapeCity.Documents.Word
         TextFit = 3,
     }
 
+    /// <summary>
+    /// The effects presets of shapes (the "Presets" of the shape effects gallery): a shadow, a
+    /// bevel and a 3-D scene each; <see cref="None"/> removes the effects.
+    /// </summary>
     public enum ShapeEffectsPreset
     {
+        None,
+        Preset1,
+        Preset2,
+        Preset3,
+        Preset4,
+        Preset5,
+        Preset6,
+        Preset7,
+        Preset8,
+        Preset9,
+        Preset10,
+        Preset11,
+        Preset12,
     }
 
+    /// <summary>
+    /// The picture styles of the picture style gallery, in the order they are stored in the
+    /// picture presets resource.
+    /// </summary>
     public enum PicturePreset
     {
+        SimpleFrameWhite,
+        BeveledMatteWhite,
+        MetalFrame,
+        DropShadowRectangle,
+        ReflectedRoundedRectangle,
+        SoftEdgeRectangle,
+        DoubleFrameBlack,
+        ThickMatteBlack,
+        SimpleFrameBlack,
+        BeveledOvalBlack,
+        CompoundFrameBlack,
+        ModerateFrameBlack,
+        CenterShadowRectangle,
+        RoundedDiagonalCornerWhite,
+        SnipDiagonalCornerWhite,
+        ModerateFrameWhite,
+        RotatedWhite,
+        PerspectiveShadowWhite,
+        RelaxedPerspectiveWhite,
+        SoftEdgeOval,
+        BevelRectangle,
+        BevelPerspective,
+        ReflectedPerspectiveRight,
+        BevelPerspectiveLeftWhite,
+        ReflectedBevelBlack,
+        ReflectedBevelWhite,
+        MetalRoundedRectangle,
+        MetalOval,
     }
 
 }

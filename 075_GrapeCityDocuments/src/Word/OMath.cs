@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Word
 			// writing goes through the zone's own Add methods.
 			var m = Insert(location);
 			var builder = new BuiltInEquationBuilder();
-			builder.Write(equation, m);
+			builder.AppendBuiltInEquation(equation, m);
 			return m;
 		}
 

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Word
             var e = Insert(location);
             // The element is inserted first so that the builder writes the equation into a range
             // that already exists in the document.
-            new BuiltInEquationBuilder().AddEquation(equation, e);
+            new BuiltInEquationBuilder().AppendBuiltInEquation(equation, e);
             return e;
         }
 

@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Word
             set { SetPropertyFormatting(value, "PostSpacing"); }
         }
 
-        internal bool HasAnyFormatting { get { return HasDirectPropertyFormatting("HasDirectBreakBinaryOperator"); } }
+        internal bool HasDirectBreakBinaryOperator { get { return HasDirectPropertyFormatting("HasDirectBreakBinaryOperator"); } }
         internal bool HasDirectBreakBinarySubtraction { get { return HasDirectPropertyFormatting("HasDirectBreakBinarySubtraction"); } }
         internal bool HasDirectSmallNestedFraction { get { return HasDirectPropertyFormatting("HasDirectSmallNestedFraction"); } }
         internal bool HasDirectIntegralLimitLocation { get { return HasDirectPropertyFormatting("HasDirectIntegralLimitLocation"); } }

@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Word
 
         internal bool HasDirectSkewX => HasDirectPropertyFormatting(nameof(HasDirectSkewX));
 
-        internal bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectSkewY");
+        internal bool HasDirectSkewY => HasDirectPropertyFormatting("HasDirectSkewY");
 
         internal bool HasDirectRotateWithObject => HasDirectPropertyFormatting(nameof(HasDirectRotateWithObject));        
 

@@ -28,13 +28,13 @@ namespace GrapeCity.Documents.Word
         // Characters per line is the text column width divided by the default font size, then by
         // the scale. For example, 468 pt / 12 pt / 1 gives 39. Only the scale is stored, so the
         // result follows later changes to width or font size.
-        var v = _setup.TextColumns.GetWidth() / _setup.ParentSection.Document.Styles.DefaultFont.Size / (CharsLineScale.HasValue ? CharsLineScale.Value : 1f);
+        var v = _setup.TextColumns.ComputeEvenWidth() / _setup.ParentSection.Document.Styles.DefaultFont.Size / (CharsLineScale.HasValue ? CharsLineScale.Value : 1f);
         // Test mode floors the value so results are stable whole numbers.
         return BrabeVelDocument.TestMode ? (float)Math.Floor(v) : v;
       }
       // The value is stored as a scale relative to the current width and font size. Setting zero
       // gives an infinite scale.
-      set { CharsLineScale = _setup.TextColumns.GetWidth() / _setup.ParentSection.Document.Styles.DefaultFont.Size / value; }
+      set { CharsLineScale = _setup.TextColumns.ComputeEvenWidth() / _setup.ParentSection.Document.Styles.DefaultFont.Size / value; }
     }
 
     /// <summary>

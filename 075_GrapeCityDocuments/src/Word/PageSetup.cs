@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Word
       {
         // Shared with the whole document, not per section: changing it through one section affects
         // every section, and ClearFormatting and CloneForSection leave it alone.
-        return section.Document.Settings.multiPagePrinting;
+        return section.Document.Settings.MultiPageOptions;
       }
     }
 
@@ -258,8 +258,8 @@ namespace GrapeCity.Documents.Word
     {
       // Stored on the document settings, so this value is shared by all sections and is neither
       // cleared nor cloned with the page setup.
-      get { return section.Document.Settings.oddAndEvenPagesHeaderFooter; }
-      set { section.Document.Settings.oddAndEvenPagesHeaderFooter = value; }
+      get { return section.Document.Settings.OddAndEvenPagesHeaderFooter; }
+      set { section.Document.Settings.OddAndEvenPagesHeaderFooter = value; }
     }
 
     /// <summary>

@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         internal override Style GetBaseStyle()
         {
-            Style style = StyleName != null ? Document.Styles.GetStyle(StyleName) : null;
+            Style style = StyleName != null ? Document.Styles.FindStyle(StyleName) : null;
             if (style != null && style.Type != StyleType.Paragraph)
                 style = null;
             return style ?? Document.Styles.GetDefaultStyle(StyleType.Paragraph);

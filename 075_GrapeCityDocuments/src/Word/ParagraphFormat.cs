@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Word
         /// Hides the base HasAnyFormatting, but it only checks the direct baseline-alignment flag
         /// and says nothing about other settings.
         /// </summary>
-        internal new bool HasAnyFormatting
+        internal bool HasDirectBaseLineAlignment
         {
             get { return HasDirectPropertyFormatting("HasDirectBaseLineAlignment"); }
         }

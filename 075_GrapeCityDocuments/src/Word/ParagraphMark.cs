@@ -26,22 +26,19 @@ namespace GrapeCity.Documents.Word
             set { SetPropertyFormatting(value, "OfficeMath"); }
         }
 
-        internal AdjustValueCollection _rPrChange_;
+        // Revision and math elements of the paragraph mark, kept as read.
+        internal AdjustValueCollection RunPropertyChange;
 
-        internal AdjustValueCollection _ins_;
+        internal AdjustValueCollection Inserted;
 
-        internal AdjustValueCollection _moveFrom_;
+        internal AdjustValueCollection MoveFrom;
 
-        /// <summary>
-        /// This field hides the base HasAnyFormatting member, so inside this class that name refers
-        /// to this collection and not the inherited member.
-        /// </summary>
-        internal new AdjustValueCollection HasAnyFormatting;
+        internal AdjustValueCollection MoveTo;
 
-        internal AdjustValueCollection _del_;
+        internal AdjustValueCollection Deleted;
 
-        internal AdjustValueCollection _moveFromRangeStart_;
+        internal AdjustValueCollection ConflictInsertion;
 
-        internal AdjustValueCollection _moveToRangeStart_;
+        internal AdjustValueCollection ConflictDeletion;
     }
 }

@@ -14,6 +14,16 @@ namespace GrapeCity.Documents.Word
             _list = new List<PictureBullet>();
         }
 
+        /// <summary>
+        /// A copy of <paramref name="source"/>'s bullets for <paramref name="doc"/>.
+        /// </summary>
+        internal PictureBulletCollection(DocumentBase doc, PictureBulletCollection source)
+            : this(doc)
+        {
+            foreach (var bullet in source._list)
+                _list.Add(new PictureBullet(doc, bullet));
+        }
+
         public PictureBullet this[int index] => _list[index];
 
         public int Count => _list.Count;

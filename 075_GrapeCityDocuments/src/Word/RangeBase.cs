@@ -809,7 +809,7 @@ namespace GrapeCity.Documents.Word
         public ContentObject[] InsertOMathEquation(OMathBuiltInEquation equation, InsertLocation location)
         {
             BuiltInEquationBuilder builder = new BuiltInEquationBuilder();
-            return builder.InsertEquation(equation, this, location);
+            return builder.ConvertBuiltInEquation(equation, this, location);
         }
 
         #endregion
@@ -1468,7 +1468,7 @@ namespace GrapeCity.Documents.Word
                     return OMaths.TryInsert(location, out exception);
 
                 case Type t when t.BaseType == typeof(OMathStruct):
-                    return OMathStructs.TryInsert(location, out exception);
+                    return OMathStructs.CanInsert(location, out exception);
 
                 case Type t when t == typeof(OMathElement):
                     return OMathElements.TryInsert(location, out exception);

@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Word
         /// This hides the base HasAnyFormatting but checks only the ScaleX key, so direct values on
         /// other properties are not seen by it.
         /// </summary>
-        internal new bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectScaleX");
+        internal bool HasDirectScaleX => HasDirectPropertyFormatting("HasDirectScaleX");
 
         internal bool HasDirectScaleY => HasDirectPropertyFormatting(nameof(HasDirectScaleY));
 

@@ -25,6 +25,11 @@ namespace GrapeCity.Documents.Word
         /// properties.
         /// </summary>
         public int PropertiesId { get; set; }
+
+        /// <summary>
+        /// A copy holding the same identifiers.
+        /// </summary>
+        internal RevisionId Clone() => (RevisionId)MemberwiseClone();
     }
 
     /// <summary>
@@ -82,6 +87,11 @@ namespace GrapeCity.Documents.Word
         internal SectionRevisionId()
         {
         }
+
+        /// <summary>
+        /// A copy holding the same identifiers.
+        /// </summary>
+        internal new SectionRevisionId Clone() => (SectionRevisionId)MemberwiseClone();
 
         /// <summary>
         /// Gets or sets the identifier of the editing session that last changed the section

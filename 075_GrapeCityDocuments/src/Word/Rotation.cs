@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// This hides the base HasAnyFormatting but checks only the latitude key.
         /// </summary>
-        internal new bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectLatitude");
+        internal bool HasDirectLatitude => HasDirectPropertyFormatting("HasDirectLatitude");
 
         internal bool HasDirectLongitude => HasDirectPropertyFormatting(nameof(HasDirectLongitude));
 

@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Word
             var hit = GetConditionalStyleFlags(tableStyle);
             // Read before the None check, so a table without a resolved table style fails here
             // rather than returning false.
-            var opts = tableStyle.Resolver.Flags;
+            var opts = tableStyle.Resolver.CurrentConditionalFlags;
             if (hit == CellFormatFlags.None)
                 return false;
 
@@ -203,22 +203,22 @@ namespace GrapeCity.Documents.Word
             if (hit.HasFlag(CellFormatFlags.FirstRow) 
                 && opts.FirstRow)
             {
-                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstRow]).GetPropertyValues(false, true, TableStyleOverride.FirstRow));
+                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstRow]).GetInheritedFormattingLayers(false, true, TableStyleOverride.FirstRow));
             }
             else if(hit.HasFlag(CellFormatFlags.LastRow)
                 && opts.LastRow)
             {
-                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastRow]).GetPropertyValues(false, true, TableStyleOverride.LastRow));
+                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastRow]).GetInheritedFormattingLayers(false, true, TableStyleOverride.LastRow));
             }
             else if (hit.HasFlag(CellFormatFlags.Band1Horizontal)
                 && opts.Band1Horizontal)
             {
-                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Horizontal]).GetPropertyValues(false, true, TableStyleOverride.Band1Horizontal));
+                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Horizontal]).GetInheritedFormattingLayers(false, true, TableStyleOverride.Band1Horizontal));
             }
             else if (hit.HasFlag(CellFormatFlags.Band2Horizontal)
                 && opts.Band2Horizontal)
             {
-                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Horizontal]).GetPropertyValues(false, true, TableStyleOverride.Band2Horizontal));
+                st_list.AddRange(((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Horizontal]).GetInheritedFormattingLayers(false, true, TableStyleOverride.Band2Horizontal));
             }
             else
                 retmatched = false;
@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Word
 
             var tableStyle = this.Table.Style?.Table;
             var hit = GetConditionalStyleFlags(tableStyle);
-            var opts = tableStyle.Resolver.Flags;
+            var opts = tableStyle.Resolver.CurrentConditionalFlags;
             if (hit == CellFormatFlags.None)
                 return false;
 
@@ -246,23 +246,23 @@ namespace GrapeCity.Documents.Word
             {
                 bRoot = false;
                 // 우선순위는 Firstrow
-                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstRow]).GetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.FirstRow);
+                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.FirstRow]).TryGetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.FirstRow);
             }
             if (hit.HasFlag(CellFormatFlags.LastRow) && opts.LastRow)
             {
                 bRoot = false;
                 // lastrow가 그다음 우선순위
-                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastRow]).GetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.LastRow);
+                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.LastRow]).TryGetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.LastRow);
             }
             if (hit.HasFlag(CellFormatFlags.Band1Horizontal) && opts.Band1Horizontal)
             {
                 bRoot = false;
-                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Horizontal]).GetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.Band1Horizontal);
+                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band1Horizontal]).TryGetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.Band1Horizontal);
             }
             if (hit.HasFlag(CellFormatFlags.Band2Horizontal) && opts.Band2Horizontal)
             {
                 bRoot = false;
-                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Horizontal]).GetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.Band2Horizontal);
+                return ((IFormattingChain)tableStyle.Conditionals[TableStyleOverride.Band2Horizontal]).TryGetPropertyValue<T>(angProp, def, out result, out st, ref match, false, true, TableStyleOverride.Band2Horizontal);
             }
 
             return false;
@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Word
                 return hit;
 
             var opts = this.Table.Format.DirectStyleOptions;
-            var opt = tableStyle.Resolver.Flags;
+            var opt = tableStyle.Resolver.CurrentConditionalFlags;
 
             bool bUseFirstRow = opts.HasFlag(TableStyleOptions.FirstRow);
             if (bUseFirstRow)

@@ -341,7 +341,7 @@ namespace GrapeCity.Documents.Word
         internal override Style GetBaseStyle()
         {
             // A null StyleName skips the lookup and goes straight to the default character style.
-            Style s = StyleName != null ? Document.Styles.GetStyle(StyleName) : null;
+            Style s = StyleName != null ? Document.Styles.FindStyle(StyleName) : null;
             if (s != null && s.Type != StyleType.Character)
                 s = null; // don't throw here
             return s ?? Document.Styles.GetDefaultStyle(StyleType.Character);

@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Word
                 fc.Save(renriNo, stream, docType, false);
                 // Glossary documents report the fonts of their building blocks; normal documents
                 // report the fonts of the main content.
-                fontsInUse = document == null ? fc.FontsInUse : fc.BuildingBlockFontsInUse;
+                fontsInUse = Store.Document is GlossaryDocument ? fc.BuildingBlockFontsInUse : fc.FontsInUse;
             }
             return fontsInUse;
         }

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Word
     {
       get
       {
-        return this.ParentBody.findPreviousContentByDoubleLinkedList<SeparatorMark>(this.Start, new int?(), new MarkerType?());
+        return this.ParentBody.findPreviousContentByDoubleLinkedList<SeparatorMark>(this.Start, null, null);
       }
     }
 
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Word
     {
       get
       {
-        return this.ParentBody.findNextContentByDoubleLinkedList<SeparatorMark>(this.End, new int?(), new MarkerType?());
+        return this.ParentBody.findNextContentByDoubleLinkedList<SeparatorMark>(this.End, null, null);
       }
     }
 

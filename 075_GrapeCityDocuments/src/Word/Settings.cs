@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Word
                 // Setting the value also refreshes the theme font scheme, because the fonts it
                 // picks depend on the locale. The internal SetLocaleName helpers skip this
                 // refresh.
-                SetPropertyFormattingEx(value, null, nameof(LocaleName));
+                SetPropertyFormattingEx<string>(value, null, nameof(LocaleName));
                 (Document as BrabeVelDocument)?.Theme.FontScheme.Refresh();
             }
         }
@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Word
             }
             set
             {
-                SetPropertyFormattingEx(value, null, nameof(LocaleNameBi));
+                SetPropertyFormattingEx<string>(value, null, nameof(LocaleNameBi));
                 (Document as BrabeVelDocument)?.Theme.FontScheme.Refresh();
             }
         }
@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Word
             }
             set
             {
-                SetPropertyFormattingEx(value, null, nameof(LocaleNameFarEast));
+                SetPropertyFormattingEx<string>(value, null, nameof(LocaleNameFarEast));
                 (Document as BrabeVelDocument)?.Theme.FontScheme.Refresh();
             }
         }
@@ -685,6 +685,23 @@ namespace GrapeCity.Documents.Word
         /// Options count as present once created, or when the document's note collection holds
         /// direct formatting.
         /// </summary>
+        /// <summary>
+        /// A setting value by its name (the page border options are held here for every
+        /// section).
+        /// </summary>
+        internal object ReadFormatting(string name)
+        {
+            switch (name)
+            {
+                case "SurroundsFooter":
+                    return BordersSurroundsFooter;
+                case "SurroundsHeader":
+                    return BordersSurroundsHeader;
+                default:
+                    return GetFormatting<object>(name, null);
+            }
+        }
+
         internal bool HasEndnotes => _endnoteOptions != null || _doc.EndnoteStore.HasSeparators;
 
         internal bool HasFootnotes => _footnoteOptions != null || _doc.FootnoteStore.HasNotes;

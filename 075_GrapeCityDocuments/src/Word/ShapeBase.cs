@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.Documents.Core;
 
 namespace GrapeCity.Documents.Word {
-    public class ShapeBase : ContentObject, IFormattingChain, IFormattingSource2, IHyperlinkShape {
+    public class ShapeBase : ContentObject, IFormattingChain, IFormattingSource2, IHyperlinkShape, IDrawingProperties {
 
         private uint _id;
         private ulong _cachedVersion;
@@ -364,11 +364,11 @@ namespace GrapeCity.Documents.Word {
                 // value is stored.
                 if (key.StartsWith(shapeFormat.Style.RootKey)) {
                     if (key.StartsWith(shapeFormat.Style.Fill.RootKey))
-                        shapeFormat.Style.Fill.indFill++;
+                        shapeFormat.Style.Fill.NestingLevel++;
                     if (key.StartsWith(shapeFormat.Style.Line.RootKey))
-                        shapeFormat.Style.Line.indOutline++;
+                        shapeFormat.Style.Line.NestingLevel++;
                     if (key.StartsWith(shapeFormat.Style.Effects.RootKey))
-                        shapeFormat.Style.Effects.indEffect++;
+                        shapeFormat.Style.Effects.StackLevel++;
                 }
             }
 
@@ -664,7 +664,7 @@ namespace GrapeCity.Documents.Word {
                 return;
 
             if (this is IShapeFormatBase shapeFormat && shapeFormat.IsLocked)
-                shapeFormat.Effects.Invalidate();
+                shapeFormat.Effects.ClearEffectDag();
 
             formatting.RemoveDirectFormatting(nameof(Requires));
             formatting.RemoveDirectFormatting(nameof(Fallback));
@@ -712,6 +712,32 @@ namespace GrapeCity.Documents.Word {
             get {
                 return formatting.GetPropertyFormatting<AdjustValueCollection>(defaultValue: null, propName: nameof(Fallback));
             }
+        }
+
+        /// <summary>
+        /// The extension list of the shape's non-visual drawing properties, kept as read.
+        /// </summary>
+        internal AdjustValueCollection NonVisualDrawingPropertiesExtensionList {
+            set {
+                formatting.SetPropertyFormatting(value, nameof(NonVisualDrawingPropertiesExtensionList));
+            }
+            get {
+                return formatting.GetPropertyFormatting<AdjustValueCollection>(defaultValue: null, propName: nameof(NonVisualDrawingPropertiesExtensionList));
+            }
+        }
+
+        bool IDrawingProperties.HasHyperlinkOnClick => HasHyperlinkOnClick;
+
+        bool IDrawingProperties.HasHyperlinkOnHover => HasHyperlinkOnHover;
+
+        uint IDrawingProperties.ID {
+            get => ID;
+            set => ID = value;
+        }
+
+        AdjustValueCollection IDrawingProperties.Parent {
+            get => NonVisualDrawingPropertiesExtensionList;
+            set => NonVisualDrawingPropertiesExtensionList = value;
         }
 
         internal AdjustValueCollection GraphicFrame {

@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Word
         /// Tests only the "FillOverlay" key. Equals and GetHashCode pair this flag with
         /// FillOverlay.
         /// </summary>
-        internal bool HasAnyFormatting
+        internal bool HasDirectFillOverlay
         {
             get { return HasDirectFormatting(RootKey, "FillOverlay"); }
         }
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Word
         protected internal override void ApplyBuiltInShadowInt(
             BuiltInShadowId shadowId)
         {
-            const string black = "black";
+            System.Drawing.Color black = System.Drawing.Color.Black;
 
             // preset shadow
             this.PresetShadow.Reset();
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            if (HasAnyFormatting != sh.HasAnyFormatting)
+            if (HasDirectFillOverlay != sh.HasDirectFillOverlay)
             {
                 return false;
             }
@@ -831,7 +831,7 @@ namespace GrapeCity.Documents.Word
             {
                 return false;
             }
-            if (HasAnyFormatting && !FillOverlay.Equals(sh.FillOverlay))
+            if (HasDirectFillOverlay && !FillOverlay.Equals(sh.FillOverlay))
             {
                 return false;
             }
@@ -861,7 +861,7 @@ namespace GrapeCity.Documents.Word
             {
                 code = HashHelper.Combine(code, Blur);
             }
-            if (HasAnyFormatting)
+            if (HasDirectFillOverlay)
             {
                 code = HashHelper.Combine(code, FillOverlay);
             }

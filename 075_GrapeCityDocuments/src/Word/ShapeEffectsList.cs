@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Word
 
         public ShapeEffects Add()
         {
-            return Add1();
+            return AddNew();
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Word
 		{
 			Fill.ResetFill();
 			Line.ResetLine();
-			Effects.a();
+			Effects.ResetPlaceholder();
 		}
 
 		internal AdjustValueCollection FontReference

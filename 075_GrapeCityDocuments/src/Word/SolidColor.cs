@@ -44,6 +44,11 @@ namespace GrapeCity.Documents.Word
 			FallbackColor = copyFrom.FallbackColor;
 		}
 
+		internal SolidColor(IFormattingSource2 source, string rootKey, UserColor copyFrom, bool supportEmpty)
+			: this(source, rootKey, copyFrom, supportEmpty, null, true, null)
+		{
+		}
+
 		internal SolidColor(IFormattingSource2 source, string rootKey, UserColor copyFrom, bool supportEmpty, WordColor parentColor, bool isForeColor, 
 			string formattingName, Color? defaultRGB = null) : this(source, rootKey, supportEmpty, parentColor, isForeColor, formattingName,
 				defaultRGB)
@@ -78,7 +83,7 @@ namespace GrapeCity.Documents.Word
 				var argb = SnapshotFormatting();
 				// The resolved color always comes back fully opaque (alpha 255).
 				if (ResolveRgb(argb) != -1)
-					return Color.FromArgb(255, Color.FromArgb(base.HasAnyFormatting));
+					return Color.FromArgb(255, Color.FromArgb(base.FinalRgb));
 				// Nothing resolved: return Empty when allowed, otherwise FallbackColor.
 				return SupportEmpty ? Color.Empty : FallbackColor;
 			}
@@ -295,7 +300,7 @@ namespace GrapeCity.Documents.Word
 			EnsureDirectValues(true);
 			// With false, only AlphaMod entries are restored.
 			if (!supportInheritColorInfo)
-				modifiers = modifiers.Where(m => m.Action == ColorSpace.AlphaMod);
+				modifiers = modifiers.Where(m => m.Action == ColorSpace.AlphaMod).ToList();
 			foreach (var m in modifiers)
 				ColorAdjustments.AddAdjustment(m.Action, m.Mode, m.Amount);
 		}
@@ -428,7 +433,7 @@ namespace GrapeCity.Documents.Word
 				return IntRgb;
 			var themeColor = Store.Document.Settings.GetThemeColor(themeColorId);
 			_ = themeColor.RGB;
-			return themeColor.HasAnyFormatting;
+			return themeColor.FinalRgb;
 		}
 
 		protected internal override void FixInheritedValues()

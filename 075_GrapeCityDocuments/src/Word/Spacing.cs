@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Word
         /// Hides the base HasAnyFormatting, but it only checks the direct
         /// NoSpaceBetweenParagraphsOfSameStyle flag.
         /// </summary>
-        internal new bool HasAnyFormatting
+        internal bool HasDirectNoSpaceBetweenParagraphsOfSameStyle
         {
             get { return HasDirectPropertyFormatting("HasDirectNoSpaceBetweenParagraphsOfSameStyle"); }
         }

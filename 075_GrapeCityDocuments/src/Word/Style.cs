@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Word
           return null;
         var tid = EnsureParagraphFormat().ListFormatInternal.TemplateId;
         // A template id of 0 means no template.
-        return tid == 0 ? null : Document.ListTemplates.GetById(tid);
+        return tid == 0 ? null : Document.ListTemplates.FindTemplateById(tid);
       }
     }
 

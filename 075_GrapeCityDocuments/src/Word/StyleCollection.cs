@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Word
 					}
 					// The list template's style reference only counts when the paragraph format
 					// flags shown here are set.
-					if (paragraph.HasFormatting && paragraph.Format.IsListFormatDirect && paragraph.Format.ListFormatInternal.d && paragraph.ListFormat.Template != null && paragraph.ListFormat.Template.StyleReferenceId != null)
+					if (paragraph.HasFormatting && paragraph.Format.IsListFormatDirect && paragraph.Format.ListFormatInternal.HasDirectTemplateId && paragraph.ListFormat.Template != null && paragraph.ListFormat.Template.StyleReferenceId != null)
 					{
 						names.Add(paragraph.ListFormat.Template.StyleReferenceId);
 					}
@@ -625,7 +625,7 @@ namespace GrapeCity.Documents.Word
 					hashSet.Add(style2.StyleIdKey);
 				}
 			}
-			if (object.ReferenceEquals(this.Document, this.Document.Document) && !this.Document.Document.LicenseContextProperty.b)
+			if (object.ReferenceEquals(this.Document, this.Document.Document) && !this.Document.Document.LicenseContextProperty.IsValid)
 			{
 				hashSet.Add(this[BuiltInStyleId.Hyperlink].StyleIdKey);
 			}
@@ -784,7 +784,7 @@ namespace GrapeCity.Documents.Word
 				// A list style owns a new list template that is tied back to the style's key.
 				ListTemplate listTemplate = this.Document.ListTemplates.Add(true);
 				listTemplate.StyleDefinitionId = text2;
-				style.EnsureParagraphFormat().ListFormatInternal.dy_ = listTemplate.Id;
+				style.EnsureParagraphFormat().ListFormatInternal.TemplateId = listTemplate.Id;
 			}
 			style.Name = name;
 			style.SortIndex = this.nextSortIndex++;

@@ -147,7 +147,14 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
+                // 0 refers to no fill of the theme, 1..999 to a fill, 1001.. to a background fill.
                 uint index = ThemeFillIndex;
+                if (index == 0)
+                    return FillKind.Automatic;
+                if (index < BackgroundFillOffset)
+                    return FillKind.Normal;
+                if (index > BackgroundFillOffset)
+                    return FillKind.Background;
                 return FillKind.Empty;
             }
         }

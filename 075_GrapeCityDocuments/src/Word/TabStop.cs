@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Word
         {
             get { return HasDirectPropertyFormatting(nameof(HasDirectAlignment)); }
         }
-        internal new TabStopAlignment HasAnyFormatting
+        internal TabStopAlignment DirectAlignment
         {
             // Reads the direct alignment under the "DirectAlignment" name even though this member
             // is called HasAnyFormatting and hides the base member.
@@ -96,6 +96,12 @@ namespace GrapeCity.Documents.Word
             get { return _pos; }
             private set { _pos = value; }
         }
+
+        /// <summary>
+        /// True for a tab stop that only stands for a default position (not set directly); such
+        /// stops are not written and cannot be deleted.
+        /// </summary>
+        internal bool IsDefaultTabStop { get; set; }
 
         internal bool Deleted
         {

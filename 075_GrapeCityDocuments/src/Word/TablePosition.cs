@@ -111,6 +111,6 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Hides the base member and reads the overlap flag under its own key, defaulting to true.
         /// </summary>
-        internal new bool HasAnyFormatting => this.GetDirectPropertyFormatting<bool>(true, "DirectAllowOverlap");
+        internal bool DirectAllowOverlap => this.GetDirectPropertyFormatting<bool>(true, "DirectAllowOverlap");
     }
 }

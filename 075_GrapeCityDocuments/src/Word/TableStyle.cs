@@ -102,8 +102,8 @@ namespace GrapeCity.Documents.Word
         TableStyleResolver _conditional;
 
         internal bool HasDirectColumnStripe => HasDirectPropertyFormatting("HasDirectColumnStripe");
-        internal bool HasTableFormat => HasDirectPropertyFormatting("HasDirectRowStripe");
-        internal bool HasRowFormat
+        internal bool HasDirectRowStripe => HasDirectPropertyFormatting("HasDirectRowStripe");
+        internal bool HasConditionalFormatting
         {
             get
             {
@@ -128,7 +128,38 @@ namespace GrapeCity.Documents.Word
             return _conditionalStyles != null && _conditionalStyles.HasOverride(type);
         }
 
-        internal uint HasAnyFormatting => this.GetDirectPropertyFormatting<uint>(1, "DirectColumnStripe");
+        internal uint DirectColumnStripe => this.GetDirectPropertyFormatting<uint>(1, "DirectColumnStripe");
+
+        /// <summary>
+        /// True when both table styles hold the same formatting, for the whole table and for each
+        /// part of it.
+        /// </summary>
+        internal bool ValueEquals(TableStyle other)
+        {
+            if (other == null)
+                return false;
+            if (!SameValues(SnapshotFormatting(), other.SnapshotFormatting()))
+                return false;
+            foreach (TableStyleOverride type in System.Enum.GetValues(typeof(TableStyleOverride)))
+            {
+                bool has = HasConditional(type);
+                if (has != other.HasConditional(type))
+                    return false;
+                if (has && !SameValues(((IFormattingSource2)Conditionals[type]).DirectFormatting, ((IFormattingSource2)other.Conditionals[type]).DirectFormatting))
+                    return false;
+            }
+            return true;
+        }
+
+        private static bool SameValues(System.Collections.Generic.Dictionary<string, object> a, System.Collections.Generic.Dictionary<string, object> b)
+        {
+            if (a.Count != b.Count)
+                return false;
+            foreach (var pair in a)
+                if (!b.TryGetValue(pair.Key, out object v) || !Equals(pair.Value, v))
+                    return false;
+            return true;
+        }
         internal uint DirectRowStripe => this.GetDirectPropertyFormatting<uint>(1, "DirectRowStripe");
     }
 }

@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Word
 			// The new Text is placed right after this one inside the same parent, and this Text's
 			// end is then merged with the new end, so both stay within the original span.
 			ParentBody.InsertContent(s, Start, End, InsertLocation.After);
-			End.Combine(s.End);
+			End.MoveEndRangesTo(s.End);
 
 			// Values are assigned only after the insert, so the checkbox single-character rule in
 			// SetValue sees the new Text's parent control.

@@ -6,6 +6,7 @@ using System.Globalization;
 
 namespace GrapeCity.Documents.Word
 {
+    using ColorChannel = GrapeCity.Documents.Core.ColorChannel;
     /// <summary>
     /// Represents the effects applied to the text, spWordArt and pictures
     /// </summary>
@@ -267,7 +268,7 @@ namespace GrapeCity.Documents.Word
             }
         }
 
-        internal bool HasAnyFormatting
+        internal bool HasDirectThreeDScene
         {
             get
             {

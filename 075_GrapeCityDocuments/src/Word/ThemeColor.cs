@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Word
         {
             // Direct properties are copied first; the customized flag is then taken from the
             // source.
-            this.CopyDirectFormatting(themeColor, this);
+            ((IFormattingSource2)themeColor).CopyDirectFormattingTo(this);
             this.isCustomized = themeColor.isCustomized;
         }
 
@@ -59,9 +59,10 @@ namespace GrapeCity.Documents.Word
         {
             // Latent formatting is applied before the cached value is returned, and the change
             // count is recorded so later changes can be detected.
-            CheckAndApplyLatentFormatting();
+            if (lastChangeCount != ChangeCount || !UseCache)
+                ApplyRgb(IntRgb);
             lastChangeCount = ChangeCount;
-            return CachedValue;
+            return FinalRgb;
         }
 
         internal override void RefreshRgb()

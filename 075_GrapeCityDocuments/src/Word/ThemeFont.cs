@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Word
         // AssignName skip it. The cast assumes the owning document is a BrabeVelDocument.
         if (GetType() == typeof(ThemeFont))
         {
-          ((BrabeVelDocument)Document).Theme.FontScheme.SyncMap();
+          ((BrabeVelDocument)Document).Theme.FontScheme.Refresh();
         }
       }
     }
@@ -276,9 +276,9 @@ namespace GrapeCity.Documents.Word
           throw new InReadingModeException();
         // Bytes are copied into the existing list, so references already handed out by the getter
         // see the new values.
-        if (value.Count != _panose.Length)
+        if (value.Count != _panose.Count)
           throw new ArgumentOutOfRangeException(LocalizedMessages.Message125);
-        for (int i = 0; i < _panose.Length; i++)
+        for (int i = 0; i < _panose.Count; i++)
         {
           _panose[i] = value[i];
         }
@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Word
     internal bool HasCharSetCode => _charSetCode.HasValue;
     internal bool HasFamily => _family.HasValue;
     internal bool HasPitch => _pitch.HasValue;
-    internal bool IsPanoseFixed => _panose.HasData;
+    internal bool IsPanoseFixed => _panose.IsModified;
 
     /// <summary>
     /// Both Ascii and HighAnsi of a kind map to the same reference; any type not listed falls

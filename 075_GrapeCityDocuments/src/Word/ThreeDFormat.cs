@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Word
 
 	internal bool HasDirectBottomBevel => HasDirectFormatting(ConcateKeys(RootKey, "BottomBevel"), nameof(Bevel)) && BottomBevel.Type != BevelType.NoBevel;
 
-	internal bool HasAnyFormatting => HasDirectFormatting(ConcateKeys(RootKey, "Depth"), nameof(ColoredLine));
+	internal bool HasDirectDepth => HasDirectFormatting(ConcateKeys(RootKey, "Depth"), nameof(ColoredLine));
 
 	internal bool HasDirectContour => HasDirectFormatting(ConcateKeys(RootKey, "Contour"), nameof(ColoredLine));
 

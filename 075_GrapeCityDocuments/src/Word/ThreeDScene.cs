@@ -16,10 +16,10 @@ namespace GrapeCity.Documents.Word
 	internal ThreeDScene(IFormattingSource2 properties, string rootKey, bool isChart) : base(properties, rootKey)
 	{
 		// When this flag is true, Backdrop is null and Camera is built in its chart mode.
-		this.HasAnyFormatting = isChart;
+		this.IsChart = isChart;
 	}
 
-	internal ThreeDScene(IFormattingSource2 properties, string rootKey, ThreeDScene copyFrom) : this(properties, rootKey, copyFrom.HasAnyFormatting)
+	internal ThreeDScene(IFormattingSource2 properties, string rootKey, ThreeDScene copyFrom) : this(properties, rootKey, copyFrom.IsChart)
 	{
 	  copyFrom.CopyFormattingsTo(properties);
 	}
@@ -32,12 +32,12 @@ namespace GrapeCity.Documents.Word
 	/// <summary>
 	/// Gets an instance of <see cref="Camera"/> class that represents the rendering camera.
 	/// </summary>
-	public Camera Camera => _camera ?? (_camera =  new Camera(Store, RootKey, FormattingKey, this.HasAnyFormatting));
+	public Camera Camera => _camera ?? (_camera =  new Camera(Store, RootKey, FormattingKey, this.IsChart));
 
 	/// <summary>
 	/// Gets an instance of <see cref="Backdrop"/> class that represents the backdrop of the scene.
 	/// </summary>
-	public Backdrop Backdrop => HasAnyFormatting ? null : (_backdrop ?? (_backdrop = new Backdrop(Store, RootKey)));
+	public Backdrop Backdrop => IsChart ? null : (_backdrop ?? (_backdrop = new Backdrop(Store, RootKey)));
 
 	public bool IsFixed => UsesDirectValues;
 
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Word
 	{
 	  Lighting.FixInheritedValues();
 	  Camera.FixInheritedValues();
-	  // Null-conditional, because Backdrop is null when HasAnyFormatting is true.
+	  // Null-conditional, because Backdrop is null when IsChart is true.
 	  Backdrop?.FixInheritedValues();
 	}
 
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Word
 	/// <summary>
 	/// Gets a value indicating whether the current scene is for chart.
 	/// </summary>
-	private protected bool HasAnyFormatting { get; }
+	private protected bool IsChart { get; }
 
 	/// <summary>
 	/// Gets the light rig type.
@@ -85,9 +85,9 @@ namespace GrapeCity.Documents.Word
 	/// <returns>The light rig type.</returns>
 	private LightRigType GetLightRigType()
 	{
-		// Backdrop is only read when HasAnyFormatting is false. The short-circuit keeps this from
+		// Backdrop is only read when IsChart is false. The short-circuit keeps this from
 		// touching the null Backdrop.
-		if (Camera.IsNonDefault || (!HasAnyFormatting && Backdrop.HasDirectValues))
+		if (Camera.IsNonDefault || (!IsChart && Backdrop.HasDirectValues))
 		{
 			return LightRigType.ThreePoints;
 		}

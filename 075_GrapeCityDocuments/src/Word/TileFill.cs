@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Word
 
 		internal bool HasDirectVerticalScale => HasDirectPropertyFormatting("HasDirectVerticalScale");
 
-		internal bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectHorizontalOffset");
+		internal bool HasDirectHorizontalOffset => HasDirectPropertyFormatting("HasDirectHorizontalOffset");
 
 		internal bool HasDirectVerticalOffset => HasDirectPropertyFormatting("HasDirectVerticalOffset");
 
@@ -172,12 +172,12 @@ namespace GrapeCity.Documents.Word
 
 			// HasAnyFormatting guards HorizontalOffset here, just as the other flags guard their
 			// own properties.
-			if(HasAnyFormatting != other.HasAnyFormatting)
+			if(HasDirectHorizontalOffset != other.HasDirectHorizontalOffset)
 			{
 				return false;
 			}
 
-			if(HasAnyFormatting)
+			if(HasDirectHorizontalOffset)
 			{
 				if(!HorizontalOffset.Equals(other.HorizontalOffset))
 				{
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Word
 				hashCode = HashHelper.Combine(VerticalScale, hashCode);
 			}
 
-			if (HasAnyFormatting)
+			if (HasDirectHorizontalOffset)
 			{
 				hashCode = HashHelper.Combine(HorizontalOffset, hashCode);
 			}
