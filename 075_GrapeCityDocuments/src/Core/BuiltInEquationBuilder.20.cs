@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Core
             // attached.
             if (runProperties == null)
                 return (DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle)null;
-            return new DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle(((DocumentFormat.OpenXml.OpenXmlElement)runProperties).ChildElements.Select<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>((Func<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>)(m => m)));
+            return new DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle(((DocumentFormat.OpenXml.OpenXmlElement)runProperties).ChildElements.Select<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>((Func<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>)(m => m.CloneNode(true))));
         }
 
         private DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle CreateFontRunStyle(
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Core
             DocumentFormat.OpenXml.Wordprocessing.RunProperties runProperties = this.BuildFontRunProperties(font);
             if (runProperties == null)
                 return (DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle)null;
-            return new DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle(((DocumentFormat.OpenXml.OpenXmlElement)runProperties).ChildElements.Select<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>((Func<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>)(m => m)));
+            return new DocumentFormat.OpenXml.Wordprocessing.RunPropertiesBaseStyle(((DocumentFormat.OpenXml.OpenXmlElement)runProperties).ChildElements.Select<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>((Func<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>)(m => m.CloneNode(true))));
         }
 
         private void ApplyDefaultParagraphProperties(DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesDefault defaults, GrapeCity.Documents.Word.StyleCollection styles)
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Core
             // element is attached.
             if (paragraphProperties == null)
                 return (DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesBaseStyle)null;
-            return new DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesBaseStyle(((DocumentFormat.OpenXml.OpenXmlElement)paragraphProperties).ChildElements.Select<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>((Func<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>)(m => m)));
+            return new DocumentFormat.OpenXml.Wordprocessing.ParagraphPropertiesBaseStyle(((DocumentFormat.OpenXml.OpenXmlElement)paragraphProperties).ChildElements.Select<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>((Func<DocumentFormat.OpenXml.OpenXmlElement, DocumentFormat.OpenXml.OpenXmlElement>)(m => m.CloneNode(true))));
         }
 
         /// <summary>

@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Word
         CommentSubject = -107,
         [Binding("No List")]
         NoList = -108,
-        [Binding("Outline List 1"), LookupKey("")]
+        [Binding("Outline List 1"), LookupKey("1 / a / i")]
         OutlineList1 = -109,
         [Binding("Outline List 2"), LookupKey("1 / 1.1 / 1.1.1")]
         OutlineList2 = -110,

@@ -644,18 +644,18 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Specifies the default bullet style.
         /// </summary>
-        [HexValue("")]
+        [HexValue("0409000B")]
         BulletArrowHead,
         /// <summary>
         /// Specifies the default bullet style.
         /// </summary>
-        [HexValue("")]
+        [HexValue("0409000D")]
         BulletTick,
 
         /// <summary>
         /// Specifies the default numbered list style.
         /// </summary>
-        [HexValue("")]
+        [HexValue("0409000F")]
         NumberDefault,
         /// <summary>
         /// Specifies the default numbered list style.
@@ -685,18 +685,18 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Specifies the default numbered list style.
         /// </summary>
-        [HexValue("")]
+        [HexValue("0409001B")]
         NumberLowercaseRomanDot,
 
         /// <summary>
         /// Specifies the default multilevel list style.
         /// </summary>
-        [HexValue("")]
+        [HexValue("0409001D")]
         OutlineNumbers,
         /// <summary>
         /// Specifies the default multilevel list style.
         /// </summary>
-        [HexValue("")]
+        [HexValue("0409001F")]
         OutlineLegal,
         /// <summary>
         /// Specifies the default multilevel list style.

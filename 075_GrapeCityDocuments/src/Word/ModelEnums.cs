@@ -427,13 +427,16 @@ namespace GrapeCity.Documents.Word
 
     public enum OMathJustification
     {
-        CenterGroup,
+        Left = 0,
+        Right = 1,
+        Center = 2,
+        CenterGroup = 3,
     }
 
     public enum OMathLimitLocation
     {
-        SubscriptSuperscript,
-        UnderOver,
+        UnderOver = 0,
+        SubscriptSuperscript = 1,
     }
 
     public enum OMathMode
@@ -455,7 +458,8 @@ namespace GrapeCity.Documents.Word
 
     public enum OMathShapeDelimiter
     {
-        Match,
+        Centered = 0,
+        Match = 1,
     }
 
     public enum OMathSpacingRule
@@ -509,7 +513,8 @@ namespace GrapeCity.Documents.Word
 
     public enum OMathVerticalJustification
     {
-        Bottom,
+        Top = 0,
+        Bottom = 1,
     }
 
     /// <summary>
@@ -1054,10 +1059,10 @@ namespace GrapeCity.Documents.Word
 
     public enum StyleType
     {
-        Character,
-        Table,
-        List,
-        Paragraph,
+        Paragraph = 0,
+        Character = 1,
+        Table = 2,
+        List = 3,
     }
 
     public enum StyleVisibility
