@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
             }
             // A JSON null leaves Options unset. GetAlternateContent then iterates a missing list,
             // so this path depends on Options having a default value.
-            if (jsonReader.GetTokenType() != JsonToken2.Null)
+            if (jsonReader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
             {
                 p.Options = WorksheetControlJsonReader.ReadAlternateContentChoices(jsonReader, new UnknownValueHandler());
             }

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// AutoMergeRanges
         /// </summary>
-        internal static void ReadAutoMergeRanges(JsonReader2 a, Worksheet3 b)
+        internal static void ReadAutoMergeRanges(Newtonsoft.Json.JsonTextReader a, Worksheet3 b)
         {
             AutoMergeRangeSerializer.ReadAutoMergeRangeItems(a, b);
         }
@@ -22,18 +22,18 @@ namespace GrapeCity.Documents.Excel
         /// Appends one AutoMergeRangeInfo per JSON object to the sheet's list. Existing entries are
         /// kept, so reading the same data twice duplicates them.
         /// </summary>
-        private static void ReadAutoMergeRangeItems(JsonReader2 a, Worksheet3 b)
+        private static void ReadAutoMergeRangeItems(Newtonsoft.Json.JsonTextReader a, Worksheet3 b)
         {
             int sd = a.Depth;
 
             while (a.Read())
             {
-                if (a.TokenType == JsonTokenType.EndArray && sd == a.Depth)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && sd == a.Depth)
                 {
                     break;
                 }
 
-                if (a.TokenType == JsonTokenType.StartObject)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     AutoMergeRangeInfo z = new AutoMergeRangeInfo();
 
@@ -41,12 +41,12 @@ namespace GrapeCity.Documents.Excel
                     {
                         // Only the EndObject one level below the array ends the item, so nested
                         // objects such as "range" do not end it early.
-                        if (a.TokenType == JsonTokenType.EndObject && ((a.Depth == sd + 1)))
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && ((a.Depth == sd + 1)))
                         {
                             break;
                         }
 
-                        if (a.TokenType == JsonTokenType.PropertyName)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             switch (a.Value as string)
                             {

@@ -20,11 +20,11 @@ namespace GrapeCity.Documents.Excel
 			reader.ResolveStrings = this.PreserveRaw;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && this.Index == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && this.Index == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName || !object.Equals(reader.ReadRaw() as string, "autoMergeRangeInfos"))
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName || !object.Equals(reader.ReadRaw() as string, "autoMergeRangeInfos"))
 				{
 					continue;
 				}
@@ -38,11 +38,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.StartObject)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 				{
 					continue;
 				}
@@ -51,11 +51,11 @@ namespace GrapeCity.Documents.Excel
 				{
 					// Assumes the reader sits one level below the array while inside an entry
 					// object.
-					if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == depth + 1)
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == depth + 1)
 					{
 						break;
 					}
-					if (reader.GetTokenType() != JsonToken2.PropertyName)
+					if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 					{
 						continue;
 					}
@@ -113,11 +113,11 @@ namespace GrapeCity.Documents.Excel
 			int columnCount = -1;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject)
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}

@@ -28,19 +28,19 @@ namespace GrapeCity.Documents.Excel
         /// expected to be on the array's StartArray token, and the loop stops at the EndArray found
         /// at that same depth.
         /// </summary>
-        internal static void ReadCellButtons(JsonReader2 a, List<AutoIo.Styles.CellStyleData> b)
+        internal static void ReadCellButtons(Newtonsoft.Json.JsonTextReader a, List<AutoIo.Styles.CellStyleData> b)
         {
             int sd = a.Depth;
             while (a.Read())
             {
                 // The depth check matters because nested arrays inside a button would also produce
                 // EndArray tokens.
-                if (a.TokenType == JsonTokenType.EndArray && sd == a.Depth)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && sd == a.Depth)
                 {
                     break;
                 }
 
-                if (a.TokenType == JsonTokenType.StartObject)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     AutoIo.Styles.CellStyleData ea = new AutoIo.Styles.CellStyleData();
                     while (a.Read())
@@ -48,11 +48,11 @@ namespace GrapeCity.Documents.Excel
                         // Any EndObject ends the button, including one from a nested object. Only
                         // "imageSize" is nested here, and its own loop consumes that object's
                         // EndObject.
-                        if(a.TokenType == JsonTokenType.EndObject)
+                        if(a.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                         {
                             break;
                         }
-                        if (a.TokenType == JsonTokenType.PropertyName)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             var name = a.Value as string;
 
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
                                     a.Read();
                                     while (a.Read())
                                     {
-                                        if (a.TokenType == JsonTokenType.EndObject)
+                                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                                         {
                                             break;
                                         }
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Drop-downs are not read back, so the array's tokens are not consumed here.
         /// </summary>
-        internal static void ReadDropDowns(JsonReader2 a, List<AutoIo.Styles.StyleEntry2> b)
+        internal static void ReadDropDowns(Newtonsoft.Json.JsonTextReader a, List<AutoIo.Styles.StyleEntry2> b)
         {
         }
 

@@ -2977,7 +2977,7 @@ namespace GrapeCity.Documents.Excel
         {
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(jsonStr)))
             {
-                var reader = new JsonReader2(new StreamReader(stream));
+                var reader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
                 if (CellRanges.Count == 0)
                 {
                     return;

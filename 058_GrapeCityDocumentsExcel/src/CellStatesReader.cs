@@ -24,11 +24,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}
@@ -37,11 +37,11 @@ namespace GrapeCity.Documents.Excel
 				reader.Read();
 				while (reader.Read())
 				{
-					if (reader.GetTokenType() == JsonToken2.EndObject && stateDepth == reader.GetDepth())
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && stateDepth == reader.GetDepth())
 					{
 						break;
 					}
-					if (reader.GetTokenType() != JsonToken2.PropertyName)
+					if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 					{
 						continue;
 					}
@@ -59,11 +59,11 @@ namespace GrapeCity.Documents.Excel
 				// Depth is taken after each Read and then compared with itself, so the
 				// end-of-array test matches any EndArray at whatever depth it occurs.
 				int depth = reader.GetDepth();
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.StartObject)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 				{
 					continue;
 				}
@@ -72,11 +72,11 @@ namespace GrapeCity.Documents.Excel
 				GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style = null;
 				while (reader.Read())
 				{
-					if (reader.GetTokenType() == JsonToken2.EndObject && objectDepth == reader.GetDepth())
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && objectDepth == reader.GetDepth())
 					{
 						break;
 					}
-					if (reader.GetTokenType() == JsonToken2.PropertyName)
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 					{
 						string name = reader.ReadRaw() as string;
 						if (name == "range")

@@ -69,17 +69,17 @@ namespace GrapeCity.Documents.Excel
         /// The reader is expected to be on the StartObject of "cellStates". Each row key must be an
         /// integer string, or Convert.ToInt32 throws.
         /// </summary>
-        internal static void ReadCellStates(Worksheet3 a, JsonReader2 b)
+        internal static void ReadCellStates(Worksheet3 a, Newtonsoft.Json.JsonTextReader b)
         {
             int sd = b.Depth;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     int row = Convert.ToInt32(b.Value);
                     int sd1 = b.Depth;
@@ -88,12 +88,12 @@ namespace GrapeCity.Documents.Excel
                     b.Read();
                     while (b.Read())
                     {
-                        if (b.TokenType == JsonTokenType.EndObject && sd1 == b.Depth)
+                        if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd1 == b.Depth)
                         {
                             break;
                         }
 
-                        if (b.TokenType == JsonTokenType.PropertyName)
+                        if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             int col = Convert.ToInt32(b.Value);
 
@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel
         /// Reads one column's array of state entries into the Cache.CellStates list for row d and
         /// column e.
         /// </summary>
-        private static void ReadCellStateList(Worksheet3 a, JsonReader2 b, int d, int e)
+        private static void ReadCellStateList(Worksheet3 a, Newtonsoft.Json.JsonTextReader b, int d, int e)
         {
 
             while (b.Read())
@@ -117,24 +117,24 @@ namespace GrapeCity.Documents.Excel
                 // Any EndArray therefore ends the list.
                 int sd = b.Depth;
 
-                if (b.TokenType == JsonTokenType.EndArray && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndArray && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.StartObject)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     int sd2 = b.Depth;
                     System.Nullable<CellRange4> range = null;
                     NamedStyle ff = null;
                     while (b.Read())
                     {
-                        if (b.TokenType == JsonTokenType.EndObject && sd2 == b.Depth)
+                        if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd2 == b.Depth)
                         {
                             break;
                         }
 
-                        if (b.TokenType == JsonTokenType.PropertyName)
+                        if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             switch (b.Value as string)
                             {

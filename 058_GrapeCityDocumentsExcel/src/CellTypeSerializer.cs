@@ -32,9 +32,9 @@ namespace GrapeCity.Documents.Excel
 
             AutoIo.Styles.ColumnSpec spec = null;
 
-            var reader = new JsonReader2(new System.IO.StringReader(a));
+            var reader = new Newtonsoft.Json.JsonTextReader(new System.IO.StringReader(a));
             reader.Read();
-            if (reader.TokenType == JsonTokenType.StartObject)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
                 spec = JsonHelper.ReadObject<AutoIo.Styles.ColumnSpec>(reader, AutoIo.StyleJsonReader2.ReadStyles);
             }

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeRadarChartStyle
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.SeriesTypeHolder ReadRadarStyle(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.SeriesTypeHolder ReadRadarStyle(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.SeriesTypeHolder x = new GrapeCity.Documents.Excel.Drawing.OOModels.SeriesTypeHolder();
 			// Moves from the property name to its value. The integer is cast straight to the enum,
@@ -78,17 +78,17 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeBarChartGrouping
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.BarGrouping ReadDefaultGrouping(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.BarGrouping ReadDefaultGrouping(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.BarGrouping res = BarGrouping.percentStacked;
 			int num = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && num >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && num >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.TokenType == JsonTokenType.PropertyName && reader.Value != null)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value != null)
 				{
 					_ = reader.Value;
 				}
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeBarChartGroup
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.DirectionValue ReadGrouping(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.DirectionValue ReadGrouping(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.DirectionValue x = new GrapeCity.Documents.Excel.Drawing.OOModels.DirectionValue();
 			// Moves to the value token. Convert.ToInt32 turns a null token value into 0 before the
@@ -112,17 +112,17 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeBarChartDir
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.BarDirection ReadDefaultBarDirection(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.BarDirection ReadDefaultBarDirection(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.BarDirection res = BarDirection.bar;
 			int num = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && num >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && num >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.TokenType == JsonTokenType.PropertyName && reader.Value != null)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value != null)
 				{
 					_ = reader.Value;
 				}
@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeBarChartDir
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.SizingValue ReadBarDirection(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.SizingValue ReadBarDirection(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.SizingValue x = new GrapeCity.Documents.Excel.Drawing.OOModels.SizingValue();
 			// Moves to the value token, which holds the bar direction as an integer.
@@ -145,17 +145,17 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeBarChartShape
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.Bar3DShape ReadDefaultConeType(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.Bar3DShape ReadDefaultConeType(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.Bar3DShape res = Bar3DShape.cone;
 			int num = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && num >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && num >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.TokenType == JsonTokenType.PropertyName && reader.Value != null)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value != null)
 				{
 					_ = reader.Value;
 				}
@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeBarChart_Space
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartAreaElement ReadBarChart(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartAreaElement ReadBarChart(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.ChartAreaElement x = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartAreaElement();
 			// Reads the bar-chart object directly from the stream. The loop ends at the EndObject
@@ -174,11 +174,11 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && num >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && num >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.TokenType == JsonTokenType.PropertyName && reader.Value != null)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value != null)
 				{
 					switch (reader.Value as string)
 					{
@@ -197,9 +197,9 @@ namespace GrapeCity.Documents.Excel
 								// Steps onto the StartArray. Each StartObject element is then read
 								// as a bar series until the matching EndArray.
 								reader.Read();
-								for (int depth = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth < reader.Depth); )
+								for (int depth = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth < reader.Depth); )
 								{
-									if (reader.TokenType == JsonTokenType.StartObject)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 									{
 										list.Add(ChartJsonReader.ReadBarSeries(reader));
 									}
@@ -219,9 +219,9 @@ namespace GrapeCity.Documents.Excel
 								// Steps onto the StartArray. Only integer elements are collected
 								// as axis ids.
 								reader.Read();
-								for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth2 < reader.Depth); )
+								for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth2 < reader.Depth); )
 								{
-									if (reader.TokenType == JsonTokenType.Integer)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
 									{
 										list2.Add(ChartJsonReader.ReadIntValue(reader, false));
 									}
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializeChartSpace
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartGroupBase ReadChartByType(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartGroupBase ReadChartByType(Newtonsoft.Json.JsonTextReader reader)
 		{
 			// Properties are gathered into a bag before any model is built, because "chartType"
 			// may come after the other keys, and each chart type needs a different model.
@@ -380,13 +380,13 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && depth >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
 				{
 					break;
 				}
 				// Only property names are dispatched. Values and nested tokens are consumed by the
 				// reader methods called for each property, or skipped by later loop passes.
-				if (reader.TokenType != JsonTokenType.PropertyName || reader.Value == null)
+				if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName || reader.Value == null)
 				{
 					continue;
 				}
@@ -443,12 +443,12 @@ namespace GrapeCity.Documents.Excel
 							// an EndArray from an array nested inside an element does not end this
 							// loop.
 							reader.Read();
-							for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth2 < reader.Depth); )
+							for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth2 < reader.Depth); )
 							{
 								// Only StartObject tokens begin an element, and any other token at
 								// array level is ignored. An empty array yields an empty list, not
 								// null.
-								if (reader.TokenType == JsonTokenType.StartObject)
+								if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									list.Add(ChartJsonReader.ReadDropLines(reader));
 								}
@@ -468,9 +468,9 @@ namespace GrapeCity.Documents.Excel
 						{
 							List<PropertyBag2> list2 = new List<PropertyBag2>();
 							reader.Read();
-							for (int depth3 = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth3 < reader.Depth); )
+							for (int depth3 = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth3 < reader.Depth); )
 							{
-								if (reader.TokenType == JsonTokenType.StartObject)
+								if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									// Each series is kept as a raw property bag, because the
 									// series model depends on the chart type, which may not be
@@ -524,11 +524,11 @@ namespace GrapeCity.Documents.Excel
 						{
 							List<GrapeCity.Documents.Excel.Drawing.OOModels.IntValue> list3 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.IntValue>();
 							reader.Read();
-							for (int depth4 = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth4 < reader.Depth); )
+							for (int depth4 = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth4 < reader.Depth); )
 							{
 								// Only integer tokens become axis ids. Tokens of any other type
 								// inside the array are skipped.
-								if (reader.TokenType == JsonTokenType.Integer)
+								if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
 								{
 									list3.Add(ChartJsonReader.ReadIntValue(reader, false));
 								}
@@ -588,17 +588,17 @@ namespace GrapeCity.Documents.Excel
 		/// Reads an area-chart object directly from the stream. The series are read as
 		/// picture-series nodes.
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGroupElement ReadAreaChart(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGroupElement ReadAreaChart(Newtonsoft.Json.JsonTextReader reader)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGroupElement x = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGroupElement();
 			int num = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && num >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && num >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.TokenType == JsonTokenType.PropertyName && reader.Value != null)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value != null)
 				{
 					switch (reader.Value as string)
 					{
@@ -614,9 +614,9 @@ namespace GrapeCity.Documents.Excel
 								reader.Read();
 								// The depth taken after stepping onto the StartArray keeps nested
 								// arrays inside a series from ending this loop.
-								for (int depth = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth < reader.Depth); )
+								for (int depth = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth < reader.Depth); )
 								{
-									if (reader.TokenType == JsonTokenType.StartObject)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 									{
 										list.Add(ChartJsonReader.ReadPictureSeries(reader));
 									}
@@ -635,9 +635,9 @@ namespace GrapeCity.Documents.Excel
 								List<GrapeCity.Documents.Excel.Drawing.OOModels.IntValue> list2 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.IntValue>();
 								reader.Read();
 								// Collects only the integer tokens of the "axId" array.
-								for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth2 < reader.Depth); )
+								for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth2 < reader.Depth); )
 								{
-									if (reader.TokenType == JsonTokenType.Integer)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
 									{
 										list2.Add(ChartJsonReader.ReadIntValue(reader, false));
 									}
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// DeserializePieChart_Space
 		/// </summary>
-		public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesElement ReadPieChart(JsonReader2 reader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesElement ReadPieChart(Newtonsoft.Json.JsonTextReader reader)
 		{
 			// Reads a pie-chart object directly from the stream, with its series read as pie
 			// series.
@@ -774,11 +774,11 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.Depth;
 			while (reader.Read())
 			{
-				if (reader.TokenType == JsonTokenType.EndObject && num >= reader.Depth)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && num >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.TokenType == JsonTokenType.PropertyName && reader.Value != null)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value != null)
 				{
 					switch (reader.Value as string)
 					{
@@ -791,9 +791,9 @@ namespace GrapeCity.Documents.Excel
 								reader.Read();
 								// The loop stops only at the EndArray at the array's own depth.
 								// Non-object tokens at that level are skipped.
-								for (int depth = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth < reader.Depth); )
+								for (int depth = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth < reader.Depth); )
 								{
-									if (reader.TokenType == JsonTokenType.StartObject)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 									{
 										list.Add(ChartJsonReader.ReadPieSeries(reader));
 									}
@@ -812,9 +812,9 @@ namespace GrapeCity.Documents.Excel
 								List<GrapeCity.Documents.Excel.Drawing.OOModels.IntValue> list2 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.IntValue>();
 								reader.Read();
 								// Axis ids are collected only from integer tokens.
-								for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != JsonTokenType.EndArray || depth2 < reader.Depth); )
+								for (int depth2 = reader.Depth; reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || depth2 < reader.Depth); )
 								{
-									if (reader.TokenType == JsonTokenType.Integer)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
 									{
 										list2.Add(ChartJsonReader.ReadIntValue(reader, false));
 									}

@@ -82,13 +82,13 @@ internal partial class ChartJsonReader
     /// Skips the whole object up to its matching EndObject and always returns pie; property names
     /// are read but not used.
     /// </summary>
-    public static OfPieChartType ReadPieSubtype(JsonReader2 reader)
+    public static OfPieChartType ReadPieSubtype(Newtonsoft.Json.JsonTextReader reader)
     {
         OfPieChartType result = OfPieChartType.pie;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -101,7 +101,7 @@ internal partial class ChartJsonReader
     /// unknown number becomes an undefined enum value. Convert.ToInt32 treats a null token value as
     /// 0.
     /// </summary>
-    public static TintValue ReadOfPieTypeElement(JsonReader2 reader)
+    public static TintValue ReadOfPieTypeElement(Newtonsoft.Json.JsonTextReader reader)
     {
         TintValue result = new TintValue();
         reader.Read();
@@ -266,16 +266,16 @@ internal partial class ChartJsonReader
         return chart;
     }
 
-    public static LinkStyleItem ReadBandFormat(JsonReader2 reader)
+    public static LinkStyleItem ReadBandFormat(Newtonsoft.Json.JsonTextReader reader)
     {
         LinkStyleItem item = new LinkStyleItem();
         int depth = reader.Depth;
         // Reads until the EndObject at the starting depth; an EndObject deeper than that belongs
         // to a nested value and does not stop the loop. Properties other than "idx" and "spPr" are
         // passed over token by token.
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 if (propertyName != null)
@@ -296,13 +296,13 @@ internal partial class ChartJsonReader
         return item;
     }
 
-    public static LinkStyleList ReadBandFormats(JsonReader2 reader)
+    public static LinkStyleList ReadBandFormats(Newtonsoft.Json.JsonTextReader reader)
     {
         LinkStyleList formats = new LinkStyleList();
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 // "bandFmt" holds the array of band formats; "dumy" only carries the IsSet flag.
@@ -328,9 +328,9 @@ internal partial class ChartJsonReader
                         // above has already moved onto the array start; it stops at the EndArray
                         // at the array's own depth, so nested arrays inside a band format do not
                         // end it early.
-                        while (!(reader.TokenType == JsonTokenType.EndArray) || arrayDepth < reader.Depth)
+                        while (!(reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) || arrayDepth < reader.Depth)
                         {
-                            if (reader.TokenType == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 // ReadBandFormat consumes through its object's EndObject, so the
                                 // next Read lands on the following element or the closing bracket.
@@ -356,13 +356,13 @@ internal partial class ChartJsonReader
     /// the helpers for each property. Unknown properties are stepped over token by token until the
     /// EndObject at the starting depth.
     /// </summary>
-    public static TickLabelElement ReadSurfaceChart(JsonReader2 reader)
+    public static TickLabelElement ReadSurfaceChart(Newtonsoft.Json.JsonTextReader reader)
     {
         TickLabelElement chart = new TickLabelElement();
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 if (propertyName != null)
@@ -382,9 +382,9 @@ internal partial class ChartJsonReader
                                         // Only Integer tokens inside the array become axis ids;
                                         // other tokens are skipped and a nested array does not end
                                         // the loop.
-                                        while (!(reader.TokenType == JsonTokenType.EndArray) || arrayDepth < reader.Depth)
+                                        while (!(reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) || arrayDepth < reader.Depth)
                                         {
-                                            if (reader.TokenType == JsonTokenType.Integer)
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
                                             {
                                                 list.Add(ChartJsonReader.ReadIntValue(reader, false));
                                             }
@@ -415,9 +415,9 @@ internal partial class ChartJsonReader
                                 // Each StartObject in the array is one series, read with the area
                                 // series reader; the loop ends at the EndArray at the array's own
                                 // depth or at end of input.
-                                while (!(reader.TokenType == JsonTokenType.EndArray) || arrayDepth2 < reader.Depth)
+                                while (!(reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) || arrayDepth2 < reader.Depth)
                                 {
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         list2.Add(ChartJsonReader.ReadAreaSeries2(reader));
                                     }
@@ -536,13 +536,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns Bottom; the property names found are not used.
     /// </summary>
-    public static LegendPosition2 ReadTickLabelPositionEnum(JsonReader2 reader)
+    public static LegendPosition2 ReadTickLabelPositionEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         LegendPosition2 result = LegendPosition2.Bottom;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -553,7 +553,7 @@ internal partial class ChartJsonReader
     /// <summary>
     /// The number is cast to the enum unchecked, as in the other element readers.
     /// </summary>
-    public static AxisPositionValue ReadTickLabelPositionElement(JsonReader2 reader)
+    public static AxisPositionValue ReadTickLabelPositionElement(Newtonsoft.Json.JsonTextReader reader)
     {
         AxisPositionValue result = new AxisPositionValue();
         reader.Read();
@@ -564,13 +564,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns autoZero.
     /// </summary>
-    public static CrossesType ReadCrossesEnum(JsonReader2 reader)
+    public static CrossesType ReadCrossesEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         CrossesType result = CrossesType.autoZero;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -578,7 +578,7 @@ internal partial class ChartJsonReader
         return result;
     }
 
-    public static CrossesValue ReadCrossesElement(JsonReader2 reader)
+    public static CrossesValue ReadCrossesElement(Newtonsoft.Json.JsonTextReader reader)
     {
         CrossesValue crosses = new CrossesValue();
         reader.Read();
@@ -606,13 +606,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns between.
     /// </summary>
-    public static AxisPositionType ReadCrossBetweenEnum(JsonReader2 reader)
+    public static AxisPositionType ReadCrossBetweenEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         AxisPositionType result = AxisPositionType.between;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -620,7 +620,7 @@ internal partial class ChartJsonReader
         return result;
     }
 
-    public static AlignmentHolder ReadCrossBetweenElement(JsonReader2 reader)
+    public static AlignmentHolder ReadCrossBetweenElement(Newtonsoft.Json.JsonTextReader reader)
     {
         AlignmentHolder result = new AlignmentHolder();
         reader.Read();
@@ -631,13 +631,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns cross.
     /// </summary>
-    public static TickMarkType ReadAxisCrossEnum(JsonReader2 reader)
+    public static TickMarkType ReadAxisCrossEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         TickMarkType result = TickMarkType.cross;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -645,7 +645,7 @@ internal partial class ChartJsonReader
         return result;
     }
 
-    public static TickMarkValue ReadAxisCrossElement(JsonReader2 reader)
+    public static TickMarkValue ReadAxisCrossElement(Newtonsoft.Json.JsonTextReader reader)
     {
         TickMarkValue result = new TickMarkValue();
         reader.Read();
@@ -656,13 +656,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns high.
     /// </summary>
-    public static TickLabelPosition2 ReadTickMarkEnum(JsonReader2 reader)
+    public static TickLabelPosition2 ReadTickMarkEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         TickLabelPosition2 result = TickLabelPosition2.high;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -670,7 +670,7 @@ internal partial class ChartJsonReader
         return result;
     }
 
-    public static LabelPositionValue ReadTickMarkElement(JsonReader2 reader)
+    public static LabelPositionValue ReadTickMarkElement(Newtonsoft.Json.JsonTextReader reader)
     {
         LabelPositionValue result = new LabelPositionValue();
         reader.Read();
@@ -682,7 +682,7 @@ internal partial class ChartJsonReader
     /// Convert.ToUInt16 throws OverflowException for values outside 0 to 65535, and for negative
     /// numbers.
     /// </summary>
-    public static UShortValue ReadUnsignedShortElement(JsonReader2 reader)
+    public static UShortValue ReadUnsignedShortElement(Newtonsoft.Json.JsonTextReader reader)
     {
         reader.Read();
         return new UShortValue
@@ -694,13 +694,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns days.
     /// </summary>
-    public static TimeUnit2 ReadTimeUnitEnum(JsonReader2 reader)
+    public static TimeUnit2 ReadTimeUnitEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         TimeUnit2 timeUnit = TimeUnit2.days;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -708,7 +708,7 @@ internal partial class ChartJsonReader
         return timeUnit;
     }
 
-    public static TimeUnitValue ReadTimeUnitElement(JsonReader2 reader)
+    public static TimeUnitValue ReadTimeUnitElement(Newtonsoft.Json.JsonTextReader reader)
     {
         TimeUnitValue timeUnitValue = new TimeUnitValue();
         reader.Read();
@@ -719,7 +719,7 @@ internal partial class ChartJsonReader
     /// <summary>
     /// The value is stored as read; no range is enforced.
     /// </summary>
-    public static ScaleValue ReadDoubleElement(JsonReader2 reader)
+    public static ScaleValue ReadDoubleElement(Newtonsoft.Json.JsonTextReader reader)
     {
         reader.Read();
         return new ScaleValue
@@ -731,13 +731,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns hundreds.
     /// </summary>
-    public static BuiltInUnitType ReadDisplayUnitEnum(JsonReader2 reader)
+    public static BuiltInUnitType ReadDisplayUnitEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         BuiltInUnitType unitType = BuiltInUnitType.hundreds;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -745,7 +745,7 @@ internal partial class ChartJsonReader
         return unitType;
     }
 
-    public static UnitValue ReadDisplayUnitElement(JsonReader2 reader)
+    public static UnitValue ReadDisplayUnitElement(Newtonsoft.Json.JsonTextReader reader)
     {
         UnitValue unitValue = new UnitValue();
         reader.Read();
@@ -756,13 +756,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns stretch.
     /// </summary>
-    public static PictureStackMode ReadPictureTypeEnum(JsonReader2 reader)
+    public static PictureStackMode ReadPictureTypeEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         PictureStackMode stackMode = PictureStackMode.stretch;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -770,7 +770,7 @@ internal partial class ChartJsonReader
         return stackMode;
     }
 
-    public static PatternValue ReadPictureTypeElement(JsonReader2 reader)
+    public static PatternValue ReadPictureTypeElement(Newtonsoft.Json.JsonTextReader reader)
     {
         PatternValue patternValue = new PatternValue();
         reader.Read();
@@ -781,7 +781,7 @@ internal partial class ChartJsonReader
     /// <summary>
     /// The ratio is stored as read, without a range check.
     /// </summary>
-    public static RatioValue ReadPictureUnitElement(JsonReader2 reader)
+    public static RatioValue ReadPictureUnitElement(Newtonsoft.Json.JsonTextReader reader)
     {
         reader.Read();
         return new RatioValue
@@ -794,13 +794,13 @@ internal partial class ChartJsonReader
     /// Reads picture options; each flag and value is read by its own helper, and a property that is
     /// missing leaves its member unset.
     /// </summary>
-    public static GradientGeometry ReadPictureOptions(JsonReader2 reader)
+    public static GradientGeometry ReadPictureOptions(Newtonsoft.Json.JsonTextReader reader)
     {
         GradientGeometry options = new GradientGeometry();
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 if (propertyName != null)
@@ -847,13 +847,13 @@ internal partial class ChartJsonReader
     /// Reads a display units label; unknown properties are stepped over until the EndObject at the
     /// starting depth.
     /// </summary>
-    public static MarkerFormat ReadDisplayUnitsLabel(JsonReader2 reader)
+    public static MarkerFormat ReadDisplayUnitsLabel(Newtonsoft.Json.JsonTextReader reader)
     {
         MarkerFormat label = new MarkerFormat();
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 if (propertyName != null)
@@ -893,13 +893,13 @@ internal partial class ChartJsonReader
     /// "custUnit" and "builtInUnit" are both read if present; this reader does not enforce that
     /// only one of them is given.
     /// </summary>
-    public static FormatSet ReadDisplayUnits(JsonReader2 reader)
+    public static FormatSet ReadDisplayUnits(Newtonsoft.Json.JsonTextReader reader)
     {
         FormatSet displayUnits = new FormatSet();
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 if (propertyName != null)
@@ -938,13 +938,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns maxMin.
     /// </summary>
-    public static AxisOrientation ReadAxisOrientationEnum(JsonReader2 reader)
+    public static AxisOrientation ReadAxisOrientationEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         AxisOrientation result = AxisOrientation.maxMin;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -952,7 +952,7 @@ internal partial class ChartJsonReader
         return result;
     }
 
-    public static BoundsModeValue ReadAxisOrientationElement(JsonReader2 reader)
+    public static BoundsModeValue ReadAxisOrientationElement(Newtonsoft.Json.JsonTextReader reader)
     {
         BoundsModeValue result = new BoundsModeValue();
         reader.Read();
@@ -963,7 +963,7 @@ internal partial class ChartJsonReader
     /// <summary>
     /// The log base is stored as read; zero, one or negative values are not rejected here.
     /// </summary>
-    public static AmountValue ReadLogBaseElement(JsonReader2 reader)
+    public static AmountValue ReadLogBaseElement(Newtonsoft.Json.JsonTextReader reader)
     {
         reader.Read();
         return new AmountValue
@@ -976,13 +976,13 @@ internal partial class ChartJsonReader
     /// Reads axis scaling; "max" goes to Appearance and "min" to Shape. Their order relative to
     /// each other is not checked.
     /// </summary>
-    public static BoundsFormat ReadScalingOptions(JsonReader2 reader)
+    public static BoundsFormat ReadScalingOptions(Newtonsoft.Json.JsonTextReader reader)
     {
         BoundsFormat scaling = new BoundsFormat();
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value as string;
                 if (propertyName != null)
@@ -1028,7 +1028,7 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Throws OverflowException outside the UInt16 range, like ReadUnsignedShortElement.
     /// </summary>
-    public static SizeValue ReadUnsignedShortValue(JsonReader2 reader)
+    public static SizeValue ReadUnsignedShortValue(Newtonsoft.Json.JsonTextReader reader)
     {
         SizeValue result = new SizeValue();
         reader.Read();
@@ -1039,13 +1039,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns Primary.
     /// </summary>
-    public static AxisGroup2 ReadAxisPositionEnum(JsonReader2 reader)
+    public static AxisGroup2 ReadAxisPositionEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         AxisGroup2 axisGroup = AxisGroup2.Primary;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }
@@ -1056,13 +1056,13 @@ internal partial class ChartJsonReader
     /// <summary>
     /// Skips the object and always returns Category.
     /// </summary>
-    public static AxisType2 ReadAxisTypeEnum(JsonReader2 reader)
+    public static AxisType2 ReadAxisTypeEnum(Newtonsoft.Json.JsonTextReader reader)
     {
         AxisType2 axisType = AxisType2.Category;
         int depth = reader.Depth;
-        while (reader.Read() && (reader.TokenType != JsonTokenType.EndObject || depth < reader.Depth))
+        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {
-            if (reader.TokenType == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 _ = reader.Value;
             }

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel
         /// just before the object's members and returns once the matching EndObject is read. Keys
         /// it does not list are not matched, but the loop still walks their tokens.
         /// </summary>
-        public static ObjectContainer ParsePlotArea(JsonReader2 reader)
+        public static ObjectContainer ParsePlotArea(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ObjectContainer();
 
@@ -20,9 +20,9 @@ namespace GrapeCity.Documents.Excel
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -44,12 +44,12 @@ namespace GrapeCity.Documents.Excel
                                     // Only an EndArray at or above the array's depth ends the
                                     // list. Arrays nested inside group objects are consumed by
                                     // ReadChartByType before control returns here.
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
                                     // Only object elements become chart groups. Scalar or null
                                     // elements in the array are passed over without adding an
                                     // entry.
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ReadChartByType(reader));
                                     }
@@ -67,9 +67,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         var _v = ReadAxisModel(reader);
                                         // A null result from ReadAxisModel is dropped, so Links
@@ -89,9 +89,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ReadCategoryAxis(reader));
                                     }
@@ -109,9 +109,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ReadValueAxis(reader));
                                     }
@@ -128,9 +128,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ReadDateAxis(reader));
                                     }
@@ -147,9 +147,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ReadSeriesAxis(reader));
                                     }
@@ -192,16 +192,16 @@ namespace GrapeCity.Documents.Excel
         /// Reads one pivot-format entry. idx is read through ReadUIntValue. The shape, text,
         /// marker, label and extension members each go to their own property.
         /// </summary>
-        public static ShapeEntry ParsePivotFormat(JsonReader2 reader)
+        public static ShapeEntry ParsePivotFormat(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeEntry();
 
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -246,16 +246,16 @@ namespace GrapeCity.Documents.Excel
         /// Reads the plot-area region object. Only its "series" array is used, and every other key
         /// is walked past. If "series" appears twice, the later array replaces the earlier one.
         /// </summary>
-        public static DrawingContainer2 ParsePlotAreaRegion(JsonReader2 reader)
+        public static DrawingContainer2 ParsePlotAreaRegion(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.DrawingContainer2();
 
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "series")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "series")
                 {
                     var v = new List<ShapeData>();
                     // Steps onto StartArray so that startDepth1 is the depth of the array itself.
@@ -263,9 +263,9 @@ namespace GrapeCity.Documents.Excel
                     int startDepth1 = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                        if (reader.TokenType == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             v.Add(ParseSeries(reader));
                         }
@@ -281,15 +281,15 @@ namespace GrapeCity.Documents.Excel
         /// after the property name. Object members hand the reader to a sub-parser, which consumes
         /// up to the member's EndObject.
         /// </summary>
-        public static ShapeData ParseSeries(JsonReader2 reader)
+        public static ShapeData ParseSeries(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -368,9 +368,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ParseDataPoint(reader));
                                     }
@@ -407,15 +407,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads the layoutPr object. Only "parentLabelLayout" is used, and it is parsed as a
         /// nested object.
         /// </summary>
-        public static ShapeSpec ParseParentLabelLayout(JsonReader2 reader)
+        public static ShapeSpec ParseParentLabelLayout(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeSpec();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "parentLabelLayout")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "parentLabelLayout")
                 {
                     t.Style = ParseParentLabelLayoutOption(reader);
                 }
@@ -426,15 +426,15 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the option object. Its "val" string is turned into a TitleOverlayMode member.
         /// </summary>
-        public static StyleContainer ParseParentLabelLayoutOption(JsonReader2 reader)
+        public static StyleContainer ParseParentLabelLayoutOption(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.StyleContainer();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "val")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "val")
                 {
                     // ReadAsString advances to the value and returns it as text. Enum.Parse is
                     // case-sensitive here and throws ArgumentException on a name that is not a
@@ -450,15 +450,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads the dataLabels object of a series. Position, visibility, shape, text and extension
         /// members go to separate properties.
         /// </summary>
-        public static ChartGroup ParseDataLabels(JsonReader2 reader)
+        public static ChartGroup ParseDataLabels(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartGroup();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -500,15 +500,15 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the visibility flags. Each missing key leaves its flag at the TextFlags default.
         /// </summary>
-        public static TextFlags ParseDataLabelVisibility(JsonReader2 reader)
+        public static TextFlags ParseDataLabelVisibility(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.TextFlags();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -541,15 +541,15 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads one data point. idx becomes a UIntValue index and spPr its shape properties.
         /// </summary>
-        public static ComplexShape ParseDataPoint(JsonReader2 reader)
+        public static ComplexShape ParseDataPoint(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ComplexShape();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -576,15 +576,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads the formula object of a series. The numDim text goes to Description and the strDim
         /// text to Title.
         /// </summary>
-        public static AltTextInfo ParseFormulaObject(JsonReader2 reader)
+        public static AltTextInfo ParseFormulaObject(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.AltTextInfo();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -610,14 +610,14 @@ namespace GrapeCity.Documents.Excel
         /// Reads the dataId object. Only "val" is used, as an unsigned count. A missing key leaves
         /// Count at its default.
         /// </summary>
-        public static Counter ParseDataId(JsonReader2 reader)
+        public static Counter ParseDataId(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.Counter();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "val")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "val")
                 {
                     reader.Read();
                     t.Count = Convert.ToUInt32(reader.Value);
@@ -630,26 +630,26 @@ namespace GrapeCity.Documents.Excel
         /// Unlike the other readers, this one ends on EndArray and not EndObject. The caller moves
         /// one token forward before the call, and startDepth is taken from that position.
         /// </summary>
-        public static ShapeList ParsePivotFormats(JsonReader2 reader)
+        public static ShapeList ParsePivotFormats(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeList();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth >= reader.Depth) break;
 
                 // Only a "pivotFmt" member is read. If the key appears more than once, the last
                 // list replaces Entries.
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "pivotFmt")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "pivotFmt")
                 {
                     var v = new List<ShapeEntry>();
                     reader.Read();
                     int startDepth1 = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                        if (reader.TokenType == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             v.Add(ParsePivotFormat(reader));
                         }
@@ -687,7 +687,7 @@ namespace GrapeCity.Documents.Excel
         /// The legend position is a single scalar token and not an object. Exactly one Read is
         /// done, and no end token is consumed.
         /// </summary>
-        public static FormatRef ParseLegendPosition(JsonReader2 reader)
+        public static FormatRef ParseLegendPosition(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.FormatRef();
             reader.Read();
@@ -700,15 +700,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads one legend entry. delete is read as a flag into Owner, and idx through
         /// ReadUIntValue.
         /// </summary>
-        public static ShapeLink ParseLegendEntry(JsonReader2 reader)
+        public static ShapeLink ParseLegendEntry(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeLink();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -743,15 +743,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads the legend object. legendEntry entries are collected in JSON order, and a repeated
         /// key replaces the earlier list.
         /// </summary>
-        public static ShapeOptions ParseLegend(JsonReader2 reader)
+        public static ShapeOptions ParseLegend(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -769,9 +769,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ParseLegendEntry(reader));
                                     }
@@ -814,13 +814,13 @@ namespace GrapeCity.Documents.Excel
         /// Walks to the end of the object without reading any member and always returns span,
         /// whatever the JSON holds.
         /// </summary>
-        public static BlankCellsDisplay ParseBlanksAs(JsonReader2 reader)
+        public static BlankCellsDisplay ParseBlanksAs(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = BlankCellsDisplay.span;
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
             }
             return t;
         }
@@ -829,7 +829,7 @@ namespace GrapeCity.Documents.Excel
         /// The blank-cell mode is one scalar integer cast to BlankCellsDisplay. A value outside the
         /// defined members is kept unchecked, and null gives 0.
         /// </summary>
-        public static SizeOption ParseDispBlanksAs(JsonReader2 reader)
+        public static SizeOption ParseDispBlanksAs(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.SizeOption();
             reader.Read();
@@ -841,13 +841,13 @@ namespace GrapeCity.Documents.Excel
         /// Consumes a category level object and returns an empty NumericSeriesData. None of its
         /// members are read.
         /// </summary>
-        public static NumericSeriesData ParseCategoryLevel(JsonReader2 reader)
+        public static NumericSeriesData ParseCategoryLevel(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.NumericSeriesData();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
             }
             return t;
         }
@@ -855,13 +855,13 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Consumes a string level object the same way and returns an empty CategoryLevel.
         /// </summary>
-        public static CategoryLevel ParseStringLevel(JsonReader2 reader)
+        public static CategoryLevel ParseStringLevel(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.CategoryLevel();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
             }
             return t;
         }
@@ -870,15 +870,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads a formula reference. dir is cast to PlotDirection without a range check, and
         /// formula is read as text, with null becoming "".
         /// </summary>
-        public static IdValuePair ParseFormulaReference(JsonReader2 reader)
+        public static IdValuePair ParseFormulaReference(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.IdValuePair();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -904,15 +904,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads one numeric dimension. type is cast to BubbleDataField. f fills Start and nf fills
         /// End, and both use the same formula-reference layout.
         /// </summary>
-        public static DataSourceRange ParseNumericDimension(JsonReader2 reader)
+        public static DataSourceRange ParseNumericDimension(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.DataSourceRange();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -936,9 +936,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         // Each level object is consumed but yields an empty entry.
                                         // The list length still matches the JSON array for every
@@ -964,15 +964,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads one string dimension. It has the same shape as the numeric reader, but type is
         /// cast to MapDataColumn and the levels go to Levels.
         /// </summary>
-        public static CategoryAxisRange ParseStringDimension(JsonReader2 reader)
+        public static CategoryAxisRange ParseStringDimension(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.CategoryAxisRange();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -994,9 +994,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ParseStringLevel(reader));
                                     }
@@ -1019,15 +1019,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads one data set. numDim and strDim become separate lists, and id is an unsigned order
         /// value.
         /// </summary>
-        public static CategoryDataSet ParseDimensions(JsonReader2 reader)
+        public static CategoryDataSet ParseDimensions(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.CategoryDataSet();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -1038,9 +1038,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ParseNumericDimension(reader));
                                     }
@@ -1055,9 +1055,9 @@ namespace GrapeCity.Documents.Excel
                                 int startDepth1 = reader.Depth;
                                 while (reader.Read())
                                 {
-                                    if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                                    if (reader.TokenType == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         v.Add(ParseStringDimension(reader));
                                     }
@@ -1082,24 +1082,24 @@ namespace GrapeCity.Documents.Excel
         /// Reads the dataset root. Only the "data" array is used, each of its objects becomes a
         /// CategoryDataSet, and other keys are walked past.
         /// </summary>
-        public static ChartDataModel ParseDataSet(JsonReader2 reader)
+        public static ChartDataModel ParseDataSet(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartDataModel();
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "data")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "data")
                 {
                     var v = new List<CategoryDataSet>();
                     reader.Read();
                     int startDepth1 = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth) break;
 
-                        if (reader.TokenType == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             v.Add(ParseDimensions(reader));
                         }
@@ -1114,16 +1114,16 @@ namespace GrapeCity.Documents.Excel
         /// Reads the chart object into a DrawingModel. Each known key fills one property, and a key
         /// that appears twice keeps only its last value.
         /// </summary>
-        public static DrawingModel ParseChart(JsonReader2 reader)
+        public static DrawingModel ParseChart(Newtonsoft.Json.JsonTextReader reader)
         {
             var t = new GrapeCity.Documents.Excel.Drawing.OOModels.DrawingModel();
 
             int startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth) break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel {
         /// deeper, do not end it early. Keys it does not know are passed over, and any nested value
         /// under them is read through without being stored.
         /// </summary>
-        public static ChartOptions ReadChartStyle(JsonReader2 reader)
+        public static ChartOptions ReadChartStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ChartOptions();
             // The depth is taken before the first Read, so it is the depth of the token the caller
@@ -22,10 +22,10 @@ namespace GrapeCity.Documents.Excel {
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel {
                             break;
                     }
                 }
-                else if (reader.TokenType == JsonTokenType.Integer || reader.TokenType == JsonTokenType.String)
+                else if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer || reader.TokenType == Newtonsoft.Json.JsonToken.String)
                 {
                     // Convert.ToByte throws OverflowException outside 0..255 and FormatException
                     // for a non-numeric string.
@@ -153,17 +153,17 @@ namespace GrapeCity.Documents.Excel {
         /// Returns 381 when the object has no "id" key. When "id" occurs more than once, the last
         /// value wins.
         /// </summary>
-        private static uint ReadStyleId(JsonReader2 reader)
+        private static uint ReadStyleId(Newtonsoft.Json.JsonTextReader reader)
         {
             uint charId = 381;
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     if (reader.Value as string == "id")
                     {
@@ -180,17 +180,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads the marker layout into a ShapeLocks object. When a key is absent, the field keeps
         /// the default set by the constructor.
         /// </summary>
-        public static ShapeLocks ReadMarkerLayout(JsonReader2 reader)
+        public static ShapeLocks ReadMarkerLayout(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ShapeLocks();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -220,17 +220,17 @@ namespace GrapeCity.Documents.Excel {
         /// Returns null when the object has no "mods" key, and the last "mods" value when there are
         /// several.
         /// </summary>
-        public static string ReadModifiers(JsonReader2 reader)
+        public static string ReadModifiers(Newtonsoft.Json.JsonTextReader reader)
         {
             string charId = null;
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     if (reader.Value as string == "mods")
                     {
@@ -251,17 +251,17 @@ namespace GrapeCity.Documents.Excel {
         /// that call returns with the reader on the sub-object's EndObject. The depth test here
         /// then sees that EndObject as deeper and keeps going.
         /// </summary>
-        public static ShapeOptions2 ReadTextFormat(JsonReader2 reader)
+        public static ShapeOptions2 ReadTextFormat(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ShapeOptions2();
             var startDepth = reader.Depth;
             
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -303,17 +303,17 @@ namespace GrapeCity.Documents.Excel {
         /// The three reference kinds (lnRef, fillRef, effectRef) all use this reader, so each
         /// produces the same ShapeStyle2 shape.
         /// </summary>
-        public static ShapeStyle2 ReadColorReference(JsonReader2 reader)
+        public static ShapeStyle2 ReadColorReference(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ShapeStyle2();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -347,17 +347,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads a pivot source. A null or absent "name" leaves Text null, and "extLst" is read as
         /// an array of extension objects.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextModel ReadPivotSource(JsonReader2 reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextModel ReadPivotSource(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new GrapeCity.Documents.Excel.Drawing.OOModels.TextModel();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -380,10 +380,10 @@ namespace GrapeCity.Documents.Excel {
                             // array yields an empty list, not null.
                             do
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth)
                                     break;
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     extLst.Add(ReadExtensionList2(reader));
                                 }
@@ -407,17 +407,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads protection as five flag values. A key that is absent leaves its field at the
         /// constructor default.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorSet ReadProtection(JsonReader2 reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorSet ReadProtection(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new GrapeCity.Documents.Excel.Drawing.OOModels.ColorSet();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -451,17 +451,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads header and footer text plus three switches. A string key that is absent or null
         /// leaves its field null.
         /// </summary>
-        public static PrintSettings ReadHeaderFooter(JsonReader2 reader)
+        public static PrintSettings ReadHeaderFooter(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new PrintSettings();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -509,17 +509,17 @@ namespace GrapeCity.Documents.Excel {
         #endregion PrintSettings
 
         #region Margins2
-        public static Margins2 ReadPageMargins(JsonReader2 reader)
+        public static Margins2 ReadPageMargins(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new Margins2();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -564,17 +564,17 @@ namespace GrapeCity.Documents.Excel {
         /// No key is recognised, so this always returns PageOrientation2.@default. It still reads
         /// through the whole object so the caller resumes after it.
         /// </summary>
-        public static PageOrientation2 ReadDefaultValue(JsonReader2 reader)
+        public static PageOrientation2 ReadDefaultValue(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = PageOrientation2.@default;
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -589,17 +589,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads an external data link: "autoUpdate" as a flag and "id" as text. A missing "id"
         /// leaves Text null.
         /// </summary>
-        public static DataLabel ReadExternalData(JsonReader2 reader)
+        public static DataLabel ReadExternalData(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new DataLabel();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -622,17 +622,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads page setup values. The unsigned fields throw OverflowException on negative input,
         /// and a null value reads as 0 or false.
         /// </summary>
-        public static ViewSettings ReadPageSetup(JsonReader2 reader)
+        public static ViewSettings ReadPageSetup(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ViewSettings();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -692,17 +692,17 @@ namespace GrapeCity.Documents.Excel {
         /// Groups the four print sections. Each one is read only when its key is present; otherwise
         /// its field stays at the constructor default.
         /// </summary>
-        public static ExportOptions ReadPrintSettings(JsonReader2 reader)
+        public static ExportOptions ReadPrintSettings(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ExportOptions();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -734,17 +734,17 @@ namespace GrapeCity.Documents.Excel {
         /// repeated key overwrites the earlier value, and an unknown key is read through and
         /// dropped.
         /// </summary>
-        public static ChartPartModel ReadChartSpace(JsonReader2 reader)
+        public static ChartPartModel ReadChartSpace(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ChartPartModel();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -829,17 +829,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads a colour set: a "schemeClr" array, a "variation" array and an "attribute" object
         /// carrying id and method text.
         /// </summary>
-        public static RichText2 ReadColors(JsonReader2 reader)
+        public static RichText2 ReadColors(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new RichText2();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -851,10 +851,10 @@ namespace GrapeCity.Documents.Excel {
                             var startDepth1 = reader.Depth;
                             do
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth)
                                     break;
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     sc.Add(ReadTransforms(reader));
                                 }
@@ -867,10 +867,10 @@ namespace GrapeCity.Documents.Excel {
                             var startDepth2 = reader.Depth;
                             do
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && startDepth2 >= reader.Depth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth2 >= reader.Depth)
                                     break;
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     vList.Add(ReadVariation(reader));
                                 }
@@ -887,10 +887,10 @@ namespace GrapeCity.Documents.Excel {
                             // key.
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                                     break;
 
-                                if (reader.TokenType == JsonTokenType.PropertyName)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                                 {
                                     switch (reader.Value as string)
                                     {
@@ -919,17 +919,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads one colour variation. lumMod and lumOff are both passed true as the second
         /// argument of ReadColorModifier.
         /// </summary>
-        public static LineEnds ReadVariation(JsonReader2 reader)
+        public static LineEnds ReadVariation(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new LineEnds();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -954,17 +954,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads an extension list into a SeriesCollection. Each "ext" array element becomes one
         /// Series, in input order.
         /// </summary>
-        public static SeriesCollection ReadExtensionFlags(JsonReader2 reader)
+        public static SeriesCollection ReadExtensionFlags(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new SeriesCollection();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -974,10 +974,10 @@ namespace GrapeCity.Documents.Excel {
                             var startDepth1 = reader.Depth;
                             do
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth)
                                     break;
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     extList.Add(ReadExtension(reader));
                                 }
@@ -1003,17 +1003,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads one extension entry. Absent keys leave the Series fields at their defaults, and
         /// "uri" is kept as raw text.
         /// </summary>
-        public static Series ReadExtension(JsonReader2 reader)
+        public static Series ReadExtension(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new Series();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -1044,17 +1044,17 @@ namespace GrapeCity.Documents.Excel {
         /// Same layout as ReadExtensionFlags, but each element is a leader-line extension item
         /// stored in ExtensionList2.
         /// </summary>
-        public static ExtensionList2 ReadLeaderLineExtensions(JsonReader2 reader)
+        public static ExtensionList2 ReadLeaderLineExtensions(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ExtensionList2();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -1064,10 +1064,10 @@ namespace GrapeCity.Documents.Excel {
                             var startDepth1 = reader.Depth;
                             do
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth)
                                     break;
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     extList.Add(ReadLeaderLineExtension(reader));
                                 }
@@ -1091,17 +1091,17 @@ namespace GrapeCity.Documents.Excel {
         /// Reads one leader-line extension. The order of keys does not matter, and the last
         /// occurrence of a key wins.
         /// </summary>
-        public static ExtensionItem ReadLeaderLineExtension(JsonReader2 reader)
+        public static ExtensionItem ReadLeaderLineExtension(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new ExtensionItem();
             var startDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -1139,7 +1139,7 @@ namespace GrapeCity.Documents.Excel {
         /// EndArray at or above the starting depth. Returns null when the array holds no objects,
         /// so callers must handle null rather than an empty result.
         /// </summary>
-        public static RichText ReadUserShapes(JsonReader2 reader)
+        public static RichText ReadUserShapes(Newtonsoft.Json.JsonTextReader reader)
         {
             var model = new SegmentCollection();
 
@@ -1150,10 +1150,10 @@ namespace GrapeCity.Documents.Excel {
             {
                 // Each ReadChartShape call consumes its own object, so only StartObject tokens of
                 // direct elements reach the Add below.
-                if (reader.TokenType == JsonTokenType.EndArray && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     cfList.Add(ReadChartShape(reader));
                 }
@@ -1183,19 +1183,19 @@ namespace GrapeCity.Documents.Excel {
         /// Collects series parts as (name, value) tuples in input order instead of typed fields. A
         /// key that appears twice is added twice and is not replaced. Keys not listed are skipped.
         /// </summary>
-        public static PropertyBag2 ReadSeries(JsonReader2 reader)
+        public static PropertyBag2 ReadSeries(Newtonsoft.Json.JsonTextReader reader)
         {
             PropertyBag2 attributes = new PropertyBag2();
             
             var startDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startDepth >= reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth >= reader.Depth)
                     break;
 
                 // Non-property tokens, including nested values that the case readers did not
                 // consume, are skipped without being stored.
-                if (reader.TokenType != JsonTokenType.PropertyName)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                     continue;
 
                 switch (reader.Value as string)
@@ -1231,10 +1231,10 @@ namespace GrapeCity.Documents.Excel {
                         var startDepth1 = reader.Depth;
                         do
                         {
-                            if (reader.TokenType == JsonTokenType.EndArray && startDepth1 >= reader.Depth)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth1 >= reader.Depth)
                                 break;
 
-                            if (reader.TokenType == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 dPtList.Add(ReadDataPoint(reader));
                             }
@@ -1252,10 +1252,10 @@ namespace GrapeCity.Documents.Excel {
                         var startDepth2 = reader.Depth;
                         do
                         {
-                            if (reader.TokenType == JsonTokenType.EndArray && startDepth2 >= reader.Depth)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth2 >= reader.Depth)
                                 break;
 
-                            if (reader.TokenType == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 trendlineList.Add(ReadTrendline(reader));
                             }
@@ -1268,10 +1268,10 @@ namespace GrapeCity.Documents.Excel {
                         var startDepth3 = reader.Depth;
                         do
                         {
-                            if (reader.TokenType == JsonTokenType.EndArray && startDepth3 >= reader.Depth)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startDepth3 >= reader.Depth)
                                 break;
 
-                            if (reader.TokenType == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 errorBarList.Add(ReadErrorBars(reader));
                             }

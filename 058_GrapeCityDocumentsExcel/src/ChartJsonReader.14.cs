@@ -203,21 +203,21 @@ namespace GrapeCity.Documents.Excel
     /// that key's value. The loop ends at an EndObject token whose mi is no greater than the value
     /// recorded on entry, so closing braces of nested objects do not end it.
     /// </summary>
-    public static SizedSegment ReadShape(JsonReader2 reader)
+    public static SizedSegment ReadShape(Newtonsoft.Json.JsonTextReader reader)
     {
       SizedSegment shape = new SizedSegment();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
         // An EndObject seen while mi is still above the entry value belongs to a nested object,
         // and reading continues.
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
             // Keys are matched case-sensitively. Unknown keys are skipped without reading their
             // values here, and the loop goes on with the following tokens.
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "from":
                 shape.Group = ChartJsonReader.ReadLayoutOffset(reader);
@@ -262,17 +262,17 @@ namespace GrapeCity.Documents.Excel
     /// Convert.ToBoolean turns null into false, accepts "true"/"false" text, and throws
     /// FormatException on other strings.
     /// </summary>
-    public static ShapeFlagsA ReadCxnSpLocks(JsonReader2 reader)
+    public static ShapeFlagsA ReadCxnSpLocks(Newtonsoft.Json.JsonTextReader reader)
     {
       ShapeFlagsA locks = new ShapeFlagsA();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "extLst":
                 locks.Color = ReadExtensionList(reader);
@@ -280,44 +280,44 @@ namespace GrapeCity.Documents.Excel
               case "noGrp":
                 // zf is called once before the conversion, so the value is taken from what mg
                 // holds after that call rather than from the key name.
-                reader.zf();
-                locks.Locked = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Locked = Convert.ToBoolean(reader.Value);
                 continue;
               case "noSelect":
-                reader.zf();
-                locks.Hidden = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Hidden = Convert.ToBoolean(reader.Value);
                 continue;
               case "noRot":
-                reader.zf();
-                locks.Printable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Printable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeAspect":
-                reader.zf();
-                locks.AutoSize = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.AutoSize = Convert.ToBoolean(reader.Value);
                 continue;
               case "noMove":
-                reader.zf();
-                locks.Wrap = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Wrap = Convert.ToBoolean(reader.Value);
                 continue;
               case "noResize":
-                reader.zf();
-                locks.Anchored = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Anchored = Convert.ToBoolean(reader.Value);
                 continue;
               case "noEditPoints":
-                reader.zf();
-                locks.Rotated = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Rotated = Convert.ToBoolean(reader.Value);
                 continue;
               case "noAdjustHandles":
-                reader.zf();
-                locks.Flipped = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Flipped = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeArrowheads":
-                reader.zf();
-                locks.Aligned = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Aligned = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeShapeType":
-                reader.zf();
-                locks.Scaled = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Scaled = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -334,64 +334,64 @@ namespace GrapeCity.Documents.Excel
     /// This has the same layout as ReadCxnSpLocks, plus "noTextEdit". Each key writes to its own
     /// ShapeFlagsB property, and absent keys keep that property's default.
     /// </summary>
-    public static ShapeFlagsB ReadSpLocks(JsonReader2 reader)
+    public static ShapeFlagsB ReadSpLocks(Newtonsoft.Json.JsonTextReader reader)
     {
       ShapeFlagsB locks = new ShapeFlagsB();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "extLst":
                 locks.Color = ReadExtensionList(reader);
                 continue;
               case "noGrp":
-                reader.zf();
-                locks.Locked = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Locked = Convert.ToBoolean(reader.Value);
                 continue;
               case "noSelect":
-                reader.zf();
-                locks.Hidden = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Hidden = Convert.ToBoolean(reader.Value);
                 continue;
               case "noRot":
-                reader.zf();
-                locks.Printable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Printable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeAspect":
-                reader.zf();
-                locks.AutoSize = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.AutoSize = Convert.ToBoolean(reader.Value);
                 continue;
               case "noMove":
-                reader.zf();
-                locks.Wrap = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Wrap = Convert.ToBoolean(reader.Value);
                 continue;
               case "noResize":
-                reader.zf();
-                locks.Anchored = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Anchored = Convert.ToBoolean(reader.Value);
                 continue;
               case "noEditPoints":
-                reader.zf();
-                locks.Rotated = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Rotated = Convert.ToBoolean(reader.Value);
                 continue;
               case "noAdjustHandles":
-                reader.zf();
-                locks.Flipped = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Flipped = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeArrowheads":
-                reader.zf();
-                locks.Aligned = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Aligned = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeShapeType":
-                reader.zf();
-                locks.Scaled = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Scaled = Convert.ToBoolean(reader.Value);
                 continue;
               case "noTextEdit":
-                reader.zf();
-                locks.Bordered = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Bordered = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -408,64 +408,64 @@ namespace GrapeCity.Documents.Excel
     /// This is the picture variant. It accepts "noCrop" in addition to the shared keys and maps
     /// them onto ShapeFlagsC properties.
     /// </summary>
-    public static ShapeFlagsC ReadPicLocks(JsonReader2 reader)
+    public static ShapeFlagsC ReadPicLocks(Newtonsoft.Json.JsonTextReader reader)
     {
       ShapeFlagsC locks = new ShapeFlagsC();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "extLst":
                 locks.Color = ReadExtensionList(reader);
                 continue;
               case "noGrp":
-                reader.zf();
-                locks.Enabled = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Enabled = Convert.ToBoolean(reader.Value);
                 continue;
               case "noSelect":
-                reader.zf();
-                locks.Visible = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Visible = Convert.ToBoolean(reader.Value);
                 continue;
               case "noRot":
-                reader.zf();
-                locks.Editable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Editable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeAspect":
-                reader.zf();
-                locks.Focusable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Focusable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noMove":
-                reader.zf();
-                locks.Selectable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Selectable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noResize":
-                reader.zf();
-                locks.Draggable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Draggable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noEditPoints":
-                reader.zf();
-                locks.Resizable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Resizable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noAdjustHandles":
-                reader.zf();
-                locks.Snappable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Snappable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeArrowheads":
-                reader.zf();
-                locks.Groupable = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Groupable = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeShapeType":
-                reader.zf();
-                locks.Linked = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Linked = Convert.ToBoolean(reader.Value);
                 continue;
               case "noCrop":
-                reader.zf();
-                locks.Embedded = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Embedded = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -482,48 +482,48 @@ namespace GrapeCity.Documents.Excel
     /// This is the group variant. Its key set differs from the other lock readers: it has "noUngrp"
     /// and lacks the edit-point, arrowhead and shape-type keys.
     /// </summary>
-    public static ShapeFlagsD ReadGrpSpLocks(JsonReader2 reader)
+    public static ShapeFlagsD ReadGrpSpLocks(Newtonsoft.Json.JsonTextReader reader)
     {
       ShapeFlagsD locks = new ShapeFlagsD();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "extLst":
                 locks.Color = ReadExtensionList(reader);
                 continue;
               case "noGrp":
-                reader.zf();
-                locks.Bold = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Bold = Convert.ToBoolean(reader.Value);
                 continue;
               case "noUngrp":
-                reader.zf();
-                locks.Italic = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Italic = Convert.ToBoolean(reader.Value);
                 continue;
               case "noSelect":
-                reader.zf();
-                locks.Underline = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Underline = Convert.ToBoolean(reader.Value);
                 continue;
               case "noRot":
-                reader.zf();
-                locks.Strikethrough = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Strikethrough = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeAspect":
-                reader.zf();
-                locks.AllCaps = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.AllCaps = Convert.ToBoolean(reader.Value);
                 continue;
               case "noMove":
-                reader.zf();
-                locks.Shadowed = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Shadowed = Convert.ToBoolean(reader.Value);
                 continue;
               case "noResize":
-                reader.zf();
-                locks.Outlined = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Outlined = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -539,44 +539,44 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// This is the graphic-frame variant. Its key set includes "noDrilldown" and has no "noRot".
     /// </summary>
-    public static ShapeFlagsE ReadGraphicFrameLocks(JsonReader2 reader)
+    public static ShapeFlagsE ReadGraphicFrameLocks(Newtonsoft.Json.JsonTextReader reader)
     {
       ShapeFlagsE locks = new ShapeFlagsE();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "extLst":
                 locks.Color = ReadExtensionList(reader);
                 continue;
               case "noGrp":
-                reader.zf();
-                locks.Subscript = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Subscript = Convert.ToBoolean(reader.Value);
                 continue;
               case "noDrilldown":
-                reader.zf();
-                locks.Superscript = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Superscript = Convert.ToBoolean(reader.Value);
                 continue;
               case "noSelect":
-                reader.zf();
-                locks.Kerning = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Kerning = Convert.ToBoolean(reader.Value);
                 continue;
               case "noChangeAspect":
-                reader.zf();
-                locks.Spacing = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Spacing = Convert.ToBoolean(reader.Value);
                 continue;
               case "noMove":
-                reader.zf();
-                locks.Ligatures = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Ligatures = Convert.ToBoolean(reader.Value);
                 continue;
               case "noResize":
-                reader.zf();
-                locks.Numbered = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                locks.Numbered = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -593,17 +593,17 @@ namespace GrapeCity.Documents.Excel
     /// Reads non-visual properties. "id" goes through Convert.ToInt32, which rounds a fractional
     /// double to the nearest even integer and throws OverflowException outside the Int32 range.
     /// </summary>
-    public static ImageOptions ReadNonVisualProps(JsonReader2 reader)
+    public static ImageOptions ReadNonVisualProps(Newtonsoft.Json.JsonTextReader reader)
     {
       ImageOptions props = new ImageOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "hlinkClick":
                 // The hyperlink under "hlinkClick" is read so that its tokens are consumed, but
@@ -617,22 +617,22 @@ namespace GrapeCity.Documents.Excel
                 props.Color = ReadExtensionList(reader);
                 continue;
               case "id":
-                reader.zf();
-                props.Dpi = Convert.ToInt32(reader.mg);
+                reader.Read();
+                props.Dpi = Convert.ToInt32(reader.Value);
                 continue;
               case "name":
                 // Text values are taken through zh directly, without a preceding zf.
-                props.Caption = reader.zh();
+                props.Caption = reader.ReadAsString();
                 continue;
               case "title":
-                props.SourceUrl = reader.zh();
+                props.SourceUrl = reader.ReadAsString();
                 continue;
               case "descr":
-                props.LinkTarget = reader.zh();
+                props.LinkTarget = reader.ReadAsString();
                 continue;
               case "hidden":
-                reader.zf();
-                props.IsLinked = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                props.IsLinked = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -649,17 +649,17 @@ namespace GrapeCity.Documents.Excel
     /// Reads shape non-visual properties. The "txBox" boolean follows the same zf-then-convert
     /// pattern as the lock readers.
     /// </summary>
-    public static ShapeAltText ReadNonVisualShapeProps(JsonReader2 reader)
+    public static ShapeAltText ReadNonVisualShapeProps(Newtonsoft.Json.JsonTextReader reader)
     {
       ShapeAltText props = new ShapeAltText();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "spLocks":
                 props.Flags = ChartJsonReader.ReadSpLocks(reader);
@@ -668,8 +668,8 @@ namespace GrapeCity.Documents.Excel
                 props.Color = ReadExtensionList(reader);
                 continue;
               case "txBox":
-                reader.zf();
-                props.IsDecorative = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                props.IsDecorative = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -686,17 +686,17 @@ namespace GrapeCity.Documents.Excel
     /// Reads connector properties. The start and end connection references go to separate
     /// properties, so their order in the input does not matter.
     /// </summary>
-    public static ChartOptions2 ReadConnectorProps(JsonReader2 reader)
+    public static ChartOptions2 ReadConnectorProps(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartOptions2 props = new ChartOptions2();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "cxnSpLocks":
                 props.Flags = ChartJsonReader.ReadCxnSpLocks(reader);
@@ -725,17 +725,17 @@ namespace GrapeCity.Documents.Excel
     /// Reads picture properties. Only "picLocks", "extLst" and "preferRelativeResize" are
     /// recognised.
     /// </summary>
-    public static ChartAxisOptions ReadPictureProps(JsonReader2 reader)
+    public static ChartAxisOptions ReadPictureProps(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartAxisOptions props = new ChartAxisOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "picLocks":
                 props.Flags = ChartJsonReader.ReadPicLocks(reader);
@@ -744,8 +744,8 @@ namespace GrapeCity.Documents.Excel
                 props.Color = ChartJsonReader.ReadExtensionList(reader);
                 continue;
               case "preferRelativeResize":
-                reader.zf();
-                props.IsVisible = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                props.IsVisible = Convert.ToBoolean(reader.Value);
                 continue;
               default:
                 continue;
@@ -761,17 +761,17 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads group properties. Only the lock set and the extension list are read.
     /// </summary>
-    public static ChartLegendOptions ReadGroupProps(JsonReader2 reader)
+    public static ChartLegendOptions ReadGroupProps(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartLegendOptions props = new ChartLegendOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "grpSpLocks":
                 props.Flags = ChartJsonReader.ReadGrpSpLocks(reader);
@@ -793,17 +793,17 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads graphic-frame properties. Only the lock set and the extension list are read.
     /// </summary>
-    public static ChartTitleOptions ReadGraphicFrameProps(JsonReader2 reader)
+    public static ChartTitleOptions ReadGraphicFrameProps(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartTitleOptions props = new ChartTitleOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "graphicFrameLocks":
                 props.Flags = ChartJsonReader.ReadGraphicFrameLocks(reader);
@@ -826,30 +826,30 @@ namespace GrapeCity.Documents.Excel
     /// Reads the chart element of graphic data. This is the token-stream counterpart of the
     /// "chartSpace", "useAnimation" and "hoverStyle" handling in CreateChartShape.
     /// </summary>
-    public static ChartDataBinding ReadChartGraphic(JsonReader2 reader)
+    public static ChartDataBinding ReadChartGraphic(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartDataBinding binding = new ChartDataBinding();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "chartSpace":
                 binding.Value = ChartJsonReader.ReadChartSpace(reader);
                 continue;
               case "id":
-                binding.Label = reader.zh();
+                binding.Label = reader.ReadAsString();
                 continue;
               case "useAnimation":
                 // The ChartNode is created lazily and shared with "hoverStyle", so either key may
                 // come first without losing the other's value.
                 if (binding.Source == null)
                   binding.Source = new ChartNode();
-                binding.Source.Visible = reader.zk();
+                binding.Source.Visible = reader.ReadAsBoolean();
                 continue;
               case "hoverStyle":
                 if (binding.Source == null)
@@ -871,23 +871,23 @@ namespace GrapeCity.Documents.Excel
     /// Graphic data can carry a chart, a slicer, or both. Each one fills its own property, and
     /// "uri" is kept as plain text.
     /// </summary>
-    public static ChartSeriesBinding ReadGraphicData(JsonReader2 reader)
+    public static ChartSeriesBinding ReadGraphicData(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartSeriesBinding data = new ChartSeriesBinding();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "chart":
                 data.Binding = ChartJsonReader.ReadChartGraphic(reader);
                 continue;
               case "uri":
-                data.Name = reader.zh();
+                data.Name = reader.ReadAsString();
                 continue;
               case "slicer":
                 data.Reference = ChartJsonReader.ReadSlicer(reader);
@@ -907,18 +907,18 @@ namespace GrapeCity.Documents.Excel
     /// Only the key "Name", with a capital N, is read. All other tokens are passed over until the
     /// closing EndObject at or below the entry mi.
     /// </summary>
-    public static ChartFormulaRef ReadSlicer(JsonReader2 reader)
+    public static ChartFormulaRef ReadSlicer(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartFormulaRef slicer = new ChartFormulaRef();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
         // This exit test is the same depth rule as in the switch-based readers, written the other
         // way round.
-        if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
           break;
-        if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "Name")
-          slicer.Formula = reader.zh();
+        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "Name")
+          slicer.Formula = reader.ReadAsString();
       }
       return slicer;
     }
@@ -926,15 +926,15 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Only the "graphicData" key is read. Everything else inside the object is passed over.
     /// </summary>
-    public static ChartSeriesSet ReadGraphicDataContainer(JsonReader2 reader)
+    public static ChartSeriesSet ReadGraphicDataContainer(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartSeriesSet container = new ChartSeriesSet();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
           break;
-        if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "graphicData")
+        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "graphicData")
           container.Series = ChartJsonReader.ReadGraphicData(reader);
       }
       return container;
@@ -944,17 +944,17 @@ namespace GrapeCity.Documents.Excel
     /// Consumes the whole object and always returns legacyObliqueTopLeft. No key inside changes the
     /// result.
     /// </summary>
-    public static CameraPreset ReadCameraDefault(JsonReader2 reader)
+    public static CameraPreset ReadCameraDefault(Newtonsoft.Json.JsonTextReader reader)
     {
       CameraPreset preset = CameraPreset.legacyObliqueTopLeft;
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            object obj = reader.mg;
+            object obj = reader.Value;
           }
         }
         else
@@ -967,34 +967,34 @@ namespace GrapeCity.Documents.Excel
     /// Reads camera settings. "prst" is cast straight from an integer to CameraPreset with no range
     /// check, so an out-of-range number becomes an unnamed enum value.
     /// </summary>
-    public static ChartDisplayOptions ReadCamera(JsonReader2 reader)
+    public static ChartDisplayOptions ReadCamera(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartDisplayOptions camera = new ChartDisplayOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "rot":
                 camera.LabelFormat = ChartJsonReader.ReadLatLon(reader);
                 continue;
               case "prst":
-                reader.zf();
-                camera.ErrorBars = (CameraPreset) Convert.ToInt32(reader.mg);
+                reader.Read();
+                camera.ErrorBars = (CameraPreset) Convert.ToInt32(reader.Value);
                 continue;
               // The "fov" value and its "fovSpecified" flag are separate keys. An absent flag
               // leaves IsCountAssigned at its default even when "fov" is present.
               case "fov":
-                reader.zf();
-                camera.Count = Convert.ToInt32(reader.mg);
+                reader.Read();
+                camera.Count = Convert.ToInt32(reader.Value);
                 continue;
               case "fovSpecified":
-                reader.zf();
-                camera.IsCountAssigned = Convert.ToBoolean(reader.mg);
+                reader.Read();
+                camera.IsCountAssigned = Convert.ToBoolean(reader.Value);
                 continue;
               case "zoom":
                 camera.Limits = ChartJsonReader.ReadIntegerValue(reader, true);
@@ -1013,17 +1013,17 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Consumes the object and always returns tl.
     /// </summary>
-    public static LightRigDirection ReadLightRigDefault(JsonReader2 reader)
+    public static LightRigDirection ReadLightRigDefault(Newtonsoft.Json.JsonTextReader reader)
     {
       LightRigDirection direction = LightRigDirection.tl;
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            object obj = reader.mg;
+            object obj = reader.Value;
           }
         }
         else
@@ -1035,17 +1035,17 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Consumes the object and always returns legacyFlat1.
     /// </summary>
-    public static LightingPreset ReadFlatDefault(JsonReader2 reader)
+    public static LightingPreset ReadFlatDefault(Newtonsoft.Json.JsonTextReader reader)
     {
       LightingPreset preset = LightingPreset.legacyFlat1;
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            object obj = reader.mg;
+            object obj = reader.Value;
           }
         }
         else
@@ -1058,28 +1058,28 @@ namespace GrapeCity.Documents.Excel
     /// Reads light rig settings. "rig" and "dir" are integer casts into their enums with no range
     /// check.
     /// </summary>
-    public static ChartLabelOptions ReadLightRig(JsonReader2 reader)
+    public static ChartLabelOptions ReadLightRig(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartLabelOptions lightRig = new ChartLabelOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "rot":
                 lightRig.Format = ChartJsonReader.ReadLatLon(reader);
                 continue;
               case "rig":
-                reader.zf();
-                lightRig.Label = (LightingPreset) Convert.ToInt32(reader.mg);
+                reader.Read();
+                lightRig.Label = (LightingPreset) Convert.ToInt32(reader.Value);
                 continue;
               case "dir":
-                reader.zf();
-                lightRig.Marker = (LightRigDirection) Convert.ToInt32(reader.mg);
+                reader.Read();
+                lightRig.Marker = (LightRigDirection) Convert.ToInt32(reader.Value);
                 continue;
               default:
                 continue;
@@ -1096,17 +1096,17 @@ namespace GrapeCity.Documents.Excel
     /// Reads 3D scene settings. Camera, light rig, backdrop and extension list each go to their own
     /// property. A missing part stays at that property's default.
     /// </summary>
-    public static ChartSeriesOptions2 ReadScene3D(JsonReader2 reader)
+    public static ChartSeriesOptions2 ReadScene3D(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartSeriesOptions2 scene = new ChartSeriesOptions2();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "camera":
                 scene.Display = ChartJsonReader.ReadCamera(reader);
@@ -1134,17 +1134,17 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads a backdrop. "norm" and "up" both use ReadOffset3D and are told apart only by key.
     /// </summary>
-    public static ChartTrendOptions ReadBackdrop(JsonReader2 reader)
+    public static ChartTrendOptions ReadBackdrop(Newtonsoft.Json.JsonTextReader reader)
     {
       ChartTrendOptions backdrop = new ChartTrendOptions();
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            switch (reader.mg as string)
+            switch (reader.Value as string)
             {
               case "anchor":
                 backdrop.Axis = ChartJsonReader.ReadPoint3D(reader);
@@ -1172,17 +1172,17 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Consumes the object and always returns relaxedInset.
     /// </summary>
-    public static BevelPreset ReadInsetDefault(JsonReader2 reader)
+    public static BevelPreset ReadInsetDefault(Newtonsoft.Json.JsonTextReader reader)
     {
       BevelPreset preset = BevelPreset.relaxedInset;
-      int depth = reader.mi;
-      while (reader.zf())
+      int depth = reader.Depth;
+      while (reader.Read())
       {
-        if (reader.mf != JsonTokenType.EndObject || reader.mi > depth)
+        if (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || reader.Depth > depth)
         {
-          if (reader.mf == JsonTokenType.PropertyName)
+          if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
           {
-            object obj = reader.mg;
+            object obj = reader.Value;
           }
         }
         else

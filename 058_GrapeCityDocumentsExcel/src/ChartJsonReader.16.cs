@@ -10,25 +10,25 @@ namespace GrapeCity.Documents.Excel
     /// Reads one gradient stop object. The reader must sit on the stop's StartObject; on return it
     /// sits on that object's EndObject, so the caller's loop carries on with the next token.
     /// </summary>
-    public static ChartTrendline ReadGradientStop(JsonReader2 reader)
+    public static ChartTrendline ReadGradientStop(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartTrendline trendline = new ChartTrendline();
         // The depth on entry marks the object's own level. Only an EndObject at this level or
         // shallower ends the loop, so EndObject tokens of nested colour objects do not stop it
         // early.
-        int depth = reader.mi;
+        int depth = reader.Depth;
         // Each nested Read* call consumes its whole value, so every token this loop sees belongs
         // to this object's own level.
-        while (reader.zf())
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     // The keys are tested one by one and unmatched keys fall through with no
                     // action. Tokens of an unknown property are skipped by the following loop
@@ -94,20 +94,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads the gradient stop list wrapper: a "gs" array of stop objects plus an optional "dumy"
     /// flag.
     /// </summary>
-    public static TrendlineList ReadGradientStopList(JsonReader2 reader)
+    public static TrendlineList ReadGradientStopList(Newtonsoft.Json.JsonTextReader reader)
     {
         TrendlineList trendlineList = new TrendlineList();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "gs"))
                     {
@@ -115,8 +115,8 @@ namespace GrapeCity.Documents.Excel
                         {
                             // zf moves from the property name onto its value token, so mg then
                             // holds the value and not the key.
-                            reader.zf();
-                            trendlineList.IsLocked = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            trendlineList.IsLocked = Convert.ToBoolean(reader.Value);
                         }
                     }
                     else
@@ -127,15 +127,15 @@ namespace GrapeCity.Documents.Excel
                         List<ChartTrendline> list = new List<ChartTrendline>();
                         // This steps onto the array's StartArray token, so arrayDepth records the
                         // array's own level.
-                        reader.zf();
-                        int arrayDepth = reader.mi;
+                        reader.Read();
+                        int arrayDepth = reader.Depth;
                         // The loop stops at the EndArray that closes this array. EndArray tokens
                         // of deeper arrays have a larger depth and are passed over.
-                        while (reader.zf() && (reader.mf != JsonTokenType.EndArray || reader.mi > arrayDepth))
+                        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || reader.Depth > arrayDepth))
                         {
                             // Only object elements become stops. Scalars or nulls inside the array
                             // are skipped without adding a list entry.
-                            if (reader.mf == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 list.Add(ChartJsonReader.ReadGradientStop(reader));
                             }
@@ -152,20 +152,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads a gradient fill: its stop list, linear or path shading, tile rectangle, flip mode,
     /// rotate-with-shape flag with their "Specified" companions, and an optional colour.
     /// </summary>
-    public static ChartDataSeries ReadGradientFill(JsonReader2 reader)
+    public static ChartDataSeries ReadGradientFill(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartDataSeries series = new ChartDataSeries();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "gsLst"))
                     {
@@ -228,20 +228,20 @@ namespace GrapeCity.Documents.Excel
                                                 }
                                                 else
                                                 {
-                                                    reader.zf();
-                                                    series.HasSmooth = Convert.ToBoolean(reader.mg);
+                                                    reader.Read();
+                                                    series.HasSmooth = Convert.ToBoolean(reader.Value);
                                                 }
                                             }
                                             else
                                             {
-                                                reader.zf();
-                                                series.IsSmooth = Convert.ToBoolean(reader.mg);
+                                                reader.Read();
+                                                series.IsSmooth = Convert.ToBoolean(reader.Value);
                                             }
                                         }
                                         else
                                         {
-                                            reader.zf();
-                                            series.HasLayout = Convert.ToBoolean(reader.mg);
+                                            reader.Read();
+                                            series.HasLayout = Convert.ToBoolean(reader.Value);
                                         }
                                     }
                                     else
@@ -249,8 +249,8 @@ namespace GrapeCity.Documents.Excel
                                         // The flip mode arrives as an integer and is cast straight
                                         // to the enum. An integer with no named member is still
                                         // stored, because the cast does not check it.
-                                        reader.zf();
-                                        series.Layout = (DragAxis)Convert.ToInt32(reader.mg);
+                                        reader.Read();
+                                        series.Layout = (DragAxis)Convert.ToInt32(reader.Value);
                                     }
                                 }
                                 else
@@ -282,26 +282,26 @@ namespace GrapeCity.Documents.Excel
     /// Reads the tile settings of a picture fill. It returns null when the value is JSON null, so
     /// the caller's field stays null instead of holding an empty layout.
     /// </summary>
-    public static ChartSeriesLayout ReadBlipFillTile(JsonReader2 reader)
+    public static ChartSeriesLayout ReadBlipFillTile(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartSeriesLayout layout = new ChartSeriesLayout();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
             // A Null token at the entry depth means the property value itself was null. A null
             // deeper inside does not end the read.
-            if (reader.mf == JsonTokenType.Null && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null && depth >= reader.Depth)
             {
                 return null;
             }
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "tx"))
                     {
@@ -327,32 +327,32 @@ namespace GrapeCity.Documents.Excel
                                                             {
                                                                 if (key == "algnSpecified")
                                                                 {
-                                                                    reader.zf();
-                                                                    layout.AnchorSet = Convert.ToBoolean(reader.mg);
+                                                                    reader.Read();
+                                                                    layout.AnchorSet = Convert.ToBoolean(reader.Value);
                                                                 }
                                                             }
                                                             else
                                                             {
-                                                                reader.zf();
-                                                                layout.Anchor = (Alignment)Convert.ToInt32(reader.mg);
+                                                                reader.Read();
+                                                                layout.Anchor = (Alignment)Convert.ToInt32(reader.Value);
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            reader.zf();
-                                                            layout.AlignmentSet = Convert.ToBoolean(reader.mg);
+                                                            reader.Read();
+                                                            layout.AlignmentSet = Convert.ToBoolean(reader.Value);
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        reader.zf();
-                                                        layout.Alignment = (DragAxis)Convert.ToInt32(reader.mg);
+                                                        reader.Read();
+                                                        layout.Alignment = (DragAxis)Convert.ToInt32(reader.Value);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    reader.zf();
-                                                    layout.PaddingSet = Convert.ToBoolean(reader.mg);
+                                                    reader.Read();
+                                                    layout.PaddingSet = Convert.ToBoolean(reader.Value);
                                                 }
                                             }
                                             else
@@ -362,8 +362,8 @@ namespace GrapeCity.Documents.Excel
                                         }
                                         else
                                         {
-                                            reader.zf();
-                                            layout.MarginSet = Convert.ToBoolean(reader.mg);
+                                            reader.Read();
+                                            layout.MarginSet = Convert.ToBoolean(reader.Value);
                                         }
                                     }
                                     else
@@ -373,32 +373,32 @@ namespace GrapeCity.Documents.Excel
                                 }
                                 else
                                 {
-                                    reader.zf();
-                                    layout.HeightSet = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    layout.HeightSet = Convert.ToBoolean(reader.Value);
                                 }
                             }
                             else
                             {
-                                reader.zf();
+                                reader.Read();
                                 // The offset is read as a double, turned into pixels and then into
                                 // EMU by FormulaUtil. The -1 is passed on to PointsToPixels
                                 // unchanged. The stored unit is therefore the one PointsToEmu
                                 // returns, not the JSON value.
-                                layout.Height = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+                                layout.Height = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
                             }
                         }
                         else
                         {
-                            reader.zf();
-                            layout.WidthSet = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            layout.WidthSet = Convert.ToBoolean(reader.Value);
                         }
                     }
                     else
                     {
-                        reader.zf();
+                        reader.Read();
                         // The horizontal offset uses the same conversion chain as the vertical
                         // one, so both end up in the same unit.
-                        layout.Width = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+                        layout.Width = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
                     }
                 }
             }
@@ -410,26 +410,26 @@ namespace GrapeCity.Documents.Excel
     /// Reads the stretch settings of a picture fill. Only "fillRect" is taken, and a JSON null
     /// value yields null.
     /// </summary>
-    public static PlotAreaOptions ReadBlipFillStretch(JsonReader2 reader)
+    public static PlotAreaOptions ReadBlipFillStretch(Newtonsoft.Json.JsonTextReader reader)
     {
         PlotAreaOptions options = new PlotAreaOptions();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
             // The null check here needs the depth to be exactly the entry depth, while the tile
             // reader accepts that depth or shallower.
-            if (reader.mf == JsonTokenType.Null && depth == reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null && depth == reader.Depth)
             {
                 return null;
             }
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null && key == "fillRect")
+                if ((key = (reader.Value as string)) != null && key == "fillRect")
                 {
                     options.Fill = ChartJsonReader.ReadRectangleBounds(reader);
                 }
@@ -442,21 +442,21 @@ namespace GrapeCity.Documents.Excel
     /// Skips the whole object and always returns email. Property names are read but never used, so
     /// the JSON content has no effect on the result.
     /// </summary>
-    public static PrintQuality2 ReadBlipCompressionState(JsonReader2 reader)
+    public static PrintQuality2 ReadBlipCompressionState(Newtonsoft.Json.JsonTextReader reader)
     {
         PrintQuality2 result = PrintQuality2.email;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 // The discard only touches the key. The value tokens are passed over by the
                 // following loop passes.
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -466,20 +466,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads a picture reference: image effects, embedded binary data, extension list, embed and
     /// link ids, and the compression state.
     /// </summary>
-    public static ChartFormatting ReadBlip(JsonReader2 reader)
+    public static ChartFormatting ReadBlip(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartFormatting formatting = new ChartFormatting();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "alphaBiLevel"))
                     {
@@ -525,21 +525,21 @@ namespace GrapeCity.Documents.Excel
                                                                                                     {
                                                                                                         if (key == "cstate")
                                                                                                         {
-                                                                                                            reader.zf();
+                                                                                                            reader.Read();
                                                                                                             // The compression state is read here as a plain
                                                                                                             // integer cast. The object-form reader above is not
                                                                                                             // used for this key.
-                                                                                                            formatting.Kind = (PrintQuality2)Convert.ToInt32(reader.mg);
+                                                                                                            formatting.Kind = (PrintQuality2)Convert.ToInt32(reader.Value);
                                                                                                         }
                                                                                                     }
                                                                                                     else
                                                                                                     {
-                                                                                                        formatting.Caption = reader.zh();
+                                                                                                        formatting.Caption = reader.ReadAsString();
                                                                                                     }
                                                                                                 }
                                                                                                 else
                                                                                                 {
-                                                                                                    formatting.Text = reader.zh();
+                                                                                                    formatting.Text = reader.ReadAsString();
                                                                                                 }
                                                                                             }
                                                                                             else
@@ -645,20 +645,20 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads embedded picture bytes together with their format.
     /// </summary>
-    public static ImageData ReadBlipBinaryData(JsonReader2 reader)
+    public static ImageData ReadBlipBinaryData(Newtonsoft.Json.JsonTextReader reader)
     {
         ImageData imageData = new ImageData();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "blob"))
                     {
@@ -667,13 +667,13 @@ namespace GrapeCity.Documents.Excel
                             // Enum.Parse is case-sensitive here and throws on a name that is not a
                             // member. A "type" key found after "blob" overwrites the format taken
                             // from the data string.
-                            imageData.Format = (ImageFileFormat)Enum.Parse(typeof(ImageFileFormat), reader.zh(), false);
+                            imageData.Format = (ImageFileFormat)Enum.Parse(typeof(ImageFileFormat), reader.ReadAsString(), false);
                         }
                     }
                     else
                     {
                         // The blob is expected as a data string of the form "…;base64,<payload>".
-                        string text = reader.zh();
+                        string text = reader.ReadAsString();
                         // An empty string leaves Bytes and Format untouched.
                         if (text != string.Empty)
                         {
@@ -703,20 +703,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads a picture fill: the picture, source rectangle, tile or stretch mode, dpi and
     /// rotate-with-shape settings, and an optional colour.
     /// </summary>
-    public static ChartDataPoint ReadBlipFill(JsonReader2 reader)
+    public static ChartDataPoint ReadBlipFill(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartDataPoint dataPoint = new ChartDataPoint();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "blip"))
                     {
@@ -776,28 +776,28 @@ namespace GrapeCity.Documents.Excel
                                                 }
                                                 else
                                                 {
-                                                    reader.zf();
-                                                    dataPoint.VisibleSet = Convert.ToBoolean(reader.mg);
+                                                    reader.Read();
+                                                    dataPoint.VisibleSet = Convert.ToBoolean(reader.Value);
                                                 }
                                             }
                                             else
                                             {
-                                                reader.zf();
-                                                dataPoint.Visible = Convert.ToBoolean(reader.mg);
+                                                reader.Read();
+                                                dataPoint.Visible = Convert.ToBoolean(reader.Value);
                                             }
                                         }
                                         else
                                         {
-                                            reader.zf();
-                                            dataPoint.IndexSet = Convert.ToBoolean(reader.mg);
+                                            reader.Read();
+                                            dataPoint.IndexSet = Convert.ToBoolean(reader.Value);
                                         }
                                     }
                                     else
                                     {
-                                        reader.zf();
+                                        reader.Read();
                                         // Convert.ToUInt32 throws OverflowException for a negative
                                         // dpi value.
-                                        dataPoint.Index = Convert.ToUInt32(reader.mg);
+                                        dataPoint.Index = Convert.ToUInt32(reader.Value);
                                     }
                                 }
                                 else
@@ -828,19 +828,19 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns pct5. The JSON content is read past but not used.
     /// </summary>
-    public static PatternFillStyle ReadPresetPattern(JsonReader2 reader)
+    public static PatternFillStyle ReadPresetPattern(Newtonsoft.Json.JsonTextReader reader)
     {
         PatternFillStyle result = PatternFillStyle.pct5;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -849,19 +849,19 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns png. The content does not change the result.
     /// </summary>
-    public static ImageFileFormat ReadPictureFormat(JsonReader2 reader)
+    public static ImageFileFormat ReadPictureFormat(Newtonsoft.Json.JsonTextReader reader)
     {
         ImageFileFormat result = ImageFileFormat.png;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -871,20 +871,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads a pattern fill: foreground and background colours, the preset pattern with its
     /// Specified flag, and an optional colour.
     /// </summary>
-    public static ChartAxisLink ReadPatternFill(JsonReader2 reader)
+    public static ChartAxisLink ReadPatternFill(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartAxisLink axisLink = new ChartAxisLink();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "fgClr"))
                     {
@@ -936,18 +936,18 @@ namespace GrapeCity.Documents.Excel
                                 }
                                 else
                                 {
-                                    reader.zf();
-                                    axisLink.ScaleSet = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    axisLink.ScaleSet = Convert.ToBoolean(reader.Value);
                                 }
                             }
                             else
                             {
-                                reader.zf();
+                                reader.Read();
                                 // The stored integer is shifted down by one and wrapped modulo 54
                                 // before the cast. For example, 1 gives member 0 and 55 wraps back
                                 // to 0. 0 gives -1, because the C# remainder keeps the sign of the
                                 // left operand.
-                                axisLink.Scale = (PatternFillStyle)((Convert.ToInt32(reader.mg) - 1) % 54);
+                                axisLink.Scale = (PatternFillStyle)((Convert.ToInt32(reader.Value) - 1) % 54);
                             }
                         }
                         else
@@ -968,20 +968,20 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads a bare colour choice with no other properties. A group fill uses this form.
     /// </summary>
-    public static ChartScatterElement ReadColorChoice3(JsonReader2 reader)
+    public static ChartScatterElement ReadColorChoice3(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartScatterElement scatterElement = new ChartScatterElement();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "scrgbClr"))
                     {
@@ -1032,20 +1032,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads the fill choice of an element. Each fill kind goes to its own field, so a JSON object
     /// naming several kinds sets several fields.
     /// </summary>
-    public static ChartElementSet ReadShapeFillProperties(JsonReader2 reader)
+    public static ChartElementSet ReadShapeFillProperties(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartElementSet elementSet = new ChartElementSet();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "noFill"))
                     {
@@ -1095,20 +1095,20 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Same dispatch as ReadShapeFillProperties, but it writes into ShapeStyle3 fields.
     /// </summary>
-    public static ShapeStyle3 ReadShapeFillPropertiesSet(JsonReader2 reader)
+    public static ShapeStyle3 ReadShapeFillPropertiesSet(Newtonsoft.Json.JsonTextReader reader)
     {
         ShapeStyle3 shapeStyle = new ShapeStyle3();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "noFill"))
                     {
@@ -1158,19 +1158,19 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns over.
     /// </summary>
-    public static BlendMode ReadBlendMode(JsonReader2 reader)
+    public static BlendMode ReadBlendMode(Newtonsoft.Json.JsonTextReader reader)
     {
         BlendMode result = BlendMode.over;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -1180,20 +1180,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads a fill together with a blend mode. The fill keys are handled as in
     /// ReadShapeFillPropertiesSet.
     /// </summary>
-    public static ShapeEffects ReadBlendFill(JsonReader2 reader)
+    public static ShapeEffects ReadBlendFill(Newtonsoft.Json.JsonTextReader reader)
     {
         ShapeEffects effects = new ShapeEffects();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "noFill"))
                     {
@@ -1209,10 +1209,10 @@ namespace GrapeCity.Documents.Excel
                                         {
                                             if (key == "blend")
                                             {
-                                                reader.zf();
+                                                reader.Read();
                                                 // The blend mode is cast from an integer without
                                                 // checking the range.
-                                                effects.Transform3D = (BlendMode)Convert.ToInt32(reader.mg);
+                                                effects.Transform3D = (BlendMode)Convert.ToInt32(reader.Value);
                                             }
                                         }
                                         else
@@ -1253,22 +1253,22 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads an effect reference. Only "ref" is kept, as text.
     /// </summary>
-    public static ShapeText2 ReadEffectReference(JsonReader2 reader)
+    public static ShapeText2 ReadEffectReference(Newtonsoft.Json.JsonTextReader reader)
     {
         ShapeText2 shapeText = new ShapeText2();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null && key == "ref")
+                if ((key = (reader.Value as string)) != null && key == "ref")
                 {
-                    shapeText.Text = reader.zh();
+                    shapeText.Text = reader.ReadAsString();
                 }
             }
         }
@@ -1278,19 +1278,19 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns Default2.
     /// </summary>
-    public static HierarchyLayout ReadEffectKind(JsonReader2 reader)
+    public static HierarchyLayout ReadEffectKind(Newtonsoft.Json.JsonTextReader reader)
     {
         HierarchyLayout result = HierarchyLayout.Default2;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -1300,20 +1300,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads one effect container node. It recurses through "cont", so a nested container becomes a
     /// Parent chain whose length follows the JSON nesting depth.
     /// </summary>
-    public static ShapeObject ReadEffectNode(JsonReader2 reader)
+    public static ShapeObject ReadEffectNode(Newtonsoft.Json.JsonTextReader reader)
     {
         ShapeObject shapeObject = new ShapeObject();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "cont"))
                     {
@@ -1379,16 +1379,16 @@ namespace GrapeCity.Documents.Excel
                                                                                                                                             {
                                                                                                                                                 if (key == "name")
                                                                                                                                                 {
-                                                                                                                                                    shapeObject.Description = reader.zh();
+                                                                                                                                                    shapeObject.Description = reader.ReadAsString();
                                                                                                                                                 }
                                                                                                                                             }
                                                                                                                                             else
                                                                                                                                             {
-                                                                                                                                                reader.zf();
+                                                                                                                                                reader.Read();
                                                                                                                                                 // The container type is an integer cast to
                                                                                                                                                 // HierarchyLayout. The object-form ReadEffectKind is
                                                                                                                                                 // not used for this key.
-                                                                                                                                                shapeObject.DefaultKind = (HierarchyLayout)Convert.ToInt32(reader.mg);
+                                                                                                                                                shapeObject.DefaultKind = (HierarchyLayout)Convert.ToInt32(reader.Value);
                                                                                                                                             }
                                                                                                                                         }
                                                                                                                                         else
@@ -1554,20 +1554,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads a reference to an effect container. Only "cont" is kept, and it is read as a full
     /// effect node.
     /// </summary>
-    public static ShapeGroup ReadEffectContainerRef(JsonReader2 reader)
+    public static ShapeGroup ReadEffectContainerRef(Newtonsoft.Json.JsonTextReader reader)
     {
         ShapeGroup group = new ShapeGroup();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null && key == "cont")
+                if ((key = (reader.Value as string)) != null && key == "cont")
                 {
                     group.ShapeObject = ChartJsonReader.ReadEffectNode(reader);
                 }
@@ -1579,27 +1579,27 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads a blend effect: a container node and an integer blend mode.
     /// </summary>
-    public static ShapeReference2 ReadBlendEffect(JsonReader2 reader)
+    public static ShapeReference2 ReadBlendEffect(Newtonsoft.Json.JsonTextReader reader)
     {
         ShapeReference2 reference = new ShapeReference2();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "cont"))
                     {
                         if (key == "blend")
                         {
-                            reader.zf();
-                            reference.Transform = (BlendMode)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            reference.Transform = (BlendMode)Convert.ToInt32(reader.Value);
                         }
                     }
                     else
@@ -1616,20 +1616,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads an effect list. Each effect kind may appear at most once in the model, so a repeated
     /// key overwrites the earlier value.
     /// </summary>
-    public static ChartStyle ReadEffectList(JsonReader2 reader)
+    public static ChartStyle ReadEffectList(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartStyle chartStyle = new ChartStyle();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "blur"))
                     {
@@ -1694,20 +1694,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads effect properties in one of two forms: a flat list ("effectLst") or a container tree
     /// ("effectDag"). When both are present, both fields are filled.
     /// </summary>
-    public static ChartContainer ReadEffectProperties(JsonReader2 reader)
+    public static ChartContainer ReadEffectProperties(Newtonsoft.Json.JsonTextReader reader)
     {
         ChartContainer container = new ChartContainer();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "effectLst"))
                     {
@@ -1729,19 +1729,19 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns line.
     /// </summary>
-    public static AutoShapeType2 ReadLineCapStyle(JsonReader2 reader)
+    public static AutoShapeType2 ReadLineCapStyle(Newtonsoft.Json.JsonTextReader reader)
     {
         AutoShapeType2 result = AutoShapeType2.line;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -1750,19 +1750,19 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Skips the object and always returns textNoShape.
     /// </summary>
-    public static TextWarpShape ReadTextShapeKind(JsonReader2 reader)
+    public static TextWarpShape ReadTextShapeKind(Newtonsoft.Json.JsonTextReader reader)
     {
         TextWarpShape result = TextWarpShape.textNoShape;
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                _ = reader.mg;
+                _ = reader.Value;
             }
         }
         return result;
@@ -1772,31 +1772,31 @@ namespace GrapeCity.Documents.Excel
     /// Reads one geometry guide. The name and the formula are both kept as raw text; the formula is
     /// not parsed here.
     /// </summary>
-    public static NameValuePair ReadGeometryGuide(JsonReader2 reader)
+    public static NameValuePair ReadGeometryGuide(Newtonsoft.Json.JsonTextReader reader)
     {
         NameValuePair pair = new NameValuePair();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "name"))
                     {
                         if (key == "fmla")
                         {
-                            pair.Value = reader.zh();
+                            pair.Value = reader.ReadAsString();
                         }
                     }
                     else
                     {
-                        pair.Name = reader.zh();
+                        pair.Name = reader.ReadAsString();
                     }
                 }
             }
@@ -1808,39 +1808,39 @@ namespace GrapeCity.Documents.Excel
     /// Same array handling as ReadGradientStopList: a new list is built per "gd" key, and only
     /// object elements are added.
     /// </summary>
-    public static NameValueList ReadGeometryGuideList(JsonReader2 reader)
+    public static NameValueList ReadGeometryGuideList(Newtonsoft.Json.JsonTextReader reader)
     {
         NameValueList pairList = new NameValueList();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "gd"))
                     {
                         if (key == "dumy")
                         {
-                            reader.zf();
-                            pairList.IsEnabled = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pairList.IsEnabled = Convert.ToBoolean(reader.Value);
                         }
                     }
                     else
                     {
                         List<NameValuePair> list = new List<NameValuePair>();
-                        reader.zf();
-                        int arrayDepth = reader.mi;
+                        reader.Read();
+                        int arrayDepth = reader.Depth;
                         // The loop ends at the EndArray that closes this array, so arrays nested
                         // inside guides do not end it early.
-                        while (reader.zf() && (reader.mf != JsonTokenType.EndArray || reader.mi > arrayDepth))
+                        while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndArray || reader.Depth > arrayDepth))
                         {
-                            if (reader.mf == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 list.Add(ChartJsonReader.ReadGeometryGuide(reader));
                             }
@@ -1856,31 +1856,31 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads a geometry point. x and y stay strings because they may be numbers or guide names.
     /// </summary>
-    public static LinkTarget ReadGeometryPoint(JsonReader2 reader)
+    public static LinkTarget ReadGeometryPoint(Newtonsoft.Json.JsonTextReader reader)
     {
         LinkTarget linkTarget = new LinkTarget();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "x"))
                     {
                         if (key == "y")
                         {
-                            linkTarget.DisplayText = reader.zh();
+                            linkTarget.DisplayText = reader.ReadAsString();
                         }
                     }
                     else
                     {
-                        linkTarget.Address = reader.zh();
+                        linkTarget.Address = reader.ReadAsString();
                     }
                 }
             }
@@ -1891,20 +1891,20 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads a geometry rectangle. The l, t, r and b edges are kept as strings for the same reason.
     /// </summary>
-    public static FontSettings ReadGeometryRect(JsonReader2 reader)
+    public static FontSettings ReadGeometryRect(Newtonsoft.Json.JsonTextReader reader)
     {
         FontSettings fontSettings = new FontSettings();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "l"))
                     {
@@ -1914,22 +1914,22 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (key == "b")
                                 {
-                                    fontSettings.Style = reader.zh();
+                                    fontSettings.Style = reader.ReadAsString();
                                 }
                             }
                             else
                             {
-                                fontSettings.Color = reader.zh();
+                                fontSettings.Color = reader.ReadAsString();
                             }
                         }
                         else
                         {
-                            fontSettings.Size = reader.zh();
+                            fontSettings.Size = reader.ReadAsString();
                         }
                     }
                     else
                     {
-                        fontSettings.Family = reader.zh();
+                        fontSettings.Family = reader.ReadAsString();
                     }
                 }
             }
@@ -1941,20 +1941,20 @@ namespace GrapeCity.Documents.Excel
     /// Reads an adjust handle: its position point, the guide references and the min/max bounds for
     /// each axis, all as strings.
     /// </summary>
-    public static TextStyle ReadGeometryHandle(JsonReader2 reader)
+    public static TextStyle ReadGeometryHandle(Newtonsoft.Json.JsonTextReader reader)
     {
         TextStyle textStyle = new TextStyle();
-        int depth = reader.mi;
-        while (reader.zf())
+        int depth = reader.Depth;
+        while (reader.Read())
         {
-            if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
             {
                 break;
             }
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string key;
-                if ((key = (reader.mg as string)) != null)
+                if ((key = (reader.Value as string)) != null)
                 {
                     if (!(key == "pos"))
                     {
@@ -1970,32 +1970,32 @@ namespace GrapeCity.Documents.Excel
                                         {
                                             if (key == "maxY")
                                             {
-                                                textStyle.Spacing = reader.zh();
+                                                textStyle.Spacing = reader.ReadAsString();
                                             }
                                         }
                                         else
                                         {
-                                            textStyle.Alignment = reader.zh();
+                                            textStyle.Alignment = reader.ReadAsString();
                                         }
                                     }
                                     else
                                     {
-                                        textStyle.FontStyle = reader.zh();
+                                        textStyle.FontStyle = reader.ReadAsString();
                                     }
                                 }
                                 else
                                 {
-                                    textStyle.FontColor = reader.zh();
+                                    textStyle.FontColor = reader.ReadAsString();
                                 }
                             }
                             else
                             {
-                                textStyle.FontSize = reader.zh();
+                                textStyle.FontSize = reader.ReadAsString();
                             }
                         }
                         else
                         {
-                            textStyle.FontFamily = reader.zh();
+                            textStyle.FontFamily = reader.ReadAsString();
                         }
                     }
                     else

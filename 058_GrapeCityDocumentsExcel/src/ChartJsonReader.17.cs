@@ -10,22 +10,22 @@ namespace GrapeCity.Documents.Excel
         /// the key. For example, "minR" lands in FontSize. Callers have to read the values back
         /// through this same mapping.
         /// </summary>
-        public static Drawing.OOModels.ParagraphStyle ReadPolarAdjustHandle(JsonReader2 reader)
+        public static Drawing.OOModels.ParagraphStyle ReadPolarAdjustHandle(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.ParagraphStyle FinalResult = new Documents.Excel.Drawing.OOModels.ParagraphStyle();
 
             // The depth is recorded on the opening token. An EndObject at this depth or shallower
             // ends the object, which lets nested objects read by helper methods pass through
             // without stopping the loop early.
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -60,19 +60,19 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.LinkedStyle ReadAngleAdjustHandle(JsonReader2 reader)
+        public static Drawing.OOModels.LinkedStyle ReadAngleAdjustHandle(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LinkedStyle FinalResult = new Documents.Excel.Drawing.OOModels.LinkedStyle();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -94,21 +94,21 @@ namespace GrapeCity.Documents.Excel
         /// Both lists start empty rather than null. An object that has neither "ahXY" nor "ahPolar"
         /// therefore gives two empty lists.
         /// </summary>
-        public static Drawing.OOModels.StyleList ReadAdjustHandleList(JsonReader2 reader)
+        public static Drawing.OOModels.StyleList ReadAdjustHandleList(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.StyleList FinalResult = new Documents.Excel.Drawing.OOModels.StyleList();
             FinalResult.TextStyles = new List<Drawing.OOModels.TextStyle>();
             FinalResult.ParagraphStyles = new List<Drawing.OOModels.ParagraphStyle>();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -132,19 +132,19 @@ namespace GrapeCity.Documents.Excel
         /// LinkedStyles stays unset unless "cxn" appears. An empty array gives an empty list, not
         /// null.
         /// </summary>
-        public static Drawing.OOModels.StyleSet ReadConnectionSiteList(JsonReader2 reader)
+        public static Drawing.OOModels.StyleSet ReadConnectionSiteList(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.StyleSet FinalResult = new Documents.Excel.Drawing.OOModels.StyleSet();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -153,17 +153,17 @@ namespace GrapeCity.Documents.Excel
                             // This steps onto the StartArray token, so the depth recorded next is
                             // the array's own depth. Its matching EndArray ends the inner loop.
                             reader.Read();
-                            int _arrayDepth = reader.CurrentDepth;
+                            int _arrayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                                 {
                                     break;
                                 }
 
                                 // Only object elements are read. Scalars or nulls inside the array
                                 // are skipped without adding anything.
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     _cxn__List.Add(ReadAngleAdjustHandle(reader));
                                 }
@@ -186,19 +186,19 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.SizePair ReadConnectionReference(JsonReader2 reader)
+        public static Drawing.OOModels.SizePair ReadConnectionReference(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.SizePair FinalResult = new Documents.Excel.Drawing.OOModels.SizePair();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -220,19 +220,19 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.MarkerStyle2 ReadPointContainer(JsonReader2 reader)
+        public static Drawing.OOModels.MarkerStyle2 ReadPointContainer(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.MarkerStyle2 FinalResult = new Documents.Excel.Drawing.OOModels.MarkerStyle2();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -246,19 +246,19 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.LabelStyle ReadTextPointContainer(JsonReader2 reader)
+        public static Drawing.OOModels.LabelStyle ReadTextPointContainer(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LabelStyle FinalResult = new Documents.Excel.Drawing.OOModels.LabelStyle();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -272,19 +272,19 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.CellTextStyle ReadArcGeometry(JsonReader2 reader)
+        public static Drawing.OOModels.CellTextStyle ReadArcGeometry(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.CellTextStyle FinalResult = new Documents.Excel.Drawing.OOModels.CellTextStyle();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -308,33 +308,33 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.ColorList ReadPolylinePoints(JsonReader2 reader)
+        public static Drawing.OOModels.ColorList ReadPolylinePoints(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.ColorList FinalResult = new Documents.Excel.Drawing.OOModels.ColorList();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
                 // Only the "pt" key is acted on, and every other key is ignored. A second "pt"
                 // array replaces the first.
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "pt")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "pt")
                 {
                     List<Drawing.OOModels.LinkTarget> _pt__List = new List<Drawing.OOModels.LinkTarget>();
                     reader.Read();
-                    int _arrayDepth = reader.CurrentDepth;
+                    int _arrayDepth = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                         {
                             break;
                         }
 
-                        if (reader.TokenType == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             _pt__List.Add(ReadGeometryPoint(reader));
                         }
@@ -347,31 +347,31 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.PaletteList ReadPolygonPoints(JsonReader2 reader)
+        public static Drawing.OOModels.PaletteList ReadPolygonPoints(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.PaletteList FinalResult = new Documents.Excel.Drawing.OOModels.PaletteList();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "pt")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "pt")
                 {
                     List<Drawing.OOModels.LinkTarget> _pt__List = new List<Drawing.OOModels.LinkTarget>();
                     reader.Read();
-                    int _arrayDepth = reader.CurrentDepth;
+                    int _arrayDepth = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                         {
                             break;
                         }
 
-                        if (reader.TokenType == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             _pt__List.Add(ReadGeometryPoint(reader));
                         }
@@ -387,19 +387,19 @@ namespace GrapeCity.Documents.Excel
         /// The properties are walked only so the reader ends up past this object's end. The result
         /// that comes back is always a fresh object, whatever the content.
         /// </summary>
-        public static Drawing.OOModels.OptionalExtension SkipAlternateGeometry(JsonReader2 reader)
+        public static Drawing.OOModels.OptionalExtension SkipAlternateGeometry(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.OptionalExtension FinalResult = new Documents.Excel.Drawing.OOModels.OptionalExtension();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -410,19 +410,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The reader is advanced past the object. The returned value is always none.
         /// </summary>
-        public static Drawing.OOModels.ColorModification ReadFillMode(JsonReader2 reader)
+        public static Drawing.OOModels.ColorModification ReadFillMode(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.ColorModification FinalResult = Drawing.OOModels.ColorModification.none;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -434,19 +434,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and PathLine is returned no matter what it contains.
         /// </summary>
-        public static Drawing.OOModels.PathSegmentType ReadPathSegmentType(JsonReader2 reader)
+        public static Drawing.OOModels.PathSegmentType ReadPathSegmentType(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.PathSegmentType FinalResult = Drawing.OOModels.PathSegmentType.PathLine;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -456,34 +456,34 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.DataSeries2 ReadPathGeometry(JsonReader2 reader)
+        public static Drawing.OOModels.DataSeries2 ReadPathGeometry(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.DataSeries2 FinalResult = new Documents.Excel.Drawing.OOModels.DataSeries2();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
                         case "PtList":
                             List<Drawing.OOModels.LinkTarget> _PtList__List = new List<Drawing.OOModels.LinkTarget>();
                             reader.Read();
-                            int _arrayDepth = reader.CurrentDepth;
+                            int _arrayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                                 {
                                     break;
                                 }
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     _PtList__List.Add(ReadGeometryPoint(reader));
                                 }
@@ -504,7 +504,7 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.CloneableBase ReadPathSegment(JsonReader2 reader)
+        public static Drawing.OOModels.CloneableBase ReadPathSegment(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.DataSeries2 FinalResult = new Documents.Excel.Drawing.OOModels.DataSeries2();
             // Only one of the three candidate results is returned; the other two are built and
@@ -517,15 +517,15 @@ namespace GrapeCity.Documents.Excel
             // other number, or null, leaves the earlier choice in place.
             int _selectChoice_1F18 = 0;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -535,15 +535,15 @@ namespace GrapeCity.Documents.Excel
                             // StartArray token before it records the depth. The depth is therefore
                             // taken at the property name, and it is this level that the EndArray
                             // check compares against.
-                            int _arrayDepth = reader.CurrentDepth;
+                            int _arrayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                                 {
                                     break;
                                 }
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     _PtList__List.Add(ReadGeometryPoint(reader));
                                 }
@@ -616,34 +616,34 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.SeriesEntry ReadPathDefinition(JsonReader2 reader)
+        public static Drawing.OOModels.SeriesEntry ReadPathDefinition(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.SeriesEntry FinalResult = new Documents.Excel.Drawing.OOModels.SeriesEntry();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
                         case "pathToList":
                             List<Drawing.OOModels.CloneableBase> _pathToList__List = new List<Drawing.OOModels.CloneableBase>();
                             reader.Read();
-                            int _arrayDepth = reader.CurrentDepth;
+                            int _arrayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                                 {
                                     break;
                                 }
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     _pathToList__List.Add(ReadPathSegment(reader));
                                 }
@@ -680,33 +680,33 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.SeriesList ReadPathList(JsonReader2 reader)
+        public static Drawing.OOModels.SeriesList ReadPathList(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.SeriesList FinalResult = new Documents.Excel.Drawing.OOModels.SeriesList();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
                 // When no "path" key is present, Entries is left unset rather than set to an empty
                 // list.
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "path")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "path")
                 {
                     List<Drawing.OOModels.SeriesEntry> _path__List = new List<Drawing.OOModels.SeriesEntry>();
                     reader.Read();
-                    int _arrayDepth = reader.CurrentDepth;
+                    int _arrayDepth = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                         {
                             break;
                         }
 
-                        if (reader.TokenType == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             _path__List.Add(ReadPathDefinition(reader));
                         }
@@ -719,19 +719,19 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.PlotOptions ReadPresetGeometry(JsonReader2 reader)
+        public static Drawing.OOModels.PlotOptions ReadPresetGeometry(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.PlotOptions FinalResult = new Documents.Excel.Drawing.OOModels.PlotOptions();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -750,19 +750,19 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.FormatOptions ReadPresetShape(JsonReader2 reader)
+        public static Drawing.OOModels.FormatOptions ReadPresetShape(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.FormatOptions FinalResult = new Documents.Excel.Drawing.OOModels.FormatOptions();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -781,19 +781,19 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.ChartModel ReadCustomGeometry(JsonReader2 reader)
+        public static Drawing.OOModels.ChartModel ReadCustomGeometry(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.ChartModel FinalResult = new Documents.Excel.Drawing.OOModels.ChartModel();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -817,15 +817,15 @@ namespace GrapeCity.Documents.Excel
                             // appear in the array.
                             List<Drawing.OOModels.SeriesEntry> _pathLst__List = new List<Drawing.OOModels.SeriesEntry>();
                             reader.Read();
-                            int _arrayDepth = reader.CurrentDepth;
+                            int _arrayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                                 {
                                     break;
                                 }
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     _pathLst__List.Add(ReadPathDefinition(reader));
                                 }
@@ -843,19 +843,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and none is always returned.
         /// </summary>
-        public static Drawing.OOModels.LineEndType ReadLineEndType(JsonReader2 reader)
+        public static Drawing.OOModels.LineEndType ReadLineEndType(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LineEndType FinalResult = Drawing.OOModels.LineEndType.none;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -868,19 +868,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and sm is always returned.
         /// </summary>
-        public static Drawing.OOModels.LineEndSize ReadLineEndWidth(JsonReader2 reader)
+        public static Drawing.OOModels.LineEndSize ReadLineEndWidth(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LineEndSize FinalResult = Drawing.OOModels.LineEndSize.sm;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -892,19 +892,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and sm is always returned.
         /// </summary>
-        public static Drawing.OOModels.LineEndLength ReadLineEndLength(JsonReader2 reader)
+        public static Drawing.OOModels.LineEndLength ReadLineEndLength(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LineEndLength FinalResult = Drawing.OOModels.LineEndLength.sm;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -918,19 +918,19 @@ namespace GrapeCity.Documents.Excel
         /// Each value has its own "Specified" flag, read on its own. Setting a value does not mark
         /// it as set, so the consumer should check the matching Is...Set flag.
         /// </summary>
-        public static Drawing.OOModels.ValueTracker ReadLineEnd(JsonReader2 reader)
+        public static Drawing.OOModels.ValueTracker ReadLineEnd(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.ValueTracker FinalResult = new Documents.Excel.Drawing.OOModels.ValueTracker();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -968,19 +968,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is skipped, and an empty effect is returned.
         /// </summary>
-        public static Drawing.OOModels.MarkerOptions2 ReadShapeEffect(JsonReader2 reader)
+        public static Drawing.OOModels.MarkerOptions2 ReadShapeEffect(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.MarkerOptions2 FinalResult = new Documents.Excel.Drawing.OOModels.MarkerOptions2();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -994,7 +994,7 @@ namespace GrapeCity.Documents.Excel
         /// This reads a single boolean instead of an object. true gives an empty options object,
         /// while false or null gives null.
         /// </summary>
-        public static Drawing.OOModels.DataOptions ReadFillSpecification(JsonReader2 reader)
+        public static Drawing.OOModels.DataOptions ReadFillSpecification(Newtonsoft.Json.JsonTextReader reader)
         {
             bool? _bool = reader.ToNullableBool();
 
@@ -1006,19 +1006,19 @@ namespace GrapeCity.Documents.Excel
             return null;
         }
 
-        public static Drawing.OOModels.BorderOptions ReadLineLimit(JsonReader2 reader)
+        public static Drawing.OOModels.BorderOptions ReadLineLimit(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.BorderOptions FinalResult = new Documents.Excel.Drawing.OOModels.BorderOptions();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "lim")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "lim")
                 {
                     // ReadIntegerValue is passed true for this field.
                     FinalResult.Border = ReadIntegerValue(reader, true);
@@ -1030,19 +1030,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and solid is always returned.
         /// </summary>
-        public static Drawing.OOModels.LineDashStyle2 ReadDashType(JsonReader2 reader)
+        public static Drawing.OOModels.LineDashStyle2 ReadDashType(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LineDashStyle2 FinalResult = Drawing.OOModels.LineDashStyle2.solid;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -1053,7 +1053,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// This reads one scalar token and casts it without a range check. A null token becomes 0.
         /// </summary>
-        public static Drawing.OOModels.FormatHolder ReadDashSetting(JsonReader2 reader)
+        public static Drawing.OOModels.FormatHolder ReadDashSetting(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.FormatHolder FinalResult = new Documents.Excel.Drawing.OOModels.FormatHolder();
             reader.Read();
@@ -1062,19 +1062,19 @@ namespace GrapeCity.Documents.Excel
         }
 
 
-        public static Drawing.OOModels.RangePair ReadDashStop(JsonReader2 reader)
+        public static Drawing.OOModels.RangePair ReadDashStop(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.RangePair FinalResult = new Documents.Excel.Drawing.OOModels.RangePair();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -1094,19 +1094,19 @@ namespace GrapeCity.Documents.Excel
 
 
 
-        public static Drawing.OOModels.RangeList ReadDashStops(JsonReader2 reader)
+        public static Drawing.OOModels.RangeList ReadDashStops(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.RangeList FinalResult = new Documents.Excel.Drawing.OOModels.RangeList();
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -1115,15 +1115,15 @@ namespace GrapeCity.Documents.Excel
                             // pattern.
                             List<Drawing.OOModels.RangePair> _ds__List = new List<Drawing.OOModels.RangePair>();
                             reader.Read();
-                            int _arrayDepth = reader.CurrentDepth;
+                            int _arrayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && reader.CurrentDepth <= _arrayDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && reader.Depth <= _arrayDepth)
                                 {
                                     break;
                                 }
 
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     _ds__List.Add(ReadDashStop(reader));
                                 }
@@ -1145,19 +1145,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and rnd is always returned.
         /// </summary>
-        public static Drawing.OOModels.LineCapStyle2 ReadLineJoinStyle(JsonReader2 reader)
+        public static Drawing.OOModels.LineCapStyle2 ReadLineJoinStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LineCapStyle2 FinalResult = Drawing.OOModels.LineCapStyle2.rnd;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -1170,19 +1170,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and Center2 is always returned.
         /// </summary>
-        public static Drawing.OOModels.PenAlignment ReadPenAlignment(JsonReader2 reader)
+        public static Drawing.OOModels.PenAlignment ReadPenAlignment(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.PenAlignment FinalResult = Drawing.OOModels.PenAlignment.Center2;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }
@@ -1193,19 +1193,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// The object is consumed, and Single2 is always returned.
         /// </summary>
-        public static Drawing.OOModels.LineCompoundType ReadCompoundLineType(JsonReader2 reader)
+        public static Drawing.OOModels.LineCompoundType ReadCompoundLineType(Newtonsoft.Json.JsonTextReader reader)
         {
             Drawing.OOModels.LineCompoundType FinalResult = Drawing.OOModels.LineCompoundType.Single2;
 
-            int _objectDepth = reader.CurrentDepth;
+            int _objectDepth = reader.Depth;
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && reader.CurrentDepth <= _objectDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth <= _objectDepth)
                 {
                     break;
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = reader.Value;
                 }

@@ -11,42 +11,42 @@ namespace GrapeCity.Documents.Excel
 		/// Reads a cell-anchored marker object. Keys it does not recognise are passed over, and any
 		/// coordinate that is absent stays at the AnchorMarker default.
 		/// </summary>
-		public static AnchorMarker ReadCellMarker(JsonReader2 reader)
+		public static AnchorMarker ReadCellMarker(Newtonsoft.Json.JsonTextReader reader)
 		{
 			AnchorMarker result = new AnchorMarker();
 			// The starting depth is captured before the loop. Only an EndObject at this depth or
 			// shallower ends it, so EndObject tokens from nested objects do not stop the read
 			// early.
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "col":
-							reader.zf();
+							reader.Read();
 							// Convert.ToInt32 throws on text that is not a number or that falls
 							// outside the int range. A null value gives 0.
-							result.ColIndex = Convert.ToInt32(reader.mg);
+							result.ColIndex = Convert.ToInt32(reader.Value);
 							break;
 						case "colOff":
-							reader.zf();
+							reader.Read();
 							// Offsets are read as 64-bit values, so offsets beyond the int range
 							// are still accepted.
-							result.ColOffset = Convert.ToInt64(reader.mg);
+							result.ColOffset = Convert.ToInt64(reader.Value);
 							break;
 						case "row":
-							reader.zf();
-							result.RowIndex = Convert.ToInt32(reader.mg);
+							reader.Read();
+							result.RowIndex = Convert.ToInt32(reader.Value);
 							break;
 						case "rowOff":
-							reader.zf();
-							result.RowOffset = Convert.ToInt64(reader.mg);
+							reader.Read();
+							result.RowOffset = Convert.ToInt64(reader.Value);
 							break;
 					}
 				}
@@ -58,19 +58,19 @@ namespace GrapeCity.Documents.Excel
 		/// This method always returns twoCell. The loop still walks to the matching EndObject so
 		/// the caller continues after this object rather than inside it.
 		/// </summary>
-		public static AnchorBehavior ReadEditAsMode(JsonReader2 reader)
+		public static AnchorBehavior ReadEditAsMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			AnchorBehavior result = AnchorBehavior.twoCell;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
@@ -81,19 +81,19 @@ namespace GrapeCity.Documents.Excel
 		/// Reads a two-cell anchor. If a key appears more than once, the last occurrence wins,
 		/// because each case simply overwrites the property.
 		/// </summary>
-		public static TwoCellAnchor ReadTwoCellAnchor(JsonReader2 reader)
+		public static TwoCellAnchor ReadTwoCellAnchor(Newtonsoft.Json.JsonTextReader reader)
 		{
 			TwoCellAnchor result = new TwoCellAnchor();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "from":
 							{
@@ -109,10 +109,10 @@ namespace GrapeCity.Documents.Excel
 
 						case "editAs":
 							{
-								reader.zf();
+								reader.Read();
 								// The cast does not check the number against the defined
 								// AnchorBehavior members, so any integer is stored as it is.
-								result.AnchorType = (AnchorBehavior)Convert.ToInt32(reader.mg);
+								result.AnchorType = (AnchorBehavior)Convert.ToInt32(reader.Value);
 								break;
 							}
 
@@ -168,19 +168,19 @@ namespace GrapeCity.Documents.Excel
 		/// Reads a one-cell anchor. It uses the same stop rule and last-key-wins behaviour as the
 		/// two-cell reader.
 		/// </summary>
-		public static OneCellAnchor ReadOneCellAnchor(JsonReader2 reader)
+		public static OneCellAnchor ReadOneCellAnchor(Newtonsoft.Json.JsonTextReader reader)
 		{
 			OneCellAnchor result = new OneCellAnchor();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "from":
 							{
@@ -246,19 +246,19 @@ namespace GrapeCity.Documents.Excel
 		/// Reads an absolute anchor that is positioned by "pos" and "ext" instead of by cell
 		/// markers.
 		/// </summary>
-		public static AbsoluteAnchor ReadAbsoluteAnchor(JsonReader2 reader)
+		public static AbsoluteAnchor ReadAbsoluteAnchor(Newtonsoft.Json.JsonTextReader reader)
 		{
 			AbsoluteAnchor result = new AbsoluteAnchor();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "pos":
 							{
@@ -324,32 +324,32 @@ namespace GrapeCity.Documents.Excel
 		/// Reads the "AnchorBaseList" array. Tokens at the array level that are not StartObject are
 		/// skipped, and each object is read by ReadAnchorBase.
 		/// </summary>
-		public static ShapeCollection ReadAnchorList(JsonReader2 reader)
+		public static ShapeCollection ReadAnchorList(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeCollection result = new ShapeCollection();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if ((reader.mf == JsonTokenType.PropertyName) && ((string)reader.mg == "AnchorBaseList"))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) && ((string)reader.Value == "AnchorBaseList"))
 				{
 					var items = new List<AnchoredShape>();
 					// This step moves onto the StartArray token, so that the depth recorded next
 					// belongs to the array and not to the property.
-					reader.zf();
-					int arrayDepth = reader.mi;
-					while (reader.zf())
+					reader.Read();
+					int arrayDepth = reader.Depth;
+					while (reader.Read())
 					{
 						// Only the EndArray at the array's own depth ends the inner loop. EndArray
 						// tokens from nested arrays are ignored.
-						if ((reader.mf == JsonTokenType.EndArray) && (arrayDepth >= reader.mi))
+						if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) && (arrayDepth >= reader.Depth))
 						{
 							break;
 						}
-						if (reader.mf == JsonTokenType.StartObject)
+						if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 						{
 							items.Add(ReadAnchorBase(reader));
 						}
@@ -364,19 +364,19 @@ namespace GrapeCity.Documents.Excel
 		/// Reads an anchor that has no placement data, covering only the shape kinds and client
 		/// data.
 		/// </summary>
-		public static AnchoredShape ReadAnchorBase(JsonReader2 reader)
+		public static AnchoredShape ReadAnchorBase(Newtonsoft.Json.JsonTextReader reader)
 		{
 			AnchoredShape result = new AnchoredShape();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "sp":
 							{
@@ -430,19 +430,19 @@ namespace GrapeCity.Documents.Excel
 		/// Reads one paragraph: its properties, its run elements and the properties of the
 		/// paragraph end.
 		/// </summary>
-		public static ShapeLayers ReadParagraph(JsonReader2 reader)
+		public static ShapeLayers ReadParagraph(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeLayers result = new ShapeLayers();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "pPr":
 							{
@@ -453,15 +453,15 @@ namespace GrapeCity.Documents.Excel
 						case "elements":
 							{
 								var items = new List<DrawingBaseOptions>();
-								reader.zf();
-								int arrayDepth = reader.mi;
-								while (reader.zf())
+								reader.Read();
+								int arrayDepth = reader.Depth;
+								while (reader.Read())
 								{
-									if ((reader.mf == JsonTokenType.EndArray) && (arrayDepth >= reader.mi))
+									if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) && (arrayDepth >= reader.Depth))
 									{
 										break;
 									}
-									if (reader.mf == JsonTokenType.StartObject)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 									{
 										// A null result from ReadRunElement is dropped, so Items
 										// holds only the elements that were read.
@@ -495,95 +495,95 @@ namespace GrapeCity.Documents.Excel
 		/// This method always returns Top2. The object is consumed so the stream stays aligned for
 		/// the caller. The four readers that follow use the same pattern with their own defaults.
 		/// </summary>
-		public static VerticalAnchor2 ReadTextAnchorMode(JsonReader2 reader)
+		public static VerticalAnchor2 ReadTextAnchorMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			VerticalAnchor2 result = VerticalAnchor2.Top2;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static TextOverflowMode ReadVertOverflowMode(JsonReader2 reader)
+		public static TextOverflowMode ReadVertOverflowMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			TextOverflowMode result = TextOverflowMode.overflow;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static TextClipMode ReadHorzOverflowMode(JsonReader2 reader)
+		public static TextClipMode ReadHorzOverflowMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			TextClipMode result = TextClipMode.overflow;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static TextDirection2 ReadVerticalTextMode(JsonReader2 reader)
+		public static TextDirection2 ReadVerticalTextMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			TextDirection2 result = TextDirection2.Horizontal2;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static TextWrapMode ReadWrapMode(JsonReader2 reader)
+		public static TextWrapMode ReadWrapMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			TextWrapMode result = TextWrapMode.none;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
@@ -594,19 +594,19 @@ namespace GrapeCity.Documents.Excel
 		/// Maps "defPPr" to Layer1 and "lvl1pPr" through "lvl9pPr" to Layer2 through Layer10. Each
 		/// level is one layer above its number.
 		/// </summary>
-		public static ShapeStyleSet ReadListStyles(JsonReader2 reader)
+		public static ShapeStyleSet ReadListStyles(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeStyleSet result = new ShapeStyleSet();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "defPPr":
 							{
@@ -684,19 +684,19 @@ namespace GrapeCity.Documents.Excel
 		/// Both values are read through ReadIntegerValue with true as the second argument. Keys
 		/// that are absent keep the PlotLimits defaults.
 		/// </summary>
-		public static PlotLimits ReadNormAutofit(JsonReader2 reader)
+		public static PlotLimits ReadNormAutofit(Newtonsoft.Json.JsonTextReader reader)
 		{
 			PlotLimits result = new PlotLimits();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "fontScale":
 							{
@@ -720,12 +720,12 @@ namespace GrapeCity.Documents.Excel
 		/// Returns a fresh object without reading any tokens from the stream. ReadNoAutofit below
 		/// does the same.
 		/// </summary>
-		public static SimpleCloneable ReadSpAutofit(JsonReader2 reader)
+		public static SimpleCloneable ReadSpAutofit(Newtonsoft.Json.JsonTextReader reader)
 		{
 			return new SimpleCloneable();
 		}
 
-		public static OtherCloneable ReadNoAutofit(JsonReader2 reader)
+		public static OtherCloneable ReadNoAutofit(Newtonsoft.Json.JsonTextReader reader)
 		{
 			return new OtherCloneable();
 		}
@@ -734,24 +734,24 @@ namespace GrapeCity.Documents.Excel
 		/// Reads the text body properties. When setDefaultRotation is true, Rotation starts at
 		/// -60000000 and keeps that value unless a "rot" key overrides it.
 		/// </summary>
-		public static ShapeTextProperties ReadBodyProperties(JsonReader2 reader, bool setDefaultRotation = false)
+		public static ShapeTextProperties ReadBodyProperties(Newtonsoft.Json.JsonTextReader reader, bool setDefaultRotation = false)
 		{
 			ShapeTextProperties result = new ShapeTextProperties();
-			int depth = reader.mi;
+			int depth = reader.Depth;
 			if (setDefaultRotation)
 			{
 				result.Rotation = -60000000;
 			}
 
-			while (reader.zf())
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "prstTxWarp":
 							{
@@ -803,141 +803,141 @@ namespace GrapeCity.Documents.Excel
 
 						case "rot":
 							{
-								reader.zf();
+								reader.Read();
 								// The stored value is the incoming number multiplied by 60000, so
 								// 90 becomes 5400000. The multiplication is unchecked, so an input
 								// above 35791 overflows the int.
-								result.Rotation = Convert.ToInt32(reader.mg) * 60000;
+								result.Rotation = Convert.ToInt32(reader.Value) * 60000;
 								break;
 							}
 
 						case "spcFirstLastPara":
 							{
-								reader.zf();
+								reader.Read();
 								// Convert.ToBoolean accepts a bool, or the text "True" or "False"
 								// in any letter case. Any other text throws.
-								result.AutoSize = Convert.ToBoolean(reader.mg);
+								result.AutoSize = Convert.ToBoolean(reader.Value);
 								break;
 							}
 
 						case "vertOverflow":
 							{
-								reader.zf();
+								reader.Read();
 								// The integer is cast to the enum without a range check. The vert,
 								// wrap and anchor keys below are cast the same way.
-								result.HorizontalOverflow = (TextOverflowMode)Convert.ToInt32(reader.mg);
+								result.HorizontalOverflow = (TextOverflowMode)Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "horzOverflow":
 							{
-								reader.zf();
-								result.VerticalOverflow = (TextClipMode)Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.VerticalOverflow = (TextClipMode)Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "vert":
 							{
-								reader.zf();
-								result.HorizontalAlignment = (TextDirection2)Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.HorizontalAlignment = (TextDirection2)Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "wrap":
 							{
-								reader.zf();
-								result.Capitalization = (TextWrapMode)Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.Capitalization = (TextWrapMode)Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "lIns":
 							{
-								reader.zf();
-								result.LeftInset = Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.LeftInset = Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "tIns":
 							{
-								reader.zf();
-								result.TopInset = Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.TopInset = Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "rIns":
 							{
-								reader.zf();
-								result.RightInset = Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.RightInset = Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "bIns":
 							{
-								reader.zf();
-								result.BottomInset = Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.BottomInset = Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "numCol":
 							{
-								reader.zf();
-								result.Columns = Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.Columns = Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "spcCol":
 							{
-								reader.zf();
-								result.ColumnSpacing = Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.ColumnSpacing = Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "rtlCol":
 							{
-								reader.zf();
-								result.Rtl = Convert.ToBoolean(reader.mg);
+								reader.Read();
+								result.Rtl = Convert.ToBoolean(reader.Value);
 								break;
 							}
 
 						case "fromWordArt":
 							{
-								reader.zf();
-								result.Kerning = Convert.ToBoolean(reader.mg);
+								reader.Read();
+								result.Kerning = Convert.ToBoolean(reader.Value);
 								break;
 							}
 
 						case "anchor":
 							{
-								reader.zf();
-								result.Anchor = (VerticalAnchor2)Convert.ToInt32(reader.mg);
+								reader.Read();
+								result.Anchor = (VerticalAnchor2)Convert.ToInt32(reader.Value);
 								break;
 							}
 
 						case "anchorCtr":
 							{
-								reader.zf();
-								result.Italic = Convert.ToBoolean(reader.mg);
+								reader.Read();
+								result.Italic = Convert.ToBoolean(reader.Value);
 								break;
 							}
 
 						case "forceAA":
 							{
-								reader.zf();
-								result.Strikethrough = Convert.ToBoolean(reader.mg);
+								reader.Read();
+								result.Strikethrough = Convert.ToBoolean(reader.Value);
 								break;
 							}
 
 						case "upright":
 							{
-								reader.zf();
-								result.SmallCaps = Convert.ToBoolean(reader.mg);
+								reader.Read();
+								result.SmallCaps = Convert.ToBoolean(reader.Value);
 								break;
 							}
 
 						case "compatLnSpc":
 							{
-								reader.zf();
-								result.Superscript = Convert.ToBoolean(reader.mg);
+								reader.Read();
+								result.Superscript = Convert.ToBoolean(reader.Value);
 								break;
 							}
 					}
@@ -952,20 +952,20 @@ namespace GrapeCity.Documents.Excel
 		/// key still has a non-null property object. That object is created without the default
 		/// rotation.
 		/// </summary>
-		public static ShapeContainer ReadTextBody(JsonReader2 reader, bool setDefaultRotation = false)
+		public static ShapeContainer ReadTextBody(Newtonsoft.Json.JsonTextReader reader, bool setDefaultRotation = false)
 		{
 			ShapeContainer result = new ShapeContainer();
 			result.Shape = new ShapeTextProperties();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "bodyPr":
 							{
@@ -986,15 +986,15 @@ namespace GrapeCity.Documents.Excel
 								var items = new List<ShapeLayers>();
 								// This step moves onto the StartArray token of "p" before the
 								// array depth is recorded.
-								reader.zf();
-								int arrayDepth = reader.mi;
-								while (reader.zf())
+								reader.Read();
+								int arrayDepth = reader.Depth;
+								while (reader.Read())
 								{
-									if ((reader.mf == JsonTokenType.EndArray) && (arrayDepth >= reader.mi))
+									if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) && (arrayDepth >= reader.Depth))
 									{
 										break;
 									}
-									if (reader.mf == JsonTokenType.StartObject)
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 									{
 										items.Add(ReadParagraph(reader));
 									}
@@ -1015,57 +1015,57 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// This method always returns alphaLcParenBoth after consuming the object.
 		/// </summary>
-		public static AutoNumberScheme ReadAutoNumberType(JsonReader2 reader)
+		public static AutoNumberScheme ReadAutoNumberType(Newtonsoft.Json.JsonTextReader reader)
 		{
 			AutoNumberScheme result = AutoNumberScheme.alphaLcParenBoth;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static ShapeOutlineOptions ReadBulletFontProperties(JsonReader2 reader)
+		public static ShapeOutlineOptions ReadBulletFontProperties(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeOutlineOptions result = new ShapeOutlineOptions();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static ShapeEffectOptions2 ReadBulletColorProperties(JsonReader2 reader)
+		public static ShapeEffectOptions2 ReadBulletColorProperties(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeEffectOptions2 result = new ShapeEffectOptions2();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
@@ -1076,36 +1076,36 @@ namespace GrapeCity.Documents.Excel
 		/// The value token follows the property name directly. The step below moves onto it before
 		/// ReadIntegerValue reads it with false as the flag.
 		/// </summary>
-		public static FlaggedEvfValue ReadTextSpacingPoints(JsonReader2 reader)
+		public static FlaggedEvfValue ReadTextSpacingPoints(Newtonsoft.Json.JsonTextReader reader)
 		{
 			var result = new FlaggedEvfValue();
-			reader.zf();
+			reader.Read();
 			result.Value = ReadIntegerValue(reader, false);
 			return result;
 		}
 
-		public static FlaggedIntValue ReadTextSpacingValue(JsonReader2 reader)
+		public static FlaggedIntValue ReadTextSpacingValue(Newtonsoft.Json.JsonTextReader reader)
 		{
 			var result = new FlaggedIntValue();
-			reader.zf();
+			reader.Read();
 			// A null value gives 0, and text that is not an integer throws.
-			result.Number = Convert.ToInt32(reader.mg);
+			result.Number = Convert.ToInt32(reader.Value);
 			return result;
 		}
 
-		public static ShapeMargins ReadBulletTypeface(JsonReader2 reader)
+		public static ShapeMargins ReadBulletTypeface(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeMargins result = new ShapeMargins();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
@@ -1116,27 +1116,27 @@ namespace GrapeCity.Documents.Excel
 		/// Reads automatic numbering. "type" is cast to AutoNumberScheme without a range check, and
 		/// "startAt" is stored in Weight.
 		/// </summary>
-		public static ShapeLine2 ReadAutoNumbering(JsonReader2 reader)
+		public static ShapeLine2 ReadAutoNumbering(Newtonsoft.Json.JsonTextReader reader)
 		{
 			var result = new ShapeLine2();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "type":
-							reader.zf();
-							result.LineStyle = (AutoNumberScheme)Convert.ToInt32(reader.mg);
+							reader.Read();
+							result.LineStyle = (AutoNumberScheme)Convert.ToInt32(reader.Value);
 							break;
 						case "startAt":
-							reader.zf();
-							result.Weight = Convert.ToInt32(reader.mg);
+							reader.Read();
+							result.Weight = Convert.ToInt32(reader.Value);
 							break;
 					}
 				}
@@ -1145,38 +1145,38 @@ namespace GrapeCity.Documents.Excel
 			return result;
 		}
 
-		public static ShapeAltText2 ReadBulletCharacter(JsonReader2 reader)
+		public static ShapeAltText2 ReadBulletCharacter(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeAltText2 result = new ShapeAltText2();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
 				// Only the "char" key is read. Everything else inside the object is skipped.
-				if ((reader.mf == JsonTokenType.PropertyName) && ((string)reader.mg == "char"))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) && ((string)reader.Value == "char"))
 				{
-					result.AlternativeText = reader.zh();
+					result.AlternativeText = reader.ReadAsString();
 				}
 			}
 
 			return result;
 		}
 
-		public static ShapeBorder ReadBlipBullet(JsonReader2 reader)
+		public static ShapeBorder ReadBlipBullet(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeBorder result = new ShapeBorder();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
 				// Only the "blip" key is read. ReadBlip consumes that value.
-				if ((reader.mf == JsonTokenType.PropertyName) && ((string)reader.mg == "blip"))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) && ((string)reader.Value == "blip"))
 				{
 					result.Border = ReadBlip(reader);
 				}
@@ -1185,19 +1185,19 @@ namespace GrapeCity.Documents.Excel
 			return result;
 		}
 
-		public static ShapeShadow ReadPictureLocks(JsonReader2 reader)
+		public static ShapeShadow ReadPictureLocks(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeShadow result = new ShapeShadow();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
@@ -1207,23 +1207,23 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Reads a font reference. Keys that are absent leave the ShapeImageData defaults in place.
 		/// </summary>
-		public static ShapeImageData ReadTextFont(JsonReader2 reader)
+		public static ShapeImageData ReadTextFont(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeImageData result = new ShapeImageData();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "typeface":
 							{
-								result.ImageName = reader.zh();
+								result.ImageName = reader.ReadAsString();
 								break;
 							}
 
@@ -1231,24 +1231,24 @@ namespace GrapeCity.Documents.Excel
 							{
 								// The panose text is stored as its UTF-8 bytes exactly as written,
 								// not decoded. GetBytes throws if the string is null.
-								result.ImageBytes = Encoding.UTF8.GetBytes(reader.zh());
+								result.ImageBytes = Encoding.UTF8.GetBytes(reader.ReadAsString());
 								break;
 							}
 
 						case "pitchFamily":
 							{
-								reader.zf();
+								reader.Read();
 								// Convert.ToSByte accepts only -128 to 127. A value outside that
 								// range throws OverflowException. The "charset" key below follows
 								// the same rule.
-								result.Compression = Convert.ToSByte(reader.mg);
+								result.Compression = Convert.ToSByte(reader.Value);
 								break;
 							}
 
 						case "charset":
 							{
-								reader.zf();
-								result.Level = Convert.ToSByte(reader.mg);
+								reader.Read();
+								result.Level = Convert.ToSByte(reader.Value);
 								break;
 							}
 					}
@@ -1258,57 +1258,57 @@ namespace GrapeCity.Documents.Excel
 			return result;
 		}
 
-		public static UnderlineStyle ReadLineEndType2(JsonReader2 reader)
+		public static UnderlineStyle ReadLineEndType2(Newtonsoft.Json.JsonTextReader reader)
 		{
 			UnderlineStyle result = UnderlineStyle.none;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static ShapeGlow ReadLineProperties(JsonReader2 reader)
+		public static ShapeGlow ReadLineProperties(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeGlow result = new ShapeGlow();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static ShapeReflection ReadEffectList2(JsonReader2 reader)
+		public static ShapeReflection ReadEffectList2(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeReflection result = new ShapeReflection();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
@@ -1319,19 +1319,19 @@ namespace GrapeCity.Documents.Excel
 		/// Reads a fill choice. Each fill kind goes to its own property, so if several kinds
 		/// appear, each one is kept.
 		/// </summary>
-		public static ShapeRunFormatting ReadFillProperties(JsonReader2 reader)
+		public static ShapeRunFormatting ReadFillProperties(Newtonsoft.Json.JsonTextReader reader)
 		{
 			ShapeRunFormatting result = new ShapeRunFormatting();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch ((string)reader.mg)
+					switch ((string)reader.Value)
 					{
 						case "noFill":
 							{
@@ -1379,38 +1379,38 @@ namespace GrapeCity.Documents.Excel
 		/// This method always returns noStrike after consuming the object. ReadCapsMode below
 		/// behaves the same way with none.
 		/// </summary>
-		public static StrikeStyle ReadStrikeMode(JsonReader2 reader)
+		public static StrikeStyle ReadStrikeMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			StrikeStyle result = StrikeStyle.noStrike;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 
 			return result;
 		}
 
-		public static CapsStyle ReadCapsMode(JsonReader2 reader)
+		public static CapsStyle ReadCapsMode(Newtonsoft.Json.JsonTextReader reader)
 		{
 			CapsStyle result = CapsStyle.none;
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if ((reader.mf == JsonTokenType.EndObject) && (depth >= reader.mi))
+				if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) && (depth >= reader.Depth))
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					_ = reader.mg;
+					_ = reader.Value;
 				}
 			}
 

@@ -17,24 +17,24 @@ namespace GrapeCity.Documents.Excel
         /// repeats, the later value overwrites the earlier one. A flag that is never present keeps
         /// the default of its property.
         /// </summary>
-        public static DrawingObjectOptions ReadRunProperties(JsonReader2 a)
+        public static DrawingObjectOptions ReadRunProperties(Newtonsoft.Json.JsonTextReader a)
         {
             DrawingObjectOptions @do = new DrawingObjectOptions();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
                 // Only an EndObject whose position value is not above the one captured on entry
                 // ends the loop. The ends of nested objects read by the helpers therefore do not
                 // stop the reading early. The same pattern is used by every reader in this class.
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
                 // Anything that is not a property name with a string value is skipped, so stray
                 // value tokens between keys are ignored.
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -126,99 +126,99 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (ccx == "kumimoji")
                 {
-                    a.zf();
+                    a.Read();
                     // Convert.ToBoolean accepts a bool, a number (non-zero is true) or the strings
                     // "true" and "false", and gives false for null. Any other string throws
                     // FormatException.
-                    @do.Visible = Convert.ToBoolean(a.mg);
+                    @do.Visible = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "lang")
                 {
-                    @do.Title = a.zh();
+                    @do.Title = a.ReadAsString();
                 }
                 else if (ccx == "altLang")
                 {
-                    @do.Description = a.zh();
+                    @do.Description = a.ReadAsString();
                 }
                 else if (ccx == "sz")
                 {
-                    a.zf();
+                    a.Read();
                     // The size is multiplied by 100 before conversion, so 10.5 is passed on as
                     // 1050. The int cast then cuts off any fraction toward zero.
-                    @do.ZOrder = (int)FormulaUtil.PointsToPixels(Convert.ToDouble(a.mg) * 100d, -1);
+                    @do.ZOrder = (int)FormulaUtil.PointsToPixels(Convert.ToDouble(a.Value) * 100d, -1);
                 }
                 else if (ccx == "szSpecified")
                 {
-                    a.zf();
-                    @do.ZOrderSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.ZOrderSet = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "b")
                 {
-                    a.zf();
-                    @do.Locked = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Locked = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "bSpecified")
                 {
-                    a.zf();
-                    @do.LockedSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.LockedSet = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "i")
                 {
-                    a.zf();
-                    @do.Hidden = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Hidden = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "iSpecified")
                 {
-                    a.zf();
-                    @do.HiddenSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.HiddenSet = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "u")
                 {
-                    a.zf();
+                    a.Read();
                     // The integer is cast without a range check, so a value outside the enum's
                     // named members is stored as it is. The same holds for every enum cast in this
                     // class.
-                    @do.Transform = (UnderlineStyle)System.Convert.ToInt32(a.mg);
+                    @do.Transform = (UnderlineStyle)System.Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "uSpecified")
                 {
-                    a.zf();
-                    @do.TransformSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.TransformSet = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "strike")
                 {
-                    a.zf();
-                    @do.Crop = (StrikeStyle)Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Crop = (StrikeStyle)Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "strikeSpecified")
                 {
-                    a.zf();
-                    @do.CropSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.CropSet = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "kern")
                 {
-                    a.zf();
-                    @do.Rotation = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Rotation = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "cap")
                 {
-                    a.zf();
-                    @do.Alignment = (CapsStyle)Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Alignment = (CapsStyle)Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "spc")
                 {
-                    a.zf();
-                    @do.Margin = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Margin = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "spcSpecified")
                 {
-                    a.zf();
-                    @do.Wrapped = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Wrapped = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "normalizeH")
                 {
-                    a.zf();
-                    @do.Bordered = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Bordered = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "baseline")
                 {
@@ -226,39 +226,39 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (ccx == "baselineSpecified")
                 {
-                    a.zf();
-                    @do.DataSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.DataSet = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "noProof")
                 {
-                    a.zf();
-                    @do.Selected = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Selected = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "dirty")
                 {
-                    a.zf();
-                    @do.Enabled = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Enabled = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "err")
                 {
-                    a.zf();
-                    @do.Printable = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Printable = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "smtClean")
                 {
-                    a.zf();
-                    @do.Resizable = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Resizable = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "smtId")
                 {
-                    a.zf();
+                    a.Read();
                     // Convert.ToUInt32 throws OverflowException for negative values or values
                     // above uint.MaxValue.
-                    @do.Version = Convert.ToUInt32(a.mg);
+                    @do.Version = Convert.ToUInt32(a.Value);
                 }
                 else if (ccx == "bmk")
                 {
-                    @do.Tag = a.zh();
+                    @do.Tag = a.ReadAsString();
                 }
             }
             return @do;
@@ -269,12 +269,12 @@ namespace GrapeCity.Documents.Excel
         /// Moves one token forward before the value is read, so this expects to be called while
         /// positioned on the property name.
         /// </summary>
-        public static ShapeDataHolder ReadSpacingPercent(JsonReader2 a)
+        public static ShapeDataHolder ReadSpacingPercent(Newtonsoft.Json.JsonTextReader a)
         {
             ShapeDataHolder @do =
                     new ShapeDataHolder();
 
-            a.zf();
+            a.Read();
             @do.Payload = ReadIntegerValue(a, false);
 
             return @do;
@@ -285,13 +285,13 @@ namespace GrapeCity.Documents.Excel
         /// Moves one token forward and takes the value as an int. A null value gives 0, and a
         /// fractional number is rounded to the nearest integer.
         /// </summary>
-        public static ShapeIndex2 ReadSpacingPoints(JsonReader2 a)
+        public static ShapeIndex2 ReadSpacingPoints(Newtonsoft.Json.JsonTextReader a)
         {
             ShapeIndex2 @do =
                     new ShapeIndex2();
 
-            a.zf();
-            @do.Index = Convert.ToInt32(a.mg);
+            a.Read();
+            @do.Index = Convert.ToInt32(a.Value);
 
             return @do;
         }
@@ -301,20 +301,20 @@ namespace GrapeCity.Documents.Excel
         /// Consumes the whole object but reads no property from it, so the result is always
         /// TabAlignment.l whatever the JSON holds.
         /// </summary>
-        public static TabAlignment ReadTabAlignment(JsonReader2 a)
+        public static TabAlignment ReadTabAlignment(Newtonsoft.Json.JsonTextReader a)
         {
             TabAlignment @do =
                     TabAlignment.l;
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -327,43 +327,43 @@ namespace GrapeCity.Documents.Excel
         /// A missing pos or algn leaves the default, and the matching Specified flag tells whether
         /// the value was given.
         /// </summary>
-        public static ListLevelItem ReadTab(JsonReader2 a)
+        public static ListLevelItem ReadTab(Newtonsoft.Json.JsonTextReader a)
         {
             ListLevelItem @do =
                     new ListLevelItem();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
 
                 if (ccx == "pos")
                 {
-                    a.zf();
-                    @do.Level = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Level = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "posSpecified")
                 {
-                    a.zf();
-                    @do.IsBulleted = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.IsBulleted = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "algn")
                 {
-                    a.zf();
-                    @do.Format = (TabAlignment)System.Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Format = (TabAlignment)System.Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "algnSpecified")
                 {
-                    a.zf();
-                    @do.IsNumbered = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.IsNumbered = Convert.ToBoolean(a.Value);
                 }
             }
             return @do;
@@ -373,20 +373,20 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// A repeated "tab" key replaces the earlier list rather than adding to it.
         /// </summary>
-        public static ListLevelCollection ReadTabList(JsonReader2 a)
+        public static ListLevelCollection ReadTabList(Newtonsoft.Json.JsonTextReader a)
         {
             ListLevelCollection @do =
                         new ListLevelCollection();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -398,20 +398,20 @@ namespace GrapeCity.Documents.Excel
 
                     // Moves onto the array start, so the end test below compares against the
                     // array's own position and not the enclosing object's.
-                    a.zf();
+                    a.Read();
 
-                    int @if1 = a.mi;
+                    int @if1 = a.Depth;
 
-                    while (a.zf())
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && @if1 >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && @if1 >= a.Depth)
                         {
                             break;
                         }
 
                         // Only object elements become tab entries. Nulls or plain values inside
                         // the array are dropped without error.
-                        if (a.mf == JsonTokenType.StartObject)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             list0.Add(ChartJsonReader.ReadTab(a));
                         }
@@ -421,8 +421,8 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (ccx == "dumy")
                 {
-                    a.zf();
-                    @do.IsSet = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.IsSet = Convert.ToBoolean(a.Value);
                 }
             }
             return @do;
@@ -433,20 +433,20 @@ namespace GrapeCity.Documents.Excel
         /// Only rPr is taken, and every other key of the break object is ignored. Without rPr,
         /// Options stays unset.
         /// </summary>
-        public static ShapeTextBody ReadLineBreak(JsonReader2 a)
+        public static ShapeTextBody ReadLineBreak(Newtonsoft.Json.JsonTextReader a)
         {
             ShapeTextBody @do =
                         new ShapeTextBody();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -464,20 +464,20 @@ namespace GrapeCity.Documents.Excel
         /// If both spcPct and spcPts appear, both fields are filled. Nothing enforces that only one
         /// is chosen.
         /// </summary>
-        public static ShapeGeometryInfo ReadSpacing(JsonReader2 a)
+        public static ShapeGeometryInfo ReadSpacing(Newtonsoft.Json.JsonTextReader a)
         {
             ShapeGeometryInfo @do =
                         new ShapeGeometryInfo();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -499,20 +499,20 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Like the tab alignment reader, this consumes the object and always returns Left2.
         /// </summary>
-        public static ParagraphAlignment2 ReadParagraphAlignment(JsonReader2 a)
+        public static ParagraphAlignment2 ReadParagraphAlignment(Newtonsoft.Json.JsonTextReader a)
         {
             ParagraphAlignment2 @do =
                                         ParagraphAlignment2.Left2;
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -524,20 +524,20 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Always returns FontBaseline.auto after consuming the object.
         /// </summary>
-        public static FontBaseline ReadFontAlignment(JsonReader2 a)
+        public static FontBaseline ReadFontAlignment(Newtonsoft.Json.JsonTextReader a)
         {
             FontBaseline @do =
                                                     FontBaseline.auto;
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -550,20 +550,20 @@ namespace GrapeCity.Documents.Excel
         /// lnSpc, spcBef and spcAft share one spacing reader and differ only in the field they
         /// fill.
         /// </summary>
-        public static ChartElementOptions ReadParagraphProperties(JsonReader2 a)
+        public static ChartElementOptions ReadParagraphProperties(Newtonsoft.Json.JsonTextReader a)
         {
             ChartElementOptions @do =
                         new ChartElementOptions();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -638,60 +638,60 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (ccx == "marL")
                 {
-                    a.zf();
+                    a.Read();
                     // Margins, level, indent and tab size are stored as raw integers with no unit
                     // conversion, unlike the run size.
-                    @do.Count = Convert.ToInt32(a.mg);
+                    @do.Count = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "marR")
                 {
-                    a.zf();
-                    @do.Width = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Width = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "lvl")
                 {
-                    a.zf();
-                    @do.Height = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Height = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "indent")
                 {
-                    a.zf();
-                    @do.Offset = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Offset = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "algn")
                 {
-                    a.zf();
-                    @do.Kind = (ParagraphAlignment2)Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Kind = (ParagraphAlignment2)Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "defTabSz")
                 {
-                    a.zf();
-                    @do.Depth = Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Depth = Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "rtl")
                 {
-                    a.zf();
-                    @do.Visible = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Visible = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "eaLnBrk")
                 {
-                    a.zf();
-                    @do.Enabled = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Enabled = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "fontAlgn")
                 {
-                    a.zf();
-                    @do.Mode = (FontBaseline)Convert.ToInt32(a.mg);
+                    a.Read();
+                    @do.Mode = (FontBaseline)Convert.ToInt32(a.Value);
                 }
                 else if (ccx == "latinLnBrk")
                 {
-                    a.zf();
-                    @do.Locked = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.Locked = Convert.ToBoolean(a.Value);
                 }
                 else if (ccx == "hangingPunct")
                 {
-                    a.zf();
-                    @do.IsDefault = Convert.ToBoolean(a.mg);
+                    a.Read();
+                    @do.IsDefault = Convert.ToBoolean(a.Value);
                 }
             }
             return @do;
@@ -702,19 +702,19 @@ namespace GrapeCity.Documents.Excel
         /// A text run object. Unknown keys are skipped, and a missing rPr or pPr leaves that field
         /// unset.
         /// </summary>
-        public static ChartSeriesData ReadTextRun(JsonReader2 a)
+        public static ChartSeriesData ReadTextRun(Newtonsoft.Json.JsonTextReader a)
         {
             ChartSeriesData @do = new ChartSeriesData();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
@@ -726,15 +726,15 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (ccx == "t")
                 {
-                    @do.Name = a.zh();
+                    @do.Name = a.ReadAsString();
                 }
                 else if (ccx == "id")
                 {
-                    @do.Label = a.zh();
+                    @do.Label = a.ReadAsString();
                 }
                 else if (ccx == "type")
                 {
-                    @do.Description = a.zh();
+                    @do.Description = a.ReadAsString();
                 }
                 else if (ccx == "rPr")
                 {
@@ -752,12 +752,12 @@ namespace GrapeCity.Documents.Excel
         /// ChartSeriesData carrying id and type. Any other combination returns null, so callers
         /// must handle null.
         /// </summary>
-        public static DrawingBaseOptions ReadRunElement(JsonReader2 a)
+        public static DrawingBaseOptions ReadRunElement(Newtonsoft.Json.JsonTextReader a)
         {
             DrawingObjectOptions @do =
                                 new DrawingObjectOptions();
 
-            int @if = a.mi;
+            int @if = a.Depth;
             // Stays -1 when the object has no elementType, which falls through to the null result.
             int im1 = -1;
             string ccx = null;
@@ -766,14 +766,14 @@ namespace GrapeCity.Documents.Excel
             // text" apart from empty text.
             string ccy = "";
             string ccz = "";
-            while (a.zf())
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string cda == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string cda == false)
                 {
                     continue;
                 }
@@ -786,20 +786,20 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (cda == "elementType")
                 {
-                    a.zf();
-                    im1 = Convert.ToInt32(a.mg);
+                    a.Read();
+                    im1 = Convert.ToInt32(a.Value);
                 }
                 else if (cda == "t")
                 {
-                    ccx = a.zh();
+                    ccx = a.ReadAsString();
                 }
                 else if (cda == "id")
                 {
-                    ccy = a.zh();
+                    ccy = a.ReadAsString();
                 }
                 else if (cda == "type")
                 {
-                    ccz = a.zh();
+                    ccz = a.ReadAsString();
                 }
             }
 
@@ -836,27 +836,27 @@ namespace GrapeCity.Documents.Excel
         /// Reads only t and rPr. Other keys such as id or type are skipped here, although
         /// ReadRunElement keeps them for type 2.
         /// </summary>
-        public static DrawingNamedOptions ReadTextField(JsonReader2 a)
+        public static DrawingNamedOptions ReadTextField(Newtonsoft.Json.JsonTextReader a)
         {
             DrawingNamedOptions @do =
                         new DrawingNamedOptions();
 
-            int @if = a.mi;
-            while (a.zf())
+            int @if = a.Depth;
+            while (a.Read())
             {
-                if (a.mf == JsonTokenType.EndObject && @if >= a.mi)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && @if >= a.Depth)
                 {
                     break;
                 }
 
-                if (a.mf != JsonTokenType.PropertyName || (string)a.mg is string ccx == false)
+                if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName || (string)a.Value is string ccx == false)
                 {
                     continue;
                 }
 
                 if (ccx == "t")
                 {
-                    @do.Name = a.zh();
+                    @do.Name = a.ReadAsString();
                 }
                 else if (ccx == "rPr")
                 {

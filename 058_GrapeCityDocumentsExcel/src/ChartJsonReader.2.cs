@@ -10,30 +10,30 @@ internal partial class ChartJsonReader
     /// key leaves that property at its default. Keys match case-sensitively, because a switch on a
     /// string compares ordinally; an unlisted key matches no case and is passed over.
     /// </summary>
-    public static SheetDrawingModel ReadColorTransforms(JsonReader2 a)
+    public static SheetDrawingModel ReadColorTransforms(Newtonsoft.Json.JsonTextReader a)
     {
         SheetDrawingModel model = new SheetDrawingModel();
         // Record mi before the loop, so that only the EndObject at this level or above ends the
         // read. EndObject tokens of nested objects come at a greater mi and do not stop it.
-        int depth = a.mi;
-        while (a.zf())
+        int depth = a.Depth;
+        while (a.Read())
         {
             // The loop also ends when zf returns false. Whatever was gathered up to that point is
             // still returned.
-            if (a.mf == JsonTokenType.EndObject && depth >= a.mi)
+            if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= a.Depth)
             {
                 break;
             }
 
             // Only property names pick a branch. Every other token at this level falls through to
             // the next zf call.
-            if (a.mf != JsonTokenType.PropertyName)
+            if (a.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
             {
                 continue;
             }
 
             // A property name that is not a string becomes null through "as" and matches no case.
-            switch (a.mg as string)
+            switch (a.Value as string)
             {
                 case "tint":
                 {
@@ -41,11 +41,11 @@ internal partial class ChartJsonReader
                     // This zf call comes before mi is read, so tintDepth is taken after that step.
                     // The inner loop then stops at the EndArray whose mi is no greater than it.
                     // The same pattern repeats in every array branch below.
-                    a.zf();
-                    int tintDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int tintDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && tintDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && tintDepth >= a.Depth)
                         {
                             break;
                         }
@@ -64,11 +64,11 @@ internal partial class ChartJsonReader
                 case "shade":
                 {
                     List<OoSettingGroupC> shades = new List<OoSettingGroupC>();
-                    a.zf();
-                    int shadeDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int shadeDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && shadeDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && shadeDepth >= a.Depth)
                         {
                             break;
                         }
@@ -85,18 +85,18 @@ internal partial class ChartJsonReader
                 case "comp":
                 {
                     List<OoEmptyModelA> complements = new List<OoEmptyModelA>();
-                    a.zf();
-                    int complementDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int complementDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && complementDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && complementDepth >= a.Depth)
                         {
                             break;
                         }
 
                         // Only StartObject tokens produce an entry; stray scalars inside the array
                         // are skipped. ReadComplementColor receives the reader at StartObject.
-                        if (a.mf == JsonTokenType.StartObject)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             complements.Add(ReadComplementColor(a));
                         }
@@ -108,18 +108,18 @@ internal partial class ChartJsonReader
                 case "inv":
                 {
                     List<OoEmptyModelB> inverses = new List<OoEmptyModelB>();
-                    a.zf();
-                    int inverseDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int inverseDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && inverseDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && inverseDepth >= a.Depth)
                         {
                             break;
                         }
 
                         // Same StartObject filter as "comp". Non-object elements add nothing to
                         // the list.
-                        if (a.mf == JsonTokenType.StartObject)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             inverses.Add(ReadInverseColor(a));
                         }
@@ -131,17 +131,17 @@ internal partial class ChartJsonReader
                 case "gray":
                 {
                     List<OoEmptyModelC> grays = new List<OoEmptyModelC>();
-                    a.zf();
-                    int grayDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int grayDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && grayDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && grayDepth >= a.Depth)
                         {
                             break;
                         }
 
                         // Same StartObject filter: only object elements become grayscale entries.
-                        if (a.mf == JsonTokenType.StartObject)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             grays.Add(ReadGrayscaleColor(a));
                         }
@@ -153,11 +153,11 @@ internal partial class ChartJsonReader
                 case "alpha":
                 {
                     List<OoSettingGroupC> alphas = new List<OoSettingGroupC>();
-                    a.zf();
-                    int alphaDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int alphaDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && alphaDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaDepth >= a.Depth)
                         {
                             break;
                         }
@@ -173,11 +173,11 @@ internal partial class ChartJsonReader
                 case "alphaMod":
                 {
                     List<OoSettingGroupA> alphaMods = new List<OoSettingGroupA>();
-                    a.zf();
-                    int alphaModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int alphaModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && alphaModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -194,11 +194,11 @@ internal partial class ChartJsonReader
                 case "alphaOff":
                 {
                     List<OoSettingGroupB> alphaOffsets = new List<OoSettingGroupB>();
-                    a.zf();
-                    int alphaOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int alphaOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && alphaOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -213,11 +213,11 @@ internal partial class ChartJsonReader
                 case "hue":
                 {
                     List<OoIntSettingB> hues = new List<OoIntSettingB>();
-                    a.zf();
-                    int hueDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int hueDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && hueDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueDepth >= a.Depth)
                         {
                             break;
                         }
@@ -234,11 +234,11 @@ internal partial class ChartJsonReader
                 case "hueMod":
                 {
                     List<OoSettingGroupA> hueMods = new List<OoSettingGroupA>();
-                    a.zf();
-                    int hueModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int hueModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && hueModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -252,11 +252,11 @@ internal partial class ChartJsonReader
                 case "hueOff":
                 {
                     List<OoIntSettingA> hueOffsets = new List<OoIntSettingA>();
-                    a.zf();
-                    int hueOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int hueOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && hueOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -271,11 +271,11 @@ internal partial class ChartJsonReader
                 case "sat":
                 {
                     List<OoIntSettingC> saturations = new List<OoIntSettingC>();
-                    a.zf();
-                    int satDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int satDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && satDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && satDepth >= a.Depth)
                         {
                             break;
                         }
@@ -292,11 +292,11 @@ internal partial class ChartJsonReader
                 case "satMod":
                 {
                     List<OoIntSettingC> satMods = new List<OoIntSettingC>();
-                    a.zf();
-                    int satModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int satModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && satModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && satModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -312,11 +312,11 @@ internal partial class ChartJsonReader
                 case "satOff":
                 {
                     List<OoIntSettingC> satOffsets = new List<OoIntSettingC>();
-                    a.zf();
-                    int satOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int satOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && satOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && satOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -330,11 +330,11 @@ internal partial class ChartJsonReader
                 case "lum":
                 {
                     List<OoIntSettingC> lums = new List<OoIntSettingC>();
-                    a.zf();
-                    int lumDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int lumDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && lumDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumDepth >= a.Depth)
                         {
                             break;
                         }
@@ -350,11 +350,11 @@ internal partial class ChartJsonReader
                 case "lumMod":
                 {
                     List<OoIntSettingC> lumMods = new List<OoIntSettingC>();
-                    a.zf();
-                    int lumModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int lumModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && lumModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -368,11 +368,11 @@ internal partial class ChartJsonReader
                 case "lumOff":
                 {
                     List<OoIntSettingC> lumOffsets = new List<OoIntSettingC>();
-                    a.zf();
-                    int lumOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int lumOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && lumOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -386,11 +386,11 @@ internal partial class ChartJsonReader
                 case "red":
                 {
                     List<OoIntSettingC> reds = new List<OoIntSettingC>();
-                    a.zf();
-                    int redDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int redDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && redDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && redDepth >= a.Depth)
                         {
                             break;
                         }
@@ -406,11 +406,11 @@ internal partial class ChartJsonReader
                 case "redMod":
                 {
                     List<OoIntSettingC> redMods = new List<OoIntSettingC>();
-                    a.zf();
-                    int redModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int redModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && redModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && redModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -424,11 +424,11 @@ internal partial class ChartJsonReader
                 case "redOff":
                 {
                     List<OoIntSettingC> redOffsets = new List<OoIntSettingC>();
-                    a.zf();
-                    int redOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int redOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && redOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && redOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -442,11 +442,11 @@ internal partial class ChartJsonReader
                 case "green":
                 {
                     List<OoIntSettingC> greens = new List<OoIntSettingC>();
-                    a.zf();
-                    int greenDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int greenDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && greenDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenDepth >= a.Depth)
                         {
                             break;
                         }
@@ -462,11 +462,11 @@ internal partial class ChartJsonReader
                 case "greenMod":
                 {
                     List<OoIntSettingC> greenMods = new List<OoIntSettingC>();
-                    a.zf();
-                    int greenModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int greenModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && greenModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -480,11 +480,11 @@ internal partial class ChartJsonReader
                 case "greenOff":
                 {
                     List<OoIntSettingC> greenOffsets = new List<OoIntSettingC>();
-                    a.zf();
-                    int greenOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int greenOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && greenOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -498,11 +498,11 @@ internal partial class ChartJsonReader
                 case "blue":
                 {
                     List<OoIntSettingC> blues = new List<OoIntSettingC>();
-                    a.zf();
-                    int blueDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int blueDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && blueDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueDepth >= a.Depth)
                         {
                             break;
                         }
@@ -518,11 +518,11 @@ internal partial class ChartJsonReader
                 case "blueMod":
                 {
                     List<OoIntSettingC> blueMods = new List<OoIntSettingC>();
-                    a.zf();
-                    int blueModDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int blueModDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && blueModDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueModDepth >= a.Depth)
                         {
                             break;
                         }
@@ -536,11 +536,11 @@ internal partial class ChartJsonReader
                 case "blueOff":
                 {
                     List<OoIntSettingC> blueOffsets = new List<OoIntSettingC>();
-                    a.zf();
-                    int blueOffDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int blueOffDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && blueOffDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueOffDepth >= a.Depth)
                         {
                             break;
                         }
@@ -554,18 +554,18 @@ internal partial class ChartJsonReader
                 case "gamma":
                 {
                     List<OoEmptyModelD> gammas = new List<OoEmptyModelD>();
-                    a.zf();
-                    int gammaDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int gammaDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && gammaDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && gammaDepth >= a.Depth)
                         {
                             break;
                         }
 
                         // Gamma elements are read only from StartObject tokens, like comp, inv and
                         // gray.
-                        if (a.mf == JsonTokenType.StartObject)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             gammas.Add(ReadGammaColor(a));
                         }
@@ -577,17 +577,17 @@ internal partial class ChartJsonReader
                 case "invGamma":
                 {
                     List<OoEmptyModelE> invGammas = new List<OoEmptyModelE>();
-                    a.zf();
-                    int invGammaDepth = a.mi;
-                    while (a.zf())
+                    a.Read();
+                    int invGammaDepth = a.Depth;
+                    while (a.Read())
                     {
-                        if (a.mf == JsonTokenType.EndArray && invGammaDepth >= a.mi)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && invGammaDepth >= a.Depth)
                         {
                             break;
                         }
 
                         // Same StartObject filter for invGamma; its entries are stored in Embeds.
-                        if (a.mf == JsonTokenType.StartObject)
+                        if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             invGammas.Add(ReadInvGammaColor(a));
                         }

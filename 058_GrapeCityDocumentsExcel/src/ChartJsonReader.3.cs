@@ -14,20 +14,20 @@ namespace GrapeCity.Documents.Excel
         /// token by token, and the depth check keeps their nested objects from ending the loop
         /// early.
         /// </summary>
-        public static SheetDrawingInfo ReadColorTransforms2(JsonReader2 reader)
+        public static SheetDrawingInfo ReadColorTransforms2(Newtonsoft.Json.JsonTextReader reader)
         {
             SheetDrawingInfo info = new SheetDrawingInfo();
             // Depth is taken before the first Read, so the only EndObject that stops the loop is
             // one at this depth or shallower. For example, entering at depth 2, a nested EndObject
             // at depth 3 is passed over and the closing one at depth 2 ends the loop. If the input
             // ends first, Read returns false and the members filled so far are returned.
-            var depth = reader.CurrentDepth;
+            var depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && depth >= reader.CurrentDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // A repeated property name replaces the list or value read earlier, so the
                     // last occurrence wins.
@@ -39,10 +39,10 @@ namespace GrapeCity.Documents.Excel
                             // captured next belongs to that array, so only its own EndArray stops
                             // the inner loop, not an EndArray inside one of its elements.
                             reader.Read();
-                            var tintDepth = reader.CurrentDepth;
+                            var tintDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && tintDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && tintDepth >= reader.Depth)
                                     break;
                                 // Every token that is not the closing EndArray is handed to the
                                 // helper, with no StartObject check as in "comp". The helper has
@@ -57,10 +57,10 @@ namespace GrapeCity.Documents.Excel
                         case "shade":
                             var shadeList = new List<OoSettingGroupC>();
                             reader.Read();
-                            var shadeDepth = reader.CurrentDepth;
+                            var shadeDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && shadeDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && shadeDepth >= reader.Depth)
                                     break;
                                 shadeList.Add(ReadPercentValue(reader, false));
                             }
@@ -69,15 +69,15 @@ namespace GrapeCity.Documents.Excel
                         case "comp":
                             var compList = new List<OoEmptyModelA>();
                             reader.Read();
-                            var compDepth = reader.CurrentDepth;
+                            var compDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && compDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && compDepth >= reader.Depth)
                                     break;
                                 // Only StartObject tokens start an element here. Any other token
                                 // inside the array is skipped, so a scalar element adds nothing to
                                 // the list.
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     compList.Add(ReadComplementColor(reader));
                             }
                             info.Connectors = compList;
@@ -85,12 +85,12 @@ namespace GrapeCity.Documents.Excel
                         case "inv":
                             var invList = new List<OoEmptyModelB>();
                             reader.Read();
-                            var invDepth = reader.CurrentDepth;
+                            var invDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && invDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invDepth >= reader.Depth)
                                     break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     invList.Add(ReadInverseColor(reader));
                             }
                             info.Groups = invList;
@@ -98,12 +98,12 @@ namespace GrapeCity.Documents.Excel
                         case "gray":
                             var grayList = new List<OoEmptyModelC>();
                             reader.Read();
-                            var grayDepth = reader.CurrentDepth;
+                            var grayDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && grayDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && grayDepth >= reader.Depth)
                                     break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     grayList.Add(ReadGrayscaleColor(reader));
                             }
                             info.Legends = grayList;
@@ -111,10 +111,10 @@ namespace GrapeCity.Documents.Excel
                         case "alpha":
                             var alphaList = new List<OoSettingGroupC>();
                             reader.Read();
-                            var alphaDepth = reader.CurrentDepth;
+                            var alphaDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaDepth >= reader.Depth)
                                     break;
                                 // Alpha uses the same percent reader as tint and shade, so the
                                 // three lists share the OoSettingGroupC element type.
@@ -125,10 +125,10 @@ namespace GrapeCity.Documents.Excel
                         case "alphaMod":
                             var alphaModList = new List<OoSettingGroupA>();
                             reader.Read();
-                            var alphaModDepth = reader.CurrentDepth;
+                            var alphaModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaModDepth >= reader.Depth)
                                     break;
                                 // Modifier entries use ReadPercentModifier, while "alphaOff" uses
                                 // the offset reader, so the two lists have different element
@@ -140,10 +140,10 @@ namespace GrapeCity.Documents.Excel
                         case "alphaOff":
                             var alphaOffList = new List<OoSettingGroupB>();
                             reader.Read();
-                            var alphaOffDepth = reader.CurrentDepth;
+                            var alphaOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaOffDepth >= reader.Depth)
                                     break;
                                 alphaOffList.Add(ReadPercentOffsetModifier(reader, false));
                             }
@@ -152,10 +152,10 @@ namespace GrapeCity.Documents.Excel
                         case "hue":
                             var hueList = new List<OoIntSettingB>();
                             reader.Read();
-                            var hueDepth = reader.CurrentDepth;
+                            var hueDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueDepth >= reader.Depth)
                                     break;
                                 // Hue entries have their own reader and element type
                                 // (OoIntSettingB), apart from the percent-based lists.
@@ -166,10 +166,10 @@ namespace GrapeCity.Documents.Excel
                         case "hueMod":
                             var hueModList = new List<OoSettingGroupA>();
                             reader.Read();
-                            var hueModDepth = reader.CurrentDepth;
+                            var hueModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueModDepth >= reader.Depth)
                                     break;
                                 hueModList.Add(ReadPercentModifier(reader, false));
                             }
@@ -178,10 +178,10 @@ namespace GrapeCity.Documents.Excel
                         case "hueOff":
                             var hueOffList = new List<OoIntSettingA>();
                             reader.Read();
-                            var hueOffDepth = reader.CurrentDepth;
+                            var hueOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueOffDepth >= reader.Depth)
                                     break;
                                 // The hue offset has its own reader and element type
                                 // (OoIntSettingA), apart from "hue" and "hueMod".
@@ -192,10 +192,10 @@ namespace GrapeCity.Documents.Excel
                         case "sat":
                             var satList = new List<OoIntSettingC>();
                             reader.Read();
-                            var satDepth = reader.CurrentDepth;
+                            var satDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satDepth >= reader.Depth)
                                     break;
                                 // All saturation, luminance and RGB channel lists share
                                 // ReadColorModifier and OoIntSettingC. A change to that reader
@@ -207,10 +207,10 @@ namespace GrapeCity.Documents.Excel
                         case "satMod":
                             var satModList = new List<OoIntSettingC>();
                             reader.Read();
-                            var satModDepth = reader.CurrentDepth;
+                            var satModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satModDepth >= reader.Depth)
                                     break;
                                 satModList.Add(ReadColorModifier(reader, false));
                             }
@@ -219,10 +219,10 @@ namespace GrapeCity.Documents.Excel
                         case "satOff":
                             var satOffList = new List<OoIntSettingC>();
                             reader.Read();
-                            var satOffDepth = reader.CurrentDepth;
+                            var satOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satOffDepth >= reader.Depth)
                                     break;
                                 satOffList.Add(ReadColorModifier(reader, false));
                             }
@@ -231,10 +231,10 @@ namespace GrapeCity.Documents.Excel
                         case "lum":
                             var lumList = new List<OoIntSettingC>();
                             reader.Read();
-                            var lumDepth = reader.CurrentDepth;
+                            var lumDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumDepth >= reader.Depth)
                                     break;
                                 lumList.Add(ReadColorModifier(reader, false));
                             }
@@ -243,10 +243,10 @@ namespace GrapeCity.Documents.Excel
                         case "lumMod":
                             var lumModList = new List<OoIntSettingC>();
                             reader.Read();
-                            var lumModDepth = reader.CurrentDepth;
+                            var lumModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumModDepth >= reader.Depth)
                                     break;
                                 lumModList.Add(ReadColorModifier(reader, false));
                             }
@@ -255,10 +255,10 @@ namespace GrapeCity.Documents.Excel
                         case "lumOff":
                             var lumOffList = new List<OoIntSettingC>();
                             reader.Read();
-                            var lumOffDepth = reader.CurrentDepth;
+                            var lumOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumOffDepth >= reader.Depth)
                                     break;
                                 lumOffList.Add(ReadColorModifier(reader, false));
                             }
@@ -267,10 +267,10 @@ namespace GrapeCity.Documents.Excel
                         case "red":
                             var redList = new List<OoIntSettingC>();
                             reader.Read();
-                            var redDepth = reader.CurrentDepth;
+                            var redDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redDepth >= reader.Depth)
                                     break;
                                 redList.Add(ReadColorModifier(reader, false));
                             }
@@ -279,10 +279,10 @@ namespace GrapeCity.Documents.Excel
                         case "redMod":
                             var redModList = new List<OoIntSettingC>();
                             reader.Read();
-                            var redModDepth = reader.CurrentDepth;
+                            var redModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redModDepth >= reader.Depth)
                                     break;
                                 redModList.Add(ReadColorModifier(reader, false));
                             }
@@ -291,10 +291,10 @@ namespace GrapeCity.Documents.Excel
                         case "redOff":
                             var redOffList = new List<OoIntSettingC>();
                             reader.Read();
-                            var redOffDepth = reader.CurrentDepth;
+                            var redOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redOffDepth >= reader.Depth)
                                     break;
                                 redOffList.Add(ReadColorModifier(reader, false));
                             }
@@ -303,10 +303,10 @@ namespace GrapeCity.Documents.Excel
                         case "green":
                             var greenList = new List<OoIntSettingC>();
                             reader.Read();
-                            var greenDepth = reader.CurrentDepth;
+                            var greenDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenDepth >= reader.Depth)
                                     break;
                                 greenList.Add(ReadColorModifier(reader, false));
                             }
@@ -315,10 +315,10 @@ namespace GrapeCity.Documents.Excel
                         case "greenMod":
                             var greenModList = new List<OoIntSettingC>();
                             reader.Read();
-                            var greenModDepth = reader.CurrentDepth;
+                            var greenModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenModDepth >= reader.Depth)
                                     break;
                                 greenModList.Add(ReadColorModifier(reader, false));
                             }
@@ -327,10 +327,10 @@ namespace GrapeCity.Documents.Excel
                         case "greenOff":
                             var greenOffList = new List<OoIntSettingC>();
                             reader.Read();
-                            var greenOffDepth = reader.CurrentDepth;
+                            var greenOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenOffDepth >= reader.Depth)
                                     break;
                                 greenOffList.Add(ReadColorModifier(reader, false));
                             }
@@ -339,10 +339,10 @@ namespace GrapeCity.Documents.Excel
                         case "blue":
                             var blueList = new List<OoIntSettingC>();
                             reader.Read();
-                            var blueDepth = reader.CurrentDepth;
+                            var blueDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueDepth >= reader.Depth)
                                     break;
                                 blueList.Add(ReadColorModifier(reader, false));
                             }
@@ -351,10 +351,10 @@ namespace GrapeCity.Documents.Excel
                         case "blueMod":
                             var blueModList = new List<OoIntSettingC>();
                             reader.Read();
-                            var blueModDepth = reader.CurrentDepth;
+                            var blueModDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueModDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueModDepth >= reader.Depth)
                                     break;
                                 blueModList.Add(ReadColorModifier(reader, false));
                             }
@@ -363,10 +363,10 @@ namespace GrapeCity.Documents.Excel
                         case "blueOff":
                             var blueOffList = new List<OoIntSettingC>();
                             reader.Read();
-                            var blueOffDepth = reader.CurrentDepth;
+                            var blueOffDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueOffDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueOffDepth >= reader.Depth)
                                     break;
                                 blueOffList.Add(ReadColorModifier(reader, false));
                             }
@@ -375,14 +375,14 @@ namespace GrapeCity.Documents.Excel
                         case "gamma":
                             var gammaList = new List<OoEmptyModelD>();
                             reader.Read();
-                            var gammaDepth = reader.CurrentDepth;
+                            var gammaDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && gammaDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && gammaDepth >= reader.Depth)
                                     break;
                                 // The gamma and inverse-gamma elements are read only from
                                 // StartObject tokens, as with "comp", "inv" and "gray".
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     gammaList.Add(ReadGammaColor(reader));
                             }
                             info.Pictures = gammaList;
@@ -390,12 +390,12 @@ namespace GrapeCity.Documents.Excel
                         case "invGamma":
                             var invGammaList = new List<OoEmptyModelE>();
                             reader.Read();
-                            var invGammaDepth = reader.CurrentDepth;
+                            var invGammaDepth = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && invGammaDepth >= reader.CurrentDepth)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invGammaDepth >= reader.Depth)
                                     break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     invGammaList.Add(ReadInvGammaColor(reader));
                             }
                             info.Embeds = invGammaList;
@@ -431,16 +431,16 @@ namespace GrapeCity.Documents.Excel
         /// Reads an object whose "val" property becomes the Caption. Properties other than "val"
         /// are skipped. If "val" is missing, Caption stays at its default.
         /// </summary>
-        public static ChartLayers ReadAutoValue(JsonReader2 reader)
+        public static ChartLayers ReadAutoValue(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartLayers layers = new ChartLayers();
-            var depth = reader.CurrentDepth;
+            var depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && depth >= reader.CurrentDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -466,16 +466,16 @@ namespace GrapeCity.Documents.Excel
         /// Consumes the whole current object without looking at any property, so the caller resumes
         /// after it. The result is always scrollBar, whatever the object holds.
         /// </summary>
-        public static SystemColor ReadControlKind(JsonReader2 reader)
+        public static SystemColor ReadControlKind(Newtonsoft.Json.JsonTextReader reader)
         {
             var kind = SystemColor.scrollBar;
-            var depth = reader.CurrentDepth;
+            var depth = reader.Depth;
             while (reader.Read())
             {
                 // The same depth rule as in the other readers applies: only an EndObject at or
                 // above the starting depth stops the skip, so nested objects are passed over
                 // whole.
-                if (reader.TokenType == JsonTokenType.EndObject && depth >= reader.CurrentDepth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
             }
 

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel
         /// stream ends before the closing brace, the loop simply exits and the partly filled model
         /// is returned.
         /// </summary>
-        public static DrawingContainer ReadColor(JsonReader2 reader)
+        public static DrawingContainer ReadColor(Newtonsoft.Json.JsonTextReader reader)
         {
             DrawingContainer model = new DrawingContainer();
             // The depth is taken before any Read. Only an EndObject at this depth or shallower
@@ -24,8 +24,8 @@ namespace GrapeCity.Documents.Excel
             {
                 // This is checked before the property switch, so the color's own closing brace is
                 // never treated as data.
-                if (reader.TokenType == JsonTokenType.EndObject && startCursorPosition >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startCursorPosition >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Names not listed here are not consumed on purpose. The loop keeps reading
                     // their tokens, and any nested object inside them closes at a greater depth,
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
                                 // Only the EndArray at the array's own depth ends the list. End
                                 // tokens of the element objects are deeper and pass through to the
                                 // element reader.
-                                if (reader.TokenType == JsonTokenType.EndArray && tintCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && tintCursorLoop >= reader.Depth) break;
                                 // Every token inside the array is handed to the element reader,
                                 // with no StartObject check, unlike the comp, inv and gray lists.
                                 // An empty array yields an empty list, not null.
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
                             int shadeCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && shadeCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && shadeCursorLoop >= reader.Depth) break;
                                 shadeList.Add(ReadPercentValue(reader, false));
                             }
                             model.Items = shadeList;
@@ -72,11 +72,11 @@ namespace GrapeCity.Documents.Excel
                             int compCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && compCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && compCursorLoop >= reader.Depth) break;
                                 // Only StartObject tokens create an entry. Any other element
                                 // tokens in the array are skipped, so an array holding two objects
                                 // gives exactly two entries.
-                                if (reader.TokenType == JsonTokenType.StartObject) compList.Add(ReadComplementColor(reader));
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) compList.Add(ReadComplementColor(reader));
                             }
                             model.Markers = compList;
                             break;
@@ -86,9 +86,9 @@ namespace GrapeCity.Documents.Excel
                             int invCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && invCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invCursorLoop >= reader.Depth) break;
                                 // As with comp, only StartObject tokens add an inverse entry.
-                                if (reader.TokenType == JsonTokenType.StartObject) invList.Add(ReadInverseColor(reader));
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) invList.Add(ReadInverseColor(reader));
                             }
                             model.Labels = invList;
                             break;
@@ -98,9 +98,9 @@ namespace GrapeCity.Documents.Excel
                             int grayCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && grayCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && grayCursorLoop >= reader.Depth) break;
                                 // As with comp, only StartObject tokens add a grayscale entry.
-                                if (reader.TokenType == JsonTokenType.StartObject) grayList.Add(ReadGrayscaleColor(reader));
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) grayList.Add(ReadGrayscaleColor(reader));
                             }
                             model.Groups = grayList;
                             break;
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
                             int alphaCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaCursorLoop >= reader.Depth) break;
                                 alphaList.Add(ReadPercentValue(reader, false));
                             }
                             model.Outlines = alphaList;
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel
                             int alphaModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaModCursorLoop >= reader.Depth) break;
                                 // Modifier lists use ReadPercentModifier, while tint, shade and
                                 // alpha use ReadPercentValue. Keep each property paired with its
                                 // own element reader when editing.
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel
                             int alphaOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaOffCursorLoop >= reader.Depth) break;
                                 // Offset values use a separate element reader and element type
                                 // from the modifier values.
                                 alphaOffList.Add(ReadPercentOffsetModifier(reader, false));
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
                             int hueCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueCursorLoop >= reader.Depth) break;
                                 // Hue values go through ReadHueValue and hue offsets through
                                 // ReadHueOffsetValue, each into its own integer setting type.
                                 hueList.Add(ReadHueValue(reader, false));
@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel
                             int hueModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueModCursorLoop >= reader.Depth) break;
                                 hueModList.Add(ReadPercentModifier(reader, false));
                             }
                             model.Effects = hueModList;
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Excel
                             int hueOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueOffCursorLoop >= reader.Depth) break;
                                 hueOffList.Add(ReadHueOffsetValue(reader, false));
                             }
                             model.Connectors = hueOffList;
@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel
                             int satCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satCursorLoop >= reader.Depth) break;
                                 // The saturation, luminance and red/green/blue lists below all
                                 // share ReadColorModifier and OoIntSettingC. Only the model
                                 // property they are stored in tells them apart.
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel
                             int satModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satModCursorLoop >= reader.Depth) break;
                                 satModList.Add(ReadColorModifier(reader, false));
                             }
                             model.RightShapes = satModList;
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel
                             int satOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satOffCursorLoop >= reader.Depth) break;
                                 satOffList.Add(ReadColorModifier(reader, false));
                             }
                             model.TopShapes = satOffList;
@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Excel
                             int lumCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumCursorLoop >= reader.Depth) break;
                                 lumList.Add(ReadColorModifier(reader, false));
                             }
                             model.BottomShapes = lumList;
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel
                             int lumModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumModCursorLoop >= reader.Depth) break;
                                 lumModList.Add(ReadColorModifier(reader, false));
                             }
                             model.FrontShapes = lumModList;
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel
                             int lumOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumOffCursorLoop >= reader.Depth) break;
                                 lumOffList.Add(ReadColorModifier(reader, false));
                             }
                             model.BackShapes = lumOffList;
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Excel
                             int redCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redCursorLoop >= reader.Depth) break;
                                 redList.Add(ReadColorModifier(reader, false));
                             }
                             model.InnerShapes = redList;
@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Excel
                             int redModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redModCursorLoop >= reader.Depth) break;
                                 redModList.Add(ReadColorModifier(reader, false));
                             }
                             model.OuterShapes = redModList;
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
                             int redOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redOffCursorLoop >= reader.Depth) break;
                                 redOffList.Add(ReadColorModifier(reader, false));
                             }
                             model.HeaderShapes = redOffList;
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Excel
                             int greenCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenCursorLoop >= reader.Depth) break;
                                 greenList.Add(ReadColorModifier(reader, false));
                             }
                             model.FooterShapes = greenList;
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel
                             int greenModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenModCursorLoop >= reader.Depth) break;
                                 greenModList.Add(ReadColorModifier(reader, false));
                             }
                             model.MarkerShapes = greenModList;
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
                             int greenOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenOffCursorLoop >= reader.Depth) break;
                                 greenOffList.Add(ReadColorModifier(reader, false));
                             }
                             model.TextShapes = greenOffList;
@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Excel
                             int blueCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueCursorLoop >= reader.Depth) break;
                                 blueList.Add(ReadColorModifier(reader, false));
                             }
                             model.ImageShapes = blueList;
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Excel
                             int blueModCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueModCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueModCursorLoop >= reader.Depth) break;
                                 blueModList.Add(ReadColorModifier(reader, false));
                             }
                             model.LineShapes = blueModList;
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Excel
                             int blueOffCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueOffCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueOffCursorLoop >= reader.Depth) break;
                                 blueOffList.Add(ReadColorModifier(reader, false));
                             }
                             model.AreaShapes = blueOffList;
@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Excel
                             int gammaCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && gammaCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && gammaCursorLoop >= reader.Depth) break;
                                 // Gamma entries are read for every token in the array, with no
                                 // StartObject check.
                                 gammaList.Add(ReadGammaColor(reader));
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Excel
                             int invGammaCursorLoop = reader.Depth;
                             while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && invGammaCursorLoop >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invGammaCursorLoop >= reader.Depth) break;
                                 // Inverse gamma entries are also read for every token, like gamma.
                                 invGammaList.Add(ReadInvGammaColor(reader));
                             }
@@ -394,7 +394,7 @@ namespace GrapeCity.Documents.Excel
         /// brace. The same precondition as ReadColor applies: the reader must be on the object's
         /// StartObject.
         /// </summary>
-        public static ColorSchemeKind SkipColor(JsonReader2 reader)
+        public static ColorSchemeKind SkipColor(Newtonsoft.Json.JsonTextReader reader)
         {
             // The result is always bg1, whatever the skipped object contains.
             ColorSchemeKind model = ColorSchemeKind.bg1;
@@ -403,8 +403,8 @@ namespace GrapeCity.Documents.Excel
             int startCursorPosition = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && startCursorPosition >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startCursorPosition >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // The property value is read and discarded. Tokens are consumed only by the
                     // loop's own Read calls.

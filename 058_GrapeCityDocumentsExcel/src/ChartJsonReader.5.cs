@@ -13,23 +13,23 @@ namespace GrapeCity.Documents.Excel
 		/// Properties that are absent leave their list unset rather than empty, and unknown
 		/// property names are skipped token by token.
 		/// </summary>
-		public static DrawingContainerLite ReadTransforms(JsonReader2 a)
+		public static DrawingContainerLite ReadTransforms(Newtonsoft.Json.JsonTextReader a)
 		{
 			DrawingContainerLite result = new DrawingContainerLite();
 			// Depth is captured at entry so that only the end of this object stops the loop.
 			// Nested arrays and objects close at a greater depth and do not match the check below.
-			int objectDepth = a.mi;
-			while (a.zf())
+			int objectDepth = a.Depth;
+			while (a.Read())
 			{
 				// The comparison is >= rather than ==, so a closing token at any shallower depth
 				// also ends the read instead of running on into the parent's tokens.
-				if (a.mf == JsonTokenType.EndObject && objectDepth >= a.mi)
+				if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectDepth >= a.Depth)
 				{
 					break;
 				}
-				if (a.mf == JsonTokenType.PropertyName)
+				if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (a.mg as string)
+					switch (a.Value as string)
 					{
 					case "tint":
 						{
@@ -37,11 +37,11 @@ namespace GrapeCity.Documents.Excel
 							// property name onto the array start, records that depth, then reads
 							// elements until the matching EndArray.
 							List<OoSettingGroupC> tints = new List<OoSettingGroupC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -58,11 +58,11 @@ namespace GrapeCity.Documents.Excel
 					case "shade":
 						{
 							List<OoSettingGroupC> shades = new List<OoSettingGroupC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -74,18 +74,18 @@ namespace GrapeCity.Documents.Excel
 					case "comp":
 						{
 							List<OoEmptyModelA> complements = new List<OoEmptyModelA>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
 								// Unlike the percent and modifier cases, this one only reads
 								// StartObject tokens. Stray scalars inside the array are skipped
 								// instead of becoming entries.
-								if (a.mf == JsonTokenType.StartObject)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									complements.Add(ReadComplementColor(a));
 								}
@@ -96,15 +96,15 @@ namespace GrapeCity.Documents.Excel
 					case "inv":
 						{
 							List<OoEmptyModelB> inverses = new List<OoEmptyModelB>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
-								if (a.mf == JsonTokenType.StartObject)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									inverses.Add(ReadInverseColor(a));
 								}
@@ -115,15 +115,15 @@ namespace GrapeCity.Documents.Excel
 					case "gray":
 						{
 							List<OoEmptyModelC> grays = new List<OoEmptyModelC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
-								if (a.mf == JsonTokenType.StartObject)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									grays.Add(ReadGrayscaleColor(a));
 								}
@@ -134,11 +134,11 @@ namespace GrapeCity.Documents.Excel
 					case "alpha":
 						{
 							List<OoSettingGroupC> alphas = new List<OoSettingGroupC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -150,11 +150,11 @@ namespace GrapeCity.Documents.Excel
 					case "alphaMod":
 						{
 							List<OoSettingGroupA> alphaMods = new List<OoSettingGroupA>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -169,11 +169,11 @@ namespace GrapeCity.Documents.Excel
 					case "alphaOff":
 						{
 							List<OoSettingGroupB> alphaOffsets = new List<OoSettingGroupB>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -185,11 +185,11 @@ namespace GrapeCity.Documents.Excel
 					case "hue":
 						{
 							List<OoIntSettingB> hues = new List<OoIntSettingB>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -201,11 +201,11 @@ namespace GrapeCity.Documents.Excel
 					case "hueMod":
 						{
 							List<OoSettingGroupA> hueMods = new List<OoSettingGroupA>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -217,11 +217,11 @@ namespace GrapeCity.Documents.Excel
 					case "hueOff":
 						{
 							List<OoIntSettingA> hueOffsets = new List<OoIntSettingA>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -233,11 +233,11 @@ namespace GrapeCity.Documents.Excel
 					case "sat":
 						{
 							List<OoIntSettingC> sats = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -253,11 +253,11 @@ namespace GrapeCity.Documents.Excel
 					case "satMod":
 						{
 							List<OoIntSettingC> satMods = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -269,11 +269,11 @@ namespace GrapeCity.Documents.Excel
 					case "satOff":
 						{
 							List<OoIntSettingC> satOffsets = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -285,11 +285,11 @@ namespace GrapeCity.Documents.Excel
 					case "lum":
 						{
 							List<OoIntSettingC> lums = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -301,11 +301,11 @@ namespace GrapeCity.Documents.Excel
 					case "lumMod":
 						{
 							List<OoIntSettingC> lumMods = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -317,11 +317,11 @@ namespace GrapeCity.Documents.Excel
 					case "lumOff":
 						{
 							List<OoIntSettingC> lumOffsets = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -333,11 +333,11 @@ namespace GrapeCity.Documents.Excel
 					case "red":
 						{
 							List<OoIntSettingC> reds = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -349,11 +349,11 @@ namespace GrapeCity.Documents.Excel
 					case "redMod":
 						{
 							List<OoIntSettingC> redMods = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -365,11 +365,11 @@ namespace GrapeCity.Documents.Excel
 					case "redOff":
 						{
 							List<OoIntSettingC> redOffsets = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -381,11 +381,11 @@ namespace GrapeCity.Documents.Excel
 					case "green":
 						{
 							List<OoIntSettingC> greens = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -397,11 +397,11 @@ namespace GrapeCity.Documents.Excel
 					case "greenMod":
 						{
 							List<OoIntSettingC> greenMods = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -413,11 +413,11 @@ namespace GrapeCity.Documents.Excel
 					case "greenOff":
 						{
 							List<OoIntSettingC> greenOffsets = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -429,11 +429,11 @@ namespace GrapeCity.Documents.Excel
 					case "blue":
 						{
 							List<OoIntSettingC> blues = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -445,11 +445,11 @@ namespace GrapeCity.Documents.Excel
 					case "blueMod":
 						{
 							List<OoIntSettingC> blueMods = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -461,11 +461,11 @@ namespace GrapeCity.Documents.Excel
 					case "blueOff":
 						{
 							List<OoIntSettingC> blueOffsets = new List<OoIntSettingC>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
@@ -477,17 +477,17 @@ namespace GrapeCity.Documents.Excel
 					case "gamma":
 						{
 							List<OoEmptyModelD> gammas = new List<OoEmptyModelD>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
 								// As with comp, inv and gray, gamma elements are objects, and only
 								// StartObject tokens produce entries.
-								if (a.mf == JsonTokenType.StartObject)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									gammas.Add(ReadGammaColor(a));
 								}
@@ -498,15 +498,15 @@ namespace GrapeCity.Documents.Excel
 					case "invGamma":
 						{
 							List<OoEmptyModelE> invGammas = new List<OoEmptyModelE>();
-							a.zf();
-							int arrayDepth = a.mi;
-							while (a.zf())
+							a.Read();
+							int arrayDepth = a.Depth;
+							while (a.Read())
 							{
-								if (a.mf == JsonTokenType.EndArray && arrayDepth >= a.mi)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= a.Depth)
 								{
 									break;
 								}
-								if (a.mf == JsonTokenType.StartObject)
+								if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 								{
 									invGammas.Add(ReadInvGammaColor(a));
 								}
@@ -518,10 +518,10 @@ namespace GrapeCity.Documents.Excel
 					// Convert.ToInt32 throws if the token is a non-numeric string. A numeric value
 					// outside ColorSchemeKind is cast through without a check.
 					case "val":
-						a.zf();
+						a.Read();
 						// A JSON null converts to 0 under Convert.ToInt32, so a null value yields
 						// the enum member with value 0.
-						result.Theme = (ColorSchemeKind)Convert.ToInt32(a.mg);
+						result.Theme = (ColorSchemeKind)Convert.ToInt32(a.Value);
 						break;
 					}
 				}
@@ -534,21 +534,21 @@ namespace GrapeCity.Documents.Excel
 		/// token. The property names are read but not applied, so the result is always aliceBlue
 		/// whatever the object contains.
 		/// </summary>
-		public static NamedColor ReadPresetColor(JsonReader2 a)
+		public static NamedColor ReadPresetColor(Newtonsoft.Json.JsonTextReader a)
 		{
 			NamedColor result = NamedColor.aliceBlue;
 			// Depth is recorded for the same reason as in ReadTransforms: nested content must not
 			// end the skip early.
-			int objectDepth = a.mi;
-			while (a.zf())
+			int objectDepth = a.Depth;
+			while (a.Read())
 			{
-				if (a.mf == JsonTokenType.EndObject && objectDepth >= a.mi)
+				if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectDepth >= a.Depth)
 				{
 					break;
 				}
-				if (a.mf == JsonTokenType.PropertyName)
+				if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					string propertyName = a.mg as string;
+					string propertyName = a.Value as string;
 				}
 			}
 			return result;

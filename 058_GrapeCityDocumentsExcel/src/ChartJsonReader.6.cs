@@ -6,18 +6,18 @@ namespace GrapeCity.Documents.Excel
 {
     internal partial class ChartJsonReader
     {
-        public static DrawingModelCollections ReadColorChoice(JsonReader2 reader)
+        public static DrawingModelCollections ReadColorChoice(Newtonsoft.Json.JsonTextReader reader)
         {
             DrawingModelCollections obj = new DrawingModelCollections();
             int prevDepth = reader.Depth;
             // The reader starts on this object's StartObject; each pass moves one token, and
             // unknown property names are skipped because only PropertyName tokens are matched.
-            while (reader.ReadNext())
+            while (reader.Read())
             {
                 // Stops only at the EndObject that closes this object; a nested object's EndObject
                 // sits deeper than prevDepth and does not end the loop.
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -25,14 +25,14 @@ namespace GrapeCity.Documents.Excel
                             var tints = new List<OoSettingGroupC>();
                             // Steps from the property name onto the array's StartArray so
                             // tintDepth records the array's own depth, not the property's.
-                            reader.ReadNext();
+                            reader.Read();
                             int tintDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
                                 // Each element is handed to ReadPercentValue from its first token;
                                 // the loop ends only at the EndArray at or above the array's
                                 // depth, so nested arrays inside an element do not end it early.
-                                if (reader.TokenType == JsonTokenType.EndArray && tintDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && tintDepth >= reader.Depth) break;
                                 // Every token that is not the closing EndArray is passed on, so
                                 // the reader must leave each element fully consumed before the
                                 // next ReadNext.
@@ -44,11 +44,11 @@ namespace GrapeCity.Documents.Excel
                             continue;
                         case "shade":
                             var shades = new List<OoSettingGroupC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int shadeDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && shadeDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && shadeDepth >= reader.Depth) break;
                                 shades.Add(ReadPercentValue(reader, false));
                             }
                             obj.GroupEntries = shades;
@@ -58,60 +58,60 @@ namespace GrapeCity.Documents.Excel
                             // objects with no read values, so each object adds one entry and its
                             // contents are consumed by the nested reader.
                             var comps = new List<OoEmptyModelA>();
-                            reader.ReadNext();
+                            reader.Read();
                             int compDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && compDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && compDepth >= reader.Depth) break;
                                 // Only StartObject tokens produce an entry; a scalar or null
                                 // element in the array is skipped instead of being read.
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     comps.Add(ReadComplementColor(reader));
                             }
                             obj.ChartEntries = comps;
                             continue;
                         case "inv":
                             var invs = new List<OoEmptyModelB>();
-                            reader.ReadNext();
+                            reader.Read();
                             int invDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && invDepth >= reader.Depth) break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     invs.Add(ReadInverseColor(reader));
                             }
                             obj.TextEntries = invs;
                             continue;
                         case "gray":
                             var grays = new List<OoEmptyModelC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int grayDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && grayDepth >= reader.Depth) break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && grayDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     grays.Add(ReadGrayscaleColor(reader));
                             }
                             obj.FillEntries = grays;
                             continue;
                         case "alpha":
                             var alphas = new List<OoSettingGroupC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int alphaDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaDepth >= reader.Depth) break;
                                 alphas.Add(ReadPercentValue(reader, false));
                             }
                             obj.FrameEntries = alphas;
                             continue;
                         case "alphaMod":
                             var alphaMods = new List<OoSettingGroupA>();
-                            reader.ReadNext();
+                            reader.Read();
                             int alphaModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaModDepth >= reader.Depth) break;
                                 // Alpha modulation and hue modulation share ReadPercentModifier
                                 // and the same element type, but go to separate lists.
                                 alphaMods.Add(ReadPercentModifier(reader, false));
@@ -120,55 +120,55 @@ namespace GrapeCity.Documents.Excel
                             continue;
                         case "alphaOff":
                             var alphaOffs = new List<OoSettingGroupB>();
-                            reader.ReadNext();
+                            reader.Read();
                             int alphaOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && alphaOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaOffDepth >= reader.Depth) break;
                                 alphaOffs.Add(ReadPercentOffsetModifier(reader, false));
                             }
                             obj.GuideEntries = alphaOffs;
                             continue;
                         case "hue":
                             var hues = new List<OoIntSettingB>();
-                            reader.ReadNext();
+                            reader.Read();
                             int hueDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueDepth >= reader.Depth) break;
                                 hues.Add(ReadHueValue(reader, false));
                             }
                             obj.LayerEntries = hues;
                             continue;
                         case "hueMod":
                             var hueMods = new List<OoSettingGroupA>();
-                            reader.ReadNext();
+                            reader.Read();
                             int hueModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueModDepth >= reader.Depth) break;
                                 hueMods.Add(ReadPercentModifier(reader, false));
                             }
                             obj.AltPathEntries = hueMods;
                             continue;
                         case "hueOff":
                             var hueOffs = new List<OoIntSettingA>();
-                            reader.ReadNext();
+                            reader.Read();
                             int hueOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && hueOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueOffDepth >= reader.Depth) break;
                                 hueOffs.Add(ReadHueOffsetValue(reader, false));
                             }
                             obj.HyperlinkEntries = hueOffs;
                             continue;
                         case "sat":
                             var sats = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int satDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satDepth >= reader.Depth) break;
                                 // All saturation, luminance and channel keys share
                                 // ReadColorModifier and OoIntSettingC; the key alone decides which
                                 // list takes the values, so two keys must not be mapped to the
@@ -179,178 +179,178 @@ namespace GrapeCity.Documents.Excel
                             continue;
                         case "satMod":
                             var satMods = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int satModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satModDepth >= reader.Depth) break;
                                 satMods.Add(ReadColorModifier(reader, false));
                             }
                             obj.ArcSegments = satMods;
                             continue;
                         case "satOff":
                             var satOffs = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int satOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && satOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satOffDepth >= reader.Depth) break;
                                 satOffs.Add(ReadColorModifier(reader, false));
                             }
                             obj.CurveSegments = satOffs;
                             continue;
                         case "lum":
                             var lums = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int lumDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumDepth >= reader.Depth) break;
                                 lums.Add(ReadColorModifier(reader, false));
                             }
                             obj.CubicSegments = lums;
                             continue;
                         case "lumMod":
                             var lumMods = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int lumModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumModDepth >= reader.Depth) break;
                                 lumMods.Add(ReadColorModifier(reader, false));
                             }
                             obj.QuadSegments = lumMods;
                             continue;
                         case "lumOff":
                             var lumOffs = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int lumOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && lumOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumOffDepth >= reader.Depth) break;
                                 lumOffs.Add(ReadColorModifier(reader, false));
                             }
                             obj.CloseSegments = lumOffs;
                             continue;
                         case "red":
                             var reds = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int redDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redDepth >= reader.Depth) break;
                                 reds.Add(ReadColorModifier(reader, false));
                             }
                             obj.MoveSegments = reds;
                             continue;
                         case "redMod":
                             var redMods = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int redModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redModDepth >= reader.Depth) break;
                                 redMods.Add(ReadColorModifier(reader, false));
                             }
                             obj.StartSegments = redMods;
                             continue;
                         case "redOff":
                             var redOffs = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int redOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && redOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redOffDepth >= reader.Depth) break;
                                 redOffs.Add(ReadColorModifier(reader, false));
                             }
                             obj.EndSegments = redOffs;
                             continue;
                         case "green":
                             var greens = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int greenDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenDepth >= reader.Depth) break;
                                 greens.Add(ReadColorModifier(reader, false));
                             }
                             obj.LeftSegments = greens;
                             continue;
                         case "greenMod":
                             var greenMods = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int greenModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenModDepth >= reader.Depth) break;
                                 greenMods.Add(ReadColorModifier(reader, false));
                             }
                             obj.RightSegments = greenMods;
                             continue;
                         case "greenOff":
                             var greenOffs = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int greenOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && greenOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenOffDepth >= reader.Depth) break;
                                 greenOffs.Add(ReadColorModifier(reader, false));
                             }
                             obj.TopSegments = greenOffs;
                             continue;
                         case "blue":
                             var blues = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int blueDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueDepth >= reader.Depth) break;
                                 blues.Add(ReadColorModifier(reader, false));
                             }
                             obj.BottomSegments = blues;
                             continue;
                         case "blueMod":
                             var blueMods = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int blueModDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueModDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueModDepth >= reader.Depth) break;
                                 blueMods.Add(ReadColorModifier(reader, false));
                             }
                             obj.InnerSegments = blueMods;
                             continue;
                         case "blueOff":
                             var blueOffs = new List<OoIntSettingC>();
-                            reader.ReadNext();
+                            reader.Read();
                             int blueOffDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && blueOffDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueOffDepth >= reader.Depth) break;
                                 blueOffs.Add(ReadColorModifier(reader, false));
                             }
                             obj.OuterSegments = blueOffs;
                             continue;
                         case "gamma":
                             var gammas = new List<OoEmptyModelD>();
-                            reader.ReadNext();
+                            reader.Read();
                             int gammaDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && gammaDepth >= reader.Depth) break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && gammaDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     gammas.Add(ReadGammaColor(reader));
                             }
                             obj.EffectEntries = gammas;
                             continue;
                         case "invGamma":
                             var invGammas = new List<OoEmptyModelE>();
-                            reader.ReadNext();
+                            reader.Read();
                             int invGammaDepth = reader.Depth;
-                            while (reader.ReadNext())
+                            while (reader.Read())
                             {
-                                if (reader.TokenType == JsonTokenType.EndArray && invGammaDepth >= reader.Depth) break;
-                                if (reader.TokenType == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invGammaDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     invGammas.Add(ReadInvGammaColor(reader));
                             }
                             obj.ImageEntries = invGammas;
@@ -359,11 +359,11 @@ namespace GrapeCity.Documents.Excel
                         // enum's defined values is kept as is, and a non-numeric string makes
                         // Convert.ToInt32 throw.
                         case "val":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.ThemeSettings = (NamedColor)Convert.ToInt32(reader.Value);
                             continue;
                         case "valSpecified":
-                            reader.ReadNext();
+                            reader.Read();
                             // Convert.ToBoolean accepts a JSON boolean or the strings
                             // "True"/"False"; any other string throws, and a null value yields
                             // false.
@@ -381,36 +381,36 @@ namespace GrapeCity.Documents.Excel
         /// Reads an "ext" entry that may be either an array of objects or a single object; both
         /// forms end up as a list.
         /// </summary>
-        public static ShapeItemList ReadExtensionList(JsonReader2 reader)
+        public static ShapeItemList ReadExtensionList(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeItemList obj = new ShapeItemList();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
                 // Only the "ext" key is acted on; every other token, including other keys' values,
                 // is passed over by the depth loop.
-                if (reader.TokenType == JsonTokenType.PropertyName && reader.Value as string == "ext")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ext")
                 {
                     var extensions = new List<OoModelBase>();
-                    reader.ReadNext();
+                    reader.Read();
                     // Depth is taken after stepping onto the value, so for an array it is the
                     // array's depth and the inner loop stops at its matching EndArray.
                     var extDepth = reader.Depth;
-                    if (reader.TokenType == JsonTokenType.StartArray)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                     {
-                        while (reader.ReadNext())
+                        while (reader.Read())
                         {
-                            if (reader.TokenType == JsonTokenType.EndArray && extDepth >= reader.Depth) break;
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && extDepth >= reader.Depth) break;
                             // Elements that are not objects are skipped, so an array of scalars
                             // gives an empty list.
-                            if (reader.TokenType == JsonTokenType.StartObject)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 extensions.Add(ReadObjectData(reader));
                             }
                         }
                     }
-                    else if (reader.TokenType == JsonTokenType.StartObject)
+                    else if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                     {
                         extensions.Add(ReadObjectData(reader));
                     }
@@ -426,14 +426,14 @@ namespace GrapeCity.Documents.Excel
         /// "sx" and "sy" are each read as a pair of 64-bit values by ReadInt64Pair, which starts on
         /// the property name token.
         /// </summary>
-        public static ConnectorEnds ReadScaleFactors(JsonReader2 reader)
+        public static ConnectorEnds ReadScaleFactors(Newtonsoft.Json.JsonTextReader reader)
         {
             ConnectorEnds obj = new ConnectorEnds();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -455,14 +455,14 @@ namespace GrapeCity.Documents.Excel
         /// Single-shape transform: offset, extent, rotation and two flip flags; absent keys leave
         /// the model's defaults.
         /// </summary>
-        public static LineEndSettings ReadTransform2D(JsonReader2 reader)
+        public static LineEndSettings ReadTransform2D(Newtonsoft.Json.JsonTextReader reader)
         {
             LineEndSettings obj = new LineEndSettings();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -473,20 +473,20 @@ namespace GrapeCity.Documents.Excel
                             obj.TailStyle = ReadExtentSize(reader);
                             continue;
                         case "rot":
-                            reader.ReadNext();
+                            reader.Read();
                             // Rotation is kept as a plain integer with no scaling or range check
                             // here.
                             obj.Size = Convert.ToInt32(reader.Value);
                             continue;
                         case "flipH":
-                            reader.ReadNext();
+                            reader.Read();
                             // Flips here go through StyleWriter.ParseFlag, while the group
                             // transform below uses Convert.ToBoolean; the two may accept different
                             // inputs.
                             obj.HeadEnabled = StyleWriter.ParseFlag(reader.Value);
                             continue;
                         case "flipV":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.TailEnabled = StyleWriter.ParseFlag(reader.Value);
                             continue;
                     }
@@ -499,14 +499,14 @@ namespace GrapeCity.Documents.Excel
         /// Group transform: besides its own offset and extent it carries the child offset and child
         /// extent, read by the same helpers.
         /// </summary>
-        public static LineEndPair ReadGroupTransform2D(JsonReader2 reader)
+        public static LineEndPair ReadGroupTransform2D(Newtonsoft.Json.JsonTextReader reader)
         {
             LineEndPair obj = new LineEndPair();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -525,15 +525,15 @@ namespace GrapeCity.Documents.Excel
                             obj.EndTail = ReadExtentSize(reader);
                             continue;
                         case "rot":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Weight = Convert.ToInt32(reader.Value);
                             continue;
                         case "flipH":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.StartEnabled = Convert.ToBoolean(reader.Value);
                             continue;
                         case "flipV":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.EndEnabled = Convert.ToBoolean(reader.Value);
                             continue;
                     }
@@ -545,29 +545,29 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads x, y and z as 64-bit integers; a missing axis stays at the model's default.
         /// </summary>
-        public static LongTriple ReadPoint3D(JsonReader2 reader)
+        public static LongTriple ReadPoint3D(Newtonsoft.Json.JsonTextReader reader)
         {
             LongTriple obj = new LongTriple();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
                         case "x":
-                            reader.ReadNext();
+                            reader.Read();
                             // Convert.ToInt64 throws on a value outside the Int64 range or a
                             // non-numeric string, and turns null into 0.
                             obj.Primary = Convert.ToInt64(reader.Value);
                             continue;
                         case "y":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Secondary = Convert.ToInt64(reader.Value);
                             continue;
                         case "z":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Tertiary = Convert.ToInt64(reader.Value);
                             continue;
                     }
@@ -579,27 +579,27 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Same layout as ReadPoint3D, but keyed by dx, dy and dz.
         /// </summary>
-        public static LongTriple2 ReadOffset3D(JsonReader2 reader)
+        public static LongTriple2 ReadOffset3D(Newtonsoft.Json.JsonTextReader reader)
         {
             LongTriple2 obj = new LongTriple2();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
                         case "dx":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Primary = Convert.ToInt64(reader.Value);
                             continue;
                         case "dy":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Secondary = Convert.ToInt64(reader.Value);
                             continue;
                         case "dz":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Tertiary = Convert.ToInt64(reader.Value);
                             continue;
                     }
@@ -611,29 +611,29 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Latitude, longitude and revolution are read as 32-bit integers with no range check.
         /// </summary>
-        public static IntTriple ReadLatLon(JsonReader2 reader)
+        public static IntTriple ReadLatLon(Newtonsoft.Json.JsonTextReader reader)
         {
             IntTriple obj = new IntTriple();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
                         case "lat":
-                            reader.ReadNext();
+                            reader.Read();
                             // Convert.ToInt32 throws when the value does not fit in Int32, so a
                             // value valid as Int64 can still fail here.
                             obj.Primary = Convert.ToInt32(reader.Value);
                             continue;
                         case "lon":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Secondary = Convert.ToInt32(reader.Value);
                             continue;
                         case "rev":
-                            reader.ReadNext();
+                            reader.Read();
                             obj.Tertiary = Convert.ToInt32(reader.Value);
                             continue;
                     }
@@ -645,17 +645,17 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Returns null instead of an empty model when the value is JSON null.
         /// </summary>
-        public static EdgeValues ReadRectangleBounds(JsonReader2 reader)
+        public static EdgeValues ReadRectangleBounds(Newtonsoft.Json.JsonTextReader reader)
         {
             EdgeValues obj = new EdgeValues();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
                 // A null token at the starting depth means the property's value itself was null;
                 // checking depth keeps a nested null from aborting the read.
-                if (reader.TokenType == JsonTokenType.Null && prevDepth == reader.Depth) return null;
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null && prevDepth == reader.Depth) return null;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -682,15 +682,15 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Skips the whole object and always returns Alignment.tl; none of its content is read.
         /// </summary>
-        public static Alignment ReadIgnoredFill(JsonReader2 reader)
+        public static Alignment ReadIgnoredFill(Newtonsoft.Json.JsonTextReader reader)
         {
             Alignment obj = Alignment.tl;
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
                 // Tokens are consumed until the object's own EndObject so the caller resumes after
                 // this value.
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
             }
             return obj;
         }
@@ -699,14 +699,14 @@ namespace GrapeCity.Documents.Excel
         /// Each colour form goes to its own property, so an object with several colour keys fills
         /// several properties instead of one winning.
         /// </summary>
-        public static ShapeProperties ReadFillColor(JsonReader2 reader)
+        public static ShapeProperties ReadFillColor(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeProperties obj = new ShapeProperties();
             int prevDepth = reader.Depth;
-            while (reader.ReadNext())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && prevDepth >= reader.Depth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && prevDepth >= reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel
 {
     internal partial class ChartJsonReader
     {
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet ReadColorList(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet ReadColorList(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet();
             // The level is captured before the first Read, while the reader still sits on this
@@ -17,8 +17,8 @@ namespace GrapeCity.Documents.Excel
             {
                 // Stop only at an EndObject at or above the level where this object started, so
                 // closing braces of nested objects inside it do not end the loop early.
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Unknown property names fall through with no skip. The outer loop then walks
                     // through their tokens, and the level check keeps any nested EndObject from
@@ -37,10 +37,10 @@ namespace GrapeCity.Documents.Excel
                             // EndArray and leaves an empty list, not null.
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && endb4d64e8b4f4247ed866587c32c2f3e4c >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endb4d64e8b4f4247ed866587c32c2f3e4c >= a.PropertyLevel) break;
                                 // Only object elements are parsed. Scalars and nulls inside the
                                 // array are passed over without adding an entry.
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectionb4d64e8b4f4247ed866587c32c2f3e4c.Add(ReadColorTransform(a));
                                 }
@@ -56,8 +56,8 @@ namespace GrapeCity.Documents.Excel
                             var end7b8bc9028a9645fd878228ce8d238f46 = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && end7b8bc9028a9645fd878228ce8d238f46 >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end7b8bc9028a9645fd878228ce8d238f46 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollection7b8bc9028a9645fd878228ce8d238f46.Add(ReadColorTransforms(a));
                                 }
@@ -71,8 +71,8 @@ namespace GrapeCity.Documents.Excel
                             var endcd194b9e0f9544edad7e96adafec04d0 = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && endcd194b9e0f9544edad7e96adafec04d0 >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endcd194b9e0f9544edad7e96adafec04d0 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectioncd194b9e0f9544edad7e96adafec04d0.Add(ReadColorTransforms2(a));
                                 }
@@ -86,8 +86,8 @@ namespace GrapeCity.Documents.Excel
                             var ende3ca803e70424a85938369b01e22a2c2 = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && ende3ca803e70424a85938369b01e22a2c2 >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && ende3ca803e70424a85938369b01e22a2c2 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectione3ca803e70424a85938369b01e22a2c2.Add(ReadColor(a));
                                 }
@@ -101,8 +101,8 @@ namespace GrapeCity.Documents.Excel
                             var enda6b03d40f6ea48f2ace30e5c477c4dc7 = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && enda6b03d40f6ea48f2ace30e5c477c4dc7 >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && enda6b03d40f6ea48f2ace30e5c477c4dc7 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectiona6b03d40f6ea48f2ace30e5c477c4dc7.Add(ReadTransforms(a));
                                 }
@@ -116,8 +116,8 @@ namespace GrapeCity.Documents.Excel
                             var end6bd8f145f51a44649e25119999bc0ae9 = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && end6bd8f145f51a44649e25119999bc0ae9 >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end6bd8f145f51a44649e25119999bc0ae9 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollection6bd8f145f51a44649e25119999bc0ae9.Add(ReadColorChoice(a));
                                 }
@@ -135,14 +135,14 @@ namespace GrapeCity.Documents.Excel
         /// The body is consumed only to move the reader past the object. The result is always
         /// Color2, whatever the JSON holds.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode ReadColorSchemeValue(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode ReadColorSchemeValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode c = GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode.Color2;
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = a.PropertyName;
                 }
@@ -153,14 +153,14 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Keys not listed here are left in place and are walked over by the loop.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings ReadSoundInfo(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings ReadSoundInfo(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -190,14 +190,14 @@ namespace GrapeCity.Documents.Excel
         /// Each case reads its whole value, including nested objects for "snd" and "extLst", so the
         /// loop resumes at the next property.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties ReadHyperlink(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties ReadHyperlink(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel
         /// IsSet is then always true, which separates a value that was read from a default
         /// BoolFlag.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag ReadFlagValue(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag ReadFlagValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag c = new GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag();
             a.Read();
@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Excel
         /// These single-value readers advance exactly one token and take that scalar. They do not
         /// read into an object, so the caller must sit on the property name.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue ReadDoubleValue(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue ReadDoubleValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue();
             a.Read();
@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue ReadUIntValue(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue ReadUIntValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.UIntValue();
             a.Read();
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel
         /// Pass readPropertyName false when the reader already sits on the value token. The value
         /// is then taken as it is, without a further Read.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.IntValue ReadIntValue(JsonReader2 a, bool readPropertyName = true)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.IntValue ReadIntValue(Newtonsoft.Json.JsonTextReader a, bool readPropertyName = true)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.IntValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.IntValue();
             if (readPropertyName) a.Read();
@@ -288,14 +288,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.StringValue ReadIdReference(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.StringValue ReadIdReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.StringValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.StringValue();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -312,14 +312,14 @@ namespace GrapeCity.Documents.Excel
         /// Unknown keys are skipped whole through ReadJsonValue, so nested unknown objects cannot
         /// be read as fields of this entry.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry ReadDataLabelExt(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry ReadDataLabelExt(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -345,14 +345,14 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Extension lists nested in the caches and references below all go through this method.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList ReadExtensionList2(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList ReadExtensionList2(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -362,8 +362,8 @@ namespace GrapeCity.Documents.Excel
                             var endd7347c80beab4e52add039688645f1ff = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && endd7347c80beab4e52add039688645f1ff >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endd7347c80beab4e52add039688645f1ff >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectiond7347c80beab4e52add039688645f1ff.Add(ReadDataLabelExt(a));
                                 }
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Excel
         /// Fields are collected first and the result type is chosen afterwards, because
         /// "extDataType" may come after the data it describes in the JSON.
         /// </summary>
-        public static object ReadDataLabelValue(JsonReader2 a)
+        public static object ReadDataLabelValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions3? spPr = null;
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet? dlblRangeCache = null;
@@ -395,8 +395,8 @@ namespace GrapeCity.Documents.Excel
             string? dispNaAsBlank = null;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -447,14 +447,14 @@ namespace GrapeCity.Documents.Excel
             return new Object();
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel ReadCellRangeExt(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel ReadCellRangeExt(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel c = new GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -470,14 +470,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder ReadShapeProperties(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder ReadShapeProperties(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder c = new GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -490,14 +490,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef ReadNumericPoint(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef ReadNumericPoint(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -517,14 +517,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart ReadNumericCache(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart ReadNumericCache(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -544,11 +544,11 @@ namespace GrapeCity.Documents.Excel
                             uint num = 0U;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && end377be4a9720f47f88dbe03fc5b125966 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end377be4a9720f47f88dbe03fc5b125966 >= a.PropertyLevel) break;
                                 // Only string elements become points here. Numeric elements are
                                 // skipped, so a numeric literal cache written as numbers would
                                 // come out empty.
-                                if (a.JsonType == JsonTokenType.String)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.String)
                                 {
                                     // ptCount is read separately and is not checked against this
                                     // list, so the two can disagree.
@@ -568,14 +568,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent ReadNumericReference(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent ReadNumericReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -594,14 +594,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer ReadNumericDataSource(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer ReadNumericDataSource(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -619,14 +619,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue ReadStringPoint(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue ReadStringPoint(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -643,14 +643,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet ReadStringCache(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet ReadStringCache(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -667,8 +667,8 @@ namespace GrapeCity.Documents.Excel
                             uint num = 0U;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && endf85f80bb1abf4a7fba5a5d2267ed057d >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.String)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endf85f80bb1abf4a7fba5a5d2267ed057d >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.String)
                                 {
                                     typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue { Name = Convert.ToString(a.PropertyName), Value = num });
                                     ++num;
@@ -686,14 +686,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup ReadStringReference(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup ReadStringReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -712,14 +712,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension ReadSeriesText(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension ReadSeriesText(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension c = new GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -740,14 +740,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference ReadTextData(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference ReadTextData(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextValue ReadStringValue(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextValue ReadStringValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.TextValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextValue();
             a.Read();
@@ -774,14 +774,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList ReadStringPointList(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList ReadStringPointList(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -794,8 +794,8 @@ namespace GrapeCity.Documents.Excel
                             var end71278d1713174f1394628dcc27f8cfeb = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && end71278d1713174f1394628dcc27f8cfeb >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end71278d1713174f1394628dcc27f8cfeb >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollection71278d1713174f1394628dcc27f8cfeb.Add(ReadStringPoint(a));
                                 }
@@ -809,14 +809,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet ReadMultiLevelCache(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet ReadMultiLevelCache(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -831,8 +831,8 @@ namespace GrapeCity.Documents.Excel
                             var ende14732fb8e144d1c93b16319803cf701 = a.PropertyLevel;
                             do
                             {
-                                if (a.JsonType == JsonTokenType.EndArray && ende14732fb8e144d1c93b16319803cf701 >= a.PropertyLevel) break;
-                                if (a.JsonType == JsonTokenType.StartObject)
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && ende14732fb8e144d1c93b16319803cf701 >= a.PropertyLevel) break;
+                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectione14732fb8e144d1c93b16319803cf701.Add(ReadStringCache(a));
                                 }
@@ -849,14 +849,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartText ReadMultiLevelStringReference(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartText ReadMultiLevelStringReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ChartText c = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartText();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -875,14 +875,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries ReadCategorySource(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries ReadCategorySource(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries c = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -907,14 +907,14 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle ReadTextValueSource(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle ReadTextValueSource(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle c = new GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -934,14 +934,14 @@ namespace GrapeCity.Documents.Excel
         /// The body is consumed only to move the reader past the object. The result is always
         /// LayoutTarget.inner.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget ReadLayoutTargetMode(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget ReadLayoutTargetMode(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget c = GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget.inner;
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = a.PropertyName;
                 }
@@ -949,7 +949,7 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions ReadLayoutTarget(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions ReadLayoutTarget(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.LabelPlacementOptions();
             a.Read();
@@ -963,14 +963,14 @@ namespace GrapeCity.Documents.Excel
         /// This method consumes the body only to move past the object, and the result is always
         /// DimensionMode.edge.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode ReadEdgeMode(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode ReadEdgeMode(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode c = GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode.edge;
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     _ = a.PropertyName;
                 }
@@ -978,7 +978,7 @@ namespace GrapeCity.Documents.Excel
             return c;
         }
 
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions ReadLayoutMode(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions ReadLayoutMode(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions();
             a.Read();
@@ -991,14 +991,14 @@ namespace GrapeCity.Documents.Excel
         /// Positions and sizes are plain numbers. Modes that are not present stay null instead of
         /// falling back to a default mode.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea ReadManualLayout(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea ReadManualLayout(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea c = new GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {
@@ -1042,14 +1042,14 @@ namespace GrapeCity.Documents.Excel
         /// Only the manual layout and the extension list are read. Other keys are walked over by
         /// the loop.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions ReadPlotLayout(JsonReader2 a)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions ReadPlotLayout(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions();
             var endLevel = a.PropertyLevel;
             while (a.Read())
             {
-                if (a.JsonType == JsonTokenType.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == JsonTokenType.PropertyName)
+                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
+                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.PropertyName as string)
                     {

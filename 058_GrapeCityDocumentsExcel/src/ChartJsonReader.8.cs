@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel
         /// Reads an up/down bars object: the gap width and the shapes of the up and down bars plus
         /// an extension list, stored in the fields of a SeriesFormat as mapped below.
         /// </summary>
-        public static SeriesFormat ReadUpDownBars(JsonReader2 r)
+        public static SeriesFormat ReadUpDownBars(Newtonsoft.Json.JsonTextReader r)
         {
             var target = new SeriesFormat();
             // Depth is captured before reading further, so the caller must leave the reader
@@ -21,9 +21,9 @@ namespace GrapeCity.Documents.Excel
                 // The loop ends at the first EndObject at or above the starting depth, which is
                 // the object that was open when the method was called; EndObject tokens of nested
                 // objects are deeper and are passed over.
-                if (r.NodeType == JsonTokenType.EndObject && depth >= r.Depth)
+                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == JsonTokenType.PropertyName)
+                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Unknown property names fall through the switch without consuming their
                     // value; the outer loop then walks through those value tokens and only reacts
@@ -57,15 +57,15 @@ namespace GrapeCity.Documents.Excel
         /// keys leave their fields unset, and the method returns once the object's closing brace is
         /// reached.
         /// </summary>
-        public static ShapeText ReadLineSeries(JsonReader2 r)
+        public static ShapeText ReadLineSeries(Newtonsoft.Json.JsonTextReader r)
         {
             var target = new ShapeText();
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == JsonTokenType.EndObject && depth >= r.Depth)
+                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == JsonTokenType.PropertyName)
+                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -107,14 +107,14 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
                                         // Only object tokens start an element; scalars or nulls
                                         // inside the array are skipped, so an array with no
                                         // objects leaves an empty list rather than null.
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -137,11 +137,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -157,11 +157,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -240,15 +240,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads a scatter series; it follows the line series layout except that x and y values
         /// replace categories and values.
         /// </summary>
-        public static SeriesText ReadScatterSeries(JsonReader2 r)
+        public static SeriesText ReadScatterSeries(Newtonsoft.Json.JsonTextReader r)
         {
             var target = new SeriesText();
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == JsonTokenType.EndObject && depth >= r.Depth)
+                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == JsonTokenType.PropertyName)
+                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -283,11 +283,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -304,11 +304,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -322,11 +322,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -401,15 +401,15 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads an area series. It has no "smooth" key; its other keys follow the line series.
         /// </summary>
-        public static PlaceholderNode ReadAreaSeries(JsonReader2 r)
+        public static PlaceholderNode ReadAreaSeries(Newtonsoft.Json.JsonTextReader r)
         {
             var target = new PlaceholderNode();
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == JsonTokenType.EndObject && depth >= r.Depth)
+                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == JsonTokenType.PropertyName)
+                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -441,11 +441,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -462,11 +462,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -480,11 +480,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -557,15 +557,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads a bar series, which adds "invertIfNegative", "pictureOptions" and "shape" to the
         /// common series keys.
         /// </summary>
-        public static ShapeBody ReadBarSeries(JsonReader2 r)
+        public static ShapeBody ReadBarSeries(Newtonsoft.Json.JsonTextReader r)
         {
             var target = new ShapeBody();
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == JsonTokenType.EndObject && depth >= r.Depth)
+                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == JsonTokenType.PropertyName)
+                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -609,11 +609,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -630,11 +630,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -648,11 +648,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -734,15 +734,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads a picture series, where "pictureOptions" fills the member that other series types
         /// use differently; the remaining keys follow the area series.
         /// </summary>
-        public static LineNode ReadPictureSeries(JsonReader2 r)
+        public static LineNode ReadPictureSeries(Newtonsoft.Json.JsonTextReader r)
         {
             var target = new LineNode();
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == JsonTokenType.EndObject && depth >= r.Depth)
+                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == JsonTokenType.PropertyName)
+                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -777,11 +777,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -798,11 +798,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -816,11 +816,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == JsonTokenType.EndArray && depth2 >= r.Depth)
+                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == JsonTokenType.StartObject)
+                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }

@@ -10,24 +10,24 @@ namespace GrapeCity.Documents.Excel
         #region serialize
 
         #region dump
-        public static OOC.EffectNode ReadPieSeries(JsonReader2 p)
+        public static OOC.EffectNode ReadPieSeries(Newtonsoft.Json.JsonTextReader p)
         {
             var po = new OOC.EffectNode();
             // The starting depth is recorded before any token is read, so the loop ends only at
             // the EndObject that closes this object; EndObject tokens from nested objects sit
             // deeper and are passed over.
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
                 // The break needs both the token type and the depth, because a nested EndObject
                 // alone would end the read early and leave the rest of this series unread.
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Property names that no case matches are skipped without error, and any value
                     // tokens under them are walked past by the outer loop. If a key repeats, the
                     // later value overwrites the earlier one.
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                         case "explosion":
                             po.PrimaryAxis = ReadUIntValue(p);
@@ -58,14 +58,14 @@ namespace GrapeCity.Documents.Excel
                             // The first zf moves onto the array's StartArray, so the depth
                             // recorded is the array's own. The loop then stops at its matching
                             // EndArray and not at an EndArray inside a data point.
-                            p.zf(); int L01 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L01 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L01 >= p.mi) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L01 >= p.Depth) { break; }
                                 // Only StartObject elements become data points. Nulls or scalars
                                 // in the array are skipped, so the list can be shorter than the
                                 // JSON array and is empty when the array is empty.
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_dPt.Add(ReadDataPoint(p));
                                 }
@@ -81,11 +81,11 @@ namespace GrapeCity.Documents.Excel
                             var l_trendline = new List<OOC.SeriesFrame>();
                             // Same pattern as the data point array: step onto StartArray, record
                             // its depth, then collect each object element with ReadTrendline.
-                            p.zf(); int L02 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L02 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L02 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L02 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_trendline.Add(ReadTrendline(p));
                                 }
@@ -96,11 +96,11 @@ namespace GrapeCity.Documents.Excel
                             var l_errBars = new List<OOC.SeriesRoot>();
                             // Error bars use the same array walk, and the result replaces any list
                             // set by an earlier "errBars" key.
-                            p.zf(); int L03 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L03 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L03 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L03 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_errBars.Add(ReadErrorBars(p));
                                 }
@@ -179,20 +179,20 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.GroupNode ReadBubbleSeries(JsonReader2 p)
+        public static OOC.GroupNode ReadBubbleSeries(Newtonsoft.Json.JsonTextReader p)
         {
             var po = new OOC.GroupNode();
             // Same depth-bounded object walk as ReadPieSeries; the reader is left on this object's
             // closing EndObject.
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Bubble series add "invertIfNegative", "bubbleSize" and "bubble3D" to the
                     // common series keys and use "xVal" and "yVal" in place of "cat" and "val".
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                         case "invertIfNegative":
                             po.PrimaryAxis = ReadFlagValue(p);
@@ -228,11 +228,11 @@ namespace GrapeCity.Documents.Excel
                             var l_dPt = new List<OOC.ComplexShape>();
                             // Data points for a bubble series are read exactly as for pie series;
                             // only StartObject elements are kept.
-                            p.zf(); int L01 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L01 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L01 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L01 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_dPt.Add(ReadDataPoint(p));
                                 }
@@ -244,11 +244,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "trendline":
                             var l_trendline = new List<OOC.SeriesFrame>();
-                            p.zf(); int L02 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L02 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L02 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L02 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_trendline.Add(ReadTrendline(p));
                                 }
@@ -257,11 +257,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "errBars":
                             var l_errBars = new List<OOC.SeriesRoot>();
-                            p.zf(); int L03 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L03 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L03 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L03 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_errBars.Add(ReadErrorBars(p));
                                 }
@@ -340,17 +340,17 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.MarkerNode ReadAreaSeries2(JsonReader2 p)
+        public static OOC.MarkerNode ReadAreaSeries2(Newtonsoft.Json.JsonTextReader p)
         {
             var po = new OOC.MarkerNode();
             // Area series share the pie series layout except that there is no "explosion" key.
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                         case "cat":
                             ((OOC.BarPlotAreaModel)po).PrimaryAxis = ReadCategorySource(p);
@@ -375,11 +375,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "dPt":
                             var l_dPt = new List<OOC.ComplexShape>();
-                            p.zf(); int L01 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L01 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L01 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L01 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_dPt.Add(ReadDataPoint(p));
                                 }
@@ -391,11 +391,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "trendline":
                             var l_trendline = new List<OOC.SeriesFrame>();
-                            p.zf(); int L02 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L02 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L02 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L02 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_trendline.Add(ReadTrendline(p));
                                 }
@@ -404,11 +404,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "errBars":
                             var l_errBars = new List<OOC.SeriesRoot>();
-                            p.zf(); int L03 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L03 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L03 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L03 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_errBars.Add(ReadErrorBars(p));
                                 }
@@ -478,19 +478,19 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.GroupingType ReadBarGrouping(JsonReader2 p)
+        public static OOC.GroupingType ReadBarGrouping(Newtonsoft.Json.JsonTextReader p)
         {
             // The value returned is fixed here and does not depend on the object's contents.
             var po = OOC.GroupingType.percentStacked;
             // The walk consumes the whole object, even though no property is matched, so the
             // caller's reader ends up after it.
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                     }
                 }
@@ -500,29 +500,29 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.ModeHolder ReadGroupingValue(JsonReader2 p)
+        public static OOC.ModeHolder ReadGroupingValue(Newtonsoft.Json.JsonTextReader p)
         {
             var po = new OOC.ModeHolder();
             // Convert.ToInt32 gives 0 for a null token and throws for text that is not a number.
             // The enum cast does not check the range, so an out-of-range integer is stored as is.
-            p.zf();po.Mode = (OOC.GroupingType)Convert.ToInt32(p.mg);
+            p.Read();po.Mode = (OOC.GroupingType)Convert.ToInt32(p.Value);
             return po;
         }
         #endregion
 
         #region dump
-        public static OOC.EntryList ReadDropLines(JsonReader2 p)
+        public static OOC.EntryList ReadDropLines(Newtonsoft.Json.JsonTextReader p)
         {
             // Only "spPr" is read. Every other property of the drop-lines object is skipped by the
             // depth-bounded walk.
             var po = new OOC.EntryList();
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                         case "spPr":
                             po.Settings = ReadShapeProperties2(p);
@@ -535,16 +535,16 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.ChartElement ReadLineChart(JsonReader2 p)
+        public static OOC.ChartElement ReadLineChart(Newtonsoft.Json.JsonTextReader p)
         {
             var po = new OOC.ChartElement();
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                         case "grouping":
                             po.Mode = ReadGroupingValue(p);
@@ -556,11 +556,11 @@ namespace GrapeCity.Documents.Excel
                             var l_ser = new List<OOC.ShapeText>();
                             // Series arrive as a JSON array of objects; each object is handed to
                             // ReadLineSeries, which reads up to that object's own EndObject.
-                            p.zf(); int L01 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L01 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L01 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.StartObject)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L01 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     l_ser.Add(ReadLineSeries(p));
                                 }
@@ -578,11 +578,11 @@ namespace GrapeCity.Documents.Excel
                             // Axis ids are a JSON array of integers, so the filter is on Integer
                             // tokens instead of StartObject; other token types in the array are
                             // dropped.
-                            p.zf(); int L02 = p.mi;
-                            while (p.zf())
+                            p.Read(); int L02 = p.Depth;
+                            while (p.Read())
                             {
-                                if (p.mf == JsonTokenType.EndArray && L02 >= p.mi) { break; }
-                                if (p.mf == JsonTokenType.Integer)
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && L02 >= p.Depth) { break; }
+                                if (p.TokenType == Newtonsoft.Json.JsonToken.Integer)
                                 {
                                     // Axis ids are read as plain integers, e.g. [10, 20] gives two
                                     // IntValue entries in array order.
@@ -754,17 +754,17 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.SeriesChartStyle ReadScatterStyle(JsonReader2 p)
+        public static OOC.SeriesChartStyle ReadScatterStyle(Newtonsoft.Json.JsonTextReader p)
         {
             var po = OOC.SeriesChartStyle.none;
             // The walk consumes the object's tokens and keeps the fixed style set above.
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                     }
                 }
@@ -774,10 +774,10 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.MarkerHolder ReadScatterStyleValue(JsonReader2 p)
+        public static OOC.MarkerHolder ReadScatterStyleValue(Newtonsoft.Json.JsonTextReader p)
         {
             var po = new OOC.MarkerHolder();
-            p.zf();po.Marker = (OOC.SeriesChartStyle)Convert.ToInt32(p.mg);
+            p.Read();po.Marker = (OOC.SeriesChartStyle)Convert.ToInt32(p.Value);
             return po;
         }
         #endregion
@@ -822,17 +822,17 @@ namespace GrapeCity.Documents.Excel
         #endregion
 
         #region dump
-        public static OOC.RadarStyle ReadStandardStyle(JsonReader2 p)
+        public static OOC.RadarStyle ReadStandardStyle(Newtonsoft.Json.JsonTextReader p)
         {
             var po = OOC.RadarStyle.standard;
             // The walk skips the object's contents and returns the fixed radar style set above.
-            int L = p.mi;
-            while (p.zf())
+            int L = p.Depth;
+            while (p.Read())
             {
-                if (p.mf == JsonTokenType.EndObject && L >= p.mi) { break; }
-                if (p.mf == JsonTokenType.PropertyName)
+                if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && L >= p.Depth) { break; }
+                if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (p.mg as string)
+                    switch (p.Value as string)
                     {
                     }
                 }

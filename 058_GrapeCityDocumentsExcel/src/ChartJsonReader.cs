@@ -5,46 +5,46 @@ namespace GrapeCity.Documents.Excel
     using GrapeCity.Documents.Excel.Drawing.OOModels;
 
     /// <summary>
-    /// Static helpers that each read one JSON value or object from a JsonReader2 into a drawing
+    /// Static helpers that each read one JSON value or object from a Newtonsoft.Json.JsonTextReader into a drawing
     /// model; every object reader starts with the reader positioned on the object's StartObject and
     /// returns once the matching EndObject has been consumed.
     /// </summary>
     internal partial class ChartJsonReader
     {
-        public static OoLongRangeA ReadInt64Pair(JsonReader2 reader)
+        public static OoLongRangeA ReadInt64Pair(Newtonsoft.Json.JsonTextReader reader)
         {
             OoLongRangeA result = new OoLongRangeA();
             // The depth is captured on the StartObject token, so the EndObject test below matches
             // only this object's closing brace and not the end of a nested child object, whose
             // depth is greater.
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
                 // Comparing with >= rather than == also stops the loop if the reader has already
                 // moved out past this object's level, so a caller never reads tokens that belong
                 // to the enclosing object.
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         // Each property handler advances one token onto the value before
                         // converting it; the switch expects the value to be a scalar token and not
                         // a nested object or array.
                         case "n":
-                            reader.zf();
+                            reader.Read();
                             // Convert.ToInt64 throws on a non-numeric string, and a fractional
                             // double is rounded to the nearest integer (banker's rounding) before
                             // being stored.
-                            result.Start = Convert.ToInt64(reader.mg);
+                            result.Start = Convert.ToInt64(reader.Value);
                             break;
                         case "d":
-                            reader.zf();
-                            result.End = Convert.ToInt64(reader.mg);
+                            reader.Read();
+                            result.End = Convert.ToInt64(reader.Value);
                             break;
                     }
                 }
@@ -57,31 +57,31 @@ namespace GrapeCity.Documents.Excel
         /// Reads an x/y position given in points and stores it in EMU; a property that is absent
         /// leaves its field at the default of OoLongRangeB.
         /// </summary>
-        public static OoLongRangeB ReadPointOffset(JsonReader2 reader)
+        public static OoLongRangeB ReadPointOffset(Newtonsoft.Json.JsonTextReader reader)
         {
             OoLongRangeB result = new OoLongRangeB();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "x":
-                            reader.zf();
+                            reader.Read();
                             // Points become pixels first and then EMU, so any rounding in the
                             // pixel step carries into the stored EMU value; the -1 argument is
                             // passed through to FormulaUtil unchanged.
-                            result.Low = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+                            result.Low = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
                             break;
                         case "y":
-                            reader.zf();
-                            result.High = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+                            reader.Read();
+                            result.High = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
                             break;
                     }
                 }
@@ -94,28 +94,28 @@ namespace GrapeCity.Documents.Excel
         /// Reads a cx/cy extent in points and stores it in EMU, with the same conversion chain as
         /// ReadPointOffset; width goes to Low and height to High.
         /// </summary>
-        public static OoLongRangeC ReadExtentSize(JsonReader2 reader)
+        public static OoLongRangeC ReadExtentSize(Newtonsoft.Json.JsonTextReader reader)
         {
             OoLongRangeC result = new OoLongRangeC();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cx":
-                            reader.zf();
-                            result.Low = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+                            reader.Read();
+                            result.Low = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
                             break;
                         case "cy":
-                            reader.zf();
-                            result.High = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+                            reader.Read();
+                            result.High = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
                             break;
                     }
                 }
@@ -129,23 +129,23 @@ namespace GrapeCity.Documents.Excel
         /// object's closing brace, so an instance is produced just to record that the entry was
         /// present.
         /// </summary>
-        public static OoEmptyModelA ReadComplementColor(JsonReader2 reader)
+        public static OoEmptyModelA ReadComplementColor(Newtonsoft.Json.JsonTextReader reader)
         {
             OoEmptyModelA result = new OoEmptyModelA();
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // The name is read but not used; any value token that follows is skipped by
                     // the next iteration of the loop.
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                 }
             }
 
@@ -156,21 +156,21 @@ namespace GrapeCity.Documents.Excel
         /// Like ReadComplementColor, this skips the object's contents and returns an empty model
         /// whose presence is what counts.
         /// </summary>
-        public static OoEmptyModelB ReadInverseColor(JsonReader2 reader)
+        public static OoEmptyModelB ReadInverseColor(Newtonsoft.Json.JsonTextReader reader)
         {
             OoEmptyModelB result = new OoEmptyModelB();
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                 }
             }
 
@@ -181,21 +181,21 @@ namespace GrapeCity.Documents.Excel
         /// Skips the object's contents and returns an empty model so the caller can record that the
         /// entry was present.
         /// </summary>
-        public static OoEmptyModelC ReadGrayscaleColor(JsonReader2 reader)
+        public static OoEmptyModelC ReadGrayscaleColor(Newtonsoft.Json.JsonTextReader reader)
         {
             OoEmptyModelC result = new OoEmptyModelC();
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                 }
             }
 
@@ -206,21 +206,21 @@ namespace GrapeCity.Documents.Excel
         /// Skips the object's contents and returns an empty model so the caller can record that the
         /// entry was present.
         /// </summary>
-        public static OoEmptyModelD ReadGammaColor(JsonReader2 reader)
+        public static OoEmptyModelD ReadGammaColor(Newtonsoft.Json.JsonTextReader reader)
         {
             OoEmptyModelD result = new OoEmptyModelD();
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                 }
             }
 
@@ -231,21 +231,21 @@ namespace GrapeCity.Documents.Excel
         /// Skips the object's contents and returns an empty model so the caller can record that the
         /// entry was present.
         /// </summary>
-        public static OoEmptyModelE ReadInvGammaColor(JsonReader2 reader)
+        public static OoEmptyModelE ReadInvGammaColor(Newtonsoft.Json.JsonTextReader reader)
         {
             OoEmptyModelE result = new OoEmptyModelE();
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                 }
             }
 
@@ -257,21 +257,21 @@ namespace GrapeCity.Documents.Excel
         /// key is repeated, only the last array is kept. A key that is absent leaves its list null
         /// rather than empty.
         /// </summary>
-        public static OoDrawingModel ReadColorTransform(JsonReader2 reader)
+        public static OoDrawingModel ReadColorTransform(Newtonsoft.Json.JsonTextReader reader)
         {
             OoDrawingModel result = new OoDrawingModel();
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "tint":
                             // The list is allocated before the array is read, so an empty array
@@ -280,11 +280,11 @@ namespace GrapeCity.Documents.Excel
                             // Moves onto the StartArray token so its depth can be captured; the
                             // loop that follows then reads each element and stops at the matching
                             // EndArray.
-                            reader.zf();
-                            int tintDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int tintDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && tintDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && tintDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -298,11 +298,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "shade":
                             result.ShapeOffsets = new List<OoSettingGroupC>();
-                            reader.zf();
-                            int shadeDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int shadeDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && shadeDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && shadeDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -313,11 +313,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "comp":
                             result.Markers = new List<OoEmptyModelA>();
-                            reader.zf();
-                            int compDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int compDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && compDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && compDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel
                                 // array is ignored. The nested reader consumes through the
                                 // element's EndObject, so the array loop resumes at the next
                                 // element.
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     result.Markers.Add(ReadComplementColor(reader));
                                 }
@@ -335,16 +335,16 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "inv":
                             result.NodesE = new List<OoEmptyModelB>();
-                            reader.zf();
-                            int invDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int invDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && invDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invDepth >= reader.Depth)
                                 {
                                     break;
                                 }
 
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     result.NodesE.Add(ReadInverseColor(reader));
                                 }
@@ -353,16 +353,16 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "gray":
                             result.NodesF = new List<OoEmptyModelC>();
-                            reader.zf();
-                            int grayDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int grayDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && grayDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && grayDepth >= reader.Depth)
                                 {
                                     break;
                                 }
 
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     result.NodesF.Add(ReadGrayscaleColor(reader));
                                 }
@@ -371,11 +371,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "alpha":
                             result.AnchorOffsets = new List<OoSettingGroupC>();
-                            reader.zf();
-                            int alphaDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int alphaDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && alphaDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -386,11 +386,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "alphaMod":
                             result.SettingsI = new List<OoSettingGroupA>();
-                            reader.zf();
-                            int alphaModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int alphaModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && alphaModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -404,11 +404,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "alphaOff":
                             result.SettingsJ = new List<OoSettingGroupB>();
-                            reader.zf();
-                            int alphaOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int alphaOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && alphaOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && alphaOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -419,11 +419,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "hue":
                             result.IntSettingsK = new List<OoIntSettingB>();
-                            reader.zf();
-                            int hueDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int hueDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && hueDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -436,11 +436,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "hueMod":
                             result.SettingsL = new List<OoSettingGroupA>();
-                            reader.zf();
-                            int hueModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int hueModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && hueModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -451,11 +451,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "hueOff":
                             result.IntSettingsM = new List<OoIntSettingA>();
-                            reader.zf();
-                            int hueOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int hueOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && hueOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && hueOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -466,11 +466,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "sat":
                             result.ValuesN = new List<OoIntSettingC>();
-                            reader.zf();
-                            int satDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int satDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && satDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -484,11 +484,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "satMod":
                             result.ValuesO = new List<OoIntSettingC>();
-                            reader.zf();
-                            int satModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int satModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && satModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -499,11 +499,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "satOff":
                             result.ValuesP = new List<OoIntSettingC>();
-                            reader.zf();
-                            int satOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int satOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && satOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && satOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -514,11 +514,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "lum":
                             result.ValuesQ = new List<OoIntSettingC>();
-                            reader.zf();
-                            int lumDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int lumDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && lumDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -529,11 +529,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "lumMod":
                             result.ValuesS = new List<OoIntSettingC>();
-                            reader.zf();
-                            int lumModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int lumModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && lumModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -544,11 +544,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "lumOff":
                             result.ValuesT = new List<OoIntSettingC>();
-                            reader.zf();
-                            int lumOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int lumOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && lumOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && lumOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -559,11 +559,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "red":
                             result.ValuesU = new List<OoIntSettingC>();
-                            reader.zf();
-                            int redDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int redDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && redDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -574,11 +574,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "redMod":
                             result.ValuesV = new List<OoIntSettingC>();
-                            reader.zf();
-                            int redModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int redModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && redModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -589,11 +589,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "redOff":
                             result.ValuesW = new List<OoIntSettingC>();
-                            reader.zf();
-                            int redOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int redOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && redOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && redOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -604,11 +604,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "green":
                             result.ValuesX = new List<OoIntSettingC>();
-                            reader.zf();
-                            int greenDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int greenDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && greenDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -619,11 +619,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "greenMod":
                             result.ValuesY = new List<OoIntSettingC>();
-                            reader.zf();
-                            int greenModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int greenModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && greenModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -634,11 +634,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "greenOff":
                             result.ValuesZ = new List<OoIntSettingC>();
-                            reader.zf();
-                            int greenOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int greenOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && greenOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && greenOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -649,11 +649,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "blue":
                             result.ValuesAa = new List<OoIntSettingC>();
-                            reader.zf();
-                            int blueDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int blueDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && blueDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -664,11 +664,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "blueMod":
                             result.ValuesAb = new List<OoIntSettingC>();
-                            reader.zf();
-                            int blueModDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int blueModDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && blueModDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueModDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -679,11 +679,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "blueOff":
                             result.ValuesAc = new List<OoIntSettingC>();
-                            reader.zf();
-                            int blueOffDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int blueOffDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && blueOffDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && blueOffDepth >= reader.Depth)
                                 {
                                     break;
                                 }
@@ -694,16 +694,16 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "gamma":
                             result.ExtraListAd = new List<OoEmptyModelD>();
-                            reader.zf();
-                            int gammaDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int gammaDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && gammaDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && gammaDepth >= reader.Depth)
                                 {
                                     break;
                                 }
 
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     result.ExtraListAd.Add(ReadGammaColor(reader));
                                 }
@@ -712,16 +712,16 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "invGamma":
                             result.ExtraListAe = new List<OoEmptyModelE>();
-                            reader.zf();
-                            int invGammaDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int invGammaDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && invGammaDepth >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && invGammaDepth >= reader.Depth)
                                 {
                                     break;
                                 }
 
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     result.ExtraListAe.Add(ReadInvGammaColor(reader));
                                 }
@@ -750,54 +750,54 @@ namespace GrapeCity.Documents.Excel
         /// With readNext false, the caller must already be on the value token; with true (the
         /// default), the reader first advances one token from a property name.
         /// </summary>
-        public static OoIntSettingA ReadHueOffsetValue(JsonReader2 reader, bool readNext = true)
+        public static OoIntSettingA ReadHueOffsetValue(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoIntSettingA result = new OoIntSettingA();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
             // Convert.ToInt32 rounds fractional numbers and throws OverflowException when a value
             // is outside the Int32 range.
-            result.Value = Convert.ToInt32(reader.mg);
+            result.Value = Convert.ToInt32(reader.Value);
             return result;
         }
 
-        public static OoIntSettingB ReadHueValue(JsonReader2 reader, bool readNext = true)
+        public static OoIntSettingB ReadHueValue(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoIntSettingB result = new OoIntSettingB();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
-            result.Value = Convert.ToInt32(reader.mg);
+            result.Value = Convert.ToInt32(reader.Value);
             return result;
         }
 
-        public static OoIntSettingC ReadColorModifier(JsonReader2 reader, bool readNext = true)
+        public static OoIntSettingC ReadColorModifier(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoIntSettingC result = new OoIntSettingC();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
             // A null token value converts to 0 under Convert.ToInt32 and does not throw.
-            result.Value = Convert.ToInt32(reader.mg);
+            result.Value = Convert.ToInt32(reader.Value);
             return result;
         }
 
-        public static OoIntSettingD ReadIntegerValue(JsonReader2 reader, bool readNext = true)
+        public static OoIntSettingD ReadIntegerValue(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoIntSettingD result = new OoIntSettingD();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
-            result.Value = Convert.ToInt32(reader.mg);
+            result.Value = Convert.ToInt32(reader.Value);
             return result;
         }
 
@@ -805,12 +805,12 @@ namespace GrapeCity.Documents.Excel
         /// Wraps a single integer in a group; the reader is advanced at most once here, so the
         /// inner call must not advance again.
         /// </summary>
-        public static OoSettingGroupA ReadPercentModifier(JsonReader2 reader, bool readNext = true)
+        public static OoSettingGroupA ReadPercentModifier(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoSettingGroupA result = new OoSettingGroupA();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
             // Passing false here ensures the reader is not advanced a second time, which would
@@ -819,24 +819,24 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static OoSettingGroupB ReadPercentOffsetModifier(JsonReader2 reader, bool readNext = true)
+        public static OoSettingGroupB ReadPercentOffsetModifier(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoSettingGroupB result = new OoSettingGroupB();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
             result.Setting = ReadIntegerValue(reader, false);
             return result;
         }
 
-        public static OoSettingGroupC ReadPercentValue(JsonReader2 reader, bool readNext = true)
+        public static OoSettingGroupC ReadPercentValue(Newtonsoft.Json.JsonTextReader reader, bool readNext = true)
         {
             OoSettingGroupC result = new OoSettingGroupC();
             if (readNext)
             {
-                reader.zf();
+                reader.Read();
             }
 
             result.Setting = ReadIntegerValue(reader, false);
@@ -847,20 +847,20 @@ namespace GrapeCity.Documents.Excel
         /// Reads an extension object whose payload is under "Fill". A repeated key overwrites the
         /// earlier value, and keys that are not recognised are skipped.
         /// </summary>
-        public static OoBorderModel ReadFillObject(JsonReader2 reader)
+        public static OoBorderModel ReadFillObject(Newtonsoft.Json.JsonTextReader reader)
         {
             OoBorderModel result = new OoBorderModel();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dataObject":
                             result.Tag = ReadDataLabelValue(reader);
@@ -868,7 +868,7 @@ namespace GrapeCity.Documents.Excel
                         case "uri":
                             // The "uri" value is read through the reader's own helper rather than
                             // by advancing and converting, as the numeric properties do.
-                            result.ClassId = reader.zh();
+                            result.ClassId = reader.ReadAsString();
                             break;
                         case "Fill":
                             result.Border = ReadShapeFillProperties(reader);
@@ -880,26 +880,26 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static OoFillModel ReadScene3dObject(JsonReader2 reader)
+        public static OoFillModel ReadScene3dObject(Newtonsoft.Json.JsonTextReader reader)
         {
             OoFillModel result = new OoFillModel();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dataObject":
                             result.Tag = ReadDataLabelValue(reader);
                             break;
                         case "uri":
-                            result.ClassId = reader.zh();
+                            result.ClassId = reader.ReadAsString();
                             break;
                         case "Scene3d":
                             result.Fill = ReadScene3D(reader);
@@ -916,26 +916,26 @@ namespace GrapeCity.Documents.Excel
         /// "dataObject" or "uri" read earlier is then lost, and only keys that come after it are
         /// set on the new object.
         /// </summary>
-        public static OoModelBase ReadObjectData(JsonReader2 reader)
+        public static OoModelBase ReadObjectData(Newtonsoft.Json.JsonTextReader reader)
         {
             OoModelBase result = new OoModelBase();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dataObject":
                             result.Tag = ReadDataLabelValue(reader);
                             break;
                         case "uri":
-                            result.ClassId = reader.zh();
+                            result.ClassId = reader.ReadAsString();
                             break;
                         case "cameraTool":
                             // The replacement comes back from ReadCellRangeExt, so from here on,
@@ -953,26 +953,26 @@ namespace GrapeCity.Documents.Excel
         /// The line style from the "Line" key is stored in the member named Shadow, and
         /// "dataObject" and "uri" are handled the same way as in the other extension readers.
         /// </summary>
-        public static OoShadowModel ReadLineObject(JsonReader2 reader)
+        public static OoShadowModel ReadLineObject(Newtonsoft.Json.JsonTextReader reader)
         {
             OoShadowModel result = new OoShadowModel();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dataObject":
                             result.Tag = ReadDataLabelValue(reader);
                             break;
                         case "uri":
-                            result.ClassId = reader.zh();
+                            result.ClassId = reader.ReadAsString();
                             break;
                         case "Line":
                             result.Shadow = ReadLineStyle(reader);
@@ -988,26 +988,26 @@ namespace GrapeCity.Documents.Excel
         /// Reads a 3D shape extension. The 3D properties under "Shape3d" are stored in the member
         /// named Effect, next to the shared "dataObject" and "uri" fields.
         /// </summary>
-        public static OoEffectModel ReadShape3dObject(JsonReader2 reader)
+        public static OoEffectModel ReadShape3dObject(Newtonsoft.Json.JsonTextReader reader)
         {
             OoEffectModel result = new OoEffectModel();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dataObject":
                             result.Tag = ReadDataLabelValue(reader);
                             break;
                         case "uri":
-                            result.ClassId = reader.zh();
+                            result.ClassId = reader.ReadAsString();
                             break;
                         case "Shape3d":
                             result.Effect = ReadShape3D(reader);

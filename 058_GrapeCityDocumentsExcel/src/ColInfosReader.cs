@@ -25,17 +25,17 @@ namespace GrapeCity.Documents.Excel
 			int column = 0;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.Null)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null)
 				{
 					column++;
 				}
 				else
 				{
-					if (reader.GetTokenType() != JsonToken2.StartObject)
+					if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 					{
 						continue;
 					}
@@ -53,11 +53,11 @@ namespace GrapeCity.Documents.Excel
 			bool hasSettings = false;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}
@@ -132,8 +132,8 @@ namespace GrapeCity.Documents.Excel
 						// Width is kept only when numeric; other tokens such as strings are
 						// ignored.
 						reader.Read();
-						JsonToken2 tokenType = reader.GetTokenType();
-						if (tokenType != JsonToken2.Float && tokenType != JsonToken2.Integer)
+						Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+						if (tokenType != Newtonsoft.Json.JsonToken.Float && tokenType != Newtonsoft.Json.JsonToken.Integer)
 						{
 							continue;
 						}

@@ -132,17 +132,17 @@ namespace GrapeCity.Documents.Excel
         /// EndObject; unknown keys are skipped. Colours absent from the JSON keep their current
         /// values.
         /// </summary>
-        public static void ReadColorScheme(ThemeDefinition theme, JsonReader2 reader)
+        public static void ReadColorScheme(ThemeDefinition theme, Newtonsoft.Json.JsonTextReader reader)
         {
             var endDepth = reader.Depth;
             while (reader.Read())
             {
                 // Comparing depth keeps the EndObject tokens of nested colour objects from ending
                 // this loop.
-                if (reader.TokenType == JsonTokenType.EndObject && endDepth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && endDepth == reader.Depth)
                     break;
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {
@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Excel
         /// transparent. Convert.ToInt32 accepts numeric and numeric-string tokens and rounds
         /// doubles.
         /// </summary>
-        private static Color2 GetThemeColor(JsonReader2 reader)
+        private static Color2 GetThemeColor(Newtonsoft.Json.JsonTextReader reader)
         {
             var endDepth = reader.Depth;
             int a = 0;
@@ -219,9 +219,9 @@ namespace GrapeCity.Documents.Excel
             int b = 0;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && endDepth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && endDepth == reader.Depth)
                     break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {

@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel
             // by x 10, y -18 from the cell.
             using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
-                JsonReader2 reader = new JsonReader2(new StreamReader(stream));
+                Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
                 CommentModel model = new CommentModel();
                 model.Sheet = _sheet.Core as Worksheet3;
                 model.Height = 100;

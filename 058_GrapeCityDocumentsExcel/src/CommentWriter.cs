@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Deserializes field Comments[].
         /// </summary>
-        internal static IList<CommentModel> ReadComments(Worksheet3 sheet, JsonReader2 reader)
+        internal static IList<CommentModel> ReadComments(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             IList<CommentModel> commentList = new List<CommentModel>();
 
@@ -300,12 +300,12 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.TokenType == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var commentModel = new CommentModel();
                     commentModel.Sheet = sheet;
@@ -326,19 +326,19 @@ namespace GrapeCity.Documents.Excel
             return commentList;
         }
 
-        internal static void ReadCommentProperties(JsonReader2 reader, CommentModel commentModel)
+        internal static void ReadCommentProperties(Newtonsoft.Json.JsonTextReader reader, CommentModel commentModel)
         {
             // The loop ends at the EndObject at this depth, so nested objects such as location or
             // padding do not end the comment early.
             var depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {

@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel {
 
 		internal List<ConditionalFormatRule2> ReadRules(Worksheet3 context, string resource) {
 			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(resource))) {
-				JsonReader2 Jreader = new JsonReader2(new StreamReader(stream));
+				Newtonsoft.Json.JsonTextReader Jreader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
 				return ReadRulesFromReader(context, Jreader, false);
 			}
 
@@ -953,14 +953,14 @@ namespace GrapeCity.Documents.Excel {
 
 		internal ConditionalFormatRule2 ReadRule(Worksheet3 context, string resource) {
 			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(resource))) {
-				JsonReader2 Jreader = new JsonReader2(new StreamReader(stream));
+				Newtonsoft.Json.JsonTextReader Jreader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
 				var startdepth = Jreader.Depth;
 				var obj = new Dictionary<string, object>();
 				while (Jreader.Read()) {
 					// Reading stops at the EndObject token whose depth matches the depth seen
 					// before the first Read. Nested style or range objects close at other depths
 					// and do not end the loop.
-					if (Jreader.TokenType == JsonTokenType.EndObject && startdepth == Jreader.Depth) {
+					if (Jreader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startdepth == Jreader.Depth) {
 						break;
 					}
 					ReadProperty(obj, Jreader);
@@ -969,14 +969,14 @@ namespace GrapeCity.Documents.Excel {
 			}
 		}
 
-		internal List<ConditionalFormatRule2> ReadRulesFromReader(Worksheet3 context, JsonReader2 Jreader, bool isArray) {
+		internal List<ConditionalFormatRule2> ReadRulesFromReader(Worksheet3 context, Newtonsoft.Json.JsonTextReader Jreader, bool isArray) {
 			var startdepth = Jreader.Depth;
 			var obj = new Dictionary<string, object>();
 			var objList = new List<Tuple<int, ConditionalFormatRule2>>();
 			var riList = new List<ConditionalFormatRule2>();
 
 			while (Jreader.Read()) {
-				if (Jreader.TokenType == JsonTokenType.EndObject && startdepth == Jreader.Depth) {
+				if (Jreader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startdepth == Jreader.Depth) {
 					// When isArray is set, the method returns at this closing brace before any
 					// sorting, so the list is empty and nothing is added to the sheet.
 					if (isArray) {
@@ -998,20 +998,20 @@ namespace GrapeCity.Documents.Excel {
 
 				}
 
-				if (Jreader.TokenType == JsonTokenType.PropertyName && Jreader.Value as string == arrayName) {
+				if (Jreader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && Jreader.Value as string == arrayName) {
 					var startlevel = Jreader.Depth;
 					while (Jreader.Read()) {
-						if (Jreader.TokenType == JsonTokenType.EndArray && startlevel == Jreader.Depth) {
+						if (Jreader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startlevel == Jreader.Depth) {
 							break;
 						}
-						if (Jreader.TokenType == JsonTokenType.StartObject) {
+						if (Jreader.TokenType == Newtonsoft.Json.JsonToken.StartObject) {
 							var startArray = Jreader.Depth;
 							// One dictionary is reused for every rule in the array. Each rule must
 							// be built from it before the next object is read, which is why
 							// CreateRule is called inside the loop.
 							obj.Clear();
 							while (Jreader.Read()) {
-								if (Jreader.TokenType == JsonTokenType.EndObject && startArray == Jreader.Depth) {
+								if (Jreader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startArray == Jreader.Depth) {
 									break;
 								}
 								ReadProperty(obj, Jreader);
@@ -1038,21 +1038,21 @@ namespace GrapeCity.Documents.Excel {
 		/// elements are dropped. A property name that appears twice in one object makes
 		/// Dictionary.Add throw ArgumentException.
 		/// </summary>
-		internal static void ReadProperty(Dictionary<string, object> dic, JsonReader2 reader) {
+		internal static void ReadProperty(Dictionary<string, object> dic, Newtonsoft.Json.JsonTextReader reader) {
 
-			if (reader.TokenType == JsonTokenType.PropertyName) {
+			if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) {
 				string propertyname = reader.Value as string;
 				// Moves the reader onto the property's value. The branches below decide from that
 				// token whether the value is an array, an object or a scalar.
 				reader.Read();
-				if (reader.TokenType == JsonTokenType.StartArray) {
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) {
 					List<object> propValues = new List<object>();
 					var startdepth = reader.Depth;
 					while (reader.Read()) {
-						if (reader.TokenType == JsonTokenType.EndArray && startdepth == reader.Depth) {
+						if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && startdepth == reader.Depth) {
 							break;
 						}
-						if (reader.TokenType == JsonTokenType.StartObject) {
+						if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) {
 							Dictionary<string, object> propValue = new Dictionary<string, object>();
 							StyleWriter.ReadObjectProperties(propValue, reader);
 							propValues.Add(propValue);
@@ -1060,7 +1060,7 @@ namespace GrapeCity.Documents.Excel {
 					}
 					dic.Add(propertyname, propValues);
 				}
-				else if (reader.TokenType == JsonTokenType.StartObject) {
+				else if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) {
 					Dictionary<string, object> propValue = new Dictionary<string, object>();
 					StyleWriter.ReadObjectProperties(propValue, reader);
 					dic.Add(propertyname, propValue);
@@ -1070,7 +1070,7 @@ namespace GrapeCity.Documents.Excel {
 				}
 			}
 		}
-		internal static ConditionalFormatRule2 CreateRule(Worksheet3 context, Dictionary<string, object> dictionary, JsonReader2 Jreader) {
+		internal static ConditionalFormatRule2 CreateRule(Worksheet3 context, Dictionary<string, object> dictionary, Newtonsoft.Json.JsonTextReader Jreader) {
 			ConditionalFormatRule2 rule = null;
 			// "ruleType" is required. A missing key throws KeyNotFoundException. Number 9 and any
 			// number not listed leave the rule null, and the caller skips null rules.

@@ -514,7 +514,7 @@ namespace GrapeCity.Documents.Excel
 
         public override void ReadUnknownProperty(JsonReaderBase reader)
         {
-            if (reader.GetTokenType() == JsonToken2.PropertyName)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string name;
                 if ((name = reader.ReadRaw() as string) != null)

@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel
 		/// Returns null when there is neither a condition nor ranges text, when no usable range
 		/// remains, or when applying the ranges throws. The exception is logged, not rethrown.
 		/// </summary>
-		internal static DataValidation3 ReadValidation(CellRange4? range, JsonReader2 reader) {
+		internal static DataValidation3 ReadValidation(CellRange4? range, Newtonsoft.Json.JsonTextReader reader) {
 			bool? dropdown;
 			dropdown = null;
 			var validation = new DataValidation3();
@@ -453,82 +453,82 @@ namespace GrapeCity.Documents.Excel
 
 			// Reading stops at the EndObject at the starting depth, so nested objects do not end
 			// the loop early.
-			int depth = reader.mi;
-			while (reader.zf()) {
-				if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) {
+			int depth = reader.Depth;
+			while (reader.Read()) {
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) {
 					break;
 				}
 
-				if (reader.mf == JsonTokenType.PropertyName) {
-					switch (reader.mg as string) {
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) {
+					switch (reader.Value as string) {
 						case "errorStyle":
-							reader.zf();
-							validation.ErrorStyle = (ErrorStyle) Convert.ToInt32(reader.mg);
+							reader.Read();
+							validation.ErrorStyle = (ErrorStyle) Convert.ToInt32(reader.Value);
 							break;
 
 						case "ignoreBlank":
-							reader.zf();
-							ignoreBlank = Convert.ToBoolean(reader.mg);
+							reader.Read();
+							ignoreBlank = Convert.ToBoolean(reader.Value);
 							break;
 
 						case "inCellDropdown":
-							reader.zf();
-							dropdown = !Convert.ToBoolean(reader.mg);
+							reader.Read();
+							dropdown = !Convert.ToBoolean(reader.Value);
 							break;
 
 						case "showInputMessage":
-							reader.zf();
-							validation.InCellDropdown = Convert.ToBoolean(reader.mg);
+							reader.Read();
+							validation.InCellDropdown = Convert.ToBoolean(reader.Value);
 							break;
 
 						case "showErrorMessage":
-							reader.zf();
-							validation.ShowErrorMessage = Convert.ToBoolean(reader.mg);
+							reader.Read();
+							validation.ShowErrorMessage = Convert.ToBoolean(reader.Value);
 							break;
 
 						case "inputTitle":
-							reader.zf();
-							validation.InputTitle = reader.mg as string;
+							reader.Read();
+							validation.InputTitle = reader.Value as string;
 							break;
 
 						case "errorTitle":
-							reader.zf();
-							validation.ErrorTitle = reader.mg as string;
+							reader.Read();
+							validation.ErrorTitle = reader.Value as string;
 							break;
 
 						case "inputMessage":
-							reader.zf();
-							validation.InputMessage = reader.mg as string;
+							reader.Read();
+							validation.InputMessage = reader.Value as string;
 							break;
 
 						case "errorMessage":
-							reader.zf();
-							validation.ErrorMessage = reader.mg as string;
+							reader.Read();
+							validation.ErrorMessage = reader.Value as string;
 							break;
 
 						case "comparisonOperator":
-							reader.zf();
-							validation.Operator = StyleWriter.FromOperatorCode(Convert.ToInt32(reader.mg));
+							reader.Read();
+							validation.Operator = StyleWriter.FromOperatorCode(Convert.ToInt32(reader.Value));
 							break;
 
 						case "type":
-							reader.zf();
-							validation.Type = (ValidationType) Convert.ToInt32(reader.mg);
+							reader.Read();
+							validation.Type = (ValidationType) Convert.ToInt32(reader.Value);
 							break;
 
 						case "condition":
 							hasCondition = true;
-							reader.zf();
+							reader.Read();
 							conditionRanges = ReadCondition(validation, reader, out conditionIgnoreBlank);
 							break;
 
 						case "ranges":
-							reader.zf();
-							rangesText = reader.mg as string;
+							reader.Read();
+							rangesText = reader.Value as string;
 							break;
 
 						case "highlightStyle":
-							reader.zf();
+							reader.Read();
 							ReadHighlightStyle(validation, reader);
 							break;
 					}
@@ -666,22 +666,22 @@ namespace GrapeCity.Documents.Excel
 		/// Every property is collected into a dictionary first, because conType decides how the
 		/// rest is read. Without conType the Type is reset to None.
 		/// </summary>
-		private static List<CellRange4> ReadCondition(DataValidation3 validation, JsonReader2 reader, out bool? ignoreBlank) {
+		private static List<CellRange4> ReadCondition(DataValidation3 validation, Newtonsoft.Json.JsonTextReader reader, out bool? ignoreBlank) {
 			List<CellRange4> ranges = null;
-			int depth = reader.mi;
+			int depth = reader.Depth;
 			ignoreBlank = null;
 			var condition = new Dictionary<string, object>();
 			var item1 = new Dictionary<string, object>();
 			var item2 = new Dictionary<string, object>();
-			while (reader.zf()) {
-				if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) {
+			while (reader.Read()) {
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) {
 					break;
 				}
 
-				if (reader.mf == JsonTokenType.PropertyName) {
-					var name = reader.mg as string;
-					reader.zf();
-					object value = reader.mg;
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) {
+					var name = reader.Value as string;
+					reader.Read();
+					object value = reader.Value;
 					switch (name) {
 						case "item1":
 							StyleWriter.ReadObjectProperties(item1, reader);
@@ -732,50 +732,50 @@ namespace GrapeCity.Documents.Excel
 		/// The highlight style arrives as a JSON string holding a nested object, so it is parsed
 		/// with a second reader.
 		/// </summary>
-		private static void ReadHighlightStyle(DataValidation3 validation, JsonReader2 reader) {
-			var json = reader.mg as string;
+		private static void ReadHighlightStyle(DataValidation3 validation, Newtonsoft.Json.JsonTextReader reader) {
+			var json = reader.Value as string;
 			validation.Icon = new ColorMarker();
 			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json))) {
 				using (var streamReader = new StreamReader(stream)) {
 					if (stream.CanSeek)
 						stream.Seek(0, SeekOrigin.Begin);
 
-					using (var styleReader = new JsonReader2(streamReader)) {
-						int depth = styleReader.mi;
-						while (styleReader.zf()) {
-							if (styleReader.mf == JsonTokenType.EndObject && depth == styleReader.mi) {
+					using (var styleReader = new Newtonsoft.Json.JsonTextReader(streamReader)) {
+						int depth = styleReader.Depth;
+						while (styleReader.Read()) {
+							if (styleReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == styleReader.Depth) {
 								break;
 							}
 
-							if (styleReader.mf == JsonTokenType.PropertyName) {
+							if (styleReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName) {
 								var position = 0;
-								switch (styleReader.mg as string) {
+								switch (styleReader.Value as string) {
 									case "position":
-										styleReader.zf();
-										if (styleReader.mg is string) {
+										styleReader.Read();
+										if (styleReader.Value is string) {
 											// A string position that does not parse as an integer
 											// becomes -1 before the cast to ArrowPosition.
-											if (!int.TryParse(styleReader.mg as string, out position))
+											if (!int.TryParse(styleReader.Value as string, out position))
 												position = -1;
 										} else
-											position = Convert.ToInt32(styleReader.mg);
+											position = Convert.ToInt32(styleReader.Value);
 
 										validation.IconPosition = (ArrowPosition) position;
 										break;
 
 									case "type":
-										styleReader.zf();
-										validation.IconShape = (HighlightType) Convert.ToInt32(styleReader.mg);
+										styleReader.Read();
+										validation.IconShape = (HighlightType) Convert.ToInt32(styleReader.Value);
 										break;
 
 									case "color":
-										styleReader.zf();
-										validation.IconColor = styleReader.mg as string;
+										styleReader.Read();
+										validation.IconColor = styleReader.Value as string;
 										break;
 
 									case "image":
-										styleReader.zf();
-										validation.IconLabel = styleReader.mg as string;
+										styleReader.Read();
+										validation.IconLabel = styleReader.Value as string;
 										break;
 								}
 							}
@@ -917,7 +917,7 @@ namespace GrapeCity.Documents.Excel
 		}
 
 		internal static DataValidation3 ParseValidation(string json) {
-			var reader = new JsonReader2(new StringReader(json));
+			var reader = new Newtonsoft.Json.JsonTextReader(new StringReader(json));
 			return ReadValidation(null, reader);
 		}
 

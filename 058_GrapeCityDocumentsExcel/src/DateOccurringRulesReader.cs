@@ -28,11 +28,11 @@ namespace GrapeCity.Documents.Excel
 			int? timePeriod = null;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && this.Index == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && this.Index == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}
@@ -59,16 +59,16 @@ namespace GrapeCity.Documents.Excel
 				{
 					reader.Read();
 					int depth = reader.GetDepth();
-					if (reader.GetTokenType() == JsonToken2.StartArray)
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 					{
 						RangeList ranges = new RangeList();
 						while (reader.Read())
 						{
-							if (reader.GetTokenType() == JsonToken2.EndArray && reader.GetDepth() == depth)
+							if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && reader.GetDepth() == depth)
 							{
 								break;
 							}
-							if (reader.GetTokenType() != JsonToken2.StartObject)
+							if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 							{
 								continue;
 							}
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
 						continue;
 					}
 					reader.Read();
-					if (reader.GetTokenType() != JsonToken2.StartObject)
+					if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 					{
 						continue;
 					}

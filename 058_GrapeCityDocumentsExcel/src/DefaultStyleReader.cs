@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			using (System.IO.StringReader stringReader = new System.IO.StringReader(json))
 			{
-				using (JsonReader2 jsonReader = new JsonReader2(stringReader))
+				using (Newtonsoft.Json.JsonTextReader jsonReader = new Newtonsoft.Json.JsonTextReader(stringReader))
 				{
 					NamedStyle style = GrapeCity.Documents.Excel.SheetSerializer2.ReadCellStyle(jsonReader, null);
 					// The layout sheet is found by this sheet's name.

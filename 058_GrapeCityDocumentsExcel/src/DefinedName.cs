@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel
       // one.
       using (MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
       {
-        JsonReader2 jsonReader = new JsonReader2(new StreamReader((Stream) memoryStream));
+        Newtonsoft.Json.JsonTextReader jsonReader = new Newtonsoft.Json.JsonTextReader(new StreamReader((Stream) memoryStream));
         WorkbookJsonSerializer.ReadDefinedNameBody(this.definition, this.names, jsonReader);
       }
     }

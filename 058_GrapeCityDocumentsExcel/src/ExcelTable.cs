@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Excel
         public void FromJson(string json)
         {
             var stringIds = new Dictionary<string, string>();
-            JsonReader2 reader = new JsonReader2(new StringReader(json));
+            Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader(json));
             TableStyleDefinition tableStyle;
 
             List<int> listRowsToRecalculateHeight;

@@ -22,11 +22,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.StartObject)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 				{
 					continue;
 				}

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel
         /// return it stands on that object's EndObject. Each call gets its own
         /// UnknownPropertyHandler.
         /// </summary>
-        public static ChartOptions2 ReadFormControl(JsonTokenReader reader)
+        public static ChartOptions2 ReadFormControl(Newtonsoft.Json.JsonReader reader)
         {
             return LoadInternal(reader, new UnknownPropertyHandler());
         }
@@ -30,12 +30,12 @@ namespace GrapeCity.Documents.Excel
         /// Precondition: the current token, after at most one Read from None, must be StartObject.
         /// Any other token, including a JSON null, throws rather than returning null.
         /// </summary>
-        private static ChartOptions2 LoadInternal(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static ChartOptions2 LoadInternal(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
             // The result of Read is ignored here. On empty input TokenType stays None, and the
             // check below reports it as "not an object".
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             ChartOptions2 value = new ChartOptions2();
             // LoadIn returns only when it stands on an EndObject, but its loop also ends silently
             // when Read returns false. Comparing the depth with this value after LoadIn is what
@@ -54,13 +54,13 @@ namespace GrapeCity.Documents.Excel
         /// result. If a key repeats, the last one wins, and a repeated nested object replaces the
         /// earlier one rather than merging with it. Key matching is exact and case-sensitive.
         /// </summary>
-        private static void LoadIn(JsonTokenReader reader, ChartOptions2 value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn(Newtonsoft.Json.JsonReader reader, ChartOptions2 value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel
                                         // an object the nested loader leaves the reader on its
                                         // EndObject, so that same loop Read reaches the next key.
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
                                         // The "props" object goes to Layout as a StringHolder.
                                         value.Layout = LoadInternal_0(reader, obsoleteMembers);
                                         break;
@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
                                 case "anchorInfo":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
                                         // The "anchorInfo" object goes to Scales, with its start
                                         // and end points read by LoadIn_2.
                                         value.Scales = LoadInternal_1(reader, obsoleteMembers);
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Excel
                                 case "style":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
                                         // The "style" object goes to Series as a SeriesOptions,
                                         // which holds fill and line.
                                         value.Series = LoadInternal_2(reader, obsoleteMembers);
@@ -99,12 +99,12 @@ namespace GrapeCity.Documents.Excel
                                 case "disabled":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
                                         // Containers are rejected here instead of being converted.
                                         // If they were not, the loop's next Read would step into
                                         // the container, and its inner keys would be read as keys
                                         // of this object.
-                                        if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                         // Convert.ToBoolean turns a JSON boolean into itself and a
                                         // number into true when it is nonzero. A string "true" or
                                         // "false" is parsed case-insensitively, and any other
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             // Returns without reading further, so the caller's depth check sees
                             // this EndObject.
@@ -144,10 +144,10 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the "props" object. It has the same shape and depth rules as LoadInternal.
         /// </summary>
-        private static StringHolder LoadInternal_0(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static StringHolder LoadInternal_0(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             StringHolder value = new StringHolder();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -162,13 +162,13 @@ namespace GrapeCity.Documents.Excel
         /// a JSON true and "3" for the number 3, so any consumer parses these again. A null leaves
         /// the field at its default.
         /// </summary>
-        private static void LoadIn_1(JsonTokenReader reader, StringHolder value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_1(Newtonsoft.Json.JsonReader reader, StringHolder value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -177,9 +177,9 @@ namespace GrapeCity.Documents.Excel
                                 case "objectType":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text01 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -187,9 +187,9 @@ namespace GrapeCity.Documents.Excel
                                 case "seltype":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text02 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -197,9 +197,9 @@ namespace GrapeCity.Documents.Excel
                                 case "dx":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text03 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -207,9 +207,9 @@ namespace GrapeCity.Documents.Excel
                                 case "fmlaLink":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text04 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -217,9 +217,9 @@ namespace GrapeCity.Documents.Excel
                                 case "fmlaRange":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text05 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -227,9 +227,9 @@ namespace GrapeCity.Documents.Excel
                                 case "min":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text06 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -237,9 +237,9 @@ namespace GrapeCity.Documents.Excel
                                 case "max":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text07 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -247,9 +247,9 @@ namespace GrapeCity.Documents.Excel
                                 case "inc":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text08 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -257,9 +257,9 @@ namespace GrapeCity.Documents.Excel
                                 case "sel":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text09 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -267,9 +267,9 @@ namespace GrapeCity.Documents.Excel
                                 case "multiSel":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text10 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -277,9 +277,9 @@ namespace GrapeCity.Documents.Excel
                                 case "page":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text11 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -287,9 +287,9 @@ namespace GrapeCity.Documents.Excel
                                 case "dropLines":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text12 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -297,9 +297,9 @@ namespace GrapeCity.Documents.Excel
                                 case "dropStyle":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text13 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -307,9 +307,9 @@ namespace GrapeCity.Documents.Excel
                                 case "val":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text14 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -317,9 +317,9 @@ namespace GrapeCity.Documents.Excel
                                 case "firstButton":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text15 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -327,9 +327,9 @@ namespace GrapeCity.Documents.Excel
                                 case "checked":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text16 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -337,9 +337,9 @@ namespace GrapeCity.Documents.Excel
                                 case "lockText":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text17 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -347,9 +347,9 @@ namespace GrapeCity.Documents.Excel
                                 case "noThreeD":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text18 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -357,9 +357,9 @@ namespace GrapeCity.Documents.Excel
                                 case "horiz":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Text19 = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -389,10 +389,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads the "anchorInfo" object. Either point may be missing or null, in which case
         /// Primary or Secondary stays at its default.
         /// </summary>
-        private static AxisScalePair LoadInternal_1(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static AxisScalePair LoadInternal_1(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             AxisScalePair value = new AxisScalePair();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -404,13 +404,13 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// startPoint goes to Primary and endPoint to Secondary. Both are read by LoadInternal_3.
         /// </summary>
-        private static void LoadIn_2(JsonTokenReader reader, AxisScalePair value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_2(Newtonsoft.Json.JsonReader reader, AxisScalePair value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -419,7 +419,7 @@ namespace GrapeCity.Documents.Excel
                                 case "startPoint":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
                                         value.Primary = LoadInternal_3(reader, obsoleteMembers);
                                         break;
                                     }
@@ -428,7 +428,7 @@ namespace GrapeCity.Documents.Excel
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
                                         // This written-out null guard behaves the same as the
                                         // early break used for startPoint.
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
                                             value.Secondary = LoadInternal_3(reader, obsoleteMembers);
                                         }
@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -455,10 +455,10 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads one anchor point object. It has the same shape and depth rules as LoadInternal.
         /// </summary>
-        private static AxisScale LoadInternal_3(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static AxisScale LoadInternal_3(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             AxisScale value = new AxisScale();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -471,13 +471,13 @@ namespace GrapeCity.Documents.Excel
         /// col goes to Minimum, colOffset to Maximum, row to MajorUnit and rowOffset to MinorUnit,
         /// all as doubles. A missing key leaves its member at the AxisScale default.
         /// </summary>
-        private static void LoadIn_3(JsonTokenReader reader, AxisScale value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_3(Newtonsoft.Json.JsonReader reader, AxisScale value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -486,33 +486,33 @@ namespace GrapeCity.Documents.Excel
                                 case "col":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
-                                        if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                         value.Minimum = Convert.ToDouble(reader.Value);
                                         break;
                                     }
                                 case "colOffset":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
-                                        if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                         value.Maximum = Convert.ToDouble(reader.Value);
                                         break;
                                     }
                                 case "row":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
-                                        if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                         value.MajorUnit = Convert.ToDouble(reader.Value);
                                         break;
                                     }
                                 case "rowOffset":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.MinorUnit = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -539,10 +539,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads the "style" object. fill goes to Series as a SeriesSpec and line goes to Axis as
         /// an AxisOptions. Either may be missing.
         /// </summary>
-        private static SeriesOptions LoadInternal_2(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static SeriesOptions LoadInternal_2(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             SeriesOptions value = new SeriesOptions();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -555,13 +555,13 @@ namespace GrapeCity.Documents.Excel
         /// An unknown key is skipped and the walk goes on. Only a token that is neither a key nor
         /// the closing brace throws.
         /// </summary>
-        private static void LoadIn_4(JsonTokenReader reader, SeriesOptions value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_4(Newtonsoft.Json.JsonReader reader, SeriesOptions value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -570,14 +570,14 @@ namespace GrapeCity.Documents.Excel
                                 case "fill":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType == JsonTokenType.Null) break;
+                                        if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) break;
                                         value.Series = LoadInternal_4(reader, obsoleteMembers);
                                         break;
                                     }
                                 case "line":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
                                             value.Axis = LoadInternal_7(reader, obsoleteMembers);
                                         }
@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -604,10 +604,10 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the "fill" object. It has the same shape and depth rules as LoadInternal.
         /// </summary>
-        private static SeriesSpec LoadInternal_4(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static SeriesSpec LoadInternal_4(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             SeriesSpec value = new SeriesSpec();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -622,13 +622,13 @@ namespace GrapeCity.Documents.Excel
         /// direction are Int32, transparency and angle are double, and tilePictureAsTexture is
         /// bool.
         /// </summary>
-        private static void LoadIn_5(JsonTokenReader reader, SeriesSpec value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_5(Newtonsoft.Json.JsonReader reader, SeriesSpec value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -637,9 +637,9 @@ namespace GrapeCity.Documents.Excel
                                 case "color":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Name = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -647,9 +647,9 @@ namespace GrapeCity.Documents.Excel
                                 case "transparency":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Size = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -657,9 +657,9 @@ namespace GrapeCity.Documents.Excel
                                 case "src":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Format = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -667,9 +667,9 @@ namespace GrapeCity.Documents.Excel
                                 case "tilePictureAsTexture":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Enabled = Convert.ToBoolean(reader.Value);
                                         }
                                         break;
@@ -677,9 +677,9 @@ namespace GrapeCity.Documents.Excel
                                 case "type":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             // Convert.ToInt32 rounds a fractional number half to
                                             // even, so 2.4 gives 2, 2.5 gives 2 and 3.5 gives 4. A
                                             // number outside the Int32 range throws
@@ -692,9 +692,9 @@ namespace GrapeCity.Documents.Excel
                                 case "direction":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             // Uses the same Int32 conversion rules as "type".
                                             value.Count = Convert.ToInt32(reader.Value);
                                         }
@@ -703,9 +703,9 @@ namespace GrapeCity.Documents.Excel
                                 case "angle":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Ratio = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -713,7 +713,7 @@ namespace GrapeCity.Documents.Excel
                                 case "stops":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
                                             // stops must be an array or null. An object here
                                             // throws in LoadInternal_5.
@@ -731,7 +731,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -745,10 +745,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads one element of the stops array. It has the same shape and depth rules as
         /// LoadInternal.
         /// </summary>
-        private static DataPoint LoadInternal_6(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static DataPoint LoadInternal_6(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             DataPoint value = new DataPoint();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -761,13 +761,13 @@ namespace GrapeCity.Documents.Excel
         /// color goes to Label as a string, transparency to Low and position to High as doubles. A
         /// missing key leaves its member at the DataPoint default.
         /// </summary>
-        private static void LoadIn_6(JsonTokenReader reader, DataPoint value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_6(Newtonsoft.Json.JsonReader reader, DataPoint value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -776,9 +776,9 @@ namespace GrapeCity.Documents.Excel
                                 case "color":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Label = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -786,9 +786,9 @@ namespace GrapeCity.Documents.Excel
                                 case "transparency":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Low = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -796,9 +796,9 @@ namespace GrapeCity.Documents.Excel
                                 case "position":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.High = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -824,10 +824,10 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the "line" object. It has the same shape and depth rules as LoadInternal.
         /// </summary>
-        private static AxisOptions LoadInternal_7(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static AxisOptions LoadInternal_7(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None) reader.Read();
-            if (reader.TokenType != JsonTokenType.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None) reader.Read();
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject) throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
             AxisOptions value = new AxisOptions();
             int startDepth = reader.Depth;
             if (!reader.Read()) throw new FormatException("Error reading from JsonReader. File was truncated.");
@@ -836,13 +836,13 @@ namespace GrapeCity.Documents.Excel
             return value;
         }
 
-        private static void LoadIn_7(JsonTokenReader reader, AxisOptions value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_7(Newtonsoft.Json.JsonReader reader, AxisOptions value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         {
                             string propertyName = (string)reader.Value;
 
@@ -851,9 +851,9 @@ namespace GrapeCity.Documents.Excel
                                 case "width":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Gap = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -861,9 +861,9 @@ namespace GrapeCity.Documents.Excel
                                 case "color":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Title = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -871,9 +871,9 @@ namespace GrapeCity.Documents.Excel
                                 case "transparency":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Minimum = Convert.ToDouble(reader.Value);
                                         }
                                         break;
@@ -881,9 +881,9 @@ namespace GrapeCity.Documents.Excel
                                 case "capType":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             // A capType string that is not numeric throws
                                             // FormatException here, and nothing in this file
                                             // catches it.
@@ -894,9 +894,9 @@ namespace GrapeCity.Documents.Excel
                                 case "dashStyle":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Format = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -904,9 +904,9 @@ namespace GrapeCity.Documents.Excel
                                 case "lineStyle":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Prefix = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -914,9 +914,9 @@ namespace GrapeCity.Documents.Excel
                                 case "joinStyle":
                                     {
                                         if (!reader.Read()) throw new FormatException("Error reading from JsonReader.");
-                                        if (reader.TokenType != JsonTokenType.Null)
+                                        if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
                                         {
-                                            if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray) throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
                                             value.Suffix = Convert.ToString(reader.Value);
                                         }
                                         break;
@@ -929,7 +929,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         }
-                    case JsonTokenType.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         {
                             return;
                         }
@@ -944,10 +944,10 @@ namespace GrapeCity.Documents.Excel
         /// starting from None, so empty input gets the JArray message. "[]" yields an empty list,
         /// never null.
         /// </summary>
-        private static System.Collections.Generic.IReadOnlyList<DataPoint> LoadInternal_5(JsonTokenReader reader, UnknownPropertyHandler obsoleteMembers)
+        private static System.Collections.Generic.IReadOnlyList<DataPoint> LoadInternal_5(Newtonsoft.Json.JsonReader reader, UnknownPropertyHandler obsoleteMembers)
         {
-            if (reader.TokenType == JsonTokenType.None && !reader.Read()) throw new FormatException("Error reading JArray from JsonReader.");
-            if (reader.TokenType != JsonTokenType.StartArray) throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None && !reader.Read()) throw new FormatException("Error reading JArray from JsonReader.");
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartArray) throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<DataPoint> value = new System.Collections.Generic.List<DataPoint>();
             // This is the depth of StartArray. The check after LoadIn_8 catches input that ran out
             // before the closing bracket, because the loop then exits without seeing EndArray.
@@ -963,26 +963,26 @@ namespace GrapeCity.Documents.Excel
         /// element is kept as a null entry, so indexes match the JSON: [{...}, null, {...}] gives
         /// Count 3 with item 1 null.
         /// </summary>
-        private static void LoadIn_8(JsonTokenReader reader, System.Collections.Generic.List<DataPoint> value, UnknownPropertyHandler obsoleteMembers)
+        private static void LoadIn_8(Newtonsoft.Json.JsonReader reader, System.Collections.Generic.List<DataPoint> value, UnknownPropertyHandler obsoleteMembers)
         {
             do
             {
                 DataPoint temp;
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         {
                             // The element loader leaves the reader on the element's EndObject. The
                             // loop's Read then moves to the next element or to EndArray.
                             temp = LoadInternal_6(reader, obsoleteMembers);
                             break;
                         }
-                    case JsonTokenType.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         {
                             temp = null;
                             break;
                         }
-                    case JsonTokenType.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         {
                             return;
                         }
@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal class UnknownPropertyHandler
         {
-            internal void RecordUnknownProperty(string typeName, string propertyName, JsonTokenReader reader)
+            internal void RecordUnknownProperty(string typeName, string propertyName, Newtonsoft.Json.JsonReader reader)
             {
                 // With a null reader nothing is skipped.
                 reader?.Skip();

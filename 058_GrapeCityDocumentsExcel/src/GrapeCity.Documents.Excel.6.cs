@@ -63,11 +63,11 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Stops at the array end at the starting depth and keeps the first string token
 				// found.
-				if (reader.GetTokenType() == JsonToken2.EndArray && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.String && text == null)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.String && text == null)
 				{
 					text = (reader.ReadRaw() as string);
 				}
@@ -78,9 +78,9 @@ namespace GrapeCity.Documents.Excel
 		{
 			var stringBuilder = new System.Text.StringBuilder();
 			reader.Read();
-			if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 			{
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					stringBuilder.Append("{");
 				}
@@ -102,9 +102,9 @@ namespace GrapeCity.Documents.Excel
 			var stringBuilder = new System.Text.StringBuilder();
 			reader.Read();
 			object result;
-			if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 			{
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					stringBuilder.Append("{");
 				}
@@ -137,10 +137,10 @@ namespace GrapeCity.Documents.Excel
 		{
 			object result = null;
 			reader.Read();
-			if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 			{
 				// Containers are consumed to advance the reader, but null is returned for them.
-				ReadJsonContainer(reader, reader.GetTokenType() == JsonToken2.StartArray);
+				ReadJsonContainer(reader, reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray);
 			}
 			else if (reader.ReadRaw() is string)
 			{
@@ -154,9 +154,9 @@ namespace GrapeCity.Documents.Excel
 			string result = "";
 			reader.Read();
 			// Only objects are read as JSON text; arrays and numbers give an empty string.
-			if (reader.GetTokenType() == JsonToken2.StartObject)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 			{
-				result = ReadJsonContainer(reader, reader.GetTokenType() == JsonToken2.StartArray);
+				result = ReadJsonContainer(reader, reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray);
 			}
 			else if (reader.ReadRaw() is string)
 			{
@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Closing at the starting depth trims a trailing comma and appends the closer with
 				// a comma; callers strip that final comma.
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					if (builder.Length > 0 && builder[builder.Length - 1] == ',')
 					{
@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel
 					builder.Append("},");
 					return;
 				}
-				else if (reader.GetTokenType() == JsonToken2.EndArray && num == reader.GetDepth())
+				else if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && num == reader.GetDepth())
 				{
 					if (builder.Length > 0 && builder[builder.Length - 1] == ',')
 					{
@@ -209,28 +209,28 @@ namespace GrapeCity.Documents.Excel
 				{
 					switch (reader.GetTokenType())
 					{
-					case JsonToken2.StartObject:
+					case Newtonsoft.Json.JsonToken.StartObject:
 						builder.Append("{");
 						AppendJsonContent(reader, builder);
 						break;
-					case JsonToken2.StartArray:
+					case Newtonsoft.Json.JsonToken.StartArray:
 						builder.Append("[");
 						AppendJsonContent(reader, builder);
 						break;
-					case JsonToken2.PropertyName:
+					case Newtonsoft.Json.JsonToken.PropertyName:
 						builder.Append("\"").Append(StyleWriter.EscapeJsonString(reader.ReadRaw().ToString())).Append("\"").Append(":");
 						break;
-					case JsonToken2.String:
+					case Newtonsoft.Json.JsonToken.String:
 						builder.Append("\"").Append(StyleWriter.EscapeJsonString(reader.ReadRaw().ToString())).Append("\"").Append(",");
 						break;
-					case JsonToken2.Null:
+					case Newtonsoft.Json.JsonToken.Null:
 						builder.Append("null").Append(",");
 						break;
-					case JsonToken2.Boolean:
+					case Newtonsoft.Json.JsonToken.Boolean:
 						// Booleans are lowercased to match JSON literals.
 						builder.Append(reader.ReadRaw().ToString().ToLowerInvariant()).Append(",");
 						break;
-					case JsonToken2.Float:
+					case Newtonsoft.Json.JsonToken.Float:
 						// G17 keeps enough digits for a double to round-trip.
 						builder.Append(((double)reader.ReadRaw()).ToString("G17")).Append(",");
 						break;
@@ -288,11 +288,11 @@ namespace GrapeCity.Documents.Excel
 			string s2 = null;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == depth + 1)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == depth + 1)
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (reader.ReadRawString())
 					{
@@ -359,11 +359,11 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == num)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == num)
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (reader.ReadRawString())
 					{
@@ -416,20 +416,20 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					while (reader.Read())
 					{
-						if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == num + 1)
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == num + 1)
 						{
 							break;
 						}
 						// Only nested c_ arrays are read; other keys in a group are ignored.
-						if (reader.GetTokenType() == JsonToken2.PropertyName && reader.ReadRawString() == "c_")
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName && reader.ReadRawString() == "c_")
 						{
 							ReadFilterItems(reader, settings);
 						}
@@ -442,20 +442,20 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var item = new FilterItem();
 					while (reader.Read())
 					{
-						if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == num + 1)
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == num + 1)
 						{
 							break;
 						}
-						if (reader.GetTokenType() == JsonToken2.PropertyName)
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 						{
 							switch (reader.ReadRawString())
 							{
@@ -523,19 +523,19 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					while (reader.Read())
 					{
-						if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == num + 1)
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == num + 1)
 						{
 							break;
 						}
-						if (reader.GetTokenType() == JsonToken2.PropertyName && reader.ReadRawString() == "v")
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName && reader.ReadRawString() == "v")
 						{
 							item.Values.Add(reader.ReadInt());
 						}
@@ -685,22 +685,22 @@ namespace GrapeCity.Documents.Excel
 		}
 		internal static void ReadObjectProperties(Dictionary<string, object> target, JsonReaderBase reader)
 		{
-			if (reader.GetTokenType() == JsonToken2.Null)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null)
 			{
 				return;
 			}
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					string text = reader.ReadRaw() as string;
 					reader.Read();
-					if (reader.GetTokenType() == JsonToken2.StartObject)
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 					{
 						var dictionary = new Dictionary<string, object>();
 						ReadObjectMembers(dictionary, reader);
@@ -708,7 +708,7 @@ namespace GrapeCity.Documents.Excel
 						// keys.
 						target.Add(text, dictionary);
 					}
-					else if (reader.GetTokenType() == JsonToken2.StartArray)
+					else if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 					{
 						var list = new List<Dictionary<string, object>>();
 						ReadObjectArray(list, reader);
@@ -728,28 +728,28 @@ namespace GrapeCity.Documents.Excel
 		}
 		internal static void ReadObjectMembers(Dictionary<string, object> target, JsonReaderBase reader)
 		{
-			if (reader.GetTokenType() == JsonToken2.Null)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null)
 			{
 				return;
 			}
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					string text = reader.ReadRaw() as string;
 					reader.Read();
-					if (reader.GetTokenType() == JsonToken2.StartObject)
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 					{
 						var dictionary = new Dictionary<string, object>();
 						ReadObjectMembers(dictionary, reader);
 						target.Add(text, dictionary);
 					}
-					else if (reader.GetTokenType() == JsonToken2.StartArray)
+					else if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 					{
 						var list = new List<Dictionary<string, object>>();
 						ReadObjectArray(list, reader);
@@ -769,18 +769,18 @@ namespace GrapeCity.Documents.Excel
 		}
 		internal static void ReadObjectArray(List<Dictionary<string, object>> target, JsonReaderBase reader)
 		{
-			if (reader.GetTokenType() == JsonToken2.Null)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null)
 			{
 				return;
 			}
 			// Any EndArray ends the list; nested arrays are consumed by ReadObjectMembers first.
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray)
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var dictionary = new Dictionary<string, object>();
 					ReadObjectMembers(dictionary, reader);
@@ -794,11 +794,11 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.StartObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					CellRange4? range = ReadRange(reader);
 					if (range != null)
@@ -820,11 +820,11 @@ namespace GrapeCity.Documents.Excel
 			while (reader.Read())
 			{
 				// The first EndObject at any depth ends the range, so range objects must be flat.
-				if (reader.GetTokenType() == JsonToken2.EndObject)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject)
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (reader.ReadRaw() as string)
 					{
@@ -884,7 +884,7 @@ namespace GrapeCity.Documents.Excel
 		}
 		private static string ReadFormatCached(JsonReaderBase reader)
 		{
-			if (reader.GetTokenType() == JsonToken2.Null || reader.GetTokenType() == JsonToken2.String)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null || reader.GetTokenType() == Newtonsoft.Json.JsonToken.String)
 			{
 				var text = reader.ReadRaw() as string;
 				if (text != null)
@@ -896,11 +896,11 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName && reader.ReadRaw() as string == "formatCached")
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName && reader.ReadRaw() as string == "formatCached")
 				{
 					return reader.ReadString().Replace("'", "");
 				}
@@ -909,7 +909,7 @@ namespace GrapeCity.Documents.Excel
 		}
 		internal static bool ReadBorderSide(ref BorderEdge border, JsonReaderBase reader)
 		{
-			if (reader.GetTokenType() == JsonToken2.Null)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null)
 			{
 				return false;
 			}
@@ -920,11 +920,11 @@ namespace GrapeCity.Documents.Excel
 			bool flag = false;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (reader.ReadRaw() as string)
 					{
@@ -943,7 +943,7 @@ namespace GrapeCity.Documents.Excel
 						continue;
 					case "style":
 						reader.Read();
-						if (reader.GetTokenType() == JsonToken2.Integer || reader.GetTokenType() == JsonToken2.String)
+						if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Integer || reader.GetTokenType() == Newtonsoft.Json.JsonToken.String)
 						{
 							border.LineStyle = StyleWriter.ToBorderLineStyle(Convert.ToInt32(reader.ReadRaw()));
 							// A style read before any color key gets a black color; a color key
@@ -1015,11 +1015,11 @@ namespace GrapeCity.Documents.Excel
 			int num = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (reader.ReadRaw() as string)
 					{
@@ -1226,11 +1226,11 @@ namespace GrapeCity.Documents.Excel
 			var dictionary3 = new Dictionary<string, object>();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && num == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.PropertyName)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					string text = reader.ReadRaw() as string;
 					reader.Read();
@@ -1309,11 +1309,11 @@ namespace GrapeCity.Documents.Excel
 					int num = jsonReader.GetDepth();
 					while (jsonReader.Read())
 					{
-						if (jsonReader.GetTokenType() == JsonToken2.EndObject && num == jsonReader.GetDepth())
+						if (jsonReader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && num == jsonReader.GetDepth())
 						{
 							break;
 						}
-						if (jsonReader.GetTokenType() == JsonToken2.PropertyName)
+						if (jsonReader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 						{
 							switch (jsonReader.ReadRaw() as string)
 							{

@@ -23,11 +23,11 @@ namespace GrapeCity.Documents.Excel
 			bool showHorizontal = true;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
             int depth = reader.GetDepth();
             while (reader.Read())
             {
-                if ((reader.GetTokenType() == JsonToken2.EndArray) && (depth == reader.GetDepth()))
+                if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray) && (depth == reader.GetDepth()))
                 {
                     return;
                 }
@@ -63,15 +63,15 @@ namespace GrapeCity.Documents.Excel
                 // ignored.
                 string name = null;
                 string content = null;
-                if (reader.GetTokenType() == JsonToken2.StartObject)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     while (reader.Read())
                     {
-                        if ((reader.GetTokenType() == JsonToken2.EndObject) && (reader.GetDepth() == (depth + 1)))
+                        if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject) && (reader.GetDepth() == (depth + 1)))
                         {
                             break;
                         }
-                        if (reader.GetTokenType() != JsonToken2.PropertyName)
+                        if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             continue;
                         }

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
             b.EndObject();
         }
 
-        internal static void ReadHyperlink(JsonReader2 a, Worksheet3 b, int c, int d)
+        internal static void ReadHyperlink(Newtonsoft.Json.JsonTextReader a, Worksheet3 b, int c, int d)
         {
             var jp = new Hyperlink2();
             Nullable<ExcelColor> e = null;
@@ -69,12 +69,12 @@ namespace GrapeCity.Documents.Excel
             int sd = a.Depth;
             while (a.Read())
             {
-                if (a.TokenType == JsonTokenType.EndObject && sd == a.Depth)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == a.Depth)
                 {
                     break;
                 }
 
-                if (a.TokenType == JsonTokenType.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (a.Value as string)
                     {

@@ -33,11 +33,11 @@ namespace GrapeCity.Documents.Excel
             int depth = reader.GetDepth();
             while (reader.Read())
             {
-                if ((reader.GetTokenType() == JsonToken2.EndArray) && (depth == reader.GetDepth()))
+                if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray) && (depth == reader.GetDepth()))
                 {
                     break;
                 }
-                if (reader.GetTokenType() != JsonToken2.StartObject)
+                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 {
                     continue;
                 }
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // depth + 1 is the closing brace of the entry object itself. The nested
                     // "lossless" object closes at a deeper level and does not end the entry here.
-                    if ((reader.GetTokenType() == JsonToken2.EndObject) && (reader.GetDepth() == (depth + 1)))
+                    if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject) && (reader.GetDepth() == (depth + 1)))
                     {
                         CellFormat3 format = new CellFormat3();
                         format.Font = new FontStyle2();
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         break;
                     }
-                    if (reader.GetTokenType() != JsonToken2.PropertyName)
+                    if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
                     {
                         continue;
                     }
@@ -119,11 +119,11 @@ namespace GrapeCity.Documents.Excel
                                 int losslessDepth = reader.GetDepth();
                                 while (reader.Read())
                                 {
-                                    if ((reader.GetTokenType() == JsonToken2.EndObject) && (reader.GetDepth() == losslessDepth))
+                                    if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject) && (reader.GetDepth() == losslessDepth))
                                     {
                                         break;
                                     }
-                                    if (reader.GetTokenType() != JsonToken2.PropertyName)
+                                    if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
                                     {
                                         continue;
                                     }

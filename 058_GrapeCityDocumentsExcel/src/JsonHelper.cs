@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
         /// Returns null for empty input and for any exception thrown while parsing, so bad JSON
         /// never reaches the caller.
         /// </summary>
-        public static T ReadObject<T>(JsonReader2 a, Func<Newtonsoft.Json.JsonReader, AutoIo.UnknownValueHandler, T> b) where T : class
+        public static T ReadObject<T>(Newtonsoft.Json.JsonTextReader a, Func<Newtonsoft.Json.JsonReader, AutoIo.UnknownValueHandler, T> b) where T : class
         {
             string value = SheetSerializer2.ReadJsonText(a);
             if (string.IsNullOrEmpty(value))

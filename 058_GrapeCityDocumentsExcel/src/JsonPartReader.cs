@@ -71,14 +71,14 @@ namespace GrapeCity.Documents.Excel
             {
                 // Index holds the depth at which this part's object ends; a nested reader stops
                 // there and leaves the rest of the stream to its parent.
-                if (reader.GetTokenType() == JsonToken2.EndObject &&
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject &&
                     Index == reader.GetDepth())
                 {
                     // finish internal block.
                     break;
                 }
 
-                if (reader.GetTokenType() == JsonToken2.PropertyName)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.ReadRaw() as string)
                     {
@@ -116,18 +116,18 @@ namespace GrapeCity.Documents.Excel
             int level = reader.GetDepth();
             while (reader.Read())
             {
-                if (reader.GetTokenType() == JsonToken2.EndArray && level == reader.GetDepth())
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && level == reader.GetDepth())
                 {
                     break;
                 }
-                if (reader.GetTokenType() == JsonToken2.StartObject)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // Buffering is off while looking for a matching child and on while that child
                     // reads, then off again; a matched child ends scanning of that object.
                     reader.IsBuffering = false;
                     while (reader.Read())
                     {
-                        if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == level + 1)
+                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == level + 1)
                         {
                             reader.Flush();
                             break;
@@ -159,12 +159,12 @@ namespace GrapeCity.Documents.Excel
             int level = reader.GetDepth();
             while (reader.Read())
             {
-                if (reader.GetTokenType() == JsonToken2.EndObject && level == reader.GetDepth())
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && level == reader.GetDepth())
                 {
                     break;
                 }
 
-                if (reader.GetTokenType() == JsonToken2.PropertyName)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     var id = reader.ReadRawString();
                     var target = LosslessChildren.Find(m => string.Equals(m.PartName, id));
@@ -190,22 +190,22 @@ namespace GrapeCity.Documents.Excel
             int level = reader.GetDepth();
             while (reader.Read())
             {
-                if (reader.GetTokenType() == JsonToken2.EndObject && level == reader.GetDepth())
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && level == reader.GetDepth())
                 {
                     break;
                 }
 
-                if (reader.GetTokenType() == JsonToken2.PropertyName && reader.ReadRaw() as string == "c_")
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName && reader.ReadRaw() as string == "c_")
                 {
                     int level1 = reader.GetDepth();
                     while (reader.Read())
                     {
-                        if (reader.GetTokenType() == JsonToken2.EndArray && level1 == reader.GetDepth())
+                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && level1 == reader.GetDepth())
                         {
                             break;
                         }
 
-                        if (reader.GetTokenType() == JsonToken2.StartObject)
+                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             // Only Id, Target and Type are kept; other relation properties are
                             // ignored, and a relation missing them is still added with null
@@ -213,12 +213,12 @@ namespace GrapeCity.Documents.Excel
                             var relation = new Relationship();
                             while (reader.Read())
                             {
-                                if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == level1 + 1)
+                                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == level1 + 1)
                                 {
                                     break;
                                 }
 
-                                if (reader.GetTokenType() == JsonToken2.PropertyName)
+                                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                                 {
                                     switch (reader.ReadRaw() as string)
                                     {

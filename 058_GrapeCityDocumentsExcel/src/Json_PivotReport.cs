@@ -524,7 +524,7 @@ namespace GrapeCity.Documents.Excel
 			gen.EndObject();
 		}
 
-		internal static void ReadRawJson(PivotTable2 pivotTable, JsonReader2 p)
+		internal static void ReadRawJson(PivotTable2 pivotTable, Newtonsoft.Json.JsonTextReader p)
 		{
 			// Steps onto the first token inside the array so the builder starts after the opening
 			// bracket.
@@ -540,18 +540,18 @@ namespace GrapeCity.Documents.Excel
 			pivotTable.Description = sb.ToString();
 		}
 
-		private static void ParseView(PivotView view, JsonReader2 p)
+		private static void ParseView(PivotView view, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -567,18 +567,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseViewConfig(PivotConfig config, JsonReader2 p)
+		private static void ParseViewConfig(PivotConfig config, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -624,18 +624,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseOptions(PivotOptions options, JsonReader2 p)
+		private static void ParseOptions(PivotOptions options, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -704,37 +704,37 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotTablePostion(List<int> items, JsonReader2 p)
+		private static void ParsePivotTablePostion(List<int> items, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
 				// Only integer tokens are kept; any other value in the array is skipped silently.
-				if (p.EventType == JsonTokenType.Integer)
+				if (p.EventType == Newtonsoft.Json.JsonToken.Integer)
 				{
 					items.Add(Convert.ToInt32(p.EventValue));
 				}
 			}
 		}
 
-		internal static void ReadStyles(List<PivotStyle> list, JsonReader2 p)
+		internal static void ReadStyles(List<PivotStyle> list, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.StartObject)
+				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var style = new PivotStyle();
 					list.Add(style);
@@ -743,18 +743,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotItemNameStyle(PivotStyle style, JsonReader2 p)
+		private static void ParsePivotItemNameStyle(PivotStyle style, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -778,18 +778,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseValuePosition(ValuePosition position, JsonReader2 p)
+		private static void ParseValuePosition(ValuePosition position, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -807,7 +807,7 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseFieldsInfo(FieldsInfo infos, JsonReader2 p)
+		private static void ParseFieldsInfo(FieldsInfo infos, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
@@ -815,14 +815,14 @@ namespace GrapeCity.Documents.Excel
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
 				// Only arrays one level down count as field lists, so arrays nested inside a field
 				// entry do not shift the row/column/page/value positions.
-				if (p.EventType == JsonTokenType.StartArray && p.ParseDepth == objStart + 1)
+				if (p.EventType == Newtonsoft.Json.JsonToken.StartArray && p.ParseDepth == objStart + 1)
 				{
 					var infoList = new List<FieldInfo2>();
 					infoLists.Add(infoList);
@@ -853,18 +853,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotViewLabelInfoList(List<FieldInfo2> infoList, JsonReader2 p)
+		private static void ParsePivotViewLabelInfoList(List<FieldInfo2> infoList, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.StartObject)
+				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var info = new FieldInfo2();
 					infoList.Add(info);
@@ -873,18 +873,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotViewLabelInfo(FieldInfo2 info, JsonReader2 p)
+		private static void ParsePivotViewLabelInfo(FieldInfo2 info, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -914,18 +914,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		internal static void ReadShowDataAsList(List<ShowDataAsEntry> items, JsonReader2 p)
+		internal static void ReadShowDataAsList(List<ShowDataAsEntry> items, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.StartObject)
+				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var info = new ShowDataAsEntry();
 					items.Add(info);
@@ -935,18 +935,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseShowDataAsInfo(ShowDataAsEntry info, JsonReader2 p)
+		private static void ParseShowDataAsInfo(ShowDataAsEntry info, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -962,18 +962,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseShowDataAsInfoChild(ShowDataAsInfo item, JsonReader2 p)
+		private static void ParseShowDataAsInfoChild(ShowDataAsInfo item, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -994,18 +994,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseSlicerCollapsedInfo(Dictionary<string, Dictionary<string, bool>> slicerInfo, JsonReader2 p)
+		private static void ParseSlicerCollapsedInfo(Dictionary<string, Dictionary<string, bool>> slicerInfo, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					string slicerName = p.EventValue as string;
 					var collapsedItems = new Dictionary<string, bool>();
@@ -1017,18 +1017,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParseSlicerCollapsedItems(Dictionary<string, bool> collapsedItems, JsonReader2 p)
+		private static void ParseSlicerCollapsedItems(Dictionary<string, bool> collapsedItems, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					string itemName = p.EventValue as string;
 					bool collapsed = p.ReadAsBoolean().Value;
@@ -1039,18 +1039,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotViewFilterConditionInfo(FieldFilter info, JsonReader2 p)
+		private static void ParsePivotViewFilterConditionInfo(FieldFilter info, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -1076,18 +1076,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotViewTextItem(TextItemFilter textItem, JsonReader2 p)
+		private static void ParsePivotViewTextItem(TextItemFilter textItem, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -1103,37 +1103,37 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private static void ParsePivotViewTextItemList(List<string> texts, JsonReader2 p)
+		private static void ParsePivotViewTextItemList(List<string> texts, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
 				// Non-string entries in the list are dropped.
-				if (p.EventType == JsonTokenType.String)
+				if (p.EventType == Newtonsoft.Json.JsonToken.String)
 				{
 					texts.Add(p.EventValue as string);
 				}
 			}
 		}
 
-		private static void ParsePivotViewSortInfo(SortInfo info, JsonReader2 p)
+		private static void ParsePivotViewSortInfo(SortInfo info, Newtonsoft.Json.JsonTextReader p)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -1318,7 +1318,7 @@ namespace GrapeCity.Documents.Excel
 			gen.EndArray();
 		}
 
-		public void ReadAxis(AxisLayout container, JsonReader2 p, bool requireIsRowsAxis)
+		public void ReadAxis(AxisLayout container, Newtonsoft.Json.JsonTextReader p, bool requireIsRowsAxis)
 		{
 			// Keys are whole spans including their level, so only an exact duplicate entry is
 			// ignored; the first occurrence wins.
@@ -1326,7 +1326,7 @@ namespace GrapeCity.Documents.Excel
 
 			// A null axis leaves the container unchanged, including IsRowsAxis and its label
 			// ranges.
-			if (p.EventType == JsonTokenType.Null)
+			if (p.EventType == Newtonsoft.Json.JsonToken.Null)
 			{
 				return;
 			}
@@ -1335,12 +1335,12 @@ namespace GrapeCity.Documents.Excel
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{
@@ -1411,18 +1411,18 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private void ReadItemsData(AxisLayout container, JsonReader2 p, Dictionary<TaggedSpan<int>, bool> stateLabelsInfo)
+		private void ReadItemsData(AxisLayout container, Newtonsoft.Json.JsonTextReader p, Dictionary<TaggedSpan<int>, bool> stateLabelsInfo)
 		{
 			int objStart = p.ParseDepth;
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndArray && objStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.StartObject)
+				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var labelsIndex = 0;
 					var labelsCount = 0;
@@ -1434,12 +1434,12 @@ namespace GrapeCity.Documents.Excel
 
 					while (p.ParseNext())
 					{
-						if (p.EventType == JsonTokenType.EndObject && arrObjStart == p.ParseDepth)
+						if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && arrObjStart == p.ParseDepth)
 						{
 							break;
 						}
 
-						if (p.EventType == JsonTokenType.PropertyName)
+						if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 						{
 							switch (p.EventValue as string)
 							{
@@ -1472,7 +1472,7 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		private void ReadItemsDataChildInfo(JsonReader2 p, out int level, out bool collapsed)
+		private void ReadItemsDataChildInfo(Newtonsoft.Json.JsonTextReader p, out int level, out bool collapsed)
 		{
 			level = -1;
 			collapsed = false;
@@ -1481,12 +1481,12 @@ namespace GrapeCity.Documents.Excel
 
 			while (p.ParseNext())
 			{
-				if (p.EventType == JsonTokenType.EndObject && arrObjStart == p.ParseDepth)
+				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && arrObjStart == p.ParseDepth)
 				{
 					break;
 				}
 
-				if (p.EventType == JsonTokenType.PropertyName)
+				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					switch (p.EventValue as string)
 					{

@@ -48,11 +48,11 @@ namespace GrapeCity.Documents.Excel
             writer.WriteEndObject();
         }
 
-        public override object Read(JsonTokenReader reader, Type objectType, object existingValue, JsonSerializerCore serializer)
+        public override object Read(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, JsonSerializerCore serializer)
         {
             // A JSON null is accepted only for a Nullable target, which returns null; any other
             // target throws.
-            if (reader.TokenType == JsonTokenType.Null)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 if (!ReflectionHelper.IsNullableType(objectType))
                 {
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
 
             var info = InfoCache.GetOrCreate(t);
 
-            while (reader.TokenType == JsonTokenType.PropertyName)
+            while (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.Value.ToString();
 

@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Excel
             // The JSON text is encoded as UTF-8 bytes and read back through a StreamReader.
             using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(json)))
             {
-                JsonReader2 reader = new JsonReader2(new StreamReader(stream));
+                Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
                 WorkbookJsonSerializer.ReadDefinedNames(this.names, reader);
             }
         }

@@ -25,11 +25,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
@@ -187,11 +187,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
 				{
 					continue;
 				}
@@ -200,11 +200,11 @@ namespace GrapeCity.Documents.Excel
 				reader.Read();
 				while (reader.Read())
 				{
-					if (reader.GetTokenType() == JsonToken2.EndObject && itemDepth == reader.GetDepth())
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && itemDepth == reader.GetDepth())
 					{
 						break;
 					}
-					if (reader.GetTokenType() != JsonToken2.PropertyName || !object.Equals(reader.ReadRaw() as string, "checked"))
+					if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName || !object.Equals(reader.ReadRaw() as string, "checked"))
 					{
 						continue;
 					}

@@ -38,22 +38,22 @@ namespace GrapeCity.Documents.Excel
             int depth = reader.GetDepth();
             while (reader.Read())
             {
-                if ((reader.GetTokenType() == JsonToken2.EndArray) && (depth == reader.GetDepth()))
+                if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray) && (depth == reader.GetDepth()))
                 {
                     return;
                 }
-                if (reader.GetTokenType() == JsonToken2.StartObject)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     PageBreak pageBreak = new PageBreak();
                     while (reader.Read())
                     {
                         string name;
                         // depth + 1 is the end of one break object inside the array.
-                        if ((reader.GetTokenType() == JsonToken2.EndObject) && (reader.GetDepth() == (depth + 1)))
+                        if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject) && (reader.GetDepth() == (depth + 1)))
                         {
                             break;
                         }
-                        if (reader.GetTokenType() != JsonToken2.PropertyName)
+                        if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             continue;
                         }

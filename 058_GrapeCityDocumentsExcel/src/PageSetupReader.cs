@@ -142,18 +142,18 @@ namespace GrapeCity.Documents.Excel
             if ((reader.ReadRaw() as string) == "customPaperSize")
             {
                 reader.Read();
-                if (reader.GetTokenType() == JsonToken2.StartObject)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // Any customPaperSize object switches the paper to User, even if it has no
                     // width or height.
                     this.pageSetup.paper = PaperSize.User;
                     while (reader.Read())
                     {
-                        if ((reader.GetTokenType() == JsonToken2.EndObject) && (depth == reader.GetDepth()))
+                        if ((reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject) && (depth == reader.GetDepth()))
                         {
                             return;
                         }
-                        if (reader.GetTokenType() != JsonToken2.PropertyName)
+                        if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             continue;
                         }

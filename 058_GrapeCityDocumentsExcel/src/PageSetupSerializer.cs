@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal static void ReadFromJson(Worksheet3 sheet, string json)
         {
-            JsonReader2 reader = new JsonReader2(new StringReader(json));
+            Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader(json));
             ReadPageSetup(sheet, reader);
         }
 
@@ -264,11 +264,11 @@ namespace GrapeCity.Documents.Excel
         /// setting absent from the JSON takes its default. Margins are the exception, since
         /// ReadMargins edits the existing margin object.
         /// </summary>
-        internal static void ReadPageSetup(Worksheet3 sheet, JsonReader2 reader)
+        internal static void ReadPageSetup(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             // The loop ends at the EndObject whose depth equals the starting depth. Closing tokens
             // of nested objects, including those under unknown keys, do not stop it early.
-            int depth = reader.mi;
+            int depth = reader.Depth;
             PrintFlags printFlags = new PrintFlags();
             PageSetup setup = new PageSetup();
             setup.copies = 0;
@@ -309,83 +309,83 @@ namespace GrapeCity.Documents.Excel
 
             // Property names not listed in the switch are passed over. Their value tokens are
             // consumed by later loop turns.
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case BestFitRowsKey:
-                            reader.zf();
-                            setup.useFirstPageNumber = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            setup.useFirstPageNumber = Convert.ToBoolean(reader.Value);
                             break;
                         case BestFitColumnsKey:
-                            reader.zf();
-                            setup.fitToPage = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            setup.fitToPage = Convert.ToBoolean(reader.Value);
                             break;
                         case ColumnStartKey:
-                            reader.zf();
-                            columnStart = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            columnStart = Convert.ToInt32(reader.Value);
                             break;
                         case ColumnEndKey:
-                            reader.zf();
-                            columnEnd = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            columnEnd = Convert.ToInt32(reader.Value);
                             break;
                         case RowStartKey:
-                            reader.zf();
-                            rowStart = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            rowStart = Convert.ToInt32(reader.Value);
                             break;
                         case RowEndKey:
-                            reader.zf();
-                            rowEnd = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            rowEnd = Convert.ToInt32(reader.Value);
                             break;
                         case RepeatColumnStartKey:
-                            reader.zf();
-                            repeatColumnStart = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            repeatColumnStart = Convert.ToInt32(reader.Value);
                             break;
                         case RepeatColumnEndKey:
-                            reader.zf();
-                            repeatColumnEnd = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            repeatColumnEnd = Convert.ToInt32(reader.Value);
                             break;
                         case RepeatRowStartKey:
-                            reader.zf();
-                            repeatRowStart = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            repeatRowStart = Convert.ToInt32(reader.Value);
                             break;
                         case RepeatRowEndKey:
-                            reader.zf();
-                            repeatRowEnd = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            repeatRowEnd = Convert.ToInt32(reader.Value);
                             break;
                         case ShowGridLineKey:
-                            reader.zf();
-                            printFlags.isHidden = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            printFlags.isHidden = Convert.ToBoolean(reader.Value);
                             break;
                         case ShowColumnHeaderKey:
-                            reader.zf();
-                            showColumnHeader = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            showColumnHeader = Convert.ToInt32(reader.Value);
                             break;
                         case ShowRowHeaderKey:
-                            reader.zf();
-                            showRowHeader = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            showRowHeader = Convert.ToInt32(reader.Value);
                             break;
                         case ShowBorderKey:
-                            setup.printGridlines = (bool)reader.zk();
+                            setup.printGridlines = (bool)reader.ReadAsBoolean();
                             break;
                         case "qualityFactor":
-                            setup.spacing = (int)reader.zg();
+                            setup.spacing = (int)reader.ReadAsInt32();
                             break;
                         case UseMaxKey:
-                            reader.zf();
-                            setup.printHeadings = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            setup.printHeadings = Convert.ToBoolean(reader.Value);
                             break;
                         case CenteringKey:
-                            reader.zf();
-                            int centering = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            int centering = Convert.ToInt32(reader.Value);
                             // Values other than 1, 2 and 3, including 0 or an absent key, leave
                             // both flags at their defaults from the new PrintFlags.
                             if (centering == 1)
@@ -406,8 +406,8 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FirstPageNumberKey:
-                            reader.zf();
-                            long firstPage = Convert.ToInt64(reader.mg);
+                            reader.Read();
+                            long firstPage = Convert.ToInt64(reader.Value);
                             if (firstPage <= int.MaxValue)
                             {
                                 setup.pagesWide = (int)firstPage;
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel
                             // Each non-empty flat text gets its section marker added. For example,
                             // "Title" under headerCenter becomes "&CTitle". Empty texts stay
                             // empty, so they add no marker when joined below.
-                            headerLeft = reader.zh();
+                            headerLeft = reader.ReadAsString();
                             if (headerLeft != string.Empty)
                             {
                                 headerLeft = "&L" + headerLeft;
@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case HeaderCenterKey:
-                            headerCenter = reader.zh();
+                            headerCenter = reader.ReadAsString();
                             if (headerCenter != string.Empty)
                             {
                                 headerCenter = "&C" + headerCenter;
@@ -443,7 +443,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case HeaderRightKey:
-                            headerRight = reader.zh();
+                            headerRight = reader.ReadAsString();
                             if (headerRight != string.Empty)
                             {
                                 headerRight = "&R" + headerRight;
@@ -451,7 +451,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FooterLeftKey:
-                            footerLeft = reader.zh();
+                            footerLeft = reader.ReadAsString();
                             if (footerLeft != string.Empty)
                             {
                                 footerLeft = "&L" + footerLeft;
@@ -459,7 +459,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FooterCenterKey:
-                            footerCenter = reader.zh();
+                            footerCenter = reader.ReadAsString();
                             if (footerCenter != string.Empty)
                             {
                                 footerCenter = "&C" + footerCenter;
@@ -467,7 +467,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FooterRightKey:
-                            footerRight = reader.zh();
+                            footerRight = reader.ReadAsString();
                             if (footerRight != string.Empty)
                             {
                                 footerRight = "&R" + footerRight;
@@ -475,11 +475,11 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case PageHeaderFooterKey:
-                            reader.zf();
+                            reader.Read();
                             ReadPageHeaderFooter(sheet, reader);
                             break;
                         case HeaderLeftImageKey:
-                            string leftImage = reader.zh();
+                            string leftImage = reader.ReadAsString();
                             if (leftImage != string.Empty)
                             {
                                 // An image is accepted only as a data URI containing "base64". The
@@ -504,7 +504,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case HeaderCenterImageKey:
-                            string centerImage = reader.zh();
+                            string centerImage = reader.ReadAsString();
                             if (centerImage != string.Empty)
                             {
                                 int index = centerImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -522,7 +522,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case HeaderRightImageKey:
-                            string rightImage = reader.zh();
+                            string rightImage = reader.ReadAsString();
                             if (rightImage != string.Empty)
                             {
                                 int index = rightImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FooterLeftImageKey:
-                            string leftFooterImage = reader.zh();
+                            string leftFooterImage = reader.ReadAsString();
                             if (leftFooterImage != string.Empty)
                             {
                                 int index = leftFooterImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -559,7 +559,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FooterCenterImageKey:
-                            string center = reader.zh();
+                            string center = reader.ReadAsString();
                             if (center != string.Empty)
                             {
                                 int index = center.LastIndexOf(",", StringComparison.Ordinal);
@@ -577,7 +577,7 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case FooterRightImageKey:
-                            string rightFooterImage = reader.zh();
+                            string rightFooterImage = reader.ReadAsString();
                             if (rightFooterImage != string.Empty)
                             {
                                 int index = rightFooterImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -596,46 +596,46 @@ namespace GrapeCity.Documents.Excel
 
                             break;
                         case DifferentFirstPageKey:
-                            bool hft = (bool)reader.zk();
+                            bool hft = (bool)reader.ReadAsBoolean();
                             headerFooter.isDifferentOddEven = hft;
                             break;
                         case DifferentOddAndEvenPagesKey:
-                            bool css = (bool)reader.zk();
+                            bool css = (bool)reader.ReadAsBoolean();
                             headerFooter.isDifferentFirst = css;
                             break;
                         case MarginKey:
-                            reader.zf();
+                            reader.Read();
                             ReadMargins(sheet, reader);
                             break;
                         case OrientationKey:
-                            reader.zf();
+                            reader.Read();
                             // The written value is one higher than the stored one, so 1 is
                             // subtracted here. A JSON value of 0 would store -1.
-                            int orientation = Convert.ToInt32(reader.mg) - 1;
+                            int orientation = Convert.ToInt32(reader.Value) - 1;
                             setup.orientation = (PageOrientation2)orientation;
                             break;
                         case PageRangeKey:
-                            setup.printArea = reader.zh();
+                            setup.printArea = reader.ReadAsString();
                             break;
                         case PageOrderKey:
-                            reader.zf();
-                            var pageOrder = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            var pageOrder = Convert.ToInt32(reader.Value);
                             setup.printOrder = (PageOrder)pageOrder;
                             break;
                         case BlackAndWhiteKey:
-                            reader.zf();
-                            setup.blackAndWhite = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            setup.blackAndWhite = Convert.ToBoolean(reader.Value);
                             break;
                         case ZoomFactorKey:
-                            reader.zf();
+                            reader.Read();
                             // The factor goes back to percent and is truncated toward zero. For
                             // example, 1.5 gives 150, and 0.333 gives 33.3, stored as 33.
-                            double zoom = Convert.ToDouble(reader.mg) * PercentScale;
+                            double zoom = Convert.ToDouble(reader.Value) * PercentScale;
                             setup.scale = (int)zoom;
                             break;
                         case FitPagesTallKey:
-                            reader.zf();
-                            int ftall = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            int ftall = Convert.ToInt32(reader.Value);
                             // Zero or negative counts are ignored, leaving the count at the 0 set
                             // above and the flag untouched.
                             if (ftall <= 0)
@@ -647,8 +647,8 @@ namespace GrapeCity.Documents.Excel
                             sheet.SheetData.m.b = true;
                             break;
                         case FitPagesWideKey:
-                            reader.zf();
-                            int ftwide = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            int ftwide = Convert.ToInt32(reader.Value);
                             if (ftwide <= 0)
                             {
                                 break;
@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
                             sheet.SheetData.m.b = true;
                             break;
                         case PaperSizeKey:
-                            reader.zf();
+                            reader.Read();
                             ReadPaperSize(sheet, reader);
                             break;
                     }
@@ -850,10 +850,10 @@ namespace GrapeCity.Documents.Excel
             writer.EndProperty();
         }
 
-        private static void ReadMargins(Worksheet3 sheet, JsonReader2 reader)
+        private static void ReadMargins(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             // A null margin object keeps the sheet's current margins.
-            if (reader.mf == JsonTokenType.Null)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 return;
             }
@@ -861,42 +861,42 @@ namespace GrapeCity.Documents.Excel
             // The sheet's existing margin object is changed in place. A side whose key is absent
             // keeps its previous value.
             PageMargins margins = sheet.PageSetup.HeaderFooter2;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case MarginTopKey:
-                            reader.zf();
-                            margins.Top = ReadMarginValue(reader.mg);
+                            reader.Read();
+                            margins.Top = ReadMarginValue(reader.Value);
                             break;
                         case MarginBottomKey:
-                            reader.zf();
-                            margins.Bottom = ReadMarginValue(reader.mg);
+                            reader.Read();
+                            margins.Bottom = ReadMarginValue(reader.Value);
                             break;
                         case MarginLeftKey:
-                            reader.zf();
-                            margins.Left = ReadMarginValue(reader.mg);
+                            reader.Read();
+                            margins.Left = ReadMarginValue(reader.Value);
                             break;
                         case MarginRightKey:
-                            reader.zf();
-                            margins.Right = ReadMarginValue(reader.mg);
+                            reader.Read();
+                            margins.Right = ReadMarginValue(reader.Value);
                             break;
                         case MarginHeaderKey:
-                            reader.zf();
-                            margins.Header = ReadMarginValue(reader.mg);
+                            reader.Read();
+                            margins.Header = ReadMarginValue(reader.Value);
                             break;
                         case MarginFooterKey:
-                            reader.zf();
-                            margins.Footer = ReadMarginValue(reader.mg);
+                            reader.Read();
+                            margins.Footer = ReadMarginValue(reader.Value);
                             break;
                     }
                 }
@@ -917,39 +917,39 @@ namespace GrapeCity.Documents.Excel
             return Convert.ToDouble(value) / PercentScale;
         }
 
-        private static void ReadPaperSize(Worksheet3 sheet, JsonReader2 reader)
+        private static void ReadPaperSize(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             PageSetup setup = sheet.PageSetup.Setup;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case PaperWidthKey:
-                            reader.zf();
-                            setup.width = Convert.ToDouble(reader.mg) / PercentScale;
+                            reader.Read();
+                            setup.width = Convert.ToDouble(reader.Value) / PercentScale;
                             break;
                         case PaperHeightKey:
-                            reader.zf();
-                            setup.height = Convert.ToDouble(reader.mg) / PercentScale;
+                            reader.Read();
+                            setup.height = Convert.ToDouble(reader.Value) / PercentScale;
                             break;
                         case PaperKindKey:
-                            reader.zf();
+                            reader.Read();
                             // A null kind leaves the paper size as it was.
-                            if (reader.mg == null)
+                            if (reader.Value == null)
                             {
                                 break;
                             }
 
-                            var kind = Convert.ToInt32(reader.mg);
+                            var kind = Convert.ToInt32(reader.Value);
                             // Kinds above 118 become A4, the same bound used when writing. A kind
                             // of 0 means a user-defined size. In that case width and height come
                             // from their own keys, divided by 100.
@@ -1272,35 +1272,35 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Dispatches each page kind to its reader. Unknown keys are passed over by the loop.
         /// </summary>
-        private static void ReadPageHeaderFooter(Worksheet3 sheet, JsonReader2 reader)
+        private static void ReadPageHeaderFooter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case NormalKey:
-                            reader.zf();
+                            reader.Read();
                             ReadHeaderFooterSection(sheet, reader, NormalKey);
                             break;
                         case OddKey:
-                            reader.zf();
+                            reader.Read();
                             ReadHeaderFooterSection(sheet, reader, OddKey);
                             break;
                         case EvenKey:
-                            reader.zf();
+                            reader.Read();
                             ReadEvenHeaderFooter(sheet, reader);
                             break;
                         case FirstKey:
-                            reader.zf();
+                            reader.Read();
                             ReadFirstHeaderFooter(sheet, reader);
                             break;
                     }
@@ -1313,32 +1313,32 @@ namespace GrapeCity.Documents.Excel
         /// committed only after the whole object has been read, subject to the odd and empty rules
         /// below.
         /// </summary>
-        private static void ReadHeaderFooterSection(Worksheet3 sheet, JsonReader2 reader, string sectionName)
+        private static void ReadHeaderFooterSection(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, string sectionName)
         {
             HeaderFooterText headerFooter = sheet.PageSetup.HeaderFooter;
             VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.e[0];
             Dictionary<string, StreamEntry> Images = new Dictionary<string, StreamEntry>();
             string header = string.Empty;
             string footer = string.Empty;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case HeaderKey:
-                            reader.zf();
+                            reader.Read();
                             header = ReadHeader(sheet, reader, null, ref Images);
                             break;
                         case FooterKey:
-                            reader.zf();
+                            reader.Read();
                             footer = ReadFooter(sheet, reader, null, ref Images);
                             break;
                     }
@@ -1397,32 +1397,32 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadEvenHeaderFooter(Worksheet3 sheet, JsonReader2 reader)
+        private static void ReadEvenHeaderFooter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             HeaderFooterText headerFooter = sheet.PageSetup.HeaderFooter;
             VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.e[0];
             Dictionary<string, StreamEntry> Images = new Dictionary<string, StreamEntry>();
             string header = string.Empty;
             string footer = string.Empty;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case HeaderKey:
-                            reader.zf();
+                            reader.Read();
                             header = ReadHeader(sheet, reader, "EVEN", ref Images);
                             break;
                         case FooterKey:
-                            reader.zf();
+                            reader.Read();
                             footer = ReadFooter(sheet, reader, "EVEN", ref Images);
                             break;
                     }
@@ -1446,32 +1446,32 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadFirstHeaderFooter(Worksheet3 sheet, JsonReader2 reader)
+        private static void ReadFirstHeaderFooter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             HeaderFooterText headerFooter = sheet.PageSetup.HeaderFooter;
             VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.e[0];
             Dictionary<string, StreamEntry> Images = new Dictionary<string, StreamEntry>();
             string header = string.Empty;
             string footer = string.Empty;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg as string;
+                    string propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case HeaderKey:
-                            reader.zf();
+                            reader.Read();
                             header = ReadHeader(sheet, reader, "FIRST", ref Images);
                             break;
                         case FooterKey:
-                            reader.zf();
+                            reader.Read();
                             footer = ReadFooter(sheet, reader, "FIRST", ref Images);
                             break;
                     }
@@ -1499,27 +1499,27 @@ namespace GrapeCity.Documents.Excel
         /// null, and callers test it with IsNullOrEmpty. The suffix is appended to the image ids:
         /// null gives "LH", and "EVEN" gives "LHEVEN".
         /// </summary>
-        private static string ReadHeader(Worksheet3 sheet, JsonReader2 reader, string suffix, ref Dictionary<string, StreamEntry> Images)
+        private static string ReadHeader(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, string suffix, ref Dictionary<string, StreamEntry> Images)
         {
-            int depth = reader.mi;
+            int depth = reader.Depth;
             var header = default(string);
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf != JsonTokenType.PropertyName)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
 
-                var propertyName = reader.mg as string;
+                var propertyName = reader.Value as string;
                 switch (propertyName)
                 {
                     case LeftKey:
-                        string left = reader.zh();
+                        string left = reader.ReadAsString();
                         if (left != string.Empty)
                         {
                             header += "&L" + left;
@@ -1527,7 +1527,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case CenterKey:
-                        string center = reader.zh();
+                        string center = reader.ReadAsString();
                         if (center != string.Empty)
                         {
                             header += "&C" + center;
@@ -1535,7 +1535,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case RightKey:
-                        string right = reader.zh();
+                        string right = reader.ReadAsString();
                         if (right != string.Empty)
                         {
                             header += "&R" + right;
@@ -1543,7 +1543,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case LeftImageKey:
-                        string leftImage = reader.zh();
+                        string leftImage = reader.ReadAsString();
                         if (leftImage != string.Empty)
                         {
                             int index = leftImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -1564,7 +1564,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case CenterImageKey:
-                        string centerImage = reader.zh();
+                        string centerImage = reader.ReadAsString();
                         if (centerImage != string.Empty)
                         {
                             int index = centerImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -1582,7 +1582,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case RightImageKey:
-                        string rightImage = reader.zh();
+                        string rightImage = reader.ReadAsString();
                         if (rightImage != string.Empty)
                         {
                             int index = rightImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -1609,27 +1609,27 @@ namespace GrapeCity.Documents.Excel
         /// Footer counterpart of ReadHeader. It uses the LF, CF and RF image ids and the same
         /// ordering and null rules.
         /// </summary>
-        private static string ReadFooter(Worksheet3 sheet, JsonReader2 reader, string suffix, ref Dictionary<string, StreamEntry> Images)
+        private static string ReadFooter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, string suffix, ref Dictionary<string, StreamEntry> Images)
         {
-            int depth = reader.mi;
+            int depth = reader.Depth;
             var footer = default(string);
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.mf != JsonTokenType.PropertyName)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
 
-                var propertyName = reader.mg as string;
+                var propertyName = reader.Value as string;
                 switch (propertyName)
                 {
                     case LeftKey:
-                        string left = reader.zh();
+                        string left = reader.ReadAsString();
                         if (left != string.Empty)
                         {
                             footer += "&L" + left;
@@ -1637,7 +1637,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case CenterKey:
-                        string center = reader.zh();
+                        string center = reader.ReadAsString();
                         if (center != string.Empty)
                         {
                             footer += "&C" + center;
@@ -1645,7 +1645,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case RightKey:
-                        string right = reader.zh();
+                        string right = reader.ReadAsString();
                         if (right != string.Empty)
                         {
                             footer += "&R" + right;
@@ -1653,7 +1653,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case LeftImageKey:
-                        string leftImage = reader.zh();
+                        string leftImage = reader.ReadAsString();
                         if (leftImage != string.Empty)
                         {
                             int index = leftImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -1671,7 +1671,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case CenterImageKey:
-                        string centerImage = reader.zh();
+                        string centerImage = reader.ReadAsString();
                         if (centerImage != string.Empty)
                         {
                             int index = centerImage.LastIndexOf(",", StringComparison.Ordinal);
@@ -1689,7 +1689,7 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case RightImageKey:
-                        string rightImage = reader.zh();
+                        string rightImage = reader.ReadAsString();
                         if (rightImage != string.Empty)
                         {
                             int index = rightImage.LastIndexOf(",", StringComparison.Ordinal);

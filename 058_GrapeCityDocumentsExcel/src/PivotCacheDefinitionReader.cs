@@ -132,26 +132,26 @@ namespace GrapeCity.Documents.Excel
         {
             for (var depth = a_reader.GetDepth(); a_reader.Read();)
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                     for (; a_reader.Read();)
                     {
-                        if (a_reader.GetTokenType() == JsonToken2.EndObject
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject
                             && a_reader.GetDepth() == depth + 1)
                             break;
-                        if (a_reader.GetTokenType() == JsonToken2.PropertyName
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName
                             && a_reader.ReadRaw() as string == "c_")
                             for (; a_reader.Read();)
                             {
-                                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth + 2 == a_reader.GetDepth())
+                                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth + 2 == a_reader.GetDepth())
                                     break;
-                                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                                     for (; a_reader.Read();)
                                     {
-                                        if (a_reader.GetTokenType() == JsonToken2.EndObject && depth + 3 == a_reader.GetDepth())
+                                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth + 3 == a_reader.GetDepth())
                                             break;
-                                        if (a_reader.GetTokenType() == JsonToken2.PropertyName && a_reader.ReadRaw() as string == "pivotCacheId")
+                                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName && a_reader.ReadRaw() as string == "pivotCacheId")
                                             this.pivotCache.cacheId = a_reader.ReadInt();
                                     }
                             }
@@ -172,15 +172,15 @@ namespace GrapeCity.Documents.Excel
         {
             for (var depth = a_reader.GetDepth(); a_reader.Read();)
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     for (; a_reader.Read();)
                     {
                         // Only the first object of the array sets these values in practice. Later
                         // objects overwrite them.
-                        if (a_reader.GetTokenType() == JsonToken2.EndObject && a_reader.GetDepth() == depth + 1)
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && a_reader.GetDepth() == depth + 1)
                             break;
                         switch (a_reader.ReadRaw() as string)
                         {
@@ -334,9 +334,9 @@ namespace GrapeCity.Documents.Excel
         {
             for (var depth = a_reader.GetDepth(); a_reader.Read();)
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // Reading any shared item marks the field through IsRemoved.
                     if (!cacheField.IsRemoved)
@@ -412,16 +412,16 @@ namespace GrapeCity.Documents.Excel
         {
             for (var depth = a_reader.GetDepth(); a_reader.Read();)
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     for (; a_reader.Read();)
                     {
-                        if (a_reader.GetTokenType() == JsonToken2.EndObject
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject
                             && a_reader.GetDepth() == depth + 1)
                             break;
-                        if (a_reader.GetTokenType() == JsonToken2.PropertyName)
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             switch (a_reader.ReadRawString())
                             {
@@ -445,9 +445,9 @@ namespace GrapeCity.Documents.Excel
         {
             for (var depth = a_reader.GetDepth(); a_reader.Read();)
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // Group items are appended in file order.
                     this.grouping.Items.Add(JsonModelHelper.ReadCachedCellValue(a_reader, depth));
@@ -486,9 +486,9 @@ namespace GrapeCity.Documents.Excel
         {
             for (var depth = a_reader.GetDepth(); a_reader.Read();)
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                     this.calculatedItem.Filter = JsonModelHelper.ReadPivotField(a_reader);
             }
         }
@@ -544,18 +544,18 @@ namespace GrapeCity.Documents.Excel
             List<int> row = new List<int>();
             while (a_reader.Read())
             {
-                if (a_reader.GetTokenType() == JsonToken2.EndArray && depth == a_reader.GetDepth())
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == a_reader.GetDepth())
                     break;
-                if (a_reader.GetTokenType() == JsonToken2.StartObject)
+                if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var rowName = null as string;
                     var v = null as object;
                     while (a_reader.Read())
                     {
-                        if (a_reader.GetTokenType() == JsonToken2.EndObject
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject
                             && a_reader.GetDepth() == depth + 1)
                             break;
-                        if (a_reader.GetTokenType() == JsonToken2.PropertyName)
+                        if (a_reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             switch (a_reader.ReadRawString())
                             {

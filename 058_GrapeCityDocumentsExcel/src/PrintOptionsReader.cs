@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel
                 // Moves to the value token. A value that is not an integer is ignored and leaves
                 // the earlier setting.
                 reader.Read();
-                if (reader.GetTokenType() == JsonToken2.Integer)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Integer)
                 {
                     // Only the integer 2 means shown. Any other integer, including 1, turns the
                     // header off.
@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel
             else if (name == "showColumnHeader")
             {
                 reader.Read();
-                if (reader.GetTokenType() == JsonToken2.Integer)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Integer)
                 {
                     this.showColumnHeader = Convert.ToInt32(reader.ReadRaw()) == 2;
                 }

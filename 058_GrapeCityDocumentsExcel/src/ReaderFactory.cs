@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
 
         public abstract string ReadRawString();
 
-        public abstract JsonToken2 GetTokenType();
+        public abstract Newtonsoft.Json.JsonToken GetTokenType();
 
         public abstract PendingEntry Pending { get; }
 
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
 
     internal class JsonStreamReader : JsonReaderBase
     {
-        private readonly JsonReader2 reader;
+        private readonly Newtonsoft.Json.JsonTextReader reader;
         private readonly XmlEntityEscaper escaper;
 
         private PendingEntry pending;
@@ -128,15 +128,15 @@ namespace GrapeCity.Documents.Excel
 
         public JsonStreamReader(System.IO.Stream stream)
         {
-            // The StreamReader is not kept, so its only cleanup path is through reader.zn() in
+            // The StreamReader is not kept, so its only cleanup path is through reader.Close() in
             // Clear and Dispose.
-            reader = new JsonReader2(new System.IO.StreamReader(stream));
+            reader = new Newtonsoft.Json.JsonTextReader(new System.IO.StreamReader(stream));
             escaper = ValueConverter<string, string, XmlEntityEscaper>.Instance;
         }
 
         public override void Clear()
         {
-            reader.zn();
+            reader.Close();
             buffer.Clear();
         }
 
@@ -148,18 +148,18 @@ namespace GrapeCity.Documents.Excel
         {
             if (IsBuffering && buffer.Count > 0)
             {
-                return reader.mi + buffer.GetDepth();
+                return reader.Depth + buffer.GetDepth();
             }
-            return reader.mi;
+            return reader.Depth;
         }
 
-        public override JsonToken2 GetTokenType()
+        public override Newtonsoft.Json.JsonToken GetTokenType()
         {
             if (IsBuffering && buffer.Count > 0)
             {
                 return buffer.GetTokenType();
             }
-            return (JsonToken2)reader.mf;
+            return (Newtonsoft.Json.JsonToken)reader.TokenType;
         }
 
         public override object ReadRaw()
@@ -171,13 +171,13 @@ namespace GrapeCity.Documents.Excel
             // Only string tokens are unescaped; numbers and booleans pass through unchanged.
             if (ResolveStrings)
             {
-                var val = reader.mg as string;
+                var val = reader.Value as string;
                 if (val != null)
                 {
                     return escaper.ConvertTo(val);
                 }
             }
-            return reader.mg;
+            return reader.Value;
         }
 
         /// <summary>
@@ -188,9 +188,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (IsBuffering && buffer.Count > 0)
             {
-                return buffer.Read() || reader.zf();
+                return buffer.Read() || reader.Read();
             }
-            return reader.zf();
+            return reader.Read();
         }
 
         public override bool ReadBool()
@@ -201,8 +201,8 @@ namespace GrapeCity.Documents.Excel
             }
             // Advances first, so the value read is the token after the current one, matching the
             // buffered path, which also advances before reading.
-            reader.zf();
-            return JsonModelHelper.ToBool(reader.mg);
+            reader.Read();
+            return JsonModelHelper.ToBool(reader.Value);
         }
 
         public override double ReadDouble()
@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return buffer.ReadDouble();
             }
-            return reader.zj().Value;
+            return reader.ReadAsDouble().Value;
         }
 
         public override int ReadInt()
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return buffer.ReadInt();
             }
-            return reader.zg().Value;
+            return reader.ReadAsInt32().Value;
         }
 
         public override string ReadString()
@@ -231,14 +231,14 @@ namespace GrapeCity.Documents.Excel
             }
             if (ResolveStrings)
             {
-                return escaper.ConvertTo(reader.zh());
+                return escaper.ConvertTo(reader.ReadAsString());
             }
-            return reader.zh();
+            return reader.ReadAsString();
         }
 
         public override void Dispose()
         {
-            reader.zn();
+            reader.Close();
             buffer.Clear();
         }
 
@@ -251,22 +251,22 @@ namespace GrapeCity.Documents.Excel
         public override object ReadObject()
         {
             // Called on a property name, it first steps to that property's value.
-            if (reader.mf == JsonTokenType.PropertyName)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
-                reader.zf();
+                reader.Read();
             }
-            if (reader.mf == JsonTokenType.StartObject)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
-                int initDepth = reader.mi;
+                int initDepth = reader.Depth;
                 List<JsonProperty> jsonProperties = new List<JsonProperty>();
                 string jsonName = null;
-                while (reader.zf())
+                while (reader.Read())
                 {
                     // Both branches stop at the first EndObject, since nested objects have already
                     // consumed their own closing token in the recursive call.
-                    if (reader.mf == JsonTokenType.EndObject)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                     {
-                        if (reader.mi == initDepth)
+                        if (reader.Depth == initDepth)
                         {
                             break;
                         }
@@ -275,12 +275,12 @@ namespace GrapeCity.Documents.Excel
                             break;
                         }
                     }
-                    if (reader.mf == JsonTokenType.PropertyName)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                     {
                         JsonProperty jsonProperty = new JsonProperty();
-                        jsonProperty.Name = reader.mg as string;
+                        jsonProperty.Name = reader.Value as string;
 
-                        reader.zf();
+                        reader.Read();
                         jsonProperty.Value = this.ReadObject();
 
                         // The "n_" property is kept as the node's name and left out of the
@@ -298,15 +298,15 @@ namespace GrapeCity.Documents.Excel
 
                 return new TableJsonNode(jsonName, jsonProperties);
             }
-            else if (reader.mf == JsonTokenType.StartArray)
+            else if (reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
             {
-                int num = reader.mi;
+                int num = reader.Depth;
                 List<object> val = new List<object>();
-                while (reader.zf())
+                while (reader.Read())
                 {
-                    if (reader.mf == JsonTokenType.EndArray)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                     {
-                        if (reader.mi == num)
+                        if (reader.Depth == num)
                         {
                             break;
                         }
@@ -319,24 +319,24 @@ namespace GrapeCity.Documents.Excel
                 }
                 return new JsonArray(val);
             }
-            else if (reader.mf == JsonTokenType.Float)
+            else if (reader.TokenType == Newtonsoft.Json.JsonToken.Float)
             {
-                return Convert.ToDouble(reader.mg);
+                return Convert.ToDouble(reader.Value);
             }
-            else if (reader.mf == JsonTokenType.Integer)
+            else if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
             {
                 // Convert.ToInt32 throws OverflowException if the integer does not fit in 32 bits.
-                return Convert.ToInt32(reader.mg);
+                return Convert.ToInt32(reader.Value);
             }
-            else if (reader.mf == JsonTokenType.String)
+            else if (reader.TokenType == Newtonsoft.Json.JsonToken.String)
             {
                 // Goes through ReadRaw so ResolveStrings unescaping also applies to strings inside
                 // nested objects.
                 return Convert.ToString(this.ReadRaw());
             }
-            else if (reader.mf == JsonTokenType.Boolean)
+            else if (reader.TokenType == Newtonsoft.Json.JsonToken.Boolean)
             {
-                return Convert.ToBoolean(reader.mg);
+                return Convert.ToBoolean(reader.Value);
             }
             return null;
         }
@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                container = reader.mg as string;
+                container = reader.Value as string;
             }
             object jsonItem;
             if (Pending.Value != null)
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                reader.zf();
+                reader.Read();
                 jsonItem = ReadObject();
             }
             Pending.Reset();
@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel
 
         private object currentValue;
 
-        private JsonToken2 tokenType;
+        private Newtonsoft.Json.JsonToken tokenType;
 
 
         public int Count
@@ -444,20 +444,20 @@ namespace GrapeCity.Documents.Excel
             switch (tokenType)
             {
                 // After a property name, the next token is that property's value.
-                case JsonToken2.PropertyName:
+                case Newtonsoft.Json.JsonToken.PropertyName:
                     currentValue = currentProperty.Value.Value;
                     ClassifyCurrent();
                     return true;
-                case JsonToken2.None:
-                case JsonToken2.StartObject:
-                case JsonToken2.StartArray:
-                case JsonToken2.Integer:
-                case JsonToken2.Float:
-                case JsonToken2.String:
-                case JsonToken2.Boolean:
-                case JsonToken2.Null:
-                case JsonToken2.EndObject:
-                case JsonToken2.EndArray:
+                case Newtonsoft.Json.JsonToken.None:
+                case Newtonsoft.Json.JsonToken.StartObject:
+                case Newtonsoft.Json.JsonToken.StartArray:
+                case Newtonsoft.Json.JsonToken.Integer:
+                case Newtonsoft.Json.JsonToken.Float:
+                case Newtonsoft.Json.JsonToken.String:
+                case Newtonsoft.Json.JsonToken.Boolean:
+                case Newtonsoft.Json.JsonToken.Null:
+                case Newtonsoft.Json.JsonToken.EndObject:
+                case Newtonsoft.Json.JsonToken.EndArray:
                     return MoveNextItem(stack.Peek());
             }
             return false;
@@ -472,7 +472,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     currentProperty = obj_dic.Current;
                     currentValue = currentProperty.Value.Key;
-                    tokenType = JsonToken2.PropertyName;
+                    tokenType = Newtonsoft.Json.JsonToken.PropertyName;
                 }
                 else
                 {
@@ -482,14 +482,14 @@ namespace GrapeCity.Documents.Excel
                         properties.Clear();
                         // Ending on String, not EndObject, lets the next call go through
                         // MoveNextItem again instead of taking the PropertyName branch.
-                        this.tokenType = JsonToken2.String;
+                        this.tokenType = Newtonsoft.Json.JsonToken.String;
                         return false;
                     }
                     else
                     {
                         currentProperty = null;
                         currentValue = null;
-                        tokenType = JsonToken2.EndObject;
+                        tokenType = Newtonsoft.Json.JsonToken.EndObject;
                     }
                 }
             }
@@ -509,14 +509,14 @@ namespace GrapeCity.Documents.Excel
                     if (stack.Count == 0)
                     {
                         properties.Clear();
-                        tokenType = JsonToken2.String;
+                        tokenType = Newtonsoft.Json.JsonToken.String;
                         return false;
                     }
                     else
                     {
                         currentProperty = null;
                         currentValue = null;
-                        tokenType = JsonToken2.EndArray;
+                        tokenType = Newtonsoft.Json.JsonToken.EndArray;
                     }
                 }
             }
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel
             // or ReadBool instead of checking the token type.
             if (currentValue is int || currentValue is double || currentValue is string || currentValue is Boolean)
             {
-                tokenType = JsonToken2.String;
+                tokenType = Newtonsoft.Json.JsonToken.String;
                 return;
             }
             TableJsonNode hVal = currentValue as GrapeCity.Documents.Excel.Reader.TableJsonNode;
@@ -538,7 +538,7 @@ namespace GrapeCity.Documents.Excel
                 // Containers clear currentValue, so ReadRaw on a start token returns null, as the
                 // stream does.
                 currentValue = null;
-                tokenType = JsonToken2.StartObject;
+                tokenType = Newtonsoft.Json.JsonToken.StartObject;
                 stack.Push(hVal.GetEnumerator());
                 return;
             }
@@ -546,7 +546,7 @@ namespace GrapeCity.Documents.Excel
             if (arr != null)
             {
                 currentValue = null;
-                tokenType = JsonToken2.StartArray;
+                tokenType = Newtonsoft.Json.JsonToken.StartArray;
                 stack.Push(arr.GetEnumerator());
                 return;
             }
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
             return this.currentValue;
         }
 
-        public override JsonToken2 GetTokenType()
+        public override Newtonsoft.Json.JsonToken GetTokenType()
         {
             return this.tokenType;
         }

@@ -43,10 +43,10 @@ namespace GrapeCity.Documents.Excel
             int depth = reader.GetDepth();
             while (reader.Read())
             {
-                if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
                     break;
 
-                if (reader.GetTokenType() == JsonToken2.StartObject)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     DataValidation3 rule = new DataValidation3();
                     // These three flags start as false, so a rule that leaves out allowBlank,
@@ -57,10 +57,10 @@ namespace GrapeCity.Documents.Excel
                     rule.ShowErrorMessage = false;
                     while (reader.Read())
                     {
-                        if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == depth + 1)
+                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (reader.GetTokenType() == JsonToken2.PropertyName)
+                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             string propertyName = reader.ReadRaw() as string;
                             switch(propertyName)
@@ -126,15 +126,15 @@ namespace GrapeCity.Documents.Excel
                                     // after the if and not inside it.
                                     reader.ResolveStrings = false;
                                     reader.Read();
-                                    if (reader.GetTokenType() == JsonToken2.StartObject)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         int innerDepth = reader.GetDepth();
                                         while (reader.Read())
                                         {
-                                            if (reader.GetTokenType() == JsonToken2.EndObject && innerDepth == reader.GetDepth())
+                                            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && innerDepth == reader.GetDepth())
                                                 break;
 
-                                            if (reader.GetTokenType() == JsonToken2.PropertyName)
+                                            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                                             {
                                                 // ReadRaw is called twice here. This only works if
                                                 // ReadRaw returns the current token without moving
@@ -155,10 +155,10 @@ namespace GrapeCity.Documents.Excel
                                     // this array one level further in.
                                     while (reader.Read())
                                     {
-                                        if (reader.GetTokenType() == JsonToken2.EndArray && reader.GetDepth() == depth + 2)
+                                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && reader.GetDepth() == depth + 2)
                                             break;
 
-                                        if (reader.GetTokenType() == JsonToken2.StartObject)
+                                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                                         {
                                             // If an entry has no "n_" name, or has an unrecognised
                                             // one, it is written to Formula1.
@@ -166,10 +166,10 @@ namespace GrapeCity.Documents.Excel
                                             object value = null;
                                             while (reader.Read())
                                             {
-                                                if (reader.GetTokenType() == JsonToken2.EndObject && reader.GetDepth() == depth + 3)
+                                                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && reader.GetDepth() == depth + 3)
                                                     break;
 
-                                                if (reader.GetTokenType() == JsonToken2.PropertyName)
+                                                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                                                 {
                                                     string name = reader.ReadRaw() as string;
                                                     switch(name)
@@ -189,14 +189,14 @@ namespace GrapeCity.Documents.Excel
                                                         case "c_":
                                                             while (reader.Read())
                                                             {
-                                                                if (reader.GetTokenType() == JsonToken2.EndArray && reader.GetDepth() == depth + 4)
+                                                                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && reader.GetDepth() == depth + 4)
                                                                     break;
 
                                                                 // When the value array holds several scalars, the
                                                                 // last one is kept. Booleans and nulls are ignored,
                                                                 // so an entry made only of those leaves no formula
                                                                 // at all.
-                                                                if (reader.GetTokenType() == JsonToken2.String || reader.GetTokenType() == JsonToken2.Integer || reader.GetTokenType() == JsonToken2.Float)
+                                                                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.String || reader.GetTokenType() == Newtonsoft.Json.JsonToken.Integer || reader.GetTokenType() == Newtonsoft.Json.JsonToken.Float)
                                                                 {
                                                                     value = reader.ReadRaw();
                                                                 }
@@ -285,10 +285,10 @@ namespace GrapeCity.Documents.Excel
                 int depth = jsonReader.GetDepth();
                 while (jsonReader.Read())
                 {
-                    if (jsonReader.GetTokenType() == JsonToken2.EndObject && depth == jsonReader.GetDepth())
+                    if (jsonReader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.GetDepth())
                         break;
 
-                    if (jsonReader.GetTokenType() == JsonToken2.PropertyName)
+                    if (jsonReader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                     {
                         switch (jsonReader.ReadRaw() as string)
                         {
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public override void ReadUnknownProperty(JsonReaderBase reader)
         {
-            if (reader.GetTokenType() == JsonToken2.PropertyName)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
             {
                 string propertyName = reader.ReadRaw() as string;
                 switch(propertyName)
@@ -1387,10 +1387,10 @@ namespace GrapeCity.Documents.Excel
             int depth = reader.GetDepth();
             while (reader.Read())
             {
-                if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
                     break;
 
-                if (reader.GetTokenType() == JsonToken2.StartObject)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     this.ReadDefinedName(reader);
                 }
@@ -1406,10 +1406,10 @@ namespace GrapeCity.Documents.Excel
             ViewState2 definedName = new ViewState2();
             while (reader.Read())
             {
-                if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
                     break;
 
-                if (reader.GetTokenType() == JsonToken2.PropertyName)
+                if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.ReadRaw() as string)
                     {

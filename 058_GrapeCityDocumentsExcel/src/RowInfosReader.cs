@@ -21,17 +21,17 @@ namespace GrapeCity.Documents.Excel
 			int row = 0;
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() == JsonToken2.Null)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null)
 				{
 					row++;
 				}
 				else
 				{
-					if (reader.GetTokenType() != JsonToken2.StartObject)
+					if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 					{
 						continue;
 					}
@@ -49,11 +49,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName || !object.Equals(reader.ReadRaw() as string, "starSize"))
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName || !object.Equals(reader.ReadRaw() as string, "starSize"))
 				{
 					continue;
 				}

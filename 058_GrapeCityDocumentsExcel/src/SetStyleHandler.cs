@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static void ApplyCommand(WorkbookDocument workbook, string command, string jsonData)
         {
-            var reader = new JsonReader2(new StringReader(jsonData));
+            var reader = new Newtonsoft.Json.JsonTextReader(new StringReader(jsonData));
 
             if (command == "setStyle")
             {
@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ApplySetStyle(WorkbookDocument workbook, JsonReader2 reader)
+        private static void ApplySetStyle(WorkbookDocument workbook, Newtonsoft.Json.JsonTextReader reader)
         {
             bool? apply = null;
             string sheet = null;
@@ -26,29 +26,29 @@ namespace GrapeCity.Documents.Excel
             int? column = null;
             CellFormat3 style = null;
 
-            while (reader.zf())
+            while (reader.Read())
             {
                 // Stops at the object end found at depth mi == 0, so nested objects such as the
                 // style do not end the loop.
-                if (reader.mf == JsonTokenType.EndObject && reader.mi == 0)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth == 0)
                     break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var propertyName = reader.mg as string;
+                    var propertyName = reader.Value as string;
                     switch (propertyName)
                     {
                         case "apply":
-                            apply = reader.zk();
+                            apply = reader.ReadAsBoolean();
                             break;
                         case "sheet":
-                            sheet = reader.zh();
+                            sheet = reader.ReadAsString();
                             break;
                         case "row":
-                            row = reader.zg();
+                            row = reader.ReadAsInt32();
                             break;
                         case "column":
-                            column = reader.zg();
+                            column = reader.ReadAsInt32();
                             break;
                         case "style":
                             style = ReadStyle(reader);
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
             workbook.Sheets[sheet].akz(row.Value, column.Value, style, true);
         }
 
-        private static CellFormat3 ReadStyle(JsonReader2 reader)
+        private static CellFormat3 ReadStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             return SheetSerializer2.ReadCellStyle(reader, null).lxa;
         }

@@ -20,11 +20,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndObject && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.PropertyName || !object.Equals(reader.ReadRawString(), "snapMode"))
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.PropertyName || !object.Equals(reader.ReadRawString(), "snapMode"))
 				{
 					continue;
 				}

@@ -235,15 +235,15 @@ namespace GrapeCity.Documents.Excel
                 writer.wu("vAlign", vAlign);
         }
 
-        internal static List<PropertyBag2> ReadShapes(Worksheet3 sheet, JsonReader2 reader, bool useJSONFormat)
+        internal static List<PropertyBag2> ReadShapes(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, bool useJSONFormat)
         {
             var shapes = new List<PropertyBag2>();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var sh = new PropertyBag2();
                     var anchor = ReadShape(reader, sh);
@@ -263,48 +263,48 @@ namespace GrapeCity.Documents.Excel
             public bool IsLocked, CanPrint, DynamicMove, DynamicSize, AllowResize, AllowRotate, AllowMove, ShowHandle;
         }
 
-        internal static ShapeLockState ReadShapeLockState(JsonReader2 reader)
+        internal static ShapeLockState ReadShapeLockState(Newtonsoft.Json.JsonTextReader reader)
         {
             var shape = new ShapeLockState();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "isLocked":
-                            shape.IsLocked = reader.zk().Value;
+                            shape.IsLocked = reader.ReadAsBoolean().Value;
                             break;
 
                         case "canPrint":
-                            shape.CanPrint = reader.zk().Value;
+                            shape.CanPrint = reader.ReadAsBoolean().Value;
                             break;
 
                         case "dynamicMove":
-                            shape.DynamicMove = reader.zk().Value;
+                            shape.DynamicMove = reader.ReadAsBoolean().Value;
                             break;
 
                         case "dynamicSize":
-                            shape.DynamicSize = reader.zk().Value;
+                            shape.DynamicSize = reader.ReadAsBoolean().Value;
                             break;
 
                         case "allowResize":
-                            shape.AllowResize = reader.zk().Value;
+                            shape.AllowResize = reader.ReadAsBoolean().Value;
                             break;
 
                         case "allowRotate":
-                            shape.AllowRotate = reader.zk().Value;
+                            shape.AllowRotate = reader.ReadAsBoolean().Value;
                             break;
 
                         case "allowMove":
-                            shape.AllowMove = reader.zk().Value;
+                            shape.AllowMove = reader.ReadAsBoolean().Value;
                             break;
 
                         case "showHandle":
-                            shape.ShowHandle = reader.zk().Value;
+                            shape.ShowHandle = reader.ReadAsBoolean().Value;
                             break;
                     }
                 }
@@ -312,15 +312,15 @@ namespace GrapeCity.Documents.Excel
             return shape;
         }
 
-        internal static List<ShapeLockState> ReadShapeLockStates(JsonReader2 reader)
+        internal static List<ShapeLockState> ReadShapeLockStates(Newtonsoft.Json.JsonTextReader reader)
         {
             var shapes = new List<ShapeLockState>();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var data = ReadShapeLockState(reader);
                     shapes.Add(data);
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Excel
             return shapes;
         }
 
-        internal static AnchoredShape ReadShape(JsonReader2 reader, PropertyBag2 shape)
+        internal static AnchoredShape ReadShape(Newtonsoft.Json.JsonTextReader reader, PropertyBag2 shape)
         {
             AnchoredShape result = new AnchoredShape();
             bool bMove = true, bSize = true;
@@ -341,42 +341,42 @@ namespace GrapeCity.Documents.Excel
             object formulaItems = null;
             int st = 5;
             string name = null;
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "name":
-                            name = reader.zh();
+                            name = reader.ReadAsString();
                             break;
 
                         case "canPrint":
-                            canPrint = reader.zk().Value;
+                            canPrint = reader.ReadAsBoolean().Value;
                             break;
 
                         case "isLocked":
-                            isLocked = reader.zk().Value;
+                            isLocked = reader.ReadAsBoolean().Value;
                             break;
 
                         case "dynamicMove":
-                            var bMove_ = reader.zk();
+                            var bMove_ = reader.ReadAsBoolean();
                             if (bMove_ != null)
                                 bMove = bMove_.Value;
                             break;
 
                         case "dynamicSize":
-                            var bSize_ = reader.zk();
+                            var bSize_ = reader.ReadAsBoolean();
                             if (bSize_ != null)
                                 bSize = bSize_.Value;
                             break;
 
                         case "shapeType":
-                            var st_ = reader.zg();
+                            var st_ = reader.ReadAsInt32();
                             if (st_ != null)
                                 st = st_.Value;
                             break;
@@ -386,39 +386,39 @@ namespace GrapeCity.Documents.Excel
                             break;
 
                         case "alt":
-                            if (reader.zf())
-                                alt = reader.mg as string;
+                            if (reader.Read())
+                                alt = reader.Value as string;
                             break;
 
                         case "allowRotate":
-                            var allowRotate_ = reader.zk();
+                            var allowRotate_ = reader.ReadAsBoolean();
                             if (allowRotate_ != null)
                                 allowRotate = allowRotate_.Value;
                             break;
 
                         case "showHandle":
-                            var showHandle_ = reader.zk();
+                            var showHandle_ = reader.ReadAsBoolean();
                             if (showHandle_ != null)
                                 showHandle = showHandle_.Value;
                             break;
 
                         case "formulaItems":
-                            if (reader.zf())
-                                if (reader.mf == JsonTokenType.StartObject)
+                            if (reader.Read())
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     formulaItems = Newtonsoft.Json.JsonConvert.DeserializeObject(SheetSerializer2.ReadJsonAsString(reader, false));
                             break;
 
                         case "childrenData":
-                            int d = reader.mi;
-                            while (reader.zf())
+                            int d = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && d >= reader.mi)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && d >= reader.Depth)
                                     break;
                             }
                             break;
 
                         case "allowResize":
-                            var allowResize_ = reader.zh();
+                            var allowResize_ = reader.ReadAsString();
                             int allowResizeInt = -1;
                             if (int.TryParse(allowResize_, out allowResizeInt))
                             {
@@ -435,11 +435,11 @@ namespace GrapeCity.Documents.Excel
                             break;
 
                         case "allowMove":
-                            allowMove = reader.zk();
+                            allowMove = reader.ReadAsBoolean();
                             break;
 
                         case "isFloatingObject":
-                            isFloatingObject = reader.zk();
+                            isFloatingObject = reader.ReadAsBoolean();
                             break;
                     }
                 }
@@ -484,7 +484,7 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        private static AnchoredShape ReadShapeData(JsonReader2 reader)
+        private static AnchoredShape ReadShapeData(Newtonsoft.Json.JsonTextReader reader)
         {
             var twoAnchor = new OneCellAnchor();
             var oneAchor = new TwoCellAnchor();
@@ -505,14 +505,14 @@ namespace GrapeCity.Documents.Excel
 
             bool bStart = false, bEnd = false;
 
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "startPoint":
                             startPos = ReadAnchorMarker(reader);
@@ -562,25 +562,25 @@ namespace GrapeCity.Documents.Excel
                             break;
 
                         case "x":
-                            var x = reader.zj();
+                            var x = reader.ReadAsDouble();
                             if (x != null)
                                 rowSizePos.Low = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(x.Value, -1));
                             break;
 
                         case "y":
-                            var y = reader.zj();
+                            var y = reader.ReadAsDouble();
                             if (y != null)
                                 rowSizePos.High = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(y.Value, -1));
                             break;
 
                         case "width":
-                            var width = reader.zj();
+                            var width = reader.ReadAsDouble();
                             if (width != null)
                                 colSizePos.Low = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(width.Value, -1));
                             break;
 
                         case "height":
-                            var height = reader.zj();
+                            var height = reader.ReadAsDouble();
                             if (height != null)
                                 colSizePos.High = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(height.Value, -1));
                             break;
@@ -623,38 +623,38 @@ namespace GrapeCity.Documents.Excel
             return absoluteAnchor;
         }
 
-        private static AnchorMarker ReadAnchorMarker(JsonReader2 reader)
+        private static AnchorMarker ReadAnchorMarker(Newtonsoft.Json.JsonTextReader reader)
         {
             var enePos = new AnchorMarker();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "row":
-                            var row = reader.zg();
+                            var row = reader.ReadAsInt32();
                             if (row != null)
                                 enePos.RowIndex = row.Value;
                             break;
 
                         case "col":
-                            var col = reader.zg();
+                            var col = reader.ReadAsInt32();
                             if (col != null)
                                 enePos.ColIndex = col.Value;
                             break;
 
                         case "rowOffset":
-                            var rowoff = reader.zj();
+                            var rowoff = reader.ReadAsDouble();
                             if (rowoff != null)
                                 enePos.RowOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(rowoff.Value, -1));
                             break;
 
                         case "colOffset":
-                            var coloff = reader.zj();
+                            var coloff = reader.ReadAsDouble();
                             if (coloff != null)
                                 enePos.ColOffset = FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels(coloff.Value, -1));
                             break;

@@ -53,12 +53,12 @@ namespace GrapeCity.Documents.Excel
             int propDepth = reader.GetDepth() - 1;
             do
             {
-                JsonToken2 tokenType = reader.GetTokenType();
-                if (tokenType == JsonToken2.EndObject && propDepth == reader.GetDepth())
+                Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+                if (tokenType == Newtonsoft.Json.JsonToken.EndObject && propDepth == reader.GetDepth())
                 {
                     break;
                 }
-                if (tokenType == JsonToken2.PropertyName)
+                if (tokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     string propName = reader.ReadRaw() as string;
                     if (int.TryParse(propName, out int rowIndex))
@@ -107,12 +107,12 @@ namespace GrapeCity.Documents.Excel
             object tag = null;
             while (reader.Read())
             {
-                JsonToken2 tokenType = reader.GetTokenType();
-                if (tokenType == JsonToken2.EndObject && propDepth == reader.GetDepth())
+                Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+                if (tokenType == Newtonsoft.Json.JsonToken.EndObject && propDepth == reader.GetDepth())
                 {
                     break;
                 }
-                if (tokenType != JsonToken2.PropertyName)
+                if (tokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
@@ -135,12 +135,12 @@ namespace GrapeCity.Documents.Excel
                         bool isOptionValue = false;
                         while (reader.Read())
                         {
-                            JsonToken2 cellToken = reader.GetTokenType();
-                            if (cellToken == JsonToken2.EndObject && cellDepth == reader.GetDepth())
+                            Newtonsoft.Json.JsonToken cellToken = reader.GetTokenType();
+                            if (cellToken == Newtonsoft.Json.JsonToken.EndObject && cellDepth == reader.GetDepth())
                             {
                                 break;
                             }
-                            if (cellToken != JsonToken2.PropertyName)
+                            if (cellToken != Newtonsoft.Json.JsonToken.PropertyName)
                             {
                                 continue;
                             }
@@ -204,9 +204,9 @@ namespace GrapeCity.Documents.Excel
                                         }
                                         reader.Read();
                                         object value;
-                                        if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         {
-                                            value = JsonModelHelper.DeserializeObject(reader, this.sheet, reader.GetTokenType() == JsonToken2.StartArray);
+                                            value = JsonModelHelper.DeserializeObject(reader, this.sheet, reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray);
                                         }
                                         else
                                         {
@@ -228,9 +228,9 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         hasValue = true;
                                         reader.Read();
-                                        if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         {
-                                            object value = JsonModelHelper.DeserializeObject(reader, this.sheet, reader.GetTokenType() == JsonToken2.StartArray);
+                                            object value = JsonModelHelper.DeserializeObject(reader, this.sheet, reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray);
                                             if (value == null)
                                             {
                                                 hasValue = false;
@@ -465,12 +465,12 @@ namespace GrapeCity.Documents.Excel
             int propDepth = reader.GetDepth();
             while (reader.Read())
             {
-                JsonToken2 tokenType = reader.GetTokenType();
-                if (tokenType == JsonToken2.EndObject && propDepth == reader.GetDepth())
+                Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+                if (tokenType == Newtonsoft.Json.JsonToken.EndObject && propDepth == reader.GetDepth())
                 {
                     break;
                 }
-                if (tokenType == JsonToken2.PropertyName)
+                if (tokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     string text = reader.ReadRaw() as string;
                     switch (text)

@@ -523,12 +523,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static AttachmentStore ReadAttachments(JsonReaderBase reader, UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
             {
                 reader.Read();
             }
 
-            bool flag = reader.GetTokenType() != JsonToken2.StartObject;
+            bool flag = reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject;
             if (flag)
             {
                 throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", (object)reader.GetTokenType()));
@@ -560,10 +560,10 @@ namespace GrapeCity.Documents.Excel
         {
             do
             {
-                JsonToken2 tokenType = reader.GetTokenType();
-                if (tokenType != JsonToken2.PropertyName)
+                Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+                if (tokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    if (tokenType != JsonToken2.EndObject)
+                    if (tokenType != Newtonsoft.Json.JsonToken.EndObject)
                     {
                         throw new FormatException("Unexpected token while loading JObject.");
                     }
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel
                     throw new FormatException("Error reading from JsonReader.");
                 }
 
-                bool flag2 = reader.GetTokenType() != JsonToken2.Null;
+                bool flag2 = reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null;
                 if (flag2)
                 {
                     store.d[name] = SheetJsonLoader.ReadAttachment(reader, handler);
@@ -591,12 +591,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static Attachment ReadAttachment(JsonReaderBase reader, UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
             {
                 reader.Read();
             }
 
-            bool flag = reader.GetTokenType() != JsonToken2.StartObject;
+            bool flag = reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject;
             if (flag)
             {
                 throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", (object)reader.GetTokenType()));
@@ -624,10 +624,10 @@ namespace GrapeCity.Documents.Excel
         {
             do
             {
-                JsonToken2 tokenType = reader.GetTokenType();
-                if (tokenType != JsonToken2.PropertyName)
+                Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+                if (tokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    if (tokenType != JsonToken2.EndObject)
+                    if (tokenType != Newtonsoft.Json.JsonToken.EndObject)
                     {
                         throw new FormatException("Unexpected token while loading JObject.");
                     }
@@ -678,13 +678,13 @@ namespace GrapeCity.Documents.Excel
                 throw new FormatException("Error reading from JsonReader.");
             }
 
-            JsonToken2 tokenType = reader.GetTokenType();
-            if (tokenType == JsonToken2.Null)
+            Newtonsoft.Json.JsonToken tokenType = reader.GetTokenType();
+            if (tokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 return false;
             }
 
-            if (tokenType == JsonToken2.StartObject || tokenType == JsonToken2.StartArray)
+            if (tokenType == Newtonsoft.Json.JsonToken.StartObject || tokenType == Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException(string.Format("Unexpected token type '{0}'.", (object)tokenType));
             }

@@ -112,17 +112,17 @@ namespace GrapeCity.Documents.Excel
         /// Creates a fresh workbook and link for every property. The property key is not used, so
         /// links are kept in file order.
         /// </summary>
-        internal static void ReadSheets(WorkbookDocument a, JsonReader2 b)
+        internal static void ReadSheets(WorkbookDocument a, Newtonsoft.Json.JsonTextReader b)
         {
             int sd = b.Depth;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     string key = b.Value.ToString();
                     // The linked workbook takes the host info and culture of the owning document.
@@ -135,19 +135,19 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadExternalLink(ExternalLinkContext a, JsonReader2 b)
+        private static void ReadExternalLink(ExternalLinkContext a, Newtonsoft.Json.JsonTextReader b)
         {
             Dictionary<string, RunList<string>> cellInfo = new Dictionary<string, RunList<string>>();
             int sd = b.Depth;
 
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (b.Value as string)
                     {
@@ -175,17 +175,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadOption(ExternalLinkContext a, JsonReader2 b)
+        private static void ReadOption(ExternalLinkContext a, Newtonsoft.Json.JsonTextReader b)
         {
             int sd = b.Depth;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (b.Value as string)
                     {
@@ -214,17 +214,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadSheetNames(ExternalLinkContext a, JsonReader2 b)
+        private static void ReadSheetNames(ExternalLinkContext a, Newtonsoft.Json.JsonTextReader b)
         {
             int sd = b.Depth;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndArray && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndArray && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.String)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.String)
                 {
                     // Duplicate sheet names are ignored.
                     if (a.FindSheet(b.Value.ToString()) == null)
@@ -235,17 +235,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadData(ExternalLinkContext a, JsonReader2 b, Dictionary<string, RunList<string>> c)
+        private static void ReadData(ExternalLinkContext a, Newtonsoft.Json.JsonTextReader b, Dictionary<string, RunList<string>> c)
         {
             int sd = b.Depth;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     RunList<string> cellInfo = new RunList<string>();
                     var sheet = a.FindSheet(b.Value.ToString());
@@ -262,17 +262,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadSheetRows(Worksheet3 a, JsonReader2 b, RunList<string> c)
+        private static void ReadSheetRows(Worksheet3 a, Newtonsoft.Json.JsonTextReader b, RunList<string> c)
         {
             int sd = b.Depth;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     int rowIndex;
                     string name = b.Value.ToString();
@@ -300,19 +300,19 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadRowCells(Worksheet3 a, JsonReader2 b, int c, RunList<string> d)
+        private static void ReadRowCells(Worksheet3 a, Newtonsoft.Json.JsonTextReader b, int c, RunList<string> d)
         {
             int sd = b.Depth;
             object cellValue = null;
             int colIndex = -1;
             while (b.Read())
             {
-                if (b.TokenType == JsonTokenType.EndObject && sd == b.Depth)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.EndObject && sd == b.Depth)
                 {
                     break;
                 }
 
-                if (b.TokenType == JsonTokenType.PropertyName)
+                if (b.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     colIndex = Convert.ToInt32(b.Value);
                     // Compares against Columns.Count but grows ColumnCount, so column 4 gives a
@@ -325,9 +325,9 @@ namespace GrapeCity.Documents.Excel
                     b.Read();
                     // Objects and arrays are passed to the full value deserializer. Scalars are
                     // used as read, and null cells are skipped.
-                    if (b.TokenType == JsonTokenType.StartObject || b.TokenType == JsonTokenType.StartArray)
+                    if (b.TokenType == Newtonsoft.Json.JsonToken.StartObject || b.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                     {
-                        cellValue = SheetSerializer2.DeserializeJsonValue(b, a, b.TokenType == JsonTokenType.StartArray);
+                        cellValue = SheetSerializer2.DeserializeJsonValue(b, a, b.TokenType == Newtonsoft.Json.JsonToken.StartArray);
                     }
                     else
                     {

@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Excel
 		/// once, since JSON properties can arrive in any order. Row and column counts default to
 		/// 200 and 20 when absent.
 		/// </summary>
-		public void ReadSheet(Worksheet3 sheet, JsonReader2 jreader, Dictionary<ColumnSpec, CellSet> styleHandlers, List<StyleDefinition2> cellHandlers, Dictionary<string, NamedStyle> sheetStyleMap, List<PageSetup2> namedStyleHandlers,
+		public void ReadSheet(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jreader, Dictionary<ColumnSpec, CellSet> styleHandlers, List<StyleDefinition2> cellHandlers, Dictionary<string, NamedStyle> sheetStyleMap, List<PageSetup2> namedStyleHandlers,
 			List<PictureModel> oleHandlers, List<CommentModel> commentHandlers, List<PropertyBag2> chartHandlers, List<PropertyBag2> shapeHandlers, RunList<string> rowStyles, ref int index, IList<JsonError> pbiErrors, bool keepRowHeader)
 		{
 			int autoIndex1 = 0;
@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Excel
 			Dictionary<string, CellSet> rangeStyleDic = new Dictionary<string, CellSet>();
 			Dictionary<string, ColumnSpec> rangeFormatDic = new Dictionary<string, ColumnSpec>();
 			Dictionary<string, string> tableNameDic = new Dictionary<string, string>();
-			sheet.qi(jreader.mg as string, false);
+			sheet.qi(jreader.Value as string, false);
 			this.ReadSheetProperties(sheet, jreader, styleHandlers, cellHandlers, sheetStyleMap, namedStyleHandlers, oleHandlers, commentHandlers, chartHandlers, shapeHandlers, rowStyles, ref index, pbiErrors,
 									ref autoIndex1, ref autoIndex2, ref rowCount, ref columnCount, ref frozenamingRowCount, ref frozenamingColCount, spans, ref defaultWidth, ref defaultHeight, ref hasSelection, rangeStyleDic, rangeFormatDic, tableNameDic, keepRowHeader);
 
@@ -621,20 +621,20 @@ namespace GrapeCity.Documents.Excel
 		/// on each other go back through ref parameters; "template" recurses into a nested object
 		/// with the same state. Unknown properties are skipped.
 		/// </summary>
-		public void ReadSheetProperties(Worksheet3 sheet, JsonReader2 jreader, Dictionary<ColumnSpec, CellSet> styleHandlers, List<StyleDefinition2> cellHandlers, Dictionary<string, NamedStyle> sheetStyleMap, List<PageSetup2> namedStyleHandlers,
+		public void ReadSheetProperties(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jreader, Dictionary<ColumnSpec, CellSet> styleHandlers, List<StyleDefinition2> cellHandlers, Dictionary<string, NamedStyle> sheetStyleMap, List<PageSetup2> namedStyleHandlers,
 			List<PictureModel> oleHandlers, List<CommentModel> commentHandlers, List<PropertyBag2> chartHandlers, List<PropertyBag2> shapeHandlers, RunList<string> rowStyles, ref int index, IList<JsonError> pbiErrors,
 			ref int autoIndex1, ref int autoIndex2, ref int rowCount, ref int columnCount, ref int? frozenamingRowCount, ref int? frozenamingColCount, List<CellRange4> spans, ref double defaultWidth, ref double defaultHeight, ref bool hasSelection, Dictionary<string, CellSet> rangeStyleDic, Dictionary<string, ColumnSpec> rangeFormatDic, Dictionary<string, string> tableNameDic, bool keepRowHeader)
 		{
-			var depth = jreader.mi;
+			var depth = jreader.Depth;
 			List<PendingChange> pendingChanges = new List<PendingChange>();
-			while (jreader.zf())
+			while (jreader.Read())
 			{
-				if (jreader.mf == JsonTokenType.EndObject && depth == jreader.mi)
+				if (jreader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jreader.Depth)
 					break;
 
-				if (jreader.mf == JsonTokenType.PropertyName)
+				if (jreader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (jreader.mg as string)
+					switch (jreader.Value as string)
 					{
 						case "referenceStyle":
 							//the setting of option has not appply
@@ -646,101 +646,101 @@ namespace GrapeCity.Documents.Excel
 							//the setting of option has not appply
 							break;
 						case "name":
-							sheet.qi(jreader.zh(), false);
+							sheet.qi(jreader.ReadAsString(), false);
 							break;
 						case "index":
-							jreader.zf();
-							index = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							index = Convert.ToInt32(jreader.Value);
 							break;
 						case "order":
-							jreader.zf();
-							sheet.ActiveRange = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.ActiveRange = Convert.ToInt32(jreader.Value);
 							break;
 						case "isSelected":
-							jreader.zf();
-							sheet.SheetView.l = Convert.ToBoolean(jreader.mg);
+							jreader.Read();
+							sheet.SheetView.l = Convert.ToBoolean(jreader.Value);
 							break;
 						case "names":
-							jreader.zf();
+							jreader.Read();
 							WorkbookJsonSerializer.ReadDefinedNames(sheet.CalculationOptions.du, jreader);
 							break;
 						case "rowFilter":
-							jreader.zf();
+							jreader.Read();
 							this.ReadAutoFilter(sheet, jreader);
 							break;
 						case "columns":
-							jreader.zf();
+							jreader.Read();
 							this.ReadColumnInfos(sheet, jreader);
 							break;
 						case "rows":
-							jreader.zf();
+							jreader.Read();
 							this.ReadRowHeights(sheet, jreader);
 							break;
 						case "frozenRowCount":
-							jreader.zf();
-							frozenamingRowCount = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							frozenamingRowCount = Convert.ToInt32(jreader.Value);
 							break;
 						case "frozenColCount":
-							jreader.zf();
-							frozenamingColCount = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							frozenamingColCount = Convert.ToInt32(jreader.Value);
 							break;
 						case "frozenTrailingRowCount":
-							jreader.zf();
+							jreader.Read();
                             // With filter state this property is skipped; continue reads the next
                             // token without assigning.
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.SheetView.q = Convert.ToInt32(jreader.mg);
+							sheet.SheetView.q = Convert.ToInt32(jreader.Value);
 							break;
 						case "frozenTrailingColCount":
-							jreader.zf();
+							jreader.Read();
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.SheetView.r = Convert.ToInt32(jreader.mg);
+							sheet.SheetView.r = Convert.ToInt32(jreader.Value);
 							break;
 						case "frozenTrailingColumnStickToEdge":
-							jreader.zf();
+							jreader.Read();
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.SheetView.t = Convert.ToBoolean(jreader.mg);
+							sheet.SheetView.t = Convert.ToBoolean(jreader.Value);
 							break;
 						case "frozenTrailingRowStickToEdge":
-							jreader.zf();
+							jreader.Read();
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.SheetView.s = Convert.ToBoolean(jreader.mg);
+							sheet.SheetView.s = Convert.ToBoolean(jreader.Value);
 							break;
 						case "frozenlineColor":
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.SheetView.u = sheet.Palette.ajg(StyleWriter.ParseColorInfo(jreader.zh()));
+							sheet.SheetView.u = sheet.Palette.ajg(StyleWriter.ParseColorInfo(jreader.ReadAsString()));
 							break;
 						case "rowCount":
-							jreader.zf();
-							rowCount = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							rowCount = Convert.ToInt32(jreader.Value);
 							sheet.RowCount = rowCount;
 							break;
 						case "columnCount":
-							jreader.zf();
-							columnCount = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							columnCount = Convert.ToInt32(jreader.Value);
 							sheet.ColumnCount = columnCount;
 							break;
 						case "sparklineGroups":
-							jreader.zf();
+							jreader.Read();
 							SparklineSerializer.ReadSparklineGroups(sheet, jreader, this.HasFilterState());
 							break;
 						case "comments":
-							jreader.zf();
+							jreader.Read();
 							var ic = CommentWriter.ReadComments(sheet, jreader);
                             if (this.HasFilterState())
                             {
@@ -749,60 +749,60 @@ namespace GrapeCity.Documents.Excel
 							commentHandlers.AddRange(ic);
 							break;
 						case "spans":
-							jreader.zf();
+							jreader.Read();
 							this.ReadRanges(jreader, spans);
 							break;
 						case "activeRow":
-							jreader.zf();
-							autoIndex1 = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							autoIndex1 = Convert.ToInt32(jreader.Value);
 							break;
 						case "activeCol":
-							jreader.zf();
-							autoIndex2 = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							autoIndex2 = Convert.ToInt32(jreader.Value);
 							break;
 						case "gridline":
-							jreader.zf();
+							jreader.Read();
 							this.ReadSheetView(sheet, jreader);
 							break;
 						case "zoomFactor":
-							jreader.zf();
+							jreader.Read();
 							// The zoom factor is a ratio in JSON and is stored as a percent, so
 							// 1.25 becomes 125.
-							sheet.SheetView.al = Convert.ToInt32(Convert.ToDouble(jreader.mg) * 100);
+							sheet.SheetView.al = Convert.ToInt32(Convert.ToDouble(jreader.Value) * 100);
 							break;
 						case "theme":
-							jreader.zf();
+							jreader.Read();
 							ThemeSerializer.ReadTheme(sheet, jreader, this.HasFilterState());
 							break;
 						case "conditionalFormats":
-							jreader.zf();
+							jreader.Read();
 							new ConditionalFormatSerializer().ReadRulesFromReader(sheet, jreader, this.HasFilterState());
 							break;
 						case "states":
-							jreader.zf();
+							jreader.Read();
 							var te = ReadJsonAsString(jreader, false);
 							sheet.dg_ = te;
 							break;
 						case "rowHeaderVisible":
-							jreader.zf();
-							sheet.SheetView.v = Convert.ToBoolean(jreader.mg);
+							jreader.Read();
+							sheet.SheetView.v = Convert.ToBoolean(jreader.Value);
 							break;
 						case "colHeaderVisible":
-							jreader.zf();
-							sheet.SheetView.w = Convert.ToBoolean(jreader.mg);
+							jreader.Read();
+							sheet.SheetView.w = Convert.ToBoolean(jreader.Value);
 							break;
 						case "isProtected":
-							jreader.zf();
-							sheet.wn.mke = Convert.ToBoolean(jreader.mg);
+							jreader.Read();
+							sheet.wn.mke = Convert.ToBoolean(jreader.Value);
 							sheet.wn.e = sheet.wn.mke;
 							break;
 						case "protectionOption":
 						case "protectionOptions":
-							jreader.zf();
+							jreader.Read();
 							ProtectionSerializer.d(sheet.wn, jreader);
 							break;
 						case "addition":
-							jreader.zf();
+							jreader.Read();
 							StringBuilder aa = new StringBuilder();
 							aa.Append("{");
 							AppendJsonTokens(jreader, aa);
@@ -812,7 +812,7 @@ namespace GrapeCity.Documents.Excel
 							sheet.de_.Add("addition", aa.ToString());
 							break;
 						case "gantt":
-							jreader.zf();
+							jreader.Read();
 							StringBuilder ab = new StringBuilder();
 							ab.Append("{");
 							AppendJsonTokens(jreader, ab);
@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.Excel
 							sheet.de_.Add("gantt", ab.ToString());
 							break;
 						case "templateSetting":
-							jreader.zf();
+							jreader.Read();
 							StringBuilder ac = new StringBuilder();
 							ac.Append("{");
 							AppendJsonTokens(jreader, ac);
@@ -828,17 +828,17 @@ namespace GrapeCity.Documents.Excel
 							sheet.de_.Add("templateLossless", ac.ToString());
 							break;
 						case "sheetType":
-							jreader.zf();
-							sheet.di_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.di_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "reportName":
-							sheet.dj_ = jreader.zh();
+							sheet.dj_ = jreader.ReadAsString();
 							break;
 						case "renderMode":
-							sheet.dk_ = (RenderMode)Enum.Parse(typeof(RenderMode), jreader.zh(), true);
+							sheet.dk_ = (RenderMode)Enum.Parse(typeof(RenderMode), jreader.ReadAsString(), true);
 							break;
 						case "dirtyStyle":
-							jreader.zf();
+							jreader.Read();
 							StringBuilder ae = new StringBuilder();
 							ae.Append("{");
 							AppendJsonTokens(jreader, ae);
@@ -850,7 +850,7 @@ namespace GrapeCity.Documents.Excel
 			ref autoIndex1, ref autoIndex2, ref rowCount, ref columnCount, ref frozenamingRowCount, ref frozenamingColCount, spans, ref defaultWidth, ref defaultHeight, ref hasSelection, rangeStyleDic, rangeFormatDic, tableNameDic, keepRowHeader);
 							break;
 						case "parameter":
-							jreader.zf();
+							jreader.Read();
 							StringBuilder af = new StringBuilder();
 							af.Append("{");
 							AppendJsonTokens(jreader, af);
@@ -858,7 +858,7 @@ namespace GrapeCity.Documents.Excel
 							sheet.dm_ = af.ToString();
 							break;
 						case "parameterUI":
-							jreader.zf();
+							jreader.Read();
 							StringBuilder ag = new StringBuilder();
 							ag.Append("{");
 							AppendJsonTokens(jreader, ag);
@@ -866,16 +866,16 @@ namespace GrapeCity.Documents.Excel
 							sheet.dn_ = ag.ToString();
 							break;
 						case "printAllPages":
-							bool? h1 = jreader.zk();
+							bool? h1 = jreader.ReadAsBoolean();
 							if (h1 == null) continue;
 							sheet.do_ = h1.Value;
 							break;
 						case "tables":
-							jreader.zf();
+							jreader.Read();
 							TableSerializer.ReadTableArray(sheet, tableNameDic, jreader, this.HasFilterState(), null);
 							break;
 						case "visible":
-							string visibility = jreader.zh();
+							string visibility = jreader.ReadAsString();
 							int value = 0;
 							// Numeric visibility must be 0 to 2; anything else is ignored. A
 							// boolean true keeps the current visibility, false hides the sheet,
@@ -903,67 +903,67 @@ namespace GrapeCity.Documents.Excel
 							sheet.cu_ = ReadJsonText(jreader);
 							break;
 						case "rowHeaderAutoText":
-							jreader.zf();
-							sheet.cz_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.cz_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "colHeaderAutoText":
-							jreader.zf();
-							sheet.db_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.db_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "rowHeaderAutoTextIndex":
-							jreader.zf();
-							sheet.da_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.da_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "colHeaderAutoTextIndex":
-							jreader.zf();
-							sheet.dc_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.dc_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "data":
-							jreader.zf();
+							jreader.Read();
 							this.ReadPivotData(sheet, jreader, sheetStyleMap, rangeStyleDic, rowStyles, pbiErrors, pendingChanges, keepRowHeader);
 							break;
 						case "rowOutlines":
-							jreader.zf();
+							jreader.Read();
 							new PivotAxisSerializer().ReadAxis(sheet.ColumnAxis, jreader, this.HasFilterState());
 							break;
 						case "columnOutlines":
-							jreader.zf();
+							jreader.Read();
 							new PivotAxisSerializer().ReadAxis(sheet.ColumnAxis2, jreader, this.HasFilterState());
 							break;
 						case "outlineColumnOptions":
-							jreader.zf();
+							jreader.Read();
 							this.ReadOutlineColumn(sheet, jreader);
 							break;
 						case "sharedFormulas":
 							this.gy(sheet, jreader, pbiErrors, keepRowHeader);
 							break;
 						case "printInfo":
-							jreader.zf();
+							jreader.Read();
 							PageSetupSerializer.ReadPageSetup(sheet, jreader);
 							break;
 						case "slicers":
-							jreader.zf();
+							jreader.Read();
 							new SlicerSerializer().ReadSlicers(sheet, jreader, namedStyleHandlers, this.HasFilterState());
 							break;
 						case "sheetTabColor":
-							jreader.zf();
-							if (string.IsNullOrEmpty(jreader.mg as string))
+							jreader.Read();
+							if (string.IsNullOrEmpty(jreader.Value as string))
 								continue;
-							sheet.SheetData.k = StyleWriter.ParseColorInfo(jreader.mg as string);
+							sheet.SheetData.k = StyleWriter.ParseColorInfo(jreader.Value as string);
 							break;
 						case "selections":
 							this.ReadSelection(sheet, jreader, out hasSelection);
 							break;
 						case "defaults":
-							jreader.zf();
+							jreader.Read();
 							this.ReadSheetDimensions(sheet, jreader, out defaultWidth, out defaultHeight);
 							break;
 						case "namedStyles":
-							jreader.zf();
+							jreader.Read();
 							this.ReadStyles(sheet, jreader, sheetStyleMap, rangeStyleDic, rangeFormatDic);
 							break;
 						case "floatingObjects":
-							jreader.zf();
+							jreader.Read();
 							var sd = this.ReadExtendedItems(sheet, jreader);
                             if (this.HasFilterState())
                             {
@@ -990,51 +990,51 @@ namespace GrapeCity.Documents.Excel
 							sheet.Sparklines.d = td;
 							break;
 						case "autoGenerateColumns":
-							bool? h2 = jreader.zk();
+							bool? h2 = jreader.ReadAsBoolean();
 							if (h2 == null) continue;
 							sheet.AutoGenerateColumns = h2.Value;
 							break;
 						case "showRowOutline":
-							jreader.zf();
+							jreader.Read();
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.ShowRowOutline = Convert.ToBoolean(jreader.mg);
+							sheet.ShowRowOutline = Convert.ToBoolean(jreader.Value);
 							break;
 						case "showColumnOutline":
-							jreader.zf();
+							jreader.Read();
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.ShowColumnOutline = Convert.ToBoolean(jreader.mg);
+							sheet.ShowColumnOutline = Convert.ToBoolean(jreader.Value);
 							break;
 						case "autoMergeRangeInfos":
 							AutoMergeRangeSerializer.ReadAutoMergeRanges(jreader, sheet);
 							break;
 						case "rowHeaderColCount":
-							jreader.zf();
-							sheet.cr_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.cr_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "colHeaderRowCount":
-							jreader.zf();
-							sheet.cs_ = Convert.ToInt32(jreader.mg);
+							jreader.Read();
+							sheet.cs_ = Convert.ToInt32(jreader.Value);
 							break;
 						case "showFormulas":
-							jreader.zf();
-							sheet.SheetView.f = Convert.ToBoolean(jreader.mg);
+							jreader.Read();
+							sheet.SheetView.f = Convert.ToBoolean(jreader.Value);
 							break;
 						case "showZeros":
-							jreader.zf();
-							sheet.SheetView.j = Convert.ToBoolean(jreader.mg);
+							jreader.Read();
+							sheet.SheetView.j = Convert.ToBoolean(jreader.Value);
 							break;
 						case "cellStates":
-							jreader.zf();
+							jreader.Read();
 							CellStatesSerializer.ReadCellStates(sheet, jreader);
 							break;
 						case "pivotTables":
-							jreader.zf();
+							jreader.Read();
 							this.ReadPivotTables(jreader, sheet);
 							break;
 						case "shapeCollectionOption":
@@ -1058,16 +1058,16 @@ namespace GrapeCity.Documents.Excel
 						case "attachments":
 							// A missing value token after the property name means the input ended
 							// early.
-							if (!jreader.zf())
+							if (!jreader.Read())
 								throw new FormatException("Error reading from JsonReader. File was truncated.");
 							AttachmentStore att = ReadJObject(jreader);
 							att.a(sheet.ChartObjects, pendingChanges, null);
 							break;
 						case "rightToLeft":
-							sheet.SheetView.k = jreader.zk().GetValueOrDefault();
+							sheet.SheetView.k = jreader.ReadAsBoolean().GetValueOrDefault();
 							break;
 						default:
-							logger.LogDebug($"Read unknow node: {jreader.mg?.ToString()}");
+							logger.LogDebug($"Read unknow node: {jreader.Value?.ToString()}");
 							StyleWriter.SkipToEnd(jreader, false);
 							break;
 					}
@@ -1080,130 +1080,130 @@ namespace GrapeCity.Documents.Excel
 		/// are skipped. Throws when the token is not an object or when the depth at the end differs
 		/// from the start.
 		/// </summary>
-		private static AttachmentStore ReadJObject(JsonReader2 reader)
+		private static AttachmentStore ReadJObject(Newtonsoft.Json.JsonTextReader reader)
 		{
-			if (reader.mf == JsonTokenType.None)
+			if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
 			{
-				reader.zf();
+				reader.Read();
 			}
-			if (reader.mf != JsonTokenType.StartObject)
+			if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
 			{
-				throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.mf));
+				throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
 			}
 			AttachmentStore jObject = new AttachmentStore();
-			var depth = reader.mi;
-			if (!reader.zf())
+			var depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw new FormatException("Error reading from JsonReader. File was truncated.");
 			}
 			ReadJObjectProperties(reader, jObject);
-			if (reader.mi != depth)
+			if (reader.Depth != depth)
 			{
 				throw new FormatException("Unexpected end of content while loading.");
 			}
 			return jObject;
 		}
 
-		private static void ReadJObjectProperties(JsonReader2 reader, AttachmentStore obj)
+		private static void ReadJObjectProperties(Newtonsoft.Json.JsonTextReader reader, AttachmentStore obj)
 		{
 			do
 			{
-				switch (reader.mf)
+				switch (reader.TokenType)
 				{
-					case JsonTokenType.PropertyName:
-						string name = (string)reader.mg;
-						if (!reader.zf())
+					case Newtonsoft.Json.JsonToken.PropertyName:
+						string name = (string)reader.Value;
+						if (!reader.Read())
 						{
 							throw new FormatException("Error reading from JsonReader.");
 						}
-						if (reader.mf != JsonTokenType.Null)
+						if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
 						{
 							obj.d[name] = ReadResourceInfo(reader);
 						}
 						break;
-					case JsonTokenType.EndObject:
+					case Newtonsoft.Json.JsonToken.EndObject:
 						return;
 					default:
 						throw new FormatException("Unexpected token while loading JObject.");
 				}
-			} while (reader.zf());
+			} while (reader.Read());
 		}
 
 		/// <summary>
 		/// Reads one attachment's type, name and dataUrl; nulls leave a field unset, nested objects
 		/// or arrays throw, and other properties are skipped.
 		/// </summary>
-		private static Attachment ReadResourceInfo(JsonReader2 reader)
+		private static Attachment ReadResourceInfo(Newtonsoft.Json.JsonTextReader reader)
 		{
-			if (reader.mf == JsonTokenType.None)
+			if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
 			{
-				reader.zf();
+				reader.Read();
 			}
-			if (reader.mf != JsonTokenType.StartObject)
+			if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
 			{
-				throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.mf));
+				throw new FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.TokenType));
 			}
 
 			Attachment fromJsonReader = new Attachment();
-			var depth = reader.mi;
-			if (!reader.zf())
+			var depth = reader.Depth;
+			if (!reader.Read())
 			{
 				throw new FormatException("Error reading from JsonReader. File was truncated.");
 			}
 			ReadResourceProperties(reader, fromJsonReader);
-			if (reader.mi != depth)
+			if (reader.Depth != depth)
 			{
 				throw new FormatException("Unexpected end of content while loading.");
 			}
 			return fromJsonReader;
 		}
 
-		private static void ReadResourceProperties(JsonReader2 reader, Attachment child)
+		private static void ReadResourceProperties(Newtonsoft.Json.JsonTextReader reader, Attachment child)
 		{
 			do
 			{
-				switch (reader.mf)
+				switch (reader.TokenType)
 				{
-					case JsonTokenType.PropertyName:
-						switch ((string)reader.mg)
+					case Newtonsoft.Json.JsonToken.PropertyName:
+						switch ((string)reader.Value)
 						{
 							case "type":
-								if (!reader.zf())
+								if (!reader.Read())
 								{
 									throw new FormatException("Error reading from JsonReader.");
 								}
-								if (reader.mf != JsonTokenType.Null)
+								if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
 								{
-									if(reader.mf == JsonTokenType.StartObject || reader.mf == JsonTokenType.StartArray)
-										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.mf));
+									if(reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
 
-									child.f = Convert.ToString(reader.mg);
+									child.f = Convert.ToString(reader.Value);
 								}
 								break;
 							case "name":
-								if (!reader.zf())
+								if (!reader.Read())
 								{
 									throw new FormatException("Error reading from JsonReader.");
 								}
-								if (reader.mf != JsonTokenType.Null)
+								if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
 								{
-									if (reader.mf == JsonTokenType.StartObject || reader.mf == JsonTokenType.StartArray)
-										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.mf));
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
 
-									child.e = Convert.ToString(reader.mg);
+									child.e = Convert.ToString(reader.Value);
 								}
 								break;
 							case "dataUrl":
-								if (!reader.zf())
+								if (!reader.Read())
 								{
 									throw new FormatException("Error reading from JsonReader.");
 								}
-								if (reader.mf != JsonTokenType.Null)
+								if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
 								{
-									if (reader.mf == JsonTokenType.StartObject || reader.mf == JsonTokenType.StartArray)
-										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.mf));
+									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
+										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
 
-									child.d = Convert.ToString(reader.mg);
+									child.d = Convert.ToString(reader.Value);
 								}
 								break;
 							default:
@@ -1211,26 +1211,26 @@ namespace GrapeCity.Documents.Excel
 								break;
 						}
 						break;
-					case JsonTokenType.EndObject:
+					case Newtonsoft.Json.JsonToken.EndObject:
 						return;
 					default:
 						throw new FormatException("Unexpected token while loading JObject.");
 				}
-			} while (reader.zf());
+			} while (reader.Read());
 		}
 
-		private void ReadPivotTables(JsonReader2 reader, Worksheet3 sheet)
+		private void ReadPivotTables(Newtonsoft.Json.JsonTextReader reader, Worksheet3 sheet)
 		{
 			var pvts = sheet.DataTables;
 
-			var depth = reader.mi;
+			var depth = reader.Depth;
 
-			while (reader.zf())
+			while (reader.Read())
 			{
-				if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
 					break;
 
-				if (reader.mf == JsonTokenType.StartObject)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					this.ReadPivotTable(reader, pvts);
 				}
@@ -1247,21 +1247,21 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Only snapMode is read; other properties are passed over by the loop.
 		/// </summary>
-		private void ReadShapeCollectionOption(JsonReader2 reader, Worksheet3 sheet)
+		private void ReadShapeCollectionOption(Newtonsoft.Json.JsonTextReader reader, Worksheet3 sheet)
 		{
-			var depth = reader.mi;
+			var depth = reader.Depth;
 
-			while (reader.zf())
+			while (reader.Read())
 			{
-				if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
 					break;
 
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (reader.mg as string)
+					switch (reader.Value as string)
 					{
 						case "snapMode":
-							sheet.df_ = reader.zg();
+							sheet.df_ = reader.ReadAsInt32();
 							break;
 						default:
 							break;

@@ -12,20 +12,20 @@ namespace GrapeCity.Documents.Excel
 {
     partial class SheetSerializer2
     {
-        private void ReadPivotFields(JsonReader2 reader, PivotTable2 pivotTable)
+        private void ReadPivotFields(Newtonsoft.Json.JsonTextReader reader, PivotTable2 pivotTable)
         {
             // Each reader loop records the depth at which it starts and ends only on the matching
             // closing token at that depth, so nested arrays and objects inside an entry do not end
             // it early.
-            int depth = reader.mi;
+            int depth = reader.Depth;
             int fieldIndex = 0;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
-                    int objectDepth = reader.mi;
+                    int objectDepth = reader.Depth;
                     // Fields are numbered by their order in the array, starting at 0. fieldIndex
                     // counts only the objects actually read, so any non-object entries do not take
                     // an index.
@@ -36,217 +36,217 @@ namespace GrapeCity.Documents.Excel
                     field.IsLoading = true;
                     field.ShowRowGrandTotals = true;
 
-                    while (reader.zf())
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject && objectDepth == reader.mi)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectDepth == reader.Depth)
                             break;
 
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "allDrilled":
-                                    reader.zf();
-                                    field.IsCollapsed = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsCollapsed = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "autoShow":
-                                    reader.zf();
-                                    field.IsFiltered = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsFiltered = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "avgSubtotal":
-                                    reader.zf();
-                                    field.AverageSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.AverageSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "axis":
                                     // Enum names are matched without regard to case. A name that
                                     // is not in the enum makes Enum.Parse throw, which stops the
                                     // whole read.
-                                    field.Axis = (PivotFieldAxis)Enum.Parse(typeof(PivotFieldAxis), reader.zh(), true);
+                                    field.Axis = (PivotFieldAxis)Enum.Parse(typeof(PivotFieldAxis), reader.ReadAsString(), true);
                                     break;
                                 case "compact":
-                                    reader.zf();
-                                    field.ShowTotalsRow = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ShowTotalsRow = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "countASubtotal":
-                                    reader.zf();
-                                    field.CountSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CountSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "countSubtotal":
-                                    reader.zf();
-                                    field.CountNumsSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CountNumsSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dataField":
-                                    reader.zf();
-                                    field.IsDataField = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsDataField = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dataSourceSort":
-                                    reader.zf();
-                                    field.IsSorted = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsSorted = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "defaultAttributeDrillState":
-                                    reader.zf();
-                                    field.HasCustomSort = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.HasCustomSort = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "defaultSubtotal":
-                                    reader.zf();
-                                    field.IsAutomaticSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsAutomaticSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dragOff":
-                                    reader.zf();
-                                    field.CanHide = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CanHide = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dragToCol":
-                                    reader.zf();
-                                    field.CanMoveToCols = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CanMoveToCols = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dragToData":
-                                    reader.zf();
-                                    field.CanMoveToValues = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CanMoveToValues = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dragToPage":
-                                    reader.zf();
-                                    field.CanMoveToPage = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CanMoveToPage = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "dragToRow":
-                                    reader.zf();
-                                    field.CanMoveToRows = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.CanMoveToRows = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "hiddenLevel":
-                                    reader.zf();
-                                    field.ShowAllItems = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ShowAllItems = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "hideNewItems":
-                                    reader.zf();
-                                    field.ShowDetail = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ShowDetail = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "includeNewItemsInFilter":
-                                    reader.zf();
-                                    field.RepeatLabels = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.RepeatLabels = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "insertBlankRow":
-                                    reader.zf();
-                                    field.ShowEmptyRows = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ShowEmptyRows = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "insertPageBreak":
-                                    reader.zf();
-                                    field.IsOutline = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsOutline = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "itemPageCount":
-                                    reader.zf();
-                                    field.ItemLimit = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    field.ItemLimit = Convert.ToInt32(reader.Value);
                                     break;
                                 case "maxSubtotal":
-                                    reader.zf();
-                                    field.MaxSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.MaxSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "measureFilter":
-                                    reader.zf();
-                                    field.IsAutoSort = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsAutoSort = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "minSubtotal":
-                                    reader.zf();
-                                    field.MinSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.MinSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "multipleItemSelectionAllowed":
-                                    reader.zf();
-                                    field.IsStale = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsStale = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "name":
-                                    field.CustomName = reader.zh();
+                                    field.CustomName = reader.ReadAsString();
                                     break;
                                 case "nonAutoSortDefault":
-                                    reader.zf();
-                                    field.HasNumberFormat = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.HasNumberFormat = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "numberFormat":
                                     // The format string is looked up in, or added to, the sheet's
                                     // format table, and the field stores the resulting numeric id
                                     // rather than the text.
-                                    field.NumberFormatId = this.ReadNumberFormat(pivotTable, reader.zh());
+                                    field.NumberFormatId = this.ReadNumberFormat(pivotTable, reader.ReadAsString());
                                     break;
                                 case "outline":
-                                    reader.zf();
-                                    field.ColumnTotalsEnabled = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ColumnTotalsEnabled = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "productSubtotal":
-                                    reader.zf();
-                                    field.ProductSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ProductSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "rankBy":
-                                    reader.zf();
-                                    field.GroupIndex = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    field.GroupIndex = Convert.ToInt32(reader.Value);
                                     break;
                                 case "serverField":
-                                    reader.zf();
-                                    field.IsInsertedBlank = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsInsertedBlank = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "showAll":
-                                    reader.zf();
-                                    field.ShowRowGrandTotals = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ShowRowGrandTotals = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "showDropDowns":
-                                    reader.zf();
-                                    field.IsAutoSortEnabled = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsAutoSortEnabled = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "showPropAsCaption":
-                                    reader.zf();
-                                    field.RepeatItemLabels = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.RepeatItemLabels = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "showPropCell":
-                                    reader.zf();
-                                    field.IsAutoFormat = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsAutoFormat = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "showPropTip":
-                                    reader.zf();
-                                    field.IsRetained = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsRetained = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "sortType":
-                                    field.SortMode = (PivotItemSortOrder)Enum.Parse(typeof(PivotItemSortOrder), reader.zh(), true);
+                                    field.SortMode = (PivotItemSortOrder)Enum.Parse(typeof(PivotItemSortOrder), reader.ReadAsString(), true);
                                     break;
                                 case "stdDevPSubtotal":
-                                    reader.zf();
-                                    field.StdDevPSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.StdDevPSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "stdDevSubtotal":
-                                    reader.zf();
-                                    field.StdDevSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.StdDevSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "subtotalCaption":
-                                    field.Caption = reader.zh();
+                                    field.Caption = reader.ReadAsString();
                                     break;
                                 case "subtotalTop":
-                                    reader.zf();
-                                    field.AutoRefresh = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.AutoRefresh = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "sumSubtotal":
-                                    reader.zf();
-                                    field.SumSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.SumSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "topAutoShow":
-                                    reader.zf();
-                                    field.IsVisibleFlag = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.IsVisibleFlag = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "uniqueMemberProperty":
-                                    field.Comment = reader.zh();
+                                    field.Comment = reader.ReadAsString();
                                     break;
                                 case "varPSubtotal":
-                                    reader.zf();
-                                    field.VarPSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.VarPSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "varSubtotal":
-                                    reader.zf();
-                                    field.VarSubtotal = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.VarSubtotal = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "items":
-                                    reader.zf();
+                                    reader.Read();
                                     // Items are read with the field already created, because each
                                     // item is built with its owning field and added to that
                                     // field's collection.
                                     this.ReadPivotItems(reader, field);
                                     break;
                                 case "fillDownLabels":
-                                    reader.zf();
-                                    field.ShowSubtotalsInline = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    field.ShowSubtotalsInline = Convert.ToBoolean(reader.Value);
                                     break;
                             }
                         }
@@ -271,49 +271,49 @@ namespace GrapeCity.Documents.Excel
             return (pivotTable.Sheet.CellValues as IWorksheetRange).Formats.ami(format);
         }
 
-        private void ReadPivotItems(JsonReader2 reader, PivotField2 field)
+        private void ReadPivotItems(Newtonsoft.Json.JsonTextReader reader, PivotField2 field)
         {
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var item = new PivotItem3(field);
                     // Refresh is suppressed while the item's properties are set one by one. The
                     // item is added to the field only when its closing brace is reached, so an
                     // item cut off at the end of the input is dropped.
                     item.SuppressRefresh = true;
-                    int objectDepth = reader.mi;
-                    while (reader.zf())
+                    int objectDepth = reader.Depth;
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject && objectDepth == reader.mi)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectDepth == reader.Depth)
                         {
                             item.SuppressRefresh = false;
                             field.ItemCollection.Add(item);
                             break;
                         }
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "indexValue":
-                                    reader.zf();
-                                    item.Index = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    item.Index = Convert.ToInt32(reader.Value);
                                     break;
                                 case "type":
-                                    item.Source = (PivotSubtotalType)Enum.Parse(typeof(PivotSubtotalType), reader.zh(), true);
+                                    item.Source = (PivotSubtotalType)Enum.Parse(typeof(PivotSubtotalType), reader.ReadAsString(), true);
                                     break;
                                 case "hidden":
-                                    reader.zf();
-                                    item.Selected = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    item.Selected = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "collapse":
-                                    reader.zf();
+                                    reader.Read();
                                     // "collapse" is stored inverted, so true in the JSON becomes
                                     // Visible = false.
-                                    item.Visible = !Convert.ToBoolean(reader.mg);
+                                    item.Visible = !Convert.ToBoolean(reader.Value);
                                     break;
                             }
                         }
@@ -322,14 +322,14 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal void ReadStyles(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> cellSets, Dictionary<string, ColumnSpec> cellTypes)
+        internal void ReadStyles(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> cellSets, Dictionary<string, ColumnSpec> cellTypes)
         {
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // ReadCellStyle is still called while a filter state is active, so the reader
                     // moves past the object even though the style is then discarded.
@@ -431,14 +431,14 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal void ReadShapes(Worksheet3 sheet, JsonReader2 reader)
+        internal void ReadShapes(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // Validations read while a filter state is active are discarded, but they are
                     // still read so that the reader stays in position.
@@ -501,7 +501,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        void ReadRowHeights(Worksheet3 sheet, JsonReader2 reader)
+        void ReadRowHeights(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             var axis = sheet.ColumnAxis;
             // The axis is cleared and its default size reset before reading, so only the entries
@@ -509,8 +509,8 @@ namespace GrapeCity.Documents.Excel
             axis.@as.u();
             sheet.ColumnSize = -1;
             int index = -1;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
                 // The index advances on every token the reader returns, not only on each object,
                 // so a row's position is a token count rather than an array position. Nested
@@ -521,35 +521,35 @@ namespace GrapeCity.Documents.Excel
                 // reported.
                 if (index >= 1024 * 1024)
                     break;
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
-                    int objectDepth = reader.mi;
-                    while (reader.zf())
+                    int objectDepth = reader.Depth;
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject && objectDepth == reader.mi)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectDepth == reader.Depth)
                             break;
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "size":
-                                    reader.zf();
-                                    var size = Convert.ToDouble(reader.mg, InvariantFormats.e);
+                                    reader.Read();
+                                    var size = Convert.ToDouble(reader.Value, InvariantFormats.e);
                                     axis.ao(index, 1, size);
                                     break;
                                 case "visible":
-                                    reader.zf();
-                                    if (!Convert.ToBoolean(reader.mg))
+                                    reader.Read();
+                                    if (!Convert.ToBoolean(reader.Value))
                                     {
                                         axis.ao.p(index, 1);
                                         axis.bc.p(index, 1);
                                     }
                                     break;
                                 case "pageBreak":
-                                    reader.zf();
-                                    if (Convert.ToBoolean(reader.mg))
+                                    reader.Read();
+                                    if (Convert.ToBoolean(reader.Value))
                                     {
                                         // A row break covers the full width of the sheet, columns
                                         // 0 to 16383, so it applies across every column.
@@ -557,7 +557,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                     break;
                                 case "isFilter":
-                                    bool? isFilter = reader.zk();
+                                    bool? isFilter = reader.ReadAsBoolean();
                                     // zk returns a nullable value; a null here is not guarded the
                                     // way the "resizable" case guards it.
                                     if (isFilter.Value)
@@ -566,7 +566,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                     break;
                                 case "starSize":
-                                    string starSize = reader.zh();
+                                    string starSize = reader.ReadAsString();
                                     // The star size is kept as the raw text from the JSON and is
                                     // not parsed into a number.
                                     axis.aq.w(index, 1, starSize);
@@ -579,7 +579,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        void ReadColumnInfos(Worksheet3 sheet, JsonReader2 reader)
+        void ReadColumnInfos(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             var axis = sheet.ColumnAxis2;
             // The column sizes are cleared and the default marker set to -1 before reading, so
@@ -587,60 +587,60 @@ namespace GrapeCity.Documents.Excel
             axis.ap.u();
             axis.ap.j = -1;
             int index = -1;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
                 index++;
                 // The cap stops reading at 16,384 tokens, which matches the sheet's column limit;
                 // tokens past it are ignored.
                 if (index >= 16 * 1024)
                     break;
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var settings = new TextStyleSettings();
                     bool hasSettings = false;
-                    while (reader.zf())
+                    while (reader.Read())
                     {
                         // This break does not compare depths, so a nested object inside a column
                         // entry such as a "cellType" value ends the column early unless
                         // ReadJsonText consumes it whole.
-                        if (reader.mf == JsonTokenType.EndObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                             break;
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "size":
-                                    reader.zf();
-                                    var size = Convert.ToDouble(reader.mg, InvariantFormats.e);
+                                    reader.Read();
+                                    var size = Convert.ToDouble(reader.Value, InvariantFormats.e);
                                     axis.ao(index, 1, size);
                                     break;
                                 case "visible":
-                                    reader.zf();
-                                    if (!Convert.ToBoolean(reader.mg))
+                                    reader.Read();
+                                    if (!Convert.ToBoolean(reader.Value))
                                     {
                                         axis.ao.p(index, 1);
                                     }
                                     break;
                                 case "resizable":
-                                    bool? resizable = reader.zk();
+                                    bool? resizable = reader.ReadAsBoolean();
                                     if (!resizable.HasValue)
                                         break;
                                     settings.Visible = resizable.Value;
                                     hasSettings = true;
                                     break;
                                 case "name":
-                                    settings.Format = reader.zh();
+                                    settings.Format = reader.ReadAsString();
                                     hasSettings = true;
                                     break;
                                 case "displayName":
-                                    settings.Pattern = reader.zh();
+                                    settings.Pattern = reader.ReadAsString();
                                     hasSettings = true;
                                     break;
                                 case "formatter":
-                                    settings.Label = reader.zh();
+                                    settings.Label = reader.ReadAsString();
                                     hasSettings = true;
                                     break;
                                 case "cellType":
@@ -650,8 +650,8 @@ namespace GrapeCity.Documents.Excel
                                     hasSettings = true;
                                     break;
                                 case "pageBreak":
-                                    reader.zf();
-                                    if (Convert.ToBoolean(reader.mg))
+                                    reader.Read();
+                                    if (Convert.ToBoolean(reader.Value))
                                     {
                                         // A column break covers every row, 0 to 1,048,575, so it
                                         // applies down the full height of the sheet.
@@ -670,23 +670,23 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        void ReadPivotData(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> cellSets, RunList<string> tags, IList<JsonError> errors, List<PendingChange> pendingChanges, bool option)
+        void ReadPivotData(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> cellSets, RunList<string> tags, IList<JsonError> errors, List<PendingChange> pendingChanges, bool option)
         {
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "defaultDataNode":
-                            reader.zf();
+                            reader.Read();
                             this.ReadDefaultDataNode(sheet, reader, styles);
                             break;
                         case "columnDataArray":
-                            reader.zf();
+                            reader.Read();
                             this.ReadColumnStyles(sheet, reader, styles, cellSets);
                             break;
                         case "dataTable":
@@ -695,7 +695,7 @@ namespace GrapeCity.Documents.Excel
                             this.ReadRowData(sheet, reader, styles, cellSets, tags, errors, pendingChanges, option);
                             break;
                         case "rowDataArray":
-                            reader.zf();
+                            reader.Read();
                             this.ReadRowStyles(sheet, reader, styles, cellSets);
                             break;
                     }
@@ -738,23 +738,23 @@ namespace GrapeCity.Documents.Excel
             return styleName;
         }
 
-        void ReadDefaultDataNode(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles)
+        void ReadDefaultDataNode(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, Dictionary<string, NamedStyle> styles)
         {
-            int depth = reader.mi;
+            int depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                     break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "style":
                             // The reader still sits on the property name when this check runs, so
                             // the String test sees that name token and not the value.
-                            if (reader.mf == JsonTokenType.String)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.String)
                             {
                                 continue;
                             }
@@ -812,7 +812,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        void ReadAutoFilter(Worksheet3 sheet, JsonReader2 reader)
+        void ReadAutoFilter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             var sortFlag = false;
             int sortColumn = -1;
@@ -869,75 +869,75 @@ namespace GrapeCity.Documents.Excel
             ApplyFilterColumns(sheet, autoFilter, conditionGroups);
         }
 
-        private static void ReadAutoFilterBody(JsonReader2 reader, ref bool sortFlag, ref int sortColumn, List<int> filteredColumns, List<ConditionGroup> conditionGroups, Dictionary<string, object> buttonVisibility, AutoFilterColumn.FilterOptions options, ref CellRange4? range)
+        private static void ReadAutoFilterBody(Newtonsoft.Json.JsonTextReader reader, ref bool sortFlag, ref int sortColumn, List<int> filteredColumns, List<ConditionGroup> conditionGroups, Dictionary<string, object> buttonVisibility, AutoFilterColumn.FilterOptions options, ref CellRange4? range)
         {
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                     break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "range":
-                            reader.zf();
+                            reader.Read();
                             range = StyleWriter.ReadRangeObject(reader);
                             break;
                         case "filterItemMap":
-                            reader.zf();
+                            reader.Read();
                             ReadConditionGroups(reader, conditionGroups);
                             break;
                         case "filteredColumns":
-                            reader.zf();
+                            reader.Read();
                             ReadIntegerArray(reader, filteredColumns);
                             break;
                         case "sortInfo":
-                            reader.zf();
+                            reader.Read();
                             ReadSortOrder(reader, ref sortFlag, ref sortColumn);
                             break;
                         case "showFilterButton":
-                            reader.zf();
+                            reader.Read();
                             // Not stored in the model when opening the file.
                             break;
                         case "filterButtonVisibleInfo":
-                            reader.zf();
+                            reader.Read();
                             StyleWriter.ReadObjectProperties(buttonVisibility, reader);
                             break;
                         case "dialogVisibleInfo":
-                            reader.zf();
-                            if (reader.mf == JsonTokenType.StartObject)
+                            reader.Read();
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
-                                while (reader.zf())
+                                while (reader.Read())
                                 {
-                                    if (reader.mf == JsonTokenType.EndObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                                         break;
-                                    if (reader.mf == JsonTokenType.PropertyName)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                                     {
-                                        var propertyName = reader.mg as string;
+                                        var propertyName = reader.Value as string;
                                         if (propertyName == "sortByValue")
                                         {
                                             // The keys are mapped onto option names that differ
                                             // from them, and the mapping is kept as written. A key
                                             // with a null value throws here.
-                                            options.ShowFilterOptions = reader.zk().Value;
+                                            options.ShowFilterOptions = reader.ReadAsBoolean().Value;
                                         }
                                         else if (propertyName == "sortByColor")
                                         {
-                                            options.ShowSearchBox = reader.zk().Value;
+                                            options.ShowSearchBox = reader.ReadAsBoolean().Value;
                                         }
                                         else if (propertyName == "filterByColor")
                                         {
-                                            options.ShowDropdown = reader.zk().Value;
+                                            options.ShowDropdown = reader.ReadAsBoolean().Value;
                                         }
                                         else if (propertyName == "filterByValue")
                                         {
-                                            options.ShowSortOptions = reader.zk().Value;
+                                            options.ShowSortOptions = reader.ReadAsBoolean().Value;
                                         }
                                         else if (propertyName == "listFilterArea")
                                         {
-                                            options.ShowSelectAll = reader.zk().Value;
+                                            options.ShowSelectAll = reader.ReadAsBoolean().Value;
                                         }
                                     }
 
@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
                         default:
                             // Unknown keys are only logged; their value tokens are left for the
                             // outer loop to skip past.
-                            logger.LogDebug("Unknow node: " + reader.mg?.ToString());
+                            logger.LogDebug("Unknow node: " + reader.Value?.ToString());
                             break;
                     }
                 }

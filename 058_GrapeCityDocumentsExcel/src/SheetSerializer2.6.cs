@@ -197,82 +197,82 @@ namespace GrapeCity.Documents.Excel
             return op;
         }
 
-        internal static void ReadSortOrder(JsonReader2 jsonReader, ref bool ascending, ref int index)
+        internal static void ReadSortOrder(Newtonsoft.Json.JsonTextReader jsonReader, ref bool ascending, ref int index)
         {
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndObject && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.PropertyName)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    if ((jsonReader.mg as string) == @"index")
+                    if ((jsonReader.Value as string) == @"index")
                     {
-                        jsonReader.zf();
-                        index = Convert.ToInt32(jsonReader.mg);
+                        jsonReader.Read();
+                        index = Convert.ToInt32(jsonReader.Value);
                     }
-                    else if ((jsonReader.mg as string) == @"ascending")
+                    else if ((jsonReader.Value as string) == @"ascending")
                     {
-                        jsonReader.zf();
+                        jsonReader.Read();
                         // The stored flag is inverted, so a JSON value of true sets ascending to
                         // false.
-                        ascending = !Convert.ToBoolean(jsonReader.mg);
+                        ascending = !Convert.ToBoolean(jsonReader.Value);
                     }
                 }
             }
         }
 
-        internal static void ReadIntegerArray(JsonReader2 jsonReader, List<int> values)
+        internal static void ReadIntegerArray(Newtonsoft.Json.JsonTextReader jsonReader, List<int> values)
         {
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndArray && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.Integer)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Integer)
                 {
                     // Only integer tokens are kept. Other tokens in the array are skipped.
-                    values.Add(Convert.ToInt32(jsonReader.mg, InvariantFormats.e));
+                    values.Add(Convert.ToInt32(jsonReader.Value, InvariantFormats.e));
                 }
             }
         }
 
-        internal static void ReadConditionGroups(JsonReader2 jsonReader, List<ConditionGroup> groups)
+        internal static void ReadConditionGroups(Newtonsoft.Json.JsonTextReader jsonReader, List<ConditionGroup> groups)
         {
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndArray && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.StartObject)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
-                    int innerDepth = jsonReader.mi;
+                    int innerDepth = jsonReader.Depth;
                     ConditionGroup condition = new ConditionGroup();
                     // Each group is added to the list before its properties are read, so a group
                     // without keys still appears with its defaults.
                     groups.Add(condition);
-                    while (jsonReader.zf())
+                    while (jsonReader.Read())
                     {
-                        if (jsonReader.mf == JsonTokenType.EndObject && innerDepth == jsonReader.mi)
+                        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && innerDepth == jsonReader.Depth)
                         {
                             break;
                         }
-                        else if (jsonReader.mf == JsonTokenType.PropertyName)
+                        else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            if ((jsonReader.mg as string) == @"index")
+                            if ((jsonReader.Value as string) == @"index")
                             {
-                                jsonReader.zf();
-                                condition.c = Convert.ToInt32(jsonReader.mg, InvariantFormats.e);
+                                jsonReader.Read();
+                                condition.c = Convert.ToInt32(jsonReader.Value, InvariantFormats.e);
                             }
-                            else if ((jsonReader.mg as string) == @"conditions")
+                            else if ((jsonReader.Value as string) == @"conditions")
                             {
-                                jsonReader.zf();
+                                jsonReader.Read();
 
                                 ReadConditions(condition, jsonReader);
                             }
@@ -282,17 +282,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal static void ReadConditions(ConditionGroup condition, JsonReader2 jsonReader)
+        internal static void ReadConditions(ConditionGroup condition, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
 
-                if (jsonReader.mf == JsonTokenType.EndArray && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.StartObject)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     Dictionary<string, Object> item = new Dictionary<string, Object>();
                     StyleWriter.ReadObjectProperties(item, jsonReader);
@@ -304,86 +304,86 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Both out values are 0 when their keys are missing, so the caller sees 0 as "not set".
         /// </summary>
-        private void ReadSheetDimensions(Worksheet3 sheet, JsonReader2 jsonReader, out double rowHeight, out double colWidth)
+        private void ReadSheetDimensions(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, out double rowHeight, out double colWidth)
         {
             rowHeight = 0;
             colWidth = 0;
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndObject && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.PropertyName)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (jsonReader.mg as string)
+                    switch (jsonReader.Value as string)
                     {
                         case @"rowHeight":
 
-                            jsonReader.zf();
-                            rowHeight = Convert.ToDouble(jsonReader.mg, InvariantFormats.e);
+                            jsonReader.Read();
+                            rowHeight = Convert.ToDouble(jsonReader.Value, InvariantFormats.e);
                             break;
 
                         case @"colWidth":
-                            jsonReader.zf();
-                            colWidth = Convert.ToDouble(jsonReader.mg, InvariantFormats.e);
+                            jsonReader.Read();
+                            colWidth = Convert.ToDouble(jsonReader.Value, InvariantFormats.e);
                             break;
 
                         case @"rowHeaderColWidth":
-                            jsonReader.zf();
-                            sheet.DefaultRowHeight = Convert.ToDouble(jsonReader.mg, InvariantFormats.e);
+                            jsonReader.Read();
+                            sheet.DefaultRowHeight = Convert.ToDouble(jsonReader.Value, InvariantFormats.e);
                             break;
 
                         case @"colHeaderRowHeight":
-                            jsonReader.zf();
-                            sheet.DefaultColumnWidth = Convert.ToDouble(jsonReader.mg, InvariantFormats.e);
+                            jsonReader.Read();
+                            sheet.DefaultColumnWidth = Convert.ToDouble(jsonReader.Value, InvariantFormats.e);
                             break;
                     }
                 }
             }
         }
 
-        private void ReadSelection(Worksheet3 sheet, JsonReader2 jsonReader, out bool selective)
+        private void ReadSelection(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, out bool selective)
         {
             selective = false;
             // When the index is absent it stays 0. The value 1 is used only if the index was set
             // to null, which the reads here never do.
             int? activeSelectedRangeIndex = 0;
             List<CellRange4> ranges = new List<CellRange4>();
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndObject && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.StartArray)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                 {
                     // A bare array of ranges ends the read, so keys that follow the array are not
                     // read.
                     ReadSelectionRanges(jsonReader, ranges);
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.PropertyName)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (jsonReader.mg as string)
+                    switch (jsonReader.Value as string)
                     {
                         // The length key carries nothing to store and is passed over.
                         case @"length":
                             continue;
 
                         case @"selectionPolicy":
-                            jsonReader.zf();
-                            sheet.Selection.e = (ReferenceKind)Convert.ToInt32(jsonReader.mg);
+                            jsonReader.Read();
+                            sheet.Selection.e = (ReferenceKind)Convert.ToInt32(jsonReader.Value);
                             break;
                         case @"selectionUnit":
-                            jsonReader.zf();
-                            sheet.Selection.f = (RangeUnit)Convert.ToInt32(jsonReader.mg);
+                            jsonReader.Read();
+                            sheet.Selection.f = (RangeUnit)Convert.ToInt32(jsonReader.Value);
                             break;
                         case @"activeSelectedRangeIndex":
-                            jsonReader.zf();
-                            activeSelectedRangeIndex = Convert.ToInt32(jsonReader.mg);
+                            jsonReader.Read();
+                            activeSelectedRangeIndex = Convert.ToInt32(jsonReader.Value);
                             break;
                         default:
                             // Any other key is read as a range object. A key whose value is not a
@@ -405,17 +405,17 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadSelectionRanges(JsonReader2 jsonReader, List<CellRange4> ranges)
+        private void ReadSelectionRanges(Newtonsoft.Json.JsonTextReader jsonReader, List<CellRange4> ranges)
         {
-            while (jsonReader.zf())
+            while (jsonReader.Read())
             {
                 // This stops at the first EndArray regardless of depth, so a range object holding
                 // an array would end the list early.
-                if (jsonReader.mf == JsonTokenType.EndArray)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.StartObject)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     CellRange4? range = StyleWriter.ReadRangeObject(jsonReader);
                     if (range != null)
@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadSelectionRange(Worksheet3 sheet, JsonReader2 jsonReader, List<CellRange4> ranges)
+        private void ReadSelectionRange(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, List<CellRange4> ranges)
         {
             CellRange4? range = StyleWriter.ReadRangeObject(jsonReader);
             if (range != null)
@@ -440,7 +440,7 @@ namespace GrapeCity.Documents.Excel
         /// PreviousSheet when isRow is true and NextSheet otherwise. Afterwards, every empty cell
         /// along one line of that header gets an AutoTextIndex formula.
         /// </summary>
-        public void ReadSheetData(Worksheet3 sheet, JsonReader2 jsonReader, bool isRow, List<PendingChange> objList)
+        public void ReadSheetData(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, bool isRow, List<PendingChange> objList)
         {
             // The header sheet is always newly created, so anything already attached on that side
             // of the sheet is replaced, even when the JSON object is empty.
@@ -461,30 +461,30 @@ namespace GrapeCity.Documents.Excel
             // Messages is replaced on every call. ReadCell sees this same instance while the
             // dataTable is read, and it ends up as the header's CellValues.rj.
             Messages = new RunList<string>();
-            int depth = jsonReader.mi;
-            while (jsonReader.zf())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndObject && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.PropertyName)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (jsonReader.mg as string)
+                    switch (jsonReader.Value as string)
                     {
                         case @"defaultDataNode":
                             info.identifier = ReadJsonText(jsonReader);
                             break;
                         case @"columnDataArray":
-                            jsonReader.zf();
+                            jsonReader.Read();
                             ReadColumnStyles(info, jsonReader, cacheMap, valueMap);
                             break;
                         case @"rowDataArray":
-                            jsonReader.zf();
+                            jsonReader.Read();
                             ReadRowStyles(info, jsonReader, cacheMap, valueMap);
                             break;
                         case @"dataTable":
-                            jsonReader.zf();
+                            jsonReader.Read();
                             ReadRowData(info, jsonReader, cacheMap, valueMap, sp, errors, objList, false);
                             break;
                         default:
@@ -580,26 +580,26 @@ namespace GrapeCity.Documents.Excel
         /// Reads rows keyed by row index, each holding cells keyed by column index. Row and column
         /// counts grow so that the highest index read still fits; they never shrink.
         /// </summary>
-        private void ReadRowData(Worksheet3 sheet, JsonReader2 jsonReader, Dictionary<string, NamedStyle> cacheMap, Dictionary<string, CellSet> valueMap, RunList<string> sharedFormulaKey, IList<JsonError> errors, List<PendingChange> objList, bool isInnerTable)
+        private void ReadRowData(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, Dictionary<string, NamedStyle> cacheMap, Dictionary<string, CellSet> valueMap, RunList<string> sharedFormulaKey, IList<JsonError> errors, List<PendingChange> objList, bool isInnerTable)
         {
 
-            int depth = jsonReader.mi;
+            int depth = jsonReader.Depth;
 
             int rowIndex = 0;
             int columnIndex = 0;
 
-            while (jsonReader.zf())
+            while (jsonReader.Read())
             {
                 // A null where the table object should be also ends the read, but only at the
                 // starting depth, so an empty table produces no cells.
-                if ((jsonReader.mf == JsonTokenType.EndObject || jsonReader.mf == JsonTokenType.Null)
-                    && depth == jsonReader.mi)
+                if ((jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject || jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
+                    && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.PropertyName)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    rowIndex = Convert.ToInt32(jsonReader.mg);
+                    rowIndex = Convert.ToInt32(jsonReader.Value);
 
                     // Growing the count before the cells are written keeps the highest row index
                     // inside the sheet. For example, reading row 9 into a sheet of 5 rows sets the
@@ -608,18 +608,18 @@ namespace GrapeCity.Documents.Excel
                     {
                         sheet.Calculator.RowCount = rowIndex + 1;
                     }
-                    int innerDepth = jsonReader.mi;
+                    int innerDepth = jsonReader.Depth;
                     // This call sits between the row key and the loop that reads the cells.
-                    jsonReader.zf();
-                    while (jsonReader.zf())
+                    jsonReader.Read();
+                    while (jsonReader.Read())
                     {
-                        if (jsonReader.mf == JsonTokenType.EndObject && innerDepth == jsonReader.mi)
+                        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && innerDepth == jsonReader.Depth)
                         {
                             break;
                         }
-                        else if (jsonReader.mf == JsonTokenType.PropertyName)
+                        else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            columnIndex = Convert.ToInt32(jsonReader.mg);
+                            columnIndex = Convert.ToInt32(jsonReader.Value);
 
                             if (columnIndex >= sheet.Calculator.ai.Count)
                             {
@@ -640,9 +640,9 @@ namespace GrapeCity.Documents.Excel
         /// become offsets, so the JSON indices are shifted to start at range.Row and range.Column.
         /// For example, a first key of 7 with range.Row = 2 maps key 7 to row 2 and key 9 to row 4.
         /// </summary>
-        internal void ReadDataTableRows(CellRange4 range, Worksheet3 sheet, JsonReader2 jsonReader, List<StyleDefinition2> dynamicArrays, Dictionary<string, NamedStyle> cacheMap, Dictionary<string, CellSet> valueMap, RunList<string> sharedFormulaKey, List<PendingChange> objList)
+        internal void ReadDataTableRows(CellRange4 range, Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, List<StyleDefinition2> dynamicArrays, Dictionary<string, NamedStyle> cacheMap, Dictionary<string, CellSet> valueMap, RunList<string> sharedFormulaKey, List<PendingChange> objList)
         {
-            int depth = jsonReader.mi;
+            int depth = jsonReader.Depth;
             // The value -1 marks that no key has been seen yet. The first key read fixes the
             // offset for the whole block.
             int rowIndex = -1;
@@ -650,15 +650,15 @@ namespace GrapeCity.Documents.Excel
             int columnIndex = -1;
             int timeColumnIndex = -1;
             bool brk = false;
-            while (!brk && jsonReader.zf())
+            while (!brk && jsonReader.Read())
             {
-                if (jsonReader.mf == JsonTokenType.EndObject && depth == jsonReader.mi)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
-                else if (jsonReader.mf == JsonTokenType.PropertyName)
+                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    rowIndex = Convert.ToInt32(jsonReader.mg);
+                    rowIndex = Convert.ToInt32(jsonReader.Value);
 
 
                     // The column offset is taken once from the first cell of the first row. Later
@@ -679,17 +679,17 @@ namespace GrapeCity.Documents.Excel
                     {
                         sheet.Calculator.RowCount = rowIndex + 1;
                     }
-                    int innerDepth = jsonReader.mi;
-                    jsonReader.zf();
-                    while (jsonReader.zf())
+                    int innerDepth = jsonReader.Depth;
+                    jsonReader.Read();
+                    while (jsonReader.Read())
                     {
-                        if (jsonReader.mf == JsonTokenType.EndObject && innerDepth == jsonReader.mi)
+                        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && innerDepth == jsonReader.Depth)
                         {
                             break;
                         }
-                        else if (jsonReader.mf == JsonTokenType.PropertyName)
+                        else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            columnIndex = Convert.ToInt32(jsonReader.mg);
+                            columnIndex = Convert.ToInt32(jsonReader.Value);
                             if (timeColumnIndex == -1)
                             {
                                 timeColumnIndex = columnIndex;
@@ -728,19 +728,19 @@ namespace GrapeCity.Documents.Excel
         /// closing brace and applied only then, because JSON does not fix the order of these keys
         /// and the formula needs the value as its cached result.
         /// </summary>
-        private void ReadCell(Worksheet3 sheet, JsonReader2 jsonReader, Dictionary<string, NamedStyle> cacheMap, Dictionary<string, CellSet> valueMap, RunList<string> sharedFormulaKey, IList<JsonError> errors, int rowIndex, int columnIndex, bool isPropValueFirst, bool isInnerTable, List<PendingChange> objList)
+        private void ReadCell(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, Dictionary<string, NamedStyle> cacheMap, Dictionary<string, CellSet> valueMap, RunList<string> sharedFormulaKey, IList<JsonError> errors, int rowIndex, int columnIndex, bool isPropValueFirst, bool isInnerTable, List<PendingChange> objList)
         {
-            if (jsonReader.mf == JsonTokenType.StartObject)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
-                int innerDepth = jsonReader.mi;
+                int innerDepth = jsonReader.Depth;
                 String formulaString = null;
                 int sharedId = -1;
                 object curValue = null;
                 Dictionary<string, object> arrayInfo = new Dictionary<string, object>();
                 IntervalList formattedCells = new IntervalList();
-                while (jsonReader.zf())
+                while (jsonReader.Read())
                 {
-                    if (jsonReader.mf == JsonTokenType.EndObject && innerDepth == jsonReader.mi)
+                    if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && innerDepth == jsonReader.Depth)
                     {
                         // When there is no formula text and no shared id, the value is stored as
                         // plain data. The same happens whenever the filter state asks for values,
@@ -908,59 +908,59 @@ namespace GrapeCity.Documents.Excel
                         curValue = null;
                         return;
                     }
-                    else if (jsonReader.mf == JsonTokenType.PropertyName)
+                    else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                     {
-                        switch (jsonReader.mg as String)
+                        switch (jsonReader.Value as String)
                         {
                             case @"fileGUID":
                                 // The id is queued with the cell position, not resolved here. The
                                 // caller gets it through objList.
-                                string id = jsonReader.zh();
+                                string id = jsonReader.ReadAsString();
                                 objList.Add(new PendingChange(new IntPair(rowIndex, columnIndex), id));
                                 break;
                             case @"value":
 
-                                jsonReader.zf();
+                                jsonReader.Read();
                                 // Objects and arrays are deserialized as a whole. Scalars are kept
                                 // as read, so a number may arrive as long, double or BigInteger,
                                 // and SetCellValue handles each of these.
-                                if (jsonReader.mf == JsonTokenType.StartObject || jsonReader.mf == JsonTokenType.StartArray)
+                                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject || jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                                 {
-                                    curValue = DeserializeJsonValue(jsonReader, sheet, jsonReader.mf == JsonTokenType.StartArray);
+                                    curValue = DeserializeJsonValue(jsonReader, sheet, jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartArray);
                                 }
                                 else
                                 {
-                                    curValue = jsonReader.mg;
+                                    curValue = jsonReader.Value;
                                 }
                                 break;
                             case @"arrayInfo":
-                                jsonReader.zf();
+                                jsonReader.Read();
                                 StyleWriter.ReadObjectProperties(arrayInfo, jsonReader);
                                 break;
                             case @"formula":
-                                jsonReader.zf();
-                                if (jsonReader.mf == JsonTokenType.StartObject)
+                                jsonReader.Read();
+                                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     // An object formula is read only for its "si" key, and any
                                     // other keys inside it are skipped. If si is present, the cell
                                     // is treated as part of a shared formula.
-                                    int endDepth = jsonReader.mi;
-                                    while (jsonReader.zf())
+                                    int endDepth = jsonReader.Depth;
+                                    while (jsonReader.Read())
                                     {
-                                        if (jsonReader.mf == JsonTokenType.EndObject && endDepth == jsonReader.mi)
+                                        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && endDepth == jsonReader.Depth)
                                         {
                                             break;
                                         }
-                                        else if (jsonReader.mf == JsonTokenType.PropertyName ? (jsonReader.mg as string) == @"si" : false)
+                                        else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName ? (jsonReader.Value as string) == @"si" : false)
                                         {
-                                            jsonReader.zf();
-                                            sharedId = Convert.ToInt32(jsonReader.mg);
+                                            jsonReader.Read();
+                                            sharedId = Convert.ToInt32(jsonReader.Value);
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    formulaString = jsonReader.mg as string;
+                                    formulaString = jsonReader.Value as string;
                                     // A single leading "=" is removed, so "=A1+1" is stored as
                                     // "A1+1". Later equals signs are kept.
                                     if (formulaString != null && formulaString.StartsWith(@"=", StringComparison.Ordinal))
@@ -970,13 +970,13 @@ namespace GrapeCity.Documents.Excel
                                 }
                                 break;
                             case @"style":
-                                jsonReader.zf();
+                                jsonReader.Read();
                                 CellRange4 rangeCell = new CellRange4(rowIndex, columnIndex, 1, 1);
                                 // A null style leaves the cell's style untouched.
-                                if (jsonReader.mf == JsonTokenType.Null)
+                                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 {
                                 }
-                                else if (jsonReader.mf != JsonTokenType.String)
+                                else if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.String)
                                 {
                                     // With a Messages store and no filter state, the raw style
                                     // JSON is stored as text for the cell and is not parsed into a
@@ -1057,16 +1057,16 @@ namespace GrapeCity.Documents.Excel
                                         }
                                     }
                                 }
-                                else if (jsonReader.mf == JsonTokenType.String && !string.IsNullOrEmpty(jsonReader.mg as string) && !HasFilterState())
+                                else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.String && !string.IsNullOrEmpty(jsonReader.Value as string) && !HasFilterState())
                                 {
 
                                     if (this.Messages != null)
                                     {
-                                        this.Messages.SetRegion(new CellRange4(rowIndex, columnIndex, 1, 1), jsonReader.mg as string);
+                                        this.Messages.SetRegion(new CellRange4(rowIndex, columnIndex, 1, 1), jsonReader.Value as string);
                                     }
                                     else
                                     {
-                                        String styleName = (jsonReader.mg as string);
+                                        String styleName = (jsonReader.Value as string);
                                         // A named style is marked with both the cell-style and the
                                         // named-style scope.
                                         StyleUtilities.Add(deferredRangesC, sheet.Name, styleName, rangeCell, StyleScope.CellStyle | StyleScope.NameStyle);
@@ -1102,15 +1102,15 @@ namespace GrapeCity.Documents.Excel
                                 // of the object, so reading can go on with the next key.
                                 try
                                 {
-                                    jsonReader.zf();
+                                    jsonReader.Read();
                                     String bindingPath = "";
-                                    if (jsonReader.mf == JsonTokenType.StartObject)
+                                    if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                     {
                                         bindingPath = ReadJsonAsString(jsonReader, false);
                                     }
-                                    else if (jsonReader.mg is string)
+                                    else if (jsonReader.Value is string)
                                     {
-                                        bindingPath = (string)jsonReader.mg;
+                                        bindingPath = (string)jsonReader.Value;
                                     }
                                     // Empty binding paths are not stored.
                                     if (!string.IsNullOrEmpty(bindingPath))
@@ -1124,10 +1124,10 @@ namespace GrapeCity.Documents.Excel
                                     // we don't support inline object state
                                     //we skip it
                                     logger.LogDebug(e, "error reading binding path, should be a string value");
-                                    int skipDepth = jsonReader.mi;
-                                    while (jsonReader.zf())
+                                    int skipDepth = jsonReader.Depth;
+                                    while (jsonReader.Read())
                                     {
-                                        if (jsonReader.mf == JsonTokenType.EndObject && skipDepth == jsonReader.mi)
+                                        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && skipDepth == jsonReader.Depth)
                                         {
                                             break;
                                         }
@@ -1408,14 +1408,14 @@ namespace GrapeCity.Documents.Excel
         /// trailing comma removed. They are deserialized when a handler is set on
         /// WorkbookDocument.gp; otherwise the StringBuilder itself is returned.
         /// </summary>
-        private object ReadTagValue(JsonReader2 jsonReader)
+        private object ReadTagValue(Newtonsoft.Json.JsonTextReader jsonReader)
         {
             object tagVal = null;
             StringBuilder stringBuilder = new StringBuilder();
-            jsonReader.zf();
-            if (jsonReader.mf == JsonTokenType.StartObject || jsonReader.mf == JsonTokenType.StartArray)
+            jsonReader.Read();
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject || jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
             {
-                if (jsonReader.mf == JsonTokenType.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     stringBuilder.Append("{");
                 }
@@ -1441,7 +1441,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                tagVal = jsonReader.mg;
+                tagVal = jsonReader.Value;
             }
             return tagVal;
         }
@@ -1449,19 +1449,19 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Returns the alt text as a quoted JSON string, or null for values that are not strings.
         /// </summary>
-        private object ReadAltText(JsonReader2 jsonReader)
+        private object ReadAltText(Newtonsoft.Json.JsonTextReader jsonReader)
         {
             object altText = null;
-            jsonReader.zf();
-            if (jsonReader.mf == JsonTokenType.StartObject || jsonReader.mf == JsonTokenType.StartArray)
+            jsonReader.Read();
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject || jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
             {
-                ReadJsonAsString(jsonReader, jsonReader.mf == JsonTokenType.StartArray);
+                ReadJsonAsString(jsonReader, jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartArray);
             }
-            else if (jsonReader.mg is string)
+            else if (jsonReader.Value is string)
             {
                 // String alt text is kept as an escaped JSON string literal, with the quotes
                 // included.
-                altText = '"' + StyleWriter.EscapeJsonString((string)jsonReader.mg) + '"';
+                altText = '"' + StyleWriter.EscapeJsonString((string)jsonReader.Value) + '"';
             }
 
             return altText;

@@ -21,12 +21,12 @@ namespace GrapeCity.Documents.Excel
         /// its parent later trims. The caller must supply the opening bracket of the outermost
         /// container.
         /// </summary>
-        internal static void AppendJsonTokens(JsonReader2 reader, StringBuilder builder)
+        internal static void AppendJsonTokens(Newtonsoft.Json.JsonTextReader reader, StringBuilder builder)
         {
             int depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     // A container that had no content has no trailing comma, so {} stays {}.
                     if (builder.Length > 0 && builder[builder.Length - 1] == ',')
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
                     break;
                 }
 
-                if (reader.TokenType == JsonTokenType.EndArray && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                 {
                     if (builder.Length > 0 && builder[builder.Length - 1] == ',')
                     {
@@ -49,31 +49,31 @@ namespace GrapeCity.Documents.Excel
 
                 switch (reader.TokenType)
                 {
-                    case JsonTokenType.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         builder.Append("\"").Append((string)reader.Value).Append("\"").Append(":");
                         break;
-                    case JsonTokenType.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         builder.Append("{");
                         AppendJsonTokens(reader, builder);
                         break;
-                    case JsonTokenType.StartArray:
+                    case Newtonsoft.Json.JsonToken.StartArray:
                         builder.Append("[");
                         AppendJsonTokens(reader, builder);
                         break;
-                    case JsonTokenType.String:
+                    case Newtonsoft.Json.JsonToken.String:
                         // The reader hands back strings unescaped, so they are escaped again
                         // before being written back out.
                         builder.Append("\"").Append(StyleWriter.EscapeJsonString(reader.Value.ToString())).Append("\"").Append(",");
                         break;
-                    case JsonTokenType.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         builder.Append("null").Append(",");
                         break;
-                    case JsonTokenType.Boolean:
+                    case Newtonsoft.Json.JsonToken.Boolean:
                         // bool.ToString gives "True" or "False", and JSON needs lowercase
                         // literals.
                         builder.Append(reader.Value.ToString().ToLowerInvariant()).Append(",");
                         break;
-                    case JsonTokenType.Float:
+                    case Newtonsoft.Json.JsonToken.Float:
                         // G17 with invariant culture round-trips the double exactly and always
                         // uses "." as the decimal separator.
                         builder.Append(((double)reader.Value).ToString("G17", CultureInfo.InvariantCulture)).Append(",");
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public static object DeserializeJsonValue(JsonReader2 reader, Worksheet3 sheet, bool isArray)
+        public static object DeserializeJsonValue(Newtonsoft.Json.JsonTextReader reader, Worksheet3 sheet, bool isArray)
         {
             string text = ReadJsonAsString(reader, isArray);
             return new JsonSerializer2().Configure(text, isArray).Deserialize(text);
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel
         /// text. For {"a":1,"b":[2]} the builder first holds "a":1,"b":[2]},. The opening brace is
         /// then inserted and the final comma removed, giving {"a":1,"b":[2]}.
         /// </summary>
-        public static string ReadJsonAsString(JsonReader2 reader, bool isArray)
+        public static string ReadJsonAsString(Newtonsoft.Json.JsonTextReader reader, bool isArray)
         {
             StringBuilder sb = new StringBuilder();
             AppendJsonTokens(reader, sb);
@@ -116,12 +116,12 @@ namespace GrapeCity.Documents.Excel
         {
             using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
-                JsonReader2 reader = new JsonReader2(new StreamReader(stream));
+                Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
                 ApplyJsonCellRows(sheet, reader);
             }
         }
 
-        private static void ApplyJsonCellRows(Worksheet3 sheet, JsonReader2 reader)
+        private static void ApplyJsonCellRows(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             int depth = reader.Depth;
             int row = 0;
@@ -129,12 +129,12 @@ namespace GrapeCity.Documents.Excel
             while (reader.Read())
             {
                 // A null in place of the object also ends the read, so a JSON null means no cells.
-                if ((reader.TokenType == JsonTokenType.EndObject || reader.TokenType == JsonTokenType.Null) && depth == reader.Depth)
+                if ((reader.TokenType == Newtonsoft.Json.JsonToken.EndObject || reader.TokenType == Newtonsoft.Json.JsonToken.Null) && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Row and column keys must be integer text. Convert.ToInt32 throws on anything
                     // else.
@@ -145,12 +145,12 @@ namespace GrapeCity.Documents.Excel
                     reader.Read();
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndObject && rowDepth == reader.Depth)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && rowDepth == reader.Depth)
                         {
                             break;
                         }
 
-                        if (reader.TokenType == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             column = Convert.ToInt32(reader.Value);
                         }
@@ -169,9 +169,9 @@ namespace GrapeCity.Documents.Excel
         /// the value is stored only if it is not null, so {} or {"v":null} leaves the cell
         /// unchanged. Any token other than StartObject is ignored.
         /// </summary>
-        private static void ApplyJsonCell(Worksheet3 sheet, JsonReader2 reader, int row, int column)
+        private static void ApplyJsonCell(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, int row, int column)
         {
-            if (reader.TokenType != JsonTokenType.StartObject)
+            if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel
             object value = null;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     if (string.IsNullOrEmpty(formula))
                     {
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel
                     break;
                 }
 
-                if (reader.TokenType != JsonTokenType.PropertyName)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
@@ -223,9 +223,9 @@ namespace GrapeCity.Documents.Excel
                         reader.Read();
                         // A nested object or array value is rebuilt as text and deserialized
                         // whole.
-                        if (reader.TokenType == JsonTokenType.StartObject || reader.TokenType == JsonTokenType.StartArray)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                         {
-                            value = DeserializeJsonValue(reader, sheet, reader.TokenType == JsonTokenType.StartArray);
+                            value = DeserializeJsonValue(reader, sheet, reader.TokenType == Newtonsoft.Json.JsonToken.StartArray);
                         }
                         else
                         {
@@ -426,13 +426,13 @@ namespace GrapeCity.Documents.Excel
         /// index, including null or other non-object entries. So [null,{"style":"x"}] applies style
         /// "x" to row 1.
         /// </summary>
-        private void ReadRowStyles(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> namedStyleCells)
+        private void ReadRowStyles(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> namedStyleCells)
         {
             int row = -1;
             int depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray || reader.TokenType == JsonTokenType.EndObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray || reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
                     if (depth == reader.Depth)
                     {
@@ -441,7 +441,7 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 row++;
-                if (reader.TokenType != JsonTokenType.StartObject)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
                 {
                     continue;
                 }
@@ -450,12 +450,12 @@ namespace GrapeCity.Documents.Excel
                 CellRange4? range;
                 while (reader.Read())
                 {
-                    if (reader.TokenType == JsonTokenType.EndObject && itemDepth == reader.Depth)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && itemDepth == reader.Depth)
                     {
                         break;
                     }
 
-                    if (reader.TokenType != JsonTokenType.PropertyName)
+                    if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                     {
                         continue;
                     }
@@ -475,7 +475,7 @@ namespace GrapeCity.Documents.Excel
                             reader.Read();
                             // A whole-row range spans column 0 with width int.MaxValue.
                             range = new CellRange4(row, 0, 1, int.MaxValue);
-                            if (reader.TokenType == JsonTokenType.Null)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                             {
                                 break;
                             }
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Excel
                             // A non-string style is an inline style object. A non-empty string is
                             // the name of a named style, and its rows are collected per name in
                             // namedStyleCells.
-                            if (reader.TokenType != JsonTokenType.String)
+                            if (reader.TokenType != Newtonsoft.Json.JsonToken.String)
                             {
                                 NamedStyle style = ReadCellStyle(reader, null);
                                 if (!HasFilterState())
@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                 }
                             }
-                            else if (reader.TokenType == JsonTokenType.String && !string.IsNullOrEmpty(reader.Value as string) && !HasFilterState())
+                            else if (reader.TokenType == Newtonsoft.Json.JsonToken.String && !string.IsNullOrEmpty(reader.Value as string) && !HasFilterState())
                             {
                                 string styleName = reader.Value as string;
                                 StyleUtilities.Add(chartNameRefs, sheet.Name, styleName, range, StyleScope.NameStyle | StyleScope.RowStyle);
@@ -534,13 +534,13 @@ namespace GrapeCity.Documents.Excel
         /// Same contract as ReadRowStyles, with one array entry per column counted from 0. Null
         /// entries still advance the column.
         /// </summary>
-        private void ReadColumnStyles(Worksheet3 sheet, JsonReader2 reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> namedStyleCells)
+        private void ReadColumnStyles(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, Dictionary<string, NamedStyle> styles, Dictionary<string, CellSet> namedStyleCells)
         {
             int column = -1;
             int depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray || reader.TokenType == JsonTokenType.EndObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray || reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
                     if (depth == reader.Depth)
                     {
@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 column++;
-                if (reader.TokenType != JsonTokenType.StartObject)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.StartObject)
                 {
                     continue;
                 }
@@ -558,12 +558,12 @@ namespace GrapeCity.Documents.Excel
                 CellRange4? range;
                 while (reader.Read())
                 {
-                    if (reader.TokenType == JsonTokenType.EndObject && itemDepth == reader.Depth)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && itemDepth == reader.Depth)
                     {
                         break;
                     }
 
-                    if (reader.TokenType != JsonTokenType.PropertyName)
+                    if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                     {
                         continue;
                     }
@@ -582,12 +582,12 @@ namespace GrapeCity.Documents.Excel
                             reader.Read();
                             // A whole-column range starts at row 0 with height int.MaxValue.
                             range = new CellRange4(0, column, int.MaxValue, 1);
-                            if (reader.TokenType == JsonTokenType.Null)
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                             {
                                 break;
                             }
 
-                            if (reader.TokenType != JsonTokenType.String)
+                            if (reader.TokenType != Newtonsoft.Json.JsonToken.String)
                             {
                                 NamedStyle style = ReadCellStyle(reader, null);
                                 if (!HasFilterState())
@@ -605,7 +605,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                 }
                             }
-                            else if (reader.TokenType == JsonTokenType.String && !string.IsNullOrEmpty(reader.Value as string) && !HasFilterState())
+                            else if (reader.TokenType == Newtonsoft.Json.JsonToken.String && !string.IsNullOrEmpty(reader.Value as string) && !HasFilterState())
                             {
                                 string styleName = reader.Value as string;
                                 StyleUtilities.Add(columnStyleNames, sheet.Name, styleName, range, StyleScope.NameStyle | StyleScope.ColumnStyle);
@@ -632,19 +632,19 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadSheetView(Worksheet3 sheet, JsonReader2 reader)
+        private void ReadSheetView(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             int depth = reader.Depth;
             bool showVertical = true;
             bool showHorizontal = true;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.TokenType != JsonTokenType.PropertyName)
+                if (reader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
@@ -684,17 +684,17 @@ namespace GrapeCity.Documents.Excel
         /// Appends each range object at the current depth that has at least one row and one column.
         /// Unreadable or empty ranges are dropped.
         /// </summary>
-        public void ReadRanges(JsonReader2 reader, List<CellRange4> ranges)
+        public void ReadRanges(Newtonsoft.Json.JsonTextReader reader, List<CellRange4> ranges)
         {
             int depth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.TokenType == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     CellRange4? range = StyleWriter.ReadRangeObject(reader);
                     if (range.HasValue)
@@ -725,19 +725,19 @@ namespace GrapeCity.Documents.Excel
         /// One dictionary is reused and cleared for every array item. Pictures whose TypeName is
         /// not "1" also keep every read property as JSON text in PendingValues.
         /// </summary>
-        private List<PictureModel> ReadExtendedItems(Worksheet3 sheet, JsonReader2 reader)
+        private List<PictureModel> ReadExtendedItems(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             int depth = reader.Depth;
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             List<PictureModel> list = new List<PictureModel>();
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray && depth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth)
                 {
                     break;
                 }
 
-                if (reader.TokenType == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     dictionary.Clear();
                     StyleWriter.ReadObjectProperties(dictionary, reader);
@@ -1097,7 +1097,7 @@ namespace GrapeCity.Documents.Excel
         {
             using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
-                JsonReader2 reader = new JsonReader2(new StreamReader(stream));
+                Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
                 return ReadCellStyle(reader, null);
             }
         }

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
         /// EndObject at the same depth. Properties whose value is null are skipped without setting
         /// their applied flag. The range is passed only to validation reading.
         /// </summary>
-        internal static NamedStyle ReadCellStyle(JsonReader2 jsonReader, CellRange4? range = null)
+        internal static NamedStyle ReadCellStyle(Newtonsoft.Json.JsonTextReader jsonReader, CellRange4? range = null)
         {
             NamedStyle node = new NamedStyle();
             node.styleResult = new CellFormat3();
@@ -38,35 +38,35 @@ namespace GrapeCity.Documents.Excel
             string themeFont = null;
             // The start depth tells this object's closing brace apart from the closing braces of
             // nested objects such as borders or a gradient backColor.
-            int j = jsonReader.CurrentDepth;
+            int j = jsonReader.Depth;
             bool isVerticalText = false;
             int textOrientation = 0;
             StyleEntry formatter = null;
             StyleEntry autoFormatter = null;
-            while (jsonReader.ReadNext())
+            while (jsonReader.Read())
             {
                 // Only an EndObject back at the start depth ends this style; nested objects close
                 // at a deeper depth.
-                if (jsonReader.CurrentToken == JsonTokenType.EndObject && j == jsonReader.CurrentDepth)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndObject && j == jsonReader.Depth)
                     break;
-                if (jsonReader.CurrentToken == JsonTokenType.PropertyName)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.CurrentValue as string)
                     {
                         case "name":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             node.styleName = jsonReader.CurrentValue as string;
                             break;
                         case "parentName":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             node.basedOnName = jsonReader.CurrentValue as string;
                             break;
                         case "backColor":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             StyleBase fill;
                             // An object value is a gradient read into a dictionary. Any other
                             // value is taken as a color string for a solid fill.
-                            if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 Dictionary<string, object> dict = new Dictionary<string, object>();
                                 StyleWriter.ReadDictionaryProperties(dict, jsonReader);
@@ -81,29 +81,29 @@ namespace GrapeCity.Documents.Excel
                             node.styleResult.Fill = fill;
                             break;
                         case "foreColor":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             node.styleResult.Font.Color = StyleWriter.ParseColorInfo(jsonReader.CurrentValue as string);
                             node.styleResult.Font.Color.SetAllFeatures();
                             break;
                         case "hAlign":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             node.styleResult.Alignment.HorizontalAlign = StyleWriter.ToHorizontalAlignment(Convert.ToInt32(jsonReader.CurrentValue));
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.HAlignment;
                             break;
                         case "vAlign":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             node.styleResult.Alignment.VerticalAlign = StyleWriter.ToVerticalAlignment(Convert.ToInt32(jsonReader.CurrentValue));
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.VAlignment;
                             break;
                         case "font":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             // Non-string values clear the shorthand to null rather than keeping an
                             // earlier value.
-                            themeFont = jsonReader.CurrentToken == JsonTokenType.String ? jsonReader.CurrentValue as string : null;
+                            themeFont = jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.String ? jsonReader.CurrentValue as string : null;
                             break;
                         case "fontStyle":
                             italicSpecified = true;
@@ -122,49 +122,49 @@ namespace GrapeCity.Documents.Excel
                             fontFamily = jsonReader.ReadNextAsString();
                             break;
                         case "themeFont":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             StyleWriter.ApplyThemeFont(ref node.styleResult.Font, jsonReader.CurrentValue as string);
                             break;
                         case "formatter":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             formatter = ReadFormatter(jsonReader);
                             break;
                         case "autoFormatter":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             autoFormatter = ReadFormatter(jsonReader);
                             break;
                         case "borderLeft":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadBorder(ref node.styleResult.Border.LeftBorder, jsonReader);
                             node.styleResult.Border.LeftBorder.SetAllFeatures();
                             break;
                         case "borderTop":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadBorder(ref node.styleResult.Border.TopBorder, jsonReader);
                             node.styleResult.Border.TopBorder.SetAllFeatures();
                             break;
                         case "borderRight":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadBorder(ref node.styleResult.Border.RightBorder, jsonReader);
                             node.styleResult.Border.RightBorder.SetAllFeatures();
                             break;
                         case "borderBottom":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadBorder(ref node.styleResult.Border.BottomBorder, jsonReader);
                             node.styleResult.Border.BottomBorder.SetAllFeatures();
                             break;
                         case "borderHorizontal":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadBorder(ref node.styleResult.Border.HorizontalBorder, jsonReader);
                             node.styleResult.Border.HorizontalBorder.SetAllFeatures();
                             break;
                         case "borderVertical":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadBorder(ref node.styleResult.Border.VerticalBorder, jsonReader);
                             node.styleResult.Border.VerticalBorder.SetAllFeatures();
                             break;
                         case "diagonalDown":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             // A diagonal that ReadBorder rejects (null, or no color and no line)
                             // leaves the diagonal direction flag unset. diagonalDown and
                             // diagonalUp share one edge, so when both are present the later one's
@@ -174,13 +174,13 @@ namespace GrapeCity.Documents.Excel
                             node.styleResult.Border.DiagonalDown = true;
                             break;
                         case "diagonalUp":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (!ReadBorder(ref node.styleResult.Border.DiagonalBorder, jsonReader))
                                 continue;
                             node.styleResult.Border.DiagonalUp = true;
                             break;
                         case "locked":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             // A direct cast: a non-boolean JSON value here throws
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Excel
                             node.styleResult.AppliedFlags |= StyleParts.Protection;
                             break;
                         case "hidden":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             node.styleResult.Protection.Hidden = (bool)(jsonReader.CurrentValue);
@@ -198,36 +198,36 @@ namespace GrapeCity.Documents.Excel
                             node.styleResult.AppliedFlags |= StyleParts.Protection;
                             break;
                         case "textIndent":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             node.styleResult.Alignment.IndentLevel = Convert.ToInt32(jsonReader.CurrentValue);
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.Indent;
                             break;
                         case "wordWrap":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             node.styleResult.Alignment.WrapText = Convert.ToBoolean(jsonReader.CurrentValue);
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.WrapText;
                             break;
                         case "shrinkToFit":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (jsonReader.CurrentValue == null)
                                 continue;
                             node.styleResult.Alignment.ShrinkToFit = Convert.ToBoolean(jsonReader.CurrentValue);
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.ShrinkToFit;
                             break;
                         case "validator":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             node.userData = DataValidationSerializer.ReadValidation(range, jsonReader);
                             break;
                         case "textDecoration":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             StyleWriter.ApplyUnderlineFlags(node.styleResult.Font, Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture));
                             break;
                         case "isVerticalText":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             isVerticalText = Convert.ToBoolean(jsonReader.CurrentValue);
                             // 255 marks stacked vertical text. The flag is set even when the value
                             // is false, which records an explicit "not vertical".
@@ -243,42 +243,42 @@ namespace GrapeCity.Documents.Excel
                             node.numberFormat = new CellTypeSerializer().ParseCellType(cellType);
                             break;
                         case "showEllipsis":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             EnsureCellExtras(node);
                             // showEllipsis is stored in the IsEnabled field of the overrides.
                             node.overrides.IsEnabled = Convert.ToBoolean(jsonReader.CurrentValue);
                             break;
                         case "showTip":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             EnsureCellExtras(node);
                             node.overrides.ShowTip = Convert.ToBoolean(jsonReader.CurrentValue);
                             break;
                         case "tabStop":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             EnsureCellExtras(node);
                             node.overrides.TabStop = Convert.ToBoolean(jsonReader.CurrentValue);
                             break;
                         case "textOrientation":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             textOrientation = Convert.ToInt32(jsonReader.CurrentValue);
                             break;
                         case "cellButtons":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.CellButtons = ReadCellButtons(jsonReader);
                             break;
                         case "dropDowns":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.DropDowns = ReadDropDowns(jsonReader);
                             break;
                         case "cellPadding":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             // Padding strings that cannot be parsed are dropped silently, leaving
@@ -293,29 +293,29 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "watermark":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.WaterMark = jsonReader.CurrentValue as string;
                             break;
                         case "labelOptions":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.LabelData = JsonHelper.ReadObject<NamedEffect>(jsonReader, (reader, handler) => StyleJsonReader2.ReadLabelOptions(reader, handler));
                             break;
                         case "quotePrefix":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             node.styleResult.QuotePrefix = Convert.ToBoolean(jsonReader.CurrentValue);
                             node.styleResult.AppliedFlags |= StyleParts.QuotePrefix;
                             break;
                         case "backgroundImage":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             // An existing image source is reused, so a repeated backgroundImage
@@ -325,22 +325,22 @@ namespace GrapeCity.Documents.Excel
                             node.overrides.BackgroundImage.ParseSource(jsonReader.CurrentValue as string);
                             break;
                         case "backgroundImageLayout":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.ImageLayout = BackgroundImageLayoutConverter.ToBackgroundImageLayout(Convert.ToInt32(jsonReader.CurrentValue));
                             break;
                         case "decoration":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.Decorations = ReadDecoration(jsonReader);
                             break;
                         case "mask":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken == JsonTokenType.Null)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.Masks = ReadMaskList(jsonReader);
@@ -534,42 +534,42 @@ namespace GrapeCity.Documents.Excel
         /// Expects the reader on a StartArray. Null entries are kept as null items, so list
         /// positions match the JSON array.
         /// </summary>
-        static List<StyleEntry2> ReadDropDowns(JsonReader2 jsonReader)
+        static List<StyleEntry2> ReadDropDowns(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.None && !jsonReader.ReadNext())
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
 
-            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
 
             List<StyleEntry2> list = new List<StyleEntry2>();
-            int depth = jsonReader.CurrentDepth;
+            int depth = jsonReader.Depth;
             // The reader advances onto the first element before the loop. An empty array reaches
             // EndArray at once and returns an empty list.
-            if (!jsonReader.ReadNext())
+            if (!jsonReader.Read())
                 throw new FormatException("Error reading from JsonReader. File was truncated.");
             do
             {
                 StyleEntry2 item = null;
-                if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     item = JsonHelper.ReadObject<StyleEntry2>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDropDown(reader, handler));
                 }
                 else
                 {
-                    if (jsonReader.CurrentToken == JsonTokenType.EndArray)
+                    if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray)
                         break;
-                    if (jsonReader.CurrentToken != JsonTokenType.Null)
+                    if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Null)
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
-            } while (jsonReader.ReadNext());
+            } while (jsonReader.Read());
 
             // After the break the reader sits on the EndArray, whose depth equals the
             // StartArray's. Any other depth means the input ended inside the array.
-            if (jsonReader.CurrentDepth != depth)
+            if (jsonReader.Depth != depth)
                 throw new FormatException("Unexpected end of content while loading.");
             return list;
         }
@@ -578,38 +578,38 @@ namespace GrapeCity.Documents.Excel
         /// Same array protocol as ReadDropDowns: null entries are preserved, and any token other
         /// than an object, null or the end of the array throws.
         /// </summary>
-        static List<CellStyleData> ReadCellButtons(JsonReader2 jsonReader)
+        static List<CellStyleData> ReadCellButtons(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.None && !jsonReader.ReadNext())
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
 
-            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
 
             List<CellStyleData> list = new List<CellStyleData>();
-            int depth = jsonReader.CurrentDepth;
-            if (!jsonReader.ReadNext())
+            int depth = jsonReader.Depth;
+            if (!jsonReader.Read())
                 throw new FormatException("Error reading from JsonReader. File was truncated.");
             do
             {
                 CellStyleData item = null;
-                if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     item = JsonHelper.ReadObject<CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader2.ReadCellButton(reader, handler));
                 }
                 else
                 {
-                    if (jsonReader.CurrentToken == JsonTokenType.EndArray)
+                    if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray)
                         break;
-                    if (jsonReader.CurrentToken != JsonTokenType.Null)
+                    if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Null)
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
-            } while (jsonReader.ReadNext());
+            } while (jsonReader.Read());
 
-            if (jsonReader.CurrentDepth != depth)
+            if (jsonReader.Depth != depth)
                 throw new FormatException("Unexpected end of content while loading.");
             return list;
         }
@@ -618,38 +618,38 @@ namespace GrapeCity.Documents.Excel
         /// Unlike the other array readers, a reader in the None state that cannot advance falls
         /// through to the not-an-array error.
         /// </summary>
-        static List<StyleRule> ReadDecorationList(JsonReader2 jsonReader)
+        static List<StyleRule> ReadDecorationList(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.None)
-                jsonReader.ReadNext();
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None)
+                jsonReader.Read();
 
-            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
 
             List<StyleRule> list = new List<StyleRule>();
-            int depth = jsonReader.CurrentDepth;
-            if (!jsonReader.ReadNext())
+            int depth = jsonReader.Depth;
+            if (!jsonReader.Read())
                 throw new FormatException("Error reading from JsonReader. File was truncated.");
             do
             {
                 StyleRule item = null;
-                if (jsonReader.CurrentToken == JsonTokenType.StartObject)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     item = JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler));
                 }
                 else
                 {
-                    if (jsonReader.CurrentToken == JsonTokenType.EndArray)
+                    if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray)
                         break;
-                    if (jsonReader.CurrentToken != JsonTokenType.Null)
+                    if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Null)
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
-            } while (jsonReader.ReadNext());
+            } while (jsonReader.Read());
 
-            if (jsonReader.CurrentDepth != depth)
+            if (jsonReader.Depth != depth)
                 throw new FormatException("Unexpected end of content while loading.");
             return list;
         }
@@ -658,30 +658,30 @@ namespace GrapeCity.Documents.Excel
         /// Accepts an array, a single object wrapped as a one-item list, or null. Any other token
         /// throws.
         /// </summary>
-        static List<StyleFlags> ReadMaskList(JsonReader2 jsonReader)
+        static List<StyleFlags> ReadMaskList(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.None)
-                jsonReader.ReadNext();
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None)
+                jsonReader.Read();
             // The depth is compared after reading, so the reader must finish on the token that
             // closes the value it started on.
-            int originalDepth = jsonReader.CurrentDepth;
+            int originalDepth = jsonReader.Depth;
             List<StyleFlags> o;
             switch (jsonReader.CurrentToken)
             {
-                case JsonTokenType.StartArray:
+                case Newtonsoft.Json.JsonToken.StartArray:
                     o = ReadMaskArray(jsonReader);
                     break;
-                case JsonTokenType.StartObject:
+                case Newtonsoft.Json.JsonToken.StartObject:
                     o = new List<StyleFlags>() { JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler)) };
                     break;
-                case JsonTokenType.Null:
+                case Newtonsoft.Json.JsonToken.Null:
                     o = null;
                     break;
                 default:
                     throw new FormatException("Unexpected token while loading composite type.");
             }
 
-            if (jsonReader.CurrentDepth != originalDepth)
+            if (jsonReader.Depth != originalDepth)
                 throw new FormatException("Unexpected end of content while loading.");
 
             return o;
@@ -690,51 +690,51 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Accepts the same shapes as ReadMaskList: an array, one object or null.
         /// </summary>
-        static List<StyleRule> ReadDecoration(JsonReader2 jsonReader)
+        static List<StyleRule> ReadDecoration(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.None)
-                jsonReader.ReadNext();
-            int originalDepth = jsonReader.CurrentDepth;
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None)
+                jsonReader.Read();
+            int originalDepth = jsonReader.Depth;
             List<StyleRule> o;
             switch (jsonReader.CurrentToken)
             {
-                case JsonTokenType.StartArray:
+                case Newtonsoft.Json.JsonToken.StartArray:
                     o = ReadDecorationList(jsonReader);
                     break;
-                case JsonTokenType.StartObject:
+                case Newtonsoft.Json.JsonToken.StartObject:
                     o = new List<StyleRule>() { JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler)) };
                     break;
-                case JsonTokenType.Null:
+                case Newtonsoft.Json.JsonToken.Null:
                     o = null;
                     break;
                 default:
                     throw new FormatException("Unexpected token while loading composite type.");
             }
 
-            if (jsonReader.CurrentDepth != originalDepth)
+            if (jsonReader.Depth != originalDepth)
                 throw new FormatException("Unexpected end of content while loading.");
 
             return o;
         }
 
-        static List<StyleFlags> ReadMaskArray(JsonReader2 jsonReader)
+        static List<StyleFlags> ReadMaskArray(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.None && !jsonReader.ReadNext())
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
 
-            if (jsonReader.CurrentToken != JsonTokenType.StartArray)
+            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
 
             List<StyleFlags> list = new List<StyleFlags>();
-            int depth = jsonReader.CurrentDepth;
-            if (!jsonReader.ReadNext())
+            int depth = jsonReader.Depth;
+            if (!jsonReader.Read())
                 throw new FormatException("Error reading from JsonReader. File was truncated.");
 
             ReadMaskItems(jsonReader, list);
 
-            if (jsonReader.CurrentDepth != depth)
+            if (jsonReader.Depth != depth)
                 throw new FormatException("Unexpected end of content while loading.");
 
             return list;
@@ -745,25 +745,25 @@ namespace GrapeCity.Documents.Excel
         /// there for the caller's depth check. If the input ends first, the loop exits and the
         /// caller's depth check reports it.
         /// </summary>
-        static void ReadMaskItems(JsonReader2 jsonReader, List<StyleFlags> list)
+        static void ReadMaskItems(Newtonsoft.Json.JsonTextReader jsonReader, List<StyleFlags> list)
         {
             do
             {
                 StyleFlags item = null;
                 switch (jsonReader.CurrentToken)
                 {
-                    case JsonTokenType.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler));
                         break;
-                    case JsonTokenType.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         break;
-                    case JsonTokenType.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
-            } while (jsonReader.ReadNext());
+            } while (jsonReader.Read());
         }
 
         static void EnsureCellExtras(NamedStyle node)
@@ -776,16 +776,16 @@ namespace GrapeCity.Documents.Excel
         /// Rebuilds an object or array value as JSON text. The trailing comma left by
         /// AppendJsonTokens is trimmed. Scalars produce an empty string.
         /// </summary>
-        public static string ReadJsonText(JsonReader2 value)
+        public static string ReadJsonText(Newtonsoft.Json.JsonTextReader value)
         {
             var c = new StringBuilder();
 
-            if (value.CurrentToken == JsonTokenType.PropertyName)
-                value.ReadNext();
+            if (value.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+                value.Read();
 
-            if (value.CurrentToken == JsonTokenType.StartObject || value.CurrentToken == JsonTokenType.StartArray)
+            if (value.CurrentToken == Newtonsoft.Json.JsonToken.StartObject || value.CurrentToken == Newtonsoft.Json.JsonToken.StartArray)
             {
-                if (value.CurrentToken == JsonTokenType.StartObject)
+                if (value.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     c.Append("{");
                 }
@@ -808,16 +808,16 @@ namespace GrapeCity.Documents.Excel
         /// Returns a StringBuilder holding the JSON text for objects and arrays, and the raw scalar
         /// value otherwise. Callers tell the two apart by type.
         /// </summary>
-        public static object ReadJsonValue(JsonReader2 token)
+        public static object ReadJsonValue(Newtonsoft.Json.JsonTextReader token)
         {
-            if (token.CurrentToken == JsonTokenType.PropertyName)
-                token.ReadNext();
+            if (token.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+                token.Read();
 
             var c = new StringBuilder();
 
-            if (token.CurrentToken == JsonTokenType.StartObject || token.CurrentToken == JsonTokenType.StartArray)
+            if (token.CurrentToken == Newtonsoft.Json.JsonToken.StartObject || token.CurrentToken == Newtonsoft.Json.JsonToken.StartArray)
             {
-                if (token.CurrentToken == JsonTokenType.StartObject)
+                if (token.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     c.Append("{");
                 }
@@ -842,7 +842,7 @@ namespace GrapeCity.Documents.Excel
         /// becomes the Key. Any other scalar yields an empty entry, which ApplyFormatter turns into
         /// "General".
         /// </summary>
-        static StyleEntry ReadFormatter(JsonReader2 reader)
+        static StyleEntry ReadFormatter(Newtonsoft.Json.JsonTextReader reader)
         {
             var code = ReadJsonValue(reader);
 
@@ -867,28 +867,28 @@ namespace GrapeCity.Documents.Excel
         /// Returns false when the value is null, or when it ends up with no color and no line
         /// style. In that case the part flags are cleared, so the edge counts as not applied.
         /// </summary>
-        internal static bool ReadBorder(ref BorderEdge border, JsonReader2 jsonReader)
+        internal static bool ReadBorder(ref BorderEdge border, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == JsonTokenType.Null)
+            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
                 return false;
 
             // The style flag is set up front. The final check removes it again if nothing usable
             // was read.
             border.PartFlags |= BorderParts.Style;
 
-            int j = jsonReader.CurrentDepth;
+            int j = jsonReader.Depth;
             bool colorSpecified = false;
-            while (jsonReader.ReadNext())
+            while (jsonReader.Read())
             {
-                if (jsonReader.CurrentToken == JsonTokenType.EndObject && j == jsonReader.CurrentDepth)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndObject && j == jsonReader.Depth)
                     break;
-                if (jsonReader.CurrentToken == JsonTokenType.PropertyName)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.CurrentValue as string)
                     {
                         case "color":
                         case "borderColor":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             colorSpecified = true;
                             var colorStr = jsonReader.CurrentValue as string;
                             // A blank color still counts as specified, so a later style will not
@@ -899,8 +899,8 @@ namespace GrapeCity.Documents.Excel
                             border.Color.SetAllFeatures();
                             break;
                         case "style":
-                            jsonReader.ReadNext();
-                            if (jsonReader.CurrentToken != JsonTokenType.Integer && jsonReader.CurrentToken != JsonTokenType.String)
+                            jsonReader.Read();
+                            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Integer && jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.String)
                                 continue;
                             var styleInt32 = Convert.ToInt32(jsonReader.CurrentValue);
                             border.LineStyle = StyleWriter.ToBorderLineStyle(styleInt32);
@@ -914,12 +914,12 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "borderStyle":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             var styleName = jsonReader.CurrentValue as string;
                             border.LineStyle = StyleWriter.ParseBorderStyle(styleName);
                             break;
                         case "borderWidth":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             var thick = Convert.ToInt32(jsonReader.CurrentValue);
                             // A width of zero turns off the line whatever style was read before
                             // it. Nonzero widths do not change the style.
@@ -1052,51 +1052,51 @@ namespace GrapeCity.Documents.Excel
         /// before HasFilterState is checked, so skipped properties leave the reader on the value
         /// token.
         /// </summary>
-        void ReadOutlineColumn(Worksheet3 output, JsonReader2 jsonReader)
+        void ReadOutlineColumn(Worksheet3 output, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            int depth = jsonReader.CurrentDepth;
-            while (jsonReader.ReadNext())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.CurrentToken == JsonTokenType.EndObject && depth == jsonReader.CurrentDepth)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
 
-                if (jsonReader.CurrentToken == JsonTokenType.PropertyName)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.CurrentValue as string)
                     {
                         case "columnIndex":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (HasFilterState())
                                 continue;
                             output.OutlineColumn.ColumnIndex = Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture);
                             break;
 
                         case "showImage":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (HasFilterState()) continue;
                             output.OutlineColumn.ShowImage = Convert.ToBoolean(jsonReader.CurrentValue);
                             break;
                         case "images":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadOutlineImages(output, jsonReader);
                             break;
 
                         case "showCheckBox":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (HasFilterState()) continue;
                             output.OutlineColumn.ShowCheckBox = Convert.ToBoolean(jsonReader.CurrentValue);
                             break;
 
                         case "showIndicator":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (HasFilterState()) continue;
                             output.OutlineColumn.ShowIndicator = Convert.ToBoolean(jsonReader.CurrentValue);
                             break;
 
                         case "expandIndicator":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             // The image is parsed before the filter check. Unparsable indicators
                             // leave the current one unchanged.
                             Tuple<object, ImageType> expandImage = ParseOutlineImage(jsonReader.CurrentValue as string);
@@ -1106,7 +1106,7 @@ namespace GrapeCity.Documents.Excel
                             break;
 
                         case "collapseIndicator":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             Tuple<object, ImageType> collapseImage = ParseOutlineImage(jsonReader.CurrentValue as string);
                             if (collapseImage == null || HasFilterState())
                                 continue;
@@ -1114,14 +1114,14 @@ namespace GrapeCity.Documents.Excel
                             break;
 
                         case "maxLevel":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             if (HasFilterState())
                                 continue;
                             output.OutlineColumn.MaxLevel = Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture);
                             break;
 
                         case "data":
-                            jsonReader.ReadNext();
+                            jsonReader.Read();
                             ReadOutlineData(output, jsonReader);
                             break;
 
@@ -1136,12 +1136,12 @@ namespace GrapeCity.Documents.Excel
         /// Reads a flat array of image strings up to the matching EndArray. Null results from
         /// ParseOutlineImage are still added, which keeps positions in step with the array.
         /// </summary>
-        void ReadOutlineImages(Worksheet3 output, JsonReader2 jsonReader)
+        void ReadOutlineImages(Worksheet3 output, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            int depth = jsonReader.CurrentDepth;
-            while (jsonReader.ReadNext())
+            int depth = jsonReader.Depth;
+            while (jsonReader.Read())
             {
-                if (jsonReader.CurrentToken == JsonTokenType.EndArray && depth == jsonReader.CurrentDepth)
+                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
                 {
                     break;
                 }

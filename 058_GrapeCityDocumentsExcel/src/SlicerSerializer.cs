@@ -162,15 +162,15 @@ namespace GrapeCity.Documents.Excel
             public string ColumnName;
         }
 
-        internal static SlicerData ReadSlicer(JsonReader2 jsonReader, SlicerCache4 slicer, WorkbookDocument workbook)
+        internal static SlicerData ReadSlicer(Newtonsoft.Json.JsonTextReader jsonReader, SlicerCache4 slicer, WorkbookDocument workbook)
         {
             var result = new SlicerData();
-            int objectScope = jsonReader.CurrentDepth;
+            int objectScope = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndObject && objectScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.Value as string)
                     {
@@ -311,14 +311,14 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public void ReadSlicers(Worksheet3 sheetView, JsonReader2 jsonReader, List<PageSetup2> slicerInfos, bool sourceOnly)
+        public void ReadSlicers(Worksheet3 sheetView, Newtonsoft.Json.JsonTextReader jsonReader, List<PageSetup2> slicerInfos, bool sourceOnly)
         {
-            int arrayScope = jsonReader.CurrentDepth;
+            int arrayScope = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndArray && arrayScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     SlicerCache4 slicer = new SlicerCache4();
                     var objectProperties = ReadSlicer(jsonReader, slicer, sheetView.Workbook2);
@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel
         {
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
-                var jsonReader = new JsonReader2(new StreamReader(stream));
+                var jsonReader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
                 var objectProperties = ReadSlicer(jsonReader, slicer, sheet.Workbook2);
                 if (slicer.CacheName != objectProperties.SlicerCacheName && slicer.CacheName != objectProperties.NameInFormula)
                     throw new ArgumentException(ResourceStrings.ExceptionSlicerInvalidCache2);
@@ -447,10 +447,10 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        static void DeserializeStyle(SlicerCache4 slicer, WorkbookDocument workbook, JsonReader2 jsonReader)
+        static void DeserializeStyle(SlicerCache4 slicer, WorkbookDocument workbook, Newtonsoft.Json.JsonTextReader jsonReader)
         {
             jsonReader.Read();
-            if (jsonReader.TokenType == JsonTokenType.StartObject)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
                 var styles = workbook.RenderContext.StyleManager.TableStyles;
 

@@ -237,14 +237,14 @@ namespace GrapeCity.Documents.Excel
 
         #region DeserializeObjects
 
-        public static void ReadSparklineGroups(Worksheet3 sheet, JsonReader2 jsonReader, bool sourceOnly)
+        public static void ReadSparklineGroups(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, bool sourceOnly)
         {
-            var arrayScope = jsonReader.CurrentDepth;
+            var arrayScope = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndArray && arrayScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                     DeserializeObject(sheet, jsonReader, sourceOnly, null);
             }
         }
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Excel
         public static SparklineGroup2 ParseSparklineGroup(Worksheet3 sheet, string dataString, bool sourceOnly, CellRange4? axisAddress)
         {
             TextReader stringReader = new StringReader(dataString);
-            var jsonReader = new JsonReader2(stringReader);
+            var jsonReader = new Newtonsoft.Json.JsonTextReader(stringReader);
 
             return DeserializeObject(sheet, jsonReader, sourceOnly, axisAddress);
         }
@@ -260,15 +260,15 @@ namespace GrapeCity.Documents.Excel
         public static SparklineItem ParseSparkline(Worksheet3 sheet, string dataString)
         {
             TextReader stringReader = new StringReader(dataString);
-            var jsonReader = new JsonReader2(stringReader);
+            var jsonReader = new Newtonsoft.Json.JsonTextReader(stringReader);
 
             return DeserializeSparkLines(sheet, jsonReader);
         }
 
-        static SparklineGroup2 DeserializeObject(Worksheet3 sheet, JsonReader2 jsonReader, bool sourceOnly, CellRange4? axisAddress)
+        static SparklineGroup2 DeserializeObject(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader, bool sourceOnly, CellRange4? axisAddress)
         {
             axisAddress = null;
-            var objectScope = jsonReader.CurrentDepth;
+            var objectScope = jsonReader.Depth;
 
             var sparkLineGroup = new SparklineGroup2(sheet.Errors);
             if (sourceOnly == false)
@@ -276,9 +276,9 @@ namespace GrapeCity.Documents.Excel
             string axisAddressSheetName = null;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndObject && objectScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.Value as string)
                     {
@@ -325,14 +325,14 @@ namespace GrapeCity.Documents.Excel
             return sparkLineGroup;
         }
 
-        static void DeserializeSettingSparkLine(SparklineGroup2 group, JsonReader2 jsonReader)
+        static void DeserializeSettingSparkLine(SparklineGroup2 group, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            var objectScope = jsonReader.CurrentDepth;
+            var objectScope = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndObject && objectScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.Value as string)
                     {
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        static void DeserializeDisplayBlanksAs(SparklineGroup2 group, JsonReader2 jsonReader)
+        static void DeserializeDisplayBlanksAs(SparklineGroup2 group, Newtonsoft.Json.JsonTextReader jsonReader)
         {
             var value = Convert.ToInt32(jsonReader.Value);
             switch (value)
@@ -470,7 +470,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        static void DeserializeSparkLineType(SparklineGroup2 group, JsonReader2 jsonReader)
+        static void DeserializeSparkLineType(SparklineGroup2 group, Newtonsoft.Json.JsonTextReader jsonReader)
         {
             var value = Convert.ToInt32(jsonReader.Value);
             switch (value)
@@ -488,21 +488,21 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        static void DeserializeSparkLines(Worksheet3 sheet, SparklineGroup2 group, JsonReader2 jsonReader)
+        static void DeserializeSparkLines(Worksheet3 sheet, SparklineGroup2 group, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            var arrayScope = jsonReader.CurrentDepth;
+            var arrayScope = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndArray && arrayScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                     group.Items.Add(DeserializeSparkLines(sheet, jsonReader));
             }
         }
 
-        static SparklineItem DeserializeSparkLines(Worksheet3 sheet, JsonReader2 jsonReader)
+        static SparklineItem DeserializeSparkLines(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            var objectScope = jsonReader.CurrentDepth;
+            var objectScope = jsonReader.Depth;
             var sparkLine = new SparklineItem(sheet.Errors as SparklineCollection);
             int? row = null;
             int? col = null;
@@ -510,9 +510,9 @@ namespace GrapeCity.Documents.Excel
             string dataAddressSheetName = null;
             while (jsonReader.Read())
             {
-                if (jsonReader.TokenType == JsonTokenType.EndObject && objectScope == jsonReader.CurrentDepth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && objectScope == jsonReader.Depth)
                     break;
-                if (jsonReader.TokenType == JsonTokenType.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (jsonReader.Value as string)
                     {

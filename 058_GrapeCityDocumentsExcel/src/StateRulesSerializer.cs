@@ -214,11 +214,11 @@ namespace GrapeCity.Documents.Excel
 			int depth = reader.GetDepth();
 			while (reader.Read())
 			{
-				if (reader.GetTokenType() == JsonToken2.EndArray && depth == reader.GetDepth())
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndArray && depth == reader.GetDepth())
 				{
 					break;
 				}
-				if (reader.GetTokenType() != JsonToken2.StartObject)
+				if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 				{
 					continue;
 				}
@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Excel
 				properties.Clear();
 				while (reader.Read())
 				{
-					if (reader.GetTokenType() == JsonToken2.EndObject && objectDepth == reader.GetDepth())
+					if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.EndObject && objectDepth == reader.GetDepth())
 					{
 						break;
 					}
@@ -265,19 +265,19 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		internal static void ReadRuleProperty(Dictionary<string, object> properties, JsonReaderBase reader)
 		{
-			if (reader.GetTokenType() == JsonToken2.PropertyName)
+			if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.PropertyName)
 			{
 				string name = reader.ReadRaw() as string;
 				reader.Read();
-				if (reader.GetTokenType() == JsonToken2.StartArray)
+				if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
 				{
 					List<object> items = new List<object>();
 					int depth = reader.GetDepth();
 					while (reader.Read())
 					{
-						if (reader.GetTokenType() != JsonToken2.EndArray || depth != reader.GetDepth())
+						if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.EndArray || depth != reader.GetDepth())
 						{
-							if (reader.GetTokenType() != JsonToken2.StartObject)
+							if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
 							{
 								continue;
 							}
@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					properties.Add(name, items);
 				}
-				else if (reader.GetTokenType() == JsonToken2.StartObject)
+				else if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					Dictionary<string, object> value = new Dictionary<string, object>();
 					JsonModelHelper.ReadObjectMembers(value, reader);

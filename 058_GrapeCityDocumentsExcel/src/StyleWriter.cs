@@ -2038,21 +2038,21 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static List<CellRange4> ReadRanges(JsonReader2 jost)
+        public static List<CellRange4> ReadRanges(Newtonsoft.Json.JsonTextReader jost)
         {
             List<CellRange4> list = new List<CellRange4>();
             // The depth is taken before the loop, so only the array's own end token stops it.
             // Range objects are consumed by ReadRangeObject.
-            int depth = jost.mi;
-            while (jost.zf())
+            int depth = jost.Depth;
+            while (jost.Read())
             {
-                JsonTokenType token = jost.mf;
-                if (token == JsonTokenType.EndArray && depth == jost.mi)
+                Newtonsoft.Json.JsonToken token = jost.TokenType;
+                if (token == Newtonsoft.Json.JsonToken.EndArray && depth == jost.Depth)
                 {
                     break;
                 }
 
-                if (token == JsonTokenType.StartObject)
+                if (token == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     CellRange4? range = ReadRangeObject(jost);
                     if (range.HasValue)
@@ -2100,7 +2100,7 @@ namespace GrapeCity.Documents.Excel
             return value;
         }
 
-        public static CellRange4? ReadRangeObject(JsonReader2 jost)
+        public static CellRange4? ReadRangeObject(Newtonsoft.Json.JsonTextReader jost)
         {
             // Missing properties stay at -1 before Normalize. A null row or column becomes 0,
             // while a null count goes through Convert.ToInt32.
@@ -2108,26 +2108,26 @@ namespace GrapeCity.Documents.Excel
             int column = -1;
             int rowCount = -1;
             int columnCount = -1;
-            while (jost.zf())
+            while (jost.Read())
             {
-                JsonTokenType token = jost.mf;
-                if (token == JsonTokenType.EndObject)
+                Newtonsoft.Json.JsonToken token = jost.TokenType;
+                if (token == Newtonsoft.Json.JsonToken.EndObject)
                 {
                     break;
                 }
 
-                if (token != JsonTokenType.PropertyName)
+                if (token != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
 
-                switch (jost.mg as string)
+                switch (jost.Value as string)
                 {
                     case "row":
-                        jost.zf();
-                        if (jost.mg != null)
+                        jost.Read();
+                        if (jost.Value != null)
                         {
-                            row = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                            row = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         }
                         else
                         {
@@ -2136,10 +2136,10 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case "col":
-                        jost.zf();
-                        if (jost.mg != null)
+                        jost.Read();
+                        if (jost.Value != null)
                         {
-                            column = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                            column = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         }
                         else
                         {
@@ -2148,12 +2148,12 @@ namespace GrapeCity.Documents.Excel
 
                         break;
                     case "rowCount":
-                        jost.zf();
-                        rowCount = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        rowCount = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         break;
                     case "colCount":
-                        jost.zf();
-                        columnCount = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        columnCount = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         break;
                 }
             }
@@ -2163,10 +2163,10 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static CellRange4? ReadRangeWithSheet(JsonReader2 jost, out string sheetName)
+        public static CellRange4? ReadRangeWithSheet(Newtonsoft.Json.JsonTextReader jost, out string sheetName)
         {
             // A null token gives a null range and a null sheet name without reading further.
-            if (jost.mf == JsonTokenType.Null)
+            if (jost.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 sheetName = null;
                 return null;
@@ -2177,40 +2177,40 @@ namespace GrapeCity.Documents.Excel
             int rowCount = -1;
             int columnCount = -1;
             sheetName = null;
-            while (jost.zf())
+            while (jost.Read())
             {
-                JsonTokenType token = jost.mf;
-                if (token == JsonTokenType.EndObject)
+                Newtonsoft.Json.JsonToken token = jost.TokenType;
+                if (token == Newtonsoft.Json.JsonToken.EndObject)
                 {
                     break;
                 }
 
-                if (token != JsonTokenType.PropertyName)
+                if (token != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
 
-                switch (jost.mg as string)
+                switch (jost.Value as string)
                 {
                     case "row":
-                        jost.zf();
-                        row = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        row = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         break;
                     case "col":
-                        jost.zf();
-                        column = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        column = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         break;
                     case "rowCount":
-                        jost.zf();
-                        rowCount = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        rowCount = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         break;
                     case "colCount":
-                        jost.zf();
-                        columnCount = Convert.ToInt32(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        columnCount = Convert.ToInt32(jost.Value, InvariantFormats.e);
                         break;
                     case "sheetName":
-                        jost.zf();
-                        sheetName = Convert.ToString(jost.mg, InvariantFormats.e);
+                        jost.Read();
+                        sheetName = Convert.ToString(jost.Value, InvariantFormats.e);
                         break;
                 }
             }
@@ -2227,23 +2227,23 @@ namespace GrapeCity.Documents.Excel
             return null;
         }
 
-        internal static void SkipValue(JsonReader2 jostReader)
+        internal static void SkipValue(Newtonsoft.Json.JsonTextReader jostReader)
         {
             // A string value is a single token already under the reader, so nothing more needs
             // skipping.
-            if (jostReader.mf == JsonTokenType.String)
+            if (jostReader.TokenType == Newtonsoft.Json.JsonToken.String)
             {
                 return;
             }
 
-            int depth = jostReader.mi;
-            while (jostReader.zf())
+            int depth = jostReader.Depth;
+            while (jostReader.Read())
             {
-                switch (jostReader.mf)
+                switch (jostReader.TokenType)
                 {
-                    case JsonTokenType.EndObject:
-                    case JsonTokenType.EndArray:
-                        if (depth == jostReader.mi)
+                    case Newtonsoft.Json.JsonToken.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndArray:
+                        if (depth == jostReader.Depth)
                         {
                             return;
                         }
@@ -2253,39 +2253,39 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal static void ReadObjectProperties(Dictionary<string, object> jsonData, JsonReader2 jostReader)
+        internal static void ReadObjectProperties(Dictionary<string, object> jsonData, Newtonsoft.Json.JsonTextReader jostReader)
         {
-            if (jostReader.mf == JsonTokenType.Null)
+            if (jostReader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 return;
             }
 
-            int depth = jostReader.mi;
-            while (jostReader.zf())
+            int depth = jostReader.Depth;
+            while (jostReader.Read())
             {
-                if (jostReader.mf == JsonTokenType.EndObject && depth == jostReader.mi)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jostReader.Depth)
                 {
                     break;
                 }
 
-                if (jostReader.mf != JsonTokenType.PropertyName)
+                if (jostReader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
 
-                string key = jostReader.mg as string;
-                jostReader.zf();
+                string key = jostReader.Value as string;
+                jostReader.Read();
                 // Nested objects become dictionaries and arrays become lists of dictionaries;
                 // array items that are not objects are dropped. The "ranges" branch runs only for
                 // a key whose value is neither an object nor an array.
-                if (jostReader.mf == JsonTokenType.StartObject)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     Dictionary<string, object> dictionary = new Dictionary<string, object>();
                     ReadObjectProperties(dictionary, jostReader);
                     // Dictionary.Add throws on a key that appears twice in the same object.
                     jsonData.Add(key, dictionary);
                 }
-                else if (jostReader.mf == JsonTokenType.StartArray)
+                else if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                 {
                     List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
                     ReadObjectArray(list, jostReader);
@@ -2297,40 +2297,40 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    jsonData.Add(key, jostReader.mg);
+                    jsonData.Add(key, jostReader.Value);
                 }
             }
         }
 
-        internal static void ReadDictionaryProperties(Dictionary<string, object> jsonData, JsonReader2 jostReader)
+        internal static void ReadDictionaryProperties(Dictionary<string, object> jsonData, Newtonsoft.Json.JsonTextReader jostReader)
         {
-            if (jostReader.mf == JsonTokenType.Null)
+            if (jostReader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 return;
             }
 
-            int depth = jostReader.mi;
-            while (jostReader.zf())
+            int depth = jostReader.Depth;
+            while (jostReader.Read())
             {
-                if (jostReader.mf == JsonTokenType.EndObject && depth == jostReader.mi)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jostReader.Depth)
                 {
                     break;
                 }
 
-                if (jostReader.mf != JsonTokenType.PropertyName)
+                if (jostReader.TokenType != Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     continue;
                 }
 
-                string key = jostReader.mg as string;
-                jostReader.zf();
-                if (jostReader.mf == JsonTokenType.StartObject)
+                string key = jostReader.Value as string;
+                jostReader.Read();
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     Dictionary<string, object> dictionary = new Dictionary<string, object>();
                     ReadObjectProperties(dictionary, jostReader);
                     jsonData.Add(key, dictionary);
                 }
-                else if (jostReader.mf == JsonTokenType.StartArray)
+                else if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                 {
                     List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
                     ReadObjectArray(list, jostReader);
@@ -2342,20 +2342,20 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    jsonData.Add(key, jostReader.mg);
+                    jsonData.Add(key, jostReader.Value);
                 }
             }
         }
 
-        internal static void ReadObjectArray(List<Dictionary<string, object>> jsonData, JsonReader2 jostReader)
+        internal static void ReadObjectArray(List<Dictionary<string, object>> jsonData, Newtonsoft.Json.JsonTextReader jostReader)
         {
-            if (jostReader.mf != JsonTokenType.Null)
+            if (jostReader.TokenType != Newtonsoft.Json.JsonToken.Null)
             {
                 // Stops at the first end-array token. That is only safe because nested objects are
                 // consumed whole by ReadObjectProperties.
-                while (jostReader.zf() && jostReader.mf != JsonTokenType.EndArray)
+                while (jostReader.Read() && jostReader.TokenType != Newtonsoft.Json.JsonToken.EndArray)
                 {
-                    if (jostReader.mf == JsonTokenType.StartObject)
+                    if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                     {
                         Dictionary<string, object> dictionary = new Dictionary<string, object>();
                         ReadObjectProperties(dictionary, jostReader);
@@ -2365,9 +2365,9 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal static string SerializeObjectJson(JsonReader2 jostReader)
+        internal static string SerializeObjectJson(Newtonsoft.Json.JsonTextReader jostReader)
         {
-            if (jostReader.mf == JsonTokenType.Null)
+            if (jostReader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 return null;
             }
@@ -2375,10 +2375,10 @@ namespace GrapeCity.Documents.Excel
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append("{");
             bool needsSeparator = false;
-            int depth = jostReader.mi;
-            while (jostReader.zf())
+            int depth = jostReader.Depth;
+            while (jostReader.Read())
             {
-                if (jostReader.mf == JsonTokenType.EndObject && depth == jostReader.mi)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jostReader.Depth)
                 {
                     stringBuilder.Append("}");
                     break;
@@ -2389,15 +2389,15 @@ namespace GrapeCity.Documents.Excel
                     stringBuilder.Append(",");
                 }
 
-                if (jostReader.mf == JsonTokenType.PropertyName)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = jostReader.mg as string;
+                    string propertyName = jostReader.Value as string;
                     stringBuilder.Append("\"");
                     stringBuilder.Append(propertyName);
                     stringBuilder.Append("\"");
                     stringBuilder.Append(":");
-                    jostReader.zf();
-                    if (jostReader.mf == JsonTokenType.StartObject)
+                    jostReader.Read();
+                    if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                     {
                         stringBuilder.Append(SerializeObjectJson(jostReader));
                     }
@@ -2410,7 +2410,7 @@ namespace GrapeCity.Documents.Excel
                         // Every scalar, numbers and booleans included, is written as a quoted
                         // string with no escaping.
                         stringBuilder.Append("\"");
-                        stringBuilder.Append(jostReader.mg);
+                        stringBuilder.Append(jostReader.Value);
                         stringBuilder.Append("\"");
                     }
 
@@ -2421,19 +2421,19 @@ namespace GrapeCity.Documents.Excel
             return stringBuilder.ToString();
         }
 
-        internal static string SerializeObjectKeys(JsonReader2 jostReader)
+        internal static string SerializeObjectKeys(Newtonsoft.Json.JsonTextReader jostReader)
         {
-            if (jostReader.mf == JsonTokenType.Null)
+            if (jostReader.TokenType == Newtonsoft.Json.JsonToken.Null)
             {
                 return null;
             }
 
             StringBuilder stringBuilder = new StringBuilder();
             bool needsSeparator = false;
-            int depth = jostReader.mi;
-            while (jostReader.zf())
+            int depth = jostReader.Depth;
+            while (jostReader.Read())
             {
-                if (jostReader.mf == JsonTokenType.EndObject && depth == jostReader.mi)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jostReader.Depth)
                 {
                     break;
                 }
@@ -2445,13 +2445,13 @@ namespace GrapeCity.Documents.Excel
                     stringBuilder.Append("|");
                 }
 
-                if (jostReader.mf == JsonTokenType.PropertyName)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = jostReader.mg as string;
+                    string propertyName = jostReader.Value as string;
                     stringBuilder.Append(propertyName);
                     stringBuilder.Append("_");
-                    jostReader.zf();
-                    if (jostReader.mf == JsonTokenType.StartObject)
+                    jostReader.Read();
+                    if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                     {
                         stringBuilder.Append(SerializeObjectKeys(jostReader));
                     }
@@ -2461,7 +2461,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else
                     {
-                        stringBuilder.Append(jostReader.mg);
+                        stringBuilder.Append(jostReader.Value);
                     }
 
                     needsSeparator = true;
@@ -2471,14 +2471,14 @@ namespace GrapeCity.Documents.Excel
             return stringBuilder.ToString();
         }
 
-        internal static List<int> ReadIntegerList(JsonReader2 jostReader)
+        internal static List<int> ReadIntegerList(Newtonsoft.Json.JsonTextReader jostReader)
         {
             List<int> list = new List<int>();
-            while (jostReader.zf() && jostReader.mf != JsonTokenType.EndArray)
+            while (jostReader.Read() && jostReader.TokenType != Newtonsoft.Json.JsonToken.EndArray)
             {
-                if (jostReader.mf == JsonTokenType.Integer)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.Integer)
                 {
-                    list.Add(Convert.ToInt32(jostReader.mg));
+                    list.Add(Convert.ToInt32(jostReader.Value));
                 }
             }
 
@@ -2489,70 +2489,70 @@ namespace GrapeCity.Documents.Excel
         /// Copies the next JSON value from the reader back into JSON text, recursing through
         /// objects and arrays. It returns null for a null or missing token.
         /// </summary>
-        internal static string SerializeJsonValue(JsonReader2 jostReader, bool bTokenAlreadyRead = false)
+        internal static string SerializeJsonValue(Newtonsoft.Json.JsonTextReader jostReader, bool bTokenAlreadyRead = false)
         {
             StringBuilder stringBuilder = new StringBuilder();
             if (!bTokenAlreadyRead)
             {
-                jostReader.zf();
+                jostReader.Read();
             }
 
-            switch (jostReader.mf)
+            switch (jostReader.TokenType)
             {
-                case JsonTokenType.None:
-                case JsonTokenType.Null:
+                case Newtonsoft.Json.JsonToken.None:
+                case Newtonsoft.Json.JsonToken.Null:
                     return null;
-                case JsonTokenType.StartObject:
+                case Newtonsoft.Json.JsonToken.StartObject:
                     stringBuilder.Append("{");
                     break;
-                case JsonTokenType.StartArray:
+                case Newtonsoft.Json.JsonToken.StartArray:
                     stringBuilder.Append("[");
                     break;
-                case JsonTokenType.PropertyName:
-                case JsonTokenType.Undefined:
-                case JsonTokenType.EndObject:
-                case JsonTokenType.EndArray:
-                case JsonTokenType.EndConstructor:
+                case Newtonsoft.Json.JsonToken.PropertyName:
+                case Newtonsoft.Json.JsonToken.Undefined:
+                case Newtonsoft.Json.JsonToken.EndObject:
+                case Newtonsoft.Json.JsonToken.EndArray:
+                case Newtonsoft.Json.JsonToken.EndConstructor:
                     // Reaching a property name, an end token or an undefined token here means the
                     // reader is not at the start of a value, so the method throws instead of
                     // guessing.
                     throw aoc.a(jostReader,
                         arv.a("Unexpected state: {0}.", System.Globalization.CultureInfo.InvariantCulture,
-                            jostReader.mf));
-                case JsonTokenType.String:
-                case JsonTokenType.Date:
+                            jostReader.TokenType));
+                case Newtonsoft.Json.JsonToken.String:
+                case Newtonsoft.Json.JsonToken.Date:
                     stringBuilder.Append("\"");
-                    stringBuilder.Append(EscapeJsonString(jostReader.mg as string));
+                    stringBuilder.Append(EscapeJsonString(jostReader.Value as string));
                     stringBuilder.Append("\"");
                     return stringBuilder.ToString();
-                case JsonTokenType.Integer:
-                case JsonTokenType.Float:
-                case JsonTokenType.Boolean:
+                case Newtonsoft.Json.JsonToken.Integer:
+                case Newtonsoft.Json.JsonToken.Float:
+                case Newtonsoft.Json.JsonToken.Boolean:
                     // Numbers and booleans are appended through the default object-to-string
                     // conversion of the token value.
-                    stringBuilder.Append(jostReader.mg);
+                    stringBuilder.Append(jostReader.Value);
                     return stringBuilder.ToString();
-                case JsonTokenType.Bytes:
+                case Newtonsoft.Json.JsonToken.Bytes:
                     // Byte tokens are written as their UTF-8 text with no quotes, so the bytes
                     // must already hold valid JSON.
-                    stringBuilder.Append(Encoding.UTF8.GetString(jostReader.mg as byte[]));
+                    stringBuilder.Append(Encoding.UTF8.GetString(jostReader.Value as byte[]));
                     return stringBuilder.ToString();
             }
 
             bool needsSeparator = false;
-            int depth = jostReader.mi;
-            while (jostReader.zf())
+            int depth = jostReader.Depth;
+            while (jostReader.Read())
             {
                 // Depth is taken just after the opening token has been read. A token at or above
                 // that depth is the matching close bracket, so it ends this value. Nested values
                 // are consumed by the recursive calls below.
-                if (depth >= jostReader.mi)
+                if (depth >= jostReader.Depth)
                 {
-                    if (jostReader.mf == JsonTokenType.EndArray)
+                    if (jostReader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                     {
                         stringBuilder.Append("]");
                     }
-                    else if (jostReader.mf == JsonTokenType.EndObject)
+                    else if (jostReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                     {
                         stringBuilder.Append("}");
                     }
@@ -2565,9 +2565,9 @@ namespace GrapeCity.Documents.Excel
                     stringBuilder.Append(",");
                 }
 
-                if (jostReader.mf == JsonTokenType.PropertyName)
+                if (jostReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = jostReader.mg as string;
+                    string propertyName = jostReader.Value as string;
                     stringBuilder.Append("\"");
                     stringBuilder.Append(propertyName);
                     stringBuilder.Append("\"");
@@ -2577,7 +2577,7 @@ namespace GrapeCity.Documents.Excel
                     stringBuilder.Append(SerializeJsonValue(jostReader));
                     needsSeparator = true;
                 }
-                else if (jostReader.mf == JsonTokenType.StartArray || jostReader.mf == JsonTokenType.StartObject)
+                else if (jostReader.TokenType == Newtonsoft.Json.JsonToken.StartArray || jostReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // The opening token was already read by this loop, so the recursive call is
                     // told not to advance the reader again.
@@ -3022,15 +3022,15 @@ namespace GrapeCity.Documents.Excel
         /// Moves the reader past one JSON value, using the first token to decide which token ends
         /// the value.
         /// </summary>
-        public static void SkipToEnd(JsonReader2 jost, bool bSkip)
+        public static void SkipToEnd(Newtonsoft.Json.JsonTextReader jost, bool bSkip)
         {
-            JsonTokenType endType = JsonTokenType.Null;
+            Newtonsoft.Json.JsonToken endType = Newtonsoft.Json.JsonToken.Null;
             // bSkip lets a recursive call treat the token already under the reader as its first
             // token instead of reading past it.
-            while (bSkip || jost.zf())
+            while (bSkip || jost.Read())
             {
                 bSkip = false;
-                JsonTokenType token = jost.mf;
+                Newtonsoft.Json.JsonToken token = jost.TokenType;
                 // endType starts as Null, so a null token met before any opening token also stops
                 // the loop.
                 if (token == endType)
@@ -3040,10 +3040,10 @@ namespace GrapeCity.Documents.Excel
 
                 switch (token)
                 {
-                    case JsonTokenType.StartObject:
-                        if (endType == JsonTokenType.Null)
+                    case Newtonsoft.Json.JsonToken.StartObject:
+                        if (endType == Newtonsoft.Json.JsonToken.Null)
                         {
-                            endType = JsonTokenType.EndObject;
+                            endType = Newtonsoft.Json.JsonToken.EndObject;
                         }
                         else
                         {
@@ -3053,10 +3053,10 @@ namespace GrapeCity.Documents.Excel
                         }
 
                         break;
-                    case JsonTokenType.StartArray:
-                        if (endType == JsonTokenType.Null)
+                    case Newtonsoft.Json.JsonToken.StartArray:
+                        if (endType == Newtonsoft.Json.JsonToken.Null)
                         {
-                            endType = JsonTokenType.EndArray;
+                            endType = Newtonsoft.Json.JsonToken.EndArray;
                         }
                         else
                         {
@@ -3064,17 +3064,17 @@ namespace GrapeCity.Documents.Excel
                         }
 
                         break;
-                    case JsonTokenType.PropertyName:
-                        if (endType == JsonTokenType.Null)
+                    case Newtonsoft.Json.JsonToken.PropertyName:
+                        if (endType == Newtonsoft.Json.JsonToken.Null)
                         {
                             // A property name ends the skip at the next property name, so only the
                             // value that follows it is skipped.
-                            endType = JsonTokenType.PropertyName;
+                            endType = Newtonsoft.Json.JsonToken.PropertyName;
                         }
 
                         break;
                     default:
-                        if (endType == JsonTokenType.Null)
+                        if (endType == Newtonsoft.Json.JsonToken.Null)
                         {
                             // A scalar met first is a complete value by itself, so nothing more is
                             // read.

@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Excel
 
 
     public static void ReadTableArray(
-      Worksheet3 serializer, Dictionary<string, string> newNames, JsonReader2 jsonReader,
+      Worksheet3 serializer, Dictionary<string, string> newNames, Newtonsoft.Json.JsonTextReader jsonReader,
       bool inSheet, Dictionary<string, string> nameToFormula)
     {
       // The depth of the opening token marks the end of this array. The matching EndArray at that
@@ -350,11 +350,11 @@ namespace GrapeCity.Documents.Excel
       int depth = jsonReader.Depth;
       while (jsonReader.Read())
       {
-        if (jsonReader.TokenType == JsonTokenType.EndArray && depth == jsonReader.Depth)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
         {
           break;
         }
-        if (jsonReader.TokenType == JsonTokenType.StartObject)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
           DeserializeTable(
             serializer, newNames, jsonReader, inSheet, serializer.Tables.Tables.Count, nameToFormula);
       }
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 serializer, string jsonString,
       Dictionary<string, string> nameToFormula)
     {
-      var jr = new JsonReader2(new StringReader(jsonString));
+      var jr = new Newtonsoft.Json.JsonTextReader(new StringReader(jsonString));
       var newNames = new Dictionary<string, string>();
       ReadTableArray(serializer, newNames, jr, false, nameToFormula);
 
@@ -377,7 +377,7 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 serializer, string jsonString,
       int index, Dictionary<string, string> nameToFormula)
     {
-      var jr = new JsonReader2(new StringReader(jsonString));
+      var jr = new Newtonsoft.Json.JsonTextReader(new StringReader(jsonString));
       var newNames = new Dictionary<string, string>();
       DeserializeTable(serializer, newNames, jr, false, index, nameToFormula);
 
@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel
     }
 
     private static void DeserializeTable(
-      Worksheet3 serializer, Dictionary<string, string> newNames, JsonReader2 jsonReader, bool inSheet,
+      Worksheet3 serializer, Dictionary<string, string> newNames, Newtonsoft.Json.JsonTextReader jsonReader, bool inSheet,
       int index, Dictionary<string, string> nameToFormula)
     {
       // Properties that are not recognized are read past token by token. Nested values of unknown
@@ -425,11 +425,11 @@ namespace GrapeCity.Documents.Excel
 
       while (jsonReader.Read())
       {
-        if (jsonReader.TokenType == JsonTokenType.EndObject && depth == jsonReader.Depth)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
         {
           break;
         }
-        if (jsonReader.TokenType == JsonTokenType.PropertyName)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
         {
           switch (jsonReader.Value as string)
           {
@@ -514,7 +514,7 @@ namespace GrapeCity.Documents.Excel
                   table.TotalFormat = styleName;
                   break;
                 case StringBuilder styleStringBuilder:
-                  using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                  using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                   {
                     dataStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                   }
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel
                   table.RowFormat = styleName;
                   break;
                 case StringBuilder styleStringBuilder:
-                  using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                  using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                   {
                     footerStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                   }
@@ -544,7 +544,7 @@ namespace GrapeCity.Documents.Excel
                   table.HeaderFormat = styleName;
                   break;
                 case StringBuilder styleStringBuilder:
-                  using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                  using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                   {
                     headerStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                   }
@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel
 
     // Reads a table from the JSON reader without adding it to the sheet
     public static TableModel ReadTableModel(
-      Worksheet3 serializer, JsonReader2 jsonReader, Dictionary<string, string> nameToFormula,
+      Worksheet3 serializer, Newtonsoft.Json.JsonTextReader jsonReader, Dictionary<string, string> nameToFormula,
       out TableStyleDefinition style, out List<int> RowFilterVisibleColumns, bool inSheet)
     {
       int depth = jsonReader.Depth;
@@ -658,11 +658,11 @@ namespace GrapeCity.Documents.Excel
       NamedStyle headerStyle = null;
       while (jsonReader.Read())
       {
-        if (jsonReader.TokenType == JsonTokenType.EndObject && depth == jsonReader.Depth)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
         {
           break;
         }
-        if (jsonReader.TokenType == JsonTokenType.PropertyName)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
         {
           switch (jsonReader.Value as string)
           {
@@ -747,7 +747,7 @@ namespace GrapeCity.Documents.Excel
                   table.TotalFormat = styleName;
                   break;
                 case StringBuilder styleStringBuilder:
-                  using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                  using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                   {
                     dataStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                   }
@@ -762,7 +762,7 @@ namespace GrapeCity.Documents.Excel
                   table.RowFormat = styleName;
                   break;
                 case StringBuilder styleStringBuilder:
-                  using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                  using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                   {
                     footerStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                   }
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Excel
                   table.HeaderFormat = styleName;
                   break;
                 case StringBuilder styleStringBuilder:
-                  using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                  using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                   {
                     headerStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                   }
@@ -826,7 +826,7 @@ namespace GrapeCity.Documents.Excel
     }
 
     private static void DeserializeTableColumns(
-      TableModel table, JsonReader2 jsonReader, Dictionary<string, string> nameToFormula, Worksheet3 serializer)
+      TableModel table, Newtonsoft.Json.JsonTextReader jsonReader, Dictionary<string, string> nameToFormula, Worksheet3 serializer)
     {
       // Only object tokens start a column. A new column is made for each object, and unknown keys
       // are ignored.
@@ -834,11 +834,11 @@ namespace GrapeCity.Documents.Excel
       TableColumn column = null;
       while (jsonReader.Read())
       {
-        if (jsonReader.TokenType == JsonTokenType.EndArray && depth == jsonReader.Depth)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
         {
           break;
         }
-        if (jsonReader.TokenType == JsonTokenType.StartObject)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
         {
           var columnDepth = jsonReader.Depth;
           column = new TableColumn();
@@ -849,11 +849,11 @@ namespace GrapeCity.Documents.Excel
 
           while (jsonReader.Read())
           {
-            if (jsonReader.TokenType == JsonTokenType.EndObject && columnDepth == jsonReader.Depth)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && columnDepth == jsonReader.Depth)
             {
               break;
             }
-            if (jsonReader.TokenType == JsonTokenType.PropertyName)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
             {
               switch (jsonReader.Value as string)
               {
@@ -893,7 +893,7 @@ namespace GrapeCity.Documents.Excel
                       column.Comment = styleName;
                       break;
                     case StringBuilder styleStringBuilder:
-                      using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                      using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                       {
                         dataStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                       }
@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel
                       column.Description = styleName;
                       break;
                     case StringBuilder styleStringBuilder:
-                      using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                      using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                       {
                         footerStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                       }
@@ -923,7 +923,7 @@ namespace GrapeCity.Documents.Excel
                       column.Caption = styleName;
                       break;
                     case StringBuilder styleStringBuilder:
-                      using (var styleReader = new JsonReader2(new StringReader(styleStringBuilder.ToString())))
+                      using (var styleReader = new Newtonsoft.Json.JsonTextReader(new StringReader(styleStringBuilder.ToString())))
                       {
                         headerStyle = SheetSerializer2.ReadCellStyle(styleReader, null);
                       }
@@ -966,7 +966,7 @@ namespace GrapeCity.Documents.Excel
     }
 
     private static void DeserializeRowFilter(
-      Worksheet4 myTable, TableModel table, JsonReader2 jsonReader, List<int> filteredOutRows)
+      Worksheet4 myTable, TableModel table, Newtonsoft.Json.JsonTextReader jsonReader, List<int> filteredOutRows)
     {
       bool showFilterButton = false;
       CellRange4 range = new CellRange4();
@@ -980,11 +980,11 @@ namespace GrapeCity.Documents.Excel
 
       while (jsonReader.Read())
       {
-        if (jsonReader.TokenType == JsonTokenType.EndObject && depth == jsonReader.Depth)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
         {
           break;
         }
-        if (jsonReader.TokenType == JsonTokenType.PropertyName)
+        if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
         {
           switch (jsonReader.Value as string)
           {
@@ -1020,11 +1020,11 @@ namespace GrapeCity.Documents.Excel
               var dic1Depth = jsonReader.Depth;
               while (jsonReader.Read())
               {
-                if (jsonReader.TokenType == JsonTokenType.EndObject && dic1Depth == jsonReader.Depth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && dic1Depth == jsonReader.Depth)
                 {
                   break;
                 }
-                if (jsonReader.TokenType == JsonTokenType.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                   var key = Convert.ToInt32(jsonReader.Value);
                   jsonReader.Read();
@@ -1037,16 +1037,16 @@ namespace GrapeCity.Documents.Excel
               break;
             case "dialogVisibleInfo":
               jsonReader.Read();
-              if (jsonReader.TokenType != JsonTokenType.StartObject) break;
+              if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.StartObject) break;
               while (jsonReader.Read())
               {
                 // No depth check here: the first EndObject ends the loop. This relies on the
                 // dialog object holding only flat boolean values.
-                if (jsonReader.TokenType == JsonTokenType.EndObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
                   break;
                 }
-                if (jsonReader.TokenType == JsonTokenType.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                   switch (jsonReader.Value as string)
                   {
@@ -1076,11 +1076,11 @@ namespace GrapeCity.Documents.Excel
               var rowArrayDepth = jsonReader.Depth;
               while (jsonReader.Read())
               {
-                if (jsonReader.TokenType == JsonTokenType.EndArray && rowArrayDepth == jsonReader.Depth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && rowArrayDepth == jsonReader.Depth)
                 {
                   break;
                 }
-                if (jsonReader.TokenType == JsonTokenType.Integer)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Integer)
                 {
                   filteredOutRows.Add(Convert.ToInt32(jsonReader.Value, InvariantFormats.Culture));
                 }
@@ -1135,11 +1135,11 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    private static TableStyleDefinition DeserializeTableStyle(IStyleCollection2 stylePool, JsonReader2 jsonReader)
+    private static TableStyleDefinition DeserializeTableStyle(IStyleCollection2 stylePool, Newtonsoft.Json.JsonTextReader jsonReader)
     {
       jsonReader.Read();
       // A style can be an object, which defines a custom style, or a string, which names one.
-      if (jsonReader.TokenType == JsonTokenType.StartObject)
+      if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
       {
         var style = WorkbookJsonSerializer.ReadTableStyleDefinition(stylePool, jsonReader);
         // Custom styles are added to the pool. An unnamed one gets a generated name, but an

@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel
         /// Reads the nested "font" object up to the EndObject at the starting depth; unknown keys
         /// are skipped and their values pass through the loop harmlessly.
         /// </summary>
-        private static void DeserializeNameAndFonts(ThemeDefinition theme, JsonReader2 reader)
+        private static void DeserializeNameAndFonts(ThemeDefinition theme, Newtonsoft.Json.JsonTextReader reader)
         {
             var startDepth = reader.Depth;
 
@@ -104,8 +104,8 @@ namespace GrapeCity.Documents.Excel
             {
                 // Depth must match so that a nested object inside this one does not end the loop
                 // early.
-                if (reader.TokenType == JsonTokenType.EndObject && reader.Depth == startDepth) break;
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth == startDepth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value.ToString())
                     {
@@ -337,11 +337,11 @@ namespace GrapeCity.Documents.Excel
         /// read as a theme object. The result becomes the workbook's current theme only for the
         /// sheet at index zero, unless skipApply is set.
         /// </summary>
-        public static void ReadTheme(Worksheet3 context, JsonReader2 reader, bool skipApply = false)
+        public static void ReadTheme(Worksheet3 context, Newtonsoft.Json.JsonTextReader reader, bool skipApply = false)
         {
             var theme = new ThemeDefinition();
 
-            if (reader.TokenType == JsonTokenType.String)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.String)
             {
                 // Japanese culture selects the Japanese name table; English names containing
                 // spaces are then not mapped and fail to parse.
@@ -382,9 +382,9 @@ namespace GrapeCity.Documents.Excel
                 var endDepth = reader.Depth;
                 while (reader.Read())
                 {
-                    if (reader.TokenType == JsonTokenType.EndObject && reader.Depth == endDepth)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && reader.Depth == endDepth)
                         break;
-                    if (reader.TokenType == JsonTokenType.PropertyName)
+                    if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                     {
                         switch (reader.Value as string)
                         {
@@ -461,15 +461,15 @@ namespace GrapeCity.Documents.Excel
         /// Reads an array of {script, typeface} objects. Missing keys leave the properties unset.
         /// Returns null rather than an empty list, so an empty array clears the supplements.
         /// </summary>
-        private static List<ScriptFont> GetFontList(JsonReader2 reader)
+        private static List<ScriptFont> GetFontList(Newtonsoft.Json.JsonTextReader reader)
         {
             var list = new List<ScriptFont>();
             var endDepth = reader.Depth;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray && endDepth == reader.Depth)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && endDepth == reader.Depth)
                     break;
-                if (reader.TokenType == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var item = new ScriptFont();
                     // Inner depth bounds a single element, so the outer loop resumes after its
@@ -477,9 +477,9 @@ namespace GrapeCity.Documents.Excel
                     var endDepth2 = reader.Depth;
                     while (reader.Read())
                     {
-                        if (reader.TokenType == JsonTokenType.EndObject && endDepth2 == reader.Depth)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && endDepth2 == reader.Depth)
                             break;
-                        if (reader.TokenType == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
                             switch (reader.Value as string)
                             {

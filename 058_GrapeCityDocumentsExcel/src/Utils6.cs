@@ -254,13 +254,13 @@ namespace GrapeCity.Documents.Excel
         /// the objects are still consumed to advance the reader, but nothing is added and the list
         /// stays empty.
         /// </summary>
-        internal static List<PropertyBag2> ReadSheetShapes(Worksheet3 sheet, JsonReader2 reader, bool isFake)
+        internal static List<PropertyBag2> ReadSheetShapes(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, bool isFake)
         {
             var shapeList = new List<PropertyBag2>();
             int depth = reader.Depth;
-            while (reader.TryRead())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndArray)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                 {
                     // Only the end of the starting array stops the loop. Deeper arrays are passed
                     // over.
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Excel
                         break;
                     }
                 }
-                if (reader.TokenType == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     // 图形
                     var loader = new PropertyBag2();
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel
         {
             using (var stream = new MemoryStream(System.Text.UTF8Encoding.UTF8.GetBytes(text)))
             {
-                return ReadAnchor(new JsonReader2(new System.IO.StreamReader(stream)), loader);
+                return ReadAnchor(new Newtonsoft.Json.JsonTextReader(new System.IO.StreamReader(stream)), loader);
             }
         }
 
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Excel
         /// Position and anchor values are collected into the loader as name/value tuples. Property
         /// names not listed below fall through the switch unchanged.
         /// </summary>
-        private static TwoCellAnchor ReadAnchor(JsonReader2 reader, PropertyBag2 loader)
+        private static TwoCellAnchor ReadAnchor(Newtonsoft.Json.JsonTextReader reader, PropertyBag2 loader)
         {
             ChartPartModel chartSpace = null;
             var name = "";
@@ -313,16 +313,16 @@ namespace GrapeCity.Documents.Excel
             bool useAnimation = false;
             ChartElement hoverStyle = null;
             int depth = reader.Depth;
-            while (reader.TryRead())
+            while (reader.Read())
             {
-                if (reader.TokenType == JsonTokenType.EndObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
                     if (depth >= reader.Depth)
                     {
                         break;
                     }
                 }
-                if (reader.TokenType == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (reader.Value as string)
                     {

@@ -7,26 +7,26 @@ namespace GrapeCity.Documents.Excel
 
     internal partial class ChartJsonReader
     {
-        public static BarPlotAreaModel ReadBarSeries2(JsonReader2 reader)
+        public static BarPlotAreaModel ReadBarSeries2(Newtonsoft.Json.JsonTextReader reader)
         {
             BarPlotAreaModel result = new BarPlotAreaModel();
             // The value saved here marks the level this object was entered at. The loop ends only
             // on an EndObject seen while the current level is no greater than this value.
             // EndObject tokens of nested objects come at a deeper level and pass through without
             // stopping it.
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
                 // If input ends before the closing brace, the loop ends when the while condition
                 // fails and the partly filled model is still returned. Keys that never appear keep
                 // whatever the constructor gave them.
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Unknown property names match no case and are passed over. If a key appears
                     // twice, the later value overwrites the earlier one.
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cat":
                             // "cat" and "idx" both assign a PrimaryAxis member, but through
@@ -56,18 +56,18 @@ namespace GrapeCity.Documents.Excel
                             List<ComplexShape> points = new List<ComplexShape>();
                             // The array level is saved only after this extra call, so pointDepth
                             // refers to the array itself and not to the "dPt" property.
-                            reader.zf();
-                            int pointDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int pointDepth = reader.Depth;
+                            while (reader.Read())
                             {
                                 // Only an EndArray at or above the array's level closes the list.
                                 // EndArray tokens of arrays nested inside a point are read past.
-                                if (reader.mf == JsonTokenType.EndArray && pointDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && pointDepth >= reader.Depth) break;
 
                                 // Only StartObject tokens start an entry, and scalars in the array
                                 // are ignored. An empty array still assigns an empty list, never
                                 // null.
-                                if (reader.mf == JsonTokenType.StartObject) { points.Add(ReadDataPoint(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { points.Add(ReadDataPoint(reader)); }
                             }
                             // The list replaces any value from an earlier "dPt" key. Entries are
                             // not merged.
@@ -80,13 +80,13 @@ namespace GrapeCity.Documents.Excel
                             List<SeriesFrame> trendlines = new List<SeriesFrame>();
                             // Same array pattern as "dPt": the level is saved after this call and
                             // the loop stops at the matching EndArray.
-                            reader.zf();
-                            int trendlineDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int trendlineDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && trendlineDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && trendlineDepth >= reader.Depth) break;
 
-                                if (reader.mf == JsonTokenType.StartObject) { trendlines.Add(ReadTrendline(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { trendlines.Add(ReadTrendline(reader)); }
                             }
                             result.Drawings = trendlines;
                             break;
@@ -94,13 +94,13 @@ namespace GrapeCity.Documents.Excel
                             List<SeriesRoot> errorBars = new List<SeriesRoot>();
                             // Same array pattern. An empty "errBars" array yields an empty list in
                             // Labels.
-                            reader.zf();
-                            int errorBarDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int errorBarDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && errorBarDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && errorBarDepth >= reader.Depth) break;
 
-                                if (reader.mf == JsonTokenType.StartObject) { errorBars.Add(ReadErrorBars(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { errorBars.Add(ReadErrorBars(reader)); }
                             }
                             result.Labels = errorBars;
                             break;
@@ -113,21 +113,21 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static LinePlotAreaModel ReadScatterSeries2(JsonReader2 reader)
+        public static LinePlotAreaModel ReadScatterSeries2(Newtonsoft.Json.JsonTextReader reader)
         {
             LinePlotAreaModel result = new LinePlotAreaModel();
             // Same object-walking rule as the bar series: the loop stops at the EndObject at or
             // above this level.
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // The scatter series uses "xVal"/"yVal" where the bar series uses "cat"/"val".
                     // The remaining keys are handled the same way as in ReadBarSeries2.
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "xVal":
                             result.PrimaryAxis = ReadCategorySource(reader);
@@ -154,13 +154,13 @@ namespace GrapeCity.Documents.Excel
                             List<ComplexShape> points = new List<ComplexShape>();
                             // The array level is saved after this call, so only the "dPt" array's
                             // own EndArray ends the loop.
-                            reader.zf();
-                            int pointDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int pointDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && pointDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && pointDepth >= reader.Depth) break;
 
-                                if (reader.mf == JsonTokenType.StartObject) { points.Add(ReadDataPoint(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { points.Add(ReadDataPoint(reader)); }
                             }
                             result.ChartGroups = points;
                             break;
@@ -170,13 +170,13 @@ namespace GrapeCity.Documents.Excel
                         case "trendline":
                             List<SeriesFrame> trendlines = new List<SeriesFrame>();
                             // Same array pattern for trendlines. Non-object tokens are skipped.
-                            reader.zf();
-                            int trendlineDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int trendlineDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && trendlineDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && trendlineDepth >= reader.Depth) break;
 
-                                if (reader.mf == JsonTokenType.StartObject) { trendlines.Add(ReadTrendline(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { trendlines.Add(ReadTrendline(reader)); }
                             }
                             result.Drawings = trendlines;
                             break;
@@ -184,13 +184,13 @@ namespace GrapeCity.Documents.Excel
                             List<SeriesRoot> errorBars = new List<SeriesRoot>();
                             // Same array pattern for error bars. An empty array gives an empty
                             // list.
-                            reader.zf();
-                            int errorBarDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int errorBarDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && errorBarDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && errorBarDepth >= reader.Depth) break;
 
-                                if (reader.mf == JsonTokenType.StartObject) { errorBars.Add(ReadErrorBars(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { errorBars.Add(ReadErrorBars(reader)); }
                             }
                             result.Labels = errorBars;
                             break;
@@ -207,17 +207,17 @@ namespace GrapeCity.Documents.Excel
         /// The object is read through to its closing EndObject so the caller resumes after it. The
         /// value returned is GridlineType.major whatever the object holds.
         /// </summary>
-        public static GridlineType ReadFontSchemeKind(JsonReader2 reader)
+        public static GridlineType ReadFontSchemeKind(Newtonsoft.Json.JsonTextReader reader)
         {
             GridlineType result = GridlineType.major;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    _ = reader.mg;
+                    _ = reader.Value;
                 }
             }
             return result;
@@ -227,17 +227,17 @@ namespace GrapeCity.Documents.Excel
         /// Each theme slot is read as an integer and cast to EmptyStyleSetModel. The cast does no
         /// range check, so any integer is stored as it stands.
         /// </summary>
-        public static AxisSet ReadThemeColorScheme(JsonReader2 reader)
+        public static AxisSet ReadThemeColorScheme(Newtonsoft.Json.JsonTextReader reader)
         {
             AxisSet result = new AxisSet();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "extLst":
                             result.Scaling = ReadExtensionList(reader);
@@ -246,55 +246,55 @@ namespace GrapeCity.Documents.Excel
                             // The property name and its value arrive as separate tokens, so the
                             // value is taken only after this call. Keep the call before the
                             // conversion.
-                            reader.zf();
+                            reader.Read();
                             // Convert.ToInt32 gives 0 for a null value. It throws FormatException
                             // for non-numeric text and OverflowException for numbers outside the
                             // Int32 range.
-                            result.XAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            result.XAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "tx1":
-                            reader.zf();
-                            result.YAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.YAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "bg2":
-                            reader.zf();
-                            result.ZAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.ZAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "tx2":
-                            reader.zf();
-                            result.SecondaryXAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.SecondaryXAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "accent1":
-                            reader.zf();
-                            result.SecondaryYAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.SecondaryYAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "accent2":
-                            reader.zf();
-                            result.CategoryAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.CategoryAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "accent3":
-                            reader.zf();
-                            result.ValueAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.ValueAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "accent4":
-                            reader.zf();
-                            result.SeriesAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.SeriesAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "accent5":
-                            reader.zf();
-                            result.MajorGridlines = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.MajorGridlines = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "accent6":
-                            reader.zf();
-                            result.MinorGridlines = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.MinorGridlines = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "hlink":
-                            reader.zf();
-                            result.TitleAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.TitleAxis = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                         case "folHlink":
-                            reader.zf();
-                            result.DisplayUnits = (EmptyStyleSetModel)Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            result.DisplayUnits = (EmptyStyleSetModel)Convert.ToInt32(reader.Value);
                             break;
                     }
                 }
@@ -306,17 +306,17 @@ namespace GrapeCity.Documents.Excel
         /// Like ReadFontSchemeKind, this reads the object to its end so reading stays aligned. It
         /// always returns EmptyStyleSetModel.dk1.
         /// </summary>
-        public static EmptyStyleSetModel ReadThemeColorKind(JsonReader2 reader)
+        public static EmptyStyleSetModel ReadThemeColorKind(Newtonsoft.Json.JsonTextReader reader)
         {
             EmptyStyleSetModel result = EmptyStyleSetModel.dk1;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    _ = reader.mg;
+                    _ = reader.Value;
                 }
             }
             return result;
@@ -326,17 +326,17 @@ namespace GrapeCity.Documents.Excel
         /// Only "sqref" is kept and other keys are ignored. If "sqref" repeats, the last one wins.
         /// If it is absent, Text is left as constructed.
         /// </summary>
-        public static AxisTitleText ReadConditionalRangeSet(JsonReader2 reader)
+        public static AxisTitleText ReadConditionalRangeSet(Newtonsoft.Json.JsonTextReader reader)
         {
             AxisTitleText result = new AxisTitleText();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "sqref")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "sqref")
                 {
-                    result.Text = reader.zh();
+                    result.Text = reader.ReadAsString();
                 }
             }
             return result;
@@ -345,17 +345,17 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Same single-key reading as ReadConditionalRangeSet, producing a LegendEntryText.
         /// </summary>
-        public static LegendEntryText ReadValidationRangeSet(JsonReader2 reader)
+        public static LegendEntryText ReadValidationRangeSet(Newtonsoft.Json.JsonTextReader reader)
         {
             LegendEntryText result = new LegendEntryText();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "sqref")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "sqref")
                 {
-                    result.Text = reader.zh();
+                    result.Text = reader.ReadAsString();
                 }
             }
             return result;
@@ -364,17 +364,17 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Same single-key reading again, producing a DataLabelText.
         /// </summary>
-        public static DataLabelText ReadDataValidationRangeSet(JsonReader2 reader)
+        public static DataLabelText ReadDataValidationRangeSet(Newtonsoft.Json.JsonTextReader reader)
         {
             DataLabelText result = new DataLabelText();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "sqref")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "sqref")
                 {
-                    result.Text = reader.zh();
+                    result.Text = reader.ReadAsString();
                 }
             }
             return result;
@@ -384,15 +384,15 @@ namespace GrapeCity.Documents.Excel
         /// Only "tx" is read here. A nested "tx" inside the value is handled by ReadSeriesText and
         /// is not matched again at this level.
         /// </summary>
-        public static ShapeReference ReadSeriesText2(JsonReader2 reader)
+        public static ShapeReference ReadSeriesText2(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeReference result = new ShapeReference();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "tx")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "tx")
                 {
                     result.Target = ReadSeriesText(reader);
                 }
@@ -400,15 +400,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static OptionsWrapper ReadCategoryRef(JsonReader2 reader)
+        public static OptionsWrapper ReadCategoryRef(Newtonsoft.Json.JsonTextReader reader)
         {
             OptionsWrapper result = new OptionsWrapper();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "cat")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "cat")
                 {
                     result.Options = ReadCategorySource(reader);
                 }
@@ -421,15 +421,15 @@ namespace GrapeCity.Documents.Excel
         /// one replaces the earlier ones. Names of the series readers called here differ from the
         /// group names and are used as they stand.
         /// </summary>
-        public static AxisBinding ReadBarChartGroup(JsonReader2 reader)
+        public static AxisBinding ReadBarChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             AxisBinding result = new AxisBinding();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.Binding = ReadBarSeries(reader);
                 }
@@ -437,15 +437,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static MarkerOptions ReadLineChartGroup(JsonReader2 reader)
+        public static MarkerOptions ReadLineChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             MarkerOptions result = new MarkerOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.Marker = ReadLineSeries(reader);
                 }
@@ -453,15 +453,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static DataPointOptions ReadPieChartGroup(JsonReader2 reader)
+        public static DataPointOptions ReadPieChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             DataPointOptions result = new DataPointOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.Point = ReadScatterSeries(reader);
                 }
@@ -469,15 +469,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static LabelOptions ReadAreaChartGroup(JsonReader2 reader)
+        public static LabelOptions ReadAreaChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             LabelOptions result = new LabelOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.Label = ReadPictureSeries(reader);
                 }
@@ -485,15 +485,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static TrendlineOptions ReadRadarChartGroup(JsonReader2 reader)
+        public static TrendlineOptions ReadRadarChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             TrendlineOptions result = new TrendlineOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.Trendline = ReadPieSeries(reader);
                 }
@@ -501,15 +501,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ErrorBarOptions ReadBubbleChartGroup(JsonReader2 reader)
+        public static ErrorBarOptions ReadBubbleChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             ErrorBarOptions result = new ErrorBarOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.ErrorBar = ReadBubbleSeries(reader);
                 }
@@ -517,15 +517,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static DropLineOptions ReadDoughnutChartGroup(JsonReader2 reader)
+        public static DropLineOptions ReadDoughnutChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             DropLineOptions result = new DropLineOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.DropLine = ReadAreaSeries(reader);
                 }
@@ -533,15 +533,15 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static SeriesLinesOptions ReadSurfaceChartGroup(JsonReader2 reader)
+        public static SeriesLinesOptions ReadSurfaceChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
             SeriesLinesOptions result = new SeriesLinesOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "ser")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "ser")
                 {
                     result.SeriesLines = ReadAreaSeries2(reader);
                 }
@@ -553,20 +553,20 @@ namespace GrapeCity.Documents.Excel
         /// "f" holds the formula text and "dlblRangeCache" its cached strings. The two are read
         /// independently and either may be absent.
         /// </summary>
-        public static FormulaHolder ReadDataLabelRangeCache(JsonReader2 reader)
+        public static FormulaHolder ReadDataLabelRangeCache(Newtonsoft.Json.JsonTextReader reader)
         {
             FormulaHolder result = new FormulaHolder();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "f":
-                            result.Formula = reader.zh();
+                            result.Formula = reader.ReadAsString();
                             break;
                         case "dlblRangeCache":
                             result.FormulaSettings = ReadStringCache(reader);
@@ -581,20 +581,20 @@ namespace GrapeCity.Documents.Excel
         /// A single style entry. "explosion" is read as an unsigned value, and the two flags are
         /// read by ReadFlagValue.
         /// </summary>
-        public static SeriesStyle ReadPieDataPoint(JsonReader2 reader)
+        public static SeriesStyle ReadPieDataPoint(Newtonsoft.Json.JsonTextReader reader)
         {
             SeriesStyle result = new SeriesStyle();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "sqref":
-                            result.Name = reader.zh();
+                            result.Name = reader.ReadAsString();
                             break;
                         case "spPr":
                             result.Fill = ReadShapeProperties2(reader);
@@ -624,26 +624,26 @@ namespace GrapeCity.Documents.Excel
         /// Only "categoryFilterException" is read, as an array of objects. Each object is parsed by
         /// ReadPieDataPoint.
         /// </summary>
-        public static SeriesStyleList ReadCategoryFilterSet(JsonReader2 reader)
+        public static SeriesStyleList ReadCategoryFilterSet(Newtonsoft.Json.JsonTextReader reader)
         {
             SeriesStyleList result = new SeriesStyleList();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "categoryFilterException")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "categoryFilterException")
                 {
                     List<SeriesStyle> styles = new List<SeriesStyle>();
                     // The array level is saved after this call, so the loop stops at the EndArray
                     // that closes "categoryFilterException".
-                    reader.zf();
-                    int styleDepth = reader.mi;
-                    while (reader.zf())
+                    reader.Read();
+                    int styleDepth = reader.Depth;
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndArray && styleDepth >= reader.mi) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && styleDepth >= reader.Depth) break;
 
-                        if (reader.mf == JsonTokenType.StartObject) { styles.Add(ReadPieDataPoint(reader)); }
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { styles.Add(ReadPieDataPoint(reader)); }
                     }
                     result.SeriesStyles = styles;
                 }
@@ -655,23 +655,23 @@ namespace GrapeCity.Documents.Excel
         /// "txfldGUID", "f" and "dlblFieldTableCache" map to SheetName, Address and Cache. Each is
         /// optional.
         /// </summary>
-        public static DataPointReference ReadDataLabelFieldEntry(JsonReader2 reader)
+        public static DataPointReference ReadDataLabelFieldEntry(Newtonsoft.Json.JsonTextReader reader)
         {
             DataPointReference result = new DataPointReference();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "txfldGUID":
-                            result.SheetName = reader.zh();
+                            result.SheetName = reader.ReadAsString();
                             break;
                         case "f":
-                            result.Address = reader.zh();
+                            result.Address = reader.ReadAsString();
                             break;
                         case "dlblFieldTableCache":
                             result.Cache = ReadStringCache(reader);
@@ -682,29 +682,29 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ReferenceList ReadDataLabelFieldSet(JsonReader2 reader)
+        public static ReferenceList ReadDataLabelFieldSet(Newtonsoft.Json.JsonTextReader reader)
         {
             ReferenceList result = new ReferenceList();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dlblFTEntry":
                             List<DataPointReference> entries = new List<DataPointReference>();
                             // The array level is saved after this call. An empty "dlblFTEntry"
                             // array yields an empty References list.
-                            reader.zf();
-                            int entryDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int entryDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && entryDepth >= reader.mi) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && entryDepth >= reader.Depth) break;
 
-                                if (reader.mf == JsonTokenType.StartObject) { entries.Add(ReadDataLabelFieldEntry(reader)); }
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) { entries.Add(ReadDataLabelFieldEntry(reader)); }
                             }
                             result.References = entries;
                             break;
@@ -712,8 +712,8 @@ namespace GrapeCity.Documents.Excel
                             // The value comes after this call. Convert.ToBoolean gives false for
                             // null and throws FormatException for a string other than "True" or
                             // "False".
-                            reader.zf();
-                            result.IsCached = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            result.IsCached = Convert.ToBoolean(reader.Value);
                             break;
                     }
                 }
@@ -725,17 +725,17 @@ namespace GrapeCity.Documents.Excel
         /// A graphic frame. "fPublished" is converted with Convert.ToBoolean, so a missing value
         /// (null) reads as false. "macro" is kept as text.
         /// </summary>
-        public static ChartSeriesOptions ReadGraphicFrame(JsonReader2 reader)
+        public static ChartSeriesOptions ReadGraphicFrame(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartSeriesOptions result = new ChartSeriesOptions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "nvGraphicFramePr":
                             result.Title = ReadNonVisualFrame(reader);
@@ -747,13 +747,13 @@ namespace GrapeCity.Documents.Excel
                             result.Marker = ReadGraphicDataContainer(reader);
                             break;
                         case "macro":
-                            result.Name = reader.zh();
+                            result.Name = reader.ReadAsString();
                             break;
                         case "fPublished":
                             // Keep this call before the conversion, because the value follows the
                             // property-name token.
-                            reader.zf();
-                            result.IsHidden = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            result.IsHidden = Convert.ToBoolean(reader.Value);
                             break;
                     }
                 }
@@ -761,17 +761,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static StrokeFormat ReadNonVisualFrame(JsonReader2 reader)
+        public static StrokeFormat ReadNonVisualFrame(Newtonsoft.Json.JsonTextReader reader)
         {
             StrokeFormat result = new StrokeFormat();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cNvPr":
                             result.Stroke = ReadNonVisualProps(reader);
@@ -785,27 +785,27 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static Dimensions ReadLayoutOffset(JsonReader2 reader)
+        public static Dimensions ReadLayoutOffset(Newtonsoft.Json.JsonTextReader reader)
         {
             Dimensions result = new Dimensions();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "x":
                             // The value token comes after this call. Without it the property name
                             // itself would be converted.
-                            reader.zf();
-                            result.Width = Convert.ToDouble(reader.mg);
+                            reader.Read();
+                            result.Width = Convert.ToDouble(reader.Value);
                             break;
                         case "y":
-                            reader.zf();
-                            result.Height = Convert.ToDouble(reader.mg);
+                            reader.Read();
+                            result.Height = Convert.ToDouble(reader.Value);
                             break;
                     }
                 }
@@ -818,38 +818,38 @@ namespace GrapeCity.Documents.Excel
         /// decides which shape is built only after the whole object is read. So "typeName" may come
         /// before or after the other keys.
         /// </summary>
-        public static RangeSegment ReadChartShape(JsonReader2 reader)
+        public static RangeSegment ReadChartShape(Newtonsoft.Json.JsonTextReader reader)
         {
             PropertyBag2 bag = new PropertyBag2();
             string typeName = string.Empty;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "name":
                             // Properties are appended, not replaced. A repeated key leaves two
                             // entries in the bag.
-                            bag.Properties.Add(new Tuple<string, object>("name", reader.zh()));
+                            bag.Properties.Add(new Tuple<string, object>("name", reader.ReadAsString()));
                             break;
                         case "typeName":
-                            typeName = reader.zh();
+                            typeName = reader.ReadAsString();
                             break;
                         case "x":
-                            bag.Properties.Add(new Tuple<string, object>("x", reader.zj()));
+                            bag.Properties.Add(new Tuple<string, object>("x", reader.ReadAsDouble()));
                             break;
                         case "y":
-                            bag.Properties.Add(new Tuple<string, object>("y", reader.zj()));
+                            bag.Properties.Add(new Tuple<string, object>("y", reader.ReadAsDouble()));
                             break;
                         case "width":
-                            bag.Properties.Add(new Tuple<string, object>("width", reader.zj()));
+                            bag.Properties.Add(new Tuple<string, object>("width", reader.ReadAsDouble()));
                             break;
                         case "height":
-                            bag.Properties.Add(new Tuple<string, object>("height", reader.zj()));
+                            bag.Properties.Add(new Tuple<string, object>("height", reader.ReadAsDouble()));
                             break;
                         case "chartSpace":
                             // The nested chart space is read in full here, so the outer loop
@@ -857,10 +857,10 @@ namespace GrapeCity.Documents.Excel
                             bag.Properties.Add(new Tuple<string, object>("chartSpace", ReadChartSpace(reader)));
                             break;
                         case "src":
-                            bag.Properties.Add(new Tuple<string, object>("src", reader.zh()));
+                            bag.Properties.Add(new Tuple<string, object>("src", reader.ReadAsString()));
                             break;
                         case "useAnimation":
-                            bag.Properties.Add(new Tuple<string, object>("useAnimation", reader.zk()));
+                            bag.Properties.Add(new Tuple<string, object>("useAnimation", reader.ReadAsBoolean()));
                             break;
                         case "hoverStyle":
                             bag.Properties.Add(new Tuple<string, object>("hoverStyle", ReadHoverStyle(reader)));
@@ -888,29 +888,29 @@ namespace GrapeCity.Documents.Excel
         /// Hover options. "borderStyle" and "symbolStyle" are nested objects read by their own
         /// readers, and the other keys are scalars.
         /// </summary>
-        public static ChartElement ReadHoverStyle(JsonReader2 reader)
+        public static ChartElement ReadHoverStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartElement result = new ChartElement();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "applyHoverStyle":
-                            result.Enabled = reader.zk();
+                            result.Enabled = reader.ReadAsBoolean();
                             break;
                         case "borderStyle":
                             result.Layout = ReadBorderStyle(reader);
                             break;
                         case "transparency":
-                            result.Weight = reader.zj();
+                            result.Weight = reader.ReadAsDouble();
                             break;
                         case "color":
-                            result.Title = reader.zh();
+                            result.Title = reader.ReadAsString();
                             break;
                         case "symbolStyle":
                             result.Border = ReadSymbolStyle(reader);
@@ -925,29 +925,29 @@ namespace GrapeCity.Documents.Excel
         /// "dashStyle" is read with a different reader call from the other keys and lands in Index.
         /// "width" and "transparency" go to X and Y.
         /// </summary>
-        public static ChartPosition ReadBorderStyle(JsonReader2 reader)
+        public static ChartPosition ReadBorderStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartPosition result = new ChartPosition();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "width":
-                            result.X = reader.zj();
+                            result.X = reader.ReadAsDouble();
                             break;
                         case "transparency":
-                            result.Y = reader.zj();
+                            result.Y = reader.ReadAsDouble();
                             break;
                         case "color":
-                            result.Text = reader.zh();
+                            result.Text = reader.ReadAsString();
                             break;
                         case "dashStyle":
-                            result.Index = reader.zg();
+                            result.Index = reader.ReadAsInt32();
                             break;
                     }
                 }
@@ -959,23 +959,23 @@ namespace GrapeCity.Documents.Excel
         /// A symbol style may contain its own "borderStyle", which is read with the same
         /// ReadBorderStyle used for hover borders.
         /// </summary>
-        public static ChartBorder ReadSymbolStyle(JsonReader2 reader)
+        public static ChartBorder ReadSymbolStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartBorder result = new ChartBorder();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "color":
-                            result.Style = reader.zh();
+                            result.Style = reader.ReadAsString();
                             break;
                         case "transparency":
-                            result.Width = reader.zj();
+                            result.Width = reader.ReadAsDouble();
                             break;
                         case "borderStyle":
                             result.Position = ReadBorderStyle(reader);

@@ -847,13 +847,13 @@ namespace GrapeCity.Documents.Excel
             writer.EndObject();
         }
 
-        private static void ReadTableStyles(IStyleCollection2 styleContainer, JsonReader2 reader)
+        private static void ReadTableStyles(IStyleCollection2 styleContainer, Newtonsoft.Json.JsonTextReader reader)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var tableStyle = ReadTableStyleDefinition(styleContainer, reader);
                     // Built-in styles, marked IsVisible via "buildInName", unnamed styles and
@@ -869,9 +869,9 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public static TableStyleDefinition ReadTableStyleDefinition(IStyleCollection2 styleContainer, JsonReader2 reader)
+        public static TableStyleDefinition ReadTableStyleDefinition(IStyleCollection2 styleContainer, Newtonsoft.Json.JsonTextReader reader)
         {
-            int depth = reader.mi;
+            int depth = reader.Depth;
             var tableStyle = new TableStyleDefinition()
             {
                 IsVisible = false,
@@ -881,17 +881,17 @@ namespace GrapeCity.Documents.Excel
             uint? secondRowStripSize = null;
             uint? firstColumnStripSize = null;
             uint? secondColumnStripSize = null;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "name":
                             {
-                                reader.zf();
-                                var styleName = reader.mg as string;
+                                reader.Read();
+                                var styleName = reader.Value as string;
                                 if (string.IsNullOrEmpty(styleName))
                                 {
                                     // An empty name skips this property and keeps the previous
@@ -903,8 +903,8 @@ namespace GrapeCity.Documents.Excel
                             }
                         case "buildInName":
                             {
-                                reader.zf();
-                                var styleName = reader.mg as string;
+                                reader.Read();
+                                var styleName = reader.Value as string;
                                 if (string.IsNullOrEmpty(styleName))
                                 {
                                     continue;
@@ -930,8 +930,8 @@ namespace GrapeCity.Documents.Excel
                         case "firstHeaderCellStyle":
                         case "firstFooterCellStyle":
                             {
-                                var stype = reader.mg as string;
-                                reader.zf();
+                                var stype = reader.Value as string;
+                                reader.Read();
                                 NamedStyle ele = SheetSerializer2.ReadCellStyle(reader, null);
                                 TableStyleElement2 style = TableSerializer.GetStripeElement(styleContainer, stype);
                                 style.SetFormat(ele.styleResult, false);
@@ -939,20 +939,20 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "firstRowStripSize":
-                            reader.zf();
-                            firstRowStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            firstRowStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         case "secondRowStripSize":
-                            reader.zf();
-                            secondRowStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            secondRowStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         case "firstColumnStripSize":
-                            reader.zf();
-                            firstColumnStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            firstColumnStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         case "secondColumnStripSize":
-                            reader.zf();
-                            secondColumnStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            secondColumnStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         default:
                             break;
@@ -1531,7 +1531,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     stream.Seek(0, SeekOrigin.Begin);
                 }
-                using (var reader = new JsonReader2(sr))
+                using (var reader = new Newtonsoft.Json.JsonTextReader(sr))
                 {
                     int activeTabIndex;
                     Dictionary<ColumnSpec, Dictionary<string, CellSet>> saveNamedStyle = new Dictionary<ColumnSpec, Dictionary<string, CellSet>>();
@@ -1585,7 +1585,7 @@ namespace GrapeCity.Documents.Excel
             book.CalculationEngine.ed();
         }
 
-        private void ReadFormatStringNames(WorkbookDocument book, JsonReader2 reader)
+        private void ReadFormatStringNames(WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader)
         {
             book.Shapes.t = StyleWriter.SerializeJsonValue(reader, false);
         }
@@ -1606,7 +1606,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadWorkbookContent(WorkbookDocument book, JsonReader2 reader, Dictionary<ColumnSpec, Dictionary<string, CellSet>> saveNamedStyle, List<StyleDefinition2> rowColStyles, Dictionary<string, NamedStyle> namedStyleMap,
+        private void ReadWorkbookContent(WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader, Dictionary<ColumnSpec, Dictionary<string, CellSet>> saveNamedStyle, List<StyleDefinition2> rowColStyles, Dictionary<string, NamedStyle> namedStyleMap,
             List<PageSetup2> slicerCaches, List<PictureModel> pictures, List<CommentModel> comments, List<PropertyBag2> shapeAnchors, List<PropertyBag2> spillingRanges,
             Dictionary<int, PivotCache2> idToPivotCache,
             Dictionary<string, RunList<string>> sheetToVisual,
@@ -1614,7 +1614,7 @@ namespace GrapeCity.Documents.Excel
             IList<JsonError> jsonErrors)
         {
             activeTabIndex = 0;
-            int startDepth = reader.mi;
+            int startDepth = reader.Depth;
             MemoryStream imgStream = null;
             Drawing.ImageType imgType = Drawing.ImageType.PNG;
             Drawing.ImageLayout imageLayout = Drawing.ImageLayout.Stretch;
@@ -1627,186 +1627,186 @@ namespace GrapeCity.Documents.Excel
             book.CalculationEngine.dq = 1000;
             int sheetCount = 0;
             bool hasOriginFrc = false;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && startDepth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case ReferenceStyleTag:
-                            reader.zf();
+                            reader.Read();
                             // Any value other than 1 keeps A1 style.
-                            if (Convert.ToInt32(reader.mg, InvariantFormats.e) != 1)
+                            if (Convert.ToInt32(reader.Value, InvariantFormats.e) != 1)
                                 continue;
                             book.IsCalculated = true;
                             break;
                         case "singleCharWidth":
-                            reader.zf();
+                            reader.Read();
                             break;
                         case "dpi":
-                            reader.zf();
+                            reader.Read();
                             break;
                         case "incrementalCalculation":
-                            reader.zf();
-                            book.Comments2.bf = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            book.Comments2.bf = Convert.ToBoolean(reader.Value);
                             break;
                         case AllowDragHeaderToMove:
-                            reader.zf();
-                            book.Comments2.bg = Convert.ToInt32(reader.mg, InvariantFormats.e);
+                            reader.Read();
+                            book.Comments2.bg = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             break;
                         case "docProps":
-                            reader.zf();
+                            reader.Read();
                             this.ReadDocumentProperties(reader, book);
                             break;
                         case "frc":
-                            reader.zf();
+                            reader.Read();
                             // The frc flag is read before "sheets", so it applies only if it comes
                             // earlier in the JSON.
-                            hasOriginFrc = object.Equals(reader.mg, 1L);
+                            hasOriginFrc = object.Equals(reader.Value, 1L);
                             break;
                         case "builtInFileIcons":
-                            reader.zf();
+                            reader.Read();
                             book.Comments2.be = SheetSerializer2.ReadJsonText(reader);
                             break;
                         case VersionTag:
-                            reader.zf();
-                            book.Comments2.az = (string)reader.mg;
+                            reader.Read();
+                            book.Comments2.az = (string)reader.Value;
                             break;
                         case "calculationMode":
-                            if (reader.zg().Value != 1)
+                            if (reader.ReadAsInt32().Value != 1)
                                 continue;
                             book.Styles.b = CalculationMode.Manual;
                             break;
                         case DefaultThemeVersion:
-                            reader.zf();
-                            book.Shapes.s = Convert.ToInt32(reader.mg, InvariantFormats.e);
+                            reader.Read();
+                            book.Shapes.s = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             break;
                         case NumbersFitModeTag:
-                            int? numbersFitMode = reader.zg();
+                            int? numbersFitMode = reader.ReadAsInt32();
                             book.NumberFitMode = (NumbersFitMode)numbersFitMode.Value;
                             break;
                         case IterativeCalculationTag:
-                            bool? iterativeCalc = reader.zk();
+                            bool? iterativeCalc = reader.ReadAsBoolean();
                             book.CalculationEngine.dn = iterativeCalc.Value;
                             break;
                         case IterativeCalculationMaximumChangeTag:
-                            double? maxChange = reader.zj();
+                            double? maxChange = reader.ReadAsDouble();
                             book.CalculationEngine.dr = maxChange.Value;
                             break;
                         case IterativeCalculationMaximumIterationsTag:
-                            int? maxIt = reader.zg();
+                            int? maxIt = reader.ReadAsInt32();
                             book.CalculationEngine.dq = maxIt.Value;
                             break;
                         case AllowDynamicArrayTag:
-                            book.Comments2.e = reader.zk().Value;
+                            book.Comments2.e = reader.ReadAsBoolean().Value;
                             break;
                         case EnableAccessibilityTag:
-                            bool? enableAccess = reader.zk();
+                            bool? enableAccess = reader.ReadAsBoolean();
                             book.Comments2.b = enableAccess.Value;
                             break;
                         case PivotAreaReferenceTag:
-                            int? pivotRef = reader.zg();
+                            int? pivotRef = reader.ReadAsInt32();
                             book.Comments2.c = pivotRef.Value;
                             break;
                         case FormulaFormatHintTag:
-                            bool? fmtHint = reader.zk();
+                            bool? fmtHint = reader.ReadAsBoolean();
                             book.Comments2.d = fmtHint.Value;
                             break;
                         case ScrollbarAppearanceTag:
-                            int? appearance = reader.zg();
+                            int? appearance = reader.ReadAsInt32();
                             book.Comments2.ax = appearance.Value;
                             break;
                         case TabNavigationVisibleTag:
-                            book.CurrentSheetView.al.h = reader.zk().Value;
+                            book.CurrentSheetView.al.h = reader.ReadAsBoolean().Value;
                             break;
                         case TabStripPositionTag:
-                            book.CurrentSheetView.al.m = (SpreadJSTabStripPosition)Enum.Parse(typeof(SpreadJSTabStripPosition), reader.zh());
+                            book.CurrentSheetView.al.m = (SpreadJSTabStripPosition)Enum.Parse(typeof(SpreadJSTabStripPosition), reader.ReadAsString());
                             break;
                         case TabStripWidthTag:
-                            book.CurrentSheetView.al.n = reader.zg().Value;
+                            book.CurrentSheetView.al.n = reader.ReadAsInt32().Value;
                             break;
                         case TabEditableTag:
-                            book.CurrentSheetView.al.i = reader.zk().Value;
+                            book.CurrentSheetView.al.i = reader.ReadAsBoolean().Value;
                             break;
                         case NewTabVisibleTag:
-                            book.CurrentSheetView.al.k = reader.zk().Value;
+                            book.CurrentSheetView.al.k = reader.ReadAsBoolean().Value;
                             break;
                         case "allSheetsListVisible":
-                            book.CurrentSheetView.al.l = (VisibilityMode)reader.zg().Value;
+                            book.CurrentSheetView.al.l = (VisibilityMode)reader.ReadAsInt32().Value;
                             break;
                         case AllowSheetReorderTag:
-                            book.CurrentSheetView.al.j = reader.zk().Value;
+                            book.CurrentSheetView.al.j = reader.ReadAsBoolean().Value;
                             break;
                         case "namedStyles":
-                            reader.zf();
+                            reader.Read();
                             ReadNamedStyles(book, reader, namedStyleMap);
                             break;
                         case SheetsTag:
                         case SheetTabsTag:
-                            reader.zf();
+                            reader.Read();
                             Read_Sheets(
                                 book, reader, saveNamedStyle, rowColStyles, namedStyleMap, slicerCaches,
                                 pictures, comments, shapeAnchors, spillingRanges,
                                 sheetToVisual, jsonErrors, sheetCount, hasOriginFrc);
                             break;
                         case NameScopesTag:
-                            reader.zf();
+                            reader.Read();
                             ReadDefinedNames(book.CalculationEngine.du, reader);
                             break;
                         case "activeSheetIndex":
-                            reader.zf();
-                            activeTabIndex = Convert.ToInt32(reader.mg, InvariantFormats.e);
+                            reader.Read();
+                            activeTabIndex = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             break;
                         case "startSheetIndex":
-                            reader.zf();
-                            int newStartSheetIndex = Convert.ToInt32(reader.mg, InvariantFormats.e);
+                            reader.Read();
+                            int newStartSheetIndex = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             if (newStartSheetIndex <= 0)
                                 continue;
                             book.CurrentSheetView.ai = (uint)newStartSheetIndex;
                             break;
                         case "sparklineExs":
-                            reader.zf();
+                            reader.Read();
                             ReadSparklineExs(reader, book);
                             break;
                         case "showHorizontalScrollbar":
-                            bool? showHorizontalScrollbar = reader.zk();
+                            bool? showHorizontalScrollbar = reader.ReadAsBoolean();
                             book.CurrentSheetView.w = showHorizontalScrollbar.Value;
                             break;
                         case "showVerticalScrollbar":
-                            bool? showVerticalScrollbar = reader.zk();
+                            bool? showVerticalScrollbar = reader.ReadAsBoolean();
                             book.CurrentSheetView.x = showVerticalScrollbar.Value;
                             break;
                         case "tabStripRatio":
-                            double? tabStripRatio = reader.zj();
+                            double? tabStripRatio = reader.ReadAsDouble();
                             // This converts back to thousandths and truncates. For example, 0.25
                             // becomes 250.
                             book.CurrentSheetView.ah = (int)(tabStripRatio.Value * 1000);
                             break;
                         case "tabStripVisible":
-                            bool? tabStripVisible = reader.zk();
+                            bool? tabStripVisible = reader.ReadAsBoolean();
                             book.CurrentSheetView.y = tabStripVisible.Value;
                             break;
                         case "highlightInvalidData":
-                            bool? highlightInvalidData = reader.zk();
+                            bool? highlightInvalidData = reader.ReadAsBoolean();
                             book.Comments2.au = highlightInvalidData.Value;
                             break;
                         case "formatStringNames":
                             this.ReadFormatStringNames(book, reader);
                             break;
                         case "backColor":
-                            string backColor = reader.zh();
+                            string backColor = reader.ReadAsString();
                             if (string.IsNullOrEmpty(backColor)) continue;
                             book.Comments2.av = StyleWriter.ParseColorInfo(backColor);
                             break;
                         case "grayAreaBackColor":
-                            string grayAreaBackColor = reader.zh();
+                            string grayAreaBackColor = reader.ReadAsString();
                             if (string.IsNullOrEmpty(grayAreaBackColor)) continue;
                             book.Comments2.aw = StyleWriter.ParseColorInfo(grayAreaBackColor);
                             break;
                         case "backgroundImage":
                             {
-                                string imgTag = reader.zh();
+                                string imgTag = reader.ReadAsString();
                                 if (string.IsNullOrEmpty(imgTag)) continue;
                                 // The base64 payload follows the last comma of a data URI. A
                                 // string with no comma or no "base64" is ignored.
@@ -1819,7 +1819,7 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "backgroundImageLayout":
-                            int? imgLayout = reader.zg();
+                            int? imgLayout = reader.ReadAsInt32();
                             if (!imgLayout.HasValue)
                                 continue;
                             switch (imgLayout.Value)
@@ -1840,22 +1840,22 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case SheetCountTag:
-                            sheetCount = reader.zg().Value;
+                            sheetCount = reader.ReadAsInt32().Value;
                             break;
                         case "pivotCaches":
-                            reader.zf();
+                            reader.Read();
                             ReadPivotCaches(reader, book, idToPivotCache);
                             break;
                         case "slicerCaches":
-                            reader.zf();
+                            reader.Read();
                             ReadSlicerCaches(reader, book);
                             break;
                         case "tableSlicerCaches":
-                            reader.zf();
+                            reader.Read();
                             ReadTableSlicerCaches(reader, book);
                             break;
                         case DataManagerTag:
-                            reader.zf();
+                            reader.Read();
                             var dataManagerBuilder = new StringBuilder();
                             dataManagerBuilder.Append("{");
                             SheetSerializer2.AppendJsonTokens(reader, dataManagerBuilder);
@@ -1866,136 +1866,136 @@ namespace GrapeCity.Documents.Excel
                             book.gm = dataManagerBuilder.ToString();
                             break;
                         case SheetTabCountTag:
-                            book.gn = reader.zg().Value;
+                            book.gn = reader.ReadAsInt32().Value;
                             break;
                         case ActiveSheetTabIndexTag:
                             // The tab index of the sheet-tab entries is counted after the regular
                             // sheets, which are moved into HiddenSheets later in ReadWorkbook.
-                            activeTabIndex = book.Sheets.Count + reader.zg().Value;
+                            activeTabIndex = book.Sheets.Count + reader.ReadAsInt32().Value;
                             break;
                         case ExternalReferenceTag:
-                            reader.zf();
+                            reader.Read();
                             SheetSerializer.ReadSheets(book, reader);
                             break;
                         case "allowInvalidFormula":
-                            book.Comments2.f = reader.zk().Value;
+                            book.Comments2.f = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserDragDrop":
-                            book.Comments2.g = reader.zk().Value;
+                            book.Comments2.g = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserDragFill":
-                            book.Comments2.h = reader.zk().Value;
+                            book.Comments2.h = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserZoom":
-                            book.Comments2.i = reader.zk().Value;
+                            book.Comments2.i = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserResize":
-                            book.Comments2.j = reader.zk().Value;
+                            book.Comments2.j = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUndo":
-                            book.Comments2.k = reader.zk().Value;
+                            book.Comments2.k = reader.ReadAsBoolean().Value;
                             break;
                         case "allowContextMenu":
-                            book.Comments2.l = reader.zk().Value;
+                            book.Comments2.l = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserDeselect":
-                            book.Comments2.m = reader.zk().Value;
+                            book.Comments2.m = reader.ReadAsBoolean().Value;
                             break;
                         case "defaultDragFillType":
-                            book.Comments2.n = (FillOption)reader.zg().Value;
+                            book.Comments2.n = (FillOption)reader.ReadAsInt32().Value;
                             break;
                         case "showDragFillSmartTag":
-                            book.Comments2.o = reader.zk().Value;
+                            book.Comments2.o = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollbarShowMax":
-                            book.Comments2.p = reader.zk().Value;
+                            book.Comments2.p = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollbarMaxAlign":
-                            book.Comments2.q = reader.zk().Value;
+                            book.Comments2.q = reader.ReadAsBoolean().Value;
                             break;
                         case "cutCopyIndicatorVisible":
-                            book.Comments2.r = reader.zk().Value;
+                            book.Comments2.r = reader.ReadAsBoolean().Value;
                             break;
                         case "cutCopyIndicatorBorderColor":
-                            book.Comments2.s = reader.zh();
+                            book.Comments2.s = reader.ReadAsString();
                             break;
                         case "showResizeTip":
-                            book.Comments2.t = (HeaderAxes)reader.zg().Value;
+                            book.Comments2.t = (HeaderAxes)reader.ReadAsInt32().Value;
                             break;
                         case "showDragDropTip":
-                            book.Comments2.u = reader.zk().Value;
+                            book.Comments2.u = reader.ReadAsBoolean().Value;
                             break;
                         case "showDragFillTip":
-                            book.Comments2.v = reader.zk().Value;
+                            book.Comments2.v = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollIgnoreHidden":
-                            book.Comments2.w = reader.zk().Value;
+                            book.Comments2.w = reader.ReadAsBoolean().Value;
                             break;
                         case "showScrollTip":
-                            book.Comments2.x = (ResizeDirection)reader.zg().Value;
+                            book.Comments2.x = (ResizeDirection)reader.ReadAsInt32().Value;
                             break;
                         case "columnResizeMode":
-                            book.Comments2.y = (ViewMode2)reader.zg().Value;
+                            book.Comments2.y = (ViewMode2)reader.ReadAsInt32().Value;
                             break;
                         case "rowResizeMode":
-                            book.Comments2.z = (ViewMode2)reader.zg().Value;
+                            book.Comments2.z = (ViewMode2)reader.ReadAsInt32().Value;
                             break;
                         case "useTouchLayout":
-                            book.Comments2.aa = reader.zk().Value;
+                            book.Comments2.aa = reader.ReadAsBoolean().Value;
                             break;
                         case "hideSelection":
-                            book.Comments2.ab = reader.zk().Value;
+                            book.Comments2.ab = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserEditFormula":
-                            book.Comments2.ac = reader.zk().Value;
+                            book.Comments2.ac = reader.ReadAsBoolean().Value;
                             break;
                         case "enableFormulaTextbox":
-                            book.Comments2.ad = reader.zk().Value;
+                            book.Comments2.ad = reader.ReadAsBoolean().Value;
                             break;
                         case "resizeZeroIndicator":
-                            book.Comments2.ae = (RenderMode2)reader.zg().Value;
+                            book.Comments2.ae = (RenderMode2)reader.ReadAsInt32().Value;
                             break;
                         case "autoFitType":
-                            book.Comments2.af = (CopyTarget)reader.zg().Value;
+                            book.Comments2.af = (CopyTarget)reader.ReadAsInt32().Value;
                             break;
                         case "calcOnDemand":
-                            book.Comments2.ag = reader.zk().Value;
+                            book.Comments2.ag = reader.ReadAsBoolean().Value;
                             break;
                         case "dynamicReferences":
-                            book.Comments2.ah = reader.zk().Value;
+                            book.Comments2.ah = reader.ReadAsBoolean().Value;
                             break;
                         case "allowCopyPasteExcelStyle":
-                            book.Comments2.ai = reader.zk().Value;
+                            book.Comments2.ai = reader.ReadAsBoolean().Value;
                             break;
                         case "allowExtendPasteRange":
-                            book.Comments2.aj = reader.zk().Value;
+                            book.Comments2.aj = reader.ReadAsBoolean().Value;
                             break;
                         case "copyPasteHeaderOptions":
-                            book.Comments2.ak = (HeaderMode)reader.zg().Value;
+                            book.Comments2.ak = (HeaderMode)reader.ReadAsInt32().Value;
                             break;
                         case "allowUserDragMerge":
-                            book.Comments2.al = reader.zk().Value;
+                            book.Comments2.al = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollByPixel":
-                            book.Comments2.am = reader.zk().Value;
+                            book.Comments2.am = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollPixel":
-                            book.Comments2.an = reader.zj().Value;
+                            book.Comments2.an = reader.ReadAsDouble().Value;
                             break;
                         case "allowAutoCreateHyperlink":
-                            book.Comments2.ao = reader.zk().Value;
+                            book.Comments2.ao = reader.ReadAsBoolean().Value;
                             break;
                         case "pasteSkipInvisibleRange":
-                            book.Comments2.ap = reader.zk().Value;
+                            book.Comments2.ap = reader.ReadAsBoolean().Value;
                             break;
                         case "allowAutoExtendFilterRange":
-                            book.Comments2.aq = reader.zk().Value;
+                            book.Comments2.aq = reader.ReadAsBoolean().Value;
                             break;
                         case "customList":
                             book.Comments2.ar = ReadArrayStrings(reader);
                             break;
                         case "saveChangesForSheet":
-                            book.Comments2.@as = reader.zk().Value;
+                            book.Comments2.@as = reader.ReadAsBoolean().Value;
                             break;
                         case "namedPatterns":
                             book.Comments2.ay = ReadNamedPatterns(reader);
@@ -2005,7 +2005,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "defaultTableStyle":
                             {
-                                var tableStyle = reader.zh();
+                                var tableStyle = reader.ReadAsString();
                                 // This reverses the writer's short form: the prefix and capital
                                 // are restored only when the result names a built-in style.
                                 // Otherwise the text is used unchanged as a custom style name.
@@ -2022,7 +2022,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "defaultSlicerStyle":
                             {
-                                var tableStyle = reader.zh();
+                                var tableStyle = reader.ReadAsString();
                                 var newTableName = "SlicerStyle" + StringHelper.Capitalize(tableStyle);
                                 if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
@@ -2036,7 +2036,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "defaultPivotTableStyle":
                             {
-                                var tableStyle = reader.zh();
+                                var tableStyle = reader.ReadAsString();
                                 var newTableName = "PivotStyle" + StringHelper.Capitalize(tableStyle);
                                 if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
@@ -2047,7 +2047,7 @@ namespace GrapeCity.Documents.Excel
                             }
                         default:
                             {
-                                Logger.LogDebug("Read unknow node: " + reader.mg?.ToString());
+                                Logger.LogDebug("Read unknow node: " + reader.Value?.ToString());
                                 StyleWriter.SkipToEnd(reader, false);
                                 break;
                             }
@@ -2066,13 +2066,13 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadPivotTableStyles(IStyleCollection2 styleContainer, JsonReader2 reader)
+        private static void ReadPivotTableStyles(IStyleCollection2 styleContainer, Newtonsoft.Json.JsonTextReader reader)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var tableStyle = ReadSimpleTableStyle(styleContainer, reader);
                     if (tableStyle != null && !tableStyle.IsVisible &&
@@ -2085,9 +2085,9 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal static TableStyleDefinition ReadSimpleTableStyle(IStyleCollection2 styleContainer, JsonReader2 reader)
+        internal static TableStyleDefinition ReadSimpleTableStyle(IStyleCollection2 styleContainer, Newtonsoft.Json.JsonTextReader reader)
         {
-            int depth = reader.mi;
+            int depth = reader.Depth;
             // Pivot styles are created with IsPivot set. Only styles that are not visible, have a
             // name and are not already present are added by ReadPivotTableStyles.
             TableStyleDefinition tableStyle = new TableStyleDefinition { ShowRowStripes = false, IsVisible = false, IsPivot = true };
@@ -2095,16 +2095,16 @@ namespace GrapeCity.Documents.Excel
             uint? secondRowStripSize = null;
             uint? firstColumnStripSize = null;
             uint? secondColumnStripSize = null;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "name":
-                            tableStyle.Name = reader.zh();
+                            tableStyle.Name = reader.ReadAsString();
                             break;
                         case "wholeTableStyle":
                         case "lastColumnStyle":
@@ -2133,8 +2133,8 @@ namespace GrapeCity.Documents.Excel
                         case "subtotalRow3Style":
                         case "blankRowStyle":
                             {
-                                var stype = reader.mg as string;
-                                reader.zf();
+                                var stype = reader.Value as string;
+                                reader.Read();
                                 NamedStyle ele = SheetSerializer2.ReadCellStyle(reader, null);
                                 TableStyleElement2 style = TableSerializer.GetStripeElement(styleContainer, stype);
                                 style.SetFormat(ele.styleResult, false);
@@ -2142,20 +2142,20 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "firstRowStripSize":
-                            reader.zf();
-                            firstRowStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            firstRowStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         case "secondRowStripSize":
-                            reader.zf();
-                            secondRowStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            secondRowStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         case "firstColumnStripSize":
-                            reader.zf();
-                            firstColumnStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            firstColumnStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         case "secondColumnStripSize":
-                            reader.zf();
-                            secondColumnStripSize = Convert.ToUInt32(reader.mg);
+                            reader.Read();
+                            secondColumnStripSize = Convert.ToUInt32(reader.Value);
                             break;
                         default:
                             break;
@@ -2166,29 +2166,29 @@ namespace GrapeCity.Documents.Excel
             return tableStyle;
         }
 
-        public static TableStyleDefinition ReadSlicerStyle(IStyleCollection2 styleContainer, JsonReader2 reader)
+        public static TableStyleDefinition ReadSlicerStyle(IStyleCollection2 styleContainer, Newtonsoft.Json.JsonTextReader reader)
         {
             TableStyleDefinition style = new TableStyleDefinition { IsVisible = false, ShowColumnStripes = true, IsPivot = false, ShowRowStripes = false };
             ReadSlicerStyleElements(styleContainer, style, reader);
             return style;
         }
 
-        private static void ReadSlicerStyleElements(IStyleCollection2 styleContainer, TableStyleDefinition tableStyle, JsonReader2 reader)
+        private static void ReadSlicerStyleElements(IStyleCollection2 styleContainer, TableStyleDefinition tableStyle, Newtonsoft.Json.JsonTextReader reader)
         {
             List<TableStyleElement2> tableStyleElements = new List<TableStyleElement2>();
-            while (reader.zf())
+            while (reader.Read())
             {
                 // This stops at the first EndObject at any depth, so nested objects inside an
                 // element style would end the slicer style early.
-                if (reader.mf == JsonTokenType.EndObject) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    string propertyName = reader.mg.ToString();
+                    string propertyName = reader.Value.ToString();
                     switch (propertyName)
                     {
                         case "name":
-                            string value = reader.zh();
+                            string value = reader.ReadAsString();
                             tableStyle.Name = value;
                             if (styleContainer.IsBuiltInStyle(value))
                             {
@@ -2255,13 +2255,13 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static void ReadSlicerStyles(IStyleCollection2 styleContainer, JsonReader2 reader)
+        private static void ReadSlicerStyles(IStyleCollection2 styleContainer, Newtonsoft.Json.JsonTextReader reader)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var tableStyle = ReadSlicerStyle(styleContainer, reader);
                     styleContainer.DefaultStyleTable.Context.Add(tableStyle);
@@ -2269,7 +2269,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadDocumentProperties(JsonReader2 reader, WorkbookDocument book)
+        private void ReadDocumentProperties(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book)
         {
             DocumentPropertiesConverter customProps;
             using (StringReader sr = new StringReader(SheetSerializer2.ReadJsonText(reader)))
@@ -2284,18 +2284,18 @@ namespace GrapeCity.Documents.Excel
             DocumentPropertiesConverter.WriteExtendedProperties(book, customProps.ExtendedProperties);
         }
 
-        private Dictionary<string, string> ReadNamedPatterns(JsonReader2 reader)
+        private Dictionary<string, string> ReadNamedPatterns(Newtonsoft.Json.JsonTextReader reader)
         {
             var retval = new Dictionary<string, string>();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var name = Convert.ToString(reader.mg);
-                    reader.zf();
-                    var value = Convert.ToString(reader.mg);
+                    var name = Convert.ToString(reader.Value);
+                    reader.Read();
+                    var value = Convert.ToString(reader.Value);
                     // A duplicate pattern name throws, because Dictionary.Add is used.
                     retval.Add(name, value);
                 }
@@ -2303,36 +2303,36 @@ namespace GrapeCity.Documents.Excel
             return retval;
         }
 
-        private void ReadSparklineExs(JsonReader2 reader, WorkbookDocument book)
+        private void ReadSparklineExs(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book)
         {
-            var depth = reader.mi;
+            var depth = reader.Depth;
             var exs = new SparklineEx();
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
                 // Each StartObject starts a new entry, and each inner EndObject appends it.
-                if (reader.mf == JsonTokenType.StartObject) exs = new SparklineEx();
-                if (reader.mf == JsonTokenType.EndObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) exs = new SparklineEx();
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
                     if (book.Comments2.at == null)
                         book.Comments2.at = new List<SparklineEx>();
                     book.Comments2.at.Add(exs);
                 }
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "typeName")
-                    exs.a = reader.zh();
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "typeName")
+                    exs.a = reader.ReadAsString();
             }
         }
 
-        private List<List<string>> ReadArrayStrings(JsonReader2 reader)
+        private List<List<string>> ReadArrayStrings(Newtonsoft.Json.JsonTextReader reader)
         {
             var retval = new List<List<string>>();
-            var depth = reader.mi;
+            var depth = reader.Depth;
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
                 // Only arrays one level down are lists. Each one becomes one custom list.
-                if (reader.mf == JsonTokenType.StartArray && reader.mi == depth + 1)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartArray && reader.Depth == depth + 1)
                 {
                     var list = this.ReadStringList(reader);
                     retval.Add(list);
@@ -2341,14 +2341,14 @@ namespace GrapeCity.Documents.Excel
             return retval;
         }
 
-        public List<string> ReadStringList(JsonReader2 reader)
+        public List<string> ReadStringList(Newtonsoft.Json.JsonTextReader reader)
         {
             var retval = new List<string>();
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray) break;
-                if (reader.mf == JsonTokenType.String)
-                    retval.Add(reader.mg.ToString());
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.String)
+                    retval.Add(reader.Value.ToString());
             }
             return retval;
         }
@@ -2493,15 +2493,15 @@ namespace GrapeCity.Documents.Excel
             if (!string.IsNullOrEmpty(layout))
             {
                 bool isNewFormat = false;
-                using (JsonReader2 reader = new JsonReader2(new StringReader(layout)))
+                using (Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader(layout)))
                 {
-                    while (reader.zf())
+                    while (reader.Read())
                     {
                         // The new layout is found by a top-level "dataTable" property. Older
                         // layouts are ignored.
-                        if (reader.mi == 1 &&
-                            reader.mf == JsonTokenType.PropertyName &&
-                            reader.mg as string == "dataTable")
+                        if (reader.Depth == 1 &&
+                            reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName &&
+                            reader.Value as string == "dataTable")
                         {
                             isNewFormat = true;
                             break;
@@ -2511,7 +2511,7 @@ namespace GrapeCity.Documents.Excel
                 if (isNewFormat)
                 {
                     Worksheet3 targetSheet;
-                    using (JsonReader2 reader2 = new JsonReader2(new StringReader(layout)))
+                    using (Newtonsoft.Json.JsonTextReader reader2 = new Newtonsoft.Json.JsonTextReader(new StringReader(layout)))
                     {
                         SheetSerializer2 serializer = new SheetSerializer2();
                         serializer.ReadSheetData(sheet, reader2, isHorizon, pendingChanges);
@@ -2528,7 +2528,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (!string.IsNullOrEmpty(mergeRanges))
                     {
-                        using (JsonReader2 reader3 = new JsonReader2(new StringReader(mergeRanges)))
+                        using (Newtonsoft.Json.JsonTextReader reader3 = new Newtonsoft.Json.JsonTextReader(new StringReader(mergeRanges)))
                         {
                             List<CellRange4> rangeList = new List<CellRange4>();
                             SheetSerializer2 serializer = new SheetSerializer2();
@@ -3173,16 +3173,16 @@ namespace GrapeCity.Documents.Excel
         }
 
         private void Read_Sheets(
-            WorkbookDocument book, JsonReader2 reader, Dictionary<ColumnSpec, Dictionary<string, CellSet>> saveNamedStyle, List<StyleDefinition2> rowColStyles, Dictionary<string, NamedStyle> namedStyleMap, List<PageSetup2> slicerCaches,
+            WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader, Dictionary<ColumnSpec, Dictionary<string, CellSet>> saveNamedStyle, List<StyleDefinition2> rowColStyles, Dictionary<string, NamedStyle> namedStyleMap, List<PageSetup2> slicerCaches,
             List<PictureModel> pictures, List<CommentModel> comments, List<PropertyBag2> shapeAnchors, List<PropertyBag2> spillingRanges, Dictionary<string, RunList<string>> sheetToVisual,
             IList<JsonError> jsonErrors, int sheetCount, bool hasOriginFrc)
         {
-            int startDepth = reader.mi;
+            int startDepth = reader.Depth;
             int tabIndex = 0;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && startDepth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && startDepth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     Worksheet3 sheetLayout = new Worksheet3();
                     book.Sheets.Add(sheetLayout);
@@ -3246,14 +3246,14 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadPivotCaches(JsonReader2 reader, WorkbookDocument book, Dictionary<int, PivotCache2> idToPivotCache)
+        private void ReadPivotCaches(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book, Dictionary<int, PivotCache2> idToPivotCache)
         {
             TableRangeTracker tracker = (TableRangeTracker)(object)book.ObjectHelper;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     int cacheId;
                     var pivotCache = this.ReadPivotCache(reader, tracker, out cacheId);
@@ -3275,14 +3275,14 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadSlicerCaches(JsonReader2 reader, WorkbookDocument book)
+        private void ReadSlicerCaches(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book)
         {
             SheetShapeContainer slicerCaches = (SheetShapeContainer)book.DrawingObjects;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     SlicerCache3 cache = this.ReadSlicerCache(reader, book);
                     slicerCaches.Shapes.Add(cache);
@@ -3290,27 +3290,27 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private SlicerCache3 ReadSlicerCache(JsonReader2 reader, WorkbookDocument book)
+        private SlicerCache3 ReadSlicerCache(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book)
         {
             var sc = new SlicerCache3(book);
             sc.sortState = new SlicerSortState();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var value = reader.mg as string;
+                    var value = reader.Value as string;
                     switch (value)
                     {
                         case "name":
-                            sc.Name = reader.zh();
+                            sc.Name = reader.ReadAsString();
                             break;
                         case "sourceName":
-                            sc.SourceName = reader.zh();
+                            sc.SourceName = reader.ReadAsString();
                             break;
                         case "sortOrder":
-                            switch (Convert.ToInt32(reader.zh()))
+                            switch (Convert.ToInt32(reader.ReadAsString()))
                             {
                                 case 1:
                                     sc.sortState.SortOrder = SlicerSortOrder.Ascending;
@@ -3321,23 +3321,23 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "showNoDataItems":
-                            sc.isCustomized = !reader.zk().Value;
+                            sc.isCustomized = !reader.ReadAsBoolean().Value;
                             break;
                         case "showNoDataItemsInLast":
-                            sc.ShowNoDataItems = reader.zk().Value;
+                            sc.ShowNoDataItems = reader.ReadAsBoolean().Value;
                             break;
                         case "visuallyNoDataItems":
-                            sc.ApplyFilter = reader.zk().Value;
+                            sc.ApplyFilter = reader.ReadAsBoolean().Value;
                             break;
                         case "pivotCacheId":
-                            sc.sortState.CacheId = reader.zg().Value;
+                            sc.sortState.CacheId = reader.ReadAsInt32().Value;
                             break;
                         case "pivotTables":
-                            reader.zf();
+                            reader.Read();
                             this.ReadSlicerPivotTables(reader, sc.Sources);
                             break;
                         case "items":
-                            reader.zf();
+                            reader.Read();
                             this.ReadSlicerItems(reader, sc.sortState);
                             break;
                     }
@@ -3346,13 +3346,13 @@ namespace GrapeCity.Documents.Excel
             return sc;
         }
 
-        private void ReadSlicerItems(JsonReader2 reader, SlicerSortState cache)
+        private void ReadSlicerItems(Newtonsoft.Json.JsonTextReader reader, SlicerSortState cache)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     SlicerItemState item = this.ReadSlicerItem(reader);
                     cache.ItemStates.Add(item);
@@ -3360,26 +3360,26 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private SlicerItemState ReadSlicerItem(JsonReader2 reader)
+        private SlicerItemState ReadSlicerItem(Newtonsoft.Json.JsonTextReader reader)
         {
             var item = new SlicerItemState();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var value = reader.mg as string;
+                    var value = reader.Value as string;
                     switch (value)
                     {
                         case "x":
-                            item.ItemIndex = reader.zg().Value;
+                            item.ItemIndex = reader.ReadAsInt32().Value;
                             break;
                         case "s":
-                            item.Selected = reader.zk().Value;
+                            item.Selected = reader.ReadAsBoolean().Value;
                             break;
                         case "nd":
-                            item.HasNoData = reader.zk().Value;
+                            item.HasNoData = reader.ReadAsBoolean().Value;
                             break;
                     }
                 }
@@ -3387,13 +3387,13 @@ namespace GrapeCity.Documents.Excel
             return item;
         }
 
-        private void ReadSlicerPivotTables(JsonReader2 reader, List<SlicerSourceRef> list)
+        private void ReadSlicerPivotTables(Newtonsoft.Json.JsonTextReader reader, List<SlicerSourceRef> list)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     SlicerSourceRef item = this.ReadSlicerPivotTable(reader);
                     list.Add(item);
@@ -3401,23 +3401,23 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private SlicerSourceRef ReadSlicerPivotTable(JsonReader2 reader)
+        private SlicerSourceRef ReadSlicerPivotTable(Newtonsoft.Json.JsonTextReader reader)
         {
             var item = new SlicerSourceRef();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var value = reader.mg as string;
+                    var value = reader.Value as string;
                     switch (value)
                     {
                         case "tabId":
-                            item.SheetIndex = reader.zg().Value;
+                            item.SheetIndex = reader.ReadAsInt32().Value;
                             break;
                         case "name":
-                            item.TableName = reader.zh();
+                            item.TableName = reader.ReadAsString();
                             break;
                     }
                 }
@@ -3425,14 +3425,14 @@ namespace GrapeCity.Documents.Excel
             return item;
         }
 
-        private void ReadTableSlicerCaches(JsonReader2 reader, WorkbookDocument book)
+        private void ReadTableSlicerCaches(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book)
         {
             SheetShapeContainer slicerCaches = (SheetShapeContainer)book.DrawingObjects;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     SlicerCache3 columnCache = this.ReadTableSlicerCache(reader, book);
                     slicerCaches.Shapes.Add(columnCache);
@@ -3440,33 +3440,33 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private SlicerCache3 ReadTableSlicerCache(JsonReader2 reader, WorkbookDocument book)
+        private SlicerCache3 ReadTableSlicerCache(Newtonsoft.Json.JsonTextReader reader, WorkbookDocument book)
         {
             var sc = new SlicerCache3(book);
             sc.tableState = new SlicerTableState();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var value = reader.mg as string;
+                    var value = reader.Value as string;
                     switch (value)
                     {
                         case "name":
-                            sc.Name = reader.zh();
+                            sc.Name = reader.ReadAsString();
                             break;
                         case "sourceName":
-                            sc.SourceName = reader.zh();
+                            sc.SourceName = reader.ReadAsString();
                             break;
                         case "tableName":
-                            sc.tableState.Key = reader.zh();
+                            sc.tableState.Key = reader.ReadAsString();
                             break;
                         case "columnName":
-                            sc.tableState.Label = reader.zh();
+                            sc.tableState.Label = reader.ReadAsString();
                             break;
                         case "sortOrder":
-                            switch (Convert.ToInt32(reader.zh()))
+                            switch (Convert.ToInt32(reader.ReadAsString()))
                             {
                                 case 1:
                                     sc.tableState.SortOrder = SlicerSortOrder.Ascending;
@@ -3477,13 +3477,13 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "showNoDataItems":
-                            sc.isCustomized = !reader.zk().Value;
+                            sc.isCustomized = !reader.ReadAsBoolean().Value;
                             break;
                         case "showNoDataItemsInLast":
-                            sc.ShowNoDataItems = reader.zk().Value;
+                            sc.ShowNoDataItems = reader.ReadAsBoolean().Value;
                             break;
                         case "visuallyNoDataItems":
-                            sc.ApplyFilter = reader.zk().Value;
+                            sc.ApplyFilter = reader.ReadAsBoolean().Value;
                             break;
                     }
                 }
@@ -3491,40 +3491,40 @@ namespace GrapeCity.Documents.Excel
             return sc;
         }
 
-        private PivotCache2 ReadPivotCache(JsonReader2 reader, TableRangeTracker tracker, out int id)
+        private PivotCache2 ReadPivotCache(Newtonsoft.Json.JsonTextReader reader, TableRangeTracker tracker, out int id)
         {
             var pivotCache = new PivotCache2(tracker, null);
             pivotCache.isLoaded = true;
-            var depth = reader.mi;
+            var depth = reader.Depth;
             // The property name of the cache ("0", "1", ...) is the fallback id. A "cacheId" value
             // inside the object overrides it.
-            id = Convert.ToInt32(reader.mg);
+            id = Convert.ToInt32(reader.Value);
             string cacheRecordsValue = null;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cacheId":
-                            reader.zf();
-                            id = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            id = Convert.ToInt32(reader.Value);
                             break;
                         case "pivotCacheId":
-                            pivotCache.cacheId = reader.zg().Value;
+                            pivotCache.cacheId = reader.ReadAsInt32().Value;
                             break;
                         case "name":
-                            reader.zf();
+                            reader.Read();
                             break;
                         case "sourceName":
-                            pivotCache.tableName = reader.zh();
+                            pivotCache.tableName = reader.ReadAsString();
                             break;
                         case "sourceType":
-                            pivotCache.cacheState = (PivotSourceType)Enum.Parse(typeof(PivotSourceType), reader.zh(), true);
+                            pivotCache.cacheState = (PivotSourceType)Enum.Parse(typeof(PivotSourceType), reader.ReadAsString(), true);
                             break;
                         case "sheet":
-                            var sheetName = reader.zh();
+                            var sheetName = reader.ReadAsString();
                             // A leading "=" is removed from the sheet name.
                             if (!string.IsNullOrEmpty(sheetName) && sheetName.StartsWith("="))
                             {
@@ -3533,7 +3533,7 @@ namespace GrapeCity.Documents.Excel
                             pivotCache.SheetName = sheetName;
                             break;
                         case "ref":
-                            pivotCache.Range = CellRange4.Parse(reader.zh());
+                            pivotCache.Range = CellRange4.Parse(reader.ReadAsString());
                             break;
                         case "fields":
                             ReadFields(reader, pivotCache);
@@ -3542,7 +3542,7 @@ namespace GrapeCity.Documents.Excel
                             ReadCalculatedItems(reader, pivotCache);
                             break;
                         case "pivotCacheRecords":
-                            reader.zf();
+                            reader.Read();
                             // When the records come before "fields" in the JSON, they are kept as
                             // raw text and replayed after the loop, once the fields exist.
                             if (pivotCache.Fields.Count == 0)
@@ -3555,72 +3555,72 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "TDc":
-                            reader.zf();
+                            reader.Read();
                             break;
                         case "backgroundQuery":
-                            reader.zf();
-                            pivotCache.saveData = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.saveData = Convert.ToBoolean(reader.Value);
                             break;
                         case "createdVersion":
-                            reader.zf();
-                            pivotCache.DefaultPageSize = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            pivotCache.DefaultPageSize = Convert.ToInt32(reader.Value);
                             break;
                         case "enableRefresh":
-                            reader.zf();
-                            pivotCache.CanRefresh = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.CanRefresh = Convert.ToBoolean(reader.Value);
                             break;
                         case "rid":
-                            reader.zf();
+                            reader.Read();
                             break;
                         case "invalid":
-                            reader.zf();
-                            pivotCache.refreshOnLoad = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.refreshOnLoad = Convert.ToBoolean(reader.Value);
                             break;
                         case "minRefreshableVersion":
-                            reader.zf();
-                            pivotCache.MinimumRowCount = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            pivotCache.MinimumRowCount = Convert.ToInt32(reader.Value);
                             break;
                         case "missingItemsLimit":
-                            reader.zf();
-                            pivotCache.version = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            pivotCache.version = Convert.ToInt32(reader.Value);
                             break;
                         case "optimizeMemory":
-                            reader.zf();
-                            pivotCache.isRefreshable = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.isRefreshable = Convert.ToBoolean(reader.Value);
                             break;
                         case "refreshedBy":
-                            pivotCache.description = reader.zh();
+                            pivotCache.description = reader.ReadAsString();
                             break;
                         case "refreshedDate":
-                            pivotCache.LastRefreshTime = DateTime.Parse(reader.zh()).ToOADate();
+                            pivotCache.LastRefreshTime = DateTime.Parse(reader.ReadAsString()).ToOADate();
                             break;
                         case "refreshedVersion":
-                            reader.zf();
-                            pivotCache.DefaultColumnLimit = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            pivotCache.DefaultColumnLimit = Convert.ToInt32(reader.Value);
                             break;
                         case "refreshOnLoad":
-                            reader.zf();
-                            pivotCache.isSharedCache = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.isSharedCache = Convert.ToBoolean(reader.Value);
                             break;
                         case "saveData":
-                            reader.zf();
-                            pivotCache.IsCompact = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.IsCompact = Convert.ToBoolean(reader.Value);
                             break;
                         case "supportAdvancedDrill":
-                            reader.zf();
-                            pivotCache.showDrillIndicators = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.showDrillIndicators = Convert.ToBoolean(reader.Value);
                             break;
                         case "supportSubquery":
-                            reader.zf();
-                            pivotCache.autoRefresh = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.autoRefresh = Convert.ToBoolean(reader.Value);
                             break;
                         case "tupleCache":
-                            reader.zf();
-                            pivotCache.saveSourceData = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.saveSourceData = Convert.ToBoolean(reader.Value);
                             break;
                         case "upgradeOnRefresh":
-                            reader.zf();
-                            pivotCache.isEnabled = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            pivotCache.isEnabled = Convert.ToBoolean(reader.Value);
                             break;
                         case "ulc":
                             StyleWriter.SkipToEnd(reader, false);
@@ -3633,8 +3633,8 @@ namespace GrapeCity.Documents.Excel
             // This replays the deferred records against the fields that have now been read.
             if (!string.IsNullOrEmpty(cacheRecordsValue))
             {
-                JsonReader2 reader2 = new JsonReader2(new StringReader(cacheRecordsValue));
-                reader2.zf();
+                Newtonsoft.Json.JsonTextReader reader2 = new Newtonsoft.Json.JsonTextReader(new StringReader(cacheRecordsValue));
+                reader2.Read();
                 ReadCacheRecords(reader2, pivotCache);
             }
             // Items flagged as calculated are indexed per field as (item position, item) pairs in
@@ -3657,7 +3657,7 @@ namespace GrapeCity.Documents.Excel
             return pivotCache;
         }
 
-        private void ReadCacheRecords(JsonReader2 reader, PivotCache2 pivotCache)
+        private void ReadCacheRecords(Newtonsoft.Json.JsonTextReader reader, PivotCache2 pivotCache)
         {
             // One lookup per field, built in field order. The fields must already be read, or
             // every record value falls outside lookupMap and is dropped.
@@ -3667,30 +3667,30 @@ namespace GrapeCity.Documents.Excel
                 lookupMap[i] = new Dictionary<PivotItem2, int>();
             }
 
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartArray)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
                 {
                     List<int> row = new List<int>();
                     int j = 0;
-                    var rowDepth = reader.mi;
-                    while (reader.zf())
+                    var rowDepth = reader.Depth;
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndArray && rowDepth == reader.mi) break;
-                        if (reader.mf == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && rowDepth == reader.Depth) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                         {
                             PivotItem2 item = new PivotItem2();
-                            while (reader.zf())
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndObject) break;
-                                if (reader.mf == JsonTokenType.PropertyName)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                                 {
-                                    switch (reader.mg as string)
+                                    switch (reader.Value as string)
                                     {
                                         case "type":
-                                            switch (reader.zh())
+                                            switch (reader.ReadAsString())
                                             {
                                                 case "b":
                                                     item.kind = PivotAxisCode.Blank;
@@ -3715,40 +3715,40 @@ namespace GrapeCity.Documents.Excel
                                                     item.kind = PivotAxisCode.Sum;
                                                     break;
                                                 case "x":
-                                                    reader.zf();
-                                                    reader.zf();
-                                                    row.Add(Convert.ToInt32(reader.mg));
+                                                    reader.Read();
+                                                    reader.Read();
+                                                    row.Add(Convert.ToInt32(reader.Value));
                                                     break;
                                             }
                                             break;
                                         case "value":
-                                            reader.zh();
+                                            reader.ReadAsString();
                                             switch (item.kind)
                                             {
                                                 case PivotAxisCode.Blank:
-                                                    item.BoolValue = Convert.ToBoolean(reader.mg);
+                                                    item.BoolValue = Convert.ToBoolean(reader.Value);
                                                     break;
                                                 case PivotAxisCode.Data:
-                                                    item.DateValue = DateTime.Parse(reader.mg as string);
+                                                    item.DateValue = DateTime.Parse(reader.Value as string);
                                                     break;
                                                 case PivotAxisCode.Error:
                                                     {
                                                         CalcError err;
-                                                        CalcErrorHelpers.TryParseErrorText(reader.mg as string, out err);
+                                                        CalcErrorHelpers.TryParseErrorText(reader.Value as string, out err);
                                                         item.ErrorValue = err;
                                                         break;
                                                     }
                                                 case PivotAxisCode.None:
                                                     {
                                                         double number = 0d;
-                                                        if (double.TryParse(reader.mg as string, out number))
+                                                        if (double.TryParse(reader.Value as string, out number))
                                                         {
                                                             item.NumberValue = number;
                                                         }
                                                         break;
                                                     }
                                                 case PivotAxisCode.Sum:
-                                                    item.TextValue = reader.mg as string;
+                                                    item.TextValue = reader.Value as string;
                                                     break;
                                             }
 
@@ -3781,73 +3781,73 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadFields(JsonReader2 reader, PivotCache2 pivotCache)
+        private void ReadFields(Newtonsoft.Json.JsonTextReader reader, PivotCache2 pivotCache)
         {
-            var depth = reader.mi;
+            var depth = reader.Depth;
             var i = -1;
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     i++;
                     var v = new PivotField(pivotCache, i);
-                    while (reader.zf())
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject) break;
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "name":
-                                    v.Name = reader.zh();
+                                    v.Name = reader.ReadAsString();
                                     break;
                                 case "mi":
-                                    reader.zf();
+                                    reader.Read();
                                     break;
                                 case "containsNumber":
-                                    v.IsFiltered = reader.zk().GetValueOrDefault();
+                                    v.IsFiltered = reader.ReadAsBoolean().GetValueOrDefault();
                                     break;
                                 case "containsString":
-                                    v.ShowHeader = reader.zk() ?? true;
+                                    v.ShowHeader = reader.ReadAsBoolean() ?? true;
                                     break;
                                 case "containsInteger":
-                                    v.IsPageField = reader.zk().GetValueOrDefault();
+                                    v.IsPageField = reader.ReadAsBoolean().GetValueOrDefault();
                                     break;
                                 case "containsDate":
-                                    v.IsColumnField = reader.zk().GetValueOrDefault();
+                                    v.IsColumnField = reader.ReadAsBoolean().GetValueOrDefault();
                                     break;
                                 case "containsNonDate":
-                                    v.ShowItems = reader.zk() ?? true;
+                                    v.ShowItems = reader.ReadAsBoolean() ?? true;
                                     break;
                                 case "containsBlank":
-                                    v.IsRowField = reader.zk().GetValueOrDefault();
+                                    v.IsRowField = reader.ReadAsBoolean().GetValueOrDefault();
                                     break;
                                 case "containsMixedTypes":
-                                    v.IsSubtotaled = reader.zk().GetValueOrDefault();
+                                    v.IsSubtotaled = reader.ReadAsBoolean().GetValueOrDefault();
                                     break;
                                 case "containsSemiMixedTypes":
-                                    v.AllowDrillDown = reader.zk() ?? true;
+                                    v.AllowDrillDown = reader.ReadAsBoolean() ?? true;
                                     break;
                                 case "minValue":
-                                    reader.zf();
-                                    v.MaxValue = Convert.ToDouble(reader.mg);
+                                    reader.Read();
+                                    v.MaxValue = Convert.ToDouble(reader.Value);
                                     break;
                                 case "maxValue":
-                                    reader.zf();
-                                    v.MinValue = Convert.ToDouble(reader.mg);
+                                    reader.Read();
+                                    v.MinValue = Convert.ToDouble(reader.Value);
                                     break;
                                 case "minDate":
-                                    v.MaxDate = DateTime.Parse(reader.zh());
+                                    v.MaxDate = DateTime.Parse(reader.ReadAsString());
                                     break;
                                 case "maxDate":
-                                    v.MinDate = DateTime.Parse(reader.zh());
+                                    v.MinDate = DateTime.Parse(reader.ReadAsString());
                                     break;
                                 case "caption":
-                                    v.Caption = reader.zh();
+                                    v.Caption = reader.ReadAsString();
                                     break;
                                 case "formula":
-                                    var value = reader.zh();
+                                    var value = reader.ReadAsString();
                                     if (value != null && value.StartsWith("="))
                                     {
                                         value = value.Substring(1);
@@ -3855,43 +3855,43 @@ namespace GrapeCity.Documents.Excel
                                     v.Formula = value;
                                     break;
                                 case "databaseField":
-                                    reader.zf();
-                                    v.IsVisible = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    v.IsVisible = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "hierarchy":
-                                    reader.zf();
-                                    v.ColumnIndex = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    v.ColumnIndex = Convert.ToInt32(reader.Value);
                                     break;
                                 case "level":
-                                    reader.zf();
-                                    v.RowIndex = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    v.RowIndex = Convert.ToInt32(reader.Value);
                                     break;
                                 case "mappingCount":
-                                    reader.zf();
-                                    v.StartIndex = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    v.StartIndex = Convert.ToInt32(reader.Value);
                                     break;
                                 case "memberPropertyField":
-                                    reader.zf();
-                                    v.IsHidden = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    v.IsHidden = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "numFmtId":
-                                    reader.zf();
-                                    v.GroupLevel = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    v.GroupLevel = Convert.ToInt32(reader.Value);
                                     break;
                                 case "propertyName":
-                                    v.DisplayName = reader.zh();
+                                    v.DisplayName = reader.ReadAsString();
                                     break;
                                 case "serverField":
-                                    reader.zf();
-                                    v.IsDataField = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    v.IsDataField = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "sqlType":
-                                    reader.zf();
-                                    v.Position = Convert.ToInt32(reader.mg);
+                                    reader.Read();
+                                    v.Position = Convert.ToInt32(reader.Value);
                                     break;
                                 case "uniqueList":
-                                    reader.zf();
-                                    v.ShowBlank = Convert.ToBoolean(reader.mg);
+                                    reader.Read();
+                                    v.ShowBlank = Convert.ToBoolean(reader.Value);
                                     break;
                                 case "entities":
                                     v.Entries = this.ReadEntities(reader);
@@ -3901,7 +3901,7 @@ namespace GrapeCity.Documents.Excel
                                     if (v.Entries.Count > 0) v.IsRemoved = true;
                                     break;
                                 case "fieldGroup":
-                                    reader.zf();
+                                    reader.Read();
                                     v.Grouping = this.ReadFieldGroup(reader);
                                     break;
                             }
@@ -3919,26 +3919,26 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private void ReadCalculatedItems(JsonReader2 reader, PivotCache2 pivotCache)
+        private void ReadCalculatedItems(Newtonsoft.Json.JsonTextReader reader, PivotCache2 pivotCache)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var v = new CellFilter(pivotCache);
-                    while (reader.zf())
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject) break;
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "formula":
                                     // Single quotes are doubled so the formula text is stored
                                     // escaped.
-                                    v.escapedText = reader.zh().Replace("'", "''");
+                                    v.escapedText = reader.ReadAsString().Replace("'", "''");
                                     break;
                                 case "pivotArea":
                                     v.Filter = SheetSerializer2.ReadPivotArea(reader);
@@ -3951,59 +3951,59 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private FieldGrouping ReadFieldGroup(JsonReader2 reader)
+        private FieldGrouping ReadFieldGroup(Newtonsoft.Json.JsonTextReader reader)
         {
-            var depth = reader.mi;
+            var depth = reader.Depth;
             var v = new FieldGrouping();
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "par":
-                            reader.zf();
-                            v.GroupCount = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            v.GroupCount = Convert.ToInt32(reader.Value);
                             break;
                         case "base":
-                            reader.zf();
-                            v.ParentIndex = Convert.ToInt32(reader.mg);
+                            reader.Read();
+                            v.ParentIndex = Convert.ToInt32(reader.Value);
                             break;
                         case "hasRangeGroup":
-                            reader.zf();
-                            v.IsAuto = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            v.IsAuto = Convert.ToBoolean(reader.Value);
                             break;
                         case "autoStart":
-                            reader.zf();
-                            v.IsStartIncluded = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            v.IsStartIncluded = Convert.ToBoolean(reader.Value);
                             break;
                         case "autoEnd":
-                            reader.zf();
-                            v.IsEndIncluded = Convert.ToBoolean(reader.mg);
+                            reader.Read();
+                            v.IsEndIncluded = Convert.ToBoolean(reader.Value);
                             break;
                         case "groupBy":
-                            v.Unit = (GroupByType)Enum.Parse(typeof(GroupByType), reader.zh(), true);
+                            v.Unit = (GroupByType)Enum.Parse(typeof(GroupByType), reader.ReadAsString(), true);
                             break;
                         case "startNum":
-                            reader.zf();
-                            v.MinimumValue = Convert.ToDouble(reader.mg);
+                            reader.Read();
+                            v.MinimumValue = Convert.ToDouble(reader.Value);
                             break;
                         case "endNum":
-                            reader.zf();
-                            v.MaximumValue = Convert.ToDouble(reader.mg);
+                            reader.Read();
+                            v.MaximumValue = Convert.ToDouble(reader.Value);
                             break;
                         case "startDate":
-                            reader.zf();
-                            v.StartDate = ConvertToDate(reader.mg);
+                            reader.Read();
+                            v.StartDate = ConvertToDate(reader.Value);
                             break;
                         case "endDate":
-                            reader.zf();
-                            v.EndDate = ConvertToDate(reader.mg);
+                            reader.Read();
+                            v.EndDate = ConvertToDate(reader.Value);
                             break;
                         case "groupInterval":
-                            reader.zf();
-                            v.Step = Convert.ToDouble(reader.mg);
+                            reader.Read();
+                            v.Step = Convert.ToDouble(reader.Value);
                             break;
                         case "discreteGroup":
                             v.Indices = StyleWriter.ReadIntegerList(reader);
@@ -4046,30 +4046,30 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private List<PivotItem2> ReadEntities(JsonReader2 reader)
+        private List<PivotItem2> ReadEntities(Newtonsoft.Json.JsonTextReader reader)
         {
             var list = new List<PivotItem2>();
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     var item = new PivotItem2();
-                    while (reader.zf())
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                         {
                             list.Add(item);
                             break;
                         }
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            var value = reader.mg as string;
+                            var value = reader.Value as string;
                             switch (value)
                             {
                                 case "type":
-                                    switch (reader.zh())
+                                    switch (reader.ReadAsString())
                                     {
                                         case "b":
                                             item.kind = PivotAxisCode.Blank;
@@ -4092,40 +4092,40 @@ namespace GrapeCity.Documents.Excel
                                     }
                                     break;
                                 case "value":
-                                    reader.zf();
+                                    reader.Read();
                                     switch (item.kind)
                                     {
                                         case PivotAxisCode.Blank:
-                                            item.BoolValue = Convert.ToBoolean(reader.mg);
+                                            item.BoolValue = Convert.ToBoolean(reader.Value);
                                             break;
                                         case PivotAxisCode.Data:
-                                            item.DateValue = DateTime.Parse(reader.mg as string);
+                                            item.DateValue = DateTime.Parse(reader.Value as string);
                                             break;
                                         case PivotAxisCode.Error:
                                             CalcError err = CalcError.None;
-                                            if (reader.mf == JsonTokenType.StartObject)
+                                            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             {
-                                                while (reader.zf())
+                                                while (reader.Read())
                                                 {
-                                                    if (reader.mf == JsonTokenType.EndObject) break;
-                                                    if (reader.mf == JsonTokenType.PropertyName && (reader.mg as string) == "_calcError")
-                                                        CalcErrorHelpers.TryParseErrorText(reader.zh(), out err);
+                                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject) break;
+                                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && (reader.Value as string) == "_calcError")
+                                                        CalcErrorHelpers.TryParseErrorText(reader.ReadAsString(), out err);
                                                 }
                                             }
                                             else
-                                                CalcErrorHelpers.TryParseErrorText(reader.mg as string, out err);
+                                                CalcErrorHelpers.TryParseErrorText(reader.Value as string, out err);
                                             item.ErrorValue = err;
                                             break;
                                         case PivotAxisCode.None:
-                                            item.NumberValue = Convert.ToDouble(reader.mg);
+                                            item.NumberValue = Convert.ToDouble(reader.Value);
                                             break;
                                         case PivotAxisCode.Sum:
-                                            item.TextValue = reader.mg as string;
+                                            item.TextValue = reader.Value as string;
                                             break;
                                     }
                                     break;
                                 case "isCalculatedItem":
-                                    item.IsSelected = reader.zk().Value;
+                                    item.IsSelected = reader.ReadAsBoolean().Value;
                                     break;
                             }
                         }
@@ -4135,13 +4135,13 @@ namespace GrapeCity.Documents.Excel
             return list;
         }
 
-        internal static void ReadNamedStyles(WorkbookDocument book, JsonReader2 reader, Dictionary<string, NamedStyle> namedStyleMap)
+        internal static void ReadNamedStyles(WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader, Dictionary<string, NamedStyle> namedStyleMap)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     NamedStyle namedStyle = SheetSerializer2.ReadCellStyle(reader, null);
                     // On a duplicate name the first style is kept.
@@ -4154,28 +4154,28 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal static void ReadDefinedNames(INameCollection names, JsonReader2 reader)
+        internal static void ReadDefinedNames(INameCollection names, Newtonsoft.Json.JsonTextReader reader)
         {
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndArray && depth == reader.mi) break;
-                if (reader.mf == JsonTokenType.StartObject)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == reader.Depth) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     ViewState2 item = new ViewState2();
-                    var depth2 = reader.mi;
-                    while (reader.zf())
+                    var depth2 = reader.Depth;
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndObject && depth2 == reader.mi) break;
-                        if (reader.mf == JsonTokenType.PropertyName)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth2 == reader.Depth) break;
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                         {
-                            switch (reader.mg as string)
+                            switch (reader.Value as string)
                             {
                                 case "name":
-                                    item.Caption = reader.zh();
+                                    item.Caption = reader.ReadAsString();
                                     break;
                                 case "formula":
-                                    var formula = reader.zh();
+                                    var formula = reader.ReadAsString();
                                     // This throws if "formula" is null.
                                     if (formula.StartsWith("="))
                                     {
@@ -4184,10 +4184,10 @@ namespace GrapeCity.Documents.Excel
                                     item.Text = formula;
                                     break;
                                 case "comment":
-                                    item.Description = reader.zh();
+                                    item.Description = reader.ReadAsString();
                                     break;
                                 case "isReadOnly":
-                                    bool? v = reader.zk();
+                                    bool? v = reader.ReadAsBoolean();
                                     if (v.HasValue)
                                     {
                                         item.Hidden = v.Value;
@@ -4229,13 +4229,13 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        internal static void ReadDefinedNameBody(ViewState2 item, INameCollection names, JsonReader2 reader)
+        internal static void ReadDefinedNameBody(ViewState2 item, INameCollection names, Newtonsoft.Json.JsonTextReader reader)
         {
             var oldName = item.Caption;
-            var depth = reader.mi;
-            while (reader.zf())
+            var depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth == reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == reader.Depth)
                 {
                     // After a rename, references to the old name are updated too.
                     if (oldName != item.Caption)
@@ -4245,12 +4245,12 @@ namespace GrapeCity.Documents.Excel
                     }
                     break;
                 }
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "name":
-                            string newName = reader.zh();
+                            string newName = reader.ReadAsString();
                             // Unchanged names keep the current caption. A name that collides gets
                             // one "_" suffix.
                             if (item.Caption == newName) continue;
@@ -4261,7 +4261,7 @@ namespace GrapeCity.Documents.Excel
                             item.Caption = newName;
                             continue;
                         case "formula":
-                            var value = reader.zh();
+                            var value = reader.ReadAsString();
                             if (value.StartsWith("="))
                             {
                                 value = value.Substring(1);
@@ -4269,7 +4269,7 @@ namespace GrapeCity.Documents.Excel
                             item.Text = value;
                             continue;
                         case "comment":
-                            item.Description = reader.zh();
+                            item.Description = reader.ReadAsString();
                             continue;
                         default:
                             continue;

@@ -3010,7 +3010,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void FromJson(GrapeCity.Documents.Excel.Drawing.ShapeBase a, string b)
     {
         using MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(b));
-        JsonReader2 jReader = new JsonReader2(new StreamReader(stream));
+        Newtonsoft.Json.JsonTextReader jReader = new Newtonsoft.Json.JsonTextReader(new StreamReader(stream));
         PropertyBag2 properties = new PropertyBag2();
         switch (a.Type)
         {

@@ -11,19 +11,19 @@ namespace GrapeCity.Documents.Excel
         /// Reads a line ("ln") object. The property names follow the DrawingML outline element, and
         /// each one is stored in the result member given in its case.
         /// </summary>
-        public static ChartSeriesOptions3 ReadLineStyle(JsonReader2 reader)
+        public static ChartSeriesOptions3 ReadLineStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartSeriesOptions3 result = new ChartSeriesOptions3();
             // Every reader here remembers the starting depth and stops at the first EndObject at
             // or above it, so nested objects read by the called helpers never end this loop early.
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "noFill":
                             result.Title = ReadOptionalFlag(reader); break;
@@ -50,13 +50,13 @@ namespace GrapeCity.Documents.Excel
                         case "extLst":
                             result.DataLabels = ReadExtensionList(reader); break;
                         case "w":
-                            reader.zf();
+                            reader.Read();
                             // The width arrives in points and is stored in EMUs at 9525 per point;
                             // for example, 1.5 becomes 14287 after the cast drops the fraction.
-                            result.SeriesIndex = (long)(Convert.ToDouble(reader.mg) * 9525d); break;
+                            result.SeriesIndex = (long)(Convert.ToDouble(reader.Value) * 9525d); break;
                         case "cap":
-                            reader.zf();
-                            var val = reader.mg;
+                            reader.Read();
+                            var val = reader.Value;
                             try
                             {
                                 // Only "cap" tolerates a bad value: a non-numeric entry is logged
@@ -70,11 +70,11 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "cmpd":
-                            reader.zf();
-                            result.Mode = (LineCompoundType)Convert.ToInt32(reader.mg); break;
+                            reader.Read();
+                            result.Mode = (LineCompoundType)Convert.ToInt32(reader.Value); break;
                         case "algn":
-                            reader.zf();
-                            result.AxisKind = (PenAlignment)Convert.ToInt32(reader.mg); break;
+                            reader.Read();
+                            result.AxisKind = (PenAlignment)Convert.ToInt32(reader.Value); break;
                     }
                 }
             }
@@ -95,23 +95,23 @@ namespace GrapeCity.Documents.Excel
         /// Reads shape properties ("spPr"). The method returns null only when a JSON null appears
         /// at the starting depth, meaning the whole value is null rather than one nested property.
         /// </summary>
-        public static ChartOptions3 ReadShapeProperties2(JsonReader2 reader)
+        public static ChartOptions3 ReadShapeProperties2(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartOptions3 result = new ChartOptions3();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
                 // The original comment says that reaching Null after several property names means
                 // the value really is null. Because the depth must match, a null inside a nested
                 // property does not cause a null return.
-                if (reader.mf == JsonTokenType.Null && depth == reader.mi) //如果经过多个PropertyName依然来到Null则表明真的是Null
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null && depth == reader.Depth) //如果经过多个PropertyName依然来到Null则表明真的是Null
                     return null;
 
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "xfrm":
                             result.Title = ReadTransform2D(reader); break;
@@ -144,8 +144,8 @@ namespace GrapeCity.Documents.Excel
                         case "extLst":
                             result.AnchorOptions = ReadExtensionList(reader); break;
                         case "bwMode":
-                            reader.zf();
-                            result.ColorMode = (ColorMode)Convert.ToInt32(reader.mg); break;
+                            reader.Read();
+                            result.ColorMode = (ColorMode)Convert.ToInt32(reader.Value); break;
                     }
                 }
             }
@@ -156,17 +156,17 @@ namespace GrapeCity.Documents.Excel
         /// Group shape properties have no geometry and no "ln". "bwModeSpecified" is read on its
         /// own, so the flag stays false unless the input states it, even when "bwMode" is present.
         /// </summary>
-        public static ShapeData2 ReadGroupShapeProperties(JsonReader2 reader)
+        public static ShapeData2 ReadGroupShapeProperties(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeData2 result = new ShapeData2();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "xfrm":
                             result.RootNode = ReadGroupTransform2D(reader); break;
@@ -191,32 +191,32 @@ namespace GrapeCity.Documents.Excel
                         case "extLst":
                             result.Extent = ReadExtensionList(reader); break;
                         case "bwMode":
-                            reader.zf();
-                            result.Cache = (ColorMode)Convert.ToInt32(reader.mg); break;
+                            reader.Read();
+                            result.Cache = (ColorMode)Convert.ToInt32(reader.Value); break;
                         case "bwModeSpecified":
-                            reader.zf();
-                            result.Visible = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Visible = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeOffset2 ReadStyleColorReference(JsonReader2 reader)
+        public static ShapeOffset2 ReadStyleColorReference(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeOffset2 result = new ShapeOffset2();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "idx":
-                            reader.zf();
-                            result.Size = Convert.ToUInt32(reader.mg); break;
+                            reader.Read();
+                            result.Size = Convert.ToUInt32(reader.Value); break;
                         case "ColorProp":
                             result.Bounds = ReadLineColor(reader); break;
                     }
@@ -225,17 +225,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeTextStyle ReadFontReference(JsonReader2 reader)
+        public static ShapeTextStyle ReadFontReference(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeTextStyle result = new ShapeTextStyle();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         // The soft edge from the run properties is copied onto the font reference,
                         // but only when both the run properties and their inner member are
@@ -248,25 +248,25 @@ namespace GrapeCity.Documents.Excel
                             }
                             break;
                         case "idx":
-                            reader.zf();
-                            result.BodyProperties = (GridlineType)Convert.ToInt32(reader.mg); break;
+                            reader.Read();
+                            result.BodyProperties = (GridlineType)Convert.ToInt32(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeLayout ReadShapeStyle(JsonReader2 reader)
+        public static ShapeLayout ReadShapeStyle(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeLayout result = new ShapeLayout();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "lnRef":
                             result.Origin = ReadStyleColorReference(reader); break;
@@ -282,52 +282,52 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ChartOptions4 ReadTransform2D2(JsonReader2 reader)
+        public static ChartOptions4 ReadTransform2D2(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartOptions4 result = new ChartOptions4();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "off":
                             result.DataPoints = ReadPointOffset(reader); break;
                         case "ext":
                             result.DataValues = ReadExtentSize(reader); break;
                         case "rot":
-                            reader.zf();
+                            reader.Read();
                             // Rotation is given in whole degrees and stored in 60000ths of a
                             // degree; 90 becomes 5400000. A fractional value such as 45.5 is
                             // rounded by Convert.ToInt32 before it is scaled. A value above about
                             // 35791 degrees overflows silently.
-                            result.Index = Convert.ToInt32(reader.mg) * 60000; break;
+                            result.Index = Convert.ToInt32(reader.Value) * 60000; break;
                         case "flipH":
-                            reader.zf();
-                            result.Enabled = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Enabled = Convert.ToBoolean(reader.Value); break;
                         case "flipV":
-                            reader.zf();
-                            result.Hidden = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Hidden = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static TextOptions ReadNonVisualDrawingProps(JsonReader2 reader)
+        public static TextOptions ReadNonVisualDrawingProps(Newtonsoft.Json.JsonTextReader reader)
         {
             TextOptions result = new TextOptions();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "hlinkClick":
                             result.FirstRun = ReadHyperlink(reader); break;
@@ -336,32 +336,32 @@ namespace GrapeCity.Documents.Excel
                         case "extLst":
                             result.StyleRef = ReadExtensionList(reader); break;
                         case "id":
-                            reader.zf();
-                            result.Size = Convert.ToUInt32(reader.mg); break;
+                            reader.Read();
+                            result.Size = Convert.ToUInt32(reader.Value); break;
                         case "name":
-                            result.Label = reader.zh(); break;
+                            result.Label = reader.ReadAsString(); break;
                         case "descr":
-                            result.Placeholder = reader.zh(); break;
+                            result.Placeholder = reader.ReadAsString(); break;
                         case "hidden":
-                            reader.zf();
-                            result.ShowLabel = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowLabel = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ChartSeriesOptions4 ReadNonVisualGraphicFrameProps(JsonReader2 reader)
+        public static ChartSeriesOptions4 ReadNonVisualGraphicFrameProps(Newtonsoft.Json.JsonTextReader reader)
         {
             ChartSeriesOptions4 result = new ChartSeriesOptions4();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "graphicFrameLocks":
                             result.Series = ReadGraphicFrameLocks2(reader); break;
@@ -373,79 +373,79 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static FlagOptions ReadGraphicFrameLocks2(JsonReader2 reader)
+        public static FlagOptions ReadGraphicFrameLocks2(Newtonsoft.Json.JsonTextReader reader)
         {
             FlagOptions result = new FlagOptions();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "extLst":
                             result.StyleRef = ReadExtensionList(reader); break;
                         case "noGrp":
-                            reader.zf();
-                            result.ShowValue = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowValue = Convert.ToBoolean(reader.Value); break;
                         case "noDrilldown":
-                            reader.zf();
-                            result.ShowCategory = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowCategory = Convert.ToBoolean(reader.Value); break;
                         case "noSelect":
-                            reader.zf();
-                            result.ShowSeries = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowSeries = Convert.ToBoolean(reader.Value); break;
                         case "noChangeAspect":
-                            reader.zf();
-                            result.ShowLegend = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowLegend = Convert.ToBoolean(reader.Value); break;
                         case "noMove":
-                            reader.zf();
-                            result.ShowBubble = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowBubble = Convert.ToBoolean(reader.Value); break;
                         case "noResize":
-                            reader.zf();
-                            result.ShowPercent = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.ShowPercent = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeVisibility ReadWorksheetLocks(JsonReader2 reader)
+        public static ShapeVisibility ReadWorksheetLocks(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeVisibility result = new ShapeVisibility();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "fLocksWithSheet":
-                            reader.zf();
-                            result.Visible = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Visible = Convert.ToBoolean(reader.Value); break;
                         case "fPrintsWithSheet":
-                            reader.zf();
-                            result.Printable = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Printable = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeTextBox ReadNonVisualShapeProps2(JsonReader2 reader)
+        public static ShapeTextBox ReadNonVisualShapeProps2(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeTextBox result = new ShapeTextBox();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cNvPr":
                             result.TextBox = ReadNonVisualProps(reader); break;
@@ -457,17 +457,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeDefinition ReadShape2(JsonReader2 reader)
+        public static ShapeDefinition ReadShape2(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeDefinition result = new ShapeDefinition();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "nvSpPr":
                             result.TextBoxInfo = ReadNonVisualShapeProps2(reader); break;
@@ -478,28 +478,28 @@ namespace GrapeCity.Documents.Excel
                         case "txBody":
                             result.ExtraData = ReadTextBody(reader, false); break;
                         case "macro":
-                            result.Name = reader.zh(); break;
+                            result.Name = reader.ReadAsString(); break;
                         case "textlink":
-                            result.AltText = reader.zh(); break;
+                            result.AltText = reader.ReadAsString(); break;
                         case "fLocksText":
-                            reader.zf();
-                            result.Printable = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Printable = Convert.ToBoolean(reader.Value); break;
                         case "fPublished":
-                            reader.zf();
-                            result.AutoFit = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.AutoFit = Convert.ToBoolean(reader.Value); break;
                         // The reader is moved onto the value before the form control reader is
                         // handed over, so that reader starts at the value rather than at the
                         // property name.
                         case "control":
-                            reader.zf();
+                            reader.Read();
                             result.Alignment = FormControlJsonReader.ReadFormControl(reader); break;
                         // Kind is set only for an integer token. Any other type, such as a string,
                         // leaves the default, and the value token is still consumed.
                         case "shapeType":
-                            reader.zf();
-                            if (reader.mf == JsonTokenType.Integer)
+                            reader.Read();
+                            if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)
                             {
-                                result.Kind = Convert.ToInt32(reader.mg);
+                                result.Kind = Convert.ToInt32(reader.Value);
                             }
                             break;
                     }
@@ -508,17 +508,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeLine ReadNonVisualConnectorProps(JsonReader2 reader)
+        public static ShapeLine ReadNonVisualConnectorProps(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeLine result = new ShapeLine();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cNvPr":
                             result.Line = ReadNonVisualProps(reader); break;
@@ -530,17 +530,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeConnector ReadConnectorShape(JsonReader2 reader)
+        public static ShapeConnector ReadConnectorShape(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeConnector result = new ShapeConnector();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "nvCxnSpPr":
                             result.Line = ReadNonVisualConnectorProps(reader); break;
@@ -549,27 +549,27 @@ namespace GrapeCity.Documents.Excel
                         case "style":
                             result.Layout = ReadShapeStyle(reader); break;
                         case "macro":
-                            result.Name = reader.zh(); break;
+                            result.Name = reader.ReadAsString(); break;
                         case "fPublished":
-                            reader.zf();
-                            result.IsLocked = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.IsLocked = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeEffect ReadNonVisualPictureProps(JsonReader2 reader)
+        public static ShapeEffect ReadNonVisualPictureProps(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeEffect result = new ShapeEffect();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cNvPr":
                             result.EffectBase = ReadNonVisualProps(reader); break;
@@ -581,20 +581,20 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeGroup2 ReadAlternateContent(JsonReader2 reader)
+        public static ShapeGroup2 ReadAlternateContent(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeGroup2 result = new ShapeGroup2();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "AlternateContent":
-                            result.Name = reader.zh(); break;
+                            result.Name = reader.ReadAsString(); break;
                         case "Choice":
                             result.Reference = ReadChoiceContent(reader); break;
                         case "Fallback":
@@ -605,24 +605,24 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeGroupInfo ReadSlicerInfo(JsonReader2 reader)
+        public static ShapeGroupInfo ReadSlicerInfo(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeGroupInfo result = new ShapeGroupInfo();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "Name":
-                            result.Reference = reader.zh(); break;
+                            result.Reference = reader.ReadAsString(); break;
                         case "SlicerName":
-                            result.Container = reader.zh(); break;
+                            result.Container = reader.ReadAsString(); break;
                         case "AlternateContent":
-                            ((ShapeGroup2)result).Name = reader.zh(); break;
+                            ((ShapeGroup2)result).Name = reader.ReadAsString(); break;
                         case "Choice":
                             ((ShapeGroup2)result).Reference = ReadChoiceContent(reader); break;
                         case "Fallback":
@@ -633,17 +633,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeWrapper ReadFallbackShape(JsonReader2 reader)
+        public static ShapeWrapper ReadFallbackShape(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeWrapper result = new ShapeWrapper();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
                 // Only a "Shape" property is read. Any other property name is skipped one token at
                 // a time, and the depth check still finds the closing brace.
-                if (reader.mf == JsonTokenType.PropertyName && reader.mg as string == "Shape")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "Shape")
                 {
                     result.Shape = ReadShape2(reader);
                 }
@@ -651,39 +651,39 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeReference3 ReadChoiceContent(JsonReader2 reader)
+        public static ShapeReference3 ReadChoiceContent(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeReference3 result = new ShapeReference3();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "GraphicalObjectFrame":
                             result.Geometry = ReadGraphicFrame2(reader); break;
                         case "Requires":
-                            result.Identifier = reader.zh(); break;
+                            result.Identifier = reader.ReadAsString(); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeChart ReadPictureShape(JsonReader2 reader)
+        public static ShapeChart ReadPictureShape(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeChart result = new ShapeChart();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "nvPicPr":
                             result.Effect = ReadNonVisualPictureProps(reader); break;
@@ -694,27 +694,27 @@ namespace GrapeCity.Documents.Excel
                         case "style":
                             result.Layout = ReadShapeStyle(reader); break;
                         case "macro":
-                            result.Title = reader.zh(); break;
+                            result.Title = reader.ReadAsString(); break;
                         case "fPublished":
-                            reader.zf();
-                            result.Enabled = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Enabled = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeTransform ReadNonVisualGraphicFrame(JsonReader2 reader)
+        public static ShapeTransform ReadNonVisualGraphicFrame(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeTransform result = new ShapeTransform();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cNvPr":
                             result.Transform = ReadNonVisualProps(reader); break;
@@ -726,17 +726,17 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static ShapeGeometry ReadGraphicFrame2(JsonReader2 reader)
+        public static ShapeGeometry ReadGraphicFrame2(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeGeometry result = new ShapeGeometry();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "nvGraphicFramePr":
                             result.Transform = ReadNonVisualGraphicFrame(reader); break;
@@ -745,27 +745,27 @@ namespace GrapeCity.Documents.Excel
                         case "graphic":
                             result.Content = ReadGraphicDataContainer(reader); break;
                         case "macro":
-                            result.Name = reader.zh(); break;
+                            result.Name = reader.ReadAsString(); break;
                         case "fPublished":
-                            reader.zf();
-                            result.Flagged = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            result.Flagged = Convert.ToBoolean(reader.Value); break;
                     }
                 }
             }
             return result;
         }
 
-        public static ShapeMargin ReadNonVisualGroupShape(JsonReader2 reader)
+        public static ShapeMargin ReadNonVisualGroupShape(Newtonsoft.Json.JsonTextReader reader)
         {
             ShapeMargin result = new ShapeMargin();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "cNvPr":
                             result.Margin = ReadNonVisualProps(reader); break;
@@ -783,12 +783,12 @@ namespace GrapeCity.Documents.Excel
         /// frame, anything else a plain shape. Properties that the chosen kind does not use are
         /// dropped.
         /// </summary>
-        public static ShapeBase3 ReadDrawingObject(JsonReader2 reader)
+        public static ShapeBase3 ReadDrawingObject(Newtonsoft.Json.JsonTextReader reader)
         {
             // Without a "shapeType" property the object is built as a plain shape, and this
             // default of 5 is stored as its Kind.
             int shapeType = 5;
-            int depth = reader.mi;
+            int depth = reader.Depth;
             ShapeDefinition textShape = new ShapeDefinition();
             ChartOptions3 shapeProperties = new ChartOptions3();
             ShapeLayout style = new ShapeLayout();
@@ -811,18 +811,18 @@ namespace GrapeCity.Documents.Excel
 
             List<ShapeBase3> children = new List<ShapeBase3>();
 
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "shapeType":
                             // A missing or non-integer value leaves the current shapeType
                             // unchanged.
-                            int? value = reader.zg();
+                            int? value = reader.ReadAsInt32();
                             if (value.HasValue)
                             {
                                 shapeType = value.Value;
@@ -843,15 +843,15 @@ namespace GrapeCity.Documents.Excel
                         case "txBody":
                             textShape.ExtraData = ReadTextBody(reader, false); break;
                         case "macro":
-                            macro = reader.zh(); break;
+                            macro = reader.ReadAsString(); break;
                         case "textlink":
-                            textlink = reader.zh(); break;
+                            textlink = reader.ReadAsString(); break;
                         case "fLocksText":
-                            reader.zf();
-                            fLocksText = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            fLocksText = Convert.ToBoolean(reader.Value); break;
                         case "fPublished":
-                            reader.zf();
-                            fPublished = Convert.ToBoolean(reader.mg); break;
+                            reader.Read();
+                            fPublished = Convert.ToBoolean(reader.Value); break;
                         case "nvCxnSpPr":
                             connectorProps = ReadNonVisualConnectorProps(reader);
                             break;
@@ -866,14 +866,14 @@ namespace GrapeCity.Documents.Excel
                             // own level. Only the matching EndArray stops the loop, and each
                             // object element is read as a child drawing object, which may itself
                             // be a group.
-                            reader.zf();
-                            int arrayDepth = reader.mi;
+                            reader.Read();
+                            int arrayDepth = reader.Depth;
                             // This recursion is as deep as the groups are nested. An empty array
                             // gives an empty child list, not null.
-                            while (reader.zf())
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && arrayDepth >= reader.mi) break;
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     children.Add(ReadDrawingObject(reader));
                                 }
@@ -930,17 +930,17 @@ namespace GrapeCity.Documents.Excel
         /// This is the group-only version of ReadDrawingObject. Here "sp" replaces Children each
         /// time it appears, so if the key is repeated, only the last array is kept.
         /// </summary>
-        public static GroupedShape ReadGroupShape(JsonReader2 reader)
+        public static GroupedShape ReadGroupShape(Newtonsoft.Json.JsonTextReader reader)
         {
             GroupedShape result = new GroupedShape();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi) break;
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth) break;
 
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "nvGrpSpPr":
                             result.Margin = ReadNonVisualGroupShape(reader); break;
@@ -950,12 +950,12 @@ namespace GrapeCity.Documents.Excel
                             // A new list is made for each "sp" property. If the array is empty,
                             // Children is empty but not null.
                             List<ShapeBase3> children = new List<ShapeBase3>();
-                            reader.zf();
-                            int arrayDepth = reader.mi;
-                            while (reader.zf())
+                            reader.Read();
+                            int arrayDepth = reader.Depth;
+                            while (reader.Read())
                             {
-                                if (reader.mf == JsonTokenType.EndArray && arrayDepth >= reader.mi) break;
-                                if (reader.mf == JsonTokenType.StartObject)
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && arrayDepth >= reader.Depth) break;
+                                if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     children.Add(ReadDrawingObject(reader));
                                 }

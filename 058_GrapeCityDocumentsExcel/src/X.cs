@@ -12,39 +12,39 @@ namespace GrapeCity.Documents.Excel
         /// level, so a caller can tell "no title" from "empty title". Keys it does not recognise
         /// are skipped by the loop, and their nested tokens are consumed without effect.
         /// </summary>
-        public static DataSeries ReadTitle(JsonReader2 reader)
+        public static DataSeries ReadTitle(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new DataSeries();
             // The depth is captured before advancing. The loop ends on the first EndObject at or
             // above this depth, which is this object's own closing brace and not the brace of any
             // nested child.
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
                 // A null at this depth means the whole title is null, so any fields already set
                 // are discarded.
-                if (reader.mf == JsonTokenType.Null && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null && depth >= reader.Depth)
                     return null;
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "pos":
                             {
                                 // Advances from the property name to its value before the value is
                                 // converted. Every scalar case below follows this pattern.
-                                reader.zf();
+                                reader.Read();
                                 // The stored integer is cast straight to the enum. An out-of-range
                                 // number becomes an undefined enum value rather than an error.
-                                result.ArrowType = (DataLabelAnchor)Convert.ToInt32(reader.mg);
+                                result.ArrowType = (DataLabelAnchor)Convert.ToInt32(reader.Value);
                                 break;
                             }
                         case "align":
                             {
-                                reader.zf();
-                                result.Alignment = (ScaleAnchor)Convert.ToInt32(reader.mg);
+                                reader.Read();
+                                result.Alignment = (ScaleAnchor)Convert.ToInt32(reader.Value);
                                 break;
                             }
                         case "tx":
@@ -87,10 +87,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads the X rotation. The value must fit in a signed byte (-128..127), otherwise Convert
         /// throws OverflowException.
         /// </summary>
-        public static SByteValue ReadRotX(JsonReader2 reader)
+        public static SByteValue ReadRotX(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new SByteValue();
-            reader.zf();
+            reader.Read();
             // Example: {"val": -20} or a bare -20 both give -20, and 200 throws.
             result.Value = Convert.ToSByte(ReadValueAttribute(reader));
             return result;
@@ -101,20 +101,20 @@ namespace GrapeCity.Documents.Excel
         /// have moved onto the value token. If the object's first property is not "val", this
         /// returns null.
         /// </summary>
-        public static object ReadValueAttribute(JsonReader2 reader)
+        public static object ReadValueAttribute(Newtonsoft.Json.JsonTextReader reader)
         {
-            if (reader.mf == JsonTokenType.StartObject)
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
-                reader.zf();
+                reader.Read();
                 // Only the first property of the object is examined. Any tokens after the value,
                 // including the closing brace, are left for the caller's loop to consume.
-                if (reader.mg.Equals("val"))
+                if (reader.Value.Equals("val"))
                 {
-                    reader.zf();
-                    return reader.mg;
+                    reader.Read();
+                    return reader.Value;
                 }
             }
-            else return reader.mg;
+            else return reader.Value;
             // Reached only for an object whose first key is not "val". Convert.ToSByte,
             // Convert.ToUInt16 and Convert.ToByte then turn null into 0.
             return null;
@@ -124,10 +124,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads the height percentage as an unsigned 16-bit value. A negative number or one above
         /// 65535 throws OverflowException.
         /// </summary>
-        public static UShortPercentValue ReadHPercent(JsonReader2 reader)
+        public static UShortPercentValue ReadHPercent(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new UShortPercentValue();
-            reader.zf();
+            reader.Read();
             result.Value = Convert.ToUInt16(ReadValueAttribute(reader));
             return result;
         }
@@ -136,10 +136,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads the Y rotation as an unsigned 16-bit value, so a negative angle throws instead of
         /// wrapping.
         /// </summary>
-        public static UShortZeroValue ReadRotY(JsonReader2 reader)
+        public static UShortZeroValue ReadRotY(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new UShortZeroValue();
-            reader.zf();
+            reader.Read();
             result.Value = Convert.ToUInt16(ReadValueAttribute(reader));
             return result;
         }
@@ -148,10 +148,10 @@ namespace GrapeCity.Documents.Excel
         /// Reads the depth percentage. It uses the same unsigned 16-bit conversion and the same
         /// overflow rule as the height.
         /// </summary>
-        public static UShortHundredValue ReadDepthPercent(JsonReader2 reader)
+        public static UShortHundredValue ReadDepthPercent(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new UShortHundredValue();
-            reader.zf();
+            reader.Read();
             result.Value = Convert.ToUInt16(ReadValueAttribute(reader));
             return result;
         }
@@ -159,10 +159,10 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the perspective. It must fit in a byte (0..255).
         /// </summary>
-        public static ByteThirtyValue ReadPerspective(JsonReader2 reader)
+        public static ByteThirtyValue ReadPerspective(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ByteThirtyValue();
-            reader.zf();
+            reader.Read();
             result.Value = Convert.ToByte(ReadValueAttribute(reader));
             return result;
         }
@@ -171,17 +171,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads the 3D view settings. Each sub-reader advances to its own value, so this loop only
         /// dispatches on property names.
         /// </summary>
-        public static ShapeStyle ReadView3D(JsonReader2 reader)
+        public static ShapeStyle ReadView3D(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ShapeStyle();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "rotX":
                             {
@@ -228,17 +228,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads a chart surface, such as a floor or wall: thickness, shape properties and picture
         /// options.
         /// </summary>
-        public static TextBox2 ReadSurface(JsonReader2 reader)
+        public static TextBox2 ReadSurface(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new TextBox2();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "thickness":
                             {
@@ -270,17 +270,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads the data table options. Each of the four border and key flags goes to its own
         /// geometry slot, so they must not be merged.
         /// </summary>
-        public static Picture2 ReadDataTable(JsonReader2 reader)
+        public static Picture2 ReadDataTable(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new Picture2();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "showHorzBorder":
                             {
@@ -327,35 +327,35 @@ namespace GrapeCity.Documents.Excel
         /// These scalar readers convert the raw token directly and do not accept the {"val": x}
         /// form that ReadValueAttribute handles.
         /// </summary>
-        public static ShadowBlurValue ReadUInt16Value(JsonReader2 reader)
+        public static ShadowBlurValue ReadUInt16Value(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ShadowBlurValue();
-            reader.zf();
-            result.Value = Convert.ToUInt16(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToUInt16(reader.Value);
             return result;
         }
 
-        public static SByteZeroValue ReadSByteValue(JsonReader2 reader)
+        public static SByteZeroValue ReadSByteValue(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new SByteZeroValue();
-            reader.zf();
-            result.Value = Convert.ToSByte(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToSByte(reader.Value);
             return result;
         }
 
-        public static BoxShapeOption ReadFanValue(JsonReader2 reader)
+        public static BoxShapeOption ReadFanValue(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new BoxShapeOption();
-            reader.zf();
-            result.Shape = (Bar3DShape)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Shape = (Bar3DShape)Convert.ToInt32(reader.Value);
             return result;
         }
 
-        public static UIntHundredValue ReadUInt32Value(JsonReader2 reader)
+        public static UIntHundredValue ReadUInt32Value(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new UIntHundredValue();
-            reader.zf();
-            result.Value = Convert.ToUInt32(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToUInt32(reader.Value);
             return result;
         }
 
@@ -363,19 +363,19 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It walks to the end of the current object and always returns
         /// SizeTarget.Area2. Property names are read and then ignored.
         /// </summary>
-        public static SizeTarget ReadPlotAreaType(JsonReader2 reader)
+        public static SizeTarget ReadPlotAreaType(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = SizeTarget.Area2;
-            int depth = reader.mi;
+            int depth = reader.Depth;
             // If called with the reader on a scalar rather than an object, this loop can run past
             // the value until an EndObject at or above the starting depth.
-            while (reader.zf())
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
@@ -384,27 +384,27 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the size target from a bare integer token that follows the property name.
         /// </summary>
-        public static FillAreaOption ReadPlotAreaTypeElement(JsonReader2 reader)
+        public static FillAreaOption ReadPlotAreaTypeElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new FillAreaOption();
-            reader.zf();
-            result.Area = (SizeTarget)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Area = (SizeTarget)Convert.ToInt32(reader.Value);
             return result;
         }
 
-        public static UShortNoneValue ReadUInt16Item(JsonReader2 reader)
+        public static UShortNoneValue ReadUInt16Item(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new UShortNoneValue();
-            reader.zf();
-            result.Value = Convert.ToUInt16(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToUInt16(reader.Value);
             return result;
         }
 
-        public static ByteTenValue ReadByteValue(JsonReader2 reader)
+        public static ByteTenValue ReadByteValue(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ByteTenValue();
-            reader.zf();
-            result.Value = Convert.ToByte(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToByte(reader.Value);
             return result;
         }
 
@@ -413,9 +413,9 @@ namespace GrapeCity.Documents.Excel
         /// one, falls back to Automatic2. The reader must already be positioned on the number,
         /// because this method does not advance.
         /// </summary>
-        public static ValueSourceType ReadValueBasis(JsonReader2 reader)
+        public static ValueSourceType ReadValueBasis(Newtonsoft.Json.JsonTextReader reader)
         {
-            switch (Convert.ToInt32(reader.mg))
+            switch (Convert.ToInt32(reader.Value))
             {
                 case 0:
                     return ValueSourceType.pos;
@@ -434,10 +434,10 @@ namespace GrapeCity.Documents.Excel
         /// Advances once onto the number and then delegates, so ReadValueBasis itself never moves
         /// the reader.
         /// </summary>
-        public static AutoModeOption ReadValueBasisElement(JsonReader2 reader)
+        public static AutoModeOption ReadValueBasisElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new AutoModeOption();
-            reader.zf();
+            reader.Read();
             result.Mode = ReadValueBasis(reader);
             return result;
         }
@@ -446,28 +446,28 @@ namespace GrapeCity.Documents.Excel
         /// Reads the pie-of-pie split point list. Only the "secondPiePt" key is handled, and all
         /// other keys are skipped.
         /// </summary>
-        public static ItemList ReadPieSecondaryPoints(JsonReader2 reader)
+        public static ItemList ReadPieSecondaryPoints(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ItemList();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName && (reader.mg as string) == "secondPiePt")
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && (reader.Value as string) == "secondPiePt")
                 {
                     var list = new List<UIntValue>();
                     // Steps onto the array's StartArray token. The list depth is taken there so
                     // the inner loop stops at the matching EndArray and not at an inner one.
-                    reader.zf();
-                    int listDepth = reader.mi;
-                    while (reader.zf())
+                    reader.Read();
+                    int listDepth = reader.Depth;
+                    while (reader.Read())
                     {
-                        if (reader.mf == JsonTokenType.EndArray && listDepth >= reader.mi)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && listDepth >= reader.Depth)
                             break;
                         // Only object elements are read, and any scalar elements in the array are
                         // ignored. An empty array gives an empty list, not null.
-                        if (reader.mf == JsonTokenType.StartObject)
+                        if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             list.Add(ReadUIntValue(reader));
                     }
                     // If "secondPiePt" appears more than once, the last list replaces the earlier
@@ -478,11 +478,11 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static UShortSeventyFiveValue ReadUInt16Index(JsonReader2 reader)
+        public static UShortSeventyFiveValue ReadUInt16Index(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new UShortSeventyFiveValue();
-            reader.zf();
-            result.Value = Convert.ToUInt16(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToUInt16(reader.Value);
             return result;
         }
 
@@ -490,36 +490,36 @@ namespace GrapeCity.Documents.Excel
         /// Reads a number format. Visible defaults to true, so a missing "sourceLinked" reads as
         /// linked to the source. VisibleSet stays false unless the "specified" flag is present.
         /// </summary>
-        public static FlaggedText ReadNumberFormat(JsonReader2 reader)
+        public static FlaggedText ReadNumberFormat(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new FlaggedText();
             result.Visible = true;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "formatCode":
                             {
                                 // zh() reads the format string value itself. No separate zf() call
                                 // is needed before it.
-                                result.Name = reader.zh();
+                                result.Name = reader.ReadAsString();
                                 break;
                             }
                         case "sourceLinked":
                             {
-                                reader.zf();
-                                result.Visible = Convert.ToBoolean(reader.mg);
+                                reader.Read();
+                                result.Visible = Convert.ToBoolean(reader.Value);
                                 break;
                             }
                         case "sourceLinkedSpecified":
                             {
-                                reader.zf();
-                                result.VisibleSet = Convert.ToBoolean(reader.mg);
+                                reader.Read();
+                                result.VisibleSet = Convert.ToBoolean(reader.Value);
                                 break;
                             }
                     }
@@ -532,27 +532,27 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It consumes the object and always returns Center. The real
         /// value is read by ReadTextAlignmentElement.
         /// </summary>
-        public static TextAlignment2 ReadTextAlignment(JsonReader2 reader)
+        public static TextAlignment2 ReadTextAlignment(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = TextAlignment2.Center;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static Wrapper ReadTextAlignmentElement(JsonReader2 reader)
+        public static Wrapper ReadTextAlignmentElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new Wrapper();
-            reader.zf();
-            result.Inner = (TextAlignment2)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Inner = (TextAlignment2)Convert.ToInt32(reader.Value);
             return result;
         }
 
@@ -560,27 +560,27 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It consumes the object and always returns bestFit. The real
         /// value is read by ReadLabelPlacementElement.
         /// </summary>
-        public static DataLabelPosition2 ReadLabelPlacement(JsonReader2 reader)
+        public static DataLabelPosition2 ReadLabelPlacement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = DataLabelPosition2.bestFit;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static MarkerRef ReadLabelPlacementElement(JsonReader2 reader)
+        public static MarkerRef ReadLabelPlacementElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new MarkerRef();
-            reader.zf();
-            result.Marker = (DataLabelPosition2)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Marker = (DataLabelPosition2)Convert.ToInt32(reader.Value);
             return result;
         }
 
@@ -588,17 +588,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads the shared data label fields. ReadDataLabelItem and ReadDataLabels repeat the same
         /// key-to-slot mapping, so a change to one mapping must be made in all three.
         /// </summary>
-        public static ShapeBase ReadDataLabel(JsonReader2 reader)
+        public static ShapeBase ReadDataLabel(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ShapeBase();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "delete":
                             {
@@ -657,7 +657,7 @@ namespace GrapeCity.Documents.Excel
                             }
                         case "separator":
                             {
-                                result.Name = reader.zh();
+                                result.Name = reader.ReadAsString();
                                 break;
                             }
                     }
@@ -670,17 +670,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads one per-point data label. "idx" identifies the point. Here "extLst" goes to
         /// GlowPart through ReadExtensionFlags and not to Format.
         /// </summary>
-        public static GroupShape ReadDataLabelItem(JsonReader2 reader)
+        public static GroupShape ReadDataLabelItem(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new GroupShape();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "idx":
                             {
@@ -759,7 +759,7 @@ namespace GrapeCity.Documents.Excel
                             }
                         case "separator":
                             {
-                                result.Name = reader.zh();
+                                result.Name = reader.ReadAsString();
                                 break;
                             }
                     }
@@ -771,17 +771,17 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads the data labels of a series or group, including the list of per-point overrides.
         /// </summary>
-        public static ChartGroup ReadDataLabels(JsonReader2 reader)
+        public static ChartGroup ReadDataLabels(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ChartGroup();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "dLbl":
                             {
@@ -789,13 +789,13 @@ namespace GrapeCity.Documents.Excel
                                 // Moves onto StartArray so listDepth belongs to the "dLbl" array.
                                 // The inner loop then stops at that array's end and not at the end
                                 // of a nested array.
-                                reader.zf();
-                                int listDepth = reader.mi;
-                                while (reader.zf())
+                                reader.Read();
+                                int listDepth = reader.Depth;
+                                while (reader.Read())
                                 {
-                                    if (reader.mf == JsonTokenType.EndArray && listDepth >= reader.mi)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.EndArray && listDepth >= reader.Depth)
                                         break;
-                                    if (reader.mf == JsonTokenType.StartObject)
+                                    if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                         list.Add(ReadDataLabelItem(reader));
                                 }
                                 // A later "dLbl" key replaces an earlier list. Zero elements give
@@ -877,7 +877,7 @@ namespace GrapeCity.Documents.Excel
                             }
                         case "separator":
                             {
-                                result.Name = reader.zh();
+                                result.Name = reader.ReadAsString();
                                 break;
                             }
                     }
@@ -890,27 +890,27 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It consumes the object and always returns circle. The real
         /// value is read by ReadMarkerSymbolElement.
         /// </summary>
-        public static MarkerSymbol ReadMarkerSymbol(JsonReader2 reader)
+        public static MarkerSymbol ReadMarkerSymbol(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = MarkerSymbol.circle;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static AnimationHolder ReadMarkerSymbolElement(JsonReader2 reader)
+        public static AnimationHolder ReadMarkerSymbolElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new AnimationHolder();
-            reader.zf();
-            result.Animation = (MarkerSymbol)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Animation = (MarkerSymbol)Convert.ToInt32(reader.Value);
             return result;
         }
 
@@ -919,25 +919,25 @@ namespace GrapeCity.Documents.Excel
         /// Convert.ToByte rounds to the nearest integer, and a result outside 0..255 throws
         /// OverflowException.
         /// </summary>
-        public static ByteFiveValue ReadMarkerSize(JsonReader2 reader)
+        public static ByteFiveValue ReadMarkerSize(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ByteFiveValue();
-            reader.zf();
-            result.Value = Convert.ToByte(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.mg), -1));
+            reader.Read();
+            result.Value = Convert.ToByte(FormulaUtil.PointsToPixels(Convert.ToDouble(reader.Value), -1));
             return result;
         }
 
-        public static LineOptions ReadMarker(JsonReader2 reader)
+        public static LineOptions ReadMarker(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new LineOptions();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "symbol":
                             {
@@ -969,17 +969,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads a per-point override. "explosion" is stored as an unsigned integer in Caption, and
         /// "marker" is parsed through ReadMarker.
         /// </summary>
-        public static ComplexShape ReadDataPoint(JsonReader2 reader)
+        public static ComplexShape ReadDataPoint(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ComplexShape();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "idx":
                             {
@@ -1031,60 +1031,60 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It consumes the object and always returns exp. The trendline
         /// type is read by ReadAxisCrossKindElement.
         /// </summary>
-        public static TrendlineType2 ReadAxisCrossKind(JsonReader2 reader)
+        public static TrendlineType2 ReadAxisCrossKind(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = TrendlineType2.exp;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static OptionalValue ReadAxisCrossKindElement(JsonReader2 reader)
+        public static OptionalValue ReadAxisCrossKindElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new OptionalValue();
-            reader.zf();
-            result.Value = (TrendlineType2)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Value = (TrendlineType2)Convert.ToInt32(reader.Value);
             return result;
         }
 
         /// <summary>
         /// The order and period are bytes, so values above 255 or below 0 throw OverflowException.
         /// </summary>
-        public static ByteTwoValue ReadOrderValue(JsonReader2 reader)
+        public static ByteTwoValue ReadOrderValue(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ByteTwoValue();
-            reader.zf();
-            result.Value = Convert.ToByte(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToByte(reader.Value);
             return result;
         }
 
-        public static OptionalByte ReadPeriodValue(JsonReader2 reader)
+        public static OptionalByte ReadPeriodValue(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new OptionalByte();
-            reader.zf();
-            result.Value = Convert.ToByte(reader.mg);
+            reader.Read();
+            result.Value = Convert.ToByte(reader.Value);
             return result;
         }
 
-        public static LabelBox ReadTrendlineLabel(JsonReader2 reader)
+        public static LabelBox ReadTrendlineLabel(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new LabelBox();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "layout":
                             {
@@ -1134,21 +1134,21 @@ namespace GrapeCity.Documents.Excel
         /// Reads a trendline. "forward", "backward" and "intercept" go to three separate brush
         /// slots, in that order.
         /// </summary>
-        public static SeriesFrame ReadTrendline(JsonReader2 reader)
+        public static SeriesFrame ReadTrendline(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new SeriesFrame();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "name":
                             {
-                                result.Name = reader.zh();
+                                result.Name = reader.ReadAsString();
                                 break;
                             }
                         case "spPr":
@@ -1216,81 +1216,81 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It consumes the object and always returns x. The direction is
         /// read by ReadErrDirectionElement.
         /// </summary>
-        public static AxisDirection ReadErrDirection(JsonReader2 reader)
+        public static AxisDirection ReadErrDirection(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = AxisDirection.x;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static SymbolHolder ReadErrDirectionElement(JsonReader2 reader)
+        public static SymbolHolder ReadErrDirectionElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new SymbolHolder();
-            reader.zf();
-            result.Symbol = (AxisDirection)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Symbol = (AxisDirection)Convert.ToInt32(reader.Value);
             return result;
         }
 
         /// <summary>
         /// Does not read any value. It consumes the object and always returns Both2.
         /// </summary>
-        public static ErrorBarDirection2 ReadErrBarType(JsonReader2 reader)
+        public static ErrorBarDirection2 ReadErrBarType(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = ErrorBarDirection2.Both2;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static ResizeModeOption ReadErrBarTypeElement(JsonReader2 reader)
+        public static ResizeModeOption ReadErrBarTypeElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new ResizeModeOption();
-            reader.zf();
-            result.Mode = (ErrorBarDirection2)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Mode = (ErrorBarDirection2)Convert.ToInt32(reader.Value);
             return result;
         }
 
         /// <summary>
         /// Does not read any value. It consumes the object and always returns cust.
         /// </summary>
-        public static ErrorBarAmountType ReadErrValType(JsonReader2 reader)
+        public static ErrorBarAmountType ReadErrValType(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = ErrorBarAmountType.cust;
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    var prop = reader.mg;
+                    var prop = reader.Value;
                 }
             }
             return result;
         }
 
-        public static SizeModeOption ReadErrValTypeElement(JsonReader2 reader)
+        public static SizeModeOption ReadErrValTypeElement(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new SizeModeOption();
-            reader.zf();
-            result.Mode = (ErrorBarAmountType)Convert.ToInt32(reader.mg);
+            reader.Read();
+            result.Mode = (ErrorBarAmountType)Convert.ToInt32(reader.Value);
             return result;
         }
 
@@ -1298,17 +1298,17 @@ namespace GrapeCity.Documents.Excel
         /// Reads error bars. The "plus" and "minus" custom ranges go to separate slots, and "val"
         /// is the fixed amount, used with errValType.
         /// </summary>
-        public static SeriesRoot ReadErrorBars(JsonReader2 reader)
+        public static SeriesRoot ReadErrorBars(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new SeriesRoot();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "errDir":
                             {
@@ -1364,17 +1364,17 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Reads only "spPr" from the object. All other keys are consumed and dropped.
         /// </summary>
-        public static TransformHolder ReadShapeProps(JsonReader2 reader)
+        public static TransformHolder ReadShapeProps(Newtonsoft.Json.JsonTextReader reader)
         {
             var result = new TransformHolder();
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                     break;
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                         case "spPr":
                             {

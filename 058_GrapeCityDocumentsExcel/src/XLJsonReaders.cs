@@ -28,10 +28,10 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndObject == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
-                if (JsonToken2.PropertyName == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType())
                 {
                     switch (reader.ReadRaw() as string)
                     {
@@ -106,14 +106,14 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
                         if (reader.ReadRaw() as string == "val")
@@ -148,10 +148,10 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     Worksheet3 sheet = null;
                     RunList<string> values = new RunList<string>();
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Excel
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
                         switch (reader.ReadRawString())
@@ -201,20 +201,20 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     // A row object with cells but no "r" keeps row -1.
                     int row = -1;
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType())
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType())
                         {
                             switch (reader.ReadRawString())
                             {
@@ -243,10 +243,10 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     // A cell with no "r" keeps column -1, and a cell with no "t" keeps type null,
                     // which falls to the default raw read.
@@ -255,10 +255,10 @@ namespace GrapeCity.Documents.Excel
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType())
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType())
                         {
                             switch (reader.ReadRawString())
                             {
@@ -288,17 +288,17 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType() && reader.ReadRawString() == "c_")
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && reader.ReadRawString() == "c_")
                             ReadCellValue(sheet, reader, row, column, values, type);
                     }
                 }
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     break;
 
                 // The "t" type chooses how each value token is read. "str" is read as a string,
@@ -328,17 +328,17 @@ namespace GrapeCity.Documents.Excel
                     // so that nested properties do not end the loop early.
                     int errorDepth = reader.GetDepth();
                     reader.Read();
-                    if (JsonToken2.StartObject != reader.GetTokenType())
+                    if (Newtonsoft.Json.JsonToken.StartObject != reader.GetTokenType())
                         break;
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && errorDepth == reader.GetDepth())
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && errorDepth == reader.GetDepth())
                             break;
 
                         // Any property whose name ends in "error", compared case-insensitively,
                         // supplies the error text. If several match, the last one wins.
-                        if (JsonToken2.PropertyName == reader.GetTokenType() && (reader.ReadRaw() as string).EndsWith("error", StringComparison.OrdinalIgnoreCase))
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && (reader.ReadRaw() as string).EndsWith("error", StringComparison.OrdinalIgnoreCase))
                         {
                             CalcError error;
                             CalcErrorHelpers.TryParseErrorText(reader.ReadString(), out error);
@@ -731,10 +731,10 @@ namespace GrapeCity.Documents.Excel
             {
                 // Index serves as the nesting depth of this part. The loop ends at the matching
                 // EndObject.
-                if (JsonToken2.EndObject == reader.GetTokenType() && Index == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && Index == reader.GetDepth())
                     break;
 
-                if (JsonToken2.PropertyName == reader.GetTokenType() && reader.ReadRaw() as string == "useWholeDay")
+                if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && reader.ReadRaw() as string == "useWholeDay")
                 {
                     Workbook = reader.ReadBool();
                 }
@@ -1140,10 +1140,10 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     var item = new PivotItem3(pivotField);
                     bool visibleRead = false;
@@ -1154,10 +1154,10 @@ namespace GrapeCity.Documents.Excel
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType())
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType())
                         {
                             switch (reader.ReadRawString())
                             {
@@ -1225,36 +1225,36 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
                         // Only the "c_" array inside each extension entry is searched. The depth
                         // offsets track the nested array (depth + 2) and object (depth + 3)
                         // levels.
-                        if (JsonToken2.PropertyName == reader.GetTokenType() && reader.ReadRaw() as string == "c_")
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && reader.ReadRaw() as string == "c_")
                         {
                             while (reader.Read())
                             {
-                                if (JsonToken2.EndArray == reader.GetTokenType() && (depth + 2) == reader.GetDepth())
+                                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && (depth + 2) == reader.GetDepth())
                                     break;
 
-                                if (JsonToken2.StartObject == reader.GetTokenType())
+                                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                                 {
                                     while (reader.Read())
                                     {
-                                        if (JsonToken2.EndObject == reader.GetTokenType() && (depth + 3) == reader.GetDepth())
+                                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && (depth + 3) == reader.GetDepth())
                                             break;
 
                                         // The "fillDownLabels" extension value sets
                                         // ShowSubtotalsInline on the field being loaded.
-                                        if (JsonToken2.PropertyName == reader.GetTokenType() && reader.ReadRaw() as string == "fillDownLabels")
+                                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && reader.ReadRaw() as string == "fillDownLabels")
                                         {
                                             pivotField.ShowSubtotalsInline = reader.ReadBool();
                                         }
@@ -1289,17 +1289,17 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType() && reader.ReadRawString() == "x")
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && reader.ReadRawString() == "x")
                         {
                             // A row-fields reader appends to ColAxisFields, and a column-fields
                             // reader appends to RowAxisFields.
@@ -1342,10 +1342,10 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     // Each entry starts with no field attached. Its placement, position, level and
                     // indexes come only from the JSON.
@@ -1353,10 +1353,10 @@ namespace GrapeCity.Documents.Excel
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType())
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType())
                         {
                             switch (reader.ReadRawString())
                             {
@@ -1390,20 +1390,20 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     // An index object with no "v" property adds 0.
                     int index = 0;
 
                     while (reader.Read())
                     {
-                        if (JsonToken2.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
+                        if (Newtonsoft.Json.JsonToken.EndObject == reader.GetTokenType() && reader.GetDepth() == depth + 1)
                             break;
 
-                        if (JsonToken2.PropertyName == reader.GetTokenType() && reader.ReadRawString() == "v")
+                        if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && reader.ReadRawString() == "v")
                         {
                             index = reader.ReadInt();
                         }
@@ -1480,13 +1480,13 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
                 // "pivotShowAs" is accepted only at six levels below the array. A matching name at
                 // any other depth is ignored, and when found it replaces any "showDataAs" set
                 // earlier.
-                if (JsonToken2.PropertyName == reader.GetTokenType() && (depth + 6) == reader.GetDepth() && reader.ReadRawString() == "pivotShowAs")
+                if (Newtonsoft.Json.JsonToken.PropertyName == reader.GetTokenType() && (depth + 6) == reader.GetDepth() && reader.ReadRawString() == "pivotShowAs")
                 {
                     dataField.ShowDataAs = DataFieldModel.ParseShowDataAs(reader.ReadString());
                 }
@@ -1606,10 +1606,10 @@ namespace GrapeCity.Documents.Excel
 
             while (reader.Read())
             {
-                if (JsonToken2.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
+                if (Newtonsoft.Json.JsonToken.EndArray == reader.GetTokenType() && depth == reader.GetDepth())
                     return;
 
-                if (JsonToken2.StartObject == reader.GetTokenType())
+                if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     // Each object in the array replaces Area, so only the last one is kept.
                     format.Area = JsonModelHelper.ReadPivotField(reader);

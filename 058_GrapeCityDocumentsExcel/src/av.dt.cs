@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel {
         /// afterwards, because the "axisType" key can come after the other keys. Returns null when
         /// "axisType" is absent or is not 0 to 3, and everything read is then dropped.
         /// </summary>
-        public static GrapeCity.Documents.Excel.Drawing.OOModels.SeriesFormatDetail ReadAxisModel(JsonReader2 reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.SeriesFormatDetail ReadAxisModel(Newtonsoft.Json.JsonTextReader reader)
         {
             PropertyBag2 properties = new PropertyBag2();
             // Null until "axisType" is read, which is how a missing key is told apart from a type
@@ -16,41 +16,41 @@ namespace GrapeCity.Documents.Excel {
             int? axisType = null;
             // The depth when the object starts. The loop ends at the first EndObject at or above
             // this depth, so the closing tokens of nested objects do not stop it.
-            int depth = reader.mi;
-            while (reader.zf())
+            int depth = reader.Depth;
+            while (reader.Read())
             {
                 // Closing tokens of nested values should be used up by the Read helpers. If a
                 // helper stops early, a later EndObject at a deeper level is passed over here
                 // rather than ending the loop.
-                if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
                 {
                     break;
                 }
-                if (reader.mf == JsonTokenType.PropertyName)
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Key names are matched with exact case. "AxisType" and "axisType" are
                     // different keys: the first is kept in the bag as a model value, and the
                     // second only chooses which Convert method runs.
-                    switch (reader.mg as string)
+                    switch (reader.Value as string)
                     {
                     case "axisType":
                         // zg is called while the reader is still on the property name, unlike the
                         // two enum cases below that advance first. It has to move to the value
                         // itself, or the next zf call would read that value as a key.
-                        axisType = reader.zg();
+                        axisType = reader.ReadAsInt32();
 						continue;
                     case "AxisGroup":
                         // Moves from the property name to its value. Convert.ToInt32 then turns a
                         // JSON number or numeric string into the enum. A value that cannot be
                         // converted throws, and out-of-range numbers are cast with no check.
-                        reader.zf();
+                        reader.Read();
                         // The enum is boxed. The Convert methods unbox it with a direct cast, not
                         // with "as", so a value of any other type in this slot would throw there.
-                        properties.Properties.Add(new Tuple<string, object>("AxisGroup", (Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.mg)));
+                        properties.Properties.Add(new Tuple<string, object>("AxisGroup", (Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.Value)));
 						continue;
 					case "AxisType":
-                        reader.zf();
-                        properties.Properties.Add(new Tuple<string, object>("AxisType", (Drawing.OOModels.AxisType2)Convert.ToInt32(reader.mg)));
+                        reader.Read();
+                        properties.Properties.Add(new Tuple<string, object>("AxisType", (Drawing.OOModels.AxisType2)Convert.ToInt32(reader.Value)));
 						continue;
 					case "axId":
 						// Each Read helper advances from the property name by itself. Keys with no
@@ -184,21 +184,21 @@ namespace GrapeCity.Documents.Excel {
 		/// properties that ConvertCategoryAxis fills from a bag, so the two stay in line only if a
 		/// key is added to both.
 		/// </summary>
-		public static Drawing.OOModels.SeriesDetailExtended ReadCategoryAxis(JsonReader2 reader)
+		public static Drawing.OOModels.SeriesDetailExtended ReadCategoryAxis(Newtonsoft.Json.JsonTextReader reader)
 		{
 			Drawing.OOModels.SeriesDetailExtended axis = new Drawing.OOModels.SeriesDetailExtended();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
 				// Same depth rule as in ReadAxisModel: only an EndObject at the depth of this axis
 				// object or above it ends the loop.
-				if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (reader.mg as string)
+					switch (reader.Value as string)
 					{
 						case "auto":
 							// The model property names do not match the JSON keys. The case label
@@ -221,14 +221,14 @@ namespace GrapeCity.Documents.Excel {
 							axis.Rotation = ReadFlagValue(reader);
 							continue;
 						case "AxisGroup":
-							reader.zf();
+							reader.Read();
 							// Moves from the name to the value before the conversion. A
 							// non-numeric value throws here.
-							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.mg);
+							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.Value);
 							continue;
 						case "AxisType":
-							reader.zf();
-							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.Value);
 							continue;
 						case "axId":
 							axis.BaseExtensions = ReadIntValue(reader, true);
@@ -391,19 +391,19 @@ namespace GrapeCity.Documents.Excel {
 		/// Reads a date axis straight from the reader. It shares the common axis keys with the
 		/// other Read methods and adds the time unit and major/minor unit keys.
 		/// </summary>
-		public static Drawing.OOModels.ShapeBinding ReadDateAxis(JsonReader2 reader)
+		public static Drawing.OOModels.ShapeBinding ReadDateAxis(Newtonsoft.Json.JsonTextReader reader)
 		{
 			Drawing.OOModels.ShapeBinding axis = new Drawing.OOModels.ShapeBinding();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (reader.mg as string)
+					switch (reader.Value as string)
 					{
 						case "auto":
 							axis.Owner = ReadFlagValue(reader);
@@ -429,12 +429,12 @@ namespace GrapeCity.Documents.Excel {
 							axis.Anchor = ReadTimeUnitElement(reader);
 							continue;
 						case "AxisGroup":
-							reader.zf();
-							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.Value);
 							continue;
 						case "AxisType":
-							reader.zf();
-							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.Value);
 							continue;
 						case "axId":
 							axis.BaseExtensions = ReadIntValue(reader, true);
@@ -593,19 +593,19 @@ namespace GrapeCity.Documents.Excel {
 		/// <summary>
 		/// Reads a series axis. Besides the shared keys, it only takes the two skip counts.
 		/// </summary>
-		public static Drawing.OOModels.ConnectorBinding ReadSeriesAxis(JsonReader2 reader)
+		public static Drawing.OOModels.ConnectorBinding ReadSeriesAxis(Newtonsoft.Json.JsonTextReader reader)
 		{
 			Drawing.OOModels.ConnectorBinding axis = new Drawing.OOModels.ConnectorBinding();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (reader.mg as string)
+					switch (reader.Value as string)
 					{
 						case "tickLblSkip":
 							axis.Source = ReadUnsignedShortElement(reader);
@@ -614,12 +614,12 @@ namespace GrapeCity.Documents.Excel {
 							axis.Target = ReadUnsignedShortElement(reader);
 							continue;
 						case "AxisGroup":
-							reader.zf();
-							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.Value);
 							continue;
 						case "AxisType":
-							reader.zf();
-							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.Value);
 							continue;
 						case "axId":
 							axis.BaseExtensions = ReadIntValue(reader, true);
@@ -764,19 +764,19 @@ namespace GrapeCity.Documents.Excel {
 		/// Reads a value axis. Besides the shared keys, it takes the cross-between setting, the
 		/// major and minor units and the display units.
 		/// </summary>
-		public static Drawing.OOModels.ChartBinding ReadValueAxis(JsonReader2 reader)
+		public static Drawing.OOModels.ChartBinding ReadValueAxis(Newtonsoft.Json.JsonTextReader reader)
 		{
 			Drawing.OOModels.ChartBinding axis = new Drawing.OOModels.ChartBinding();
-			int depth = reader.mi;
-			while (reader.zf())
+			int depth = reader.Depth;
+			while (reader.Read())
 			{
-				if (reader.mf == JsonTokenType.EndObject && depth >= reader.mi)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= reader.Depth)
 				{
 					break;
 				}
-				if (reader.mf == JsonTokenType.PropertyName)
+				if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (reader.mg as string)
+					switch (reader.Value as string)
 					{
 						case "crossBetween":
 							// Key names are matched with exact case, the same as in the other Read
@@ -793,12 +793,12 @@ namespace GrapeCity.Documents.Excel {
 							axis.Format = ReadDisplayUnits(reader);
 							continue;
 						case "AxisGroup":
-							reader.zf();
-							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Lock = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisGroup2)Convert.ToInt32(reader.Value);
 							continue;
 						case "AxisType":
-							reader.zf();
-							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.mg);
+							reader.Read();
+							axis.Visibility = (GrapeCity.Documents.Excel.Drawing.OOModels.AxisType2)Convert.ToInt32(reader.Value);
 							continue;
 						case "axId":
 							axis.BaseExtensions = ReadIntValue(reader, true);

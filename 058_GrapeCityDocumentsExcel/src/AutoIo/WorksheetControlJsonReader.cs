@@ -30,12 +30,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
             // A reader that has not started reports None, and one Read() moves it to the first
             // token. The result of that Read() is not checked here; if no token arrives, the
             // StartObject test below throws.
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
             // Only an object is accepted. A JSON null for the whole value must be filtered by the
             // caller, as the "c_" branches and the Items loops do; if it reached this line it
             // would throw.
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.OptionGroup result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.OptionGroup();
             // Depth is taken while on StartObject, before stepping inside. The matching EndObject
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         // On a PropertyName token ReadRaw yields the key. Matching in the switch
                         // below is exact and case-sensitive.
                         string propertyName = (string)reader.ReadRaw();
@@ -81,13 +81,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     throw new System.FormatException("Error reading from JsonReader.");
                                 // JSON null skips the assignment, so Name keeps whatever the new
                                 // OptionGroup started with.
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // Text fields accept any non-container token. Objects and
                                     // arrays are rejected because taking their raw value would
                                     // leave the reader inside the container and break the position
                                     // rule.
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     // A non-string raw value becomes whatever text
                                     // Convert.ToString gives for it. The text then passes through
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // ReadAlternateContentChoices checks for StartArray itself and
                                     // leaves the reader on EndArray. A null value leaves Options
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         break;
                     // This is the only normal exit; the reader stays on EndObject for the entry
                     // method's depth check.
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     // Any other token where a key should be, such as a bare value or a nested
                     // container, is a format error.
@@ -142,9 +142,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlGroup ReadAlternateContentChoice(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlGroup result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlGroup();
             int depth = reader.GetDepth();
@@ -168,16 +168,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Name = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // A null value leaves Controls unassigned, and [] gives an
                                     // empty list.
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -214,9 +214,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlSet ReadControlSet(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlSet result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlSet();
             int depth = reader.GetDepth();
@@ -239,16 +239,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Label = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // Each non-null array element is read as an OptionGroup, which
                                     // in turn holds ControlGroup, Panel and deeper levels.
@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -285,9 +285,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Placement2 ReadPlacement(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Placement2 result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Placement2();
             int depth = reader.GetDepth();
@@ -310,16 +310,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Id = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -327,7 +327,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "shapeId":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // This branch has no container check of its own, because
                                     // ReadIntegerValue throws on anything but an integer or
@@ -339,9 +339,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "name":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Caption = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -351,9 +351,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "r:id":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Tag = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -361,7 +361,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // Children is a list of Appearance objects read by
                                     // ReadAppearances.
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -390,9 +390,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance ReadAppearance(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance();
             int depth = reader.GetDepth();
@@ -417,16 +417,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Key = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -434,9 +434,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "defaultSize":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Value = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -444,9 +444,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "autoPict":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Format = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -454,9 +454,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "print":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Style = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -464,9 +464,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "locked":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Font = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -474,9 +474,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "disabled":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Color = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -484,7 +484,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Parts = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadGridRegions(reader, handler);
                                 }
@@ -496,7 +496,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 break;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -513,9 +513,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion ReadGridRegion(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion();
             int depth = reader.GetDepth();
@@ -538,16 +538,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Row = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -555,9 +555,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "moveWithCells":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Column = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -565,9 +565,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "sizeWithCells":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Size = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -575,7 +575,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // Cells is a list of GridCell objects; null elements inside it
                                     // become null entries.
@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -604,9 +604,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell ReadGridCell(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell();
             int depth = reader.GetDepth();
@@ -629,16 +629,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Text = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Values = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadCellValues(reader, handler);
                                 }
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -673,9 +673,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2 ReadCellValue(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2 result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2();
             int depth = reader.GetDepth();
@@ -698,16 +698,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Content = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // Elements of this array are scalars. [3, "x"] becomes two
                                     // IntegerValue entries, the first with LongValue 3 and the
@@ -728,7 +728,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -745,9 +745,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel ReadPanel(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel();
             int depth = reader.GetDepth();
@@ -770,16 +770,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Description = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -787,7 +787,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "shapeId":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // shapeId may be an integer or a string, and the chosen member
                                     // of IntegerValue follows the token type.
@@ -797,9 +797,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "name":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Caption = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -807,7 +807,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Shapes = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadShapes(reader, handler);
                                 }
@@ -817,7 +817,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -834,9 +834,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2 ReadShape(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2 result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2();
             int depth = reader.GetDepth();
@@ -860,16 +860,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Caption = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -877,9 +877,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "defaultSize":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Value = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -887,9 +887,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "autoPict":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Format = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -897,9 +897,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "print":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Style = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -907,9 +907,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "locked":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Font = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -917,9 +917,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "disabled":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Color = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -927,7 +927,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Items = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadCells(reader, handler);
                                 }
@@ -937,7 +937,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 break;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -955,9 +955,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2 ReadCell(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2 result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2();
             int depth = reader.GetDepth();
@@ -980,16 +980,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Label = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -997,9 +997,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "moveWithCells":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Column = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1007,9 +1007,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "sizeWithCells":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Size = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1017,7 +1017,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Entries = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadFrames(reader, handler);
                                 }
@@ -1027,7 +1027,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -1045,9 +1045,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2 ReadFrame(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2 result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2();
             int depth = reader.GetDepth();
@@ -1070,16 +1070,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Tag = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1087,7 +1087,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "shapeId":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Anchor = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadIntegerValue(reader, handler);
                                 }
@@ -1095,9 +1095,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "name":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Caption = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1105,9 +1105,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "r:id":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Text = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1115,7 +1115,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     target.Choices = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadChoices(reader, handler);
                                 }
@@ -1125,7 +1125,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 continue;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -1145,9 +1145,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice ReadChoice(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
-            if (reader.GetTokenType() != JsonToken2.StartObject)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartObject)
                 throw new System.FormatException(string.Format("Error reading JObject from JsonReader. Current JsonReader item is not an object: {0}", reader.GetTokenType()));
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice();
             int depth = reader.GetDepth();
@@ -1170,16 +1170,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.PropertyName:
+                    case Newtonsoft.Json.JsonToken.PropertyName:
                         string propertyName = (string)reader.ReadRaw();
                         switch (propertyName)
                         {
                             case "n_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Name = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1187,9 +1187,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "defaultSize":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Value = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1197,9 +1197,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "autoPict":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Format = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1207,9 +1207,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "print":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Style = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1217,9 +1217,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "locked":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Font = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1227,9 +1227,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "disabled":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
-                                    if (reader.GetTokenType() == JsonToken2.StartObject || reader.GetTokenType() == JsonToken2.StartArray)
+                                    if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartObject || reader.GetTokenType() == Newtonsoft.Json.JsonToken.StartArray)
                                         throw new System.FormatException(string.Format("Unexpected token type '{0}'.", reader.GetTokenType()));
                                     target.Color = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                                 }
@@ -1237,7 +1237,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             case "c_":
                                 if (!reader.Read())
                                     throw new System.FormatException("Error reading from JsonReader.");
-                                if (reader.GetTokenType() != JsonToken2.Null)
+                                if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null)
                                 {
                                     // Anchor elements may be objects, integers or strings, and
                                     // each shape fills a different member of ClientAnchor.
@@ -1251,7 +1251,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 break;
                         }
                         break;
-                    case JsonToken2.EndObject:
+                    case Newtonsoft.Json.JsonToken.EndObject:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JObject.");
@@ -1273,11 +1273,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
         {
             // Unlike the object readers, a failed first Read() is reported here directly instead
             // of by the token test below.
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
             // A JSON null standing for the whole list must be filtered by the caller; here it
             // fails the StartArray test.
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlGroup> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ControlGroup>();
             // The depth at StartArray is expected to match the depth at its EndArray, the same
@@ -1308,15 +1308,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 {
                     // Only objects become items; nested arrays and scalars fall to the default and
                     // throw.
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadAlternateContentChoice(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         // A null element becomes a null entry rather than being dropped, so later
                         // entries keep their positions.
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1336,9 +1336,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel> ReadPanels(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel>();
             int depth = reader.GetDepth();
@@ -1363,13 +1363,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Panel item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadPanel(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1387,9 +1387,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.OptionGroup> ReadOptionGroups(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.OptionGroup> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.OptionGroup>();
             int depth = reader.GetDepth();
@@ -1413,13 +1413,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.OptionGroup item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadWorksheetAlternateContent(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1437,9 +1437,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance> ReadAppearances(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance>();
             int depth = reader.GetDepth();
@@ -1463,13 +1463,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Appearance item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadAppearance(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1486,9 +1486,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion> ReadGridRegions(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion>();
             int depth = reader.GetDepth();
@@ -1512,13 +1512,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridRegion item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadGridRegion(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1535,9 +1535,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell> ReadGridCells(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell>();
             int depth = reader.GetDepth();
@@ -1561,13 +1561,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.GridCell item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadGridCell(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1584,9 +1584,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2> ReadCellValues(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2>();
             int depth = reader.GetDepth();
@@ -1610,13 +1610,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.CellValue2 item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadCellValue(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1634,9 +1634,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.IntegerValue> ReadIntegerValues(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.IntegerValue> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.IntegerValue>();
             int depth = reader.GetDepth();
@@ -1661,14 +1661,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 {
                     // Integer and string elements both map to IntegerValue, and the element's
                     // token type decides which member is set.
-                    case JsonToken2.Integer:
-                    case JsonToken2.String:
+                    case Newtonsoft.Json.JsonToken.Integer:
+                    case Newtonsoft.Json.JsonToken.String:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadIntegerValue(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1685,9 +1685,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2> ReadShapes(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2>();
             int depth = reader.GetDepth();
@@ -1711,13 +1711,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Shape2 item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadShape(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1734,9 +1734,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2> ReadCells(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2>();
             int depth = reader.GetDepth();
@@ -1761,13 +1761,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Cell2 item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadCell(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1784,9 +1784,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2> ReadFrames(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2>();
             int depth = reader.GetDepth();
@@ -1810,13 +1810,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Frame2 item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadFrame(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1833,9 +1833,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice> ReadChoices(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice>();
             int depth = reader.GetDepth();
@@ -1859,13 +1859,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 GrapeCity.Documents.Excel.AutoIo.WorksheetControls.Choice item;
                 switch (reader.GetTokenType())
                 {
-                    case JsonToken2.StartObject:
+                    case Newtonsoft.Json.JsonToken.StartObject:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadChoice(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1883,9 +1883,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1506:Avoid excessive class coupling", Justification = "Generated code.")]
         private static System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor> ReadClientAnchors(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None && !reader.Read())
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None && !reader.Read())
                 throw new System.FormatException("Error reading JArray from JsonReader.");
-            if (reader.GetTokenType() != JsonToken2.StartArray)
+            if (reader.GetTokenType() != Newtonsoft.Json.JsonToken.StartArray)
                 throw new System.FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor> result = new System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor>();
             int depth = reader.GetDepth();
@@ -1913,15 +1913,15 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 {
                     // For an object element, ReadClientAnchor goes through ReadCell, which leaves
                     // the reader on the element's EndObject as this loop requires.
-                    case JsonToken2.StartObject:
-                    case JsonToken2.Integer:
-                    case JsonToken2.String:
+                    case Newtonsoft.Json.JsonToken.StartObject:
+                    case Newtonsoft.Json.JsonToken.Integer:
+                    case Newtonsoft.Json.JsonToken.String:
                         item = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadClientAnchor(reader, handler);
                         break;
-                    case JsonToken2.Null:
+                    case Newtonsoft.Json.JsonToken.Null:
                         item = null;
                         break;
-                    case JsonToken2.EndArray:
+                    case Newtonsoft.Json.JsonToken.EndArray:
                         return;
                     default:
                         throw new System.FormatException("Unexpected token while loading JArray.");
@@ -1939,7 +1939,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         [SuppressMessage("Microsoft.Maintainability", "CA1502:Avoid excessive complexity", Justification = "Generated code.")]
         private static GrapeCity.Documents.Excel.AutoIo.IntegerValue ReadIntegerValue(GrapeCity.Documents.Excel.JsonReaderBase reader, GrapeCity.Documents.Excel.AutoIo.UnknownValueHandler handler)
         {
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
             // Every branch stays on the current token, so the depth cannot change unless something
             // below advances the reader.
@@ -1947,17 +1947,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
             GrapeCity.Documents.Excel.AutoIo.IntegerValue result;
             switch (reader.GetTokenType())
             {
-                case JsonToken2.Integer:
+                case Newtonsoft.Json.JsonToken.Integer:
                     result = new GrapeCity.Documents.Excel.AutoIo.IntegerValue();
                     // The raw value is widened with Convert.ToInt64 and wrapped as a nullable, so
                     // an unset LongValue and a value of 0 stay distinct.
                     result.LongValue = new System.Nullable<long>(System.Convert.ToInt64(reader.ReadRaw()));
                     break;
-                case JsonToken2.String:
+                case Newtonsoft.Json.JsonToken.String:
                     result = new GrapeCity.Documents.Excel.AutoIo.IntegerValue();
                     result.TextValue = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                     break;
-                case JsonToken2.Null:
+                case Newtonsoft.Json.JsonToken.Null:
                     // Null returns null rather than an IntegerValue with both members empty.
                     result = null;
                     break;
@@ -1983,7 +1983,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         {
             // The same None handling as the other readers, so this can also be called on a reader
             // that has not started.
-            if (reader.GetTokenType() == JsonToken2.None)
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.None)
                 reader.Read();
             // For scalars nothing below moves the reader, so the check only holds the depth
             // steady. For an object, ReadCell stops on the EndObject whose depth equals its
@@ -1992,26 +1992,26 @@ namespace GrapeCity.Documents.Excel.AutoIo
             GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor result;
             switch (reader.GetTokenType())
             {
-                case JsonToken2.StartObject:
+                case Newtonsoft.Json.JsonToken.StartObject:
                     result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor();
                     // ReadCell repeats the StartObject test and runs its own truncation check
                     // before control returns here.
                     result.Cell = GrapeCity.Documents.Excel.AutoIo.WorksheetControlJsonReader.ReadCell(reader, handler);
                     break;
-                case JsonToken2.Integer:
+                case Newtonsoft.Json.JsonToken.Integer:
                     result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor();
                     // Integer tokens go to cell, which is a separate member from Cell above
                     // because C# names are case-sensitive. Convert.ToInt64 is applied to the raw
                     // value.
                     result.cell = new System.Nullable<long>(System.Convert.ToInt64(reader.ReadRaw()));
                     break;
-                case JsonToken2.String:
+                case Newtonsoft.Json.JsonToken.String:
                     result = new GrapeCity.Documents.Excel.AutoIo.WorksheetControls.ClientAnchor();
                     // Strings are not parsed as numbers. "7" lands in TextValue as text, and cell
                     // stays unset.
                     result.TextValue = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(reader.ReadRaw()));
                     break;
-                case JsonToken2.Null:
+                case Newtonsoft.Json.JsonToken.Null:
                     result = null;
                     break;
                 default:
