@@ -2,9 +2,7 @@ using System;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
 using Valtatia.BusinessCentral.Api.Extensions;
-using Valtatia.BusinessCentral.Api.Interfaces;
-using Valtatia.PcsService.CommonLib.Interfaces;
-using Valtatia.PcsService.CommonLib.Services;
+using Valtatia.PcsService.Common;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
@@ -85,7 +83,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
                 services.AddTransient<ISyncDuplicatesService, SyncDuplicatesService>();
                 services.AddTransient<IOverReceiptService, OverReceiptService>();
                 services.AddTransient<IProductService, ProductService>();
-                services.AddSingleton<INotificationService, NotificationService>();
+                services.AddSingleton<INotificationService, CommonNotificationService>();
                 services.AddSingleton<IPcsConfigService, PcsConfigService>();
                 // The HTTP client retries up to 5 times, with a delay setting of 10 seconds.
                 services.AddBusinessCentralApi(new Valtatia.BusinessCentral.Api.Extensions.BusinessCentralApiOptions { LogPayload = blnAddPayloadLogging, HttpClientMaxRetries = 5, HttpClientRetryDelay = TimeSpan.FromSeconds(10) });

@@ -5,7 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Threading;
 using System.Threading.Tasks;
-using Valtatia.PcsService.CommonLib;
+using Valtatia.PcsService.Common;
 using FluentResults;
 
 namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral

@@ -1,7 +1,6 @@
 using Valtatia.PcsServicePlugins.MiteRo.BusinessCentral;
 
-using Valtatia.PcsService.CommonLib;
-using Valtatia.PcsService.CommonLib.FluentResults;
+using Valtatia.PcsService.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +25,7 @@ namespace Valtatia.PcsServicePlugins.MiteRo.BusinessCentral
             List<ISuccess> successes = new List<ISuccess>();
 
 
-            var lstActualProducts = await DbSmsProduct.LoadAllActiveAsync(true, scSmsConnection);
+            var lstActualProducts = await DbSmsProduct.GetActiveProductsAsync(scSmsConnection);
 
 
             // Only IDs held by more than one active product, ignoring blank IDs.

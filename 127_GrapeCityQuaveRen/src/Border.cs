@@ -6,8 +6,11 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using System.IO;
 using System.Xml;
+using GrapeCity.QuaveRen.Core.Document.Support;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document.Internal;
+using ColorHelper = DataDynamics.Utility.DrawingUtility;
+using XMLHelper = DataDynamics.Utility.XmlUtility;
 
 
 namespace GrapeCity.QuaveRen

@@ -99,6 +99,11 @@ namespace GrapeCity.QuaveRen.PageReportModel
 
         public ExpressionInfo PageName { get; set; }
 
+        /// <summary>
+        /// Accessible description of the map, read and written by the map serializers.
+        /// </summary>
+        public ExpressionInfo AccessibleDescription { get; set; } = ExpressionInfo.EmptyString;
+
         public ExpressionInfo DocumentMapLabel { get; set; }
 
         public PageBreak PageBreak
@@ -146,7 +151,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
                     AntiAliasing,
                 })
                 .Concat(PageBreak.IfNotNull(pageBreak => new[] { pageBreak.Disabled, pageBreak.ResetPageNumber }) ?? Enumerable.Empty<ExpressionInfo>())
-                .Concat(MapBorderSkin.IfNotNull(borderSkin =>
+                .Concat(GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions.IfNotNull(MapBorderSkin, borderSkin =>
                     borderSkin.Style?.GetExpressions().Append(borderSkin.MapBorderSkinType)) ?? Enumerable.Empty<ExpressionInfo>())
                 .Concat(ActionInfo?.GetExpressions() ?? Enumerable.Empty<ExpressionInfo>())
                 .Concat(subItems.Where(subItem => subItem != null)

@@ -12,6 +12,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Image defines a static image in a report.
 	/// </summary>
@@ -57,7 +59,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             set
             {
                 // Additional runtime validation.
-                value.ValidateEnum(typeof(VerticalAlign));
+                ValidationUtils.ValidateEnum(value, typeof(VerticalAlign));
 
                 _verticalAlignment = value;
             }
@@ -75,7 +77,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
             set
             {
                 // Additional runtime validation.
-                value.ValidateEnum(typeof(HorizontalAlignment));
+                ValidationUtils.ValidateEnum(value, typeof(PageReportModel.HorizontalAlignment));
 
                 _horizontalAlignment = value;
             }

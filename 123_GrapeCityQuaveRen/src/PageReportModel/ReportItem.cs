@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {
+	using AssemblyResources = GrapeCity.QuaveRen.Rdl.AssemblyResources;
+
     /// <summary>
     /// The report item is an abstract base class that can have a visual representation on a report. Report items include tables, matrices, charts, images, rectangles, subreports, and text boxes.
     /// </summary>
@@ -149,7 +151,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
         /// Created on first read, so items that never touch CustomProperties don't allocate a
         /// collection.
         /// </summary>
-        private readonly Lazy<CustomPropertyDefinitionCollection> _lazyCustomProperties = new Lazy<CustomPropertyDefinitionCollection>();
+        private readonly System.Lazy<CustomPropertyDefinitionCollection> _lazyCustomProperties = new System.Lazy<CustomPropertyDefinitionCollection>();
 		/// <summary>
 		/// Gets the type-specific settings for the control. <br/>
 		/// </summary>

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Document.Section.Table;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +8,8 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using Control = System.Windows.Forms.Control;
+using BorderSide = GrapeCity.QuaveRen.BorderEdges;
+using BorderStyle = GrapeCity.QuaveRen.BorderLineStyle;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {

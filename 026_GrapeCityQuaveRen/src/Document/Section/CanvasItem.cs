@@ -9,8 +9,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using DataDynamics.QuaveRen;
-using DataDynamics.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Drawing.Gdi;
+using SafeGraphics = GrapeCity.QuaveRen.Drawing.Gdi.SafeGraphics;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {

@@ -1,12 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using FontStyle = System.Drawing.FontStyle;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Drawing.Drawing2D;
-using GrapeCity.QuaveRen.Drawing.Drawing2D.Utility;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.Document.Section

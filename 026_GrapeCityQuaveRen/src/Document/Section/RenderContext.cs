@@ -2,12 +2,16 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using FontStyle = System.Drawing.FontStyle;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 using System.Drawing.Drawing2D;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {
+	using Drawing = GrapeCity.QuaveRen.Drawing;
+
 	//Struct is internal to hide it from the user
 	//It contains the graphics information used during reporting
 	//The information varies between reporting time and printing time
@@ -33,19 +37,19 @@ namespace GrapeCity.QuaveRen.Document.Section
 
 		public Color currentFore;
 
-		public WrapMode WrapMode;
+		public GrapeCity.QuaveRen.Drawing.WrapMode WrapMode;
 
 		public bool EnableKinsoku;
 
 		public uint textAngle;
 
-		public Drawing.TextAlignment alignment;
+		public GrapeCity.QuaveRen.Drawing.TextAlignment alignment;
 
 		public bool rightToLeft;
 
-		public Drawing.VerticalTextAlignment vertAlignment;
+		public GrapeCity.QuaveRen.Drawing.VerticalTextAlignment vertAlignment;
 
-		public Drawing.TextJustify textJustify;
+		public GrapeCity.QuaveRen.Drawing.TextJustify textJustify;
 
 		public bool backStyleTransparent;
 
@@ -655,7 +659,7 @@ namespace GrapeCity.QuaveRen.Document.Section
 		/// </summary>
 		/// <value>Type of <see cref="GrapeCity.QuaveRen.Drawing.WrapMode"/>. </value>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public WrapMode WrapMode
+		public GrapeCity.QuaveRen.Drawing.WrapMode WrapMode
 		{
 			get { return renderState.WrapMode; }
 			set { renderState.WrapMode = value; }

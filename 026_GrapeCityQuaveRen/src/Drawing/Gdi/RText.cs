@@ -7,9 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases;
-using GrapeCity.QuaveRen.Drawing.Native;
-using GrapeCity.QuaveRen.Drawing.Shapes;
-using GrapeCity.QuaveRen.Drawing.Shapes.Text;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
@@ -1583,6 +1580,15 @@ namespace GrapeCity.QuaveRen.Drawing.Gdi
 			public override string ToString()
 			{
 				return IsEmpty ? "Empty" : string.Format(System.Globalization.CultureInfo.CurrentUICulture, "{0}-{1}", Start, End);
+			}
+
+			/// <summary>
+			/// Orders ranges by start, then by length.
+			/// </summary>
+			public int CompareTo(object obj)
+			{
+				var other = (SelectionRange)obj;
+				return Start != other.Start ? Start.CompareTo(other.Start) : Length.CompareTo(other.Length);
 			}
 
 			public static readonly SelectionRange Empty = new SelectionRange(0, 0);

@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rdl.Surrogates
 {
+	using Action = GrapeCity.QuaveRen.PageReportModel.Action;
     using Chart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
     /// <summary>
@@ -1636,7 +1637,7 @@ namespace GrapeCity.QuaveRen.Rdl.Surrogates
             // A size that is undefined or equal to "0in" is left out.
             if (!marker.Size.IsUndefined && (string)marker.Size != "0in")
             {
-                writer.WriteElementString("Size", marker.Size);
+                writer.WriteElementString("Size", (string)marker.Size);
             }
             Write(writer, marker.Style);
 

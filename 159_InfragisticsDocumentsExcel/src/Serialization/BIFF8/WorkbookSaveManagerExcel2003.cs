@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.Serialization.BIFF8;
-using OpenMcdf;
+using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
+using System.Linq;
+using Infragistics.Documents.Core.StructuredStorage;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -13,44 +15,119 @@ namespace Infragistics.Documents.Excel.Serialization
     /// then one section a worksheet with its cells; a formula cell keeps its parsed expression
     /// and its calculated value.
     /// </summary>
-    internal sealed class WorkbookSaveManagerExcel2003
+    internal sealed class WorkbookSaveManagerExcel2003 : WorkbookSaveManager
     {
         internal const string WorkbookStreamName = "Workbook";
 
         // Cells use the first cell format, after the 15 style formats that BIFF8 requires.
         private const ushort CellFormatIndex = 15;
 
-        private readonly Workbook workbook;
         private readonly BinaryWriter output;
+        private readonly WorkbookSaveFilter filter;
+        private readonly List<Worksheet> worksheets;
+        private readonly ContextStack contextStack = new ContextStack();
+        private readonly List<WorkbookReferenceBase> workbookReferences = new List<WorkbookReferenceBase>();
+        private readonly List<WorksheetReference> worksheetReferences = new List<WorksheetReference>();
+        private readonly Dictionary<Worksheet, WorksheetSerializationCache> serializationCaches = new Dictionary<Worksheet, WorksheetSerializationCache>();
+        private Biff8RecordStream currentRecordStream;
+        private readonly List<string> sharedStrings = new List<string>();
+        private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
+        private readonly List<ExtSstItem> extSstData = new List<ExtSstItem>();
+        private int totalSharedStringCount;
 
-        private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output)
+        private WorkbookSaveManagerExcel2003(Workbook workbook, BinaryWriter output, WorkbookSaveFilter filter)
+            : base(workbook)
         {
-            this.workbook = workbook;
             this.output = output;
+            this.filter = filter;
+            this.worksheets = filter.GetSheets(workbook).OfType<Worksheet>().ToList();
+
+            // One sheet reference a saved worksheet, in order, for formulas that name a sheet.
+            this.workbookReferences.Add(workbook.CurrentWorkbookReference);
+            for (int i = 0; i < this.worksheets.Count; i++)
+                this.worksheetReferences.Add(workbook.CurrentWorkbookReference.GetWorksheetReference(i));
         }
 
-        internal static void Save(Workbook workbook, Stream stream)
+        #region Record context
+
+        /// <summary>The record being saved.</summary>
+        internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
+
+        /// <summary>The workbook while its globals are written, and the worksheet while it is written.</summary>
+        internal ContextStack ContextStack { get { return this.contextStack; } }
+
+        internal List<WorkbookReferenceBase> WorkbookReferences { get { return this.workbookReferences; } }
+
+        internal List<WorksheetReference> WorksheetReferences { get { return this.worksheetReferences; } }
+
+        /// <summary>What is worked out once about a worksheet for saving it: the range of its cells.</summary>
+        internal WorksheetSerializationCache GetSerializationCache(Worksheet worksheet)
+        {
+            WorksheetSerializationCache cache;
+            if (this.serializationCaches.TryGetValue(worksheet, out cache) == false)
+            {
+                cache = new WorksheetSerializationCache(worksheet, this.filter);
+                this.serializationCaches.Add(worksheet, cache);
+            }
+            return cache;
+        }
+
+        /// <summary>How many text cells the shared strings stand in, repeats counted.</summary>
+        internal int TotalSharedStringCount { get { return this.totalSharedStringCount; } }
+
+        /// <summary>Where each eighth shared string starts, for the EXTSST record.</summary>
+        internal List<ExtSstItem> ExtSstData { get { return this.extSstData; } }
+
+        /// <summary>
+        /// The start of a shared string in the workbook stream, and its offset in the SST or
+        /// CONTINUE record it starts in, the record's header included.
+        /// </summary>
+        internal struct ExtSstItem
+        {
+            internal long AbsolutePosition;
+            internal int OffsetInRecordBlock;
+        }
+
+        /// <summary>Writes the record of the type through its record class.</summary>
+        private void WriteRecord(BIFF8RecordType type)
+        {
+            Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(type);
+            this.currentRecordStream = new Biff8RecordStream(type);
+            record.Save(this);
+            this.currentRecordStream.WriteTo(this.output);
+            this.currentRecordStream = null;
+        }
+
+        #endregion // Record context
+
+        /// <summary>Writes the workbook stream and the document properties' streams.</summary>
+        internal static void Save(Workbook workbook, Stream stream, WorkbookSaveFilter filter)
         {
             MemoryStream workbookStream = new MemoryStream();
-            new WorkbookSaveManagerExcel2003(workbook, new BinaryWriter(workbookStream)).Save();
+            new WorkbookSaveManagerExcel2003(workbook, new BinaryWriter(workbookStream), filter).Save();
 
-            using (RootStorage root = RootStorage.Create(stream, OpenMcdf.Version.V3, StorageModeFlags.LeaveOpen))
+            using (StructuredStorageManager storage = StructuredStorageManager.Create(stream))
             {
-                using (CfbStream cfbStream = root.CreateStream(WorkbookStreamName))
-                    workbookStream.WriteTo(cfbStream);
+                workbookStream.WriteTo(storage.AddFile(WorkbookStreamName));
+                workbook.DocumentProperties.Save(storage);
             }
         }
 
         private void Save()
         {
+            this.contextStack.Push(this.Workbook);
             this.WriteBof(0x0005);
             this.WriteRecord(BIFF8RecordType.CODEPAGE, r => r.Write((ushort)1200));
+            this.WriteRecord(BIFF8RecordType.DSF);
+            this.WriteRecord(BIFF8RecordType.EXCEL9FILE);
             this.WriteRecord(BIFF8RecordType.WINDOW1, r =>
             {
                 foreach (ushort value in new ushort[] { 0, 0, 0x4000, 0x2000, 0x0038, 0, 0, 1, 600 })
                     r.Write(value);
             });
-            this.WriteRecord(BIFF8RecordType.DATEMODE, r => r.Write((ushort)(this.workbook.DateSystem == DateSystem.From1904 ? 1 : 0)));
+            this.WriteProtection();
+            this.WriteRecord(BIFF8RecordType.BACKUP);
+            this.WriteRecord(BIFF8RecordType.DATEMODE, r => r.Write((ushort)(this.Workbook.DateSystem == DateSystem.From1904 ? 1 : 0)));
 
             // BIFF8 readers expect four fonts (the fifth index is never used).
             for (int i = 0; i < 4; i++)
@@ -87,7 +164,7 @@ namespace Infragistics.Documents.Excel.Serialization
 
             // The sheets' stream offsets are known once they are written: they are filled in then.
             List<long> offsetPositions = new List<long>();
-            foreach (Worksheet worksheet in this.workbook.Worksheets)
+            foreach (Worksheet worksheet in this.worksheets)
             {
                 offsetPositions.Add(this.output.BaseStream.Position + 4);
                 this.WriteRecord(BIFF8RecordType.BOUNDSHEET, r =>
@@ -98,24 +175,17 @@ namespace Infragistics.Documents.Excel.Serialization
                 });
             }
 
-            // One sheet reference a worksheet, in order, for formulas that name a sheet.
-            int sheetCount = this.workbook.Worksheets.Count;
+            int sheetCount = this.worksheets.Count;
             this.WriteRecord(BIFF8RecordType.SUPBOOK, r =>
             {
                 r.Write((ushort)sheetCount);
                 r.Write((ushort)0x0401);
             });
-            this.WriteRecord(BIFF8RecordType.EXTERNSHEET, r =>
-            {
-                r.Write((ushort)sheetCount);
-                for (int i = 0; i < sheetCount; i++)
-                {
-                    r.Write((ushort)0);
-                    r.Write((ushort)i);
-                    r.Write((ushort)i);
-                }
-            });
-            this.WriteRecord(BIFF8RecordType.EOF, r => { });
+            this.WriteRecord(BIFF8RecordType.EXTERNSHEET);
+            this.WriteSharedStringTable();
+            this.WriteRecord(BIFF8RecordType.EXTSST);
+            this.WriteRecord(BIFF8RecordType.EOF);
+            this.contextStack.Pop();
 
             for (int i = 0; i < sheetCount; i++)
             {
@@ -123,9 +193,96 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.output.BaseStream.Position = offsetPositions[i];
                 this.output.Write((uint)sheetStart);
                 this.output.BaseStream.Position = sheetStart;
-                this.WriteWorksheet(this.workbook.Worksheets[i]);
+                this.WriteWorksheet(this.worksheets[i]);
             }
             this.output.Flush();
+        }
+
+        /// <summary>
+        /// The shared string table (SST): the text of the text cells, each text once, which the
+        /// cells' LABELSST records name by index. A string that does not fit in the record goes on
+        /// in a CONTINUE record, whose first byte repeats the string's flags.
+        /// </summary>
+        private void WriteSharedStringTable()
+        {
+            foreach (Worksheet worksheet in this.worksheets)
+            {
+                foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
+                {
+                    foreach (short column in row.PopulatedColumnIndexes)
+                    {
+                        string text = row.GetCellValueRaw(column) is Formula ? null : row.GetCellValue(column) as string;
+                        if (text == null)
+                            continue;
+
+                        this.totalSharedStringCount++;
+                        if (this.sharedStringIndexes.ContainsKey(text) == false)
+                        {
+                            this.sharedStringIndexes.Add(text, this.sharedStrings.Count);
+                            this.sharedStrings.Add(text);
+                        }
+                    }
+                }
+            }
+
+            MemoryStream block = new MemoryStream();
+            BinaryWriter blockWriter = new BinaryWriter(block);
+            BIFF8RecordType blockType = BIFF8RecordType.SST;
+            Action flush = () =>
+            {
+                this.output.Write((ushort)blockType);
+                this.output.Write((ushort)block.Length);
+                this.output.Write(block.ToArray());
+                block.SetLength(0);
+                blockType = BIFF8RecordType.CONTINUE;
+            };
+
+            blockWriter.Write((uint)this.totalSharedStringCount);
+            blockWriter.Write((uint)this.sharedStrings.Count);
+            for (int i = 0; i < this.sharedStrings.Count; i++)
+            {
+                string text = this.sharedStrings[i];
+
+                // The string's character count and flags stay in one record.
+                if (block.Length + 3 > Biff8RecordStream.MaxRecordDataLength)
+                    flush();
+
+                if (i % 8 == 0)
+                {
+                    this.extSstData.Add(new ExtSstItem
+                    {
+                        AbsolutePosition = this.output.BaseStream.Position + 4 + block.Length,
+                        OffsetInRecordBlock = (int)block.Length + 4,
+                    });
+                }
+
+                blockWriter.Write((ushort)text.Length);
+                blockWriter.Write((byte)0x01);
+                foreach (char c in text)
+                {
+                    if (block.Length + 2 > Biff8RecordStream.MaxRecordDataLength)
+                    {
+                        flush();
+                        blockWriter.Write((byte)0x01);
+                    }
+                    blockWriter.Write((ushort)c);
+                }
+            }
+            flush();
+        }
+
+        /// <summary>
+        /// The structure lock (PROTECT), the windows lock (WINDOWPROTECT) and the 16-bit hash of
+        /// the password (PASSWORD), the only kind this format keeps.
+        /// </summary>
+        private void WriteProtection()
+        {
+            WorkbookProtection protection = this.Workbook.Protection;
+            bool isProtected = protection.PasswordInfo.IsProtected;
+            this.WriteRecord(BIFF8RecordType.WINDOWPROTECT, r => r.Write((ushort)(isProtected && !protection.AllowEditWindows ? 1 : 0)));
+            this.WriteRecord(BIFF8RecordType.PROTECT, r => r.Write((ushort)(isProtected && !protection.AllowEditStructure ? 1 : 0)));
+            ushort? password = isProtected ? protection.PasswordInfo.GetXorPasswordValue() : null;
+            this.WriteRecord(BIFF8RecordType.PASSWORD, r => r.Write(password ?? 0));
         }
 
         private void WriteBof(ushort substreamType)
@@ -143,31 +300,21 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private void WriteWorksheet(Worksheet worksheet)
         {
-            int firstRow = int.MaxValue, lastRow = -1, firstColumn = int.MaxValue, lastColumn = -1;
-            foreach (WorksheetRow row in worksheet.Rows)
+            this.contextStack.Push(worksheet);
+            this.WriteBof(0x0010);
+            this.WriteRecord(BIFF8RecordType.DELTA);
+            this.WriteRecord(BIFF8RecordType.DEFCOLWIDTH);
+            this.WriteRecord(BIFF8RecordType.DIMENSIONS);
+
+            foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
             {
                 foreach (short column in row.PopulatedColumnIndexes)
-                {
-                    firstRow = Math.Min(firstRow, row.Index);
-                    lastRow = Math.Max(lastRow, row.Index);
-                    firstColumn = Math.Min(firstColumn, column);
-                    lastColumn = Math.Max(lastColumn, column);
-                }
+                    this.WriteCell(row, column);
             }
 
-            this.WriteBof(0x0010);
-            // The used range's ends are one past the last used row and column.
-            this.WriteRecord(BIFF8RecordType.DIMENSIONS, r =>
-            {
-                r.Write((uint)(lastRow < 0 ? 0 : firstRow));
-                r.Write((uint)(lastRow + 1));
-                r.Write((ushort)(lastColumn < 0 ? 0 : firstColumn));
-                r.Write((ushort)(lastColumn + 1));
-                r.Write((ushort)0);
-            });
             this.WriteRecord(BIFF8RecordType.WINDOW2, r =>
             {
-                r.Write((ushort)(worksheet.Workbook.Worksheets.IndexOf(worksheet) == 0 ? 0x06B6 : 0x00B6));
+                r.Write((ushort)(this.worksheets.IndexOf(worksheet) == 0 ? 0x06B6 : 0x00B6));
                 r.Write((ushort)0);
                 r.Write((ushort)0);
                 r.Write((uint)64);
@@ -175,13 +322,8 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((ushort)0);
                 r.Write((uint)0);
             });
-
-            foreach (WorksheetRow row in worksheet.Rows)
-            {
-                foreach (short column in row.PopulatedColumnIndexes)
-                    this.WriteCell(row, column);
-            }
-            this.WriteRecord(BIFF8RecordType.EOF, r => { });
+            this.WriteRecord(BIFF8RecordType.EOF);
+            this.contextStack.Pop();
         }
 
         private void WriteCell(WorksheetRow row, short column)
@@ -216,13 +358,13 @@ namespace Infragistics.Documents.Excel.Serialization
 
             if (value is string)
             {
-                this.WriteRecord(BIFF8RecordType.LABEL, r =>
+                this.WriteRecord(BIFF8RecordType.LABELSST, r =>
                 {
                     writeAddress(r);
-                    r.WriteUnicodeString((string)value);
+                    r.Write((uint)this.sharedStringIndexes[(string)value]);
                 });
             }
-            else if (value is bool || value is ExcelCalcErrorValue)
+            else if (value is bool || value is ErrorValue)
             {
                 this.WriteRecord(BIFF8RecordType.BOOLERR, r =>
                 {
@@ -232,7 +374,7 @@ namespace Infragistics.Documents.Excel.Serialization
             }
             else
             {
-                double number = WorkbookSaveManagerExcel2007.ToDouble(this.workbook, value);
+                double number = WorkbookSaveManagerExcel2007.ToDouble(this.Workbook, value);
                 this.WriteRecord(BIFF8RecordType.NUMBER, r =>
                 {
                     writeAddress(r);
@@ -250,7 +392,7 @@ namespace Infragistics.Documents.Excel.Serialization
             }
             else
             {
-                r.Write(Biff8FormulaTokens.GetErrorNumber(((ExcelCalcErrorValue)value).Code));
+                r.Write(Biff8FormulaTokens.GetErrorNumber(((ErrorValue)value).Code));
                 r.Write((byte)1);
             }
         }
@@ -270,18 +412,19 @@ namespace Infragistics.Documents.Excel.Serialization
             if (value is string)
                 r.Write((byte)0);
             else
-                r.Write(value is bool ? (byte)((bool)value ? 1 : 0) : Biff8FormulaTokens.GetErrorNumber(((ExcelCalcErrorValue)value).Code));
+                r.Write(value is bool ? (byte)((bool)value ? 1 : 0) : Biff8FormulaTokens.GetErrorNumber(((ErrorValue)value).Code));
             r.Write((byte)0);
             r.Write((ushort)0);
             r.Write((ushort)0xFFFF);
         }
 
+        // The index of the sheet's reference: the references stand for the saved worksheets in order.
         private ushort GetSheetReferenceIndex(string sheetName)
         {
-            for (int i = 0; i < this.workbook.Worksheets.Count; i++)
+            for (int i = 0; i < this.worksheets.Count; i++)
             {
-                if (string.Equals(this.workbook.Worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
-                    return (ushort)i;
+                if (string.Equals(this.worksheets[i].Name, sheetName, StringComparison.CurrentCultureIgnoreCase))
+                    return (ushort)this.worksheetReferences.FindIndex(reference => reference.FirstWorksheetIndex == i);
             }
             throw new InvalidOperationException(Utilities.GetString("LE_InvalidOperationException_SheetNotFound", sheetName));
         }

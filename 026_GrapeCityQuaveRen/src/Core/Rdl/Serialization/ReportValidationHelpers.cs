@@ -13,6 +13,8 @@ using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Stateless helpers used during layout validation; state shared between calls lives only in
 	/// the ValidationContext passed in.
@@ -153,7 +155,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// container itself is not null-checked; passing null throws NullReferenceException.
 			if (container.Components != null)
 			{
-				IEnumerator components = container.Components.GetEnumerator();
+				IEnumerator components = ((IEnumerable)container.Components).GetEnumerator();
 				try
 				{
 					while (components.MoveNext())
@@ -192,7 +194,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			// Unlike the container overload, a null collection yields an empty string.
 			if (items != null)
 			{
-				IEnumerator components = items.GetEnumerator();
+				IEnumerator components = ((IEnumerable)items).GetEnumerator();
 				try
 				{
 					while (components.MoveNext())
@@ -464,7 +466,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 			ExpressionInfo expression,
 			IList validationEntries)
 		{
-			string[] referencedReportItems = expression.GetExpressionReferences(ExpressionReferenceType.ReportItems);
+			string[] referencedReportItems = expression.GetReferencedReportItems();
 			// Most expressions reference no report items, so this early return skips the scope
 			// walk.
 			if (referencedReportItems.Length == 0)
@@ -514,8 +516,8 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 					}
 				}
 				else if (expression.GetReferencedFields().Length > 0
-					|| expression.GetExpressionReferences(ExpressionReferenceType.DataSet).Length > 0
-					|| expression.GetExpressionReferences(ExpressionReferenceType.DataSource).Length > 0)
+					|| expression.ReferencesDataSets()
+					|| expression.ReferencesDataSource())
 				{
 					CheckReportItemExpressionReferencesItemInSchemaList(
 						reportItemReferenced, itemForWhichExpressionIsUsed,

@@ -1,12 +1,15 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	internal sealed class Validator2
 	{
 		#region Integer

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
     internal sealed class ArgumentValidator
     {
         public static int ValidateInteger(int value, int min, int max)
@@ -236,8 +238,17 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
             // matches names case-sensitively.
             if (temp.Length > 0)
             {
-                ValidateEnum(temp, type);
+                ValidateEnum((object)temp, type);
             }
+        }
+
+        /// <summary>
+        /// A constant text angle must be a number of degrees from -360 to 360 (the range the
+        /// section report text wizard accepts); renderers fold it into one turn.
+        /// </summary>
+        public static void ValidateTextAngle(ExpressionInfo expression)
+        {
+            ValidateDouble(expression, -360, 360);
         }
 
         public static void ValidateBoolean(ExpressionInfo expression)

@@ -13,6 +13,10 @@ using Custom = GrapeCity.QuaveRen.PageReportModel.Custom;
 using Filter = GrapeCity.QuaveRen.PageReportModel.Filter;
 using StartNewPage = GrapeCity.QuaveRen.PageReportModel.StartNewPage;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
+using TickMark = GrapeCity.QuaveRen.PageReportModel.TickMark;
+using ChartType = GrapeCity.QuaveRen.PageReportModel.ChartType;
+using ChartPalette = GrapeCity.QuaveRen.PageReportModel.ChartPalette;
+using Position = GrapeCity.QuaveRen.PageReportModel.Position;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {

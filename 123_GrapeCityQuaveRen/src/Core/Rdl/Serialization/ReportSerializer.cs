@@ -11,6 +11,8 @@ using GrapeCity.QuaveRen.Rdl.Persistence;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.QuaveRen.Rdl.AssemblyResources.Resources;
+
 	/// <summary>
 	/// Represents a class that can read and write PageReportModel objects from and to an XML representation.
 	/// To read the contents of an RDL file, use the 
@@ -81,7 +83,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 				}
 				else
 				{
-					ISurrogate surrogate = manager.Surrogates.GetSurrogate(reader.LocalName, reader.NamespaceURI);
+					RdlSerializer surrogate = manager.Surrogates.GetSurrogate(reader.LocalName, reader.NamespaceURI);
 					returnValue = surrogate.Read(reader);
 				}
 			}
@@ -170,7 +172,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 ns = RdlSchemaRegistry.GetRdlNamespaceUri(GrapeCity.QuaveRen.Rdl.NamespaceUriIdentifier.Ar2023_08);
 
             SerializationContext manager = new SerializationContext(componentFactory, ns, null, null, null);
-            ISurrogate surrogate = manager.Surrogates.GetSurrogate("Report", manager.NamespaceUri);
+            RdlSerializer surrogate = manager.Surrogates.GetSurrogate("Report", manager.NamespaceUri);
             surrogate.Write(report, writer);
         }
     } // class ReportSerializer

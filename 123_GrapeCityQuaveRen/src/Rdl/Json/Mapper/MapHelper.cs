@@ -12,6 +12,8 @@ using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 
 namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 {
+	using Border = GrapeCity.QuaveRen.PageReportModel.Border;
+
 	internal static class MapHelper
 	{
 		#region Pagination
@@ -568,7 +570,7 @@ namespace GrapeCity.QuaveRen.Rdl.Json.Mapper
 			{ "barcode", typeof(CustomReportItem) },
 			{ "bullet", typeof(CustomReportItem) },
 			{ "calendar", typeof(CustomReportItem) },
-			{ "chart", typeof(Chart) },
+			{ "chart", typeof(PageReportModel.Chart) },
 			{ "dvchart", typeof(PageReportModel.DV.Chart) },
 			{ "checkbox", typeof(CheckBox) },
 			{ "rectangle", typeof(Container) },

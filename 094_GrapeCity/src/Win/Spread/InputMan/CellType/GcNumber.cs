@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using FarPoint.Win.Editors;
 
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win.Core;
@@ -27,7 +26,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     DefaultBindingProperty("Value"),
     Designer("GrapeCity.Win.Spread.InputMan.CellType.Design.GcNumberDesigner, " + AssemblyRef.PluginInputManDesign),
     Editor("GrapeCity.Win.Spread.InputMan.CellType.Design.NumberControlEditor," + AssemblyRef.PluginInputManDesign,
-        typeof(System.ComponentModel.Design.ComponentEditor)), SRDescription("ToolboxItemDescription.GcNumber")]
+        typeof(System.ComponentModel.ComponentEditor)), SRDescription("ToolboxItemDescription.GcNumber")]
     [EditorBrowsable(EditorBrowsableState.Never)]
     public class GcNumber : FieldsEditorControl
     {
@@ -1436,7 +1435,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 Spin.Increment != 1 ||
                 Spin.SpinOnKeys != true ||
                 Spin.Wrap != true ||
-                Spin.SpinMode != SpinMode.Loop ||
+                Spin.SpinMode != NumberSpinMode.Loop ||
                 Spin.SpinOnWheel != true ||
                 Spin.ShouldSerializeIncrementValue();
         }

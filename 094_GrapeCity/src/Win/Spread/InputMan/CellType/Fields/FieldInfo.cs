@@ -5,9 +5,8 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
-using GrapeCity.Win.Shared;
 using GrapeCity.Win.Views;
-using SR = GrapeCity.Win.Spread.InputMan.CellType.SR;
+using SR = GrapeCity.Win.SR;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {

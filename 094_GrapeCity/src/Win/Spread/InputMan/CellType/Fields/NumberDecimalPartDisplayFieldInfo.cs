@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.Win.Text;
-using GrapeCity.Win.Text.AutoCorrects;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
@@ -116,7 +115,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             numberDecimalPartDisplayField.MinDigits = this.MinDigits;
         }
 
-        internal override Spread.DisplayField CreateEditingControlObject()
+        internal override DisplayField CreateEditingControlObject()
         {
             return new NumberDecimalPartDisplayField();
         }

@@ -273,6 +273,18 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 			get { return _messagePipe; }
 		}
 
+		/// <summary>The elements this container holds.</summary>
+		internal IElementCollection Children
+		{
+			get { return ((IElement)this).Children; }
+		}
+
+		/// <summary>The pipe the container's element messages go through.</summary>
+		internal DispatchingElementMessagePipe MessagePipe
+		{
+			get { return _messagePipe; }
+		}
+
 		GestureDevice IElementContainer.Gesture
 		{
 			get { return _gesture; }
@@ -1693,7 +1705,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 		}
 
 		#region Implementation
-		class ElementMessageDispatcher : GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows.IElementMessageDispatcher
+		class ElementMessageDispatcher : IElementMessageDispatcher
 		{
 			ElementContainerControl _owner;
 
