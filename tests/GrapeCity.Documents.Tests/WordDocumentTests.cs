@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using GrapeCity.Documents.Word;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class WordDocumentTests
+    {
+        private static string[] Texts(BrabeVelDocument doc) =>
+            doc.Body.Paragraphs.Select(p => p.GetRange().Text.TrimEnd('\r', '\n')).ToArray();
+
+        private static BrabeVelDocument SaveAndLoad(BrabeVelDocument doc)
+        {
+            var ms = new MemoryStream();
+            doc.Save(ms);
+            ms.Position = 0;
+            var loaded = new BrabeVelDocument();
+            loaded.Load(ms);
+            return loaded;
+        }
+
+        // Job: create a document with paragraphs, save it as .docx, load it, find and replace.
+        [Fact]
+        public void CreateSaveLoadFindReplace()
+        {
+            var doc = new BrabeVelDocument();
+            doc.Body.Paragraphs.Add("Hello world.");
+            doc.Body.Paragraphs.Add("Second paragraph with world in it.");
+
+            var loaded = SaveAndLoad(doc);
+            string[] texts = Texts(loaded);
+
+            // Without a licence key the saved document starts with the evaluation notice.
+            Assert.Equal(3, texts.Length);
+            Assert.Contains("unlicensed", texts[0]);
+            Assert.Equal("Hello world.", texts[1]);
+            Assert.Equal("Second paragraph with world in it.", texts[2]);
+
+            Assert.Equal(2, loaded.Body.Find("world").Count());
+            Assert.Equal(2, loaded.Body.Replace("world", "earth"));
+            Assert.Empty(loaded.Body.Find("world"));
+            Assert.Equal("Hello earth.", Texts(SaveAndLoad(loaded))[2]);
+        }
+
+        // The unlicensed save writes no more than the trial's paragraph limit.
+        [Fact]
+        public void UnlicensedSaveKeepsTheParagraphLimit()
+        {
+            var doc = new BrabeVelDocument();
+            for (int i = 0; i < 250; i++)
+                doc.Body.Paragraphs.Add("p" + i);
+
+            string[] texts = Texts(SaveAndLoad(doc));
+
+            Assert.True(texts.Length <= 201, texts.Length.ToString());
+            Assert.DoesNotContain("p249", texts);
+        }
+
+        // Built-in styles and list templates come from the built-in formatting and survive a round trip.
+        [Fact]
+        public void HeadingStyleBulletsAndTableRoundTrip()
+        {
+            var doc = new BrabeVelDocument();
+            doc.Body.Paragraphs.Add("Title").Style = doc.Styles[BuiltInStyleId.Heading1];
+            var bullets = doc.ListTemplates.Add(BuiltInListTemplateId.BulletDefault, "bullets");
+            for (int i = 0; i < 3; i++)
+                doc.Body.Paragraphs.Add("item " + i).ListFormat.Template = bullets;
+            doc.Body.Tables.Add(new[] { new[] { "a", "b" }, new[] { "c", "d" } }, doc.Styles[BuiltInStyleId.TableGrid]);
+
+            var loaded = SaveAndLoad(doc);
+            var paragraphs = loaded.Body.Paragraphs.ToList();
+
+            Assert.Equal(BuiltInStyleId.Heading1, paragraphs[1].Style.BuiltInId);
+            Assert.Equal(3, paragraphs.Count(p => p.ListFormat.Template?.Name == "bullets"));
+            Assert.Equal(2, loaded.Body.Tables[0].Rows.Count);
+        }
+
+        [Fact]
+        public void LoadRejectsDataThatIsNotAPackage()
+        {
+            var doc = new BrabeVelDocument();
+            Assert.Throws<FileFormatException>(() => doc.Load(new MemoryStream(new byte[] { 1, 2, 3 })));
+        }
+
+        [Fact]
+        public void StyleAndListLookupsRejectWrongArguments()
+        {
+            var doc = new BrabeVelDocument();
+            Assert.Throws<ArgumentException>(() => doc.Styles[BuiltInStyleId.User]);
+            // A list template can only be linked to a list style.
+            Assert.Throws<ArgumentException>(() => doc.ListTemplates.Add(doc.Styles[BuiltInStyleId.Normal], "x"));
+        }
+    }
+}
