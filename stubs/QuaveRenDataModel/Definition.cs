@@ -17,6 +17,8 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public enum ValueSelection { None, ValueOnly, Entire }
 
+    public enum Alignment { Automatic, Left, Center, Right }
+
     /// <summary>A named value kept with a model item.</summary>
     public class CustomProperty
     {
@@ -48,7 +50,19 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class TableBinding : Binding { public TableBinding(string name) : base(name) { } }
     public class ColumnBinding : Binding { public ColumnBinding(string name) : base(name) { } }
-    public class RelationBinding : Binding { public RelationBinding(string name) : base(name) { } }
+
+    /// <summary>Which end of the view's relation a role stands at.</summary>
+    public enum RelationEnd { From, To }
+
+    public class RelationBinding : Binding
+    {
+        public RelationBinding(string name, RelationEnd relationEnd) : base(name)
+        {
+            RelationEnd = relationEnd;
+        }
+
+        public RelationEnd RelationEnd { get; set; }
+    }
 
     public abstract class ModelItem
     {
@@ -58,13 +72,38 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public CustomPropertyCollection CustomProperties { get; } = new CustomPropertyCollection();
     }
 
+    /// <summary>A model item bound to an item of the data source view.</summary>
+    public abstract class BindableItem : ModelItem
+    {
+        public Binding Binding { get; set; }
+    }
+
     /// <summary>An attribute or a role of an entity.</summary>
-    public abstract class Field : ModelItem
+    public abstract class Field : BindableItem
     {
         [JsonIgnore] public Entity Entity { get; internal set; }
         public bool Hidden { get; set; }
-        public Binding Binding { get; set; }
         [JsonIgnore] public SemanticModel SemanticModel => Entity?.SemanticModel;
+    }
+
+    /// <summary>A field that a role hides from its related entity's fields.</summary>
+    public class FieldFolderItem
+    {
+        public Field Field { get; set; }
+        public Guid FieldId => Field.Id;
+    }
+
+    /// <summary>How a role follows its relation repeatedly (a parent-child hierarchy).</summary>
+    public class Recursion
+    {
+        public Recursion(bool recursive, bool includeSelf)
+        {
+            Recursive = recursive;
+            IncludeSelf = includeSelf;
+        }
+
+        public bool Recursive { get; set; }
+        public bool IncludeSelf { get; set; }
     }
 
     /// <summary>The fields of an entity; a field added is the entity's.</summary>
@@ -77,6 +116,10 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
             _owner = owner;
         }
 
+        public Field Find(string name) => this.FirstOrDefault(f => f.Name == name);
+
+        public Field Find(Guid id) => this.FirstOrDefault(f => f.Id == id);
+
         protected override void InsertItem(int index, Field item)
         {
             item.Entity = _owner;
@@ -86,6 +129,17 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class Attribute : Field
     {
+        public Attribute() { }
+
+        public Attribute(Guid id, string name)
+        {
+            Id = id;
+            Name = name;
+        }
+
+        public Alignment Alignment { get; set; }
+        /// <summary>The culture the attribute's values are formatted in (null: the user's).</summary>
+        public string DataCulture { get; set; }
         public DataType DataType { get; set; }
         public string Format { get; set; }
         public bool DiscourageGrouping { get; set; }
@@ -106,12 +160,16 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     {
         public Role RelatedRole { get; set; }
         public Cardinality Cardinality { get; set; }
-        public Entity RelatedEntity => RelatedRole?.Entity;
+        [JsonIgnore] public Entity RelatedEntity => RelatedRole?.Entity;
+        public List<FieldFolderItem> HiddenFields { get; } = new List<FieldFolderItem>();
+        public Recursion Recursion { get; set; }
     }
 
     /// <summary>An attribute reached from an entity through the roles of the path.</summary>
     public class AttributeReference
     {
+        public AttributeReference() { }
+
         public AttributeReference(Attribute attribute, params RolePathItem[] path)
         {
             Attribute = attribute;
@@ -119,20 +177,60 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         }
 
         public Attribute Attribute { get; set; }
+        /// <summary>The entity the path starts from.</summary>
+        public Entity Entity { get; set; }
         public RolePathItem[] Path { get; set; }
     }
 
+    /// <summary>A step of a path: the role followed.</summary>
     public class RolePathItem
     {
-        public RolePathItem(Guid roleId)
+        public RolePathItem() { }
+
+        public RolePathItem(Role role)
         {
-            RoleId = roleId;
+            Role = role;
         }
 
-        public Guid RoleId { get; }
+        public Role Role { get; set; }
+        [JsonIgnore] public Guid RoleId => Role.Id;
     }
 
-    public class Entity : ModelItem
+    /// <summary>A value a parameter may take, with the text shown for it.</summary>
+    public class ParameterValue
+    {
+        public Expression Value { get; set; }
+        public Expression Label { get; set; }
+    }
+
+    public class ParameterValueCollection : List<ParameterValue> { }
+
+    /// <summary>The values of an attribute reached from an entity, as a parameter's valid values.</summary>
+    public class LookupReference
+    {
+        public Guid BaseEntityId { get; set; }
+        public AttributeReference Reference { get; set; }
+    }
+
+    /// <summary>A parameter's valid values: a fixed list, or those an attribute takes.</summary>
+    public class ValidValues
+    {
+        public ParameterValueCollection Values { get; set; }
+        public LookupReference LookupReference { get; set; }
+    }
+
+    /// <summary>A parameter of an entity bound to a procedure or query.</summary>
+    public class EntityParameter : ModelItem
+    {
+        public DataType Type { get; set; }
+        public Expression Value { get; set; }
+        public Expression DefaultValue { get; set; }
+        public string Prompt { get; set; }
+        public bool AllowNull { get; set; }
+        public ValidValues ValidValues { get; set; }
+    }
+
+    public class Entity : BindableItem
     {
         public Entity()
         {
@@ -143,7 +241,10 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public FieldCollection Fields { get; }
         public IEnumerable<Attribute> Attributes => Fields.OfType<Attribute>();
         public IEnumerable<Role> Roles => Fields.OfType<Role>();
-        public Binding Binding { get; set; }
+        public List<EntityParameter> Parameters { get; } = new List<EntityParameter>();
+        public List<AttributeReference> IdentifyingAttributes { get; } = new List<AttributeReference>();
+        public List<AttributeReference> DefaultDetailAttributes { get; } = new List<AttributeReference>();
+        public List<AttributeReference> DefaultAggregateAttributes { get; } = new List<AttributeReference>();
         public bool Hidden { get; set; }
         public string CollectionName { get; set; }
         /// <summary>The filter that limits the rows a user sees, by an attribute of the user's values.</summary>
@@ -177,6 +278,24 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
         public EntityCollection Entities { get; }
         public DataSourceView DataSourceView { get; set; }
 
+        /// <summary>The entity, attribute (or variation) or role with the id, or null.</summary>
+        public T FindItem<T>(Guid id) where T : ModelItem => Items().OfType<T>().FirstOrDefault(item => item.Id == id);
+
+        IEnumerable<ModelItem> Items()
+        {
+            foreach (var entity in Entities)
+            {
+                yield return entity;
+                foreach (var field in entity.Fields)
+                {
+                    yield return field;
+                    if (field is Attribute attribute)
+                        foreach (var variation in attribute.Variations)
+                            yield return variation;
+                }
+            }
+        }
+
         /// <summary>A copy with the same ids, sharing nothing with this model.</summary>
         public SemanticModel Clone()
         {
@@ -192,8 +311,18 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     /// <summary>A calculation: a node tree, or a name alone.</summary>
     public class Expression
     {
+        public Expression() { }
+
+        public Expression(string name, ExpressionNode node)
+        {
+            Name = name;
+            Node = node;
+        }
+
         public string Name { get; set; }
         public ExpressionNode Node { get; set; }
+        /// <summary>The roles followed from the expression's entity to the one it reads.</summary>
+        public List<RolePathItem> Path { get; } = new List<RolePathItem>();
     }
 
     public abstract class ExpressionNode { }
@@ -218,6 +347,13 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
 
     public class AttributeReferenceNode : ExpressionNode
     {
+        public AttributeReferenceNode() { }
+
+        public AttributeReferenceNode(Attribute attribute)
+        {
+            Attribute = attribute;
+        }
+
         public Attribute Attribute { get; set; }
     }
 
@@ -256,9 +392,14 @@ namespace QuaveRen.DataModel.SemanticModeling.Definition
     public class DataSource
     {
         public string Name { get; set; }
-        /// <summary>The ADO.NET provider's invariant name (or a short name such as SQLITE).</summary>
+        /// <summary>The provider's short name (SQLCLIENT, POSTGRESQL, SQLITE, ...).</summary>
         public string Provider { get; set; }
         public string ConnectionString { get; set; }
+
+        /// <summary>A connection to the data source; throws InvalidOperationException when its provider isn't registered.</summary>
+        public QuaveRen.DataModel.SemanticModeling.Data.IDbConnection CreateConnection() =>
+            (QuaveRen.DataModel.SemanticModeling.Data.DataProviderRegistry.GetFactory(Provider)
+             ?? throw new InvalidOperationException($"Data provider '{Provider}' is not registered.")).CreateConnection(ConnectionString);
     }
 
     /// <summary>What a model is built on: its data sources and the items read from them.</summary>
