@@ -4,7 +4,6 @@ namespace GrapeCity.QuaveRen
     using System.ComponentModel;
     using System.ComponentModel.Design;
     using GrapeCity.QuaveRen.Design;
-    using GrapeCity.QuaveRen.Design.PropertyUI;
     using GrapeCity.QuaveRen.Drawing;
 
     /// <summary>

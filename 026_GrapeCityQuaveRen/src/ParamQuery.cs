@@ -4,7 +4,6 @@ using System.Data.OleDb;
 using System.Text;
 using System.Windows.Forms;
 
-using GrapeCity.QuaveRen.Dialogs;
 using GrapeCity.QuaveRen.SectionReportModel;
 
 namespace GrapeCity.QuaveRen

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
-using GrapeCity.QuaveRen.Design.Common.Extensions;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
 using Detail = GrapeCity.QuaveRen.SectionReportModel.Detail;

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen
 	/// </summary>
 	internal class SectionDrawContext : IComparable
 	{
-		readonly Section.SectionType _sectionType;
+		readonly Document.Section.SectionType _sectionType;
 		readonly List<ControlPosition> _positions = new List<ControlPosition>();
 		readonly Guid _pageIdentifier;
 		readonly int _sectionIdentity;
@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen
 
 		public SectionDrawContext(
 			Guid pageIdentifier,
-			Section.SectionType sectionType,
+			Document.Section.SectionType sectionType,
 			int sectionIdentity,
 			DrawContextParameters parameters)
 		{
@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen
 			get { return _parameters.SectionHeight; }
 		}
 
-		public Section.SectionType SectionType
+		public Document.Section.SectionType SectionType
 		{
 			get { return _sectionType; }
 		}

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Security;
 using System.Globalization;
-using GrapeCity.QuaveRen.Properties;
 using GrapeCity.QuaveRen.Serializer;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.Extensibility.Printing;
@@ -41,11 +40,11 @@ namespace GrapeCity.QuaveRen
     [LicenseProvider(typeof(GrapeCity.Licenses.QuaveRenEngineLicenseProvider))]
     [DesignerCategory("Component"), DefaultProperty("Name"), DefaultEvent("ReportStart")]
     [DesignerSerializer("GrapeCity.QuaveRen.Serializer.ReportCodeDomSerializer, GrapeCity.QuaveRen.Serializer, Version=14.2.20743.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design"), RootDesignerSerializer("GrapeCity.QuaveRen.Serializer.ReportRootCodeDomSerializer, GrapeCity.QuaveRen.Serializer, Version=14.2.20743.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design", true), Designer("GrapeCity.QuaveRen.Design.ArDesigner.ReportDesigner.ReportDesigner, GrapeCity.QuaveRen.Design.Win, Version=14.2.20743.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(System.ComponentModel.Design.IRootDesigner)), ToolboxItem(false)]
-    public class SectionReport : MarshalByRefObject, IComponent, IDisposable, Controls.IStyleSheetProvider, System.ComponentModel.ISupportInitialize, ICloneable
+    public class SectionReport : MarshalByRefObject, IComponent, IDisposable, IStyleSheetProvider, System.ComponentModel.ISupportInitialize, ICloneable
     {
         static SectionReport()
         {
-            GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(typeof(GrapeCity.QuaveRen.Properties.Resources));
+            GrapeCity.QuaveRen.Tools.EmbeddedResourceManager.InjectTo(typeof(GrapeCity.QuaveRen.Resources));
         }
 
         /// <summary>
@@ -76,7 +75,7 @@ namespace GrapeCity.QuaveRen
             m_bindingLayer = new BindingLayer(this);
             m_pageSettings = new PageSettings();
             m_printWidth = GetDefaultPrintWidth();
-            m_scriptLang = Properties.Resources.DefaultSectionReportScriptLanguage;
+            m_scriptLang = Resources.DefaultSectionReportScriptLanguage;
             calculatedFields = new GrapeCity.QuaveRen.Data.FieldCollection(this);
             masterReport = false;
             _scriptReferences = ScriptReferences.Create(m_scriptLang);
@@ -445,7 +444,7 @@ namespace GrapeCity.QuaveRen
                 if (site != null && name != value)
                 {
                     if (!System.CodeDom.Compiler.CodeGenerator.IsValidLanguageIndependentIdentifier(value))
-                        throw new Exception(string.Format(Properties.Resources.SectionReportNameIsNotValidFormat, value));
+                        throw new Exception(string.Format(Resources.SectionReportNameIsNotValidFormat, value));
                     site.Name = value;
                 }
                 if (name != value)
@@ -471,7 +470,7 @@ namespace GrapeCity.QuaveRen
         /// </summary>
         [TypeConverter(typeof(ExpandableObjectConverter)),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        MivoVia.StyleSheet Controls.IStyleSheetProvider.StyleSheet
+        MivoVia.StyleSheet IStyleSheetProvider.StyleSheet
         {
             get
             {
@@ -695,7 +694,7 @@ namespace GrapeCity.QuaveRen
                 // the report changed.
                 if (value < 0)
                 {
-                    throw new ArgumentException(Properties.Resources.ARException1, Properties.Resources.ARException2);
+                    throw new ArgumentException(Resources.ARException1, Resources.ARException2);
                 }
                 m_maxPages = value;
             }
@@ -1179,7 +1178,7 @@ namespace GrapeCity.QuaveRen
                 if (m_scriptLang != "C#" && m_scriptLang != "VB.NET")
                 {
                     if (site == null)
-                        throw new ReportScriptException(string.Format(Properties.Resources.ARException7, m_scriptLang)) { ErrorCode = ReportProcessingError.InvalidReport };
+                        throw new ReportScriptException(string.Format(Resources.ARException7, m_scriptLang)) { ErrorCode = ReportProcessingError.InvalidReport };
                     else
                         m_scriptLang = "C#";
                 }
@@ -1225,7 +1224,7 @@ namespace GrapeCity.QuaveRen
         {
             if (writer == null)
             {
-                throw new ReportException(Properties.Resources.Desc_ActiveReport_WriteIsNull);
+                throw new ReportException(Resources.Desc_ActiveReport_WriteIsNull);
             }
             GetXMLStyleSheet().Save(writer);
         }
@@ -1238,7 +1237,7 @@ namespace GrapeCity.QuaveRen
         {
            if (outStream == null)
             {
-                throw new ReportException(Properties.Resources.Desc_ActiveReport_StreamIsNull);
+                throw new ReportException(Resources.Desc_ActiveReport_StreamIsNull);
             }
             XmlTextWriter writer = new XmlTextWriter(new StreamWriter(outStream, Encoding.Unicode));
             SaveStyles(writer);
@@ -1283,7 +1282,7 @@ namespace GrapeCity.QuaveRen
             XmlElement root = styleDoc.DocumentElement;
             if (root.ChildNodes.Count < 1)
             {
-                throw new Exception(Properties.Resources.Desc_ActiveReport_LoadStyleError);
+                throw new Exception(Resources.Desc_ActiveReport_LoadStyleError);
             }
 
             XMLReadStyleSheet(root.ChildNodes[0]);
@@ -1749,28 +1748,28 @@ namespace GrapeCity.QuaveRen
             {
                 if (String.Compare(GetComponentName(component), section.Name, StringComparison.InvariantCultureIgnoreCase) == 0 &&
                    component != section)
-                    throw new Exception(String.Format(Properties.Resources.DuplicateComponentNameException, section.Name));
+                    throw new Exception(String.Format(Resources.DuplicateComponentNameException, section.Name));
 
                 foreach (ARControl control in section.Controls)
                     if ((GetComponentName(component).ToLower()) == control.Name.ToLower() &&
                        component != control)
-                        throw new Exception(String.Format(Properties.Resources.DuplicateComponentNameException, control.Name));
+                        throw new Exception(String.Format(Resources.DuplicateComponentNameException, control.Name));
             }
             foreach (Parameter param in Parameters)
                 if (String.Compare(GetComponentName(component), param.Key, StringComparison.InvariantCultureIgnoreCase) == 0 &&
                     component != param)
-                    throw new Exception(String.Format(Properties.Resources.DuplicateComponentNameException, param.Key));
+                    throw new Exception(String.Format(Resources.DuplicateComponentNameException, param.Key));
 
             foreach (Field field in CalculatedFields)
                 if (String.Compare(GetComponentName(component), field.Name, StringComparison.InvariantCultureIgnoreCase) == 0 &&
                     component != field)
-                    throw new Exception(String.Format(Properties.Resources.DuplicateComponentNameException, field.Name));
+                    throw new Exception(String.Format(Resources.DuplicateComponentNameException, field.Name));
 
             foreach (IComponent Comp in Components.Components)
             {
                 if (String.Compare(GetComponentName(component), Comp.Site.Name, StringComparison.InvariantCultureIgnoreCase) == 0 &&
                 component != Comp)
-                    throw new Exception(String.Format(Properties.Resources.DuplicateComponentNameException, Comp.Site.Name));
+                    throw new Exception(String.Format(Resources.DuplicateComponentNameException, Comp.Site.Name));
             }
         }
 
@@ -2048,7 +2047,7 @@ namespace GrapeCity.QuaveRen
 
         private float GetDefaultPrintWidth()
         {
-            float printWidth = float.Parse(Properties.Resources.DefaultSectionReportPrintWidth, CultureInfo.InvariantCulture);
+            float printWidth = float.Parse(Resources.DefaultSectionReportPrintWidth, CultureInfo.InvariantCulture);
             if (printWidth < 0.0f)
                 printWidth = 0.0f;
 
@@ -4125,7 +4124,7 @@ namespace GrapeCity.QuaveRen
                 // EndInit needs the thread-static queue. When it is missing on this thread, it
                 // throws instead of creating one.
                 if (_masterReportQueue == null)
-                    throw new ReportException(Properties.Resources.MasterReportException);
+                    throw new ReportException(Resources.MasterReportException);
                 
                 CurrentMasterReportQueue.Enqueue(this.masterReport);
                 bool useLocalDetailSectionForPrinting = ValidateInheritance();
@@ -4188,7 +4187,7 @@ namespace GrapeCity.QuaveRen
             if (CurrentMasterReportQueue.Count > 1)
             {
                 CurrentMasterReportQueue.Clear();
-                throw new ReportException(Properties.Resources.MasterReportException);
+                throw new ReportException(Resources.MasterReportException);
             }
             if (!CurrentMasterReportQueue.Dequeue())
             {

@@ -156,6 +156,17 @@ internal static class AssemblyRef
     /// </summary>
     public const string OracleClientAssembly = "GrapeCity.QuaveRen.OracleClient.v12, Version=12.5.18851.1, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
 
+    /// <summary>
+    /// Full name of the section report designer assembly (designers and type editors named by
+    /// the section report's controls).
+    /// </summary>
+    public const string DesignWin = "GrapeCity.QuaveRen.Design.Win, Version=14.2.20743.0, Culture=neutral, PublicKeyToken=" + PublicKeyToken;
+
+    /// <summary>
+    /// Full name of the framework's System.Design assembly (its multiline string editor).
+    /// </summary>
+    public const string SystemDesign = "System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a";
+
     /* ******************************* Assembly Names ***************************************** */
 
     /// <summary>

@@ -4,10 +4,6 @@ using MivoVia;
 using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;
-using GrapeCity.QuaveRen.Document.Persistence;
-using GrapeCity.QuaveRen.Common;
-using GrapeCity.QuaveRen.Rendering.Core;
-using GrapeCity.QuaveRen.Core.DDFormattedText;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -53,7 +49,7 @@ namespace GrapeCity.QuaveRen.Controls
     /// use the current or create a specific StyleSheet type for this 
     /// control. coming from PageDraw.
     /// </summary>
-    void SetStyleSheet(StyleSheet styleSheet);
+    void SetStyleSheet(MivoVia.StyleSheet styleSheet);
 
     // Size functions - CALLED ON DISTINCT INSTANCES
     bool SupportsFlexSize();

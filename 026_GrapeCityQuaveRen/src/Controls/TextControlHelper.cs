@@ -11,7 +11,6 @@ using DataDynamics.JaldaFen;
 using DataDynamics.Utility;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document;
-using GrapeCity.QuaveRen.UserInterface.Controls;
 
 namespace GrapeCity.QuaveRen.Controls
 {

@@ -22,8 +22,6 @@ namespace GrapeCity.QuaveRen.SectionReportModel
     using GrapeCity.QuaveRen.Controls;
     using GrapeCity.QuaveRen.Document.Section;
     using GrapeCity.QuaveRen.Drawing.Gdi;
-    using GrapeCity.QuaveRen.Drawing.Canvas;
-    using GrapeCity.QuaveRen.Rendering.Formats.Graphic.Coordinates;
     using MivoVia;
     using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
     using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
@@ -451,7 +449,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
         /// <summary>
         /// Gets or sets the size of a control in inches.
         /// </summary>
-        [DescriptionRes("Desc_ARControl_Size"), Category("Layout"), TypeConverter(typeof(SizeFConverter)), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [DescriptionRes("Desc_ARControl_Size"), Category("Layout"), TypeConverter(typeof(Controls.Design.SizeFConverter)), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public virtual SizeF Size // in inches
         {
             get
@@ -716,12 +714,12 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             }
         }
 
-        internal void SetStyleSheet(StyleSheet styleSheet)
+        internal void SetStyleSheet(MivoVia.StyleSheet styleSheet)
         {
             ((IControlInternal)this).SetStyleSheet(styleSheet);
         }
 
-        void IControlInternal.SetStyleSheet(StyleSheet styleSheet)
+        void IControlInternal.SetStyleSheet(MivoVia.StyleSheet styleSheet)
         {
         }
 

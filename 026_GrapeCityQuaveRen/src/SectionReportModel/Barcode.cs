@@ -17,10 +17,6 @@ using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Tools;
-using GrapeCity.QuaveRen.Toolbox;
-using GrapeCity.QuaveRen.Toolbox.Designers;
-using GrapeCity.QuaveRen.Toolbox.Drawing.Gdi;
-using GrapeCity.QuaveRen.Design.ArDesigner.Properties;
 using System.Xml;
 
 namespace GrapeCity.QuaveRen.SectionReportModel

@@ -30,6 +30,7 @@ using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.General;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		internal bool _bShapeLocked = false;
 		private Section _parent = null;
 		private bool _disposed = false;
-		private StyleSheet _styleSheet;
+		private MivoVia.StyleSheet _styleSheet;
 		/// <summary>
 		/// Incremented by every change that raises Changed, so a caller can compare a saved value
 		/// to detect that the collection was modified.
@@ -148,7 +148,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			}
 		}
 
-		internal void SetStyleSheet(StyleSheet value)
+		internal void SetStyleSheet(MivoVia.StyleSheet value)
 		{
 			_styleSheet = value;
 			// Assumes every item is an ARControl; any other item would throw a null reference

@@ -14,7 +14,6 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 	using System.ComponentModel.Design;
 	using System.Xml;
 	using System.IO;
-	using GrapeCity.QuaveRen.Design.DesignerHost;
 
 	/// <summary>
 	/// Hidden CrossSectionBox section control

@@ -18,7 +18,7 @@ using System.Runtime.InteropServices;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Drawing.Internal;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

@@ -20,7 +20,7 @@ using System.Runtime.Versioning;
 
 #endregion
 
-using Resources = GrapeCity.QuaveRen.SectionReportModel.Properties.Resources;
+using Resources = GrapeCity.QuaveRen.Resources;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

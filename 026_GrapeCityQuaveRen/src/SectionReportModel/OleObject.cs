@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 	[	ToolboxBitmap(typeof(Resources), "Resources.OleObject.bmp"), 
 		ToolboxItem(false),
 		DisplayNameFromResourceAttribute("OleObjectDisplayName"),
-		DescriptionResAttribute("Desc_OleObject")]
+		DescriptionRes("Desc_OleObject")]
 	[DefaultProperty("Name"), DefaultSize(1, 0.5f)]
 	public sealed class OleObject : ARControl, IControlInternal
 	{
@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		[DefaultValue(""),
 		 Category("Data"),
-		 DescriptionResAttribute("Desc_OleObject_HyperLink"),
+		 DescriptionRes("Desc_OleObject_HyperLink"),
 		 Localizable(true)]
 		public string HyperLink
 		{
@@ -178,7 +178,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		/// Gets or sets the object's OleClass in string form.
 		/// </summary>
-		[DescriptionResAttribute("Desc_OleObject_Class"),
+		[DescriptionRes("Desc_OleObject_Class"),
 		 DefaultValue(""),
          Category("Data"),
 		]
@@ -197,7 +197,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		[Category("Data"),
          DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden),
-         DescriptionResAttribute("Desc_OleObject_Value"),
+         DescriptionRes("Desc_OleObject_Value"),
          Browsable(false),
         ]
 		public object Value
@@ -293,7 +293,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		/// Gets or sets the background color.
 		/// </summary>
-		[DescriptionResAttribute("Desc_OleObject_BackColor"), DefaultValue(typeof(Color), "Transparent")]
+		[DescriptionRes("Desc_OleObject_BackColor"), DefaultValue(typeof(Color), "Transparent")]
 		[Category("Appearance")]
 		public Color BackColor
 		{
@@ -472,7 +472,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		///		Creates a new Ole object from file.
 		/// </summary>
-		[DescriptionResAttribute("Desc_OleObject_CreateFrom")]		
+		[DescriptionRes("Desc_OleObject_CreateFrom")]		
 		public void CreateFrom(string fileName)
 		{
 			CreateOleHandler();
@@ -507,7 +507,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		///		Whether the object could be edited or not.
 		/// </summary>
-		[DescriptionResAttribute("Desc_OleObject_CanEdit"), Browsable(false)]
+		[DescriptionRes("Desc_OleObject_CanEdit"), Browsable(false)]
 		public bool CanEdit
 		{
 			get
@@ -525,7 +525,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		///		Calls the object editor
 		/// </summary>
-		[DescriptionResAttribute("Desc_OleObject_Edit")]
+		[DescriptionRes("Desc_OleObject_Edit")]
 		public void Edit(System.Windows.Forms.IWin32Window parentWindow)
 		{
 			if (_oleHandler == null) { CreateEmbedded(); }
@@ -568,7 +568,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		[Category("Layout"),
 		 Browsable(false),
-		 DescriptionResAttribute("Desc_OleObject_ContentSize")]
+		 DescriptionRes("Desc_OleObject_ContentSize")]
 		public SizeF ContentSize
 		{
 			get
@@ -597,7 +597,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// <summary>
 		/// Gets or sets the picture alignment.
 		/// </summary>
-		[DescriptionResAttribute("Desc_OleObject_PictureAlignment"),
+		[DescriptionRes("Desc_OleObject_PictureAlignment"),
 		 DefaultValue(typeof(PictureAlignment), "TopLeft"),
 		 Category("Appearance")]
 		public PictureAlignment PictureAlignment

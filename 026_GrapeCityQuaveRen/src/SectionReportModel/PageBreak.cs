@@ -7,10 +7,8 @@ using MivoVia;
 using GrapeCity.QuaveRen.Controls;
 using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Drawing.Gdi;
-using GrapeCity.QuaveRen.Extensibility.Expressions.Generic;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

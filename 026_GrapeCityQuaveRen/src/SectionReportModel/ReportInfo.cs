@@ -15,7 +15,7 @@ using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.General;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using Resources = GrapeCity.QuaveRen.Properties.Resources;
+using Resources = GrapeCity.QuaveRen.Resources;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {
@@ -825,7 +825,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
         #endregion
 
         #region IControlInternal Members
-        void IControlInternal.SetStyleSheet(StyleSheet sheet)
+        void IControlInternal.SetStyleSheet(MivoVia.StyleSheet sheet)
         {
             m_style.SetStyleSheet(sheet);
         }

@@ -280,13 +280,13 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                 {
                     if (value < 0 || value > MAX_HEIGHT)
                     {
-                        throw new ArgumentOutOfRangeException("Height", string.Format(Properties.Resources.SectionHeightException, "Height", 0, MAX_HEIGHT));
+                        throw new ArgumentOutOfRangeException("Height", string.Format(Resources.SectionHeightException, "Height", 0, MAX_HEIGHT));
                     }
                 }
                 m_height = Math.Max(value, 0);
             }
 		}
-		internal protected float m_height = float.Parse(GrapeCity.QuaveRen.Properties.Resources.DefaultSectionHeight, System.Globalization.CultureInfo.InvariantCulture);
+		internal protected float m_height = float.Parse(GrapeCity.QuaveRen.Resources.DefaultSectionHeight, System.Globalization.CultureInfo.InvariantCulture);
 		internal const float MAX_HEIGHT = 10000f;
 
 		internal bool _bShapeLocked;
@@ -336,7 +336,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				// before any Format still fails, since Value is taken from an empty nullable.
 				if (_report.State != SectionReport.ReportState.InProgress && !_currentLocation.HasValue)
 				{
-					throw new System.InvalidOperationException(GrapeCity.QuaveRen.Properties.Resources.Desc_Section_CurrentLocation_ErrorMessage);
+					throw new System.InvalidOperationException(GrapeCity.QuaveRen.Resources.Desc_Section_CurrentLocation_ErrorMessage);
 				}
 				return _currentLocation.Value;
 			}
@@ -2496,7 +2496,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 						bool stat = expr.Parse();
 						if (stat == false && string.IsNullOrEmpty(report.ExpressionErrorMessage))
 						{
-							var ex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Properties.Resources.SectionException2, ctrl.Name, dataField));
+							var ex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Resources.SectionException2, ctrl.Name, dataField));
 							ex.ErrorCode = ReportProcessingError.ScriptError;
 							throw ex;
 						}
@@ -2505,7 +2505,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					{
 						if (string.IsNullOrEmpty(report.ExpressionErrorMessage))
 						{
-							string msg = string.Format(GrapeCity.QuaveRen.Properties.Resources.SectionException2, ctrl.Name, dataField);
+							string msg = string.Format(GrapeCity.QuaveRen.Resources.SectionException2, ctrl.Name, dataField);
 						}
 					}
 					m_controlScriptExpression.Add(expr);
@@ -2555,7 +2555,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					bool stat = expr.Parse();
 					if (stat == false && string.IsNullOrEmpty(report.ExpressionErrorMessage))
 					{
-						var ex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Properties.Resources.SectionException3, _name, m_dataField));
+						var ex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Resources.SectionException3, _name, m_dataField));
 						ex.ErrorCode = ReportProcessingError.ScriptError;
 						throw ex;
 					}
@@ -2564,7 +2564,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				{
 					if (string.IsNullOrEmpty(report.ExpressionErrorMessage))
 					{
-						var ex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Properties.Resources.SectionException3, _name, m_dataField), ee);
+						var ex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Resources.SectionException3, _name, m_dataField), ee);
 						ex.ErrorCode = ReportProcessingError.ScriptError;
 						throw ex;
 					}
@@ -2770,7 +2770,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			}
 			catch (NullReferenceException ex)
 			{
-                var rex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Properties.Resources.DataFieldExecutionError, m_groupValueScriptExpression.Expr), ex);
+                var rex = new ReportScriptException(string.Format(GrapeCity.QuaveRen.Resources.DataFieldExecutionError, m_groupValueScriptExpression.Expr), ex);
 				rex.ErrorCode = ReportProcessingError.ScriptError;
 				throw rex;
 			}
@@ -2845,7 +2845,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					// A failing script shows an error text in the control instead of stopping the
 					// report.
 					if (string.IsNullOrEmpty(report.ExpressionErrorMessage))
-						control.SetDefaultBoundValue(string.Format(Properties.Resources.SectionException2, (control as ARControl).Name, lastControlDataField));
+						control.SetDefaultBoundValue(string.Format(Resources.SectionException2, (control as ARControl).Name, lastControlDataField));
 					else
 						control.SetDefaultBoundValue(report.ExpressionErrorMessage);
 				}
@@ -2913,7 +2913,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 			// This parse uses the current culture, unlike the field initializer, which uses the
 			// invariant culture.
-			m_height = float.Parse(GrapeCity.QuaveRen.Properties.Resources.DefaultSectionHeight);
+			m_height = float.Parse(GrapeCity.QuaveRen.Resources.DefaultSectionHeight);
 			attr = node.Attributes.GetNamedItem("Height");
 			if (attr != null)
 			{

@@ -10,7 +10,6 @@ using GrapeCity.QuaveRen.Controls;
 using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Drawing.Gdi;
 using GrapeCity.QuaveRen.Document.Section;
-using GrapeCity.QuaveRen.Chart.Common.ColorPicker;
 using Editor = System.ComponentModel.EditorAttribute;
 using Browsable = System.ComponentModel.BrowsableAttribute;
 using TypeConverter = System.ComponentModel.TypeConverterAttribute;
@@ -309,7 +308,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 		[DescriptionRes("Desc_Shape_GradientStyle")]
 		[Category("Appearance")]
-		[@Editor(typeof(GrapeCity.QuaveRen.Chart.Graphics.Backdrop.GradientEditor), typeof(UITypeEditor))]
+		[@Editor("GrapeCity.QuaveRen.Chart.Graphics.Backdrop+GradientEditor, GrapeCity.QuaveRen", typeof(UITypeEditor))]
 		[DefaultValue(typeof(GradientStyle), "Vertical")]
 		public GradientStyle GradientStyle
 		{
@@ -320,7 +319,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 
 		[DescriptionRes("Desc_Shape_BackgroundPattern")]
 		[Category("Appearance")]
-		[@Editor(typeof(GrapeCity.QuaveRen.Chart.Graphics.Backdrop.PatternEditor), typeof(UITypeEditor))]
+		[@Editor("GrapeCity.QuaveRen.Chart.Graphics.Backdrop+PatternEditor, GrapeCity.QuaveRen", typeof(UITypeEditor))]
 		[DefaultValue(typeof(HatchStyle), "DottedGrid")]
 		public HatchStyle BackgroundPattern
 		{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design;
-using GrapeCity.QuaveRen.Rendering.Shapes;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

@@ -13,13 +13,9 @@ using System.Drawing.Printing;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;
-using GrapeCity.QuaveRen.IO;
-using GrapeCity.QuaveRen.Interfaces;
-using GrapeCity.QuaveRen.Serialization;
 using GrapeCity.QuaveRen.Controls;
 using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Rendering.IO;
-using GrapeCity.QuaveRen.SectionReportModel.Serialization;
 using GrapeCity.QuaveRen.Internal;
 
 namespace GrapeCity.QuaveRen.SectionReportModel

@@ -1280,7 +1280,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			ClassName = className;
 		}
 
-		void IControlInternal.SetStyleSheet(StyleSheet sheet)
+		void IControlInternal.SetStyleSheet(MivoVia.StyleSheet sheet)
 		{
 			_style.SetStyleSheet(sheet);
 			// Re-applies the stored class name after changing sheets, since the new sheet resolves

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Diagnostics.DesignTime;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

@@ -9,12 +9,6 @@ using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Document.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.QuaveRen.SectionReportModel.ControlLayout;
-using GrapeCity.QuaveRen.SectionReportModel.GroupLayout;
-using GrapeCity.QuaveRen.SectionReportModel.Collections;
-using GrapeCity.QuaveRen.SectionReportModel.RDL;
-using GrapeCity.QuaveRen.SectionReportModel.Serialization;
-using GrapeCity.QuaveRen.Serialization;
 using Font = System.Drawing.Font;
 using Page = GrapeCity.QuaveRen.Document.Section.Page;
 using LineStyle = GrapeCity.QuaveRen.SectionReportModel.LineStyle;
@@ -100,19 +94,19 @@ namespace GrapeCity.QuaveRen.Controls
         /// <summary>
         /// Drawing and rendering do nothing on purpose; the marker is used only for its position.
         /// </summary>
-        void IControlInternal.Draw(GrapeCity.QuaveRen.Controls.Design.IARControlSite controlSite, GrapeCity.QuaveRen.Document.Section.GraphicsCache cache, PointF offsetP)
+        void IControlInternal.Draw(GrapeCity.QuaveRen.Controls.Design.IARControlSite controlSite, GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCache cache, PointF offsetP)
         {
         }
 
-        void IControlInternal.Render(GrapeCity.QuaveRen.Document.Section.GraphicsCache cache, GrapeCity.QuaveRen.Document.Section.Page page, PointF pageOffset, float startPos, float endPos)
+        void IControlInternal.Render(GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCache cache, GrapeCity.QuaveRen.Document.Section.Page page, PointF pageOffset, float startPos, float endPos)
         {
         }
 
-        public void Draw(GrapeCity.QuaveRen.Controls.Design.IARControlSite surface, GrapeCity.QuaveRen.Document.Section.GraphicsCache cache, PointF offset)
+        public void Draw(GrapeCity.QuaveRen.Controls.Design.IARControlSite surface, GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCache cache, PointF offset)
         {
 
         }
-        internal void Render(GrapeCity.QuaveRen.Document.Section.GraphicsCache gRef, GrapeCity.QuaveRen.Document.Section.Page page, PointF pageOffset, float startPos, float endPos)
+        internal void Render(GrapeCity.QuaveRen.Drawing.Gdi.GraphicsCache gRef, GrapeCity.QuaveRen.Document.Section.Page page, PointF pageOffset, float startPos, float endPos)
         {
         }
     }

@@ -10,6 +10,8 @@ using System.Xml;
 using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace GrapeCity.QuaveRen.SectionReportModel
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 using System.Text;
 using Type=System.Type;
+using Lexer = GrapeCity.QuaveRen.Internal.ExpressionLexer;
 namespace DataDynamics.JaldaFen.DDExpression
 {
 	internal class Expression 
@@ -100,7 +101,7 @@ namespace DataDynamics.JaldaFen.DDExpression
 			Lexer.TokType tok = m_lexer.Peek();
 			// Only one '?' is handled at this level. Nesting works through parentheses, because
 			// branches parse at the || level.
-			if (tok == Lexer.TokType.Condition)
+			if (tok == Lexer.TokType.Question)
 			{
 				m_lexer.GetToken();
 				if (false == ParseConditionalOrExpression())

@@ -1,4 +1,4 @@
-namespace GrapeCity.QuaveRen.AR.CSS {
+namespace GrapeCity.QuaveRen.CSS {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.AR.CSS {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if ((resourceMan == null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.QuaveRen.AR.CSS.CSSResources", typeof(CSSResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.QuaveRen.CSS.CSSResources", typeof(CSSResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
