@@ -1,3 +1,5 @@
+// Marker types for the namespaces that 001 names in using directives but takes no type from (the
+// report server's and 001's own empty ones).
 namespace QuaveRen.Core.Monads { class NsMarker { } }
 namespace QuaveRen.CoreServiceInterface { class NsMarker { } }
 namespace QuaveRen.Server { class NsMarker { } }
@@ -15,7 +17,6 @@ namespace QuaveRen.Server.Core.Security { class NsMarker { } }
 namespace QuaveRen.Server.CredentialsStorage { class NsMarker { } }
 namespace QuaveRen.Server.DataContracts { class NsMarker { } }
 namespace QuaveRen.Server.DataSources { class NsMarker { } }
-namespace QuaveRen.Server.Definition { class NsMarker { } }
 namespace QuaveRen.Server.DesignerModels { class NsMarker { } }
 namespace QuaveRen.Server.Diagnostics { class NsMarker { } }
 namespace QuaveRen.Server.Documents { class NsMarker { } }
