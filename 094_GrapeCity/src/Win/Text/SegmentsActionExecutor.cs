@@ -7,6 +7,7 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Text
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     /// <summary>
     /// Runs editing and caret actions against one segment tree and owns the events and the single
     /// undo step for it. Actions may nest; only the outermost call raises BeforeExecuteAction and

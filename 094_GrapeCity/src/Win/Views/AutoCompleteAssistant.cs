@@ -20,6 +20,7 @@ using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Pain
 
 namespace GrapeCity.Win.Views
 {
+	using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
 	class AutoCompleteAssistant
 	{
 		internal delegate IEnumerator GetListItemsIEnumeratorDelegate();

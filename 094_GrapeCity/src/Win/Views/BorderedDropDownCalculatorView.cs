@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using FpDropDownCalculatorView = GrapeCity.Framework.Spread.InputMan.CellType.Views.DropDownCalculatorView;
 using FpControl = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
 using FpUITheme = GrapeCity.Framework.Spread.InputMan.CellType.Views.UITheme;
 using FpControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ControlStyles;

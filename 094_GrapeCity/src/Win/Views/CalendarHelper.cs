@@ -23,6 +23,7 @@ using GrapeCity.Win.Views.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
+using SymbolDirection = GrapeCity.Win.Spread.InputMan.CellType.SymbolDirection;
 using Brush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Brush;
 using SolidBrush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.SolidBrush;
 using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;

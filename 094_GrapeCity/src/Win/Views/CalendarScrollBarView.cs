@@ -22,6 +22,7 @@ using Symbols = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols;
 using SymbolDirection = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.SymbolDirection;
 namespace GrapeCity.Win.Views
 {
+    using SymbolButton = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.SymbolButton;
     internal class CalendarScrollBarView : ScrollBar
     {
         private SymbolButton _currentButton;

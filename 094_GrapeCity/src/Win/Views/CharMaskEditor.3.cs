@@ -12,6 +12,7 @@ using System.Globalization;
 using System.Windows.Forms;
 namespace GrapeCity.Win.Views
 {
+	using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
 	internal partial class CharMaskEditor : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control, ITextEditor, IElement, IChaos, ITouchEditor
 	{
 		/// <summary>

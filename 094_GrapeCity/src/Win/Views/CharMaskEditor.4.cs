@@ -20,6 +20,7 @@ using Text = GrapeCity.Win.Text;
 
     using Platform = GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     internal partial class CharMaskEditor : Control, ITextEditor, IElement, IChaos, ITouchEditor
     {
         /// <summary>

@@ -13,6 +13,7 @@ using FlowDirection = System.Windows.Forms.FlowDirection;
 
 namespace GrapeCity.Win.Views
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     internal partial class CharMaskEditor : Control, ITextEditor, ITouchEditor
     {
             internal partial class UpdateTextCommand : ICharMaskCommand

@@ -8,6 +8,7 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Views
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     partial class CharMaskEditor
     {
         internal partial class DoubleClickCommand : ICharMaskCommand

@@ -12,6 +12,7 @@ using GcPresenters = GrapeCity.Win.Spread.InputMan.Views.Presenters;
 
 namespace GrapeCity.Win.Views
 {
+    using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
     internal partial class CharMaskEditor : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control, ITextEditor,
         GrapeCity.Framework.Spread.InputMan.CellType.Views.IElement, GrapeCity.Framework.Spread.InputMan.CellType.Views.IChaos, ITouchEditor
     {

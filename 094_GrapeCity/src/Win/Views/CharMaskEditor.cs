@@ -16,6 +16,8 @@ namespace GrapeCity.Win.Views
 	using GrapeCity.Win.Text.Filters;
 	using GrapeCity.Win.Spread.InputMan.CellType;
 
+	using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
+	using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
 	internal partial class CharMaskEditor : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control, ITextEditor, IElement, IChaos, ITouchEditor
 	{
 		#region Fields -------------------------

@@ -15,6 +15,8 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
+    using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
     internal class ComboEditorView : InputComboContainer, IElementMessageProcessor
     {
         private AutoCompleteAssistant _autoCompleteAssistant;

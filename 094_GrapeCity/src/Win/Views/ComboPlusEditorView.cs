@@ -21,6 +21,7 @@ using ControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Control
 
 namespace GrapeCity.Win.Views
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     internal class ComboPlusEditorView : EditorView, IElementMessageProcessor, ComboBaseElement.IComboBoxTextEditor
     {
         #region fields

@@ -12,6 +12,7 @@ using Padding = System.Windows.Forms.Padding;
 
 namespace GrapeCity.Win.Views
 {
+    using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
     /// <summary>
     /// Base for one editable part of a masked editor. Text, prompt char and selection live in
     /// Segment; colours and Font fall back to the Owner when unset, and to the WinForms defaults

@@ -15,6 +15,7 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Win.Views.Drawing;
 
 
+    using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
     /// <summary>
     /// 入力フィールドのドロップダウンリストを表示します。
     /// </summary>

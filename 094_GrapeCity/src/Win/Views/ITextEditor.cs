@@ -7,6 +7,7 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
     /// <summary>
     /// Text editor element used inside the cell editors.
     /// </summary>

@@ -163,7 +163,11 @@ namespace GrapeCity.Win.Views
             }
         }
 
-        protected abstract IElement CreateDropDownElement();
+        /// <summary>The element the drop-down shows; null (no drop-down content) unless a view supplies one.</summary>
+        protected virtual IElement CreateDropDownElement()
+        {
+            return null;
+        }
 
         /// <summary>Shows another element in the drop-down (the calendar or the picker of a date editor).</summary>
         internal void ReplaceDropDownElement(IElement element)

@@ -25,6 +25,7 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using SpringStripRuler = GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout.SpringStripRuler;
     internal class InputContainer : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control
     {
         SideButtonCollection _sideButtons;

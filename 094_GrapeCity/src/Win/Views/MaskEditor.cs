@@ -20,6 +20,7 @@ namespace GrapeCity.Win.Views
   using System.Text;
   using System.Windows.Forms;
 
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
   internal class MaskEditor : FieldsEditor
   {
     private static readonly object EventValueChanged = new object();

@@ -8,6 +8,7 @@ namespace GrapeCity.Win.Views {
     using GrapeCity.Win.Text;
     using GrapeCity.Framework.Spread.InputMan.CellType;
     
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     /// <summary>
     /// コントロールの値のみが入力できるテキストボックス。
     /// </summary>

@@ -20,6 +20,8 @@ using ButtonState = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.
 
 namespace GrapeCity.Win.Views
 {
+	using SymbolButton = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.SymbolButton;
+	using FlatButtonAppearance = GrapeCity.Win.Spread.InputMan.CellType.FlatButtonAppearance;
 	/// <summary>
 	/// Side button that draws a theme-aware symbol and spins the value of the editor that hosts it
 	/// when clicked.

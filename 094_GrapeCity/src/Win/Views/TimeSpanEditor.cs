@@ -15,6 +15,7 @@ using GrapeCity.Win.Text;
 using static GrapeCity.Win.Text.Segments;
 
 namespace GrapeCity.Win.Views {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     internal class TimeSpanEditor : FieldsEditor {
         private static readonly object EventPropertyChanged = new object();
         private static readonly object EventValueChanged = new object();

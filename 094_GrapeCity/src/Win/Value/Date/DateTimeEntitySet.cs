@@ -11,6 +11,7 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Value.Date
 {
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	/// <summary>
 	/// Provides a DateTime element set.
 	/// </summary>

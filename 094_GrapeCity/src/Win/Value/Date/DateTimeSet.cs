@@ -6,6 +6,7 @@ namespace GrapeCity.Win.Value.Date
 	using GrapeCity.Win.Text;
 	using GrapeCity.Win.Views;
 	using System.Globalization;
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	/// <summary>
 	/// DateTimeSet 成分集合。
 	/// </summary>

@@ -4,6 +4,9 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.Win.Value.Date
 {
+    // System.Globalization.Calendar, not the GrapeCity.Win.Calendar namespace (157)
+    using Calendar = System.Globalization.Calendar;
+
     /// <summary>
     /// Base for calendars built from a table of eras, where each era spans a DateTime range and an
     /// era's year 1 is the Gregorian year the era starts in. Era number 0 marks ranges that belong

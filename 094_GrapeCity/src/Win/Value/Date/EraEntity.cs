@@ -4,6 +4,7 @@ namespace GrapeCity.Win.Value.Date
 	using System.Collections.Generic;
 	using static GrapeCity.Win.Views.CalendarHelper;
 
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	/// <summary>
 	/// Represents an entity of DateTime object's era value.
 	/// </summary>

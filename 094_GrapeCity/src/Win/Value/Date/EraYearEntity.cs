@@ -5,6 +5,7 @@ using CellType = GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Value.Date
 {
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	//Japanese Calendar
 	internal class EraYearEntity : DateEntity
 	{

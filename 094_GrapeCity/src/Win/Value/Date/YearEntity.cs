@@ -5,6 +5,7 @@ using CellType = GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Value.Date
 {
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	// Gregorian Calendar
 	internal class YearEntity : DateEntity
 	{

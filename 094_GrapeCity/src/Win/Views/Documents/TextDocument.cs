@@ -10,6 +10,7 @@ using System.Text;
 
 namespace GrapeCity.Win.Views.Documents
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     [Serializable]
     internal class TextDocument : ICloneable
     {

@@ -1,5 +1,6 @@
 namespace GrapeCity.Win.Views.Documents
 {
+	using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
 	/// <summary>
 	/// テキストエディターのドキュメントを定義します。
 	/// </summary>

@@ -294,29 +294,4 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 		#endregion
 	}
-
-	/// <summary>
-	/// Event data for a pending text change: a handler sets Cancel to reject Result, the proposed
-	/// new text.
-	/// </summary>
-	public class TextChangingEventArgs : System.EventArgs
-	{
-		private bool _cancel;
-		private readonly string _result = string.Empty;
-
-		public bool Cancel
-		{
-			set { this._cancel = value; }
-			get { return this._cancel; }
-		}
-		public string Result
-		{
-			get { return this._result; }
-		}
-		public TextChangingEventArgs(bool cancel, string result)
-		{
-			this._cancel = cancel;
-			this._result = result;
-		}
-	}
 }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	/// <summary>
 	/// DropDownCalendarのProperty情報を格納するクラス
 	/// </summary>

@@ -6,6 +6,33 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
     public delegate void TextChangingEventHandler(object sender, TextChangingEventArgs e);
 
+    // TextChangingEventArgs stands in DefaultSubItem.cs (with the list items) in the original; it is kept here with its
+    // handler so the editors do not wait for the list.
+    /// <summary>
+    /// Event data for a pending text change: a handler sets Cancel to reject Result, the proposed
+    /// new text.
+    /// </summary>
+    public class TextChangingEventArgs : System.EventArgs
+    {
+        private bool _cancel;
+        private readonly string _result = string.Empty;
+
+        public bool Cancel
+        {
+            set { this._cancel = value; }
+            get { return this._cancel; }
+        }
+        public string Result
+        {
+            get { return this._result; }
+        }
+        public TextChangingEventArgs(bool cancel, string result)
+        {
+            this._cancel = cancel;
+            this._result = result;
+        }
+    }
+
     public delegate void KeyExitEventHandler(object sender, KeyExitEventArgs e);
 
     /// <summary>Raised before a drop-down opens; setting Cancel keeps it closed.</summary>
@@ -61,12 +88,6 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         /// <summary>The pop-up's value.</summary>
         public decimal Value { get; }
-    }
-
-    /// <summary>An editing control whose shortcut keys the cell type sets.</summary>
-    internal interface IShortcutControl
-    {
-        GcShortcut Shortcut { get; }
     }
 
     /// <summary>A cell type used to paint a text that the input cell type has already formatted.</summary>

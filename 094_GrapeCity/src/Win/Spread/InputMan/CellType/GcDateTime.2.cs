@@ -14,6 +14,7 @@ using GrapeCity.Win.Text;
 #region InputMan
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using CalendarView = GrapeCity.Win.Views.CalendarView;
     /// <summary>
     /// Represents a GrapeCity DateTime control.
     /// </summary>

@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
+    using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
     /// <summary>西暦による年を入力する入力フィールドを表します。</summary>
     /// <remarks>
     /// <para>年に関する情報を表す入力フィールドです。

@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
     /// <include file='documentation.xml' path='/ClassDoc/Class[@name="DateYearFieldInfo"]/*' />
 	[Serializable]
     public class DateYearFieldInfo : DateInputFieldInfo

@@ -811,14 +811,16 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 		}
 
 		/// <summary>
-		/// Gets the text of the <see cref="Field"/>.
+		/// Gets the text of the <see cref="Field"/>. Only the fields whose text is their setting (the
+		/// literal fields) take a text; the others refuse it.
 		/// </summary>
 		[SRDescription("Field.Text")]
 		[DefaultValue("")]
 		[Browsable(false)]
-		public string Text
+		public virtual string Text
 		{
 			get { return this.FieldImp.Text; }
+			set { throw new NotSupportedException(); }
 		}
 
 		/// <summary>
