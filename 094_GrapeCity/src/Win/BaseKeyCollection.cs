@@ -68,6 +68,12 @@ namespace GrapeCity.Win
             }
         }
 
+        /// <summary>The key of the item at the position.</summary>
+        public string GetKey(int index)
+        {
+            return (string)_keys[index];
+        }
+
         public bool ContainsKey(string key)
         {
             return IndexOf(key) >= 0;

@@ -10,6 +10,7 @@ namespace GrapeCity.Win.Views
 	using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 	using DayOfWeek = GrapeCity.Win.Spread.InputMan.CellType.DayOfWeek;
 
+	using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 	/// <summary>
 	/// この型は、FarPoint.Win.Spread.CellType.CalendarCellType のコントロール部分のデータを管理します。
 	/// </summary>

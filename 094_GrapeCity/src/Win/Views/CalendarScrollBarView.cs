@@ -1362,7 +1362,7 @@ namespace GrapeCity.Win.Views
                     // Windows versions older than Windows 8 draw the themed thumb and the themed
                     // double arrow. Newer versions fill a flat colour whose shade depends on the
                     // button state.
-                    bool isXP = os < GrapeCity.Win.Spread.InputMan.CellType.Platform.Windows8;
+                    bool isXP = os < GrapeCity.Framework.Spread.InputMan.CellType.OSName.Windows8;
                     if (isXP)
                     {
                         var renderer = new ScrollBarThemeElement.ThumbButtonThemeElement((ThemeState)buttonState, ThemeOrientation.Horizontal);

@@ -25,6 +25,7 @@ using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphi
 
 namespace GrapeCity.Win.Views
 {
+    using Bitmap = System.Drawing.Bitmap;
     /// <summary>
     /// IViewのCalendarViewです。
     /// </summary>

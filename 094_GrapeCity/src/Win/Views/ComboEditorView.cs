@@ -17,6 +17,7 @@ namespace GrapeCity.Win.Views
 {
     using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
     using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
+    using Control = System.Windows.Forms.Control;
     internal class ComboEditorView : InputComboContainer, IElementMessageProcessor
     {
         private AutoCompleteAssistant _autoCompleteAssistant;

@@ -22,6 +22,7 @@ using ControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Control
 namespace GrapeCity.Win.Views
 {
     using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
+    using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
     internal class ComboPlusEditorView : EditorView, IElementMessageProcessor, ComboBaseElement.IComboBoxTextEditor
     {
         #region fields

@@ -523,7 +523,7 @@ namespace GrapeCity.Win.Views
             GrapeCity.Framework.Spread.InputMan.CellType.OSInfo currentOS = GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.Current;
             // On Windows 2000 only, dragging a captured press outside the button clears Pushed by
             // hand.
-            if (currentOS.IsAvailable && currentOS.Name == GrapeCity.Framework.Spread.InputMan.CellType.OSInfo.OSName.Win2k)
+            if (currentOS.IsAvailable && currentOS.Name == GrapeCity.Framework.Spread.InputMan.CellType.OSName.Win2k)
             {
                 if (this.Capture && !this.ClientRectangle.Contains(e.X, e.Y) && (this.ButtonState & InternalButtonState.Pushed) == InternalButtonState.Pushed)
                 {

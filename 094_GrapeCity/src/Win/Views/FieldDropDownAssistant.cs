@@ -16,6 +16,7 @@ namespace GrapeCity.Win.Views
 
 
     using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
+    using DropDownDirection = GrapeCity.Framework.Spread.InputMan.CellType.Views.DropDownDirection;
     /// <summary>
     /// 入力フィールドのドロップダウンリストを表示します。
     /// </summary>

@@ -52,6 +52,8 @@ namespace GrapeCity.Win.Views
         private Color _activeForeColor = Color.Empty;
         private bool _showGrippers;
         private TouchToolBarDisplayOptions _showTouchToolBar;
+        /// <summary>State flags the editors keep while they change their own value (for example Flag12 while a spin or a pop-up result is being applied).</summary>
+        internal GrapeCity.Framework.Spread.InputMan.CellType.FlagSet Attributes;
         private TouchToolBar _touchToolBar;
 
         protected FieldsEditor()

@@ -182,7 +182,7 @@ namespace GrapeCity.Win.Views
         {
             if (_dropDown != null && !_dropDown.Size.IsEmpty)
                 return _dropDown.Size;
-            return (DroppedDownElement as IVisual)?.Size ?? new Size(Width, Width);
+            return (DroppedDownElement as GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.IVisual)?.Size ?? new Size(Width, Width);
         }
 
         #endregion
@@ -390,6 +390,22 @@ namespace GrapeCity.Win.Views
             public DropDownDialog(IElement owner, bool destroyFrameAtOnceAfterClosing)
                 : base(owner, destroyFrameAtOnceAfterClosing)
             {
+            }
+
+            public DropDownDialog(IElement owner)
+                : this(owner, false)
+            {
+            }
+
+            /// <summary>Whether the drop-down's frame holds the mouse.</summary>
+            internal virtual bool Capture
+            {
+                get { return this.Frame != null && this.Frame.Capture; }
+                set
+                {
+                    if (this.Frame != null)
+                        this.Frame.Capture = value;
+                }
             }
 
             /// <summary>Where the size grip of a resizable drop-down sits, as the holder placed it.</summary>

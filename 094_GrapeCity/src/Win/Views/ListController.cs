@@ -20,6 +20,8 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     using GrapeCity.Spreadsheet;
 
+    using Controller = GrapeCity.Win.Views.MVC.Controller;
+    using TextEffect = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextEffect;
     internal class ListController : Controller, IDisposable
     {
         internal delegate void Process_WM_ACTIVATEAPP_Hide();

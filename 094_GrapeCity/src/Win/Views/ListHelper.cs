@@ -8,6 +8,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 
 namespace GrapeCity.Win.Views
 {
+    using Font = System.Drawing.Font;
     /// <summary>
     /// Util
     /// </summary>

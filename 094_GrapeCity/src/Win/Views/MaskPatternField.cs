@@ -394,7 +394,7 @@ namespace GrapeCity.Win.Views
                         if ((i < segtext.Length) && !segtext[i].Equals(FilterSegment.Placeholder))
                         {
                             text.Append(this._segment.UseSystemPasswordChar ?
-                                GrapeCity.Framework.Spread.InputMan.CellType.ExtendedSystemInformation.SystemPasswordChar
+                                GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar
                                 : this.PasswordChar);
                         }
                         else

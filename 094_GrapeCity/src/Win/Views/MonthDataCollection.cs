@@ -10,6 +10,7 @@ using DayOfWeek = GrapeCity.Win.Spread.InputMan.CellType.DayOfWeek;
 
 namespace GrapeCity.Win.Views
 {
+	using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 	internal class MonthDataCollection : CollectionBase
 	{
 		private CalendarData _owner;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Win.Views
 {
+    using RoundPattern = GrapeCity.Win.Spread.InputMan.CellType.RoundPattern;
     /// <summary>
     /// Decides whether a partly typed number could still grow into a value within [min, max]. It
     /// does this by matching against a ladder of ranges truncated digit by digit.

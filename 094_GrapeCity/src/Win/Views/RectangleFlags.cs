@@ -6,6 +6,7 @@ namespace GrapeCity.Win.Views
     internal enum RectangleFlags
     {
         Title,
+        Header = Title,
         LeftArrow,
         Rightarrow,
         Lines,

@@ -7,10 +7,10 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.MVC;
-using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
 
 namespace GrapeCity.Win.Views
 {
+    using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
     /// <summary>
     /// Scroll host for a list drop-down. The vertical scroll bar counts visible items, not pixels:
     /// each visible item with a non-zero display height is worth VerticalSmallChange units, so bar

@@ -10,6 +10,7 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Framework.Spread.InputMan.CellType.Views;
     using GrapeCity.Win.Views.Drawing;
 
+    using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
     internal class TodayLegend
     {
         private static Image _todayImageDefault = null;

@@ -19,7 +19,7 @@ namespace GrapeCity.Win.Views
         /// </summary>
         public ToolTipContentView()
         {
-            Font = FC.ExtendedSystemInformation.SystemTipFont;
+            Font = FC.Drawing.ExtendedSystemInformation.SystemTipFont;
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
     internal class YearDataCollection : CollectionBase, IDateSelectable
     {
         AllowSelection _allowSelection;

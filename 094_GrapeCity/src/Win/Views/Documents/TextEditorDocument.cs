@@ -353,7 +353,7 @@ namespace GrapeCity.Win.Views.Documents
 				// masking.
 				if (this.UseSystemPasswordChar)
 				{
-					return GrapeCity.Framework.Spread.InputMan.CellType.ExtendedSystemInformation.SystemPasswordChar;
+					return GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar;
 				}
 
 				return _passwordChar;

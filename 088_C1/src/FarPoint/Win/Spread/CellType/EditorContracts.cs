@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread.CellType
         bool Modified { get; }
     }
 
-    public interface IEditorModifiedStatusSupport2
+    public interface IEditorModifiedStatusSupport2 : IEditorModifiedStatusSupport
     {
         void SetModified(bool value);
     }

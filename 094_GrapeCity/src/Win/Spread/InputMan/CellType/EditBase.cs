@@ -471,7 +471,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         private void LayoutTopLevelElement()
         {
-            if (_topLevelElement is IVisual visual)
+            if (_topLevelElement is GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.IVisual visual)
                 visual.Bounds = InnerBounds;
         }
 

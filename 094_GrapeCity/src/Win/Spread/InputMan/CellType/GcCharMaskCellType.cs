@@ -425,7 +425,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				// _passwordChar keeps the value that was set and is the one serialized.
 				if (this.UseSystemPasswordChar)
 				{
-					return GrapeCity.Framework.Spread.InputMan.CellType.ExtendedSystemInformation.SystemPasswordChar;
+					return GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar;
 				}
 				return _passwordChar;
 			}

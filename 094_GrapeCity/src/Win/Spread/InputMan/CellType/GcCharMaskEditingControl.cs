@@ -14,6 +14,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
     /// <summary>
     /// The edit control for GcCharMaskCellType.
     /// </summary>

@@ -19,6 +19,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using GrapeCity.Win.Views;
     using Appearance = FarPoint.Win.Spread.Appearance;
 
+    using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
     /// <summary>
     /// Cell type that shows and edits a value chosen from a drop-down list. EditorValue decides
     /// whether the cell holds an item index, its text or its value sub-item. Settings live here and

@@ -12,6 +12,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
     /// <summary>
     /// Supports using GcComboBox as an in-place editor in a Spread control.
     /// </summary>

@@ -11,12 +11,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 	using GrapeCity.Win.Views;
 	using GrapeCity.Win.Spread.InputMan.CellType.Design;
 	using GrapeCity.Win.Spread.InputMan.CellType.Fields;
-	using Drawing = System.Drawing;
 
+	using DateField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateField;
 	/// <summary>
 	/// Represents the input function that display date formatted value for user input.
 	/// </summary>
-	[Drawing.ToolboxBitmap(typeof(GcDate), "GcDate.png")]
+	[System.Drawing.ToolboxBitmap(typeof(GcDate), "GcDate.png")]
 	[ToolboxItem(true)]
 	[Designer("GrapeCity.Win.Spread.InputMan.CellType.Design.GcDateDesigner, GrapeCity.Win.PluginInputMan.Design, Version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457")]
 	[DefaultProperty("Value")]

@@ -15,6 +15,8 @@ using GrapeCity.Win.Text;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
     using CalendarView = GrapeCity.Win.Views.CalendarView;
+    using DateField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateField;
+    using DateDisplayField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateDisplayField;
     /// <summary>
     /// Represents a GrapeCity DateTime control.
     /// </summary>

@@ -15,6 +15,7 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
   /// <summary>
   /// Editing control for date-time cells. It only accepts a spreadsheet (RalraNo) as its parent,
   /// and it hands cell-to-cell focus moves and error reporting to the grid.

@@ -16,6 +16,7 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using MaskField = GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskField;
 	[ToolboxItem(false)]
     [DefaultProperty("Text")]
     [DefaultEvent("TextChanged")]

@@ -18,6 +18,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     using IElement = GrapeCity.Framework.Spread.InputMan.CellType.Views.IElement;
     using Visual = GrapeCity.Framework.Spread.InputMan.CellType.Views.Visual;
 
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
     /// <summary>
     /// マスク編集コントロール
     /// </summary>

@@ -17,6 +17,9 @@ using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using NumberDisplayField = GrapeCity.Win.Spread.InputMan.CellType.Fields.NumberDisplayField;
+    using NumberDisplayFieldCollection = GrapeCity.Win.Spread.InputMan.CellType.Fields.NumberDisplayFieldCollection;
+    using NumberField = GrapeCity.Win.Spread.InputMan.CellType.Fields.NumberField;
     /// <summary>
     /// コンポーネントツールボックスで使用するスプレッドエディットコントロールです。
     /// 数値の入力に最適化された機能を提供を提供します。

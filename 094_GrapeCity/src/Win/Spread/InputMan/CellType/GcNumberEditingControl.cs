@@ -13,6 +13,7 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
 	[ToolboxItem(false)]
     public class GcNumberEditingControl : GcNumber, IShortcutControl, IEditorSupport, FarPoint.Win.ITouchEditor, FarPoint.Win.IInputScopeSupport, IEditorModifiedStatusSupport
         , IEditorModifiedStatusSupport2

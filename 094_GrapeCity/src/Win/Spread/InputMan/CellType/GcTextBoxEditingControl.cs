@@ -14,6 +14,7 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
     /// <summary>
     /// 文本编辑器控件
     /// </summary>

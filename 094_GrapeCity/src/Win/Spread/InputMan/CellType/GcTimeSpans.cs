@@ -21,6 +21,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
 
 
+	using ITouchEditor = FarPoint.Win.ITouchEditor;
 	#region GcTimeSpanEditingControl
 	[ToolboxItem(false)]
 	public class GcTimeSpanEditingControl : GcTimeSpan, IShortcutControl, IEditorSupport, ITouchEditor, IInputScopeSupport, IEditorModifiedStatusSupport2, IEditorModifiedStatusSupport

@@ -171,7 +171,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                             // The system password character takes precedence over the editor's own
                             // PasswordChar when UseSystemPassword is set.
                             if (Owner.Owner.UseSystemPassword)
-                                builder.Append(GrapeCity.Framework.Spread.InputMan.CellType.ExtendedSystemInformation.SystemPasswordChar);
+                                builder.Append(GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar);
                             else
                                 builder.Append(Owner.Owner.PasswordChar);
                         }

@@ -364,7 +364,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 // Zero (the default) means no indent; negatives throw before anything is stored.
                 if(value < 0)
                 {
-                    throw new ArgumentOutOfRangeException( INDENT, GrapeCity.Framework.Spread.InputMan.CellType.SR.GetString(
+                    throw new ArgumentOutOfRangeException( INDENT, GrapeCity.Win.SR.GetString(
                         "ArgumentOutOfRangeException.InvalidLowBoundArgument", INDENT, value.ToString(), 0) );
                 }
                 SetPropertyValue<int>(INDENT, value);

@@ -243,7 +243,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 if (value == null)
                 {
-                    return GrapeCity.Framework.Spread.InputMan.CellType.SR.GetString("FormatList.NullString");
+                    return GrapeCity.Win.SR.GetString("FormatList.NullString");
                 }
                 else
                     return value.ToString();

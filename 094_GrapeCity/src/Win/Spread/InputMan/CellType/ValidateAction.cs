@@ -33,3 +33,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
     }
 }
+
+namespace GrapeCity.Win.Spread.InputMan.CellType
+{
+    /// <summary>The validate actions of a validator or of one control, run in order, found by name.</summary>
+    internal class ValidateActionCollection : NamedObjectCollection<ValidateAction>
+    {
+        public ValidateActionCollection()
+        {
+        }
+    }
+}

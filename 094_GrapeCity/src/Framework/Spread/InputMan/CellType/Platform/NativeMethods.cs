@@ -12,6 +12,44 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         public const int WM_GESTURENOTIFY = 0x011A;
         public const int WM_TABLET_QUERYSYSTEMGESTURESTATUS = 0x02CC;
 
+        /// <summary>The requests of IFELanguage.GetJMorphResult (msime.h FELANG_REQ_*).</summary>
+        internal enum FELANG_REQUEST : uint
+        {
+            FELANG_REQ_CONV = 0x00010000,
+            FELANG_REQ_RECONV = 0x00020000,
+            FELANG_REQ_REV = 0x00030000,
+        }
+
+        /// <summary>The conversion modes of IFELanguage.GetJMorphResult (msime.h FELANG_CMODE_*).</summary>
+        [Flags]
+        internal enum FELANG_CMODE : uint
+        {
+            FELANG_CMODE_MONORUBY = 0x00000002,
+            FELANG_CMODE_NOPRUNING = 0x00000004,
+            FELANG_CMODE_KATAKANAOUT = 0x00000008,
+            FELANG_CMODE_HIRAGANAOUT = 0x00000000,
+            FELANG_CMODE_HALFWIDTHOUT = 0x00000010,
+            FELANG_CMODE_FULLWIDTHOUT = 0x00000020,
+            FELANG_CMODE_BOPOMOFO = 0x00000040,
+            FELANG_CMODE_HANGUL = 0x00000080,
+            FELANG_CMODE_PINYIN = 0x00000100,
+            FELANG_CMODE_PRECONV = 0x00000200,
+            FELANG_CMODE_RADICAL = 0x00000400,
+            FELANG_CMODE_UNKNOWNREADING = 0x00000800,
+            FELANG_CMODE_MERGECAND = 0x00001000,
+            FELANG_CMODE_ROMAN = 0x00002000,
+            FELANG_CMODE_BESTFIRST = 0x00004000,
+            FELANG_CMODE_USENOREVWORDS = 0x00008000,
+            FELANG_CMODE_NONE = 0x01000000,
+            FELANG_CMODE_PLAURALCLAUSE = 0x02000000,
+            FELANG_CMODE_SINGLECONVERT = 0x04000000,
+            FELANG_CMODE_AUTOMATIC = 0x08000000,
+            FELANG_CMODE_PHRASEPREDICT = 0x10000000,
+            FELANG_CMODE_CONVERSATION = 0x20000000,
+            FELANG_CMODE_NAME = 0x40000000,
+            FELANG_CMODE_NOINVISIBLECHAR = 0x40000000,
+        }
+
         /// <summary>The high 16 bits of a message parameter (HIWORD).</summary>
         public static int HiWord(IntPtr n) => (int)(((long)n >> 16) & 0xFFFF);
 

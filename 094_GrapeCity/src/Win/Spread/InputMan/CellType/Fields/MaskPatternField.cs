@@ -173,7 +173,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 				GcMask maskEditor = this.FieldImp.Container as GcMask; 
 				if (UseSystemPasswordChar && maskEditor !=null && !maskEditor.IsDesignMode)
 				{
-					return GrapeCity.Framework.Spread.InputMan.CellType.ExtendedSystemInformation.SystemPasswordChar;
+					return GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar;
 				}
 				return this.FieldImp.PasswordChar;
 			}

@@ -339,7 +339,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
                 SetSize(PreferredSize);
         }
 
-        public Image BackgroundImage
+        public virtual Image BackgroundImage
         {
             get { return _backgroundImage; }
             set
@@ -352,7 +352,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             }
         }
 
-        public ImageLayout BackgroundImageLayout
+        public virtual ImageLayout BackgroundImageLayout
         {
             get { return _backgroundImageLayout; }
             set
@@ -475,6 +475,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             }
             OnPaintControl(e);
             base.OnPaint(e);
+        }
+
+        /// <summary>Whether the point (in this control's coordinates) lies on its frame rather than its content; none by default.</summary>
+        protected virtual bool IsInNonClient(Point point)
+        {
+            return false;
         }
 
         protected virtual void OnPaintControl(PaintEventArgs e)

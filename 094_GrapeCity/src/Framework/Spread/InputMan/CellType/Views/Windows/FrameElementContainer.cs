@@ -186,6 +186,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
             base.Visible = true;
         }
 
+        /// <summary>Shows the frame; with update, it is painted at once.</summary>
+        public virtual void Show(bool update)
+        {
+            Show();
+            if (update)
+                Update();
+        }
+
         /// <summary>Shows the frame; the animation kind and direction leave the final place and size unchanged.</summary>
         public void Show(FrameAnimationType animationType, FrameAnimationDirection direction)
         {
