@@ -91,6 +91,10 @@ namespace GrapeCity.Viewer.Common
         /// <summary>
         /// RDLX document format. This is a <c>.rdlx</c> Visual Studio report and it's subreports with serialized binary DocumentModel appended.
         /// </summary>
-        Rdlx
+        Rdlx,
+        /// <summary>
+        /// RDF document of an earlier format version; exported as an RDF is.
+        /// </summary>
+        LegacyRdf
     }
 }

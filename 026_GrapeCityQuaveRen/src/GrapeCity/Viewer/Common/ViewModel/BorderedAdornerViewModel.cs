@@ -78,7 +78,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                     if ((_anno.UiEditCaps & AnnotationItem.Caps.Resize) != 0)
                     {
                         handles
-                            .AddRange(new[]
+                            .AddRange(Enumerable.Reverse(new[]
                                           {
                                               new BorderedAdornerHandle(AdornerHandleType.TopLeft, r),
                                               new BorderedAdornerHandle(AdornerHandleType.TopCenter, r.Offset(a.Width / 2, 0)),
@@ -90,8 +90,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
                                               new BorderedAdornerHandle(AdornerHandleType.MiddleLeft, r.Offset(0, a.Height / 2)),
                                               new BorderedAdornerHandle(AdornerHandleType.MiddleRight, r.Offset(a.Width, a.Height / 2))
-                                          }
-                                          .Reverse()
+                                          })
                                           .ToArray());
                     }
 

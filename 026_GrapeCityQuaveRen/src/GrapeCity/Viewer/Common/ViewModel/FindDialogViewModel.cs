@@ -165,7 +165,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 // Running out of results sets the status and restarts the enumerator from the far
                 // end, so the next call wraps around the document.
                 result = !options.SearchBackward? SearchResult.PastEnd : SearchResult.BeforeBegin;
-                Status = result == SearchResult.PastEnd? FindStatus.NotFount : FindStatus.CheckReachStart;
+                Status = result == SearchResult.PastEnd? FindStatus.EndOfPages : FindStatus.BeginningOfPages;
 
                 SearchResult startPos = options.SearchBackward ? SearchResult.PastEnd : SearchResult.BeforeBegin;
                 _resultEnumerator = _documentSearchable.Find(options, startPos).GetEnumerator();

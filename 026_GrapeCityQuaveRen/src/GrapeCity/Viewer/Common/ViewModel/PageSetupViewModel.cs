@@ -5,16 +5,11 @@ using System.Windows;
 using System.Windows.Input;
 using GrapeCity.QuaveRen;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Formatters;
-using GrapeCity.QuaveRen.Rendering.SpreadsheetGenerator;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using GrapeCity.Viewer.Common.ModelBase;
-using GrapeCity.Viewer.Common.ViewModelBase;
 using GrapeCity.Viewer.Properties;
 using Color = System.Drawing.Color;
-using Document = GrapeCity.QuaveRen.Document.Document;
 using Orientation = GrapeCity.Viewer.Common.Model.PageSetup.Orientation;
 
 namespace GrapeCity.Viewer.Common.ViewModel

@@ -268,7 +268,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
           return BaseResources.ValidationError_ValueRequired;
         }
 
-        return _param.State != ErrorState.Clear ? _param.ExtendedInfo : string.Empty;
+        return _param.State != ErrorState.Ok ? _param.ExtendedInfo : string.Empty;
       }
       private set { SetProperty(() => ErrorText, ref _internalError, value); }
     }

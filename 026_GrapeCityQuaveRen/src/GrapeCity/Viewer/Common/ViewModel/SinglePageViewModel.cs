@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq.Expressions;
 using GrapeCity.Viewer.Common.Implementation;
-using GrapeCity.Viewer.Common.Interaction;
 using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.Viewer.Common.ViewModel

@@ -14,6 +14,15 @@ namespace GrapeCity.Viewer.Common.Model.Interactivity
 		Action		= 3,
 	}
 	#endregion
+	#region IAction
+	/// <summary>
+	/// What a click on an interactive item asks for (hyperlink, bookmark, drill-through); handlers
+	/// tell the kinds apart by their type.
+	/// </summary>
+	public interface IAction
+	{
+	}
+	#endregion
 	#region IActionHandler
 	public interface IActionHandler
 	{
