@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.Viewer.Win.Rdlx;
 
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
+	// The Open XML package's root namespace DocumentFormat would be found first.
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 	internal abstract class BaseApplicationContext: IApplicationContext
 	{
 		protected readonly ViewerModel Model;

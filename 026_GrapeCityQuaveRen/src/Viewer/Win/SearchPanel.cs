@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
-using GrapeCity.Viewer.Common.Commands;
 using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win

@@ -25,7 +25,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win
     using Properties;
     using Rdlx;
     using Theming;
-    using Trace;
     using GrapeCity.Viewer.Common;
     using GrapeCity.Viewer.Common.Model;
     using GrapeCity.Viewer.Common.Model.Interactivity;

@@ -4,6 +4,8 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.Viewer.WinformsSpecific
 {
+	// The Open XML package's root namespace DocumentFormat would be found first.
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 	public class FileDocumentLoader : IDocumentLoader
 	{
 		private readonly FileInfo _fileInfo;

@@ -4,10 +4,11 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
-using Common = GrapeCity.Viewer.Common;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 {
+	// Inside the namespace, so it is found before the GrapeCity.QuaveRen.Viewer.Common namespace.
+	using Common = GrapeCity.Viewer.Common;
 	/// <summary>
 	/// When a drag ends, creates an annotation of the current AnnotationKind from the dragged
 	/// frame. Frame changes during the drag are ignored.

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 {

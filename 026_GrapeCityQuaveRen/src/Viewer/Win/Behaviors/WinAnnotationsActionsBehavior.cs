@@ -7,10 +7,11 @@ using GrapeCity.QuaveRen.Viewer.Win.Views;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using Common = GrapeCity.Viewer.Common;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 {
+	// Inside the namespace, so it is found before the GrapeCity.QuaveRen.Viewer.Common namespace.
+	using Common = GrapeCity.Viewer.Common;
 	/// <summary>
 	/// Windows Forms side of annotation actions: a properties dialog and a context menu with
 	/// Properties and Delete.

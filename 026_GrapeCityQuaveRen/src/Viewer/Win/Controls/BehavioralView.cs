@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {

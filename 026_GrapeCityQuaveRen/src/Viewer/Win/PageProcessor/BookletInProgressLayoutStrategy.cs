@@ -1,6 +1,6 @@
 using GrapeCity.QuaveRen.Extensibility.Printing;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Printing;
 using GrapeCity.QuaveRen.Viewer.Win.Printing;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor

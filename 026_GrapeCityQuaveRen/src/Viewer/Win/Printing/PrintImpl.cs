@@ -18,7 +18,6 @@ using GrapeCity.QuaveRen.Viewer.Win.Views;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using GrapeCity.Viewer.Common.Mvvm;
 using GrapeCity.Viewer.Common.ViewModel;
 using Action = System.Action;
 using Orientation = GrapeCity.Viewer.Common.Model.PageSetup.Orientation;
@@ -26,8 +25,8 @@ using Size = GrapeCity.Viewer.Common.Size;
 using PaperSize = System.Drawing.Printing.PaperSize;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document;
-using GrapeCity.Viewer.Common.Model.PageSetup.Api;
 using GrapeCity.QuaveRen.Printing;
+using PrinterSettings = System.Drawing.Printing.PrinterSettings;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 {

@@ -6,7 +6,6 @@ using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
-using Extensions = GrapeCity.Viewer.Common.Extensions;
 
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.QuaveRen.Document.Section;
-using Extensions = GrapeCity.Viewer.Common.Extensions;
 using Rect = GrapeCity.Viewer.Common.Rect;
 
 

@@ -1,10 +1,9 @@
 using GrapeCity.QuaveRen.Export.Html;
 using GrapeCity.QuaveRen.Export.Pdf;
-using GrapeCity.QuaveRen.Viewer.Win.Models;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using MD = GrapeCity.QuaveRen.Document;
 using MDS = GrapeCity.QuaveRen.Document.Section;

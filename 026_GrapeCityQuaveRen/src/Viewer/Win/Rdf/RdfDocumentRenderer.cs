@@ -1,7 +1,6 @@
-using GrapeCity.QuaveRen.Viewer.Win.Models;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using System;
 using System.Reflection;
 

@@ -3,7 +3,6 @@ using System.Threading;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using MD = GrapeCity.QuaveRen.Document;
-using GrapeCity.QuaveRen.Viewer.Win.Models;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 {

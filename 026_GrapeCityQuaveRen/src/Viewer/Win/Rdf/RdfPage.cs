@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices.ComTypes;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using MDS = GrapeCity.QuaveRen.Document.Section;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf

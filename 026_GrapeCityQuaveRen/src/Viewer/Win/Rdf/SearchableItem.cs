@@ -1,6 +1,6 @@
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 {
-	using GrapeCity.Viewer.Common.Model.DocumentModel;
+	using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 	/// <summary>
 	/// Captures the adapter's text at construction, so later changes to the underlying canvas item

@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 	using GrapeCity.QuaveRen.Rendering;
 	using GrapeCity.QuaveRen.Viewer.Win.Tools;
 	using GrapeCity.Viewer.Common;
-	using GrapeCity.Viewer.Common.Model.DocumentModel;
+	using static GrapeCity.Viewer.Common.Model.DocumentModel;
 	using Image = System.Drawing.Image;
 	using IImage = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IImage;
 	using IRenderItem = GrapeCity.QuaveRen.Drawing.IRenderItem;

@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 	using GrapeCity.QuaveRen.Extensibility.Rendering;
 	using GrapeCity.QuaveRen.Viewer.Win.Tools;
 	using GrapeCity.Viewer.Common;
-	using GrapeCity.Viewer.Common.Model.DocumentModel;
+	using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 	/// <summary>
 	/// Text item whose plain text is rendered on first read and then cached.

@@ -13,20 +13,16 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Core;
-using GrapeCity.QuaveRen.Rendering.Tokens;
 using GrapeCity.QuaveRen.Rendering.Tokens.Elements;
 using GrapeCity.QuaveRen.Viewer.Win.Printing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using GrapeCity.Viewer.Common.Printing;
 using Margin = GrapeCity.Viewer.Common.Margin;
 using PaperSize = GrapeCity.Viewer.Common.Model.PageSetup.PaperSize;
 using Size = GrapeCity.Viewer.Common.Size;
 using RundownOptions = GrapeCity.Viewer.Common.Model.RunOptions;
-using GrapeCity.Viewer.Common.Events;
 using PaperOrientation = GrapeCity.QuaveRen.PageReportModel.PaperOrientation;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Win.Binding;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Theming
 {

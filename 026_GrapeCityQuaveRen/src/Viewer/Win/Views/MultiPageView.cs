@@ -13,6 +13,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
 using Size = GrapeCity.Viewer.Common.Size;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {

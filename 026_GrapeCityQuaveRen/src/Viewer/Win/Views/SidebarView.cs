@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
-using GrapeCity.QuaveRen.Viewer.Win.DuplexControl;
 using GrapeCity.QuaveRen.Viewer.Win.Globalization;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
@@ -12,7 +11,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using TreeView = GrapeCity.QuaveRen.Viewer.Win.Controls.TreeView;
 using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 using Point = System.Drawing.Point;
 using System.Runtime.InteropServices;

@@ -7,25 +7,21 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
-using GrapeCity.QuaveRen.Viewer.Win.Dialogs;
 using GrapeCity.QuaveRen.Viewer.Win.Internal;
-using GrapeCity.QuaveRen.Viewer.Win.Internal.Localization;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.QuaveRen.Viewer.Win.Rdf;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
-using GrapeCity.QuaveRen.Viewer.Win.Sandbox;
-using GrapeCity.QuaveRen.Viewer.Win.Services;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
-using GrapeCity.Viewer.Common.Model.Localization;
 using GrapeCity.Viewer.Common.ViewModel;
-using GrapeCity.Viewer.Common.ViewModel.Localization;
+using JetBrains.Annotations;
 using Action = System.Action;
 using Color = System.Drawing.Color;
 using Margin = GrapeCity.Viewer.Common.Margin;
 using Point = GrapeCity.Viewer.Common.Point;
 using Size = GrapeCity.Viewer.Common.Size;
+using Rect = GrapeCity.Viewer.Common.Rect;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using GrapeCity.QuaveRen.Extensibility.Core;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components;

@@ -1,0 +1,29 @@
+using System;
+
+namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
+{
+    /// <summary>
+    /// Handles the mouse, keyboard and touch input a view routes to it.
+    /// </summary>
+    internal interface IBehavior
+    {
+        void OnMouseMove(BehaviorMouseEventArgs e);
+        void OnMouseUp(BehaviorMouseEventArgs e);
+        void OnMouseDown(BehaviorMouseEventArgs e);
+        void OnMouseWheel(BehaviorMouseEventArgs e);
+        void OnDoubleClick(BehaviorMouseEventArgs e);
+        void ProcessCmdKey(BehaviorKeyboardEventArgs e);
+        void OnGesture(GestureEventArgs e);
+        void OnGestureNotify(EventArgs e);
+    }
+
+    /// <summary>
+    /// Hands the input to one behavior alone while that behavior holds the capture.
+    /// </summary>
+    internal interface IBehaviorsHost
+    {
+        void Capture(IBehavior behavior, bool captureMouse);
+        void Release(IBehavior behavior);
+        bool IsCaptured(IBehavior behavior);
+    }
+}
