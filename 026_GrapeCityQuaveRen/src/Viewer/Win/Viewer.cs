@@ -1,5 +1,7 @@
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
+    // The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+    using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;

@@ -13,6 +13,8 @@ using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
 	/// <summary>
 	/// Represents scrollable viewer with support of design-time behaviors.
 	/// </summary>

@@ -5,6 +5,8 @@ using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+  // The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+  using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
   /// <summary>
   /// Toolbar button whose drop-down is a page-grid picker; it re-raises GridSizeSelected with this
   /// button as sender.

@@ -8,6 +8,8 @@ using System.Drawing.Drawing2D;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
 	abstract internal class ScrollableView : Control
 	{
 		abstract protected Size ScrollableArea

@@ -6,6 +6,8 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+  // The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+  using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
   // Overrode the behaviors of the original ToolStripTextBox that achieves that:
   // 1. Text is vertically centered.
   internal sealed class TouchModeToolStripTextBox : ToolStripTextBox

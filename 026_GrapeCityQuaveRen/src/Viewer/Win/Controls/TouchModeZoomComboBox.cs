@@ -7,6 +7,8 @@ using System.Security;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+  // The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+  using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
   /// <summary>
   /// Keeps the combo's child edit window vertically centred and repaints the band around it with
   /// the back colour.

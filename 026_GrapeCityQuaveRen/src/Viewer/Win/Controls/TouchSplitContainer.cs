@@ -4,6 +4,8 @@ using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+  // The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+  using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
   /// <summary>
   /// Split container that blocks pan gestures targeted at itself on WM_GESTURENOTIFY
   /// and restores the original gesture configuration otherwise.

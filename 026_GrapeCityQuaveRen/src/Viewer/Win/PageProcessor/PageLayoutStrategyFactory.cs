@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.Extensibility.Printing;
+using GrapeCity.Viewer.Common.Model;
 using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor

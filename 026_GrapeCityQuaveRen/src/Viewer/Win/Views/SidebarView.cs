@@ -17,6 +17,8 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
+	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
 	/// <summary>
 	/// Member names here must stay as they are, because the bindings and designer resources refer
 	/// to them by name.

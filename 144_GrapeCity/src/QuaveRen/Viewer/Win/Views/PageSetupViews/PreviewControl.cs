@@ -4,7 +4,7 @@ using SmartAssembly.Attributes;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using GrapeCity.QuaveRen.Viewer.Win.PageProcessor.PageProcessorDocument;
+using static GrapeCity.QuaveRen.Viewer.Win.PageProcessor.PageProcessorDocument;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
