@@ -15,6 +15,8 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Win.Views.Drawing;
 
 
+    using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
+    using DropDownDirection = GrapeCity.Framework.Spread.InputMan.CellType.Views.DropDownDirection;
     /// <summary>
     /// 入力フィールドのドロップダウンリストを表示します。
     /// </summary>

@@ -9,9 +9,12 @@ using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
 	/// <summary>
 	/// Represents scrollable viewer with support of design-time behaviors.
 	/// </summary>

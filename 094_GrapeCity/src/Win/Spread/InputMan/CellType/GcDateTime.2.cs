@@ -14,6 +14,9 @@ using GrapeCity.Win.Text;
 #region InputMan
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using CalendarView = GrapeCity.Win.Views.CalendarView;
+    using DateField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateField;
+    using DateDisplayField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateDisplayField;
     /// <summary>
     /// Represents a GrapeCity DateTime control.
     /// </summary>
