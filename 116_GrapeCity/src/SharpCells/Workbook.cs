@@ -19,9 +19,14 @@ namespace GrapeCity.SharpCells
 		{
 		}
 
+		/// <summary>
+		/// Sheets get the limits of the file the workbook is saved as (Excel 97-2003) until
+		/// Initialize gives others.
+		/// </summary>
 		internal Workbook(WorkbookData impl)
 		{
 			this.impl = impl;
+			WorksheetLimits.Initialize();
 		}
 
 		/// <summary>The data of the workbook.</summary>

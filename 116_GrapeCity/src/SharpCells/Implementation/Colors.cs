@@ -4,14 +4,15 @@ using System.Drawing;
 namespace GrapeCity.SharpCells.Implementation
 {
 	/// <summary>
-	/// The workbook's colour palette: 56 colours addressed by colour index 1 to 56. In a file the
+	/// The workbook's colour palette: 56 colours addressed by colour index 1 to 56; colour index 0
+	/// is the automatic colour (no fill, no border colour, the window text colour). In a file the
 	/// same colours are entries 8 to 63, so a file index is the colour index plus 7; entries 0 to
 	/// 7 repeat the first eight colours and 64 and above mean the system (automatic) colour.
 	/// </summary>
 	internal sealed class Colors
 	{
 		/// <summary>The colour index of the automatic colour.</summary>
-		public const int Automatic = -4105;
+		public const int Automatic = 0;
 
 		private const int BiffOffset = 7;
 		private const int BiffAutomatic = 0x40;
@@ -86,11 +87,12 @@ namespace GrapeCity.SharpCells.Implementation
 			return best + 1;
 		}
 
-		public static int TransformIndexToBiff(int colorIndex)
+		/// <summary>The file index of a colour index, as the 16-bit field of a record holds it.</summary>
+		public static short TransformIndexToBiff(int colorIndex)
 		{
 			if (colorIndex < 1 || colorIndex > defaultPalette.Length)
 				return BiffAutomatic;
-			return colorIndex + BiffOffset;
+			return (short)(colorIndex + BiffOffset);
 		}
 
 		public static int TransformIndexFromBiff(int biffIndex)
@@ -105,9 +107,9 @@ namespace GrapeCity.SharpCells.Implementation
 		/// <summary>
 		/// The file index of a border colour; a side without a border has colour 0.
 		/// </summary>
-		public static int ExtendedTransformIndexToBiff(int colorIndex, bool hasBorder)
+		public static short ExtendedTransformIndexToBiff(int colorIndex, bool hasBorder)
 		{
-			return hasBorder ? TransformIndexToBiff(colorIndex) : 0;
+			return hasBorder ? TransformIndexToBiff(colorIndex) : (short)0;
 		}
 	}
 }

@@ -35,8 +35,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			BinaryWriter binaryWriter = manager.BinaryWriter;
 			binaryWriter.Write(Id);
 			WorkbookIndexedItemContext workbookIndexedItemContext = (WorkbookIndexedItemContext)context;
-			// Works on a copy of the struct, so the correction is written out but not stored in
-			// the workbook.
+			// The correction of the selected tab is kept in the workbook's window as well.
 			Window1Data wd = (Window1Data)workbookIndexedItemContext.Workbook.Windows[workbookIndexedItemContext.Index];
 			CheckWindowData(ref wd, workbookIndexedItemContext.Workbook);
 			// Body is nine 16-bit fields, 18 bytes.
@@ -57,7 +56,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff
 			WorkbookContext workbookContext = (WorkbookContext)context;
 			BinaryReader binaryReader = manager.BinaryReader;
 			binaryReader.ReadInt16();
-			Window1Data value = default(Window1Data);
+			Window1Data value = new Window1Data();
 			value.X = binaryReader.ReadUInt16();
 			value.Y = binaryReader.ReadUInt16();
 			value.Width = binaryReader.ReadUInt16();

@@ -1,0 +1,109 @@
+using System;
+using System.Drawing;
+using System.IO;
+using GrapeCity.SharpCells;
+using NPOI.SS.UserModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	using SCBorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
+	using SCWorkbook = GrapeCity.SharpCells.Workbook;
+
+	/// <summary>The SharpCells spreadsheet engine (116): workbooks written as .xls, read back.</summary>
+	public class SharpCellsTests : IDisposable
+	{
+		private readonly string folder = Path.Combine(Path.GetTempPath(), "sharpcells-" + Guid.NewGuid().ToString("N"));
+
+		public SharpCellsTests()
+		{
+			Directory.CreateDirectory(folder);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(folder, true);
+		}
+
+		/// <summary>A new workbook starts from the engine's blank workbook, as the exports do.</summary>
+		private SCWorkbook NewWorkbook()
+		{
+			string path = Path.Combine(folder, "Empty.xls");
+			using (Stream template = typeof(SCWorkbook).Assembly.GetManifestResourceStream("Empty.xls"))
+			using (Stream file = File.Create(path))
+				template.CopyTo(file);
+			return new SCWorkbook(path);
+		}
+
+		private string Save(SCWorkbook book, string name)
+		{
+			string path = Path.Combine(folder, name);
+			book.SaveAs(path);
+			return path;
+		}
+
+		private SCWorkbook MakeWorkbook()
+		{
+			SCWorkbook book = NewWorkbook();
+			Worksheet sheet = book.Worksheets[1];
+			sheet.Name = "Sales";
+			sheet.Range["A1"].Value = "Region";
+			sheet.Range["B1"].Value = "Amount";
+			sheet.Range["A2"].Value = "North";
+			sheet.Range["B2"].Value = 1250.5;
+			sheet.Range["A3"].Value = "South";
+			sheet.Range["B3"].Value = -3;
+			sheet.Range["A4"].Value = true;
+			sheet.Range["B4"].Formula = "=SUM(B2:B3)*2";
+
+			GrapeCity.SharpCells.Range header = sheet.Range["A1:B1"];
+			header.Font.Bold = true;
+			header.Interior.Color = Color.Yellow;
+			header.Interior.Pattern = Pattern.Solid;
+			header.Borders[BordersIndex.EdgeBottom].LineStyle = SCBorderLineStyle.Thin;
+			sheet.Range["B2"].NumberFormat = "#,##0.00";
+			return book;
+		}
+
+		[Fact]
+		public void WorkbookWithValuesFormulaAndStylesIsReadBackByNpoi()
+		{
+			string path = Save(MakeWorkbook(), "sales.xls");
+
+			IWorkbook read;
+			using (Stream file = File.OpenRead(path))
+				read = WorkbookFactory.Create(file);
+			ISheet sheet = read.GetSheet("Sales");
+			Assert.NotNull(sheet);
+			Assert.Equal("Region", sheet.GetRow(0).GetCell(0).StringCellValue);
+			Assert.Equal("North", sheet.GetRow(1).GetCell(0).StringCellValue);
+			Assert.Equal(1250.5, sheet.GetRow(1).GetCell(1).NumericCellValue);
+			Assert.Equal(-3, sheet.GetRow(2).GetCell(1).NumericCellValue);
+			Assert.True(sheet.GetRow(3).GetCell(0).BooleanCellValue);
+			Assert.Equal("SUM(B2:B3)*2", sheet.GetRow(3).GetCell(1).CellFormula);
+
+			ICell a1 = sheet.GetRow(0).GetCell(0);
+			Assert.True(a1.CellStyle.GetFont(read).IsBold);
+			Assert.Equal(FillPattern.SolidForeground, a1.CellStyle.FillPattern);
+			Assert.Equal(NPOI.SS.UserModel.BorderStyle.Thin, a1.CellStyle.BorderBottom);
+			Assert.Equal("#,##0.00", sheet.GetRow(1).GetCell(1).CellStyle.GetDataFormatString());
+			Assert.Equal(FillPattern.NoFill, sheet.GetRow(1).GetCell(0).CellStyle.FillPattern);
+		}
+
+		[Fact]
+		public void WorkbookIsReadBackBySharpCells()
+		{
+			string path = Save(MakeWorkbook(), "sales.xls");
+
+			Worksheet sheet = new SCWorkbook(path).Worksheets["Sales"];
+			Assert.NotNull(sheet);
+			Assert.Equal("North", sheet.Range["A2"].Value);
+			Assert.Equal(1250.5, sheet.Range["B2"].Value);
+			Assert.Equal(true, sheet.Range["A4"].Value);
+			Assert.Equal("=SUM(B2:B3)*2", sheet.Range["B4"].Formula);
+			Assert.True(sheet.Range["A1"].Font.Bold);
+			Assert.Equal(SCBorderLineStyle.Thin, sheet.Range["B1"].Borders[BordersIndex.EdgeBottom].LineStyle);
+			Assert.Equal("#,##0.00", sheet.Range["B2"].NumberFormat);
+		}
+	}
+}
