@@ -105,5 +105,18 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(SCBorderLineStyle.Thin, sheet.Range["B1"].Borders[BordersIndex.EdgeBottom].LineStyle);
 			Assert.Equal("#,##0.00", sheet.Range["B2"].NumberFormat);
 		}
+
+		/// <summary>A compound file without a workbook stream (another program's document) is refused.</summary>
+		[Fact]
+		public void CompoundFileWithoutWorkbookStreamIsRefused()
+		{
+			string path = Path.Combine(folder, "letter.xls");
+			NPOI.POIFS.FileSystem.POIFSFileSystem document = new NPOI.POIFS.FileSystem.POIFSFileSystem();
+			document.CreateDocument(new MemoryStream(new byte[4096]), "WordDocument");
+			using (Stream file = File.Create(path))
+				document.WriteFileSystem(file);
+
+			Assert.Throws<ArgumentOutOfRangeException>(() => new SCWorkbook(path));
+		}
 	}
 }
