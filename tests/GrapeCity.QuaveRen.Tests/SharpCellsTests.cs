@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using GrapeCity.SharpCells;
@@ -104,6 +105,53 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(sheet.Range["A1"].Font.Bold);
 			Assert.Equal(SCBorderLineStyle.Thin, sheet.Range["B1"].Borders[BordersIndex.EdgeBottom].LineStyle);
 			Assert.Equal("#,##0.00", sheet.Range["B2"].NumberFormat);
+		}
+
+		/// <summary>
+		/// A template whose tags name a data table's columns is filled: its tag row repeats once for
+		/// each data row, the rows below move down and the formula over the tag row grows with it.
+		/// </summary>
+		[Fact]
+		public void TemplateIsFilledFromDataTable()
+		{
+			SCWorkbook template = NewWorkbook();
+			Worksheet sheet = template.Worksheets[1];
+			sheet.Name = "Report";
+			sheet.Range["A1"].Value = "Region";
+			sheet.Range["A1"].Font.Bold = true;
+			sheet.Range["A2"].Value = "%%Sales.Region";
+			sheet.Range["B2"].Value = "%%Sales.Amount";
+			sheet.Range["A4"].Value = "Total";
+			sheet.Range["B4"].Formula = "=SUM(B2:B2)";
+			string templatePath = Save(template, "template.xls");
+
+			DataTable sales = new DataTable("Sales");
+			sales.Columns.Add("Region", typeof(string));
+			sales.Columns.Add("Amount", typeof(double));
+			sales.Rows.Add("North", 1250.5);
+			sales.Rows.Add("South", -3.0);
+			sales.Rows.Add("East", 10.0);
+
+			// The template processor is the engine's own (the page report export drives it).
+			Type processorType = typeof(SCWorkbook).Assembly.GetType("GrapeCity.SharpCells.Templates.TemplateProcessor", true);
+			object processor = Activator.CreateInstance(processorType, true);
+			string outputPath = Path.Combine(folder, "filled.xls");
+			processorType.GetProperty("TemplateFilename").SetValue(processor, templatePath);
+			processorType.GetProperty("OutputFilename").SetValue(processor, outputPath);
+			object dataSources = processorType.GetProperty("DataSources").GetValue(processor);
+			dataSources.GetType().GetMethod("Add", new[] { typeof(string), typeof(object) }).Invoke(dataSources, new object[] { "Sales", sales });
+			processorType.GetMethod("Process").Invoke(processor, null);
+
+			Worksheet filled = new SCWorkbook(outputPath).Worksheets["Report"];
+			Assert.True(filled.Range["A1"].Font.Bold);
+			Assert.Equal("North", filled.Range["A2"].Value);
+			Assert.Equal(1250.5, filled.Range["B2"].Value);
+			Assert.Equal("South", filled.Range["A3"].Value);
+			Assert.Equal("East", filled.Range["A4"].Value);
+			Assert.Equal(10.0, filled.Range["B4"].Value);
+			Assert.Null(filled.Range["A5"].Value);
+			Assert.Equal("Total", filled.Range["A6"].Value);
+			Assert.Equal("=SUM(B2:B4)", filled.Range["B6"].Formula);
 		}
 
 		/// <summary>A compound file without a workbook stream (another program's document) is refused.</summary>

@@ -14,5 +14,21 @@ namespace GrapeCity.CompoundDocument
             else
                 return new DorviNixStorage();
         }
+
+        /// <summary>A new compound file of that name, written when the storage is closed.</summary>
+        public static IStorage CreateStorage(string filename)
+        {
+            return Managed.Storage.CreateStorage(filename);
+        }
+
+        public static IStorage OpenStorage(string filename, bool readOnly)
+        {
+            return Managed.Storage.OpenStorage(filename, readOnly);
+        }
+
+        public static IStorage OpenStorage(System.IO.Stream inputStream)
+        {
+            return Managed.Storage.OpenStorage(inputStream);
+        }
     }
 }
