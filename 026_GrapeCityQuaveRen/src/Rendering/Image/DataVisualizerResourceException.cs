@@ -7,6 +7,8 @@ using System.Runtime.Serialization;
 
 namespace GrapeCity.QuaveRen.Rendering.Image
 {
+    // The engine's GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Rendering.Properties.Resources;
     /// <summary>
     /// The exception that is thrown when it is failed to find a data visualizer resource.
     /// </summary>

@@ -89,6 +89,16 @@ namespace GrapeCity.QuaveRen.Viewer.Win
         }
 
         /// <summary>
+        /// Binds a property to a control (two-way binding), the property named before the control.
+        /// </summary>
+        public static IDisposable TwoWayBind<TControl, TModel, TProperty>(this TModel model,
+            Expression<Func<TModel, TProperty>> propertyGetter, TControl ctrl, Action<TModel, TProperty> propertySetter, ControlAdapter<TProperty> adapter)
+            where TModel : INotifyPropertyChanged
+        {
+            return TwoWayBind(ctrl, model, propertyGetter, propertySetter, adapter);
+        }
+
+        /// <summary>
         /// Binds a property to a control (two-way binding).
         /// </summary>
         /// <typeparam name="TControl">Type of the control.</typeparam>

@@ -7,6 +7,8 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Represents the Parameters panel of the Sidebar.
     /// </summary>

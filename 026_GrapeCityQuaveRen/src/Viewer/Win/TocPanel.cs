@@ -5,6 +5,8 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Represents the bookmarks panel in the sidebar.
     /// </summary>

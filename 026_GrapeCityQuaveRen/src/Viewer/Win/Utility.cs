@@ -22,8 +22,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win
 
         public static bool ToBool(TouchModeButtonVisibility value, bool isTouchSupported)
         {
-            // Enable gives true only when touch is supported. Every other value gives false.
-            return value == TouchModeButtonVisibility.Enable ? isTouchSupported : false;
+            // Auto gives true only when touch is supported. Every other value gives false.
+            return value == TouchModeButtonVisibility.Auto ? isTouchSupported : false;
         }
     }
 }

@@ -41,6 +41,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win
     using SectionDocument = QuaveRen.Document.SectionDocument;
     using PageDocument = QuaveRen.Document.PageDocument;
     using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 
     /// <summary>
     /// Shows a Windows Forms report viewer.

@@ -13,6 +13,8 @@ using Size = System.Drawing.Size;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 {
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Behavior that facilitates client interactivity of the viewer document, all actions must be run by outer ActionHandler.
 	/// </summary>

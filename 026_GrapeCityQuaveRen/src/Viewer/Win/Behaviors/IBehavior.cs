@@ -18,12 +18,13 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
     }
 
     /// <summary>
-    /// Hands the input to one behavior alone while that behavior holds the capture.
+    /// Hands the input to one behavior alone while that behavior holds the capture; the mouse is
+    /// captured too unless asked otherwise. IsCaptured without a behavior asks whether any holds it.
     /// </summary>
     internal interface IBehaviorsHost
     {
-        void Capture(IBehavior behavior, bool captureMouse);
+        void Capture(IBehavior behavior, bool data = true);
         void Release(IBehavior behavior);
-        bool IsCaptured(IBehavior behavior);
+        bool IsCaptured(IBehavior behavior = null);
     }
 }

@@ -12,6 +12,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 {
 	// Inside the namespace, so it is found before the GrapeCity.QuaveRen.Viewer.Common namespace.
 	using Common = GrapeCity.Viewer.Common;
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Windows Forms side of annotation actions: a properties dialog and a context menu with
 	/// Properties and Delete.

@@ -15,6 +15,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
 	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
 	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Represents scrollable viewer with support of design-time behaviors.
 	/// </summary>

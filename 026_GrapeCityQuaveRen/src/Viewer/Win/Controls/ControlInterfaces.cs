@@ -18,4 +18,13 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
     internal interface IMouseModeContextMenu : IColorableControl
     {
     }
+
+    /// <summary>
+    /// A control shown in a pop-up drop-down that wants to know when the drop-down shows and hides it.
+    /// </summary>
+    internal interface IPopUp
+    {
+        void Shown();
+        void Hided();
+    }
 }

@@ -11,11 +11,12 @@ using GrapeCity.QuaveRen.Viewer.Win.Views;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+  // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+  using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
   [Obfuscation(Feature = "renaming", Exclude = true)]
   internal class ErrorPanel : UserControl, IColorableControl
   {

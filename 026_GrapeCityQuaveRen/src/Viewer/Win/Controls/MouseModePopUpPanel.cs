@@ -9,6 +9,8 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     [Obfuscation(Feature = "renaming", Exclude = true)]
     internal class MouseModePopUpPanel : PopUpPanel
     {

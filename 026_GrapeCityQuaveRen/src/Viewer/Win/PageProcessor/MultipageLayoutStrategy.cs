@@ -10,6 +10,7 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
 {
+  using Margin = GrapeCity.QuaveRen.Extensibility.Printing.Margin;
   /// <summary>
   /// Places one or more source pages on each printed sheet; per-sheet layouts are built lazily on
   /// first request from the current print options and paper.

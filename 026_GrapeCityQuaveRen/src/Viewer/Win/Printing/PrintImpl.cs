@@ -26,10 +26,13 @@ using PaperSize = System.Drawing.Printing.PaperSize;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Printing;
-using PrinterSettings = System.Drawing.Printing.PrinterSettings;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Printing
 {
+    using PrinterSettings = System.Drawing.Printing.PrinterSettings;
+    using Margins = System.Drawing.Printing.Margins;
+    // The Open XML package's root namespace DocumentFormat would be found first.
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
     static class PrintImpl
     {
         [DllImport("kernel32.dll")]
@@ -427,7 +430,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Printing
             // PrinterSettings.WindowsPrinterSettings.PaperSize gets size of paper in .01 inch
             var isMetricSystem = IsMetricSystem();
             // PaperSize is always measured in 0.01 of an inch, convert it to mm's or inches
-            model.PageSettings.PaperSize = new GrapeCity.Viewer.Common.Model.PageSetup.PaperSize(paperSize.PaperName, isMetricSystem ? PaperSizeUnit.Millimeter : PaperSizeUnit.Inch, new Size(paperSize.Width, paperSize.Height) * (isMetricSystem ? 0.254 : 0.01));
+            model.PageSettings.PaperSize = new GrapeCity.Viewer.Common.Model.PageSetup.PaperSize(paperSize.PaperName, isMetricSystem ? PaperSizeUnit.Metric : PaperSizeUnit.US, new Size(paperSize.Width, paperSize.Height) * (isMetricSystem ? 0.254 : 0.01));
 
             //we must load saved settings from printOptions again, 
             //because user can update them in printing progress dialog since last loading action!

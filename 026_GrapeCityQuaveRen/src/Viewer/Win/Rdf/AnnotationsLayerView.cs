@@ -10,6 +10,9 @@ using GrapeCity.QuaveRen.Viewer.Win.Properties;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 {
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
+	using Color = System.Drawing.Color;
 	/// <summary>
 	/// Draws the annotation page and, on the active page only, the resize handles and
 	/// close/properties buttons of each adorner on top of it.
@@ -51,12 +54,11 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
             using (var handlePen = new Pen(Brushes.DarkGray))
             {
                 var resultPageScale = GraphicsPageView.ScreenResolution;
-                // Border and Move handles are filtered out here, so only size handles and the two
-                // buttons are painted.
+                // Move handles are filtered out here, so only size handles and the two buttons
+                // are painted.
                 foreach (var toRender in from adorner in _model.Adorners
                                          from handle in adorner.Handles
-                                         where AdornerHandleType.Border != handle.HandleType &&
-                                               AdornerHandleType.Move != handle.HandleType
+                                         where AdornerHandleType.Move != handle.HandleType
                                          select new {handle, adorner})
                 {
                     // Handle areas are scaled by the screen resolution before drawing, so they are
@@ -64,14 +66,14 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
                     var area = toRender.handle.Area.Scale(resultPageScale.X, resultPageScale.Y);
                     switch (toRender.handle.HandleType)
                     {
-                        case AdornerHandleType.SizeBottomLeft:
-                        case AdornerHandleType.SizeBottomCenter:
-                        case AdornerHandleType.SizeBottomRight:
-                        case AdornerHandleType.SizeMiddleLeft:
-                        case AdornerHandleType.SizeMiddleRight:
-                        case AdornerHandleType.SizeTopLeft:
-                        case AdornerHandleType.SizeTopCenter:
-                        case AdornerHandleType.SizeTopRight:
+                        case AdornerHandleType.BottomLeft:
+                        case AdornerHandleType.BottomCenter:
+                        case AdornerHandleType.BottomRight:
+                        case AdornerHandleType.MiddleLeft:
+                        case AdornerHandleType.MiddleRight:
+                        case AdornerHandleType.TopLeft:
+                        case AdornerHandleType.TopCenter:
+                        case AdornerHandleType.TopRight:
                             {
                                 // Size handles are rounded to whole pixels and painted as a filled
                                 // square with a black outline.
@@ -80,7 +82,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
                                 graphics.DrawRectangle(borderPen, r);
                             }
                             break;
-                        case AdornerHandleType.CloseButton:
+                        case AdornerHandleType.RemoveButton:
                         case AdornerHandleType.PropertiesButton:
                             {
                                 // Buttons use Ceiling so the frame never falls short of the area;

@@ -10,6 +10,7 @@ using Rect = GrapeCity.Viewer.Common.Rect;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 {
+	using Point = System.Drawing.Point;
 	internal class ImageItemAdapter : IImageItem
 	{
 		private readonly Rect _bounds;

@@ -240,7 +240,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 		private void OnLoadFinished(bool cancelled, RdfDocumentModel model, MDS.PagesCollection pages, MDS.ChangedEventHandler h, bool isFirstPageReady)
 		{
 			_consumer.ShowWaitMessage = false;
-			LoadState = cancelled ? LoadState.Cancelled : LoadState.Finished;
+			LoadState = cancelled ? LoadState.Cancelled : LoadState.Completed;
 			ExtractBookmarksAction();
 			// The final count replaces the MaxTotalPageCount estimate given at load start.
 			model.PageCount = model.TotalPageCount = pages.Count;

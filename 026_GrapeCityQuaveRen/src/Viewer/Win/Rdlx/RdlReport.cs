@@ -249,7 +249,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
                         _consumer.ShowWaitMessage = false;
                     }
 
-                    LoadState = cancelled ? LoadState.Cancelled : LoadState.Succeeded;
+                    LoadState = cancelled ? LoadState.Cancelled : LoadState.Completed;
                 }, null);
             };
 

@@ -22,6 +22,8 @@ using GrapeCity.QuaveRen.Viewer.Win.Properties;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     [DocumentRenderer(typeof(RdlxDocumentRenderer.Factory))]
     internal partial class RdlxDocumentModel : InteractiveDocumentModel, IExportableDocument, IDisposable, IRendererProvider
     {

@@ -11,6 +11,7 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rendering
 {
+    using Point = System.Drawing.Point;
     /// <summary>
     /// Records the wrapped page into an EMF+ metafile on first render and replays it afterwards.
     /// Unlike a bitmap, this keeps vector content.

@@ -8,6 +8,7 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Theming
 {
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Extension methods that list the colourable parts of standard Windows Forms controls and tool
     /// strip items. Some methods also change the control's style or painting so that those parts

@@ -661,7 +661,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 				RecalcZoomSinglePageWise();
 				return;
 			}
-			if (_model.MaxPageSize.Equals(Size.Empty))
+			if (_model.MaxPageSize.Equals(GrapeCity.Viewer.Common.Size.Empty))
 				return;
 			var r = GraphicsPageView.ScreenResolution;
 			SizeF vPageSize = _model.MaxPageSize.Scale(r.X, r.Y).ToSystem();

@@ -14,6 +14,7 @@ using Keys = System.Windows.Forms.Keys;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
+	using Size = System.Drawing.Size;
 	[System.Reflection.Obfuscation(Feature = "renaming", Exclude = true)]
 	internal sealed class SearchPaneView : UserControl, IColorableControl
 	{

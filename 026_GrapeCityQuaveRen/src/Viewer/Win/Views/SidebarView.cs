@@ -19,6 +19,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
 	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
 	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Member names here must stay as they are, because the bindings and designer resources refer
 	/// to them by name.

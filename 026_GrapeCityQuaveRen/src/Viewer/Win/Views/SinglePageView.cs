@@ -25,6 +25,8 @@ using Rect = GrapeCity.Viewer.Common.Rect;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     internal sealed class SinglePageView : BehavioralView
     {
         [NotNull]private readonly SinglePageViewModel _viewModel;
@@ -325,7 +327,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
             base.Dispose(disposing);
         }
 
-        internal override Size PageSizeInInches => _viewModel.PageView?.Size ?? Size.Empty;
+        internal override Size PageSizeInInches => _viewModel.PageView?.Size ?? GrapeCity.Viewer.Common.Size.Empty;
 
         private void ChangeViewType()
         {
@@ -555,7 +557,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 
             GrapeCity.Viewer.Common.PageView pageView = _viewModel.PageView;
             // Without a page, the viewport is only the margins.
-            Size pageSize = pageView != null ? pageView.Size : Size.Empty;
+            Size pageSize = pageView != null ? pageView.Size : GrapeCity.Viewer.Common.Size.Empty;
             Margin margin = _viewModel.Margin;
             SizeF screenSize = (pageSize * Zoom).Scale(resolution.X, resolution.Y).ToSystem();
             SizeF viewPortSize = screenSize + new SizeF(margin.Horizontal, margin.Vertical);

@@ -12,6 +12,8 @@ using ChangeType = GrapeCity.Viewer.Common.Model.Interactivity.ChangeType;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx.Base
 {
+  // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+  using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
   /// <summary>
   /// Base for viewer documents backed by a layout tree: hit-testing, tooltips and click handling.
   /// Coordinates come in as inches and are converted to twips (1440 per inch) for the layout tree.

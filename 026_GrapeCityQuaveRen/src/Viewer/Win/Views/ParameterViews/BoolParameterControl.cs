@@ -4,10 +4,11 @@ using GrapeCity.QuaveRen.Viewer.Win.Controls;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
-using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views.ParameterViews
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Shows a yes/no parameter as two radio buttons, each bound two-way to the same model Value.
     /// </summary>

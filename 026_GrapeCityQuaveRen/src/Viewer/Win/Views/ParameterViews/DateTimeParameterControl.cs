@@ -8,10 +8,11 @@ using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views.ParameterViews
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     internal class DateTimeParameterControl : ParameterControlBase, IColorableControl
     {
         private DateTimePicker _dtpValue;

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Viewer.Win.Theming;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views.ParameterViews
 {
+    using Size = System.Drawing.Size;
     internal class TextParameterControl : ParameterControlBase, IColorableControl
     {
         private TextBox _tbValue;

@@ -491,13 +491,13 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		#region Serialization
 
 		/// <summary>
-		/// The field order written here is the binary format. Deserialize must read the same fields
+		/// The field order written here is the binary format. Load must read the same fields
 		/// in the same order, after the base fields.
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void Serialize( BinaryWriter bw, short version )
+		internal override void Save( BinaryWriter bw, short version )
 		{
-			base.Serialize(bw, version);
+			base.Save(bw, version);
 			bw.Write( text );
 			// The font is stored as a FontRecord, not as a Font object, and is rebuilt with
 			// CreateFont on read.
@@ -525,11 +525,11 @@ namespace GrapeCity.QuaveRen.Document.Section.Annotations
 		/// <param name="br">A BinaryReader connected to the stream.</param>
 		/// <param name="version"> The version of the serialized data.</param>
 		[EditorBrowsable( EditorBrowsableState.Never )]
-		internal override void Deserialize( BinaryReader br, short version )
+		internal override void Load( BinaryReader br, short version )
 		{
 			// The base fields, including Width, are read first. TextWidth is applied later through
 			// its setter and is checked against that restored width.
-			base.Deserialize( br, version );
+			base.Load( br, version );
 			this.text = br.ReadString();
 			// Text, font, text color and alignments are assigned to fields directly and raise no
 			// notifications.
