@@ -29,7 +29,7 @@ namespace GrapeCity.Win.Text
                         ISegment oSE = ds.Children[ds.SelectionEnd.SegmentIndex];
                         // In right-to-left mode, deleting from a valid segment begins at its
                         // start, so the step back reaches the previous position.
-                        if (oSE != null && oSE.Status == SegmentStatus.Valid)
+                        if (oSE != null && oSE.Status == SegmentStatus.Full)
                         {
                             endPosition = new CharPosition(segments.SelectionEnd.SegmentIndex,0);
                         }

@@ -1001,7 +1001,7 @@ namespace GrapeCity.Win.Text
             private String _text;
             private String[] _keywords;
 
-            public KeyEnumItem(String text, Int32 value, String[] keywords)
+            public KeyEnumItem(String text, Int32 value, params String[] keywords)
             {
                 if (text == null)
                 {

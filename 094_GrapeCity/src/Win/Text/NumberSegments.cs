@@ -618,7 +618,7 @@ namespace GrapeCity.Win.Text
 
             // 符号値制御により、取れる符号の値を制限する
             if (this.ValueSign == ValueSignControl.Positive ||
-                this.ValueSign == ValueSignControl.None)
+                this.ValueSign == ValueSignControl.NoControl)
             {
                 result = TrySetText(text, SignState.Positive);
                 // 成功したのでこのパターンで入力値を設定する
@@ -630,7 +630,7 @@ namespace GrapeCity.Win.Text
             }
 
             if (this.ValueSign == ValueSignControl.Negative ||
-                this.ValueSign == ValueSignControl.None)
+                this.ValueSign == ValueSignControl.NoControl)
             {
                 result = TrySetText(text, SignState.Negative);
                 if (result == OperationResult.Success)
@@ -1151,7 +1151,7 @@ namespace GrapeCity.Win.Text
             {
                 this.SignState = SignState.None;
             }
-            else if (this.ValueSign == ValueSignControl.None)
+            else if (this.ValueSign == ValueSignControl.NoControl)
             {
                 this.SignState = signState;
             }

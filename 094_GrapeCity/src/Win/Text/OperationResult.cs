@@ -18,5 +18,7 @@ namespace GrapeCity.Win.Text
         HasUnprocessedInput = 0x02,
         LessThanLowerBound = 0x04,
         GreaterThanUpperBound = 0x08,
+        /// <summary>The input was refused: the editor beeps (InvalidInput) and drops what was typed.</summary>
+        BeepAndCancel = 0x10,
     }
 }

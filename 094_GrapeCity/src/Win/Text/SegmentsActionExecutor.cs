@@ -1156,7 +1156,7 @@ namespace GrapeCity.Win.Text
             }
             // Fail or unprocessed input also raises InvalidInput. A bare Fail maps to no status
             // flag, so the event can carry the Valid status.
-            if ((operationContext.OperationResult & OperationResult.HasInvalid) == OperationResult.HasInvalid || (operationContext.OperationResult & OperationResult.Fail) == OperationResult.Fail || (operationContext.OperationResult & OperationResult.HasUnprocessedInput) == OperationResult.HasUnprocessedInput)
+            if ((operationContext.OperationResult & OperationResult.HasInvalid) == OperationResult.HasInvalid || (operationContext.OperationResult & OperationResult.Fail) == OperationResult.Fail || (operationContext.OperationResult & OperationResult.HasUnprocessedInput) == OperationResult.HasUnprocessedInput || (operationContext.OperationResult & OperationResult.BeepAndCancel) == OperationResult.BeepAndCancel)
             {
                 InvalidStatus status = InvalidStatus.Valid;
                 if ((operationContext.OperationResult & OperationResult.HasInvalid) == OperationResult.HasInvalid)
@@ -1205,7 +1205,7 @@ namespace GrapeCity.Win.Text
             }
             if (fireInvalidEvent)
             {
-                if ((operationContext.OperationResult & OperationResult.HasInvalid) == OperationResult.HasInvalid || (operationContext.OperationResult & OperationResult.Fail) == OperationResult.Fail || (operationContext.OperationResult & OperationResult.HasUnprocessedInput) == OperationResult.HasUnprocessedInput)
+                if ((operationContext.OperationResult & OperationResult.HasInvalid) == OperationResult.HasInvalid || (operationContext.OperationResult & OperationResult.Fail) == OperationResult.Fail || (operationContext.OperationResult & OperationResult.HasUnprocessedInput) == OperationResult.HasUnprocessedInput || (operationContext.OperationResult & OperationResult.BeepAndCancel) == OperationResult.BeepAndCancel)
                 {
                     InvalidStatus status = InvalidStatus.Valid;
                     if ((operationContext.OperationResult & OperationResult.HasInvalid) == OperationResult.HasInvalid)

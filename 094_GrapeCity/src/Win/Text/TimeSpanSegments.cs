@@ -10,7 +10,7 @@ namespace GrapeCity.Win.Text
     internal class TimeSpanSegments : Segments
     {
         private SignState _signState = SignState.Positive;
-        private ValueSignControl _valueSign = ValueSignControl.None;
+        private ValueSignControl _valueSign = ValueSignControl.NoControl;
 
         public TimeSpanSegments()
         {
@@ -46,7 +46,7 @@ namespace GrapeCity.Win.Text
         /// </summary>
         public void AssignSignState(SignState signState)
         {
-            if (signState == SignState.None || this._valueSign == ValueSignControl.None)
+            if (signState == SignState.None || this._valueSign == ValueSignControl.NoControl)
             {
                 this.SignState = signState;
             }

@@ -18,6 +18,7 @@ using ControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Control
 
 namespace GrapeCity.Win.Views
 {
+	using TextEffect = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextEffect;
 	/// <summary>
 	/// Calculator display: past expression lines stacked above one underlined entry row holding an
 	/// operator, an optional memory sign and the current entry.

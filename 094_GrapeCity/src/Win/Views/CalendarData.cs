@@ -11,6 +11,9 @@ namespace GrapeCity.Win.Views
 	using DayOfWeek = GrapeCity.Win.Spread.InputMan.CellType.DayOfWeek;
 
 	using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
+	using TextEffect = GrapeCity.Win.Spread.InputMan.CellType.TextEffect;
+	using Line = GrapeCity.Win.Spread.InputMan.CellType.Line;
+	using LineStyle = GrapeCity.Win.Spread.InputMan.CellType.LineStyle;
 	/// <summary>
 	/// この型は、FarPoint.Win.Spread.CellType.CalendarCellType のコントロール部分のデータを管理します。
 	/// </summary>

@@ -159,7 +159,7 @@ namespace GrapeCity.Win.Views
                     _style = value;
                     switch (_style)
                     {
-                        case ScrollBarStyle.ScrollArrows:
+                        case ScrollBarStyle.Button:
                             Children.Remove(CurrentButton);
                             OnlyButtons = true;
                             break;
@@ -1237,7 +1237,7 @@ namespace GrapeCity.Win.Views
             {
                 var count = base.GetChildCount();
                 AccessibleObject obj = null;
-                if (Owner.Style == ScrollBarStyle.ScrollArrows)
+                if (Owner.Style == ScrollBarStyle.Button)
                 {
                     if (Owner.ShowZoomButton)
                     {
@@ -1351,7 +1351,7 @@ namespace GrapeCity.Win.Views
             }
             protected override void OnPaintControl(PaintEventArgs e)
             {
-                Graphics graphics = e.Context.GdiplusGraphics;
+                System.Drawing.Graphics graphics = e.Context.GdiplusGraphics;
                 Rectangle renderBounds = ClientRectangle;
                 Theme theme = this.UITheme.CreateTheme(this);
                 ComponentState buttonState = ConvertToComponentState(ButtonState);
@@ -1393,18 +1393,18 @@ namespace GrapeCity.Win.Views
                             r = new Rectangle(1, 0, Width - 1, Height);
                         }
 
-                        using (SolidBrush b = new SolidBrush(c))
+                        using (System.Drawing.SolidBrush b = new System.Drawing.SolidBrush(c))
                         {
                             e.Context.GdiplusGraphics.FillRectangle(b, r);
 
                             if (FlatStyle == FlatStyle.Flat || FlatStyle == FlatStyle.Popup)
                             {
-                                Bitmap bmp = new Bitmap(17, 17);
-                                Graphics g = Graphics.FromImage(bmp);
+                                System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(17, 17);
+                                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp);
                                 new VisualStyleRenderer(VisualStyleElement.ScrollBar.ArrowButton.DownNormal)
                                     .DrawBackground(g, new Rectangle(0, 0, 17, 17));
                                 Color clr = bmp.GetPixel(0, 5);
-                                SolidBrush brush = new SolidBrush(clr);
+                                System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(clr);
                                 g.Dispose();
                                 bmp.Dispose();
 

@@ -16,6 +16,9 @@ using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
 
 namespace GrapeCity.Win.Views
 {
+	using TextEffect = GrapeCity.Win.Spread.InputMan.CellType.TextEffect;
+	using Line = GrapeCity.Win.Spread.InputMan.CellType.Line;
+	using LineStyle = GrapeCity.Win.Spread.InputMan.CellType.LineStyle;
 	/// <summary>
 	/// Holds the settings and drawing state for one calendar unit; the attached view, if any, is
 	/// refreshed or laid out again whenever a setting that affects it changes.

@@ -2183,7 +2183,7 @@ namespace GrapeCity.Win.Views
                     Bitmap oldEntry = null, newEntry = null;
                     if (backgroundImage != null)
                     {
-                        bg.Graphics.DrawImage(backgroundImage, currentNewRectangle, currentNewRectangle, GraphicsUnit.Pixel);
+                        bg.Graphics.DrawImage(backgroundImage, currentNewRectangle, currentNewRectangle, System.Drawing.GraphicsUnit.Pixel);
                         this.GenerateFocusItemForZoomAnimation(backgroundImage, currentRectangle, zoomBounds, focusedItemIndex, regions.LstContentsRectangle, out oldEntry, out newEntry);
                         if (M2Y)
                         {
@@ -2193,7 +2193,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , oldEntry.Width
                                 , oldEntry.Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , originalImageAttributes);
                             bg.Graphics.DrawImage(newEntry
                                 , zoomBounds
@@ -2201,7 +2201,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , newEntry.Width
                                 , newEntry.Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , targetImageAttributes);
                         }
                         else
@@ -2212,7 +2212,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , newEntry.Width
                                 , newEntry.Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , originalImageAttributes);
                             bg.Graphics.DrawImage(oldEntry
                                 , currentRectangle
@@ -2220,7 +2220,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , oldEntry.Width
                                 , oldEntry.Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , targetImageAttributes);
                         }
                     }
@@ -2236,7 +2236,7 @@ namespace GrapeCity.Win.Views
                     for (int i = 0; i < monthSnapshot.LstHeaderBmp.Count; i++)
                     {
                         BufferedGraphics headerbg = BufferedGraphicsManager.Current.Allocate(g, regions.LstHeaderRectangle[i]);
-                        headerbg.Graphics.FillRectangle(SystemBrushes.Control, regions.LstHeaderRectangle[i]);
+                        headerbg.Graphics.FillRectangle(System.Drawing.SystemBrushes.Control, regions.LstHeaderRectangle[i]);
 
                         headerOriginalColorMatrix.Matrix33 = (float)(frameCount - 1 - frameIndex) / (float)(frameCount - 1);
                         headerOriginalImageAttributes.SetColorMatrix(headerOriginalColorMatrix);
@@ -2252,7 +2252,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , regions.LstHeaderRectangle[i].Width
                                 , regions.LstHeaderRectangle[i].Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , headerOriginalImageAttributes);
                             headerbg.Graphics.DrawImage(yearSnapshot.LstHeaderBmp[i]
                                 , regions.LstHeaderRectangle[i]
@@ -2260,7 +2260,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , regions.LstHeaderRectangle[i].Width
                                 , regions.LstHeaderRectangle[i].Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , headerTargetImageAttributes);
                         }
                         else
@@ -2271,7 +2271,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , regions.LstHeaderRectangle[i].Width
                                 , regions.LstHeaderRectangle[i].Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , headerOriginalImageAttributes);
                             headerbg.Graphics.DrawImage(monthSnapshot.LstHeaderBmp[i]
                                 , regions.LstHeaderRectangle[i]
@@ -2279,7 +2279,7 @@ namespace GrapeCity.Win.Views
                                 , 0
                                 , regions.LstHeaderRectangle[i].Width
                                 , regions.LstHeaderRectangle[i].Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , headerTargetImageAttributes);
                         }
 
@@ -2295,14 +2295,14 @@ namespace GrapeCity.Win.Views
                             originalColorMatrix.Matrix33 = (float)(frameCount - 1 - frameIndex) / (float)(frameCount - 1);
                             originalImageAttributes.SetColorMatrix(originalColorMatrix);
 
-                            contentbg.Graphics.DrawImage(backgroundImage, regions.LstContentsRectangle[i], regions.LstContentsRectangle[i], GraphicsUnit.Pixel);
+                            contentbg.Graphics.DrawImage(backgroundImage, regions.LstContentsRectangle[i], regions.LstContentsRectangle[i], System.Drawing.GraphicsUnit.Pixel);
                             contentbg.Graphics.DrawImage(animationOldContents
                                 , regions.LstContentsRectangle[i]
                                 , regions.LstContentsRectangle[i].X
                                 , regions.LstContentsRectangle[i].Y
                                 , regions.LstContentsRectangle[i].Width
                                 , regions.LstContentsRectangle[i].Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , originalImageAttributes);
 
                             targetColorMatrix.Matrix33 = (float)frameIndex / (float)(frameCount - 1);
@@ -2314,7 +2314,7 @@ namespace GrapeCity.Win.Views
                                 , regions.LstContentsRectangle[i].Y
                                 , regions.LstContentsRectangle[i].Width
                                 , regions.LstContentsRectangle[i].Height
-                                , GraphicsUnit.Pixel
+                                , System.Drawing.GraphicsUnit.Pixel
                                 , targetImageAttributes);
 
                             contentbg.Render();
@@ -2788,7 +2788,7 @@ namespace GrapeCity.Win.Views
                     this._scrollBar.Cursor = this.Cursor;
                 }
 
-                this.ScrollBar.Style = this.Data.ShowNavigator == CalendarNavigators.Buttons ? ScrollBarStyle.Buttons : ScrollBarStyle.ScrollBar;
+                this.ScrollBar.Style = this.Data.ShowNavigator == CalendarNavigators.Buttons ? ScrollBarStyle.Button : ScrollBarStyle.ScrollBar;
                 if (rectangle.IsEmpty)
                 {
                     this._scrollBar.Location = new Point(0, 0);
@@ -3617,7 +3617,7 @@ namespace GrapeCity.Win.Views
                                 {
                                     BufferedGraphics headerBg = BufferedGraphicsManager.Current.Allocate(g, regions.LstHeaderRectangle[j]);
                                     
-                                    headerBg.Graphics.FillRectangle(SystemBrushes.Control, regions.LstHeaderRectangle[j]);
+                                    headerBg.Graphics.FillRectangle(System.Drawing.SystemBrushes.Control, regions.LstHeaderRectangle[j]);
 
                                     originalColorMatrix.Matrix33 = (float)(frameCount - 1 - i) / (float)(frameCount - 1);
                                     originalImageAttributes.SetColorMatrix(originalColorMatrix);
@@ -3628,7 +3628,7 @@ namespace GrapeCity.Win.Views
                                         , 0
                                         , regions.LstHeaderRectangle[j].Width
                                         , regions.LstHeaderRectangle[j].Height
-                                        , GraphicsUnit.Pixel
+                                        , System.Drawing.GraphicsUnit.Pixel
                                         , originalImageAttributes);
 
                                     targetColorMatrix.Matrix33 = (float)i / (float)(frameCount - 1);
@@ -3639,7 +3639,7 @@ namespace GrapeCity.Win.Views
                                         , 0
                                         , regions.LstHeaderRectangle[j].Width
                                         , regions.LstHeaderRectangle[j].Height
-                                        , GraphicsUnit.Pixel
+                                        , System.Drawing.GraphicsUnit.Pixel
                                         , targetImageAttributes);
                                     headerBg.Render();
                                     headerBg.Dispose();

@@ -266,17 +266,17 @@ namespace GrapeCity.Win.Views
             get
             {
                 StringBuilder builder = new StringBuilder();
-                foreach (Field field in Fields)
+                foreach (Field @field in Fields)
                 {
                     //only show recommended value for date input field
-                    if (field is DateInputField dateField)
+                    if (@field is DateInputField dateField)
                     {
                         builder.Append(dateField.RecommendedText);
                     }
                     else
                     {
                         //others just use its own text
-                        builder.Append(field.Text);
+                        builder.Append(@field.Text);
                     }
                 }
                 return builder.ToString();

@@ -666,7 +666,7 @@ namespace GrapeCity.Win.Views
 		}
 		private bool IsNoneClientTypes(IElement hitElement)
 		{
-            return hitElement == null || hitElement is ControlBorder || hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar || hitElement is ScrollBarGripper || hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar.ArrowButton || hitElement is SymbolButton;
+            return hitElement == null || hitElement is ControlBorder || hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar || hitElement is ScrollBarGripper || hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar.ArrowButton || hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.SymbolButton;
         }
 		/// <summary>
 		/// Room is made for a size grip only when resizing is on and the navigator is a scroll bar
@@ -1070,7 +1070,7 @@ namespace GrapeCity.Win.Views
 					{
 						this._isValidClickOnDropDown &= this._isDateClickedOnDropDown;
 					}
-					this._isValidClickOnDropDown |= (dayType == MonthDayType.None && this._downAtTrailingDate!=null);
+					this._isValidClickOnDropDown |= (dayType == MonthDayType.OutSide && this._downAtTrailingDate!=null);
 					if (!this._isValidClickOnDropDown)
 					{
 						this._isDateClickedOnDropDown = false;//label the upevent isn't drop down click
@@ -1504,7 +1504,7 @@ namespace GrapeCity.Win.Views
 				{
 					// The frame is excluded from focus and from text-based accessibility naming;
 					// its name comes from the accessible object instead.
-					this.SetStyle(ControlStyles.UseTextForAccessibility | ControlStyles.Selectable, false);
+					this.SetStyle(System.Windows.Forms.ControlStyles.UseTextForAccessibility | System.Windows.Forms.ControlStyles.Selectable, false);
 				}
 
 

@@ -55,11 +55,15 @@ namespace GrapeCity.Win.Views
         /// <summary>State flags the editors keep while they change their own value (for example Flag12 while a spin or a pop-up result is being applied).</summary>
         internal GrapeCity.Framework.Spread.InputMan.CellType.FlagSet Attributes;
         private TouchToolBar _touchToolBar;
+        private Field _defaultActiveField;
+        /// <summary>Places the IME composition window at the caret while the editor has the focus.</summary>
+        internal ImeAssistant _imeAssistant;
 
         protected FieldsEditor()
         {
             SetStyle(Framework.Spread.InputMan.CellType.Views.Controls.ControlStyles.Selectable, true);
             Padding = new Padding(1);
+            _imeAssistant = new ImeAssistant(this);
             WireEvents();
         }
 
@@ -68,6 +72,8 @@ namespace GrapeCity.Win.Views
             if (disposing)
             {
                 UnwireEvents();
+                if (Container != null && Container.Ime != null)
+                    _imeAssistant.Inactivate();
                 if (_caret != null)
                 {
                     _caret.Dispose();
@@ -158,22 +164,86 @@ namespace GrapeCity.Win.Views
             get
             {
                 int index = Segments.SelectionEnd.SegmentIndex;
-                foreach (Field field in Fields)
+                foreach (Field @field in Fields)
                 {
-                    if (field.SegmentIndex == index)
-                        return field;
+                    if (@field.SegmentIndex == index)
+                        return @field;
                 }
                 return null;
             }
         }
 
+        /// <summary>
+        /// The field the caret goes to when the editor gets the focus; null leaves the caret where
+        /// it was. It must be one of the editor's fields.
+        /// </summary>
+        public Field DefaultActiveField
+        {
+            get
+            {
+                // A field taken out of the collection no longer counts.
+                if (_defaultActiveField != null && _defaultActiveField.Owner != this)
+                    _defaultActiveField = null;
+                return _defaultActiveField;
+            }
+            set { _defaultActiveField = value; }
+        }
+
+        /// <summary>Whether the input fields are all empty, all full or partly filled.</summary>
+        public InputStatus InputStatus
+        {
+            get
+            {
+                switch (Segments.Status)
+                {
+                    case SegmentStatus.Full:
+                        return InputStatus.Full;
+                    case SegmentStatus.Part:
+                        return InputStatus.Part;
+                    default:
+                        return InputStatus.Empty;
+                }
+            }
+        }
+
+        /// <summary>Whether any input field holds a character (prompt characters do not count).</summary>
+        public bool HasInputText
+        {
+            get
+            {
+                Segments segments = Segments as Segments;
+                return segments != null ? segments.HasInputText : !string.IsNullOrEmpty(Segments.Text);
+            }
+        }
+
+        /// <summary>Where the caret stands (the end of the selection).</summary>
+        internal CharPosition CaretPosition
+        {
+            get { return Segments.SelectionEnd; }
+        }
+
+        /// <summary>
+        /// Called before the control's public field collection changes: a field drop-down that is
+        /// open is closed, and the undo history, which refers to the old fields, is dropped.
+        /// </summary>
+        internal virtual void OnFieldsCollectionChanging(object sender, CollectionChangeEventArgs e)
+        {
+            CloseFieldDropDown();
+            ClearUndo();
+        }
+
+        /// <summary>Closes the drop-down a field opened, if any; the editors with field drop-downs close theirs.</summary>
+        protected virtual void CloseFieldDropDown()
+        {
+        }
+
         /// <summary>Gives every field in the collection this editor as its owner (which adds its segment and its view).</summary>
         private void AttachFields(FieldCollection fields)
         {
-            foreach (Field field in fields)
+            foreach (Field @field in fields)
             {
-                if (field.Owner != this)
-                    field.Owner = this;
+                if (@field.Owner != this)
+                    @field.Owner = this;
             }
         }
 
@@ -187,8 +257,8 @@ namespace GrapeCity.Win.Views
                         added.Owner = this;
                     else if (e.Element is object[] many)
                         foreach (object item in many)
-                            if (item is Field field)
-                                field.Owner = this;
+                            if (item is Field @field)
+                                @field.Owner = this;
                     break;
                 case CollectionChangeAction.Remove:
                     if (e.Element is Field removed && removed.Owner == this)
@@ -716,6 +786,31 @@ namespace GrapeCity.Win.Views
             SpinDown?.Invoke(this, e);
         }
 
+        /// <summary>Tells the holder that the size the editor wants has changed (a field's width or the font changed).</summary>
+        internal void NotifyPreferredSizeChanged()
+        {
+            OnPreferredSizeChanged(EventArgs.Empty);
+        }
+
+        protected virtual void OnPreferredSizeChanged(EventArgs e)
+        {
+            PreferredSizeChanged?.Invoke(this, e);
+            PerformLayout();
+            Invalidate();
+        }
+
+        /// <summary>
+        /// Called after an edit made by the user or by a method (cut, paste, set text) has run:
+        /// a changed text marks the editor modified, and the alternate texts are checked again.
+        /// </summary>
+        protected virtual void NotifyOperatedTextByUIOrMethod(OperationEventArgs e)
+        {
+            if (e != null && e.OperationContext != null && e.OperationContext.OriginalText != Segments.Text)
+                Modified = true;
+            AlternateTextManager.CheckConditionToShowAlternateText();
+            Refresh();
+        }
+
         protected virtual void SegmentsActionExecutor_BeforeExecuteAction(object sender, OperationEventArgs e)
         {
         }
@@ -812,6 +907,12 @@ namespace GrapeCity.Win.Views
                 OnBeforeEditing(EventArgs.Empty);
             }
             AlternateTextManager.CheckConditionToShowAlternateText();
+            // Entering by keyboard puts the caret in the default active field; a click places it itself.
+            Field defaultField = DefaultActiveField;
+            if (defaultField != null && defaultField.Visible && System.Windows.Forms.Control.MouseButtons == MouseButtons.None)
+                MoveToField(defaultField.SegmentIndex);
+            if (Container != null && Container.Ime != null)
+                _imeAssistant.Activate();
             UpdateCaret();
         }
 
@@ -825,6 +926,8 @@ namespace GrapeCity.Win.Views
             AlternateTextManager.CheckConditionToShowAlternateText();
             ShowDisplayPanel();
             HideCaret();
+            if (Container != null && Container.Ime != null)
+                _imeAssistant.Inactivate();
         }
 
         public void NotifyValidating()
@@ -990,6 +1093,52 @@ namespace GrapeCity.Win.Views
             e.Handled = true;
         }
 
+        /// <summary>Moves the caret to the next input field; at the last one nothing happens.</summary>
+        public bool NextField()
+        {
+            int next = FindInputSegment(Segments.SelectionEnd.SegmentIndex, 1);
+            if (next < 0)
+                return false;
+            MoveToField(next);
+            return true;
+        }
+
+        /// <summary>Moves the caret to the previous input field; at the first one nothing happens.</summary>
+        public bool PreviousField()
+        {
+            int previous = FindInputSegment(Segments.SelectionEnd.SegmentIndex, -1);
+            if (previous < 0)
+                return false;
+            MoveToField(previous);
+            return true;
+        }
+
+        /// <summary>Moves to the next input field, or to the next control from the last one.</summary>
+        public void NextFieldThenControl()
+        {
+            if (!NextField())
+                OnKeyExit(new KeyExitEventArgs(ExitKeys.Tab));
+        }
+
+        /// <summary>Moves to the previous input field, or to the previous control from the first one.</summary>
+        public void PreviousFieldThenControl()
+        {
+            if (!PreviousField())
+                OnKeyExit(new KeyExitEventArgs(ExitKeys.ShiftTab));
+        }
+
+        /// <summary>Selects the whole text of the field at the segment index, as Tab does.</summary>
+        private void MoveToField(int segmentIndex)
+        {
+            if (segmentIndex < 0 || segmentIndex >= Segments.Children.Count)
+                return;
+            ISegment segment = (ISegment)Segments.Children[segmentIndex];
+            SegmentsActionExecutor.ExecuteAction(SegmentActionDirectory.SelectAction,
+                new object[] { new CharPosition(segmentIndex, 0), new CharPosition(segmentIndex, segment.Text.Length) }, false, false);
+            UpdateCaret();
+            Invalidate();
+        }
+
         /// <summary>Moves to the next or previous input field, or leaves the editor when there is none.</summary>
         private void ProcessTabKey(bool back)
         {
@@ -1057,8 +1206,8 @@ namespace GrapeCity.Win.Views
         {
             if (_readOnly)
                 return;
-            Field field = ActiveField;
-            ISpinable spinable = field as ISpinable;
+            Field @field = ActiveField;
+            ISpinable spinable = @field as ISpinable;
             if (spinable == null)
                 return;
             int increment = Spin != null ? Spin.Increment : 1;
@@ -1106,11 +1255,11 @@ namespace GrapeCity.Win.Views
             Rectangle inner = InnerRectangle;
             int total = 0;
             int height = 0;
-            foreach (Field field in _fields)
+            foreach (Field @field in _fields)
             {
-                if (!field.Visible)
+                if (!@field.Visible)
                     continue;
-                Size size = field.PreferredSize;
+                Size size = ((IArrangedElement)@field).GetPreferredSize(Size.Empty);
                 total += size.Width;
                 height = Math.Max(height, size.Height);
             }
@@ -1124,12 +1273,12 @@ namespace GrapeCity.Win.Views
                 y += (inner.Height - height) / 2;
             else if (IsAligned(_contentAlignment, ContentAlignment.BottomLeft, ContentAlignment.BottomCenter, ContentAlignment.BottomRight))
                 y += inner.Height - height;
-            foreach (Field field in _fields)
+            foreach (Field @field in _fields)
             {
-                if (!field.Visible)
+                if (!@field.Visible)
                     continue;
-                Size size = field.PreferredSize;
-                field.Bounds = new Rectangle(x, y, size.Width, height);
+                Size size = ((IArrangedElement)@field).GetPreferredSize(Size.Empty);
+                ((IArrangedElement)@field).Bounds = new Rectangle(x, y, size.Width, height);
                 x += size.Width;
             }
             if (DisplayPanel != null && DisplayPanel.IsShow)
@@ -1151,7 +1300,7 @@ namespace GrapeCity.Win.Views
         }
 
         /// <summary>Brings the caret into view after the text or layout changed.</summary>
-        protected void UpdateViewport()
+        protected internal void UpdateViewport()
         {
             PerformLayout();
             Invalidate();
@@ -1190,8 +1339,8 @@ namespace GrapeCity.Win.Views
             base.OnFontChanged(e);
             if (_fields != null)
             {
-                foreach (Field field in _fields)
-                    field.OnParentFontChanged(e);
+                foreach (Field @field in _fields)
+                    @field.OnParentFontChanged(e);
             }
             PreferredSizeChanged?.Invoke(this, e);
             Refresh();
@@ -1203,11 +1352,11 @@ namespace GrapeCity.Win.Views
             int height = Font.Height;
             if (_fields != null)
             {
-                foreach (Field field in _fields)
+                foreach (Field @field in _fields)
                 {
-                    if (!field.Visible)
+                    if (!@field.Visible)
                         continue;
-                    Size size = field.PreferredSize;
+                    Size size = ((IArrangedElement)@field).GetPreferredSize(Size.Empty);
                     width += size.Width;
                     height = Math.Max(height, size.Height);
                 }
@@ -1258,15 +1407,15 @@ namespace GrapeCity.Win.Views
         /// <summary>Where the caret stands: in the active field, at its caret offset.</summary>
         protected virtual Rectangle GetCaretRectangle()
         {
-            Field field = ActiveField;
-            if (field == null)
+            Field @field = ActiveField;
+            if (@field == null)
                 return Rectangle.Empty;
-            Rectangle r = field.GetCaretRectangle();
-            r.Offset(field.Bounds.Location);
+            Rectangle r = @field.GetCaretRectangle();
+            r.Offset(@field.Bounds.Location);
             return r;
         }
 
-        protected void UpdateCaret()
+        protected internal virtual void UpdateCaret()
         {
             if (!ContainsFocus || (DisplayPanel != null && DisplayPanel.IsShow))
             {
@@ -1283,6 +1432,9 @@ namespace GrapeCity.Win.Views
                 _caret = new ViewCaret(this, r.Location, new BlockCaretFace(Math.Max(1, r.Width), Math.Max(1, r.Height)));
             _caret.CartPosition = r.Location;
             _caret.CaretFace = new BlockCaretFace(Math.Max(1, r.Width), Math.Max(1, r.Height));
+            // The IME composition window follows the caret.
+            _imeAssistant.WorkArea = ClientRectangle;
+            _imeAssistant.Position = r.Location;
         }
 
         private void HideCaret()

@@ -159,7 +159,7 @@ namespace GrapeCity.Win.Views
             System.Drawing.Graphics resultGraphics = System.Drawing.Graphics.FromImage(result);
             var rect = new Rectangle(0, 0, image.Width, image.Height);
             resultGraphics.Clear(Color.Transparent);
-            resultGraphics.DrawImage(image, rect, 0, 0, rect.Width, rect.Height, GraphicsUnit.Pixel, imageAttributes);
+            resultGraphics.DrawImage(image, rect, 0, 0, rect.Width, rect.Height, System.Drawing.GraphicsUnit.Pixel, imageAttributes);
 
             resultGraphics.Dispose();
             return result;

@@ -113,15 +113,15 @@ namespace GrapeCity.Win.Views
             _holder.ClosingAnimation = ConvertFrameworkType.ToFrameworkType(_dropDown.ClosingAnimation);
             switch (_dropDown.Direction)
             {
-                case DropDownDirection.Up:
-                case DropDownDirection.AboveLeft:
-                case DropDownDirection.AboveRight:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.Up:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.AboveLeft:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.AboveRight:
                     _holder.Direction = Framework.Spread.InputMan.CellType.Views.DropDownDirection.Up;
                     break;
-                case DropDownDirection.Left:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.Left:
                     _holder.Direction = Framework.Spread.InputMan.CellType.Views.DropDownDirection.Left;
                     break;
-                case DropDownDirection.Right:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.Right:
                     _holder.Direction = Framework.Spread.InputMan.CellType.Views.DropDownDirection.Right;
                     break;
                 default:

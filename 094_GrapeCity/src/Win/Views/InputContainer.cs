@@ -376,9 +376,9 @@ namespace GrapeCity.Win.Views
 
         private void WireSideButtonDefaultBehaviorEvents(SideButtonBase sideButton)
         {
-            if (sideButton is DropDownButton)
+            if (sideButton is GrapeCity.Win.Spread.InputMan.CellType.DropDownButton)
             {
-                DropDownButton d = sideButton as DropDownButton;
+                GrapeCity.Win.Spread.InputMan.CellType.DropDownButton d = sideButton as GrapeCity.Win.Spread.InputMan.CellType.DropDownButton;
                 if (d.IsDefaultBehavior)
                 {
                     d.MouseDown += new MouseEventHandler(DropDownButtonDefaultBehavior_MouseDown);
@@ -428,9 +428,9 @@ namespace GrapeCity.Win.Views
                 s.SpinDown -= new EventHandler(SpinButtonDefaultBehavior_SpinDown);
                 s.SpinUp -= new EventHandler(SpinButtonDefaultBehavior_SpinUp);
             }
-            else if (sideButton is DropDownButton)
+            else if (sideButton is GrapeCity.Win.Spread.InputMan.CellType.DropDownButton)
             {
-                DropDownButton d = sideButton as DropDownButton;
+                GrapeCity.Win.Spread.InputMan.CellType.DropDownButton d = sideButton as GrapeCity.Win.Spread.InputMan.CellType.DropDownButton;
                 d.MouseDown -= new MouseEventHandler(DropDownButtonDefaultBehavior_MouseDown);
                 d.MouseUp -= new MouseEventHandler(DropDownButtonDefaultBehavior_MouseUp);
                 d.InnerButton.MouseMove -= new MouseEventHandler(DropDownButtonDefaultBehavior_MouseMove);
@@ -1190,10 +1190,10 @@ namespace GrapeCity.Win.Views
 
             if (this.NeedUpdateDDBttnUseVistaVisualStyleInfo)
             {
-                DropDownButton ddButton = null;
+                GrapeCity.Win.Spread.InputMan.CellType.DropDownButton ddButton = null;
                 foreach (SideButtonBase sideButton in this.SideButtons)
                 {
-                    ddButton = sideButton as DropDownButton;
+                    ddButton = sideButton as GrapeCity.Win.Spread.InputMan.CellType.DropDownButton;
                     if (ddButton != null)
                     {
                         ddButton.UseVistaVisualStyle = useVistaStyle;
@@ -1223,10 +1223,10 @@ namespace GrapeCity.Win.Views
                 return;
             }
 
-            DropDownButton ddButton = null;
+            GrapeCity.Win.Spread.InputMan.CellType.DropDownButton ddButton = null;
             foreach (SideButtonBase sideButton in this.SideButtons)
             {
-                ddButton = sideButton as DropDownButton;
+                ddButton = sideButton as GrapeCity.Win.Spread.InputMan.CellType.DropDownButton;
                 if (ddButton != null)
                 {
                     // Left-outside and right-inside drop-downs get the plain combo effect, and the

@@ -283,20 +283,20 @@ namespace GrapeCity.Win.Views
           {
             if (!this._lastPressedPasswordCaretPosition.IsEmpty)
             {
-              var field = this.Fields[this._lastPressedPasswordCaretPosition.SegmentIndex] as MaskPatternField;
-              if (field != null)
+              var @field = this.Fields[this._lastPressedPasswordCaretPosition.SegmentIndex] as MaskPatternField;
+              if (@field != null)
               {
-                field.LastTypedPasswordCharOffset = -1;
+                @field.LastTypedPasswordCharOffset = -1;
               }
             }
             this._lastPressedPasswordCaretPosition = value;
 
             if (!value.IsEmpty)
             {
-              var field = this.Fields[value.SegmentIndex] as MaskPatternField;
-              if (field != null)
+              var @field = this.Fields[value.SegmentIndex] as MaskPatternField;
+              if (@field != null)
               {
-                field.LastTypedPasswordCharOffset = value.Offset;
+                @field.LastTypedPasswordCharOffset = value.Offset;
               }
             }
           });

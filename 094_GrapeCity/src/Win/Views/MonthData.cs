@@ -194,9 +194,9 @@ namespace GrapeCity.Win.Views
                     return false;
                 }
 
-                if (View.Container is not null && View.Container is Control)
+                if (View.Container is not null && View.Container is System.Windows.Forms.Control)
                 {
-                    Control parent = (Control)View.Container;
+                    System.Windows.Forms.Control parent = (System.Windows.Forms.Control)View.Container;
                     if (parent.Focused)
                     {
                         return true;
@@ -2428,16 +2428,16 @@ namespace GrapeCity.Win.Views
                     }
                     else
                     {
-                        dayType = ShowTrailing ? MonthDayType.PreTrailing : MonthDayType.PreNotTrailing;
+                        dayType = ShowTrailing ? MonthDayType.PreTrail : MonthDayType.PreBlank;
                     }
                 }
                 else if (dayYear > MaxDate.Year)
                 {
-                    dayType = ShowTrailing ? MonthDayType.PreTrailing : MonthDayType.PreNotTrailing;
+                    dayType = ShowTrailing ? MonthDayType.PreTrail : MonthDayType.PreBlank;
                 }
                 else
                 {
-                    dayType = ShowTrailing ? MonthDayType.PreTrailing : MonthDayType.PreNotTrailing;
+                    dayType = ShowTrailing ? MonthDayType.PreTrail : MonthDayType.PreBlank;
                 }
             }
             else if (index >= preDistance + yearMonthsCount)
@@ -2450,16 +2450,16 @@ namespace GrapeCity.Win.Views
                     }
                     else
                     {
-                        dayType = ShowTrailing ? MonthDayType.PostTrailing : MonthDayType.PostNotTrailing;
+                        dayType = ShowTrailing ? MonthDayType.PostTrail : MonthDayType.PostBlank;
                     }
                 }
                 else if (dayYear < MinDate.Year)
                 {
-                    dayType = ShowTrailing ? MonthDayType.PostTrailing : MonthDayType.PostNotTrailing;
+                    dayType = ShowTrailing ? MonthDayType.PostTrail : MonthDayType.PostBlank;
                 }
                 else
                 {
-                    dayType = ShowTrailing ? MonthDayType.PostTrailing : MonthDayType.PostNotTrailing;
+                    dayType = ShowTrailing ? MonthDayType.PostTrail : MonthDayType.PostBlank;
                 }
             }
             else
@@ -2711,7 +2711,7 @@ namespace GrapeCity.Win.Views
             }
 
             bool isThemeActived = IsAttached ? View.IsThemeActived : false;
-            XPThemes xpThemes = IsAttached && View.Container != null ? new XPThemes(View.Container as Control) : null;
+            XPThemes xpThemes = IsAttached && View.Container != null ? new XPThemes(View.Container as System.Windows.Forms.Control) : null;
             if (RenderWithXPThemeStyle(isThemeActived && xpThemes != null))
             {
                 if (style.BorderStyle == BorderStyle.Fixed3D)

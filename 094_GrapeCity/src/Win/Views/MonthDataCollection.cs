@@ -2660,7 +2660,7 @@ namespace GrapeCity.Win.Views
 					}
 					else if (this.ShowTrailing && num == 0)
 					{
-						dayType = MonthDayType.PreDay;
+						dayType = MonthDayType.PreTrail;
 					}
 					else
 					{
@@ -2675,7 +2675,7 @@ namespace GrapeCity.Win.Views
 					}
 					else if (this.ShowTrailing && num == this.Owner.Count - 1)
 					{
-						dayType = MonthDayType.PostDay;
+						dayType = MonthDayType.PostTrail;
 					}
 					else
 					{

@@ -841,7 +841,7 @@ namespace GrapeCity.Win.Views
             hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar ||
             hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBarGripper ||
             hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBar.ArrowButton ||
-            hitElement is SymbolButton;
+            hitElement is GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.SymbolButton;
 
         }
 

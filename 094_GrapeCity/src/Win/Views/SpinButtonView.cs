@@ -696,7 +696,7 @@ namespace GrapeCity.Win.Views
             protected override ComponentState ConvertToComponentState(ButtonState buttonState)
             {
                 ComponentState state = base.ConvertToComponentState(buttonState);
-                Form f = ((Container as Control).FindForm());
+                Form f = ((Container as System.Windows.Forms.Control).FindForm());
                 // When the form does not hold focus, the ActiveFlat and Professional themes show
                 // Hot as Normal.
                 if (f != null && (f.ContainsFocus == false))

@@ -187,7 +187,7 @@ namespace GrapeCity.Win.Views
 					Container.Keyboard.Focus();
 					// The press is marked handled only when the reported button differs from the
 					// live Control.MouseButtons state.
-					if (e.Button != Control.MouseButtons)
+					if (e.Button != System.Windows.Forms.Control.MouseButtons)
 					{
 						context.Handled = true;
 					}
@@ -199,7 +199,7 @@ namespace GrapeCity.Win.Views
 		{
 			var state = base.ConvertToComponentState(buttonState);
 
-			var parentForm = (Container as Control).FindForm();
+			var parentForm = (Container as System.Windows.Forms.Control).FindForm();
 			// Hot is dropped to Normal while the form lacks focus, so a flat or professional
 			// button does not stay lit after the window is deactivated.
 			if (parentForm != null && !parentForm.ContainsFocus && state == ComponentState.Hot)

@@ -236,8 +236,8 @@ namespace GrapeCity.Win.Views {
         internal bool IsMaxValue {
             get {
                 if (SignState == SignState.Positive) {
-                    foreach (Field field in this.Fields) {
-                        TimeSpanInputField tiField = field as TimeSpanInputField;
+                    foreach (Field @field in this.Fields) {
+                        TimeSpanInputField tiField = @field as TimeSpanInputField;
                         if (tiField != null) {
                             if (!tiField.Value.HasValue || tiField.Value.Value != tiField.MaxValue) {
                                 return false;
@@ -254,8 +254,8 @@ namespace GrapeCity.Win.Views {
         internal bool IsMinValue {
             get {
                 if (SignState == SignState.Negative) {
-                    foreach (Field field in this.Fields) {
-                        TimeSpanInputField tiField = field as TimeSpanInputField;
+                    foreach (Field @field in this.Fields) {
+                        TimeSpanInputField tiField = @field as TimeSpanInputField;
                         if (tiField != null) {
                             if (!tiField.Value.HasValue || tiField.Value.Value != tiField.MaxValue) {
                                 return false;
@@ -271,8 +271,8 @@ namespace GrapeCity.Win.Views {
 
         internal bool IsEmptyValue {
             get {
-                foreach (Field field in this.Fields) {
-                    TimeSpanInputField tiField = field as TimeSpanInputField;
+                foreach (Field @field in this.Fields) {
+                    TimeSpanInputField tiField = @field as TimeSpanInputField;
                     if (tiField != null) {
                         if (tiField.Value.HasValue) {
                             return false;
@@ -285,8 +285,8 @@ namespace GrapeCity.Win.Views {
 
         internal bool IsZeroValue {
             get {
-                foreach (Field field in this.Fields) {
-                    TimeSpanInputField tiField = field as TimeSpanInputField;
+                foreach (Field @field in this.Fields) {
+                    TimeSpanInputField tiField = @field as TimeSpanInputField;
                     if (tiField != null) {
                         if (!tiField.Value.HasValue || tiField.Value.Value != 0) {
                             return false;
@@ -341,13 +341,13 @@ namespace GrapeCity.Win.Views {
         internal string RecommendedText {
             get {
                 StringBuilder sb = new StringBuilder();
-                foreach (Field field in this.Fields) {
-                    TimeSpanInputField tiField = field as TimeSpanInputField;
+                foreach (Field @field in this.Fields) {
+                    TimeSpanInputField tiField = @field as TimeSpanInputField;
                     if (tiField != null) {
                         sb.Append(tiField.RecommendedText);
                     }
                     else {
-                        sb.Append(field.Text);
+                        sb.Append(@field.Text);
                     }
                 }
 
@@ -400,8 +400,8 @@ namespace GrapeCity.Win.Views {
             }
 
             TimeSpan? ts = null;
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     // All fields must be filled. A single empty time field makes the whole value
                     // null rather than a partial sum.
@@ -458,22 +458,22 @@ namespace GrapeCity.Win.Views {
             // non-null slot is therefore the finest field present, and that field decides the
             // rounding unit.
             TimeSpanInputField[] fields = new TimeSpanInputField[5];
-            foreach (Field field in Fields) {
-                if (field is TimeSpanInputField) {
-                    if (field is TimeSpanDecimalField) {
-                        fields[0] = field as TimeSpanDecimalField;
+            foreach (Field @field in Fields) {
+                if (@field is TimeSpanInputField) {
+                    if (@field is TimeSpanDecimalField) {
+                        fields[0] = @field as TimeSpanDecimalField;
                     }
-                    if (field is TimeSpanSecondField) {
-                        fields[1] = field as TimeSpanSecondField;
+                    if (@field is TimeSpanSecondField) {
+                        fields[1] = @field as TimeSpanSecondField;
                     }
-                    if (field is TimeSpanMinuteField) {
-                        fields[2] = field as TimeSpanMinuteField;
+                    if (@field is TimeSpanMinuteField) {
+                        fields[2] = @field as TimeSpanMinuteField;
                     }
-                    if (field is TimeSpanHourField) {
-                        fields[3] = field as TimeSpanHourField;
+                    if (@field is TimeSpanHourField) {
+                        fields[3] = @field as TimeSpanHourField;
                     }
-                    if (field is TimeSpanDayField) {
-                        fields[4] = field as TimeSpanDayField;
+                    if (@field is TimeSpanDayField) {
+                        fields[4] = @field as TimeSpanDayField;
                     }
                 }
             }
@@ -506,8 +506,8 @@ namespace GrapeCity.Win.Views {
                 // smaller ones see the remainder.
                 for (int i = 4; i >= 0; i--) {
                     if (fields[i] != null) {
-                        TimeSpanInputField field = fields[i];
-                        field.AssignValue(ref value);
+                        TimeSpanInputField @field = fields[i];
+                        @field.AssignValue(ref value);
                     }
                 }
             }
@@ -527,8 +527,8 @@ namespace GrapeCity.Win.Views {
 
         internal void ResetToMaxValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode validateMode) {
             SignState = SignState.Positive;
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     tiField.Value = tiField.GetMaxValue(validateMode, tiField.RealDigits);
                 }
@@ -536,8 +536,8 @@ namespace GrapeCity.Win.Views {
         }
         internal void ResetToMinValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode validateMode) {
             SignState = SignState.Negative;
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     tiField.Value = tiField.GetMaxValue(validateMode, tiField.RealDigits);
                 }
@@ -545,16 +545,16 @@ namespace GrapeCity.Win.Views {
         }
         internal void ResetToZeroValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode validateMode, SignState sign) {
             SignState = sign;
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     tiField.Value = 0;
                 }
             }
         }
         internal void ResetToEmptyValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode validateMode) {
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     tiField.Value = null;
                 }
@@ -562,16 +562,16 @@ namespace GrapeCity.Win.Views {
         }
 
         internal void CompleteToMaxValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode validateMode) {
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     tiField.IntegerSegment.Complete(tiField.GetMaxValue(validateMode, tiField.RealDigits));
                 }
             }
         }
         internal void CompleteToMinValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode validateMode) {
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
                     tiField.IntegerSegment.Complete(tiField.GetMinValue(validateMode, tiField.RealDigits));
                 }
@@ -586,8 +586,8 @@ namespace GrapeCity.Win.Views {
         internal virtual void RefreshMaxMinValue() {
             if (Fields.Count > 0) {
                 TimeSpan maxValue = TimeSpan.Zero;
-                foreach (Field field in Fields) {
-                    TimeSpanInputField tiField = field as TimeSpanInputField;
+                foreach (Field @field in Fields) {
+                    TimeSpanInputField tiField = @field as TimeSpanInputField;
                     if (tiField != null) {
                         double? tsValue = tiField.ToInnerValue(tiField.GetMaxValue(GrapeCity.Win.Spread.InputMan.CellType.ValidateMode.Validate, tiField.RealDigits));
                         if (tsValue != null) {
@@ -619,22 +619,22 @@ namespace GrapeCity.Win.Views {
             }
 
             TimeSpanInputField[] roundFields = new TimeSpanInputField[5];
-            foreach (Field field in Fields) {
-                TimeSpanInputField tiField = field as TimeSpanInputField;
+            foreach (Field @field in Fields) {
+                TimeSpanInputField tiField = @field as TimeSpanInputField;
                 if (tiField != null) {
-                    if (field is TimeSpanDecimalField) {
+                    if (@field is TimeSpanDecimalField) {
                         roundFields[0] = tiField;
                     }
-                    if (field is TimeSpanSecondField) {
+                    if (@field is TimeSpanSecondField) {
                         roundFields[1] = tiField;
                     }
-                    if (field is TimeSpanMinuteField) {
+                    if (@field is TimeSpanMinuteField) {
                         roundFields[2] = tiField;
                     }
-                    if (field is TimeSpanHourField) {
+                    if (@field is TimeSpanHourField) {
                         roundFields[3] = tiField;
                     }
-                    if (field is TimeSpanDayField) {
+                    if (@field is TimeSpanDayField) {
                         roundFields[4] = tiField;
                     }
                 }
@@ -654,13 +654,13 @@ namespace GrapeCity.Win.Views {
             // value is already on the field grid.
             TimeSpan newValue = value;
             for (int i = 4; i >= 0; i--) {
-                TimeSpanInputField field = roundFields[i];
-                if (field != null) {
-                    TimeSpanDecimalField dblField = field as TimeSpanDecimalField;
+                TimeSpanInputField @field = roundFields[i];
+                if (@field != null) {
+                    TimeSpanDecimalField dblField = @field as TimeSpanDecimalField;
                     if (dblField == null) {
-                        int tempValue = (int)field.ToValue(newValue);
+                        int tempValue = (int)@field.ToValue(newValue);
                         if (tempValue != 0) {
-                            newValue = newValue.Add(-field.ToTimeSpan(tempValue));
+                            newValue = newValue.Add(-@field.ToTimeSpan(tempValue));
                         }
                     }
                     else {
@@ -693,7 +693,7 @@ namespace GrapeCity.Win.Views {
                         int realDecimal = int.Parse(realDecStr, CultureInfo.CurrentCulture);
                         if (realDecimal != 0) {
                             dblValue = double.Parse(roundDoubleStr, CultureInfo.CurrentCulture);
-                            newValue = newValue.Add(-field.ToTimeSpan(dblValue));
+                            newValue = newValue.Add(-@field.ToTimeSpan(dblValue));
                         }
                     }
                 }
@@ -1229,8 +1229,8 @@ namespace GrapeCity.Win.Views {
                     var curValue = FetchValue();
                     _recommendedValue = (curValue == null ? TimeSpan.Zero : curValue.Value);
                     // update all fields recommend value
-                    foreach (Field field in Fields) {
-                        TimeSpanInputField tiField = field as TimeSpanInputField;
+                    foreach (Field @field in Fields) {
+                        TimeSpanInputField tiField = @field as TimeSpanInputField;
                         if (tiField != null) {
                             tiField.RecommendedValue = tiField.Value.HasValue ? tiField.Value.Value : 0;
                         }

@@ -11,6 +11,9 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Win.Views.Drawing;
 
     using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
+    using TextEffect = GrapeCity.Win.Spread.InputMan.CellType.TextEffect;
+    using Line = GrapeCity.Win.Spread.InputMan.CellType.Line;
+    using LineStyle = GrapeCity.Win.Spread.InputMan.CellType.LineStyle;
     internal class TodayLegend
     {
         private static Image _todayImageDefault = null;
@@ -368,7 +371,7 @@ namespace GrapeCity.Win.Views
                 return;
             }
             // Draws a copy so the shared default image is never passed to the helper directly.
-            Bitmap image = new Bitmap(this.TodayImage);
+            System.Drawing.Bitmap image = new System.Drawing.Bitmap(this.TodayImage);
             // Only when the icon is smaller than the box on both axes is it drawn at natural size
             // and centered; otherwise it is stretched to fill the box.
             if (this.TodayImage.Width < rectangle.Width && this.TodayImage.Height < rectangle.Height)

@@ -890,7 +890,7 @@ namespace GrapeCity.Win.Views
                             if (AllowSelection == AllowSelection.Any ||
                                 (AllowSelection == AllowSelection.Holiday && (dayType == DayType.DayOfWeekHoliday || dayType == DayType.ForcedHoliday ||
                                 dayType == DayType.Holiday || dayType == DayType.OverriddenHoliday)) ||
-                                (AllowSelection == GrapeCity.Win.Spread.InputMan.CellType.AllowSelection.Workday && (dayType == GrapeCity.Win.Spread.InputMan.CellType.DayType.None ||
+                                (AllowSelection == GrapeCity.Win.Spread.InputMan.CellType.AllowSelection.Workday && (dayType == GrapeCity.Win.Spread.InputMan.CellType.DayType.Normal ||
                                 dayType == GrapeCity.Win.Spread.InputMan.CellType.DayType.ForcedWorkday)))
                             {
                                 return new DateTime[] { item };
@@ -927,7 +927,7 @@ namespace GrapeCity.Win.Views
                                 if (AllowSelection == AllowSelection.Any ||
                                     (AllowSelection == AllowSelection.Holiday && (dayType == DayType.DayOfWeekHoliday || dayType == DayType.ForcedHoliday ||
                                     dayType == DayType.Holiday || dayType == DayType.OverriddenHoliday)) ||
-                                    (AllowSelection == GrapeCity.Win.Spread.InputMan.CellType.AllowSelection.Workday && (dayType == GrapeCity.Win.Spread.InputMan.CellType.DayType.None ||
+                                    (AllowSelection == GrapeCity.Win.Spread.InputMan.CellType.AllowSelection.Workday && (dayType == GrapeCity.Win.Spread.InputMan.CellType.DayType.Normal ||
                                     dayType == GrapeCity.Win.Spread.InputMan.CellType.DayType.ForcedWorkday)))
                                 {
                                     list.Add(date);

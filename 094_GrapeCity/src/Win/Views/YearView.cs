@@ -41,10 +41,10 @@ namespace GrapeCity.Win.Views
         {
             if (e.Button == MouseButtons.Left)
             {
-                Point pointInView = CalendarCoordinateConvert.PointScreenToView(this, Control.MousePosition);
+                Point pointInView = CalendarCoordinateConvert.PointScreenToView(this, System.Windows.Forms.Control.MousePosition);
                 // e.Button and the current Control.MouseButtons must both be left alone, so a
                 // press with other buttons still held does not open the tip.
-                if (Control.MouseButtons == MouseButtons.Left)
+                if (System.Windows.Forms.Control.MouseButtons == MouseButtons.Left)
                 {
                     if (Header.TitleRectangle.Contains(pointInView))
                     {
@@ -405,7 +405,7 @@ namespace GrapeCity.Win.Views
             // tip is centred on the header title.
             Point p = new Point(
                 CalendarCoordinateConvert.PointViewToScreen(this, new Point(titleRectangle.X + titleRectangle.Width / 2 - size.Width / 2, 0)).X,
-                Control.MousePosition.Y - (itemSize.Height / 2 + positionNum * itemSize.Height) - 1);
+                System.Windows.Forms.Control.MousePosition.Y - (itemSize.Height / 2 + positionNum * itemSize.Height) - 1);
             int originalY = p.Y;
             p = AdjustTipLocation(p, size);
 
@@ -420,7 +420,7 @@ namespace GrapeCity.Win.Views
                 if (originalY < p.Y)
                 {
                     count = 0;
-                    while (Control.MousePosition.Y - itemSize.Height / 2 - count * itemSize.Height - 1 >= 0)
+                    while (System.Windows.Forms.Control.MousePosition.Y - itemSize.Height / 2 - count * itemSize.Height - 1 >= 0)
                         count++;
 
                     positionNum = count == 0 ? 0 : count - 1;
@@ -433,7 +433,7 @@ namespace GrapeCity.Win.Views
                 else
                 {
                     count = 0;
-                    while (Control.MousePosition.Y + itemSize.Height / 2 + count * itemSize.Height + 1 <= Screen.PrimaryScreen.Bounds.Height)
+                    while (System.Windows.Forms.Control.MousePosition.Y + itemSize.Height / 2 + count * itemSize.Height + 1 <= Screen.PrimaryScreen.Bounds.Height)
                         count++;
 
                     negativeNum = count == 0 ? 0 : count - 1;
@@ -444,7 +444,7 @@ namespace GrapeCity.Win.Views
                         positionNum = adjustUp;
                 }
                 size = new Size(itemSize.Width + 2, itemSize.Height * (positionNum + 1 + negativeNum) + 2);
-                p = new Point(p.X, Control.MousePosition.Y - (itemSize.Height / 2 + positionNum * itemSize.Height) - 1);
+                p = new Point(p.X, System.Windows.Forms.Control.MousePosition.Y - (itemSize.Height / 2 + positionNum * itemSize.Height) - 1);
             }
 
             Rectangle[] truelyItemRectangles = new Rectangle[positionNum + 1 + negativeNum];
@@ -465,7 +465,7 @@ namespace GrapeCity.Win.Views
         {
             if (this.Parent != null)
             {
-                Point pointInView = CalendarCoordinateConvert.PointScreenToView(this.Parent, Control.MousePosition);
+                Point pointInView = CalendarCoordinateConvert.PointScreenToView(this.Parent, System.Windows.Forms.Control.MousePosition);
                 // Releasing the button outside the parent's client area cancels the selection
                 // instead of committing it.
                 if (!this.Parent.ClientRectangle.Contains(pointInView))
@@ -507,8 +507,8 @@ namespace GrapeCity.Win.Views
 
         protected virtual void MoveFocus(bool forward)
         {
-            if (Container is Control)
-                GrapeCity.Framework.Spread.InputMan.CellType.ControlHelper.MoveFocus(Container as Control, forward);
+            if (Container is System.Windows.Forms.Control)
+                GrapeCity.Framework.Spread.InputMan.CellType.ControlHelper.MoveFocus(Container as System.Windows.Forms.Control, forward);
         }
 
         internal class YearNavigateTip : NavigateTip

@@ -256,7 +256,7 @@ namespace GrapeCity.Win.Value.Date
 					if (!d.IsHide)
 					{
 						ShortHourEntity sh = d as ShortHourEntity;
-						if (sh != null && sh.ValidateMode != ValidateMode.Ignore)
+						if (sh != null && sh.ValidateMode != ValidateModeEx.ValidateNone)
 						{
 							// With Hour0As12 the top position of the spin is one below MaxValue,
 							// so that value counts as the maximum.
@@ -275,7 +275,7 @@ namespace GrapeCity.Win.Value.Date
 						}
 
 						HourEntity h = d as HourEntity;
-						if (h != null && h.ValidateMode != ValidateMode.Ignore)
+						if (h != null && h.ValidateMode != ValidateModeEx.ValidateNone)
 						{
 							// With MidnightAs24 the highest real hour is MaxValue - 1; MaxValue
 							// itself stands for midnight.
@@ -294,7 +294,7 @@ namespace GrapeCity.Win.Value.Date
 						}
 
 						YearEntity y = d as YearEntity;
-						if (y != null && y.ValidateMode != ValidateMode.Ignore)
+						if (y != null && y.ValidateMode != ValidateModeEx.ValidateNone)
 						{
 							if (y.YearDigit == YearDigitType.TwoDigitYear)
 							{
@@ -342,7 +342,7 @@ namespace GrapeCity.Win.Value.Date
 					if (!d.IsHide)
 					{
 						ShortHourEntity sh = d as ShortHourEntity;
-						if (sh != null && sh.ValidateMode != ValidateMode.Ignore)
+						if (sh != null && sh.ValidateMode != ValidateModeEx.ValidateNone)
 						{
 							if (sh.Hour12Mode == Hour12Mode.Hour0As12)
 							{
@@ -361,7 +361,7 @@ namespace GrapeCity.Win.Value.Date
 						}
 
 						HourEntity h = d as HourEntity;
-						if (h != null && h.ValidateMode != ValidateMode.Ignore)
+						if (h != null && h.ValidateMode != ValidateModeEx.ValidateNone)
 						{
 							if (h.MidnightAs24)
 							{
@@ -380,7 +380,7 @@ namespace GrapeCity.Win.Value.Date
 						}
 
 						YearEntity y = d as YearEntity;
-						if (y != null && y.ValidateMode != ValidateMode.Ignore)
+						if (y != null && y.ValidateMode != ValidateModeEx.ValidateNone)
 						{
 							if (y.YearDigit == YearDigitType.TwoDigitYear)
 							{

@@ -699,7 +699,7 @@ namespace GrapeCity.Win.Views.Documents
 					_viewWidth = value;
 
 					// A width change only affects layout when lines can wrap.
-					if (this.MultiLine && this.WrapMode != GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None)
+					if (this.MultiLine && this.WrapMode != GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap)
 					{
 						this.EnsureTextToFitMaxlineCount();
 						this.Layout();
@@ -2583,7 +2583,7 @@ namespace GrapeCity.Win.Views.Documents
 		{
 			// Wrapped lines are only counted when wrapping is active. Otherwise each
 			// newline-separated paragraph counts as one line.
-			bool countWrappedLine = this.CountWrappedLine && this.WrapMode != GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None;
+			bool countWrappedLine = this.CountWrappedLine && this.WrapMode != GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap;
 			int index = 0;
 			int nextLF = 0;
 
@@ -2599,8 +2599,8 @@ namespace GrapeCity.Win.Views.Documents
 						// An empty paragraph between two newlines still counts as one line and is
 						// not measured.
 						var lineInfos = new GrapeCity.Win.Views.Drawing.TextLineInfo[] { new GrapeCity.Win.Views.Drawing.TextLineInfo(0, 0, 0) };
-						int totalWidth = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None ? int.MaxValue : this.ViewWidth);
-						GrapeCity.Win.Views.Drawing.WrapPolicy wrapPolicy = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.CharWrap ? GrapeCity.Win.Views.Drawing.WrapPolicy.Enable : GrapeCity.Win.Views.Drawing.WrapPolicy.Compatible);
+						int totalWidth = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap ? int.MaxValue : this.ViewWidth);
+						GrapeCity.Win.Views.Drawing.WrapPolicy wrapPolicy = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.CharWrap ? GrapeCity.Win.Views.Drawing.WrapPolicy.Char : GrapeCity.Win.Views.Drawing.WrapPolicy.Word);
 
 						lineInfos = GrapeCity.Win.Views.Drawing.TextRenderHelper.Measure(displayText, new GrapeCity.Win.Views.Drawing.SafeFontHandle(this.Font), totalWidth, this.TabSizeInPixel, wrapPolicy);
 						lines += lineInfos.Length;
@@ -2646,7 +2646,7 @@ namespace GrapeCity.Win.Views.Documents
 				return 0;
 			}
 
-			bool countWrappedLine = this.CountWrappedLine && this.WrapMode != GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None;
+			bool countWrappedLine = this.CountWrappedLine && this.WrapMode != GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap;
 			int index = 0;
 			int nextLF = 0;
 
@@ -2661,8 +2661,8 @@ namespace GrapeCity.Win.Views.Documents
 					if (displayText != string.Empty)
 					{
 						var lineInfos = new GrapeCity.Win.Views.Drawing.TextLineInfo[] { new GrapeCity.Win.Views.Drawing.TextLineInfo(0, 0, 0) };
-						int totalWidth = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None ? int.MaxValue : this.ViewWidth);
-						GrapeCity.Win.Views.Drawing.WrapPolicy wrapPolicy = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.CharWrap ? GrapeCity.Win.Views.Drawing.WrapPolicy.Enable : GrapeCity.Win.Views.Drawing.WrapPolicy.Compatible);
+						int totalWidth = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap ? int.MaxValue : this.ViewWidth);
+						GrapeCity.Win.Views.Drawing.WrapPolicy wrapPolicy = (this.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.CharWrap ? GrapeCity.Win.Views.Drawing.WrapPolicy.Char : GrapeCity.Win.Views.Drawing.WrapPolicy.Word);
 
 						lineInfos = GrapeCity.Win.Views.Drawing.TextRenderHelper.Measure(displayText, new GrapeCity.Win.Views.Drawing.SafeFontHandle(this.Font), totalWidth, this.TabSizeInPixel, wrapPolicy);
 						if (lines + lineInfos.Length > maxLine)
@@ -3602,7 +3602,7 @@ namespace GrapeCity.Win.Views.Documents
 					{
 						// The line cache hook is only notified when every segment is a single
 						// line, which is when no wrapping is needed.
-						if (!textEditorDocument.MultiLine || textEditorDocument.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None)
+						if (!textEditorDocument.MultiLine || textEditorDocument.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap)
 						{
 							// パフォーマンスプランニング
 							textEditorDocument.DirtyLineCache(textEditorSegmentCollection.IndexOf(this), position);
@@ -3653,7 +3653,7 @@ namespace GrapeCity.Win.Views.Documents
 				#region Measure
 
 				// 一行のみの場合は特別処理
-				if (!this.Document.MultiLine || this.Document.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None)
+				if (!this.Document.MultiLine || this.Document.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap)
 				{
 					this._lineInfos = new GrapeCity.Win.Views.Drawing.TextLineInfo[]
 					{
@@ -3685,7 +3685,7 @@ namespace GrapeCity.Win.Views.Documents
 
 				// 再計測を実行
 				string displayText = this.GetDisplayText(0, this.Length);
-				int width = (this.Document.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.None ? int.MaxValue : this.Document.ViewWidth);
+				int width = (this.Document.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.NoWrap ? int.MaxValue : this.Document.ViewWidth);
 
 				// ビュー幅が0のときメトリックスで例外が発生します。
 				if (width <= 0)
@@ -3693,7 +3693,7 @@ namespace GrapeCity.Win.Views.Documents
 					width = 1;
 				}
 
-				GrapeCity.Win.Views.Drawing.WrapPolicy wrapPolicy = (this.Document.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.CharWrap ? GrapeCity.Win.Views.Drawing.WrapPolicy.Enable : GrapeCity.Win.Views.Drawing.WrapPolicy.Compatible);
+				GrapeCity.Win.Views.Drawing.WrapPolicy wrapPolicy = (this.Document.WrapMode == GrapeCity.Win.Spread.InputMan.CellType.WrapMode.CharWrap ? GrapeCity.Win.Views.Drawing.WrapPolicy.Char : GrapeCity.Win.Views.Drawing.WrapPolicy.Word);
 
 				// Only the text from the start of the first dirty line is measured again. Starts
 				// come back relative to that substring and are shifted to segment offsets below.

@@ -305,6 +305,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             return index;
         }
 
+        /// <summary>The position of the style in the collection, or -1.</summary>
+        public int IndexOf(Style style)
+        {
+            return ItemList.IndexOf(style);
+        }
+
         public void CopyTo(Style[] array)
         {
             ItemList.CopyTo(array, 0);
@@ -347,6 +353,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             int index = base.Add(key, subStyle);
             OnCollectionChanged(new CollectionChangeEventArgs(CollectionChangeAction.Add, subStyle));
             return index;
+        }
+
+        /// <summary>The position of the sub style in the collection, or -1.</summary>
+        public int IndexOf(SubStyle subStyle)
+        {
+            return ItemList.IndexOf(subStyle);
         }
 
         public void CopyTo(SubStyle[] array)

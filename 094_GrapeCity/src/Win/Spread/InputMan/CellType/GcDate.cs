@@ -293,7 +293,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		/// <returns></returns>
 		internal override DateTimeDisplayFieldCollection CreateDisplayFieldsCollection()
 		{
-			return new DateDisplayFieldCollection(InnerEditor.DisplayFields);
+			return new GrapeCity.Win.Spread.InputMan.CellType.Fields.DateDisplayFieldCollection(InnerEditor.DisplayFields);
 		}
 
 		/// <summary>

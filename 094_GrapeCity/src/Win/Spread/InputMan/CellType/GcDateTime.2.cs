@@ -446,10 +446,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 // Maps the editor's internal field back to its wrapper through the shared index.
                 // This relies on Fields and InnerEditor.Fields keeping the same order.
-                GrapeCity.Win.Views.Field field = InnerEditor.ActiveField;
-                if (field != null)
+                GrapeCity.Win.Views.Field @field = InnerEditor.ActiveField;
+                if (@field != null)
                 {
-                    int fieldIndex = InnerEditor.Fields.IndexOf(field);
+                    int fieldIndex = InnerEditor.Fields.IndexOf(@field);
                     if (fieldIndex != -1)
                         return Fields[fieldIndex];
                 }
@@ -468,10 +468,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             get
             {
-                GrapeCity.Win.Views.Field field = InnerEditor.DefaultActiveField;
-                if (field != null)
+                GrapeCity.Win.Views.Field @field = InnerEditor.DefaultActiveField;
+                if (@field != null)
                 {
-                    int fieldIndex = InnerEditor.Fields.IndexOf(field);
+                    int fieldIndex = InnerEditor.Fields.IndexOf(@field);
                     if (fieldIndex != -1)
                         return Fields[fieldIndex];
                 }
@@ -481,7 +481,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             {
                 // Only input fields can be the default active field. Outside initialization the
                 // field must already belong to this control; null clears the setting.
-                if (value is DateInputField)
+                if (value is GrapeCity.Win.Spread.InputMan.CellType.Fields.DateInputField)
                 {
                     // The membership check is skipped while initializing, because a deserialized
                     // default can be assigned before the fields are added.

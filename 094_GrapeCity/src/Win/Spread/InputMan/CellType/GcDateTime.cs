@@ -159,7 +159,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         internal virtual DateTimeFieldCollection CreateFieldsCollection()
         {
-            return new DateTimeFieldCollection(InnerEditor.Fields as DateFieldCollection);
+            return new DateTimeFieldCollection(InnerEditor.Fields as GrapeCity.Win.Views.DateFieldCollection);
         }
 
         internal virtual DateTimeDisplayFieldCollection CreateDisplayFieldsCollection()

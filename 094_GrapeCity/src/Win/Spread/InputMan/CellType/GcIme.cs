@@ -30,7 +30,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 [ProvideProperty("InputScope", typeof(Control))]
 [Designer("GrapeCity.Win.Spread.InputMan.CellType.Design.InputManComponentDesigner, GrapeCity.Win.PluginInputMan.Design, Version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457")]
 [SRDescription("ToolboxItemDescription.GcIme")]
-internal sealed class GcIme : Component, IExtenderProvider
+internal sealed partial class GcIme : Component, IExtenderProvider
 {
 	public GcIme()
 	{
@@ -551,44 +551,6 @@ internal sealed class GcIme : Component, IExtenderProvider
 
 		if (_data[control].Equals(ExtendedPropertiesData.Default))
 			Remove(control);
-	}
-
-	/// <summary>
-	/// <para>Gets the conversion list for a given reading string.</para>
-	/// </summary>
-	/// <param name="readingString">A reading string.</param>
-	/// <returns>A conversion string array.</returns>
-	[SecurityPermission(SecurityAction.Demand, UnmanagedCode = true)]
-	public static string[] GetConversionList(string readingString)
-	{
-		if (readingString == null)
-			throw new ArgumentNullException("readingString");
-
-		var ifeLanguage = new IFELanguageWrapper();
-		return ifeLanguage.GetConversionList(
-			"MSIME.Japan",
-			NativeMethods.FELANG_REQUEST.FELANG_REQ_CONV,
-			NativeMethods.FELANG_CMODE.FELANG_CMODE_MERGECAND,
-			readingString);
-	}
-
-	/// <summary>
-	/// <para>Gets a reverse conversion list from a given conversion string.</para>
-	/// </summary>
-	/// <param name="resultString">A conversion string.</param>
-	/// <returns>A reverse conversion string array.</returns>
-	[SecurityPermission(SecurityAction.Demand, UnmanagedCode = true)]
-	public static string[] GetReverseConversionList(string resultString)
-	{
-		if (resultString == null)
-			throw new ArgumentNullException("resultString");
-
-		var ifeLanguage = new IFELanguageWrapper();
-		return ifeLanguage.GetConversionList(
-			"MSIME.Japan",
-			NativeMethods.FELANG_REQUEST.FELANG_REQ_REV,
-			NativeMethods.FELANG_CMODE.FELANG_CMODE_MERGECAND,
-			resultString);
 	}
 
 	public static void Convert(string convertString, ConvertMode mode)

@@ -338,7 +338,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
                 // A literal field holds fixed text and cannot take input, so it is rejected as the
                 // default active field.
-                if (value is MaskLiteralField)
+                if (value is GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskLiteralField)
                 {
                     throw new ArgumentException(SR.GetString("ArgumentException.ValueShouldNotBe", "MaskLiteralField"));
                 }

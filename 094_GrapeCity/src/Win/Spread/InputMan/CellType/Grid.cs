@@ -612,7 +612,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
         /// </summary>
         internal Size PreferredContentSize(Size headerSize, Size daySize) {
             int VerticalWidth = _vertical.LineWidth * (ContentColumns - 1);
-            Size verticalDuetoFlag = new Size((VerticalFlag != VerticalFlags.DayOnly) ? VerticalWidth : 0, (VerticalFlag != VerticalFlags.None) ? VerticalWidth : 0);
+            Size verticalDuetoFlag = new Size((VerticalFlag != VerticalFlags.DayOnly) ? VerticalWidth : 0, (VerticalFlag != VerticalFlags.HeaderOnly) ? VerticalWidth : 0);
             // The wider of the header row and the day rows decides the grid width.
             int width = Math.Max(headerSize.Width * ContentColumns + verticalDuetoFlag.Width, daySize.Width * ContentColumns + verticalDuetoFlag.Height);
             width += _left.LineWidth + _right.LineWidth;
@@ -764,7 +764,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
                 }
                 // With None, vertical lines stop at the header's bottom, so only the header is
                 // divided.
-                if (grid.VerticalFlag == VerticalFlags.None) {
+                if (grid.VerticalFlag == VerticalFlags.HeaderOnly) {
                     struLine.EndPoint = new Point(struLine.StartPoint.X, rectangle.Top + grid.HeaderHeight);
                 }
                 else {
@@ -890,7 +890,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
                 n32Line = GridPainter.GetLineWidth(Vertical.Style); //数值部分竖直线宽度
                 // Vertical gaps are reserved only in rows where Draw draws the verticals: the
                 // header unless DayOnly, day rows unless None.
-                if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.None))) {
+                if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.HeaderOnly))) {
                     if (n32Line > 1) {
                         d32Right -= 2;
                     }
@@ -909,7 +909,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
                     // the left and right borders instead of vertical lines.
                     for (int j = 1; j < (ContentColumns - 1); j++) {
                         n32Left = GetColLeft(resultRect, j, nMod, nWidth);
-                        if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.None))) {
+                        if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.HeaderOnly))) {
                             if (n32Line == 3) {
                                 n32Left += 2;
                             }
@@ -921,7 +921,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
                             n32Left++;
                         }
                         d32Right = GetColLeft(resultRect, j + 1, nMod, nWidth);
-                        if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.None))) {
+                        if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.HeaderOnly))) {
                             if (n32Line > 1) {
                                 d32Right -= 2;
                             }
@@ -935,7 +935,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType {
                         colRectArr.Add(rect);
                     }
                     n32Left = GetColLeft(resultRect, ContentColumns - 1, nMod, nWidth);
-                    if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.None))) {
+                    if (((i == 0 && VerticalFlag != VerticalFlags.DayOnly) || (i > 0 && VerticalFlag != VerticalFlags.HeaderOnly))) {
                         if (n32Line == 3) {
                             n32Left += 2;
                         }

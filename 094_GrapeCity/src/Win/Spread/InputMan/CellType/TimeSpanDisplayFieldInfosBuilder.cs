@@ -118,7 +118,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 {
                     list.Add(new TimeSpanSignDisplayFieldInfo(positivePrefix, negativePrefix));
                 }
-                int maximumDigits = TimeSpanInputField.MaximumDigits;
+                int maximumDigits = GrapeCity.Win.Views.TimeSpanInputField.MaximumDigits;
                 for (int j = 0; j < matches.Count; j++)
                 {
                     // Adjacent literal matches are merged, so each run of literal text becomes a

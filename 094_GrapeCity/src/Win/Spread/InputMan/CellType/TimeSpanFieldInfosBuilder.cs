@@ -101,7 +101,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				if (!string.IsNullOrEmpty(positivePrefix) || !string.IsNullOrEmpty(negativePrefix))
 					fields.Add(new TimeSpanSignFieldInfo(positivePrefix, negativePrefix));
 				// Unit widths and fraction digits are both clamped to this maximum.
-				int limit = TimeSpanInputField.MaximumDigits;
+				int limit = GrapeCity.Win.Views.TimeSpanInputField.MaximumDigits;
 				for (int i = 0; i < matches.Count; i++)
 				{
 					if (matches[i].ID == Lexicon.LiteralsID)

@@ -6,7 +6,7 @@ using System.Text;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
 {
     /// <summary>Win32 structures, constants and callbacks (windows.h, wingdi.h, imm.h, uxtheme.h) that the framework passes to the system.</summary>
-    internal class NativeMethods
+    internal partial class NativeMethods
     {
         public const int WM_GESTURE = 0x0119;
         public const int WM_GESTURENOTIFY = 0x011A;
@@ -414,7 +414,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
     }
 
     /// <summary>Windows message numbers used with SendMessage.</summary>
-    internal static class NativeConstants
+    internal static partial class NativeConstants
     {
         public const int WM_DESTROY = 0x0002;
         public const int WM_SETCURSOR = 0x0020;
@@ -448,7 +448,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
     }
 
     /// <summary>The gdi32, user32, kernel32, imm32 and uxtheme functions the framework calls.</summary>
-    internal class UnsafeNativeMethods
+    internal partial class UnsafeNativeMethods
     {
         internal enum RegionType
         {
@@ -633,7 +633,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Platform
         [DllImport("gdi32.dll", CharSet = CharSet.Unicode)]
         public static extern IntPtr CreateFontIndirect(ref NativeMethods.LOGFONT logFont);
         [DllImport("gdi32.dll", CharSet = CharSet.Ansi)]
-        public static extern bool GetTextMetrics(IntPtr hdc, ref NativeMethods.TEXTMETRIC metric);
+        public static extern bool GetTextMetrics(IntPtr hdc, out NativeMethods.TEXTMETRIC metric);
 
         // gdi32: regions
         [DllImport("gdi32.dll")]

@@ -237,7 +237,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
                     Platform.NativeMethods.TEXTMETRIC tm = new Platform.NativeMethods.TEXTMETRIC();
                     IntPtr hOldFont = Gdi.Graphics.Default.DeviceContext.SelectObject(Handle);
 
-                    Platform.UnsafeNativeMethods.GetTextMetrics(Gdi.Graphics.Default.DeviceContext.Handle, ref tm);
+                    Platform.UnsafeNativeMethods.GetTextMetrics(Gdi.Graphics.Default.DeviceContext.Handle, out tm);
                     Gdi.Graphics.Default.DeviceContext.SelectObject(hOldFont);
 
                     FontMetric fm = new FontMetric();

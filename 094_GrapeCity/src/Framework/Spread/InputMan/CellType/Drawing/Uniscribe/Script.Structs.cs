@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
@@ -348,15 +349,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
     }
 
     /// <summary>
-    /// Represents a collection of tabstops for <see cref="Script"/>.
+    /// Represents a collection of tabstops for <see cref="Script"/> (SCRIPT_TABDEF). The stops live
+    /// in an unmanaged buffer so the struct can be handed to native code as it is; Dispose frees
+    /// the buffer.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct Tab
+    internal struct Tab : IDisposable
     {
-        /// <summary>
-        /// The count of TabStops as seen by native code; it is only kept in step with the array by
-        /// SafeNative.
-        /// </summary>
         private int _tabStops;
 
         /// <summary>
@@ -364,26 +363,57 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
         /// </summary>
         public int Scale;
 
-        /// <summary>
-        /// Gets or sets the tabstops.
-        /// </summary>
-        public int[] TabStops;
+        private IntPtr _tabStopDef;
 
         /// <summary>
-        /// Gets or sets the x-origin of the tab position in pixels.
-        /// <para>
-        /// The specified relative to the leftmost end of the clipping rectangle.
-        /// </para>
+        /// Gets or sets the x-origin of the tab position in pixels, relative to the leftmost end of
+        /// the clipping rectangle.
         /// </summary>
         public int TabOrigin;
 
-        /// <summary>
-        /// Must run after TabStops is assigned and before the struct is marshalled; a null array
-        /// gives a count of 0.
-        /// </summary>
+        /// <summary>Gets or sets the tabstops; null when there are none.</summary>
+        public int[] TabStops
+        {
+            get
+            {
+                if (_tabStopDef == IntPtr.Zero)
+                    return null;
+                var result = new int[_tabStops];
+                for (var i = 0; i < _tabStops; i++)
+                    result[i] = Marshal.ReadInt32(_tabStopDef, i * sizeof(int));
+                return result;
+            }
+            set
+            {
+                FreeStops();
+                if (value == null || value.Length == 0)
+                    return;
+                _tabStops = value.Length;
+                _tabStopDef = Marshal.AllocHGlobal(sizeof(int) * value.Length);
+                for (var i = 0; i < value.Length; i++)
+                    Marshal.WriteInt32(_tabStopDef, i * sizeof(int), value[i]);
+            }
+        }
+
+        /// <summary>The count is kept in step by the TabStops setter; nothing is left to do before marshalling.</summary>
         internal void SafeNative()
         {
-            _tabStops = TabStops == null ? 0 : TabStops.Length;
+            if (_tabStopDef == IntPtr.Zero)
+                _tabStops = 0;
+        }
+
+        private void FreeStops()
+        {
+            if (_tabStopDef != IntPtr.Zero)
+                Marshal.FreeHGlobal(_tabStopDef);
+            _tabStopDef = IntPtr.Zero;
+            _tabStops = 0;
+        }
+
+        /// <summary>Frees the unmanaged stops. Copies of the struct share the buffer, so only one copy is disposed.</summary>
+        public void Dispose()
+        {
+            FreeStops();
         }
     }
 }

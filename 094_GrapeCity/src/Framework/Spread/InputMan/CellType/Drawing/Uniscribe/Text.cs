@@ -11,6 +11,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
     /// </summary>
     internal static class Text
     {
+        /// <summary>Analyses the text with no width limit and no control, state or tab settings.</summary>
+        public static void Analyse(TextContext context, IDeviceContext deviceContext, string text, int charset, TextAnalyseFlags flags)
+        {
+            Analyse(context, deviceContext, text, charset, flags, 0, null, null, null);
+        }
+
         public static void Analyse(
             TextContext context,
             IDeviceContext deviceContext,
