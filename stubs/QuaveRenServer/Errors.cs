@@ -16,6 +16,8 @@ namespace QuaveRen.Server.Errors
             Parameters = parameters;
         }
 
+        public static ArsException LicenseException(string message) => new ArsException("LicenseError", message);
+
         public string ErrorCode { get; }
         public string[] Parameters { get; }
     }
@@ -55,5 +57,13 @@ namespace QuaveRen.Server.Errors
         }
 
         public ValidationResult Result { get; }
+    }
+}
+
+namespace QuaveRen.Server
+{
+    public static class ErrorCodes
+    {
+        public const string NoAgentsAvailable = "NoAgentsAvailable";
     }
 }

@@ -1,30 +1,7 @@
+// Marker types for the namespaces that 001 names in using directives but takes no type from (the
+// report server's and 001's own empty ones).
 namespace QuaveRen.Core.Monads { class NsMarker { } }
 namespace QuaveRen.CoreServiceInterface { class NsMarker { } }
-namespace QuaveRen.DataModel.Catalog { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Data { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Definition { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Definition.Api { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Extensions { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Extractor.SchemaExtractor { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Generation { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Generation.Api { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Generation.Api.Contracts { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Generation.Extensibility { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.Generation.SemanticModelTools { class NsMarker { } }
-namespace QuaveRen.DataModel.RelationalProvider.QueryModel { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Data { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Data.Api { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Data.Definition { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Definition { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Extensibility { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Extensibility.Generation { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Extensibility.Sidewinder { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.RelationalModel { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.RelationalModel.Definition { class NsMarker { } }
-namespace QuaveRen.DataModel.SemanticModeling.Serialization { class NsMarker { } }
 namespace QuaveRen.Server { class NsMarker { } }
 namespace QuaveRen.Server.ActivationStorage { class NsMarker { } }
 namespace QuaveRen.Server.Auditing { class NsMarker { } }
@@ -40,7 +17,6 @@ namespace QuaveRen.Server.Core.Security { class NsMarker { } }
 namespace QuaveRen.Server.CredentialsStorage { class NsMarker { } }
 namespace QuaveRen.Server.DataContracts { class NsMarker { } }
 namespace QuaveRen.Server.DataSources { class NsMarker { } }
-namespace QuaveRen.Server.Definition { class NsMarker { } }
 namespace QuaveRen.Server.DesignerModels { class NsMarker { } }
 namespace QuaveRen.Server.Diagnostics { class NsMarker { } }
 namespace QuaveRen.Server.Documents { class NsMarker { } }
@@ -96,3 +72,7 @@ namespace QuaveRen.Server.Validation.Describe { class NsMarker { } }
 namespace QuaveRen.Server.Validation.Helpers { class NsMarker { } }
 namespace QuaveRen.Server.Validation.ValidateImpl { class NsMarker { } }
 namespace TeslaDb.Saas { class NsMarker {} } namespace TeslaDb.Client { class NsMarker {} } namespace TeslaDb.Utils { class NsMarker {} } namespace TeslaDb.Mailer { class NsMarker {} } namespace TeslaDb.Querying.Service { class NsMarker {} } namespace TeslaDb.Common.Options { class NsMarker {} } namespace TeslaDb.Common.Cluster { class NsMarker {} } namespace TeslaDb.Abstractions.Querying { class NsMarker {} } namespace TeslaDb.Server.Rest { class NsMarker {} } namespace Microsoft.Owin.Infrastructure { class NsMarker {} }
+namespace QuaveRen.Server.Authorization { class NsMarker { } }
+namespace QuaveRen.Server.RestApi.StatApi { class NsMarker { } }
+namespace QuaveRen.Server.RestApi.Json { class NsMarker { } }
+namespace QuaveRen.Server.RestApi.Exceptions { class NsMarker { } }

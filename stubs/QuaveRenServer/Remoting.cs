@@ -48,6 +48,32 @@ namespace QuaveRen.Server.Remoting.Controller
     {
         [OperationContract]
         Cache LookupCache(string key);
+
+        /// <summary>Throws when the server holds no valid licence.</summary>
+        [OperationContract]
+        void CheckLicense();
+
+        [OperationContract]
+        QuaveRen.Server.Journal.JournalEntryHandle InsertJournalEntry(JournalEntry entry);
+
+        [OperationContract]
+        void DeleteJournalEntry(QuaveRen.Server.Journal.JournalEntryHandle handle);
+
+        /// <summary>Keeps the policy under a new id, which it returns.</summary>
+        [OperationContract]
+        Guid InsertPolicy(string token, Policy policy);
+
+        [OperationContract]
+        void UpdatePolicy(string token, Policy policy);
+
+        [OperationContract]
+        void DeletePolicy(string token, Guid policyId);
+
+        [OperationContract]
+        PolicyQueryResult SelectPolicies(string token, PolicyQuery query);
+
+        [OperationContract]
+        void Unregister(AgentRegistration registration, QuaveRen.Server.Execution.AgentState state);
     }
 }
 
@@ -64,6 +90,7 @@ namespace QuaveRen.Server.Remoting.Runner
     [MessageContract]
     public class CacheValue
     {
+        [MessageHeader] public System.Collections.Generic.Dictionary<string, string> MetaData { get; set; }
         [MessageBodyMember] public Stream Value { get; set; }
     }
 

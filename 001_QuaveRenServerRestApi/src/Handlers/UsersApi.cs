@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.RestApi.DataContracts;
+using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.Security;
 using Microsoft.Owin;
 using Newtonsoft.Json;
@@ -14,6 +15,7 @@ using TeslaDb.Server;
 using Newtonsoft.Json.Linq;
 using QuaveRen.Server.Servicing;
 using QuaveRen.Server.Storage;
+using Role = TeslaDb.Common.Role;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {

@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Core
             foreach (var e in s.Elements())
             {
                 if (e.LocalName == "rPrChange")
-                    ps.FontChangeTrack = new DimensionValue(e.CloneNode(true));
+                    ps.RunPropertiesChange = new AdjustValueCollection(e.CloneNode(true));
                 else
                     ApplyRunPropertyToFont(e, ps, null);
             }
@@ -101,11 +101,11 @@ namespace GrapeCity.Documents.Core
 
             // A tracked change alone is enough to emit rPr, so an empty RunProperties is created
             // when the font produced none.
-            if (ps.FontChangeTrack != null)
+            if (ps.RunPropertiesChange != null)
             {
                 p = p ?? new DocumentFormat.OpenXml.Wordprocessing.RunProperties();
                 // The stored element must be a RunPropertiesChange, or this cast throws.
-                p.RunPropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.RunPropertiesChange)ps.FontChangeTrack.Convert().Element;
+                p.RunPropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.RunPropertiesChange)ps.RunPropertiesChange.Clone().Element;
             }
 
             if (p == null)
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Core
                 if (p == null)
                     pp = new DocumentFormat.OpenXml.Wordprocessing.StyleTableProperties();
                 p = pp;
-                p.TableStyleColumnBandSize = new DocumentFormat.OpenXml.Wordprocessing.TableStyleColumnBandSize() { Val = (Int32Value)(int)ts.HasAnyFormatting };
+                p.TableStyleColumnBandSize = new DocumentFormat.OpenXml.Wordprocessing.TableStyleColumnBandSize() { Val = (Int32Value)(int)ts.DirectColumnStripe };
             }
 
             if (((TableStyleBase)ts).HasTableFormat)
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Core
                     });
                 }
 
-                if (tf.HasAnyFormatting)
+                if (tf.HasDirectIndent)
                 {
                     var pp = p;
                     if (p == null)
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Core
                 }
             }
 
-            if (c.HasAnyFormatting)
+            if (c.HasTablePadding)
             {
                 var pp = p;
                 if (p == null)
@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Core
                         break;
                     case "tblGridChange":
                         // The grid's tracked change is kept as a raw clone for round-tripping.
-                        tf.DirectAllowAutoFit = new DimensionValue(f.CloneNode(true));
+                        tf.DirectAllowAutoFit = new AdjustValueCollection(f.CloneNode(true));
                         break;
                 }
             }
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Core
 
                 // tblGridChange is appended after all gridCol elements, as the schema requires.
                 if (tf != null && tf.DirectAllowAutoFit != null)
-                    p.AppendChild(tf.DirectAllowAutoFit.Convert().Element as DocumentFormat.OpenXml.Wordprocessing.TableGridChange);
+                    p.AppendChild(tf.DirectAllowAutoFit.Clone().Element as DocumentFormat.OpenXml.Wordprocessing.TableGridChange);
             }
 
             return p;
@@ -492,7 +492,7 @@ namespace GrapeCity.Documents.Core
                     var a = ts.Val;
                     if (a == null)
                         break;
-                    t.TableStyleId = a.Value;
+                    t.StyleName = a.Value;
                     break;
                 // A tblpPr element makes the table floating even if its position attributes are
                 // all absent.
@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Core
                     break;
                 // The tracked table-property change is kept as a raw clone.
                 case "tblPrChange":
-                    tp.DirectIndent = new DimensionValue(pce.CloneNode(true));
+                    tp.DirectIndent = new AdjustValueCollection(pce.CloneNode(true));
                     break;
                 default:
                     ReadTableElement(pce, tp);
@@ -548,8 +548,8 @@ namespace GrapeCity.Documents.Core
         {
             DocumentFormat.OpenXml.Wordprocessing.TableProperties p = new DocumentFormat.OpenXml.Wordprocessing.TableProperties();
 
-            if (t.TableStyleId != null)
-                p.TableStyle = new DocumentFormat.OpenXml.Wordprocessing.TableStyle() { Val = t.TableStyleId };
+            if (t.StyleName != null)
+                p.TableStyle = new DocumentFormat.OpenXml.Wordprocessing.TableStyle() { Val = t.StyleName };
 
             var tp = t.HasFormatting ? t.Format : null;
 
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Core
 
                 // The stored change must convert to a TablePropertiesChange, or the cast throws.
                 if (tp.DirectIndent != null)
-                    p.TablePropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.TablePropertiesChange)tp.DirectIndent.Convert().Element;
+                    p.TablePropertiesChange = (DocumentFormat.OpenXml.Wordprocessing.TablePropertiesChange)tp.DirectIndent.Clone().Element;
 
             }
 

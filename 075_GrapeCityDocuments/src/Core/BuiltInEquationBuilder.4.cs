@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Core
 						{
 							break;
 						}
-						control.Appearance = appearance.Val.Value;
+						control.Appearance = (GrapeCity.Documents.Word.ContentControlAppearance)(appearance.Val.Value);
 					}
 					break;
 				case "color":
@@ -409,11 +409,11 @@ namespace GrapeCity.Documents.Core
 			}
 			// BoundingBox is treated as the default appearance and is not written. The read side
 			// leaves Appearance untouched when the element is absent or has no value.
-			if (control.Appearance != DocumentFormat.OpenXml.Office2013.Word.SdtAppearance.BoundingBox)
+			if (control.Appearance != ContentControlAppearance.BoundingBox)
 			{
 				properties.AppendChild<DocumentFormat.OpenXml.Office2013.Word.Appearance>(new DocumentFormat.OpenXml.Office2013.Word.Appearance
 				{
-					Val = control.Appearance
+					Val = (DocumentFormat.OpenXml.Office2013.Word.SdtAppearance)(control.Appearance)
 				});
 			}
 			// At most one web-extension element is written. None means neither.

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Core
 						// A missing or unparsable val leaves DashType unchanged.
 						if (!TryGetEnumAttribute(openXmlElement, "val", out lineDashType))
 							break;
-						serverComponentObject.DashType = lineDashType;
+						serverComponentObject.DashType = (GrapeCity.Documents.Word.LineDashType)(lineDashType);
 						break;
 					}
 				// The join type is Miter even without lim; MiterJoinLimit then keeps its current
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Core
 				LinePropertyType.AppendChild(CreateLineEndElement<TailEnd>(serverComponentObject.TailEnd));
 			}
 
-			LinePropertyType.AppendChild((OpenXmlElement)serverComponentObject.Color?.GetValue().Element);
+			LinePropertyType.AppendChild((OpenXmlElement)serverComponentObject.Color?.Clone().Element);
 
 			return LinePropertyType;
 		}
@@ -109,19 +109,19 @@ namespace GrapeCity.Documents.Core
 				linePropertyType.Width = PointsToEmu(serverComponentObject.Width);
 
 			if (serverComponentObject.HasDirectCompoundType)
-				linePropertyType.CompoundLineType = serverComponentObject.CompoundType;
+				linePropertyType.CompoundLineType = (DocumentFormat.OpenXml.Drawing.CompoundLineValues)(serverComponentObject.CompoundType);
 
 			if (serverComponentObject.HasDirectCapType)
-				linePropertyType.CapType = serverComponentObject.CapType;
+				linePropertyType.CapType = (DocumentFormat.OpenXml.Drawing.LineCapValues)(serverComponentObject.CapType);
 
 			if (serverComponentObject.HasDirectAlignment)
-				linePropertyType.Alignment = serverComponentObject.Alignment;
+				linePropertyType.Alignment = (DocumentFormat.OpenXml.Drawing.PenAlignmentValues)(serverComponentObject.Alignment);
 
 			// Custom dashes are written by the caller as custDash; prstDash and custDash are
 			// alternatives. Without any formatting no prstDash is written.
-			if (serverComponentObject.DashType != LineDashType.Custom && serverComponentObject.HasAnyFormatting)
+			if (serverComponentObject.DashType != LineDashType.Custom && serverComponentObject.HasDirectDashType)
 			{
-				linePropertyType.AppendChild(new PresetDash { Val = serverComponentObject.DashType });
+				linePropertyType.AppendChild(new PresetDash { Val = (DocumentFormat.OpenXml.Drawing.PresetLineDashValues)(serverComponentObject.DashType) });
 			}
 
 
@@ -154,11 +154,11 @@ namespace GrapeCity.Documents.Core
 			if (endPropertyType == null)
 				return;
 			if (endPropertyType.Type != null)
-				lineEnd.Type = endPropertyType.Type.Value;
+				lineEnd.Type = (GrapeCity.Documents.Word.LineEndType)(endPropertyType.Type.Value);
 			if (endPropertyType.Width != null)
-				lineEnd.Width = endPropertyType.Width.Value;
+				lineEnd.Width = (GrapeCity.Documents.Word.LineEndWidth)(endPropertyType.Width.Value);
 			if (endPropertyType.Length != null)
-				lineEnd.Length = endPropertyType.Length.Value;
+				lineEnd.Length = (GrapeCity.Documents.Word.LineEndLength)(endPropertyType.Length.Value);
 		}
 
 		/// <summary>
@@ -168,11 +168,11 @@ namespace GrapeCity.Documents.Core
 		{
 			var endPropertyType = new T();
 			if (lineEnd.HasDirectType)
-				endPropertyType.Type = lineEnd.Type;
+				endPropertyType.Type = (DocumentFormat.OpenXml.Drawing.LineEndValues)(lineEnd.Type);
 			if (lineEnd.HasDirectWidth)
-				endPropertyType.Width = lineEnd.Width;
+				endPropertyType.Width = (DocumentFormat.OpenXml.Drawing.LineEndWidthValues)(lineEnd.Width);
 			if (lineEnd.HasDirectLength)
-				endPropertyType.Length = lineEnd.Length;
+				endPropertyType.Length = (DocumentFormat.OpenXml.Drawing.LineEndLengthValues)(lineEnd.Length);
 			return endPropertyType;
 		}
 
@@ -222,12 +222,12 @@ namespace GrapeCity.Documents.Core
 
 		#region VML
 
-		private void ReadPictureBullet(DW.PictureBulletBase openXmlElement, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadPictureBullet(DW.PictureBulletBase openXmlElement, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			if (openXmlElement == null) return;
 			// A deep copy of the whole bullet is kept so CreatePictureBulletBase can reproduce it;
 			// later changes to the source element do not reach it.
-			serverComponentObject.SecondaryFormat = new PassthroughSetting(openXmlElement.CloneNode(true));
+			serverComponentObject.SecondaryFormat = new AdjustValueCollection(openXmlElement.CloneNode(true));
 
 			foreach (var element in openXmlElement.Elements())
 			{
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ReadPictureBulletElement(OpenXmlElement openXmlElement, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadPictureBulletElement(OpenXmlElement openXmlElement, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			switch (openXmlElement.LocalName)
 			{
@@ -247,14 +247,14 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private DW.PictureBulletBase CreatePictureBulletBase(PictureBullet serverComponentObject)
+		private DW.PictureBulletBase CreatePictureBulletBase(GrapeCity.Documents.Word.PictureBullet serverComponentObject)
 		{
 			if (serverComponentObject.SecondaryFormat != null)
 			{
 				// The stored clone is written back as it was, so markup this class does not model
 				// survives; only the image relationship ids are replaced.
-				DW.PictureBulletBase pictureBullet = (DW.PictureBulletBase)serverComponentObject.SecondaryFormat.GetValue().Element;
-				if (serverComponentObject.ImageData._RelId != null)
+				DW.PictureBulletBase pictureBullet = (DW.PictureBulletBase)serverComponentObject.SecondaryFormat.Clone().Element;
+				if (serverComponentObject.ImageData.BytesHash != null)
 				{
 					var dvImageDatas = pictureBullet.Descendants<DV.ImageData>();
 					var imageData = serverComponentObject.ImageData;
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Core
 					{
 						// Every imagedata under the bullet gets the same id, the id that the
 						// linked part has in the package being written.
-						dvImageData.RelationshipId = imageData.GetPartInfo()[imageData._RelId]._Id;
+						dvImageData.RelationshipId = imageData.GetImageStore()[imageData.BytesHash].Name;
 					}
 				}
 				return pictureBullet;
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ReadVmlShape(DV.Shape DVS, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadVmlShape(DV.Shape DVS, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			if (DVS == null)
 				return;
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private void ReadVmlShapeElement(OpenXmlElement openXmlElement, PictureBullet serverComponentObject, Boolean isNormalPicture)
+		private void ReadVmlShapeElement(OpenXmlElement openXmlElement, GrapeCity.Documents.Word.PictureBullet serverComponentObject, Boolean isNormalPicture)
 		{
 			if (openXmlElement.LocalName == "imagedata")
 			{
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		private DV.Shape CreateVmlShape(PictureBullet serverComponentObject)
+		private DV.Shape CreateVmlShape(GrapeCity.Documents.Word.PictureBullet serverComponentObject)
 		{
 			DV.Shape DVS = new DV.Shape();
 
@@ -317,13 +317,13 @@ namespace GrapeCity.Documents.Core
 			if (DVID.Picture != null && relationshipIdMap.ContainsKey(BuildRelationshipKey(DVID.Picture.Value, isNormalPicture))
 				)
 			{
-				serverComponentObject._RelId = relationshipIdMap[BuildRelationshipKey(DVID.Picture.Value, isNormalPicture)];
+				serverComponentObject.BytesHash = relationshipIdMap[BuildRelationshipKey(DVID.Picture.Value, isNormalPicture)];
 			}
 			// Checked after Picture, so when both attributes resolve, RelationshipId decides
 			// _RelId.
 			if (DVID.RelationshipId != null && relationshipIdMap.ContainsKey(BuildRelationshipKey(DVID.RelationshipId.Value, isNormalPicture)))
 			{
-				serverComponentObject._RelId = relationshipIdMap[BuildRelationshipKey(DVID.RelationshipId.Value, isNormalPicture)];
+				serverComponentObject.BytesHash = relationshipIdMap[BuildRelationshipKey(DVID.RelationshipId.Value, isNormalPicture)];
 			}
 			if (DVID.RelHref != null)
 			{
@@ -351,12 +351,12 @@ namespace GrapeCity.Documents.Core
 			if (serverComponentObject.Source != null)
 			{
 				// Source is used as the key into the part info, as a string.
-				DVID.RelHref = serverComponentObject.GetPartInfo()[serverComponentObject.Source.ToString()]._Id;
+				DVID.RelHref = serverComponentObject.GetImageStore()[serverComponentObject.Source.ToString()].Name;
 			}
 
-			if (serverComponentObject._RelId != null)
+			if (serverComponentObject.BytesHash != null)
 			{
-				DVID.RelationshipId = serverComponentObject.GetPartInfo()[serverComponentObject._RelId]._Id;
+				DVID.RelationshipId = serverComponentObject.GetImageStore()[serverComponentObject.BytesHash].Name;
 			}
 			// Title is always written, as an empty string when none is set.
 			DVID.Title = ((IDrawingProperties)serverComponentObject).Title ?? string.Empty;
@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Core
 				serverComponentObject.ThemeColor = ToThemeColorId(schemeColorValues);
 			}
 			if (openXmlElement.HasChildren)
-				ReadColorTransforms(openXmlElement, serverComponentObject.ColorTransform);
+				ReadColorTransforms(openXmlElement, serverComponentObject.ColorAdjustments);
 		}
 
 		private SchemeColor CreateSchemeColor(SolidColor serverComponentObject)
@@ -459,7 +459,7 @@ namespace GrapeCity.Documents.Core
 			{
 				Val = ToSchemeColorValues(serverComponentObject.ThemeColor)
 			};
-			schemeColor.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			schemeColor.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 			return schemeColor;
 		}
 
@@ -656,15 +656,15 @@ namespace GrapeCity.Documents.Core
 				}
 			}
 
-			serverComponentObject.HSLColor = new HslColor(hueInDegrees, saturationInPercentage, luminanceInPercentage);
+			serverComponentObject.Hsl = new HslColor(hueInDegrees, saturationInPercentage, luminanceInPercentage);
 
 			if (hslColor != null && hslColor.HasChildren)
-				ReadColorTransforms(hslColor, serverComponentObject.ColorTransform);
+				ReadColorTransforms(hslColor, serverComponentObject.ColorAdjustments);
 
 		}
 		private CT.HslColor CreateHslColor(ColorBase serverComponentObject)
 		{
-			HslColor hsl = serverComponentObject.HSLColor;
+			HslColor hsl = serverComponentObject.Hsl;
 			var hslColor = new CT.HslColor
 			{
 				HueValue = UnitsToSixtyThousandths(hsl.Hue),
@@ -672,7 +672,7 @@ namespace GrapeCity.Documents.Core
 				LumValue = UnitsToThousandths(hsl.Lightness)
 			};
 
-			hslColor.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			hslColor.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 
 			return hslColor;
 		}
@@ -688,11 +688,11 @@ namespace GrapeCity.Documents.Core
 				{
 					// InnerText keeps the name as a string, so names outside PresetColorValues are
 					// kept too.
-					serverComponentObject.PresetColor = presetColor.Val.InnerText;
+					serverComponentObject.Preset = presetColor.Val.InnerText;
 				}
 
 				if (presetColor.HasChildren)
-					ReadColorTransforms(presetColor, serverComponentObject.ColorTransform);
+					ReadColorTransforms(presetColor, serverComponentObject.ColorAdjustments);
 			}
 		}
 		private PresetColor CreatePresetColor(ColorBase serverComponentObject)
@@ -702,8 +702,8 @@ namespace GrapeCity.Documents.Core
 			// back as it was.
 			var presetColor = new PresetColor { Val = PresetColorValues.AliceBlue };
 
-			presetColor.Val.InnerText = serverComponentObject.PresetColor;
-			presetColor.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			presetColor.Val.InnerText = serverComponentObject.Preset;
+			presetColor.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 
 			return presetColor;
 		}
@@ -720,19 +720,19 @@ namespace GrapeCity.Documents.Core
 
 				if (TryGetHexAttribute(openXmlElement, "val", out rgb))
 				{
-					serverComponentObject.RGBColor = rgb;
+					serverComponentObject.IntRgb = rgb;
 				}
 				if (openXmlElement.HasChildren)
-					ReadColorTransforms(openXmlElement, serverComponentObject.ColorTransform);
+					ReadColorTransforms(openXmlElement, serverComponentObject.ColorAdjustments);
 			}
 		}
 		private RgbColorModelHex CreateRgbColorHex(ColorBase serverComponentObject)
 		{
 			// X6 writes at least six upper-case hex digits, e.g. 0xFF8000 gives "FF8000" and 255
 			// gives "0000FF".
-			var rgbColorModelHex = new RgbColorModelHex { Val = serverComponentObject.RGBColor.ToString("X6", CultureInfo.InvariantCulture) };
+			var rgbColorModelHex = new RgbColorModelHex { Val = serverComponentObject.IntRgb.ToString("X6", CultureInfo.InvariantCulture) };
 
-			rgbColorModelHex.Append(WriteColorTransforms(serverComponentObject.ColorTransform));
+			rgbColorModelHex.Append(WriteColorTransforms(serverComponentObject.ColorAdjustments));
 
 			return rgbColorModelHex;
 		}

@@ -82,12 +82,12 @@ namespace GrapeCity.Documents.Core
                 case "printTwoOnOne":
                     var pto = stg as PrintTwoOnOne;
                     if (pto != null)
-                        settings.MultiPageOptions.Type = pto.Val != null ? pto.Val.Value ? Word.MultiPagePrintingType.PrintTwoOnOne : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.PrintTwoOnOne;
+                        settings.MultiPageOptions.Type = pto.Val != null ? pto.Val.Value ? Word.MultiPagePrintingType.TwoPagesPerSheet : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.TwoPagesPerSheet;
                     break;
                 case "mirrorMargins":
                     var mm = stg as MirrorMargins;
                     if (mm != null)
-                        settings.MultiPageOptions.Type = mm.Val != null ? mm.Val.Value ? Word.MultiPagePrintingType.MirroredPages : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.MirroredPages;
+                        settings.MultiPageOptions.Type = mm.Val != null ? mm.Val.Value ? Word.MultiPagePrintingType.MirrorMargins : settings.MultiPageOptions.Type : Word.MultiPagePrintingType.MirrorMargins;
                     break;
                 case "compat":
                     LoadCompatibility(stg as Compatibility, settings.CompatibilityOptions);
@@ -124,12 +124,12 @@ namespace GrapeCity.Documents.Core
                 case "view":
                     var view = stg as View;
                     if (view?.Val != null)
-                        settings.ViewOptions.ViewType = view.Val.Value;
+                        settings.ViewOptions.ViewType = (GrapeCity.Documents.Word.ViewType)(view.Val.Value);
                     break;
                 case "zoom":
                     var zoom = stg as Zoom;
                     if (zoom.Val != null)
-                        settings.ViewOptions.ZoomType = zoom.Val.Value;
+                        settings.ViewOptions.ZoomType = (GrapeCity.Documents.Word.ZoomType)(zoom.Val.Value);
                     // Percent may carry a trailing '%', so "150%" gives 150. Text that does not
                     // parse leaves the zoom unchanged.
                     if (zoom.Percent != null && int.TryParse(zoom.Percent.Value.TrimEnd('%'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int value))
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Core
                 case "characterSpacingControl":
                     var csc = stg as CharacterSpacingControl;
                     if (csc?.Val != null)
-                        settings.EastAsianTypography.JustificationMode = csc.Val.Value;
+                        settings.EastAsianTypography.JustificationMode = (GrapeCity.Documents.Word.JustificationMode)(csc.Val.Value);
                     break;
                 case "noPunctuationKerning":
                     var npk = stg as NoPunctuationKerning;
@@ -267,12 +267,12 @@ namespace GrapeCity.Documents.Core
                     var dac = stg as DoNotAutoCompressPictures;
                     // This is applied even when the cast fails. A missing element value or a
                     // failed cast both give true.
-                    settings.SaveOptions.DoNotAutoCompressPictures = dac?.Val != null ? dac.Val.Value : true;
+                    settings.SaveOptions.DoNotAutoCompressImages = dac?.Val != null ? dac.Val.Value : true;
                     break;
                 case "defaultImageDpi":
                     var did = stg as DocumentFormat.OpenXml.Office2010.Word.DefaultImageDpi;
                     if (did?.Val != null)
-                        settings.SaveOptions.DefaultImageDpi = did.Val.Value;
+                        settings.SaveOptions.DefaultImageCompression = did.Val.Value;
                     break;
                 case "discardImageEditingData":
                     var dced = stg as DocumentFormat.OpenXml.Office2010.Word.DiscardImageEditingData;
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Core
                     // A deep clone detaches the stored copy from the source tree, so it can be
                     // written back on save. The dictionary is keyed by local name, so a repeated
                     // unknown element replaces the earlier one.
-                    settings.UnparsedXmlParts[stg.LocalName] = new PassthroughSetting(stg.CloneNode(true));
+                    settings.UnparsedXmlParts[stg.LocalName] = new AdjustValueCollection(stg.CloneNode(true));
                     break;
             }
         }

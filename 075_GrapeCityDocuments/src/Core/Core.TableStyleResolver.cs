@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Core
         /// Collects formatting dictionaries nearest first: this resolver's own entries, then those
         /// of each base style in turn.
         /// </summary>
-        List<Dictionary<string, object>> IFormattingChain.aq(bool includeConditional, bool includeStyle, TableStyleOverride type)
+        List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool includeConditional, bool includeStyle, TableStyleOverride type)
         {
             // Flags are rebuilt from the style's current overrides before each walk so they
             // reflect later edits.
@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Core
             {
                 // Base styles are asked with includeConditional false, so conditional entries are
                 // taken only from the style first asked.
-                lstFormatting.AddRange(((IFormattingChain)baseStyle.Table.Resolver).aq(false, includeStyle, type));
+                lstFormatting.AddRange(((IFormattingChain)baseStyle.Table.Resolver).GetInheritedFormattingLayers(false, includeStyle, type));
             }
             return lstFormatting;
         }
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Core
         /// Searches for key up the style chain; level rises by one per step, so its final value
         /// shows how far up the value was found.
         /// </summary>
-        bool IFormattingChain.aq<T>(string key, T defaultValue, out T value, out IFormattingSource2 se, ref int level, bool includeDirect, bool includeStyle, TableStyleOverride type)
+        bool IFormattingChain.TryGetPropertyValue<T>(string key, T defaultValue, out T value, out IFormattingSource2 se, ref int level, bool includeDirect, bool includeStyle, TableStyleOverride type)
         {
             UpdateConditionals();
             level++;
@@ -215,7 +215,7 @@ namespace GrapeCity.Documents.Core
             Style baseStyle = ((Style)_tableStyle.Store).BaseStyle;
             // Assumes every base style has a Table; a base style that is not a table style would
             // throw here.
-            if (baseStyle != null && ((IFormattingChain)baseStyle.Table.Resolver).aq(key, defaultValue, out value, out se, ref level, false, includeStyle, type))
+            if (baseStyle != null && ((IFormattingChain)baseStyle.Table.Resolver).TryGetPropertyValue(key, defaultValue, out value, out se, ref level, false, includeStyle, type))
             {
                 return true;
             }
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Core
             return false;
         }
 
-        void IFormattingSource2.ai(IFormattingSource2 into)
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 into)
         {
             if (!((IFormattingSource2)this).HasDirectFormatting(null))
                 return;
@@ -254,22 +254,22 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        T IFormattingSource2.al<T>(string key, T defaultValue)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
         {
             int level;
-            return ((IFormattingSource2)this).al(key, defaultValue, out level);
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out level);
         }
 
         /// <summary>
         /// cascaded is int.MaxValue when the key is not found, so any value found sorts ahead of
         /// the default.
         /// </summary>
-        T IFormattingSource2.al<T>(string key, T defaultValue, out int cascaded)
+        T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int cascaded)
         {
             cascaded = 0;
             T value;
             IFormattingSource2 x;
-            if (((IFormattingChain)this).aq(key, defaultValue, out value, out x, ref cascaded, true, true, TableStyleOverride.WholeTable))
+            if (((IFormattingChain)this).TryGetPropertyValue(key, defaultValue, out value, out x, ref cascaded, true, true, TableStyleOverride.WholeTable))
                 return value;
             cascaded = int.MaxValue;
             return defaultValue;
@@ -283,23 +283,23 @@ namespace GrapeCity.Documents.Core
                 var doc = ((IFormattingSource2)this).Document;
                 // When the document does not allow caching, the cache is dropped and the list
                 // rebuilt on every read.
-                if (!doc.o)
+                if (!doc.CacheFormatting)
                 {
                     _formatting = null;
-                    return ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+                    return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
                 }
                 // The list is rebuilt only when the document version changes; edits that do not
                 // bump it return stale data.
-                if (_version != doc.n)
+                if (_version != doc.Version)
                 {
-                    _version = ((IFormattingSource2)this).Document.n;
-                    _formatting = ((IFormattingChain)this).aq(true, true, TableStyleOverride.WholeTable);
+                    _version = ((IFormattingSource2)this).Document.Version;
+                    _formatting = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
                 }
                 return _formatting;
             }
         }
 
-        Dictionary<string, object> IFormattingSource2.al(string bagKey)
+        Dictionary<string, object> IFormattingSource2.GetProperties(string bagKey)
         {
             var bag = new Dictionary<string, object>();
             var formatting = FormattingCache;
@@ -319,12 +319,12 @@ namespace GrapeCity.Documents.Core
             return bag;
         }
 
-        void IFormattingSource2.am(string key, object value)
+        void IFormattingSource2.SetDirectFormatting(string key, object value)
         {
             ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
-        void IFormattingSource2.an(string key)
+        void IFormattingSource2.RemoveDirectFormatting(string key)
         {
             if (!((IFormattingSource2)this).DirectFormatting.ContainsKey(key))
                 return;
@@ -333,24 +333,24 @@ namespace GrapeCity.Documents.Core
 
         // 返回样式级别.
         // 因为格式类型的属性都不设置默认值. 所以这个方法仅用于属性为枚举, bool, 数值类型时才有意义.
-        int IFormattingSource2.ao(string key)
+        int IFormattingSource2.GetFormattingLevel(string key)
         {
             // The search starts with a null default, so the level comes only from a value that is
             // stored somewhere.
             int level = 0;
             object value;
             IFormattingSource2 z;
-            if (!((IFormattingChain)this).aq<object>(key, null, out value, out z, ref level, true, true, TableStyleOverride.WholeTable))
+            if (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out value, out z, ref level, true, true, TableStyleOverride.WholeTable))
                 return int.MaxValue;
             return level;
         }
 
-        IFormattingSource2 IFormattingSource2.ap(string key)
+        IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
         {
             int level = 0;
             object value;
             IFormattingSource2 fo;
-            if (!((IFormattingChain)this).aq<object>(key, null, out value, out fo, ref level, true, true, TableStyleOverride.WholeTable))
+            if (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out value, out fo, ref level, true, true, TableStyleOverride.WholeTable))
                 return null;
             return fo;
         }
@@ -372,16 +372,16 @@ namespace GrapeCity.Documents.Core
         {
             var doc = ((IFormattingSource2)this).Document;
             // With caching off a fresh snapshot is built on each call.
-            if (!doc.o)
+            if (!doc.CacheFormatting)
             {
                 return new ConditionalFlags(_firstRow, _lastRow, _firstColumn, _lastColumn, _band1Vertical, _band2Vertical, _band1Horizontal,
                     _band2Horizontal, _northEastCell, _northWestCell, _southEastCell, _southWestCell);
             }
             // This shares _version with FormattingCache, so whichever runs first after a change
             // can make the other keep an old cached value.
-            if (_version != doc.n)
+            if (_version != doc.Version)
             {
-                _version = ((IFormattingSource2)this).Document.n;
+                _version = ((IFormattingSource2)this).Document.Version;
                 _availableConditionals = new ConditionalFlags(_firstRow, _lastRow, _firstColumn, _lastColumn, _band1Vertical, _band2Vertical, _band1Horizontal,
                     _band2Horizontal, _northEastCell, _northWestCell, _southEastCell, _southWestCell);
             }

@@ -5,7 +5,7 @@ using System.Resources;
 
 namespace GrapeCity.Documents.Core
 {
-	internal class DateFormatter : bk
+	internal class DateFormatter : IDateFormatter
 	{
 		/// <summary>
 		/// Throws when no storage format is set; a null date yields an empty string, and only the
@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Core
 		/// </summary>
 		public string FormatDate(DateTime? date, string formatting, DateStorageFormat storageFormat, string locale)
 		{
-			if (storageFormat == DateStorageFormat.None)
+			if (!System.Enum.IsDefined(typeof(DateStorageFormat), storageFormat))
 			{
 				throw new InvalidOperationException();
 			}

@@ -29,14 +29,14 @@ namespace GrapeCity.Documents.Core
             // Each item gets a fresh GUID as its key segment, so inserted items never share stored
             // keys.
             string text = JoinKeyPath(new string[] { RootKey, guid.ToString(), "EffectType" });
-            Store.Values[text] = effect;
+            Store.DirectFormatting[text] = effect;
             try
             {
                 return Insert(index, guid);
             }
             catch (Exception ex)
             {
-                Store.Values.Remove(text);
+                Store.DirectFormatting.Remove(text);
                 throw ex;
             }
         }
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Core
         private static FormattingEffect CreateEffect(IFormattingSource2 drawingAttributesCache, string rootKey)
         {
             string key = JoinKeyPath(new string[] { rootKey, "EffectType" });
-            if (!drawingAttributesCache.Values.TryGetValue(key, out var value))
+            if (!drawingAttributesCache.DirectFormatting.TryGetValue(key, out var value))
             {
                 throw new Exception();
             }

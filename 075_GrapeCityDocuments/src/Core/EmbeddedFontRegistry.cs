@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Core
 
 			var doc = ((FormattingBag)font).Store.Document;
 			// Fonts from the glossary part are kept apart from the main document's fonts.
-			var dic = (doc == doc._rootDocument) ? _wordFontDictionary : _glossaryFontDictionary;
+			var dic = (doc == doc.Document) ? _wordFontDictionary : _glossaryFontDictionary;
 			if (font.HasDirectNameAscii)
 			{
 				this.Add(font.DirectNameAscii, getFontType(font), dic);
@@ -94,12 +94,12 @@ namespace GrapeCity.Documents.Core
 				return;
 			}
 
-			bool isEmbedMode = (documentOption.FontEmbedMode != EmbedMode.NoEmbedding);
+			bool isEmbedMode = (documentOption.FontEmbedMode != FontEmbedMode.None);
 			bool embedSystemFonts = isEmbedMode && documentOption.EmbedSystemFonts;
 			var availableFonts = document.Settings.SaveOptions.AvailableFonts;
 
 			// dictionary に登録済みだったフォント情報でベースフォントコレクションから取得できるフォント情報を取得する
-			var dic = (document._rootDocument == document) ? DocumentFontMap : AllFontMap;
+			var dic = (document.Document == document) ? DocumentFontMap : AllFontMap;
 			var usedFonts = GetAvailableFonts(dic, availableFonts);
 
 			//　文書に登録するフォント情報に共通フォント名情報を渡して取得する
@@ -192,26 +192,26 @@ namespace GrapeCity.Documents.Core
 			FontBase defaultFormattingFont = document.Styles.DefaultFont;
 			this.RegisterFontUsage(defaultFormattingFont);
 
-			var doc = document._rootDocument;
+			var doc = document.Document;
 			var fontType = FontInfo.GetEmbeddedFontType(defaultFormattingFont);
 			var theme = doc.Theme;
 			var fontScheme = theme.FontScheme;
 			var settings = document.Settings;
 			// Theme fonts are registered with the style of the default font, not with separate
 			// styles of their own.
-			this.Add(fontScheme.MinorFont.GetFont(settings.LocaleName, ThemeFontType.MinorAscii), fontType, dic);
-			this.Add(fontScheme.MinorFont.GetFont(settings.LocaleName, ThemeFontType.MinorHighAnsi), fontType, dic);
-			this.Add(fontScheme.MajorFont.GetFont(settings.LocaleName, ThemeFontType.MajorAscii), fontType, dic);
-			this.Add(fontScheme.MajorFont.GetFont(settings.LocaleName, ThemeFontType.MajorHighAnsi), fontType, dic);
+			this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MinorAscii), fontType, dic);
+			this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MinorHighAnsi), fontType, dic);
+			this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MajorAscii), fontType, dic);
+			this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleName, ThemeFontType.MajorHighAnsi), fontType, dic);
 			if (!string.IsNullOrEmpty(settings.LocaleNameBi))
 			{
-				this.Add(fontScheme.MinorFont.GetFont(settings.LocaleNameBi, ThemeFontType.MinorBidi), fontType, dic);
-				this.Add(fontScheme.MajorFont.GetFont(settings.LocaleNameBi, ThemeFontType.MajorBidi), fontType, dic);
+				this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleNameBi, ThemeFontType.MinorBidi), fontType, dic);
+				this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleNameBi, ThemeFontType.MajorBidi), fontType, dic);
 			}
 			if (!string.IsNullOrEmpty(settings.LocaleNameFarEast))
 			{
-				this.Add(fontScheme.MinorFont.GetFont(settings.LocaleNameFarEast, ThemeFontType.MinorEastAsia), fontType, dic);
-				this.Add(fontScheme.MajorFont.GetFont(settings.LocaleNameFarEast, ThemeFontType.MajorEastAsia), fontType, dic);
+				this.Add(fontScheme.MinorFont.ResolveFontName(settings.LocaleNameFarEast, ThemeFontType.MinorEastAsia), fontType, dic);
+				this.Add(fontScheme.MajorFont.ResolveFontName(settings.LocaleNameFarEast, ThemeFontType.MajorEastAsia), fontType, dic);
 			}
 		}
 

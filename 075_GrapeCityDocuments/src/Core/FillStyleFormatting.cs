@@ -29,17 +29,17 @@ namespace GrapeCity.Documents.Core
         /// Inheritance from a group runs only when the fill's mode is ThemeDefaults.b.
         /// </summary>
         protected override bool IsInheritanceEnabled()
-            => Fill != null && Fill.cj_ == ThemeDefaults.b;
+            => Fill != null && Fill.FillLevel == ThemeDefaults.b;
 
         /// <summary>
         /// With no fill, or when the fill's cl_ flag is set, only direct values are used.
         /// </summary>
-        protected override bool IsDirectOnly() => Fill == null || Fill.cl_;
+        protected override bool IsDirectOnly() => Fill == null || Fill.IsFixed;
 
         protected override void ClearCaches()
         {
             if (Fill != null)
-                Fill.cj_ = ThemeDefaults.a;
+                Fill.FillLevel = ThemeDefaults.a;
         }
 
         protected override void SetUnsupportedValue(string key, object value)
@@ -55,13 +55,13 @@ namespace GrapeCity.Documents.Core
             }
             ClearCaches();
 
-            ((IFormattingSource2)this).bx[key] = value;
+            ((IFormattingSource2)this).DirectFormatting[key] = value;
         }
 
         protected override bool IsExcluded(IShapeFormat format)
         {
             bool r1 = SetIntFormat("StyleFill", format.Style.Fill.NestingLevel);
-            bool r2 = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.a.Theme.FormatScheme).g);
+            bool r2 = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Level);
             // The non-short-circuit & makes both formats get set even when the first call returns
             // false.
             return r1 & r2;
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Core
                     }
                     break;
                 case FillType.Gradient:
-                    if (!format.Fill.GradientFill.h)
+                    if (!format.Fill.GradientFill.HasDirectStops)
                     {
                         CurrentLayer = FormatLayer.Theme;
 
@@ -103,11 +103,11 @@ namespace GrapeCity.Documents.Core
                     }
                     break;
                 case FillType.Pattern:
-                    bool keepForeColor = format.Fill.PatternFill.db_;
-                    bool keepBackColor = format.Fill.PatternFill.dc_;
+                    bool keepForeColor = format.Fill.PatternFill.HasDirectForeColor;
+                    bool keepBackColor = format.Fill.PatternFill.HasDirectBackColor;
                     // The theme is skipped only when the pattern is set directly and both colors
                     // are kept.
-                    if (!(format.Fill.PatternFill.c && keepForeColor && keepBackColor))
+                    if (!(format.Fill.PatternFill.HasDirectType && keepForeColor && keepBackColor))
                     {
                         CurrentLayer = FormatLayer.Theme;
 
@@ -119,9 +119,9 @@ namespace GrapeCity.Documents.Core
                     }
                     break;
                 case FillType.Image:
-                    bool imageFlag1 = format.Fill.ImageFill.cw_;
-                    bool imageFlag2 = format.Fill.ImageFill.ct_;
-                    bool imageFlag3 = format.Fill.ImageFill.cv_;
+                    bool imageFlag1 = format.Fill.ImageFill.HasDirectStretch;
+                    bool imageFlag2 = format.Fill.ImageFill.HasDirectCrop;
+                    bool imageFlag3 = format.Fill.ImageFill.HasDirectTile;
                     CurrentLayer = FormatLayer.Theme;
                     // Image fills are always copied from the theme, with the three image flags
                     // deciding which parts are kept.
@@ -184,12 +184,12 @@ namespace GrapeCity.Documents.Core
                     string l = Fill.GetFormattingKey("Type");
                     return key != l;
                 case FillType.Gradient:
-                    if (Fill.GradientFill.h)
+                    if (Fill.GradientFill.HasDirectStops)
                         return false;
                     return key.StartsWith(Fill.GradientFill.RootKey);
                 case FillType.Pattern:
                     // A directly kept fore or back color makes no pattern key count.
-                    if (Fill.PatternFill.db_ || Fill.PatternFill.dc_)
+                    if (Fill.PatternFill.HasDirectForeColor || Fill.PatternFill.HasDirectBackColor)
                         return false;
                     return key.StartsWith(Fill.PatternFill.ForeColor.RootKey) || key.StartsWith(Fill.PatternFill.BackColor.RootKey);
                 case FillType.Image:
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Core
 
             // Only fills in ThemeDefaults.b mode inherit from a group; otherwise there is no extra
             // layer.
-            if (shapeFormat == null || shapeFormat.Fill.cj_ != ThemeDefaults.b)
+            if (shapeFormat == null || shapeFormat.Fill.FillLevel != ThemeDefaults.b)
                 return new List<Dictionary<string, object>>();
 
             ContentObject cont = (this.Shape as ContentObject).ParentContent;
@@ -216,10 +216,10 @@ namespace GrapeCity.Documents.Core
             {
                 if (cont is GroupShape gh)
                 {
-                    if (gh.Fill.cj_ == ThemeDefaults.a)
+                    if (gh.Fill.FillLevel == ThemeDefaults.a)
                     {
                         if (cont is IFormattingChain chain)
-                            return chain.aq(true, true, TableStyleOverride.WholeTable);
+                            return chain.GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
                         break;
                     }
                     else
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Core
 
             // Keys outside the fill root are never resolved through groups. A failure reports
             // depth as int.MaxValue, so it ranks lowest.
-            if (shapeFormat == null || shapeFormat.Fill.cj_ != ThemeDefaults.b || !key.StartsWith(shapeFormat.Fill.RootKey))
+            if (shapeFormat == null || shapeFormat.Fill.FillLevel != ThemeDefaults.b || !key.StartsWith(shapeFormat.Fill.RootKey))
             {
                 value = default(T);
                 source = null;
@@ -254,9 +254,9 @@ namespace GrapeCity.Documents.Core
             {
                 if (cont is GroupShape gh)
                 {
-                    if (gh.Fill.cj_ == ThemeDefaults.a)
+                    if (gh.Fill.FillLevel == ThemeDefaults.a)
                     {
-                        if (cont is IFormattingChain chain && chain.aq(key, defaultValue, out value, out source, ref depth, true, true, TableStyleOverride.WholeTable))
+                        if (cont is IFormattingChain chain && chain.TryGetPropertyValue(key, defaultValue, out value, out source, ref depth, true, true, TableStyleOverride.WholeTable))
                             return true;
                         break;
                     }
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Core
                 {
                     if (c2 is GroupShape gh)
                     {
-                        if (gh.Fill.cj_ == ThemeDefaults.a)
+                        if (gh.Fill.FillLevel == ThemeDefaults.a)
                         {
                             cont = c2;
                             break;
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Core
                 }
 
                 if (cont != null)
-                    (cont as IShapeFormatBase).Fill.CopyFormattingValues((cont as IShapeFormatBase).Fill.Store.bx, this.DirectFormats);
+                    (cont as IShapeFormatBase).Fill.CopyFormattingValues((cont as IShapeFormatBase).Fill.Store.DirectFormatting, this.DirectFormats);
             }
 
             this.InheritedFormats.Clear();

@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Core
 				{
 					// The formatted ranges are read while the document lock is held; the
 					// replacements that follow run after the lock is released.
-					formattingRanges = options.FormattingOptions.a(currentRange);
+					formattingRanges = options.FormattingOptions.FindRanges(currentRange);
 
 					if (formattingRanges == null || formattingRanges.Count() == 0)
 					{
@@ -427,8 +427,8 @@ namespace GrapeCity.Documents.Core
 				yield break;
 
 			var matchingRanges = options.SearchBackwards
-				? Enumerable.Reverse(options.FormattingOptions.a(range))
-				: options.FormattingOptions.a(range);
+				? Enumerable.Reverse(options.FormattingOptions.FindRanges(range))
+				: options.FormattingOptions.FindRanges(range);
 
 			// This is the matching formatting search:
 			foreach (var matchingRange in matchingRanges)
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Core
 			if (options == null || !options.FormattingOptions.HasValue)
 				return true;
 
-			var formattingRanges = options.FormattingOptions.a(range).ToList();
+			var formattingRanges = options.FormattingOptions.FindRanges(range).ToList();
 			// The match must cover exactly one formatted range with the same start and end; a
 			// partial overlap or several ranges is rejected.
 			return formattingRanges != null && formattingRanges.Count == 1 && range.Start == formattingRanges.First().Start && range.End == formattingRanges.First().End;
@@ -468,7 +468,7 @@ namespace GrapeCity.Documents.Core
 
 			using (new DocumentLock(reader.Document))
 			{
-				return options.FormattingOptions.b(reader.GetSegments(start, length).Select(x => x.Item1), false);
+				return options.FormattingOptions.AllMatch(reader.GetSegments(start, length).Select(x => x.Item1), false);
 			}
 		}
 
@@ -552,7 +552,7 @@ namespace GrapeCity.Documents.Core
 
 						// If the paragraph already ends a section, no second section break is
 						// added.
-						if (Word.ParagraphFindReplaceExtensions.a(para))
+						if (Word.ParagraphFindReplaceExtensions.IsLastInSection(para))
 						{
 							// Current paragraph already breaks a section.
 							continue;
@@ -626,7 +626,7 @@ namespace GrapeCity.Documents.Core
 		{
 			// Finds the run that contains the insertion point; null means the point is outside any
 			// run.
-			Word.Run currentParent = position.Content.ParentBody.g<Word.Run>(position, position.Next, null, false);
+			Word.Run currentParent = position.Content.ParentBody.subcontent<Word.Run>(position, position.Next, null, false);
 			Word.Run run = null;
 
 			if (currentParent == null)
@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.Core
 		{
 			if (start == null)
 			{
-				var paragraph = sectionBreak.GetRange().r<Word.Paragraph>(sectionBreak.Start, sectionBreak.ParentBody.Start, Word.MarkerType.End);
+				var paragraph = sectionBreak.GetRange().findPreviousContentByDoubleLinkedList<Word.Paragraph>(sectionBreak.Start, sectionBreak.ParentBody.Start, Word.MarkerType.End);
 				start = paragraph.End.Previous;
             }
             sectionBreak.Delete();
@@ -941,7 +941,7 @@ namespace GrapeCity.Documents.Core
 
 			// A paragraph that ends a section is merged with the next section before it is
 			// removed.
-			if (Word.ParagraphFindReplaceExtensions.a(paragraph)) //this is a paragraph divider for secion break, merge it with its next para
+			if (Word.ParagraphFindReplaceExtensions.IsLastInSection(paragraph)) //this is a paragraph divider for secion break, merge it with its next para
 				paragraph.GetRange().ParentSection.MergeWithNext();
 
 			// The last paragraph of a Body is never merged; returning null tells the caller
@@ -1171,10 +1171,10 @@ namespace GrapeCity.Documents.Core
 				_doc = doc;
 				// Only the lock that set the flag clears it, so nested locks leave the outer
 				// lock's state as it was.
-				_preformattingRetrievalDone = _doc.o;
+				_preformattingRetrievalDone = _doc.CacheFormatting;
 				if (!_preformattingRetrievalDone)
 				{
-					_doc.o = true;
+					_doc.CacheFormatting = true;
 				}
 			}
 
@@ -1182,7 +1182,7 @@ namespace GrapeCity.Documents.Core
 			{
 				if (!_preformattingRetrievalDone)
 				{
-					_doc.o = false;
+					_doc.CacheFormatting = false;
 				}
 			}
 		}

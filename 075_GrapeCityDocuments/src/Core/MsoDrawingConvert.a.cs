@@ -168,12 +168,12 @@ namespace GrapeCity.Documents.Core
         {
             var r = new f();
             // dpi and rotWithShape are written only when their flags are set.
-            if (a.cy_)
+            if (a.HasDirectDpi)
             {
                 r.SetAttribute(new OpenXmlAttribute("dpi", null, a.Dpi.ToString()));
             }
 
-            if (a.j)
+            if (a.HasDirectRotateWithObject)
             {
                 r.SetAttribute(new OpenXmlAttribute("rotWithShape", null, BoolToOnOffString(a.RotateWithObject)));
             }
@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Core
         void WriteFillAndOutline(OpenXmlElement a, IShapeFormatBase b)
         {
             // The fill is written when the format is visible or uses the group fill.
-            if (b.IsVisible || b.Fill.cj_ == ThemeDefaults.Landscape)
+            if (b.IsVisible || b.Fill.FillLevel == ThemeDefaults.Landscape)
             {
                 a.AppendChild(CreateFillElement(b.Fill));
             }
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Core
                     b.Type = FillType.NoFill;
                     break;
                 case "grpFill":
-                    b.cj_ = ThemeDefaults.Landscape;
+                    b.FillLevel = ThemeDefaults.Landscape;
                     break;
                 case "solidFill":
                     b.Type = FillType.Solid;
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         OpenXmlElement CreateFillElement(FillFormat a)
         {
-            switch (a.cj_)
+            switch (a.FillLevel)
             {
                 case ThemeDefaults.Portrait:
                     switch (a.Type)
@@ -526,7 +526,7 @@ namespace GrapeCity.Documents.Core
             // position given by CreateStop.
             foreach (OpenXmlElement c in a.Elements())
             {
-                GradientStop stop = b.CreateStop();
+                GradientStop stop = b.AddNew();
                 int j;
                 if (TryGetIntAttribute(c, "pos", out j))
                 {
@@ -657,9 +657,9 @@ namespace GrapeCity.Documents.Core
                 r.CompressionState = (DocumentFormat.OpenXml.Drawing.BlipCompressionValues)a.Compression;
             }
 
-            if (a.v != null)
+            if (a.BytesHash != null)
             {
-                r.Embed = a.b()[a.v].j;
+                r.Embed = a.GetImageStore()[a.BytesHash].Name;
             }
 
             if (a.Source != null)

@@ -124,42 +124,42 @@ namespace GrapeCity.Documents.Core
     /// for the prefix so far. Example: "a.b.c" with "a" an array uses the index stored under "a",
     /// then reads "b", then "c".
     /// </summary>
-    public override object SelectValue(string path, List<(string, int)> indices)
+    public override object GetValue(string path, List<(string, int)> indices)
     {
       string[] parts = path.Split('.');
       // String.Split never returns an empty array, so this throw is not reachable through Split.
       if (parts.Length == 0)
-        throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+        throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
       JToken token = this.root;
       string prefix = string.Empty;
       for (int index = 1; index < parts.Length; ++index)
       {
         prefix += parts[index - 1];
         if (token.Type != JTokenType.Array && token.Type != JTokenType.Object)
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, prefix)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, prefix)));
         bool inArray = false;
         if (token.Type == JTokenType.Array)
         {
           if (!this.TryGetArrayItem(token, prefix, indices, Comparer, out token))
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
           inArray = true;
         }
         if (token.Type == JTokenType.Object)
         {
           token = token[parts[index]];
           if (token == null)
-            throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+            throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         }
         else if (inArray && (index != parts.Length - 1 || parts[index] != ValueSourceBase.ValueName))
-          throw new KeyNotFoundException(ErrorMessages.a(string.Format(LocalizedMessages.Label057, path)));
+          throw new KeyNotFoundException(ErrorMessages.Format(string.Format(LocalizedMessages.Label057, path)));
         prefix += ".";
       }
       return NewtonsoftJsonSource.ToClrValue(token);
     }
 
-    public override int? SelectCount(string path, List<(string, int)> indices)
+    public override int? GetCount(string path, List<(string, int)> indices)
     {
-      JArray jarray = this.SelectValue(path, indices) as JArray;
+      JArray jarray = this.GetValue(path, indices) as JArray;
       return jarray != null ? new int?(jarray.Count) : new int?();
     }
 
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
     public ObjectSource(object value)
     {
       if (!ObjectSource.IsSimpleType(value?.GetType()))
-        throw new InvalidCastException(ErrorMessages.a(""));
+        throw new InvalidCastException(ErrorMessages.Format(""));
       this.data = value;
       this.Value = value;
     }
@@ -220,12 +220,12 @@ namespace GrapeCity.Documents.Core
       return this.data;
     }
 
-    public override object SelectValue(string path, List<(string, int)> indices)
+    public override object GetValue(string path, List<(string, int)> indices)
     {
       return this.GetValue();
     }
 
-    public override int? SelectCount(string path, List<(string, int)> indices)
+    public override int? GetCount(string path, List<(string, int)> indices)
     {
       return new int?(1);
     }

@@ -2,81 +2,7 @@ using GrapeCity.Documents.Core;
 using System;
 namespace GrapeCity.Documents.Word
 {
-    #region BevelType
-
-    /// <summary>
-    /// Specifies a preset bevel type.
-    /// </summary>
-    public enum BevelType
-    {
-        /// <summary>
-        /// Specifies, in the document, that there is no bevel. If no bevel type is specified for an object in the scene,
-        /// then this is the default type.
-        /// </summary>
-        NoBevel,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        Circle,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        RelaxedInset,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        Cross,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        CoolSlant,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        Angle,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        SoftRound,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        Convex,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        SlopeDown,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        Divot,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        Riblet,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        HardEdge,
-        /// <summary>
-        /// Specifies, in the document, that the 3-D bevel and its dimensions are from Microsoft Office (there is no 
-        /// equivalent bevel type outside of Microsoft Office).
-        /// </summary>
-        ArtDeco,
-    }
-
-    #endregion
+    // BevelType stands in Enums.cs (the version whose values match the file format).
 
 #pragma warning disable 169, 649
 
@@ -308,7 +234,7 @@ namespace GrapeCity.Documents.Word
         }
         #endregion
 
-        private protected bool HasAnyFormatting
+        private protected bool IsRoot
         {
             get { return _isRoot; }
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using C1.DocumentModel.OpenXml;
 using DocumentFormat.OpenXml;
 using GrapeCity.Documents.Core;
 
@@ -172,7 +171,7 @@ namespace GrapeCity.Documents.Word
                 // A layer effect takes precedence over a Luminance effect. With neither present, 0
                 // is returned.
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.BrightnessContrast2) is ChalkEffect luminance)
-                    return luminance.Category;
+                    return luminance.Brightness;
 
                 if (Effects.FirstOrDefault(a => a.EffectType == ImageEffectType.Luminance) is Luminance lum)
                     return lum.Brightness;
@@ -198,7 +197,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.BrightnessContrast2) is ChalkEffect luminance)
-                    return luminance.Visible;
+                    return luminance.Contrast;
 
                 if (Effects.FirstOrDefault(a => a.EffectType == ImageEffectType.Luminance) is Luminance lum)
                     return lum.Contrast;
@@ -224,7 +223,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.ColorTemperature2) is CutoutEffect temperature)
-                    return temperature.Category;
+                    return temperature.Temperature;
                 return 6500;
             }
         }
@@ -234,7 +233,7 @@ namespace GrapeCity.Documents.Word
             get
             {
                 if (ImageAdjustments.LayerEffects.FirstOrDefault(d => d.Category == EffectKind.Saturation2) is GlassEffect saturation)
-                    return saturation.Category;
+                    return saturation.Amount;
                 return 1;
             }
         }
@@ -331,8 +330,8 @@ namespace GrapeCity.Documents.Word
                     var d = Effects.AddEffect(ImageEffectType.Duotone) as Duotone;
                     d.Color1.Preset = "black";
                     d.Color2.RGB = Color.FromArgb(255, 0xD9, 0xC3, 0xA5);
-                    d.Color2.ColorAdjustments.Add(ColorSpace.HueModulation, ColorChannel.Default, 50);
-                    d.Color2.ColorAdjustments.Add(ColorSpace.Luminance, ColorChannel.First, 180);
+                    d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.HueModulation, ColorChannel.Default, 50);
+                    d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.Luminance, ColorChannel.First, 180);
                     break;
                 case RecolorType.Washout:
                     Effects.AddLuminance(0.7f, -0.7f);
@@ -504,7 +503,7 @@ namespace GrapeCity.Documents.Word
 
         internal List<AdjustValueCollection> UnparsedExtensions
         {
-            get => this.GetPropertyFormatting<List<AdjustValueCollection>>();
+            get => this.GetPropertyFormatting<List<AdjustValueCollection>>(null);
             set => SetPropertyFormatting(value);
         }
 
@@ -637,8 +636,8 @@ namespace GrapeCity.Documents.Word
             var d = (Duotone)Effects.AddEffect(ImageEffectType.Duotone);
             d.Color1.Preset = "black";
             d.SetColor2(color);
-            d.Color2.ColorAdjustments.Add(ColorSpace.HueModulation, ColorChannel.Default, 45);
-            d.Color2.ColorAdjustments.Add(ColorSpace.Luminance, ColorChannel.First, 400);
+            d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.HueModulation, ColorChannel.Default, 45);
+            d.Color2.ColorAdjustments.AddAdjustment(ColorSpace.Luminance, ColorChannel.First, 400);
         }
 
         private void RecolorLightFor(UserColor color)
@@ -646,8 +645,8 @@ namespace GrapeCity.Documents.Word
             // Builds a duotone from the given color to white.
             var d = (Duotone)Effects.AddEffect(ImageEffectType.Duotone);
             d.SetColor1(color);
-            d.Color1.ColorAdjustments.Add(ColorSpace.Tint, ColorChannel.Default, 45);
-            d.Color1.ColorAdjustments.Add(ColorSpace.Luminance, ColorChannel.First, 135);
+            d.Color1.ColorAdjustments.AddAdjustment(ColorSpace.Tint, ColorChannel.Default, 45);
+            d.Color1.ColorAdjustments.AddAdjustment(ColorSpace.Luminance, ColorChannel.First, 135);
             d.Color2.Preset = "white";
         }
 

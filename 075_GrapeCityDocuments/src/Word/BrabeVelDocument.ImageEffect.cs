@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Security.Cryptography;
-using C1.DocumentModel.OpenXml;
 using DocumentFormat.OpenXml;
 using GrapeCity.Documents.Core;
 
@@ -37,7 +36,7 @@ namespace GrapeCity.Documents.Word
 
         public override int GetHashCode()
         {
-            return HashHelper.Hash(EffectType);
+            return HashHelper.Combine(EffectType);
         }
     }
 

@@ -171,14 +171,14 @@ namespace GrapeCity.Documents.Word
         }
 
         // 以下与Borders一样
-        internal bool HasBorders => _borders != null || HasDirectFormatting(ConcateKeys(ParentKey, BaseKey), BorderCollection.dr_);
+        internal bool HasBorders => _borders != null || HasDirectFormatting(ConcateKeys(ParentKey, BaseKey), BorderCollection.BordersKey);
 
         // direct formatting
         internal bool HasDirectFitText => HasDirectPropertyFormatting("HasDirectFitText");
         internal bool HasDirectHorizontalMerge => HasDirectPropertyFormatting("HasDirectHorizontalMerge");
 
         // tableformat属性需要判断
-        internal bool HasAnyFormatting => HasShadingOrPadding && TableFormat.HasDirectPadding;
+        internal bool HasTablePadding => HasShadingOrPadding && TableFormat.HasDirectPadding;
 
         internal bool HasPreferredWidth => _preferredWidth != null || HasDirectFormatting(RootKey, "PreferredWidth");
         internal bool HasDirectTextFlowDirection => HasDirectPropertyFormatting("HasDirectTextFlowDirection");

@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Word
       }
     }
 
-    internal bool HasAnyFormatting
+    internal bool HasDirectRightEdge
     {
       get
       {
@@ -240,10 +240,10 @@ namespace GrapeCity.Documents.Word
       if (HasDirectTop && !TopEdge.Equals(other.TopEdge))
         return false;
 
-      if (HasAnyFormatting != other.HasAnyFormatting)
+      if (HasDirectRightEdge != other.HasDirectRightEdge)
         return false;
 
-      if (HasAnyFormatting && !RightEdge.Equals(other.RightEdge))
+      if (HasDirectRightEdge && !RightEdge.Equals(other.RightEdge))
         return false;
 
       return true;
@@ -273,19 +273,24 @@ namespace GrapeCity.Documents.Word
       int hashCode = 0;
 
       if (HasDirectBottom)
-        hashCode = HashHelper.c(BottomEdge, hashCode);
+        hashCode = HashHelper.Combine(BottomEdge, hashCode);
 
       if (HasDirectLeft)
-        hashCode = HashHelper.c(LeftEdge, hashCode);
+        hashCode = HashHelper.Combine(LeftEdge, hashCode);
 
       if (HasDirectTop)
-        hashCode = HashHelper.c(TopEdge, hashCode);
+        hashCode = HashHelper.Combine(TopEdge, hashCode);
 
-      if (HasAnyFormatting)
-        hashCode = HashHelper.c(RightEdge, hashCode);
+      if (HasDirectRightEdge)
+        hashCode = HashHelper.Combine(RightEdge, hashCode);
 
       return hashCode;
     }
+
+    /// <summary>
+    /// True when every edge is 0.
+    /// </summary>
+    internal bool IsEmpty => LeftEdge == 0 && TopEdge == 0 && RightEdge == 0 && BottomEdge == 0;
   }
 
 }

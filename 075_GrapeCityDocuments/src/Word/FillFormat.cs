@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Word
                 // While IsNoFillOverride is set, NoFill is reported whatever value is stored.
                 if (_isFromShapeStyle)
                     return FillType.NoFill;
-                return this.GetPropertyFormatting("Type", _defaultType);
+                return this.GetPropertyFormatting(_defaultType, "Type");
             }
             set
             {
@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Word
 
             imgFill.FillType = ImageFillType.Stretch;
             imgFill.Stretch.AllEdges = 0;
-            imgFill.Tile.ApplyDefaults();
+            imgFill.Tile.ResetToDefaults();
         }
 
         internal void SetImageFill(ImageData src)
@@ -464,6 +464,20 @@ namespace GrapeCity.Documents.Word
         }
 
         internal bool IsCreating => _isInFormatGenerator;
+
+        /// <summary>
+        /// True once the picture fill object has been created.
+        /// </summary>
+        internal bool HasImageFill => _imageFill != null;
+
+        /// <summary>
+        /// The color a new solid fill starts from (an outline's color).
+        /// </summary>
+        internal WordColor DefaultColor
+        {
+            get => _defaultColor;
+            set => _defaultColor = value;
+        }
 
         internal bool HasFormatting =>
             _patternFill != null || _solidFill != null || _gradientFill != null || _imageFill != null;
@@ -576,7 +590,7 @@ namespace GrapeCity.Documents.Word
         {
             // When no sub-fill has been created yet, the hash covers only the level and the group
             // fill.
-            var r = HashHelper.Hash(_effectiveDataFlag);
+            var r = HashHelper.Combine(_effectiveDataFlag);
             r = HashHelper.Combine(r, _groupShapeFill);
 
             if (HasFormatting == false)

@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Word
       {
         var s = ResolveCharacterStyle();
 
-        if (!Store.Document.DocSettings.HideLinkedCharacterStyles)
+        if (!Store.Document.Document.HideLinkedCharacterStyles)
           return s;
 
         return s?.LinkStyle ?? s;
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Word
     /// Nothing is copied when this mark has no direct formatting. Only keys already present in this
     /// mark's bag are taken from the source.
     /// </summary>
-    void IFormattingSource2.Copy(IFormattingSource2 source)
+    void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 source)
     {
       if (!((IFormattingSource2)this).HasDirectFormatting(null))
       {
@@ -140,10 +140,10 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     T IFormattingSource2.GetProperty<T>(string name, T defaultValue, out int d)
     {
-      if (!((IFormattingSource2)this).Document.CacheFormattings)
+      if (!((IFormattingSource2)this).Document.CacheFormatting)
       {
         d = 0;
-        if (((IFormattingChain)this).TryGetProperty(name, defaultValue, out T value, out _, ref d, true, true, TableStyleOverride.WholeTable))
+        if (((IFormattingChain)this).TryGetPropertyValue(name, defaultValue, out T value, out _, ref d, true, true, TableStyleOverride.WholeTable))
           return value;
         d = int.MaxValue;
         return defaultValue;
@@ -187,12 +187,12 @@ namespace GrapeCity.Documents.Word
       return result;
     }
 
-    void IFormattingSource2.SetProperty(string name, object value)
+    void IFormattingSource2.SetDirectFormatting(string name, object value)
     {
       ((IFormattingSource2)this).DirectFormatting[name] = value;
     }
 
-    void IFormattingSource2.ClearProperty(string name)
+    void IFormattingSource2.RemoveDirectFormatting(string name)
     {
       ((IFormattingSource2)this).DirectFormatting.Remove(name);
     }
@@ -201,12 +201,12 @@ namespace GrapeCity.Documents.Word
     /// The index is the nesting depth of the first list that defines the name. int.MaxValue means
     /// no level defines it.
     /// </summary>
-    int IFormattingSource2.GetPropertyDefaultLevel(string name)
+    int IFormattingSource2.GetFormattingLevel(string name)
     {
-      if (!((IFormattingSource2)this).Document.CacheFormattings)
+      if (!((IFormattingSource2)this).Document.CacheFormatting)
       {
         int d = 0;
-        if (!((IFormattingChain)this).TryGetProperty<object>(name, null, out _, out _, ref d, true, true, TableStyleOverride.WholeTable))
+        if (!((IFormattingChain)this).TryGetPropertyValue<object>(name, null, out _, out _, ref d, true, true, TableStyleOverride.WholeTable))
           return int.MaxValue;
         return d;
       }
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Word
     IFormattingSource2 IFormattingSource2.GetFormattingSource(string name)
     {
       int d = 0;
-      if (((IFormattingChain)this).TryGetProperty<object>(name, null, out _, out var owner, ref d, true, true, TableStyleOverride.WholeTable))
+      if (((IFormattingChain)this).TryGetPropertyValue<object>(name, null, out _, out var owner, ref d, true, true, TableStyleOverride.WholeTable))
         return owner;
       return null;
     }
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Word
     /// formatting parent, then document defaults. GetProperty and GetProperties depend on this
     /// order.
     /// </summary>
-    List<Dictionary<string, object>> IFormattingChain.CollectFormattings(bool includeDefaults, bool includeStyles, TableStyleOverride tableStyleOverride)
+    List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool includeDefaults, bool includeStyles, TableStyleOverride tableStyleOverride)
     {
       var formattings = new List<Dictionary<string, object>>();
       if (((IFormattingSource2)this).HasDirectFormatting(null))
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Word
       {
         var s = ResolveCharacterStyle();
         if (s != null)
-          formattings.AddRange(((IFormattingChain)s).CollectFormattings(false, true, tableStyleOverride));
+          formattings.AddRange(((IFormattingChain)s).GetInheritedFormattingLayers(false, true, tableStyleOverride));
       }
 
       // Only the first ancestor that is a formatting chain contributes, because it collects its
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Word
         var f = c as IFormattingChain;
         if (f != null)
         {
-          formattings.AddRange(f.CollectFormattings(false, includeStyles, tableStyleOverride));
+          formattings.AddRange(f.GetInheritedFormattingLayers(false, includeStyles, tableStyleOverride));
           break;
         }
 
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Word
       return formattings;
     }
 
-    bool IFormattingChain.TryGetProperty<T>(string name, T defaultValue, out T value, out IFormattingSource2 owner, ref int defaultLevelCounter, bool fDefaults, bool fStyles, TableStyleOverride tableStyleOverride)
+    bool IFormattingChain.TryGetPropertyValue<T>(string name, T defaultValue, out T value, out IFormattingSource2 owner, ref int defaultLevelCounter, bool fDefaults, bool fStyles, TableStyleOverride tableStyleOverride)
     {
       // Each level tried raises the counter, so the final value tells how deep the property was
       // found.
@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Word
       {
         var s = ResolveCharacterStyle();
         if (s != null && 
-          ((IFormattingChain)s).TryGetProperty(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, tableStyleOverride))
+          ((IFormattingChain)s).TryGetPropertyValue(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, tableStyleOverride))
         {
           return true;
         }
@@ -304,7 +304,7 @@ namespace GrapeCity.Documents.Word
         {
           // The first formatting ancestor answers for the whole chain above it, so its failure
           // ends the climb instead of trying higher parents.
-          if (!f.TryGetProperty(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, fStyles, tableStyleOverride))
+          if (!f.TryGetPropertyValue(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, fStyles, tableStyleOverride))
             break;
           else
             return true;
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Word
           break;
       }
 
-      if (fDefaults && ((IFormattingChain)_content.Document.Styles).TryGetProperty(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, TableStyleOverride.WholeTable))
+      if (fDefaults && ((IFormattingChain)_content.Document.Styles).TryGetPropertyValue(name, defaultValue, out value, out owner, ref defaultLevelCounter, false, true, TableStyleOverride.WholeTable))
       {
         return true;
       }
@@ -330,16 +330,16 @@ namespace GrapeCity.Documents.Word
     private List<Dictionary<string, object>> GetCachedFormattings()
     {
       var doc = ((IFormattingSource2)this).Document;
-      if (!doc.CacheFormattings)
+      if (!doc.CacheFormatting)
       {
         _cachedFormattings = null;
-        return ((IFormattingChain)this).CollectFormattings(true, true, TableStyleOverride.WholeTable);
+        return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
 
-      if (_docVersion != doc.FormatVersion)
+      if (_docVersion != doc.Version)
       {
-        _docVersion = ((IFormattingSource2)this).Document.FormatVersion;
-        _cachedFormattings = ((IFormattingChain)this).CollectFormattings(true, true, TableStyleOverride.WholeTable);
+        _docVersion = ((IFormattingSource2)this).Document.Version;
+        _cachedFormattings = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
 
       return _cachedFormattings;
@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     internal Style ResolveCharacterStyle()
     {
-      Style s = !string.IsNullOrEmpty(StyleName) ? Store.Document.Styles.GetLocalStyle(StyleName) : null;
+      Style s = !string.IsNullOrEmpty(StyleName) ? Store.Document.Styles.FindStyle(StyleName) : null;
       if (s != null && s.Type != StyleType.Character)
         s = null;
       return s
@@ -373,11 +373,11 @@ namespace GrapeCity.Documents.Word
         IFormattingSource2 f = this;
         if (value != null)
         {
-          f.SetProperty(CharacterStyleKey, value);
+          f.SetDirectFormatting(CharacterStyleKey, value);
           return;
         }
         if (f.DirectFormatting.ContainsKey(CharacterStyleKey))
-          f.ClearProperty(CharacterStyleKey);
+          f.RemoveDirectFormatting(CharacterStyleKey);
       }
     }
 

@@ -8,6 +8,11 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     public class ImageEffectList : FormattingBagList<ImageEffect>
     {
+        internal ImageEffectList(IFormattingSource2 store, string rootKey, bool useRgba, SolidColor overrideColor)
+            : base(store, rootKey, new EffectCreationContext { AlphaFlag = useRgba, OverrideColor = overrideColor }.Restore)
+        {
+        }
+
         /// <summary>
         /// Adds alpha bi-level effect to the end of the list.
         /// </summary>
@@ -380,7 +385,7 @@ namespace GrapeCity.Documents.Word
             // the same type.
             var g= Guid.NewGuid();
             var k = FormattingBag.JoinKeyPath(new[] { RootKey, g.ToString(), nameof(ImageEffect.EffectType) });
-            Store.Properties[k] = type;
+            Store.DirectFormatting[k] = type;
             try
             {
                 return Insert(index, g);
@@ -389,7 +394,7 @@ namespace GrapeCity.Documents.Word
             {
                 // This removes the type entry so that a failed insert leaves no stray type record,
                 // then rethrows.
-                Store.Properties.Remove(k);
+                Store.DirectFormatting.Remove(k);
                 throw ex;
             }
         }
@@ -403,7 +408,7 @@ namespace GrapeCity.Documents.Word
         {
             var typeKey = FormattingBag.JoinKeyPath(new[] { key, nameof(ImageEffect.EffectType) });
             object o;
-            if (!owner.Properties.TryGetValue(typeKey, out o))
+            if (!owner.DirectFormatting.TryGetValue(typeKey, out o))
                 throw new Exception();
             ImageEffectType type;
             // Only an actual ImageEffectType value is accepted; an int or string stored under the

@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Word
 			{
 				// An empty or unknown LinkedStyleId yields null from the lookup; a style of
 				// another type is also reported as null.
-				var style = ListTemplate.Document.Styles.FindByID(LinkedStyleId);
+				var style = ListTemplate.Document.Styles.FindStyle(LinkedStyleId);
 
 				if (style != null && style.Type != StyleType.Paragraph)
 					return null;
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Word
 		{
 			// The number sits at the text position plus the first-line indent, e.g. left indent 36
 			// with first-line -18 gives 18. Without direct indentation the offset is 0.
-			get { return TextPosition + (HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation ? ParagraphFormat.Indentation.FirstLineIndent : 0); }
+			get { return TextPosition + (HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect ? ParagraphFormat.Indentation.FirstLineIndent : 0); }
 			// Stored as a first-line indent relative to TextPosition, so set TextPosition first:
 			// with TextPosition 36, setting 18 stores -18. Changing TextPosition later moves the
 			// number too.
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Word
 			get
 			{
 				// Only the first direct tab stop counts; with none the position reads 0.
-				return (HasDirectParagraphFormat && ParagraphFormat.HasDirectTabStops &&
+				return (HasDirectParagraphFormat && ParagraphFormat.IsTabStopsDirect &&
 						ParagraphFormat.TabStops.Count > 0)
 					? ParagraphFormat.TabStops[0].Position
 					: 0;
@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Word
 		{
 			get
 			{
-				return (HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation)
+				return (HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect)
 					  ? ParagraphFormat.Indentation.LeftIndent
 					  : 0;
 			}
@@ -364,13 +364,13 @@ namespace GrapeCity.Documents.Word
 			}
 		}
 
-		T IFormattingSource2.GetDirectFormatting<T>(string key, T defaultValue)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int level;
-			return ((IFormattingSource2)this).GetDirectFormatting(key, defaultValue, out level);
+			return ((IFormattingSource2)this).GetProperty(key, defaultValue, out level);
 		}
 
-		T IFormattingSource2.GetDirectFormatting<T>(string key, T defaultValue, out int inheritLevel)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int inheritLevel)
 		{
 			// Values live only on this level, so a hit is inheritance level 0 and a miss is
 			// int.MaxValue; there is no parent chain.
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Word
 
 		/// <summary> Gets all direct formattings which key name starts with specified text.
 		/// </summary>
-		Dictionary<string, object> IFormattingSource2.GetDirectFormattings(string startWithKey)
+		Dictionary<string, object> IFormattingSource2.GetProperties(string startWithKey)
 		{
 			var dic = new Dictionary<string, object>();
 
@@ -415,12 +415,12 @@ namespace GrapeCity.Documents.Word
 			((IFormattingSource2)this).DirectFormatting.Remove(key);
 		}
 
-		int IFormattingSource2.GetDirectFormattingLevel(string key)
+		int IFormattingSource2.GetFormattingLevel(string key)
 		{
 			return _values != null && _values.ContainsKey(key) ? 0 : int.MaxValue;
 		}
 
-		IFormattingSource2 IFormattingSource2.GetContainerDirectlyAtKey(string key)
+		IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
 		{
 			return (_values != null && _values.ContainsKey(key)) ? this : null;
 		}
@@ -453,6 +453,15 @@ namespace GrapeCity.Documents.Word
 		{
 			get { return GetPropertyFormatting<bool>(false); }
 			set { SetPropertyFormatting(value); }
+		}
+
+		/// <summary>
+		/// Copies this level's own formatting to <paramref name="target"/> (each level is its own
+		/// store, so the keys are the same).
+		/// </summary>
+		internal void CopyTo(ListLevel target)
+		{
+			((IFormattingSource2)this).CopyDirectFormattingTo(target);
 		}
 
 		internal ListLevel CloneWithoutRealLevel(ListLevel previousLevel)
@@ -495,15 +504,15 @@ namespace GrapeCity.Documents.Word
 				case "NumberPosition":
 					// Derived positions take their source from the paragraph indentation, or none
 					// when no direct indentation exists.
-					return HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation ?
+					return HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect ?
 							ParagraphFormat.Indentation.GetFormattingSource("FirstLineIndent") : null;
 				case "TextPosition":
-					return HasDirectParagraphFormat && ParagraphFormat.HasDirectIndentation ?
+					return HasDirectParagraphFormat && ParagraphFormat.IsIndentDirect ?
 						ParagraphFormat.Indentation.GetFormattingSource("LeftIndent") : null;
 				case "PictureBullet":
 					return base.GetFormattingSource("PictureBulletId");
 				case "TabPosition":
-					return (HasDirectParagraphFormat && ParagraphFormat.HasDirectTabStops &&
+					return (HasDirectParagraphFormat && ParagraphFormat.IsTabStopsDirect &&
 							   ParagraphFormat.TabStops.Count > 0) ?
 							ParagraphFormat.TabStops[0].GetFormattingSource("Position")
 							: null;

@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Word
                 HexValueAttribute hexValue = typeInfo.GetMember(templateId.ToString()).First().GetCustomAttribute<HexValueAttribute>();
                 if (hexValue != null)
                 {
-                    _builtInId.Add(hexValue.Value, templateId);
+                    _builtInId.Add(hexValue.Index, templateId);
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Word
             listTemplate.Id = NextTemplateId();
             listTemplate.Name = name;
             // the first level attribute is accessible even for simple list
-            listTemplate.ListLevels.AddInternal(new ListLevel(listTemplate, 0));
+            listTemplate.ListLevels.Add(new ListLevel(listTemplate, 0));
             listTemplate.IsMultiLevel = isMultiLevel;
             _listTemplates.Add(listTemplate);
             return listTemplate;
@@ -283,11 +283,11 @@ namespace GrapeCity.Documents.Word
                 // bullet id.
                 if (tmpLevel.HasDirectPictureBulletId)
                 {
-                    var imageData = _pictureBulletInfo[tmpLevel.PictureBullet.ImageData._type];
+                    var imageData = _pictureBulletInfo[tmpLevel.PictureBullet.ImageData.BytesHash];
                     // The shared FormatDefinition is changed in place. This affects every later
                     // use of the same image type.
-                    imageData._procured = false;
-                    PictureBullet q = PictureBullets.Add(imageData._imageBytes, imageData._name);
+                    imageData.IsExcluded = false;
+                    PictureBullet q = PictureBullets.Add(imageData.Data, imageData.Description);
                     q.PrimaryFormat = tmpLevel.PictureBullet.PrimaryFormat?.Clone();
                     q.SecondaryFormat = tmpLevel.PictureBullet.SecondaryFormat?.Clone();
                     levelSource.PictureBulletId = q.Id;
@@ -469,6 +469,16 @@ namespace GrapeCity.Documents.Word
             return _listTemplates.Where(l => l.ListIndex == key).ToArray();
         }
 
+        /// <summary>
+        /// Returns an enumerator over the list templates.
+        /// </summary>
+        public IEnumerator<ListTemplate> GetEnumerator() => _listTemplates.GetEnumerator();
+
+        /// <summary>
+        /// The list definitions read from the file.
+        /// </summary>
+        internal IEnumerable<ListTemplate> Definitions => _multiIndex;
+
         internal ListTemplate[] AllKeyedTemplates
         {
             get
@@ -534,7 +544,7 @@ namespace GrapeCity.Documents.Word
             var tmpStyle = _styleIdMapping[styleId];
             var buildInId = (int)tmpStyle.BuiltInId;
 
-            tmpStyle.EnsureParagraphFormat()._listDefinition.TemplateId = buildInId;
+            tmpStyle.EnsureParagraphFormat().ListFormatInternal.TemplateId = buildInId;
             // The template is moved in _simpleIndex from listPosition to the style's built-in id,
             // and its ListIndex and Id change to match. Throws if listPosition is absent.
             var tmpList = _simpleIndex[listPosition];

@@ -47,9 +47,9 @@ namespace GrapeCity.Documents.Word
 		/// Searches the body from this element's start marker, so the result depends on document
 		/// order rather than on the parent.
 		/// </summary>
-		public OMath Previous => ParentBody.GetPrevious<OMath>(Start, null, MarkerType.Start);
+		public OMath Previous => ParentBody.findPreviousContentByDoubleLinkedList<OMath>(Start, null, MarkerType.Start);
 
-		public OMath Next => ParentBody.GetNext<OMath>(Start, null, MarkerType.Start);
+		public OMath Next => ParentBody.findNextContentByDoubleLinkedList<OMath>(Start, null, MarkerType.Start);
 
 		/// <summary>
 		/// Null when the parent is not an equation paragraph, for example when the zone sits
@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Word
 			// writing goes through the zone's own Add methods.
 			var m = Insert(location);
 			var builder = new BuiltInEquationBuilder();
-			builder.Write(equation, m);
+			builder.AppendBuiltInEquation(equation, m);
 			return m;
 		}
 

@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.Documents.Core;
 
 namespace GrapeCity.Documents.Word {
-    public class ShapeBase : ContentObject, IFormattingChain, IFormattingSource2, IHyperlinkShape {
+    public class ShapeBase : ContentObject, IFormattingChain, IFormattingSource2, IHyperlinkShape, IDrawingProperties {
 
         private uint _id;
         private ulong _cachedVersion;
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Word {
             // strip them part way; clearing it afterwards lets the fill, line and effect stylers
             // update once.
             Copying = true;
-            ((IFormattingSource2)source).CloneFormattingTo(this);
+            ((IFormattingSource2)source).CopyDirectFormattingTo(this);
             Copying = false;
         }
 
@@ -114,18 +114,18 @@ namespace GrapeCity.Documents.Word {
                 // Release the old id first so the shape does not collide with itself when the pool
                 // is checked.
                 if (_id != 0)
-                    ParentBody.Document.ShapeIds.Remove(_id);
+                    ParentBody.Document.UintIds.Remove(_id);
 
                 // Duplicate ids are never stored: a value already used by another shape is
                 // replaced by the next free id.
-                if (ParentBody.Document.ShapeIds.Contains(value))
+                if (ParentBody.Document.UintIds.Contains(value))
                     _id = NextFreeId();
                 else
                     _id = value;
 
                 // Every stored id, including a replacement, is added to the document pool so later
                 // shapes skip it.
-                ParentBody.Document.ShapeIds.Add(_id);
+                ParentBody.Document.UintIds.Add(_id);
             }
         }
 
@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Word {
             return false;
         }
 
-        void IFormattingSource2.CloneFormattingTo(IFormattingSource2 clone) {
+        void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 clone) {
 
             // Nothing to copy when no direct formatting is set, and the styler states are skipped
             // as well.
@@ -298,22 +298,22 @@ namespace GrapeCity.Documents.Word {
 
             // Only stylers that have already been created carry state to clone; unused ones stay
             // lazy.
-            if (_fillFormatting != null) ((IFormattingSource2)_fillFormatting).CloneFormattingTo(clone);
-            if (_lineFormatting != null) ((IFormattingSource2)_lineFormatting).CloneFormattingTo(clone);
-            if (_effectsFormatting != null) ((IFormattingSource2)_effectsFormatting).CloneFormattingTo(clone);
+            if (_fillFormatting != null) ((IFormattingSource2)_fillFormatting).CopyDirectFormattingTo(clone);
+            if (_lineFormatting != null) ((IFormattingSource2)_lineFormatting).CopyDirectFormattingTo(clone);
+            if (_effectsFormatting != null) ((IFormattingSource2)_effectsFormatting).CopyDirectFormattingTo(clone);
         }
 
-        M IFormattingSource2.GetFormatting<M>(string key, M defaultValue) {
-            return ((IFormattingSource2)this).GetFormatting(key, defaultValue, out _);
+        M IFormattingSource2.GetProperty<M>(string key, M defaultValue) {
+            return ((IFormattingSource2)this).GetProperty(key, defaultValue, out _);
         }
 
-        M IFormattingSource2.GetFormatting<M>(string key, M defaultValue, out int distance) {
+        M IFormattingSource2.GetProperty<M>(string key, M defaultValue, out int distance) {
             // Without the cache, the value is looked up through the chain; a miss reports distance
             // int.MaxValue and the default value.
-            if (!((IFormattingSource2)this).Document.UseCache)
+            if (!((IFormattingSource2)this).Document.CacheFormatting)
             {
                 distance = 0;
-                if (((IFormattingChain)this).TryGetFormatting(key, defaultValue, out M direct, out _, ref distance, true, true, TableStyleOverride.WholeTable))
+                if (((IFormattingChain)this).TryGetPropertyValue(key, defaultValue, out M direct, out _, ref distance, true, true, TableStyleOverride.WholeTable))
                     return direct;
 
                 distance = int.MaxValue;
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Word {
 
         }
 
-        Dictionary<string, object> IFormattingSource2.GetFormattings(string preRootKey) {
+        Dictionary<string, object> IFormattingSource2.GetProperties(string preRootKey) {
 
             Dictionary<string, object> ret = new Dictionary<string, object>();
 
@@ -357,18 +357,18 @@ namespace GrapeCity.Documents.Word {
             return ret;
         }
 
-        void IFormattingSource2.SetFormatting(string key, object value) {
+        void IFormattingSource2.SetDirectFormatting(string key, object value) {
             IShapeFormat shapeFormat = this as IShapeFormat;
             if (shapeFormat != null) {
                 // Writing any fill, line or effect style key bumps that style's counter before the
                 // value is stored.
                 if (key.StartsWith(shapeFormat.Style.RootKey)) {
                     if (key.StartsWith(shapeFormat.Style.Fill.RootKey))
-                        shapeFormat.Style.Fill.indFill++;
+                        shapeFormat.Style.Fill.NestingLevel++;
                     if (key.StartsWith(shapeFormat.Style.Line.RootKey))
-                        shapeFormat.Style.Line.indOutline++;
+                        shapeFormat.Style.Line.NestingLevel++;
                     if (key.StartsWith(shapeFormat.Style.Effects.RootKey))
-                        shapeFormat.Style.Effects.indEffect++;
+                        shapeFormat.Style.Effects.StackLevel++;
                 }
             }
 
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Word {
             RefreshFormatting(false);
         }
 
-        void IFormattingSource2.RemoveFormatting(string key) {
+        void IFormattingSource2.RemoveDirectFormatting(string key) {
             // Removing an absent key is a no-op and does not trigger a refresh.
             if (((IFormattingSource2)this).DirectFormatting.ContainsKey(key)) {
                 ((IFormattingSource2)this).DirectFormatting.Remove(key);
@@ -386,16 +386,16 @@ namespace GrapeCity.Documents.Word {
             }
         }
 
-        int IFormattingSource2.GetFormattingDistance(string key) {
+        int IFormattingSource2.GetFormattingLevel(string key) {
             var distance = 0;
-            if (!((IFormattingChain)this).TryGetFormatting<object>(key, null,
+            if (!((IFormattingChain)this).TryGetPropertyValue<object>(key, null,
                 out _, out _, ref distance, true, true, TableStyleOverride.WholeTable))
                 return int.MaxValue;
 
             return distance;
         }
 
-        List<Dictionary<string, object>> IFormattingChain.GetFormattingLayers(bool effective, bool download, TableStyleOverride tableStyleOverride) {
+        List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool effective, bool download, TableStyleOverride tableStyleOverride) {
 
             // Layer 0 is always the shape's own direct formatting.
             var ret = new List<Dictionary<string, object>> {
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Word {
 
                 var fillBag = _fillFormatting != null ? (ShapeFormatBase)((FormattingBag)ths.Fill).Store : null;
                 // The line layer is left out when the fill is inherited.
-                var lineBag = _lineFormatting != null && ths.Fill.FillKind != ThemeDefaults.Inherit ? (ShapeFormatBase)((FormattingBag)ths.Line).Store : null;
+                var lineBag = _lineFormatting != null && ths.Fill.FillLevel != ThemeDefaults.Inherit ? (ShapeFormatBase)((FormattingBag)ths.Line).Store : null;
                 var effectBag = _effectsFormatting != null ? (ShapeFormatBase)((FormattingBag)ths.Effects).Store : null;
 
                 // When any styler bag exists, the direct layer is replaced by the merged set built
@@ -420,7 +420,7 @@ namespace GrapeCity.Documents.Word {
 
             // An inherited fill appends the layers of the nearest group ancestor whose fill is set
             // directly.
-            if (this is IShapeFormatBase ths2 && ths2.Fill.FillKind == ThemeDefaults.Inherit) {
+            if (this is IShapeFormatBase ths2 && ths2.Fill.FillLevel == ThemeDefaults.Inherit) {
                 AddGroupFillLayers(ret);
             }
 
@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.Word {
                 if (!(parent is GroupShape parentGroup))
                     break;
 
-                if (parentGroup.Fill.FillKind != ThemeDefaults.Direct) {
+                if (parentGroup.Fill.FillLevel != ThemeDefaults.Direct) {
                     parent = parent.ParentContent;
                     continue;
                 }
@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Word {
                     break;
 
                 list.AddRange(
-                    parentEffective.GetFormattingLayers(false, false, TableStyleOverride.WholeTable));
+                    parentEffective.GetInheritedFormattingLayers(false, false, TableStyleOverride.WholeTable));
 
                 break;
             }
@@ -453,12 +453,12 @@ namespace GrapeCity.Documents.Word {
 
         IFormattingSource2 IFormattingSource2.GetFormattingSource(string key) {
             var outDistance = 0;
-            var res = ((IFormattingChain)this).TryGetFormatting<object>(key, null, out object _, out IFormattingSource2 directFormattingSource, ref outDistance, true, true, TableStyleOverride.WholeTable);
+            var res = ((IFormattingChain)this).TryGetPropertyValue<object>(key, null, out object _, out IFormattingSource2 directFormattingSource, ref outDistance, true, true, TableStyleOverride.WholeTable);
             return res ? directFormattingSource : null;
         }
 
         bool IFormattingChain.
-            TryGetFormatting<M>(string key, M defaultValue, out M result, out IFormattingSource2 source, ref int distanceParent, bool effective, bool download, TableStyleOverride tableStyleOverride) {
+            TryGetPropertyValue<M>(string key, M defaultValue, out M result, out IFormattingSource2 source, ref int distanceParent, bool effective, bool download, TableStyleOverride tableStyleOverride) {
             // A direct value always wins and is reported at the current distance without
             // incrementing it.
             if (((IFormattingSource2)this).HasDirectFormatting(null) && ((IFormattingSource2)this).DirectFormatting.ContainsKey(key)) {
@@ -478,19 +478,19 @@ namespace GrapeCity.Documents.Word {
                 // allow that category.
                 if ((ths.IsVisible || ths.IsClosed) && key.StartsWith(ths.Fill.RootKey)) {
                     if (_fillFormatting != null
-                    && ((IFormattingChain)_fillFormatting).TryGetFormatting(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                    && ((IFormattingChain)_fillFormatting).TryGetPropertyValue(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                         return true;
                 }
 
                 if ((ths.IsFilled || ths.IsClosed) && key.StartsWith(ths.Line.RootKey)) {
                     if (_lineFormatting != null
-                        && ((IFormattingChain)_lineFormatting).TryGetFormatting<M>(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                        && ((IFormattingChain)_lineFormatting).TryGetPropertyValue<M>(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                         return true;
                 }
 
                 if ((ths.IsLocked || ths.IsClosed) && key.StartsWith(ths.Effects.RootKey)) {
                     if (_effectsFormatting != null
-                        && ((IFormattingChain)_effectsFormatting).TryGetFormatting(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                        && ((IFormattingChain)_effectsFormatting).TryGetPropertyValue(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                         return true;
                 }
             }
@@ -501,20 +501,20 @@ namespace GrapeCity.Documents.Word {
                 // whose fill is direct, like AddGroupFillLayers.
                 if (ths2 != null && ths2.IsVisible &&
                     key.StartsWith(ths2.Fill.RootKey) &&
-                    ths2.Fill.FillKind == ThemeDefaults.Inherit) {
+                    ths2.Fill.FillLevel == ThemeDefaults.Inherit) {
                     //X_ap_ShapeFillプロパティが「継承」の場合は、親グループの設定を反映する
                     ContentObject parent = ParentContent;
                     while (true) {
                         if (!(parent is GroupShape parentGroup))
                             break;
 
-                        if (parentGroup.Fill.FillKind != ThemeDefaults.Direct) {
+                        if (parentGroup.Fill.FillLevel != ThemeDefaults.Direct) {
                             parent = parent.ParentContent;
                             continue;
                         }
 
                         if (parent is IFormattingChain parentChain
-                            && parentChain.TryGetFormatting(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
+                            && parentChain.TryGetPropertyValue(key, defaultValue, out result, out source, ref distanceParent, true, true, TableStyleOverride.WholeTable))
                             return true;
 
                         break;
@@ -533,19 +533,19 @@ namespace GrapeCity.Documents.Word {
         private List<Dictionary<string, object>> GetCachedLayers() {
 
             var d = ((IFormattingSource2)this).Document;
-            if (!d.UseCache)
+            if (!d.CacheFormatting)
             {
                 // Drop the cache when caching is off so stale layers are not reused if it is
                 // turned back on.
                 _cachedLayers = null;
-                return ((IFormattingChain)this).GetFormattingLayers(true, true, TableStyleOverride.WholeTable);
+                return ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
             }
 
             // Layers are rebuilt whenever the document's formatting version moves past the one
             // cached.
-            if (_cachedVersion != d.FormattingVersion) {
-                _cachedVersion = ((IFormattingSource2)this).Document.FormattingVersion;
-                _cachedLayers = ((IFormattingChain)this).GetFormattingLayers(true, true, TableStyleOverride.WholeTable);
+            if (_cachedVersion != d.Version) {
+                _cachedVersion = ((IFormattingSource2)this).Document.Version;
+                _cachedLayers = ((IFormattingChain)this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
             }
 
             return _cachedLayers;
@@ -555,10 +555,10 @@ namespace GrapeCity.Documents.Word {
 
             // Search starts just above the pool size. With ids {1, 2, 5}, the count is 3, so 4 is
             // tried first and returned; with {1, 2, 3, 4}, 5 is returned.
-            uint id = (uint)ParentBody.Document.ShapeIds.Count;
+            uint id = (uint)ParentBody.Document.UintIds.Count;
             HashSet<uint> idList;
             do {
-                idList = ParentBody.Document.ShapeIds;
+                idList = ParentBody.Document.UintIds;
                 id = id + 1;
             } while (idList.Contains(id));
 
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Word {
             ShapeBase ret = new ShapeBase(parent);
 
             ret.Copying = true;
-            ((IFormattingSource2)this).CloneFormattingTo(ret);
+            ((IFormattingSource2)this).CopyDirectFormattingTo(ret);
             ret.Copying = false;
             return ret;
         }
@@ -628,7 +628,10 @@ namespace GrapeCity.Documents.Word {
 
         internal override bool IsWholeOnly => false;
 
-        internal bool IsVisible {
+        /// <summary>
+        /// True when the rotation is set directly on the shape.
+        /// </summary>
+        internal bool HasDirectRotation {
             get {
                 return ((IFormattingSource2)this).HasDirectFormatting(nameof(ShapeRotation));
             }
@@ -643,9 +646,9 @@ namespace GrapeCity.Documents.Word {
                 string.Empty, key, ignore);
         }
 
-        internal bool IsLocked => ((IHyperlinkShape)this).HasHyperlinkOnClick;
+        internal bool HasHyperlinkOnClick => ((IHyperlinkShape)this).HasHyperlinkOnClick;
 
-        internal bool Transform => ((IHyperlinkShape)this).HasHyperlinkOnHover;
+        internal bool HasHyperlinkOnHover => ((IHyperlinkShape)this).HasHyperlinkOnHover;
 
         private static readonly Type[] _allowedParentTypes = new Type[] {
             typeof(Run),
@@ -661,7 +664,7 @@ namespace GrapeCity.Documents.Word {
                 return;
 
             if (this is IShapeFormatBase shapeFormat && shapeFormat.IsLocked)
-                shapeFormat.Effects.Invalidate();
+                shapeFormat.Effects.ClearEffectDag();
 
             formatting.RemoveDirectFormatting(nameof(Requires));
             formatting.RemoveDirectFormatting(nameof(Fallback));
@@ -711,6 +714,32 @@ namespace GrapeCity.Documents.Word {
             }
         }
 
+        /// <summary>
+        /// The extension list of the shape's non-visual drawing properties, kept as read.
+        /// </summary>
+        internal AdjustValueCollection NonVisualDrawingPropertiesExtensionList {
+            set {
+                formatting.SetPropertyFormatting(value, nameof(NonVisualDrawingPropertiesExtensionList));
+            }
+            get {
+                return formatting.GetPropertyFormatting<AdjustValueCollection>(defaultValue: null, propName: nameof(NonVisualDrawingPropertiesExtensionList));
+            }
+        }
+
+        bool IDrawingProperties.HasHyperlinkOnClick => HasHyperlinkOnClick;
+
+        bool IDrawingProperties.HasHyperlinkOnHover => HasHyperlinkOnHover;
+
+        uint IDrawingProperties.ID {
+            get => ID;
+            set => ID = value;
+        }
+
+        AdjustValueCollection IDrawingProperties.Parent {
+            get => NonVisualDrawingPropertiesExtensionList;
+            set => NonVisualDrawingPropertiesExtensionList = value;
+        }
+
         internal AdjustValueCollection GraphicFrame {
             set {
                 formatting.SetPropertyFormatting(value, nameof(GraphicFrame));
@@ -722,7 +751,7 @@ namespace GrapeCity.Documents.Word {
 
         internal override void Remove(bool pureDelete) {
             // Releases the id before detaching so it can be reused by NextFreeId.
-            ParentBody.Document.ShapeIds.Remove(_id);
+            ParentBody.Document.UintIds.Remove(_id);
             base.Remove(pureDelete);
         }
 

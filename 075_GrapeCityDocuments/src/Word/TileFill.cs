@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Word
 
 		internal bool HasDirectVerticalScale => HasDirectPropertyFormatting("HasDirectVerticalScale");
 
-		internal bool HasAnyFormatting => HasDirectPropertyFormatting("HasDirectHorizontalOffset");
+		internal bool HasDirectHorizontalOffset => HasDirectPropertyFormatting("HasDirectHorizontalOffset");
 
 		internal bool HasDirectVerticalOffset => HasDirectPropertyFormatting("HasDirectVerticalOffset");
 
@@ -172,12 +172,12 @@ namespace GrapeCity.Documents.Word
 
 			// HasAnyFormatting guards HorizontalOffset here, just as the other flags guard their
 			// own properties.
-			if(HasAnyFormatting != other.HasAnyFormatting)
+			if(HasDirectHorizontalOffset != other.HasDirectHorizontalOffset)
 			{
 				return false;
 			}
 
-			if(HasAnyFormatting)
+			if(HasDirectHorizontalOffset)
 			{
 				if(!HorizontalOffset.Equals(other.HorizontalOffset))
 				{
@@ -233,32 +233,32 @@ namespace GrapeCity.Documents.Word
 
 			if (HasDirectAlignment)
 			{
-				hashCode = HashHelper.c(Alignment, hashCode);
+				hashCode = HashHelper.Combine(Alignment, hashCode);
 			}
 
 			if (HasDirectFlip)
 			{
-				hashCode = HashHelper.c(Flip, hashCode);
+				hashCode = HashHelper.Combine(Flip, hashCode);
 			}
 
 			if (HasDirectHorizontalScale)
 			{
-				hashCode = HashHelper.c(HorizontalScale, hashCode);
+				hashCode = HashHelper.Combine(HorizontalScale, hashCode);
 			}
 
 			if (HasDirectVerticalScale)
 			{
-				hashCode = HashHelper.c(VerticalScale, hashCode);
+				hashCode = HashHelper.Combine(VerticalScale, hashCode);
 			}
 
-			if (HasAnyFormatting)
+			if (HasDirectHorizontalOffset)
 			{
-				hashCode = HashHelper.c(HorizontalOffset, hashCode);
+				hashCode = HashHelper.Combine(HorizontalOffset, hashCode);
 			}
 
 			if (HasDirectVerticalOffset)
 			{
-				hashCode = HashHelper.c(VerticalOffset, hashCode);
+				hashCode = HashHelper.Combine(VerticalOffset, hashCode);
 			}
 
 			return hashCode;

@@ -757,24 +757,20 @@ namespace GrapeCity.SpreadBuilder
 					ushort sid = 0x5C;
 					ushort reclen = 0x70; // 112 bytes used for the Author's name.
 
-					// The author text is padded below so that the record body always fills exactly
-					// 0x70 bytes. The write at the end copies only the first 0x70 bytes of the
-					// encoded string, which also cuts off longer names.
-					StringBuilder stb = new StringBuilder(author, 112);
-
-					int iStringByteLength = Biff8StringWriter.GetBiff8UnicodeStringByteCount(stb.ToString());
-
-					// Pad with spaces based on the encoded byte count, so that encoded text
-					// shorter than 0x70 bytes still fills the record.
-					if (iStringByteLength < 0x70)
-					{
-						string spaces = new string(' ', (0x70 - iStringByteLength));
-						stb.Append(spaces);
-					}
+					// The name is a BIFF8 Unicode string (3 header bytes, 2 bytes a character), so
+					// 54 characters fit; the rest of the 0x70 bytes is filled with spaces that are
+					// not part of the string.
+					if (author.Length > 54)
+						author = author.Substring(0, 54);
+					byte[] body = new byte[0x70];
+					for (int i = 0; i < body.Length; i++)
+						body[i] = 0x20;
+					byte[] name = Biff8StringWriter.GetBiff8UnicodeStringBytes(author);
+					Array.Copy(name, body, name.Length);
 
 					binWriter.Write(sid);
 					binWriter.Write(reclen);
-					binWriter.Write(Biff8StringWriter.GetBiff8UnicodeStringBytes(stb.ToString()), 0, 0x70);
+					binWriter.Write(body);
 				}
 				catch (Exception e)
 				{
@@ -949,7 +945,7 @@ namespace GrapeCity.SpreadBuilder
 					if (bIsFirstContinueRecord)
 					{
 						//Writing the header for the Continue-Record.
-						binWriter.Write((ushort)BiffRecordID.SST);
+						binWriter.Write((ushort)BiffRecordID.Sst);
 						// The SST length is the 8 bytes of the two counts plus the buffered string
 						// data.
 						binWriter.Write((ushort)(8 + outboundSSTData.Position));
@@ -986,7 +982,7 @@ namespace GrapeCity.SpreadBuilder
 		/// <param name="binWriter"></param>
 		private void ExporteExtSst(BinaryWriter binWriter, SharedStrings sharedStrings, long sstStreamPosition)
 		{
-			binWriter.Write((ushort)BiffRecordID.ExtSST);
+			binWriter.Write((ushort)BiffRecordID.ExtSst);
 			binWriter.Write((ushort)0x0A);
 			binWriter.Write((ushort)((sharedStrings.Values.Count)));
 			binWriter.Write((int)sstStreamPosition);
@@ -1023,7 +1019,7 @@ namespace GrapeCity.SpreadBuilder
 		{
 			foreach (BiffStyle oStyle in styles)
 			{
-				ushort sid = (ushort)BiffRecordID.StyleRecord;
+				ushort sid = (ushort)BiffRecordID.Style;
 				binWriter.Write(sid);
 				ushort record_len = 0x04;
 				binWriter.Write(record_len);
@@ -1041,7 +1037,7 @@ namespace GrapeCity.SpreadBuilder
 		private void ExportXFRecord8(BinaryWriter binWriter, XFRecord8 xf)
 		{
 			// write the header and length
-			binWriter.Write((ushort)BiffRecordID.ExcelXF);
+			binWriter.Write((ushort)BiffRecordID.XF);
 
 			// length 0x14, 20 bytes
 			if (_fileFormat == FileFormat.Xls)
@@ -1668,7 +1664,7 @@ namespace GrapeCity.SpreadBuilder
 				// Each MERGECELLS record holds at most 1024 ranges, which is 2 + 1024 × 8 = 8194
 				// bytes. For example, 2500 ranges are written as 1024, 1024 and 452.
 				int batchCount = Math.Min(count - start, 1024);
-				biffWriter.Write((ushort)BiffRecordID.MergeCells);
+				biffWriter.Write((ushort)BiffRecordID.MergeAreas);
 				biffWriter.Write((ushort)(2 + batchCount * 8));
 				biffWriter.Write((ushort)batchCount);
 				for (int i = start; i < start + batchCount; i++)
@@ -1704,7 +1700,7 @@ namespace GrapeCity.SpreadBuilder
 					excel_hyperlink_serialGUID.Length +
 					excel_hyperlink_serialVersion.Length +
 					excel_hyperlink_uriFlags.Length + 2;
-				binWriter.Write((ushort)BiffRecordID.HyperLink);
+				binWriter.Write((ushort)BiffRecordID.HLink);
 				// The record length adds the fixed part (HYPERLINK_DATALEN) to the variable part.
 				binWriter.Write((ushort)(HYPERLINK_DATALEN + len));
 				// The row is written twice and then the column twice, so the link covers a range
@@ -1958,7 +1954,7 @@ namespace GrapeCity.SpreadBuilder
             if (this._fileFormat == FileFormat.Xls)
             {
                 // record type
-                binWriter.Write((ushort)BiffRecordID.LabelSST);
+                binWriter.Write((ushort)BiffRecordID.LabelSst);
 
                 // record length 10
                 ushort record_len = 0x000A;
@@ -2025,7 +2021,7 @@ namespace GrapeCity.SpreadBuilder
         private ushort ExportCellNumber(BinaryWriter binWriter, CellNumber cellNumber, int rowIndex)
         {
             // write record type
-            binWriter.Write((ushort)BiffRecordID.NumberCell);
+            binWriter.Write((ushort)BiffRecordID.Number);
 
             // record length
             ushort record_len = 0x0E;
@@ -2051,7 +2047,7 @@ namespace GrapeCity.SpreadBuilder
         private ushort ExportCellError(BinaryWriter binWriter, CellError cellError, int rowIndex)
         {
             //Write record type
-            binWriter.Write((ushort)BiffRecordID.BoolErrCell);
+            binWriter.Write((ushort)BiffRecordID.BoolErr);
             ushort record_len = 0x08;
             binWriter.Write(record_len);
 
@@ -2076,7 +2072,7 @@ namespace GrapeCity.SpreadBuilder
         private ushort ExportCellBool(BinaryWriter binWriter, CellBool cellBool, int rowIndex)
         {
             // write record type
-            binWriter.Write((ushort)BiffRecordID.BoolErrCell);
+            binWriter.Write((ushort)BiffRecordID.BoolErr);
             ushort record_len = 0x08;
             binWriter.Write(record_len);
             binWriter.Write((ushort)rowIndex);
@@ -2129,7 +2125,7 @@ namespace GrapeCity.SpreadBuilder
 		/// <param name="dim"></param>
 		private void ExportDimensions(BinaryWriter binWriter, BiffDimensions8 dim)
 		{
-			binWriter.Write((ushort)BiffRecordID.Dimension);
+			binWriter.Write((ushort)BiffRecordID.Dimensions);
 
 			// BIFF5 stores row bounds in 16 bits, so the 32-bit values are narrowed, and the
 			// record is 4 bytes shorter.
@@ -2246,7 +2242,7 @@ namespace GrapeCity.SpreadBuilder
                     //scalingFactor
                     biffWriter.Write(pageSetup.Zoom);
 
-                    if (pageSetup.FirstPageNumber == PrintConstants.START_PAGE_NUMBER_AUTO)
+                    if (pageSetup.FirstPageNumber == Printing.PageSetup.FirstPageNumberAuto)
                         biffWriter.Write((ushort)1); //we simply write it as 1, even if print buildings use auto page numbering
                     else
                         biffWriter.Write(pageSetup.FirstPageNumber);
@@ -2271,7 +2267,7 @@ namespace GrapeCity.SpreadBuilder
                     if (pageSetup.PrintNotes == true)
                         sOptions |= 0x0020;
 
-                    if (pageSetup.FirstPageNumber != PrintConstants.START_PAGE_NUMBER_AUTO)
+                    if (pageSetup.FirstPageNumber != Printing.PageSetup.FirstPageNumberAuto)
                         sOptions |= 0x0080;
 
                     biffWriter.Write(sOptions);
@@ -2323,7 +2319,7 @@ namespace GrapeCity.SpreadBuilder
             // fRowSumsRight
             wsBoolValue |= 0x0400;
 
-            biffWriter.Write((ushort)BiffRecordID.WsBool);
+            biffWriter.Write((ushort)BiffRecordID.WSBool);
             biffWriter.Write((ushort)0x02);
             biffWriter.Write(wsBoolValue);
         }
@@ -2551,7 +2547,7 @@ namespace GrapeCity.SpreadBuilder
             System.IO.MemoryStream ms = new MemoryStream((int)length_field);
             System.IO.BinaryWriter binWriter = new BinaryWriter(ms);
 
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
 
             // write MsofbtDggContainer
             msofbh.ver = 0x0F;
@@ -2798,7 +2794,7 @@ namespace GrapeCity.SpreadBuilder
             binWriter.Write(record_len);
 
             // MsofbtSpContainer
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
             msofbh.ver = 0x0F;
             msofbh.inst = 0x0000;
             msofbh.fbt = 0xF004;
@@ -2966,7 +2962,7 @@ namespace GrapeCity.SpreadBuilder
             // 138 bytes of master headers plus the first shape's property block.
             binWriter.Write((ushort)(138 + size));
 
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
             msofbh.ver = 0x0F;
             msofbh.inst = 0x0000;
             msofbh.fbt = 0xF002;
@@ -3642,7 +3638,7 @@ namespace GrapeCity.SpreadBuilder
             this.ExportMSOFBH(biffWriter, msofbh);
 
             //cropping data fopte
-            FOPTE fopte;
+            FOPTE fopte = new FOPTE();
 
             //  msoTrue, In Biff8, it equal that  FixedPoint.fixed == 0 and FixedPoint.float != 0
             //  In order to simplified, use msoTrue to represent fixed point value greate than zero
@@ -3855,7 +3851,7 @@ namespace GrapeCity.SpreadBuilder
 
             int posOffset;
             posOffset = (int)biffWriter.Seek(0, SeekOrigin.Current);
-            MSOFBH msofbh;
+            MSOFBH msofbh = new MSOFBH();
             uint inst;
 
             // 8 entries are always written for a line. Line style, dashing and arrowheads add to

@@ -1,10 +1,11 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
-using GrapeCity.Viewer.Common.Commands;
 using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 	/// <summary>
     /// Represents the search panel in the sidebar.
 	/// </summary>

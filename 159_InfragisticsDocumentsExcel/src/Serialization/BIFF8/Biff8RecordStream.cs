@@ -10,17 +10,25 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
     {
         FORMULA = 0x0006,
         EOF = 0x000A,
+        DELTA = 0x0010,
+        PROTECT = 0x0012,
+        PASSWORD = 0x0013,
         EXTERNSHEET = 0x0017,
+        WINDOWPROTECT = 0x0019,
         DATEMODE = 0x0022,
         FONT = 0x0031,
         CONTINUE = 0x003C,
         WINDOW1 = 0x003D,
+        BACKUP = 0x0040,
         CODEPAGE = 0x0042,
+        DEFCOLWIDTH = 0x0055,
         BOUNDSHEET = 0x0085,
         MULRK = 0x00BD,
         XF = 0x00E0,
         SST = 0x00FC,
         LABELSST = 0x00FD,
+        AUTOFILTERINFO = 0x009D,
+        EXTSST = 0x00FF,
         DIMENSIONS = 0x0200,
         NUMBER = 0x0203,
         LABEL = 0x0204,
@@ -29,7 +37,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         WINDOW2 = 0x023E,
         RK = 0x027E,
         STYLE = 0x0293,
+        DSF = 0x0161,
         SUPBOOK = 0x01AE,
+        EXCEL9FILE = 0x01C0,
         BOF = 0x0809,
     }
 
@@ -63,18 +73,28 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
         internal BIFF8RecordType RecordType { get; private set; }
 
+        /// <summary>Where the record's header begins in the workbook stream it was read from.</summary>
+        private long startOfRecord;
+
+        internal long GetStartOfRecord()
+        {
+            return this.startOfRecord;
+        }
+
         internal long Position { get { return this.buffer.Position; } }
 
         internal long Length { get { return this.buffer.Length; } }
 
         internal byte ReadByte() { return this.reader.ReadByte(); }
         internal ushort ReadUInt16() { return this.reader.ReadUInt16(); }
+        internal short ReadInt16() { return this.reader.ReadInt16(); }
         internal uint ReadUInt32() { return this.reader.ReadUInt32(); }
         internal double ReadDouble() { return this.reader.ReadDouble(); }
         internal byte[] ReadBytes(int count) { return this.reader.ReadBytes(count); }
 
         internal void Write(byte value) { this.writer.Write(value); }
         internal void Write(ushort value) { this.writer.Write(value); }
+        internal void Write(short value) { this.writer.Write(value); }
         internal void Write(uint value) { this.writer.Write(value); }
         internal void Write(double value) { this.writer.Write(value); }
         internal void Write(byte[] value) { this.writer.Write(value); }
@@ -95,7 +115,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             bool wide = (flags & 0x01) != 0;
             while (text.Length < length)
             {
-                if (this.continueOffsets != null && this.continueOffsets.Contains((int)this.Position) && text.Length > 0)
+                if (this.continueOffsets != null && this.continueOffsets.Contains((int)this.Position))
                     wide = (this.ReadByte() & 0x01) != 0;
 
                 text.Append(wide ? (char)this.ReadUInt16() : (char)this.ReadByte());
@@ -138,6 +158,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         /// <summary>Reads the record at the reader's position, with the CONTINUE records after it.</summary>
         internal static Biff8RecordStream Read(BinaryReader input)
         {
+            long startOfRecord = input.BaseStream.Position;
             BIFF8RecordType type = (BIFF8RecordType)input.ReadUInt16();
             int length = input.ReadUInt16();
             MemoryStream data = new MemoryStream();
@@ -155,7 +176,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 continueOffsets.Add((int)data.Length);
                 data.Write(ReadExactly(input, length), 0, length);
             }
-            return new Biff8RecordStream(type, data.ToArray(), continueOffsets);
+            Biff8RecordStream record = new Biff8RecordStream(type, data.ToArray(), continueOffsets);
+            record.startOfRecord = startOfRecord;
+            return record;
         }
 
         private static byte[] ReadExactly(BinaryReader input, int count)

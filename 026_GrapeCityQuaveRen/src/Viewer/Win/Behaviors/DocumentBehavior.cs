@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Documents.Drawing;
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
-using GrapeCity.QuaveRen.Viewer.Win.Internal.Drawing;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Interactivity;
@@ -15,6 +13,8 @@ using Size = System.Drawing.Size;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Behaviors
 {
+	// The engine's own GrapeCity.QuaveRen.Resources would be found first.
+	using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Behavior that facilitates client interactivity of the viewer document, all actions must be run by outer ActionHandler.
 	/// </summary>

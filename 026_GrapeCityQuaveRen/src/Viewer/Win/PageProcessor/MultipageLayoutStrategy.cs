@@ -5,11 +5,12 @@ using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Printing;
 using GrapeCity.QuaveRen.Viewer.Win.Printing;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.PageProcessor
 {
+  using Margin = GrapeCity.QuaveRen.Extensibility.Printing.Margin;
   /// <summary>
   /// Places one or more source pages on each printed sheet; per-sheet layouts are built lazily on
   /// first request from the current print options and paper.

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.QuaveRen.Document.Section;
-using Extensions = GrapeCity.Viewer.Common.Extensions;
 using Rect = GrapeCity.Viewer.Common.Rect;
 
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdf
 {
+	using Point = System.Drawing.Point;
 	internal class ImageItemAdapter : IImageItem
 	{
 		private readonly Rect _bounds;

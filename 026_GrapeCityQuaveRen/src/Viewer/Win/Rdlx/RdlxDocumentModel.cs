@@ -10,12 +10,11 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
-using GrapeCity.QuaveRen.Text;
 using GrapeCity.QuaveRen.Viewer.Win.Rdlx.Base;
 using GrapeCity.QuaveRen.Viewer.Win.Rdf;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Documents.Drawing;
 using PaginatedReportModelLibrary;
@@ -23,6 +22,8 @@ using GrapeCity.QuaveRen.Viewer.Win.Properties;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Rdlx
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     [DocumentRenderer(typeof(RdlxDocumentRenderer.Factory))]
     internal partial class RdlxDocumentModel : InteractiveDocumentModel, IExportableDocument, IDisposable, IRendererProvider
     {

@@ -13,6 +13,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
 using Size = GrapeCity.Viewer.Common.Size;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
@@ -660,7 +661,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 				RecalcZoomSinglePageWise();
 				return;
 			}
-			if (_model.MaxPageSize.Equals(Size.Empty))
+			if (_model.MaxPageSize.Equals(GrapeCity.Viewer.Common.Size.Empty))
 				return;
 			var r = GraphicsPageView.ScreenResolution;
 			SizeF vPageSize = _model.MaxPageSize.Scale(r.X, r.Y).ToSystem();
