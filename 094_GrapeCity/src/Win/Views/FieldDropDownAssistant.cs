@@ -721,7 +721,7 @@ namespace GrapeCity.Win.Views
                     {
                         _scrollableContainer = new NoHScroll_ScrollableContainer();
                         _scrollableContainer.AssignContent(this.ListBoxView);
-                        _scrollableContainer.HorizontalScrollBarMode = ScrollBarMode.Hidden;
+                        _scrollableContainer.HorizontalScrollBarMode = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBarMode.Hidden;
                         _scrollableContainer.ShowSizeGrip = false;
                         _scrollableContainer.ShowMouseNavigator = false;
                     }

@@ -56,6 +56,7 @@ namespace GrapeCity.Win.Views
         internal GrapeCity.Framework.Spread.InputMan.CellType.FlagSet Attributes;
         private TouchToolBar _touchToolBar;
         private Field _defaultActiveField;
+        private FieldDropDownAssistant _fieldDropDownAssistant;
         /// <summary>Places the IME composition window at the caret while the editor has the focus.</summary>
         internal ImeAssistant _imeAssistant;
 
@@ -74,6 +75,11 @@ namespace GrapeCity.Win.Views
                 UnwireEvents();
                 if (Container != null && Container.Ime != null)
                     _imeAssistant.Inactivate();
+                if (_fieldDropDownAssistant != null)
+                {
+                    _fieldDropDownAssistant.Dispose();
+                    _fieldDropDownAssistant = null;
+                }
                 if (_caret != null)
                 {
                     _caret.Dispose();
@@ -232,9 +238,81 @@ namespace GrapeCity.Win.Views
             ClearUndo();
         }
 
-        /// <summary>Closes the drop-down a field opened, if any; the editors with field drop-downs close theirs.</summary>
+        /// <summary>The list a field (an era, a month name, an enumeration) drops down to choose its value from.</summary>
+        internal FieldDropDownAssistant FieldDropDownAssistant
+        {
+            get
+            {
+                if (_fieldDropDownAssistant == null)
+                    _fieldDropDownAssistant = new FieldDropDownAssistant(this);
+                return _fieldDropDownAssistant;
+            }
+        }
+
+        /// <summary>Closes the drop-down a field opened, if any, without taking its choice.</summary>
         protected virtual void CloseFieldDropDown()
         {
+            if (_fieldDropDownAssistant != null && _fieldDropDownAssistant.DroppedDown)
+                _fieldDropDownAssistant.Hide();
+        }
+
+        /// <summary>Gives the field the item chosen in its drop-down and closes the drop-down.</summary>
+        internal void PerformSyncDropDownData()
+        {
+            if (_fieldDropDownAssistant == null || !_fieldDropDownAssistant.DroppedDown)
+                return;
+            _fieldDropDownAssistant.Hide(true);
+            UpdateCaret();
+            Refresh();
+        }
+
+        /// <summary>
+        /// Keys while a field drop-down is open: Enter takes the chosen item, Escape closes the
+        /// list, the navigation keys move in it. Returns whether the key was used.
+        /// </summary>
+        private bool ProcessFieldDropDownKey(KeyEventArgs e)
+        {
+            if (_fieldDropDownAssistant == null || !_fieldDropDownAssistant.DroppedDown)
+                return false;
+            switch (e.KeyCode)
+            {
+                case Keys.Enter:
+                    PerformSyncDropDownData();
+                    return true;
+                case Keys.Escape:
+                    _fieldDropDownAssistant.Hide();
+                    return true;
+                case Keys.Up:
+                case Keys.Down:
+                case Keys.PageUp:
+                case Keys.PageDown:
+                    if (e.Alt)
+                    {
+                        PerformSyncDropDownData();
+                        return true;
+                    }
+                    _fieldDropDownAssistant.NotifyNavigateKey(e);
+                    return true;
+                case Keys.Home:
+                case Keys.End:
+                    _fieldDropDownAssistant.NotifyNavigateKey(e);
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>Alt+Down or F4 opens the drop-down of the field at the caret, where the field has one.</summary>
+        private bool ProcessOpenFieldDropDownKey(KeyEventArgs e)
+        {
+            bool open = e.KeyCode == Keys.F4 && !e.Alt && !e.Control || e.KeyCode == Keys.Down && e.Alt;
+            if (!open || !IsSupportFieldDropDown())
+                return false;
+            IInternalDropDown dropDownField = ActiveField as IInternalDropDown;
+            if (dropDownField == null)
+                return false;
+            FieldDropDownAssistant.Show(dropDownField);
+            return true;
         }
 
         /// <summary>Gives every field in the collection this editor as its owner (which adds its segment and its view).</summary>
@@ -918,6 +996,7 @@ namespace GrapeCity.Win.Views
 
         public void NotifyLeave()
         {
+            CloseFieldDropDown();
             if (_isEditing)
             {
                 _isEditing = false;
@@ -1000,6 +1079,11 @@ namespace GrapeCity.Win.Views
             base.OnKeyDown(e);
             if (e.Handled)
                 return;
+            if (ProcessFieldDropDownKey(e) || ProcessOpenFieldDropDownKey(e))
+            {
+                e.Handled = true;
+                return;
+            }
             bool shift = e.Shift;
             bool control = e.Control;
             switch (e.KeyCode)

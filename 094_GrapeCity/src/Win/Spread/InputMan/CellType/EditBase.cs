@@ -679,15 +679,25 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         internal GrapeCity.Win.MultiTouch.User32.MessageDeviceType DeviceType { get; private set; }
 
         /// <summary>The device of the press that opened the drop-down.</summary>
-        internal GrapeCity.Win.MultiTouch.User32.MessageDeviceType DeviceTypeCauseDropDown { get; private set; }
+        private GrapeCity.Win.MultiTouch.User32.MessageDeviceType _deviceTypeCauseDropDown;
+
+        /// <summary>The device (mouse, pen, touch) whose input opened the drop-down; the drop-down is laid out for it.</summary>
+        internal GrapeCity.Win.MultiTouch.User32.MessageDeviceType DeviceTypeCauseDropDown
+        {
+            get { return _deviceTypeCauseDropDown; }
+            set
+            {
+                if (_deviceTypeCauseDropDown != value)
+                {
+                    _deviceTypeCauseDropDown = value;
+                    OnDeviceTypeCauseDropDownPropertyChanged();
+                }
+            }
+        }
 
         internal void SetDeviceTypeCauseDropDown(GrapeCity.Win.MultiTouch.User32.MessageDeviceType deviceType)
         {
-            if (DeviceTypeCauseDropDown != deviceType)
-            {
-                DeviceTypeCauseDropDown = deviceType;
-                OnDeviceTypeCauseDropDownPropertyChanged();
-            }
+            DeviceTypeCauseDropDown = deviceType;
         }
 
         internal virtual void OnDeviceTypeCauseDropDownPropertyChanged()

@@ -157,6 +157,32 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
 
         internal IElement QueryNotifiedTarget(DispatchingElementMessage m) => GetNotifiedTargetElement(m);
 
+        /// <summary>
+        /// Hands a message the owner received (a navigation key, a wheel turn) to the element shown
+        /// in the open frame, as if the frame had received it; nothing happens while the frame is
+        /// closed. Synchronously sends it through the frame's message pump, otherwise posts it.
+        /// </summary>
+        public void Notify(ElementMessage message, object arguments, bool synchronously)
+        {
+            Notify(new DispatchingElementMessage(message, arguments), synchronously);
+        }
+
+        public void Notify(DispatchingElementMessage m, bool synchronously)
+        {
+            if (m == null)
+                throw new ArgumentNullException("m");
+            if (!HasFrame || !_frame.Visible)
+                return;
+            m.Context.Source = Owner;
+            IElement target = GetNotifiedTargetElement(m);
+            if (target != null)
+                m.Context.Destination = target;
+            if (synchronously)
+                _frame.MessagePipe.Pump.Send(m);
+            else
+                _frame.MessagePipe.Pump.Post(m);
+        }
+
         protected virtual void OnOpening(CancelEventArgs e)
         {
             Opening?.Invoke(this, e);
