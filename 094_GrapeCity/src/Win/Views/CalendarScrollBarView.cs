@@ -1423,7 +1423,7 @@ namespace GrapeCity.Win.Views
                     }
                     if (isXP)
                     {
-                        var color = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, ButtonState.Normal);
+                        var color = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, System.Windows.Forms.ButtonState.Normal);
                         var defaultColor = SystemColors.Highlight;
                         if (color == Color.Empty)
                             color = defaultColor;
@@ -1450,7 +1450,7 @@ namespace GrapeCity.Win.Views
                                             bs |= ButtonSymbols.Down;
                                             break;
                                     }
-                                    SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, ButtonState.Normal, bs, color);
+                                    SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, System.Windows.Forms.ButtonState.Normal, bs, color);
                                     return;
                                 }
                         }
@@ -1483,7 +1483,7 @@ namespace GrapeCity.Win.Views
                 int padWidth = (renderBounds.Width - DpiHelper.ScaleX(11)) / 2;
                 int padHeight = (renderBounds.Height - DpiHelper.ScaleY(11)) / 2;
 
-                var defColor = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, ButtonState);
+                var defColor = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, (System.Windows.Forms.ButtonState)ButtonState);
 
                 renderBounds.Inflate(-padWidth, -padHeight);
                 switch (Symbol)
@@ -1509,7 +1509,7 @@ namespace GrapeCity.Win.Views
                                     bs |= ButtonSymbols.Down;
                                     break;
                             }
-                            SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, ButtonState.Normal, bs, defColor);
+                            SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, System.Windows.Forms.ButtonState.Normal, bs, defColor);
                         }
                         else
                         {
@@ -1530,11 +1530,11 @@ namespace GrapeCity.Win.Views
                         break;
 
                     case Symbols.ZoomIn:
-                        SymbolHelper.DrawZoomIn(e.Context.GdiGraphics, renderBounds, defColor, ButtonState.Normal, !Enabled);
+                        SymbolHelper.DrawZoomIn(e.Context.GdiGraphics, renderBounds, defColor, System.Windows.Forms.ButtonState.Normal, !Enabled);
                         break;
 
                     case Symbols.ZoomOut:
-                        SymbolHelper.DrawZoomOut(e.Context.GdiGraphics, renderBounds, defColor, ButtonState.Normal, !Enabled);
+                        SymbolHelper.DrawZoomOut(e.Context.GdiGraphics, renderBounds, defColor, System.Windows.Forms.ButtonState.Normal, !Enabled);
                         break;
 
 

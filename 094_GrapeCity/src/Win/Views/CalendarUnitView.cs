@@ -900,6 +900,9 @@ namespace GrapeCity.Win.Views
                 public bool Capture { get; }
             }
 
+            /// <summary>Whether the tip holds the mouse while it is shown; its owner releases it when it goes.</summary>
+            public bool Capture { get; set; }
+
             /// <summary>
             /// The items of a navigate tip: DisplayCount items from FirstItem on, each NextItem of
             /// the one before; scrolling moves FirstItem within MinDate..MaxDate.

@@ -3016,7 +3016,7 @@ namespace GrapeCity.Win.Views
             }
         }
 
-        protected internal virtual void RemoveMonthView(MonthDataCollection.MonthData monthData)
+        protected internal virtual void RemoveMonthView(GrapeCity.Win.Views.MonthData monthData)
         {
             if (monthData == null)
                 return;
@@ -4425,7 +4425,7 @@ namespace GrapeCity.Win.Views
                     int preInterval;
                     if ((int)this.Data.MonthDatas.InternalFirstDayOfWeek == firstDay && days == 28)
                     {
-                        if (this.Data.EmptyRows == EmptyWeekVisibility.Hidden)
+                        if (this.Data.EmptyRows == EmptyRows.Auto)
                         {
                             preInterval = 7;
                         }
@@ -4443,7 +4443,7 @@ namespace GrapeCity.Win.Views
                     int postInterval;
                     if ((int)this.Data.MonthDatas.InternalFirstDayOfWeek == firstDay && days == 28)
                     {
-                        if (this.Data.EmptyRows == EmptyWeekVisibility.Hidden)
+                        if (this.Data.EmptyRows == EmptyRows.Auto)
                         {
                             postInterval = 7;
                         }

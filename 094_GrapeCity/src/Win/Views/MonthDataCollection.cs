@@ -1510,7 +1510,7 @@ namespace GrapeCity.Win.Views
 			}
 			return originalYear != this[0].Year || originalMonth != this[0].Month;
 		}
-		public int IndexOf(MonthDataCollection.MonthData monthData)
+		public int IndexOf(GrapeCity.Win.Views.MonthData monthData)
 		{
 			return base.InnerList.IndexOf(monthData);
 		}

@@ -7,6 +7,7 @@ namespace GrapeCity.Win.Views
     {
         Title,
         Header = Title,
+        Default = Title,
         LeftArrow,
         Rightarrow,
         Lines,

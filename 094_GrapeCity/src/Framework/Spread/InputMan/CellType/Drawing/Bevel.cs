@@ -197,6 +197,15 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 			_colorScheme = null;
 		}
 
+		/// <summary>Draws the bevel on a GDI device context (the calendar views paint through one).</summary>
+		public void Draw(Gdi.Graphics graphics, Rectangle rectangle)
+		{
+			if (this.Width == 0)
+				return;
+			using (Graphics gdiplusGraphics = Gdi.Graphics.ToGdiplusGraphics(graphics))
+				Draw(gdiplusGraphics, rectangle);
+		}
+
 		public void Draw(Graphics graphics, Rectangle rectangle)
 		{
 			if (this.Width == 0)
