@@ -7,6 +7,7 @@ namespace GrapeCity.Win.Value.Date
 	using GrapeCity.Win.Views;
 	using System.Globalization;
 	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
+	using static GrapeCity.Win.Value.Date.DateTimeElement;
 	/// <summary>
 	/// DateTimeSet 成分集合。
 	/// </summary>
@@ -98,7 +99,7 @@ namespace GrapeCity.Win.Value.Date
 				if (value < MinValue)
 					throw new ArgumentOutOfRangeException(
 						"MaxValue", SR.GetString("ArgumentOutOfRangeException.InvalidLowBoundArgument",
-						"MaxValue", value.GetDateTimeString(), MinValue.GetDateTimeString()));
+						"MaxValue", CalendarHelper.GetDateTimeString(value), CalendarHelper.GetDateTimeString(MinValue)));
 				if (value != _maxValue)
 					_maxValue = value;
 			}
@@ -117,7 +118,7 @@ namespace GrapeCity.Win.Value.Date
 				if (value > MaxValue)
 					throw new ArgumentOutOfRangeException(
 						"MinValue", SR.GetString("ArgumentOutOfRangeException.InvalidHighBoundArgument",
-						"MinValue", value.GetDateTimeString(), MaxValue.GetDateTimeString()));
+						"MinValue", CalendarHelper.GetDateTimeString(value), CalendarHelper.GetDateTimeString(MaxValue)));
 				if (value != _minValue)
 					_minValue = value;
 			}

@@ -138,7 +138,7 @@ namespace GrapeCity.Win.Value.Date
 			DateTimeSet set = this.Owner.DateTimeSet;
 			int year = this.EraYearEntity.Value;
 
-			GrapeCity.Win.Views.CalendarHelper.EraInfo eraInfo = JapaneseCalendar.GetEraInfo(era);
+			EraInfo eraInfo = JapaneseCalendar.GetEraInfo(era);
 			if (eraInfo == null)
 			{
 				// An unknown era leaves the year Empty only if the era year is also empty,
