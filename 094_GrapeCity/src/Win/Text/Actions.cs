@@ -652,7 +652,7 @@ namespace GrapeCity.Win.Text
             }
             // This is the last selectable segment that actually holds input. It is -1 when nothing
             // has been typed, which hides all prompts and puts selectionEnd at (0, 0).
-            lastCompletedSegmentIndex = segments.Children.FindLastIndex(target =>
+            lastCompletedSegmentIndex = segments.Children.FindLastIndex<ISegment>(target =>
                 Segments.DefaultSelector.Select(target) && target.Status != SegmentStatus.Empty && target.Length > 0);
             selectionEnd = CharPosition.Empty;
             if (ShowLiterals.PostDisplay == _showLiterals)

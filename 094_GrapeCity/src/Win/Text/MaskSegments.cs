@@ -173,7 +173,7 @@ namespace GrapeCity.Win.Text
 			}
 			// Trailing empty segments are left out, so the value ends at the last segment that has
 			// input.
-			var index = Children.FindLastIndex(target => MaskValueSelector.Select(target) && target.Status != SegmentStatus.Empty && target.Length > 0);
+			var index = Children.FindLastIndex<ISegment>(target => MaskValueSelector.Select(target) && target.Status != SegmentStatus.Empty && target.Length > 0);
 			const char filling = ' ';
 			var builder = new StringBuilder();
 			for (int i = 0; i <= index; i++)
@@ -366,7 +366,7 @@ namespace GrapeCity.Win.Text
 		protected virtual OperationResult SetMinimumLengthMaskedValueCore(ref string value)
 		{
 			var originalValue = value;
-			foreach (var segment in Children)
+			foreach (ISegment segment in Children)
 			{
 				var filterSegment = segment as IValuedSegment;
 				if (filterSegment != null)
@@ -437,7 +437,7 @@ namespace GrapeCity.Win.Text
 			}
 
 			var sb = new StringBuilder();
-			foreach (var segment in Children)
+			foreach (ISegment segment in Children)
 			{
 				var filter = segment as FilterSegment;
 				if (filter == null || !filter.UsePassword())
