@@ -43,6 +43,27 @@ namespace GrapeCity.QuaveRen.Tests
 			return path;
 		}
 
+		/// <summary>Fills a template with the engine's template processor (the page report export drives it).</summary>
+		private string FillTemplate(string templatePath, DataTable data)
+		{
+			Type processorType = typeof(SCWorkbook).Assembly.GetType("GrapeCity.SharpCells.Templates.TemplateProcessor", true);
+			object processor = Activator.CreateInstance(processorType, true);
+			string outputPath = Path.Combine(folder, "filled.xls");
+			processorType.GetProperty("TemplateFilename").SetValue(processor, templatePath);
+			processorType.GetProperty("OutputFilename").SetValue(processor, outputPath);
+			object dataSources = processorType.GetProperty("DataSources").GetValue(processor);
+			dataSources.GetType().GetMethod("Add", new[] { typeof(string), typeof(object) }).Invoke(dataSources, new object[] { data.TableName, data });
+			try
+			{
+				processorType.GetMethod("Process").Invoke(processor, null);
+			}
+			catch (System.Reflection.TargetInvocationException e)
+			{
+				throw e.InnerException;
+			}
+			return outputPath;
+		}
+
 		private SCWorkbook MakeWorkbook()
 		{
 			SCWorkbook book = NewWorkbook();
@@ -132,15 +153,7 @@ namespace GrapeCity.QuaveRen.Tests
 			sales.Rows.Add("South", -3.0);
 			sales.Rows.Add("East", 10.0);
 
-			// The template processor is the engine's own (the page report export drives it).
-			Type processorType = typeof(SCWorkbook).Assembly.GetType("GrapeCity.SharpCells.Templates.TemplateProcessor", true);
-			object processor = Activator.CreateInstance(processorType, true);
-			string outputPath = Path.Combine(folder, "filled.xls");
-			processorType.GetProperty("TemplateFilename").SetValue(processor, templatePath);
-			processorType.GetProperty("OutputFilename").SetValue(processor, outputPath);
-			object dataSources = processorType.GetProperty("DataSources").GetValue(processor);
-			dataSources.GetType().GetMethod("Add", new[] { typeof(string), typeof(object) }).Invoke(dataSources, new object[] { "Sales", sales });
-			processorType.GetMethod("Process").Invoke(processor, null);
+			string outputPath = FillTemplate(templatePath, sales);
 
 			Worksheet filled = new SCWorkbook(outputPath).Worksheets["Report"];
 			Assert.True(filled.Range["A1"].Font.Bold);
@@ -152,6 +165,20 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Null(filled.Range["A5"].Value);
 			Assert.Equal("Total", filled.Range["A6"].Value);
 			Assert.Equal("=SUM(B2:B4)", filled.Range["B6"].Formula);
+		}
+
+		/// <summary>A tag bound to a column of a type a cell can't hold (a flag) is refused.</summary>
+		[Fact]
+		public void TemplateTagOfUnsupportedColumnTypeIsRefused()
+		{
+			SCWorkbook template = NewWorkbook();
+			template.Worksheets[1].Range["A1"].Value = "%%Flags.Shipped";
+			string templatePath = Save(template, "template.xls");
+			DataTable flags = new DataTable("Flags");
+			flags.Columns.Add("Shipped", typeof(bool));
+			flags.Rows.Add(true);
+
+			Assert.Throws<NotSupportedException>(() => FillTemplate(templatePath, flags));
 		}
 
 		/// <summary>A compound file without a workbook stream (another program's document) is refused.</summary>
