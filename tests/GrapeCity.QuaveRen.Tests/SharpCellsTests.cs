@@ -64,6 +64,17 @@ namespace GrapeCity.QuaveRen.Tests
 			return outputPath;
 		}
 
+		private static DataTable Sales()
+		{
+			DataTable sales = new DataTable("Sales");
+			sales.Columns.Add("Region", typeof(string));
+			sales.Columns.Add("Amount", typeof(double));
+			sales.Rows.Add("North", 1250.5);
+			sales.Rows.Add("South", -3.0);
+			sales.Rows.Add("East", 10.0);
+			return sales;
+		}
+
 		private SCWorkbook MakeWorkbook()
 		{
 			SCWorkbook book = NewWorkbook();
@@ -138,25 +149,20 @@ namespace GrapeCity.QuaveRen.Tests
 			SCWorkbook template = NewWorkbook();
 			Worksheet sheet = template.Worksheets[1];
 			sheet.Name = "Report";
-			sheet.Range["A1"].Value = "Region";
+			sheet.Range["A1"].Value = "Sales by region";
 			sheet.Range["A1"].Font.Bold = true;
+			sheet.Range["A1:B1"].Merge();
 			sheet.Range["A2"].Value = "%%Sales.Region";
 			sheet.Range["B2"].Value = "%%Sales.Amount";
 			sheet.Range["A4"].Value = "Total";
 			sheet.Range["B4"].Formula = "=SUM(B2:B2)";
 			string templatePath = Save(template, "template.xls");
 
-			DataTable sales = new DataTable("Sales");
-			sales.Columns.Add("Region", typeof(string));
-			sales.Columns.Add("Amount", typeof(double));
-			sales.Rows.Add("North", 1250.5);
-			sales.Rows.Add("South", -3.0);
-			sales.Rows.Add("East", 10.0);
-
-			string outputPath = FillTemplate(templatePath, sales);
+			string outputPath = FillTemplate(templatePath, Sales());
 
 			Worksheet filled = new SCWorkbook(outputPath).Worksheets["Report"];
 			Assert.True(filled.Range["A1"].Font.Bold);
+			Assert.Equal("A1:B1", filled.Range["B1"].MergeArea.Address(false, false, ReferenceStyle.A1, false));
 			Assert.Equal("North", filled.Range["A2"].Value);
 			Assert.Equal(1250.5, filled.Range["B2"].Value);
 			Assert.Equal("South", filled.Range["A3"].Value);
@@ -165,6 +171,25 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Null(filled.Range["A5"].Value);
 			Assert.Equal("Total", filled.Range["A6"].Value);
 			Assert.Equal("=SUM(B2:B4)", filled.Range["B6"].Formula);
+		}
+
+		/// <summary>A sheet whose name is a tag gives one sheet for each data row, named by it.</summary>
+		[Fact]
+		public void SheetNamedByTagRepeatsForEachRow()
+		{
+			SCWorkbook template = NewWorkbook();
+			Worksheet sheet = template.Worksheets[1];
+			sheet.Name = "%%Sales.Region";
+			sheet.Range["A1"].Value = "Amount";
+			sheet.Range["B1"].Value = "%%Sales.Amount";
+			string outputPath = FillTemplate(Save(template, "template.xls"), Sales());
+
+			SCWorkbook filled = new SCWorkbook(outputPath);
+			Assert.Equal(3, filled.Worksheets.Count);
+			Assert.Equal("Amount", filled.Worksheets["North"].Range["A1"].Value);
+			Assert.Equal(1250.5, filled.Worksheets["North"].Range["B1"].Value);
+			Assert.Equal(-3.0, filled.Worksheets["South"].Range["B1"].Value);
+			Assert.Equal(10.0, filled.Worksheets["East"].Range["B1"].Value);
 		}
 
 		/// <summary>A tag bound to a column of a type a cell can't hold (a flag) is refused.</summary>

@@ -52,6 +52,7 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
             PreContentsRecords = (BiffRecords)anotherWorksheet.PreContentsRecords.Clone();
             PostContentsRecords = (BiffRecords)anotherWorksheet.PostContentsRecords.Clone();
             Index = anotherWorksheet.Index;
+            BofData = anotherWorksheet.BofData;
             TemplateStrings = (ArrayList)anotherWorksheet.TemplateStrings.Clone();
             ReadingPreConntents = anotherWorksheet.ReadingPreConntents;
 
@@ -950,6 +951,16 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
                     {
                         area.RowInfos.Add((int)row.RowNumber, row.Info);
                     }
+                }
+            }
+
+            // This part is for merged cells:
+            foreach (DictionaryEntry ma in MergedAreas)
+            {
+                CellAddress ca = (CellAddress)ma.Key;
+                if (!area.MergedAreas.Contains(ma.Key) && !IsUnderTemplateAreas(new BlankRecord(ca.Row, ca.Column, 0)))
+                {
+                    area.MergedAreas.Add(ma.Key, ma.Value);
                 }
             }
 
