@@ -173,6 +173,29 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal("=SUM(B2:B4)", filled.Range["B6"].Formula);
 		}
 
+		/// <summary>
+		/// The strings of a filled template that don't fit one record go on in CONTINUE records
+		/// that other readers take as well.
+		/// </summary>
+		[Fact]
+		public void FilledTemplateStringsBeyondOneRecordAreReadByNpoi()
+		{
+			SCWorkbook template = NewWorkbook();
+			template.Worksheets[1].Range["A1"].Value = "%%Notes.Text";
+			string templatePath = Save(template, "template.xls");
+			DataTable notes = new DataTable("Notes");
+			notes.Columns.Add("Text", typeof(string));
+			for (int i = 0; i < 1000; i++)
+				notes.Rows.Add("note number " + i);
+
+			string outputPath = FillTemplate(templatePath, notes);
+
+			IWorkbook read;
+			using (Stream file = File.OpenRead(outputPath))
+				read = WorkbookFactory.Create(file);
+			Assert.Equal("note number 999", read.GetSheetAt(0).GetRow(999).GetCell(0).StringCellValue);
+		}
+
 		/// <summary>A sheet whose name is a tag gives one sheet for each data row, named by it.</summary>
 		[Fact]
 		public void SheetNamedByTagRepeatsForEachRow()

@@ -169,29 +169,33 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 			ArrayList records = new ArrayList();
 			MemoryStream record = new MemoryStream();
 			BinaryWriter bw = new BinaryWriter(record);
+			// The SST record holds the two counts before its strings.
+			int capacity = MaxRecordData - 8;
 			int total = 0;
 			for (int i = 0; i < context.Sst.Count; i++)
 			{
 				string s = context.Sst[i];
 				total++;
 				// The character count and the option byte stay in one record with a character.
-				if (record.Length + 5 > MaxRecordData)
+				if (record.Length + 5 > capacity)
 				{
 					records.Add(record.ToArray());
 					record = new MemoryStream();
 					bw = new BinaryWriter(record);
+					capacity = MaxRecordData;
 				}
 				bw.Write((ushort)s.Length);
 				bw.Write((byte)1);
 				int written = 0;
 				while (written < s.Length)
 				{
-					int room = (int)(MaxRecordData - record.Length) / 2;
+					int room = (int)(capacity - record.Length) / 2;
 					if (room == 0)
 					{
 						records.Add(record.ToArray());
 						record = new MemoryStream();
 						bw = new BinaryWriter(record);
+						capacity = MaxRecordData;
 						bw.Write((byte)1);
 						room = (MaxRecordData - 1) / 2;
 					}
