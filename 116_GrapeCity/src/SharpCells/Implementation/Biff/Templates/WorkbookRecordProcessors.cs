@@ -125,8 +125,8 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 	/// <summary>
 	/// SST. Reading, its strings (with those of its CONTINUE records) are the shared strings the
 	/// cells refer to. Writing, the strings are written as they are after filling: first the
-	/// drawing group of the shapes and images, then the SST, the rest of the workbook globals,
-	/// their EOF and the sheets.
+	/// drawing group of the shapes and images, then the SST and EXTSST, the rest of the workbook
+	/// globals, their EOF and the sheets.
 	/// </summary>
 	internal class SstRecordProcessor : RecordProcessor
 	{
@@ -153,6 +153,11 @@ namespace GrapeCity.SharpCells.Implementation.Biff.Templates
 			if (context.ShapeGroupHelper != null || context.UniqueImages.Count > 0)
 				MsoDrawingGroup.Write(context);
 			WriteSst(context);
+			// The EXTSST after it has no lookup buckets, as the workbook writer's; the template's
+			// own is read and dropped.
+			context.Output.Write((short)RecordId.ExtSst);
+			context.Output.Write((short)2);
+			context.Output.Write((short)8);
 			CopyGlobals(context);
 			context.Output.Write((short)RecordId.Eof);
 			context.Output.Write((short)0);
