@@ -4,6 +4,9 @@ namespace GrapeCity.DataVisualization.Chart
     {
         Zoom,
         Stretch,
+        Legend,
+        fitInside,
+        middleCenter
     }
 
     /// <summary>
@@ -42,12 +45,22 @@ namespace GrapeCity.DataVisualization.Chart
         Identifier,
         IsTrue = 83,
         IsFalse,
+        FalseLiteral,
+        NullLiteral,
+        NumericLiteral,
+        Parenthesized,
+        StringLiteral,
+        TrueLiteral
     }
 
     public enum TextWritingMode
     {
         Horizontal,
         Vertical,
+        LeftToRight = Horizontal,
+        TopToBottom = Vertical,
+        VerticalRL = Vertical,
+        VerticalRl = Vertical
     }
 
     public enum _DataScaleFilteredType
@@ -55,6 +68,14 @@ namespace GrapeCity.DataVisualization.Chart
         FilterIn,
         FilterOut,
         Empty,
+        CATEGORY,
+        DATETIME,
+        FilteredX,
+        OutOfRange,
+        Unknown,
+        VALUE,
+        _NaN,
+        included
     }
 
     /// <summary>
@@ -69,6 +90,12 @@ namespace GrapeCity.DataVisualization.Chart
         OverlayColor = 8,
         BackgroundColor = 16,
         Lightness = 32,
+        ColorScale,
+        Points,
+        Series,
+        ShapeScale,
+        Size,
+        Slice
     }
 
     /// <summary>
@@ -106,5 +133,6 @@ namespace GrapeCity.DataVisualization.Chart
         BarBar,
         Question,
         Colon,
+        Unknown
     }
 }

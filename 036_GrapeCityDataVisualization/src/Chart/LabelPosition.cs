@@ -4,5 +4,8 @@ namespace GrapeCity.DataVisualization.Chart
     /// Returns a label text on demand.
     /// </summary>
     public delegate string LabelGetter();
-    public enum LabelPosition { NotSet, Center, Inside, Outside }
+    public enum LabelPosition { NotSet, Center, Inside, Outside,
+    parallel,
+    inside = Inside,
+    outside = Outside }
 }

@@ -4,7 +4,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 	public class PaletteColorUtility
 	{
-		public static List<string> getPaletteColors(string paletteName)
+		public static List<string> getPaletteColors(string paletteName = default)
 		{
 			if (paletteName == nameof(PredefinedPalettes.Additive))
 			{

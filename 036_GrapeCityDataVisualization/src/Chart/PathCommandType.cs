@@ -5,6 +5,13 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public enum PathCommandType
     {
-        MoveTo, LineTo, CurveTo, QuadraticCurveTo, Arc, Close
+        MoveTo, LineTo, CurveTo, QuadraticCurveTo, Arc, Close,
+        ClosePath = Close,
+        arc = Arc,
+        arcTo = Arc,
+        bezierCurveTo = CurveTo,
+        close = Close,
+        curveTo = CurveTo,
+        lineTo = LineTo
     }
 }

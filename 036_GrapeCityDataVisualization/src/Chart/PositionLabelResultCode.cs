@@ -7,6 +7,10 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public enum PositionLabelResultCode
     {
-        Success, NoSpace, Overlap
+        Success, NoSpace, Overlap,
+        BoundForceRear,
+        LayoutFailed,
+        LayoutFinished,
+        success = Success
     }
 }

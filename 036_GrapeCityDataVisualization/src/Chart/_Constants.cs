@@ -3,7 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
 	/// <summary>
 	/// _Constants class.
 	/// </summary>
-	public class _Constants
+	public partial class _Constants
 	{
 		/// <summary>
 		/// Tolerance for treating two doubles as equal; exact comparison fails on rounding noise.

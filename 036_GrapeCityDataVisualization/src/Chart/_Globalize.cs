@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _Globalize
+    public partial class _Globalize
     {
     }
 }

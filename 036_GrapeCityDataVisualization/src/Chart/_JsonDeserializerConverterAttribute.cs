@@ -23,11 +23,11 @@ namespace GrapeCity.DataVisualization.Chart
         /// Initializes a new instance of GrapeCity.DataVisualization.Chart._JsonDeserializerConverterAttribute.
         /// </summary>
         /// <param name="converterType">The custom convert type.</param>
-        /// <param name="converterArguments">Arguments passed to custom convert.</param>
-        public _JsonDeserializerConverterAttribute(Type converterType, params Object[] converterArguments)
+        /// <param name="args">Arguments passed to custom convert.</param>
+        public _JsonDeserializerConverterAttribute(Type converterType, params Object[] args)
         {
             this.ConverterType = converterType;
-            this.ConverterArguments = converterArguments == null ? new Object[0] : converterArguments;
+            this.ConverterArguments = args == null ? new Object[0] : args;
         }
     }
 }

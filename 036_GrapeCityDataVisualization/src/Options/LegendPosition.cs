@@ -9,6 +9,9 @@ namespace GrapeCity.DataVisualization.Options
         Right,
         Bottom,
         None,
-        Floating
+        Floating,
+        Auto,
+        Float = Floating,
+        Relative
     }
 }

@@ -10,6 +10,20 @@ namespace GrapeCity.DataVisualization.Options
         StepLeft,
         StepRight,
         StepCenter,
-        BezierCurve
+        BezierCurve,
+        Horizontal,
+        None,
+        StepAfter,
+        StepBefore,
+        StepBegin,
+        StepEnd,
+        Vertical,
+        Bezier = BezierCurve,
+        _bezier = BezierCurve,
+        _default = Default,
+        _spline = Spline,
+        bezierCurve = BezierCurve,
+        line = Default,
+        spline = Spline
     }
 }

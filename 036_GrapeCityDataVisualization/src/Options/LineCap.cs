@@ -8,5 +8,7 @@ namespace GrapeCity.DataVisualization.Options
         Butt,
         Round,
         Square,
+        Flat,
+        ROUND = Round
     }
 }

@@ -8,5 +8,6 @@ namespace GrapeCity.DataVisualization.Options
         Miter,
         Bevel,
         Round,
+        ROUND = Round
     }
 }

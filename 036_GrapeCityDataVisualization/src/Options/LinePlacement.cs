@@ -7,6 +7,8 @@ namespace GrapeCity.DataVisualization.Options
     {
         Start,
         End,
-        Center
+        Center,
+        Outside,
+        OutsideReverse
     }
 }

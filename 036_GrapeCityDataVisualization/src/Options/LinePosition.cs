@@ -6,6 +6,10 @@ namespace GrapeCity.DataVisualization.Options
     public enum LinePosition
     {
         Auto,
-        Center
+        Center,
+        FixedOnInsideMove,
+        Polygon,
+        Start,
+        center = Center
     }
 }

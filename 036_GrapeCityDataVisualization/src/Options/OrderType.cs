@@ -7,6 +7,8 @@ namespace GrapeCity.DataVisualization.Options
     {
         Ascending,
         Descending,
-        None
+        None,
+        ascending = Ascending,
+        none = None
     }
 }

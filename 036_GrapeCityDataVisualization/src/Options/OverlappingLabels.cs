@@ -9,6 +9,18 @@ namespace GrapeCity.DataVisualization.Options
         Show,
         Hide,
         HideAll,
-        Smart
+        Smart,
+        Block,
+        Default,
+        Layout,
+        None,
+        OutsideBasedOnCenter,
+        OutsideBasedOnEdge,
+        Overlap,
+        Shift,
+        SmartLabels,
+        rectangleInSeries,
+        none = None,
+        Bumping
     }
 }

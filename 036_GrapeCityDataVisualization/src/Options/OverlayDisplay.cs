@@ -8,6 +8,25 @@ namespace GrapeCity.DataVisualization.Options
         Front,
         Back,
         FrontOfPlot,
-        BackOfPlot
+        BackOfPlot,
+        Above,
+        All,
+        CartesianItem,
+        NORMAL,
+        NotClip,
+        Off,
+        OverPlot,
+        PlotView,
+        ShowInNoEmphasisLevel,
+        absolute,
+        afterAll,
+        afterElement,
+        afterSeries,
+        beforeAll,
+        beforeSeries,
+        data,
+        inSeries,
+        inside,
+        over
     }
 }

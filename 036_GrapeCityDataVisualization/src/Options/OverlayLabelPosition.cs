@@ -13,6 +13,11 @@ namespace GrapeCity.DataVisualization.Options
         BottomRight,
         MiddleLeft,
         MiddleRight,
-        MiddleCenter
+        MiddleCenter,
+        BestFit,
+        BestMove,
+        Circle,
+        Inside,
+        Outside
     }
 }

@@ -8,6 +8,12 @@ namespace GrapeCity.DataVisualization.Options
     public enum PaletteItemType
     {
         Index,
-        Data
+        Data,
+        ByData,
+        ByValue,
+        Common,
+        PALETTE_COLOR_ITEM,
+        PALETTE_COLOR_LIST_ITEM,
+        none
     }
 }

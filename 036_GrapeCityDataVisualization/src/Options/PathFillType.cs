@@ -6,6 +6,11 @@ namespace GrapeCity.DataVisualization.Options
     public enum PathFillType
     {
         Nonzero,
-        Evenodd
+        Evenodd,
+        None,
+        EvenOdd = Evenodd,
+        NonZero = Nonzero,
+        WINDING = Nonzero,
+        Winding = Nonzero
     }
 }

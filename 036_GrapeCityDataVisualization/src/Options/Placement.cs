@@ -9,6 +9,15 @@ namespace GrapeCity.DataVisualization.Options
         Left,
         Top,
         Right,
-        Bottom
+        Bottom,
+        BOTTOM_RIGHT,
+        MIDDLE,
+        TOP_LEFT,
+        TOP_RIGHT,
+        outside,
+        bottom = Bottom,
+        left = Left,
+        right = Right,
+        top = Top
     }
 }

@@ -9,6 +9,20 @@ namespace GrapeCity.DataVisualization.Options
         Top,
         Right,
         Bottom,
-        None
+        None,
+        BestFit,
+        Inside,
+        end,
+        start,
+        Auto,
+        End = end,
+        Start = start,
+        auto = Auto,
+        bottom = Bottom,
+        left = Left,
+        none = None,
+        right = Right,
+        top = Top,
+        InnerLeft
     }
 }

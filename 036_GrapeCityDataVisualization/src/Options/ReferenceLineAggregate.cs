@@ -11,6 +11,13 @@ namespace GrapeCity.DataVisualization.Options
         Max,
         Min,
         Median,
-        Percentile
+        Percentile,
+        average = Average,
+        count = Count,
+        max = Max,
+        median = Median,
+        min = Min,
+        percentile = Percentile,
+        sum = Sum
     }
 }

@@ -8,6 +8,8 @@ namespace GrapeCity.DataVisualization.Options
         None,
         Source,
         Target,
-        Gradient
+        Gradient,
+        Default,
+        Palette
     }
 }

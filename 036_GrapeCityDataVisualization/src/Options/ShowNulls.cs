@@ -7,6 +7,15 @@ namespace GrapeCity.DataVisualization.Options
     {
         Gaps,
         Zeros,
-        Connected
+        Connected,
+        False,
+        None,
+        Show,
+        True,
+        _auto,
+        AS_ZERO = Zeros,
+        Zero = Zeros,
+        connect = Connected,
+        none = None
     }
 }

@@ -11,6 +11,7 @@ namespace GrapeCity.DataVisualization.Options
         Bottom,
         None,
 
-        TopRight
+        TopRight,
+        LeftBottom
     }
 }

@@ -8,6 +8,11 @@ namespace GrapeCity.DataVisualization.Options
         None,
         Reversed,
         Ascending,
-        Descending
+        Descending,
+        Custom,
+        DescCartesianCoordinateSystem,
+        Natural,
+        Asc = Ascending,
+        Desc = Descending
     }
 }

@@ -8,6 +8,10 @@ namespace GrapeCity.DataVisualization.Options
         Auto,
         Left,
         Center,
-        Right
+        Right,
+        automatic,
+        center = Center,
+        left = Left,
+        right = Right
     }
 }

@@ -7,6 +7,21 @@ namespace GrapeCity.DataVisualization.Options
     {
         Clip,
         Ellipsis,
-        Wrap
+        Wrap,
+        None,
+        Overflow,
+        Visible,
+        ltv,
+        shrink,
+        visible,
+        Hidden = Clip,
+        NONE = None,
+        OverflowWrap = Wrap,
+        WordBreak = Wrap,
+        ellipsis = Ellipsis,
+        hidden = Clip,
+        hide = Clip,
+        truncate = Clip,
+        wrap = Wrap
     }
 }

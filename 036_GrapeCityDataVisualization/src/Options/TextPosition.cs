@@ -9,7 +9,20 @@ namespace GrapeCity.DataVisualization.Options
         Outside,
         Center,
         Inside,
-        Smart
+        Smart,
+        BestFit,
+        Left,
+        MiddleInside,
+        OutEnd,
+        Start,
+        outInsideEnd,
+        outsideEnd,
+        start,
+        Middle = Center,
+        auto = Auto,
+        center = Center,
+        inside = Inside,
+        outside = Outside
 
     }
 }

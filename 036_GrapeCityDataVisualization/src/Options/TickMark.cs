@@ -8,6 +8,7 @@ namespace GrapeCity.DataVisualization.Options
         None,
         Outside,
         Inside,
-        Cross
+        Cross,
+        none = None
     }
 }

@@ -7,5 +7,7 @@ namespace GrapeCity.DataVisualization.Options
     {
         Start,
         End,
+        Left,
+        Right
     }
 }

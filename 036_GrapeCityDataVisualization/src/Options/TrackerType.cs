@@ -7,6 +7,18 @@ namespace GrapeCity.DataVisualization.Options
     {
         CrossX,
         CrossY,
-        Area
+        Area,
+        KEEP,
+        Line,
+        arcAxisMajor,
+        axisValue,
+        crosshairX,
+        dataValue,
+        horizontal,
+        title,
+        tooltip,
+        valueAxisMajor,
+        LINE = Line,
+        Cross
     }
 }

@@ -7,6 +7,14 @@ namespace GrapeCity.DataVisualization.Options
     {
         Top,
         Middle,
-        Bottom
+        Bottom,
+        up_inside,
+        Center = Middle,
+        _Bottom = Bottom,
+        _Top = Top,
+        bottom = Bottom,
+        center = Middle,
+        middle = Middle,
+        top = Top
     }
 }

@@ -12,6 +12,22 @@ namespace GrapeCity.DataVisualization.Options
         Percentage,
         Pixel,
         Enum,
-        Available
+        Available,
+        Pixel_star,
+        Star,
+        measured,
+        @string,
+        Auto,
+        PERCENTAGE = Percentage,
+        PIXEL = Pixel,
+        _Number = Number,
+        auto = Auto,
+        date = Date,
+        number = Number,
+        percent = Percentage,
+        percentage = Percentage,
+        pixel = Pixel,
+        px = Pixel,
+        value = Number
     }
 }

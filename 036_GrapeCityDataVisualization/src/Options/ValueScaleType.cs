@@ -9,6 +9,25 @@ namespace GrapeCity.DataVisualization.Options
         Linear,
         Logarithmic,
         Percentage,
-        Date
+        Date,
+        ExcelScale,
+        DateTime = Date,
+        LOG = Logarithmic,
+        LinearAxis = Linear,
+        Log = Logarithmic,
+        Number = Linear,
+        ORDINAL = Ordinal,
+        TIME = Date,
+        Time = Date,
+        category = Ordinal,
+        linear = Linear,
+        log = Logarithmic,
+        logarithmic = Logarithmic,
+        number = Linear,
+        ordinal = Ordinal,
+        percent = Percentage,
+        time = Date,
+        Auto,
+        Manual
     }
 }

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Names the converted code reads by key; their text is hidden, so each holds its key.
+    /// </summary>
+    public static class PlaceholderPath
+    {
+        public const string _Category = "_Category";
+        public const string _SeriesName = "_SeriesName";
+        public const string _Value = "_Value";
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Names the converted code reads by key; their text is hidden, so each holds its key.
+    /// </summary>
+    public static class Strings
+    {
+        public const string DefaultValueSeperator = "DefaultValueSeperator";
+        public const string Empty = "Empty";
+        public const string EndOfLine = "EndOfLine";
+        public const string barLine = "barLine";
+        public const string type = "type";
+    }
+}

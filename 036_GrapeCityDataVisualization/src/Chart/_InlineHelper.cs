@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Stands for a lookup of hidden numbers by key; it returns the key it was given.
+    /// </summary>
+    public static class _InlineHelper
+    {
+        public static double d(int key)
+        {
+            return key;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Names the converted code reads by key; their text is hidden, so each holds its key.
+    /// </summary>
+    public static class _ValueNames
+    {
+        public static class _ChartTypes
+        {
+            public const string exponentialMovingAverageTrendline = "exponentialMovingAverageTrendline";
+            public const string exponentialTrendline = "exponentialTrendline";
+            public const string fourierTrendline = "fourierTrendline";
+            public const string image = "image";
+        }
+    }
+}
