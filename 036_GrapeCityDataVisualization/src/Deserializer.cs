@@ -30,7 +30,7 @@ internal class Deserializer
                 var obj = Factory<object>(property);
                 if (obj != null)
                 {
-                    var method = obj.GetType().GetMethod("Deserialize");
+                    var method = obj.GetType().GetMethod("_fromJson");
                     var result = method!.Invoke(obj, new object?[] { p.Value, settings });
                     result = ReflectionExtensions.Cast(result, property.PropertyType);
                     property.SetValue(source, result);

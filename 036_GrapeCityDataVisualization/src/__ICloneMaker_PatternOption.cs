@@ -11,7 +11,7 @@ internal class __ICloneMaker_PatternOption : GrapeCity.DataVisualization.Chart.I
             c = new System.Collections.Generic.List<GrapeCity.DataVisualization.Options.IPathWithStyleOption>();
             foreach (var d in a.pattern)
             {
-                GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(c, new GrapeCity.DataVisualization.Options.IPathWithStyleOption[] { d == null ? null : GrapeCity.DataVisualization.Chart._PathWithStyleOptionCloneMarker._pathWithStyleOptionCloneMarker._cloneOf(d) });
+                GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(c, new GrapeCity.DataVisualization.Options.IPathWithStyleOption[] { d == null ? null : GrapeCity.DataVisualization.Chart._PathWithStyleOptionCloneMaker._pathWithStyleOptionCloneMaker._cloneOf(d) });
             }
         }
         b.pattern = c;

@@ -10,7 +10,7 @@ internal class __ICloneMaker_RadialGradientOption : GrapeCity.DataVisualization.
             c = new System.Collections.Generic.List<GrapeCity.DataVisualization.Options.IColorStopOption>();
             foreach (var d in a.colorStops)
             {
-                GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(c, new GrapeCity.DataVisualization.Options.IColorStopOption[] { d == null ? null : GrapeCity.DataVisualization.Chart._ColorStopOptionCloneMarker._colorStopOptionCloneMarker._cloneOf(d) });
+                GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(c, new GrapeCity.DataVisualization.Options.IColorStopOption[] { d == null ? null : GrapeCity.DataVisualization.Chart._ColorStopOptionCloneMaker._colorStopOptionCloneMaker._cloneOf(d) });
             }
         }
         b.colorStops = c;
@@ -20,7 +20,7 @@ internal class __ICloneMaker_RadialGradientOption : GrapeCity.DataVisualization.
             e = new System.Collections.Generic.List<GrapeCity.DataVisualization.Options.IGradientPositionOption>();
             foreach (var f in a.position)
             {
-                GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(e, new GrapeCity.DataVisualization.Options.IGradientPositionOption[] { f == null ? null : GrapeCity.DataVisualization.Chart._GradientPositionOptionCloneMarker._gradientPositionOptionCloneMarker._cloneOf(f) });
+                GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(e, new GrapeCity.DataVisualization.Options.IGradientPositionOption[] { f == null ? null : GrapeCity.DataVisualization.Chart._GradientPositionOptionCloneMaker._gradientPositionOptionCloneMaker._cloneOf(f) });
             }
         }
         b.position = e;

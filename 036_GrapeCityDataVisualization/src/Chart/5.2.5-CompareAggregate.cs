@@ -58,7 +58,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (typeB == "datetime")
                 {
-                    if (Functions.isDate(a))
+                    if (ObjectUtil.IsDate(a))
                     {
                         if (_compareCallback(1, tempB) || 1 == tempB)
                         {

@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.Chart
 			var unit = 1D;
 			if(maxTickNumber > 0 && count > maxTickNumber)
 			{
-				unit = System.Math.Max(1, floor(new double?(count / maxTickNumber)).GetValueOrDefault());
+				unit = System.Math.Max(1, floor(new double?(count / maxTickNumber)));
 			}
 			
 			return unit;

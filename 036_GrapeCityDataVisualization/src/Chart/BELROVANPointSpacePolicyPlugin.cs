@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class BELROVANPointSpacePolicyPlugin : IPointSpacePolicyBuilder
+    public class BELROVANPointSpacePolicyPlugin : IPointSpacePolicyBuilder, IPlugin
     {
         public BELROVANPointSpacePolicyPlugin()
         {

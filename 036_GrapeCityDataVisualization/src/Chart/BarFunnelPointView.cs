@@ -73,7 +73,7 @@ namespace GrapeCity.DataVisualization.Chart
                         }
                     }
                 }
-                IDataValueRange iDataValueRange = axisView2._scaleModel._scale._valueRange();
+                IDataDomain iDataValueRange = axisView2._scaleModel._scale._valueRange();
                 double max2 = (iDataValueRange._max == null) ? 0.0 : (double)iDataValueRange._max;
                 double min2 = (iDataValueRange._min == null) ? 0.0 : (double)iDataValueRange._min;
                 // Scale factor that stretches the tallest bar in the series to the full axis

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class BoxSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+    public class BoxSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
     {
         private string _name;
         private string _type;

@@ -17,7 +17,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			if (arr != null)
 			{
-				int index = this._index < 0.0 ? (int)global::GrapeCity.DataVisualization.TypeScript.Math.a(0.0, this._index + (double)arr.Count) : (int)global::GrapeCity.DataVisualization.TypeScript.Math.d((double)arr.Count - 1.0, this._index);
+				int index = this._index < 0.0 ? (int)global::GrapeCity.DataVisualization.TypeScript.Math.max(0.0, this._index + (double)arr.Count) : (int)global::GrapeCity.DataVisualization.TypeScript.Math.min((double)arr.Count - 1.0, this._index);
 				List<T> result = new List<T>();
 				if (0 > index)
 				{
@@ -71,8 +71,8 @@ namespace GrapeCity.DataVisualization.Chart
 				{
 					step = _step.Value;
 				}
-				start = start < 0.0 ? global::GrapeCity.DataVisualization.TypeScript.Math.a(0.0, start + count) : global::GrapeCity.DataVisualization.TypeScript.Math.d(count, start);
-				end = end < 0.0 ? global::GrapeCity.DataVisualization.TypeScript.Math.a(0.0, end + count) : global::GrapeCity.DataVisualization.TypeScript.Math.d(count, end);
+				start = start < 0.0 ? global::GrapeCity.DataVisualization.TypeScript.Math.max(0.0, start + count) : global::GrapeCity.DataVisualization.TypeScript.Math.min(count, start);
+				end = end < 0.0 ? global::GrapeCity.DataVisualization.TypeScript.Math.max(0.0, end + count) : global::GrapeCity.DataVisualization.TypeScript.Math.min(count, end);
 				List<T> result = new List<T>();
 				for (double i = start; i < end && i >= 0.0; i += step)
 				{
@@ -86,7 +86,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 	}
 
-	public class _LabelOverlapChecker
+	public partial class _LabelOverlapChecker
 	{
 		private static bool _overlapsAnyRectangle(_RectangleShape shape, List<IRectangle> rectangles)
 		{

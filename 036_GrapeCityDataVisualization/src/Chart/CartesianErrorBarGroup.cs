@@ -394,9 +394,11 @@ namespace GrapeCity.DataVisualization.Chart
                 item._bindPointView();
         }
 
-        private sealed class ValueSum
+        private sealed class ValueSum : ITraverseContext
         {
             public double Total;
+            public bool _cancel { get; set; }
+            public double _index { get; set; }
         }
 
         private sealed class AxisValueMatcher

@@ -1,5 +1,3 @@
-using cy = GrapeCity.DataVisualization.Chart.cj;
-using cz = GrapeCity.DataVisualization.Chart.ck;
 namespace GrapeCity.DataVisualization.Chart
 {
     using System.Collections.Generic;

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public class _JsonWriter : IJsonWriter
+	public class _JsonWriter : IJsonWriter, System.IDisposable
 	{
 		private MemoryStream _stream;
 		private Utf8JsonWriter _writer;
@@ -152,7 +152,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 	}
 
-	public class _AnyTypeUtility
+	public partial class _AnyTypeUtility
 	{
 		public static double? _toNumberOrNull(object value)
 		{
@@ -247,7 +247,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 	}
 
-	public class _Utility
+	public partial class _Utility
 	{
 		public static readonly double _PI2 = TypeScript.Math.PI * 2;
 
@@ -261,7 +261,7 @@ namespace GrapeCity.DataVisualization.Chart
 			return value * TypeScript.Math.PI / 180;
 		}
 
-		public static double _toFixed(double value, double precision, bool truncate)
+		public static double _toFixed(double value, double precision = default, bool truncate = default)
 		{
 			if (truncate)
 			{
@@ -331,7 +331,7 @@ namespace GrapeCity.DataVisualization.Chart
 			return value;
 		}
 
-		public static void _assignValueToArray<T>(List<T> array, double index, T value, T defaultValue)
+		public static void _assignValueToArray<T>(List<T> array, double index, T value, T defaultValue = default)
 		{
 			var length = array.Count;
 			if (index < 0)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using GrapeCity.DataVisualization.Options;
-using StringHelper = GrapeCity.DataVisualization.Interop.StringHelper;
 
 namespace GrapeCity.DataVisualization.Chart
 {

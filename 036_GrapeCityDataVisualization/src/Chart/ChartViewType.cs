@@ -6,10 +6,10 @@ using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>
-    /// Names the converted code reads by key; their text is hidden, so each holds its key.
+    /// The kinds of view a view size policy is built for: chart is the chart control itself.
     /// </summary>
     public static class ChartViewType
     {
-        public const string chart = "chart";
+        public const ElementType chart = ElementType.Control;
     }
 }

@@ -1,12 +1,11 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 
 namespace GrapeCity.DataVisualization.Chart
 {
 
-	public class DashSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+	public class DashSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
 	{
 		public static readonly DashSymbolDefinitionBuilder _dashSymbolDefinitionBuilder = new DashSymbolDefinitionBuilder();
 

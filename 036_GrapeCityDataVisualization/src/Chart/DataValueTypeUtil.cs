@@ -82,7 +82,7 @@ namespace GrapeCity.DataVisualization.Chart
             return Functions.TypeOf(a) == "string";
         }
 
-        public static bool _isDate(DataValueType? a)
+        public static bool _isDate(this DataValueType? a)
         {
             if (a == null)
             {

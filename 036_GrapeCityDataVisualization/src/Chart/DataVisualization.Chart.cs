@@ -40,7 +40,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // In columns the symbol width is counted only when the label sits to its left; in
             // every other case the symbol width is taken off the item width.
-            bool includeSymbol = _orientation() != GrapeCity.DataVisualization.Options._Orientation.Horizontal && (_itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.LabelPosition.Left || _itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.LabelPosition.InnerLeft);
+            bool includeSymbol = _orientation() != Orientation.Horizontal && (_itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.Position.Left || _itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.Position.InnerLeft);
             columns = new LegendItemLayoutColumns(includeSymbol, titlePosition);
             column = new LegendItemLayoutColumn(columns);
             columns.push(column);
@@ -70,7 +70,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // In rows the symbol height is counted only when the label sits above or below it; in
             // every other case the symbol height is taken off the item height.
-            bool includeSymbol = _orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal && (_itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.LabelPosition.Top || _itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.LabelPosition.Bottom);
+            bool includeSymbol = _orientation() == Orientation.Horizontal && (_itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.Position.Top || _itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.Position.Bottom);
             rows = new LegendItemLayoutRows(includeSymbol, titlePosition);
             row = new LegendItemLayoutRow(rows);
             rows.push(row);
@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (_itemizedLegendView()._isVertical())
             {
-                if (_orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+                if (_orientation() == Orientation.Horizontal)
                 {
                     // A vertical legend lays out columns, so a row layout here has nothing to
                     // wrap.
@@ -127,7 +127,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 return new _Size(_itemizedLegendView().size.width, reduced);
             }
-            if (_orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+            if (_orientation() == Orientation.Horizontal)
             {
                 // Mirror of the vertical case: rows are traded for height so the legend takes less
                 // width.
@@ -163,7 +163,7 @@ namespace GrapeCity.DataVisualization.Chart
             // left as it is.
             if (_itemizedLegendView()._isVertical())
             {
-                if (_orientation() != GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+                if (_orientation() != Orientation.Horizontal)
                 {
                     if (this._layoutContext.cols != null)
                     {
@@ -180,7 +180,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else
             {
-                if (_orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+                if (_orientation() == Orientation.Horizontal)
                 {
                     if (this._layoutContext.rows != null)
                     {
@@ -197,7 +197,7 @@ namespace GrapeCity.DataVisualization.Chart
         public override ISize calcInnerContentSize()
         {
             ISize size;
-            if (_orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+            if (_orientation() == Orientation.Horizontal)
             {
                 size = new _Size(_rows.width, _rows.height);
             }
@@ -254,7 +254,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Only visible items are kept, and drawing, hit-testing and the intersection check use
             // this list.
             this._layoutedItems = visibleItems;
-            if (_orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+            if (_orientation() == Orientation.Horizontal)
             {
                 if (_rows == null)
                 {
@@ -279,7 +279,7 @@ namespace GrapeCity.DataVisualization.Chart
             base._layoutInnerContent(render, rectangle, context);
             double left = rectangle.left;
             double top = rectangle.top;
-            if (_orientation() == GrapeCity.DataVisualization.Options._Orientation.Horizontal)
+            if (_orientation() == Orientation.Horizontal)
             {
                 if (_rows != null)
                 {

@@ -1,11 +1,10 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public class DiamondSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+	public class DiamondSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
 	{
 		public static readonly DiamondSymbolDefinitionBuilder _diamondSymbolDefinitionBuilder = new DiamondSymbolDefinitionBuilder();
 

@@ -1,11 +1,10 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public class DotSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+	public class DotSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
 	{
 		public static readonly DotSymbolDefinitionBuilder _dotSymbolDefinitionBuilder = new DotSymbolDefinitionBuilder();
 

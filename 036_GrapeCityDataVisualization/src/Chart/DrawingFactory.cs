@@ -3,11 +3,6 @@ using GrapeCity.DataVisualization.TypeScript;
 using JsAdapter = System.Text.Json.JsonElement;
 using JsAdapterVoid = System.Object;
 using JsAdapterFunction = System.Object;
-using ErrorCode = GrapeCity.DataVisualization.TypeScript.Int32;
-using ErrorType = GrapeCity.DataVisualization.TypeScript.Int32;
-using FontType = System.Nullable<GrapeCity.DataVisualization.TypeScript.Int32>;
-using JsLikeITranslated = GrapeCity.DataVisualization.TypeScript.Object;
-using JsLikeIIndexable = GrapeCity.DataVisualization.TypeScript.IIndexable;
 
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,6 +1,6 @@
-using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.Chart._SeriesUtility;
 using static GrapeCity.DataVisualization.Chart._WaterfallTraitInfoDataModel;
+using static GrapeCity.DataVisualization.Chart._SeriesUtility;
+using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {

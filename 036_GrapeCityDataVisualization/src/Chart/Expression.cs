@@ -26,14 +26,14 @@ namespace GrapeCity.DataVisualization.Chart
             return new Expression("f(x)");
         }
 
-        public static Expression _addNum(double num, double precision, bool isCof = false)
+        public static Expression _addNum(double num, double precision = default, bool isCof = false)
         {
             var exp = num >= 0 ? _plus() : _sub();
             exp.append(new Expression((isCof && Math.abs(num) == 1) ? "" : DefaultNumberExpressionPolicy._numberToString(Math.abs(num), precision)));
             return new Expression("").join(exp);
         }
 
-        public static Expression _multiplyNum(double num, double precision, bool isCof = true)
+        public static Expression _multiplyNum(double num, double precision = default, bool isCof = true)
         {
             if (num >= 0)
             {

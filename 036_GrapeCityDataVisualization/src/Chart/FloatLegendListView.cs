@@ -159,12 +159,12 @@ namespace GrapeCity.DataVisualization.Chart
 				if (_isVertical())
 				{
 					length += size.height;
-					thickness = Math.a(size.width + margin.left + margin.right, thickness);
+					thickness = Math.max(size.width + margin.left + margin.right, thickness);
 				}
 				else
 				{
 					length += size.width;
-					thickness = Math.a(size.height + margin.top + margin.bottom, thickness);
+					thickness = Math.max(size.height + margin.top + margin.bottom, thickness);
 				}
 			}
 

@@ -36,14 +36,14 @@ namespace GrapeCity.DataVisualization.Chart
         {
             List<_GradientLegendTick> newTicks = TypeScript.ArrayExtension.map<_GradientLegendTick, double>(tickValues, delegate(double tickValue)
             {
-                return new _GradientLegendTick(tickValue, _formatValue((GrapeCity.DataVisualization.Options.DataValueType)tickValue), _getLegendView()._orientation() == GrapeCity.DataVisualization.Options.LegendOrientation.Horizontal);
+                return new _GradientLegendTick(tickValue, _formatValue((GrapeCity.DataVisualization.Options.DataValueType)tickValue), _getLegendView()._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal);
             });
             render.beginTransform();
             _applyBarStyle(render);
             _applyTextStyle(render);
             foreach (_GradientLegendTick k in newTicks) k._measure(render);
             double labelHeight = _labelHeight(render);
-            _GradientTickLayouter layouter = new _GradientTickLayouter(newTicks, labelHeight, _getLegendView()._orientation() == GrapeCity.DataVisualization.Options.LegendOrientation.Horizontal);
+            _GradientTickLayouter layouter = new _GradientTickLayouter(newTicks, labelHeight, _getLegendView()._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal);
             layouter._init(render);
             ticks = newTicks;
             tickLayouter = layouter;
@@ -89,7 +89,7 @@ namespace GrapeCity.DataVisualization.Chart
             render.beginTransform();
             barRect = tickLayouter._getBarRect();
             render.drawRect(barRect.left, barRect.top, barRect.width, barRect.height, null, null);
-            if (_getLegendView()._orientation() == GrapeCity.DataVisualization.Options.LegendOrientation.Horizontal)
+            if (_getLegendView()._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
             {
                 render.drawLine(barRect.left, barRect.top, barRect.right, barRect.top, null, null);
             }

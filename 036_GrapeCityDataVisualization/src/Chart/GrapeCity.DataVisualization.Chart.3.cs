@@ -150,7 +150,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _DataUtility
     {
-        public static GrapeCity.DataVisualization.Options.IDataOption _buildData(string name, List<object> values, List<string> dateFormats)
+        public static GrapeCity.DataVisualization.Options.IDataOption _buildData(string name, List<object> values, List<string> dateFormats = default)
         {
             var _json = new GrapeCity.DataVisualization.Options._DataOption(default(JsonElement?), default(bool?));
 
@@ -166,7 +166,7 @@ namespace GrapeCity.DataVisualization.Chart
 }
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _DataValueTypeUtility
+    public partial class _DataValueTypeUtility
     {
         
         public static bool _isNaN(GrapeCity.DataVisualization.Options.DataValueType value)

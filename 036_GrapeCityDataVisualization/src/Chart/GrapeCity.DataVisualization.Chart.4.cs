@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Chart {
                     if (render.fontFamily == this.fontFamily) {
                         if (render.fontWeight == this.fontWeight) {
                             if (render.fontStyle == this.fontStyle) {
-                                if (bm.l<string>(this.cache, s)) {
+                                if (_Shared.Includes<string>(this.cache, s)) {
                                     var entry = DictionaryExtension.get(this.cache, s);
                                     if (entry.Width == width) {
                                         if (entry.Overflow == overflow) {
@@ -217,10 +217,10 @@ namespace GrapeCity.DataVisualization.Chart {
             foreach (var line in this.lines) {
                 if (_writingMode() == TextWritingMode.LeftToRight) {
                     textSize.height += line.size.height;
-                    textSize.width = GrapeCity.DataVisualization.TypeScript.Math.a(textSize.width, line.size.width);
+                    textSize.width = GrapeCity.DataVisualization.TypeScript.Math.max(textSize.width, line.size.width);
                 }
                 else {
-                    textSize.height = GrapeCity.DataVisualization.TypeScript.Math.a(textSize.height, line.size.height);
+                    textSize.height = GrapeCity.DataVisualization.TypeScript.Math.max(textSize.height, line.size.height);
                     textSize.width += line.size.width;
                 }
             }

@@ -1,3 +1,4 @@
+using static GrapeCity.DataVisualization.TypeScript.Global;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;

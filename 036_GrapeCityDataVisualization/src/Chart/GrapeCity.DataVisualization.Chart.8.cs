@@ -35,7 +35,7 @@ namespace GrapeCity.DataVisualization.Chart
 			foreach (var nodeView in plotView._nodeViews)
 			{
 				int columnIndex = this.GetColumnIndex(nodeView);
-				cw column = bm.m(columns, (cw col) => col.d == columnIndex);
+				cw column = _Shared.Find(columns, (cw col) => col.d == columnIndex);
 				if (column == null)
 				{
 					column = new cw(columnIndex);
@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 		private void PlaceSinkColumn(List<cw> columns)
 		{
-			cw sinkColumn = bm.m(columns, (cw col) => col.d == -1);
+			cw sinkColumn = _Shared.Find(columns, (cw col) => col.d == -1);
 			if (sinkColumn != null)
 			{
 				sinkColumn.d = columns.Count - 1;
@@ -221,7 +221,7 @@ namespace GrapeCity.DataVisualization.Chart
 namespace GrapeCity.DataVisualization.Chart.Resources
 {
 	[GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0"), DebuggerNonUserCode]
-	internal class GrapeCity_DataVisualization_Chart
+	internal partial class GrapeCity_DataVisualization_Chart
 	{
 		private static ResourceManager resourceMan;
 		private static CultureInfo resourceCulture;

@@ -45,7 +45,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         JsonElement? json = null;
                         var option = new _LinearGradientOption(json, settings.strictMode);
-                        _JsonSerializer.Deserialize(value, option._jsonSerializerContext.linearGradient, settings); 
+                        _OptionJsonReader._fromJson(option, value, settings); 
                         if (option.colorStops.Count > 0)
                             return option;
                         return null;
@@ -54,7 +54,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         JsonElement? json = null;                        
                         var option = new _RadialGradientOption(json, settings.strictMode);
-                        _JsonSerializer.Deserialize(value, option._jsonSerializerContext.radialGradient, settings);
+                        _OptionJsonReader._fromJson(option, value, settings);
                         if (option.colorStops.Count > 0)
                             return option;
                         return null;
@@ -62,16 +62,12 @@ namespace GrapeCity.DataVisualization.Chart
                     if (type == ColorOptionType.Pattern)
                     {
                         JsonElement? json = null;
-                        return _JsonSerializer.Deserialize(
-                            value, 
-                            new _PatternOption(json, settings.strictMode)._jsonSerializerContext.pattern, settings);   
+                        return _OptionJsonReader._fromJson(new _PatternOption(json, settings.strictMode), value, settings);   
                     }
                     if (type == ColorOptionType.CSS)
                     {
                         JsonElement? json = null;
-                        return _JsonSerializer.Deserialize(
-                            value, 
-                            new _CssColorOption(json, settings.strictMode)._jsonSerializerContext.cssColor, settings);
+                        return _OptionJsonReader._fromJson(new _CssColorOption(json, settings.strictMode), value, settings);
                     }
                 }
 
@@ -86,17 +82,13 @@ namespace GrapeCity.DataVisualization.Chart
             if (value._has("image"))
             {
                 JsonElement? json = null;
-                return _JsonSerializer.Deserialize(
-                    value, 
-                    new _PatternOption(json, settings.strictMode)._jsonSerializerContext.pattern, settings);   
+                return _OptionJsonReader._fromJson(new _PatternOption(json, settings.strictMode), value, settings);   
             }
 
             if (value._has("color"))
             {
                 JsonElement? json = null;
-                return _JsonSerializer.Deserialize(
-                    value, 
-                    new _CssColorOption(json, settings.strictMode)._jsonSerializerContext.cssColor, settings);
+                return _OptionJsonReader._fromJson(new _CssColorOption(json, settings.strictMode), value, settings);
             }
 
             return null;                   

@@ -1,8 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.Chart._ArrayUtility;
-using static GrapeCity.DataVisualization.Chart._MathUtil;
-using static GrapeCity.DataVisualization.Chart._RectangleUtil;
-using static GrapeCity.DataVisualization.Chart._PointUtil;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static GrapeCity.DataVisualization.Chart._ArrayUtility;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -14,5 +13,6 @@ namespace GrapeCity.DataVisualization.Chart
         List<DataValueType> _keys { get; }
 
         void _setParent(IAxisHierarchicalLabelView parent);
+        string _id();
     }
 }

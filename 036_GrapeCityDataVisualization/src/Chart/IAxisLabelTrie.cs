@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static GrapeCity.DataVisualization.Chart._ArrayUtility;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -38,5 +38,6 @@ namespace GrapeCity.DataVisualization.Chart
         void _setAutoOverflow(TextOverflow? value);
 
         TextOverflow _textOverflow();
+        void _applyConditionFormattingRule(IConditionalFormattingRule rule);
     }
 }

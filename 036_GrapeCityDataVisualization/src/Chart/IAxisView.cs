@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     /** @interface
   */
-    public interface IAxisView : IAxisModel, ITickValueModelBuilder
+    public interface IAxisView : IView, IIdentityView, IAxisModel, ITickValueModelBuilder
     {
         /// <summary>
         /// Measure, then layout; the dimensions come from the data model.

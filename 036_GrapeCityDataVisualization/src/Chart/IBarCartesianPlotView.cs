@@ -34,5 +34,6 @@ namespace GrapeCity.DataVisualization.Chart
 
         IViewRender _getBarPointViewRender();
         IPointSpacePolicy _getPointSpacePolicy();
+        ICartesianCoordinateSystemView _cartesianCoordinateSystemView();
     }
 }

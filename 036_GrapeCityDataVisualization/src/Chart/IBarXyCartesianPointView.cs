@@ -11,5 +11,6 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         bool _isBaseLinePoint();
         IStrokeWidthOption _getStrokeWidth(IRenderContext context);
+        bool _reversed();
     }
 }

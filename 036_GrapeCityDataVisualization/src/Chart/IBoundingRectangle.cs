@@ -7,5 +7,6 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public interface IBoundingRectangle
     {
+        IRectangle _getBoundingRectangle();
     }
 }

@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public interface ICoordinateValue
+    public interface ICoordinateValue : IQueryInterface
     {
         bool _center();
         ICoordinateValue _clone();

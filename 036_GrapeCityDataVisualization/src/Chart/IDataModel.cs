@@ -7,5 +7,6 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public interface IDataModel
     {
+        IDataSlices _dataSlices { get; }
     }
 }

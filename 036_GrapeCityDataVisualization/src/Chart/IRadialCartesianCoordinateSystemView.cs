@@ -10,5 +10,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         void _traverseCircleAxisView<TContext>(ITraverseViewCallBack<IRadialAxisView, TContext> callback, TContext context)
             where TContext : ITraverseContext;
+        bool _horizontalCanScroll();
+        bool _verticalCanScroll();
     }
 }

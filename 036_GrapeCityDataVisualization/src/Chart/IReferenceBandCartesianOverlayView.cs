@@ -14,5 +14,6 @@ namespace GrapeCity.DataVisualization.Chart
         double _end();
 
         IColor _fillColor();
+        ICartesianPlotView _getCartesianPlotView();
     }
 }

@@ -44,6 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
         List<double> _xs();
 
         List<double> _ys();
+        ICartesianGroupView _getCartesianGroupView();
     }
 
     public interface IReferenceLineCartesianOverlayView : ICartesianOverlayView
@@ -51,5 +52,6 @@ namespace GrapeCity.DataVisualization.Chart
         IReferenceLineDefinition _referenceLineOverlayDefinition();
 
         List<ICartesianOverlayItemView> _itemViews();
+        ICartesianPlotView _getCartesianPlotView();
     }
 }

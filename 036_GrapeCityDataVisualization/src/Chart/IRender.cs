@@ -38,8 +38,8 @@ namespace GrapeCity.DataVisualization.Chart
         void drawGroup(string className = null, IRegion clipping = null, IMatrix transform = null,
             CallbackGroupContentDraw callbackDrawContent = null);
 
-        void drawPath(IPath path, PathFillType fillType,
-            LineCap lineCap, LineJoin lineJoin,
+        void drawPath(IPath path, PathFillType fillType = default,
+            LineCap lineCap = default, LineJoin lineJoin = default,
             IRegion clipping = null, IMatrix transform = null);
 
         void drawRect(

@@ -30,8 +30,8 @@ namespace GrapeCity.DataVisualization.Chart
         void drawString(string s, double x, double y,
             IRegion clipping = null, IMatrix transform = null);
 
-        void drawPath(IPath path, PathFillType fillType,
-            LineCap lineCap, LineJoin lineJoin,
+        void drawPath(IPath path, PathFillType fillType = default,
+            LineCap lineCap = default, LineJoin lineJoin = default,
             IRegion clipping = null, IMatrix transform = null);
 
         void drawRect(

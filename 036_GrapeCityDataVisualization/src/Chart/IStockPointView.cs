@@ -16,6 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
     double? open { get; }
 
     double? close { get; }
+      IRectangle _getOutlineRectangle();
   }
 
 }

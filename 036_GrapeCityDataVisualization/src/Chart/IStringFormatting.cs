@@ -9,6 +9,6 @@ namespace GrapeCity.DataVisualization.Chart
   {
     string format(string format, DataValueType value, string type = null);
 
-    string defaultFormat(DataType dataType, bool? percentage);
+    string defaultFormat(DataType dataType, bool? percentage = default);
   }
 }

@@ -18,5 +18,6 @@ namespace GrapeCity.DataVisualization.Chart
         void _setCoordinateValue(IPoint value);
 
         IPoint _getCoordinateValue();
+        bool _reversed();
     }
 }

@@ -4,12 +4,9 @@ namespace GrapeCity.DataVisualization.Chart
     /// Transform info for animated text; _getLerped reports whether interpolation applied, null if
     /// unknown.
     /// </summary>
-    public interface ITextTransformInfo : IAnchoredTransformInfo
+    public partial interface ITextTransformInfo : IAnchoredTransformInfo
     {
-        string _getText();
-
         void _setText(string value);
 
-        bool? _getLerped();
     }
 }

@@ -19,5 +19,6 @@ namespace GrapeCity.DataVisualization.Chart
         List<double> _xs();
 
         List<double> _ys();
+        ICartesianGroupView _getCartesianGroupView();
     }
 }

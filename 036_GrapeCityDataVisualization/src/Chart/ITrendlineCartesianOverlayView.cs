@@ -10,5 +10,6 @@ namespace GrapeCity.DataVisualization.Chart
         System.Collections.Generic.List<ICartesianOverlayItemView> _itemViews();
 
         IStyle _getDefaultStyle();
+        ICartesianPlotView _getCartesianPlotView();
     }
 }

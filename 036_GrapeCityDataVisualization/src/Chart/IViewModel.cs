@@ -10,5 +10,6 @@ namespace GrapeCity.DataVisualization.Chart
         ElementType type { get; }
 
         IViewModel parent { get; }
+        IQueryInterface queryInterface(string name);
     }
 }

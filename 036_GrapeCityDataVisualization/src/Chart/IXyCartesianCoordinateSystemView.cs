@@ -13,5 +13,6 @@ namespace GrapeCity.DataVisualization.Chart
             where TContext : ITraverseContext;
         void _traverseVerticalAxisView<TContext>(ITraverseViewCallBack<ILineAxisView, TContext> callback, TContext context)
             where TContext : ITraverseContext;
+        GrapeCity.DataVisualization.Options.ISizeOption _innerMinSize();
     }
 }

@@ -19,7 +19,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public ITickLabelLayoutPolicy _buildTickLabelLayoutPolicy(IAxisView axis, IConfigPluginOption option)
         {
-            if (axis._getDefinition()._orientation != AxisOrientation.x)
+            if (axis._getDefinition()._orientation != global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
                 return null;
             if (!(axis is ILineAxisView))
                 return null;

@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class PieExcelPlotLayoutPlugin : ICartesianPlotLayoutBuilder
+    public class PieExcelPlotLayoutPlugin : ICartesianPlotLayoutBuilder, IPlugin
     {
         public static readonly PieExcelPlotLayoutPlugin defaultPlugin = new PieExcelPlotLayoutPlugin();
 

@@ -1,5 +1,4 @@
 using System;
-using static GrapeCity.DataVisualization.SR;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;

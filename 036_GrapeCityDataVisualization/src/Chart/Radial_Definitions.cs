@@ -1,4 +1,3 @@
-using static GrapeCity.DataVisualization.SR;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;

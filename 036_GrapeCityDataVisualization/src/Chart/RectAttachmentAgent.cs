@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -65,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (position == null)
                 return true;
 
-            return position.placement == AnnotationPosition.auto;
+            return position.placement == Placement.Auto;
         }
 
         public override bool _filter(IQueryInterface obj)

@@ -3,9 +3,9 @@ namespace GrapeCity.DataVisualization.Chart
     using System;
     using TypeScript;
 
-    using int64_t = Int64;
-    using c_size_t = UInt64;
-    using int16_t = Int16;
+    using int64_t = System.Int64;
+    using c_size_t = System.UInt64;
+    using int16_t = System.Int16;
 
     public class RegionBuilder : IRegionBuilder
     {

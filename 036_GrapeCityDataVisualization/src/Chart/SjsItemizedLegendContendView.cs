@@ -109,8 +109,8 @@ namespace GrapeCity.DataVisualization.Chart
             double maxWidth = cy.d(0), maxHeight = cy.d(0), maxitemwidth = cy.d(0);
             foreach (var size in contentSizeMeasured)
             {
-                maxWidth = Math.a(maxWidth, size.width);
-                maxHeight = Math.a(maxHeight, size.height);
+                maxWidth = Math.max(maxWidth, size.width);
+                maxHeight = Math.max(maxHeight, size.height);
                 maxitemwidth += size.width;
             }
             // With an unbounded dimension, a finite size is worked out here from the measured
@@ -122,7 +122,7 @@ namespace GrapeCity.DataVisualization.Chart
                     var contentWidth = contentSize.width;
                     if (contentWidth >= maxitemwidth)
                     {
-                        contentSize = new _Size(Math.d(maxitemwidth + contentSizeMeasured.Count * itemSpacing(), contentWidth), (maxHeight + itemSpacing()));
+                        contentSize = new _Size(Math.min(maxitemwidth + contentSizeMeasured.Count * itemSpacing(), contentWidth), (maxHeight + itemSpacing()));
                     }
                     else
                     {
@@ -133,7 +133,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             number2 = cy.d(1);
                         }
-                        number2 = Math.d(number2, contentSizeMeasured.Count);
+                        number2 = Math.min(number2, contentSizeMeasured.Count);
                         // Rows are derived from columns, then columns are recomputed from rows to
                         // balance the grid. For example, with 4 per row and 5 entries there are
                         // ceil(5/4)=2 rows and then ceil(5/2)=3 columns, so the rows hold 3 and 2
@@ -153,7 +153,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         number5 = cy.d(1);
                     }
-                    number5 = Math.d(number5, contentSizeMeasured.Count);
+                    number5 = Math.min(number5, contentSizeMeasured.Count);
                     var number6 = Math.ceil(new double?(contentSizeMeasured.Count / number5));
                     number5 = Math.ceil(new double?(contentSizeMeasured.Count / number6));
                     contentSize = new _Size((number6 * maxWidth), (maxHeight * number5));
@@ -161,7 +161,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // height.
                     if (number5 == contentSizeMeasured.Count)
                     {
-                        contentSize.height = Math.d(contentSize.height + contentSizeMeasured.Count * itemSpacing(), contentHeight);
+                        contentSize.height = Math.min(contentSize.height + contentSizeMeasured.Count * itemSpacing(), contentHeight);
                         if (number6 == cy.d(1))
                         {
                             contentSize.width += itemSpacing();
@@ -208,8 +208,8 @@ namespace GrapeCity.DataVisualization.Chart
             double k = cy.d(0), maxheight = cy.d(0), contentsizewidth = cy.d(0);
             foreach (var itemSize in sizes)
             {
-                k = Math.a(k, itemSize.width);
-                maxheight = Math.a(maxheight, itemSize.height);
+                k = Math.max(k, itemSize.width);
+                maxheight = Math.max(maxheight, itemSize.height);
                 contentsizewidth += itemSize.width;
             }
 
@@ -230,11 +230,11 @@ namespace GrapeCity.DataVisualization.Chart
                 number7 = cy.d(1);
                 maxheight = size.height;
             }
-            number6 = Math.d(number6, itemViews.Count);
+            number6 = Math.min(number6, itemViews.Count);
             // Rows are limited by what the entry count needs, and columns are then rebalanced
             // against the rows, as in _measure.
-            number7 = Math.d(number7, Math.ceil(new double?(itemViews.Count / number6)));
-            number6 = Math.d(Math.ceil(new double?(itemViews.Count / number7)), number6);
+            number7 = Math.min(number7, Math.ceil(new double?(itemViews.Count / number6)));
+            number6 = Math.min(Math.ceil(new double?(itemViews.Count / number7)), number6);
             double x = (size.width - number6 * k) / number6;
             double number = ((size.height - number7 * maxheight) / number7);
             double num10 = (number / cy.d(16));
@@ -259,7 +259,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Trimming drops the entries that found no cell. _layoutInnerContent trims the views
             // to this same count.
-            arr.setLength((int)Math.d((number7 * number6), itemViews.Count));
+            arr.setLength((int)Math.min((number7 * number6), itemViews.Count));
 
             return arr;
         }

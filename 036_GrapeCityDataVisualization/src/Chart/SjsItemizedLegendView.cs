@@ -124,7 +124,7 @@ namespace GrapeCity.DataVisualization.Chart
 		public override IRectangleViewMetricsResult _measure(IRender render, ISize suggestedSize)
 		{
 			var itemizedSize = new _Size(6, 6);
-			if (this._contentView()._orientation() == LegendOrientation.Horizontal)
+			if (this._contentView()._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
 			{
 				itemizedSize.width = this._getPlotAreaView()._getRectangle().width;
 			}
@@ -149,7 +149,7 @@ namespace GrapeCity.DataVisualization.Chart
 			if (legendOption.width != null && legendOption.height != null)
 			{
 				var size = new _Size(0, 0);
-				if (legendOption.width.type == _GrapeDataVisualizationNativeEnum.Proportion)
+				if (legendOption.width.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
 				{
 					size.width = plotSize.width * legendOption.width.value;
 				}
@@ -158,7 +158,7 @@ namespace GrapeCity.DataVisualization.Chart
 					size.width = legendOption.width.value;
 				}
 
-				if (legendOption.height.type == _GrapeDataVisualizationNativeEnum.Proportion)
+				if (legendOption.height.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
 				{
 					size.height = plotSize.height * legendOption.height.value;
 				}

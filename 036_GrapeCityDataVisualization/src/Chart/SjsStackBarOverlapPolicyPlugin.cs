@@ -1,11 +1,6 @@
-using GrapeCity.DataVisualization.Options;
 using static GrapeCity.DataVisualization.Chart._SeriesUtility;
-using static GrapeCity.DataVisualization.Chart._TraitInfoDataModel;
-using static GrapeCity.DataVisualization.Chart._LegendItemDataModel;
+using GrapeCity.DataVisualization.Options;
 using static GrapeCity.DataVisualization.TypeScript.Functions;
-using static GrapeCity.DataVisualization.Chart._ValueDefinitionUtility;
-using static GrapeCity.DataVisualization.Chart._EncodingParamDefinitionUtility;
-using static GrapeCity.DataVisualization.Options._SeriesUtility;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -85,7 +85,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return 0;
             }
-            return values.filter(a => (a != null && !Functions.isNaN(a))).reduce((a, b) => a + b, default(double?)).Value;
+            return values.filter(a => (a != null && !Functions.isNaN(a))).reduce<double?>((a, b) => a + b, default(double?)).Value;
         }
 
         public static double Average(List<double?> values)

@@ -90,7 +90,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var symbolItemConfigData in configData)
             {
-                if (symbolItemConfigData.type != DataValueType.Number)
+                if (symbolItemConfigData.type != SymbolItemType.Index)
                 {
                     continue;
                 }
@@ -113,7 +113,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var symbolItemConfigData in configData)
             {
-                if (symbolItemConfigData.type == DataValueType.Number)
+                if (symbolItemConfigData.type == SymbolItemType.Index)
                 {
                     continue;
                 }

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class TriangleSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+    public class TriangleSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
     {
         public static readonly TriangleSymbolDefinitionBuilder _triangleSymbolDefinitionBuilder = new TriangleSymbolDefinitionBuilder();
 

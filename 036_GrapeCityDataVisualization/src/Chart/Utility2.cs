@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text.Json;
-using ShapeTextWritingMode = GrapeCity.DataVisualization.Drawing.TextWritingMode;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -258,9 +258,9 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
-            // A non-Inside connector starts from the side edge the label is attached to. An Inside
-            // one starts from the rectangle's centre.
-            if (_linePosition() == Options.Position.Inside)
+            // A connector line starts from the side edge the label is attached to, or from the
+            // rectangle's centre when its position is Center.
+            if (_linePosition() == Options.LinePosition.Center)
             {
                 _startPoint = rectangle.center;
             }

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class XSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+    public class XSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
     {
         public static readonly XSymbolDefinitionBuilder _xSymbolDefinitionBuilder = new XSymbolDefinitionBuilder();
 

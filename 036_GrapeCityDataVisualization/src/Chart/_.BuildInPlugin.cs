@@ -1,5 +1,3 @@
-using cz=GrapeCity.DataVisualization.TypeScript.Mappings;
-using cy=GrapeCity.DataVisualization.TypeScript.Initializers;
 namespace GrapeCity.DataVisualization.Chart
 {
 public class _BuildInAxisLabelExpandPolicyBuilderCollection : _BuildInObjectCollection<IAxisLabelExpandPolicyBuilder>

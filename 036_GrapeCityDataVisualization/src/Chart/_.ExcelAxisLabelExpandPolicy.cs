@@ -1,6 +1,4 @@
 using _ = GrapeCity.DataVisualization.TypeScript;
-using cz=GrapeCity.DataVisualization.TypeScript.Mappings;
-using cy=GrapeCity.DataVisualization.TypeScript.Initializers;
 namespace GrapeCity.DataVisualization.Chart
 {
 public class _ExcelAxisLabelExpandPolicy : IAxisLabelExpandPolicy, IAxisLabelExpandPolicyBuilder, IPlugin

@@ -77,7 +77,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var fieldMap = new Dictionary<string, DataValueType>();
                 foreach (var fieldName in groupbyArray)
                     if (_NativeExtension.hasProperty(item, fieldName, true))
-                        fieldMap.set(fieldName, _DataValueConversion.toDataValue(_NativeExtension.getPropertyValue(item, dataSource._schema._fields.get(fieldName)._name)));
+                        fieldMap.set(fieldName, _DataValueTypeUtil._createDataValueType(_NativeExtension.getPropertyValue(item, dataSource._schema._fields.get(fieldName)._name)));
                 var matchGroup = false;
                 foreach (var group in itemGroups)
                     if (group._isDuplicate(fieldMap))

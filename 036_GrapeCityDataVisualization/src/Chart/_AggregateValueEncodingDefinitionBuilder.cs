@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
         private readonly Aggregate? _aggregate;
 
-        public _AggregateValueEncodingDefinitionBuilder(Aggregate? defaultAggregate)
+        public _AggregateValueEncodingDefinitionBuilder(Aggregate? defaultAggregate = default)
         {
             _aggregate = defaultAggregate;
         }

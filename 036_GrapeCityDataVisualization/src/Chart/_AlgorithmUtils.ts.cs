@@ -2,7 +2,7 @@ using System.Text.Json;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _AlgorithmUtils
+    public partial class _AlgorithmUtils
     {
         public static bool _isCross(IPoint p, IPoint p2, IPoint q, IPoint q2)
         {

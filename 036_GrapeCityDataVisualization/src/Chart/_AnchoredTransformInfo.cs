@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
 	public class _AnchoredTransformInfo : _MatrixTransformInfo, IAnchoredTransformInfo

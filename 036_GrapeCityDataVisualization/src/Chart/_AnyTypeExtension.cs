@@ -5,68 +5,68 @@ using Date = GrapeCity.DataVisualization.TypeScript.Date;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _AnyTypeExtension
+    public static class _AnyTypeExtension
     {
-        public static bool _isBoolean(object value)
+        public static bool _isBoolean(this object value)
         {
             return ObjectUtil.IsBoolean(value);
         }
 
-        public static bool _isDate(object value)
+        public static bool _isDate(this object value)
         {
             return ObjectUtil.IsDate(value);
         }
 
-        public static bool _isNumber(object value)
+        public static bool _isNumber(this object value)
         {
             return ObjectUtil.IsNumber(value);
         }
 
-        public static bool _isString(object value)
+        public static bool _isString(this object value)
         {
             return ObjectUtil.IsString(value);
         }
 
-        public static double _toNumber(object value)
+        public static double _toNumber(this object value)
         {
             if (value == null)
             {
                 throw new RuntimeError(ErrorCode._nullExpression);
             }
-            if (!_isNumber(value))
+            if (!_AnyTypeExtension._isNumber(value))
             {
                 throw new RuntimeError(ErrorCode._expressionTypeIsNotNumber, value);
             }
             return ObjectUtil.ToDouble(value);
         }
 
-        public static string _toString(object value)
+        public static string _toString(this object value)
         {
             if (value == null)
             {
                 throw new RuntimeError(ErrorCode._nullExpression);
             }
-            if (!_isString(value))
+            if (!_AnyTypeExtension._isString(value))
             {
                 throw new RuntimeError(ErrorCode._expressionTypeIsNotString, value);
             }
             return ObjectUtil.ToString(value);
         }
 
-        public static Date _toDate(object value)
+        public static Date _toDate(this object value)
         {
             if (value == null)
             {
                 throw new RuntimeError(ErrorCode._nullExpression);
             }
-            if (!_isDate(value))
+            if (!_AnyTypeExtension._isDate(value))
             {
                 throw new RuntimeError(ErrorCode._expressionTypeIsNotDate, value);
             }
             return ObjectUtil.ToDate(value);
         }
 
-        public static int? _toEnumValueOrNull(JsonElement value, Type enumType)
+        public static int? _toEnumValueOrNull(this JsonElement value, Type enumType)
         {
             if (value.ValueKind == JsonValueKind.String)
             {
@@ -87,7 +87,7 @@ namespace GrapeCity.DataVisualization.Chart
             return null;
         }
 
-        public static int? _toEnumValueOrNull(string value, Type enumType)
+        public static int? _toEnumValueOrNull(this string value, Type enumType)
         {
             var s = value;
             if (Enum.IsDefined(enumType, s))

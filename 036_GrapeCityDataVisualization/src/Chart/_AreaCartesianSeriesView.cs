@@ -797,6 +797,7 @@ namespace GrapeCity.DataVisualization.Chart
             public bool _hasNegativeRange;
             public bool _isLowerSame;
             public IXyLocation _firstPoint;
+            public double _index { get; set; }
         }
 
     }

@@ -41,7 +41,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             });
 
-            var pointsCount = Math.c(segmentedLine_x.Count, segmentedLine_y.Count);
+            var pointsCount = System.Math.Min(segmentedLine_x.Count, segmentedLine_y.Count);
 
             if (crossPoint1 != null)
             {

@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             });
 
-            var pointsCount = Math.c(segmentedLine_x.Count, segmentedLine_y.Count);
+            var pointsCount = System.Math.Min(segmentedLine_x.Count, segmentedLine_y.Count);
 
             if (crossPoint1 != null)
             {
@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Chart
                     segmentedLine_y.push(crossPoint2.y);
                 }
             }
-            pointsCount = Math.c(segmentedLine_x.Count, segmentedLine_y.Count);
+            pointsCount = System.Math.Min(segmentedLine_x.Count, segmentedLine_y.Count);
 
             var areaPoints = new List<List<double>>();
             var segmentedLines = new List<List<double>>();

@@ -24,7 +24,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             });
 
-            var length = Math.c(xList.Count, yList.Count);
+            var length = System.Math.Min(xList.Count, yList.Count);
             if (crossPoint1 != null)
             {
                 if (length <= 0 || (length > 0 && (crossPoint1.x != xList.get(0) || crossPoint1.y != yList.get(0))))

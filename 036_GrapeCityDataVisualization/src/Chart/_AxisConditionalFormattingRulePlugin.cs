@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _AxisConditionalFormattingRulePlugin : IConditionalFormattingRuleBuilder
+    public class _AxisConditionalFormattingRulePlugin : IConditionalFormattingRuleBuilder, IPlugin
     {
         public _AxisConditionalFormattingRulePlugin()
         {

@@ -174,7 +174,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             foreach (var dataFieldDefinition in tickDefinition._getDataFieldDefinitions())
                             {
-                                if (dataFieldDefinition != null && dataFieldDefinition._dataField._type() == DataFieldTypes.Number)
+                                if (dataFieldDefinition != null && dataFieldDefinition._dataField._type() == global::GrapeCity.DataVisualization.Options.DataType.Number)
                                 {
                                     var encodingDefinition = tickDefinition._getEncodingDefinition();
                                     if (encodingDefinition is IAggregateValueEncodingDefinition)

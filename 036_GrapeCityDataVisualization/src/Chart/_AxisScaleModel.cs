@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// Wraps an optional scale; the bound and unit reads yield null while no scale is set.
     /// </summary>
-    public class _AxisScaleModel : IAxisScaleModel
+    public partial class _AxisScaleModel : IAxisScaleModel
     {
         private IAxisScale _axisScale;
 

@@ -311,7 +311,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // Connecting lines only apply in Point mode. They are shown only for labels whose
             // position differs from the one stored in _init.
-            if ((int)dataLabelOption.connectingLineType == (int)_BELROVANMarkerConnectingLineType.Point)
+            if (dataLabelOption.connectingLineType == ConnectingLineType.Point)
             {
                 for (var i = 0; i < labels.Count; i++)
                 {
@@ -333,10 +333,10 @@ namespace GrapeCity.DataVisualization.Chart
 
         bool _isDataLabelPositionSpecified(_BELROVANDataLabelFrame dataLabelInfo)
         {
-            if ((int)dataLabelInfo.option.position == (int)BELROVANDataLabelPosition.Custom) { return true; }
-            if ((int)dataLabelInfo.option.xPlacement == (int)BELROVANDataLabelPlacement.Custom)
+            if (dataLabelInfo.option.position == BELROVANPosition.Custom) { return true; }
+            if (dataLabelInfo.option.xPlacement == DataLabelAxisPlacement.Custom)
             {
-                if ((int)dataLabelInfo.option.yPlacement == (int)BELROVANDataLabelPlacement.Custom)
+                if (dataLabelInfo.option.yPlacement == DataLabelAxisPlacement.Custom)
                 {
                     return true;
                 }
@@ -364,7 +364,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (!_isSwapedAxes)
             {
-                var XaxisIntervalThanYaxis = ((int)plotView._horizontalAxisView().position == (int)BELROVANAxisPosition.Start);
+                var XaxisIntervalThanYaxis = (plotView._horizontalAxisView().position == AxisPosition.Start);
                 if (labelBound.intersectsWith(xAxisRect))
                 {
                     var bIsAboveX = true;
@@ -396,7 +396,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else
             {
-                var YaxisIntervalThanXaxis = ((int)plotView._verticalAxisView().position == (int)BELROVANAxisPosition.Start);
+                var YaxisIntervalThanXaxis = (plotView._verticalAxisView().position == AxisPosition.Start);
                 if (labelBound.intersectsWith(yAxisRect))
                 {
                     var bIsAboveX = true;

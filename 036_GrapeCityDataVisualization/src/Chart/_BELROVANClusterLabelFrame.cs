@@ -33,10 +33,21 @@ namespace GrapeCity.DataVisualization.Chart
 
         private readonly IPlotView _plotView;
 
+        /// <summary>
+        /// The data label of a stacked cluster of bars: the given text, styled by the option, with
+        /// the option's connecting line style.
+        /// </summary>
+        public _BELROVANClusterLabelFrame(IPlotView plotView, string text, IGCESDataLabelOption option)
+            : base(plotView, () => text, option != null ? option.connectingLineStyle : null)
+        {
+            _plotView = plotView;
+            this.option = option;
+        }
+
         public override void _layoutLabel(IRender render, IRenderContext context)
         {
             base._layoutLabel(render, context);
-            if (this.option.connectingLineType == BELROVANConnectingLineType.Line)
+            if (this.option.connectingLineType == ConnectingLineType.Line)
             {
                 this.showConnectingLine = true;
             }

@@ -63,7 +63,7 @@ namespace GrapeCity.DataVisualization.Chart
             base._layoutLabel(render, context);
             // This line type forces the connecting line on after the base layout has run,
             // overriding whatever the base layout decided.
-            if (option.connectingLineType == DataLabelConnectingLineType.kAohterPosition)
+            if (option.connectingLineType == global::GrapeCity.DataVisualization.Options.ConnectingLineType.kAohterPosition)
             {
                 showConnectingLine = true;
             }

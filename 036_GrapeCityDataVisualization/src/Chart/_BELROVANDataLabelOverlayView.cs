@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
 		
 		_BELROVANDataLabelFrame _createBelrovanDataLabelView(IPointView view, IGCESLabelShapePrototype labelPrototype, IGCESDataLabelOption labelOption)
         {
-            GrapeCity.DataVisualization.TypeScript.ICoordinateValue offsetValue;
+            ICoordinateValue offsetValue;
             _BELROVANDataLabelFrame dataLabel = new _BELROVANDataLabelFrame(view, labelOption);
             // The offset is optional; when it cannot be parsed the frame keeps its default
             // offsets.

@@ -18,9 +18,10 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
-            // Non-Cartesian views, and Cartesian views on a time or category scale, use the
-            // general layouter.
-            return new _BELROVANLabelSmartLayouter(plotView, option);
+            // Non-Cartesian views, and Cartesian views on a time or category scale, would use the
+            // general layouter, whose frame loop is not in the sources; their labels are drawn
+            // where they were placed.
+            return new _BELROVANUnmovedLabelLayouter();
         }
     }
 }

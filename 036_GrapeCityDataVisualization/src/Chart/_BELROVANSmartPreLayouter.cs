@@ -8,7 +8,7 @@ if (labels.Count < 3) {
 return;
 }
 
-if (ArrayExtension.get(labels, 0).label.option.position == GrapeCity.DataVisualization.Options.TextPosition.Inside) {
+if (ArrayExtension.get(labels, 0).label.option.position == GrapeCity.DataVisualization.Options.BELROVANPosition.Inside) {
 return;
 }
 
@@ -49,7 +49,7 @@ var avgthickness = totalThickness / labels.Count;
 double xRange;
 IPoint origin;
 var axisMode = plotView._getDefinition()._plotConfigOption.axisMode;
-xRange = GrapeCity.DataVisualization.TypeScript.Math.d(plotView._rectangle().width, plotView._rectangle().height) / 16;
+xRange = GrapeCity.DataVisualization.TypeScript.Math.min(plotView._rectangle().width, plotView._rectangle().height) / 16;
 origin = plotView._rectangle().center;
 if (plotView as ICartesianPlotView != null) {
 if (axisMode == GrapeCity.DataVisualization.Options.AxisMode.Polygonal || axisMode == GrapeCity.DataVisualization.Options.AxisMode.Radial) {
@@ -57,7 +57,7 @@ xRange = (((plotView as ICartesianPlotView)._xAxisView() as IRadialAxisView)._ra
 }
 }
 
-var arcLengthtotal = GrapeCity.DataVisualization.TypeScript.Math.d((GrapeCity.DataVisualization.TypeScript.Math.PI * 119) * xRange / avgthickness, 26);
+var arcLengthtotal = GrapeCity.DataVisualization.TypeScript.Math.min((GrapeCity.DataVisualization.TypeScript.Math.PI * 119) * xRange / avgthickness, 26);
 if (plotView is ICartesianPlotView && (axisMode == GrapeCity.DataVisualization.Options.AxisMode.Polygonal || axisMode == GrapeCity.DataVisualization.Options.AxisMode.Radial) || plotView is IHierarchicalPlotView && plotView is ISunburstPlotView) {
 var direction = arcLengthtotal;
 var groups = new List<List<SmartLabelPack>>();

@@ -2,7 +2,7 @@ using System;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _BarCartesianPointStyleBuilder<TPointView> : _CartesianPointStyleBuilder<TPointView> where TPointView : IBarCartesianPointView
+    public partial class _BarCartesianPointStyleBuilder<TPointView> : _CartesianPointStyleBuilder<TPointView> where TPointView : IBarCartesianPointView
     {
         public _BarCartesianPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null)
             : base(useSymbolStyle, pointColorBuilder)

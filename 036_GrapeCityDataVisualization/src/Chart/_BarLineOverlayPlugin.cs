@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _BarLineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _BarLineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _BarLineOverlayPlugin _defaultPlugin = new _BarLineOverlayPlugin();
 

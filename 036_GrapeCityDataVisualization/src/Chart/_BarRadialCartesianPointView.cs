@@ -370,7 +370,7 @@ namespace GrapeCity.DataVisualization.Chart
 				var commandWeights = this._createCommandWeights();
 				return _PathUtility._createPtsFromPath(path, 10, commandWeights);
 			}
-			return bm.j(_radialStartAngle, _radialSweep + _radialStartAngle, _radialRadius, _radialInnerRadius, _radialCenter, 10);
+			return _Shared.GenCirclerPath(_radialStartAngle, _radialSweep + _radialStartAngle, _radialRadius, _radialInnerRadius, _radialCenter, 10);
 		}
 		private _Map<PathCommandType, double> _createCommandWeights()
 		{
@@ -447,7 +447,7 @@ namespace GrapeCity.DataVisualization.Chart
 				height *= 1.0 - (double)xOffset;
 			}
 
-			var shape = new _DonutShape(new _Point(cx, cy), min_v1 + height, min_v1, min_v2, width);
+			IDonutShape shape = new _DonutShape(new _Point(cx, cy), min_v1 + height, min_v1, min_v2, width);
 
 			if (true != _isSwapedAxes() && (yDomainValues._max == yDomainValues._min) && (yDomainValues._min != null && width == 0))
 			{

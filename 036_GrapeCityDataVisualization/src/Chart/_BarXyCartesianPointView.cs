@@ -114,7 +114,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else
             {
-                xsYs = _getRectangle().rectangle2D(15);
+                xsYs = _Shared.EdgeToPolyline(_getRectangle(), 15);
                 _setXs(xsYs._xs);
                 _setYs(xsYs._ys);
                 return;

@@ -47,7 +47,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override IStyle _createDefaultStyle()
         {
-            return _StyleUtility._buildStrokeStyle(stokeWidth: 1);
+            return _StyleUtility._buildStrokeStyle(strokeWidth: 1);
         }
 
         protected override void _layoutContent(IRender render, IRenderContext context)

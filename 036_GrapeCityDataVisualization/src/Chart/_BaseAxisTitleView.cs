@@ -1,3 +1,4 @@
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
@@ -195,7 +196,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override bool _isVisible()
         {
-            if (_ownerView.position == Position.none)
+            if (_ownerView.position == AxisPosition.None)
                 return false;
 
             return base._isVisible();
@@ -320,7 +321,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override IQueryInterface queryInterface(string name)
         {
-            if (name == this._primaryInterfaceName || name == _secondaryInterfaceName)
+            if (name == _primaryInterfaceName || name == _secondaryInterfaceName)
             {
                 return this;
             }

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _BaseAxisUnitLabelView : _BorderedRectangleView<IAxisView>, IAxisUnitLabelView, ILabelView
+    public class _BaseAxisUnitLabelView : _BorderedRectangleView<IAxisView>, IAxisUnitLabelView, ILabelView, IViewModel
     {
         public ElementType type => ElementType._labelView;
 
@@ -160,7 +160,7 @@ namespace GrapeCity.DataVisualization.Chart
             var labelAngle = _getOption().labelAngle;
             // Vertical axes add a -90 degree turn on top of any configured angle. For example,
             // labelAngle 30 gives -60, and no labelAngle gives -90.
-            if ((int)_axisView()._getDefinition()._orientation == (int)AxisOrientation.vertical)
+            if ((int)_axisView()._getDefinition()._orientation == (int)global::GrapeCity.DataVisualization.Chart.Orientation.Vertical)
                 return labelAngle.HasValue ? labelAngle.Value - 90 : -90;
             return labelAngle.HasValue ? labelAngle.Value : 0;
         }
@@ -211,7 +211,7 @@ namespace GrapeCity.DataVisualization.Chart
                 this._visible = false;
                 return;
             }
-            bool isVerticalText = this._axisView()._getDefinition()._orientation == AxisOrientation.vertical;
+            bool isVerticalText = this._axisView()._getDefinition()._orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical;
             
             ISize contentSize = this._textView()._getMeasureInfo()._size;
 

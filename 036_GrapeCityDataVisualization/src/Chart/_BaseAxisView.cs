@@ -77,7 +77,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 format = _axisDataModel._getLabelFormat(keys);
             }
-            if (format == null && DataValueUtil.IsNumber(value))
+            if (format == null && _DataValueTypeUtil._isNumber(value))
             {
                 var maximum = _scaleModel._maximum;
                 var minimum = _scaleModel._minimum;
@@ -94,11 +94,11 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (_stringFormatting != null)
                 {
-                    if (DataValueUtil.IsString(value))
+                    if (_DataValueTypeUtil._isString(value))
                     {
                         return _stringFormatting.defaultFormat(DataType.String, true);
                     }
-                    if (DataValueUtil.IsDatetime(value))
+                    if (_DataValueTypeUtil._isDate(value))
                     {
                         return _stringFormatting.defaultFormat(DataType.DateTime, true);
                     }

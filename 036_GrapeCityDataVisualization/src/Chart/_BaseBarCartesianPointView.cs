@@ -6,10 +6,19 @@ using System.Linq.Expressions;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-public abstract class _BaseBarCartesianPointView<TDataModel> : _BaseCartesianPointView<ICartesianSeriesView,TDataModel>,IBarCartesianPointView
+public abstract class _BaseBarCartesianPointView<TDataModel> : _BaseCartesianPointView<ICartesianSeriesView,TDataModel>,IBarCartesianPointView,IDisplayable
     where TDataModel : ICartesianPointDataModel
 {
     private readonly DisplayablePipeLine _displayablePipeline;
+
+    /// <summary>
+    /// A bar point view; it draws and hit tests itself through its own pipeline.
+    /// </summary>
+    protected _BaseBarCartesianPointView(ICartesianSeriesView ownerView, TDataModel data, int index, IPointStyleBuilder pointStyleBuilder = null)
+        : base(ownerView, data, index, pointStyleBuilder)
+    {
+        _displayablePipeline = new DisplayablePipeLine(this);
+    }
 
     public override IQueryInterface queryInterface(string name)
     {

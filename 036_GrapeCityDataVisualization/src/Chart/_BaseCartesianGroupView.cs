@@ -120,8 +120,8 @@ namespace GrapeCity.DataVisualization.Chart
 				if (coordView is ICartesianCoordinateSystemView)
 				{
 					var cartesianCoordView = coordView as ICartesianCoordinateSystemView;
-					var haxisOption = axisOptions.Find(a => a.type == AxisOriention.Horizontal);
-					var vaxisOption = axisOptions.Find(a => a.type == AxisOriention.Vertical);
+					var haxisOption = axisOptions.Find(a => a.type == global::GrapeCity.DataVisualization.Options.AxisType.X);
+					var vaxisOption = axisOptions.Find(a => a.type == global::GrapeCity.DataVisualization.Options.AxisType.Y);
 					if (haxisOption == null)
 					{
 						throw new RuntimeError(ErrorCode.NullReferenceException);
@@ -137,22 +137,22 @@ namespace GrapeCity.DataVisualization.Chart
 					var vaxisView2 = cartesianCoordView._attachAxisView(vaxisOption, plotDefinition, forwardDirection);
 					if (haxisView2 != null)
 					{
-						if (haxisView2._getDefinition()._orientation == AxisOriention.Horizontal)
+						if (haxisView2._getDefinition()._orientation == Orientation.Horizontal)
 						{
 							this.___horizontalAxisView = haxisView2;
 						}
-						else if (haxisView2._getDefinition()._orientation == AxisOriention.Vertical)
+						else if (haxisView2._getDefinition()._orientation == Orientation.Vertical)
 						{
 							this.___verticalAxisView = haxisView2;
 						}
 					}
 					if (vaxisView2 != null)
 					{
-						if (vaxisView2._getDefinition()._orientation == AxisOriention.Horizontal)
+						if (vaxisView2._getDefinition()._orientation == Orientation.Horizontal)
 						{
 							this.___horizontalAxisView = vaxisView2;
 						}
-						else if (vaxisView2._getDefinition()._orientation == AxisOriention.Vertical)
+						else if (vaxisView2._getDefinition()._orientation == Orientation.Vertical)
 						{
 							this.___verticalAxisView = vaxisView2;
 						}

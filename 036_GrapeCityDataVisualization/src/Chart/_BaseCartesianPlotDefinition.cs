@@ -140,7 +140,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return false;
             }
-            return (this._encodingsDefinition._detailEncodingDefinitions.filter<IDetailEncodingDefinition>(_e => _e._group == GroupType.Stack).Count > 0) && (this._encodingsDefinition._getCategoryEncodingDefinition() != null);
+            return (this._encodingsDefinition._detailEncodingDefinitions.filter<IDetailEncodingDefinition>(_e => _e._group == global::GrapeCity.DataVisualization.Options.Group.Stack).Count > 0) && (this._encodingsDefinition._getCategoryEncodingDefinition() != null);
         }
 
         /// <summary>

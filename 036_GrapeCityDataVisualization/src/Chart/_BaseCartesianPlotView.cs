@@ -6,8 +6,8 @@ using GrapeCity.DataVisualization.TypeScript;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _BaseCartesianPlotView<TOwnerView, TGroupView, TSeriesView, TPointView>:
-        _BasePlotView<TOwnerView, ICartesianPlotDefinition, ICartesianPlotDataModel, TPointView>, ICartesianPlotView
+    public abstract partial class _BaseCartesianPlotView<TOwnerView, TGroupView, TSeriesView, TPointView>:
+        _BasePlotView<TOwnerView, ICartesianPlotDefinition, ICartesianPlotDataModel, TPointView>, ICartesianPlotView, ICartesianPlotModel
         where TOwnerView : IPlotListLayoutView
         where TGroupView : ICartesianGroupView
         where TSeriesView : ICartesianSeriesView
@@ -369,8 +369,8 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (cv is ICartesianCoordinateSystemView ccv)
                 {
-                    var xo = axisOptions._find(o => o.type == AxisGroup.X);
-                    var yo = axisOptions._find(o => o.type == AxisGroup.Y);
+                    var xo = axisOptions._find(o => o.type == global::GrapeCity.DataVisualization.Options.AxisType.X);
+                    var yo = axisOptions._find(o => o.type == global::GrapeCity.DataVisualization.Options.AxisType.Y);
 
                     if (xo == null)
                     {
@@ -523,17 +523,17 @@ namespace GrapeCity.DataVisualization.Chart
                                 }
                                 else
                                 {
-                                    return axisView.type == AxisGroup.X;
+                                    return axisView._getDefinition()._option.type == global::GrapeCity.DataVisualization.Options.AxisType.X;
                                 }
                             case SeriesType.Column:
                             case SeriesType.Range:
                                 if (this._isSwapedAxes())
                                 {
-                                    return axisView.type == AxisGroup.X;
+                                    return axisView._getDefinition()._option.type == global::GrapeCity.DataVisualization.Options.AxisType.X;
                                 }
                                 else
                                 {
-                                    return axisView.type == AxisGroup.Y;
+                                    return axisView._getDefinition()._option.type == global::GrapeCity.DataVisualization.Options.AxisType.Y;
                                 }
                         }
                         break;
@@ -714,7 +714,7 @@ namespace GrapeCity.DataVisualization.Chart
             foreach (var groupView in this._getGroupViews())
             {
                 var group = groupView;
-                if (group._getCartesianGroupDataModel()._x()._getDefinition()._getDefaultScaleType() != ScaleType.Ordinal)
+                if (group._getCartesianGroupDataModel()._x()._getDefinition()._getDefaultScaleType() != global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     group._traverseCartesianSeriesView(new ITraverseViewCallBack<ICartesianSeriesView, ITraverseContext>((seriesView, seriesContext) =>
                     {
@@ -824,15 +824,15 @@ namespace GrapeCity.DataVisualization.Chart
                     var padding = consumer._xRangePadding();
                     if (padding != null)
                     {
-                        xPadding.set(0, Math.d(xPadding.get(0), padding.get(0)));
-                        xPadding.set(1, Math.a(xPadding.get(1), padding.get(1)));
+                        xPadding.set(0, Math.min(xPadding.get(0), padding.get(0)));
+                        xPadding.set(1, Math.max(xPadding.get(1), padding.get(1)));
                     }
 
                     padding = consumer._yRangePadding();
                     if (padding != null)
                     {
-                        yPadding.set(0, Math.d(yPadding.get(0), padding.get(0)));
-                        yPadding.set(1, Math.a(yPadding.get(1), padding.get(1)));
+                        yPadding.set(0, Math.min(yPadding.get(0), padding.get(0)));
+                        yPadding.set(1, Math.max(yPadding.get(1), padding.get(1)));
                     }
                 }
             }

@@ -6,7 +6,7 @@ using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _BaseCartesianPointView<TSeriesView, TDataModel> : _BasePointView<TSeriesView, TDataModel>, ICartesianPointView
+    public abstract partial class _BaseCartesianPointView<TSeriesView, TDataModel> : _BasePointView<TSeriesView, TDataModel>, ICartesianPointView, IRectangleView, ITemplateProxy, ITokenProxy, IIdentifierProxy, ITextFormatProxy, IShowTrackerViewModel
     where TSeriesView : ICartesianSeriesView
     where TDataModel : ICartesianPointDataModel
     {
@@ -30,11 +30,22 @@ namespace GrapeCity.DataVisualization.Chart
         private bool _valueIsOutOfAxesRange = false;
         private _DataScaleFilteredType? _isDataFilteredByScaleType = null;
 
+        /// <summary>
+        /// A point view of a series: its data, its index in the series and its style builder (the
+        /// default point style builder for null).
+        /// </summary>
+        protected _BaseCartesianPointView(TSeriesView ownerView, TDataModel data, int index, IPointStyleBuilder pointStyleBuilder = null)
+            : base(ownerView, data, pointStyleBuilder)
+        {
+            _indexSet = index;
+            _cartesianPointViewAdornerLocationListBuilderCallback = _RectangleViewAdornerLocationListBuilderCallback._getDefaultBuilderCallback();
+        }
+
         private void _addXDimensionValue(IDimension dimension, IDimensionValue dimensionValue)
         {
             if (dimension._getDefinition()._getEncodingDefinition() != null)
             {
-                if (dimension._getDefinition()._getDefaultScaleType() != GrapeCity.DataVisualization.Options.AxisScaleType.ORDINAL)
+                if (dimension._getDefinition()._getDefaultScaleType() != GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     dimension._addValue(dimensionValue);
                 }
@@ -785,7 +796,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             if (dimension._getDefinition()._getEncodingDefinition() != null)
             {
-                if (dimension._getDefinition()._getDefaultScaleType() != GrapeCity.DataVisualization.Options.AxisScaleType.ORDINAL)
+                if (dimension._getDefinition()._getDefaultScaleType() != GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     if (filtered)
                     {
@@ -1271,7 +1282,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var index = _index();
                 if (index > 0)
                 {
-                    return _getCartesianSeriesView()._getCartesianPointViews()[index - 1]._toCartesianPointModel();
+                    return _getCartesianSeriesView()._getCartesianPointViews()[index - 1] as ICartesianPointModel;
                 }
                 return null;
             }
@@ -1284,7 +1295,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var index = _index();
                 if (index < _getCartesianSeriesView()._getCartesianPointViews().Count - 1)
                 {
-                    return _getCartesianSeriesView()._getCartesianPointViews()[index + 1]._toCartesianPointModel();
+                    return _getCartesianSeriesView()._getCartesianPointViews()[index + 1] as ICartesianPointModel;
                 }
                 return null;
             }
@@ -1417,7 +1428,7 @@ namespace GrapeCity.DataVisualization.Chart
             var field = (string)a.shift();
             if (field == "String")
             {
-                return new _DataValueInfo(_data._getCategory().name, _getCartesianPlotView()._stringFormatting());
+                return new _DataValueInfo(_data._xValue()?.rawValue, _getCartesianPlotView()._stringFormatting());
             }
             else if (field == "Number")
             {
@@ -1436,7 +1447,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (field == "String")
             {
-                return new _DataValueInfo(_data._getDetail().name, _getCartesianPlotView()._stringFormatting());
+                return new _DataValueInfo(_data._detailValue()?._key(), _getCartesianPlotView()._stringFormatting());
             }
             else if (field == "Number")
             {

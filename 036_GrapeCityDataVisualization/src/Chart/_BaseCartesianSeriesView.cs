@@ -84,8 +84,8 @@ namespace GrapeCity.DataVisualization.Chart
             var xDimension = dataModel._group()._x();
             var yDimension = dataModel._group()._y();
             var showNulls = cartesianPlotView._showNulls();
-            var isXCategory = xDimension._getDefinition()._getDefaultScaleType() == _DataScaleType.Category;
-            var yIsNumericOrTime = (uint)yDimension._getDefinition()._getDefaultScaleType() > (uint)_DataScaleType.Category;
+            var isXCategory = xDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal;
+            var yIsNumericOrTime = (uint)yDimension._getDefinition()._getDefaultScaleType() > (uint)global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal;
             if (cartesianPlotDataModel is ICartesianCategoryPlotDataModel && isXCategory && yIsNumericOrTime && showNulls == GrapeCity.DataVisualization.Options.ShowNulls.True)
             {
                 var dimensionValues = dataModel._group()._x()._dimensionValues();

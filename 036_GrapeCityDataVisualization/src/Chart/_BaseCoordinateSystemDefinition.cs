@@ -6,11 +6,11 @@ namespace GrapeCity.DataVisualization.Chart
     public abstract class _BaseCoordinateSystemDefinition : ICoordinateSystemDefinition
     {
         public _BaseCoordinateSystemDefinition(
-            IPlotListLayoutDefinition layoutDefinition,
-            string type,
-            HAlign? hAlign,
-            VAlign? vAlign,
-            ICoordinateSystemViewBuilder coordinateSystemViewBuilder)
+            IPlotListLayoutDefinition layoutDefinition = default,
+            string type = default,
+            HAlign? hAlign = default,
+            VAlign? vAlign = default,
+            ICoordinateSystemViewBuilder coordinateSystemViewBuilder = default)
         {
             _layoutDefinition = layoutDefinition;
             _type = type;

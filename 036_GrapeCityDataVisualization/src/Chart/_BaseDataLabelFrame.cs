@@ -14,9 +14,9 @@ namespace GrapeCity.DataVisualization.Chart
         protected readonly IView _ownerView;
 
         public _BaseDataLabelFrame(
-           IView ownerView,
-           LabelGetter labelGetter,
-           GrapeCity.DataVisualization.Options.IStyleOption lineOpion) :
+           IView ownerView = default,
+           LabelGetter labelGetter = default,
+           GrapeCity.DataVisualization.Options.IStyleOption lineOpion = default) :
             base()
         {
             this._ownerView = ownerView;
@@ -99,7 +99,7 @@ namespace GrapeCity.DataVisualization.Chart
             return this._lineStyle;
         }
 
-        public virtual void _layoutLabel(GrapeCity.DataVisualization.Chart._Internal.IRender render, GrapeCity.DataVisualization.Chart._Internal.IRenderContext context) {
+        public virtual void _layoutLabel(GrapeCity.DataVisualization.Chart.IRender render, GrapeCity.DataVisualization.Chart.IRenderContext context) {
             this._layout(render, context);
 
             this.buildConnectingLineStyle();
@@ -111,7 +111,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
         }
 
-        public override void _render(GrapeCity.DataVisualization.Chart._Internal.IRender render, GrapeCity.DataVisualization.Chart._Internal.IRenderContext context)
+        public override void _render(GrapeCity.DataVisualization.Chart.IRender render, GrapeCity.DataVisualization.Chart.IRenderContext context)
         {
             if (this._attachmentAgent() != null) return;
 

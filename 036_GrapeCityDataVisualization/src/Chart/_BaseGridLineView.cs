@@ -1,10 +1,8 @@
 using GrapeCity.DataVisualization.Options;
 using _ = GrapeCity.DataVisualization.TypeScript;
-using cz = GrapeCity.DataVisualization.TypeScript.Mappings;
-using cy = GrapeCity.DataVisualization.TypeScript.Initializers;
 namespace GrapeCity.DataVisualization.Chart
 {
-public abstract class _BaseGridLineView : _BaseView<IAxisView>, IGridLineView
+public abstract class _BaseGridLineView : _BaseView<IAxisView>, IGridLineView, IViewModel
 {
     protected const double _GridlineHittestSpace = 5d;
     protected readonly double _width;

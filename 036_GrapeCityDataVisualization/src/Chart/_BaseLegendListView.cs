@@ -11,7 +11,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
 
 
-  public abstract class _BaseLegendListView : _ScrollableView<ILegendLayerView>, ILegendListView
+  public abstract class _BaseLegendListView : _ScrollableView<ILegendLayerView>, ILegendListView, IScrollableContainerOwner
   {
     private readonly string _className = "bLLV";
 
@@ -79,8 +79,8 @@ namespace GrapeCity.DataVisualization.Chart
       {
         if (option == null) continue;
         double? value = null;
-        if (option.type == _NumberType.Percent) { value = option.value * _getPlotAreaView()._getRectangle().width; }
-        else if (option.type == _NumberType.Pixel) { value = option.value; }
+        if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage) { value = option.value * _getPlotAreaView()._getRectangle().width; }
+        else if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel) { value = option.value; }
         if (result == null) result = value;
         else result = Math.max(result, value);
       }
@@ -95,8 +95,8 @@ namespace GrapeCity.DataVisualization.Chart
       {
         if (option == null) continue;
         double? value = null;
-        if (option.type == _NumberType.Percent) { value = option.value * _getPlotAreaView()._getRectangle().width; }
-        else if (option.type == _NumberType.Pixel) { value = option.value; }
+        if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage) { value = option.value * _getPlotAreaView()._getRectangle().width; }
+        else if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel) { value = option.value; }
         if (result == null) result = value;
         else result = Math.min(result, value);
       }
@@ -111,8 +111,8 @@ namespace GrapeCity.DataVisualization.Chart
       {
         if (option == null) continue;
         double? value = null;
-        if (option.type == _NumberType.Percent) { value = option.value * _getPlotAreaView()._getRectangle().height; }
-        else if (option.type == _NumberType.Pixel) { value = option.value; }
+        if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage) { value = option.value * _getPlotAreaView()._getRectangle().height; }
+        else if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel) { value = option.value; }
         if (result == null) result = value;
         else result = Math.max(result, value);
       }
@@ -127,8 +127,8 @@ namespace GrapeCity.DataVisualization.Chart
       {
         if (option == null) continue;
         double? value = null;
-        if (option.type == _NumberType.Percent) { value = option.value * _getPlotAreaView()._getRectangle().height; }
-        else if (option.type == _NumberType.Pixel) { value = option.value; }
+        if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage) { value = option.value * _getPlotAreaView()._getRectangle().height; }
+        else if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel) { value = option.value; }
         if (result == null) result = value;
         else result = Math.max(result, value);
       }
@@ -220,7 +220,7 @@ namespace GrapeCity.DataVisualization.Chart
 
     private ILegendListViewLayouter _createLayouter(IRectangle rect)
     {
-      return this._isVertical() ? new _VerticalLegendListViewLayouter(rect) : (ILegendListViewLayouter)new _HorizontalLegendListViewLayouter(rect);
+      return this._isVertical() ? new VerticalLegendListViewLayouter(rect) : (ILegendListViewLayouter)new HorizontalLegendListViewLayouter(rect);
     }
 
     protected virtual ISize _inflateLegendSize(ISize origin, ILegendOption option)
@@ -279,8 +279,8 @@ namespace GrapeCity.DataVisualization.Chart
     }
     private double _valign(ILegendView legendView)
     {
-      if (this._isVertical()) return _VerticalLegendListViewLayouter._getAlignIndex(legendView._option.vAlign);
-      return _HorizontalLegendListViewLayouter._getAlignIndex(legendView._option.hAlign);
+      if (this._isVertical()) return VerticalLegendListViewLayouter.GetGroupIndex(legendView._option.vAlign);
+      return HorizontalLegendListViewLayouter.GetGroupIndex(legendView._option.hAlign);
     }
 
     private double _allSpaces(List<ILegendView> legendViews, bool isVertical)
@@ -309,7 +309,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
       foreach (var i in this._legendViewList)
       {
-        if (i._position() == _Position.Relative) continue;
+        if (i._position() == global::GrapeCity.DataVisualization.Options.LegendPosition.Relative) continue;
         i._render(render, context);
       }
     }
@@ -346,7 +346,7 @@ namespace GrapeCity.DataVisualization.Chart
       foreach (var i in this._legendViews().concat().reverse())
       {
         if (result != null) break;
-        if (i._position() == _Position.Relative) continue;
+        if (i._position() == global::GrapeCity.DataVisualization.Options.LegendPosition.Relative) continue;
         result = i._hitTest(point, currentZLevel, prediction);
       }
 

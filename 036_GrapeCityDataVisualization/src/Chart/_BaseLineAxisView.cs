@@ -358,7 +358,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 Height += maxLabelThickness;
             }
             var result = Height;
-            if ((this._labels() == AxisPosition.None && (this._groupGrid() == GroupGridPosition.None || this._groupGrid() == GroupGridPosition.Inside))) {
+            if ((this._labels() == AxisPosition.None && (this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.None || this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Inside))) {
                 result = 0;
             }
             render.restoreTransform();
@@ -833,7 +833,7 @@ namespace GrapeCity.DataVisualization.Chart {
             return null;
         }
         private _RotatedLine _createGroupGridLine(double position, double height) {
-            if ((this._groupGrid() == GroupGridPosition.None)) {
+            if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.None)) {
                 return null;
             }
             var horizontal = this._orientation() == Orientation.Horizontal;
@@ -845,19 +845,19 @@ namespace GrapeCity.DataVisualization.Chart {
             if ((horizontal)) {
                 var rh = height;
                 var rw = near ? this._rectangle().top - _plotRectangle.top : _plotRectangle.bottom - this._rectangle().bottom;
-                if ((this._groupGrid() == GroupGridPosition.Outside)) {
+                if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Outside)) {
                     if ((near)) {
                         line = new _RotatedLine(position, this._rectangle().top, rh, 0, 0);
                     } else {
                         line = new _RotatedLine(position, this._rectangle().bottom, 0, rh, 0);
                     }
-                } else if ((this._groupGrid() == GroupGridPosition.Inside)) {
+                } else if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Inside)) {
                     if ((near)) {
                         line = new _RotatedLine(position, this._rectangle().top, 0, rw, 0);
                     } else {
                         line = new _RotatedLine(position, this._rectangle().bottom, rw, 0, 0);
                     }
-                } else if ((this._groupGrid() == GroupGridPosition.Both)) {
+                } else if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Cross)) {
                     if ((near)) {
                         line = new _RotatedLine(position, this._rectangle().top, rh, rw, 0);
                     } else {
@@ -867,19 +867,19 @@ namespace GrapeCity.DataVisualization.Chart {
             } else {
                 var toTheMargin = height;
                 var toThePlotRectangle = near ? _plotRectangle.right - this._rectangle().right : this._rectangle().left - _plotRectangle.left;
-                if ((this._groupGrid() == GroupGridPosition.Outside)) {
+                if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Outside)) {
                     if ((near)) {
                         line = new _RotatedLine(this._rectangle().right, position, toTheMargin, 0, Math.PI / 2);
                     } else {
                         line = new _RotatedLine(this._rectangle().left, position, 0, toTheMargin, Math.PI / 2);
                     }
-                } else if ((this._groupGrid() == GroupGridPosition.Inside)) {
+                } else if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Inside)) {
                     if ((near)) {
                         line = new _RotatedLine(this._rectangle().right, position, 0, toThePlotRectangle, Math.PI / 2);
                     } else {
                         line = new _RotatedLine(this._rectangle().left, position, toThePlotRectangle, 0, Math.PI / 2);
                     }
-                } else if ((this._groupGrid() == GroupGridPosition.Both)) {
+                } else if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.Cross)) {
                     if ((near)) {
                         line = new _RotatedLine(this._rectangle().right, position, toTheMargin, toThePlotRectangle, Math.PI / 2);
                     } else {
@@ -1173,7 +1173,7 @@ namespace GrapeCity.DataVisualization.Chart {
             render.restoreTransform();
         }
         private void _renderGroupGridLine(IRender render, IRenderContext context, IAxisGroupGridLineView line) {
-            if ((this._groupGrid() == GroupGridPosition.None)) {
+            if ((this._groupGrid() == global::GrapeCity.DataVisualization.Options.TickMark.None)) {
                 return;
             }
             if ((line._getRotateLine() == null)) {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using Size = GrapeCity.DataVisualization.TypeScript.Size;
-using StringBuilder = GrapeCity.DataVisualization.TypeScript.StringBuilder;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
 using GrapeCity.DataVisualization.Chart;
 

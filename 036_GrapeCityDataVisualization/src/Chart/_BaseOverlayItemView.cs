@@ -1,9 +1,10 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _BaseOverlayItemView<TOwnerView> : _BaseView<TOwnerView>, IOverlayItemView where TOwnerView : IOverlayView
+    public abstract class _BaseOverlayItemView<TOwnerView> : _BaseView<TOwnerView>, IOverlayItemView, IOverlayItemModel where TOwnerView : IOverlayView
     {
         protected IDataPointStyleOption _internalStyleOptionModel;
         public IDataPointStyleOption _internalStyle

@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected string _createIdentityContent()
         {
             var checker = _getDefinition()._getOption() as IOverlayOption;
-            object option = null;
+            System.Text.Json.JsonElement? option = null;
             if (checker is _Option)
             {
                 option = (checker as _Option).option();

@@ -16,14 +16,14 @@ namespace GrapeCity.DataVisualization.Chart
             return _valueDefinitions != null && _valueDefinitions.Length > 0;
         }
         public _BaseParallelPlotDefinition(
-                TLayoutDefinition layoutDefinition,
-                IDataSchema schema, IPlotOption option,
-                string coordianteSystemType,
-                IPlotViewBuilder plotViewBuilder,
-                IPlotDataBuilder plotDataBuilder,
-                IEncodingsDefinitionBuilder<TParallelEncodingsDefinition> encodingsDefinitionBuilder,
-                ILegendSymbolViewBuilder legendSymbolViewBuilder,
-                ILegendAdopter legendAdopter)
+                TLayoutDefinition layoutDefinition = default,
+                IDataSchema schema = default, IPlotOption option = default,
+                string coordianteSystemType = default,
+                IPlotViewBuilder plotViewBuilder = default,
+                IPlotDataBuilder plotDataBuilder = default,
+                IEncodingsDefinitionBuilder<TParallelEncodingsDefinition> encodingsDefinitionBuilder = default,
+                ILegendSymbolViewBuilder legendSymbolViewBuilder = default,
+                ILegendAdopter legendAdopter = default)
             : base(layoutDefinition, schema, option, plotViewBuilder, plotDataBuilder, encodingsDefinitionBuilder,
                   legendSymbolViewBuilder, legendAdopter)
         {
@@ -83,7 +83,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else if (a.option() != null)
             {
-                if ("parallel" == a.option())
+                if ("parallel" == a.option().Value.toStringValue())
                 {
                     var solidOption = new _ParallelPlotConfigOption(a.option(), (a as IOptionStrictMode)?._strictMode);
                     return solidOption;

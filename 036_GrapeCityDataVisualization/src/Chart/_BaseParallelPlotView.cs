@@ -180,7 +180,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var point = (IParallelPointView)pointView;
                 var dimension = _getCategoryDimension(point._getCategoryValue());
                 var pointValue = point._getValue();
-                if (dimension._getDefinition()._getDefaultScaleType() != ScaleType.Ordinal)
+                if (dimension._getDefinition()._getDefaultScaleType() != global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     if (pointValue._value().HasValue && !Functions.isNaN(pointValue._value()))
                     {

@@ -5,6 +5,19 @@ namespace GrapeCity.DataVisualization.Chart
         private readonly IParallelCategoryValueModel _categoryValue;
         private readonly IDimensionValue _dimensionValue;
         private readonly IStringFormatting _stringFormatting;
+
+        /// <summary>
+        /// A point view of a parallel series at one category: its data, its value on that
+        /// category's axis, and the string formatting of the plot's plugins.
+        /// </summary>
+        protected _BaseParallelPointView(TOwnerView seriesView, IParallelCategoryValueModel categoryValue, TPointDataModel pointDataModel, IPointStyleBuilder pointStyleBuilder = null)
+            : base(seriesView, pointDataModel, pointStyleBuilder)
+        {
+            _categoryValue = categoryValue;
+            _dimensionValue = pointDataModel != null ? pointDataModel._getValue() : null;
+            var plotDefinition = seriesView != null && seriesView._getParallelPlotView() != null ? seriesView._getParallelPlotView()._getDefinition() : null;
+            _stringFormatting = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, plotDefinition != null ? plotDefinition._pluginCollection : null);
+        }
         public IParallelSeriesView _getParallelSeriesView()
         {
             return (IParallelSeriesView)this._ownerView;

@@ -59,9 +59,9 @@ namespace GrapeCity.DataVisualization.Chart
         public abstract string _getCoordinateSystemType();
 
 
-        public _BasePlotDefinition(TLayoutDefinition layoutDefinition, IDataSchema schema,
-                Options.IPlotOption option, IPlotViewBuilder plotViewBuilder, IPlotDataBuilder plotDataBuilder,
-                IEncodingsDefinitionBuilder<TEncodingsDefinition> encodingsDefinitionBuilder,
+        public _BasePlotDefinition(TLayoutDefinition layoutDefinition = default, IDataSchema schema = default,
+                Options.IPlotOption option = default, IPlotViewBuilder plotViewBuilder = default, IPlotDataBuilder plotDataBuilder = default,
+                IEncodingsDefinitionBuilder<TEncodingsDefinition> encodingsDefinitionBuilder = default,
                 ILegendSymbolViewBuilder legendSymbolViewBuilder = null, ILegendAdopter legendAdopter = null)
         {
             _axisOptions = new List<Options.IAxisOption>();
@@ -194,7 +194,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                 this._symbolWithDataDefinition = new SymbolDefinitionProvider(this._plotConfigOption.shapes,
                         _layoutDefinition._symbolDefinitionProvider.symbolDefinitions.concat(
-                            _layoutDefinition._symbolDefinitionProvider.symbolWithDataDefinitions.asArray()
+                            _layoutDefinition._symbolDefinitionProvider.symbolWithDataDefinitions.asArray<ISymbolDefinition>()
                         ).concat(buildinSymbolDefinitions), this._imageProvider);
             }
 

@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _BasePlotView<TOwnerView, TDefinition, TPlotDataModel, TPointView> : _BaseView<TOwnerView>, IPlotView
+    public abstract class _BasePlotView<TOwnerView, TDefinition, TPlotDataModel, TPointView> : _BaseView<TOwnerView>, IPlotView, IDisplayable
         where TOwnerView : IPlotListLayoutView
         where TDefinition : IPlotDefinition
         where TPlotDataModel : IPlotDataModel

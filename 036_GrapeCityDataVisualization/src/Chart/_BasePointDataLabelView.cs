@@ -81,13 +81,13 @@ namespace GrapeCity.DataVisualization.Chart
 			var style = _StyleUtility._buildStyle();
 			_StyleUtility._applyAllStyle(style, this._getDefaultStyle());
 			var pointView = this._pointView;
-			_OptionUtility._applyTextStyleOption((ITextStyle)style, pointView._getPlotView()._getDefinition()._dvConfigOption.textStyle);
+			_OptionUtility._applyTextStyleOption(style, pointView._getPlotView()._getDefinition()._dvConfigOption.textStyle);
 			pointView = this._pointView;
-			_OptionUtility._applyTextStyleOption((ITextStyle)style, pointView._getPlotView()._getDefinition()._plotConfigOption.textStyle);
+			_OptionUtility._applyTextStyleOption(style, pointView._getPlotView()._getDefinition()._plotConfigOption.textStyle);
 			pointView = this._pointView;
-			_OptionUtility._applyTextStyleOption((ITextStyle)style, pointView._getTextOption().textStyle);
+			_OptionUtility._applyTextStyleOption(style, pointView._getTextOption().textStyle);
 			pointView = this._pointView;
-			_OptionUtility._applyTextStyleOption((ITextStyle)style, pointView.text.textStyle);
+			_OptionUtility._applyTextStyleOption(style, pointView.text.textStyle);
 
 			_StyleUtility._applyFill(style, _CssColor._none());
 			pointView = this._pointView;
@@ -100,10 +100,10 @@ namespace GrapeCity.DataVisualization.Chart
 			_StyleUtility._applyStyle(style, _ViewUtility._defaultBorderStyle());
 			_StyleUtility._applyStroke(style, this._defaultStrokeColor());
 			pointView = this._pointView;
-			_OptionUtility._applyLineStyleFromStyleOption((ILineStyle)style, pointView._getPlotView()._getDefinition()._dvConfigOption.style);
+			_OptionUtility._applyLineStyleFromStyleOption(style, pointView._getPlotView()._getDefinition()._dvConfigOption.style);
 			pointView = this._pointView;
-			_OptionUtility._applyLineStyleFromStyleOption((ILineStyle)style, pointView._getPlotView()._getDefinition()._plotAreaOption.style);
-			_OptionUtility._applyLineStyleFromStyleOption((ILineStyle)style, this.__option.style);
+			_OptionUtility._applyLineStyleFromStyleOption(style, pointView._getPlotView()._getDefinition()._plotAreaOption.style);
+			_OptionUtility._applyLineStyleFromStyleOption(style, this.__option.style);
 
 			return style;
 		}
@@ -127,7 +127,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			var style = _StyleUtility._buildStyle();
 			style.fontSize = "8pt";
-			style.textFill = _CssColor._black();			
+			style.textFill = _CssColor._black().color;			
 			return style;
 		}
 

@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _BasePointView<TOwnerView, TDataModel> : _BaseView<TOwnerView>, IPointView
+    public abstract class _BasePointView<TOwnerView, TDataModel> : _BaseView<TOwnerView>, IPointView, IShowTooltipModel
         where TDataModel : IPointDataModel
         where TOwnerView : IView
     {
@@ -20,7 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
         private IModelProxy _proxy;
         private ITooltipInfo _tooltip;
 
-        public _BasePointView(TOwnerView plotView, TDataModel data,IPointStyleBuilder pointStyleBuilder)
+        public _BasePointView(TOwnerView plotView = default, TDataModel data = default,IPointStyleBuilder pointStyleBuilder = default)
             : base(plotView)
         {
             this._animationVisible = true;
@@ -702,7 +702,7 @@ namespace GrapeCity.DataVisualization.Chart
             return this._data == null;
         }
 
-        public DataValueType _getAggregateValue(IDataField dataField, Aggregate? aggregate)
+        public DataValueType _getAggregateValue(IDataField dataField, Aggregate? aggregate = default)
         {
             if (this._data != null && aggregate != null)
             {

@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
 			List<IPoint> points = this._getPoints();
 			for (int i = 0; i < points.Count - 1; i += 1)
 			{
-				if (GeometryUtil.pointToLineDistance(ArrayExtension.get(points, i).x, ArrayExtension.get(points, i).y, ArrayExtension.get(points, i + 1).x, ArrayExtension.get(points, i + 1).y, point.x, point.y) < _ShapeUtil._getAppropriateHitestPaddingBy(this._style.strokeWidth))
+				if (_Shared.Distance(ArrayExtension.get(points, i).x, ArrayExtension.get(points, i).y, ArrayExtension.get(points, i + 1).x, ArrayExtension.get(points, i + 1).y, point.x, point.y) < _ShapeUtil._getAppropriateHitestPaddingBy(this._style.strokeWidth))
 				{
 					return true;
 				}
@@ -120,7 +120,7 @@ namespace GrapeCity.DataVisualization.Chart
 				{
 					for (int i = 0; i < n - 1; i += 1)
 					{
-						if (GeometryUtil.pointToLineDistance(ArrayExtension.get(xs, i), ArrayExtension.get(ys, i), ArrayExtension.get(xs, i + 1), ArrayExtension.get(ys, i + 1), point.x, point.y) < _ShapeUtil._getAppropriateHitestPaddingBy(this._style.strokeWidth))
+						if (_Shared.Distance(ArrayExtension.get(xs, i), ArrayExtension.get(ys, i), ArrayExtension.get(xs, i + 1), ArrayExtension.get(ys, i + 1), point.x, point.y) < _ShapeUtil._getAppropriateHitestPaddingBy(this._style.strokeWidth))
 						{
 							return segmentIndex;
 						}

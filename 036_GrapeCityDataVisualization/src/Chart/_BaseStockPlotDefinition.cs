@@ -1,7 +1,7 @@
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class
+    public abstract partial class
         _BaseStockPlotDefinition<TLayoutDefinition>
         : _BaseCartesianPlotDefinition<TLayoutDefinition>
         where TLayoutDefinition : ILayoutDefinition

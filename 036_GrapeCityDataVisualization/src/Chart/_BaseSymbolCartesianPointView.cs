@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -5,10 +6,22 @@ namespace GrapeCity.DataVisualization.Chart
     public class _BaseSymbolCartesianPointView :
        _BaseCartesianPointView<ICartesianSeriesView, ICartesianPointDataModel>,
        ISymbolCartesianPointView,
-       ISupportLegendShapeView
+       ISupportLegendShapeView, IDisplayable
     {
         private readonly DisplayablePipeLine _pipeLine;
         private readonly string _defaultShape;
+
+        /// <summary>
+        /// A point view drawn as a symbol; it draws and hit tests itself through its own pipeline.
+        /// Its default shape name is hidden and has no key, so it is empty, as in the parallel
+        /// symbol point view.
+        /// </summary>
+        public _BaseSymbolCartesianPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder = null)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+            _pipeLine = new DisplayablePipeLine(this);
+            _defaultShape = "";
+        }
 
         private IPoint _coordinateValue;  //存储绝对坐标
         private IStyle _style;
@@ -65,7 +78,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         private void _updateXYValue() {
-            var polyline = _PolylineUtility._fromRectangle(_getRectangle(), 1);
+            var polyline = _Shared.EdgeToPolyline(_getRectangle(), 1);
             _setYs(polyline._ys);
             _setXs(polyline._xs);
         }

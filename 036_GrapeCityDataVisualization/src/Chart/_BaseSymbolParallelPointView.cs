@@ -5,11 +5,20 @@ namespace GrapeCity.DataVisualization.Chart
 {
 	public abstract class _BaseSymbolParallelPointView<
 			TOwnerView, TPointDataModel>
-			: _BaseParallelPointView<TOwnerView, TPointDataModel>, ISymbolParallelPointView
+			: _BaseParallelPointView<TOwnerView, TPointDataModel>, ISymbolParallelPointView, IRectangleView
 		where TOwnerView : IParallelSeriesView
 		where TPointDataModel : IParallelPointDataModel
 	{
 		readonly IRectangleViewAdornerLocationListBuilderCallback bup;
+
+		/// <summary>
+		/// A parallel point view drawn as a symbol; its adorners sit around its rectangle.
+		/// </summary>
+		protected _BaseSymbolParallelPointView(TOwnerView seriesView, IParallelCategoryValueModel categoryValue, TPointDataModel pointDataModel, IPointStyleBuilder pointStyleBuilder = null)
+			: base(seriesView, categoryValue, pointDataModel, pointStyleBuilder)
+		{
+			bup = _RectangleViewAdornerLocationListBuilderCallback._getDefaultBuilderCallback();
+		}
 		ISymbolDefinition b;
 		ISymbol c;
 		IRectangle d;
@@ -123,7 +132,6 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			IStyle tar = default;
 			render.beginTransform();
-			this._configPlotViewTransform(render, context);
 			tar = this._calculateStyle(context);
 			this._applyDataPointExternalStyle(tar);
 			_StyleUtility._clearAllStyle(render);

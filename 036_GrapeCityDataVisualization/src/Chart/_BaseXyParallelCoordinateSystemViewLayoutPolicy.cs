@@ -27,17 +27,17 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (_pHeightValueOption.value > 0)
                 {
-                    if (_pHeightValueOption.type == MeasureType._Number)
+                    if (_pHeightValueOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number)
                     {
                         // A relative value is capped at 1. For example, 1.5 becomes 1, and 0.4
                         // with an inner height of 300 gives 120.
                         double _height = _pHeightValueOption.value > 1 ? 1 : _pHeightValueOption.value;
                         _size.height = _height * innerRectangle.height;
                     }
-                    else if (_pHeightValueOption.type == MeasureType._Pixel)
+                    else if (_pHeightValueOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel)
                     {
                         // A pixel value is passed to Math.d together with the inner height.
-                        _size.height = Math.d(innerRectangle.height, _pHeightValueOption.value);
+                        _size.height = Math.min(innerRectangle.height, _pHeightValueOption.value);
                     }
                 }
             }
@@ -46,7 +46,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (_pWidthValueOption != null)
             {
-                if (_pWidthValueOption.type == MeasureType._Number && _pWidthValueOption.value > 0)
+                if (_pWidthValueOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number && _pWidthValueOption.value > 0)
                 {
                     // The relative width is capped at 1 in the same way, so it can never be more
                     // than the inner width.
@@ -54,9 +54,9 @@ namespace GrapeCity.DataVisualization.Chart
 
                     _size.width = _width * innerRectangle.width;
                 }
-                else if (_pWidthValueOption.type == MeasureType._Pixel && _pWidthValueOption.value > 0)
+                else if (_pWidthValueOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel && _pWidthValueOption.value > 0)
                 {
-                    _size.width = Math.d(innerRectangle.width, _pWidthValueOption.value);
+                    _size.width = Math.min(innerRectangle.width, _pWidthValueOption.value);
                 }
             }
 

@@ -26,10 +26,10 @@ namespace GrapeCity.DataVisualization.Chart
             // Relative padding is a fraction of the container. Horizontal sides scale by width and
             // vertical sides by height, so 0.1 of a 500-wide container gives 50. A null option
             // means no padding.
-            padding._left = paddingOption.left.type == PaddingOptionType.relative ? container.width * paddingOption.left.value : paddingOption.left.value;
-            padding._right = paddingOption.right.type == PaddingOptionType.relative ? container.width * paddingOption.right.value : paddingOption.right.value;
-            padding._top = paddingOption.top.type == PaddingOptionType.relative ? container.height * paddingOption.top.value : paddingOption.top.value;
-            padding._bottom = paddingOption.bottom.type == PaddingOptionType.relative ? container.height * paddingOption.bottom.value : paddingOption.bottom.value;
+            padding._left = paddingOption.left.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage ? container.width * paddingOption.left.value : paddingOption.left.value;
+            padding._right = paddingOption.right.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage ? container.width * paddingOption.right.value : paddingOption.right.value;
+            padding._top = paddingOption.top.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage ? container.height * paddingOption.top.value : paddingOption.top.value;
+            padding._bottom = paddingOption.bottom.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage ? container.height * paddingOption.bottom.value : paddingOption.bottom.value;
             return padding;
         }
         private void _resetVerticalVerticalRange(ILineAxisView axisView, IRectangle elementRectangle, bool v)

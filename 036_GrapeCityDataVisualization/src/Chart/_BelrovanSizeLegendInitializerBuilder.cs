@@ -4,7 +4,7 @@ using System.Text.Json;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-  public class _BelrovanSizeLegendInitializerBuilder : ILegendInitializerBuilder
+  public class _BelrovanSizeLegendInitializerBuilder : ILegendInitializerBuilder, IPlugin
   {
     public string name { get; private set; }
     public string type { get; private set; }

@@ -8,6 +8,10 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public partial class _BinDataFieldDefinition : _DataFieldDefinition, IBinDataFieldDefinition
     {
+        public _BinDataFieldDefinition(IBinDataField dataField, string format, string label) : base(dataField, format, label)
+        {
+        }
+
         public IBinDataField binDataField()
         {
             return this._dataField as IBinDataField;

@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // A percentage value is a fraction of the box side, so 0.5 with pixel 200 gives 100,
             // then shrinks by the shared fit ratio.
-            if (option.type == ValueType.percentage) return option.value * pixel / ratio;
+            if (option.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage) return option.value * pixel / ratio;
             return option.value / ratio;
         }
 
@@ -129,7 +129,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private static double _getSizeOnAxisX(IValueOption a, double b)
         {
-            if (a.type == ValueType.percentage) return a.value * b;
+            if (a.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage) return a.value * b;
             return a.value;
         }
     }

@@ -54,7 +54,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Text is handed to bl.b with the same t as the size, so it changes in step with the
             // geometry.
-            _text = bl.b(startTemp._getText(), endTemp._getText(), t);
+            _text = _TextLerpUtility._lerp(startTemp._getText(), endTemp._getText(), t);
         }
 
         /// <inheritdoc/>

@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else if (scaleType == ValueScaleType.Linear)
             {
-                if (owner.axisType == ComponentAxisType.X)
+                if (owner.axisType == global::GrapeCity.DataVisualization.Options.AxisType.X)
                 {
                     return _XLinearAxisScalePolicy._xLinearAxisScalePolicy;
                 }

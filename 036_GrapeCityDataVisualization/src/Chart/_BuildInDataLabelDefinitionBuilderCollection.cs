@@ -1,3 +1,4 @@
+using String = System.String;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;

@@ -2,7 +2,6 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using System.Text.Json;
-using static GrapeCity.DataVisualization.TypeScript.ExceptionExtension;
 namespace GrapeCity.DataVisualization.Chart
 {
     ///<summary>

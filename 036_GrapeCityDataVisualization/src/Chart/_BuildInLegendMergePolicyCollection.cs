@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -4,7 +4,6 @@ namespace GrapeCity.DataVisualization.Chart
     using GrapeCity.DataVisualization.Chart;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using static GrapeCity.DataVisualization.Infrastructure.insight;
 
     public class _CalculateDataSourceTransformPlugin : IDataSourceTransform, IQueryInterface, IPlugin
     {

@@ -6,10 +6,11 @@ using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>
-    /// Names the converted code reads by key; their text is hidden, so each holds its key.
+    /// Keys of the cartesian 2d plots: _mirror is the group of the detail encodings that split a
+    /// plot into mirrored halves.
     /// </summary>
     public static class _Cartesian2dKeys
     {
-        public const string _mirror = "_mirror";
+        public const Group _mirror = Group.Mirror;
     }
 }

@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	abstract public class _CartesianAnnotationOverlayView<TPlotView> : _BaseAnnotationOverlayView<TPlotView, IAnnotationOverlayDefinition, IAnnotationOverlayItemView>, ICartesianAnnotationOverlayView
+	abstract public class _CartesianAnnotationOverlayView<TPlotView> : _BaseAnnotationOverlayView<TPlotView, IAnnotationOverlayDefinition, IAnnotationOverlayItemView>, ICartesianAnnotationOverlayView, IBoxBounded
 		where TPlotView : ICartesianPlotView
 	{
 		private readonly List<IAnnotationOverlayItemView> _annotationOverlayItemViews;

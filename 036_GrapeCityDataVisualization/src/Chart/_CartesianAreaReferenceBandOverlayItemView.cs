@@ -42,7 +42,7 @@ namespace GrapeCity.DataVisualization.Chart
             var xaxis = groupView._horizontalAxisView();
             var yaxis = groupView._verticalAxisView();
 
-            if (option.axis == ReferenceBandOverlayOptionAxis.y)
+            if (option.axis == global::GrapeCity.DataVisualization.Options.AxisType.Y)
             {
                 // With swapped axes a y-band is laid out along the vertical axis view, so start
                 // and end map to y pixels and the band runs across the horizontal axis.

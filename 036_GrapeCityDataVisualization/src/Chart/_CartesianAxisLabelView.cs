@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
             get
             {
                 var axisView = _getAxisView();
-                if (axisView._getScaleType() == ChartScaleType.Linear)
+                if (axisView._getScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Linear)
                 {
                     if (_IsDimensionsValueEqual(tick, axisView))
                     {
@@ -106,13 +106,13 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return this;
             }
-            if (identifier.Length > (Resources.Count + 1))
+            if (identifier.Length > (_LabelIdentifier.Count + 1))
             {
-                if (identifier.substring(0, Resources.Count + 1) == Resources.Label)
+                if (identifier.substring(0, _LabelIdentifier.Count + 1) == _LabelIdentifier.Label)
                 {
                     if (this != null)
                     {
-                        _AnyValueBinding binding = new _AnyValueBinding(identifier.substring(Resources.Count + 1)); 
+                        _AnyValueBinding binding = new _AnyValueBinding(identifier.substring(_LabelIdentifier.Count + 1)); 
                         return binding._getValue(this);
                     }
                 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart.__ConstEnumsDeclare;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -102,7 +102,7 @@ namespace GrapeCity.DataVisualization.Chart
                 cachedXDimensionValues._set(_generateHashKey(dv._keys, dv.rawValue), dv);
             }
 
-            if (_categoryDimension._getDefinition()._getDefaultScaleType() == ScaleType.manual)
+            if (_categoryDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Manual)
             {
                 var chartModels = this._buildDimensionValues(_categoryModels);
                 foreach (var item in chartModels)
@@ -114,7 +114,7 @@ namespace GrapeCity.DataVisualization.Chart
                     }
                 }
             }
-            if (_categoryDimension._getDefinition()._getDefaultScaleType() == ScaleType.categorical)
+            if (_categoryDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
             {
                 _categoryModels.sort((a, b) => _DataValueTypeComparer._defaultDataValueTypeComparer._compare(a.key, b.key));
             }
@@ -216,7 +216,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var xDimension = group._x();
                 var cachedXDimensionValues = new _Map<DataValueType, IDimensionValue>();
-                if (xDimension._getDefinition()._getDefaultScaleType() == ScaleType.manual)
+                if (xDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Manual)
                 {
                     var dvs = xDimension._dimensionValues();
                     foreach (var dv in dvs)
@@ -226,7 +226,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 var yDimension = group._y();
                 var cachedYDimensionValues = new _Map<DataValueType, IDimensionValue>();
-                if (yDimension._getDefinition()._getDefaultScaleType() == ScaleType.manual)
+                if (yDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Manual)
                 {
                     var dvs = yDimension._dimensionValues();
                     foreach (var dv in dvs)
@@ -412,7 +412,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 yDimensionValues.push(yDimensionValue);
             }
-            if (yDimension._getDefinition()._getDefaultScaleType() == ScaleType.manual)
+            if (yDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Manual)
             {
                 var new_yDimensionValues = new List<IDimensionValue>();
                 foreach (var yDimensionValue in yDimensionValues)

@@ -143,14 +143,14 @@ namespace GrapeCity.DataVisualization.Chart
 				axisMode = (pointView as _BaseSymbolCartesianPointView)._getCartesianSeriesView()._getCartesianGroupView()._getCartesianPlotView()._getCartesianPlotDefinition()._getAxisMode();
 				if (axisMode != AxisMode.Radial && axisMode != AxisMode.Polygonal)
 				{
-					if (option.placement == ImagePlacement.Auto)
+					if (option.placement == global::GrapeCity.DataVisualization.Options.Placement.Auto)
 					{
 						if ((pointView as _BaseSymbolCartesianPointView)._getCartesianSeriesView()._getCartesianGroupView()._getCartesianPlotView()._isSwapedAxes())
 						{
 							isHorizontalAlignment = false;
 						}
 					}
-					if (option.placement == ImagePlacement.Top || option.placement == ImagePlacement.Bottom)
+					if (option.placement == global::GrapeCity.DataVisualization.Options.Placement.Top || option.placement == global::GrapeCity.DataVisualization.Options.Placement.Bottom)
 					{
 						isHorizontalAlignment = false;
 					}

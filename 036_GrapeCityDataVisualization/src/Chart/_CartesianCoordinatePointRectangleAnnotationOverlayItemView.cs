@@ -14,11 +14,11 @@ namespace GrapeCity.DataVisualization.Chart
         {
         }
 
-        public double height => ((_ownerView._getAnnotationOverlayDefinition()._getAnnotationOverlayOption() as IRectangleOverlayOption)).height._toNumber(_buildOption);
+        public double height => ((_ownerView._getAnnotationOverlayDefinition()._getAnnotationOverlayOption() as IRectangleOverlayOption)).height;
 
-        public double width => ((_ownerView._getAnnotationOverlayDefinition()._getAnnotationOverlayOption() as IRectangleOverlayOption)).width._toNumber(_buildOption);
+        public double width => ((_ownerView._getAnnotationOverlayDefinition()._getAnnotationOverlayOption() as IRectangleOverlayOption)).width;
 
-        public double? angle => ((_ownerView._getAnnotationOverlayDefinition()._getAnnotationOverlayOption() as IRectangleOverlayOption)).angle._toNumberOrNull(_buildOption);
+        public double? angle => ((_ownerView._getAnnotationOverlayDefinition()._getAnnotationOverlayOption() as IRectangleOverlayOption)).angle;
 
         protected override IAnnotation _createAnnotation()
         {

@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public abstract class _CartesianCoordinateSystemView :
         _ScrollableCoordinateSystemView<ILayoutView, ICoordinateSystemDefinition, ICartesianPlotListView>,
-        ICartesianCoordinateSystemView
+        ICartesianCoordinateSystemView, IScrollableContainerOwner
     {
         private IScrollableContainer _scrollableContainer;
         private List<IAxisView> _horizontalAxisViews = new List<IAxisView>();
@@ -110,7 +110,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected virtual IAxisView _createAxisView(ICoordinateSystemView coordinateSystemView, IAxisDefinition axisDefinition)
         {
-            IAxisViewBuilder axisViewBuilder = axisDefinition.queryInterface<IAxisViewBuilder>();
+            IAxisViewBuilder axisViewBuilder = axisDefinition.queryInterface("IAxisViewBuilder") as IAxisViewBuilder;
             return axisViewBuilder == null ? null : axisViewBuilder.buildAxisView(coordinateSystemView, axisDefinition);
         }
 
@@ -169,8 +169,8 @@ namespace GrapeCity.DataVisualization.Chart
             string plotName = plotDefinition._plotOption.name;
 
             Orientation orientation = swapAxes ?
-                axisOption.type == GrapeCity.DataVisualization.Options.AxisTypeOption.Category ? Orientation.Vertical : Orientation.Horizontal :
-                axisOption.type == GrapeCity.DataVisualization.Options.AxisTypeOption.Category ? Orientation.Horizontal : Orientation.Vertical;
+                axisOption.type == global::GrapeCity.DataVisualization.Options.AxisType.X ? Orientation.Vertical : Orientation.Horizontal :
+                axisOption.type == global::GrapeCity.DataVisualization.Options.AxisType.X ? Orientation.Horizontal : Orientation.Vertical;
             axisDefinitions = axisDefinitions.Where(a => a._option == axisOption).ToList();
             if (axisDefinitions.Count == 0)
             {
@@ -203,6 +203,32 @@ namespace GrapeCity.DataVisualization.Chart
                 return _getVerticalAxisViews().Where(a => a._getDefinition()._option == axisDefinition._option).ToList();
             }
             return new List<IAxisView>();
+        }
+
+        /// <summary>
+        /// The axis view that shows the axis option for the plot: the one already attached for it,
+        /// else a new one built from its axis definition; null when no axis definition fits.
+        /// </summary>
+        public IAxisView _attachAxisView(GrapeCity.DataVisualization.Options.IAxisOption axisOption, IPlotDefinition plotDefinition, bool? isForwardDirection = null)
+        {
+            IAxisDefinition axisDefinition = this._findAxisDefintion(this._getDefinition()._axisDefinitions, plotDefinition, axisOption);
+            if (axisDefinition == null)
+            {
+                return null;
+            }
+            List<IAxisView> attachedAxisViews = this._getAttachedAxisViews(axisDefinition, isForwardDirection);
+            if (attachedAxisViews.Count > 0)
+            {
+                return attachedAxisViews[0];
+            }
+            IAxisView axisView = this._createAxisView(this, axisDefinition);
+            if (axisView != null)
+            {
+                bool horizontal = axisDefinition._orientation == Orientation.Horizontal;
+                (horizontal ? this._horizontalAxisViews : this._verticalAxisViews).Add(axisView);
+                (horizontal ? this._horizontalAxesView() : this._verticalAxesView())._add(axisView);
+            }
+            return axisView;
         }
 
         protected void _applyAxes()

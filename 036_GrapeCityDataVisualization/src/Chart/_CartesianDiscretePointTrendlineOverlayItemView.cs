@@ -40,7 +40,7 @@ namespace GrapeCity.DataVisualization.Chart
                 IXyPoints xyPoints = _extractData(_slice());
                 if ((xyPoints == null ? 1 : 0) == 0)
                 {
-                    IPolyline polyline = trendline._calc(ArrayExtension.asArray(xyPoints.xs), ArrayExtension.asArray(xyPoints.ys));
+                    IPolyline polyline = trendline._calc(ArrayExtension.asArray<double>(xyPoints.xs), ArrayExtension.asArray<double>(xyPoints.ys));
                     if (polyline._xs != null && polyline._ys != null)
                     {
                         this.___xs = polyline._xs;

@@ -153,7 +153,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var dimensionBuilder = new _DimensionBuilder();
             var axisOptions = _definition()._axisOptions;
-            var xAxisOptions = axisOptions.filter(a => a.type == AxisOptionType.x);
+            var xAxisOptions = axisOptions.filter(a => a.type == global::GrapeCity.DataVisualization.Options.AxisType.X);
             var dimension = dimensionBuilder.build(encodingDefinition, xAxisOptions.Count > 0 ? xAxisOptions.get(0) : null);
             _createDimensionValue(encodingDefinition, dimension, dataSource, xAxisOptions.Count > 0 ? xAxisOptions.get(0) : null);
             return dimension;
@@ -162,7 +162,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var dimensionBuilder = new _DimensionBuilder();
             var axisOptions = _definition()._axisOptions;
-            var yAxisOptions = axisOptions.filter(a => a.type == AxisOptionType.y);
+            var yAxisOptions = axisOptions.filter(a => a.type == global::GrapeCity.DataVisualization.Options.AxisType.Y);
             var dimension = dimensionBuilder.build(encodingDefinition, yAxisOptions.Count > 0 ? yAxisOptions.get(0) : null);
             _createDimensionValue(encodingDefinition, dimension, dataSource, yAxisOptions.Count > 0 ? yAxisOptions.get(0) : null);
             return dimension;

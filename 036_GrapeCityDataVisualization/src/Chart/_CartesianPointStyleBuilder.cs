@@ -3,6 +3,14 @@ namespace GrapeCity.DataVisualization.Chart
     public class _CartesianPointStyleBuilder<TPointView> : _PointStyleBuilder<TPointView>
        where TPointView : ICartesianPointView
     {
+        /// <summary>
+        /// A point style builder; with useSymbolStyle the symbol style options apply, and the color
+        /// builder gives the point colors.
+        /// </summary>
+        public _CartesianPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null) : base(useSymbolStyle, pointColorBuilder)
+        {
+        }
+
         protected override TPointView _toPointView(IPointView pointView) {
             if (pointView is ICartesianPointView) {
                 return (TPointView)pointView;

@@ -25,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Each branch maps the band's start and end to either radii or angles, depending on
             // which axis the band is on and whether the axes are swapped. The opposite axis's
             // minimum and maximum supply the other pair of bounds.
-            if (option.axis == ReferenceBandAxis.Y)
+            if (option.axis == global::GrapeCity.DataVisualization.Options.AxisType.Y)
             {
                 if (!_isSwapedAxes())
                 {

@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _CartesianReferenceBandOverlayPlugin : IOverlayDefinitionBuilder
+    public class _CartesianReferenceBandOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _CartesianReferenceBandOverlayPlugin _defaultPlugin = new _CartesianReferenceBandOverlayPlugin();
 

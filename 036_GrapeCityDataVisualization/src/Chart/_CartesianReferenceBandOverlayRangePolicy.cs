@@ -19,7 +19,7 @@ namespace GrapeCity.DataVisualization.Chart
             double max = Math.max(_overlayView._start(), _overlayView._end());
             double min = Math.min(_overlayView._start(), _overlayView._end());
 
-            if ((option.axis != ReferenceBandOverlayOptionAxis.y))
+            if ((option.axis != global::GrapeCity.DataVisualization.Options.AxisType.Y))
             {
                 if (this._isInsideRange(max, startX, endX))
                 {

@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		protected ISingleDataFieldDetailEncodingDefinition _getDetailDefinition() {
 			var detailEncodingList = _cartesianPlotDefinition()._detailDefinitions();
-			var detailEncodingDefinitions = detailEncodingList.filter(a => a._group != _SeriesGroupType.Category);
+			var detailEncodingDefinitions = detailEncodingList.filter(a => a._group != global::GrapeCity.DataVisualization.Options.Group.Category);
 			if (detailEncodingDefinitions.Count <= 0) {
 				return null;
 			}
@@ -92,14 +92,14 @@ namespace GrapeCity.DataVisualization.Chart
 					}
 				}
 				var yValueDimensionMap = new _Map<DataValueType, IDimensionValue>();
-				if (yDimension._getDefinition()._getDefaultScaleType() == _DataScaleType.Auto)
+				if (yDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Auto)
 				{
 					foreach (var dimension in yDimension._dimensionValues())
 					{
 						yValueDimensionMap._set(dimension.rawValue, dimension);
 					}
 				}
-				var defaultYDimension = new _DimensionValue(DataValueType.Undetected, null, null);
+				var defaultYDimension = new _DimensionValue(null, null, null);
 				var filters = new List<QueryFilterOption>();
 				var selects = new List<QuerySelectOption>();
 				var aggregates = new List<QueryAggregateOption>();

@@ -20,7 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (position == null)
                 return true;
 
-            return position.placement == AnnotationPosition.auto;
+            return position.placement == Placement.Auto;
         }
 
         public override bool _filter(IQueryInterface obj)

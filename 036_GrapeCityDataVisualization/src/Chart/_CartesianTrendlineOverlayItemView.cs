@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.Chart.Resources;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;

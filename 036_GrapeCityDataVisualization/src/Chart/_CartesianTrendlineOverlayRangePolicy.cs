@@ -14,7 +14,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 			var isNegative = false;
 
-			var itemViews = _overlayView._itemViews().asArray();
+			var itemViews = _overlayView._itemViews().asArray<ITrendlineCartesianOverlayItemView>();
 			for (var index = 0; index < itemViews.Count; index++)
 			{
 				var itemView = itemViews.get(index);

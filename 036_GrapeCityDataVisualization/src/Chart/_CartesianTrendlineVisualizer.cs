@@ -74,7 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         static List<IPoint> _createSpline(List<double> xs, List<double> ys)
         {
-            var max = Math.c(xs.Count, ys.Count);
+            var max = System.Math.Min(xs.Count, ys.Count);
             var cubicCurve = new _SplineCurve(xs, ys);
             var dx = cubicCurve._xs;
             var dy = cubicCurve._ys;

@@ -41,7 +41,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected ISingleDataFieldDetailEncodingDefinition _getDetailDefinition()
         {
             List<ISingleDataFieldDetailEncodingDefinition> detailDefinitions =
-                _cartesianPlotDefinition()._detailDefinitions().filter(a => a._group != DetailGroup._xyValue);
+                _cartesianPlotDefinition()._detailDefinitions().filter(a => a._group != global::GrapeCity.DataVisualization.Options.Group._xyValue);
             if (detailDefinitions.Count <= 0)
             {
                 return null;
@@ -99,7 +99,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
 
                 _Map<DataValueType, IDimensionValue> xDimensionValueMap = new _Map<DataValueType, IDimensionValue>();
-                if (group._x()._getDefinition()._getDefaultScaleType() == ScaleType.category)
+                if (group._x()._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     foreach (IDimensionValue dimensionValue in group._x()._dimensionValues())
                     {
@@ -108,7 +108,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
 
                 _Map<DataValueType, IDimensionValue> yDimensionValueMap = new _Map<DataValueType, IDimensionValue>();
-                if (group._y()._getDefinition()._getDefaultScaleType() == ScaleType.category)
+                if (group._y()._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     foreach (IDimensionValue dimensionValue in group._y()._dimensionValues())
                     {

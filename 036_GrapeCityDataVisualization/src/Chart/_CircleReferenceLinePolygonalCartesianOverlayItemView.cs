@@ -2,6 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
+using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -49,8 +50,8 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (polyline._xs != null && polyline._ys != null)
             {
-                var points = polyline._xs.map((xx, i) => new _Point(xx, polyline._ys[i]));
-                this.___shape = new _PolylineShape(points, _IFillAndStrokeModelProviderExtension.getStrokeWidth(this));
+                var points = polyline._xs.map((xx, i) => (IPoint)new _Point(xx, polyline._ys[i]));
+                this.___shape = new _PolylineShape(points, this.getStrokeWidth());
             }
         }
         private IPolyline __circle(IRadialAxisView axis, double radius)

@@ -2,6 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
+using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -50,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart
                     this.__radius,
                     this.__startAngle,
                     this.__sweepAngle,
-                    _IFillAndStrokeModelProviderExtension.getStrokeWidth(this));
+                    this.getStrokeWidth());
             }
         }
 

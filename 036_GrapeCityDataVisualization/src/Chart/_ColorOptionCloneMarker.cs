@@ -15,19 +15,19 @@ namespace GrapeCity.DataVisualization.Chart
 			// copied by the first match. A null argument matches none and throws.
 			if (other as IPatternOption != null)
 			{
-				return _PatternOptionCloneMarker._patternOptionCloneMarker._cloneOf(other as IPatternOption);
+				return global::__ICloneMaker_PatternOption._patternOptionCloneMaker._cloneOf(other as IPatternOption);
 			}
 			else if (other as ICssColorOption != null)
 			{
-				return _CssColorOptionCloneMarker._cssColorOptionCloneMarker._cloneOf(other as ICssColorOption);
+				return _CssColorOptionCloneMaker._cssColorOptionCloneMaker._cloneOf(other as ICssColorOption);
 			}
 			else if (other as ILinearGradientOption != null)
 			{
-				return _LinearGradientOptionCloneMarker._linearGradientOptionCloneMarker._cloneOf(other as ILinearGradientOption);
+				return _LinearGradientOptionCloneMaker._linearGradientOptionCloneMaker._cloneOf(other as ILinearGradientOption);
 			}
 			else if (other as IRadialGradientOption != null)
 			{
-				return _RadialGradientOptionCloneMarker._radialGradientOptionCloneMarker._cloneOf(other as IRadialGradientOption);
+				return global::__ICloneMaker_RadialGradientOption._radialGradientOptionCloneMaker._cloneOf(other as IRadialGradientOption);
 			}
 			// Reached for any other colour kind.
 			throw new OptionError(ErrorCode.UnsupportedColorOption, Array.Empty<object>());

@@ -18,7 +18,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (a is IPatternOption patternOptionA && b is IPatternOption patternOptionB)
             {
-                return _PatternOptionEqualityComparer._patternOptionEqualityComparer._equalsWith(patternOptionA, patternOptionB);
+                return global::__IEqualityComparer_PatternOption._patternOptionEqualityComparer._equalsWith(patternOptionA, patternOptionB);
             }
 
             if (a is ICssColorOption cssColorOpA && b is ICssColorOption cssColorOpB)
@@ -33,7 +33,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (a is IRadialGradientOption radialGradientOpA && b is IRadialGradientOption radialGradientOpB)
             {
-                return _RadialGradientOptionEqualityComparer._staticInstance._equalsWith(radialGradientOpA, radialGradientOpB);
+                return global::__IEqualityComparer_RadialGradientOption._radialGradientOptionEqualityComparer._equalsWith(radialGradientOpA, radialGradientOpB);
             }
 
             return false;

@@ -1,7 +1,7 @@
 using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
-    internal class _ColorStopOptionEqualityComparer : IEqualityComparer<IColorStopOption>
+    internal partial class _ColorStopOptionEqualityComparer : IEqualityComparer<IColorStopOption>
     {
         public bool _equalsWith(IColorStopOption a, IColorStopOption b)
         {

@@ -1,13 +1,9 @@
+using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using JsAdapter = System.Text.Json.JsonElement;
 using JsAdapterVoid = System.Object;
 using JsAdapterFunction = System.Object;
-using ErrorCode = GrapeCity.DataVisualization.TypeScript.Int32;
-using ErrorType = GrapeCity.DataVisualization.TypeScript.Int32;
-using FontType = System.Nullable<GrapeCity.DataVisualization.TypeScript.Int32>;
-using JsLikeITranslated = GrapeCity.DataVisualization.TypeScript.Object;
-using JsLikeIIndexable = GrapeCity.DataVisualization.TypeScript.IIndexable;
 
 
 namespace GrapeCity.DataVisualization.Chart
@@ -251,10 +247,10 @@ namespace GrapeCity.DataVisualization.Chart
 
         private static string _getRadialShape(IPoint center, double radius)
         {
-            double distanceX = GrapeCity.DataVisualization.TypeScript.Math.d(center.x, 1 - center.x);
-            double distanceY = GrapeCity.DataVisualization.TypeScript.Math.d(center.y, 1 - center.y);
+            double distanceX = GrapeCity.DataVisualization.TypeScript.Math.min(center.x, 1 - center.x);
+            double distanceY = GrapeCity.DataVisualization.TypeScript.Math.min(center.y, 1 - center.y);
 
-            double sideDistance = GrapeCity.DataVisualization.TypeScript.Math.d(distanceX, distanceY);
+            double sideDistance = GrapeCity.DataVisualization.TypeScript.Math.min(distanceX, distanceY);
             if (_isNear(radius, sideDistance))
             {
                 return "circle";
@@ -266,7 +262,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return "ellipse";
             }
 
-            double farSideDistance = GrapeCity.DataVisualization.TypeScript.Math.a(1 - distanceX, 1 - distanceY);
+            double farSideDistance = GrapeCity.DataVisualization.TypeScript.Math.max(1 - distanceX, 1 - distanceY);
             if (_isNear(radius, farSideDistance))
             {
                 return "ellipse";

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _CssColor : ICssColor
+    public partial class _CssColor : ICssColor
     {
         private static IColor _noneValue;
         private static IColor _defaultStyleColorValue;

@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
                      var aggregateNumber = option.aggregate != default(Aggregate) ? (int?)null : 1;
                      DataValueType value = _DataSlicesAggregate._defaultAggregate._aggregate(pointView._dataSlices, errorField, option.aggregate, aggregateNumber);
                      // Non-numeric or NaN aggregates fall back to an error of 0.
-                     if (value != null && Type.isNumber(value) == true && !Functions.isNaN((double)value))
+                     if (value != null && _DataValueTypeUtil._isNumber(value) == true && !Functions.isNaN((double)value))
                      {
                          return (double)value;
                      }

@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 if (legend is _MergedCustomLegendDataModel)
                 {
-                    var definitions = (legend as _MergedCustomLegendDataModel)._definitions.asArray();
+                    var definitions = (legend as _MergedCustomLegendDataModel)._definitions.asArray<_CustomLegendEncodingDefinition>();
                     return new _MergedCustomLegendInitializer(plotAreaView, legend as _MergedCustomLegendDataModel, definitions);
                 }
             }

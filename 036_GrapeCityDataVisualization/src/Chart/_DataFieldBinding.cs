@@ -27,8 +27,8 @@ namespace GrapeCity.DataVisualization.Chart
             if (_dataField is IDateDataField) {
                 IDateDataField dateDataField = (IDateDataField)(object)_dataField as IDateDataField;
                 //if null return directly
-                if (resultValue.asDataValue().asScalar().IsDNull()) {
-                    return resultValue.asDataValue().asScalar().asDDate();
+                if ((object)resultValue == null || resultValue.isNull) {
+                    return resultValue;
                 }
 
                 if (Functions.TypeOf(resultValue) == "string") {

@@ -30,7 +30,7 @@ namespace GrapeCity.DataVisualization.Chart
             private set { this.label = value; }
         }
 
-        public _DataFieldDefinition(IDataField dataField, string format, string label)
+        public _DataFieldDefinition(IDataField dataField = default, string format = default, string label = default)
         {
             _dataField = dataField;
             _format = format;

@@ -1,3 +1,4 @@
+using String = System.String;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -67,7 +68,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
         }
 
-        public IDataFieldDefinition _buildDataFieldDefinition(string fieldWithFormat, IDataSchema dataSchema, string label)
+        public IDataFieldDefinition _buildDataFieldDefinition(string fieldWithFormat, IDataSchema dataSchema, string label = default)
         {
             do
             {

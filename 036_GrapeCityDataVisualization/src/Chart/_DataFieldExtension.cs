@@ -3,9 +3,9 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _DataFieldExtension
+    public static class _DataFieldExtension
     {
-        public static IDataField _getDataField(IDataField dataField)
+        public static IDataField _getDataField(this IDataField dataField)
         {
             if ((object)dataField is IBinDataField) {
                 return _getDataField(((object)dataField as IBinDataField).originalField());
@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
             return dataField;
         }
 
-        public static DataValueType _toValue(IDataField dataField, object items)
+        public static DataValueType _toValue(this IDataField dataField, object items)
         {
             dataField = _getDataField(dataField);
             DataValueType value = null;

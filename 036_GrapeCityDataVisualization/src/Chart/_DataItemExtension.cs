@@ -3,21 +3,21 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _DataItemExtension
+    public static class _DataItemExtension
     {
-        public static DataValueType _dataValue(object item, string fieldName)
+        public static DataValueType _dataValue(this object item, string fieldName)
         {
             return _NativeExtension.getPropertyValue(item, fieldName).asDataValue();
         }
 
-        public static bool? _boolValueOrNull(object item, string fieldName)
+        public static bool? _boolValueOrNull(this object item, string fieldName)
         {
             return _DataItemExtension._dataValue(item, fieldName)._boolOrNull();
         }
 
-        public static Date _dateValueOrNull(object item, string fieldName, IDateStringParser dateStringParser)
+        public static Date _dateValueOrNull(this object item, string fieldName, IDateStringParser dateStringParser)
         {
-            DataValueType value = _dataValue(item, fieldName);
+            DataValueType value = _DataItemExtension._dataValue(item, fieldName);
             if(value != null && Functions.TypeOf(value) == "string")
             {
                 value = (DataValueType)dateStringParser._parseDate((string)value);
@@ -26,14 +26,14 @@ namespace GrapeCity.DataVisualization.Chart
             return value._dateOrNull();
         }
 
-        public static string _stringValueOrNull(object item, string fieldName)
+        public static string _stringValueOrNull(this object item, string fieldName)
         {
-            return _dataValue(item, fieldName)._stringOrNull();
+            return _DataItemExtension._dataValue(item, fieldName)._stringOrNull();
         }
 
-        public static double? _numberValueOrNull(object item, string fieldName)
+        public static double? _numberValueOrNull(this object item, string fieldName)
         {
-            return _dataValue(item, fieldName)._numberOrNull();
+            return _DataItemExtension._dataValue(item, fieldName)._numberOrNull();
         }
     }
 }

@@ -3,7 +3,6 @@ namespace GrapeCity.DataVisualization.Chart
     using GrapeCity.DataVisualization.Chart;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using static GrapeCity.DataVisualization.Infrastructure.insight;
     public class _DataItemIdentifierProxy : IIdentifierProxy {
         private readonly object _dataItem;
         public _DataItemIdentifierProxy(object dataItem) {

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _DataPointStyleOptionExtension
+    public static class _DataPointStyleOptionExtension
     {
         static public void _mergeDataPointStyleOption(
             IDataPointStyleOption dst, 
@@ -97,7 +97,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (dst is IInternalSelectionStyleOption)
             {
-                _mergeToInternalSelectionStyleOption((IInternalSelectionStyleOption)dst, src);
+                _DataPointStyleOptionExtension._mergeToInternalSelectionStyleOption((IInternalSelectionStyleOption)dst, src);
                 return;
             }
             _mergeDataPointStyleOption(
@@ -184,7 +184,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         static public void _mergeToInternalSelectionStyleOption(
-            IInternalSelectionStyleOption dst,
+            this IInternalSelectionStyleOption dst,
             ISelectionStyleOption src)
         {
             if (ReferenceEquals(null, src)

@@ -36,7 +36,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var verticalAxisView = radialVerticalAxisViews[i];
                 verticalAxisHeightList.push(0);
                 verticalAxisTitleHeight.push(0);
-                if (verticalAxisView.position != _CartesianAxisPosition.Left)
+                if (verticalAxisView.position != global::GrapeCity.DataVisualization.Options.AxisPosition.Near)
                 {
                     var measureRectangle = new _Size(plotAreaRectangle.width, plotAreaRectangle.height);
                     var axisViewRect = verticalAxisView._measure(render, measureRectangle)._size;
@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Chart
                 rectangle.top + rectangle.height / 2);
             var radius = 100.0;
             var verticalAxisRangeRectangle = calculateVerticalAxisOriginsAndRange(radialVerticalAxisViews, center, radius);
-            var maxRadius = Math.d(
+            var maxRadius = Math.min(
                 innerPlotAreaRectangle.width / verticalAxisRangeRectangle.width,
                 innerPlotAreaRectangle.height / verticalAxisRangeRectangle.height) * radius;
             var minRadius = 0.0;
@@ -78,7 +78,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         var width = allowedArea.right - allowedArea.left;
                         var height = allowedArea.bottom - allowedArea.top;
-                        radius = Math.d(width, height) * 0.5;
+                        radius = Math.min(width, height) * 0.5;
                         if (width > height)
                         {
                             center.x = allowedArea.left + allowedArea.width * 0.5;
@@ -96,7 +96,7 @@ namespace GrapeCity.DataVisualization.Chart
                     _applyPlotsMarginRectangle(allowedArea, plotsMarginRectangle);
                     var width = allowedArea.right - allowedArea.left;
                     var height = allowedArea.bottom - allowedArea.top;
-                    radius = Math.d(width, height) * 0.5;
+                    radius = Math.min(width, height) * 0.5;
                     if (width > height)
                     {
                         center.x = allowedArea.left + allowedArea.width * 0.5;
@@ -243,10 +243,10 @@ namespace GrapeCity.DataVisualization.Chart
             var maxY = double.NaN;
             foreach (var point in points)
             {
-                minX = double.IsNaN(minX) ? point.x : Math.d(point.x, minX);
-                maxX = double.IsNaN(maxX) ? point.x : Math.a(point.x, maxX);
-                minY = double.IsNaN(minY) ? point.y : Math.d(point.y, minY);
-                maxY = double.IsNaN(maxY) ? point.y : Math.a(point.y, maxY);
+                minX = double.IsNaN(minX) ? point.x : Math.min(point.x, minX);
+                maxX = double.IsNaN(maxX) ? point.x : Math.max(point.x, maxX);
+                minY = double.IsNaN(minY) ? point.y : Math.min(point.y, minY);
+                maxY = double.IsNaN(maxY) ? point.y : Math.max(point.y, maxY);
             }
             return new _Rectangle(minX, minY, maxX - minX, maxY - minY);
         }
@@ -329,14 +329,14 @@ namespace GrapeCity.DataVisualization.Chart
                     verticalAxisView._scaleModel._setTickNumber(
                         verticalAxisView._getAnnoNumber(true, measureRectangle.height, maxLabelSize));
                 }
-                if (verticalAxisView.position != _CartesianAxisPosition.Left)
+                if (verticalAxisView.position != global::GrapeCity.DataVisualization.Options.AxisPosition.Near)
                 {
                     verticalAxisTitleHeight = verticalAxisView._axisLabelHeight;
                 }
             }
             foreach (var horizontalAxisView in horizontalAxisViews)
             {
-                if (horizontalAxisView.position != _CartesianAxisPosition.Left)
+                if (horizontalAxisView.position != global::GrapeCity.DataVisualization.Options.AxisPosition.Near)
                 {
                     var measureRectangle = new _Size(rectangle.width, rectangle.height - verticalAxisTitleHeight);
                     horizontalAxisView._measure(render, measureRectangle);
@@ -403,10 +403,10 @@ namespace GrapeCity.DataVisualization.Chart
             var overlapRectangle = newRectangle.clone();
             foreach (var shape in layoutShapes)
             {
-                var minX = Math.e(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
-                var maxX = Math.b(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
-                var minY = Math.e(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
-                var maxY = Math.b(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
+                var minX = Math.min(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
+                var maxX = Math.max(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
+                var minY = Math.min(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
+                var maxY = Math.max(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
                 overlapRectangle = _RectangleUtility._unionOfRectangles(
                     overlapRectangle,
                     new _Rectangle(minX, minY, maxX - minX, maxY - minY));
@@ -414,10 +414,10 @@ namespace GrapeCity.DataVisualization.Chart
             var innerRectangle = overlapRectangle.clone();
             foreach (var shape in allShapes)
             {
-                var minX = Math.e(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
-                var maxX = Math.b(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
-                var minY = Math.e(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
-                var maxY = Math.b(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
+                var minX = Math.min(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
+                var maxX = Math.max(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
+                var minY = Math.min(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
+                var maxY = Math.max(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
                 innerRectangle = _RectangleUtility._unionOfRectangles(
                     innerRectangle,
                     new _Rectangle(minX, minY, maxX - minX, maxY - minY));
@@ -517,11 +517,11 @@ namespace GrapeCity.DataVisualization.Chart
             var heightoption = innerMinSize.height;
             if (heightoption != null)
             {
-                if (heightoption.type == _OptionValueType.Percentage)
+                if (heightoption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
                 {
                     height = heightoption.value * rectangle.height;
                 }
-                else if (heightoption.type == _OptionValueType.Number)
+                else if (heightoption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number)
                 {
                     height = heightoption.value;
                 }
@@ -530,11 +530,11 @@ namespace GrapeCity.DataVisualization.Chart
             var widthoption = innerMinSize.width;
             if (widthoption != null)
             {
-                if (widthoption.type == _OptionValueType.Percentage)
+                if (widthoption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
                 {
                     width = widthoption.value * rectangle.width;
                 }
-                else if (widthoption.type == _OptionValueType.Number)
+                else if (widthoption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number)
                 {
                     width = widthoption.value;
                 }

@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
                 || optionWidth != null)
             {
                 nodeSize.width =
-                    Max(
+                    max(
                         measureResult._maxNodeSize == null ? 0 : measureResult._maxNodeSize.width,
                         measureResult._maxFlowTitleSize == null ? 0 : measureResult._maxFlowTitleSize.width,
                         measureResult._maxCategoryTitleSize == null ? 0 : measureResult._maxCategoryTitleSize.width,
@@ -53,7 +53,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (measureResult._maxNodeSize != null || measureResult._maxFlowTitleSize != null)
             {
-                nodeSize.height = Max(measureResult._maxNodeSize == null ? 0 : measureResult._maxNodeSize.height, measureResult._maxFlowTitleSize == null ? 0 : measureResult._maxFlowTitleSize.height);
+                nodeSize.height = max(measureResult._maxNodeSize == null ? 0 : measureResult._maxNodeSize.height, measureResult._maxFlowTitleSize == null ? 0 : measureResult._maxFlowTitleSize.height);
             }
             // An explicit height always wins over the measured node and flow title heights.
             if (optionHeight != null)
@@ -111,7 +111,7 @@ namespace GrapeCity.DataVisualization.Chart
             double maxCategoryTitleHeight = measureResult._maxCategoryTitleSize == null ? 0 : measureResult._maxCategoryTitleSize.height;
 
             // The header band is as tall as the taller of the chart title and the category titles.
-            var partitionSpace = Max(titleHeight, maxCategoryTitleHeight);
+            var partitionSpace = max(titleHeight, maxCategoryTitleHeight);
 
             // 分区高度以及宽度
             var partitionSize = new _Size(nodeSize.width, partitionSpace);
@@ -340,7 +340,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // A head label defaults to sixteen times the larger of the row height and 87, so
                 // 20 gives 1392; an explicit width replaces this, and maxWidth caps whichever is
                 // chosen.
-                a.width = Max(a.height, 87) * 16;
+                a.width = max(a.height, 87) * 16;
                 if (d != null)
                 {
                     a.width = d.Value;
@@ -356,7 +356,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // Side rank labels default to the larger of the row height and 87, capped by maxWidth;
             // an explicit width is ignored here.
-            a.width = Max(a.height, 87);
+            a.width = max(a.height, 87);
             if (e != null && a.width > e.Value)
             {
                 a.width = e.Value;

@@ -286,7 +286,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         protected bool _isHorizontal(IAxisView axis)
         {
-            return axis._getDefinition()._orientation == AxisOrientation.Horizontal;
+            return axis._getDefinition()._orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal;
         }
         /// <summary>
         /// If no padding is set, the definition's default is used on all four sides. If padding is

@@ -712,6 +712,30 @@ namespace GrapeCity.DataVisualization.Chart
             return currentLineRectangle;
         }
 
+        /// <summary>
+        /// The union of the rectangles the vertical axis views take beside the plot.
+        /// </summary>
+        private IRectangle _getVerticalAxisViewsRectangle(Collections.List<ILineAxisView> axisViews, double width, IRectangle plotLogicRect)
+        {
+            IRectangle result = null;
+            foreach (var axisView in axisViews) {
+                result = this._unionOfRectangles(result, this._getVerticalAxisViewRectangle(axisView, width));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The union of the rectangles the horizontal axis views take above or below the plot.
+        /// </summary>
+        private IRectangle _getHorizontalAxisViewsRectangle(Collections.List<ILineAxisView> axisViews, double height, IRectangle plotLogicRect)
+        {
+            IRectangle result = null;
+            foreach (var axisView in axisViews) {
+                result = this._unionOfRectangles(result, this._getHorizontalAxisViewRectangle(axisView, height));
+            }
+            return result;
+        }
+
         private void _limitAxisLabelWidth(IRectangle rect, ILineAxisView axisView, double width)
         {
             var forceWidth = axisView._getForceWidth(width);

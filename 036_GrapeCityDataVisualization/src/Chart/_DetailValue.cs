@@ -30,17 +30,17 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var dataField = this._definition_._dataFieldDefinition._dataField;
 
-            if (_DataValueType.isString(dataValueType))
+            if (_DataValueTypeUtil._isString(dataValueType))
             {
                 if (dataField is IDateDataField)
                 {
                     var dateParser = (dataField as IDateDataField)._dateParser();
                     if (dateParser != null)
                     {
-                        var date = dateParser._parseDate(_DataValueType.getString(dataValueType));
+                        var date = dateParser._parseDate(_DataValueTypeUtil._asString(dataValueType));
                         if (date != null)
                         {
-                            return _DataValueType.convert(date);
+                            return _DataValueTypeUtil._createDataValueType(date);
                         }
                     }
                 }

@@ -35,7 +35,7 @@ namespace GrapeCity.DataVisualization.Chart
                 if (xfieldEncodingDefinition != null)
                 {
                     if (xfieldEncodingDefinition._getXDataFieldDefinition() != null
-                        && xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() == DataValueType.datetime)
+                        && xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() == DataType.Date)
                     {
                         // 为了存储坐标轴上所记录的数值主值(datetime)类型字段，将 ValueScaleType.number 转换为 ValueScaleType.ordinal
                         scaleType = ValueScaleType.ordinal;
@@ -66,8 +66,8 @@ namespace GrapeCity.DataVisualization.Chart
             if(encodingDefinition is IXyValueEncodingDefinition xyValueEncodingDefinition)
             {
                 if(xyValueEncodingDefinition._getDataFieldDefinition()!=null
-                    && xyValueEncodingDefinition._getDataFieldDefinition()._dataField._type() != DataValueType.number
-                    && xyValueEncodingDefinition._getDataFieldDefinition()._dataField._type() != DataValueType.datetime)
+                    && xyValueEncodingDefinition._getDataFieldDefinition()._dataField._type() != DataType.Number
+                    && xyValueEncodingDefinition._getDataFieldDefinition()._dataField._type() != DataType.Date)
                 {
                     return ValueScaleType.number;
                 }
@@ -77,8 +77,8 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (aggregateValueEncodingDefinition._getDataFieldDefinition() != null)
                 {
-                    if (!((aggregateValueEncodingDefinition._getDataFieldDefinition()._dataField._type() == DataValueType.number
-                            || aggregateValueEncodingDefinition._getDataFieldDefinition()._dataField._type() == DataValueType.datetime)
+                    if (!((aggregateValueEncodingDefinition._getDataFieldDefinition()._dataField._type() == DataType.Number
+                            || aggregateValueEncodingDefinition._getDataFieldDefinition()._dataField._type() == DataType.Date)
                         && aggregateValueEncodingDefinition._getAggregate() == Aggregate.average))
                     {
                         return ValueScaleType.number;
@@ -95,13 +95,13 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (xfieldEncodingDefinition._getXDataFieldDefinition() != null)
                 {
-                    if (xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() == DataValueType.datetime)
+                    if (xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() == DataType.Date)
                     {
                         return ValueScaleType.ordinal;
                     }
                     else
-                    if (xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() != DataValueType.number
-                        && xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() != DataValueType.datetime)
+                    if (xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() != DataType.Number
+                        && xfieldEncodingDefinition._getXDataFieldDefinition()._dataField._type() != DataType.Date)
                     {
                         return ValueScaleType.number;
                     }

@@ -650,7 +650,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// <param name="currentZLevel">当前级。</param>
         /// <param name="prediction">约束条件。</param>
         /// <returns>返回HitTestResult实例。</returns>
-        public HitTestResult _hitTest(GrapeCity.DataVisualization.Chart.Drawing.IPoint point, int currentZLevel, IPrediction<HitTestResult> prediction)
+        public HitTestResult _hitTest(GrapeCity.DataVisualization.Chart.IPoint point, int currentZLevel, IPrediction<HitTestResult> prediction)
         {
             HitTestResult result = null;
 

@@ -33,8 +33,8 @@ namespace GrapeCity.DataVisualization.Chart
             IXyCartesianCoordinateSystemView coordinateSystemView, IRender render,
             IRenderContext context, IRectangle rectangle)
         {
-            List<ILineAxisView> baseAxisVs = coordinateSystemView._getHorizontalAxisViews().asArray();
-            List<ILineAxisView> verticalBaseAxisVs = coordinateSystemView._getVerticalAxisViews().asArray();
+            List<ILineAxisView> baseAxisVs = coordinateSystemView._getHorizontalAxisViews().asArray<ILineAxisView>();
+            List<ILineAxisView> verticalBaseAxisVs = coordinateSystemView._getVerticalAxisViews().asArray<ILineAxisView>();
             IPaddingOption paddingOption = _option != null ? _option.padding : null;
             if (paddingOption == null)
             {
@@ -49,16 +49,16 @@ namespace GrapeCity.DataVisualization.Chart
             // A percentage side is multiplied by the rectangle's width or height, and a pixel side
             // is used as it is.
             var padding = new _Padding(
-                paddingOption.left.type == PaddingSizeType.Percentage
+                paddingOption.left.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage
                     ? rectangle.width * paddingOption.left.value
                     : paddingOption.left.value,
-                paddingOption.top.type == PaddingSizeType.Percentage
+                paddingOption.top.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage
                     ? rectangle.height * paddingOption.top.value
                     : paddingOption.top.value,
-                paddingOption.right.type == PaddingSizeType.Percentage
+                paddingOption.right.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage
                     ? rectangle.width * paddingOption.right.value
                     : paddingOption.right.value,
-                paddingOption.bottom.type == PaddingSizeType.Percentage
+                paddingOption.bottom.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage
                     ? rectangle.height * paddingOption.bottom.value
                     : paddingOption.bottom.value);
             IRectangle layoutRect = this._calcLayoutRect(rectangle, padding);

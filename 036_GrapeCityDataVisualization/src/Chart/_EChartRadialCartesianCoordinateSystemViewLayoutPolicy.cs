@@ -53,7 +53,7 @@ namespace GrapeCity.DataVisualization.Chart
                 verticalAxisRadiusCountArray.push(0);
                 verticalAxisTitleHeightArray.push(0);
                 //compute _top of coordinate system;
-                if (_verticalAxisView.position != _AxisPosition._None)
+                if (_verticalAxisView.position != global::GrapeCity.DataVisualization.Options.AxisPosition.None)
                 {
                     ISize _size = _verticalAxisView._measure(render, new _Size(_rectangle.width, _rectangle.height))._size;
                     verticalAxisTitleHeightArray.set(i, verticalAxisTitleHeightArray.get(i) + _size.height);
@@ -70,7 +70,7 @@ namespace GrapeCity.DataVisualization.Chart
             _position_reset = new _Point(_rectangleR.left + _rectangleR.width / 2, _rectangleR.top + _rectangleR.height / 2);
             // _radius scales the plot radius, and _rec_width is half its product with the value
             // from Math.d.
-            double _rec_width = Math.d(_rectangleR.width, _rectangleR.height) * 0.5 * _radius;
+            double _rec_width = Math.min(_rectangleR.width, _rectangleR.height) * 0.5 * _radius;
             // The 0.5 is only taken off when the radius is at least 1, so a tiny radius never goes
             // negative here.
             if (_rec_width >= 1)
@@ -167,7 +167,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var axisView in _horizontalAxisViews)
             {
-                if (axisView.position != _AxisPosition._None)
+                if (axisView.position != global::GrapeCity.DataVisualization.Options.AxisPosition.None)
                 {
                     // Horizontal axes are measured against half the height plus half the radius by
                     // half the width.

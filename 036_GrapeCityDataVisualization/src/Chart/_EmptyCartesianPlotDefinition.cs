@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
             layoutDefinition,
             schema,
             option,
-            new _GenericComparer<_GenericCategory>(),
+            new _EmptyCartesianPlotViewBuilder(),
             new _CartesianPlotDataBuilder(),
             new _CartesianEncodingsDefinitionBuilder(null, null),
             null)

@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
 	using Object = System.Object;
 	using GrapeCity.DataVisualization.TypeScript;
 
-	public class _EmptyLegendInitializerBuilder : ILegendInitializerBuilder
+	public class _EmptyLegendInitializerBuilder : ILegendInitializerBuilder, IPlugin
 	{
 		string _name;
 		public string name { get { return _name; } private set { _name = value; } }

@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     ///  以类型为 errorBar 的覆盖图层
     /// </summary>
-     public class _ErrorBarOverlayPlugin : IOverlayDefinitionBuilder
+     public class _ErrorBarOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         #region  默认的唯一覆盖图层
         public static readonly _ErrorBarOverlayPlugin _defaultPlugin = new _ErrorBarOverlayPlugin();

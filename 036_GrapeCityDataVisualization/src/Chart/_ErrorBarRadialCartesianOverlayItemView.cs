@@ -77,7 +77,7 @@ namespace GrapeCity.DataVisualization.Chart
                     if ((distance >= 0))
                     {
                         var content =
-                            new _RadErrorBarPrototype(!_errorBarOverlayView()._erroBarDefinition()._option._strictMode ? false : isYRelated, endCap);
+                            new _RadErrorBarPrototype(_errorBarOverlayView()._erroBarDefinition()._option._strictMode != true ? false : isYRelated, endCap);
                         if ((sweep != null))
                         {
                             content.sweep = (double)sweep;
@@ -87,7 +87,7 @@ namespace GrapeCity.DataVisualization.Chart
                     }
                     else
                     {
-                        var content = new _RadErrorBarPrototype(!_errorBarOverlayView()._erroBarDefinition()._option._strictMode ? false : !isYRelated, endCap);
+                        var content = new _RadErrorBarPrototype(_errorBarOverlayView()._erroBarDefinition()._option._strictMode != true ? false : !isYRelated, endCap);
                         if ((sweep != null))
                         {
                             content.sweep = -(double)sweep;

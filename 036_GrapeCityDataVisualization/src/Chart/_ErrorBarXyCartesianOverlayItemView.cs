@@ -57,7 +57,7 @@ namespace GrapeCity.DataVisualization.Chart
             double? end = axisView._scaleModel._value((double?)((join ?? 0) + distance));
 
             double? barLen = Math.abs((end ?? 0) - (start ?? 0));
-            barContent.barLen=barLen;
+            barContent.barLen=(double)barLen;
             
             return barContent;
         }

@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _EscapedCharacterStringUtility
+    public partial class _EscapedCharacterStringUtility
     {
         public static readonly List<string> templateItemStrings = new List<string>() { "", "" };
 

@@ -1,10 +1,11 @@
+using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class DonutExcelPlotLayoutPlugin : ICartesianPlotLayoutBuilder
+    public class DonutExcelPlotLayoutPlugin : ICartesianPlotLayoutBuilder, IPlugin
     {
         public static readonly DonutExcelPlotLayoutPlugin defaultPlugin = new DonutExcelPlotLayoutPlugin();
 

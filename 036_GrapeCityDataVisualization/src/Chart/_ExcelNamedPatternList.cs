@@ -16,5 +16,13 @@ namespace GrapeCity.DataVisualization.Chart
 
             this.FillPatterns();
         }
+
+        /// <summary>
+        /// Fills the table of named patterns (name to path data). The table's data is not in the
+        /// sources, so no pattern is filled in and a name looked up finds none.
+        /// </summary>
+        private void FillPatterns()
+        {
+        }
     }
 }

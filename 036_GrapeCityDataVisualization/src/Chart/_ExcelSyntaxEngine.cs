@@ -25,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (syntaxExpression == null)
                     return null;
-                var argProxy = new _Argument(proxy);
+                var argProxy = new CalculationEngineProxy(proxy);
                 var calc = _BuildInCalculationEngineBuilderCollection._defaultBuildInCalculationEngineBuilders()._calculationEngine("excel", argProxy, pluginOptions, pluginCollection);
                 if (calc != null)
                     return _Utility.ToDataValueType(calc.evaluate("", syntaxExpression.syntaxExpression));

@@ -1,12 +1,8 @@
+using static GrapeCity.DataVisualization.Chart._SeriesUtility;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.Chart._ArrayUtility;
 using static GrapeCity.DataVisualization.Chart._ViewUtility;
-using static GrapeCity.DataVisualization.Chart._SeriesUtility;
-using static GrapeCity.DataVisualization.Chart._StyleOptionUtility;
-using static GrapeCity.DataVisualization.Chart._RenderUtility;
-using static GrapeCity.DataVisualization.Chart._RectangleUtility;
 
 namespace GrapeCity.DataVisualization.Chart
 {

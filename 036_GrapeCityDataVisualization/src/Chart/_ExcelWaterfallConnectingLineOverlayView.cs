@@ -1,7 +1,5 @@
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.Chart._StyleOptionUtility;
-using static GrapeCity.DataVisualization.Chart._RenderUtility;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart {
 	public class _FixedLegendLayerView : _BaseView<IPlotAreaView>, ILegendLayerView {
-		public _FixedLegendLayerView(IPlotAreaView plotAreaView, List<ILegendView> legendViews, ILegendListViewBuilder leftLegendListViewBuilder = null, ILegendListViewBuilder rightLegendListViewBuilder = null, ILegendListViewBuilder topLegendListViewBuilder = null, ILegendListViewBuilder bottomLegendListViewBuilder = null): base(plotAreaView)
+		public _FixedLegendLayerView(IPlotAreaView plotAreaView = default, List<ILegendView> legendViews = default, ILegendListViewBuilder leftLegendListViewBuilder = null, ILegendListViewBuilder rightLegendListViewBuilder = null, ILegendListViewBuilder topLegendListViewBuilder = null, ILegendListViewBuilder bottomLegendListViewBuilder = null): base(plotAreaView)
         {
             this._leftLegendListView = (leftLegendListViewBuilder ?? new _FixedLegendListViewBuilder(Options.LegendPosition.Left))._buildLegendListView(this, legendViews);
             this._rightLegendListView = (rightLegendListViewBuilder ?? new _FixedLegendListViewBuilder(Options.LegendPosition.Right))._buildLegendListView(this, legendViews);

@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				if (legendView._position() == LegendPosition.Float)
 				{
-					var classifiedLegendView = bm.m(classifiedLegendViews, group => _LegendsOptionEqualityComparer._legendsOptionEqualityComparer._equalsWith(group.LegendsOption, legendView._legendsOption()));
+					var classifiedLegendView = _Shared.Find(classifiedLegendViews, group => _LegendsOptionEqualityComparer._legendsOptionEqualityComparer._equalsWith(group.LegendsOption, legendView._legendsOption()));
 					if (classifiedLegendView == null)
 					{
 						classifiedLegendViews.push(new LegendViewGroup(legendView._legendsOption(), new List<ILegendView>() { legendView }));

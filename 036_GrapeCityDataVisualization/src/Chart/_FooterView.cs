@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public class _FooterView : _BorderedRectangleView<IDvView>, IFooterView
+	public class _FooterView : _BorderedRectangleView<IDvView>, IFooterView, IViewModel
     {
 		private ITextView _textView_Field;
 		private IStyle _style_Field;

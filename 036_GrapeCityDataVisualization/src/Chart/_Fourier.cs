@@ -156,18 +156,18 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (k == 1)
                 {
-                    exp.append(Expression._multiplyNum(this._coef.get(k), Math.d(i + 1, "n")));
+                    exp.append(Expression._multiplyNum(this._coef.get(k)));
                 }
                 else
                 {
-                    exp.append(Expression._addNum(this._coef.get(k), Math.d(i + 1, "n")));
+                    exp.append(Expression._addNum(this._coef.get(k)));
                 }
 
                 exp
                     .join(Expression._cos())
                     .join(Expression._multiplyNum(i * _w))
                     .join(Expression._var("x"))
-                    .append(Expression._addNum(this._coef.get(k + 1), Math.d(i + 1, "n")))
+                    .append(Expression._addNum(this._coef.get(k + 1)))
                     .join(Expression._sin())
                     .join(Expression._multiplyNum(i * _w))
                     .join(Expression._var("x"));

@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 		public override bool _contains(IPoint point)
 		{
-			return _ContainTester.contain(point, this._getXs(), this._getYs());
+			return _Shared.IsInPolygon(point, this._getXs(), this._getYs());
 		}
 		public override void _draw(IRender render, IRenderContext context)
 		{

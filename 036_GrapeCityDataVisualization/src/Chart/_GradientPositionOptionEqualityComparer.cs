@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    internal class _GradientPositionOptionEqualityComparer : IEqualityComparer<IGradientPositionOption>
+    internal partial class _GradientPositionOptionEqualityComparer : IEqualityComparer<IGradientPositionOption>
     {
         public bool _equalsWith(IGradientPositionOption a, IGradientPositionOption b)
         {

@@ -10,7 +10,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
         }
 
-        public override List<IGradientPositionOption> validate(List<IGradientPositionOption> value, string propName, object instance)
+        public override List<IGradientPositionOption> validate(List<IGradientPositionOption> value, string propName = default, object instance = default)
         {
             if (value == null || value.Count == 0)
             {

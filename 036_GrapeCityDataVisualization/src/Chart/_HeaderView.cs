@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _HeaderView : _BorderedRectangleView<IDvView>, IHeaderView
+    public class _HeaderView : _BorderedRectangleView<IDvView>, IHeaderView, IViewModel
     {
         private ITextView _cachedTextView;
         private IStyle _textStyle;
@@ -103,7 +103,7 @@ namespace GrapeCity.DataVisualization.Chart
             IValueOption maxHeightOption = _option.maxHeight;
             if (_option.width != null)
             {
-                if (_option.width.type == HeaderFooterWidthOption._percentValueType)
+                if (_option.width.type == ValueOptionType.Percentage)
                 {
                     if (_NativeExtension._equalWithEnum<HeaderFooterWidthOptionType>(_option.width.value, HeaderFooterWidthOptionType._equalParent))
                     {
@@ -111,11 +111,11 @@ namespace GrapeCity.DataVisualization.Chart
                         isEqualParent = true;
                     }
                 }
-                else if (_option.width.type == ValueOption._numberType)
+                else if (_option.width.type == ValueOptionType.Number)
                 {
                     width = (double)_option.width.value;
                 }
-                else if (_option.width.type == ValueOption._percentValueType)
+                else if (_option.width.type == ValueOptionType.Percentage)
                 {
                     width = (double)_option.width.value * suggestedSize.width;
                 }
@@ -126,12 +126,12 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (maxHeightOption == null && height != null)
             {
-                if (height.type == HeaderFooterHeightOption._percentValueType)
+                if (height.type == ValueOptionType.Percentage)
                 {
                     height2 = (double)height.value * suggestedSize.height;
                     isNoSetOption = false;
                 }
-                else if (height.type == HeaderFooterHeightOption._numberType)
+                else if (height.type == ValueOptionType.Number)
                 {
                     height2 = (double)height.value;
                     isNoSetOption = false;
@@ -139,11 +139,11 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else if (maxHeightOption != null)
             {
-                if (maxHeightOption.type == HeaderFooterMaxHeightOption._percentValueType)
+                if (maxHeightOption.type == ValueOptionType.Percentage)
                 {
                     height2 = maxHeight = (double)maxHeightOption.value * suggestedSize.height;
                 }
-                else if (maxHeightOption.type == ValueOption._numberType)
+                else if (maxHeightOption.type == ValueOptionType.Number)
                 {
                     height2 = maxHeight = (double)maxHeightOption.value;
                 }

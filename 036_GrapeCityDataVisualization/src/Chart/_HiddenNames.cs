@@ -10,6 +10,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public static partial class _HiddenNames
     {
+        public const string _primaryInterfaceName = "_primaryInterfaceName";
         public const string _secondaryInterfaceName = "_secondaryInterfaceName";
         public const string _type = "_type";
         public const string _typeMirror = "_typeMirror";
@@ -21,5 +22,16 @@ namespace GrapeCity.DataVisualization.Chart
         public const string MagicString2 = "MagicString2";
         public const string MagicChar1 = "MagicChar1";
         public const string _shapeType = "_shapeType";
+    }
+
+    /// <summary>
+    /// Names the plugins read by key; their text is hidden, so each holds its key.
+    /// </summary>
+    public static class Interop
+    {
+        public const string _Null = "_Null";
+        public const string _LegendEncodingDefinitionBuilderPlugin = "_LegendEncodingDefinitionBuilderPlugin";
+        public const string _LegendInitializerBuilderPlugin = "_LegendInitializerBuilderPlugin";
+        public const string _PlotAreaPlugin = "_PlotAreaPlugin";
     }
 }

@@ -78,7 +78,7 @@ namespace GrapeCity.DataVisualization.Chart
                                 else if (path == PlaceholderPath._Value)
                                 {
                                     var value = pointView._getAggregateValue(dataFieldDefinition._dataFieldDefinition._dataField, dataFieldDefinition._aggregate);
-                                    if (value != (DataValueType)null)
+                                    if (value != (GrapeCity.DataVisualization.Options.DataValueType)null)
                                     {
                                         return new _DataValueInfo(value, stringFormatting);
                                     }
@@ -117,7 +117,7 @@ namespace GrapeCity.DataVisualization.Chart
             else if (path == PlaceholderPath._Value)
             {
                 var value = pointView._getAggregateValue(dataFieldDefinition._dataFieldDefinition._dataField, dataFieldDefinition._aggregate);
-                if (value != (DataValueType)null)
+                if (value != (GrapeCity.DataVisualization.Options.DataValueType)null)
                 {
                     return new _DataValueInfo(value, stringFormatting);
                 }

@@ -482,7 +482,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     if (os != null && oe != null)
                     {
-                        hl_y = Math.d(os.top, oe.top);
+                        hl_y = Math.min(os.top, oe.top);
                     }
                     else
                     {
@@ -514,7 +514,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var hle_y = this._getRectangle().top + this._getRectangle().height / 2.0;
                 var top = os == null ? 0 : os.bottom;
                 var bottom = oe == null ? 0 : oe.bottom;
-                var pie_t = Math.a(top, bottom);
+                var pie_t = Math.max(top, bottom);
                 if (pie_t == 0)
                 {
                     pie_t = hle_y;

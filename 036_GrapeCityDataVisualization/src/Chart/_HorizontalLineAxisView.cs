@@ -1,3 +1,4 @@
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.TypeScript;
@@ -23,7 +24,7 @@ namespace GrapeCity.DataVisualization.Chart
             else
             {
                 var index = ArrayExtension.indexOf<IAxisView>((this._ownerView as ICartesianCoordinateSystemView)._getHorizontalAxisViews(), this);
-                return "HorizontalAxis" + Extensions.toString(index);
+                return "HorizontalAxis" + GrapeCity.DataVisualization.TypeScript.Extensions.toString(index);
             }
         }
 
@@ -291,14 +292,14 @@ namespace GrapeCity.DataVisualization.Chart
                         var top = TypeScript.Math.min(labelRect.leftTop.y, labelRect.rightTop.y, labelRect.rightBottom.y, labelRect.leftBottom.y);
                         var bottom = TypeScript.Math.max(labelRect.leftTop.y, labelRect.rightTop.y, labelRect.rightBottom.y, labelRect.leftBottom.y);
                         var resultRect = new _Rectangle(left, top, right - left, bottom - top);
-                        if (this._orientation() == TextOrientation.Vertical)
+                        if (this._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical)
                         {
                             resultRect.left = resultRect.left - (textPadding == null ? 0 : textPadding.left.value);
                             resultRect.width = resultRect.width + (textPadding == null ? 0 : textPadding.left.value + textPadding.right.value);
                         }
                         else
                         {
-                            if (this._orientation() == TextOrientation.Horizontal)
+                            if (this._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
                             {
                                 resultRect.top = resultRect.top - (textPadding == null ? 0 : textPadding.top.value);
                                 resultRect.height = resultRect.height + (textPadding == null ? 0 : textPadding.top.value + textPadding.bottom.value);

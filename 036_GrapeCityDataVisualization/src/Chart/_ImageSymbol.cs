@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,5 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.TypeScriptGlobalMembers;
 
 
 namespace GrapeCity.DataVisualization.Chart

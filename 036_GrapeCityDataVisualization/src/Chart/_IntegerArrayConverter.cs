@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			// Each element must be a whole number; a non-integer element is reported per element
 			// under the element converter's own strict setting.
-			var array = _ArrayConverter._toArrayOption(json, option, converter: (element, setting) => _System__JsonDeserializers.number(_strictMode, isInteger: true, errorCode: GrapeCity.DataVisualization.Chart.ErrorCode.IntegerValueRequired)._fromJson(element, setting));
+			var array = _ArrayConverter._toArrayOption<double?>(json, option, null, (element, setting) => _System__JsonDeserializers.number(_strictMode, isInteger: true, errorCode: GrapeCity.DataVisualization.Chart.ErrorCode.IntegerValueRequired)._fromJson(element, setting));
 			// Elements that fell back outside strict mode come back null, and the cast on such an
 			// element would throw.
 			return array?.map(number => (int)number.Value);

@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart {
     public abstract class _ItemizedPointLegendItemDataModel : _ItemizedLegendItemDataModel, IItemizedPointLegendItemDataModel {
         public abstract DataValueType _dataPointKey();
 
-        public _ItemizedPointLegendItemDataModel(ILegendDataModel legend, string title, IStringFormatting stringFormatting) : base(legend, title, stringFormatting) {
+        public _ItemizedPointLegendItemDataModel(ILegendDataModel legend = default, string title = default, IStringFormatting stringFormatting = default) : base(legend, title, stringFormatting) {
         }
 
         public DataValueType _getSortValue() {

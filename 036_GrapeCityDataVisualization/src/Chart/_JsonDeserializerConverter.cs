@@ -9,7 +9,7 @@ namespace GrapeCity.DataVisualization.Chart
 	/// 此判斷式可以被設定於 _JsonDeserializerSettings，進而達到能自訂轉換方式與判斷式的目的。
 	/// </summary>
 	/// <typeparam name="T">此 _JsonDeserializerConverter 可轉換之物件類型</typeparam>
-	public abstract class _JsonDeserializerConverter<T>
+	public abstract partial class _JsonDeserializerConverter<T>
 	{
 		protected readonly bool _strictMode;
 		/// <summary>

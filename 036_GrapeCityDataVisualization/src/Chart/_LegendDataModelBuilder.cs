@@ -1,7 +1,6 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Text.Json;
-using static GrapeCity.DataVisualization.TypeScript.ExceptionExtension;
 namespace GrapeCity.DataVisualization.Chart
 {
     ///<summary>

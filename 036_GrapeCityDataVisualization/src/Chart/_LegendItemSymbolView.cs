@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using cy = GrapeCity.DataVisualization.Chart.cj;
-using cz = GrapeCity.DataVisualization.Chart.ck;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

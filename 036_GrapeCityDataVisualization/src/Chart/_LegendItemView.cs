@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
         private readonly ILegendItemLabelView _labelView;
 
-        readonly _LegendSymbolView _symbolView;
+        readonly _LegendItemSymbolView _symbolView;
 
         private IRectangle _rect;
 
@@ -39,7 +39,7 @@ namespace GrapeCity.DataVisualization.Chart
             _rect = _Rectangle.ReadOnlyRect;
             _data = data;
             _labelView = data._getLegendItemLabelViewBuilder()._buildLegendItemLabelView(this);
-            _symbolView = new _LegendSymbolView(this);
+            _symbolView = new _LegendItemSymbolView(this);
         }
 
         protected void _onHoverChanged()
@@ -429,7 +429,7 @@ namespace GrapeCity.DataVisualization.Chart
             return _labelView;
         }
 
-        private _LegendSymbolView _getSymbolView()
+        private _LegendItemSymbolView _getSymbolView()
         {
             return _symbolView;
         }
@@ -510,7 +510,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             {
                 _applyLegendItemLabelStyle(render);
-                size = render.measureSingleLineString(StringExtension.Empty);
+                size = render.measureSingleLineString(string.Empty);
                 render.restoreTransform();
             };
 

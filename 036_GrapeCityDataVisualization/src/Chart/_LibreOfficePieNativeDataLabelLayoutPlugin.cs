@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         if ((axisMode == AxisMode.Both || axisMode == AxisMode.XOnly) && bcPlotView._isPie())
                         {
-                            if ((int)bcPlotView._dataPointDataLabelOption().overlappingLabels == (int)OverlappingLabelsTransformPlugin.OverlappingLabels.Bumping)
+                            if ((int)bcPlotView._dataPointDataLabelOption().overlappingLabels == (int)global::GrapeCity.DataVisualization.Options.OverlappingLabels.Bumping)
                                 return new _LibreOfficePiePlotDataLabelViewLayout<IBarCartesianPlotView>(bcPlotView);
                         }
                     }

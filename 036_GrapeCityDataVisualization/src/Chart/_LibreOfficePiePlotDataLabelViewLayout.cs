@@ -35,7 +35,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 			// Only labels placed inside their slice take part in grouping, nudging and leader
 			// lines; all other visible labels keep their smart position.
-			var inslideLabelViewEx = ArrayExtension.filter<_RadialBarDataLabelViewEx>(visibleLabelViewEx, l => l._getLabelPosition() == _LayoutPosition.Inside);
+			var inslideLabelViewEx = ArrayExtension.filter<_RadialBarDataLabelViewEx>(visibleLabelViewEx, l => l._getLabelPosition() == global::GrapeCity.DataVisualization.Chart.LabelPosition.Inside);
 			// Ordering by start angle makes neighbours in this list neighbours around the pie,
 			// which the getNext and getPrevious walks below depend on.
 			List<_RadialBarDataLabelViewEx> sortedLabelViewEx = ArrayExtension.sort<_RadialBarDataLabelViewEx>(inslideLabelViewEx, (a, b) =>

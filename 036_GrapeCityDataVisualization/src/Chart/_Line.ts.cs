@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Chart {
             this._xs = new List<double>();
             this._ys = new List<double>();
             var interpolationStepDefault = 0.02d;
-            var controlLength = Math.c(originXs.Count, originYs.Count);
+            var controlLength = System.Math.Min(originXs.Count, originYs.Count);
             // The step scales with the number of points, so longer series get coarser sampling per
             // segment. For example, 10 points give a step of 0.2.
             var interpolationStep = controlLength * interpolationStepDefault;
@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart {
         }
 
         public double _getSegmentCount() {
-            return Math.c(this._processSegmentXs.Count, this._processSegmentYs.Count);
+            return System.Math.Min(this._processSegmentXs.Count, this._processSegmentYs.Count);
         }
 
         public bool _isEmpty() {
@@ -75,7 +75,7 @@ namespace GrapeCity.DataVisualization.Chart {
         private List<List<double>> _getControlPoints(List<double> xs, List<double> ys, IPoint preControlPoint = null, IPoint nextControlPoint = null) {
             List<List<double>> controlPoints = new List<List<double>>();
             var smoothnessDefault = 0.25d;
-            var controlLength = Math.c(xs.Count, ys.Count);
+            var controlLength = System.Math.Min(xs.Count, ys.Count);
             var x1 = 0d;
             var y1 = 0d;
             var x2 = 0d;
@@ -156,8 +156,8 @@ namespace GrapeCity.DataVisualization.Chart {
         /// larger.
         /// </summary>
         private double _getSmoothXIntrinsicAdjust(double intrinsicVal, double curVal, double controlVal) {
-            var minVal = Math.d(curVal, controlVal);
-            var maxVal = Math.a(curVal, controlVal);
+            var minVal = Math.min(curVal, controlVal);
+            var maxVal = Math.max(curVal, controlVal);
             if (intrinsicVal < minVal) {
                 intrinsicVal = minVal;
             }
@@ -175,7 +175,7 @@ namespace GrapeCity.DataVisualization.Chart {
             if (originXs.Count <= 0 && originYs.Count <= 0) {
                 return;
             }
-            var count = Math.c(originXs.Count, originYs.Count) - 1;
+            var count = System.Math.Min(originXs.Count, originYs.Count) - 1;
             processSegmentXs = new List<double>();
             processSegmentYs = new List<double>();
             processSegmentXs.push(originXs.get(0));

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-   public partial class _LineAxisDefinitionBuilder : IAxisDefinitionBuilder
+   public partial class _LineAxisDefinitionBuilder : IAxisDefinitionBuilder, IPlugin
    {
       public _LineAxisDefinitionBuilder()
       {

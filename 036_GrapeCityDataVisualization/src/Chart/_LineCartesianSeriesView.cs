@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected override void _layoutContent(IRender render, IRectangle rectangle, IRenderContext context)
         {
             base._layoutContent(render, rectangle, context);
-            var viewportSymbolCartesianPointViews = this._viewportPointViews().asArray();
+            var viewportSymbolCartesianPointViews = this._viewportPointViews().asArray<ISymbolCartesianPointView>();
             this._splitCurves = this.splitByConnected(viewportSymbolCartesianPointViews);
         }
 

@@ -2,6 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
+using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -37,8 +38,8 @@ namespace GrapeCity.DataVisualization.Chart
                 this.___xs = polyline._xs;
                 this.___ys = polyline._ys;
             }
-            var points = this.___xs.map((xx, i) => new _Point(xx, this.___ys[i]));
-            this.___shape = new _PolylineShape(points, _IFillAndStrokeModelProviderExtension.getStrokeWidth(this));
+            var points = this.___xs.map((xx, i) => (IPoint)new _Point(xx, this.___ys[i]));
+            this.___shape = new _PolylineShape(points, this.getStrokeWidth());
         }
 
         #endregion

@@ -279,7 +279,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // On an ordinal category axis, the half-step padding centres points in their
                     // bands. It applies whenever the axes are not swapped, or when the axis mode
                     // is Center.
-                    if ((this._getAxisMode() == CenterOrDistribute.Center)
+                    if ((this._getAxisMode() == global::GrapeCity.DataVisualization.Options.AxisMode.Center)
 
                         || !this._isSwapedAxes()) {
                         return 0.5;

@@ -6,17 +6,12 @@ namespace GrapeCity.DataVisualization.Chart
         protected override IParallelEncodingsDefinition _createEmptyEncodingsDefinition()
         {
             return new _ParallelEncodingsDefinition(
-                _parallelDimension: null,
-                _groups: new System.Collections.Generic.List<IDetailEncodingDefinition>(),
-                _parallelValues: new System.Collections.Generic.List<IValueEncodingDefinition>(),
-                _label: null,
-                _expression: null,
-                _filters: null,
-                _sorting: null,
-                _parallelDataFilters: null,
-                _parallelDataAggregation: new System.Collections.Generic.List<IAggregateFieldEncodingDefinition>(),
-                _parallelDataSorting: new System.Collections.Generic.List<IAggregateFieldEncodingDefinition>()
-                );
+                null,
+                new System.Collections.Generic.List<IDetailEncodingDefinition>(),
+                new System.Collections.Generic.List<IValueEncodingDefinition>(),
+                null, null, null, null, null,
+                new System.Collections.Generic.List<IAggregateFieldEncodingDefinition>(),
+                new System.Collections.Generic.List<IAggregateFieldEncodingDefinition>());
         }
     }
 }

@@ -198,7 +198,7 @@ namespace GrapeCity.DataVisualization.Chart
                 if (a >= 1.0)
                     a = 1.0;
                 double num = Math.floor(Math.log(a) / Math.LN10) - 1.0;
-                return Math.d(Math.pow(10.0, num), 1E-15);
+                return Math.min(Math.pow(10.0, num), 1E-15);
             }
             return 0.0;
         }

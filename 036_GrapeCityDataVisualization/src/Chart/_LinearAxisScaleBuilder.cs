@@ -3,14 +3,13 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _LinearAxisScaleBuilder : IAxisScaleBuilder
+    public partial class _LinearAxisScaleBuilder : IAxisScaleBuilder
     {
         private double? _getAxisMin(IAxisOption axis)
         {
             double? result = null;
             if (axis.min != null)
-                if (axis.min.type == ScalePropertyType.Auto || axis.min.type == ScalePropertyType.UseValue)
-                    result = axis.min.value;
+                result = axis.min.value;
             return result;
         }
 
@@ -18,8 +17,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             double? result = null;
             if (axis.max != null)
-                if (axis.max.type == ScalePropertyType.Auto || axis.max.type == ScalePropertyType.UseValue)
-                    result = axis.max.value;
+                result = axis.max.value;
             return result;
         }
 

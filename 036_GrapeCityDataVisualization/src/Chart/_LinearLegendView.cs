@@ -19,9 +19,9 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override ILegendContentView _createContentView()
         {
-            LayoutDirection index = this._orientation() == LayoutDirection.Horizontal ? (LayoutDirection.TopToBottom) : (LayoutDirection.LeftToRight);
+            var index = this._orientation() == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal ? (global::GrapeCity.DataVisualization.Chart.Orientation.Vertical) : (global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal);
 
-            var colorAxisView = new _ColorLegendAxisView(this, this._data._linearColor(index), this._data._ticks(), this._data._format());
+            var colorAxisView = new _ColorLegendAxisView(this, this._data._linearColor(index == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical ? 90 : 0), this._data._ticks(), this._data._format());
 
             return new _LinearLegendContentView(this, colorAxisView);
         }

@@ -178,7 +178,7 @@ namespace GrapeCity.DataVisualization.Chart
             var majorTicks = _generateMajorTicks(_niceMinValue, _niceMaxValue, _getMajorUnit());
             // The major ticks are replaced only when they differ, which avoids needless change
             // notifications.
-            if (!ArrayExtension.equals(majorTicks, _getMajorTicks()))
+            if (!_Shared.EqArray(majorTicks, _getMajorTicks()))
             {
                 _setMajorTicks(majorTicks);
             }

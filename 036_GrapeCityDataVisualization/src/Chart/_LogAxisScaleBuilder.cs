@@ -7,12 +7,11 @@ namespace GrapeCity.DataVisualization.Chart
         public static readonly _LogAxisScaleBuilder defaultLogAxisScaleBuilder = new _LogAxisScaleBuilder();
 
         /// <summary>
-        /// Only explicit bound types count; auto and niced give null, leaving that side to be
-        /// rounded.
+        /// A bound the option gives is kept fixed; a missing one gives null.
         /// </summary>
         private double? getMinValue(IAxisOption option)
         {
-            if (((option.min != null) && (option.min.type != AxisScaleType.auto)) && (option.min.type != AxisScaleType.niced))
+            if (option.min != null)
             {
                 return new double?(option.min.value);
             }
@@ -20,11 +19,11 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Same rule as the minimum: auto and niced give null.
+        /// A bound the option gives is kept fixed; a missing one gives null.
         /// </summary>
         private double? getMaxValue(IAxisOption option)
         {
-            if (((option.max != null) && (option.max.type != AxisScaleType.auto)) && (option.max.type != AxisScaleType.niced))
+            if (option.max != null)
             {
                 return new double?(option.max.value);
             }

@@ -36,7 +36,7 @@ namespace GrapeCity.DataVisualization.Chart
 			double limitEllipsisLeft = 0;
 			double limitEllipsisRight = s.Length;
 			string result = string.Empty;
-			var resultSize = new _Size(0, 0);
+			ISize resultSize = new _Size(0, 0);
 			var ellipsisStr = "…";
 			var extendStr = "..";
 			do

@@ -83,7 +83,7 @@ namespace GrapeCity.DataVisualization.Chart
                     rowLabels._set(i, labels2);
                 }
 
-                TextStyleOption labelStyle = axis._getDefinition()._option.labelStyle;
+                var labelStyle = axis._getDefinition()._option.labelStyle;
                 _OptionUtility._applyTextStyleOption(render, labelStyle);
 
                 for (int i = 0; i < labels.Count; i++)
@@ -151,9 +151,9 @@ namespace GrapeCity.DataVisualization.Chart
             render.beginTransform();
             {
 
-                TextStyleOption textStyle = axis._getDefinition()._option.textStyle;
+                var textStyle = axis._getDefinition()._option.textStyle;
                 _OptionUtility._applyTextStyleOption(render, textStyle);
-                TextStyleOption labelStyle = axis._getDefinition()._option.labelStyle;
+                var labelStyle = axis._getDefinition()._option.labelStyle;
                 _OptionUtility._applyTextStyleOption(render, labelStyle);
 
                 var rowLabels = new _Map<int, List<IAxisTickLabelView>>();

@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
         public _NativeDataLabelDefinition(
             IPlotDefinition plotDefinition,
             IPlotConfigTextOption option) :
-            base(plotDefinition, option, _overlayDisplay: OverlayDisplay.NotClip)
+            base(plotDefinition, option, display: OverlayDisplay.NotClip)
         {
         }
 

@@ -14,13 +14,13 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// a clr native extension lib that convert some node implementation
     /// </summary>
-    public partial class _NativeExtension
+    public static partial class _NativeExtension
     {
         public static bool _isMacOS()
         {
             return Environment.OSVersion.Platform == PlatformID.MacOSX;
         }
-        public static bool _isNullOrEmptyString(string value)
+        public static bool _isNullOrEmptyString(this string value)
         {
             return string.IsNullOrEmpty(value);
         }
@@ -43,12 +43,12 @@ namespace GrapeCity.DataVisualization.Chart
             return value.ToString();
         }
 
-        public static string _enumValueToString(int value, Type enumType)
+        public static string _enumValueToString(this int value, Type enumType)
         {
             return Enum.ToObject(enumType, value).ToString();
         }
 
-        public static T _enumValueToEnum<T>(int value, Type enumType) where T : Enum
+        public static T _enumValueToEnum<T>(this int value, Type enumType) where T : Enum
         {
             return (T)Enum.ToObject(enumType, value);
         }
@@ -58,7 +58,7 @@ namespace GrapeCity.DataVisualization.Chart
             return value == (int)(object)enumValue;
         }
 
-        public static int _findIndex<T>(List<T> array, Predicate<T> match)
+        public static int _findIndex<T>(this List<T> array, Predicate<T> match)
         {
             if (array != null)
             {
@@ -67,7 +67,7 @@ namespace GrapeCity.DataVisualization.Chart
             return -1;
         }
 
-        public static bool _toNonNullBoolean(bool? value, bool defaultValue)
+        public static bool _toNonNullBoolean(this bool? value, bool defaultValue)
         {
             if (!value.HasValue)
             {
@@ -76,7 +76,7 @@ namespace GrapeCity.DataVisualization.Chart
             return value.Value;
         }
 
-        public static double _toNonNullNumber(double? value, double defaultValue)
+        public static double _toNonNullNumber(this double? value, double defaultValue)
         {
             if (!value.HasValue)
             {
@@ -85,7 +85,7 @@ namespace GrapeCity.DataVisualization.Chart
             return value.Value;
         }
 
-        public static T _toNonNullEnum<T>(T? value, T defaultValue) where T : struct, IConvertible
+        public static T _toNonNullEnum<T>(this T? value, T defaultValue) where T : struct, IConvertible
         {
             if (!value.HasValue)
             {
@@ -94,7 +94,7 @@ namespace GrapeCity.DataVisualization.Chart
             return (T)Enum.Parse(typeof(T), value.ToString());
         }
 
-        public static List<string> properties(object obj, bool inherit, bool includeProperies = true, bool includeFields = true, bool ignoreReadonlyProperty = false, bool ignoreReadonlyField = false)
+        public static List<string> properties(this object obj, bool inherit = default, bool includeProperies = true, bool includeFields = true, bool ignoreReadonlyProperty = false, bool ignoreReadonlyField = false)
         {
             if (obj is IDictionary dict)
             {
@@ -147,7 +147,7 @@ namespace GrapeCity.DataVisualization.Chart
             return names;
         }
 
-        public static bool hasProperty(object obj, string name, bool inherit)
+        public static bool hasProperty(this object obj, string name, bool inherit = false)
         {
             if (obj is IDictionary dict)
             {
@@ -174,7 +174,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public static readonly object Undefined = null;
 
-        public static object getPropertyValue(object obj, string name)
+        public static object getPropertyValue(this object obj, string name)
         {
             var value = getPropertyValueInternal(obj, name);
 

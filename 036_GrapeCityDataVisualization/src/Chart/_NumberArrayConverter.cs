@@ -15,7 +15,7 @@ namespace GrapeCity.DataVisualization.Chart
 		public override List<double> _fromJson(JsonElement json, _JsonDeserializerSettings option)
 		{
 			// Every element is converted with NumberValueRequired.
-			var array = _ArrayConverter._toArrayOption(json, option, converter: (element, setting) => _System__JsonDeserializers.number(_strictMode, errorCode:GrapeCity.DataVisualization.Chart.ErrorCode.NumberValueRequired)._fromJson(element, setting).Value);
+			var array = _ArrayConverter._toArrayOption(json, option, null, (element, setting) => _System__JsonDeserializers.number(_strictMode, errorCode:GrapeCity.DataVisualization.Chart.ErrorCode.NumberValueRequired)._fromJson(element, setting).Value);
 			if (array != null && _expectedLength != null)
 			{
 				// A wrong length is reported once; a short array then becomes null, since there is

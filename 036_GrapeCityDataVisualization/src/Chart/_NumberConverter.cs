@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
 	/// <summary>
 	/// 將 Json 轉換為 double? 物件的類別。
 	/// </summary>
-	public class _NumberConverter : _JsonDeserializerConverter<double?>
+	public partial class _NumberConverter : _JsonDeserializerConverter<double?>
 	{
 		private double? _defaultValue;
 		private ErrorCode _errorCode;

@@ -1,3 +1,4 @@
+using String = System.String;
 using System;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Serialization;

@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
 		private readonly bool _isInteger;
 		private readonly bool openMin;
 		private readonly bool openMax;
-		public _NumberOrNullValidator(bool strictMode, double? min = null, double? max = null, bool autoCorrect = false, bool isInteger = false, bool openMin = false, bool openMax = false) : base(strictMode)
+		public _NumberOrNullValidator(bool strictMode = default, double? min = null, double? max = null, bool autoCorrect = false, bool isInteger = false, bool openMin = false, bool openMax = false) : base(strictMode)
 		{
 			this._min = min;
 			this._max = max;
@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
 		/// <param name="propName">指定驗證來自哪個屬性</param>
 		/// <param name="instance">指定驗證來自哪個物件</param>
 		/// <returns>經過驗證後的的物件</returns>
-		public override double? validate(double? value, string propName, object instance)
+		public override double? validate(double? value, string propName = default, object instance = default)
 		{
 			// Null is accepted and returned as null with no error.
 			if (!value.HasValue) return default;

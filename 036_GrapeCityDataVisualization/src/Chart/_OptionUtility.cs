@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart {
     /**
      * @hidden
      */
-    public class _OptionUtility {
+    public static class _OptionUtility {
         public static string _toStringColorFromString(string value) {
             value = value.trim();
 
@@ -18,9 +18,9 @@ namespace GrapeCity.DataVisualization.Chart {
 
         public static bool _isDataEqualsConfigData(DataValueType dataValue, DataValueType configValue) {
             if (dataValue != null) {
-                if (dataValue is DateValue) {
-                    if (configValue is StringValue) {
-                        configValue = _DateStringParser._dateStringParser._parseDate(((StringValue)configValue).value);
+                if (dataValue.Type == DataValueTypes.Date) {
+                    if (configValue != null && configValue.Type == DataValueTypes.String) {
+                        configValue = _DateStringParser._dateStringParser._parseDate(configValue.toString());
                     }
                 }
             }
@@ -69,7 +69,7 @@ namespace GrapeCity.DataVisualization.Chart {
             }
         }
 
-        public static void _applyDataPointStyleOption(IStyle style, IDataPointStyleOption option) {
+        public static void _applyDataPointStyleOption(this IStyle style, IDataPointStyleOption option) {
             if (option == null) {
                 return;
             }
@@ -94,7 +94,7 @@ namespace GrapeCity.DataVisualization.Chart {
             }
         }
 
-        public static void _applyDataPointSymbolStyleOption(IStyle style, IDataPointStyleOption option) {
+        public static void _applyDataPointSymbolStyleOption(this IStyle style, IDataPointStyleOption option) {
             if (option == null) {
                 return;
             }
@@ -215,7 +215,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /**
          * @hidden
          */
-        public static void _applyFillOption(IStyle style, IColorOption option) {
+        public static void _applyFillOption(this IStyle style, IColorOption option) {
             if (option == null) {
                 return;
             }

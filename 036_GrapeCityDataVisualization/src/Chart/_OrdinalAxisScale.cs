@@ -132,6 +132,11 @@ namespace GrapeCity.DataVisualization.Chart
             _calculateValueRange();
         }
 
+        /// <summary>
+        /// Data ticks are wanted when someone listens for them.
+        /// </summary>
+        protected bool dataTicksEnabled => _dataTicksChangeCallback != null;
+
         protected virtual void _calculateTicks()
         {
             double? min = ___min;
@@ -192,7 +197,7 @@ namespace GrapeCity.DataVisualization.Chart
                     var ticks = _policy.generateMajorTicks(Math.round(min), Math.floor(max), _getActualMajorUnit());
                     // Major ticks are replaced only when they differ, so an unchanged list is not
                     // reset.
-                    if (!bm.t(ticks, _getMajorTicks()))
+                    if (!_Shared.EqArray(ticks, _getMajorTicks()))
                     {
                         _setMajorTicks(ticks);
                     }
@@ -203,7 +208,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                     // New labels discard the cached major tick models so they are rebuilt for the
                     // new positions.
-                    if (!bm.t(labels, _labelTicks))
+                    if (!_Shared.EqArray(labels, _labelTicks))
                     {
                         _labelTicks = labels;
                         ___majorTickValueModels = new List<ITickValueModel>();

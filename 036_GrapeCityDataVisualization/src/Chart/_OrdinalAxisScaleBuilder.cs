@@ -7,11 +7,11 @@ namespace GrapeCity.DataVisualization.Chart
         public static readonly _OrdinalAxisScaleBuilder defaultOrdinalAxisScaleBuilder = new _OrdinalAxisScaleBuilder();
 
         /// <summary>
-        /// Auto and niced give null, so only an explicit bound is kept fixed on the category axis.
+        /// A bound the option gives is kept fixed; a missing one gives null.
         /// </summary>
         private double? getMinValue(IAxisOption option)
         {
-            if (((option.min != null) && (option.min.type != AxisScaleType.auto)) && (option.min.type != AxisScaleType.niced))
+            if (option.min != null)
             {
                 return new double?(option.min.value);
             }
@@ -19,11 +19,11 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Same rule as the minimum: auto and niced give null.
+        /// A bound the option gives is kept fixed; a missing one gives null.
         /// </summary>
         private double? getMaxValue(IAxisOption option)
         {
-            if (((option.max != null) && (option.max.type != AxisScaleType.auto)) && (option.max.type != AxisScaleType.niced))
+            if (option.max != null)
             {
                 return new double?(option.max.value);
             }

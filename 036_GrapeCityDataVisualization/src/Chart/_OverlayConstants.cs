@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _OverlayConstants
+    public partial class _OverlayConstants
     {
         public static readonly List<double> PathBalloonBBox = new List<double>()
             {Extensions.getNumber(_Constants.lqd), Extensions.getNumber(_Constants.lqe), Extensions.getNumber(_Constants.lqf), Extensions.getNumber(_Constants.lqg)};

@@ -1,5 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart{
-    public class _OverlayExpression : ISyntaxExpression {
+    public partial class _OverlayExpression : ISyntaxExpression {
         private readonly string _expression;
         public static _OverlayExpression _from (string expression) {
 

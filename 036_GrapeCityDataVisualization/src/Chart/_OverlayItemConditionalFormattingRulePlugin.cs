@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _OverlayItemConditionalFormattingRulePlugin : IConditionalFormattingRuleBuilder
+    public class _OverlayItemConditionalFormattingRulePlugin : IConditionalFormattingRuleBuilder, IPlugin
     {
         public _OverlayItemConditionalFormattingRulePlugin()
         {

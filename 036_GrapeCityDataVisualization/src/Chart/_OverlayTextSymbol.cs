@@ -1,5 +1,6 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -40,7 +41,7 @@ namespace GrapeCity.DataVisualization.Chart
             render.beginTransform();
             var style= _styleBuilder._buildLegendSymbolStyle(this, context);
             _StyleUtility._applyAllStyle(render, style);
-            var textSize = render.measureSingleLineString(_Constants.lts, null,null);
+            var textSize = render.measureSingleLineString(_Constants.lts);
             var textRectangle = new _Rectangle((rectangle.width - textSize.width) / Extensions.getNumber(_Constants.ltt)     + rectangle.left,
                 (rectangle.height - textSize.height) / Extensions.getNumber(_Constants.ltu) + rectangle.top,
                 textSize.width, textSize.height);

@@ -25,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (c.data != null) continue;
                 
-                if (c.type == AreaStyleType.none)
+                if (c.type == global::GrapeCity.DataVisualization.Options.PaletteItemType.none)
                 {
                     b.push(
                         c.color

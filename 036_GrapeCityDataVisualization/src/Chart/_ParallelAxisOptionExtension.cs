@@ -177,22 +177,22 @@ namespace GrapeCity.DataVisualization.Chart
 
             // A side counts as unset when it is a plain number of 0, so an explicit zero on the
             // axis is also replaced by the shared value, e.g. left 0 and shared left 5 gives 5.
-            if (dest.left.type == _LengthUnit.number && dest.left.value == 0)
+            if (dest.left.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number && dest.left.value == 0)
             {
                 dest.left = source.left;
             }
 
-            if (dest.right.type == _LengthUnit.number && dest.right.value == 0)
+            if (dest.right.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number && dest.right.value == 0)
             {
                 dest.right = source.right;
             }
 
-            if (dest.top.type == _LengthUnit.number && dest.top.value == 0)
+            if (dest.top.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number && dest.top.value == 0)
             {
                 dest.top = source.top;
             }
 
-            if (dest.bottom.type == _LengthUnit.number && dest.bottom.value == 0)
+            if (dest.bottom.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Number && dest.bottom.value == 0)
             {
                 dest.bottom = source.bottom;
             }

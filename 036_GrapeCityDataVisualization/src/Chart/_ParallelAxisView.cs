@@ -71,7 +71,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var optionalMin = _option().min;
                 if (optionalMin != null)
                 {
-                    if (optionalMin.type != ValueType.Relative)
+                    if (optionalMin.type != global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
                     {
                         min = optionalMin.value;
                     }
@@ -82,7 +82,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var optionalMax = _option().max;
                 if (optionalMax != null)
                 {
-                    if (optionalMax.type != ValueType.Relative)
+                    if (optionalMax.type != global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
                     {
                         max = optionalMax.value;
                     }

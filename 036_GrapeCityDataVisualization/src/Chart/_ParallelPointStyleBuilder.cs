@@ -7,6 +7,14 @@ namespace GrapeCity.DataVisualization.Chart
 		: _PointStyleBuilder<TPointView>
 		where TPointView : IParallelPointView
 	{
+		/// <summary>
+		/// A point style builder; with useSymbolStyle the symbol style options apply, and the color
+		/// builder gives the point colors.
+		/// </summary>
+		public _ParallelPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null) : base(useSymbolStyle, pointColorBuilder)
+		{
+		}
+
 		protected override TPointView _toPointView(IPointView pointView)
 		{
 			if (pointView is IParallelPointView)

@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (_valueDefinition._excludeNulls)
             {
-                List<IDataFieldDefinition> fieldDefinitions = _valueDefinition._getFieldDefinitions().asArray();
+                List<IDataFieldDefinition> fieldDefinitions = _valueDefinition._getFieldDefinitions().asArray<IDataFieldDefinition>();
                 filterOptions.push(new QueryFilterOption(fieldDefinitions, _FilterDefinition._valueFilter));
             }
 

@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (0.0 != radius)
             {
                 bool anticlockwise = sweepAngle < 0.0;
-                list.push(defaultPathCommandBuilder._buildCanvasArcToPathCommand(radius, radius, 0.0, cx, cy, startAngle, sweepAngle, anticlockwise));
+                list.push(defaultPathCommandBuilder._buildCanvasArcToPathCommand(radius, radius, 0.0, cx, cy, startAngle, sweepAngle, anticlockwise ? 1 : 0));
             }
             if (flag)
             {
@@ -88,7 +88,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (0.0 != radius)
             {
                 bool anticlockwise = sweepAngle < 0.0;
-                list.push(defaultPathCommandBuilder._buildCanvasArcToPathCommand(radius, radius, 0.0, cx, cy, startAngle, sweepAngle, anticlockwise));
+                list.push(defaultPathCommandBuilder._buildCanvasArcToPathCommand(radius, radius, 0.0, cx, cy, startAngle, sweepAngle, anticlockwise ? 1 : 0));
             }
             // When the inner radius equals the radius there is no hole, and the shape is only the
             // outer arc.
@@ -113,7 +113,7 @@ namespace GrapeCity.DataVisualization.Chart
                 bool anticlockwise2 = -sweepAngle < 0.0;
                 if (0.0 != innerRadius)
                 {
-                    list.push(defaultPathCommandBuilder._buildCanvasArcToPathCommand(innerRadius, innerRadius, 0.0, cx, cy, num, -sweepAngle, anticlockwise2));
+                    list.push(defaultPathCommandBuilder._buildCanvasArcToPathCommand(innerRadius, innerRadius, 0.0, cx, cy, num, -sweepAngle, anticlockwise2 ? 1 : 0));
                 }
                 // A partial segment closes back to the outer start point. A full ring stays open,
                 // because its outer arc already ends almost where it began.

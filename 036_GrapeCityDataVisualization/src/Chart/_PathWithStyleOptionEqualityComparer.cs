@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    internal class _PathWithStyleOptionEqualityComparer : IEqualityComparer<IPathWithStyleOption>
+    internal partial class _PathWithStyleOptionEqualityComparer : IEqualityComparer<IPathWithStyleOption>
     {
         public bool _equalsWith(IPathWithStyleOption a, IPathWithStyleOption b)
         {

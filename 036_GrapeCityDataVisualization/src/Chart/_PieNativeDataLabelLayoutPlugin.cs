@@ -1,4 +1,3 @@
-using static GrapeCity.DataVisualization.SR;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
@@ -8,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// default implementation  
     /// </summary>
-    public class _PieNativeDataLabelLayoutPlugin : INativeDataLabelLayoutBuilder
+    public class _PieNativeDataLabelLayoutPlugin : INativeDataLabelLayoutBuilder, IPlugin
     {
         public static readonly _PieNativeDataLabelLayoutPlugin _defaultPlugin = new _PieNativeDataLabelLayoutPlugin();
 
@@ -27,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
                 if (barPlotView is IBarCartesianPlotView)
                 {
                     var axisMode = barPlotView._getCartesianPlotDefinition()._getAxisMode();
-                    if ((axisMode == AxisMode.Radial || axisMode == AxisMode.Polar) && barPlotView._isPie() && barPlotView._dataPointDataLabelOption().overlappingLabels == OverlappingLabelsTypes.Auto)
+                    if ((axisMode == AxisMode.Radial || axisMode == AxisMode.Polar) && barPlotView._isPie() && barPlotView._dataPointDataLabelOption().overlappingLabels == global::GrapeCity.DataVisualization.Options.OverlappingLabels.Auto)
                         return new _PiePlotDataLabelViewLayout<IBarCartesianPlotView>(barPlotView);
                 }
             }

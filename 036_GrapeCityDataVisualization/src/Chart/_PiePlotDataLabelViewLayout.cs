@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
+using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -98,7 +99,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private List<_RadialBarDataLabelViewEx> _sortLabels(List<_RadialBarDataLabelViewEx> a)
         {
-            var effectiveItems = a.filter(item => item._getLabelPosition() == _LabelPosition.Inside);
+            var effectiveItems = a.filter(item => item._getLabelPosition() == global::GrapeCity.DataVisualization.Chart.LabelPosition.Inside);
             return effectiveItems.sort((item1, item2) => item1.angle() - item2.angle());
         }
 

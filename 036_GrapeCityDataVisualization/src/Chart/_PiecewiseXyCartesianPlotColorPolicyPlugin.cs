@@ -130,7 +130,7 @@ namespace GrapeCity.DataVisualization.Chart
                 nextStart = value.Value;
             }
 
-            stops.push(this.convertToLinearGradientColor(_outOfRangeColor, TypeScript.Math.d((nextStart - start) / (end - start), 1), 1).toArray());
+            stops.push(this.convertToLinearGradientColor(_outOfRangeColor, TypeScript.Math.min((nextStart - start) / (end - start), 1), 1).toArray());
 
             return stops;
         }

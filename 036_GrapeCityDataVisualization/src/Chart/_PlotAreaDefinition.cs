@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _PlotAreaDefinition : IPlotAreaDefinition, IDefinition
     {
-        public _PlotAreaDefinition(IDvDefinition dvDefinition, IPlotAreaOption plotAreaOption, List<IPlotOption> plotOptions, IPlotAreaViewBuilderCallback<IPlotAreaDefinition> plotAreaViewBuilderCallback)
+        public _PlotAreaDefinition(IDvDefinition dvDefinition, IPlotAreaOption plotAreaOption, List<IPlotOption> plotOptions, IPlotAreaViewBuilderCallback<IPlotAreaDefinition> plotAreaViewBuilderCallback = default)
         {
             this.dvDefinition = dvDefinition;
             _symbolDefinitionProvider = dvDefinition._symbolDefinitionProvider;

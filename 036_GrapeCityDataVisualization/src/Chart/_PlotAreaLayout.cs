@@ -113,14 +113,14 @@ namespace GrapeCity.DataVisualization.Chart
                     continue;
                 }
 
-                if (sizeOption.type == _ValueType.Absolute)
+                if (sizeOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel)
                 {
                     list.push(sizeOption.value);
                     totalAbsolute += sizeOption.value;
                     continue;
                 }
 
-                if (sizeOption.type == _ValueType.Auto)
+                if (sizeOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Auto)
                 {
                     list.push(double.NaN);
                     totalRatio += sizeOption.value;
@@ -149,7 +149,7 @@ namespace GrapeCity.DataVisualization.Chart
                     continue;
                 }
 
-                if (sizeOption.type == _ValueType.Absolute)
+                if (sizeOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel)
                 {
                     list.set(index, (double)sizeOption.value);
                     continue;
@@ -170,7 +170,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var optionValue in columnWidths)
             {
-                if (optionValue.type != _ValueType.Absolute)
+                if (optionValue.type != global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel)
                 {
                     continue;
                 }

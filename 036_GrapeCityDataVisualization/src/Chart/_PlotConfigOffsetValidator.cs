@@ -15,12 +15,12 @@ namespace GrapeCity.DataVisualization.Chart
         {
             for (var i = values.Count - 1; i >= 0; i--)
             {
-                if (values.get(i) == null || values.get(i).type == ValueType.Auto)
+                if (values.get(i) == null || values.get(i).type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Auto)
                 {
                     continue;
                 }
 
-                if (values.get(i).type != ValueType.Constant)
+                if (values.get(i).type != global::GrapeCity.DataVisualization.Options.ValueOptionType.Number)
                 {
                     this._processError(values.get(i), propName, instance, ErrorCode.OutOfRange);
                     continue;

@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _PlotListLayoutView<TOwnerView, TDefinition> : _BaseLayoutView<TOwnerView, TDefinition>, IPlotListLayoutView
+    public class _PlotListLayoutView<TOwnerView, TDefinition> : _BaseLayoutView<TOwnerView, TDefinition>, IPlotListLayoutView, IPlotsPaneModel
         where TOwnerView : ILayoutListView
         where TDefinition : IPlotListLayoutDefinition
     {
@@ -300,7 +300,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override ElementType type => ElementType.PlotListLayoutView;
 
-        public override IViewModel parent => _ownerView;
+        public override IViewModel parent => _ownerView as IViewModel;
 
         public List<IPlotModel> plots
         {

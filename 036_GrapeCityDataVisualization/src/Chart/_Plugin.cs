@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart._ObjectExtension;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 
 namespace GrapeCity.DataVisualization.Chart
 {

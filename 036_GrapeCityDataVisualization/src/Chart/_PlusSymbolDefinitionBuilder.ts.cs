@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public IQueryInterface queryInterface(string name)
         {
-            if (name == GrapeCity.DataVisualization.Asset.ex || name == "ISymbolDefinitionBuilder")
+            if (name == "ISymbolDefinitionBuilder")
             {
                 return this;
             }

@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     foreach (var verticalAxisView in verticalAxisViews)
                     {
-                        this._renderFill(render, verticalAxisView);
+                        this._renderFill(render, (IPolygonalAxisView)verticalAxisView);
                     }
                 }
 
@@ -32,7 +32,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     foreach (var verticalAxisView in verticalAxisViews)
                     {
-                        this._renderFill(render, verticalAxisView);
+                        this._renderFill(render, (IPolygonalAxisView)verticalAxisView);
                     }
                 }
 

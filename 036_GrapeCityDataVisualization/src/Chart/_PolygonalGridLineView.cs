@@ -69,7 +69,7 @@ public class _PolygonalGridLineView : _CircleGridLineView
             _StyleUtility._applyStyle(render, this._defaultMinorGridStyle());
             this._applyAxisStyle(render);
             _OptionUtility._applyLineStyleFromStyleOption(render, this._minorGridStyle());
-            className = clsMinorGridLine;
+            className = _GridLineClassNames.clsMinorGridLine;
         }
         else
         {
@@ -78,7 +78,7 @@ public class _PolygonalGridLineView : _CircleGridLineView
             _StyleUtility._applyStyle(render, this._defaultMajorGridStyle());
             this._applyAxisStyle(render);
             _OptionUtility._applyLineStyleFromStyleOption(render, this._majorGridStyle());
-            className = clsGridLine;
+            className = _GridLineClassNames.clsGridLine;
         }
         render.drawGroup(className, null, null, (groupRender) =>
         {

@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
         public _PolygonalSymbolCartesianPointView(ICartesianSeriesView plotView,
             ICartesianPointDataModel data,
             int index,
-            IPointStyleBuilder pointStyleBuilder)
+            IPointStyleBuilder pointStyleBuilder = default)
            : base(plotView, data, index, pointStyleBuilder) {
         }
 

@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
         private readonly List<IPoint> _points;
 
-        public _PolylineShape(List<IPoint> points, double? strokeWidth)
+        public _PolylineShape(List<IPoint> points, double? strokeWidth = default)
         {
             this._points = points.slice();
             this._set_strokeWidth(strokeWidth);

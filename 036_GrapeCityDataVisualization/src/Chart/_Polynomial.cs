@@ -216,14 +216,14 @@ namespace GrapeCity.DataVisualization.Chart
 			if (count > cy.a(1))
 			{
 				expression2 = expression2
-					.append(Expression._multiplyNum(TypeScript.ArrayExtension.get<double>(coefficients, count - cy.a(1)), TypeScript.Math.c(count, cy.a(21)), cy.a(1) != 0))
+					.append(Expression._multiplyNum(TypeScript.ArrayExtension.get<double>(coefficients, count - cy.a(1)), System.Math.Min(count, cy.a(21)), cy.a(1) != 0))
 					.join(Expression._var(cz.j("", 62182)))
 					.raise(Expression._multiplyNum(count - cy.a(1), cy.d(0), cy.a(1) != 0));
 			}
 			for (int num5 = count - cy.a(3); num5 > cy.a(0); num5 -= cy.a(1))
 			{
 				expression2 = expression2
-					.append(Expression._addNum(TypeScript.ArrayExtension.get<double>(coefficients, num5), TypeScript.Math.c(num5 + cy.a(1), cy.a(21)), cy.a(1) != 0))
+					.append(Expression._addNum(TypeScript.ArrayExtension.get<double>(coefficients, num5), System.Math.Min(num5 + cy.a(1), cy.a(21)), cy.a(1) != 0))
 					.join(Expression._var(cz.j("", 62182)).raise(Expression._multiplyNum(num5, cy.d(0), cy.a(1) != 0)));
 			}
 			if (TypeScript.ArrayExtension.get<double>(coefficients, cy.a(0)) != cy.d(0))

@@ -194,7 +194,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (fixedWidth == null)
             {
                 line = render.measureMultiLineString(text, maxWidth - strokeWidth, overflow, null);
-                temp._setWidth(GrapeCity.DataVisualization.TypeScript.Math.d(line.size.width + strokeWidth, maxWidth) + strokeWidth);
+                temp._setWidth(GrapeCity.DataVisualization.TypeScript.Math.min(line.size.width + strokeWidth, maxWidth) + strokeWidth);
             }
             else
             {
@@ -240,7 +240,7 @@ namespace GrapeCity.DataVisualization.Chart
             var height = temp._getHeight() - strokeWidth * 16 + cy.d(70);
             // The top offset centres the text block vertically and is never negative, so tall text
             // starts at the inner top edge.
-            var top = temp._getTop() + strokeWidth + GrapeCity.DataVisualization.TypeScript.Math.a((temp._getHeight() - strokeWidth * 16 - line.size.height) / 16, 0);
+            var top = temp._getTop() + strokeWidth + GrapeCity.DataVisualization.TypeScript.Math.max((temp._getHeight() - strokeWidth * 16 - line.size.height) / 16, 0);
 
             if (height <= 0)
             {

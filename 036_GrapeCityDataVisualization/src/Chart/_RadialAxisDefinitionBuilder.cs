@@ -15,7 +15,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			if (plotDefinition._getCoordinateSystemType() == "" || plotDefinition._getCoordinateSystemType() == "")
 			{
-				var orientation = plotDefinition._plotConfigOption.swapAxes == false ? (axisOption.type == AxisTypeOption.Base ? Orientation.Horizontal : Orientation.Vertical):(axisOption.type == AxisTypeOption.Base ? Orientation.Vertical : Orientation.Horizontal);
+				var orientation = plotDefinition._plotConfigOption.swapAxes == false ? (axisOption.type == global::GrapeCity.DataVisualization.Options.AxisType.X ? Orientation.Horizontal : Orientation.Vertical):(axisOption.type == global::GrapeCity.DataVisualization.Options.AxisType.X ? Orientation.Vertical : Orientation.Horizontal);
 				return new _RadialAxisDefinition(coordinateSystemDefinition, axisOption, orientation,null);
 			}
 

@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (_axisView()._getDefinition()._option.titleStyle.padding == null)
             {
                 bool isVertical = _axisView()._getDefinition()
-                                      ._orientation == AxisOrientation.vertical;
+                                      ._orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical;
                 _PaddingOption _padding = new _PaddingOption
                 {
                     left = new _ValueOption
@@ -93,7 +93,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             bool isVertical = _axisView()._getDefinition()
-                                  ._orientation == AxisOrientation.vertical;
+                                  ._orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical;
             bool isRight = _axisView().position == AxisPosition.right;
             ISize size = _textView()._getMeasureInfo()._size;
 

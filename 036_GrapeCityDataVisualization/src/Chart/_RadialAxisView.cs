@@ -113,7 +113,7 @@ namespace GrapeCity.DataVisualization.Chart
             var radian = Math.PI + (Functions.isNaN(angle) ? cy.d(0) : angle * Math.PI / cy.d(20));
             var padding = this._labelStyle().padding;
             var lablePadding = padding == null ? this._definition._getDefaultLabelPadding() : padding.top.value;
-            return this._annoSize.width * Math.abs(Math.sin(radian)) + this._annoSize.height * Math.abs(Math.cos(radian)) + Math.a(tickHeightBelowAxis, tickHeightBelowAxisMinor) + lablePadding;
+            return this._annoSize.width * Math.abs(Math.sin(radian)) + this._annoSize.height * Math.abs(Math.cos(radian)) + Math.max(tickHeightBelowAxis, tickHeightBelowAxisMinor) + lablePadding;
         }
 
         protected override IAxisTitleView _createTitleView()
@@ -283,7 +283,7 @@ namespace GrapeCity.DataVisualization.Chart
             size.height += this._getAxisLineWidth();
             var tickHeightBelowAxis = this._getTickHeightBelowAxis(this._majorTicks(), this._majorTickSize());
             var tickHeightBelowAxisMinor = this._getTickHeightBelowAxis(this._minorTicks(), this._minorTickSize());
-            var tickHeight = Math.a(tickHeightBelowAxis, tickHeightBelowAxisMinor);
+            var tickHeight = Math.max(tickHeightBelowAxis, tickHeightBelowAxisMinor);
             size.height += tickHeight;
             this._axisLabelHeight += tickHeight;
             render.restoreTransform();
@@ -375,7 +375,7 @@ namespace GrapeCity.DataVisualization.Chart
             var isPositive = this._position() == AxisPosition.Normal;
             var tickHeightBelowAxis = this._getTickHeightBelowAxis(this._majorTicks(), this._majorTickSize());
             var tickHeightBelowAxisMinor = this._getTickHeightBelowAxis(this._minorTicks(), this._minorTickSize());
-            var optimalTickHeight = Math.a(tickHeightBelowAxis, tickHeightBelowAxisMinor);
+            var optimalTickHeight = Math.max(tickHeightBelowAxis, tickHeightBelowAxisMinor);
             var padding = this._labelStyle().padding;
             var axisLineWidth = this._getAxisLineWidth();
             var isVerticalAxis = this._orientation() == Orientation.Vertical;

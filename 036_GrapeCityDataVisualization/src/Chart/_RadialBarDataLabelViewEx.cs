@@ -350,8 +350,8 @@ namespace GrapeCity.DataVisualization.Chart
             var size = this._pieLabelInformation.size;
             var width = size.width;
             var height = size.height;
-            var radians = Math.d(width, height);
-            var radius = Math.a(viewRect.width, viewRect.height);
+            var radians = Math.min(width, height);
+            var radius = Math.max(viewRect.width, viewRect.height);
             _LabelPositionInformation pitem = null;
             // The first pass walks outward one unit at a time, from the label's larger side length
             // up to the larger view dimension. It stops at the first spot that clears the bars,
@@ -436,7 +436,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // The base radius for resets is the larger of the label offset and one radius step, so
             // a reset never falls back to zero.
-            var pieRadius = Math.a(this.offset(), stepLength);
+            var pieRadius = Math.max(this.offset(), stepLength);
 
             // A radius of zero marks the first call. The angle then starts at the edge of the
             // window the sweep moves away from.

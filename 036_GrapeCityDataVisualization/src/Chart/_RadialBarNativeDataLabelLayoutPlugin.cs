@@ -1,5 +1,4 @@
 using System;
-using static GrapeCity.DataVisualization.SR;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
@@ -9,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// default implementation  
     /// </summary>
-    public class _RadialBarNativeDataLabelLayoutPlugin: INativeDataLabelLayoutBuilder
+    public class _RadialBarNativeDataLabelLayoutPlugin: INativeDataLabelLayoutBuilder, IPlugin
     {        
         public static readonly _RadialBarNativeDataLabelLayoutPlugin _defaultPlugin = new _RadialBarNativeDataLabelLayoutPlugin();
         

@@ -1,3 +1,4 @@
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.Chart;

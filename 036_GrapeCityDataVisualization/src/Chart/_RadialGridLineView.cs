@@ -44,7 +44,7 @@ public class _RadialGridLineView : _BaseGridLineView
             this._applyAxisStyle(render);
             _OptionUtility._applyLineStyleFromStyleOption(render, this._majorGridStyle());
 
-            className = clsGridLine;
+            className = _GridLineClassNames.clsGridLine;
         }
         else
         {
@@ -52,7 +52,7 @@ public class _RadialGridLineView : _BaseGridLineView
             this._applyAxisStyle(render);
             _OptionUtility._applyLineStyleFromStyleOption(render, this._minorGridStyle());
 
-            className = clsMinorGridLine;
+            className = _GridLineClassNames.clsMinorGridLine;
         }
         render.drawGroup(className, null, null, (groupRender) =>
         {

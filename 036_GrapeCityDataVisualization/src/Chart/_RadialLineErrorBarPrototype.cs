@@ -123,16 +123,16 @@ namespace GrapeCity.DataVisualization.Chart
             pathCommands.push(pathCommandBuilder._buildMoveToPathCommand(
                 x: NumeralLiteral.n0,
                 y: NumeralLiteral.n0,
-                reverseY: false,
-                normalToX: NumeralLiteral.n0,
-                normalToY: NumeralLiteral.n0));
+                isRelative: false,
+                currentX: NumeralLiteral.n0,
+                currentY: NumeralLiteral.n0));
 
             pathCommands.push(pathCommandBuilder._buildLineToPathCommand(
                 x: p.x,
                 y: p.y,
-                reverseY: false,
-                normalToX: NumeralLiteral.n0,
-                normalToY: NumeralLiteral.n0));
+                isRelative: false,
+                currentX: NumeralLiteral.n0,
+                currentY: NumeralLiteral.n0));
 
             return _PathBuilder._defaultPathBuilder._buildPath(pathCommands);
         }
@@ -164,16 +164,16 @@ namespace GrapeCity.DataVisualization.Chart
             pathCommands.push(pathCommandBuilder._buildMoveToPathCommand(
                 x: p1.x,
                 y: p1.y,
-                reverseY: false,
-                normalToX: NumeralLiteral.n0,
-                normalToY: NumeralLiteral.n0));
+                isRelative: false,
+                currentX: NumeralLiteral.n0,
+                currentY: NumeralLiteral.n0));
 
             pathCommands.push(pathCommandBuilder._buildLineToPathCommand(
                 x: p2.x,
                 y: p2.y,
-                reverseY: false,
-                normalToX: NumeralLiteral.n0,
-                normalToY: NumeralLiteral.n0));
+                isRelative: false,
+                currentX: NumeralLiteral.n0,
+                currentY: NumeralLiteral.n0));
 
             return _PathBuilder._defaultPathBuilder._buildPath(pathCommands);
         }

@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _RadialParallelAxisView : _ParallelAxisView, IRadialParallelAxisView
+    public partial class _RadialParallelAxisView : _ParallelAxisView, IRadialParallelAxisView
     {
         #region constructor
         public _RadialParallelAxisView(IParallelPlotView plotView, IAxisOption option, IParallelCategoryValueModel categoryValue, IDimension dimension) : base(plotView, option, categoryValue, dimension)

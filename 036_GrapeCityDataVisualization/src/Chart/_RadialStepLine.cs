@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		private void BuildSegments()
 		{
-			double count = Math.c(this._originalXs.Count, this._originalYs.Count);
+			double count = System.Math.Min(this._originalXs.Count, this._originalYs.Count);
 			if (count < 2)
 			{
 				this._segmentXs.push(new List<double>[] { this._originalXs });

@@ -2,7 +2,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _RadialSymbolCartesianPointView : _BaseSymbolCartesianPointView
     {
-        public _RadialSymbolCartesianPointView(ICartesianSeriesView plotView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder) : base(plotView, data, index, pointStyleBuilder)
+        public _RadialSymbolCartesianPointView(ICartesianSeriesView plotView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder = default) : base(plotView, data, index, pointStyleBuilder)
         {
         }
 
@@ -36,7 +36,7 @@ namespace GrapeCity.DataVisualization.Chart
             IPoint center = plot._getCartesianPlotView()._getCenter();
             // Cross trackers follow the value axis and Line trackers follow the category axis, so
             // the swapped flag selects between a straight radial line and an arc in each case.
-            if (option.type == GrapeCity.DataVisualization.Options.Trackers.TrackerType.Cross)
+            if (option.type == GrapeCity.DataVisualization.Options.TrackerType.Cross)
             {
                 if (_isSwapedAxes())
                 {
@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Chart
                 IPoint end = getPointFromAngle(xAxisView._radius, center, yScaleValue);
                 return new _TrackStraightLine(option, start, end, _shape() as _RectangleShape);
             }
-            else if (option.type == GrapeCity.DataVisualization.Options.Trackers.TrackerType.Line)
+            else if (option.type == GrapeCity.DataVisualization.Options.TrackerType.Line)
             {
                 if (_isSwapedAxes())
                 {

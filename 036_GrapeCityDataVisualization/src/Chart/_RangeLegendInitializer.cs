@@ -5,9 +5,7 @@ using GrapeCity.DataVisualization.TypeScript;
 using static GrapeCity.DataVisualization.TypeScript.Functions;
 using static GrapeCity.DataVisualization.TypeScript.NumberExtension;
 using static GrapeCity.DataVisualization.TypeScript.StringExtension;
-using static GrapeCity.DataVisualization.TypeScript.TypeExtension;
 using static GrapeCity.DataVisualization.TypeScript.Math;
-using static GrapeCity.DataVisualization.TypeScript.CollectionExtension;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -17,7 +17,7 @@ namespace GrapeCity.DataVisualization.Chart
             var maxWidth = _textOption?.maxWidth;
 
             if (height.HasValue) { measureSize.height = height.Value; }
-            if (maxWidth.HasValue) { measureSize.width = TypeScript.Math.d(measureSize.width, maxWidth.Value); }
+            if (maxWidth.HasValue) { measureSize.width = TypeScript.Math.min(measureSize.width, maxWidth.Value); }
 
             var result = base._measure(render, measureSize);
             if (height.HasValue) { result._size.height = height.Value; }
@@ -28,7 +28,7 @@ namespace GrapeCity.DataVisualization.Chart
         public override void _layout(IRender render, IRectangle rectangle, IRenderContext context)
         {
             var maxWidth = _textOption?.maxWidth;
-            var width = TypeScript.Math.d(rectangle.width, maxWidth.HasValue ? maxWidth.Value : cy.d(38));
+            var width = TypeScript.Math.min(rectangle.width, maxWidth.HasValue ? maxWidth.Value : cy.d(38));
             ISize iSize = default;
             if (iSize.width < width)
             {

@@ -37,7 +37,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (maxWidth != null)
                 {
-                    size.width = Math.d(width.Value, maxWidth.Value);
+                    size.width = Math.min(width.Value, maxWidth.Value);
                 }
                 else
                 {
@@ -54,12 +54,12 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (maxWidth != null)
                 {
-                    size.width = Math.d(size.width, maxWidth.Value);
+                    size.width = Math.min(size.width, maxWidth.Value);
                 }
 
                 var metrics = base._measure(render, size);
 
-                var mWidth = 0.6d * Math.a(metrics._size.height, 23);
+                var mWidth = 0.6d * Math.max(metrics._size.height, 23);
 
                 if (maxWidth != null && mWidth > maxWidth.Value)
                 {

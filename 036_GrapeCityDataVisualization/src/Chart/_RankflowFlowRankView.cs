@@ -21,10 +21,10 @@ namespace GrapeCity.DataVisualization.Chart
             var maxWidth = _textOption == null ? null : _textOption.maxWidth;
             if (maxWidth != null)
             {
-                modifiedSuggestedSize.width = Math.d(modifiedSuggestedSize.width, maxWidth.Value);
+                modifiedSuggestedSize.width = Math.min(modifiedSuggestedSize.width, maxWidth.Value);
             }
             IRectangleViewMetricsResult metricsResult = base._measure(render, modifiedSuggestedSize);
-            var rankMaxWidth = Math.a(metricsResult._size.height, 90);
+            var rankMaxWidth = Math.max(metricsResult._size.height, 90);
             if (maxWidth != null)
             {
                 if (rankMaxWidth > maxWidth.Value)

@@ -19,7 +19,7 @@ namespace GrapeCity.DataVisualization.Chart
             var maxWidth = _textOption == null ? null : _textOption.maxWidth;
             if (maxWidth != null)
             {
-                modifiedSuggestedSize.width = Math.d(modifiedSuggestedSize.width, maxWidth.Value);
+                modifiedSuggestedSize.width = Math.min(modifiedSuggestedSize.width, maxWidth.Value);
             }
             return base._measure(render, modifiedSuggestedSize);
         }

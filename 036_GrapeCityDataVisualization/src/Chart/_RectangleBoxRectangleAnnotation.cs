@@ -453,7 +453,7 @@ namespace GrapeCity.DataVisualization.Chart
 			IPoint dj = default(IPoint);
 			dj = _calcPos(info.point, info.xOffsetDir, info.yOffsetDir);
 			di._setConnectionPoint(dj.x, dj.y);
-			dl = Vector.angle(info.xDir, (IVector)(Vector.horizon()));
+			dl = Vector.angle(info.xDir, Vector.horizon());
 			if (info.yDir.cross(info.xDir) < (double)(0))
 			{
 				dk = true;
@@ -474,7 +474,7 @@ namespace GrapeCity.DataVisualization.Chart
 			di._setRotation((rotate != null) ? (double)(rotate.Value) : dl);
 			di._setWidth(width);
 			di._setHeight(height);
-			_matrix = new Matrix((IMatrix)(null));
+			_matrix = new Matrix();
 			_layoutWithTransfromInfo(di);
 		}
 
@@ -487,14 +487,14 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				double dk = info._getRotation() - this._baseRotation;
 				{
-					dl = new Matrix((IMatrix)(null));
+					dl = new Matrix();
 					dl.rotate(dk, new _Point(info._getWidth() / (double)(2), info._getHeight() / (double)(2)));
 					dl.scale(info._getScaleX(), info._getScaleY());
 					if (dj == null)
 					{
 						IPoint dm = this._junction(dl);
-						Matrix dn = new Matrix((IMatrix)(null));
-						((IMatrix)(dn)).rotate(this._baseRotation, (double?)(null));
+						Matrix dn = new Matrix();
+						((IMatrix)(dn)).rotate(this._baseRotation, (IPoint)(null));
 						dj = _MatrixUtility._transformPoint(dn, dm, (IPoint)(null));
 						info._setJunctionPoint(dj.x, dj.y);
 					}
@@ -502,7 +502,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 				_matrix.reset();
 				_matrix.translate(di.x - dj.x, di.y - dj.y);
-				_matrix.rotate(this._baseRotation, (double?)(null));
+				_matrix.rotate(this._baseRotation, (IPoint)(null));
 				_matrix.transform(dl);
 			}
 		}
@@ -517,7 +517,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			if (this.__transformInfo()._getConnectionPoint() != null)
 			{
-				render.drawRect(left, top, _width(this.__transformInfo()), _height(this.__transformInfo()), (IRenderStyle)(null), _matrix);
+				render.drawRect(left, top, _width(this.__transformInfo()), _height(this.__transformInfo()), null, _matrix);
 			}
 		}
 	}

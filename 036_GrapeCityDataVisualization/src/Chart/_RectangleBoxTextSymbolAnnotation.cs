@@ -106,7 +106,7 @@ namespace GrapeCity.DataVisualization.Chart
                     double maxWidthValue = maxWidth;
                     metrics = render.measureMultiLineString(content, maxWidthValue - _strokeWidth(), _textOverflow());
                     height = (metrics.size.height > minHeight ? metrics.size.height : minHeight) + _strokeWidth();
-                    width = TypeScript.Math.d(metrics.size.width + _strokeWidth(), maxWidthValue);
+                    width = TypeScript.Math.min(metrics.size.width + _strokeWidth(), maxWidthValue);
                 }
 
                 if (_getMatrixTransformInfo() is IBoxTextSymbolTransformInfo boxTextSymbolTransformInfo)
@@ -151,7 +151,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var textWidth = boxTextSymbolTransformInfo._getWidth() - textStrokeWidth + 70;
                 var textHeight = boxTextSymbolTransformInfo._getHeight() - textStrokeWidth + 70;
                 var mlsMetrics = render.measureMultiLineString(boxTextSymbolTransformInfo._getText(), textWidth, textOverflow);
-                var textY = textTop + TypeScript.Math.a((textHeight - mlsMetrics.size.height) / 16, 0);
+                var textY = textTop + TypeScript.Math.max((textHeight - mlsMetrics.size.height) / 16, 0);
                 var textRect = new _Rectangle(textX, textY, textWidth, mlsMetrics.size.height);
                 base._renderAnnotation(render, context);
                 if (textWidth <= 0)

@@ -264,7 +264,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// <param name="width">width</param>
         /// <param name="height">height</param>
         /// <param name="angle">angle</param>
-        public _RectangleShape(double centerx, double centery, double width, double height, double angle)
+        public _RectangleShape(double centerx, double centery, double width, double height, double angle = default)
         {
             _center = new _Point(centerx, centery);
             _angle = angle;

@@ -2,11 +2,11 @@ using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
     using System;
-    using int64_t = Int64;
-    using c_size_t = UInt64;
-    using int16_t = Int16;
+    using int64_t = System.Int64;
+    using c_size_t = System.UInt64;
+    using int16_t = System.Int16;
 
-    public class _RectangleUtility
+    public partial class _RectangleUtility
     {
         public static IRectangle _unionOfRectangles(params IRectangle[] rectangles)
         {
@@ -20,10 +20,10 @@ namespace GrapeCity.DataVisualization.Chart
             for (i = cy.a(1); i < rectangles.Length; i += cy.a(1))
             {
                 IRectangle rectangle = rectangles[i];
-                left = GrapeCity.DataVisualization.TypeScript.Math.d(left, rectangle.left);
-                top = GrapeCity.DataVisualization.TypeScript.Math.d(top, rectangle.top);
-                right = GrapeCity.DataVisualization.TypeScript.Math.a(right, rectangle.right);
-                bottom = GrapeCity.DataVisualization.TypeScript.Math.a(bottom, rectangle.bottom);
+                left = GrapeCity.DataVisualization.TypeScript.Math.min(left, rectangle.left);
+                top = GrapeCity.DataVisualization.TypeScript.Math.min(top, rectangle.top);
+                right = GrapeCity.DataVisualization.TypeScript.Math.max(right, rectangle.right);
+                bottom = GrapeCity.DataVisualization.TypeScript.Math.max(bottom, rectangle.bottom);
             }
 
             return new _Rectangle(left, top, right - left, bottom - top);
@@ -42,10 +42,10 @@ namespace GrapeCity.DataVisualization.Chart
                 for (i = cy.a(1); i < rectangles.Length; i += cy.a(1))
                 {
                     IRectangle rectangle = rectangles[i];
-                    left = GrapeCity.DataVisualization.TypeScript.Math.a(left, rectangle.left);
-                    top = GrapeCity.DataVisualization.TypeScript.Math.a(top, rectangle.top);
-                    right = GrapeCity.DataVisualization.TypeScript.Math.d(right, rectangle.right);
-                    bottom = GrapeCity.DataVisualization.TypeScript.Math.d(bottom, rectangle.bottom);
+                    left = GrapeCity.DataVisualization.TypeScript.Math.max(left, rectangle.left);
+                    top = GrapeCity.DataVisualization.TypeScript.Math.max(top, rectangle.top);
+                    right = GrapeCity.DataVisualization.TypeScript.Math.min(right, rectangle.right);
+                    bottom = GrapeCity.DataVisualization.TypeScript.Math.min(bottom, rectangle.bottom);
                 }
 
                 if (right >= left && bottom >= top) {

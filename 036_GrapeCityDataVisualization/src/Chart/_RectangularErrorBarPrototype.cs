@@ -137,16 +137,16 @@ namespace GrapeCity.DataVisualization.Chart
                     pathCommands.push(pathCommandBuilder._buildMoveToPathCommand(
                         x: NumeralLiteral.n0,
                         y: NumeralLiteral.n0,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
 
                     pathCommands.push(pathCommandBuilder._buildLineToPathCommand(
                         x: x,
                         y: y,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
                 }
                 else
                 {
@@ -156,16 +156,16 @@ namespace GrapeCity.DataVisualization.Chart
                     pathCommands.push(pathCommandBuilder._buildMoveToPathCommand(
                         x: NumeralLiteral.n0,
                         y: barLen,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
 
                     pathCommands.push(pathCommandBuilder._buildLineToPathCommand(
                         x: NumeralLiteral.n0,
                         y: NumeralLiteral.n0,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
                 }
             }
             else
@@ -178,16 +178,16 @@ namespace GrapeCity.DataVisualization.Chart
                     pathCommands.push(pathCommandBuilder._buildMoveToPathCommand(
                         x: barLen,
                         y: NumeralLiteral.n0,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
 
                     pathCommands.push(pathCommandBuilder._buildLineToPathCommand(
                         x: NumeralLiteral.n0,
                         y: NumeralLiteral.n0,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
                 }
                 else
                 {
@@ -197,16 +197,16 @@ namespace GrapeCity.DataVisualization.Chart
                     pathCommands.push(pathCommandBuilder._buildMoveToPathCommand(
                         x: NumeralLiteral.n0,
                         y: NumeralLiteral.n0,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
 
                     pathCommands.push(pathCommandBuilder._buildLineToPathCommand(
                         x: x,
                         y: y,
-                        reverseY: false,
-                        normalToX: NumeralLiteral.n0,
-                        normalToY: NumeralLiteral.n0));
+                        isRelative: false,
+                        currentX: NumeralLiteral.n0,
+                        currentY: NumeralLiteral.n0));
                 }
             }
 
@@ -224,16 +224,16 @@ namespace GrapeCity.DataVisualization.Chart
                 pathCommands1.push(pathCommandBuilder._buildMoveToPathCommand(
                     x: x,
                     y: y,
-                    reverseY: false,
-                    normalToX: NumeralLiteral.n0,
-                    normalToY: NumeralLiteral.n0));
+                    isRelative: false,
+                    currentX: NumeralLiteral.n0,
+                    currentY: NumeralLiteral.n0));
 
                 pathCommands1.push(pathCommandBuilder._buildLineToPathCommand(
                     x: x,
                     y: y + capWidth,
-                    reverseY: false,
-                    normalToX: NumeralLiteral.n0,
-                    normalToY: NumeralLiteral.n0));
+                    isRelative: false,
+                    currentX: NumeralLiteral.n0,
+                    currentY: NumeralLiteral.n0));
             }
             else
             {
@@ -242,16 +242,16 @@ namespace GrapeCity.DataVisualization.Chart
                 pathCommands1.push(pathCommandBuilder._buildMoveToPathCommand(
                     x: x,
                     y: y,
-                    reverseY: false,
-                    normalToX: NumeralLiteral.n0,
-                    normalToY: NumeralLiteral.n0));
+                    isRelative: false,
+                    currentX: NumeralLiteral.n0,
+                    currentY: NumeralLiteral.n0));
 
                 pathCommands1.push(pathCommandBuilder._buildLineToPathCommand(
                     x: x + capWidth,
                     y: y,
-                    reverseY: false,
-                    normalToX: NumeralLiteral.n0,
-                    normalToY: NumeralLiteral.n0));
+                    isRelative: false,
+                    currentX: NumeralLiteral.n0,
+                    currentY: NumeralLiteral.n0));
             }
 
             this.y = _PathBuilder._defaultPathBuilder._buildPath(pathCommands1);

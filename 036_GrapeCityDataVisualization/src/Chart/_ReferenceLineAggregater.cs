@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.Chart
                 case ReferenceLineAggregate.count:
                     return Statics.Count(values);
                 case ReferenceLineAggregate.percentile:                    
-                    if (option.arguments.percentileType == ReferenceLinePercentileType.inc)
+                    if (option.arguments.percentileType == global::GrapeCity.DataVisualization.Options.PercentileType.Inclusive)
                     {
                         return Statics.PercentileINC(values, option.arguments.k);
                     }

@@ -64,7 +64,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 				_StyleUtility._applyAllStyle(defaultTextStyle, defaultTextButton);
 
-				_cachedTextView = new _TextView(this, _label, _textOverflow(), horizontalAlign: HAlign.Left, verticalAlign: VAlign.Center, textStyle: defaultTextStyle, horizontalTextAlign: HAlign.Left);
+				_cachedTextView = new _TextView(this, _label, _textOverflow(), hAlign: HAlign.Left, vAlign: VAlign.Middle, style: defaultTextStyle, textAlignment: HAlign.Left);
 
 			}
 

@@ -11,7 +11,7 @@ namespace GrapeCity.DataVisualization.Chart
             var items = new List<_ItemizedLegendItemDataModel>();
             if (overlayView is IReferenceLineCartesianOverlayView referenceLineCartesianOverlayView)
             {
-                var itemViews = referenceLineCartesianOverlayView._itemViews().asArray();
+                var itemViews = referenceLineCartesianOverlayView._itemViews().asArray<IReferenceLineCartesianOverlayItemView>();
 
                 var formatter = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, legend._definition._plotDefinition._pluginCollection);
 

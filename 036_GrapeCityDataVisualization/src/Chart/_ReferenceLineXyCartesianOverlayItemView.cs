@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // The line is vertical when exactly one of these holds: the option names the X axis,
             // or the axes are swapped. Both true or both false gives a horizontal line.
-            if (_exclusiveOr(_isSwapedAxes(), option.axis == OverlayReferenceLineAxis.X))
+            if (_exclusiveOr(_isSwapedAxes(), option.axis == global::GrapeCity.DataVisualization.Options.AxisType.X))
             {
                 var x = xaxis._scaleModel._value(value);
                 var yUpper = yaxis._scaleModel._value(yaxis._scaleModel._maximum);
@@ -65,8 +65,8 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             // Pairs xs and ys by index, so both lists must always have the same length: 0 or 2.
-            var points = this.___xs.map((xx, i) => new _Point(xx, this.___ys[i]));
-            this.___shape = new _PolylineShape(points, _IFillAndStrokeModelProviderExtension.getStrokeWidth(this));
+            var points = this.___xs.map((xx, i) => (IPoint)new _Point(xx, this.___ys[i]));
+            this.___shape = new _PolylineShape(points, this.getStrokeWidth());
            
         }
         /// <summary>

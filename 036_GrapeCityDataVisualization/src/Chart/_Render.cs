@@ -1,8 +1,8 @@
+using static GrapeCity.DataVisualization.Chart._RenderApiNames;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.TypeScript;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,9 +1,5 @@
 using System;
-using static GrapeCity.DataVisualization.TypeScript.Booleans;
-using static GrapeCity.DataVisualization.TypeScript.Numbers;
-using static GrapeCity.DataVisualization.TypeScript.Strings;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 using Object = System.Object;
 using N16C=GrapeCity.DataVisualization.Chart;
 
@@ -11,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
 public class _SankeyCategoryEncodingDefinition : _CategoryEncodingDefinition, ISankeyCategoryEncodingDefinition
 {
-    public _SankeyCategoryEncodingDefinition(IPlotDefinition plotDefinition, IDataFieldDefinition fromFieldDefinition, IDataFieldDefinition toFieldDefinition, bool excludeNulls, ISortDefinition sortDefinition, ISortDefinition dataSliceSortDefinition) : base(plotDefinition, excludeNulls, sortDefinition, dataSliceSortDefinition)
+    public _SankeyCategoryEncodingDefinition(IPlotDefinition plotDefinition, IDataFieldDefinition fromFieldDefinition, IDataFieldDefinition toFieldDefinition, bool excludeNulls, ISortDefinition sortDefinition = default, ISortDefinition dataSliceSortDefinition = default) : base(plotDefinition, excludeNulls, sortDefinition, dataSliceSortDefinition)
     {
         _fromFieldDefinition = fromFieldDefinition;
         _toFieldDefinition = toFieldDefinition;

@@ -60,7 +60,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var dataField = (valueEncodings.get(0) as IAggregateValueEncodingDefinition)._getDataFieldDefinition()._dataField;
                 double? weight = pointView._weight;
-                var colorValue = OptionsProvider.GetDataValueFromNullableValue(weight);
+                var colorValue = _DataValueTypeUtil._createDataValueType(weight);
                 if (dataField is IDateDataField)
                 {
                     if (weight != null)

@@ -4,6 +4,14 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _SankeyFlowPointStyleBuilder : _PointStyleBuilder<ISankeyFlowView>
     {
+        /// <summary>
+        /// A point style builder; with useSymbolStyle the symbol style options apply, and the color
+        /// builder gives the point colors.
+        /// </summary>
+        public _SankeyFlowPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null) : base(useSymbolStyle, pointColorBuilder)
+        {
+        }
+
         public override IStyle _buildSelectedPointStyle(IPointView pointView, ISelectionStyleOption apiSelectedStyle)
         {
             var localPointView = _toPointView(pointView);

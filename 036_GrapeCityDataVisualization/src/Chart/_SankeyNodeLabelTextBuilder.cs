@@ -1,3 +1,5 @@
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
+using String = System.String;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;

@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         #endregion
 
-        public _SankeyNodeLabelTextProxy(ISankeyNodeView context, IPlotConfigTextOption textOption, IStringFormatting stringFormatting)
+        public _SankeyNodeLabelTextProxy(ISankeyNodeView context, IPlotConfigTextOption textOption, IStringFormatting stringFormatting = default)
         {
             this._context = context;
             this._textOption = textOption;

@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
             var radius = 25.0;
             var bounds = rectangle.clone();
             var radiusRectangle = this._layoutRadius(coordinateSystemView, innerCenter, radius);
-            var maxRadius = Math.d(bounds.width / radiusRectangle.width, bounds.height / radiusRectangle.height) * radius;
+            var maxRadius = Math.min(bounds.width / radiusRectangle.width, bounds.height / radiusRectangle.height) * radius;
             var minRadius = 0.0;
 
             var results = this._layoutOverlap(render, bounds, context, innerCenter, minRadius, maxRadius, coordinateSystemView);
@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart
                         {
                             var width = innerPlotAreaRectangle.right - innerPlotAreaRectangle.left;
                             var height = innerPlotAreaRectangle.bottom - innerPlotAreaRectangle.top;
-                            radius = Math.d(width, height) * 0.47;
+                            radius = Math.min(width, height) * 0.47;
                             if (width > height)
                             {
                                 innerCenter.x = innerPlotAreaRectangle.left + innerPlotAreaRectangle.width * 0.47;
@@ -72,7 +72,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         var width = innerPlotAreaRectangle.right - innerPlotAreaRectangle.left;
                         var height = innerPlotAreaRectangle.bottom - innerPlotAreaRectangle.top;
-                        radius = Math.d(width, height) * 0.47;
+                        radius = Math.min(width, height) * 0.47;
                         if (width > height)
                         {
                             innerCenter.x = innerPlotAreaRectangle.left + innerPlotAreaRectangle.width * 0.47;
@@ -187,10 +187,10 @@ namespace GrapeCity.DataVisualization.Chart
             double left = double.NaN, right = double.NaN, top = double.NaN, bottom = double.NaN;
             foreach (var point in points)
             {
-                left = double.IsNaN(left) ? point.x : Math.d(point.x, left);
-                right = double.IsNaN(right) ? point.x : Math.a(point.x, right);
-                top = double.IsNaN(top) ? point.y : Math.d(point.y, top);
-                bottom = double.IsNaN(bottom) ? point.y : Math.a(point.y, bottom);
+                left = double.IsNaN(left) ? point.x : Math.min(point.x, left);
+                right = double.IsNaN(right) ? point.x : Math.max(point.x, right);
+                top = double.IsNaN(top) ? point.y : Math.min(point.y, top);
+                bottom = double.IsNaN(bottom) ? point.y : Math.max(point.y, bottom);
             }
 
             return new _Rectangle(left, top, right - left, bottom - top);
@@ -261,11 +261,11 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var shape in shapes)
             {
-                var x = Math.e(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
-                var y = Math.e(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
+                var x = Math.min(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
+                var y = Math.min(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
 
-                var right = Math.b(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
-                var bottom = Math.b(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
+                var right = Math.max(shape.leftTop.x, shape.rightTop.x, shape.rightBottom.x, shape.leftBottom.x);
+                var bottom = Math.max(shape.leftTop.y, shape.rightTop.y, shape.rightBottom.y, shape.leftBottom.y);
                 rect = _RectangleUtility._unionOfRectangles(rect, new _Rectangle(x, y, right - x, bottom - y));
             }
             return rect;
@@ -282,11 +282,11 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (heightOption != null)
             {
-                if (heightOption.type == Options.ValueType.Ratio)
+                if (heightOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
                 {
                     minHeight = heightOption.value * rectangle.height;
                 }
-                else if (heightOption.type == Options.ValueType.Pixel)
+                else if (heightOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel)
                 {
                     minHeight = heightOption.value;
                 }
@@ -296,11 +296,11 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (widthOption != null)
             {
-                if (widthOption.type == Options.ValueType.Ratio)
+                if (widthOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Percentage)
                 {
                     minWidth = widthOption.value * rectangle.width;
                 }
-                else if (widthOption.type == Options.ValueType.Pixel)
+                else if (widthOption.type == global::GrapeCity.DataVisualization.Options.ValueOptionType.Pixel)
                 {
                     minWidth = widthOption.value;
                 }

@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _SankeyRadialNodeTooltipTextProxy : _SankeyNodeTooltipTextProxy<ISankeyRadialNodeView>
     {
-        public _SankeyRadialNodeTooltipTextProxy(ISankeyRadialNodeView nodeView, IStringFormatting stringFormatting) : base(nodeView, stringFormatting)
+        public _SankeyRadialNodeTooltipTextProxy(ISankeyRadialNodeView nodeView, IStringFormatting stringFormatting = default) : base(nodeView, stringFormatting)
         {
         }
 

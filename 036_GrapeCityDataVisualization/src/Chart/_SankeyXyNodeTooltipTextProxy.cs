@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _SankeyXyNodeTooltipTextProxy : _SankeyNodeTooltipTextProxy<ISankeyXyNodeView>
     {
-        public _SankeyXyNodeTooltipTextProxy(ISankeyXyNodeView nodeView, IStringFormatting stringFormatting) : base(nodeView, stringFormatting)
+        public _SankeyXyNodeTooltipTextProxy(ISankeyXyNodeView nodeView, IStringFormatting stringFormatting = default) : base(nodeView, stringFormatting)
         {
         }
 

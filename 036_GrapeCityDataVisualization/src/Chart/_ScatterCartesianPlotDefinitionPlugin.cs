@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _ScatterCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder
+    public class _ScatterCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _ScatterCartesianPlotDefinitionPlugin _defaultPlugin = new _ScatterCartesianPlotDefinitionPlugin();
 

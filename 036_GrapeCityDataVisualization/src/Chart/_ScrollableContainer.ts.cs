@@ -130,6 +130,22 @@ namespace GrapeCity.DataVisualization.Chart
             }
         }
 
+        /// <summary>
+        /// A wheel, two-finger scroll or right drag over the owner shows its scrollbars; they hide
+        /// when the drag ends or is cancelled.
+        /// </summary>
+        private void _scrollbarOnMotionEvent(IMotionEvent e)
+        {
+            if (e.action == GrapeCity.DataVisualization.Options.MotionEventAction.DragEnd || e.action == GrapeCity.DataVisualization.Options.MotionEventAction.DragCancel)
+            {
+                this._inactive();
+            }
+            else
+            {
+                this._active();
+            }
+        }
+
         public void dispose()
         {
             if (this.hScrollbar != null)

@@ -30,7 +30,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public double _getSegmentCount()
         {
-            return Math.c(this.segmentedXs__p.Count, this.segmentedYs__p.Count);
+            return System.Math.Min(this.segmentedXs__p.Count, this.segmentedYs__p.Count);
         }
 
         public bool _isEmpty()

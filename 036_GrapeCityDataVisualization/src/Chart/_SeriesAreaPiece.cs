@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using static GrapeCity.DataVisualization.TypeScript.ArrayExtension;
 using static GrapeCity.DataVisualization.TypeScript.Functions;
-using static GrapeCity.DataVisualization.TypeScript.LanguagePrimitives;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -25,6 +24,16 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected readonly IAreaShapeSegmentedLineBuilder _segmentedLineBuilder = default!;
 
+        public _SeriesAreaPiece(TOwner owner, List<TLocation> upperPoints, List<TLocation> lowerPoints, IAreaShapeSegmentedLineBuilder segmentedLineBuilder, IPoint crossPoint1, IPoint crossPoint2)
+        {
+            _owner = owner;
+            _upperPoints = upperPoints;
+            _lowerPoints = lowerPoints;
+            _segmentedLineBuilder = segmentedLineBuilder;
+            _crossPoint1 = crossPoint1;
+            _crossPoint2 = crossPoint2;
+        }
+
         public ISeriesArea _getSeriesArea()
         {
             return _owner;
@@ -39,8 +48,8 @@ namespace GrapeCity.DataVisualization.Chart
             var downSegmentX = lowerLine == null ? new List<double>() : _toArray(lowerLine._getSegmentXs());
             var downSegmentY = lowerLine == null ? new List<double>() : _toArray(lowerLine._getSegmentYs());
 
-            var m = (int)Math.c(upSegmentX.Count, upSegmentY.Count);
-            var n = (int)Math.c(downSegmentX.Count, downSegmentY.Count);
+            var m = (int)System.Math.Min(upSegmentX.Count, upSegmentY.Count);
+            var n = (int)System.Math.Min(downSegmentX.Count, downSegmentY.Count);
             // Nothing is drawn when the upper line has fewer than two coordinates and the lower
             // line has none.
             if (m < 2 && n < 1) return;
@@ -52,33 +61,33 @@ namespace GrapeCity.DataVisualization.Chart
                 // When both lines end on the same point, the lower line's last value is left out
                 // so the closed outline does not repeat that vertex. For example, upper xs [0,1,2]
                 // and lower xs [0,1,2] give [0,1,2,1,0].
-                if (get(upSegmentX, upSegmentX.Count - 1) == get(downSegmentX, downSegmentX.Count - 1)
-                    && get(upSegmentY, upSegmentY.Count - 1) == get(downSegmentY, downSegmentY.Count - 1))
+                if (upSegmentX.get(upSegmentX.Count - 1) == downSegmentX.get(downSegmentX.Count - 1)
+                    && upSegmentY.get(upSegmentY.Count - 1) == downSegmentY.get(downSegmentY.Count - 1))
                 {
                     // The lower line is reversed so the outline runs forward along the upper line
                     // and back along the lower line, which forms one closed ring instead of a
                     // self-crossing shape.
-                    ys = concat(upSegmentY, reverse(slice(downSegmentY, 0, downSegmentY.Count - 1)));
-                    xs = concat(upSegmentX, reverse(slice(downSegmentX, 0, downSegmentX.Count - 1)));
+                    ys = upSegmentY.concat((downSegmentY.slice(0, downSegmentY.Count - 1)).reverse());
+                    xs = upSegmentX.concat((downSegmentX.slice(0, downSegmentX.Count - 1)).reverse());
                 }
                 else
                 {
                     // When the ends differ, the whole lower line is appended in reverse, and the
                     // polygon closes from the lower line's first point back to the upper line's
                     // first point.
-                    xs = concat(upSegmentX, reverse(slice(downSegmentX)));
-                    ys = concat(upSegmentY, reverse(slice(downSegmentY)));
+                    xs = upSegmentX.concat(downSegmentX.slice().reverse());
+                    ys = upSegmentY.concat(downSegmentY.slice().reverse());
                 }
             }
             else if (m > 0)
             {
-                xs = slice(upSegmentX);
-                ys = slice(upSegmentY);
+                xs = upSegmentX.slice();
+                ys = upSegmentY.slice();
             }
             else
             {
-                xs = slice(downSegmentX);
-                ys = slice(downSegmentY);
+                xs = downSegmentX.slice();
+                ys = downSegmentY.slice();
             }
 
             // The fill is drawn with a zero stroke width so that no outline is painted here;
@@ -111,25 +120,25 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (downSegmentX.Count > 0 && downSegmentY.Count > 0)
             {
-                if (get(upSegmentX, upSegmentX.Count - 1) == get(downSegmentX, downSegmentX.Count - 1)
-                    && get(upSegmentY, upSegmentY.Count - 1) == get(downSegmentY, downSegmentY.Count - 1))
+                if (upSegmentX.get(upSegmentX.Count - 1) == downSegmentX.get(downSegmentX.Count - 1)
+                    && upSegmentY.get(upSegmentY.Count - 1) == downSegmentY.get(downSegmentY.Count - 1))
                 {
 
-                    xs = concat(upSegmentX, reverse(slice(downSegmentX, 0, downSegmentX.Count - 1)));
-                    ys = concat(upSegmentY, reverse(slice(downSegmentY, 0, downSegmentY.Count - 1)));
+                    xs = upSegmentX.concat((downSegmentX.slice(0, downSegmentX.Count - 1)).reverse());
+                    ys = upSegmentY.concat((downSegmentY.slice(0, downSegmentY.Count - 1)).reverse());
 
                 }
                 else
                 {
-                    xs = concat(upSegmentX, reverse(slice(downSegmentX)));
-                    ys = concat(upSegmentY, reverse(slice(downSegmentY)));
+                    xs = upSegmentX.concat(downSegmentX.slice().reverse());
+                    ys = upSegmentY.concat(downSegmentY.slice().reverse());
                 }
 
             }
             else
             {
-                xs = slice(upSegmentX);
-                ys = slice(upSegmentY);
+                xs = upSegmentX.slice();
+                ys = upSegmentY.slice();
             }
 
             return _AlgorithmUtils._pointInPolygon(point, xs, ys);
@@ -191,8 +200,8 @@ namespace GrapeCity.DataVisualization.Chart
             var downSegmentX = lowerLine == null ? new List<double>() : _toArray(lowerLine._getSegmentXs());
             var downSegmentY = lowerLine == null ? new List<double>() : _toArray(lowerLine._getSegmentYs());
 
-            var m = (int)Math.c(upSegmentX.Count, upSegmentY.Count);
-            var n = (int)Math.c(downSegmentX.Count, downSegmentY.Count);
+            var m = (int)System.Math.Min(upSegmentX.Count, upSegmentY.Count);
+            var n = (int)System.Math.Min(downSegmentX.Count, downSegmentY.Count);
             if (m < 1 && n < 1)
             {
                 return null;
@@ -206,16 +215,16 @@ namespace GrapeCity.DataVisualization.Chart
             xs = new List<double>();
             ys = new List<double>();
             // Uses the same end-point rule as _drawPiece so the shape matches the drawn outline.
-            if (get(upSegmentX, m - 1) == get(downSegmentX, n - 1)
-                && get(upSegmentY, m - 1) == get(downSegmentY, n - 1))
+            if (upSegmentX.get(m - 1) == downSegmentX.get(n - 1)
+                && upSegmentY.get(m - 1) == downSegmentY.get(n - 1))
             {
-                ys = concat(upSegmentY, reverse(slice(downSegmentY, 0, n - 1)));
-                xs = concat(upSegmentX, reverse(slice(downSegmentX, 0, n - 1)));
+                ys = upSegmentY.concat((downSegmentY.slice(0, n - 1)).reverse());
+                xs = upSegmentX.concat((downSegmentX.slice(0, n - 1)).reverse());
             }
             else
             {
-                xs = concat(upSegmentX, reverse(slice(downSegmentX)));
-                ys = concat(upSegmentY, reverse(slice(downSegmentY)));
+                xs = upSegmentX.concat(downSegmentX.slice().reverse());
+                ys = upSegmentY.concat(downSegmentY.slice().reverse());
             }
 
             return new _PolygonShape(_toPoints(xs, ys));
@@ -318,9 +327,9 @@ namespace GrapeCity.DataVisualization.Chart
                         render.strokeWidth = dsw.left;
                         // The left side joins the first lower point to the first upper point. It
                         // is drawn only when both lines have points.
-                        var lineXs = downXs.Count > 0 && upXs.Count > 0 ? new List<double> { get(downXs, 0), get(upXs, 0) } : new List<double>();
+                        var lineXs = downXs.Count > 0 && upXs.Count > 0 ? new List<double> { downXs.get(0), upXs.get(0) } : new List<double>();
 
-                        var lineYs = downYs.Count > 0 && upYs.Count > 0 ? new List<double> { get(downYs, 0), get(upYs, 0) } : new List<double>();
+                        var lineYs = downYs.Count > 0 && upYs.Count > 0 ? new List<double> { downYs.get(0), upYs.get(0) } : new List<double>();
 
 
                         if ((lineXs.Count > 0) && (lineYs.Count > 0))
@@ -332,8 +341,8 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         render.strokeWidth = dsw.right;
                         // The right side joins the last lower point to the last upper point.
-                        var lineXs = downXs.Count > 0 && upXs.Count > 0 ? new List<double> { get(downXs, downXs.Count - 1), get(upXs, upXs.Count - 1) } : new List<double>();
-                        var lineYs = downYs.Count > 0 && upYs.Count > 0 ? new List<double> { get(downYs, downYs.Count - 1), get(upYs, upYs.Count - 1) } : new List<double>();
+                        var lineXs = downXs.Count > 0 && upXs.Count > 0 ? new List<double> { downXs.get(downXs.Count - 1), upXs.get(upXs.Count - 1) } : new List<double>();
+                        var lineYs = downYs.Count > 0 && upYs.Count > 0 ? new List<double> { downYs.get(downYs.Count - 1), upYs.get(upYs.Count - 1) } : new List<double>();
 
                         if ((lineXs.Count > 0) && (lineYs.Count > 0))
                         {
@@ -354,11 +363,11 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         private List<IPoint> _toPoints(List<double> xs, List<double> ys)
         {
-            var max = Math.c(xs.Count, ys.Count);
+            var max = System.Math.Min(xs.Count, ys.Count);
             var r = new List<IPoint>();
             for (var i = 0.0; i < max; i++)
             {
-                r.push(new _Point(get(xs, (int)i), get(ys, (int)i)));
+                r.push(new _Point(xs.get((int)i), ys.get((int)i)));
             }
 
             return r;

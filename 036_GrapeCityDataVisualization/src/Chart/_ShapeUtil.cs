@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart {
-    public class _ShapeUtil {
+    public static partial class _ShapeUtil {
         public const double PRECISION = 1e-08;
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /// <param name="shape">Define shape.</param>
         /// <param name="point">Define point.</param>
         ///<returns>true if the shape contains a point.</returns>
-        public static bool _shapeContainsPoint(IShape shape, IPoint point) {
+        public static bool _shapeContainsPoint(this IShape shape, IPoint point) {
             if (shape != null && point != null) {
                 var accesser = shape.queryInterface("");
                 if (accesser != null) {

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _ShowZeroValueBarDonutDataPointViewLayoutPlugin : _BaseBarDonutDataPointViewLayout, IViewLayoutBuilder
+    public class _ShowZeroValueBarDonutDataPointViewLayoutPlugin : _BaseBarDonutDataPointViewLayout, IViewLayoutBuilder, IPlugin
     {
         public _ShowZeroValueBarDonutDataPointViewLayoutPlugin()
         {

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _ShowZeroValueBarRectangleDataPointViewLayoutPlugin : _BaseBarRectangleDataPointViewLayout, IViewLayoutBuilder
+    public class _ShowZeroValueBarRectangleDataPointViewLayoutPlugin : _BaseBarRectangleDataPointViewLayout, IViewLayoutBuilder, IPlugin
     {
         public _ShowZeroValueBarRectangleDataPointViewLayoutPlugin()
         {

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.ObjectExtension;
-using static GrapeCity.DataVisualization.TypeScript.ObjectExtension.Fields;
-using static GrapeCity.DataVisualization.TypeScript.ObjectExtension.Methods;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -23,22 +23,22 @@ namespace GrapeCity.DataVisualization.Chart
                 // though its size still counts toward maxSize.
                 if (angle != null && angle > 0 && angle < (0.53) * Math.PI)
                 {
-                    label._setPosition(_DataLabelPosition.BottomRight);
+                    label._setPosition(_RadialSmartDataLabelView._RightBottom);
                     topLabels.push(label);
                 }
                 else if (angle != null && angle >= (0.53) * Math.PI && angle < Math.PI)
                 {
-                    label._setPosition(_DataLabelPosition.LeftBottom);
+                    label._setPosition(_RadialSmartDataLabelView._LeftBottom);
                     leftLabels.push(label);
                 }
                 else if (angle != null && angle >= Math.PI && angle < (1.94) * Math.PI)
                 {
-                    label._setPosition(_DataLabelPosition.TopLeft);
+                    label._setPosition(_RadialSmartDataLabelView._LeftTop);
                     bottomLabels.push(label);
                 }
                 else if (angle != null && angle >= (1.94) * Math.PI && angle < (_Utility._PI2))
                 {
-                    label._setPosition(_DataLabelPosition.RightTop);
+                    label._setPosition(_RadialSmartDataLabelView._RightTop);
                     rightLabels.push(label);
                 }
                 var size = label._rectangle().size;

@@ -54,7 +54,7 @@ namespace GrapeCity.DataVisualization.Chart
 
     public double _getSegmentCount()
     {
-      return TypeScript.Math.c(this._segmentXs.Count, this._segmentYs.Count);
+      return System.Math.Min(this._segmentXs.Count, this._segmentYs.Count);
     }
 
     public bool _isEmpty()
@@ -64,7 +64,7 @@ namespace GrapeCity.DataVisualization.Chart
 
     protected virtual void _init()
     {
-      double count = TypeScript.Math.c(this._originalXs.Count, this._originalYs.Count);
+      double count = System.Math.Min(this._originalXs.Count, this._originalYs.Count);
       if (count < 2)
       {
         this._segmentXs.push(this._originalXs);

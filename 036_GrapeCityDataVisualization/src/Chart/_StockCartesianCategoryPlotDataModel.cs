@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             var categoryFields = (categoryEncodingDefinition._dataFieldDefinitions as List<IDataFieldDefinition>).slice().reverse();
 
-            var details = this._cartesianPlotDefinition()._detailDefinitions().filter(a => a._group != EncodingGroup.Trend);
+            var details = this._cartesianPlotDefinition()._detailDefinitions().filter(a => a._group != global::GrapeCity.DataVisualization.Options.Group.Trend);
 
             var timeDetail = this._findMirrorDetailEncodingDefinition();
 
@@ -30,7 +30,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var allValues = new List<DataValueType>();
                 var xMap = new _Map<DataValueType, IDimensionValue>();
 
-                if (xDimension._getDefinition()._getDefaultScaleType() == ScaleType.Continuous)
+                if (xDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Linear)
                 {
                     foreach (var value in xDimension._dimensionValues())
                     {
@@ -49,7 +49,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                 var yMap = new _Map<DataValueType, IDimensionValue>();
 
-                if (yDimension._getDefinition()._getDefaultScaleType() == ScaleType.Continuous)
+                if (yDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Linear)
                 {
                     foreach (var value in yDimension._dimensionValues())
                     {
@@ -230,7 +230,7 @@ namespace GrapeCity.DataVisualization.Chart
                 values.push(new _DimensionValue(item));
             }
 
-            if (yDimension._getDefinition()._getDefaultScaleType() == ScaleType.Continuous)
+            if (yDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Linear)
             {
                 var temp = new List<IDimensionValue>();
                 foreach (var item in values)

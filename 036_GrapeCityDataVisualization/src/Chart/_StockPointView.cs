@@ -6,8 +6,16 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Options;
 
-    public class _StockPointView : _BaseCartesianPointView<ICartesianSeriesView, IStockValuePointDataModel>, IStockPointView
+    public partial class _StockPointView : _BaseCartesianPointView<ICartesianSeriesView, IStockValuePointDataModel>, IStockPointView
     {
+        /// <summary>
+        /// A point of a stock plot (high, low, open, close values) at the given index.
+        /// </summary>
+        public _StockPointView(ICartesianSeriesView ownerView, IStockValuePointDataModel data, int index, IPointStyleBuilder pointStyleBuilder = null)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+        }
+
         public IStockValuePointDataModel _getStockValuePointDataModel()
         {
             return this._data;
@@ -385,7 +393,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     return new _HLOCValueInfo(value.high, value.low, value.open, value.close, this._getCartesianPlotView()._stringFormatting());
                 }
-                var v = CommonUtilities.convertObj2Any(new _AnyValueBinding(a)._getValue(value));
+                var v = _DataValueTypeUtil._createDataValueType(new _AnyValueBinding(a)._getValue(value));
                 if (v != null)
                 {
                     return new _DataValueInfo(v, this._getCartesianPlotView()._stringFormatting());

@@ -113,7 +113,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
       _StockDimensionBuilder stockDimensionBuilder = new _StockDimensionBuilder();
 
-      var axisOptions = _definition()._axisOptions.filter(a => a.type == _BaseRuleDefinition_type._category);
+      var axisOptions = _definition()._axisOptions.filter(a => a.type == global::GrapeCity.DataVisualization.Options.AxisType.X);
 
       var stockDimension = stockDimensionBuilder.build(encodingDefinition, axisOptions.Count > 0 ? axisOptions.get(0) : null);
 
@@ -128,7 +128,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
       _StockDimensionBuilder stockDimensionBuilder = new _StockDimensionBuilder();
 
-      var axisOptions = _definition()._axisOptions.filter(a => a.type == _BaseRuleDefinition_type.value);
+      var axisOptions = _definition()._axisOptions.filter(a => a.type == global::GrapeCity.DataVisualization.Options.AxisType.Y);
 
       var stockDimension = stockDimensionBuilder.build(encodingDefinition, axisOptions.Count > 0 ? axisOptions.get(0) : null);
 
@@ -186,7 +186,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         xValues = new _Map<DataValueType, IDimensionValue>();
 
-        if (xDimension._getDefinition()._getDefaultScaleType() == _DimensionKind._Discrete)
+        if (xDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
         {
           foreach (var dimensionValue in xDimension._dimensionValues())
           {
@@ -196,7 +196,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         yValues = new _Map<DataValueType, IDimensionValue>();
 
-        if (yDimension._getDefinition()._getDefaultScaleType() == _DimensionKind._Discrete)
+        if (yDimension._getDefinition()._getDefaultScaleType() == global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
         {
           foreach (var dimensionValue in yDimension._dimensionValues())
           {

@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
 			if (json._isNoneOrUndefined()) return null;
 			// Non-string elements go through the string converter under this converter's strict
 			// flag.
-			return _ArrayConverter._toArrayOption(json, settings, defaultOption: new List<string>(), converter: _System__JsonDeserializers._string(_strictMode)._fromJson);
+			return _ArrayConverter._toArrayOption(json, settings, new List<string>(), _System__JsonDeserializers._string(_strictMode)._fromJson);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
 
 
 namespace GrapeCity.DataVisualization.Chart

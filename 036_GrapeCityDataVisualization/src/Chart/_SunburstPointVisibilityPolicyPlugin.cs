@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public class _SunburstPointVisibilityPolicyPlugin :
         IPointVisibilityPolicy,
-        IPointVisibilityPolicyBuilder
+        IPointVisibilityPolicyBuilder, IPlugin
     { 
         public _SunburstPointVisibilityPolicyPlugin()
         {

@@ -218,9 +218,9 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
-            // An Inside connector starts at the symbol's true centre. Otherwise it starts at the
+            // A centred connector starts at the symbol's true centre. Otherwise it starts at the
             // cloned centre, which on this path is never edited, so both currently coincide.
-            if (_linePosition() == Options.Position.Inside)
+            if (_linePosition() == Options.LinePosition.Center)
             {
                 _startPoint = rectangle.center;
             }

@@ -223,9 +223,9 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
-            // center was moved to the symbol edge the label attaches to, so a non-Inside connector
-            // starts on that edge while an Inside one starts at the symbol's middle.
-            if (_linePosition() == Options.Position.Inside)
+            // center was moved to the symbol edge the label attaches to, so a connector starts on
+            // that edge, or at the symbol's middle when its position is Center.
+            if (_linePosition() == Options.LinePosition.Center)
             {
                 _startPoint = rectangle.center;
             }

@@ -15,6 +15,16 @@ namespace GrapeCity.DataVisualization.Chart
         private ITextNumberContent _textNumberContent;
         private readonly string _defaultShape;
 
+        /// <summary>
+        /// A point of a text plot at the given index. Its default shape name is hidden and has no
+        /// key, so it is empty.
+        /// </summary>
+        public _TextCartesianPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder = null)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+            _defaultShape = "";
+        }
+
         public string _getDefaultShape()
         {
             return _defaultShape;

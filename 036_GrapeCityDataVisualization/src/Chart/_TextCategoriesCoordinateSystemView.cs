@@ -3,7 +3,6 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Collections.Generic;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using static GrapeCity.DataVisualization.TypeScript.TypeScriptExtensions;
 
     public class _TextCategoriesCoordinateSystemView : _BaseCoordinateSystemView<ILayoutView, ICoordinateSystemDefinition, ITextCategoriesPlotListView>, ITextCategoriesCoordinateSystemView
     {
@@ -158,10 +157,10 @@ namespace GrapeCity.DataVisualization.Chart
                     if (label._isVisible())
                     {
                         var rotatedRect = label._getRotatedRectangle();
-                        var left = Math.e(rotatedRect.leftTop.x, rotatedRect.rightTop.x, rotatedRect.rightBottom.x, rotatedRect.leftBottom.x);
-                        var top = Math.e(rotatedRect.leftTop.y, rotatedRect.rightTop.y, rotatedRect.rightBottom.y, rotatedRect.leftBottom.y);
-                        var right = Math.b(rotatedRect.leftTop.x, rotatedRect.rightTop.x, rotatedRect.rightBottom.x, rotatedRect.leftBottom.x);
-                        var bottom = Math.b(rotatedRect.leftTop.y, rotatedRect.rightTop.y, rotatedRect.rightBottom.y, rotatedRect.leftBottom.y);
+                        var left = Math.min(rotatedRect.leftTop.x, rotatedRect.rightTop.x, rotatedRect.rightBottom.x, rotatedRect.leftBottom.x);
+                        var top = Math.min(rotatedRect.leftTop.y, rotatedRect.rightTop.y, rotatedRect.rightBottom.y, rotatedRect.leftBottom.y);
+                        var right = Math.max(rotatedRect.leftTop.x, rotatedRect.rightTop.x, rotatedRect.rightBottom.x, rotatedRect.leftBottom.x);
+                        var bottom = Math.max(rotatedRect.leftTop.y, rotatedRect.rightTop.y, rotatedRect.rightBottom.y, rotatedRect.leftBottom.y);
 
                         //rectangle to contain rotated
                         var rectContainingRotated = new _Rectangle(left, top, right - left, bottom - top);

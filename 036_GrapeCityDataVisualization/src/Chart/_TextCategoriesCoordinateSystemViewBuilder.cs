@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using static GrapeCity.DataVisualization.TypeScript.TypeScriptExtensions;
 
     public class _TextCategoriesCoordinateSystemViewBuilder : ICoordinateSystemViewBuilder
     {

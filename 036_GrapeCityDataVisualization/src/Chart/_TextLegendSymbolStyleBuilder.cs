@@ -218,7 +218,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // This reaches the plot definition through the plot area view, while the symbol style
             // above uses the legend definition's plot definition.
-            IPlotDefinition plotDefinition = legendSymbolView._legendItemView()._getLegendView()._getPlotAreaView()._getDefinition();
+            var plotDefinition = legendSymbolView._legendItemView()._getLegendView()._getPlotAreaView()._getDefinition();
             _OptionUtility._applyStyleOption(Style, plotDefinition._dvConfigOption.style);
             dataPointStyle = legendSymbolView._getDataPointStyleOption();
             selectedStyle = legendSymbolView._getSelectedStyle();

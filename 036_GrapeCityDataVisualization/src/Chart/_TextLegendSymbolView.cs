@@ -67,7 +67,7 @@ namespace GrapeCity.DataVisualization.Chart
 			System.Nullable<double> size2 = default(System.Nullable<double>);
 			render.beginTransform();
 			size2 = null;
-			style = _StyleUtility._buildStyle(size2, (System.Nullable<double>)null, size2, (System.Nullable<double>)null, size2, (System.Nullable<double>)null);
+			style = _StyleUtility._buildStyle(size2, (string)null, size2, (string)null, size2, (string)null);
 			_OptionUtility._applyTextStyleOption(style, _getTextStyle());
 			_OptionUtility._applyTextStyleOption(style, _LegendUtility._getRelatedPointViewsTextStyle(this));
 			render.fontSize = _getFontSize(size, style.fontSize);
@@ -179,7 +179,7 @@ namespace GrapeCity.DataVisualization.Chart
 	public  class 
 		_CartesianLegendLayerDefinition : 
 		_BuildInLegendLayerDefinition, 
-		ILegendLayerDefinitionBuilder
+		ILegendLayerDefinitionBuilder, IPlugin
 	{
 		private string _name;
 

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _TextPointAnnotationOverlayItemView : _AnnotationOverlayItemView
+    public abstract partial class _TextPointAnnotationOverlayItemView : _AnnotationOverlayItemView
     {
         protected readonly ICartesianPointView _pointView;
         protected abstract IAnnotation _createAnnotation();
@@ -41,10 +41,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (pointView != null)
             {
                 var attachmentManager = pointView._getAttachmentAgentManager();
-                if (_bindAttachmentManager(
-                    manager: attachmentManager,
-                    name: _identity()
-                ))
+                if (_bindAttachmentManager(attachmentManager, _id()))
                 {
                     ___parentView = pointView;
                 }

@@ -2,9 +2,9 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _TextStyleOptionExtension
+    public static class _TextStyleOptionExtension
     {
-        static public void _mergeToInternalTextStyleOption(IInternalTextStyleOption des, ITextStyleOption src)
+        static public void _mergeToInternalTextStyleOption(this IInternalTextStyleOption des, ITextStyleOption src)
         {
             if (ReferenceEquals(null, des)
                 || ReferenceEquals(null, src))

@@ -330,7 +330,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // Major ticks are replaced only when their values differ, so an unchanged list keeps
             // its instance.
-            if (!ArrayHelper.equals(major_ticks, _getMajorTicks()))
+            if (!_Shared.EqArray(major_ticks, _getMajorTicks()))
             {
                 _setMajorTicks(major_ticks);
             }

@@ -21,12 +21,11 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Any type other than auto yields the value, niced included; only a missing option or auto
-        /// gives null.
+        /// A bound the option gives is kept fixed; a missing one gives null.
         /// </summary>
         private double? getMinValue(IAxisOption option)
         {
-            if ((option.min != null) && ((option.min.type != AxisScaleType.auto) || (option.min.type == AxisScaleType.niced)))
+            if (option.min != null)
             {
                 return new double?(option.min.value);
             }
@@ -34,11 +33,11 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Same rule as the minimum: everything but auto, niced included, yields the value.
+        /// A bound the option gives is kept fixed; a missing one gives null.
         /// </summary>
         private double? getMaxValue(IAxisOption option)
         {
-            if ((option.max != null) && ((option.max.type != AxisScaleType.auto) || (option.max.type == AxisScaleType.niced)))
+            if (option.max != null)
             {
                 return new double?(option.max.value);
             }

@@ -5,7 +5,7 @@ using System;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public interface ITextTransformInfo :
+    public partial interface ITextTransformInfo :
         IAnchoredTransformInfo
     {
         string _getText();

@@ -8,10 +8,6 @@ using System.Text.Json.Serialization;
 
 using GrapeCity.DataVisualization.TypeScript;
 using static GrapeCity.DataVisualization.Chart._ViewUtility;
-using static GrapeCity.DataVisualization.TypeScript.ObjectExtension;
-using static GrapeCity.DataVisualization.TypeScript.ObjectExtension.Fields;
-using static GrapeCity.DataVisualization.TypeScript.ObjectExtension.Methods;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 
 namespace GrapeCity.DataVisualization.Chart
 {

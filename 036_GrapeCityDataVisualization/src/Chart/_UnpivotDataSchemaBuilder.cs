@@ -4,7 +4,6 @@ namespace GrapeCity.DataVisualization.Chart
     using GrapeCity.DataVisualization.Chart;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using static GrapeCity.DataVisualization.Infrastructure.insight;
     public class _UnpivotDataSchemaBuilder : _DataSchemaBuilder
     {
         protected override Dictionary<string, IDataField> _analyseItems(List<object> items, IDateStringParser dateParser, IDataOption dataOption)

@@ -39,7 +39,7 @@ namespace GrapeCity.DataVisualization.Chart
             foreach (IPaletteItemOption k in b) 
             {
 
-                if (k.data != null || k.type != AreaStyleType.none)
+                if (k.data != null || k.type != global::GrapeCity.DataVisualization.Options.PaletteItemType.none)
                 {
                     c.push(k);
                 }
@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                 foreach (IPaletteItemOption l in a._colorWithValueOptions) 
                 {
-                    if (!(l.data != null || l.type != AreaStyleType.none)) continue;
+                    if (!(l.data != null || l.type != global::GrapeCity.DataVisualization.Options.PaletteItemType.none)) continue;
                     
                     if (c.find(m => m.type == l.type && m.data == l.data) == null) 
                     {

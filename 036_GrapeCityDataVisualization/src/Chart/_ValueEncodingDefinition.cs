@@ -9,7 +9,7 @@ namespace GrapeCity.DataVisualization.Chart
 	{
 		public abstract string _getIdentifier();
 		public abstract string _getLabel();
-		public _ValueEncodingDefinition(IPlotDefinition plotDefinition, bool excludeNulls, ISortDefinition sortDefinition) : base(plotDefinition)
+		public _ValueEncodingDefinition(IPlotDefinition plotDefinition, bool excludeNulls, ISortDefinition sortDefinition = default) : base(plotDefinition)
 		{
 			_excludeNulls = excludeNulls;
 			_sortDefinition = sortDefinition;

@@ -3,25 +3,25 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _ValueOptionExtension
+    public static class _ValueOptionExtension
     {
 
-        public static IValueOption _starValueOption(double value) => new _ValueOption {
+        public static IValueOption _starValueOption(this double value) => new _ValueOption {
             type = ValueOptionType.Star,
             value = value
         };
 
-        public static IValueOption _pixelValueOption(double value) => new _ValueOption {
+        public static IValueOption _pixelValueOption(this double value) => new _ValueOption {
             type = ValueOptionType.Pixel,
             value = value
         };
 
-        public static IValueOption _percentageValueOption(double value) => new _ValueOption {
+        public static IValueOption _percentageValueOption(this double value) => new _ValueOption {
             type = ValueOptionType.Percentage,
             value = value
         };
 
-        public static double _parseValueWithUnit(string str, string unit)
+        public static double _parseValueWithUnit(this string str, string unit)
         {
             str = str.trim().toLowerCase();
 
@@ -38,7 +38,7 @@ namespace GrapeCity.DataVisualization.Chart
             return double.NaN;
         }
         
-        public static IValueOption _parseNumberPixelPercentageValueOption(double num, double? minPercentage, double? maxPercentage, bool leftClose, bool rightClose)
+        public static IValueOption _parseNumberPixelPercentageValueOption(double num, double? minPercentage, double? maxPercentage, bool leftClose, bool rightClose = default)
         {
             if (Functions.isNaN(num) == false)
             {
@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
                     }
                 }
 
-                return (_percentageValueOption(num));
+                return (_ValueOptionExtension._percentageValueOption(num));
             }
             
             return null;
@@ -74,19 +74,19 @@ namespace GrapeCity.DataVisualization.Chart
 
         public static IValueOption _parseStringPixelPercentageValueOption(string str, double? minPercentage, double? maxPercentage, bool leftClose, bool rightClose)
         {
-            var pixelValue = _parseValueWithUnit(str, "px");
+            var pixelValue = _ValueOptionExtension._parseValueWithUnit(str, "px");
             if (Functions.isNaN(pixelValue) == false)
             {
                 return (_pixelValueOption(pixelValue));
             }
 
-            var percentageValue = _parseValueWithUnit(str, "%");
+            var percentageValue = _ValueOptionExtension._parseValueWithUnit(str, "%");
             if (Functions.isNaN(percentageValue) == false)
             {
-                return (_percentageValueOption(percentageValue / 100));
+                return (_ValueOptionExtension._percentageValueOption(percentageValue / 100));
             }
             
-            var samePPValue = _parseValueWithUnit(str, "");
+            var samePPValue = _ValueOptionExtension._parseValueWithUnit(str, "");
             if (Functions.isNaN(samePPValue) == false)
             {
                 return _parseNumberPixelPercentageValueOption(samePPValue, minPercentage, maxPercentage, leftClose, rightClose);
@@ -97,13 +97,13 @@ namespace GrapeCity.DataVisualization.Chart
         
         public static IValueOption _parseStringPixelValueOption(string str)
         {
-            var pixelValue = _parseValueWithUnit(str, "px");
+            var pixelValue = _ValueOptionExtension._parseValueWithUnit(str, "px");
             if (Functions.isNaN(pixelValue) == false)
             {
                 return (_pixelValueOption(pixelValue));
             }
 
-            pixelValue = _parseValueWithUnit(str, "");
+            pixelValue = _ValueOptionExtension._parseValueWithUnit(str, "");
             if (Functions.isNaN(pixelValue) == false)
             {
                 return _pixelValueOption(pixelValue);

@@ -101,7 +101,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             if (dimension._getDefinition()._getEncodingDefinition() != null)
             {
-                if (dimension._getDefinition()._getDefaultScaleType() != DimensionScaleType.Categorical)
+                if (dimension._getDefinition()._getDefaultScaleType() != global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     // Filtering a point in removes its value from the dimension and filtering it
                     // out adds it back, so repeated calls with the same flag each repeat the same

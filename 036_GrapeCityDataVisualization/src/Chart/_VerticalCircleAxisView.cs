@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
             double shapeInnerRadius = this._radius;
 
             double shapeOuterRadius;
-            if (this._position() == _axis_position.middle && shapeInnerRadius >= 0)
+            if (this._position() == global::GrapeCity.DataVisualization.Options.AxisPosition.Middle && shapeInnerRadius >= 0)
             {
                 shapeOuterRadius = this._radius + _annoGap;
                 shapeInnerRadius = this._innerRadius * this._radius;

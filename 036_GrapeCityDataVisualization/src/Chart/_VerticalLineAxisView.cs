@@ -273,12 +273,12 @@ namespace GrapeCity.DataVisualization.Chart
                         var bottom = Math.max(rectangle.leftTop.y, rectangle.rightTop.y, rectangle.rightBottom.y, rectangle.leftBottom.y);
                         var top = Math.min(rectangle.leftTop.y, rectangle.rightTop.y, rectangle.rightBottom.y, rectangle.leftBottom.y);
                         var labelRectangle = new _Rectangle(left, top, right - left, bottom - top);
-                        if (this._orientation() == Options.Orientation.Vertical)
+                        if (this._orientation() == Orientation.Vertical)
                         {
                             labelRectangle.left -= padding != null ? padding.left.value : 0;
                             labelRectangle.width += padding != null ? padding.left.value + padding.right.value : 0;
                         }
-                        else if (this._orientation() == Options.Orientation.Horizontal)
+                        else if (this._orientation() == Orientation.Horizontal)
                         {
                             labelRectangle.top -= padding != null ? padding.top.value : 0;
                             labelRectangle.height += padding != null ? padding.top.value + padding.bottom.value : 0;

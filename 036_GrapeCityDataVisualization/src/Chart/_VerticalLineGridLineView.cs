@@ -25,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 		public override void _unvisualizeGridline(List<double> otherAxisLinePositions)
 		{
-			var position = orientation == ChartOrientation.Vertical ? _startPoint.x : _startPoint.y;
+			var position = orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical ? _startPoint.x : _startPoint.y;
 			if (otherAxisLinePositions.indexOf(position) != -1)
 			{
 				_visible = false;

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public class _ViewUtility
+	public partial class _ViewUtility
 	{
 		private static IStyle _style = null;
 		private static IStyle _textStyle = null;

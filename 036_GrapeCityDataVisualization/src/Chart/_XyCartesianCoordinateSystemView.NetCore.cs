@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _XyCartesianCoordinateSystemView : _CartesianCoordinateSystemView, IXyCartesianCoordinateSystemView
+    public partial class _XyCartesianCoordinateSystemView : _CartesianCoordinateSystemView, IXyCartesianCoordinateSystemView
     {
         private IRectangle _plotLogicRect;
 

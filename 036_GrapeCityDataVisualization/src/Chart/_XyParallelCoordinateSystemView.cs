@@ -38,7 +38,7 @@ namespace GrapeCity.DataVisualization.Chart
         var axisView = axisViewBuilder.buildAxisView(coordinateSystemView, axisDefinition);
         if (axisView != null && axisView is ILineParallelAxisView lineParallelAxisView)
         {
-          if (axisView._getDefinition()._orientation == _GraphicAxisOrientation._horizontal)
+          if (axisView._getDefinition()._orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
           {
             return lineParallelAxisView;
           }
@@ -178,7 +178,7 @@ namespace GrapeCity.DataVisualization.Chart
       var axisTitlePosition = _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
 
       double totalXLabelHigh;
-      if (titlePosition == _TitlePosition._top)
+      if (titlePosition == global::GrapeCity.DataVisualization.Options.TitlePosition.Start)
       {
         totalXLabelHigh = maxTitleHeight + axisTitlePosition;
 
@@ -241,7 +241,7 @@ namespace GrapeCity.DataVisualization.Chart
         var titleView = coordinateSystemView._titleView();
         if (titleView != null)
         {
-          var titleInterval = titlePosition == _TitlePosition._top ? innerRect.top - innerRectangle.top - titleGap : innerRectangle.bottom - innerRect.bottom - titleGap;
+          var titleInterval = titlePosition == global::GrapeCity.DataVisualization.Options.TitlePosition.Start ? innerRect.top - innerRectangle.top - titleGap : innerRectangle.bottom - innerRect.bottom - titleGap;
           if (i == 0)
           {
             titleView._measure(render, new _Size((innerRect.left - innerRectangle.left) + _tempAxisInterval / 2, titleInterval));
@@ -290,7 +290,7 @@ namespace GrapeCity.DataVisualization.Chart
     {
       var definition = (IParallelCoordinateSystemDefinition)coordinateSystemView._getDefinition();
       var _inputParallelAxisOption = definition._getParallelAxisOption();
-      var _titlePosition = _inputParallelAxisOption != null ? _inputParallelAxisOption.titlePosition : _TitlePosition._top;
+      var _titlePosition = _inputParallelAxisOption != null ? _inputParallelAxisOption.titlePosition : global::GrapeCity.DataVisualization.Options.TitlePosition.Start;
       var titleGap = _inputParallelAxisOption != null && _inputParallelAxisOption.titleGap is double _inputTitleGap ? _inputTitleGap : _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
       var axisViews = new List<ILineParallelAxisView>();
       coordinateSystemView._traverseAxisView<ITraverseContext>(delegate (IParallelAxisView view, ITraverseContext traverseContext) { axisViews.push((ILineParallelAxisView)view); }, null);
@@ -333,7 +333,7 @@ namespace GrapeCity.DataVisualization.Chart
             _xd = _xt - (_axisInterval / 2);
           }
           IRectangle _w;
-          if (_titlePosition == _TitlePosition._top)
+          if (_titlePosition == global::GrapeCity.DataVisualization.Options.TitlePosition.Start)
           {
             _w = new _Rectangle(_xt, innerRect.top, _dx, innerRect.height);
             var _yx = _w.top - titleGap - innerRectangle.top;
@@ -437,7 +437,7 @@ namespace GrapeCity.DataVisualization.Chart
         var axisView = axisViewBuilder.buildAxisView(coordinateSystemView, axisDefinition);
         if (axisView != null && axisView is ILineParallelAxisView lineParallelAxisView)
         {
-          if (axisView._getDefinition()._orientation == _GraphicAxisOrientation._vertical)
+          if (axisView._getDefinition()._orientation == global::GrapeCity.DataVisualization.Chart.Orientation.Vertical)
           {
             return lineParallelAxisView;
           }

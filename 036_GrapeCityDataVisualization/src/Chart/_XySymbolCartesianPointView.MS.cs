@@ -1,13 +1,13 @@
+using static GrapeCity.DataVisualization.TypeScript.Global;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 using Options = GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
     public class _XySymbolCartesianPointView : _BaseSymbolCartesianPointView
     {
-        public _XySymbolCartesianPointView(ICartesianSeriesView plotView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder)
+        public _XySymbolCartesianPointView(ICartesianSeriesView plotView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder = default)
         : base(plotView, data, index, pointStyleBuilder)
         {
         }

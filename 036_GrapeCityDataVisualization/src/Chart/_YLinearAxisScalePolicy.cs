@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.TypeScript;
-using Size = GrapeCity.DataVisualization.TypeScript.Size;
-using StringBuilder = GrapeCity.DataVisualization.TypeScript.StringBuilder;
 using Math = GrapeCity.DataVisualization.TypeScript.Math;
 using GrapeCity.DataVisualization.Chart;
 using System;
@@ -45,7 +43,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 		public IAxisScalePolicy buildAxisScalePolicy(IAxisModel owner, Options.ValueScaleType scaleType)
 		{
-			if (scaleType == Options.ValueScaleType.LinearAxis && owner.axisType == ChartAxisType.Y)
+			if (scaleType == Options.ValueScaleType.LinearAxis && owner.axisType == global::GrapeCity.DataVisualization.Options.AxisType.Y)
 				return this;
 			return null;
 		}

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _YLinearAxisScalePolicyV1Plugin : _BaseLinearAxisScalePolicy, IAxisScalePolicyBuilder
+    public class _YLinearAxisScalePolicyV1Plugin : _BaseLinearAxisScalePolicy, IAxisScalePolicyBuilder, IPlugin
     {
         private string _name;
         private string _type;

@@ -63,7 +63,7 @@ namespace GrapeCity.DataVisualization.Chart
             double? m = null;
             if(!_isFunnel() || _globalBarOption().funnelType == FunnelType.pyramid)
             {
-                m = Math.a(this._barBottom(), this._barTop());
+                m = Math.max(this._barBottom(), this._barTop());
             }
 
             if(this._plotBarOption().width != null && !Functions.isNaN(this._plotBarOption().width))

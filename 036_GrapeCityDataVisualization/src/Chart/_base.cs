@@ -211,6 +211,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// True when the user has filtered this item out.
         /// </summary>
         bool _filtered { get;set; }
+        IColor _color();
     }
 
     public interface IItemizedLegendModel : ILegendModel, IViewModel, IModel, IQueryInterface
@@ -226,6 +227,7 @@ namespace GrapeCity.DataVisualization.Chart
         DataValueType _dataPointKey();
 
         List<IPointView> _getRelatedPointViews();
+        IColor _color();
     }
 
     public interface IItemsGroupingKeyBuilder<TKey>
@@ -675,7 +677,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// The flag tells the symbol apart from other parts of the legend item, since each can be
         /// styled differently.
         /// </summary>
-        IStyle _buildLegendSymbolStyle(ILegendSymbolView legendSymbolView, IRenderContext context, bool isSymbol);
+        IStyle _buildLegendSymbolStyle(ILegendSymbolView legendSymbolView, IRenderContext context, bool isSymbol = default);
     }
 
     public interface ILegendSymbolView

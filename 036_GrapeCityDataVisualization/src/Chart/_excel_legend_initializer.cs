@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
     }
 
-    public class _ExcelLegendInitializerBuilder : ILegendInitializerBuilder
+    public class _ExcelLegendInitializerBuilder : ILegendInitializerBuilder, IPlugin
     {
         public static readonly _ExcelLegendInitializerBuilder _defaultPlugin = new _ExcelLegendInitializerBuilder();
 
@@ -100,7 +100,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (legend is _MergedValueLegendDataModel)
                 {
-                    var definitions = (legend as _MergedValueLegendDataModel)._definitions.asArray();
+                    var definitions = (legend as _MergedValueLegendDataModel)._definitions.asArray<_SingleDataFieldLegendEncodingDefinition>();
                     return new _ExcelMergedValueLegendInitializer(plotAreaView, legend as _MergedValueLegendDataModel, definitions);
                 }
             }

@@ -1,6 +1,7 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using System;
+    using String = System.String;
     using System.Collections.Generic;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
@@ -197,6 +198,33 @@ namespace GrapeCity.DataVisualization.Chart
     public abstract class _PointDataLabelFrame<TShape> : _BaseDataLabelFrame<TShape>, IPointDataLabelFrame
         where TShape : ILabelShapePrototype
     {
+        /// <summary>
+        /// The data label of a point, with the style of its connecting line; its text is the text
+        /// of its label shape.
+        /// </summary>
+        protected _PointDataLabelFrame(IPointView pointView, GrapeCity.DataVisualization.Options.IStyleOption lineOption)
+            : this(pointView, lineOption, new _LabelFrameBox())
+        {
+        }
+
+        private _PointDataLabelFrame(IPointView pointView, GrapeCity.DataVisualization.Options.IStyleOption lineOption, _LabelFrameBox box)
+            : base(pointView, box._text, lineOption)
+        {
+            box._frame = this;
+            ___pointView = pointView;
+        }
+
+        private sealed class _LabelFrameBox
+        {
+            public _PointDataLabelFrame<TShape> _frame;
+
+            public string _text()
+            {
+                var shape = _frame != null ? _frame._getContent() : default(TShape);
+                return shape != null ? shape._getText() : null;
+            }
+        }
+
         private String _cachedId;
 
         public String _id()

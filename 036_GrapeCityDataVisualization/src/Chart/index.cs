@@ -42,7 +42,7 @@ namespace GrapeCity.DataVisualization.Chart {
 			object operand = _visit(that._operand);
 			SyntaxTreeKind kind = that._kind;
 			if (kind == SyntaxTreeKind.IsTrue) {
-				return bm.n(operand);
+				return _Shared.BooleanValue(operand);
 			}
 			switch (kind) {
 			case SyntaxTreeKind.Negate:
@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart {
 			object condition = _visit(that._condition);
 			object trueValue = _visit(that._trueExpression);
 			object falseValue = _visit(that._falseExpression);
-			if (bm.n(condition)) {
+			if (_Shared.BooleanValue(condition)) {
 				return trueValue;
 			}
 			return falseValue;

@@ -143,6 +143,7 @@ namespace GrapeCity.DataVisualization.Chart
     public interface IDateDataField : IDataField, IEquatable<IDataField>
     {
         IDateStringParser _dateParser();
+        string _dataSource { get; }
     }
 
     public interface IDateDataFieldDefinition : IDataFieldDefinition, IEquatable<IDataFieldDefinition>
@@ -650,6 +651,7 @@ namespace GrapeCity.DataVisualization.Chart
         List<CartesianErrorBarGroup> _groups();
         bool _isVertical();
         IStyle _annotationStyle();
+        ICartesianPlotView _getCartesianPlotView();
     }
 
     public interface IErrorBarOverlayDefinition : IOverlayDefinition
@@ -672,11 +674,13 @@ namespace GrapeCity.DataVisualization.Chart
     {
         IShapePrototype _plus();
         IShapePrototype _minus();
+        ICartesianGroupView _getCartesianGroupView();
     }
 
     public interface IErrorBarXyCartesianOverlayItemView : IErrorBarCartesianOverlayItemView, ICartesianOverlayItemView, IOverlayItemView, IView, IQueryInterface, IHoverView, IIdentityView, ISupportConditionalFormattingRuleView, IViewModel, IModel
     {
         IAxisView _getAxisBy(bool isYRelated);
+        ICartesianGroupView _getCartesianGroupView();
     }
 
     public interface IExpression

@@ -86,7 +86,19 @@ namespace GrapeCity.DataVisualization.Options
 			this._datetime = value;
 		}
 
+		public const string _typeNumber = "number";
+		public const string _typeString = "string";
+		public const string _typeBoolean = "boolean";
+		public const string _typeDate = "datetime";
+
 		public string Type { get; private set; }
+
+		/// <summary>
+		/// A value built here always holds a value (the constructors refuse null).
+		/// </summary>
+		public bool isNull => Value == null;
+
+		public object value => Value;
 
 		public object Value
 		{

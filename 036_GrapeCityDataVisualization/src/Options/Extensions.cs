@@ -17,7 +17,7 @@ namespace GrapeCity.DataVisualization.Options
             var converters = new List<Chart.IJsonSerializerConverter> { Chart._DefaultOptionJsonSerializerConverter._defaultConverter };
             using (var writer = new Chart._JsonWriter())
             {
-                var settings = new Chart._JsonSerializerSettings(noWhitespace: true, noPrecisionLoss: true, doNotSerializeNullOption: true, doNotSerializeEmptyStringOption: true);
+                var settings = new Chart._JsonSerializerSettings(ignoreNullValues: true);
                 var serializer = new Chart._JsonSerializer(settings, converters);
                 serializer._serialize(writer, dvOption);
                 return writer.ToString();

@@ -3,7 +3,7 @@ namespace GrapeCity.DataVisualization.Options
     /// <summary>
     /// Equation text settings; a null left or top means no explicit position.
     /// </summary>
-    public interface ITrendlineEquationOption : ITrendlineTextOption, IOption
+    public partial interface ITrendlineEquationOption : ITrendlineTextOption, IOption
     {
         string equationText { get; set; }
         IStyleOption style { get; set; }

@@ -1,3 +1,4 @@
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
 using GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Options

@@ -19,6 +19,21 @@ namespace GrapeCity.DataVisualization.Options {
         PopulationVariance,
         CountOfAll,
         CountDistinct,
+        Median,
+        Mode,
+        None,
+        Timestamp,
+        @default,
+        Mean = Average,
+        NONE = None,
+        average = Average,
+        avg = Average,
+        count = Count,
+        first = First,
+        max = Max,
+        min = Min,
+        none = None,
+        sum = Sum
     }
 
 
@@ -55,6 +70,7 @@ namespace GrapeCity.DataVisualization.Options {
         EaseInElastic,
         EaseOutElastic,
         EaseInOutElastic,
+        linear = Linear
     }
 
 
@@ -62,6 +78,7 @@ namespace GrapeCity.DataVisualization.Options {
         All,
         Point,
         Group,
+        once
     }
 
 
@@ -72,6 +89,7 @@ namespace GrapeCity.DataVisualization.Options {
         Middle,
         Top,
         Bottom,
+        Start
     }
 
 
@@ -86,6 +104,15 @@ namespace GrapeCity.DataVisualization.Options {
         Center,
         Inside,
         Outside,
+        Auto,
+        IsOutside,
+        Position,
+        Top,
+        near,
+        INSIDE = Inside,
+        auto = Auto,
+        center = Center,
+        outside = Outside
     }
 
 
@@ -104,6 +131,56 @@ namespace GrapeCity.DataVisualization.Options {
         Cartesian,
         Radial,
         Polygonal,
+        Angular,
+        AxisModeAuto,
+        AxisModePolarVerticalX,
+        Both,
+        Cartesian3D,
+        Default,
+        Independent,
+        Linear,
+        Mirrored,
+        NONE,
+        Normal,
+        PlaceTicksOnTheCategoryScale,
+        PlaceTicksOnTheTimeScale,
+        PolarVertical,
+        Rotate,
+        Standard,
+        StandardChart,
+        Vertical,
+        XAxis,
+        XOnly,
+        Xonly,
+        YX,
+        Yonly,
+        angular,
+        category,
+        circle,
+        extend,
+        normal,
+        rPolar,
+        rectangle,
+        ternary,
+        twoAxes,
+        value,
+        wedge,
+        x,
+        xAxis,
+        xValue,
+        y,
+        Cartesian2D = Cartesian,
+        Polar = Radial,
+        Radar = Polygonal,
+        XY = Cartesian,
+        cartesian = Cartesian,
+        polar = Radial,
+        polygonal = Polygonal,
+        radial = Radial,
+        radialBar = Radial,
+        xy = Cartesian,
+        Center,
+        Absolute
     }
 
 
@@ -111,12 +188,53 @@ namespace GrapeCity.DataVisualization.Options {
         None,
         Near,
         Far,
+        Default,
+        End,
+        Hide,
+        Left,
+        Middle,
+        Normal,
+        OneOfZeroPositional,
+        Opposite,
+        Origin,
+        Outside,
+        Right,
+        Start,
+        Zero,
+        _opposite,
+        bottom,
+        right,
+        top,
+        Max = Far,
+        Maximum = Far,
+        Minimum = Near,
+        _Max = Far,
+        _Min = Near,
+        _None = None,
+        _near = Near,
+        _none = None,
+        far = Far,
+        near = Near,
+        none = None
     }
 
 
     public enum AxisType {
         X,
         Y,
+        Category,
+        Horizontal,
+        Parallel,
+        Value,
+        XAxis,
+        XY,
+        YAxis,
+        category,
+        label,
+        value,
+        x = X,
+        xY = XY,
+        y = Y
     }
 
 
@@ -124,6 +242,9 @@ namespace GrapeCity.DataVisualization.Options {
         None,
         Fit,
         Clip,
+        Axis,
+        Plot,
+        plot
     }
 
 
@@ -132,6 +253,12 @@ namespace GrapeCity.DataVisualization.Options {
         Radial,
         CssColor,
         Pattern,
+        CSS = CssColor,
+        Css = CssColor,
+        LinearGradient = Linear,
+        RadialGradient = Radial,
+        linearGradient = Linear,
+        radial = Radial
     }
 
 
@@ -141,12 +268,16 @@ namespace GrapeCity.DataVisualization.Options {
         GroupStart,
         GroupEnd,
         Custom,
+        Vertical
     }
 
 
     public enum ConnectingLineType {
         Always,
         Auto,
+        kAohterPosition,
+        Line,
+        Point
     }
 
 
@@ -154,6 +285,11 @@ namespace GrapeCity.DataVisualization.Options {
         ParallelToY,
         PerpendicularToY,
         Horizontal,
+        clockwise,
+        kReversedTangent,
+        kTangent,
+        normal,
+        horizontal = Horizontal
     }
 
 
@@ -161,12 +297,16 @@ namespace GrapeCity.DataVisualization.Options {
         Near,
         Center,
         Far,
+        Custom
     }
 
 
     public enum DataLabelShapeType {
         Bubble,
         Balloon,
+        ellipse,
+        rectangle,
+        BUBBLE = Bubble
     }
 
 
@@ -178,6 +318,21 @@ namespace GrapeCity.DataVisualization.Options {
         Boolean,
         Date,
         Array,
+        Any,
+        NONE,
+        Value,
+        dateOnly,
+        @null,
+        DataValueTypeDate = Date,
+        DataValueTypeNumber = Number,
+        DateTime = Date,
+        NUMBER = Number,
+        _Date = Date,
+        boolean = Boolean,
+        date = Date,
+        dateTime = Date,
+        number = Number,
+        @string = String
     }
 
 
@@ -190,6 +345,13 @@ namespace GrapeCity.DataVisualization.Options {
         Week,
         Month,
         Year,
+        Quarter,
+        YearMonth,
+        YearMonthDate,
+        YearMonthDateTime,
+        YearMonthDateTimeMinute,
+        YearMonthDateTimeMinuteSecond,
+        YearMonthDateTimeMinuteSecondMs
     }
 
 
@@ -197,6 +359,9 @@ namespace GrapeCity.DataVisualization.Options {
         Group,
         Total,
         Trellis,
+        AllSeries,
+        series,
+        group = Group
     }
 
 
@@ -275,6 +440,38 @@ namespace GrapeCity.DataVisualization.Options {
         /// </summary>
         DataScaleThumbHandler = DataScaleBar + (1 << 8),
         DataScaleScaleHandler = DataScaleThumbHandler + (1 << 8),
+        Annotation,
+        Area,
+        CategoryValue,
+        HlocPoint,
+        Label,
+        OverlayLineSeriesLine,
+        ParallelSeries,
+        PlotListLayoutView,
+        Rectangle,
+        SeriesElement,
+        SunburstPoint,
+        _labelView,
+        bounding,
+        dv,
+        headerFooter,
+        ltaa,
+        ltac,
+        symbol,
+        DataLabel = DataPointLabel,
+        PlotPoint = DataPoint,
+        Point = DataPoint,
+        ReferenceLine = ReferenceLineOverlayItem,
+        SankeyNode = Node,
+        Trendline = TrendLineOverlayItem,
+        axisTitle = AxisTitle,
+        dataLabel = DataPointLabel,
+        dataPoint = DataPoint,
+        header = Header,
+        plot = Plot,
+        point = DataPoint,
+        pointLabel = DataPointLabel,
+        series = Series
     }
 
 
@@ -313,6 +510,12 @@ namespace GrapeCity.DataVisualization.Options {
         Default,
         EqualBar,
         Bar,
+        Flat,
+        Sloped,
+        Zero,
+        both,
+        pyramid,
+        rectangular
     }
 
 
@@ -320,6 +523,11 @@ namespace GrapeCity.DataVisualization.Options {
         Outside,
         Inside,
         Auto,
+        Bottom,
+        Top,
+        bottom,
+        top,
+        Custom
     }
 
 
@@ -348,6 +556,10 @@ namespace GrapeCity.DataVisualization.Options {
         Default,
         Radius,
         InnerRadius,
+        None,
+        Normal,
+        saperateByPerimeter,
+        _default = Default
     }
 
 
@@ -357,6 +569,10 @@ namespace GrapeCity.DataVisualization.Options {
         Right,
         Top,
         Bottom,
+        custom,
+        end,
+        middle,
+        start
     }
 
 
@@ -373,12 +589,21 @@ namespace GrapeCity.DataVisualization.Options {
         ToRightTop,
         ToLeftBottom,
         ToRightBottom,
+        bottom,
+        bottomleft,
+        bottomright,
+        left,
+        right,
+        top,
+        topleft,
+        topright
     }
 
 
     public enum GradientUnits {
         ObjectBoundingBox,
         UserSpaceOnUse,
+        userSpaceOnUse = UserSpaceOnUse
     }
 
 
@@ -386,6 +611,10 @@ namespace GrapeCity.DataVisualization.Options {
         Cluster,
         Stack,
         Mirror,
+        Simple,
+        Category,
+        Trend,
+        _xyValue
     }
 
 
@@ -393,11 +622,20 @@ namespace GrapeCity.DataVisualization.Options {
         Left,
         Center,
         Right,
+        left_inside,
+        ltw,
+        Middle = Center,
+        center = Center,
+        left = Left,
+        right = Right,
+        start = Left
     }
 
 
     public enum HeaderFooterWidthOptionType {
         Auto,
+        _equalParent,
+        auto = Auto
     }
 
 
@@ -918,6 +1156,7 @@ namespace GrapeCity.DataVisualization.Options {
         string errorField {get;set;}
 
         Aggregate aggregate {get;set;}
+        bool? _strictMode { get; }
     }
 
     public interface IErrorValueOption: IOption {

@@ -2,8 +2,6 @@ using GrapeCity.DataVisualization.Chart;
 using System;
 using System.Text.Json;
 using GrapeCity.Common;
-using static GrapeCity.Compatibility.FSharp.Core.OperatorIntrinsics;
-using static GrapeCity.Compatibility.FSharp.Core.ExtraTopLevelOperators;
 using System.Text.Json.Serialization;
 
 namespace GrapeCity.DataVisualization.Options {

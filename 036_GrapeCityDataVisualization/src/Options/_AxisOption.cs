@@ -898,7 +898,7 @@ namespace GrapeCity.DataVisualization.Options
             _name = null;
             if (option != null)
             {
-                Json.deserialize(this, option, strictMode);
+                _OptionDeserializer.deserialize(this, option, strictMode);
             }
 		}
     }

@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Options
 {
-    public class _BinOptionConverter : _BaseOptionConverter<IBinOption>
+    public partial class _BinOptionConverter : _BaseOptionConverter<IBinOption>
     {
         public _BinOptionConverter(bool strictMode) : base(strictMode)
         {

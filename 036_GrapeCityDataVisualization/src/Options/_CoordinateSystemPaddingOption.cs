@@ -2,12 +2,12 @@ using System;
 using System.Text.Json;
 namespace GrapeCity.DataVisualization.Options
 {
-    public class _CoordinateSystemPaddingOption : _Option, global::GrapeCity.DataVisualization.Chart.IPaddingOption, global::GrapeCity.DataVisualization.Chart.IOption
+    public class _CoordinateSystemPaddingOption : _Option, global::GrapeCity.DataVisualization.Options.IPaddingOption, global::GrapeCity.DataVisualization.Options.IOption
     {
-        private global::GrapeCity.DataVisualization.Chart.IValueOption _left;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
+        private global::GrapeCity.DataVisualization.Options.IValueOption _left;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Options._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
         [global::GrapeCity.DataVisualization.Chart.Validator(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageValidator), false, 0, 1)]
-        public global::GrapeCity.DataVisualization.Chart.IValueOption left
+        public global::GrapeCity.DataVisualization.Options.IValueOption left
         {
             get
             {
@@ -23,10 +23,10 @@ namespace GrapeCity.DataVisualization.Options
                 else if (_left != value) _left = value;
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.IValueOption _top;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
+        private global::GrapeCity.DataVisualization.Options.IValueOption _top;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Options._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
         [global::GrapeCity.DataVisualization.Chart.Validator(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageValidator), false, 0, 1)]
-        public global::GrapeCity.DataVisualization.Chart.IValueOption top
+        public global::GrapeCity.DataVisualization.Options.IValueOption top
         {
             get
             {
@@ -42,10 +42,10 @@ namespace GrapeCity.DataVisualization.Options
                 else if (_top != value) _top = value;
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.IValueOption _right;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
+        private global::GrapeCity.DataVisualization.Options.IValueOption _right;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Options._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
         [global::GrapeCity.DataVisualization.Chart.Validator(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageValidator), false, 0, 1)]
-        public global::GrapeCity.DataVisualization.Chart.IValueOption right
+        public global::GrapeCity.DataVisualization.Options.IValueOption right
         {
             get
             {
@@ -61,10 +61,10 @@ namespace GrapeCity.DataVisualization.Options
                 else if (_right != value) _right = value;
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.IValueOption _bottom;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
+        private global::GrapeCity.DataVisualization.Options.IValueOption _bottom;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Options._ValueOptionWithPixelPercentageConverter), false, 0, 1, true, false)]
         [global::GrapeCity.DataVisualization.Chart.Validator(typeof(global::GrapeCity.DataVisualization.Chart._ValueOptionWithPixelPercentageValidator), false, 0, 1)]
-        public global::GrapeCity.DataVisualization.Chart.IValueOption bottom
+        public global::GrapeCity.DataVisualization.Options.IValueOption bottom
         {
             get
             {

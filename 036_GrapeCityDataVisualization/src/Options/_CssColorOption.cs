@@ -2,13 +2,13 @@ using System;
 using System.Text.Json;
 namespace GrapeCity.DataVisualization.Options
 {
-    public class _CssColorOption : _Option, global::GrapeCity.DataVisualization.Chart.ICssColorOption, global::GrapeCity.DataVisualization.Chart.IColorOption, global::GrapeCity.DataVisualization.Chart.IOption
+    public class _CssColorOption : _Option, global::GrapeCity.DataVisualization.Options.ICssColorOption, global::GrapeCity.DataVisualization.Options.IColorOption, global::GrapeCity.DataVisualization.Options.IOption
     {
-        public global::GrapeCity.DataVisualization.Chart.ColorOptionType type
+        public global::GrapeCity.DataVisualization.Options.ColorOptionType type
         {
             get
             {
-                return (global::GrapeCity.DataVisualization.Chart.ColorOptionType)cy.a(3);
+                return (ColorOptionType)cy.a(3);
             }
             set
             {

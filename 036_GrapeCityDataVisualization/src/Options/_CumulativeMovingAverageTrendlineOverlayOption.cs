@@ -2,7 +2,7 @@ using System;
 using System.Text.Json;
 namespace GrapeCity.DataVisualization.Options
 {
-    public class _CumulativeMovingAverageTrendlineOverlayOption : _TrendlineOverlayOption, global::GrapeCity.DataVisualization.Chart.ICumulativeMovingAverageTrendlineOverlayOption, global::GrapeCity.DataVisualization.Chart.ITrendlineOverlayOption, global::GrapeCity.DataVisualization.Chart.IOverlayOption, global::GrapeCity.DataVisualization.Chart.IOption
+    public class _CumulativeMovingAverageTrendlineOverlayOption : _TrendlineOverlayOption, global::GrapeCity.DataVisualization.Options.ICumulativeMovingAverageTrendlineOverlayOption, global::GrapeCity.DataVisualization.Options.ITrendlineOverlayOption, global::GrapeCity.DataVisualization.Options.IOverlayOption, global::GrapeCity.DataVisualization.Options.IOption
     {
         [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._StringConverter), true)]
         public override string type

@@ -2,7 +2,7 @@ using System;
 using System.Text.Json;
 namespace GrapeCity.DataVisualization.Options
 {
-    public class _DataLabelOption : _Option, global::GrapeCity.DataVisualization.Chart.IDataLabelOption, global::GrapeCity.DataVisualization.Chart.IOption, global::GrapeCity.DataVisualization.Chart.IInternalDataLabelOption
+    public class _DataLabelOption : _Option, global::GrapeCity.DataVisualization.Options.IDataLabelOption, global::GrapeCity.DataVisualization.Options.IOption, global::GrapeCity.DataVisualization.Options.IInternalDataLabelOption
     {
         private string _scope;
         [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._StringConverter), true)]
@@ -31,9 +31,9 @@ namespace GrapeCity.DataVisualization.Options
                 if (_template != value) _template = value;
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.IFormatOption _format;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._FormatOptionConverter), false)]
-        public global::GrapeCity.DataVisualization.Chart.IFormatOption format
+        private global::GrapeCity.DataVisualization.Options.IFormatOption _format;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Options._FormatOptionConverter), false)]
+        public global::GrapeCity.DataVisualization.Options.IFormatOption format
         {
             get
             {
@@ -44,9 +44,9 @@ namespace GrapeCity.DataVisualization.Options
                 if (this._format != value) this._format = value;
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.OverlappingLabels _overlappingLabels;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._EnumConverter), true, typeof(global::GrapeCity.DataVisualization.Chart.OverlappingLabels), global::GrapeCity.DataVisualization.Chart.OverlappingLabels.Auto)]
-        public global::GrapeCity.DataVisualization.Chart.OverlappingLabels overlappingLabels
+        private global::GrapeCity.DataVisualization.Options.OverlappingLabels _overlappingLabels;
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._EnumConverter), true, typeof(global::GrapeCity.DataVisualization.Options.OverlappingLabels), global::GrapeCity.DataVisualization.Options.OverlappingLabels.Auto)]
+        public global::GrapeCity.DataVisualization.Options.OverlappingLabels overlappingLabels
         {
             get
             {
@@ -57,9 +57,9 @@ namespace GrapeCity.DataVisualization.Options
                 if (this._overlappingLabels != value) this._overlappingLabels = value;
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.IStyleOption _style;
+        private global::GrapeCity.DataVisualization.Options.IStyleOption _style;
         [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._OptionConverter), true, "_StyleOption", false, false, global::GrapeCity.DataVisualization.Chart.ErrorCode.StyleRequired)]
-        public global::GrapeCity.DataVisualization.Chart.IStyleOption style
+        public global::GrapeCity.DataVisualization.Options.IStyleOption style
         {
             get
             {
@@ -74,9 +74,9 @@ namespace GrapeCity.DataVisualization.Options
                 }
             }
         }
-        private global::GrapeCity.DataVisualization.Chart.ITextStyleOption _textStyle;
+        private global::GrapeCity.DataVisualization.Options.ITextStyleOption _textStyle;
         [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._OptionConverter), false, "_TextStyleOption")]
-        public global::GrapeCity.DataVisualization.Chart.ITextStyleOption textStyle
+        public global::GrapeCity.DataVisualization.Options.ITextStyleOption textStyle
         {
             get
             {
@@ -107,35 +107,35 @@ namespace GrapeCity.DataVisualization.Options
         {
             _template = value;
         }
-        public global::GrapeCity.DataVisualization.Chart.IFormatOption _getFormat()
+        public global::GrapeCity.DataVisualization.Options.IFormatOption _getFormat()
         {
             return this._format;
         }
-        public void _setFormat(global::GrapeCity.DataVisualization.Chart.IFormatOption value)
+        public void _setFormat(global::GrapeCity.DataVisualization.Options.IFormatOption value)
         {
             this._format = value;
         }
-        public global::GrapeCity.DataVisualization.Chart.OverlappingLabels _getOverlappingLabels()
+        public global::GrapeCity.DataVisualization.Options.OverlappingLabels _getOverlappingLabels()
         {
             return this._overlappingLabels;
         }
-        public void _setOverlappingLabels(global::GrapeCity.DataVisualization.Chart.OverlappingLabels value)
+        public void _setOverlappingLabels(global::GrapeCity.DataVisualization.Options.OverlappingLabels value)
         {
             this._overlappingLabels = value;
         }
-        public global::GrapeCity.DataVisualization.Chart.IStyleOption _getStyle()
+        public global::GrapeCity.DataVisualization.Options.IStyleOption _getStyle()
         {
             return this._style;
         }
-        public void _setStyle(global::GrapeCity.DataVisualization.Chart.IStyleOption value)
+        public void _setStyle(global::GrapeCity.DataVisualization.Options.IStyleOption value)
         {
             this._style = value;
         }
-        public global::GrapeCity.DataVisualization.Chart.ITextStyleOption _getTextStyle()
+        public global::GrapeCity.DataVisualization.Options.ITextStyleOption _getTextStyle()
         {
             return this._textStyle;
         }
-        public void _setTextStyle(global::GrapeCity.DataVisualization.Chart.ITextStyleOption value)
+        public void _setTextStyle(global::GrapeCity.DataVisualization.Options.ITextStyleOption value)
         {
             this._textStyle = value;
         }
@@ -144,7 +144,7 @@ namespace GrapeCity.DataVisualization.Options
             _scope = "None";
             _template = null;
             this._format = new _FormatOption();
-            this._overlappingLabels = default(global::GrapeCity.DataVisualization.Chart.OverlappingLabels);
+            this._overlappingLabels = default(OverlappingLabels);
             this._style = new _StyleOption();
             this._textStyle = new _TextStyleOption();
             if (option.HasValue) b.a<_DataLabelOption>(this, option, strictMode);

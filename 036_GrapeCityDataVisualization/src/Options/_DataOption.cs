@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Collections.Generic;
 namespace GrapeCity.DataVisualization.Options
 {
-    public class _DataOption : _Option, global::GrapeCity.DataVisualization.Chart.IDataOption, global::GrapeCity.DataVisualization.Chart.IOption
+    public class _DataOption : _Option, global::GrapeCity.DataVisualization.Options.IDataOption, global::GrapeCity.DataVisualization.Options.IOption
     {
         private string _name;
         [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._StringConverter), true)]
@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Options
             }
         }
         private global::System.Collections.Generic.List<string> _dateFormats;
-        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Chart._DateFormatsConverter), true)]
+        [global::GrapeCity.DataVisualization.Chart._JsonDeserializerConverter(typeof(global::GrapeCity.DataVisualization.Options._DateFormatsConverter), true)]
         public global::System.Collections.Generic.List<string> dateFormats
         {
             get

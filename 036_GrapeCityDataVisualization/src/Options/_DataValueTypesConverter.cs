@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.Chart;
 using System.Collections.Generic;
 using System.Text.Json;
 

@@ -30,7 +30,7 @@ namespace GrapeCity.DataVisualization.Options
 			get { return _height; }
 			set
 			{
-				value = ((Chart._Validator<IValueOption>)new Chart._ValueOptionWithPixelPercentageValidator(false, 0, 1, false, false)).validate(value, "height", this);
+				value = ((Chart._BaseValidator<IValueOption>)new Chart._ValueOptionWithPixelPercentageValidator(false, 0, 1, false, false)).validate(value, "height", this);
 				if (_height != value)
 				{
 					_height = value;
@@ -47,7 +47,7 @@ namespace GrapeCity.DataVisualization.Options
 			get { return _maxHeight; }
 			set
 			{
-				value = ((Chart._Validator<IValueOption>)new Chart._ValueOptionWithPixelPercentageValidator(false, 0, 1, false, false)).validate(value, "maxHeight", this);
+				value = ((Chart._BaseValidator<IValueOption>)new Chart._ValueOptionWithPixelPercentageValidator(false, 0, 1, false, false)).validate(value, "maxHeight", this);
 				if (_maxHeight != value)
 				{
 					_maxHeight = value;
@@ -143,7 +143,7 @@ namespace GrapeCity.DataVisualization.Options
 			get { return _width; }
 			set
 			{
-				value = ((Chart._Validator<IValueOption>)new Chart._ValueOptionWithPixelPercentageAutoValidator(false)).validate(value, "width", this);
+				value = ((Chart._BaseValidator<IValueOption>)new Chart._ValueOptionWithPixelPercentageAutoValidator(false)).validate(value, "width", this);
 				if (_width != value)
 				{
 					_width = value;

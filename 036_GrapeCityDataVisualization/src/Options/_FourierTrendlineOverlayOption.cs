@@ -41,7 +41,7 @@ namespace GrapeCity.DataVisualization.Options
 			get { return _order; }
 			set
 			{
-				value = ((Chart._Validator<int>)new Chart._IntegerValidator(false, null, 1, 6)).validate(value, "order", this);
+				value = ((Chart._BaseValidator<int>)new Chart._IntegerValidator(false, null, 1, 6)).validate(value, "order", this);
 				if (_order != value)
 				{
 					_order = value;
@@ -58,7 +58,7 @@ namespace GrapeCity.DataVisualization.Options
 			get { return _period; }
 			set
 			{
-				value = ((Chart._Validator<int?>)new Chart._IntegerOrNullValidator(true)).validate(value, "period", this);
+				value = ((Chart._BaseValidator<int?>)new Chart._IntegerOrNullValidator(true)).validate(value, "period", this);
 				if (_period != value)
 				{
 					_period = value;

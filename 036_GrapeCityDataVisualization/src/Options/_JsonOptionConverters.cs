@@ -227,7 +227,7 @@ public class _ValueOptionPixelStarConverter : global::GrapeCity.DataVisualizatio
         if (_.ValueKind == JsonValueKind.String)
         {
             var value = _.To<string>();
-            if(_isNullOrEmptyString(value))
+            if(_NativeExtension._isNullOrEmptyString(value))
             {
                 return null;
             }

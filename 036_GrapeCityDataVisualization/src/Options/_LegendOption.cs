@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
+using _Public = GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Options
 {
     public class _LegendOption : _Option, ILegendOption, _Public.IOption, ILegendsOption

@@ -2,7 +2,6 @@ using System;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using Console = GrapeCity.DataVisualization.TypeScript.Console;
 namespace GrapeCity.DataVisualization.Options
 {
     public class _LineOverlayOptionConverter : _OverlayOptionConverter
@@ -30,7 +29,7 @@ namespace GrapeCity.DataVisualization.Options
             return false;
         }
 
-        public override global::GrapeCity.DataVisualization.Chart.IOverlayOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
+        public override global::GrapeCity.DataVisualization.Options.IOverlayOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
         {
             if (json.IsNullJsonElement())
             {

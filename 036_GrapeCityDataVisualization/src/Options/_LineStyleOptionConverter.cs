@@ -2,7 +2,6 @@ using System;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using Console = GrapeCity.DataVisualization.TypeScript.Console;
 namespace GrapeCity.DataVisualization.Options
 {
     public class _LineStyleOptionConverter : _BaseOptionConverter<IStyleOption>

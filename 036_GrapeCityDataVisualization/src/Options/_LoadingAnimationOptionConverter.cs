@@ -2,7 +2,6 @@ using System;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using Console = GrapeCity.DataVisualization.TypeScript.Console;
 namespace GrapeCity.DataVisualization.Options
 {
     public class _LoadingAnimationOptionConverter : _JsonDeserializerConverter<IAnimationOption>
@@ -11,7 +10,7 @@ namespace GrapeCity.DataVisualization.Options
         {
         }
 
-        public override global::GrapeCity.DataVisualization.Chart.IAnimationOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
+        public override global::GrapeCity.DataVisualization.Options.IAnimationOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
         {
             if (json.IsNullJsonElement())
             {

@@ -2,7 +2,6 @@ using System;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using Console = GrapeCity.DataVisualization.TypeScript.Console;
 namespace GrapeCity.DataVisualization.Options
 {
     public partial class _MarginOptionConverter : _JsonDeserializerConverter<IMarginOption>
@@ -11,7 +10,7 @@ namespace GrapeCity.DataVisualization.Options
         {
         }
 
-        public override global::GrapeCity.DataVisualization.Chart.IMarginOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
+        public override global::GrapeCity.DataVisualization.Options.IMarginOption _fromJson(JsonElement json, _JsonDeserializerSettings settings)
         {
             double allos = default(double);
             JsonElement? default_ = default(JsonElement?);

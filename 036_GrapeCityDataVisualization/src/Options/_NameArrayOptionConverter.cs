@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using Console = GrapeCity.DataVisualization.TypeScript.Console;
 namespace GrapeCity.DataVisualization.Options
 {
     public class _NameArrayOptionConverter : _JsonDeserializerConverter<List<string>>

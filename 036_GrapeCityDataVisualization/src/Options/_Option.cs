@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Options
     /// <summary>
     /// _Option is base class of all options, to support serializing/deserializing/validating feature.
     /// </summary>
-    public class _Option : IOptionStrictMode, IOption
+    public partial class _Option : IOptionStrictMode, IOption
     {
         /// <summary>
         /// Initializes a new instance of the _Option class.

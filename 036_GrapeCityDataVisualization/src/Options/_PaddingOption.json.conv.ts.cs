@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Options
                     {
                         throw new OptionError(ErrorCode.OptionInvalidType, new object[] { json });
                     }
-                    ArrayExtension.splice<string>(values, 4, null, Array.Empty<string>());
+                    ArrayExtension.splice<string>(values, 4, null, System.Array.Empty<string>());
                 }
                 foreach (var value in values)
                 {

@@ -495,6 +495,13 @@ namespace GrapeCity.DataVisualization.Options
     public class _PatternOption : _Option, IPatternOption, IColorOption, IOption
     {
         /// <summary>
+        /// An option filled from the JSON object given, if any.
+        /// </summary>
+        public _PatternOption(System.Text.Json.JsonElement? option = null, bool? strictMode = null) : base(option, strictMode)
+        {
+        }
+
+        /// <summary>
         /// Gets the type of the color option, which is always a pattern.
         /// </summary>
         public ColorOptionType type

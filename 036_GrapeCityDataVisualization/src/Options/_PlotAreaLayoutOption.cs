@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return hs; }
             set
             {
-                value = new _ValueOptionPixelStarValidator(allowNullOrEmpty: false).validate(value, nameof(columnWidths), this);
+                value = new _ValueOptionPixelStarValidator().validate(value, nameof(columnWidths), this);
                 if (hs != value)
                 {
                     hs = value;
@@ -47,7 +47,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return hr; }
             set
             {
-                value = new _ValueOptionPixelStarValidator(allowNullOrEmpty: false).validate(value, nameof(rowHeights), this);
+                value = new _ValueOptionPixelStarValidator().validate(value, nameof(rowHeights), this);
                 if (hr != value)
                 {
                     hr = value;

@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Options
     //<summary>
     //Represent the `PlotArea` option class in chart settings.
     //</summary>
-    public class _PlotAreaOption : _Option, IPlotAreaOption, IPlotAreaCustomOption
+    public class _PlotAreaOption : _Option, IPlotAreaOption, IPlotAreaCustomOption, Chart.IQueryInterface
     {
         //<summary>
         //Holds the value of `row` option.
@@ -329,7 +329,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return hz; }
             set
             {
-                value = new _PlotsMarginValidator(optional: false).validate(value, nameof(plotsMargin), this);
+                value = new _PlotsMarginValidator().validate(value, nameof(plotsMargin), this);
                 if (hz != value)
                 {
                     hz = value;

@@ -2,7 +2,14 @@ using GrapeCity.DataVisualization.Chart;
 using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Options {
-    public class _PlotConfigOption : _Option, IPlotConfigOption {
+    public class _PlotConfigOption : _Option, IPlotConfigOption, IQueryInterface {
+        /// <summary>
+        /// An option filled from the JSON object given, if any.
+        /// </summary>
+        public _PlotConfigOption(System.Text.Json.JsonElement? option = null, bool? strictMode = null) : base(option, strictMode)
+        {
+        }
+
 
         AxisMode _axisMode;
         [_JsonDeserializerConverter(typeof(_EnumConverter), true, typeof(AxisMode), AxisMode.Cartesian)]

@@ -14,7 +14,7 @@ namespace GrapeCity.DataVisualization.Options
     private string _data;
     private IPlotPointsOption _points;
 
-    [_JsonDeserializerConverter(typeof(_PlotConfigOptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_PlotConfigOptionConverter), args: new object[]
     {
       true
     })]
@@ -37,7 +37,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_OptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_OptionConverter), args: new object[]
     {
       false,
       "_PlotEncodingsOption"
@@ -61,7 +61,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_StringConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_StringConverter), args: new object[]
     {
       true
     })]
@@ -84,7 +84,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_StringConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_StringConverter), args: new object[]
     {
       true
     })]
@@ -103,7 +103,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_OptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_OptionConverter), args: new object[]
     {
       false,
       "_PlotPointsOption"
@@ -123,7 +123,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_StringConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_StringConverter), args: new object[]
     {
       true
     })]

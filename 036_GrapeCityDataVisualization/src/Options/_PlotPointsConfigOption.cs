@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Options
   {
     private List<IAxisOption> _axes;
 
-    [_JsonDeserializerConverter(typeof(_ArrayOptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_ArrayOptionConverter), args: new object[]
     {
       false,
       "_AxisOption"

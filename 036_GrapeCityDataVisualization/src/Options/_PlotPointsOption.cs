@@ -9,7 +9,7 @@ namespace GrapeCity.DataVisualization.Options
     private List<IPlotOption> _plots;
     private IPlotPointsConfigOption _config;
 
-    [_JsonDeserializerConverter(typeof(_OptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_OptionConverter), args: new object[]
     {
       false,
       "_PlotPointsConfigOption"
@@ -33,7 +33,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_ArrayOptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_ArrayOptionConverter), args: new object[]
     {
       false,
       "_PlotOption"

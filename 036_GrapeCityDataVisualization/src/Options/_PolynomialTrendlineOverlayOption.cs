@@ -9,7 +9,7 @@ namespace GrapeCity.DataVisualization.Options
     private double? _intercept;
     private ITrendlineForecastOption _forecast;
 
-    [_JsonDeserializerConverter(typeof(_StringConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_StringConverter), args: new object[]
     {
       true
     })]
@@ -24,7 +24,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_OptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_OptionConverter), args: new object[]
     {
       false,
       "_TrendlineForecastOption"
@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_NumberConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_NumberConverter), args: new object[]
     {
       true
     })]
@@ -67,7 +67,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_NumberConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_NumberConverter), args: new object[]
     {
       true,
       2,

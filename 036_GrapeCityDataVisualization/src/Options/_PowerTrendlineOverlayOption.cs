@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Options
   {
     private ITrendlineForecastOption _forecast;
 
-    [_JsonDeserializerConverter(typeof(_StringConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_StringConverter), args: new object[]
     {
       true
     })]
@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Options
       }
     }
 
-    [_JsonDeserializerConverter(typeof(_OptionConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_OptionConverter), args: new object[]
     {
       false,
       "_TrendlineForecastOption"

@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Options
   {
     private double _radius;
 
-    [_JsonDeserializerConverter(typeof(_NumberConverter), parameters: new object[]
+    [_JsonDeserializerConverter(typeof(_NumberConverter), args: new object[]
     {
       true,
       0.75

@@ -47,7 +47,7 @@ namespace GrapeCity.DataVisualization.Options
             get => _position;
             set
             {
-                value = new _GradientPositionsValidator(this.strictMode).validate(value);
+                value = new _GradientPositionsValidator(this.strictMode == true).validate(value);
                 if (_position != value)
                 {
                     if (value == null) value = new List<IGradientPositionOption>();

@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Options
             get => _width;
             set
             {
-                value = new _NumberOrNullValidator(this.strictMode, null).validate(value);
+                value = new _NumberOrNullValidator(this.strictMode == true, null).validate(value);
                 if (_width != value) { _width = value; } 
             }
         }
@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Options
             get => _height;
             set
             {
-                value = new _NumberOrNullValidator(this.strictMode, null).validate(value);
+                value = new _NumberOrNullValidator(this.strictMode == true, null).validate(value);
                 if (_height != value) { _height = value; }
             }
         }

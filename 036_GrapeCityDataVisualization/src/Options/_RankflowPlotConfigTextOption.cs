@@ -4,14 +4,14 @@ using GrapeCity.DataVisualization.Chart;
 namespace GrapeCity.DataVisualization.Options {
 	public class _RankflowPlotConfigTextOption:_PlotConfigTextOption, IRankflowPlotConfigTextOption{
 		private double? ax;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),calculated:true)]
-		[Validator(typeof(_NumberOrNullValidator),gteExpr:"0",exclusiveGte:false)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
+		[Validator(typeof(_NumberOrNullValidator), false, 0)]
 		public double? width{
 			get{
 				return ax;
 			}
 			set{
-				value=new _NumberOrNullValidator(exclusiveGte:false,gte:0,exclusiveGt:false,integer:false,canBeAuto:false,finite:false).validate(value,"width",this);
+				value=new _NumberOrNullValidator(true, 0).validate(value,"width",this);
 				if(ax!=value)
 					ax=value;
 			}
@@ -23,14 +23,14 @@ namespace GrapeCity.DataVisualization.Options {
 			ax=value;
 		}
 		private double? ay;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),calculated:true)]
-		[Validator(typeof(_NumberOrNullValidator),gteExpr:"0",exclusiveGte:false)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
+		[Validator(typeof(_NumberOrNullValidator), false, 0)]
 		public double? height{
 			get{
 				return ay;
 			}
 			set{
-				value=new _NumberOrNullValidator(exclusiveGte:false,gte:0,exclusiveGt:false,integer:false,canBeAuto:false,finite:false).validate(value,"height",this);
+				value=new _NumberOrNullValidator(true, 0).validate(value,"height",this);
 				if(ay!=value)
 					ay=value;
 			}
@@ -42,7 +42,7 @@ namespace GrapeCity.DataVisualization.Options {
 			ay=value;
 		}
 		private bool jo;
-		[_JsonDeserializerConverter(typeof(_BooleanConverter),autoValue:false)]
+		[_JsonDeserializerConverter(typeof(_BooleanConverter), true)]
 		public bool showNullRankflowLabel{
 			get{
 				return jo;

@@ -12,33 +12,33 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private double ax;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),autoValue:false)]
-		[Validator(typeof(_NumberValidator),gteExpr:"0",exclusiveGte:false,integer:true,canBeAuto:false)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
+		[Validator(typeof(_NumberValidator), false, 0, null, false, true)]
 		public double width{
 			get{
 				return ax;
 			}
 			set{
-				value=new _NumberValidator(exclusiveGte:false,gte:0,exclusiveGt:false,integer:true,canBeAuto:false,finite:false).validate(value,"width",this);
+				value=new _NumberValidator(true, 0, null, false, true).validate(value,"width",this);
 				if(ax!=value)
 					ax=value;
 			}
 		}
 		private double ay;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),autoValue:false)]
-		[Validator(typeof(_NumberValidator),gteExpr:"0",exclusiveGte:false,integer:true,canBeAuto:false)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
+		[Validator(typeof(_NumberValidator), false, 0, null, false, true)]
 		public double height{
 			get{
 				return ay;
 			}
 			set{
-				value=new _NumberValidator(exclusiveGte:false,gte:0,exclusiveGt:false,integer:true,canBeAuto:false,finite:false).validate(value,"height",this);
+				value=new _NumberValidator(true, 0, null, false, true).validate(value,"height",this);
 				if(ay!=value)
 					ay=value;
 			}
 		}
 		private double? et;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),calculated:true)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
 		public double? angle{
 			get{
 				return et;

@@ -12,7 +12,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private AxisType hf;
-		[_JsonDeserializerConverter(typeof(_EnumConverter),defaultValue:AxisType.Y)]
+		[_JsonDeserializerConverter(typeof(_EnumConverter), true, typeof(AxisType), AxisType.Y)]
 		public AxisType axis{
 			get{
 				return hf;
@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private IStyleOption m;
-		[_JsonDeserializerConverter(typeof(_OptionConverter),defaultValue:"_StyleOption", necessary:false)]
+		[_JsonDeserializerConverter(typeof(_OptionConverter), false, "_StyleOption")]
 		public IStyleOption style{
 			get{
 				return m;
@@ -37,7 +37,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private double? gs;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),calculated:true)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
 		public double? start{
 			get{
 				return gs;
@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private double? gt;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),calculated:true)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
 		public double? end{
 			get{
 				return gt;

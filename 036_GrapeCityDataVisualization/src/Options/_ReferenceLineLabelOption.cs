@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.Chart;
 namespace GrapeCity.DataVisualization.Options {
 	public class _ReferenceLineLabelOption:_Option, IOverlayLabelOption{
 		private IStyleOption m;
-		[_JsonDeserializerConverter(typeof(_OptionConverter),defaultValue:"_StyleOption", necessary:false)]
+		[_JsonDeserializerConverter(typeof(_OptionConverter), false, "_StyleOption")]
 		public IStyleOption style{
 			get{
 				return m;
@@ -18,7 +18,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private string gj;
-		[_JsonDeserializerConverter(typeof(_StringConverter),autoValue:false)]
+		[_JsonDeserializerConverter(typeof(_StringConverter), true)]
 		public string text{
 			get{
 				return gj;
@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private bool gz;
-		[_JsonDeserializerConverter(typeof(_BooleanConverter),autoValue:false,defaultValue:true)]
+		[_JsonDeserializerConverter(typeof(_BooleanConverter), true, true)]
 		public bool display{
 			get{
 				return gz;
@@ -40,7 +40,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private OverlayLabelPosition p;
-		[_JsonDeserializerConverter(typeof(_EnumConverter),defaultValue:OverlayLabelPosition.TopLeft)]
+		[_JsonDeserializerConverter(typeof(_EnumConverter), true, typeof(OverlayLabelPosition), OverlayLabelPosition.TopLeft)]
 		public OverlayLabelPosition position{
 			get{
 				return p;
@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Options {
 			}
 		}
 		private ITextStyleOption aa;
-		[_JsonDeserializerConverter(typeof(_OptionConverter),defaultValue:"_TextStyleOption")]
+		[_JsonDeserializerConverter(typeof(_OptionConverter), true, "_TextStyleOption")]
 		public ITextStyleOption textStyle{
 			get{
 				return aa;

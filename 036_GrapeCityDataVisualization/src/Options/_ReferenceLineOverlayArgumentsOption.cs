@@ -4,20 +4,20 @@ using GrapeCity.DataVisualization.Chart;
 namespace GrapeCity.DataVisualization.Options {
 	public class _ReferenceLineOverlayArgumentsOption:_Option, IReferenceLineOverlayArgumentsOption{
 		private double jp;
-		[_JsonDeserializerConverter(typeof(_NumberConverter),autoValue:false,defaultValue:0)]
-		[Validator(typeof(_NumberValidator),gteExpr:"0",exclusiveGte:false,lteExpr:"1",exclusiveLte:false)]
+		[_JsonDeserializerConverter(typeof(_NumberConverter), true, 0)]
+		[Validator(typeof(_NumberValidator), false, 0, 1)]
 		public double k{
 			get{
 				return jp;
 			}
 			set{
-				value=new _NumberValidator(exclusiveGte:false,gte:0,exclusiveGt:false,lte:1,exclusiveLte:false,integer:false,canBeAuto:false,finite:false).validate(value,"k",this);
+				value=new _NumberValidator(true, 0, 1).validate(value,"k",this);
 				if(jp!=value)
 					jp=value;
 			}
 		}
 		private PercentileType jq;
-		[_JsonDeserializerConverter(typeof(_EnumConverter),defaultValue:PercentileType.Exclusive)]
+		[_JsonDeserializerConverter(typeof(_EnumConverter), true, typeof(PercentileType), PercentileType.Exclusive)]
 		public PercentileType percentileType{
 			get{
 				return jq;

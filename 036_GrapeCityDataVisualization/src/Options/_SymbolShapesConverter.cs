@@ -28,7 +28,7 @@ namespace GrapeCity.DataVisualization.Options
                     var symboShape = _toSymbolShapeOption(item, settings);
                     if (symboShape != null)
                     {
-                        symbolShapes.Add(symboShape);
+                        symbolShapes.Add(new _SymbolItemOption(null, settings.strictMode) { shape = symboShape });
                     }
                 });
             }

@@ -35,7 +35,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return this._color; }
             set
             {
-                value = new _StringColorValidator(StringColorRegex: false, HtmlColorName: true, Gradient: false).validate(value, name: nameof(color), ownerOption: this);
+                value = new _StringColorValidator(true).validate(value, nameof(color), this);
 
                 if (this._color != value)
                     this._color = value;
@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return this._opacity; }
             set
             {
-                value = new _NumberOrNullValidator(Integer: false, Min: 0d, Max: 1d, MinInclusive: true, MaxInclusive: true, Negative: false, HasNull: false).validate(value, name: nameof(opacity), ownerOption: this);
+                value = new _NumberOrNullValidator(true, 0d, 1d).validate(value, nameof(opacity), this);
 
                 if (this._opacity != value)
                     this._opacity = value;
@@ -65,7 +65,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return this._fontSize; }
             set
             {
-                value = new _FontSizeValidator(HasNull: false).validate(value, name: nameof(fontSize), ownerOption: this);
+                value = new _FontSizeValidator(true).validate(value, nameof(fontSize), this);
 
                 if (this._fontSize != value)
                     this._fontSize = value;
@@ -92,7 +92,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return this._fontWeight; }
             set
             {
-                value = new _FontWeightValidator(HasNull: true).validate(value, name: nameof(fontWeight), ownerOption: this);
+                value = new _FontWeightValidator(true).validate(value, nameof(fontWeight), this);
 
                 if (this._fontWeight != value)
                     this._fontWeight = value;

@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
-using SL = GrapeCity.DataVisualization.Chart.Localization.SR;
 
 
 namespace GrapeCity.DataVisualization.Options
@@ -32,8 +31,7 @@ namespace GrapeCity.DataVisualization.Options
             get { return this.___names; }
             set
             {
-                value = new _StringArrayValidator(StringArrayOrNull: true, StringArray: true, HasEmpty: false, Distinct: true)
-                    .validate(value, name: nameof(names), ownerOption: this);
+                value = new _StringArrayValidator(true).validate(value, nameof(names), this);
 
                 if (this.___names != value)
                     this.___names = value;

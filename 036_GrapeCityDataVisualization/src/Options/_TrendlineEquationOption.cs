@@ -1,7 +1,6 @@
 #nullable enable
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
-using SL = GrapeCity.DataVisualization.Chart.Localization.SR;
 
 
 namespace GrapeCity.DataVisualization.Options
@@ -11,12 +10,8 @@ namespace GrapeCity.DataVisualization.Options
     /// <summary>
     /// Represents the trendline equation option.
     /// </summary>
-    public interface ITrendlineEquationOption
+    public partial interface ITrendlineEquationOption
     {
-        /// <summary>
-        /// Equations text.
-        /// </summary>
-        string? equationText { get; set; }
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _NumberValidator(isPropertySetter: true, 0.0, null, isStrictMode: true, isRecreateErrorMessage: false).validate(value, "backwardPeriod", this);
+				value = new _NumberValidator(true, 0.0, null).validate(value, "backwardPeriod", this);
 				_backwardPeriod = value;
 			}
 		}
@@ -47,7 +47,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _NumberValidator(isPropertySetter: true, 0.0, null, isStrictMode: true, isRecreateErrorMessage: false).validate(value, "forwardPeriod", this);
+				value = new _NumberValidator(true, 0.0, null).validate(value, "forwardPeriod", this);
 				_forwardPeriod = value;
 			}
 		}

@@ -64,7 +64,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _NumberOrNullValidator(isPropertySetter: false, -90.0, 90.0, isStrictMode: true, isRecreateErrorMessage: false, isRestrictTypeNumberChange: false, isRestrictNumberRange: false, isTrimEnd: false).validate(value, "labelAngle", this);
+				value = new _NumberOrNullValidator(true, -90.0, 90.0).validate(value, "labelAngle", this);
 				double? num = _labelAngle;
 				double? num2 = value;
 				if (num.GetValueOrDefault() != num2.GetValueOrDefault() || num.HasValue != num2.HasValue)

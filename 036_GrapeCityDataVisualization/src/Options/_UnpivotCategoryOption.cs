@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _StringArrayValidator(isPropertySetter: true, isStrictMode: false, isRecreateErrorMessage: false, isRestrictCount: true, null).validate(value, "from", this);
+				value = new _StringArrayValidator(true).validate(value, "from", this);
 				if (_from != value)
 				{
 					_from = value;
@@ -43,7 +43,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _StringValidator(isPropertySetter: true, isStrictMode: false, isRestrictTrimStart: true).validate(value, "fieldAs", this);
+				value = new _StringValidator(true).validate(value, "fieldAs", this);
 				if (value != _fieldAs)
 				{
 					_fieldAs = value;

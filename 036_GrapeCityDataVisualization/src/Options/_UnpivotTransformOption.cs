@@ -24,7 +24,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _StringArrayValidator(isPropertySetter: true, isStrictMode: false, isRecreateErrorMessage: false, isRestrictCount: false, 1.0).validate(value, "names", this);
+				value = new _StringArrayValidator(true).validate(value, "names", this);
 				if (base.___names != value)
 				{
 					base.___names = value;
@@ -45,7 +45,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _UnpivotCategoryOptionValidator(isPropertySetter: true).validate(value, "category", this);
+				value = new _UnpivotCategoryOptionValidator().validate(value, "category", this);
 				if (_category != value)
 				{
 					_category = value;
@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _StringValidator(isPropertySetter: true, isStrictMode: false, isRestrictTrimStart: true).validate(value, "valueFieldAs", this);
+				value = new _StringValidator(true).validate(value, "valueFieldAs", this);
 				if (_valueFieldAs != value)
 				{
 					_valueFieldAs = value;
@@ -87,7 +87,7 @@ namespace GrapeCity.DataVisualization.Options
 			}
 			set
 			{
-				value = new _StringValidator(isPropertySetter: true, isStrictMode: false, isRestrictTrimStart: true).validate(value, "outputAs", this);
+				value = new _StringValidator(true).validate(value, "outputAs", this);
 				if (this._outputAs != value)
 				{
 					this._outputAs = value;

@@ -53,7 +53,7 @@ namespace GrapeCity.DataVisualization.Options
                     if (typeJsonValue != null)
                     {
 
-                        var type = _enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
+                        var type = _NativeExtension._enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
                         if (type == ValueOptionType.number || type == ValueOptionType.date)
                         {
                             if (json.hasOwnProperty("value"))

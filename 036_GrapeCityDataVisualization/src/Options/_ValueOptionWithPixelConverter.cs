@@ -1,9 +1,8 @@
+using static GrapeCity.DataVisualization.Chart._JsonDeserializerConverterCallbackFactory;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using static GrapeCity.DataVisualization.Chart._JsonDeserializerConverterCallbackFactory;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart._NativeExtension;
 using static GrapeCity.DataVisualization.Chart._ValueOptionExtension;
 
 namespace GrapeCity.DataVisualization.Options
@@ -49,7 +48,7 @@ namespace GrapeCity.DataVisualization.Options
                     if (typeJsonValue != null)
                     {
 
-                        var type = _enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
+                        var type = _NativeExtension._enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
                         if (type == ValueOptionType.pixel && json.hasOwnProperty("value"))
                         {
                             var number = new _NumberConverter(_strictMode, _validateIfParsed: false, _errorCode: ErrorCode.Style_InvalidParameterValue)

@@ -33,7 +33,7 @@ namespace GrapeCity.DataVisualization.Options
             {
                 var text = json.GetString();
 
-                if (_isNullOrEmptyString(text))
+                if (_NativeExtension._isNullOrEmptyString(text))
                 {
                     return null;
                 }
@@ -75,7 +75,7 @@ namespace GrapeCity.DataVisualization.Options
                     var typeJsonValue = valueConverter._fromJson(type, settings);
                     if (typeJsonValue != null)
                     {
-                        var typeValue = _enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
+                        var typeValue = _NativeExtension._enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
                         if (typeValue == ValueOptionType.pixel)
                         {
                             if (json.hasOwnProperty("value"))

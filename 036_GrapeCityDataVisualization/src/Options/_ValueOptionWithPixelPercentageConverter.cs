@@ -1,9 +1,8 @@
+using static GrapeCity.DataVisualization.Chart._JsonDeserializerConverterCallbackFactory;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart._JsonDeserializerConverterCallbackFactory;
-using static GrapeCity.DataVisualization.Chart._NativeExtension;
 using static GrapeCity.DataVisualization.Chart._ValueOptionExtension;
 
 namespace GrapeCity.DataVisualization.Options
@@ -34,7 +33,7 @@ namespace GrapeCity.DataVisualization.Options
             {
                 var text = json.GetString();
 
-                if (_isNullOrEmptyString(text))
+                if (_NativeExtension._isNullOrEmptyString(text))
                 {
                     return null;
                 }
@@ -71,7 +70,7 @@ namespace GrapeCity.DataVisualization.Options
 
                     if (typeJsonValue != null)
                     {
-                        var typeValue = _enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
+                        var typeValue = _NativeExtension._enumValueToEnum<ValueOptionType>(typeJsonValue.Value, typeof(ValueOptionType));
                         if (typeValue == ValueOptionType.pixel)
                         {
                             if (json.hasOwnProperty("value"))

@@ -107,6 +107,13 @@ namespace GrapeCity.DataVisualization.TypeScript
                 i++;
             }
         }
+        public static void forEach<T>(this List<T> list, Action<T, int, List<T>> action)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                action(list[i], i, list);
+            }
+        }
         public static bool includes<T>(this List<T> list, T item)
         {
             return list.Contains(item);
@@ -129,7 +136,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         }
         public static int indexOf<T>(this T[] array, T item, int index)
         {
-            return Array.IndexOf(array, item, index);
+            return System.Array.IndexOf(array, item, index);
         }
         public static string join<T>(this List<T> list)
         {
@@ -137,7 +144,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         }
         public static string join<T>(this List<T> list, string separator)
         {
-            return String.Join(separator, list.Select(a => a == null ? "" : a.ToString()));
+            return string.Join(separator, list.Select(a => a == null ? "" : a.ToString()));
         }
         public static int lastIndexOf<T>(this List<T> list, T item)
         {
@@ -383,16 +390,16 @@ namespace GrapeCity.DataVisualization.TypeScript
         {
             if (begin < 0)
             {
-                begin = Math.Max(0, list.Count + begin);
+                begin = System.Math.Max(0, list.Count + begin);
             }
-            begin = Math.Min(begin, list.Count);
+            begin = System.Math.Min(begin, list.Count);
 
             if (end < 0)
             {
-                end = Math.Max(0, list.Count + end);
+                end = System.Math.Max(0, list.Count + end);
             }
-            end = Math.Min(end, list.Count);
-            return list.GetRange(begin, Math.Max(0, end - begin));
+            end = System.Math.Min(end, list.Count);
+            return list.GetRange(begin, System.Math.Max(0, end - begin));
         }
 
         public static List<T> slice<T>(this T[] items)
@@ -454,11 +461,11 @@ namespace GrapeCity.DataVisualization.TypeScript
             int _start = start == null ? _this.Count : (int)start;
             if (_start < 0)
             {
-                _start = Math.Max(0, _this.Count + _start);
+                _start = System.Math.Max(0, _this.Count + _start);
             }
-            _start = Math.Min(_start, _this.Count);
+            _start = System.Math.Min(_start, _this.Count);
             int _deleteCount = deleteCount == null ? _this.Count : (int)deleteCount;
-            _deleteCount = Math.Max(0, Math.Min(_deleteCount, _this.Count - _start));
+            _deleteCount = System.Math.Max(0, System.Math.Min(_deleteCount, _this.Count - _start));
 
             List<T> res = _this.GetRange(_start, _deleteCount);
             _this.RemoveRange(_start, _deleteCount);
@@ -481,7 +488,7 @@ namespace GrapeCity.DataVisualization.TypeScript
 
         public static string toString<T>(this List<T> list)
         {
-            return String.Join(",", list.Select(a => a == null ? "" : a.ToString()));
+            return string.Join(",", list.Select(a => a == null ? "" : a.ToString()));
         }
 
         #endregion

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.DataVisualization.TypeScript
 {
-    public static class Functions
+    public static partial class Functions
     {
         public const double NaN = double.NaN;
         public const double Infinity = double.PositiveInfinity;
@@ -205,7 +205,7 @@ namespace GrapeCity.DataVisualization.TypeScript
                 return DataValueTypes.Number;
             }
 
-            if (ObjectUtil.IsBool(obj))
+            if (ObjectUtil.IsBoolean(obj))
             {
                 return DataValueTypes.Boolean;
             }

@@ -565,7 +565,7 @@ namespace GrapeCity.DataVisualization.TypeScript
     }
 
 
-    public static class Extensions
+    public static partial class Extensions
     {
         public static string toString(this object obj)
         {

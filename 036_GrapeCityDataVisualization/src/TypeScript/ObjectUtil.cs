@@ -84,7 +84,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             var b = obj as DataValueType;
             if (b != null)
             {
-                return b.Type == DataValueTypes.Number;
+                return b.Type == GrapeCity.DataVisualization.Chart.DataValueTypes.Number;
             }
 
             return IsPrimitiveNumber(obj);
@@ -100,7 +100,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             var b = obj as DataValueType;
             if (b != null)
             {
-                return b.Type == DataValueTypes.String;
+                return b.Type == GrapeCity.DataVisualization.Chart.DataValueTypes.String;
             }
 
             return IsPrimitiveString(obj);
@@ -116,7 +116,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             var b = obj as DataValueType;
             if (b != null)
             {
-                return b.Type == DataValueTypes.Boolean;
+                return b.Type == GrapeCity.DataVisualization.Chart.DataValueTypes.Boolean;
             }
 
             return IsPrimitiveBoolean(obj);
@@ -132,7 +132,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             var b = obj as DataValueType;
             if (b != null)
             {
-                return b.Type == DataValueTypes.Date;
+                return b.Type == GrapeCity.DataVisualization.Chart.DataValueTypes.Date;
             }
 
             if (obj is Date)

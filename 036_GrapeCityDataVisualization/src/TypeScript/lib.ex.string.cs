@@ -364,10 +364,10 @@ namespace GrapeCity.DataVisualization.TypeScript
             int lastIndex = (int)end;
             index = index < 0 ? text.Length + index : index;
             lastIndex = lastIndex < 0 ? text.Length + lastIndex : lastIndex;
-            index = Math.Max(0, index);
+            index = System.Math.Max(0, index);
             // The end is clamped to the length, so the Int32.MaxValue passed by the one-argument
             // overload means "to the end".
-            lastIndex = Math.Min(len, lastIndex);
+            lastIndex = System.Math.Min(len, lastIndex);
 
             // A start at or past the end gives "", never an exception.
             if (lastIndex <= index)
@@ -396,7 +396,7 @@ namespace GrapeCity.DataVisualization.TypeScript
 
             var result = new List<string>();
 
-            iLimit = Math.Min(iLimit, spliteText.Length);
+            iLimit = System.Math.Min(iLimit, spliteText.Length);
             for (int i = 0; i < iLimit; i++)
             {
                 result.Add(spliteText[i]);
@@ -438,13 +438,13 @@ namespace GrapeCity.DataVisualization.TypeScript
             int position = (int)start;
             int length = (int)count;
 
-            position = position < 0 ? Math.Max(0, position + len) : position;
+            position = position < 0 ? System.Math.Max(0, position + len) : position;
             if (position >= len || length <= 0)
             {
                 return "";
             }
 
-            length = Math.Min(length, len - position);
+            length = System.Math.Min(length, len - position);
 
             return text.Substring(position, length);
         }
@@ -465,8 +465,8 @@ namespace GrapeCity.DataVisualization.TypeScript
             int istart = (int)start;
             int iend = (int)end;
 
-            istart = Math.Min(istart, len);
-            iend = Math.Min(iend, len);
+            istart = System.Math.Min(istart, len);
+            iend = System.Math.Min(iend, len);
 
             if (istart < 0)
             {

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public static class Aggregates
+    {
+        public static string i18nAggregate(Aggregate aggregate) => _AggregateText._of(aggregate);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public delegate void CallbackGroupContentDraw(IRender render);
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IBinaryExpressionSyntaxTree : IExpressionSyntaxTree
+    {
+        IExpressionSyntaxTree _leftOperand { get; }
+        IExpressionSyntaxTree _rightOperand { get; }
+    }
+}

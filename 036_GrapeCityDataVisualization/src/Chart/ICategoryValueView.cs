@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface ICategoryValueView : IViewModel
+    {
+        double _getTick();
+        void _layout(_BaseShape region);
+        bool contains(IPoint point);
+    }
+}

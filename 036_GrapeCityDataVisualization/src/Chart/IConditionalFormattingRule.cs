@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IConditionalFormattingRule
+    {
+        void _evaluate(IView context);
+        IRuleOption _option { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IDataField
+    {
+        string _name { get; }
+        DataType _type();
+        bool equalsWith(IDataField other);
+    }
+}

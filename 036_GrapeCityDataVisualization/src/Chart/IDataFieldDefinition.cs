@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IDataFieldDefinition : IEquatable<IDataFieldDefinition>
+    {
+        IDataField _dataField { get; }
+        string _format { get; }
+        string _label { get; }
+    }
+}

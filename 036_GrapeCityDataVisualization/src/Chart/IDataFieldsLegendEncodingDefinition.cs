@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IDataFieldsLegendEncodingDefinition : ILegendDefinition
+    {
+        Aggregate _getAggregate();
+        List<IDataFieldDefinition> _getDataFieldDefinitions();
+    }
+}

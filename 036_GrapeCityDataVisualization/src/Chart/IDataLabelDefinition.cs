@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface IDataLabelDefinition : IOverlayDefinition
+    {
+        IDataLabelOption _getDataLabelOption();
+        IDataLabelView _getDataLabelView(IPointView pointView);
+        ICloneMaker<IDataLabelOption> dataLabelCloneMarker { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public static class _IdentityUtility
+    {
+        public static string _createIdentity(string content) => _Fingerprint._of(content);
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.TypeScript;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    public static class _JsonHelper
+    {
+        public static T parse<T>(T option, JsonElement json, bool? strictMode) => _OptionJsonReader._readJsonObject(option, json, strictMode);
+    }
+}

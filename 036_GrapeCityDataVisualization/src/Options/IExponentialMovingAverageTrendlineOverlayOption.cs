@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Chart;
+
+namespace GrapeCity.DataVisualization.Options
+{
+    public interface IExponentialMovingAverageTrendlineOverlayOption : ITrendlineOverlayOption, IOverlayOption, IOption
+    {
+    }
+}
