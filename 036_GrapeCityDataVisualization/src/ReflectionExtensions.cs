@@ -80,6 +80,17 @@ internal static class ReflectionExtensions
         {
             return System.Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
         }
+        if (value is System.Collections.IEnumerable items && target.IsGenericType && target.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+        {
+            // A list of other items becomes a list of the member's item type, each item cast.
+            System.Type itemType = target.GetGenericArguments()[0];
+            var list = (System.Collections.IList)System.Activator.CreateInstance(target);
+            foreach (object item in items)
+            {
+                list.Add(Cast(item, itemType));
+            }
+            return list;
+        }
         return value;
     }
 

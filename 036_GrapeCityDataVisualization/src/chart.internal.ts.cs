@@ -54,7 +54,7 @@ internal class _RankflowCategoryValueTemplateProxy : ITemplateProxy, ITokenProxy
 
         if (key == cz.j("", 63119))
         {
-            IValueEncodingDefinition valueDefinition = ArrayExtension.@get<IValueEncodingDefinition>(_plotView._getDefinition()._getValueDefinitions(), cy.a(0));
+            IValueEncodingDefinition valueDefinition = ArrayExtension.@get<IValueEncodingDefinition>(((IParallelPlotDefinition)_plotView._getDefinition())._getValueDefinitions(), cy.a(0));
             if ((valueDefinition as IAggregateValueEncodingDefinition) != null)
             {
                 GrapeCity.DataVisualization.Options.Aggregate? aggregate = (valueDefinition as IAggregateValueEncodingDefinition)._getAggregate();

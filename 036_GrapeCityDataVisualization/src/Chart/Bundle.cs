@@ -1,4 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart {
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 public class _CartesianLineCoordinateAnnotationOverlayView : _CartesianAnnotationOverlayView<ICartesianPlotView> {

@@ -116,7 +116,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var views = ((ITrendlineCartesianOverlayView)overlayView)._itemViews().asArray();
                 IStringFormatting stringFormatting = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, legend._definition._plotDefinition._pluginCollection);
-                foreach (var item in views)
+                foreach (ITrendlineCartesianOverlayItemView item in views)
                 {
                     if (item._label() != null && item._hasLegend())
                         datas.push(new _ItemizedOverlayLegendItem(legend, new StringGetter(() => item._label()), item.getSymbol(), stringFormatting));

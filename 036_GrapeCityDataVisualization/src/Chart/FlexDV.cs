@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (b == null) 
             {
 
-                return new _DefaultDvDefinition(a, a1, a4, a2, (aa) => new _DefaultDvView(aa, (IPrediction<HitTestResult>)null, (JavascriptFunctionProvider)null));
+                return new _DefaultDvDefinition(a, a1, a4, a2, (aa) => new _DvView(aa, null, null));
             }
             return b;
         }

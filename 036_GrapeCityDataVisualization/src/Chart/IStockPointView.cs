@@ -7,6 +7,8 @@ namespace GrapeCity.DataVisualization.Chart
   {
     IStockValuePointDataModel _getStockValuePointDataModel();
 
+    SeriesTargetElement _getTargetElement();
+
     bool _isAlternate();
 
     double? high { get; }

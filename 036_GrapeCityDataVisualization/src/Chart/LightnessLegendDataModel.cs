@@ -3,7 +3,6 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-#if Defs
     //LightnessLegendDataModel
     public class _LightnessLegendDataModel : _SingleLegendDataModel, ILinearLightnessLegendDataModel
     {
@@ -77,5 +76,4 @@ namespace GrapeCity.DataVisualization.Chart
             return null;
         }
     }
-#endif
 }

@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public static class overlappingLabels
         {
-            public const string adjust = "adjust";
+            public const OverlappingLabels adjust = OverlappingLabels.Adjust;
         }
     }
 }

@@ -124,7 +124,7 @@ public class _PathsAnnotation : _PositionRectangleAnnotation
                 _StyleUtility._buildStyle(null, null, null, null, null, null, null);
 
             style.scalingStroke = false;
-            style = _StyleUtility._applyAllStyle(style, _customStyle());
+            _StyleUtility._applyAllStyle(style, _customStyle());
 
 
             _style = style;

@@ -112,11 +112,9 @@ namespace GrapeCity.DataVisualization.Chart{
             PluginCollection.defaultPluginCollection.register(NullValueTextInfoPolicyPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(SjsLegendViewManagerPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(TrendlineExpressionPlugin.defaultPlugin,false);
-            PluginCollection.defaultPluginCollection.register(FunnelPlotLayoutPlugin.defaultPlugin,false);
 
             PluginCollection.defaultPluginCollection.register(PieExcelPlotLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(DonutExcelPlotLayoutPlugin.defaultPlugin,false);
-            PluginCollection.defaultPluginCollection.register(PiePlotLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(_ShowZeroValueBarDonutDataPointViewLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(_ShowZeroValueBarRectangleDataPointViewLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(_YLinearAxisScalePolicyV1Plugin.defaultPlugin,false);

@@ -1,12 +1,12 @@
-using GrapeCity.DataVisualization.Options;
 using static GrapeCity.DataVisualization.Chart._LegendLayerUtility;
 using static GrapeCity.DataVisualization.Chart._SeriesUtility;
+using GrapeCity.DataVisualization.Options;
 using static GrapeCity.DataVisualization.Chart._ItemizedLegendDataModel;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class SjsLegendViewManagerPlugin : ILegendLayerDefinitionBuilder
+    public class SjsLegendViewManagerPlugin : ILegendLayerDefinitionBuilder, IPlugin
     {
         public static readonly SjsLegendViewManagerPlugin defaultPlugin = new SjsLegendViewManagerPlugin();
 

@@ -10,6 +10,20 @@ namespace GrapeCity.DataVisualization.Chart
         protected T _equation;
         private double? _rSquare;
         private bool _calculated=false;
+        /// <summary>
+        /// Fits the equation to the points: the coefficients found are handed to the equation, and
+        /// when it accepts them the fit and its r-square count as calculated.
+        /// </summary>
+        protected _AbstractLinearRegression(T equation, List<double?> xs, List<double?> ys)
+        {
+            this._equation = equation;
+            var coefficients = this._regress(xs, ys);
+            if (coefficients != null && equation.setCoefficients(coefficients))
+            {
+                this._rSquare = this._adjustY(xs, ys);
+                this._calculated = true;
+            }
+        }
         protected abstract List<double> _regress(List<double?> xs, List<double?> ys);
         public T equation()
         {

@@ -75,7 +75,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (arrayType == "object")
             {
-                return this.convertObjectArray(jsonArray);
+                return this.convertObjectArray(jsonArray).Cast<object>().ToList();
             }
             throw new AssertError(ErrorCode.Exception1);
         }

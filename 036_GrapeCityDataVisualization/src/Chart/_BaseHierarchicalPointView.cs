@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract partial class _BaseHierarchicalPointView<TOwnerView, TParentView> : _BasePointView<TOwnerView, IBaseHierarchicalPointDataModel>, IHierarchicalPointView
+    public abstract partial class _BaseHierarchicalPointView<TOwnerView, TParentView> : _BasePointView<TOwnerView, IBaseHierarchicalPointDataModel>, IHierarchicalPointView, ITokenProxy, IIdentifierProxy, ITextFormatProxy
         where TOwnerView : IHierarchicalPlotView where TParentView : IHierarchicalPointView
     {
         public _BaseHierarchicalPointView(TOwnerView ownerView, TParentView parentPointView,IBaseHierarchicalPointDataModel dataModel, IPointStyleBuilder pointStyleBuilder) : base(ownerView, dataModel, pointStyleBuilder)

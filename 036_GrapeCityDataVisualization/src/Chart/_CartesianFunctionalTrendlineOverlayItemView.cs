@@ -140,7 +140,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (function is _Logarithmic || function is _Power)
             {
                 var diff = 1.0 * 1e-8;
-                x = GrapeCity.DataVisualization.TypeScript.Math.a(x, diff);
+                x = GrapeCity.DataVisualization.TypeScript.Math.max(x, diff);
             }
 
             var y = function.y(x);

@@ -4,7 +4,7 @@ using Enumerable = System.Linq.Enumerable;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _CumulativeMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _CumulativeMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
 
         public string name { get; private set; }

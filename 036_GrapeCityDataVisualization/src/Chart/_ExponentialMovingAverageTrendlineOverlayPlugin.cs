@@ -5,7 +5,7 @@ using Enumerable = System.Linq.Enumerable;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _ExponentialMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _ExponentialMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
 
         public string name { get; private set; }

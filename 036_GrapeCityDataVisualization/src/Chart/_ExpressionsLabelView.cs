@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected IRectangle _rectangle;
 
-        public _ExpressionsLabelView(ITrendlineCartesianOverlayItemView ownerView, List<Expression> expressions, ITrendlineTextOption option) :
+        public _ExpressionsLabelView(ITrendlineCartesianOverlayItemView ownerView = default, List<Expression> expressions = default, ITrendlineTextOption option = default) :
             base(ownerView)
         {
             _expressions = expressions;
@@ -76,12 +76,12 @@ namespace GrapeCity.DataVisualization.Chart
             IPoint point;
             double value;
 
-            if (_option.placement == AnnotationPlacement.Outside)
+            if (_option.placement == global::GrapeCity.DataVisualization.Options.LinePlacement.Outside)
             {
                 point = line.get(0);
                 value = ys.get(0);
             }
-            else if (_option.placement == AnnotationPlacement.OutsideReverse)
+            else if (_option.placement == global::GrapeCity.DataVisualization.Options.LinePlacement.OutsideReverse)
             {
                 var index = line.Count / 2d;
 
@@ -108,9 +108,9 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (!cgv._getCartesianPlotView()._isSwapedAxes())
             {
-                if (_option.placement != AnnotationPlacement.OutsideReverse)
+                if (_option.placement != global::GrapeCity.DataVisualization.Options.LinePlacement.OutsideReverse)
                 {
-                    targetPoint.y = (_option.placement == AnnotationPlacement.Outside) == !cgv._xAxisView()._scaleModel._getReversed() ? rectangle.bottom : rectangle.top;
+                    targetPoint.y = (_option.placement == global::GrapeCity.DataVisualization.Options.LinePlacement.Outside) == !cgv._xAxisView()._scaleModel._getReversed() ? rectangle.bottom : rectangle.top;
                 }
 
                 var offset = 0d;
@@ -136,9 +136,9 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else
             {
-                if (_option.placement != AnnotationPlacement.OutsideReverse)
+                if (_option.placement != global::GrapeCity.DataVisualization.Options.LinePlacement.OutsideReverse)
                 {
-                    targetPoint.x = (_option.placement == AnnotationPlacement.Outside) == !cgv._xAxisView()._scaleModel._getReversed() ? rectangle.left : rectangle.right;
+                    targetPoint.x = (_option.placement == global::GrapeCity.DataVisualization.Options.LinePlacement.Outside) == !cgv._xAxisView()._scaleModel._getReversed() ? rectangle.left : rectangle.right;
                 }
 
 

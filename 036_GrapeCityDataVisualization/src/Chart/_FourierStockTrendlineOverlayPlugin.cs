@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _FourierStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _FourierStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _FourierStockTrendlineOverlayPlugin _defaultPlugin
             = new _FourierStockTrendlineOverlayPlugin();

@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
     public abstract class _GroupedTextXyCoordinatePointCartesianAnnotationOverlayItemView : _XyCoordinateValueCartesianAnnotationOverlayItemView, IGroupedTextXyCoordinateValueCartesianAnnotationOverlayItemView, IXyCoordinateValueCartesianAnnotationOverlayItemView, ICartesianAnnotationOverlayItemView, IAnnotationOverlayItemView, IOverlayItemView, IView, IQueryInterface, IHoverView, IIdentityView, ISupportConditionalFormattingRuleView, IViewModel, IModel, ICartesianOverlayItemView, IInnerAndOutterRotateRectLayouter, ITextGroupOverlayItemModel, ITextOverlayItemModel, IOverlayItemModel
@@ -83,7 +84,7 @@ namespace GrapeCity.DataVisualization.Chart
 
     protected override IAnnotation _createAnnotation()
     {
-      return (IAnnotation)new _RectangleBoxTextSymbolAnnotation((string)null, (string)null, this._option().position, this._option().placement, this._option().textStyle.overflow, this._option().textStyle.alignment)
+      return (IAnnotation)new _RectangleBoxTextSymbolAnnotation((IPaddingOption)null, (IPaddingOption)null, this._option().position, this._option().placement, this._option().textStyle.overflow, this._option().textStyle.alignment)
       {
         rotate = this._option().angle,
         symbol = this._option().symbol,
@@ -125,7 +126,7 @@ namespace GrapeCity.DataVisualization.Chart
             textSymbolAnnotation.symbol = (GrapeCity.DataVisualization.Options.ITextPlotTextSymbolOption)null;
             return;
           }
-          ((GrapeCity.DataVisualization.Options.Model)textSymbolAnnotation.symbol).loadModel(propertyValueResult.value);
+          textSymbolAnnotation.symbol.loadModel(propertyValueResult.value);
         }
       }
     }

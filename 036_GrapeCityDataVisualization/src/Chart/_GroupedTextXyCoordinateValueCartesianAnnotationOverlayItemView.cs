@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override string _createIdentityContent()
         {
-            return bm.g(cz.j("", 59560) + _ownerView._id() + _ownerView._getAnnotationOverlayItemViews().Count.ToString());
+            return _Shared.GetStringFingerPrint(cz.j("", 59560) + _ownerView._id() + _ownerView._getAnnotationOverlayItemViews().Count.ToString());
         }
     }
 }

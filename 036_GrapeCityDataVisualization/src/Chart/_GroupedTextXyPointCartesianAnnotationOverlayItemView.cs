@@ -11,7 +11,7 @@ namespace GrapeCity.DataVisualization.Chart
 
       protected override string _createIdentityContent()
       {
-          return bm.g(cz.j("", 61243) + this._pointView._id() + this._ownerView._id());
+          return _Shared.GetStringFingerPrint(cz.j("", 61243) + this._pointView._id() + this._ownerView._id());
       }
   }
 }

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _HlocPlotPlugin : IPlotDefinitionBuilder
+    public class _HlocPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _HlocPlotPlugin _defaultPlugin = new _HlocPlotPlugin();
 

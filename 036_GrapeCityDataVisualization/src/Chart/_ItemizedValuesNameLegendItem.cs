@@ -7,6 +7,12 @@ namespace GrapeCity.DataVisualization.Chart
         private readonly string _itemKey;
         private readonly string _itemValuesName;
 
+        public _ItemizedValuesNameLegendItem(ILegendDataModel legend, string valuesName, string key, string title, IStringFormatting stringFormatting) : base(legend, title, stringFormatting)
+        {
+            this._itemValuesName = valuesName;
+            this._itemKey = key;
+        }
+
         public string _valuesName()
         {
             return this._itemValuesName;

@@ -79,7 +79,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public override IQueryInterface queryInterface(string name)
         {
-            if (name == BoxBounded._interfaceName)
+            if (name == "IBoxBounded")
             {
                 return BoxBounded._pack(this);
             }

@@ -1,11 +1,12 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
+using _Interface = GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <exclude />
-    public abstract class _LineParalleSeriesView<TOwnerView, TPointView, TSeriesDataModel> : _BaseParallelSeriesView<TOwnerView, TPointView, TSeriesDataModel>, _Interface.ILineParalleSeriesView
+    public abstract class _LineParalleSeriesView<TOwnerView, TPointView, TSeriesDataModel> : _BaseParallelSeriesView<TOwnerView, TPointView, TSeriesDataModel>, _Interface.ILineParalleSeriesView, _Interface.ILineSeriesGraphicShapeView
     where TOwnerView : _Interface.IParallelPlotView
     where TPointView : _Interface.IParallelPointView, _Interface.ISymbolPoint
     where TSeriesDataModel : _Interface.IParallelSeriesDataModel

@@ -3,6 +3,11 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _LineRadialParallelPlotDefinition<TLayoutDefinition> : _BaseParallelPlotDefinition<TLayoutDefinition, IParallelEncodingsDefinition>, ILineParallelPlotDefinition where TLayoutDefinition : ILayoutDefinition
     {
+        public _LineRadialParallelPlotDefinition(TLayoutDefinition layoutDefinition, IDataSchema schema, GrapeCity.DataVisualization.Options.IPlotOption option, string coordinateSystemType, IPlotViewBuilder plotViewBuilder, IPlotDataBuilder plotDataBuilder, ILegendSymbolViewBuilder legendSymbolViewBuilder, ILegendAdopter legendAdopter = null)
+            : base(layoutDefinition, schema, option, coordinateSystemType, plotViewBuilder, plotDataBuilder, new _ParallelEncodingsDefinitionBuilder(), legendSymbolViewBuilder, legendAdopter)
+        {
+        }
+
         protected override IParallelEncodingsDefinition _createEmptyEncodingsDefinition()
         {
             return new _ParallelEncodingsDefinition(

@@ -1,10 +1,11 @@
+using String = System.String;
 using System;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _LineRadialParallelPlotPlugin : IPlotDefinitionBuilder
+    public class _LineRadialParallelPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _LineRadialParallelPlotPlugin _defaultPlugin = new _LineRadialParallelPlotPlugin();
         public _LineRadialParallelPlotPlugin()

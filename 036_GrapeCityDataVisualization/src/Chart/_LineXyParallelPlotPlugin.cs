@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _LineXyParallelPlotPlugin : IPlotDefinitionBuilder
+    public class _LineXyParallelPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _LineXyParallelPlotPlugin _defaultPlugin = new _LineXyParallelPlotPlugin();
         public _LineXyParallelPlotPlugin()

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _LinearStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _LinearStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _LinearStockTrendlineOverlayPlugin _defaultPlugin
             = new _LinearStockTrendlineOverlayPlugin();

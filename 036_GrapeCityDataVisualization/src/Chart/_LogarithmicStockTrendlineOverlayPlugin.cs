@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _LogarithmicStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _LogarithmicStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _LogarithmicStockTrendlineOverlayPlugin _defaultPlugin
             = new _LogarithmicStockTrendlineOverlayPlugin();

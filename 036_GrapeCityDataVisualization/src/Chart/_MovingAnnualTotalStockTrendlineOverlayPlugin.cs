@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _MovingAnnualTotalStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _MovingAnnualTotalStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _MovingAnnualTotalStockTrendlineOverlayPlugin _defaultPlugin
             = new _MovingAnnualTotalStockTrendlineOverlayPlugin();

@@ -2,7 +2,6 @@ using GrapeCity.DataVisualization.Options;
 
 #if !__MOBILE__
 
-using OptionsJS = GrapeCity.DataVisualization.JavaScript._Overlay;
 #endif
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,4 +1,4 @@
-using cz = GrapeCity.DataVisualization.Chart.CS2JSHelper;using cy = createmyjs.__n2o.__h2nCommonUtils;using System.Collections.Generic;
+using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Chart
                 position = (GrapeCity.DataVisualization.Options.AnnotationPosition)cy.a(0)
             };
 
-            var d = TypeScript.Math.d(rectangle.width, rectangle.height);
+            var d = TypeScript.Math.min(rectangle.width, rectangle.height);
             annotation.paths = paths;
             annotation.width = d;
             annotation.height = d;

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _PolynomialTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _PolynomialTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _PolynomialTrendlineOverlayPlugin _defaultPlugin = new _PolynomialTrendlineOverlayPlugin();
 

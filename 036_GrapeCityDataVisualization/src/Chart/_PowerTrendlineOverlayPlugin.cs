@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _PowerTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _PowerTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _PowerTrendlineOverlayPlugin _defaultPlugin = new _PowerTrendlineOverlayPlugin();
 

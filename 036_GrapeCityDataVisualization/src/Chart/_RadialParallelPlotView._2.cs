@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart {
 
 		protected override void _layoutContent(IRender render, IRectangle rectangle, IRenderContext context)
 		{
-			var axisViews = _getAxisViews().asArray();
+			var axisViews = _getAxisViews().asArray<IRadialParallelAxisView>();
 
 			// With no axes the loop is skipped, which also keeps the 360 / Count division from
 			// running on zero; the base layout still runs.

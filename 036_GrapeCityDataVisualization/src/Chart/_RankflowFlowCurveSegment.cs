@@ -84,7 +84,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override bool _contains(IPoint point)
         {
-            return point._isIn(_points) ? true : false;
+            return _Shared.IsInPolygon(point, _points) ? true : false;
         }
     }
 }

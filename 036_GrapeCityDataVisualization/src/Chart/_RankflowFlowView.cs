@@ -114,7 +114,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override IStyleSplitSeriesCurve _createSeriesCurve(List<IRankflowNodeView> pointViews, ICreateSeriesCurveSegmentCallback<IRankflowNodeView, ILineAspectSeriesCurveSegment> curveSegmentCallback)
         {
-            return new _RankflowFlowSplitSeriesCurve(this, pointViews, curveSegmentCallback);
+            return new _RankflowSeriesCurve(this, pointViews, curveSegmentCallback);
         }
 
         protected override ShowNulls _getShowNulls()

@@ -70,9 +70,18 @@ namespace GrapeCity.DataVisualization.Chart
         }
     }
 
-    public class _RankflowNodeView : _BaseParallelPointView<IRankflowFlowView, IParallelPointDataModel>, IRankflowNodeView
+    public class _RankflowNodeView : _BaseParallelPointView<IRankflowFlowView, IParallelPointDataModel>, IRankflowNodeView, IRectangleView
     {
         private readonly IRectangleViewAdornerLocationListBuilderCallback _rankflowNodeViewAdornerLocationListBuilder;
+
+        /// <summary>
+        /// A node of a rankflow flow at one category; its adorners sit around its rectangle.
+        /// </summary>
+        public _RankflowNodeView(IRankflowFlowView flowView, IParallelCategoryValueModel categoryValue, IParallelPointDataModel pointDataModel, IPointStyleBuilder pointStyleBuilder = null)
+            : base(flowView, categoryValue, pointDataModel, pointStyleBuilder)
+        {
+            _rankflowNodeViewAdornerLocationListBuilder = _RectangleViewAdornerLocationListBuilderCallback._getDefaultBuilderCallback();
+        }
 
         private Options.IDataLabelOption __text;
         private IRectangle __rect;
@@ -86,13 +95,13 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return null;
             }
-            if (_DataValueTimeUtility._isNumberDataValue(value))
+            if (_DataValueTypeUtil._isNumber(value))
             {
-                return _DataValueTimeUtility._toNumberDataValue(value);
+                return _DataValueTypeUtil._asNumber(value);
             }
-            if (_DataValueTimeUtility._isDateTimeDataValue(value))
+            if (_DataValueTypeUtil._isDate(value))
             {
-                return _DataValueTimeUtility._isCalendarDateTime(value) ? 1 : 0;
+                return _DataValueTypeUtil._isDate(value) ? 1 : 0;
             }
             return 2;
         }

@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _RankflowPlotPlugin : IPlotDefinitionBuilder,IQueryInterface
+    public class _RankflowPlotPlugin : IPlotDefinitionBuilder,IQueryInterface, IPlugin
     {
         public static readonly _RankflowPlotPlugin _defaultPlugin = new _RankflowPlotPlugin();
 
@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var rankflowOption = config.option();
 
-                if (rankflowOption == null || rankflowOption.hasKey("rankflow") == false || rankflowOption.getObjectValue("rankflow") == null)
+                if (rankflowOption == null || rankflowOption.Value.hasKey("rankflow") == false || rankflowOption.Value.getObjectValue("rankflow") == null)
                 {
                     return null;
                 }

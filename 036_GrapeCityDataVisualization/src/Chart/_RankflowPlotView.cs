@@ -93,7 +93,7 @@ namespace GrapeCity.DataVisualization.Chart
 				_TemplateSyntaxEngine syntaxEngine = _TemplateSyntaxEngine._defaultSyntaxEngine();
 				ITemplateSyntaxExpression expression = syntaxEngine.parse(formatString);
 				Options.IFormatOption? formatOption = option != null ? option.format : (Options.IFormatOption?)null;
-				ITemplateSyntaxSourceDataElement element = new _ValueExpressionFormatContext
+				ITemplateProxy element = new _RankflowCategoryValueTemplateProxy
 				(
 					this,
 					category,

@@ -276,7 +276,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     dimension = dataModel._y();
                 }
-                if (dimension._getDefinition()._getDefaultScaleType() != GrapeCity.DataVisualization.Options.ScaleType.category)
+                if (dimension._getDefinition()._getDefaultScaleType() != global::GrapeCity.DataVisualization.Options.ValueScaleType.Ordinal)
                 {
                     var definition = dimension._getDefinition();
                     if (definition == null)
@@ -289,7 +289,7 @@ namespace GrapeCity.DataVisualization.Chart
                         var valueDefinition = dataValueDefine[i];
                         if (valueDefinition != null)
                         {
-                            if (valueDefinition._dataField._type() == GrapeCity.DataVisualization.Options.DataValueType.time)
+                            if (valueDefinition._dataField._type() == GrapeCity.DataVisualization.Options.DataType.Date)
                             {
                                 if (_AnyTypeExtension._isString(optionValue))
                                 {
@@ -307,7 +307,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         if (dimensionValue.rawValue != null)
                         {
-                            if (_DataValueTypeHelper._isDate(dimensionValue.rawValue))
+                            if (_DataValueTypeUtil._isDate(dimensionValue.rawValue))
                             {
                                 var date = (GrapeCity.DataVisualization.TypeScript.Date)dimensionValue.rawValue;
                                 double? invertedValue_in_ms;
@@ -328,7 +328,7 @@ namespace GrapeCity.DataVisualization.Chart
                             }
 
                         }
-                        if (_DataValueTypeEqualityComparer._dataValueTypeEqualityComparer._equalsWith(dimensionValue.rawValue, _DataValueTypeHelper._toDataValueType(invertedValue)))
+                        if (_DataValueTypeEqualityComparer._dataValueTypeEqualityComparer._equalsWith(dimensionValue.rawValue, _DataValueTypeUtil._createDataValueType(invertedValue)))
                         {
                             invertedValue = dimensionValue._value();
                             break;

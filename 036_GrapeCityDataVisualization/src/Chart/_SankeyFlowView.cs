@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Collections.Generic;
 
     public abstract class _SankeyFlowView
-        : _BasePointView<ISankeyPlotView, ISankeyFlowDataModel>, ISankeyFlowView
+        : _BasePointView<ISankeyPlotView, ISankeyFlowDataModel>, ISankeyFlowView, ISankeyFlowModel, ITokenProxy, IIdentifierProxy, ITextFormatProxy
     {
         public abstract ISankeyPlotView _getSankeyPlotView();
 
@@ -36,6 +36,16 @@ namespace GrapeCity.DataVisualization.Chart
         //  ~ IFlowView
 
         private readonly IStringFormatting _stringFormatting;
+
+        /// <summary>
+        /// A flow of a sankey plot, with the string formatting of the plot's plugins.
+        /// </summary>
+        protected _SankeyFlowView(ISankeyPlotView plotView, ISankeyFlowDataModel data, IPointStyleBuilder pointStyleBuilder = null)
+            : base(plotView, data, pointStyleBuilder)
+        {
+            var definition = plotView != null ? plotView._getSankeyPlotDefinition() : null;
+            _stringFormatting = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, definition != null ? definition._pluginCollection : null);
+        }
 
         protected IPath _flowPath;
 

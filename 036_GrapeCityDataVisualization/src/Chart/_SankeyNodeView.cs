@@ -9,7 +9,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public abstract class _SankeyNodeView :
             _BaseView<ISankeyPlotView>,
-            ISankeyNodeView
+            ISankeyNodeView, ISankeyNodeModel, IShowTooltipModel
     {
         public _SankeyNodeView(
             ISankeyPlotView ownerView,
@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public bool selected { get => _isSelected(); set => _updateSelected(value); }
 
-        public ElementType type => (ElementType)_ElementType.SankeyNode;
+        public ElementType type => ElementType.SankeyNode;
 
         public IViewModel parent => _getSankeyPlotView();
 

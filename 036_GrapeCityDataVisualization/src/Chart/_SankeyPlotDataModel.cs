@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.TypeScript.Booleans;
-using static GrapeCity.DataVisualization.TypeScript.Numbers;
-using static GrapeCity.DataVisualization.TypeScript.Strings;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 using Object = System.Object;
 using N16C=GrapeCity.DataVisualization.Chart;
 
@@ -50,11 +46,11 @@ public abstract class _SankeyPlotDataModel : _PlotDataModel, ISankeyPlotDataMode
                     _FilterDefinition filterDefinition = categoryEncodingDefinition._excludeNulls ? _FilterDefinition._categoryFilter : null;
                     groupByOptions.push(new QueryGroupByOption(new _MultiDataFieldQueryGroupingDefinition(new List<IDataFieldDefinition>(){categoryEncodingDefinition._fromFieldDefinition, categoryEncodingDefinition._toFieldDefinition}, categoryEncodingDefinition._sortDefinition, filterDefinition), null));
                     string aggregateResultName = $"{aggregate.Value.ToString()}:{encodingDefinition._getDataFieldDefinition()._dataField._name}";
-                    List<QueryAggregateOption> aggregateOptions = new List<QueryAggregateOption>();
-                    aggregateOptions.push(new QueryAggregateOption(encodingDefinition._getDataFieldDefinition(), aggregate.Value, aggregateResultName));
-                    aggregateOptions.push(ArrayExtension.toArray<QueryAggregateOption>(this._buildTooltipQueryAggregateOptions()));
-                    aggregateOptions.push(ArrayExtension.toArray<QueryAggregateOption>(this._buildTextQueryAggregateOptions()));
-                    foreach (IQueryGrouping group in query.groupBy(groupByOptions).aggregate(aggregateOptions).query().groups)
+                    List<QueryAggregateOption> groupAggregateOptions = new List<QueryAggregateOption>();
+                    groupAggregateOptions.push(new QueryAggregateOption(encodingDefinition._getDataFieldDefinition(), aggregate.Value, aggregateResultName));
+                    groupAggregateOptions.push(ArrayExtension.toArray<QueryAggregateOption>(this._buildTooltipQueryAggregateOptions()));
+                    groupAggregateOptions.push(ArrayExtension.toArray<QueryAggregateOption>(this._buildTextQueryAggregateOptions()));
+                    foreach (IQueryGrouping group in query.groupBy(groupByOptions).aggregate(groupAggregateOptions).query().groups)
                     {
                         DataValueType from = group.item._get(categoryEncodingDefinition._fromFieldDefinition._dataField._name);
                         DataValueType to = group.item._get(categoryEncodingDefinition._toFieldDefinition._dataField._name);

@@ -1,9 +1,5 @@
 using GrapeCity.DataVisualization.Options;
-using static GrapeCity.DataVisualization.TypeScript.Booleans;
-using static GrapeCity.DataVisualization.TypeScript.Numbers;
-using static GrapeCity.DataVisualization.TypeScript.Strings;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.Globals;
 using Object = System.Object;
 using N16C=GrapeCity.DataVisualization.Chart;
 

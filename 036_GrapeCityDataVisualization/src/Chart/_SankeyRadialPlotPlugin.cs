@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _SankeyRadialPlotPlugin : IPlotDefinitionBuilder
+    public class _SankeyRadialPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public string name { get; private set; }
         public string type { get; private set; }
@@ -15,7 +15,7 @@ namespace GrapeCity.DataVisualization.Chart
         public IPlotDefinition _buildPlotDefinition(IPlotListLayoutDefinition layoutDefinition,
             GrapeCity.DataVisualization.Options.IPlotOption option, IPlotDefinitionBuildContext context)
         {
-            if (option.type == "sankey" && option.config.axisMode == _AxisMode.radial)
+            if (option.type == "sankey" && option.config.axisMode == global::GrapeCity.DataVisualization.Options.AxisMode.Radial)
                 return new _SankeyRadialPlotDefinition<IPlotListLayoutDefinition>(layoutDefinition, layoutDefinition._findDataSchema(option.data), option);
 
             return null;

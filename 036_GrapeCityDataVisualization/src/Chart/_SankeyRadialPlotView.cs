@@ -112,7 +112,7 @@ namespace GrapeCity.DataVisualization.Chart {
 
             if (nodeLabelOverlayDefinition != null) {
                 _getOverlayViews()
-                    .push(new _SankeyNodeLabelOverlayView<ISankeyRadialPlotView>(this, nodeLabelOverlayDefinition, new _SankeyNodeLabelStyleBuilder()));
+                    .push(new _SankeyNodeLabelOverlayView<ISankeyRadialPlotView>(this, nodeLabelOverlayDefinition, new _SankeyNodeLabelViewBuilder()));
             }
         }
     }

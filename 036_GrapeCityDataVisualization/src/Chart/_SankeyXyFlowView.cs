@@ -1,7 +1,6 @@
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using static GrapeCity.DataVisualization.Chart._ViewUtility;
-using static GrapeCity.DataVisualization.Infrastructure.ObjectExtenstions;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -128,7 +127,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override IQueryInterface queryInterface(string name)
         {
-            if (name == this._viewName())
+            if (name == "ISankeyXyFlowView")
             {
                 return this;
             }

@@ -1,7 +1,9 @@
+using String = System.String;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 
 namespace GrapeCity.DataVisualization.Chart
 {    

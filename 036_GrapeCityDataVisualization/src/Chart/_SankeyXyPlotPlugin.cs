@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart {
-    public class _SankeyXyPlotPlugin : IPlotDefinitionBuilder {
+    public class _SankeyXyPlotPlugin : IPlotDefinitionBuilder, IPlugin {
         public static readonly _SankeyXyPlotPlugin _defaultPlugin = new _SankeyXyPlotPlugin();
 
         public _SankeyXyPlotPlugin() {
@@ -14,7 +14,7 @@ namespace GrapeCity.DataVisualization.Chart {
         public IPlotDefinition _buildPlotDefinition(IPlotListLayoutDefinition layoutDefinition, IPlotOption option,
             IPlotDefinitionBuildContext context) {
             if (option.type == "sankey") {
-                if (option.config.axisMode == EnumAxisMode.xy) {
+                if (option.config.axisMode == global::GrapeCity.DataVisualization.Options.AxisMode.Cartesian) {
                     return new _SankeyXyPlotDefinition<IPlotListLayoutDefinition>(layoutDefinition, layoutDefinition._findDataSchema(option.data), option);
                 }
             }

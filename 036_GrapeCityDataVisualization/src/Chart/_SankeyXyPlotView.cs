@@ -157,8 +157,8 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // Flow views go into the visual list before node views, so the list holds all flows
             // first and all nodes after them.
-            ArrayExtension.push(_visualViews, ArrayExtension.toArray(ArrayExtension.asArray(_flowViews)));
-            ArrayExtension.push(_visualViews, ArrayExtension.toArray(ArrayExtension.asArray(_nodeViews)));
+            ArrayExtension.push(_visualViews, ArrayExtension.toArray(ArrayExtension.asArray<IView>(_flowViews)));
+            ArrayExtension.push(_visualViews, ArrayExtension.toArray(ArrayExtension.asArray<IView>(_nodeViews)));
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (nodeLabelOverlayDefinition != null)
                 ArrayExtension.push(_getOverlayViews(), new _SankeyNodeLabelOverlayView<ISankeyXyPlotView>[1]
                 {
-            new _SankeyNodeLabelOverlayView<ISankeyXyPlotView>(this, nodeLabelOverlayDefinition, new _SankeyNodeLabelTextStyleBuilder())
+            new _SankeyNodeLabelOverlayView<ISankeyXyPlotView>(this, nodeLabelOverlayDefinition, new _SankeyXyNodeLabelViewBuilder())
                 });
         }
     }

@@ -173,6 +173,17 @@ namespace GrapeCity.DataVisualization.Chart
 
         private IStyleOption _style;
 
+        /// <summary>
+        /// An equation label placed at the option's left and top, when both are given, and drawn
+        /// with the option's style.
+        /// </summary>
+        public _EquationLabelView(ITrendlineCartesianOverlayItemView ownerView, List<Expression> expressions, ITrendlineEquationOption option) : base(ownerView, expressions, option)
+        {
+            _x = option.left;
+            _y = option.top;
+            _style = option.style;
+        }
+
         public override void _layout(IRender render, List<IPoint> line, List<double> xs, List<double> ys)
         {
             if (_x.HasValue && _y.HasValue)

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _SimpleMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _SimpleMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _SimpleMovingAverageTrendlineOverlayPlugin _defaultPlugin = new _SimpleMovingAverageTrendlineOverlayPlugin();
 

@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             set
             {
-                if (!(GrapeCity.DataVisualization.TypeScript.Functions.TypeOf(value) == "undefined" && !GrapeCity.DataVisualization.TypeScript.Functions.isNaN(value)))
+                if (!(GrapeCity.DataVisualization.TypeScript.Functions.TypeOf(value) == "number" && !GrapeCity.DataVisualization.TypeScript.Functions.isNaN(value)))
                 {
                     throw new RuntimeError((ErrorCode)cy.a(20), new object[]{ value });
                 }
@@ -42,7 +42,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             set
             {
-                if (!(GrapeCity.DataVisualization.TypeScript.Functions.TypeOf(value) == "undefined" && !GrapeCity.DataVisualization.TypeScript.Functions.isNaN(value)))
+                if (!(GrapeCity.DataVisualization.TypeScript.Functions.TypeOf(value) == "number" && !GrapeCity.DataVisualization.TypeScript.Functions.isNaN(value)))
                 {
                     throw new RuntimeError((ErrorCode)cy.a(20), new object[]{ value });
                 }

@@ -8,6 +8,13 @@ namespace GrapeCity.DataVisualization.Chart
 		private readonly GrapeCity.DataVisualization.Options.ISjsLegendViewManagerOption _sjsOption;
 		private readonly ILegendListView _listView;
 
+		public _SjsFixedLegendLayerView(IPlotAreaView plotAreaView, GrapeCity.DataVisualization.Options.ISjsLegendViewManagerOption sjsOption, List<ILegendView> legendViews, ILegendListViewBuilder leftLegendListViewBuilder, ILegendListViewBuilder rightLegendListViewBuilder, ILegendListViewBuilder topLegendListViewBuilder, ILegendListViewBuilder bottomLegendListViewBuilder, ILegendListView listView)
+			: base(plotAreaView, legendViews, leftLegendListViewBuilder, rightLegendListViewBuilder, topLegendListViewBuilder, bottomLegendListViewBuilder)
+		{
+			this._sjsOption = sjsOption;
+			this._listView = listView;
+		}
+
 		public GrapeCity.DataVisualization.Options.ISjsLegendViewManagerOption _option()
 		{
 			return this._sjsOption;

@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		protected override IStyle _buildDefaultStyle()
 		{
-			return _StyleUtility._buildStyle(strokeWidth: 1, strokeColor: $"{_Const.DarkGray}");
+			return _StyleUtility._buildStyle(strokeWidth: 1, stroke: $"{_Const.DarkGray}");
 		}
 
 		protected override void _applyDataPointStyle(IStyle style, TPointView pointView)

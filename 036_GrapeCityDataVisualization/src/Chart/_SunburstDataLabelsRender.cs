@@ -22,12 +22,12 @@ namespace GrapeCity.DataVisualization.Chart
         /// <param name="label">文字</param>
         override protected void _renderDataLabel(IRender render, IRenderContext context, IDataLabelView label)
         {
-            var pointView = label._as<IPointDataLabelView>()._getPointView()._as<_SunburstPointView>();
+            var pointView = ((IPointDataLabelView)label)._getPointView() as _SunburstPointView;
             if (pointView._isEmptyModel() || !pointView._isVisible())
             {
                 return;
             }
-            var pipeline = pointView.queryInterface("IDisplayablePipeLine")._as<IDisplayablePipeLine>();
+            var pipeline = pointView.queryInterface("IDisplayablePipeLine") as IDisplayablePipeLine;
             if (pipeline._indexOf(pointView) == 2)
             {
                 label._render(render, context);

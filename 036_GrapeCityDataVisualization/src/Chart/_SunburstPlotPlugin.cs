@@ -1,9 +1,10 @@
+using static GrapeCity.DataVisualization.Chart._HiddenNames;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
     /** @internal */
-    public class _SunburstPlotPlugin : IPlotDefinitionBuilder
+    public class _SunburstPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _SunburstPlotPlugin _defaultPlugin = new _SunburstPlotPlugin();
 
@@ -23,7 +24,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             if(option.type == _cTypeNameSunburstPlot)
             {
-                if(option.config.axisMode == _AxisMode.xy || option.config.axisMode == _AxisMode.Radial)
+                if(option.config.axisMode == global::GrapeCity.DataVisualization.Options.AxisMode.Cartesian || option.config.axisMode == global::GrapeCity.DataVisualization.Options.AxisMode.Radial)
                 {
                     var xAxisFieldDefinitions = layoutDefinition._findDataSchema(option.data);
                     var plotDefinition = new _SunburstPlotDefinition<IPlotListLayoutDefinition>(layoutDefinition, xAxisFieldDefinitions, option, null);

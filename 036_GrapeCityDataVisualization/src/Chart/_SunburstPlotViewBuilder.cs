@@ -11,7 +11,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var sunburstDefinition = plotDefinition as ISunburstPlotDefinition;
                 var plotConfig = sunburstDefinition._plotConfigOption;
-                if(plotConfig.axisMode == _AxisMode.xy || plotConfig.axisMode == _AxisMode.Radial)
+                if(plotConfig.axisMode == global::GrapeCity.DataVisualization.Options.AxisMode.Cartesian || plotConfig.axisMode == global::GrapeCity.DataVisualization.Options.AxisMode.Radial)
                 {
                     var detailDefinition = sunburstDefinition._detailDefinition();
                     if(detailDefinition != null)

@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _SunburstPointView : _BaseHierarchicalPointView<ISunburstPlotView, ISunburstPointView>, ISunburstPointView
+    public class _SunburstPointView : _BaseHierarchicalPointView<ISunburstPlotView, ISunburstPointView>, ISunburstPointView, IDisplayable
     {
         private IPoint _center;
         private double _radius;

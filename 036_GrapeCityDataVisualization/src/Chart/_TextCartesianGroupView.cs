@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -21,13 +22,13 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var textCoordinateSystem = coordinateSystem as ITextCategoriesCoordinateSystemView;
 
-                var categoriesAxisOption = axisOptions.find(axisOption => axisOption.type == Options.AxisType.Categories);
+                var categoriesAxisOption = axisOptions.find(axisOption => axisOption.type == Options.AxisType.Category);
                 if (categoriesAxisOption == null)
                     throw new RuntimeError(ErrorCode.LackOfCoordinateCategoriesAxisOption);
 
                 ___horizontalAxisView = textCoordinateSystem._attachAxisView(categoriesAxisOption, this._getCartesianPlotView()._getDefinition());
                 if (___horizontalAxisView != null)
-                    ___horizontalAxisView._applyDimension(subDimension: _dataModel._x());
+                    ___horizontalAxisView._applyDimension(_dataModel._x());
             }
         }
     }

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _TextCartesianPlotDefinition<TLayoutDefinition> : _BaseCartesianPlotDefinition<TLayoutDefinition>, ITextCartesianPlotDefinition where TLayoutDefinition : ILayoutDefinition
+    public partial class _TextCartesianPlotDefinition<TLayoutDefinition> : _BaseCartesianPlotDefinition<TLayoutDefinition>, ITextCartesianPlotDefinition where TLayoutDefinition : ILayoutDefinition
     {
         public override string _getCoordinateSystemType()
         {

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _TextCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder
+    public class _TextCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _TextCartesianPlotDefinitionPlugin _defaultPlugin = new _TextCartesianPlotDefinitionPlugin();
 

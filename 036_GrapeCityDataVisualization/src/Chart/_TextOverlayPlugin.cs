@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _TextOverlayPlugin : IOverlayDefinitionBuilder
+    public class _TextOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _TextOverlayPlugin _defaultPlugin = new _TextOverlayPlugin();
 

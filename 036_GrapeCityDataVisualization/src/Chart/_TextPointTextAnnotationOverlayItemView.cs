@@ -136,11 +136,9 @@ namespace GrapeCity.DataVisualization.Chart
         {
             if (_style == null)
             {
-                _style = _StyleUtility._buildStyle(
-                    fontWeight: "normal",
-                    fontFamily: "PT Sans Narrow, Helvetica, Roboto, Arial Narrow",
-                    opacity: 0
-                );
+                _style = _StyleUtility._buildStyle(fillOpacity: 0);
+                _style.fontWeight = "normal";
+                _style.fontFamily = "PT Sans Narrow, Helvetica, Roboto, Arial Narrow";
                 _OptionUtility._applyStyleOption(
                     _style,
                     _option().style
@@ -153,7 +151,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var style = _StyleCloneMaker._styleCloneMaker._cloneOf(_buildDefaultStyle());
             style.textFill = "#000000";
-            style.fontSize = $"{annotation.fontSize}px";
+            style.fontSize = _option().textStyle.fontSize;
             _OptionUtility._applyTextStyleOption(style, _option().textStyle);
             _OptionUtility._applyDataPointStyleOption(style, _internalStyleOptionModel);
             _OptionUtility._applyTextStyleOption(style, textStyle);

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using System.Text.Json;
-using IRender = GrapeCity.DataVisualization.Render.IRender;
+using IRender = GrapeCity.DataVisualization.Chart.IRender;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
                     return null;
                 }
                 var style = new _TextStyleOption();
-                _OptionExtension._initOption(style, innerOption);
+                style.assign(innerOption);
                 return style;
             }
         }

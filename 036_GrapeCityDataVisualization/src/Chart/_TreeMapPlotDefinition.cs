@@ -9,6 +9,11 @@ namespace GrapeCity.DataVisualization.Chart
         _HierarchicalPlotDefinition<TLayoutDefinition>,
         ITreeMapPlotDefinition where TLayoutDefinition : ILayoutDefinition
     {
+        public _TreeMapPlotDefinition(TLayoutDefinition layoutDefinition, IDataSchema schema, IPlotOption option, IPlotViewBuilder plotViewBuilder)
+            : base(layoutDefinition, schema, option, plotViewBuilder ?? new _TreeMapPlotViewBuilder())
+        {
+        }
+
         public override string _getType()
         {
             return Constants.TREEMAP;
@@ -23,7 +28,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// Respond IPlotDefinitionBuilder interface.
     /// </summary>
     public class _TreeMapPlotPlugin :
-        IPlotDefinitionBuilder
+        IPlotDefinitionBuilder, IPlugin
     {
         public _TreeMapPlotPlugin()
         {

@@ -118,11 +118,11 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				if (!(format != null))
 				{ 
-					if (av.f(value))
+					if (_DataValueTypeUtility.isNumber(value))
 					{
 						format = formatting.defaultFormat(DataType.Number, false);
 					}
-					else if (av.e(value))
+					else if (_DataValueTypeUtility.isDate(value))
 					{
 						format = formatting.defaultFormat(DataType.DateTime, false);
 					}

@@ -2,7 +2,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.TypeScript;
 
-    public class _ValuesNameLegendInitializerBuilder : ILegendInitializerBuilder
+    public class _ValuesNameLegendInitializerBuilder : ILegendInitializerBuilder, IPlugin
     {
         public _ValuesNameLegendInitializerBuilder()
         {
@@ -21,7 +21,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 else if (legend is _MergedValuesNameLegendDataModel)
                 {
-                    var definitions = (legend as _MergedValuesNameLegendDataModel)._definitions.asArray();
+                    var definitions = (legend as _MergedValuesNameLegendDataModel)._definitions.asArray<_ValuesNameLegendEncodingDefinition>();
                     return new _MergedValuesNameLegendInitializer(plotAreaView, legend as _MergedValuesNameLegendDataModel, definitions);
                 }
             }

@@ -18,9 +18,9 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var _defintion = (IParallelCoordinateSystemDefinition)this._axisView()._getCoordinateSystemView()._getDefinition();
 
-            // With no parallel axis option the title position counts as minimum, which puts the
+            // With no parallel axis option the title position counts as start, which puts the
             // title at the bottom.
-            if ((_defintion._getParallelAxisOption()?.titlePosition ?? AxisPosition._Min) != AxisPosition._Min)
+            if ((_defintion._getParallelAxisOption()?.titlePosition ?? TitlePosition.Start) != TitlePosition.Start)
             {
                 return VAlign._Top;
             }

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _WeightedMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _WeightedMovingAverageTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _WeightedMovingAverageTrendlineOverlayPlugin _defaultPlugin = new _WeightedMovingAverageTrendlineOverlayPlugin();
 

@@ -6,6 +6,15 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public abstract class _HierarchicalPlotDefinition<TLayoutDefinition> : _BasePlotDefinition<TLayoutDefinition, IHierarchicalEncodingsDefinition>, IHierarchicalPlotDefinition where TLayoutDefinition : ILayoutDefinition
     {
+        /// <summary>
+        /// A hierarchical plot: its data is built into a tree of points, its encodings by the
+        /// hierarchical encodings builder, and its legend symbols by the hierarchical symbol builder.
+        /// </summary>
+        protected _HierarchicalPlotDefinition(TLayoutDefinition layoutDefinition, IDataSchema schema, GrapeCity.DataVisualization.Options.IPlotOption option, IPlotViewBuilder plotViewBuilder)
+            : base(layoutDefinition, schema, option, plotViewBuilder, new _HierarchicalPlotDataBuilder(), new _HierarchicalEncodingsDefinitionBuilder(), new _HierarchicalLegendSymbolViewBuilder())
+        {
+        }
+
         public IAggregateValueEncodingDefinition _valueDefinition()
         {
             return _valueDefinition_;

@@ -98,11 +98,11 @@ namespace GrapeCity.DataVisualization.Chart {
                         if ((int)group.e == cy.a(1)) {
                             slotHeight += size.height;
                         } else {
-                            slotHeight = GrapeCity.DataVisualization.TypeScript.Math.a(slotHeight, size.height);
+                            slotHeight = GrapeCity.DataVisualization.TypeScript.Math.max(slotHeight, size.height);
                         }
                         GrapeCity.DataVisualization.TypeScript.ArrayExtension.push<ISize>(slot.f, new ISize[] { size });
                     }
-                    contentHeight = GrapeCity.DataVisualization.TypeScript.Math.a(contentHeight, slotHeight);
+                    contentHeight = GrapeCity.DataVisualization.TypeScript.Math.max(contentHeight, slotHeight);
                 }
             }
             IRectangle contentRectangle = rectangle.clone();
@@ -138,7 +138,7 @@ namespace GrapeCity.DataVisualization.Chart {
                         for (int i = cy.a(0); i < points.Count; i += cy.a(1)) {
                             ISize size = GrapeCity.DataVisualization.TypeScript.ArrayExtension.@get<ISize>(slot.f, i);
                             totalWidth += size.width;
-                            maxHeight = GrapeCity.DataVisualization.TypeScript.Math.a(maxHeight, size.height);
+                            maxHeight = GrapeCity.DataVisualization.TypeScript.Math.max(maxHeight, size.height);
                         }
                         totalWidth += (slot.e.Count - cy.a(1)) * _pointSpacing;
                         double left = anchor.x - totalWidth / cy.d(16);

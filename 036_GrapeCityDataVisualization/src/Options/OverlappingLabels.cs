@@ -21,6 +21,7 @@ namespace GrapeCity.DataVisualization.Options
         SmartLabels,
         rectangleInSeries,
         none = None,
-        Bumping
+        Bumping,
+        Adjust
     }
 }

@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 namespace GrapeCity.DataVisualization.Options {
-	public class _RankflowPlotConfigTextOption:_PlotConfigTextOption, IRankflowPlotConfigTextOption{
+	public class _RankflowPlotConfigTextOption:_PlotConfigTextOption, IRankflowPlotConfigTextOption, IInternalRankflowPlotConfigTextOption{
 		private double? ax;
 		[_JsonDeserializerConverter(typeof(_NumberConverter), true)]
 		[Validator(typeof(_NumberOrNullValidator), false, 0)]
