@@ -3,7 +3,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class FunnelPlotLayoutPlugin : ICartesianPlotLayoutBuilder
+    public class FunnelPlotLayoutPlugin : ICartesianPlotLayoutBuilder, IPlugin
     {
         public static readonly FunnelPlotLayoutPlugin defaultPlugin = new FunnelPlotLayoutPlugin();
         private string _name;

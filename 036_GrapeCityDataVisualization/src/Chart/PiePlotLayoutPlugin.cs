@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class PiePlotLayoutPlugin : ICartesianPlotLayoutBuilder
+    public class PiePlotLayoutPlugin : ICartesianPlotLayoutBuilder, IPlugin
     {
         public static readonly PiePlotLayoutPlugin defaultPlugin = new PiePlotLayoutPlugin();
         public PiePlotLayoutPlugin()

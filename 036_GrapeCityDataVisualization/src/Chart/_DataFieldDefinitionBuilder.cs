@@ -88,7 +88,7 @@ namespace GrapeCity.DataVisualization.Chart
                     }
 
                     string format;
-                    format = this.getFormat(fieldAndFormat, count);
+                    format = this.getFormat(fieldAndFormat, count - 1);
                     return _createDataFieldDefinition(field, format, label);
                 };
             }

@@ -18,7 +18,9 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 throw new AssertError(ErrorCode.InvalidArgument, new object[] { separatorStr });
             }
-            if (StringExtension.indexOf(value, separatorStr) >= 0)
+            // An empty separator (its text is hidden in the callers) separates nothing, so the value
+            // stays one part.
+            if (separatorStr.Length == 1 && StringExtension.indexOf(value, separatorStr) >= 0)
             {
                 RegExpArray m = StringExtension.match(value, new RegExp("(^|[^\\\\])(\\\\\\\\)*\\\\$", ""));
                 if (m != null && ArrayExtension.get(m, 0).Length % 2 == 1)

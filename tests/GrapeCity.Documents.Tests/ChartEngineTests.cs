@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using GrapeCity.DataVisualization.Options;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class ChartEngineTests
+    {
+        private const string LineChart = @"{
+            ""config"": { ""header"": { ""title"": ""Monthly sales"" } },
+            ""data"": [ { ""name"": ""sales"", ""values"": [
+                { ""month"": ""Jan"", ""amount"": 3 }, { ""month"": ""Feb"", ""amount"": 5 }, { ""month"": ""Mar"", ""amount"": 2 } ] } ],
+            ""plots"": [ { ""name"": ""p1"", ""type"": ""lineCartesian"", ""data"": ""sales"",
+                ""encodings"": { ""values"": [ { ""field"": ""amount"" } ], ""category"": { ""field"": ""month"" } } } ]
+        }";
+
+        [Fact]
+        public void ChartOptionsAreReadFromJson()
+        {
+            var option = new _DvOption(JsonDocument.Parse(LineChart).RootElement);
+
+            var plot = Assert.Single(option.plots);
+            Assert.Equal("lineCartesian", plot.type);
+            Assert.Equal("sales", plot.data);
+            Assert.Equal("month", plot.encodings.category.field);
+            Assert.Single(plot.encodings.values);
+            Assert.Equal("Monthly sales", option.config.header.title);
+
+            var data = Assert.Single(option.data);
+            Assert.Equal("sales", data.name);
+            Assert.Equal(3, data.values.Count);
+            var feb = (IDictionary<string, object>)data.values[1];
+            Assert.Equal("Feb", feb["month"]);
+        }
+    }
+}
