@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Pdf.Resources;
 
 namespace GrapeCity.Documents.Pdf.Layers
 {

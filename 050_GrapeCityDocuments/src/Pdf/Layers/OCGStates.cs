@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Pdf.Resources;
 using GrapeCity.Documents.Pdf.Spec;
 
 namespace GrapeCity.Documents.Pdf.Layers

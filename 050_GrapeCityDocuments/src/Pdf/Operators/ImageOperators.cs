@@ -1,7 +1,6 @@
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Graphics.Images;
-using GrapeCity.Documents.Pdf.Graphics.Resources;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
 using System.Diagnostics.CodeAnalysis;

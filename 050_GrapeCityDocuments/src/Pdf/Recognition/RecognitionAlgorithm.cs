@@ -4,10 +4,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Annotations;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Recognition.Core;
-using GrapeCity.Documents.Pdf.Recognition.Input;
 using GrapeCity.Documents.Pdf.Recognition.Model;
-using GrapeCity.Documents.Pdf.Recognition.Output;
-using GrapeCity.Documents.Pdf.Recognition.V2;
 using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Recognition

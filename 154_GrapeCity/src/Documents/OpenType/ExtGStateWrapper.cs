@@ -3,8 +3,6 @@ using System.Numerics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Graphics.Images;
-using GrapeCity.Documents.Pdf.Graphics.Patterns;
-using GrapeCity.Documents.Pdf.Graphics.Shading;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text;

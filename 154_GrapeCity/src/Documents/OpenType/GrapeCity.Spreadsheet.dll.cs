@@ -197,13 +197,13 @@ namespace GrapeCity.Documents.OpenType
 				cursor.Segment.TextStart = stringBuilder.Length;
 				runContext.Runs.Clear();
 				cursor.RunIndex = 0;
-				// Leading items flagged with LayoutFlags.b are laid out as a separate group.
+				// Leading items flagged with CellFlags.LineBreakBefore are laid out as a separate group.
 				// AddItems computes the vertical extent per call, so they do not stretch the
 				// height of the remaining items, or the other way round.
 				int leading;
 				for (leading = 0; leading < cursor.Row.Count; leading++)
 				{
-					if ((cursor.Row[leading].Style & LayoutFlags.b) == 0)
+					if ((cursor.Row[leading].Style & CellFlags.LineBreakBefore) == 0)
 					{
 						break;
 					}

@@ -1,7 +1,5 @@
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Filters;
-using GrapeCity.Documents.Pdf.Internal;
 
 namespace GrapeCity.Documents.OpenType
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Filters;
-using GrapeCity.Documents.Pdf.Internal;
 using System.Collections;
 
 namespace GrapeCity.Documents.OpenType

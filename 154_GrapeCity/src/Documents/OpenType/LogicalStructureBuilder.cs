@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.OpenType
 						var leading = 0;
 						// Leading items flagged LineBreakBefore form their own span, so their
 						// vertical extent stays separate from the rest of the segment.
-						for (; leading < scan.Segment.Count && (scan.Segment[leading].Style & LayoutFlags.LineBreakBefore) != 0; leading++)
+						for (; leading < scan.Segment.Count && (scan.Segment[leading].Style & CellFlags.LineBreakBefore) != 0; leading++)
 						{
 						}
 

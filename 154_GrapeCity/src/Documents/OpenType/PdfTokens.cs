@@ -1,7 +1,6 @@
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Xfa;
 using System;
 
 namespace GrapeCity.Documents.OpenType

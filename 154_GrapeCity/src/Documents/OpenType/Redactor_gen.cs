@@ -5,7 +5,6 @@ using System.Numerics;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
-using GrapeCity.Documents.Imaging.Internal.Graphics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Pdf.Annotations;

@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.OpenType
 				minX = Math.Min(minX, bnd.Left);
 				maxX = Math.Max(maxX, bnd.Right);
 				// Items flagged LineBreakBefore widen the box horizontally but not vertically.
-				if ((ch.Style & LayoutFlags.LineBreakBefore) == 0)
+				if ((ch.Style & CellFlags.LineBreakBefore) == 0)
 				{
 					minY = Math.Min(minY, bnd.Top);
 					maxY = Math.Max(maxY, bnd.Bottom);
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.OpenType
 				var bnd = ch.Fragment.LineBox;
 				minX = Math.Min(minX, bnd.Left);
 				maxX = Math.Max(maxX, bnd.Right);
-				if ((ch.Style & LayoutFlags.LineBreakBefore) == 0)
+				if ((ch.Style & CellFlags.LineBreakBefore) == 0)
 				{
 					minY = Math.Min(minY, bnd.Top);
 					maxY = Math.Max(maxY, bnd.Bottom);
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.OpenType
 				var bnd = ch.Fragment.GetPaddedBox();
 				minX = Math.Min(minX, bnd.Left);
 				maxX = Math.Max(maxX, bnd.Right);
-				if ((ch.Style & LayoutFlags.LineBreakBefore) == 0)
+				if ((ch.Style & CellFlags.LineBreakBefore) == 0)
 				{
 					minY = Math.Min(minY, bnd.Top);
 					maxY = Math.Max(maxY, bnd.Bottom);

@@ -16,7 +16,6 @@ using GrapeCity.Documents.Pdf.Graphics.Images;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.Metadata;
-using GrapeCity.Documents.Pdf.OutputIntents;
 using GrapeCity.Documents.Pdf.Recognition;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;

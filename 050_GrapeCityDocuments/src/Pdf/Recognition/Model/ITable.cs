@@ -1,6 +1,5 @@
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Recognition.Core;
-using GrapeCity.Documents.Pdf.Recognition.Graph;
 using GrapeCity.Documents.Pdf.Wrappers;
 using System.Collections.Generic;
 using System.Numerics;

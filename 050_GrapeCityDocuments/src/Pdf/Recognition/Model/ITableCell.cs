@@ -1,6 +1,5 @@
 using System.Linq;
 using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Pdf.Common;
 using GrapeCity.Documents.Pdf.Recognition.Core;
 using GrapeCity.Documents.Pdf.Wrappers;
 

@@ -1,6 +1,5 @@
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Graphics.Resources;
 using System.Numerics;
 
 namespace GrapeCity.Documents.Pdf.Recognition.Model

@@ -4,8 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.OpenType;
-using GrapeCity.Documents.Pdf.Forms;
-using GrapeCity.Documents.Pdf.Interactive;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GrapeCity.Documents.Pdf.Interactive;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 

@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Pdf.Forms;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 

@@ -6,7 +6,6 @@ using GrapeCity.Documents.Pdf.Spec;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf.Wrappers;
 using System.ComponentModel;
-using GrapeCity.Documents.Drawing.Internal;
 using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Pdf.Annotations

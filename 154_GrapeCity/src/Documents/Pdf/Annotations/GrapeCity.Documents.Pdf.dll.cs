@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             // New widgets are printable by default, and they start with an empty MK dictionary so
             // that the appearance characteristics below can be read without first checking for
             // null.
-            this.Flags |= GrapeCity.Documents.Pdf.AnnotationFlags.Print;
+            this.Flags |= GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Print;
             // An empty style name makes SaveBorder remove BS and Border, so the default border is
             // described only by its color in MK.
             this.Border.StyleName = GrapeCity.Documents.Pdf.Spec.PdfName.Std.EmptyName;
@@ -289,8 +289,8 @@ namespace GrapeCity.Documents.Pdf.Annotations
             float rotation = this.RotationAngle;
             System.Drawing.Color backColor = this.BackColor;
             GrapeCity.Documents.Pdf.Spec.IPdfDict btnAppearance = this.GetAppearanceDict();
-            GrapeCity.Documents.Pdf.CaptionImageRelation relation = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.GetCaptionImageRelation(btnAppearance);
-            GrapeCity.Documents.Pdf.ImageScaleMode scaleMode = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.GetImageScaleMode(btnAppearance);
+            GrapeCity.Documents.Pdf.Annotations.CaptionImageRelation relation = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.GetCaptionImageRelation(btnAppearance);
+            GrapeCity.Documents.Pdf.Annotations.ImageScaleMode scaleMode = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.GetImageScaleMode(btnAppearance);
             bool scaleIfSmaller = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.ShouldScaleToFit(btnAppearance);
             System.Drawing.PointF alignment = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.GetImageScalePosition(btnAppearance);
             bool autoScale = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.ShouldScaleProportionally(btnAppearance);
@@ -370,12 +370,12 @@ namespace GrapeCity.Documents.Pdf.Annotations
             }
         }
         
-        public System.Nullable<GrapeCity.Documents.Pdf.CheckStyle> CheckStyle
+        public System.Nullable<GrapeCity.Documents.Pdf.Annotations.CheckStyle> CheckStyle
         {
             get
             {
                 string value = GrapeCity.Documents.Pdf.Annotations.ButtonAppearance.GetCaption(this.GetAppearanceDict());
-                GrapeCity.Documents.Pdf.CheckStyle checkStyle;
+                GrapeCity.Documents.Pdf.Annotations.CheckStyle checkStyle;
                 // When the caption is not a known check-style name, the getter returns null
                 // instead of throwing.
                 if (GrapeCity.Documents.OpenType.AppearanceRendererBase.CheckStyleByName.TryGetValue(value, out checkStyle))
@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             }
         }
         
-        public GrapeCity.Documents.Pdf.HighlightingMode Highlighting
+        public GrapeCity.Documents.Pdf.Annotations.HighlightingMode Highlighting
         {
             get
             {

@@ -16,7 +16,7 @@ using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Ocsp;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
-using OID = GrapeCity.Documents.Pdf.OID;
+using OID = GrapeCity.Documents.Pdf.Security.OID;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
 using GrapeCity.Documents.Pdf;
 using Org.BouncyCastle.Tsp;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Pdf.Annotations;
-using GrapeCity.Documents.Pdf.Forms;
-using GrapeCity.Documents.Pdf.Forms.Actions;
-using GrapeCity.Documents.Pdf.Spec.FileSpecifications;
 using GrapeCity.Documents.Pdf.Writer;
 
 namespace GrapeCity.Documents.Pdf.Spec

@@ -1,5 +1,3 @@
-using GrapeCity.Documents.Pdf.Filters;
-using GrapeCity.Documents.Pdf.Internal;
 using GrapeCity.Documents.Pdf.Writer;
 using GrapeCity.Documents.OpenType;
 using System;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.Documents.Pdf.Font;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Internal;
 using GrapeCity.Documents.OpenType;
 using System.Globalization;
 using System.Runtime.CompilerServices;

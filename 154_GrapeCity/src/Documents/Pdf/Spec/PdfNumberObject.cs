@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Pdf.Filters;
 using GrapeCity.Documents.Pdf.Writer;
 
 namespace GrapeCity.Documents.Pdf.Spec

@@ -1,11 +1,8 @@
-using GrapeCity.Documents.Pdf.Internal;
 using GrapeCity.Documents.Pdf.Security;
-using GrapeCity.Documents.Width;
 using System;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf.Writer;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Graphics.DeviceColorSpaces;
 using System.IO;
 using System.Security.Cryptography;
 using GrapeCity.Documents.OpenType;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Internal;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Localization;
 using System.Collections;

@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Imaging;
-using GrapeCity.Documents.Pdf.Backup;
-using GrapeCity.Documents.Pdf.PostProcess;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.OpenType;

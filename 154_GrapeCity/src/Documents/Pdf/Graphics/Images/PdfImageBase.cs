@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using GrapeCity.Documents.Drawing;
-using GrapeCity.Documents.Drawing.Renderer;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Imaging.Exif;
 using GrapeCity.Documents.Pdf.Spec;
