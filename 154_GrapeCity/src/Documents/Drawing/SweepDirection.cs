@@ -13,6 +13,8 @@ namespace GrapeCity.Documents.Drawing
         /// <summary>
         /// The arc is drawn clockwise, which is in the positive-angle direction.
         /// </summary>
-        Clockwise
+        Clockwise,
+        // Other names of the members above, as their callers write them.
+        Counterclockwise = CounterClockwise,
     }
 }

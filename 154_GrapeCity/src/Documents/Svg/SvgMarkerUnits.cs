@@ -4,5 +4,7 @@ namespace GrapeCity.Documents.Svg
     {
         StrokeWidth = 0,
         UserSpaceOnUse = 1,
+        // Other names of the members above, as their callers write them.
+        strokeWidth = StrokeWidth,
     }
 }

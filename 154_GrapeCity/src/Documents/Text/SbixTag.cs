@@ -12,6 +12,8 @@ namespace GrapeCity.Documents.Text
         /// <summary>
         /// A dupe entry carries no image of its own.
         /// </summary>
-        dupe, // synthetic: copy from the other glyph
+        dupe, // synthetic: copy from the other glyph,
+        // Other names of the members above, as their callers write them.
+        unknown = Unknown,
     }
 }

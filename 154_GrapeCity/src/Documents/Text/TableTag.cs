@@ -243,6 +243,11 @@ namespace GrapeCity.Documents.Text
         /// <summary>
         /// Substitution table for Gpos table.
         /// </summary>
-        GposSubs, // synthetic
+        GposSubs, // synthetic,
+        // Other names of the members above, as their callers write them.
+        Cbdt = CBDT,
+        Cblc = CBLC,
+        Ebdt = EBDT,
+        Eblc = EBLC,
     }
 }
