@@ -3,6 +3,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Annotations;
 using System;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	class AnnotationPageCollection: OwnedCollectionBase<Page>

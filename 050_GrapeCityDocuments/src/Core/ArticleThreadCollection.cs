@@ -5,6 +5,7 @@ using GrapeCity.Documents.Pdf.Articles;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	class ArticleThreadCollection: PdfOwnedCollection<ArticleThread>

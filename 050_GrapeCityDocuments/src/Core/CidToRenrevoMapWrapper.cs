@@ -5,6 +5,7 @@ using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.Text;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     internal class CidToRenrevoMapWrapper : CidToRenrevoMapBase, IPdfDict

@@ -10,6 +10,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Graphics.Images;
 using GrapeCity.Documents.Pdf.Spec;
+using GrapeCity.Documents.OpenType;
 using Region = GrapeCity.Documents.Imaging.Region;
 using FillMode = GrapeCity.Documents.Drawing.FillMode;
 

@@ -5,6 +5,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	/// <summary>

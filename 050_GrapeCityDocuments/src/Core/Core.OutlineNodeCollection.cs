@@ -6,6 +6,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.Pdf.Actions;
 using System.Linq;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	/// <summary>

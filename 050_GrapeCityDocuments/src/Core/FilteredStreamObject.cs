@@ -7,6 +7,7 @@ using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	/// <summary>

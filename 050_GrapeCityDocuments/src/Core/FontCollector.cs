@@ -4,6 +4,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Text;
 
+using GrapeCity.Documents.OpenType;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.Documents.Core
 {

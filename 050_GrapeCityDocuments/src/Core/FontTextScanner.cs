@@ -9,6 +9,7 @@ using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Text;
+using GrapeCity.Documents.OpenType;
 using Font = GrapeCity.Documents.Text.Font;
 using FontWeight = GrapeCity.Documents.Pdf.Text.FontWeight;
 using FontStretch = GrapeCity.Documents.Pdf.Text.FontStretch;

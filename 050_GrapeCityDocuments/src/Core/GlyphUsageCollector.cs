@@ -6,6 +6,7 @@ using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Text;
 
+using GrapeCity.Documents.OpenType;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.Documents.Core
 {

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     using System.Runtime.CompilerServices;

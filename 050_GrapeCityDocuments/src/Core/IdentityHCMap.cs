@@ -3,6 +3,7 @@ using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text.CMap;
 
+using GrapeCity.Documents.OpenType;
 // ReSharper disable once CheckNamespace
 
 namespace GrapeCity.Documents.Core

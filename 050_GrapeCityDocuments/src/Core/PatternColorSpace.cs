@@ -7,6 +7,7 @@ using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Rendering;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>

@@ -17,6 +17,7 @@ using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Svg;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     internal class PdfCanvasRenderer : ContentInterpreterBase

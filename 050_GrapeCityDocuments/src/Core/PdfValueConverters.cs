@@ -1,5 +1,6 @@
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 #pragma warning disable CS1591
 namespace GrapeCity.Documents.Core
 {

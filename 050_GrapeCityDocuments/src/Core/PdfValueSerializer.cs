@@ -3,6 +3,7 @@ using System.Linq;
 using System.Globalization;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 #pragma warning disable CS1591
 namespace GrapeCity.Documents.Core
 {

@@ -16,6 +16,7 @@ using GrapeCity.Documents.Pdf.Operators;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text.Font;
 using GrapeCity.Documents.Text;
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>

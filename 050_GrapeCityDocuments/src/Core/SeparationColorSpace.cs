@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Documents.Pdf;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
   internal class SeparationColorSpace : ArrayColorSpaceBase

@@ -3,6 +3,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	/// <summary>

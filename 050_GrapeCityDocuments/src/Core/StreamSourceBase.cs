@@ -1,5 +1,6 @@
 using System.IO;
 
+using GrapeCity.Documents.OpenType;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.Documents.Core
 {

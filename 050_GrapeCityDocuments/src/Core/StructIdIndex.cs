@@ -6,6 +6,7 @@ using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Structure;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
   internal class StructIdIndex : ItemIndex<StructElement>

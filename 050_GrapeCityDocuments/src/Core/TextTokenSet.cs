@@ -17,6 +17,7 @@ using GrapeCity.Documents.Pdf.Text.Font;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Recognition.Core;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     internal class TextTokenSet : IContentMapSettings

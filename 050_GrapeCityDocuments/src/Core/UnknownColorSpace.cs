@@ -1,3 +1,4 @@
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
   using GrapeCity.Documents.Pdf;

@@ -814,7 +814,7 @@ namespace GrapeCity.Documents.Pdf
 
                 // The paper table gives the portrait size, so landscape swaps width and height.
                 if (landscape)
-                    BitFlags.Swap(ref width, ref height);
+                    OpenType.BitFlags.Swap(ref width, ref height);
 
                 // The size is set only when an entry is found.
                 size = new SizeF(width, height);

@@ -10,6 +10,17 @@ namespace GrapeCity.Documents.OpenType
         Dot = 2,
         DashDot = 3,
         DashDotDot = 4,
-        Custom = 5
+        Custom = 5,
+        // Other names of the members above, as their callers write them.
+        Ambiguous = Solid,
+        Fullwidth = Dash,
+        Halfwidth = Dot,
+        Neutral = DashDot,
+        Narrow = DashDotDot,
+        Wide = Custom,
+        d = DashDot,
+        f = Custom,
+        L = Dash,
+        R = Custom,
     }
 }

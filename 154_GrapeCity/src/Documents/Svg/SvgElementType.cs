@@ -37,5 +37,10 @@ namespace GrapeCity.Documents.Svg
         ClipPath = 28,
         Style = 29,
         Image = 30,
+        // Other names of the members above, as their callers write them.
+        Rect = Rectangle,
+        // Kinds its callers test for that the reader does not build itself.
+        Script = 31,
+        PresentationAttributeSet = 32,
     }
 }
