@@ -306,9 +306,9 @@ namespace GrapeCity.Documents.OpenType
         // Meet keeps the smaller scale so the whole view box fits; slice keeps the larger so the
         // tile is covered. For example, a 100×50 tile over a 10×10 view box meets at 5 and slices
         // at 10.
-        if (preserveAspectRatio.Align != SvgPreserveAspectRatioAlign.None)
+        if (preserveAspectRatio.Align != SvgAspectRatioAlign.None)
         {
-          if (preserveAspectRatio.MeetOrSlice == SvgPreserveAspectRatioMeetOrSlice.Meet)
+          if (preserveAspectRatio.MeetOrSlice == SvgMeetOrSlice.Meet)
           {
             if (scaleX > scaleY)
               scaleX = scaleY;

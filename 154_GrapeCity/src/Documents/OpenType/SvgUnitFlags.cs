@@ -15,5 +15,14 @@ namespace GrapeCity.Documents.OpenType
         Flag2And4 = 1 << 1 | 1 << 2,
         Flag8 = 1 << 3,
         Flag256 = 1 << 8,
+        // Other names of the members above, as their callers write them.
+        Auto = Flag1,
+        AllowAutoOrAutoReverse = Flag1,
+        Width = Flag2,
+        Height = Flag4,
+        Both = Flag2And4,
+        Dimension = Flag8,
+        f = Flag8,
+        Overridable = Flag256,
     }
 }

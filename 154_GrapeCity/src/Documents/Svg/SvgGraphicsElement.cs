@@ -8,14 +8,14 @@ namespace GrapeCity.Documents.Svg
   /// </summary>
   internal abstract class SvgGraphicsElement : SvgElement
   {
-    private SvgGraphicsElement _parent;
+    private SvgElement _parent;
 
     protected SvgGraphicsElement(SvgElementType elementType)
       : base(elementType)
     {
     }
 
-    internal override SvgGraphicsElement Parent
+    internal override SvgElement Parent
     {
       get
       {

@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.Svg
 			var scaleX = w / width;
 			var scaleY = h / height;
 
-			if (par.MeetOrSlice == MeetOrSlice.Meet)
+			if (par.MeetOrSlice == SvgMeetOrSlice.Meet)
 			{
 				if (scaleX > scaleY)
 				{

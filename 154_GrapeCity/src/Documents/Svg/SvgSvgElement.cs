@@ -728,9 +728,9 @@ namespace GrapeCity.Documents.Svg
 
                     var par = this.GetPreserveAspectRatio();
                     // Align None keeps sx and sy apart, so the content stretches unevenly.
-                    if (par.Align != SvgSpecAlign.None)
+                    if (par.Align != SvgAspectRatioAlign.None)
                     {
-                        if (par.MeetOrSlice == SvgSpecMeetOrSlice.Meet)
+                        if (par.MeetOrSlice == SvgMeetOrSlice.Meet)
                         {
                             if (sx > sy)
                                 sx = sy;

@@ -593,7 +593,7 @@ namespace GrapeCity.Documents.Svg
                     var par = ResolvePreserveAspectRatio();
                     // With an alignment of None the two axes keep their own scales and the content
                     // may stretch. Any other alignment forces a single uniform scale.
-                    if (par.Align != SvgPreserveAspectRatioAlignment.None)
+                    if (par.Align != SvgAspectRatioAlign.None)
                     {
                         // Meet keeps the smaller scale so the whole viewBox fits inside the
                         // viewport. In the 4 and 2 example both axes become 2.
