@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Core
       override internal float[] GetDomain(int count) => this.domain;
     }
 
-    public class ArrayColorValue : ColorValue
+    internal class ArrayColorValue : ColorValue
     {
       protected ArrayColorSpaceBase colorSpace;
       public readonly float[] Components;

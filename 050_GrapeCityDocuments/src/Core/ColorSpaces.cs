@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Core
 	/// </summary>
 	internal class CalGrayColorSpace : ArrayColorSpace
 	{
-		public class GrayColor : ColorValueBase
+		internal class GrayColor : ColorValueBase
 		{
 			public readonly float Gray;
 
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Core
 	/// </summary>
 	internal class CalRgbColorSpace : ArrayColorSpace
 	{
-		public class RgbColor : ColorValueBase
+		internal class RgbColor : ColorValueBase
 		{
 			public readonly float Red, Green, Blue;
 
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Core
 			get { return false; }
 		}
 
-		public abstract class ColorValueBase : PaintSpec
+		internal abstract class ColorValueBase : PaintSpec
 		{
 			protected readonly ArrayColorSpace colorSpace;
 
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Core
 		/// <summary>
 		/// A color.
 		/// </summary>
-		public abstract class PaintSpec
+		internal abstract class PaintSpec
 		{
 			internal abstract void WriteEntry(ContentWriter writer, PageResources resources, bool stroke);
 

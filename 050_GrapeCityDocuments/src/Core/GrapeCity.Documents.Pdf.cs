@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Core
         /// <summary>
         /// Immutable CMYK tint value; components are stored as given, without clamping.
         /// </summary>
-        public class CmykColor : GroupKind.PaintSpec
+        internal class CmykColor : GroupKind.PaintSpec
         {
             public readonly float Cyan;
             public readonly float Magenta;
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public class GrayColor : GroupKind.PaintSpec
+        internal class GrayColor : GroupKind.PaintSpec
         {
             public readonly float Gray;
 
@@ -904,7 +904,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public class RgbColor : GroupKind.PaintSpec
+        internal class RgbColor : GroupKind.PaintSpec
         {
             public readonly float Red;
             public readonly float Green;

@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class IccBasedValue : ArrayColorSpace.ColorValueBase
+        internal class IccBasedValue : ArrayColorSpace.ColorValueBase
         {
             public readonly float[] Components;
             /// <exclude/>

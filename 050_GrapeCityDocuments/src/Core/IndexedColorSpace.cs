@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class IndexedValue : GroupKind.PaintSpec
+        internal class IndexedValue : GroupKind.PaintSpec
         {
             protected readonly IndexedColorSpace owner;
 

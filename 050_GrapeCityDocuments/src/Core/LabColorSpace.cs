@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class LabValue : ArrayColorSpace.ColorValueBase
+        internal class LabValue : ArrayColorSpace.ColorValueBase
         {
             public readonly float LightnessValue;
 

@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Core
 
     #endregion
 
-    public class NamedColorValue : ColorValue
+    internal class NamedColorValue : ColorValue
     {
       protected readonly NamedColorSpace Owner;
 

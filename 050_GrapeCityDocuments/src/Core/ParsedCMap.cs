@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Core
             public readonly HashSet<uint> writtenCodes = new HashSet<uint>();
             public readonly List<RangeEntry> rangeEntries = new List<RangeEntry>();
 
-            public class RangeEntry
+            internal class RangeEntry
             {
                 public uint Code;
                 public uint Value;

@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class PatternValue : GroupKind.PaintSpec
+        internal class PatternValue : GroupKind.PaintSpec
         {
             public readonly PdfName Name;
 

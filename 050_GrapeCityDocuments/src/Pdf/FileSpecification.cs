@@ -10,7 +10,7 @@ using GrapeCity.Documents.Core;
 namespace GrapeCity.Documents.Pdf
 {
 	[EditorBrowsable]
-	public class FileSpecification : PdfDynamicWrapper<IPdfObject>
+	internal class FileSpecification : PdfDynamicWrapper<IPdfObject>
 	{
 		private readonly EldeRaDocument m_owner;
 		private FileSpecificationState m_FS;
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Pdf
 		#endregion FileSpecificationState
 
 		#region FileInfo
-		public class FileInfo
+		internal class FileInfo
 		{
 			private readonly FileSpecificationState state;
 			private string fileName;
@@ -665,7 +665,7 @@ namespace GrapeCity.Documents.Pdf
 		#endregion FileInfo
 
 		#region RelatedFile
-		public class RelatedFile : IOwnedObject
+		internal class RelatedFile : IOwnedObject
 		{
 			private RelatedFileCollection owner;
 			private string fileName;
@@ -733,7 +733,7 @@ namespace GrapeCity.Documents.Pdf
 		#endregion RelatedFile
 
 		#region RelatedFileCollection
-		public class RelatedFileCollection : OwnedCollection<RelatedFile>
+		internal class RelatedFileCollection : OwnedCollection<RelatedFile>
 		{
 			internal RelatedFileCollection(FileInfo owner)
 			{

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf
     /// PDF基礎構造のPageクラスをラップし、PDFページとしての動作を表します。
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Always)]
-    public class Page : PdfDictWrapper, IContentItem
+    internal class Page : PdfDictWrapper, IContentItem
     {
         #region Properties and fields
 

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     /// Represents a choice for a choice field. For details, see the documentation of the Opt
     /// entry of the choice field's dictionary.
     /// </summary>
-    public class ChoiceFieldItem
+    internal class ChoiceFieldItem
     {
         private string _text;
         private string _value;

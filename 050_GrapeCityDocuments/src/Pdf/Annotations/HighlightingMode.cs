@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Specifies the annotation's visual effect - the highlighting mode - when using the mouse to press it.
 	/// </summary>
-	public enum HighlightingMode
+	internal enum HighlightingMode
 	{
 		/// <summary>
 		/// No highlighting.

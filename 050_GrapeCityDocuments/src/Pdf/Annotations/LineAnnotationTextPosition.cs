@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Specifies the location of the caption text in relation to a line annotation.
 	/// </summary>
-	public enum LineAnnotationTextPosition
+	internal enum LineAnnotationTextPosition
 	{
 		/// <summary>
 		/// Caption text is centered on the annotation.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Specifies rich media content that is meant to be visually playable.
 	/// </summary>
-	public enum RichMediaAnnotationContentType
+	internal enum RichMediaAnnotationContentType
 	{
 		/// <summary>
 		/// (PDF 2.0) Video rich media content.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Standard icon names for <see cref="SoundAnnotation"/>.
 	/// </summary>
-	public static class SoundAnnotationIcon
+	internal static class SoundAnnotationIcon
 	{
 		/// <summary>
 		/// The name of the standard Speaker icon. Other applications may provide other standard names.

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <remarks>
 	/// Viewer applications may provide additional named icons.
 	/// </remarks>
-	public enum TextAnnotationIcon
+	internal enum TextAnnotationIcon
 	{
 		/// <summary>
 		/// A note.

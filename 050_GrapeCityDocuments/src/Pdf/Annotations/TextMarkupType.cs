@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// The type of a markup annotation: Highlight, Underline, Squiggly, or StrikeOut.
 	/// </summary>
-	public enum TextMarkupType
+	internal enum TextMarkupType
 	{
 		/// <summary>
 		/// Highlight markup annotation.

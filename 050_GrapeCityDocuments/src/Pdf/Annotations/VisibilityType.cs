@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Determines a caption layer visibility in different use cases.
 	/// </summary>
-	public enum VisibilityType
+	internal enum VisibilityType
 	{
 		/// <summary>
 		/// The layer is always visible.

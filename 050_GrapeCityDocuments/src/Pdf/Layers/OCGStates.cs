@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies the base state of layers.
 	/// </summary>
-	public enum LayersBaseState
+	internal enum LayersBaseState
 	{
 		/// <summary>
 		/// The content in all layers are visible. Equivalent to ShowAllLayersCommand in Acrobat.
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies how the layers will be seen initially when the document is loaded in EldeRaViewer.
 	/// </summary>
-	public enum LayerInitialViewState
+	internal enum LayerInitialViewState
 	{
 		/// <summary>
 		/// The content is visible depending on the status in <see cref="PDFLayer.ContentState"/>. This is the default state.
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies whether content associated with <see cref="PDFLayer"/> prints if the content is visible when printed.
 	/// </summary>
-	public enum LayerPrintState
+	internal enum LayerPrintState
 	{
 		/// <summary>
 		/// The content in the <see cref="PDFLayer"/> is printed if the content is visible.
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies the list of pages associated with the layers.
 	/// </summary>
-	public enum LayersListMode
+	internal enum LayersListMode
 	{
 		/// <summary>
 		/// All pages exist in the page hierarchy.
@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// The content in a <see cref="PDFLayer"/> may be composed of a layer group with more than one <see cref="PDFLayer"/> in the <see cref="OptionalContentMembershipDictionary"/>. 
 	/// This generally occurs if the <see cref="PDFLayer"/> is used as headers in the <see cref="PDFLayerPanel"/>.
 	/// </summary>
-	public enum OptionalContentMembershipVisibilityPolicy
+	internal enum OptionalContentMembershipVisibilityPolicy
 	{
 		/// <summary>
 		/// Content is visible if and only if all of the content group are ON.

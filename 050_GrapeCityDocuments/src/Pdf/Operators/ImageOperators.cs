@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 	/// The <see cref="IVisualOperator"/> interface is a base interface for all operators defining vector graphics objects
 	/// that are placed in a content stream.
 	/// </remarks>
-	public interface IVisualOperator
+	internal interface IVisualOperator
 	{
 		/// <summary>
 		/// Gets the <see cref="RectangleF"/> structure that represents a bounding rectangle for the content of a shape or an image.
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 	/// This means, for example, that you can extract an image resource from the <see cref="EldeRaContentArea.Resources"/> and replace its image data with
 	/// another image data. The image operator itself is stored in a content stream and it is not replaced by a new image operator. 
 	/// However, since it is an indirect object, it is stored once for all its instances in the content streams.</remarks>
-	public interface IImageOperator : IVisualOperator
+	internal interface IImageOperator : IVisualOperator
     {
 		/// <summary>
 		/// Gets the image bitmap.

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Renderer
 	/// </summary>
 	[Flags]
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public enum TransparencyFeatures
+	internal enum TransparencyFeatures
 	{
 		/// <summary>
 		/// No transparency features.

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the changes permitted on a certified document.
 	/// </summary>
-	public enum AccessPermissions
+	internal enum AccessPermissions
 	{
 		/// <summary>
 		/// No changes are permitted.
@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the kind of access granted to a document.
 	/// </summary>
-	public enum AccessType
+	internal enum AccessType
 	{
 		/// <summary>
 		/// The password is invalid.
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies whether copying content is permitted.
 	/// </summary>
-	public enum CopyContentPermissions
+	internal enum CopyContentPermissions
 	{
 		/// <summary>
 		/// Copying is enabled.
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the result of decrypting a document.
 	/// </summary>
-	public enum DecryptionStatus
+	internal enum DecryptionStatus
 	{
 		/// <summary>
 		/// The document is not encrypted.
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// Specifies the permitted editing operations.
 	/// </summary>
 	[Flags]
-	public enum EditingPermissions
+	internal enum EditingPermissions
 	{
 		/// <summary>
 		/// All editing is enabled.
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the encryption algorithm.
 	/// </summary>
-	public enum EncryptionAlgorithm
+	internal enum EncryptionAlgorithm
 	{
 		/// <summary>
 		/// RC4.
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the kind of stream being encrypted.
 	/// </summary>
-	public enum EncryptionStreamType
+	internal enum EncryptionStreamType
 	{
 		/// <summary>
 		/// A regular stream.
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// Specifies which passwords match.
 	/// </summary>
 	[Flags]
-	public enum PasswordMatches
+	internal enum PasswordMatches
 	{
 		/// <summary>
 		/// No matches.
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies whether printing is permitted.
 	/// </summary>
-	public enum PrintingPermissions
+	internal enum PrintingPermissions
 	{
 		/// <summary>
 		/// Printing is enabled.

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF array object.
 	/// </summary>
-	public interface IPdfArray : IPdfObject
+	internal interface IPdfArray : IPdfObject
 	{
 		/// <summary>
 		/// Gets the array elements.
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF boolean object.
 	/// </summary>
-	public interface IPdfBool : IPdfObject
+	internal interface IPdfBool : IPdfObject
 	{
 		/// <summary>
 		/// Gets the boolean value.
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF dictionary object.
 	/// </summary>
-	public interface IPdfDict : IPdfObject
+	internal interface IPdfDict : IPdfObject
 	{
 		/// <summary>
 		/// Gets the dictionary entries.
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF name object.
 	/// </summary>
-	public interface IPdfName : IPdfObject
+	internal interface IPdfName : IPdfObject
 	{
 		/// <summary>
 		/// Gets the name value.
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents the PDF null object.
 	/// </summary>
-	public interface IPdfNull : IPdfObject
+	internal interface IPdfNull : IPdfObject
 	{
 		/// <summary>
 		/// Gets the null value.
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF number object.
 	/// </summary>
-	public interface IPdfNumber : IPdfObject
+	internal interface IPdfNumber : IPdfObject
 	{
 		/// <summary>
 		/// Gets the number value.
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// Represents a PDF object.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public interface IPdfObject
+	internal interface IPdfObject
 	{
 		/// <summary>
 		/// Clones the object when documents are merged.
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF reference object.
 	/// </summary>
-	public interface IPdfRef : IPdfObject
+	internal interface IPdfRef : IPdfObject
 	{
 		/// <summary>
 		/// Gets the reference value.
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF string object.
 	/// </summary>
-	public interface IPdfString : IPdfObject, ActionHide.ILinkedObject, ActionFieldsBase.IFieldDef
+	internal interface IPdfString : IPdfObject, ActionHide.ILinkedObject, ActionFieldsBase.IFieldDef
 	{
 		/// <summary>
 		/// Gets the string value.
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// Specifies the flags of a PDF string.
 	/// </summary>
 	[Flags]
-	public enum PdfStringFlags
+	internal enum PdfStringFlags
 	{
 		/// <summary>
 		/// No flags.

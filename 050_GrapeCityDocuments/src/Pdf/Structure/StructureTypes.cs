@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 	/// <summary>
 	/// Represents an item that can be referenced from the structure tree.
 	/// </summary>
-	public interface IContentItem : IPdfDict
+	internal interface IContentItem : IPdfDict
 	{
 		/// <summary>
 		/// Gets or sets the StructParent entry.
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 	/// <summary>
 	/// Standard structure types.
 	/// </summary>
-	public static class StandardStructureTypes
+	internal static class StandardStructureTypes
 	{
 		/// <summary>
 		/// An artifact.
@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 		/// <summary>
 		/// Grouping elements.
 		/// </summary>
-		public static class GroupingElements
+		internal static class GroupingElements
 		{
 			/// <summary>
 			/// A complete document.

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// Specifies how text is deleted.
 	/// </summary>
-	public enum DeleteTextMode
+	internal enum DeleteTextMode
 	{
 		/// <summary>
 		/// The text is deleted.
@@ -23,12 +23,12 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// Called for each found text position.
 	/// </summary>
 	/// <param name="fp">The found position.</param>
-	public delegate void FindTextCallback(FoundPosition fp);
+	internal delegate void FindTextCallback(FoundPosition fp);
 
 	/// <summary>
 	/// The result of a hit test.
 	/// </summary>
-	public struct HitTestInfo
+	internal struct HitTestInfo
 	{
 		/// <summary>
 		/// The position in the text map.
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// Text attributes.
 	/// </summary>
-	public interface ITextAttrs
+	internal interface ITextAttrs
 	{
 		/// <summary>
 		/// Gets the font.
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// A character in a text line.
 	/// </summary>
-	public interface ITextChar
+	internal interface ITextChar
 	{
 		/// <summary>
 		/// Gets the index of the character in the line text.
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// A line of text.
 	/// </summary>
-	public interface ITextLine : IReadOnlyList<ITextChar>
+	internal interface ITextLine : IReadOnlyList<ITextChar>
 	{
 		/// <summary>
 		/// Gets the paragraph containing the line.
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// The text map of a page.
 	/// </summary>
-	public interface ITextMap : IReadOnlyList<ITextLine>
+	internal interface ITextMap : IReadOnlyList<ITextLine>
 	{
 		/// <summary>
 		/// Gets a value indicating whether the map is invalid.

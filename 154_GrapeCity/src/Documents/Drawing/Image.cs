@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Drawing
       return renderAndRotated;
     }
 
-    MemoryStream IJpegEncodable.ToStream(int toFormat)
+    MemoryStream IJpegEncodable.fy(int toFormat)
     {
       MemoryStream stream = null;
       if (_format == ImageEncoding.Jpeg)

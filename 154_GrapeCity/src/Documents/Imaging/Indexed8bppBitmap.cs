@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Imaging
             ToGcBitmap(bitmap, false);
         }
 
-        MemoryStream IJpegEncodable.SaveAsJpeg(int quality)
+        MemoryStream IJpegEncodable.fy(int quality)
         {
             var stream = new MemoryStream();
             using (var bitmap = new GcBitmap())

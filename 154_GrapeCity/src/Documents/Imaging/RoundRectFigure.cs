@@ -196,46 +196,46 @@ namespace GrapeCity.Documents.Imaging {
                 if (!counterclockwise) {
                     list.Add(PixelOps.ge(right - cornerX, y, matrix));
                     ((IPathSegment)new CubicBezierSegment(new PointF(right - cornerX + offsetX, y), new PointF(right, y + cornerY - offsetY), new PointF(right, y + cornerY)))
-                    .gb(list, matrix);
+                    .AddFlattenedPoints(list, matrix);
                     if (hasVerticalEdge) {
                         list.Add(PixelOps.ge(right, bottom - cornerY, matrix));
                     }
 
-                    ((IPathSegment)new CubicBezierSegment(new PointF(right, bottom - cornerY + offsetY), new PointF(right - cornerX + offsetX, bottom), new PointF(right - cornerX, bottom))).gb(list, matrix);
+                    ((IPathSegment)new CubicBezierSegment(new PointF(right, bottom - cornerY + offsetY), new PointF(right - cornerX + offsetX, bottom), new PointF(right - cornerX, bottom))).AddFlattenedPoints(list, matrix);
                     if (hasHorizontalEdge) {
                         list.Add(PixelOps.ge(x + cornerX, bottom, matrix));
                     }
 
                     ((IPathSegment)new CubicBezierSegment(new PointF(x + cornerX - offsetX, bottom), new PointF(x, bottom - cornerY + offsetY), new PointF(x, bottom - cornerY)))
-                    .gb(list, matrix);
+                    .AddFlattenedPoints(list, matrix);
                     if (hasVerticalEdge) {
                         list.Add(PixelOps.ge(x, y + cornerY, matrix));
                     }
 
-                    ((IPathSegment)new CubicBezierSegment(new PointF(x, y + cornerY - offsetY), new PointF(x + cornerX - offsetX, y), new PointF(x + cornerX, y))).gb(list, matrix);
+                    ((IPathSegment)new CubicBezierSegment(new PointF(x, y + cornerY - offsetY), new PointF(x + cornerX - offsetX, y), new PointF(x + cornerX, y))).AddFlattenedPoints(list, matrix);
                 }
                 else {
                     list.Add(PixelOps.ge(x + cornerX, y, matrix));
                     ((IPathSegment)new CubicBezierSegment(new PointF(x + cornerX - offsetX, y), new PointF(x, y + cornerY - offsetY), new PointF(x, y + cornerY)))
-                    .gb(list, matrix);
+                    .AddFlattenedPoints(list, matrix);
                     if (hasVerticalEdge) {
                         list.Add(PixelOps.ge(x, bottom - cornerY, matrix));
                     }
 
                     ((IPathSegment)new CubicBezierSegment(new PointF(x, bottom - cornerY + offsetY), new PointF(x + cornerX - offsetX, bottom), new PointF(x + cornerX, bottom)))
-                    .gb(list, matrix);
+                    .AddFlattenedPoints(list, matrix);
                     if (hasHorizontalEdge) {
                         list.Add(PixelOps.ge(right - cornerX, bottom, matrix));
                     }
 
                     ((IPathSegment)new CubicBezierSegment(new PointF(right - cornerX + offsetX, bottom), new PointF(right, bottom - cornerY + offsetY), new PointF(right, bottom - cornerY)))
-                    .gb(list, matrix);
+                    .AddFlattenedPoints(list, matrix);
                     if (hasVerticalEdge) {
                         list.Add(PixelOps.ge(right, y + cornerY, matrix));
                     }
 
                     ((IPathSegment)new CubicBezierSegment(new PointF(right, y + cornerY - offsetY), new PointF(right - cornerX + offsetX, y), new PointF(right - cornerX, y)))
-                    .gb(list, matrix);
+                    .AddFlattenedPoints(list, matrix);
                 }
             }
 

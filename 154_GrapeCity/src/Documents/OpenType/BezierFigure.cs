@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.OpenType
 
     public PointF[] Points => this.points;
 
-    PointF IPathSegment.LastPoint
+    PointF IPathSegment.EndPoint
     {
       get
       {
@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.OpenType
       }
     }
 
-    void IPathSegment.gb(List<PointF> output, Matrix3x2 transform)
+    void IPathSegment.AddFlattenedPoints(List<PointF> output, Matrix3x2 transform)
     {
       PointF[] segmentPoints = this.points;
       // The output must already hold at least one point, which serves as the start of the first
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.OpenType
       }
     }
 
-    void IPathSegment.gb(List<PointF> output)
+    void IPathSegment.AddFlattenedPoints(List<PointF> output)
     {
       PointF[] segmentPoints = this.points;
       PointF p0 = output[output.Count - 1];

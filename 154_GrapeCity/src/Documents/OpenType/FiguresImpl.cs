@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.OpenType
             {
                 for (int i = 0; i < _segments.Count; i++)
                 {
-                    _segments[i].CalcPoints(points, matrix);
+                    _segments[i].AddFlattenedPoints(points, matrix);
                 }
             }
 
@@ -486,7 +486,7 @@ namespace GrapeCity.Documents.OpenType
             {
                 for (int i = 0; i < _segments.Count; i++)
                 {
-                    _segments[i].CalcPoints(points);
+                    _segments[i].AddFlattenedPoints(points);
                 }
             }
 
@@ -791,7 +791,7 @@ namespace GrapeCity.Documents.OpenType
 
         PointF IPathSegment.EndPoint => _p2;
 
-        void IPathSegment.CalcPoints(List<PointF> points, Matrix3x2 matrix)
+        void IPathSegment.AddFlattenedPoints(List<PointF> points, Matrix3x2 matrix)
         {
             var pt1 = points[points.Count - 1];
             var tp = PixelOps.CalcPoint(_p1, matrix);
@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.OpenType
             points.Add(tp2);
         }
 
-        void IPathSegment.CalcPoints(List<PointF> points)
+        void IPathSegment.AddFlattenedPoints(List<PointF> points)
         {
             var pt1 = points[points.Count - 1];
             var tp = _p1;

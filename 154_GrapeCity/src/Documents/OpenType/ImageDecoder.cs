@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.OpenType
             int height = image.Height;
             if (height <= 0)
                 throw new Exception(string.Format(Strings.ImageDecoderInvalidHeight, height));
-            ColorSpace2 colorSpace = image.jo();
+            ColorSpace2 colorSpace = image.GetColorSpace();
             PdfImage softMask = image.GetSoftMask();
             byte[] softMaskData = null;
             float[] matte = null;
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.OpenType
             }
             else
             {
-                object maskObject = image.jp();
+                object maskObject = image.GetRes();
                 mask = maskObject as PdfImage;
                 if (mask != null)
                 {

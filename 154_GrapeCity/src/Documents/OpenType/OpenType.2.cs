@@ -13,12 +13,12 @@ namespace GrapeCity.Documents.OpenType
         {
             _pf = pf;
         }
-        PointF IPathSegment.Point2 => _pf;
-        void IPathSegment.Append(List<PointF> points, Matrix3x2 transform)
+        PointF IPathSegment.EndPoint => _pf;
+        void IPathSegment.AddFlattenedPoints(List<PointF> points, Matrix3x2 transform)
         {
             points.Add(PixelOps.TransformPoint(_pf, transform));
         }
-        void IPathSegment.Append(List<PointF> points)
+        void IPathSegment.AddFlattenedPoints(List<PointF> points)
         {
             points.Add(_pf);
         }
@@ -39,16 +39,16 @@ namespace GrapeCity.Documents.OpenType
         /// <summary>
         /// Needs at least one point; an empty array throws here.
         /// </summary>
-        PointF IPathSegment.Point2 => _ps[_ps.Length - 1];
+        PointF IPathSegment.EndPoint => _ps[_ps.Length - 1];
 
-        void IPathSegment.Append(List<PointF> points, Matrix3x2 transform)
+        void IPathSegment.AddFlattenedPoints(List<PointF> points, Matrix3x2 transform)
         {
             var ps = _ps;
             for (int i = (_excludeCurrentPoint ? 1 : 0); i < ps.Length; i++)
                 points.Add(PixelOps.TransformPoint(ps[i], transform));
         }
 
-        void IPathSegment.Append(List<PointF> points)
+        void IPathSegment.AddFlattenedPoints(List<PointF> points)
         {
             var ps = _ps;
             for (int i = (_excludeCurrentPoint ? 1 : 0); i < ps.Length; i++)

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// Table.
 	/// </summary>
-	public interface ITable
+	internal interface ITable
     {
 		/// <summary>
 		/// Table rows collection.

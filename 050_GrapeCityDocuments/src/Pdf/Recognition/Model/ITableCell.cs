@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// Table cell.
 	/// </summary>
-	public interface ITableCell
+	internal interface ITableCell
     {
 		/// <summary>
 		/// Row index.

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// A vector object. May represent a table bound.
 	/// </summary>
-	public interface ITableVector
+	internal interface ITableVector
 	{
 		/// <summary>
 		/// Calculates the length of the vector.

@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 
         private float coefVertOverlay = 0.12f;
 
-		bool IAnalysisOptions.DetectDuplicates
+		bool IAnalysisOptions.RemoveDuplicatesEnabled
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.DetectOverlays
+		bool IAnalysisOptions.DetectOverlaysEnabled
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.AllowMerge
+		bool IAnalysisOptions.DetectRotation
 		{
 			get
 			{
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.AllowSplit
+		bool IAnalysisOptions.DetectPaths
 		{
 			get
 			{

@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.AllowMerge
+		bool IAnalysisOptions.DetectRotation
 		{
 			get
 			{
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.AllowSplit
+		bool IAnalysisOptions.DetectPaths
 		{
 			get
 			{
@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.DetectDuplicates
+		bool IAnalysisOptions.RemoveDuplicatesEnabled
 		{
 			get
 			{
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.DetectOverlays
+		bool IAnalysisOptions.DetectOverlaysEnabled
 		{
 			get
 			{

@@ -222,12 +222,12 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             return null;
         }
 
-        PdfWrapperBase IPdfImageResources.jp()
+        PdfWrapperBase IPdfImageResources.GetRes()
         {
             return GetMaskWrapper();
         }
 
-        ColorSpace2 IPdfImageResources.jo() { return GetColorSpace(); }
+        ColorSpace2 IPdfImageResources.GetColorSpace() { return GetColorSpace(); }
         
         #endregion
     }

@@ -1,0 +1,17 @@
+using GrapeCity.Documents.Pdf.Graphics.Images;
+using GrapeCity.Documents.Pdf.Wrappers;
+
+namespace GrapeCity.Documents.OpenType
+{
+    /// <summary>What an image decoder reads from an image besides its data.</summary>
+    internal interface IPdfImageResources
+    {
+        ColorSpace2 GetColorSpace();
+
+        PdfWrapperBase GetRes();
+
+        PdfImage GetSoftMask();
+
+        float[] GetMatte();
+    }
+}
