@@ -127,9 +127,9 @@ namespace GrapeCity.Documents.Core
         this.Components = components;
       }
 
-      override internal void WriteValue(ObjectWriter writer, WriteContext context, bool flag) => this.a(writer, context, flag, this.colorSpace);
+      override internal void WriteValue(ContentWriter writer, PageResources context, bool flag) => this.a(writer, context, flag, this.colorSpace);
 
-      override internal void WriteOperands(ObjectWriter writer)
+      override internal void WriteOperands(ContentWriter writer)
       {
         for (int i = 0; i < this.Components.Length; i++)
           writer.WriteFloat(this.Components[i], -1);

@@ -267,7 +267,7 @@ namespace GrapeCity.Documents.Core
 	/// <summary>
 	/// Base class for PDF color spaces.
 	/// </summary>
-	internal abstract class GroupKind : PdfWrapperBase
+	internal abstract partial class GroupKind : PdfWrapperBase
 	{
 		internal abstract PaintSpec CreateValue();
 
@@ -470,7 +470,7 @@ namespace GrapeCity.Documents.Core
 		{
 		}
 
-		internal abstract class ColorLookupTable
+		internal abstract partial class ColorLookupTable
 		{
 			internal abstract bool TryConvertFloats(float[] src, out uint res);
 			internal abstract float[] ConvertFloats(int bitsPerComp);
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Core
 		/// <summary>
 		/// A color.
 		/// </summary>
-		internal abstract class PaintSpec
+		internal abstract partial class PaintSpec
 		{
 			internal abstract void WriteEntry(ContentWriter writer, PageResources resources, bool stroke);
 

@@ -496,7 +496,7 @@ namespace GrapeCity.Documents.Core
             return new DeviceNColorSpace(null);
         }
 
-        private protected override GroupKind.ColorLookupTable CreateTintTransform()
+        private protected override ColorConverter CreateTintTransform()
         {
             // A tint transform from the base class takes precedence. The colorant-name table is
             // only a fallback when the base yields none.
@@ -581,7 +581,7 @@ namespace GrapeCity.Documents.Core
             return new ArrayColorSpaceBase.ArrayColorValue(this, values);
         }
 
-        internal class ColorantTable : GroupKind.ColorLookupTable
+        internal class ColorantTable : ColorConverter
         {
             public PdfName Subtype;
             public string[] Colorants;

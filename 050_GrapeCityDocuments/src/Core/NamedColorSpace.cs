@@ -87,9 +87,9 @@ namespace GrapeCity.Documents.Core
         this.AlternateValue = alternateValue;
       }
 
-      override internal void WriteValue(ObjectWriter writer, WriteContext context, bool flag) => base.a(writer, context, flag, this.Owner);
+      override internal void WriteValue(ContentWriter writer, PageResources context, bool flag) => base.a(writer, context, flag, this.Owner);
 
-      override internal void WriteOperands(ObjectWriter writer)
+      override internal void WriteOperands(ContentWriter writer)
       {
         // Writes the alternate operands before the name, matching the order that ReadColorValue
         // expects.

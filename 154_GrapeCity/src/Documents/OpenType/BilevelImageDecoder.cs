@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.OpenType
             return buffer;
         }
 
-        protected override unsafe GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, ColorSpace2 colorSpace,
+        protected override unsafe GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, global::GrapeCity.Documents.Core.GroupKind colorSpace,
             UInt32 paintColor, UInt32 clearColor)
         {
             int bitsPerComponent;
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.OpenType
             bool isMask = image.ImageMask;
             int componentCount;
             DecodeRange[] ranges;
-            ColorSpace2.ColorLookup lookup;
+            global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable lookup;
             if (isMask)
             {
                 colorSpace = null;

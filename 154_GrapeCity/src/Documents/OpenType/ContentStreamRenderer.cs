@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.OpenType
   /// to virtual hooks that subclasses override. Fonts and pattern resources are looked up in the
   /// current resources first, then in the outer resources of enclosing forms, innermost first.
   /// </summary>
-  internal abstract class ContentStreamRenderer : ContentStreamProcessor, ga1
+  internal abstract partial class ContentStreamRenderer : ContentStreamProcessor, global::GrapeCity.Documents.Core.ResourceContext
   {
     public static readonly Matrix3x2 FlipMatrix = new Matrix3x2(1f, 0f, 0f, -1f, 0f, 1f);
     protected Matrix3x2 originMatrix;
@@ -64,9 +64,9 @@ namespace GrapeCity.Documents.OpenType
     /// rejects the operator without touching the operand list. When there are too few operands,
     /// nothing is consumed either.
     /// </summary>
-    protected bool TryParseColor(ColorSpace2 rs, out ColorSpace2.ColorSpaceOperand color)
+    protected bool TryParseColor(global::GrapeCity.Documents.Core.GroupKind rs, out global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
     {
-      color = (ColorSpace2.ColorSpaceOperand) null;
+      color = (global::GrapeCity.Documents.Core.GroupKind.PaintSpec) null;
       int count = rs.bl;
       if (count < 0)
       {
@@ -97,11 +97,11 @@ namespace GrapeCity.Documents.OpenType
       this.graphicsState.FontSize = size;
     }
 
-    protected virtual void OnColorSpaceLoaded(PdfName name, ColorSpace2 colorSpace)
+    protected virtual void OnColorSpaceLoaded(PdfName name, global::GrapeCity.Documents.Core.GroupKind colorSpace)
     {
     }
 
-    protected virtual void OnColorSpaceSet(ColorSpace2.ColorSpaceOperand color)
+    protected virtual void OnColorSpaceSet(global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
     {
     }
 
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.OpenType
     /// name must be found in the current resources. If it is not found, cs is left unchanged and
     /// only a warning is logged.
     /// </summary>
-    protected virtual void ResolveColorSpace(PdfName name, ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ResolveColorSpace(PdfName name, ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
       if (name == PdfName.Std.DeviceGray)
       {
@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.OpenType
         cs = is1.ShadingResourceRef.o;
         return;
       }
-      ColorSpace2 colorSpace = this.resources.o(name);
+      global::GrapeCity.Documents.Core.GroupKind colorSpace = this.resources.o(name);
       if (colorSpace != null)
       {
         cs = colorSpace.js();
@@ -142,44 +142,44 @@ namespace GrapeCity.Documents.OpenType
         EldeRaDocument.ParserLog?.AddItem((LogEntry) new LogEntryContentStreamProcessor(LogEntrySeverity.Warning, string.Format("ColorSpace resource [{0}] not found.", (object) name)));
     }
 
-    protected virtual void ApplyStrokeColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyStrokeColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
       if (!this.TryParseColor(cs.bm, out color))
         return;
       cs = color;
       this.OnColorSpaceSet(cs);
     }
 
-    protected virtual void ApplyFillColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyFillColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
       if (!this.TryParseColor(cs.bm, out color))
         return;
       cs = color;
       this.OnColorSpaceSet(cs);
     }
 
-    protected virtual void ApplyDeviceGrayColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyDeviceGrayColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
-      if (!this.TryParseColor(ColorSpace2.a, out color))
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
+      if (!this.TryParseColor(global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace, out color))
         return;
       cs = color;
     }
 
-    protected virtual void ApplyDeviceRgbColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyDeviceRgbColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
-      if (!this.TryParseColor(ColorSpace2.b, out color))
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
+      if (!this.TryParseColor(global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace, out color))
         return;
       cs = color;
     }
 
-    protected virtual void ApplyDeviceCmykColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyDeviceCmykColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
-      if (!this.TryParseColor(ColorSpace2.c, out color))
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
+      if (!this.TryParseColor(global::GrapeCity.Documents.Core.GroupKind.CmykColorSpace, out color))
         return;
       cs = color;
     }

@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.OpenType
 
         public void SetStrokeColor(Color color, PageResources resources)
         {
-            if (!ColorSpace2.ColorSpaceOperand.Matches(State.StrokeColor, color)) { State.StrokeColor = new ColorSpaceDefinitions.ColorPattern(color); State.StrokeColor.Apply(this, resources, true); }
+            if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(State.StrokeColor, color)) { State.StrokeColor = new ColorSpaceDefinitions.ColorPattern(color); State.StrokeColor.Apply(this, resources, true); }
 
             var alpha = color.A;
 
@@ -144,16 +144,16 @@ namespace GrapeCity.Documents.OpenType
             }
         }
 
-        public void SetFillPattern(ColorSpace2.ColorSpaceOperand operand, PageResources resources) { if (!ColorSpace2.ColorSpaceOperand.AreEqual(State.StrokeColor, operand)) { State.StrokeColor = operand; operand.Apply(this, resources, true); } }
+        public void SetFillPattern(global::GrapeCity.Documents.Core.GroupKind.PaintSpec operand, PageResources resources) { if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.AreEqual(State.StrokeColor, operand)) { State.StrokeColor = operand; operand.Apply(this, resources, true); } }
 
-        public void SetStrokePattern(ColorSpace2.ColorSpaceOperand operand, PageResources resources) { if (!ColorSpace2.ColorSpaceOperand.AreEqual(State.FillColor, operand)) { State.FillColor = operand; operand.Apply(this, resources, false); } }
+        public void SetStrokePattern(global::GrapeCity.Documents.Core.GroupKind.PaintSpec operand, PageResources resources) { if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.AreEqual(State.FillColor, operand)) { State.FillColor = operand; operand.Apply(this, resources, false); } }
 
         public void AppendRectangle(RectangleF rect) { this.BeginOperator(); this.WriteFloat(rect.X); this.WriteFloat(rect.Y); this.WriteFloat(rect.Width); this.WriteFloat(rect.Height);
 		this.WriteOperator(PdfTokens.Rectangle); this.BeginOperator(); this.WriteOperator(PdfTokens.FillPath); }
 
         public void SetFillColor(Color color, PageResources resources)
         {
-            if (!ColorSpace2.ColorSpaceOperand.Matches(State.FillColor, color)) { State.FillColor = new ColorSpaceDefinitions.ColorPattern(color); State.FillColor.Apply(this, resources, false); }
+            if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(State.FillColor, color)) { State.FillColor = new ColorSpaceDefinitions.ColorPattern(color); State.FillColor.Apply(this, resources, false); }
 
             var alpha = color.A;
 
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.OpenType
             // current fill.
             if (State.FillColor is ColorSpaceHolder.PatternResourceRef current)
             {
-                if (current.Name == name && ColorSpace2.ColorSpaceOperand.Matches(current.BaseColor, color)) { return; }
+                if (current.Name == name && global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(current.BaseColor, color)) { return; }
             }
 
             State.FillColor = new ColorSpaceHolder.PatternResourceRef(Doc.DefaultColorSpace, name, colorSpace, new ColorSpaceDefinitions.ColorPattern(color)); State.FillColor.Apply(this, resources, false);

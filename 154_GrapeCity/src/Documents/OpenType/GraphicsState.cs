@@ -89,9 +89,9 @@ namespace GrapeCity.Documents.OpenType
       };
     public static readonly Matrix3x2
       IdentityMatrix = Matrix3x2.Identity;
-    public static readonly ColorSpace2.ColorSpaceOperand
+    public static readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec
       DefaultStrokeColor = ColorSpaceDecodeInfo.cgc.f;
-    public static readonly ColorSpace2.ColorSpaceOperand
+    public static readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec
       DefaultFillColor = ColorSpaceDecodeInfo.cgc.f;
     public static readonly IPdfObject
       DefaultFillSpace = PdfName.Std.Default;
@@ -250,9 +250,9 @@ namespace GrapeCity.Documents.OpenType
       StrokeAlpha = 1f;
     public float
       FillAlpha = 1f;
-    public ColorSpace2.ColorSpaceOperand
+    public global::GrapeCity.Documents.Core.GroupKind.PaintSpec
       StrokeColor = DefaultStrokeColor;
-    public ColorSpace2.ColorSpaceOperand
+    public global::GrapeCity.Documents.Core.GroupKind.PaintSpec
       FillColor = DefaultFillColor;
     public RenderingIntent
       RenderingIntent = DefaultRenderingIntent;

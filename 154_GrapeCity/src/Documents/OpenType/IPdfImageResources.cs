@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.OpenType
     /// <summary>What an image decoder reads from an image besides its data.</summary>
     internal interface IPdfImageResources
     {
-        ColorSpace2 GetColorSpace();
+        global::GrapeCity.Documents.Core.GroupKind GetColorSpace();
 
         PdfWrapperBase GetRes();
 

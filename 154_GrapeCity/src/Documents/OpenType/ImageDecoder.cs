@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.OpenType
 {
     internal abstract class ImageDecoder
     {
-        protected abstract GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, ColorSpace2 colorSpace, UInt32 paintColor, UInt32 clearColor);
+        protected abstract GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, global::GrapeCity.Documents.Core.GroupKind colorSpace, UInt32 paintColor, UInt32 clearColor);
 
         static ImageDecoder GetDecoder(IPdfImageResources image, PdfStreamInfo streamInfo)
         {
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.OpenType
             return (byte)Math.Min(255, (int)Math.Round((min + value * step) * 255));
         }
 
-        protected static DecodeRange[] BuildDecodeMap(float[] decode, ColorSpace2.ColorLookup colorLookup, int componentCount, int bitsPerComponent)
+        protected static DecodeRange[] BuildDecodeMap(float[] decode, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable colorLookup, int componentCount, int bitsPerComponent)
         {
             int maxValue = (1 << bitsPerComponent) - 1;
             if (decode == null || decode.Length != componentCount * 2)
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.OpenType
             int height = image.Height;
             if (height <= 0)
                 throw new Exception(string.Format(Strings.ImageDecoderInvalidHeight, height));
-            ColorSpace2 colorSpace = image.GetColorSpace();
+            global::GrapeCity.Documents.Core.GroupKind colorSpace = image.GetColorSpace();
             PdfImage softMask = image.GetSoftMask();
             byte[] softMaskData = null;
             float[] matte = null;

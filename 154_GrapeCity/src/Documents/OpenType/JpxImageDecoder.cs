@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.OpenType
     {
         protected override unsafe byte[] DecodePixels(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height)
         {
-            int componentCount = ColorSpace2.a.bk;
+            int componentCount = global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace.bk;
             int bitsPerComponent = image.BitsPerComponent;
             if (bitsPerComponent != 8)
             {
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.OpenType
             }
         }
 
-        protected override GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, ColorSpace2 colorSpace, UInt32 paintColor,
+        protected override GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, global::GrapeCity.Documents.Core.GroupKind colorSpace, UInt32 paintColor,
             UInt32 clearColor)
         {
             return Jpeg2000SizeReader.i(streamInfo.Stream);

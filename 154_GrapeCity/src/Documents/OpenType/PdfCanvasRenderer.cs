@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.OpenType
                 graphicsState.Font.ApplyRenderParams(this, array);
         }
 
-        protected void FillWithPattern(IPath path, ColorSpace2.ColorSpaceOperand color)
+        protected void FillWithPattern(IPath path, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             var shadingRef = color as ShadingColorSpace.ShadingResourceRef;
             if (shadingRef != null)
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.OpenType
             }
         }
 
-        protected void FillWithPatternFallback(IPath path, ColorSpace2.ColorSpaceOperand color)
+        protected void FillWithPatternFallback(IPath path, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
         }
 
@@ -906,7 +906,7 @@ namespace GrapeCity.Documents.OpenType
         /// Targets with UsePatternInPdfTilling get one rendered tile used as an image brush. The
         /// others replay the pattern content once per cell.
         /// </summary>
-        public void FillWithTilingPattern(IPath path, ColorSpaceResource.TilingPattern pattern, ColorSpace2.ColorSpaceOperand color)
+        public void FillWithTilingPattern(IPath path, ColorSpaceResource.TilingPattern pattern, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             if ((CurrentGraphics.Features & GcGraphicsFeatures.UsePatternInPdfTilling) != 0)
             {
@@ -916,7 +916,7 @@ namespace GrapeCity.Documents.OpenType
             FillWithRepeatedTiles(path, pattern, color);
         }
 
-        private void FillWithTiledBitmap(IPath path, ColorSpaceResource.TilingPattern pattern, ColorSpace2.ColorSpaceOperand color)
+        private void FillWithTiledBitmap(IPath path, ColorSpaceResource.TilingPattern pattern, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             Matrix3x2 pathTr = graphicsState.Transform;
             Matrix3x2 deviceTr = CurrentGraphics.Transform;
@@ -1035,7 +1035,7 @@ namespace GrapeCity.Documents.OpenType
         /// Fills the path by clipping to it and replaying the pattern content once per cell over
         /// the path bounds mapped into pattern space. A singular pattern matrix draws nothing.
         /// </summary>
-        private void FillWithRepeatedTiles(IPath path, ColorSpaceResource.TilingPattern pattern, ColorSpace2.ColorSpaceOperand color)
+        private void FillWithRepeatedTiles(IPath path, ColorSpaceResource.TilingPattern pattern, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             RectangleF pathBounds = path.GetBounds(graphicsState.CurrentMatrix);
             Matrix3x2 patternMatrix = pattern.Matrix.HasValue ? pattern.Matrix.Value : Matrix3x2.Identity;

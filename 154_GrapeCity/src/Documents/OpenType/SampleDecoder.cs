@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.OpenType
     public static readonly SampleDecoder Instance = new SampleDecoder();
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    static unsafe void WritePixel(ref uint* pixel, int c0, int c1, int c2, ColorKeyMask mask, ColorSpace2.ColorLookup converter, uint transparentColor, float[] values, float min0, float step0, float min1, float step1, float min2, float step2)
+    static unsafe void WritePixel(ref uint* pixel, int c0, int c1, int c2, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter, uint transparentColor, float[] values, float min0, float step0, float min1, float step1, float min2, float step2)
     {
       // The color key is tested on the raw integer samples, before the decode range is applied, so
       // a masked pixel never reaches the converter.
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.OpenType
       return t;
     }
 
-    static unsafe void DecodeRgb1(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, ColorSpace2.ColorLookup converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
+    static unsafe void DecodeRgb1(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
     {
       byte[] data = new byte[rowLength];
       float[] values = new float[3];
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.OpenType
       return t;
     }
 
-    static unsafe void DecodeRgb2(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, ColorSpace2.ColorLookup converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
+    static unsafe void DecodeRgb2(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
     {
       byte[] data = new byte[rowLength];
       float[] values = new float[3];
@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.OpenType
       }
     }
 
-    static unsafe void DecodeRgb4(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, ColorSpace2.ColorLookup converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
+    static unsafe void DecodeRgb4(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
     {
       byte[] data = new byte[rowLength];
       float[] values = new float[3];
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.OpenType
       }
     }
 
-    static unsafe void DecodeRgb8(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, ColorSpace2.ColorLookup converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
+    static unsafe void DecodeRgb8(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
     {
       byte[] data = new byte[rowLength];
       float[] values = new float[3];
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.OpenType
     /// <summary>
     /// RGB, 16 bits per component, 2 bytes each
     /// </summary>
-    static unsafe void DecodeRgb16(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, ColorSpace2.ColorLookup converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
+    static unsafe void DecodeRgb16(Stream stream, uint* pixels, int width, int height, int rowLength, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter, uint transparentColor, float min0, float step0, float min1, float step1, float min2, float step2)
     {
       byte[] data = new byte[rowLength];
       float[] values = new float[3];
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.OpenType
       }
     }
 
-    static unsafe void DecodeRgb(Stream stream, GrapeCity.Documents.Imaging.GcBitmap bitmap, int width, int height, int bitsPerComponent, DecodeRange[] ranges, ColorKeyMask mask, uint transparentColor, ColorSpace2.ColorLookup converter)
+    static unsafe void DecodeRgb(Stream stream, GrapeCity.Documents.Imaging.GcBitmap bitmap, int width, int height, int bitsPerComponent, DecodeRange[] ranges, ColorKeyMask mask, uint transparentColor, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter)
     {
       float min0 = ranges[0].Min;
       // DecodeRange.Max holds the step rather than an upper bound, as WritePixel uses it.
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.OpenType
         DecodeRgb16(stream, pixels, width, height, rowLength, mask, converter, transparentColor, min0, step0, min1, step1, min2, step2);
     }
 
-    static unsafe void DecodeGray(Stream stream, GrapeCity.Documents.Imaging.GcBitmap bitmap, int width, int height, int bitsPerComponent, DecodeRange[] ranges, ColorKeyMask mask, uint transparentColor, ColorSpace2.ColorLookup converter)
+    static unsafe void DecodeGray(Stream stream, GrapeCity.Documents.Imaging.GcBitmap bitmap, int width, int height, int bitsPerComponent, DecodeRange[] ranges, ColorKeyMask mask, uint transparentColor, global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable converter)
     {
       // Gray has only 2^bpc possible samples, so every color is worked out once into a lookup
       // table. At 16 bits that table has 65536 entries.
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.OpenType
 
     /// <param name="width">Image width in samples</param>
     /// <param name="height">Image height in samples</param>
-    protected override GrapeCity.Documents.Imaging.GcBitmap DecodeToBitmap(GrapeCity.Documents.Pdf.EldeRaDocument document, IPdfImageResources image, GrapeCity.Documents.Pdf.Spec.PdfStreamInfo streamInfo, int width, int height, ColorKeyMask mask, ColorSpace2 colorSpace, uint defaultColor, uint transparentColor)
+    protected override GrapeCity.Documents.Imaging.GcBitmap DecodeToBitmap(GrapeCity.Documents.Pdf.EldeRaDocument document, IPdfImageResources image, GrapeCity.Documents.Pdf.Spec.PdfStreamInfo streamInfo, int width, int height, ColorKeyMask mask, global::GrapeCity.Documents.Core.GroupKind colorSpace, uint defaultColor, uint transparentColor)
     {
       var state = new DecodeState();
       state.ColorMask = mask;
@@ -620,7 +620,7 @@ namespace GrapeCity.Documents.OpenType
       public ColorKeyMask ColorMask;
       public uint TransparentColor;
       public int ComponentCount;
-      public ColorSpace2.ColorLookup Converter;
+      public global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable Converter;
       public GrapeCity.Documents.Imaging.GcBitmap Bitmap;
       public int BitsPerComponent;
       public int Rows;

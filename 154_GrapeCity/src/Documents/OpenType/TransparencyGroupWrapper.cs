@@ -38,9 +38,9 @@ namespace GrapeCity.Documents.OpenType
 		/// </summary>
 		public PdfName Subtype => m_PdfObject.Get<PdfName>(PdfName.Std.S, true);
 
-		public ColorSpace2 ColorSpace
+		public global::GrapeCity.Documents.Core.GroupKind ColorSpace
 		{
-			get { return PdfResolveHelpers.GetDictWrapperInline<ColorSpace2, IPdfObject>(m_PdfObject, PdfName.Std.CS, null, ColorSpace2.e); }
+			get { return PdfResolveHelpers.GetDictWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(m_PdfObject, PdfName.Std.CS, null, global::GrapeCity.Documents.Core.GroupKind.Parse); }
 			set { m_PdfObject.Set(PdfName.Std.CS, value); }
 		}
 

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.OpenType
             return data;
         }
 
-        protected override GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, ColorSpace2 colorSpace, UInt32 paintColor, UInt32 clearColor)
+        protected override GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, global::GrapeCity.Documents.Core.GroupKind colorSpace, UInt32 paintColor, UInt32 clearColor)
         {
             float[] decode = image.GetDecode();
             if (decode != null && decode.Length == 2 && FloatCompare.f(decode[0], 1) && FloatCompare.f(decode[1], 0))

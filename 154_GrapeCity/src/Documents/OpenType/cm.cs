@@ -170,9 +170,9 @@ namespace GrapeCity.Documents.OpenType
         public float HorizontalScale;
         public float VerticalScale;
         public GrapeCity.Documents.Pdf.TextRenderingMode RenderMode;
-        public ColorSpace2.ColorSpaceOperand StrokePaint;
+        public global::GrapeCity.Documents.Core.GroupKind.PaintSpec StrokePaint;
         public byte StrokePaintIndex;
-        public ColorSpace2.ColorSpaceOperand NonstrokePaint;
+        public global::GrapeCity.Documents.Core.GroupKind.PaintSpec NonstrokePaint;
         public byte NonstrokePaintIndex;
         public bool SameAs(TextAttributes other, float tolerance)
         {

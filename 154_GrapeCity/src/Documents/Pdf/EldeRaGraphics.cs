@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Pdf
                 bounds.Width, bounds.Height));
             fo2.GroupAttributes = new TransparencyGroupWrapper()
             {
-                ColorSpace = ColorSpace2.DeviceGray
+                ColorSpace = global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace
             };
 
             rBounds.Offset(-bounds.X, -bounds.Y);
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Pdf
                 bounds.Width, bounds.Height));
             fo2.GroupAttributes = new TransparencyGroupWrapper()
             {
-                ColorSpace = ColorSpace2.DeviceGray
+                ColorSpace = global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace
             };
 
             rBounds.Offset(-bounds.X, -bounds.Y);
@@ -3932,7 +3932,7 @@ namespace GrapeCity.Documents.Pdf
             {
                 Isolated = isolated,
                 Knockout = knockout,
-                ColorSpace = ColorSpace2.DeviceRGB
+                ColorSpace = global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace
             };
             return group;
         }

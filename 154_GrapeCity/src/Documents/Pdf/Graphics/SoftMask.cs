@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
             var g = new FormXObject(doc, new RectangleF(0, 0, bounds.Width, bounds.Height));
             // An RGB transparency group gives the mask a defined color space in which it is
             // composited.
-            g.GroupAttributes = new TransparencyGroupWrapper() { ColorSpace = ColorSpace2.Rgb };
+            g.GroupAttributes = new TransparencyGroupWrapper() { ColorSpace = global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace };
             // in the PDF coordinate system, to make the mask drawn the same over the content,
             // we apply the offset by the y axis:
             g.Matrix = new Matrix3x2(1, 0, 0, -1, bounds.X, bounds.Y + bounds.Height);

@@ -124,9 +124,9 @@ namespace GrapeCity.Documents.Pdf.Operators
     {
         public readonly PdfName ColorSpaceName;
         
-        internal readonly ColorSpace2 ColorSpace;
+        internal readonly global::GrapeCity.Documents.Core.GroupKind ColorSpace;
 
-        internal SetColorSpace(PdfName colorSpaceName, ColorSpace2 selectedColorSpace)
+        internal SetColorSpace(PdfName colorSpaceName, global::GrapeCity.Documents.Core.GroupKind selectedColorSpace)
         {
             ColorSpaceName = colorSpaceName;
             ColorSpace = selectedColorSpace;
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorSpaceStroking : SetColorSpace
     {
-        internal SetColorSpaceStroking(PdfName colorSpaceName, ColorSpace2 selectedColorSpace) : base(colorSpaceName, selectedColorSpace)
+        internal SetColorSpaceStroking(PdfName colorSpaceName, global::GrapeCity.Documents.Core.GroupKind selectedColorSpace) : base(colorSpaceName, selectedColorSpace)
         { }
 
         public override string Name
@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorSpaceNonStroking : SetColorSpace
     {
-        internal SetColorSpaceNonStroking(PdfName colorSpaceName, ColorSpace2 selectedColorSpace) : base(colorSpaceName, selectedColorSpace)
+        internal SetColorSpaceNonStroking(PdfName colorSpaceName, global::GrapeCity.Documents.Core.GroupKind selectedColorSpace) : base(colorSpaceName, selectedColorSpace)
         { }
 
         public override string Name
@@ -185,9 +185,9 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal abstract class SetColor : OperatorBase
     {
-        internal readonly ColorSpace2.ColorSpaceOperand Color;
+        internal readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec Color;
 
-        internal SetColor(ColorSpace2.ColorSpaceOperand c)
+        internal SetColor(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c)
         {
             Color = c;
         }
@@ -222,7 +222,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColor1Stroking : SetColor
     {
-        internal SetColor1Stroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColor1Stroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColor1NonStroking : SetColor
     {
-        internal SetColor1NonStroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColor1NonStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColor2Stroking : SetColor
     {
-        internal SetColor2Stroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColor2Stroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -267,7 +267,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColor2NonStroking : SetColor
     {
-        internal SetColor2NonStroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColor2NonStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorGrayStroking : SetColor
     {
-        internal SetColorGrayStroking(ColorSpace2.ColorSpaceOperand color2) : base(color2)
+        internal SetColorGrayStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec color2) : base(color2)
         { }
 
         public override string Name
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorGrayNonStroking : SetColor
     {
-        internal SetColorGrayNonStroking(ColorSpace2.ColorSpaceOperand color2) : base(color2)
+        internal SetColorGrayNonStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec color2) : base(color2)
         { }
 
         public override string Name
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorRGBStroking : SetColor
     {
-        internal SetColorRGBStroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColorRGBStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorRGBNonStroking : SetColor
     {
-        internal SetColorRGBNonStroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColorRGBNonStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorCMYKStroking : SetColor
     {
-        internal SetColorCMYKStroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColorCMYKStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Pdf.Operators
 
     internal class SetColorCMYKNonStroking : SetColor
     {
-        internal SetColorCMYKNonStroking(ColorSpace2.ColorSpaceOperand c) : base(c)
+        internal SetColorCMYKNonStroking(global::GrapeCity.Documents.Core.GroupKind.PaintSpec c) : base(c)
         { }
 
         public override string Name

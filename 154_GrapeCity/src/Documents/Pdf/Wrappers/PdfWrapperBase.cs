@@ -19,7 +19,15 @@ namespace GrapeCity.Documents.Pdf.Wrappers
 
         private protected int m_PdfFlags;
 
-        private protected abstract PdfWrapperBase CreateForMerge(MergeDocumentsData mergeData);
+        /// <summary>
+        /// Makes the empty copy that a merge fills. Subclasses override it under one of the names
+        /// CreateForMerge, CreateWrapper or at; each hands on to the next.
+        /// </summary>
+        private protected virtual PdfWrapperBase CreateForMerge(MergeDocumentsData mergeData) => CreateWrapper(mergeData);
+
+        private protected virtual PdfWrapperBase CreateWrapper(MergeDocumentsData mergeData) => at(mergeData);
+
+        private protected virtual PdfWrapperBase at(MergeDocumentsData mergeData) => throw new NotSupportedException(GetType().Name);
 
         public abstract IPdfObject PdfObject { get; internal set; }
 

@@ -164,11 +164,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             return new ICCProfile((PdfStreamObjectBase)null);
         }
 
-        internal ColorSpace2 AlternateColorSpace
+        internal global::GrapeCity.Documents.Core.GroupKind AlternateColorSpace
         {
             get
             {
-                return PdfResolveHelpers.GetDictWrapperInline<ColorSpace2, IPdfObject>(m_PdfObject, PdfName.Std.Alternate, null, ColorSpace2.Create);
+                return PdfResolveHelpers.GetDictWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(m_PdfObject, PdfName.Std.Alternate, null, global::GrapeCity.Documents.Core.GroupKind.Parse);
             }
             set
             {

@@ -90,10 +90,10 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal ColorSpace2 GetColorSpace()
+        internal global::GrapeCity.Documents.Core.GroupKind GetColorSpace()
         {
-            return PdfResolveHelpers.GetDictWrapperInline<ColorSpace2, IPdfObject>(
-                m_PdfObject, PdfName.Std.ColorSpace, Document, ColorSpace2.e);
+            return PdfResolveHelpers.GetDictWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(
+                m_PdfObject, PdfName.Std.ColorSpace, Document, global::GrapeCity.Documents.Core.GroupKind.Parse);
         }
 
         internal override bool HasSameContent(PdfImageBase other)
@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
                 {
                     return BitsPerComponent;
                 }
-                ColorSpace2 cs = GetColorSpace();
+                global::GrapeCity.Documents.Core.GroupKind cs = GetColorSpace();
                 // With no resolvable colour space the pixel size is reported as 0 rather than
                 // failing.
                 if (cs == null)
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             return GetMaskWrapper();
         }
 
-        ColorSpace2 IPdfImageResources.GetColorSpace() { return GetColorSpace(); }
+        global::GrapeCity.Documents.Core.GroupKind IPdfImageResources.GetColorSpace() { return GetColorSpace(); }
         
         #endregion
     }

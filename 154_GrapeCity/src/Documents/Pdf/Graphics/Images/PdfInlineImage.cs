@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         /// Standard device names and their abbreviations map directly; any other name is looked up
         /// in the page resources, and without resources it resolves to null.
         /// </summary>
-        internal ColorSpace2 ResolveColorSpace()
+        internal global::GrapeCity.Documents.Core.GroupKind ResolveColorSpace()
         {
             IPdfObject csOb;
             if (!m_PdfObject.TryGet(PdfName.Std.ColorSpace, out csOb, dereference: true))
@@ -147,11 +147,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             {
                 var name = csName.Name;
                 if (name == PdfName.Std.DeviceGray || name == PdfName.Std.G)
-                    return ColorSpace2.DeviceGray;
+                    return global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace;
                 if (name == PdfName.Std.DeviceRGB || name == PdfName.Std.RGB)
-                    return ColorSpace2.DeviceRGB;
+                    return global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace;
                 if (name == PdfName.Std.DeviceCMYK || name == PdfName.Std.CMYK)
-                    return ColorSpace2.DeviceCMYK;
+                    return global::GrapeCity.Documents.Core.GroupKind.CmykColorSpace;
 
                 if (res != null)
                     return res.GetColorSpace(name);
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             }
             // Non-name values, such as an array for an indexed space, are resolved as an inline
             // color space.
-            return PdfResolveHelpers.ResolveWrapperInline<ColorSpace2, IPdfObject>(Document, csOb, ColorSpace2.Create);
+            return PdfResolveHelpers.ResolveWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(Document, csOb, global::GrapeCity.Documents.Core.GroupKind.Parse);
         }
         public override bool InlineImage => true;
         public int BitsPerComponent
@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             return null;
         }
 
-        ColorSpace2 IPdfImageResources.GetColorSpace() => ResolveColorSpace();
+        global::GrapeCity.Documents.Core.GroupKind IPdfImageResources.GetColorSpace() => ResolveColorSpace();
         PdfWrapperBase IPdfImageResources.GetRes() => null;
 
         PdfImage IPdfImageResources.GetSoftMask() => null;
