@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Core
     private protected virtual ColorConverter CreateTintTransform()
     {
       ColorSpace2 alternate = this.AlternateSpace;
-      FunctionObject function = this.FunctionObject;
+      TransferFunction function = this.FunctionObject;
       if (alternate == null || function == null)
         return null;
       // The function is sampled to produce exactly as many outputs as the alternate space has
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Core
       int count = alternate.ComponentCount;
       if (count <= 0)
         return null;
-      FunctionObject.SampleFunction sample = function.d(count);
+      TransferFunction.Evaluator sample = function.GetEvaluator(count);
       if (sample == null)
         return null;
       ColorConverter alternateTransform = alternate.GetTintTransform();
@@ -59,9 +59,9 @@ namespace GrapeCity.Documents.Core
       return this.tintTransform;
     }
 
-    internal ColorSpace2 AlternateSpace => ObjectResolver.m<ColorSpace2, IPdfObject>(this.SourceArray, 2, null, ColorSpace2.e);
+    internal ColorSpace2 AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<ColorSpace2, IPdfObject>(this.SourceArray, 2, null, ColorSpace2.e);
 
-    internal FunctionObject FunctionObject => ObjectResolver.m<FunctionObject, IPdfDict>(this.SourceArray, 3, null, FunctionObject.a);
+    internal TransferFunction FunctionObject => PdfResolveHelpers.GetArrayObjectInline<TransferFunction, IPdfDict>(this.SourceArray, 3, null, TransferFunction.Create);
 
     #region IPdfArray实现
     override public IPdfObject PdfObject
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Core
     internal class ComponentTintTransform : ColorConverter
     {
       public int ComponentCount;
-      public FunctionObject.SampleFunction SampleFunction;
+      public TransferFunction.Evaluator SampleFunction;
       public ColorConverter AlternateTransform;
       /// <summary>
       /// The buffer is reused on every call, so one instance must not convert on several threads at
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Core
       /// </summary>
       float[] buffer;
       float[] domain;
-      public ComponentTintTransform(int componentCount, FunctionObject.SampleFunction sampleFunction, ColorConverter alternateTransform)
+      public ComponentTintTransform(int componentCount, TransferFunction.Evaluator sampleFunction, ColorConverter alternateTransform)
       {
         this.ComponentCount = componentCount;
         this.SampleFunction = sampleFunction;
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Core
 
       override internal bool TryConvertToRgb(float[] components, out uint argb)
       {
-        this.SampleFunction.ka(components, 0, this.buffer, 0, this.ComponentCount);
+        this.SampleFunction.Evaluate(components, components.Length, this.buffer, 0, this.ComponentCount);
         return this.AlternateTransform.TryConvertToRgb(this.buffer, out argb);
       }
 

@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Core
 		/// <param name="col">Color to be examined.</param>
 		/// <param name="p">Lookup of patterns by name.</param>
 		/// <returns><c>true</c> if the referenced pattern has paint type 1.</returns>
-		internal static bool HasUnitMaximum(PaintSpec col, Func<PdfName, FontProgram> p)
+		internal static bool HasUnitMaximum(PaintSpec col, Func<PdfName, ColorSpaceResource> p)
 		{
 			if (col == null)
 				return false;

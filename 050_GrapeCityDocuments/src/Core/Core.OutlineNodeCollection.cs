@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Core
                 var node = first;
                 do
                 {
-                    var outlineNode = ObjectResolver.i<OutlineNode, IPdfDict>(doc, node, OutlineNode.Load);
+                    var outlineNode = PdfResolveHelpers.ResolveObject<OutlineNode, IPdfDict>(doc, node, null, OutlineNode.Load);
                     // A node that already has an owner has been reached from elsewhere in the
                     // tree. It is skipped so that one node never sits in two collections.
                     if (outlineNode != null && outlineNode.Owner == null)

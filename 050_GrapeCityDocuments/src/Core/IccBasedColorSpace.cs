@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Core
             {
                 // Resolves array index 1 as a stream and wraps it in an ICCProfile. It yields null
                 // when that entry is absent or of another type.
-                return ObjectResolver.m<GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile, PdfStreamObjectBase>(
+                return PdfResolveHelpers.GetArrayObjectInline<GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile, PdfStreamObjectBase>(
                     wrappedArray, 1, null, GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile.FromStream);
             }
         }

@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Core
         {
             get
             {
-                return ObjectResolver.m<GroupKind, IPdfObject>(array, 1, null, GroupKind.Parse);
+                return PdfResolveHelpers.GetArrayObjectInline<GroupKind, IPdfObject>(array, 1, null, GroupKind.Parse);
             }
         }
 

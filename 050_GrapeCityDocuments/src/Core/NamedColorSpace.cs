@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Core
       return new NamedColorValue(this, name, resource, alternateValue);
     }
 
-    internal ColorSpace2 AlternateSpace => ObjectResolver.m<ColorSpace2, IPdfObject>(this.sourceArray, 1, null, ColorSpace2.e);
+    internal ColorSpace2 AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<ColorSpace2, IPdfObject>(this.sourceArray, 1, null, ColorSpace2.e);
 
     /// <summary>
     /// Zero components: the color is picked by name rather than by numeric tints.

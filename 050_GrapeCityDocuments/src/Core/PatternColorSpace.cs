@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Core
             var name = nameObject.Name;
             // Resolves the pattern name through the resource context when one is given. Otherwise
             // Resource stays null.
-            FontProgram resource = context == null ? null : context.fs(name);
+            ColorSpaceResource resource = context == null ? null : context.fs(name);
             return new PatternColorSpace.PatternValue(name, resource);
         }
 
@@ -111,9 +111,9 @@ namespace GrapeCity.Documents.Core
         {
             public readonly PdfName Name;
 
-            public readonly FontProgram Resource;
+            public readonly ColorSpaceResource Resource;
 
-            public PatternValue(PdfName name, FontProgram resource)
+            public PatternValue(PdfName name, ColorSpaceResource resource)
             {
                 this.Name = name;
                 this.Resource = resource;

@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Core
         {
             if (paint is ir.FontReference fontReference)
             {
-                FontProgram fontProgram = base.ac?.s(fontReference.p);
+                ColorSpaceResource fontProgram = base.ac?.s(fontReference.p);
                 if (fontProgram != null)
                 {
                     fontProgram.d(((ContentStateBase)this).a)?.jl(this, path, null);
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Core
             }
             else if (paint is NamedColorSpace.NamedColorValue namedColor)
             {
-                FontProgram fontProgram = base.ac?.s(namedColor.Name);
+                ColorSpaceResource fontProgram = base.ac?.s(namedColor.Name);
                 if (fontProgram != null)
                 {
                     fontProgram.d(((ContentStateBase)this).a)?.jl(this, path, namedColor.AlternateValue);
@@ -832,7 +832,7 @@ namespace GrapeCity.Documents.Core
         /// Surfaces that need a brush matrix get a prerendered bitmap tile; others replay the tile
         /// content per cell under a clip.
         /// </summary>
-        public void DrawPatternFill(IPath path, FontProgram.PatternTile tile, GroupKind.PaintSpec paint)
+        public void DrawPatternFill(IPath path, ColorSpaceResource.PatternTile tile, GroupKind.PaintSpec paint)
         {
             if ((CurrentGraphics.Features & GcGraphicsFeatures.TilingPatternEnforceBrushMatrix) != 0)
             {
@@ -848,7 +848,7 @@ namespace GrapeCity.Documents.Core
         /// Renders one pattern tile into a bitmap and fills the path with it as an image brush;
         /// used when the surface requires a brush matrix.
         /// </summary>
-        private void FillPatternWithBitmap(IPath path, FontProgram.PatternTile tile, GroupKind.PaintSpec paint)
+        private void FillPatternWithBitmap(IPath path, ColorSpaceResource.PatternTile tile, GroupKind.PaintSpec paint)
         {
             Matrix3x2 an = s.an;
             Matrix3x2 transform = CurrentGraphics.Transform;
@@ -985,7 +985,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        private void FillPatternTiled(IPath path, FontProgram.PatternTile tile, GroupKind.PaintSpec paint)
+        private void FillPatternTiled(IPath path, ColorSpaceResource.PatternTile tile, GroupKind.PaintSpec paint)
         {
             RectangleF bounds = path.GetBounds(s.bes);
             Matrix3x2 matrix = tile.b.GetValueOrDefault(Matrix3x2.Identity);

@@ -881,7 +881,7 @@ namespace GrapeCity.Documents.Pdf
 				this.IncrementalSource.Parse(decryptionOptions, out catalogDict, out infoDict, out pagesDict, out this.IsLinearizing, out this.Catalog.HasXfa);
 				if (infoDict != null)
 				{
-					this.documentInfo = ObjectResolver.GetOrCreate<DocumentInfo, IPdfDict>(this, infoDict, null, new Func<EldeRaDocument, IPdfDict, DocumentInfo>(DocumentInfo.Create));
+					this.documentInfo = GrapeCity.Documents.OpenType.PdfResolveHelpers.ResolveObject<DocumentInfo, IPdfDict>(this, infoDict, null, new Func<EldeRaDocument, IPdfDict, DocumentInfo>(DocumentInfo.Create));
 				}
 				else
 				{

@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Pdf
                 var node = first;
                 do
                 {
-                    var outlineNode = ObjectResolver.i<OutlineNode, IPdfDict>(doc, node, OutlineNode.Load);
+                    var outlineNode = GrapeCity.Documents.OpenType.PdfResolveHelpers.ResolveObject<OutlineNode, IPdfDict>(doc, node, null, OutlineNode.Load);
                     if (outlineNode != null && outlineNode.Owner == null)
                         ret.Children.Add(outlineNode);
                     node = node.Get<IPdfDict>(PdfName.Std.Next, true);
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Pdf
 		/// </summary>
         public DestinationBase Dest
         {
-            get => ObjectResolver.k<DestinationBase, IPdfObject>(m_PdfObject, PdfName.Std.Dest, null, DestinationBase.a);
+            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictObjectInline<DestinationBase, IPdfObject>(m_PdfObject, PdfName.Std.Dest, null, DestinationBase.a);
             set
             {
                 if (Dest == value)
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Pdf
 		/// </summary>
         public GrapeCity.Documents.Pdf.Actions.ActionBase Action
         {
-            get => ObjectResolver.k<ActionBase, IPdfDict>(m_PdfObject, PdfName.Std.A, null, ActionBase.a);
+            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictObjectInline<ActionBase, IPdfDict>(m_PdfObject, PdfName.Std.A, null, ActionBase.a);
             set
             {
                 if (Action == value)

@@ -27,7 +27,8 @@ using GrapeCity.Documents.Svg;
 using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Core;
+using GrapeCity.Documents.OpenType;
+using GroupKind = GrapeCity.Documents.Core.GroupKind;
 
 namespace GrapeCity.Documents.Pdf
 {
@@ -571,7 +572,7 @@ namespace GrapeCity.Documents.Pdf
         internal TextTokenSet CreateRenderContext(ViewState viewState, bool includeTextPosition, float dpiX = 72f, float dpiY = 72f, bool ignoreErrors = true, IContentMapSettings settings = null)
         {
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            return TextTokenSet.FromPage(this, viewState, dpiX, dpiY, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, includeTextPosition, settings, null);
+            return TextTokenSet.FromPage(this, viewState, dpiX, dpiY, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, includeTextPosition, settings, null);
         }
 
         /// <summary>
@@ -676,14 +677,14 @@ namespace GrapeCity.Documents.Pdf
             // pageTreeNode stays null when the resources are the page's own.
             pageTreeNode = null;
             // The page's own resources win over inherited ones.
-            var resourceDict = ObjectResolver.GetWrapper<PageResources, IPdfDict>(m_PdfObject, PdfName.Std.Resources, Doc, PageResources.FromDict);
+            var resourceDict = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<PageResources, IPdfDict>(m_PdfObject, PdfName.Std.Resources, Doc, PageResources.FromDict);
             if (resourceDict != null)
                 return resourceDict;
             var dict = ParentDict;
             while (dict != null)
             {
                 // The nearest ancestor's resources are used.
-                resourceDict = ObjectResolver.GetWrapper<PageResources, IPdfDict>(dict, PdfName.Std.Resources, Doc, PageResources.FromDict);
+                resourceDict = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<PageResources, IPdfDict>(dict, PdfName.Std.Resources, Doc, PageResources.FromDict);
                 if (resourceDict != null)
                 {
                     pageTreeNode = dict;
@@ -1309,9 +1310,9 @@ namespace GrapeCity.Documents.Pdf
                     // Uses the page resources.
                     var resources = ResourceDictionary;
                     // Parses the page content.
-                    var parser = new ContentParser(Doc, strm, false, resources);
+                    var parser = new ContentStreamParser2(Doc, strm, false, resources);
                     // Analyses the content for transparency features.
-                    var features = TransparencyAnalyzer.Analyze(parser, resources, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors);
+                    var features = TransparencyScanner.Scan(parser, resources, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw);
                     // Annotations are checked only when requested.
                     if (checkAnnotations)
                     {
@@ -1435,7 +1436,7 @@ namespace GrapeCity.Documents.Pdf
                         // Uses the page resources.
                         var resources = ResourceDictionary;
                         // Parses the page content.
-                        var parser = new ContentParser(Doc, stream, true, resources);
+                        var parser = new ContentStreamParser2(Doc, stream, true, resources);
                         // The matrix uses the graphics resolution.
                         var userSpaceToDeviceSpaceMatrix = GetUserToDeviceMatrix(graphics.Resolution, graphics.Resolution);
                         // The render size uses the graphics resolution.
@@ -1456,7 +1457,7 @@ namespace GrapeCity.Documents.Pdf
                         // space, so that the renderer can cull content outside it.
                         var clipBounds = graphics.GetInverseTransform().Transform(bounds).ToRect();
                         // Builds the content renderer.
-                        var renderer = new PdfCanvasRenderer(parser, userSpaceToDeviceSpaceMatrix, resources, graphics, renderingCache, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, clipBounds, false, viewState);
+                        var renderer = new PdfCanvasRenderer(parser, userSpaceToDeviceSpaceMatrix, resources, graphics, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, clipBounds, false, viewState);
 
                         // Draws the page content.
                         renderer.RenderContent();
@@ -1600,7 +1601,7 @@ namespace GrapeCity.Documents.Pdf
                                 continue;
 
                             // Draws the annotation's appearance.
-                            frmObj.DrawAppearance(graphics, rect, viewState, userSpaceToDeviceSpaceMatrix, resources, renderingCache, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors);
+                            frmObj.DrawAppearance(graphics, rect, viewState, userSpaceToDeviceSpaceMatrix, resources, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw);
                         }
                     }
                     else      //draw a non-form annotation with graphics
@@ -1663,7 +1664,7 @@ namespace GrapeCity.Documents.Pdf
             // collecting fonts.
             var stream = GetStream();
             using (stream)
-                return FontCollector.CollectFonts(Doc, stream, ResourceDictionary);
+                return UsedFontCollector.CollectUsedFonts(Doc, stream, ResourceDictionary);
         }
 
         /// <summary>
@@ -1716,7 +1717,7 @@ namespace GrapeCity.Documents.Pdf
         public ITextMap GetTextMap(ViewState viewState, bool includeTextPosition, float dpiX = 72, float dpiY = 72, bool ignoreErrors = true)
         {
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            return ExtractionResult.Extract(this, viewState, dpiX, dpiY, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, includeTextPosition);
+            return PageTextMap.Recognize(this, viewState, dpiX, dpiY, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, includeTextPosition);
         }
 
         /// <summary>
@@ -1765,7 +1766,7 @@ namespace GrapeCity.Documents.Pdf
         /// </summary>
         public string GetText(ViewState viewState, bool ignoreErrors = true)
         {
-            var textMap = ExtractionResult.Extract(this, viewState, 72f, 72f, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, false);
+            var textMap = PageTextMap.Recognize(this, viewState, 72f, 72f, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, false);
             // Returns null when no text map is made.
             if (textMap == null)
                 return null;
@@ -2046,7 +2047,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Collects the images on this page.
         /// </summary>
-        internal void AddBitmapsOnPage(float dpiX, float dpiY, ContentDefaults validationMode, ImageCollection images, HashSet<AnnotationBase> ignoreAnnotations)
+        internal void AddBitmapsOnPage(float dpiX, float dpiY, ErrorMode validationMode, ImageCollection images, HashSet<AnnotationBase> ignoreAnnotations)
         {
             // The matrix uses the given dpi.
             var userSpaceToDeviceSpaceMatrix = GetUserToDeviceMatrix(dpiX, dpiY);
@@ -2100,7 +2101,7 @@ namespace GrapeCity.Documents.Pdf
         /// <returns>ページの画像</returns>
         public IList<PdfImageInfo> GetImages(float dpiX, float dpiY, bool ignoreErrors)
         {
-            var validationMode = ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors;
+            var validationMode = ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw;
             // Errors are either ignored or thrown, depending on ignoreErrors.
             var images = new ImageCollection();
             AddBitmapsOnPage(dpiX, dpiY, validationMode, images, null);
@@ -2178,7 +2179,7 @@ namespace GrapeCity.Documents.Pdf
         public void ReplaceText(FindTextParams findTextParams, string newText, GrapeCity.Documents.Text.Font font = null, float? fontSize = null)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ErrorMode.Ignore, true);
             // When extraction gives nothing, no replacement is made.
             if (textMap != null)
             {
@@ -2195,7 +2196,7 @@ namespace GrapeCity.Documents.Pdf
         public void ReplaceText(ViewState viewState, TextMapFragment fragment, string newText, GrapeCity.Documents.Text.Font font = null, float? fontSize = null)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, viewState, 72f, 72f, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, viewState, 72f, 72f, ErrorMode.Ignore, true);
             // The text map is read at 72 dpi, so the fragment must come from a map taken at the
             // same dpi and view state.
             textMap.ReplaceText(fragment, newText, font, fontSize);
@@ -2210,7 +2211,7 @@ namespace GrapeCity.Documents.Pdf
         public void DeleteText(FindTextParams findTextParams, DeleteTextMode mode)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ErrorMode.Ignore, true);
             if (textMap != null)
             {
                 // Collects the matches.
@@ -2225,7 +2226,7 @@ namespace GrapeCity.Documents.Pdf
         public void DeleteText(ViewState viewState, TextMapFragment fragment, DeleteTextMode mode)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, viewState, 72f, 72f, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, viewState, 72f, 72f, ErrorMode.Ignore, true);
             // The text map is read at 72 dpi, so the fragment must come from a map taken at the
             // same dpi and view state.
             textMap.DeleteText(fragment, mode);
@@ -2276,7 +2277,7 @@ namespace GrapeCity.Documents.Pdf
         public TransitionEffect TransitionEffect
         {
             // Read through the object resolver each time.
-            get => ObjectResolver.GetWrapper<TransitionEffect, IPdfDict>(m_PdfObject, PdfName.Std.Trans, Doc, GrapeCity.Documents.Pdf.TransitionEffect.FromDict);
+            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<TransitionEffect, IPdfDict>(m_PdfObject, PdfName.Std.Trans, Doc, GrapeCity.Documents.Pdf.TransitionEffect.FromDict);
             // Writes the transition directly to the page dictionary.
             set => m_PdfObject.Set(PdfName.Std.Trans, value);
         }

@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 
         internal PageResources Resources
         {
-            get => ObjectResolver.GetOrCreateWrapper<PageResources, IPdfDict>(
+            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapper<PageResources, IPdfDict>(
                 m_PdfObject, PdfName.Std.DR, Doc, PageResources.Create);
             set => m_PdfObject.Set(PdfName.Std.DR, value);
         }

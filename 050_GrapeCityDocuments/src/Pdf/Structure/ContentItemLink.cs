@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Pdf.Structure
     public Page Page
     {
       // Reads the Pg entry of the dictionary; a missing entry yields null rather than a new page.
-      get => ObjectResolver.GetValue<Page, IPdfDict>(m_PdfObject, PdfName.Std.Pg, null, (doc, dict) => null);
+      get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictObjectInline<Page, IPdfDict>(m_PdfObject, PdfName.Std.Pg, null, (doc, dict) => null);
       set
       {
         // Skipping an unchanged value keeps Set from being called, so the dictionary is not marked
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Pdf.Structure
       it = null;
       if (dict.TryGet(PdfName.Std.Type, out PdfName tp)
         && tp == PdfName.Std.XObject)
-        it = ObjectResolver.ReadRefObject<PdfWrapperBase, PdfStreamObjectBase>(null, r1, null, XObjectFactory.Create);
+        it = GrapeCity.Documents.OpenType.PdfResolveHelpers.ResolveObject<PdfWrapperBase, PdfStreamObjectBase>(null, r1, null, XObjectFactory.Create);
       if (it != null)
         m_PdfObject.SetSilent(PdfName.Std.StmOwn, it);
 
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Pdf.Structure
     /// </summary>
     public Pdf.Graphics.FormXObject FormXObject
     {
-      get => ObjectResolver.GetValue<Pdf.Graphics.FormXObject, PdfStreamObjectBase>(m_PdfObject, PdfName.Std.Stm, null, Pdf.Graphics.FormXObject.Create);
+      get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictObjectInline<Pdf.Graphics.FormXObject, PdfStreamObjectBase>(m_PdfObject, PdfName.Std.Stm, null, Pdf.Graphics.FormXObject.Create);
       set => m_PdfObject.Set(PdfName.Std.Stm, value);
     }
 
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Pdf.Structure
       it = null;
       if (dict.TryGet(PdfName.Std.Type, out PdfName tp)
         && tp == PdfName.Std.XObject)
-        it = (IContentItem)ObjectResolver.ReadRefObject<PdfWrapperBase, PdfStreamObjectBase>(null, r1, null, XObjectFactory.Create);
+        it = (IContentItem)GrapeCity.Documents.OpenType.PdfResolveHelpers.ResolveObject<PdfWrapperBase, PdfStreamObjectBase>(null, r1, null, XObjectFactory.Create);
       if (it != null)
         m_PdfObject.SetSilent(PdfName.Std.Obj, it);
 

@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Pdf.Text
 					// again.
 					m_bEncodingParsed = true;
 
-					m_encoding = ObjectResolver.GetWrapper<EncodingWrapper, IPdfObject>( m_PdfObject, PdfName.Std.Encoding, null, EncodingWrapper.Wrap );
+					m_encoding = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<EncodingWrapper, IPdfObject>( m_PdfObject, PdfName.Std.Encoding, null, EncodingWrapper.Wrap );
 				}
 				return m_encoding;
 			}
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Pdf.Text
 				if( !m_descriptorParsed )
 				{
 					m_descriptorParsed = true;
-					m_descriptor = ObjectResolver.GetWrapper<FontDescriptor, IPdfDict>( m_PdfObject, PdfName.Std.FontDescriptor, null, FontDescriptor.FromDictionary );
+					m_descriptor = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<FontDescriptor, IPdfDict>( m_PdfObject, PdfName.Std.FontDescriptor, null, FontDescriptor.FromDictionary );
 				}
 				return m_descriptor;
 			}

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 if (!EncodingParsed)
                 {
                     EncodingParsed = true;
-                    m_Encoding = ObjectResolver.k<PdfEncoding, IPdfObject>(m_PdfObject, PdfName.Std.Encoding, null, PdfEncoding.a);
+                    m_Encoding = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictObjectInline<PdfEncoding, IPdfObject>(m_PdfObject, PdfName.Std.Encoding, null, PdfEncoding.a);
                 }
                 return m_Encoding;
             }
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     // lookup is not repeated.
                     if (m_PdfObject.TryGet<IPdfArray>(PdfName.Std.DescendantFonts, out var arr, true))
                     {
-                        m_DescendantFont = ObjectResolver.m<CIDFont, IPdfDict>(arr, 0, null, CIDFont.a);
+                        m_DescendantFont = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetArrayObjectInline<CIDFont, IPdfDict>(arr, 0, null, CIDFont.a);
                     }
                     else
                     {

@@ -32,6 +32,8 @@ namespace GrapeCity.Documents.OpenType
                 return result;
             }
 
+            internal FloatPair[] a(CffFont font) => GetCommands(font);
+
             internal void ClearCommands(CffFont font)
             {
                 if (this.commands != null)
@@ -108,6 +110,17 @@ namespace GrapeCity.Documents.OpenType
                     }
                     else if (code < 32)
                     {
+                        // CFF (version 1) charstrings end a subroutine with return and the glyph with
+                        // endchar; these codes are reserved in CFF2.
+                        if (code == 11)
+                        {
+                            return;
+                        }
+                        if (code == 14)
+                        {
+                            state.Ended = true;
+                            return;
+                        }
                         op = Operators[code];
 
                         // Skip size or operator
@@ -176,16 +189,19 @@ namespace GrapeCity.Documents.OpenType
                                 state.CurrentY += stack.PopFirstFloat();
                                 state.CurrentX += stack.PopFirstFloat();
                                 state.AddMoveTo();
+                                stack.Clear(); // a CFF (version 1) width may precede the first move
                                 continue;
                             // vmoveto
                             case CharStringOperator.VMoveTo:
                                 state.CurrentY += stack.PopFirstFloat();
                                 state.AddMoveTo();
+                                stack.Clear(); // a CFF (version 1) width may precede the first move
                                 continue;
                             // hmoveto
                             case CharStringOperator.HMoveTo:
                                 state.CurrentX += stack.PopFirstFloat();
                                 state.AddMoveTo();
+                                stack.Clear(); // a CFF (version 1) width may precede the first move
                                 continue;
                             // rlineto
                             case CharStringOperator.RLineTo:
@@ -269,6 +285,10 @@ namespace GrapeCity.Documents.OpenType
                                     state.Depth++;
                                     list[index].Execute(state);
                                     state.Depth--;
+                                    if (state.Ended)
+                                    {
+                                        return;
+                                    }
                                 }
                                 continue;
                             // rrcurveto

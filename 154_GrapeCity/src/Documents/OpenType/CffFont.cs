@@ -204,6 +204,19 @@ namespace GrapeCity.Documents.OpenType
             }
         }
 
+        /// <summary>
+        /// For the CFF (version 1) table, which parses its own header and indexes and runs its
+        /// charstrings through the same interpreter.
+        /// </summary>
+        private protected CffFont(Dictionary<DictOperator, ListNode[]> topDict, CharString2[] globalSubrs, CharString2[] charStrings, FontDict[] fontDicts, ushort[] fdSelect)
+        {
+            this.topDict = topDict;
+            this.globalSubrs = globalSubrs;
+            this.charStrings = charStrings;
+            this.fontDicts = fontDicts;
+            this.fdSelect = fdSelect;
+        }
+
         internal void Write(FontWriter writer, List<TableRecord> records, HashSet<ushort> glyphs)
         {
             int off = writer.Position;
@@ -1229,6 +1242,7 @@ namespace GrapeCity.Documents.OpenType
                 public CharString2[] GlobalSubrs;
                 public int Depth;
                 public int HintCount;
+                public bool Ended;
 
                 public CharStringState(CffFont font, int glyphIndex) {
                     operands = new NodeList(StackCapacity);

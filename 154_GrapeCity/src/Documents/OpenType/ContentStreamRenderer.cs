@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.OpenType
       }
       if (name == PdfName.Std.Pattern)
       {
-        cs = is1.ShadingResourceRef.o;
+        cs = ShadingColorSpace.ShadingResourceRef.o;
         return;
       }
       global::GrapeCity.Documents.Core.GroupKind colorSpace = this.resources.o(name);
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.OpenType
       /// </summary>
       public bool IsStrokeOpaque()
       {
-        if (this.StrokeColor is is1.ShadingResourceRef shading)
+        if (this.StrokeColor is ShadingColorSpace.ShadingResourceRef shading)
         {
           ColorSpaceResource resource = shading.q;
           return resource != null && resource.a == (int) byte.MaxValue;
@@ -994,7 +994,7 @@ namespace GrapeCity.Documents.OpenType
 
       public bool IsFillOpaque()
       {
-        if (this.FillColor is is1.ShadingResourceRef shading)
+        if (this.FillColor is ShadingColorSpace.ShadingResourceRef shading)
         {
           ColorSpaceResource resource = shading.q;
           return resource != null && resource.a == (int) byte.MaxValue;

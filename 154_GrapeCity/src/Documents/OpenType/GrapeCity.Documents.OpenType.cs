@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.OpenType
         }
     }
 
-    internal class ContentWriter: GrapeCity.Documents.Pdf.Writer.PdfStreamWriterBase
+    internal partial class ContentWriter: GrapeCity.Documents.Pdf.Writer.PdfStreamWriterBase
     {
         public	readonly	GraphicsState State = new GraphicsState();
         /// <summary>

@@ -30,6 +30,9 @@ namespace GrapeCity.Documents.OpenType
         protected RectangleF PageBounds;
         protected Rectangle PixelBounds;
 
+        /// <summary>The area being painted, in device space (the pixel bounds, else the page bounds).</summary>
+        internal RectangleF DeviceBounds => PixelBounds.IsEmpty ? PageBounds : PixelBounds;
+
         private Matrix3x2 _clipTransform;
 
         public GcGraphics CurrentGraphics;

@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             get
             {
                 return
-                    ObjectResolver.k<GrapeCity.Documents.Core.GroupKind, IPdfObject>(
+                    GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictObjectInline<GrapeCity.Documents.Core.GroupKind, IPdfObject>(
                         m_PdfObject, PdfName.Std.Alternate, null, GrapeCity.Documents.Core.GroupKind.Parse);
             }
             set

@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
 			}
 			// Array color spaces are parsed once per document object and then reused through the
 			// resolver.
-			return ObjectResolver.GetOrCreate<GroupKind, IPdfObject>(Document, cs, GroupKind.Parse);
+			return GrapeCity.Documents.OpenType.PdfResolveHelpers.ResolveObject<GroupKind, IPdfObject>(Document, cs, null, GroupKind.Parse);
 		}
 
 		/// <summary>

@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             if (m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, resolve: true))
             {
                 m_Border.Width = bs.GetFloat(PdfName.Std.W, 1);
-                m_Border.Style = bs.Get(PdfName.Std.S, PdfName.Std.S);
+                m_Border.StyleName = bs.Get(PdfName.Std.S, PdfName.Std.S);
                 bs.TryGetFloatArray(PdfName.Std.D, out m_Border.DashPattern, false);
                 return;
             }
@@ -223,24 +223,24 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 if (cnt > 3)
                 {
                     border.TryGetFloatArray(3, out m_Border.DashPattern, false);
-                    m_Border.Style = PdfName.Std.D;
+                    m_Border.StyleName = PdfName.Std.D;
                 }
                 else
                 {
                     m_Border.DashPattern = null;
-                    m_Border.Style = PdfName.Std.S;
+                    m_Border.StyleName = PdfName.Std.S;
                 }
                 return;
             }
             //no border info
-            m_Border.Style = PdfName.Std.S;
+            m_Border.StyleName = PdfName.Std.S;
             m_Border.DashPattern = null;
             m_Border.Width = 1;
         }
 
         private protected virtual void SaveBorder()
         {
-            if (m_Border == null || m_Border.Style.IsNullOrEmpty())
+            if (m_Border == null || m_Border.StyleName.IsNullOrEmpty())
             {
                 // no border, width = 0, dashePattern = [0 0]
                 m_PdfObject.Remove(PdfName.Std.BS);
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 border.Add(PdfNumber.Std.V0);
                 return;
             }
-            if (m_Border.Style == PdfName.Std.S
+            if (m_Border.StyleName == PdfName.Std.S
                 && (m_Border.DashPattern == null || m_Border.DashPattern.Length == 0))
             {
                 //Border precedence
@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     m_PdfObject.Set(PdfName.Std.BS, bs);
                 }
                 bs.SetFloat(PdfName.Std.W, m_Border.Width, null);
-                bs.Set(PdfName.Std.S, m_Border.Style);
+                bs.Set(PdfName.Std.S, m_Border.StyleName);
                 if (m_Border.DashPattern != null && m_Border.DashPattern.Length > 0)
                 {
                     if (!bs.TryGet(PdfName.Std.D, out IPdfArray da, resolve: true))
