@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.OpenType;
 /// Collects bytes in unmanaged memory that it allocates itself, then copies them to the base stream
 /// with CopyToStream. Position is the number of bytes written since the last Reset.
 /// </summary>
-internal class BufferWriter : IDisposable
+internal partial class BufferWriter : IDisposable
 {
     private Stream baseStream;
 

@@ -439,7 +439,7 @@ namespace GrapeCity.Documents.OpenType {
                 SignatureVerifier verifier = verifierFactory('s');
                 // The signature covers prefix, marker and the re-serialized payload, in that
                 // order; changing the order or the serialization breaks every existing key.
-                if (verifier.Verify(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}{2}", license.Prefix, license.Marker, license.Payload == null ? "" : LicenseSerializer.Serialize(license.Payload)), license.LicenseKey)) {
+                if (verifier.Verify(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}{1}{2}", license.Prefix, license.Marker, license.Payload == null ? "" : LicenseJson.ToJson(license.Payload)), license.LicenseKey)) {
                     // The details are built lazily, only if the callback asks for them.
                     callback(this.IsValid(license.Payload), () => this.BuildResult(license));
                 }
@@ -448,21 +448,21 @@ namespace GrapeCity.Documents.OpenType {
 
         private LicenseInfo2 ParseLicense(string key, string marker) {
             if (string.IsNullOrEmpty(key)) {
-                throw new LicenseException(LicenseMessages.InvalidLicense);
+                throw new LicenseException(LicenseMessages.InvalidKeyMessage);
             }
 
             // The marker is matched case-insensitively; everything before it becomes the prefix
             // and everything after it is decoded as the payload.
             int index = key.IndexOf(marker, System.StringComparison.OrdinalIgnoreCase);
             if (index == -1) {
-                throw new LicenseException(LicenseMessages.InvalidLicense);
+                throw new LicenseException(LicenseMessages.InvalidKeyMessage);
             }
 
             string prefix = key.Substring(0, index);
             string encoded = key.Substring(index + marker.Length);
             KeyTransform transform = transformFactory('c');
             string decoded = transform.Decode(encoded);
-            LicenseInfo2 license = LicenseSerializer.Deserialize(decoded);
+            LicenseInfo2 license = LicenseJson.FromJson(decoded);
             license.Marker = marker;
             license.Prefix = prefix;
             return license;

@@ -99,5 +99,13 @@ namespace GrapeCity.Documents.OpenType
 		private static int _skipLicenseEvaluationCounter = SkipLicenseEvaluationCounter;
 		private const int SkipLicenseEvaluationCounter = 10;
 
+		// The names the imaging classes use for the members above.
+		internal static LicenseInfo? d(string? licenseKey, bool flag) => CreateLicense(licenseKey, flag);
+		internal static LicenseInfo? GetLicenseInfo(string? licenseKey, bool flag) => CreateLicense(licenseKey, flag);
+		internal static bool a(LicenseInfo? license) => IsLicensed(license);
+		internal static bool IsValid(LicenseInfo? license) => IsLicensed(license);
+		internal static void c(string? licenseKey, bool flag) => ApplyLicenseKey(licenseKey, flag);
+		internal static void CheckLicense(LicenseInfo? license) => ConsumeEvaluationUse(license);
+
 	}
 }

@@ -63,6 +63,8 @@ namespace GrapeCity.Documents.OpenType
         /// int.MaxValue means no limit. Only a current licence or an unexpired evaluation lifts the
         /// cap of EvaluationPageLimit pages.
         /// </summary>
+        public int MaxPageCount => PageLimit;
+
         public int PageLimit
         {
             get

@@ -167,6 +167,20 @@ namespace GrapeCity.Documents.Text
 
         private static readonly byte[] EmptyGlyph = { 14 };
 
+        private object glyphCache;
+
+        /// <summary>The glyph bitmap cache a renderer keeps with the table (null until made).</summary>
+        internal object at => glyphCache;
+
+        /// <summary>The glyph cache, made by the factory on first use.</summary>
+        internal object c(Func<object> factory)
+        {
+            lock (this)
+            {
+                return glyphCache ?? (glyphCache = factory());
+            }
+        }
+
         /// <summary>
         /// A glyph description. Its commands are those of <see cref="CffFont.CharString2"/>;
         /// the bounds are known once the commands were made.
@@ -184,6 +198,9 @@ namespace GrapeCity.Documents.Text
 
             internal FloatPair[] b(CffFont font) => GetCommands(font);
             internal void c(CffFont font) => ClearCommands(font);
+
+            /// <summary>Makes the commands (and so the bounds) of the glyph.</summary>
+            internal void EnsureParsed(CffFont font) => GetCommands(font);
 
             /// <summary>The Type 2 charstring operators (CFF2 interprets the same set).</summary>
             internal enum CharStringCommand

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             values = reader.ReadUShortArray(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             var nc = NumberOfComponents;
             // Two 16-bit shorts make exactly 4 bytes, so they fit in the entry's value field and
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteUInt16Array(values!, nc);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             var nc = NumberOfComponents;
             // One short fills half the 4-byte value field, so Advance pads the other 2 bytes to
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             reader.ReadFrom(inputStream, (int)length);
             values = reader.ReadShortArray(NumberOfComponents);
         }
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             var nc = NumberOfComponents;
             // Two 16-bit values use all 4 bytes of the value field, so no out-of-line data is
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             ValueOffset = (uint)writer.Position;
             writer.WriteInt16Array(values!, nc);
         }
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             var nc = NumberOfComponents;
             // A single short takes 2 bytes, and Advance fills the rest of the 4-byte value field.
@@ -413,7 +413,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             values = reader.ReadUIntArray(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             // One 32-bit long fills the whole 4-byte value field. Any larger count is stored out
             // of line at the writer position.
@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteUInt32Array(values!, NumberOfComponents);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             // The single value is written inline. Otherwise the offset staged earlier is written,
             // so StageValue must precede this call.
@@ -588,7 +588,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             var nc = NumberOfComponents;
             // Reset first so that an inline value never keeps an offset left over from an earlier
@@ -620,7 +620,7 @@ namespace GrapeCity.Documents.Imaging.Exif
         /// This must agree with StageValue. When data was staged, only the offset is written here.
         /// Otherwise the value field is filled inline.
         /// </summary>
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             var nc = NumberOfComponents;
             if (actualType == ExifDataType.Short)
@@ -769,7 +769,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             values = reader.ReadIntArray(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             // A single 32-bit signed value fills the 4-byte field. More than one is written out of
             // line.
@@ -782,7 +782,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteInt32Array(values!, NumberOfComponents);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             // This must follow StageValue so that ValueOffset holds the staged position for
             // arrays.
@@ -972,7 +972,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             // A rational is 8 bytes, more than the 4-byte value field, so even a single value is
             // always written out of line.
@@ -985,7 +985,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteUInt32PairArray(rationals!, NumberOfComponents);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             // Rationals are never inline, so only the staged offset is written. StageValue must
             // run first.
@@ -1191,7 +1191,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             // The 8-byte pair cannot fit the 4-byte value field, so the data is always staged,
             // even for a single value.
@@ -1204,7 +1204,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteInt32PairArray(rationals!, NumberOfComponents);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             // Only the offset recorded by StageValue is written.
             writer.WriteUInt32(ValueOffset);
@@ -1361,7 +1361,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             values = reader.ReadFloatArray(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             // A 32-bit float fits the 4-byte value field, so a single value needs no offset.
             if (NumberOfComponents == 1)
@@ -1373,7 +1373,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteSingleArray(values!, NumberOfComponents);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             // A single float is written inline. An array is referenced by the offset staged
             // earlier.
@@ -1516,7 +1516,7 @@ namespace GrapeCity.Documents.Imaging.Exif
                 values = reader.ReadDoubleArray(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter writer)
+        internal override void StageValue(BufferWriter writer)
         {
             // An 8-byte double cannot fit the 4-byte value field, so even a single value is staged
             // at the writer position.
@@ -1529,7 +1529,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             writer.WriteDoubleArray(values!, NumberOfComponents);
         }
 
-        internal override void WriteValue(ByteBufferWriter writer)
+        internal override void WriteValue(BufferWriter writer)
         {
             // Doubles are never inline, so only the staged offset is written here.
             writer.WriteUInt32(ValueOffset);

@@ -20,8 +20,8 @@ namespace GrapeCity.Documents.Imaging.Exif
 
         public abstract ExifDataType DataType { get; }
         internal abstract void ReadData(Stream inStream, BufferReader2 inputStream, long start);
-        internal abstract void StageValue(ByteBufferWriter outputStream);
-        internal abstract void WriteValue(ByteBufferWriter outputStream);
+        internal abstract void StageValue(BufferWriter outputStream);
+        internal abstract void WriteValue(BufferWriter outputStream);
 
         int IComparable<ExifValue>.CompareTo(ExifValue other)
         {
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Imaging.Exif
         /// Must run before WriteValue, since it fixes the offset that WriteValue emits for values
         /// longer than four bytes.
         /// </summary>
-        internal override void StageValue(ByteBufferWriter outputStream)
+        internal override void StageValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             // Values of up to four bytes fit inline in the value field, so they need no
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void WriteValue(ByteBufferWriter outputStream)
+        internal override void WriteValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             // Pads the value to four bytes so the next entry starts at the right place.
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             values = inputStream.ReadSBytes(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter outputStream)
+        internal override void StageValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             if (count <= 4)
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void WriteValue(ByteBufferWriter outputStream)
+        internal override void WriteValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             if (count == 1)
@@ -508,7 +508,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             values = inputStream.ReadBytes(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter outputStream)
+        internal override void StageValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             if (count <= 4)
@@ -522,7 +522,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void WriteValue(ByteBufferWriter outputStream)
+        internal override void WriteValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             if (count == 1)
@@ -675,7 +675,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             Value = inputStream.ReadAscii(NumberOfComponents);
         }
 
-        internal override void StageValue(ByteBufferWriter outputStream)
+        internal override void StageValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             if (count <= 4)
@@ -689,7 +689,7 @@ namespace GrapeCity.Documents.Imaging.Exif
             }
         }
 
-        internal override void WriteValue(ByteBufferWriter outputStream)
+        internal override void WriteValue(BufferWriter outputStream)
         {
             int count = NumberOfComponents;
             // Count 4 means at most three characters plus the terminator, which still fits inline.

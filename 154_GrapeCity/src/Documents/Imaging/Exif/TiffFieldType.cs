@@ -19,6 +19,19 @@ namespace GrapeCity.Documents.Imaging.Exif
         l = 11,
         m = 12,
         n = 13,
-        Short = d
+        Short = d,
+        // Other names of the members above, as their callers write them.
+        Byte = b,
+        Ascii = c,
+        Long = e,
+        Rational = f,
+        SByte = g,
+        Undefined = h,
+        SShort = i,
+        SLong = j,
+        SRational = k,
+        Float = l,
+        Double = m,
+        Ifd = n,
     }
 }
