@@ -6,6 +6,8 @@ using GrapeCity.Documents.OpenType;
 using System;
 using System.IO;
 using SDRect = System.Drawing.Rectangle;
+using IsConfiguration = SixLabors.ImageSharp.Configuration;
+using ImageFormatInfo = SixLabors.ImageSharp.Formats.IImageFormat;
 
 namespace GrapeCity.Documents.Drawing
 {
@@ -448,9 +450,9 @@ namespace GrapeCity.Documents.Drawing
 
     private void InitFromStream(Stream stream, int frameIndex)
     {
-      DecodeMode decodeMode = DecodeMode.Default;
+      IsConfiguration decodeMode = IsConfiguration.Default;
       ImageFormatInfo imageType = ImageFormatDetector.DetectFormat(decodeMode, stream);
-      if (imageType is TiffFormat)
+      if (imageType is global::SixLabors.ImageSharp.Formats.Tiff.TiffFormat)
       {
         _format = ImageEncoding.Tiff;
         _frameIndex = frameIndex;
@@ -489,7 +491,7 @@ namespace GrapeCity.Documents.Drawing
           _initialized = true;
         }
       }
-      else if (imageType is GifFormat)
+      else if (imageType is global::SixLabors.ImageSharp.Formats.Gif.GifFormat)
       {
         _format = ImageEncoding.Gif;
         _frameIndex = frameIndex;
@@ -521,32 +523,31 @@ namespace GrapeCity.Documents.Drawing
       }
       else
       {
-        DecodedImage imageInfo;
+        global::SixLabors.ImageSharp.IImageInfo imageInfo;
 
-        if (imageType is JpegFormat)
+        if (imageType is global::SixLabors.ImageSharp.Formats.Jpeg.JpegFormat)
         {
-          var decoder = new JpegDecoder();
-          imageInfo = decoder.Identify(decodeMode, stream,
+          imageInfo = ImageFrames.IdentifyJpeg(decodeMode, stream,
             out int componentCount, out int precision, out JpegColorSpace colorSpace);
           _colorInfo = new ImageColorInfo(precision, componentCount, colorSpace);
           _format = ImageEncoding.Jpeg;
         }
-        else if (imageType is PngFormat)
+        else if (imageType is global::SixLabors.ImageSharp.Formats.Png.PngFormat)
         {
-          var decoder = new PngDecoder();
-          imageInfo = decoder.Identify(decodeMode, stream);
+          var decoder = new global::SixLabors.ImageSharp.Formats.Png.PngDecoder();
+          imageInfo = decoder.Identify(decodeMode, stream, default);
           _format = ImageEncoding.Png;
         }
-        else if (imageType is WebpFormat)
+        else if (imageType is global::SixLabors.ImageSharp.Formats.Webp.WebpFormat)
         {
-          var decoder = new WebpDecoder();
-          imageInfo = decoder.Identify(decodeMode, stream);
+          var decoder = new global::SixLabors.ImageSharp.Formats.Webp.WebpDecoder();
+          imageInfo = decoder.Identify(decodeMode, stream, default);
           _format = ImageEncoding.Webp;
         }
-        else if (imageType is BmpFormat)
+        else if (imageType is global::SixLabors.ImageSharp.Formats.Bmp.BmpFormat)
         {
-          var decoder = new BmpDecoder();
-          imageInfo = decoder.Identify(decodeMode, stream);
+          var decoder = new global::SixLabors.ImageSharp.Formats.Bmp.BmpDecoder();
+          imageInfo = decoder.Identify(decodeMode, stream, default);
           _format = ImageEncoding.Bmp;
         }
         else
@@ -556,7 +557,7 @@ namespace GrapeCity.Documents.Drawing
 
         _imageWidth = imageInfo.Width;
         _imageHeight = imageInfo.Height;
-        ImageMetadataInfo meta = imageInfo.Meta;
+        ImageMetadataInfo meta = ImageMetadataInfo.From(imageInfo.Metadata);
         double x = meta.HorizontalResolution;
         double y = meta.VerticalResolution;
 

@@ -1,4 +1,7 @@
 using GrapeCity.Documents.Imaging.Exif;
+using BgraImage = SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Bgra32>;
+using IsConfiguration = SixLabors.ImageSharp.Configuration;
+using ImageFormatInfo = SixLabors.ImageSharp.Formats.IImageFormat;
 using GrapeCity.Documents.OpenType;
 using System;
 using System.Collections.Generic;
@@ -830,28 +833,28 @@ namespace GrapeCity.Documents.Imaging
         memoryStream.Position = 0L;
         stream = memoryStream;
       }
-      DecodeMode decodeMode = DecodeMode.n;
-      DecodeTask<DecodedImage2> decodeTask = null;
+      IsConfiguration decodeMode = IsConfiguration.Default;
+      BgraImage decodeTask = null;
       ImageFormatInfo format = ImageFormatDetector.bv(decodeMode, stream);
       bool opaque = false;
-      if (format is JpegFormat)
+      if (format is global::SixLabors.ImageSharp.Formats.Jpeg.JpegFormat)
       {
-        JpegDecoder jpegDecoder = new JpegDecoder();
-        decodeTask = jpegDecoder.kl<DecodedImage2>(decodeMode, stream, default(CancellationToken));
+        var jpegDecoder = new global::SixLabors.ImageSharp.Formats.Jpeg.JpegDecoder();
+        decodeTask = jpegDecoder.Decode<global::SixLabors.ImageSharp.PixelFormats.Bgra32>(decodeMode, stream, default(CancellationToken));
         // JPEG results are always flagged opaque.
         opaque = true;
       }
-      else if (format is PngFormat)
+      else if (format is global::SixLabors.ImageSharp.Formats.Png.PngFormat)
       {
-        PngDecoder pngDecoder = new PngDecoder();
-        decodeTask = pngDecoder.kl<DecodedImage2>(decodeMode, stream, default(CancellationToken));
+        var pngDecoder = new global::SixLabors.ImageSharp.Formats.Png.PngDecoder();
+        decodeTask = pngDecoder.Decode<global::SixLabors.ImageSharp.PixelFormats.Bgra32>(decodeMode, stream, default(CancellationToken));
       }
-      else if (format is WebpFormat)
+      else if (format is global::SixLabors.ImageSharp.Formats.Webp.WebpFormat)
       {
-        WebpDecoder webpDecoder = new WebpDecoder();
-        decodeTask = webpDecoder.kl<DecodedImage2>(decodeMode, stream, default(CancellationToken));
+        var webpDecoder = new global::SixLabors.ImageSharp.Formats.Webp.WebpDecoder();
+        decodeTask = webpDecoder.Decode<global::SixLabors.ImageSharp.PixelFormats.Bgra32>(decodeMode, stream, default(CancellationToken));
       }
-      else if (format is TiffFormat)
+      else if (format is global::SixLabors.ImageSharp.Formats.Tiff.TiffFormat)
       {
         using (GcTiffReader gcTiffReader = new GcTiffReader(stream, false, frameIndex))
         {
@@ -909,7 +912,7 @@ namespace GrapeCity.Documents.Imaging
           }
         }
       }
-      else if (format is GifFormat)
+      else if (format is global::SixLabors.ImageSharp.Formats.Gif.GifFormat)
       {
         using (GcGifReader gcGifReader = new GcGifReader(stream, false, frameIndex))
         {
@@ -941,11 +944,11 @@ namespace GrapeCity.Documents.Imaging
       {
         Jpeg2000SizeReader.j(stream, this);
       }
-      else if (format is BmpFormat)
+      else if (format is global::SixLabors.ImageSharp.Formats.Bmp.BmpFormat)
       {
-        BmpDecoder bmpDecoder = new BmpDecoder();
+        var bmpDecoder = new global::SixLabors.ImageSharp.Formats.Bmp.BmpDecoder();
         CancellationTokenSource source = new CancellationTokenSource();
-        decodeTask = bmpDecoder.kl<DecodedImage2>(decodeMode, stream, source.Token);
+        decodeTask = bmpDecoder.Decode<global::SixLabors.ImageSharp.PixelFormats.Bgra32>(decodeMode, stream, source.Token);
       }
       else
       {
@@ -1001,12 +1004,9 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        image.a(stream, new bcr
-        {
-          fm = !isOpaque
-        });
+        image.Save(stream, new global::SixLabors.ImageSharp.Formats.Bmp.BmpEncoder { SupportTransparency = !isOpaque });
       }
     }
 
@@ -1024,14 +1024,11 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        using (Stream stream = DecodeMode.n.x.kk(path))
+        using (Stream stream = File.Create(path))
         {
-          image.a(stream, new bcr
-          {
-            fm = !isOpaque
-          });
+          image.Save(stream, new global::SixLabors.ImageSharp.Formats.Bmp.BmpEncoder { SupportTransparency = !isOpaque });
         }
       }
     }
@@ -1050,9 +1047,9 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        image.a(stream, new PngSaveOptions());
+        image.Save(stream, new global::SixLabors.ImageSharp.Formats.Png.PngEncoder());
       }
     }
 
@@ -1070,11 +1067,11 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        using (Stream stream = DecodeMode.n.x.kk(path))
+        using (Stream stream = File.Create(path))
         {
-          image.a(stream, new PngSaveOptions());
+          image.Save(stream, new global::SixLabors.ImageSharp.Formats.Png.PngEncoder());
         }
       }
     }
@@ -1098,12 +1095,9 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        image.a(stream, new bal
-        {
-          dv = quality
-        });
+        image.Save(stream, new global::SixLabors.ImageSharp.Formats.Jpeg.JpegEncoder { Quality = quality });
       }
     }
 
@@ -1125,14 +1119,11 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        using (Stream stream = DecodeMode.n.x.kk(path))
+        using (Stream stream = File.Create(path))
         {
-          image.a(stream, new bal
-          {
-            dv = quality
-          });
+          image.Save(stream, new global::SixLabors.ImageSharp.Formats.Jpeg.JpegEncoder { Quality = quality });
         }
       }
     }
@@ -1293,14 +1284,9 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        image.a(stream, new avt
-        {
-          du = (lossless ? GrapeCity.Documents.Imaging.SixLabors.Formats.Webp.WebpFileFormatType.Lossless : GrapeCity.Documents.Imaging.SixLabors.Formats.Webp.WebpFileFormatType.Lossy),
-          dv = quality,
-          dw = (GrapeCity.Documents.Imaging.SixLabors.Formats.Webp.WebpEncodingMethod)method
-        });
+        image.Save(stream, new global::SixLabors.ImageSharp.Formats.Webp.WebpEncoder { FileFormat = lossless ? global::SixLabors.ImageSharp.Formats.Webp.WebpFileFormatType.Lossless : global::SixLabors.ImageSharp.Formats.Webp.WebpFileFormatType.Lossy, Quality = quality, Method = (global::SixLabors.ImageSharp.Formats.Webp.WebpEncodingMethod)method });
       }
     }
 
@@ -1326,16 +1312,11 @@ namespace GrapeCity.Documents.Imaging
       {
         throw new Exception(Localization.Strings.PremultipliedNotSaved);
       }
-      using (DecodeTask<DecodedImage2> image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
+      using (BgraImage image = clipRect == null ? ExportAsFrame() : ExportRegionAsFrame(clipRect.Value))
       {
-        using (Stream stream = DecodeMode.n.x.kk(path))
+        using (Stream stream = File.Create(path))
         {
-          image.a(stream, new avt
-          {
-            du = (lossless ? GrapeCity.Documents.Imaging.SixLabors.Formats.Webp.WebpFileFormatType.Lossless : GrapeCity.Documents.Imaging.SixLabors.Formats.Webp.WebpFileFormatType.Lossy),
-            dv = quality,
-            dw = (GrapeCity.Documents.Imaging.SixLabors.Formats.Webp.WebpEncodingMethod)method
-          });
+          image.Save(stream, new global::SixLabors.ImageSharp.Formats.Webp.WebpEncoder { FileFormat = lossless ? global::SixLabors.ImageSharp.Formats.Webp.WebpFileFormatType.Lossless : global::SixLabors.ImageSharp.Formats.Webp.WebpFileFormatType.Lossy, Quality = quality, Method = (global::SixLabors.ImageSharp.Formats.Webp.WebpEncodingMethod)method });
         }
       }
     }
@@ -5276,9 +5257,9 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Replaces the image with the decoded frame and converts its resolution to dots per inch.
     /// </summary>
-    internal unsafe void LoadDecodedFrame(DecodeTask<DecodedImage2> decodeTask, bool opaque)
+    internal unsafe void LoadDecodedFrame(BgraImage decodeTask, bool opaque)
     {
-      ImageMetadataInfo metadata = decodeTask.cr;
+      ImageMetadataInfo metadata = ImageMetadataInfo.From(decodeTask.Metadata);
       double dpiX = metadata.j;
       double dpiY = metadata.k;
       SixLabors.Metadata.PixelResolutionUnit resolutionUnit = metadata.l;
@@ -5315,9 +5296,9 @@ namespace GrapeCity.Documents.Imaging
           dpiY *= 0.0254;
           break;
       }
-      ats<DecodedImage2> pixelRows = decodeTask.a.a.cw;
-      int width = pixelRows.d;
-      int height = pixelRows.e;
+      BgraImage pixelRows = decodeTask;
+      int width = pixelRows.Width;
+      int height = pixelRows.Height;
       CreateImage(width, height, opaque, (float)dpiX, (float)dpiY);
       // EXIF and ICC are set after CreateImage because CreateImage clears them.
       exifProfile = metadata.m;
@@ -5326,8 +5307,8 @@ namespace GrapeCity.Documents.Imaging
       for (int i = 0; i < height; i++)
       {
         ref byte destination = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
-        ref byte source = ref System.Runtime.CompilerServices.Unsafe.As<DecodedImage2, byte>(ref MemoryMarshal.GetReference(pixelRows.a(i)));
-        // Each row is width × 4 bytes, so a DecodedImage2 must occupy 4 bytes in the same byte
+        ref byte source = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(i).Span));
+        // Each row is width × 4 bytes, so a Bgra32 pixel must occupy 4 bytes in the same byte
         // order as a pixel here.
         System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(width << 2));
         ptr += width;
@@ -5338,9 +5319,9 @@ namespace GrapeCity.Documents.Imaging
     /// Like LoadDecodedFrame, but only the region clamped to the frame is copied. An empty region
     /// makes CreateImage throw.
     /// </summary>
-    private unsafe void LoadDecodedFrameRegion(DecodeTask<DecodedImage2> decodeTask, bool opaque, Rectangle region)
+    private unsafe void LoadDecodedFrameRegion(BgraImage decodeTask, bool opaque, Rectangle region)
     {
-      ImageMetadataInfo metadata = decodeTask.cr;
+      ImageMetadataInfo metadata = ImageMetadataInfo.From(decodeTask.Metadata);
       double dpiX = metadata.j;
       double dpiY = metadata.k;
       int left = region.X;
@@ -5357,7 +5338,7 @@ namespace GrapeCity.Documents.Imaging
         regionHeight += top;
         top = 0;
       }
-      ats<DecodedImage2> pixelRows = decodeTask.a.a.cw;
+      BgraImage pixelRows = decodeTask;
       int frameWidth = pixelRows.d;
       if (left + regionWidth > frameWidth)
       {
@@ -5403,13 +5384,13 @@ namespace GrapeCity.Documents.Imaging
       for (int i = 0; i < regionHeight; i++)
       {
         ref byte destination = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
-        ref byte source = ref System.Runtime.CompilerServices.Unsafe.As<DecodedImage2, byte>(ref MemoryMarshal.GetReference(pixelRows.a(top + i).Slice(left)));
+        ref byte source = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(top + i).Span.Slice(left)));
         System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(regionWidth << 2));
         ptr += regionWidth;
       }
     }
 
-    internal unsafe DecodeTask<DecodedImage2> ExportAsFrame()
+    internal unsafe BgraImage ExportAsFrame()
     {
       ImageMetadataInfo metadata = new ImageMetadataInfo
       {
@@ -5420,20 +5401,21 @@ namespace GrapeCity.Documents.Imaging
       };
       int width = bitmapWidth;
       int height = bitmapHeight;
-      DecodeTask<DecodedImage2> frame = new DecodeTask<DecodedImage2>(DecodeMode.n, width, height, metadata);
-      ats<DecodedImage2> pixelRows = frame.a.a.cw;
+      BgraImage frame = new BgraImage(IsConfiguration.Default, width, height);
+      metadata.ApplyTo(frame);
+      BgraImage pixelRows = frame;
       uint* ptr = pixelBuffer;
       for (int i = 0; i < height; i++)
       {
         ref byte source = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
-        ref byte destination = ref System.Runtime.CompilerServices.Unsafe.As<DecodedImage2, byte>(ref MemoryMarshal.GetReference(pixelRows.a(i)));
+        ref byte destination = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(i).Span));
         System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(width << 2));
         ptr += width;
       }
       return frame;
     }
 
-    private unsafe DecodeTask<DecodedImage2> ExportRegionAsFrame(Rectangle region)
+    private unsafe BgraImage ExportRegionAsFrame(Rectangle region)
     {
       int left = region.X;
       int top = region.Y;
@@ -5470,13 +5452,14 @@ namespace GrapeCity.Documents.Imaging
         m = exifProfile,
         n = iccProfileData
       };
-      DecodeTask<DecodedImage2> frame = new DecodeTask<DecodedImage2>(DecodeMode.n, regionWidth, regionHeight, metadata);
-      ats<DecodedImage2> pixelRows = frame.a.a.cw;
+      BgraImage frame = new BgraImage(IsConfiguration.Default, regionWidth, regionHeight);
+      metadata.ApplyTo(frame);
+      BgraImage pixelRows = frame;
       uint* ptr = pixelBuffer + top * width + left;
       for (int i = 0; i < regionHeight; i++)
       {
         ref byte source = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
-        ref byte destination = ref System.Runtime.CompilerServices.Unsafe.As<DecodedImage2, byte>(ref MemoryMarshal.GetReference(pixelRows.a(i)));
+        ref byte destination = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(i).Span));
         System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(regionWidth << 2));
         ptr += width;
       }

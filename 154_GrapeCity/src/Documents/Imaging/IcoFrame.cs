@@ -589,10 +589,10 @@ namespace GrapeCity.Documents.Imaging
 			switch (frameEncoding)
 			{
 				case IcoFrameEncoding.Png:
-					var decoder = new PngDecoder();
+					var decoder = new global::SixLabors.ImageSharp.Formats.Png.PngDecoder();
 					using (var stream = new MemoryStream(this.encodedData))
 					{
-						using (var pngFrame = decoder.DecodeFrame<DecodedImage2>(DecodeMode.Full, stream, default(CancellationToken)))
+						using (var pngFrame = decoder.Decode<global::SixLabors.ImageSharp.PixelFormats.Bgra32>(global::SixLabors.ImageSharp.Configuration.Default, stream, default(CancellationToken)))
 							dst.LoadDecodedFrame(pngFrame, false);
 					}
 					break;
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.Imaging
 				{
 					using (MemoryStream stream = new MemoryStream())
 					{
-						pngFrame.Encode(stream, new PngSaveOptions());
+						pngFrame.Save(stream, new global::SixLabors.ImageSharp.Formats.Png.PngEncoder());
 						buf.WriteBytes(stream.GetBuffer(), (int)stream.Length);
 					}
 				}

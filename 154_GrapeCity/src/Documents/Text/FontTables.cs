@@ -417,6 +417,9 @@ namespace GrapeCity.Documents.Text
 
 		internal OT.GlyfTable GlyfData { get { return _glyfData; } set { _glyfData = value; } }
 
+		/// <summary>The glyph outlines (the name some callers use for GlyfData).</summary>
+		internal OT.GlyfTable bp => GlyfData;
+
 		internal OT.HdmxTable HdmxData { get { return _hdmxData; } set { _hdmxData = value; } }
 
 		internal OT.HeadTable HeadData { get { return _headData; } set { _headData = value; } }

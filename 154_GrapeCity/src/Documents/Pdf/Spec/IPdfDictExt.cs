@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<PdfDateTime> GetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> defValue)
+		public static System.Nullable<PdfDateTime> GetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> defValue = null)
 		{
 			System.Nullable<PdfDateTime> result;
 			if (TryGetPdfDateTime(dict, key, out result))
@@ -560,7 +560,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> value, System.Nullable<PdfDateTime> defValue)
+		public static void SetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> value, System.Nullable<PdfDateTime> defValue = null)
 		{
 			PdfString str = null;
 			if (value.HasValue)
