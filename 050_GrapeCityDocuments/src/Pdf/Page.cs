@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Pdf
             // The lookup uses the dictionary's object id.
             var objID = d.ObjID;
             // Checks whether the document already knows this object.
-            var obj = doc.PdfObjects(objID);
+            var obj = doc.FindObject(objID);
             // An object not yet known to the document is parsed here. A dictionary with FT is
             // itself a field. A dictionary with a Parent is a popup or a widget of its parent
             // field. Anything else is a plain annotation.
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Pdf
                 // Values inherited from the page tree are written onto the copy when it goes to
                 // another document, or when its parent is not the page tree root. Only a copy in
                 // the same document under the root keeps relying on inheritance.
-                if (data.Doc != data.SourceDoc || sourcePage.ParentDict != data.SourceDoc.Catalog.PageTreeRoot)
+                if (data.Doc != data.SourceDoc || sourcePage.ParentDict != data.SourceDoc.Core.Pages)
                 {
                     CopyInheritedValue(PdfName.Std.MediaBox);
                     CopyInheritedValue(PdfName.Std.CropBox);
@@ -354,7 +354,7 @@ namespace GrapeCity.Documents.Pdf
             // Writes the page dictionary.
             base.Write(writer);
             // Save progress is reported once per page written.
-            Doc.ReportSaveProgress();
+            Doc.ReportProgress();
         }
 
         /// <summary>
@@ -521,7 +521,7 @@ namespace GrapeCity.Documents.Pdf
             var d = Doc;
             // During a sequential save only the last page may still be changed, because earlier
             // pages may already have been written.
-            if (d != null && d.SaveStage == DocumentState.Sequential && this != m_Owner.Last)
+            if (d != null && d.CurrentWriteState == DocumentMode.StartEndDoc && this != m_Owner.Last)
                 throw new InvalidOperationException(Strings.PageEditingCan);
         }
 
@@ -531,10 +531,10 @@ namespace GrapeCity.Documents.Pdf
         internal void WriteContent(PdfDocStreamWriter writer)
         {
             // A watermark is drawn only for unlicensed use.
-            if (!Doc.LicenseState.IsLicensed)
+            if (!Doc.License.IsValid)
             {
                 // addBefore is returned through the out parameter.
-                var extendText = Doc.LicenseState.GetWatermark(out bool addBefore);
+                var extendText = Doc.License.ResolveLicenseKey(out bool addBefore);
                 // An empty watermark text draws nothing.
                 if (!string.IsNullOrEmpty(extendText))
                 {
@@ -542,7 +542,7 @@ namespace GrapeCity.Documents.Pdf
                     // Otherwise it is drawn on every page. It goes through Graphics, so it lands
                     // in the last content stream, which is written next.
                     if (!addBefore || Index == 0)
-                        Doc.DrawWatermarkText(this.Graphics, extendText);
+                        Doc.DrawWatermark(this.Graphics, extendText);
                 }
             }
 
@@ -1632,7 +1632,7 @@ namespace GrapeCity.Documents.Pdf
         public PageLabelingRange GetPageLabelingRange()
         {
             // Returns null when the page is not in a document.
-            return this.Doc?.Catalog.PageLabels.FindLabelingRange(this.Index);
+            return this.Doc?.Core.PageLabels.GetRangeForPage(this.Index);
         }
 
         /// <summary>
@@ -1647,7 +1647,7 @@ namespace GrapeCity.Documents.Pdf
             // The page's index.
             var pageIndex = Index;
             // Finds the labelling range for this page.
-            var range = Doc.Catalog.PageLabels.FindLabelingRange(pageIndex);
+            var range = Doc.Core.PageLabels.GetRangeForPage(pageIndex);
             if (range != null)
                 return range.GetPageLabel(pageIndex);
             else
@@ -1949,7 +1949,7 @@ namespace GrapeCity.Documents.Pdf
         {
             // The page content cannot be read back while the document is being saved sequentially,
             // so this throws.
-            if (Doc.SaveStage == DocumentState.Sequential)
+            if (Doc.CurrentWriteState == DocumentMode.StartEndDoc)
                 throw new InvalidOperationException();
             // Assumes no content until a stream has some.
             bool hasContent = false;
@@ -2327,7 +2327,7 @@ namespace GrapeCity.Documents.Pdf
             get
             {
                 // Throws when decryption failed.
-                Doc.ThrowIfDecryptionFailed();
+                Doc.CheckDecryption();
                 // A new content stream is started when there is none or the last one is sealed, so
                 // drawing always goes to an open stream at the end.
                 if (m_ContentStreams.Count <= 0)

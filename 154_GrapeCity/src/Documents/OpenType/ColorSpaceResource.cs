@@ -165,12 +165,6 @@ namespace GrapeCity.Documents.OpenType
         }
     }
 
-    /// <summary>Reads the decoded bytes of a content stream wrapper.</summary>
-    internal static class ContentStreamExt
-    {
-        public static Stream GetPdfStream(this ContentStream content) => content.GetStream();
-    }
-
     /// <summary>
     /// A shading (PDF 8.7.4.5): a dictionary with /ShadingType, /ColorSpace, /Function and the
     /// geometry. Axial (2) and radial (3) shadings are made here for gradient brushes; painting

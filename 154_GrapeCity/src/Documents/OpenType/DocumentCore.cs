@@ -16,7 +16,7 @@ using GrapeCity.Documents.Pdf.Writer;
 
 namespace GrapeCity.Documents.OpenType
 {
-    internal class DocumentCore : PdfDictWrapper
+    internal partial class DocumentCore : PdfDictWrapper
     {
         public readonly EldeRaDocument Document;
 

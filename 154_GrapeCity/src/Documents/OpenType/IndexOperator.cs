@@ -104,6 +104,10 @@ namespace GrapeCity.Documents.OpenType
 			IsIndirect = true;
 		}
 
+		// The names some callers use for MarkIndirect and Entries.
+		internal void c() => MarkIndirect();
+		internal ObservableSortedList<T0, T1> k => Entries;
+
 		private protected virtual void BeginLoad() { }
 
 		private protected virtual void EndLoad() { }

@@ -180,6 +180,16 @@ namespace GrapeCity.Documents.OpenType
 
         public LicenseDataInfo LicenseData { get; }
 
+        /// <summary>Whether the state lifts the product's limits (no notice to show).</summary>
+        public bool IsValid
+        {
+            get
+            {
+                ResolveLicenseKey(out bool valid);
+                return valid;
+            }
+        }
+
         /// <summary>The state of the key.</summary>
         internal sealed class LicenseDataInfo
         {

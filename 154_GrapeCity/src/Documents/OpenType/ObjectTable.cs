@@ -221,6 +221,16 @@ namespace GrapeCity.Documents.OpenType
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        // The names some callers use for the members below.
+        public void AddReference(PdfObjID r, long pos) => AddReferenceOffset(r, pos);
+        public int NewObjNum() => AllocateId();
+        public int n() => AllocateId();
+        public void SetObjectOffset(int objID, long offset) => SetOffset(objID, offset);
+        public void h() => ClearEntries();
+        public void i() => InitializeForLoad();
+        public void o(IPdfObject obj) => AssignObjectId(obj);
+        public long q(PdfObjID objID) => GetOffsetById(objID);
+
         public int AllocateId()
         {
             ++this.maxObjectId;

@@ -10,7 +10,7 @@ using GrapeCity.Documents.Pdf.Writer;
 
 namespace GrapeCity.Documents.OpenType;
 
-internal class PdfLayerObject : PdfDictWrapper
+internal partial class PdfLayerObject : PdfDictWrapper
 {
 	/// <summary>
 	/// Most kids allowed in one Pages node. Below this count all pages hang directly off the root;

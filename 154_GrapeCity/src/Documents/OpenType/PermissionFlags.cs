@@ -55,5 +55,14 @@ namespace GrapeCity.Documents.OpenType
         Mask182275 = 182275,
         Mask183811 = 183811,
         Mask30212124 = 30212124,
+        // The names the text format's callers use; the single bits go in the order of the letters
+        // (the vertical position pair o|p is Mask49152, the glyph widths field h is Mask224).
+        b = Flag1, c = Flag2, d = Flag4, e = Flag8, f = Flag16, h = Mask224,
+        i = Flag256, j = Flag512, k = Flag1024, l = Flag2048, m = Flag4096, n = Flag8192,
+        o = Flag16384, p = Flag32768, q = Flag65536, r = Flag131072, s = Flag262144, t = Flag524288,
+        u = Flag1048576, v = Flag2097152, w = Flag4194304, x = Flag8388608, y = Flag16777216,
+        z = Flag33554432, aa = Flag67108864, ab = 134217728,
+        Subscript = o, Superscript = p, VerticalPositionMask = Mask49152,
+        LocalFontBaselineOffset = q, DisableAutomaticBaseline = 268435456,
     }
 }

@@ -71,6 +71,16 @@ namespace GrapeCity.Documents.OpenType
         }
         #endregion
 
+        // The names some callers use for the members below.
+        public int e => Count;
+        public void d() => Reset();
+        public void f(int start) => TrimLeadingObjects(start);
+        public XrefEntryInfo i(int objectNumber) => GetEntryAt(objectNumber);
+        public void j(int version, int objID, int gen, long offset) => SetEntry(version, objID, gen, offset);
+        public void k(int version, int objID, int gen, long offset) => SetStreamObject(version, objID, gen, offset);
+        public void l(int version, ObjectStreamData objectStream, int index) => SetObjectStreamEntry(version, objectStream, index);
+        public DirectObjectEntry CreateEntry(IPdfObject obj) => AddObject(obj);
+
         public int Count
         {
             get { return maxObjectId; }

@@ -15,7 +15,7 @@ using SC = System.Runtime.CompilerServices.SkipLocalsInitAttribute;
 #pragma warning disable CA1002, CA1851, IDE0044, CA5394, CA1724, CA1812, CA1708, CA1822, IDE0053
 namespace GrapeCity.Documents.OpenType
 {
-		internal class ObjectGraph:PdfDictWrapper
+		internal partial class ObjectGraph:PdfDictWrapper
 		{
 			private
 			int docId;

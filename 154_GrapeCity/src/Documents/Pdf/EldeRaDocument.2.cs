@@ -637,7 +637,7 @@ namespace GrapeCity.Documents.Pdf
                 var text = License.ResolveLicenseKey(out var isPlus);
                 if (!string.IsNullOrEmpty(text))
                 {
-                    var pages = Core.PageCache.Pages;
+                    var pages = Core.Pages.Pages;
                     // With isPlus only the first page gets the notice; otherwise every page in the
                     // cache does.
                     var cnt = isPlus ? 1 : pages.Count;

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Pdf
 	{
 		private void WriteLinearizedDocument()
 		{
-			PageCollection pages = Core.ekm.ao;
+			PageCollection pages = Core.Pages.Pages;
 			int pageCount = pages.Count;
 			Page firstPage;
 			SourcePageState firstPageState;
@@ -48,25 +48,25 @@ namespace GrapeCity.Documents.Pdf
 			var embeddedCounts = new List<PageCounts>();
 			this.EmbeddedFiles2 = new List<EmbeddedFileStream>();
 
-			var dests = Core.w;
+			var dests = Core.NamedDestinations;
 			dests.bn();
-			var names = Core.x;
+			var names = Core.NamesTree;
 			names.bn();
-			var nameTree = names.b;
+			var nameTree = names.DestinationTree;
 			nameTree.c();
-			Core.ekl.bn();
-			var extras = Core.ac;
+			Core.AcroForm.bn();
+			var extras = Core.PageLabels;
 			extras.c();
-			var outlines = Core.u;
+			var outlines = Core.Outlines;
 			outlines.bn();
-			var outputIntents = Core.t;
+			var outputIntents = Core.OutputIntents;
 			foreach (OutputIntent intent in outputIntents)
 				intent.bn();
-			var viewerPrefs = Core.v;
-			Core.ekm.bn();
-			var metadata = Core.ae;
+			var viewerPrefs = Core.Preferences;
+			Core.Pages.bn();
+			var metadata = Core.Metadata;
 			FinalizeObjects();
-			PageMode pageMode = Core.q;
+			PageMode pageMode = Core.PageDisplayMode;
 
 			var writer = (IObjectVisitor)this.streamWriter;
 
@@ -119,15 +119,15 @@ namespace GrapeCity.Documents.Pdf
 				writer.Stream = buffer;
 
 				CollectObject(outlines);
-				CollectObject(Core.ekl);
+				CollectObject(Core.AcroForm);
 				CollectObject(dests);
 				CollectObject(names);
 				CollectObject(nameTree);
-				CollectObject(Core.ekm);
+				CollectObject(Core.Pages);
 				CollectObject(metadata);
-				CollectObject(Core.ekn);
+				CollectObject(Core.StructTree);
 				CollectObject(extras);
-				CollectObject(Core.z);
+				CollectObject(Core.Threads);
 
 				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
 				writer.WriteIndirectIfNeeded(Core);
@@ -139,11 +139,11 @@ namespace GrapeCity.Documents.Pdf
 				writer.WriteIndirectIfNeeded(viewerPrefs);
 
 				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
-				writer.WriteIndirectIfNeeded(Core.ekl);
+				writer.WriteIndirectIfNeeded(Core.AcroForm);
 				writer.j = null;
 
-				writer.WriteIndirectIfNeeded(Core.ag);
-				writer.WriteIndirectIfNeeded(Core.ekj);
+				writer.WriteIndirectIfNeeded(Core.OpenAction);
+				writer.WriteIndirectIfNeeded(Core.OptionalContents);
 				writer.WriteIndirectIfNeeded(SecurityValue.EncryptHandler);
 
 				if (SecurityValue.EncryptHandler == null || SecurityValue.EncryptHandler.ObjID.IsEmpty())
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Pdf
 			PageResources firstResources = firstPageState.Resources;
 			for (int i = 1; i < pageStates.Length; i++)
 				CollectReferencedObjects(pageStates[i].Resources, firstResources, sharedObjects, ref sharedCount);
-			CollectReferencedObjects(Core.ekl.cd_, firstResources, sharedObjects, ref sharedCount);
+			CollectReferencedObjects(Core.AcroForm.DefaultResources, firstResources, sharedObjects, ref sharedCount);
 
 			// space reserved for the primary hint stream
 			int hintReserve = PdfStreamWriterBase.MaxInt32Length + 6 + 2;
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Pdf
 			if (!dests.Empty)
 				hintReserve += 16;
 			hintReserve += 16;
-			if (!Core.ekl.ObjID.IsEmpty())
+			if (!Core.AcroForm.ObjID.IsEmpty())
 				hintReserve += XrefEntryOffset(0);
 
 			// The hint stream sits right after the first-page section. It is filled with spaces
@@ -351,20 +351,20 @@ namespace GrapeCity.Documents.Pdf
 			int sharedLastIndex = ObjectTableValue.LastSetIndex;
 			int sharedObjCount = ObjectTableValue.SetCount;
 
-			writer.WriteIndirectIfNeeded(Core.ekm);
+			writer.WriteIndirectIfNeeded(Core.Pages);
 
 			if (outlines.ag.Count > 0 && pageMode != PageMode.UseOutlines && pageMode != default(PageMode))
 				outlinesTracker = WriteObjectGraph(writer, outlines);
 
 			writer.WriteIndirectIfNeeded(metadata);
-			writer.WriteIndirectIfNeeded(Core.ekn);
+			writer.WriteIndirectIfNeeded(Core.StructTree);
 			writer.WriteIndirectIfNeeded(extras);
-			writer.WriteIndirectIfNeeded(Core.z);
+			writer.WriteIndirectIfNeeded(Core.Threads);
 
-			if (Core.ekl.Fields.Count > 0)
+			if (Core.AcroForm.Fields.Count > 0)
 			{
 				fieldsTracker = new StreamPositionTracker(writer);
-				foreach (Field field in Core.ekl.Fields)
+				foreach (Field field in Core.AcroForm.Fields)
 					writer.WriteIndirectIfNeeded(field);
 				fieldsTracker.Capture(writer);
 			}
@@ -833,7 +833,7 @@ namespace GrapeCity.Documents.Pdf
 				IncrementalSource = new PdfDocumentParser(this, stream);
 
 				IncrementalSource.OpenDocument(decryptionOptions, out var trailer, out var infoDict, 
-					out var root, out IsLinearizedSave, out Core.eki);
+					out var root, out IsLinearizedSave, out Core.CachedVersion);
 
 				if (infoDict != null)
 				{
@@ -847,7 +847,7 @@ namespace GrapeCity.Documents.Pdf
 				// The root is stored in the trailer under the Pages key before the trailer is
 				// passed on.
 				IPdfDictExt.Set(trailer, PdfName.Std.Pages, root);
-				Core.a(trailer);
+				Core.LoadFromDictionary(trailer);
 				SaveCount = PageTreeStateValue.Count;
 				LastObjectOffset = IncrementalSource.StartXRefOffset;
 

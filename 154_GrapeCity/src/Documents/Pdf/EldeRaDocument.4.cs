@@ -278,8 +278,8 @@ namespace GrapeCity.Documents.Pdf
 
       if(!mergeInto && options.CopyNamedDestinations)
       {
-        var srcNameDict = sourceDoc.Core.w;
-        var dstNameDict = Core.w;
+        var srcNameDict = sourceDoc.Core.NamedDestinations;
+        var dstNameDict = Core.NamedDestinations;
 
         // Existing target names are kept; a source name that collides with one is dropped, not
         // renamed.
@@ -289,8 +289,8 @@ namespace GrapeCity.Documents.Pdf
             IPdfDictExt.Set(dstNameDict, kv.Key, state.MergeData.CloneMergedObject<IPdfObject>(kv.Value));
         }
 
-        var srcDests = sourceDoc.Core.x.b;
-        var dstDests = Core.x.b;
+        var srcDests = sourceDoc.Core.NamesTree.DestinationTree;
+        var dstDests = Core.NamesTree.DestinationTree;
 
         // Insertions into the destination map are batched between BeginUpdate and EndUpdate.
         dstDests.k.BeginUpdate();
@@ -400,7 +400,7 @@ namespace GrapeCity.Documents.Pdf
 
       if(!mergeInto && options.CopyAssociatedFiles)
       {
-        foreach (var af in sourceDoc.Core.s)
+        foreach (var af in sourceDoc.Core.AssociatedFileList)
         {
           // Only associated files that were already cloned during the merge get added; unmapped
           // ones are skipped.
@@ -424,7 +424,7 @@ namespace GrapeCity.Documents.Pdf
           {
             var prl = state.MergeData.CloneMergedObject<PageLabelingRange>(kv.Value);
             prl.StartPageNumber += dibnd;
-            Core.ac.k.Add(kv.Key + dibnd, prl);
+            Core.PageLabels.k.Add(kv.Key + dibnd, prl);
           }
         }
       }

@@ -252,13 +252,13 @@ namespace GrapeCity.Documents.Pdf
       {
         // For linearized output, destinations are made direct so that they are stored inline
         // instead of as separate objects.
-        foreach (var destination in Core.Destinations.Items.Values)
+        foreach (var destination in Core.NamedDestinations.Entries.Values)
         {
           var wrapper = destination as PdfWrapperBase;
           wrapper?.MakeDirect();
         }
 
-        foreach (var destination in Core.Names.Dests.Items.Values)
+        foreach (var destination in Core.NamesTree.DestinationTree.Entries.Values)
         {
           var wrapper = destination as PdfWrapperBase;
           wrapper?.MakeDirect();

@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Pdf
             if (_richContent == null)
                 return false;
 
-            var af = Doc._pdfAcroForm;
+            var af = Doc.Core.AcroForm;
             if (af == null)
                 return false;
 

@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Pdf
         {
             // An empty document returns before the output file is opened, so no file is created or
             // truncated.
-            if (this.Core.Catalog.Pages.Count <= 0)
+            if (this.Core.Pages.Pages.Count <= 0)
                 return;
 
             // FileMode.Create truncates an existing file. The stream is disposed when this method
@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Pdf
         {
             // If the page count is zero, the method returns before the write-state check below, so
             // an empty document never throws here.
-            PageCollection pdfPages = Core.Catalog.Pages;
+            PageCollection pdfPages = Core.Pages.Pages;
             if (pdfPages.Count <= 0)
                 return;
 

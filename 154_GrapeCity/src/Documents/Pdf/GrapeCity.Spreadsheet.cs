@@ -64,7 +64,7 @@ internal partial class EldeRaDocument
     {
       StringBuilder bs = new StringBuilder();
       // Page texts are joined in page order with no separator added between pages.
-      PageCollection bt = this.Core.ekm.ao;
+      PageCollection bt = this.Core.Pages.Pages;
       for (int bu = 0; bu < bt.Count; ++bu)
         bs.Append(bt[bu].GetText(viewState, ignoreErrors));
 
@@ -106,7 +106,7 @@ internal partial class EldeRaDocument
       this.DocumentInfoValue = new DocumentInfo();
       this.SecurityValue.Reset();
       this.IncrementalSource = null;
-      this.Core.e();
+      this.Core.Reset2();
       // The minor version is reset to 10 here and in StartDoc.
       this.PdfVersionMinor = 10;
       this.CurrentWriteState = DocumentMode.a;
@@ -173,7 +173,7 @@ internal partial class EldeRaDocument
     /// <returns>The newly created page.</returns>
     public Page NewPage()
     {
-      return this.Core.ekm.ao.Add();
+      return this.Core.Pages.Pages.Add();
     }
 
     /// <summary>Saves the document to the specified file.</summary>
@@ -280,7 +280,7 @@ internal partial class EldeRaDocument
       // Per-write state and caches are reset before the header is written, so objects from an
       // earlier write are not reused in this stream.
       this.ObjectTableValue.i();
-      this.Core.f();
+      this.Core.ResetPreservingVersion();
       this.FontHandlers2.Clear();
       this.ImageHandlers2.Clear();
       this.WidgetHandlerMap.Clear();
@@ -304,7 +304,7 @@ internal partial class EldeRaDocument
         throw new InvalidOperationException();
       try
       {
-          PageCollection ao = this.Core.ekm.ao;
+          PageCollection ao = this.Core.Pages.Pages;
           // The content of the last page is written out here when the document is finished, if any
           // page exists.
           ao.Last?.WriteContent(this.streamWriter);
@@ -337,11 +337,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.q;
+        return this.Core.PageDisplayMode;
       }
       set
       {
-        this.Core.q = value;
+        this.Core.PageDisplayMode = value;
       }
     }
 
@@ -352,11 +352,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.r;
+        return this.Core.PageLayout;
       }
       set
       {
-        this.Core.r = value;
+        this.Core.PageLayout = value;
       }
     }
 
@@ -367,7 +367,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ekk;
+        return this.Core.DocumentSecurity;
       }
     }
 
@@ -376,7 +376,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ekj;
+        return this.Core.OptionalContents;
       }
     }
 
@@ -385,7 +385,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.t;
+        return this.Core.OutputIntents;
       }
     }
 
@@ -451,7 +451,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return (IDictionary<int, PageLabelingRange>) this.Core.ac.k;
+        return (IDictionary<int, PageLabelingRange>) this.Core.PageLabels.k;
       }
     }
 
@@ -460,7 +460,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return (IList<ArticleThread>) this.Core.z;
+        return (IList<ArticleThread>) this.Core.Threads;
       }
     }
 
@@ -563,7 +563,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.s;
+        return this.Core.AssociatedFileList;
       }
     }
 
@@ -574,7 +574,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.u.ag;
+        return this.Core.Outlines.Nodes;
       }
     }
 
@@ -585,7 +585,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return (IDictionary<string, IDestination>) this.Core.y;
+        return (IDictionary<string, IDestination>) this.Core.DestinationMap;
       }
     }
 
@@ -596,7 +596,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return (IDictionary<PdfName, IDestination>) this.Core.w.d;
+        return (IDictionary<PdfName, IDestination>) this.Core.NamedDestinations.Entries;
       }
     }
 
@@ -607,7 +607,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return (IDictionary<PdfString, IDestination>) this.Core.x.b.k;
+        return (IDictionary<PdfString, IDestination>) this.Core.NamesTree.DestinationTree.k;
       }
     }
 
@@ -616,7 +616,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return (IDictionary<string, FileSpecification>) this.Core.aa;
+        return (IDictionary<string, FileSpecification>) this.Core.EmbeddedFileSpecs;
       }
     }
 
@@ -625,11 +625,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ae;
+        return this.Core.Metadata;
       }
       set
       {
-        this.Core.ae = value;
+        this.Core.Metadata = value;
       }
     }
 
@@ -638,7 +638,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ekl;
+        return this.Core.AcroForm;
       }
     }
 
@@ -687,7 +687,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ad;
+        return this.Core.StructureTree;
       }
     }
 
@@ -695,7 +695,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ab;
+        return this.Core.MarkInfo;
       }
     }
 
@@ -704,11 +704,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ag;
+        return this.Core.OpenAction;
       }
       set
       {
-        this.Core.ag = value;
+        this.Core.OpenAction = value;
       }
     }
 
@@ -719,11 +719,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.u(PdfName.Std.WC);
+        return this.Core.GetJavaScriptAction(PdfName.Std.WC);
       }
       set
       {
-        this.Core.v(PdfName.Std.WC, value);
+        this.Core.SetJavaScriptAction(PdfName.Std.WC, value);
       }
     }
 
@@ -734,11 +734,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.u(PdfName.Std.WS);
+        return this.Core.GetJavaScriptAction(PdfName.Std.WS);
       }
       set
       {
-        this.Core.v(PdfName.Std.WS, value);
+        this.Core.SetJavaScriptAction(PdfName.Std.WS, value);
       }
     }
 
@@ -749,11 +749,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.u(PdfName.Std.DS);
+        return this.Core.GetJavaScriptAction(PdfName.Std.DS);
       }
       set
       {
-        this.Core.v(PdfName.Std.DS, value);
+        this.Core.SetJavaScriptAction(PdfName.Std.DS, value);
       }
     }
 
@@ -764,11 +764,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.u(PdfName.Std.WP);
+        return this.Core.GetJavaScriptAction(PdfName.Std.WP);
       }
       set
       {
-        this.Core.v(PdfName.Std.WP, value);
+        this.Core.SetJavaScriptAction(PdfName.Std.WP, value);
       }
     }
 
@@ -779,11 +779,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.u(PdfName.Std.DP);
+        return this.Core.GetJavaScriptAction(PdfName.Std.DP);
       }
       set
       {
-        this.Core.v(PdfName.Std.DP, value);
+        this.Core.SetJavaScriptAction(PdfName.Std.DP, value);
       }
     }
 
@@ -792,7 +792,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.v;
+        return this.Core.Preferences;
       }
     }
 
@@ -825,11 +825,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.af;
+        return this.Core.PdfAConformance;
       }
       set
       {
-        this.Core.af = value;
+        this.Core.PdfAConformance = value;
       }
     }
 
@@ -949,7 +949,7 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ekm.ao;
+        return this.Core.Pages.Pages;
       }
     }
 
@@ -961,14 +961,14 @@ internal partial class EldeRaDocument
       get
       {
         // When no version was set explicitly, one is derived from the PDF/A conformance level.
-        return this.Core.ah ?? EldeRaDocument.GetVersionString(this.ConformanceLevel);
+        return this.Core.Version ?? EldeRaDocument.GetVersionString(this.ConformanceLevel);
       }
       set
       {
         // Null or empty clears the explicit version so it falls back to the derived one.
         if (string.IsNullOrEmpty(value))
         {
-          this.Core.ah = (string) null;
+          this.Core.Version = (string) null;
         }
         else
         {
@@ -976,7 +976,7 @@ internal partial class EldeRaDocument
           // "2.0". Strings like "1.10" or "3.0" are rejected.
           if (value.Length != 3 || value[0] != '1' && value[0] != '2' || value[1] != '.' || !char.IsDigit(value[2]))
             throw new Exception(string.Format("Invalid PdfVersion format (supported values are '1.0' through '2.9': {0}", (object) value));
-          this.Core.ah = value;
+          this.Core.Version = value;
         }
       }
     }
@@ -988,11 +988,11 @@ internal partial class EldeRaDocument
     {
       get
       {
-        return this.Core.ai;
+        return this.Core.Language;
       }
       set
       {
-        this.Core.ai = value;
+        this.Core.Language = value;
       }
     }
 
@@ -1155,7 +1155,7 @@ internal partial class EldeRaDocument
       // ignoreErrors picks the error mode passed to each page's image scan.
       ErrorMode bt = ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw;
       System.Collections.Generic.HashSet<AnnotationBase> bu = new System.Collections.Generic.HashSet<AnnotationBase>();
-      foreach (Page bw in this.Core.ekm.ao)
+      foreach (Page bw in this.Core.Pages.Pages)
         bw.ad(dpiX, dpiY, bt, bs.ImageInfoSource, bu);
       this.ForEachWidget(new System.Func<WidgetAnnotation, IPdfDict, PdfName, IXObject, bool>(bs.CollectWidgetImage));
       // Images drawn from no page or widget are added by scanning page resources, and only when

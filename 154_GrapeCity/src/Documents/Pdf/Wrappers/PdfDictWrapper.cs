@@ -11,6 +11,13 @@ namespace GrapeCity.Documents.Pdf.Wrappers
 
     public IPdfDict PdfDict => m_PdfObject;
 
+    /// <summary>Makes the wrapped dictionary an indirect object (so it is written as one of its own).</summary>
+    internal void bn()
+    {
+      if (m_PdfObject is PdfDict d)
+        m_PdfObject = new PdfDictObject(d);
+    }
+
     IDictionary<PdfName, IPdfObject> IPdfDict.Dict => m_PdfObject.Dict;
     /// <summary>
     /// Changed reads and writes the wrapped dictionary's flag, so both always agree.

@@ -1,0 +1,11 @@
+namespace GrapeCity.Documents.Pdf
+{
+    internal partial class EldeRaDocument
+    {
+        /// <summary>
+        /// Whether destination names the document refers to by name are written as strings
+        /// (false: as names). Read when the references are written.
+        /// </summary>
+        public bool WriteDestRefStringObjects { get; set; }
+    }
+}
