@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Pdf
     /// PDF基礎構造のPageクラスをラップし、PDFページとしての動作を表します。
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Always)]
-    internal class Page : PdfDictWrapper, IContentItem
+    internal partial class Page : PdfDictWrapper, IContentItem
     {
         #region Properties and fields
 
@@ -2047,7 +2047,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Collects the images on this page.
         /// </summary>
-        internal void AddBitmapsOnPage(float dpiX, float dpiY, ErrorMode validationMode, ImageCollection images, HashSet<AnnotationBase> ignoreAnnotations)
+        internal void AddBitmapsOnPage(float dpiX, float dpiY, ErrorMode validationMode, ImageInfoCollection images, HashSet<AnnotationBase> ignoreAnnotations)
         {
             // The matrix uses the given dpi.
             var userSpaceToDeviceSpaceMatrix = GetUserToDeviceMatrix(dpiX, dpiY);
@@ -2058,7 +2058,7 @@ namespace GrapeCity.Documents.Pdf
                 if (strm != null)
                 {
                     // Page content images use the page resources and the page matrix.
-                    ContentRenderer.CollectImages(strm, this, null, null, ResourceDictionary, userSpaceToDeviceSpaceMatrix, images, validationMode);
+                    AnnotationImageLocator.Process(strm, this, null, null, ResourceDictionary, userSpaceToDeviceSpaceMatrix, images, validationMode);
                 }
             }
 
@@ -2083,7 +2083,7 @@ namespace GrapeCity.Documents.Pdf
                             GetFormXObjectTransformMatrix(annot, xobj, userSpaceToDeviceSpaceMatrix, out matrix, out resDict);
 
                             // Annotation images use the form's resources and the fitted matrix.
-                            ContentRenderer.CollectImages(strm, this, annot, xobj, resDict, matrix, images, validationMode);
+                            AnnotationImageLocator.Process(strm, this, annot, xobj, resDict, matrix, images, validationMode);
                         }
                     }
                     // Returning true keeps visiting the remaining appearances.
@@ -2103,7 +2103,7 @@ namespace GrapeCity.Documents.Pdf
         {
             var validationMode = ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw;
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            var images = new ImageCollection();
+            var images = new ImageInfoCollection();
             AddBitmapsOnPage(dpiX, dpiY, validationMode, images, null);
             // Returns the images from the page content and from annotation appearances.
             return images;

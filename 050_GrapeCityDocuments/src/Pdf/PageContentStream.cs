@@ -65,6 +65,14 @@ namespace GrapeCity.Documents.Pdf
             return m_Writer;
         }
 
+        /// <summary>Ends drawing: the graphics are released and the writer flushed into the stream.</summary>
+        internal void FinalizeContent()
+        {
+            m_Graphics?.Dispose();
+            m_Graphics = null;
+            m_Writer?.Flush();
+        }
+
         /// <summary>Marks the stream as changed, so it is written again.</summary>
         internal void MarkDirty() => m_PdfObject.Changed = true;
 

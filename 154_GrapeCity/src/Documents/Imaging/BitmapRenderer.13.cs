@@ -9,6 +9,8 @@ using Font = GrapeCity.Documents.Text.Font;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {

@@ -5,6 +5,8 @@ using System.Drawing;
 using GrapeCity.Documents.OpenType;
 using static GrapeCity.Documents.OpenType.GlyphLoader;
 using Font = GrapeCity.Documents.Text.Font;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 namespace GrapeCity.Documents.Imaging
 {
 internal partial class BitmapRenderer

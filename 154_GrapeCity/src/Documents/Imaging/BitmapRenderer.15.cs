@@ -5,6 +5,8 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
 using GrapeCity.Documents.OpenType;
 using static GrapeCity.Documents.Imaging.Localization.Strings;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {

@@ -1,3 +1,5 @@
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 namespace GrapeCity.Documents.Imaging
 {
   using GrapeCity.Documents.Drawing;

@@ -1,6 +1,8 @@
 using System.Drawing;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Text;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using GrapeCity.Documents.Imaging.Localization;
 using GrapeCity.Documents.OpenType;
+using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {

@@ -12,6 +12,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.OpenType;
 using System.ComponentModel;
 using System.Drawing;
+using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {

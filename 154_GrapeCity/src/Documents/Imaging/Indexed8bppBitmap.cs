@@ -11,6 +11,7 @@ using System.Threading;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging.Localization;
 using GrapeCity.Documents.OpenType;
+using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {

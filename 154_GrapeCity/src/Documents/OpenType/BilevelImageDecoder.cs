@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.OpenType
         {
             int bitsPerComponent;
             this.GetBitsPerComponent(image, out bitsPerComponent);
-            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), ColorSpaceDecodeInfo.ColorSpaceDecoder.b, 1, bitsPerComponent);
+            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), global::GrapeCity.Documents.Core.GraySpaces.DeviceGray2.Instance, 1, bitsPerComponent);
             byte[] buffer;
             this.ReadPixelBuffer(doc, streamInfo, width, height, false, out buffer);
             byte[] pixels = new byte[width * height];

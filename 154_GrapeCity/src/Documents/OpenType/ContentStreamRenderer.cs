@@ -114,17 +114,17 @@ namespace GrapeCity.Documents.OpenType
     {
       if (name == PdfName.Std.DeviceGray)
       {
-        cs = ColorSpaceDecodeInfo.cgc.f;
+        cs = global::GrapeCity.Documents.Core.GraySpaces.GrayColor.Default;
         return;
       }
       if (name == PdfName.Std.DeviceRGB)
       {
-        cs = ColorSpaceDefinitions.cgh.f;
+        cs = global::GrapeCity.Documents.Core.ColorConversion.RgbColor.Default;
         return;
       }
       if (name == PdfName.Std.DeviceCMYK)
       {
-        cs = il1.cfy.f;
+        cs = global::GrapeCity.Documents.Core.CmykSpaces.CmykColor.Default;
         return;
       }
       if (name == PdfName.Std.Pattern)
@@ -395,7 +395,11 @@ namespace GrapeCity.Documents.OpenType
     /// Clones the state onto the stack. Mask handles are shared between the clone and the live
     /// state, which is why disposal checks IsSoftMaskInUse.
     /// </summary>
-    protected virtual void PushState() => this.stateStack.Push((ContentStreamRenderer.GraphicsState) this.graphicsState.Clone());
+    protected virtual void PushState()
+    {
+      this.stateStack.Push((ContentStreamRenderer.GraphicsState) this.graphicsState.Clone());
+      this.graphicsState.StackDepth = this.stateStack.Count;
+    }
 
     /// <summary>
     /// With an empty stack, an unmatched restore is ignored. Otherwise, mask and blend hooks fire
@@ -973,6 +977,22 @@ namespace GrapeCity.Documents.OpenType
     {
       public Matrix3x2 CurrentMatrix;
       public int OpCount;
+
+      /// <summary>How many states are saved (q without Q) while this one is current.</summary>
+      public int StackDepth;
+
+      // The names some callers use for the state's members.
+      public Matrix3x2 Matrix => this.Transform;
+      public Matrix3x2 an => this.Transform;
+      public Matrix3x2 ewt => this.CurrentMatrix;
+      public PdfBlendMode au => this.BlendMode;
+      public SoftMaskBase bk => this.SoftMask;
+      public GrapeCity.Documents.Pdf.Text.Font bl => this.Font;
+      public float bn => this.FontSize;
+      public float bo => this.TextSpread;
+      public float bp => this.TextSkew;
+      public float bq => this.HorizontalScale;
+      public TextRenderingMode bs => this.TextRenderingMode;
       public ContentStreamRenderer.SoftMaskHandle Mask;
 
       /// <summary>

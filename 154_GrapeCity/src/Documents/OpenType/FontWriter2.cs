@@ -74,8 +74,8 @@ namespace GrapeCity.Documents.OpenType
         protected GlyphInfo CreateGlyph(ushort glyphIndex)
         {
             GlyphInfo gi = new GlyphInfo();
-            gi.GlyphIndex = glyphIndex;
-            ComputeGlyphMetrics(glyphIndex, out gi.AdvWidth, out gi.Height, out gi.Width, out gi.VertAdvance, out gi.Top, out gi.VertAdvOffset);
+            gi.GlyphId = glyphIndex;
+            ComputeGlyphMetrics(glyphIndex, out gi.Metric1, out gi.Metric2, out gi.Width, out gi.VerticalAdvance, out gi.VerticalOriginX, out gi.VerticalOriginY);
 
             Glyphs.Add(gi);
 
@@ -349,7 +349,7 @@ namespace GrapeCity.Documents.OpenType
         {
             protected override ushort GetKeyForItem(GlyphInfo item)
             {
-                return item.GlyphIndex;
+                return item.GlyphId;
             }
 
             /// <summary>

@@ -10,6 +10,9 @@ namespace GrapeCity.Documents.OpenType
 		/// 当前索引对应的字体 glyph 编号
 		/// </summary>
 		public GlyphInfo Glyph;
+
+		/// <summary>The glyph (another name of <see cref="Glyph"/>).</summary>
+		public GlyphInfo GlyphInfo { get => Glyph; set => Glyph = value; }
 		public Font Font;
 		public int CodeFlags => (int) (Code >> 24);
 

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.OpenType
         private readonly int nextIndex;
         private readonly int bidiLevel;
         private readonly TextFormat hyphenFormat;
-        private readonly GlyphInfo hyphenGlyph;
+        private readonly Text.GlyphInfo hyphenGlyph;
 
         private int rank;
         private int slot;
@@ -57,12 +57,12 @@ namespace GrapeCity.Documents.OpenType
         internal LineLayout2(TextLayout layout, int start, bool gapBelow)
         {
             TextFormat[] _formats = layout.Formats;
-            GlyphInfo[] _clusterMap = layout.ClusterMap;
+            Text.GlyphInfo[] _clusterMap = layout.ClusterMap;
             CodePointFlags[] _flags = layout.CodePointFlags;
 
             // A line that begins with a tab starts in fast-forward mode and is flagged as
             // containing a tab. Trailing-space accounting is then skipped.
-            GlyphInfo glyph = _clusterMap[start]; // first glyph of the 1st cluster in the line
+            Text.GlyphInfo glyph = _clusterMap[start]; // first glyph of the 1st cluster in the line
             int end1 = start; // points to the code point next to the last one in the line so far
             int end2 = start; // index of the 1st non-whitespace code point after (exclusive) the last whitespace sequence
             int _end = layout.CodePointCount; // points past the last code point of the text
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.OpenType
                 if (!inFastForward)
                 {
                     // find the primary glyph of the cluster
-                    GlyphInfo g = glyph;
+                    Text.GlyphInfo g = glyph;
                     while (true)
                     {
                         glyph = g;
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.OpenType
             float _maxDescent = 0f;
             float _width = 0f;
             glyph = _clusterMap[start];
-            GlyphInfo lastGlyph = null;
+            Text.GlyphInfo lastGlyph = null;
 
             // The line has no visible content, such as a blank line or one made only of spaces.
             // Its height comes from the font of the first code point, so empty lines keep the
@@ -487,7 +487,7 @@ namespace GrapeCity.Documents.OpenType
                             }
                             else
                             {
-                                GlyphInfo g = glyph;
+                                Text.GlyphInfo g = glyph;
                                 int num8 = g.ClusterIndex;
                                 g = g.NextGlyph;
                                 while (g != null && (!g.ClusterStart || (_flags[g.CodePointIndex] & CodePointFlags.GraphemeStart) == 0))
@@ -632,14 +632,14 @@ namespace GrapeCity.Documents.OpenType
         internal bool TryGetCodePointOffset(TextLayout layout, int codePoint, out float offset)
         {
             int[] _cps = layout.CodePoints;
-            GlyphInfo[] _cmap = layout.ClusterMap;
+            Text.GlyphInfo[] _cmap = layout.ClusterMap;
             int index = this.startIndex;
             TextFormat textFormat = layout.Formats[index];
             int relAdvance = 0;
 
             while (index < this.nextIndex)
             {
-                GlyphInfo g = _cmap[index];
+                Text.GlyphInfo g = _cmap[index];
                 int n = g.ExtraCodePointCount + 1;
                 for (int i = 0; i < n; i++)
                 {
@@ -765,7 +765,7 @@ namespace GrapeCity.Documents.OpenType
         }
 
         internal TextFormat HyphenFormat { get { return this.hyphenFormat; } }
-        internal GlyphInfo HyphenGlyph { get { return this.hyphenGlyph; } }
+        internal Text.GlyphInfo HyphenGlyph { get { return this.hyphenGlyph; } }
         /// <summary>
         /// Valid only when HasSoftHyphen is true, because both hyphen fields are null otherwise.
         /// </summary>

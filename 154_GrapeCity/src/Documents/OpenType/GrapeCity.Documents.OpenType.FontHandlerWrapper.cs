@@ -11,6 +11,7 @@ using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Pdf.Text.CMap;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.OpenType
 {

@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.OpenType
 
         public void SetStrokeColor(Color color, PageResources resources)
         {
-            if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(State.StrokeColor, color)) { State.StrokeColor = new ColorSpaceDefinitions.ColorPattern(color); State.StrokeColor.Apply(this, resources, true); }
+            if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(State.StrokeColor, color)) { State.StrokeColor = new global::GrapeCity.Documents.Core.ColorConversion.RgbColor(color); State.StrokeColor.Apply(this, resources, true); }
 
             var alpha = color.A;
 
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.OpenType
 
         public void SetFillColor(Color color, PageResources resources)
         {
-            if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(State.FillColor, color)) { State.FillColor = new ColorSpaceDefinitions.ColorPattern(color); State.FillColor.Apply(this, resources, false); }
+            if (!global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(State.FillColor, color)) { State.FillColor = new global::GrapeCity.Documents.Core.ColorConversion.RgbColor(color); State.FillColor.Apply(this, resources, false); }
 
             var alpha = color.A;
 
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.OpenType
                 if (current.Name == name && global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(current.BaseColor, color)) { return; }
             }
 
-            State.FillColor = new ColorSpaceHolder.PatternResourceRef(Doc.DefaultColorSpace, name, colorSpace, new ColorSpaceDefinitions.ColorPattern(color)); State.FillColor.Apply(this, resources, false);
+            State.FillColor = new ColorSpaceHolder.PatternResourceRef(Doc.DefaultColorSpace, name, colorSpace, new global::GrapeCity.Documents.Core.ColorConversion.RgbColor(color)); State.FillColor.Apply(this, resources, false);
         }
 
         public void SetFont(GrapeCity.Documents.Pdf.Text.Font font, float size, PageResources resources) { 

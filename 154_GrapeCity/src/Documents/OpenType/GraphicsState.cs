@@ -90,9 +90,9 @@ namespace GrapeCity.Documents.OpenType
     public static readonly Matrix3x2
       IdentityMatrix = Matrix3x2.Identity;
     public static readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec
-      DefaultStrokeColor = ColorSpaceDecodeInfo.cgc.f;
+      DefaultStrokeColor = global::GrapeCity.Documents.Core.GraySpaces.GrayColor.Default;
     public static readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec
-      DefaultFillColor = ColorSpaceDecodeInfo.cgc.f;
+      DefaultFillColor = global::GrapeCity.Documents.Core.GraySpaces.GrayColor.Default;
     public static readonly IPdfObject
       DefaultFillSpace = PdfName.Std.Default;
     public static readonly IPdfObject

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.OpenType
                 throw new Exception(string.Format(Strings.ImageDecoderUnsupportedBitsPerComponent, bitsPerComponent));
             }
 
-            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), ColorSpaceDecodeInfo.ColorSpaceDecoder.b, componentCount, bitsPerComponent);
+            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), global::GrapeCity.Documents.Core.GraySpaces.DeviceGray2.Instance, componentCount, bitsPerComponent);
             using (GcBitmap decoded = Jpeg2000SizeReader.i(streamInfo.Stream))
             {
                 using (GrayscaleBitmap gray = decoded.ToGrayscaleBitmap(ColorChannel.Blue, false))

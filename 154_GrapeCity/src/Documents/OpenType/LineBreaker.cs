@@ -15,13 +15,13 @@ namespace GrapeCity.Documents.OpenType
     class LineBreaker
     {
         readonly TextLayout layout;
-        readonly List<GlyphRun> runBuffer;
+        readonly List<Text.GlyphRun> runBuffer;
         float[] xCoords;
         float[] yCoords;
         StructList<FreeRect> freeRects;
         int gridIndex;
         float position;
-        readonly GlyphInfo[] clusterMap;
+        readonly Text.GlyphInfo[] clusterMap;
         readonly int codePointCount;
         /// <summary>
         /// Words loaded but not yet placed, in logical order. Each line removes its words from the
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.OpenType
         bool forcedBreak;
         bool complete;
 
-        internal LineBreaker(TextLayout layout, List<GlyphRun> buffer, bool alignInk)
+        internal LineBreaker(TextLayout layout, List<Text.GlyphRun> buffer, bool alignInk)
         {
             this.layout = layout;
             runBuffer = buffer;
@@ -1192,7 +1192,7 @@ namespace GrapeCity.Documents.OpenType
         /// inner search stops a rank that comes back after an interruption from opening a second
         /// section.
         /// </summary>
-        private static void CollectSections(int[] lineRowArr, List<LineLayout2> buffer, int wordCount, List<GlyphRun>[] rawRuns, float[] trailingWidthArr)
+        private static void CollectSections(int[] lineRowArr, List<LineLayout2> buffer, int wordCount, List<Text.GlyphRun>[] rawRuns, float[] trailingWidthArr)
         {
             int n = 0;
             int m = -1;
@@ -1214,7 +1214,7 @@ namespace GrapeCity.Documents.OpenType
                     {
                         lineRowArr[n] = k;
                         trailingWidthArr[n] = buffer[i].GlyphOffset;
-                        rawRuns[n] = new List<GlyphRun>();
+                        rawRuns[n] = new List<Text.GlyphRun>();
                         ++n;
                     }
                 }
@@ -1228,13 +1228,13 @@ namespace GrapeCity.Documents.OpenType
         /// runBuffer, which becomes line.GlyphRuns. runBuffer is shared and cleared here, so arrays
         /// built from it earlier must be copied first.
         /// </summary>
-        private void BuildRuns(int wordCount, int rowCount, TextLine line, int[] lineRowArr, List<GlyphRun>[] rawRuns, LineLayout2 pw)
+        private void BuildRuns(int wordCount, int rowCount, TextLine line, int[] lineRowArr, List<Text.GlyphRun>[] rawRuns, LineLayout2 pw)
         {
             var wordBuffer = words;
             var rs = runBuffer;
 
             LineLayout2 f = null;
-            List<GlyphRun> raw = null;
+            List<Text.GlyphRun> raw = null;
             int nextWx = -1;
             rs.Clear();
             int wordX = -1;
@@ -1285,7 +1285,7 @@ namespace GrapeCity.Documents.OpenType
             // the section list last filled, which is the section of the last placed word.
             if (pw != null)
             {
-                var innerGr = new GlyphRun(layout);
+                var innerGr = new Text.GlyphRun(layout);
                 var pwFirstGlyph = pw.HyphenGlyph;
                 var pwFormat = pw.HyphenFormat;
                 innerGr.FirstGlyph = pwFirstGlyph;
@@ -1309,13 +1309,13 @@ namespace GrapeCity.Documents.OpenType
         /// endWord.EndIndex otherwise. A null end cluster means the end of the text. When both ends
         /// are the same cluster there is nothing to emit.
         /// </summary>
-        private void Contribute(int startWordIndex, LineLayout2 endWord, TextLine line, List<GlyphRun> raw, List<GlyphRun> finalBuffer)
+        private void Contribute(int startWordIndex, LineLayout2 endWord, TextLine line, List<Text.GlyphRun> raw, List<Text.GlyphRun> finalBuffer)
         {
             var wordBuffer = words;
             LineLayout2 startWord = wordBuffer[startWordIndex];
             var glyphClusters = clusterMap;
-            GlyphInfo startCluster = glyphClusters[startWord.StartIndex];
-            GlyphInfo endCluster = null;
+            Text.GlyphInfo startCluster = glyphClusters[startWord.StartIndex];
+            Text.GlyphInfo endCluster = null;
             bool notLastCluster = true;
             if (endWord.IsMeasured)
             {
@@ -1329,7 +1329,7 @@ namespace GrapeCity.Documents.OpenType
                 return;
 
             LineLayout2 wordInSublist = startWord;
-            GlyphInfo currentCluster = startCluster;
+            Text.GlyphInfo currentCluster = startCluster;
             var breb = layout;
             int wordIndex = startWordIndex + 1;
             int wCount = wordBuffer.Count;
@@ -1353,7 +1353,7 @@ namespace GrapeCity.Documents.OpenType
                         break;
                     wordInSublist = nextWord;
                 }
-                GlyphRun gr = new GlyphRun(breb);
+                Text.GlyphRun gr = new Text.GlyphRun(breb);
                 gr.SetGlyphs(startCluster, currentCluster);
                 gr.Attach(line);
                 // A tab run takes its length from the word's advance, which already includes any
@@ -2556,12 +2556,12 @@ namespace GrapeCity.Documents.OpenType
                         {
                             gr.Attach(line);
                             gr.Offset = firstWord.ExtraOffset;
-                            line.GlyphRuns = new GlyphRun[] { gr };
+                            line.GlyphRuns = new Text.GlyphRun[] { gr };
                             breb.ComputeLineBaselines(line, false, ascent, descent);
                             var ls = new LineSection
                             {
                                 TextLine = line,
-                                GlyphRuns = new GlyphRun[] { gr },
+                                GlyphRuns = new Text.GlyphRun[] { gr },
                                 Offset = xOffset,
                                 ContentLength = gr.Offset + gr.Length - xOffset,
                                 Length = xa[wordBounds.Right] - xOffset,
@@ -2588,7 +2588,7 @@ namespace GrapeCity.Documents.OpenType
                 {
                     var rawsectioncount = new int[rectCount];
                     var wordLength = new float[rectCount];
-                    var floatcount = new List<GlyphRun>[rectCount];
+                    var floatcount = new List<Text.GlyphRun>[rectCount];
                     CollectSections(rawsectioncount, wordBuffer, lineCount, floatcount, wordLength);
 
                     if (rpinfoEnd != null && breb.LinesBetweenConsecutiveHyphens > 0)
@@ -3043,12 +3043,12 @@ namespace GrapeCity.Documents.OpenType
                         {
                             gr.Attach(line);
                             gr.Offset = firstWord.ExtraOffset;
-                            line.GlyphRuns = new GlyphRun[] { gr };
+                            line.GlyphRuns = new Text.GlyphRun[] { gr };
                             lo.ComputeLineBaselines(line, true, ascent, descent);
                             var ls = new LineSection
                             {
                                 TextLine = line,
-                                GlyphRuns = new GlyphRun[] { gr },
+                                GlyphRuns = new Text.GlyphRun[] { gr },
                                 Offset = yOffset,
                                 ContentLength = gr.Offset + gr.Length - yOffset,
                                 Length = ya[wordBounds.Bottom] - yOffset,
@@ -3078,7 +3078,7 @@ namespace GrapeCity.Documents.OpenType
                 {
                     var rawsectioncount = new int[rectCount];
                     var wordLength = new float[rectCount];
-                    var floatcount = new List<GlyphRun>[rectCount];
+                    var floatcount = new List<Text.GlyphRun>[rectCount];
                     CollectSections(rawsectioncount, wordBuffer, lineCount, floatcount, wordLength);
 
                     if (rpinfoEnd != null && lo.LinesBetweenConsecutiveHyphens > 0)
@@ -3516,12 +3516,12 @@ namespace GrapeCity.Documents.OpenType
                         {
                             gr.Attach(line);
                             gr.Offset = firstWord.ExtraOffset;
-                            line.GlyphRuns = new GlyphRun[] { gr };
+                            line.GlyphRuns = new Text.GlyphRun[] { gr };
                             lo.ComputeLineBaselines(line, true, ascent, descent);
                             var ls = new LineSection
                             {
                                 TextLine = line,
-                                GlyphRuns = new GlyphRun[] { gr },
+                                GlyphRuns = new Text.GlyphRun[] { gr },
                                 Offset = yOffset,
                                 ContentLength = gr.Offset + gr.Length - yOffset,
                                 Length = ya[wordBounds.Bottom] - yOffset,
@@ -3549,7 +3549,7 @@ namespace GrapeCity.Documents.OpenType
                 {
                     var rawsectioncount = new int[rectCount];
                     var wordLength = new float[rectCount];
-                    var floatcount = new List<GlyphRun>[rectCount];
+                    var floatcount = new List<Text.GlyphRun>[rectCount];
                     CollectSections(rawsectioncount, wordBuffer, lineCount, floatcount, wordLength);
 
                     if (rpinfoEnd != null && lo.LinesBetweenConsecutiveHyphens > 0)

@@ -16,6 +16,7 @@ using System.IO;
 using System.Linq;
 using System.Numerics;
 using GlyphPosition = GrapeCity.Documents.Pdf.Text.Font.GlyphPosition;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.OpenType
 {

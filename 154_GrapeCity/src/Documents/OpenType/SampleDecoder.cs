@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.OpenType
       }
       // A single gray component is assumed here, so the range for component 0 is used for every
       // sample.
-      var ranges = ImageDecoder.BuildDecodeMap(decode, ColorSpaceDecodeInfo.ColorSpaceDecoder.b, 1, bitsPerComponent);
+      var ranges = ImageDecoder.BuildDecodeMap(decode, global::GrapeCity.Documents.Core.GraySpaces.DeviceGray2.Instance, 1, bitsPerComponent);
       min = ranges[0].Min; step = ranges[0].Max;
       count = 1 << bitsPerComponent;
       var levels = new byte[count];
@@ -470,10 +470,10 @@ namespace GrapeCity.Documents.OpenType
           bool isPlainRgb;
           // The byte-copy shortcut applies only when the converter is the plain RGB lookup, either
           // directly or through an indirect color space that wraps it.
-          if (!ReferenceEquals(state.Converter, ColorSpaceDefinitions.cge.b))
+          if (!ReferenceEquals(state.Converter, global::GrapeCity.Documents.Core.ColorConversion.DeviceRgb.Instance))
           {
-            var indirect = (object)state.Converter as ColorSpaceTypes.IndirectColorSpace;
-            isPlainRgb = indirect != null && ReferenceEquals(indirect.g, ColorSpaceDefinitions.cge.b);
+            var indirect = (object)state.Converter as global::GrapeCity.Documents.Core.IccBasedColorSpace.IccBasedTransform;
+            isPlainRgb = indirect != null && ReferenceEquals(indirect.BaseTransform, global::GrapeCity.Documents.Core.ColorConversion.DeviceRgb.Instance);
           }
           else
           {

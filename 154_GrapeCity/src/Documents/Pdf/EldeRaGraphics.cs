@@ -24,6 +24,8 @@ using IPath = GrapeCity.Documents.Drawing.IPath;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using BlendMode = GrapeCity.Documents.Drawing.BlendMode;
 using PdfSoftMask = GrapeCity.Documents.Pdf.Graphics.SoftMask;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Pdf
 {

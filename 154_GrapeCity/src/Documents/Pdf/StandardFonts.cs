@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Text;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf
 {

@@ -4,6 +4,7 @@ using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Text;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.AcroForms
 {

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Text;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.AcroForms
 {

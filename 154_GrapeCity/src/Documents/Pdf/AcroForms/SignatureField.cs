@@ -6,6 +6,7 @@ using System;
 using System.Drawing;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Text;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.AcroForms
 {

@@ -21,6 +21,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 using static GrapeCity.Documents.Pdf.Spec.IPdfDictExt;
 using static GrapeCity.Documents.Pdf.Spec.IPdfArrayExt;
+using Font = GrapeCity.Documents.Pdf.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {

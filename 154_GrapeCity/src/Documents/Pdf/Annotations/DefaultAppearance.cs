@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {

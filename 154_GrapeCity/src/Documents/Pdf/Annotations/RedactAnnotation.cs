@@ -11,6 +11,7 @@ using GrapeCity.Documents.Text;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Wrappers;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {

@@ -13,6 +13,7 @@ using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.Text;
 using static GrapeCity.Documents.Pdf.Spec.PdfName;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations;
 

@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Drawing;
 using System.Numerics;
+using Font = GrapeCity.Documents.Pdf.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Graphics
 {
