@@ -2127,10 +2127,10 @@ namespace GrapeCity.Documents.Pdf
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void SetContent(ITextMap textMap, bool updateNestedContentStreams)
         {
-            var map = textMap as ExtractionResult;
+            var map = textMap as PageTextMap;
             // Only text maps produced by extraction, which keep their operator list, can be
             // written back.
-            if (map == null || map.Operators == null)
+            if (map == null || map.operators == null)
                 throw new ArgumentException(nameof(textMap));
             // Leaves one content stream.
             ResetContentStreams();
@@ -2138,14 +2138,14 @@ namespace GrapeCity.Documents.Pdf
             {
                 // In this mode operators are applied through nested content streams instead of
                 // being serialised into the first stream.
-                OperatorList.UpdateNestedContentStreams(Doc, ContentStreams[0], map.Operators);
+                OperatorList.WriteToContentStream(Doc, ContentStreams[0], map.operators);
                 return;
             }
             // The operators are written into memory.
             var strm = new MemoryStream();
             // Operators are written into a new memory stream, and that stream is then used
             // directly.
-            OperatorList.WriteOperators(map.Operators, strm, Doc);
+            OperatorList.WriteOperators(map.operators, strm, Doc);
             ContentStreams[0].SetContent(strm, false);
         }
 
@@ -2242,7 +2242,7 @@ namespace GrapeCity.Documents.Pdf
         public static ITextMap CreateEmptyTextMap()
         {
             // The empty map is not tied to any page.
-            return new ExtractionResult(null);
+            return new PageTextMap(null);
         }
 
         #region Public properties

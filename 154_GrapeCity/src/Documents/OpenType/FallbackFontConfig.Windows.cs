@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.OpenType
     {
     }
 
-    public Font MatchFont(IList<Font> fonts, string family,
+    public override Font MatchFont(IList<Font> fonts, string family,
       FontWeight weight, FontStretch stretch, bool italic,
       Dictionary<uint, FontGlyphInfo> charWidths, FontDescriptor descriptor)
     {

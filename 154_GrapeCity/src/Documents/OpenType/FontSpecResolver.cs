@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.OpenType
                 var weightValue = weight.HasValue ? (int)weight.Value : 400;
                 var stretchValue = stretch.HasValue ? (int)stretch.Value : 4;
                 var isItalic = italic.HasValue ? italic.Value : false;
-                var font = context.FindFont(collection, familyName,
+                var font = context.MatchFont(collection, familyName,
                     (GrapeCity.Documents.Pdf.Text.FontWeight)weightValue,
                     (GrapeCity.Documents.Pdf.Text.FontStretch)stretchValue,
                     isItalic, glyphInfos, p.GetFontDescriptor());

@@ -308,13 +308,13 @@ namespace GrapeCity.Documents.OpenType
             else
             {
                 Pdf.Text.Font textFont = GetFontObject();
-                PageResources bd = Document.AcroForm.AcroFormDRDicts;
+                PageResources bd = Document.AcroForm.DefaultResources;
                 // The DR dictionary is created on first use and stored on the document, so later
                 // handlers add to the same one.
                 if (bd == null)
                 {
                     bd = new PageResources(new PdfDict());
-                    Document.AcroForm.AcroFormDRDicts = bd;
+                    Document.AcroForm.DefaultResources = bd;
                 }
 
                 nameInDR = bd.CreateNameInDRFont(textFont, "DF");

@@ -592,7 +592,7 @@ namespace GrapeCity.Documents.OpenType
 				clone.SetContent(stream, true);
 
 				var resources = op.Resources2;
-				var name = resources.j(clone);
+				var name = resources.AddXObject(clone);
 				var replacement = new DoFormXObject(name, op.GraphicsState, resources, clone);
 				ops[index] = replacement;
 
@@ -649,7 +649,7 @@ namespace GrapeCity.Documents.OpenType
 							PdfImageHandler handler = this.doc.ImageHandlers.GetImageHandler(bitmap);
 
 							var resources = op.Resources;
-							var name = resources.j(handler);
+							var name = resources.AddXObject(handler);
 							var replacement = new DoImage(name, op.GraphicsState, resources, handler);
 							ops[index] = replacement;
 							index++;

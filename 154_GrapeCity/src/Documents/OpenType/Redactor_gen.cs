@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.OpenType
 							return true;
 						}
 
-						var newName = resources.j(handler);
+						var newName = resources.AddXObject(handler);
 						op.ImageName = newName;
 						op.ImageObject = handler;
 

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.OpenType
     /// A character of a recognized text run: its advance, and where its text lies in the page
     /// text (offset and length). Written from its callers.
     /// </summary>
-    internal class TextChar
+    internal class TextChar : GrapeCity.Documents.Pdf.TextMap.ITextChar
     {
         /// <summary>The advance (width).</summary>
         public float a;
@@ -24,6 +24,9 @@ namespace GrapeCity.Documents.OpenType
         public float Advance { get => a; set => a = value; }
         public int Offset { get => b; set => b = value; }
         public int Length { get => c; set => c = value; }
+
+        /// <summary>The offset of the character's text (ITextChar).</summary>
+        int GrapeCity.Documents.Pdf.TextMap.ITextChar.Index => b;
     }
 
     /// <summary>The settings of text recognition the line layout reads.</summary>

@@ -497,7 +497,7 @@ namespace GrapeCity.Documents.Pdf
 						{
 							WriteInt32BigEndian(hintData,
 								resources.f.c() + resources.j.c() + resources.h.c() +
-								resources.l.c() + resources.n.c() + resources.p.c());
+								resources.l.c() + resources.n.c() + resources.ColorSpaces.c());
 						}
 					}
 				}
@@ -563,7 +563,7 @@ namespace GrapeCity.Documents.Pdf
 					if (resources != null)
 					{
 						int count = resources.f.c() + resources.j.c() + resources.h.c() +
-							resources.l.c() + resources.n.c() + resources.p.c();
+							resources.l.c() + resources.n.c() + resources.ColorSpaces.c();
 						// One zero byte is written for each shared reference counted for the page.
 						for (int j = 0; j < count; j++)
 							hintData.WriteByte(0);

@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Pdf
     /// <remarks>
     /// To merge some pages to this document, use the <see cref="MergeDocumentOptions.PagesRange"/> property of the <see cref="MergeDocumentOptions"/> argument.
     /// 
-    /// <para>Document outlines are merged when the <see cref="MergeDocumentOptions.OutlineMergeMode"/> property is not equal to the <see cref="MergeOutlineMode.None"/> value.
+    /// <para>Document outlines are merged when the <see cref="MergeDocumentOptions.OutlineMergeMode"/> property is not equal to the <see cref="OutlineMergeMode.None"/> value.
     /// The <see cref="MergeDocumentOptions.DestinationOutlines"/> property specifies parent outline node collection.</para>
     /// </remarks>
     public void MergeWithDocument(EldeRaDocument sourceDoc,
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Pdf
         }
       }
 
-      if(!mergeInto && options.OutlineMergeMode != MergeOutlineMode.None)
+      if(!mergeInto && options.OutlineMergeMode != OutlineMergeMode.None)
       {
         var dOtr = options.DestinationOutlines == null ? Outlines : options.DestinationOutlines;
         foreach (var srcOtr in sourceDoc.Outlines)

@@ -746,8 +746,11 @@ namespace GrapeCity.Documents.Pdf
 
           if (signatureProperties.SignatureField is SignatureField sgf && sgf.LockedFields != null)
           {
-            sgf.LockedFields.ApplyLocks(Core.AcroForm.Fields, CallbackCache.FieldLocker ?? (CallbackCache.FieldLocker =
-              new Action<Field>(CallbackCache.Instance.LockWidgets)));
+            sgf.LockedFields.ForEachLockedField(Core.AcroForm.Fields, f =>
+            {
+              foreach (var w in f.Widgets)
+                w.Locked = true;
+            });
             var sigRef = Signature.CreateSigRefDict(PdfName.Std.MD5, DefaultDigestString, PdfNumber.Std.V0, PdfNumber.Std.V0,
                    PdfName.Std.FieldMDP, Signature.CreateLockedFieldsDict(sgf.LockedFields));
             signature.AddReference(sigRef);

@@ -1133,7 +1133,7 @@ internal partial class EldeRaDocument
       {
         PageResources bw = bv.Resources;
         if (bw != null)
-          bw.f(bs, bt);
+          bw.CollectResources(bs, bt);
         foreach (AnnotationBase by in bv.Annotations)
           by.CollectResources(bs, bt);
       }

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf
 		/// PDF stores samples in whole bytes, so a sample size such as 12 bits is rejected while 8,
 		/// 16 or 24 pass. The format argument is not consulted.
 		/// </summary>
-		private static void CheckSampleSize(AudioInfo info, AudioFormat format)
+		private static void CheckSampleSize(AudioFormatInfo info, AudioFormat format)
 		{
 			// PDF supports only bytes.
 			if (info.BitsPerSample % 8 != 0)
@@ -71,22 +71,22 @@ namespace GrapeCity.Documents.Pdf
 		/// Reports the detected format back through the ref argument; explicit Wav or Aiff is read
 		/// strictly and left unchanged.
 		/// </summary>
-		private static AudioInfo Check(Stream stream, ref AudioFormat format)
+		private static AudioFormatInfo Check(Stream stream, ref AudioFormat format)
 		{
-			AudioInfo info;
+			AudioFormatInfo info;
 			switch (format)
 			{
 				case AudioFormat.Wav:
-					info = WavStream.ReadInfo(stream, true);
+					info = WaveStream.ParseWaveHeader(stream, true);
 					break;
 				case AudioFormat.Aiff:
-					info = AiffStream.ReadInfo(stream, true);
+					info = AiffStream.ParseAiffHeader(stream, true);
 					break;
 				default:
 					// Auto-detection probes with the strict flag off, so an unrecognised header
 					// yields null instead of throwing; WAV is tried first, then AIFF, and only
 					// when both return null is an exception raised.
-					info = WavStream.ReadInfo(stream, false);
+					info = WaveStream.ParseWaveHeader(stream, false);
 					if (info != null)
 					{
 						format = AudioFormat.Wav;
@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Pdf
 						// rewound before the AIFF header is tried; without this the AIFF probe
 						// would start mid-file and fail.
 						stream.Seek(0, SeekOrigin.Begin);
-						info = AiffStream.ReadInfo(stream, false);
+						info = AiffStream.ParseAiffHeader(stream, false);
 						if (info != null)
 						{
 							format = AudioFormat.Aiff;
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Pdf
 			return info;
 		}
 
-		private static AudioInfo Check(string fileName, ref AudioFormat format)
+		private static AudioFormatInfo Check(string fileName, ref AudioFormat format)
 		{
 			using (FileStream file = new FileStream(
 					   fileName,
@@ -126,14 +126,14 @@ namespace GrapeCity.Documents.Pdf
 					   FileAccess.Read,
 					   FileShare.Read))
 			{
-				AudioInfo info;
+				AudioFormatInfo info;
 				switch (format)
 				{
 					case AudioFormat.Wav:
-						info = WavStream.ReadInfo(file, true);
+						info = WaveStream.ParseWaveHeader(file, true);
 						break;
 					case AudioFormat.Aiff:
-						info = AiffStream.ReadInfo(file, true);
+						info = AiffStream.ParseAiffHeader(file, true);
 						break;
 					default:
 						// A known extension is taken as authoritative and read strictly, so a
@@ -143,12 +143,12 @@ namespace GrapeCity.Documents.Pdf
 						{
 							case ".wav":
 							case ".wave":
-								info = WavStream.ReadInfo(file, true);
+								info = WaveStream.ParseWaveHeader(file, true);
 								format = AudioFormat.Wav;
 								break;
 							case ".aif":
 							case ".aiff":
-								info = AiffStream.ReadInfo(file, true);
+								info = AiffStream.ParseAiffHeader(file, true);
 								format = AudioFormat.Aiff;
 								break;
 							default:
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Pdf
 		/// Builds the sound stream whose data is produced lazily by a format-specific source, then
 		/// copies the header values into the dictionary. An unknown format yields null.
 		/// </summary>
-		private static SoundObject FromInfo(AudioInfo info, AudioFormat format, IStreamProvider data)
+		private static SoundObject FromInfo(AudioFormatInfo info, AudioFormat format, IStreamProvider data)
 		{
 			DataSourceStreamObject str;
 			switch (format)
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Pdf
 		/// <exception cref="ArgumentOutOfRangeException">Negative length of the audio data in the file.</exception>
 		public static SoundObject FromFile(string fileName, AudioFormat audioFormat = AudioFormat.Auto)
 		{
-			AudioInfo info = Check(fileName, ref audioFormat);
+			AudioFormatInfo info = Check(fileName, ref audioFormat);
 
 			// The file is reopened by name when the data is read, so it must still exist and match
 			// its header until the document is saved.
@@ -396,7 +396,7 @@ namespace GrapeCity.Documents.Pdf
 		/// <exception cref="IOException">Input/output errors.</exception>
 		public static SoundObject FromStream(Stream stream, AudioFormat audioFormat = AudioFormat.Auto)
 		{
-			AudioInfo info = Check(stream, ref audioFormat);
+			AudioFormatInfo info = Check(stream, ref audioFormat);
 
 			// The caller's stream is kept and read again later, so it must stay open and seekable
 			// until the document is saved.
@@ -409,10 +409,10 @@ namespace GrapeCity.Documents.Pdf
 		/// </summary>
 		private abstract class AudioSourceBase : IStreamProvider
 		{
-			protected AudioInfo Format;
+			protected AudioFormatInfo Format;
 			protected IStreamProvider Source;
 
-			public AudioSourceBase(AudioInfo info, IStreamProvider source)
+			public AudioSourceBase(AudioFormatInfo info, IStreamProvider source)
 			{
 				this.Format = info;
 				this.Source = source;
@@ -423,7 +423,7 @@ namespace GrapeCity.Documents.Pdf
 
 		private class WavAudioSource : AudioSourceBase
 		{
-			public WavAudioSource(AudioInfo info, IStreamProvider source)
+			public WavAudioSource(AudioFormatInfo info, IStreamProvider source)
 				: base(info, source)
 			{
 			}
@@ -437,13 +437,13 @@ namespace GrapeCity.Documents.Pdf
 				Stream src = Source.OpenStream();
 				if (src == null)
 					return null;
-				return new WavStream(src, Format, true);
+				return new WaveStream(src, Format, true);
 			}
 		}
 
 		private class AiffAudioSource : AudioSourceBase
 		{
-			public AiffAudioSource(AudioInfo info, IStreamProvider source)
+			public AiffAudioSource(AudioFormatInfo info, IStreamProvider source)
 				: base(info, source)
 			{
 			}

@@ -323,6 +323,9 @@ namespace GrapeCity.Documents.Pdf.Text
 
 		internal FontRenderer Renderer => m_Renderer;
 
+		/// <summary>The renderer, created on first use (as drawing does).</summary>
+		internal FontRenderer GetRenderer(EldeRaDocument doc) => m_Renderer ??= CreateRenderer(doc);
+
 		private HorizontalTextRun CreateHorizontalRun(ContentStreamRenderer context, PdfArray arguments, bool advancePosition, PdfOperatorPosition pos)
 		{
 			GetFontMetrics(((ContentStreamProcessor)context).Document, out var ascent, out var descent, out var _);
