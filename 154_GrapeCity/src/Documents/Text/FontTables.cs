@@ -1098,7 +1098,6 @@ namespace GrapeCity.Documents.Text
 				// table. For example, 10 tables start data at 244.
 				var f2 = new FontWriter(fw.AllocatedChunks) { Position = numTables * 20 + 44 };
 
-				var context = OT.CompressionContext.Create();
 				using (var ms = new System.IO.MemoryStream())
 				{
 					for (int i = 0; i < numTables; i++)
@@ -1109,7 +1108,7 @@ namespace GrapeCity.Documents.Text
 						// Each table is deflated on its own into a shared stream, as WOFF
 						// requires. Disposing zs finishes the deflate data before its length is
 						// checked.
-						using (var zs = new OT.ZlibDeflateStream(context, ms, DeflateCompressionLevel.Level9))
+						using (var zs = new OT.AdlerDeflateStream(ms, System.IO.Compression.CompressionLevel.Optimal))
 						{
 							zs.Write(ba, 0, length);
 						}
