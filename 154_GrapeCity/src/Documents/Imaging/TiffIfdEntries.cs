@@ -171,6 +171,13 @@ namespace GrapeCity.Documents.Imaging
         public RawIfdEntry(ExifTagId tag, TiffFieldType type, int count, long offset) : this(tag, type, count, (uint)offset) { }
         internal override void WriteValue(BufferWriter writer) { }
         protected override void WriteData(BufferWriter writer) => writer.WriteUInt32(ValueOffset);
+
+        // The names the TIFF reader (TiffFrame) reads a directory entry by.
+        internal ExifTagId e => Tag;
+        internal TiffFieldType f => Type;
+        internal int g => Count;
+        /// <summary>The value when it fits in the entry, else the offset of the data.</summary>
+        internal uint h => ValueOffset;
     }
 
     /// <summary>

@@ -17,5 +17,26 @@ namespace GrapeCity.Documents.OpenType
 
         /// <summary>The operands of the current operation, in stream order.</summary>
         IList<IPdfObject> Operands { get; }
+
+        /// <summary>The operands under the name the colour readers use.</summary>
+        IList<IPdfObject> be { get; }
+
+        /// <summary>Moves to the next operation (as <see cref="iz"/>).</summary>
+        bool MoveNext();
+
+        /// <summary>The operator of the current operation (as <see cref="CurrentOperator"/>).</summary>
+        string OperatorName { get; }
+
+        /// <summary>The document that resolves the stream's indirect objects.</summary>
+        GrapeCity.Documents.Pdf.EldeRaDocument Document { get; }
+
+        /// <summary>Whether inline images are read into image objects.</summary>
+        bool ShouldDecodeImages { get; }
+
+        /// <summary>Whether inline images are parsed (as <see cref="ShouldDecodeImages"/>).</summary>
+        bool ParseInlineImages { get; }
+
+        /// <summary>Goes back to the start of the stream.</summary>
+        void Reset();
     }
 }

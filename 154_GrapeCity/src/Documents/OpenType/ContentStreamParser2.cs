@@ -413,6 +413,14 @@ namespace GrapeCity.Documents.OpenType
 
         string ContentStreamParser.CurrentOperator => this.currentOperator;
 
+        IList<IPdfObject> ContentStreamParser.be => this.operands;
+
+        bool ContentStreamParser.MoveNext() => ((ContentStreamParser)this).iz();
+
+        string ContentStreamParser.OperatorName => this.currentOperator;
+
+        bool ContentStreamParser.ParseInlineImages => this.decodeImages;
+
         IList<IPdfObject> ContentStreamParser.Operands => this.operands;
         #endregion
     }

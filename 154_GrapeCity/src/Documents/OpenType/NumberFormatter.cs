@@ -41,6 +41,8 @@ namespace GrapeCity.Documents.OpenType
 
         internal static string FormatFloat(float value) => SvgParsing.FormatFloat(value);
 
+        internal static string j(float value) => SvgParsing.FormatFloat(value);
+
         internal static string ToString(float value) => SvgParsing.FormatFloat(value);
 
         internal static string ToSvgString(float value) => SvgParsing.FormatFloat(value);

@@ -26,6 +26,17 @@ namespace GrapeCity.Documents.OpenType {
   /// Accepts only space, comma, LF, CR and tab as codes. Form feed is not included, unlike
   /// whitespaceChars.
   /// </summary>
+  // Other names of the helpers, as their callers use them.
+  internal static bool a(int ch) => IsWhitespaceOrComma(ch);
+  internal static bool b(int ch) => IsWhitespace(ch);
+  internal static string j(float value) => FormatFloat(value);
+  internal static string ToNiceString(float value) => FormatFloat(value);
+  internal static string[] k(string value) => SplitOnWhitespace(value);
+  internal static string[] SplitWhitespace(string value) => SplitOnWhitespace(value);
+  internal static string[] SplitWords(string value) => SplitOnWhitespace(value);
+  internal static string[] l(string value) => SplitOnComma(value);
+  internal static bool o(string text, out float result) => TryParseFloat(text, out result);
+
   internal static bool IsWhitespaceOrComma(int ch) {
    switch (ch) {
    default:

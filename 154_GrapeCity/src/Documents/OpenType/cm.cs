@@ -174,6 +174,16 @@ namespace GrapeCity.Documents.OpenType
         public byte StrokePaintIndex;
         public global::GrapeCity.Documents.Core.GroupKind.PaintSpec NonstrokePaint;
         public byte NonstrokePaintIndex;
+        /// <summary>The width of an em (the horizontal font scale).</summary>
+        public float EmWidth => HorizontalScale;
+        public float b => EmWidth;
+
+        /// <summary>The font size: the smaller of the two scales.</summary>
+        public float FontSize => System.Math.Min(HorizontalScale, VerticalScale);
+
+        public bool IsSimilar(TextAttributes other, float tolerance) => SameAs(other, tolerance);
+        public bool a(TextAttributes other, float tolerance) => SameAs(other, tolerance);
+
         public bool SameAs(TextAttributes other, float tolerance)
         {
             if (!ReferenceEquals(FontFace, other.FontFace))

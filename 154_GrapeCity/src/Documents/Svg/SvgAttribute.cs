@@ -181,6 +181,61 @@ namespace GrapeCity.Documents.Svg
             SvgFontVariantEastAsian.Jis04, SvgFontVariantEastAsian.Simplified, SvgFontVariantEastAsian.Traditional, SvgFontVariantEastAsian.FullWidth,
             SvgFontVariantEastAsian.ProportionalWidth, SvgFontVariantEastAsian.Ruby };
 
+        // text-decoration: line keywords and values (bn/bo), style keywords and values (bq/br).
+        internal static readonly string[] bn = { "none", "underline", "overline", "line-through", "blink" };
+        internal static readonly SvgTextDecorationLine[] bo = { SvgTextDecorationLine.None, SvgTextDecorationLine.Underline, SvgTextDecorationLine.Overline, SvgTextDecorationLine.LineThrough, SvgTextDecorationLine.Blink };
+        internal static readonly string[] bq = { "solid", "double", "dotted", "dashed", "wavy" };
+        internal static readonly SvgTextDecorationStyle[] br = { SvgTextDecorationStyle.Solid, SvgTextDecorationStyle.Double, SvgTextDecorationStyle.Dotted, SvgTextDecorationStyle.Dashed, SvgTextDecorationStyle.Wavy };
+
+        /// <summary>The attribute's name without its namespace prefix (for CSS attribute selectors).</summary>
+        internal string LocalName
+        {
+            get
+            {
+                var name = AttributeName;
+                int colon = name.IndexOf(':');
+                return colon >= 0 ? name.Substring(colon + 1) : name;
+            }
+        }
+
+        /// <summary>The namespace prefix of the attribute's name (xlink, xml), or null.</summary>
+        internal string Prefix
+        {
+            get
+            {
+                var name = AttributeName;
+                int colon = name.IndexOf(':');
+                if (colon >= 0)
+                    return name.Substring(0, colon);
+                var ns = Namespace;
+                if (ns == "http://www.w3.org/1999/xlink")
+                    return "xlink";
+                if (ns == "http://www.w3.org/XML/1998/namespace")
+                    return "xml";
+                return null;
+            }
+        }
+
+        /// <summary>The attribute's value as it is written to SVG.</summary>
+        internal string Value
+        {
+            get
+            {
+                var sb = new System.Text.StringBuilder();
+                using (var w = XmlWriter.Create(sb, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment, OmitXmlDeclaration = true }))
+                {
+                    w.WriteStartElement("a");
+                    WriteTo(w, null);
+                    w.WriteEndElement();
+                }
+                using (var r = XmlReader.Create(new System.IO.StringReader(sb.ToString()), new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment }))
+                {
+                    r.MoveToContent();
+                    return r.MoveToFirstAttribute() ? r.Value : string.Empty;
+                }
+            }
+        }
+
         internal static readonly string[] KEYWORDS_TEXT_ORIENTATION = { "mixed", "upright", "sideways" };
         internal static readonly SvgTextOrientation[] SVG_TEXT_ORIENTATION = { SvgTextOrientation.Mixed, SvgTextOrientation.Upright, SvgTextOrientation.Sideways };
         internal static readonly int[] TEXT_ORIENTATION_DEFAULT = { 0, 1, 2 };

@@ -468,6 +468,18 @@ namespace GrapeCity.Documents.Text
         internal bool HasVheaTable { get { return (tableIndexMap[38] != 0); } }
         internal bool HasVdmxTable { get { return (tableIndexMap[20] != 0); } }
         internal bool HasMathTable { get { return 0 != (this.flags & FontFlags.HasMathTable); } }
+        internal bool HasVmtxTable { get { return (tableIndexMap[(int)TableTag.vmtx] != 0); } }
+        internal bool HasVorgTable { get { return (tableIndexMap[(int)TableTag.VORG] != 0); } }
+        internal bool HasCff { get { return HasCffTable || HasCff2Table; } }
+        internal bool cq => HasVmtxTable;
+        /// <summary>The default vertical origin (the ascender), in font units, for glyphs without vertical metrics.</summary>
+        internal int VerticalOffset { get { return this.horizontalAscender; } }
+        /// <summary>The default vertical origin as a fraction of the em.</summary>
+        internal float cx => unitsPerEm == 0 ? 0f : (float)VerticalOffset / unitsPerEm;
+        /// <summary>The default vertical advance, in font units: the vertical line height, or the em.</summary>
+        internal int VerticalAdvance { get { return HasVheaTable && VerticalWidth > 0 ? VerticalWidth : unitsPerEm; } }
+        /// <summary>The part of the em below the baseline (the descender), in font units.</summary>
+        internal int TextHeightBelow { get { return this.horizontalDescender; } }
         internal object CacheObject { get { return this.cacheObject; } }
 
         internal List<WeakReference> HintCache { get { return hintCache; } set { this.hintCache = value; } }

@@ -57,6 +57,33 @@ namespace GrapeCity.Documents.Text
     /// </summary>
     internal string[] EncodingNames { get { return _encoding; } }
 
+    /// <summary>The glyph programs, by glyph id.</summary>
+    internal Type1CharString[] CharStrings => _glyphs;
+
+    /// <summary>The glyph ids by glyph name.</summary>
+    internal Dictionary<string, ushort> GlyphIds => _charStrings;
+
+    // The names the renderers and the PDF Type 1 font read the font by: encoding (l), glyph ids
+    // (m), glyphs (n), glyph space scales (s, t; y is flipped) and the glyph cache (u, b).
+    internal string[] l => _encoding;
+    internal Dictionary<string, ushort> m => _charStrings;
+    internal Type1CharString[] n => _glyphs;
+    internal float s => _glyphSpaceScale;
+    internal float t => _glyphSpaceInvScale;
+
+    private object _glyphCache;
+
+    /// <summary>The glyph cache of the font, null until one is made by <see cref="b"/>.</summary>
+    internal object u => _glyphCache;
+
+    /// <summary>The glyph cache, made by the factory on first use (one per font, shared by threads).</summary>
+    internal object b(System.Func<object> factory)
+    {
+      if (_glyphCache == null)
+        System.Threading.Interlocked.CompareExchange(ref _glyphCache, factory(), null);
+      return _glyphCache;
+    }
+
     /// <summary>
     /// Parses a Type 1 font program.
     /// </summary>
@@ -325,6 +352,12 @@ namespace GrapeCity.Documents.Text
       /// Maximum y-coordinate of the glyph.
       /// </summary>
       public float MaxY { get { return _yMax; } private set { _yMax = value; } }
+
+      // The glyph's bounds by the names the PDF font reads them (t, u: min x, y; v, w: max x, y).
+      internal float t => _xMin;
+      internal float u => _yMin;
+      internal float v => _xMax;
+      internal float w => _yMax;
 
       private void CalculateGlyphBounding(FloatPair[] glyphShape)
       {
