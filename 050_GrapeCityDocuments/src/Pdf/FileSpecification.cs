@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Pdf
 				if (!(obj is IPdfDict dict))
 					return;
 				FileSystemName = dict.GetName(PdfName.Std.FS);
-				FileIdentifier = dict.Get<FileID, IPdfArray>(PdfName.Std.ID, Document, (d, v) => FileID.FromPdfObject(d, v));
+				FileIdentifier = dict.GetDictObjectInline<FileID, IPdfArray>(PdfName.Std.ID, Document, (d, v) => FileID.FromPdfObject(d, v));
 				IsVolatile = dict.GetBool(PdfName.Std.V);
 				Description = dict.GetString(PdfName.Std.Desc);
 				FileEntry.FileName = dict.GetString(PdfName.Std.F);

@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Pdf
             // Annotations, contents, article beads, parent and structure links are not copied as
             // raw values. Initialize then gives the copy fresh, empty collections, and content
             // streams are cloned into them one by one.
-            m_PdfObject = sourcePage.m_PdfObject.CopyFiltered(data, (name, value) =>
+            m_PdfObject = sourcePage.m_PdfObject.CopyForMerge(data, (name, value) =>
                 name != PdfName.Std.StructParents
                 && name != PdfName.Std.Annots
                 && name != PdfName.Std.Contents
@@ -2311,14 +2311,14 @@ namespace GrapeCity.Documents.Pdf
         public AnnotationsTabsOrder? AnnotationsTabsOrder
         {
             // Returns null when no Tabs entry is set.
-            get => m_PdfObject.GetEnum<AnnotationsTabsOrder>(PdfName.Std.Tabs, TabsOrderMap, null);
+            get => m_PdfObject.GetNullableStruct<AnnotationsTabsOrder>(PdfName.Std.Tabs, TabsOrderMap, null);
             set
             {
                 // Setting an equal value is a no-op.
                 if (value == this.AnnotationsTabsOrder)
                     return;
                 // Writes the tab order, or removes it when null.
-                m_PdfObject.SetEnum<AnnotationsTabsOrder>(PdfName.Std.Tabs, value, TabsOrderMap, null);
+                m_PdfObject.SetNullableStruct<AnnotationsTabsOrder>(PdfName.Std.Tabs, value, TabsOrderMap, null);
             }
         }
 

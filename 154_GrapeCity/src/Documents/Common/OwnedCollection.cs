@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Common
   /// </summary>
   /// <typeparam name="TKey">The type of keys.</typeparam>
   /// <typeparam name="TValue">The type of values.</typeparam>
-  class OwnedSortedDictionary<TKey, TValue> : ObservableSortedDictionary<TKey, TValue>, IOwnedObject where TValue : IOwnedObject
+  class OwnedSortedDictionary<TKey, TValue> : ObservableSortedList<TKey, TValue>, IOwnedObject where TValue : IOwnedObject
   {
     private object _owner;
 

@@ -13,5 +13,17 @@ namespace GrapeCity.Documents.OpenType
         PdfImage GetSoftMask();
 
         float[] GetMatte();
+
+        int Width { get; }
+
+        int Height { get; }
+
+        int BitsPerComponent { get; }
+
+        bool ImageMask { get; }
+
+        float[] GetDecode();
+
+        GrapeCity.Documents.Pdf.Spec.PdfStreamInfo GetImageStreamInfo();
     }
 }

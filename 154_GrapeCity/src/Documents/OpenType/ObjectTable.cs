@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.OpenType
             this.SetCount = 0;
             this.FirstSetIndex = 0;
             this.LastSetIndex = 0;
-            if (Document.IsIncrementalUpdate || Document.Security.d == Security.DecryptionStatus.Failed)
+            if (Document.IsIncrementalUpdate || Document.Security.d == GrapeCity.Documents.Pdf.Security.DecryptionStatus.Failed)
             {
                 this.maxObjectId = this.Document.SaveCount;
                 this.EnsureCapacity(this.maxObjectId + 1);

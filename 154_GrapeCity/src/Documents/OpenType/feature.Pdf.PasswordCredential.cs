@@ -58,5 +58,12 @@ namespace GrapeCity.Documents.OpenType
 
 				return new PasswordCredential(bytes);
 			}
+
+			// The names the security handlers and options use.
+			public string String => Text;
+			public string StringValue => Text;
+			public static PasswordCredential? FromString(string text) => FromText(text);
+			public static PasswordCredential? Create(string text) => FromText(text);
+			public static PasswordCredential? Create(byte[]? bytes) => FromBytes(bytes);
 		}
 }

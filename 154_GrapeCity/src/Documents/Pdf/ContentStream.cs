@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Pdf
       {
         // Length, Filter and DecodeParms describe the encoded source bytes, which no longer match
         // the decoded copy; they are regenerated when written.
-        PdfDict streamDict = PdfDict.CloneEntriesWhere(csToMerge.m_PdfObject.Dict, data, static (key, value) =>
+        PdfDict streamDict = GrapeCity.Documents.Pdf.Spec.PdfDict.CloneEntriesWhere(csToMerge.m_PdfObject.Dict, data, static (key, value) =>
           key != PdfName.Std.Length && key != PdfName.Std.Filter && key != PdfName.Std.DecodeParms
         );
         m_PdfObject = new PdfDictObject(streamDict);

@@ -20,21 +20,21 @@ namespace GrapeCity.Documents.Text
       var scriptTags = this.scriptTags;
       var cpFlags = codePointFlags;
 
-      CodePointFlags allMask =
-        CodePointFlags.Sideways |
-        CodePointFlags.UprightIfTransformed |
-        CodePointFlags.Whitespace |
-        CodePointFlags.Tabulation |
-        CodePointFlags.InlineObject |
-        CodePointFlags.LineSeparator |
-        CodePointFlags.KeepWithNext |
-        CodePointFlags.Arabic |
-        CodePointFlags.Narrow |
-        CodePointFlags.Wide;
+      global::GrapeCity.Documents.Text.CodePointFlags allMask =
+        global::GrapeCity.Documents.Text.CodePointFlags.Sideways |
+        global::GrapeCity.Documents.Text.CodePointFlags.UprightIfTransformed |
+        global::GrapeCity.Documents.Text.CodePointFlags.Whitespace |
+        global::GrapeCity.Documents.Text.CodePointFlags.Tabulation |
+        global::GrapeCity.Documents.Text.CodePointFlags.InlineObject |
+        global::GrapeCity.Documents.Text.CodePointFlags.LineSeparator |
+        global::GrapeCity.Documents.Text.CodePointFlags.KeepWithNext |
+        global::GrapeCity.Documents.Text.CodePointFlags.Arabic |
+        global::GrapeCity.Documents.Text.CodePointFlags.Narrow |
+        global::GrapeCity.Documents.Text.CodePointFlags.Wide;
 
       // Keeps every bit outside allMask, plus KeepWithNext, from a trailing code point; the
       // remaining allMask bits come from the first code point of the grapheme.
-      CodePointFlags firstMask = ~allMask | CodePointFlags.KeepWithNext;
+      global::GrapeCity.Documents.Text.CodePointFlags firstMask = ~allMask | global::GrapeCity.Documents.Text.CodePointFlags.KeepWithNext;
 
       GlyphFlags runBaseline = GlyphFlags.None;
       bool runSideways = false;
@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Text
       {
         GlyphInfo gi = glyphs[i];
         GlyphInfo glyph = gi;
-        CodePointFlags effectiveCpFlags = cpFlags[i] & allMask;
+        global::GrapeCity.Documents.Text.CodePointFlags effectiveCpFlags = cpFlags[i] & allMask;
 
         TextFormat tf = textFormats[i];
         FontTables ft = tf.TextFontTables;
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Text
         j = i + gi.ExtraCodePointCount + 1;
         // A grapheme spans every code point up to the next GraphemeStart flag; each glyph may
         // cover extra code points, so the step skips them too.
-        while (j < codePointCount && (cpFlags[j] & CodePointFlags.GraphemeStart) == 0)
+        while (j < codePointCount && (cpFlags[j] & global::GrapeCity.Documents.Text.CodePointFlags.GraphemeStart) == 0)
         {
           j += glyphs[j].ExtraCodePointCount + 1;
         }
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Text
         // set shared flags
         for (int k = i; k < j; k++)
         {
-          CodePointFlags flags = cpFlags[k];
+          global::GrapeCity.Documents.Text.CodePointFlags flags = cpFlags[k];
           if (k > i)
           {
             // Trailing code points of a grapheme keep only their own bits outside allMask and take
@@ -93,21 +93,21 @@ namespace GrapeCity.Documents.Text
           // NonPrinting and KeepWithNext are cleared on all but the last code point, so only the
           // grapheme end can act as a break or non-printing boundary.
           if (k < endCodePointIndex)
-            flags &= ~(CodePointFlags.NonPrinting | CodePointFlags.KeepWithNext);
+            flags &= ~(global::GrapeCity.Documents.Text.CodePointFlags.HiddenWhitespace | global::GrapeCity.Documents.Text.CodePointFlags.KeepWithNext);
 
           cpFlags[k] = flags;
         }
 
         InlineObject inlineObject = null;
-        if ((effectiveCpFlags & CodePointFlags.InlineObject) != 0)
+        if ((effectiveCpFlags & global::GrapeCity.Documents.Text.CodePointFlags.InlineObject) != 0)
           inlineObject = GetInlineObjectAt(i);
 
         float extraAdvance = 0;
         float calcGlyphAdvance = 0;
 
         GlyphFlags upright = GlyphFlags.None;
-        bool sideways = (effectiveCpFlags & CodePointFlags.Sideways) != 0;
-        bool normalWhitespace = (effectiveCpFlags & (CodePointFlags.Whitespace | CodePointFlags.Tabulation)) == CodePointFlags.Whitespace;
+        bool sideways = (effectiveCpFlags & global::GrapeCity.Documents.Text.CodePointFlags.Sideways) != 0;
+        bool normalWhitespace = (effectiveCpFlags & (global::GrapeCity.Documents.Text.CodePointFlags.Whitespace | global::GrapeCity.Documents.Text.CodePointFlags.Tabulation)) == global::GrapeCity.Documents.Text.CodePointFlags.Whitespace;
         bool isTab = glyph.IsTab;
         bool horizontal = !verticalText || sideways && !tf.UprightInVerticalText;
 
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Text
         else if (!isTab)
         {
           if ((tf.FormatFlags & PermissionFlags.DisableAutomaticBaseline) == 0)
-            upright = GetBaselineFlags(ft.BaseData, script, (effectiveCpFlags & CodePointFlags.NeutralWidth) == CodePointFlags.Wide);
+            upright = GetBaselineFlags(ft.BaseData, script, (effectiveCpFlags & global::GrapeCity.Documents.Text.CodePointFlags.NeutralWidth) == global::GrapeCity.Documents.Text.CodePointFlags.Wide);
 
           // A change of sideways state or baseline starts a new run and breaks the GPOS context,
           // so positioning never spans glyphs with different orientation or baseline.

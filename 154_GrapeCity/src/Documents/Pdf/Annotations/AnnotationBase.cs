@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
         private protected int m_DocID;
         private AnnotationCollection? owner;
-        internal AnnotationPageList pageList;
+        internal GrapeCity.Documents.Core.AnnotationPageCollection pageList;
         private AppearanceStreams? appearanceStreams;
         private protected Border? m_Border;
         private protected DefaultAppearance? m_DefaultAppearance;
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         internal AnnotationBase(IPdfDict dict)
             : base(dict)
         {
-            pageList = new AnnotationPageList(this);
+            pageList = new GrapeCity.Documents.Core.AnnotationPageCollection(this);
         }
 
         private protected AnnotationBase(PdfName subtype)

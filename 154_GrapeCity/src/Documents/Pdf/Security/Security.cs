@@ -43,6 +43,14 @@ namespace GrapeCity.Documents.Pdf.Security
         /// </summary>
         public DecryptionStatus DecryptionStatus => Status;
 
+        // The names the parser and the writer use: a() resets, b and c are the decrypting and
+        // encrypting handlers, d (DecryptStatus) the decryption status.
+        internal void a() => Reset();
+        internal SecurityHandlerBase b { get => Decryptor; set => Decryptor = value; }
+        internal SecurityHandlerBase c { get => Encryptor; set => Encryptor = value; }
+        internal DecryptionStatus d { get => Status; set => Status = value; }
+        internal DecryptionStatus DecryptStatus => Status;
+
         /// <summary>
         /// The document owning this Security object.
         /// </summary>

@@ -428,13 +428,13 @@ namespace GrapeCity.Documents.Pdf.Security
             if ((m_PasswordMatches & (PasswordMatches.UserPasswordMatch | PasswordMatches.OwnerPasswordMatch)) == 0 ||
                 (m_PasswordMatches == (PasswordMatches.OwnerPasswordEmpty | PasswordMatches.OwnerPasswordMatch)))
             {
-                return Security.AccessType.InvalidPassword;
+                return AccessType.InvalidPassword;
             }
 
             if ((m_PasswordMatches & PasswordMatches.OwnerPasswordMatch) != 0)
-                return Security.AccessType.Owner;
+                return AccessType.Owner;
 
-            return Security.AccessType.User;
+            return AccessType.User;
         }
 
         private protected virtual void ComputeEncryptionValues(EldeRaDocument document)
@@ -538,7 +538,7 @@ namespace GrapeCity.Documents.Pdf.Security
 
             m_AccessType = GetAccessType();
 
-            if (m_AccessType == Security.AccessType.InvalidPassword)
+            if (m_AccessType == AccessType.InvalidPassword)
             {
                 ReportPasswordFailure(document, options);
                 return false;

@@ -30,6 +30,9 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
+		/// <summary>Whether the two dictionaries hold equal entries.</summary>
+		public static bool IsContentEqual(this IPdfDict v1, IPdfDict v2) => IsContentEqual(v1?.Dict, v2?.Dict);
+
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 		public static bool IsContentEqual(System.Collections.Generic.IDictionary<PdfName, IPdfObject> v1, System.Collections.Generic.IDictionary<PdfName, IPdfObject> v2)
 		{
@@ -349,7 +352,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// Only PdfDict and PdfDictObject can be cloned. Any other IPdfDict implementation, and a
 		/// null dict, gives null.
 		/// </summary>
-		internal static GrapeCity.Documents.Pdf.Spec.IPdfDict CopyForMerge(IPdfDict dict, MergeDocumentsData data, System.Func<PdfName, IPdfObject, bool> filter)
+		internal static GrapeCity.Documents.Pdf.Spec.IPdfDict CopyForMerge(this IPdfDict dict, MergeDocumentsData data, System.Func<PdfName, IPdfObject, bool> filter)
 		{
 			if (dict == null)
 			{
