@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.Documents.Pdf.Spec;
 
 using GrapeCity.Documents.OpenType;
-namespace GrapeCity.Documents.Core
+namespace GrapeCity.Documents.OpenType
 {
 	/// <summary>
 	/// Two-way map between enum values and PDF objects. DefaultValue stands for an unknown name.

@@ -157,11 +157,11 @@ namespace GrapeCity.Documents.Pdf
                 if (d.ContainsKey(PdfName.Std.FT))
                 {
                     // Reads the field without a parent.
-                    var field = Field.ReadFieldDict(doc, d, null);
+                    var field = Field.ParseField(doc, d, null);
                     if (field != null)
                     {
                         // The field is added to the document's form.
-                        doc.AcroForm.Fields.AddParsed(field);
+                        doc.AcroForm.Fields.AddWithoutNameCheck(field);
                         // The field's first widget is returned.
                         if (field.Widgets.Count > 0)
                             return field.Widgets[0];
@@ -174,15 +174,15 @@ namespace GrapeCity.Documents.Pdf
                 {
                     // Popups are read as annotations.
                     if (d.TryGet(PdfName.Std.Subtype, out PdfName subtype, true) && subtype == PdfName.Std.Popup)
-                        return AnnotationBase.ReadAnnotationDict(doc, d);
+                        return AnnotationBase.Create(doc, d);
                     else
                     {
                         // Otherwise the parent is read as a field.
-                        var field = Field.ReadFieldDict(doc, parent, null);
+                        var field = Field.ParseField(doc, parent, null);
                         if (field != null)
                         {
                             // The field is added to the document's form.
-                            doc.AcroForm.Fields.AddParsed(field);
+                            doc.AcroForm.Fields.AddWithoutNameCheck(field);
                             // The widget is matched by object number only, so the field's widget
                             // list must hold the same object that is being looked up.
                             return field.Widgets.FirstOrDefault(a => a.ObjID.ID == objID.ID);
@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Pdf
                     return null;
                 }
                 else
-                    return AnnotationBase.ReadAnnotationDict(doc, d);
+                    return AnnotationBase.Create(doc, d);
             }
             else
             {
@@ -220,10 +220,10 @@ namespace GrapeCity.Documents.Pdf
             // Content streams, annotations and article beads replace the empty collections a
             // parsed page would otherwise lack, because this constructor does not call Initialize.
             page.m_ContentStreams = PageContentStreamCollection.ReadContentStreamCollection(doc, d, PdfName.Std.Contents, page, true);
-            page.AnnotationList = AnnotationCollection.FromDictionary(doc, d, PdfName.Std.Annots, page, false);
+            page.AnnotationList = AnnotationCollection.LoadAnnotationsByName(doc, d, PdfName.Std.Annots, page, false);
             // Each parsed annotation gets this page attached, so it can find its page later.
             foreach (AnnotationBase annotation in page.AnnotationList)
-                annotation.PageRefs.Attach(page);
+                annotation.pageList.AddInternal(page);
             // Reads the article beads.
             page.m_ArticleBeads = PageArticleBeadCollection.ReadArticleBeads(doc, d, PdfName.Std.B, page, false);
             // Parsing ends for this page.
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Copies a page into another page.
         /// </summary>
-        private protected override void CopyFrom(PdfWrapperBase source, MergeDocumentsData data)
+        private protected override void CopyFromForMerge(PdfWrapperBase source, MergeDocumentsData data)
         {
             // The source must be a Page.
             Page sourcePage = (Page)source;
@@ -266,7 +266,7 @@ namespace GrapeCity.Documents.Pdf
             // Each content stream is cloned separately.
             foreach (var stream in sourcePage.m_ContentStreams)
             {
-                var newStream = data.CloneWrapper<PageContentStream>(stream);
+                var newStream = data.CloneMergedObject<PageContentStream>(stream);
                 // Streams that cannot be cloned are skipped.
                 if (newStream != null)
                     m_ContentStreams.Add(newStream);
@@ -297,7 +297,7 @@ namespace GrapeCity.Documents.Pdf
             // dictionary replace the one copied by CopyInheritedValue, and the page's content is
             // available while cloning.
             if (resources != null)
-                ResourceDictionary = data.CloneResources(resources, sourcePage.WithContentStream);
+                ResourceDictionary = data.CloneWithBuilder(resources, sourcePage.WithContentStream);
 
             void CopyInheritedValue(PdfName name)
             {
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Pdf
         internal override void WriteIndirectObject(PdfDocStreamWriter writer)
         {
             // Writes the page as an indirect object.
-            IPdfObjectExt.WriteIndirect(this, writer);
+            base.WriteIndirectObject(writer);
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Pdf
             int width = (int)(renderSize.Width * resolution / 96 + 0.5f);
             int height = (int)(renderSize.Height * resolution / 96 + 0.5f);
             // The bitmap is created before the caches.
-            bmp = DocumentUtils.CreateLicensedBitmap();
+            bmp = DocumentUtilities.CreateGcBitmap();
             // The rendering cache holds 200 entries and exists only when caching is on.
             using (RenderingCache renderingCache = useCache ? new RenderingCache(200) : null)
             {
@@ -522,7 +522,7 @@ namespace GrapeCity.Documents.Pdf
             // During a sequential save only the last page may still be changed, because earlier
             // pages may already have been written.
             if (d != null && d.CurrentWriteState == DocumentMode.StartEndDoc && this != m_Owner.Last)
-                throw new InvalidOperationException(Strings.PageEditingCan);
+                throw new InvalidOperationException(Strings.PageCanNotBeChangedInStartEndDocMode);
         }
 
         /// <summary>
@@ -982,7 +982,7 @@ namespace GrapeCity.Documents.Pdf
             // bitmap output has.
             float width = s.Width * options.Zoom;
             float height = s.Height * options.Zoom;
-            using (GcSvgGraphics gc = DocumentUtils.CreateLicensedSvgGraphics(width, height))
+            using (GcSvgGraphics gc = DocumentUtilities.CreateSvgGraphics(width, height))
             {
                 // SVG output uses a larger rendering cache than bitmap output.
                 using (RenderingCache renderingCache = new RenderingCache(2000))
@@ -1025,7 +1025,7 @@ namespace GrapeCity.Documents.Pdf
             SizeF s = GetRenderSize(96f, 96f);
             float width = s.Width * options.Zoom;
             float height = s.Height * options.Zoom;
-            using (GcSvgGraphics gc = DocumentUtils.CreateLicensedSvgGraphics(width, height))
+            using (GcSvgGraphics gc = DocumentUtilities.CreateSvgGraphics(width, height))
             {
                 using (RenderingCache renderingCache = new RenderingCache(2000))
                 {
@@ -1064,7 +1064,7 @@ namespace GrapeCity.Documents.Pdf
             float width = s.Width * options.Zoom;
             float height = s.Height * options.Zoom;
             byte[] result;
-            using (GcSvgGraphics gc = DocumentUtils.CreateLicensedSvgGraphics(width, height))
+            using (GcSvgGraphics gc = DocumentUtilities.CreateSvgGraphics(width, height))
             {
                 using (RenderingCache renderingCache = new RenderingCache(2000))
                 {
@@ -1210,7 +1210,7 @@ namespace GrapeCity.Documents.Pdf
                                     // Three extra operators mean k grows by 3.
                                     operators[i] = new SetWordSpacing(st2.WordSpacing);     //" = Tw
                                     i++;
-                                    operators.Insert(i, new SetCharacterSpacing(st2.CharSpacing));  //=Tc
+                                    operators.Insert(i, new SetCharacterSpacing(st2.CharacterSpacing));  //=Tc
                                     i++;
                                     operators.Insert(i, MoveToStartNextLine.Instance);      //  T*
                                     i++;
@@ -1218,7 +1218,7 @@ namespace GrapeCity.Documents.Pdf
                                     k += 3;
                                 }
                                 // TJ or Tj
-                                showText.MeasureSpan(0, showText.Font.Count, out d1, out d2);
+                                showText.MeasureText(0, showText.Font.Count, out d1, out d2);
                                 // The placeholder becomes a move by the measured advance.
                                 operators[i] = new MoveToNextLine(d1, d2);
                             }
@@ -1321,7 +1321,7 @@ namespace GrapeCity.Documents.Pdf
                         {
                             // Annotation appearances are checked against the page resources, and
                             // their features are added to the page's own.
-                            a.VisitAppearances((aps, frm) => { features |= frm.GetTransparencyFeatures(resources, ignoreErrors); return true; });
+                            a.ForEachResource((aps, frm) => { features |= frm.GetTransparencyFeatures(resources, ignoreErrors); return true; });
 
                         }
                     }
@@ -1392,7 +1392,7 @@ namespace GrapeCity.Documents.Pdf
                             continue;
                         var ma = a as MarkupAnnotation;
                         // A markup annotation is skipped only when both conditions hold.
-                        if (ma != null && ma.ReferenceAnnotation != null && ma.ReferenceType == ReferenceType.Unspecified)
+                        if (ma != null && ma.ReferenceAnnotation != null && ma.ReferenceType == AnnotationReferenceType.Reply)
                             continue;
                         // In print mode only annotations with the Print flag are drawn. Otherwise,
                         // annotations with NoView are skipped.
@@ -1455,12 +1455,13 @@ namespace GrapeCity.Documents.Pdf
 
                         // The clip is the target bounds expressed in the graphics' untransformed
                         // space, so that the renderer can cull content outside it.
-                        var clipBounds = graphics.GetInverseTransform().Transform(bounds).ToRect();
+                        Matrix3x2.Invert(graphics.GetTransformInternal(), out var inverseTransform);
+                        var clipBounds = inverseTransform.Transform(bounds).ToRect();
                         // Builds the content renderer.
                         var renderer = new PdfCanvasRenderer(parser, userSpaceToDeviceSpaceMatrix, resources, graphics, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, clipBounds, false, viewState);
 
                         // Draws the page content.
-                        renderer.RenderContent();
+                        renderer.Initialize();
                     }
                 }
 
@@ -1601,14 +1602,14 @@ namespace GrapeCity.Documents.Pdf
                                 continue;
 
                             // Draws the annotation's appearance.
-                            frmObj.DrawAppearance(graphics, rect, viewState, userSpaceToDeviceSpaceMatrix, resources, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw);
+                            frmObj.Render(graphics, rect, viewState, userSpaceToDeviceSpaceMatrix, resources, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw);
                         }
                     }
                     else      //draw a non-form annotation with graphics
                     {
                         // Draws when the layer is active or absent.
                         if (annot.Layer == null || viewState == null || viewState.IsLayerActive(annot.Layer))
-                            annot.DrawWithGraphics(this, graphics, flipYMatrix, flipYMatrixForD);
+                            annot.OnDraw(this, graphics, flipYMatrix, flipYMatrixForD);
                     }
                 }
             }
@@ -1807,7 +1808,7 @@ namespace GrapeCity.Documents.Pdf
             // is set, the result is then flipped against the media box.
             var q = g.Transform(value);
             if (!fromBottomLeft)
-                q = DocumentUtils.TransformQuad(MediaBox, q);
+                q = DocumentUtilities.FlipQuad(MediaBox, q);
             return q;
         }
 
@@ -1827,7 +1828,7 @@ namespace GrapeCity.Documents.Pdf
             Matrix3x2.Invert(g, out g);
             var p = g.Transform(value);
             if (!fromBottomLeft)
-                p = DocumentUtils.PointToDevice(MediaBox, p);
+                p = DocumentUtilities.FlipPoint(MediaBox, p);
             return p;
         }
 
@@ -1847,7 +1848,7 @@ namespace GrapeCity.Documents.Pdf
             Matrix3x2.Invert(g, out g);
             var rect = g.Transform(value);
             if (!fromBottomLeft)
-                rect = DocumentUtils.TransformQuad(MediaBox, rect);
+                rect = DocumentUtilities.FlipQuad(MediaBox, rect);
             // Returns the bounding rectangle.
             return rect.ToRect();
         }
@@ -2041,7 +2042,7 @@ namespace GrapeCity.Documents.Pdf
             outMatrix = m;
             // The form's own resources are used when it has them. Otherwise the page resources are
             // used.
-            outRes = obj.ResourceDictionary ?? ResourceDictionary;
+            outRes = obj.Resources ?? ResourceDictionary;
         }
 
         /// <summary>
@@ -2071,7 +2072,7 @@ namespace GrapeCity.Documents.Pdf
                 if (ignoreAnnotations != null && !ignoreAnnotations.Add(annot))
                     continue;
                 // Visits each appearance of the annotation.
-                annot.VisitAppearances((value, xobj) =>
+                annot.ForEachResource((value, xobj) =>
                 {
                     using (var strm = xobj.GetStream())
                     {
@@ -2277,7 +2278,7 @@ namespace GrapeCity.Documents.Pdf
         public TransitionEffect TransitionEffect
         {
             // Read through the object resolver each time.
-            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<TransitionEffect, IPdfDict>(m_PdfObject, PdfName.Std.Trans, Doc, GrapeCity.Documents.Pdf.TransitionEffect.FromDict);
+            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<TransitionEffect, IPdfDict>(m_PdfObject, PdfName.Std.Trans, Doc, GrapeCity.Documents.Pdf.TransitionEffect.Create);
             // Writes the transition directly to the page dictionary.
             set => m_PdfObject.Set(PdfName.Std.Trans, value);
         }
@@ -2290,7 +2291,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Associated files are read from the page dictionary each time.
         /// </summary>
-        public AssociatedFiles AssociatedFiles => GrapeCity.Documents.Pdf.AssociatedFiles.Read(Doc, m_PdfObject, PdfName.Std.AF, true);
+        public AssociatedFiles AssociatedFiles => GrapeCity.Documents.Pdf.AssociatedFiles.FromDict(Doc, m_PdfObject, PdfName.Std.AF, true);
 
         public float UserUnit
         {

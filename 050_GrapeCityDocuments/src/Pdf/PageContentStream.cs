@@ -36,6 +36,13 @@ namespace GrapeCity.Documents.Pdf
 
         public EldeRaDocument Doc => m_Doc;
 
+        private int m_DocID = int.MaxValue;
+
+        /// <summary>The id of the document the stream was written for.</summary>
+        internal override int DocID => m_DocID;
+
+        internal void SetDocID(int docID) => m_DocID = docID;
+
         /// <summary>Whether drawing must go to a new stream after this one.</summary>
         internal static bool IsSealed(PageContentStream stream) => stream == null || stream.m_Sealed;
 

@@ -9,5 +9,7 @@ namespace GrapeCity.Documents.Imaging
         Green = 1,
         Red = 2,
         Alpha = 3,
+        // Other names of the members above, as their callers write them.
+        Unspecified = Blue,
     }
 }

@@ -175,6 +175,16 @@ namespace GrapeCity.Documents.Imaging
 			}
 		}
 
+		private bool _enableFontHinting = true;
+
+		/// <summary>Whether glyphs of fonts that have hinting are drawn hinted (on by default).</summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool EnableFontHinting
+		{
+			get { return _enableFontHinting; }
+			set { _enableFontHinting = value; }
+		}
+
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public bool AllowFontSbits
 		{
@@ -1429,7 +1439,7 @@ namespace GrapeCity.Documents.Imaging
 				var handled = false;
 				// Hinted or cached glyph paths are only used when hinting is enabled or the bitmap
 				// cache is on; otherwise the base path-based drawing is used.
-				var requiresHinting = font.EnableHinting;
+				var requiresHinting = _enableFontHinting && font.EnableHinting;
 
 				if (requiresHinting ||
 					this._useBitmapCache)
@@ -2064,7 +2074,7 @@ namespace GrapeCity.Documents.Imaging
 			try
 			{
 				var handled = false;
-				var requiresHinting = font.EnableHinting;
+				var requiresHinting = _enableFontHinting && font.EnableHinting;
 
 				if (requiresHinting ||
 					this._useBitmapCache)

@@ -44,5 +44,10 @@ namespace GrapeCity.Documents.Imaging
         /// Macintosh RLE, bitonal images only.
         /// </summary>
         PackBits = 0x8005,
+        // Other names of the members above, as their callers write them.
+        Rle = PackBits,
+        CcittG3Fax1D = CCITT_1D,
+        CcittG3Fax2D = Group_3_Fax,
+        CcittG4Fax = Group_4_Fax,
     }
 }

@@ -31,5 +31,7 @@ namespace GrapeCity.Documents.Svg
         XXLarge = 22,
         Larger = 23,
         Smaller = 24,
+        // Other names of the members above, as their callers write them.
+        UserUnits = Number,
     }
 }

@@ -7,5 +7,9 @@ namespace GrapeCity.Documents.Svg
         Bitmap = 2,
         Svg = 3,
         Uri = 4,
+        // Other names of the members above, as their callers write them.
+        Empty = None,
+        Internal = None,
+        Local = None,
     }
 }

@@ -1109,6 +1109,12 @@ namespace GrapeCity.Documents.Pdf.Annotations
             return GetAppearanceStream(PdfName.Std.N, null);
         }
 
+        /// <summary>
+        /// Whether the annotation shows its rollover or down appearance instead of the normal one;
+        /// a drawn page has no pointer over it, so the normal appearance is shown.
+        /// </summary>
+        internal virtual bool IsDisplayModeRolloverDown => false;
+
         internal virtual void OnDraw(Page page, GcGraphics g, Matrix3x2 userMatrix,
             Matrix3x2 normRotMatrix)
         {

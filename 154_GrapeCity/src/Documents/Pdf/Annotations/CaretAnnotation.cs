@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         {
             // An annotation that replies to another with reference type RT keeps its appearance
             // untouched.
-            if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.RT)
+            if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
             {
                 return;
             }

@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     {
       // A copy of a referenced annotation, and rich text when building rich text streams is turned
       // off, both keep their existing appearance.
-      if (ReferenceAnnotation != null && ReferenceType == PopupReferenceType.Copy)
+      if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
         return;
 
       if (!EldeRaDocument.BuildRichTextAppearanceStreams && !string.IsNullOrEmpty(RichText))

@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             // not regenerated.
             if (ReferenceAnnotation != null)
             {
-                if (ReferenceType == ReferenceType.XRef)
+                if (ReferenceType == AnnotationReferenceType.Reply)
                     return;
             }
             var rect = Rect;

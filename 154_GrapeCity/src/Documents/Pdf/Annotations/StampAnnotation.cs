@@ -99,7 +99,7 @@ internal class StampAnnotation : MarkupAnnotation
   {
     // An inner reference annotation takes its appearance from the annotation it refers to, so it
     // does not rebuild its own.
-    if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Inner)
+    if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
     {
       return;
     }
@@ -447,7 +447,7 @@ internal class TextAnnotation : MarkupAnnotation
 
   internal override void ClearAppearance()
   {
-    if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Inner)
+    if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
     {
       return;
     }
@@ -643,7 +643,7 @@ internal class TextMarkupAnnotation : MarkupAnnotation
 
   internal override void ClearAppearance()
   {
-    if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Inner)
+    if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
     {
       return;
     }
