@@ -1,3 +1,4 @@
+using System.Numerics;
 using System.Drawing;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Text;
@@ -10,6 +11,25 @@ namespace GrapeCity.Documents.Imaging
   {
     private sealed partial class RectRenderState
     {
+      public int Bound1;
+      public int Bound2;
+      public int Bound3;
+      public int Bound4;
+      public int OffsetX;
+      public int OffsetY;
+      public ColorSampler Context;
+      public Matrix3x2 Transform5;
+      public GcBitmap ColorBitmap;
+      public GcBitmap AlphaBitmap;
+      public GrayscaleBitmap GrayBitmap;
+      public BilevelBitmap BilevelMask;
+      public bool HasAlpha;
+      public bool ClipEnabled;
+      public Region Clip;
+      public BitmapRenderer Owner;
+      public bool Smooth;
+      public bool Antialias;
+
       /// <summary>
       /// The three band methods split one fill into the row ranges Bound1–Bound2, Bound2–Bound3 and
       /// Bound3–Bound4. Adjacent bands share a bound, so the ranges must not overlap if the bands

@@ -2,6 +2,7 @@ using GrapeCity.Documents.Imaging.Exif;
 using BgraImage = SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Bgra32>;
 using IsConfiguration = SixLabors.ImageSharp.Configuration;
 using ImageFormatInfo = SixLabors.ImageSharp.Formats.IImageFormat;
+using SixLabors.ImageSharp.Advanced;
 using GrapeCity.Documents.OpenType;
 using System;
 using System.Collections.Generic;
@@ -5310,7 +5311,7 @@ namespace GrapeCity.Documents.Imaging
         ref byte source = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(i).Span));
         // Each row is width × 4 bytes, so a Bgra32 pixel must occupy 4 bytes in the same byte
         // order as a pixel here.
-        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(width << 2));
+        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, ref source, (uint)(width << 2));
         ptr += width;
       }
     }
@@ -5339,14 +5340,14 @@ namespace GrapeCity.Documents.Imaging
         top = 0;
       }
       BgraImage pixelRows = decodeTask;
-      int frameWidth = pixelRows.d;
+      int frameWidth = pixelRows.Width;
       if (left + regionWidth > frameWidth)
       {
         regionWidth = frameWidth - left;
       }
-      if (top + regionHeight > pixelRows.e)
+      if (top + regionHeight > pixelRows.Height)
       {
-        regionHeight = pixelRows.e - top;
+        regionHeight = pixelRows.Height - top;
       }
       SixLabors.Metadata.PixelResolutionUnit resolutionUnit = metadata.l;
       switch (resolutionUnit)
@@ -5385,7 +5386,7 @@ namespace GrapeCity.Documents.Imaging
       {
         ref byte destination = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
         ref byte source = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(top + i).Span.Slice(left)));
-        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(regionWidth << 2));
+        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, ref source, (uint)(regionWidth << 2));
         ptr += regionWidth;
       }
     }
@@ -5409,7 +5410,7 @@ namespace GrapeCity.Documents.Imaging
       {
         ref byte source = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
         ref byte destination = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(i).Span));
-        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(width << 2));
+        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, ref source, (uint)(width << 2));
         ptr += width;
       }
       return frame;
@@ -5460,7 +5461,7 @@ namespace GrapeCity.Documents.Imaging
       {
         ref byte source = ref System.Runtime.CompilerServices.Unsafe.AsRef<byte>(ptr);
         ref byte destination = ref System.Runtime.CompilerServices.Unsafe.As<global::SixLabors.ImageSharp.PixelFormats.Bgra32, byte>(ref MemoryMarshal.GetReference(pixelRows.DangerousGetPixelRowMemory(i).Span));
-        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, in source, (uint)(regionWidth << 2));
+        System.Runtime.CompilerServices.Unsafe.CopyBlock(ref destination, ref source, (uint)(regionWidth << 2));
         ptr += width;
       }
       return frame;

@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.OpenType
         }
 
         /// <summary>Fills levels with steps values from min to max (0..255), as 0..1.</summary>
-        internal static void en(List<float> levels, int steps, int min, int max)
+        internal static void en(List<float> levels, int steps, uint min, uint max)
         {
             levels.Clear();
             if (steps <= 1 || max <= min)
@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.OpenType
                 return;
             }
             for (int i = 0; i < steps; i++)
-                levels.Add((min + (max - min) * (float)i / (steps - 1)) / 255f);
+                levels.Add((min + (float)(max - min) * i / (steps - 1)) / 255f);
         }
 
         private static int OctreeIndex(OctreeNode root, uint color)

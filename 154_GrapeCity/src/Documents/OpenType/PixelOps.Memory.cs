@@ -399,6 +399,14 @@ namespace GrapeCity.Documents.OpenType
             return (int)((seed >> 1) & 0x7fffffff);
         }
 
+        internal static int gy(ref long seed)
+        {
+            uint s = (uint)seed;
+            int r = gy(ref s);
+            seed = s;
+            return r;
+        }
+
         internal static int gy(ref int seed)
         {
             uint s = (uint)seed;

@@ -199,11 +199,13 @@ namespace GrapeCity.Documents.OpenType
                 *p = Unpremultiply(*p);
         }
 
-        /// <summary>Converts palette entries (straight ARGB) to the map's colour form.</summary>
-        internal static uint cu(uint color) => color;
+        /// <summary>The colour-map entry (16-bit channels) of a straight ARGB palette colour.</summary>
+        internal static Imaging.PaletteEntry cu(uint color)
+            => new Imaging.PaletteEntry((int)((color >> 16) & 0xFF) * 257, (int)((color >> 8) & 0xFF) * 257, (int)(color & 0xFF) * 257, (int)(color >> 24) * 257);
 
-        /// <summary>The colour-map entry of a transparent index (alpha 0 kept).</summary>
-        internal static uint ct(uint color) => color & 0x00ffffff;
+        /// <summary>The colour-map entry of a transparent index: the colour with alpha 0.</summary>
+        internal static Imaging.PaletteEntry ct(uint color)
+            => new Imaging.PaletteEntry((int)((color >> 16) & 0xFF) * 257, (int)((color >> 8) & 0xFF) * 257, (int)(color & 0xFF) * 257, 0);
 
         /// <summary>Swaps red and blue in count palette entries (file order BGR to ARGB) and makes them opaque.</summary>
         internal static void cp(uint* colors, int count)
