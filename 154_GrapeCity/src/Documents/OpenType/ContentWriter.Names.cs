@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Numerics;
 using System.Drawing;
@@ -11,6 +12,9 @@ namespace GrapeCity.Documents.OpenType
     /// </summary>
     internal partial class ContentWriter
     {
+        /// <summary>Writes the first count bytes of the buffer as a string (content streams are encrypted whole, not their strings).</summary>
+        internal void WriteString(byte[] buffer, int count) => WriteString(new ArraySegment<byte>(buffer, 0, count), false);
+
         /// <summary>Ends the line; the next token needs no delimiter.</summary>
         public void NewLine() { Write(PdfTokens.NewLine); NeedDelimiter = false; }
 

@@ -16,6 +16,12 @@ namespace GrapeCity.Documents.OpenType
 		public Font Font;
 		public int CodeFlags => (int) (Code >> 24);
 
+		/// <summary>The glyph's metrics (another name of <see cref="Glyph"/>).</summary>
+		public GlyphInfo Metrics => Glyph;
+
+		/// <summary>Appends the code's bytes (as <see cref="WriteCode"/>).</summary>
+		public void AppendCode(byte[] encoding, ref int offset) => WriteCode(encoding, ref offset);
+
 		public void WriteCode(byte[] encoding, ref int offset)
 		{
 			if ((Code & 0xff000000u) == 0x1000000u)

@@ -1033,7 +1033,7 @@ namespace GrapeCity.Documents.Pdf
 
             while (j < gr.GlyphCount)
             {
-                var f = remapper.FindGlyph(gi.GlyphIndex, p);
+                var f = remapper.GetGlyph(gi.GlyphIndex, p);
 
                 // First time this glyph is used: record the Unicode text it stands for so the
                 // output font can map it back for text extraction. Only the glyph that starts a
@@ -2950,7 +2950,7 @@ namespace GrapeCity.Documents.Pdf
 
             for (var i = 0; i < length; i++)
             {
-                var it = remapper.FindGlyph(glyphs[i], false);
+                var it = remapper.GetGlyph(glyphs[i], false);
 
                 if (it == null)
                 {
@@ -3079,7 +3079,7 @@ namespace GrapeCity.Documents.Pdf
 
             for (var i = 0; i < length; i++)
             {
-                var it = remapper.FindGlyph(glyphs[i], true);
+                var it = remapper.GetGlyph(glyphs[i], true);
 
                 if (it == null)
                 {
@@ -3434,7 +3434,7 @@ namespace GrapeCity.Documents.Pdf
             var strikethroughs = new List<DecorationRun>();
             var underlines = new List<DecorationRun>();
 
-            if (textLayout.FlowDirection == FlowDirection.Horizontal)
+            if (textLayout.FlowDirection == FlowDirection.HorizontalTopToBottom)
             {
                 foreach (var ln in textLayout.Lines)
                 {
@@ -4895,7 +4895,7 @@ namespace GrapeCity.Documents.Pdf
 
         private struct GlyphEntry
         {
-            public RemappedGlyph Glyph;
+            public GrapeCity.Documents.OpenType.GlyphRun Glyph;
             public GlyphInfo Info;
         }
 
