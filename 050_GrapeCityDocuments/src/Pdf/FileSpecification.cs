@@ -6,6 +6,7 @@ using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.Core;
+using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Pdf
 {
@@ -34,7 +35,7 @@ namespace GrapeCity.Documents.Pdf
 			return new FileSpecification(null, null);
         }
 
-		private protected override void LoadState()
+		private protected override void RefreshContent()
 		{
 			if (m_FS == null)
 			{
@@ -43,14 +44,14 @@ namespace GrapeCity.Documents.Pdf
 			m_FS.Load(m_PdfObject);
 		}
 
-		private protected override void SaveState()
+		private protected override void SyncPdfObject()
 		{
 			m_PdfObject = m_FS.Save(m_PdfObject);
 		}
 
 		private protected FileSpecificationState GetState()
 		{
-			EnsureValuesParsed();
+			EnsureContentRefreshed();
 			return m_FS;
 		}
 
@@ -265,7 +266,7 @@ namespace GrapeCity.Documents.Pdf
 			obj.Set(PdfName.Std.EF, efDict);
 			if (!string.IsNullOrEmpty(fileName) && !fileName.IsPdfDocEncoding())
 			{
-				obj.SetString(PdfName.Std.UF, fileName);
+				obj.SetString(PdfName.Std.UF, fileName, null);
 				efDict.Set(PdfName.Std.UF, embeddedFileStream);
 			}
 
@@ -277,7 +278,7 @@ namespace GrapeCity.Documents.Pdf
 			string description = null)
 		{
 			string fn = null;
-			if (embeddedFileStream.PdfObject is SourceStreamObject sso
+			if (embeddedFileStream.PdfObject is DataSourceStreamObject sso
 				&& sso.Source is FileStreamSource fss)
 				fn = fss.FilePath;
 			return FromEmbeddedStream(fn, embeddedFileStream, description);
@@ -367,23 +368,23 @@ namespace GrapeCity.Documents.Pdf
                 }
 				if (!(obj is IPdfDict dict))
 					return;
-				FileSystemName = dict.GetName(PdfName.Std.FS);
-				FileIdentifier = dict.GetDictObjectInline<FileID, IPdfArray>(PdfName.Std.ID, Document, (d, v) => FileID.FromPdfObject(d, v));
-				IsVolatile = dict.GetBool(PdfName.Std.V);
-				Description = dict.GetString(PdfName.Std.Desc);
-				FileEntry.FileName = dict.GetString(PdfName.Std.F);
-				UnicodeEntry.FileName = dict.GetString(PdfName.Std.UF);
-				DosEntry.FileName = dict.GetString(PdfName.Std.DOS);
-				MacEntry.FileName = dict.GetString(PdfName.Std.Mac);
-				UnixEntry.FileName = dict.GetString(PdfName.Std.Unix);
-				RelationshipName = dict.GetName(PdfName.Std.AFRelationship);
+				FileSystemName = dict.GetName(PdfName.Std.FS, null);
+				FileIdentifier = dict.GetDictObjectInline<FileID, IPdfArray>(PdfName.Std.ID, Document, (d, v) => FileID.Wrap(d, v));
+				IsVolatile = dict.GetBool(PdfName.Std.V, false);
+				Description = dict.GetString(PdfName.Std.Desc, null);
+				FileEntry.FileName = dict.GetString(PdfName.Std.F, null);
+				UnicodeEntry.FileName = dict.GetString(PdfName.Std.UF, null);
+				DosEntry.FileName = dict.GetString(PdfName.Std.DOS, null);
+				MacEntry.FileName = dict.GetString(PdfName.Std.Mac, null);
+				UnixEntry.FileName = dict.GetString(PdfName.Std.Unix, null);
+				RelationshipName = dict.GetName(PdfName.Std.AFRelationship, null);
 				if (dict.TryGet<IPdfDict>(PdfName.Std.EF, out IPdfDict efDict))
 				{
-					FileEntry.EmbeddedFileStream = efDict.Get<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.F, Document, (d, v) => EmbeddedFileStream.FromPdfObject(d, v));
-					UnicodeEntry.EmbeddedFileStream = efDict.Get<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.UF, Document, (d, v) => EmbeddedFileStream.FromPdfObject(d, v));
-					DosEntry.EmbeddedFileStream = efDict.Get<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.DOS, Document, (d, v) => EmbeddedFileStream.FromPdfObject(d, v));
-					MacEntry.EmbeddedFileStream = efDict.Get<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.Mac, Document, (d, v) => EmbeddedFileStream.FromPdfObject(d, v));
-					UnixEntry.EmbeddedFileStream = efDict.Get<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.Unix, Document, (d, v) => EmbeddedFileStream.FromPdfObject(d, v));
+					FileEntry.EmbeddedFileStream = efDict.GetDictObjectInline<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.F, Document, (d, v) => EmbeddedFileStream.Wrap(d, v));
+					UnicodeEntry.EmbeddedFileStream = efDict.GetDictObjectInline<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.UF, Document, (d, v) => EmbeddedFileStream.Wrap(d, v));
+					DosEntry.EmbeddedFileStream = efDict.GetDictObjectInline<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.DOS, Document, (d, v) => EmbeddedFileStream.Wrap(d, v));
+					MacEntry.EmbeddedFileStream = efDict.GetDictObjectInline<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.Mac, Document, (d, v) => EmbeddedFileStream.Wrap(d, v));
+					UnixEntry.EmbeddedFileStream = efDict.GetDictObjectInline<EmbeddedFileStream, PdfStreamObjectBase>(PdfName.Std.Unix, Document, (d, v) => EmbeddedFileStream.Wrap(d, v));
 					if (efDict.TryGet(PdfName.Std.RF, out IPdfDict rf))
 					{
 						IPdfArray arr;
@@ -439,7 +440,7 @@ namespace GrapeCity.Documents.Pdf
 					var str = FileEntry.FileName == null ? PdfString.Empty : new PdfString(FileEntry.FileName);
 					if (obj is PdfStringObject po)
 					{
-						po.Value = str;
+						po.Content = str;
 						return po;
 					}
 					if (hasObjID)
@@ -553,11 +554,11 @@ namespace GrapeCity.Documents.Pdf
 				col.BeginUpdate();
 				for (int i = 0; i < cnt; i += 2)
 				{
-					var efs = arr.ConvertIndirect<EmbeddedFileStream, PdfStreamObjectBase>(i + 1, Document,
-					(d, s) => EmbeddedFileStream.FromPdfObject(d, s));
+					var efs = arr.GetArrayObjectInline<EmbeddedFileStream, PdfStreamObjectBase>(i + 1, Document,
+					(d, s) => EmbeddedFileStream.Wrap(d, s));
 					if (efs != null && f.EmbeddedFileStream != efs)
 					{
-						col.Add(new RelatedFile(arr.GetString(i), efs));
+						col.Add(new RelatedFile(arr.GetString(i, null), efs));
 					}
 				}
 				col.EndUpdate();
@@ -639,7 +640,7 @@ namespace GrapeCity.Documents.Pdf
 				{
 					if (fileName == value) return;
 					fileName = value;
-					Owner.PdfObjectNeedsUpdate();
+					Owner.MarkDirty();
 				}
 			}
 
@@ -650,7 +651,7 @@ namespace GrapeCity.Documents.Pdf
 				{
 					if (embeddedFileStream == value) return;
 					embeddedFileStream = value;
-					Owner.PdfObjectNeedsUpdate();
+					Owner.MarkDirty();
 				}
 			}
 
@@ -740,10 +741,10 @@ namespace GrapeCity.Documents.Pdf
 				Owner = owner;
 			}
 
-			protected internal override void OnChanged()
+			public override void OnChanged()
 			{
 				base.OnChanged();
-				Owner.Owner.PdfObjectNeedsUpdate();
+				Owner.Owner.MarkDirty();
 			}
 
 			new public FileInfo Owner

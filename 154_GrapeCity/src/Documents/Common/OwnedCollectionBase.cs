@@ -12,6 +12,9 @@ namespace GrapeCity.Documents.Common
     internal class OwnedCollectionBase<TItem> : Collection<TItem>, IOwnedObject
     {
         private int m_UpdateCount;
+
+        /// <summary>Flags of the subclasses.</summary>
+        private protected int m_Flags;
         private bool m_Changed;
 
         /// <summary>The object the collection belongs to.</summary>

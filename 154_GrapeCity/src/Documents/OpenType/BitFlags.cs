@@ -47,13 +47,13 @@ namespace GrapeCity.Documents.OpenType
         internal static bool HasFlag(ushort flags, ushort flag) => (flags & flag) != 0;
         internal static bool HasFlag(long flags, long flag) => (flags & flag) != 0;
 
-        internal static void SetFlag(ref int flags, int flag, bool value) => flags = value ? flags | flag : flags & ~flag;
+        internal static void SetFlag(this ref int flags, int flag, bool value) => flags = value ? flags | flag : flags & ~flag;
         internal static void SetFlag(ref uint flags, uint flag, bool value) => flags = value ? flags | flag : flags & ~flag;
         internal static void SetFlag(ref byte flags, byte flag, bool value) => flags = (byte)(value ? flags | flag : flags & ~flag);
         internal static void SetFlag(ref ushort flags, ushort flag, bool value) => flags = (ushort)(value ? flags | flag : flags & ~flag);
         internal static void SetFlag(ref long flags, long flag, bool value) => flags = value ? flags | flag : flags & ~flag;
 
-        internal static bool GetFlag(int flags, int flag) => HasFlag(flags, flag);
+        internal static bool GetFlag(this int flags, int flag) => HasFlag(flags, flag);
         internal static bool GetFlag(uint flags, uint flag) => HasFlag(flags, flag);
         internal static bool GetFlag(byte flags, byte flag) => HasFlag(flags, flag);
         internal static bool GetFlag(ushort flags, ushort flag) => HasFlag(flags, flag);
