@@ -47,6 +47,8 @@ namespace GrapeCity.Documents.OpenType
 
         internal static string ToSvgString(float value) => SvgParsing.FormatFloat(value);
 
+        internal static string ToSvgString(double value) => SvgParsing.FormatDouble(value);
+
         internal static bool IsHighSurrogate(int ch) => SvgParsing.IsHighSurrogate(ch);
 
         internal static bool IsLowSurrogate(int ch) => SvgParsing.IsLowSurrogate(ch);
@@ -70,6 +72,8 @@ namespace GrapeCity.Documents.OpenType
         internal static string[] m(string value) => SvgParsing.SplitOnSemicolon(value);
 
         internal static bool TryParse(string text, out float result) => SvgParsing.TryParseFloat(text, out result);
+
+        internal static bool TryParse(string text, out double result) => SvgParsing.TryParseDouble(text, out result);
 
         internal static bool TryParseFloat(string text, out float result) => SvgParsing.TryParseFloat(text, out result);
 

@@ -12,5 +12,7 @@ namespace GrapeCity.Documents.Svg
         Gradians = 3,
         Auto = 4,
         AutoStartReverse = 5,
+        // Other names of the members above, as their callers write them.
+        Min = Auto,
     }
 }

@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Svg
         {
         }
 
-        internal void SetupClippingPathAndMasking(ISvgElement context) => ApplyClip(context);
+        internal IDisposable SetupClippingPathAndMasking(ISvgElement context) => ApplyClip(context);
 
         /// <summary>Masks are not part of the supported element set: nothing to apply.</summary>
         internal void ApplyMask(ISvgElement context)
@@ -297,17 +297,25 @@ namespace GrapeCity.Documents.Svg
 
         internal void ApplyLocalGScale(ISvgElement context) => ApplyGraphicsState(context);
 
-        internal void SetupRenderAttributes(ISvgElement context) => ApplyGraphicsState(context);
-
-        internal void aw(ISvgElement context) => ApplyTransformAttribute(context);
-
-        internal void cf(ISvgElement context)
+        /// <summary>Applies the element's graphics state; nothing is left to undo, so the scope is null.</summary>
+        internal IDisposable SetupRenderAttributes(ISvgElement context)
         {
+            ApplyGraphicsState(context);
+            return null;
         }
 
-        internal void cg(ISvgElement context)
+        /// <summary>Applies the element's transform and font size; nothing is left to undo, so the scope is null.</summary>
+        internal IDisposable aw(ISvgElement context)
         {
+            ApplyTransformAttribute(context);
+            return null;
         }
+
+        /// <summary>Measures the graphics children.</summary>
+        internal void cf(SvgBoundingBoxCalculator calculator) => ArrangeChild(calculator);
+
+        /// <summary>Paints the graphics children.</summary>
+        internal void cg(SvgRenderContext2 context) => RenderChild(context);
 
         /// <summary>Whether content outside the element's viewport is clipped (overflow other than visible).</summary>
         internal bool ClipsToViewport()

@@ -103,6 +103,18 @@ namespace GrapeCity.Documents.Svg
         /// <summary>Whether the element has a shadow tree (a use element's copy of what it shows).</summary>
         internal virtual bool HasShadowTree() => false;
 
+        /// <summary>Whether the element is drawn (definitions are not).</summary>
+        internal virtual bool IsRenderable() => true;
+
+        /// <summary>Whether the content is clipped to the element's viewport (markers and patterns clip unless overflow is visible).</summary>
+        internal virtual bool ClipsContent() => false;
+
+        /// <summary>Whether drawing is clipped to the element's bounds (images clip unless overflow is visible).</summary>
+        internal virtual bool HasVisibleOverflow() => false;
+
+        /// <summary>Whether the element has child elements or text to draw.</summary>
+        internal bool HasContent() => _children != null && _children.Count > 0;
+
         internal virtual SvgElementCollection GetShadowTree() => null;
 
         internal virtual void UpdateShadowTree()

@@ -1129,11 +1129,11 @@ namespace GrapeCity.Documents.Svg
                     //points[0] might not be start, but the end of a shape... then this fails without the condition
                     if (pshPointsCount > 1)
                     {
-                        PointF secondPoint = pshPoint.Point;
+                        PointF secondPoint = pshPoint.EndPoint;
                         for (int j = 1; j < pshPointsCount; j++)
                         {
                             IPathSegment nextPshPoint = pshPoints[j];
-                            PointF currentPoint = nextPshPoint.Point;
+                            PointF currentPoint = nextPshPoint.EndPoint;
                             bool nextPshIsSolid = nextPshPoint is PointSegment;
 
                             //for mid vertex, both prev and next are solid
@@ -1502,11 +1502,11 @@ namespace GrapeCity.Documents.Svg
                     //points[0] might not be start, but the end of a shape... then this fails without the condition
                     if (pshPointsCount > 1)
                     {
-                        PointF secondPoint = pshPoint.Point;
+                        PointF secondPoint = pshPoint.EndPoint;
                         for (int j = 1; j < pshPointsCount; j++)
                         {
                             IPathSegment nextPshPoint = pshPoints[j];
-                            PointF currentPoint = nextPshPoint.Point;
+                            PointF currentPoint = nextPshPoint.EndPoint;
                             bool nextPshIsSolid = nextPshPoint is PointSegment;
 
                             //for mid vertex, both prev and next are solid

@@ -949,6 +949,38 @@ namespace GrapeCity.Documents.Svg
             args.PopState();
         }
 
+        /// <summary>
+        /// The marker's own transform: its reference point (refX, refY, in the viewport after the
+        /// view box) is moved onto the origin, where the vertex the marker is drawn at lies.
+        /// </summary>
+        private IDisposable o(ISvgElement context)
+        {
+            float refX = RefX?.ToPixels(context, SvgPaintType2.Horizontal) ?? 0f;
+            float refY = RefY?.ToPixels(context, SvgPaintType2.Vertical) ?? 0f;
+            if (refX != 0f || refY != 0f)
+                context.ApplyTransform(global::GrapeCity.Documents.Common.Matrix.CreateTranslation(-refX, -refY));
+            return null;
+        }
+
+        /// <summary>
+        /// The marker's opacity: false when it is not shown (opacity 0 or not visible); a group is
+        /// needed when the opacity is below 1, and then bounds holds the extent of the content.
+        /// </summary>
+        private bool n(SvgRenderContext2 context, out bool beginTransparencyGroup, out SvgBoundingBoxCalculator bounds, out float opacity)
+        {
+            opacity = Opacity ?? 1f;
+            bounds = null;
+            beginTransparencyGroup = false;
+            if (opacity <= 0f || !IsVisible())
+                return false;
+            if (opacity < 1f)
+            {
+                bounds = MeasureBounds(context, SvgBoundingBoxType.Decorated, true);
+                beginTransparencyGroup = bounds != null;
+            }
+            return true;
+        }
+
         // Renders the marker with opacity, clipping and transform applied.
         internal override void DrawWithOpacity(SvgRenderContext2 context)
         {

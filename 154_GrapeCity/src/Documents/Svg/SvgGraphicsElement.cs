@@ -8,6 +8,13 @@ namespace GrapeCity.Documents.Svg
   /// </summary>
   internal abstract class SvgGraphicsElement : SvgElement
   {
+    /// <summary>
+    /// Whether the element's content is clipped to its viewport. An element is not clipped by
+    /// default (the drawing surface bounds the outermost svg); elements that make a viewport of
+    /// their own override this.
+    /// </summary>
+    internal virtual bool ShouldClipContent() => false;
+
     private SvgElement _parent;
 
     protected SvgGraphicsElement(SvgElementType elementType)

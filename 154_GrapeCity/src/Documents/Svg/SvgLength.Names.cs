@@ -1,3 +1,5 @@
+using GrapeCity.Documents.OpenType;
+
 namespace GrapeCity.Documents.Svg
 {
     /// <summary>

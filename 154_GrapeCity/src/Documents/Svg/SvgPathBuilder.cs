@@ -563,15 +563,15 @@ namespace GrapeCity.Documents.Svg
             {
                 var tx0 = currentX + currentX - controlX;
                 var ty0 = currentY + currentY - controlY;
-                if (n(tx0 - tx1, controlX, tx0) &&
-                    n(ty0 - ty1, controlY, ty0))
+                if (GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(tx0 - tx1, controlX, tx0) &&
+                    GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(ty0 - ty1, controlY, ty0))
                 {
                     commandFlag = 6;
                     shortcut = true;
                 }
             }
-            else if (n(currentX - tx1, currentX, tx1) &&
-                     n(currentY - ty1, currentY, ty1))
+            else if (GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(currentX - tx1, currentX, tx1) &&
+                     GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(currentY - ty1, currentY, ty1))
             {
                 commandFlag = 6;
                 shortcut = true;
@@ -711,8 +711,8 @@ namespace GrapeCity.Documents.Svg
             {
                 var tx0 = currentX + currentX - controlX;
                 var ty0 = currentY + currentY - controlY;
-                if (n(tx0 - tx1, controlX, tx0) &&
-                    n(ty0 - ty1, controlY, ty0))
+                if (GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(tx0 - tx1, controlX, tx0) &&
+                    GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(ty0 - ty1, controlY, ty0))
                 {
                     tx1 = tx0;
                     ty1 = ty0;
@@ -720,8 +720,8 @@ namespace GrapeCity.Documents.Svg
                     shortcut = true;
                 }
             }
-            else if (n(currentX - tx1, currentX, tx1) &&
-                     n(currentY - ty1, currentY, ty1))
+            else if (GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(currentX - tx1, currentX, tx1) &&
+                     GrapeCity.Documents.OpenType.SvgParsing.WithinTolerance(currentY - ty1, currentY, ty1))
             {
                 tx1 = currentX;
                 ty1 = currentY;

@@ -796,7 +796,7 @@ namespace GrapeCity.Documents.Svg
             // 1 are accepted, and anything else falls through to the exception.
             if (parameterIndex == 3 || parameterIndex == 4)
             {
-                if (q(s, out var i))
+                if (GrapeCity.Documents.OpenType.SvgParsing.TryParseInt(s, out var i))
                 {
                     if (i == 0)
                     {
