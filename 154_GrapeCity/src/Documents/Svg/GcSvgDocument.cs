@@ -1664,21 +1664,21 @@ namespace GrapeCity.Documents.Svg
 
       holder.Children.AddUnchecked(rootSvg);
 
-      StyleSheet styleSheet = StyleSheetParser.hah.a(css);
+      ExCSS.Stylesheet styleSheet = new ExCSS.StylesheetParser().Parse(css.ToString());
 
-      foreach (IConfigurable rule in styleSheet.h)
+      foreach (ExCSS.IStyleRule rule in styleSheet.StyleRules)
       {
-        IStyledContent block = rule.Block;
+        // The selector's specificity packed in one number (ids, classes, tags), so a more specific
+        // rule wins over a less specific one.
+        int specificity = rule.Selector.Specificity.GetHashCode();
 
-        int specificity = block.Style.GetHashCode();
-
-        SelectorParser selector = new SelectorParser(block.Text);
+        SelectorParser selector = new SelectorParser(rule.SelectorText);
 
         foreach (SvgElement target in selector.SelectFrom(rootSvg))
         {
-          foreach (IEntry declaration in rule.aa)
+          foreach (ExCSS.IProperty declaration in rule.Style)
           {
-            target.bf().a(declaration.Key, declaration.Value, specificity, declaration.IsHidden);
+            target.bf().a(declaration.Name, declaration.Value, specificity, declaration.IsImportant);
           }
         }
       }

@@ -123,9 +123,7 @@ namespace GrapeCity.Documents.Svg
 
         internal SvgPaint al(out SvgGraphicsElement owner)
         {
-            var paint = GetFill(out var e);
-            owner = e as SvgGraphicsElement;
-            return paint;
+            return GetFill(out owner);
         }
 
         internal SvgPaint ao() => GetStroke();
@@ -262,24 +260,29 @@ namespace GrapeCity.Documents.Svg
 
         internal void SetClip(ISvgElement context) => ApplyClip(context);
 
-        internal void BeginReferenceElementClipping(ISvgElement context) => ApplyClip(context);
+        internal IDisposable BeginReferenceElementClipping(ISvgElement context) => ApplyClip(context);
 
-        internal void EndReferenceElementClipping(ISvgElement context)
-        {
-        }
+        /// <summary>Ends the clipping set up by the reference; the clip scope itself undoes it, so nothing is returned.</summary>
+        internal IDisposable EndReferenceElementClipping(ISvgElement context) => null;
 
         internal IDisposable SetupClippingPathAndMasking(ISvgElement context) => ApplyClip(context);
 
         /// <summary>Masks are not part of the supported element set: nothing to apply.</summary>
-        internal void ApplyMask(ISvgElement context)
-        {
-        }
+        internal IDisposable ApplyMask(ISvgElement context) => null;
+
+        /// <summary>Sets up the element's clip path; disposing the scope ends it.</summary>
+        internal IDisposable ApplyClipPath(ISvgElement context) => ApplyClip(context);
 
         /// <summary>Filters are not part of the supported element set: nothing to apply.</summary>
         internal IDisposable ApplyFilter(ISvgElement context) => null;
 
         /// <summary>Applies the element's transform and font size to the context.</summary>
         internal void ApplyStyle(ISvgElement context) => ApplyTransformAttribute(context);
+
+        internal void ApplyStyles(ISvgElement context) => ApplyTransformAttribute(context);
+
+        /// <summary>Applies the element's font size to the context (the base of a marker's viewport).</summary>
+        internal void s(ISvgElement context) => ApplyGraphicsState(context);
 
         internal void ApplyGraphicsState(ISvgElement context)
         {

@@ -65,7 +65,15 @@ namespace GrapeCity.Documents.Svg
             }
         }
 
-        internal virtual SvgGraphicsElement GraphicsContent => this as SvgGraphicsElement;
+        /// <summary>
+        /// The graphics the element stands for: itself. A marker holds the element that draws it,
+        /// which is set on it; other elements don't take one.
+        /// </summary>
+        internal virtual SvgGraphicsElement GraphicsContent
+        {
+            get => this as SvgGraphicsElement;
+            set => throw new NotSupportedException();
+        }
 
         public GcSvgDocument Document
         {
@@ -190,7 +198,7 @@ namespace GrapeCity.Documents.Svg
 
         internal static Dictionary<string, Func<SvgAttribute>> RegisterAttributes() => LoadAttributes();
         internal static Dictionary<string, Func<SvgAttribute>> i() => LoadAttributes();
-        internal Dictionary<string, Func<SvgAttribute>> InitAttributeCreators_SVGAttribute() => LoadAttributes();
+        internal static Dictionary<string, Func<SvgAttribute>> InitAttributeCreators_SVGAttribute() => LoadAttributes();
 
         /// <summary>Adds the attribute type to the set under its SVG name.</summary>
         internal static void SetAttr(Dictionary<string, Func<SvgAttribute>> factories, SvgAttributeType type)
@@ -369,6 +377,8 @@ namespace GrapeCity.Documents.Svg
         internal virtual void ReadAttributes(XmlReader reader, GcSvgDocument doc) => ParseAttributes(reader, doc);
 
         internal virtual void ParseAttributes(XmlReader reader, GcSvgDocument doc) => ReadFrom(reader, doc);
+
+        internal void ParseAttributes(XmlReader reader, GcSvgDocument doc, Dictionary<string, Func<SvgAttribute>> factories) => ReadAttributes(reader, doc, factories);
 
         internal virtual void ReadFrom(XmlReader reader, GcSvgDocument doc) => ReadAttributes(reader, doc, LoadAttributes());
 
@@ -603,28 +613,22 @@ namespace GrapeCity.Documents.Svg
             return attr == null ? fallback : attr.Value;
         }
 
-        internal SvgPaint GetFill(out SvgElement fillElement)
+        /// <summary>The fill paint (inherited) and the graphics element it is set on.</summary>
+        internal SvgPaint GetFill(out SvgGraphicsElement fillElement)
         {
-            var attr = Find<SvgPaintAttribute>(SvgAttributeType.Fill, true, out fillElement);
-            if (attr == null)
-            {
-                fillElement = this;
-                return SvgPaint.Black;
-            }
-            return attr.Paint;
+            var attr = Find<SvgPaintAttribute>(SvgAttributeType.Fill, true, out SvgElement owner);
+            fillElement = owner as SvgGraphicsElement ?? this as SvgGraphicsElement;
+            return attr == null ? SvgPaint.Black : attr.Paint;
         }
 
         internal SvgPaint GetFill() => GetFill(out _);
 
-        internal SvgPaint GetStroke(out SvgElement strokeElement)
+        /// <summary>The stroke paint (inherited) and the graphics element it is set on.</summary>
+        internal SvgPaint GetStroke(out SvgGraphicsElement strokeElement)
         {
-            var attr = Find<SvgPaintAttribute>(SvgAttributeType.Stroke, true, out strokeElement);
-            if (attr == null)
-            {
-                strokeElement = this;
-                return SvgPaint.None;
-            }
-            return attr.Paint;
+            var attr = Find<SvgPaintAttribute>(SvgAttributeType.Stroke, true, out SvgElement owner);
+            strokeElement = owner as SvgGraphicsElement ?? this as SvgGraphicsElement;
+            return attr == null ? SvgPaint.None : attr.Paint;
         }
 
         internal SvgPaint GetStroke() => GetStroke(out _);

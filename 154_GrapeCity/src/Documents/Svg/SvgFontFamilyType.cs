@@ -11,5 +11,7 @@ namespace GrapeCity.Documents.Svg
         Cursive = 3,
         Fantasy = 4,
         Monospace = 5,
+        // Other names of the members above, as their callers write them.
+        Specific = FontName,
     }
 }

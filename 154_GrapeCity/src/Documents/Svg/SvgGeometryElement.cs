@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Svg
                     {
                         break;
                     }
-                    parentGraphicsElement = parentGraphicsElement.Parent;
+                    parentGraphicsElement = parentGraphicsElement.Parent as SvgGraphicsElement;
                 }
                 if (parentGraphicsElement == null)
                 {
@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Svg
                     {
                         break;
                     }
-                    parentGraphicsElement = parentGraphicsElement.Parent;
+                    parentGraphicsElement = parentGraphicsElement.Parent as SvgGraphicsElement;
                 }
                 if (parentGraphicsElement == null)
                 {
@@ -813,7 +813,7 @@ namespace GrapeCity.Documents.Svg
                     {
                         break;
                     }
-                    parentGraphicsElement = parentGraphicsElement.Parent;
+                    parentGraphicsElement = parentGraphicsElement.Parent as SvgGraphicsElement;
                 }
                 if (parentGraphicsElement == null)
                 {

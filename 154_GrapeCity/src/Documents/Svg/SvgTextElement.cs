@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Svg
 			// finish up previous state
 			PrepareText(null, textState);
 
-			var renderer = new SvgTextRenderer(calculator, this, textBuilder, this.FontAreaMap);
+			var renderer = new SvgTextRenderer(calculator, this, textBuilder, this);
 
 			for (int i = 0; i < childCount; i++)
 			{
@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Svg
 			// finish up previous state
 			PrepareText(null, textState);
 
-			var renderer = new SvgTextRenderer(context, this, textBuilder, this.FontAreaMap);
+			var renderer = new SvgTextRenderer(context, this, textBuilder, this);
 
 			for (int i = 0; i < childCount; i++)
 			{
