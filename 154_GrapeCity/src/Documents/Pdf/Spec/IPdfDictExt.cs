@@ -595,7 +595,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static string GetName(this IPdfDict dict, PdfName key, string defValue)
+		public static string GetName(this IPdfDict dict, PdfName key, string defValue = null)
 		{
 			string result;
 			if (TryGetName(dict, key, out result))
@@ -607,7 +607,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-		public static void Set(this IPdfDict dict, PdfName key, IPdfName value, IPdfName defValue)
+		public static void Set(this IPdfDict dict, PdfName key, IPdfName value, IPdfName defValue = null)
 		{
 			// Names are compared by their Name text, so passing the default under a different
 			// instance still removes the key.
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			Set(dict, key, value);
 		}
 
-		public static void SetName(this IPdfDict dict, PdfName key, string value, string defValue)
+		public static void SetName(this IPdfDict dict, PdfName key, string value, string defValue = null)
 		{
 			PdfName name = null;
 			// The empty string is still written unless it equals the default; use SetNameNotEmpty
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static string GetString(this IPdfDict dict, PdfName key, string defValue)
+		public static string GetString(this IPdfDict dict, PdfName key, string defValue = null)
 		{
 			string result;
 			if (TryGetString(dict, key, out result))
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetString(this IPdfDict dict, PdfName key, string value, string defValue)
+		public static void SetString(this IPdfDict dict, PdfName key, string value, string defValue = null)
 		{
 			PdfString str = null;
 			if (value != null && value != defValue)
@@ -815,7 +815,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<bool> GetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> defValue)
+		public static System.Nullable<bool> GetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> defValue = null)
 		{
 			bool result;
 			if (TryGetBool(dict, key, out result))
@@ -826,7 +826,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> value, System.Nullable<bool> defValue)
+		public static void SetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> value, System.Nullable<bool> defValue = null)
 		{
 			PdfBool pdfBool = null;
 			if (value.HasValue)
@@ -870,7 +870,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<double> GetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> defValue)
+		public static System.Nullable<double> GetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> defValue = null)
 		{
 			double result;
 			if (TryGetDouble(dict, key, out result))
@@ -881,7 +881,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> value, System.Nullable<double> defValue)
+		public static void SetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> value, System.Nullable<double> defValue = null)
 		{
 			PdfNumber number = null;
 			if (value.HasValue)
@@ -910,7 +910,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<float> GetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> defValue)
+		public static System.Nullable<float> GetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> defValue = null)
 		{
 			float result;
 			if (TryGetFloat(dict, key, out result))
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> value, System.Nullable<float> defValue)
+		public static void SetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> value, System.Nullable<float> defValue = null)
 		{
 			PdfNumber number = null;
 			if (value.HasValue)
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<int> GetInt(this IPdfDict dict, PdfName key, System.Nullable<int> defValue)
+		public static System.Nullable<int> GetInt(this IPdfDict dict, PdfName key, System.Nullable<int> defValue = null)
 		{
 			int result;
 			if (TryGetInt(dict, key, out result))
@@ -1009,7 +1009,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetInt(this IPdfDict dict, PdfName key, System.Nullable<int> value, System.Nullable<int> defValue)
+		public static void SetInt(this IPdfDict dict, PdfName key, System.Nullable<int> value, System.Nullable<int> defValue = null)
 		{
 			PdfNumber number = null;
 			if (value.HasValue)
@@ -1105,7 +1105,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static string GetStringOrName(this IPdfDict dict, PdfName key, string defValue)
+		public static string GetStringOrName(this IPdfDict dict, PdfName key, string defValue = null)
 		{
 			string result;
 			if (TryGetStringOrName(dict, key, out result))
@@ -1183,7 +1183,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<T> GetEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue) where T : struct
+		public static System.Nullable<T> GetEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue = null) where T : struct
 		{
 			T result;
 			if (TryGetEnum<T>(dict, key, out result))
@@ -1218,7 +1218,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return map.ToEnum(obj);
 		}
 
-		internal static System.Nullable<T> GetNullableStruct<T>(this IPdfDict dict, PdfName key, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue) where T : struct
+		internal static System.Nullable<T> GetNullableStruct<T>(this IPdfDict dict, PdfName key, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue = null) where T : struct
 		{
 			IPdfObject obj;
 			if (!TryGet<IPdfObject>(dict, key, out obj, true))
@@ -1230,7 +1230,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return map.TryToEnum(obj);
 		}
 
-		internal static void SetEnumName<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, System.Nullable<T> defValue) where T : struct
+		internal static void SetEnumName<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, System.Nullable<T> defValue = null) where T : struct
 		{
 			PdfName name = null;
 			// Nullable.Equals compares both values and nullness, so any non-null value differs
@@ -1258,7 +1258,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			}
 		}
 
-		internal static void SetNullableStruct<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue) where T : struct
+		internal static void SetNullableStruct<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue = null) where T : struct
 		{
 			// The nullable is compared against a boxed default. A null default never equals a
 			// value, so any value is written.
@@ -1296,7 +1296,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// When the key is missing, a non-null default is wrapped as a PdfEnum. With no default,
 		/// the result is null.
 		/// </summary>
-		public static System.Nullable<PdfEnum<T>> GetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue) where T : struct
+		public static System.Nullable<PdfEnum<T>> GetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue = null) where T : struct
 		{
 			PdfEnum<T> result;
 			if (TryGetPdfEnum<T>(dict, key, out result))
@@ -1324,7 +1324,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			}
 		}
 
-		public static void SetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<PdfEnum<T>> value, System.Nullable<T> defValue) where T : struct
+		public static void SetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<PdfEnum<T>> value, System.Nullable<T> defValue = null) where T : struct
 		{
 			PdfName name = null;
 			if (value.HasValue && !PdfEnum<T>.Equals(value, defValue))
@@ -1971,7 +1971,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<System.Drawing.RectangleF> GetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> defValue)
+		public static System.Nullable<System.Drawing.RectangleF> GetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> defValue = null)
 		{
 			System.Drawing.RectangleF result;
 			if (TryGetRect(dict, key, out result))
@@ -1982,7 +1982,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue)
+		public static void SetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2000,7 +2000,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			Set(dict, key, array);
 		}
 
-		internal static void SetRectSilent(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue)
+		internal static void SetRectSilent(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2180,7 +2180,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<GrapeCity.Documents.Common.Offsets> GetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue)
+		public static System.Nullable<GrapeCity.Documents.Common.Offsets> GetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue = null)
 		{
 			GrapeCity.Documents.Common.Offsets result;
 			if (TryGetOffsets(dict, key, out result))
@@ -2191,7 +2191,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> value, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue)
+		public static void SetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> value, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2247,7 +2247,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<System.Numerics.Matrix3x2> GetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> defValue)
+		public static System.Nullable<System.Numerics.Matrix3x2> GetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> defValue = null)
 		{
 			System.Numerics.Matrix3x2 result;
 			if (TryGetMatrix(dict, key, out result))
@@ -2258,7 +2258,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> value, System.Nullable<System.Numerics.Matrix3x2> defValue)
+		public static void SetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> value, System.Nullable<System.Numerics.Matrix3x2> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2315,7 +2315,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetDeviceRGBColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue)
+		public static void SetDeviceRGBColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2395,7 +2395,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<System.Drawing.Color> GetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> defValue)
+		public static System.Nullable<System.Drawing.Color> GetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> defValue = null)
 		{
 			System.Drawing.Color result;
 			if (TryGetColor(dict, key, out result))
@@ -2406,7 +2406,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue)
+		public static void SetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
