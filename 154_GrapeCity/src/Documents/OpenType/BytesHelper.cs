@@ -184,6 +184,23 @@ internal static class BytesHelper
     /// <summary>
     /// Both arrays must hold at least length bytes. A length of 0 compares as equal.
     /// </summary>
+    /// <summary>Compares length bytes of first from firstOffset with second from secondOffset.</summary>
+    internal unsafe static bool BytesEqual(byte[] first, int firstOffset, byte[] second, int secondOffset, int length)
+    {
+        if (length <= 0)
+            return true;
+        fixed (byte* a = &first[firstOffset])
+        fixed (byte* b = &second[secondOffset])
+        {
+            for (int i = 0; i < length; i++)
+            {
+                if (a[i] != b[i])
+                    return false;
+            }
+        }
+        return true;
+    }
+
     internal unsafe static bool BytesEqual(byte[] first, byte[] second, int length)
     {
         if (length < 8)

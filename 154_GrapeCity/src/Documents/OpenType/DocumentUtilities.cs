@@ -105,10 +105,6 @@ namespace GrapeCity.Documents.OpenType
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         static public RectangleF FlipRect(RectangleF bounds, RectangleF rect) { return new RectangleF(rect.X, bounds.Bottom - rect.Y - rect.Height, rect.Width, rect.Height); }
 
-        /// <summary>Flips the quadrilateral's corners; top and bottom corners swap places, so A stays bottom-left.</summary>
-        static public Quadrilateral FlipQuad(RectangleF bounds, Quadrilateral q)
-            => new Quadrilateral(FlipPoint(bounds, q.B), FlipPoint(bounds, q.A), FlipPoint(bounds, q.D), FlipPoint(bounds, q.C));
-
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         static public PointF FlipPointForPage(Page page, PointF point) { return page == null ? point : FlipPoint(page.MediaBox, point); }
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.OpenType
 					// The Font entry must be exactly a reference and a size; any other shape is
 					// logged, and Font and FontSize stay null rather than throwing.
 					if (arr.Count() == 2 &&
-						arr.TryGet(0, out IPdfRef fontRef, true) && arr.TryGetFloat(1, out var fontSize, true))
+						arr.TryGet(0, out IPdfRef fontRef, true) && arr.TryGetFloat(1, out float fontSize, true))
 					{
 						_values.Font = PdfResolveHelpers.ResolveWrapperInline<Font, IPdfDict>(null, fontRef, Font.CreateFromDict);
 						_values.FontSize = fontSize;

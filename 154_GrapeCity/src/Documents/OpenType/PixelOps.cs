@@ -281,6 +281,14 @@ namespace GrapeCity.Documents.OpenType
 
         internal static uint NormalOpNonOpaque(uint backdrop, uint color) => StraightBlend(backdrop, color, 1f);
 
+        internal static uint GetOpaque(uint backdrop, uint color, float coverage) => OpaqueBlend(backdrop, color, coverage);
+
+        internal static uint GetSemiTransparent(uint backdrop, uint color, float coverage) => StraightBlend(backdrop, color, coverage);
+
+        internal static uint NormalOp(uint backdrop, uint color, float coverage) => OpaqueBlend(backdrop, color, coverage);
+
+        internal static uint NormalOpNonOpaque(uint backdrop, uint color, float coverage) => StraightBlend(backdrop, color, coverage);
+
         internal static uint NormalBlend(uint backdrop, uint color) => OpaqueBlend(backdrop, color, 1f);
 
         internal static uint NormalCoverageBlend(uint backdrop, uint color, float coverage) => OpaqueBlend(backdrop, color, coverage);

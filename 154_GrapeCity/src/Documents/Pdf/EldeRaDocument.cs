@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Pdf
     void WriteCrossRefStream()
     {
       var startPosition = this.streamWriter.GetPosition();
-      this.streamWriter.BeginObj("Cross-Reference Stream", useCr: false);
+      this.streamWriter.BeginObj("Cross-Reference Stream", useObjectStreamsIfPossible: false);
 
       var indexRanges = new List<int>();
       using (var data = new MemoryStream())

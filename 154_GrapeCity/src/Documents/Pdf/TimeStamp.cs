@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf
         /// The URL of the timestamp server.
         /// </param>
         public TimeStamp(string serverUrl)
-            : this(serverUrl, null, null, null)
+            : this(serverUrl, null, null, (GrapeCity.Documents.Pdf.Security.OID)null)
         {
         }
 

@@ -68,8 +68,8 @@ namespace GrapeCity.Documents.Pdf.Annotations
             if (d != null &&
                 d.TryGet<IPdfArray>(PdfName.Std.A, out var position) &&
                 position.Count() == 2 &&
-                position.TryGetFloat(0, out var x) &&
-                position.TryGetFloat(1, out var y))
+                position.TryGetFloat(0, out float x) &&
+                position.TryGetFloat(1, out float y))
             {
                 return new PointF(x, y);
             }

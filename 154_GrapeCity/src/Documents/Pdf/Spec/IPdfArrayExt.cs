@@ -686,7 +686,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static float GetFloat(this IPdfArray array, int index, float defValue)
     {
-      if (array.TryGetFloat(index, out var v))
+      if (array.TryGetFloat(index, out float v))
         return v;
       return defValue;
     }

@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     {
                         //if [c_first] [c_last] w
                         k++;
-                        if (!arr.TryGetFloat(k, out var w, true)) return false;
+                        if (!arr.TryGetFloat(k, out float w, true)) return false;
                         // Caps the range at 65536 entries, so a huge c_last cannot run an
                         // unbounded loop. If c_last is below c_first, nothing is set.
                         long zEnd = Math.Min((long)uj, (long)ui + ushort.MaxValue);
@@ -216,11 +216,11 @@ namespace GrapeCity.Documents.Pdf.Text
                     {
                         //if [c_first] [c_last] w1y vx vy
                         k++;
-                        if (!arr.TryGetFloat(k, out var w, true)) return false;
+                        if (!arr.TryGetFloat(k, out float w, true)) return false;
                         k++;
-                        if (!arr.TryGetFloat(k, out var vox, true)) return false;
+                        if (!arr.TryGetFloat(k, out float vox, true)) return false;
                         k++;
-                        if (!arr.TryGetFloat(k, out var voy, true)) return false;
+                        if (!arr.TryGetFloat(k, out float voy, true)) return false;
                         var v = new WidthVector(w, vox, voy);
                         // Same 65536-entry cap as in ReadWidths.
                         long zEnd = Math.Min((long)uj, (long)ui + ushort.MaxValue);

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Pdf.Text
                             k++;
                         }
                     }
-                    else if (text.TryGetFloat(i, out var wr, true))
+                    else if (text.TryGetFloat(i, out float wr, true))
                     {
                         // horizontal only
                         wr = -wr / 1000;

@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Pdf.Text
 					}
 					continue;
 				}
-				if (!IPdfArrayExt.TryGetFloat(arguments, i, out var value2, true))
+				if (!IPdfArrayExt.TryGetFloat(arguments, i, out float value2, true))
 				{
 					value2 = 0f;
 				}
@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Pdf.Text
 					}
 					continue;
 				}
-				if (!IPdfArrayExt.TryGetFloat(arguments, i, out var value2, true))
+				if (!IPdfArrayExt.TryGetFloat(arguments, i, out float value2, true))
 				{
 					value2 = 0f;
 				}

@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     }
                     else
                     {
-                        if (arr.TryGetFloat(i, out var wu, true))
+                        if (arr.TryGetFloat(i, out float wu, true))
                         {
                             wu /= 1000.0f;
                             // An adjustment before any glyph would index -1; the code assumes the
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     }
                     else
                     {
-                        if (arr.TryGetFloat(i, out var wu, true))
+                        if (arr.TryGetFloat(i, out float wu, true))
                         {
                             // Horizontal TJ numbers are subtracted from the advance, so 100 moves
                             // the next glyph 0.1 em to the left.

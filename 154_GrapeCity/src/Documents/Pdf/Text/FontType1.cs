@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Pdf.Text
                             ++gi;
                         }
                     }
-                    else if (tj.TryGetFloat(o, out var num, true))
+                    else if (tj.TryGetFloat(o, out float num, true))
                     {
                         // Array numbers are in thousandths of an em and move the pen back. For
                         // example, 250 gives -0.25 em.

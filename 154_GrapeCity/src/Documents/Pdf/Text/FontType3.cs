@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Pdf.Text
                             state.ApplyHorizontalShift(w.X * fontSize * horizontalScale);
                         }
                     }
-                    else if (tj.TryGetFloat(i, out var num, true))
+                    else if (tj.TryGetFloat(i, out float num, true))
                     {
                         // Array numbers are converted through the renderer state, not the per-em
                         // formula used for the other simple fonts.

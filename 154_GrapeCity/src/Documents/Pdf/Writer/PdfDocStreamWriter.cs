@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Pdf.Writer
             Write(PdfTokens.NewLine); // eol
         }
 
-        public virtual void BeginObj(PdfObjID objID, bool useObjectStreamsIfPossible)
+        public virtual void BeginObj(PdfObjID objID, bool useObjectStreamsIfPossible = false)
         {
             // Only generation 0 objects can live in an object stream, and ObjectStreamMaxCount of
             // zero turns object streams off entirely.

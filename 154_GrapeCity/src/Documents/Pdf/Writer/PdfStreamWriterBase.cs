@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Pdf.Writer
         /// optional filter.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public void AddDictEntriesSkipStreamProps(IPdfDict ipd, Func<PdfName, IPdfObject, bool> propCheckCallback)
+        public void AddDictEntriesSkipStreamProps(IPdfDict ipd, Func<PdfName, IPdfObject, bool> propCheckCallback = null)
         {
             AddDictEntries(ipd, (name, value) =>
             {

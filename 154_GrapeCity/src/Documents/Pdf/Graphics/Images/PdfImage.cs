@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             }
             // Equality compares dictionary content, not object identity, and never matches an
             // image of another wrapper type.
-            return m_PdfObject.Dict.IsContentEqual(pdfImage.m_PdfObject.Dict);
+            return IPdfDictExt.IsContentEqual(m_PdfObject.Dict, pdfImage.m_PdfObject.Dict);
         }
 
         #region IPdfImage Impl
