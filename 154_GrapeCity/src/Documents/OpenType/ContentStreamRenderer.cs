@@ -184,11 +184,11 @@ namespace GrapeCity.Documents.OpenType
       cs = color;
     }
 
-    protected virtual void OnPathPainted(bool fill, am1? fillMode)
+    protected virtual void OnPathPainted(bool fill, FillRule? fillMode)
     {
     }
 
-    protected virtual void OnPathPaint(ContentStreamRenderer.PathState path, am1 fillMode)
+    protected virtual void OnPathPaint(ContentStreamRenderer.PathState path, FillRule fillMode)
     {
     }
 
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.OpenType
           }
           this.resources = be;
         }
-        // The form bounds are passed to the clip hook with am1.a before the content runs, so
+        // The form bounds are passed to the clip hook with FillRule.a before the content runs, so
         // drawing is limited to the bounding box.
         ContentStreamRenderer.PathState clipPath = new ContentStreamRenderer.PathState();
         RectangleF bounds = form.Bounds;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.OpenType
         bounds = form.Bounds;
         double height = (double) bounds.Height;
         clipPath.AddRectangle((float) x, (float) y, (float) width, (float) height);
-        this.OnPathPaint(clipPath, am1.a);
+        this.OnPathPaint(clipPath, FillRule.a);
         using (Stream stream = form.GetStream())
         {
           if (stream != null)
@@ -513,52 +513,52 @@ namespace GrapeCity.Documents.OpenType
 
     protected override void Stroke()
     {
-      this.OnPathPainted(true, new am1?());
+      this.OnPathPainted(true, new FillRule?());
       this.pathState.Clear();
     }
 
     protected override void CloseAndStroke()
     {
       this.pathState.ClosePath();
-      this.OnPathPainted(true, new am1?());
+      this.OnPathPainted(true, new FillRule?());
       this.pathState.Clear();
     }
 
     protected override void Fill()
     {
-      this.OnPathPainted(false, new am1?(am1.b));
+      this.OnPathPainted(false, new FillRule?(FillRule.b));
       this.pathState.Clear();
     }
 
     protected override void FillEvenOdd()
     {
-      this.OnPathPainted(false, new am1?(am1.a));
+      this.OnPathPainted(false, new FillRule?(FillRule.a));
       this.pathState.Clear();
     }
 
     protected override void FillAndStroke()
     {
-      this.OnPathPainted(true, new am1?(am1.b));
+      this.OnPathPainted(true, new FillRule?(FillRule.b));
       this.pathState.Clear();
     }
 
     protected override void FillEvenOddAndStroke()
     {
-      this.OnPathPainted(true, new am1?(am1.a));
+      this.OnPathPainted(true, new FillRule?(FillRule.a));
       this.pathState.Clear();
     }
 
     protected override void CloseFillAndStroke()
     {
       this.pathState.ClosePath();
-      this.OnPathPainted(true, new am1?(am1.b));
+      this.OnPathPainted(true, new FillRule?(FillRule.b));
       this.pathState.Clear();
     }
 
     protected override void CloseFillAndStrokeEvenOdd()
     {
       this.pathState.ClosePath();
-      this.OnPathPainted(true, new am1?(am1.a));
+      this.OnPathPainted(true, new FillRule?(FillRule.a));
       this.pathState.Clear();
     }
 
@@ -572,7 +572,7 @@ namespace GrapeCity.Documents.OpenType
     {
       if (this.pathState == null || this.pathState.Figures.Count <= 0)
         return;
-      this.OnPathPaint(this.pathState, am1.b);
+      this.OnPathPaint(this.pathState, FillRule.b);
       ++this.graphicsState.OpCount;
     }
 
@@ -580,7 +580,7 @@ namespace GrapeCity.Documents.OpenType
     {
       if (this.pathState == null || this.pathState.Figures.Count <= 0)
         return;
-      this.OnPathPaint(this.pathState, am1.a);
+      this.OnPathPaint(this.pathState, FillRule.a);
       ++this.graphicsState.OpCount;
     }
 

@@ -193,10 +193,10 @@ namespace GrapeCity.Documents.OpenType
         matrix1 = userSpace.Transform.Multiply(inverse);
         matrix1 = gradientRef.ResolveGradientTransform(documentContext, targetGradient).Multiply(matrix1);
         bounds = new RectangleF(0.0f, 0.0f, width, height);
-        x1_1 = svgLength1.a(userSpace, mf.a) / width;
-        y1 = svgLength2.a(userSpace, mf.b) / height;
-        x2 = svgLength3.a(userSpace, mf.a) / width;
-        y2 = svgLength4.a(userSpace, mf.b) / height;
+        x1_1 = svgLength1.a(userSpace, SvgPaintType2.a) / width;
+        y1 = svgLength2.a(userSpace, SvgPaintType2.b) / height;
+        x2 = svgLength3.a(userSpace, SvgPaintType2.a) / width;
+        y2 = svgLength4.a(userSpace, SvgPaintType2.b) / height;
       }
       else
       {
@@ -215,10 +215,10 @@ namespace GrapeCity.Documents.OpenType
         // resolve, then put back afterwards.
         documentContext.Translate(1f, 1f);
         matrix1 = gradientRef.ResolveGradientTransform(documentContext, targetGradient).Multiply(matrix1);
-        x1_1 = svgLength1.a(documentContext, mf.a);
-        y1 = svgLength2.a(documentContext, mf.b);
-        x2 = svgLength3.a(documentContext, mf.a);
-        y2 = svgLength4.a(documentContext, mf.b);
+        x1_1 = svgLength1.a(documentContext, SvgPaintType2.a);
+        y1 = svgLength2.a(documentContext, SvgPaintType2.b);
+        x2 = svgLength3.a(documentContext, SvgPaintType2.a);
+        y2 = svgLength4.a(documentContext, SvgPaintType2.b);
         documentContext.Translate(savedX, savedY);
       }
       return new LinearGradientPaint(new LinearGradientBrush(first.Color, new PointF(x1_1, y1), second.Color, new PointF(x2, y2))

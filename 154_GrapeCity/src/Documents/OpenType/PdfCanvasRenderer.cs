@@ -78,10 +78,10 @@ namespace GrapeCity.Documents.OpenType
 
         #region clipping
 
-        private IPath CreatePath(GcGraphics g, PathState pathState, PathFillMode fillMode)
+        private IPath CreatePath(GcGraphics g, PathState pathState, FillRule fillMode)
         {
             IPath path = GcGraphicsExt.CreatePath(g);
-            path.SetFillMode(fillMode == PathFillMode.Alternate ? FillMode.Alternate : FillMode.Winding);
+            path.SetFillMode(fillMode == FillRule.Alternate ? FillMode.Alternate : FillMode.Winding);
 
             foreach (PathFigure figure in pathState.Figures)
             {
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.OpenType
         /// Fills and then strokes the current path under the path transform combined with the
         /// device transform. The device transform is restored on every exit path.
         /// </summary>
-        protected override void OnPathPainted(bool stroke, PathFillMode? fillMode)
+        protected override void OnPathPainted(bool stroke, FillRule? fillMode)
         {
             if (!IsVisible())
                 return;
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.OpenType
         /// Pushes a clip from the given path under the current state transform. Every push onto
         /// _clipStack must be paired with one OnStateRestored, which pops and disposes it.
         /// </summary>
-        protected override void OnPathPaint(PathState pathState, PathFillMode fillMode)
+        protected override void OnPathPaint(PathState pathState, FillRule fillMode)
         {
             Matrix3x2 saveTr = CurrentGraphics.GetTransformInternal();
             Matrix3x2 worldTf = Matrix3x2.Multiply(State.Transform, saveTr);
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.OpenType
         protected void PushFlippedClip(IPath path)
         {
             Matrix3x2 saveTr = CurrentGraphics.GetTransformInternal();
-            Matrix3x2 worldTf = Matrix3x2.Multiply(GetGlyphTransform(), saveTr);
+            Matrix3x2 worldTf = Matrix3x2.Multiply(ReportOperandError(), saveTr);
             Matrix3x2 newFlip = Matrix3x2.Identity;
             newFlip.M22 = -1f;
             worldTf = Matrix3x2.Multiply(newFlip, worldTf);
@@ -440,7 +440,7 @@ namespace GrapeCity.Documents.OpenType
         {
             PathState boundsPath = new PathState();
             boundsPath.AddRectangle(form.Bounds.X, form.Bounds.Y, form.Bounds.Width, form.Bounds.Height);
-            OnPathPaint(boundsPath, PathFillMode.Alternate);
+            OnPathPaint(boundsPath, FillRule.Alternate);
 
             int stateDepth = stateStack.Count;
             using (Stream stream = form.GetStream())
@@ -737,7 +737,7 @@ namespace GrapeCity.Documents.OpenType
             // directly, without building a path.
             if (state.TextRenderingMode == TextRenderingMode.Fill && state.GetFillColor(out Color glyphColor))
             {
-                Matrix3x2 glyphTr = Matrix3x2.Multiply(GetGlyphTransform(), CurrentGraphics.GetTransformInternal());
+                Matrix3x2 glyphTr = Matrix3x2.Multiply(ReportOperandError(), CurrentGraphics.GetTransformInternal());
                 renderer.DrawGlyph(CurrentGraphics, glyph, glyphColor, glyphTr);
                 return;
             }
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.OpenType
                     var fillTr = CurrentGraphics.GetTransformInternal();
                     var newFlip = Matrix3x2.Identity;
                     newFlip.M22 = -1f;
-                    var flippedImageTr = Matrix3x2.Multiply(GetGlyphTransform(), fillTr);
+                    var flippedImageTr = Matrix3x2.Multiply(ReportOperandError(), fillTr);
                     CurrentGraphics.SetTransformInternal(Matrix3x2.Multiply(newFlip, flippedImageTr));
                     CurrentGraphics.FillPath(path, fillColor);
                     CurrentGraphics.SetTransformInternal(fillTr);
@@ -783,8 +783,8 @@ namespace GrapeCity.Documents.OpenType
                     Matrix3x2 saveTm = graphicsState.CurrentMatrix;
                     Matrix3x2 newFlip = Matrix3x2.Identity; newFlip.M22 = -1.0f;
 
-                    graphicsState.Transform = Matrix3x2.Multiply(newFlip, GetGlyphTransform());
-                    graphicsState.CurrentMatrix = Matrix3x2.Multiply(newFlip, Matrix3x2.Multiply(GetGlyphMatrix(), graphicsState.CurrentMatrix));
+                    graphicsState.Transform = Matrix3x2.Multiply(newFlip, ReportOperandError());
+                    graphicsState.CurrentMatrix = Matrix3x2.Multiply(newFlip, Matrix3x2.Multiply(ProcessContentStream(), graphicsState.CurrentMatrix));
 
                     FillWithPattern(path, state.FillColor);
 
@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.OpenType
                         var tr1 = CurrentGraphics.GetTransformInternal();
                         var newFlip1 = Matrix3x2.Identity;
                         newFlip1.M22 = -1f;
-                        var tr2 = Matrix3x2.Multiply(GetGlyphTransform(), tr1);
+                        var tr2 = Matrix3x2.Multiply(ReportOperandError(), tr1);
                         newFlip1 = Matrix3x2.Multiply(newFlip1, tr2);
 
                         DMatrix trD2;
@@ -834,7 +834,7 @@ namespace GrapeCity.Documents.OpenType
                         var strokeTr = CurrentGraphics.GetTransformInternal();
                         var newFlip = Matrix3x2.Identity;
                         newFlip.M22 = -1f;
-                        var flippedImageTr = Matrix3x2.Multiply(GetGlyphTransform(), strokeTr);
+                        var flippedImageTr = Matrix3x2.Multiply(ReportOperandError(), strokeTr);
                         CurrentGraphics.SetTransformInternal(Matrix3x2.Multiply(newFlip, flippedImageTr));
                         CurrentGraphics.DrawPath(path, pen);
                         CurrentGraphics.SetTransformInternal(strokeTr);
@@ -844,7 +844,7 @@ namespace GrapeCity.Documents.OpenType
 
             if (clipPath != null)
             {
-                Matrix3x2 glyphTr = Matrix3x2.Multiply(GetGlyphTransform(), CurrentGraphics.GetTransformInternal());
+                Matrix3x2 glyphTr = Matrix3x2.Multiply(ReportOperandError(), CurrentGraphics.GetTransformInternal());
                 Matrix3x2 clipTr = Matrix3x2.Identity;
                 clipTr.M22 = -1f;
                 clipTr = Matrix3x2.Multiply(clipTr, glyphTr);
@@ -880,8 +880,8 @@ namespace GrapeCity.Documents.OpenType
             pathState.Clear();
             try
             {
-                graphicsState.Transform = Matrix3x2.Multiply(source.FontMatrix, GetGlyphTransform());
-                graphicsState.CurrentMatrix = Matrix3x2.Multiply(source.FontMatrix, GetGlyphMatrix());
+                graphicsState.Transform = Matrix3x2.Multiply(source.FontMatrix, ReportOperandError());
+                graphicsState.CurrentMatrix = Matrix3x2.Multiply(source.FontMatrix, ProcessContentStream());
 
                 PageResources fontResources = ((FontType3)source.OwnerFont).Resources;
                 if (fontResources != null)

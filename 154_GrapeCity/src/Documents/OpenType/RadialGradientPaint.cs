@@ -204,9 +204,9 @@ namespace GrapeCity.Documents.OpenType
         matrix1 = userSpace.Transform.Multiply(inverse);
         matrix1 = gradientRef.ResolveGradientTransform(documentContext, targetGradient).Multiply(matrix1);
         bounds = new RectangleF(0.0f, 0.0f, width, height);
-        center = new PointF(svgLength1.a(userSpace, mf.a) / width, svgLength2.a(userSpace, mf.b) / height);
+        center = new PointF(svgLength1.a(userSpace, SvgPaintType2.a) / width, svgLength2.a(userSpace, SvgPaintType2.b) / height);
         if (flag)
-          focus = new PointF(focalX.a(userSpace, mf.a) / width, focalY.a(userSpace, mf.b) / height);
+          focus = new PointF(focalX.a(userSpace, SvgPaintType2.a) / width, focalY.a(userSpace, SvgPaintType2.b) / height);
         x = svgLength3.a(userSpace, mf.c) / num5;
         y = svgLength4.a(userSpace, mf.c) / num5;
       }
@@ -226,9 +226,9 @@ namespace GrapeCity.Documents.OpenType
         // resolve, then put back afterwards.
         documentContext.Translate(1f, 1f);
         matrix1 = gradientRef.ResolveGradientTransform(documentContext, targetGradient).Multiply(matrix1);
-        center = new PointF(svgLength1.a(documentContext, mf.a), svgLength2.a(documentContext, mf.b));
+        center = new PointF(svgLength1.a(documentContext, SvgPaintType2.a), svgLength2.a(documentContext, SvgPaintType2.b));
         if (flag)
-          focus = new PointF(focalX.a(documentContext, mf.a), focalY.a(documentContext, mf.b));
+          focus = new PointF(focalX.a(documentContext, SvgPaintType2.a), focalY.a(documentContext, SvgPaintType2.b));
         x = svgLength3.a(documentContext, mf.c);
         y = svgLength4.a(documentContext, mf.c);
         documentContext.Translate(savedX, savedY);

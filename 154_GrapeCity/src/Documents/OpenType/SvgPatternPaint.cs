@@ -195,10 +195,10 @@ namespace GrapeCity.Documents.OpenType
       }
       else
       {
-        instanceX = svgLength1.a(userSpace, mf.a);
-        instanceY = svgLength2.a(userSpace, mf.b);
-        instanceWidth = svgLength3.a(userSpace, mf.a);
-        instanceHeight = svgLength4.a(userSpace, mf.b);
+        instanceX = svgLength1.a(userSpace, SvgPaintType2.a);
+        instanceY = svgLength2.a(userSpace, SvgPaintType2.b);
+        instanceWidth = svgLength3.a(userSpace, SvgPaintType2.a);
+        instanceHeight = svgLength4.a(userSpace, SvgPaintType2.b);
       }
       if (instanceWidth < 0.0001f || instanceHeight < 0.0001f)
         return (SvgPaint2) null;
