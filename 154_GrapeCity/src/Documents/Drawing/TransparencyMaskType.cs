@@ -20,6 +20,8 @@ namespace GrapeCity.Documents.Drawing
         /// and final Alpha channel of the resulting mask is computed from the Luminocity of Red, Green, and Blue channels of the group color buffer,
         /// and equals to (max(R,G,B) - min(R,G,B)) * A.
         /// </summary>
-        Luminocity
+        Luminocity,
+        // Other names of the members above, as their callers write them.
+        Luminosity = Luminocity,
     }
 }

@@ -1082,7 +1082,7 @@ namespace GrapeCity.Documents.OpenType
 		{
 			if (contentState.currentScope != null)
 			{
-				return contentState.currentScope.Visible;
+				return contentState.currentScope.IsVisible;
 			}
 			return true;
 		}

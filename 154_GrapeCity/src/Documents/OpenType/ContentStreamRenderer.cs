@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.OpenType
       global::GrapeCity.Documents.Core.GroupKind colorSpace = this.resources.o(name);
       if (colorSpace != null)
       {
-        cs = colorSpace.js();
+        cs = colorSpace.CreateValue();
         this.OnColorSpaceLoaded(name, colorSpace);
       }
       else
@@ -786,14 +786,14 @@ namespace GrapeCity.Documents.OpenType
 
     protected override void DrawInlineImage(PdfInlineImage image) => this.OnImage((PdfName) null, (PdfImageBase) image);
 
-    public new Matrix3x2 ReportOperandError() => this.graphicsState.BuildMatrix();
+    public Matrix3x2 GetGlyphTransform() => this.graphicsState.BuildMatrix();
 
     /// <summary>
     /// Builds the text rendering matrix from the size, the horizontal scale in percent and the
     /// rise, then applies the text matrix. For example, size 12 with scale 50 gives M11 = 6 and M22
     /// = 12.
     /// </summary>
-    public new Matrix3x2 ProcessContentStream()
+    public Matrix3x2 GetGlyphMatrix()
     {
       Matrix3x2 identity = Matrix3x2.Identity;
       identity.M11 = this.graphicsState.FontSize * this.graphicsState.HorizontalScale / 100f;

@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.OpenType
         protected void PushFlippedClip(IPath path)
         {
             Matrix3x2 saveTr = CurrentGraphics.GetTransformInternal();
-            Matrix3x2 worldTf = Matrix3x2.Multiply(ReportOperandError(), saveTr);
+            Matrix3x2 worldTf = Matrix3x2.Multiply(GetGlyphTransform(), saveTr);
             Matrix3x2 newFlip = Matrix3x2.Identity;
             newFlip.M22 = -1f;
             worldTf = Matrix3x2.Multiply(newFlip, worldTf);
@@ -449,7 +449,7 @@ namespace GrapeCity.Documents.OpenType
                 {
                     // The replacement parser is restored by the caller, RenderForm.
                     parser = new ContentStreamParser2(parser.Document, stream, parser.ShouldDecodeImages, resources);
-                    ((ContentStreamProcessor)this).ProcessContentStream();
+                    ProcessContentStream();
                 }
             }
             while (stateStack.Count > stateDepth)
@@ -737,7 +737,7 @@ namespace GrapeCity.Documents.OpenType
             // directly, without building a path.
             if (state.TextRenderingMode == TextRenderingMode.Fill && state.GetFillColor(out Color glyphColor))
             {
-                Matrix3x2 glyphTr = Matrix3x2.Multiply(ReportOperandError(), CurrentGraphics.GetTransformInternal());
+                Matrix3x2 glyphTr = Matrix3x2.Multiply(GetGlyphTransform(), CurrentGraphics.GetTransformInternal());
                 renderer.DrawGlyph(CurrentGraphics, glyph, glyphColor, glyphTr);
                 return;
             }
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.OpenType
                     var fillTr = CurrentGraphics.GetTransformInternal();
                     var newFlip = Matrix3x2.Identity;
                     newFlip.M22 = -1f;
-                    var flippedImageTr = Matrix3x2.Multiply(ReportOperandError(), fillTr);
+                    var flippedImageTr = Matrix3x2.Multiply(GetGlyphTransform(), fillTr);
                     CurrentGraphics.SetTransformInternal(Matrix3x2.Multiply(newFlip, flippedImageTr));
                     CurrentGraphics.FillPath(path, fillColor);
                     CurrentGraphics.SetTransformInternal(fillTr);
@@ -783,8 +783,8 @@ namespace GrapeCity.Documents.OpenType
                     Matrix3x2 saveTm = graphicsState.CurrentMatrix;
                     Matrix3x2 newFlip = Matrix3x2.Identity; newFlip.M22 = -1.0f;
 
-                    graphicsState.Transform = Matrix3x2.Multiply(newFlip, ReportOperandError());
-                    graphicsState.CurrentMatrix = Matrix3x2.Multiply(newFlip, Matrix3x2.Multiply(ProcessContentStream(), graphicsState.CurrentMatrix));
+                    graphicsState.Transform = Matrix3x2.Multiply(newFlip, GetGlyphTransform());
+                    graphicsState.CurrentMatrix = Matrix3x2.Multiply(newFlip, Matrix3x2.Multiply(GetGlyphMatrix(), graphicsState.CurrentMatrix));
 
                     FillWithPattern(path, state.FillColor);
 
@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.OpenType
                         var tr1 = CurrentGraphics.GetTransformInternal();
                         var newFlip1 = Matrix3x2.Identity;
                         newFlip1.M22 = -1f;
-                        var tr2 = Matrix3x2.Multiply(ReportOperandError(), tr1);
+                        var tr2 = Matrix3x2.Multiply(GetGlyphTransform(), tr1);
                         newFlip1 = Matrix3x2.Multiply(newFlip1, tr2);
 
                         DMatrix trD2;
@@ -834,7 +834,7 @@ namespace GrapeCity.Documents.OpenType
                         var strokeTr = CurrentGraphics.GetTransformInternal();
                         var newFlip = Matrix3x2.Identity;
                         newFlip.M22 = -1f;
-                        var flippedImageTr = Matrix3x2.Multiply(ReportOperandError(), strokeTr);
+                        var flippedImageTr = Matrix3x2.Multiply(GetGlyphTransform(), strokeTr);
                         CurrentGraphics.SetTransformInternal(Matrix3x2.Multiply(newFlip, flippedImageTr));
                         CurrentGraphics.DrawPath(path, pen);
                         CurrentGraphics.SetTransformInternal(strokeTr);
@@ -844,7 +844,7 @@ namespace GrapeCity.Documents.OpenType
 
             if (clipPath != null)
             {
-                Matrix3x2 glyphTr = Matrix3x2.Multiply(ReportOperandError(), CurrentGraphics.GetTransformInternal());
+                Matrix3x2 glyphTr = Matrix3x2.Multiply(GetGlyphTransform(), CurrentGraphics.GetTransformInternal());
                 Matrix3x2 clipTr = Matrix3x2.Identity;
                 clipTr.M22 = -1f;
                 clipTr = Matrix3x2.Multiply(clipTr, glyphTr);
@@ -880,8 +880,8 @@ namespace GrapeCity.Documents.OpenType
             pathState.Clear();
             try
             {
-                graphicsState.Transform = Matrix3x2.Multiply(source.FontMatrix, ReportOperandError());
-                graphicsState.CurrentMatrix = Matrix3x2.Multiply(source.FontMatrix, ProcessContentStream());
+                graphicsState.Transform = Matrix3x2.Multiply(source.FontMatrix, GetGlyphTransform());
+                graphicsState.CurrentMatrix = Matrix3x2.Multiply(source.FontMatrix, GetGlyphMatrix());
 
                 PageResources fontResources = ((FontType3)source.OwnerFont).Resources;
                 if (fontResources != null)
@@ -892,7 +892,7 @@ namespace GrapeCity.Documents.OpenType
                     using (Stream stream = new MemoryStream(glyph.GlyphProgram))
                     {
                         parser = new ContentStreamParser2(parser.Document, stream, true, resources);
-                        ((ContentStreamProcessor)this).ProcessContentStream();
+                        ProcessContentStream();
                     }
                 }
             }
@@ -995,7 +995,7 @@ namespace GrapeCity.Documents.OpenType
                             if (stream != null)
                             {
                                 parser = new ContentStreamParser2(parser.Document, stream, parser.ShouldDecodeImages, resources);
-                                ((ContentStreamProcessor)this).ProcessContentStream();
+                                ProcessContentStream();
                             }
                         }
                         while (stateStack.Count > stateDepth)
@@ -1090,7 +1090,7 @@ namespace GrapeCity.Documents.OpenType
                                 // below pops that clip after the content is replayed.
                                 PushRectClip(new RectangleF(0f, 0f, pattern.BBox.Width, pattern.BBox.Height));
                                 parser.Reset();
-                                ((ContentStreamProcessor)this).ProcessContentStream();
+                                ProcessContentStream();
                                 OnStateRestored();
                                 cellTr.M31 += stepX;
                                 // A zero step would never advance, so only one cell is drawn on

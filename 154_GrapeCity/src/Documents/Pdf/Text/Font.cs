@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Pdf.Text
 		{
 			GetFontMetrics(((ContentStreamProcessor)context).Document, out var ascent, out var descent, out var _);
 			HorizontalTextRun run = new HorizontalTextRun();
-			run.Matrix = context.ReportOperandError();
+			run.Matrix = context.GetGlyphTransform();
 			run.Baseline = ascent;
 			run.Descender = descent;
 			run.Renderer = m_Renderer;
@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Pdf.Text
 				m_Renderer = CreateRenderer(((ContentStreamProcessor)context).Document);
 			}
 			VerticalTextRun run = new VerticalTextRun();
-			run.Matrix = context.ReportOperandError();
+			run.Matrix = context.GetGlyphTransform();
 			run.Renderer = m_Renderer;
 			float fontSize = context.State.bn;
 			float num = context.State.bo / fontSize;
