@@ -569,10 +569,10 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Builds text tokens for the page.
         /// </summary>
-        internal TextTokenSet CreateRenderContext(ViewState viewState, bool includeTextPosition, float dpiX = 72f, float dpiY = 72f, bool ignoreErrors = true, IContentMapSettings settings = null)
+        internal TextLayoutAnalyzer CreateRenderContext(ViewState viewState, bool includeTextPosition, float dpiX = 72f, float dpiY = 72f, bool ignoreErrors = true, IAnalysisOptions settings = null)
         {
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            return TextTokenSet.FromPage(this, viewState, dpiX, dpiY, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, includeTextPosition, settings, null);
+            return TextLayoutAnalyzer.AnalyzePage(this, viewState, dpiX, dpiY, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, includeTextPosition, settings, null);
         }
 
         /// <summary>
@@ -1683,7 +1683,7 @@ namespace GrapeCity.Documents.Pdf
             // Character positions are not needed for table recognition.
             var re = this.CreateRenderContext(viewState, false, dpiX, dpiY, ignoreErrors, options);
             // Keeps only the tokens within the given region.
-            re = re.FilterByRegion(bounds);
+            re = re.FilterByArea(bounds);
             // Text tokens are first restricted to the given region. Table recognition then sees
             // only that part of the page.
             var r = TableRecognizer.Instance.Recognize(this, re, options, Doc.RecognitionOptions);
