@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.OpenType
 		/// the id itself.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		protected ushort CreateGlyph(ushort glyphId)
+		protected ushort MapGlyph(ushort glyphId)
 		{
 			ushort sid;
 			if (this.FontCffTable != null && this.FontCffTable.TryGetSID(glyphId, out sid))

@@ -67,9 +67,9 @@ namespace GrapeCity.Documents.OpenType
 		/// <returns></returns>
 		public override GlyphRun AddGlyph(ushort fd, string unicode, bool v)
 		{
-			if (!Glyphs.a(fd, out var opt))
+			if (!Glyphs.TryGetGlyph(fd, out var opt))
 			{
-				opt = ((FontWriter2)this).CreateGlyph(fd);
+				opt = CreateGlyph(fd);
 			}
 
 			var idx = new GlyphRun();
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.OpenType
 			cur.Runs.Add(idx);
 			idx.Code = 0x1000000u | code;
 			map.Add(idx);
-			var id = CreateGlyph(opt.GlyphId);
+			var id = MapGlyph(opt.GlyphId);
 			cur.EncodingTable.CidByCode[code] = id;
 			CidFontInfo.d[id] = opt.Width;
 			if (v)
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.OpenType
 					foreach (var idx in item.Runs)
 					{
 						var renrevo = idx.Glyph.GlyphId;
-						var id = CreateGlyph(renrevo); //id
+						var id = MapGlyph(renrevo); //id
 
 						//glyph unicode
 						if (!cmap.ContainsKey(id))
@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.OpenType
 				}
 
 				//查找所有 unicode 缓存
-				var pf = FontHandle.Tables.bl;
+				var pf = FontHandle.Tables.CmapData;
 				if (pf != null)
 				{
 					HashSet<int> set = null;
@@ -253,7 +253,7 @@ namespace GrapeCity.Documents.OpenType
 							var renrevo = pf.GetGlyphIndex(item);
 							if (renrevo != 0)
 							{
-								var cid = CreateGlyph(renrevo);
+								var cid = MapGlyph(renrevo);
 								//cmap
 								if (!cmap.ContainsKey(cid))
 								{

@@ -4,18 +4,18 @@ using System.Linq;
 using GrapeCity.Documents.Pdf;
 namespace GrapeCity.Documents.OpenType
 {
-    class Type0FontHandler : FontBuilderBase
+    class Type0FontHandler : FontHandlerWrapper
     {
         private class FontVariant2
         {
             public GrapeCity.Documents.Pdf.Text.FontType0 Font;
 
-            public readonly FontMetricsProvider.GlyphList Glyphs = new FontMetricsProvider.GlyphList();
+            public readonly FontWriter2.GlyphRunCollection Glyphs = new FontWriter2.GlyphRunCollection();
         }
 
         private Type0FontHandler.FontVariant2 horizontal;
         private Type0FontHandler.FontVariant2 vertical;
-        private FontBuilderBase.CharCodeUnicodeMap unicodeMap;
+        private FontHandlerWrapper.UnicodeCMapTable unicodeMap;
         private CMapWrapper.StreamCMapWrapper toUnicodeCMap;
         public Type0FontHandler(GrapeCity.Documents.Pdf.FontHandler fontHandler) : base(fontHandler)
         {
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.OpenType
             // so text recorded through either variant lands in the same map.
             if (toUnicodeCMap == null)
             {
-                unicodeMap = new FontBuilderBase.CharCodeUnicodeMap();
+                unicodeMap = new FontHandlerWrapper.UnicodeCMapTable();
                 toUnicodeCMap = new CMapWrapper.StreamCMapWrapper(unicodeMap);
             }
             // Identity-H and Identity-V pass two-byte codes straight through as CIDs; only the
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.OpenType
             return font;
         }
 
-        public override GrapeCity.Documents.Pdf.Text.Font GetStandardFont()
+        public override GrapeCity.Documents.Pdf.Text.Font GetFontObject()
         {
             if (this.horizontal.Font == null)
             {
@@ -54,37 +54,34 @@ namespace GrapeCity.Documents.OpenType
             return this.horizontal.Font;
         }
 
-        public override bool ContainsFont(GrapeCity.Documents.Pdf.Text.Font font)
+        public override bool IsOwnFont(GrapeCity.Documents.Pdf.Text.Font font)
         {
             // A font belongs to this handler only if it is the very instance created for one of
             // the two variants.
             return this.horizontal != null && object.ReferenceEquals(this.horizontal.Font, font) || this.vertical != null && object.ReferenceEquals(this.vertical.Font, font);
         }
 
-        public override GlyphInfo2 FindGlyph(ushort glyphId, bool isVertical)
+        public override GlyphRun GetGlyph(ushort glyphId, bool isVertical)
         {
             Type0FontHandler.FontVariant2 variant = isVertical ? this.vertical : this.horizontal;
-            GlyphInfo2 glyph;
-            // A miss leaves glyph at its default, which is returned to signal the glyph is not yet
-            // recorded.
-            variant.Glyphs.TryGet(glyphId, out glyph);
+            // A miss leaves glyph null, which signals the glyph is not yet recorded.
+            variant.Glyphs.TryGetGlyphRun(glyphId, out GlyphRun glyph);
             return glyph;
         }
 
-        public override GlyphInfo2 AddGlyph(ushort glyphId, string text, bool isVertical)
+        public override GlyphRun AddGlyph(ushort glyphId, string text, bool isVertical)
         {
-            CharMetrics metrics;
             // Cached metrics are used when present; otherwise they are computed from the font.
-            if (!CharMetricsTable.TryGet(glyphId, out metrics))
+            if (!Glyphs.TryGetGlyph(glyphId, out GlyphInfo metrics))
             {
-                metrics = ((FontMetricsProvider)this).GetCharMetrics(glyphId);
+                metrics = CreateGlyph(glyphId);
             }
             Type0FontHandler.FontVariant2 variant = isVertical ? this.vertical : this.horizontal;
             if (variant.Font == null)
             {
                 variant.Font = this.CreateFont(isVertical);
             }
-            GlyphInfo2 glyph = new GlyphInfo2();
+            GlyphRun glyph = new GlyphRun();
             // The CID is whatever MapGlyph returns for the glyph index, so widths, vertical
             // metrics and ToUnicode entries below are all keyed by that CID, not by the raw glyph
             // id.
@@ -92,26 +89,26 @@ namespace GrapeCity.Documents.OpenType
             // 33554432 is 0x2000000; the low 16 bits carry the CID, so glyph 5 mapped to CID 5
             // gives code 0x2000005.
             glyph.Code = 33554432u | (uint)cid;
-            glyph.Metrics = metrics;
+            glyph.Glyph = metrics;
             glyph.Font = variant.Font;
             variant.Glyphs.Add(glyph);
-            this.FontMetrics.Widths[(uint)cid] = (float)metrics.Width;
+            this.CidFontInfo.d[(uint)cid] = (float)metrics.Width;
             if (isVertical)
             {
-                this.FontMetrics.VerticalWidths[(uint)cid] = new GrapeCity.Documents.Pdf.Text.CIDFont.WidthVector(metrics.AdvanceHeight, metrics.OriginX, metrics.OriginY);
+                this.CidFontInfo.ecr[(uint)cid] = new GrapeCity.Documents.Pdf.Text.CIDFont.WidthVector(metrics.VerticalAdvance, metrics.VerticalOriginX, metrics.VerticalOriginY);
             }
             if (!string.IsNullOrEmpty(text))
             {
-                this.unicodeMap.CodeToUnicode[(uint)cid] = text;
+                this.unicodeMap.UnicodeMap[(uint)cid] = text;
             }
             return glyph;
         }
 
-        public override void PrepareFontData()
+        public override void PrepareFont()
         {
             // The base preparation runs first so CidFont.BaseFont holds its final name before it
             // is copied into the Type0 fonts below.
-            base.PrepareFontData();
+            base.PrepareFont();
             if (this.horizontal.Font != null)
             {
                 this.horizontal.Font.BaseFont = this.CidFont.BaseFont;
@@ -120,25 +117,25 @@ namespace GrapeCity.Documents.OpenType
             {
                 this.vertical.Font.BaseFont = this.CidFont.BaseFont;
             }
-            if (Handler.IsUsedByForms())
+            if (FontHandle.IsUsedByForms())
             {
-                CmapTable cmap = Handler.Tables.Cmap;
+                var cmap = FontHandle.Tables.CmapData;
                 if (cmap != null)
                 {
-                    Dictionary<uint, string> codeToUnicode = this.unicodeMap.CodeToUnicode;
+                    Dictionary<uint, string> codeToUnicode = this.unicodeMap.UnicodeMap;
                     HashSet<int> codePoints = null;
-                    switch (Handler.EffectiveEmbedMode)
+                    switch (FontHandle.EffectiveEmbedMode)
                     {
                         case FontEmbedMode.EmbedSubset:
                             // A handler-specific code set takes precedence over the document-wide
                             // form set; if neither is set, nothing extra is mapped for a subset.
-                            if (Handler.Utf32CodeSet != null)
+                            if (FontHandle.Utf32CodeSet != null)
                             {
-                                codePoints = new HashSet<int>(Handler.Utf32CodeSet);
+                                codePoints = FontHandle.Utf32CodeSet.ToHashSet();
                             }
                             else if (base.Document.FormEmbedUtf32CodeSet != null)
                             {
-                                codePoints = new HashSet<int>(base.Document.FormEmbedUtf32CodeSet);
+                                codePoints = base.Document.FormEmbedUtf32CodeSet.ToHashSet();
                             }
                             break;
                         case FontEmbedMode.EmbedFullFont:
@@ -171,14 +168,14 @@ namespace GrapeCity.Documents.OpenType
                                 short advanceHeight;
                                 short originX;
                                 short originY;
-                                this.GetGlyphMetrics(glyphIndex, out leftSideBearing, out topSideBearing, out advanceWidth, out advanceHeight, out originX, out originY);
-                                this.FontMetrics.Widths[(uint)glyphIndex] = (float)advanceWidth;
+                                this.ComputeGlyphMetrics(glyphIndex, out leftSideBearing, out topSideBearing, out advanceWidth, out advanceHeight, out originX, out originY);
+                                this.CidFontInfo.d[(uint)glyphIndex] = (float)advanceWidth;
                                 // Vertical metrics are only added when a vertical font was
                                 // actually created, matching AddGlyph which writes them only for
                                 // vertical glyphs.
                                 if (this.vertical.Font != null)
                                 {
-                                    this.FontMetrics.VerticalWidths[(uint)glyphIndex] = new GrapeCity.Documents.Pdf.Text.CIDFont.WidthVector(advanceHeight, originX, originY);
+                                    this.CidFontInfo.ecr[(uint)glyphIndex] = new GrapeCity.Documents.Pdf.Text.CIDFont.WidthVector(advanceHeight, originX, originY);
                                 }
                             }
                         }

@@ -242,6 +242,9 @@ namespace GrapeCity.Documents.Pdf.Text
             public VerticalMetrics defaultVerticalMetrics;
             public readonly WidthList widths = new WidthList();
             public readonly VerticalWidthList verticalWidths = new VerticalWidthList();
+            // The names the font writers use for the two lists.
+            public WidthList d => widths;
+            public VerticalWidthList ecr => verticalWidths;
             public readonly CIDFont owner;
 
             private CIDFontMetrics(CIDFont d)
