@@ -96,6 +96,21 @@ namespace GrapeCity.Documents.OpenType
 			return font;
 		}
 
+		/// <summary>The font program's kind: the one given to it, else its stream's /Subtype.</summary>
+		public PdfName Subtype
+		{
+			get => subtypeName ?? (m_PdfObject != null && m_PdfObject.TryGet(PdfName.Std.Subtype, out PdfName s, false) ? s : null);
+			set => FontSubtype = value;
+		}
+
+		// The names the fonts and font writers use.
+		public PdfName FontFileType { get => Subtype; set => FontSubtype = value; }
+		internal PdfName d => Subtype;
+		internal CffTable a() => GetCffTable();
+		internal Font b() => GetFont();
+		internal Font CreateNativeFont() => GetFont();
+		internal Stream br() => GetFontStream();
+
 		public PdfName FontSubtype
 		{
 			get { return subtypeName; }

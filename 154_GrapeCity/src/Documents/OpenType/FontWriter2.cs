@@ -1,6 +1,5 @@
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Text;
-using GrapeCity.Documents.Pdf.StandardFonts;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Text.CMap;
@@ -614,11 +613,11 @@ namespace GrapeCity.Documents.OpenType
             /// <summary>
             /// Merges only from another wrapper of this type; any other wrapper is ignored.
             /// </summary>
-            private protected override void MergeWrapper(PdfWrapperBase wrapper, MergeDocumentsData c)
+            private protected override void CopyFromForMerge(PdfWrapperBase wrapper, MergeDocumentsData c)
             {
                 if (wrapper is FontFileStreamWrapper)
                 {
-                    base.MergeWrapper(wrapper, c);
+                    base.CopyFromForMerge(wrapper, c);
                 }
             }
         }
@@ -636,7 +635,7 @@ namespace GrapeCity.Documents.OpenType
                 this.fontFileType = fontFileType;
             }
 
-            internal override void WriteStream(PdfDocStreamWriter writer, Func<PdfName, IPdfObject, bool> writerFilter)
+            internal override void WriteStreamBody(PdfDocStreamWriter writer, Func<PdfName, IPdfObject, bool> writerFilter)
             {
                 EncryptionStreamType encryptionType = GetStreamType();
 

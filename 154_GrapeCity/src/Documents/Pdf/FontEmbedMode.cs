@@ -9,5 +9,7 @@ namespace GrapeCity.Documents.Pdf
         EmbedSubset,
         EmbedFullFont,
         EmbedSubsetNoForms,
+        // Other names of the members above, as their callers write them.
+        NotEmbedded = NotEmbed,
     }
 }

@@ -44,12 +44,12 @@ namespace GrapeCity.Documents.Pdf
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal PdfName GetPdfName()
         {
-            return Writer.GetFontName();
+            return Writer.GetFontPdfName();
         }
 
         internal void Flush()
         {
-            _richContent?.PrepareFontData();
+            _richContent?.PrepareFont();
         }
 
         internal FontWriter2 CreateFontWriter()
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Pdf
 
         internal bool UsesFont(Pdf.Text.Font font)
         {
-            return _richContent != null && _richContent.ContainsFont(font);
+            return _richContent != null && _richContent.IsOwnFont(font);
         }
 
         /// <summary>
@@ -103,12 +103,13 @@ namespace GrapeCity.Documents.Pdf
 
             // With no field fonts registered there is nothing to match, so the writer is not
             // scanned.
-            if (af._fieldFonts.Count <= 0)
+            var fieldFonts = af.DefaultResources?.Fonts;
+            if (fieldFonts == null || fieldFonts.GetCount() <= 0)
                 return false;
 
-            foreach (var ff in af._fieldFonts.Items)
+            foreach (var ff in fieldFonts.Items)
             {
-                if (_richContent.ContainsFont(ff))
+                if (_richContent.IsOwnFont(ff))
                     return true;
             }
             return false;
@@ -141,7 +142,7 @@ namespace GrapeCity.Documents.Pdf
 
             // Any conformance level other than Default requires embedding, so a request for no
             // embedding becomes a subset.
-            if (Doc.ConformanceLevel != DocumentConformanceLevel.Default && fontEmbedMode == FontEmbedMode.NotEmbed)
+            if (Doc.ConformanceLevel != PdfAConformanceLevel.None && fontEmbedMode == FontEmbedMode.NotEmbed)
             {
                 fontEmbedMode = FontEmbedMode.EmbedSubset;
             }

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Pdf.Text
 				// is then stamped from the key it came from, because FontFile and FontFile2 imply
 				// the subtype rather than storing it. FontFile3 keeps whatever subtype the stream
 				// carries.
-				var r = PdfResolveHelpers.GetDictWrapperInline<PdfFontFile, PdfStreamObjectBase>(m_PdfObject, fff, null, PdfFontFile.Wrap);
+				var r = PdfResolveHelpers.GetDictWrapperInline<PdfFontFile, PdfStreamObjectBase>(m_PdfObject, fff, null, PdfFontFile.Create);
 				if (r != null)
 				{
 					if (fff == PdfName.Std.FontFile)
