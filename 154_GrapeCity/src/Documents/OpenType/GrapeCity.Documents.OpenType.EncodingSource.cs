@@ -8,6 +8,10 @@ namespace GrapeCity.Documents.OpenType
 	{
 		public abstract EncodingTable GetTable();
 
+		// The names the fonts use: the factory and the table.
+		internal static EncodingSource Create(EldeRaDocument document, IPdfObject obj) => Wrap(document, obj);
+		internal EncodingTable cu() => GetTable();
+
 		/// <summary>
 		/// Plain PdfName values for the three known encodings map to shared instances, while other
 		/// IPdfName objects get a wrapper that keeps the object. Dictionaries become

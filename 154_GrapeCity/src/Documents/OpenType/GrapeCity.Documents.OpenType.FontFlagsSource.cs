@@ -80,6 +80,8 @@ namespace GrapeCity.Documents.OpenType
 		/// <summary>
 		/// Returns false when Differences is missing or empty.
 		/// </summary>
+		internal bool c() => HasDifferences();
+
 		public bool HasDifferences()
 		{
 			IPdfArray differences;

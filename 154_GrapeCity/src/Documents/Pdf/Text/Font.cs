@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
 			public float Ascent;
 
-			public uint GlyphId;
+			public ushort GlyphId;
 
 			public ushort GlyphFlags;
 

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
         private protected override FontRenderer CreateRenderer(EldeRaDocument doc)
         {
-            var fd = Descriptor?.d;
+            var fd = Descriptor?.FontFileStream;
             if (fd != null)
             {
                 // Only a font file whose subtype is Type1 is parsed as a Type 1 program here.
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     {
                         // A null result or a thrown parse error leads to the standard-font or
                         // substitute path below, not to a failure.
-                        var font = type1.b();
+                        var font = type1.GetType1Font();
                         if (font != null)
                             return new EmbeddedType1GlyphSource(this, font);
                     }
