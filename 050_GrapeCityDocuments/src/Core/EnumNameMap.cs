@@ -74,5 +74,12 @@ namespace GrapeCity.Documents.OpenType
 				return obj;
 			return null;
 		}
+
+		// Other names of the members above, as their callers write them.
+		public T ToEnum(IPdfObject name) => FromName(name);
+
+		public T? TryToEnum(IPdfObject name) => TryFromName(name);
+
+		public IPdfObject ToPdfObject(T value) => ToName(value);
 	}
 }

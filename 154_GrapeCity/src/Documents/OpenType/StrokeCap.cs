@@ -10,5 +10,10 @@ namespace GrapeCity.Documents.OpenType
         Value2 = 2,
         Value3 = 3,
         Value4 = 4,
+        // Other names of the members above, as their callers write them.
+        Base = Value1,
+        Ligature = Value2,
+        Mark = Value3,
+        Component = Value4,
     }
 }

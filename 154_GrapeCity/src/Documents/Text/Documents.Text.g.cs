@@ -281,7 +281,14 @@ namespace GrapeCity.Documents.Text
         LeftJoining = 2,
         RightJoining = 3,
         Transparent = 4,
-        NonJoining = 5
+        NonJoining = 5,
+        // The one-letter names of the Unicode joining types, as their callers write them.
+        C = JoinCausing,
+        D = DualJoining,
+        L = LeftJoining,
+        R = RightJoining,
+        T = Transparent,
+        U = NonJoining,
     }
 
     #endregion

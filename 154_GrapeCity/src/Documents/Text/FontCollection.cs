@@ -238,5 +238,12 @@ namespace GrapeCity.Documents.Text
 
         public Font ChooseFallbackFont(int codePoint, Font baseFont, bool bold, bool italic, bool vertical = false, bool embeddable = false, bool allowEudc = false)
             => View().ChooseFallbackFont(codePoint, baseFont, bold, italic, vertical, embeddable, allowEudc);
+
+        /// <summary>
+        /// Like <see cref="ChooseFallbackFont"/>, but the font chosen must contain every code point
+        /// from <paramref name="start"/> to <paramref name="end"/> inclusive.
+        /// </summary>
+        internal Font ChooseFallbackFontForCodePointRange(int[] codePoints, int start, int end, Font baseFont, bool bold, bool italic, bool vertical = false, bool embeddable = false)
+            => View().ChooseFallbackFontForCodePoints(codePoints, start, end, baseFont, bold, italic, vertical, embeddable);
     }
 }

@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Text
             for (int i = 0; i < count; i++)
             {
                 var scTag = fmts[i].Script;
-                if (scTag != ScriptTag.none)
+                if (scTag != ScriptTag.Unknown)
                 {
                     scTags[i] = scTag;
                 }

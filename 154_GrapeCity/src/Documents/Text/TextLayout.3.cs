@@ -212,8 +212,8 @@ namespace GrapeCity.Documents.Text
 
         public WordBoundaryRules WordBoundaryRules
         {
-            get { return gap; }
-            set { gap = value; }
+            get { return wordBoundaryRules; }
+            set { wordBoundaryRules = value; }
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Text
             // Setting true switches breaking and word boundaries to Simplified and moves a Default
             // extension strategy to EastAsianExcel; false goes back to Unicode and undoes that
             // move.
-            get { return gap == WordBoundaryRules.Simplified; }
+            get { return wordBoundaryRules == WordBoundaryRules.Simplified; }
             set
             {
                 if (value)
@@ -233,14 +233,14 @@ namespace GrapeCity.Documents.Text
                     if (extensionStrategy == TextExtensionStrategy.Default)
                         extensionStrategy = TextExtensionStrategy.EastAsianExcel;
                     lineBreakingRules = LineBreakingRules.Simplified;
-                    gap = WordBoundaryRules.Simplified;
+                    wordBoundaryRules = WordBoundaryRules.Simplified;
                 }
                 else
                 {
                     if (extensionStrategy == TextExtensionStrategy.EastAsianExcel)
                         extensionStrategy = TextExtensionStrategy.Default;
                     lineBreakingRules = LineBreakingRules.Unicode;
-                    gap = WordBoundaryRules.Unicode;
+                    wordBoundaryRules = WordBoundaryRules.Unicode;
                 }
             }
         }
@@ -717,7 +717,7 @@ namespace GrapeCity.Documents.Text
             result.CanSkipFirstLineWithIndentation = autoBreak;
             result.TextExtensionStrategy = extensionStrategy;
             result.LineBreakingRules = lineBreakingRules;
-            result.WordBoundaryRules = gap;
+            result.WordBoundaryRules = wordBoundaryRules;
             result.JustifyLastLine = UseKinsoku;
             result.justifiedShrinkValue = justifiedShrinkValue;
             result.expansionLimit = expansionLimit;

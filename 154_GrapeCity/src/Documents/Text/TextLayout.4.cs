@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Text
             // is returned.
             if (!gr.IsTab && gr.InlineObject == null)
             {
-                for (var g = gr.FirstGlyph, last = gr.LastGlyph.NextGlyph; g != last; g = g.NextGlyph)
+                for (GlyphInfo g = gr.FirstGlyph, last = gr.LastGlyph.NextGlyph; g != last; g = g.NextGlyph)
                 {
                     int c = g.LastCodePointIndex;
                     // A glyph is judged by its last code point, so a cluster such as a ligature is
@@ -495,15 +495,16 @@ namespace GrapeCity.Documents.Text
 
                 if (rect2 != null)
                 {
-                    // Anchored objects with a position type ordered before Relative are moved with
-                    // the text; the others keep their place.
-                    if (obj.HorizontalPosition < AnchoredObjectHorzPositionType.Relative)
+                    // Anchored objects placed against the character or the paragraph (the position
+                    // types ordered before the Content ones) move with the text; the others, placed
+                    // against the content area, the margins or fixed, keep their place.
+                    if (obj.HorizontalPosition < HorizontalPosition.ContentLeftIn)
                     {
                         // rect is dereferenced without a null check; only ObjectRect is tested.
                         rect.X += dx;
                         rect2.X += dx;
                     }
-                    if (obj.VerticalPosition < AnchoredObjectVertPositionType.Relative)
+                    if (obj.VerticalPosition < VerticalPosition.ContentTopIn)
                     {
                         rect.Y += dy;
                         rect2.Y += dy;
@@ -532,7 +533,7 @@ namespace GrapeCity.Documents.Text
         /// </summary>
         private OpenTypeTags.LangSysRecord? FindLangSys(TextFormat tf, ScriptTag scriptTag)
         {
-            var gpos = tf.TextFontTables.bc;
+            var gpos = tf.TextFontTables.GposData;
             if (gpos == null)
                 return null;
 
@@ -620,12 +621,12 @@ namespace GrapeCity.Documents.Text
                     // Legacy kern table pairs are applied only when GPOS offers no kern lookups
                     // for this language.
                     if (needsKern)
-                        ApplyPairKerning(tf.TextFontTables.bu, g1, g2);
+                        ApplyPairKerning(tf.TextFontTables.KernData, g1, g2);
 
                     if (featuresToApply != null)
                     {
-                        var glyphDefTable = tf.TextFontTables.bb;
-                        var gpos = tf.TextFontTables.bc;
+                        var glyphDefTable = tf.TextFontTables.GdefData;
+                        var gpos = tf.TextFontTables.GposData;
                         var lfTable = gpos.Lookups;
 
                         // Lookups run in lookup list order, not feature order, and each is applied
@@ -665,7 +666,7 @@ namespace GrapeCity.Documents.Text
                     }
 
                     if (kern)
-                        ApplyPairKerning(tf.TextFontTables.bu, g1, g2);
+                        ApplyPairKerning(tf.TextFontTables.KernData, g1, g2);
                 }
             }
         }
@@ -718,7 +719,7 @@ namespace GrapeCity.Documents.Text
             // null when none contributes a lookup; mark features are on by default.
             var langlangFeatures = lang.FeatureIndices;
             // default enabled
-            var gpos = tf.TextFontTables.bc.Features;
+            var gpos = tf.TextFontTables.GposData.Features;
             supportsKern = false;
 
             var features = new HashSet<FeatureTag>
@@ -878,7 +879,7 @@ namespace GrapeCity.Documents.Text
                     var s1 = (PositioningTable.SinglePosFormat1)s;
                     // A Format 1 subtable gives one value for every covered glyph; only the first
                     // subtable covering the glyph is applied.
-                    if (!s1.Coverage.a(glyph))
+                    if (!s1.Coverage.Contains(glyph))
                         continue;
 
                     gl.ApplyAdjustment(s1.Value);
@@ -888,7 +889,7 @@ namespace GrapeCity.Documents.Text
                 if (s.Format == 2)
                 {
                     var s2 = (PositioningTable.SinglePosFormat2)s;
-                    int ip = s2.Coverage.b(glyph);
+                    int ip = s2.Coverage.GetCoverageIndex(glyph);
                     if (ip >= 0)
                     {
                         gl.ApplyAdjustment(s2.Values[ip]);
@@ -943,7 +944,7 @@ namespace GrapeCity.Documents.Text
                     {
                         var f = (PositioningTable.PairPosFormat1)sub;
 
-                        int c1glyph = f.Coverage.b(glyph);
+                        int c1glyph = f.Coverage.GetCoverageIndex(glyph);
                         if (c1glyph >= 0)
                         {
                             var c1 = f.PairSets[c1glyph];
@@ -996,19 +997,19 @@ namespace GrapeCity.Documents.Text
                     {
                         var f = (PositioningTable.PairPosFormat2)sub;
 
-                        if (f.Coverage.a(glyph))
+                        if (f.Coverage.Contains(glyph))
                         {
-                            int index1 = f.ClassDef1.a(glyph);
+                            int index1 = f.ClassDef1.GetClass(glyph);
                             // Glyphs missing from a class definition fall into class 0.
                             if (index1 < 0)
                                 index1 = 0;
                             else
-                                index1 = f.ClassDef1.f[index1];
-                            int index2 = f.ClassDef2.a(gld!.GlyphIndex);
+                                index1 = f.ClassDef1.Classes[index1];
+                            int index2 = f.ClassDef2.GetClass(gld!.GlyphIndex);
                             if (index2 < 0)
                                 index2 = 0;
                             else
-                                index2 = f.ClassDef2.f[index2];
+                                index2 = f.ClassDef2.Classes[index2];
 
                             var p = f.ClassRecords[index1][index2];
 
@@ -1046,7 +1047,7 @@ namespace GrapeCity.Documents.Text
                 if (b == null)
                     continue;
 
-                int anchors = b.Coverage.b(cur.GlyphIndex);
+                int anchors = b.Coverage.GetCoverageIndex(cur.GlyphIndex);
                 if (anchors < 0)
                     continue;
 
@@ -1070,7 +1071,7 @@ namespace GrapeCity.Documents.Text
                         return next;
                 } while (!IsGlyphAllowed(prev2, lookup, glyphDef));
 
-                int ip2 = b.Coverage.b(prev2.GlyphIndex);
+                int ip2 = b.Coverage.GetCoverageIndex(prev2.GlyphIndex);
                 if (ip2 >= 0)
                     prevAnchor = b.ExitAnchors[ip2];
 
@@ -1083,7 +1084,7 @@ namespace GrapeCity.Documents.Text
                         var b2 = lookup.Flags[j] as PositioningTable.CursivePosFormat1;
                         if (b2 != null)
                         {
-                            ip2 = b2.Coverage.b(prev2.GlyphIndex);
+                            ip2 = b2.Coverage.GetCoverageIndex(prev2.GlyphIndex);
                             if (ip2 >= 0)
                             {
                                 prevAnchor = b2.ExitAnchors[ip2];
@@ -1175,7 +1176,7 @@ namespace GrapeCity.Documents.Text
                     continue;
 
                 // cur is looked up in BaseCoverage and the glyph found behind it in MarkCoverage.
-                int ip = b.BaseCoverage.b(cur.GlyphIndex);
+                int ip = b.BaseCoverage.GetCoverageIndex(cur.GlyphIndex);
                 if (ip < 0)
                     continue;
 
@@ -1197,7 +1198,7 @@ namespace GrapeCity.Documents.Text
                     found = true;
                 }
 
-                int ip2 = b.MarkCoverage.b(prev2.GlyphIndex);
+                int ip2 = b.MarkCoverage.GetCoverageIndex(prev2.GlyphIndex);
                 if (ip2 >= 0 && PositionMarkToBase(prev2, cur, b.BaseArray, b.MarkArray, ip2, ip))
                     break;
             }
@@ -1218,7 +1219,7 @@ namespace GrapeCity.Documents.Text
                 if (b == null)
                     continue;
 
-                int ip = b.LigatureCoverage.b(cur.GlyphIndex);
+                int ip = b.LigatureCoverage.GetCoverageIndex(cur.GlyphIndex);
                 if (ip < 0)
                     continue;
 
@@ -1241,7 +1242,7 @@ namespace GrapeCity.Documents.Text
 
                 // The saved index of the glyph behind is looked up in MarkCoverage and its result
                 // indexes the LigatureArray.
-                int ligClass = b.MarkCoverage.b(lastPrevGlyph);
+                int ligClass = b.MarkCoverage.GetCoverageIndex(lastPrevGlyph);
                 if (ligClass < 0)
                     continue;
 
@@ -1278,7 +1279,7 @@ namespace GrapeCity.Documents.Text
                 if (b == null)
                     continue;
 
-                int ip = b.Mark1Coverage.b(cur.GlyphIndex);
+                int ip = b.Mark1Coverage.GetCoverageIndex(cur.GlyphIndex);
                 if (ip < 0)
                     continue;
 
@@ -1306,7 +1307,7 @@ namespace GrapeCity.Documents.Text
                     found = true;
                 }
 
-                int ip2 = b.Mark2Coverage.b(prev2.GlyphIndex);
+                int ip2 = b.Mark2Coverage.GetCoverageIndex(prev2.GlyphIndex);
                 if (ip2 >= 0 && PositionMarkToMark(prev2, cur, b.Mark2Array, b.Mark1Array, ip2, ip))
                     break;
             }

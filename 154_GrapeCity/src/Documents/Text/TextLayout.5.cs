@@ -677,7 +677,7 @@ namespace GrapeCity.Documents.Text
         /// </summary>
         private OpenTypeTags.LangSysRecord FindLangSysTable(TextFormat t, ScriptTag scr)
         {
-            LayoutTable gsub = t.TextFontTables.GsubTable;
+            LayoutTable gsub = t.TextFontTables.GsubData;
             OpenTypeTags.LangSysRecord result = null;
             if (gsub == null)
                 return result;
@@ -751,8 +751,8 @@ namespace GrapeCity.Documents.Text
                     var gsubLookups = CollectFeatureGlyphs(t, lang, bForceUpright, out lumDict);
                     if (gsubLookups != null)
                     {
-                        GdefTable gdef = t.TextFontTables.GdefTable;
-                        LayoutTable ss = t.TextFontTables.GsubTable;
+                        GdefTable gdef = t.TextFontTables.GdefData;
+                        LayoutTable ss = t.TextFontTables.GsubData;
                         OpenTypeTags.LookupHeader[] lookups = ss.Lookups;
 
                         // Lookups run in lookup-list order, not feature order, so the HashSet
@@ -821,7 +821,7 @@ namespace GrapeCity.Documents.Text
             initialGlyphs.Clear();
             hangingChars.Clear();
             ushort[] gsEnabled = lang.FeatureIndices;
-            OpenTypeTags.FeatureRecord[] gf = f.TextFontTables.GsubTable.Features;
+            OpenTypeTags.FeatureRecord[] gf = f.TextFontTables.GsubData.Features;
 
             HashSet<FeatureTag> enabledSet;
             // In horizontal text, or for forced-upright glyphs whose format does not ask for

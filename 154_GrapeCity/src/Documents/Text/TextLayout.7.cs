@@ -1063,7 +1063,7 @@ namespace GrapeCity.Documents.Text
                 // to go. Any amount a candidate cannot use passes to the ones after it.
                 int cpForEachKc = (int)(remainingArabicSpace / (format.ScaledBaseSize * (kashidaInfoCount - i)));
 
-                HorizontalMetricsTable metrics = format.TextFontTables.HorizontalMetrics;
+                HorizontalMetricsTable metrics = format.TextFontTables.HmtxData;
                 ushort[] kchArr = format.TextFontTables.GetExtenderGlyphs(ScriptTag.arab);
                 int kchArrlen = kchArr.Length;
                 int kcCount = 0;

@@ -729,7 +729,7 @@ internal partial class TextLayout
         }
         var BidiLevel = currGi.BidiLevel;
 
-        var gdefGca = currFmt.TextFontTables.GdefData?.GlyphClassDefTable;
+        var gdefGca = currFmt.TextFontTables.GdefData?.GlyphClasses;
         GlyphInfo gdefBase = null;
         var gdefIsMark = false;
         if (!isInlineObjOrHiddenWSOrSshyOrTab)
@@ -826,7 +826,7 @@ internal partial class TextLayout
                 currShapingRC = null;
                 if (!isInlineObjOrHiddenWSOrSshyOrTab)
                 {
-                    gdefGca = currFmt.TextFontTables.GdefData?.GlyphClassDefTable;
+                    gdefGca = currFmt.TextFontTables.GdefData?.GlyphClasses;
                     currScriptTag = scriptTags[i];
                     currShapingRC = FindLangSysTable(currFmt, currScriptTag);
                 }
@@ -901,7 +901,7 @@ internal partial class TextLayout
                         }
                     }
                     currFmt = oldSPOO;
-                    gdefGca = oldSPOO.TextFontTables.GdefData?.GlyphClassDefTable;
+                    gdefGca = oldSPOO.TextFontTables.GdefData?.GlyphClasses;
                     currScriptTag = oldScriptTag;
                 }
                 // A mandatory break right before this grapheme ends every run.

@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Text
             int[] codePoints = this.codePoints;
             int cpCount = this.codePointCount;
 
-            if (lineBreakingRules == LineBreakingRules.Standard)
+            if (lineBreakingRules == LineBreakingRules.Unicode)
             {
                 for (int i = 0; i < cpCount; i++)
                 {
@@ -914,7 +914,7 @@ namespace GrapeCity.Documents.Text
             if (codePoint == 0xAD) //Soft Hyphen
             {
                 if(SoftHyphenGlyph >= 0 && 
-                    WrapPolicy == WrapMode.AnyWord &&
+                    WrapPolicy == WrapMode.WordWrap &&
                    index > 0 && index < codePointCount - 1)
                 {
                     var f = codePointFlags[index - 1];
