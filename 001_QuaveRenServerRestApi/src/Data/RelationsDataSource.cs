@@ -4,6 +4,7 @@ using System.Linq;
 using QuaveRen.DataModel.RelationalProvider.Definition;
 using QuaveRen.DataModel.RelationalProvider.Definition.Api;
 using QuaveRen.DataModel.RelationalProvider.Generation;
+using DataSourceViewTools = QuaveRen.DataModel.RelationalProvider.Generation.DataSourceViewTools;
 using QuaveRen.DataModel.RelationalProvider.Generation.Api;
 using QuaveRen.DataModel.RelationalProvider.Generation.Api.Contracts;
 using QuaveRen.DataModel.RelationalProvider.Generation.Extensibility;
@@ -15,6 +16,7 @@ using QuaveRen.DataModel.SemanticModeling.Extensibility.Generation;
 using QuaveRen.DataModel.SemanticModeling.RelationalModel.Definition;
 using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.RestApi.Servicing;
+using Column = QuaveRen.DataModel.RelationalProvider.Definition.Column;
 
 namespace QuaveRen.Server.RestApi.Data
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using QuaveRen.Server.Documents;
 using QuaveRen.Server.RestApi.DataContracts;
+using QuaveRen.Server.RestApi.Extensions;
 using QuaveRen.Server.Security;
 using Microsoft.Owin;
 using Newtonsoft.Json;
@@ -14,6 +15,7 @@ using TeslaDb.Server;
 using Newtonsoft.Json.Linq;
 using QuaveRen.Server.Servicing;
 using QuaveRen.Server.Storage;
+using Role = TeslaDb.Common.Role;
 
 namespace QuaveRen.Server.RestApi.Handlers
 {
@@ -23,7 +25,7 @@ namespace QuaveRen.Server.RestApi.Handlers
     [RoutePrefix("api/users")]
     internal class UsersApi : BaseApi
     {
-        public UsersApi(IOwinContext owinContext, Servicing.IServiceProvider serviceProvider)
+        public UsersApi(IOwinContext owinContext, QuaveRen.Server.Servicing.IServiceProvider serviceProvider)
             : base(owinContext)
         {
             if (serviceProvider == null)
@@ -41,7 +43,7 @@ namespace QuaveRen.Server.RestApi.Handlers
             }
         }
 
-        public Servicing.IServiceProvider ServiceProvider { get; private set; }
+        public QuaveRen.Server.Servicing.IServiceProvider ServiceProvider { get; private set; }
 
         /// <summary>
         /// Gets all users

@@ -25,9 +25,9 @@ namespace GrapeCity.Documents.Core
             // Create main document part
             DOX.Wordprocessing.Document item = a.Document = new DOX.Wordprocessing.Document();
             AddRootNamespaces(item);
-            if (b.uriRewriter != null)
+            if (b.ExtensionList != null)
             {
-                item.DocumentBackground = (DOX.Wordprocessing.DocumentBackground)b.uriRewriter.a().b;
+                item.DocumentBackground = (DOX.Wordprocessing.DocumentBackground)b.ExtensionList.Clone().Element;
             }
             item.Body = new DOX.Wordprocessing.Body();
             WriteMainDocumentParts(a, b);
@@ -58,11 +58,11 @@ namespace GrapeCity.Documents.Core
                 HeaderFooter.HeaderFooterStory headerInfo = new HeaderFooter.HeaderFooterStory(b, true, key);
                 // Images of the part are gathered into the story's maps before the header body is
                 // read.
-                CollectPartImages(header, headerInfo.f.NamedItemMap, headerInfo.f.NamedValueMap, false);
+                CollectPartImages(header, headerInfo.Body.NamedItemMap, headerInfo.Body.NamedValueMap, false);
 
                 if (header.Header != null)
                 {
-                    ReadBodyElements(header.Header, headerInfo.f);
+                    ReadBodyElements(header.Header, headerInfo.Body);
                 }
 
                 headerParts.Add(key, headerInfo);
@@ -86,30 +86,30 @@ namespace GrapeCity.Documents.Core
                     {
                         // Header types absent from the section are skipped, and so are headers
                         // without content, so no empty header parts are written.
-                        if (!section.Headers.d.ContainsKey(headerFooterType))
+                        if (!section.Headers.Entries.ContainsKey(headerFooterType))
                             continue;
                         HeaderFooter header = section.Headers[headerFooterType];
                         if (!header.HasContent)
                             continue;
 
                         // New header
-                        DOX.Packaging.HeaderPart headerPart = a.AddNewPart<DOX.Packaging.HeaderPart>(header.Story.e);
+                        DOX.Packaging.HeaderPart headerPart = a.AddNewPart<DOX.Packaging.HeaderPart>(header.Story.Key);
                         this.currentPart = headerPart;
 
-                        WriteImageParts(headerPart, header.Story.f.NamedItemMap);
+                        WriteImageParts(headerPart, header.Story.Body.NamedItemMap);
 
-                        if (header.Story.e == null)
+                        if (header.Story.Key == null)
                         {
                             // The generated id is stored back on the story, which is then passed
                             // to AddNewPart on the next save.
-                            header.Story.e = a.GetIdOfPart(headerPart);
+                            header.Story.Key = a.GetIdOfPart(headerPart);
                         }
 
                         // Create header
                         DOX.Wordprocessing.Header item = headerPart.Header = new DOX.Wordprocessing.Header();
 
                         AddRootNamespaces(item);
-                        WriteBodyContent(item, header.Story.f);
+                        WriteBodyContent(item, header.Story.Body);
                         item.Save();
                     }
                 }
@@ -136,11 +136,11 @@ namespace GrapeCity.Documents.Core
                 // Footers use the relationship id as key, the same as headers.
                 string key = a.GetIdOfPart(footer);
                 HeaderFooter.HeaderFooterStory footerInfo = new HeaderFooter.HeaderFooterStory(b, false, key);
-                CollectPartImages(footer, footerInfo.f.NamedItemMap, footerInfo.f.NamedValueMap, false);
+                CollectPartImages(footer, footerInfo.Body.NamedItemMap, footerInfo.Body.NamedValueMap, false);
 
                 if (footer.Footer != null)
                 {
-                    ReadBodyElements(footer.Footer, footerInfo.f);
+                    ReadBodyElements(footer.Footer, footerInfo.Body);
                 }
 
                 footerParts.Add(key, footerInfo);
@@ -163,27 +163,27 @@ namespace GrapeCity.Documents.Core
                     {
                         // Same rules as for headers: absent types and footers without content
                         // produce no part.
-                        if (!section.Footers.d.ContainsKey(headerFooterType))
+                        if (!section.Footers.Entries.ContainsKey(headerFooterType))
                             continue;
                         HeaderFooter footer = section.Footers[headerFooterType];
                         if (!footer.HasContent)
                             continue;
 
-                        DOX.Packaging.FooterPart footerPart = a.AddNewPart<DOX.Packaging.FooterPart>(footer.Story.e);
+                        DOX.Packaging.FooterPart footerPart = a.AddNewPart<DOX.Packaging.FooterPart>(footer.Story.Key);
                         this.currentPart = footerPart;
 
-                        WriteImageParts(footerPart, footer.Story.f.NamedItemMap);
+                        WriteImageParts(footerPart, footer.Story.Body.NamedItemMap);
 
-                        if (footer.Story.e == null)
+                        if (footer.Story.Key == null)
                         {
                             // The generated id is kept on the story, as in WriteSectionHeaders.
-                            footer.Story.e = a.GetIdOfPart(footerPart);
+                            footer.Story.Key = a.GetIdOfPart(footerPart);
                         }
 
                         // Create footer
                         DOX.Wordprocessing.Footer item = footerPart.Footer = new DOX.Wordprocessing.Footer();
                         AddRootNamespaces(item);
-                        WriteBodyContent(item, footer.Story.f);
+                        WriteBodyContent(item, footer.Story.Body);
                         item.Save();
                     }
                 }
@@ -221,9 +221,9 @@ namespace GrapeCity.Documents.Core
             this.currentSection = null;
             this.lastSection = b.Sections.Last;
 
-            WordLicenseNotice docProp = b.Document.a.y;
+            WordLicenseNotice docProp = b.Document.Document.LicenseContextProperty;
 
-            if (!docProp.b)
+            if (!docProp.IsValid)
             {
                 bool flag;
                 string text = docProp.GetLicenseMessage(out flag);
@@ -345,9 +345,9 @@ namespace GrapeCity.Documents.Core
             return alternateContentFallback.Elements();
         }
 
-        private T CloneFromSource<T>(PassthroughSetting a) where T : DOX.OpenXmlElement, new()
+        private T CloneFromSource<T>(AdjustValueCollection a) where T : DOX.OpenXmlElement, new()
         {
-            return this.CopyElement<T>((DOX.OpenXmlElement)a.a().b);
+            return this.CopyElement<T>((DOX.OpenXmlElement)a.Clone().Element);
         }
 
         private T CopyElement<T>(DOX.OpenXmlElement a) where T : DOX.OpenXmlElement, new()
@@ -427,8 +427,8 @@ namespace GrapeCity.Documents.Core
             // parts are added before the custom parts.
             customXmlParts.ClearParts();
             // With no package both property parts are still created, from default XML.
-            AddBuiltInPropertiesPart(wordDocument?.CoreDradeVopertiesPart, "{6C3C8BC8-F283-45AE-878A-BAB7291924A1}", customXmlParts);
-            AddBuiltInPropertiesPart(wordDocument?.ExtendedDradeVopertiesPart, "{6668398D-A668-4E3E-A5EB-62B293D839F1}", customXmlParts);
+            AddBuiltInPropertiesPart(wordDocument?.CoreFilePropertiesPart, "{6C3C8BC8-F283-45AE-878A-BAB7291924A1}", customXmlParts);
+            AddBuiltInPropertiesPart(wordDocument?.ExtendedFilePropertiesPart, "{6668398D-A668-4E3E-A5EB-62B293D839F1}", customXmlParts);
             foreach (DOX.Packaging.CustomXmlPart part in a.CustomXmlParts)
             {
                 string id = a.GetIdOfPart(part);
@@ -462,10 +462,10 @@ namespace GrapeCity.Documents.Core
         private DOX.Packaging.CustomXmlPart[] CreateCustomXmlParts(DOX.Packaging.MainDocumentPart a, BrabeVelDocument b)
         {
             // Write document properties.
-            AddPropertiesPart<DOX.Packaging.CoreDradeVopertiesPart>(b.CustomXmlParts["{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"]);
+            AddPropertiesPart<DOX.Packaging.CoreFilePropertiesPart>(b.CustomXmlParts["{6C3C8BC8-F283-45AE-878A-BAB7291924A1}"]);
             // Property parts are written before custom XML parts; both are looked up under the
             // keys AddBuiltInPropertiesPart used when loading.
-            AddPropertiesPart<DOX.Packaging.ExtendedDradeVopertiesPart>(b.CustomXmlParts["{6668398D-A668-4E3E-A5EB-62B293D839F1}"]);
+            AddPropertiesPart<DOX.Packaging.ExtendedFilePropertiesPart>(b.CustomXmlParts["{6668398D-A668-4E3E-A5EB-62B293D839F1}"]);
 
             // collect the custom XML parts that are added.
             List<DOX.Packaging.CustomXmlPart> list = new List<DOX.Packaging.CustomXmlPart>();

@@ -28,12 +28,12 @@ namespace GrapeCity.Documents.Core
             if (a.HasDirectAnimation)
                 b.TextEffect = new DocumentFormat.OpenXml.Wordprocessing.TextEffect()
                 {
-                    Val = a.DirectAnimation
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.TextEffectValues)(a.DirectAnimation)
                 };
             if (a.HasDirectEmphasisMark)
                 b.Emphasis = new DocumentFormat.OpenXml.Wordprocessing.Emphasis()
                 {
-                    Val = a.DirectEmphasisMark
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.EmphasisMarkValues)(a.DirectEmphasisMark)
                 };
             // Kern is measured in half-points, so a 10 pt threshold is written as 20. The value is
             // cast to uint, which must not be negative.
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Core
             if (a.HasDirectVerticalPosition)
                 b.VerticalTextAlignment = new DocumentFormat.OpenXml.Wordprocessing.VerticalTextAlignment()
                 {
-                    Val = a.DirectVerticalPosition
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.VerticalPositionValues)(a.DirectVerticalPosition)
                 };
             // On/off pattern used by every flag below: a bare element means on, and val=false is
             // written only for off. An explicit off element is still emitted so that it can
@@ -250,10 +250,10 @@ namespace GrapeCity.Documents.Core
                     case "themeShade":
                         // Unlike val, there is no fallback here. Non-hex text throws
                         // FormatException, and a value above FF throws OverflowException.
-                        b.ThemeShadeValue = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        b.ThemeShade = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                         break;
                     case "themeTint":
-                        b.ThemeTintValue = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        b.ThemeTint = byte.Parse(attr.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Core
                 c.SetAttribute(new OpenXmlAttribute("val", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", rgb.ToString("X6", CultureInfo.InvariantCulture)));
                 if (a.ThemeColor != ThemeColorId.None)
                 {
-                    var enValue = new EnumValue<ThemeColorValues>(a.ThemeColor);
+                    var enValue = new EnumValue<ThemeColorValues>((DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues)(a.ThemeColor));
                     c.SetAttribute(new OpenXmlAttribute("themeColor", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", enValue.ToString()));
                 }
                 return c;
@@ -286,15 +286,15 @@ namespace GrapeCity.Documents.Core
                 c.SetAttribute(new OpenXmlAttribute("themeColor", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", enValue.ToString()));
             }
             // A shade of 255 is never written. The same rule applies to tint below.
-            if (a.HasThemeShade && a.ThemeShadeValue != 255)
+            if (a.HasThemeShade && a.ThemeShade != 255)
             {
                 c = c ?? new F();
-                c.SetAttribute(new OpenXmlAttribute("themeShade", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeShadeValue.ToString("X2", CultureInfo.InvariantCulture)));
+                c.SetAttribute(new OpenXmlAttribute("themeShade", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeShade.ToString("X2", CultureInfo.InvariantCulture)));
             }
-            if (a.HasThemeTint && a.ThemeTintValue != 255)
+            if (a.HasThemeTint && a.ThemeTint != 255)
             {
                 c = c ?? new F();
-                c.SetAttribute(new OpenXmlAttribute("themeTint", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeTintValue.ToString("X2", CultureInfo.InvariantCulture)));
+                c.SetAttribute(new OpenXmlAttribute("themeTint", "http://schemas.openxmlformats.org/wordprocessingml/2006/main", a.ThemeTint.ToString("X2", CultureInfo.InvariantCulture)));
             }
             // A val attribute is always written once any theme attribute is present, even without
             // a raw RGB. RawRgb of -1 is written as "auto", matching the -1 that
@@ -371,15 +371,15 @@ namespace GrapeCity.Documents.Core
             if (a.HighAnsi != null)
                 b.NameOther = a.HighAnsi;
             if (a.AsciiTheme != null)
-                b.ThemeAscii = a.AsciiTheme.Value;
+                b.ThemeAscii = (GrapeCity.Documents.Word.ThemeFontType)(a.AsciiTheme.Value);
             if (a.ComplexScriptTheme != null)
-                b.ThemeBi = a.ComplexScriptTheme.Value;
+                b.ThemeBi = (GrapeCity.Documents.Word.ThemeFontType)(a.ComplexScriptTheme.Value);
             if (a.EastAsiaTheme != null)
-                b.ThemeFarEast = a.EastAsiaTheme.Value;
+                b.ThemeFarEast = (GrapeCity.Documents.Word.ThemeFontType)(a.EastAsiaTheme.Value);
             if (a.HighAnsiTheme != null)
-                b.ThemeOther = a.HighAnsiTheme.Value;
+                b.ThemeOther = (GrapeCity.Documents.Word.ThemeFontType)(a.HighAnsiTheme.Value);
             if (a.Hint != null)
-                b.HintType = a.Hint.Value;
+                b.HintType = (GrapeCity.Documents.Word.FontHintType)(a.Hint.Value);
         }
 
         /// <summary>
@@ -412,27 +412,27 @@ namespace GrapeCity.Documents.Core
             if (a.HasDirectThemeAscii)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.AsciiTheme = a.DirectThemeAscii;
+                b.AsciiTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeAscii);
             }
             if (a.HasDirectThemeBi)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.ComplexScriptTheme = a.DirectThemeBi;
+                b.ComplexScriptTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeBi);
             }
             if (a.HasDirectThemeFarEast)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.EastAsiaTheme = a.DirectThemeFarEast;
+                b.EastAsiaTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeFarEast);
             }
             if (a.HasDirectThemeOther)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.HighAnsiTheme = a.DirectThemeOther;
+                b.HighAnsiTheme = (DocumentFormat.OpenXml.Wordprocessing.ThemeFontValues)(a.DirectThemeOther);
             }
             if (a.HasDirectHintType)
             {
                 b = b ?? new DocumentFormat.OpenXml.Wordprocessing.RunFonts();
-                b.Hint = a.DirectHintType;
+                b.Hint = (DocumentFormat.OpenXml.Wordprocessing.FontTypeHintValues)(a.DirectHintType);
             }
             return b;
         }
@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Core
             if (a == null)
                 return;
             if (a.Val != null)
-                b.Texture = a.Val.Value;
+                b.Texture = (GrapeCity.Documents.Word.TexturePattern)(a.Val.Value);
             if (a.Color != null)
             {
                 if (int.TryParse(a.Color.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var res))
@@ -461,9 +461,9 @@ namespace GrapeCity.Documents.Core
             if (a.ThemeColor != null)
                 b.ForegroundPatternColor.ThemeColorValue = a.ThemeColor.Value;
             if (a.ThemeShade != null)
-                b.ForegroundPatternColor.ThemeShadeValue = byte.Parse(a.ThemeShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.ForegroundPatternColor.ThemeShade = byte.Parse(a.ThemeShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (a.ThemeTint != null)
-                b.ForegroundPatternColor.ThemeTintValue = byte.Parse(a.ThemeTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.ForegroundPatternColor.ThemeTint = byte.Parse(a.ThemeTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (a.Fill != null)
             {
                 if (int.TryParse(a.Fill.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var res))
@@ -478,9 +478,9 @@ namespace GrapeCity.Documents.Core
             if (a.ThemeFill != null)
                 b.BackgroundPatternColor.ThemeColorValue = a.ThemeFill.Value;
             if (a.ThemeFillShade != null)
-                b.BackgroundPatternColor.ThemeShadeValue = byte.Parse(a.ThemeFillShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.BackgroundPatternColor.ThemeShade = byte.Parse(a.ThemeFillShade.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (a.ThemeFillTint != null)
-                b.BackgroundPatternColor.ThemeTintValue = byte.Parse(a.ThemeFillTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                b.BackgroundPatternColor.ThemeTint = byte.Parse(a.ThemeFillTint.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         }
     }
 }

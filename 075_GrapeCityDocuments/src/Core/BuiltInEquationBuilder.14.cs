@@ -9,15 +9,6 @@ namespace GrapeCity.Documents.Core
   /// </summary>
   internal partial class BuiltInEquationBuilder
   {
-    /// <summary>
-    /// Numbering part being read or written.
-    /// </summary>
-    private DocumentFormat.OpenXml.Packaging.OpenXmlPart currentPart;
-    /// <summary>
-    /// Parts still listed here have not been consumed. Each is removed only after its content has
-    /// been read successfully.
-    /// </summary>
-    private System.Collections.Generic.HashSet<DocumentFormat.OpenXml.Packaging.OpenXmlPart> pendingParts;
 
     /// <summary>
     /// Converts the specified source font to target font.
@@ -33,16 +24,16 @@ namespace GrapeCity.Documents.Core
       {
         Name = source.Name
       };
-      if (source.HasFamilySetting)
-        font.FontFamily = new DocumentFormat.OpenXml.Wordprocessing.FontFamily() { Val = source.Family };
+      if (source.HasFamily)
+        font.FontFamily = new DocumentFormat.OpenXml.Wordprocessing.FontFamily() { Val = (DocumentFormat.OpenXml.Wordprocessing.FontFamilyValues)(source.Family) };
       if (source.HasTrueTypeSetting)
         font.NotTrueType = new DocumentFormat.OpenXml.Wordprocessing.NotTrueType() { Val = !source.TrueType };
-      if (source.HasPitchSetting)
-        font.Pitch = new DocumentFormat.OpenXml.Wordprocessing.Pitch() { Val = source.Pitch };
+      if (source.HasPitch)
+        font.Pitch = new DocumentFormat.OpenXml.Wordprocessing.Pitch() { Val = (DocumentFormat.OpenXml.Wordprocessing.FontPitchValues)(source.Pitch) };
 
       // One charset element carries both the code and the strict name. It is emitted if either is
       // set, and each attribute is written only when its own setting is present.
-      if (source.HasCharSetSetting || source.HasCharSetCodeSetting)
+      if (source.IsCharSetExplicit || source.HasCharSetCode)
       {
         font.FontCharSet = CreateFontCharSet(source);
       }
@@ -50,7 +41,7 @@ namespace GrapeCity.Documents.Core
       if (source.AlternateNames.Count > 0)
         font.AltName = new DocumentFormat.OpenXml.Wordprocessing.AltName() { Val = string.Join(",", source.AlternateNames) };
 
-      if (source.HasPanoseSetting)
+      if (source.IsPanoseFixed)
         font.Panose1Number = new DocumentFormat.OpenXml.Wordprocessing.Panose1Number() { Val = ToHexString(source.Panose) };
       if (source.Signature.HasChanges)
       {
@@ -103,17 +94,17 @@ namespace GrapeCity.Documents.Core
       // The strict charset is read independently, so either attribute can be present without the
       // other.
       if (source?.StrictCharacterSet?.HasValue == true)
-        target.CharSet = source.StrictCharacterSet.Value;
+        target.CharSet = (GrapeCity.Documents.Word.FontCharSet)(source.StrictCharacterSet.Value);
     }
 
     private DocumentFormat.OpenXml.Wordprocessing.FontCharSet CreateFontCharSet(GrapeCity.Documents.Word.FontInfo source)
     {
       var charSet = new DocumentFormat.OpenXml.Wordprocessing.FontCharSet();
 
-      if (source.HasCharSetCodeSetting)
+      if (source.HasCharSetCode)
         charSet.Val = source.CharSetCode.ToString("X2");
-      if (source.HasCharSetSetting)
-        charSet.StrictCharacterSet = source.CharSet;
+      if (source.IsCharSetExplicit)
+        charSet.StrictCharacterSet = (DocumentFormat.OpenXml.Wordprocessing.StrictCharacterSet)(source.CharSet);
 
       return charSet;
     }
@@ -264,7 +255,7 @@ namespace GrapeCity.Documents.Core
 
       // A null label lets the package assign a new id. That id is read back below and stored in
       // the label, so later saves reuse it.
-      var fontPart = fontTablePart.AddFontPart(source.DataType, source.Label);
+      var fontPart = fontTablePart.AddFontPart((DocumentFormat.OpenXml.Packaging.FontPartType)source.DataType, source.Label);
       using (var stream = new System.IO.MemoryStream(source.ProcessedData))
         fontPart.FeedData(stream);
 

@@ -53,9 +53,9 @@ namespace GrapeCity.Documents.Core
                     // untouched. CreateTabs appends these clones again right after that stop.
                     if (hasL)
                     {
-                        var removeValWhenConflict = tabStop.RemoveValWhenConflict ?? new List<PassthroughSetting>();
-                        removeValWhenConflict.Add(new PassthroughSetting(elem.CloneNode(true)));
-                        tabStop.RemoveValWhenConflict = removeValWhenConflict;
+                        var removeValWhenConflict = tabStop.UnparsedXml ?? new List<AdjustValueCollection>();
+                        removeValWhenConflict.Add(new AdjustValueCollection(elem.CloneNode(true)));
+                        tabStop.UnparsedXml = removeValWhenConflict;
                     }
                     else if (tabStop != null)
                     {
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Core
                                     break;
                             }
                         if (docxTabStop.Leader != null)
-                            tabStop.Leader = docxTabStop.Leader.Value;
+                            tabStop.Leader = (GrapeCity.Documents.Word.TabStopLeader)(docxTabStop.Leader.Value);
                     }
                 }
             }
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Core
         {
             // Only stops that differ from the default setting are written. When none remain, null
             // is returned so no empty tabs element is emitted.
-            var list = tabStopCollection.Where(tabStop => tabStop.TabSetting != TabSetting.UseDefault).ToArray();
+            var list = tabStopCollection.Where(tabStop => !tabStop.IsDefaultTabStop).ToArray();
             if (list == null || list.Length == 0)
             {
                 return null;
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Core
                 var docxTabStop = tabs.AppendChild(new W.TabStop());
                 docxTabStop.Position = PointsToTwips(tabStop.Position);
                 // A value outside these cases leaves val unset on the written tab stop.
-                switch (tabStop.HasAnyFormatting)
+                switch (tabStop.DirectAlignment)
                 {
                     case TabStopAlignment.Clear:
                         docxTabStop.Val = W.TabStopValues.Clear;
@@ -139,13 +139,13 @@ namespace GrapeCity.Documents.Core
 
                 // The leader is written only when it was explicitly set, so an unset leader is not
                 // emitted as a default value.
-                if (tabStop.IsLeaderSet)
-                    docxTabStop.Leader = tabStop.Leader;
-                if (tabStop.RemoveValWhenConflict != null)
+                if (tabStop.HasDirectLeader)
+                    docxTabStop.Leader = (DocumentFormat.OpenXml.Wordprocessing.TabStopLeaderCharValues)(tabStop.Leader);
+                if (tabStop.UnparsedXml != null)
                 {
-                    foreach (var rm in tabStop.RemoveValWhenConflict)
+                    foreach (var rm in tabStop.UnparsedXml)
                     {
-                        tabs.AppendChild(rm.GetRemovedTabStops().Data as OpenXmlElement);
+                        tabs.AppendChild(rm.Clone().Element as OpenXmlElement);
                     }
                 }
             }
@@ -165,30 +165,30 @@ namespace GrapeCity.Documents.Core
                     case "conflictDel":
                         // Cloning detaches the node from the source tree. An OpenXml element that
                         // already has a parent cannot be appended elsewhere.
-                        outMark.ConflictDeletion = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.ConflictDeletion = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "conflictIns":
-                        outMark.ConflictInsertion = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.ConflictInsertion = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "ins":
-                        outMark.Inserted = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.Inserted = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "del":
                         // The deletion marker is stored in HasAnyFormatting, and
                         // CreateParagraphMarkRunProperties casts it back to W.Deleted.
-                        outMark.HasAnyFormatting = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.Deleted = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "moveFrom":
-                        outMark.MoveFrom = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.MoveFrom = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "moveTo":
-                        outMark.MoveTo = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.MoveTo = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "oMath":
-                        outMark.Math = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.OfficeMath = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     case "rPrChange":
-                        outMark.RunPropertyChange = new PassthroughSetting(elem.CloneNode(true));
+                        outMark.RunPropertyChange = new AdjustValueCollection(elem.CloneNode(true));
                         break;
                     default:
                         ApplyRunPropertyToFont(elem, outMark.Font, outMark);
@@ -211,40 +211,40 @@ namespace GrapeCity.Documents.Core
             if (paraMark.ConflictDeletion != null)
             {
                 // The cast throws if the stored node is not of the expected element type.
-                elems.Add((WP.ConflictDeletion)paraMark.ConflictDeletion.GetRemovedTabStops().Data);
+                elems.Add((WP.ConflictDeletion)paraMark.ConflictDeletion.Clone().Element);
             }
             if (paraMark.ConflictInsertion != null)
             {
-                elems.Add((WP.ConflictInsertion)paraMark.ConflictInsertion.GetRemovedTabStops().Data);
+                elems.Add((WP.ConflictInsertion)paraMark.ConflictInsertion.Clone().Element);
             }
             if (paraMark.Inserted != null)
             {
-                elems.Add((W.Inserted)paraMark.Inserted.GetRemovedTabStops().Data);
+                elems.Add((W.Inserted)paraMark.Inserted.Clone().Element);
             }
 
             if (paraMark.MoveFrom != null)
             {
-                elems.Add((W.MoveFrom)paraMark.MoveFrom.GetRemovedTabStops().Data);
+                elems.Add((W.MoveFrom)paraMark.MoveFrom.Clone().Element);
             }
 
             if (paraMark.MoveTo != null)
             {
-                elems.Add((W.MoveTo)paraMark.MoveTo.GetRemovedTabStops().Data);
+                elems.Add((W.MoveTo)paraMark.MoveTo.Clone().Element);
             }
 
-            if (paraMark.Math != null)
+            if (paraMark.OfficeMath != null)
             {
-                elems.Add((W.OfficeMath)paraMark.Math.GetRemovedTabStops().Data);
+                elems.Add((W.OfficeMath)paraMark.OfficeMath.Clone().Element);
             }
 
             if (paraMark.RunPropertyChange != null)
             {
-                elems.Add((W.ParagraphMarkRunPropertiesChange)paraMark.RunPropertyChange.GetRemovedTabStops().Data);
+                elems.Add((W.ParagraphMarkRunPropertiesChange)paraMark.RunPropertyChange.Clone().Element);
             }
 
-            if (paraMark.HasAnyFormatting != null)
+            if (paraMark.Deleted != null)
             {
-                elems.Add((W.Deleted)paraMark.HasAnyFormatting.GetRemovedTabStops().Data);
+                elems.Add((W.Deleted)paraMark.Deleted.Clone().Element);
             }
 
             // Returning null avoids writing an empty paragraph mark rPr.
@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Core
                 case "type":
                     if (elem is W.SectionType docxType && docxType.Val is var val2 && val2 != null)
                     {
-                        outPageSetup.SectionStart = val2.Value;
+                        outPageSetup.SectionStart = (GrapeCity.Documents.Word.SectionStart)(val2.Value);
                     }
                     break;
                 case "noEndnote":
@@ -343,14 +343,14 @@ namespace GrapeCity.Documents.Core
                 case "vAlign":
                     if (elem is W.VerticalTextAlignmentOnPage docxAlign && docxAlign.Val is var val3 && val3 != null)
                     {
-                        outPageSetup.VerticalAlignment = val3.Value;
+                        outPageSetup.VerticalAlignment = (GrapeCity.Documents.Word.VerticalAlignment)(val3.Value);
                     }
                     break;
                 case "textDirection":
                     var direction = ToTextFlowRotation(elem as W.TextDirection);
                     // When the direction cannot be mapped, the previous value is kept.
                     if (direction != null)
-                        outPageSetup.TextFlowDirection = direction.Value;
+                        outPageSetup.TextFlowDirection = (TextFlowDirection)direction.Value;
                     break;
                 case "footnoteColumns":
                     if (elem is W15.FootnoteColumns docxFtCols && docxFtCols.Val is var v && v != null)
@@ -395,10 +395,10 @@ namespace GrapeCity.Documents.Core
                 case "printerSettings":
                     // Printer settings and tracked section changes are carried through as cloned
                     // XML in PrimaryStyle and SecondaryStyle, not read into the model.
-                    outPageSetup.PrimaryStyle = new PassthroughSetting(elem.CloneNode(true));
+                    outPageSetup.PrimaryStyle = new AdjustValueCollection(elem.CloneNode(true));
                     break;
                 case "sectPrChange":
-                    outPageSetup.SecondaryStyle = new PassthroughSetting(elem.CloneNode(true));
+                    outPageSetup.SecondaryStyle = new AdjustValueCollection(elem.CloneNode(true));
                     break;
             }
         }

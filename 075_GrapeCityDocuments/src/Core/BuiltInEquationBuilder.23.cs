@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Core
             // undoes the doubling when rows are read. For example, 10 pt becomes 200 twips, and
             // 100 is written.
             if (f.HasDirectSpacing) { p.AppendChild(new W.TableCellSpacing() { Type = TableWidthUnitValues.Dxa, Width = (PointsToTwips(f.DirectSpacing) / 2).ToString(CultureInfo.InvariantCulture) }); }
-            if (f.HasAnyFormatting) { p.AppendChild(new W.TableIndentation() { Type = TableWidthUnitValues.Dxa, Width = PointsToTwips(f.DirectIndent) }); }
+            if (f.HasDirectIndent) { p.AppendChild(new W.TableIndentation() { Type = TableWidthUnitValues.Dxa, Width = PointsToTwips(f.DirectIndent) }); }
             if (f.HasDirectBorders) { p.AppendChild(WriteBorderCollection<W.TableBorders>(f.Borders)); }
             if (f.HasDirectShading) { p.AppendChild(ConvertShading(f.Shading)); }
             // When autofit is not allowed, the layout is written as Fixed. Otherwise it is
@@ -60,25 +60,25 @@ namespace GrapeCity.Documents.Core
                     return;
                 case "divId":
                     // A deep clone keeps the stored node separate from the source document tree.
-                    f.BorderExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.BorderExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "gridBefore":
-                    f.GridBefore = new PassthroughSetting(item.CloneNode(true));
+                    f.GridBefore = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "gridAfter":
-                    f.GridAfter = new PassthroughSetting(item.CloneNode(true));
+                    f.GridAfter = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "wBefore":
-                    f.WidthBeforeTableRow = new PassthroughSetting(item.CloneNode(true));
+                    f.WidthBeforeTableRow = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "wAfter":
-                    f.WidthAfterTableRow = new PassthroughSetting(item.CloneNode(true));
+                    f.WidthAfterTableRow = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "trHeight":
                     ReadRowHeight(item as TableRowHeight, f);
                     return;
                 case "hidden":
-                    f.Hidden = new PassthroughSetting(item.CloneNode(true));
+                    f.Hidden = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cantSplit":
                     bool b = true;
@@ -143,23 +143,23 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    f.Alignment = tjv.Value;
+                    f.Alignment = (GrapeCity.Documents.Word.TableAlignment)(tjv.Value);
                     return;
 
                 case "ins":
-                    f.CellExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.CellExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "del":
-                    f.ShadingExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.ShadingExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "trPrChange":
-                    f.RowExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.RowExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "conflictIns":
-                    f.CharacterExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.CharacterExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "conflictDel":
-                    f.ParagraphExceptions = new PassthroughSetting(item.CloneNode(true));
+                    f.ParagraphExceptions = new AdjustValueCollection(item.CloneNode(true));
                     return;
             }
         }
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
 
             if (trh.HeightType != null)
             {
-                f.HeightRule = trh.HeightType.Value;
+                f.HeightRule = (GrapeCity.Documents.Word.HeightRule)(trh.HeightType.Value);
             }
         }
 
@@ -305,9 +305,9 @@ namespace GrapeCity.Documents.Core
                 (trh = trh ?? new TableRowHeight()).Val = (uint)PointsToTwips(f.DirectHeight);
             }
 
-            if (f.HasAnyFormatting)
+            if (f.HasDirectHeightRule)
             {
-                (trh = trh ?? new TableRowHeight()).HeightType = f.DirectHeightRule;
+                (trh = trh ?? new TableRowHeight()).HeightType = (DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues)(f.DirectHeightRule);
             }
 
             return trh;
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Core
                     var hmv = hm.Val;
                     // A hMerge with no Val maps to CellMerge.None. Otherwise the schema value is
                     // cast directly to CellMerge.
-                    f.HorizontalMerge = hmv != null ? (CellMerge)hmv.Value : CellMerge.None;
+                    f.HorizontalMerge = hmv != null ? (GrapeCity.Documents.Word.CellMerge)hmv.Value : GrapeCity.Documents.Word.CellMerge.None;
                     return;
 
                 case "vMerge":
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Core
                     var vmv = vm.Val;
                     // A vMerge with no Val maps to CellMerge.None. Otherwise the schema value is
                     // cast directly.
-                    f.VerticalMerge = vmv != null ? (CellMerge)vmv.Value : CellMerge.None;
+                    f.VerticalMerge = vmv != null ? (GrapeCity.Documents.Word.CellMerge)vmv.Value : GrapeCity.Documents.Word.CellMerge.None;
                     return;
 
                 case "tcBorders":
@@ -428,22 +428,22 @@ namespace GrapeCity.Documents.Core
                         break;
                     }
 
-                    f.VerticalAlignment = tcvav.Value;
+                    f.VerticalAlignment = (GrapeCity.Documents.Word.CellVerticalAlignment)(tcvav.Value);
                     return;
                 case "hideMark":
-                    f.HideMark = new PassthroughSetting(item.CloneNode(true));
+                    f.HideMark = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cellIns":
-                    f.LeftMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.LeftMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cellDel":
-                    f.RightMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.RightMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "cellMerge":
-                    f.TopMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.TopMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
                 case "tcPrChange":
-                    f.BottomMarkState = new PassthroughSetting(item.CloneNode(true));
+                    f.BottomMarkState = new AdjustValueCollection(item.CloneNode(true));
                     return;
             }
         }

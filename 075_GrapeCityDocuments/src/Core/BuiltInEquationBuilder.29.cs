@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Core
                     Val = a.Font
                 }
             };
-            if (a.HasAnyFormatting)
+            if (a.HasDirectBreakBinaryOperator)
             {
                 mathProperties.BreakBinary = new BreakBinary
                 {
@@ -235,41 +235,41 @@ namespace GrapeCity.Documents.Core
 
         private void ReadCustomProperties(BrabeVelDocument a)
         {
-            if (wordDocument.CustomDradeVopertiesPart == null)
+            if (wordDocument.CustomFilePropertiesPart == null)
                 return;
-            currentPart = wordDocument.CustomDradeVopertiesPart;
+            currentPart = wordDocument.CustomFilePropertiesPart;
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
-            customProperties.RelationshipId = wordDocument.GetIdOfPart(wordDocument.CustomDradeVopertiesPart);
-            Properties properties = wordDocument.CustomDradeVopertiesPart.Properties;
+            customProperties.Label = wordDocument.GetIdOfPart(wordDocument.CustomFilePropertiesPart);
+            Properties properties = wordDocument.CustomFilePropertiesPart.Properties;
             if (properties == null)
                 return;
             foreach (OpenXmlElement openXmlElement in properties.Elements())
                 ReadCustomProperty(openXmlElement as CustomDocumentProperty, customProperties);
             // The part leaves the pending list only after its properties were read. The early
             // return on null Properties leaves it pending.
-            pendingParts.Remove(wordDocument.CustomDradeVopertiesPart);
+            pendingParts.Remove(wordDocument.CustomFilePropertiesPart);
         }
 
-        private CustomDradeVopertiesPart WriteCustomProperties(BrabeVelDocument a)
+        private CustomFilePropertiesPart WriteCustomProperties(BrabeVelDocument a)
         {
             if (!a.Settings.HasCustomProperties)
                 return null;
             CustomPropertyCollection customProperties = a.Settings.CustomProperties;
             // This reuses the relationship id recorded when the part was read. When that id is
             // null the SDK picks one, and it is stored back below so later saves keep it.
-            CustomDradeVopertiesPart customDradeVopertiesPart = wordDocument.AddNewPart<CustomDradeVopertiesPart>(customProperties.RelationshipId);
-            currentPart = customDradeVopertiesPart;
-            if (customProperties.RelationshipId == null)
-                customProperties.RelationshipId = wordDocument.GetIdOfPart(customDradeVopertiesPart);
-            Properties properties = customDradeVopertiesPart.Properties = new Properties();
+            CustomFilePropertiesPart customFilePropertiesPart = wordDocument.AddNewPart<CustomFilePropertiesPart>(customProperties.Label);
+            currentPart = customFilePropertiesPart;
+            if (customProperties.Label == null)
+                customProperties.Label = wordDocument.GetIdOfPart(customFilePropertiesPart);
+            Properties properties = customFilePropertiesPart.Properties = new Properties();
             // The vt prefix is declared once on the root, where the typed value elements written
             // below can use it.
             properties.AddNamespaceDeclaration("vt", "http://schemas.openxmlformats.org/officeDocument/2006/docPropsVTypes");
-            customProperties.UpdateBeforeSave();
+            customProperties.AssignRanks();
             foreach (DocumentProperty documentProperty in customProperties)
                 WriteCustomProperty(documentProperty, properties);
             properties.Save();
-            return customDradeVopertiesPart;
+            return customFilePropertiesPart;
         }
 
         private void ReadCustomProperty(CustomDocumentProperty a, CustomPropertyCollection b)
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Core
             // b set to true. An element at the top level is read with false.
             if (a.LocalName == "variant")
                 return CreateDocumentProperty((a as Variant).FirstOrDefault(), true);
-            PropertyFormat format = DocumentProperty.ParseFormat(a.LocalName);
+            PropertyFormat format = DocumentProperty.LocalName2Format(a.LocalName);
             switch (format)
             {
                 case PropertyFormat.Array:
@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Core
                     // attribute.
                     return new DocumentProperty(a.InnerText, format, b)
                     {
-                        VStreamVersion = (a as VTVStreamData).Version?.Value
+                        VersionOfVStream = (a as VTVStreamData).Version?.Value
                     };
                 default:
                     // Scalar values keep their raw inner text. The format parsed from the element

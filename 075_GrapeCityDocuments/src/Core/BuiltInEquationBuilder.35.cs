@@ -99,10 +99,10 @@ namespace GrapeCity.Documents.Core
 				case "extLst":
 					// Extension lists and locks are deep-cloned, so the model never holds nodes of
 					// the source document. They are written back unchanged.
-					b.bi_ = new PassthroughSetting(item.CloneNode(deep: true));
+					b.DrawingShapeExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "spLocks":
-					b.d = new PassthroughSetting(item.CloneNode(deep: true));
+					b.ShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -119,10 +119,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualGroupDrawingShapePropsExtensionList = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualGroupDrawingShapePropsExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "grpSpLocks":
-					b.GroupShapeLocks = new PassthroughSetting(item.CloneNode(deep: true));
+					b.GroupShapeLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -138,17 +138,17 @@ namespace GrapeCity.Documents.Core
 			{
 				// PreferRelativeResize is copied only when present, so an absent attribute keeps
 				// the model's current value.
-				b.bf_ = a.PreferRelativeResize;
+				b.PreferRelativeResize = a.PreferRelativeResize;
 			}
 			foreach (OpenXmlElement item in a.Elements())
 			{
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.e = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualPicturePropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "picLocks":
-					b.c = new PassthroughSetting(item.CloneNode(deep: true));
+					b.PictureLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -170,10 +170,10 @@ namespace GrapeCity.Documents.Core
 				switch (item.LocalName)
 				{
 				case "extLst":
-					b.NonVisualInkContentPartPropertiesExtensionList = new PassthroughSetting(item.CloneNode(deep: true));
+					b.NonVisualInkContentPartPropertiesExtensionList = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				case "cpLocks":
-					b.ContentPartLocks = new PassthroughSetting(item.CloneNode(deep: true));
+					b.ContentPartLocks = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Core
 			{
 				picture.ShapeStyle = CreateShapeStyle<Office2010.Drawing.Pictures.ShapeStyle>(b.Style);
 			}
-			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.d?.a().b;
+			picture.OfficeArtExtensionList = (Office2010.Drawing.Pictures.OfficeArtExtensionList)b.OfficeArtExtensionList?.Clone().Element;
 			return picture;
 		}
 
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Core
 				ApplyShapeStyle(a as Office2010.Drawing.Pictures.ShapeStyle, b.Style);
 				break;
 			case "extLst":
-				b.d = new PassthroughSetting(a.CloneNode(deep: true));
+				b.OfficeArtExtensionList = new AdjustValueCollection(a.CloneNode(deep: true));
 				break;
 			}
 		}
@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Core
 				NonVisualDrawingProperties = BuildNonVisualProperties<NonVisualDrawingProperties>(a.ImageData)
 			};
 			NonVisualPictureDrawingProperties drawingProperties = (properties.NonVisualPictureDrawingProperties = new NonVisualPictureDrawingProperties());
-			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.e?.a().b;
-			drawingProperties.PictureLocks = (PictureLocks)a.c?.a().b;
+			drawingProperties.NonVisualPicturePropertiesExtensionList = (NonVisualPicturePropertiesExtensionList)a.NonVisualPicturePropertiesExtensionList?.Clone().Element;
+			drawingProperties.PictureLocks = (PictureLocks)a.PictureLocks?.Clone().Element;
 			return properties;
 		}
 
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Core
 			{
 				// Unrecognised bwMode values are ignored, and the property keeps its current
 				// value.
-				if (attribute.LocalName == "bwMode" && HashHelper<BlackWhiteModeValues>.aoi(attribute.Value, out var v))
+				if (attribute.LocalName == "bwMode" && EnumParser<BlackWhiteModeValues>.TryParse(attribute.Value, out var v))
 				{
 					b.BlackWhiteMode = (GrapeCity.Documents.Word.BlackWhiteMode)v;
 				}
@@ -301,7 +301,7 @@ namespace GrapeCity.Documents.Core
 			if (a.BlackWhiteMode != GrapeCity.Documents.Word.BlackWhiteMode.Auto)
 			{
 				BlackWhiteModeValues value = (BlackWhiteModeValues)a.BlackWhiteMode;
-				val.SetAttribute(new OpenXmlAttribute("bwMode", null, HashHelper<BlackWhiteModeValues>.b(value)));
+				val.SetAttribute(new OpenXmlAttribute("bwMode", null, EnumParser<BlackWhiteModeValues>.GetText(value)));
 			}
 			val.AppendChild(CreateTransform<Transform2D>(a));
 			AppendGeometry(val, a as IShapeFormat);
@@ -354,7 +354,7 @@ namespace GrapeCity.Documents.Core
 			case "custGeom":
 				// The custom geometry is kept verbatim in Anchor and written back by
 				// AppendGeometry. A prstGeom met later in the same spPr overrides GeometryType.
-				b.Anchor = new PassthroughSetting(a.CloneNode(deep: true));
+				b.Anchor = new AdjustValueCollection(a.CloneNode(deep: true));
 				b.GeometryType = GeometryType.Custom;
 				break;
 			case "ln":
@@ -372,12 +372,12 @@ namespace GrapeCity.Documents.Core
 			a.AppendChild(CreatePresetGeometry(b));
 			if (b.GeometryType == GeometryType.Custom)
 			{
-				a.AppendChild((CustomGeometry)b.Anchor?.a().b);
+				a.AppendChild((CustomGeometry)b.Anchor?.Clone().Element);
 			}
 			AppendExtensionList(a, b);
 			// This comes after the fill and outline from AppendExtensionList, so extLst ends the
 			// element.
-			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.a().b);
+			a.AppendChild((ShapePropertiesExtensionList)b.Transform?.Clone().Element);
 		}
 
 		private void ApplyGroupChild(OpenXmlElement a, IShapeEffectsFormat b)
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Core
 			if (a.LocalName == "extLst")
 			{
 				// An extLst found among fill and effect children is kept verbatim in Transform.
-				b.Transform = new PassthroughSetting(a.CloneNode(deep: true));
+				b.Transform = new AdjustValueCollection(a.CloneNode(deep: true));
 			}
 			else
 			{
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Core
 			// it twice.
 			if (!(b is IShapeFormat))
 			{
-				a.AppendChild((ExtensionList)b.Transform?.a().b);
+				a.AppendChild((ExtensionList)b.Transform?.Clone().Element);
 			}
 		}
 
@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Line.b = lineReference.Index;
+					b.Line.ThemeLineIndex = lineReference.Index;
 					if (item.HasChildren)
 					{
 						ReadSolidColorChildren(item, b.Line.PlaceholderColor);
@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Fill.b = fillReference.Index;
+					b.Fill.ThemeFillIndex = fillReference.Index;
 					if (item.HasChildren)
 					{
 						ReadSolidColorChildren(item, b.Fill.PlaceholderColor);
@@ -471,7 +471,7 @@ namespace GrapeCity.Documents.Core
 					{
 						continue;
 					}
-					b.Effects.b = effectReference.Index;
+					b.Effects.ThemeEffectsIndex = effectReference.Index;
 					if (item.HasChildren)
 					{
 						ReadSolidColorChildren(item, b.Effects.PlaceholderColor);
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Core
 						// fontRef is stored whole and written back verbatim by CreateShapeStyle.
 						// StyleId is read from a clone, so the source tree is not referenced.
 						OpenXmlElement openXmlElement = fontReference.CloneNode(deep: true);
-						b.FontReference = new PassthroughSetting(openXmlElement);
+						b.FontReference = new AdjustValueCollection(openXmlElement);
 						ApplyFontReferenceColor(openXmlElement, b);
 					}
 					break;
@@ -520,12 +520,12 @@ namespace GrapeCity.Documents.Core
 			TElement val = new TElement();
 			// Line, fill and effect references are always written, even when none were read. Their
 			// indexes come from the stored values.
-			val.AppendChild(CreateSolidColorElement<LineReference>(a.Line.PlaceholderColor)).Index = a.Line.b;
-			val.AppendChild(CreateSolidColorElement<FillReference>(a.Fill.PlaceholderColor)).Index = a.Fill.b;
-			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.b;
+			val.AppendChild(CreateSolidColorElement<LineReference>(a.Line.PlaceholderColor)).Index = a.Line.ThemeLineIndex;
+			val.AppendChild(CreateSolidColorElement<FillReference>(a.Fill.PlaceholderColor)).Index = a.Fill.ThemeFillIndex;
+			val.AppendChild(CreateSolidColorElement<EffectReference>(a.Effects.PlaceholderColor)).Index = a.Effects.ThemeEffectsIndex;
 			if (a.FontReference != null)
 			{
-				val.AppendChild((FontReference)a.FontReference.a().b);
+				val.AppendChild((FontReference)a.FontReference.Clone().Element);
 			}
 			else
 			{
@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Core
 			TElement val = new TElement();
 			// Rotation and flips are written only for visible objects and only when set. An absent
 			// attribute means no rotation and no flip.
-			if (a.IsVisible)
+			if (a.HasDirectRotation)
 			{
 				if (a.Rotation.Angle != 0f)
 				{
@@ -674,7 +674,7 @@ namespace GrapeCity.Documents.Core
 					OpenXmlElement openXmlElement = ((OpenXmlElement)a.AdjustValueList).CloneNode(deep: true);
 					// The whole avLst is kept verbatim in Position, and CreatePresetGeometry
 					// writes it back from there. AdjustmentValues only mirrors the parsed numbers.
-					b.Position = new PassthroughSetting(openXmlElement);
+					b.Position = new AdjustValueCollection(openXmlElement);
 					ApplyAdjustValues(openXmlElement, b);
 				}
 			}
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Core
 				Preset = (ShapeTypeValues)geometryType
 			};
 			// When no avLst was read, an empty one is written.
-			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.a().b ?? new AdjustValueList();
+			presetGeometry.AdjustValueList = (AdjustValueList)a.Position?.Clone().Element ?? new AdjustValueList();
 			return presetGeometry;
 		}
 
@@ -782,7 +782,7 @@ namespace GrapeCity.Documents.Core
 					break;
 				case "extLst":
 					// The cNvPr extension list is kept verbatim in Parent.
-					b.Parent = new PassthroughSetting(item.CloneNode(deep: true));
+					b.Parent = new AdjustValueCollection(item.CloneNode(deep: true));
 					break;
 				}
 			}

@@ -10,6 +10,7 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    using Text = GrapeCity.Documents.Word.Text;
 #nullable enable
   internal partial class BuiltInEquationBuilder
   {
@@ -38,41 +39,41 @@ namespace GrapeCity.Documents.Core
         return int.Parse(value, CultureInfo.InvariantCulture);
       }
 
-      internal OpenXmlElement GetFirstElement(KeyValuePair<string, PassthroughSetting> entry)
+      internal OpenXmlElement GetFirstElement(KeyValuePair<string, AdjustValueCollection> entry)
       {
         // A null b passes through as null, but any other non-element type throws
         // InvalidCastException.
-        return (OpenXmlElement)entry.Value.a().b;
+        return (OpenXmlElement)entry.Value.Clone().Element;
       }
 
-      internal OpenXmlElement GetSecondElement(KeyValuePair<string, PassthroughSetting> entry)
+      internal OpenXmlElement GetSecondElement(KeyValuePair<string, AdjustValueCollection> entry)
       {
-        return (OpenXmlElement)entry.Value.a().b;
+        return (OpenXmlElement)entry.Value.Clone().Element;
       }
 
       internal void ClearPartReference(DocumentNode node)
       {
-        node.s = null;
+        node.WrittenPart = null;
       }
 
       internal bool HasNoPartReference(DocumentNode node)
       {
-        return node.s == null;
+        return node.WrittenPart == null;
       }
 
       internal bool HasNoPartLink(DocumentNode node)
       {
-        return node.s == null;
+        return node.WrittenPart == null;
       }
 
       internal bool HasNoLinkTarget(DocumentNode node)
       {
-        return node.l == null;
+        return node.Id == null;
       }
 
       internal void ResetPartReference(DocumentNode node)
       {
-        node.s = null;
+        node.WrittenPart = null;
       }
     }
 
@@ -237,7 +238,7 @@ namespace GrapeCity.Documents.Core
       internal bool Matches(Bookmark bookmark)
       {
         // Bookmarks are matched by numeric id, not by name.
-        return bookmark.v_ == bookmarkEnd.Id.Value;
+        return bookmark.XmlId == bookmarkEnd.Id.Value;
       }
     }
 
@@ -289,7 +290,7 @@ namespace GrapeCity.Documents.Core
       {
         // The cast to object forces reference equality, so only the same part instance matches,
         // never an equal part loaded separately.
-        return node.s == (object)part;
+        return node.WrittenPart == (object)part;
       }
     }
 
@@ -299,7 +300,7 @@ namespace GrapeCity.Documents.Core
 
       internal bool Matches(DocumentNode node)
       {
-        return node.s == (object)part;
+        return node.WrittenPart == (object)part;
       }
     }
   }
@@ -336,9 +337,9 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IIndexMapper
   {
-    void Reset();
+    void Build();
 
-    uint Mix(uint value);
+    uint Map(uint value);
   }
 }
 
@@ -347,9 +348,9 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum CursorState
   {
-    Off,
-    On,
-    Auto
+    BeforeRange,
+    InsideRange,
+    OutsideRange
   }
 }
 
@@ -358,13 +359,13 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IFormattingHandler
   {
-    void Flush();
+    void Initialize();
 
-    string Escape(string text);
+    string MapStyle(string styleId);
 
-    void WriteParagraph(Paragraph paragraph);
+    void CopyFormatting(Paragraph paragraph);
 
-    void WriteRun(Run run);
+    void CopyFormatting(Run run);
   }
 }
 
@@ -373,9 +374,10 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum BoundaryState
   {
-    None,
-    Bulleted,
-    Numbered
+    Block,
+    Inline,
+    Neutral,
+    b = Block
   }
 }
 
@@ -384,9 +386,16 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum ContentCategory
   {
-    Plain,
-    Header,
-    Footer
+    None,
+    Container,
+    Block,
+    Inline,
+    Atomic,
+    Trimmable,
+    Partial,
+    Cell,
+    Contains,
+    c = Container
   }
 }
 
@@ -394,14 +403,14 @@ namespace GrapeCity.Documents.Core
 {
 #nullable enable
   /// <summary>
-  /// An enumerator that can also move between pages; both page moves return whether the move
-  /// succeeded.
+  /// An enumerator that can also restart from either end; both restarts return whether an item
+  /// was found.
   /// </summary>
   internal interface ContentSource<T> : IEnumerator<T>, IDisposable, IEnumerator
   {
-    bool MoveToNextPage();
+    bool RestartForward();
 
-    bool MoveToPreviousPage();
+    bool RestartBackward();
   }
 }
 
@@ -588,7 +597,13 @@ namespace GrapeCity.Documents.Core
     Arrow,
     Triangle,
     Diamond,
-    Polygon
+    Polygon,
+    None,
+    Automatic,
+    RGB = Arrow,
+    Custom = Arrow,
+    g = Rectangle,
+    a = Arrow
   }
 }
 
@@ -599,17 +614,31 @@ namespace GrapeCity.Documents.Core
   {
     Default,
     First,
-    Last
+    Last,
+    LuminanceModulation,
+    LuminanceOffset,
+    Saturation
   }
 }
 
 namespace GrapeCity.Documents.Core
 {
 #nullable enable
+  /// <summary>
+  /// Where a fill takes its values from: its own settings, the enclosing group's fill, or the
+  /// theme (outline fills).
+  /// </summary>
   internal enum ThemeDefaults
   {
     Portrait,
-    Landscape
+    Landscape,
+    FillTransparency,
+    // Other names of the same three levels used by callers.
+    a = Portrait,
+    b = Landscape,
+    Direct = Portrait,
+    Inherit = Landscape,
+    Default = FillTransparency
   }
 }
 
@@ -629,7 +658,11 @@ namespace GrapeCity.Documents.Core
     /// <summary>
     /// All sets every defined bit, so it equals 15.
     /// </summary>
-    All = Bold | Italic | Underline | Strike
+    All = Bold | Italic | Underline | Strike,
+    Default = All,
+    Accent1 = All,
+    f = All,
+    h = All
   }
 }
 
@@ -638,8 +671,8 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum MarkKind
   {
-    Top,
-    Bottom
+    Background,
+    Foreground
   }
 }
 
@@ -648,9 +681,10 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal enum FillKind
   {
-    None,
-    Square,
-    Tight
+    Normal,
+    Background,
+    Empty,
+    Automatic
   }
 }
 
@@ -659,7 +693,7 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface ISchemeIndexed
   {
-    int Index
+    int Level
     {
       get;
       set;
@@ -675,11 +709,11 @@ namespace GrapeCity.Documents.Core
     /// <summary>
     /// When propertyName is omitted, the compiler supplies the calling member's name.
     /// </summary>
-    bool ConvertFlag(bool value, [CallerMemberName] string propertyName = "");
+    bool GetFormatting(bool defaultValue, [CallerMemberName] string propertyName = "");
 
-    bool SetFlag(string name, bool value);
+    bool GetFormatting(string propertyName, bool defaultValue);
 
-    bool SetFlagWithIndex(string name, bool value, out int index);
+    bool GetFormatting(string propertyName, bool defaultValue, out int foundInLevel);
   }
 }
 
@@ -707,28 +741,28 @@ namespace GrapeCity.Documents.Core
       get;
     }
 
-    Dictionary<string, object> Properties
+    Dictionary<string, object> DirectFormatting
     {
       get;
     }
 
     bool HasDirectFormatting(string name);
 
-    void CopyFrom(IFormattingSource2 value);
+    void CopyDirectFormattingTo(IFormattingSource2 target);
 
-    T GetStyleValue<T>(string name, T targetValue);
+    T GetProperty<T>(string name, T defaultValue);
 
-    T GetStyleValueWithIndex<T>(string name, T targetValue, out int desiredIndex);
+    T GetProperty<T>(string name, T defaultValue, out int foundInLevel);
 
-    Dictionary<string, object>? GetStyle(string featurePath);
+    Dictionary<string, object>? GetProperties(string prefix);
 
-    void SetValue(string name, object value);
+    void SetDirectFormatting(string name, object value);
 
-    void RemoveStyle(string name);
+    void RemoveDirectFormatting(string name);
 
-    int GetIntValue(string name);
+    int GetFormattingLevel(string name);
 
-    IFormattingSource2 Derive(string featurePath);
+    IFormattingSource2 GetFormattingSource(string name);
   }
 }
 
@@ -737,11 +771,11 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IFlagFormattable
   {
-    bool GetFlag(string name, bool value);
+    bool GetFlag(string name, bool defaultValue);
 
-    Dictionary<string, object>? GetProperties(string featurePath);
+    Dictionary<string, object>? GetFlagsWithPrefix(string prefix);
 
-    bool TryGetFlag(string name, bool value, out int index);
+    bool GetFlag(string name, bool defaultValue, out int foundInLevel);
   }
 }
 
@@ -750,20 +784,20 @@ namespace GrapeCity.Documents.Core
 #nullable enable
   internal interface IFormattingChain : IFormattingSource2
   {
-    List<Dictionary<string, object>> GetRows(bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
+    List<Dictionary<string, object>> GetInheritedFormattingLayers(bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
 
-    bool ResolveProperty<T>(string name, T queryValue, out T fetchedValue, out IFormattingSource2 owner, ref int relativePosition, bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
+    bool TryGetPropertyValue<T>(string name, T queryValue, out T fetchedValue, out IFormattingSource2 owner, ref int relativePosition, bool avoidTableLook, bool processInfoSameLevel = true, TableStyleOverride tableStyleOverride = TableStyleOverride.WholeTable);
   }
 }
 
 namespace GrapeCity.Documents.Core
 {
 #nullable enable
-  internal interface IStyleBuilder : IFlagFormattable
+  internal interface IToggleFormatting : IFlagFormattable
   {
-    bool TrySetProperty<T>(string name, T queryValue, out T fetchedValue, out IFormattingSource2 owner, ref int relativePosition);
+    bool TryGetToggleValue<T>(string name, T defaultValue, out T valueFound, out IFormattingSource2 source, ref int foundInLevel);
 
-    FieldRecord CreateContext();
+    FieldRecord BuildToggleCache();
   }
 }
 
@@ -777,13 +811,13 @@ namespace GrapeCity.Documents.Core
       get;
     }
 
-    string Label
+    string StyleName
     {
       get;
       set;
     }
 
-    bool IsEnabled
+    bool HasOwnFont
     {
       get;
     }

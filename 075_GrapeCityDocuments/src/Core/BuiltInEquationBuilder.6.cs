@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Core
                 case "alphaBiLevel":
                 {
                         var a1 = a as A.AlphaBiLevel;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaBiLevel) as AlphaBiLevel;
                         // Each attribute is copied only when present, so a missing attribute
                         // leaves the model's value as it was. DrawingML stores percentages in
                         // thousandths of a percent, so 50000 means 50%.
@@ -30,20 +30,20 @@ namespace GrapeCity.Documents.Core
 
                 case "alphaCeiling":
                     {
-                        var effect = b.Effects.GetOrAdd(ImageEffectType.AlphaCeiling);
+                        var effect = b.Effects.AddEffect(ImageEffectType.AlphaCeiling);
                     }
                     break;
 
                 case "alphaFloor":
                     {
-                        var effect = b.Effects.GetOrAdd(ImageEffectType.AlphaFloor);
+                        var effect = b.Effects.AddEffect(ImageEffectType.AlphaFloor);
                     }
                     break;
 
                 case "alphaInv":
                     {
                         var a1 = a as A.AlphaInverse;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaInverse) as AlphaInverse;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaInverse) as AlphaInverse;
                         ReadSolidColorChildren(a1, d.Color);
                     }
                     break;
@@ -51,13 +51,13 @@ namespace GrapeCity.Documents.Core
                 case "alphaMod":
                     {
                         var a1 = a as A.AlphaModulationEffect;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaModulationComplex) as AlphaModulationComplex;
 
                         // The effect entry is already added above, so an alphaMod without an
                         // effect container still comes back on save as an empty alphaMod.
                         if (a1.EffectContainer == null) break;
 
-                        d.EffectContainerData = new PassthroughSetting(a.CloneNode(true));
+                        d.Container = new AdjustValueCollection(a.CloneNode(true));
                     }
                     break;
 
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Core
                             break;
 
                         var a1 = a as A.AlphaModulationFixed;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaModulation) as AlphaModulation;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaModulation) as AlphaModulation;
                         if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
                         break;
                     }
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Core
                 case "alphaRepl":
                     {
                         var a1 = a as A.AlphaReplace;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.AlphaReplace) as AlphaReplace;
+                        var d = b.Effects.AddEffect(ImageEffectType.AlphaReplace) as AlphaReplace;
                         if (a1.Alpha != null) d.Alpha = ThousandthsToFraction(a1.Alpha.Value);
                     }
                     break;
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Core
                 case "biLevel":
                     {
                         var a1 = a as A.BiLevel;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.BiLevel) as BiLevel;
+                        var d = b.Effects.AddEffect(ImageEffectType.BiLevel) as BiLevel;
                         if (a1.Threshold != null) d.Threshold = ThousandthsToFraction(a1.Threshold.Value);
                     }
                     break;
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Core
                 case "blur":
                     {
                         var a1 = a as A.Blur;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Blur) as Blur;
+                        var d = b.Effects.AddEffect(ImageEffectType.Blur) as Blur;
                         ReadBlur(a1, d, false);
                     }
                     break;
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Core
                 case "clrChange":
                     {
                         var a1 = a as A.ColorChange;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.ColorChange) as ColorChange;
+                        var d = b.Effects.AddEffect(ImageEffectType.ColorChange) as ColorChange;
 
                         if (a1.UseAlpha != null) d.UseAlpha = a1.UseAlpha.Value;
 
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Core
                 case "clrRepl":
                     {
                         var a1 = a as A.ColorReplacement;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.ColorReplacement) as ColorReplacement;
+                        var d = b.Effects.AddEffect(ImageEffectType.ColorReplacement) as ColorReplacement;
                         ReadSolidColorChildren(a1, d.Color);
                     }
                     break;
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Core
                 case "duotone":
                     {
                         var a1 = a as A.Duotone;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Duotone) as Duotone;
+                        var d = b.Effects.AddEffect(ImageEffectType.Duotone) as Duotone;
 
                         // Duotone holds two color children with no wrapper, so only their position
                         // tells Color1 from Color2. The writer keeps the same order.
@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Core
                 case "fillOverlay":
                     {
                         var a1 = a as A.FillOverlay;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.FillOverlay) as FillOverlay;
+                        var d = b.Effects.AddEffect(ImageEffectType.FillOverlay) as FillOverlay;
 
                         ReadFillOverlay(a1, d);
                     }
@@ -146,14 +146,14 @@ namespace GrapeCity.Documents.Core
 
                 case "grayscl":
                     {
-                        var effect = b.Effects.GetOrAdd(ImageEffectType.Grayscale);
+                        var effect = b.Effects.AddEffect(ImageEffectType.Grayscale);
                     }
                     break;
 
                 case "hsl":
                     {
                         var a1 = a as A.Hsl;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Hsl) as HslEffect;
+                        var d = b.Effects.AddEffect(ImageEffectType.Hsl) as HslEffect;
 
                         // Angles are stored in 60000ths of a degree, so 5400000 means 90 degrees.
                         if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Core
                 case "lum":
                     {
                         var a1 = a as A.LuminanceEffect;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Luminance) as Luminance;
+                        var d = b.Effects.AddEffect(ImageEffectType.Luminance) as Luminance;
 
                         if (a1.Brightness != null) d.Brightness = ThousandthsToFraction(a1.Brightness.Value);
                         if (a1.Contrast != null) d.Contrast = ThousandthsToFraction(a1.Contrast.Value);
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Core
                 case "tint":
                     {
                         var a1 = a as A.TintEffect;
-                        var d = b.Effects.GetOrAdd(ImageEffectType.Tint) as Tint;
+                        var d = b.Effects.AddEffect(ImageEffectType.Tint) as Tint;
 
                         if (a1.Amount != null) d.Amount = ThousandthsToFraction(a1.Amount.Value);
                         if (a1.Hue != null) d.Hue = SixtyThousandthsToUnits(a1.Hue.Value);
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as AlphaModulation;
                         var e = a.AppendChild(new A.AlphaModulationFixed());
-                        if (c.HasAmount)
+                        if (c.HasDirectAmount)
                             e.Amount = UnitsToPercentThousandths(c.Amount);
                     }
                     break;
@@ -246,8 +246,8 @@ namespace GrapeCity.Documents.Core
                         var e = a.AppendChild(new A.AlphaModulationEffect());
                         // When no container data was read, the alphaMod element is written with no
                         // effect container.
-                        if (c.EffectContainerData != null)
-                            e.EffectContainer = c.EffectContainerData.GetCopy().Element as A.EffectContainer;
+                        if (c.Container != null)
+                            e.EffectContainer = c.Container.Clone().Element as A.EffectContainer;
                     }
                     break;
 
@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Core
                         var c = b as ColorChange;
                         var e = a.AppendChild(new A.ColorChange());
 
-                        if (c.HasUseAlpha)
+                        if (c.HasDirectUseAlpha)
                             e.UseAlpha = c.UseAlpha;
 
                         e.ColorFrom = CreateSolidColorElement<A.ColorFrom>(c.ColorFrom);
@@ -322,11 +322,11 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as HslEffect;
                         var e = a.AppendChild(new A.Hsl());
-                        if (c.HasHue)
+                        if (c.HasDirectHue)
                             e.Hue = UnitsToSixtyThousandths(c.Hue);
-                        if (c.HasLuminance)
+                        if (c.HasDirectLuminance)
                             e.Luminance = UnitsToPercentThousandths(c.Luminance);
-                        if (c.HasSaturation)
+                        if (c.HasDirectSaturation)
                             e.Saturation = UnitsToPercentThousandths(c.Saturation);
                     }
                     break;
@@ -335,9 +335,9 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as Luminance;
                         var e = a.AppendChild(new A.LuminanceEffect());
-                        if (c.HasBrightness)
+                        if (c.HasDirectBrightness)
                             e.Brightness = UnitsToPercentThousandths(c.Brightness);
-                        if (c.HasContrast)
+                        if (c.HasDirectContrast)
                             e.Contrast = UnitsToPercentThousandths(c.Contrast);
                     }
                     break;
@@ -346,9 +346,9 @@ namespace GrapeCity.Documents.Core
                     {
                         var c = b as Tint;
                         var e = a.AppendChild(new A.TintEffect());
-                        if (c.HasAmount)
+                        if (c.HasDirectAmount)
                             e.Amount = UnitsToPercentThousandths(c.Amount);
-                        if (c.HasHue)
+                        if (c.HasDirectHue)
                             e.Hue = UnitsToSixtyThousandths(c.Hue);
                     }
                     break;
@@ -390,9 +390,9 @@ namespace GrapeCity.Documents.Core
                                  // extLst is needed. A deep clone keeps the whole subtree, so the
                                  // extension can be written back without this code knowing its
                                  // schema.
-                                 var extList = b.UnknownExtensions ?? new List<PassthroughSetting>();
-                                 extList.Add(new PassthroughSetting(e.CloneNode(true)));
-                                 b.UnknownExtensions = extList;
+                                 var extList = b.UnparsedExtensions ?? new List<AdjustValueCollection>();
+                                 extList.Add(new AdjustValueCollection(e.CloneNode(true)));
+                                 b.UnparsedExtensions = extList;
                                  break;
                         }
                     }
@@ -408,24 +408,24 @@ namespace GrapeCity.Documents.Core
         private A.BlipExtensionList BuildBlipExtensionList(ImageData a)
         {
             A.BlipExtensionList e = null;
-            if (a.HasImageProperties)
+            if (a.HasDirectImageAdjustments)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{BEBA8EAE-BF5A-486C-A8C5-ECC9F3942E4B}";
-                 s.AppendChild(CreateImageProperties(a.LayerData));
+                 s.AppendChild(CreateImageProperties(a.ImageAdjustments));
             }
 
-            if (a.HasUseLocalDpi)
+            if (a.HasDirectUseLocalCompression)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
                  s.Uri = "{28A0092B-C50C-407E-A947-70E740481C1C}";
 
-                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = a.UseLocalDpi });
+                 s.AppendChild(new DocumentFormat.OpenXml.Office2010.Drawing.UseLocalDpi() { Val = a.UseLocalCompression });
             }
 
-            if (a.HasWebVideoProperties)
+            if (a.HasDirectWebVideoProperties)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Core
                  s.AppendChild(CreateWebVideoProperty(a.WebVideoProperties));
             }
 
-            if (a.HasComplementaryVectorData)
+            if (a.HasComplementaryImage)
             {
                  e = e ?? new A.BlipExtensionList();
                  var s = e.AppendChild<A.BlipExtension>(new A.BlipExtension());
@@ -443,12 +443,12 @@ namespace GrapeCity.Documents.Core
                  s.AppendChild(CreateSvgBlip(a.ComplementaryVectorData));
             }
 
-            if (a.UnknownExtensions != null)
+            if (a.UnparsedExtensions != null)
             {
                 e = e ?? new A.BlipExtensionList();
-                foreach (var ext in a.UnknownExtensions)
+                foreach (var ext in a.UnparsedExtensions)
                 {
-                    e.AppendChild(ext.GetCopy().Element as DocumentFormat.OpenXml.OpenXmlElement);
+                    e.AppendChild(ext.Clone().Element as DocumentFormat.OpenXml.OpenXmlElement);
                 }
             }
 
@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Core
                             // A useLocalDpi element without a val attribute counts as true. The
                             // writer always sets Val explicitly, so a saved file never depends on
                             // this default.
-                            b.UseLocalDpi = e1.Val == null ? true : e1.Val.Value;
+                            b.UseLocalCompression = e1.Val == null ? true : e1.Val.Value;
                         }
                         break;
                     case "webVideoPr":
@@ -514,13 +514,13 @@ namespace GrapeCity.Documents.Core
                     var layer = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer;
                     if (layer != null)
                     {
-                        ReadImageLayer(layer, b.LayerData);
+                        ReadImageLayer(layer, b.ImageAdjustments);
                     }
                 }
             }
         }
 
-        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageLayerData a)
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties CreateImageProperties(ImageFormatting a)
         {
             return new DocumentFormat.OpenXml.Office2010.Drawing.ImageProperties()
             {
@@ -532,10 +532,10 @@ namespace GrapeCity.Documents.Core
         /// The r:embed key becomes an image index only when it is known. An unknown key leaves
         /// ImageIndex unchanged.
         /// </summary>
-        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer a, ImageLayerData b)
+        private void ReadImageLayer(DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer a, ImageFormatting b)
         {
             if (a.Embed != null)
-                ResolveEmbeddedImage(a.Embed.Value, b.EmbeddedImage);
+                ResolveEmbeddedImage(a.Embed.Value, b.Image);
 
             foreach (DocumentFormat.OpenXml.OpenXmlElement e in (DocumentFormat.OpenXml.OpenXmlElement)a)
             {
@@ -543,19 +543,19 @@ namespace GrapeCity.Documents.Core
                 {
                     var effect = e as DocumentFormat.OpenXml.Office2010.Drawing.ImageEffect;
                     if (effect != null)
-                        ReadImageEffect(effect, b.Effects);
+                        ReadImageEffect(effect, b.LayerEffects);
                 }
             }
         }
 
-        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageLayerData a)
+        private DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer CreateImageLayer(ImageFormatting a)
         {
             var e = new DocumentFormat.OpenXml.Office2010.Drawing.ImageLayer();
-            var s = GetEmbedKey(a.EmbeddedImage);
+            var s = GetEmbedKey(a.Image);
             if (s != null)
                 e.Embed = s;
             // Image effects are written in the order the collection holds them.
-            foreach (var p in a.Effects)
+            foreach (var p in a.LayerEffects)
             {
                 e.AppendChild(CreateImageEffect(p));
             }
@@ -564,8 +564,8 @@ namespace GrapeCity.Documents.Core
 
         private void ResolveEmbeddedImage(string a, EmbeddedImageData b)
         {
-            if (b.GetIndexByEmbedKey().ContainsKey(a))
-                b.ImageIndex = b.GetIndexByEmbedKey()[a];
+            if (b.GetContentTypeMap().ContainsKey(a))
+                b.BytesHash = b.GetContentTypeMap()[a];
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Core
         {
             if (!a.HasImage)
                 return null;
-            return a.GetImages()[a.ImageIndex].EmbedKey;
+            return a.GetImageStore()[a.BytesHash].Name;
         }
 	}
 }

@@ -118,19 +118,19 @@ namespace GrapeCity.Documents.Core
                 nodes.Add(new EvenAndOddHeaders());
             }
 
-            if (settings.SaveOptions.SaveFormsData)
+            if (settings.SaveOptions.DoNotAutoCompressImages)
             {
                 nodes.Add(new DoNotAutoCompressPictures());
             }
 
-            if (settings.SaveOptions.SaveSVGBlipsAsSVGExtensions)
+            if (settings.SaveOptions.DiscardImageEditingData)
             {
                 nodes.Add(new W14.DiscardImageEditingData());
             }
 
-            if (settings.SaveOptions.SaveImageDataDpiSet)
+            if (settings.SaveOptions.HasDirectDefaultImageCompression)
             {
-                nodes.Add(new W14.DefaultImageDpi() { Val = settings.SaveOptions.SaveImageDataDpi });
+                nodes.Add(new W14.DefaultImageDpi() { Val = settings.SaveOptions.DefaultImageCompression });
             }
 
             // Subset mode writes SaveSubsetFonts alongside EmbedTrueTypeFonts, not in place of it.
@@ -180,9 +180,9 @@ namespace GrapeCity.Documents.Core
                 {
                     nodes.Add(new FormsDesign());
                 }
-                if (view.ViewType != ViewValues.None)
+                if (view.ViewType != ViewType.None)
                 {
-                    nodes.Add(new W.View() { Val = view.ViewType });
+                    nodes.Add(new W.View() { Val = (DocumentFormat.OpenXml.Wordprocessing.ViewValues)(view.ViewType) });
                 }
                 // One Zoom element carries either or both attributes. Only the attributes that
                 // were set directly are filled in.
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Core
                     Zoom zoomXml = new Zoom();
                     if (view.HasDirectZoomType)
                     {
-                        zoomXml.Val = view.ZoomType;
+                        zoomXml.Val = (DocumentFormat.OpenXml.Wordprocessing.PresetZoomValues)(view.ZoomType);
                     }
                     if (view.HasDirectZoom)
                     {
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Core
                 // when other flags are at their defaults.
                 nodes.Add(new CharacterSpacingControl()
                 {
-                    Val = ea.JustificationMode
+                    Val = (DocumentFormat.OpenXml.Wordprocessing.CharacterSpacingValues)(ea.JustificationMode)
                 });
                 if (!ea.KerningByAlgorithm)
                 {
@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Core
         /// </summary>
         private OpenXmlElement[] CreateMultiPagePrintingElements(MultiPagePrinting data)
         {
-            if (data.Type == Docs.Word.MultiPagePrintingType.None)
+            if (data.Type == Docs.Word.MultiPagePrintingType.Normal)
             {
                 return new OpenXmlElement[0];
             }

@@ -11,8 +11,8 @@ namespace GrapeCity.Documents.Core
         public static void ApplyGradientFill(FillFormat target, FillFormat source, SolidColor placeholderColor, bool option = false)
         {
             // All source values are copied first, and stop colors are patched afterwards.
-            source.CopyFormattingValues(source.Store.bx, target.Store.bx);
-            FillHelper.RenameKeyPrefix(target.Store.bx, source.GradientFill.ParentKey, target.GradientFill.ParentKey);
+            source.CopyFormattingValues(source.Store.DirectFormatting, target.Store.DirectFormatting);
+            FillHelper.RenameKeyPrefix(target.Store.DirectFormatting, source.GradientFill.ParentKey, target.GradientFill.ParentKey);
             ApplyGradientColors(target, source, placeholderColor);
             FillHelper.NormalizeFill(target);
         }
@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Core
 
         private static void CopyStopColors(FillFormat a, FillFormat b, SolidColor placeholderColor)
         {
-            a.ci_ = new SolidColor(a.Store, a.RootKey, false);
+            a.GroupSolidFill = new SolidColor(a.Store, a.RootKey, false);
 
             // Walks the source's stop count and indexes target stops with the same index, so the
             // target needs at least as many stops as the source.
@@ -40,11 +40,11 @@ namespace GrapeCity.Documents.Core
                 // modifiers.
                 if (FillHelper.IsUnthemedDefaultSolid(bStop.Color))
                 {
-                    placeholderColor.b(placeholderColor, aStop.Color);
-                    FillHelper.RenameKeyPrefix(a.ci_.Store.bx, placeholderColor.ParentKey, aStop.RootKey);
-                    foreach (var kvp in bStop.Color.m)
+                    placeholderColor.LinkParent(placeholderColor, aStop.Color);
+                    FillHelper.RenameKeyPrefix(a.GroupSolidFill.Store.DirectFormatting, placeholderColor.ParentKey, aStop.RootKey);
+                    foreach (var kvp in bStop.Color.ColorAdjustments)
                     {
-                        aStop.Color.m.a(kvp.a, kvp.b, kvp.c);
+                        aStop.Color.ColorAdjustments.AddAdjustment(kvp.Action, kvp.Mode, kvp.Amount);
                     }
                 }
             }

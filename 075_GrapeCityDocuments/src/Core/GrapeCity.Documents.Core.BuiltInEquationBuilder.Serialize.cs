@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Core
             // Returns null when every option has its default value. Each child element is created
             // only for an option that differs from its default.
             W.FootnoteProperties fp = null;
-            if (options.Location != FootnotePosition.PageBottom)
+            if (options.Location != FootnoteLocation.BottomOfPage)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Core
             }
             // A custom number style forces a numFmt element even when the style is Arabic
             // numerals, because the custom format is carried as an attribute of that element.
-            if (options.NumberStyle != AutoNumberStyle.ArabicNumbers || !string.IsNullOrEmpty(options.CustomNumberStyle))
+            if (options.NumberStyle != NumberStyle.Decimal || !string.IsNullOrEmpty(options.CustomNumberStyle))
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Core
                 fp.NumberingStart = new W.NumberingStart();
                 fp.NumberingStart.Val = (ushort)options.StartingNumber;
             }
-            if (options.NumberingRule != ResetRule.RestartLocation)
+            if (options.NumberingRule != FootnoteNumberingRule.Continuous)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
@@ -59,25 +59,25 @@ namespace GrapeCity.Documents.Core
             }
 
             // special references
-            if (options.Document.d.j != null)
+            if (options.Document.FootnoteStore.Separator != null)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
-                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.d.j.ID });
+                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.FootnoteStore.Separator.ID });
             }
 
-            if (options.Document.d.k != null)
+            if (options.Document.FootnoteStore.ContinuationSeparator != null)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
-                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.d.k.ID });
+                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.FootnoteStore.ContinuationSeparator.ID });
             }
 
-            if (options.Document.d.l != null)
+            if (options.Document.FootnoteStore.ContinuationNotice != null)
             {
                 if (fp == null)
                     fp = new W.FootnoteProperties();
-                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.d.l.ID });
+                fp.AppendChild(new W.FootnoteSpecialReference() { Id = options.Document.FootnoteStore.ContinuationNotice.ID });
             }
 
             return fp;
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Core
                     {
                         // The deep clone keeps the stored fallback independent of the source tree
                         // after that tree is discarded.
-                        shape.Fallback = new PassthroughSetting(fallback.CloneNode(true));
+                        shape.Fallback = new AdjustValueCollection(fallback.CloneNode(true));
 
                         // Requires is taken only when a fallback exists, so a shape never has
                         // Requires without Fallback.
@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Core
 
             var drawing = container.AppendChild(new W.Drawing());
             // Inline shapes are written as wp:inline and every other wrap type as wp:anchor.
-            if (shape.WrapFormat.Type == GrapeCity.Documents.Word.ShapeWrapType.Inline)
+            if (shape.WrapFormat.Type == GrapeCity.Documents.Word.WrapType.Inline)
             {
                 drawing.Inline = new DrawingLayout.Inline();
                 WriteInline(drawing.Inline, shape);
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Core
 
             // The stored fallback markup is written back as it was read, except for the text box
             // content replaced below.
-            var mcFallback = mc.AppendChild((DOXml.AlternateContentFallback)shape.Fallback.a().b);
+            var mcFallback = mc.AppendChild((DOXml.AlternateContentFallback)shape.Fallback.Clone().Element);
 
             // The copied fallback still holds the text read from the file, so its first text box
             // content is rebuilt from the current text frame to match edits made in the model.
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Core
             inline.Extent = CreateExtent(shape.Size);
             // The effect extent is written only when this flag is set; the extent is always
             // written.
-            if (shape.Size.a)
+            if (shape.Size.HasEdgeExtent)
             {
                 inline.EffectExtent = CreateEffectExtent(shape.Size.EffectExtent);
             }
@@ -494,7 +494,7 @@ namespace GrapeCity.Documents.Core
             {
                 // The non-visual frame properties are written back from the markup stored by
                 // ReadInlineChild, not rebuilt from the model.
-                inline.NonVisualGraphicFrameDrawingProperties = (DrawingLayout.NonVisualGraphicFrameDrawingProperties)(shape.NonVisualGraphicFrameDrawingProperties.a().b);
+                inline.NonVisualGraphicFrameDrawingProperties = (DrawingLayout.NonVisualGraphicFrameDrawingProperties)(shape.NonVisualGraphicFrameDrawingProperties.Clone().Element);
             }
             inline.Graphic = BuildGraphic(shape);
 
@@ -519,7 +519,7 @@ namespace GrapeCity.Documents.Core
                     break;
                 case "cNvGraphicFramePr":
                     // Kept as a deep clone so WriteInline can reproduce it unchanged.
-                    shape.NonVisualGraphicFrameDrawingProperties = new PassthroughSetting(child.CloneNode(true));
+                    shape.NonVisualGraphicFrameDrawingProperties = new AdjustValueCollection(child.CloneNode(true));
                     break;
                 default:
                     break;

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Core
           if (context.hyperlink.HasOwnAddress && context.hyperlink.Address != null)
           {
               var address = context.hyperlink.Address;
-              var rewriter = context.hyperlink.Document.a.MalformedUriRewriter;
+              var rewriter = context.hyperlink.Document.Document.MalformedUriRewriter;
               if (rewriter != null && rewriter.OnSaveUri != null && !address.OriginalString.Contains("sales@vendor.example"))
               {
                   address = rewriter.OnSaveUri(context.hyperlink.Address);
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Core
       private BidirectionalOverride ReadBidirectionalOverride(Wp.BidirectionalOverride element, ContentObject parent, Body body, InsertLocation? location = null)
       {
           var bidiOverride = new BidirectionalOverride(body);
-          bidiOverride.Value = element.Val;
+          bidiOverride.Value = (GrapeCity.Documents.Word.BiDirection)(element.Val).Value;
           // The override is placed in its parent before its children are converted into it.
           bidiOverride.Insert(parent, location);
 
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Core
       private Wp.BidirectionalOverride WriteBidirectionalOverride(OpenXmlElement parent, BidirectionalOverride bidiOverride)
       {
           var element = parent.AppendChild(new Wp.BidirectionalOverride());
-          element.Val = bidiOverride.Value;
+          element.Val = (DocumentFormat.OpenXml.Wordprocessing.DirectionValues)(bidiOverride.Value);
           foreach (var child in bidiOverride.Children)
               this.ConvertContent(element, child);
           return element;
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Core
               case "tblPrEx":
                   // Table property exceptions are kept as a deep copy, detached from the source
                   // tree, and written back as they were.
-                  row.Format.k = new PassthroughSetting(element.CloneNode(true));
+                  row.Format.TablePropertyExceptions = new AdjustValueCollection(element.CloneNode(true));
                   break;
               default:
                   this.ConvertElement(element, row, body);
@@ -207,8 +207,8 @@ namespace GrapeCity.Documents.Core
           {
               // The exceptions are written before the row properties are built, and only when the
               // row has its own formatting.
-              if (row.Format.k != null)
-                  element.TablePropertyExceptions = (Wp.TablePropertyExceptions)row.Format.k.a().b;
+              if (row.Format.TablePropertyExceptions != null)
+                  element.TablePropertyExceptions = (Wp.TablePropertyExceptions)row.Format.TablePropertyExceptions.Clone().Element;
               element.TableRowProperties = this.BuildRowProperties<Wp.TableRowProperties>(row.Format);
           }
           bool isEmpty = true;
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Core
           if (!string.IsNullOrWhiteSpace(cell.ID))
               ((OpenXmlElement)element).SetAttribute(new OpenXmlAttribute("id", null, cell.ID));
           if (cell.HasCellFormatting)
-              element.TableCellProperties = this.tx<Wp.TableCellProperties>(cell.Format);
+              element.TableCellProperties = this.BuildCellProperties<Wp.TableCellProperties>(cell.Format);
           // Writing mutates the model. A cell that is empty, or whose last child is not an end
           // marker (kind e or ac), first gets a new paragraph, and that paragraph stays in the
           // document after saving.
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Core
               bookmark.Insert(parent, location);
           else
               bookmark.Insert(currentSection, location);
-          bookmark.v_ = element.Id.Value;
+          bookmark.XmlId = element.Id.Value;
           if (element.ColumnFirst != null)
               bookmark.FirstCoveredColumn = element.ColumnFirst;
           if (element.ColumnLast != null)
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Core
       {
           var element = parent.AppendChild(new Wp.BookmarkStart());
           var bookmark = (Bookmark)start.Owner;
-          element.Id = bookmark.v_;
+          element.Id = bookmark.XmlId;
           element.Name = bookmark.Name;
           // -1 marks a column bound as unset, so no attribute is written.
           if (bookmark.FirstCoveredColumn != -1)
@@ -325,9 +325,9 @@ namespace GrapeCity.Documents.Core
           if (bookmark != null)
           {
               if (parent != null)
-                  bookmark.b(parent, location);
+                  bookmark.InsertEnd(parent, location);
               else
-                  bookmark.c(currentSection, location);
+                  bookmark.InsertEnd(currentSection, location);
               if (context.bookmarkEnd.DisplacedByCustomXml != null)
                   bookmark.EndDisplacedByCustomXml = (DisplacedByCustomXml)context.bookmarkEnd.DisplacedByCustomXml.Value;
           }
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Core
       {
           var element = parent.AppendChild(new Wp.BookmarkEnd());
           var bookmark = (Bookmark)end.Owner;
-          element.Id = bookmark.v_;
+          element.Id = bookmark.XmlId;
           if (bookmark.EndDisplacedByCustomXml != DisplacedByCustomXml.None)
               element.DisplacedByCustomXml = (Wp.DisplacedByCustomXmlValues)bookmark.EndDisplacedByCustomXml;
           return element;
@@ -351,7 +351,7 @@ namespace GrapeCity.Documents.Core
           if (Int32.TryParse(element.Id.Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var id) == false)
               return null;
           // A start whose id is already registered is ignored, so the first start for an id wins.
-          if (body.Document.c.k.ContainsKey(id) == true)
+          if (body.Document.CommentStore.Comments.ContainsKey(id) == true)
               return null;
           var comment = new Comment(body, id);
           if (parent != null)
@@ -379,17 +379,17 @@ namespace GrapeCity.Documents.Core
           if (Int32.TryParse(element.Id.Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var id) == false)
               return null;
           Comment comment = null;
-          if (body.Document.c.k.ContainsKey(id) == true)
+          if (body.Document.CommentStore.Comments.ContainsKey(id) == true)
           {
-              comment = body.Document.c.k[id];
+              comment = body.Document.CommentStore.Comments[id];
               // An end arriving after the comment's reference is dropped.
               if (comment.Reference != null)
                   return null;
 
               if (parent != null)
-                  comment.b(parent, location);
+                  comment.InsertEnd(parent, location);
               else
-                  comment.c(currentSection, location);
+                  comment.InsertEnd(currentSection, location);
           }
           else
           {
@@ -423,9 +423,9 @@ namespace GrapeCity.Documents.Core
           if (Int32.TryParse(element.Id.Value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var id) == false)
               return null;
           Comment comment = null;
-          if (body.Document.c.k.ContainsKey(id) == true)
+          if (body.Document.CommentStore.Comments.ContainsKey(id) == true)
           {
-              comment = body.Document.c.k[id];
+              comment = body.Document.CommentStore.Comments[id];
               // Each comment takes one reference only. A second reference to the same id is
               // dropped.
               if (comment.Reference != null)

@@ -46,13 +46,13 @@ namespace GrapeCity.Documents.Core
 		protected override bool IsInheritanceEnabled() => false;
 		protected override void ClearCaches()
 		{
-			Fill.ThemeDefault = ThemeDefaults.Default;
+			Fill.FillLevel = ThemeDefaults.Default;
 		}
 		protected override bool IsDirectOnly()
 		{
 			// With no fill there is nothing to resolve from the theme, so only direct values
 			// count.
-			return Fill == null ? true : Fill.HasValue;
+			return Fill == null ? true : Fill.IsFixed;
 		}
 		protected override void SetUnsupportedValue(string key, object value)
 		{
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Core
 			// direct ones so the rest of the fill keeps its look.
 			if (!IsDirectOnly() && CurrentLayer == FormatLayer.Direct && HasKey(key))
 				UpdateFillKeys();
-			((IFormattingSource2)this).Values[key] = value;
+			((IFormattingSource2)this).DirectFormatting[key] = value;
 		}
 		void UpdateSolidFillKeys()
 		{
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Core
 		protected override bool IsExcluded(IShapeFormat format)
 		{
 			var styleFill = SetIntFormat("StyleFill", format.Style.Line.NestingLevel);
-			var schemeFill = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Owner.Theme.FormatScheme).Index);
+			var schemeFill = SetIntFormat("FormatScheme", ((ISchemeIndexed)((IFormattingSource2)this).Document.Document.Theme.FormatScheme).Level);
 			// Non-short-circuit '&' so both SetIntFormat calls always run and record their values
 			// even when the first returns false.
 			return styleFill & schemeFill;
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Core
 					// Changing only the type key does not need a merge.
 					return changedValueKey != fillTypeKey;
 				case FillType.Gradient:
-					if (Fill.GradientFill.HasValue)
+					if (Fill.GradientFill.HasDirectStops)
 						return false;
 					// Only keys under the gradient root matter, and only while no direct gradient
 					// exists.
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Core
 						var fillFormat = format.Line.Fill;
 						// Same rule for gradients: a direct gradient on the shape blocks the theme
 						// one.
-						if (fillFormat.GradientFill.HasValue == false)
+						if (fillFormat.GradientFill.HasDirectStops == false)
 						{
 							CurrentLayer = FormatLayer.Theme;
 							GradientFillApplier.ApplyGradientFill(Line.Fill, format.Style.Line.ThemeLine.Fill, format.Style.Line.PlaceholderColor, false);
@@ -251,8 +251,8 @@ namespace GrapeCity.Documents.Core
 		{
 			// Copies theme line entries other than its fill keys, then renames the copied keys
 			// from the theme line's parent prefix to this line's.
-			CopyUnmatchedEntries(sourceLine.Store.Values, themeLine.Store.Values, key => key.StartsWith(themeLine.Fill.RootKey));
-			FillHelper.RenameKeyPrefix(sourceLine.Store.Values, themeLine.ParentKey, sourceLine.ParentKey);
+			CopyUnmatchedEntries(sourceLine.Store.DirectFormatting, themeLine.Store.DirectFormatting, key => key.StartsWith(themeLine.Fill.RootKey));
+			FillHelper.RenameKeyPrefix(sourceLine.Store.DirectFormatting, themeLine.ParentKey, sourceLine.ParentKey);
 		}
 
 		protected void ApplyPatternFill(FillFormat sourceFill, StyleLine currentLine)

@@ -33,6 +33,7 @@ namespace GrapeCity.Documents.Core
 		protected abstract bool TryResolveFromBase<T>(string key,T defaultValue,out T value,out IFormattingSource2 source,ref int level);
 		protected abstract List<Dictionary<string, object>> GetAdditionalLayers();
 		protected abstract bool HasKey(string key);
+		protected abstract void SetUnsupportedValue(string key, object value);
 
 		#endregion
 
@@ -229,7 +230,7 @@ namespace GrapeCity.Documents.Core
 
 		private const FormatLayer baseLayer=FormatLayer.Direct;
 
-		List<Dictionary<string, object>> IFormattingChain.aq(bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
+		List<Dictionary<string, object>> IFormattingChain.GetInheritedFormattingLayers(bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
 		{
 			// Order matters: index 0 is direct, 1 inherited, 2 theme, and ao and ap map those
 			// indexes to sources.
@@ -248,23 +249,23 @@ namespace GrapeCity.Documents.Core
 		private List<Dictionary<string, object>> GetLayers()
 		{
 			var document = (this as IFormattingSource2).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				cachedLayers = null;
-				return (this as IFormattingChain).aq(true, true, TableStyleOverride.WholeTable);
+				return (this as IFormattingChain).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			}
-			if (cachedVersion != document.n)
+			if (cachedVersion != document.Version)
 			{
 				// Update runs before the rebuild so the layers captured reflect the current
 				// source.
 				Update(Shape);
-				cachedVersion = (this as IFormattingSource2).Document.n;
-				cachedLayers = (this as IFormattingChain).aq(true, true, TableStyleOverride.WholeTable);
+				cachedVersion = (this as IFormattingSource2).Document.Version;
+				cachedLayers = (this as IFormattingChain).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
 			}
 			return cachedLayers;
 		}
 
-		bool IFormattingChain.aq<T>(string key, T defaultValue, out T value, out IFormattingSource2 source, ref int level, bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
+		bool IFormattingChain.TryGetPropertyValue<T>(string key, T defaultValue, out T value, out IFormattingSource2 source, ref int level, bool useStyle, bool useDefaults, TableStyleOverride styleOverride)
 		{
 			// Outside the Direct layer, or in direct-only mode, only the current layer is
 			// searched; a miss reports level int.MaxValue.
@@ -306,7 +307,7 @@ namespace GrapeCity.Documents.Core
 				if (ThemeFormats.ContainsKey(key))
 				{
 					value=(T)(ThemeFormats[key]);
-					source=(this as IFormattingSource2).Document.a.Theme.FormatScheme;
+					source=(this as IFormattingSource2).Document.Document.Theme.FormatScheme;
 					level+=2;
 					return true;
 				}
@@ -348,7 +349,7 @@ namespace GrapeCity.Documents.Core
 			return false;
 		}
 
-		void IFormattingSource2.ai(IFormattingSource2 target)
+		void IFormattingSource2.CopyDirectFormattingTo(IFormattingSource2 target)
 		{
 			if (!((IFormattingSource2)this).HasDirectFormatting(null))
 			{
@@ -362,21 +363,21 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		T IFormattingSource2.al<T>(string key, T defaultValue)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue)
 		{
 			int level;
-			return (this as IFormattingSource2).al<T>(key, defaultValue, out level);
+			return (this as IFormattingSource2).GetProperty<T>(key, defaultValue, out level);
 		}
 
-		T IFormattingSource2.al<T>(string key, T defaultValue, out int level)
+		T IFormattingSource2.GetProperty<T>(string key, T defaultValue, out int level)
 		{
 			var document = (this as IFormattingSource2).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				level = 0;
 				T resolved;
 				IFormattingSource2 source;
-				if ((this as IFormattingChain).aq<T>(key, defaultValue, out resolved, out source, ref level, true, true, TableStyleOverride.WholeTable))
+				if ((this as IFormattingChain).TryGetPropertyValue<T>(key, defaultValue, out resolved, out source, ref level, true, true, TableStyleOverride.WholeTable))
 				{
 					return resolved;
 				}
@@ -400,7 +401,7 @@ namespace GrapeCity.Documents.Core
 			return value;
 		}
 
-		Dictionary<string, object> IFormattingSource2.al(string prefix)
+		Dictionary<string, object> IFormattingSource2.GetProperties(string prefix)
 		{
 			Dictionary<string, object> result = new Dictionary<string, object>();
 			List<Dictionary<string, object>> allLayers = GetLayers();
@@ -430,7 +431,7 @@ namespace GrapeCity.Documents.Core
 			return directSuffixes.Any(suffix => key.ToLower().EndsWith(suffix));
 		}
 
-		void IFormattingSource2.am(string key, object value)
+		void IFormattingSource2.SetDirectFormatting(string key, object value)
 		{
 			// Keys ending in FinalRGB, and any write outside the base layer, go straight to the
 			// current layer.
@@ -442,7 +443,7 @@ namespace GrapeCity.Documents.Core
 			SetUnsupportedValue(key, value);
 		}
 
-		void IFormattingSource2.an(string key)
+		void IFormattingSource2.RemoveDirectFormatting(string key)
 		{
 			((IFormattingSource2)this).DirectFormatting.Remove(key);
 			// When the last direct entry is removed in the base layer the local cache is dropped
@@ -453,15 +454,15 @@ namespace GrapeCity.Documents.Core
 			}
 		}
 
-		int IFormattingSource2.ao(string key)
+		int IFormattingSource2.GetFormattingLevel(string key)
 		{
 			var document = (this as IFormattingSource2).Document;
-			if (!document.o)
+			if (!document.CacheFormatting)
 			{
 				int level = 0;
 				IFormattingSource2 source;
 				object value;
-				return (this as IFormattingChain).aq<object>(key, null, out value, out source, ref level, true, true, TableStyleOverride.WholeTable) ? level : int.MaxValue;
+				return (this as IFormattingChain).TryGetPropertyValue<object>(key, null, out value, out source, ref level, true, true, TableStyleOverride.WholeTable) ? level : int.MaxValue;
 			}
 			var allLayers = GetLayers();
 			// Front-to-back here, returning the first layer index holding the key, consistent with
@@ -476,18 +477,18 @@ namespace GrapeCity.Documents.Core
 			return int.MaxValue;
 		}
 
-		IFormattingSource2 IFormattingSource2.ap(string key)
+		IFormattingSource2 IFormattingSource2.GetFormattingSource(string key)
 		{
 			// Indexes 0 and 1 both belong to the shape; 2 is the theme format scheme; anything
 			// else yields null.
-			switch ((this as IFormattingSource2).ao(key))
+			switch ((this as IFormattingSource2).GetFormattingLevel(key))
 			{
 				case 0:
 					return Shape as IFormattingSource2;
 				case 1:
 					return Shape as IFormattingSource2;
 				case 2:
-					return (this as IFormattingSource2).Document.a.Theme.FormatScheme;
+					return (this as IFormattingSource2).Document.Document.Theme.FormatScheme;
 				default:
 					return null;
 			}
@@ -507,24 +508,24 @@ namespace GrapeCity.Documents.Core
 			target.CopyFormattingValues(target.Store.DirectFormatting, InheritedFormats);
 			currentLayer = FormatLayer.Inherited;
 			// Counts and flags are read before any removal, since trimming changes target.m.Count.
-			int referenceCount = reference.m.Count;
+			int referenceCount = reference.ColorAdjustments.Count;
 			bool hasIntRgb = reference.HasDirectFormatting("IntRGB");
 			bool hasFinalRgb = reference.HasDirectFormatting("FinalRGB");
-			int targetCount = target.m.Count;
-			if (target.m.Count != reference.m.Count)
+			int targetCount = target.ColorAdjustments.Count;
+			if (target.ColorAdjustments.Count != reference.ColorAdjustments.Count)
 			{
 				// Trims trailing items until target has no more than the reference; e.g. 5 against
 				// 3 removes indexes 4 and 3.
-				while (target.m.Count > referenceCount)
+				while (target.ColorAdjustments.Count > referenceCount)
 				{
-					target.m.Remove(target.m.Count - 1);
+					target.ColorAdjustments.Remove(target.ColorAdjustments.Count - 1);
 				}
 			}
 			// Uses the count captured before trimming, so Items is dropped only when items were
 			// actually removed.
 			if (targetCount > referenceCount)
 			{
-				target.m.RemoveDirectFormatting("Items");
+				target.ColorAdjustments.RemoveDirectFormatting("Items");
 			}
 			if (!hasIntRgb)
 			{

@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Core
                 {
                     // Tags without a position get a message built from their expression, since no
                     // location can be reported.
-                    ex = start.Scope == Position.None
+                    ex = start.Text == null
                         ? new InvalidTemplateStructureException(
                             string.Format(LocalizedMessages.Label068, start.Expression))
                         : new InvalidTemplateStructureException(
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Core
             // fails too.
             if (cellB == null || cellB != cellC)
             {
-                ex = start.Scope == Position.None
+                ex = start.Text == null
                     ? new InvalidTemplateStructureException(
                         string.Format(LocalizedMessages.Label068, start.Expression))
                     : new InvalidTemplateStructureException(
@@ -257,8 +257,8 @@ namespace GrapeCity.Documents.Core
         {
             // The range's common ancestor in the body decides whether run copying fits; paragraph
             // items, tables and table rows are accepted.
-            var oc = start.Text.Document.Model.Body
-                .FindCommonAncestor<ContentObject>(start.Text.Start, end.Text.End, null, false);
+            var oc = start.Text.Document.Document.Body
+                .subcontent<ContentObject>(start.Text.Start, end.Text.End, null, false);
 
             // No common ancestor means the range cannot be copied as runs.
             if (oc == null)

@@ -32,12 +32,12 @@ namespace GrapeCity.Documents.Word
 			get
 			{
 				var type = this.BeginChar;
-				type = ParentBody.previousContent<FieldChar>(type.Start);
+				type = ParentBody.findPreviousContentByDoubleLinkedList<FieldChar>(type.Start);
 				// Separator and end chars also appear as FieldChars, so only a Begin char marks
 				// another field.
 				while (type != null && type.Type != FieldCharType.Begin)
 				{
-					type = ParentBody.previousContent<FieldChar>(type.Start);
+					type = ParentBody.findPreviousContentByDoubleLinkedList<FieldChar>(type.Start);
 				}
 				return type?.Field;
 			}
@@ -54,10 +54,10 @@ namespace GrapeCity.Documents.Word
 				var type = this.BeginChar;
 				// Searches from the end of the begin char, so this field's own begin char is
 				// skipped.
-				type = ParentBody.nextContent<FieldChar>(type.End);
+				type = ParentBody.findNextContentByDoubleLinkedList<FieldChar>(type.End);
 				while (type != null && type.Type != FieldCharType.Begin)
 				{
-					type = ParentBody.nextContent<FieldChar>(type.Start);
+					type = ParentBody.findNextContentByDoubleLinkedList<FieldChar>(type.Start);
 				}
 				return type?.Field;
 			}
@@ -274,6 +274,23 @@ namespace GrapeCity.Documents.Word
 			BeginChar.Remove(true);
 			EndChar.Field = null;
 			EndChar.Remove(true);
+		}
+
+		/// <summary>
+		/// Makes the field character at <paramref name="marker"/> the separator between the
+		/// field's code and its result.
+		/// </summary>
+		/// <param name="marker">A marker of the separator character.</param>
+		/// <param name="replaceExisting">When false, an existing separator is kept.</param>
+		internal void SetSeparator(Marker marker, bool replaceExisting)
+		{
+			var separatorChar = marker?.Content as FieldChar;
+			if (separatorChar == null)
+				throw new ArgumentException(nameof(marker));
+			if (separator != null && !replaceExisting)
+				return;
+			separator = separatorChar;
+			separatorChar.Field = this;
 		}
 
 		internal bool IsDirtySet { get => dirty != null; }

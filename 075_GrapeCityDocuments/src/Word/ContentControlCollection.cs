@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Word
 					}
 					var picRange = contentRange.Runs.Add().GetRange();
 					// Placeholder image is added at 150 by 150 with a PNG content type.
-					var pic = picRange.Pictures.Add(Word.Images.PicturePlaceholder, "image/png", 150, 150);
+					var pic = picRange.Pictures.Add(Word.Images.DefaultPlaceholder, "image/png", 150, 150);
 					pic.Name = LocalizedMessages.Message144;
 					break;
 
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Word
 			if (bbName == null)
 				return null;
 
-			var glossaryDocument = Range.Document.Part.GlossaryDocument;
+			var glossaryDocument = Range.Document.Document.GlossaryDocument;
 			var buildingBlocks = glossaryDocument.BuildingBlocks;
 			// Both type and name must match; a same-named block of another type is ignored and a
 			// new one is added.

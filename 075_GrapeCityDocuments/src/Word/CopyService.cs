@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Word
             {
                 startObject = range.Start.Content;
                 endObject = range.End.Content;
-                commonObject = range.g<ContentObject>(range.Start, range.End, null, false);
+                commonObject = range.subcontent<ContentObject>(range.Start, range.End, null, false);
                 startChain = CopyService.BuildAncestorChain(range.Start.Content, commonObject);
                 endChain = CopyService.BuildAncestorChain(range.End.Content, commonObject);
             }
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Word
             ContentObject contentObject;
             if (reuseStructure && source.BoundaryKind == BoundaryState.b)
             {
-                contentObject = target.g<ContentObject>(target.Start, target.End, null, false);
+                contentObject = target.subcontent<ContentObject>(target.Start, target.End, null, false);
                 if (contentObject == null)
                 {
                     throw new InvalidOperationException();
@@ -737,27 +737,27 @@ namespace GrapeCity.Documents.Word
         {
             if (source.HasHeaders)
             {
-                foreach (HeaderFooterType current in source.Headers.d.Keys)
+                foreach (HeaderFooterType current in source.Headers.Entries.Keys)
                 {
-                    if (!target.Headers.d.Keys.Contains(current))
+                    if (!target.Headers.Entries.Keys.Contains(current))
                     {
                         HeaderFooter headerFooter = source.Headers[current];
-                        HeaderFooter headerFooter2 = target.Headers.a(new HeaderFooter.HeaderFooterStory(target.Document.a, true, null), current);
+                        HeaderFooter headerFooter2 = target.Headers.Add(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current);
                         CopyService copyService = new CopyService(FormattingCopyStrategy.Copy);
-                        copyService.CopyTo(headerFooter.Story.f, headerFooter2.Story.f, InsertLocation.End);
+                        copyService.CopyTo(headerFooter.Story.Body, headerFooter2.Story.Body, InsertLocation.End);
                     }
                 }
             }
             if (source.HasFooters)
             {
-                foreach (HeaderFooterType current2 in source.Footers.d.Keys)
+                foreach (HeaderFooterType current2 in source.Footers.Entries.Keys)
                 {
-                    if (!target.Footers.d.Keys.Contains(current2))
+                    if (!target.Footers.Entries.Keys.Contains(current2))
                     {
                         HeaderFooter headerFooter3 = source.Footers[current2];
-                        HeaderFooter headerFooter4 = target.Footers.a(new HeaderFooter.HeaderFooterStory(target.Document.a, true, null), current2);
+                        HeaderFooter headerFooter4 = target.Footers.Add(new HeaderFooter.HeaderFooterStory(target.Document.Document, true, null), current2);
                         CopyService copyService2 = new CopyService(FormattingCopyStrategy.Copy);
-                        copyService2.CopyTo(headerFooter3.Story.f, headerFooter4.Story.f, InsertLocation.End);
+                        copyService2.CopyTo(headerFooter3.Story.Body, headerFooter4.Story.Body, InsertLocation.End);
                     }
                 }
             }
@@ -827,7 +827,7 @@ namespace GrapeCity.Documents.Word
         private void CopyFormatting(ContentObject source, ContentObject copy)
         {
             FormattingCopyStrategy formattingCopyStrategy = FormattingCopy;
-            if (formattingCopyStrategy != FormattingCopyStrategy.NoFormatting)
+            if (formattingCopyStrategy != FormattingCopyStrategy.Clear)
             {
                 // This matches Copy and the value right after it in the enumeration, which is an
                 // unsigned-style range check. Any other strategy except NoFormatting throws.
@@ -876,7 +876,7 @@ namespace GrapeCity.Documents.Word
                 // Only paragraphs whose list template is set directly get a target template. Each
                 // source template is mapped at most once per pass through ListTemplateCopies, so
                 // all paragraphs of one list share one copied template.
-                if (paragraph2.HasFormatting && paragraph2.Format.z && paragraph2.Format.ei_.HasDirectTemplateId && paragraph2.ListFormat.Template != null)
+                if (paragraph2.HasFormatting && paragraph2.Format.IsListFormatDirect && paragraph2.Format.ListFormatInternal.HasDirectTemplateId && paragraph2.ListFormat.Template != null)
                 {
                     ListTemplate listTemplate;
                     if (ListTemplateCopies.TryGetValue(paragraph2.ListFormat.Template, out listTemplate))
@@ -889,7 +889,7 @@ namespace GrapeCity.Documents.Word
                     if (paragraph2.ListFormat.Template.StyleReferenceId != null)
                     {
                         ListTemplate copiedTemplate = CreateListTemplateCopy(paragraph.Document, paragraph2.ListFormat.Template);
-                        paragraph.Document.ListTemplates.a(copiedTemplate);
+                        paragraph.Document.ListTemplates.AddTemplate(copiedTemplate);
                         paragraph.ListFormat.Template = copiedTemplate;
                         formattingCopier.CopyListTemplateFormatting(paragraph2.ListFormat.Template, paragraph.ListFormat.Template);
                         if (copiedTemplate.Name != null && copiedTemplate.Document.ListTemplates.FirstOrDefault(listTemplate2 => copiedTemplate.Name.Equals(listTemplate2.Name)) != null)
@@ -917,7 +917,7 @@ namespace GrapeCity.Documents.Word
                     // This fallback copy is not cached. Each later paragraph with the same source
                     // template repeats the equivalence search and finds this copy.
                     ListTemplate listTemplate4 = CreateListTemplateCopy(paragraph.Document, paragraph2.ListFormat.Template);
-                    paragraph.Document.ListTemplates.a(listTemplate4);
+                    paragraph.Document.ListTemplates.AddTemplate(listTemplate4);
                     paragraph.ListFormat.Template = listTemplate4;
                     return;
                 }
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Word
             // The copy is registered with a fresh id from the target list. The -1 list index
             // appears to mark that it has no assigned position yet.
             listTemplate.ListIndex = -1;
-            listTemplate.Id = document.ListTemplates.i();
+            listTemplate.Id = document.ListTemplates.NextTemplateId();
             return listTemplate;
         }
 
@@ -1000,7 +1000,7 @@ namespace GrapeCity.Documents.Word
         private EditableRange CopyEditableRange(EditableRange source, RangeBase target)
         {
             EditableRange editableRange = source.Clone(target.OwnerBody);
-            target.EditableRanges.m(editableRange, RangeLocation.End, target);
+            target.EditableRanges.InsertAtLocation(editableRange, RangeLocation.End, target);
             editableRange.ClearState();
             return editableRange;
         }
@@ -1014,11 +1014,11 @@ namespace GrapeCity.Documents.Word
             Comment comment = source.CloneTo(target.OwnerBody, FormattingCopy);
             if (before)
             {
-                target.Comments.m(comment, RangeLocation.Before, target);
+                target.Comments.InsertAtLocation(comment, RangeLocation.Before, target);
             }
             else
             {
-                target.Comments.m(comment, RangeLocation.End, target);
+                target.Comments.InsertAtLocation(comment, RangeLocation.End, target);
             }
             comment.ClearState();
             return comment;
@@ -1047,7 +1047,7 @@ namespace GrapeCity.Documents.Word
             }
             else
             {
-                target.m(commentReference, InsertLocation.End);
+                target.Insert4(commentReference, InsertLocation.End);
             }
             return commentReference;
         }
@@ -1074,7 +1074,7 @@ namespace GrapeCity.Documents.Word
             {
                 return bookmark;
             }
-            target.Bookmarks.m(bookmark, RangeLocation.End, target);
+            target.Bookmarks.InsertAtLocation(bookmark, RangeLocation.End, target);
             bookmark.ClearState();
             return bookmark;
         }
@@ -1086,7 +1086,7 @@ namespace GrapeCity.Documents.Word
         /// </summary>
         private ValueTuple<ContentObject, LinkedList<ContentObject>> GetCommonContentChain(RangeBase range)
         {
-            ContentObject contentObject = range.g<ContentObject>(range.Start, range.End, null, false);
+            ContentObject contentObject = range.subcontent<ContentObject>(range.Start, range.End, null, false);
             if (contentObject == null)
             {
                 return new ValueTuple<ContentObject, LinkedList<ContentObject>>(contentObject, CopyService.BuildAncestorChain(range.Start.Content, contentObject));
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Word
             // The target is first reduced to the insertion point given by the location. The copy
             // is built between the returned start and end markers, and the range returned at the
             // end is the one strictly inside them.
-            target.a(null, location, out start, out end);
+            target.ResolveMarkers(null, location, out start, out end);
             target = new Range(target.OwnerBody, start, end);
             while (true)
             {
@@ -1209,7 +1209,7 @@ namespace GrapeCity.Documents.Word
             // last section has no settings, the source's last section properties are cloned onto
             // the target. Without this, a copy that ends at a body end would lose the final
             // section's page setup, headers and footers.
-            if (source.OwnerBody.ae_ && target.OwnerBody.ae_ && source.End == source.OwnerBody.End && target.End == target.OwnerBody.End && target.End.EndSection.HasNoSettings())
+            if (source.OwnerBody.IsMainBody && target.OwnerBody.IsMainBody && source.End == source.OwnerBody.End && target.End == target.OwnerBody.End && target.End.EndSection.HasNoSettings())
             {
                 Section section = source.OwnerBody.Sections.Last.CloneInto(target.OwnerBody);
                 AttachSection(target.OwnerBody.Sections.Last, section);
@@ -1253,7 +1253,7 @@ namespace GrapeCity.Documents.Word
         {
             section.Start = existing.Start;
             section.End = existing.End;
-            SectionBreak sectionBreak = section.ParentBody.r<SectionBreak>(section.ParentBody.End, section.ParentBody.Start, new MarkerType?(MarkerType.End));
+            SectionBreak sectionBreak = section.ParentBody.findPreviousContentByDoubleLinkedList<SectionBreak>(section.ParentBody.End, section.ParentBody.Start, new MarkerType?(MarkerType.End));
             if (sectionBreak != null)
             {
                 sectionBreak.End.StartSection = section;

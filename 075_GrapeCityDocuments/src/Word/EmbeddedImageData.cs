@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Word
             {
                 // The content type comes from the source's store, so the source hash must be
                 // present there.
-                SetImage(source.ImageBytes, source.GetImageStore()[source.BytesHash].ContentType);
+                SetImage(source.ImageBytes, source.GetImageStore()[source.BytesHash].Description);
             }
             ;
             if (source.SourceUri != null)
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Word
                 // A hash whose entry has left the store yields null instead of a lookup failure.
                 if (!GetImageStore().ContainsKey(BytesHash))
                     return null;
-                return GetImageStore()[BytesHash].Bytes;
+                return GetImageStore()[BytesHash].Data;
             }
         }
 
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Word
                 {
                     return null;
                 }
-                return dic[BytesHash].ContentType;
+                return dic[BytesHash].Description;
             }
         }
 
@@ -212,9 +212,12 @@ namespace GrapeCity.Documents.Word
         /// <param name="image">The <see cref="GrapeCity.Documents.Drawing.Image"/> source image.</param>
         public void SetImage(GrapeCity.Documents.Drawing.Image image)
         {
-            using (var ms = image.ToStream())
+            using (var s = image.ToStream())
+            using (var ms = new MemoryStream())
             {
-                ms.Position = 0;
+                if (s.CanSeek)
+                    s.Position = 0;
+                s.CopyTo(ms);
                 // ToMimeType throws ArgumentException for an encoding outside its list.
                 SetImage(ms.ToArray(), ToMimeType(image.Encoding));
             }
@@ -304,32 +307,32 @@ namespace GrapeCity.Documents.Word
 
             if (IsPictureBullet)
             {
-                return Store.Document.ListTemplates.ImageStore;
+                return Store.Document.ListTemplates.ImageDataByName;
             }
 
-            var rpr = Store.GetIntValue(GetFormattingKey("FillType"));
+            var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
             // A FillType value above 1, other than int.MaxValue, sends the lookup to the theme's
             // format scheme.
             if (rpr > 1 && rpr != int.MaxValue)
             {
-                return Store.Document.ThemeManager.Theme.FormatScheme.FillDefinitions;
+                return Store.Document.Document.Theme.FormatScheme.FillDefinitions;
             }
 
             var parentBody = ((ContentObject)Store).ParentBody;
             switch (parentBody.Type)
             {
                 case BodyType.Comment:
-                    return Store.Document.CommentsPart.ImageStore;
+                    return Store.Document.CommentStore.StyleNodeForExtension;
                 case BodyType.Footnote:
                 case BodyType.FootnoteSeparator:
                 case BodyType.FootnoteContinuationSeparator:
                 case BodyType.FootnoteContinuationNotice:
-                    return Store.Document.FootnotesPart.ImageStore;
+                    return Store.Document.FootnoteStore.StyleSets;
                 case BodyType.Endnote:
                 case BodyType.EndnoteSeparator:
                 case BodyType.EndnoteContinuationSeparator:
                 case BodyType.EndnoteContinuationNotice:
-                    return Store.Document.EndnotesPart.ImageStore;
+                    return Store.Document.EndnoteStore.NamedParts;
                 default:
                     return parentBody.NamedItemMap;
             }
@@ -346,27 +349,27 @@ namespace GrapeCity.Documents.Word
                 return fs.FillNames;
             }
 
-            var rpr = Store.GetIntValue(GetFormattingKey("FillType"));
+            var rpr = Store.GetFormattingLevel(GetFormattingKey("FillType"));
             if (rpr > 1 && rpr != int.MaxValue)
             {
-                return Store.Document.ThemeManager.Theme.FormatScheme.FillNames;
+                return Store.Document.Document.Theme.FormatScheme.FillNames;
             }
 
             var parentBody = ((ContentObject)Store).ParentBody;
             switch (parentBody.Type)
             {
                 case BodyType.Comment:
-                    return Store.Document.CommentsPart.ContentTypeMap;
+                    return Store.Document.CommentStore.LatentStyleXmlString;
                 case BodyType.Footnote:
                 case BodyType.FootnoteSeparator:
                 case BodyType.FootnoteContinuationSeparator:
                 case BodyType.FootnoteContinuationNotice:
-                    return Store.Document.FootnotesPart.ContentTypeMap;
+                    return Store.Document.FootnoteStore.Aliases;
                 case BodyType.Endnote:
                 case BodyType.EndnoteSeparator:
                 case BodyType.EndnoteContinuationSeparator:
                 case BodyType.EndnoteContinuationNotice:
-                    return Store.Document.EndnotesPart.ContentTypeMap;
+                    return Store.Document.EndnoteStore.NameValues;
                 default:
                     return parentBody.NamedValueMap;
             }
@@ -382,15 +385,15 @@ namespace GrapeCity.Documents.Word
                     return "image/x-icon";
                 case ImageEncoding.Gif:
                     return "image/gif";
-                case ImageEncoding.Jpg:
+                case ImageEncoding.Jpeg:
                     return "image/jpeg";
-                case ImageEncoding.Jp2:
+                case ImageEncoding.Jpeg2k:
                     return "image/jp2";
                 case ImageEncoding.Png:
                     return "image/png";
                 case ImageEncoding.Tiff:
                     return "image/tiff";
-                case ImageEncoding.WebP:
+                case ImageEncoding.Webp:
                     return "image/webp";
                 default:
                     throw new ArgumentException(nameof(encoding));

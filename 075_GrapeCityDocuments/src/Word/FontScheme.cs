@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Read-only state comes from the owning document, not from the scheme itself.
         /// </summary>
-        public bool IsReadOnly => Document.Owner.IsReadOnly;
+        public bool IsReadOnly => Document.Document.IsReadOnly;
 
         /// <summary>
         /// The name of the font scheme.
@@ -144,6 +144,15 @@ namespace GrapeCity.Documents.Word
             fontNames.Add(ThemeFontType.MinorEastAsia, MinorFont.ResolveFontName(settings.LocaleNameFarEast, ThemeFontType.MinorEastAsia));
         }
 
+        /// <summary>
+        /// Drops the cached font names, so the next lookup resolves them again from the current
+        /// fonts and locales.
+        /// </summary>
+        internal void Refresh()
+        {
+            this.fontNames = null;
+        }
+
         internal AdjustValueCollection Extensions
         {
             get => this.mcKey;
@@ -153,7 +162,7 @@ namespace GrapeCity.Documents.Word
         private protected void AssignChecked<T>(ref T property, T value)
         {
             // All public setters route through here, so writes fail in read-only documents.
-            if (Document.Owner.IsReadOnly) throw new InReadingModeException();
+            if (Document.Document.IsReadOnly) throw new InReadingModeException();
             property = value;
         }
     }

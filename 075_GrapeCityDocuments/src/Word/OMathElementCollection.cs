@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Word
             var e = Insert(location);
             // The element is inserted first so that the builder writes the equation into a range
             // that already exists in the document.
-            new BuiltInEquationBuilder().AddEquation(equation, e);
+            new BuiltInEquationBuilder().AppendBuiltInEquation(equation, e);
             return e;
         }
 
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Word
                 return rangeFactory();
             if (_parentContent != null)
                 return new ContentEnumerator<OMathElement>(_parentContent);
-            return new RangeContentSource2<OMathElement>(Range);
+            return new RangeObjectEnumerator<OMathElement>(Range);
         }
 
         internal OMathElement AddCell(string text, OMathMatrixRow row)

@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Word
         if (!BuiltIn)
           return true;
 
-        foreach (var range in Document.GetRanges())
+        foreach (var range in Document.GetAllRanges())
         {
           switch (Type)
           {
@@ -199,13 +199,13 @@ namespace GrapeCity.Documents.Word
       {
         if (Type != StyleType.List)
           return null;
-        var tid = EnsureParagraphFormat().ListFormat.TemplateId;
+        var tid = EnsureParagraphFormat().ListFormatInternal.TemplateId;
         // A template id of 0 means no template.
-        return tid == 0 ? null : Document.ListTemplates.GetById(tid);
+        return tid == 0 ? null : Document.ListTemplates.FindTemplateById(tid);
       }
     }
 
-    public ListFormat ListFormat => Type != StyleType.Paragraph ? null : ParagraphFormat.ListFormat;
+    public ListFormat ListFormat => Type != StyleType.Paragraph ? null : ParagraphFormat.ListFormatInternal;
 
     public bool Locked
     {
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Word
       set
       {
         priority = value;
-        if (Document.Info.editStyles)
+        if (Document.IsLoading)
           return;
         var linkSyle = LinkStyle;
         if (linkSyle == null)
@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Word
       set
       {
         visibility = (int)value;
-        if (Document.Info.editStyles)
+        if (Document.IsLoading)
           return;
         var linkSyle = LinkStyle;
         if (linkSyle == null)
@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Word
 
       var ls = LinkStyle;
 
-      foreach (var r in Document.GetRanges())
+      foreach (var r in Document.GetAllRanges())
       {
         switch (Type)
         {
@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Word
           return null;
         return (string)source.DirectFormatting[key];
       }
-      set { ((Core.IFormattingSource2) this).SetF(KeyForType(Type), value); }
+      set { ((Core.IFormattingSource2) this).SetDirectFormatting(KeyForType(Type), value); }
     }
 
     internal static string KeyForType(StyleType type)
@@ -610,9 +610,9 @@ namespace GrapeCity.Documents.Word
         if (!HasParagraphFormatting)
           return 0;
         var pFmt = EnsureParagraphFormat();
-        if (!pFmt.HasListFormat)
+        if (!pFmt.IsListFormatDirect)
           return 0;
-        return pFmt.ListFormat.DirectTemplateId;
+        return pFmt.ListFormatInternal.DirectTemplateId;
       }
     }
 
@@ -661,18 +661,18 @@ namespace GrapeCity.Documents.Word
         FormattingBag.CopyFormattingEntry(tFm, oFm, key);
     }
 
-    T Core.IFormattingSource2.GetFormatting<T>(string rootKey, T defaultValue)
+    T Core.IFormattingSource2.GetProperty<T>(string rootKey, T defaultValue)
     {
       int layer;
-      return ((Core.IFormattingSource2)this).GetFormatting(rootKey, defaultValue, out layer);
+      return ((Core.IFormattingSource2)this).GetProperty(rootKey, defaultValue, out layer);
     }
 
-    T Core.IFormattingSource2.GetFormatting<T>(string rootKey, T defaultValue, out int layer)
+    T Core.IFormattingSource2.GetProperty<T>(string rootKey, T defaultValue, out int layer)
     {
       layer = 0;
-      if (!((Core.IFormattingSource2)this).Document.FreezeLayout)
+      if (!((Core.IFormattingSource2)this).Document.CacheFormatting)
       {
-        if (((Core.IFormattingChain)this).TryGetFormatting(rootKey, defaultValue, out T value, out Core.IFormattingSource2 parent, ref layer,
+        if (((Core.IFormattingChain)this).TryGetPropertyValue(rootKey, defaultValue, out T value, out Core.IFormattingSource2 parent, ref layer,
           true, true, TableStyleOverride.WholeTable))
           return value;
       }
@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Word
       return defaultValue;
     }
 
-    Dictionary<string, object> Core.IFormattingSource2.GetFormattings(string rootKey)
+    Dictionary<string, object> Core.IFormattingSource2.GetProperties(string rootKey)
     {
       var dic = new Dictionary<string, object>();
       foreach (var layer in GetCachedLayers())
@@ -711,7 +711,7 @@ namespace GrapeCity.Documents.Word
     /// ValidateBaseName runs before any write, so while editStyles is off a style named as one of
     /// the three default styles is rejected and left unchanged.
     /// </summary>
-    void Core.IFormattingSource2.SetF(string rootKey, object value)
+    void Core.IFormattingSource2.SetDirectFormatting(string rootKey, object value)
     {
       ValidateBaseName(Name);
       object oldValue;
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Word
       NotifyLinkStyleValueChange(rootKey, value, oldValue);
     }
 
-    void Core.IFormattingSource2.RemoveF(string rootKey)
+    void Core.IFormattingSource2.RemoveDirectFormatting(string rootKey)
     {
       var style = this;
       object oldValue;
@@ -733,12 +733,12 @@ namespace GrapeCity.Documents.Word
     /// Layer indices differ by mode. The live path returns the 1-based counter from
     /// TryGetFormatting, while the frozen path returns a 0-based list index.
     /// </summary>
-    int Core.IFormattingSource2.GetLayerPosition(string key)
+    int Core.IFormattingSource2.GetFormattingLevel(string key)
     {
-      if (!((Core.IFormattingSource2)this).Document.FreezeLayout)
+      if (!((Core.IFormattingSource2)this).Document.CacheFormatting)
       {
         var idx = 0;
-        if (!((Core.IFormattingChain)this).TryGetFormatting(key, null as object, out object v, out Core.IFormattingSource2 a, ref idx,
+        if (!((Core.IFormattingChain)this).TryGetPropertyValue(key, null as object, out object v, out Core.IFormattingSource2 a, ref idx,
           true, true, TableStyleOverride.WholeTable))
           return int.MaxValue;
         return idx;
@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Word
     Core.IFormattingSource2 Core.IFormattingSource2.GetFormattingSource(string key)
     {
       var idx = 0;
-      if (!((Core.IFormattingChain)this).TryGetFormatting(key, null as object, out object val, out Core.IFormattingSource2 parent, ref idx,
+      if (!((Core.IFormattingChain)this).TryGetPropertyValue(key, null as object, out object val, out Core.IFormattingSource2 parent, ref idx,
         true, true, TableStyleOverride.WholeTable))
         return null;
       return parent;
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Word
     /// scan front to back. An earlier entry shadows a later one, so the order of these steps sets
     /// precedence.
     /// </summary>
-    List<Dictionary<string, object>> Core.IFormattingChain.GetLayers(bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
+    List<Dictionary<string, object>> Core.IFormattingChain.GetInheritedFormattingLayers(bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
     {
       var list = new List<Dictionary<string, object>>();
 
@@ -781,7 +781,7 @@ namespace GrapeCity.Documents.Word
 
       var bs = BaseStyle;
       if (bs != null)
-        list.AddRange(((Core.IFormattingChain)bs).GetLayers(false, includeParentStyle, tableOverride));
+        list.AddRange(((Core.IFormattingChain)bs).GetInheritedFormattingLayers(false, includeParentStyle, tableOverride));
 
       if (includeDefaultStyle && ((Core.IFormattingSource2)Owner).HasDirectFormatting(null))
         list.Add(((Core.IFormattingSource2)Owner).DirectFormatting);
@@ -794,7 +794,7 @@ namespace GrapeCity.Documents.Word
     /// formatting, own direct formatting, base style chain, then document defaults. The layer
     /// counter is advanced on entry, so callers see the 1-based depth at which the value was found.
     /// </summary>
-    bool Core.IFormattingChain.TryGetFormatting<T>(string rootKey, T defaultValue, out T value, out Core.IFormattingSource2 parent, ref int layer, bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
+    bool Core.IFormattingChain.TryGetPropertyValue<T>(string rootKey, T defaultValue, out T value, out Core.IFormattingSource2 parent, ref int layer, bool includeDefaultStyle, bool includeParentStyle, TableStyleOverride tableOverride)
     {
       layer++;
 
@@ -817,9 +817,9 @@ namespace GrapeCity.Documents.Word
       var bs = BaseStyle;
       // Base styles are searched with includeDefaultStyle set to false, so document defaults are
       // consulted only once, by the outermost style, after the whole base chain.
-      if (bs != null && ((Core.IFormattingChain)bs).TryGetFormatting(rootKey, defaultValue, out value, out parent, ref layer, false, includeParentStyle, tableOverride))
+      if (bs != null && ((Core.IFormattingChain)bs).TryGetPropertyValue(rootKey, defaultValue, out value, out parent, ref layer, false, includeParentStyle, tableOverride))
         return true;
-      if (includeDefaultStyle && ((Core.IFormattingChain) Owner).TryGetFormatting(rootKey, defaultValue, out value, out parent,
+      if (includeDefaultStyle && ((Core.IFormattingChain) Owner).TryGetPropertyValue(rootKey, defaultValue, out value, out parent,
           ref layer, false, true, TableStyleOverride.WholeTable))
         return true;
       
@@ -923,15 +923,15 @@ namespace GrapeCity.Documents.Word
     private List<Dictionary<string, object>> GetCachedLayers()
     {
       var updated = ((Core.IFormattingSource2) this).Document;
-      if (!updated.FreezeLayout)
+      if (!updated.CacheFormatting)
       {
         managerLayers = null;
-        return ((Core.IFormattingChain) this).GetLayers(true, true, TableStyleOverride.WholeTable);
+        return ((Core.IFormattingChain) this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
-      if (managerVersion != updated.FreezeVersion)
+      if (managerVersion != updated.Version)
       {
-        managerVersion = ((Core.IFormattingSource2) this).Document.FreezeVersion;
-        managerLayers = ((Core.IFormattingChain) this).GetLayers(true, true, TableStyleOverride.WholeTable);
+        managerVersion = ((Core.IFormattingSource2) this).Document.Version;
+        managerLayers = ((Core.IFormattingChain) this).GetInheritedFormattingLayers(true, true, TableStyleOverride.WholeTable);
       }
       return managerLayers;
     }
@@ -943,7 +943,7 @@ namespace GrapeCity.Documents.Word
       if (!style.HasParagraphFormatting)
         return;
       var pFmt = style.ParagraphFormat;
-      var directFormatting = pFmt.directFormatting;
+      var directFormatting = pFmt.listFormatDic;
       if (directFormatting == null)
         return;
       queue.Add(directFormatting);
@@ -962,19 +962,19 @@ namespace GrapeCity.Documents.Word
         return false;
       if (!style.HasParagraphFormatting)
         return false;
-      var directFormatting = style.paragraphFormat?.directFormatting;
+      var directFormatting = style.paragraphFormat?.listFormatDic;
       if (directFormatting == null)
         return false;
       if (!directFormatting.ContainsKey(key))
         return false;
       value = (T)directFormatting[key];
-      parent = style.paragraphFormat.parent;
+      parent = style.paragraphFormat.DirectListLevel;
       return true;
     }
 
     private void ValidateBaseName(string styleName)
     {
-      if (Document.Info.editStyles)
+      if (Document.IsLoading)
         return;
       if (string.IsNullOrEmpty(styleName))
         return;
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Word
     /// </summary>
     private void NotifyLinkStyleValueChange(string key, object newValue, object oldValue)
     {
-      if (Document.Info.editStyles)
+      if (Document.IsLoading)
         return;
       if (!key.StartsWith(FormattingBag.WrapKey(FontBase.FontKey)))
         return;
@@ -1012,7 +1012,7 @@ namespace GrapeCity.Documents.Word
 
     private void NotifyLinkStyleValueRemoval(string key, object oldValue)
     {
-      if (Document.Info.editStyles)
+      if (Document.IsLoading)
         return;
       if (!key.StartsWith(FormattingBag.WrapKey(FontBase.FontKey)))
         return;

@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Word
                 // 1000, which the next steps map to 0 in BackgroundFills.
                 index--;
 
-                var formatScheme = Store.Document.Owner.Theme.FormatScheme;
+                var formatScheme = Store.Document.Document.Theme.FormatScheme;
 
                 FillFormatList fillList = index < BackgroundFillOffset ? formatScheme.Fills : formatScheme.BackgroundFills;
 
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Word
                     return;
                 }
 
-                var formatScheme = Store.Document.Owner.Theme.FormatScheme;
+                var formatScheme = Store.Document.Document.Theme.FormatScheme;
 
 
                 // Fills is searched before BackgroundFills, so a format found in both lists is
@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Word
         internal void ResetFill()
         {
             ThemeFillIndex = 0;
-            PlaceholderColor.State = ColorSource.Automatic;
+            PlaceholderColor.ColorType = ColorSource.Automatic;
             PlaceholderColor.RGB = System.Drawing.Color.Black;
             NestingLevel = 0;
         }
@@ -147,7 +147,14 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
+                // 0 refers to no fill of the theme, 1..999 to a fill, 1001.. to a background fill.
                 uint index = ThemeFillIndex;
+                if (index == 0)
+                    return FillKind.Automatic;
+                if (index < BackgroundFillOffset)
+                    return FillKind.Normal;
+                if (index > BackgroundFillOffset)
+                    return FillKind.Background;
                 return FillKind.Empty;
             }
         }
@@ -163,9 +170,9 @@ namespace GrapeCity.Documents.Word
 
                 // Index 1000 itself never reaches here, because ThemeFill is null for it.
                 if (ThemeFillIndex < 1000)
-                    return Store.Document.Owner.Theme.FormatScheme.Fills;
+                    return Store.Document.Document.Theme.FormatScheme.Fills;
 
-                return Store.Document.Owner.Theme.FormatScheme.BackgroundFills;
+                return Store.Document.Document.Theme.FormatScheme.BackgroundFills;
             }
 
             return GetFormattingSource(name, false);

@@ -1,5 +1,7 @@
 namespace GrapeCity.QuaveRen.Viewer.Win
 {
+    // The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+    using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;
@@ -25,7 +27,6 @@ namespace GrapeCity.QuaveRen.Viewer.Win
     using Properties;
     using Rdlx;
     using Theming;
-    using Trace;
     using GrapeCity.Viewer.Common;
     using GrapeCity.Viewer.Common.Model;
     using GrapeCity.Viewer.Common.Model.Interactivity;
@@ -40,6 +41,8 @@ namespace GrapeCity.QuaveRen.Viewer.Win
     using SectionDocument = QuaveRen.Document.SectionDocument;
     using PageDocument = QuaveRen.Document.PageDocument;
     using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
 
     /// <summary>
     /// Shows a Windows Forms report viewer.

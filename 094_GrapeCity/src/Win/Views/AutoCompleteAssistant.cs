@@ -7,12 +7,12 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Input.AutoComplete;
+using static GrapeCity.Framework.Spread.InputMan.CellType.Input.AutoComplete;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Win.Views.Drawing;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using Control = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control;
@@ -20,6 +20,7 @@ using PaintEventArgs = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Pain
 
 namespace GrapeCity.Win.Views
 {
+	using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
 	class AutoCompleteAssistant
 	{
 		internal delegate IEnumerator GetListItemsIEnumeratorDelegate();

@@ -1,14 +1,10 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using GrapeCity.Win.Spread.InputMan.CellType.Events;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System.Drawing.Imaging;
 using System.Text;
-using GrapeCity.Win.Spread.InputMan.Events;
 #if !GRIDCONTROL
-using GrapeCity.Win.Views.Presenters;
-using GrapeCity.Win.Views.Collections;
 using GrapeCity.Win.Views.Documents;
 #else
 using GcPresenters = GrapeCity.Win.Spread.InputMan.Views.Presenters;
@@ -16,6 +12,7 @@ using GcPresenters = GrapeCity.Win.Spread.InputMan.Views.Presenters;
 
 namespace GrapeCity.Win.Views
 {
+    using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
     internal partial class CharMaskEditor : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control, ITextEditor,
         GrapeCity.Framework.Spread.InputMan.CellType.Views.IElement, GrapeCity.Framework.Spread.InputMan.CellType.Views.IChaos, ITouchEditor
     {

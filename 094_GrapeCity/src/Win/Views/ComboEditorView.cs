@@ -6,16 +6,18 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Accessibility;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
-using GrapeCity.Framework.Spread.InputMan.CellType.Skins;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views.Renderers;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using EditMode = GrapeCity.Win.Spread.InputMan.CellType.EditMode;
+    using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
+    using Control = System.Windows.Forms.Control;
     internal class ComboEditorView : InputComboContainer, IElementMessageProcessor
     {
         private AutoCompleteAssistant _autoCompleteAssistant;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using GcColor = System.Drawing.Color;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.Documents;
-using GrapeCity.Win.Views.Layouts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
@@ -22,6 +21,8 @@ using ControlStyles = GrapeCity.Framework.Spread.InputMan.CellType.Views.Control
 
 namespace GrapeCity.Win.Views
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
+    using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
     internal class ComboPlusEditorView : EditorView, IElementMessageProcessor, ComboBaseElement.IComboBoxTextEditor
     {
         #region fields

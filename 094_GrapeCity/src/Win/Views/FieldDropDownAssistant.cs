@@ -10,11 +10,13 @@ namespace GrapeCity.Win.Views
     using GrapeCity.Framework.Spread.InputMan.CellType.Views;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
-    using GrapeCity.Win.Platform;
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     using GrapeCity.Win.Spread.InputMan.CellType;
     using GrapeCity.Win.Views.Drawing;
 
 
+    using ScrollBarMode = GrapeCity.Win.Spread.InputMan.CellType.ScrollBarMode;
+    using DropDownDirection = GrapeCity.Framework.Spread.InputMan.CellType.Views.DropDownDirection;
     /// <summary>
     /// 入力フィールドのドロップダウンリストを表示します。
     /// </summary>

@@ -20,11 +20,12 @@ using Point = System.Drawing.Point;
 using Region = System.Drawing.Region;
 using Element = GrapeCity.Framework.Spread.InputMan.CellType.Views.Element;
 
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using SpringStripRuler = GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout.SpringStripRuler;
     internal class InputContainer : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control
     {
         SideButtonCollection _sideButtons;

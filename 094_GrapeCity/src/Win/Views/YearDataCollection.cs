@@ -4,11 +4,11 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Win.Input;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    using Bevel = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Bevel;
     internal class YearDataCollection : CollectionBase, IDateSelectable
     {
         AllowSelection _allowSelection;

@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
+using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using Infragistics.Documents.Excel.Serialization.OPC;
@@ -16,85 +17,113 @@ namespace Infragistics.Documents.Excel.Serialization
     /// each worksheet part through the workbook's, and fills the cells with their values and
     /// formulas. Formulas are calculated again from the loaded cells.
     /// </summary>
-    internal sealed class WorkbookLoadManagerExcel2007
+    internal sealed class WorkbookLoadManagerExcel2007 : WorkbookLoadManager
     {
         private static readonly XNamespace Main = PackagePartNames.SpreadsheetMLNamespace;
         private static readonly XNamespace Relationships = PackagePartNames.RelationshipsNamespace;
-        private static readonly XNamespace PackageRelationships = PackagePartNames.PackageRelationshipsNamespace;
 
-        private readonly ZipArchive package;
+        private readonly IPackage package;
         private readonly List<string> sharedStrings = new List<string>();
 
-        private WorkbookLoadManagerExcel2007(ZipArchive package)
+        private WorkbookLoadManagerExcel2007(Workbook workbook, IPackage package)
+            : base(workbook)
         {
             this.package = package;
         }
 
-        internal static Workbook Load(byte[] data)
+        /// <summary>
+        /// Fills the list with Excel's built-in table styles. Their definitions (the preset table
+        /// styles of Office Open XML) are data this library does not carry, so the list stays
+        /// empty and tables use no built-in style.
+        /// </summary>
+        internal static Infragistics.Documents.Core.WorkItem InitializeStandardTableStyles(List<WorksheetTableStyle> standardTableStyles)
         {
-            using (ZipArchive package = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
-                return new WorkbookLoadManagerExcel2007(package).Load();
+            return Infragistics.Documents.Core.WorkItem.Completed;
         }
 
-        private Workbook Load()
+        internal static void Load(Workbook workbook, IPackage package)
         {
-            string workbookPart = this.GetRelationshipTargets("", PackagePartNames.OfficeDocumentRelationshipType).Values.FirstOrDefault();
+            new WorkbookLoadManagerExcel2007(workbook, package).Load();
+        }
+
+        private void Load()
+        {
+            Uri workbookPart = GetTargets(this.package.GetRelationshipsByType(PackagePartNames.OfficeDocumentRelationshipType)).Values.FirstOrDefault();
             XDocument workbookXml = workbookPart == null ? null : this.ReadPart(workbookPart);
             if (workbookXml == null)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
-            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Workbook workbook = this.Workbook;
             XElement properties = workbookXml.Root.Element(Main + "workbookPr");
             if (properties != null && IsTrue((string)properties.Attribute("date1904")))
                 workbook.DateSystem = DateSystem.From1904;
 
-            string sharedStringsPart = this.GetRelationshipTargets(workbookPart, PackagePartNames.SharedStringsRelationshipType).Values.FirstOrDefault();
+            IPackagePart workbookPackagePart = this.package.GetPart(workbookPart);
+            Uri sharedStringsPart = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.SharedStringsRelationshipType)).Values.FirstOrDefault();
             if (sharedStringsPart != null)
                 this.ReadSharedStrings(this.ReadPart(sharedStringsPart));
 
-            Dictionary<string, string> sheetParts = this.GetRelationshipTargets(workbookPart, PackagePartNames.WorksheetRelationshipType);
+            Dictionary<string, Uri> sheetParts = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.WorksheetRelationshipType));
             foreach (XElement sheet in workbookXml.Root.Elements(Main + "sheets").Elements(Main + "sheet"))
             {
                 Worksheet worksheet = workbook.Worksheets.Add((string)sheet.Attribute("name"));
-                string partName;
+                Uri partName;
                 if (sheetParts.TryGetValue((string)sheet.Attribute(Relationships + "id") ?? string.Empty, out partName))
                     this.ReadWorksheet(worksheet, this.ReadPart(partName));
             }
-            return workbook;
+
+            XElement protection = workbookXml.Root.Element(Main + "workbookProtection");
+            if (protection != null)
+                LoadWorkbookProtection(workbook.Protection, protection);
         }
 
-        private XDocument ReadPart(string partName)
+        private XDocument ReadPart(Uri partName)
         {
-            ZipArchiveEntry entry = this.package.GetEntry(partName);
-            if (entry == null)
+            if (!this.package.PartExists(partName))
                 return null;
 
-            using (Stream stream = entry.Open())
+            using (Stream stream = this.package.GetPart(partName).GetStream(FileMode.Open, FileAccess.Read))
                 return XDocument.Load(stream);
         }
 
-        // Maps relationship ids of the part to the package names of their targets of the type.
-        private Dictionary<string, string> GetRelationshipTargets(string sourcePart, string type)
+        // Maps the relationships' ids to the part names of their targets.
+        private static Dictionary<string, Uri> GetTargets(IEnumerable<IPackageRelationship> relationships)
         {
-            string folder = sourcePart.Contains("/") ? sourcePart.Substring(0, sourcePart.LastIndexOf('/') + 1) : string.Empty;
-            string fileName = sourcePart.Substring(folder.Length);
-            Dictionary<string, string> targets = new Dictionary<string, string>();
-
-            XDocument relationships = this.ReadPart(folder + "_rels/" + fileName + ".rels");
-            if (relationships == null)
-                return targets;
-
-            foreach (XElement relationship in relationships.Root.Elements(PackageRelationships + "Relationship"))
-            {
-                if ((string)relationship.Attribute("Type") != type)
-                    continue;
-
-                string target = (string)relationship.Attribute("Target");
-                targets[(string)relationship.Attribute("Id")] = target.StartsWith("/", StringComparison.Ordinal)
-                    ? target.Substring(1)
-                    : folder + target;
-            }
+            Dictionary<string, Uri> targets = new Dictionary<string, Uri>();
+            foreach (IPackageRelationship relationship in relationships)
+                targets[relationship.Id] = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
             return targets;
+        }
+
+        /// <summary>
+        /// The structure and windows locks, and the password's hash: the legacy 16-bit one or the
+        /// one of a hash algorithm with its salt and spin count, kept to check a password given to
+        /// unprotect.
+        /// </summary>
+        private static void LoadWorkbookProtection(WorkbookProtection protection, XElement element)
+        {
+            bool lockStructure = IsTrue((string)element.Attribute("lockStructure"));
+            bool lockWindows = IsTrue((string)element.Attribute("lockWindows"));
+
+            ProtectionValidationInfo validationInfo = null;
+            string legacyPassword = (string)element.Attribute("workbookPassword");
+            string algorithmName = (string)element.Attribute("workbookAlgorithmName");
+            if (algorithmName != null)
+            {
+                validationInfo = ProtectionValidationInfo.Create(algorithmName,
+                    Convert.FromBase64String((string)element.Attribute("workbookHashValue")),
+                    Convert.FromBase64String((string)element.Attribute("workbookSaltValue")),
+                    uint.Parse((string)element.Attribute("workbookSpinCount"), CultureInfo.InvariantCulture));
+            }
+            else if (legacyPassword != null)
+            {
+                validationInfo = ProtectionValidationInfo.Create(ushort.Parse(legacyPassword, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+            }
+
+            protection.AllowEditStructure = !lockStructure;
+            protection.AllowEditWindows = !lockWindows;
+            protection.PasswordInfo.PendingValidationInfo = validationInfo;
+            protection.PasswordInfo.InitializeIsProtected(lockStructure || lockWindows);
         }
 
         private void ReadSharedStrings(XDocument document)
@@ -117,7 +146,7 @@ namespace Infragistics.Documents.Excel.Serialization
             {
                 int rowIndex;
                 short columnIndex;
-                if (!Worksheet.TryParseCellAddress((string)cell.Attribute("r"), out rowIndex, out columnIndex))
+                if (!Utilities.TryParseCellAddress((string)cell.Attribute("r"), out rowIndex, out columnIndex))
                     throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidCellAddress"));
 
                 WorksheetRow row = worksheet.Rows[rowIndex];
@@ -153,7 +182,7 @@ namespace Infragistics.Documents.Excel.Serialization
                     return IsTrue(text);
                 case "e":
                     int code = Array.IndexOf(FormulaToken.ErrorTexts, text);
-                    return new ExcelCalcErrorValue(code < 0 ? ExcelCalcErrorCode.Value : (ExcelCalcErrorCode)code);
+                    return ErrorValue.FromCalcErrorCode(code < 0 ? ExcelCalcErrorCode.Value : (ExcelCalcErrorCode)code);
                 default:
                     return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
             }

@@ -5,10 +5,10 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Win.Binding;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Theming
 {
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Extension methods that list the colourable parts of standard Windows Forms controls and tool
     /// strip items. Some methods also change the control's style or painting so that those parts

@@ -7,28 +7,26 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Rendering.Image;
 using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
-using GrapeCity.QuaveRen.Viewer.Win.Dialogs;
 using GrapeCity.QuaveRen.Viewer.Win.Internal;
-using GrapeCity.QuaveRen.Viewer.Win.Internal.Localization;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.QuaveRen.Viewer.Win.Rdf;
 using GrapeCity.QuaveRen.Viewer.Win.Rendering;
-using GrapeCity.QuaveRen.Viewer.Win.Sandbox;
-using GrapeCity.QuaveRen.Viewer.Win.Services;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
-using GrapeCity.Viewer.Common.Model.Localization;
 using GrapeCity.Viewer.Common.ViewModel;
-using GrapeCity.Viewer.Common.ViewModel.Localization;
+using JetBrains.Annotations;
 using Action = System.Action;
 using Color = System.Drawing.Color;
 using Margin = GrapeCity.Viewer.Common.Margin;
 using Point = GrapeCity.Viewer.Common.Point;
 using Size = GrapeCity.Viewer.Common.Size;
+using Rect = GrapeCity.Viewer.Common.Rect;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
+    // The engine's own GrapeCity.QuaveRen.Resources would be found first.
+    using Resources = GrapeCity.QuaveRen.Viewer.Win.Properties.Resources;
     internal sealed class SinglePageView : BehavioralView
     {
         [NotNull]private readonly SinglePageViewModel _viewModel;
@@ -329,7 +327,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
             base.Dispose(disposing);
         }
 
-        internal override Size PageSizeInInches => _viewModel.PageView?.Size ?? Size.Empty;
+        internal override Size PageSizeInInches => _viewModel.PageView?.Size ?? GrapeCity.Viewer.Common.Size.Empty;
 
         private void ChangeViewType()
         {
@@ -559,7 +557,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Views
 
             GrapeCity.Viewer.Common.PageView pageView = _viewModel.PageView;
             // Without a page, the viewport is only the margins.
-            Size pageSize = pageView != null ? pageView.Size : Size.Empty;
+            Size pageSize = pageView != null ? pageView.Size : GrapeCity.Viewer.Common.Size.Empty;
             Margin margin = _viewModel.Margin;
             SizeF screenSize = (pageSize * Zoom).Scale(resolution.X, resolution.Y).ToSystem();
             SizeF viewPortSize = screenSize + new SizeF(margin.Horizontal, margin.Vertical);

@@ -131,6 +131,11 @@ namespace GrapeCity.QuaveRen.Chart.Styling
             return type.GetConstructor(new Type[]{}).Invoke(new object[]{});
         }
 
+        /// <summary>
+        /// The name GetNames lists for the default style.
+        /// </summary>
+        public static readonly string DEFAULT_NAME = StringTable.GetString(37670);
+
         public static bool ContainsValue(Type type, string name)
         {
             Hashtable tHashtable = (Hashtable)Dictionaries[type.Name];
@@ -245,7 +250,7 @@ namespace GrapeCity.QuaveRen.Chart.Styling
 
         public static string GetName(object obj, object defaultValue = null)
         { 
-            if(obj.GenericEquals(defaultValue ?? GetDefaultValue(obj.GetType())))
+            if(Equals(obj, defaultValue ?? GetDefaultValue(obj.GetType())))
                 return StringTable.GetString(37676);
 
             // Гарантирует загрузку словарей из хранилища.

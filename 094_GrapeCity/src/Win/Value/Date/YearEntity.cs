@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.Win.Spread.InputMan;
+using CellType = GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Value.Date
 {
+	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	// Gregorian Calendar
 	internal class YearEntity : DateEntity
 	{

@@ -1,4 +1,3 @@
-using GrapeCity.Framework.Spread.Common;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using System;
@@ -11,6 +10,7 @@ using System.Text;
 
 namespace GrapeCity.Win.Views.Documents
 {
+    using TextChangingEventArgs = GrapeCity.Win.Spread.InputMan.CellType.TextChangingEventArgs;
     [Serializable]
     internal class TextDocument : ICloneable
     {

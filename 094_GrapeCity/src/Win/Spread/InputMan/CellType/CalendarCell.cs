@@ -6,16 +6,13 @@ using System.Drawing.Design;
 using GrapeCity.Win.Spread.InputMan.CellType.Design;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Design;
 using GrapeCity.Win.Views;
-using GrapeCity.Win.Views.Design;
-using GrapeCity.Win.Views.DateViewBase.Navigation;
-using GrapeCity.Win.Views.Design.DateViewBase;
-using GrapeCity.Win.Views.Properties;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    // the views' calendar helper, not the global one of 088
+    using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
+
     #region WeekdaysStyle
 
     [Serializable]

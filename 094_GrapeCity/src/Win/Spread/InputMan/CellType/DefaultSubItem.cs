@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using FarPoint.Win;
 using GrapeCity.Win.Spread.InputMan.CellType;
-using GrapeCity.Win.Spread.InputMan.NameSpace;
 
 //CellType
 using FarPoint.Win.Spread.CellType;
@@ -294,30 +293,5 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                 _objectChanged(this, e);
         }
 		#endregion
-	}
-
-	/// <summary>
-	/// Event data for a pending text change: a handler sets Cancel to reject Result, the proposed
-	/// new text.
-	/// </summary>
-	public class TextChangingEventArgs : System.EventArgs
-	{
-		private bool _cancel;
-		private readonly string _result = string.Empty;
-
-		public bool Cancel
-		{
-			set { this._cancel = value; }
-			get { return this._cancel; }
-		}
-		public string Result
-		{
-			get { return this._result; }
-		}
-		public TextChangingEventArgs(bool cancel, string result)
-		{
-			this._cancel = cancel;
-			this._result = result;
-		}
 	}
 }

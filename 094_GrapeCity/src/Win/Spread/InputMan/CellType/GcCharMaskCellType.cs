@@ -10,8 +10,6 @@ using System.Windows.Forms;
 using System.Xml;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.DPISupporting;
-using FarPoint.Win.VisualStyles;
 using GrapeCity.CalcEngine;
 using GrapeCity.Win.Spread.InputMan.CellType.FormatHelper;
 
@@ -427,7 +425,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				// _passwordChar keeps the value that was set and is the one serialized.
 				if (this.UseSystemPasswordChar)
 				{
-					return GrapeCity.Framework.Spread.InputMan.CellType.ExtendedSystemInformation.SystemPasswordChar;
+					return GrapeCity.Framework.Spread.InputMan.CellType.Drawing.ExtendedSystemInformation.SystemPasswordChar;
 				}
 				return _passwordChar;
 			}

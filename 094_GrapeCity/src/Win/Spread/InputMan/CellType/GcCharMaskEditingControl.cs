@@ -9,12 +9,12 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Views;
-using GrapeCity.Win.Views.CharMaskEditor;
-using GrapeCity.Win.Platform;
-using FarPoint.Win.Resources;
+using static GrapeCity.Win.Views.CharMaskEditor;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
     /// <summary>
     /// The edit control for GcCharMaskCellType.
     /// </summary>

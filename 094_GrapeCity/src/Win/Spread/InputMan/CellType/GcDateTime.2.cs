@@ -14,6 +14,9 @@ using GrapeCity.Win.Text;
 #region InputMan
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using CalendarView = GrapeCity.Win.Views.CalendarView;
+    using DateField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateField;
+    using DateDisplayField = GrapeCity.Win.Spread.InputMan.CellType.Fields.DateDisplayField;
     /// <summary>
     /// Represents a GrapeCity DateTime control.
     /// </summary>
@@ -767,7 +770,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                    this.Spin.Increment != 1 ||
                    !this.Spin.SpinOnKeys ||
                    !this.Spin.Wrap ||
-                   this.Spin.SpinMode != SpinMode.ActiveField ||
+                   this.Spin.SpinMode != DateSpinMode.ActiveField ||
                    !this.Spin.SpinOnWheel ||
                    this.Spin.ShouldSerializeIncrementValue();
         }

@@ -1,5 +1,6 @@
 using System;
 
+using static FarPoint.Win.SuperEdit;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
@@ -8,14 +9,13 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
-using FarPoint.Win.SuperEdit;
 
 using System.Security.Permissions;
-using GrapeCity.Win.ElementsDesign;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
   /// <summary>
   /// Editing control for date-time cells. It only accepts a spreadsheet (RalraNo) as its parent,
   /// and it hands cell-to-cell focus moves and error reporting to the grid.

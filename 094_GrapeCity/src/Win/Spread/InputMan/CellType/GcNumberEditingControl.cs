@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
-using GrapeCity.Win.Platform;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Text;
@@ -13,6 +13,7 @@ using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using ITouchEditor = FarPoint.Win.ITouchEditor;
 	[ToolboxItem(false)]
     public class GcNumberEditingControl : GcNumber, IShortcutControl, IEditorSupport, FarPoint.Win.ITouchEditor, FarPoint.Win.IInputScopeSupport, IEditorModifiedStatusSupport
         , IEditorModifiedStatusSupport2

@@ -21,6 +21,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
 
 
+	using ITouchEditor = FarPoint.Win.ITouchEditor;
 	#region GcTimeSpanEditingControl
 	[ToolboxItem(false)]
 	public class GcTimeSpanEditingControl : GcTimeSpan, IShortcutControl, IEditorSupport, ITouchEditor, IInputScopeSupport, IEditorModifiedStatusSupport2, IEditorModifiedStatusSupport
@@ -30,7 +31,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         void IInputScopeSupport.InputScope(InputScopeNameValue inputScopeNameValue)
         {
-            GrapeCity.Win.Platform.UnsafeNativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
+            GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods.SetInputScope(base.Handle, inputScopeNameValue);
         }
 
 

@@ -8,12 +8,12 @@ using Design = System.Windows.Forms.Design;
 using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using GrapeCity.QuaveRen.Chart.Win.Designer;
-using GrapeCity.QuaveRen.Chart.Win.Designer.Adorner;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 
 
 namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
 	///////////////////////// GridLayoutToolBtn //////////////////////////
 
 	internal class GridLayoutToolBtn: ToolStripButton, IButtonRenderer

@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.Windows.Forms.Design.Behavior;
 using GrapeCity.QuaveRen.Chart.Win.Designer;
-using GrapeCity.QuaveRen.Chart.Win.Designer.Adorner;
 using GrapeCity.QuaveRen.Chart.Win.Support;
 
 
@@ -41,7 +40,7 @@ namespace GrapeCity.QuaveRen.Chart.Win.Designer.ToolBtns
 			control.Items.AddRange(UiHelpers.GetStaticIntFields(typeof(HatchStyle)));
 			Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(130, 170) });
 		}
-		public Drawing.Color BackColor
+		public System.Drawing.Color BackColor
 		{
 			set
 			{

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.Win.Text.AutoCorrects;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 {
@@ -77,7 +76,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
             numberDecimalGeneralFormatDisplayField.Pattern = this.Pattern;
         }
 
-        internal override Spread.DisplayField CreateEditingControlObject()
+        internal override DisplayField CreateEditingControlObject()
         {
             return new NumberDecimalGeneralFormatDisplayField();
         }

@@ -89,6 +89,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
         /// <summary>The grip that resizes the frame; null while SizeGripStyle hides it.</summary>
         public System.Windows.Forms.Control SizeGrip => _sizeGrip;
 
+        /// <summary>The grip's bounds in the frame's client coordinates; empty while the grip is hidden.</summary>
+        public Rectangle GetSizeGripBounds()
+        {
+            return _sizeGrip != null && _sizeGrip.Visible ? _sizeGrip.Bounds : Rectangle.Empty;
+        }
+
         /// <summary>True while the user drags the size grip.</summary>
         public bool InChangingSizeBySizeGrip => _sizeGrip != null && _sizeGrip.Dragging;
 
@@ -178,6 +184,14 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
             PlaceOnScreen();
             UpdateSizeGrip();
             base.Visible = true;
+        }
+
+        /// <summary>Shows the frame; with update, it is painted at once.</summary>
+        public virtual void Show(bool update)
+        {
+            Show();
+            if (update)
+                Update();
         }
 
         /// <summary>Shows the frame; the animation kind and direction leave the final place and size unchanged.</summary>
