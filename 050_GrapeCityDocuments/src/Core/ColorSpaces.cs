@@ -5,6 +5,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	/// <summary>
@@ -12,7 +13,7 @@ namespace GrapeCity.Documents.Core
 	/// </summary>
 	internal class CalGrayColorSpace : ArrayColorSpace
 	{
-		public class GrayColor : ColorValueBase
+		internal class GrayColor : ColorValueBase
 		{
 			public readonly float Gray;
 
@@ -110,7 +111,7 @@ namespace GrapeCity.Documents.Core
 	/// </summary>
 	internal class CalRgbColorSpace : ArrayColorSpace
 	{
-		public class RgbColor : ColorValueBase
+		internal class RgbColor : ColorValueBase
 		{
 			public readonly float Red, Green, Blue;
 
@@ -240,7 +241,7 @@ namespace GrapeCity.Documents.Core
 			get { return false; }
 		}
 
-		public abstract class ColorValueBase : PaintSpec
+		internal abstract class ColorValueBase : PaintSpec
 		{
 			protected readonly ArrayColorSpace colorSpace;
 
@@ -266,7 +267,7 @@ namespace GrapeCity.Documents.Core
 	/// <summary>
 	/// Base class for PDF color spaces.
 	/// </summary>
-	internal abstract class GroupKind : PdfWrapperBase
+	internal abstract partial class GroupKind : PdfWrapperBase
 	{
 		internal abstract PaintSpec CreateValue();
 
@@ -434,7 +435,7 @@ namespace GrapeCity.Documents.Core
 		/// <param name="col">Color to be examined.</param>
 		/// <param name="p">Lookup of patterns by name.</param>
 		/// <returns><c>true</c> if the referenced pattern has paint type 1.</returns>
-		internal static bool HasUnitMaximum(PaintSpec col, Func<PdfName, FontProgram> p)
+		internal static bool HasUnitMaximum(PaintSpec col, Func<PdfName, ColorSpaceResource> p)
 		{
 			if (col == null)
 				return false;
@@ -469,7 +470,7 @@ namespace GrapeCity.Documents.Core
 		{
 		}
 
-		internal abstract class ColorLookupTable
+		internal abstract partial class ColorLookupTable
 		{
 			internal abstract bool TryConvertFloats(float[] src, out uint res);
 			internal abstract float[] ConvertFloats(int bitsPerComp);
@@ -482,7 +483,7 @@ namespace GrapeCity.Documents.Core
 		/// <summary>
 		/// A color.
 		/// </summary>
-		public abstract class PaintSpec
+		internal abstract partial class PaintSpec
 		{
 			internal abstract void WriteEntry(ContentWriter writer, PageResources resources, bool stroke);
 

@@ -5,6 +5,7 @@ using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>
@@ -89,7 +90,7 @@ namespace GrapeCity.Documents.Core
         {
             get
             {
-                return ObjectResolver.m<GroupKind, IPdfObject>(array, 1, null, GroupKind.Parse);
+                return PdfResolveHelpers.GetArrayObjectInline<GroupKind, IPdfObject>(array, 1, null, GroupKind.Parse);
             }
         }
 
@@ -229,7 +230,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class IndexedValue : GroupKind.PaintSpec
+        internal class IndexedValue : GroupKind.PaintSpec
         {
             protected readonly IndexedColorSpace owner;
 

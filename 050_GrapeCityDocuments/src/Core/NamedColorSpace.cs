@@ -1,3 +1,4 @@
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
   using GrapeCity.Documents.Pdf;
@@ -50,7 +51,7 @@ namespace GrapeCity.Documents.Core
       return new NamedColorValue(this, name, resource, alternateValue);
     }
 
-    internal ColorSpace2 AlternateSpace => ObjectResolver.m<ColorSpace2, IPdfObject>(this.sourceArray, 1, null, ColorSpace2.e);
+    internal ColorSpace2 AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<ColorSpace2, IPdfObject>(this.sourceArray, 1, null, ColorSpace2.e);
 
     /// <summary>
     /// Zero components: the color is picked by name rather than by numeric tints.
@@ -68,7 +69,7 @@ namespace GrapeCity.Documents.Core
 
     #endregion
 
-    public class NamedColorValue : ColorValue
+    internal class NamedColorValue : ColorValue
     {
       protected readonly NamedColorSpace Owner;
 
@@ -86,9 +87,9 @@ namespace GrapeCity.Documents.Core
         this.AlternateValue = alternateValue;
       }
 
-      override internal void WriteValue(ObjectWriter writer, WriteContext context, bool flag) => base.a(writer, context, flag, this.Owner);
+      override internal void WriteValue(ContentWriter writer, PageResources context, bool flag) => base.a(writer, context, flag, this.Owner);
 
-      override internal void WriteOperands(ObjectWriter writer)
+      override internal void WriteOperands(ContentWriter writer)
       {
         // Writes the alternate operands before the name, matching the order that ReadColorValue
         // expects.

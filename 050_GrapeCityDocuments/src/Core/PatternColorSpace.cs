@@ -7,6 +7,7 @@ using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Rendering;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>
@@ -29,7 +30,7 @@ namespace GrapeCity.Documents.Core
             var name = nameObject.Name;
             // Resolves the pattern name through the resource context when one is given. Otherwise
             // Resource stays null.
-            FontProgram resource = context == null ? null : context.fs(name);
+            ColorSpaceResource resource = context == null ? null : context.fs(name);
             return new PatternColorSpace.PatternValue(name, resource);
         }
 
@@ -106,13 +107,13 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class PatternValue : GroupKind.PaintSpec
+        internal class PatternValue : GroupKind.PaintSpec
         {
             public readonly PdfName Name;
 
-            public readonly FontProgram Resource;
+            public readonly ColorSpaceResource Resource;
 
-            public PatternValue(PdfName name, FontProgram resource)
+            public PatternValue(PdfName name, ColorSpaceResource resource)
             {
                 this.Name = name;
                 this.Resource = resource;

@@ -11,6 +11,7 @@ using System.Threading;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging.Localization;
 using GrapeCity.Documents.OpenType;
+using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {
@@ -169,7 +170,7 @@ namespace GrapeCity.Documents.Imaging
             ToGcBitmap(bitmap, false);
         }
 
-        MemoryStream IJpegEncodable.SaveAsJpeg(int quality)
+        MemoryStream IJpegEncodable.fy(int quality)
         {
             var stream = new MemoryStream();
             using (var bitmap = new GcBitmap())

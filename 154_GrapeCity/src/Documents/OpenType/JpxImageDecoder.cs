@@ -11,14 +11,14 @@ namespace GrapeCity.Documents.OpenType
     {
         protected override unsafe byte[] DecodePixels(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height)
         {
-            int componentCount = ColorSpace2.a.bk;
+            int componentCount = global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace.bk;
             int bitsPerComponent = image.BitsPerComponent;
             if (bitsPerComponent != 8)
             {
                 throw new Exception(string.Format(Strings.ImageDecoderUnsupportedBitsPerComponent, bitsPerComponent));
             }
 
-            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), ColorSpaceDecodeInfo.ColorSpaceDecoder.b, componentCount, bitsPerComponent);
+            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), global::GrapeCity.Documents.Core.GraySpaces.DeviceGray2.Instance, componentCount, bitsPerComponent);
             using (GcBitmap decoded = Jpeg2000SizeReader.i(streamInfo.Stream))
             {
                 using (GrayscaleBitmap gray = decoded.ToGrayscaleBitmap(ColorChannel.Blue, false))
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.OpenType
             }
         }
 
-        protected override GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, ColorSpace2 colorSpace, UInt32 paintColor,
+        protected override GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, global::GrapeCity.Documents.Core.GroupKind colorSpace, UInt32 paintColor,
             UInt32 clearColor)
         {
             return Jpeg2000SizeReader.i(streamInfo.Stream);

@@ -417,6 +417,9 @@ namespace GrapeCity.Documents.Text
 
 		internal OT.GlyfTable GlyfData { get { return _glyfData; } set { _glyfData = value; } }
 
+		/// <summary>The glyph outlines (the name some callers use for GlyfData).</summary>
+		internal OT.GlyfTable bp => GlyfData;
+
 		internal OT.HdmxTable HdmxData { get { return _hdmxData; } set { _hdmxData = value; } }
 
 		internal OT.HeadTable HeadData { get { return _headData; } set { _headData = value; } }
@@ -1095,7 +1098,6 @@ namespace GrapeCity.Documents.Text
 				// table. For example, 10 tables start data at 244.
 				var f2 = new FontWriter(fw.AllocatedChunks) { Position = numTables * 20 + 44 };
 
-				var context = OT.CompressionContext.Create();
 				using (var ms = new System.IO.MemoryStream())
 				{
 					for (int i = 0; i < numTables; i++)
@@ -1106,7 +1108,7 @@ namespace GrapeCity.Documents.Text
 						// Each table is deflated on its own into a shared stream, as WOFF
 						// requires. Disposing zs finishes the deflate data before its length is
 						// checked.
-						using (var zs = new OT.ZlibDeflateStream(context, ms, DeflateCompressionLevel.Level9))
+						using (var zs = new OT.AdlerDeflateStream(ms, System.IO.Compression.CompressionLevel.Optimal))
 						{
 							zs.Write(ba, 0, length);
 						}

@@ -1,6 +1,5 @@
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Graphics.Resources;
 using System.Numerics;
 
 namespace GrapeCity.Documents.Pdf.Recognition.Model
@@ -8,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// A vector object. May represent a table bound.
 	/// </summary>
-	public interface ITableVector
+	internal interface ITableVector
 	{
 		/// <summary>
 		/// Calculates the length of the vector.
