@@ -2,9 +2,9 @@ using System;
 namespace GrapeCity.Documents.Excel{using Drawing.OOModels; internal partial class ChartJsonReader{public static ShapeOffset ReadShapeGeometry(Newtonsoft.Json.JsonTextReader reader){var result=
 new ShapeOffset();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.
 PropertyName){switch(reader.Value as string){case"w":reader.Read();result.Horizontal=Convert.ToInt64(reader.Value);break;case"h":reader.
-zf();result.Vertical=Convert.ToInt64(reader.Value);break;case"prst":reader.Read();result.ShapeType=(BevelPreset)Convert.ToInt32(reader.Value);break;}}
+Read();result.Vertical=Convert.ToInt64(reader.Value);break;case"prst":reader.Read();result.ShapeType=(BevelPreset)Convert.ToInt32(reader.Value);break;}}
 }return result;}public static MaterialPreset ReadMaterialPreset(Newtonsoft.Json.JsonTextReader reader){var result=MaterialPreset.legacyMatte;int depth=reader.Depth;while(reader.Read()){if(reader.
-mf==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){_=reader.Value;}}return result;}public
+TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){_=reader.Value;}}return result;}public
  static ShapeEffectOptions ReadShape3D(Newtonsoft.Json.JsonTextReader reader){var result=new ShapeEffectOptions();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=
 reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"bevelT":result.Offset=ReadShapeGeometry(reader);break;
 // In ReadShape3D the keys land in fields whose names do not match them: bevelT and bevelB go to
@@ -16,7 +16,7 @@ break;case"extLst":result.Color=ReadExtensionList(reader);break;case"z":reader.R
 1)));break;case"extrusionH":reader.Read();result.Distance=(FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels((Convert.ToDouble(reader.Value)),-1)));break;case"contourW":
 reader.Read();result.Angle=(FormulaUtil.PointsToEmu(FormulaUtil.PointsToPixels((Convert.ToDouble(reader.Value)),-1)));break;case"prstMaterial":reader.Read();result.Matte=(MaterialPreset)
 Convert.ToInt32(reader.Value);break;}}}return result;}public static ShapeZOffset ReadPoint3D2(Newtonsoft.Json.JsonTextReader reader){var result=new ShapeZOffset();int depth=reader.
-mi;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as
+Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as
  string=="z"){reader.Read();result.Amount=Convert.ToInt64(reader.Value);}}return result;}public static ShapeSizeLimit ReadThresholdEffect(Newtonsoft.Json.JsonTextReader reader){var result=new ShapeSizeLimit();
 // This is the same loop shape used by every reader here. The depth is captured before the loop,
 // and the loop exits at the first EndObject once the reader's depth falls back to that level. An
@@ -45,8 +45,8 @@ Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as string=="amt"){result.Li
 Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as string=="rad"){reader.Read();result.Duration=Convert.ToInt64(reader.Value);}}return result;}public 
 static ShapeIndex ReadAlphaValue(Newtonsoft.Json.JsonTextReader reader){var result=new ShapeIndex();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=
 reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as string=="a"){reader.Read();result.Index=Convert.ToInt32(reader.
-mg);}}return result;}public static ShapeGroupData ReadThresholdMap(Newtonsoft.Json.JsonTextReader reader){var result=new ShapeGroupData();int depth=reader.Depth;while(reader.Read()){if(reader.
-mf==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as string=="thresh"){result.Limits=
+Value);}}return result;}public static ShapeGroupData ReadThresholdMap(Newtonsoft.Json.JsonTextReader reader){var result=new ShapeGroupData();int depth=reader.Depth;while(reader.Read()){if(reader.
+TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as string=="thresh"){result.Limits=
 ReadIntegerValue(reader,true);}}return result;}public static ScaleOptions2 ReadGlowEffect(Newtonsoft.Json.JsonTextReader reader){var result=new ScaleOptions2();int depth=reader.Depth;while(reader.Read()){if(
 reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"rad":
 reader.Read();result.Offset=Convert.ToInt64(reader.Value);break;case"grow":reader.Read();result.Visible=Convert.ToBoolean(reader.Value);break;}}
@@ -82,7 +82,7 @@ reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as
 // calls.
 case"sat":result.Left=ReadIntegerValue(reader,true);break;case"lum":result.Right=ReadIntegerValue(reader,true);break;}}}return result;}public static ChartSeriesFormat ReadOuterShadow(Newtonsoft.Json.JsonTextReader reader)
 {var result=new ChartSeriesFormat();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.
-mf==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"scrgbClr":result.Fill=ReadColorTransform(reader);break;case"srgbClr":result.Line=ReadColorTransforms(reader);
+TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"scrgbClr":result.Fill=ReadColorTransform(reader);break;case"srgbClr":result.Line=ReadColorTransforms(reader);
 break;case"hslClr":result.Glow=ReadColorTransforms2(reader);break;case"sysClr":result.Shadow=ReadColor(reader);break;case"schemeClr":result.Effects=ReadTransforms(reader);break;
 // blurRad, dist and dir are stored without conversion. dist goes into Height, and dir goes into
 // the Int32 Depth field.
@@ -105,10 +105,10 @@ Order=Convert.ToInt32(reader.Value);break;case"algn":reader.Read();result.Kind=(
 reader.Read();result.Visible=Convert.ToBoolean(reader.Value);break;}}}return result;}public static ShadowPreset ReadShadowPresetDefault(Newtonsoft.Json.JsonTextReader reader){var result=ShadowPreset.
 shdw1;int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName)
 {_=reader.Value;}}return result;}public static ChartLegendOptions2 ReadInnerShadow(Newtonsoft.Json.JsonTextReader reader){var result=new ChartLegendOptions2();int depth=reader.Depth;while(reader.
-zf()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string)
+Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string)
 {case"scrgbClr":result.Fill=ReadColorTransform(reader);break;case"srgbClr":result.Line=ReadColorTransforms(reader);break;case"hslClr":result.Glow=ReadColorTransforms2(reader);break;case"sysClr":
 result.Shadow=ReadColor(reader);break;case"schemeClr":result.Effects=ReadTransforms(reader);break;case"prstClr":result.Reflection=ReadColorChoice(reader);break;case"prst":reader.
-zf();result.Layout=(ShadowPreset)Convert.ToInt32(reader.Value);break;case"dist":reader.Read();result.Offset=Convert.ToInt64(reader.Value);break;
+Read();result.Layout=(ShadowPreset)Convert.ToInt32(reader.Value);break;case"dist":reader.Read();result.Offset=Convert.ToInt64(reader.Value);break;
 // ShadowPreset is cast from an Int32 into Layout. Position takes dir as an Int32.
 case"dir":reader.Read();result.Position=Convert.ToInt32(reader.Value);break;}}}return result;}public static ChartTextOptions ReadShadowTransform(Newtonsoft.Json.JsonTextReader reader){var
  result=new ChartTextOptions();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==
@@ -129,15 +129,15 @@ reader.Read();result.Enabled=Convert.ToBoolean(reader.Value);break;}}}return res
 {switch(reader.Value as string){case"tx":result.Start=ReadIntegerValue(reader,true);break;case"ty":result.End=ReadIntegerValue(reader,true);break;}}}return result;}public
  static PositionOffset ReadLuminanceEffect(Newtonsoft.Json.JsonTextReader reader){var result=new PositionOffset();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=
 reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName&&reader.Value as string=="rad"){reader.Read();result.Value=Convert.ToInt64(reader.
-mg);}}return result;}public static BorderSpacing ReadHueEffect(Newtonsoft.Json.JsonTextReader reader){var result=new BorderSpacing();int depth=reader.Depth;while(reader.Read()){if(reader.
-mf==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"hue":
+Value);}}return result;}public static BorderSpacing ReadHueEffect(Newtonsoft.Json.JsonTextReader reader){var result=new BorderSpacing();int depth=reader.Depth;while(reader.Read()){if(reader.
+TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"hue":
 reader.Read();result.Index=Convert.ToInt32(reader.Value);break;case"amt":result.Style=ReadIntegerValue(reader,true);break;}}}return result;}public static ChartGridOptions
  ReadTransformEffect(Newtonsoft.Json.JsonTextReader reader){var result=new ChartGridOptions();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;
 }if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"sx":result.Start=ReadIntegerValue(reader,true);break;case"sy":result.End=ReadIntegerValue(reader,true);
 // tx and ty are Int64 here, stored in Min and Max, while ReadTranslateEffect reads the same keys
 // through ReadIntegerValue.
 break;case"kx":reader.Read();result.Rows=Convert.ToInt32(reader.Value);break;case"ky":reader.Read();result.Columns=Convert.ToInt32(reader.
-mg);break;case"tx":reader.Read();result.Min=Convert.ToInt64(reader.Value);break;case"ty":reader.Read();result.Max=Convert.ToInt64(
+Value);break;case"tx":reader.Read();result.Min=Convert.ToInt64(reader.Value);break;case"ty":reader.Read();result.Max=Convert.ToInt64(
 reader.Value);break;}}}return result;}public static ChartElement2 ReadGradientStopColor(Newtonsoft.Json.JsonTextReader reader){var result=new ChartElement2();int depth=reader.Depth;while(reader.Read()
 ){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){
 // These three chart readers use the same color layout. hslClr goes to Shadow, sysClr to Glow,
@@ -160,7 +160,7 @@ result.Glow=ReadColor(reader);break;case"schemeClr":result.SoftEdge=ReadTransfor
  result;}public static LineFormatState ReadLinearGradient(Newtonsoft.Json.JsonTextReader reader){var result=new LineFormatState();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&
 depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"ang":reader.Read();result.Size=Convert.
 ToInt32(reader.Value);break;case"angSpecified":reader.Read();result.SizeSet=Convert.ToBoolean(reader.Value);break;case"scaled":reader.
-zf();result.Weight=Convert.ToBoolean(reader.Value);break;case"scaledSpecified":reader.Read();result.WeightSet=Convert.ToBoolean(reader.Value);
+Read();result.Weight=Convert.ToBoolean(reader.Value);break;case"scaledSpecified":reader.Read();result.WeightSet=Convert.ToBoolean(reader.Value);
 // Each value has a paired Specified flag. The value is read even when its flag is false, so a
 // caller must check SizeSet or WeightSet before using Size or Weight.
 break;}}}return result;}public static ImageClipShape ReadPathShapeDefault(Newtonsoft.Json.JsonTextReader reader){var result=ImageClipShape.shape;int depth=reader.Depth;while(reader.Read()){if(

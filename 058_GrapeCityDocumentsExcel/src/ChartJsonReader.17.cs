@@ -35,22 +35,22 @@ namespace GrapeCity.Documents.Excel
                             FinalResult.Link = ReadGeometryPoint(reader);
                             break;
                         case "gdRefR":
-                            FinalResult.FontFamily = reader.ToNullableString();
+                            FinalResult.FontFamily = reader.ReadAsString();
                             break;
                         case "minR":
-                            FinalResult.FontSize = reader.ToNullableString();
+                            FinalResult.FontSize = reader.ReadAsString();
                             break;
                         case "maxR":
-                            FinalResult.FontColor = reader.ToNullableString();
+                            FinalResult.FontColor = reader.ReadAsString();
                             break;
                         case "gdRefAng":
-                            FinalResult.FontStyle = reader.ToNullableString();
+                            FinalResult.FontStyle = reader.ReadAsString();
                             break;
                         case "minAng":
-                            FinalResult.Alignment = reader.ToNullableString();
+                            FinalResult.Alignment = reader.ReadAsString();
                             break;
                         case "maxAng":
-                            FinalResult.Spacing = reader.ToNullableString();
+                            FinalResult.Spacing = reader.ReadAsString();
                             break;
                     }
                 }
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel
                             FinalResult.Link = ReadGeometryPoint(reader);
                             break;
                         case "ang":
-                            FinalResult.Name = reader.ToNullableString();
+                            FinalResult.Name = reader.ReadAsString();
                             break;
                     }
                 }
@@ -289,16 +289,16 @@ namespace GrapeCity.Documents.Excel
                     switch (reader.Value as string)
                     {
                         case "wR":
-                            FinalResult.FontName = reader.ToNullableString();
+                            FinalResult.FontName = reader.ReadAsString();
                             break;
                         case "hR":
-                            FinalResult.FontSize = reader.ToNullableString();
+                            FinalResult.FontSize = reader.ReadAsString();
                             break;
                         case "stAng":
-                            FinalResult.FontColor = reader.ToNullableString();
+                            FinalResult.FontColor = reader.ReadAsString();
                             break;
                         case "swAng":
-                            FinalResult.FontStyle = reader.ToNullableString();
+                            FinalResult.FontStyle = reader.ReadAsString();
                             break;
                     }
                 }
@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel
                         case "typeName":
                             // A "typeName" that is missing or holds an unrecognised number selects
                             // nothing new. A later recognised value overrides an earlier one.
-                            switch (reader.ToNullableInt())
+                            switch (reader.ReadAsInt32())
                             {
                                 case 1:
                                     _selectChoice_1F18 = 1;
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel
                             // Here null leaves Range as it was, while any unlisted number falls
                             // back to PathLine. So 0, or 7, both give a line segment, but an
                             // explicit null does not reset the field.
-                            switch (reader.ToNullableInt())
+                            switch (reader.ReadAsInt32())
                             {
                                 case null:
                                     break;
@@ -589,16 +589,16 @@ namespace GrapeCity.Documents.Excel
                             // The arc fields fill the candidate that is returned only when choice
                             // 1 was selected. Under any other choice they are read and then
                             // discarded.
-                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontName = reader.ToNullableString();
+                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontName = reader.ReadAsString();
                             break;
                         case "hR":
-                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontSize = reader.ToNullableString();
+                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontSize = reader.ReadAsString();
                             break;
                         case "stAng":
-                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontColor = reader.ToNullableString();
+                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontColor = reader.ReadAsString();
                             break;
                         case "swAng":
-                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontStyle = reader.ToNullableString();
+                            Select_1F18_ThenOf_UnionOOModels_A__Drawing_CT_Path2D_ClosePath_CT_Path2D_MoveTo_CT_Path2D_LnTo_CT_Path2D_ArcTo_CT_Path2D_QuadBezTo_CT_Path2D_CubicBezTo_F18ThenOfA__Drawing_CT_Path2D_ArcTo.FontStyle = reader.ReadAsString();
                             break;
                     }
                 }
@@ -996,7 +996,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static Drawing.OOModels.DataOptions ReadFillSpecification(Newtonsoft.Json.JsonTextReader reader)
         {
-            bool? _bool = reader.ToNullableBool();
+            bool? _bool = reader.ReadAsBoolean();
 
             if (_bool.HasValue && _bool.Value)
             {

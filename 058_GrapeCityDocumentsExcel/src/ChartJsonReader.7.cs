@@ -12,18 +12,18 @@ namespace GrapeCity.Documents.Excel
             GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeListSet();
             // The level is captured before the first Read, while the reader still sits on this
             // object's start, and it marks where this object ends.
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
                 // Stop only at an EndObject at or above the level where this object started, so
                 // closing braces of nested objects inside it do not end the loop early.
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Unknown property names fall through with no skip. The outer loop then walks
                     // through their tokens, and the level check keeps any nested EndObject from
                     // ending this object.
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "scrgbClr":
                             var typedCollectionb4d64e8b4f4247ed866587c32c2f3e4c = new List<GrapeCity.Documents.Excel.Drawing.OOModels.OoDrawingModel>();
@@ -31,16 +31,16 @@ namespace GrapeCity.Documents.Excel
                             // The level is taken after stepping onto the array start, so the
                             // EndArray test below matches this array's own close and not a nested
                             // one.
-                            var endb4d64e8b4f4247ed866587c32c2f3e4c = a.PropertyLevel;
+                            var endb4d64e8b4f4247ed866587c32c2f3e4c = a.Depth;
                             // A do-while is used because the reader already sits on the StartArray
                             // token; reading first would skip it. An empty array ends on the first
                             // EndArray and leaves an empty list, not null.
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endb4d64e8b4f4247ed866587c32c2f3e4c >= a.PropertyLevel) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && endb4d64e8b4f4247ed866587c32c2f3e4c >= a.Depth) break;
                                 // Only object elements are parsed. Scalars and nulls inside the
                                 // array are passed over without adding an entry.
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectionb4d64e8b4f4247ed866587c32c2f3e4c.Add(ReadColorTransform(a));
                                 }
@@ -53,11 +53,11 @@ namespace GrapeCity.Documents.Excel
                         case "srgbClr":
                             var typedCollection7b8bc9028a9645fd878228ce8d238f46 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.SheetDrawingModel>();
                             a.Read();
-                            var end7b8bc9028a9645fd878228ce8d238f46 = a.PropertyLevel;
+                            var end7b8bc9028a9645fd878228ce8d238f46 = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end7b8bc9028a9645fd878228ce8d238f46 >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && end7b8bc9028a9645fd878228ce8d238f46 >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollection7b8bc9028a9645fd878228ce8d238f46.Add(ReadColorTransforms(a));
                                 }
@@ -68,11 +68,11 @@ namespace GrapeCity.Documents.Excel
                         case "hslClr":
                             var typedCollectioncd194b9e0f9544edad7e96adafec04d0 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.SheetDrawingInfo>();
                             a.Read();
-                            var endcd194b9e0f9544edad7e96adafec04d0 = a.PropertyLevel;
+                            var endcd194b9e0f9544edad7e96adafec04d0 = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endcd194b9e0f9544edad7e96adafec04d0 >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && endcd194b9e0f9544edad7e96adafec04d0 >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectioncd194b9e0f9544edad7e96adafec04d0.Add(ReadColorTransforms2(a));
                                 }
@@ -83,11 +83,11 @@ namespace GrapeCity.Documents.Excel
                         case "sysClr":
                             var typedCollectione3ca803e70424a85938369b01e22a2c2 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.DrawingContainer>();
                             a.Read();
-                            var ende3ca803e70424a85938369b01e22a2c2 = a.PropertyLevel;
+                            var ende3ca803e70424a85938369b01e22a2c2 = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && ende3ca803e70424a85938369b01e22a2c2 >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && ende3ca803e70424a85938369b01e22a2c2 >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectione3ca803e70424a85938369b01e22a2c2.Add(ReadColor(a));
                                 }
@@ -98,11 +98,11 @@ namespace GrapeCity.Documents.Excel
                         case "schemeClr":
                             var typedCollectiona6b03d40f6ea48f2ace30e5c477c4dc7 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.DrawingContainerLite>();
                             a.Read();
-                            var enda6b03d40f6ea48f2ace30e5c477c4dc7 = a.PropertyLevel;
+                            var enda6b03d40f6ea48f2ace30e5c477c4dc7 = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && enda6b03d40f6ea48f2ace30e5c477c4dc7 >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && enda6b03d40f6ea48f2ace30e5c477c4dc7 >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectiona6b03d40f6ea48f2ace30e5c477c4dc7.Add(ReadTransforms(a));
                                 }
@@ -113,11 +113,11 @@ namespace GrapeCity.Documents.Excel
                         case "prstClr":
                             var typedCollection6bd8f145f51a44649e25119999bc0ae9 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.DrawingModelCollections>();
                             a.Read();
-                            var end6bd8f145f51a44649e25119999bc0ae9 = a.PropertyLevel;
+                            var end6bd8f145f51a44649e25119999bc0ae9 = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end6bd8f145f51a44649e25119999bc0ae9 >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && end6bd8f145f51a44649e25119999bc0ae9 >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollection6bd8f145f51a44649e25119999bc0ae9.Add(ReadColorChoice(a));
                                 }
@@ -138,13 +138,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode ReadColorSchemeValue(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode c = GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode.Color2;
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    _ = a.PropertyName;
+                    _ = a.Value;
                 }
             }
             return c;
@@ -156,19 +156,19 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings ReadSoundInfo(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextSettings();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "embed":
-                            c.Text = a.ReadNo_stringToken();
+                            c.Text = a.ReadAsString();
                             break;
                         case "name":
-                            c.AltText = a.ReadNo_stringToken();
+                            c.AltText = a.ReadAsString();
                             break;
                         case "builtIn":
                             // Value properties step the reader onto the value token first. The
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Excel
                             // Convert.ToBoolean accepts a bool or the strings "True" and "False"
                             // in any letter case. Other strings throw FormatException, and a null
                             // value yields false.
-                            c.Visible = Convert.ToBoolean(a.PropertyName);
+                            c.Visible = Convert.ToBoolean(a.Value);
                             break;
                     }
                 }
@@ -193,13 +193,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties ReadHyperlink(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextBodyProperties();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "snd":
                             c.TextSettings = ReadSoundInfo(a);
@@ -208,31 +208,31 @@ namespace GrapeCity.Documents.Excel
                             c.ItemList = ReadExtensionList(a);
                             break;
                         case "id":
-                            c.Name = a.ReadNo_stringToken();
+                            c.Name = a.ReadAsString();
                             break;
                         case "invalidUrl":
-                            c.Caption = a.ReadNo_stringToken();
+                            c.Caption = a.ReadAsString();
                             break;
                         case "action":
-                            c.Description = a.ReadNo_stringToken();
+                            c.Description = a.ReadAsString();
                             break;
                         case "tgtFrame":
-                            c.Hint = a.ReadNo_stringToken();
+                            c.Hint = a.ReadAsString();
                             break;
                         case "tooltip":
-                            c.Tooltip = a.ReadNo_stringToken();
+                            c.Tooltip = a.ReadAsString();
                             break;
                         case "history":
                             a.Read();
-                            c.Wrap = Convert.ToBoolean(a.PropertyName);
+                            c.Wrap = Convert.ToBoolean(a.Value);
                             break;
                         case "highlightClick":
                             a.Read();
-                            c.AutoFit = Convert.ToBoolean(a.PropertyName);
+                            c.AutoFit = Convert.ToBoolean(a.Value);
                             break;
                         case "endSnd":
                             a.Read();
-                            c.Locked = Convert.ToBoolean(a.PropertyName);
+                            c.Locked = Convert.ToBoolean(a.Value);
                             break;
                     }
                 }
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.DoubleValue();
             a.Read();
-            c.Number = Convert.ToDouble(a.PropertyName);
+            c.Number = Convert.ToDouble(a.Value);
             return c;
         }
 
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel
             a.Read();
             // Negative or non-numeric values throw OverflowException or FormatException from
             // Convert.ToUInt32.
-            c.Index = Convert.ToUInt32(a.PropertyName);
+            c.Index = Convert.ToUInt32(a.Value);
             return c;
         }
 
@@ -284,23 +284,23 @@ namespace GrapeCity.Documents.Excel
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.IntValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.IntValue();
             if (readPropertyName) a.Read();
-            c.Count = Convert.ToInt32(a.PropertyName);
+            c.Count = Convert.ToInt32(a.Value);
             return c;
         }
 
         public static GrapeCity.Documents.Excel.Drawing.OOModels.StringValue ReadIdReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.StringValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.StringValue();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "id":
-                            c.Name = a.ReadNo_stringToken();
+                            c.Name = a.ReadAsString();
                             break;
                     }
                 }
@@ -315,24 +315,24 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry ReadDataLabelExt(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "dataObject":
                             c.Payload = ReadDataLabelValue(a);
                             break;
                         case "uri":
-                            c.Guid = a.ReadNo_stringToken();
+                            c.Guid = a.ReadAsString();
                             break;
                         case "showDataLabelsRange":
                             // Flag is set only when the JSON holds an actual boolean. A null or a
                             // missing key leaves Flag unset.
-                            if (a.ReadNullableBool() is bool showDataLabelsRange) c.Flag = new GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag() { Value = showDataLabelsRange };
+                            if (a.ReadAsBoolean() is bool showDataLabelsRange) c.Flag = new GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag() { Value = showDataLabelsRange };
                             break;
                         default:
                             { GrapeCity.Documents.Excel.SheetSerializer2.ReadJsonValue(a); break; }
@@ -348,22 +348,22 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList ReadExtensionList2(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "ext":
                             var typedCollectiond7347c80beab4e52add039688645f1ff = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry>();
                             a.Read();
-                            var endd7347c80beab4e52add039688645f1ff = a.PropertyLevel;
+                            var endd7347c80beab4e52add039688645f1ff = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endd7347c80beab4e52add039688645f1ff >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && endd7347c80beab4e52add039688645f1ff >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectiond7347c80beab4e52add039688645f1ff.Add(ReadDataLabelExt(a));
                                 }
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "dumy":
                             a.Read();
-                            c.Locked = Convert.ToBoolean(a.PropertyName);
+                            c.Locked = Convert.ToBoolean(a.Value);
                             break;
                     }
                 }
@@ -389,20 +389,20 @@ namespace GrapeCity.Documents.Excel
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions3? spPr = null;
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet? dlblRangeCache = null;
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             int? extDataType = null;
             string? f = null;
             string? dispNaAsBlank = null;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "extDataType":
                             a.Read();
-                            extDataType = Convert.ToInt32(a.PropertyName);
+                            extDataType = Convert.ToInt32(a.Value);
                             break;
                         case "spPr":
                             spPr = ReadShapeProperties2(a);
@@ -411,10 +411,10 @@ namespace GrapeCity.Documents.Excel
                             dlblRangeCache = ReadStringCache(a);
                             break;
                         case "f":
-                            f = a.ReadNo_stringToken();
+                            f = a.ReadAsString();
                             break;
                         case "dispNaAsBlank":
-                            dispNaAsBlank = a.ReadNo_stringToken();
+                            dispNaAsBlank = a.ReadAsString();
                             break;
                         default:
                             { GrapeCity.Documents.Excel.SheetSerializer2.ReadJsonValue(a); break; }
@@ -450,19 +450,19 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel ReadCellRangeExt(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel c = new GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "cellRange":
                             // A new ShapeNameInfo is created for each "cellRange" key, so a
                             // repeated key keeps only the last name.
                             c.Transform = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeNameInfo();
-                            c.Transform.Name = a.ReadNo_stringToken();
+                            c.Transform.Name = a.ReadAsString();
                             break;
                     }
                 }
@@ -473,13 +473,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder ReadShapeProperties(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder c = new GrapeCity.Documents.Excel.Drawing.OOModels.ReferenceHolder();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "spPr":
                             c.Reference = ReadShapeProperties2(a);
@@ -493,23 +493,23 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef ReadNumericPoint(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "v":
-                            c.Title = a.ReadNo_stringToken();
+                            c.Title = a.ReadAsString();
                             break;
                         case "idx":
                             a.Read();
-                            c.Code = Convert.ToUInt32(a.PropertyName);
+                            c.Code = Convert.ToUInt32(a.Value);
                             break;
                         case "formatCode":
-                            c.Note = a.ReadNo_stringToken();
+                            c.Note = a.ReadAsString();
                             break;
                     }
                 }
@@ -520,16 +520,16 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart ReadNumericCache(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "formatCode":
-                            c.Key = a.ReadNo_stringToken();
+                            c.Key = a.ReadAsString();
                             break;
                         case "ptCount":
                             c.Index = ReadUIntValue(a);
@@ -537,22 +537,22 @@ namespace GrapeCity.Documents.Excel
                         case "pt":
                             var typedCollection377be4a9720f47f88dbe03fc5b125966 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef>();
                             a.Read();
-                            var end377be4a9720f47f88dbe03fc5b125966 = a.PropertyLevel;
+                            var end377be4a9720f47f88dbe03fc5b125966 = a.Depth;
                             // Point indices are not taken from the JSON. They are numbered from 0
                             // in array order, counting only string elements. For ["a", null, "b"]
                             // this gives a=0 and b=1.
                             uint num = 0U;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end377be4a9720f47f88dbe03fc5b125966 >= a.PropertyLevel) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && end377be4a9720f47f88dbe03fc5b125966 >= a.Depth) break;
                                 // Only string elements become points here. Numeric elements are
                                 // skipped, so a numeric literal cache written as numbers would
                                 // come out empty.
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.String)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.String)
                                 {
                                     // ptCount is read separately and is not checked against this
                                     // list, so the two can disagree.
-                                    typedCollection377be4a9720f47f88dbe03fc5b125966.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef { Title = Convert.ToString(a.PropertyName), Code = num });
+                                    typedCollection377be4a9720f47f88dbe03fc5b125966.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedRef { Title = Convert.ToString(a.Value), Code = num });
                                     ++num;
                                 }
                             }
@@ -571,16 +571,16 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent ReadNumericReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContent();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "f":
-                            c.Identifier = a.ReadNo_stringToken();
+                            c.Identifier = a.ReadAsString();
                             break;
                         case "numCache":
                             c.ExtensionPart = ReadNumericCache(a);
@@ -597,13 +597,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer ReadNumericDataSource(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionContainer();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "numRef":
                             c.Content = ReadNumericReference(a);
@@ -622,20 +622,20 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue ReadStringPoint(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "v":
-                            c.Name = a.ReadNo_stringToken();
+                            c.Name = a.ReadAsString();
                             break;
                         case "idx":
                             a.Read();
-                            c.Value = Convert.ToUInt32(a.PropertyName);
+                            c.Value = Convert.ToUInt32(a.Value);
                             break;
                     }
                 }
@@ -646,13 +646,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet ReadStringCache(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "ptCount":
                             c.Index = ReadUIntValue(a);
@@ -660,17 +660,17 @@ namespace GrapeCity.Documents.Excel
                         case "pt":
                             var typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue>();
                             a.Read();
-                            var endf85f80bb1abf4a7fba5a5d2267ed057d = a.PropertyLevel;
+                            var endf85f80bb1abf4a7fba5a5d2267ed057d = a.Depth;
                             // The same scheme is used as in the numeric cache: indices are counted
                             // from 0 over string elements only, and nulls and other values are
                             // passed over.
                             uint num = 0U;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && endf85f80bb1abf4a7fba5a5d2267ed057d >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.String)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && endf85f80bb1abf4a7fba5a5d2267ed057d >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.String)
                                 {
-                                    typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue { Name = Convert.ToString(a.PropertyName), Value = num });
+                                    typedCollectionf85f80bb1abf4a7fba5a5d2267ed057d.Add(new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue { Name = Convert.ToString(a.Value), Value = num });
                                     ++num;
                                 }
                             }
@@ -689,16 +689,16 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup ReadStringReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionGroup();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "f":
-                            c.Title = a.ReadNo_stringToken();
+                            c.Title = a.ReadAsString();
                             break;
                         case "strCache":
                             c.Data = ReadStringCache(a);
@@ -715,13 +715,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension ReadSeriesText(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension c = new GrapeCity.Documents.Excel.Drawing.OOModels.GroupedExtension();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "strRef":
                             c.Group = ReadStringReference(a);
@@ -743,13 +743,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference ReadTextData(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference c = new GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "f":
                             // The formula is parsed into a reference id rather than stored as raw
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "v":
                             a.Read();
-                            c.Name = Convert.ToString(a.PropertyName);
+                            c.Name = Convert.ToString(a.Value);
                             break;
                     }
                 }
@@ -770,20 +770,20 @@ namespace GrapeCity.Documents.Excel
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.TextValue c = new GrapeCity.Documents.Excel.Drawing.OOModels.TextValue();
             a.Read();
-            c.Text = Convert.ToString(a.PropertyName);
+            c.Text = Convert.ToString(a.Value);
             return c;
         }
 
         public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList ReadStringPointList(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueList();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         // Here points are full objects, and each one carries its own "idx". This
                         // differs from the string-array form in ReadStringCache, where indices are
@@ -791,11 +791,11 @@ namespace GrapeCity.Documents.Excel
                         case "pt":
                             var typedCollection71278d1713174f1394628dcc27f8cfeb = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedValue>();
                             a.Read();
-                            var end71278d1713174f1394628dcc27f8cfeb = a.PropertyLevel;
+                            var end71278d1713174f1394628dcc27f8cfeb = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && end71278d1713174f1394628dcc27f8cfeb >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && end71278d1713174f1394628dcc27f8cfeb >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollection71278d1713174f1394628dcc27f8cfeb.Add(ReadStringPoint(a));
                                 }
@@ -812,13 +812,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet ReadMultiLevelCache(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet c = new GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueGroupSet();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "ptCount":
                             c.Index = ReadUIntValue(a);
@@ -828,11 +828,11 @@ namespace GrapeCity.Documents.Excel
                         case "lvl":
                             var typedCollectione14732fb8e144d1c93b16319803cf701 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.NamedValueSet>();
                             a.Read();
-                            var ende14732fb8e144d1c93b16319803cf701 = a.PropertyLevel;
+                            var ende14732fb8e144d1c93b16319803cf701 = a.Depth;
                             do
                             {
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.EndArray && ende14732fb8e144d1c93b16319803cf701 >= a.PropertyLevel) break;
-                                if (a.JsonType == Newtonsoft.Json.JsonToken.StartObject)
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.EndArray && ende14732fb8e144d1c93b16319803cf701 >= a.Depth) break;
+                                if (a.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                 {
                                     typedCollectione14732fb8e144d1c93b16319803cf701.Add(ReadStringCache(a));
                                 }
@@ -852,16 +852,16 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartText ReadMultiLevelStringReference(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ChartText c = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartText();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "f":
-                            c.Text = a.ReadNo_stringToken();
+                            c.Text = a.ReadAsString();
                             break;
                         case "multiLvlStrCache":
                             c.Fill = ReadMultiLevelCache(a);
@@ -878,13 +878,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries ReadCategorySource(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries c = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "multiLvlStrRef":
                             c.Title = ReadMultiLevelStringReference(a);
@@ -910,19 +910,19 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle ReadTextValueSource(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle c = new GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "strRef":
                             c.Font = ReadStringReference(a);
                             break;
                         case "v":
-                            c.Caption = a.ReadNo_stringToken();
+                            c.Caption = a.ReadAsString();
                             break;
                     }
                 }
@@ -937,13 +937,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget ReadLayoutTargetMode(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget c = GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget.inner;
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    _ = a.PropertyName;
+                    _ = a.Value;
                 }
             }
             return c;
@@ -955,7 +955,7 @@ namespace GrapeCity.Documents.Excel
             a.Read();
             // The integer is cast to the enum without a range check, so values outside the defined
             // members are kept as they are.
-            c.Placement = (GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget)Convert.ToInt32(a.PropertyName);
+            c.Placement = (GrapeCity.Documents.Excel.Drawing.OOModels.LayoutTarget)Convert.ToInt32(a.Value);
             return c;
         }
 
@@ -966,13 +966,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode ReadEdgeMode(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode c = GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode.edge;
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    _ = a.PropertyName;
+                    _ = a.Value;
                 }
             }
             return c;
@@ -983,7 +983,7 @@ namespace GrapeCity.Documents.Excel
             GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.ScaleOptions();
             a.Read();
             // The integer is cast to the enum without a range check, as in ReadLayoutTarget.
-            c.Unit = (GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode)Convert.ToInt32(a.PropertyName);
+            c.Unit = (GrapeCity.Documents.Excel.Drawing.OOModels.DimensionMode)Convert.ToInt32(a.Value);
             return c;
         }
 
@@ -994,13 +994,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea ReadManualLayout(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea c = new GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "layoutTarget":
                             c.Layout = ReadLayoutTarget(a);
@@ -1045,13 +1045,13 @@ namespace GrapeCity.Documents.Excel
         public static GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions ReadPlotLayout(Newtonsoft.Json.JsonTextReader a)
         {
             GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions c = new GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions();
-            var endLevel = a.PropertyLevel;
+            var endLevel = a.Depth;
             while (a.Read())
             {
-                if (a.JsonType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.PropertyLevel) break;
-                if (a.JsonType == Newtonsoft.Json.JsonToken.PropertyName)
+                if (a.TokenType == Newtonsoft.Json.JsonToken.EndObject && endLevel >= a.Depth) break;
+                if (a.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (a.PropertyName as string)
+                    switch (a.Value as string)
                     {
                         case "manualLayout":
                             c.Body = ReadManualLayout(a);

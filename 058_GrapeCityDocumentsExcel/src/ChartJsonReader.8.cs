@@ -21,9 +21,9 @@ namespace GrapeCity.Documents.Excel
                 // The loop ends at the first EndObject at or above the starting depth, which is
                 // the object that was open when the method was called; EndObject tokens of nested
                 // objects are deeper and are passed over.
-                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
+                if (r.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
+                else if (r.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     // Unknown property names fall through the switch without consuming their
                     // value; the outer loop then walks through those value tokens and only reacts
@@ -63,9 +63,9 @@ namespace GrapeCity.Documents.Excel
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
+                if (r.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
+                else if (r.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -107,14 +107,14 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
                                         // Only object tokens start an element; scalars or nulls
                                         // inside the array are skipped, so an array with no
                                         // objects leaves an empty list rather than null.
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -137,11 +137,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -157,11 +157,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -246,9 +246,9 @@ namespace GrapeCity.Documents.Excel
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
+                if (r.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
+                else if (r.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -283,11 +283,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -304,11 +304,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -322,11 +322,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -407,9 +407,9 @@ namespace GrapeCity.Documents.Excel
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
+                if (r.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
+                else if (r.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -441,11 +441,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -462,11 +462,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -480,11 +480,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -563,9 +563,9 @@ namespace GrapeCity.Documents.Excel
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
+                if (r.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
+                else if (r.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -609,11 +609,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -630,11 +630,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -648,11 +648,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }
@@ -740,9 +740,9 @@ namespace GrapeCity.Documents.Excel
             int depth = r.Depth;
             while (r.Read())
             {
-                if (r.NodeType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
+                if (r.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth >= r.Depth)
                     break;
-                else if (r.NodeType == Newtonsoft.Json.JsonToken.PropertyName)
+                else if (r.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
                     switch (r.Value as string)
                     {
@@ -777,11 +777,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadDataPoint(r));
                                     }
                                 }
@@ -798,11 +798,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadTrendline(r));
                                     }
                                 }
@@ -816,11 +816,11 @@ namespace GrapeCity.Documents.Excel
                                 int depth2 = r.Depth;
                                 while (r.Read())
                                 {
-                                    if (r.NodeType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
+                                    if (r.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth2 >= r.Depth)
                                         break;
                                     else
                                     {
-                                        if (r.NodeType == Newtonsoft.Json.JsonToken.StartObject)
+                                        if (r.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                                             collection.Add(ReadErrorBars(r));
                                     }
                                 }

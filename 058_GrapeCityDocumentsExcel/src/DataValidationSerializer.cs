@@ -39,41 +39,41 @@ namespace GrapeCity.Documents.Excel
 			DataValidation3 defaults = new DataValidation3();
 			writer.StartObject();
 			if (validation.ErrorStyle != defaults.ErrorStyle)
-				writer.wu("errorStyle", (int) validation.ErrorStyle);
+				writer.WriteProperty("errorStyle", (int) validation.ErrorStyle);
 
 			if (validation.IgnoreBlank != defaults.IgnoreBlank)
-				writer.wu("ignoreBlank", validation.IgnoreBlank);
+				writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 
 			// The "inCellDropdown" key carries the negation of ShowInputMessage. ReadValidation
 			// and AddValidation negate it again when reading, so both sides must change together.
 			if (validation.ShowInputMessage != defaults.ShowInputMessage)
-				writer.wu("inCellDropdown", !validation.ShowInputMessage);
+				writer.WriteProperty("inCellDropdown", !validation.ShowInputMessage);
 
 			// The "showInputMessage" key carries InCellDropdown. The readers map it back the same
 			// way, so the pair round-trips.
 			if (validation.InCellDropdown != defaults.InCellDropdown)
-				writer.wu("showInputMessage", validation.InCellDropdown);
+				writer.WriteProperty("showInputMessage", validation.InCellDropdown);
 
 			if (validation.ShowErrorMessage != defaults.ShowErrorMessage)
-				writer.wu("showErrorMessage", validation.ShowErrorMessage);
+				writer.WriteProperty("showErrorMessage", validation.ShowErrorMessage);
 
 			if (validation.InputTitle != defaults.InputTitle)
-				writer.wu("inputTitle", validation.InputTitle);
+				writer.WriteProperty("inputTitle", validation.InputTitle);
 
 			if (validation.ErrorTitle != defaults.ErrorTitle)
-				writer.wu("errorTitle", validation.ErrorTitle);
+				writer.WriteProperty("errorTitle", validation.ErrorTitle);
 
 			if (validation.InputMessage != defaults.InputMessage)
-				writer.wu("inputMessage", validation.InputMessage);
+				writer.WriteProperty("inputMessage", validation.InputMessage);
 
 			if (validation.ErrorMessage != defaults.ErrorMessage)
-				writer.wu("errorMessage", validation.ErrorMessage);
+				writer.WriteProperty("errorMessage", validation.ErrorMessage);
 
 			if (validation.Operator != defaults.Operator)
-				writer.wu("comparisonOperator", ToComparisonOperatorCode(validation.Operator));
+				writer.WriteProperty("comparisonOperator", ToComparisonOperatorCode(validation.Operator));
 
 			if (validation.Type != defaults.Type)
-				writer.wu("type", (int) validation.Type);
+				writer.WriteProperty("type", (int) validation.Type);
 
 			// The condition is written only when Type differs from the default. A validation left
 			// at the default type has no condition object.
@@ -85,9 +85,9 @@ namespace GrapeCity.Documents.Excel
 
 			// Ranges are always written, even when empty, because ReadValidation returns null when
 			// both the condition and the ranges text are empty.
-			writer.wu("ranges", this.GetRangesText(validation));
+			writer.WriteProperty("ranges", this.GetRangesText(validation));
 			if (validation.HasIcon && validation.Icon != null)
-				writer.wu("highlightStyle", validation.Icon.ToJson());
+				writer.WriteProperty("highlightStyle", validation.Icon.ToJson());
 
 			writer.EndObject();
 		}
@@ -149,8 +149,8 @@ namespace GrapeCity.Documents.Excel
 		/// NotBetween.
 		/// </summary>
 		private void WriteBetweenCondition(DataValidation3 validation, JsonStreamWriter2 writer) {
-			writer.wu("conType", 0);
-			writer.wu("compareType", validation.Operator == ValidationOperator2.Between ? 1 : 0);
+			writer.WriteProperty("conType", 0);
+			writer.WriteProperty("compareType", validation.Operator == ValidationOperator2.Between ? 1 : 0);
 			writer.WritePropertyName("item1");
 			writer.StartObject();
 			ValidationOperator2 savedOperator;
@@ -285,45 +285,45 @@ namespace GrapeCity.Documents.Excel
 
 			writer.EndObject();
 			writer.EndProperty();
-			writer.wu("ignoreBlank", validation.IgnoreBlank);
+			writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 		}
 
 		private void WriteNumberCondition(DataValidation3 validation, ValidationCell formula, JsonStreamWriter2 writer) {
 			if (formula == null)
 				return;
 
-			writer.wu("conType", 1);
-			writer.wu("compareType", StyleWriter.ToOperatorCode(validation.Operator));
+			writer.WriteProperty("conType", 1);
+			writer.WriteProperty("compareType", StyleWriter.ToOperatorCode(validation.Operator));
 			if (validation.Type == ValidationType.Whole)
-				writer.wu("integerValue", true);
+				writer.WriteProperty("integerValue", true);
 			else
-				writer.wu("integerValue", false);
+				writer.WriteProperty("integerValue", false);
 
 			// Formula text is written without its leading "=". The readers prepend "=" to any
 			// "formula" value, so the two steps must stay paired.
 			var text = formula.GetDisplayText(FormulaFormat.General, null, null);
 			if (formula.IsFormula) {
-				writer.wu("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
+				writer.WriteProperty("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
 			} else {
-				writer.wu("expected", text);
+				writer.WriteProperty("expected", text);
 			}
 
-			writer.wu("ignoreBlank", validation.IgnoreBlank);
+			writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 		}
 
 		private void WriteCustomCondition(DataValidation3 validation, JsonStreamWriter2 writer) {
-			writer.wu("conType", 4);
-			writer.wu("customValueType", 4);
+			writer.WriteProperty("conType", 4);
+			writer.WriteProperty("customValueType", 4);
 			if (validation.Formula1Internal != null) {
 				if (validation.Formula1Internal.IsFormula) {
 					var text = validation.Formula1Internal.GetDisplayText(FormulaFormat.General, null, null);
-					writer.wu("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
+					writer.WriteProperty("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
 				} else {
-					writer.wu("expected", validation.Formula1Internal.GetDisplayText(FormulaFormat.General, null, null));
+					writer.WriteProperty("expected", validation.Formula1Internal.GetDisplayText(FormulaFormat.General, null, null));
 				}
 			}
 
-			writer.wu("ignoreBlank", validation.IgnoreBlank);
+			writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 		}
 
 		private void WriteDateCondition(DataValidation3 validation, ValidationCell formula, JsonStreamWriter2 writer) {
@@ -332,59 +332,59 @@ namespace GrapeCity.Documents.Excel
 
 			// Date uses conType 5 and Time uses 13. Both use the alternate operator code table,
 			// matching ReadSingleCondition.
-			writer.wu("conType", validation.Type == ValidationType.Date ? 5 : 13);
+			writer.WriteProperty("conType", validation.Type == ValidationType.Date ? 5 : 13);
 			int compareType = 0;
 			if (validation.Type == ValidationType.Date || validation.Type == ValidationType.Time)
 				compareType = StyleWriter.ToOperatorCodeAlt(validation.Operator);
 			else
 				compareType = StyleWriter.ToOperatorCode(validation.Operator);
 
-			writer.wu("compareType", compareType);
+			writer.WriteProperty("compareType", compareType);
 			var text = formula.GetDisplayText(FormulaFormat.General, null, null);
 			if (formula.IsFormula) {
-				writer.wu("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
+				writer.WriteProperty("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
 			} else {
 				double number;
 				// Constant text that parses as an invariant-culture number is written as "formula"
 				// rather than "expected". On reading it therefore comes back with "=" in front.
 				if (double.TryParse(text, NumberStyles.Float, InvariantFormats.e, out number))
-					writer.wu("formula", text);
+					writer.WriteProperty("formula", text);
 				else
-					writer.wu("expected", text);
+					writer.WriteProperty("expected", text);
 			}
 
-			writer.wu("ignoreBlank", validation.IgnoreBlank);
+			writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 		}
 
 		private void WriteTextLengthCondition(DataValidation3 validation, ValidationCell formula, JsonStreamWriter2 writer) {
 			if (formula == null)
 				return;
 
-			writer.wu("conType", 7);
-			writer.wu("compareType", StyleWriter.ToOperatorCode(validation.Operator));
+			writer.WriteProperty("conType", 7);
+			writer.WriteProperty("compareType", StyleWriter.ToOperatorCode(validation.Operator));
 			var text = formula.GetDisplayText(FormulaFormat.General, null, null);
 			if (formula.IsFormula) {
-				writer.wu("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
+				writer.WriteProperty("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
 			} else {
-				writer.wu("expected", text);
+				writer.WriteProperty("expected", text);
 			}
 
-			writer.wu("ignoreBlank", validation.IgnoreBlank);
+			writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 		}
 
 		private void WriteListCondition(DataValidation3 validation, ValidationCell formula, JsonStreamWriter2 writer) {
 			if (formula == null)
 				return;
 
-			writer.wu("conType", 12);
+			writer.WriteProperty("conType", 12);
 			var text = formula.GetDisplayText(FormulaFormat.General, null, null);
 			if (formula.IsFormula) {
-				writer.wu("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
+				writer.WriteProperty("formula", text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text);
 			} else {
-				writer.wu("expected", text);
+				writer.WriteProperty("expected", text);
 			}
 
-			writer.wu("ignoreBlank", validation.IgnoreBlank);
+			writer.WriteProperty("ignoreBlank", validation.IgnoreBlank);
 		}
 
 		/// <summary>

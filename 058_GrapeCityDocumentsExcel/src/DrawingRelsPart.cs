@@ -724,7 +724,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Measure = new IntegerValue
 				{
-					LongValue = (long)holder.Payload.b
+					LongValue = (long)holder.Payload.Value
 				}
 			};
 		}
@@ -804,7 +804,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShadowText
 			{
-				Text = (value.HasValue ? ValueConversions.ToIntString(value.Value.b, null) : null)
+				Text = (value.HasValue ? ValueConversions.ToIntString(value.Value.Value, null) : null)
 			};
 		}
 
@@ -1755,7 +1755,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new DataPoint
 			{
-				Fill = ToPercentValue(trendline.Layout.b),
+				Fill = ToPercentValue(trendline.Layout.Value),
 				Border = ConvertShapeStyle(trendline.Fill),
 				Shadow = ConvertTextStyleSet(trendline.Line),
 				Glow = ConvertChartFormat(trendline.Shadow),
@@ -1822,10 +1822,10 @@ namespace GrapeCity.Documents.Excel
 			// order.
 			return new FormatOptions
 			{
-				Body = ToPercentValue(edges.Left.b),
-				Outline = ToPercentValue(edges.Top.b),
-				Effects = ToPercentValue(edges.Right.b),
-				Background = ToPercentValue(edges.Bottom.b)
+				Body = ToPercentValue(edges.Left.Value),
+				Outline = ToPercentValue(edges.Top.Value),
+				Effects = ToPercentValue(edges.Right.Value),
+				Background = ToPercentValue(edges.Bottom.Value)
 			};
 		}
 
@@ -1898,7 +1898,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new KerningInfo
 			{
-				Value = ToPercentValue(options.Limits.b)
+				Value = ToPercentValue(options.Limits.Value)
 			};
 		}
 
@@ -1910,7 +1910,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new FontSize
 			{
-				Value = ToPercentValue(data.Limits.b)
+				Value = ToPercentValue(data.Limits.Value)
 			};
 		}
 
@@ -1946,8 +1946,8 @@ namespace GrapeCity.Documents.Excel
 			{
 				Primary = IntegerValue.FromLong(layout.Width),
 				Secondary = IntegerValue.FromLong(layout.Height),
-				Fill = ToPercentValue(layout.Margin.b),
-				Stroke = ToPercentValue(layout.Padding.b),
+				Fill = ToPercentValue(layout.Margin.Value),
+				Stroke = ToPercentValue(layout.Padding.Value),
 				Name = layout.Alignment.ToString(),
 				Description = layout.Anchor.ToString()
 			};
@@ -2008,8 +2008,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new DataRange
 			{
-				Minimum = ToPercentValue(pair.First.b),
-				Maximum = ToPercentValue(pair.Second.b)
+				Minimum = ToPercentValue(pair.First.Value),
+				Maximum = ToPercentValue(pair.Second.Value)
 			};
 		}
 
@@ -2059,7 +2059,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new EffectData
 			{
-				Color = ToPercentValue(options.Border.b)
+				Color = ToPercentValue(options.Border.Value)
 			};
 		}
 
@@ -2085,9 +2085,9 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShapeStyle
 			{
-				Fill = ToPercentValue(model.SettingAf.b),
-				Line = ToPercentValue(model.SettingAg.b),
-				Effect = ToPercentValue(model.SettingAh.b),
+				Fill = ToPercentValue(model.SettingAf.Value),
+				Line = ToPercentValue(model.SettingAg.Value),
+				Effect = ToPercentValue(model.SettingAh.Value),
 				Outline = ConvertColorValue(model.ShapeAnchors),
 				OutlineAlt = ConvertColorValue(model.ShapeOffsets),
 				Shadow = ConvertFillFormat3(model.NodesE),
@@ -2260,7 +2260,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ColorValue
 			{
-				Data = ToPercentValue(settings[0].Setting.b)
+				Data = ToPercentValue(settings[0].Setting.Value)
 			};
 		}
 
@@ -2307,7 +2307,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new FillColorValue
 			{
-				Data = ToPercentValue(settings[0].Setting.b)
+				Data = ToPercentValue(settings[0].Setting.Value)
 			};
 		}
 
@@ -2323,7 +2323,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new StrokeColorValue
 			{
-				Data = ToPercentValue(settings[0].Setting.b)
+				Data = ToPercentValue(settings[0].Setting.Value)
 			};
 		}
 
@@ -2831,7 +2831,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new AxisFormat
 			{
-				Style = ToPercentValue(limit.Limits.b)
+				Style = ToPercentValue(limit.Limits.Value)
 			};
 		}
 
@@ -2890,7 +2890,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new BorderFormat
 			{
-				Stroke = ToPercentValue(options.Limits.b)
+				Stroke = ToPercentValue(options.Limits.Value)
 			};
 		}
 
@@ -2926,7 +2926,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new FontSize
 			{
-				Value = ToPercentValue(data.Limits.b)
+				Value = ToPercentValue(data.Limits.Value)
 			};
 		}
 
@@ -3041,8 +3041,8 @@ namespace GrapeCity.Documents.Excel
 			return new LayoutFormat
 			{
 				Area = ToIntegerValue(options.Gap),
-				Width = ToPercentValue(options.Left.b),
-				Height = ToPercentValue(options.Right.b)
+				Width = ToPercentValue(options.Left.Value),
+				Height = ToPercentValue(options.Right.Value)
 			};
 		}
 
@@ -3096,8 +3096,8 @@ namespace GrapeCity.Documents.Excel
 				PrimaryFill = ToIntegerValue(options.Opacity),
 				SecondaryFill = ToIntegerValue(options.Scale),
 				TertiaryFill = ToIntegerValue(options.Rank),
-				LineStyle = ToPercentValue(options.MinBound.b),
-				DashStyle = ToPercentValue(options.MaxBound.b),
+				LineStyle = ToPercentValue(options.MinBound.Value),
+				DashStyle = ToPercentValue(options.MaxBound.Value),
 				ShadowColor = ToIntegerValue(options.Spacing),
 				GlowColor = ToIntegerValue(options.Order),
 				AltTitle = options.Kind.ToString(),
@@ -3134,15 +3134,15 @@ namespace GrapeCity.Documents.Excel
 			return new ShapeAppearance
 			{
 				Fill = ToIntegerValue(options.Timeout),
-				Outline = ToPercentValue(options.Start.b),
-				Shadow = ToPercentValue(options.End.b),
-				Glow = ToPercentValue(options.Step.b),
-				SoftEdge = ToPercentValue(options.Range.b),
+				Outline = ToPercentValue(options.Start.Value),
+				Shadow = ToPercentValue(options.End.Value),
+				Glow = ToPercentValue(options.Step.Value),
+				SoftEdge = ToPercentValue(options.Range.Value),
 				Reflection = ToIntegerValue(options.Delay),
 				Bevel = ToIntegerValue(options.Repeat),
 				Scene = ToIntegerValue(options.Interval),
-				Texture = ToPercentValue(options.Left.b),
-				Pattern = ToPercentValue(options.Right.b),
+				Texture = ToPercentValue(options.Left.Value),
+				Pattern = ToPercentValue(options.Right.Value),
 				Effect = ToIntegerValue(options.Top),
 				Highlight = ToIntegerValue(options.Bottom),
 				Title = options.Mode.ToString(),
@@ -3158,8 +3158,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new HyperlinkFormat
 			{
-				Address = ToPercentValue(spacing.Start.b),
-				Target = ToPercentValue(spacing.End.b)
+				Address = ToPercentValue(spacing.Start.Value),
+				Target = ToPercentValue(spacing.End.Value)
 			};
 		}
 
@@ -3184,7 +3184,7 @@ namespace GrapeCity.Documents.Excel
 			return new ConnectorFormat
 			{
 				Start = ToIntegerValue(spacing.Index),
-				End = ToPercentValue(spacing.Style.b)
+				End = ToPercentValue(spacing.Style.Value)
 			};
 		}
 
@@ -3196,8 +3196,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new GroupFormat2
 			{
-				Fill = ToPercentValue(options.Start.b),
-				Line = ToPercentValue(options.End.b),
+				Fill = ToPercentValue(options.Start.Value),
+				Line = ToPercentValue(options.End.Value),
 				Shadow = ToIntegerValue(options.Rows),
 				Glow = ToIntegerValue(options.Columns),
 				Outline = ToIntegerValue(options.Min),
@@ -3299,7 +3299,7 @@ namespace GrapeCity.Documents.Excel
 				Effects = ConvertColorScheme(options.LabelFormat),
 				Name = options.ErrorBars.ToString(),
 				Brush = ToIntegerValue(options.Count),
-				Pen = ToPercentValue(options.Limits.b)
+				Pen = ToPercentValue(options.Limits.Value)
 			};
 		}
 
@@ -3553,7 +3553,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ColorValue
 			{
-				Data = ToPercentValue(settings[0].Setting.b)
+				Data = ToPercentValue(settings[0].Setting.Value)
 			};
 		}
 
@@ -3587,7 +3587,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new StrokeColorValue
 			{
-				Data = ToPercentValue(settings[0].Setting.b)
+				Data = ToPercentValue(settings[0].Setting.Value)
 			};
 		}
 
@@ -3599,7 +3599,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new FillColorValue
 			{
-				Data = ToPercentValue(settings[0].Setting.b)
+				Data = ToPercentValue(settings[0].Setting.Value)
 			};
 		}
 
@@ -3718,10 +3718,10 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new FormatOptions
 			{
-				Body = ToPercentValue(edges.Left.b),
-				Outline = ToPercentValue(edges.Top.b),
-				Effects = ToPercentValue(edges.Right.b),
-				Background = ToPercentValue(edges.Bottom.b)
+				Body = ToPercentValue(edges.Left.Value),
+				Outline = ToPercentValue(edges.Top.Value),
+				Effects = ToPercentValue(edges.Right.Value),
+				Background = ToPercentValue(edges.Bottom.Value)
 			};
 		}
 
@@ -3757,8 +3757,8 @@ namespace GrapeCity.Documents.Excel
 			{
 				Primary = ToIntegerValue(layout.Width),
 				Secondary = ToIntegerValue(layout.Height),
-				Fill = ToPercentValue(layout.Margin.b),
-				Stroke = ToPercentValue(layout.Padding.b),
+				Fill = ToPercentValue(layout.Margin.Value),
+				Stroke = ToPercentValue(layout.Padding.Value),
 				Name = layout.Alignment.ToString(),
 				Description = layout.Anchor.ToString()
 			};
@@ -3784,7 +3784,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new KerningInfo
 			{
-				Value = ToPercentValue(options.Limits.b)
+				Value = ToPercentValue(options.Limits.Value)
 			};
 		}
 

@@ -9,20 +9,20 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("blurRad", System.Convert.ToDouble(b.Timeout));
-                    a.wu("stA", b.Start.b);
-                    a.wu("stPos", b.End.b);
-                    a.wu("endA", b.Step.b);
-                    a.wu("endPos", b.Range.b);
-                    a.wu("dist", System.Convert.ToDouble(b.Delay));
-                    a.wu("dir", b.Repeat);
-                    a.wu("fadeDir", b.Interval);
-                    a.wu("sx", b.Left.b);
-                    a.wu("sy", b.Right.b);
-                    a.wu("kx", b.Top);
-                    a.wu("ky", b.Bottom);
-                    a.wu("algn", (int)b.Mode);
-                    a.wu("rotWithShape", b.Enabled);
+                    a.WriteProperty("blurRad", System.Convert.ToDouble(b.Timeout));
+                    a.WriteProperty("stA", b.Start.Value);
+                    a.WriteProperty("stPos", b.End.Value);
+                    a.WriteProperty("endA", b.Step.Value);
+                    a.WriteProperty("endPos", b.Range.Value);
+                    a.WriteProperty("dist", System.Convert.ToDouble(b.Delay));
+                    a.WriteProperty("dir", b.Repeat);
+                    a.WriteProperty("fadeDir", b.Interval);
+                    a.WriteProperty("sx", b.Left.Value);
+                    a.WriteProperty("sy", b.Right.Value);
+                    a.WriteProperty("kx", b.Top);
+                    a.WriteProperty("ky", b.Bottom);
+                    a.WriteProperty("algn", (int)b.Mode);
+                    a.WriteProperty("rotWithShape", b.Enabled);
                 }
             a.EndObject();
         }
@@ -33,8 +33,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("tx", b.Start.b);
-                    a.wu("ty", b.End.b);
+                    a.WriteProperty("tx", b.Start.Value);
+                    a.WriteProperty("ty", b.End.Value);
                 }
             a.EndObject();
         }
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("rad", (double)b.Value);
+                    a.WriteProperty("rad", (double)b.Value);
                 }
             a.EndObject();
         }
@@ -56,8 +56,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("hue", b.Index);
-                    a.wu("amt", b.Style.b);
+                    a.WriteProperty("hue", b.Index);
+                    a.WriteProperty("amt", b.Style.Value);
                 }
             a.EndObject();
         }
@@ -68,12 +68,12 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("sx", b.Start.b);
-                    a.wu("sy", b.End.b);
-                    a.wu("kx", b.Rows);
-                    a.wu("ky", b.Columns);
-                    a.wu("tx", System.Convert.ToDouble(b.Min));
-                    a.wu("ty", System.Convert.ToDouble(b.Max));
+                    a.WriteProperty("sx", b.Start.Value);
+                    a.WriteProperty("sy", b.End.Value);
+                    a.WriteProperty("kx", b.Rows);
+                    a.WriteProperty("ky", b.Columns);
+                    a.WriteProperty("tx", System.Convert.ToDouble(b.Min));
+                    a.WriteProperty("ty", System.Convert.ToDouble(b.Max));
                 }
             a.EndObject();
         }
@@ -222,8 +222,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    if (b.SizeSet) a.wu("ang", b.Size);
-                    if (b.WeightSet) a.wu("scaled", b.Weight);
+                    if (b.SizeSet) a.WriteProperty("ang", b.Size);
+                    if (b.WeightSet) a.WriteProperty("scaled", b.Weight);
                 }
             a.EndObject();
         }
@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("fillToRect"); WriteRectangleBounds(a, b.Brush); a.EndProperty();
                     }
-                    if (b.OutlineSet) a.wu("path", (int)b.Outline);
+                    if (b.OutlineSet) a.WriteProperty("path", (int)b.Outline);
                 }
             a.EndObject();
         }
@@ -260,8 +260,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("colorFillType", 0);
-                    a.wu("pos", b.Layout.b);
+                    a.WriteProperty("colorFillType", 0);
+                    a.WriteProperty("pos", b.Layout.Value);
                     if (b.Fill != null)
                     {
                         a.WritePropertyName(""); WriteColorTransforms(a, b.Fill); a.EndProperty();
@@ -308,7 +308,7 @@ namespace GrapeCity.Documents.Excel
                             a.EndArray(); a.EndProperty();
                         }
                     }
-                    a.wu("dumy", b.IsLocked);
+                    a.WriteProperty("dumy", b.IsLocked);
                 }
             a.EndObject();
         }
@@ -335,8 +335,8 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("tileRect"); WriteRectangleBounds(a, b.Colors); a.EndProperty();
                     }
-                    if (b.HasLayout) a.wu("flip", (int)b.Layout);
-                    if (b.HasSmooth) a.wu("rotWithShape", b.IsSmooth);
+                    if (b.HasLayout) a.WriteProperty("flip", (int)b.Layout);
+                    if (b.HasSmooth) a.WriteProperty("rotWithShape", b.IsSmooth);
                     if (b.Fill != null)
                     {
                         a.WritePropertyName(""); WriteColorTransforms(a, b.Fill); a.EndProperty();
@@ -370,12 +370,12 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    if (b.WidthSet) a.wu("tx", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(b.Width)));
-                    if (b.HeightSet) a.wu("ty", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(b.Height)));
-                    if (b.MarginSet) a.wu("sx", b.Margin.b);
-                    if (b.PaddingSet) a.wu("sy", b.Padding.b);
-                    if (b.AlignmentSet) a.wu("flip", (int)b.Alignment);
-                    if (b.AnchorSet) a.wu("algn", (int)b.Anchor);
+                    if (b.WidthSet) a.WriteProperty("tx", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(b.Width)));
+                    if (b.HeightSet) a.WriteProperty("ty", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(b.Height)));
+                    if (b.MarginSet) a.WriteProperty("sx", b.Margin.Value);
+                    if (b.PaddingSet) a.WriteProperty("sy", b.Padding.Value);
+                    if (b.AlignmentSet) a.WriteProperty("flip", (int)b.Alignment);
+                    if (b.AnchorSet) a.WriteProperty("algn", (int)b.Anchor);
                 }
             a.EndObject();
         }
@@ -499,9 +499,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("extLst"); WriteExtensionList(a, b.Font); a.EndProperty();
                     }
-                    if (b.Text != null) a.wu("embed", b.Text);
-                    if (b.Caption != null) a.wu("link", b.Caption);
-                    a.wu("cstate", (int)b.Kind);
+                    if (b.Text != null) a.WriteProperty("embed", b.Text);
+                    if (b.Caption != null) a.WriteProperty("link", b.Caption);
+                    a.WriteProperty("cstate", (int)b.Kind);
                 }
             a.EndObject();
         }
@@ -531,9 +531,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (b.Bytes != null)
                     {
-                        a.wu("blob", StyleWriter.ToDataUri(b.Bytes, b.Format));
+                        a.WriteProperty("blob", StyleWriter.ToDataUri(b.Bytes, b.Format));
                     }
-                    a.wu("type", b.Format.ToString());
+                    a.WriteProperty("type", b.Format.ToString());
                 }
             a.EndObject();
         }
@@ -560,8 +560,8 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("stretch"); WriteStretch(a, b.Geometry); a.EndProperty();
                     }
-                    if (b.IndexSet) a.wu("dpi", System.Convert.ToDouble(b.Index));
-                    if (b.VisibleSet) a.wu("rotWithShape", b.Visible);
+                    if (b.IndexSet) a.WriteProperty("dpi", System.Convert.ToDouble(b.Index));
+                    if (b.VisibleSet) a.WriteProperty("rotWithShape", b.Visible);
                     if (b.Fill != null)
                     {
                         a.WritePropertyName(""); WriteColorTransforms(a, b.Fill); a.EndProperty();
@@ -616,7 +616,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName(""); WriteColorChoice(a, b.Secondary); a.EndProperty();
                     }
-                    if (b.ScaleSet) a.wu("prst", (int)(b.Scale+1));
+                    if (b.ScaleSet) a.WriteProperty("prst", (int)(b.Scale+1));
                     if (b.Fill != null)
                     {
                         a.WritePropertyName(""); WriteColorTransforms(a, b.Fill); a.EndProperty();
@@ -780,7 +780,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("grpFill"); WriteGroupFill(a, b.SoftEdgeFormat); a.EndProperty();
                     }
-                    a.wu("blend", (int)b.Transform3D);
+                    a.WriteProperty("blend", (int)b.Transform3D);
                 }
             a.EndObject();
         }
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (b.Text != null)
                     {
-                        a.wu("ref", b.Text);
+                        a.WriteProperty("ref", b.Text);
                     }
                 }
             a.EndObject();
@@ -930,10 +930,10 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("xfrm"); WriteTransform(a, b.Extension); a.EndProperty();
                     }
-                    a.wu("type", (int)b.DefaultKind);
+                    a.WriteProperty("type", (int)b.DefaultKind);
                     if (b.Description != null)
                     {
-                        a.wu("name", b.Description);
+                        a.WriteProperty("name", b.Description);
                     }
                 }
             a.EndObject();
@@ -961,7 +961,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         a.WritePropertyName("cont"); WriteEffectContainer(a, b.ShapeObject); a.EndProperty();
                     }
-                    a.wu("blend", (int)b.Transform);
+                    a.WriteProperty("blend", (int)b.Transform);
                 }
             a.EndObject();
         }
@@ -1046,11 +1046,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (b.Name != null)
                     {
-                        a.wu("name", b.Name);
+                        a.WriteProperty("name", b.Name);
                     }
                     if (b.Value != null)
                     {
-                        a.wu("fmla", b.Value);
+                        a.WriteProperty("fmla", b.Value);
                     }
                 }
             a.EndObject();
@@ -1074,7 +1074,7 @@ namespace GrapeCity.Documents.Excel
                             a.EndArray(); a.EndProperty();
                         }
                     }
-                    a.wu("dumy", b.IsEnabled);
+                    a.WriteProperty("dumy", b.IsEnabled);
                 }
             a.EndObject();
         }
@@ -1087,11 +1087,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (b.Address != null)
                     {
-                        a.wu("x", b.Address);
+                        a.WriteProperty("x", b.Address);
                     }
                     if (b.DisplayText != null)
                     {
-                        a.wu("y", b.DisplayText);
+                        a.WriteProperty("y", b.DisplayText);
                     }
                 }
             a.EndObject();
@@ -1105,19 +1105,19 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (b.Family != null)
                     {
-                        a.wu("l", b.Family);
+                        a.WriteProperty("l", b.Family);
                     }
                     if (b.Size != null)
                     {
-                        a.wu("t", b.Size);
+                        a.WriteProperty("t", b.Size);
                     }
                     if (b.Color != null)
                     {
-                        a.wu("r", b.Color);
+                        a.WriteProperty("r", b.Color);
                     }
                     if (b.Style != null)
                     {
-                        a.wu("b", b.Style);
+                        a.WriteProperty("b", b.Style);
                     }
                 }
             a.EndObject();
@@ -1135,27 +1135,27 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (b.FontFamily != null)
                     {
-                        a.wu("gdRefX", b.FontFamily);
+                        a.WriteProperty("gdRefX", b.FontFamily);
                     }
                     if (b.FontSize != null)
                     {
-                        a.wu("minX", b.FontSize);
+                        a.WriteProperty("minX", b.FontSize);
                     }
                     if (b.FontColor != null)
                     {
-                        a.wu("maxX", b.FontColor);
+                        a.WriteProperty("maxX", b.FontColor);
                     }
                     if (b.FontStyle != null)
                     {
-                        a.wu("gdRefY", b.FontStyle);
+                        a.WriteProperty("gdRefY", b.FontStyle);
                     }
                     if (b.Alignment != null)
                     {
-                        a.wu("minY", b.Alignment);
+                        a.WriteProperty("minY", b.Alignment);
                     }
                     if (b.Spacing != null)
                     {
-                        a.wu("maxY", b.Spacing);
+                        a.WriteProperty("maxY", b.Spacing);
                     }
                 }
             a.EndObject();
@@ -1173,27 +1173,27 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (b.FontFamily != null)
                     {
-                        a.wu("gdRefR", b.FontFamily);
+                        a.WriteProperty("gdRefR", b.FontFamily);
                     }
                     if (b.FontSize != null)
                     {
-                        a.wu("minR", b.FontSize);
+                        a.WriteProperty("minR", b.FontSize);
                     }
                     if (b.FontColor != null)
                     {
-                        a.wu("maxR", b.FontColor);
+                        a.WriteProperty("maxR", b.FontColor);
                     }
                     if (b.FontStyle != null)
                     {
-                        a.wu("gdRefAng", b.FontStyle);
+                        a.WriteProperty("gdRefAng", b.FontStyle);
                     }
                     if (b.Alignment != null)
                     {
-                        a.wu("minAng", b.Alignment);
+                        a.WriteProperty("minAng", b.Alignment);
                     }
                     if (b.Spacing != null)
                     {
-                        a.wu("maxAng", b.Spacing);
+                        a.WriteProperty("maxAng", b.Spacing);
                     }
                 }
             a.EndObject();
@@ -1211,7 +1211,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (b.Name != null)
                     {
-                        a.wu("ang", b.Name);
+                        a.WriteProperty("ang", b.Name);
                     }
                 }
             a.EndObject();
@@ -1259,7 +1259,7 @@ namespace GrapeCity.Documents.Excel
                             a.EndArray(); a.EndProperty();
                         }
                     }
-                    a.wu("dumy", b.IsEnabled);
+                    a.WriteProperty("dumy", b.IsEnabled);
                 }
             a.EndObject();
         }
@@ -1269,8 +1269,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
                 if (b != null)
                 {
-                    a.wu("id", b.Width);
-                    a.wu("idx", b.Height);
+                    a.WriteProperty("id", b.Width);
+                    a.WriteProperty("idx", b.Height);
                 }
             a.EndObject();
         }

@@ -388,8 +388,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
             if (b != null)
             {
-                a.wu("fontScale", b.Maximum.b);
-                a.wu("lnSpcReduction", b.Minimum.b);
+                a.WriteProperty("fontScale", b.Maximum.Value);
+                a.WriteProperty("lnSpcReduction", b.Minimum.Value);
             }
 
             a.EndObject();
@@ -470,45 +470,45 @@ namespace GrapeCity.Documents.Excel
                 if (b.Rotation.HasValue)
                 {
                     if(b.Rotation.Value != -60000000)
-                        a.wu("rot", b.Rotation.Value / 60000);
+                        a.WriteProperty("rot", b.Rotation.Value / 60000);
                 }
                 
                 if (b.AutoSize)
-                    a.wu("spcFirstLastPara", b.AutoSize);
+                    a.WriteProperty("spcFirstLastPara", b.AutoSize);
                 if (b.HorizontalOverflow != null)
-                    a.wu("vertOverflow", (int) b.HorizontalOverflow.Value);
+                    a.WriteProperty("vertOverflow", (int) b.HorizontalOverflow.Value);
                 if (b.VerticalOverflow != null)
-                    a.wu("horzOverflow", (int) b.VerticalOverflow.Value);
+                    a.WriteProperty("horzOverflow", (int) b.VerticalOverflow.Value);
                 if (b.HorizontalAlignment != null)
-                    a.wu("vert", (int) b.HorizontalAlignment.Value);
+                    a.WriteProperty("vert", (int) b.HorizontalAlignment.Value);
                 if (b.Capitalization != null)
-                    a.wu("wrap", (int) b.Capitalization.Value);
+                    a.WriteProperty("wrap", (int) b.Capitalization.Value);
                 if (b.LeftInset != null)
-                    a.wu("lIns", b.LeftInset.Value);
+                    a.WriteProperty("lIns", b.LeftInset.Value);
                 if (b.TopInset != null)
-                    a.wu("tIns", b.TopInset.Value);
+                    a.WriteProperty("tIns", b.TopInset.Value);
                 if (b.RightInset != null)
-                    a.wu("rIns", b.RightInset.Value);
+                    a.WriteProperty("rIns", b.RightInset.Value);
                 if (b.BottomInset != null)
-                    a.wu("bIns", b.BottomInset.Value);
+                    a.WriteProperty("bIns", b.BottomInset.Value);
                 if(b.Columns != 0)
-                    a.wu("numCol",b.Columns);
+                    a.WriteProperty("numCol",b.Columns);
                 if (b.ColumnSpacing != 0)
-                    a.wu("spcCol", b.ColumnSpacing);
+                    a.WriteProperty("spcCol", b.ColumnSpacing);
                 if (b.Rtl != null)
-                    a.wu("rtlCol", b.Rtl.Value);
+                    a.WriteProperty("rtlCol", b.Rtl.Value);
                 if(b.Kerning)
-                    a.wu("fromWordArt", b.Kerning);
+                    a.WriteProperty("fromWordArt", b.Kerning);
                 if (b.Anchor != null)
-                    a.wu("anchor", (int) b.Anchor.Value);
+                    a.WriteProperty("anchor", (int) b.Anchor.Value);
                 if (b.Italic != null)
-                    a.wu("anchorCtr", b.Italic.Value);
+                    a.WriteProperty("anchorCtr", b.Italic.Value);
                 if(b.Strikethrough)
-                    a.wu("forceAA", b.Strikethrough);
+                    a.WriteProperty("forceAA", b.Strikethrough);
                 if (b.SmallCaps)
-                    a.wu("upright", b.SmallCaps);
+                    a.WriteProperty("upright", b.SmallCaps);
                 if (b.Superscript)
-                    a.wu("compatLnSpc", b.Superscript);
+                    a.WriteProperty("compatLnSpc", b.Superscript);
             }
 
             a.EndObject();
@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel
 
         public static void WriteBulletColorValue(JsonStreamWriter2 a, FlaggedEvfValue b)
         {
-            a.WriteValue(b.Value.b);
+            a.WriteValue(b.Value.Value);
         }
 
         public static void WriteBulletSizeValue(JsonStreamWriter2 a, FlaggedIntValue b)
@@ -589,8 +589,8 @@ namespace GrapeCity.Documents.Excel
             a.StartObject();
             if (b != null)
             {
-                a.wu("type", (int) b.LineStyle);
-                a.wu("startAt", b.Weight);
+                a.WriteProperty("type", (int) b.LineStyle);
+                a.WriteProperty("startAt", b.Weight);
             }
 
             a.EndObject();
@@ -602,7 +602,7 @@ namespace GrapeCity.Documents.Excel
             if (b != null)
             {
                 if(b.AlternativeText != null)
-                    a.wu("char", b.AlternativeText);
+                    a.WriteProperty("char", b.AlternativeText);
             }
 
             a.EndObject();
@@ -637,16 +637,16 @@ namespace GrapeCity.Documents.Excel
             {
                 if (b.ImageName != null)
                 {
-                    a.wu("typeface", b.ImageName);
+                    a.WriteProperty("typeface", b.ImageName);
                 }
 
                 if (b.ImageBytes != null)
                 {
-                    a.wu("panose", Encoding.UTF8.GetString(b.ImageBytes, 0, b.ImageBytes.Length));
+                    a.WriteProperty("panose", Encoding.UTF8.GetString(b.ImageBytes, 0, b.ImageBytes.Length));
                 }
 
-                a.wu("pitchFamily", (int)b.Compression);
-                a.wu("charset", (int)b.Level);
+                a.WriteProperty("pitchFamily", (int)b.Compression);
+                a.WriteProperty("charset", (int)b.Level);
             }
 
             a.EndObject();
@@ -887,97 +887,97 @@ namespace GrapeCity.Documents.Excel
 
                 if (b.Visible)
                 {
-                    a.wu("kumimoji", b.Visible);
+                    a.WriteProperty("kumimoji", b.Visible);
                 }
 
                 if (b.Title != null)
                 {
-                    a.wu("lang", b.Title);
+                    a.WriteProperty("lang", b.Title);
                 }
 
                 if (b.Description != null)
                 {
-                    a.wu("altLang", b.Description);
+                    a.WriteProperty("altLang", b.Description);
                 }
 
                 if (b.ZOrderSet)
                 {
-                    a.wu("sz", System.Math.Round(FormulaUtil.PixelsToPoints(b.ZOrder / 100.0), 2));
+                    a.WriteProperty("sz", System.Math.Round(FormulaUtil.PixelsToPoints(b.ZOrder / 100.0), 2));
                 }
 
                 if (b.LockedSet)
                 {
-                    a.wu("b", b.Locked);
+                    a.WriteProperty("b", b.Locked);
                 }
 
                 if (b.HiddenSet)
                 {
-                    a.wu("i", b.Hidden);
+                    a.WriteProperty("i", b.Hidden);
                 }
 
                 if (b.TransformSet)
                 {
-                    a.wu("u", (int) b.Transform);
+                    a.WriteProperty("u", (int) b.Transform);
                 }
 
                 if (b.CropSet)
                 {
-                    a.wu("strike", (int) b.Crop);
+                    a.WriteProperty("strike", (int) b.Crop);
                 }
 
                 if (b.Rotation != null)
                 {
-                    a.wu("kern", b.Rotation.Value);
+                    a.WriteProperty("kern", b.Rotation.Value);
                 }
 
                 if (b.Alignment != 0)
                 {
-                    a.wu("cap", (int) b.Alignment);
+                    a.WriteProperty("cap", (int) b.Alignment);
                 }
 
                 if (b.Margin != null)
                 {
-                    a.wu("spc", b.Margin.Value);
+                    a.WriteProperty("spc", b.Margin.Value);
                 }
 
                 if (b.Bordered)
                 {
-                    a.wu("normalizeH", b.Bordered);
+                    a.WriteProperty("normalizeH", b.Bordered);
                 }
 
                 if (b.Data != null)
                 {
-                    a.wu("baseline", b.Data.b);
+                    a.WriteProperty("baseline", b.Data.Value);
                 }
 
                 if (b.Selected)
                 {
-                    a.wu("noProof", b.Selected);
+                    a.WriteProperty("noProof", b.Selected);
                 }
 
                 if (!b.Enabled)
                 {
-                    a.wu("dirty", b.Enabled);
+                    a.WriteProperty("dirty", b.Enabled);
                 }
 
                 if (b.Printable)
                 {
-                    a.wu("err", b.Printable);
+                    a.WriteProperty("err", b.Printable);
                 }
 
                 if (!b.Resizable)
                 {
-                    a.wu("smtClean", b.Resizable);
+                    a.WriteProperty("smtClean", b.Resizable);
                 }
 
                 if (b.Version != 0)
                 {
-                    a.wu("smtId", b.Version);
+                    a.WriteProperty("smtId", b.Version);
                 }
 
                 if (b.Tag != null)
                 {
-                    a.wu("bmk", b.Tag);
+                    a.WriteProperty("bmk", b.Tag);
                 }
             }
 
@@ -986,7 +986,7 @@ namespace GrapeCity.Documents.Excel
 
         public static void WriteSpacingPercent(JsonStreamWriter2 a, ShapeDataHolder b)
         {
-            a.WriteValue(b.Payload.b);
+            a.WriteValue(b.Payload.Value);
         }
 
         public static void WriteSpacingPoints(JsonStreamWriter2 a, ShapeIndex2 b)
@@ -1007,12 +1007,12 @@ namespace GrapeCity.Documents.Excel
             {
                 if (b.IsBulleted)
                 {
-                    a.wu("pos", b.Level);
+                    a.WriteProperty("pos", b.Level);
                 }
 
                 if (b.IsNumbered)
                 {
-                    a.wu("algn", (int)b.Format);
+                    a.WriteProperty("algn", (int)b.Format);
                 }
             }
 
@@ -1037,7 +1037,7 @@ namespace GrapeCity.Documents.Excel
                     a.EndProperty();
                 }
 
-                a.wu("dumy", b.IsSet);
+                a.WriteProperty("dumy", b.IsSet);
             }
 
             a.EndObject();
@@ -1220,57 +1220,57 @@ namespace GrapeCity.Documents.Excel
 
                 if (b.Count != null)
                 {
-                    a.wu("marL", b.Count.Value);
+                    a.WriteProperty("marL", b.Count.Value);
                 }
 
                 if (b.Width != 0)
                 {
-                    a.wu("marR", b.Width);
+                    a.WriteProperty("marR", b.Width);
                 }
 
                 if (b.Height != 0)
                 {
-                    a.wu("lvl", b.Height);
+                    a.WriteProperty("lvl", b.Height);
                 }
 
                 if (b.Offset != null)
                 {
-                    a.wu("indent", b.Offset.Value);
+                    a.WriteProperty("indent", b.Offset.Value);
                 }
 
                 if (b.Kind.HasValue)
                 {
-                    a.wu("algn", (int)b.Kind.Value);
+                    a.WriteProperty("algn", (int)b.Kind.Value);
                 }
 
                 if (b.Depth != 0)
                 {
-                    a.wu("defTabSz", b.Depth);
+                    a.WriteProperty("defTabSz", b.Depth);
                 }
 
                 if (b.Visible)
                 {
-                    a.wu("rtl", b.Visible);
+                    a.WriteProperty("rtl", b.Visible);
                 }
 
                 if (b.Enabled)
                 {
-                    a.wu("eaLnBrk", b.Enabled);
+                    a.WriteProperty("eaLnBrk", b.Enabled);
                 }
 
                 if (b.Mode != 0)
                 {
-                    a.wu("fontAlgn", (int)b.Mode);
+                    a.WriteProperty("fontAlgn", (int)b.Mode);
                 }
 
                 if (b.Locked)
                 {
-                    a.wu("latinLnBrk", b.Locked);
+                    a.WriteProperty("latinLnBrk", b.Locked);
                 }
 
                 if (b.IsDefault)
                 {
-                    a.wu("hangingPunct", b.IsDefault);
+                    a.WriteProperty("hangingPunct", b.IsDefault);
                 }
             }
 
@@ -1291,17 +1291,17 @@ namespace GrapeCity.Documents.Excel
 
                 if (b.Name != null)
                 {
-                    a.wu("t", b.Name);
+                    a.WriteProperty("t", b.Name);
                 }
 
                 if (b.Label != null)
                 {
-                    a.wu("id", b.Label);
+                    a.WriteProperty("id", b.Label);
                 }
 
                 if (b.Description != null)
                 {
-                    a.wu("type", b.Description);
+                    a.WriteProperty("type", b.Description);
                 }
 
                 if (b.Options != null)
@@ -1322,19 +1322,19 @@ namespace GrapeCity.Documents.Excel
             {
                 if (b is DrawingNamedOptions)
                 {
-                    a.wu("elementType", 0);
-                    a.wu("t", ((DrawingNamedOptions) b).Name);
+                    a.WriteProperty("elementType", 0);
+                    a.WriteProperty("t", ((DrawingNamedOptions) b).Name);
                 }
                 else if (b is ShapeTextBody)
                 {
-                    a.wu("elementType", 1);
+                    a.WriteProperty("elementType", 1);
                 }
                 else if (b is ChartSeriesData)
                 {
-                    a.wu("elementType", 2);
-                    a.wu("id", ((ChartSeriesData) b).Label);
-                    a.wu("type", ((ChartSeriesData) b).Description);
-                    a.wu("t", ((ChartSeriesData) b).Name);
+                    a.WriteProperty("elementType", 2);
+                    a.WriteProperty("id", ((ChartSeriesData) b).Label);
+                    a.WriteProperty("type", ((ChartSeriesData) b).Description);
+                    a.WriteProperty("t", ((ChartSeriesData) b).Name);
                 }
 
                 if (b.Options != null)
@@ -1355,7 +1355,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (b.Name != null)
                 {
-                    a.wu("t", b.Name);
+                    a.WriteProperty("t", b.Name);
                 }
 
                 if (b.Options != null)

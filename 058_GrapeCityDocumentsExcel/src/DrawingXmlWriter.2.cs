@@ -556,12 +556,12 @@ namespace GrapeCity.Documents.Excel
 				}
 				// These three are written through wu on every non-null model, with no emptiness
 				// check like the lists above have.
-				a.wu("hue1", b.Flags);
+				a.WriteProperty("hue1", b.Flags);
 				// StartMarker and EndMarker are read through .Value with no null check, so a null
 				// marker throws here, after the earlier properties have already been written to
 				// the stream.
-				a.wu("sat1", b.StartMarker.Value);
-				a.wu("lum1", b.EndMarker.Value);
+				a.WriteProperty("sat1", b.StartMarker.Value);
+				a.WriteProperty("lum1", b.EndMarker.Value);
 			}
 			a.EndObject();
 		}

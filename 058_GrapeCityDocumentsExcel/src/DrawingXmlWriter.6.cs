@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 6);
+                w.WriteProperty("chartType", 6);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("overlap");
@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 7);
+                w.WriteProperty("chartType", 7);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("gapDepth");
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 4);
+                w.WriteProperty("chartType", 4);
                 if(r.Mode != null)
                 {
                     w.WritePropertyName("grouping");
@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 5);
+                w.WriteProperty("chartType", 5);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("gapDepth");
@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 10);
+                w.WriteProperty("chartType", 10);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("varyColors");
@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 11);
+                w.WriteProperty("chartType", 11);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("varyColors");
@@ -585,7 +585,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 12);
+                w.WriteProperty("chartType", 12);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("holeSize");
@@ -657,7 +657,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 13);
+                w.WriteProperty("chartType", 13);
                 if(r.Items != null && r.Items.IsSet)
                 {
                     w.WritePropertyName("ofPieType");
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 3);
+                w.WriteProperty("chartType", 3);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("varyColors");
@@ -864,7 +864,7 @@ namespace GrapeCity.Documents.Excel
                     w.EndArray();
                     w.EndProperty();
                 }
-                w.wu("dumy", r.IsSet);
+                w.WriteProperty("dumy", r.IsSet);
             }
 
             w.EndObject();
@@ -923,7 +923,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 14);
+                w.WriteProperty("chartType", 14);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("wireframe");
@@ -971,7 +971,7 @@ namespace GrapeCity.Documents.Excel
 
             if(r != null)
             {
-                w.wu("chartType", 15);
+                w.WriteProperty("chartType", 15);
                 if(r.Items != null)
                 {
                     w.WritePropertyName("wireframe");

@@ -210,10 +210,10 @@ namespace GrapeCity.Documents.Excel
         public static void WriteNormAutofit(XmlWriter writer, string prefix, string localName, string ns, PlotLimits model)
         {
             WriteStartElementWithNamespace(writer, prefix, localName, ns);
-            if (model.Maximum.b != 100000)
-                writer.WriteAttributeString("fontScale", model.Maximum.b.ToString(InvariantFormats.e));
-            if (model.Minimum.b != 0)
-                writer.WriteAttributeString("lnSpcReduction", model.Minimum.b.ToString(InvariantFormats.e));
+            if (model.Maximum.Value != 100000)
+                writer.WriteAttributeString("fontScale", model.Maximum.Value.ToString(InvariantFormats.e));
+            if (model.Minimum.Value != 0)
+                writer.WriteAttributeString("lnSpcReduction", model.Minimum.Value.ToString(InvariantFormats.e));
             writer.WriteEndElement();
         }
 
@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel
         public static void WriteBulletSizePercent(XmlWriter writer, string prefix, string localName, string ns, FlaggedEvfValue model)
         {
             WriteStartElementWithNamespace(writer, prefix, localName, ns);
-            writer.WriteAttributeString("val", model.Value.b.ToString(InvariantFormats.e));
+            writer.WriteAttributeString("val", model.Value.Value.ToString(InvariantFormats.e));
             writer.WriteEndElement();
         }
 
@@ -499,7 +499,7 @@ namespace GrapeCity.Documents.Excel
             if (model.Bordered)
                 writer.WriteAttributeString("normalizeH", model.Bordered ? "1" : "0");
             if (model.Data != null)
-                writer.WriteAttributeString("baseline", model.Data.b.ToString(InvariantFormats.e));
+                writer.WriteAttributeString("baseline", model.Data.Value.ToString(InvariantFormats.e));
             if (model.Selected)
                 writer.WriteAttributeString("noProof", model.Selected ? "1" : "0");
             // dirty is written only when Enabled is false, so the value is always "0". A true
@@ -571,7 +571,7 @@ namespace GrapeCity.Documents.Excel
         public static void WriteSpacingPercent(XmlWriter writer, string prefix, string localName, string ns, ShapeDataHolder model)
         {
             WriteStartElementWithNamespace(writer, prefix, localName, ns);
-            writer.WriteAttributeString("val", model.Payload.b.ToString(InvariantFormats.e));
+            writer.WriteAttributeString("val", model.Payload.Value.ToString(InvariantFormats.e));
             writer.WriteEndElement();
         }
 

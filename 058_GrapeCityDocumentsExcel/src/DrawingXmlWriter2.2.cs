@@ -908,21 +908,21 @@ namespace GrapeCity.Documents.Excel
         public static void WriteRectangle(XmlWriter writer, string prefix, string localName, string namespaceUri, EdgeValues rect)
         {
             WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
-            if (rect.Left.b != 0)
+            if (rect.Left.Value != 0)
             {
-                writer.WriteAttributeString("l", rect.Left.b.ToString(InvariantFormats.e));
+                writer.WriteAttributeString("l", rect.Left.Value.ToString(InvariantFormats.e));
             }
-            if (rect.Top.b != 0)
+            if (rect.Top.Value != 0)
             {
-                writer.WriteAttributeString("t", rect.Top.b.ToString(InvariantFormats.e));
+                writer.WriteAttributeString("t", rect.Top.Value.ToString(InvariantFormats.e));
             }
-            if (rect.Right.b != 0)
+            if (rect.Right.Value != 0)
             {
-                writer.WriteAttributeString("r", rect.Right.b.ToString(InvariantFormats.e));
+                writer.WriteAttributeString("r", rect.Right.Value.ToString(InvariantFormats.e));
             }
-            if (rect.Bottom.b != 0)
+            if (rect.Bottom.Value != 0)
             {
-                writer.WriteAttributeString("b", rect.Bottom.b.ToString(InvariantFormats.e));
+                writer.WriteAttributeString("b", rect.Bottom.Value.ToString(InvariantFormats.e));
             }
             writer.WriteEndElement();
         }

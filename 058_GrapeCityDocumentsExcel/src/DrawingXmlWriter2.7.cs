@@ -28,9 +28,9 @@ namespace GrapeCity.Documents.Excel
 			}
 			// 100000 stands for 100 percent in thousandths of a percent, so a zoom of 150 percent
 			// is held as 150000 and written, while 100000 is left out.
-			if (model.Limits.b != 100000)
+			if (model.Limits.Value != 100000)
 			{
-				w.WriteAttributeString("zoom", model.Limits.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("zoom", model.Limits.Value.ToString(InvariantFormats.e));
 			}
 			if (model.LabelFormat != null)
 			{
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteAlphaBiLevel(XmlWriter w, string prefix, string localName, string ns, ShapeSizeLimit model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
-			w.WriteAttributeString("thresh", model.Limits.b.ToString(InvariantFormats.e));
+			w.WriteAttributeString("thresh", model.Limits.Value.ToString(InvariantFormats.e));
 			w.WriteEndElement();
 		}
 
@@ -300,9 +300,9 @@ namespace GrapeCity.Documents.Excel
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
 			// 100000, meaning 100 percent, is the amount that is left out. A value of 50000,
 			// meaning half, is written as "50000".
-			if (model.Limits.b != 100000)
+			if (model.Limits.Value != 100000)
 			{
-				w.WriteAttributeString("amt", model.Limits.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("amt", model.Limits.Value.ToString(InvariantFormats.e));
 			}
 			w.WriteEndElement();
 		}
@@ -327,7 +327,7 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteBiLevel(XmlWriter w, string prefix, string localName, string ns, ShapeGroupData model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
-			w.WriteAttributeString("thresh", model.Limits.b.ToString(InvariantFormats.e));
+			w.WriteAttributeString("thresh", model.Limits.Value.ToString(InvariantFormats.e));
 			w.WriteEndElement();
 		}
 
@@ -483,13 +483,13 @@ namespace GrapeCity.Documents.Excel
 			{
 				w.WriteAttributeString("hue", model.Gap.ToString(InvariantFormats.e));
 			}
-			if (model.Left.b != 0)
+			if (model.Left.Value != 0)
 			{
-				w.WriteAttributeString("sat", model.Left.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sat", model.Left.Value.ToString(InvariantFormats.e));
 			}
-			if (model.Right.b != 0)
+			if (model.Right.Value != 0)
 			{
-				w.WriteAttributeString("lum", model.Right.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("lum", model.Right.Value.ToString(InvariantFormats.e));
 			}
 			w.WriteEndElement();
 		}
@@ -574,13 +574,13 @@ namespace GrapeCity.Documents.Excel
 			{
 				w.WriteAttributeString("dir", model.Rank.ToString(InvariantFormats.e));
 			}
-			if (model.MinBound.b != 100000)
+			if (model.MinBound.Value != 100000)
 			{
-				w.WriteAttributeString("sx", model.MinBound.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sx", model.MinBound.Value.ToString(InvariantFormats.e));
 			}
-			if (model.MaxBound.b != 100000)
+			if (model.MaxBound.Value != 100000)
 			{
-				w.WriteAttributeString("sy", model.MaxBound.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sy", model.MaxBound.Value.ToString(InvariantFormats.e));
 			}
 			if (model.Spacing != 0)
 			{
@@ -675,21 +675,21 @@ namespace GrapeCity.Documents.Excel
 			{
 				w.WriteAttributeString("blurRad", model.Timeout.ToString(InvariantFormats.e));
 			}
-			if (model.Start.b != 100000)
+			if (model.Start.Value != 100000)
 			{
-				w.WriteAttributeString("stA", model.Start.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("stA", model.Start.Value.ToString(InvariantFormats.e));
 			}
-			if (model.End.b != 0)
+			if (model.End.Value != 0)
 			{
-				w.WriteAttributeString("stPos", model.End.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("stPos", model.End.Value.ToString(InvariantFormats.e));
 			}
-			if (model.Step.b != 0)
+			if (model.Step.Value != 0)
 			{
-				w.WriteAttributeString("endA", model.Step.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("endA", model.Step.Value.ToString(InvariantFormats.e));
 			}
-			if (model.Range.b != 100000)
+			if (model.Range.Value != 100000)
 			{
-				w.WriteAttributeString("endPos", model.Range.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("endPos", model.Range.Value.ToString(InvariantFormats.e));
 			}
 			if (model.Delay != 0L)
 			{
@@ -705,13 +705,13 @@ namespace GrapeCity.Documents.Excel
 			{
 				w.WriteAttributeString("fadeDir", model.Interval.ToString(InvariantFormats.e));
 			}
-			if (model.Left.b != 100000)
+			if (model.Left.Value != 100000)
 			{
-				w.WriteAttributeString("sx", model.Left.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sx", model.Left.Value.ToString(InvariantFormats.e));
 			}
-			if (model.Right.b != 100000)
+			if (model.Right.Value != 100000)
 			{
-				w.WriteAttributeString("sy", model.Right.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sy", model.Right.Value.ToString(InvariantFormats.e));
 			}
 			if (model.Top != 0)
 			{
@@ -735,13 +735,13 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteTranslate(XmlWriter w, string prefix, string localName, string ns, RangeSpacing model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
-			if (model.Start.b != 0)
+			if (model.Start.Value != 0)
 			{
-				w.WriteAttributeString("tx", model.Start.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("tx", model.Start.Value.ToString(InvariantFormats.e));
 			}
-			if (model.End.b != 0)
+			if (model.End.Value != 0)
 			{
-				w.WriteAttributeString("ty", model.End.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("ty", model.End.Value.ToString(InvariantFormats.e));
 			}
 			w.WriteEndElement();
 		}
@@ -763,9 +763,9 @@ namespace GrapeCity.Documents.Excel
 			{
 				w.WriteAttributeString("hue", model.Index.ToString(InvariantFormats.e));
 			}
-			if (model.Style.b != 0)
+			if (model.Style.Value != 0)
 			{
-				w.WriteAttributeString("amt", model.Style.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("amt", model.Style.Value.ToString(InvariantFormats.e));
 			}
 			w.WriteEndElement();
 		}
@@ -777,13 +777,13 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteMatrixTransform(XmlWriter w, string prefix, string localName, string ns, ChartGridOptions model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
-			if (model.Start.b != 100000)
+			if (model.Start.Value != 100000)
 			{
-				w.WriteAttributeString("sx", model.Start.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sx", model.Start.Value.ToString(InvariantFormats.e));
 			}
-			if (model.End.b != 100000)
+			if (model.End.Value != 100000)
 			{
-				w.WriteAttributeString("sy", model.End.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("sy", model.End.Value.ToString(InvariantFormats.e));
 			}
 			if (model.Rows != 0)
 			{
@@ -865,7 +865,7 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteGradientStop(XmlWriter w, string prefix, string localName, string ns, ChartTrendline model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
-			w.WriteAttributeString("pos", model.Layout.b.ToString(InvariantFormats.e));
+			w.WriteAttributeString("pos", model.Layout.Value.ToString(InvariantFormats.e));
 			if (model.Fill != null)
 			{
 				WriteRgbColor(w, "a", "scrgbClr", DrawingMlNamespace, model.Fill);
@@ -947,8 +947,8 @@ namespace GrapeCity.Documents.Excel
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
 			w.WriteAttributeString("tx", model.Width.ToString(InvariantFormats.e));
 			w.WriteAttributeString("ty", model.Height.ToString(InvariantFormats.e));
-			w.WriteAttributeString("sx", model.Margin.b.ToString(InvariantFormats.e));
-			w.WriteAttributeString("sy", model.Padding.b.ToString(InvariantFormats.e));
+			w.WriteAttributeString("sx", model.Margin.Value.ToString(InvariantFormats.e));
+			w.WriteAttributeString("sy", model.Padding.Value.ToString(InvariantFormats.e));
 			w.WriteAttributeString("flip", model.Alignment.ToString());
 			w.WriteAttributeString("algn", model.Anchor.ToString());
 			w.WriteEndElement();

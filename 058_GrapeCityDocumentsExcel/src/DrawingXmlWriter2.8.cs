@@ -832,7 +832,7 @@ namespace GrapeCity.Documents.Excel
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       // The miter limit is always written, so BorderOptions.Border must be non-null.
-      writer.WriteAttributeString("lim", miter.Border.b.ToString(InvariantFormats.e));
+      writer.WriteAttributeString("lim", miter.Border.Value.ToString(InvariantFormats.e));
       writer.WriteEndElement();
     }
     public static void WritePresetDash(XmlWriter writer, string prefix, string localName, string namespaceUri, FormatHolder dash)
@@ -846,8 +846,8 @@ namespace GrapeCity.Documents.Excel
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       // Both dash length and space are always written, so First and Second must be non-null.
-      writer.WriteAttributeString("d", stop.First.b.ToString(InvariantFormats.e));
-      writer.WriteAttributeString("sp", stop.Second.b.ToString(InvariantFormats.e));
+      writer.WriteAttributeString("d", stop.First.Value.ToString(InvariantFormats.e));
+      writer.WriteAttributeString("sp", stop.Second.Value.ToString(InvariantFormats.e));
       writer.WriteEndElement();
     }
     public static void WriteCustomDash(XmlWriter writer, string prefix, string localName, string namespaceUri, RangeList dashes)

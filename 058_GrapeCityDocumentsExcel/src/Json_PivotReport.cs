@@ -528,7 +528,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Steps onto the first token inside the array so the builder starts after the opening
 			// bracket.
-			p.ParseNext();
+			p.Read();
 
 			StringBuilder sb = new StringBuilder();
 			sb.Append("[");
@@ -542,18 +542,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseView(PivotView view, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_VIEW_NAME:
 							view.Name = p.ReadAsString();
@@ -569,18 +569,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseViewConfig(PivotConfig config, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_CONIFG_OPTIONS:
 							config.Options = new PivotOptions();
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel
 						case JSON_CONIFG_LAYOUT_TYPE:
 							// ReadAsInt and ReadAsBoolean results are unwrapped with Value, so a
 							// JSON null for any of these keys throws.
-							config.LayoutType = p.ReadAsInt().Value;
+							config.LayoutType = p.ReadAsInt32().Value;
 							break;
 						case JSON_CONIFG_PIVOT_TABLE_POSITION:
 							config.PivotTablePosition = new List<int>();
@@ -626,18 +626,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseOptions(PivotOptions options, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_CONFIG_ALLOW_MULTIPLE_FILTERS_PER_FIELD:
 							options.AllowMultipleFiltersPerField = p.ReadAsBoolean().Value;
@@ -646,16 +646,16 @@ namespace GrapeCity.Documents.Excel
 							options.FillDownLabels = p.ReadAsBoolean().Value;
 							break;
 						case JSON_CONFIG_GRAND_TOTAL_POSITION:
-							options.GrandTotalPosition = p.ReadAsInt().Value;
+							options.GrandTotalPosition = p.ReadAsInt32().Value;
 							break;
 						case JSON_CONFIG_SUBTOTAL_POSITION:
-							options.SubTotalsPosition = p.ReadAsInt().Value;
+							options.SubTotalsPosition = p.ReadAsInt32().Value;
 							break;
 						case JSON_CONFIG_DISPLAY_FIELDS_IN_PAGE_FILTER_AREA:
-							options.DisplayFieldsInPageFilterArea = p.ReadAsInt().Value;
+							options.DisplayFieldsInPageFilterArea = p.ReadAsInt32().Value;
 							break;
 						case JSON_CONFIG_REPORT_FILTER_FIELDS_PER_COLUMN:
-							options.ReportFilterFieldsPerColumn = p.ReadAsInt().Value;
+							options.ReportFilterFieldsPerColumn = p.ReadAsInt32().Value;
 							break;
 						case JSON_CONFIG_BAND_ROWS:
 							options.BandRows = p.ReadAsBoolean().Value;
@@ -676,7 +676,7 @@ namespace GrapeCity.Documents.Excel
 							options.ShowMissing = p.ReadAsBoolean().Value;
 							break;
 						case JSON_CONFIG_ROW_LABEL_INDENT:
-							options.RowLabelIndent = p.ReadAsInt().Value;
+							options.RowLabelIndent = p.ReadAsInt32().Value;
 							break;
 						case JSON_CONFIG_ITEM_PRINT_TITLES:
 							options.ItemPrintTitles = p.ReadAsBoolean().Value;
@@ -706,35 +706,35 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotTablePostion(List<int> items, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
 				// Only integer tokens are kept; any other value in the array is skipped silently.
-				if (p.EventType == Newtonsoft.Json.JsonToken.Integer)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.Integer)
 				{
-					items.Add(Convert.ToInt32(p.EventValue));
+					items.Add(Convert.ToInt32(p.Value));
 				}
 			}
 		}
 
 		internal static void ReadStyles(List<PivotStyle> list, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var style = new PivotStyle();
 					list.Add(style);
@@ -745,24 +745,24 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotItemNameStyle(PivotStyle style, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_COMP_CONFIG_PIVOT_AREA:
 							// Same raw-capture pattern as ReadRawJson, but for an object: the
 							// value is kept as JSON text and written back verbatim by
 							// WriteRawValue.
-							p.ParseNext();
+							p.Read();
 							StringBuilder sb = new StringBuilder();
 							sb.Append("{");
 							SheetSerializer2.AppendJsonTokens(p, sb);
@@ -780,24 +780,24 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseValuePosition(ValuePosition position, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_COMP_CONFIG_POSITION_TYPE:
-							position.PositionType = p.ReadAsInt().Value;
+							position.PositionType = p.ReadAsInt32().Value;
 							break;
 						case JSON_COMP_CONFIG_POSITION_INDEX:
-							position.PositionIndex = p.ReadAsInt().Value;
+							position.PositionIndex = p.ReadAsInt32().Value;
 							break;
 						case JSON_COMP_CONFIG_DISPLAY:
 							position.Display = p.ReadAsBoolean().Value;
@@ -809,20 +809,20 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseFieldsInfo(FieldsInfo infos, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
 			List<List<FieldInfo2>> infoLists = new List<List<FieldInfo2>>();
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
 				// Only arrays one level down count as field lists, so arrays nested inside a field
 				// entry do not shift the row/column/page/value positions.
-				if (p.EventType == Newtonsoft.Json.JsonToken.StartArray && p.ParseDepth == objStart + 1)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.StartArray && p.Depth == objStart + 1)
 				{
 					var infoList = new List<FieldInfo2>();
 					infoLists.Add(infoList);
@@ -855,16 +855,16 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotViewLabelInfoList(List<FieldInfo2> infoList, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var info = new FieldInfo2();
 					infoList.Add(info);
@@ -875,18 +875,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotViewLabelInfo(FieldInfo2 info, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_FIELDS_SOURCE_NAME:
 							info.SourceName = p.ReadAsString();
@@ -895,7 +895,7 @@ namespace GrapeCity.Documents.Excel
 							info.DisplayName = p.ReadAsString();
 							break;
 						case JSON_FIELDS_SUBTOTAL:
-							info.Subtotal = p.ReadAsInt().Value;
+							info.Subtotal = p.ReadAsInt32().Value;
 							break;
 						case JSON_FIELDS_LABEL_FILTER:
 							info.LabelFilter = new FieldFilter();
@@ -916,16 +916,16 @@ namespace GrapeCity.Documents.Excel
 
 		internal static void ReadShowDataAsList(List<ShowDataAsEntry> items, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var info = new ShowDataAsEntry();
 					items.Add(info);
@@ -937,18 +937,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseShowDataAsInfo(ShowDataAsEntry info, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_FIELDS_VALUE_FIELD_NAME:
 							info.ValueFieldName = p.ReadAsString();
@@ -964,21 +964,21 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseShowDataAsInfoChild(ShowDataAsInfo item, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_FIELDS_SHOW_DATA_AS:
-							item.showDataAs = p.ReadAsInt().Value;
+							item.showDataAs = p.ReadAsInt32().Value;
 							break;
 						case JSON_FIELDS_BASE_FIELD_NAME:
 							item.baseFieldName = p.ReadAsString();
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel
 							item.baseFieldItem = p.ReadAsString();
 							break;
 						case JSON_FIELDS_BASE_FIELD_ITEM_TYPE:
-							item.baseFieldItemType = p.ReadAsInt().Value;
+							item.baseFieldItemType = p.ReadAsInt32().Value;
 							break;
 					}
 				}
@@ -996,18 +996,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseSlicerCollapsedInfo(Dictionary<string, Dictionary<string, bool>> slicerInfo, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					string slicerName = p.EventValue as string;
+					string slicerName = p.Value as string;
 					var collapsedItems = new Dictionary<string, bool>();
 					ParseSlicerCollapsedItems(collapsedItems, p);
 					// Dictionary.Add throws on a repeated name, so duplicate keys in the JSON fail
@@ -1019,18 +1019,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParseSlicerCollapsedItems(Dictionary<string, bool> collapsedItems, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					string itemName = p.EventValue as string;
+					string itemName = p.Value as string;
 					bool collapsed = p.ReadAsBoolean().Value;
 					// A repeated item name in the same object throws; the value must be a boolean,
 					// or Value throws on null.
@@ -1041,18 +1041,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotViewFilterConditionInfo(FieldFilter info, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_FIELDS_CONDITION_BY_NAME:
 							info.conditionByName = p.ReadAsString();
@@ -1060,7 +1060,7 @@ namespace GrapeCity.Documents.Excel
 						case JSON_FIELDS_CONDITION:
 							// The condition object is kept as raw JSON text rather than parsed, so
 							// it round-trips unchanged through WriteRawValue.
-							p.ParseNext();
+							p.Read();
 							StringBuilder sb = new StringBuilder();
 							sb.Append("{");
 							SheetSerializer2.AppendJsonTokens(p, sb);
@@ -1078,18 +1078,18 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotViewTextItem(TextItemFilter textItem, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_FIELDS_LIST:
 							textItem.list = new List<string>();
@@ -1105,40 +1105,40 @@ namespace GrapeCity.Documents.Excel
 
 		private static void ParsePivotViewTextItemList(List<string> texts, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
 				// Non-string entries in the list are dropped.
-				if (p.EventType == Newtonsoft.Json.JsonToken.String)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.String)
 				{
-					texts.Add(p.EventValue as string);
+					texts.Add(p.Value as string);
 				}
 			}
 		}
 
 		private static void ParsePivotViewSortInfo(SortInfo info, Newtonsoft.Json.JsonTextReader p)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_FIELDS_SORT_TYPE:
-							info.sortType = p.ReadAsInt().Value;
+							info.sortType = p.ReadAsInt32().Value;
 							break;
 						case JSON_FIELDS_SORT_IS_DATE:
 							info.isDate = p.ReadAsBoolean().Value;
@@ -1156,7 +1156,7 @@ namespace GrapeCity.Documents.Excel
 							info.sortValueSubtotalText = p.ReadAsString();
 							break;
 						case JSON_FIELDS_SORT_BY:
-							info.autoSortField = p.ReadAsInt().Value;
+							info.autoSortField = p.ReadAsInt32().Value;
 							break;
 					}
 				}
@@ -1326,50 +1326,50 @@ namespace GrapeCity.Documents.Excel
 
 			// A null axis leaves the container unchanged, including IsRowsAxis and its label
 			// ranges.
-			if (p.EventType == Newtonsoft.Json.JsonToken.Null)
+			if (p.TokenType == Newtonsoft.Json.JsonToken.Null)
 			{
 				return;
 			}
 
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case JSON_HEAD:
 							{
-								p.ParseToEnd();
+								p.Skip();
 							}
 							break;
 						case JSON_TAIL:
 							{
-								p.ParseToEnd();
+								p.Skip();
 							}
 							break;
 						case JSON_DIRECTION:
 							{
-								p.ParseNext();
+								p.Read();
 
 								// When the caller already fixed the axis direction, the stored
 								// direction is read past and ignored, and the label ranges below
 								// are not applied either.
 								if (!requireIsRowsAxis)
 								{
-									container.IsRowsAxis = Convert.ToBoolean(p.EventValue);
+									container.IsRowsAxis = Convert.ToBoolean(p.Value);
 								}
 							}
 							break;
 						case JSON_ITEMS_DATA:
 							{
-								p.ParseNext();
+								p.Read();
 								ReadItemsData(container, p, stateLabelsInfo);
 							}
 							break;
@@ -1413,16 +1413,16 @@ namespace GrapeCity.Documents.Excel
 
 		private void ReadItemsData(AxisLayout container, Newtonsoft.Json.JsonTextReader p, Dictionary<TaggedSpan<int>, bool> stateLabelsInfo)
 		{
-			int objStart = p.ParseDepth;
+			int objStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndArray && objStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.StartObject)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.StartObject)
 				{
 					var labelsIndex = 0;
 					var labelsCount = 0;
@@ -1430,29 +1430,29 @@ namespace GrapeCity.Documents.Excel
 					var level = -1;
 					bool collapsed = false;
 
-					int arrObjStart = p.ParseDepth;
+					int arrObjStart = p.Depth;
 
-					while (p.ParseNext())
+					while (p.Read())
 					{
-						if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && arrObjStart == p.ParseDepth)
+						if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && arrObjStart == p.Depth)
 						{
 							break;
 						}
 
-						if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+						if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 						{
-							switch (p.EventValue as string)
+							switch (p.Value as string)
 							{
 								case "index":
-									p.ParseNext();
-									labelsIndex = Convert.ToInt32(p.EventValue, InvariantFormats.Culture);
+									p.Read();
+									labelsIndex = Convert.ToInt32(p.Value, InvariantFormats.Culture);
 									break;
 								case "count":
-									p.ParseNext();
-									labelsCount = Convert.ToInt32(p.EventValue, InvariantFormats.Culture);
+									p.Read();
+									labelsCount = Convert.ToInt32(p.Value, InvariantFormats.Culture);
 									break;
 								case "info":
-									p.ParseNext();
+									p.Read();
 									ReadItemsDataChildInfo(p, out level, out collapsed);
 									break;
 							}
@@ -1477,28 +1477,28 @@ namespace GrapeCity.Documents.Excel
 			level = -1;
 			collapsed = false;
 
-			int arrObjStart = p.ParseDepth;
+			int arrObjStart = p.Depth;
 
-			while (p.ParseNext())
+			while (p.Read())
 			{
-				if (p.EventType == Newtonsoft.Json.JsonToken.EndObject && arrObjStart == p.ParseDepth)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.EndObject && arrObjStart == p.Depth)
 				{
 					break;
 				}
 
-				if (p.EventType == Newtonsoft.Json.JsonToken.PropertyName)
+				if (p.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
-					switch (p.EventValue as string)
+					switch (p.Value as string)
 					{
 						case "level":
-							p.ParseNext();
+							p.Read();
 							// Stored levels are zero-based; adding 1 restores the one-based tag,
 							// so a missing level stays -1 and is filtered out later.
-							level = Convert.ToInt32(p.EventValue) + 1;
+							level = Convert.ToInt32(p.Value) + 1;
 							break;
 						case "collapsed":
-							p.ParseNext();
-							collapsed = Convert.ToBoolean(p.EventValue);
+							p.Read();
+							collapsed = Convert.ToBoolean(p.Value);
 							break;
 					}
 				}

@@ -109,8 +109,8 @@ namespace GrapeCity.Documents.Excel
                 // The end index is inclusive. Column 2 with ColumnCount 3 gives repeatColumnEnd =
                 // 2 + 3 - 1 = 4. The reader rebuilds the count as 4 - 2 + 1 = 3.
                 CellRange4 columns = CellRange4.Parse(repeatColumns);
-                writer.wu(RepeatColumnStartKey, (int)columns.Column);
-                writer.wu(RepeatColumnEndKey, columns.Column + columns.ColumnCount - 1);
+                writer.WriteProperty(RepeatColumnStartKey, (int)columns.Column);
+                writer.WriteProperty(RepeatColumnEndKey, columns.Column + columns.ColumnCount - 1);
             }
 
             // An empty or null value means no repeated rows, and both keys are omitted.
@@ -118,13 +118,13 @@ namespace GrapeCity.Documents.Excel
             if (!string.IsNullOrEmpty(repeatRows))
             {
                 CellRange4 rows = CellRange4.Parse(repeatRows);
-                writer.wu(RepeatRowStartKey, (int)rows.Row);
-                writer.wu(RepeatRowEndKey, rows.Row + rows.RowCount - 1);
+                writer.WriteProperty(RepeatRowStartKey, (int)rows.Row);
+                writer.WriteProperty(RepeatRowEndKey, rows.Row + rows.RowCount - 1);
             }
 
             if (pageSetup.Margins != null)
             {
-                writer.wu(ShowGridLineKey, pageSetup.Margins.isHidden);
+                writer.WriteProperty(ShowGridLineKey, pageSetup.Margins.isHidden);
                 // Centering packs two flags into one number: isDraft alone is 1, isCentered alone
                 // is 2, both are 3 and neither is 0. The reader decodes the same table.
                 int centering = 0;
@@ -141,37 +141,37 @@ namespace GrapeCity.Documents.Excel
                     centering = 3;
                 }
 
-                writer.wu(CenteringKey, centering);
+                writer.WriteProperty(CenteringKey, centering);
                 // true is written as 2 and false as 1. On read, only 2 means true. Both 1 and an
                 // absent key (-1) give false.
-                writer.wu(ShowColumnHeaderKey, pageSetup.Margins.Gridlines ? 2 : 1);
-                writer.wu(ShowRowHeaderKey, pageSetup.Margins.Headings ? 2 : 1);
+                writer.WriteProperty(ShowColumnHeaderKey, pageSetup.Margins.Gridlines ? 2 : 1);
+                writer.WriteProperty(ShowRowHeaderKey, pageSetup.Margins.Headings ? 2 : 1);
             }
 
             if (pageSetup.Setup != null)
             {
                 if (pageSetup.Setup.useFirstPageNumber)
                 {
-                    writer.wu(BestFitRowsKey, true);
+                    writer.WriteProperty(BestFitRowsKey, true);
                 }
 
                 if (pageSetup.Setup.fitToPage)
                 {
-                    writer.wu(BestFitColumnsKey, true);
+                    writer.WriteProperty(BestFitColumnsKey, true);
                 }
 
                 if (!pageSetup.Setup.printHeadings)
                 {
-                    writer.wu(UseMaxKey, false);
+                    writer.WriteProperty(UseMaxKey, false);
                 }
 
                 if (pageSetup.Setup.printErrors)
                 {
-                    writer.wu(FirstPageNumberKey, pageSetup.Setup.pagesWide);
+                    writer.WriteProperty(FirstPageNumberKey, pageSetup.Setup.pagesWide);
                 }
 
-                writer.wu(ShowBorderKey, pageSetup.Setup.printGridlines);
-                writer.wu("qualityFactor", pageSetup.Setup.spacing);
+                writer.WriteProperty(ShowBorderKey, pageSetup.Setup.printGridlines);
+                writer.WriteProperty("qualityFactor", pageSetup.Setup.spacing);
             }
 
             if (pageSetup.HeaderFooter != null)
@@ -181,12 +181,12 @@ namespace GrapeCity.Documents.Excel
 
             if (pageSetup.HeaderFooter != null && pageSetup.HeaderFooter.isDifferentFirst)
             {
-                writer.wu(DifferentOddAndEvenPagesKey, pageSetup.HeaderFooter.isDifferentFirst);
+                writer.WriteProperty(DifferentOddAndEvenPagesKey, pageSetup.HeaderFooter.isDifferentFirst);
             }
 
             if (pageSetup.HeaderFooter != null && pageSetup.HeaderFooter.isDifferentOddEven)
             {
-                writer.wu(DifferentFirstPageKey, pageSetup.HeaderFooter.isDifferentOddEven);
+                writer.WriteProperty(DifferentFirstPageKey, pageSetup.HeaderFooter.isDifferentOddEven);
             }
 
             // Margins are written only when at least one differs from the defaults checked here:
@@ -206,20 +206,20 @@ namespace GrapeCity.Documents.Excel
                 // subtracts 1 again. A stored 1 becomes 2 in JSON and reads back as 1.
                 if ((int)pageSetup.Setup.orientation != 0)
                 {
-                    writer.wu(OrientationKey, (int)pageSetup.Setup.orientation + 1);
+                    writer.WriteProperty(OrientationKey, (int)pageSetup.Setup.orientation + 1);
                 }
 
                 // A null print area is omitted. On read, a missing pageRange leaves printArea
                 // unset.
                 if (pageSetup.Setup.printArea != null)
                 {
-                    writer.wu(PageRangeKey, pageSetup.Setup.printArea);
+                    writer.WriteProperty(PageRangeKey, pageSetup.Setup.printArea);
                 }
 
-                writer.wu(PageOrderKey, (int)pageSetup.Setup.printOrder);
+                writer.WriteProperty(PageOrderKey, (int)pageSetup.Setup.printOrder);
                 if (pageSetup.Setup.blackAndWhite)
                 {
-                    writer.wu(BlackAndWhiteKey, pageSetup.Setup.blackAndWhite);
+                    writer.WriteProperty(BlackAndWhiteKey, pageSetup.Setup.blackAndWhite);
                 }
 
                 if (pageSetup.Setup.scale != 100)
@@ -227,19 +227,19 @@ namespace GrapeCity.Documents.Excel
                     // The stored scale is a whole percent and JSON carries a factor: scale 150 is
                     // written as 1.5. The default of 100 is omitted, so a missing zoomFactor
                     // leaves the scale unchanged on read.
-                    writer.wu(ZoomFactorKey, pageSetup.Setup.scale / PercentScale);
+                    writer.WriteProperty(ZoomFactorKey, pageSetup.Setup.scale / PercentScale);
                 }
 
                 // The fit counts are written only when the flag is set and the count is nonzero,
                 // matching the reader's rule of ignoring values of 0 or below.
                 if (sheet.SheetData.m.b && pageSetup.Setup.copies != 0)
                 {
-                    writer.wu(FitPagesTallKey, pageSetup.Setup.copies);
+                    writer.WriteProperty(FitPagesTallKey, pageSetup.Setup.copies);
                 }
 
                 if (sheet.SheetData.m.b && pageSetup.Setup.pagesTall != 0)
                 {
-                    writer.wu(FitPagesWideKey, pageSetup.Setup.pagesTall);
+                    writer.WriteProperty(FitPagesWideKey, pageSetup.Setup.pagesTall);
                 }
 
                 WritePaperSize(pageSetup, writer);
@@ -800,7 +800,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (shape != null)
             {
-                writer.wu(propertyName, StyleWriter.ToDataUri(shape.ImageData.k.c, shape.ImageData.k.d));
+                writer.WriteProperty(propertyName, StyleWriter.ToDataUri(shape.ImageData.k.c, shape.ImageData.k.d));
             }
         }
 
@@ -810,12 +810,12 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             // Margins are stored as fractions and written times 100, so 0.75 becomes 75.
             // ReadMarginValue divides by 100 to restore them.
-            writer.wu(MarginTopKey, pageSetup.HeaderFooter2.Top * PercentScale);
-            writer.wu(MarginBottomKey, pageSetup.HeaderFooter2.Bottom * PercentScale);
-            writer.wu(MarginLeftKey, pageSetup.HeaderFooter2.Left * PercentScale);
-            writer.wu(MarginRightKey, pageSetup.HeaderFooter2.Right * PercentScale);
-            writer.wu(MarginHeaderKey, pageSetup.HeaderFooter2.Header * PercentScale);
-            writer.wu(MarginFooterKey, pageSetup.HeaderFooter2.Footer * PercentScale);
+            writer.WriteProperty(MarginTopKey, pageSetup.HeaderFooter2.Top * PercentScale);
+            writer.WriteProperty(MarginBottomKey, pageSetup.HeaderFooter2.Bottom * PercentScale);
+            writer.WriteProperty(MarginLeftKey, pageSetup.HeaderFooter2.Left * PercentScale);
+            writer.WriteProperty(MarginRightKey, pageSetup.HeaderFooter2.Right * PercentScale);
+            writer.WriteProperty(MarginHeaderKey, pageSetup.HeaderFooter2.Header * PercentScale);
+            writer.WriteProperty(MarginFooterKey, pageSetup.HeaderFooter2.Footer * PercentScale);
             writer.EndObject();
             writer.EndProperty();
         }
@@ -828,9 +828,9 @@ namespace GrapeCity.Documents.Excel
             // 0. On read, kind 0 selects the user size again.
             if (pageSetup.Setup.paper == PaperSize.User)
             {
-                writer.wu(PaperWidthKey, pageSetup.Setup.width * PercentScale);
-                writer.wu(PaperHeightKey, pageSetup.Setup.height * PercentScale);
-                writer.wu(PaperKindKey, 0);
+                writer.WriteProperty(PaperWidthKey, pageSetup.Setup.width * PercentScale);
+                writer.WriteProperty(PaperHeightKey, pageSetup.Setup.height * PercentScale);
+                writer.WriteProperty(PaperKindKey, 0);
             }
             else
             {
@@ -841,9 +841,9 @@ namespace GrapeCity.Documents.Excel
                     pageSetup.Setup.paper = PaperSize.A4;
                 }
 
-                writer.wu(PaperWidthKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idu);
-                writer.wu(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idv);
-                writer.wu(PaperKindKey, (int)pageSetup.Setup.paper);
+                writer.WriteProperty(PaperWidthKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idu);
+                writer.WriteProperty(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idv);
+                writer.WriteProperty(PaperKindKey, (int)pageSetup.Setup.paper);
             }
 
             writer.EndObject();
@@ -1013,19 +1013,19 @@ namespace GrapeCity.Documents.Excel
                         string headerLeft = GetSectionText("&L", pageSetup.HeaderFooter.leftHeader);
                         if (headerLeft != string.Empty)
                         {
-                            writer.wu(LeftKey, headerLeft);
+                            writer.WriteProperty(LeftKey, headerLeft);
                         }
 
                         string headerCenter = GetSectionText("&C", pageSetup.HeaderFooter.leftHeader);
                         if (headerCenter != string.Empty)
                         {
-                            writer.wu(CenterKey, headerCenter);
+                            writer.WriteProperty(CenterKey, headerCenter);
                         }
 
                         string headerRight = GetSectionText("&R", pageSetup.HeaderFooter.leftHeader);
                         if (headerRight != string.Empty)
                         {
-                            writer.wu(RightKey, headerRight);
+                            writer.WriteProperty(RightKey, headerRight);
                         }
 
                         // left/center/rightImage
@@ -1041,19 +1041,19 @@ namespace GrapeCity.Documents.Excel
                         string footerLeft = GetSectionText("&L", pageSetup.HeaderFooter.centerHeader);
                         if (footerLeft != string.Empty)
                         {
-                            writer.wu(LeftKey, footerLeft);
+                            writer.WriteProperty(LeftKey, footerLeft);
                         }
 
                         string footerCenter = GetSectionText("&C", pageSetup.HeaderFooter.centerHeader);
                         if (footerCenter != string.Empty)
                         {
-                            writer.wu(CenterKey, footerCenter);
+                            writer.WriteProperty(CenterKey, footerCenter);
                         }
 
                         string footerRight = GetSectionText("&R", pageSetup.HeaderFooter.centerHeader);
                         if (footerRight != string.Empty)
                         {
-                            writer.wu(RightKey, footerRight);
+                            writer.WriteProperty(RightKey, footerRight);
                         }
 
                         WriteFooterImages(pageSetup, writer);
@@ -1086,19 +1086,19 @@ namespace GrapeCity.Documents.Excel
                         string headerLeft = GetSectionText("&L", pageSetup.HeaderFooter.rightHeader);
                         if (headerLeft != string.Empty)
                         {
-                            writer.wu(LeftKey, headerLeft);
+                            writer.WriteProperty(LeftKey, headerLeft);
                         }
 
                         string headerCenter = GetSectionText("&C", pageSetup.HeaderFooter.rightHeader);
                         if (headerCenter != string.Empty)
                         {
-                            writer.wu(CenterKey, headerCenter);
+                            writer.WriteProperty(CenterKey, headerCenter);
                         }
 
                         string headerRight = GetSectionText("&R", pageSetup.HeaderFooter.rightHeader);
                         if (headerRight != string.Empty)
                         {
-                            writer.wu(RightKey, headerRight);
+                            writer.WriteProperty(RightKey, headerRight);
                         }
 
                         WriteHeaderImages(pageSetup, writer, "EVEN");
@@ -1113,19 +1113,19 @@ namespace GrapeCity.Documents.Excel
                         string footerLeft = GetSectionText("&L", pageSetup.HeaderFooter.leftFooter);
                         if (footerLeft != string.Empty)
                         {
-                            writer.wu(LeftKey, footerLeft);
+                            writer.WriteProperty(LeftKey, footerLeft);
                         }
 
                         string footerCenter = GetSectionText("&C", pageSetup.HeaderFooter.leftFooter);
                         if (footerCenter != string.Empty)
                         {
-                            writer.wu(CenterKey, footerCenter);
+                            writer.WriteProperty(CenterKey, footerCenter);
                         }
 
                         string footerRight = GetSectionText("&R", pageSetup.HeaderFooter.leftFooter);
                         if (footerRight != string.Empty)
                         {
-                            writer.wu(RightKey, footerRight);
+                            writer.WriteProperty(RightKey, footerRight);
                         }
 
                         WriteFooterImages(pageSetup, writer, "EVEN");
@@ -1158,19 +1158,19 @@ namespace GrapeCity.Documents.Excel
                         string headerLeft = GetSectionText("&L", pageSetup.HeaderFooter.centerFooter);
                         if (headerLeft != string.Empty)
                         {
-                            writer.wu(LeftKey, headerLeft);
+                            writer.WriteProperty(LeftKey, headerLeft);
                         }
 
                         string headerCenter = GetSectionText("&C", pageSetup.HeaderFooter.centerFooter);
                         if (headerCenter != string.Empty)
                         {
-                            writer.wu(CenterKey, headerCenter);
+                            writer.WriteProperty(CenterKey, headerCenter);
                         }
 
                         string headerRight = GetSectionText("&R", pageSetup.HeaderFooter.centerFooter);
                         if (headerRight != string.Empty)
                         {
-                            writer.wu(RightKey, headerRight);
+                            writer.WriteProperty(RightKey, headerRight);
                         }
 
                         WriteHeaderImages(pageSetup, writer, "FIRST");
@@ -1185,19 +1185,19 @@ namespace GrapeCity.Documents.Excel
                         string footerLeft = GetSectionText("&L", pageSetup.HeaderFooter.rightFooter);
                         if (footerLeft != string.Empty)
                         {
-                            writer.wu(LeftKey, footerLeft);
+                            writer.WriteProperty(LeftKey, footerLeft);
                         }
 
                         string footerCenter = GetSectionText("&C", pageSetup.HeaderFooter.rightFooter);
                         if (footerCenter != string.Empty)
                         {
-                            writer.wu(CenterKey, footerCenter);
+                            writer.WriteProperty(CenterKey, footerCenter);
                         }
 
                         string footerRight = GetSectionText("&R", pageSetup.HeaderFooter.rightFooter);
                         if (footerRight != string.Empty)
                         {
-                            writer.wu(RightKey, footerRight);
+                            writer.WriteProperty(RightKey, footerRight);
                         }
 
                         WriteFooterImages(pageSetup, writer, "FIRST");

@@ -50,12 +50,12 @@ namespace GrapeCity.Documents.Excel
                 lBottom = FormulaUtil.PixelsToPoints(a.Top + a.Height);
             }
 
-            b.wu("name", a.MakeUniqueName(a.Name));
-            b.wu("x", lLeft);
-            b.wu("y", lTop);
-            b.wu("width", lRight - lLeft);
-            b.wu("height", lBottom - lTop);
-            b.wu("isVisible", a.IsUnlocked);
+            b.WriteProperty("name", a.MakeUniqueName(a.Name));
+            b.WriteProperty("x", lLeft);
+            b.WriteProperty("y", lTop);
+            b.WriteProperty("width", lRight - lLeft);
+            b.WriteProperty("height", lBottom - lTop);
+            b.WriteProperty("isVisible", a.IsUnlocked);
 
             // The crop is written only when the built model has a source rectangle, and its edges
             // are written as doubles. ParseCropRect truncates them back to int.
@@ -68,10 +68,10 @@ namespace GrapeCity.Documents.Excel
                     b.WritePropertyName("srcRect");
                     b.StartObject();
                     var lRect = lSrcRect.Fill3;
-                    b.wu("l", (double)lRect.Left.b);
-                    b.wu("t", (double)lRect.Top.b);
-                    b.wu("r", (double)lRect.Right.b);
-                    b.wu("b", (double)lRect.Bottom.b);
+                    b.WriteProperty("l", (double)lRect.Left.b);
+                    b.WriteProperty("t", (double)lRect.Top.b);
+                    b.WriteProperty("r", (double)lRect.Right.b);
+                    b.WriteProperty("b", (double)lRect.Bottom.b);
                     b.EndObject();
                     b.EndProperty();
                 }
@@ -82,10 +82,10 @@ namespace GrapeCity.Documents.Excel
 
             if (!string.IsNullOrEmpty(l_imageFormat.Description))
             {
-                b.wu("content", l_imageFormat.Description);
+                b.WriteProperty("content", l_imageFormat.Description);
             }
 
-            b.wu("typeName", "1");
+            b.WriteProperty("typeName", "1");
 
             // SVG pictures export no fill or border. A fill colour is written only when its RGB is
             // not empty.
@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (!a.Fill.Color.RGB.IsEmpty)
                 {
-                    b.wu("backColor", StyleWriter.ToCssRgb((Color2)a.Fill.Color.RGB, a.Fill.Color.Brightness));
+                    b.WriteProperty("backColor", StyleWriter.ToCssRgb((Color2)a.Fill.Color.RGB, a.Fill.Color.Brightness));
                 }
             }
 
@@ -104,8 +104,8 @@ namespace GrapeCity.Documents.Excel
                 // border colour and no style is written.
                 if (a.Line.Color.ColorType != SolidColorType.None)
                 {
-                    b.wu("borderWidth", FormulaUtil.PixelsToPoints(a.Line.Weight));
-                    b.wu("borderColor", StyleWriter.ToCssRgb((Color2)a.Line.Color.RGB, a.Line.Color.Brightness));
+                    b.WriteProperty("borderWidth", FormulaUtil.PixelsToPoints(a.Line.Weight));
+                    b.WriteProperty("borderColor", StyleWriter.ToCssRgb((Color2)a.Line.Color.RGB, a.Line.Color.Brightness));
                     string borderStyle = null;
 
                     // Double line styles are mapped first. A dash pattern below then overrides
@@ -156,22 +156,22 @@ namespace GrapeCity.Documents.Excel
 
                     if (borderStyle != null)
                     {
-                        b.wu("borderStyle", borderStyle);
+                        b.WriteProperty("borderStyle", borderStyle);
                     }
                 }
                 else if (a.Line.Type == FillType.Gradient)
                 {
-                    b.wu("borderWidth", FormulaUtil.PixelsToPoints(a.Line.Weight));
-                    b.wu("borderColor", StyleWriter.ToCssRgb((Color2)a.Line.GradientStops[0].Color.RGB, a.Line.GradientStops[0].Color.Brightness));
+                    b.WriteProperty("borderWidth", FormulaUtil.PixelsToPoints(a.Line.Weight));
+                    b.WriteProperty("borderColor", StyleWriter.ToCssRgb((Color2)a.Line.GradientStops[0].Color.RGB, a.Line.GradientStops[0].Color.Brightness));
                 }
             }
 
             if (!string.IsNullOrEmpty(a.Description))
             {
-                b.wu("alt", StyleWriter.EscapeXmlString(a.Description));
+                b.WriteProperty("alt", StyleWriter.EscapeXmlString(a.Description));
             }
 
-            b.wu("pictureStretch", 0);
+            b.WriteProperty("pictureStretch", 0);
 
             StyleWriter.WritePlacement(a, b);
 
@@ -181,11 +181,11 @@ namespace GrapeCity.Documents.Excel
         internal static void WriteImageShape(AnchoredShape a, JsonStreamWriter2 b, double c, double d)
         {
             b.StartObject();
-            b.wu("name", a.Chart.a.c.n);
+            b.WriteProperty("name", a.Chart.a.c.n);
             StyleWriter.WriteShapeBounds(a, c, d, b);
 
-            b.wu("typeName", "1");
-            b.wu("src", StyleWriter.ToDataUri(a.Chart.d.a.an.c, a.Chart.d.a.an.d));
+            b.WriteProperty("typeName", "1");
+            b.WriteProperty("src", StyleWriter.ToDataUri(a.Chart.d.a.an.c, a.Chart.d.a.an.d));
             b.EndObject();
         }
 
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel
                 lBuilderPath.Append(a.Url);
             }
 
-            b.wu("src", lBuilderPath.ToString());
+            b.WriteProperty("src", lBuilderPath.ToString());
         }
         /// <summary>
         /// Unknown keys are ignored. The sheet name goes into ShapeName, which RestorePictures
@@ -304,16 +304,16 @@ namespace GrapeCity.Documents.Excel
                 switch (item.Key)
                 {
                     case "l":
-                        result.Left.b = (int)Convert.ToDouble(item.Value);
+                        result.Left.Value = (int)Convert.ToDouble(item.Value);
                         break;
                     case "t":
-                        result.Top.b = (int)Convert.ToDouble(item.Value);
+                        result.Top.Value = (int)Convert.ToDouble(item.Value);
                         break;
                     case "r":
-                        result.Right.b = (int)Convert.ToDouble(item.Value);
+                        result.Right.Value = (int)Convert.ToDouble(item.Value);
                         break;
                     case "b":
-                        result.Bottom.b = (int)Convert.ToDouble(item.Value);
+                        result.Bottom.Value = (int)Convert.ToDouble(item.Value);
                         break;
                 }
             }

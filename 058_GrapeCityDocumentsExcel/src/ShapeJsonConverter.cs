@@ -47,13 +47,13 @@ namespace GrapeCity.Documents.Excel
 
             writer.StartObject();
             if (shape.Name != null)
-                writer.wu("name", shape.MakeUniqueName(shape.Name.Replace("\"", "\\\"")));
-            writer.wu("canPrint", shape.IsLocked2);
-            writer.wu("isLocked", shape.IsVisible);
-            writer.wu("allowRotate", shape.Locked);
-            writer.wu("showHandle", shape.Printable);
+                writer.WriteProperty("name", shape.MakeUniqueName(shape.Name.Replace("\"", "\\\"")));
+            writer.WriteProperty("canPrint", shape.IsLocked2);
+            writer.WriteProperty("isLocked", shape.IsVisible);
+            writer.WriteProperty("allowRotate", shape.Locked);
+            writer.WriteProperty("showHandle", shape.Printable);
             if (shape.CustomData != null)
-                writer.wu("allowResize", shape.CustomData);
+                writer.WriteProperty("allowResize", shape.CustomData);
             if (shape.JsonData != null)
             {
                 writer.WritePropertyName("formulaItems");
@@ -61,9 +61,9 @@ namespace GrapeCity.Documents.Excel
                 writer.EndProperty();
             }
             if (shape.Hidden != null)
-                writer.wu("isFloatingObject", shape.Hidden);
+                writer.WriteProperty("isFloatingObject", shape.Hidden);
             if (shape.Decorative != null)
-                writer.wu("allowMove", shape.Decorative);
+                writer.WriteProperty("allowMove", shape.Decorative);
             StyleWriter.WritePlacement(shape, writer);
 
             WriteAlignment(anchor, writer);
@@ -81,11 +81,11 @@ namespace GrapeCity.Documents.Excel
                 shapeType = 8;
             else if (shape.Type == ShapeType.Slicer)
                 shapeType = 6;
-            writer.wu("shapeType", shapeType);
+            writer.WriteProperty("shapeType", shapeType);
 
 
             if (!string.IsNullOrEmpty(shape.Description))
-                writer.wu("alt", StyleWriter.EscapeXmlString(shape.Description));
+                writer.WriteProperty("alt", StyleWriter.EscapeXmlString(shape.Description));
             writer.WritePropertyName("shapeData");
             WriteShapeData(anchor, writer);
             writer.EndProperty();
@@ -100,17 +100,17 @@ namespace GrapeCity.Documents.Excel
             if (anchor is OneCellAnchor)
             {
                 var twoAnchor = anchor as OneCellAnchor;
-                writer.wu("anchorType", 1);
+                writer.WriteProperty("anchorType", 1);
                 writer.WritePropertyName("startPoint");
                 writer.StartObject();
-                writer.wu("row", twoAnchor.Group.RowIndex);
-                writer.wu("col", twoAnchor.Group.ColIndex);
-                writer.wu("rowOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Group.RowOffset)));
-                writer.wu("colOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Group.ColOffset)));
+                writer.WriteProperty("row", twoAnchor.Group.RowIndex);
+                writer.WriteProperty("col", twoAnchor.Group.ColIndex);
+                writer.WriteProperty("rowOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Group.RowOffset)));
+                writer.WriteProperty("colOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Group.ColOffset)));
                 writer.EndObject();
                 writer.EndProperty();
-                writer.wu("width", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Connector.Low)));
-                writer.wu("height", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Connector.High)));
+                writer.WriteProperty("width", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Connector.Low)));
+                writer.WriteProperty("height", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(twoAnchor.Connector.High)));
 
                 if (twoAnchor.Connector != null)
                 {
@@ -122,34 +122,34 @@ namespace GrapeCity.Documents.Excel
             else if (anchor is TwoCellAnchor)
             {
                 var oneAnchor = anchor as TwoCellAnchor;
-                writer.wu("anchorType", 0);
+                writer.WriteProperty("anchorType", 0);
 
                 writer.WritePropertyName("startPoint");
                 writer.StartObject();
-                writer.wu("row", oneAnchor.Geometry.RowIndex);
-                writer.wu("col", oneAnchor.Geometry.ColIndex);
-                writer.wu("rowOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Geometry.RowOffset)));
-                writer.wu("colOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Geometry.ColOffset)));
+                writer.WriteProperty("row", oneAnchor.Geometry.RowIndex);
+                writer.WriteProperty("col", oneAnchor.Geometry.ColIndex);
+                writer.WriteProperty("rowOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Geometry.RowOffset)));
+                writer.WriteProperty("colOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Geometry.ColOffset)));
                 writer.EndObject();
                 writer.EndProperty();
 
                 writer.WritePropertyName("endPoint");
                 writer.StartObject();
-                writer.wu("row", oneAnchor.Chart.RowIndex);
-                writer.wu("col", oneAnchor.Chart.ColIndex);
-                writer.wu("rowOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Chart.RowOffset)));
-                writer.wu("colOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Chart.ColOffset)));
+                writer.WriteProperty("row", oneAnchor.Chart.RowIndex);
+                writer.WriteProperty("col", oneAnchor.Chart.ColIndex);
+                writer.WriteProperty("rowOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Chart.RowOffset)));
+                writer.WriteProperty("colOffset", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneAnchor.Chart.ColOffset)));
                 writer.EndObject();
                 writer.EndProperty();
             }
             else if (anchor is AbsoluteAnchor)
             {
                 var absoluteAnchor = anchor as AbsoluteAnchor;
-                writer.wu("anchorType", 2);
-                writer.wu("x", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Definition.Low)));
-                writer.wu("y", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Definition.High)));
-                writer.wu("width", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Group.Low)));
-                writer.wu("height", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Group.High)));
+                writer.WriteProperty("anchorType", 2);
+                writer.WriteProperty("x", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Definition.Low)));
+                writer.WriteProperty("y", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Definition.High)));
+                writer.WriteProperty("width", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Group.Low)));
+                writer.WriteProperty("height", FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(absoluteAnchor.Group.High)));
             }
 
             if (anchor.Connector != null)
@@ -230,9 +230,9 @@ namespace GrapeCity.Documents.Excel
             }
 
             if (hAlign != 0)
-                writer.wu("hAlign", hAlign);
+                writer.WriteProperty("hAlign", hAlign);
             if (vAlign != 0)
-                writer.wu("vAlign", vAlign);
+                writer.WriteProperty("vAlign", vAlign);
         }
 
         internal static List<PropertyBag2> ReadShapes(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, bool useJSONFormat)

@@ -31,13 +31,13 @@ namespace GrapeCity.Documents.Excel
 					{
 						writer.WritePropertyName("arrayInfo");
 						writer.StartObject();
-						writer.wu("col", range.Value.Column);
-						writer.wu("colCount", range.Value.ColumnCount);
-						writer.wu("row", range.Value.Row);
-						writer.wu("rowCount", range.Value.RowCount);
+						writer.WriteProperty("col", range.Value.Column);
+						writer.WriteProperty("colCount", range.Value.ColumnCount);
+						writer.WriteProperty("row", range.Value.Row);
+						writer.WriteProperty("rowCount", range.Value.RowCount);
 						writer.EndObject();
 						writer.EndProperty();
-						writer.wu("formula", formula);
+						writer.WriteProperty("formula", formula);
 						return;
 					}
 				}
@@ -54,15 +54,15 @@ namespace GrapeCity.Documents.Excel
 							range = state.Items[dynamicStateIndex];
 							writer.WritePropertyName("arrayInfo");
 							writer.StartObject();
-							writer.wu("col", range.Value.Column);
-							writer.wu("colCount", range.Value.ColumnCount);
-							writer.wu("row", range.Value.Row);
-							writer.wu("rowCount", range.Value.RowCount);
-							writer.wu("isDynamicArray", true);
+							writer.WriteProperty("col", range.Value.Column);
+							writer.WriteProperty("colCount", range.Value.ColumnCount);
+							writer.WriteProperty("row", range.Value.Row);
+							writer.WriteProperty("rowCount", range.Value.RowCount);
+							writer.WriteProperty("isDynamicArray", true);
 							writer.EndObject();
 							writer.EndProperty();
 
-							writer.wu("formula", formula);
+							writer.WriteProperty("formula", formula);
 
 							return;
 						}
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
 						{
 							writer.WritePropertyName("formula");
 							writer.StartObject();
-							writer.wu("si", si - 1);
+							writer.WriteProperty("si", si - 1);
 							writer.EndObject();
 							writer.EndProperty();
 
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel
 						}
 					}
 
-					writer.wu("formula", formula);
+					writer.WriteProperty("formula", formula);
 				}
 			}
 		}
@@ -139,8 +139,8 @@ namespace GrapeCity.Documents.Excel
 			else
 			{
 				writer.StartObject();
-				writer.wu("_error", errorString);
-				writer.wu("_code", errorCode);
+				writer.WriteProperty("_error", errorString);
+				writer.WriteProperty("_code", errorCode);
 				writer.EndObject();
 			}
 		}
@@ -315,10 +315,10 @@ namespace GrapeCity.Documents.Excel
 			writer.StartObject();
 
 			if (run.FontSize != null)
-				writer.wu("level", run.FontSize.Value);
+				writer.WriteProperty("level", run.FontSize.Value);
 
 			if (run.ColorIndex != null)
-				writer.wu("type", run.ColorIndex.Value);
+				writer.WriteProperty("type", run.ColorIndex.Value);
 
 			if (run.Children != null && run.Children.Count > 0)
 				WriteRichTextRuns(sheet, run.Children, writer);
@@ -332,17 +332,17 @@ namespace GrapeCity.Documents.Excel
 
 				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.qh, run.Font, writer, false, false, null, false, true);
 				if (run.Font.g != ThemeFont.None)
-					writer.wu("themeFont", run.Font.g == ThemeFont.Major ? "Headings" : "Body");
-				writer.wu("vertAlign", (int)run.Font.l);
+					writer.WriteProperty("themeFont", run.Font.g == ThemeFont.Major ? "Headings" : "Body");
+				writer.WriteProperty("vertAlign", (int)run.Font.l);
 				if (run.Font.lzw.HasFlag(FontParts.Outline))
-					writer.wu("isOutlineStyle", run.Font.n);
+					writer.WriteProperty("isOutlineStyle", run.Font.n);
 				if (run.Font.lzw.HasFlag(FontParts.Shadow))
-					writer.wu("isShadowStyle", run.Font.m);
+					writer.WriteProperty("isShadowStyle", run.Font.m);
 
 				writer.EndObject();
 			}
 			if (!String.IsNullOrEmpty(run.Text))
-				writer.wu("text", run.Text);
+				writer.WriteProperty("text", run.Text);
 			writer.EndProperty();
 			writer.EndObject();
 		}
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Excel
 					// When refresh on load is set the style name is omitted, but the entry is
 					// still written for its tag or alt text.
 					if (!IsRefreshOnLoad())
-						writer.wu("style", wi);
+						writer.WriteProperty("style", wi);
 
 					if (wj != null)
 						WriteTag(writer, wj);
@@ -474,7 +474,7 @@ namespace GrapeCity.Documents.Excel
 					writer.StartObject();
 
 					if (!IsRefreshOnLoad())
-						writer.wu("style", wi);
+						writer.WriteProperty("style", wi);
 
 					if (wj != null)
 						WriteTag(writer, wj);

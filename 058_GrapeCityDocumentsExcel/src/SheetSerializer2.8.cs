@@ -47,26 +47,26 @@ namespace GrapeCity.Documents.Excel
             {
                 // Only an EndObject back at the start depth ends this style; nested objects close
                 // at a deeper depth.
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndObject && j == jsonReader.Depth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && j == jsonReader.Depth)
                     break;
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (jsonReader.CurrentValue as string)
+                    switch (jsonReader.Value as string)
                     {
                         case "name":
                             jsonReader.Read();
-                            node.styleName = jsonReader.CurrentValue as string;
+                            node.styleName = jsonReader.Value as string;
                             break;
                         case "parentName":
                             jsonReader.Read();
-                            node.basedOnName = jsonReader.CurrentValue as string;
+                            node.basedOnName = jsonReader.Value as string;
                             break;
                         case "backColor":
                             jsonReader.Read();
                             StyleBase fill;
                             // An object value is a gradient read into a dictionary. Any other
                             // value is taken as a color string for a solid fill.
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                             {
                                 Dictionary<string, object> dict = new Dictionary<string, object>();
                                 StyleWriter.ReadDictionaryProperties(dict, jsonReader);
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             else
                             {
-                                var colorStr = jsonReader.CurrentValue as string;
+                                var colorStr = jsonReader.Value as string;
 
                                 fill = CreateSolidFill(colorStr);
                             }
@@ -82,48 +82,48 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "foreColor":
                             jsonReader.Read();
-                            node.styleResult.Font.Color = StyleWriter.ParseColorInfo(jsonReader.CurrentValue as string);
+                            node.styleResult.Font.Color = StyleWriter.ParseColorInfo(jsonReader.Value as string);
                             node.styleResult.Font.Color.SetAllFeatures();
                             break;
                         case "hAlign":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Alignment.HorizontalAlign = StyleWriter.ToHorizontalAlignment(Convert.ToInt32(jsonReader.CurrentValue));
+                            node.styleResult.Alignment.HorizontalAlign = StyleWriter.ToHorizontalAlignment(Convert.ToInt32(jsonReader.Value));
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.HAlignment;
                             break;
                         case "vAlign":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Alignment.VerticalAlign = StyleWriter.ToVerticalAlignment(Convert.ToInt32(jsonReader.CurrentValue));
+                            node.styleResult.Alignment.VerticalAlign = StyleWriter.ToVerticalAlignment(Convert.ToInt32(jsonReader.Value));
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.VAlignment;
                             break;
                         case "font":
                             jsonReader.Read();
                             // Non-string values clear the shorthand to null rather than keeping an
                             // earlier value.
-                            themeFont = jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.String ? jsonReader.CurrentValue as string : null;
+                            themeFont = jsonReader.TokenType == Newtonsoft.Json.JsonToken.String ? jsonReader.Value as string : null;
                             break;
                         case "fontStyle":
                             italicSpecified = true;
-                            fontStyle = jsonReader.ReadNextAsString();
+                            fontStyle = jsonReader.ReadAsString();
                             break;
                         case "fontWeight":
                             fontWeightSpecified = true;
-                            fontWeight = jsonReader.ReadNextAsString();
+                            fontWeight = jsonReader.ReadAsString();
                             break;
                         case "fontSize":
                             fontSizeSpecified = true;
-                            fontSize = jsonReader.ReadNextAsString();
+                            fontSize = jsonReader.ReadAsString();
                             break;
                         case "fontFamily":
                             fontFamilySpecified = true;
-                            fontFamily = jsonReader.ReadNextAsString();
+                            fontFamily = jsonReader.ReadAsString();
                             break;
                         case "themeFont":
                             jsonReader.Read();
-                            StyleWriter.ApplyThemeFont(ref node.styleResult.Font, jsonReader.CurrentValue as string);
+                            StyleWriter.ApplyThemeFont(ref node.styleResult.Font, jsonReader.Value as string);
                             break;
                         case "formatter":
                             jsonReader.Read();
@@ -181,41 +181,41 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "locked":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
                             // A direct cast: a non-boolean JSON value here throws
                             // InvalidCastException rather than being converted.
-                            node.styleResult.Protection.Locked = (bool)(jsonReader.CurrentValue);
+                            node.styleResult.Protection.Locked = (bool)(jsonReader.Value);
                             node.styleResult.Protection.Flags |= ProtectionState.Locked;
                             node.styleResult.AppliedFlags |= StyleParts.Protection;
                             break;
                         case "hidden":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Protection.Hidden = (bool)(jsonReader.CurrentValue);
+                            node.styleResult.Protection.Hidden = (bool)(jsonReader.Value);
                             node.styleResult.Protection.Flags |= ProtectionState.Hidden;
                             node.styleResult.AppliedFlags |= StyleParts.Protection;
                             break;
                         case "textIndent":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Alignment.IndentLevel = Convert.ToInt32(jsonReader.CurrentValue);
+                            node.styleResult.Alignment.IndentLevel = Convert.ToInt32(jsonReader.Value);
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.Indent;
                             break;
                         case "wordWrap":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Alignment.WrapText = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.styleResult.Alignment.WrapText = Convert.ToBoolean(jsonReader.Value);
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.WrapText;
                             break;
                         case "shrinkToFit":
                             jsonReader.Read();
-                            if (jsonReader.CurrentValue == null)
+                            if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Alignment.ShrinkToFit = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.styleResult.Alignment.ShrinkToFit = Convert.ToBoolean(jsonReader.Value);
                             node.styleResult.Alignment.AppliedFlags |= CellAlignmentParts.ShrinkToFit;
                             break;
                         case "validator":
@@ -224,11 +224,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "textDecoration":
                             jsonReader.Read();
-                            StyleWriter.ApplyUnderlineFlags(node.styleResult.Font, Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture));
+                            StyleWriter.ApplyUnderlineFlags(node.styleResult.Font, Convert.ToInt32(jsonReader.Value, CultureInfo.InvariantCulture));
                             break;
                         case "isVerticalText":
                             jsonReader.Read();
-                            isVerticalText = Convert.ToBoolean(jsonReader.CurrentValue);
+                            isVerticalText = Convert.ToBoolean(jsonReader.Value);
                             // 255 marks stacked vertical text. The flag is set even when the value
                             // is false, which records an explicit "not vertical".
                             if (isVerticalText)
@@ -246,39 +246,39 @@ namespace GrapeCity.Documents.Excel
                             jsonReader.Read();
                             EnsureCellExtras(node);
                             // showEllipsis is stored in the IsEnabled field of the overrides.
-                            node.overrides.IsEnabled = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.overrides.IsEnabled = Convert.ToBoolean(jsonReader.Value);
                             break;
                         case "showTip":
                             jsonReader.Read();
                             EnsureCellExtras(node);
-                            node.overrides.ShowTip = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.overrides.ShowTip = Convert.ToBoolean(jsonReader.Value);
                             break;
                         case "tabStop":
                             jsonReader.Read();
                             EnsureCellExtras(node);
-                            node.overrides.TabStop = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.overrides.TabStop = Convert.ToBoolean(jsonReader.Value);
                             break;
                         case "textOrientation":
                             jsonReader.Read();
-                            textOrientation = Convert.ToInt32(jsonReader.CurrentValue);
+                            textOrientation = Convert.ToInt32(jsonReader.Value);
                             break;
                         case "cellButtons":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.CellButtons = ReadCellButtons(jsonReader);
                             break;
                         case "dropDowns":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.DropDowns = ReadDropDowns(jsonReader);
                             break;
                         case "cellPadding":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             // Padding strings that cannot be parsed are dropped silently, leaving
@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel
                             // string before it is stored.
                             try
                             {
-                                node.overrides.CellPadding = PaddingValues.Parse((string)jsonReader.CurrentValue).ToString();
+                                node.overrides.CellPadding = PaddingValues.Parse((string)jsonReader.Value).ToString();
                             }
                             catch (FormatException)
                             {
@@ -294,53 +294,53 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "watermark":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
-                            node.overrides.WaterMark = jsonReader.CurrentValue as string;
+                            node.overrides.WaterMark = jsonReader.Value as string;
                             break;
                         case "labelOptions":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.LabelData = JsonHelper.ReadObject<NamedEffect>(jsonReader, (reader, handler) => StyleJsonReader2.ReadLabelOptions(reader, handler));
                             break;
                         case "quotePrefix":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
-                            node.styleResult.QuotePrefix = Convert.ToBoolean(jsonReader.CurrentValue);
+                            node.styleResult.QuotePrefix = Convert.ToBoolean(jsonReader.Value);
                             node.styleResult.AppliedFlags |= StyleParts.QuotePrefix;
                             break;
                         case "backgroundImage":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             // An existing image source is reused, so a repeated backgroundImage
                             // property reparses into the same object.
                             if (node.overrides.BackgroundImage == null)
                                 node.overrides.BackgroundImage = new ImageSource2();
-                            node.overrides.BackgroundImage.ParseSource(jsonReader.CurrentValue as string);
+                            node.overrides.BackgroundImage.ParseSource(jsonReader.Value as string);
                             break;
                         case "backgroundImageLayout":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
-                            node.overrides.ImageLayout = BackgroundImageLayoutConverter.ToBackgroundImageLayout(Convert.ToInt32(jsonReader.CurrentValue));
+                            node.overrides.ImageLayout = BackgroundImageLayoutConverter.ToBackgroundImageLayout(Convert.ToInt32(jsonReader.Value));
                             break;
                         case "decoration":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.Decorations = ReadDecoration(jsonReader);
                             break;
                         case "mask":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+                            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 continue;
                             EnsureCellExtras(node);
                             node.overrides.Masks = ReadMaskList(jsonReader);
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel
                             // to the main loop. Scalar values get skipped as non-property tokens,
                             // but the depth check keeps nested objects from ending the style
                             // early.
-                            logger.LogDebug($"Unknow node: {jsonReader.CurrentValue}");
+                            logger.LogDebug($"Unknow node: {jsonReader.Value}");
                             break;
                     }
                 }
@@ -536,10 +536,10 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         static List<StyleEntry2> ReadDropDowns(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
 
-            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
+            if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
@@ -553,15 +553,15 @@ namespace GrapeCity.Documents.Excel
             do
             {
                 StyleEntry2 item = null;
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     item = JsonHelper.ReadObject<StyleEntry2>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDropDown(reader, handler));
                 }
                 else
                 {
-                    if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray)
+                    if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                         break;
-                    if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Null)
+                    if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.Null)
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
@@ -580,10 +580,10 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         static List<CellStyleData> ReadCellButtons(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
 
-            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
+            if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
@@ -595,15 +595,15 @@ namespace GrapeCity.Documents.Excel
             do
             {
                 CellStyleData item = null;
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     item = JsonHelper.ReadObject<CellStyleData>(jsonReader, (reader, handler) => StyleJsonReader2.ReadCellButton(reader, handler));
                 }
                 else
                 {
-                    if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray)
+                    if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                         break;
-                    if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Null)
+                    if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.Null)
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
@@ -620,10 +620,10 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         static List<StyleRule> ReadDecorationList(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None)
                 jsonReader.Read();
 
-            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
+            if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
@@ -635,15 +635,15 @@ namespace GrapeCity.Documents.Excel
             do
             {
                 StyleRule item = null;
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     item = JsonHelper.ReadObject<StyleRule>(jsonReader, (reader, handler) => StyleJsonReader2.ReadDecoration(reader, handler));
                 }
                 else
                 {
-                    if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray)
+                    if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray)
                         break;
-                    if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Null)
+                    if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.Null)
                         throw new FormatException("Unexpected token while loading JArray.");
                 }
                 list.Add(item);
@@ -660,13 +660,13 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         static List<StyleFlags> ReadMaskList(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None)
                 jsonReader.Read();
             // The depth is compared after reading, so the reader must finish on the token that
             // closes the value it started on.
             int originalDepth = jsonReader.Depth;
             List<StyleFlags> o;
-            switch (jsonReader.CurrentToken)
+            switch (jsonReader.TokenType)
             {
                 case Newtonsoft.Json.JsonToken.StartArray:
                     o = ReadMaskArray(jsonReader);
@@ -692,11 +692,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         static List<StyleRule> ReadDecoration(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None)
                 jsonReader.Read();
             int originalDepth = jsonReader.Depth;
             List<StyleRule> o;
-            switch (jsonReader.CurrentToken)
+            switch (jsonReader.TokenType)
             {
                 case Newtonsoft.Json.JsonToken.StartArray:
                     o = ReadDecorationList(jsonReader);
@@ -719,10 +719,10 @@ namespace GrapeCity.Documents.Excel
 
         static List<StyleFlags> ReadMaskArray(Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.None && !jsonReader.Read())
                 throw new FormatException("Error reading JArray from JsonReader.");
 
-            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.StartArray)
+            if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.StartArray)
             {
                 throw new FormatException("Error reading JArray from JsonReader. Current JsonReader item is not an array.");
             }
@@ -750,7 +750,7 @@ namespace GrapeCity.Documents.Excel
             do
             {
                 StyleFlags item = null;
-                switch (jsonReader.CurrentToken)
+                switch (jsonReader.TokenType)
                 {
                     case Newtonsoft.Json.JsonToken.StartObject:
                         item = JsonHelper.ReadObject<StyleFlags>(jsonReader, (reader, handler) => StyleJsonReader2.ReadMask(reader, handler));
@@ -780,12 +780,12 @@ namespace GrapeCity.Documents.Excel
         {
             var c = new StringBuilder();
 
-            if (value.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+            if (value.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 value.Read();
 
-            if (value.CurrentToken == Newtonsoft.Json.JsonToken.StartObject || value.CurrentToken == Newtonsoft.Json.JsonToken.StartArray)
+            if (value.TokenType == Newtonsoft.Json.JsonToken.StartObject || value.TokenType == Newtonsoft.Json.JsonToken.StartArray)
             {
-                if (value.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
+                if (value.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     c.Append("{");
                 }
@@ -810,14 +810,14 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static object ReadJsonValue(Newtonsoft.Json.JsonTextReader token)
         {
-            if (token.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+            if (token.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 token.Read();
 
             var c = new StringBuilder();
 
-            if (token.CurrentToken == Newtonsoft.Json.JsonToken.StartObject || token.CurrentToken == Newtonsoft.Json.JsonToken.StartArray)
+            if (token.TokenType == Newtonsoft.Json.JsonToken.StartObject || token.TokenType == Newtonsoft.Json.JsonToken.StartArray)
             {
-                if (token.CurrentToken == Newtonsoft.Json.JsonToken.StartObject)
+                if (token.TokenType == Newtonsoft.Json.JsonToken.StartObject)
                 {
                     c.Append("{");
                 }
@@ -834,7 +834,7 @@ namespace GrapeCity.Documents.Excel
                 return c;
             }
 
-            return token.CurrentValue;
+            return token.Value;
         }
 
         /// <summary>
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal static bool ReadBorder(ref BorderEdge border, Newtonsoft.Json.JsonTextReader jsonReader)
         {
-            if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.Null)
+            if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.Null)
                 return false;
 
             // The style flag is set up front. The final check removes it again if nothing usable
@@ -880,17 +880,17 @@ namespace GrapeCity.Documents.Excel
             bool colorSpecified = false;
             while (jsonReader.Read())
             {
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndObject && j == jsonReader.Depth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && j == jsonReader.Depth)
                     break;
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (jsonReader.CurrentValue as string)
+                    switch (jsonReader.Value as string)
                     {
                         case "color":
                         case "borderColor":
                             jsonReader.Read();
                             colorSpecified = true;
-                            var colorStr = jsonReader.CurrentValue as string;
+                            var colorStr = jsonReader.Value as string;
                             // A blank color still counts as specified, so a later style will not
                             // substitute black.
                             if (string.IsNullOrWhiteSpace(colorStr))
@@ -900,9 +900,9 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "style":
                             jsonReader.Read();
-                            if (jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.Integer && jsonReader.CurrentToken != Newtonsoft.Json.JsonToken.String)
+                            if (jsonReader.TokenType != Newtonsoft.Json.JsonToken.Integer && jsonReader.TokenType != Newtonsoft.Json.JsonToken.String)
                                 continue;
-                            var styleInt32 = Convert.ToInt32(jsonReader.CurrentValue);
+                            var styleInt32 = Convert.ToInt32(jsonReader.Value);
                             border.LineStyle = StyleWriter.ToBorderLineStyle(styleInt32);
                             // A numeric style with no color seen earlier defaults to black. A
                             // color that appears later still replaces it, but a color placed first
@@ -915,12 +915,12 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "borderStyle":
                             jsonReader.Read();
-                            var styleName = jsonReader.CurrentValue as string;
+                            var styleName = jsonReader.Value as string;
                             border.LineStyle = StyleWriter.ParseBorderStyle(styleName);
                             break;
                         case "borderWidth":
                             jsonReader.Read();
-                            var thick = Convert.ToInt32(jsonReader.CurrentValue);
+                            var thick = Convert.ToInt32(jsonReader.Value);
                             // A width of zero turns off the line whatever style was read before
                             // it. Nonzero widths do not change the style.
                             if (thick == 0)
@@ -1057,26 +1057,26 @@ namespace GrapeCity.Documents.Excel
             int depth = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject && depth == jsonReader.Depth)
                 {
                     break;
                 }
 
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.PropertyName)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
                 {
-                    switch (jsonReader.CurrentValue as string)
+                    switch (jsonReader.Value as string)
                     {
                         case "columnIndex":
                             jsonReader.Read();
                             if (HasFilterState())
                                 continue;
-                            output.OutlineColumn.ColumnIndex = Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture);
+                            output.OutlineColumn.ColumnIndex = Convert.ToInt32(jsonReader.Value, CultureInfo.InvariantCulture);
                             break;
 
                         case "showImage":
                             jsonReader.Read();
                             if (HasFilterState()) continue;
-                            output.OutlineColumn.ShowImage = Convert.ToBoolean(jsonReader.CurrentValue);
+                            output.OutlineColumn.ShowImage = Convert.ToBoolean(jsonReader.Value);
                             break;
                         case "images":
                             jsonReader.Read();
@@ -1086,20 +1086,20 @@ namespace GrapeCity.Documents.Excel
                         case "showCheckBox":
                             jsonReader.Read();
                             if (HasFilterState()) continue;
-                            output.OutlineColumn.ShowCheckBox = Convert.ToBoolean(jsonReader.CurrentValue);
+                            output.OutlineColumn.ShowCheckBox = Convert.ToBoolean(jsonReader.Value);
                             break;
 
                         case "showIndicator":
                             jsonReader.Read();
                             if (HasFilterState()) continue;
-                            output.OutlineColumn.ShowIndicator = Convert.ToBoolean(jsonReader.CurrentValue);
+                            output.OutlineColumn.ShowIndicator = Convert.ToBoolean(jsonReader.Value);
                             break;
 
                         case "expandIndicator":
                             jsonReader.Read();
                             // The image is parsed before the filter check. Unparsable indicators
                             // leave the current one unchanged.
-                            Tuple<object, ImageType> expandImage = ParseOutlineImage(jsonReader.CurrentValue as string);
+                            Tuple<object, ImageType> expandImage = ParseOutlineImage(jsonReader.Value as string);
                             if (expandImage == null || HasFilterState())
                                 continue;
                             output.OutlineColumn.ExpandIndicator = expandImage;
@@ -1107,7 +1107,7 @@ namespace GrapeCity.Documents.Excel
 
                         case "collapseIndicator":
                             jsonReader.Read();
-                            Tuple<object, ImageType> collapseImage = ParseOutlineImage(jsonReader.CurrentValue as string);
+                            Tuple<object, ImageType> collapseImage = ParseOutlineImage(jsonReader.Value as string);
                             if (collapseImage == null || HasFilterState())
                                 continue;
                             output.OutlineColumn.CollapseIndicator = collapseImage;
@@ -1117,7 +1117,7 @@ namespace GrapeCity.Documents.Excel
                             jsonReader.Read();
                             if (HasFilterState())
                                 continue;
-                            output.OutlineColumn.MaxLevel = Convert.ToInt32(jsonReader.CurrentValue, CultureInfo.InvariantCulture);
+                            output.OutlineColumn.MaxLevel = Convert.ToInt32(jsonReader.Value, CultureInfo.InvariantCulture);
                             break;
 
                         case "data":
@@ -1141,12 +1141,12 @@ namespace GrapeCity.Documents.Excel
             int depth = jsonReader.Depth;
             while (jsonReader.Read())
             {
-                if (jsonReader.CurrentToken == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
+                if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndArray && depth == jsonReader.Depth)
                 {
                     break;
                 }
 
-                Tuple<object, ImageType> image = ParseOutlineImage(jsonReader.CurrentValue as string);
+                Tuple<object, ImageType> image = ParseOutlineImage(jsonReader.Value as string);
                 if (HasFilterState())
                     continue;
                 output.OutlineColumn.Images.Add(image);

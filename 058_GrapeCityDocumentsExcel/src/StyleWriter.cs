@@ -672,10 +672,10 @@ namespace GrapeCity.Documents.Excel
         public static void WriteRangeJson(CellRange4 range, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            writer.wu("row", range.Row);
-            writer.wu("col", range.Column);
-            writer.wu("rowCount", range.RowCount);
-            writer.wu("colCount", range.ColumnCount);
+            writer.WriteProperty("row", range.Row);
+            writer.WriteProperty("col", range.Column);
+            writer.WriteProperty("rowCount", range.RowCount);
+            writer.WriteProperty("colCount", range.ColumnCount);
             writer.EndObject();
         }
 
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Excel
 
             if ((format.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode && format.FormatCode != null)
             {
-                writer.wu("formatter", format.FormatCode);
+                writer.WriteProperty("formatter", format.FormatCode);
             }
 
             if ((format.AppliedFlags & StyleParts.Border) == StyleParts.Border && format.Border != null)
@@ -725,7 +725,7 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             if (!string.IsNullOrEmpty(record.Name))
             {
-                writer.wu("name", record.Name);
+                writer.WriteProperty("name", record.Name);
             }
 
             CellFormat3 format = record.Format;
@@ -757,7 +757,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (sourceFormat.Font.Scheme != ThemeFont.None)
                 {
-                    writer.wu("themeFont", sourceFormat.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
+                    writer.WriteProperty("themeFont", sourceFormat.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
                 }
             }
 
@@ -777,13 +777,13 @@ namespace GrapeCity.Documents.Excel
             if ((sourceFormat.AppliedFlags & StyleParts.Protection) == StyleParts.Protection &&
                 (sourceFormat.Protection.mac & ProtectionState.Locked) == ProtectionState.Locked)
             {
-                writer.wu("locked", sourceFormat.Protection.f);
+                writer.WriteProperty("locked", sourceFormat.Protection.f);
             }
 
             if ((sourceFormat.AppliedFlags & StyleParts.Protection) == StyleParts.Protection &&
                 (sourceFormat.Protection.mac & ProtectionState.Hidden) == ProtectionState.Hidden)
             {
-                writer.wu("hidden", sourceFormat.Protection.e);
+                writer.WriteProperty("hidden", sourceFormat.Protection.e);
             }
 
             // The alignment is completed the same way, which also changes the format that was
@@ -808,11 +808,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (String.IsNullOrEmpty(sourceFormat.FormatCode))
                     {
-                        writer.wu("formatter", "General");
+                        writer.WriteProperty("formatter", "General");
                     }
                     else
                     {
-                        writer.wu("formatter", sourceFormat.FormatCode);
+                        writer.WriteProperty("formatter", sourceFormat.FormatCode);
                     }
                 }
                 else
@@ -849,7 +849,7 @@ namespace GrapeCity.Documents.Excel
 
             if (sourceFormat.AppliedFlags.HasFlag(StyleParts.QuotePrefix))
             {
-                writer.wu("quotePrefix", sourceFormat.QuotePrefix);
+                writer.WriteProperty("quotePrefix", sourceFormat.QuotePrefix);
             }
         }
 
@@ -878,7 +878,7 @@ namespace GrapeCity.Documents.Excel
 
                     if (format.Font.Scheme != ThemeFont.None)
                     {
-                        writer.wu("themeFont", format.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
+                        writer.WriteProperty("themeFont", format.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
                     }
                 }
 
@@ -889,12 +889,12 @@ namespace GrapeCity.Documents.Excel
 
                 if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && (format.Protection.mac & ProtectionState.Locked) == ProtectionState.Locked)
                 {
-                    writer.wu("locked", format.Protection.f);
+                    writer.WriteProperty("locked", format.Protection.f);
                 }
 
                 if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && (format.Protection.mac & ProtectionState.Hidden) == ProtectionState.Hidden)
                 {
-                    writer.wu("hidden", format.Protection.e);
+                    writer.WriteProperty("hidden", format.Protection.e);
                 }
 
                 if ((format.AppliedFlags & StyleParts.Alignment) == StyleParts.Alignment && format.Alignment != null)
@@ -906,7 +906,7 @@ namespace GrapeCity.Documents.Excel
                 // would write.
                 if ((format.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode && format.FormatCode != null && format.FormatCode != "General")
                 {
-                    writer.wu("formatter", format.FormatCode);
+                    writer.WriteProperty("formatter", format.FormatCode);
                 }
             }
 
@@ -952,7 +952,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (bgrdColor.PatternType == FillPattern.None)
                 {
-                    jPut.wu("backColor", (string)null);
+                    jPut.WriteProperty("backColor", (string)null);
                 }
                 else
                 {
@@ -973,7 +973,7 @@ namespace GrapeCity.Documents.Excel
                 PatternFillStyle bActual = patternFill;
                 if (bActual.PatternType == FillPattern.None)
                 {
-                    jPut.wu("backColor", (string)null);
+                    jPut.WriteProperty("backColor", (string)null);
                     return;
                 }
 
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel
 
                 jPut.WritePropertyName("backColor");
                 jPut.StartObject();
-                jPut.wu("type", Convert.ToInt32(ToPattern(bActual.PatternType)));
+                jPut.WriteProperty("type", Convert.ToInt32(ToPattern(bActual.PatternType)));
                 WriteColorProperty(nc, "backgroundColor", bActual.Background, jPut);
                 WriteColorProperty(nc, "patternColor", bActual.Foreground, jPut);
                 jPut.EndObject();
@@ -1000,18 +1000,18 @@ namespace GrapeCity.Documents.Excel
                     case GradientFillType.Linear:
                         jPut.WritePropertyName("backColor");
                         jPut.StartObject();
-                        jPut.wu("degree", gradient.Degree);
+                        jPut.WriteProperty("degree", gradient.Degree);
                         WriteGradientStops(nc, jPut, gradient);
                         jPut.EndObject();
                         break;
                     case GradientFillType.Path:
                         jPut.WritePropertyName("backColor");
                         jPut.StartObject();
-                        jPut.wu("type", "path");
-                        jPut.wu("left", gradient.Left);
-                        jPut.wu("top", gradient.Top);
-                        jPut.wu("right", gradient.Right);
-                        jPut.wu("bottom", gradient.Bottom);
+                        jPut.WriteProperty("type", "path");
+                        jPut.WriteProperty("left", gradient.Left);
+                        jPut.WriteProperty("top", gradient.Top);
+                        jPut.WriteProperty("right", gradient.Right);
+                        jPut.WriteProperty("bottom", gradient.Bottom);
                         WriteGradientStops(nc, jPut, gradient);
                         jPut.EndObject();
                         break;
@@ -1110,7 +1110,7 @@ namespace GrapeCity.Documents.Excel
             foreach (GradientStop5 stop in gradient.Stops)
             {
                 writer.StartObject();
-                writer.wu("position", stop.Position);
+                writer.WriteProperty("position", stop.Position);
                 WriteColorProperty(workbook, "color", stop.Color, writer);
                 writer.EndObject();
             }
@@ -1130,7 +1130,7 @@ namespace GrapeCity.Documents.Excel
 
             if (((bgrdColor.Flags & FillParts.PatterType) == FillParts.PatterType) && (bgrdColor.PatternType == FillPattern.None))
             {
-                writer.wu("backColor", (string)null);
+                writer.WriteProperty("backColor", (string)null);
             }
             else if ((bgrdColor.Flags & FillParts.Background) == FillParts.Background)
             {
@@ -1154,28 +1154,28 @@ namespace GrapeCity.Documents.Excel
                 if (mbThemeAsJSON)
                 {
                     Color2 cRGB = parentJPO.RenderContext.qi.sv.m[(ThemeColor)color.Value];
-                    jPut.wu(name, ToCssRgb(cRGB, color.Tint));
+                    jPut.WriteProperty(name, ToCssRgb(cRGB, color.Tint));
                 }
                 else
                 {
-                    jPut.wu(name, GetThemeColorName(color.Value, color.Tint));
+                    jPut.WriteProperty(name, GetThemeColorName(color.Value, color.Tint));
                 }
             }
             else if (color.Kind == ColorKind.RGB)
             {
-                jPut.wu(name, ToCssRgb(Color2.b(color.Value), color.Tint));
+                jPut.WriteProperty(name, ToCssRgb(Color2.b(color.Value), color.Tint));
             }
             else if (color.Kind == ColorKind.Index)
             {
                 // The tint goes both into the indexed-color lookup and into ToCssRgb.
                 Color2 cRGB = names.GetIndexedColor(color.Value, color.Tint);
-                jPut.wu(name, ToCssRgb(cRGB, color.Tint));
+                jPut.WriteProperty(name, ToCssRgb(cRGB, color.Tint));
             }
             else if (color.Kind == ColorKind.Auto)
             {
                 // An automatic color resolves to one of two fixed defaults chosen by
                 // mbDefaultIsRGB, with no tint.
-                jPut.wu(name, ToCssRgb(mbDefaultIsRGB ? DefaultColorSource.a : DefaultColorSource.b, 0));
+                jPut.WriteProperty(name, ToCssRgb(mbDefaultIsRGB ? DefaultColorSource.a : DefaultColorSource.b, 0));
             }
         }
 
@@ -1188,24 +1188,24 @@ namespace GrapeCity.Documents.Excel
                 if (mbThemeAsJSON)
                 {
                     Color2 cRGB = parentJPO.RenderContext.qi.sv.m[color.ObjectThemeColor];
-                    jPut.wu(name, ToCssRgb(cRGB, color.TintAndShade));
+                    jPut.WriteProperty(name, ToCssRgb(cRGB, color.TintAndShade));
                 }
                 else
                 {
-                    jPut.wu(name, GetThemeColorName((int)color.ObjectThemeColor, color.TintAndShade));
+                    jPut.WriteProperty(name, GetThemeColorName((int)color.ObjectThemeColor, color.TintAndShade));
                 }
             }
             else if (color.ColorType == SolidColorType.RGB)
             {
-                jPut.wu(name, ToCssRgb(Color2.b(color.RGB.ToArgb()), color.TintAndShade));
+                jPut.WriteProperty(name, ToCssRgb(Color2.b(color.RGB.ToArgb()), color.TintAndShade));
             }
             else if (color.ColorType == SolidColorType.Automatic)
             {
-                jPut.wu(name, ToCssRgb(mbDefaultIsRGB ? DefaultColorSource.a : DefaultColorSource.b, 0));
+                jPut.WriteProperty(name, ToCssRgb(mbDefaultIsRGB ? DefaultColorSource.a : DefaultColorSource.b, 0));
             }
             else if (!mbInStyle)
             {
-                jPut.wu(name, default(string));
+                jPut.WriteProperty(name, default(string));
             }
         }
 
@@ -1274,34 +1274,34 @@ namespace GrapeCity.Documents.Excel
 
             if (!string.IsNullOrEmpty(fontText))
             {
-                writer.wu("font", fontText);
+                writer.WriteProperty("font", fontText);
             }
 
             if (!noOutput)
             {
                 if ((font.Flags & FontParts.Italic) == FontParts.Italic)
                 {
-                    writer.wu("fontStyle", font.Italic ? "italic" : "normal");
+                    writer.WriteProperty("fontStyle", font.Italic ? "italic" : "normal");
                 }
 
                 if ((font.Flags & FontParts.Bold) == FontParts.Bold)
                 {
-                    writer.wu("fontWeight", font.Bold ? "bold" : "normal");
+                    writer.WriteProperty("fontWeight", font.Bold ? "bold" : "normal");
                 }
 
                 if (!testStyle || font.Size > 0)
                 {
-                    writer.wu("fontSize", font.Size.ToString(InvariantFormats.e) + "pt");
+                    writer.WriteProperty("fontSize", font.Size.ToString(InvariantFormats.e) + "pt");
                 }
 
                 if (!string.IsNullOrEmpty(font.Name))
                 {
-                    writer.wu("fontFamily", font.Name);
+                    writer.WriteProperty("fontFamily", font.Name);
                 }
                 else if (!testStyle && !ssOverGrid)
                 {
                     CellFormat3 format2 = sheet.GetCellStyle(0);
-                    writer.wu("fontFamily", format2.Font.Name);
+                    writer.WriteProperty("fontFamily", format2.Font.Name);
                 }
             }
 
@@ -1330,7 +1330,7 @@ namespace GrapeCity.Documents.Excel
             // is not lost.
             if (decoration > 0 || (font.Flags & FontParts.Underline) == FontParts.Underline)
             {
-                writer.wu("textDecoration", decoration);
+                writer.WriteProperty("textDecoration", decoration);
             }
         }
 
@@ -1537,13 +1537,13 @@ namespace GrapeCity.Documents.Excel
             // CSS-like name and a width of 1, 2 or 3.
             if (edge.LineStyle == BorderLineStyle.None)
             {
-                writer.wu("borderWidth", 0);
+                writer.WriteProperty("borderWidth", 0);
             }
             else
             {
                 WriteColorProperty(workbook, "borderColor", edge.Color, writer, false, false, true);
-                writer.wu("borderStyle", ToBorderStyleName(edge.LineStyle));
-                writer.wu("borderWidth", GetBorderWidth(edge.LineStyle));
+                writer.WriteProperty("borderStyle", ToBorderStyleName(edge.LineStyle));
+                writer.WriteProperty("borderWidth", GetBorderWidth(edge.LineStyle));
             }
 
             writer.EndObject();
@@ -1640,7 +1640,7 @@ namespace GrapeCity.Documents.Excel
         {
             writer.StartObject();
             WriteColorProperty(workbook, "color", edge.Color, writer, false, false, false);
-            writer.wu("style", FromBorderLineStyle(edge.LineStyle));
+            writer.WriteProperty("style", FromBorderLineStyle(edge.LineStyle));
             writer.EndObject();
         }
 
@@ -1755,17 +1755,17 @@ namespace GrapeCity.Documents.Excel
         {
             if ((information.AppliedFlags & CellAlignmentParts.HAlignment) == CellAlignmentParts.HAlignment)
             {
-                jPut.wu("hAlign", FromHorizontalAlignment(information.HorizontalAlign));
+                jPut.WriteProperty("hAlign", FromHorizontalAlignment(information.HorizontalAlign));
             }
 
             if ((information.AppliedFlags & CellAlignmentParts.VAlignment) == CellAlignmentParts.VAlignment)
             {
-                jPut.wu("vAlign", FromVerticalAlignment(information.VerticalAlign));
+                jPut.WriteProperty("vAlign", FromVerticalAlignment(information.VerticalAlign));
             }
 
             if ((information.AppliedFlags & CellAlignmentParts.Indent) == CellAlignmentParts.Indent)
             {
-                jPut.wu("textIndent", information.IndentLevel);
+                jPut.WriteProperty("textIndent", information.IndentLevel);
             }
 
             // Justify and distributed alignment always write wordWrap true, whatever the wrap flag
@@ -1775,16 +1775,16 @@ namespace GrapeCity.Documents.Excel
                 information.VerticalAlign == VerticalAlignment.Justify ||
                 information.VerticalAlign == VerticalAlignment.Distributed)
             {
-                jPut.wu("wordWrap", true);
+                jPut.WriteProperty("wordWrap", true);
             }
             else if ((information.AppliedFlags & CellAlignmentParts.WrapText) == CellAlignmentParts.WrapText)
             {
-                jPut.wu("wordWrap", information.WrapText);
+                jPut.WriteProperty("wordWrap", information.WrapText);
             }
 
             if ((information.AppliedFlags & CellAlignmentParts.ShrinkToFit) == CellAlignmentParts.ShrinkToFit)
             {
-                jPut.wu("shrinkToFit", information.ShrinkToFit);
+                jPut.WriteProperty("shrinkToFit", information.ShrinkToFit);
             }
 
             if ((information.AppliedFlags & CellAlignmentParts.TextRotation) == CellAlignmentParts.TextRotation)
@@ -1793,7 +1793,7 @@ namespace GrapeCity.Documents.Excel
                 // textOrientation is written.
                 if (information.TextRotation == 255.0)
                 {
-                    jPut.wu("isVerticalText", true);
+                    jPut.WriteProperty("isVerticalText", true);
                     return;
                 }
 
@@ -1803,11 +1803,11 @@ namespace GrapeCity.Documents.Excel
                     // from 1 to 90 are written as they are.
                     if (information.TextRotation > 90.0)
                     {
-                        jPut.wu("textOrientation", (int)(-information.TextRotation + 90.0));
+                        jPut.WriteProperty("textOrientation", (int)(-information.TextRotation + 90.0));
                         return;
                     }
 
-                    jPut.wu("textOrientation", (int)information.TextRotation);
+                    jPut.WriteProperty("textOrientation", (int)information.TextRotation);
                 }
             }
         }
@@ -1839,11 +1839,11 @@ namespace GrapeCity.Documents.Excel
                 case Placement.MoveAndSize:
                     break;
                 case Placement.Move:
-                    jPut.wu("dynamicSize", false);
+                    jPut.WriteProperty("dynamicSize", false);
                     break;
                 case Placement.FreeFloating:
-                    jPut.wu("dynamicMove", false);
-                    jPut.wu("dynamicSize", false);
+                    jPut.WriteProperty("dynamicMove", false);
+                    jPut.WriteProperty("dynamicSize", false);
                     break;
             }
         }
@@ -1891,10 +1891,10 @@ namespace GrapeCity.Documents.Excel
                 height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.d));
             }
 
-            writer.wu("x", x);
-            writer.wu("y", y);
-            writer.wu("width", width);
-            writer.wu("height", height);
+            writer.WriteProperty("x", x);
+            writer.WriteProperty("y", y);
+            writer.WriteProperty("width", width);
+            writer.WriteProperty("height", height);
         }
 
         public static string StripFormulaPrefix(string formula)

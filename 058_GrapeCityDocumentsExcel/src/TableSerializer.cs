@@ -59,21 +59,21 @@ namespace GrapeCity.Documents.Excel
     private static void Serialize(Worksheet3 serializer, TableModel table, JsonStreamWriter2 jw)
     {
       jw.StartObject();
-      jw.WritePropName(name, table.Name);
-      jw.WritePropName("row", table.Range.Row);
-      jw.WritePropName("col", table.Range.Column);
-      jw.WritePropName("rowCount", table.Range.RowCount);
-      jw.WritePropName("colCount", table.Range.ColumnCount);
+      jw.WriteProperty(name, table.Name);
+      jw.WriteProperty("row", table.Range.Row);
+      jw.WriteProperty("col", table.Range.Column);
+      jw.WriteProperty("rowCount", table.Range.RowCount);
+      jw.WriteProperty("colCount", table.Range.ColumnCount);
 
-      jw.WritePropName(showHeader, table.HasHeaderRow);
-      jw.WritePropName(showFooter, table.HasTotalsRow);
+      jw.WriteProperty(showHeader, table.HasHeaderRow);
+      jw.WriteProperty(showFooter, table.HasTotalsRow);
 
       // These four JSON names do not match the option properties they carry. The reader uses the
       // same pairing, so changing one side alone breaks round-tripping.
-      jw.WritePropName(highlightFirstColumn, table.SortState.ShowHeaderRow);
-      jw.WritePropName(highlightLastColumn, table.SortState.ShowRowStripes);
-      jw.WritePropName(bandRows, table.SortState.ShowFirstColumn);
-      jw.WritePropName(bandColumns, table.SortState.ShowAutoFilter);
+      jw.WriteProperty(highlightFirstColumn, table.SortState.ShowHeaderRow);
+      jw.WriteProperty(highlightLastColumn, table.SortState.ShowRowStripes);
+      jw.WriteProperty(bandRows, table.SortState.ShowFirstColumn);
+      jw.WriteProperty(bandColumns, table.SortState.ShowAutoFilter);
       // The null check comes after SortState has already been used above, so it only guards the
       // Name test.
       if (table.SortState != null && !string.IsNullOrEmpty(table.SortState.Name))
@@ -85,17 +85,17 @@ namespace GrapeCity.Documents.Excel
           // the prefix back, capitalized, when the result is a built-in name.
           style = style.Replace("TableStyle", "");
         }
-        jw.WritePropName(TableSerializer.style, style);
+        jw.WriteProperty(TableSerializer.style, style);
       }
 
       if (!table.IsVisible)
       {
-        jw.WritePropName("autoGenerateColumns", false);
+        jw.WriteProperty("autoGenerateColumns", false);
       }
 
       if (!string.IsNullOrEmpty(table.Comment))
       {
-        jw.WritePropName("bindingPath", table.Comment);
+        jw.WriteProperty("bindingPath", table.Comment);
       }
 
       jw.WritePropertyName("columns");
@@ -106,12 +106,12 @@ namespace GrapeCity.Documents.Excel
 
       if (!table.needsRefresh)
       {
-        jw.WritePropName("allowAutoExpand", false);
+        jw.WriteProperty("allowAutoExpand", false);
       }
 
       if (table.Locked)
       {
-        jw.WritePropName("expandBoundRows", true);
+        jw.WriteProperty("expandBoundRows", true);
       }
 
       // An index that is zero or greater points to an inline cell format written as an object.
@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if (table.HeaderFormat != null && serializer.Workbook2.Styles.HasStyle(table.HeaderFormat))
       {
-        jw.WritePropName("headerStyle", table.HeaderFormat);
+        jw.WriteProperty("headerStyle", table.HeaderFormat);
       }
 
       if (table.RowSize >= 0)
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if (table.TotalFormat != null && serializer.Workbook2.Styles.HasStyle(table.TotalFormat))
       {
-        jw.WritePropName("dataStyle", table.TotalFormat);
+        jw.WriteProperty("dataStyle", table.TotalFormat);
       }
 
       if (table.TotalRowOffset >= 0)
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if (table.RowFormat != null && serializer.Workbook2.Styles.HasStyle(table.RowFormat))
       {
-        jw.WritePropName("footerStyle", table.RowFormat);
+        jw.WriteProperty("footerStyle", table.RowFormat);
       }
 
       jw.EndObject();
@@ -182,10 +182,10 @@ namespace GrapeCity.Documents.Excel
       // The JSON filter range excludes the header row: one row lower and one row shorter than the
       // sheet range. Example: sheet rows 4..13 (row 4, count 10) become row 5, count 9.
       // DeserializeRowFilter undoes this with -1 and +1.
-      jw.WritePropName("row", range.Row + 1);
-      jw.WritePropName("rowCount", range.RowCount - 1);
-      jw.WritePropName("col", range.Column);
-      jw.WritePropName("colCount", range.ColumnCount);
+      jw.WriteProperty("row", range.Row + 1);
+      jw.WriteProperty("rowCount", range.RowCount - 1);
+      jw.WriteProperty("col", range.Column);
+      jw.WriteProperty("colCount", range.ColumnCount);
 
       jw.EndObject();
       jw.EndProperty();
@@ -201,10 +201,10 @@ namespace GrapeCity.Documents.Excel
       {
         jw.WritePropertyName("sortInfo");
         jw.StartObject();
-        jw.WritePropName("index", sortState.Columns[0].Range.Column);
+        jw.WriteProperty("index", sortState.Columns[0].Range.Column);
         // The stored flag is inverted to give "ascending". DeserializeRowFilter stores the read
         // "sortInfo" value back into the same flag, so the two sides must stay in step.
-        jw.WritePropName("ascending", !sortState.Columns[0].IsValueFilter);
+        jw.WriteProperty("ascending", !sortState.Columns[0].IsValueFilter);
 
         jw.EndObject();
         jw.EndProperty();
@@ -251,24 +251,24 @@ namespace GrapeCity.Documents.Excel
         {
           hasShowFilterButton = true;
         }
-        jw.WritePropName(index.ToString(InvariantFormats.Culture), dropdown);
+        jw.WriteProperty(index.ToString(InvariantFormats.Culture), dropdown);
       }
       jw.EndObject();
       jw.EndProperty();
 
       jw.WritePropertyName("dialogVisibleInfo");
       jw.StartObject();
-      jw.WritePropName("sortByValue", autoFilter.Options.ShowFilterOptions);
-      jw.WritePropName("sortByColor", autoFilter.Options.ShowSearchBox);
-      jw.WritePropName("filterByColor", autoFilter.Options.ShowDropdown);
-      jw.WritePropName("filterByValue", autoFilter.Options.ShowSortOptions);
-      jw.WritePropName("listFilterArea", autoFilter.Options.ShowSelectAll);
+      jw.WriteProperty("sortByValue", autoFilter.Options.ShowFilterOptions);
+      jw.WriteProperty("sortByColor", autoFilter.Options.ShowSearchBox);
+      jw.WriteProperty("filterByColor", autoFilter.Options.ShowDropdown);
+      jw.WriteProperty("filterByValue", autoFilter.Options.ShowSortOptions);
+      jw.WriteProperty("listFilterArea", autoFilter.Options.ShowSelectAll);
       jw.EndObject();
       jw.EndProperty();
 
       // True only when the table flag is on and at least one column entry came out true. An
       // all-false map therefore also writes false here.
-      jw.WritePropName("showFilterButton", showFilterButton && hasShowFilterButton);
+      jw.WriteProperty("showFilterButton", showFilterButton && hasShowFilterButton);
 
       jw.EndObject();
       jw.EndProperty();
@@ -284,17 +284,17 @@ namespace GrapeCity.Documents.Excel
 
         // Ids are written one-based in column order. The reader skips them and relies on array
         // order instead.
-        jw.WritePropName(id, i + 1);
-        jw.WritePropName("name", column.Name);
+        jw.WriteProperty(id, i + 1);
+        jw.WriteProperty("name", column.Name);
 
         if (!string.IsNullOrEmpty(column.CalculatedFormula))
         {
-          jw.WritePropName("dataField", column.CalculatedFormula);
+          jw.WriteProperty("dataField", column.CalculatedFormula);
         }
 
         if (column.TotalsRowLabel != null)
         {
-          jw.WritePropName("footerValue", column.TotalsRowLabel);
+          jw.WriteProperty("footerValue", column.TotalsRowLabel);
         }
 
         if (column.Style != null)
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Excel
         string formula = column.GetFormulaText();
         if (!string.IsNullOrEmpty(formula))
         {
-          jw.WritePropName("dataAreaFormula", formula);
+          jw.WriteProperty("dataAreaFormula", formula);
         }
 
         if (column.RowOffset >= 0)
@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel
         }
         else if (column.Caption != null && serializer.Workbook2.Styles.HasStyle(column.Caption))
         {
-          jw.WritePropName("headerStyle", column.Caption);
+          jw.WriteProperty("headerStyle", column.Caption);
         }
 
         if (column.SortIndex >= 0)
@@ -323,7 +323,7 @@ namespace GrapeCity.Documents.Excel
         }
         else if (column.Comment != null && serializer.Workbook2.Styles.HasStyle(column.Comment))
         {
-          jw.WritePropName("dataStyle", column.Comment);
+          jw.WriteProperty("dataStyle", column.Comment);
         }
 
         if (column.ColumnOffset >= 0)
@@ -332,7 +332,7 @@ namespace GrapeCity.Documents.Excel
         }
         else if (column.Description != null && serializer.Workbook2.Styles.HasStyle(column.Description))
         {
-          jw.WritePropName("footerStyle", column.Description);
+          jw.WriteProperty("footerStyle", column.Description);
         }
 
         jw.EndObject();

@@ -91,15 +91,15 @@ namespace GrapeCity.Documents.Excel
             NormalizeWorkbook(book);
             book.y();
             writer.StartObject();
-            writer.wu(DefaultThemeVersion, book.Shapes.s);
+            writer.WriteProperty(DefaultThemeVersion, book.Shapes.s);
             if (!string.IsNullOrEmpty(book.Comments2.az))
-                writer.wu(VersionTag, book.Comments2.az);
+                writer.WriteProperty(VersionTag, book.Comments2.az);
             else
-                writer.wu(VersionTag, CurrentVersion);
+                writer.WriteProperty(VersionTag, CurrentVersion);
             if (book.Comments2.bf)
-                writer.wu("incrementalCalculation", book.Comments2.bf);
+                writer.WriteProperty("incrementalCalculation", book.Comments2.bf);
             if (book.Comments2.bg != 0)
-                writer.wu(AllowDragHeaderToMove, book.Comments2.bg);
+                writer.WriteProperty(AllowDragHeaderToMove, book.Comments2.bg);
             if (book.CustomDocumentProperties.Count > 0)
             {
                 writer.WritePropertyName("docProps");
@@ -114,93 +114,93 @@ namespace GrapeCity.Documents.Excel
             }
 
             if (book.Styles.b == CalculationMode.Manual)
-                writer.wu("calculationMode", 1);
+                writer.WriteProperty("calculationMode", 1);
 
-            writer.wu(SheetCountTag, book.Sheets.Count);
+            writer.WriteProperty(SheetCountTag, book.Sheets.Count);
             if (book.NumberFitMode != NumbersFitMode.Mask)
-                writer.wu(NumbersFitModeTag, (int)book.NumberFitMode);
+                writer.WriteProperty(NumbersFitModeTag, (int)book.NumberFitMode);
             if (book.CalculationEngine.dh || book.Comments2.e)
-                writer.wu(AllowDynamicArrayTag, true);
+                writer.WriteProperty(AllowDynamicArrayTag, true);
             if (book.Comments2.f)
-                writer.wu("allowInvalidFormula", true);
+                writer.WriteProperty("allowInvalidFormula", true);
             if (!book.Comments2.g)
-                writer.wu("allowUserDragDrop", false);
+                writer.WriteProperty("allowUserDragDrop", false);
             if (!book.Comments2.h)
-                writer.wu("allowUserDragFill", false);
+                writer.WriteProperty("allowUserDragFill", false);
             if (!book.CalculationEngine.dn)
-                writer.wu(IterativeCalculationTag, false);
+                writer.WriteProperty(IterativeCalculationTag, false);
             if (!book.Comments2.i)
-                writer.wu("allowUserZoom", false);
+                writer.WriteProperty("allowUserZoom", false);
             if (!book.Comments2.j)
-                writer.wu("allowUserResize", false);
+                writer.WriteProperty("allowUserResize", false);
             if (!book.Comments2.k)
-                writer.wu("allowUndo", false);
+                writer.WriteProperty("allowUndo", false);
             if (!book.Comments2.l)
-                writer.wu("allowContextMenu", false);
+                writer.WriteProperty("allowContextMenu", false);
             if (!book.Comments2.m)
-                writer.wu("allowUserDeselect", false);
+                writer.WriteProperty("allowUserDeselect", false);
             if (book.Comments2.n != FillOption.Auto)
-                writer.wu("defaultDragFillType", book.Comments2.n);
+                writer.WriteProperty("defaultDragFillType", book.Comments2.n);
             if (!book.Comments2.o)
-                writer.wu("showDragFillSmartTag", false);
+                writer.WriteProperty("showDragFillSmartTag", false);
             if (!book.Comments2.p)
-                writer.wu("scrollbarShowMax", false);
+                writer.WriteProperty("scrollbarShowMax", false);
             if (book.Comments2.q)
-                writer.wu("scrollbarMaxAlign", true);
+                writer.WriteProperty("scrollbarMaxAlign", true);
             if (!book.Comments2.r)
-                writer.wu("cutCopyIndicatorVisible", false);
+                writer.WriteProperty("cutCopyIndicatorVisible", false);
             if (!book.Comments2.s.Equals("#217346"))
-                writer.wu("cutCopyIndicatorBorderColor", book.Comments2.s);
+                writer.WriteProperty("cutCopyIndicatorBorderColor", book.Comments2.s);
             if (book.Comments2.t != HeaderAxes.None)
-                writer.wu("showResizeTip", book.Comments2.t);
+                writer.WriteProperty("showResizeTip", book.Comments2.t);
             if (!book.Comments2.u)
-                writer.wu("showDragDropTip", false);
+                writer.WriteProperty("showDragDropTip", false);
             if (!book.Comments2.v)
-                writer.wu("showDragFillTip", false);
+                writer.WriteProperty("showDragFillTip", false);
             if (book.Comments2.w)
-                writer.wu("scrollIgnoreHidden", true);
+                writer.WriteProperty("scrollIgnoreHidden", true);
             if (book.Comments2.x != ResizeDirection.None)
-                writer.wu("showScrollTip", book.Comments2.x);
+                writer.WriteProperty("showScrollTip", book.Comments2.x);
             if (book.Comments2.y != ViewMode2.Normal)
-                writer.wu("columnResizeMode", book.Comments2.y);
+                writer.WriteProperty("columnResizeMode", book.Comments2.y);
             if (book.Comments2.z != ViewMode2.Normal)
-                writer.wu("rowResizeMode", book.Comments2.z);
+                writer.WriteProperty("rowResizeMode", book.Comments2.z);
             if (book.Comments2.aa)
-                writer.wu("useTouchLayout", book.Comments2.aa);
+                writer.WriteProperty("useTouchLayout", book.Comments2.aa);
             if (book.Comments2.ab)
-                writer.wu("hideSelection", book.Comments2.ab);
+                writer.WriteProperty("hideSelection", book.Comments2.ab);
             if (!book.Comments2.ac)
-                writer.wu("allowUserEditFormula", book.Comments2.ac);
+                writer.WriteProperty("allowUserEditFormula", book.Comments2.ac);
             if (!book.Comments2.ad)
-                writer.wu("enableFormulaTextbox", book.Comments2.ad);
+                writer.WriteProperty("enableFormulaTextbox", book.Comments2.ad);
             if (book.Comments2.ae != RenderMode2.Enhanced)
-                writer.wu("resizeZeroIndicator", book.Comments2.ae);
+                writer.WriteProperty("resizeZeroIndicator", book.Comments2.ae);
             if (book.Comments2.af != CopyTarget.Cell)
-                writer.wu("autoFitType", book.Comments2.af);
+                writer.WriteProperty("autoFitType", book.Comments2.af);
             if (book.Comments2.ag)
-                writer.wu("calcOnDemand", true);
+                writer.WriteProperty("calcOnDemand", true);
             if (!book.Comments2.ah)
-                writer.wu("dynamicReferences", false);
+                writer.WriteProperty("dynamicReferences", false);
             if (!book.Comments2.ai)
-                writer.wu("allowCopyPasteExcelStyle", false);
+                writer.WriteProperty("allowCopyPasteExcelStyle", false);
             if (book.Comments2.aj)
-                writer.wu("allowExtendPasteRange", true);
+                writer.WriteProperty("allowExtendPasteRange", true);
             if (book.Comments2.ak != HeaderMode.AllHeaders)
-                writer.wu("copyPasteHeaderOptions", book.Comments2.ak);
+                writer.WriteProperty("copyPasteHeaderOptions", book.Comments2.ak);
             if (book.Comments2.al)
-                writer.wu("allowUserDragMerge", true);
+                writer.WriteProperty("allowUserDragMerge", true);
             if (book.Comments2.am)
-                writer.wu("scrollByPixel", true);
+                writer.WriteProperty("scrollByPixel", true);
             if (book.Comments2.an != 5d)
-                writer.wu("scrollPixel", book.Comments2.an);
+                writer.WriteProperty("scrollPixel", book.Comments2.an);
             if (!book.Comments2.ao)
-                writer.wu("allowAutoCreateHyperlink", false);
+                writer.WriteProperty("allowAutoCreateHyperlink", false);
             if (book.Comments2.ap)
-                writer.wu("pasteSkipInvisibleRange", true);
+                writer.WriteProperty("pasteSkipInvisibleRange", true);
             if (book.Comments2.aq)
-                writer.wu("allowAutoExtendFilterRange", true);
+                writer.WriteProperty("allowAutoExtendFilterRange", true);
             if (book.Comments2.@as)
-                writer.wu("saveChangesForSheet", true);
+                writer.WriteProperty("saveChangesForSheet", true);
             if (book.Comments2.ay != null && book.Comments2.ay.Count != 0)
                 WriteNamedPatterns(book, writer);
             writer.WritePropertyName("customList");
@@ -212,27 +212,27 @@ namespace GrapeCity.Documents.Excel
             // The same defaults as ReadWorkbookContent: values equal to them are omitted.
             int maxIt = book.CalculationEngine.dq;
             if (maxIt != 1000)
-                writer.wu(IterativeCalculationMaximumIterationsTag, maxIt);
+                writer.WriteProperty(IterativeCalculationMaximumIterationsTag, maxIt);
             double maxValue = book.CalculationEngine.dr;
             if (maxValue != 0.01)
-                writer.wu(IterativeCalculationMaximumChangeTag, maxValue);
+                writer.WriteProperty(IterativeCalculationMaximumChangeTag, maxValue);
             if (book.Comments2.b)
-                writer.wu(EnableAccessibilityTag, true);
+                writer.WriteProperty(EnableAccessibilityTag, true);
             if (!book.Comments2.d)
-                writer.wu(FormulaFormatHintTag, false);
+                writer.WriteProperty(FormulaFormatHintTag, false);
             if (book.Comments2.c == 0)
-                writer.wu(PivotAreaReferenceTag, 0);
+                writer.WriteProperty(PivotAreaReferenceTag, 0);
             if (book.Comments2.ax == 1)
-                writer.wu(ScrollbarAppearanceTag, 1);
+                writer.WriteProperty(ScrollbarAppearanceTag, 1);
             if (book.IsCalculated)
-                writer.wu(ReferenceStyleTag, 1);
+                writer.WriteProperty(ReferenceStyleTag, 1);
             WriteVisualConfig(book, writer);
             // When the active sheet is one of the tab-only sheets, -1 is written here and its
             // index goes to activeSheetTabIndex.
-            writer.wu("activeSheetIndex", book.ActiveSheet2.wm ? -1 : book.ActiveSheet2.Index);
+            writer.WriteProperty("activeSheetIndex", book.ActiveSheet2.wm ? -1 : book.ActiveSheet2.Index);
 
             if (book.Comments2.au)
-                writer.wu("highlightInvalidData", book.Comments2.au);
+                writer.WriteProperty("highlightInvalidData", book.Comments2.au);
             if ((byte)book.Comments2.av.lym != 0)
                 StyleWriter.WriteColorProperty(book, "backColor", book.Comments2.av, writer, false, true, false);
             if ((byte)book.Comments2.aw.lym != 0)
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     ShapeBase picture = sheet.BackgroundPictures[0];
                     IExtendedPictureFormat pFormat = picture.PictureFormat;
-                    writer.wu("backgroundImage", StyleWriter.ToDataUri(pFormat.Fill, ChartTypeHelper.ToModelImageType(pFormat.Type)));
+                    writer.WriteProperty("backgroundImage", StyleWriter.ToDataUri(pFormat.Fill, ChartTypeHelper.ToModelImageType(pFormat.Type)));
                     int imageLayout = 0;
                     switch (((Drawing.PictureFormat)picture.PictureFormat).Layout)
                     {
@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel
                         case Drawing.ImageLayout.Tile:
                             break;
                     }
-                    writer.wu("backgroundImageLayout", imageLayout);
+                    writer.WriteProperty("backgroundImageLayout", imageLayout);
                     break;
                 }
             }
@@ -309,10 +309,10 @@ namespace GrapeCity.Documents.Excel
 
             if (book.HiddenSheets != null && book.HiddenSheets.Count > 0)
             {
-                writer.wu(SheetTabCountTag, book.HiddenSheets.Count);
+                writer.WriteProperty(SheetTabCountTag, book.HiddenSheets.Count);
 
                 if (book.ActiveSheet2.wm)
-                    writer.wu(ActiveSheetTabIndexTag, book.ActiveSheet2.Index2);
+                    writer.WriteProperty(ActiveSheetTabIndexTag, book.ActiveSheet2.Index2);
 
                 writer.WritePropertyName(SheetTabsTag);
                 WriteSheets(book.HiddenSheets, writer);
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel
                         tableStyleName = tableStyleName.Replace("TableStyle", "");
                         tableStyleName = StringHelper.ToCamelCase(tableStyleName);
                     }
-                    writer.wu("defaultTableStyle", tableStyleName);
+                    writer.WriteProperty("defaultTableStyle", tableStyleName);
                 }
             }
             if (slicerStyles.Count != 0)
@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel
                         slicerStyleName = slicerStyleName.Replace("SlicerStyle", "");
                         slicerStyleName = StringHelper.ToCamelCase(slicerStyleName);
                     }
-                    writer.wu("defaultSlicerStyle", slicerStyleName);
+                    writer.WriteProperty("defaultSlicerStyle", slicerStyleName);
                 }
             }
             if (pivotTableStyles.Count != 0)
@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Excel
                         pivotStyleName = pivotStyleName.Replace("PivotStyle", "");
                         pivotStyleName = StringHelper.ToCamelCase(pivotStyleName);
                     }
-                    writer.wu("defaultPivotTableStyle", pivotStyleName);
+                    writer.WriteProperty("defaultPivotTableStyle", pivotStyleName);
                 }
             }
             writer.EndObject();
@@ -423,7 +423,7 @@ namespace GrapeCity.Documents.Excel
         private static void WritePivotTableStyleSerialization(WorkbookDocument book, TableStyleDefinition style, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            writer.wu("name", style.Name);
+            writer.WriteProperty("name", style.Name);
             foreach (TableStyleElement2 element in style.Elements)
             {
                 string text = string.Empty;
@@ -535,7 +535,7 @@ namespace GrapeCity.Documents.Excel
                     writer.EndProperty();
                     if (hasStripSize)
                     {
-                        writer.wu(stripeTag, (double)stripeSize);
+                        writer.WriteProperty(stripeTag, (double)stripeSize);
                     }
                 }
             }
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Excel
         {
             writer.StartObject();
             string n = style.Name;
-            writer.wu("name", n);
+            writer.WriteProperty("name", n);
             foreach (TableStyleElement2 element in style.Elements)
             {
                 string text = "";
@@ -624,7 +624,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (format.Font.g != ThemeFont.None)
                     {
-                        writer.wu("themeFont", format.Font.g == ThemeFont.Major ? "Headings" : "Body");
+                        writer.WriteProperty("themeFont", format.Font.g == ThemeFont.Major ? "Headings" : "Body");
                     }
                 }
 
@@ -662,7 +662,7 @@ namespace GrapeCity.Documents.Excel
             foreach (SparklineEx item in book.Comments2.at)
             {
                 writer.StartObject();
-                writer.wu("typeName", item.a);
+                writer.WriteProperty("typeName", item.a);
                 writer.EndObject();
             }
 
@@ -676,7 +676,7 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             foreach (KeyValuePair<string, string> pattern in book.Comments2.ay)
             {
-                writer.wu(pattern.Key, pattern.Value);
+                writer.WriteProperty(pattern.Key, pattern.Value);
             }
             writer.EndObject();
             writer.EndProperty();
@@ -732,18 +732,18 @@ namespace GrapeCity.Documents.Excel
                         slicerCache.tableState.Key = table.Name;
                         slicerCache.tableState.Label = column.Name;
                         writer.StartObject();
-                        writer.wu("name", slicerCache.Name);
-                        writer.wu("sourceName", slicerCache.SourceName);
-                        writer.wu("tableName", slicerCache.tableState.Key);
-                        writer.wu("columnName", slicerCache.tableState.Label);
+                        writer.WriteProperty("name", slicerCache.Name);
+                        writer.WriteProperty("sourceName", slicerCache.SourceName);
+                        writer.WriteProperty("tableName", slicerCache.tableState.Key);
+                        writer.WriteProperty("columnName", slicerCache.tableState.Label);
                         // Sort order is written 1-based. The readers map 1 and 2 back and ignore
                         // other values.
-                        writer.wu("sortOrder", (int)slicerCache.tableState.SortOrder + 1);
+                        writer.WriteProperty("sortOrder", (int)slicerCache.tableState.SortOrder + 1);
                         // The stored flag is inverted: isCustomized is the opposite of
                         // showNoDataItems.
-                        writer.wu("showNoDataItems", !slicerCache.isCustomized);
-                        writer.wu("showNoDataItemsInLast", slicerCache.ShowNoDataItems);
-                        writer.wu("visuallyNoDataItems", slicerCache.ApplyFilter);
+                        writer.WriteProperty("showNoDataItems", !slicerCache.isCustomized);
+                        writer.WriteProperty("showNoDataItemsInLast", slicerCache.ShowNoDataItems);
+                        writer.WriteProperty("visuallyNoDataItems", slicerCache.ApplyFilter);
                         writer.EndObject();
                     }
                 }
@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Excel
         private static void WriteTableStyleSerialization(WorkbookDocument book, TableStyleDefinition style, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            writer.wu("name", style.Name);
+            writer.WriteProperty("name", style.Name);
             foreach (TableStyleElement2 element in style.Elements)
             {
                 string text = string.Empty;
@@ -840,7 +840,7 @@ namespace GrapeCity.Documents.Excel
                     writer.EndProperty();
                     if (hasStripSize)
                     {
-                        writer.wu(stripeTag, (double)stripeSize);
+                        writer.WriteProperty(stripeTag, (double)stripeSize);
                     }
                 }
             }
@@ -974,9 +974,9 @@ namespace GrapeCity.Documents.Excel
                 if (slicerCache.tableState == null)
                 {
                     writer.StartObject();
-                    writer.wu("name", slicerCache.Name);
-                    writer.wu("sourceName", slicerCache.SourceName);
-                    writer.wu("pivotCacheId", slicerCache.sortState.CacheId);
+                    writer.WriteProperty("name", slicerCache.Name);
+                    writer.WriteProperty("sourceName", slicerCache.SourceName);
+                    writer.WriteProperty("pivotCacheId", slicerCache.sortState.CacheId);
                     writer.WritePropertyName("pivotTables");
                     writer.StartArray();
                     if (slicerCache.Sources != null)
@@ -984,8 +984,8 @@ namespace GrapeCity.Documents.Excel
                         for (int j = 0; j < slicerCache.Sources.Count; j++)
                         {
                             writer.StartObject();
-                            writer.wu("tabId", slicerCache.Sources[j].SheetIndex);
-                            writer.wu("name", slicerCache.Sources[j].TableName);
+                            writer.WriteProperty("tabId", slicerCache.Sources[j].SheetIndex);
+                            writer.WriteProperty("name", slicerCache.Sources[j].TableName);
                             writer.EndObject();
                         }
                     }
@@ -998,18 +998,18 @@ namespace GrapeCity.Documents.Excel
                         for (int k = 0; k < slicerCache.sortState.ItemStates.Count; k++)
                         {
                             writer.StartObject();
-                            writer.wu("x", slicerCache.sortState.ItemStates[k].ItemIndex);
-                            writer.wu("s", slicerCache.sortState.ItemStates[k].Selected);
-                            writer.wu("nd", slicerCache.sortState.ItemStates[k].HasNoData);
+                            writer.WriteProperty("x", slicerCache.sortState.ItemStates[k].ItemIndex);
+                            writer.WriteProperty("s", slicerCache.sortState.ItemStates[k].Selected);
+                            writer.WriteProperty("nd", slicerCache.sortState.ItemStates[k].HasNoData);
                             writer.EndObject();
                         }
                     }
                     writer.EndArray();
                     writer.EndProperty();
-                    writer.wu("sortOrder", (int)slicerCache.sortState.SortOrder + 1);
-                    writer.wu("showNoDataItems", !slicerCache.isCustomized);
-                    writer.wu("showNoDataItemsInLast", slicerCache.ShowNoDataItems);
-                    writer.wu("visuallyNoDataItems", slicerCache.ApplyFilter);
+                    writer.WriteProperty("sortOrder", (int)slicerCache.sortState.SortOrder + 1);
+                    writer.WriteProperty("showNoDataItems", !slicerCache.isCustomized);
+                    writer.WriteProperty("showNoDataItemsInLast", slicerCache.ShowNoDataItems);
+                    writer.WriteProperty("visuallyNoDataItems", slicerCache.ApplyFilter);
                     writer.EndObject();
                 }
             }
@@ -1033,48 +1033,48 @@ namespace GrapeCity.Documents.Excel
         private void WritePivotCache(PivotCache2 pivotCache, int index, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            writer.wu("cacheId", index);
-            writer.wu("pivotCacheId", pivotCache.cacheId);
+            writer.WriteProperty("cacheId", index);
+            writer.WriteProperty("pivotCacheId", pivotCache.cacheId);
             if (pivotCache.tableName != null)
-                writer.wu("sourceName", pivotCache.tableName);
+                writer.WriteProperty("sourceName", pivotCache.tableName);
             if (!pivotCache.IsCompact)
-                writer.wu("saveData", false);
-            writer.wu("refreshedBy", pivotCache.description);
+                writer.WriteProperty("saveData", false);
+            writer.WriteProperty("refreshedBy", pivotCache.description);
             // The OLE date is formatted with a literal Z. The value is not converted to UTC.
-            writer.wu("refreshedDate", DateTime.FromOADate(pivotCache.LastRefreshTime).ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"));
+            writer.WriteProperty("refreshedDate", DateTime.FromOADate(pivotCache.LastRefreshTime).ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"));
             if (pivotCache.saveData)
-                writer.wu("backgroundQuery", pivotCache.saveData);
-            writer.wu("createdVersion", pivotCache.DefaultPageSize);
-            writer.wu("refreshedVersion", pivotCache.DefaultColumnLimit);
+                writer.WriteProperty("backgroundQuery", pivotCache.saveData);
+            writer.WriteProperty("createdVersion", pivotCache.DefaultPageSize);
+            writer.WriteProperty("refreshedVersion", pivotCache.DefaultColumnLimit);
             if (!pivotCache.CanRefresh)
-                writer.wu("enableRefresh", false);
+                writer.WriteProperty("enableRefresh", false);
             if (pivotCache.refreshOnLoad)
-                writer.wu("invalid", true);
+                writer.WriteProperty("invalid", true);
             // This is written only when it is positive and no greater than the created version.
             if (pivotCache.MinimumRowCount > 0 && pivotCache.MinimumRowCount <= pivotCache.DefaultPageSize)
-                writer.wu("minRefreshableVersion", pivotCache.MinimumRowCount);
+                writer.WriteProperty("minRefreshableVersion", pivotCache.MinimumRowCount);
             if (pivotCache.version > 0)
-                writer.wu("missingItemsLimit", pivotCache.version);
+                writer.WriteProperty("missingItemsLimit", pivotCache.version);
             if (pivotCache.isRefreshable)
-                writer.wu("optimizeMemory", true);
-            writer.wu("recordCount", pivotCache.ItemIndexTable.ktb.Count);
+                writer.WriteProperty("optimizeMemory", true);
+            writer.WriteProperty("recordCount", pivotCache.ItemIndexTable.ktb.Count);
             if (pivotCache.isSharedCache)
-                writer.wu("refreshOnLoad", true);
+                writer.WriteProperty("refreshOnLoad", true);
             if (pivotCache.autoRefresh)
-                writer.wu("supportSubquery", true);
+                writer.WriteProperty("supportSubquery", true);
             if (pivotCache.showDrillIndicators)
-                writer.wu("supportAdvancedDrill", true);
+                writer.WriteProperty("supportAdvancedDrill", true);
             if (pivotCache.saveSourceData)
-                writer.wu("tupleCache", true);
+                writer.WriteProperty("tupleCache", true);
             if (pivotCache.isEnabled)
-                writer.wu("upgradeOnRefresh", true);
-            writer.wu("sourceType", StringHelper.ToCamelCase(pivotCache.cacheState.ToString()));
+                writer.WriteProperty("upgradeOnRefresh", true);
+            writer.WriteProperty("sourceType", StringHelper.ToCamelCase(pivotCache.cacheState.ToString()));
             if (pivotCache.cacheState == PivotSourceType.Worksheet)
             {
                 if (pivotCache.SheetName != null)
-                    writer.wu("sheet", pivotCache.SheetName);
+                    writer.WriteProperty("sheet", pivotCache.SheetName);
                 if (!pivotCache.Range.IsEmpty)
-                    writer.wu("ref", pivotCache.Range.ToString());
+                    writer.WriteProperty("ref", pivotCache.Range.ToString());
             }
             WriteFields(pivotCache.Fields, writer);
             WriteCalculatedItems(pivotCache.CalculatedItems, writer);
@@ -1097,7 +1097,7 @@ namespace GrapeCity.Documents.Excel
         private void WriteCalculatedItem(CellFilter item, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            writer.wu("formula", item.Text);
+            writer.WriteProperty("formula", item.Text);
             writer.WritePropertyName("pivotArea");
             SheetSerializer2.WritePivotArea(item.Filter, writer, false);
             writer.EndObject();
@@ -1120,8 +1120,8 @@ namespace GrapeCity.Documents.Excel
                     // fields are written by value.
                     if (field.IsRemoved)
                     {
-                        writer.wu("type", "x");
-                        writer.wu("value", itemIndex);
+                        writer.WriteProperty("type", "x");
+                        writer.WriteProperty("value", itemIndex);
                     }
                     else if (field.Entries.Count > itemIndex)
                     {
@@ -1129,29 +1129,29 @@ namespace GrapeCity.Documents.Excel
                         switch (item.kind)
                         {
                             case PivotAxisCode.Blank:
-                                writer.wu("type", "b");
-                                writer.wu("value", item.BoolValue);
+                                writer.WriteProperty("type", "b");
+                                writer.WriteProperty("value", item.BoolValue);
                                 break;
                             case PivotAxisCode.Data:
-                                writer.wu("type", "d");
+                                writer.WriteProperty("type", "d");
                                 // Record dates are written without a time part, while entity dates
                                 // in WriteEntities keep hh:mm:ss.
-                                writer.wu("value", item.DateValue.ToString("MM/dd/yyyy"));
+                                writer.WriteProperty("value", item.DateValue.ToString("MM/dd/yyyy"));
                                 break;
                             case PivotAxisCode.Error:
-                                writer.wu("type", "e");
-                                writer.wu("value", item.ErrorValue.ToString());
+                                writer.WriteProperty("type", "e");
+                                writer.WriteProperty("value", item.ErrorValue.ToString());
                                 break;
                             case PivotAxisCode.Multi:
-                                writer.wu("type", "m");
+                                writer.WriteProperty("type", "m");
                                 break;
                             case PivotAxisCode.None:
-                                writer.wu("type", "n");
-                                writer.wu("value", item.NumberValue);
+                                writer.WriteProperty("type", "n");
+                                writer.WriteProperty("value", item.NumberValue);
                                 break;
                             case PivotAxisCode.Sum:
-                                writer.wu("type", "s");
-                                writer.wu("value", item.TextValue);
+                                writer.WriteProperty("type", "s");
+                                writer.WriteProperty("value", item.TextValue);
                                 break;
                         }
                     }
@@ -1179,68 +1179,68 @@ namespace GrapeCity.Documents.Excel
         private void WriteField(PivotField field, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            writer.wu("name", StyleWriter.DecodeEscapedText(field.Name));
+            writer.WriteProperty("name", StyleWriter.DecodeEscapedText(field.Name));
             if (field.Caption != null)
-                writer.wu("caption", field.Caption);
+                writer.WriteProperty("caption", field.Caption);
             if (field.Formula != null)
-                writer.wu("formula", field.Formula);
+                writer.WriteProperty("formula", field.Formula);
             if (field.GroupLevel >= 0)
-                writer.wu("numFmtId", field.GroupLevel);
+                writer.WriteProperty("numFmtId", field.GroupLevel);
             if (!field.IsVisible)
-                writer.wu("databaseField", field.IsVisible);
+                writer.WriteProperty("databaseField", field.IsVisible);
             if (field.ColumnIndex > 0)
-                writer.wu("hierarchy", field.ColumnIndex);
+                writer.WriteProperty("hierarchy", field.ColumnIndex);
             if (field.RowIndex > 0)
-                writer.wu("level", field.RowIndex);
+                writer.WriteProperty("level", field.RowIndex);
             if (field.StartIndex > 0)
-                writer.wu("mappingCount", field.StartIndex);
+                writer.WriteProperty("mappingCount", field.StartIndex);
             if (field.IsHidden)
-                writer.wu("memberPropertyField", field.IsHidden);
+                writer.WriteProperty("memberPropertyField", field.IsHidden);
             if (field.DisplayName != null)
-                writer.wu("propertyName", field.DisplayName);
+                writer.WriteProperty("propertyName", field.DisplayName);
             if (field.IsDataField)
-                writer.wu("serverField", field.IsDataField);
+                writer.WriteProperty("serverField", field.IsDataField);
             if (field.Position > 0)
-                writer.wu("sqlType", field.Position);
+                writer.WriteProperty("sqlType", field.Position);
             if (!field.ShowBlank)
-                writer.wu("uniqueList", field.ShowBlank);
+                writer.WriteProperty("uniqueList", field.ShowBlank);
             if (!field.AllowDrillDown)
-                writer.wu("containsSemiMixedTypes", false);
+                writer.WriteProperty("containsSemiMixedTypes", false);
             if (!field.ShowItems)
-                writer.wu("containsNonDate", false);
+                writer.WriteProperty("containsNonDate", false);
             if (field.IsColumnField)
             {
                 // "containsDate" is set only when there is at least one entry that is not Multi.
                 if (field.Entries.Count > 1 || field.Entries.Count == 1 && field.Entries.First().kind != PivotAxisCode.Multi)
-                    writer.wu("containsDate", true);
+                    writer.WriteProperty("containsDate", true);
             }
             if (!field.ShowHeader)
-                writer.wu("containsString", false);
+                writer.WriteProperty("containsString", false);
             if (field.IsRowField)
-                writer.wu("containsBlank", true);
+                writer.WriteProperty("containsBlank", true);
             if (field.IsSubtotaled)
-                writer.wu("containsMixedTypes", true);
+                writer.WriteProperty("containsMixedTypes", true);
             // Fields with IsColumnField take the date branch below, so the numeric flags are
             // suppressed for them.
             if (field.IsFiltered && !field.IsColumnField)
-                writer.wu("containsNumber", true);
+                writer.WriteProperty("containsNumber", true);
             if (field.IsPageField && !field.IsColumnField)
-                writer.wu("containsInteger", true);
+                writer.WriteProperty("containsInteger", true);
             if (field.IsRemoved && field.IsSorted)
-                writer.wu("longText", false);
+                writer.WriteProperty("longText", false);
             if (field.IsColumnField)
             {
                 // MaxDate is written under "minDate" and MinDate under "maxDate". ReadFields makes
                 // the same swap, so a round trip keeps each value in place.
-                writer.wu("minDate", field.MaxDate.ToString("MM/dd/yyyy hh:mm:ss"));
-                writer.wu("maxDate", field.MinDate.ToString("MM/dd/yyyy hh:mm:ss"));
+                writer.WriteProperty("minDate", field.MaxDate.ToString("MM/dd/yyyy hh:mm:ss"));
+                writer.WriteProperty("maxDate", field.MinDate.ToString("MM/dd/yyyy hh:mm:ss"));
             }
             else if (field.IsFiltered || field.IsPageField)
             {
                 // The same crossed mapping applies here: MaxValue goes to "minValue". ReadFields
                 // reverses it.
-                writer.wu("minValue", field.MaxValue);
-                writer.wu("maxValue", field.MinValue);
+                writer.WriteProperty("minValue", field.MaxValue);
+                writer.WriteProperty("maxValue", field.MinValue);
             }
             if (field.IsRemoved)
             {
@@ -1259,28 +1259,28 @@ namespace GrapeCity.Documents.Excel
             writer.WritePropertyName("fieldGroup");
             writer.StartObject();
             if (group.GroupCount > 0)
-                writer.wu("par", group.GroupCount);
+                writer.WriteProperty("par", group.GroupCount);
             if (group.ParentIndex >= 0)
-                writer.wu("base", group.ParentIndex);
+                writer.WriteProperty("base", group.ParentIndex);
             if (group.IsAuto)
             {
-                writer.wu("hasRangeGroup", true);
+                writer.WriteProperty("hasRangeGroup", true);
                 if (!group.IsStartIncluded)
-                    writer.wu("autoStart", false);
+                    writer.WriteProperty("autoStart", false);
                 if (!group.IsEndIncluded)
-                    writer.wu("autoEnd", false);
+                    writer.WriteProperty("autoEnd", false);
                 if (group.Unit != GroupByType.Range)
-                    writer.wu("groupBy", StringHelper.ToCamelCase(group.Unit.ToString()));
+                    writer.WriteProperty("groupBy", StringHelper.ToCamelCase(group.Unit.ToString()));
                 if (group.MinimumValue > 0d)
-                    writer.wu("startNum", group.MinimumValue);
+                    writer.WriteProperty("startNum", group.MinimumValue);
                 if (group.MaximumValue > 0d)
-                    writer.wu("endNum", group.MaximumValue);
+                    writer.WriteProperty("endNum", group.MaximumValue);
                 // Dates are written as milliseconds since 1970-01-01. For example, 1970-01-02
                 // gives 86400000. ConvertToDate reverses this.
-                writer.wu("startDate", (group.StartDate - startDate).TotalMilliseconds);
-                writer.wu("endDate", (group.EndDate - startDate).TotalMilliseconds);
+                writer.WriteProperty("startDate", (group.StartDate - startDate).TotalMilliseconds);
+                writer.WriteProperty("endDate", (group.EndDate - startDate).TotalMilliseconds);
                 if (group.Step != 1d)
-                    writer.wu("groupInterval", group.Step);
+                    writer.WriteProperty("groupInterval", group.Step);
             }
             if (group.Indices.Count > 0)
             {
@@ -1307,31 +1307,31 @@ namespace GrapeCity.Documents.Excel
                 switch (item.kind)
                 {
                     case PivotAxisCode.Blank:
-                        writer.wu("type", "b");
-                        writer.wu("value", item.BoolValue);
+                        writer.WriteProperty("type", "b");
+                        writer.WriteProperty("value", item.BoolValue);
                         break;
                     case PivotAxisCode.Data:
-                        writer.wu("type", "d");
-                        writer.wu("value", item.DateValue.ToString("MM/dd/yyyy hh:mm:ss"));
+                        writer.WriteProperty("type", "d");
+                        writer.WriteProperty("value", item.DateValue.ToString("MM/dd/yyyy hh:mm:ss"));
                         break;
                     case PivotAxisCode.Error:
-                        writer.wu("type", "e");
-                        writer.wu("value", item.ErrorValue.ToString());
+                        writer.WriteProperty("type", "e");
+                        writer.WriteProperty("value", item.ErrorValue.ToString());
                         break;
                     case PivotAxisCode.Multi:
-                        writer.wu("type", "m");
+                        writer.WriteProperty("type", "m");
                         break;
                     case PivotAxisCode.None:
-                        writer.wu("type", "n");
-                        writer.wu("value", item.NumberValue);
+                        writer.WriteProperty("type", "n");
+                        writer.WriteProperty("value", item.NumberValue);
                         break;
                     case PivotAxisCode.Sum:
-                        writer.wu("type", "s");
-                        writer.wu("value", item.TextValue);
+                        writer.WriteProperty("type", "s");
+                        writer.WriteProperty("value", item.TextValue);
                         break;
                 }
                 if (item.IsSelected)
-                    writer.wu("isCalculatedItem", true);
+                    writer.WriteProperty("isCalculatedItem", true);
                 writer.EndObject();
             }
             writer.EndArray();
@@ -1388,7 +1388,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WritePropertyName(sheet.Name);
                     writer.StartObject();
-                    writer.wu("name", sheet.Name);
+                    writer.WriteProperty("name", sheet.Name);
                     writer.EndObject();
                 }
             }
@@ -1424,22 +1424,22 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             if (name.Caption.Equals("_xlnm.Print_Area", StringComparison.Ordinal))
             {
-                writer.wu("name", "Print_Area");
+                writer.WriteProperty("name", "Print_Area");
             }
             else
             {
-                writer.wu("name", name.Caption);
+                writer.WriteProperty("name", name.Caption);
             }
-            writer.wu("formula", names.GetRefersTo(name.Caption, false, FormulaFormat.Json));
+            writer.WriteProperty("formula", names.GetRefersTo(name.Caption, false, FormulaFormat.Json));
             // Row and column are always 0.
-            writer.wu("row", 0);
-            writer.wu("col", 0);
+            writer.WriteProperty("row", 0);
+            writer.WriteProperty("col", 0);
 
             if (!string.IsNullOrEmpty(name.Description))
             {
-                writer.wu("comment", name.Description);
+                writer.WriteProperty("comment", name.Description);
             }
-            writer.wu("isReadOnly", name.Hidden);
+            writer.WriteProperty("isReadOnly", name.Hidden);
             writer.EndObject();
         }
 
@@ -1478,32 +1478,32 @@ namespace GrapeCity.Documents.Excel
         private void WriteVisualConfig(WorkbookDocument book, JsonStreamWriter2 writer)
         {
             if (book.CurrentSheetView.ai != 0)
-                writer.wu("startSheetIndex", (double)book.CurrentSheetView.ai);
+                writer.WriteProperty("startSheetIndex", (double)book.CurrentSheetView.ai);
             if (!book.CurrentSheetView.w)
-                writer.wu("showHorizontalScrollbar", false);
+                writer.WriteProperty("showHorizontalScrollbar", false);
             if (!book.CurrentSheetView.x)
-                writer.wu("showVerticalScrollbar", false);
+                writer.WriteProperty("showVerticalScrollbar", false);
             // The ratio is stored in thousandths. The default 500 is omitted, and for example 250
             // is written as 0.25.
             if (book.CurrentSheetView.ah != 500)
-                writer.wu("tabStripRatio", book.CurrentSheetView.ah / 1000.0);
+                writer.WriteProperty("tabStripRatio", book.CurrentSheetView.ah / 1000.0);
             if (!book.CurrentSheetView.y)
-                writer.wu("tabStripVisible", false);
+                writer.WriteProperty("tabStripVisible", false);
 
             if (!book.CurrentSheetView.al.j)
-                writer.wu(AllowSheetReorderTag, false);
+                writer.WriteProperty(AllowSheetReorderTag, false);
             if (!book.CurrentSheetView.al.k)
-                writer.wu(NewTabVisibleTag, false);
+                writer.WriteProperty(NewTabVisibleTag, false);
             if (book.CurrentSheetView.al.l != VisibilityMode.Auto)
-                writer.wu("allSheetsListVisible", (int)book.CurrentSheetView.al.l);
+                writer.WriteProperty("allSheetsListVisible", (int)book.CurrentSheetView.al.l);
             if (!book.CurrentSheetView.al.i)
-                writer.wu(TabEditableTag, false);
+                writer.WriteProperty(TabEditableTag, false);
             if (!book.CurrentSheetView.al.h)
-                writer.wu(TabNavigationVisibleTag, false);
+                writer.WriteProperty(TabNavigationVisibleTag, false);
             if (book.CurrentSheetView.al.m != SpreadJSTabStripPosition.Bottom)
-                writer.wu(TabStripPositionTag, book.CurrentSheetView.al.m);
+                writer.WriteProperty(TabStripPositionTag, book.CurrentSheetView.al.m);
             if (book.CurrentSheetView.al.n != 80)
-                writer.wu(TabStripWidthTag, book.CurrentSheetView.al.n);
+                writer.WriteProperty(TabStripWidthTag, book.CurrentSheetView.al.n);
         }
 
         private void WriteExternalReferences(WorkbookDocument book, JsonStreamWriter2 writer)

@@ -4303,7 +4303,7 @@ namespace GrapeCity.Documents.Excel
       // These cultures use the library's own number and date parsers. Any other culture falls back
       // to TimeSpan.TryParse and then DateTime.TryParse. The time-span check runs first, so text
       // that parses as both is taken as a time span.
-      if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.Culture == System.Globalization.CultureInfo.InvariantCulture)
+      if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.cc == System.Globalization.CultureInfo.InvariantCulture)
       {
         if (this.numberParser.TryParseNumber(text, out value, out format, d))
           return true;

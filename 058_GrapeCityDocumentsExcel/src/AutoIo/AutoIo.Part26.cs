@@ -1,9 +1,8 @@
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using Newtonsoft.Json;
-using System;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using Newtonsoft.Json;
+    using System;
 	/// <summary>
 	/// Provides methods for reading JSON into the class model.
 	/// </summary>

@@ -1,8 +1,8 @@
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.ChartEx;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.ChartEx;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
     internal partial class ChartExJsonWriter
     {
         /// <summary>

@@ -1,9 +1,8 @@
-using System;
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 
 internal partial class ChartJsonReader

@@ -1,7 +1,7 @@
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Chart;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Chart;
     internal partial class ChartJsonReader
     {
 

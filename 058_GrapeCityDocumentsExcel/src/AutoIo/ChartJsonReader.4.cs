@@ -1,10 +1,9 @@
-using System;
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using GrapeCity.Documents.Excel;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using GrapeCity.Documents.Excel;
     internal partial class ChartJsonReader
     {
         /// <summary>

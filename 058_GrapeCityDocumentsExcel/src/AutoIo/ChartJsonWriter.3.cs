@@ -1,9 +1,8 @@
-using GrapeCity.Documents.Excel.AutoIo.Chart;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using Newtonsoft.Json;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Chart;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using Newtonsoft.Json;
 		internal partial class ChartJsonWriter
 		{
 			/// <summary>

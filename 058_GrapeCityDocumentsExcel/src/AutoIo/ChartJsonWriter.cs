@@ -1,8 +1,7 @@
-using GrapeCity.Documents.Excel.AutoIo.Chart;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using Newtonsoft.Json;
-
 namespace GrapeCity.Documents.Excel.AutoIo {
+    using GrapeCity.Documents.Excel.AutoIo.Chart;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using Newtonsoft.Json;
 
 internal partial class ChartJsonWriter
 {

@@ -1,9 +1,8 @@
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.AutoIo.Colors;
-using Newtonsoft.Json;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.AutoIo.Colors;
+    using Newtonsoft.Json;
     /// <summary>
     /// Writes color sets as nested JSON objects. Each writer writes JSON null for a null argument,
     /// so a caller can write a property name and pass the value straight in: a value always follows

@@ -1,8 +1,7 @@
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
 	internal partial class ChartExJsonWriter
 	{
 		/// <summary>

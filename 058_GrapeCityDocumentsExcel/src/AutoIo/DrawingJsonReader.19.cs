@@ -1,10 +1,9 @@
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.AutoIo.ChartEx;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using Newtonsoft.Json;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.AutoIo.ChartEx;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using Newtonsoft.Json;
 	internal partial class DrawingJsonReader
 	{
 		/// <summary>

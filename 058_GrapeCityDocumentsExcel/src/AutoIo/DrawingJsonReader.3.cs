@@ -1,10 +1,9 @@
-using GrapeCity.Documents.Excel.AutoIo;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using Newtonsoft.Json;
-using System;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using Newtonsoft.Json;
+    using System;
     internal partial class DrawingJsonReader
     {
 

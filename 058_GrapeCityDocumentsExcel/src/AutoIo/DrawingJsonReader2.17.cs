@@ -1,9 +1,9 @@
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using Newtonsoft.Json;
-using System;
-using System.Collections.Generic;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using Newtonsoft.Json;
+    using System;
+    using System.Collections.Generic;
 	internal partial class DrawingJsonReader2
 	{
 		private static void AppendColorChoices(JsonReader jr, List<PartFormats> list, UnknownValueHandler serializer)

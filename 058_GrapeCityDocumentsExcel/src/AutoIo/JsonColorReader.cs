@@ -1,8 +1,7 @@
-using System;
-using GrapeCity.Documents.Excel.AutoIo.Colors;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using GrapeCity.Documents.Excel.AutoIo.Colors;
     /// <summary>
     /// Reads colour styles, colour choices and their adjustments from JSON one token at a time.
     /// Every object reader keeps the same contract. It starts on the object's StartObject, or on a

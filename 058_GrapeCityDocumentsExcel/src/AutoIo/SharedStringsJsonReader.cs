@@ -1,11 +1,9 @@
-using Newtonsoft.Json;
-using System;
-using System.Collections.Generic;
-
-using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json;
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
   /// <summary>
   /// Deserializer for `SjsSharedStrings`.
   /// </summary>

@@ -1,10 +1,8 @@
-using Newtonsoft.Json;
-using System.Collections.Generic;
-
-using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.AutoIo.SharedStrings;
   /// <summary>
   /// Serializer for `SjsSharedStrings`.
   /// </summary>

@@ -1,10 +1,9 @@
-using System;
-using System.Collections.Generic;
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using System.Collections.Generic;
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
     internal partial class StyleJsonReader
     {
         /// <summary>

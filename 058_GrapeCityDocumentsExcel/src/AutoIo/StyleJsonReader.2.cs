@@ -1,9 +1,8 @@
-using System;
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
 	internal partial class StyleJsonReader
 	{
 		private static void ReadStyleProperties(JsonReader reader, StyleOptions3 style, UnknownValueHandler handler)

@@ -1,10 +1,9 @@
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using Newtonsoft.Json;
-using System;
-using System.Collections.Generic;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using Newtonsoft.Json;
+    using System;
+    using System.Collections.Generic;
     #region Reading
 
     partial class StyleJsonReader

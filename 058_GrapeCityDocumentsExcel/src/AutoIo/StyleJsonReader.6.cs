@@ -1,9 +1,8 @@
-using System;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using Newtonsoft.Json;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using Newtonsoft.Json;
     internal partial class StyleJsonReader
     {
         /// <summary>

@@ -1,12 +1,11 @@
-using System;
-using System.Linq;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using System.Linq;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
   internal partial class StyleJsonReader2
   {
     /// <summary>

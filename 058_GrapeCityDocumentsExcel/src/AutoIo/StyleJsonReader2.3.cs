@@ -1,8 +1,7 @@
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using System;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using System;
 	internal partial class StyleJsonReader2
 	{
 		/// <summary>

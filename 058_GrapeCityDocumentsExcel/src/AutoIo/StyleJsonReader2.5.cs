@@ -1,8 +1,7 @@
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
     internal partial class StyleJsonReader2
     {
         /// <summary>

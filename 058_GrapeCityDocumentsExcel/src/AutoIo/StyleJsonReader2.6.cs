@@ -1,10 +1,9 @@
-using System;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
 	internal partial class StyleJsonReader2
 	{
 		/// <summary>

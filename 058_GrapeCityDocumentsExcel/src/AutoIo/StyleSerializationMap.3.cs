@@ -1,11 +1,10 @@
-using System;
-using GrapeCity.Documents.Excel.AutoIo;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using GrapeCity.Documents.Excel.AutoIo;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
     internal partial class StyleSerializationMap : SourceGenerator
     {
         private sealed partial class DelegateCache

@@ -1,8 +1,8 @@
-using System;
-using Newtonsoft.Json.Linq;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using Newtonsoft.Json.Linq;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
 	internal partial class StyleSerializationMap : SourceGenerator
 	{
 		private sealed partial class DelegateCache

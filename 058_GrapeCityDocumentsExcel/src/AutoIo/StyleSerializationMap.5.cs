@@ -1,8 +1,7 @@
-using Newtonsoft.Json.Linq;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using Newtonsoft.Json.Linq;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
     internal partial class StyleSerializationMap : SourceGenerator
     {
         private sealed partial class DelegateCache

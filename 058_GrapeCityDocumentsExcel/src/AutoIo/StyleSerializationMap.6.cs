@@ -1,7 +1,6 @@
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
     internal partial class StyleSerializationMap : SourceGenerator
     {
         private sealed partial class DelegateCache

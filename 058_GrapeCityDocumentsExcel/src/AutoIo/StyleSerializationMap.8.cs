@@ -1,11 +1,10 @@
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-using Newtonsoft.Json.Linq;
-using System;
-using System.Collections.Generic;
-using System.Linq.Expressions;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
+    using Newtonsoft.Json.Linq;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq.Expressions;
     internal partial class StyleSerializationMap : SourceGenerator
     {
         private sealed partial class DelegateCache

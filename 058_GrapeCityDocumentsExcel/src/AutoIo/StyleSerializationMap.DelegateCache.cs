@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using System.Linq.Expressions;
-using Newtonsoft.Json.Linq;
-using GrapeCity.Documents.Excel.AutoIo.Styles;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Linq.Expressions;
+    using Newtonsoft.Json.Linq;
+    using GrapeCity.Documents.Excel.AutoIo.Styles;
     internal partial class StyleSerializationMap : SourceGenerator
     {
         private sealed partial class DelegateCache

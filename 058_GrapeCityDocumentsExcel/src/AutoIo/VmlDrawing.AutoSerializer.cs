@@ -1,10 +1,11 @@
 #pragma warning disable
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.AutoIo.VmlDrawing;
-using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    #pragma warning disable
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.AutoIo.VmlDrawing;
+    using Newtonsoft.Json;
     /// <summary>
     /// Writes each drawing model type as one JSON object. A null object becomes JSON null. A null
     /// member is left out of the object entirely, so the reader must treat a missing key as "not

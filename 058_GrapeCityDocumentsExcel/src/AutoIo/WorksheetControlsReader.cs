@@ -1,11 +1,9 @@
-using System;
-using System.Collections.Generic;
-
-using GrapeCity.Documents.Excel.AutoIo.WorksheetControls;
-using Newtonsoft.Json;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.AutoIo.WorksheetControls;
+    using Newtonsoft.Json;
     /// <summary>
     /// Turns the JSON tokens for a worksheet's alternate content and form controls into typed
     /// objects. Each object type has one Read/Populate pair and each array type has one list/items

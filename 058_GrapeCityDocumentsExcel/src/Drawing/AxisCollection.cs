@@ -212,11 +212,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             List<int> seriesIds = ChartTypeHelper.GetSeriesIds(container);
             // Each of these three finds the first model of its kind whose id is among this group's
             // axes and also among the series ids.
-            SeriesDetailExtended categoryModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is SeriesDetailExtended && axisIds.Contains (x.BaseExtensions.b) && seriesIds.Contains (x.BaseExtensions.b)))
+            SeriesDetailExtended categoryModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is SeriesDetailExtended && axisIds.Contains (x.BaseExtensions.Count) && seriesIds.Contains (x.BaseExtensions.Count)))
             as SeriesDetailExtended;
-            ChartBinding valueModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && axisIds.Contains (x.BaseExtensions.b) && seriesIds.Contains (x.BaseExtensions.b))) 
+            ChartBinding valueModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && axisIds.Contains (x.BaseExtensions.Count) && seriesIds.Contains (x.BaseExtensions.Count))) 
             as ChartBinding;
-            ShapeBinding secondaryModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ShapeBinding && axisIds.Contains (x.BaseExtensions.b) && seriesIds.Contains (x.BaseExtensions.b)))
+            ShapeBinding secondaryModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ShapeBinding && axisIds.Contains (x.BaseExtensions.Count) && seriesIds.Contains (x.BaseExtensions.Count)))
             as ShapeBinding;
             ChartBinding crossModel = null;
             ChartAxis axis = this.FindAxis(AxisType.Category, group);
@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // The cross model is the value binding that points at the found model. If more
                 // than one kind is found, the last match, in the order category, value, shape,
                 // wins.
-                crossModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && x.BaseExtensions.b == categoryModel.Extensions.b)) as ChartBinding;
+                crossModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && x.BaseExtensions.Count == categoryModel.Extensions.Count)) as ChartBinding;
             }
             if(valueModel != null)
             {
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     axis.Apply(valueModel, context);
                 }
-                crossModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && x.BaseExtensions.b == valueModel.Extensions.b)) as ChartBinding;
+                crossModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && x.BaseExtensions.Count == valueModel.Extensions.Count)) as ChartBinding;
             }
             if(secondaryModel != null)
             {
@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     axis.Apply(secondaryModel, context);
                 }
-                crossModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && x.BaseExtensions.b == secondaryModel.Extensions.b)) as ChartBinding;
+                crossModel = container.Links.Find(new Predicate<SeriesFormatDetail>((SeriesFormatDetail x) => (object)x is ChartBinding && x.BaseExtensions.Count == secondaryModel.Extensions.Count)) as ChartBinding;
             }
             if(crossModel != null)
             {

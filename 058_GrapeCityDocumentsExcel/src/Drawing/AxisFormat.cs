@@ -1,7 +1,6 @@
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     /// <summary>
     /// Line and fill format of an axis, kept as an EntryList model.
     /// </summary>

@@ -1,13 +1,12 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 #nullable enable
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
   /// <summary>
   /// Represents the axis on a chart.
   /// </summary>

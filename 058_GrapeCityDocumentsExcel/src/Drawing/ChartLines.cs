@@ -1,8 +1,7 @@
-using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     /// <summary>
     /// Formatting node for one kind of line inside a chart group. The kind given at construction
     /// picks the default format and decides which group flag Delete clears.

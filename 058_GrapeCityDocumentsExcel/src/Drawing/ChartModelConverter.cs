@@ -813,7 +813,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.TextRuns[0].Items6.Add(series);
                                 }
-                                main.TextRuns[0].Items6.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.TextRuns[0].Items6.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -839,7 +839,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.Bookmarks[0].Items5.Add(series);
                                 }
-                                main.Bookmarks[0].Items5.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.Bookmarks[0].Items5.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -859,7 +859,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.Controls[0].Items8.Add(series);
                                 }
-                                main.Controls[0].Items8.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.Controls[0].Items8.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -879,7 +879,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.Slicers[0].Items7.Add(series);
                                 }
-                                main.Slicers[0].Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.Slicers[0].Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -905,7 +905,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.Pictures[0].Items2.Add(series);
                                 }
-                                main.Pictures[0].Items2.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.Pictures[0].Items2.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -923,7 +923,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     ((OOModels.ChartSeriesElement)main.Buttons[0]).Items7.Add(series);
                                 }
-                                ((OOModels.ChartSeriesElement)main.Buttons[0]).Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                ((OOModels.ChartSeriesElement)main.Buttons[0]).Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.Textboxes[0].Items7.Add(series);
                                 }
-                                main.Textboxes[0].Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.Textboxes[0].Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -965,7 +965,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 {
                                     main.Shapes[0].Items4.Add(series);
                                 }
-                                main.Shapes[0].Items4.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+                                main.Shapes[0].Items4.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
                             }
                         }
                     }
@@ -1179,7 +1179,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            element.Items5.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+            element.Items5.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
             switch (chartType)
             {
                 case ChartType.ColumnStacked: 
@@ -1407,7 +1407,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            element.Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+            element.Items7.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
             var group = this.chart.GetChartGroup(chartType, axisGroup);
             if (group != null)
             {
@@ -1457,7 +1457,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            element.Items6.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+            element.Items6.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
             switch (chartType)
             {
                 case ChartType.AreaStacked: 
@@ -1499,7 +1499,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            element.Items4.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+            element.Items4.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
             // Radar and RadarMarkers both save with the marker style; only RadarFilled saves as
             // filled.
             if (chartType == ChartType.Radar)
@@ -1566,7 +1566,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            element.Items3.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+            element.Items3.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
             var group = this.chart.GetChartGroup(chartType, axisGroup);
             if (group != null)
             {
@@ -1598,7 +1598,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
             }
-            element.Items8.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.b - ((OOModels.PlotAreaModel)y).SecondaryAxis.b); });
+            element.Items8.Sort((x, y) => { return (int)(((OOModels.PlotAreaModel)x).SecondaryAxis.Index - ((OOModels.PlotAreaModel)y).SecondaryAxis.Index); });
             var group = this.chart.GetChartGroup(chartType, axisGroup);
             if (group != null)
             {

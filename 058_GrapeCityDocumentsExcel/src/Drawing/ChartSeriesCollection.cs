@@ -1871,7 +1871,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					else if (group is LegendElement)
 					{
 						LegendElement lineGroup = (LegendElement)group;
-						AxisGroup axisGroup = primaryAxisIds.Contains(((ChartGroupBase)lineGroup).Items[0].b) ? AxisGroup.Primary : AxisGroup.Secondary;
+						AxisGroup axisGroup = primaryAxisIds.Contains(((ChartGroupBase)lineGroup).Items[0].Count) ? AxisGroup.Primary : AxisGroup.Secondary;
 						foreach (var ser in lineGroup.Children)
 						{
 							ChartSeries series = new ChartSeries(this, ChartType.Line, axisGroup, index);
@@ -1882,7 +1882,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					}
 					else if (group != null)
 					{
-						AxisGroup axisGroup = primaryAxisIds.Contains(group.Items[0].b) ? AxisGroup.Primary : AxisGroup.Secondary;
+						AxisGroup axisGroup = primaryAxisIds.Contains(group.Items[0].Count) ? AxisGroup.Primary : AxisGroup.Secondary;
 						ChartType groupType = ChartType.Combo;
 						bool isHomo = true;
 						foreach (var ser in group.Children)

@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System.Linq;
-using GrapeCity.Documents.Excel.Resources;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System.Linq;
+    using GrapeCity.Documents.Excel.Resources;
     /// <summary>
     /// 连接符
     /// </summary>

@@ -1,12 +1,9 @@
-using System;
-using System.Collections.Generic;
-
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
-using GrapeCity.Documents.Excel.Drawing;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using GrapeCity.Documents.Excel.Drawing;
     internal class ErrorBarModel : ChartFormatHolder<enk>, IConverter<SeriesRoot>
     {
         private readonly ChartSeries series;

@@ -3094,12 +3094,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Only the base-extension id of each remaining entry is collected. The entries'
                 // Extensions ids are not added to the secondary list.
-                var axes = chartSpace.Links.FindAll(axis => axis != null && !result.Contains(axis.BaseExtensions.b));
+                var axes = chartSpace.Links.FindAll(axis => axis != null && !result.Contains(axis.BaseExtensions.Count));
                 if (axes != null)
                 {
                     foreach (var axis in axes)
                     {
-                        secondaryAxisIDs.Add(axis.BaseExtensions.b);
+                        secondaryAxisIDs.Add(axis.BaseExtensions.Count);
                     }
                 }
             }
@@ -3123,12 +3123,12 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var chartAxes = chartSpace.Links[0];
                 if (chartAxes.BaseExtensions != null)
                 {
-                    axisIDs.Add(chartAxes.BaseExtensions.b);
+                    axisIDs.Add(chartAxes.BaseExtensions.Count);
                 }
 
                 if (chartAxes.Extensions != null)
                 {
-                    axisIDs.Add(chartAxes.Extensions.b);
+                    axisIDs.Add(chartAxes.Extensions.Count);
                 }
             }
 
@@ -3149,7 +3149,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (chart != null && chart.Items != null && chart.Items.Count > 0)
                 {
-                    seriesAxisIds.Add(chart.Items[0].b);
+                    seriesAxisIds.Add(chart.Items[0].Count);
                 }
             }
 

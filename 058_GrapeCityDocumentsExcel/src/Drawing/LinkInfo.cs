@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		public LinkTarget Target
+		public LinkTarget2 Target
 		{
 			get
 			{
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			get {
 				// True only while every member is null. An empty string counts as set, so a link
 				// with Text = "" is not empty. Target is compared by reference only, so a
-				// LinkTarget whose own fields are all unset still makes the link non-empty.
+				// LinkTarget2 whose own fields are all unset still makes the link non-empty.
 				return this.Address == null && this.SubAddress == null && this.ScreenTip == null && this.TargetFrame == null && this.Text == null && this.Label == null && this.Notes == null && this.Target == null;
 			}
 		}
@@ -124,6 +124,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private string notes;
 
-		private LinkTarget target;
+		private LinkTarget2 target;
 	}
 }

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 	/// Structured target of a link. Index defaults to 0 and the strings default to null. This class
 	/// has no Clone, so copying a LinkInfo by reference shares its target.
 	/// </summary>
-	internal class LinkTarget
+	internal class LinkTarget2
 	{
 		public string Kind
 		{

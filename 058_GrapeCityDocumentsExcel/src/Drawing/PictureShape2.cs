@@ -1,9 +1,8 @@
-using System;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using GrapeCity.Documents.Excel.Resources;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using GrapeCity.Documents.Excel.Resources;
 	/// <summary>
 	/// Picture shape that is read from and written to legacy drawing markup, with its image kept as
 	/// raw bytes.

@@ -1,9 +1,7 @@
-using System.Collections.Generic;
-
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
 	internal partial class PresetGeometryFactory
 	{
 		private ChartModel CreateAdjustableGeometry5()

@@ -1,9 +1,9 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
 #pragma warning disable CS0109
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
 internal partial class PresetGeometryFactory
 {		
 	private ChartModel CreateRoundRectGeometry8()

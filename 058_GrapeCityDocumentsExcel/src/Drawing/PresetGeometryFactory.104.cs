@@ -1,7 +1,8 @@
+namespace GrapeCity.Documents.Excel.Drawing;
 using System;
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
-namespace GrapeCity.Documents.Excel.Drawing;
+
 
 internal partial class PresetGeometryFactory
 {

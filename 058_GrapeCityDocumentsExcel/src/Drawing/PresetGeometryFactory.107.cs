@@ -1,8 +1,7 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory {
         /// <summary>
         /// Builds the guide-based definition of a scroll with curled ends, using the

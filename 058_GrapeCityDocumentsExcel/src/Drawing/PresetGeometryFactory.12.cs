@@ -1,11 +1,11 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel;
-using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using GrapeCity.Documents.Drawing;
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel;
+    using GrapeCity.Documents.Excel.Drawing;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using GrapeCity.Documents.Drawing;
     internal partial class PresetGeometryFactory
     {
 		/// <summary>

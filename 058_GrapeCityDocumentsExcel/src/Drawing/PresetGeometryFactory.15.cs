@@ -1,9 +1,8 @@
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System;
-using System.Collections.Generic;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System;
+    using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
         /// <summary>

@@ -1,10 +1,9 @@
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
     internal partial class PresetGeometryFactory
     {
         /// <summary>

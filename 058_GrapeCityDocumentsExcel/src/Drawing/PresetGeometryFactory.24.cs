@@ -1,12 +1,10 @@
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Xml.Serialization;
-
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Xml.Serialization;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory
     {
         /// <summary>

@@ -1,7 +1,7 @@
+namespace GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System.Collections.Generic;
 
-namespace GrapeCity.Documents.Excel.Drawing;
 
 internal partial class PresetGeometryFactory
 {

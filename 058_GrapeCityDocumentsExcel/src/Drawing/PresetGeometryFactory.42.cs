@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory
     {
         /// <summary>

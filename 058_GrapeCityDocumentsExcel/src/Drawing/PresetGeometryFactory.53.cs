@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel;
-using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel;
+    using GrapeCity.Documents.Excel.Drawing;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory
     {
         /// <summary>

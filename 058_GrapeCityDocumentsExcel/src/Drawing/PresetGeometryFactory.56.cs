@@ -1,7 +1,6 @@
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing {
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
   internal partial class PresetGeometryFactory {
 
     /// <summary>

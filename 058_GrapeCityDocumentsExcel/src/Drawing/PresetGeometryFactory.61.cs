@@ -1,10 +1,9 @@
-using System;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 #nullable disable
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
   
 internal partial class PresetGeometryFactory
 {

@@ -1,8 +1,7 @@
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System.Collections.Generic;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
         public static PresetGeometryFactory Instance { get; }

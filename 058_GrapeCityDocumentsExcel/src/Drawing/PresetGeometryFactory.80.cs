@@ -1,12 +1,11 @@
-using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using GrapeCity.Documents.Text;
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Common;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using GrapeCity.Documents.Text;
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
     internal partial class PresetGeometryFactory
     {
         public static PresetGeometryFactory Instance { get; }

@@ -1,8 +1,8 @@
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System;
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System;
     internal partial class PresetGeometryFactory
     {
         /// <summary>

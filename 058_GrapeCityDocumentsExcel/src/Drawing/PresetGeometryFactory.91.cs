@@ -1,10 +1,9 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System.IO.Compression;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System.IO.Compression;
     internal partial class PresetGeometryFactory
     {
         #region CreateRoundRectGeometry7

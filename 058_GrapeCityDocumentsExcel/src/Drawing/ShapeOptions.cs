@@ -1,7 +1,6 @@
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
 	/// <summary>
 	/// Holds the options of one drawing item. Every property is a plain field accessor with no
 	/// validation, so range checks belong to the callers.

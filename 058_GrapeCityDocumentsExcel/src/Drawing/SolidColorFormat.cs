@@ -1,12 +1,11 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using GrapeCity.Documents.Svg;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using GrapeCity.Documents.Svg;
   /// <summary>
   /// Solid color setting that inherits each property from a parent format unless it has its own
   /// flag set, and converts to and from chart, shape, trendline and ColorData models.

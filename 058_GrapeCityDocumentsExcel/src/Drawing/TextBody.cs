@@ -1,10 +1,9 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
   /// <summary>
   /// The text of a shape or chart: its paragraphs, default font, rotation, direction, wrapping,
   /// vertical anchor and insets, converted to and from ShapeContainer.

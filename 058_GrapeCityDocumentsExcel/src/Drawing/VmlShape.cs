@@ -1,9 +1,8 @@
-using System;
-using System.IO;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.IO;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
   /// <summary>
   /// VML形状
   /// </summary>

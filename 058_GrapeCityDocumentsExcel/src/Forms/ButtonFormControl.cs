@@ -1,10 +1,9 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Forms
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     /// <summary>
     /// Push button whose alignment, orientation and button flags are stored in two places, the
     /// drawing-part text body and the legacy shape; each setter writes both so they stay in sync.

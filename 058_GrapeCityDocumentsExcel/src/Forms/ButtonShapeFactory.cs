@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel.Forms
             ChartSeriesOptions3 seriesOptions = chartOptions.SoftEdgeFormat;
             seriesOptions.SeriesIndex = 9525L;
             seriesOptions.BorderOptions = new BorderOptions();
-            seriesOptions.BorderOptions.Border.b = 800000;
+            seriesOptions.BorderOptions.Border.Value = 800000;
             seriesOptions.ValueTrackerA = new ValueTracker();
             seriesOptions.ValueTrackerB = new ValueTracker();
             definition.ExtraData = new ShapeContainer();
@@ -222,8 +222,8 @@ namespace GrapeCity.Documents.Excel.Forms
             // Target is created only when it is missing, so an existing target is reused and its
             // fields are overwritten.
             if (e.Target == null)
-                e.Target = new LinkTarget();
-            LinkTarget target = e.Target;
+                e.Target = new LinkTarget2();
+            LinkTarget2 target = e.Target;
             target.Kind = this.FontName();
             target.Index = 220;
             target.Prefix = "#000000";

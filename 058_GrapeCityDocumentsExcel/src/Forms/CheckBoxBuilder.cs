@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Forms
         Payload = new byte[3]
       };
       shadowOptions.BorderOptions = new BorderOptions();
-      shadowOptions.BorderOptions.Border.b = 800000;
+      shadowOptions.BorderOptions.Border.Value = 800000;
       shadowOptions.ValueTrackerA = new ValueTracker();
       shadowOptions.ValueTrackerB = new ValueTracker();
       definition.ExtraData = new ShapeContainer();
@@ -229,8 +229,8 @@ namespace GrapeCity.Documents.Excel.Forms
       link.Address = "mso-direction-alt:auto";
       link.Notes = "f";
       link.SubAddress = "text-align:left";
-      link.Target = new LinkTarget();
-      LinkTarget target = link.Target;
+      link.Target = new LinkTarget2();
+      LinkTarget2 target = link.Target;
       target.Kind = this.FontName();
       target.Index = 180;
       target.Prefix = "auto";

@@ -72,10 +72,10 @@ namespace GrapeCity.Documents.Excel.Forms
                     throw new ArgumentNullException("value");
                 }
                 LinkInfo fields = Context.VmlShape.TextStyle;
-                LinkTarget p = fields.Target;
+                LinkTarget2 p = fields.Target;
                 if (p == null)
                 {
-                    p = new LinkTarget();
+                    p = new LinkTarget2();
                     fields.Target = p;
                 }
                 // When the drawing part has no caption item, the text is kept only in the legacy

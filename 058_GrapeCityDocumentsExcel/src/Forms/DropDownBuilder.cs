@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Forms
       shadowOptions.SeriesIndex = 9525L;
       shadowOptions.Title = new ChartPlotArea();
       shadowOptions.BorderOptions = new BorderOptions();
-      shadowOptions.BorderOptions.Border.b = 800000;
+      shadowOptions.BorderOptions.Border.Value = 800000;
       shadowOptions.ValueTrackerA = new ValueTracker();
       shadowOptions.ValueTrackerB = new ValueTracker();
       anchor.Visibility = new ShapeVisibility();

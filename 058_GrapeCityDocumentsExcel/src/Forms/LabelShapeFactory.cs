@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel.Forms
             textStyle.Address = "mso-direction-alt:auto;mso-fit-shape-to-text:t";
             textStyle.Notes = "f";
             textStyle.SubAddress = "text-align:left";
-            textStyle.Target = new LinkTarget();
+            textStyle.Target = new LinkTarget2();
             var font = textStyle.Target;
             font.Kind = FontName();
             font.Index = 180;

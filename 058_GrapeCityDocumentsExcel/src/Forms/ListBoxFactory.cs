@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Forms
       seriesOptions.SeriesIndex = 9525L;
       seriesOptions.Title = new OOModels.ChartPlotArea();
       seriesOptions.BorderOptions = new OOModels.BorderOptions();
-      seriesOptions.BorderOptions.Border.b = 800000;
+      seriesOptions.BorderOptions.Border.Value = 800000;
       seriesOptions.ValueTrackerA = new OOModels.ValueTracker();
       seriesOptions.ValueTrackerB = new OOModels.ValueTracker();
       anchor.Visibility = new OOModels.ShapeVisibility();

@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Forms
         Payload = new byte[3]
       };
       seriesOptions.BorderOptions = new OOModels.BorderOptions();
-      seriesOptions.BorderOptions.Border.b = 800000;
+      seriesOptions.BorderOptions.Border.Value = 800000;
       seriesOptions.ValueTrackerA = new OOModels.ValueTracker();
       seriesOptions.ValueTrackerB = new OOModels.ValueTracker();
       definition.ExtraData = new OOModels.ShapeContainer();
@@ -224,8 +224,8 @@ namespace GrapeCity.Documents.Excel.Forms
       textSettings.Address = "mso-direction-alt:auto";
       textSettings.Notes = "f";
       textSettings.SubAddress = "text-align:left";
-      textSettings.Target = new Drawing.LinkTarget();
-      Drawing.LinkTarget target = textSettings.Target;
+      textSettings.Target = new Drawing.LinkTarget2();
+      Drawing.LinkTarget2 target = textSettings.Target;
       // The text target uses the same localized font and name as the rich text in BuildShapeModel,
       // so both describe the same label.
       target.Kind = this.FontName();

@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel.Forms
       OOModels.ChartSeriesOptions3 seriesOptions = layout.SoftEdgeFormat;
       seriesOptions.SeriesIndex = 9525L;
       seriesOptions.BorderOptions = new OOModels.BorderOptions();
-      seriesOptions.BorderOptions.Border.b = 800000;
+      seriesOptions.BorderOptions.Border.Value = 800000;
       seriesOptions.ValueTrackerA = new OOModels.ValueTracker();
       seriesOptions.ValueTrackerB = new OOModels.ValueTracker();
       anchor.Visibility = new OOModels.ShapeVisibility();

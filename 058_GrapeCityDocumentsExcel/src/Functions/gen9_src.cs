@@ -899,11 +899,11 @@ namespace GrapeCity.Documents.Excel.Functions
                 }
 
                 InvariantFormats formats = args.Formatting;
-                TextComparer comparer = formats.Comparer;
+                CompareInfo comparer = formats.Comparer;
                 CompareOptions options = CompareOptions.IgnoreCase;
                 // Unit names ignore case, and full-width and half-width forms are equal when the
                 // culture allows it.
-                if (!formats.Culture.IsWidthSensitive)
+                if (formats.cb)
                     options |= CompareOptions.IgnoreWidth;
 
                 if (comparer.Compare(unit, "Y", options) == 0)

@@ -112,11 +112,11 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ColorSet()
       {
-        Primary = (BoolFlag)ValueConversions.IsEnabled(node.FillFormat.b, null),
-        Secondary = (BoolFlag)ValueConversions.IsEnabled(node.LineFormat.b, null),
-        Tertiary = (BoolFlag)ValueConversions.IsEnabled(node.ShadowFormat.b, null),
-        Quaternary = (BoolFlag)ValueConversions.IsEnabled(node.GlowFormat.b, null),
-        Background = (BoolFlag)ValueConversions.IsEnabled(node.ThemeFormat.b, null),
+        Primary = (BoolFlag)ValueConversions.IsEnabled(node.FillFormat.Text, null),
+        Secondary = (BoolFlag)ValueConversions.IsEnabled(node.LineFormat.Text, null),
+        Tertiary = (BoolFlag)ValueConversions.IsEnabled(node.ShadowFormat.Text, null),
+        Quaternary = (BoolFlag)ValueConversions.IsEnabled(node.GlowFormat.Text, null),
+        Background = (BoolFlag)ValueConversions.IsEnabled(node.ThemeFormat.Text, null),
       };
     }
 
@@ -125,16 +125,16 @@ namespace GrapeCity.Documents.Excel.Reader
       return new DrawingModel()
       {
         Layout = ReadAxisGroup(node.PrimaryAxes),
-        Owner = (BoolFlag)ValueConversions.IsEnabled(node.PlotFormat.b, null),
+        Owner = (BoolFlag)ValueConversions.IsEnabled(node.PlotFormat.Text, null),
         Border = ReadFormatSet(node.Walls),
         Fill = ReadMarkerSet(node.Floor),
         Line = ReadMarkerSet(node.BackWall),
         Shadow = ReadMarkerSet(node.SideWall),
         Container = ReadPlotAreaContainer(node.Depth3D),
         Options = ReadShapeOptions(node.PlotOptions),
-        Theme = (BoolFlag)ValueConversions.IsEnabled(node.DataTableFormat.b, null),
+        Theme = (BoolFlag)ValueConversions.IsEnabled(node.DataTableFormat.Text, null),
         Size = ReadSizeOption(node.Gridlines),
-        Background = (BoolFlag)ValueConversions.IsEnabled(node.ViewFormat.b, null),
+        Background = (BoolFlag)ValueConversions.IsEnabled(node.ViewFormat.Text, null),
         Effects = ReadExtensionList(node.ExtensionItems),
       };
     }
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Width = ReadBorderInfo(node.Border),
         Height = ReadFillInfo(node.Fill),
         Rotation = ReadShadowInfo(node.Shadow),
-        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.Outline.b, null),
+        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.Outline.Text, null),
         Depth = ReadEffectInfo(node.Effects),
         Format = ReadExtensionList(node.Options),
       };
@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Effects = ReadExtensionList(node.SettingsOptions),
         BaseExtensions = ReadIntValue(node.ThemeStyle),
         Bounds = ReadBoundsFormat(node.PaletteStyle),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.StrokeStyle.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.StrokeStyle.Text, null),
         AxisPosition = ReadAxisPosition(node.GradientStyle),
         Entries = ReadEntryList(node.HeaderFormat),
         Options = ReadEntryList(node.FooterFormat),
@@ -432,16 +432,16 @@ namespace GrapeCity.Documents.Excel.Reader
       return new SeriesDetailExtended()
       {
         Visibility = AxisType2.Category,
-        Caption = (BoolFlag)ValueConversions.IsEnabled(node.Frame.b, null),
+        Caption = (BoolFlag)ValueConversions.IsEnabled(node.Frame.Text, null),
         Font = ReadWrapper(node.Fill),
         Size = ReadSize(node.Layout),
         Width = ReadUShort(node.Position),
         Height = ReadUShort(node.Alignment),
-        Rotation = (BoolFlag)ValueConversions.IsEnabled(node.Border.b, null),
+        Rotation = (BoolFlag)ValueConversions.IsEnabled(node.Border.Text, null),
         Effects = ReadExtensionList(node.Format),
         BaseExtensions = ReadIntValue(node.Labels),
         Bounds = ReadBoundsFormat(node.Text),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.Outline.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.Outline.Text, null),
         AxisPosition = ReadAxisPosition(node.Marker),
         Entries = ReadEntryList(node.Legend),
         Options = ReadEntryList(node.Title),
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ShapeBinding()
       {
-        Owner = (BoolFlag)ValueConversions.IsEnabled(node.Frame.b, null),
+        Owner = (BoolFlag)ValueConversions.IsEnabled(node.Frame.Text, null),
         Geometry = ReadSize(node.Layout),
         StartPoint = ReadTimeUnit(node.Position),
         StartMarker = ReadScale(node.Alignment),
@@ -472,7 +472,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Effects = ReadExtensionList(node.Outline),
         BaseExtensions = ReadIntValue(node.Labels),
         Bounds = ReadBoundsFormat(node.Text),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.Marker.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.Marker.Text, null),
         AxisPosition = ReadAxisPosition(node.Legend),
         Entries = ReadEntryList(node.Title),
         Options = ReadEntryList(node.Style),
@@ -498,7 +498,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Effects = ReadExtensionList(node.Format),
         BaseExtensions = ReadIntValue(node.Labels),
         Bounds = ReadBoundsFormat(node.Text),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.Outline.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.Outline.Text, null),
         AxisPosition = ReadAxisPosition(node.Marker),
         Entries = ReadEntryList(node.Legend),
         Options = ReadEntryList(node.Title),
@@ -661,8 +661,8 @@ namespace GrapeCity.Documents.Excel.Reader
         Brush = ReadDouble(node.LabelSet),
         Brush2 = ReadDouble(node.ErrorBarSet),
         Brush3 = ReadDouble(node.TrendlineSet),
-        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.BorderFormat.b, null),
-        Geometry2 = (BoolFlag)ValueConversions.IsEnabled(node.OutlineFormat.b, null),
+        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.BorderFormat.Text, null),
+        Geometry2 = (BoolFlag)ValueConversions.IsEnabled(node.OutlineFormat.Text, null),
         LabelBox = ReadLabelBox(node.PlotArea),
         Format = ReadExtensionList(node.Layout),
       };
@@ -675,7 +675,7 @@ namespace GrapeCity.Documents.Excel.Reader
         SymbolHolder = ReadSymbolHolder(node.SeriesData),
         Resize = ReadResizeMode(node.MarkerData),
         Size = ReadSizeMode(node.LineData),
-        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.ValueFormat.b, null),
+        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.ValueFormat.Text, null),
         Shadow = ReadExtensionContainer(node.MinRange),
         Shadow2 = ReadExtensionContainer(node.MaxRange),
         Brush = ReadDouble(node?.FillData),
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Items = ValueConversions.SelectList<IntValue, SeriesValues>(node.DataItems, ReadIntValue),
         Insets = ReadExtensionList(node.DataLayout),
         Mode = ReadGrouping(node.NameValue),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.LinkFormat.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.LinkFormat.Text, null),
         Items6 = ValueConversions.SelectList<LineNode, ChartDataWrapper>(node.LinkedItems, ReadLineNode),
         Insets6 = ReadChartGroup(node.LinkStyle),
         Options = ReadEntryList(node.LinkTrend),
@@ -1076,7 +1076,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ChartGroupBase)chart).Items = ValueConversions.SelectList<IntValue, SeriesValues>(node.ValueSources, ReadIntValue);
       chart.Insets = ReadExtensionList(node.Extensions);
       chart.Mode = ReadGrouping(node.GroupFlags);
-      chart.Text = (BoolFlag)ValueConversions.IsEnabled(node.Shape.b, null);
+      chart.Text = (BoolFlag)ValueConversions.IsEnabled(node.Shape.Text, null);
       chart.Items6 = ValueConversions.SelectList<LineNode, ChartDataWrapper>(node.Items, ReadLineNode);
       chart.Insets6 = ReadChartGroup(node.Plot);
       chart.Options = ReadEntryList(node.Anchor);
@@ -1104,7 +1104,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((BarPlotAreaModel)text).SecondaryAxis = ReadExtensionContainer(node?.DataLabel);
       // This assigns the derived SecondaryAxis flag. The extension container was written to the
       // base member through the cast just above.
-      text.SecondaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.Brush.b, null);
+      text.SecondaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.Brush.Text, null);
       text.Transform = ReadExtensionList(node.FrameShape);
       ((ModelPlotAreaModel)text).PrimaryAxis = ReadUIntValue(node.PrimaryMarker);
       ((ModelPlotAreaModel)text).SecondaryAxis = ReadUIntValue(node.SecondaryMarker);
@@ -1158,7 +1158,7 @@ namespace GrapeCity.Documents.Excel.Reader
       {
         Items = ReadShadowBlur(node.RangeSpan),
         Insets = ReadExtensionList(node.FrameShape),
-        Offset = (BoolFlag)ValueConversions.IsEnabled(node.Brush.b, null),
+        Offset = (BoolFlag)ValueConversions.IsEnabled(node.Brush.Text, null),
         Mode = ReadGrouping(node.SeriesRef),
         Insets2 = ReadChartGroup(node.Legend),
         Options = ReadEntryList(node.AxisSettings),
@@ -1210,7 +1210,7 @@ namespace GrapeCity.Documents.Excel.Reader
       var chart = new LineSeriesElement()
       {
         Items = ReadRadarStyle(node.ChartTitle),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.Brush.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.Brush.Text, null),
         Items4 = ValueConversions.SelectList<PlaceholderNode, ChartFrameView>(node.Frames, ReadPlaceholderNode),
         Insets4 = ReadChartGroup(node.Legend),
       };
@@ -1238,7 +1238,7 @@ namespace GrapeCity.Documents.Excel.Reader
       };
       ((LinePlotAreaModel)text).PrimaryAxis = ReadChartSeries(node.FormatStyle);
       ((LinePlotAreaModel)text).SecondaryAxis = ReadExtensionContainer(node.DataLabel);
-      text.SecondaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.Brush.b, null);
+      text.SecondaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.Brush.Text, null);
       text.Transform = ReadExtensionList(node.FrameShape);
       ((ModelPlotAreaModel)text).PrimaryAxis = ReadUIntValue(node.PrimaryMarker);
       ((ModelPlotAreaModel)text).SecondaryAxis = ReadUIntValue(node.SecondaryMarker);
@@ -1253,7 +1253,7 @@ namespace GrapeCity.Documents.Excel.Reader
       var chart = new DataPointElement()
       {
         Items = ReadScatterStyle(node.LayoutTitle),
-        Text = (BoolFlag)ValueConversions.IsEnabled(node.Brush.b, null),
+        Text = (BoolFlag)ValueConversions.IsEnabled(node.Brush.Text, null),
         Items3 = ValueConversions.SelectList<SeriesText, ChartOptionsView>(node.OptionsViews, ReadSeriesText),
         Insets3 = ReadChartGroup(node.Legend),
       };
@@ -1299,7 +1299,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Insets = ReadExtensionList(node.Frame),
         Items7 = ValueConversions.SelectList<EffectNode, ChartModelAccessor>(node.Items, ReadEffectNode),
         Insets7 = ReadChartGroup(node.Layout),
-        Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.b, null),
+        Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null),
       };
     }
 
@@ -1318,7 +1318,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Items7 = ValueConversions.SelectList<EffectNode, ChartModelAccessor>(node.Items, ReadEffectNode),
         Insets7 = ReadChartGroup(node.Layout),
         Insets = ReadExtensionList(node.Frame),
-        Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.b, null),
+        Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null),
       };
     }
 
@@ -1330,7 +1330,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Items = ReadByteTen(node.Frame),
         Insets = ReadExtensionList(node.Extent),
       };
-      ((ChartSeriesElement)chart).Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.b, null);
+      ((ChartSeriesElement)chart).Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null);
       chart.Items7 = ValueConversions.SelectList<EffectNode, ChartModelAccessor>(node.Items, ReadEffectNode);
       chart.Insets7 = ReadChartGroup(node.Layout);
       return chart;
@@ -1348,7 +1348,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       var body = new ShapeBody()
       {
-        PrimaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.b, null),
+        PrimaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null),
       };
       ((ModelPlotAreaModel)body).ChartGroups = ValueConversions.SelectList<ComplexShape, ChartBackdropModel>(node.Series, ReadBackdrop);
       body.Frame = ReadChartGroup(node.Layout);
@@ -1434,7 +1434,7 @@ namespace GrapeCity.Documents.Excel.Reader
       chart.Sizing = ReadBarDirection(node.Name);
       chart.Direction = ReadBarGrouping(node.Format);
       // In the 3D bar reader, Anchor must be present.
-      chart.Text = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.b, null);
+      chart.Text = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null);
       chart.Items5 = ValueConversions.SelectList<ShapeBody, ChartAreaAccessor>(node.Areas, ReadShapeBody);
       chart.Insets5 = ReadChartGroup(node.Layout);
       return chart;
@@ -1453,7 +1453,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Legend = ValueConversions.SelectList<EntryList, ChartReference>(node.Points, ReadEntryList),
       };
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Frame);
-      ((ChartSeriesElement)chart).Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.b, null);
+      ((ChartSeriesElement)chart).Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null);
       ((ChartSeriesElement)chart).Items7 = ValueConversions.SelectList<EffectNode, ChartModelAccessor>(node.Items, ReadEffectNode);
       ((ChartSeriesElement)chart).Insets7 = ReadChartGroup(node.Layout);
       return chart;
@@ -1511,7 +1511,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Legend);
       // Items and Insets here are the derived members. The base ones were filled through the casts
       // above.
-      chart.Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties.b, null);
+      chart.Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties.Text, null);
       chart.Insets = ValueConversions.SelectList<MarkerNode, ChartDetailSettings>(node.Items, ReadMarkerNode);
       chart.Layout = ReadLinkStyleList(node.Labels);
       return chart;
@@ -1766,7 +1766,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Size = ReadFormatRef(node.Title),
         Links = ValueConversions.SelectList<ShapeLink, ChartFormatLink>(node.Series, ReadShapeLink),
         Font = ReadTrendLineGroup(node.Layout),
-        Owner = (BoolFlag)ValueConversions.IsEnabled(node.Outline.b, null),
+        Owner = (BoolFlag)ValueConversions.IsEnabled(node.Outline.Text, null),
         Frame = DrawingPartLoader.ConvertChartShape(node.Border, shapeCache),
         Style = DrawingPartLoader.ConvertTableGrid(node.Fill, shapeCache),
         Fill = ReadExtensionList(node.Text),
@@ -1794,7 +1794,7 @@ namespace GrapeCity.Documents.Excel.Reader
       return new ModelDataLabel()
       {
         Text = node.Text,
-        Owner = (BoolFlag)ValueConversions.IsEnabled(node.Format.b, null),
+        Owner = (BoolFlag)ValueConversions.IsEnabled(node.Format.Text, null),
       };
     }
 

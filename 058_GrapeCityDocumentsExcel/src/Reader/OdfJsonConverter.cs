@@ -1,12 +1,11 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Text;
-using GrapeCity.Documents.Excel.Core.Table;
-
 namespace GrapeCity.Documents.Excel.Reader
 {
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Text;
+    using GrapeCity.Documents.Excel.Core.Table;
   internal class TableJsonNode : IEnumerable<KeyValuePair<string, object>>
   {
     private string _name;

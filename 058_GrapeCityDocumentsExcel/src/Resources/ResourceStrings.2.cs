@@ -102,142 +102,142 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string CalculatedItemGroupedField(CultureInfo culture)
 		{
-			return provider.c("CalculatedItem_GroupedField", culture);
+			return provider.GetStringInCulture("CalculatedItem_GroupedField", culture);
 		}
 
 		public static string CalculatedItemInvalidItemName(CultureInfo culture)
 		{
-			return provider.c("CalculatedItem_InvalidItemName", culture);
+			return provider.GetStringInCulture("CalculatedItem_InvalidItemName", culture);
 		}
 
 		public static string CalculatedItemOtherField(CultureInfo culture)
 		{
-			return provider.c("CalculatedItem_OtherField", culture);
+			return provider.GetStringInCulture("CalculatedItem_OtherField", culture);
 		}
 
 		public static string CurrentRangeAndRange2MustInSameSheet(CultureInfo culture)
 		{
-			return provider.c("CurrentRangeAndRange2MustInSameSheet", culture);
+			return provider.GetStringInCulture("CurrentRangeAndRange2MustInSameSheet", culture);
 		}
 
 		public static string ExceptionArrayEmpty(CultureInfo culture)
 		{
-			return provider.c("Exception_ArrayEmpty", culture);
+			return provider.GetStringInCulture("Exception_ArrayEmpty", culture);
 		}
 
 		public static string ExceptionAxisNotEntireLine(CultureInfo culture)
 		{
-			return provider.c("Exception_Axis_NotEntireLine", culture);
+			return provider.GetStringInCulture("Exception_Axis_NotEntireLine", culture);
 		}
 
 		public static string ExceptionBindingFailurePrefix(CultureInfo culture)
 		{
-			return provider.c("Exception_BindingFailure_Prefix", culture);
+			return provider.GetStringInCulture("Exception_BindingFailure_Prefix", culture);
 		}
 
 		public static string ExceptionCalcItemExist(CultureInfo culture)
 		{
-			return provider.c("Exception_CalcItemExist", culture);
+			return provider.GetStringInCulture("Exception_CalcItemExist", culture);
 		}
 
 		public static string ExceptionCalculatedFieldOrientation(CultureInfo culture)
 		{
-			return provider.c("Exception_CalculatedFieldOrientation", culture);
+			return provider.GetStringInCulture("Exception_CalculatedFieldOrientation", culture);
 		}
 
 		public static string ExceptionChartDataTableNotSupportedChartType(CultureInfo culture)
 		{
-			return provider.c("Exception_ChartDataTable_NotSupportedChartType", culture);
+			return provider.GetStringInCulture("Exception_ChartDataTable_NotSupportedChartType", culture);
 		}
 
 		public static string ExceptionChartDataTypeHasDataTableIsFalse(CultureInfo culture)
 		{
-			return provider.c("Exception_ChartDataType_HasDataTableIsFalse", culture);
+			return provider.GetStringInCulture("Exception_ChartDataType_HasDataTableIsFalse", culture);
 		}
 
 		public static string ExceptionChartSheetHasNoChart(CultureInfo culture)
 		{
-			return provider.c("Exception_ChartSheet_HasNoChart", culture);
+			return provider.GetStringInCulture("Exception_ChartSheet_HasNoChart", culture);
 		}
 
 		public static string ExceptionCommentAddFail(CultureInfo culture)
 		{
-			return provider.c("Exception_Comment_AddFail", culture);
+			return provider.GetStringInCulture("Exception_Comment_AddFail", culture);
 		}
 
 		public static string ExceptionCommentThreadedAlreadyExistWhenAdding(CultureInfo culture)
 		{
-			return provider.c("Exception_CommentThreaded_AlreadyExistWhenAdding", culture);
+			return provider.GetStringInCulture("Exception_CommentThreaded_AlreadyExistWhenAdding", culture);
 		}
 
 		public static string ExceptionCommentThreadedModifyWhenResolved(CultureInfo culture)
 		{
-			return provider.c("Exception_CommentThreaded_ModifyWhenResolved", culture);
+			return provider.GetStringInCulture("Exception_CommentThreaded_ModifyWhenResolved", culture);
 		}
 
 		public static string ExceptionConditionalFormatNoOperator(CultureInfo culture)
 		{
-			return provider.c("Exception_ConditionalFormat_NoOperator", culture);
+			return provider.GetStringInCulture("Exception_ConditionalFormat_NoOperator", culture);
 		}
 
 		public static string ExceptionCopySheetError(CultureInfo culture)
 		{
-			return provider.c("Exception_CopySheetError", culture);
+			return provider.GetStringInCulture("Exception_CopySheetError", culture);
 		}
 
 		public static string ExceptionCoreInvalidDateTime(CultureInfo culture)
 		{
-			return provider.c("Exception_Core_InvalidDateTime", culture);
+			return provider.GetStringInCulture("Exception_Core_InvalidDateTime", culture);
 		}
 
 		public static string ExceptionCoreInvalidDefaultValue(CultureInfo culture)
 		{
-			return provider.c("Exception_Core_InvalidDefaultValue", culture);
+			return provider.GetStringInCulture("Exception_Core_InvalidDefaultValue", culture);
 		}
 
 		public static string ExceptionCoreKeyExist(CultureInfo culture)
 		{
-			return provider.c("Exception_Core_KeyExist", culture);
+			return provider.GetStringInCulture("Exception_Core_KeyExist", culture);
 		}
 
 		public static string ExceptionCriteria1Invalid(CultureInfo culture)
 		{
-			return provider.c("Exception_Criteria1_Invalid", culture);
+			return provider.GetStringInCulture("Exception_Criteria1_Invalid", culture);
 		}
 
 		public static string ExceptionCustomViewInvalidOperation(CultureInfo culture)
 		{
-			return provider.c("Exception_CustomView_InvalidOperation", culture);
+			return provider.GetStringInCulture("Exception_CustomView_InvalidOperation", culture);
 		}
 
 		public static string ExceptionDataArrayFormulaWithMergeCell(CultureInfo culture)
 		{
-			return provider.c("Exception_Data_ArrayFormulaWithMergeCell", culture);
+			return provider.GetStringInCulture("Exception_Data_ArrayFormulaWithMergeCell", culture);
 		}
 
 		public static string ExceptionDataCanNotCharacters(CultureInfo culture)
 		{
-			return provider.c("Exception_Data_CanNotCharacters", culture);
+			return provider.GetStringInCulture("Exception_Data_CanNotCharacters", culture);
 		}
 
 		public static string ExceptionDataCanNotOperateOnMultipleRuns(CultureInfo culture)
 		{
-			return provider.c("Exception_Data_CanNotOperateOnMultipleRuns", culture);
+			return provider.GetStringInCulture("Exception_Data_CanNotOperateOnMultipleRuns", culture);
 		}
 
 		public static string ExceptionDataPartOfArrayIsChanged2(CultureInfo culture)
 		{
-			return provider.c("Exception_Data_PartOfArrayIsChanged", culture);
+			return provider.GetStringInCulture("Exception_Data_PartOfArrayIsChanged", culture);
 		}
 
 		public static string ExceptionDataValidationNoFormula(CultureInfo culture)
 		{
-			return provider.c("Exception_Data_Validation_No_Formula", culture);
+			return provider.GetStringInCulture("Exception_Data_Validation_No_Formula", culture);
 		}
 
 		public static string ExceptionDataWrongRankOfArray(CultureInfo culture)
 		{
-			return provider.c("Exception_Data_WrongRankOfArray", culture);
+			return provider.GetStringInCulture("Exception_Data_WrongRankOfArray", culture);
 		}
 
 		/// <summary>
@@ -246,27 +246,27 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionDataValidationAlreadHasValidation(CultureInfo culture)
 		{
-			return provider.c("Exception_DataValidation_AlreadHasValidation", culture);
+			return provider.GetStringInCulture("Exception_DataValidation_AlreadHasValidation", culture);
 		}
 
 		public static string ExceptionDataValidationHasNoValidationCell(CultureInfo culture)
 		{
-			return provider.c("Exception_DataValidation_HasNoValidationCell", culture);
+			return provider.GetStringInCulture("Exception_DataValidation_HasNoValidationCell", culture);
 		}
 
 		public static string ExceptionDataValidationMultipleValidation(CultureInfo culture)
 		{
-			return provider.c("Exception_DataValidation_MultipleValidation", culture);
+			return provider.GetStringInCulture("Exception_DataValidation_MultipleValidation", culture);
 		}
 
 		public static string ExceptionDataValidationNoValidation(CultureInfo culture)
 		{
-			return provider.c("Exception_DataValidation_NoValidation", culture);
+			return provider.GetStringInCulture("Exception_DataValidation_NoValidation", culture);
 		}
 
 		public static string ExceptionDefinedNameTableName(CultureInfo culture)
 		{
-			return provider.c("Exception_DefinedName_TableName", culture);
+			return provider.GetStringInCulture("Exception_DefinedName_TableName", culture);
 		}
 
 		/// <summary>
@@ -275,407 +275,407 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionDocumentPropertyDuplicateName(CultureInfo culture)
 		{
-			return provider.c("Exception_DocumentProperty_DulicateName", culture);
+			return provider.GetStringInCulture("Exception_DocumentProperty_DulicateName", culture);
 		}
 
 		public static string ExceptionDrawingCanNotSetChartTypeForStockChart(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_CanNotSetChartTypeForStockChart", culture);
+			return provider.GetStringInCulture("Exception_Drawing_CanNotSetChartTypeForStockChart", culture);
 		}
 
 		public static string ExceptionDrawingChange3DOfAxisGroup(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_Change3DOfAxisGroup", culture);
+			return provider.GetStringInCulture("Exception_Drawing_Change3DOfAxisGroup", culture);
 		}
 
 		public static string ExceptionDrawingChange3DOfSeries(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_Change3DOfSeries", culture);
+			return provider.GetStringInCulture("Exception_Drawing_Change3DOfSeries", culture);
 		}
 
 		public static string ExceptionDrawingCombo(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_Combo", culture);
+			return provider.GetStringInCulture("Exception_Drawing_Combo", culture);
 		}
 
 		public static string ExceptionDrawingEmptyArray(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_EmptyArray", culture);
+			return provider.GetStringInCulture("Exception_Drawing_EmptyArray", culture);
 		}
 
 		public static string ExceptionDrawingEnsureAxisCategoryType(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_EnsureAxisCategoryType", culture);
+			return provider.GetStringInCulture("Exception_Drawing_EnsureAxisCategoryType", culture);
 		}
 
 		public static string ExceptionDrawingEnsureAxisType(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_EnsureAxisType", culture);
+			return provider.GetStringInCulture("Exception_Drawing_EnsureAxisType", culture);
 		}
 
 		public static string ExceptionDrawingEnsureNotAxisCategoryType(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_EnsureNotAxisCategoryType", culture);
+			return provider.GetStringInCulture("Exception_Drawing_EnsureNotAxisCategoryType", culture);
 		}
 
 		public static string ExceptionDrawingEnsureNotAxisType(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_EnsureNotAxisType", culture);
+			return provider.GetStringInCulture("Exception_Drawing_EnsureNotAxisType", culture);
 		}
 
 		public static string ExceptionDrawingInvalidArrayElement(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_InvalidArrayElement", culture);
+			return provider.GetStringInCulture("Exception_Drawing_InvalidArrayElement", culture);
 		}
 
 		public static string ExceptionDrawingInvalidChartType(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_InvalidChartType", culture);
+			return provider.GetStringInCulture("Exception_Drawing_InvalidChartType", culture);
 		}
 
 		public static string ExceptionDrawingInvalidPosition(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_InvalidPosition", culture);
+			return provider.GetStringInCulture("Exception_Drawing_InvalidPosition", culture);
 		}
 
 		public static string ExceptionDrawingInvalidReference(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_InvalidReference", culture);
+			return provider.GetStringInCulture("Exception_Drawing_InvalidReference", culture);
 		}
 
 		public static string ExceptionDrawingInvalidValue(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_InvalidValue", culture);
+			return provider.GetStringInCulture("Exception_Drawing_InvalidValue", culture);
 		}
 
 		public static string ExceptionDrawingLogBase(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_LogBase", culture);
+			return provider.GetStringInCulture("Exception_Drawing_LogBase", culture);
 		}
 
 		public static string ExceptionDrawingNonUnionFormula(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NonUnionFormula", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NonUnionFormula", culture);
 		}
 
 		public static string ExceptionDrawingNoRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NoRange", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NoRange", culture);
 		}
 
 		public static string ExceptionDrawingNoReferenceNode(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NoReferenceNode", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NoReferenceNode", culture);
 		}
 
 		public static string ExceptionDrawingNoSingleRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NoSingleRange", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NoSingleRange", culture);
 		}
 
 		public static string ExceptionDrawingNotInteger(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NotInteger", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NotInteger", culture);
 		}
 
 		public static string ExceptionDrawingNotSupportErrorBar(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NotSupportErrorBar", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NotSupportErrorBar", culture);
 		}
 
 		public static string ExceptionDrawingNotSupportXErrorBar(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NotSupportXErrorBar", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NotSupportXErrorBar", culture);
 		}
 
 		public static string ExceptionDrawingNotTheSameSheet(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_NotTheSameSheet", culture);
+			return provider.GetStringInCulture("Exception_Drawing_NotTheSameSheet", culture);
 		}
 
 		public static string ExceptionDrawingSameAxis(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_SameAxis", culture);
+			return provider.GetStringInCulture("Exception_Drawing_SameAxis", culture);
 		}
 
 		public static string ExceptionDrawingSeriesName(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_SeriesName", culture);
+			return provider.GetStringInCulture("Exception_Drawing_SeriesName", culture);
 		}
 
 		public static string ExceptionDrawingTickLabelSpacing(CultureInfo culture)
 		{
-			return provider.c("Exception_Drawing_TickLabelSpacing", culture);
+			return provider.GetStringInCulture("Exception_Drawing_TickLabelSpacing", culture);
 		}
 
 		public static string ExceptionElementNull(CultureInfo culture)
 		{
-			return provider.c("Exception_ElementNull", culture);
+			return provider.GetStringInCulture("Exception_ElementNull", culture);
 		}
 
 		public static string ExceptionElementTypeError(CultureInfo culture)
 		{
-			return provider.c("Exception_ElementTypeError", culture);
+			return provider.GetStringInCulture("Exception_ElementTypeError", culture);
 		}
 
 		public static string ExceptionEncryptFail(CultureInfo culture)
 		{
-			return provider.c("Exception_Encrypt_Fail", culture);
+			return provider.GetStringInCulture("Exception_Encrypt_Fail", culture);
 		}
 
 		public static string ExceptionEncryptInvalidPassword(CultureInfo culture)
 		{
-			return provider.c("Exception_Encrypt_InvalidPassword", culture);
+			return provider.GetStringInCulture("Exception_Encrypt_InvalidPassword", culture);
 		}
 
 		public static string ExceptionEncryptNoPassword(CultureInfo culture)
 		{
-			return provider.c("Exception_Encrypt_NoPassword", culture);
+			return provider.GetStringInCulture("Exception_Encrypt_NoPassword", culture);
 		}
 
 		public static string ExceptionErrorMessage(CultureInfo culture)
 		{
-			return provider.c("Exception_ErrorMessage", culture);
+			return provider.GetStringInCulture("Exception_ErrorMessage", culture);
 		}
 
 		public static string ExceptionFillWrongPosition(CultureInfo culture)
 		{
-			return provider.c("Exception_Fill_WrongPosition", culture);
+			return provider.GetStringInCulture("Exception_Fill_WrongPosition", culture);
 		}
 
 		public static string ExceptionFilterColumnIsOutOfRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Filter_ColumnIsOutOfRange", culture);
+			return provider.GetStringInCulture("Exception_Filter_ColumnIsOutOfRange", culture);
 		}
 
 		public static string ExceptionFilterIntersectWithTable(CultureInfo culture)
 		{
-			return provider.c("Exception_Filter_IntersectWithTable", culture);
+			return provider.GetStringInCulture("Exception_Filter_IntersectWithTable", culture);
 		}
 
 		public static string ExceptionFilterInvalidTrue(CultureInfo culture)
 		{
-			return provider.c("Exception_Filter_InvalidTrue", culture);
+			return provider.GetStringInCulture("Exception_Filter_InvalidTrue", culture);
 		}
 
 		public static string ExceptionFilterNoFilter(CultureInfo culture)
 		{
-			return provider.c("Exception_Filter_NoFilter", culture);
+			return provider.GetStringInCulture("Exception_Filter_NoFilter", culture);
 		}
 
 		public static string ExceptionFormatEmptyString(CultureInfo culture)
 		{
-			return provider.c("Exception_Format_EmptyString", culture);
+			return provider.GetStringInCulture("Exception_Format_EmptyString", culture);
 		}
 
 		public static string ExceptionFormatInvalidChar(CultureInfo culture)
 		{
-			return provider.c("Exception_Format_InvalidChar", culture);
+			return provider.GetStringInCulture("Exception_Format_InvalidChar", culture);
 		}
 
 		public static string ExceptionFormulaCanNotEvaluateFormula(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_CanNotEvaluateFormula", culture);
+			return provider.GetStringInCulture("Exception_Formula_CanNotEvaluateFormula", culture);
 		}
 
 		public static string ExceptionFormulaCanNotGetRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_CanNotGetRange", culture);
+			return provider.GetStringInCulture("Exception_Formula_CanNotGetRange", culture);
 		}
 
 		public static string ExceptionFormulaDuplicateName(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_DuplicateName", culture);
+			return provider.GetStringInCulture("Exception_Formula_DuplicateName", culture);
 		}
 
 		public static string ExceptionFormulaInvalid(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_Invalid", culture);
+			return provider.GetStringInCulture("Exception_Formula_Invalid", culture);
 		}
 
 		public static string ExceptionFormulaInvalidArrayFormulas(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_InvalidArrayFormulas", culture);
+			return provider.GetStringInCulture("Exception_Formula_InvalidArrayFormulas", culture);
 		}
 
 		public static string ExceptionFormulaInvalidParameters(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_InvalidParameters", culture);
+			return provider.GetStringInCulture("Exception_Formula_InvalidParameters", culture);
 		}
 
 		public static string ExceptionFormulaNameExists(CultureInfo culture)
 		{
-			return provider.c("Exception_Formula_NameExists", culture);
+			return provider.GetStringInCulture("Exception_Formula_NameExists", culture);
 		}
 
 		public static string ExceptionHorizontalPageBreaksLimits(CultureInfo culture)
 		{
-			return provider.c("Exception_HorizontalPageBreaks_Limits", culture);
+			return provider.GetStringInCulture("Exception_HorizontalPageBreaks_Limits", culture);
 		}
 
 		public static string ExceptionIdLessThan0(CultureInfo culture)
 		{
-			return provider.c("Exception_IdLessThan0", culture);
+			return provider.GetStringInCulture("Exception_IdLessThan0", culture);
 		}
 
 		public static string ExceptionIndexContainsDuplicates(CultureInfo culture)
 		{
-			return provider.c("Exception_IndexContainsDuplicates", culture);
+			return provider.GetStringInCulture("Exception_IndexContainsDuplicates", culture);
 		}
 
 		public static string ExceptionIndexContainsNullItemAtIndex(CultureInfo culture)
 		{
-			return provider.c("Exception_IndexContainsNullItemAtIndex", culture);
+			return provider.GetStringInCulture("Exception_IndexContainsNullItemAtIndex", culture);
 		}
 
 		public static string ExceptionInvalidIJsonSerializerSerialize(CultureInfo culture)
 		{
-			return provider.c("Exception_Invalid_IJsonSerializer_Serialize", culture);
+			return provider.GetStringInCulture("Exception_Invalid_IJsonSerializer_Serialize", culture);
 		}
 
 		public static string ExceptionInvalidZipFileFormat(CultureInfo culture)
 		{
-			return provider.c("Exception_Invalid_Zip_File_Format", culture);
+			return provider.GetStringInCulture("Exception_Invalid_Zip_File_Format", culture);
 		}
 
 		public static string ExceptionInvalidArgument(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidArgument", culture);
+			return provider.GetStringInCulture("Exception_InvalidArgument", culture);
 		}
 
 		public static string ExceptionInvalidArgumentDuplicate(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidArgument_Duplicate", culture);
+			return provider.GetStringInCulture("Exception_InvalidArgument_Duplicate", culture);
 		}
 
 		public static string ExceptionInvalidArgumentDuplicateName(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidArgument_DuplicateName", culture);
+			return provider.GetStringInCulture("Exception_InvalidArgument_DuplicateName", culture);
 		}
 
 		public static string ExceptionInvalidCalcError(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidCalcError", culture);
+			return provider.GetStringInCulture("Exception_InvalidCalcError", culture);
 		}
 
 		public static string ExceptionInvalidCastInt(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidCast_Int", culture);
+			return provider.GetStringInCulture("Exception_InvalidCast_Int", culture);
 		}
 
 		public static string ExceptionInvalidCastNumber(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidCast_Number", culture);
+			return provider.GetStringInCulture("Exception_InvalidCast_Number", culture);
 		}
 
 		public static string ExceptionInvalidCellName(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidCellName", culture);
+			return provider.GetStringInCulture("Exception_InvalidCellName", culture);
 		}
 
 		public static string ExceptionInvalidChartTypePivotChart(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidChartType_PivotChart", culture);
+			return provider.GetStringInCulture("Exception_InvalidChartType_PivotChart", culture);
 		}
 
 		public static string ExceptionInvalidColumnName(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidColumnName", culture);
+			return provider.GetStringInCulture("Exception_InvalidColumnName", culture);
 		}
 
 		public static string ExceptionInvalidForMultipleSelection(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidForMultipleSelection", culture);
+			return provider.GetStringInCulture("Exception_InvalidForMultipleSelection", culture);
 		}
 
 		public static string ExceptionInvalidLinkedPictureFormula(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidLinkedPictureFormula", culture);
+			return provider.GetStringInCulture("Exception_InvalidLinkedPictureFormula", culture);
 		}
 
 		public static string ExceptionInvalidOperation(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidOperation", culture);
+			return provider.GetStringInCulture("Exception_InvalidOperation", culture);
 		}
 
 		public static string ExceptionInvalidOperationSelectionMixed(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidOperation_Selection_Mixed", culture);
+			return provider.GetStringInCulture("Exception_InvalidOperation_Selection_Mixed", culture);
 		}
 
 		public static string ExceptionInvalidOperationSelectionOverlapping(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidOperation_Selection_Overlapping", culture);
+			return provider.GetStringInCulture("Exception_InvalidOperation_Selection_Overlapping", culture);
 		}
 
 		public static string ExceptionInvalidOperationTableDamaged(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidOperation_TableDamaged", culture);
+			return provider.GetStringInCulture("Exception_InvalidOperation_TableDamaged", culture);
 		}
 
 		public static string ExceptionInvalidOperationTableDamagedWhenBinding(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidOperation_TableDamagedWhenBinding", culture);
+			return provider.GetStringInCulture("Exception_InvalidOperation_TableDamagedWhenBinding", culture);
 		}
 
 		public static string ExceptionInvalidPageNumberOrPageCountFunction(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidPageNumberOrPageCountFunction", culture);
+			return provider.GetStringInCulture("Exception_InvalidPageNumberOrPageCountFunction", culture);
 		}
 
 		public static string ExceptionInvalidPasteOperation(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidPasteOperation", culture);
+			return provider.GetStringInCulture("Exception_InvalidPasteOperation", culture);
 		}
 
 		public static string ExceptionInvalidRowName(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidRowName", culture);
+			return provider.GetStringInCulture("Exception_InvalidRowName", culture);
 		}
 
 		public static string ExceptionInvalidShapeFormula(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidShapeFormula", culture);
+			return provider.GetStringInCulture("Exception_InvalidShapeFormula", culture);
 		}
 
 		public static string ExceptionInvalidSheetName(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidSheetName", culture);
+			return provider.GetStringInCulture("Exception_InvalidSheetName", culture);
 		}
 
 		public static string ExceptionInvalidValue(CultureInfo culture)
 		{
-			return provider.c("Exception_InvalidValue", culture);
+			return provider.GetStringInCulture("Exception_InvalidValue", culture);
 		}
 
 		public static string ExceptionItemMissing(CultureInfo culture)
 		{
-			return provider.c("Exception_ItemMissing", culture);
+			return provider.GetStringInCulture("Exception_ItemMissing", culture);
 		}
 
 		public static string ExceptionJsonInvalidColorString(CultureInfo culture)
 		{
-			return provider.c("Exception_Json_InvalidColorString", culture);
+			return provider.GetStringInCulture("Exception_Json_InvalidColorString", culture);
 		}
 
 		public static string ExceptionJsonInvalidImageFormat(CultureInfo culture)
 		{
-			return provider.c("Exception_Json_InvalidImageFormat", culture);
+			return provider.GetStringInCulture("Exception_Json_InvalidImageFormat", culture);
 		}
 
 		public static string ExceptionJsonInvalidState(CultureInfo culture)
 		{
-			return provider.c("Exception_Json_InvalidState", culture);
+			return provider.GetStringInCulture("Exception_Json_InvalidState", culture);
 		}
 
 		public static string ExceptionJsonWrongColorScaleCount(CultureInfo culture)
 		{
-			return provider.c("Exception_Json_WrongColorScaleCount", culture);
+			return provider.GetStringInCulture("Exception_Json_WrongColorScaleCount", culture);
 		}
 
 		public static string ExceptionLBound1(CultureInfo culture)
 		{
-			return provider.c("Exception_LBound1", culture);
+			return provider.GetStringInCulture("Exception_LBound1", culture);
 		}
 
 		/// <summary>
@@ -685,17 +685,17 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionLicenseCreateWorkbookEvaluationLicense(CultureInfo culture)
 		{
-			return provider.c("Exception_license_CreateWorkbook_EvaluationLicense", culture);
+			return provider.GetStringInCulture("Exception_license_CreateWorkbook_EvaluationLicense", culture);
 		}
 
 		public static string ExceptionLicenseCreateWorkbookNoLicense(CultureInfo culture)
 		{
-			return provider.c("Exception_license_CreateWorkbook_NoLicense", culture);
+			return provider.GetStringInCulture("Exception_license_CreateWorkbook_NoLicense", culture);
 		}
 
 		public static string ExceptionLicenseCreateWorkbookProductLicense(CultureInfo culture)
 		{
-			return provider.c("Exception_license_CreateWorkbook_ProductLicense", culture);
+			return provider.GetStringInCulture("Exception_license_CreateWorkbook_ProductLicense", culture);
 		}
 
 		/// <summary>
@@ -704,142 +704,142 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionLicenseInvalidKey(CultureInfo culture)
 		{
-			return provider.c("Exception_License_InvalidKey", culture);
+			return provider.GetStringInCulture("Exception_License_InvalidKey", culture);
 		}
 
 		public static string ExceptionLicenseInvalidVersion(CultureInfo culture)
 		{
-			return provider.c("Exception_License_InvalidVersion", culture);
+			return provider.GetStringInCulture("Exception_License_InvalidVersion", culture);
 		}
 
 		public static string ExceptionLicenseOpenEvaluationLicense(CultureInfo culture)
 		{
-			return provider.c("Exception_license_Open_EvaluationLicense", culture);
+			return provider.GetStringInCulture("Exception_license_Open_EvaluationLicense", culture);
 		}
 
 		public static string ExceptionLicenseOpenNoLicense(CultureInfo culture)
 		{
-			return provider.c("Exception_license_Open_NoLicense", culture);
+			return provider.GetStringInCulture("Exception_license_Open_NoLicense", culture);
 		}
 
 		public static string ExceptionLicenseOpenProductLicense(CultureInfo culture)
 		{
-			return provider.c("Exception_license_Open_ProductLicense", culture);
+			return provider.GetStringInCulture("Exception_license_Open_ProductLicense", culture);
 		}
 
 		public static string ExceptionNameSyntaxError(CultureInfo culture)
 		{
-			return provider.c("Exception_NameSyntaxError", culture);
+			return provider.GetStringInCulture("Exception_NameSyntaxError", culture);
 		}
 
 		public static string ExceptionNegativeArgument(CultureInfo culture)
 		{
-			return provider.c("Exception_NegativeArgument", culture);
+			return provider.GetStringInCulture("Exception_NegativeArgument", culture);
 		}
 
 		public static string ExceptionNotAllowedDeletePareto(CultureInfo culture)
 		{
-			return provider.c("Exception_NotAllowed_Delete_Pareto", culture);
+			return provider.GetStringInCulture("Exception_NotAllowed_Delete_Pareto", culture);
 		}
 
 		public static string ExceptionNotImplemented(CultureInfo culture)
 		{
-			return provider.c("Exception_NotImplemented", culture);
+			return provider.GetStringInCulture("Exception_NotImplemented", culture);
 		}
 
 		public static string ExceptionNotSupportDecrypt(CultureInfo culture)
 		{
-			return provider.c("Exception_NotSupport_Decrypt", culture);
+			return provider.GetStringInCulture("Exception_NotSupport_Decrypt", culture);
 		}
 
 		public static string ExceptionNotSupportCalculatedItem(CultureInfo culture)
 		{
-			return provider.c("Exception_NotSupportCalculatedItem", culture);
+			return provider.GetStringInCulture("Exception_NotSupportCalculatedItem", culture);
 		}
 
 		public static string ExceptionNotSupported(CultureInfo culture)
 		{
-			return provider.c("Exception_NotSupported", culture);
+			return provider.GetStringInCulture("Exception_NotSupported", culture);
 		}
 
 		public static string ExceptionNotSupportedSortMerge(CultureInfo culture)
 		{
-			return provider.c("Exception_NotSupported_Sort_Merge", culture);
+			return provider.GetStringInCulture("Exception_NotSupported_Sort_Merge", culture);
 		}
 
 		public static string ExceptionNotSupportedValue(CultureInfo culture)
 		{
-			return provider.c("Exception_NotSupported_Value", culture);
+			return provider.GetStringInCulture("Exception_NotSupported_Value", culture);
 		}
 
 		public static string ExceptionNoVisibleSheet(CultureInfo culture)
 		{
-			return provider.c("Exception_NoVisibleSheet", culture);
+			return provider.GetStringInCulture("Exception_NoVisibleSheet", culture);
 		}
 
 		public static string ExceptionNullArgument(CultureInfo culture)
 		{
-			return provider.c("Exception_NullArgument", culture);
+			return provider.GetStringInCulture("Exception_NullArgument", culture);
 		}
 
 		public static string ExceptionNullViewName(CultureInfo culture)
 		{
-			return provider.c("Exception_NullViewName", culture);
+			return provider.GetStringInCulture("Exception_NullViewName", culture);
 		}
 
 		public static string ExceptionOpenNotSupportedFormat(CultureInfo culture)
 		{
-			return provider.c("Exception_Open_NotSupportedFormat", culture);
+			return provider.GetStringInCulture("Exception_Open_NotSupportedFormat", culture);
 		}
 
 		public static string ExceptionOpenUseFromJson(CultureInfo culture)
 		{
-			return provider.c("Exception_Open_UseFromJson", culture);
+			return provider.GetStringInCulture("Exception_Open_UseFromJson", culture);
 		}
 
 		public static string ExceptionOperatorNodeChildrenCount(CultureInfo culture)
 		{
-			return provider.c("Exception_OperatorNodeChildrenCount", culture);
+			return provider.GetStringInCulture("Exception_OperatorNodeChildrenCount", culture);
 		}
 
 		public static string ExceptionOperatorNodeChildType(CultureInfo culture)
 		{
-			return provider.c("Exception_OperatorNodeChildType", culture);
+			return provider.GetStringInCulture("Exception_OperatorNodeChildType", culture);
 		}
 
 		public static string ExceptionOutOfRange(CultureInfo culture)
 		{
-			return provider.c("Exception_OutOfRange", culture);
+			return provider.GetStringInCulture("Exception_OutOfRange", culture);
 		}
 
 		public static string ExceptionOutOfRangeColumnWidth(CultureInfo culture)
 		{
-			return provider.c("Exception_OutOfRange_ColumnWidth", culture);
+			return provider.GetStringInCulture("Exception_OutOfRange_ColumnWidth", culture);
 		}
 
 		public static string ExceptionOutOfRangeColumnWidthPixels(CultureInfo culture)
 		{
-			return provider.c("Exception_OutOfRange_ColumnWidthPixels", culture);
+			return provider.GetStringInCulture("Exception_OutOfRange_ColumnWidthPixels", culture);
 		}
 
 		public static string ExceptionOutOfRangeIndex(CultureInfo culture)
 		{
-			return provider.c("Exception_OutOfRange_Index", culture);
+			return provider.GetStringInCulture("Exception_OutOfRange_Index", culture);
 		}
 
 		public static string ExceptionPageSetupImageTypeNotSupport(CultureInfo culture)
 		{
-			return provider.c("Exception_PageSetup_ImageType_NotSupport", culture);
+			return provider.GetStringInCulture("Exception_PageSetup_ImageType_NotSupport", culture);
 		}
 
 		public static string ExceptionPathNoDir(CultureInfo culture)
 		{
-			return provider.c("Exception_PathNoDir", culture);
+			return provider.GetStringInCulture("Exception_PathNoDir", culture);
 		}
 
 		public static string ExceptionPathNoFile(CultureInfo culture)
 		{
-			return provider.c("Exception_PathNoFile", culture);
+			return provider.GetStringInCulture("Exception_PathNoFile", culture);
 		}
 
 		/// <summary>
@@ -848,202 +848,202 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionPdfFontsFolderPathNotExist(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_FontsFolderPathNotExist", culture);
+			return provider.GetStringInCulture("Exception_PDF_FontsFolderPathNotExist", culture);
 		}
 
 		public static string ExceptionPdfKeepTogetherAndRepeatHeightTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_KeepTogetherAndRepeatHeightTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_KeepTogetherAndRepeatHeightTooLarge", culture);
 		}
 
 		public static string ExceptionPdfKeepTogetherAndRepeatWidthTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_KeepTogetherAndRepeatWidthTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_KeepTogetherAndRepeatWidthTooLarge", culture);
 		}
 
 		public static string ExceptionPdfKeepTogetherHeightTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_KeepTogetherHeightTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_KeepTogetherHeightTooLarge", culture);
 		}
 
 		public static string ExceptionPdfKeepTogetherWidthTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_KeepTogetherWidthTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_KeepTogetherWidthTooLarge", culture);
 		}
 
 		public static string ExceptionPdfNoContentToPrint(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_NoContentToPrint", culture);
+			return provider.GetStringInCulture("Exception_PDF_NoContentToPrint", culture);
 		}
 
 		public static string ExceptionPdfRepeatHeightTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_RepeatHeightTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_RepeatHeightTooLarge", culture);
 		}
 
 		public static string ExceptionPdfRepeatWidthTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_RepeatWidthTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_RepeatWidthTooLarge", culture);
 		}
 
 		public static string ExceptionPdfSetFontsFolderPath(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_SetFontsFolderPath", culture);
+			return provider.GetStringInCulture("Exception_PDF_SetFontsFolderPath", culture);
 		}
 
 		public static string ExceptionPdfTitleAndTailColumnsWidthTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_TitleAndTailColumnsWidthTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_TitleAndTailColumnsWidthTooLarge", culture);
 		}
 
 		public static string ExceptionPdfTitleAndTailRowsHeightTooLarge(CultureInfo culture)
 		{
-			return provider.c("Exception_PDF_TitleAndTailRowsHeightTooLarge", culture);
+			return provider.GetStringInCulture("Exception_PDF_TitleAndTailRowsHeightTooLarge", culture);
 		}
 
 		public static string ExceptionPivotAxisForbidden(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_AxisForbidden", culture);
+			return provider.GetStringInCulture("Exception_Pivot_AxisForbidden", culture);
 		}
 
 		public static string ExceptionPivotCannotClear(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_CannotClear", culture);
+			return provider.GetStringInCulture("Exception_Pivot_CannotClear", culture);
 		}
 
 		public static string ExceptionPivotDataOnly(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_DataOnly", culture);
+			return provider.GetStringInCulture("Exception_Pivot_DataOnly", culture);
 		}
 
 		public static string ExceptionPivotInvalidPivotItemPosition(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_InvalidPivotItemPosition", culture);
+			return provider.GetStringInCulture("Exception_Pivot_InvalidPivotItemPosition", culture);
 		}
 
 		public static string ExceptionPivotInvalidRangeWhenAdd(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_InvalidRangeWhenAdd", culture);
+			return provider.GetStringInCulture("Exception_Pivot_InvalidRangeWhenAdd", culture);
 		}
 
 		public static string ExceptionPivotInvalidSource(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_InvalidSource", culture);
+			return provider.GetStringInCulture("Exception_Pivot_InvalidSource", culture);
 		}
 
 		public static string ExceptionPivotNonDataOnly(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_NonDataOnly", culture);
+			return provider.GetStringInCulture("Exception_Pivot_NonDataOnly", culture);
 		}
 
 		public static string ExceptionPivotNullFieldName(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_NullFieldName", culture);
+			return provider.GetStringInCulture("Exception_Pivot_NullFieldName", culture);
 		}
 
 		public static string ExceptionPivotPageOnly(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_PageOnly", culture);
+			return provider.GetStringInCulture("Exception_Pivot_PageOnly", culture);
 		}
 
 		public static string ExceptionPivotRefreshIsDisabled(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_RefreshIsDisabled", culture);
+			return provider.GetStringInCulture("Exception_Pivot_RefreshIsDisabled", culture);
 		}
 
 		public static string ExceptionPivotStyleNotAvailable(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_StyleNotAvailable", culture);
+			return provider.GetStringInCulture("Exception_Pivot_StyleNotAvailable", culture);
 		}
 
 		public static string ExceptionPivotSubtotalLocationInvalidArg(CultureInfo culture)
 		{
-			return provider.c("Exception_Pivot_SubtotalLocationInvalidArg", culture);
+			return provider.GetStringInCulture("Exception_Pivot_SubtotalLocationInvalidArg", culture);
 		}
 
 		public static string ExceptionPrinterInvalidValue(CultureInfo culture)
 		{
-			return provider.c("Exception_Printer_InvalidValue", culture);
+			return provider.GetStringInCulture("Exception_Printer_InvalidValue", culture);
 		}
 
 		public static string ExceptionRangeEmpty(CultureInfo culture)
 		{
-			return provider.c("Exception_Range_Empty", culture);
+			return provider.GetStringInCulture("Exception_Range_Empty", culture);
 		}
 
 		public static string ExceptionRangeInvalid(CultureInfo culture)
 		{
-			return provider.c("Exception_Range_Invalid", culture);
+			return provider.GetStringInCulture("Exception_Range_Invalid", culture);
 		}
 
 		public static string ExceptionRangeMultiSelection(CultureInfo culture)
 		{
-			return provider.c("Exception_Range_MultiSelection", culture);
+			return provider.GetStringInCulture("Exception_Range_MultiSelection", culture);
 		}
 
 		public static string ExceptionRangeNumberFormatInvalid(CultureInfo culture)
 		{
-			return provider.c("Exception_Range_NumberFormatInvalid", culture);
+			return provider.GetStringInCulture("Exception_Range_NumberFormatInvalid", culture);
 		}
 
 		public static string ExceptionRangeSingleRowOrColumn(CultureInfo culture)
 		{
-			return provider.c("Exception_Range_SingleRowOrColumn", culture);
+			return provider.GetStringInCulture("Exception_Range_SingleRowOrColumn", culture);
 		}
 
 		public static string ExceptionRangeJsonMultiRects(CultureInfo culture)
 		{
-			return provider.c("Exception_RangeJson_Multi_Rects", culture);
+			return provider.GetStringInCulture("Exception_RangeJson_Multi_Rects", culture);
 		}
 
 		public static string ExceptionReferenceHasError(CultureInfo culture)
 		{
-			return provider.c("Exception_ReferenceHasError", culture);
+			return provider.GetStringInCulture("Exception_ReferenceHasError", culture);
 		}
 
 		public static string ExceptionReferenceNoColumn(CultureInfo culture)
 		{
-			return provider.c("Exception_ReferenceNoColumn", culture);
+			return provider.GetStringInCulture("Exception_ReferenceNoColumn", culture);
 		}
 
 		public static string ExceptionReferenceNoRow(CultureInfo culture)
 		{
-			return provider.c("Exception_ReferenceNoRow", culture);
+			return provider.GetStringInCulture("Exception_ReferenceNoRow", culture);
 		}
 
 		public static string ExceptionResizeTableNotAlign(CultureInfo culture)
 		{
-			return provider.c("Exception_ResizeTable_NotAlign", culture);
+			return provider.GetStringInCulture("Exception_ResizeTable_NotAlign", culture);
 		}
 
 		public static string ExceptionResizeTableNotIntersect(CultureInfo culture)
 		{
-			return provider.c("Exception_ResizeTable_NotIntersect", culture);
+			return provider.GetStringInCulture("Exception_ResizeTable_NotIntersect", culture);
 		}
 
 		public static string ExceptionSelectedItemNotFound(CultureInfo culture)
 		{
-			return provider.c("Exception_SelectedItem_NotFound", culture);
+			return provider.GetStringInCulture("Exception_SelectedItem_NotFound", culture);
 		}
 
 		public static string ExceptionSequenceEmpty(CultureInfo culture)
 		{
-			return provider.c("Exception_SequenceEmpty", culture);
+			return provider.GetStringInCulture("Exception_SequenceEmpty", culture);
 		}
 
 		public static string ExceptionShapeGetGroupItem(CultureInfo culture)
 		{
-			return provider.c("Exception_Shape_GetGroupItem", culture);
+			return provider.GetStringInCulture("Exception_Shape_GetGroupItem", culture);
 		}
 
 		public static string ExceptionShapeInvalidConnectionSite(CultureInfo culture)
 		{
-			return provider.c("Exception_Shape_InvalidConnectionSite", culture);
+			return provider.GetStringInCulture("Exception_Shape_InvalidConnectionSite", culture);
 		}
 
 		public static string ExceptionShapeSize(CultureInfo culture)
 		{
-			return provider.c("Exception_Shape_Size", culture);
+			return provider.GetStringInCulture("Exception_Shape_Size", culture);
 		}
 
 		/// <summary>
@@ -1052,62 +1052,62 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionShapeRangeRequireMoreThan1Item(CultureInfo culture)
 		{
-			return provider.c("Exception_ShapeRange_RequireMoreThan1Item", culture);
+			return provider.GetStringInCulture("Exception_ShapeRange_RequireMoreThan1Item", culture);
 		}
 
 		public static string ExceptionShapeRangeRequireMoreThan2Items(CultureInfo culture)
 		{
-			return provider.c("Exception_ShapeRange_RequireMoreThan2Items", culture);
+			return provider.GetStringInCulture("Exception_ShapeRange_RequireMoreThan2Items", culture);
 		}
 
 		public static string ExceptionSheetNotFoundInTargetWorkbook(CultureInfo culture)
 		{
-			return provider.c("Exception_SheetNotFoundInTargetWorkbook", culture);
+			return provider.GetStringInCulture("Exception_SheetNotFoundInTargetWorkbook", culture);
 		}
 
 		public static string ExceptionShellFindAfterOutOfRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Shell_FindAfterOutOfRange", culture);
+			return provider.GetStringInCulture("Exception_Shell_FindAfterOutOfRange", culture);
 		}
 
 		public static string ExceptionShellRangeShouldBeCell(CultureInfo culture)
 		{
-			return provider.c("Exception_Shell_RangeShouldBeCell", culture);
+			return provider.GetStringInCulture("Exception_Shell_RangeShouldBeCell", culture);
 		}
 
 		public static string ExceptionShellWildcardNotSupported(CultureInfo culture)
 		{
-			return provider.c("Exception_Shell_WildcardNotSupported", culture);
+			return provider.GetStringInCulture("Exception_Shell_WildcardNotSupported", culture);
 		}
 
 		public static string ExceptionShowDetail(CultureInfo culture)
 		{
-			return provider.c("Exception_ShowDetail", culture);
+			return provider.GetStringInCulture("Exception_ShowDetail", culture);
 		}
 
 		public static string ExceptionSignatureLineCountersignNotSignedFile(CultureInfo culture)
 		{
-			return provider.c("Exception_SignatureLine_CountersignNotSignedFile", culture);
+			return provider.GetStringInCulture("Exception_SignatureLine_CountersignNotSignedFile", culture);
 		}
 
 		public static string ExceptionSignatureLineInternalError(CultureInfo culture)
 		{
-			return provider.c("Exception_SignatureLine_InternalError", culture);
+			return provider.GetStringInCulture("Exception_SignatureLine_InternalError", culture);
 		}
 
 		public static string ExceptionSignatureLineMissingSigOnVisibleSigLine(CultureInfo culture)
 		{
-			return provider.c("Exception_SignatureLine_MissingSigOnVisibleSigLine", culture);
+			return provider.GetStringInCulture("Exception_SignatureLine_MissingSigOnVisibleSigLine", culture);
 		}
 
 		public static string ExceptionSignatureLineSigImageOnInvisibleSigLine(CultureInfo culture)
 		{
-			return provider.c("Exception_SignatureLine_SigImageOnInvisibleSigLine", culture);
+			return provider.GetStringInCulture("Exception_SignatureLine_SigImageOnInvisibleSigLine", culture);
 		}
 
 		public static string ExceptionSignatureLineSigTextOnInvisibleSigLine(CultureInfo culture)
 		{
-			return provider.c("Exception_SignatureLine_SigTextOnInvisibleSigLine", culture);
+			return provider.GetStringInCulture("Exception_SignatureLine_SigTextOnInvisibleSigLine", culture);
 		}
 
 		/// <summary>
@@ -1117,117 +1117,117 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionSlicerDuplicateName(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_DulicateName", culture);
+			return provider.GetStringInCulture("Exception_Slicer_DulicateName", culture);
 		}
 
 		public static string ExceptionSlicerDuplicateNameCache(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_DuplicateName_Cache", culture);
+			return provider.GetStringInCulture("Exception_Slicer_DuplicateName_Cache", culture);
 		}
 
 		public static string ExceptionSlicerInvalidCache(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_InvalidCache", culture);
+			return provider.GetStringInCulture("Exception_Slicer_InvalidCache", culture);
 		}
 
 		public static string ExceptionSlicerInvalidName(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_InvalidName", culture);
+			return provider.GetStringInCulture("Exception_Slicer_InvalidName", culture);
 		}
 
 		public static string ExceptionSlicerInvalidSize(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_InvalidSize", culture);
+			return provider.GetStringInCulture("Exception_Slicer_InvalidSize", culture);
 		}
 
 		public static string ExceptionSlicerInvalidSource(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_InvalidSource", culture);
+			return provider.GetStringInCulture("Exception_Slicer_InvalidSource", culture);
 		}
 
 		public static string ExceptionSlicerNoWorksheet(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_NoWorksheet", culture);
+			return provider.GetStringInCulture("Exception_Slicer_NoWorksheet", culture);
 		}
 
 		public static string ExceptionSlicerNullSource(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_NullSource", culture);
+			return provider.GetStringInCulture("Exception_Slicer_NullSource", culture);
 		}
 
 		public static string ExceptionSlicerNullSourceName(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_NullSourceName", culture);
+			return provider.GetStringInCulture("Exception_Slicer_NullSourceName", culture);
 		}
 
 		public static string ExceptionSlicerPivotFieldMissing(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_PivotFieldMissing", culture);
+			return provider.GetStringInCulture("Exception_Slicer_PivotFieldMissing", culture);
 		}
 
 		public static string ExceptionSlicerSourceNameMissing(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_SourceNameMissing", culture);
+			return provider.GetStringInCulture("Exception_Slicer_SourceNameMissing", culture);
 		}
 
 		public static string ExceptionSlicerStyleNotAvailable(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_StyleNotAvailable", culture);
+			return provider.GetStringInCulture("Exception_Slicer_StyleNotAvailable", culture);
 		}
 
 		public static string ExceptionSlicerTableColumnMissing(CultureInfo culture)
 		{
-			return provider.c("Exception_Slicer_TableColumnMissing", culture);
+			return provider.GetStringInCulture("Exception_Slicer_TableColumnMissing", culture);
 		}
 
 		public static string ExceptionSparklineInvalidLocalRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Sparkline_InvalidLocalRange", culture);
+			return provider.GetStringInCulture("Exception_Sparkline_InvalidLocalRange", culture);
 		}
 
 		public static string ExceptionStyleApplyNameStyle(CultureInfo culture)
 		{
-			return provider.c("Exception_Style_ApplyNameStyle", culture);
+			return provider.GetStringInCulture("Exception_Style_ApplyNameStyle", culture);
 		}
 
 		public static string ExceptionStyleCannotRemove(CultureInfo culture)
 		{
-			return provider.c("Exception_Style_CannotRemove", culture);
+			return provider.GetStringInCulture("Exception_Style_CannotRemove", culture);
 		}
 
 		public static string ExceptionStyleInvalidFormat(CultureInfo culture)
 		{
-			return provider.c("Exception_Style_InvalidFormat", culture);
+			return provider.GetStringInCulture("Exception_Style_InvalidFormat", culture);
 		}
 
 		public static string ExceptionSyntaxErrorFormula(CultureInfo culture)
 		{
-			return provider.c("Exception_SyntaxErrorFormula", culture);
+			return provider.GetStringInCulture("Exception_SyntaxErrorFormula", culture);
 		}
 
 		public static string ExceptionTableAdd(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_Add", culture);
+			return provider.GetStringInCulture("Exception_Table_Add", culture);
 		}
 
 		public static string ExceptionTableChangeRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_ChangeRange", culture);
+			return provider.GetStringInCulture("Exception_Table_ChangeRange", culture);
 		}
 
 		public static string ExceptionTableDeleteRow(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_DeleteRow", culture);
+			return provider.GetStringInCulture("Exception_Table_DeleteRow", culture);
 		}
 
 		public static string ExceptionTableDeleteStyle(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_DeleteStyle", culture);
+			return provider.GetStringInCulture("Exception_Table_DeleteStyle", culture);
 		}
 
 		public static string ExceptionTableInvalidStyleName(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_InvalidStyleName", culture);
+			return provider.GetStringInCulture("Exception_Table_InvalidStyleName", culture);
 		}
 
 		/// <summary>
@@ -1236,77 +1236,77 @@ namespace GrapeCity.Documents.Excel.Resources
 		/// </summary>
 		public static string ExceptionTableRemoveBuildinStyle(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_RemoveBuildinStyle", culture);
+			return provider.GetStringInCulture("Exception_Table_RemoveBuildinStyle", culture);
 		}
 
 		public static string ExceptionTableShowHeaderOutOfRange(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_ShowHeader_OutOfRange", culture);
+			return provider.GetStringInCulture("Exception_Table_ShowHeader_OutOfRange", culture);
 		}
 
 		public static string ExceptionTableTableStyleNameIsNull(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_TableStyleNameIsNull", culture);
+			return provider.GetStringInCulture("Exception_Table_TableStyleNameIsNull", culture);
 		}
 
 		public static string ExceptionTableWrongColumn(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_WrongColumn", culture);
+			return provider.GetStringInCulture("Exception_Table_WrongColumn", culture);
 		}
 
 		public static string ExceptionTableWrongStyleName(CultureInfo culture)
 		{
-			return provider.c("Exception_Table_WrongStyleName", culture);
+			return provider.GetStringInCulture("Exception_Table_WrongStyleName", culture);
 		}
 
 		public static string ExceptionThemeInvalidName(CultureInfo culture)
 		{
-			return provider.c("Exception_Theme_InvalidName", culture);
+			return provider.GetStringInCulture("Exception_Theme_InvalidName", culture);
 		}
 
 		public static string ExceptionUnsupportedImageType(CultureInfo culture)
 		{
-			return provider.c("Exception_Unsupported_ImageType", culture);
+			return provider.GetStringInCulture("Exception_Unsupported_ImageType", culture);
 		}
 
 		public static string ExceptionValueInfinite(CultureInfo culture)
 		{
-			return provider.c("Exception_ValueInfinite", culture);
+			return provider.GetStringInCulture("Exception_ValueInfinite", culture);
 		}
 
 		public static string ExceptionValueNaN(CultureInfo culture)
 		{
-			return provider.c("Exception_ValueNaN", culture);
+			return provider.GetStringInCulture("Exception_ValueNaN", culture);
 		}
 
 		public static string ExceptionVerticalPageBreaksLimits(CultureInfo culture)
 		{
-			return provider.c("Exception_VerticalPageBreaks_Limits", culture);
+			return provider.GetStringInCulture("Exception_VerticalPageBreaks_Limits", culture);
 		}
 
 		public static string ExceptionWorksheetCollectionTooSmall(CultureInfo culture)
 		{
-			return provider.c("Exception_WorksheetCollectionTooSmall", culture);
+			return provider.GetStringInCulture("Exception_WorksheetCollectionTooSmall", culture);
 		}
 
 		public static string ExceptionWorksheetNotExists(CultureInfo culture)
 		{
-			return provider.c("Exception_WorksheetNotExists", culture);
+			return provider.GetStringInCulture("Exception_WorksheetNotExists", culture);
 		}
 
 		public static string ExceptionWorksheetNotFound(CultureInfo culture)
 		{
-			return provider.c("Exception_WorksheetNotFound", culture);
+			return provider.GetStringInCulture("Exception_WorksheetNotFound", culture);
 		}
 
 		public static string ExceptionWritePasswordTooLong(CultureInfo culture)
 		{
-			return provider.c("Exception_WritePassword_TooLong", culture);
+			return provider.GetStringInCulture("Exception_WritePassword_TooLong", culture);
 		}
 
 		public static string ExceptionWriteReservedByInvalid(CultureInfo culture)
 		{
-			return provider.c("Exception_WriteReservedBy_Invalid", culture);
+			return provider.GetStringInCulture("Exception_WriteReservedBy_Invalid", culture);
 		}
 	}
 }

@@ -1,10 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.Text.Json;
-using GrapeCity.DataVisualization.Options;
-
 namespace GrapeCity.Documents.Excel.ViewModel
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Text.Json;
+    using GrapeCity.DataVisualization.Options;
     internal partial class ChartOptionsBuilder
     {
         /// <summary>

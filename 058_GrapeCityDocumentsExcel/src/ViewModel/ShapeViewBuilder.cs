@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using System.Numerics;
-using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.ViewModel
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Numerics;
+    using GrapeCity.Documents.Excel.Drawing;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
 	/// <summary>
 	/// Builds the render model for one drawing shape: cloned outline paths shifted into
 	/// origin-relative coordinates, plus optional picture fill, text box and rotation handles.

@@ -636,7 +636,7 @@ namespace GrapeCity.Documents.SolvoVio {
         return (null);
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesInfo2() {
-        Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(shape.Paragraph.b),
+        Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(shape.Paragraph.Index),
         Name = shape.Marker?.ToString(),
         Label = ConvertSeriesReference(shape.TextBody),
         Drawing = DrawingRelsPart.ConvertShapeProperties(shape.Transform, null, false),

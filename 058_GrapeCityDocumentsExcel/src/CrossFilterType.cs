@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Cross filtering of slicers.
+    /// </summary>
+    internal enum CrossFilterType
+    {
+        none,
+    }
+}

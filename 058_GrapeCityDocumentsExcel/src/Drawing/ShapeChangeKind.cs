@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    /// <summary>
+    /// Changes reported for shapes.
+    /// </summary>
+    public enum ShapeChangeKind
+    {
+        Hidden,
+        UnHidden,
+        Insert,
+        Delete,
+    }
+}

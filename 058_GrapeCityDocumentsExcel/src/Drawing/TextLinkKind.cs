@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    /// <summary>
+    /// What chart text links to.
+    /// </summary>
+    public enum TextLinkKind
+    {
+        TxLink,
+    }
+}
