@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Namespaces of revision parts.
+    /// </summary>
+    internal enum RevisionNamespaces
+    {
+        Uri,
+    }
+}

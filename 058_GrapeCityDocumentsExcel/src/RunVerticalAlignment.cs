@@ -1,0 +1,10 @@
+namespace GrapeCity.Documents.Excel
+{
+    /// <summary>
+    /// Vertical alignment of a rich text run.
+    /// </summary>
+    internal enum RunVerticalAlignment
+    {
+        baseline,
+    }
+}
