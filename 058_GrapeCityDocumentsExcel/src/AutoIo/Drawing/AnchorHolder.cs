@@ -1,13 +1,13 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing
 {
   /// <summary>
-  /// Wraps one Brush2 so each corner of AnchorQuad can be null or present independently.
+  /// Wraps one IntegerValue so each corner of AnchorQuad can be null or present independently.
   /// </summary>
   internal class AnchorHolder
   {
-    private Brush2 _Anchor;
+    private IntegerValue _Anchor;
      
-    public Brush2 Anchor
+    public IntegerValue Anchor
     {
       get
       {

@@ -6,13 +6,13 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class AxisLabel
     {
-        private Brush2 anchor;
+        private IntegerValue anchor;
         private string label;
         private string format;
         private string unit;
         private TextStyle3 start;
         private TextStyle3 end;
-        public Brush2 Anchor
+        public IntegerValue Anchor
           {
             get
             {

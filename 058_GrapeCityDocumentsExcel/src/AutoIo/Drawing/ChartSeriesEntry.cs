@@ -21,7 +21,7 @@ internal class ChartSeriesEntry
 
 	private TrendlineHolder trendline;
 
-	public Brush2 Color
+	public IntegerValue Color
 	{
 		get
 		{
@@ -40,7 +40,7 @@ internal class ChartSeriesEntry
 		}
 	}
 
-	public Brush2 Background
+	public IntegerValue Background
 	{
 		get
 		{

@@ -6,11 +6,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class ChartTitle
     {
-        private Brush2 brush;
+        private IntegerValue brush;
         private string text;
         private FontSettings layout;
         private FormatOptions effects;
-        public Brush2 Brush
+        public IntegerValue Brush
           {
             get
             {

@@ -6,11 +6,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ColorRange
 {
-    private Brush2 low;
+    private IntegerValue low;
 
-    private Brush2 high;
+    private IntegerValue high;
 
-    public Brush2 Low
+    public IntegerValue Low
     {
         get
         {
@@ -22,7 +22,7 @@ internal class ColorRange
         }
     }
 
-    public Brush2 High
+    public IntegerValue High
     {
         get
         {

@@ -1,14 +1,14 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Start and End have different types, Brush2 and FillFormat, so they are not interchangeable.
+/// Start and End have different types, IntegerValue and FillFormat, so they are not interchangeable.
 /// </summary>
 internal class ConnectorFormat
 {
-  private Brush2 start;
+  private IntegerValue start;
   private FillFormat end;
 
-  public Brush2 Start
+  public IntegerValue Start
   {
     get => this.start;
     set => this.start = value;

@@ -6,11 +6,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ContentBlock
 {
-    private Brush2 color;
+    private IntegerValue color;
 
     private string text;
 
-    public Brush2 Color
+    public IntegerValue Color
     {
         get
         {

@@ -5,10 +5,10 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class CornerRadii
     {
-        private Brush2 top;
-        private Brush2 bottom;
-        private Brush2 side;
-        public Brush2 Top
+        private IntegerValue top;
+        private IntegerValue bottom;
+        private IntegerValue side;
+        public IntegerValue Top
           {
             get
             {
@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.top = value;
             }
         }
-        public Brush2 Bottom
+        public IntegerValue Bottom
           {
             get
             {
@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.bottom = value;
             }
         }
-        public Brush2 Side
+        public IntegerValue Side
           {
             get
             {

@@ -5,11 +5,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class DataLabel
 {
-	private Brush2 text;
+	private IntegerValue text;
 
 	private DataPoint2 point;
 
-	public Brush2 Text
+	public IntegerValue Text
 	{
 		get
 		{

@@ -9,7 +9,7 @@ internal class DataLabelsFormat
   private MarkerFormat marker;
   private PartFormats parts;
 
-  public Brush2 Fill
+  public IntegerValue Fill
   {
     // Reads null until Fill is set, because the MarkerFormat is created only then.
     get => this.marker?.Fill;

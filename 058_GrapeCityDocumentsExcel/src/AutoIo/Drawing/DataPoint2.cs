@@ -1,15 +1,15 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Both coordinates are Brush2 and may be null independently.
+/// Both coordinates are IntegerValue and may be null independently.
 /// </summary>
 internal class DataPoint2
 {
-	private Brush2 xValue;
+	private IntegerValue xValue;
 
-	private Brush2 yValue;
+	private IntegerValue yValue;
 
-	public Brush2 XValue
+	public IntegerValue XValue
 	{
 		get
 		{
@@ -21,7 +21,7 @@ internal class DataPoint2
 		}
 	}
 
-	public Brush2 YValue
+	public IntegerValue YValue
 	{
 		get
 		{

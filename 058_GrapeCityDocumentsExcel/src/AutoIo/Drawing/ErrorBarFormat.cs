@@ -5,10 +5,10 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ErrorBarFormat
 {
-  private Brush2 color;
+  private IntegerValue color;
   private string caption;
 
-  public Brush2 Color
+  public IntegerValue Color
   {
     get => this.color;
     set => this.color = value;

@@ -6,11 +6,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class GradientStops
 {
-    private Brush2 start;
+    private IntegerValue start;
 
-    private Brush2 end;
+    private IntegerValue end;
 
-    public Brush2 Start
+    public IntegerValue Start
     {
         get
         {
@@ -22,7 +22,7 @@ internal class GradientStops
         }
     }
 
-    public Brush2 End
+    public IntegerValue End
     {
         get
         {

@@ -1,17 +1,17 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Six independent nullable slots: two FillFormat values and four Brush2 values, none created by
+/// Six independent nullable slots: two FillFormat values and four IntegerValue values, none created by
 /// default.
 /// </summary>
 internal class GroupFormat2
 {
   private FillFormat fill;
   private FillFormat line;
-  private Brush2 shadow;
-  private Brush2 glow;
-  private Brush2 outline;
-  private Brush2 effects;
+  private IntegerValue shadow;
+  private IntegerValue glow;
+  private IntegerValue outline;
+  private IntegerValue effects;
 
   public FillFormat Fill
   {
@@ -25,25 +25,25 @@ internal class GroupFormat2
     set => this.line = value;
   }
 
-  public Brush2 Shadow
+  public IntegerValue Shadow
   {
     get => this.shadow;
     set => this.shadow = value;
   }
 
-  public Brush2 Glow
+  public IntegerValue Glow
   {
     get => this.glow;
     set => this.glow = value;
   }
 
-  public Brush2 Outline
+  public IntegerValue Outline
   {
     get => this.outline;
     set => this.outline = value;
   }
 
-  public Brush2 Effects
+  public IntegerValue Effects
   {
     get => this.effects;
     set => this.effects = value;

@@ -1,13 +1,13 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Single nullable Brush2 slot with no default.
+/// Single nullable IntegerValue slot with no default.
 /// </summary>
 internal class ImageFormat
 {
-  private Brush2 source;
+  private IntegerValue source;
 
-  public Brush2 Source
+  public IntegerValue Source
   {
     get => this.source;
     set => this.source = value;

@@ -1,19 +1,19 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Four independent Brush2 slots; unset ones stay null with no default.
+/// Four independent IntegerValue slots; unset ones stay null with no default.
 /// </summary>
 internal class LabelData
 {
-	private Brush2 font;
+	private IntegerValue font;
 
-	private Brush2 background;
+	private IntegerValue background;
 
-	private Brush2 border;
+	private IntegerValue border;
 
-	private Brush2 padding;
+	private IntegerValue padding;
 
-	public Brush2 Font
+	public IntegerValue Font
 	{
 		get
 		{
@@ -25,7 +25,7 @@ internal class LabelData
 		}
 	}
 
-	public Brush2 Background
+	public IntegerValue Background
 	{
 		get
 		{
@@ -37,7 +37,7 @@ internal class LabelData
 		}
 	}
 
-	public Brush2 Border
+	public IntegerValue Border
 	{
 		get
 		{
@@ -49,7 +49,7 @@ internal class LabelData
 		}
 	}
 
-	public Brush2 Padding
+	public IntegerValue Padding
 	{
 		get
 		{

@@ -1,15 +1,15 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Width and Height are separate FillFormat references, and Area is a Brush2; all start null.
+/// Width and Height are separate FillFormat references, and Area is a IntegerValue; all start null.
 /// </summary>
 internal class LayoutFormat
 {
-  private Brush2 area;
+  private IntegerValue area;
   private FillFormat width;
   private FillFormat height;
 
-  public Brush2 Area
+  public IntegerValue Area
   {
     get => this.area;
     set => this.area = value;

@@ -1,19 +1,19 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// All four members are Brush2, including Size, and each starts null.
+/// All four members are IntegerValue, including Size, and each starts null.
 /// </summary>
 internal class MarkerData
 {
-	private Brush2 symbol;
+	private IntegerValue symbol;
 
-	private Brush2 size;
+	private IntegerValue size;
 
-	private Brush2 fillColor;
+	private IntegerValue fillColor;
 
-	private Brush2 borderColor;
+	private IntegerValue borderColor;
 
-	public Brush2 Symbol
+	public IntegerValue Symbol
 	{
 		get
 		{
@@ -25,7 +25,7 @@ internal class MarkerData
 		}
 	}
 
-	public Brush2 Size
+	public IntegerValue Size
 	{
 		get
 		{
@@ -37,7 +37,7 @@ internal class MarkerData
 		}
 	}
 
-	public Brush2 FillColor
+	public IntegerValue FillColor
 	{
 		get
 		{
@@ -49,7 +49,7 @@ internal class MarkerData
 		}
 	}
 
-	public Brush2 BorderColor
+	public IntegerValue BorderColor
 	{
 		get
 		{

@@ -1,14 +1,14 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Single nullable Brush2 slot; DataLabelsFormat creates this type lazily through its Fill
+/// Single nullable IntegerValue slot; DataLabelsFormat creates this type lazily through its Fill
 /// property.
 /// </summary>
 internal class MarkerFormat
 {
-  private Brush2 fill;
+  private IntegerValue fill;
 
-  public Brush2 Fill
+  public IntegerValue Fill
   {
     get => this.fill;
     set => this.fill = value;

@@ -6,10 +6,10 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class Padding
     {
-        private Brush2 left;
-        private Brush2 top;
-        private Brush2 right;
-        public Brush2 Left
+        private IntegerValue left;
+        private IntegerValue top;
+        private IntegerValue right;
+        public IntegerValue Left
           {
             get
             {
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.left = value;
             }
         }
-        public Brush2 Top
+        public IntegerValue Top
           {
             get
             {
@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.top = value;
             }
         }
-        public Brush2 Right
+        public IntegerValue Right
           {
             get
             {

@@ -5,9 +5,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ParagraphData
 {
-	private Brush2 color;
+	private IntegerValue color;
 
-	private Brush2 background;
+	private IntegerValue background;
 
 	/// <summary>
 	/// Font, Language and Alignment are plain strings with no format check here.
@@ -18,7 +18,7 @@ internal class ParagraphData
 
 	private string alignment;
 
-	public Brush2 Color
+	public IntegerValue Color
 	{
 		get
 		{
@@ -30,7 +30,7 @@ internal class ParagraphData
 		}
 	}
 
-	public Brush2 Background
+	public IntegerValue Background
 	{
 		get
 		{

@@ -8,13 +8,13 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class ParagraphFormat
     {
-        private Brush2 color;
+        private IntegerValue color;
 
         private FillFormat fill;
 
         private FillFormat line;
 
-        public Brush2 Color
+        public IntegerValue Color
         {
             get
             {

@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class PlotArea
     {
-        private Brush2 top;
-        private Brush2 bottom;
-        private Brush2 right;
+        private IntegerValue top;
+        private IntegerValue bottom;
+        private IntegerValue right;
         private string name;
         /// <summary>
         /// Series and Secondary share the Segment type but are separate objects; changing one does
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
         private PartFormats primary;
         private PartFormats labels;
         private OptionGroup layout;
-        public Brush2 Top
+        public IntegerValue Top
           {
             get
             {
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.top = value;
             }
         }
-        public Brush2 Bottom
+        public IntegerValue Bottom
           {
             get
             {
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.bottom = value;
             }
         }
-        public Brush2 Right
+        public IntegerValue Right
           {
             get
             {

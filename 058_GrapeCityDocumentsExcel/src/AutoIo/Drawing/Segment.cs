@@ -6,10 +6,10 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class Segment
     {
-        private Brush2 start;
-        private Brush2 end;
+        private IntegerValue start;
+        private IntegerValue end;
         private string label;
-        public Brush2 Start
+        public IntegerValue Start
           {
             get
             {
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.start = value;
             }
         }
-        public Brush2 End
+        public IntegerValue End
           {
             get
             {

@@ -8,20 +8,20 @@ internal class ShadowData
 {
 	private string name;
 
-	private Brush2 color;
+	private IntegerValue color;
 
-	private Brush2 size;
+	private IntegerValue size;
 
 	private string style;
 
-	private Brush2 fill;
+	private IntegerValue fill;
 
-	private Brush2 opacity;
+	private IntegerValue opacity;
 
 	private DataPoint2 anchor;
 
 	/// <summary>
-	/// Name and Style are free strings; Color, Size, Fill and Opacity are Brush2. All start null.
+	/// Name and Style are free strings; Color, Size, Fill and Opacity are IntegerValue. All start null.
 	/// </summary>
 	public string Name
 	{
@@ -35,7 +35,7 @@ internal class ShadowData
 		}
 	}
 
-	public Brush2 Color
+	public IntegerValue Color
 	{
 		get
 		{
@@ -47,7 +47,7 @@ internal class ShadowData
 		}
 	}
 
-	public Brush2 Size
+	public IntegerValue Size
 	{
 		get
 		{
@@ -71,7 +71,7 @@ internal class ShadowData
 		}
 	}
 
-	public Brush2 Fill
+	public IntegerValue Fill
 	{
 		get
 		{
@@ -83,7 +83,7 @@ internal class ShadowData
 		}
 	}
 
-	public Brush2 Opacity
+	public IntegerValue Opacity
 	{
 		get
 		{

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ShapeAnchor2
 {
-    private Brush2 color;
+    private IntegerValue color;
 
     private string id;
 
@@ -20,7 +20,7 @@ internal class ShapeAnchor2
 
     private ColorRange outline;
 
-    public Brush2 Color
+    public IntegerValue Color
     {
         get
         {

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ShapeAppearance
 {
-	private Brush2 fill;
+	private IntegerValue fill;
 
 	private FillFormat outline;
 
@@ -16,19 +16,19 @@ internal class ShapeAppearance
 
 	private FillFormat softEdge;
 
-	private Brush2 reflection;
+	private IntegerValue reflection;
 
-	private Brush2 bevel;
+	private IntegerValue bevel;
 
-	private Brush2 scene;
+	private IntegerValue scene;
 
 	private FillFormat texture;
 
 	private FillFormat pattern;
 
-	private Brush2 effect;
+	private IntegerValue effect;
 
-	private Brush2 highlight;
+	private IntegerValue highlight;
 
 	private string title;
 
@@ -37,7 +37,7 @@ internal class ShapeAppearance
 	/// <summary>
 	/// Stored as given; null clears the fill.
 	/// </summary>
-	public Brush2 Fill
+	public IntegerValue Fill
 	{
 		get
 		{
@@ -51,7 +51,7 @@ internal class ShapeAppearance
 
 	/// <summary>
 	/// Outline, shadow, glow, soft edge, texture and pattern take a FillFormat, while the others
-	/// take a Brush2, so the two kinds cannot be swapped between slots.
+	/// take a IntegerValue, so the two kinds cannot be swapped between slots.
 	/// </summary>
 	public FillFormat Outline
 	{
@@ -101,7 +101,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Reflection
+	public IntegerValue Reflection
 	{
 		get
 		{
@@ -113,7 +113,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Bevel
+	public IntegerValue Bevel
 	{
 		get
 		{
@@ -125,7 +125,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Scene
+	public IntegerValue Scene
 	{
 		get
 		{
@@ -161,7 +161,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Effect
+	public IntegerValue Effect
 	{
 		get
 		{
@@ -173,7 +173,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Highlight
+	public IntegerValue Highlight
 	{
 		get
 		{

@@ -6,25 +6,25 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ShapeAppearanceData
 {
-	private Brush2 primaryFill;
+	private IntegerValue primaryFill;
 
-	private Brush2 secondaryFill;
+	private IntegerValue secondaryFill;
 
-	private Brush2 tertiaryFill;
+	private IntegerValue tertiaryFill;
 
 	private FillFormat lineStyle;
 
 	private FillFormat dashStyle;
 
-	private Brush2 shadowColor;
+	private IntegerValue shadowColor;
 
-	private Brush2 glowColor;
+	private IntegerValue glowColor;
 
 	private string altTitle;
 
 	private string altDescription;
 
-	public Brush2 PrimaryFill
+	public IntegerValue PrimaryFill
 	{
 		get
 		{
@@ -36,7 +36,7 @@ internal class ShapeAppearanceData
 		}
 	}
 
-	public Brush2 SecondaryFill
+	public IntegerValue SecondaryFill
 	{
 		get
 		{
@@ -48,7 +48,7 @@ internal class ShapeAppearanceData
 		}
 	}
 
-	public Brush2 TertiaryFill
+	public IntegerValue TertiaryFill
 	{
 		get
 		{
@@ -88,7 +88,7 @@ internal class ShapeAppearanceData
 	/// ShadowColor and GlowColor are kept apart from the fill slots and do not fall back to them
 	/// when null.
 	/// </summary>
-	public Brush2 ShadowColor
+	public IntegerValue ShadowColor
 	{
 		get
 		{
@@ -100,7 +100,7 @@ internal class ShapeAppearanceData
 		}
 	}
 
-	public Brush2 GlowColor
+	public IntegerValue GlowColor
 	{
 		get
 		{

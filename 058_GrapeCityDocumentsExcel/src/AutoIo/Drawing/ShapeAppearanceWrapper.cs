@@ -14,7 +14,7 @@ internal class ShapeAppearanceWrapper
 	/// Returns null both when the inner data is missing and when this member is null; callers
 	/// cannot tell the two apart.
 	/// </summary>
-	public Brush2 PrimaryFill
+	public IntegerValue PrimaryFill
 	{
 		get
 		{
@@ -32,7 +32,7 @@ internal class ShapeAppearanceWrapper
 		}
 	}
 
-	public Brush2 SecondaryFill
+	public IntegerValue SecondaryFill
 	{
 		get
 		{
@@ -48,7 +48,7 @@ internal class ShapeAppearanceWrapper
 		}
 	}
 
-	public Brush2 TertiaryFill
+	public IntegerValue TertiaryFill
 	{
 		get
 		{
@@ -96,7 +96,7 @@ internal class ShapeAppearanceWrapper
 		}
 	}
 
-	public Brush2 ShadowColor
+	public IntegerValue ShadowColor
 	{
 		get
 		{
@@ -112,7 +112,7 @@ internal class ShapeAppearanceWrapper
 		}
 	}
 
-	public Brush2 GlowColor
+	public IntegerValue GlowColor
 	{
 		get
 		{

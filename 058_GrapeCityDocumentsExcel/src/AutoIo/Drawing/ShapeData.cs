@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
   {
     private string _Title;
     private string _Code;
-    private Brush2 _Anchor;
+    private IntegerValue _Anchor;
     private string _Caption;
     private string _Alias;
     private string _Tag;
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 Anchor
+    public IntegerValue Anchor
     {
       get
       {

@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 Anchor
+    public IntegerValue Anchor
     {
       get
       {

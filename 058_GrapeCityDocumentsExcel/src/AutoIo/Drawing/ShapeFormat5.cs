@@ -9,7 +9,7 @@ internal class ShapeFormat5
   private TriColor colors;
   private PartFormats parts;
 
-  public Brush2 LineColor
+  public IntegerValue LineColor
   {
     // Reads null until some colour setter has created the holder, so callers must handle null.
     get => this.colors?.Start;
@@ -23,7 +23,7 @@ internal class ShapeFormat5
     }
   }
 
-  public Brush2 FillColor
+  public IntegerValue FillColor
   {
     get => this.colors?.Middle;
     set
@@ -34,7 +34,7 @@ internal class ShapeFormat5
     }
   }
 
-  public Brush2 ShadowColor
+  public IntegerValue ShadowColor
   {
     get => this.colors?.End;
     set

@@ -23,12 +23,12 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     private LineStyle2 _ItemB;
     private LineStyle2 _ItemC;
 
-    private Brush2 _RefA;
-    private Brush2 _RefB;
-    private Brush2 _RefC;
-    private Brush2 _RefD;
+    private IntegerValue _RefA;
+    private IntegerValue _RefB;
+    private IntegerValue _RefC;
+    private IntegerValue _RefD;
     private string _NameText;
-    private Brush2 _RefE;
+    private IntegerValue _RefE;
     private string _IdText;
     private string _LabelText;
     private string _TitleText;
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 RefA
+    public IntegerValue RefA
     {
       get
       {
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 RefB
+    public IntegerValue RefB
     {
       get
       {
@@ -341,7 +341,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 RefC
+    public IntegerValue RefC
     {
       get
       {
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 RefD
+    public IntegerValue RefD
     {
       get
       {
@@ -377,7 +377,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 RefE
+    public IntegerValue RefE
     {
       get
       {

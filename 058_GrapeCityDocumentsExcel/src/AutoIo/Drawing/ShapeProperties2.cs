@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ShapeProperties2
 {
-    private Brush2 primary;
+    private IntegerValue primary;
 
-    private Brush2 secondary;
+    private IntegerValue secondary;
 
     private FillFormat fill;
 
@@ -22,7 +22,7 @@ internal class ShapeProperties2
     /// Primary and Secondary are separate brushes, and nothing in this class makes one fall back to
     /// the other.
     /// </summary>
-    public Brush2 Primary
+    public IntegerValue Primary
     {
         get
         {
@@ -34,7 +34,7 @@ internal class ShapeProperties2
         }
     }
 
-    public Brush2 Secondary
+    public IntegerValue Secondary
     {
         get
         {

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
         /// Reading returns null while the title group is unset. Writing, even null, creates the
         /// group, so a later read of Title finds an empty group rather than none.
         /// </summary>
-        public Brush2 Color
+        public IntegerValue Color
         {
             get
             {

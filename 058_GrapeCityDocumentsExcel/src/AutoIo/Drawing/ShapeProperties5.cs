@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     {
         private string name;
         private string label;
-        private Brush2 geometry;
+        private IntegerValue geometry;
         private string description;
         private string title;
         private string subtitle;
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.label = value;
             }
         }
-        public Brush2 Geometry
+        public IntegerValue Geometry
           {
             get
             {

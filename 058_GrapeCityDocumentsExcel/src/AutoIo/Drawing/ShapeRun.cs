@@ -11,7 +11,7 @@ internal class ShapeRun
 
     private ShapeLayout shapeLayout;
 
-    public Brush2 Color
+    public IntegerValue Color
     {
         get
         {

@@ -261,8 +261,8 @@ internal class TextFormat3
 /// </summary>
 internal class TextStyle2
 {
-    private Brush2 coordinate;
-    public Brush2 Coordinate { get => (coordinate); set => (coordinate) = value; }
+    private IntegerValue coordinate;
+    public IntegerValue Coordinate { get => (coordinate); set => (coordinate) = value; }
 
     private string text;
     public string Text { get => (text); set => (text) = value; }
@@ -455,11 +455,11 @@ internal class TransformOffset : ShapeStrings
 
 internal class TransformSize
 {
-    private Brush2 width;
-    public Brush2 Width { get => (width); set => (width) = value; }
+    private IntegerValue width;
+    public IntegerValue Width { get => (width); set => (width) = value; }
 
-    private Brush2 height;
-    public Brush2 Height { get => (height); set => (height) = value; }
+    private IntegerValue height;
+    public IntegerValue Height { get => (height); set => (height) = value; }
 }
 
 /// <summary>

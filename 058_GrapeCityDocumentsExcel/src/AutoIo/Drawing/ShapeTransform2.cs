@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
         /// Reads null until first set. Setting it creates the TransformInfo even when the value is
         /// null.
         /// </summary>
-        public Brush2 Position
+        public IntegerValue Position
         {
             get
             {

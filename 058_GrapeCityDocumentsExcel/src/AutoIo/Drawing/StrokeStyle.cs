@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     internal class StrokeStyle
     {
         private string name;
-        private Brush2 brush;
+        private IntegerValue brush;
         private FillFormat pen;
         private ThreeColorScheme effects;
         public string Name
@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.name = value;
             }
         }
-        public Brush2 Brush
+        public IntegerValue Brush
           {
             get
             {

@@ -7,9 +7,9 @@ internal class TextBodyData
 {
 	private string caption;
 
-	private Brush2 padding;
+	private IntegerValue padding;
 
-	private Brush2 spacing;
+	private IntegerValue spacing;
 
 	public string Caption
 	{
@@ -23,7 +23,7 @@ internal class TextBodyData
 		}
 	}
 
-	public Brush2 Padding
+	public IntegerValue Padding
 	{
 		get
 		{
@@ -35,7 +35,7 @@ internal class TextBodyData
 		}
 	}
 
-	public Brush2 Spacing
+	public IntegerValue Spacing
 	{
 		get
 		{

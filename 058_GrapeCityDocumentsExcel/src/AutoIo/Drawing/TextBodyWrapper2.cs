@@ -26,7 +26,7 @@ internal class TextBodyWrapper2
 		}
 	}
 
-	public Brush2 Padding
+	public IntegerValue Padding
 	{
 		get
 		{
@@ -42,7 +42,7 @@ internal class TextBodyWrapper2
 		}
 	}
 
-	public Brush2 Spacing
+	public IntegerValue Spacing
 	{
 		get
 		{

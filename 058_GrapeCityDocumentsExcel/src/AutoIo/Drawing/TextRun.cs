@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class TextRun
 {
-    private Brush2 color;
+    private IntegerValue color;
 
     private string text;
 
@@ -15,7 +15,7 @@ internal class TextRun
 
     private FormatOptions options;
 
-    public Brush2 Color
+    public IntegerValue Color
     {
         get
         {

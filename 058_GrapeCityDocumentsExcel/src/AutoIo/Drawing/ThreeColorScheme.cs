@@ -5,10 +5,10 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class ThreeColorScheme
     {
-        private Brush2 primary;
-        private Brush2 secondary;
-        private Brush2 tertiary;
-        public Brush2 Primary
+        private IntegerValue primary;
+        private IntegerValue secondary;
+        private IntegerValue tertiary;
+        public IntegerValue Primary
           {
             get
             {
@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.primary = value;
             }
         }
-        public Brush2 Secondary
+        public IntegerValue Secondary
           {
             get
             {
@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.secondary = value;
             }
         }
-        public Brush2 Tertiary
+        public IntegerValue Tertiary
           {
             get
             {

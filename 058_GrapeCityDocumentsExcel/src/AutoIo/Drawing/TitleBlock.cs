@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class TitleBlock
 {
-    private Brush2 color;
+    private IntegerValue color;
 
     private string title;
 
@@ -20,7 +20,7 @@ internal class TitleBlock
 
     private OptionGroup style;
 
-    public Brush2 Color
+    public IntegerValue Color
     {
         get
         {

@@ -7,9 +7,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class TransformInfo
     {
-        private Brush2 transform;
+        private IntegerValue transform;
 
-        public Brush2 Transform
+        public IntegerValue Transform
         {
             get
             {

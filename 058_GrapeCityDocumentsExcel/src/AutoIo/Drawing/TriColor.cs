@@ -6,10 +6,10 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class TriColor
     {
-        private Brush2 start;
-        private Brush2 middle;
-        private Brush2 end;
-        public Brush2 Start
+        private IntegerValue start;
+        private IntegerValue middle;
+        private IntegerValue end;
+        public IntegerValue Start
           {
             get
             {
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.start = value;
             }
         }
-        public Brush2 Middle
+        public IntegerValue Middle
           {
             get
             {
@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.middle = value;
             }
         }
-        public Brush2 End
+        public IntegerValue End
           {
             get
             {

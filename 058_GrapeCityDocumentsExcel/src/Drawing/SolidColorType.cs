@@ -1,0 +1,13 @@
+namespace GrapeCity.Documents.Excel.Drawing
+{
+  /// <summary>
+  /// How a solid colour is given.
+  /// </summary>
+  public enum SolidColorType
+  {
+    None,
+    RGB,
+    Theme,
+    Automatic,
+  }
+}
