@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Excel
             {
                 num2 = string2.Length - offset2;
             }
-            return culture.h.a(string1, offset1, num, string2, offset2, num2, options);
+            return culture.h.Compare(string1, offset1, num, string2, offset2, num2, options);
         }
 
         /// <summary>

@@ -473,7 +473,7 @@ namespace GrapeCity.Documents.Excel
             // Horizontal yields one entry per column, each keeping the full row span. A range of
             // count 0 on the split axis yields an empty list.
             var result = new System.Collections.Generic.List<CellRange4>();
-            if (orientation == Orientation3.Horizontal)
+            if (orientation == Orientation3.Column)
             {
                 for (int index = 0; index < ColumnCount; index++)
                 {
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel
                     firstColumn = -1;
                     columnCount = -1;
                 }
-                for (int j = 0; j < area.Formats.f; j++)
+                for (int j = 0; j < area.Formats.Count; j++)
                 {
                     var firstRow = area.Formats[j].Start;
                     var rowCount = area.Formats[j].Length;

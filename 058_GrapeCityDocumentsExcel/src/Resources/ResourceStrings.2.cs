@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Resources
 			{
 				// The key string is the only link to the stored text. Renaming the property is
 				// harmless, but changing this literal changes which entry is looked up.
-				return provider.b("Watermark_NoLicense");
+				return provider.GetString("Watermark_NoLicense");
 			}
 		}
 
@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("Watermark_NoLicense_ExceedSaveNumber");
+				return provider.GetString("Watermark_NoLicense_ExceedSaveNumber");
 			}
 		}
 
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("Watermark_ProductLicenseExpired");
+				return provider.GetString("Watermark_ProductLicenseExpired");
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("Watermark_WorksheetName");
+				return provider.GetString("Watermark_WorksheetName");
 			}
 		}
 
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("Word_At");
+				return provider.GetString("Word_At");
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("WorkbookReference_FileUriNotSupported");
+				return provider.GetString("WorkbookReference_FileUriNotSupported");
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("WorkbookReference_UriNoFileName");
+				return provider.GetString("WorkbookReference_UriNoFileName");
 			}
 		}
 
@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("WorkbookReference_UriNoHost");
+				return provider.GetString("WorkbookReference_UriNoHost");
 			}
 		}
 
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.Resources
 		{
 			get
 			{
-				return provider.b("Exception_InvalidDataField");
+				return provider.GetString("Exception_InvalidDataField");
 			}
 		}
 
