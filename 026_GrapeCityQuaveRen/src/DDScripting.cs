@@ -377,7 +377,7 @@ namespace GrapeCity.QuaveRen
 			references.UnionWith(extras);
 
 			IEnumerable<CompilationResult> errors;
-			CodeCompiler.TryCompile(Language, code, references.ToArray(), out var result, out errors, _enabledebug);
+			GrapeCity.QuaveRen.Compiler.CodeCompiler.TryCompile(Language, code, references.ToArray(), out var result, out errors, _enabledebug);
 			// CheckErrors throws on any compile error, so the code below runs only with a usable
 			// assembly.
 			CheckErrors(code, errors, globalcodeline, namedItemLine, methodLineList);

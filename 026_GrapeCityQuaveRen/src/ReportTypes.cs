@@ -3,29 +3,6 @@ using System.ComponentModel;
 
 namespace GrapeCity.QuaveRen
 {
-    public enum BorderLineStyle : byte
-    {
-        None,
-        Solid,
-        Dash,
-        Dot,
-        DashDot,
-        DashDotDot,
-        Double,
-        ThickSolid,
-        ThickDash,
-        ThickDot,
-        ThickDashDot,
-        ThickDashDotDot,
-        ThickDouble,
-        ExtraThickSolid
-    }
-
-    public interface IReportComponentFactory
-    {
-        IComponent CreateComponent(Type componentType);
-    }
-
     public interface IStyleSheetProvider
     {
         MivoVia.StyleSheet StyleSheet { get; }
@@ -56,7 +33,9 @@ namespace GrapeCity.QuaveRen
     {
         PrintSection = 1,
         MoveLayout = 2,
-        NextRecord = 4
+        NextRecord = 4,
+        /// <summary>The default: print the section, move the layout and go to the next record.</summary>
+        GenerateDocument = PrintSection | MoveLayout | NextRecord
     }
 
     public delegate void LocateCredentialsEventHandler(object sender, LocateCredentialsEventArgs args);

@@ -412,7 +412,7 @@ namespace GrapeCity.QuaveRen
 		{
 			// When a designer host is present, sections are created through it so the designer
 			// tracks them as components; otherwise they are created with new.
-			IDesignerHost host = _report != null ? _report.Site?.GetService(typeof(IDesignerHost)) as IDesignerHost : null;
+			IDesignerHost host = _report != null ? ((IComponent)_report).Site?.GetService(typeof(IDesignerHost)) as IDesignerHost : null;
 			T section;
 			if (host != null)
 				section = name == null ? (T)host.CreateComponent(typeof(T)) : (T)host.CreateComponent(typeof(T), name);
@@ -530,7 +530,7 @@ namespace GrapeCity.QuaveRen
 				return;
 			}
 
-			IDesignerHost host = _report != null ? _report.Site?.GetService(typeof(IDesignerHost)) as IDesignerHost : null;
+			IDesignerHost host = _report != null ? ((IComponent)_report).Site?.GetService(typeof(IDesignerHost)) as IDesignerHost : null;
 			GrapeCity.QuaveRen.SectionReportModel.Section section;
 
 			var cms = host != null ? host.GetService(typeof(IComponentChangeService)) as IComponentChangeService : null;
@@ -597,9 +597,9 @@ namespace GrapeCity.QuaveRen
 			IDesignerHost host = null;
 			IComponentChangeService cms = null;
 			var sections = _report;
-			if (sections != null && sections.Site != null)
+			if (sections != null && ((IComponent)sections).Site != null)
 			{
-				host = sections.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+				host = ((IComponent)sections).Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
 				if (host != null)
 					cms = host.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 			}
@@ -1312,7 +1312,7 @@ namespace GrapeCity.QuaveRen
 			// During serialization in a designer container, only local sections are enumerated.
 			// Otherwise a copy is enumerated, so the collection may change during the loop.
 			var component = _report;
-			if (_report != null && _report.IsSerializing && component.Site != null && component.Site.Container != null)
+			if (_report != null && _report.IsSerializing && (component as IComponent).Site != null && (component as IComponent).Site.Container != null)
 			{
 				return SectionsForSerialization((component as IComponent).Site.Container.Components).GetEnumerator();
 			}

@@ -185,7 +185,7 @@ namespace GrapeCity.QuaveRen.Data
 					List.CopyTo(fields, 0);
 					// Grouping is case-sensitive on Name, whereas the index compares trimmed names
 					// ignoring case, so "A" and "a" are not reported here but share one index key.
-					set.UnionWith(fields.GroupBy(field => field.Name)
+					set.UnionWith(fields.GroupBy(@field => @field.Name)
 						.Where(groupedFields => groupedFields.Count() > 1).Select(duplicatedFields => duplicatedFields.Key));
 				}
 				return set;
@@ -296,7 +296,7 @@ namespace GrapeCity.QuaveRen.Data
 		{
 			// Registers the field only when it has no site yet and the owner sits on a design
 			// surface.
-			if (field.Site == null && fieldsOwner != null && fieldsOwner.Site != null)
+			if (((IComponent)field).Site == null && fieldsOwner != null && fieldsOwner.Site != null)
 			{
 				var host = (IDesignerHost)fieldsOwner.Site.GetService(typeof(IDesignerHost));
 				host.Container.Add(field, field.name);

@@ -208,7 +208,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			IDesignerHost designerHost;
 			// Only a control not yet sited is registered with the designer container, which gives
 			// it a site and checks its name.
-			if (control.Site == null && _parent != null && _parent._report != null)
+			if (((IComponent)control).Site == null && _parent != null && _parent._report != null)
 			{
 				reportContainer = _parent._report;
 				if (reportContainer.Site != null)

@@ -80,5 +80,17 @@ namespace GrapeCity.QuaveRen
     /// Other name of None that the section document's tables use for an edge without a line.
     /// </summary>
     NotSet = None,
+
+    /// <summary>
+    /// Further styles the section report's controls tell apart when they make room for a border
+    /// (ARControl.CompensateForBorder).
+    /// </summary>
+    Single = 14,
+    Hairline = 15,
+    Groove8pt = 16,
+    Inset = 17,
+    DashLargeGap = 18,
+    DashSmallGap = 19,
+    Groove16pt = 20,
   }
 }
