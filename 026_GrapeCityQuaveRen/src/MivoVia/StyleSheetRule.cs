@@ -533,7 +533,7 @@ namespace MivoVia
 				fontStyle |= System.Drawing.FontStyle.Italic;
 			// Text decoration is a flag set, so line-through and underline can both apply to the
 			// same font.
-			if((decoration & ddTextDecorationTypes.LineThrough) > 0)
+			if((decoration & ddTextDecorationTypes.Linethrough) > 0)
 				fontStyle |= System.Drawing.FontStyle.Strikeout;
 			if((decoration & ddTextDecorationTypes.Underline) > 0)
 				fontStyle |= System.Drawing.FontStyle.Underline;

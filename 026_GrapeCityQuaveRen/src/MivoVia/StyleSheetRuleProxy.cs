@@ -433,7 +433,7 @@ namespace MivoVia
                     ResetCachedData();
                     if (m_declaration != null)
                     {
-                        m_declaration.Remove(eCSSProperty.Color);
+                        m_declaration.Remove((int)eCSSProperty.Color);
                     }
                 }
                 else
@@ -706,7 +706,7 @@ namespace MivoVia
                 {
                     if (m_declaration != null)
                     {
-                        m_declaration.Remove(eCSSProperty.Background_color);
+                        m_declaration.Remove((int)eCSSProperty.Background_color);
                     }
                     m_modifiersTable[(int)eCSSProperty.Background_color] = null;
                     ResetCachedData();
@@ -1049,7 +1049,7 @@ namespace MivoVia
                 style |= System.Drawing.FontStyle.Italic;
             }
             // Decoration is a flag set, so line-through and underline can both apply.
-            if ((ddTextDecorationTypes.LineThrough & eDecor) != 0) // Strike-Out check
+            if ((ddTextDecorationTypes.Linethrough & eDecor) != 0) // Strike-Out check
             {
                 style |= System.Drawing.FontStyle.Strikeout;
             }

@@ -718,12 +718,17 @@ namespace MivoVia
         Attr, // eCSSToken_Function token and string value of function
         Counter, //eCSSToken_Function token and Array
         Counters, //eCSSToken_Function token and Array
+        /// <summary>The last unit that keeps text (CSSValue's String..Array range).</summary>
+        Array = 20,
         Integer = 50, //integer value but not attachable with any other unit
         Enumerated, //integer but restricted to certain values, associated with a eCSSKeyword enum else error
         Color_Hex = 80, //this should be obsolete with the arrival of eCSSUnit_RGBColor
         Color_RGBFunc, //function call projected into integer field
         Color_Name, //color keyword but associated as an integer
         Color_System, //color keyword but around the real value of eCSSKeyword
+        /// <summary>The first and last colour units (CSSValue.IsColorUnit).</summary>
+        Color = Color_Hex,
+        SystemKeywordColor = Color_System,
         Percent = 90, //floating point value associated with percent
         Number, //floating point value associated with generic number
         Inch = 100, //units of length
@@ -754,6 +759,16 @@ namespace MivoVia
         Kilohertz = 2001,
         Seconds = 3000, //time
         Milliseconds = 3001,
+        // The bounds of the unit groups that CSSValue's Is...Unit tests read: the font and
+        // resolution units are the relative lengths.
+        FirstRelativeUnit = EM,
+        LastRelativeUnit = Pixel,
+        AngularUnitStart = Degree,
+        AngularUnitEnd = Radian,
+        FrequencyUnitStart = Hertz,
+        FrequencyUnitEnd = Kilohertz,
+        TimeUnitStart = Seconds,
+        TimeUnitEnd = Milliseconds,
     }
     #endregion
 }
