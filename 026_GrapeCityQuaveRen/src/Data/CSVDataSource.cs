@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.Data
 			// Reopens the file on every call, so moving to the first row starts a new read; paths
 			// resolve through the report's resource locator only when it has a base URI.
 			this.Load(reportResourceLocator?.BaseUri != null ? new Func<string, Stream>((path) => {
-				return reportResourceLocator.GetResource(new ResourceInfo(path)).Value;
+				return reportResourceLocator.GetResource(new ResourceInfo(path, ResourceType.Csv)).Value;
 			}) : null);
 			//Move a first row!!!
 			if (_reader.Read())

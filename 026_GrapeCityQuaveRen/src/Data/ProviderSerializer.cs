@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Xml;
+// The connection-string cipher stands as CryptoHelper (107, GrapeCity.QuaveRen.Internal).
+using CryptoProvider = GrapeCity.QuaveRen.Internal.CryptoHelper;
 
 namespace GrapeCity.QuaveRen.Data
 {

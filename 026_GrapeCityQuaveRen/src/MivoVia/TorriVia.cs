@@ -79,6 +79,8 @@ namespace MivoVia
     public enum ddVerticalFontStyles : int
     {
         None = 0,
+        /// <summary>The name the section report controls give None (not vertical).</summary>
+        False = None,
         True = 1,
         Inherit = 3,
     }
@@ -106,6 +108,8 @@ namespace MivoVia
     public enum ddShrinkToFitTypes : int
     {
         None = 0,
+        /// <summary>The name the section report controls give None (no shrinking).</summary>
+        False = None,
         True = 1,
     }
 

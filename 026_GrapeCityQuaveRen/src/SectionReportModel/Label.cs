@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             // tenths of a degree.
             if (MinCondenseRate == MinCondenseRateDefault)
             {
-                page.TextAngle = -(float)m_angle;
+                page.TextAngle = -m_angle;
                 t.TextAngle = Angle / 10;
                 page.VerticalText = VerticalText;
             }

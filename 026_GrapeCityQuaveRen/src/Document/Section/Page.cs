@@ -2230,6 +2230,17 @@ namespace GrapeCity.QuaveRen.Document.Section
 			Canvas.DrawLine(x1, y1, x2, y2);
 		}
 
+		// The double-line drawing of the section report's line and shape controls (068's Page holds
+		// these; the drawing is PageDoubleLineExtensions on the canvas).
+		public void DrawDoubleLine(float x1, float y1, float x2, float y2)
+			=> PageDoubleLineExtensions.DrawDoubleLine(Canvas, x1, y1, x2, y2);
+
+		public void DrawEllipseDoubleLine(float left, float top, float width, float height)
+			=> PageDoubleLineExtensions.DrawEllipseDoubleLine(Canvas, left, top, width, height);
+
+		public void DrawRoundRectDoubleLine(float left, float top, float width, float height, float topLeftEdge, float topRightEdge, float bottomLeftEdge, float bottomRightEdge, float precision)
+			=> PageDoubleLineExtensions.DrawRoundRectDoubleLine(Canvas, left, top, width, height, topLeftEdge, topRightEdge, bottomLeftEdge, bottomRightEdge, precision);
+
 		/// <summary>
 		/// Draws a border
 		/// </summary>

@@ -10,6 +10,10 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		Transparent,
 		/// <summary>
+		/// Other name of Transparent that the section report's line and shape controls use: nothing is drawn.
+		/// </summary>
+		None = Transparent,
+		/// <summary>
 		/// The border is solid.
 		/// </summary>
 		Solid,

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Document.Section
 {
-    public static class PageDoubleLineExtensions
+    internal static class PageDoubleLineExtensions
     {
         public static void DrawDoubleLine(this DrawCanvas canvas, float x1, float y1, float x2, float y2)
         {

@@ -3599,7 +3599,7 @@ namespace DataDynamics.EvviRio.Decoder
                 string directoryToCheck;
                 if (ResourceLocator != null)
                 {
-                    Resource resource = ResourceLocator.GetResource(new ResourceInfo(uriPath));
+                    Resource resource = ResourceLocator.GetResource(new ResourceInfo(uriPath, ResourceType.Image));
                     if (resource.Value != null)
                     {
                         return Image.FromStream(resource.Value);
