@@ -203,7 +203,7 @@ namespace GrapeCity.QuaveRen
         }
 
         /// <summary>
-        /// Every branch returns a new brush the caller must dispose; None and Simple both give a
+        /// Every branch returns a new brush the caller must dispose; Solid and any other value give a
         /// solid first-colour brush.
         /// </summary>
         public static Brush CreateBrush(
@@ -221,7 +221,7 @@ namespace GrapeCity.QuaveRen
                     return graphics.CreateGradientBrush(rect, gradientStyle, firstColor, secondColor);
                 case BackgroundStyle.Pattern:
                     return new HatchBrush(hatchStyle, firstColor, secondColor);
-                case BackgroundStyle.Simple:
+                case BackgroundStyle.Solid:
                     return new SolidBrush(firstColor);
                 default: // None
                     return new SolidBrush(firstColor);

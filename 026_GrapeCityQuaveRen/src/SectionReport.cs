@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen
         /// <summary>
         /// Occurs when credentials for a data source are required.
         /// </summary>
-        public event LocateCredentialsEventHandler LocateCredentials;
+        public event Chart.Designer.LocateCredentialsEventHandler LocateCredentials;
 
         readonly List<CrossSectionControlBase> _crossSectionControls = new List<CrossSectionControlBase>();
         internal readonly List<Assembly> _externalAssemblyList = new List<Assembly>();
@@ -865,7 +865,7 @@ namespace GrapeCity.QuaveRen
             userId = password = null;
             if (LocateCredentials != null)
             {
-                var pd = new LocateCredentialsEventArgs(dataSource, string.Empty, Resources.DefaultCredentialsPrompt,
+                var pd = new Chart.Designer.LocateCredentialsEventArgs(dataSource, string.Empty, Resources.DefaultCredentialsPrompt,
                     string.Format(Resources.DataSourceNameSuffix, origin));
                 LocateCredentials(this, pd);
                 userId = pd.UserName;

@@ -97,6 +97,15 @@ namespace MivoVia
         Inherit = 3,
     }
 
+    /// <summary>
+    /// The back style of a control in older layouts (the BackStyle attribute): transparent or opaque.
+    /// </summary>
+    public enum ddBackStyles : int
+    {
+        Transparent = 0,
+        Opaque = 1,
+    }
+
     public enum ddWrapModeTypes : int
     {
         WordWrap = 0,

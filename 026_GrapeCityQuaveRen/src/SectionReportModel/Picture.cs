@@ -295,7 +295,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				if (_image.Value != null)
 				{
 					var imageData = new MemoryStream();
-					_image.Save(new BinaryWriter(imageData), saveUncompressed: false);
+					_image.Save(new BinaryWriter(imageData), false);
 					imageData.Position = 0;
 					return imageData;
 				}
@@ -1017,7 +1017,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 					{
 						try
 						{
-							image = GAC.Image.LoadFrom(stream, saveUncompressed: false);
+							image = GAC.Image.LoadFrom(stream, false);
 						}
 						catch
 						{
@@ -1205,7 +1205,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			ResetImage();
 			// Unlike ImageData, this keeps the data uncompressed so the original format survives
 			// the round trip.
-			_image = GAC.Image.LoadFrom(memStream, saveUncompressed: true);
+			_image = GAC.Image.LoadFrom(memStream, true);
 		}
 
 		/// <summary>
@@ -1237,7 +1237,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				}
 			}
 			var sourceStream = new MemoryStream();
-			img.Save(new BinaryWriter(sourceStream), saveUncompressed: false);
+			img.Save(new BinaryWriter(sourceStream), false);
 			img.Dispose();
 			sourceStream.Position = 0;
 			return sourceStream;

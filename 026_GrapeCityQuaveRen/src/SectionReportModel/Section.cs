@@ -1277,13 +1277,13 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 							if (rData.m_splitPos <= (yo + sub.m_totalRendered + subRenderPos)
 								&& rcControl.Bottom >= rData.m_splitPos)
 							{
-								GrapeCity.QuaveRen.Controls.ARControl ctl = sub.Control;
+								ARControl ctl = sub.Control;
 								var subReport = sub.Control;
 								// Build the border...
 								bool IsFirstPage = rData.m_splitPos <= yo;
 								bool IsLastPage = sub.bFinished;
 
-								GrapeCity.QuaveRen.Document.Drawing.Border border = ctl.Border.Clone();
+								var border = ctl.Border.Clone();
 								// Without CloseBorder, the top edge is drawn only on the first
 								// page and the bottom edge only once the sub-report finishes.
 								if (subReport.CloseBorder == false)
@@ -1809,7 +1809,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		private void SubReportProcessCanGrow(SubReport pSubReportControl, float subReportShiftAmount, ref float pLastPosOnSection)
 		{
-			GrapeCity.QuaveRen.Controls.ARControl dle = null;
+			ARControl dle = null;
 			RectangleF iterate_area;
 			float rcBottom = 0;
 			int count = 0;

@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			r.Offset(offsetP);
 
             // The font is created per call and disposed when drawing ends.
-            using (Font font = new Font("Arial", 10, FontStyle.Regular))
+            using (Font font = new Font("Arial", 10, System.Drawing.FontStyle.Regular))
             {
                 var rText = new RText(this.ReportName, font, Color.Black)
                 {

@@ -1778,7 +1778,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				realLines = lines;
 
 				// we pass logical lines into DrawText to have proper justification
-				lines = rt.GetLogicalLines();
+				lines = rt.GetLogicalLines(0);
 			}
 
 			page.VerticalTextAlignment = VerticalAlignment;

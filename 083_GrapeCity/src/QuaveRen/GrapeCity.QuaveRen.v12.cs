@@ -697,6 +697,22 @@ namespace GrapeCity.QuaveRen {
                 return ResourceManager.GetString("DefaultSectionReportScriptLanguage", resourceCulture);
             }
         }
+
+        /// <summary>
+        /// The prompt and the data source name format (with the data source's origin) that a
+        /// section report hands to its LocateCredentials handler.
+        /// </summary>
+        internal static string DefaultCredentialsPrompt {
+            get {
+                return ResourceManager.GetString("DefaultCredentialsPrompt", resourceCulture);
+            }
+        }
+        
+        internal static string DataSourceNameSuffix {
+            get {
+                return ResourceManager.GetString("DataSourceNameSuffix", resourceCulture);
+            }
+        }
         
         internal static string Desc_ActiveReport_AddCode {
             get {
