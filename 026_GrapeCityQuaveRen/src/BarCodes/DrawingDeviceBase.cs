@@ -75,6 +75,21 @@ namespace GrapeCity.QuaveRen.BarCodes
 			}
 		}
 
+		/// <summary>
+		/// Rotates about the centre of the bounds, so the barcode turns in place; an angle of 0
+		/// leaves the identity transform.
+		/// </summary>
+		private static Matrix3x2 GetTransform(RectangleF bounds, float angle, float scaleX)
+		{
+			if (angle == 0)
+				return Matrix3x2.Identity;
+			var center = new Vector2(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+			return Matrix3x2.CreateTranslation(-center)
+				* Matrix3x2.CreateScale(scaleX, 1 / scaleX)
+				* Matrix3x2.CreateRotation((float)(angle * System.Math.PI / 180))
+				* Matrix3x2.CreateTranslation(center);
+		}
+
 		#region IDisposable implementation
 		#region static
 		protected const float TwipsPerInch = 1440f;
