@@ -740,7 +740,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		{
 			RectangleF rect = new RectangleF(m_location, m_size);
 			rect.Offset(pageOffset);
-			page.ControlInfoBegin(ControlType.RTF, Name, rect);
+			page.ControlInfoBegin(ControlType.RichText, Name, rect);
 
 			// startPos moves the origin down to the slice of content shown on this page; endPos -
 			// startPos is the height of that slice.
@@ -761,7 +761,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			page.CharacterSpacing = 0;
 			page.LineSpacing = 0;
 			page.TextAngle = 0;
-			page.TextRenderHint = TextRenderHint.SystemDefault;
+			page.TextRenderHint = TextRenderHint.None;
 			page.VerticalTextAlignment = VerticalTextAlignment.Top;
 			page.VerticalText = false;
 			page.RightToLeft = false;
@@ -890,7 +890,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 				// The design editor takes only RTF, so HTML and text are first converted through a
 				// temporary RTF stream that is rewound before it is loaded.
 				if (type == RichTextType.Rtf)
-					_designTarget.LoadFile(stream);
+					_designTarget.LoadFile(stream, RichTextType.Rtf);
 				else
 				{
 					using (DataDynamics.EvviRio.RichText evviRio = CreateRichText(stream, encoding, type))
@@ -899,7 +899,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 						{
 							evviRio.SaveFile(tempStream);
 							tempStream.Seek(0, SeekOrigin.Begin);
-							_designTarget.LoadFile(tempStream);
+							_designTarget.LoadFile(tempStream, RichTextType.Rtf);
 						}
 					}
 				}
@@ -921,14 +921,14 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			return res;
 		}
 
-		private GrapeCity.QuaveRen.Extensibility.ResourceLocator ResourceLocator
+		private GrapeCity.QuaveRen.ResourceLocator ResourceLocator
 		{
 			get {
 				ISite site = ((IComponent)this).Site;
 				if (site == null)
 					return null;
-				return site.GetService(typeof (GrapeCity.QuaveRen.Extensibility.ResourceLocator)) as
-					GrapeCity.QuaveRen.Extensibility.ResourceLocator;
+				return site.GetService(typeof (GrapeCity.QuaveRen.ResourceLocator)) as
+					GrapeCity.QuaveRen.ResourceLocator;
 			}
 		}
 
