@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
-using GrapeCity.QuaveRen.Rendering.Components.Barcode;
+// using GrapeCity.QuaveRen.Rendering.Components.Barcode; (the page barcode namespace, which waits for the page renderer; nothing here needs it)
 using System.Xml;
 
 namespace GrapeCity.QuaveRen.BarCodes
@@ -27,7 +27,9 @@ namespace GrapeCity.QuaveRen.BarCodes
 
         static BarCodeOptionsBase()
         {
-            DEFAULT_ENCODING = GrapeCity.QuaveRen.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault;
+            // The page barcode's default encoding (BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault,
+            // which waits for the page renderer): code page 65001, UTF-8.
+            DEFAULT_ENCODING = Encoding.GetEncoding(65001);
         }
 
         /// <summary>
