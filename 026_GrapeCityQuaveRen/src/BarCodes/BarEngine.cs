@@ -212,7 +212,7 @@ namespace GrapeCity.QuaveRen.BarCodes
 				case BarStyle.cbsEan13:
 					return new EAN13Writer().encode(data);
 				case BarStyle.cbsUpcA:
-					return new UPCAWriter().encode(data);
+					return new EAN13Writer().encode("0" + data);
 				case BarStyle.cbsUpcE0:
 				case BarStyle.cbsUpcE1:
 					return new UPCEWriter().encode(data);

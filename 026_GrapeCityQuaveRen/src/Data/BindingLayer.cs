@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using GrapeCity.QuaveRen.Controls;
+using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.SectionReportModel;
 

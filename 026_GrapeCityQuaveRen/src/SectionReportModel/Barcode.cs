@@ -916,7 +916,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
                    || PDF417.EncodingCodePage != BarCodes.BarCodeOptionsBase.DEFAULT_ENCODING.CodePage
                    || PDF417.ErrorLevel != -1
                    || PDF417.Row != -1
-                   || PDF417.Type != BarCodes.PDF417Type.Binary;
+                   || PDF417.Type != BarCodes.PDF417Type.Normal;
         }
         private void ResetPDF417()
         {
@@ -955,12 +955,12 @@ namespace GrapeCity.QuaveRen.SectionReportModel
         }
         private bool ShouldSerializeMicroPDF417()
         {
-            return MicroPDF417.CompactionMode != BarCodes.MicroPDF417CompactionMode.Auto
+            return MicroPDF417.CompactionMode != BarCodes.MicroPDF417SymbolCompactionMode.Auto
                    || MicroPDF417.EncodingCodePage != BarCodes.BarCodeOptionsBase.DEFAULT_ENCODING.CodePage
                    || MicroPDF417.FileID != 0
                    || MicroPDF417.SegmentCount != 0
                    || MicroPDF417.SegmentIndex != 0
-                   || MicroPDF417.Version != BarCodes.MicroPDF417Version.Auto;
+                   || MicroPDF417.Version != BarCodes.MicroPDF417SymbolVersion.ColumnPriorAuto;
         }
         private void ResetMicroPDF417()
         {
@@ -1373,7 +1373,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
             page.VerticalTextAlignment = VerticalTextAlignment.Top;
             page.VerticalText = false;
             page.RightToLeft = false;
-            page.WrapMode = WrapMode.WordWrap;
+            page.WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode.WordWrap;
             page.TextAlignment = TextAlignment.Left;
             page.BackColor = backColor;
             page.FillRect(devBgRect);

@@ -23,6 +23,7 @@ using System.Xml;
 using GrapeCity.QuaveRen.Chart;
 using GrapeCity.QuaveRen.Chart.Graphics;
 using GrapeCity.QuaveRen.Chart.Styling;
+using GrapeCity.QuaveRen.Chart.Win;
 using GrapeCity.QuaveRen.Controls;
 using GrapeCity.QuaveRen.Controls.Design;
 using GrapeCity.QuaveRen.Data;
@@ -192,7 +193,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		/// </summary>
 		/// <value>The data source.</value>
 		[DefaultValue(null)]
-		[TypeConverter(typeof (SharpGraph.DataSourceConverter))]
+		[TypeConverter(typeof (SharpGraphCore.DataSourceConverter))]
 		[DescriptionRes("Desc_ChartControl_DataSource")]
         [LocalizedCategory(nameof(Strings.Category_Chart))]
 		public object DataSource
@@ -843,7 +844,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			chart.SetCultureProvider(GetCurrentCulture);
 			chart.ParentHost = this;
 #pragma warning disable CS0618 // Type or member is obsolete
-            chart.Site = this.Site;
+            chart.Site = ((IComponent)this).Site;
 #pragma warning restore CS0618 // Type or member is obsolete
 			chart.IsDesignMode = IsDesignMode;
 			chart.SetDirtyFired += OnChartSetDirtyFired;
@@ -875,7 +876,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 		public void CreateDefaultChart()
 		{
 #pragma warning disable CS0618 // Type or member is obsolete
-            _theChart.Site = Site;
+            _theChart.Site = ((IComponent)this).Site;
 #pragma warning restore CS0618 // Type or member is obsolete
 			_theChart.DoCommand(UICommand.New);
 		}
@@ -1056,7 +1057,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			area.Backdrop = new BackdropItem(GradientType.Vertical, Color.White, Color.Blue);
 			chart.ChartAreas.Add(area);
 			AxisBase axis = chart.ChartAreas[0].Axes[2];
-			axis.MinorTick.GridLine.Style = LineStyle.Dot;
+			axis.MinorTick.GridLine.Style = GrapeCity.QuaveRen.Chart.Graphics.LineStyle.Dot;
 			axis.MinorTick.GridLine.Color = Color.DarkGray;
 			Legend legend = new Legend();
 			legend.Name = "defaultLegend";

@@ -10,6 +10,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 	using GrapeCity.QuaveRen.Chart;
 	using GrapeCity.QuaveRen.Chart.Graphics;
 	using GrapeCity.QuaveRen.Chart.Styling;
+	using GrapeCity.QuaveRen.Chart.Win.Editors;
 	using GrapeCity.QuaveRen.General;
 
 	/// <summary>
@@ -31,7 +32,7 @@ namespace GrapeCity.QuaveRen.SectionReportModel
 			}
 			set
 			{
-				_theChart.DeviceMode = value ? DeviceModes.BlackWhite : DeviceModes.Color;
+				_theChart.DeviceMode = value ? DeviceModes.BlackWhite : DeviceModes.None;
 			}
 		}
 

@@ -6,6 +6,7 @@ using System.IO;
 using System.Xml;
 using GrapeCity.QuaveRen.Controls;
 using GrapeCity.QuaveRen.Controls.Design;
+using DataDynamics.Utility;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Gdi;

@@ -6,6 +6,8 @@ namespace GrapeCity.QuaveRen.Chart
 	/// </summary>
 	internal static class Strings
 	{
+		internal static string Category_Chart => nameof(Category_Chart);
+
 		internal static string EnumCountMismatch => nameof(EnumCountMismatch);
 
 		internal static string ErrArgXValueCount => nameof(ErrArgXValueCount);

@@ -51,6 +51,16 @@ namespace GrapeCity.QuaveRen.BarCodes.Resources {
         }
         
         /// <summary>
+        /// Whether an EAN-13 caption shows the check digit the engine adds to a 12-digit value
+        /// ("True" or "False"; read by the section report's Barcode control).
+        /// </summary>
+        internal static string ForceEan13BarcodeChecksumCaption {
+            get {
+                return ResourceManager.GetString("ForceEan13BarcodeChecksumCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   "自動" に類似したローカライズされた文字列を検索します。
         /// </summary>
         internal static string Auto {
