@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Viewer.Win.Controls;
-using GrapeCity.QuaveRen.Viewer.Win.DuplexControl;
 using GrapeCity.QuaveRen.Viewer.Win.Globalization;
 using GrapeCity.QuaveRen.Viewer.Win.Properties;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
@@ -12,13 +11,14 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using TreeView = GrapeCity.QuaveRen.Viewer.Win.Controls.TreeView;
 using GrapeCity.QuaveRen.Viewer.Win.Behaviors;
 using Point = System.Drawing.Point;
 using System.Runtime.InteropServices;
 
 namespace GrapeCity.QuaveRen.Viewer.Win.Views
 {
+	// The engine's own GrapeCity.QuaveRen.NativeMethods would be found first.
+	using NativeMethods = GrapeCity.QuaveRen.Viewer.Win.Behaviors.NativeMethods;
 	/// <summary>
 	/// Member names here must stay as they are, because the bindings and designer resources refer
 	/// to them by name.
