@@ -280,7 +280,7 @@ namespace GrapeCity.QuaveRen.Design
                    propertyType.IsEnum ||
                    propertyType == typeof(string) ||
                    propertyType == typeof(Length) ||
-                   propertyType == typeof(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo);
+                   propertyType == typeof(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo);
         }
 
         /// <summary>

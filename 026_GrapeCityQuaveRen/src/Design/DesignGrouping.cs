@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Custom = GrapeCity.QuaveRen.PageReportModel.Custom;
 using DataElementOutput = GrapeCity.QuaveRen.PageReportModel.DataElementOutput;
 using Filter = GrapeCity.QuaveRen.PageReportModel.Filter;

@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Design
 		/// Gets the evaluated expression
 		/// </summary>
 		/// <param name="expression">Query or theme expression</param>
-		public object Evaluate(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+		public object Evaluate(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
 		{
             if (evaluator == null)
 				return null;
@@ -70,7 +70,7 @@ namespace GrapeCity.QuaveRen.Design
 		/// Gets the evaluated expression as string
 		/// </summary>
 		/// <param name="expression">Query or theme expression</param>
-		public string EvaluateAsString(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+		public string EvaluateAsString(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
 		{
 			if (expression == null)
 			{
@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Design
         /// Gets the evaluated expression as length
         /// </summary>
         /// <param name="expression"> Theme expression</param>
-        public GrapeCity.QuaveRen.PageReportModel.Length EvaluateAsLength(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+        public GrapeCity.QuaveRen.PageReportModel.Length EvaluateAsLength(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
         {
             Debug.Assert(expression != null, "EvaluateAsFloat: invalid expression info");
             if (expression == null)
@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Design
         /// Checks for the correct expression to evaluate
         /// </summary>
         /// <param name="expression">Known expression</param>
-        public bool IsValid(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+        public bool IsValid(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
         {
 			// Null expressions and a missing evaluator both count as invalid instead of throwing.
 			if (expression == null)

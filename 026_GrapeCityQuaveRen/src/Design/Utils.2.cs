@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using static GrapeCity.QuaveRen.Design.DdrDesigner.Designers.ReportComponentDesigner;
 using BorderStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
@@ -668,19 +669,6 @@ namespace GrapeCity.QuaveRen.Design
 			}
 		}
 		#endregion
-
-		/// <summary>
-		/// Checks if an ExpressionInfo object is an Empty Expression
-		/// </summary>
-		/// <param name="expression">Expression to check for emptiness</param>
-		/// <returns>Returns <code>true</code> if the expression is empty; otherwise <code>false</code>.</returns>
-		public static bool IsEmptyExpression(ExpressionInfo expression)
-		{
-			return
-				expression == null ||
-				expression == ExpressionInfo.FromString(string.Empty) ||
-				expression == ExpressionInfo.FromString("\"\"");
-		}
 
 		/// <summary>
 		/// Creates <see cref="FontInfo"/> object with font properties specified in designer's style object.

@@ -21,6 +21,7 @@ using System.ComponentModel.Design;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 
@@ -103,29 +104,6 @@ namespace GrapeCity.QuaveRen.Design
 			}
 
 			return objGuid;
-		}
-
-		internal static object GetServiceFromTypeDescriptorContext(System.Type serviceType, ITypeDescriptorContext context)
-		{
-			// Order of lookup: the context itself, then the designer host from the context's
-			// container, then the instance's site.
-			object service = context.GetService(serviceType);
-			if (service == null)
-			{
-				IDesignerHost host = context.Container as IDesignerHost;
-				if (host != null)
-				{
-					service = host.GetService(serviceType);
-				}
-			}
-
-			IComponent component = context.Instance as IComponent;
-			if (service == null && component != null && component.Site != null)
-			{
-				service = component.Site.GetService(serviceType);
-			}
-
-			return service;
 		}
 
 		internal static IDesignerHost GetDesignerHostFromContextParent(ITypeDescriptorContext context)

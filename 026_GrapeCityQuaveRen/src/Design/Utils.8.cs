@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen.Design
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.FixedPage;
 	using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+	using GrapeCity.Enterprise.Data.Expressions;
 	using ComponentModel = System.ComponentModel;
 	using DesignerHost = System.ComponentModel.Design.IDesignerHost;
 	using PageReportModel = GrapeCity.QuaveRen.PageReportModel;

@@ -32,6 +32,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Bullet;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using TextBox = GrapeCity.QuaveRen.Rendering.Components.TextBox;
 using IDataFieldValueResolver = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data.IDataFieldValueResolver;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;

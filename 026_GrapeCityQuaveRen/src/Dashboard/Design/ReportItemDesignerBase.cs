@@ -20,6 +20,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using DesignUtils = GrapeCity.QuaveRen.Design.Utils;
 using FontStyleEx = GrapeCity.QuaveRen.Drawing.FontStyleEx;
 

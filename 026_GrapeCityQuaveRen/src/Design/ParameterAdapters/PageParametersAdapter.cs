@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Design.QueryDesignerImpl;
 using GrapeCity.QuaveRen.Design.QueryDesignerImpl.SqlParser;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

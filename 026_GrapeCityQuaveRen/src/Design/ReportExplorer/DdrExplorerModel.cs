@@ -50,6 +50,7 @@ using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Image = System.Drawing.Image;
 using ThemeImage = GrapeCity.QuaveRen.Rdl.Themes.Image;
 

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Design.Tools;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.ReportsLibrary
 {

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using ArField = GrapeCity.QuaveRen.Data.Field;
 using PrField = GrapeCity.QuaveRen.PageReportModel.Field;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.Properties

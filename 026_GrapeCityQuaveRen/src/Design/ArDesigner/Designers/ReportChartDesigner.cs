@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Extensibility.AppTools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {

@@ -1580,7 +1580,7 @@ namespace GrapeCity.QuaveRen.Design.ArDesigner.Dialogs
 						// leaves the data set untouched.
 						Action<string> setCommand = (text) =>
 						{
-							var commandText = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(text);
+							var commandText = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(text);
 							if (data.DataSet.Query.CommandText != commandText)
 								data.DataSet.Query.CommandText = commandText;
 						};

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner;
 using System;

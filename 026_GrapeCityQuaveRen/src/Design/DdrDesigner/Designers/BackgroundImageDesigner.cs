@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ImageValueEditors;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
 	internal sealed class BackgroundImageDesigner : ExpandableStyleDesigner, IBackgroundImage

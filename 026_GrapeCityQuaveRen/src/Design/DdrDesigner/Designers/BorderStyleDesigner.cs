@@ -9,6 +9,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
     using GrapeCity.QuaveRen.PageReportModel;
     using GrapeCity.QuaveRen.Rdl;
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.Enterprise.Data.Expressions;
 
     /// <summary>
     /// Design-time panel for the BorderStyle of a Style: a shared Default plus one line-style

@@ -8,6 +8,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
     using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
     using GrapeCity.QuaveRen.PageReportModel;
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.Enterprise.Data.Expressions;
 
     /// <summary>
     /// Design-time panel for the BorderWidth of a Style: a shared Default plus one length

@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using CheckBox = GrapeCity.QuaveRen.PageReportModel.CheckBox;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

@@ -2,6 +2,7 @@ using System;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -199,7 +199,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				if (textProperty != null)
 					this.ReportItem.CustomProperties.Remove(textProperty);
 
-				textProperty = new CustomPropertyDefinition("Text", GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(value));
+				textProperty = new CustomPropertyDefinition("Text", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(value));
 				this.ReportItem.CustomProperties.Add(textProperty);
 			}
 		}
@@ -363,7 +363,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 
 				if (schemaField != null)
 				{
-					GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo outsideExpr;
+					GrapeCity.Enterprise.Data.Expressions.ExpressionInfo outsideExpr;
 					string aggregateName;
 					var eValue = Utils.GetFieldValueForCustomReportItem(reportItem, navigator, true, Utils.IsNumericOrDateField(schemaField), out outsideExpr, out aggregateName);
 					itemDesigner.SetShadowProperty("Value", eValue);
@@ -374,7 +374,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 						// type is treated as an external reference.
 						var source = schemaField.DataType.IsArray ? GrapeCity.QuaveRen.PageReportModel.ImageSource.Database : GrapeCity.QuaveRen.PageReportModel.ImageSource.External;
 						itemDesigner.SetShadowProperty("Source", source);
-						itemDesigner.SetShadowProperty("MIMEType", GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString("image/bmp"));
+						itemDesigner.SetShadowProperty("MIMEType", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("image/bmp"));
 					}
 				}
 			}

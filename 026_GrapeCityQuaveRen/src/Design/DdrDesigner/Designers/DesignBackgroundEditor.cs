@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;

@@ -7,6 +7,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 	using GrapeCity.QuaveRen.Design.Resources;
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+	using GrapeCity.Enterprise.Data.Expressions;
 
 	/// <summary>
 	/// Editable wrapper for a ParameterValue so the property grid can show Label and Value with

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Dashboard.Design;
 using GrapeCity.QuaveRen.ReportsCore.Configuration;
 using GrapeCity.QuaveRen.Rendering.Components.Map.TileProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Reflection;
 using System;
 using System.Linq;

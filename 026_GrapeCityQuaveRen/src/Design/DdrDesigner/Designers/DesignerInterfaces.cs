@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

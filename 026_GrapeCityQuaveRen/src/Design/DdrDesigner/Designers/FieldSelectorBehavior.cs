@@ -91,7 +91,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
             if (!(selectedNav.GetObject() is IDataSet) || schemaField == null)
                 return;
 
-            GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo valueExpression, dataElementName;
+            GrapeCity.Enterprise.Data.Expressions.ExpressionInfo valueExpression, dataElementName;
             string elementName;
             // Inside a data-region custom report item the field expression is built differently.
             if (IsInCri())

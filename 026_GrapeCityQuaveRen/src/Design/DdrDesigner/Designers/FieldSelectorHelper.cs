@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
                         var itemText = e.ClickedItem.Tag as string;
                         // The tag holds the expression text, and an "=" prefix turns it into an
                         // expression; an entry without a value node gives "=" alone.
-                        var valueExpression = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString("=" + itemText);
+                        var valueExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=" + itemText);
                         fieldSelectorDesigner.OnFieldSelectorSetValue(null, valueExpression);
                     };
             }

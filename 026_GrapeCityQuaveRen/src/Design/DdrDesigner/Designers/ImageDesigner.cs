@@ -19,6 +19,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Wizard;
 using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using ImageSizing = GrapeCity.QuaveRen.PageReportModel.ImageSizing;

@@ -28,6 +28,7 @@ using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.Design.Resources.Messages;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {
 	internal sealed class PaddingDesigner : ExpandableStyleDesigner, IPadding

@@ -24,6 +24,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PdfRenderer;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Size = System.Drawing.Size;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Control
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

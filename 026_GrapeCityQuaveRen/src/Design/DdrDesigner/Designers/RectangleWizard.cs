@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using ShapeStyle = GrapeCity.QuaveRen.PageReportModel.ShapeStyle;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

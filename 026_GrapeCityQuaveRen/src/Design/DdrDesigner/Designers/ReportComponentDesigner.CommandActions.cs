@@ -14,7 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Rendering;
 
 using ARPgReports = GrapeCity.QuaveRen.PageReportModel;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using BorderStylesHelper = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.BorderStyles;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

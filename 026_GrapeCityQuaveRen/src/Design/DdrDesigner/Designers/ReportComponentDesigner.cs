@@ -23,7 +23,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
 
 using ARPgReports = GrapeCity.QuaveRen.PageReportModel;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using BorderStyle = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.BorderStyle;
 using DesignerActionListCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionListCollection;
 using DesignerActionList = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionList;

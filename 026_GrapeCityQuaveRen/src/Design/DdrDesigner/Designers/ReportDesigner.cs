@@ -17,6 +17,7 @@ using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.Expressions.Definition.Values;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using DataDynamics.Globalization;
 using GrapeCity.QuaveRen.Rdl.Themes;
 using System;

@@ -79,12 +79,12 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 				borderColor, true);
 		}
 
-		private string GetBorderStyleFromExpression(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expressionInfo)
+		private string GetBorderStyleFromExpression(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expressionInfo)
 		{
 			return Evaluator.EvaluateAsString(expressionInfo);
 		}
 
-		private Color GetColorFromExpression(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo borderColor)
+		private Color GetColorFromExpression(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo borderColor)
 		{
 			if (borderColor == null)
 				return Color.Empty;
@@ -145,7 +145,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 			if (e != null && e.Component == Component && e.Member != null && String.Compare(e.Member.Name, "ShapeStyle", true, CultureInfo.InvariantCulture) == 0)
 			{
 				var rr = RoundingRadius;
-				var exp = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(string.Empty);
+				var exp = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(string.Empty);
 				rr.Default = exp;
 				rr.TopLeft = rr.TopRight = rr.BottomLeft = rr.BottomRight = exp;
 				SetRoundingRadius(rr);
@@ -197,7 +197,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		/// The clipped value keeps the unit the radius was written in. Returns true only when the
 		/// expression was replaced.
 		/// </summary>
-		private bool ClipRoundingRadius(float maxRadius, ref GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression, ref bool commit)
+		private bool ClipRoundingRadius(float maxRadius, ref GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression, ref bool commit)
 		{
 			if (expression != null && expression.IsConstant)
 			{
@@ -273,7 +273,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 		[ShadowProperty(ResourceKey.PropertyShapeStyle,
 			ResourceKey.PropertyShapeStyleDescription)]
 		[DisplayName("ShapeStyle")]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo ShapeStyle
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo ShapeStyle
 		{
 			get { return ReportItem.ShapeStyle; }
 

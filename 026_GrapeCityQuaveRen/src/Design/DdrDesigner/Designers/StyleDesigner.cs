@@ -19,7 +19,8 @@ using GrapeCity.Documents.DX;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
 using WrapMode = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums.WrapMode;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using GrapeCity.Enterprise.Data.Expressions;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers
 {

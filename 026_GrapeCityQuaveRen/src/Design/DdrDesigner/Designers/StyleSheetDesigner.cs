@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Design.Wizards.Controls;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Graph;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;

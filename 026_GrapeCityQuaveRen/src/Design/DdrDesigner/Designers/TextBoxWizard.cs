@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.AddinDesigners;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using CheckBox = GrapeCity.QuaveRen.PageReportModel.CheckBox;
 using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 

@@ -28,6 +28,7 @@ using GrapeCity.QuaveRen.Design.Services;
 using GrapeCity.QuaveRen.Drawing.Gdi.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Expressions;
 using Action = System.Action;
 using ComponentAlignment = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.ComponentAlignment;

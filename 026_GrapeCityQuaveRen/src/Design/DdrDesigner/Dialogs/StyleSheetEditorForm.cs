@@ -19,6 +19,7 @@ using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using StyleSheetResources = GrapeCity.QuaveRen.Design.Resources.StyleSheetResources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Dialogs

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode.Helpers;
 using DESIGN = GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

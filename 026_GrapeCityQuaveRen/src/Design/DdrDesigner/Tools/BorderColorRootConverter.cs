@@ -36,20 +36,20 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // A single value sets only Default and leaves the sides unset, using the converter
             // overload that takes an extra flag.
             if (count == 1)
-                return new BorderColorDesigner(colorConverter.ConvertFrom(context, culture, values[0], true) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo);
+                return new BorderColorDesigner(colorConverter.ConvertFrom(context, culture, values[0], true) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo);
 
             // Two to five values fill Default, Left, Right, Top, Bottom in that order; missing
             // sides take the default border color, and six or more values throw.
             if (count < 6)
             {
-                var colors = new GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo[5];
+                var colors = new GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[5];
                 // Only the first value goes through the non-nullable color converter; sides use
                 // the nullable converter so they may be left empty.
-                colors[0] = colorConverter.ConvertFrom(context, culture, values[0]) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+                colors[0] = colorConverter.ConvertFrom(context, culture, values[0]) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
                 for (int i = 1; i < 5; i++)
                 {
                     var v = i > count - 1 ? (string)DesignerDefaults.BorderColor : values[i];
-                    colors[i] = nullableColorConverter.ConvertFrom(context, culture, v) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+                    colors[i] = nullableColorConverter.ConvertFrom(context, culture, v) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
                 }
 
                 return new BorderColorDesigner(colors[0], colors[1], colors[2], colors[3], colors[4]);
@@ -107,11 +107,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
-            return new BorderColorDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Default"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Left"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Right"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Top"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Bottom"]);
+            return new BorderColorDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Left"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Right"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Top"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Bottom"]);
         }
     }
 }

@@ -31,18 +31,18 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // A single value sets only Default, parsed with the flag false like the first slot
             // below.
             if (count == 1)
-                return new BorderWidthDesigner(converter.ConvertFrom(context, culture, values[0], false) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo);
+                return new BorderWidthDesigner(converter.ConvertFrom(context, culture, values[0], false) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo);
 
             // Two to five values fill Default, Left, Right, Top, Bottom; missing sides take the
             // default border width, and six or more throw.
             if (count < 6)
             {
-                var widths = new GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo[5];
+                var widths = new GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[5];
                 for (int i = 0; i < 5; i++)
                 {
                     var v = i > count - 1 ? (string)DesignerDefaults.BorderWidth : values[i];
                     // The flag is false for Default and true for each side.
-                    widths[i] = converter.ConvertFrom(context, culture, v, i == 0 ? false : true) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+                    widths[i] = converter.ConvertFrom(context, culture, v, i == 0 ? false : true) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
                 }
 
                 return new BorderWidthDesigner(widths[0], widths[1], widths[2], widths[3], widths[4]);
@@ -98,11 +98,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
-            return new BorderWidthDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Default"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Left"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Right"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Top"],
-                (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Bottom"]);
+            return new BorderWidthDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Left"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Right"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Top"],
+                (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Bottom"]);
         }
     }
 }

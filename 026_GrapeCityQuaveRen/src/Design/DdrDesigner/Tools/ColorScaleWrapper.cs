@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Rdl.Design.Init;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Utility;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Shared;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ReportItems;
 using GrapeCity.QuaveRen.Design.UI.ErrorReporting;

@@ -19,9 +19,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // Any ExpressionInfo produced by the color parsing is wrapped in a designer; other
             // results, including null, pass through unchanged.
             var retVal = base.ConvertFrom(context, culture, value);
-            if (retVal != null && retVal is GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)
+            if (retVal != null && retVal is GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)
             {
-                return new BorderColorDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)retVal);
+                return new BorderColorDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)retVal);
             }
             return retVal;
         }
@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                     // clears any per-side colors.
                     var Borde_Color = new BorderColorDesigner[colorValues.Count];
                     for (int i = 0; i < colorValues.Count; i++)
-                        Borde_Color[i] = new BorderColorDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)colorValues[i]);
+                        Borde_Color[i] = new BorderColorDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)colorValues[i]);
                     _designBorderColorValues = new StandardValuesCollection(Borde_Color);
                 }
                 catch (ArgumentNullException)
@@ -68,7 +68,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
-            return new BorderColorDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Default"]);
+            return new BorderColorDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"]);
         }
     }
 }

@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections;
 using System.ComponentModel;

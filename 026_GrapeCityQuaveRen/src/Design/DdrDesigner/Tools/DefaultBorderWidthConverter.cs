@@ -17,9 +17,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             // Only ExpressionInfo results are wrapped; anything else, including null, is returned
             // as is.
             var retVal = base.ConvertFrom(context, culture, value);
-            if (retVal != null && retVal is GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)
+            if (retVal != null && retVal is GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)
             {
-                return new BorderWidthDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)retVal);
+                return new BorderWidthDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)retVal);
             }
             return retVal;
         }
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
-            return new BorderWidthDesigner((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Default"]);
+            return new BorderWidthDesigner((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Default"]);
         }
     }
 }

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

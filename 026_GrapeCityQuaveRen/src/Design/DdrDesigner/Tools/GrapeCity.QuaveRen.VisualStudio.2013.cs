@@ -5,6 +5,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.Proxies;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using global::System;
 using global::System.ComponentModel;
 using global::System.ComponentModel.Design;
@@ -229,7 +230,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
 		[TypeConverter(typeof(BooleanExpressionInfoConverter))]
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Hidden
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Hidden
 		{
 			get
 			{

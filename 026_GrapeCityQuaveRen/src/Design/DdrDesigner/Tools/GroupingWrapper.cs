@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

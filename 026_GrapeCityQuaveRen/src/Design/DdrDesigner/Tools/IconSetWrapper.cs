@@ -2,6 +2,7 @@ using System.ComponentModel;
 
 using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

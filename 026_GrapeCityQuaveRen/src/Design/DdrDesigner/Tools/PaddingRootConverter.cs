@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             int count = values.Length;
 
             var paddingConverter = new LengthExpressionInfoConverter();
-            var paddings = new GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo[4];
+            var paddings = new GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[4];
 
             // At most four values are accepted; fewer are padded with the default, so "2pt, 4pt"
             // gives Left 2pt, Right 4pt and default Top and Bottom.
@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
                 // Order is Left, Right, Top, Bottom, matching ConvertTo and the PaddingDesigner
                 // constructor, so text written out parses back to the same sides.
                 paddings[i] = paddingConverter.ConvertFrom(context, culture, i > count - 1 ? (string)DesignerDefaults.Padding : values[i])
-                         as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+                         as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
             }
 
             return new PaddingDesigner(paddings[0], paddings[1], paddings[2], paddings[3]);
@@ -82,21 +82,21 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
-            var top = (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Top"];
+            var top = (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Top"];
             // Sides left empty in the grid fall back to the default padding so the rebuilt value
             // always has four lengths.
             if (Utils.IsEmptyExpression(top))
                 top = DesignerDefaults.Padding;
 
-            var bottom = (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Bottom"];
+            var bottom = (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Bottom"];
             if (Utils.IsEmptyExpression(bottom))
                 bottom = DesignerDefaults.Padding;
 
-            var left = (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Left"];
+            var left = (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Left"];
             if (Utils.IsEmptyExpression(left))
                 left = DesignerDefaults.Padding;
 
-            var right = (GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)propertyValues["Right"];
+            var right = (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)propertyValues["Right"];
             if (Utils.IsEmptyExpression(right))
                 right = DesignerDefaults.Padding;
 

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Text;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {

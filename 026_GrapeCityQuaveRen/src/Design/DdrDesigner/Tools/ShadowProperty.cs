@@ -17,7 +17,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.DataExport;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
@@ -373,10 +373,10 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
             _fonts = fonts.ToList();
         }
 
-        public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo FontStyle => MergeValues(_fonts, x => x.FontStyle);
-        public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo FontFamily => MergeValues(_fonts, x => x.FontFamily);
-        public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo FontSize => MergeValues(_fonts, x => x.FontSize);
-        public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo FontWeight => MergeValues(_fonts, x => x.FontWeight);
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo FontStyle => MergeValues(_fonts, x => x.FontStyle);
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo FontFamily => MergeValues(_fonts, x => x.FontFamily);
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo FontSize => MergeValues(_fonts, x => x.FontSize);
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo FontWeight => MergeValues(_fonts, x => x.FontWeight);
 
         /// <summary>
         /// Merging makes a new font over this one and the other, so each part stays set only where

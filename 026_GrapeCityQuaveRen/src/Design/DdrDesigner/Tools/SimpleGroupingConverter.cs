@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Grouping=GrapeCity.QuaveRen.PageReportModel.Grouping;
 using GrapeCity.QuaveRen.Rendering;
 

@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 	using GrapeCity.QuaveRen.Drawing.Gdi.Tools;
 	using GrapeCity.QuaveRen.Rendering.Tools;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+	using GrapeCity.Enterprise.Data.Expressions;
 
 	/// <summary>
 	/// In-place editor for a text box value. ActualText holds the full expression, and Text shows

@@ -3,32 +3,6 @@ using System.Text;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {   
-    /// <summary>
-    /// Names the length unit assumed for a property value written without a unit; null is rejected.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
-    internal sealed class DefaultLengthUnitAttribute : Attribute
-    {
-        private readonly string _defaultUnit;
-
-        public DefaultLengthUnitAttribute(string defaultUnit)
-        {
-            if (defaultUnit == null)
-            {
-                throw new ArgumentNullException("defaultUnit");
-            }
-            _defaultUnit = defaultUnit;
-        }
-
-        public string DefaultUnit
-        {
-            get 
-            {
-                return _defaultUnit;
-            }
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Property)]
     internal sealed class ImageVisualizerAttribute : Attribute
     {
@@ -195,13 +169,13 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
     public struct DesignSupplementOptions
     {
-        private readonly GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo _value;
+        private readonly GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _value;
         private readonly Extensibility.Rendering.Components.Barcode.BarCodeCaptionPosition _captionLocation;
         private readonly PageReportModel.Length _barHeight;
         private readonly PageReportModel.Length _spacing;
 
         public DesignSupplementOptions(
-            GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo value,
+            GrapeCity.Enterprise.Data.Expressions.ExpressionInfo value,
             Extensibility.Rendering.Components.Barcode.BarCodeCaptionPosition captionLocation,
             PageReportModel.Length barHeight,
             PageReportModel.Length spacing)
@@ -214,7 +188,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         }
 
         [DescriptionRes("Desc_Barcode_SupplementText")]
-        public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Value
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Value
         {
             get { return _value; }
         }
@@ -358,9 +332,9 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
     public struct DesignGS1CompositeOptions
     {
         private readonly Designers.Barcode.CompositeType _type;
-        private readonly GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo _value;
+        private readonly GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _value;
 
-        public DesignGS1CompositeOptions(Designers.Barcode.CompositeType type, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo value)
+        public DesignGS1CompositeOptions(Designers.Barcode.CompositeType type, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo value)
         {
             _type = type;
             _value = value;
@@ -373,7 +347,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
         }
 
         [DescriptionRes("Desc_GS1Composite_Value")]
-        public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Value
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Value
         {
             get { return _value; }
         }

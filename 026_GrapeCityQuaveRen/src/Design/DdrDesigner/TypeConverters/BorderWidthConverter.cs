@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;
 using System.Globalization;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using R = GrapeCity.QuaveRen.Design.Resources.CommonResources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters
 {

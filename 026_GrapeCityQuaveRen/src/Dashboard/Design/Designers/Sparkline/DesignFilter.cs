@@ -5,6 +5,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Dashboard.Design.Designers.Sparkline
 {

@@ -8,6 +8,7 @@ namespace GrapeCity.QuaveRen.Dashboard.Design.SmartPanels.Bullet
 	using GrapeCity.QuaveRen.Layout;
 	using GrapeCity.QuaveRen.PageReportModel.ReportItems;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+	using GrapeCity.Enterprise.Data.Expressions;
 	using Controls;
 
 	/// <summary>

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Dashboard.Design.Properties;
 using GrapeCity.QuaveRen.Dashboard.Design.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Fonts = GrapeCity.QuaveRen.Dashboard.Design.Tools.Fonts;
 
 

@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
         /// only undefined or invalid heights.
         /// </summary>
         private static readonly Length DefaultHeight = Length.Zero;
-        private GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo _hidden = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(Boolean.FalseString);
+        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _hidden = Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(Boolean.FalseString);
         private string _toggleItem = string.Empty;
         private Length _height;
         private bool _pageBreakAtStart;

@@ -33,6 +33,7 @@ using Image = System.Drawing.Image;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using CommandConstants = GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.CommandConstants;
 using DesignerActionItemCollection = GrapeCity.QuaveRen.Design.DdrDesigner.Actions.DesignerActionItemCollection;

@@ -250,7 +250,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 
 		[TypeConverter(typeof(Tools.FieldsListStringExpressionInfoConverter))]
 		[Editor(typeof(Tools.ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Label
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Label
 		{
 			get { return _realGroup.Label; }
 			set
@@ -304,7 +304,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.BandedList
 
 		[TypeConverter(typeof(Tools.FieldsListStringExpressionInfoConverter))]
 		[Editor(typeof(Tools.ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Parent
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Parent
 		{
 			get { return _realGroup.Parent; }
 			set

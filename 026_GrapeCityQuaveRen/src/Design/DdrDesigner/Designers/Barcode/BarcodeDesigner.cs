@@ -35,6 +35,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Rendering.Components.Common;
 using GrapeCity.Data.SqlDom;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Barcode
 {

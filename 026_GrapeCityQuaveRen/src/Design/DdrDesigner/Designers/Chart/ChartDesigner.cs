@@ -33,6 +33,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Chart;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 using ChartType = GrapeCity.QuaveRen.PageReportModel.ChartType;
 using ChartSubtype = GrapeCity.QuaveRen.PageReportModel.ChartSubtype;

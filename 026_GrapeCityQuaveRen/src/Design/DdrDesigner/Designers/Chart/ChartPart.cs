@@ -170,7 +170,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[
 		Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor)
 		)]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Label
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Label
 		{
 			get
 			{
@@ -403,7 +403,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[
 		Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor)
 		)]
-		GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo Caption
+		GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Caption
 		{
 			get
 			{
@@ -492,7 +492,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Category("Appearance")]
 		[Editor(typeof(ColorTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(ColorExpressionInfoConverter))]
-		GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo BorderColor
+		GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BorderColor
 		{
 			get
 			{
@@ -514,7 +514,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Category("Appearance")]
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(LengthExpressionInfoConverter))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo BorderWidth
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BorderWidth
 		{
 			get
 			{
@@ -535,7 +535,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(EnumExpressionInfoConverter))]
 		[ExpressionBaseType(typeof(Tools.Enums.BorderStyle))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo BorderStyle
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BorderStyle
 		{
 			get
 			{
@@ -717,7 +717,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Category("Appearance")]
 		[Editor(typeof(ColorTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(ColorExpressionInfoConverter))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo SeriesLineColor
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo SeriesLineColor
 		{
 			get
 			{
@@ -739,7 +739,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Category("Appearance")]
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(LengthExpressionInfoConverter))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo SeriesLineWidth
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo SeriesLineWidth
 		{
 			get
 			{
@@ -760,7 +760,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(EnumExpressionInfoConverter))]
 		[ExpressionBaseType(typeof(Tools.Enums.BorderStyle))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo SeriesLineStyle
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo SeriesLineStyle
 		{
 			get
 			{
@@ -784,7 +784,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Category("Appearance")]
 		[Editor(typeof(ColorTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(ColorExpressionInfoConverter))]
-		GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo BorderColor
+		GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BorderColor
 		{
 			get
 			{
@@ -804,7 +804,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Category("Appearance")]
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(LengthExpressionInfoConverter))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo BorderWidth
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BorderWidth
 		{
 			get
 			{
@@ -825,7 +825,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 		[Editor(typeof(ExpressionInfoUITypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(EnumExpressionInfoConverter))]
 		[ExpressionBaseType(typeof(Tools.Enums.BorderStyle))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo BorderStyle
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BorderStyle
 		{
 			get
 			{

@@ -10,7 +10,7 @@ using Actions = GrapeCity.QuaveRen.Design.DdrDesigner.Actions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using Microsoft.VisualStudio.Shell;
 using PageReports = GrapeCity.QuaveRen.PageReportModel;
-using EnterpriseDataEngineDataEngineExpressions = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using EnterpriseDataEngineDataEngineExpressions = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Chart
 {

@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Linq;
 using PageReports = GrapeCity.QuaveRen.PageReportModel;
-using EnterpriseDataEngineDataEngineExpressions = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using EnterpriseDataEngineDataEngineExpressions = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 

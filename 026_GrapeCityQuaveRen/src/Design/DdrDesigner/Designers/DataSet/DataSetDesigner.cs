@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Core;
 using IDataSet = GrapeCity.QuaveRen.PageReportModel.IDataSet;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel.Design.Serialization;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet

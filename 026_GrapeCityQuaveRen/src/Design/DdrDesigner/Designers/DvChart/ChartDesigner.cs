@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors;
 using GrapeCity.QuaveRen.Design.DdrDesigner.TypeConverters;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.Resources.Ddr;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DvChart
 {

@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.ArDesigner;
 using GrapeCity.QuaveRen.Design.Cultures;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Actions;

@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Common.Dialogs;
 using GrapeCity.QuaveRen.Rendering.Components;

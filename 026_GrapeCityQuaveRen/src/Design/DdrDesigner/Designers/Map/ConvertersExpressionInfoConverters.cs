@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Components.Map.TileProviders;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Linq.Expressions;
 using GrapeCity.QuaveRen.Extensions;
 

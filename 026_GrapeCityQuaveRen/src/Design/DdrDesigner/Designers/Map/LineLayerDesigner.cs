@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Globalization;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using WizardGroup = GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.WizardGroup;
 using System.ComponentModel.Design;

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services;
 using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Color = System.Drawing.Color;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map

@@ -34,6 +34,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Dbf = GrapeCity.QuaveRen.Rendering.Components.Map.Data.Dbf;
 using GeoData = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 

@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

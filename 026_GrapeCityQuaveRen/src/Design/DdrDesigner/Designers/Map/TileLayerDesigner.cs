@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.TileProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using MapTileLayerModel = GrapeCity.QuaveRen.PageReportModel.MapTile;
 using MapTileLayer = GrapeCity.QuaveRen.PageReportModel.MapTileLayer;
 using TileProviderInfo = GrapeCity.QuaveRen.Rendering.Components.Map.TileProviders.TileProviderInfo;

@@ -28,6 +28,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.QuaveRen.Rendering.Components.Map.WellKnown;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 {

@@ -90,11 +90,11 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 		#endregion
 
 		#region Properties
-		private GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo _geoViewportProjection;
+		private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _geoViewportProjection;
 
 		[DefaultValue(GrapeCity.QuaveRen.PageReportModel.MapCoordinateSystem.Planar)]
 		[ExpressionBaseType(typeof(MapCoordinateSystem))]
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo MapCoordinateSystem
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo MapCoordinateSystem
 		{
 			get { return _viewport.MapCoordinateSystem; }
 			set
@@ -107,8 +107,8 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 				{
 					// Keep the geographic projection so it can be restored when the coordinate
 					// system goes back from Planar; planar mode always uses Equirectangular.
-					_geoViewportProjection = ProjectionProperty.GetValue(this) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
-					ProjectionProperty.SetValue(this, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(MapProjection.Equirectangular.ToString()));
+					_geoViewportProjection = ProjectionProperty.GetValue(this) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+					ProjectionProperty.SetValue(this, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(MapProjection.Equirectangular.ToString()));
 				}
 				else
 				{
@@ -138,15 +138,15 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map
 		/// </summary>
 		private void UpdateGridLinesFormat(bool forPlanarMode)
 		{
-			var fLongitude = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#;#;0" : "#°E;#°W;0°");
-			var flatitude = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#;#;0" : "#°N;#°S;0°");
+			var fLongitude = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#;#;0" : "#°E;#°W;0°");
+			var flatitude = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#;#;0" : "#°N;#°S;0°");
 			// These are the formats of the mode being left, which are compared against the current
 			// values; the first pair holds the formats being switched to.
-			var flongitudePlanar = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#°E;#°W;0°" : "#;#;0");
-			var flatitudePlanar = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#°N;#°S;0°" : "#;#;0");
+			var flongitudePlanar = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#°E;#°W;0°" : "#;#;0");
+			var flatitudePlanar = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(forPlanarMode ? "#°N;#°S;0°" : "#;#;0");
 
-			if (Meridians.Style.FormatProperty.GetValue(Meridians.Style) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo == flongitudePlanar) Meridians.Style.FormatProperty.SetValue(Meridians.Style, fLongitude);
-			if (Parallels.Style.FormatProperty.GetValue(Parallels.Style) as GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo == flatitudePlanar) Parallels.Style.FormatProperty.SetValue(Parallels.Style, flatitude);
+			if (Meridians.Style.FormatProperty.GetValue(Meridians.Style) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo == flongitudePlanar) Meridians.Style.FormatProperty.SetValue(Meridians.Style, fLongitude);
+			if (Parallels.Style.FormatProperty.GetValue(Parallels.Style) as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo == flatitudePlanar) Parallels.Style.FormatProperty.SetValue(Parallels.Style, flatitude);
 		}
 
 		/// <summary>

@@ -20,6 +20,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using CommonResources = GrapeCity.QuaveRen.Design.Resources.CommonResources;
@@ -2122,7 +2123,7 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Matrix
                     new EditorAttribute(typeof (FiltersUiTypeEditor<ReportItem>), typeof (UITypeEditor)), // use generic type editor
                     new DescriptionAttribute(CommonResources.PropertyFiltersDescription), new DisplayNameAttribute(CommonResources.PropertyFilters)
                 });            
-            AddProperty<GrapeCity.QuaveRen.PageReportModel.Matrix, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo>(matrix, x => x.NoRows,
+            AddProperty<GrapeCity.QuaveRen.PageReportModel.Matrix, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>(matrix, x => x.NoRows,
                 new Attribute[] { Categories.Data, new DescriptionAttribute(CommonResources.PropertyNoRowsDescription), new DisplayNameAttribute(CommonResources.PropertyNoRows) });
             AddProperty(matrix, x => x.KeepTogether,
                 new Attribute[] { Categories.Layout, new DescriptionAttribute(CommonResources.PropertyKeepTogetherDescription), new DisplayNameAttribute(CommonResources.PropertyKeepTogether) });

@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.Localization;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Rdl.UI.UiEngine;
 using System;
 using System.Collections;

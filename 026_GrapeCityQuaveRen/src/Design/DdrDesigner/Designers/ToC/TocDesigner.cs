@@ -25,6 +25,7 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using Resources = GrapeCity.QuaveRen.Design.Resources;
 using DesignSize = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DesignSize;

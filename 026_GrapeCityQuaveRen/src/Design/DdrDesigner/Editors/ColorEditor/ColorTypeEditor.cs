@@ -18,6 +18,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Themes;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor
 {

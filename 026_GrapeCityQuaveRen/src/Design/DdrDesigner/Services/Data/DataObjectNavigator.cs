@@ -10,6 +10,7 @@ using System.ComponentModel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Data
 {

@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Design.SceneModel;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Visualizers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Chart.Graphics;
 using GrapeCity.QuaveRen.Chart.Graphics.Backdrop;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

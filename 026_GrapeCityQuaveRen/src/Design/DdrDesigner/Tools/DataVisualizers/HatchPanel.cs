@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Globalization;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers

@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools.DataVisualizers
 {

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.UITypeEditors.ActionTypeEditor
 {

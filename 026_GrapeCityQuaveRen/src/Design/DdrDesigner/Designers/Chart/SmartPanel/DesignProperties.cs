@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Controls.SmartPanel;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Controls;
 

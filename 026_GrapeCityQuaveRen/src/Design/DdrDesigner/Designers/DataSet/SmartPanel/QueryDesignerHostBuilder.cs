@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {

@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

@@ -1,6 +1,7 @@
 using System;
 using GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {

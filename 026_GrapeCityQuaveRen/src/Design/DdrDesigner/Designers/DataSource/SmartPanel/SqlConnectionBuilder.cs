@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Drawing.Design;
 using System.ComponentModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using System.Text;
 using GrapeCity.QuaveRen.Design.Resources;
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel

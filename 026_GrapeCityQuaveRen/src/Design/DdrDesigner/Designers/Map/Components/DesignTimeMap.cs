@@ -26,7 +26,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GeoPoint = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData.GeoPoint;
 using IDrawingCanvas = GrapeCity.QuaveRen.Drawing.IDrawingCanvas;
 using ITextMetricsProvider = GrapeCity.QuaveRen.Drawing.ITextMetricsProvider;
@@ -636,14 +636,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Components
 				{
 					_evaluator = evaluator;
 				}
-				public object Evaluate(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+				public object Evaluate(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
 				{
 					// Without a layer evaluator, every expression evaluates to a plain object and
 					// IsValid reports true, so sample shapes can still be styled.
 					return _evaluator == null ? new object() : _evaluator.Evaluate(expression);
 				}
 
-				public bool IsValid(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+				public bool IsValid(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
 				{
 					return _evaluator?.IsValid(expression) ?? true;
 				}

@@ -9,7 +9,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Glyphs;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataFilters;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using ExpressionResultType = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionResultType;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Map.Esri;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Extensions;

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using CollectionExtensions = GrapeCity.QuaveRen.Design.DdrDesigner.Tools.CollectionExtensions;
 using EnumerableExtensions = GrapeCity.Enterprise.Data.DataEngine.Extensions.EnumerableExtensions;
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider
 {

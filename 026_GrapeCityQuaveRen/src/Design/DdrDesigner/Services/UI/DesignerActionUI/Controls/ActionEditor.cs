@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.Design.Resources;
 
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 
+using GrapeCity.Enterprise.Data.Expressions;
+
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
 	/// <summary>

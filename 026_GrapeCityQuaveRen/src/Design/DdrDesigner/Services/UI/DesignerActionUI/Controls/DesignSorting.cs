@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
