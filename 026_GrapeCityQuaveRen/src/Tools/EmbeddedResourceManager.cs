@@ -80,7 +80,15 @@ namespace GrapeCity.QuaveRen.Tools
             // Embedded main-assembly resources are consulted only when no satellite with this base
             // name exists for the culture. Otherwise, and on a miss, the standard lookup is used.
             var resourceManager = SatelliteAssemblyExists(culture) ? null : GetResourceManager(ref culture);
-            return resourceManager?.GetString(name) ?? base.GetString(name, culture);
+            try
+            {
+                return resourceManager?.GetString(name) ?? base.GetString(name, culture);
+            }
+            catch (MissingManifestResourceException)
+            {
+                // The table is not part of the sources, so a text is given back as its name.
+                return name;
+            }
         }
 
         /// <inheritdoc />
@@ -151,8 +159,8 @@ namespace GrapeCity.QuaveRen.Tools
                 catch
                 {
                     // When no satellite loads, the parent culture decides, recursively, until a
-                    // neutral culture is reached.
-                    customSatelitePresent = !cultureInfo.IsNeutralCulture && SatelliteAssemblyExists(cultureInfo.Parent);
+                    // neutral culture or the invariant culture (its own parent) is reached.
+                    customSatelitePresent = !cultureInfo.IsNeutralCulture && !Equals(cultureInfo, CultureInfo.InvariantCulture) && SatelliteAssemblyExists(cultureInfo.Parent);
                 }
                 _customSatellitesPresence.TryAdd(GetCultureName(cultureInfo), customSatelitePresent);
             }
