@@ -1,8 +1,8 @@
-using Native = System.Numerics;
 using System.Drawing.Drawing2D;
 
 namespace GrapeCity.QuaveRen.Chart.Win.Descriptors
 {
+	using Native = System.Numerics;
 	static partial class ImageConverter
 	{
 		public static Native.Matrix3x2 ToMatrix3x2(this Matrix matrix)

@@ -3,12 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Spreadsheet = DocumentFormat.OpenXml.Spreadsheet;
 using GrapeCity.SpreadBuilder;
 using GrapeCity.SpreadBuilder.Cells;
 
 namespace GrapeCity.SpreadBuilder
 {
+    using Spreadsheet = DocumentFormat.OpenXml.Spreadsheet;
     /// <summary>
     /// Static helpers shared by the XLS and XLSX writers. They cover format limits and unit
     /// conversions between twips, 1/256 character widths, pixels and EMUs. They also map internal

@@ -3,3 +3,5 @@ using System.Runtime.CompilerServices;
 // Most document classes are internal in the main copy (154); the program of 106 and the tests reach them.
 [assembly: InternalsVisibleTo("EldeRaProcessor")]
 [assembly: InternalsVisibleTo("GrapeCity.Documents.Tests")]
+// The report engine draws, measures text and builds charts through these classes (026 Drawing, 113-115, 124).
+[assembly: InternalsVisibleTo("GrapeCity.QuaveRen")]
