@@ -19,9 +19,9 @@ namespace GrapeCity.Documents.Core
 			if (!IsUpdating())
 				foreach (var page in this)
 				{
-					// Detach and Attach change the page's annotation list without calling back
+					// RemoveQuietly and AddQuietly change the page's annotation list without calling back
 					// here, so the two sides do not loop; Changed marks the page for rewriting.
-					page.AnnotationList.Detach(Annotation);
+					page.AnnotationList.RemoveQuietly(Annotation);
 					page.AnnotationList.Changed = true;
 				}
 			base.ClearItems();
@@ -33,16 +33,16 @@ namespace GrapeCity.Documents.Core
 				throw new ArgumentNullException();
 
 			if (this.Contains(item))
-				throw new Exception(GrapeCity.Documents.Common.Localization.Strings.AlreadyInCollection);
+				throw new Exception(GrapeCity.Documents.Common.Localization.Strings.ItemAlreadyExistsInTheCollection);
 
 			// The document check only runs outside an update, so items added while updating are
 			// not checked against the document.
 			if (!IsUpdating())
 			{
 				if (Document != null && Document != item.Doc)
-					throw new Exception(string.Format(Pdf.Localization.Strings.OtherDoc, item.GetType().ToString()));
+					throw new Exception(string.Format(Pdf.Localization.Strings.ItemBelongsToDifferentDocument, item.GetType().ToString()));
 
-				item.AnnotationList.Attach(Annotation);
+				item.AnnotationList.AddQuietly(Annotation);
 				item.AnnotationList.Changed = true;
 			}
 			base.InsertItem(index, item);
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Core
 			base.RemoveItem(index);
 			if (!IsUpdating())
 			{
-				page.AnnotationList.Detach(Annotation);
+				page.AnnotationList.RemoveQuietly(Annotation);
 				page.AnnotationList.Changed = true;
 			}
 		}
@@ -67,9 +67,9 @@ namespace GrapeCity.Documents.Core
 			if (!IsUpdating())
 			{
 				if (Document != null && Document != item.Doc)
-					throw new Exception(string.Format(Pdf.Localization.Strings.OtherDoc, item.GetType().ToString()));
+					throw new Exception(string.Format(Pdf.Localization.Strings.ItemBelongsToDifferentDocument, item.GetType().ToString()));
 
-				item.AnnotationList.Attach(Annotation);
+				item.AnnotationList.AddQuietly(Annotation);
 				item.AnnotationList.Changed = true;
 			}
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Core
 
 			if (!IsUpdating())
 			{
-				oldPage.AnnotationList.Detach(Annotation);
+				oldPage.AnnotationList.RemoveQuietly(Annotation);
 				oldPage.AnnotationList.Changed = true;
 			}
 		}

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Core
     /// </summary>
     private protected virtual ColorConverter CreateTintTransform()
     {
-      ColorSpace2 alternate = this.AlternateSpace;
+      GroupKind alternate = this.AlternateSpace;
       TransferFunction function = this.FunctionObject;
       if (alternate == null || function == null)
         return null;
@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Core
       TransferFunction.Evaluator sample = function.GetEvaluator(count);
       if (sample == null)
         return null;
-      ColorConverter alternateTransform = alternate.GetTintTransform();
+      GroupKind.ColorLookupTable alternateTransform = alternate.GetLookupTable();
       if (alternateTransform == null)
         return null;
       return new ComponentTintTransform(count, sample, alternateTransform);
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Core
       return this.tintTransform;
     }
 
-    internal ColorSpace2 AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<ColorSpace2, IPdfObject>(this.SourceArray, 2, null, ColorSpace2.e);
+    internal GroupKind AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<GroupKind, IPdfObject>(this.SourceArray, 2, null, ColorSpace2.e);
 
     internal TransferFunction FunctionObject => PdfResolveHelpers.GetArrayObjectInline<TransferFunction, IPdfDict>(this.SourceArray, 3, null, TransferFunction.Create);
 
@@ -85,14 +85,14 @@ namespace GrapeCity.Documents.Core
     {
       public int ComponentCount;
       public TransferFunction.Evaluator SampleFunction;
-      public ColorConverter AlternateTransform;
+      public GroupKind.ColorLookupTable AlternateTransform;
       /// <summary>
       /// The buffer is reused on every call, so one instance must not convert on several threads at
       /// once.
       /// </summary>
       float[] buffer;
       float[] domain;
-      public ComponentTintTransform(int componentCount, TransferFunction.Evaluator sampleFunction, ColorConverter alternateTransform)
+      public ComponentTintTransform(int componentCount, TransferFunction.Evaluator sampleFunction, GroupKind.ColorLookupTable alternateTransform)
       {
         this.ComponentCount = componentCount;
         this.SampleFunction = sampleFunction;
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Core
       override internal bool TryConvertToRgb(float[] components, out uint argb)
       {
         this.SampleFunction.Evaluate(components, components.Length, this.buffer, 0, this.ComponentCount);
-        return this.AlternateTransform.TryConvertToRgb(this.buffer, out argb);
+        return this.AlternateTransform.TryConvertFloats(this.buffer, out argb);
       }
 
       override internal float[] GetDomain(int count) => this.domain;

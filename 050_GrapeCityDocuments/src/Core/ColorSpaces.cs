@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Core
 
 			public override bool TryGetColor(byte alpha, out Color color)
 			{
-				color = Color.FromArgb((int) GraySpaces.GrayToArgb(Gray, alpha));
+				color = Color.FromArgb((int) GraySpaces.ToArgb(Gray, alpha));
 				return true;
 			}
 		}
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Core
 
 			public override bool TryGetColor(byte alpha, out Color color)
 			{
-				color = Color.FromArgb((int) ColorConversion.RgbToArgb(Red, Green, Blue, alpha));
+				color = Color.FromArgb((int) ColorConversion.ToArgb(Red, Green, Blue, alpha));
 				return true;
 			}
 		}
@@ -279,17 +279,17 @@ namespace GrapeCity.Documents.Core
 
 		public static GraySpaces GrayColorSpace
 		{
-			get { return GraySpaces.Singleton.Instance; }
+			get { return GraySpaces.DeviceGrayName.Instance; }
 		}
 
 		public static ColorConversion RgbColorSpace
 		{
-			get { return ColorConversion.Singleton.Instance; }
+			get { return ColorConversion.DeviceRgbName.Instance; }
 		}
 
 		public static CmykSpaces CmykColorSpace
 		{
-			get { return CmykSpaces.Singleton.Instance; }
+			get { return CmykSpaces.DeviceCmykName.Instance; }
 		}
 
 		public static PatternColorSpace PatternColorSpace2
@@ -317,11 +317,11 @@ namespace GrapeCity.Documents.Core
 		private static GroupKind CreateStandardColorSpace(PdfName name, IPdfObject o)
 		{
 			if (name == PdfName.Std.DeviceGray || name == PdfName.Std.G)
-				return new GraySpaces.WithObject(o);
+				return new GraySpaces.GraySpaceObject(o);
 			if (name == PdfName.Std.DeviceRGB)
-				return new ColorConversion.WithObject(o);
+				return new ColorConversion.RgbSpaceObject(o);
 			if (name == PdfName.Std.DeviceCMYK)
-				return new CmykSpaces.WithObject(o);
+				return new CmykSpaces.CmykSpaceObject(o);
 			if (name == PdfName.Std.Pattern)
 				return new PatternColorSpace.PatternObjectColorSpace(o);
 			return null;
@@ -505,18 +505,18 @@ namespace GrapeCity.Documents.Core
 				{
 					writer.WriteSeparator();
 					writer.WriteName(name);
-					writer.WriteOperator(PdfTokens.CS);
+					writer.WriteOperator(PdfTokens.StrokeColorSpace);
 					writer.WriteSeparator();
 					WriteBody(writer);
-					writer.WriteOperator(PdfTokens.SC);
+					writer.WriteOperator(PdfTokens.StrokeColorSC);
 					return;
 				}
 				writer.WriteSeparator();
 				writer.WriteName(name);
-				writer.WriteOperator(PdfTokens.cs);
+				writer.WriteOperator(PdfTokens.FillColorSpace);
 				writer.WriteSeparator();
 				WriteBody(writer);
-				writer.WriteOperator(PdfTokens.sc);
+				writer.WriteOperator(PdfTokens.FillColorSC);
 			}
 
 			public static bool AreEqual(PaintSpec c1, PaintSpec c2)

@@ -206,9 +206,9 @@ namespace GrapeCity.Documents.Core
             /// </summary>
             internal override void WriteEntry(ContentWriter writer, PageResources resources, bool stroking)
             {
-                writer.ab();
+                writer.BeginOperator();
                 WriteBody(writer);
-                writer.ac(stroking ? PdfTokens.cl : PdfTokens.ck);
+                writer.WriteOperator(stroking ? PdfTokens.StrokeCmyk : PdfTokens.FillCmyk);
             }
 
             internal override void WriteBody(ContentWriter writer)
@@ -418,9 +418,9 @@ namespace GrapeCity.Documents.Core
 
             internal override void WriteEntry(ContentWriter writer, PageResources resources, bool stroking)
             {
-                writer.ab();
+                writer.BeginOperator();
                 WriteBody(writer);
-                writer.ac(stroking ? PdfTokens.cj : PdfTokens.ci);
+                writer.WriteOperator(stroking ? PdfTokens.StrokeGray : PdfTokens.FillGray);
             }
 
             internal override void WriteBody(ContentWriter writer)
@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Core
             return new DeviceNColorSpace.ColorantTable(subtype, colorants);
         }
 
-        internal IPdfArray AlternateSpace
+        internal new IPdfArray AlternateSpace
         {
             get { return this.SourceArray.Get<IPdfArray>(1, true); }
         }
@@ -554,13 +554,13 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        internal override GroupKind.PaintSpec CreateValue()
+        internal override ColorValue CreateDefaultValue()
         {
             // Starts with every component at 0; the array length follows ComponentCount.
             return new ArrayColorSpaceBase.ArrayColorValue(this, new float[ComponentCount]);
         }
 
-        internal override GroupKind.PaintSpec ParseValue(IList<IPdfObject> list, int num, ResourceContext context)
+        internal override ColorValue ReadColorValue(IList<IPdfObject> list, int num, ResourceContext context)
         {
             int count = ComponentCount;
             if (count <= 0)
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Core
                                 else if (name == "Magenta")
                                     magentaIndex = i;
                                 else
-                                    throw new Exception(Strings.NChannelsNotFound);
+                                    throw new Exception(Strings.ImageDecoderSeparationUnsupportedColorant);
                             }
 
                             // A process colorant absent from the list counts as a zero tint.
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Core
                                 else if (name == "Magenta")
                                     magentaIndex = i;
                                 else
-                                    throw new Exception(Strings.NChannelsNotFound);
+                                    throw new Exception(Strings.ImageDecoderSeparationUnsupportedColorant);
                             }
 
                             var cyan = cyanIndex < 0 ? 0 : values[cyanIndex];
@@ -926,9 +926,9 @@ namespace GrapeCity.Documents.Core
 
             internal override void WriteEntry(ContentWriter writer, PageResources resources, bool stroking)
             {
-                writer.ab();
+                writer.BeginOperator();
                 WriteBody(writer);
-                writer.ac(stroking ? PdfTokens.ch : PdfTokens.cg);
+                writer.WriteOperator(stroking ? PdfTokens.StrokeColorRgb : PdfTokens.FillColorRgb);
             }
 
             internal override void WriteBody(ContentWriter writer)

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Core
             // A missing or unresolvable profile gives a zero-length value rather than null, so
             // callers always get a value object.
             var profile = GrayColorSpace;
-            int count = profile == null ? 0 : profile.ComponentCount;
+            int count = profile == null ? 0 : profile.N;
             return new IccBasedColorSpace.IccBasedValue(this, new float[count]);
         }
 
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Core
             {
                 return null;
             }
-            int count = profile.ComponentCount;
+            int count = profile.N;
             // Only the total operand count is checked, not count + offset, so a nonzero offset
             // relies on the caller supplying enough operands.
             if (operands.Count < count)
@@ -74,11 +74,11 @@ namespace GrapeCity.Documents.Core
         /// <exclude/>
         internal override GroupKind.ColorLookupTable GetLookupTable()
         {
-            // The v_ flag caches the result even when it is null, so a failed build is not retried
+            // The lookupBuilt flag caches the result even when it is null, so a failed build is not retried
             // on every color lookup.
-            if (!v_)
+            if (!lookupBuilt)
             {
-                this.v_ = true;
+                this.lookupBuilt = true;
 
                 this.lookupTable = IccBasedColorSpace.IccBasedTransform.Create(this);
             }
@@ -92,11 +92,12 @@ namespace GrapeCity.Documents.Core
                 // Resolves array index 1 as a stream and wraps it in an ICCProfile. It yields null
                 // when that entry is absent or of another type.
                 return PdfResolveHelpers.GetArrayObjectInline<GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile, PdfStreamObjectBase>(
-                    wrappedArray, 1, null, GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile.FromStream);
+                    wrappedArray, 1, null, GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile.FromStreamObject);
             }
         }
 
         private IccBasedTransform lookupTable;
+        private bool lookupBuilt;
 
         /// <exclude/>
         internal override int ComponentCount
@@ -104,7 +105,7 @@ namespace GrapeCity.Documents.Core
             get
             {
                 GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile profile = this.GrayColorSpace;
-                return profile == null ? 0 : profile.ComponentCount;
+                return profile == null ? 0 : profile.N;
             }
         }
 
@@ -115,7 +116,7 @@ namespace GrapeCity.Documents.Core
                 GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile profile = this.GrayColorSpace;
                 // Returns -1 rather than 0 when there is no profile, so callers can tell that
                 // output is unknown.
-                return profile == null ? -1 : profile.ComponentCount;
+                return profile == null ? -1 : profile.N;
             }
         }
 
@@ -133,12 +134,12 @@ namespace GrapeCity.Documents.Core
                 if (profile == null)
                 {
                     EldeRaDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
-                        GrapeCity.Documents.Pdf.Localization.Strings.ac));
+                        GrapeCity.Documents.Pdf.Localization.Strings.ImageDecoderICCBasedColorProfileNotSpecified));
                     return null;
                 }
                 // The device fallback for conversion depends only on N, the component count.
                 // Counts other than 1, 3 and 4 have no fallback, so no transform is produced.
-                int count = profile.ComponentCount;
+                int count = profile.N;
                 GroupKind.ColorLookupTable baseTable;
                 var alternate = profile.AlternateColorSpace;
                 if (alternate != null)
@@ -153,13 +154,13 @@ namespace GrapeCity.Documents.Core
                     switch (count)
                     {
                         case 1:
-                            baseTable = GraySpaces.DeviceGray2.b;
+                            baseTable = GraySpaces.DeviceGray2.Instance;
                             break;
                         case 3:
-                            baseTable = ColorConversion.DeviceRgb.b;
+                            baseTable = ColorConversion.DeviceRgb.Instance;
                             break;
                         case 4:
-                            baseTable = CmykSpaces.DeviceCmyk.b;
+                            baseTable = CmykSpaces.DeviceCmyk.Instance;
                             break;
                         default:
                             return null;

@@ -44,11 +44,11 @@ namespace GrapeCity.Documents.Core
         /// <exclude/>
         internal override GroupKind.ColorLookupTable GetLookupTable()
         {
-            // The v_ flag caches the palette even when building it failed, so later lookups return
+            // The lookupBuilt flag caches the palette even when building it failed, so later lookups return
             // null without rebuilding.
-            if (!v_)
+            if (!lookupBuilt)
             {
-                this.v_ = true;
+                this.lookupBuilt = true;
 
                 this.lookupTable = IndexedColorSpace.IndexedTransform.Create(this);
             }
@@ -72,13 +72,13 @@ namespace GrapeCity.Documents.Core
                 {
                     // The lookup data may be a string or a stream. A string supplies its raw
                     // bytes.
-                    bytes = str.String.avo;
+                    bytes = str.String.Bytes;
                     return true;
                 }
                 PdfStreamObjectBase stream = obj as PdfStreamObjectBase;
                 if (stream != null)
                 {
-                    bytes = stream.GetStreamBytes();
+                    bytes = stream.GetDataBytes();
                     return true;
                 }
             }
@@ -95,6 +95,7 @@ namespace GrapeCity.Documents.Core
         }
 
         private IndexedTransform lookupTable;
+        private bool lookupBuilt;
 
         /// <exclude/>
         internal byte[] LookupData
@@ -107,12 +108,12 @@ namespace GrapeCity.Documents.Core
                 IPdfString str = obj as IPdfString;
                 if (str != null)
                 {
-                    return str.String.avo;
+                    return str.String.Bytes;
                 }
                 PdfStreamObjectBase stream = obj as PdfStreamObjectBase;
                 if (stream != null)
                 {
-                    return stream.GetStreamBytes();
+                    return stream.GetDataBytes();
                 }
                 return null;
             }

@@ -16,6 +16,7 @@ namespace GrapeCity.Documents.Core
     internal class LabColorSpace : ArrayColorSpace
     {
         private LabColorSpace.LabTransform lookupTable;
+        private bool lookupBuilt;
 
         /// <exclude/>
         public LabColorSpace(IPdfArray array)
@@ -57,11 +58,11 @@ namespace GrapeCity.Documents.Core
         /// <exclude/>
         internal override GroupKind.ColorLookupTable GetLookupTable()
         {
-            // The v_ flag caches the result even when it is null, so an invalid dictionary is not
+            // The lookupBuilt flag caches the result even when it is null, so an invalid dictionary is not
             // reparsed.
-            if (!v_)
+            if (!lookupBuilt)
             {
-                this.v_ = true;
+                this.lookupBuilt = true;
 
                 this.lookupTable = LabColorSpace.LabTransform.Create(this.wrappedArray);
             }
@@ -116,7 +117,7 @@ namespace GrapeCity.Documents.Core
                 if (!dict.TryGetFloatArray(PdfName.Std.WhitePoint, out whitePoint) || whitePoint.Length != 3 || whitePoint[0] < 0 || whitePoint[2] < 0 || whitePoint[1] != 1)
                 {
                     EldeRaDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
-                        GrapeCity.Documents.Pdf.Localization.Strings.et));
+                        GrapeCity.Documents.Pdf.Localization.Strings.ColorSpaceLabInvalidWhitePoint));
                     return null;
                 }
                 LabColorSpace.LabTransform transform = new LabColorSpace.LabTransform();
@@ -134,7 +135,7 @@ namespace GrapeCity.Documents.Core
                     || range[2] > range[3])
                 {
                     EldeRaDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
-                        GrapeCity.Documents.Pdf.Localization.Strings.ev));
+                        GrapeCity.Documents.Pdf.Localization.Strings.ColorSpaceLabInvalidRange));
                     transform.RangeAMin = -100;
                     transform.RangeAMax = 100;
                     transform.RangeBMin = -100;
@@ -202,8 +203,8 @@ namespace GrapeCity.Documents.Core
                     blue = x*0.0557f + y*-0.204f + z*1.057f;
                 }
                 // Square root serves as the gamma step. Negative linear values give NaN, and the
-                // handling of NaN is left to ColorConversion.b.
-                color = ColorConversion.b((float)Math.Sqrt(red), (float)Math.Sqrt(green), (float)Math.Sqrt(blue), 255);
+                // handling of NaN is left to ColorConversion.ToArgb.
+                color = ColorConversion.ToArgb((float)Math.Sqrt(red), (float)Math.Sqrt(green), (float)Math.Sqrt(blue), 255);
                 return true;
             }
 

@@ -29,10 +29,10 @@ namespace GrapeCity.Documents.Core
 
     override internal ColorValue CreateDefaultValue()
     {
-      ColorSpace2 alternate = this.AlternateSpace;
+      GroupKind alternate = this.AlternateSpace;
       // The default value has no name; it carries only the alternate space's default, when that
       // space is present.
-      return new NamedColorValue(this, null, null, alternate == null ? null : alternate.CreateDefaultValue());
+      return new NamedColorValue(this, null, null, alternate == null ? null : alternate.CreateValue());
     }
 
     override internal ColorValue ReadColorValue(IList<IPdfObject> operands, int offset, ResourceContext context)
@@ -42,16 +42,16 @@ namespace GrapeCity.Documents.Core
         return null;
       PdfName name = nameObject.Name;
       ColorSpaceResource resource = context == null ? null : context.fs(name);
-      ColorValue alternateValue = null;
+      GroupKind.PaintSpec alternateValue = null;
       var alternate = this.AlternateSpace;
       // Reads the alternate value only when enough operands remain before the name, so a short
       // operand list still yields a value with no alternate.
-      if (alternate != null && operands.Count - offset - 1 >= alternate.OperandCount)
-        alternateValue = alternate.ReadColorValue(operands, offset + 1, context);
+      if (alternate != null && operands.Count - offset - 1 >= alternate.bl)
+        alternateValue = alternate.ParseValue(operands, offset + 1, context);
       return new NamedColorValue(this, name, resource, alternateValue);
     }
 
-    internal ColorSpace2 AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<ColorSpace2, IPdfObject>(this.sourceArray, 1, null, ColorSpace2.e);
+    internal GroupKind AlternateSpace => PdfResolveHelpers.GetArrayObjectInline<GroupKind, IPdfObject>(this.sourceArray, 1, null, ColorSpace2.e);
 
     /// <summary>
     /// Zero components: the color is picked by name rather than by numeric tints.
@@ -77,9 +77,9 @@ namespace GrapeCity.Documents.Core
 
       public readonly ColorSpaceResource Resource;
 
-      public readonly ColorValue AlternateValue;
+      public readonly GroupKind.PaintSpec AlternateValue;
 
-      public NamedColorValue(NamedColorSpace owner, PdfName name, ColorSpaceResource resource, ColorValue alternateValue)
+      public NamedColorValue(NamedColorSpace owner, PdfName name, ColorSpaceResource resource, GroupKind.PaintSpec alternateValue)
       {
         this.Owner = owner;
         this.Name = name;
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Core
         // Writes the alternate operands before the name, matching the order that ReadColorValue
         // expects.
         if (this.AlternateValue != null)
-          this.AlternateValue.WriteOperands(writer);
+          this.AlternateValue.WriteBody(writer);
         writer.WriteName(this.Name);
       }
 
@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Core
       /// <summary>
       /// Also compares the alternate values, while Equals checks only the owner and the name.
       /// </summary>
-      public override bool IsSameValue(ColorValue value) => value is NamedColorValue other && this.Name == other.Name && ColorValue.b(this.AlternateValue, other.AlternateValue);
+      public override bool IsSameValue(ColorValue value) => value is NamedColorValue other && this.Name == other.Name && (this.AlternateValue == null ? other.AlternateValue == null : other.AlternateValue != null && this.AlternateValue.IsEqualTo(other.AlternateValue));
 
       public override string ToString() => "[" + this.Name + " (" + this.Resource?.ObjID + ")] (" + this.Space + ")";
 

@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 using GrapeCity.Documents.Pdf.Log;
-using GrapeCity.Documents.Pdf.Rendering;
 using GrapeCity.Documents.Pdf.Spec;
 
 using GrapeCity.Documents.OpenType;
@@ -125,21 +124,21 @@ namespace GrapeCity.Documents.Core
                 {
                     // Writes "/Pattern cs /name scn" for fill, and the stroke form "CS … SCN" in
                     // the else branch. The space operator must come before the pattern operator.
-                    writer.ab();
+                    writer.BeginOperator();
                     writer.WriteName("Pattern");
-                    writer.ac(PdfTokens.ave);
-                    writer.ab();
+                    writer.WriteOperator(PdfTokens.FillColorSpace);
+                    writer.BeginOperator();
                     this.WriteBody(writer);
-                    writer.ac(PdfTokens.da);
+                    writer.WriteOperator(PdfTokens.FillColor);
                 }
                 else
                 {
-                    writer.ab();
+                    writer.BeginOperator();
                     writer.WriteName("Pattern");
-                    writer.ac(PdfTokens.cz);
-                    writer.ab();
+                    writer.WriteOperator(PdfTokens.StrokeColorSpace);
+                    writer.BeginOperator();
                     this.WriteBody(writer);
-                    writer.ac(PdfTokens.db);
+                    writer.WriteOperator(PdfTokens.StrokeColor);
                 }
             }
 

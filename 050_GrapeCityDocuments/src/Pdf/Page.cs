@@ -1361,7 +1361,8 @@ namespace GrapeCity.Documents.Pdf
         /// <param name="drawFormFields">フォームフィールドを描画するときには <c>true</c> 、描画しないときには <c>false</c> を設定します。</param>
         /// <param name="renderingCache">レンダリングキャッシュ</param>
         /// <param name="ignoreErrors">PDF文書の解析時のエラーを無視するときには <c>true</c> 、無視しないときには <c>false</c> を設定します。</param>
-        public void Draw(GcGraphics graphics, RectangleF bounds, ViewState viewState, bool drawAnnotations = true, bool drawFormFields = true, RenderingCache renderingCache = null, bool ignoreErrors = true)
+        /// <param name="drawFilter">Called for each annotation that would be drawn; it can leave the annotation out.</param>
+        public void Draw(GcGraphics graphics, RectangleF bounds, ViewState viewState, bool drawAnnotations = true, bool drawFormFields = true, RenderingCache renderingCache = null, bool ignoreErrors = true, SaveAsImageOptions.DrawAnnotationFilterCallback drawFilter = null)
 
         {
             // A null view state is replaced with a default non-print one. After this the view
@@ -1419,6 +1420,14 @@ namespace GrapeCity.Documents.Pdf
                         else
                         {
                             if (!drawAnnotations)
+                                continue;
+                        }
+                        // The caller's filter may still leave the annotation out.
+                        if (drawFilter != null)
+                        {
+                            bool draw = true;
+                            drawFilter(Doc, this, a, ref draw);
+                            if (!draw)
                                 continue;
                         }
                         // Keeps the annotation for drawing.

@@ -3480,7 +3480,7 @@ namespace GrapeCity.Documents.Drawing
                     try
                     {
                         interpreter = new HintingInterpreter(tables);
-                        interpreter.SetSize(size);
+                        interpreter.Initialize(size);
                     }
                     catch (Exception)
                     {

@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Drawing
           xx = dx + g.GetX(i0) * fs;
           // Font Y grows upward; subtracting flips it so the outline is y-down around the baseline
           // at dy.
-          yy = dy - g.l(i0) * fs;
+          yy = dy - g.GetY(i0) * fs;
           // The start point is already consumed by BeginFigure, so the loop skips it.
           ++i0;
         }
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Drawing
         {
           // contour starts from a control point
           xx = dx + g.GetX(i2) * fs;
-          yy = dy - g.l(i2) * fs;
+          yy = dy - g.GetY(i2) * fs;
           // The last point became the start, so the loop stops before it; the closing curve
           // returns to it.
           --i2;
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Drawing
         {
           // contour starts from the middle of curve
           xx = dx + (g.GetX(i0) + g.GetX(i2)) * fs / 2f;
-          yy = dy - (g.l(i0) + g.l(i2)) * fs / 2f;
+          yy = dy - (g.GetY(i0) + g.GetY(i2)) * fs / 2f;
         }
 
         path.BeginFigure(new SD.PointF(xx, yy));
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Drawing
         {
           // point coordinates                
           float x2 = dx + g.GetX(k) * fs;
-          float y2 = dy - g.l(k) * fs;
+          float y2 = dy - g.GetY(k) * fs;
 
           if (CoreUtilities.GetBit(l_flags, k))
           {
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Drawing
             if (k < i2)
             {
               x3 = dx + g.GetX(k + 1) * fs;
-              y3 = dy - g.l(k + 1) * fs;
+              y3 = dy - g.GetY(k + 1) * fs;
               if (CoreUtilities.GetBit(l_flags, k + 1))
               {
                 path.AddQuadraticBezier(new SD.PointF(x2, y2), new SD.PointF(x3, y3));
@@ -499,7 +499,7 @@ namespace GrapeCity.Documents.Drawing
             try
             {
               hinter = new HintingInterpreter(tables);
-              hinter.d(100); // size
+              hinter.Initialize(100); // size
             }
             catch (Exception)
             {
@@ -605,7 +605,7 @@ namespace GrapeCity.Documents.Drawing
       for (int i = 0; i < length; ++i)
       {
         var g = font.n[glyphs[i]];
-        AddCFFGlyphToPath(g.s, path, xscale, yscale, dx, 0);
+        AddCFFGlyphToPath(g.Segments, path, xscale, yscale, dx, 0);
         dx += glyphAdvances[i];
       }
       path.Close();
@@ -628,7 +628,7 @@ namespace GrapeCity.Documents.Drawing
             try
             {
               hinter = new HintingInterpreter(tables);
-              hinter.d(100); // size
+              hinter.Initialize(100); // size
             }
             catch (Exception)
             {
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Drawing
       for (int i = 0; i < length; ++i)
       {
         var g = font.n[glyphs[i]];
-        AddCFFGlyphToPath(g.s, path, xscale, yscale, -glyphVx[i], dy + glyphVy[i]);
+        AddCFFGlyphToPath(g.Segments, path, xscale, yscale, -glyphVx[i], dy + glyphVy[i]);
         dy += glyphAdvances[i];
       }
       path.Close();

@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Drawing
       return renderAndRotated;
     }
 
-    MemoryStream IJpegEncodable.fy(int toFormat)
+    MemoryStream IJpegEncodable.ToStream(int toFormat)
     {
       MemoryStream stream = null;
       if (_format == ImageEncoding.Jpeg)

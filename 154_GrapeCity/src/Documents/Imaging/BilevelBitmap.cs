@@ -131,8 +131,18 @@ namespace GrapeCity.Documents.Imaging
         public bool GetBit(byte* row, int x) => (row[x >> 3] & Mask(x)) != 0;
         public bool GetPixel(int x, int y) => GetBit(Scanline(y), x);
 
+        /// <summary>Whether pixel (x, y) is set.</summary>
+        public bool this[int x, int y] => GetPixel(x, y);
+
         /// <summary>Sets bit x of the row.</summary>
         public void Set(byte* row, int x) => row[x >> 3] |= Mask(x);
+        /// <summary>Sets bits min to max - 1 of the row.</summary>
+        public void Set(byte* row, int min, int max)
+        {
+            for (int x = min; x < max; x++)
+                row[x >> 3] |= Mask(x);
+        }
+
         public void SetBit(byte* row, int x) => Set(row, x);
         public void SetPixel(byte* row, int x) => Set(row, x);
         internal void f(byte* row, int x) => Set(row, x);
@@ -262,6 +272,14 @@ namespace GrapeCity.Documents.Imaging
 
         public FlipRotateAction Rotation => ExifProfile.a(ExifProfile);
 
+        /// <summary>A new bitmap with this one's pixels (black and white, fully opaque).</summary>
+        public GcBitmap ToGcBitmap()
+        {
+            var gcbmp = new GcBitmap() { LicenseState = _license };
+            ToGcBitmap(gcbmp, false);
+            return gcbmp;
+        }
+
         GcBitmap IImage.ToGcBitmap(out bool disposeAfterUse)
         {
             disposeAfterUse = true;
@@ -287,7 +305,7 @@ namespace GrapeCity.Documents.Imaging
 
         ExifProfile IImage.ExifProfile => ExifProfile;
 
-        MemoryStream IJpegEncodable.fy(int quality)
+        MemoryStream IJpegEncodable.ToStream(int quality)
         {
             var ms = new MemoryStream();
             using (var bmp = new GcBitmap())

@@ -977,7 +977,7 @@ namespace GrapeCity.Documents.Imaging
     void FillLineBackgrounds(TextLayout layout, float scale, TextLine line, float x, float y)
     {
       // Horizontal flow: run offset along x and line position along y.
-      if (layout.FlowDirection == TextFlowDirection.Horizontal)
+      if (layout.FlowDirection == FlowDirection.HorizontalTopToBottom)
       {
         foreach (var run in line.GlyphRuns)
         {

@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Imaging
         if (_glyphRun.IsTab)
         {
           var _leader = _glyphRun.TabStopLeader;
-          if (_leader != TabStopLeader.NoLeader && _defaultColor != 0)
+          if (_leader != TabStopLeader.None && _defaultColor != 0)
           {
             // when hollow here, then _color is the FC
             var _path = CreateTabLeaderPath(_font, _leader, _rtl, _k, _width, _offset, _baselineOffset);
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Imaging
                     if (_ind < 0 || (_flags[_ind] & CodePointFlags.Arabic) == 0)
                     {
                       var _cache = _font.CacheObject as GlyphCache 
-                        ?? _font.GetOrCreateCacheObject(DelegateCache.Instance.CreateCanvas) as GlyphCache;
+                        ?? _font.GetOrCreateCacheObject(() => new GlyphCache(1200, 400)) as GlyphCache;
                       if (_cache != null)
                       {
                         var _cnt = _glyphRun.GlyphCount;

@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Imaging
 										// 0) is allowed.
 										if (!format.HasCharWidthScaling && format.UseBitmapCache && font.UseBitmapCache && GlyphCache.IsCacheablePpem(ppem) && (firstCodePoint < 0 || (codePointFlags[firstCodePoint] & CodePointFlags.Arabic) == 0))
 										{
-											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(DelegateCache.Instance.CreateCanvasSecond) as GlyphCache;
+											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(() => new GlyphCache(1200, 400)) as GlyphCache;
 											if (cache != null)
 											{
 												int glyphCount = run.GlyphCount;
@@ -415,7 +415,7 @@ namespace GrapeCity.Documents.Imaging
 												try
 												{
 													interpreter = new HintingInterpreter(tables);
-													interpreter.SetPpem(ppem * hintingFactor);
+													interpreter.Initialize(ppem * hintingFactor);
 												}
 												catch (Exception)
 												{
@@ -606,7 +606,7 @@ namespace GrapeCity.Documents.Imaging
 										if (!format.HasCharWidthScaling && format.UseBitmapCache && font.UseBitmapCache && GlyphCache.IsCacheablePpem(ppem))
 										{
 											// create the cache if it doesn't exist
-											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(DelegateCache.Instance.CreateCanvasThird) as GlyphCache;
+											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(() => new GlyphCache(1200, 400)) as GlyphCache;
 											if (cache != null)
 											{
 												int glyphCount = run.GlyphCount;
@@ -637,7 +637,7 @@ namespace GrapeCity.Documents.Imaging
 												try
 												{
 													interpreter = new HintingInterpreter(tables);
-													interpreter.SetPpem(ppem * hintingFactor);
+													interpreter.Initialize(ppem * hintingFactor);
 												}
 												catch (Exception)
 												{
@@ -971,7 +971,7 @@ namespace GrapeCity.Documents.Imaging
 					try
 					{
 						interpreter = new HintingInterpreter(tables);
-						interpreter.SetPpem(ppem);
+						interpreter.Initialize(ppem);
 					}
 					catch (Exception)
 					{

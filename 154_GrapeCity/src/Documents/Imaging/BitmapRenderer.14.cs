@@ -139,7 +139,7 @@ if (scaler == null)
 try
 {
 scaler = new HintingInterpreter(fontTables);
-scaler.d(size);
+scaler.Initialize(size);
 }
 catch (Exception)
 {
@@ -386,8 +386,8 @@ descender = -font.HorizontalDescender;
 }
 else
 {
-ascender = fontTables.HheaData.l;
-descender = fontTables.HheaData.m;
+ascender = fontTables.HheaData.Ascender;
+descender = fontTables.HheaData.Descender;
 }
 }
 // Four extra slots hold the phantom points: left, right, top and bottom. The flag and point arrays
@@ -469,7 +469,7 @@ points[phantom + 2] = new PointF(0f, PixelOps.fi(scale * top));
 points[phantom + 3] = new PointF(0f, PixelOps.fi(scale * bottom));
 // Hinting runs only after the phantom points are set, because the instructions can read and move
 // them.
-scaler.e(glyph, 0, false, false);
+scaler.ExecuteGlyph(glyph, 0, false, false);
 }
 return contours;
 }

@@ -169,9 +169,9 @@ namespace GrapeCity.Documents.Imaging
 							// on.
 							if (l != minY)
 							{
-								PixelOps.ClearColor(pdata, length, false);
-								PixelOps.ClearColor(pdata1, length, false);
-								PixelOps.ClearColor(pdata2, length, false);
+								PixelOps.ClearByteBuffer(pdata, length, false);
+								PixelOps.ClearByteBuffer(pdata1, length, false);
+								PixelOps.ClearByteBuffer(pdata2, length, false);
 							}
 
 							FillMasks3x3(cData, pdata, pdata1, pdata2, offset, l, fminX, fmaxX);
@@ -322,11 +322,11 @@ namespace GrapeCity.Documents.Imaging
 						{
 							if (l != minY)
 							{
-								PixelOps.ClearColor(pdata, length, false);
-								PixelOps.ClearColor(pdata1, length, false);
-								PixelOps.ClearColor(pdata2, length, false);
-								PixelOps.ClearColor(pdata3, length, false);
-								PixelOps.ClearColor(pdata4, length, false);
+								PixelOps.ClearByteBuffer(pdata, length, false);
+								PixelOps.ClearByteBuffer(pdata1, length, false);
+								PixelOps.ClearByteBuffer(pdata2, length, false);
+								PixelOps.ClearByteBuffer(pdata3, length, false);
+								PixelOps.ClearByteBuffer(pdata4, length, false);
 							}
 
 							FillMasks5x5(cData, pdata, pdata1, pdata2, pdata3, pdata4, offset, l, fminX, fmaxX);
@@ -571,9 +571,9 @@ namespace GrapeCity.Documents.Imaging
 					{
 						if (y != minY)
 						{
-							PixelOps.ClearColor(pdata, length, false);
-							PixelOps.ClearColor(pdata1, length, false);
-							PixelOps.ClearColor(pdata2, length, false);
+							PixelOps.ClearByteBuffer(pdata, length, false);
+							PixelOps.ClearByteBuffer(pdata1, length, false);
+							PixelOps.ClearByteBuffer(pdata2, length, false);
 						}
 
 						FillMasks3x3(cData, pdata, pdata1, pdata2, offset, y, fminX, fmaxX);
@@ -716,11 +716,11 @@ namespace GrapeCity.Documents.Imaging
 					{
 						if (y != minY)
 						{
-							PixelOps.ClearColor(pdata, length, false);
-							PixelOps.ClearColor(pdata1, length, false);
-							PixelOps.ClearColor(pdata2, length, false);
-							PixelOps.ClearColor(pdata3, length, false);
-							PixelOps.ClearColor(pdata4, length, false);
+							PixelOps.ClearByteBuffer(pdata, length, false);
+							PixelOps.ClearByteBuffer(pdata1, length, false);
+							PixelOps.ClearByteBuffer(pdata2, length, false);
+							PixelOps.ClearByteBuffer(pdata3, length, false);
+							PixelOps.ClearByteBuffer(pdata4, length, false);
 						}
 
 						FillMasks5x5(cData, pdata, pdata1, pdata2, pdata3, pdata4, offset, y, fminX, fmaxX);

@@ -780,7 +780,7 @@ namespace GrapeCity.Documents.Imaging
       }
     }
 
-    void DrawGlyphRunHorizontal(GlyphEntry[] glyphs, GlyphRun gr, uint color, float x, float y, float ems)
+    void DrawGlyphRunHorizontal(GlyphEntry[] glyphs, Text.GlyphRun gr, uint color, float x, float y, float ems)
     {
       var g1 = gr.FirstGlyph;
       var rtl = gr.RightToLeft;
@@ -812,7 +812,7 @@ namespace GrapeCity.Documents.Imaging
       }
     }
 
-    void DrawGlyphRunVertical(GlyphEntry[] glyphs, GlyphRun gr, FontTables ft, uint color, float x, float y, float ems)
+    void DrawGlyphRunVertical(GlyphEntry[] glyphs, Text.GlyphRun gr, FontTables ft, uint color, float x, float y, float ems)
     {
       var hm = ft.VmtxData;
       // Vertical metrics are loaded on demand only when the font reports them as available through

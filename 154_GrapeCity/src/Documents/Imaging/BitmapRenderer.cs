@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Imaging
       {
         // Runs one small task and waits for it, to find out whether the platform supports threads
         // at all. PlatformNotSupportedException is taken to mean it does not.
-        Task.WaitAll( new Task[] { Task.Run( DelegateCache.Instance.Reset ) } );
+        Task.WaitAll( new Task[] { Task.Run( () => { } ) } );
       }
       catch ( PlatformNotSupportedException )
       {

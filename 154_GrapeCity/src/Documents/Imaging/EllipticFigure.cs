@@ -374,7 +374,7 @@ namespace GrapeCity.Documents.Imaging
       // repeating its first vertex.
       points_copy.RemoveAt(points_copy.Count - 1);
 
-      DoubleCheckFirstAndLastPointEqualityPointF(points_copy, true);
+      CloseFigure(points_copy, true);
 
       var transformed_points2 = this.transformedPoints;
       int points_new_count = points_copy.Count;

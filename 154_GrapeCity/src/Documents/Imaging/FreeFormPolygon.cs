@@ -104,6 +104,12 @@ namespace GrapeCity.Documents.Imaging
 
         bool m_reversed;
 
+        public IFigure Clone()
+        {
+            // The flattened cache is not copied, so a clone flattens again on first use.
+            return new FreeFormPolygon(m_points!) { m_transform = m_transform, m_reversed = m_reversed };
+        }
+
         bool IFigure.Flatten(Matrix3x2 transform)
         {
             // The figure's own transform is applied first and the caller's transform after it,
@@ -147,22 +153,22 @@ namespace GrapeCity.Documents.Imaging
 
             // The first point stays first in either order, and only the rest are visited
             // backwards: A,B,C,D reversed becomes A,D,C,B.
-            var newPoints = new List<PointF>(points!.Length) {points[0].gd(transform)};
+            var newPoints = new List<PointF>(points!.Length) {PixelOps.TransformPoint(points[0], transform)};
             if (!m_reversed)
             {
                 for (int i = 1; i < points.Length; i++)
                 {
-                    newPoints.Add(points[i].gd(transform));
+                    newPoints.Add(PixelOps.TransformPoint(points[i], transform));
                 }
             }
             else
             {
                 for (int i = points.Length - 1; i > 0; i--)
                 {
-                    newPoints.Add(points[i].gd(transform));
+                    newPoints.Add(PixelOps.TransformPoint(points[i], transform));
                 }
             }
-            newPoints.gr(true);
+            PixelOps.CloseFigure(newPoints, true);
 
             var n = newPoints.Count;
             var tPoints = m_transformedPoints;
@@ -234,7 +240,7 @@ namespace GrapeCity.Documents.Imaging
             {
                 // The first edge is compared with the closing edge from the last point back to the
                 // first, so the turn at the first vertex is counted too.
-                var q = tPoints[^1];
+                var q = tPoints[tPoints.Length - 1];
                 var lastAngle = (float)Math.Atan2(p.Y - q.Y, p.X - q.X);
                 // Starts at 1 rather than 0; with the final rounding, any polygon that turns at
                 // all gets at least 2 crossings.
@@ -276,13 +282,13 @@ namespace GrapeCity.Documents.Imaging
                     // Wraps the turn between consecutive edges into [-π, π], so a step from 170°
                     // to -170° counts as a 20° turn, not -340°.
                     float da = angle - lastAngle;
-                    if (da > MathF.PI)
+                    if (da > (float)Math.PI)
                     {
-                        da = da - 2 * MathF.PI;
+                        da = da - 2 * (float)Math.PI;
                     }
-                    else if (da < -MathF.PI)
+                    else if (da < -(float)Math.PI)
                     {
-                        da = da + 2 * MathF.PI;
+                        da = da + 2 * (float)Math.PI;
                     }
                     else if (Math.Abs(da) < 1e-4f)
                     {
@@ -307,7 +313,7 @@ namespace GrapeCity.Documents.Imaging
                         // A run that keeps turning one way for more than about half a turn can
                         // also double back on itself, so it counts as a new direction and the sum
                         // starts over.
-                        if (Math.Abs(sumAngle) > MathF.PI - 5e-5f)
+                        if (Math.Abs(sumAngle) > (float)Math.PI - 5e-5f)
                         {
                             lastDir = 0;
                             sumAngle = 0;

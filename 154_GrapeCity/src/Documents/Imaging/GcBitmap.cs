@@ -366,7 +366,7 @@ namespace GrapeCity.Documents.Imaging
       Clone(destinationBitmap, false, false);
     }
 
-    MemoryStream IJpegEncodable.fy(int jpegQuality)
+    MemoryStream IJpegEncodable.ToStream(int jpegQuality)
     {
       MemoryStream memoryStream = new MemoryStream();
       SaveAsJpeg(memoryStream, null, jpegQuality);

@@ -1550,7 +1550,7 @@ namespace GrapeCity.Documents.Imaging
 								try
 								{
 									scaler = new HintingInterpreter(tables);
-									scaler.d(size);
+									scaler.Initialize(size);
 								}
 								catch (Exception)
 								{
@@ -2180,7 +2180,7 @@ namespace GrapeCity.Documents.Imaging
 								try
 								{
 									scaler = new HintingInterpreter(tables);
-									scaler.d(size);
+									scaler.Initialize(size);
 								}
 								catch (Exception)
 								{

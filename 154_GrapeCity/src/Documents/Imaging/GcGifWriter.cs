@@ -961,6 +961,26 @@ namespace GrapeCity.Documents.Imaging
       bytes[7] = 0; // block terminator
     }
 
+    /// <summary>
+    /// Writes the comment as a comment extension: its bytes in the comment encoding (ASCII when
+    /// none is set) in data sub-blocks of at most 255 bytes, then a zero terminator.
+    /// </summary>
+    private unsafe void WriteCommentExtension()
+    {
+      byte[] data = (_commentEncoding ?? Encoding.ASCII).GetBytes(_comment);
+      BufferedStreamWriter bufferedStream = _bufferedStream;
+      bufferedStream.WriteByte(0x21); // ! (extension indicator)
+      bufferedStream.WriteByte(0xfe); // comment extension
+      for (int start = 0; start < data.Length; start += 255)
+      {
+        int count = Math.Min(255, data.Length - start);
+        byte* block = bufferedStream.Reserve(count + 1);
+        *block = (byte)count;
+        PixelOps.fv(data, start, block + 1, count);
+      }
+      bufferedStream.WriteByte(0); // block terminator
+    }
+
     private unsafe void WriteNetscapeExtension()
     {
       BufferedStreamWriter bufferedStream = _bufferedStream;

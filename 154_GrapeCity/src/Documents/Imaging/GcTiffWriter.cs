@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Imaging
             var compressionScheme = frameSettings.Compression;
             // Default is resolved to Deflate before the Compression tag is written, so the tag
             // always names a concrete scheme.
-            if (compressionScheme == TiffCompression.Default)
+            if (compressionScheme == TiffCompression.DontCare)
                 compressionScheme = TiffCompression.Deflate;
             tags.Add(new ShortIfdEntry(ExifTagId.Compression, (int)compressionScheme));
 
@@ -564,7 +564,7 @@ namespace GrapeCity.Documents.Imaging
 
             // precompute data for compression
             TiffCompression compressionScheme = frameSettings.Compression;
-            if (compressionScheme == TiffCompression.Default)
+            if (compressionScheme == TiffCompression.DontCare)
                 compressionScheme = TiffCompression.Deflate;
             tags.Add(new ShortIfdEntry(ExifTagId.Compression, (int)compressionScheme));
 
@@ -1009,7 +1009,7 @@ namespace GrapeCity.Documents.Imaging
 
             tags.Add(new ShortIfdEntry(ExifTagId.BitsPerSample, 4));
             TiffCompression compressionScheme = frameSettings.Compression;
-            if (compressionScheme == TiffCompression.Default)
+            if (compressionScheme == TiffCompression.DontCare)
                 compressionScheme = TiffCompression.Deflate;
             tags.Add(new ShortIfdEntry(ExifTagId.Compression, (int)compressionScheme));
 
@@ -1265,7 +1265,7 @@ namespace GrapeCity.Documents.Imaging
             tags.Add(new ShortIfdEntry(ExifTagId.BitsPerSample, 8));
 
             TiffCompression compressionScheme = frameSettings.Compression;
-            if (compressionScheme == TiffCompression.Default)
+            if (compressionScheme == TiffCompression.DontCare)
                 compressionScheme = TiffCompression.Deflate;
             tags.Add(new ShortIfdEntry(ExifTagId.Compression, (int)compressionScheme));
 
@@ -1562,7 +1562,7 @@ namespace GrapeCity.Documents.Imaging
 
             // precompute data for compression
             TiffCompression compressionScheme = frameSettings.Compression;
-            if (compressionScheme == TiffCompression.Default)
+            if (compressionScheme == TiffCompression.DontCare)
                 compressionScheme = TiffCompression.Deflate;
             tags.Add(new ShortIfdEntry(ExifTagId.Compression, (int)compressionScheme));
 

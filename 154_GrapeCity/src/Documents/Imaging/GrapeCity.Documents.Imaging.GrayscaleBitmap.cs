@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Imaging
 		/// Returns a stream positioned at 0 that the caller must dispose. The temporary bitmap is
 		/// released before returning.
 		/// </summary>
-		MemoryStream IJpegEncodable.fy(int quality)
+		MemoryStream IJpegEncodable.ToStream(int quality)
 		{
 			var ms = new MemoryStream();
 			using (var bmp = new GcBitmap())

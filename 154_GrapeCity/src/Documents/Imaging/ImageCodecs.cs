@@ -139,16 +139,18 @@ namespace GrapeCity.Documents.Imaging
     {
         public static unsafe void CopyRowTo(Image<Bgra32> image, int row, int left, uint* destination, int width)
         {
-            var span = image.DangerousGetPixelRowMemory(row).Span.Slice(left, width);
-            fixed (Bgra32* src = span)
+            var pixels = new Bgra32[width];
+            image.ProcessPixelRows(accessor => accessor.GetRowSpan(row).Slice(left, width).CopyTo(pixels));
+            fixed (Bgra32* src = pixels)
                 Buffer.MemoryCopy(src, destination, (long)width * 4, (long)width * 4);
         }
 
         public static unsafe void CopyRowFrom(Image<Bgra32> image, int row, uint* source, int width)
         {
-            var span = image.DangerousGetPixelRowMemory(row).Span.Slice(0, width);
-            fixed (Bgra32* dst = span)
+            var pixels = new Bgra32[width];
+            fixed (Bgra32* dst = pixels)
                 Buffer.MemoryCopy(source, dst, (long)width * 4, (long)width * 4);
+            image.ProcessPixelRows(accessor => pixels.AsSpan().CopyTo(accessor.GetRowSpan(row)));
         }
 
         /// <summary>Identifies a JPEG: its size and metadata, and the colour layout of its components.</summary>
@@ -170,10 +172,6 @@ namespace GrapeCity.Documents.Imaging
                 case JpegColorType.Cmyk:
                     componentCount = 4;
                     colorSpace = LocalJpegColorSpace.Cmyk;
-                    break;
-                case JpegColorType.Ycck:
-                    componentCount = 4;
-                    colorSpace = LocalJpegColorSpace.Ycck;
                     break;
                 default:
                     componentCount = 3;

@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Imaging
 			ToGcBitmap(bmp, false);
 		}
 
-		MemoryStream OpenType.IJpegEncodable.fy(int quality)
+		MemoryStream OpenType.IJpegEncodable.ToStream(int quality)
 		{
 			var outStream = new MemoryStream();
 			using (var bmp = new GcBitmap())

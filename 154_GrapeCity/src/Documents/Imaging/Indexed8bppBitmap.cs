@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Imaging
             ToGcBitmap(bitmap, false);
         }
 
-        MemoryStream IJpegEncodable.fy(int quality)
+        MemoryStream IJpegEncodable.ToStream(int quality)
         {
             var stream = new MemoryStream();
             using (var bitmap = new GcBitmap())

@@ -296,6 +296,16 @@ namespace GrapeCity.Documents.OpenType
             var combo = field as ComboBoxField;
             graphics.DrawComboBox(bounds, combo?.Text ?? string.Empty, font, fontSize, color, widget.BackColor, widget.Border, field.Required, 0, true);
         }
+
+        /// <summary>Draws a formatted text (and colour) instead of the value into the widget's normal appearance.</summary>
+        public void SetFormattedText(Field field, WidgetAnnotation widget, string text, Color? color)
+        {
+            var form = widget.CreateFormXObjectForRect();
+            ApplyRotation(form, widget.RotationAngle);
+            ResolveText(widget, StandardFont, out var font, out var fontSize, out var textColor);
+            form.Graphics.DrawComboBox(form.Bounds, text ?? string.Empty, font, fontSize, color ?? textColor, widget.BackColor, widget.Border, field.Required, 0, true);
+            widget.SetNormalAppearance(form);
+        }
     }
 
     /// <summary>List boxes: the items from the top one, the selected ones highlighted.</summary>

@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.OpenType
                         values[v] = ImageDecoder.ScaleToByte(v, min, step);
                     }
 
-                    this.b<byte>(src, buffer.Length, dst, width, height, values);
+                    this.ExpandBits<byte>(src, buffer.Length, dst, width, height, values);
                 }
             }
 
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.OpenType
                         }
                     }
 
-                    this.b<UInt32>(src, buffer.Length, dst, width, height, colors);
+                    this.ExpandBits<UInt32>(src, buffer.Length, dst, width, height, colors);
                 }
 
                 return bitmap;

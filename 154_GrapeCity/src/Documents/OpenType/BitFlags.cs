@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.OpenType
         internal static readonly byte[] EmptyPasswordBytes = EmptyBytes;
 
         /// <summary>Upper-case hex digits as characters.</summary>
-        internal static readonly char[] HexDigits = "0123456789ABCDEF".ToCharArray();
+        internal static readonly byte[] HexDigits = System.Text.Encoding.ASCII.GetBytes("0123456789ABCDEF");
 
         /// <summary>Upper-case hex digits as ASCII bytes.</summary>
         internal static readonly byte[] kpj = Encoding.ASCII.GetBytes("0123456789ABCDEF");
@@ -68,11 +68,11 @@ namespace GrapeCity.Documents.OpenType
         internal static void Set(ref byte flags, byte flag, bool value) => SetFlag(ref flags, flag, value);
         internal static void Set(ref ushort flags, ushort flag, bool value) => SetFlag(ref flags, flag, value);
 
-        internal static bool GetBit(int flags, int flag) => HasFlag(flags, flag);
+        internal static bool GetBit(this int flags, int flag) => HasFlag(flags, flag);
         internal static bool GetBit(uint flags, uint flag) => HasFlag(flags, flag);
         internal static bool GetBit(ushort flags, ushort flag) => HasFlag(flags, flag);
         internal static bool GetBit(byte flags, byte flag) => HasFlag(flags, flag);
-        internal static void SetBit(ref int flags, int flag, bool value) => SetFlag(ref flags, flag, value);
+        internal static void SetBit(ref this int flags, int flag, bool value) => SetFlag(ref flags, flag, value);
         internal static void SetBit(ref uint flags, uint flag, bool value) => SetFlag(ref flags, flag, value);
         internal static void SetBit(ref ushort flags, ushort flag, bool value) => SetFlag(ref flags, flag, value);
         internal static void SetBit(ref byte flags, byte flag, bool value) => SetFlag(ref flags, flag, value);
@@ -154,6 +154,7 @@ namespace GrapeCity.Documents.OpenType
         }
 
         internal static bool BytesEqual(byte[] a, byte[] b) => ArraysEqual(a, b);
+        internal static bool BytesEqual(byte[] a, int offsetA, byte[] b, int offsetB, int count) => EqualsFrom(a, offsetA, b, offsetB, count);
 
         internal static bool AreEqual(byte[] a, byte[] b) => ArraysEqual(a, b);
 
@@ -291,7 +292,7 @@ namespace GrapeCity.Documents.OpenType
 
         internal static void CopyTo(Stream source, Stream target, bool singleWrite) => CopyToAndCountBytes(source, target, singleWrite);
 
-        internal static void CopyStream(Stream source, Stream target, bool singleWrite) => CopyToAndCountBytes(source, target, singleWrite);
+        internal static long CopyStream(Stream source, Stream target, bool singleWrite) => CopyToAndCountBytes(source, target, singleWrite);
 
         internal static void Copy(Stream source, Stream target, bool singleWrite) => CopyToAndCountBytes(source, target, singleWrite);
 
@@ -333,7 +334,7 @@ namespace GrapeCity.Documents.OpenType
         }
 
         /// <summary>The zlib-compressed bytes as a stream positioned at its start.</summary>
-        internal static Stream be(byte[] data, CompressionLevel level) => new MemoryStream(_FlateCompress(data, level), false);
+        internal static byte[] be(byte[] data, CompressionLevel level) => _FlateCompress(data, level);
 
         /// <summary>
         /// Looks ahead in the stream for the first of the given byte sequences. Returns the stream
@@ -441,7 +442,7 @@ namespace GrapeCity.Documents.OpenType
         {
             var sb = new StringBuilder(bytes.Length * 2);
             foreach (var b in bytes)
-                sb.Append(HexDigits[b >> 4]).Append(HexDigits[b & 15]);
+                sb.Append((char)HexDigits[b >> 4]).Append((char)HexDigits[b & 15]);
             return sb.ToString();
         }
 

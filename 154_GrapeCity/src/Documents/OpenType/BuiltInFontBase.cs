@@ -2,7 +2,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Text;
 using System;
 using System.Drawing;
-using GrapeCity.Documents.Pdf.StandardFonts;
+using static GrapeCity.Documents.Pdf.StandardFonts;
 using GrapeCity.Documents.Pdf.Localization;
 
 namespace GrapeCity.Documents.OpenType

@@ -41,6 +41,6 @@ namespace GrapeCity.Documents.OpenType
     /// <summary>Hex digit of a 4-bit value.</summary>
     internal static class HexHelper
     {
-        internal static char ToHexChar(int value) => BitFlags.HexDigits[value & 15];
+        internal static char ToHexChar(int value) => (char)BitFlags.HexDigits[value & 15];
     }
 }

@@ -201,6 +201,15 @@ internal static class BytesHelper
         return true;
     }
 
+    /// <summary>Whether the first length bytes of the array and of the memory are the same.</summary>
+    internal unsafe static bool BytesEqual(byte[] first, byte* second, int length)
+    {
+        for (int i = 0; i < length; i++)
+            if (first[i] != second[i])
+                return false;
+        return true;
+    }
+
     internal unsafe static bool BytesEqual(byte[] first, byte[] second, int length)
     {
         if (length < 8)

@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.OpenType
             // Null values are left out, so an entry without a value writes no key either.
             if (obj == null)
                 return;
-            name.b(this);
+            name.WriteTo(this);
             obj.Write(this);
             WriteByte((byte)' ');
             Write(PdfTokens.DefKeyword);

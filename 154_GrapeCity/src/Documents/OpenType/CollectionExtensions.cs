@@ -2,11 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 
 namespace GrapeCity.Documents.OpenType
 {
 	internal static class CollectionExtensions
 	{
+		/// <summary>The middle value (the mean of the two middle values for an even count); NaN when there are none.</summary>
+		internal static float GetMedian(this IEnumerable<float> values)
+		{
+			var sorted = values.OrderBy(v => v).ToList();
+			int n = sorted.Count;
+			if (n == 0)
+				return float.NaN;
+			return n % 2 == 1 ? sorted[n / 2] : (sorted[n / 2 - 1] + sorted[n / 2]) / 2;
+		}
+
 		/// <summary>
 		/// Counts positions in enumeration order and returns -1 when nothing matches.
 		/// </summary>

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.OpenType;
 
-internal class ColrTable : FontTable
+internal class ColrTable : TableBase
 {
     private readonly BaseGlyphRecord[] baseGlyphRecords;
 

@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.OpenType
         internal static bool IsStrongBidiMark(int code)
         {
             int i = bidiClasses.FindRangeIndex(code);
-            return i >= 0 && bidiClasses.Entries[i].c == (byte)13;
+            return i >= 0 && bidiClasses.Entries[i].Value == (byte)13;
         }
 
         /// <summary>
@@ -1051,7 +1051,7 @@ namespace GrapeCity.Documents.OpenType
             int v = bidiBrackets.FindRangeIndex(code);
             if (v >= 0)
             {
-                return bidiBrackets.Entries[v].c;
+                return bidiBrackets.Entries[v].Value;
             }
             return 0;
         }
@@ -1066,7 +1066,7 @@ namespace GrapeCity.Documents.OpenType
             int i = bidiClasses.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (GrapeCity.Documents.Text.BidiClass)bidiClasses.Entries[i].c;
+                return (GrapeCity.Documents.Text.BidiClass)bidiClasses.Entries[i].Value;
             }
 
             if ((code >= 0x0600 && code <= 0x08FF && (code <= 0x07BF || code >= 0x08A0 || (code >= 0x0860 && code <= 0x086F))) ||
@@ -1121,7 +1121,7 @@ namespace GrapeCity.Documents.OpenType
             int i = joiningGroups.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (JoiningGroup)joiningGroups.Entries[i].c;
+                return (JoiningGroup)joiningGroups.Entries[i].Value;
             }
             return JoiningGroup.No_Joining_Group;
         }  
@@ -1136,7 +1136,7 @@ namespace GrapeCity.Documents.OpenType
             int i = joiningTypes.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (JoiningType)joiningTypes.Entries[i].c;
+                return (JoiningType)joiningTypes.Entries[i].Value;
             }
             return JoiningType.U;
         }
@@ -1184,7 +1184,7 @@ namespace GrapeCity.Documents.OpenType
             int i = indicCategories.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (IndicCategory)indicCategories.Entries[i].c;
+                return (IndicCategory)indicCategories.Entries[i].Value;
             }
             return IndicCategory.m;
         }
@@ -1200,7 +1200,7 @@ namespace GrapeCity.Documents.OpenType
             int i = graphemeBreakClasses.FindRangeIndex(code);
             if (i >= 0)
             {
-                r = (GraphemeBreakClass)graphemeBreakClasses.Entries[i].c;
+                r = (GraphemeBreakClass)graphemeBreakClasses.Entries[i].Value;
             }
             if (markExtendToCRLF && code > 32 && (r != GraphemeBreakClass.q && r != GraphemeBreakClass.m))
             {
@@ -1254,7 +1254,7 @@ namespace GrapeCity.Documents.OpenType
             int i = scriptExtensions.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (GrapeCity.Documents.Text.ScriptExtension)scriptExtensions.Entries[i].c;
+                return (GrapeCity.Documents.Text.ScriptExtension)scriptExtensions.Entries[i].Value;
             }
             return GrapeCity.Documents.Text.ScriptExtension.NoExtension;
         }
@@ -1269,7 +1269,7 @@ namespace GrapeCity.Documents.OpenType
             int i = scripts.FindRangeIndex(code);
             if (i >= 0)
             {
-                return scriptCodes[scripts.Entries[i].c];
+                return scriptCodes[scripts.Entries[i].Value];
             }
             return GrapeCity.Documents.Text.ScriptCode.Unknown;
         }
@@ -1377,7 +1377,7 @@ namespace GrapeCity.Documents.OpenType
             int i = verticalOrientations.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (VerticalOrientation)verticalOrientations.Entries[i].c;
+                return (VerticalOrientation)verticalOrientations.Entries[i].Value;
             }
             if (uprightRanges.Contains(code))
             {

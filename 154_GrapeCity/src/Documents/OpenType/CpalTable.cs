@@ -3,7 +3,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.OpenType;
 
-internal class CpalTable : FontTable
+internal class CpalTable : TableBase
 {
 	private readonly CpalPalette[] palettes;
 

@@ -9,7 +9,7 @@ internal class CvtTable : FontTable
 
     internal short[] ControlValues => controlValues;
 
-    internal unsafe CvtTable(byte[] data)
+    internal unsafe CvtTable(byte[] data) : base(data, TableTag.cvt)
     {
         int count = data.Length >> 1;
         short[] array = new short[count];
@@ -23,7 +23,7 @@ internal class CvtTable : FontTable
         controlValues = array;
     }
 
-    internal unsafe CvtTable(byte* data, int length)
+    internal unsafe CvtTable(byte* data, int length) : base(data, length, TableTag.cvt)
     {
         length >>= 1;
         short[] array = new short[length];

@@ -72,13 +72,6 @@ namespace GrapeCity.Documents.OpenType
         internal IPdfObject GetPageLabels() => (IPdfObject)pageLabels ?? GetPageLabelsObject();
         internal IPdfObject GetOpenAction() => m_PdfObject.Get<IPdfObject>(PdfName.Std.OpenAction, true);
 
-        /// <summary>Writes the catalog dictionary as an indirect object.</summary>
-        internal void WriteObject(PdfDocStreamWriter writer, bool comment)
-        {
-            if (comment && writer.Doc.WriteComments)
-                writer.WriteComment(GetType().Name);
-            m_PdfObject.WriteIndirectObject(writer);
-        }
     }
 
     internal partial class ObjectGraph

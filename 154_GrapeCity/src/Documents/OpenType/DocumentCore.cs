@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.OpenType
                 {
                     return;
                 }
-                m_PdfObject.SetEnumName(PdfName.Std.PageMode, value, PageMode.UseNone);
+                m_PdfObject.SetEnumName<PageMode>(PdfName.Std.PageMode, value, PageMode.UseNone);
                 if (value == PageMode.UseOC)
                 {
                     Document.SetVersionFromString("1.5");
@@ -542,7 +542,7 @@ namespace GrapeCity.Documents.OpenType
         {
             get
             {
-                return NamesTree.EmbeddedFiles.b;
+                return NamesTree.EmbeddedFiles.Type;
             }
         }
 

@@ -154,14 +154,11 @@ namespace GrapeCity.Documents.OpenType
 
         /// <summary>
         /// Returns -1 for any stream type not listed, so callers must treat -1 as an unknown
-        /// length. A StreamWrapper is unwrapped recursively to its inner stream.
+        /// length (the wrapped, byte-source and resizable stream kinds it also listed stand in
+        /// no part, so their checks are gone). A StreamWrapper is unwrapped recursively to its inner stream.
         /// </summary>
         static public long GetStreamLength(Stream stream)
         {
-            if (stream is WrappedStream wrappedStream)
-            {
-                return wrappedStream.Length;
-            }
             if (stream is MemoryStream memStream)
             {
                 return memStream.Length;
@@ -169,14 +166,6 @@ namespace GrapeCity.Documents.OpenType
             if (stream is FileStream fileStream)
             {
                 return fileStream.Length;
-            }
-            if (stream is ByteSourceStream byteSourceStream)
-            {
-                return byteSourceStream.Length;
-            }
-            if (stream is ResizableStream resizableStream)
-            {
-                return resizableStream.Length;
             }
             if (stream is StreamWrapper streamWrapper)
             {

@@ -601,20 +601,20 @@ namespace GrapeCity.Documents.OpenType
         public static EmbeddedCMap ParseText(Stream stream)
         {
             var convert = new CMapParser(stream);
-            convert.k();
+            convert.Parse();
             EmbeddedCMap ret = new EmbeddedCMap();
-            ret.m_syntaxType = convert.eme;
-            ret.cmapName = convert.emf;
+            ret.m_syntaxType = convert.SyntaxType;
+            ret.cmapName = convert.CMapName;
             ret.CMapName = (ret.cmapName as IPdfName)?.Name;
-            ret.m_dict = convert.emh;
+            ret.m_dict = convert.CIDSystemInfo;
             if (ret.m_dict != null)
             {
-                ret.m_registry = convert.emh.GetString(PdfName.Std.Registry);
-                ret.m_ordering = convert.emh.GetString(PdfName.Std.Ordering);
+                ret.m_registry = convert.CIDSystemInfo.GetString(PdfName.Std.Registry);
+                ret.m_ordering = convert.CIDSystemInfo.GetString(PdfName.Std.Ordering);
             }
-            ret.cmapType = convert.emi;
-            ret.m_vertical = convert.emj;
-            ret.InitByteMaps((convert.emg as IPdfName)?.Name, convert.emk);
+            ret.cmapType = convert.CMapType;
+            ret.m_vertical = convert.WMode;
+            ret.InitByteMaps((convert.UseCMap as IPdfName)?.Name, convert.Tables);
             ret.UpdateFirstMapping();
             return ret;
         }

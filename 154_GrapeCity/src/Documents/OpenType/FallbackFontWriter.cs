@@ -1,6 +1,6 @@
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Text;
-using GrapeCity.Documents.Pdf.StandardFonts;
+using static GrapeCity.Documents.Pdf.StandardFonts;
 using GrapeCity.Documents.Pdf.Localization;
 using System;
 using System.Drawing;

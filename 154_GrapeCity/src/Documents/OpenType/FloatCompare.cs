@@ -22,6 +22,21 @@ namespace GrapeCity.Documents.OpenType
         internal static bool EQ(float a, float b) => AreEqual(a, b);
         internal static bool EQ(double a, double b) => AreEqual(a, b);
         internal static bool NE(float a, float b) => !AreEqual(a, b);
+
+        internal static bool EQ(PointF a, PointF b) => AreEqual(a.X, b.X) && AreEqual(a.Y, b.Y);
+
+        /// <summary>Both null, or the same number of quadrilaterals with corners equal in turn.</summary>
+        internal static bool AreEqual(Quadrilateral[] a, Quadrilateral[] b)
+        {
+            if (a == null || b == null)
+                return a == b;
+            if (a.Length != b.Length)
+                return false;
+            for (int i = 0; i < a.Length; i++)
+                if (!EQ(a[i].A, b[i].A) || !EQ(a[i].B, b[i].B) || !EQ(a[i].C, b[i].C) || !EQ(a[i].D, b[i].D))
+                    return false;
+            return true;
+        }
         internal static bool NE(double a, double b) => !AreEqual(a, b);
         internal static bool IsEqual(float a, float b) => AreEqual(a, b);
         internal static bool IsEqual(double a, double b) => AreEqual(a, b);

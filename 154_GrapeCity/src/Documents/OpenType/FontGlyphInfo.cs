@@ -8,5 +8,9 @@ namespace GrapeCity.Documents.OpenType
 		public string GlyphName;
 		public int Sid;
 		public float? Width;
+		/// <summary>The character code, its text and how many times it is used (the glyph usage scanner and the fallback font scorer read them).</summary>
+		public uint Code;
+		public string Unicode;
+		public int Count;
 	}
 }

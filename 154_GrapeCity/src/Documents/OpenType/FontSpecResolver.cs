@@ -7,7 +7,7 @@ using System.Numerics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Spec;
-using GrapeCity.Documents.Pdf.StandardFonts;
+using static GrapeCity.Documents.Pdf.StandardFonts;
 
 namespace GrapeCity.Documents.OpenType
 {
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.OpenType
     /// </summary>
     internal class FormXObjectRenderer : ContentStreamRenderer
     {
-        public FormXObjectRenderer(ContentStreamParser context, PageResources resources, GraphicsState state)
+        public FormXObjectRenderer(ContentStreamParser context, PageResources resources, GrapeCity.Documents.OpenType.GraphicsState state)
             : base(context, Matrix3x2.Identity, resources, ErrorMode.Ignore, null)
         {
             if (state != null)

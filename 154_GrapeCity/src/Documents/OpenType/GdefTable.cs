@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.OpenType
 
             for (int i = 0; i < count; i++)
             {
-              glyphClasses[startGlyph + i] = (StrokeCap)*p;
+              glyphClasses[startGlyph + i] = (StrokeCap)(*p);
               p += 2;
             }
           }

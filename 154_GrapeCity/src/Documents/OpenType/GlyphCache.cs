@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.OpenType
                   // The strike record is looked up with mid - 1, the same offset
                   // GetBitmapGlyphInternal applies to the ppem before matching strikes.
                   int match = ppemTable.IndexOf(mid - 1);
-                  if (match >= 0 && ppemTable.Records[match].a(glyph))
+                  if (match >= 0 && ppemTable.Records[match].Contains(glyph))
                     isFallback = true;
                 }
 
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.OpenType
                 if (ppemTable != null)
                 {
                   int match = ppemTable.IndexOf(mid - 1);
-                  if (match >= 0 && ppemTable.Records[match].a(glyph))
+                  if (match >= 0 && ppemTable.Records[match].Contains(glyph))
                     isFallback = true;
                 }
                 if (_cachedItemCount == _maxCachedItemCount)
@@ -419,7 +419,7 @@ namespace GrapeCity.Documents.OpenType
             try
             {
               scaler = new HintingInterpreter(tables);
-              scaler.d(size);
+              scaler.Initialize(size);
             }
             catch (Exception)
             {
@@ -618,26 +618,26 @@ namespace GrapeCity.Documents.OpenType
         if (PixelOps.a(isOn, st))
         {
           curX = glyphPath.GetX(st) * scale;
-          curY = -glyphPath.l(st) * scale;
+          curY = -glyphPath.GetY(st) * scale;
           st++;
         }
         else if (PixelOps.a(isOn, end))
         {
           curX = glyphPath.GetX(end) * scale;
-          curY = -glyphPath.l(end) * scale;
+          curY = -glyphPath.GetY(end) * scale;
           end--;
         }
         else
         {
           curX = (glyphPath.GetX(st) + glyphPath.GetX(end)) * scale / 2f;
-          curY = -(glyphPath.l(st) + glyphPath.l(end)) * scale / 2f;
+          curY = -(glyphPath.GetY(st) + glyphPath.GetY(end)) * scale / 2f;
         }
         figureBuilder.BeginFigure(curX, curY);
 
         for (int j = st; j <= end; j++)
         {
           float x1 = glyphPath.GetX(j) * scale;
-          float y1 = -glyphPath.l(j) * scale;
+          float y1 = -glyphPath.GetY(j) * scale;
           if (PixelOps.a(isOn, j))
           {
             figureBuilder.AddLine(x1, y1);
@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.OpenType
           else if (j < end)
           {
             float x2 = glyphPath.GetX(j + 1) * scale;
-            float y2 = -glyphPath.l(j + 1) * scale;
+            float y2 = -glyphPath.GetY(j + 1) * scale;
             if (PixelOps.a(isOn, j + 1))
             {
               figureBuilder.AddQuadraticBezier(new PointF(x1, y1), new PointF(x2, y2));
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.OpenType
       }
       OpenTypeLayoutTable.LookupSubtable[] sets = null;
 
-      foreach (OpenTypeLayoutTable.LookupEntry match in eTable.c)
+      foreach (OpenTypeLayoutTable.LookupEntry match in eTable.Entries)
       {
         // A strike is used only when both ppem values equal mid - 1 and the other fields match the
         // listed values. The first match wins.
@@ -785,7 +785,7 @@ namespace GrapeCity.Documents.OpenType
       // Cases 1 and 6 hold byte-aligned rows, so rows are padded to 8 bits. Cases 2, 5 and 7 are
       // bit-packed. Cases 8 and 9 are composites built from component glyphs. Any other value
       // returns the entry without a bitmap.
-      switch (map.c)
+      switch (map.Format)
       {
         case 1:
           OpenTypeTags.ShortAdjustmentRecord m = map.Header;
@@ -1224,7 +1224,7 @@ namespace GrapeCity.Documents.OpenType
       {
         return false;
       }
-      switch (component.c)
+      switch (component.Format)
       {
         case 1:
           {

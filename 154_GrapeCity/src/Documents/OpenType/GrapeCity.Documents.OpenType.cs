@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.OpenType
             // current fill.
             if (State.FillColor is ColorSpaceHolder.PatternResourceRef current)
             {
-                if (current.Name == name && global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(current.BaseColor, color)) { return; }
+                if (current.Name == name && global::GrapeCity.Documents.Core.GroupKind.PaintSpec.Matches(current.UnderlyingColor, color)) { return; }
             }
 
             State.FillColor = new ColorSpaceHolder.PatternResourceRef(Doc.DefaultColorSpace, name, colorSpace, new global::GrapeCity.Documents.Core.ColorConversion.RgbColor(color)); State.FillColor.Apply(this, resources, false);

@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.OpenType
 			return textMap;
 		}
 
-		private void CreateLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, LineLayout.LayoutContext context, et1 progress)
+		private void CreateLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, LineLayout.LayoutContext context, ProgressHandler progress)
 		{
 			foreach (RotatedPage group in analyzer.TextDirectionGroups)
 			{
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.OpenType
 			this.BuildRows(context);
 			if (progress != null)
 			{
-				progress(this, ProcessingStage.LinesCreated);
+				progress(this, ProcessingStage2.LinesCreated);
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.OpenType
 		/// Hands the built lines to the caller and leaves this layout with a fresh empty list, so
 		/// later calls do not share or extend the returned list.
 		/// </summary>
-		public List<TextLine3> ExtractLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, et1 progress)
+		public List<TextLine3> ExtractLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, ProgressHandler progress)
 		{
 			LineLayout.LayoutContext context = new LineLayout.LayoutContext(settings);
 			this.CreateLines(analyzer, settings, context, progress);
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.OpenType
 			return list;
 		}
 
-		public PageTextMap LayoutToPage(Page page, TextLayoutAnalyzer analyzer, RecognitionSettings settings, et1 progress)
+		public PageTextMap LayoutToPage(Page page, TextLayoutAnalyzer analyzer, RecognitionSettings settings, ProgressHandler progress)
 		{
 			LineLayout.LayoutContext context = new LineLayout.LayoutContext(settings);
 			this.CreateLines(analyzer, settings, context, progress);
@@ -548,6 +548,6 @@ namespace GrapeCity.Documents.OpenType
 
 		public readonly TextLine4 Fragment;
 
-		public LayoutFlags Style;
+		public CellFlags Style;
 	}
 }

@@ -14,12 +14,12 @@ namespace GrapeCity.Documents.OpenType
     {
       // Soft masks are compared by reference, so two masks with equal content still count as
       // different keys.
-      if (PrimaryAlpha == other.PrimaryAlpha && SecondaryAlpha == other.SecondaryAlpha) return ReferenceEquals(SoftMask, other.SoftMask);
+      if (StrokeAlpha == other.StrokeAlpha && FillAlpha == other.FillAlpha) return ReferenceEquals(SoftMask, other.SoftMask);
       return false;
     }
 
-    public byte? PrimaryAlpha;
-    public byte? SecondaryAlpha;
+    public byte? StrokeAlpha;
+    public byte? FillAlpha;
     public SoftMaskBase SoftMask;
   }
 }

@@ -198,7 +198,7 @@ namespace GrapeCity.Documents.OpenType
 
             if (tables.CvtData != null)
             {
-                cvtValues = tables.CvtData.Values;
+                cvtValues = tables.CvtData.ControlValues;
                 int count = cvtValues.Length;
                 cvtCount = count;
                 cvtSaved = new float[count];

@@ -5,6 +5,6 @@ namespace GrapeCity.Documents.OpenType
     /// <summary>An image that can encode itself as JPEG at the given quality.</summary>
     internal interface IJpegEncodable
     {
-        MemoryStream fy(int quality);
+        MemoryStream ToStream(int quality);
     }
 }

@@ -1,8 +1,16 @@
+using System.Drawing;
+using GrapeCity.Documents.Common;
+
 namespace GrapeCity.Documents.OpenType
 {
-    /// <summary>A box of recognised layout that maps itself through a property bag into a new box.</summary>
     internal interface ILayoutBox
     {
-        ILayoutBox ft(LayoutAnalyzer.PropertyBag2 map);
+        ILayoutBox Copy(LayoutAnalyzer.PropertyBag2 map);
+
+        Quadrilateral GetQuadrilateral();
+
+        RectangleF GetBounds();
+
+        int GetMinOffset();
     }
 }

@@ -24,5 +24,8 @@ namespace GrapeCity.Documents.OpenType
         PdfImageObjectBase ImageObject { get; set; }
 
         ContentStreamRenderer.GraphicsState Options { get; }
+
+        /// <summary>The quadrilateral the image covers on the page.</summary>
+        void GetBoundsEx(out GrapeCity.Documents.Common.Quadrilateral bounds);
     }
 }

@@ -297,7 +297,7 @@ internal class CffGlyphCache
                 {
                     if (pathBuilder.FigureHasSegments)
                     {
-                        pathBuilder.EndFigure(lastToStart: true);
+                        pathBuilder.EndFigure(true);
                     }
                     else
                     {
@@ -311,7 +311,7 @@ internal class CffGlyphCache
         {
             if (pathBuilder.FigureHasSegments)
             {
-                pathBuilder.EndFigure(lastToStart: true);
+                pathBuilder.EndFigure(true);
             }
             else
             {
@@ -617,7 +617,7 @@ internal class Type1GlyphCache
 
     private global::GrapeCity.Documents.Imaging.PathBuilder BuildPath(int code, float scaleX, float scaleY)
     {
-        FloatPair[] points = font.n[code].s;
+        FloatPair[] points = font.n[code].Segments;
         if (points.Length == 0)
         {
             return null;
@@ -646,7 +646,7 @@ internal class Type1GlyphCache
                 {
                     if (pathBuilder.FigureHasSegments)
                     {
-                        pathBuilder.EndFigure(lastToStart: true);
+                        pathBuilder.EndFigure(true);
                     }
                     else
                     {
@@ -660,7 +660,7 @@ internal class Type1GlyphCache
         {
             if (pathBuilder.FigureHasSegments)
             {
-                pathBuilder.EndFigure(lastToStart: true);
+                pathBuilder.EndFigure(true);
             }
             else
             {

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.OpenType
                     byte[] pixels = new byte[width * height];
                     fixed (byte* data = pixels)
                     {
-                        byte* src = (byte*)gray.RawData.ToPointer();
+                        byte* src = (byte*)gray.RawData;
                         byte* dst = data;
                         float min = ranges[0].Min;
                         float step = ranges[0].Max;

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json.Nodes;
 
 namespace GrapeCity.Documents.OpenType
 {
@@ -79,15 +80,15 @@ namespace GrapeCity.Documents.OpenType
 			var info = new LicenseInfo2();
 			// Text that is not a JSON object, such as an array, yields null rather than an
 			// exception.
-			var jsonObj = JsonParser.l(s) as JsonObject;
+			var jsonObj = JsonNode.Parse(s) as JsonObject;
 			if (jsonObj == null)
 			{
 				return null;
 			}
-			info.Flags = jsonObj.eg<int>("_s");
-			info.LicenseKey = jsonObj.eg<string>("S");
+			info.Flags = jsonObj.ReadValue<int>("_s");
+			info.LicenseKey = jsonObj.ReadValue<string>("S");
 			// A missing "D" still returns an info object, with a null Payload.
-			var buf = jsonObj.d("D");
+			var buf = jsonObj.ReadNode("D");
 			if (buf == null)
 			{
 				info.Payload = null;
@@ -95,38 +96,38 @@ namespace GrapeCity.Documents.OpenType
 			else
 			{
 				var lic = new LicensePayload();
-				lic.Licensee = buf.eg<string>("Id");
-				lic.IsSubscription = buf.eg<bool>("Evl");
-				lic.Company = buf.eg<string>("OId");
-				lic.Product = buf.eg<string>("CNa");
-				lic.Edition = buf.eg<string>("CId");
-				lic.AllowedDomains = buf.eg<string>("Dms");
-				lic.ExcludedDomains = buf.eg<string>("Ips");
-				var exp = buf.eg<string>("Exp");
+				lic.Licensee = buf.ReadValue<string>("Id");
+				lic.IsSubscription = buf.ReadValue<bool>("Evl");
+				lic.Company = buf.ReadValue<string>("OId");
+				lic.Product = buf.ReadValue<string>("CNa");
+				lic.Edition = buf.ReadValue<string>("CId");
+				lic.AllowedDomains = buf.ReadValue<string>("Dms");
+				lic.ExcludedDomains = buf.ReadValue<string>("Ips");
+				var exp = buf.ReadValue<string>("Exp");
 				if (!string.IsNullOrEmpty(exp))
 				{
 					lic.Expiration = DateTime.ParseExact(exp, "yyyyMMdd", CultureInfo.InvariantCulture);
 				}
 				// A Crt value not in this exact format makes ParseExact throw FormatException.
-				lic.IssuedOn = DateTime.ParseExact(buf.eg<string>("Crt"), "yyyyMMdd hhmmss", CultureInfo.InvariantCulture);
-				var prdArray = buf.eg<JsonArray>("Prd");
-				var isAnalytics = buf.eg<object>("Anl");
+				lic.IssuedOn = DateTime.ParseExact(buf.ReadValue<string>("Crt"), "yyyyMMdd hhmmss", CultureInfo.InvariantCulture);
+				var prdArray = buf.ReadValue<JsonArray>("Prd");
+				var isAnalytics = buf.ReadValue<object>("Anl");
 				if (isAnalytics != null)
 				{
 					// "Anl" is read as a plain object and parsed again to reach its "dsr" member.
 					// Trial stays null when "dsr" is absent.
-					var isA = JsonParser.l(isAnalytics.ToString()) as JsonObject;
+					var isA = JsonNode.Parse(isAnalytics.ToString()) as JsonObject;
 					if (isA != null)
 					{
-						if (isA.d("dsr") != null) lic.Trial = isA.eg<bool>("dsr");
+						if (isA.ReadNode("dsr") != null) lic.Trial = isA.ReadValue<bool>("dsr");
 					}
 				}
 				lic.Entries = prdArray == null
 					? null
 					: prdArray.ToArray().Select(a => new LicenseEntry()
 					{
-						Value = a.eg<string>("N"),
-						Host = a.eg<string>("C")
+						Value = a.ReadValue<string>("N"),
+						Host = a.ReadValue<string>("C")
 					})
 						.ToArray();
 				info.Payload = lic;
@@ -139,6 +140,25 @@ namespace GrapeCity.Documents.OpenType
 			return
 				string.Format(CultureInfo.InvariantCulture, "{{\"N\":\"{0}\",\"C\":\"{1}\"}}",
 					productJson.Value, productJson.Host);
+		}
+	}
+
+	/// <summary>Reads the members of the licence JSON.</summary>
+	internal static class LicenseJsonReads
+	{
+		/// <summary>The member, or null when the node is no object or has no such member.</summary>
+		internal static JsonNode ReadNode(this JsonNode node, string name)
+			=> node is JsonObject obj && obj.TryGetPropertyValue(name, out var value) ? value : null;
+
+		/// <summary>The member's value as T (a node type gives the node itself), or T's default when it is missing.</summary>
+		internal static T ReadValue<T>(this JsonNode node, string name)
+		{
+			var value = node.ReadNode(name);
+			if (value == null)
+				return default;
+			if (value is T same)
+				return same;
+			return value.GetValue<T>();
 		}
 	}
 }

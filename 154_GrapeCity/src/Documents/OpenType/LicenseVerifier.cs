@@ -36,8 +36,8 @@ namespace GrapeCity.Documents.OpenType
 			// platform failure.
 			rsaEngine.LoadKey(new RsaKeyParameters()
 			{
-				b = mod,
-				a = exp
+				Modulus = mod,
+				Exponent = exp
 			});
 		}
 

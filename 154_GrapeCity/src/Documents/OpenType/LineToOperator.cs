@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.OpenType
             // The point is mapped from user space through the current matrix. The stored current
             // point is therefore in transformed space.
             Vector2 transformed = Vector2.Transform(point, context.CurrentMatrixProperty);
-            context.Renderer2.j(transformed.X, transformed.Y);
+            context.Renderer2.LineTo(transformed.X, transformed.Y);
             context.CurrentPointProperty = transformed;
         }
     }

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.OpenType
 			var root = Document.StructTreeRoot;
 			foreach (var item in root.Items)
 			{
-				var element = Element.Build(Structure, item, this);
+				var element = item is StructElement structElement ? Element.Build(Structure, structElement, this) : null;
 				if (element != null)
 				{
 					Structure.Elements.Add(element);

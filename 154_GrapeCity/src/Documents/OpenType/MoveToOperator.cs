@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.OpenType
             Vector2 point = new(x.GetNumber(), y.GetNumber());
             // The stored current point is in transformed space, matching lineto and rcurveto.
             Vector2 transformed = Vector2.Transform(point, context.CurrentMatrixProperty);
-            context.Renderer2.i(transformed.X, transformed.Y);
+            context.Renderer2.MoveTo(transformed.X, transformed.Y);
             context.CurrentPointProperty = transformed;
         }
     }

@@ -37,7 +37,7 @@ internal class NamedDestinations : IdentMatrixOperator<IDestination>
     /// <summary>
     /// Each change made through this list is passed on to Document.Core's destination dictionary.
     /// </summary>
-    protected override ObservableSortedList<PdfString, IDestination> CreateSortedList() =>
+    protected override ObservableSortedList<PdfString, IDestination> CreateEntries() =>
         new SyncingDestinationList(this);
 
     private class SyncingDestinationList : ObservableSortedList<PdfString, IDestination>

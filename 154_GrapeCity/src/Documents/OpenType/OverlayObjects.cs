@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.OpenType
             // Recompression is only possible when the source decrypted successfully and raw
             // handling is off. JBIG2 streams are never recompressed and fall through to the copy
             // paths below.
-            if (doc.StreamHandlingMode != PdfStreamHandling.Raw && decryptStatus != DecryptionStatus.Failed)
+            if (doc.StreamHandlingMode != PdfStreamHandling.Copy && decryptStatus != DecryptionStatus.Failed)
             {
                 using (var streamInfo = GetStreamInfoFor(streamType))
                 {
@@ -334,13 +334,13 @@ namespace GrapeCity.Documents.OpenType
             }
             else
             {
-                // When the loaded document gives a non-empty byte range for this stream, the range
-                // end overrides the stored Length entry.
+                // When the loaded document finds the stream's data to end elsewhere than its
+                // Length entry says, the length found overrides the stored Length entry.
                 long overlayedLen = -1L;
                 if (this is DocumentStreamObject sp &&
-                    sp.Document.IncrementalSource.GetStreamRange(sp, out long start, out long end) && start != end)
+                    sp.Document.IncrementalSource.TryGetStreamLength(sp, out long declared, out long found) && declared != found)
                 {
-                    overlayedLen = end;
+                    overlayedLen = found;
                 }
 
                 if (overlayedLen >= 0)
@@ -419,7 +419,7 @@ namespace GrapeCity.Documents.OpenType
         {
             if (Document == null || Document.IncrementalSource == null)
                 return null;
-            return Document.IncrementalSource.GetRawStream(
+            return Document.IncrementalSource.GetStream(
                 this, streamType, lockAndDecrypt);
         }
     }

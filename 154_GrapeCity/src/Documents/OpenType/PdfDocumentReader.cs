@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.OpenType
 
             try
             {
-                var dict = ((PdfObjectParserBase)this).ParseDictionary();
+                var dict = this.ParseDictionary();
                 trailer = dict;
             }
             catch

@@ -34,9 +34,12 @@ namespace GrapeCity.Documents.OpenType
         public static readonly byte[] BeginCodeSpaceRange = ByteUtils.q("begincodespacerange");
         public static readonly byte[] EndCodeSpaceRange = ByteUtils.q("endcodespacerange");
         public static readonly byte[] BeginBfRange = ByteUtils.q("beginbfrange");
-        public static readonly byte[] ReservedTokenAj = ByteUtils.q("");
-        public static readonly byte[] ReservedTokenAk = ByteUtils.q("");
-        public static readonly byte[] ReservedTokenAl = ByteUtils.q("");
+        // The keywords the first commit left empty, as their callers use them: the end of a
+        // bfrange section, a bfchar section, and the endstream keyword (alone and after the line
+        // ends a stream's data may be followed by).
+        public static readonly byte[] ReservedTokenAj = ByteUtils.q("endbfrange");
+        public static readonly byte[] ReservedTokenAk = ByteUtils.q("beginbfchar");
+        public static readonly byte[] ReservedTokenAl = ByteUtils.q("endbfchar");
         public static readonly byte[] BeginCidChar = ByteUtils.q("begincidchar");
         public static readonly byte[] EndCidChar = ByteUtils.q("endcidchar");
         public static readonly byte[] BeginCidRange = ByteUtils.q("begincidrange");
@@ -54,11 +57,11 @@ namespace GrapeCity.Documents.OpenType
         public static readonly byte[] TrueKeyword = ByteUtils.q("true");
         public static readonly byte[] NullKeyword = ByteUtils.q("null");
         public static readonly byte[] NewLine = ByteUtils.q("\r\n");
-        public static readonly byte[] ReservedTokenBc = ByteUtils.q("");
-        public static readonly byte[] ReservedTokenBd = ByteUtils.q("");
-        public static readonly byte[] ReservedTokenBe = ByteUtils.q("");
-        public static readonly byte[] ReservedTokenBf = ByteUtils.q("");
-        public static readonly byte[] ReservedTokenBg = ByteUtils.q("");
+        public static readonly byte[] ReservedTokenBc = ByteUtils.q("endstream");
+        public static readonly byte[] ReservedTokenBd = ByteUtils.q("\r\nendstream");
+        public static readonly byte[] ReservedTokenBe = ByteUtils.q("\nendstream");
+        public static readonly byte[] ReservedTokenBf = ByteUtils.q("\rendstream");
+        public static readonly byte[] ReservedTokenBg = ByteUtils.q(" endstream");
 
         public static readonly byte[] Xref = ByteUtils.q("xref");
         public static readonly byte[] EndObj = ByteUtils.q("endobj");
@@ -112,6 +115,8 @@ namespace GrapeCity.Documents.OpenType
         public static readonly byte[] FillColorSpace = ByteUtils.q("cs");
         public static readonly byte[] StrokeColor = ByteUtils.q("SCN");
         public static readonly byte[] FillColor = ByteUtils.q("scn");
+        public static readonly byte[] StrokeColorSC = ByteUtils.q("SC");
+        public static readonly byte[] FillColorSC = ByteUtils.q("sc");
         public static readonly byte[] BeginMarkedContent = ByteUtils.q("BMC");
         public static readonly byte[] BeginMarkedContentProps = ByteUtils.q("BDC");
         public static readonly byte[] EndMarkedContent = ByteUtils.q("EMC");

@@ -42,6 +42,12 @@ namespace GrapeCity.Documents.OpenType
             return (a.X - o.X) * (b.Y - o.Y) - (a.Y - o.Y) * (b.X - o.X);
         }
 
+        /// <summary>Dot product of (x1 - x0, y1 - y0) and (x2 - x0, y2 - y0).</summary>
+        internal static float DotProduct(float x0, float y0, float x1, float y1, float x2, float y2)
+        {
+            return (x1 - x0) * (x2 - x0) + (y1 - y0) * (y2 - y0);
+        }
+
         /// <summary>Dot product of (a - o) and (b - o), o being the middle argument.</summary>
         internal static float DotProduct(PointF a, PointF o, PointF b)
         {
@@ -56,6 +62,65 @@ namespace GrapeCity.Documents.OpenType
 
         /// <summary>True when a vector is too short to give a direction.</summary>
         internal static bool gg(float dx, float dy) => Math.Abs(dx) < 1e-5f && Math.Abs(dy) < 1e-5f;
+
+        internal static bool IsNearZero(float dx, float dy) => gg(dx, dy);
+
+        internal static float Hypot(float dx, float dy) => (float)Math.Sqrt(dx * dx + dy * dy);
+
+        internal static float Distance(PointF a, PointF b) => Hypot(b.X - a.X, b.Y - a.Y);
+
+        internal static bool PointsEqual(PointF a, PointF b) => gg(a.X - b.X, a.Y - b.Y);
+
+        /// <summary>Orientation of (x0, y0), (x1, y1), (x2, y2) (another name of <see cref="gp"/>).</summary>
+        internal static float CrossProduct(float x0, float y0, float x1, float y1, float x2, float y2) => gp(x0, y0, x1, y1, x2, y2);
+
+        /// <summary>
+        /// Crosses the lines of two offset edges (each from its start to its control point): Width
+        /// is the parameter on the first edge, Height on the second, Position the crossing point.
+        /// False when the edges are parallel.
+        /// </summary>
+        internal static bool TryIntersect(BezierSegment a, BezierSegment b, out PathPoint result)
+        {
+            float ax = a.controlX - a.startX, ay = a.controlY - a.startY;
+            float bx = b.controlX - b.startX, by = b.controlY - b.startY;
+            float d = ax * by - ay * bx;
+            if (Math.Abs(d) < 1e-9f)
+            {
+                result = PathPoint.Empty;
+                return false;
+            }
+            float cx = b.startX - a.startX, cy = b.startY - a.startY;
+            float t = (cx * by - cy * bx) / d;
+            float u = (cx * ay - cy * ax) / d;
+            result = new PathPoint(a.startX + ax * t, a.startY + ay * t, t, u);
+            return true;
+        }
+
+        /// <summary>
+        /// The crossing of the lines of two offset edges; X is negative infinity when they are
+        /// parallel.
+        /// </summary>
+        internal static PointF IntersectSegments(BezierSegment a, BezierSegment b)
+        {
+            if (!TryIntersect(a, b, out var p))
+                return new PointF(float.NegativeInfinity, float.NegativeInfinity);
+            return p.Position;
+        }
+
+        /// <summary>
+        /// A point on the line of an offset edge at distance d past its end (the control point)
+        /// when d is positive, or before its start when d is negative.
+        /// </summary>
+        internal static PointF ExtendSegment(BezierSegment s, float d)
+        {
+            float dx = s.controlX - s.startX, dy = s.controlY - s.startY;
+            float len = Hypot(dx, dy);
+            if (len == 0)
+                return d >= 0 ? s.ControlPoint : s.StartPoint;
+            dx = dx / len * d;
+            dy = dy / len * d;
+            return d >= 0 ? new PointF(s.controlX + dx, s.controlY + dy) : new PointF(s.startX + dx, s.startY + dy);
+        }
 
         internal static bool IsNotFinite(float v) => float.IsNaN(v) || float.IsInfinity(v);
 
@@ -166,16 +231,16 @@ namespace GrapeCity.Documents.OpenType
         }
 
         /// <summary>
-        /// Ends a figure: a closed figure gets its first point again at the end, unless it is there
-        /// already; repeated points in a row are dropped.
+        /// Ends a figure: repeated points in a row are dropped, and a closed figure (whose closing
+        /// edge back to the first point is implied) loses a last point that repeats the first.
         /// </summary>
         internal static void CloseFigure(List<PointF> points, bool closed)
         {
             for (int i = points.Count - 1; i > 0; i--)
                 if (points[i] == points[i - 1])
                     points.RemoveAt(i);
-            if (closed && points.Count > 1 && points[0] != points[points.Count - 1])
-                points.Add(points[0]);
+            if (closed && points.Count > 1 && points[0] == points[points.Count - 1])
+                points.RemoveAt(points.Count - 1);
         }
 
         internal static void gr(List<PointF> points, bool closed) => CloseFigure(points, closed);

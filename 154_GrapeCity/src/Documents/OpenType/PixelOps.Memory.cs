@@ -27,6 +27,13 @@ namespace GrapeCity.Documents.OpenType
         internal static void Clear(byte* p, int count, bool fill) => ClearByteBuffer(p, count, fill);
         internal static void ClearMemory(byte* p, int count, bool fill) => ClearByteBuffer(p, count, fill);
         internal static void FillBytes(byte* p, int count, bool fill) => ClearByteBuffer(p, count, fill);
+
+        /// <summary>Sets count bytes to the value.</summary>
+        internal static void FillBytes(byte* p, int count, byte value)
+        {
+            for (byte* end = p + count; p < end; p++)
+                *p = value;
+        }
         internal static void fp(byte* p, int count, bool fill) => ClearByteBuffer(p, count, fill);
 
         /// <summary>Sets count 32-bit values to zero, or to all ones when fill is true.</summary>

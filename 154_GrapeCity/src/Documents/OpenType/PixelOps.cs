@@ -581,6 +581,17 @@ namespace GrapeCity.Documents.OpenType
                 throw new ArgumentOutOfRangeException(nameof(value));
         }
 
+        /// <summary>Refuses a matrix with a NaN or infinite element.</summary>
+        internal static void AssertValidValue(System.Numerics.Matrix3x2 value)
+        {
+            AssertValidValue(value.M11);
+            AssertValidValue(value.M12);
+            AssertValidValue(value.M21);
+            AssertValidValue(value.M22);
+            AssertValidValue(value.M31);
+            AssertValidValue(value.M32);
+        }
+
         #endregion
     }
 }

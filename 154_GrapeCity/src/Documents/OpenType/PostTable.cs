@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.OpenType
 {
@@ -8,7 +9,7 @@ namespace GrapeCity.Documents.OpenType
     /// The 'post' table of a TrueType/OpenType font: italic angle, underline metrics, fixed pitch,
     /// and (versions 1 and 2) the PostScript names of the glyphs.
     /// </summary>
-    internal unsafe class PostTable : TableBase
+    internal unsafe class PostTable : FontTable
     {
         // The 258 glyph names of the standard Macintosh character set (post table versions 1 and 2).
         private static readonly string[] s_macNames =
@@ -53,7 +54,7 @@ namespace GrapeCity.Documents.OpenType
         /// <summary>True for a fixed-pitch (monospaced) font.</summary>
         internal readonly bool t;
 
-        internal PostTable(byte* p, int length)
+        internal PostTable(byte* p, int length) : base(p, length, TableTag.post)
         {
             uint version = BigEndian.ReadUInt32(p);
             q = BigEndian.ReadFixed16Dot16(p + 4);
@@ -95,7 +96,7 @@ namespace GrapeCity.Documents.OpenType
         }
 
         /// <summary>The PostScript name of a glyph, or null where the table names none.</summary>
-        internal string c(int glyphIndex)
+        internal string GetGlyphName(int glyphIndex)
         {
             return _glyphNames != null && glyphIndex >= 0 && glyphIndex < _glyphNames.Length ? _glyphNames[glyphIndex] : null;
         }

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.OpenType
 	/// </summary>
 	internal abstract class PredefinedEncoding : EncodingSource
 	{
-		public override EncodingTable GetEncodingTable()
+		public override EncodingTable GetTable()
 		{
 			return EncodingTable.Quaternary;
 		}

@@ -148,7 +148,7 @@ internal static partial class PredictorFilter
 	private static unsafe void PngPaeth(byte* dst, byte* src, int numBytes, int colors, int columns)
 	{
 		// Unlike Sub and Average, this offset rounds down and is clamped to the row length.
-		int offset = (int)Math.Clamp((long)colors * columns / 8, 0, Math.Max(numBytes, 0));
+		int offset = (int)Math.Min(Math.Max((long)colors * columns / 8, 0), Math.Max(numBytes, 0));
 		if (src != null)
 		{
 			for (int i = 0; i < offset; i++)

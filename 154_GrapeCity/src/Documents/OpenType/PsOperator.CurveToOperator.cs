@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.OpenType
       System.Numerics.Vector2 deviceControl1 = System.Numerics.Vector2.Transform(control1, context.CurrentMatrixProperty);
       System.Numerics.Vector2 deviceControl2 = System.Numerics.Vector2.Transform(control2, context.CurrentMatrixProperty);
       System.Numerics.Vector2 deviceEnd = System.Numerics.Vector2.Transform(end, context.CurrentMatrixProperty);
-      context.Renderer2.k(deviceControl1.X, deviceControl1.Y, deviceControl2.X, deviceControl2.Y, deviceEnd.X, deviceEnd.Y);
+      context.Renderer2.CurveTo(deviceControl1.X, deviceControl1.Y, deviceControl2.X, deviceControl2.Y, deviceEnd.X, deviceEnd.Y);
       // The curve end becomes the new current point, still in device space.
       context.CurrentPointProperty = new System.Nullable<System.Numerics.Vector2>(deviceEnd);
     }

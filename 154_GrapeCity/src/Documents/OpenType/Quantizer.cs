@@ -5,7 +5,7 @@ using GrapeCity.Documents.Imaging;
 
 namespace GrapeCity.Documents.OpenType
 {
-  internal class Quantizer : IDisposable
+  internal partial class Quantizer : IDisposable
   {
     unsafe byte* pixels;
     private readonly uint[] palette;

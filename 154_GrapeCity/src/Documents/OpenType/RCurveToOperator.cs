@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.OpenType
             control2.Y += current.Y;
             end.X += current.X;
             end.Y += current.Y;
-            context.Renderer2.k(control1.X, control1.Y, control2.X, control2.Y, end.X, end.Y);
+            context.Renderer2.CurveTo(control1.X, control1.Y, control2.X, control2.Y, end.X, end.Y);
             // The new current point is the absolute end point of the curve.
             context.CurrentPointProperty = end;
         }

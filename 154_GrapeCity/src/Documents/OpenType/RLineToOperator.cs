@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.OpenType
             var startPos = (Vector2)context.CurrentPointProperty;
             pos.X = pos.X + startPos.X;
             pos.Y = pos.Y + startPos.Y;
-            context.Renderer2.j(pos.X, pos.Y);
+            context.Renderer2.LineTo(pos.X, pos.Y);
             // The new end point becomes the start for the next relative operator.
             context.CurrentPointProperty = pos;
         }

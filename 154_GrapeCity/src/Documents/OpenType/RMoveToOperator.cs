@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.OpenType
             var startPos = (Vector2)context.CurrentPointProperty;
             pos.X = pos.X + startPos.X;
             pos.Y = pos.Y + startPos.Y;
-            context.Renderer2.i(pos.X, pos.Y);
+            context.Renderer2.MoveTo(pos.X, pos.Y);
             context.CurrentPointProperty = pos;
         }
 

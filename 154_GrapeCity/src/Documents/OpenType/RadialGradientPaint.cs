@@ -207,8 +207,8 @@ namespace GrapeCity.Documents.OpenType
         center = new PointF(svgLength1.a(userSpace, SvgPaintType2.a) / width, svgLength2.a(userSpace, SvgPaintType2.b) / height);
         if (flag)
           focus = new PointF(focalX.a(userSpace, SvgPaintType2.a) / width, focalY.a(userSpace, SvgPaintType2.b) / height);
-        x = svgLength3.a(userSpace, mf.c) / num5;
-        y = svgLength4.a(userSpace, mf.c) / num5;
+        x = svgLength3.a(userSpace, SvgPaintType2.Other) / num5;
+        y = svgLength4.a(userSpace, SvgPaintType2.Other) / num5;
       }
       else
       {
@@ -229,8 +229,8 @@ namespace GrapeCity.Documents.OpenType
         center = new PointF(svgLength1.a(documentContext, SvgPaintType2.a), svgLength2.a(documentContext, SvgPaintType2.b));
         if (flag)
           focus = new PointF(focalX.a(documentContext, SvgPaintType2.a), focalY.a(documentContext, SvgPaintType2.b));
-        x = svgLength3.a(documentContext, mf.c);
-        y = svgLength4.a(documentContext, mf.c);
+        x = svgLength3.a(documentContext, SvgPaintType2.Other);
+        y = svgLength4.a(documentContext, SvgPaintType2.Other);
         documentContext.Translate(savedX, savedY);
       }
       // The outer circle takes the gradient centre and radius. The inner circle takes the focal

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.OpenType
 		/// <summary>
 		/// Null means no byte-to-text table is available.
 		/// </summary>
-		public override EncodingTable GetEncodingTable()
+		public override EncodingTable GetTable()
 		{
 			return null;
 		}

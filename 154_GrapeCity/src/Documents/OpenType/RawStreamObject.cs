@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.OpenType
                 Length = sp.Length;
             }
             else if (src is DocumentStreamObject dso)
-                docData.SourceDoc.IncrementalSource.AddAltTarget(dso, this, docData.IsCopyPending);
+                docData.SourceDoc.IncrementalSource.ReadStreamBytes(dso, this, docData.IsCopyPending);
             else
                 throw new InvalidOperationException();
         }

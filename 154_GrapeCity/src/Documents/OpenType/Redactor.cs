@@ -503,11 +503,11 @@ namespace GrapeCity.Documents.OpenType
 					}
 					else
 					{
-						var code = glyph.Glyph.a;
-						var length = glyph.Glyph.b;
+						var code = glyph.Glyph.CharCode;
+						var length = glyph.Glyph.CodeLength;
 
 						// big-endian
-						int shift = 8 * (glyph.Glyph.b - 1);
+						int shift = 8 * (glyph.Glyph.CodeLength - 1);
 						int n = 0;
 						while (n < length)
 						{

@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.OpenType
 				GcBitmap bitmap = null;
 				if (image is PdfImage pdfImage)
 				{
-					op.Options.d(out var color);
+					op.Options.GetFillColor(out var color);
 
 					try
 					{

@@ -29,10 +29,10 @@ namespace GrapeCity.Documents.OpenType
 
 		public void LoadKey(RsaKeyParameters rsaParameters)
 		{
-			exponent = BigIntegerConverter.FromBigEndianBytes(rsaParameters.a);
-			modulus = BigIntegerConverter.FromBigEndianBytes(rsaParameters.b);
+			exponent = BigIntegerConverter.FromBigEndianBytes(rsaParameters.Exponent);
+			modulus = BigIntegerConverter.FromBigEndianBytes(rsaParameters.Modulus);
 			// Key length counts the modulus bytes as given, including any leading zero byte.
-			this.KeyByteLength = rsaParameters.b.Length;
+			this.KeyByteLength = rsaParameters.Modulus.Length;
 		}
 
 		public int KeyByteLength

@@ -374,11 +374,11 @@ namespace GrapeCity.Documents.OpenType
       uint* pixels = bitmap.PixelPointer;
       // For example, width 10 at 1 bit gives 17 / 8 = 2 bytes per padded row.
       int rowLength = checked(width * bitsPerComponent + 7) / 8;
-      if (bitsPerComponent == 1) a<uint>(stream, pixels, width, height, rowLength, colors);
-      else if (bitsPerComponent == 2) b<uint>(stream, pixels, width, height, rowLength, colors);
-      else if (bitsPerComponent == 4) c<uint>(stream, pixels, width, height, rowLength, colors);
-      else if (bitsPerComponent == 8) d<uint>(stream, pixels, width, height, rowLength, colors);
-      else if (bitsPerComponent == 16) e<uint>(stream, pixels, width, height, rowLength, colors);
+      if (bitsPerComponent == 1) ExpandSamples<uint>(stream, pixels, width, height, rowLength, colors, 1);
+      else if (bitsPerComponent == 2) ExpandSamples<uint>(stream, pixels, width, height, rowLength, colors, 2);
+      else if (bitsPerComponent == 4) ExpandSamples<uint>(stream, pixels, width, height, rowLength, colors, 4);
+      else if (bitsPerComponent == 8) ExpandSamples<uint>(stream, pixels, width, height, rowLength, colors, 8);
+      else if (bitsPerComponent == 16) ExpandSamples<uint>(stream, pixels, width, height, rowLength, colors, 16);
     }
 
     ///<summary> gray, 1 to 16 bits per component, one byte per pixel </summary>
@@ -421,11 +421,11 @@ namespace GrapeCity.Documents.OpenType
       fixed (byte* pixels = result)
       {
         int rowLength = checked(width * bitsPerComponent + 7) / 8;
-        if (bitsPerComponent == 1) a<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels);
-        else if (bitsPerComponent == 2) b<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels);
-        else if (bitsPerComponent == 4) c<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels);
-        else if (bitsPerComponent == 8) d<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels);
-        else if (bitsPerComponent == 16) e<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels);
+        if (bitsPerComponent == 1) ExpandSamples<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels, 1);
+        else if (bitsPerComponent == 2) ExpandSamples<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels, 2);
+        else if (bitsPerComponent == 4) ExpandSamples<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels, 4);
+        else if (bitsPerComponent == 8) ExpandSamples<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels, 8);
+        else if (bitsPerComponent == 16) ExpandSamples<byte>(streamInfo.Stream, pixels, width, height, rowLength, levels, 16);
       }
 
       return result;

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.OpenType
                     int positions = textLength - seekLength + 1;
                     for (int index = 0; index < positions; index++)
                     {
-                        if (BytesHelper.j(textBytes, textOffset + index, seekBytes, seekOffset, seekLength))
+                        if (BytesHelper.BytesEqual(textBytes, textOffset + index, seekBytes, seekOffset, seekLength))
                         {
                             // When the match ends exactly at the end of the text, the shared empty
                             // string is used instead of a zero-length slice.

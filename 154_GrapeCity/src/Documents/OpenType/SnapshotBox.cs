@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.OpenType
         /// Returns the copy already registered for this box, so one box is never copied twice
         /// within one map.
         /// </summary>
-        public ILayoutBox ft(LayoutAnalyzer.PropertyBag2 map)
+        public ILayoutBox Copy(LayoutAnalyzer.PropertyBag2 map)
         {
             if (map.TryGetValueAs(this, out ILayoutBox ret))
             {

@@ -9,5 +9,10 @@ namespace GrapeCity.Documents.OpenType
         Value1 = 1,
         Value2 = 2,
         Value3 = 3,
+        // The character sets of the VDMX ratio records, as their callers write them.
+        ANSI_CHARSET = Value0,
+        DEFAULT_CHARSET = Value1,
+        SYMBOL_CHARSET = Value2,
+        OEM_CHARSET = Value3,
     };
 }

@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.OpenType {
    if (documentFonts != null) {
     for (int i = 0; i < families.Count; i++) {
      var family = families[i];
-     if (family.FamilyType == SvgFontFamilyType.Font) {
+     if (family.FamilyType == SvgFontFamilyType.FontName) {
       documentFonts.SelectByTypographicFamilyName(family.FontName, fonts);
       if (fonts.Count > 0) {
        found = true;
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.OpenType {
      // search font collections				
      for (int i = 0; i < families.Count; i++) {
       var family = families[i];
-      if (family.FamilyType == SvgFontFamilyType.Font) {
+      if (family.FamilyType == SvgFontFamilyType.FontName) {
        systemFonts.SelectByTypographicFamilyName(family.FontName, fonts);
        if (fonts.Count > 0) {
         found = true;
@@ -561,7 +561,7 @@ namespace GrapeCity.Documents.OpenType {
    }
    if (fonts.Count > 1) {
     // the best-fit matching
-    fonts.Sort(new FontComparer(element.u(), element.w(), element.v()));
+    fonts.Sort(new FontComparer(element.GetFontStretch(), element.GetFontWeight(), element.GetFontStyle()));
    }
    return fonts[0];
   }

@@ -233,7 +233,7 @@ namespace GrapeCity.Documents.OpenType
         context.ApplyTransform(this.matrix);
         SvgElementCollection referencedElements = this.children;
         SvgElement[] svgElementArray = referencedElements.GetItems();
-        SvgGraphicsElement parent = this.element.Parent;
+        SvgGraphicsElement parent = this.element.Parent as SvgGraphicsElement;
         int count = referencedElements.Count;
         bool clipToTile = this.clipToTile;
         float tileWidth = this.tileWidth;

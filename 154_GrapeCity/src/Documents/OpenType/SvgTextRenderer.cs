@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.OpenType
 				// isolate control characters, chosen by the element's direction.
 				if (bidi != SvgUnicodeBidi.Normal)
 				{
-					string opening = GetBidiControls(bidi, element.ab(), ref closing);
+					string opening = GetBidiControls(bidi, element.GetTextDirection(), ref closing);
 					GetCurrentLayout().Append(opening, state.Format);
 				}
 				items = children.GetItems();
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.OpenType
 				SvgElement[] items;
 				if (bidi != SvgUnicodeBidi.Normal)
 				{
-					string opening = GetBidiControls(bidi, element.ab(), ref closing);
+					string opening = GetBidiControls(bidi, element.GetTextDirection(), ref closing);
 					GetCurrentLayout().Append(opening, state.Format);
 				}
 				items = children.GetItems();
@@ -608,7 +608,7 @@ namespace GrapeCity.Documents.OpenType
 		private void StartChunk(SvgElement element)
 		{
 			anchor = element.aa();
-			if ((int)element.ab() == 0)
+			if ((int)element.GetTextDirection() == 0)
 			{
 				rightToLeft = false;
 			}
@@ -1410,13 +1410,13 @@ namespace GrapeCity.Documents.OpenType
 				if (CoreUtilities.GetBit(onCurve, first))
 				{
 					px = glyph.GetX(first) * scale;
-					py = glyph.l(first) * scale;
+					py = glyph.GetY(first) * scale;
 					first++;
 				}
 				else if (CoreUtilities.GetBit(onCurve, last))
 				{
 					px = glyph.GetX(last) * scale;
-					py = glyph.l(last) * scale;
+					py = glyph.GetY(last) * scale;
 					last -= 1;
 				}
 				else
@@ -1424,7 +1424,7 @@ namespace GrapeCity.Documents.OpenType
 					// Both ends are off-curve, so the implied on-curve point midway between them
 					// is used as the start.
 					px = (glyph.GetX(first) + glyph.GetX(last)) * scale / 2f;
-					py = (glyph.l(first) + glyph.l(last)) * scale / 2f;
+					py = (glyph.GetY(first) + glyph.GetY(last)) * scale / 2f;
 				}
 				float startX = cos * px + slantSin * py + originX;
 				// Glyph y grows upward while device y grows downward, hence the minus on the y
@@ -1434,7 +1434,7 @@ namespace GrapeCity.Documents.OpenType
 				for (int point = first; point <= last; point++)
 				{
 					px = glyph.GetX(point) * scale;
-					py = glyph.l(point) * scale;
+					py = glyph.GetY(point) * scale;
 					float pointX = cos * px + slantSin * py + originX;
 					float pointY = sin * px - slantCos * py + originY;
 					if (CoreUtilities.GetBit(onCurve, point))
@@ -1448,7 +1448,7 @@ namespace GrapeCity.Documents.OpenType
 					if (point < last)
 					{
 						px = glyph.GetX(point + 1) * scale;
-						py = glyph.l(point + 1) * scale;
+						py = glyph.GetY(point + 1) * scale;
 						float nextX = cos * px + slantSin * py + originX;
 						float nextY = sin * px - slantCos * py + originY;
 						if (CoreUtilities.GetBit(onCurve, point + 1))
@@ -1539,19 +1539,19 @@ namespace GrapeCity.Documents.OpenType
 				if (CoreUtilities.GetBit(onCurve, first))
 				{
 					px = glyph.GetX(first) * scale;
-					py = glyph.l(first) * scale;
+					py = glyph.GetY(first) * scale;
 					first++;
 				}
 				else if (CoreUtilities.GetBit(onCurve, last))
 				{
 					px = glyph.GetX(last) * scale;
-					py = glyph.l(last) * scale;
+					py = glyph.GetY(last) * scale;
 					last -= 1;
 				}
 				else
 				{
 					px = (glyph.GetX(first) + glyph.GetX(last)) * scale / 2f;
-					py = (glyph.l(first) + glyph.l(last)) * scale / 2f;
+					py = (glyph.GetY(first) + glyph.GetY(last)) * scale / 2f;
 				}
 				float startX = cos * px + slantSin * py + originX;
 				float startY = sin * px - slantCos * py + originY;
@@ -1559,7 +1559,7 @@ namespace GrapeCity.Documents.OpenType
 				for (int point = first; point <= last; point++)
 				{
 					px = glyph.GetX(point) * scale;
-					py = glyph.l(point) * scale;
+					py = glyph.GetY(point) * scale;
 					float pointX = cos * px + slantSin * py + originX;
 					float pointY = sin * px - slantCos * py + originY;
 					if (CoreUtilities.GetBit(onCurve, point))
@@ -1570,7 +1570,7 @@ namespace GrapeCity.Documents.OpenType
 					if (point < last)
 					{
 						px = glyph.GetX(point + 1) * scale;
-						py = glyph.l(point + 1) * scale;
+						py = glyph.GetY(point + 1) * scale;
 						float nextX = cos * px + slantSin * py + originX;
 						float nextY = sin * px - slantCos * py + originY;
 						if (CoreUtilities.GetBit(onCurve, point + 1))

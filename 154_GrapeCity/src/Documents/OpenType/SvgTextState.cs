@@ -495,11 +495,11 @@ namespace GrapeCity.Documents.OpenType
                     textFormat.Strikethrough = true;
                 }
             }
-            if (element.v() != 0)
+            if (element.GetFontStyle() != 0)
             {
                 textFormat.FontItalic = true;
             }
-            SvgFontWeight svgFontWeight = element.w();
+            SvgFontWeight svgFontWeight = element.GetFontWeight();
             // This relies on the weight enum ordering W600 and heavier at or above W600. Bold is
             // also checked on its own.
             if (svgFontWeight == SvgFontWeight.Bold ||svgFontWeight >= SvgFontWeight.W600)
@@ -521,7 +521,7 @@ namespace GrapeCity.Documents.OpenType
             if (paintType == SvgPaintType.ContextFill || paintType == SvgPaintType.ContextStroke)
             {
                 SvgGraphicsElement ancestor;
-                for (ancestor = element.Parent; ancestor != null; ancestor = ancestor.Parent)
+                for (ancestor = element.Parent as SvgGraphicsElement; ancestor != null; ancestor = ancestor.Parent as SvgGraphicsElement)
                 {
                     if (paintType == SvgPaintType.ContextFill)
                     {
@@ -572,7 +572,7 @@ namespace GrapeCity.Documents.OpenType
             if (paintType == SvgPaintType.ContextFill || paintType == SvgPaintType.ContextStroke)
             {
                 SvgGraphicsElement ancestor;
-                for (ancestor = element.Parent; ancestor != null; ancestor = ancestor.Parent)
+                for (ancestor = element.Parent as SvgGraphicsElement; ancestor != null; ancestor = ancestor.Parent as SvgGraphicsElement)
                 {
                     if (paintType == SvgPaintType.ContextFill)
                     {

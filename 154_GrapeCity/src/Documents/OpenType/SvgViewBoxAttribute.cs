@@ -31,7 +31,7 @@ internal class SvgViewBoxAttribute : GrapeCity.Documents.Svg.SvgAttribute
     ref List<GrapeCity.Documents.Svg.SvgAttribute> animatedValues)
   {
     // A value that does not parse leaves the attribute unset rather than throwing.
-    GrapeCity.Documents.Svg.SvgViewBox? nullable = GrapeCity.Documents.Svg.SvgViewBox.a(value);
+    GrapeCity.Documents.Svg.SvgViewBox? nullable = GrapeCity.Documents.Svg.SvgViewBox.Parse(value);
     if (nullable.HasValue)
     {
       this.viewBox = nullable.Value;

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.OpenType
                 list.Add(items[startElement + i]);
             }
             // Identity marks a group that adds no transform of its own.
-            this.NewTransform = System.Numerics.Matrix3x2.Identity;
+            ((SvgOperation)this).NewTransform = System.Numerics.Matrix3x2.Identity;
         }
 
         internal TextGroupOperation(List<SvgOperation> items, int startElement, int count, System.Numerics.Matrix3x2 transform, System.Numerics.Matrix3x2 parentTransform)
@@ -41,8 +41,8 @@ namespace GrapeCity.Documents.OpenType
             }
             // The parent transform is kept apart from the group's own transform so both can be
             // applied when the group is drawn.
-            this.Transform = parentTransform;
-            this.NewTransform = transform;
+            ((SvgOperation)this).Transform = parentTransform;
+            ((SvgOperation)this).NewTransform = transform;
         }
 
         internal new List<SvgOperation> FontFamily { get; }

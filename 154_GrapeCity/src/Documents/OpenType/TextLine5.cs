@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.OpenType
         /// <summary>
         /// Returns int.MaxValue when the line has no tokens.
         /// </summary>
-        public int MinOffset()
+        public int GetMinOffset()
         {
             var ret = int.MaxValue;
             foreach (var p in this)
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.OpenType
         /// <summary>
         /// Copies through the same map as Copy, so shared runs and blocks are copied only once.
         /// </summary>
-        ILayoutBox ILayoutBox.ft(LayoutAnalyzer.PropertyBag2 map)
+        ILayoutBox ILayoutBox.Copy(LayoutAnalyzer.PropertyBag2 map)
         {
             return this.Copy(map);
         }

@@ -2,7 +2,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Text;
 using System;
 using GrapeCity.Documents.Pdf.Spec;
-using GrapeCity.Documents.Pdf.StandardFonts;
+using static GrapeCity.Documents.Pdf.StandardFonts;
 
 namespace GrapeCity.Documents.OpenType
 {

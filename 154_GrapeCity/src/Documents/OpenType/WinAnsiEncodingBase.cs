@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.OpenType
 	/// </summary>
 	internal abstract class WinAnsiEncodingBase : EncodingSource
 	{
-		public override EncodingTable GetEncodingTable()
+		public override EncodingTable GetTable()
 		{
 			return EncodingTable.Primary;
 		}

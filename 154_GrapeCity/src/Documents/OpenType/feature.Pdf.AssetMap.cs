@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.OpenType
 				, FileSpecification
 				, IPdfObject
 				>(document, dict
-				, FileSpecification.a
+				, FileSpecification.Wrap
 				);
 		}
 
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.OpenType
 				, FileSpecification
 				, IPdfObject
 				>(document, dict, key
-				, FileSpecification.a
+				, FileSpecification.Wrap
 				);
 		}
 

@@ -13,9 +13,9 @@ namespace GrapeCity.Documents.Pdf
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static AssociatedFiles FromObject(EldeRaDocument doc, IPdfObject objAssocFiles, bool canModify)
         {
-            // Each array entry is turned into a FileSpecification by FileSpecification.Create.
+            // Each array entry is turned into a FileSpecification by FileSpecification.Wrap.
             return CreateCollection<AssociatedFiles, FileSpecification, IPdfObject>(doc, objAssocFiles,
-                canModify, false, FileSpecification.Create);
+                canModify, false, FileSpecification.Wrap);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Pdf
 			int count = arr.Count();
 			if (count >= 2)
 			{
-				var type = arr.Get<PdfName>(1, allowNull:true);
+				var type = arr.Get<PdfName>(1, true);
 				// Without a type name, the kind is guessed from the array length alone.
 				if(type == null)
 				{
@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Pdf
 
 		private protected float? GetRawFloat(int index)
 		{
-			return m_Array.GetFloat(index);
+			return m_Array.GetFloat(index, (float?)null);
 		}
 
 		/// <summary>
@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Pdf
 		/// </summary>
 		private protected float? GetDisplayFloat(int index)
 		{
-			var v = m_Array.GetFloat(index);
+			var v = m_Array.GetFloat(index, (float?)null);
 			if (!v.HasValue || UsesPageCoords)
 				return v;
 			return DocumentUtilities.FlipYForPage(Page, v.Value);
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Pdf
 		/// </summary>
 		private protected float? GetPdfFloat(int index)
 		{
-			var v = m_Array.GetFloat(index);
+			var v = m_Array.GetFloat(index, (float?)null);
 			if (!v.HasValue || !UsesPageCoords)
 				return v;
 			return DocumentUtilities.FlipYForPage(Page, v.Value);
@@ -218,7 +218,7 @@ namespace GrapeCity.Documents.Pdf
 		/// </summary>
 		private protected void ConvertStoredFloat(int index)
 		{
-			var oldV = m_Array.GetFloat(index);
+			var oldV = m_Array.GetFloat(index, (float?)null);
 			if (oldV.HasValue)
 			{
 				var page = Page;
@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Pdf
 		}
 		public float? Zoom
 		{
-			get { return m_Array.GetFloat(4); }
+			get { return m_Array.GetFloat(4, (float?)null); }
 		}
 	}
 

@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Pdf
 			s.Write(string.Format("%{0}{1}{2}{3}\r\n", (char)226, (char)227, (char)207, (char)211));// need to append 4 binary char in order to let Acrobate recognize FDF file
 
 			int objNum = 1;// start writing to the object #1 here
-			s.BeginObjectOrStream(objNum);
+			s.WriteXRefEntry(objNum);
 			s.BeginDict();
 			s.AddDictEntry(PdfName.Std.Type, PdfName.Std.Catalog);
 			s.BeginDictEntry(PdfName.Std.FDF);
@@ -345,16 +345,16 @@ namespace GrapeCity.Documents.Pdf
 			s.EndDictEntry();
 			s.EndDict();
 
-			s.EndObjectOrStream();
+			s.WriteEndMarker();
 
 			for (var i = 0; i < list.Count; i++)
 			{
 				// Indirect objects collected by WriteFormFields are numbered from 2 in list order,
 				// because object 1 is the catalog; the entry at index 0 becomes object 2 and index
 				// 3 becomes object 5.
-				s.BeginObjectOrStream(i + 2);
+				s.WriteXRefEntry(i + 2);
 				list[i].Write(s);
-				s.EndObjectOrStream();
+				s.WriteEndMarker();
 			}
 
 			s.Write(PdfTokens.Trailer);
@@ -552,7 +552,7 @@ namespace GrapeCity.Documents.Pdf
             foreach (var field in fieldValues)
             {
                 candidateFields.Clear();
-                this.AcroForm.Fields.GetAllFieldsByName(field.Key, candidateFields);
+                this.AcroForm.Fields.CollectFieldsByPath(field.Key, candidateFields);
                 foreach (var matchedField in candidateFields)
                 {
                     path.Clear();
@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Pdf
             LicenseValidator2.ValidateLicense(fromSpread, key, true);
             if (LicenseValidator2.IsInternalLicenseKey(key))
             {
-                dst = key;
+                InternalLicenseKey = key;
             }
             else if (key != null)
             {
@@ -667,7 +667,7 @@ namespace GrapeCity.Documents.Pdf
             else
             {
                 TrialLicenseKey = null;
-                dst = null;
+                InternalLicenseKey = null;
             }
 		}
 
@@ -710,11 +710,11 @@ namespace GrapeCity.Documents.Pdf
 		{
 			// Pages are excluded from the property walk while the core is written; the filter is
 			// reset afterwards so later writes see every object.
-			osw.CanWritePropertyFunc = this.IsNonPageObject;
+			osw.ObjectFilter = this.IsNonPageObject;
 			var xrefRes = new StreamPositionTracker(osw);
 			Core.Write(streamWriter);
 			xrefRes.Capture(osw);
-			osw.CanWritePropertyFunc = null;
+			osw.ObjectFilter = null;
 			return xrefRes;
 		}
 

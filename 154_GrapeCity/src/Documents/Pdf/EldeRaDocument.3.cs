@@ -129,18 +129,18 @@ namespace GrapeCity.Documents.Pdf
 				CollectObject(extras);
 				CollectObject(Core.Threads);
 
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
 				writer.WriteIndirectIfNeeded(Core);
-				writer.j = null;
+				writer.ObjectFilter = null;
 
 				foreach (OutputIntent intent in outputIntents)
 					writer.WriteIndirectIfNeeded(intent);
 
 				writer.WriteIndirectIfNeeded(viewerPrefs);
 
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
 				writer.WriteIndirectIfNeeded(Core.AcroForm);
-				writer.j = null;
+				writer.ObjectFilter = null;
 
 				writer.WriteIndirectIfNeeded(Core.OpenAction);
 				writer.WriteIndirectIfNeeded(Core.OptionalContents);
@@ -161,9 +161,9 @@ namespace GrapeCity.Documents.Pdf
 					ObjectTableValue.SetCount = 0;
 					start = writer.GetPosition();
 					firstPageCollector = new PageObjectCollector();
-					writer.j = new Func<IObjectVisitor, IPdfObject, bool>(firstPageCollector.Visit);
+					writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(firstPageCollector.Visit);
 					writer.WriteIndirectIfNeeded(firstPage);
-					writer.j = null;
+					writer.ObjectFilter = null;
 					firstPageState.Index = ObjectTableValue.SetCount;
 					firstPageState.Start = writer.GetPosition() - start;
 				}
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Pdf
 				{
 					// Page content streams go right after the page object. Size therefore spans
 					// from the page object to its first stream, and Bytes covers the streams only.
-					writer.j = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
+					writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
 					start = writer.GetPosition();
 
 					if (firstPageCollector.PageStreams.Count > 0)
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Pdf
 
 					firstPageState.Index += ObjectTableValue.SetCount;
 					firstPageState.Start += writer.GetPosition() - start;
-					writer.j = null;
+					writer.ObjectFilter = null;
 				}
 
 				firstPageObjCount = ObjectTableValue.SetCount;
@@ -313,9 +313,9 @@ namespace GrapeCity.Documents.Pdf
 				ObjectTableValue.SetCount = 0;
 				long pageStart = writer.GetPosition();
 				pageCollector.Clear2();
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(pageCollector.Visit);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(pageCollector.Visit);
 				writer.WriteIndirectIfNeeded(state.Page);
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
 
 				if (pageCollector.PageStreams.Count > 0)
 				{
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Pdf
 				state.Start = writer.GetPosition() - pageStart;
 			}
 
-			writer.j = null;
+			writer.ObjectFilter = null;
 			ObjectTableValue.FirstSetIndex = 0;
 			ObjectTableValue.SetCount = 0;
 
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Pdf
 			if (IPdfDictExt.Count(dests) > 0 || nameTree.k.Count > 0)
 			{
 				destsTracker = new StreamPositionTracker(writer);
-				foreach (IDestination dest in dests.b.Values)
+				foreach (IDestination dest in dests.Entries.Values)
 					writer.WriteIndirectIfNeeded(dest);
 				foreach (IDestination dest in nameTree.k.Values)
 					writer.WriteIndirectIfNeeded(dest);
@@ -390,8 +390,8 @@ namespace GrapeCity.Documents.Pdf
 			infoTracker.Capture(writer);
 
 			long embeddedStart = writer.GetPosition();
-			// The k flag is set only while the embedded file streams are written.
-			writer.k = true;
+			// The Filtering flag is set only while the embedded file streams are written.
+			writer.Filtering = true;
 			foreach (EmbeddedFileStream embeddedFile in this.EmbeddedFiles2)
 			{
 				ObjectTableValue.SetCount = 0;
@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Pdf
 				counts.Forms = ObjectTableValue.SetCount;
 				embeddedCounts.Add(counts);
 			}
-			writer.k = false;
+			writer.Filtering = false;
 
 			long xrefOffset = writer.GetPosition();
 
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Pdf
 				throw new ArgumentNullException("ipo");
 
 			DirectObjectEntry entry = PageTreeStateValue.AddObject(ipo);
-			return entry.f;
+			return entry.ObjectId;
 		}
 
 		public Stream LoadStream

@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Pdf
 
         // Existing target names are kept; a source name that collides with one is dropped, not
         // renamed.
-        foreach (var kv in srcNameDict.b)
+        foreach (var kv in srcNameDict.RawEntries)
         {
           if (!IPdfDictExt.ContainsKey(dstNameDict, kv.Key))
             IPdfDictExt.Set(dstNameDict, kv.Key, state.MergeData.CloneMergedObject<IPdfObject>(kv.Value));
@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Pdf
             dstDests.k.Add(kv.Key, state.MergeData.CloneMergedObject<IDestination>(kv.Value));
         }
         dstDests.k.EndUpdate();
-        dstDests.e();
+        dstDests.UpdateChunks();
       }
 
       if (!mergeInto && options.CopyDocumentLevelEmbeddedFiles)
@@ -412,7 +412,7 @@ namespace GrapeCity.Documents.Pdf
       // Page labels are copied only when the whole source is appended at the end of the target.
       // Otherwise the source page numbers would no longer match the new positions.
       if (!mergeInto && sourceDoc.PageLabelingRanges.Count > 0
-        && pagesOutputRangesh.Type == OutputRangeType.All && bwr)
+        && pagesOutputRangesh.IsAll && bwr)
       {
         var kvn = GrapeCity.Documents.OpenType.CollectionExtensions.FindIndex<int>(PageLabelingRanges.Keys, state.IsAfterStart);
         // Skipped when the target already has a labeling range that IsAfterStart matches.

@@ -15,7 +15,7 @@ using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Graphics.Images;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Localization;
-using GrapeCity.Documents.Pdf.Metadata;
+using static GrapeCity.Documents.Pdf.Metadata;
 using GrapeCity.Documents.Pdf.Recognition;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Pdf
         thread.SetDocId(DocId);
       }
 
-      Core.AcroForm.PrepareForSave();
+      Core.AcroForm.SyncFields();
       Core.PageTree.PrepareForSave();
 
       //to prevent adding duplicates while iterating
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Pdf
       var encryptId = (this.SecurityValue.Encryptor != null) && !this.SecurityValue.Encryptor.ObjID.IsEmpty() ? this.SecurityValue.Encryptor.ObjID.ID : -1;
       // /Prev points to the previous cross-reference section only when writing an incremental
       // update.
-      this.streamWriter.WriteCrossRefTableTrailer(startPosition, this.ObjectTableValue.Count, this.IsIncrementalUpdate ? this.LastObjectOffset : -1, this.Core.ObjID.ID, encryptId, writeID: true, writeDoubleEOL: true, 0);
+      this.streamWriter.WriteCrossRefTableTrailer(startPosition, this.ObjectTableValue.Count, this.IsIncrementalUpdate ? this.LastObjectOffset : -1, this.Core.ObjID.ID, encryptId, true, true, 0);
       // This offset is stored so that a later incremental save can chain back to this section
       // through /Prev.
       this.LastObjectOffset = startPosition;
@@ -631,7 +631,7 @@ namespace GrapeCity.Documents.Pdf
             var wa = signatureProperties.SignatureField.Widgets[0];
             var appearance = wa.CreateFormXObjectForRect();
 
-            appearance.Graphics.DrawSignatureAppearance(appearance.Bounds, wa.BackColor, wa.Border, signatureProperties);
+            appearance.Graphics.DrawSignatureButton(appearance.Bounds, wa.BackColor, wa.Border, signatureProperties);
             if (wa.SetNormalAppearance(appearance))
               wa.DisableAutoAppearance();
           }
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Pdf
             var wa = timeStampProperties.SignatureField.Widgets[0];
             var appearance = wa.CreateFormXObjectForRect();
 
-            appearance.Graphics.DrawTimeStampAppearance(appearance.Bounds, wa.BackColor, wa.Border, timeStampProperties);
+            appearance.Graphics.DrawTimeStampButton(appearance.Bounds, wa.BackColor, wa.Border, timeStampProperties);
             if (wa.SetNormalAppearance(appearance))
               wa.DisableAutoAppearance();
           }

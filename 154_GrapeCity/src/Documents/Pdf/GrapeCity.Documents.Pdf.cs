@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Pdf
             this.Sign(
                 signatureProperties,
                 stream,
-                incrementalUpdate ? SaveMode.IncrementalUpdate : SaveMode.Full);
+                incrementalUpdate ? SaveMode.IncrementalUpdate : SaveMode.Default);
         }
 
         /// <summary>Signs the PDF.
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Pdf
             this.Sign(
                 signatureProperties,
                 fileName,
-                incrementalUpdate ? SaveMode.IncrementalUpdate : SaveMode.Full);
+                incrementalUpdate ? SaveMode.IncrementalUpdate : SaveMode.Default);
         }
 
         /// <summary>Applies a timestamp to new signature in the PDF.

@@ -37,17 +37,17 @@ internal partial class EldeRaDocument
         bs = new ExtGStateWrapper();
         // An alpha byte from 0 to 255 maps to 0.0 to 1.0; for example 128 gives about 0.502. A
         // missing value stays null instead of becoming opaque.
-        if (key.a.HasValue)
-            bs.StrokeAlpha = ((float)key.a.Value) / 255f;
+        if (key.StrokeAlpha.HasValue)
+            bs.StrokeAlpha = ((float)key.StrokeAlpha.Value) / 255f;
         else
             bs.StrokeAlpha = (float?)null;
 
-        if (key.b.HasValue)
-            bs.FillAlpha = ((float)key.b.Value) / 255f;
+        if (key.FillAlpha.HasValue)
+            bs.FillAlpha = ((float)key.FillAlpha.Value) / 255f;
         else
             bs.FillAlpha = (float?)null;
         
-        bs.SoftMask = key.c;
+        bs.SoftMask = key.SoftMask;
         this.WidgetHandlerMap.Add(key, bs);
         return bs;
     }
@@ -215,7 +215,7 @@ internal partial class EldeRaDocument
       // An incremental update needs the existing bytes of the source to append to. The check fails
       // when the document was loaded, the stream is empty, and the incremental source either is
       // missing or is not at the last object offset.
-      if (saveOptions.Mode == SaveMode.IncrementalUpdate && this.LastObjectOffset >= 0L && (this.IncrementalSource == null || this.IncrementalSource.x != this.LastObjectOffset) && stream.Length <= 0L)
+      if (saveOptions.Mode == SaveMode.IncrementalUpdate && this.LastObjectOffset >= 0L && (this.IncrementalSource == null || this.IncrementalSource.StartXRefOffset != this.LastObjectOffset) && stream.Length <= 0L)
         throw new Exception(Localization.Strings.InvalidStreamForIncrementalUpdate);
 
       this.SaveInternal(null, null, stream, saveOptions);
@@ -961,7 +961,7 @@ internal partial class EldeRaDocument
       get
       {
         // When no version was set explicitly, one is derived from the PDF/A conformance level.
-        return this.Core.Version ?? EldeRaDocument.GetVersionString(this.ConformanceLevel);
+        return this.Core.Version ?? this.GetVersionString(this.ConformanceLevel);
       }
       set
       {
@@ -1216,13 +1216,13 @@ internal partial class EldeRaDocument
           System.IO.MemoryStream ce = new MemoryStream();
           ContentWriter cf = new ContentWriter(this, ce, null, false);
           for (int cg = 0; cg < cb.Operators.Count; ++cg)
-            cb.Operators[cg].jd(cf);
+            cb.Operators[cg].WriteTo(cf);
           Page page = (Page) cb.PageDict;
           // The page's content streams are replaced by one stream rebuilt from the remaining
           // operators, so a page that had several content streams ends up with exactly one.
           page.ContentStreams.Clear();
           PageContentStream ci = page.ContentStreams.Add();
-          ci.SetContent((Stream) ce, false);
+          ci.SetContent(ce, false);
         }
       }
       foreach (EldeRaDocument.ImageOperatorCollector obj in bs.FormStreams)
@@ -1240,8 +1240,8 @@ internal partial class EldeRaDocument
           MemoryStream memoryStream = new MemoryStream();
           ContentWriter writer = new ContentWriter(this, memoryStream, null, false);
           for (int index = 0; index < obj.Operators.Count; ++index)
-            obj.Operators[index].jd(writer);
-          ((FormXObject) obj.PageDict).SetContent((Stream) memoryStream, false);
+            obj.Operators[index].WriteTo(writer);
+          ((FormXObject) obj.PageDict).SetContent(memoryStream, false);
         }
       }
       bs.PendingImages = new System.Collections.Generic.HashSet<PdfImageBase>();

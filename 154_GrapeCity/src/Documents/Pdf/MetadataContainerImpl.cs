@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf
 		/// In-memory form of the XMP packet; it supplies the stream bytes when the PDF is saved, so
 		/// changing a field changes the output.
 		/// </summary>
-		internal class XmpPacket : IStreamProvider
+		internal class XmpPacket : GrapeCity.Documents.OpenType.IStreamProvider
 		{
 			public readonly Metadata Owner;
 

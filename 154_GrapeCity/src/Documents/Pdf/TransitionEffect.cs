@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Pdf
         }
 
 
-        private const TransitionStyle Style_Def = TransitionStyle.R;
+        private const TransitionStyle Style_Def = TransitionStyle.Replace;
 
         /// <summary>
         /// Without an explicit table, names are mapped from the enum itself, and any name not found

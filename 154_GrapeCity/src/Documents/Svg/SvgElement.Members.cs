@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Svg
 
         internal SvgTextAnchor aa() => Keyword(SvgAttributeType.TextAnchor, true, SvgTextAnchor.Start);
 
-        internal SvgUnicodeBidi ab() => Keyword(SvgAttributeType.UnicodeBidi, false, SvgUnicodeBidi.Normal);
+        internal SvgTextDirection GetTextDirection() => Keyword(SvgAttributeType.TextDirection, true, SvgTextDirection.LeftToRight);
 
         internal SvgTextOrientation ac() => Keyword(SvgAttributeType.TextOrientation, true, SvgTextOrientation.Mixed);
 
@@ -140,11 +140,11 @@ namespace GrapeCity.Documents.Svg
 
         internal SvgFontVariantAttribute r() => Find<SvgFontVariantAttribute>(SvgAttributeType.FontVariant, true);
 
-        internal SvgFontWeight u() => Keyword(SvgAttributeType.FontWeight, true, SvgFontWeight.Normal);
+        internal SvgFontWeight GetFontWeight() => Keyword(SvgAttributeType.FontWeight, true, SvgFontWeight.Normal);
 
-        internal SvgFontStretch w() => Keyword(SvgAttributeType.FontStretch, true, SvgFontStretch.Normal);
+        internal SvgFontStretch GetFontStretch() => Keyword(SvgAttributeType.FontStretch, true, SvgFontStretch.Normal);
 
-        internal SvgFontStyle v() => Keyword(SvgAttributeType.FontStyle, true, SvgFontStyle.Normal);
+        internal SvgFontStyle GetFontStyle() => Keyword(SvgAttributeType.FontStyle, true, SvgFontStyle.Normal);
 
         /// <summary>The letter spacing, inherited.</summary>
         internal SvgSpacing z() => Find<SvgSpacingAttribute>(SvgAttributeType.LetterSpacing, true)?.Spacing ?? default(SvgSpacing);

@@ -23,6 +23,8 @@ namespace GrapeCity.Documents.Svg
         /// <summary>A number without units.</summary>
         internal bool IsNumber() => _Units == SvgLengthUnits.Number;
 
+        internal bool IsNonNegative() => _Value >= 0;
+
         internal bool d() => IsAbsolute();
         internal bool e() => IsAbsoluteOrAuto();
 

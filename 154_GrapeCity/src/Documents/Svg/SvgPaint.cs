@@ -177,6 +177,19 @@ namespace GrapeCity.Documents.Svg
 		/// Returns null for empty or all-whitespace input. It throws for any other text it cannot
 		/// turn into a paint.
 		/// </summary>
+		/// <summary>Like <see cref="Parse"/>, but text it cannot turn into a paint gives null.</summary>
+		internal static SvgPaint TryParse(string token)
+		{
+			try
+			{
+				return Parse(token);
+			}
+			catch (SvgException)
+			{
+				return null;
+			}
+		}
+
 		internal static SvgPaint Parse(string token)
 		{
 			token = token.Trim();

@@ -1469,7 +1469,7 @@ namespace GrapeCity.Documents.Text
             HashSet<string> names = new HashSet<string>(glyphNames);
             foreach(int n in codePoints)
             {
-                string glyphName = post.c(cmap.GetGlyphIndex(n));
+                string glyphName = post.GetGlyphName(cmap.GetGlyphIndex(n));
                 if(!names.Contains(glyphName))
                     removed.Add(n);
             }

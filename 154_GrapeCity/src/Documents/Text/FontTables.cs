@@ -612,19 +612,19 @@ namespace GrapeCity.Documents.Text
 			HheaData.Write(fw, l, maxHMetrics);
 			MaxpData.Write(fw, l);
 			Os2Data?.WriteTo(fw, l);
-			NameData?.Write(fw, l);
+			NameData?.WriteTo(fw, l);
 			// hmtx is always written and is merged from every entry in tables, using this font's
 			// glyph count.
 			OT.HorizontalMetricsTable.WriteMerged(fw, l, tables, font.NumGlyphs, maxHMetrics);
 			if (CmapData != null)
 				CmapData.Write(fw, l, tables);
-			PostData?.Write(fw, l);
+			PostData?.WriteTo(fw, l);
 			if (cpal != null)
 			{
 				OT.ColrTable.MergeColrTables(fw, l, tables);
 				cpal.WriteTo(fw, l);
 			}
-			MergData?.Write(fw, l);
+			MergData?.WriteTo(fw, l);
 			VheaData?.Write(fw, l, maxVMetrics);
 			if (VmtxData != null)
 				OT.VerticalMetricsTable.WriteMerged(fw, l, tables, font.NumGlyphs, maxVMetrics);
@@ -965,7 +965,7 @@ namespace GrapeCity.Documents.Text
 			HheaData.Write(fw, l, -1);
 			MaxpData.Write(fw, l);
 			Os2Data?.WriteTo(fw, l);
-			NameData?.Write(fw, l);
+			NameData?.WriteTo(fw, l);
 			// hmtx and vmtx are written for the full glyph count, not reduced to gids.
 			HmtxData.Write(fw, l, font.NumGlyphs, font.HorizontalMetricCount);
 
@@ -975,7 +975,7 @@ namespace GrapeCity.Documents.Text
 				CmapData?.WriteCodePointSubset(fw, l, uniCodes);
 			else
 				CmapData?.WriteGlyphSubset(fw, l, gids);
-			PostData?.Write(fw, l);
+			PostData?.WriteTo(fw, l);
 
 			if (ColrData != null && CpalData != null)
 			{
@@ -991,7 +991,7 @@ namespace GrapeCity.Documents.Text
 				}
 			}
 
-			MergData?.Write(fw, l);
+			MergData?.WriteTo(fw, l);
 			VheaData?.Write(fw, l, -1);
 			VmtxData?.Write(fw, l, font.NumGlyphs, font.VerticalMetricCount);
 			KernSubsData?.WriteTo(fw, l);

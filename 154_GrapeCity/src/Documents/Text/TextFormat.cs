@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Text
         && (_flags & compareMask) == (tf._flags & compareMask)
         && _foreColor == tf._foreColor
         && (Brush.AreEquivalent( this._fillBrush, tf._fillBrush ) || this.Hollow)
-        && Pen.a( this._strokePen, tf._strokePen )
+        && Pen.AreEquivalent( this._strokePen, tf._strokePen )
         && _transverseOffset == tf._transverseOffset
         && _displayTransverseOffset == tf._displayTransverseOffset
         && _charWidthFactor == tf._charWidthFactor

@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Text
               {
                 if (ft.VmtxData != null)
                 {
-                  advance = ft.VmtxData.GetVertAdvanceY(glyph.GlyphIndex);
+                  advance = ft.VmtxData.GetAdvanceHeight(glyph.GlyphIndex);
                 }
                 else
                 {
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Text
       if (!HasSoftHyphen)
         PerformLayout(false);
 
-      if (lines.Count == 0)
+      if (this.lines.Count == 0)
         return SplitResult.FitAll;
 
       if (splitOptions == null)

@@ -626,7 +626,7 @@ namespace GrapeCity.Documents.Text
 
       rest.extensionStrategy = extensionStrategy;
       rest.lineBreakingRules = lineBreakingRules;
-      rest.gap = gap;
+      rest.wordBoundaryRules = wordBoundaryRules;
 
       // Marks glyphs as valid, so rest is not expected to reshape the code points that
       // SplitOffRest copied into it.

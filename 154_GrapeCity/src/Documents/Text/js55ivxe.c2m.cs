@@ -84,7 +84,7 @@ partial class TextLayout
 			}
 			if (count > 1)
 			{
-				tabStops.Sort(AxisDelegateCache.Instance.CompareTabStops);
+				tabStops.Sort((a, b) => a.Offset.CompareTo(b.Offset));
 			}
 			else if (count == 0)
 			{
@@ -106,7 +106,7 @@ partial class TextLayout
 		bool layout = true;
 
 		// layout horizontally
-		if (flowDirection == FlowDirection.HorizontalLeftToRight)
+		if (flowDirection == FlowDirection.HorizontalTopToBottom)
 		{
 			// With object rectangles, LineBreaker does all the layout. Only a partial result falls
 			// through, and resetStartPos then skips the loop so the remaining text becomes the

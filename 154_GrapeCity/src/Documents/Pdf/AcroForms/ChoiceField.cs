@@ -218,7 +218,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 				var items = Items;
 				if (index >= 0 && index < items.Count)
 				{
-					return PdfString.FromString(items[index].GetPdfValue());
+					return PdfString.FromString(items[index].GetExportValue());
 				}
 				return null;
 			}
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 				{
 					if (i >= 0 && i < items.Count)
 					{
-						result.Add(PdfString.FromString(items[i].GetPdfValue()));
+						result.Add(PdfString.FromString(items[i].GetExportValue()));
 					}
 				}
 				return result;

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 		/// Formatted setters pass ApplyFormattedValue so the appearance shows the formatted text.
 		/// </summary>
 		public void SetPercentValue(double value, int decimalPlaces, NumberSeparatorStyle separatorStyle)
-			=> SetPercentValue2(value, decimalPlaces, separatorStyle, Appearances.DefaultAppearance2.ApplyFormattedValue);
+			=> SetPercentValue2(value, decimalPlaces, separatorStyle, Appearances.DefaultAppearance2.SetFormattedText);
 
 		public void SetNumberFormat(
 			int decimalPlaces,
@@ -110,20 +110,20 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 			NumberNegativeStyle negativeStyle,
 			string currencySymbol,
 			CurrencySymbolStyle currencySymbolStyle)
-			=> SetNumberValue2(value, decimalPlaces, separatorStyle, negativeStyle, currencySymbol, currencySymbolStyle, Appearances.DefaultAppearance2.ApplyFormattedValue);
+			=> SetNumberValue2(value, decimalPlaces, separatorStyle, negativeStyle, currencySymbol, currencySymbolStyle, Appearances.DefaultAppearance2.SetFormattedText);
 
 		public void SetDateFormat(string format) => SetDateFormat2(format);
 
 		public void SetDateValue(DateTime value, string format)
-			=> SetDateValue2(value, format, Appearances.DefaultAppearance2.ApplyFormattedValue);
+			=> SetDateValue2(value, format, Appearances.DefaultAppearance2.SetFormattedText);
 
 		public void SetTimeFormat(string format) => SetTimeFormat2(format);
 
-		public void SetTimeValue(DateTime value, string format) => SetTimeValue2(value, format, Appearances.DefaultAppearance2.ApplyFormattedValue);
+		public void SetTimeValue(DateTime value, string format) => SetTimeValue2(value, format, Appearances.DefaultAppearance2.SetFormattedText);
 
 		public void SetSpecialFormat(SpecialFormat specialFormat) => SetSpecialFormat2(specialFormat);
 
 		public void SetSpecialFormatValue(string value, SpecialFormat format)
-			=> SetSpecialValue(value, format, Appearances.DefaultAppearance2.ApplyFormattedValue);
+			=> SetSpecialValue(value, format, Appearances.DefaultAppearance2.SetFormattedText);
 	}
 }

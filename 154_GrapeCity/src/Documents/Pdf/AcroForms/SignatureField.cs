@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
       // while the incremental source is locked, so the source cannot change during the read.
       if (m_PdfObject.TryGetValue(PdfName.Std.V, out var pvObj) && pvObj is IPdfRef pvRef)
       {
-        using (pvRef.Ref.Doc.IncrementalSource.Lock())
+        using (pvRef.Ref.Doc.IncrementalSource.BeginRawScope())
         {
           var pv = PdfResolveHelpers.ResolveWrapperInline<Signature, IPdfDict>(pvRef.Ref.Doc, pvRef, Signature.Create);
           if (pv != null)

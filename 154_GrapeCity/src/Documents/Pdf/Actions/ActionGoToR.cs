@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Pdf.Actions
 
     public FileSpecification File
     {
-      get => PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_Dict, PdfName.Std.F, null, FileSpecification.FromPdfObject);
+      get => PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_Dict, PdfName.Std.F, null, FileSpecification.Wrap);
       set => m_Dict.Set(PdfName.Std.F, value);
     }
 

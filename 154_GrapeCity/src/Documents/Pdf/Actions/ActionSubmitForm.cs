@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Pdf.Actions
 
     public FileSpecification URI
     {
-      get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_Dict, PdfName.Std.F, null, FileSpecification.FromPdfObject);
+      get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_Dict, PdfName.Std.F, null, FileSpecification.Wrap);
       set
       {
         if(URI == value)

@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
         internal static AnnotationBase? Create(EldeRaDocument doc, IPdfDict dict)
         {
-            if (dict.TryGet(PdfName.Std.Subtype, out PdfName subtype, resolve: true) == false)
+            if (dict.TryGet(PdfName.Std.Subtype, out PdfName subtype, addWarning: true) == false)
             {
                 //spec says it is required
                 //but it is unreliable and may not exist in a real document
@@ -205,14 +205,14 @@ namespace GrapeCity.Documents.Pdf.Annotations
             m_Border.PropertyChanged += OnBorderPropertyChanged;
             m_Border.Color = GetColor();
             //BS takes precedence over Border
-            if (m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, resolve: true))
+            if (m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, addWarning: true))
             {
                 m_Border.Width = bs.GetFloat(PdfName.Std.W, 1);
                 m_Border.StyleName = bs.Get(PdfName.Std.S, PdfName.Std.S);
                 bs.TryGetFloatArray(PdfName.Std.D, out m_Border.DashPattern, false);
                 return;
             }
-            if (m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, resolve: true))
+            if (m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, addWarning: true))
             {
                 var cnt = border.Count();
                 if (cnt > 0)
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             {
                 // no border, width = 0, dashePattern = [0 0]
                 m_PdfObject.Remove(PdfName.Std.BS);
-                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray? border, resolve: true))
+                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray? border, addWarning: true))
                 {
                     border = new PdfArray();
                     m_PdfObject.Set(PdfName.Std.Border, border);
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     m_PdfObject.Remove(PdfName.Std.Border);
                     return;
                 }
-                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, resolve: true))
+                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, addWarning: true))
                 {
                     border = new PdfArray();
                     m_PdfObject.Set(PdfName.Std.Border, border);
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             {
                 //BS precedence
                 m_PdfObject.Remove(PdfName.Std.Border);
-                if (!m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, resolve: true))
+                if (!m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, addWarning: true))
                 {
                     bs = new PdfDict();
                     m_PdfObject.Set(PdfName.Std.BS, bs);
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 bs.Set(PdfName.Std.S, m_Border.StyleName);
                 if (m_Border.DashPattern != null && m_Border.DashPattern.Length > 0)
                 {
-                    if (!bs.TryGet(PdfName.Std.D, out IPdfArray da, resolve: true))
+                    if (!bs.TryGet(PdfName.Std.D, out IPdfArray da, addWarning: true))
                     {
                         da = new PdfArray();
                         bs.Set(PdfName.Std.D, da);
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                         return action(null, subFormXObject);
                     }
                 }
-                else if (r.TryResolve(out IPdfDict rd, resolve: true))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: true))
                 {
                     if (rd is PdfStreamObjectBase)
                     {
@@ -487,7 +487,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private bool GetLE(out IPdfArray? LE)
         {
-            return m_PdfObject.TryGet(PdfName.Std.LE, out LE, resolve: true);
+            return m_PdfObject.TryGet(PdfName.Std.LE, out LE, addWarning: true);
         }
 
         private IPdfArray GetSetLE()
@@ -669,7 +669,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal bool TryGetAppearanceDict(out IPdfDict? AP)
         {
-            return m_PdfObject.TryGet(PdfName.Std.AP, out AP, resolve: true);
+            return m_PdfObject.TryGet(PdfName.Std.AP, out AP, addWarning: true);
         }
 
         internal void ClearAppearanceDict()
@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             {
                 if (r.TryFetchObject(out _))
                     AP.Remove(name);
-                else if (r.TryResolve(out IPdfDict rd, resolve: false))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: false))
                 {
                     if (rd is PdfStreamObjectBase)
                         AP.Remove(name);
@@ -748,7 +748,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     if (subkey.IsNullOrEmpty())
                         rem = AP.Remove(name);
                 }
-                else if (r.TryResolve(out IPdfDict rd, resolve: true))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: true))
                 {
                     if (rd is PdfStreamObjectBase)
                     {
@@ -815,7 +815,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                         }
                     }
                 }
-                else if (r.TryResolve(out IPdfDict resolved, resolve: true))
+                else if (r.TryResolve(out IPdfDict resolved, addWarning: true))
                 {
                     if (resolved is PdfStreamObjectBase)
                     {
@@ -887,7 +887,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     else
                         AP.Set(name, new PdfDict(subkey, appearance));
                 }
-                else if (r.TryResolve(out IPdfDict resolved, resolve: true))
+                else if (r.TryResolve(out IPdfDict resolved, addWarning: true))
                 {
                     if (resolved is PdfStreamObjectBase)
                     {
@@ -934,7 +934,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 {
                     return false;
                 }
-                else if (r.TryResolve(out d, resolve: true))
+                else if (r.TryResolve(out d, addWarning: true))
                 {
                     if (d is PdfStreamObjectBase)
                         return false;
@@ -985,7 +985,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     if (rr is FormXObject)
                         return emptyNames;
                 }
-                else if (r.TryResolve(out IPdfDict rd, resolve: true))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: true))
                 {
                     if (rd is PdfStreamObjectBase)
                         return emptyNames;
@@ -1169,7 +1169,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
         internal IPdfName? AppearanceStateName
         {
-            get => m_PdfObject.Get<IPdfName>(PdfName.Std.AS, resolve: true);
+            get => m_PdfObject.Get<IPdfName>(PdfName.Std.AS, addWarning: true);
             set => m_PdfObject.Set(PdfName.Std.AS, value);
         }
 

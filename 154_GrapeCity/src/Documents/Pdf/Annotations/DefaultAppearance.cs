@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             var res = new HashSet<PageResources>();
             if (loadFont)
             {
-                var dr = m_owner.Doc?.AcroForm?.DefaultResourcesInternal;
+                var dr = m_owner.Doc?.AcroForm?.DefaultResources;
                 if (dr != null)
                     res.Add(dr);
                 m_owner.VisitResources((p) =>

@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         {
             get
             {
-                return PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_PdfObject, PdfName.Std.FS, Doc, FileSpecification.Create);
+                return PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_PdfObject, PdfName.Std.FS, Doc, FileSpecification.Wrap);
             }
             set
             {

@@ -38,11 +38,11 @@ namespace GrapeCity.Documents.Pdf.Annotations
 		{
 			get
 			{
-				return BitFlags.GetBits(m_PdfFlags, c_flgTopLeftPoints);
+				return BitFlags.IsSet(m_PdfFlags, c_flgTopLeftPoints);
 			}
 			set
 			{
-				BitFlags.SetBits(ref m_PdfFlags, c_flgTopLeftPoints, value);
+				BitFlags.Set(ref m_PdfFlags, c_flgTopLeftPoints, value);
 			}
 		}
 

@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
             // The asset key also becomes the source value in FlashVars; GetContent matches the two
             // to find the file again.
-            var p = content.d();
+            var p = content.ResolveFileName();
             if (string.IsNullOrEmpty(p))
                 p = "content";
 
@@ -297,7 +297,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 return null;
 
             // resolve asset
-            var assets = AssetMap.b(Doc, rmcontent, PdfName.Std.Assets);
+            var assets = AssetMap.FromNamedEntry(Doc, rmcontent, PdfName.Std.Assets);
             if (assets == null)
                 return null;
             // Keys are compared without regard to case, both as stored and after percent-hex

@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         internal override void ClearAppearance()
         {
             // Replies get no appearance of their own.
-            if (ReferenceAnnotation != null && ReferenceType == ReferenceType.Reply)
+            if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
                 return;
 
             var ss = SoundAnnotation.ParseIcon(Icon);

@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         internal override void ClearAppearance()
         {
             var formXObject = CreateFormXObjectForRect();
-            formXObject.Graphics.DrawWatermark(formXObject.Bounds, Text, Image, TextFormat);
+            formXObject.Graphics.DrawPlaceholder(formXObject.Bounds, Text, Image, TextFormat);
             ClearAppearanceDict();
             SetNormalAppearance(formXObject);
         }

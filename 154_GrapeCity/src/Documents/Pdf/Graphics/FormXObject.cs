@@ -479,7 +479,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 
 		internal TransparencyGroupWrapper GroupAttributes
 		{
-			get => PdfResolveHelpers.GetDictWrapperInline<TransparencyGroupWrapper, IPdfDict>(m_PdfObject, PdfName.Std.Group, Doc, TransparencyGroupWrapper.Wrap);
+			get => PdfResolveHelpers.GetDictWrapperInline<TransparencyGroupWrapper, IPdfDict>(m_PdfObject, PdfName.Std.Group, Doc, TransparencyGroupWrapper.Create);
 			set => m_PdfObject.Set(PdfName.Std.Group, value);
 		}
 

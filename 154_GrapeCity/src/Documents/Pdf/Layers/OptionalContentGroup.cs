@@ -94,12 +94,15 @@ namespace GrapeCity.Documents.Pdf.Layers
 
         public bool HasGroups => PdfResolveHelpers.CountDictItems(m_PdfObject, PdfName.Std.OCGs, true) > 0;
 
-        /// <summary>The visibility policy (/P).</summary>
-        public string Policy
+        /// <summary>The visibility policy (/P), the name of an <see cref="OptionalContentMembershipVisibilityPolicy"/>.</summary>
+        public string VisibilityPolicy
         {
             get => IPdfDictExt.GetName(m_PdfObject, PdfName.Std.P, "AnyOn");
             set => IPdfDictExt.SetName(m_PdfObject, PdfName.Std.P, value, "AnyOn");
         }
+
+        /// <summary>Takes the group out of the membership's groups.</summary>
+        public void RemoveGroup(OptionalContentGroup group) => Groups.Remove(group);
 
         /// <summary>Whether the membership is visible when each group's visibility is given by isGroupOn.</summary>
         public bool IsVisible(Func<OptionalContentGroup, bool> isGroupOn)
@@ -125,7 +128,7 @@ namespace GrapeCity.Documents.Pdf.Layers
             {
                 return true;
             }
-            switch (Policy)
+            switch (VisibilityPolicy)
             {
                 case "AllOn": return on == count;
                 case "AnyOff": return on < count;

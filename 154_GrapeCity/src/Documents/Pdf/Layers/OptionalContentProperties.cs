@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Pdf.Layers
                 case LayerInitialViewState.Never:
                     break;
 
-                case LayerInitialViewState.AlwaysVisible:
+                case LayerInitialViewState.Always:
                     // Clearing View removes the ViewState, so GetLayerInitialViewState returns
                     // VisibleWhenOn for this layer from then on.
                     layer.Usage.View = null;
@@ -510,7 +510,7 @@ namespace GrapeCity.Documents.Pdf.Layers
                 case LayerPrintState.Never:
                     break;
 
-                case LayerPrintState.AlwaysPrint:
+                case LayerPrintState.Always:
                     layer.Usage.Print = null;
                     if (app != null)
                     {
@@ -612,7 +612,7 @@ namespace GrapeCity.Documents.Pdf.Layers
                 case LayerExportState.Never:
                     break;
 
-                case LayerExportState.AlwaysExport:
+                case LayerExportState.Always:
                     layer.Usage.Export = null;
                     if (app != null)
                     {

@@ -86,7 +86,7 @@ internal abstract class TagPropsBase : TagBase
 
     private protected override void WriteProperties(ContentWriter writer)
     {
-        writer.AddDictEntries(props, args: Array.Empty<PdfName>());
+        writer.AddDictEntries(props, propsToSkip: Array.Empty<PdfName>());
     }
 
     public override bool HasProperties

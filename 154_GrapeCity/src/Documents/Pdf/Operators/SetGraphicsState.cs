@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Pdf.Operators
         string str1 = string.Format("Set Graphics State to [{0}]", (object)this.DictName);
         if (this.GraphicsStateResource != null)
         {
-          int? objId = this.GraphicsStateResource.ObjID;
+          int? objId = this.GraphicsStateResource.ObjID.ID;
           string str2 = str1 + string.Format(" PDF ID: [{0}]", (object)objId);
           if (this.GraphicsStateResource.SoftMask != null)
           {

@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Pdf.Operators
                         GlyphPosition textInfoItem2 = showTextBase.Font[i];
                         if (textInfoItem.Glyph != null && textInfoItem2.Glyph != null)
                         {
-                            if (textInfoItem.Glyph.Code != textInfoItem2.Glyph.Code)
+                            if (textInfoItem.Glyph.CharCode != textInfoItem2.Glyph.CharCode)
                                 return false;
                         }
                         else if (textInfoItem.Glyph == null && textInfoItem2.Glyph == null)
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Pdf.Operators
             for (int i = 0; i < fontInfo.Count; i++)
             {
                 GlyphPosition charItem = fontInfo[i];
-                var box = charItem.Glyph?.Bounds ?? RectangleF.Empty;
+                var box = charItem.Glyph?.GlyphBounds ?? RectangleF.Empty;
 
                 PointF newPoint;
                 float newPointY;

@@ -166,8 +166,12 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			CoefDuplicateTokens = options.CoefDuplicateTokens;
 			CoefHorzOverlay = options.CoefHorzOverlay;
 			CoefVertOverlay = options.CoefVertOverlay;
-			AllowMerge = options.AllowMerge;
-			AllowSplit = options.AllowSplit;
+			// Only content map options carry the merge and split switches.
+			if (options is ContentMapOptions contentMapOptions)
+			{
+				AllowMerge = contentMapOptions.AllowMerge;
+				AllowSplit = contentMapOptions.AllowSplit;
+			}
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
     private const float DefaultRowThreshold = 1.0f;
     private const float DefaultColThreshold = 1.0f;
 
-    internal override void CopySettings(CopyContext from)
+    internal override void CopySettings(IAnalysisOptions from)
     {
       base.CopySettings(from);
 

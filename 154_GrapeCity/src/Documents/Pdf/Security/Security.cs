@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Pdf.Security
         /// <summary>
         /// Tells whether encrypted PDF document was decrypted and authenticated successfully.
         /// </summary>
-        public DecryptionStatus DecryptionStatus => Status;
+        public DecryptionStatus DecryptionStatus { get => Status; internal set => Status = value; }
 
         // The names the parser and the writer use: a() resets, b and c are the decrypting and
         // encrypting handlers, d (DecryptStatus) the decryption status.

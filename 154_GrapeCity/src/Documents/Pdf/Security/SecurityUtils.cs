@@ -18,6 +18,8 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using OID = GrapeCity.Documents.Pdf.Security.OID;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
+using X509Extension = Org.BouncyCastle.Asn1.X509.X509Extension;
+using Sha1Digest = Org.BouncyCastle.Crypto.Digests.Sha1Digest;
 using GrapeCity.Documents.Pdf;
 using Org.BouncyCastle.Tsp;
 
@@ -340,7 +342,7 @@ namespace GrapeCity.Documents.Pdf.Security
                 var ocspResp = getOcspResp(certificate, issuerCert, url);
                 if (ocspResp == null)
                     return null;
-                if (ocspResp.Status != OcspRespGenerator.Successful)
+                if (ocspResp.Status != OcspRespStatus.Successful)
                     return null;
                 var brespObject = (BasicOcspResp)ocspResp.GetResponseObject();
                 return brespObject;

@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Pdf.Security
 		internal static PdfDict CreateLockedFieldsDict(SignatureLockedFields lockFields)
 		{
 			var r = new PdfDict();
-			r.Set(PdfName.Std.V, PdfName.Std._1_2);
+			r.Set(PdfName.Std.V, PdfName.Std.Version1_2);
 			// With null input, only the version entry is written.
 			if (lockFields != null)
 			{
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Pdf.Security
 		internal static PdfDict CreatePermissionsDict(AccessPermissions permissions)
 		{
 			var r = new PdfDict();
-			r.Set(PdfName.Std.V, PdfName.Std._1_2);
+			r.Set(PdfName.Std.V, PdfName.Std.Version1_2);
 			r.Set(PdfName.Std.P, new PdfNumber((int)permissions));
 			return r;
 		}
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Pdf.Security
 			// The bytes covered by the stored ranges are read from the incremental source in
 			// 8192-byte chunks and fed to the parser. The loop stops on the first read that
 			// returns no data.
-			using var ranged = new ByteRangeStream(doc.IncrementalSource.Stream, ByteRanges);
+			using var ranged = new ByteRangeStream(doc.IncrementalSource.Source, ByteRanges);
 			byte[] buf = new byte[8192];
 			while (true)
 			{

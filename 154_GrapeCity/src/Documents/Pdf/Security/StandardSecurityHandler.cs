@@ -428,13 +428,13 @@ namespace GrapeCity.Documents.Pdf.Security
             if ((m_PasswordMatches & (PasswordMatches.UserPasswordMatch | PasswordMatches.OwnerPasswordMatch)) == 0 ||
                 (m_PasswordMatches == (PasswordMatches.OwnerPasswordEmpty | PasswordMatches.OwnerPasswordMatch)))
             {
-                return AccessType.InvalidPassword;
+                return GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword;
             }
 
             if ((m_PasswordMatches & PasswordMatches.OwnerPasswordMatch) != 0)
-                return AccessType.Owner;
+                return GrapeCity.Documents.Pdf.Security.AccessType.Owner;
 
-            return AccessType.User;
+            return GrapeCity.Documents.Pdf.Security.AccessType.User;
         }
 
         private protected virtual void ComputeEncryptionValues(EldeRaDocument document)
@@ -538,7 +538,7 @@ namespace GrapeCity.Documents.Pdf.Security
 
             m_AccessType = GetAccessType();
 
-            if (m_AccessType == AccessType.InvalidPassword)
+            if (m_AccessType == GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword)
             {
                 ReportPasswordFailure(document, options);
                 return false;

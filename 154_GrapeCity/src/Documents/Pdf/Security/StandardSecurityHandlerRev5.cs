@@ -152,7 +152,8 @@ namespace GrapeCity.Documents.Pdf.Security
         return source;
 
       var res = new byte[n];
-      RandomNumberGenerator.Fill(res);
+      using (var rng = RandomNumberGenerator.Create())
+        rng.GetBytes(res);
       return res;
     }
 
@@ -255,7 +256,7 @@ namespace GrapeCity.Documents.Pdf.Security
 
       m_AccessType = GetAccessType();
 
-      if (m_AccessType == AccessType.InvalidPassword)
+      if (m_AccessType == GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword)
       {
         ReportPasswordFailure(doc, options);
         return false;
@@ -266,7 +267,7 @@ namespace GrapeCity.Documents.Pdf.Security
 
       byte[] intermediateKey;
 
-      if (m_AccessType == AccessType.Owner)
+      if (m_AccessType == GrapeCity.Documents.Pdf.Security.AccessType.Owner)
       {
         byte[] tmp;
         using (var sha = SHA256.Create())

@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Pdf.Security
 				}
 			}
 			m_AccessType = GetAccessType();
-			if (m_AccessType == AccessType.InvalidPassword)
+			if (m_AccessType == GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword)
 			{
 				StandardSecurityHandler.ReportPasswordFailure(doc, options);
 				return false;

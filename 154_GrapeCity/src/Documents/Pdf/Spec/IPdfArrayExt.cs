@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// Checks successive elements of lists for reference equality and <see cref="IPdfObjectExt.IsContentEqual"/>.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public static bool IsContentEqual(IList<IPdfObject> v1, IList<IPdfObject> v2, bool resolveReferences)
+    public static bool IsContentEqual(this IList<IPdfObject> v1, IList<IPdfObject> v2, bool resolveReferences)
     {
       // Two null lists count as equal; a null and a non-null list do not.
       if (v1 == null)
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// True when the array was edited, or when any reference, indirect item or nested content
     /// belongs to another document and must be rewritten.
     /// </summary>
-    internal static bool NeedsRewrite(IPdfArray a, EldeRaDocument doc)
+    internal static bool NeedsRewrite(this IPdfArray a, EldeRaDocument doc)
     {
       if (a.Changed)
         return true;
@@ -478,7 +478,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         return false;
 
       // Example: [100 50 10 200] gives left 10, right 100, bottom 50, top 200.
-      if (v0.Number.Real < v2.Number.Real)
+      if (v0.Number.Amount < v2.Number.Amount)
       {
         left = v0;
         right = v2;
@@ -489,7 +489,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         right = v0;
       }
 
-      if (v3.Number.Real < v1.Number.Real)
+      if (v3.Number.Amount < v1.Number.Amount)
       {
         top = v1;
         bottom = v3;

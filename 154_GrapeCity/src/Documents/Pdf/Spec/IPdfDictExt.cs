@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		}
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		public static bool IsContentEqual(System.Collections.Generic.IDictionary<PdfName, IPdfObject> v1, System.Collections.Generic.IDictionary<PdfName, IPdfObject> v2, bool resolveReferences)
+		public static bool IsContentEqual(this System.Collections.Generic.IDictionary<PdfName, IPdfObject> v1, System.Collections.Generic.IDictionary<PdfName, IPdfObject> v2, bool resolveReferences)
 		{
 			if (v1 == null)
 			{
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// indirect object owned by another document. DocID int.MaxValue counts as belonging to no
 		/// document and is ignored. Direct values are checked for nested content changes.
 		/// </summary>
-		internal static bool HasExternalChanges(IPdfDict dict, EldeRaDocument doc)
+		internal static bool HasExternalChanges(this IPdfDict dict, EldeRaDocument doc)
 		{
 			if (dict.Changed)
 			{
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 				// null value always removes the key.
 				if (val.HasValue == def.HasValue ? val.HasValue ? val.GetValueOrDefault() != def.GetValueOrDefault() : false : true)
 				{
-					str = value.Value.Value.String;
+					str = value.Value.Value;
 				}
 			}
 

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         /// Resets the change tracking for doc first, then flags the object as loaded and its ID as
         /// read rather than generated.
         /// </summary>
-        internal static void MarkLoaded(IPdfObject pdfObj, EldeRaDocument doc)
+        internal static void MarkLoaded(this IPdfObject pdfObj, EldeRaDocument doc)
         {
             pdfObj.ResetContentChanged(doc);
             pdfObj.WasLoaded = true;
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal static void WriteObject(IPdfObject obj, PdfDocStreamWriter writer, bool addNewLine)
+        internal static void WriteObject(this IPdfObject obj, PdfDocStreamWriter writer, bool addNewLine)
         {
             // The type-name comment goes out before BeginObj, so it lands outside the object body.
             if (writer.Doc.WriteComments)
@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         /// Picks the indirect wrapper by the concrete runtime type. Any other implementation,
         /// including null, throws InvalidOperationException.
         /// </summary>
-        internal static PdfIndirectObjectBase WrapAsIndirect(IPdfObject? v)
+        internal static PdfIndirectObjectBase WrapAsIndirect(this IPdfObject? v)
         {
             PdfArray? arr = v as PdfArray;
             if (arr != null)

@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Pdf.Spec
       foreach (var item in strings)
       {
         if (!skipEmpty || !String.IsNullOrEmpty(item))
-          ret.Add(item.PdfStringFromString());
+          ret.Add(PdfString.FromString(item));
       }
       return ret;
     }
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Pdf.Spec
       foreach (var item in strings)
       {
         if (!skipEmpty || !String.IsNullOrEmpty(item))
-          ret.Add(item.PdfNameFromString());
+          ret.Add(PdfName.GetOrCreate(item));
       }
       return ret;
     }

@@ -38,6 +38,9 @@ namespace GrapeCity.Documents.Pdf.Spec
 
         public override string ToString() => text ?? string.Empty;
 
+        /// <summary>The date in the given DateTime format; the PDF string itself when it is not a valid date.</summary>
+        public string ToString(string format) => DateTime?.ToString(format) ?? ToString();
+
         public static explicit operator PdfDateTime(DateTime value) => new PdfDateTime(value);
 
         public static explicit operator PdfDateTime(DateTimeOffset value) => new PdfDateTime(value);

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     {
       // Name bytes are turned into a string one byte per character, so no text encoding is
       // applied.
-      return BitFlags.ToAsciiString(pnm.Name.Bytes);
+      return BitFlags.ToAsciiString(pnm.Name.Data2);
     }
 
     public static bool IsNullOrEmpty(this IPdfName pnm)

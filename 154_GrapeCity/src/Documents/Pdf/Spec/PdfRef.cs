@@ -79,8 +79,8 @@ namespace GrapeCity.Documents.Pdf.Spec
                     {
                         DirectObjectEntry clonedXrefEntry = mergeData.Doc.PageTreeStateValue.CreateEntry(clonedObjValue);
                         clonedXrefEntry.Resolved = cachedClonedObj;
-                        clonedObjValue.ObjID = clonedXrefEntry.ID;   // so that we could write a reference later
-                        clonedObj = new PdfRef(mergeData.Doc, clonedXrefEntry.ID);
+                        clonedObjValue.ObjID = clonedXrefEntry.ObjectId;   // so that we could write a reference later
+                        clonedObj = new PdfRef(mergeData.Doc, clonedXrefEntry.ObjectId);
                     }
                 }
             }
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool TryResolve<T>(this IPdfRef pr, out T value, bool addWarning) where T : IPdfObject
+        public static bool TryResolve<T>(this IPdfRef pr, out T value, bool addWarning = true) where T : IPdfObject
         {
             bool isNull;
             return TryResolve<T>(pr, out value, out isNull, addWarning);

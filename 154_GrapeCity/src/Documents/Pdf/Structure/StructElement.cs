@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                 // Keeps the root's ID tree key in step with the new ID; a null value throws here
                 // while the element is in a tree.
                 if (root != null)
-                    root.idTree.SetActualKey(value.String, this);
+                    root.idTree.InsertElement(value.String, this);
                 m_PdfObject.Set(PdfName.Std.ID, value);
             }
         }

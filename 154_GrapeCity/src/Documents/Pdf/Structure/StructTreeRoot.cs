@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Pdf.Structure
       {
         foreach (var kid in kids)
         {
-          if (kid == null || !visitedKids.Add(kid.Ref.ObjID))
+          if (kid == null || !visitedKids.Add(kid.Ref.ObjID.ID))
             continue;
           if (kid.TryResolve<IPdfDict>(out IPdfDict kidDict, true))
             LoadStructParentTree(kidDict, visitedKids);

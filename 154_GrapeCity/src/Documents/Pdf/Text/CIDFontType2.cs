@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Pdf.Text
           m_PdfObject,
           PdfName.Std.CIDToRENREVOMap,
           null,
-          CidToRenrevoMap.Create);
+          CidToRenrevoMap.Wrap);
       }
 
       set

@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Pdf.Text
         {
             if (ToUnicode != null)
             {
-                if (ToUnicode.TryGetPdfCode(unicode, out pdfCode, out pdfCodeLength))
+                if (ToUnicode.TryEncode(unicode, out pdfCode, out pdfCodeLength))
                     return true;
             }
 

@@ -595,6 +595,9 @@ namespace GrapeCity.Documents.Pdf.Text
 
 			private Dictionary<uint, GlyphInfo2> glyphCache = new Dictionary<uint, GlyphInfo2>();
 
+			/// <summary>The glyphs worked out so far, by character code.</summary>
+			internal Dictionary<uint, GlyphInfo2> GlyphMap => glyphCache;
+
 			public FontRenderer(Font ownerFont)
 			{
 				OwnerFont = ownerFont;

@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 {
                     // A CFF table from the handler is only used for CIDFontType0; otherwise the
                     // handler's font is drawn through the OpenType path.
-                    if (fontHandler.Writer is FontHandlerWrapper wrapper && wrapper.a is { } cff)
+                    if (fontHandler.Writer is FontHandlerWrapper wrapper && wrapper.Font is { } cff)
                     {
                         return UsesVerticalLayout ? new VerticalCffGlyphs(this, cff) : new HorizontalCffGlyphs(this, cff);
                     }
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 var glyph = new GlyphInfo2();
                 glyph.CharCode = code;
                 // GlyphId holds the CID here, not a font glyph index; subclasses convert it.
-                glyph.GlyphId = ft.GetPdfCode(code);
+                glyph.GlyphId = (ushort)ft.GetPdfCode(code);
                 var descendant = ft.DescendantFont;
                 if (descendant != null)
                 {
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     {
                         // A CID absent from W2 gets the DW2 default with a horizontal origin of
                         // 500, that is half the em.
-                        dp = new CIDFont.WidthVector(f.defaultVerticalMetrics.a, 500f, f.defaultVerticalMetrics.b);
+                        dp = new CIDFont.WidthVector(f.defaultVerticalMetrics.Vy, 500f, f.defaultVerticalMetrics.Vx);
                     }
                     glyph.VerticalAdvance = dp.W1y / 1000f;
                     glyph.VerticalOrigin = dp.Vx / 1000f;
@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 {
                     // Without Unicode, the raw code is used as the glyph index only if that glyf
                     // entry exists; otherwise a space glyph is drawn.
-                    if (ftbl!.GlyfData is { } && code < ftbl.GlyfData.g.Length && ftbl.GlyfData.g[(int)code] is { })
+                    if (ftbl!.GlyfData is { } && code < ftbl.GlyfData.Glyphs.Length && ftbl.GlyfData.Glyphs[(int)code] is { })
                     {
                         glyph.GlyphFlags = (ushort)code;
                     }
@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 // A CIDToRENREVOMap on a CIDFontType2 translates CID to glyph index; without it the
                 // CID is used directly, truncated to 16 bits.
                 return ((FontType0)OwnerFont).DescendantFont is CIDFontType2 cidType2 && cidType2.RenrevoMap is { } map
-                    ? map.bq(glyph.GlyphId)
+                    ? map.MapCode(glyph.GlyphId)
                     : (ushort)glyph.GlyphId;
             }
 

@@ -10,6 +10,9 @@ namespace GrapeCity.Documents.Pdf.TextMap
         Page Page { get; }
 
         IReadOnlyList<ITextRun> Runs { get; }
+
+        /// <summary>The paragraph's text.</summary>
+        string GetText();
     }
 
     /// <summary>A run of text with the same attributes in a paragraph.</summary>

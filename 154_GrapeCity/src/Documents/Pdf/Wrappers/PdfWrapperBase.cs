@@ -58,6 +58,14 @@ namespace GrapeCity.Documents.Pdf.Wrappers
             PdfObject.Write(wr);
         }
 
+        /// <summary>Writes the wrapped object as an indirect object, after a comment naming the wrapper when asked for and the document writes comments.</summary>
+        internal void WriteObject(PdfDocStreamWriter wr, bool comment)
+        {
+            if (comment && wr.Doc.WriteComments)
+                wr.WriteComment(GetType().Name);
+            PdfObject.WriteIndirectObject(wr);
+        }
+
         internal virtual void WriteIndirectObject(PdfDocStreamWriter wr)
         {
             if (wr.Doc.WriteComments)

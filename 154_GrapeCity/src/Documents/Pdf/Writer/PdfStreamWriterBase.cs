@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Pdf.Writer
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private protected void WriteNameToken(PdfName value)
         {
-            WriteNameBytes(value.Bytes);
+            WriteNameBytes(value.Data2);
         }
 
         /// <summary>
@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.Pdf.Writer
 			{
 			    WriteDelim();
 			}
-			WriteNameBytes(propName.Bytes);
+			WriteNameBytes(propName.Data2);
 			if (!AvoidDelimiterIfPossible)
 			{
 			    WriteByte(0x20);
@@ -883,7 +883,7 @@ namespace GrapeCity.Documents.Pdf.Writer
 			{
 			    WriteDelim();
 			}
-			WriteNameBytes(propName.Bytes);
+			WriteNameBytes(propName.Data2);
             if (AvoidDelimiterIfPossible)
             {
                 NeedDelimiter = true;

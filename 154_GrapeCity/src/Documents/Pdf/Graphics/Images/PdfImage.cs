@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             get
             {
                 return m_PdfObject.GetInt(
-                    PdfName.Std.BitsPerComponent);
+                    PdfName.Std.BitsPerComponent, 0);
             }
         }
         
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         {
             get
             {
-                return m_PdfObject.GetInt(PdfName.Std.Width);
+                return m_PdfObject.GetInt(PdfName.Std.Width, 0);
             }
         }
         
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         {
             get
             {
-                return m_PdfObject.GetInt(PdfName.Std.Height);
+                return m_PdfObject.GetInt(PdfName.Std.Height, 0);
             }
         }
         

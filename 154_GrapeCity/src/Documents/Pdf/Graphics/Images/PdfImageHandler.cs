@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         /// </summary>
         private void WriteMask(PdfDocStreamWriter writer, int pdfObjId, byte[] buf)
         {
-            writer.BeginObj(pdfObjId, "Mask Image");
+            writer.BeginObj(pdfObjId, "Mask Image", false);
             writer.BeginDict();
 
             using (var ms = new System.IO.MemoryStream(buf))
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             // conversion.
             if (_drawingImage is GrapeCity.Documents.OpenType.IJpegEncodable img)
             {
-                jpgStream = img.fy(Doc.ImageOptions.JpegQuality);
+                jpgStream = img.ToStream(Doc.ImageOptions.JpegQuality);
             }
             else
             {

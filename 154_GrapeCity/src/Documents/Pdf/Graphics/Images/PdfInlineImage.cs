@@ -80,8 +80,8 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             // Filter may be given as Filter or its abbreviation F; the last entry is the outermost
             // encoding applied to the data.
             PdfName[] filterNames;
-            if (!m_PdfObject.TryGetNameArray(PdfName.Std.Filter, out filterNames, dereference: true))
-                m_PdfObject.TryGetNameArray(PdfName.Std.F, out filterNames, dereference: true);
+            if (!m_PdfObject.TryGetNameArray(PdfName.Std.Filter, out filterNames, true))
+                m_PdfObject.TryGetNameArray(PdfName.Std.F, out filterNames, true);
             if (filterNames != null && filterNames.Length > 0)
             {
                 var name = filterNames[filterNames.Length - 1];
@@ -139,8 +139,8 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         internal global::GrapeCity.Documents.Core.GroupKind ResolveColorSpace()
         {
             IPdfObject csOb;
-            if (!m_PdfObject.TryGet(PdfName.Std.ColorSpace, out csOb, dereference: true))
-                if (!m_PdfObject.TryGet(PdfName.Std.CS, out csOb, dereference: true))
+            if (!m_PdfObject.TryGet(PdfName.Std.ColorSpace, out csOb, true))
+                if (!m_PdfObject.TryGet(PdfName.Std.CS, out csOb, true))
                     return null;
 
             if (csOb is IPdfName csName)
