@@ -1,13 +1,13 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Single nullable FillFormat slot with no defaults.
+/// Single nullable PercentValue slot with no defaults.
 /// </summary>
 internal class AxisFormat
 {
-  private FillFormat style;
+  private PercentValue style;
 
-  public FillFormat Style
+  public PercentValue Style
   {
     get => this.style;
     set => this.style = value;

@@ -1,13 +1,13 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Single nullable FillFormat slot with no defaults.
+/// Single nullable PercentValue slot with no defaults.
 /// </summary>
 internal class BorderFormat
 {
-  private FillFormat stroke;
+  private PercentValue stroke;
 
-  public FillFormat Stroke
+  public PercentValue Stroke
   {
     get => this.stroke;
     set => this.stroke = value;

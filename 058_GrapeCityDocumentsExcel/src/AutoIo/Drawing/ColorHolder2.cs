@@ -1,12 +1,12 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing
 {
     /// <summary>
-    /// Wrapper that only carries a FillFormat; Color may be null.
+    /// Wrapper that only carries a PercentValue; Color may be null.
     /// </summary>
     internal class ColorHolder2
     {
-        private FillFormat color;
-        public FillFormat Color
+        private PercentValue color;
+        public PercentValue Color
           {
             get
             {

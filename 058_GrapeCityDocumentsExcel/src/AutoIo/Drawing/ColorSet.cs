@@ -8,13 +8,13 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class ColorSet
     {
-        private FillFormat fill;
+        private PercentValue fill;
 
-        private FillFormat line;
+        private PercentValue line;
 
-        private FillFormat effect;
+        private PercentValue effect;
 
-        public FillFormat Fill
+        public PercentValue Fill
         {
             get
             {
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Line
+        public PercentValue Line
         {
             get
             {
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Effect
+        public PercentValue Effect
         {
             get
             {

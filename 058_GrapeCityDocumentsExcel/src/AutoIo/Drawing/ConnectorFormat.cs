@@ -1,12 +1,12 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Start and End have different types, IntegerValue and FillFormat, so they are not interchangeable.
+/// Start and End have different types, IntegerValue and PercentValue, so they are not interchangeable.
 /// </summary>
 internal class ConnectorFormat
 {
   private IntegerValue start;
-  private FillFormat end;
+  private PercentValue end;
 
   public IntegerValue Start
   {
@@ -14,7 +14,7 @@ internal class ConnectorFormat
     set => this.start = value;
   }
 
-  public FillFormat End
+  public PercentValue End
   {
     get => this.end;
     set => this.end = value;

@@ -14,7 +14,7 @@ internal class DataPoint
     /// <summary>
     /// Reading never allocates; an unset fill returns null.
     /// </summary>
-    public FillFormat Fill
+    public PercentValue Fill
     {
         get
         {

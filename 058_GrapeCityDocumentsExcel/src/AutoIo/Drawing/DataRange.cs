@@ -7,11 +7,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class DataRange
     {
-        private FillFormat minimum;
+        private PercentValue minimum;
 
-        private FillFormat maximum;
+        private PercentValue maximum;
 
-        public FillFormat Minimum
+        public PercentValue Minimum
         {
             get
             {
@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Maximum
+        public PercentValue Maximum
         {
             get
             {

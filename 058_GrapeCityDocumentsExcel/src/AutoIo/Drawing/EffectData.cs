@@ -7,9 +7,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class EffectData
     {
-        private FillFormat color;
+        private PercentValue color;
 
-        public FillFormat Color
+        public PercentValue Color
         {
             get
             {

@@ -6,11 +6,11 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class EmphasisInfo
 {
-    private FillFormat bold;
+    private PercentValue bold;
 
-    private FillFormat italic;
+    private PercentValue italic;
 
-    public FillFormat Bold
+    public PercentValue Bold
     {
         get
         {
@@ -22,7 +22,7 @@ internal class EmphasisInfo
         }
     }
 
-    public FillFormat Italic
+    public PercentValue Italic
     {
         get
         {

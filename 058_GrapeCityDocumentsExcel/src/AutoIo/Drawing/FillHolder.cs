@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class FillHolder
 {
-    private FillFormat fill;
+    private PercentValue fill;
 
-    public FillFormat Fill
+    public PercentValue Fill
     {
         get
         {

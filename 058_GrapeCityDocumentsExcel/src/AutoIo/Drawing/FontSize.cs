@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class FontSize
 {
-    private FillFormat value;
+    private PercentValue value;
 
-    public FillFormat Value
+    public PercentValue Value
     {
         get
         {

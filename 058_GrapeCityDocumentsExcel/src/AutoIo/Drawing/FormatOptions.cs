@@ -7,15 +7,15 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class FormatOptions
 {
-    private FillFormat body;
+    private PercentValue body;
 
-    private FillFormat outline;
+    private PercentValue outline;
 
-    private FillFormat effects;
+    private PercentValue effects;
 
-    private FillFormat background;
+    private PercentValue background;
 
-    public FillFormat Body
+    public PercentValue Body
     {
         get
         {
@@ -27,7 +27,7 @@ internal class FormatOptions
         }
     }
 
-    public FillFormat Outline
+    public PercentValue Outline
     {
         get
         {
@@ -39,7 +39,7 @@ internal class FormatOptions
         }
     }
 
-    public FillFormat Effects
+    public PercentValue Effects
     {
         get
         {
@@ -51,7 +51,7 @@ internal class FormatOptions
         }
     }
 
-    public FillFormat Background
+    public PercentValue Background
     {
         get
         {

@@ -1,25 +1,25 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Six independent nullable slots: two FillFormat values and four IntegerValue values, none created by
+/// Six independent nullable slots: two PercentValue values and four IntegerValue values, none created by
 /// default.
 /// </summary>
 internal class GroupFormat2
 {
-  private FillFormat fill;
-  private FillFormat line;
+  private PercentValue fill;
+  private PercentValue line;
   private IntegerValue shadow;
   private IntegerValue glow;
   private IntegerValue outline;
   private IntegerValue effects;
 
-  public FillFormat Fill
+  public PercentValue Fill
   {
     get => this.fill;
     set => this.fill = value;
   }
 
-  public FillFormat Line
+  public PercentValue Line
   {
     get => this.line;
     set => this.line = value;

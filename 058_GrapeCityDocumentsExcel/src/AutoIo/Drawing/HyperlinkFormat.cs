@@ -1,20 +1,20 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Address and Target are both FillFormat references and start null.
+/// Address and Target are both PercentValue references and start null.
 /// </summary>
 internal class HyperlinkFormat
 {
-  private FillFormat address;
-  private FillFormat target;
+  private PercentValue address;
+  private PercentValue target;
 
-  public FillFormat Address
+  public PercentValue Address
   {
     get => this.address;
     set => this.address = value;
   }
 
-  public FillFormat Target
+  public PercentValue Target
   {
     get => this.target;
     set => this.target = value;

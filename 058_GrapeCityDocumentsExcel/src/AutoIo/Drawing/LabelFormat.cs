@@ -1,13 +1,13 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Single nullable FillFormat slot with no defaults.
+/// Single nullable PercentValue slot with no defaults.
 /// </summary>
 internal class LabelFormat
 {
-  private FillFormat font;
+  private PercentValue font;
 
-  public FillFormat Font
+  public PercentValue Font
   {
     get => this.font;
     set => this.font = value;

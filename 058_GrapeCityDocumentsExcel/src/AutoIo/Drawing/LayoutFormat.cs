@@ -1,13 +1,13 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Width and Height are separate FillFormat references, and Area is a IntegerValue; all start null.
+/// Width and Height are separate PercentValue references, and Area is a IntegerValue; all start null.
 /// </summary>
 internal class LayoutFormat
 {
   private IntegerValue area;
-  private FillFormat width;
-  private FillFormat height;
+  private PercentValue width;
+  private PercentValue height;
 
   public IntegerValue Area
   {
@@ -15,13 +15,13 @@ internal class LayoutFormat
     set => this.area = value;
   }
 
-  public FillFormat Width
+  public PercentValue Width
   {
     get => this.width;
     set => this.width = value;
   }
 
-  public FillFormat Height
+  public PercentValue Height
   {
     get => this.height;
     set => this.height = value;

@@ -10,9 +10,9 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     {
         private IntegerValue color;
 
-        private FillFormat fill;
+        private PercentValue fill;
 
-        private FillFormat line;
+        private PercentValue line;
 
         public IntegerValue Color
         {
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Fill
+        public PercentValue Fill
         {
             get
             {
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Line
+        public PercentValue Line
         {
             get
             {

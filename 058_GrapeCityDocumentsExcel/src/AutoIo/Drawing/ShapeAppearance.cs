@@ -8,13 +8,13 @@ internal class ShapeAppearance
 {
 	private IntegerValue fill;
 
-	private FillFormat outline;
+	private PercentValue outline;
 
-	private FillFormat shadow;
+	private PercentValue shadow;
 
-	private FillFormat glow;
+	private PercentValue glow;
 
-	private FillFormat softEdge;
+	private PercentValue softEdge;
 
 	private IntegerValue reflection;
 
@@ -22,9 +22,9 @@ internal class ShapeAppearance
 
 	private IntegerValue scene;
 
-	private FillFormat texture;
+	private PercentValue texture;
 
-	private FillFormat pattern;
+	private PercentValue pattern;
 
 	private IntegerValue effect;
 
@@ -50,10 +50,10 @@ internal class ShapeAppearance
 	}
 
 	/// <summary>
-	/// Outline, shadow, glow, soft edge, texture and pattern take a FillFormat, while the others
+	/// Outline, shadow, glow, soft edge, texture and pattern take a PercentValue, while the others
 	/// take a IntegerValue, so the two kinds cannot be swapped between slots.
 	/// </summary>
-	public FillFormat Outline
+	public PercentValue Outline
 	{
 		get
 		{
@@ -65,7 +65,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Shadow
+	public PercentValue Shadow
 	{
 		get
 		{
@@ -77,7 +77,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Glow
+	public PercentValue Glow
 	{
 		get
 		{
@@ -89,7 +89,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat SoftEdge
+	public PercentValue SoftEdge
 	{
 		get
 		{
@@ -137,7 +137,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Texture
+	public PercentValue Texture
 	{
 		get
 		{
@@ -149,7 +149,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Pattern
+	public PercentValue Pattern
 	{
 		get
 		{

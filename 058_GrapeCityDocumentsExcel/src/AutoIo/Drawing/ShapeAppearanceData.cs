@@ -12,9 +12,9 @@ internal class ShapeAppearanceData
 
 	private IntegerValue tertiaryFill;
 
-	private FillFormat lineStyle;
+	private PercentValue lineStyle;
 
-	private FillFormat dashStyle;
+	private PercentValue dashStyle;
 
 	private IntegerValue shadowColor;
 
@@ -60,7 +60,7 @@ internal class ShapeAppearanceData
 		}
 	}
 
-	public FillFormat LineStyle
+	public PercentValue LineStyle
 	{
 		get
 		{
@@ -72,7 +72,7 @@ internal class ShapeAppearanceData
 		}
 	}
 
-	public FillFormat DashStyle
+	public PercentValue DashStyle
 	{
 		get
 		{

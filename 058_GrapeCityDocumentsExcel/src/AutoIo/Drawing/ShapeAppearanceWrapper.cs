@@ -64,7 +64,7 @@ internal class ShapeAppearanceWrapper
 		}
 	}
 
-	public FillFormat LineStyle
+	public PercentValue LineStyle
 	{
 		get
 		{
@@ -80,7 +80,7 @@ internal class ShapeAppearanceWrapper
 		}
 	}
 
-	public FillFormat DashStyle
+	public PercentValue DashStyle
 	{
 		get
 		{

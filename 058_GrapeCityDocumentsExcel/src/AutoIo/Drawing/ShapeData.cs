@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// Format, Layout and the four LabelText2 members are separate references; one instance may be
     /// assigned to several.
     /// </summary>
-    private FillFormat _Format;
+    private PercentValue _Format;
     private ShapeProperties3 _Layout;
     private LabelText2 _Label;
     private LabelText2 _Subtitle;
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public FillFormat Format
+    public PercentValue Format
     {
       get
       {

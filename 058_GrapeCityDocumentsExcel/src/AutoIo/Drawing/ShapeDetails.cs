@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public FillFormat Format
+    public PercentValue Format
     {
       get
       {

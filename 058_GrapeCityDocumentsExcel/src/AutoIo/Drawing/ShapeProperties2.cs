@@ -10,9 +10,9 @@ internal class ShapeProperties2
 
     private IntegerValue secondary;
 
-    private FillFormat fill;
+    private PercentValue fill;
 
-    private FillFormat stroke;
+    private PercentValue stroke;
 
     private string name;
 
@@ -46,7 +46,7 @@ internal class ShapeProperties2
         }
     }
 
-    public FillFormat Fill
+    public PercentValue Fill
     {
         get
         {
@@ -58,7 +58,7 @@ internal class ShapeProperties2
         }
     }
 
-    public FillFormat Stroke
+    public PercentValue Stroke
     {
         get
         {

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
         private string title;
         private string subtitle;
         private string caption;
-        private FillFormat border;
+        private PercentValue border;
         private ShapeProperties3 font;
         /// <summary>
         /// Top, Left, Width and Height are stored independently; nothing here keeps them consistent
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.caption = value;
             }
         }
-        public FillFormat Border
+        public PercentValue Border
           {
             get
             {

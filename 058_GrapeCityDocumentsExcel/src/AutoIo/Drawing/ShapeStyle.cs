@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
         /// Reads null while the ColorSet is unset. The first write to Fill, Line or Effect creates
         /// it.
         /// </summary>
-        public FillFormat Fill
+        public PercentValue Fill
         {
             get
             {
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Line
+        public PercentValue Line
         {
             get
             {
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Effect
+        public PercentValue Effect
         {
             get
             {

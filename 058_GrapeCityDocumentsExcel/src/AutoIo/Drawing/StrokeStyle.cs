@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     {
         private string name;
         private IntegerValue brush;
-        private FillFormat pen;
+        private PercentValue pen;
         private ThreeColorScheme effects;
         public string Name
           {
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.brush = value;
             }
         }
-        public FillFormat Pen
+        public PercentValue Pen
           {
             get
             {
