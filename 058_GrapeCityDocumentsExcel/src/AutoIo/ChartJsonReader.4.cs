@@ -4,6 +4,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     using Newtonsoft.Json;
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     using GrapeCity.Documents.Excel;
+    using ShapeInfo = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo;
     internal partial class ChartJsonReader
     {
         /// <summary>

@@ -5,6 +5,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     using Newtonsoft.Json;
     using GrapeCity.Documents.Excel.AutoIo.Styles;
     using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
+    using StyleEntry = GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleEntry;
 
     internal partial class StyleJsonReader2
     {

@@ -32,8 +32,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // should be handled by readers.
                 a.AddToken(JTokenType.Array).Many<EmptyOptions>((Expression<Func<ConditionalSpec, IReadOnlyList<EmptyOptions>>>)(e => e.Ranges));
                 // bool? and double? let an absent value be told apart from false or 0.
-                a.AddToken(JTokenType.Boolean).Required<bool?>((Expression<Func<ConditionalSpec, bool?>>)(e => e.IsEnabled));
-                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<ConditionalSpec, double?>>)(e => e.Value));
+                a.AddToken(JTokenType.Boolean).Required<bool?>((Expression<Func<ConditionalSpec, bool?>>)(e => e.Flag));
+                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<ConditionalSpec, double?>>)(e => e.Threshold));
             }
 
             internal void MapImageSizeMembers(MemberListBuilder<PointPair> a)

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     /// No default is set, so a reader must expect null here as well as an empty string.
     /// </summary>
     private string _name;
-    private IReadOnlyList<TokenValue> _shapes;
+    private IReadOnlyList<IntegerValue> _shapes;
 
     public string Name
     {
@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     /// The list is stored as passed in, so later changes by the caller to the same list object show
     /// through this property.
     /// </summary>
-    public IReadOnlyList<TokenValue> Shapes
+    public IReadOnlyList<IntegerValue> Shapes
     {
       get
       {
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
   internal class ShapeCollection
   {
     private string _name;
-    private IReadOnlyList<TokenValue> _shapes;
+    private IReadOnlyList<IntegerValue> _shapes;
 
     public string Name
     {
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
       }
     }
 
-    public IReadOnlyList<TokenValue> Shapes
+    public IReadOnlyList<IntegerValue> Shapes
     {
       get
       {
@@ -1185,7 +1185,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
   /// A token value that also carries a raw JSON token. The token is kept as given and never cloned
   /// here.
   /// </summary>
-  internal class JsonShapeItem : TokenValue
+  internal class JsonShapeItem : IntegerValue
   {
     private JToken _data;
 

@@ -467,13 +467,13 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     }
 
     /// <summary>
-    /// The entries are TokenValue items rather than strings. The list reference is kept as given,
+    /// The entries are IntegerValue items rather than strings. The list reference is kept as given,
     /// with no copy and no null check.
     /// </summary>
     internal class VmlLabelEntries
     {
         private string _Label;
-        private IReadOnlyList<TokenValue> _Entries;
+        private IReadOnlyList<IntegerValue> _Entries;
 
         public string Label
         {
@@ -481,7 +481,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Label = value;
         }
 
-        public IReadOnlyList<TokenValue> Entries
+        public IReadOnlyList<IntegerValue> Entries
         {
             get => _Entries;
             set => _Entries = value;
@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlSourceTargets
     {
         private string _Source;
-        private IReadOnlyList<TokenValue> _Targets;
+        private IReadOnlyList<IntegerValue> _Targets;
 
         public string Source
         {
@@ -499,7 +499,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Source = value;
         }
 
-        public IReadOnlyList<TokenValue> Targets
+        public IReadOnlyList<IntegerValue> Targets
         {
             get => _Targets;
             set => _Targets = value;
@@ -581,7 +581,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlIdentifierElements
     {
         private string _Identifier;
-        private IReadOnlyList<TokenValue> _Elements;
+        private IReadOnlyList<IntegerValue> _Elements;
 
         public string Identifier
         {
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Identifier = value;
         }
 
-        public IReadOnlyList<TokenValue> Elements
+        public IReadOnlyList<IntegerValue> Elements
         {
             get => _Elements;
             set => _Elements = value;
@@ -696,12 +696,12 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     }
 
     /// <summary>
-    /// Points stay as TokenValue items in list order. No coordinate validation happens here.
+    /// Points stay as IntegerValue items in list order. No coordinate validation happens here.
     /// </summary>
     internal class VmlLocationPoints
     {
         private string _Location;
-        private IReadOnlyList<TokenValue> _Points;
+        private IReadOnlyList<IntegerValue> _Points;
 
         public string Location
         {
@@ -709,7 +709,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Location = value;
         }
 
-        public IReadOnlyList<TokenValue> Points
+        public IReadOnlyList<IntegerValue> Points
         {
             get => _Points;
             set => _Points = value;
@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlDirectionSteps
     {
         private string _Direction;
-        private IReadOnlyList<TokenValue> _Steps;
+        private IReadOnlyList<IntegerValue> _Steps;
 
         public string Direction
         {
@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Direction = value;
         }
 
-        public IReadOnlyList<TokenValue> Steps
+        public IReadOnlyList<IntegerValue> Steps
         {
             get => _Steps;
             set => _Steps = value;
@@ -804,7 +804,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlRangeCells
     {
         private string _Range;
-        private IReadOnlyList<TokenValue> _Cells;
+        private IReadOnlyList<IntegerValue> _Cells;
 
         public string Range
         {
@@ -812,7 +812,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Range = value;
         }
 
-        public IReadOnlyList<TokenValue> Cells
+        public IReadOnlyList<IntegerValue> Cells
         {
             get => _Cells;
             set => _Cells = value;
@@ -826,7 +826,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlSequenceFrames
     {
         private string _Sequence;
-        private IReadOnlyList<TokenValue> _Frames;
+        private IReadOnlyList<IntegerValue> _Frames;
 
         public string Sequence
         {
@@ -834,7 +834,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Sequence = value;
         }
 
-        public IReadOnlyList<TokenValue> Frames
+        public IReadOnlyList<IntegerValue> Frames
         {
             get => _Frames;
             set => _Frames = value;
@@ -844,7 +844,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlOptionChoices
     {
         private string _Option;
-        private IReadOnlyList<TokenValue> _Choices;
+        private IReadOnlyList<IntegerValue> _Choices;
 
         public string Option
         {
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Option = value;
         }
 
-        public IReadOnlyList<TokenValue> Choices
+        public IReadOnlyList<IntegerValue> Choices
         {
             get => _Choices;
             set => _Choices = value;
@@ -862,7 +862,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
     internal class VmlKindGroups
     {
         private string _Kind;
-        private IReadOnlyList<TokenValue> _Groups;
+        private IReadOnlyList<IntegerValue> _Groups;
 
         public string Kind
         {
@@ -870,7 +870,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.VmlDrawing
             set => _Kind = value;
         }
 
-        public IReadOnlyList<TokenValue> Groups
+        public IReadOnlyList<IntegerValue> Groups
         {
             get => _Groups;
             set => _Groups = value;
