@@ -28,6 +28,7 @@ namespace GrapeCity.Documents.Excel
         public static readonly Color2 Transparent = new Color2(Color.Transparent);
         public static readonly Color2 Black = new Color2(Color.Black);
         public static readonly Color2 White = new Color2(Color.White);
+        public static readonly Color2 Red = new Color2(Color.Red);
 
         /// <summary>Black: the default text and line colour, and everything in black-and-white printing.</summary>
         public static readonly Color2 w = Black;

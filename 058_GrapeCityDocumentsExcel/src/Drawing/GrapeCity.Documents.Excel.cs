@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// whose ColorType is RGB are adjusted; any other kind comes back as its RGB value
         /// unchanged, already grayscaled when isAvgLum is true.
         /// </summary>
-        public static ArgbColor ApplyTintAndShade(double tint, double brightness, IColorFormat color, bool isAvgLum = false)
+        public static Color2 ApplyTintAndShade(double tint, double brightness, IColorFormat color, bool isAvgLum = false)
         {
             // The grayscale conversion comes first, so with isAvgLum the tint is applied to the
             // gray value and not to the original hue.
@@ -511,14 +511,14 @@ namespace GrapeCity.Documents.Excel.Drawing
             // grayscaled when isAvgLum is set.
             if (color.ColorType != SolidColorType.RGB)
             {
-                return (ArgbColor)baseColor;
+                return (Color2)baseColor;
             }
 
             // With both tint and brightness at zero, the HSL round trip is skipped. The input
             // color comes back exactly, with no rounding drift from the conversion.
             if (tint == 0 && brightness == 0)
             {
-                return (ArgbColor)baseColor;
+                return (Color2)baseColor;
             }
 
             // Brightness is used only as a fallback when tint is zero. If both are non-zero, tint
@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The second HSL component is treated as a 0..240 scale. A positive tint moves it
             // toward 240 and a negative tint moves it toward 0, while the first and third
             // components pass through unchanged.
-            var hsl = new HslColor((ArgbColor)baseColor);
+            var hsl = new HslColor((Color2)baseColor);
             if (tint > 0)
             {
                 // Lightening covers the remaining headroom. For example, k = 120 and tint = 0.5

@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public DoubleRect ContextBounds { get; set; }
         public VerticalAlignment VerticalAnchor { get; set; }
         public HorizontalAlignment HorizontalAnchor { get; set; }
-        public ArgbColor FontColor { get; set; }
+        public Color2 FontColor { get; set; }
         public double Padding { get; set; }
         public FontStyleKey CellBorder { get; set; }
         public INumberFormatter Format { get; set; }

@@ -28,9 +28,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private double height;
 
-        private ArgbColor lineColor;
+        private Color2 lineColor;
 
-        private ArgbColor fillColor;
+        private Color2 fillColor;
 
         public double FillTransparency
         {
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
         }
 
-        public ArgbColor LineColor
+        public Color2 LineColor
         {
             get
             {
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
         }
 
-        public ArgbColor FillColor
+        public Color2 FillColor
         {
             get
             {
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
         }
 
-        public ItemShape(double cornerRadius, double lineWeight, ArgbColor lineColor, ArgbColor fillColor)
+        public ItemShape(double cornerRadius, double lineWeight, Color2 lineColor, Color2 fillColor)
         {
             CornerRadius = cornerRadius;
             LineWeight = lineWeight;

@@ -102,7 +102,7 @@ internal class PageShapeBuilder : ViewModelItem
 							GrapeCity.Documents.Excel.Drawing.ILineFormat line = chart.Extension.m.c.Line;
 							if (line.Color != null && line.Color.ColorType != ColorType.None)
 							{
-								StrokeShape outline = new StrokeShape(bounds, (ArgbColor)line.Color.RGB, line.Weight);
+								StrokeShape outline = new StrokeShape(bounds, (Color2)line.Color.RGB, line.Weight);
 								outline.CapStyle = line.CapStyle;
 								outline.JoinStyle = line.JoinStyle;
 								outline.DashStyle = line.DashStyle;
@@ -264,7 +264,7 @@ internal class PageShapeBuilder : ViewModelItem
 			// SVG pictures get no solid border.
 			if (picture.Line.Color.ColorType != ColorType.None && format.Type != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
 			{
-				StrokeShape solidStroke = new StrokeShape(strokeBounds, ToLineColor((ArgbColor)picture.Line.Color.RGB), picture.Line.Weight);
+				StrokeShape solidStroke = new StrokeShape(strokeBounds, ToLineColor((Color2)picture.Line.Color.RGB), picture.Line.Weight);
 				solidStroke.CapStyle = picture.Line.CapStyle;
 				var joinStyle = picture.Line.JoinStyle;
 				solidStroke.JoinStyle = joinStyle;
@@ -281,7 +281,7 @@ internal class PageShapeBuilder : ViewModelItem
 		case GrapeCity.Documents.Excel.Drawing.FillType.Gradient:
 			// A gradient border is drawn in the colour of its first stop only, and that stop must
 			// exist.
-			gradientStroke = new StrokeShape(strokeBounds, (ArgbColor)picture.Line.GradientStops[0].Color.RGB, picture.Line.Weight);
+			gradientStroke = new StrokeShape(strokeBounds, (Color2)picture.Line.GradientStops[0].Color.RGB, picture.Line.Weight);
 			gradientStroke.CapStyle = picture.Line.CapStyle;
 			var gradientJoinStyle = picture.Line.JoinStyle;
 			gradientStroke.JoinStyle = gradientJoinStyle;
@@ -365,13 +365,13 @@ internal class PageShapeBuilder : ViewModelItem
 		group.f.Add(view.CreateElement());
 	}
 
-	private ArgbColor ToLineColor(ArgbColor color)
+	private Color2 ToLineColor(Color2 color)
 	{
 		// In black-and-white printing every solid picture border uses one fixed colour, whatever
 		// its own colour.
 		if (this.pageSettings.BlackAndWhite)
 		{
-			return ArgbColor.w;
+			return Color2.w;
 		}
 		return color;
 	}

@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             break;
                         }
 
-                        StrokeShape stroke = new StrokeShape(outline, this.ToPrintColor((ArgbColor)picture.Line.Color.RGB), picture.Line.Weight);
+                        StrokeShape stroke = new StrokeShape(outline, this.ToPrintColor((Color2)picture.Line.Color.RGB), picture.Line.Weight);
 
                         stroke.CapStyle = picture.Line.CapStyle;
                         stroke.JoinStyle = picture.Line.JoinStyle;
@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         // Only the first gradient stop's colour is used, so a gradient line prints
                         // as a solid line. It does not go through ToPrintColor, so black-and-white
                         // mode does not affect it.
-                        StrokeShape stroke = new StrokeShape(outline, (ArgbColor)picture.Line.GradientStops[0].Color.RGB, picture.Line.Weight);
+                        StrokeShape stroke = new StrokeShape(outline, (Color2)picture.Line.GradientStops[0].Color.RGB, picture.Line.Weight);
 
                         stroke.CapStyle = picture.Line.CapStyle;
                         stroke.JoinStyle = picture.Line.JoinStyle;
@@ -397,11 +397,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
         }
 
-        private ArgbColor ToPrintColor(ArgbColor color)
+        private Color2 ToPrintColor(Color2 color)
         {
             if (this.pageSettings.BlackAndWhite)
             {
-                return ArgbColor.Black;
+                return Color2.Black;
             }
 
             return color;

@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						{
 							runStyle.Color.Flags = ColorParts.All;
 							runStyle.Flags |= FontParts.Color;
-							runStyle.Color.Value = ArgbColor.d(255, 0, 0, 0).fl;
+							runStyle.Color.Value = Color2.d(255, 0, 0, 0).fl;
 							runStyle.Color.Kind = ColorKind.RGB;
 						}
 						else
@@ -589,11 +589,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		{
 			// Resolves theme and indexed colours to ARGB first. Alpha is then scaled by 1 minus
 			// transparency, so alpha 255 at 0.25 becomes 191.
-			ArgbColor resolved = ((Worksheet3)shape.OwnerWorksheet).Workbook2.aa(color);
-			ArgbColor result = resolved;
+			Color2 resolved = ((Worksheet3)shape.OwnerWorksheet).Workbook2.aa(color);
+			Color2 result = resolved;
 			if (!resolved.fh)
 			{
-				result = ArgbColor.d((int)Math.Round((double)resolved.ff * (1.0 - transparency)), resolved.fc, resolved.fd, resolved.fe);
+				result = Color2.d((int)Math.Round((double)resolved.ff * (1.0 - transparency)), resolved.fc, resolved.fd, resolved.fe);
 			}
 			return new ExcelColor
 			{

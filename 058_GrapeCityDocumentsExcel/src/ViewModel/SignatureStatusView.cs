@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private void BuildLayout()
         {
             ElementLayout.GridPanel grid = new ElementLayout.GridPanel();
-            ((ElementLayout.LayoutPanel)grid).Background = ArgbColor.White;
+            ((ElementLayout.LayoutPanel)grid).Background = Color2.White;
             RootPanel = grid;
             ElementLayout.StackPanel content = new ElementLayout.StackPanel
             {
@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             ElementLayout.TextElement status = new ElementLayout.TextElement(valueFactory, font)
             {
                 Margin = new ElementLayout.Thickness(11.0, 0.0, 10.0, 0.0),
-                Brush = ArgbColor.Red,
+                Brush = Color2.Red,
                 Text = "MISSING:SignatureStatusText",
                 Name = "SignatureStatusText"
             };
@@ -302,7 +302,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             ((ElementLayout.LayoutPanel)signatureRow).Children.Add(signatureText);
             ElementLayout.FillStrokeElement line = new ElementLayout.FillStrokeElement
             {
-                FillBrush = ArgbColor.Black,
+                FillBrush = Color2.Black,
                 Height = 2.0
             };
             ((ElementLayout.LayoutPanel)content).Children.Add(line);
@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         // icon. The error states left-align their red message next to the icon.
                         StatusPanel.HorizontalPlacement = ElementLayout.HorizontalAlignment.Right;
                         StatusIcon.Data = null;
-                        StatusText.Brush = ArgbColor.Black;
+                        StatusText.Brush = Color2.Black;
                         StatusText.VisibilityState = ElementLayout.Visibility.Visible;
                         string str = string.Empty;
                         DateTime? signDate = signature.SignDate;
@@ -464,7 +464,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         SignerElement.VisibilityState = ElementLayout.Visibility.Visible;
                         StatusPanel.HorizontalPlacement = ElementLayout.HorizontalAlignment.Left;
                         StatusIcon.Data = recoverableSignatureIcon;
-                        StatusText.Brush = ArgbColor.Red;
+                        StatusText.Brush = Color2.Red;
                         StatusText.VisibilityState = ElementLayout.Visibility.Visible;
                         StatusText.Text = GrapeCity.Documents.Excel.Resources.ResourceStrings.SignatureLineRecoverableSignature(signature.Parent.Parent.Culture);
                         break;
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         SignerElement.VisibilityState = ElementLayout.Visibility.Visible;
                         StatusPanel.HorizontalPlacement = ElementLayout.HorizontalAlignment.Left;
                         StatusIcon.Data = invalidSignatureIcon;
-                        StatusText.Brush = ArgbColor.Red;
+                        StatusText.Brush = Color2.Red;
                         StatusText.VisibilityState = ElementLayout.Visibility.Visible;
                         StatusText.Text = GrapeCity.Documents.Excel.Resources.ResourceStrings.SignatureLineInvalidSignature(signature.Parent.Parent.Culture);
                         break;

@@ -44,21 +44,21 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// The defaults are signed 32-bit ARGB values. The negative numbers only mean the alpha
         /// byte is set.
         /// </summary>
-        private static readonly ArgbColor DefaultUnselectedDataBorder = ArgbColor.FromArgb(-3355444);
+        private static readonly Color2 DefaultUnselectedDataBorder = Color2.FromArgb(-3355444);
 
-        private static readonly ArgbColor DefaultSelectedDataBorder = ArgbColor.FromArgb(-6710887);
+        private static readonly Color2 DefaultSelectedDataBorder = Color2.FromArgb(-6710887);
 
-        private static readonly ArgbColor DefaultUnselectedNoDataBorder = ArgbColor.FromArgb(-2039584);
+        private static readonly Color2 DefaultUnselectedNoDataBorder = Color2.FromArgb(-2039584);
 
-        private static readonly ArgbColor DefaultSelectedNoDataBorder = ArgbColor.FromArgb(-3355444);
+        private static readonly Color2 DefaultSelectedNoDataBorder = Color2.FromArgb(-3355444);
 
-        private static readonly ArgbColor DefaultSelectedDataBackground = ArgbColor.FromArgb(-4929817);
+        private static readonly Color2 DefaultSelectedDataBackground = Color2.FromArgb(-4929817);
 
-        private static readonly ArgbColor DefaultSelectedNoDataBackground = ArgbColor.FromArgb(-2498062);
+        private static readonly Color2 DefaultSelectedNoDataBackground = Color2.FromArgb(-2498062);
 
-        private static readonly ArgbColor DefaultDataFont = ArgbColor.FromArgb(-16777216);
+        private static readonly Color2 DefaultDataFont = Color2.FromArgb(-16777216);
 
-        private static readonly ArgbColor DefaultNoDataFont = ArgbColor.FromArgb(-8224126);
+        private static readonly Color2 DefaultNoDataFont = Color2.FromArgb(-8224126);
 
         private readonly ISlicer slicer;
 
@@ -70,39 +70,39 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private readonly double availableWidth;
 
-        internal ArgbColor SelectedNoDataFont => GetFontColor(TableStyleElementType.SelectedItemWithNoData, DefaultNoDataFont);
+        internal Color2 SelectedNoDataFont => GetFontColor(TableStyleElementType.SelectedItemWithNoData, DefaultNoDataFont);
 
-        internal ArgbColor SelectedNoDataBorder => GetBorderColor(TableStyleElementType.SelectedItemWithNoData, DefaultSelectedNoDataBorder);
+        internal Color2 SelectedNoDataBorder => GetBorderColor(TableStyleElementType.SelectedItemWithNoData, DefaultSelectedNoDataBorder);
 
-        internal ArgbColor UnselectedNoDataBorder => GetBorderColor(TableStyleElementType.UnselectedItemWithNoData, DefaultUnselectedNoDataBorder);
+        internal Color2 UnselectedNoDataBorder => GetBorderColor(TableStyleElementType.UnselectedItemWithNoData, DefaultUnselectedNoDataBorder);
 
         /// <summary>
         /// Despite its name, this is the background for unselected items with data, transparent by
         /// default.
         /// </summary>
-        public ArgbColor IsGroup => GetBackgroundColor(System.Drawing.Color.Transparent, TableStyleElementType.UnselectedItemWithData);
+        public Color2 IsGroup => GetBackgroundColor(System.Drawing.Color.Transparent, TableStyleElementType.UnselectedItemWithData);
 
-        internal ArgbColor UnselectedDataFont => GetFontColor(TableStyleElementType.UnselectedItemWithData, DefaultDataFont);
+        internal Color2 UnselectedDataFont => GetFontColor(TableStyleElementType.UnselectedItemWithData, DefaultDataFont);
 
-        public ArgbColor UnselectedNoDataBackground => GetBackgroundColor(System.Drawing.Color.Transparent, TableStyleElementType.UnselectedItemWithNoData);
+        public Color2 UnselectedNoDataBackground => GetBackgroundColor(System.Drawing.Color.Transparent, TableStyleElementType.UnselectedItemWithNoData);
 
-        internal ArgbColor SelectedNoDataBackground => GetBackgroundColor((System.Drawing.Color)DefaultSelectedNoDataBackground, TableStyleElementType.SelectedItemWithNoData);
+        internal Color2 SelectedNoDataBackground => GetBackgroundColor((System.Drawing.Color)DefaultSelectedNoDataBackground, TableStyleElementType.SelectedItemWithNoData);
 
-        internal ArgbColor SelectedDataBackground => GetBackgroundColor((System.Drawing.Color)DefaultSelectedDataBackground, TableStyleElementType.SelectedItemWithData);
+        internal Color2 SelectedDataBackground => GetBackgroundColor((System.Drawing.Color)DefaultSelectedDataBackground, TableStyleElementType.SelectedItemWithData);
 
-        internal ArgbColor SelectedDataFont => GetFontColor(TableStyleElementType.SelectedItemWithData, DefaultDataFont);
+        internal Color2 SelectedDataFont => GetFontColor(TableStyleElementType.SelectedItemWithData, DefaultDataFont);
 
         /// <summary>
         /// Despite its name, this is the border color for selected items with data.
         /// </summary>
-        internal ArgbColor Width => GetBorderColor(TableStyleElementType.SelectedItemWithData, DefaultSelectedDataBorder);
+        internal Color2 Width => GetBorderColor(TableStyleElementType.SelectedItemWithData, DefaultSelectedDataBorder);
 
         /// <summary>
         /// Despite its name, this is the border color for unselected items with data.
         /// </summary>
-        internal ArgbColor Height => GetBorderColor(TableStyleElementType.UnselectedItemWithData, DefaultUnselectedDataBorder);
+        internal Color2 Height => GetBorderColor(TableStyleElementType.UnselectedItemWithData, DefaultUnselectedDataBorder);
 
-        internal ArgbColor UnselectedNoDataFont => GetFontColor(TableStyleElementType.UnselectedItemWithNoData, DefaultNoDataFont);
+        internal Color2 UnselectedNoDataFont => GetFontColor(TableStyleElementType.UnselectedItemWithNoData, DefaultNoDataFont);
 
         public SlicerLayout(ISlicer slicer, IValueFactory valueFactory, FontStyle2 font, double width, double height)
         {
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// Each lookup takes the color from the style element's part when it is present and
         /// otherwise falls back to the default. These run on every property read, with no caching.
         /// </summary>
-        private ArgbColor GetFontColor(TableStyleElementType elementType, ArgbColor defaultColor)
+        private Color2 GetFontColor(TableStyleElementType elementType, Color2 defaultColor)
         {
             ITableStyle style = slicer.Style;
             if (style != null)
@@ -174,14 +174,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     IFont font = tableStyleElement.Font;
                     if (font != null)
                     {
-                        return ArgbColor.FromArgb(font.Color.ToArgb());
+                        return Color2.FromArgb(font.Color.ToArgb());
                     }
                 }
             }
             return defaultColor;
         }
 
-        private ArgbColor GetBackgroundColor(System.Drawing.Color defaultColor, TableStyleElementType elementType)
+        private Color2 GetBackgroundColor(System.Drawing.Color defaultColor, TableStyleElementType elementType)
         {
             ITableStyle style = slicer.Style;
             if (style != null)
@@ -192,14 +192,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     IInterior interior = tableStyleElement.Interior;
                     if (interior != null)
                     {
-                        return ArgbColor.FromArgb(interior.Color.ToArgb());
+                        return Color2.FromArgb(interior.Color.ToArgb());
                     }
                 }
             }
-            return (ArgbColor)defaultColor;
+            return (Color2)defaultColor;
         }
 
-        private ArgbColor GetBorderColor(TableStyleElementType elementType, ArgbColor defaultColor)
+        private Color2 GetBorderColor(TableStyleElementType elementType, Color2 defaultColor)
         {
             ITableStyle style = slicer.Style;
             if (style != null)
@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     IBorders borders = tableStyleElement.Borders;
                     if (borders != null)
                     {
-                        return ArgbColor.FromArgb(borders.Color.ToArgb());
+                        return Color2.FromArgb(borders.Color.ToArgb());
                     }
                 }
             }
@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             caption.Clip = new DoubleRect(num, num2, columnWidth - 10.0 - 9.0, itemHeight - 5.0 - 4.0);
         }
 
-        private void GetItemColors(bool hasData, bool selected, out ArgbColor border, out ArgbColor background, out ArgbColor foreground)
+        private void GetItemColors(bool hasData, bool selected, out Color2 border, out Color2 background, out Color2 foreground)
         {
             if (hasData)
             {

@@ -29,9 +29,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// <summary>
         /// Takes the color's raw value as ARGB without resolving any theme or tint.
         /// </summary>
-        public ArgbColor CreateHandle(ExcelColor color)
+        public Color2 CreateHandle(ExcelColor color)
         {
-            return ArgbColor.FromArgb(color.Value);
+            return Color2.FromArgb(color.Value);
         }
 
         public string GetThemeFontName(ThemeFont font)
