@@ -1,0 +1,44 @@
+using System.IO;
+using GrapeCity.Documents.Excel;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class SpreadsheetTests
+    {
+        // The spreadsheet job: values and a formula go into a sheet, the workbook calculates,
+        // is saved as xlsx and opened again, and the values and the formula come back.
+        [Fact]
+        public void CalculatedWorkbookRoundTripsThroughXlsx()
+        {
+            var workbook = new Workbook();
+            IWorksheet sheet = workbook.Worksheets[0];
+            sheet.Range["A1"].Value = 2;
+            sheet.Range["A2"].Value = 40;
+            sheet.Range["A3"].Formula = "=SUM(A1:A2)";
+            sheet.Range["B1"].Value = "text";
+            workbook.Calculate();
+            Assert.Equal(42d, sheet.Range["A3"].Value);
+
+            var stream = new MemoryStream();
+            workbook.Save(stream, SaveFileFormat.Xlsx);
+            stream.Position = 0;
+
+            var loaded = new Workbook();
+            loaded.Open(stream, OpenFileFormat.Xlsx);
+            IWorksheet back = loaded.Worksheets[0];
+            Assert.Equal(2d, back.Range["A1"].Value);
+            Assert.Equal("text", back.Range["B1"].Value);
+            Assert.Equal("=SUM(A1:A2)", back.Range["A3"].Formula);
+            Assert.Equal(42d, back.Range["A3"].Value);
+        }
+
+        // Open rejects a file format it does not read.
+        [Fact]
+        public void OpenRejectsAnUnknownFormat()
+        {
+            var workbook = new Workbook();
+            Assert.Throws<System.ArgumentException>(() => workbook.Open(new MemoryStream(new byte[8]), (OpenFileFormat)99));
+        }
+    }
+}
