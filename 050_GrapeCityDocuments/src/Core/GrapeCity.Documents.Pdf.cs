@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     using System.Runtime.CompilerServices;
@@ -184,7 +185,7 @@ namespace GrapeCity.Documents.Core
         /// <summary>
         /// Immutable CMYK tint value; components are stored as given, without clamping.
         /// </summary>
-        public class CmykColor : GroupKind.PaintSpec
+        internal class CmykColor : GroupKind.PaintSpec
         {
             public readonly float Cyan;
             public readonly float Magenta;
@@ -406,7 +407,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public class GrayColor : GroupKind.PaintSpec
+        internal class GrayColor : GroupKind.PaintSpec
         {
             public readonly float Gray;
 
@@ -495,7 +496,7 @@ namespace GrapeCity.Documents.Core
             return new DeviceNColorSpace(null);
         }
 
-        private protected override GroupKind.ColorLookupTable CreateTintTransform()
+        private protected override ColorConverter CreateTintTransform()
         {
             // A tint transform from the base class takes precedence. The colorant-name table is
             // only a fallback when the base yields none.
@@ -580,7 +581,7 @@ namespace GrapeCity.Documents.Core
             return new ArrayColorSpaceBase.ArrayColorValue(this, values);
         }
 
-        internal class ColorantTable : GroupKind.ColorLookupTable
+        internal class ColorantTable : ColorConverter
         {
             public PdfName Subtype;
             public string[] Colorants;
@@ -903,7 +904,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public class RgbColor : GroupKind.PaintSpec
+        internal class RgbColor : GroupKind.PaintSpec
         {
             public readonly float Red;
             public readonly float Green;

@@ -6,6 +6,7 @@ using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>
@@ -90,7 +91,7 @@ namespace GrapeCity.Documents.Core
             {
                 // Resolves array index 1 as a stream and wraps it in an ICCProfile. It yields null
                 // when that entry is absent or of another type.
-                return ObjectResolver.m<GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile, PdfStreamObjectBase>(
+                return PdfResolveHelpers.GetArrayObjectInline<GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile, PdfStreamObjectBase>(
                     wrappedArray, 1, null, GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ICCProfile.FromStream);
             }
         }
@@ -200,7 +201,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class IccBasedValue : ArrayColorSpace.ColorValueBase
+        internal class IccBasedValue : ArrayColorSpace.ColorValueBase
         {
             public readonly float[] Components;
             /// <exclude/>

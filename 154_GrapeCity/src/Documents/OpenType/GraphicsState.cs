@@ -89,10 +89,10 @@ namespace GrapeCity.Documents.OpenType
       };
     public static readonly Matrix3x2
       IdentityMatrix = Matrix3x2.Identity;
-    public static readonly ColorSpace2.ColorSpaceOperand
-      DefaultStrokeColor = ColorSpaceDecodeInfo.cgc.f;
-    public static readonly ColorSpace2.ColorSpaceOperand
-      DefaultFillColor = ColorSpaceDecodeInfo.cgc.f;
+    public static readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec
+      DefaultStrokeColor = global::GrapeCity.Documents.Core.GraySpaces.GrayColor.Default;
+    public static readonly global::GrapeCity.Documents.Core.GroupKind.PaintSpec
+      DefaultFillColor = global::GrapeCity.Documents.Core.GraySpaces.GrayColor.Default;
     public static readonly IPdfObject
       DefaultFillSpace = PdfName.Std.Default;
     public static readonly IPdfObject
@@ -250,9 +250,9 @@ namespace GrapeCity.Documents.OpenType
       StrokeAlpha = 1f;
     public float
       FillAlpha = 1f;
-    public ColorSpace2.ColorSpaceOperand
+    public global::GrapeCity.Documents.Core.GroupKind.PaintSpec
       StrokeColor = DefaultStrokeColor;
-    public ColorSpace2.ColorSpaceOperand
+    public global::GrapeCity.Documents.Core.GroupKind.PaintSpec
       FillColor = DefaultFillColor;
     public RenderingIntent
       RenderingIntent = DefaultRenderingIntent;

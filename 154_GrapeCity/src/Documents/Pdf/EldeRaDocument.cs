@@ -16,7 +16,6 @@ using GrapeCity.Documents.Pdf.Graphics.Images;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.Metadata;
-using GrapeCity.Documents.Pdf.OutputIntents;
 using GrapeCity.Documents.Pdf.Recognition;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
@@ -253,13 +252,13 @@ namespace GrapeCity.Documents.Pdf
       {
         // For linearized output, destinations are made direct so that they are stored inline
         // instead of as separate objects.
-        foreach (var destination in Core.Destinations.Items.Values)
+        foreach (var destination in Core.NamedDestinations.Entries.Values)
         {
           var wrapper = destination as PdfWrapperBase;
           wrapper?.MakeDirect();
         }
 
-        foreach (var destination in Core.Names.Dests.Items.Values)
+        foreach (var destination in Core.NamesTree.DestinationTree.Entries.Values)
         {
           var wrapper = destination as PdfWrapperBase;
           wrapper?.MakeDirect();
@@ -334,7 +333,7 @@ namespace GrapeCity.Documents.Pdf
     void WriteCrossRefStream()
     {
       var startPosition = this.streamWriter.GetPosition();
-      this.streamWriter.BeginObj("Cross-Reference Stream", useCr: false);
+      this.streamWriter.BeginObj("Cross-Reference Stream", useObjectStreamsIfPossible: false);
 
       var indexRanges = new List<int>();
       using (var data = new MemoryStream())
@@ -747,8 +746,11 @@ namespace GrapeCity.Documents.Pdf
 
           if (signatureProperties.SignatureField is SignatureField sgf && sgf.LockedFields != null)
           {
-            sgf.LockedFields.ApplyLocks(Core.AcroForm.Fields, CallbackCache.FieldLocker ?? (CallbackCache.FieldLocker =
-              new Action<Field>(CallbackCache.Instance.LockWidgets)));
+            sgf.LockedFields.ForEachLockedField(Core.AcroForm.Fields, f =>
+            {
+              foreach (var w in f.Widgets)
+                w.Locked = true;
+            });
             var sigRef = Signature.CreateSigRefDict(PdfName.Std.MD5, DefaultDigestString, PdfNumber.Std.V0, PdfNumber.Std.V0,
                    PdfName.Std.FieldMDP, Signature.CreateLockedFieldsDict(sgf.LockedFields));
             signature.AddReference(sigRef);

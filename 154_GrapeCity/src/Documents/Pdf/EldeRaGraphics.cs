@@ -24,6 +24,8 @@ using IPath = GrapeCity.Documents.Drawing.IPath;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using BlendMode = GrapeCity.Documents.Drawing.BlendMode;
 using PdfSoftMask = GrapeCity.Documents.Pdf.Graphics.SoftMask;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Pdf
 {
@@ -171,7 +173,7 @@ namespace GrapeCity.Documents.Pdf
                 bounds.Width, bounds.Height));
             fo2.GroupAttributes = new TransparencyGroupWrapper()
             {
-                ColorSpace = ColorSpace2.DeviceGray
+                ColorSpace = global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace
             };
 
             rBounds.Offset(-bounds.X, -bounds.Y);
@@ -242,7 +244,7 @@ namespace GrapeCity.Documents.Pdf
                 bounds.Width, bounds.Height));
             fo2.GroupAttributes = new TransparencyGroupWrapper()
             {
-                ColorSpace = ColorSpace2.DeviceGray
+                ColorSpace = global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace
             };
 
             rBounds.Offset(-bounds.X, -bounds.Y);
@@ -1031,7 +1033,7 @@ namespace GrapeCity.Documents.Pdf
 
             while (j < gr.GlyphCount)
             {
-                var f = remapper.FindGlyph(gi.GlyphIndex, p);
+                var f = remapper.GetGlyph(gi.GlyphIndex, p);
 
                 // First time this glyph is used: record the Unicode text it stands for so the
                 // output font can map it back for text extraction. Only the glyph that starts a
@@ -2948,7 +2950,7 @@ namespace GrapeCity.Documents.Pdf
 
             for (var i = 0; i < length; i++)
             {
-                var it = remapper.FindGlyph(glyphs[i], false);
+                var it = remapper.GetGlyph(glyphs[i], false);
 
                 if (it == null)
                 {
@@ -3077,7 +3079,7 @@ namespace GrapeCity.Documents.Pdf
 
             for (var i = 0; i < length; i++)
             {
-                var it = remapper.FindGlyph(glyphs[i], true);
+                var it = remapper.GetGlyph(glyphs[i], true);
 
                 if (it == null)
                 {
@@ -3432,7 +3434,7 @@ namespace GrapeCity.Documents.Pdf
             var strikethroughs = new List<DecorationRun>();
             var underlines = new List<DecorationRun>();
 
-            if (textLayout.FlowDirection == FlowDirection.Horizontal)
+            if (textLayout.FlowDirection == FlowDirection.HorizontalTopToBottom)
             {
                 foreach (var ln in textLayout.Lines)
                 {
@@ -3932,7 +3934,7 @@ namespace GrapeCity.Documents.Pdf
             {
                 Isolated = isolated,
                 Knockout = knockout,
-                ColorSpace = ColorSpace2.DeviceRGB
+                ColorSpace = global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace
             };
             return group;
         }
@@ -4893,7 +4895,7 @@ namespace GrapeCity.Documents.Pdf
 
         private struct GlyphEntry
         {
-            public RemappedGlyph Glyph;
+            public GrapeCity.Documents.OpenType.GlyphRun Glyph;
             public GlyphInfo Info;
         }
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Pdf.Common;
 using GrapeCity.Documents.Pdf.Recognition.Core;
 using GrapeCity.Documents.Pdf.Wrappers;
 
@@ -9,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// Table cell.
 	/// </summary>
-	public interface ITableCell
+	internal interface ITableCell
     {
 		/// <summary>
 		/// Row index.

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
         private protected override FontRenderer CreateRenderer(EldeRaDocument doc)
         {
-            var fd = Descriptor?.d;
+            var fd = Descriptor?.FontFileStream;
             if (fd != null)
             {
                 // Only a font file whose subtype is Type1 is parsed as a Type 1 program here.
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     {
                         // A null result or a thrown parse error leads to the standard-font or
                         // substitute path below, not to a failure.
-                        var font = type1.b();
+                        var font = type1.GetType1Font();
                         if (font != null)
                             return new EmbeddedType1GlyphSource(this, font);
                     }
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Pdf.Text
                             ++gi;
                         }
                     }
-                    else if (tj.TryGetFloat(o, out var num, true))
+                    else if (tj.TryGetFloat(o, out float num, true))
                     {
                         // Array numbers are in thousandths of an em and move the pen back. For
                         // example, 250 gives -0.25 em.

@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Imaging;
-using GrapeCity.Documents.Pdf.Backup;
-using GrapeCity.Documents.Pdf.PostProcess;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 using GrapeCity.Documents.OpenType;
@@ -92,10 +90,10 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        internal ColorSpace2 GetColorSpace()
+        internal global::GrapeCity.Documents.Core.GroupKind GetColorSpace()
         {
-            return PdfResolveHelpers.GetDictWrapperInline<ColorSpace2, IPdfObject>(
-                m_PdfObject, PdfName.Std.ColorSpace, Document, ColorSpace2.e);
+            return PdfResolveHelpers.GetDictWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(
+                m_PdfObject, PdfName.Std.ColorSpace, Document, global::GrapeCity.Documents.Core.GroupKind.Parse);
         }
 
         internal override bool HasSameContent(PdfImageBase other)
@@ -107,7 +105,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             }
             // Equality compares dictionary content, not object identity, and never matches an
             // image of another wrapper type.
-            return m_PdfObject.Dict.IsContentEqual(pdfImage.m_PdfObject.Dict);
+            return IPdfDictExt.IsContentEqual(m_PdfObject.Dict, pdfImage.m_PdfObject.Dict);
         }
 
         #region IPdfImage Impl
@@ -139,7 +137,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
                 {
                     return BitsPerComponent;
                 }
-                ColorSpace2 cs = GetColorSpace();
+                global::GrapeCity.Documents.Core.GroupKind cs = GetColorSpace();
                 // With no resolvable colour space the pixel size is reported as 0 rather than
                 // failing.
                 if (cs == null)
@@ -224,12 +222,12 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             return null;
         }
 
-        PdfWrapperBase IPdfImageResources.jp()
+        PdfWrapperBase IPdfImageResources.GetRes()
         {
             return GetMaskWrapper();
         }
 
-        ColorSpace2 IPdfImageResources.jo() { return GetColorSpace(); }
+        global::GrapeCity.Documents.Core.GroupKind IPdfImageResources.GetColorSpace() { return GetColorSpace(); }
         
         #endregion
     }
