@@ -11,8 +11,6 @@ namespace GrapeCity.Documents.Excel
 {
 internal partial class SheetSerializer2
 {
-  public ExportFlags ExportOptions { private get; set; }
-
   /// <summary>
   /// Maps a wildcard pattern and operator to a criteria code: a leading "*" only gives 4, a
   /// trailing "*" only gives 2, both give 6, and NotEqual adds 1 to each. A pattern with no "*"

@@ -12,8 +12,6 @@ namespace GrapeCity.Documents.Excel
 {
 	internal partial class SheetSerializer2
 	{
-		public RenderOptions ExportState { private get; set; }
-
 		/// <summary>
 		/// Writes the formula of one cell in one of four shapes: array formula with arrayInfo,
 		/// dynamic array with arrayInfo and isDynamicArray, a shared-formula reference {"si": n},

@@ -7,23 +7,7 @@ namespace GrapeCity.Documents.Excel
 {
     internal partial class Worksheet3
     {
-        public int Index2 { get; }
-
-        public ICellSelection Filters { get; }
-
-        public IBreakLayout Cache { get; }
-
-        public bvx<cbj> ChartObjects { get; }
-
         public bool IsActive { get; }
-
-        public bool AreRowsLocked { get; }
-
-        public double DefaultColumnWidth { get; set; }
-
-        public double DefaultRowHeight { get; set; }
-
-        public Worksheet5 Calculator { get; set; }
 
         public void SetRowHidden(int index, int count, bool hidden)
         {
@@ -267,7 +251,6 @@ namespace GrapeCity.Documents.Excel
 
             if ((type & UsedRangeType.Axis) == UsedRangeType.Axis)
             {
-
                 foreach (var o in ColumnAxis2.ap)
                 {
                     rowPoints.Add(o.Start);
@@ -332,7 +315,6 @@ namespace GrapeCity.Documents.Excel
 
             if ((type & UsedRangeType.Axis) == UsedRangeType.Axis)
             {
-
                 foreach (var o in ColumnAxis2.ap)
                 {
                     rowPoints.Add(o.Start);

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public bool ApplyDateConversion { get => ColumnAxis.HasCustomSizes; }
+        public bool ColumnAxisHasCustomSizes { get => ColumnAxis.HasCustomSizes; }
         public bool AreRowsLocked { get => ColumnAxis2.HasCustomSizes; }
         public double RowMinSize
         {

@@ -8,24 +8,6 @@ namespace GrapeCity.Documents.Excel
 {
     internal partial class Worksheet3 : TreeNode, Worksheet4, IWorksheet2, IFormulaContext, DrawingContext, IShapeInfo, CalcContext3
     {
-        public object Loader { get; set; }
-
-        public CellFormulas Shapes4 { get; set; }
-
-        public IShapeContainer Events { get; }
-
-        public IAnchored Charts { get; }
-
-        public ICommentCollection Comments3 { get; }
-
-        public Dictionary<int, int> RowIndexMap { get; set; }
-
-        public Dictionary<int, int> ColumnIndexMap { get; set; }
-
-        public CellStoreSet<bool> DirtyFlags { get; }
-
-        public string Caption { get; set; }
-
         #region Text Overflow
 
         private List<CellStyleData> ResolveOverflowSpans(RunList<int> styleRuns, IntervalList mergedRanges, List<CellStyleData> calcedSpans, RangeMap3<CellFormat3> formats)

@@ -8,8 +8,6 @@ namespace GrapeCity.Documents.Excel
 {
     internal partial class Worksheet3 : TreeNode, Worksheet4, IWorksheet2, IFormulaContext, DrawingContext, IShapeInfo, CalcContext3
     {
-        private IHyperlinkCollection charts;
-
         public CellRecord[,] BuildCells(int row, int column, int rowCount, int columnCount)
         {
             var columnSpans = ColumnAxis2.EnumerateVisibleRanges(column, columnCount, true).ToList();

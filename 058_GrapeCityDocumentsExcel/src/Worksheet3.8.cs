@@ -16,9 +16,7 @@ namespace GrapeCity.Documents.Excel
 		private static readonly ILogger logger = LogHelper.GetLogger<Worksheet3>();
 		private static readonly string sheetTypeName = "General";
 
-		public double DefaultColumnWidth2 { get; set; }
 
-		public double ColumnSize { get; set; }
 
 		private bool IsDefaultView(SheetSelection a)
 		{

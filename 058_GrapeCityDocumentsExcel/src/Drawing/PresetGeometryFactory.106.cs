@@ -5,7 +5,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
 
         /// <summary>
         /// Builds the up-down arrow callout preset: a box spanning the full width between y2 and

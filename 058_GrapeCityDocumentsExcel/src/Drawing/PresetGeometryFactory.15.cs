@@ -141,7 +141,5 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The caller receives a fully populated model with no shared state.
             return geometry;
         }
-
-        public static PresetGeometryFactory Instance { get; }
     }
 }

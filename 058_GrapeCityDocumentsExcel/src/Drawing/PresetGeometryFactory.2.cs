@@ -5,12 +5,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 {
     internal partial class PresetGeometryFactory
     {
-        /// <summary>
-        /// Single shared instance; the geometry builders are instance methods, so callers reach
-        /// them through this property rather than creating their own factory.
-        /// </summary>
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
-        public List<OOModels.NameValuePair> Guides { get; } = new List<OOModels.NameValuePair>();
         OOModels.ChartModel CreateFourAdjustGeometry3() => new OOModels.ChartModel()
         {
             Items = new OOModels.NameValueList()

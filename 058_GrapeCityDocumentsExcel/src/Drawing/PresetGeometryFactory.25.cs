@@ -7,12 +7,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
         
         /// <summary>
-        /// Shared factory instance; the getter has no setter, so it is assigned only from within
-        /// this class.
-        /// </summary>
-        public static PresetGeometryFactory Instance{get;}
-        
-        /// <summary>
         /// Builds a callout outline with three bend points: a rectangle body plus an unfilled
         /// leader line driven by six adjust values (adj1 to adj6).
         /// </summary>

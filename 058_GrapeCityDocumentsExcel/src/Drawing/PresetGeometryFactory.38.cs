@@ -5,11 +5,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
-        /// <summary>
-        /// A single shared instance. The builders hold no state and return a new ChartModel on
-        /// every call.
-        /// </summary>
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
 
         #region Rule
         /// <summary>

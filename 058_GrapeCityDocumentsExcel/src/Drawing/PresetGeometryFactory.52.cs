@@ -6,8 +6,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 	/*内部*/
 	partial class PresetGeometryFactory
 	{
-		public static PresetGeometryFactory Instance { get; }
-		public List<NameValuePair> Guides { get; } = new List<NameValuePair>();
 
 		#region AutoShapeDef
 		/// <summary>

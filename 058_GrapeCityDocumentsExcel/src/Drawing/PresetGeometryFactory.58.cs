@@ -4,7 +4,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
         /// <summary>
         /// Builds the seven-sided outline. Adjustments come first, then guides, then connection
         /// sites, text box and path, because each later part refers to names defined earlier. Every

@@ -6,7 +6,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; }
 
         /// <summary>
         /// Builds a preset whose guides are all fractions of ss, the shorter side, so the inner

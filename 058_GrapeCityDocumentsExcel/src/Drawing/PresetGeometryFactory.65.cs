@@ -4,7 +4,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; }
 
 		private ChartModel CreateShapeGeometry()
 		{

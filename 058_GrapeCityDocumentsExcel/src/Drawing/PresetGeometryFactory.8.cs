@@ -5,7 +5,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     using System.Collections.Generic;
     partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
 
         private ChartModel BuildGeometry15()
         {

@@ -8,7 +8,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     using System.Drawing;
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; }
 
         private ChartModel BuildGeometryDefinition2()
         {

@@ -4,11 +4,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 {
     internal partial class PresetGeometryFactory
     {
-        /// <summary>
-        /// Shared factory instance. It is declared get-only, so it can only be assigned inside this
-        /// type.
-        /// </summary>
-        public static PresetGeometryFactory Instance { get; }
 
         #region shapes
 

@@ -3,7 +3,6 @@ namespace GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 internal partial class PresetGeometryFactory
 {
-    public static PresetGeometryFactory Instance { get; }
 
     /// <summary>
     /// Builds a rectangle whose top-left and bottom-right corners are cut diagonally; adj1 sizes

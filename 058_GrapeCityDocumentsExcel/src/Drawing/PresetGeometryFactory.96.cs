@@ -6,10 +6,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 	internal partial class PresetGeometryFactory
 	{
 		/// <summary>
-		/// Shared instance that callers use to reach the shape definitions.
-		/// </summary>
-		public static PresetGeometryFactory Instance { get; }
-		/// <summary>
 		/// Builds the four-pointed star. One adjust value sets how deep the inner corners sit, and
 		/// eight path points alternate between the outer tips and the inner corners. Each call
 		/// returns a new model, so callers can change it without touching other results.

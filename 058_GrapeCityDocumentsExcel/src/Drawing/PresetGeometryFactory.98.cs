@@ -10,10 +10,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal partial class PresetGeometryFactory
     {
-        /// <summary>
-        /// A single shared factory instance; the method keeps no state between calls.
-        /// </summary>
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
 
         /// <summary>
         /// Builds a fresh model on every call, so callers can change the result without affecting

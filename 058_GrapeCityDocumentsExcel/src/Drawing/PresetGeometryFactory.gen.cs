@@ -2,7 +2,6 @@ namespace GrapeCity.Documents.Excel.Drawing
 {
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; }
         private GrapeCity.Documents.Excel.Drawing.OOModels.ChartModel CreateRoundedRectangleGeometry()
         {
             // The outline is a closed five-point path: a rectangle on the left and a point at the
