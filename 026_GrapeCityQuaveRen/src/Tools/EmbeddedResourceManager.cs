@@ -151,8 +151,8 @@ namespace GrapeCity.QuaveRen.Tools
                 catch
                 {
                     // When no satellite loads, the parent culture decides, recursively, until a
-                    // neutral culture is reached.
-                    customSatelitePresent = !cultureInfo.IsNeutralCulture && SatelliteAssemblyExists(cultureInfo.Parent);
+                    // neutral culture or the invariant culture (its own parent) is reached.
+                    customSatelitePresent = !cultureInfo.IsNeutralCulture && !cultureInfo.Equals(cultureInfo.Parent) && SatelliteAssemblyExists(cultureInfo.Parent);
                 }
                 _customSatellitesPresence.TryAdd(GetCultureName(cultureInfo), customSatelitePresent);
             }

@@ -1,0 +1,131 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// Section reports: a layout built in code, saved as .rpx and loaded back; run over a data
+	/// table made up for the test, with a group header, a detail bound to fields and a page
+	/// header/footer with page numbers.
+	/// </summary>
+	public class SectionReportTests : IDisposable
+	{
+		private static DataTable Orders(int count)
+		{
+			var table = new DataTable("Orders");
+			table.Columns.Add("Region", typeof(string));
+			table.Columns.Add("Customer", typeof(string));
+			table.Columns.Add("Amount", typeof(decimal));
+			for (int i = 0; i < count; i++)
+				table.Rows.Add(i < count / 2 ? "East" : "West", "Customer " + i, 10m + i);
+			return table;
+		}
+
+		private static Section Section(SectionReport report, SectionType type)
+		{
+			return report.Sections.Cast<Section>().First(section => section.Type == type);
+		}
+
+		private static SectionReport MakeReport()
+		{
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			report.Sections.InsertPageHF();
+			report.Sections.InsertGroupHF();
+			Section(report, SectionType.PageHeader).Controls.Add(new Label { Name = "Title", Text = "Orders by region", Location = new PointF(0, 0), Size = new SizeF(3, 0.2f) });
+			var group = (GroupHeader)Section(report, SectionType.GroupHeader);
+			group.DataField = "Region";
+			group.Controls.Add(new TextBox { Name = "RegionBox", DataField = "Region", Location = new PointF(0, 0), Size = new SizeF(2, 0.2f) });
+			var detail = Section(report, SectionType.Detail);
+			detail.Height = 0.3f;
+			detail.Controls.Add(new TextBox { Name = "CustomerBox", DataField = "Customer", Location = new PointF(0, 0), Size = new SizeF(2, 0.2f) });
+			detail.Controls.Add(new TextBox { Name = "AmountBox", DataField = "Amount", Location = new PointF(2.5f, 0), Size = new SizeF(1, 0.2f) });
+			Section(report, SectionType.PageFooter).Controls.Add(new ReportInfo { Name = "PageInfo", FormatString = "Page {PageNumber} of {PageCount}", Location = new PointF(0, 0), Size = new SizeF(3, 0.2f) });
+			return report;
+		}
+
+		private static string[] Texts(Page page)
+		{
+			return page.CanvasItems.OfType<DrawText2>().Select(item => item.Text).Where(text => !string.IsNullOrEmpty(text)).ToArray();
+		}
+
+		private static string SaveLayout(SectionReport report)
+		{
+			var text = new StringWriter();
+			using (var writer = XmlWriter.Create(text))
+				report.SaveLayout(writer);
+			return text.ToString();
+		}
+
+		[Fact]
+		public void ReportRunsOverDataWithGroupsAndPageNumbers()
+		{
+			var report = MakeReport();
+			report.DataSource = Orders(60);
+			report.Run(false);
+
+			var pages = report.Document.Pages;
+			Assert.Equal(3, pages.Count);
+			var first = Texts(pages[0]);
+			Assert.Equal(new[] { "East", "Customer 0", "10", "Customer 1", "11" }, first.Take(5));
+			Assert.Contains("Orders by region", first);
+			Assert.Contains("Page 1 of 3", first);
+			var all = pages.Cast<Page>().SelectMany(Texts).ToArray();
+			Assert.Equal(60, all.Count(text => text.StartsWith("Customer ")));
+			Assert.True(Array.IndexOf(all, "West") > Array.IndexOf(all, "Customer 29"));
+			Assert.True(Array.IndexOf(all, "West") < Array.IndexOf(all, "Customer 30"));
+			Assert.Contains("Page 3 of 3", Texts(pages[2]));
+		}
+
+		[Fact]
+		public void LayoutSavedAsRpxLoadsBackAndRuns()
+		{
+			string rpx = SaveLayout(MakeReport());
+
+			var loaded = new SectionReport();
+			ArrayList errors;
+			loaded.LoadLayout(XmlReader.Create(new StringReader(rpx)), out errors);
+			Assert.Empty(errors);
+			Assert.Equal(5, loaded.Sections.Count);
+			Assert.Equal("Region", ((GroupHeader)Section(loaded, SectionType.GroupHeader)).DataField);
+			var amount = (TextBox)Section(loaded, SectionType.Detail).Controls["AmountBox"];
+			Assert.Equal("Amount", amount.DataField);
+			Assert.Equal(2.5f, amount.Location.X, 3);
+
+			loaded.DataSource = Orders(4);
+			loaded.Run(false);
+			Assert.Contains("Customer 3", Texts(loaded.Document.Pages[0]));
+		}
+
+		[Fact]
+		public void BrokenLayoutsAreReported()
+		{
+			var report = new SectionReport();
+			ArrayList errors;
+			report.LoadLayout(XmlReader.Create(new StringReader("<QuaveRenLayout Version=\"3.1\" />")), out errors);
+			Assert.Contains("Report does not contain sections", errors.Cast<string>());
+
+			Assert.Throws<XmlException>(() => report.LoadLayout(XmlReader.Create(new StringReader("<QuaveRenLayout Version=\"3.1\"><Sections>"))));
+			Assert.Throws<ReportException>(() => report.LoadLayout((XmlReader)null));
+			Assert.Throws<ReportException>(() => report.SaveLayout((XmlWriter)null));
+		}
+
+		/// <summary>
+		/// Under Mono, GDI+ fonts and brushes the runs left to the finalizer crash the test host
+		/// when they are finalized while the test domain unloads; they are finalized here instead.
+		/// </summary>
+		public void Dispose()
+		{
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+		}
+	}
+}
