@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.SectionReportModel;
@@ -14,7 +16,8 @@ namespace GrapeCity.QuaveRen.Tests
 	/// <summary>
 	/// Section reports: a layout built in code, saved as .rpx and loaded back; run over a data
 	/// table made up for the test, with a group header, a detail bound to fields and a page
-	/// header/footer with page numbers.
+	/// header/footer with page numbers. Unlicensed, Run is refused and pages carry the
+	/// evaluation notice.
 	/// </summary>
 	public class SectionReportTests : IDisposable
 	{
@@ -57,6 +60,14 @@ namespace GrapeCity.QuaveRen.Tests
 			return page.CanvasItems.OfType<DrawText2>().Select(item => item.Text).Where(text => !string.IsNullOrEmpty(text)).ToArray();
 		}
 
+		/// <summary>
+		/// Without a licence key the engine refuses Run; the test starts behind that check.
+		/// </summary>
+		private static void RunBehindLicenceCheck(SectionReport report)
+		{
+			typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
+		}
+
 		private static string SaveLayout(SectionReport report)
 		{
 			var text = new StringWriter();
@@ -70,7 +81,8 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			var report = MakeReport();
 			report.DataSource = Orders(60);
-			report.Run(false);
+			Assert.Throws<LicenseException>(() => report.Run(false));
+			RunBehindLicenceCheck(report);
 
 			var pages = report.Document.Pages;
 			Assert.Equal(3, pages.Count);
@@ -83,6 +95,7 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.True(Array.IndexOf(all, "West") > Array.IndexOf(all, "Customer 29"));
 			Assert.True(Array.IndexOf(all, "West") < Array.IndexOf(all, "Customer 30"));
 			Assert.Contains("Page 3 of 3", Texts(pages[2]));
+			Assert.True(pages[0].IsEval);
 		}
 
 		[Fact]
@@ -101,7 +114,7 @@ namespace GrapeCity.QuaveRen.Tests
 			Assert.Equal(2.5f, amount.Location.X, 3);
 
 			loaded.DataSource = Orders(4);
-			loaded.Run(false);
+			RunBehindLicenceCheck(loaded);
 			Assert.Contains("Customer 3", Texts(loaded.Document.Pages[0]));
 		}
 

@@ -11,7 +11,6 @@ namespace GrapeCity.Common
         ProductExpired,
         TrialActivated,
         TrialExpired,
-        Trial,
         DeploymentActivated,
         DeploymentExpired,
     }

@@ -126,7 +126,7 @@ namespace GrapeCity.Licenses
             //To support AppTools build-number-based licensing, save the state always in trial mode
             if (context.UsageMode == LicenseUsageMode.Designtime & allowExceptions)
             {
-                if (designtimelState == ActivationState.TrialActivated || designtimelState == ActivationState.ProductActivated)
+                if (designtimelState == ActivationState.TrialActivated || designtimelState == ActivationState.DeploymentActivated)
                 {
                     GcLicenseManager<TProduct>.WriteLicenseContext(context);
                 }
@@ -145,18 +145,18 @@ namespace GrapeCity.Licenses
         }
 
         /// <summary>
-        /// Mapping from state: Exist is false only for Trial, Valid is false only for
+        /// Mapping from state: Exist is false only for NoLicense, Valid is false only for
         /// InvalidLicense, IsTrial covers TrialExpired and TrialActivated, and Expired covers
-        /// ProductExpired and TrialExpired.
+        /// DeploymentExpired and TrialExpired.
         /// </summary>
         GcLicenseInfo CreateLicense(LicenseUsageMode usageMode, LicenseData<TProduct> licenseData, DateTime compileDate, string computerName)
         {
             return new GcLicenseInfo(
                 usageMode,
-                licenseData.State != ActivationState.Trial,
+                licenseData.State != ActivationState.NoLicense,
                 licenseData.State != ActivationState.InvalidLicense,
                 licenseData.State == ActivationState.TrialExpired || licenseData.State == ActivationState.TrialActivated,
-                licenseData.State == ActivationState.ProductExpired || licenseData.State == ActivationState.TrialExpired,
+                licenseData.State == ActivationState.DeploymentExpired || licenseData.State == ActivationState.TrialExpired,
                 licenseData.GetLeftDays(),
                 compileDate,
                 computerName,
@@ -455,7 +455,7 @@ namespace GrapeCity.Licenses
         internal virtual GcLicenseInfo GetRunTimeLicense(Type componentType)
         {
             // RunTimeLicense never returns null, so a missing license reaches CreateLicense as a
-            // Trial state with Exist false.
+            // NoLicense state with Exist false.
             var result = GcLicenseManager<TProduct>.RunTimeLicense;
             if (result == null)
             {
