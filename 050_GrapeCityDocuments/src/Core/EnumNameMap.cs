@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Documents.Pdf.Spec;
 
-namespace GrapeCity.Documents.Core
+using GrapeCity.Documents.OpenType;
+namespace GrapeCity.Documents.OpenType
 {
 	/// <summary>
 	/// Two-way map between enum values and PDF objects. DefaultValue stands for an unknown name.
@@ -73,5 +74,12 @@ namespace GrapeCity.Documents.Core
 				return obj;
 			return null;
 		}
+
+		// Other names of the members above, as their callers write them.
+		public T ToEnum(IPdfObject name) => FromName(name);
+
+		public T? TryToEnum(IPdfObject name) => TryFromName(name);
+
+		public IPdfObject ToPdfObject(T value) => ToName(value);
 	}
 }

@@ -6,6 +6,7 @@ using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>
@@ -229,7 +230,7 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class LabValue : ArrayColorSpace.ColorValueBase
+        internal class LabValue : ArrayColorSpace.ColorValueBase
         {
             public readonly float LightnessValue;
 

@@ -30,6 +30,9 @@ namespace GrapeCity.Documents.OpenType
         protected RectangleF PageBounds;
         protected Rectangle PixelBounds;
 
+        /// <summary>The area being painted, in device space (the pixel bounds, else the page bounds).</summary>
+        internal RectangleF DeviceBounds => PixelBounds.IsEmpty ? PageBounds : PixelBounds;
+
         private Matrix3x2 _clipTransform;
 
         public GcGraphics CurrentGraphics;
@@ -75,10 +78,10 @@ namespace GrapeCity.Documents.OpenType
 
         #region clipping
 
-        private IPath CreatePath(GcGraphics g, PathState pathState, PathFillMode fillMode)
+        private IPath CreatePath(GcGraphics g, PathState pathState, FillRule fillMode)
         {
             IPath path = GcGraphicsExt.CreatePath(g);
-            path.SetFillMode(fillMode == PathFillMode.Alternate ? FillMode.Alternate : FillMode.Winding);
+            path.SetFillMode(fillMode == FillRule.Alternate ? FillMode.Alternate : FillMode.Winding);
 
             foreach (PathFigure figure in pathState.Figures)
             {
@@ -148,7 +151,7 @@ namespace GrapeCity.Documents.OpenType
                 graphicsState.Font.ApplyRenderParams(this, array);
         }
 
-        protected void FillWithPattern(IPath path, ColorSpace2.ColorSpaceOperand color)
+        protected void FillWithPattern(IPath path, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             var shadingRef = color as ShadingColorSpace.ShadingResourceRef;
             if (shadingRef != null)
@@ -173,7 +176,7 @@ namespace GrapeCity.Documents.OpenType
             }
         }
 
-        protected void FillWithPatternFallback(IPath path, ColorSpace2.ColorSpaceOperand color)
+        protected void FillWithPatternFallback(IPath path, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
         }
 
@@ -181,7 +184,7 @@ namespace GrapeCity.Documents.OpenType
         /// Fills and then strokes the current path under the path transform combined with the
         /// device transform. The device transform is restored on every exit path.
         /// </summary>
-        protected override void OnPathPainted(bool stroke, PathFillMode? fillMode)
+        protected override void OnPathPainted(bool stroke, FillRule? fillMode)
         {
             if (!IsVisible())
                 return;
@@ -249,7 +252,7 @@ namespace GrapeCity.Documents.OpenType
         /// Pushes a clip from the given path under the current state transform. Every push onto
         /// _clipStack must be paired with one OnStateRestored, which pops and disposes it.
         /// </summary>
-        protected override void OnPathPaint(PathState pathState, PathFillMode fillMode)
+        protected override void OnPathPaint(PathState pathState, FillRule fillMode)
         {
             Matrix3x2 saveTr = CurrentGraphics.GetTransformInternal();
             Matrix3x2 worldTf = Matrix3x2.Multiply(State.Transform, saveTr);
@@ -437,7 +440,7 @@ namespace GrapeCity.Documents.OpenType
         {
             PathState boundsPath = new PathState();
             boundsPath.AddRectangle(form.Bounds.X, form.Bounds.Y, form.Bounds.Width, form.Bounds.Height);
-            OnPathPaint(boundsPath, PathFillMode.Alternate);
+            OnPathPaint(boundsPath, FillRule.Alternate);
 
             int stateDepth = stateStack.Count;
             using (Stream stream = form.GetStream())
@@ -446,7 +449,7 @@ namespace GrapeCity.Documents.OpenType
                 {
                     // The replacement parser is restored by the caller, RenderForm.
                     parser = new ContentStreamParser2(parser.Document, stream, parser.ShouldDecodeImages, resources);
-                    ((ContentStreamProcessor)this).ProcessContentStream();
+                    ProcessContentStream();
                 }
             }
             while (stateStack.Count > stateDepth)
@@ -889,7 +892,7 @@ namespace GrapeCity.Documents.OpenType
                     using (Stream stream = new MemoryStream(glyph.GlyphProgram))
                     {
                         parser = new ContentStreamParser2(parser.Document, stream, true, resources);
-                        ((ContentStreamProcessor)this).ProcessContentStream();
+                        ProcessContentStream();
                     }
                 }
             }
@@ -906,7 +909,7 @@ namespace GrapeCity.Documents.OpenType
         /// Targets with UsePatternInPdfTilling get one rendered tile used as an image brush. The
         /// others replay the pattern content once per cell.
         /// </summary>
-        public void FillWithTilingPattern(IPath path, ColorSpaceResource.TilingPattern pattern, ColorSpace2.ColorSpaceOperand color)
+        public void FillWithTilingPattern(IPath path, ColorSpaceResource.TilingPattern pattern, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             if ((CurrentGraphics.Features & GcGraphicsFeatures.UsePatternInPdfTilling) != 0)
             {
@@ -916,7 +919,7 @@ namespace GrapeCity.Documents.OpenType
             FillWithRepeatedTiles(path, pattern, color);
         }
 
-        private void FillWithTiledBitmap(IPath path, ColorSpaceResource.TilingPattern pattern, ColorSpace2.ColorSpaceOperand color)
+        private void FillWithTiledBitmap(IPath path, ColorSpaceResource.TilingPattern pattern, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             Matrix3x2 pathTr = graphicsState.Transform;
             Matrix3x2 deviceTr = CurrentGraphics.Transform;
@@ -992,7 +995,7 @@ namespace GrapeCity.Documents.OpenType
                             if (stream != null)
                             {
                                 parser = new ContentStreamParser2(parser.Document, stream, parser.ShouldDecodeImages, resources);
-                                ((ContentStreamProcessor)this).ProcessContentStream();
+                                ProcessContentStream();
                             }
                         }
                         while (stateStack.Count > stateDepth)
@@ -1035,7 +1038,7 @@ namespace GrapeCity.Documents.OpenType
         /// Fills the path by clipping to it and replaying the pattern content once per cell over
         /// the path bounds mapped into pattern space. A singular pattern matrix draws nothing.
         /// </summary>
-        private void FillWithRepeatedTiles(IPath path, ColorSpaceResource.TilingPattern pattern, ColorSpace2.ColorSpaceOperand color)
+        private void FillWithRepeatedTiles(IPath path, ColorSpaceResource.TilingPattern pattern, global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
         {
             RectangleF pathBounds = path.GetBounds(graphicsState.CurrentMatrix);
             Matrix3x2 patternMatrix = pattern.Matrix.HasValue ? pattern.Matrix.Value : Matrix3x2.Identity;
@@ -1087,7 +1090,7 @@ namespace GrapeCity.Documents.OpenType
                                 // below pops that clip after the content is replayed.
                                 PushRectClip(new RectangleF(0f, 0f, pattern.BBox.Width, pattern.BBox.Height));
                                 parser.Reset();
-                                ((ContentStreamProcessor)this).ProcessContentStream();
+                                ProcessContentStream();
                                 OnStateRestored();
                                 cellTr.M31 += stepX;
                                 // A zero step would never advance, so only one cell is drawn on

@@ -170,10 +170,20 @@ namespace GrapeCity.Documents.OpenType
         public float HorizontalScale;
         public float VerticalScale;
         public GrapeCity.Documents.Pdf.TextRenderingMode RenderMode;
-        public ColorSpace2.ColorSpaceOperand StrokePaint;
+        public global::GrapeCity.Documents.Core.GroupKind.PaintSpec StrokePaint;
         public byte StrokePaintIndex;
-        public ColorSpace2.ColorSpaceOperand NonstrokePaint;
+        public global::GrapeCity.Documents.Core.GroupKind.PaintSpec NonstrokePaint;
         public byte NonstrokePaintIndex;
+        /// <summary>The width of an em (the horizontal font scale).</summary>
+        public float EmWidth => HorizontalScale;
+        public float b => EmWidth;
+
+        /// <summary>The font size: the smaller of the two scales.</summary>
+        public float FontSize => System.Math.Min(HorizontalScale, VerticalScale);
+
+        public bool IsSimilar(TextAttributes other, float tolerance) => SameAs(other, tolerance);
+        public bool a(TextAttributes other, float tolerance) => SameAs(other, tolerance);
+
         public bool SameAs(TextAttributes other, float tolerance)
         {
             if (!ReferenceEquals(FontFace, other.FontFace))

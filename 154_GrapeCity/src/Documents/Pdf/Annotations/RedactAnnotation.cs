@@ -11,6 +11,7 @@ using GrapeCity.Documents.Text;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Wrappers;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
@@ -121,7 +122,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             // not regenerated.
             if (ReferenceAnnotation != null)
             {
-                if (ReferenceType == ReferenceType.XRef)
+                if (ReferenceType == AnnotationReferenceType.Reply)
                     return;
             }
             var rect = Rect;
