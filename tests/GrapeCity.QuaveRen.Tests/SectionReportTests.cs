@@ -61,10 +61,15 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		/// <summary>
-		/// Without a licence key the engine refuses Run; the test starts behind that check.
+		/// Without a licence key the engine refuses Run; the test starts behind that check. The
+		/// text boxes use Arial: under Mono its metric twin Liberation Sans (fonts-liberation) must
+		/// be installed, else libgdiplus measures taller lines than the engine's one-line box and
+		/// the text is broken after each character.
 		/// </summary>
 		private static void RunBehindLicenceCheck(SectionReport report)
 		{
+			using (var font = new Font("Arial", 10f))
+				Assert.True(font.Name == "Arial" || font.Name == "Liberation Sans", "Arial or Liberation Sans is needed, found " + font.Name);
 			typeof(SectionReport).GetMethod("RunImpl", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(report, new object[] { false });
 		}
 
