@@ -18,6 +18,7 @@ using GrapeCity.BI.Data.DataProviders.Csv;
 namespace GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor
 {
     using Resources = GrapeCity.QuaveRen.Design.ArDesigner.Dialogs.Resources;
+    using DataTable = System.Data.DataTable;
 
     internal class CsvConnectionStringEditorForm : Form
     {
@@ -390,7 +391,7 @@ namespace GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor
             {
                 try
                 {
-                    var resource = _resourceLocator.GetResource(new ResourceInfo(path));
+                    var resource = _resourceLocator.GetResource(new ResourceInfo(path, ResourceType.Csv));
                     if (resource.Value == null)
                     {
                         errorProvider.SetError(textBoxFilePath, CommonResources.ErrorFileNotFound);

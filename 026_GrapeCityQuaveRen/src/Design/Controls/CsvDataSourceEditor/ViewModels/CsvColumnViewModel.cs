@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Design.Editors;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.BI.Data.DataProviders.Csv;
 

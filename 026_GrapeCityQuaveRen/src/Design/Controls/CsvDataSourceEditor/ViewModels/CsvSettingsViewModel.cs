@@ -35,7 +35,7 @@ namespace GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor.ViewModels
 				{
 					try
 					{
-						var resource = _resourceLocator.GetResource(new ResourceInfo(path));
+						var resource = _resourceLocator.GetResource(new ResourceInfo(path, ResourceType.Csv));
 						return resource.Value != null;
 					}
 					catch (Exception)
@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Design.Controls.CsvDataSourceEditor.ViewModels
 			{
 				// FileShare.ReadWrite lets the preview read a file that another program still has
 				// open for writing.
-				return _resourceLocator?.GetResource(new ResourceInfo(path)).Value ?? File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+				return _resourceLocator?.GetResource(new ResourceInfo(path, ResourceType.Csv)).Value ?? File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 			}
 		}
 
