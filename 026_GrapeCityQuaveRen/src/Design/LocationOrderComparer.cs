@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Core.CoreModel;
 
 namespace GrapeCity.QuaveRen.Design
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
-using GrapeCity.QuaveRen.Chart.Axes;
 using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
 using GrapeCity.QuaveRen.Chart;
 

@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.Chart;
 using GrapeCity.QuaveRen.Design.ArDesigner.Designers;
 using System.Drawing.Design;
 using System.ComponentModel;
-using GrapeCity.QuaveRen.Chart.Design;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.Designers
 {

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Windows.Forms.Design;
-using GrapeCity.QuaveRen.Design.ArDesigner.Interfaces;
 using System.CodeDom;
 using System.ComponentModel.Design.Serialization;
 

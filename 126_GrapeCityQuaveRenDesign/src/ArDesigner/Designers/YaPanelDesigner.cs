@@ -2,7 +2,6 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.QuaveRen.Design.Wizard.UserControls;
 using System.CodeDom;
 using System.ComponentModel.Design.Serialization;
 using GrapeCity.QuaveRen.Chart;

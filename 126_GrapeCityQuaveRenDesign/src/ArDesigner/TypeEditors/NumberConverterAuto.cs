@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.CompilerServices;
-using GrapeCity.QuaveRen.Design.ArDesigner.Extensions;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner.TypeEditors

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Data.Query.Core;
 
 namespace GrapeCity.QuaveRen.Design.QueryDesignerImpl.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 
 using VelneNo.Syntax;
-using VelneNo.Syntax.Ast;
 using VelneNo.Syntax.Parsers;
 
 namespace VelneNo.Syntax.Parsers

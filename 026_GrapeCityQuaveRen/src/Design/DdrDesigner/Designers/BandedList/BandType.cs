@@ -1,7 +1,3 @@
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner;
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.UITypeInterfaces;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Drawing;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Windows.Forms;
 

@@ -1,7 +1,7 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Data;
 using System.Collections.Generic;
-using GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
+using static GrapeCity.QuaveRen.Design.Resources.Ddr.Resources;
 using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet

@@ -1,6 +1,4 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Designers;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.DrawingCells;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Resources;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using System.Collections.Generic;

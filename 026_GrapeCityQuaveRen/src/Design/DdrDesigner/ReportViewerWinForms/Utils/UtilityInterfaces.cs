@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.UITypeInterfaces;
 using System;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Utils

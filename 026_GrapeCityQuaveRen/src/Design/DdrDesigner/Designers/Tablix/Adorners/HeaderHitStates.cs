@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Design.DdrDesigner.Behavior;
-using GrapeCity.QuaveRen.Design.DdrDesigner.Drawing;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Tablix.Adorners

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Design.DdrDesigner.CoreDesigner.Extensibility;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Utils;
