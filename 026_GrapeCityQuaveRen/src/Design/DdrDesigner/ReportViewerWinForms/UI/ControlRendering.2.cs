@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.DataDynamics.CoreDesigner.UITypeInterfaces;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.Resources;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.RunTime;
 using GrapeCity.QuaveRen.Viewer.Win;
 using GrapeCity.QuaveRen.Viewer.Win.Theming;
 using Control = System.Windows.Forms.Control;
@@ -174,6 +173,14 @@ namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI
         public int InchesToPixelsY(float inchesY)
         {
             return Impl.InchesToPixelsY(inchesY);
+        }
+
+        /// <summary>
+        /// A height given at 96 dpi, in pixels of the current vertical resolution.
+        /// </summary>
+        public int ScaleToCurrentDpiY(int heightAt96Pdi)
+        {
+            return InchesToPixelsY(heightAt96Pdi / 96f);
         }
 
         /// <inheritdoc cref="IControlRendering.DpiX"/>

@@ -6,7 +6,9 @@ using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
-{	
+{
+	using Image = System.Drawing.Image;
+	
 	/// <summary>
 	/// This class simulates the functionality of a designer numeric up/down
 	/// control. It enables entering values in the millimeter, inch or picas
