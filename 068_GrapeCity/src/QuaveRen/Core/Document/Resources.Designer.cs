@@ -57,6 +57,10 @@ namespace GrapeCity.QuaveRen.Core.Document
 			public string GetString(string key) => key;
 		}
 
+		// The document font (111 Document/Drawing/Font.cs) names its message; like the descriptions above, it
+		// is looked up by that name and the lookup gives back the key.
+		internal static string FontSizeExceptionMessage => bbvn.GetString(nameof(FontSizeExceptionMessage));
+
 		internal static string LocalizedString01 => Manager.GetString(ResourceStrings.GetString(36689), resourceCulture);
 
 		internal static string LocalizedString02 => Manager.GetString(ResourceStrings.GetString(36792), resourceCulture);
