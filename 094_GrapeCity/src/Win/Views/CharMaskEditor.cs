@@ -1068,18 +1068,6 @@ namespace GrapeCity.Win.Views
             }
             return sourceString;
         }
-        internal static Padding ClampNegativePaddingToZero(Padding padding)
-        {
-            if (padding.All < 0)
-            {
-                padding.Left = Math.Max(0, padding.Left);
-                padding.Top = Math.Max(0, padding.Top);
-                padding.Right = Math.Max(0, padding.Right);
-                padding.Bottom = Math.Max(0, padding.Bottom);
-            }
-
-            return padding;
-        }
         #endregion
         
         internal bool IsSpace(ref char character)

@@ -123,6 +123,33 @@ namespace GrapeCity.Win.Views
             set { base.Font = value; }
         }
 
+        /// <summary>The display fields paint with the colours and the read-only state of the editor they show.</summary>
+        public Color DisabledForeColor
+        {
+            get { return _owner.DisabledForeColor; }
+        }
+
+        public Color ActiveForeColor
+        {
+            get { return _owner.ActiveForeColor; }
+        }
+
+        public Color ReadOnlyForeColor
+        {
+            get { return _owner.ReadOnlyForeColor; }
+        }
+
+        public bool ReadOnly
+        {
+            get { return _owner.ReadOnly; }
+        }
+
+        /// <summary>The editor's font changed: the panel, which shows the editor's font, lays out again.</summary>
+        internal void OnParentFontChanged(EventArgs e)
+        {
+            OnFontChanged(e);
+        }
+
         protected override Color GetRenderedForeColor()
         {
             if (IsShowAlternateText && !_alternateText.ForeColor.IsEmpty)

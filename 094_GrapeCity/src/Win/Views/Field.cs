@@ -297,7 +297,7 @@ namespace GrapeCity.Win.Views
                 // A field with no text and no prompt char is hidden only when literals are shown.
                 // The first segment, or a segment that still has text or a prompt, keeps its base
                 // visibility.
-                if (Owner == null || Owner.ShowLiterals == SpreadLiterals.Unshow)
+                if (Owner == null || Owner.ShowLiterals == ShowLiterals.PostNone)
                     return base.Visible;
 
                 var segment = this.Segment;

@@ -87,28 +87,6 @@ namespace GrapeCity.Win.Views
         #endregion Protected Methods
     }
 
-    internal class MaskedComboNullDisplayAlternateText : NullDisplayAlternateText
-    {
-        public MaskedComboNullDisplayAlternateText(MaskedComboBoxEditor owner)
-            : base(owner)
-        {
-        }
-
-        internal new MaskedComboBoxEditor Owner
-        {
-            get { return base.Owner as MaskedComboBoxEditor; }
-        }
-
-        public override bool CheckCondition()
-        {
-            // Never shown in a combo that is not editable or that shows only an image.
-            if (this.Owner.Editable == false || this.Owner.TextBoxStyle == Win.Spread.InputMan.CellType.TextBoxStyle.ImageOnly)
-                return false;
-
-            return base.CheckCondition();
-        }
-    }
-
     internal class NumberNullDisplayAlternateText : NullDisplayAlternateText
     {
         public NumberNullDisplayAlternateText(NumberEditor owner)

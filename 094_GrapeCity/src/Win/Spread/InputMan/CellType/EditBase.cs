@@ -16,7 +16,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// editor, and decides which keys and characters the editor takes before the form does.
     /// </summary>
     [ToolboxItem(false)]
-    public abstract class EditBase : ElementContainerControl
+    public abstract class EditBase : ElementContainerControl, ISupportInitialize
     {
         private static readonly object EventInvalidInput = new object();
         private static readonly object EventKeyExit = new object();
@@ -34,6 +34,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private float _touchDropDownScale = 1f;
         private CrLfMode _acceptsCrLf = CrLfMode.NoControl;
         private TabCharMode _acceptsTabChar = TabCharMode.NoControl;
+        private bool _initializing;
 
         protected EditBase()
             : this((IContainer)null)
@@ -49,6 +50,31 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         #region Events
+
+        /// <summary>Raised after the Validating event, so that a validator sees the value the control settled on.</summary>
+        internal event CancelEventHandler InternalAfterValidating;
+
+        /// <summary>True between BeginInit and EndInit, while a designer sets the properties one by one.</summary>
+        internal bool Initializing
+        {
+            get { return _initializing; }
+        }
+
+        void ISupportInitialize.BeginInit()
+        {
+            _initializing = true;
+        }
+
+        void ISupportInitialize.EndInit()
+        {
+            _initializing = false;
+        }
+
+        protected override void OnValidating(CancelEventArgs e)
+        {
+            base.OnValidating(e);
+            InternalAfterValidating?.Invoke(this, e);
+        }
 
         /// <summary>Raised when the editor refuses what was typed or pasted.</summary>
         public event EventHandler InvalidInput
@@ -471,8 +497,11 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         private void LayoutTopLevelElement()
         {
-            if (_topLevelElement is GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.IVisual visual)
-                visual.Bounds = InnerBounds;
+            if (_topLevelElement is GrapeCity.Framework.Spread.InputMan.CellType.Drawing.IVisual visual)
+            {
+                visual.Location = InnerBounds.Location;
+                visual.Size = InnerBounds.Size;
+            }
         }
 
         #endregion

@@ -176,6 +176,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     [Serializable]
     public enum DropDownDirection { Default, Down, Up, Left, Right, BelowLeft, BelowRight, AboveLeft, AboveRight }
 
+    /// <summary>What is selected when the control gets the focus: nothing, the active field or the whole text (No is None).</summary>
+    [Serializable]
+    public enum HighlightText { None, Field, All, No = None }
+
     [Serializable]
     public enum EditMode { Insert, Overwrite, FixedInsert, FixedOverwrite, ForceInsert }
 

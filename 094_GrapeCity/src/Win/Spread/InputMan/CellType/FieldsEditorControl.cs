@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Win.Views;
@@ -21,9 +22,72 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
         }
 
+        private HighlightText _highlightText = HighlightText.None;
+
+        /// <summary>Raised when the caret moves into a field.</summary>
+        public event EventHandler<FieldEventArgs> FieldEnter;
+
+        /// <summary>Raised when the caret leaves a field.</summary>
+        public event EventHandler<FieldEventArgs> FieldLeave;
+
+        /// <summary>Raised after a field has painted itself.</summary>
+        public event EventHandler<FieldPaintEventArgs> FieldPaint;
+
         internal FieldsEditor FieldsEditor
         {
             get { return TextEditor as FieldsEditor; }
+        }
+
+        /// <summary>The fields editor inside, as the side buttons spin it.</summary>
+        internal FieldsEditor InnerEditor
+        {
+            get { return FieldsEditor; }
+        }
+
+        /// <summary>Whether the fields are empty, partly or wholly filled.</summary>
+        [Browsable(false)]
+        public InputStatus InputStatus
+        {
+            get { return FieldsEditor.InputStatus; }
+        }
+
+        /// <summary>What is selected when the control gets the focus.</summary>
+        [DefaultValue(HighlightText.None)]
+        public HighlightText HighlightText
+        {
+            get { return _highlightText; }
+            set { _highlightText = value; }
+        }
+
+        internal void NotifyFieldEnter(FieldEventArgs e)
+        {
+            FieldEnter?.Invoke(this, e);
+        }
+
+        internal void NotifyFieldLeave(FieldEventArgs e)
+        {
+            FieldLeave?.Invoke(this, e);
+        }
+
+        internal void NotifyFieldPaint(FieldPaintEventArgs e)
+        {
+            FieldPaint?.Invoke(this, e);
+        }
+
+        /// <summary>On entering, the whole text or the active field is selected as HighlightText says.</summary>
+        protected override void OnEnter(EventArgs e)
+        {
+            base.OnEnter(e);
+            if (FieldsEditor == null)
+                return;
+            if (_highlightText == HighlightText.All)
+                FieldsEditor.SelectAll();
+            else if (_highlightText == HighlightText.Field && FieldsEditor.ActiveField != null)
+            {
+                Field field = FieldsEditor.ActiveField;
+                FieldsEditor.Segments.Select(new GrapeCity.Win.Text.CharPosition(field.SegmentIndex, 0),
+                    new GrapeCity.Win.Text.CharPosition(field.SegmentIndex, field.Segment.Length));
+            }
         }
 
         /// <summary>The character shown in an input field's empty places.</summary>

@@ -1726,7 +1726,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // the event.
             decimal? value = this.Value;
             OperationResult result = InnerEditor.ValidateValue(value, true, false);
-            if(result != OperationResult.NoError)
+            if(result != OperationResult.Success)
             {
                 this.InnerEditor.UpdateValueWhenValidatedFailed(value, false);
 

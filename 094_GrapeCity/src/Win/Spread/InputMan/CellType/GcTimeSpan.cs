@@ -422,8 +422,8 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         protected override void OnValidating(CancelEventArgs e)
         {
             TimeSpan? value = this.Value;
-            OperationResult result = this.InnerEditor.ValidateValue(value, true);
-            if (result != OperationResult.NoError)
+            GrapeCity.Win.Text.OperationResult result = this.InnerEditor.ValidateValue(value, true);
+            if (result != GrapeCity.Win.Text.OperationResult.Success)
             {
                 this.InnerEditor.UpdateValueWhenValidatedFailed(value, false);
                 if (this.MaxMinBehavior == MaxMinBehavior.CancelInput)
