@@ -1315,6 +1315,18 @@ namespace GrapeCity.Win.Views
             ProcessSpin(isUp);
         }
 
+        /// <summary>Spins up as the spin buttons and the side buttons do.</summary>
+        public void DoSpinUp()
+        {
+            PerformSpin(true);
+        }
+
+        /// <summary>Spins down as the spin buttons and the side buttons do.</summary>
+        public void DoSpinDown()
+        {
+            PerformSpin(false);
+        }
+
         #endregion
 
         #region Layout and painting

@@ -182,7 +182,7 @@ namespace GrapeCity.Win.Views
         {
             if (_dropDown != null && !_dropDown.Size.IsEmpty)
                 return _dropDown.Size;
-            return (DroppedDownElement as GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.IVisual)?.Size ?? new Size(Width, Width);
+            return (DroppedDownElement as GrapeCity.Framework.Spread.InputMan.CellType.Drawing.IVisual)?.Size ?? new Size(Width, Width);
         }
 
         #endregion
