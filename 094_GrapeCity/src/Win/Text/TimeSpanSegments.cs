@@ -1,3 +1,4 @@
+using System;
 using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Text
@@ -82,6 +83,19 @@ namespace GrapeCity.Win.Text
                 }
             }
             this.NormalizeSelection();
+        }
+
+        /// <summary>Raised after text is typed or pasted into the segments, so the editor can check the value.</summary>
+        public event EventHandler<BuildInValidateValueEventArgs> ValidateValue;
+
+        /// <summary>Validation runs on every insert or replace, and its result is merged into the base result.</summary>
+        protected override OperationResult InsertOrReplaceTextCore(ref string text, bool isReplace, bool includePrompt)
+        {
+            OperationResult operationResult = base.InsertOrReplaceTextCore(ref text, isReplace, includePrompt);
+            BuildInValidateValueEventArgs e = new BuildInValidateValueEventArgs();
+            e.ValidateResult = OperationResult.Success;
+            ValidateValue?.Invoke(this, e);
+            return operationResult | e.ValidateResult;
         }
 
         public override object Snap()

@@ -79,8 +79,7 @@ namespace GrapeCity.Win.Views
                     if (SegmentsActionExecutor != null)
                     {
                         // Inside the executor, the digit change, the segment limits and the
-                        // selection reset happen as one segment action. updateGroup false skips
-                        // the group update.
+                        // selection reset happen as one segment action.
                         SegmentsActionExecutor.ExecuteAction((segments, context) =>
                         {
                             _yearDigit = value;
@@ -102,7 +101,7 @@ namespace GrapeCity.Win.Views
                                 _segment.Update(Value != null ? Value.Value : IntegerSegment.EmptyValue);
                             }
                             ((Segments)segments).ResetDefaultSelection();
-                        }, updateGroup: false);
+                        });
                     }
                     else
                     {
@@ -166,7 +165,7 @@ namespace GrapeCity.Win.Views
                         SegmentsActionExecutor.ExecuteAction((segments, context) =>
                         {
                             YearEntity.TwoDigitYearMax = value;
-                        }, updateGroup: false);
+                        });
                     }
 
                     if (ShowRecommendedValue)
@@ -307,7 +306,7 @@ namespace GrapeCity.Win.Views
                                 this.MonthEntity.ValueHolder = this.ValueHolder;
                             }
                             ((Segments)segments).ResetDefaultSelection();
-                        }, updateGroup: false);
+                        });
                     }
                     else
                     {
@@ -749,7 +748,7 @@ namespace GrapeCity.Win.Views
                             // The hour entity receives the new setting inside a segment action, so
                             // the displayed hour is reinterpreted in the same operation.
                             HourEntity.MidnightAs24 = value;
-                        }, updateGroup: false);
+                        });
                     }
 
                     if (ShowRecommendedValue)
@@ -863,7 +862,7 @@ namespace GrapeCity.Win.Views
                             _pattern = value;
                             _segment.Items = this.GetKeyEnumItems(value);
                             ((Segments)segments).ResetDefaultSelection();
-                        }, updateGroup: false);
+                        });
                     }
                     else
                     {
@@ -909,7 +908,7 @@ namespace GrapeCity.Win.Views
                             // segment. The selection is reset because the item list was replaced.
                             _segment.Items = this.GetKeyEnumItems(Pattern);
                             ((Segments)segments).ResetDefaultSelection();
-                        }, updateGroup: false);
+                        });
                     }
                     else
                     {
@@ -951,7 +950,7 @@ namespace GrapeCity.Win.Views
                             _pmDesignator = value;
                             _segment.Items = this.GetKeyEnumItems(Pattern);
                             ((Segments)segments).ResetDefaultSelection();
-                        }, updateGroup: false);
+                        });
                     }
                     else
                     {
@@ -1083,7 +1082,7 @@ namespace GrapeCity.Win.Views
                         SegmentsActionExecutor.ExecuteAction((segments, context) =>
                         {
                             ShortHourEntity.Hour12Mode = value;
-                        }, updateGroup: false);
+                        });
                     }
 
                     if (ShowRecommendedValue)

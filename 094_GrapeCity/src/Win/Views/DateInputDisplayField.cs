@@ -70,6 +70,16 @@ namespace GrapeCity.Win.Views
         /// <summary>The part's value in a date, or null where the date has none.</summary>
         internal abstract int? GetValue(DateTime dateTime);
 
+        /// <summary>The part's value in the editor's date, or null when there is no date.</summary>
+        internal int? Value
+        {
+            get
+            {
+                DateTime? date = DateTimeEntitySet?.Value;
+                return date.HasValue ? GetValue(date.Value) : null;
+            }
+        }
+
         public override string Text
         {
             get

@@ -238,7 +238,7 @@ namespace GrapeCity.Win.Views
             {
                 if (this.Owner.FieldsEditMode == FieldsEditMode.Unfixed || this.Owner.FieldsEditMode == FieldsEditMode.RightSide)
                 {
-                    return base.Segment.Length;
+                    return this.Segment.Length;
                 }
             }
             return base.GetFieldInitializeInputOffset();

@@ -282,11 +282,11 @@ namespace GrapeCity.Win.Views
 
         private void Holder_Closing(object sender, CancelEventArgs e)
         {
-            DropDownClosingEventArgs args = new DropDownClosingEventArgs(e.Cancel);
+            // The drop-down's data is read before the close is announced, so the closing handlers write it back.
+            object value = _syncDataOnClose ? GetSyncDataWhenClosingDropDownWindow() : null;
+            DropDownClosingEventArgs args = new DropDownClosingEventArgs(e.Cancel, _syncDataOnClose, value);
             OnDropDownClosing(args);
             e.Cancel = args.Cancel;
-            if (!e.Cancel && _syncDataOnClose)
-                GetSyncDataWhenClosingDropDownWindow();
         }
 
         private void Holder_Closed(object sender, EventArgs e)
@@ -411,8 +411,13 @@ namespace GrapeCity.Win.Views
             /// <summary>Where the size grip of a resizable drop-down sits, as the holder placed it.</summary>
             internal SizeGripMode PreferredSizeGripMode { get; private set; }
 
+            internal SizeGripMode GetSizeGripMode()
+            {
+                return PreferredSizeGripMode;
+            }
+
             /// <summary>Answers which element receives a message the holder forwards; null keeps the default.</summary>
-            internal event Func<DispatchingElementMessage, IElement> QueryNotifiedTargetElement;
+            internal Func<DispatchingElementMessage, IElement> QueryNotifiedTargetElement;
 
             protected override IElement GetNotifiedTargetElement(DispatchingElementMessage m)
             {

@@ -93,7 +93,7 @@ namespace GrapeCity.Win.Views
             // inner panel, just as the border does in the outer strip.
             StripLayoutEngine.SetStripRuler(this.InnerEditor, new SpringStripRuler(0));
             this._innerPanel.Children.Add(this.InnerEditor);
-            this.InnerEditor.PreferredSizeChanged += new EventHandler(InnerEditor_PreferredSizeChanged);
+            ((ITextEditor)this.InnerEditor).PreferredSizeChanged += new EventHandler(InnerEditor_PreferredSizeChanged);
 
             this._border.ResumeLayout();
             this._innerPanel.ResumeLayout();
@@ -118,7 +118,7 @@ namespace GrapeCity.Win.Views
                 }
                 if (this._innerEditor != null)
                 {
-                    this._innerEditor.PreferredSizeChanged -= new EventHandler(InnerEditor_PreferredSizeChanged);
+                    ((ITextEditor)this._innerEditor).PreferredSizeChanged -= new EventHandler(InnerEditor_PreferredSizeChanged);
                     this._innerEditor = null;
                 }
                 if (this._innerPanel != null)

@@ -28,7 +28,7 @@ namespace GrapeCity.Win.Views
 	/// <summary>
 	/// 2009-01-07  v5.0 ブラウザと同等のレンダリングをするように変更しました。
 	/// </summary>
-	internal class NormalButtonView : Button, ISideButton
+	internal partial class NormalButtonView : Button, ISideButton
 	{
 		#region event
 		public static readonly object CheckedChangedEvent = new object();
@@ -369,77 +369,6 @@ namespace GrapeCity.Win.Views
 			return componentState;
 		}
 
-        /// <summary>Whidbeyの動作に合わせて修正.</summary>
-		protected override void OnClick( EventArgs e )
-		{
-			// The check state is toggled before any spin and before the base Click handlers run,
-			// so those handlers already see the new state.
-			this.ModifyCheckState();
-
-			GcMaskedComboBox mask = Container as GcMaskedComboBox;
-			FieldsEditorControl fieldsEditor = Container as FieldsEditorControl;
-			GcComboBox comboBox = Container as GcComboBox;
-
-			// Only the first matching container kind is used. Spinning happens only for the SpinUp
-			// and SpinDown behaviours and only when the editor allows spin; any other behaviour
-			// just clicks.
-			if ( mask != null && mask.Spin != null )
-			{
-				switch ( this.Behavior )
-				{
-					case SideButtonBehavior.SpinUp:
-						if ( mask.Spin.AllowSpin )
-						{
-							mask.DoSpinUp();
-						}
-						break;
-					case SideButtonBehavior.SpinDown:
-						if ( mask.Spin.AllowSpin )
-						{
-							mask.DoSpinDown();
-						}
-						break;
-				}
-			}
-			else if ( fieldsEditor != null && fieldsEditor.InnerEditor != null )
-			{
-				switch ( this.Behavior )
-				{
-					case SideButtonBehavior.SpinUp:
-						if ( fieldsEditor.InnerEditor.Spin.AllowSpin )
-						{
-							fieldsEditor.InnerEditor.DoSpinUp();
-						}
-						break;
-					case SideButtonBehavior.SpinDown:
-						if ( fieldsEditor.InnerEditor.Spin.AllowSpin )
-						{
-							fieldsEditor.InnerEditor.DoSpinDown();
-						}
-						break;
-				}
-			}
-			else if ( comboBox != null && comboBox.ComboPlusElement != null )
-			{
-				switch ( this.Behavior )
-				{
-					case SideButtonBehavior.SpinUp:
-						if ( comboBox.ComboPlusElement.Spin.AllowSpin )
-						{
-							comboBox.ComboPlusElement.DoSpinUp();
-						}
-						break;
-					case SideButtonBehavior.SpinDown:
-						if ( comboBox.ComboPlusElement.Spin.AllowSpin )
-						{
-							comboBox.ComboPlusElement.DoSpinDown();
-						}
-						break;
-				}
-			}
-
-			base.OnClick( e );
-		}
 
 		/// <summary>
 		/// チェックをONにする。

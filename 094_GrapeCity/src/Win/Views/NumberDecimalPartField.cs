@@ -321,10 +321,7 @@ namespace GrapeCity.Win.Views
 						this.DecimalPartSegment.LimitMinMaxDigits(minDigits, maxDigits);
 						((Segments)segments).ResetDefaultSelection();
 						return;
-					},
-					hasToRevertOperationContextBeforeUndo: false,
-					hasToRevertOperationContextBeforeRedo: true,
-					hasToRevertOperationContextAfterAction: false);
+					});
 			}
 			else
 			{
@@ -384,7 +381,7 @@ namespace GrapeCity.Win.Views
 						!this.IsHideSelection,
 						!this.Enabled,
 						tabSizeInPixel: new TabSizeInPixelCache(this.Font).TabSizeInPixel,
-						cacheFontHeight: size.Height);
+						preferredFontHeight: size.Height);
                     graphics.SetForegroundColor(oldForeColor);
                 }
 
@@ -415,9 +412,9 @@ namespace GrapeCity.Win.Views
 							actionOriginStartIndex,
 							exceptEditingResultOriginStartIndex - actionOriginStartIndex,
 							!this.IsHideSelection,
-							isEditorDisabled: true,
+							disbled: true,
 							tabSizeInPixel: new TabSizeInPixelCache(this.Font).TabSizeInPixel,
-							cacheFontHeight: size.Height);
+							preferredFontHeight: size.Height);
                         graphics.SetForegroundColor(oldForeColor);
                     }
 				}
@@ -481,10 +478,7 @@ namespace GrapeCity.Win.Views
 					delegate(ISegments segments, OperationContext operationContext)
 					{
 						this.Owner.PerformSpinByField(this, increment, false);
-					},
-					hasToRevertOperationContextBeforeUndo: false,
-					hasToRevertOperationContextBeforeRedo: true,
-					hasToRevertOperationContextAfterAction: true);
+					});
 			}
 		}
 
@@ -506,10 +500,7 @@ namespace GrapeCity.Win.Views
 					delegate(ISegments segments, OperationContext operationContext)
 					{
 						this.Owner.PerformSpinByField(this, increment, true);
-					},
-					hasToRevertOperationContextBeforeUndo: false,
-					hasToRevertOperationContextBeforeRedo: true,
-					hasToRevertOperationContextAfterAction: true);
+					});
 			}
 		}
 

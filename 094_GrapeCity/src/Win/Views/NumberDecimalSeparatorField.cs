@@ -53,10 +53,7 @@ namespace GrapeCity.Win.Views
 								// The separator's width can change, so the default caret position
 								// is recomputed inside the same action.
 								this.Owner.Segments.ResetDefaultSelection();
-							},
-							hasToRevertOperationContextBeforeUndo: false,
-							hasToRevertOperationContextBeforeRedo: true,
-							hasToRevertOperationContextAfterAction: false);
+							});
 					}
 					else
 					{
@@ -219,9 +216,9 @@ namespace GrapeCity.Win.Views
 							actionOriginStartIndex,
 							exceptEditingResultOriginStartIndex - actionOriginStartIndex,
 							!this.IsHideSelection,
-							isEditorDisabled: true,
+							disbled: true,
 							tabSizeInPixel: new TabSizeInPixelCache(this.Font).TabSizeInPixel,
-							cacheFontHeight: size.Height);
+							preferredFontHeight: size.Height);
                         graphics.SetForegroundColor(oldForeColor);
                     }
 				}
@@ -240,7 +237,7 @@ namespace GrapeCity.Win.Views
 						!this.IsHideSelection,
 						!this.Enabled,
 						tabSizeInPixel: new TabSizeInPixelCache(this.Font).TabSizeInPixel,
-						cacheFontHeight: size.Height);
+						preferredFontHeight: size.Height);
                     graphics.SetForegroundColor(oldForeColor);
                 }
 			}

@@ -26,7 +26,7 @@ namespace GrapeCity.Win.Views
 	/// Side button that draws a theme-aware symbol and spins the value of the editor that hosts it
 	/// when clicked.
 	/// </summary>
-	internal class SymbolButtonView : SymbolButton, ISideButton
+	internal partial class SymbolButtonView : SymbolButton, ISideButton
 	{
 		[NonSerialized]
 		private bool _active;
@@ -600,64 +600,6 @@ namespace GrapeCity.Win.Views
 		#region バインドメソッド
 
 
-		protected override void OnClick(EventArgs e)
-		{
-			// The container types are tried in order and only the first match is spun. A button in
-			// any other container only raises Click.
-			GcMaskedComboBox editor1 = Container as GcMaskedComboBox;
-			if (editor1 != null && editor1.Spin != null)
-			{
-				switch (this.Behavior)
-				{
-					case SideButtonBehavior.SpinUp:
-						if (editor1.Spin.AllowSpin)
-							editor1.DoSpinUp();
-						break;
-					case SideButtonBehavior.SpinDown:
-						if (editor1.Spin.AllowSpin)
-							editor1.DoSpinDown();
-						break;
-				}
-			}
-			else
-			{
-				FieldsEditorControl editor2 = Container as FieldsEditorControl;
-				if (editor2 != null && editor2.InnerEditor != null)
-				{
-					switch (this.Behavior)
-					{
-						case SideButtonBehavior.SpinUp:
-							if (editor2.InnerEditor.Spin.AllowSpin)
-								editor2.InnerEditor.DoSpinUp();
-							break;
-						case SideButtonBehavior.SpinDown:
-							if (editor2.InnerEditor.Spin.AllowSpin)
-								editor2.InnerEditor.DoSpinDown();
-							break;
-					}
-				}
-				else
-				{
-					GcComboBox editor3 = Container as GcComboBox;
-					if (editor3 != null && editor3.ComboPlusElement != null)
-					{
-						switch (this.Behavior)
-						{
-							case SideButtonBehavior.SpinUp:
-								if (editor3.ComboPlusElement.Spin.AllowSpin)
-									editor3.ComboPlusElement.DoSpinUp();
-								break;
-							case SideButtonBehavior.SpinDown:
-								if (editor3.ComboPlusElement.Spin.AllowSpin)
-									editor3.ComboPlusElement.DoSpinDown();
-								break;
-						}
-					}
-				}
-			}
-			// Click is raised after spinning, so handlers see the value that has already changed.
-			base.OnClick(e);
-		}
 		#endregion
 	}
 }

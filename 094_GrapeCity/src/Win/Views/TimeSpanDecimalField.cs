@@ -102,7 +102,7 @@ namespace GrapeCity.Win.Views
                 int number = int.Parse(decimals, CultureInfo.CurrentCulture);
                 // Resets the caller's value to zero after taking out the fraction, so the fraction
                 // is not counted a second time.
-                value = new TimeSpan?(TimeSpan.Zero);
+                value = new TimeSpan?(System.TimeSpan.Zero);
                 ((IntegerSegment)(object)this.Segment).Update(Math.Abs(number));
             }
             else

@@ -169,11 +169,11 @@ namespace GrapeCity.Win.Views.Drawing
         protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
         {
             //文字列と画像を上下に並べた際にイメージを正しく描画できないバグ対策
-            if(e.Item is TouchToolBarButton && e.Item.Image != null && e.Item.TextImageRelation == TextImageRelation.ImageAboveText)
+            if(e.Item is ToolStripActionButton && e.Item.Image != null && e.Item.TextImageRelation == TextImageRelation.ImageAboveText)
             {
-                // When the image sits above the text on a TouchToolBarButton, the text is moved
+                // When the image sits above the text on a ToolStripActionButton, the text is moved
                 // down by DistanceBetweenImageAndText to make room for the image.
-                e.TextRectangle = new Rectangle(e.TextRectangle.X, e.TextRectangle.Y + TouchToolBarButton.DistanceBetweenImageAndText, e.TextRectangle.Width, e.TextRectangle.Height);
+                e.TextRectangle = new Rectangle(e.TextRectangle.X, e.TextRectangle.Y + ToolStripActionButton.DistanceBetweenImageAndText, e.TextRectangle.Width, e.TextRectangle.Height);
             }
             base.OnRenderItemText(e);
         }
@@ -279,7 +279,7 @@ namespace GrapeCity.Win.Views.Drawing
             // not painted in this mode.
             if(backgroundImageLayout == ImageLayout.Tile)
             {
-                using(var imageBrush = new TextureBrush(backgroundImage, WrapMode.Tile))
+                using(var imageBrush = new TextureBrush(backgroundImage, System.Drawing.Drawing2D.WrapMode.Tile))
                 {
                     if(scrollOffset != Point.Empty)
                     {
@@ -346,7 +346,7 @@ namespace GrapeCity.Win.Views.Drawing
                 ImageAttributes imageAttrib = new ImageAttributes();
                 // TileFlipXY stops the edge pixels of a scaled image from blending with the
                 // transparent area around it.
-                imageAttrib.SetWrapMode(WrapMode.TileFlipXY);
+                imageAttrib.SetWrapMode(System.Drawing.Drawing2D.WrapMode.TileFlipXY);
                 g.DrawImage(backgroundImage, imageRect, 0, 0, backgroundImage.Width, backgroundImage.Height, GraphicsUnit.Pixel, imageAttrib);
                 imageAttrib.Dispose();
             }

@@ -33,7 +33,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		internal static readonly Style DEFAULT_ITEM_STYLE = (Style)Prototype.ItemStyle.Clone();
 		internal static readonly Style DEFAULT_HEADER_STYLE = (Style)Prototype.HeaderStyle.Clone();
 		internal static readonly Style DEFAULT_TITLE_STYLE = (Style)Prototype.TitleStyle.Clone();
-		internal static readonly Style DEFAULT_WEEK_NUMBER_STYLE = (Style)Prototype.WeekNumberStyle.Clone();
+		internal static readonly Style DEFAULT_WEEK_NUMBER_STYLE = (Style)Prototype.WeekIndexStyle.Clone();
 		internal static readonly Style DEFAULT_LEGEND_STYLE = Prototype.LegendStyle == null ? new Style() : (Style)Prototype.LegendStyle.Clone();
 		internal static readonly SubStyle DEFAULT_SELECTION_STYLE = (SubStyle)Prototype.SelectionStyle.Clone();
 		internal static readonly SubStyle DEFAULT_TRAILING_STYLE = (SubStyle)Prototype.TrailingStyle.Clone();
@@ -78,7 +78,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 				CalendarData data = this._calendarView.Data;
 				data.CalendarDimensions = DEFAULT_CALENDAR_DIMENSIONS;
 				data.BorderStyle = BorderStyle.FixedSingle;
-				data.InnerMargins = DEFAULT_MONTH_MARGINS;
+				data.MonthMargins = DEFAULT_MONTH_MARGINS;
 				data.ShowNavigator = CalendarNavigators.Outlook;
 			}
 			return this._calendarView;
@@ -855,6 +855,12 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 		{
 			get {return this.CalendarView.Data.Weekdays;}
 			set {this.CalendarView.Data.Weekdays = value; }
+		}
+
+		/// <summary>Switches the calendar between days and months, as a pinch on the drop-down does.</summary>
+		public bool Zoom(CalendarType calendarType)
+		{
+			return this.CalendarView.Zoom(calendarType);
 		}
 
 		public Style WeekNumberStyle

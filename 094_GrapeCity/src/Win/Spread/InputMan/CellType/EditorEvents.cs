@@ -59,19 +59,35 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             : base(cancel)
         {
         }
+
+        internal DropDownClosingEventArgs(bool cancel, bool syncData, object value)
+            : base(cancel)
+        {
+            SyncData = syncData;
+            Value = value;
+        }
+
+        /// <summary>Whether the drop-down's data goes back to the editor when it closes.</summary>
+        public bool SyncData { get; set; }
+
+        /// <summary>The drop-down's data.</summary>
+        public object Value { get; }
     }
 
-    /// <summary>Raised before a pop-up (such as the calculator) opens; setting Cancel keeps it closed.</summary>
+    /// <summary>Raised before a pop-up (such as the calculator) opens; setting Cancel keeps it closed, SyncData says whether its value comes back.</summary>
     public class PopUpOpeningEventArgs : CancelEventArgs
     {
         public PopUpOpeningEventArgs()
         {
         }
 
-        public PopUpOpeningEventArgs(bool cancel)
-            : base(cancel)
+        public PopUpOpeningEventArgs(bool syncData)
         {
+            SyncData = syncData;
         }
+
+        /// <summary>Whether the pop-up's value goes back to the editor when it closes.</summary>
+        public bool SyncData { get; set; }
     }
 
     /// <summary>Raised before a pop-up closes: whether its value goes back to the editor, and that value.</summary>

@@ -1071,9 +1071,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
 
         internal override void OnDeviceTypeCauseDropDownPropertyChanged()
         {
-            // The calendar layout is redone only when the drop-down is opened by keyboard, and
-            // only once the calendar view exists.
-            if (DropDown.DropDownType == DeviceType.Keyboard)
+            // The device that opened the drop-down changes the calendar's layout, so the calendar
+            // drop-down lays out again once its view exists.
+            if (DropDown.DropDownType == DateDropDownType.Calendar)
             {
                 CalendarView cv = DateView.DropDownCalendar.GetCalendarView();
                 if (cv != null)

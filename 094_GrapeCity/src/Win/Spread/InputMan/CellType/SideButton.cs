@@ -30,7 +30,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             var view = new Views.NormalButtonView(this.ShouldSideButtonViewUseVisualStyleBackColorDelegate);
             view.Classic = true;
             view.ContentAlignment = ContentAlignment.MiddleCenter;
-            view.TextAttachAlignment = AttachAlignment.Far;
+            view.TextAttachAlignment = (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment)AttachAlignment.Far;
             view.CheckedChanged += (sender, e) => this.OnCheckedChanged(e);
             return view;
         }
@@ -108,7 +108,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                     this._textAlignment = value;
                     if (this.InnerButton != null)
                     {
-                        this.InnerButton.TextAttachAlignment = value == LeftRightAlignment.Left ? AttachAlignment.Near : AttachAlignment.Far;
+                        this.InnerButton.TextAttachAlignment = (GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment)(value == LeftRightAlignment.Left ? AttachAlignment.Near : AttachAlignment.Far);
                     }
                     this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(TextAlignment)));
                 }

@@ -617,7 +617,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
                                 return true;
                             }
                             else if (editCell.FlatStyle == FlatStyleEx.Standard
-                                && Views.IMApplication.RenderWithVisualStyles == false)
+                                && IMApplication.RenderWithVisualStyles == false)
                             {
                                 return false;
                             }

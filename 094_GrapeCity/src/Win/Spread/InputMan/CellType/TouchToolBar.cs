@@ -12,6 +12,9 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
     /// </summary>
     public class ToolStripActionButton : ToolStripButton
     {
+        /// <summary>The room between an image shown above the text and the text, the same as the toolbar's padding.</summary>
+        internal const int DistanceBetweenImageAndText = 2;
+
         private ToolStripButtonAction _buttonAction = ToolStripButtonAction.None;
 
         /// <summary>Raised when ButtonAction changes, so the owner can refresh the button's state.</summary>

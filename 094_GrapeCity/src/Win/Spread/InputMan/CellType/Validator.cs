@@ -708,7 +708,10 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             // when the control has none of its own.
             if (context.HasValidateItems)
             {
-                result.AddRange(context.ValidateItems);
+                foreach (ValidateItem item in context.ValidateItems)
+                {
+                    result.Add(item);
+                }
             }
 
             if (context.UseDefaultValidateItems && _defaultValidateItems != null)

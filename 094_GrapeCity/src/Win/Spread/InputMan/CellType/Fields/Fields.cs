@@ -1297,21 +1297,5 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Fields
 		}
 		#endregion List
 	}
-
-	/// <summary>
-	/// Presents a collection of <see cref="MaskField"/> objects.
-	/// </summary>
-	public sealed class MaskFieldCollection : FieldCollection<MaskField>
-	{
-		internal MaskFieldCollection(GrapeCity.Win.Views.MaskFieldCollection fieldImps) : base(fieldImps) { }
-
-		/// <summary>
-		/// Creates the <see cref="MaskField"/> based on a given pattern, and adds them to the collection.
-		/// </summary>
-		public void AddRange(string format)
-		{
-			base.AddRange(MaskFieldsBuilder.BuildFields(format));
-		}
-	}
 	#endregion Field
 }

@@ -96,6 +96,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
             return (_styles & flag) == flag;
         }
 
+        /// <summary>Whether the owner paints the control itself (the UserPaint style), so the control draws nothing of its own.</summary>
+        protected bool UserPaint
+        {
+            get { return GetStyle(ControlStyles.UserPaint); }
+        }
+
         #endregion
 
         #region Environment (values inherited from the parent unless set)
