@@ -603,8 +603,11 @@ namespace GrapeCity.Win.Views
             set
             {
                 string text = EditorView.UpdateCrLfString(value ?? string.Empty, _acceptsCrLf);
-                SegmentsActionExecutor.ExecuteAction(SegmentActionDirectory.SetTextAction, new object[] { text }, false, true, false);
+                // A text the fields refuse is rolled back and reported, as a field's own Text does.
+                OperationContext context = SegmentsActionExecutor.ExecuteAction(SegmentActionDirectory.SetTextAction, new object[] { text }, true, true, false);
                 Refresh();
+                if ((context.OperationResult & OperationResult.Fail) == OperationResult.Fail)
+                    throw new ArgumentException("Text is invalid.");
             }
         }
 
