@@ -1,0 +1,43 @@
+using System;
+using GrapeCity.Win.Spread.InputMan.CellType;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // The calendar's month view paints through gdi32 (not served by Mono; its month data makes a gdi32 brush when it is
+    // built); the month view asks each holiday style's holiday list what a day is, which these tests drive.
+    public class CalendarTests
+    {
+        private const WeekFlags EveryWeek = WeekFlags.FirstWeek | WeekFlags.SecondWeek | WeekFlags.ThirdWeek
+            | WeekFlags.FourthWeek | WeekFlags.FifthWeek | WeekFlags.LastWeek;
+
+        [Fact]
+        public void HolidaysOfAMonthAndTheirSubstituteDay()
+        {
+            // Sundays are holidays; a holiday that falls on one moves to the next working day
+            var weekdays = new Weekdays(DayOfWeekHolidayPolicy.Empty, new DayOfWeekHolidayPolicy(EveryWeek, HolidayOverride.NextWorkDay));
+            var holidays = new HolidayCollection(weekdays);
+            holidays.Add(new Holiday("Constitution Day", 5, 3));
+            holidays.Add(new Holiday("Greenery Day", 5, 4));
+            holidays.Add(new Holiday("Children's Day", 5, 5));
+            holidays.Add(new ForceWorkday("Open Sunday", new DateTime(2024, 5, 12)));
+
+            object rule;
+            Assert.Equal(DayType.Holiday, holidays.GetTypeOfDay(new DateTime(2024, 5, 3), out rule));
+            Assert.Equal("Constitution Day", ((Holiday)rule).Name);
+            // May 5th 2024 is a Sunday: its holiday moves to Monday the 6th
+            Assert.Equal(DayType.Holiday, holidays.GetTypeOfDay(new DateTime(2024, 5, 5), out rule));
+            Assert.Equal(DayType.OverriddenHoliday, holidays.GetTypeOfDay(new DateTime(2024, 5, 6), out rule));
+            Assert.Equal(DayType.Normal, holidays.GetTypeOfDay(new DateTime(2024, 5, 7), out rule));
+            Assert.Equal(DayType.DayOfWeekHoliday, holidays.GetTypeOfDay(new DateTime(2024, 5, 19), out rule));
+            Assert.Null(rule);
+            // a forced working day wins over the Sunday
+            Assert.Equal(DayType.ForcedWorkday, holidays.GetTypeOfDay(new DateTime(2024, 5, 12), out rule));
+            // the same day in another year is no holiday when it falls on a weekday
+            Assert.Equal(DayType.Holiday, holidays.GetTypeOfDay(new DateTime(2023, 5, 5), out rule));
+            Assert.Equal(DayType.Normal, holidays.GetTypeOfDay(new DateTime(2023, 5, 8), out rule));
+
+            Assert.Throws<ArgumentException>(() => ((System.Collections.IList)holidays).Add("not a holiday"));
+        }
+    }
+}

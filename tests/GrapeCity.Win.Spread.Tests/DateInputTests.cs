@@ -1,0 +1,35 @@
+using System;
+using GrapeCity.Win.Value.Date;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // The date editor's fields lay out through gdi32 (not served by Mono); its value model is the date/time entity set
+    // the editor builds, with an entity for each field: these tests drive that model as the era and era-year fields do.
+    public class DateInputTests
+    {
+        [Fact]
+        public void JapaneseEraAndEraYearFollowTheDate()
+        {
+            var dates = new DateTimeEntitySet();
+            var eraYear = new EraYearEntity(dates);
+            var era = new EraEntity(dates);
+
+            dates.Value = new DateTime(2019, 4, 30);
+            Assert.Equal("平成", GrapeCity.Win.Views.CalendarHelper.JapaneseCalendar.GetEraInfo(dates.Value.Value).EraName);
+            Assert.Equal(31, eraYear.Value);
+
+            dates.Value = new DateTime(2019, 5, 1);
+            Assert.Equal("令和", GrapeCity.Win.Views.CalendarHelper.JapaneseCalendar.GetEraInfo(dates.Value.Value).EraName);
+            Assert.Equal(1, eraYear.Value);
+
+            // typing an era year moves the date within the era
+            eraYear.UpdateValue(5);
+            Assert.Equal(new DateTime(2023, 5, 1), dates.Value);
+
+            // before Meiji there is no era: the fields are left empty
+            dates.Value = new DateTime(1800, 1, 1);
+            Assert.True(dates.IsEmptyEra);
+        }
+    }
+}
