@@ -5,6 +5,7 @@ using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
 	/// <summary>
@@ -12,7 +13,7 @@ namespace GrapeCity.Documents.Core
 	/// </summary>
 	internal class CalGrayColorSpace : ArrayColorSpace
 	{
-		public class GrayColor : ColorValueBase
+		internal class GrayColor : ColorValueBase
 		{
 			public readonly float Gray;
 
@@ -58,7 +59,7 @@ namespace GrapeCity.Documents.Core
 
 			public override bool TryGetColor(byte alpha, out Color color)
 			{
-				color = Color.FromArgb((int) GraySpaces.GrayToArgb(Gray, alpha));
+				color = Color.FromArgb((int) GraySpaces.ToArgb(Gray, alpha));
 				return true;
 			}
 		}
@@ -110,7 +111,7 @@ namespace GrapeCity.Documents.Core
 	/// </summary>
 	internal class CalRgbColorSpace : ArrayColorSpace
 	{
-		public class RgbColor : ColorValueBase
+		internal class RgbColor : ColorValueBase
 		{
 			public readonly float Red, Green, Blue;
 
@@ -158,7 +159,7 @@ namespace GrapeCity.Documents.Core
 
 			public override bool TryGetColor(byte alpha, out Color color)
 			{
-				color = Color.FromArgb((int) ColorConversion.RgbToArgb(Red, Green, Blue, alpha));
+				color = Color.FromArgb((int) ColorConversion.ToArgb(Red, Green, Blue, alpha));
 				return true;
 			}
 		}
@@ -240,7 +241,7 @@ namespace GrapeCity.Documents.Core
 			get { return false; }
 		}
 
-		public abstract class ColorValueBase : PaintSpec
+		internal abstract class ColorValueBase : PaintSpec
 		{
 			protected readonly ArrayColorSpace colorSpace;
 
@@ -266,7 +267,7 @@ namespace GrapeCity.Documents.Core
 	/// <summary>
 	/// Base class for PDF color spaces.
 	/// </summary>
-	internal abstract class GroupKind : PdfWrapperBase
+	internal abstract partial class GroupKind : PdfWrapperBase
 	{
 		internal abstract PaintSpec CreateValue();
 
@@ -278,17 +279,17 @@ namespace GrapeCity.Documents.Core
 
 		public static GraySpaces GrayColorSpace
 		{
-			get { return GraySpaces.Singleton.Instance; }
+			get { return GraySpaces.DeviceGrayName.Instance; }
 		}
 
 		public static ColorConversion RgbColorSpace
 		{
-			get { return ColorConversion.Singleton.Instance; }
+			get { return ColorConversion.DeviceRgbName.Instance; }
 		}
 
 		public static CmykSpaces CmykColorSpace
 		{
-			get { return CmykSpaces.Singleton.Instance; }
+			get { return CmykSpaces.DeviceCmykName.Instance; }
 		}
 
 		public static PatternColorSpace PatternColorSpace2
@@ -316,11 +317,11 @@ namespace GrapeCity.Documents.Core
 		private static GroupKind CreateStandardColorSpace(PdfName name, IPdfObject o)
 		{
 			if (name == PdfName.Std.DeviceGray || name == PdfName.Std.G)
-				return new GraySpaces.WithObject(o);
+				return new GraySpaces.GraySpaceObject(o);
 			if (name == PdfName.Std.DeviceRGB)
-				return new ColorConversion.WithObject(o);
+				return new ColorConversion.RgbSpaceObject(o);
 			if (name == PdfName.Std.DeviceCMYK)
-				return new CmykSpaces.WithObject(o);
+				return new CmykSpaces.CmykSpaceObject(o);
 			if (name == PdfName.Std.Pattern)
 				return new PatternColorSpace.PatternObjectColorSpace(o);
 			return null;
@@ -434,7 +435,7 @@ namespace GrapeCity.Documents.Core
 		/// <param name="col">Color to be examined.</param>
 		/// <param name="p">Lookup of patterns by name.</param>
 		/// <returns><c>true</c> if the referenced pattern has paint type 1.</returns>
-		internal static bool HasUnitMaximum(PaintSpec col, Func<PdfName, FontProgram> p)
+		internal static bool HasUnitMaximum(PaintSpec col, Func<PdfName, ColorSpaceResource> p)
 		{
 			if (col == null)
 				return false;
@@ -469,7 +470,7 @@ namespace GrapeCity.Documents.Core
 		{
 		}
 
-		internal abstract class ColorLookupTable
+		internal abstract partial class ColorLookupTable
 		{
 			internal abstract bool TryConvertFloats(float[] src, out uint res);
 			internal abstract float[] ConvertFloats(int bitsPerComp);
@@ -482,7 +483,7 @@ namespace GrapeCity.Documents.Core
 		/// <summary>
 		/// A color.
 		/// </summary>
-		public abstract class PaintSpec
+		internal abstract partial class PaintSpec
 		{
 			internal abstract void WriteEntry(ContentWriter writer, PageResources resources, bool stroke);
 
@@ -504,18 +505,18 @@ namespace GrapeCity.Documents.Core
 				{
 					writer.WriteSeparator();
 					writer.WriteName(name);
-					writer.WriteOperator(PdfTokens.CS);
+					writer.WriteOperator(PdfTokens.StrokeColorSpace);
 					writer.WriteSeparator();
 					WriteBody(writer);
-					writer.WriteOperator(PdfTokens.SC);
+					writer.WriteOperator(PdfTokens.StrokeColorSC);
 					return;
 				}
 				writer.WriteSeparator();
 				writer.WriteName(name);
-				writer.WriteOperator(PdfTokens.cs);
+				writer.WriteOperator(PdfTokens.FillColorSpace);
 				writer.WriteSeparator();
 				WriteBody(writer);
-				writer.WriteOperator(PdfTokens.sc);
+				writer.WriteOperator(PdfTokens.FillColorSC);
 			}
 
 			public static bool AreEqual(PaintSpec c1, PaintSpec c2)

@@ -1,9 +1,8 @@
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System;
-using System.Collections.Generic;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System;
+    using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
         /// <summary>
@@ -142,7 +141,5 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The caller receives a fully populated model with no shared state.
             return geometry;
         }
-
-        public static PresetGeometryFactory Instance { get; }
     }
 }

@@ -1,17 +1,10 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory
     {
-        
-        /// <summary>
-        /// Shared factory instance; the getter has no setter, so it is assigned only from within
-        /// this class.
-        /// </summary>
-        public static PresetGeometryFactory Instance{get;}
         
         /// <summary>
         /// Builds a callout outline with three bend points: a rectangle body plus an unfilled

@@ -1,11 +1,9 @@
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; } = new PresetGeometryFactory();
         /// <summary>
         /// Builds the seven-sided outline. Adjustments come first, then guides, then connection
         /// sites, text box and path, because each later part refers to names defined earlier. Every

@@ -1,13 +1,11 @@
-using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-using System;
-using System.Collections.Generic;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GrapeCity.Documents.Excel.Drawing;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using System;
+    using System.Collections.Generic;
     internal partial class PresetGeometryFactory
     {
-        public static PresetGeometryFactory Instance { get; }
 
         /// <summary>
         /// Builds a preset whose guides are all fractions of ss, the shorter side, so the inner

@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public Brush2 Anchor
+    public IntegerValue Anchor
     {
       get
       {
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
       }
     }
 
-    public FillFormat Format
+    public PercentValue Format
     {
       get
       {

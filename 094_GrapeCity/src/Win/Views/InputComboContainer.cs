@@ -113,15 +113,15 @@ namespace GrapeCity.Win.Views
             _holder.ClosingAnimation = ConvertFrameworkType.ToFrameworkType(_dropDown.ClosingAnimation);
             switch (_dropDown.Direction)
             {
-                case DropDownDirection.Up:
-                case DropDownDirection.AboveLeft:
-                case DropDownDirection.AboveRight:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.Up:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.AboveLeft:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.AboveRight:
                     _holder.Direction = Framework.Spread.InputMan.CellType.Views.DropDownDirection.Up;
                     break;
-                case DropDownDirection.Left:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.Left:
                     _holder.Direction = Framework.Spread.InputMan.CellType.Views.DropDownDirection.Left;
                     break;
-                case DropDownDirection.Right:
+                case GrapeCity.Win.Spread.InputMan.CellType.DropDownDirection.Right:
                     _holder.Direction = Framework.Spread.InputMan.CellType.Views.DropDownDirection.Right;
                     break;
                 default:
@@ -182,7 +182,7 @@ namespace GrapeCity.Win.Views
         {
             if (_dropDown != null && !_dropDown.Size.IsEmpty)
                 return _dropDown.Size;
-            return (DroppedDownElement as GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.IVisual)?.Size ?? new Size(Width, Width);
+            return (DroppedDownElement as GrapeCity.Framework.Spread.InputMan.CellType.Drawing.IVisual)?.Size ?? new Size(Width, Width);
         }
 
         #endregion
@@ -282,11 +282,11 @@ namespace GrapeCity.Win.Views
 
         private void Holder_Closing(object sender, CancelEventArgs e)
         {
-            DropDownClosingEventArgs args = new DropDownClosingEventArgs(e.Cancel);
+            // The drop-down's data is read before the close is announced, so the closing handlers write it back.
+            object value = _syncDataOnClose ? GetSyncDataWhenClosingDropDownWindow() : null;
+            DropDownClosingEventArgs args = new DropDownClosingEventArgs(e.Cancel, _syncDataOnClose, value);
             OnDropDownClosing(args);
             e.Cancel = args.Cancel;
-            if (!e.Cancel && _syncDataOnClose)
-                GetSyncDataWhenClosingDropDownWindow();
         }
 
         private void Holder_Closed(object sender, EventArgs e)
@@ -411,8 +411,13 @@ namespace GrapeCity.Win.Views
             /// <summary>Where the size grip of a resizable drop-down sits, as the holder placed it.</summary>
             internal SizeGripMode PreferredSizeGripMode { get; private set; }
 
+            internal SizeGripMode GetSizeGripMode()
+            {
+                return PreferredSizeGripMode;
+            }
+
             /// <summary>Answers which element receives a message the holder forwards; null keeps the default.</summary>
-            internal event Func<DispatchingElementMessage, IElement> QueryNotifiedTargetElement;
+            internal Func<DispatchingElementMessage, IElement> QueryNotifiedTargetElement;
 
             protected override IElement GetNotifiedTargetElement(DispatchingElementMessage m)
             {

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.OpenType
   /// to virtual hooks that subclasses override. Fonts and pattern resources are looked up in the
   /// current resources first, then in the outer resources of enclosing forms, innermost first.
   /// </summary>
-  internal abstract class ContentStreamRenderer : ContentStreamProcessor, ga1
+  internal abstract partial class ContentStreamRenderer : ContentStreamProcessor, global::GrapeCity.Documents.Core.ResourceContext
   {
     public static readonly Matrix3x2 FlipMatrix = new Matrix3x2(1f, 0f, 0f, -1f, 0f, 1f);
     protected Matrix3x2 originMatrix;
@@ -64,9 +64,9 @@ namespace GrapeCity.Documents.OpenType
     /// rejects the operator without touching the operand list. When there are too few operands,
     /// nothing is consumed either.
     /// </summary>
-    protected bool TryParseColor(ColorSpace2 rs, out ColorSpace2.ColorSpaceOperand color)
+    protected bool TryParseColor(global::GrapeCity.Documents.Core.GroupKind rs, out global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
     {
-      color = (ColorSpace2.ColorSpaceOperand) null;
+      color = (global::GrapeCity.Documents.Core.GroupKind.PaintSpec) null;
       int count = rs.bl;
       if (count < 0)
       {
@@ -97,11 +97,11 @@ namespace GrapeCity.Documents.OpenType
       this.graphicsState.FontSize = size;
     }
 
-    protected virtual void OnColorSpaceLoaded(PdfName name, ColorSpace2 colorSpace)
+    protected virtual void OnColorSpaceLoaded(PdfName name, global::GrapeCity.Documents.Core.GroupKind colorSpace)
     {
     }
 
-    protected virtual void OnColorSpaceSet(ColorSpace2.ColorSpaceOperand color)
+    protected virtual void OnColorSpaceSet(global::GrapeCity.Documents.Core.GroupKind.PaintSpec color)
     {
     }
 
@@ -110,85 +110,85 @@ namespace GrapeCity.Documents.OpenType
     /// name must be found in the current resources. If it is not found, cs is left unchanged and
     /// only a warning is logged.
     /// </summary>
-    protected virtual void ResolveColorSpace(PdfName name, ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ResolveColorSpace(PdfName name, ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
       if (name == PdfName.Std.DeviceGray)
       {
-        cs = ColorSpaceDecodeInfo.cgc.f;
+        cs = global::GrapeCity.Documents.Core.GraySpaces.GrayColor.Default;
         return;
       }
       if (name == PdfName.Std.DeviceRGB)
       {
-        cs = ColorSpaceDefinitions.cgh.f;
+        cs = global::GrapeCity.Documents.Core.ColorConversion.RgbColor.Default;
         return;
       }
       if (name == PdfName.Std.DeviceCMYK)
       {
-        cs = il1.cfy.f;
+        cs = global::GrapeCity.Documents.Core.CmykSpaces.CmykColor.Default;
         return;
       }
       if (name == PdfName.Std.Pattern)
       {
-        cs = is1.ShadingResourceRef.o;
+        cs = ShadingColorSpace.ShadingResourceRef.o;
         return;
       }
-      ColorSpace2 colorSpace = this.resources.o(name);
+      global::GrapeCity.Documents.Core.GroupKind colorSpace = this.resources.o(name);
       if (colorSpace != null)
       {
-        cs = colorSpace.js();
+        cs = colorSpace.CreateValue();
         this.OnColorSpaceLoaded(name, colorSpace);
       }
       else
         EldeRaDocument.ParserLog?.AddItem((LogEntry) new LogEntryContentStreamProcessor(LogEntrySeverity.Warning, string.Format("ColorSpace resource [{0}] not found.", (object) name)));
     }
 
-    protected virtual void ApplyStrokeColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyStrokeColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
       if (!this.TryParseColor(cs.bm, out color))
         return;
       cs = color;
       this.OnColorSpaceSet(cs);
     }
 
-    protected virtual void ApplyFillColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyFillColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
       if (!this.TryParseColor(cs.bm, out color))
         return;
       cs = color;
       this.OnColorSpaceSet(cs);
     }
 
-    protected virtual void ApplyDeviceGrayColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyDeviceGrayColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
-      if (!this.TryParseColor(ColorSpace2.a, out color))
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
+      if (!this.TryParseColor(global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace, out color))
         return;
       cs = color;
     }
 
-    protected virtual void ApplyDeviceRgbColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyDeviceRgbColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
-      if (!this.TryParseColor(ColorSpace2.b, out color))
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
+      if (!this.TryParseColor(global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace, out color))
         return;
       cs = color;
     }
 
-    protected virtual void ApplyDeviceCmykColor(ref ColorSpace2.ColorSpaceOperand cs)
+    protected virtual void ApplyDeviceCmykColor(ref global::GrapeCity.Documents.Core.GroupKind.PaintSpec cs)
     {
-      ColorSpace2.ColorSpaceOperand color;
-      if (!this.TryParseColor(ColorSpace2.c, out color))
+      global::GrapeCity.Documents.Core.GroupKind.PaintSpec color;
+      if (!this.TryParseColor(global::GrapeCity.Documents.Core.GroupKind.CmykColorSpace, out color))
         return;
       cs = color;
     }
 
-    protected virtual void OnPathPainted(bool fill, am1? fillMode)
+    protected virtual void OnPathPainted(bool fill, FillRule? fillMode)
     {
     }
 
-    protected virtual void OnPathPaint(ContentStreamRenderer.PathState path, am1 fillMode)
+    protected virtual void OnPathPaint(ContentStreamRenderer.PathState path, FillRule fillMode)
     {
     }
 
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.OpenType
           }
           this.resources = be;
         }
-        // The form bounds are passed to the clip hook with am1.a before the content runs, so
+        // The form bounds are passed to the clip hook with FillRule.a before the content runs, so
         // drawing is limited to the bounding box.
         ContentStreamRenderer.PathState clipPath = new ContentStreamRenderer.PathState();
         RectangleF bounds = form.Bounds;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.OpenType
         bounds = form.Bounds;
         double height = (double) bounds.Height;
         clipPath.AddRectangle((float) x, (float) y, (float) width, (float) height);
-        this.OnPathPaint(clipPath, am1.a);
+        this.OnPathPaint(clipPath, FillRule.a);
         using (Stream stream = form.GetStream())
         {
           if (stream != null)
@@ -395,7 +395,11 @@ namespace GrapeCity.Documents.OpenType
     /// Clones the state onto the stack. Mask handles are shared between the clone and the live
     /// state, which is why disposal checks IsSoftMaskInUse.
     /// </summary>
-    protected virtual void PushState() => this.stateStack.Push((ContentStreamRenderer.GraphicsState) this.graphicsState.Clone());
+    protected virtual void PushState()
+    {
+      this.stateStack.Push((ContentStreamRenderer.GraphicsState) this.graphicsState.Clone());
+      this.graphicsState.StackDepth = this.stateStack.Count;
+    }
 
     /// <summary>
     /// With an empty stack, an unmatched restore is ignored. Otherwise, mask and blend hooks fire
@@ -509,52 +513,52 @@ namespace GrapeCity.Documents.OpenType
 
     protected override void Stroke()
     {
-      this.OnPathPainted(true, new am1?());
+      this.OnPathPainted(true, new FillRule?());
       this.pathState.Clear();
     }
 
     protected override void CloseAndStroke()
     {
       this.pathState.ClosePath();
-      this.OnPathPainted(true, new am1?());
+      this.OnPathPainted(true, new FillRule?());
       this.pathState.Clear();
     }
 
     protected override void Fill()
     {
-      this.OnPathPainted(false, new am1?(am1.b));
+      this.OnPathPainted(false, new FillRule?(FillRule.b));
       this.pathState.Clear();
     }
 
     protected override void FillEvenOdd()
     {
-      this.OnPathPainted(false, new am1?(am1.a));
+      this.OnPathPainted(false, new FillRule?(FillRule.a));
       this.pathState.Clear();
     }
 
     protected override void FillAndStroke()
     {
-      this.OnPathPainted(true, new am1?(am1.b));
+      this.OnPathPainted(true, new FillRule?(FillRule.b));
       this.pathState.Clear();
     }
 
     protected override void FillEvenOddAndStroke()
     {
-      this.OnPathPainted(true, new am1?(am1.a));
+      this.OnPathPainted(true, new FillRule?(FillRule.a));
       this.pathState.Clear();
     }
 
     protected override void CloseFillAndStroke()
     {
       this.pathState.ClosePath();
-      this.OnPathPainted(true, new am1?(am1.b));
+      this.OnPathPainted(true, new FillRule?(FillRule.b));
       this.pathState.Clear();
     }
 
     protected override void CloseFillAndStrokeEvenOdd()
     {
       this.pathState.ClosePath();
-      this.OnPathPainted(true, new am1?(am1.a));
+      this.OnPathPainted(true, new FillRule?(FillRule.a));
       this.pathState.Clear();
     }
 
@@ -568,7 +572,7 @@ namespace GrapeCity.Documents.OpenType
     {
       if (this.pathState == null || this.pathState.Figures.Count <= 0)
         return;
-      this.OnPathPaint(this.pathState, am1.b);
+      this.OnPathPaint(this.pathState, FillRule.b);
       ++this.graphicsState.OpCount;
     }
 
@@ -576,7 +580,7 @@ namespace GrapeCity.Documents.OpenType
     {
       if (this.pathState == null || this.pathState.Figures.Count <= 0)
         return;
-      this.OnPathPaint(this.pathState, am1.a);
+      this.OnPathPaint(this.pathState, FillRule.a);
       ++this.graphicsState.OpCount;
     }
 
@@ -782,14 +786,14 @@ namespace GrapeCity.Documents.OpenType
 
     protected override void DrawInlineImage(PdfInlineImage image) => this.OnImage((PdfName) null, (PdfImageBase) image);
 
-    public new Matrix3x2 ReportOperandError() => this.graphicsState.BuildMatrix();
+    public Matrix3x2 GetGlyphTransform() => this.graphicsState.BuildMatrix();
 
     /// <summary>
     /// Builds the text rendering matrix from the size, the horizontal scale in percent and the
     /// rise, then applies the text matrix. For example, size 12 with scale 50 gives M11 = 6 and M22
     /// = 12.
     /// </summary>
-    public new Matrix3x2 ProcessContentStream()
+    public Matrix3x2 GetGlyphMatrix()
     {
       Matrix3x2 identity = Matrix3x2.Identity;
       identity.M11 = this.graphicsState.FontSize * this.graphicsState.HorizontalScale / 100f;
@@ -973,6 +977,22 @@ namespace GrapeCity.Documents.OpenType
     {
       public Matrix3x2 CurrentMatrix;
       public int OpCount;
+
+      /// <summary>How many states are saved (q without Q) while this one is current.</summary>
+      public int StackDepth;
+
+      // The names some callers use for the state's members.
+      public Matrix3x2 Matrix => this.Transform;
+      public Matrix3x2 an => this.Transform;
+      public Matrix3x2 ewt => this.CurrentMatrix;
+      public PdfBlendMode au => this.BlendMode;
+      public SoftMaskBase bk => this.SoftMask;
+      public GrapeCity.Documents.Pdf.Text.Font bl => this.Font;
+      public float bn => this.FontSize;
+      public float bo => this.TextSpread;
+      public float bp => this.TextSkew;
+      public float bq => this.HorizontalScale;
+      public TextRenderingMode bs => this.TextRenderingMode;
       public ContentStreamRenderer.SoftMaskHandle Mask;
 
       /// <summary>
@@ -981,7 +1001,7 @@ namespace GrapeCity.Documents.OpenType
       /// </summary>
       public bool IsStrokeOpaque()
       {
-        if (this.StrokeColor is is1.ShadingResourceRef shading)
+        if (this.StrokeColor is ShadingColorSpace.ShadingResourceRef shading)
         {
           ColorSpaceResource resource = shading.q;
           return resource != null && resource.a == (int) byte.MaxValue;
@@ -994,7 +1014,7 @@ namespace GrapeCity.Documents.OpenType
 
       public bool IsFillOpaque()
       {
-        if (this.FillColor is is1.ShadingResourceRef shading)
+        if (this.FillColor is ShadingColorSpace.ShadingResourceRef shading)
         {
           ColorSpaceResource resource = shading.q;
           return resource != null && resource.a == (int) byte.MaxValue;

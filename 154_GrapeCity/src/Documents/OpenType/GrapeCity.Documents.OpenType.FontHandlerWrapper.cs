@@ -11,6 +11,7 @@ using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Pdf.Text.CMap;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.OpenType
 {
@@ -87,7 +88,7 @@ namespace GrapeCity.Documents.OpenType
 		/// the id itself.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		protected ushort CreateGlyph(ushort glyphId)
+		protected ushort MapGlyph(ushort glyphId)
 		{
 			ushort sid;
 			if (this.FontCffTable != null && this.FontCffTable.TryGetSID(glyphId, out sid))

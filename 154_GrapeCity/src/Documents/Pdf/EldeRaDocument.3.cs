@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Pdf
 	{
 		private void WriteLinearizedDocument()
 		{
-			PageCollection pages = Core.ekm.ao;
+			PageCollection pages = Core.Pages.Pages;
 			int pageCount = pages.Count;
 			Page firstPage;
 			SourcePageState firstPageState;
@@ -48,25 +48,25 @@ namespace GrapeCity.Documents.Pdf
 			var embeddedCounts = new List<PageCounts>();
 			this.EmbeddedFiles2 = new List<EmbeddedFileStream>();
 
-			var dests = Core.w;
+			var dests = Core.NamedDestinations;
 			dests.bn();
-			var names = Core.x;
+			var names = Core.NamesTree;
 			names.bn();
-			var nameTree = names.b;
+			var nameTree = names.DestinationTree;
 			nameTree.c();
-			Core.ekl.bn();
-			var extras = Core.ac;
+			Core.AcroForm.bn();
+			var extras = Core.PageLabels;
 			extras.c();
-			var outlines = Core.u;
+			var outlines = Core.Outlines;
 			outlines.bn();
-			var outputIntents = Core.t;
+			var outputIntents = Core.OutputIntents;
 			foreach (OutputIntent intent in outputIntents)
 				intent.bn();
-			var viewerPrefs = Core.v;
-			Core.ekm.bn();
-			var metadata = Core.ae;
+			var viewerPrefs = Core.Preferences;
+			Core.Pages.bn();
+			var metadata = Core.Metadata;
 			FinalizeObjects();
-			PageMode pageMode = Core.q;
+			PageMode pageMode = Core.PageDisplayMode;
 
 			var writer = (IObjectVisitor)this.streamWriter;
 
@@ -119,31 +119,31 @@ namespace GrapeCity.Documents.Pdf
 				writer.Stream = buffer;
 
 				CollectObject(outlines);
-				CollectObject(Core.ekl);
+				CollectObject(Core.AcroForm);
 				CollectObject(dests);
 				CollectObject(names);
 				CollectObject(nameTree);
-				CollectObject(Core.ekm);
+				CollectObject(Core.Pages);
 				CollectObject(metadata);
-				CollectObject(Core.ekn);
+				CollectObject(Core.StructTree);
 				CollectObject(extras);
-				CollectObject(Core.z);
+				CollectObject(Core.Threads);
 
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
 				writer.WriteIndirectIfNeeded(Core);
-				writer.j = null;
+				writer.ObjectFilter = null;
 
 				foreach (OutputIntent intent in outputIntents)
 					writer.WriteIndirectIfNeeded(intent);
 
 				writer.WriteIndirectIfNeeded(viewerPrefs);
 
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
-				writer.WriteIndirectIfNeeded(Core.ekl);
-				writer.j = null;
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(catalogCollector.Visit);
+				writer.WriteIndirectIfNeeded(Core.AcroForm);
+				writer.ObjectFilter = null;
 
-				writer.WriteIndirectIfNeeded(Core.ag);
-				writer.WriteIndirectIfNeeded(Core.ekj);
+				writer.WriteIndirectIfNeeded(Core.OpenAction);
+				writer.WriteIndirectIfNeeded(Core.OptionalContents);
 				writer.WriteIndirectIfNeeded(SecurityValue.EncryptHandler);
 
 				if (SecurityValue.EncryptHandler == null || SecurityValue.EncryptHandler.ObjID.IsEmpty())
@@ -161,9 +161,9 @@ namespace GrapeCity.Documents.Pdf
 					ObjectTableValue.SetCount = 0;
 					start = writer.GetPosition();
 					firstPageCollector = new PageObjectCollector();
-					writer.j = new Func<IObjectVisitor, IPdfObject, bool>(firstPageCollector.Visit);
+					writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(firstPageCollector.Visit);
 					writer.WriteIndirectIfNeeded(firstPage);
-					writer.j = null;
+					writer.ObjectFilter = null;
 					firstPageState.Index = ObjectTableValue.SetCount;
 					firstPageState.Start = writer.GetPosition() - start;
 				}
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Pdf
 				{
 					// Page content streams go right after the page object. Size therefore spans
 					// from the page object to its first stream, and Bytes covers the streams only.
-					writer.j = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
+					writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
 					start = writer.GetPosition();
 
 					if (firstPageCollector.PageStreams.Count > 0)
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Pdf
 
 					firstPageState.Index += ObjectTableValue.SetCount;
 					firstPageState.Start += writer.GetPosition() - start;
-					writer.j = null;
+					writer.ObjectFilter = null;
 				}
 
 				firstPageObjCount = ObjectTableValue.SetCount;
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Pdf
 			PageResources firstResources = firstPageState.Resources;
 			for (int i = 1; i < pageStates.Length; i++)
 				CollectReferencedObjects(pageStates[i].Resources, firstResources, sharedObjects, ref sharedCount);
-			CollectReferencedObjects(Core.ekl.cd_, firstResources, sharedObjects, ref sharedCount);
+			CollectReferencedObjects(Core.AcroForm.DefaultResources, firstResources, sharedObjects, ref sharedCount);
 
 			// space reserved for the primary hint stream
 			int hintReserve = PdfStreamWriterBase.MaxInt32Length + 6 + 2;
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Pdf
 			if (!dests.Empty)
 				hintReserve += 16;
 			hintReserve += 16;
-			if (!Core.ekl.ObjID.IsEmpty())
+			if (!Core.AcroForm.ObjID.IsEmpty())
 				hintReserve += XrefEntryOffset(0);
 
 			// The hint stream sits right after the first-page section. It is filled with spaces
@@ -313,9 +313,9 @@ namespace GrapeCity.Documents.Pdf
 				ObjectTableValue.SetCount = 0;
 				long pageStart = writer.GetPosition();
 				pageCollector.Clear2();
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(pageCollector.Visit);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(pageCollector.Visit);
 				writer.WriteIndirectIfNeeded(state.Page);
-				writer.j = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
+				writer.ObjectFilter = new Func<IObjectVisitor, IPdfObject, bool>(IsNonFieldObject);
 
 				if (pageCollector.PageStreams.Count > 0)
 				{
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Pdf
 				state.Start = writer.GetPosition() - pageStart;
 			}
 
-			writer.j = null;
+			writer.ObjectFilter = null;
 			ObjectTableValue.FirstSetIndex = 0;
 			ObjectTableValue.SetCount = 0;
 
@@ -351,20 +351,20 @@ namespace GrapeCity.Documents.Pdf
 			int sharedLastIndex = ObjectTableValue.LastSetIndex;
 			int sharedObjCount = ObjectTableValue.SetCount;
 
-			writer.WriteIndirectIfNeeded(Core.ekm);
+			writer.WriteIndirectIfNeeded(Core.Pages);
 
 			if (outlines.ag.Count > 0 && pageMode != PageMode.UseOutlines && pageMode != default(PageMode))
 				outlinesTracker = WriteObjectGraph(writer, outlines);
 
 			writer.WriteIndirectIfNeeded(metadata);
-			writer.WriteIndirectIfNeeded(Core.ekn);
+			writer.WriteIndirectIfNeeded(Core.StructTree);
 			writer.WriteIndirectIfNeeded(extras);
-			writer.WriteIndirectIfNeeded(Core.z);
+			writer.WriteIndirectIfNeeded(Core.Threads);
 
-			if (Core.ekl.Fields.Count > 0)
+			if (Core.AcroForm.Fields.Count > 0)
 			{
 				fieldsTracker = new StreamPositionTracker(writer);
-				foreach (Field field in Core.ekl.Fields)
+				foreach (Field field in Core.AcroForm.Fields)
 					writer.WriteIndirectIfNeeded(field);
 				fieldsTracker.Capture(writer);
 			}
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Pdf
 			if (IPdfDictExt.Count(dests) > 0 || nameTree.k.Count > 0)
 			{
 				destsTracker = new StreamPositionTracker(writer);
-				foreach (IDestination dest in dests.b.Values)
+				foreach (IDestination dest in dests.Entries.Values)
 					writer.WriteIndirectIfNeeded(dest);
 				foreach (IDestination dest in nameTree.k.Values)
 					writer.WriteIndirectIfNeeded(dest);
@@ -390,8 +390,8 @@ namespace GrapeCity.Documents.Pdf
 			infoTracker.Capture(writer);
 
 			long embeddedStart = writer.GetPosition();
-			// The k flag is set only while the embedded file streams are written.
-			writer.k = true;
+			// The Filtering flag is set only while the embedded file streams are written.
+			writer.Filtering = true;
 			foreach (EmbeddedFileStream embeddedFile in this.EmbeddedFiles2)
 			{
 				ObjectTableValue.SetCount = 0;
@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Pdf
 				counts.Forms = ObjectTableValue.SetCount;
 				embeddedCounts.Add(counts);
 			}
-			writer.k = false;
+			writer.Filtering = false;
 
 			long xrefOffset = writer.GetPosition();
 
@@ -497,7 +497,7 @@ namespace GrapeCity.Documents.Pdf
 						{
 							WriteInt32BigEndian(hintData,
 								resources.f.c() + resources.j.c() + resources.h.c() +
-								resources.l.c() + resources.n.c() + resources.p.c());
+								resources.l.c() + resources.n.c() + resources.ColorSpaces.c());
 						}
 					}
 				}
@@ -563,7 +563,7 @@ namespace GrapeCity.Documents.Pdf
 					if (resources != null)
 					{
 						int count = resources.f.c() + resources.j.c() + resources.h.c() +
-							resources.l.c() + resources.n.c() + resources.p.c();
+							resources.l.c() + resources.n.c() + resources.ColorSpaces.c();
 						// One zero byte is written for each shared reference counted for the page.
 						for (int j = 0; j < count; j++)
 							hintData.WriteByte(0);
@@ -833,7 +833,7 @@ namespace GrapeCity.Documents.Pdf
 				IncrementalSource = new PdfDocumentParser(this, stream);
 
 				IncrementalSource.OpenDocument(decryptionOptions, out var trailer, out var infoDict, 
-					out var root, out IsLinearizedSave, out Core.eki);
+					out var root, out IsLinearizedSave, out Core.CachedVersion);
 
 				if (infoDict != null)
 				{
@@ -847,7 +847,7 @@ namespace GrapeCity.Documents.Pdf
 				// The root is stored in the trailer under the Pages key before the trailer is
 				// passed on.
 				IPdfDictExt.Set(trailer, PdfName.Std.Pages, root);
-				Core.a(trailer);
+				Core.LoadFromDictionary(trailer);
 				SaveCount = PageTreeStateValue.Count;
 				LastObjectOffset = IncrementalSource.StartXRefOffset;
 
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Pdf
 				throw new ArgumentNullException("ipo");
 
 			DirectObjectEntry entry = PageTreeStateValue.AddObject(ipo);
-			return entry.f;
+			return entry.ObjectId;
 		}
 
 		public Stream LoadStream

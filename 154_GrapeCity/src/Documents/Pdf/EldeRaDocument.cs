@@ -15,8 +15,7 @@ using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Graphics.Images;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Localization;
-using GrapeCity.Documents.Pdf.Metadata;
-using GrapeCity.Documents.Pdf.OutputIntents;
+using static GrapeCity.Documents.Pdf.Metadata;
 using GrapeCity.Documents.Pdf.Recognition;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
@@ -227,7 +226,7 @@ namespace GrapeCity.Documents.Pdf
         thread.SetDocId(DocId);
       }
 
-      Core.AcroForm.PrepareForSave();
+      Core.AcroForm.SyncFields();
       Core.PageTree.PrepareForSave();
 
       //to prevent adding duplicates while iterating
@@ -253,13 +252,13 @@ namespace GrapeCity.Documents.Pdf
       {
         // For linearized output, destinations are made direct so that they are stored inline
         // instead of as separate objects.
-        foreach (var destination in Core.Destinations.Items.Values)
+        foreach (var destination in Core.NamedDestinations.Entries.Values)
         {
           var wrapper = destination as PdfWrapperBase;
           wrapper?.MakeDirect();
         }
 
-        foreach (var destination in Core.Names.Dests.Items.Values)
+        foreach (var destination in Core.NamesTree.DestinationTree.Entries.Values)
         {
           var wrapper = destination as PdfWrapperBase;
           wrapper?.MakeDirect();
@@ -325,7 +324,7 @@ namespace GrapeCity.Documents.Pdf
       var encryptId = (this.SecurityValue.Encryptor != null) && !this.SecurityValue.Encryptor.ObjID.IsEmpty() ? this.SecurityValue.Encryptor.ObjID.ID : -1;
       // /Prev points to the previous cross-reference section only when writing an incremental
       // update.
-      this.streamWriter.WriteCrossRefTableTrailer(startPosition, this.ObjectTableValue.Count, this.IsIncrementalUpdate ? this.LastObjectOffset : -1, this.Core.ObjID.ID, encryptId, writeID: true, writeDoubleEOL: true, 0);
+      this.streamWriter.WriteCrossRefTableTrailer(startPosition, this.ObjectTableValue.Count, this.IsIncrementalUpdate ? this.LastObjectOffset : -1, this.Core.ObjID.ID, encryptId, true, true, 0);
       // This offset is stored so that a later incremental save can chain back to this section
       // through /Prev.
       this.LastObjectOffset = startPosition;
@@ -334,7 +333,7 @@ namespace GrapeCity.Documents.Pdf
     void WriteCrossRefStream()
     {
       var startPosition = this.streamWriter.GetPosition();
-      this.streamWriter.BeginObj("Cross-Reference Stream", useCr: false);
+      this.streamWriter.BeginObj("Cross-Reference Stream", useObjectStreamsIfPossible: false);
 
       var indexRanges = new List<int>();
       using (var data = new MemoryStream())
@@ -632,7 +631,7 @@ namespace GrapeCity.Documents.Pdf
             var wa = signatureProperties.SignatureField.Widgets[0];
             var appearance = wa.CreateFormXObjectForRect();
 
-            appearance.Graphics.DrawSignatureAppearance(appearance.Bounds, wa.BackColor, wa.Border, signatureProperties);
+            appearance.Graphics.DrawSignatureButton(appearance.Bounds, wa.BackColor, wa.Border, signatureProperties);
             if (wa.SetNormalAppearance(appearance))
               wa.DisableAutoAppearance();
           }
@@ -667,7 +666,7 @@ namespace GrapeCity.Documents.Pdf
             var wa = timeStampProperties.SignatureField.Widgets[0];
             var appearance = wa.CreateFormXObjectForRect();
 
-            appearance.Graphics.DrawTimeStampAppearance(appearance.Bounds, wa.BackColor, wa.Border, timeStampProperties);
+            appearance.Graphics.DrawTimeStampButton(appearance.Bounds, wa.BackColor, wa.Border, timeStampProperties);
             if (wa.SetNormalAppearance(appearance))
               wa.DisableAutoAppearance();
           }
@@ -747,8 +746,11 @@ namespace GrapeCity.Documents.Pdf
 
           if (signatureProperties.SignatureField is SignatureField sgf && sgf.LockedFields != null)
           {
-            sgf.LockedFields.ApplyLocks(Core.AcroForm.Fields, CallbackCache.FieldLocker ?? (CallbackCache.FieldLocker =
-              new Action<Field>(CallbackCache.Instance.LockWidgets)));
+            sgf.LockedFields.ForEachLockedField(Core.AcroForm.Fields, f =>
+            {
+              foreach (var w in f.Widgets)
+                w.Locked = true;
+            });
             var sigRef = Signature.CreateSigRefDict(PdfName.Std.MD5, DefaultDigestString, PdfNumber.Std.V0, PdfNumber.Std.V0,
                    PdfName.Std.FieldMDP, Signature.CreateLockedFieldsDict(sgf.LockedFields));
             signature.AddReference(sigRef);

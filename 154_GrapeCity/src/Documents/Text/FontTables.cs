@@ -417,6 +417,9 @@ namespace GrapeCity.Documents.Text
 
 		internal OT.GlyfTable GlyfData { get { return _glyfData; } set { _glyfData = value; } }
 
+		/// <summary>The glyph outlines (the name some callers use for GlyfData).</summary>
+		internal OT.GlyfTable bp => GlyfData;
+
 		internal OT.HdmxTable HdmxData { get { return _hdmxData; } set { _hdmxData = value; } }
 
 		internal OT.HeadTable HeadData { get { return _headData; } set { _headData = value; } }
@@ -609,19 +612,19 @@ namespace GrapeCity.Documents.Text
 			HheaData.Write(fw, l, maxHMetrics);
 			MaxpData.Write(fw, l);
 			Os2Data?.WriteTo(fw, l);
-			NameData?.Write(fw, l);
+			NameData?.WriteTo(fw, l);
 			// hmtx is always written and is merged from every entry in tables, using this font's
 			// glyph count.
 			OT.HorizontalMetricsTable.WriteMerged(fw, l, tables, font.NumGlyphs, maxHMetrics);
 			if (CmapData != null)
 				CmapData.Write(fw, l, tables);
-			PostData?.Write(fw, l);
+			PostData?.WriteTo(fw, l);
 			if (cpal != null)
 			{
 				OT.ColrTable.MergeColrTables(fw, l, tables);
 				cpal.WriteTo(fw, l);
 			}
-			MergData?.Write(fw, l);
+			MergData?.WriteTo(fw, l);
 			VheaData?.Write(fw, l, maxVMetrics);
 			if (VmtxData != null)
 				OT.VerticalMetricsTable.WriteMerged(fw, l, tables, font.NumGlyphs, maxVMetrics);
@@ -962,7 +965,7 @@ namespace GrapeCity.Documents.Text
 			HheaData.Write(fw, l, -1);
 			MaxpData.Write(fw, l);
 			Os2Data?.WriteTo(fw, l);
-			NameData?.Write(fw, l);
+			NameData?.WriteTo(fw, l);
 			// hmtx and vmtx are written for the full glyph count, not reduced to gids.
 			HmtxData.Write(fw, l, font.NumGlyphs, font.HorizontalMetricCount);
 
@@ -972,7 +975,7 @@ namespace GrapeCity.Documents.Text
 				CmapData?.WriteCodePointSubset(fw, l, uniCodes);
 			else
 				CmapData?.WriteGlyphSubset(fw, l, gids);
-			PostData?.Write(fw, l);
+			PostData?.WriteTo(fw, l);
 
 			if (ColrData != null && CpalData != null)
 			{
@@ -988,7 +991,7 @@ namespace GrapeCity.Documents.Text
 				}
 			}
 
-			MergData?.Write(fw, l);
+			MergData?.WriteTo(fw, l);
 			VheaData?.Write(fw, l, -1);
 			VmtxData?.Write(fw, l, font.NumGlyphs, font.VerticalMetricCount);
 			KernSubsData?.WriteTo(fw, l);
@@ -1095,7 +1098,6 @@ namespace GrapeCity.Documents.Text
 				// table. For example, 10 tables start data at 244.
 				var f2 = new FontWriter(fw.AllocatedChunks) { Position = numTables * 20 + 44 };
 
-				var context = OT.CompressionContext.Create();
 				using (var ms = new System.IO.MemoryStream())
 				{
 					for (int i = 0; i < numTables; i++)
@@ -1106,7 +1108,7 @@ namespace GrapeCity.Documents.Text
 						// Each table is deflated on its own into a shared stream, as WOFF
 						// requires. Disposing zs finishes the deflate data before its length is
 						// checked.
-						using (var zs = new OT.ZlibDeflateStream(context, ms, DeflateCompressionLevel.Level9))
+						using (var zs = new OT.AdlerDeflateStream(ms, System.IO.Compression.CompressionLevel.Optimal))
 						{
 							zs.Write(ba, 0, length);
 						}

@@ -10,7 +10,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 namespace GrapeCity.Documents.Pdf.Structure
 {
   [System.ComponentModel.EditorBrowsable]
-  internal class StructTreeRoot : PdfDictWrapper, IStructTreeNode
+  internal partial class StructTreeRoot : PdfDictWrapper, IStructTreeNode
   {
     private DocumentCore m_StructParentsOwner;
     private readonly StructTreeItemCollection m_K;
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Pdf.Structure
       {
         foreach (var kid in kids)
         {
-          if (kid == null || !visitedKids.Add(kid.Ref.ObjID))
+          if (kid == null || !visitedKids.Add(kid.Ref.ObjID.ID))
             continue;
           if (kid.TryResolve<IPdfDict>(out IPdfDict kidDict, true))
             LoadStructParentTree(kidDict, visitedKids);

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Pdf.Text
                             k++;
                         }
                     }
-                    else if (text.TryGetFloat(i, out var wr, true))
+                    else if (text.TryGetFloat(i, out float wr, true))
                     {
                         // horizontal only
                         wr = -wr / 1000;
@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Pdf.Text
         {
             if (ToUnicode != null)
             {
-                if (ToUnicode.TryGetPdfCode(unicode, out pdfCode, out pdfCodeLength))
+                if (ToUnicode.TryEncode(unicode, out pdfCode, out pdfCodeLength))
                     return true;
             }
 
