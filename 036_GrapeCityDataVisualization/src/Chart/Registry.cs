@@ -112,9 +112,15 @@ namespace GrapeCity.DataVisualization.Chart{
             PluginCollection.defaultPluginCollection.register(NullValueTextInfoPolicyPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(SjsLegendViewManagerPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(TrendlineExpressionPlugin.defaultPlugin,false);
+#if FUNNEL_PIE_LAYOUTS // FunnelPlotLayout and PiePlotLayout stand in no part (their plug-in files wait in NotYetBuilt.props)
+            PluginCollection.defaultPluginCollection.register(FunnelPlotLayoutPlugin.defaultPlugin,false);
+#endif
 
             PluginCollection.defaultPluginCollection.register(PieExcelPlotLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(DonutExcelPlotLayoutPlugin.defaultPlugin,false);
+#if FUNNEL_PIE_LAYOUTS
+            PluginCollection.defaultPluginCollection.register(PiePlotLayoutPlugin.defaultPlugin,false);
+#endif
             PluginCollection.defaultPluginCollection.register(_ShowZeroValueBarDonutDataPointViewLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(_ShowZeroValueBarRectangleDataPointViewLayoutPlugin.defaultPlugin,false);
             PluginCollection.defaultPluginCollection.register(_YLinearAxisScalePolicyV1Plugin.defaultPlugin,false);
