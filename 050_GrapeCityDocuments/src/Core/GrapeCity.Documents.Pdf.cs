@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     using System.Runtime.CompilerServices;
@@ -184,7 +185,7 @@ namespace GrapeCity.Documents.Core
         /// <summary>
         /// Immutable CMYK tint value; components are stored as given, without clamping.
         /// </summary>
-        public class CmykColor : GroupKind.PaintSpec
+        internal class CmykColor : GroupKind.PaintSpec
         {
             public readonly float Cyan;
             public readonly float Magenta;
@@ -205,9 +206,9 @@ namespace GrapeCity.Documents.Core
             /// </summary>
             internal override void WriteEntry(ContentWriter writer, PageResources resources, bool stroking)
             {
-                writer.ab();
+                writer.BeginOperator();
                 WriteBody(writer);
-                writer.ac(stroking ? PdfTokens.cl : PdfTokens.ck);
+                writer.WriteOperator(stroking ? PdfTokens.StrokeCmyk : PdfTokens.FillCmyk);
             }
 
             internal override void WriteBody(ContentWriter writer)
@@ -406,7 +407,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public class GrayColor : GroupKind.PaintSpec
+        internal class GrayColor : GroupKind.PaintSpec
         {
             public readonly float Gray;
 
@@ -417,9 +418,9 @@ namespace GrapeCity.Documents.Core
 
             internal override void WriteEntry(ContentWriter writer, PageResources resources, bool stroking)
             {
-                writer.ab();
+                writer.BeginOperator();
                 WriteBody(writer);
-                writer.ac(stroking ? PdfTokens.cj : PdfTokens.ci);
+                writer.WriteOperator(stroking ? PdfTokens.StrokeGray : PdfTokens.FillGray);
             }
 
             internal override void WriteBody(ContentWriter writer)
@@ -495,7 +496,7 @@ namespace GrapeCity.Documents.Core
             return new DeviceNColorSpace(null);
         }
 
-        private protected override GroupKind.ColorLookupTable CreateTintTransform()
+        private protected override ColorConverter CreateTintTransform()
         {
             // A tint transform from the base class takes precedence. The colorant-name table is
             // only a fallback when the base yields none.
@@ -524,7 +525,7 @@ namespace GrapeCity.Documents.Core
             return new DeviceNColorSpace.ColorantTable(subtype, colorants);
         }
 
-        internal IPdfArray AlternateSpace
+        internal new IPdfArray AlternateSpace
         {
             get { return this.SourceArray.Get<IPdfArray>(1, true); }
         }
@@ -553,13 +554,13 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        internal override GroupKind.PaintSpec CreateValue()
+        internal override ColorValue CreateDefaultValue()
         {
             // Starts with every component at 0; the array length follows ComponentCount.
             return new ArrayColorSpaceBase.ArrayColorValue(this, new float[ComponentCount]);
         }
 
-        internal override GroupKind.PaintSpec ParseValue(IList<IPdfObject> list, int num, ResourceContext context)
+        internal override ColorValue ReadColorValue(IList<IPdfObject> list, int num, ResourceContext context)
         {
             int count = ComponentCount;
             if (count <= 0)
@@ -580,7 +581,7 @@ namespace GrapeCity.Documents.Core
             return new ArrayColorSpaceBase.ArrayColorValue(this, values);
         }
 
-        internal class ColorantTable : GroupKind.ColorLookupTable
+        internal class ColorantTable : ColorConverter
         {
             public PdfName Subtype;
             public string[] Colorants;
@@ -655,7 +656,7 @@ namespace GrapeCity.Documents.Core
                                 else if (name == "Magenta")
                                     magentaIndex = i;
                                 else
-                                    throw new Exception(Strings.NChannelsNotFound);
+                                    throw new Exception(Strings.ImageDecoderSeparationUnsupportedColorant);
                             }
 
                             // A process colorant absent from the list counts as a zero tint.
@@ -714,7 +715,7 @@ namespace GrapeCity.Documents.Core
                                 else if (name == "Magenta")
                                     magentaIndex = i;
                                 else
-                                    throw new Exception(Strings.NChannelsNotFound);
+                                    throw new Exception(Strings.ImageDecoderSeparationUnsupportedColorant);
                             }
 
                             var cyan = cyanIndex < 0 ? 0 : values[cyanIndex];
@@ -903,7 +904,7 @@ namespace GrapeCity.Documents.Core
             }
         }
 
-        public class RgbColor : GroupKind.PaintSpec
+        internal class RgbColor : GroupKind.PaintSpec
         {
             public readonly float Red;
             public readonly float Green;
@@ -925,9 +926,9 @@ namespace GrapeCity.Documents.Core
 
             internal override void WriteEntry(ContentWriter writer, PageResources resources, bool stroking)
             {
-                writer.ab();
+                writer.BeginOperator();
                 WriteBody(writer);
-                writer.ac(stroking ? PdfTokens.ch : PdfTokens.cg);
+                writer.WriteOperator(stroking ? PdfTokens.StrokeColorRgb : PdfTokens.FillColorRgb);
             }
 
             internal override void WriteBody(ContentWriter writer)

@@ -8,13 +8,13 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     /// </summary>
     internal class ParagraphFormat
     {
-        private Brush2 color;
+        private IntegerValue color;
 
-        private FillFormat fill;
+        private PercentValue fill;
 
-        private FillFormat line;
+        private PercentValue line;
 
-        public Brush2 Color
+        public IntegerValue Color
         {
             get
             {
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Fill
+        public PercentValue Fill
         {
             get
             {
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
             }
         }
 
-        public FillFormat Line
+        public PercentValue Line
         {
             get
             {

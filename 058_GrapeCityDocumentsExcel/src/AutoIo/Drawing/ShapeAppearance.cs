@@ -6,29 +6,29 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 /// </summary>
 internal class ShapeAppearance
 {
-	private Brush2 fill;
+	private IntegerValue fill;
 
-	private FillFormat outline;
+	private PercentValue outline;
 
-	private FillFormat shadow;
+	private PercentValue shadow;
 
-	private FillFormat glow;
+	private PercentValue glow;
 
-	private FillFormat softEdge;
+	private PercentValue softEdge;
 
-	private Brush2 reflection;
+	private IntegerValue reflection;
 
-	private Brush2 bevel;
+	private IntegerValue bevel;
 
-	private Brush2 scene;
+	private IntegerValue scene;
 
-	private FillFormat texture;
+	private PercentValue texture;
 
-	private FillFormat pattern;
+	private PercentValue pattern;
 
-	private Brush2 effect;
+	private IntegerValue effect;
 
-	private Brush2 highlight;
+	private IntegerValue highlight;
 
 	private string title;
 
@@ -37,7 +37,7 @@ internal class ShapeAppearance
 	/// <summary>
 	/// Stored as given; null clears the fill.
 	/// </summary>
-	public Brush2 Fill
+	public IntegerValue Fill
 	{
 		get
 		{
@@ -50,10 +50,10 @@ internal class ShapeAppearance
 	}
 
 	/// <summary>
-	/// Outline, shadow, glow, soft edge, texture and pattern take a FillFormat, while the others
-	/// take a Brush2, so the two kinds cannot be swapped between slots.
+	/// Outline, shadow, glow, soft edge, texture and pattern take a PercentValue, while the others
+	/// take a IntegerValue, so the two kinds cannot be swapped between slots.
 	/// </summary>
-	public FillFormat Outline
+	public PercentValue Outline
 	{
 		get
 		{
@@ -65,7 +65,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Shadow
+	public PercentValue Shadow
 	{
 		get
 		{
@@ -77,7 +77,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Glow
+	public PercentValue Glow
 	{
 		get
 		{
@@ -89,7 +89,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat SoftEdge
+	public PercentValue SoftEdge
 	{
 		get
 		{
@@ -101,7 +101,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Reflection
+	public IntegerValue Reflection
 	{
 		get
 		{
@@ -113,7 +113,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Bevel
+	public IntegerValue Bevel
 	{
 		get
 		{
@@ -125,7 +125,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Scene
+	public IntegerValue Scene
 	{
 		get
 		{
@@ -137,7 +137,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Texture
+	public PercentValue Texture
 	{
 		get
 		{
@@ -149,7 +149,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public FillFormat Pattern
+	public PercentValue Pattern
 	{
 		get
 		{
@@ -161,7 +161,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Effect
+	public IntegerValue Effect
 	{
 		get
 		{
@@ -173,7 +173,7 @@ internal class ShapeAppearance
 		}
 	}
 
-	public Brush2 Highlight
+	public IntegerValue Highlight
 	{
 		get
 		{

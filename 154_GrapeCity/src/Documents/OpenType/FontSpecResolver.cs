@@ -7,7 +7,7 @@ using System.Numerics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Spec;
-using GrapeCity.Documents.Pdf.StandardFonts;
+using static GrapeCity.Documents.Pdf.StandardFonts;
 
 namespace GrapeCity.Documents.OpenType
 {
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.OpenType
     /// </summary>
     internal class FormXObjectRenderer : ContentStreamRenderer
     {
-        public FormXObjectRenderer(ContentStreamParser context, PageResources resources, GraphicsState state)
+        public FormXObjectRenderer(ContentStreamParser context, PageResources resources, GrapeCity.Documents.OpenType.GraphicsState state)
             : base(context, Matrix3x2.Identity, resources, ErrorMode.Ignore, null)
         {
             if (state != null)
@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.OpenType
                 var weightValue = weight.HasValue ? (int)weight.Value : 400;
                 var stretchValue = stretch.HasValue ? (int)stretch.Value : 4;
                 var isItalic = italic.HasValue ? italic.Value : false;
-                var font = context.FindFont(collection, familyName,
+                var font = context.MatchFont(collection, familyName,
                     (GrapeCity.Documents.Pdf.Text.FontWeight)weightValue,
                     (GrapeCity.Documents.Pdf.Text.FontStretch)stretchValue,
                     isItalic, glyphInfos, p.GetFontDescriptor());

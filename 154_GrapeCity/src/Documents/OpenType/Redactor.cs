@@ -1,7 +1,6 @@
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
-using GrapeCity.Documents.Imaging.Internal.Graphics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Pdf.Annotations;
@@ -17,6 +16,7 @@ using System.IO;
 using System.Linq;
 using System.Numerics;
 using GlyphPosition = GrapeCity.Documents.Pdf.Text.Font.GlyphPosition;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.OpenType
 {
@@ -503,11 +503,11 @@ namespace GrapeCity.Documents.OpenType
 					}
 					else
 					{
-						var code = glyph.Glyph.a;
-						var length = glyph.Glyph.b;
+						var code = glyph.Glyph.CharCode;
+						var length = glyph.Glyph.CodeLength;
 
 						// big-endian
-						int shift = 8 * (glyph.Glyph.b - 1);
+						int shift = 8 * (glyph.Glyph.CodeLength - 1);
 						int n = 0;
 						while (n < length)
 						{
@@ -592,7 +592,7 @@ namespace GrapeCity.Documents.OpenType
 				clone.SetContent(stream, true);
 
 				var resources = op.Resources2;
-				var name = resources.j(clone);
+				var name = resources.AddXObject(clone);
 				var replacement = new DoFormXObject(name, op.GraphicsState, resources, clone);
 				ops[index] = replacement;
 
@@ -649,7 +649,7 @@ namespace GrapeCity.Documents.OpenType
 							PdfImageHandler handler = this.doc.ImageHandlers.GetImageHandler(bitmap);
 
 							var resources = op.Resources;
-							var name = resources.j(handler);
+							var name = resources.AddXObject(handler);
 							var replacement = new DoImage(name, op.GraphicsState, resources, handler);
 							ops[index] = replacement;
 							index++;

@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         {
             // An annotation that replies to another with reference type RT keeps its appearance
             // untouched.
-            if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.RT)
+            if (ReferenceAnnotation != null && ReferenceType == AnnotationReferenceType.Reply)
             {
                 return;
             }
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         {
             get
             {
-                return PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_PdfObject, PdfName.Std.FS, Doc, FileSpecification.Create);
+                return PdfResolveHelpers.GetDictWrapperInline<FileSpecification, IPdfObject>(m_PdfObject, PdfName.Std.FS, Doc, FileSpecification.Wrap);
             }
             set
             {

@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 
         private float coefVertOverlay = 0.12f;
 
-		bool IAnalysisOptions.DetectDuplicates
+		bool IAnalysisOptions.RemoveDuplicatesEnabled
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.DetectOverlays
+		bool IAnalysisOptions.DetectOverlaysEnabled
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.AllowMerge
+		bool IAnalysisOptions.DetectRotation
 		{
 			get
 			{
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			}
 		}
 
-		bool IAnalysisOptions.AllowSplit
+		bool IAnalysisOptions.DetectPaths
 		{
 			get
 			{
@@ -166,8 +166,12 @@ namespace GrapeCity.Documents.Pdf.Recognition
 			CoefDuplicateTokens = options.CoefDuplicateTokens;
 			CoefHorzOverlay = options.CoefHorzOverlay;
 			CoefVertOverlay = options.CoefVertOverlay;
-			AllowMerge = options.AllowMerge;
-			AllowSplit = options.AllowSplit;
+			// Only content map options carry the merge and split switches.
+			if (options is ContentMapOptions contentMapOptions)
+			{
+				AllowMerge = contentMapOptions.AllowMerge;
+				AllowSplit = contentMapOptions.AllowSplit;
+			}
 		}
 	}
 }

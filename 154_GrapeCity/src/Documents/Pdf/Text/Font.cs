@@ -323,11 +323,14 @@ namespace GrapeCity.Documents.Pdf.Text
 
 		internal FontRenderer Renderer => m_Renderer;
 
+		/// <summary>The renderer, created on first use (as drawing does).</summary>
+		internal FontRenderer GetRenderer(EldeRaDocument doc) => m_Renderer ??= CreateRenderer(doc);
+
 		private HorizontalTextRun CreateHorizontalRun(ContentStreamRenderer context, PdfArray arguments, bool advancePosition, PdfOperatorPosition pos)
 		{
 			GetFontMetrics(((ContentStreamProcessor)context).Document, out var ascent, out var descent, out var _);
 			HorizontalTextRun run = new HorizontalTextRun();
-			run.Matrix = context.ReportOperandError();
+			run.Matrix = context.GetGlyphTransform();
 			run.Baseline = ascent;
 			run.Descender = descent;
 			run.Renderer = m_Renderer;
@@ -364,7 +367,7 @@ namespace GrapeCity.Documents.Pdf.Text
 					}
 					continue;
 				}
-				if (!IPdfArrayExt.TryGetFloat(arguments, i, out var value2, true))
+				if (!IPdfArrayExt.TryGetFloat(arguments, i, out float value2, true))
 				{
 					value2 = 0f;
 				}
@@ -395,7 +398,7 @@ namespace GrapeCity.Documents.Pdf.Text
 				m_Renderer = CreateRenderer(((ContentStreamProcessor)context).Document);
 			}
 			VerticalTextRun run = new VerticalTextRun();
-			run.Matrix = context.ReportOperandError();
+			run.Matrix = context.GetGlyphTransform();
 			run.Renderer = m_Renderer;
 			float fontSize = context.State.bn;
 			float num = context.State.bo / fontSize;
@@ -434,7 +437,7 @@ namespace GrapeCity.Documents.Pdf.Text
 					}
 					continue;
 				}
-				if (!IPdfArrayExt.TryGetFloat(arguments, i, out var value2, true))
+				if (!IPdfArrayExt.TryGetFloat(arguments, i, out float value2, true))
 				{
 					value2 = 0f;
 				}
@@ -546,7 +549,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
 			public float Ascent;
 
-			public uint GlyphId;
+			public ushort GlyphId;
 
 			public ushort GlyphFlags;
 
@@ -591,6 +594,9 @@ namespace GrapeCity.Documents.Pdf.Text
 			protected float[] yOffsets = new float[DefaultCapacity];
 
 			private Dictionary<uint, GlyphInfo2> glyphCache = new Dictionary<uint, GlyphInfo2>();
+
+			/// <summary>The glyphs worked out so far, by character code.</summary>
+			internal Dictionary<uint, GlyphInfo2> GlyphMap => glyphCache;
 
 			public FontRenderer(Font ownerFont)
 			{

@@ -19,7 +19,15 @@ namespace GrapeCity.Documents.Pdf.Wrappers
 
         private protected int m_PdfFlags;
 
-        private protected abstract PdfWrapperBase CreateForMerge(MergeDocumentsData mergeData);
+        /// <summary>
+        /// Makes the empty copy that a merge fills. Subclasses override it under one of the names
+        /// CreateForMerge, CreateWrapper or at; each hands on to the next.
+        /// </summary>
+        private protected virtual PdfWrapperBase CreateForMerge(MergeDocumentsData mergeData) => CreateWrapper(mergeData);
+
+        private protected virtual PdfWrapperBase CreateWrapper(MergeDocumentsData mergeData) => at(mergeData);
+
+        private protected virtual PdfWrapperBase at(MergeDocumentsData mergeData) => throw new NotSupportedException(GetType().Name);
 
         public abstract IPdfObject PdfObject { get; internal set; }
 
@@ -48,6 +56,14 @@ namespace GrapeCity.Documents.Pdf.Wrappers
         internal virtual void Write(PdfStreamWriterBase wr)
         {
             PdfObject.Write(wr);
+        }
+
+        /// <summary>Writes the wrapped object as an indirect object, after a comment naming the wrapper when asked for and the document writes comments.</summary>
+        internal void WriteObject(PdfDocStreamWriter wr, bool comment)
+        {
+            if (comment && wr.Doc.WriteComments)
+                wr.WriteComment(GetType().Name);
+            PdfObject.WriteIndirectObject(wr);
         }
 
         internal virtual void WriteIndirectObject(PdfDocStreamWriter wr)
