@@ -1,6 +1,5 @@
 using System.Drawing;
 using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI;
-using GrapeCity.QuaveRen.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.Interfaces;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
