@@ -8,6 +8,7 @@ using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text.CMap;
 
+using GrapeCity.Documents.OpenType;
 // ReSharper disable once CheckNamespace
 
 namespace GrapeCity.Documents.Core
@@ -629,7 +630,7 @@ namespace GrapeCity.Documents.Core
             public readonly HashSet<uint> writtenCodes = new HashSet<uint>();
             public readonly List<RangeEntry> rangeEntries = new List<RangeEntry>();
 
-            public class RangeEntry
+            internal class RangeEntry
             {
                 public uint Code;
                 public uint Value;

@@ -4,9 +4,9 @@ using System.Linq;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 using GrapeCity.Documents.Pdf.Log;
-using GrapeCity.Documents.Pdf.Rendering;
 using GrapeCity.Documents.Pdf.Spec;
 
+using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Core
 {
     /// <summary>
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Core
             var name = nameObject.Name;
             // Resolves the pattern name through the resource context when one is given. Otherwise
             // Resource stays null.
-            FontProgram resource = context == null ? null : context.fs(name);
+            ColorSpaceResource resource = context == null ? null : context.fs(name);
             return new PatternColorSpace.PatternValue(name, resource);
         }
 
@@ -106,13 +106,13 @@ namespace GrapeCity.Documents.Core
         }
 
         /// <exclude/>
-        public class PatternValue : GroupKind.PaintSpec
+        internal class PatternValue : GroupKind.PaintSpec
         {
             public readonly PdfName Name;
 
-            public readonly FontProgram Resource;
+            public readonly ColorSpaceResource Resource;
 
-            public PatternValue(PdfName name, FontProgram resource)
+            public PatternValue(PdfName name, ColorSpaceResource resource)
             {
                 this.Name = name;
                 this.Resource = resource;
@@ -124,21 +124,21 @@ namespace GrapeCity.Documents.Core
                 {
                     // Writes "/Pattern cs /name scn" for fill, and the stroke form "CS … SCN" in
                     // the else branch. The space operator must come before the pattern operator.
-                    writer.ab();
+                    writer.BeginOperator();
                     writer.WriteName("Pattern");
-                    writer.ac(PdfTokens.ave);
-                    writer.ab();
+                    writer.WriteOperator(PdfTokens.FillColorSpace);
+                    writer.BeginOperator();
                     this.WriteBody(writer);
-                    writer.ac(PdfTokens.da);
+                    writer.WriteOperator(PdfTokens.FillColor);
                 }
                 else
                 {
-                    writer.ab();
+                    writer.BeginOperator();
                     writer.WriteName("Pattern");
-                    writer.ac(PdfTokens.cz);
-                    writer.ab();
+                    writer.WriteOperator(PdfTokens.StrokeColorSpace);
+                    writer.BeginOperator();
                     this.WriteBody(writer);
-                    writer.ac(PdfTokens.db);
+                    writer.WriteOperator(PdfTokens.StrokeColor);
                 }
             }
 

@@ -1,20 +1,20 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Start and End have different types, Brush2 and FillFormat, so they are not interchangeable.
+/// Start and End have different types, IntegerValue and PercentValue, so they are not interchangeable.
 /// </summary>
 internal class ConnectorFormat
 {
-  private Brush2 start;
-  private FillFormat end;
+  private IntegerValue start;
+  private PercentValue end;
 
-  public Brush2 Start
+  public IntegerValue Start
   {
     get => this.start;
     set => this.start = value;
   }
 
-  public FillFormat End
+  public PercentValue End
   {
     get => this.end;
     set => this.end = value;

@@ -8,12 +8,12 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     {
         private string name;
         private string label;
-        private Brush2 geometry;
+        private IntegerValue geometry;
         private string description;
         private string title;
         private string subtitle;
         private string caption;
-        private FillFormat border;
+        private PercentValue border;
         private ShapeProperties3 font;
         /// <summary>
         /// Top, Left, Width and Height are stored independently; nothing here keeps them consistent
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.label = value;
             }
         }
-        public Brush2 Geometry
+        public IntegerValue Geometry
           {
             get
             {
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.caption = value;
             }
         }
-        public FillFormat Border
+        public PercentValue Border
           {
             get
             {

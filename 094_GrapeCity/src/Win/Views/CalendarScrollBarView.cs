@@ -159,7 +159,7 @@ namespace GrapeCity.Win.Views
                     _style = value;
                     switch (_style)
                     {
-                        case ScrollBarStyle.ScrollArrows:
+                        case ScrollBarStyle.Button:
                             Children.Remove(CurrentButton);
                             OnlyButtons = true;
                             break;
@@ -1237,7 +1237,7 @@ namespace GrapeCity.Win.Views
             {
                 var count = base.GetChildCount();
                 AccessibleObject obj = null;
-                if (Owner.Style == ScrollBarStyle.ScrollArrows)
+                if (Owner.Style == ScrollBarStyle.Button)
                 {
                     if (Owner.ShowZoomButton)
                     {
@@ -1351,7 +1351,7 @@ namespace GrapeCity.Win.Views
             }
             protected override void OnPaintControl(PaintEventArgs e)
             {
-                Graphics graphics = e.Context.GdiplusGraphics;
+                System.Drawing.Graphics graphics = e.Context.GdiplusGraphics;
                 Rectangle renderBounds = ClientRectangle;
                 Theme theme = this.UITheme.CreateTheme(this);
                 ComponentState buttonState = ConvertToComponentState(ButtonState);
@@ -1393,18 +1393,18 @@ namespace GrapeCity.Win.Views
                             r = new Rectangle(1, 0, Width - 1, Height);
                         }
 
-                        using (SolidBrush b = new SolidBrush(c))
+                        using (System.Drawing.SolidBrush b = new System.Drawing.SolidBrush(c))
                         {
                             e.Context.GdiplusGraphics.FillRectangle(b, r);
 
                             if (FlatStyle == FlatStyle.Flat || FlatStyle == FlatStyle.Popup)
                             {
-                                Bitmap bmp = new Bitmap(17, 17);
-                                Graphics g = Graphics.FromImage(bmp);
+                                System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(17, 17);
+                                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp);
                                 new VisualStyleRenderer(VisualStyleElement.ScrollBar.ArrowButton.DownNormal)
                                     .DrawBackground(g, new Rectangle(0, 0, 17, 17));
                                 Color clr = bmp.GetPixel(0, 5);
-                                SolidBrush brush = new SolidBrush(clr);
+                                System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(clr);
                                 g.Dispose();
                                 bmp.Dispose();
 
@@ -1423,7 +1423,7 @@ namespace GrapeCity.Win.Views
                     }
                     if (isXP)
                     {
-                        var color = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, ButtonState.Normal);
+                        var color = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, System.Windows.Forms.ButtonState.Normal);
                         var defaultColor = SystemColors.Highlight;
                         if (color == Color.Empty)
                             color = defaultColor;
@@ -1450,7 +1450,7 @@ namespace GrapeCity.Win.Views
                                             bs |= ButtonSymbols.Down;
                                             break;
                                     }
-                                    SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, ButtonState.Normal, bs, color);
+                                    SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, System.Windows.Forms.ButtonState.Normal, bs, color);
                                     return;
                                 }
                         }
@@ -1483,7 +1483,7 @@ namespace GrapeCity.Win.Views
                 int padWidth = (renderBounds.Width - DpiHelper.ScaleX(11)) / 2;
                 int padHeight = (renderBounds.Height - DpiHelper.ScaleY(11)) / 2;
 
-                var defColor = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, ButtonState);
+                var defColor = SymbolHelper.GetThemeColor(ButtonSymbols.DoubleArrow, (System.Windows.Forms.ButtonState)ButtonState);
 
                 renderBounds.Inflate(-padWidth, -padHeight);
                 switch (Symbol)
@@ -1509,7 +1509,7 @@ namespace GrapeCity.Win.Views
                                     bs |= ButtonSymbols.Down;
                                     break;
                             }
-                            SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, ButtonState.Normal, bs, defColor);
+                            SymbolHelper.XPDoubleArrow(e.Context.GdiGraphics, FlatStyle.Popup, renderBounds, System.Windows.Forms.ButtonState.Normal, bs, defColor);
                         }
                         else
                         {
@@ -1530,11 +1530,11 @@ namespace GrapeCity.Win.Views
                         break;
 
                     case Symbols.ZoomIn:
-                        SymbolHelper.DrawZoomIn(e.Context.GdiGraphics, renderBounds, defColor, ButtonState.Normal, !Enabled);
+                        SymbolHelper.DrawZoomIn(e.Context.GdiGraphics, renderBounds, defColor, System.Windows.Forms.ButtonState.Normal, !Enabled);
                         break;
 
                     case Symbols.ZoomOut:
-                        SymbolHelper.DrawZoomOut(e.Context.GdiGraphics, renderBounds, defColor, ButtonState.Normal, !Enabled);
+                        SymbolHelper.DrawZoomOut(e.Context.GdiGraphics, renderBounds, defColor, System.Windows.Forms.ButtonState.Normal, !Enabled);
                         break;
 
 

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.OpenType
         {
             int bitsPerComponent;
             this.GetBitsPerComponent(image, out bitsPerComponent);
-            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), ColorSpaceDecodeInfo.ColorSpaceDecoder.b, 1, bitsPerComponent);
+            DecodeRange[] ranges = ImageDecoder.BuildDecodeMap(image.GetDecode(), global::GrapeCity.Documents.Core.GraySpaces.DeviceGray2.Instance, 1, bitsPerComponent);
             byte[] buffer;
             this.ReadPixelBuffer(doc, streamInfo, width, height, false, out buffer);
             byte[] pixels = new byte[width * height];
@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.OpenType
                         values[v] = ImageDecoder.ScaleToByte(v, min, step);
                     }
 
-                    this.b<byte>(src, buffer.Length, dst, width, height, values);
+                    this.ExpandBits<byte>(src, buffer.Length, dst, width, height, values);
                 }
             }
 
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.OpenType
             return buffer;
         }
 
-        protected override unsafe GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, ColorSpace2 colorSpace,
+        protected override unsafe GcBitmap DecodeToBitmap(EldeRaDocument doc, IPdfImageResources image, PdfStreamInfo streamInfo, int width, int height, ColorKeyMask colorKeyMask, global::GrapeCity.Documents.Core.GroupKind colorSpace,
             UInt32 paintColor, UInt32 clearColor)
         {
             int bitsPerComponent;
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.OpenType
             bool isMask = image.ImageMask;
             int componentCount;
             DecodeRange[] ranges;
-            ColorSpace2.ColorLookup lookup;
+            global::GrapeCity.Documents.Core.GroupKind.ColorLookupTable lookup;
             if (isMask)
             {
                 colorSpace = null;
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.OpenType
                         }
                     }
 
-                    this.b<UInt32>(src, buffer.Length, dst, width, height, colors);
+                    this.ExpandBits<UInt32>(src, buffer.Length, dst, width, height, colors);
                 }
 
                 return bitmap;

@@ -1,6 +1,5 @@
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Text;
-using GrapeCity.Documents.Pdf.StandardFonts;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Text.CMap;
@@ -74,8 +73,8 @@ namespace GrapeCity.Documents.OpenType
         protected GlyphInfo CreateGlyph(ushort glyphIndex)
         {
             GlyphInfo gi = new GlyphInfo();
-            gi.GlyphIndex = glyphIndex;
-            ComputeGlyphMetrics(glyphIndex, out gi.AdvWidth, out gi.Height, out gi.Width, out gi.VertAdvance, out gi.Top, out gi.VertAdvOffset);
+            gi.GlyphId = glyphIndex;
+            ComputeGlyphMetrics(glyphIndex, out gi.Metric1, out gi.Metric2, out gi.Width, out gi.VerticalAdvance, out gi.VerticalOriginX, out gi.VerticalOriginY);
 
             Glyphs.Add(gi);
 
@@ -308,13 +307,13 @@ namespace GrapeCity.Documents.OpenType
             else
             {
                 Pdf.Text.Font textFont = GetFontObject();
-                PageResources bd = Document.AcroForm.AcroFormDRDicts;
+                PageResources bd = Document.AcroForm.DefaultResources;
                 // The DR dictionary is created on first use and stored on the document, so later
                 // handlers add to the same one.
                 if (bd == null)
                 {
                     bd = new PageResources(new PdfDict());
-                    Document.AcroForm.AcroFormDRDicts = bd;
+                    Document.AcroForm.DefaultResources = bd;
                 }
 
                 nameInDR = bd.CreateNameInDRFont(textFont, "DF");
@@ -349,7 +348,7 @@ namespace GrapeCity.Documents.OpenType
         {
             protected override ushort GetKeyForItem(GlyphInfo item)
             {
-                return item.GlyphIndex;
+                return item.GlyphId;
             }
 
             /// <summary>
@@ -614,11 +613,11 @@ namespace GrapeCity.Documents.OpenType
             /// <summary>
             /// Merges only from another wrapper of this type; any other wrapper is ignored.
             /// </summary>
-            private protected override void MergeWrapper(PdfWrapperBase wrapper, MergeDocumentsData c)
+            private protected override void CopyFromForMerge(PdfWrapperBase wrapper, MergeDocumentsData c)
             {
                 if (wrapper is FontFileStreamWrapper)
                 {
-                    base.MergeWrapper(wrapper, c);
+                    base.CopyFromForMerge(wrapper, c);
                 }
             }
         }
@@ -636,7 +635,7 @@ namespace GrapeCity.Documents.OpenType
                 this.fontFileType = fontFileType;
             }
 
-            internal override void WriteStream(PdfDocStreamWriter writer, Func<PdfName, IPdfObject, bool> writerFilter)
+            internal override void WriteStreamBody(PdfDocStreamWriter writer, Func<PdfName, IPdfObject, bool> writerFilter)
             {
                 EncryptionStreamType encryptionType = GetStreamType();
 

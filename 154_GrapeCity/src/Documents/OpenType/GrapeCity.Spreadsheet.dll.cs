@@ -197,13 +197,13 @@ namespace GrapeCity.Documents.OpenType
 				cursor.Segment.TextStart = stringBuilder.Length;
 				runContext.Runs.Clear();
 				cursor.RunIndex = 0;
-				// Leading items flagged with LayoutFlags.b are laid out as a separate group.
+				// Leading items flagged with CellFlags.LineBreakBefore are laid out as a separate group.
 				// AddItems computes the vertical extent per call, so they do not stretch the
 				// height of the remaining items, or the other way round.
 				int leading;
 				for (leading = 0; leading < cursor.Row.Count; leading++)
 				{
-					if ((cursor.Row[leading].Style & LayoutFlags.b) == 0)
+					if ((cursor.Row[leading].Style & CellFlags.LineBreakBefore) == 0)
 					{
 						break;
 					}
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.OpenType
 			return textMap;
 		}
 
-		private void CreateLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, LineLayout.LayoutContext context, et1 progress)
+		private void CreateLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, LineLayout.LayoutContext context, ProgressHandler progress)
 		{
 			foreach (RotatedPage group in analyzer.TextDirectionGroups)
 			{
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.OpenType
 			this.BuildRows(context);
 			if (progress != null)
 			{
-				progress(this, ProcessingStage.LinesCreated);
+				progress(this, ProcessingStage2.LinesCreated);
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.OpenType
 		/// Hands the built lines to the caller and leaves this layout with a fresh empty list, so
 		/// later calls do not share or extend the returned list.
 		/// </summary>
-		public List<TextLine3> ExtractLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, et1 progress)
+		public List<TextLine3> ExtractLines(TextLayoutAnalyzer analyzer, RecognitionSettings settings, ProgressHandler progress)
 		{
 			LineLayout.LayoutContext context = new LineLayout.LayoutContext(settings);
 			this.CreateLines(analyzer, settings, context, progress);
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.OpenType
 			return list;
 		}
 
-		public PageTextMap LayoutToPage(Page page, TextLayoutAnalyzer analyzer, RecognitionSettings settings, et1 progress)
+		public PageTextMap LayoutToPage(Page page, TextLayoutAnalyzer analyzer, RecognitionSettings settings, ProgressHandler progress)
 		{
 			LineLayout.LayoutContext context = new LineLayout.LayoutContext(settings);
 			this.CreateLines(analyzer, settings, context, progress);
@@ -548,6 +548,6 @@ namespace GrapeCity.Documents.OpenType
 
 		public readonly TextLine4 Fragment;
 
-		public LayoutFlags Style;
+		public CellFlags Style;
 	}
 }

@@ -26,6 +26,17 @@ namespace GrapeCity.Documents.OpenType {
   /// Accepts only space, comma, LF, CR and tab as codes. Form feed is not included, unlike
   /// whitespaceChars.
   /// </summary>
+  // Other names of the helpers, as their callers use them.
+  internal static bool a(int ch) => IsWhitespaceOrComma(ch);
+  internal static bool b(int ch) => IsWhitespace(ch);
+  internal static string j(float value) => FormatFloat(value);
+  internal static string ToNiceString(float value) => FormatFloat(value);
+  internal static string[] k(string value) => SplitOnWhitespace(value);
+  internal static string[] SplitWhitespace(string value) => SplitOnWhitespace(value);
+  internal static string[] SplitWords(string value) => SplitOnWhitespace(value);
+  internal static string[] l(string value) => SplitOnComma(value);
+  internal static bool o(string text, out float result) => TryParseFloat(text, out result);
+
   internal static bool IsWhitespaceOrComma(int ch) {
    switch (ch) {
    default:
@@ -434,7 +445,7 @@ namespace GrapeCity.Documents.OpenType {
    if (documentFonts != null) {
     for (int i = 0; i < families.Count; i++) {
      var family = families[i];
-     if (family.FamilyType == SvgFontFamilyType.Font) {
+     if (family.FamilyType == SvgFontFamilyType.FontName) {
       documentFonts.SelectByTypographicFamilyName(family.FontName, fonts);
       if (fonts.Count > 0) {
        found = true;
@@ -491,7 +502,7 @@ namespace GrapeCity.Documents.OpenType {
      // search font collections				
      for (int i = 0; i < families.Count; i++) {
       var family = families[i];
-      if (family.FamilyType == SvgFontFamilyType.Font) {
+      if (family.FamilyType == SvgFontFamilyType.FontName) {
        systemFonts.SelectByTypographicFamilyName(family.FontName, fonts);
        if (fonts.Count > 0) {
         found = true;
@@ -550,7 +561,7 @@ namespace GrapeCity.Documents.OpenType {
    }
    if (fonts.Count > 1) {
     // the best-fit matching
-    fonts.Sort(new FontComparer(element.u(), element.w(), element.v()));
+    fonts.Sort(new FontComparer(element.GetFontStretch(), element.GetFontWeight(), element.GetFontStyle()));
    }
    return fonts[0];
   }

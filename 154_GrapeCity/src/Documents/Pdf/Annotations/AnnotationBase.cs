@@ -21,6 +21,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 using static GrapeCity.Documents.Pdf.Spec.IPdfDictExt;
 using static GrapeCity.Documents.Pdf.Spec.IPdfArrayExt;
+using Font = GrapeCity.Documents.Pdf.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
@@ -44,7 +45,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
         private protected int m_DocID;
         private AnnotationCollection? owner;
-        internal AnnotationPageList pageList;
+        internal GrapeCity.Documents.Core.AnnotationPageCollection pageList;
         private AppearanceStreams? appearanceStreams;
         private protected Border? m_Border;
         private protected DefaultAppearance? m_DefaultAppearance;
@@ -57,7 +58,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         internal AnnotationBase(IPdfDict dict)
             : base(dict)
         {
-            pageList = new AnnotationPageList(this);
+            pageList = new GrapeCity.Documents.Core.AnnotationPageCollection(this);
         }
 
         private protected AnnotationBase(PdfName subtype)
@@ -142,7 +143,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
         internal static AnnotationBase? Create(EldeRaDocument doc, IPdfDict dict)
         {
-            if (dict.TryGet(PdfName.Std.Subtype, out PdfName subtype, resolve: true) == false)
+            if (dict.TryGet(PdfName.Std.Subtype, out PdfName subtype, addWarning: true) == false)
             {
                 //spec says it is required
                 //but it is unreliable and may not exist in a real document
@@ -204,14 +205,14 @@ namespace GrapeCity.Documents.Pdf.Annotations
             m_Border.PropertyChanged += OnBorderPropertyChanged;
             m_Border.Color = GetColor();
             //BS takes precedence over Border
-            if (m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, resolve: true))
+            if (m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, addWarning: true))
             {
                 m_Border.Width = bs.GetFloat(PdfName.Std.W, 1);
-                m_Border.Style = bs.Get(PdfName.Std.S, PdfName.Std.S);
+                m_Border.StyleName = bs.Get(PdfName.Std.S, PdfName.Std.S);
                 bs.TryGetFloatArray(PdfName.Std.D, out m_Border.DashPattern, false);
                 return;
             }
-            if (m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, resolve: true))
+            if (m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, addWarning: true))
             {
                 var cnt = border.Count();
                 if (cnt > 0)
@@ -223,28 +224,28 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 if (cnt > 3)
                 {
                     border.TryGetFloatArray(3, out m_Border.DashPattern, false);
-                    m_Border.Style = PdfName.Std.D;
+                    m_Border.StyleName = PdfName.Std.D;
                 }
                 else
                 {
                     m_Border.DashPattern = null;
-                    m_Border.Style = PdfName.Std.S;
+                    m_Border.StyleName = PdfName.Std.S;
                 }
                 return;
             }
             //no border info
-            m_Border.Style = PdfName.Std.S;
+            m_Border.StyleName = PdfName.Std.S;
             m_Border.DashPattern = null;
             m_Border.Width = 1;
         }
 
         private protected virtual void SaveBorder()
         {
-            if (m_Border == null || m_Border.Style.IsNullOrEmpty())
+            if (m_Border == null || m_Border.StyleName.IsNullOrEmpty())
             {
                 // no border, width = 0, dashePattern = [0 0]
                 m_PdfObject.Remove(PdfName.Std.BS);
-                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray? border, resolve: true))
+                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray? border, addWarning: true))
                 {
                     border = new PdfArray();
                     m_PdfObject.Set(PdfName.Std.Border, border);
@@ -257,7 +258,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 border.Add(PdfNumber.Std.V0);
                 return;
             }
-            if (m_Border.Style == PdfName.Std.S
+            if (m_Border.StyleName == PdfName.Std.S
                 && (m_Border.DashPattern == null || m_Border.DashPattern.Length == 0))
             {
                 //Border precedence
@@ -270,7 +271,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     m_PdfObject.Remove(PdfName.Std.Border);
                     return;
                 }
-                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, resolve: true))
+                if (!m_PdfObject.TryGet(PdfName.Std.Border, out IPdfArray border, addWarning: true))
                 {
                     border = new PdfArray();
                     m_PdfObject.Set(PdfName.Std.Border, border);
@@ -286,16 +287,16 @@ namespace GrapeCity.Documents.Pdf.Annotations
             {
                 //BS precedence
                 m_PdfObject.Remove(PdfName.Std.Border);
-                if (!m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, resolve: true))
+                if (!m_PdfObject.TryGet(PdfName.Std.BS, out IPdfDict bs, addWarning: true))
                 {
                     bs = new PdfDict();
                     m_PdfObject.Set(PdfName.Std.BS, bs);
                 }
                 bs.SetFloat(PdfName.Std.W, m_Border.Width, null);
-                bs.Set(PdfName.Std.S, m_Border.Style);
+                bs.Set(PdfName.Std.S, m_Border.StyleName);
                 if (m_Border.DashPattern != null && m_Border.DashPattern.Length > 0)
                 {
-                    if (!bs.TryGet(PdfName.Std.D, out IPdfArray da, resolve: true))
+                    if (!bs.TryGet(PdfName.Std.D, out IPdfArray da, addWarning: true))
                     {
                         da = new PdfArray();
                         bs.Set(PdfName.Std.D, da);
@@ -400,7 +401,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                         return action(null, subFormXObject);
                     }
                 }
-                else if (r.TryResolve(out IPdfDict rd, resolve: true))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: true))
                 {
                     if (rd is PdfStreamObjectBase)
                     {
@@ -486,7 +487,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private bool GetLE(out IPdfArray? LE)
         {
-            return m_PdfObject.TryGet(PdfName.Std.LE, out LE, resolve: true);
+            return m_PdfObject.TryGet(PdfName.Std.LE, out LE, addWarning: true);
         }
 
         private IPdfArray GetSetLE()
@@ -668,7 +669,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal bool TryGetAppearanceDict(out IPdfDict? AP)
         {
-            return m_PdfObject.TryGet(PdfName.Std.AP, out AP, resolve: true);
+            return m_PdfObject.TryGet(PdfName.Std.AP, out AP, addWarning: true);
         }
 
         internal void ClearAppearanceDict()
@@ -698,7 +699,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             {
                 if (r.TryFetchObject(out _))
                     AP.Remove(name);
-                else if (r.TryResolve(out IPdfDict rd, resolve: false))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: false))
                 {
                     if (rd is PdfStreamObjectBase)
                         AP.Remove(name);
@@ -747,7 +748,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     if (subkey.IsNullOrEmpty())
                         rem = AP.Remove(name);
                 }
-                else if (r.TryResolve(out IPdfDict rd, resolve: true))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: true))
                 {
                     if (rd is PdfStreamObjectBase)
                     {
@@ -814,7 +815,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                         }
                     }
                 }
-                else if (r.TryResolve(out IPdfDict resolved, resolve: true))
+                else if (r.TryResolve(out IPdfDict resolved, addWarning: true))
                 {
                     if (resolved is PdfStreamObjectBase)
                     {
@@ -886,7 +887,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     else
                         AP.Set(name, new PdfDict(subkey, appearance));
                 }
-                else if (r.TryResolve(out IPdfDict resolved, resolve: true))
+                else if (r.TryResolve(out IPdfDict resolved, addWarning: true))
                 {
                     if (resolved is PdfStreamObjectBase)
                     {
@@ -933,7 +934,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                 {
                     return false;
                 }
-                else if (r.TryResolve(out d, resolve: true))
+                else if (r.TryResolve(out d, addWarning: true))
                 {
                     if (d is PdfStreamObjectBase)
                         return false;
@@ -984,7 +985,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     if (rr is FormXObject)
                         return emptyNames;
                 }
-                else if (r.TryResolve(out IPdfDict rd, resolve: true))
+                else if (r.TryResolve(out IPdfDict rd, addWarning: true))
                 {
                     if (rd is PdfStreamObjectBase)
                         return emptyNames;
@@ -1108,6 +1109,12 @@ namespace GrapeCity.Documents.Pdf.Annotations
             return GetAppearanceStream(PdfName.Std.N, null);
         }
 
+        /// <summary>
+        /// Whether the annotation shows its rollover or down appearance instead of the normal one;
+        /// a drawn page has no pointer over it, so the normal appearance is shown.
+        /// </summary>
+        internal virtual bool IsDisplayModeRolloverDown => false;
+
         internal virtual void OnDraw(Page page, GcGraphics g, Matrix3x2 userMatrix,
             Matrix3x2 normRotMatrix)
         {
@@ -1162,7 +1169,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
         internal IPdfName? AppearanceStateName
         {
-            get => m_PdfObject.Get<IPdfName>(PdfName.Std.AS, resolve: true);
+            get => m_PdfObject.Get<IPdfName>(PdfName.Std.AS, addWarning: true);
             set => m_PdfObject.Set(PdfName.Std.AS, value);
         }
 

@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Drawing;
 using System.Numerics;
+using Font = GrapeCity.Documents.Pdf.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Graphics
 {
@@ -478,7 +479,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 
 		internal TransparencyGroupWrapper GroupAttributes
 		{
-			get => PdfResolveHelpers.GetDictWrapperInline<TransparencyGroupWrapper, IPdfDict>(m_PdfObject, PdfName.Std.Group, Doc, TransparencyGroupWrapper.Wrap);
+			get => PdfResolveHelpers.GetDictWrapperInline<TransparencyGroupWrapper, IPdfDict>(m_PdfObject, PdfName.Std.Group, Doc, TransparencyGroupWrapper.Create);
 			set => m_PdfObject.Set(PdfName.Std.Group, value);
 		}
 

@@ -80,8 +80,8 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             // Filter may be given as Filter or its abbreviation F; the last entry is the outermost
             // encoding applied to the data.
             PdfName[] filterNames;
-            if (!m_PdfObject.TryGetNameArray(PdfName.Std.Filter, out filterNames, dereference: true))
-                m_PdfObject.TryGetNameArray(PdfName.Std.F, out filterNames, dereference: true);
+            if (!m_PdfObject.TryGetNameArray(PdfName.Std.Filter, out filterNames, true))
+                m_PdfObject.TryGetNameArray(PdfName.Std.F, out filterNames, true);
             if (filterNames != null && filterNames.Length > 0)
             {
                 var name = filterNames[filterNames.Length - 1];
@@ -136,22 +136,22 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         /// Standard device names and their abbreviations map directly; any other name is looked up
         /// in the page resources, and without resources it resolves to null.
         /// </summary>
-        internal ColorSpace2 ResolveColorSpace()
+        internal global::GrapeCity.Documents.Core.GroupKind ResolveColorSpace()
         {
             IPdfObject csOb;
-            if (!m_PdfObject.TryGet(PdfName.Std.ColorSpace, out csOb, dereference: true))
-                if (!m_PdfObject.TryGet(PdfName.Std.CS, out csOb, dereference: true))
+            if (!m_PdfObject.TryGet(PdfName.Std.ColorSpace, out csOb, true))
+                if (!m_PdfObject.TryGet(PdfName.Std.CS, out csOb, true))
                     return null;
 
             if (csOb is IPdfName csName)
             {
                 var name = csName.Name;
                 if (name == PdfName.Std.DeviceGray || name == PdfName.Std.G)
-                    return ColorSpace2.DeviceGray;
+                    return global::GrapeCity.Documents.Core.GroupKind.GrayColorSpace;
                 if (name == PdfName.Std.DeviceRGB || name == PdfName.Std.RGB)
-                    return ColorSpace2.DeviceRGB;
+                    return global::GrapeCity.Documents.Core.GroupKind.RgbColorSpace;
                 if (name == PdfName.Std.DeviceCMYK || name == PdfName.Std.CMYK)
-                    return ColorSpace2.DeviceCMYK;
+                    return global::GrapeCity.Documents.Core.GroupKind.CmykColorSpace;
 
                 if (res != null)
                     return res.GetColorSpace(name);
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             }
             // Non-name values, such as an array for an indexed space, are resolved as an inline
             // color space.
-            return PdfResolveHelpers.ResolveWrapperInline<ColorSpace2, IPdfObject>(Document, csOb, ColorSpace2.Create);
+            return PdfResolveHelpers.ResolveWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(Document, csOb, global::GrapeCity.Documents.Core.GroupKind.Parse);
         }
         public override bool InlineImage => true;
         public int BitsPerComponent
@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             return null;
         }
 
-        ColorSpace2 IPdfImageResources.GetColorSpace() => ResolveColorSpace();
+        global::GrapeCity.Documents.Core.GroupKind IPdfImageResources.GetColorSpace() => ResolveColorSpace();
         PdfWrapperBase IPdfImageResources.GetRes() => null;
 
         PdfImage IPdfImageResources.GetSoftMask() => null;
