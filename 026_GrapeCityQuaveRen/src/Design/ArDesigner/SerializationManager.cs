@@ -1,7 +1,5 @@
 using GrapeCity.QuaveRen.Controls.Design;
-using GrapeCity.QuaveRen.Design.Util;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.QuaveRen.Wrapper;
 using System;
 using System.CodeDom;
 using System.Collections;
