@@ -146,6 +146,9 @@ namespace GrapeCity.Documents.OpenType
 			var table = Entries;
 			int i = lastBlockIndex;
 			int num = table.Length - 1;
+			// An empty table (its data missing) holds no code point.
+			if (num < 0)
+				return -1;
 			// Values outside the searched records return -1 without searching. Records must be
 			// sorted by Start and must not overlap.
 			if (codePoint < table[i].Start || codePoint > table[num].End)

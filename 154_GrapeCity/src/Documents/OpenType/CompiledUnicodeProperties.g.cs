@@ -881,73 +881,81 @@ namespace GrapeCity.Documents.OpenType
             return flags;
         }
 
+        /// <summary>
+        /// The embedded Unicode table, or an empty table (no code point has the property) when the
+        /// assembly does not carry it: the binary Unicode data of the first commit is not in the
+        /// sources.
+        /// </summary>
+        private static Stream OpenTable(Assembly assembly, string name)
+            => assembly.GetManifestResourceStream(name) ?? new MemoryStream(new byte[3]);
+
         private static void LoadData(Assembly assembly)
         {
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.PrimaryCompositeData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.PrimaryCompositeData))
             {
                 combiningSet = new CodePointRangeSet(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DecompositionMappingData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DecompositionMappingData))
             {
                 primaryLookup = new CompositionIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DecompositionStrictMapData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DecompositionStrictMapData))
             {
                 secondaryLookup = new CompositionIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedBidiClassData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedBidiClassData))
             {
                 bidiClasses = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedCombiningClassData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedCombiningClassData))
             {
                 bidiBrackets = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedJoiningGroupData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedJoiningGroupData))
             {
                 joiningGroups = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedJoiningTypeData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedJoiningTypeData))
             {
                 joiningTypes = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.EastAsianWidthData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.EastAsianWidthData))
             {
                 ideographicClasses = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ExtendedPictographicData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ExtendedPictographicData))
             {
                 extenders = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.GeneralCategoryData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.GeneralCategoryData))
             {
                 generalCategories = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.GraphemeBreakData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.GraphemeBreakData))
             {
                 indicCategories = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.LineBreakData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.LineBreakData))
             {
                 lineBreakClasses = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ScriptExtensionsData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ScriptExtensionsData))
             {
                 scriptExtensions = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ScriptsData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ScriptsData))
             {
                 scripts = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ShiftJisData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ShiftJisData))
             {
                 verticalOrientationLookup = new CodePointMap(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.VerticalOrientationData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.VerticalOrientationData))
             {
                 verticalOrientations = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.WordBreaksData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.WordBreaksData))
             {
                 graphemeBreakClasses = new CombiningMarkIndex(stream);
             }

@@ -72,6 +72,9 @@ namespace GrapeCity.Documents.OpenType
 			var composites = Composites;
 			int low = firstLargeIndex;
 			int high = lastIndex;
+			// An empty table (its data missing) maps nothing.
+			if (high < 0)
+				return -1;
 			// This upper-bound search ends with high at the last entry not greater than codePoint,
 			// so an exact match is found at high.
 			if (codePoint >= composites[low] && codePoint <= composites[high])

@@ -241,6 +241,9 @@ namespace GrapeCity.Documents.OpenType
             CodePointRange[] rg = this.ranges;
             int l = this.firstLargeRangeIndex;
             int h = rg.Length - 1;
+            // An empty set (its data missing) holds no code point.
+            if (h < 0)
+                return false;
 
             unchecked
             {

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Common.Localization
             {
                 if ((resourceManager == null))
                 {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.Documents.Imaging.Common.Localization.Strings", typeof(Strings).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::GrapeCity.Documents.Common.Localization.KeyResourceManager("GrapeCity.Documents.Imaging.Common.Localization.Strings", typeof(Strings).Assembly);
                     resourceManager = temp;
                 }
                 return resourceManager;

@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Imaging.Localization
                     // construction still succeeds, and the first GetString call throws
                     // MissingManifestResourceException instead. Satellite assemblies for other
                     // cultures are found relative to this same assembly.
-                    resourceMan = new ResourceManager("GrapeCity.Documents.Imaging.Localization.Strings", typeof(Strings).Assembly);
+                    resourceMan = new GrapeCity.Documents.Common.Localization.KeyResourceManager("GrapeCity.Documents.Imaging.Localization.Strings", typeof(Strings).Assembly);
                 }
                 return resourceMan;
             }

@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Pdf.Localization {
         internal static global::System.Resources.ResourceManager Resources {
             get {
                 if ((resourceMan == null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.Documents.Pdf.Localization.Strings", typeof(Strings).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::GrapeCity.Documents.Common.Localization.KeyResourceManager("GrapeCity.Documents.Pdf.Localization.Strings", typeof(Strings).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             public static readonly PdfName L = GetOrCreatePdfNameStd("L");
             public static readonly PdfName E = GetOrCreatePdfNameStd("E");
             public static readonly PdfName CF = GetOrCreatePdfNameStd("CF");
-            public static readonly PdfName StdCF = GetOrCreatePdfNameStd("");
+            public static readonly PdfName StdCF = GetOrCreatePdfNameStd("StdCF");
             public static readonly PdfName AuthEvent = GetOrCreatePdfNameStd("AuthEvent");
             public static readonly PdfName CFM = GetOrCreatePdfNameStd("CFM");
             public static readonly PdfName EncryptMetadata = GetOrCreatePdfNameStd("EncryptMetadata");
@@ -584,7 +584,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             public static readonly PdfName BBGS_TEXT = GetOrCreatePdfNameStd("BBGS_TEXT");
             public static readonly PdfName ArialBoldMT = GetOrCreatePdfNameStd("ArialBoldMT");
             public static readonly PdfName HelvBld = GetOrCreatePdfNameStd("HelvBld");
-            public static readonly PdfName XRefStm = GetOrCreatePdfNameStd("");
+            public static readonly PdfName XRefStm = GetOrCreatePdfNameStd("XRefStm");
             public static readonly PdfName LetterspaceFlags = GetOrCreatePdfNameStd("LetterspaceFlags");
             public static readonly PdfName MarkedPDF = GetOrCreatePdfNameStd("MarkedPDF");
             public static readonly PdfName Lang = GetOrCreatePdfNameStd("Lang");
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             public static readonly PdfName Copyright = GetOrCreatePdfNameStd("Copyright");
             public static readonly PdfName Comments = GetOrCreatePdfNameStd("Comments");
             public static readonly PdfName Verdana = GetOrCreatePdfNameStd("Verdana");
-            public static readonly PdfName Bahnschrift = GetOrCreatePdfNameStd("");
+            public static readonly PdfName Bahnschrift = GetOrCreatePdfNameStd("Bahnschrift");
             public static readonly PdfName BellMT = GetOrCreatePdfNameStd("BellMT");
             public static readonly PdfName CoBO = GetOrCreatePdfNameStd("CoBO");
             public static readonly PdfName CoOb = GetOrCreatePdfNameStd("CoOb");
@@ -763,7 +763,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             public static readonly PdfName BitsPerFlag = GetOrCreatePdfNameStd("BitsPerFlag");
             public static readonly PdfName CreatorInfo = GetOrCreatePdfNameStd("CreatorInfo");
             public static readonly PdfName SubType = GetOrCreatePdfNameStd("SubType");
-            public static readonly PdfName pgfprgb = GetOrCreatePdfNameStd("");
+            public static readonly PdfName pgfprgb = GetOrCreatePdfNameStd("pgfprgb");
             public static readonly PdfName GS_HOMAN = GetOrCreatePdfNameStd("GS_HOMAN");
             public static readonly PdfName SimSun = GetOrCreatePdfNameStd("SimSun");
             public static readonly PdfName Illustrator = GetOrCreatePdfNameStd("Illustrator");
@@ -953,7 +953,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             public static readonly PdfName PageUIDList = GetOrCreatePdfNameStd("PageUIDList");
             public static readonly PdfName PageWidthList = GetOrCreatePdfNameStd("PageWidthList");
             public static readonly PdfName Ebrima = GetOrCreatePdfNameStd("Ebrima");
-            public static readonly PdfName Haettenschweiler = GetOrCreatePdfNameStd("");
+            public static readonly PdfName Haettenschweiler = GetOrCreatePdfNameStd("Haettenschweiler");
             public static readonly PdfName Lato = GetOrCreatePdfNameStd("Lato");
             public static readonly PdfName TwCenMT = GetOrCreatePdfNameStd("TwCenMT");
             public static readonly PdfName ArialNarrow = GetOrCreatePdfNameStd("ArialNarrow");

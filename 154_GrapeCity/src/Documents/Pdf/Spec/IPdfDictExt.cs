@@ -616,7 +616,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 				value = null;
 			}
 
-			Set(dict, key, value);
+			Set(dict, key, (IPdfObject)value);
 		}
 
 		public static void SetName(this IPdfDict dict, PdfName key, string value, string defValue = null)

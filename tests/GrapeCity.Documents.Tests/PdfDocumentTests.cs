@@ -1,0 +1,33 @@
+using System.Drawing;
+using System.IO;
+using GrapeCity.Documents.Pdf;
+using Xunit;
+using Font = GrapeCity.Documents.Text.Font;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class PdfDocumentTests
+    {
+        private const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+
+        // Job: create a PDF document with a page and text, save it and load it back.
+        [Fact]
+        public void CreateSaveLoadText()
+        {
+            var doc = new EldeRaDocument();
+            var page = doc.Pages.Add();
+            var font = Font.FromFile(FontFile);
+            page.Graphics.DrawString("Hello from the PDF library", font, 14, Color.Black, new PointF(72, 72));
+
+            var ms = new MemoryStream();
+            doc.Save(ms);
+            ms.Position = 0;
+            Assert.StartsWith("%PDF-", System.Text.Encoding.ASCII.GetString(ms.ToArray(), 0, 5));
+
+            var loaded = new EldeRaDocument();
+            loaded.Load(ms);
+            Assert.Equal(1, loaded.Pages.Count);
+            Assert.Contains("Hello from the PDF library", loaded.Pages[0].GetText());
+        }
+    }
+}
