@@ -14,9 +14,13 @@ namespace GrapeCity.Documents.Pdf
     /// A content stream of a page. A stream read from a file, or already written by a sequential
     /// save, is sealed: the page draws into a new stream after it. Written from its callers.
     /// </summary>
-    internal class PageContentStream : ContentStream
+    internal class PageContentStream : ContentStream, GrapeCity.Documents.Common.IOwnedObject
     {
         private EldeRaDocument m_Doc;
+        private object m_Owner;
+
+        /// <summary>The page whose content collection holds the stream.</summary>
+        object GrapeCity.Documents.Common.IOwnedObject.Owner { get => m_Owner; set => m_Owner = value; }
         private bool m_Sealed;
 
         internal PageContentStream(EldeRaDocument doc, IPdfDict dict) : base(dict)
