@@ -3,7 +3,7 @@ using GrapeCity.Documents.Pdf.Graphics;
 
 namespace GrapeCity.Documents.Pdf
 {
-  partial class EldeRaGraphics
+  public partial class EldeRaGraphics
   {
     /// <summary>
     /// Wraps a form that content is drawn into and later composited; Clear does nothing.

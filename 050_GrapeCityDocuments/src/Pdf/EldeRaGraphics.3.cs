@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Pdf
 {
-  partial class EldeRaGraphics
+  public partial class EldeRaGraphics
   {
     /// <summary>
     /// One open offscreen layer: integer box in device units, the form graphics drawn into, the

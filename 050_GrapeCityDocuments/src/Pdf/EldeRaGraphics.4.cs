@@ -8,7 +8,7 @@ using PathBuilder = GrapeCity.Documents.Imaging.PathBuilder;
 
 namespace GrapeCity.Documents.Pdf
 {
-  partial class EldeRaGraphics
+  public partial class EldeRaGraphics
   {
     /// <summary>
     /// A path kept as a list of figures, each a list of segments. CurrentFigure assumes at least

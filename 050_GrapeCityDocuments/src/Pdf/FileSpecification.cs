@@ -11,7 +11,7 @@ using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Pdf
 {
 	[EditorBrowsable]
-	internal class FileSpecification : PdfDynamicWrapper<IPdfObject>
+	public class FileSpecification : PdfDynamicWrapper<IPdfObject>
 	{
 		private readonly EldeRaDocument m_owner;
 		private FileSpecificationState m_FS;
@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Pdf
 		#endregion FileSpecificationState
 
 		#region FileInfo
-		internal class FileInfo
+		public class FileInfo
 		{
 			private readonly FileSpecificationState state;
 			private string fileName;
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Pdf
 		#endregion FileInfo
 
 		#region RelatedFile
-		internal class RelatedFile : IOwnedObject
+		public class RelatedFile : IOwnedObject
 		{
 			private RelatedFileCollection owner;
 			private string fileName;
@@ -734,7 +734,7 @@ namespace GrapeCity.Documents.Pdf
 		#endregion RelatedFile
 
 		#region RelatedFileCollection
-		internal class RelatedFileCollection : OwnedCollection<RelatedFile>
+		public class RelatedFileCollection : OwnedCollection<RelatedFile>
 		{
 			internal RelatedFileCollection(FileInfo owner)
 			{

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf
     /// The names the page's callers in the document, page tree, redaction and image code use for
     /// its members: each hands on to the member that does the work.
     /// </summary>
-    internal partial class Page
+    public partial class Page
     {
         internal PageResources Resources
         {

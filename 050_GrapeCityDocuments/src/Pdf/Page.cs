@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Pdf
     /// PDF基礎構造のPageクラスをラップし、PDFページとしての動作を表します。
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Always)]
-    internal partial class Page : PdfDictWrapper, IContentItem
+    public partial class Page : PdfDictWrapper, IContentItem
     {
         #region Properties and fields
 

@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf
     /// A content stream of a page. A stream read from a file, or already written by a sequential
     /// save, is sealed: the page draws into a new stream after it. Written from its callers.
     /// </summary>
-    internal class PageContentStream : ContentStream, GrapeCity.Documents.Common.IOwnedObject
+    public class PageContentStream : ContentStream, GrapeCity.Documents.Common.IOwnedObject
     {
         private EldeRaDocument m_Doc;
         private object m_Owner;
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Pdf
     }
 
     /// <summary>The page's content streams (/Contents: one stream or an array of them).</summary>
-    internal class PageContentStreamCollection : PdfOwnedCollectionBase<PageContentStream>
+    public class PageContentStreamCollection : PdfOwnedCollectionBase<PageContentStream>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static PageContentStreamCollection LoadFromObject(EldeRaDocument doc, IPdfObject obj, Page page, bool async)
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Pdf
     }
 
     /// <summary>The article beads on a page (/B).</summary>
-    internal class PageArticleBeadCollection : PdfOwnedCollectionBase<ArticleBead>
+    public class PageArticleBeadCollection : PdfOwnedCollectionBase<ArticleBead>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static PageArticleBeadCollection LoadFromObject(EldeRaDocument doc, IPdfObject obj, Page page, bool async)

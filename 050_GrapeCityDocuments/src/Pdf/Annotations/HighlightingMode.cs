@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Specifies the annotation's visual effect - the highlighting mode - when using the mouse to press it.
 	/// </summary>
-	internal enum HighlightingMode
+	public enum HighlightingMode
 	{
 		/// <summary>
 		/// No highlighting.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// <summary>
 	/// Specifies when to fit the image to the annotation's bounds.
 	/// </summary>
-	internal enum ImageScaleMode
+	public enum ImageScaleMode
 	{
 		/// <summary>
 		/// Will always scale the image to fit within the annotation's bounds.

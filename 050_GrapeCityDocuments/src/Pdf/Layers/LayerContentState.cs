@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies the content visibility state to be applied when <see cref="PDFLayer"/> enable state is changing.
 	/// </summary>
-	internal enum LayerContentState
+	public enum LayerContentState
 	{
 		/// <summary>
 		/// Content associated with a <see cref="PDFLayer"/> is visible.

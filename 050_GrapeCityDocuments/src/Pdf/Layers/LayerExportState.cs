@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// An export action of ExportIfVisible causes the content to be exported only if it is visible when the document is printed or viewed on the screen; 
 	/// a Never export action means the content never exported; an Always export action means the content always IS exported.
 	/// </remarks>
-	internal enum LayerExportState
+	public enum LayerExportState
 	{
 		/// <summary>
 		/// Export is dependent on visibility state.

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies the base state of layers.
 	/// </summary>
-	internal enum LayersBaseState
+	public enum LayersBaseState
 	{
 		/// <summary>
 		/// The content in all layers are visible. Equivalent to ShowAllLayersCommand in Acrobat.
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies how the layers will be seen initially when the document is loaded in EldeRaViewer.
 	/// </summary>
-	internal enum LayerInitialViewState
+	public enum LayerInitialViewState
 	{
 		/// <summary>
 		/// The content is visible depending on the status in <see cref="PDFLayer.ContentState"/>. This is the default state.
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies whether content associated with <see cref="PDFLayer"/> prints if the content is visible when printed.
 	/// </summary>
-	internal enum LayerPrintState
+	public enum LayerPrintState
 	{
 		/// <summary>
 		/// The content in the <see cref="PDFLayer"/> is printed if the content is visible.

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf.Log
 	/// Specifies the severity of a log entry.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal enum LogEntrySeverity
+	public enum LogEntrySeverity
 	{
 		/// <summary>
 		/// Information.

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 	/// <summary>
 	/// Recognition algorithm.
 	/// </summary>
-	internal enum RecognitionAlgorithm
+	public enum RecognitionAlgorithm
     {
 		/// <summary>
 		/// Advanced recognition algorithm. Works faster and provides better results for complex layouts than the AcrobatLike algorithm.

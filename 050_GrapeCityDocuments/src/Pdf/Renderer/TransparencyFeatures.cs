@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Renderer
 	/// </summary>
 	[Flags]
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal enum TransparencyFeatures
+	public enum TransparencyFeatures
 	{
 		/// <summary>
 		/// No transparency features.

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the changes permitted on a certified document.
 	/// </summary>
-	internal enum AccessPermissions
+	public enum AccessPermissions
 	{
 		/// <summary>
 		/// No changes are permitted.
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the result of decrypting a document.
 	/// </summary>
-	internal enum DecryptionStatus
+	public enum DecryptionStatus
 	{
 		/// <summary>
 		/// The document is not encrypted.
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// <summary>
 	/// Specifies the kind of stream being encrypted.
 	/// </summary>
-	internal enum EncryptionStreamType
+	public enum EncryptionStreamType
 	{
 		/// <summary>
 		/// A regular stream.

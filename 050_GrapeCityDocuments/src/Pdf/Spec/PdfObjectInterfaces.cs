@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF array object.
 	/// </summary>
-	internal interface IPdfArray : IPdfObject
+	public interface IPdfArray : IPdfObject
 	{
 		/// <summary>
 		/// Gets the array elements.
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF dictionary object.
 	/// </summary>
-	internal interface IPdfDict : IPdfObject
+	public interface IPdfDict : IPdfObject
 	{
 		/// <summary>
 		/// Gets the dictionary entries.
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// Represents a PDF object.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal interface IPdfObject
+	public interface IPdfObject
 	{
 		/// <summary>
 		/// Clones the object when documents are merged.
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF string object.
 	/// </summary>
-	internal interface IPdfString : IPdfObject, ActionHide.ILinkedObject, ActionFieldsBase.IFieldDef
+	public interface IPdfString : IPdfObject, ActionHide.ILinkedObject, ActionFieldsBase.IFieldDef
 	{
 		/// <summary>
 		/// Gets the string value.
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// Specifies the flags of a PDF string.
 	/// </summary>
 	[Flags]
-	internal enum PdfStringFlags
+	public enum PdfStringFlags
 	{
 		/// <summary>
 		/// No flags.

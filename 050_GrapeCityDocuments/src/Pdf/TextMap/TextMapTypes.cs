@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// Specifies how text is deleted.
 	/// </summary>
-	internal enum DeleteTextMode
+	public enum DeleteTextMode
 	{
 		/// <summary>
 		/// The text is deleted.
@@ -23,12 +23,12 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// Called for each found text position.
 	/// </summary>
 	/// <param name="fp">The found position.</param>
-	internal delegate void FindTextCallback(FoundPosition fp);
+	public delegate void FindTextCallback(FoundPosition fp);
 
 	/// <summary>
 	/// The result of a hit test.
 	/// </summary>
-	internal struct HitTestInfo
+	public struct HitTestInfo
 	{
 		/// <summary>
 		/// The position in the text map.
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// Text attributes.
 	/// </summary>
-	internal interface ITextAttrs
+	public interface ITextAttrs
 	{
 		/// <summary>
 		/// Gets the font.
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// A character in a text line.
 	/// </summary>
-	internal interface ITextChar
+	public interface ITextChar
 	{
 		/// <summary>
 		/// Gets the index of the character in the line text.
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// A line of text.
 	/// </summary>
-	internal interface ITextLine : IReadOnlyList<ITextChar>
+	public interface ITextLine : IReadOnlyList<ITextChar>
 	{
 		/// <summary>
 		/// Gets the paragraph containing the line.
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
 	/// <summary>
 	/// The text map of a page.
 	/// </summary>
-	internal interface ITextMap : IReadOnlyList<ITextLine>
+	public interface ITextMap : IReadOnlyList<ITextLine>
 	{
 		/// <summary>
 		/// Gets a value indicating whether the map is invalid.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Common
     /// <summary>
     /// Implemented by objects that keep a reference to the object holding them.
     /// </summary>
-    internal interface IOwnedObject
+    public interface IOwnedObject
     {
         object? Owner { get; set; }
     }

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Common
 	/// <summary>
 	/// Provides data for the <see cref="GrapeCity.Documents.Excel.Workbook.LongOperation"/> event.
 	/// </summary>
-	internal class LongOperationEventArgs : 
+	public class LongOperationEventArgs : 
 		EventArgs
 	{
 		private bool _canCancel;

@@ -3,6 +3,6 @@ namespace GrapeCity.Documents.Common
     /// <summary>
     /// Handler for events raised during a long-running operation.
     /// </summary>
-    internal delegate void LongOperationEventHandler(object? sender, LongOperationEventArgs e);
+    public delegate void LongOperationEventHandler(object? sender, LongOperationEventArgs e);
 
 }

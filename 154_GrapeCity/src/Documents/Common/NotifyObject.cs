@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Common
     /// Base for objects that raise PropertyChanged. Subclasses call OnPropertyChanged after
     /// changing a value.
     /// </summary>
-    internal abstract class NotifyObject
+    public abstract class NotifyObject
     {
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Common
     /// Mutable value type with public fields. A copy stored in a collection or property does not
     /// see later changes made to the original.
     /// </summary>
-    struct Offsets : IEquatable<Offsets>
+    public struct Offsets : IEquatable<Offsets>
     {
 
         public float Left;

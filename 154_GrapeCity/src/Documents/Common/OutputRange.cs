@@ -8,10 +8,10 @@ namespace GrapeCity.Documents.Common
     /// A set of 1-based page numbers given as spans ("1-3, 5, 8-"): which pages to save, merge,
     /// search or print. <see cref="All"/> stands for every page. Written from its callers.
     /// </summary>
-    internal class OutputRange
+    public class OutputRange
     {
         /// <summary>A span of pages, first and last included (last int.MaxValue: to the end).</summary>
-        internal readonly struct PageSpan
+        public readonly struct PageSpan
         {
             public readonly int koy;
             public readonly int koz;

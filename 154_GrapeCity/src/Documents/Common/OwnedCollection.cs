@@ -4,7 +4,7 @@ using GrapeCity.Documents.Common.Localization;
 
 namespace GrapeCity.Documents.Common
 {
-  class OwnedCollection<TItem>: OwnedCollectionBase<TItem> where TItem : IOwnedObject
+  public class OwnedCollection<TItem>: OwnedCollectionBase<TItem> where TItem : IOwnedObject
   {
     protected override void ClearItems()
     {

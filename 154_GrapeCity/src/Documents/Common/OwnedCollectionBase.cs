@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Common
     /// Internal methods change the list without the subclasses' add and remove logic, for the
     /// other side of a two-way link that is already being updated.
     /// </summary>
-    internal class OwnedCollectionBase<TItem> : Collection<TItem>, IOwnedObject
+    public class OwnedCollectionBase<TItem> : Collection<TItem>, IOwnedObject
     {
         private int m_UpdateCount;
 

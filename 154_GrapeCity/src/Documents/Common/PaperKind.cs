@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Common
     /// <summary>
     /// Standard paper sizes, numbered as the printing paper kinds; Custom means a size given in points (PaperSizes holds the sizes).
     /// </summary>
-    internal enum PaperKind
+    public enum PaperKind
     {
         Custom = 0,
         Letter = 1,

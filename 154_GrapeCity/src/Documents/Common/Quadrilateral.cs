@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Common
     /// Four vertices in the order bottom-left, top-left, top-right, bottom-right; mutable fields,
     /// so Offset and Multiply change the value in place.
     /// </summary>
-    internal struct Quadrilateral : IEquatable<Quadrilateral>
+    public struct Quadrilateral : IEquatable<Quadrilateral>
     {
         /// <summary>
         /// Bottom left vertex

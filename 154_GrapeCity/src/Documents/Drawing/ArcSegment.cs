@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Specifies an arc segment.
     /// </summary>
-    internal struct ArcSegment
+    public struct ArcSegment
     {
         /// <summary>
         /// The arc size (if the arc angle is less or more than 180 degrees).
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Picks which of the two possible elliptical arcs through the endpoints is drawn.
     /// </summary>
-    internal enum ArcSize
+    public enum ArcSize
     {
         Small,
         Large

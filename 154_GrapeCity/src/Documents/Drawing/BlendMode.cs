@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Blend modes that graphics apply when painting over a backdrop.
     /// </summary>
-    internal enum BlendMode
+    public enum BlendMode
     {
         Normal,
         Multiply,

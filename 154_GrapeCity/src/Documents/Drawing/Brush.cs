@@ -4,7 +4,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Drawing
 {
-    internal abstract class Brush
+    public abstract class Brush
     {
         /// <summary>
         /// Two references to the same object, including two nulls, count as equivalent. A single

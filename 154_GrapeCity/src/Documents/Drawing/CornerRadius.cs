@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Drawing
     /// Horizontal and vertical radii of the four corners of a rounded rectangle. A corner is
     /// rounded only when both of its radii are positive.
     /// </summary>
-    internal struct CornerRadius
+    public struct CornerRadius
     {
         public CornerRadius(float radiusX, float radiusY)
         {

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Custom means the dash pattern is supplied separately, not by one of the named styles.
     /// </summary>
-    internal enum DashStyle
+    public enum DashStyle
     {
         Solid = 0,
         Dash,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Specifies whether a figure is open or closed.
     /// </summary>
-    internal enum FigureEnd
+    public enum FigureEnd
     {
         /// <summary>
         /// Open.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Specifies how the interior of a figure is determined.
     /// </summary>
-    internal enum FillMode
+    public enum FillMode
     {
         /// <summary>
         /// The alternative fill mode.

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Represents methods for drawing and text measurement.
     /// </summary>
-    internal abstract class GcGraphics : IDisposable
+    public abstract class GcGraphics : IDisposable
     {
         /// <summary>
         /// Process-wide multiplier exposed through GlyphScale; a change here affects every

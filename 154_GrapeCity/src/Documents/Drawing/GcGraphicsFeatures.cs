@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Drawing
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
     [Flags]
-    internal enum GcGraphicsFeatures
+    public enum GcGraphicsFeatures
     {
         None = 0,
         SupportsTransparencyGroups = 1 << 0,

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Drawing
     /// A clip area made by a graphics object (CreateClipRegion) and handed back to it to push and
     /// pop; each graphics kind holds its own shape behind it.
     /// </summary>
-    internal interface IClipRegion : IDisposable
+    public interface IClipRegion : IDisposable
     {
     }
 }

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Drawing
     /// A separate drawing surface that can be cleared and drawn into again.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal interface IGcTransparencyGroup
+    public interface IGcTransparencyGroup
     {
         /// <summary>
         /// Gets the <see cref="GcGraphics"/> object that provides drawing capabilities.

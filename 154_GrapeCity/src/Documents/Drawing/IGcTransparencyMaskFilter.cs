@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace GrapeCity.Documents.Drawing
 {
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal interface IGcTransparencyMaskFilter
+    public interface IGcTransparencyMaskFilter
     {
         /// <summary>
         /// Maps one alpha value to another when a transparency mask is applied.

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Drawing
     /// glyph.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal interface IGlyphPathCache
+    public interface IGlyphPathCache
     {
         IPath? GetGlyphPath(GcGraphics graphics, Font font, ushort glyphIndex);
 

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Callers must dispose a bitmap from ToGcBitmap only when disposeAfterUse comes back true.
     /// </summary>
-    internal interface IImage : IDisposable
+    public interface IImage : IDisposable
     {
         bool Disposed { get; }
         int Width { get; }

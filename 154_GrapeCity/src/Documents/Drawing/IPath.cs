@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Drawing
     /// A figure is begun, filled with segments, then either ended or cancelled; the segment methods
     /// continue from the current point.
     /// </summary>
-    internal interface IPath : IDisposable
+    public interface IPath : IDisposable
     {
         bool IsClosed { get; }
 

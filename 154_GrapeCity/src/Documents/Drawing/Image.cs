@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Drawing
   /// size, resolution and EXIF data; pixels are decoded into a GcBitmap only when a ToGcBitmap or
   /// ToStream call asks for them.
   /// </summary>
-  internal class Image : IImage, IDisposable, IJpegEncodable
+  public class Image : IImage, IDisposable, IJpegEncodable
   {
     #region object model
 

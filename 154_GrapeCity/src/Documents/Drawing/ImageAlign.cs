@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Drawing
     /// How an image is placed in its bounds: alignment on each axis, stretching, keeping the
     /// aspect ratio, and tiling.
     /// </summary>
-    internal class ImageAlign
+    public class ImageAlign
     {
         /// <summary>Stretches the image over the bounds, ignoring its aspect ratio.</summary>
         public static readonly ImageAlign StretchImage = new ImageAlign(ImageAlignHorz.Left, ImageAlignVert.Top, true, true, false, false, false);

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Horizontal placement of an image inside its area.
     /// </summary>
-    internal enum ImageAlignHorz
+    public enum ImageAlignHorz
     {
         Left,
         Center,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Vertical placement of an image inside its area.
     /// </summary>
-    internal enum ImageAlignVert
+    public enum ImageAlignVert
     {
         Top,
         Center,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Where the image data comes from.
     /// </summary>
-    internal enum ImageBinding
+    public enum ImageBinding
     {
         FilePath,
         Stream,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Target or source encoding of an image file.
     /// </summary>
-    internal enum ImageEncoding
+    public enum ImageEncoding
     {
         Bmp,
         Ico,

@@ -4,7 +4,7 @@
 
 namespace GrapeCity.Documents.Drawing
 {
-    internal enum InterpolationMode
+    public enum InterpolationMode
     {
         NearestNeighbor,
         Linear,

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Drawing
     /// Describes how lines and outlines are stroked: colour, width, dashes, caps and joins.
     /// A dash pattern, when set, is given in pen widths and wins over the dash style.
     /// </summary>
-    internal class Pen
+    public class Pen
     {
         public Pen(float width)
             : this(Color.Black, width)

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Shape drawn at the open ends of a stroked line.
     /// </summary>
-    internal enum PenLineCap
+    public enum PenLineCap
     {
         Flat,
         Round,

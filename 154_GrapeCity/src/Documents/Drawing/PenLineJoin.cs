@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Shape drawn where two stroked segments meet.
     /// </summary>
-    internal enum PenLineJoin
+    public enum PenLineJoin
     {
         Bevel,
         Miter,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Anchor point used when placing rotated text.
     /// </summary>
-    internal enum RotatedTextAlignment
+    public enum RotatedTextAlignment
     {
         TopLeft,
         TopRight,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Placement of slanted text relative to its rotated box.
     /// </summary>
-    internal enum SlantedTextAlignment
+    public enum SlantedTextAlignment
     {
         BelowRotatedInside,
         BelowRotatedOutside,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Specifies whether the arc sweep is counterclockwise or clockwise.
     /// </summary>
-    internal enum SweepDirection
+    public enum SweepDirection
     {
         /// <summary>
         /// The arc is drawn counterclockwise, which is in the negative-angle direction.

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Drawing
     /// channels, so a fully gray color gives zero: (max - min) is 0 when R, G and B are equal.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal enum TransparencyMaskType
+    public enum TransparencyMaskType
     {
         /// <summary>
         /// Indicates that all channels (Red, Green, Blue and Alpha) are used in transparency mask computations,

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Imaging
     /// in a <see cref="TransparencyMask"/> a set bit is opaque. Written from its callers, after
     /// <see cref="GrayscaleBitmap"/>.
     /// </summary>
-    internal unsafe class BilevelBitmap : IImage, IDisposable, IJpegEncodable
+    public unsafe class BilevelBitmap : IImage, IDisposable, IJpegEncodable
     {
         private byte* _data;
         private readonly int _width;

@@ -6,7 +6,7 @@ using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal partial class BitmapRenderer
+	public partial class BitmapRenderer
 	{
 		#region Normal Mask
 		/// <summary>

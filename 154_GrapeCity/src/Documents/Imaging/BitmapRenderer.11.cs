@@ -11,7 +11,7 @@ using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-  internal partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
     #region Glyph rendering
 

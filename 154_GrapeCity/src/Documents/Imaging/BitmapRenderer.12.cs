@@ -13,7 +13,7 @@ using GrapeCity.Documents.Imaging;
 // ReSharper disable RedundantArgumentDefaultValue
 namespace GrapeCity.Documents.Imaging
 {
-  internal partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
     #region text & fonts
 

@@ -14,7 +14,7 @@ using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal partial class BitmapRenderer
+	public partial class BitmapRenderer
 	{
 		/// <summary>
 		/// Draws one text line in two passes. The first pass merges adjacent decorated runs into

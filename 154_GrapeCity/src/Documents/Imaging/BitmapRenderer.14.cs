@@ -9,7 +9,7 @@ using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
 using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 namespace GrapeCity.Documents.Imaging
 {
-internal partial class BitmapRenderer
+public partial class BitmapRenderer
 {
 /// <summary>
 /// Lays a run along x with the scaler's hinted points mirrored in x. The pen moves toward negative

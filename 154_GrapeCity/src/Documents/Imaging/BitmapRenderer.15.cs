@@ -10,7 +10,7 @@ using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-  partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
 
     /// <summary>

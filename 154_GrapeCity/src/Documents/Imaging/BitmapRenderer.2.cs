@@ -11,7 +11,7 @@ using RectangleF = System.Drawing.RectangleF;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal partial class BitmapRenderer
+    public partial class BitmapRenderer
     {
         private static unsafe void RenderScanlines(int startY, int endY, int startX, int endX,
             PointF[][] polys, uint color, bool windingFill, GcBitmap bitmap,

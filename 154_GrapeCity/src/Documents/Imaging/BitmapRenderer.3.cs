@@ -12,7 +12,7 @@ using HatchBrush = GrapeCity.Documents.Drawing.HatchBrush;
 
 namespace GrapeCity.Documents.Imaging
 {
-  internal partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
     public void FillPath(GraphicsPath path, Brush brush, RectangleF brushBounds)
     {

@@ -8,7 +8,7 @@ using RectangleF = System.Drawing.RectangleF;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal partial class BitmapRenderer
+    public partial class BitmapRenderer
     {
         /// <summary>
         /// Fills a region with any brush. Solid brushes go straight to the colour fill, before the

@@ -10,7 +10,7 @@ using RectangleF = System.Drawing.RectangleF;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal partial class BitmapRenderer
+    public partial class BitmapRenderer
     {
         /// <summary>
         /// Paints the flattened region with a shader into the target bitmap, limited to the clip

@@ -8,7 +8,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal partial class BitmapRenderer
+	public partial class BitmapRenderer
 	{
 		/// <summary>
 		/// Fills rows [minY, maxY) and columns [minX, maxX) of dest with colors from sampler,

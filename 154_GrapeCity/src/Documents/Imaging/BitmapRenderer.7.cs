@@ -8,7 +8,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal partial class BitmapRenderer
+	public partial class BitmapRenderer
 	{
 		/// <summary>
 		/// Fills one horizontal band of a clipped, hatch-filled region, rows topLine up to but not

@@ -6,7 +6,7 @@ using System.Linq;
 namespace GrapeCity.Documents.Imaging
 {
   #region BitmapRenderer
-  internal partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
     /// <summary>
     /// Paints the hatch pattern into rows startY to endY-1, limited to the clip region and to

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Imaging
   using System.Drawing;
   using System.Numerics;
 
-  partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
     /// <summary>
     /// Composites one source pixel with a blend mode onto a straight-alpha ARGB destination and

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Imaging
 {
     // The state of one fill that is split into four bands of rows (Bound0..Bound1, Bound1..Bound2,
     // Bound2..Bound3, Bound3..the end), each band drawn by its own task.
-    internal partial class BitmapRenderer
+    public partial class BitmapRenderer
     {
         /// <summary>A region fill (FillRegion2): columns OffsetX..OffsetY of rows Bound0..BoundEnd.</summary>
         private sealed class BitmapTileJob

@@ -7,7 +7,7 @@ using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-  internal partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
     private sealed partial class RectRenderState
     {

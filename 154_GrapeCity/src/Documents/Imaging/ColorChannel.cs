@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Values match the byte order of a pixel stored as B, G, R, A.
     /// </summary>
-    internal enum ColorChannel
+    public enum ColorChannel
     {
         Blue = 0,
         Green = 1,

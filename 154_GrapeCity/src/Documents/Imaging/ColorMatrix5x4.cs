@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Imaging
     /// A 5×4 colour matrix: rows 1 to 4 weigh the input red, green, blue and alpha, row 5 is the
     /// offset; column 1 to 4 give the output red, green, blue and alpha. A new matrix is the identity.
     /// </summary>
-    internal class ColorMatrix5x4
+    public class ColorMatrix5x4
     {
         public float M11 = 1, M12, M13, M14;
         public float M21, M22 = 1, M23, M24;

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Porter-Duff style rules for combining a source image with a destination.
     /// </summary>
-    internal enum CompositeMode
+    public enum CompositeMode
     {
         Clear,
         Copy,

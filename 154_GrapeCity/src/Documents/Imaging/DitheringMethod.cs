@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Values that specify the dithering method used to convert an image to indexed color format (8, 4, or 1 bpp).
     /// </summary>
-    internal enum DitheringMethod
+    public enum DitheringMethod
     {
         /// <summary>
         /// Specifies to apply no dithering.

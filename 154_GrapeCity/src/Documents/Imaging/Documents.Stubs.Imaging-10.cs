@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Imaging;
 /// out-of-range input instead of throwing; only the white point and chromaticity setters reject bad
 /// input.
 /// </summary>
-internal class TiffFrameSettings
+public class TiffFrameSettings
 {
     private string artist;
 

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// The values count the eight distinct combinations of flipping and rotating by right angles.
     /// </summary>
-    internal enum FlipRotateAction
+    public enum FlipRotateAction
     {
         None = 0,
         Rotate90 = 1,

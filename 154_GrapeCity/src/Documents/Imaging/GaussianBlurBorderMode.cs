@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Values that specify the border mode for a gaussian blur operation.
     /// </summary>
-    internal enum GaussianBlurBorderMode
+    public enum GaussianBlurBorderMode
     {
         /// <summary>
         /// Default value.

@@ -19,7 +19,7 @@ using Microsoft.Win32.SafeHandles;
 
 namespace GrapeCity.Documents.Imaging
 {
-  internal class GcBitmap : Drawing.IImage, IDisposable, IJpegEncodable
+  public class GcBitmap : Drawing.IImage, IDisposable, IJpegEncodable
   {
     /// <summary>
     /// Backs the pixel buffer with a memory-mapped temporary file. The four fields are set together

@@ -14,7 +14,7 @@ using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal class GcBitmapGraphics : GcGraphics
+	public class GcBitmapGraphics : GcGraphics
 	{
 		#region Init
 

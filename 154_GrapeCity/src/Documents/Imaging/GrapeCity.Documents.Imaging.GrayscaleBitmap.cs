@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Imaging
 	/// Represents a grayscale bitmap.
 	/// This type implements dispose pattern, remember to call Dispose method when finish using it.
 	/// </summary>
-	internal unsafe partial class GrayscaleBitmap : IImage, IDisposable, IJpegEncodable
+	public unsafe partial class GrayscaleBitmap : IImage, IDisposable, IJpegEncodable
 	{
 		private unsafe byte* _data;
 		private GCHandle _pinnedData;

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Represents a path made of figures that can be filled or stroked.
     /// </summary>
-    internal class GraphicsPath
+    public class GraphicsPath
     {
         /// <summary>
         /// Built-in dash patterns in pen widths, alternating dash and gap, starting with a dash; a

@@ -2,7 +2,7 @@ using System;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal unsafe partial class GrayscaleBitmap
+    public unsafe partial class GrayscaleBitmap
     {
         /// <summary>
         /// Blurs the levels with a Gaussian kernel of the given radius (sigma = radius / 3), first

@@ -2,7 +2,7 @@ using System;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal unsafe partial class GrayscaleBitmap
+    public unsafe partial class GrayscaleBitmap
     {
         // The pixel buffer (one byte a pixel, rows of PixelWidth bytes) under the names the
         // renderers read it by.

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// A figure whose points are flattened and transformed for use in rasterization.
     /// </summary>
-    internal interface IFigure
+    public interface IFigure
     {
         bool Closed { get; }
 

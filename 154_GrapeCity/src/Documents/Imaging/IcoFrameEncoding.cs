@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Pixel format of one frame inside an ICO file.
     /// </summary>
-    internal enum IcoFrameEncoding
+    public enum IcoFrameEncoding
     {
         Png,
         Indexed1,

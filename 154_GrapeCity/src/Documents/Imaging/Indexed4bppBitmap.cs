@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Imaging
 	/// <see cref="CompactPalette"/> method can be used to resort 
 	/// and compact indexes/pallete.
 	/// </remarks>
-	internal class Indexed4bppBitmap : IImage, IDisposable, OpenType.IJpegEncodable
+	public class Indexed4bppBitmap : IImage, IDisposable, OpenType.IJpegEncodable
 	{
 		#region GdObject
 

@@ -15,7 +15,7 @@ using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal unsafe class Indexed8bppBitmap : IImage, IDisposable, IJpegEncodable
+    public unsafe class Indexed8bppBitmap : IImage, IDisposable, IJpegEncodable
     {
 
         #region Linc 関連 (Lic)

@@ -4,7 +4,7 @@ using GrapeCity.Documents.Imaging.Localization;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal struct PaletteEntry : IEquatable<PaletteEntry>, IFormattable
+    public struct PaletteEntry : IEquatable<PaletteEntry>, IFormattable
     {
         private ushort _r, _g, _b, _a;
 

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Imaging
     /// Collects finished figures and holds at most one figure under construction in _figureBuilder;
     /// BeginFigure throws while one is open, and EndFigure or CancelFigure clears it.
     /// </summary>
-    internal class PathBuilder
+    public class PathBuilder
     {
         readonly List<IFigure> _figures;
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Imaging
   /// Set of flattened figures plus an ordered list of other regions combined with it, evaluated one
   /// scanline at a time.
   /// </summary>
-  internal class Region
+  public class Region
   {
     /// <summary>
     /// One pending combine step: the operand region, how it combines, and a transform applied

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Set operation used when merging two regions.
     /// </summary>
-    internal enum RegionCombineMode
+    public enum RegionCombineMode
     {
         Union,
         Intersect,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging
     /// <summary>
     /// Values are the TIFF Compression tag codes, so they must not be renumbered.
     /// </summary>
-    internal enum TiffCompression
+    public enum TiffCompression
     {
         /// <summary>
         /// Software defined encoder's choice.

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Imaging
     /// Zero-based values, one less than the TIFF Orientation tag values 1 to 8, so they must be
     /// shifted by one when read from or written to a tag.
     /// </summary>
-    internal enum TiffOrientation
+    public enum TiffOrientation
     {
         /// <summary>
         /// Row - 0    Col - 0.

@@ -4,7 +4,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.OpenType
 {
-    partial class CffFont
+    public partial class CffFont
     {
         public partial class CharString2
         {

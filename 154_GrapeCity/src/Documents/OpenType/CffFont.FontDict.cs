@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.OpenType
 {
-    internal partial class CffFont
+    public partial class CffFont
     {
         public class FontDict
         {

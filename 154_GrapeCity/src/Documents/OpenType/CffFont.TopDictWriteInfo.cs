@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.OpenType
 {
-    internal partial class CffFont
+    public partial class CffFont
     {
         class PrivateOffsetInfo
         {

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.OpenType
 {
-    internal unsafe partial class CffFont : TableBase
+    public unsafe partial class CffFont : TableBase
     {
         #region protected and private members
 

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.OpenType
     /// A node of the doubly linked value stack used by NodeList. Previous points toward the top and
     /// Next toward the bottom.
     /// </summary>
-    internal abstract class ListNode
+    public abstract class ListNode
     {
         private ListNode previous;
         private ListNode next;

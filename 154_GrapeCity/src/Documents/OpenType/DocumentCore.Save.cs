@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.OpenType
 
 namespace GrapeCity.Documents.Pdf.Structure
 {
-    internal partial class StructTreeRoot
+    public partial class StructTreeRoot
     {
         /// <summary>Brings the parent tree up to date before the save.</summary>
         internal void Prepare() => UpdateParentTree();
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 
 namespace GrapeCity.Documents.Pdf.Layers
 {
-    internal partial class OptionalContentProperties
+    public partial class OptionalContentProperties
     {
         /// <summary>A document with layers must have a default configuration (/D); it is made when missing.</summary>
         internal void Prepare()

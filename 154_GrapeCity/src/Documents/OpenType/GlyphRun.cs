@@ -3,7 +3,7 @@ using GrapeCity.Documents.Pdf.Text;
 
 namespace GrapeCity.Documents.OpenType
 {
-	internal sealed class GlyphRun
+	public sealed class GlyphRun
 	{
 		public uint Code;
 		/// <summary>

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.OpenType
     /// <summary>
     /// The common base of the parsed font tables that a font keeps per table tag.
     /// </summary>
-    internal abstract class TableBase
+    public abstract class TableBase
     {
     }
 }

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf
     /// The typed list of file specifications stored under a dictionary key, built through the
     /// shared collection helpers.
     /// </summary>
-    internal class AssociatedFiles : PdfCollection<FileSpecification>
+    public class AssociatedFiles : PdfCollection<FileSpecification>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static AssociatedFiles FromObject(EldeRaDocument doc, IPdfObject objAssocFiles, bool canModify)

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf
     /// /MK /BC): style, width, dash pattern, corner radii and color; draws itself on a graphics.
     /// Written from its callers.
     /// </summary>
-    internal class Border : INotifyPropertyChanged
+    public class Border : INotifyPropertyChanged
     {
         private Color color = Color.Black;
         private float width = 1;

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf
   /// Represents content stream of the PDF file.
   /// </summary>
   [EditorBrowsable(EditorBrowsableState.Never)]
-  internal abstract class ContentStream : PdfDictWrapper
+  public abstract class ContentStream : PdfDictWrapper
   {
     /// <summary>
     /// Graphics, raw decoded stream and writer drawing into this content; m_Stream, when set, takes

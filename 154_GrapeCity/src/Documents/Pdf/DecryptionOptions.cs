@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Options for PDF document decryption.
     /// </summary>
-    internal class DecryptionOptions
+    public class DecryptionOptions
     {
         /// <summary>
         /// Both password properties read and write this one credential, so setting either replaces

@@ -4,7 +4,7 @@ using System.ComponentModel;
 namespace GrapeCity.Documents.Pdf
 {
   [EditorBrowsable(EditorBrowsableState.Never)]
-  internal abstract class DestinationBase : DocAction
+  public abstract class DestinationBase : DocAction
   {
     /// <summary>
     /// Strings and names are named destinations resolved later; an array is an explicit

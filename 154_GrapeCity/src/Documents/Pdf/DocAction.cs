@@ -6,7 +6,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 namespace GrapeCity.Documents.Pdf
 {
 	[EditorBrowsable]
-	abstract class DocAction :  PdfWrapperBase
+	public abstract class DocAction :  PdfWrapperBase
 	{
 		/// <summary>
 		/// Destinations are tried first; only a non-destination dictionary is read as an action.

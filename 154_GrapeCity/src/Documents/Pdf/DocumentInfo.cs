@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf
 #pragma warning disable CS1591
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class DocumentInfo : PdfDictWrapper
+    public class DocumentInfo : PdfDictWrapper
     {
         /// <summary>
         /// A new info dictionary starts with only the Creator entry that Reset writes.

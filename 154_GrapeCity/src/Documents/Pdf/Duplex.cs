@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Simplex is 0, so default(Duplex) means single-sided.
     /// </summary>
-    internal enum Duplex
+    public enum Duplex
     {
         Simplex,
         DuplexFlipShortEdge,

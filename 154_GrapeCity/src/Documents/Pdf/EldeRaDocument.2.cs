@@ -23,7 +23,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.Documents.Pdf
 {
-	internal partial class EldeRaDocument
+	public partial class EldeRaDocument
 	{
         #region FDF/XML IO
         private void WriteFieldXfdf(XmlWriter writer, FormFieldNode node)

@@ -15,7 +15,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Pdf
 {
-	internal partial class EldeRaDocument
+	public partial class EldeRaDocument
 	{
 		private void WriteLinearizedDocument()
 		{

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf
   /// <summary>
   /// Represents a PDF document.
   /// </summary>
-  internal partial class EldeRaDocument
+  public partial class EldeRaDocument
   {
     bool ProcessMergeItem(MergeDocumentsData data, PageResources resources, Action<Func<Stream, bool>> action)
     {

@@ -20,7 +20,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal partial class EldeRaDocument
+    public partial class EldeRaDocument
     {
         /// <summary>
         /// Called for each rendered bitmap with the page index and a second index that the callback
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Pdf
 
 	#region PdfImageInfo
 
-	internal class PdfImageInfo
+	public class PdfImageInfo
 	{
 		private PdfImageBase image;
 		/// <summary>
@@ -199,7 +199,7 @@ namespace GrapeCity.Documents.Pdf
 		}
 	}
 
-	internal class PdfImageLocation
+	public class PdfImageLocation
 	{
 		private readonly Page page;
 		private readonly AnnotationBase annotation_;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Pdf
 	/// <summary>
 	/// Records a widget annotation that refers to the image through the property named by PropName.
 	/// </summary>
-	internal class PdfImageWidgetAnnotationReference
+	public class PdfImageWidgetAnnotationReference
 	{
 		private readonly WidgetAnnotation widgetAnnotation;
 		private readonly PdfName propName;
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Pdf
 
 	#endregion
 
-	internal class ExportFormDataOptions
+	public class ExportFormDataOptions
 	{
 		public bool ExportPasswordFields
 		{

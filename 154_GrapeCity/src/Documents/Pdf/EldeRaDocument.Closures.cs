@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf
     /// The state objects that the document's search, merge, optimisation, image and save methods
     /// hand their callbacks: each holds what the method sets on it and does the per-item work.
     /// </summary>
-    internal partial class EldeRaDocument
+    public partial class EldeRaDocument
     {
         #region Text search
         /// <summary>Collects the fragments of every match on one page (text replacement).</summary>

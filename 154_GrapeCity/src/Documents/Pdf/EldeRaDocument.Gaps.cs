@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Pdf
 {
-    internal partial class EldeRaDocument
+    public partial class EldeRaDocument
     {
         /// <summary>
         /// Whether destination names the document refers to by name are written as strings

@@ -19,7 +19,7 @@ using NativeFont = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf
 {
-    partial class EldeRaDocument
+    public partial class EldeRaDocument
     {
         /// <summary>
         /// Optimizes the fonts in the document so that they are about as compact as possible.

@@ -26,7 +26,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.Pdf
 {
-  internal partial class EldeRaDocument
+  public partial class EldeRaDocument
   {
     #region static fields
 

@@ -29,7 +29,7 @@ using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal class EldeRaGraphics : GcGraphics
+    public class EldeRaGraphics : GcGraphics
     {
         private const int MaxStringLength = 32000;
 

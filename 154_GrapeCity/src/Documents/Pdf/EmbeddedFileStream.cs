@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf
     //-------------------------------------------------------------------------------
     // EmbeddedFile wrapper
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class EmbeddedFileStream : PdfDictWrapper
+    public class EmbeddedFileStream : PdfDictWrapper
     {
         /// <summary>
         /// Marking the stream as an embedded file lets encryption treat it by the rules for

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf
 
 #pragma warning disable CS1591
 
-    internal class FileID : PdfArrayWrapper
+    public class FileID : PdfArrayWrapper
     {
         /// <summary>
         /// Strings in an existing ID array are flagged so they are never encrypted, whatever flags

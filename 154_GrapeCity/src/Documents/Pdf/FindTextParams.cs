@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents input parameters of text searching.
     /// </summary>
-    internal class FindTextParams
+    public class FindTextParams
     {
         string text;
 

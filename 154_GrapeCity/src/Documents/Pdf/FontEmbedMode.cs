@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// NotEmbed is 0, so default(FontEmbedMode) means fonts are not embedded.
     /// </summary>
-    internal enum FontEmbedMode
+    public enum FontEmbedMode
     {
         NotEmbed,
         EmbedSubset,

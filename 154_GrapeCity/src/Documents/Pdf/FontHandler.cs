@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf
     /// A <see cref="Text.Font"/> object can be used by multiple documents (<see cref="EldeRaDocument"/>) each with its own <see cref="FontHandler"/>.
     /// </summary>
     /// <seealso cref="FontHandlerCollection"/>
-    internal class FontHandler
+    public class FontHandler
     {
         private FontHandlerCollection? _owner;
         private Font _font;

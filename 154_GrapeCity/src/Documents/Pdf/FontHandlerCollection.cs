@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents a collection of <see cref="FontHandler"/>.
     /// </summary>
-    internal class FontHandlerCollection : KeyedCollection<Font, FontHandler>
+    public class FontHandlerCollection : KeyedCollection<Font, FontHandler>
     {
         private EldeRaDocument _document;
 

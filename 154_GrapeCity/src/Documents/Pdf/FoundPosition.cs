@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents a found position in the PDF document.
     /// </summary>
-    internal class FoundPosition
+    public class FoundPosition
     {
         int pageIndex;
 

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf
 
     /// <summary>Represents an in-memory representation of a PDF document.
     /// </summary>
-    internal partial class EldeRaDocument
+    public partial class EldeRaDocument
     {
         #region public members
 

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf
     using GrapeCity.Documents.Pdf.Writer;
     using GrapeCity.Documents.Text;
 
-internal partial class EldeRaDocument
+public partial class EldeRaDocument
 {
     internal ExtGStateWrapper ConvertColor(GraphicsStateKey key)
     {

@@ -2,7 +2,7 @@ using GrapeCity.Documents.Pdf.Text.CMap;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal interface ICMapProvider
+    public interface ICMapProvider
     {
         /// <summary>
         /// Looks up a CMap by name. The interface does not define the result for an unknown name.

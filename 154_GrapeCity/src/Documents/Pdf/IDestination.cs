@@ -4,7 +4,7 @@ using GrapeCity.Documents.Pdf.Spec;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal interface IDestination : IPdfObject
+    public interface IDestination : IPdfObject
     {
         /// <summary>
         /// Page and PageIndex are both nullable, so a destination may supply either, both or

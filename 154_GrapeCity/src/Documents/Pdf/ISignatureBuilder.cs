@@ -2,7 +2,7 @@ using System.IO;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal interface ISignatureBuilder
+    public interface ISignatureBuilder
     {
         /// <summary>
         /// Prepare runs first and yields customData. Build then receives the content stream and

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf
     /// The parser is disposable, so dispose it after use. SigningTime is nullable, so a signature
     /// may report no time.
     /// </summary>
-    internal interface ISignatureParser : IDisposable
+    public interface ISignatureParser : IDisposable
     {
         X509Certificate2 SigningCertificate { get; }
         IList<X509Certificate2> SigningCertificateChain { get; }

@@ -3,7 +3,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal interface ITextLayoutHandler
+    public interface ITextLayoutHandler
     {
         /// <summary>
         /// TextTagBegin and TextTagEnd take the same arguments, so each pair can be matched by tag.

@@ -2,7 +2,7 @@ using System.IO;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal interface ITimeStampGenerator
+    public interface ITimeStampGenerator
     {
         /// <summary>
         /// The two overloads take the same input as a byte array or as a stream, and both return

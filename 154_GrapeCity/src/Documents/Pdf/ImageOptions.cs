@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal class ImageOptions
+    public class ImageOptions
     {
         public enum ImageFormat
         {

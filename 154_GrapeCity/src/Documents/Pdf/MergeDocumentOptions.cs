@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Options for <see cref="EldeRaDocument.MergeDocuments(MergeDocumentOptions[])"/>.
     /// </summary>
-    internal class MergeDocumentOptions
+    public class MergeDocumentOptions
     {
         /// <summary>
         /// Backs IsSourceMerged; the field name does not match the property it serves.
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Pdf
     /// source objects to their copies.
     /// </summary>
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    internal class MergeDocumentsData
+    public class MergeDocumentsData
     {
         public MergeDocumentOptions Options;
 

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf
 	/// </para>
 	/// </remarks>
 	[EditorBrowsable]
-	internal partial class Metadata
+	public partial class Metadata
 	{
 		/// <summary>
 		/// A custom property with name, value and namespace specified.

@@ -10,7 +10,7 @@ using System.Xml;
 
 namespace GrapeCity.Documents.Pdf
 {
-	partial class Metadata
+	public partial class Metadata
 	{
 		/// <summary>
 		/// In-memory form of the XMP packet; it supplies the stream bytes when the PDF is saved, so

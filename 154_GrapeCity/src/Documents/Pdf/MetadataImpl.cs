@@ -11,7 +11,7 @@ using System.Xml;
 
 namespace GrapeCity.Documents.Pdf
 {
-	partial class Metadata : PdfDictWrapper
+	public partial class Metadata : PdfDictWrapper
 	{
 		const string nsDc = "http://purl.org/dc/elements/1.1/";
 		const string nsXmp = "http://ns.adobe.com/xap/1.0/";

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// UseNone is 0 here but 1 in PageMode, so casting between the two enums shifts values.
     /// </summary>
-    internal enum NonFullScreenPageMode
+    public enum NonFullScreenPageMode
     {
         UseNone,
         UseOutlines,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// DecimalArabic is 0 and the default. Unset and Unknown are separate, non-zero members.
     /// </summary>
-    internal enum NumberingStyle
+    public enum NumberingStyle
     {
         DecimalArabic,
         UppercaseRoman,

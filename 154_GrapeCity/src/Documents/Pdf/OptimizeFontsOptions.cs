@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents option parameters for <see cref="EldeRaDocument.OptimizeFonts(OptimizeFontsOptions)"/>.
     /// </summary>
-    internal class OptimizeFontsOptions
+    public class OptimizeFontsOptions
     {
         /// <summary>
         /// Initialize options with default values.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// None is 0 and the default. All and LinkedWithMergedObjects follow.
     /// </summary>
-    internal enum OutlineMergeMode
+    public enum OutlineMergeMode
     {
         None,
         All,

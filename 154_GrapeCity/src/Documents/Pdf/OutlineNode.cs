@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf
 /// Represents a node in the document outline (bookmarks).
 /// </summary>
 [EditorBrowsable]
-internal class OutlineNode : PdfDictWrapper, IOwnedObject
+public class OutlineNode : PdfDictWrapper, IOwnedObject
 {
 	private protected const int c_flgExpanded = 2;
 	private protected const int c_flgMax = 2;

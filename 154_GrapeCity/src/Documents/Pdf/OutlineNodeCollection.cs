@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf
 /// Represents the collection of <see cref="OutlineNode"/> objects. <see cref="OutlineNode"/>
 /// represents nodes in the document outline (bookmarks).
 /// </summary>
-internal class OutlineNodeCollection : OwnedCollection<OutlineNode>
+public class OutlineNodeCollection : OwnedCollection<OutlineNode>
 {
 	internal OutlineNodeCollection(object owner)
 	{

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf
 /// Represents an output intent of the document.
 /// </summary>
 [EditorBrowsable]
-internal class OutputIntent : PdfDictWrapper
+public class OutputIntent : PdfDictWrapper
 {
 	public static string GTS_PDFX = "GTS_PDFX";
 	public static string GTS_PDFA1 = "GTS_PDFA1";

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// CropBox is 0, so default(PageBoundary) selects the crop box.
     /// </summary>
-    internal enum PageBoundary
+    public enum PageBoundary
     {
         CropBox,
         MediaBox,

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf
 {
 // pages can be reordered.
 
-internal class PageCollection : Collection<Page>
+public class PageCollection : Collection<Page>
 {
 	internal const int DirtyFlag = 0x1;
 	/// <summary>

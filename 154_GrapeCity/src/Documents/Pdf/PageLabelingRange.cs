@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf
     /// the document's page labels, pages are labelled prefix + number, the number counting from
     /// StartPageNumber in the numbering style (/S D, R, r, A or a; none: prefix only).
     /// </summary>
-    internal class PageLabelingRange : PdfDictWrapper
+    public class PageLabelingRange : PdfDictWrapper
     {
         private static readonly PdfName s_Prefix = PdfName.Std.P;
 

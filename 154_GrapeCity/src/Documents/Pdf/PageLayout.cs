@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// SinglePage is 0 and the default. The six layouts are numbered in declaration order.
     /// </summary>
-    internal enum PageLayout
+    public enum PageLayout
     {
         SinglePage,
         OneColumn,

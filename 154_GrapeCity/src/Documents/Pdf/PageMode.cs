@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Pdf
     /// Automatic is 0 and the default, ahead of UseNone = 1. It has no counterpart in
     /// NonFullScreenPageMode.
     /// </summary>
-    internal enum PageMode
+    public enum PageMode
     {
         Automatic,
         UseNone,

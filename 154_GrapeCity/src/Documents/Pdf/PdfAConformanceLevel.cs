@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// None is 0. Levels run by part, then by a, b or u, so PdfA3u is 8.
     /// </summary>
-    internal enum PdfAConformanceLevel
+    public enum PdfAConformanceLevel
     {
         None,
         PdfA1a,

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Pdf
     /// Type0AutoOneByteEncoding is 0, so default(PdfFontFormat) is the automatic choice rather than
     /// identity encoding.
     /// </summary>
-    internal enum PdfFontFormat
+    public enum PdfFontFormat
     {
         /// <summary>
         /// Automatically decided if it is use IIdentityH or Winansi(for type0)

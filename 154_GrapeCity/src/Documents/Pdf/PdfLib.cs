@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Enum or string name value
     /// </summary>
-    struct PdfEnum<TEnum> : IEquatable<PdfEnum<TEnum>> where TEnum:struct
+    public struct PdfEnum<TEnum> : IEquatable<PdfEnum<TEnum>> where TEnum:struct
     {
         bool isString;
         TEnum value;
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Redaction options
     /// </summary>
-    class RedactOptions
+    public class RedactOptions
     {
         /// <summary>
         /// Rendering options that apply for redacted images.
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Pdf
     using Graphics.Images;
     using Imaging;
     using System.Linq;
-    internal class RenderingCache : IDisposable
+    public class RenderingCache : IDisposable
     {
         readonly int memoryLimit; // in megabytes
         int memoryUsed; // in bytes

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Copy is 0 and the default. UseCompressionLevel and MinimizeSize are 1 and 2.
     /// </summary>
-    internal enum PdfStreamHandling
+    public enum PdfStreamHandling
     {
         Copy,
         UseCompressionLevel,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// None is 0 and default(PrintScaling). AppDefault is the only other option.
     /// </summary>
-    internal enum PrintScaling
+    public enum PrintScaling
     {
         None,
         AppDefault,

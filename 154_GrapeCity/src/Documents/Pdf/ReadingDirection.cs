@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// L2R is 0 and the default. R2L is 1.
     /// </summary>
-    internal enum ReadingDirection
+    public enum ReadingDirection
     {
         L2R,
         R2L,

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Options for saving PDF pages as images.
     /// </summary>
-    internal class SaveAsImageOptions
+    public class SaveAsImageOptions
     {
         /// <summary>
         /// Shared instance; changing its properties affects every caller that uses Default.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Default is 0. Linearized and IncrementalUpdate are 1 and 2.
     /// </summary>
-    internal enum SaveMode
+    public enum SaveMode
     {
         Default,
         Linearized,

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// The options specify how the document is saved and what optimizations are applied.
     /// </summary>
-    internal class SavePdfOptions
+    public class SavePdfOptions
     {
         /// <summary>
         /// Shared default instance; its setters are public, so a change to it would affect every

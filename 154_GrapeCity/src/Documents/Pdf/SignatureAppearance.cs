@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents signature appearance properties.
     /// </summary>
-    internal class SignatureAppearance
+    public class SignatureAppearance
     {
         /// <summary>
         /// Static and shared by every instance; starts as null.

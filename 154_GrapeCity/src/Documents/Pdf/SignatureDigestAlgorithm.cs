@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf
     /// Obsolete without the error flag, so uses only warn. SHA1 is 0 and the default.
     /// </summary>
     [Obsolete("Use SignatureProperties.SignatureBuilder and Pkcs7SignatureBuilder to define signature properties.")]
-    internal enum SignatureDigestAlgorithm
+    public enum SignatureDigestAlgorithm
     {
         SHA1,
         SHA256,

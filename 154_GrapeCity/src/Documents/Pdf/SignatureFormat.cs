@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf
     /// Obsolete without the error flag, so uses only warn. PKCS7Detached is the default.
     /// </summary>
     [Obsolete("Use SignatureProperties.SignatureBuilder and Pkcs7SignatureBuilder to define signature properties.")]
-    internal enum SignatureFormat
+    public enum SignatureFormat
     {
         PKCS7Detached,
         PKCS7SHA1,

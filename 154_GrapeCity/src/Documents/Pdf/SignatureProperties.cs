@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Signature parameters.
     /// </summary>
-    internal class SignatureProperties
+    public class SignatureProperties
     {
         Field signatureField;
 

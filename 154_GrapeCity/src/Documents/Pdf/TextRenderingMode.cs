@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Text rendering modes of the Tr operator, in operand order.
     /// </summary>
-    internal enum TextRenderingMode
+    public enum TextRenderingMode
     {
         Fill = 0,
         Stroke = 1,

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents parameters for signature timestamping.
     /// </summary>
-    internal class TimeStamp : ITimeStampGenerator
+    public class TimeStamp : ITimeStampGenerator
     {
         /// <summary>
         /// Plain strings held in memory for the object's lifetime, including the password.

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents DocumentTimestamp properties.
     /// </summary>
-    internal class TimeStampProperties
+    public class TimeStampProperties
     {
         private GrapeCity.Documents.Pdf.AcroForms.Field signatureField;
 

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Horizontal is 0 and the default. Unknown comes last, at 2.
     /// </summary>
-    internal enum TransitionDimension
+    public enum TransitionDimension
     {
         Horizontal,
         Vertical,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Ordinals 0 to 6, not angles in degrees. The explicit int base matches the default anyway.
     /// </summary>
-    internal enum TransitionDirection : int
+    public enum TransitionDirection : int
     {
         LeftToRight,
         BottomToTop,

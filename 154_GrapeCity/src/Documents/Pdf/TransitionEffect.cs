@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Defines the appearance of a page during presentation mode.
     /// </summary>
-    internal class TransitionEffect : PdfDictWrapper
+    public class TransitionEffect : PdfDictWrapper
     {
         internal TransitionEffect(IPdfDict pdfDict)
             : base(pdfDict)
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Pdf
     /// Base for objects that keep event actions in an AA dictionary on the wrapped object;
     /// subclasses expose typed events through the indexer.
     /// </summary>
-    internal abstract class TriggerEvents
+    public abstract class TriggerEvents
     {
         internal PdfDictWrapper Wrapper;
 

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Inward is 0 and the default. Unknown is 2.
     /// </summary>
-    internal enum TransitionMotionDirection
+    public enum TransitionMotionDirection
     {
         Inward,
         Outward,

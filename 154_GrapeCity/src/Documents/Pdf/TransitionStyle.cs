@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Split is 0 and the default. Unknown is last, at 12.
     /// </summary>
-    internal enum TransitionStyle
+    public enum TransitionStyle
     {
         Split,
         Blinds,

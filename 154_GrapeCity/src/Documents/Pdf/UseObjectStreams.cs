@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// None is 0, so default(UseObjectStreams) is None.
     /// </summary>
-    internal enum UseObjectStreams
+    public enum UseObjectStreams
     {
         None,
         Single,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Values 0, 1 and 2 match the PDF quadding values for left, centred and right.
     /// </summary>
-    internal enum VariableTextJustification
+    public enum VariableTextJustification
     {
         LeftJustified,
         Centered,

@@ -6,7 +6,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf
 {
-    internal class ViewerPreferences : PdfDictWrapper
+    public class ViewerPreferences : PdfDictWrapper
     {
         private const bool HideToolbarDefault = false;
         private const bool HideMenubarDefault = false;

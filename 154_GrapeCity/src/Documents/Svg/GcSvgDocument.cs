@@ -14,7 +14,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.Documents.Svg
 {
-  internal class GcSvgDocument : IDisposable
+  public class GcSvgDocument : IDisposable
   {
     private static readonly List<string> defaultSerifFonts;
 

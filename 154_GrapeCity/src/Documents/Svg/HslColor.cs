@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Svg
     /// A colour as hue (degrees), saturation and lightness (0 to 1) and opacity (0 to 1), as the
     /// CSS hsl() and hsla() functions give it.
     /// </summary>
-    internal struct HslColor : IEquatable<HslColor>
+    public struct HslColor : IEquatable<HslColor>
     {
         public HslColor(float hue, float saturation, float lightness, float opacity)
         {

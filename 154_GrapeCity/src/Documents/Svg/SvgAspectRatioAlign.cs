@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Svg
     /// None is zero, so an unset alignment is no forced uniform scaling; the other nine combine an
     /// X and a Y position in row order.
     /// </summary>
-    internal enum SvgAspectRatioAlign
+    public enum SvgAspectRatioAlign
     {
         None = 0,
         XMinYMin = 1,

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Svg
     /// Internal value.
     /// </summary>
     /// <exclude/>
-    internal struct SvgColor : IEquatable<SvgColor>
+    public struct SvgColor : IEquatable<SvgColor>
     {
         /// <summary>
         /// A struct with no arguments has _argb 0 (Custom) and _rgba 0, so default(SvgColor) is a

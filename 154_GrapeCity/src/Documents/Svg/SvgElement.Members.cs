@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Svg
     /// The typed presentation properties of an element, its style helpers for the three walks and
     /// the document hooks (see SvgElement.cs for the attribute store and the walks).
     /// </summary>
-    internal abstract partial class SvgElement
+    public abstract partial class SvgElement
     {
         #region typed properties (the element's own values; null when not set)
 

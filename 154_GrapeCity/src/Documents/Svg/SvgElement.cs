@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Svg
     /// The element classes know the same operations under several names; each base member hands
     /// on to the next name, so a subclass override is reached whichever name a caller uses.
     /// </summary>
-    internal abstract partial class SvgElement
+    public abstract partial class SvgElement
     {
         private readonly SvgElementType _elementType;
         private List<SvgAttribute> _attributes;

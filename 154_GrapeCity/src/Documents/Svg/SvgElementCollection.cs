@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Svg
   /// Child list of an SVG element: every item has Parent equal to the owner, and no item is null or
   /// the owner itself.
   /// </summary>
-  internal class SvgElementCollection : IList<SvgElement>
+  public class SvgElementCollection : IList<SvgElement>
   {
     // capacity limit
     private const int c_maxCapacity = 100000000;

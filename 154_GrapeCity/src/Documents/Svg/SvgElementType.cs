@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Svg
     /// Unknown is zero for unrecognised element names; Content and Comment are non-element nodes of
     /// the tree.
     /// </summary>
-    internal enum SvgElementType
+    public enum SvgElementType
     {
         Unknown = 0,
         Content = 1,

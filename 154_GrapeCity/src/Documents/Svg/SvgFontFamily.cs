@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Svg
 	/// <c>serif</c> and a font named <c>serif</c>, you can compare the value of
 	/// <see cref="Quoted"/> with <c>false</c>.</p>
 	/// </remarks>
-	internal class SvgFontFamily : IEquatable<SvgFontFamily>
+	public class SvgFontFamily : IEquatable<SvgFontFamily>
 	{
 		#region Static, generic
 		/// <summary>

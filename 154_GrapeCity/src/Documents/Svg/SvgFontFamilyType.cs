@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Svg
     /// <summary>
     /// FontName is zero and means a named family rather than one of the generic families.
     /// </summary>
-    internal enum SvgFontFamilyType
+    public enum SvgFontFamilyType
     {
         FontName = 0,
         Serif = 1,

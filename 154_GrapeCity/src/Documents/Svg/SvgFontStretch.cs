@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgFontStretch
+    public enum SvgFontStretch
     {
         Normal = 0,
         UltraCondensed = 1,

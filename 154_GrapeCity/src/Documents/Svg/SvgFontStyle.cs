@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgFontStyle
+    public enum SvgFontStyle
     {
         Normal = 0,
         Italic = 1,

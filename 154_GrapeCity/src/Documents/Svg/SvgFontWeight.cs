@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Svg
     /// Keywords use 0 to 3 while numeric weights use their own value, so W400 equals 400 and never
     /// collides with a keyword.
     /// </summary>
-    internal enum SvgFontWeight
+    public enum SvgFontWeight
     {
         Normal = 0,
         Bold = 1,

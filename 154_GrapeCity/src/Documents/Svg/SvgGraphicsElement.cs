@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Svg
   /// <summary>
   /// Base for graphics elements, which holds the parent link inside the element tree.
   /// </summary>
-  internal abstract class SvgGraphicsElement : SvgElement
+  public abstract class SvgGraphicsElement : SvgElement
   {
     /// <summary>
     /// Whether the element's content is clipped to its viewport. An element is not clipped by

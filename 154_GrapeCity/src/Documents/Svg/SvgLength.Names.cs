@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Svg
     /// The names the SVG elements and attributes use for the length's members: each hands on to
     /// the member that does the work.
     /// </summary>
-    internal partial struct SvgLength
+    public partial struct SvgLength
     {
         // In pixels of the element's (or render context's) user space.
         internal float CalcPixel(ISvgElement element, SvgPaintType2 dim) => ToPixels(element, dim);

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Svg
 	/// Represents a length. Provides several static member values for common lengths.
 	/// Provides a conversion between a length and its string representation.
 	/// </summary>
-	internal partial struct SvgLength : IEquatable<SvgLength>
+	public partial struct SvgLength : IEquatable<SvgLength>
 	{
 		#region Properties, PUBLIC
 		/// <summary>

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Svg
     /// Only the first ten are measured units; the rest are position and font-size keywords held in
     /// the same field.
     /// </summary>
-    internal enum SvgLengthUnits
+    public enum SvgLengthUnits
     {
         Number = 0,
         Percentage = 1,

@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgMeetOrSlice
+    public enum SvgMeetOrSlice
     {
         Meet = 0,
         Slice = 1,

@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Svg
 	/// whose <see cref="PaintType"/> is <see cref="Color"/></description></item>
 	/// </list>
 	/// </remarks>
-	internal class SvgPaint : IEquatable<SvgPaint>
+	public class SvgPaint : IEquatable<SvgPaint>
 	{
 		#region Static fields, PUBLIC
 		/// <summary>

@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgPaintType
+    public enum SvgPaintType
     {
         None = 0,
         Href = 1,

@@ -4,7 +4,7 @@ using System;
 namespace GrapeCity.Documents.Svg
 {
 	/// <exclude/>
-	internal struct SvgPreserveAspectRatio : IEquatable<SvgPreserveAspectRatio>
+	public struct SvgPreserveAspectRatio : IEquatable<SvgPreserveAspectRatio>
 	{
 		/// <summary>
 		/// SVG_PRESERVEASPECTRATIO_NONE with SVG_MEETORSLICE_MEET.

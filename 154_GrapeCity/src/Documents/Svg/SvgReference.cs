@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Svg
 	/// <summary>
 	/// Represents references to parts of a SVG documents.
 	/// </summary>
-	class SvgReference : IEquatable<SvgReference>, IDisposable
+	public class SvgReference : IEquatable<SvgReference>, IDisposable
 	{
 		/// <summary>
 		/// 'none'.

@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgReferenceType
+    public enum SvgReferenceType
     {
         None = 0,
         ID = 1,

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Svg
     /// Element for "svg" that sets up its viewport from its size, limits, offsets, view box and
     /// aspect-ratio rules, then measures or draws its children inside that viewport.
     /// </summary>
-    class SvgSvgElement : SvgGraphicsElement
+    public class SvgSvgElement : SvgGraphicsElement
     {
         static readonly Dictionary<string, System.Func<SvgAttribute>> _attributesMap;
 

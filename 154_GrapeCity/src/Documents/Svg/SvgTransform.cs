@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Svg
     /// One entry of a transform list; the type tag is fixed at construction and is what
     /// ComputeMatrix and ApplyTo switch on to pick the cast.
     /// </summary>
-    abstract class SvgTransform
+    public abstract class SvgTransform
     {
         private readonly SvgTransformType transformType; //Cannot by changed once set
 

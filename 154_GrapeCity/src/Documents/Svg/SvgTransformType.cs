@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgTransformType
+    public enum SvgTransformType
     {
         Translate = 0,
         Scale = 1,

@@ -4,7 +4,7 @@ using System.Text;
 using GrapeCity.Documents.OpenType;
  
 namespace GrapeCity.Documents.Svg {
- internal struct SvgViewBox : IEquatable<SvgViewBox> {
+ public struct SvgViewBox : IEquatable<SvgViewBox> {
   private float _minX;
   private float _minY;
   private float _width;

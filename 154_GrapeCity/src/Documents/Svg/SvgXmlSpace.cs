@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Svg
 {
-    internal enum SvgXmlSpace
+    public enum SvgXmlSpace
     {
         Default = 0,
         Preserve = 1,

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Text
     /// An object placed in flowing text. It adds no characters to the text, so the code point and
     /// char counts are zero.
     /// </summary>
-    internal class AnchoredObject : Inline
+    public class AnchoredObject : Inline
     {
         private object m_Object;
         private ObjectRect m_ContentObjectRect;

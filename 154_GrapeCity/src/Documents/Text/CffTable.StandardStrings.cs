@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Text
 {
-    internal partial class CffTable
+    public partial class CffTable
     {
         /// <summary>The 391 standard strings of CFF (Technical Note 5176, Appendix A): SIDs 0-390.</summary>
         internal static readonly string[] StandardStrings =

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Text
     /// String and Global Subr INDEXes, the charset, the encoding and the (CID) font dictionaries;
     /// the Type 2 charstrings run through <see cref="CffFont"/>'s interpreter.
     /// </summary>
-    internal unsafe partial class CffTable : CffFont
+    public unsafe partial class CffTable : CffFont
     {
         private readonly byte[] data;
         private readonly Parsed parsed;

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
     /// Flags associated with a code point.
     /// </summary>
     [Flags]
-    internal enum CodePointFlags
+    public enum CodePointFlags
     {
         /// <summary>
         /// Not a flag, just a convenient spelling for no flags.

@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Text
 {
-    internal class CpalPalette
+    public class CpalPalette
     {
         private readonly uint[] colors;
 

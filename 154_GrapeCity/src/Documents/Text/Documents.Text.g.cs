@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Text
 {
     #region HorizontalPosition
 
-    internal enum @HorizontalPosition
+    public enum @HorizontalPosition
     {
         @CharCenter = 0,
         @CharLeftIn = 1,
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Text
 
     #region IFontCollection
 
-    internal interface @IFontCollection : IList<Font>
+    public interface @IFontCollection : IList<Font>
     {
         #region Public members
 
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Text
     #region InlineObjectFlags
 
     [System.Flags]
-    internal enum @InlineObjectFlags
+    public enum @InlineObjectFlags
     {
         @None = 0,
 

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Text
     /// localized letterforms. Features are identified by 4 byte tags. Some of these correspond
     /// to features defined in CSS, eg. <c>FeatureTag.liga</c>, <c>FeatureTag.smcp</c>.</para>
     /// </remarks>
-    internal enum FeatureTag
+    public enum FeatureTag
     {
         /// <summary>
         /// An unrecognized GSUB feature.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Specifies the flow direction of text.
     /// </summary>
-    internal enum FlowDirection
+    public enum FlowDirection
     {
         /// <summary>
         /// Lines are horizontal, and flow from top to bottom.

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Text
     // Collects all information about a font, including parsed CMAP tables and PANOSE classification.
     // Provide methods for managing fallback fonts.
     // Thread-safe.
-    internal class Font
+    public class Font
     {
         #region Public properties
 

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Text
     /// or the usual font folders elsewhere), found on first use. Lookups are those of
     /// <see cref="SystemFontCollection"/>, run over the fonts added here.
     /// </summary>
-    internal class FontCollection : List<Font>, IFontCollection
+    public class FontCollection : List<Font>, IFontCollection
     {
         /// <summary>The shared empty font array.</summary>
         internal static readonly Font[] fly = new Font[0];

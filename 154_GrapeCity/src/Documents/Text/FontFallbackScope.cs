@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Specifies the fallback scope for resolving fonts.
     /// </summary>
-    internal enum FontFallbackScope
+    public enum FontFallbackScope
     {
         /// <summary>
         /// All the family of the installed and enabled fonts are in the list of fallback candidate.

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Text
     /// on the individual classes and when they're appropriate.
     /// </remarks>
     [Flags]
-    internal enum FontFamilyClass : short
+    public enum FontFamilyClass : short
     {
         /// <summary>
         /// The font-family-class contains no information.

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
 	/// One OpenType feature setting. A disabled feature always has parameter 0, and enabling with
 	/// parameter 0 resets it to 1.
 	/// </summary>
-	internal class FontFeature
+	public class FontFeature
 	{
 		private FeatureTag featureTag;
 

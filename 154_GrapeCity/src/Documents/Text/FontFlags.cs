@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
     /// Raw flags indicating various font properties.
     /// </summary>
     [Flags]
-    internal enum FontFlags
+    public enum FontFlags
     {
         /// <summary>
         /// No special flags.

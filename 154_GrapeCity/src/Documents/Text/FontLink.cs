@@ -1,7 +1,7 @@
 namespace GrapeCity.Documents.Text
 {
     // linked fallback font
-    internal class FontLink
+    public class FontLink
     {
         private readonly Font _Font;
         private readonly float? _ScaleFactor;

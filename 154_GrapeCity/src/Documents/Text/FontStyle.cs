@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
     /// Specifies the style of a font.
     /// </summary>
     [Flags]
-    internal enum FontStyle
+    public enum FontStyle
     {
         /// <summary>
         /// Regular.

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
     /// These flags determine what happens when a font is subset.
     /// </summary>
     [Flags]
-    internal enum FontSubsetFlags
+    public enum FontSubsetFlags
     {
         /// <summary>
         /// Embed the whole font; don't subset anything.

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Text
 	/// sfnt file, a glyph or character subset, a merged collection or a WOFF file. A null field
 	/// means the table is not loaded, or the font does not have it.
 	/// </summary>
-	internal class FontTables
+	public class FontTables
 	{
 		readonly Font _font;
 		string[] _names;

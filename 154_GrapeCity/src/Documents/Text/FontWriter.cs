@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Text
     /// offset p &amp; 16383. One instance keeps state between calls, so concurrent calls on the
     /// same instance would overwrite each other's output.
     /// </summary>
-    internal class FontWriter
+    public class FontWriter
     {
         /// <summary>
         /// Must stay a power of two: every method splits offsets with &gt;&gt; 14 and &amp;

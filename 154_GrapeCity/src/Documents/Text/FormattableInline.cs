@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// The base class for inlines that carry a TextFormat. Format may be null when the
     /// parameterless constructor is used.
     /// </summary>
-    internal abstract class FormattableInline : Inline
+    public abstract class FormattableInline : Inline
     {
         private TextFormat m_Format;
 

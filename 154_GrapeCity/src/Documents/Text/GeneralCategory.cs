@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Unicode general category.
     /// </summary>
-    internal enum GeneralCategory : byte
+    public enum GeneralCategory : byte
     {
         /// <summary>
         /// Uppercase letter

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
     /// Enumeration of glyph flags.
     /// </summary>
     [Flags]
-    internal enum GlyphFlags
+    public enum GlyphFlags
     {
         /// <summary>
         /// No glyph flags.

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Text
   /// useful in the context of UI clients in general.
   /// </para>
   /// </remarks>
-  internal class GlyphInfo
+  public class GlyphInfo
   {
     /// <summary>
     /// Doubly linked neighbours within the glyph run; the run walks NextGlyph until it reaches the

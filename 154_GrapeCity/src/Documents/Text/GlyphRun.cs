@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Text
   /// objects. All the glyphs in each run have the same formatting, but different runs have different formatting.
   /// </para>
   /// </remarks>
-  internal class GlyphRun
+  public class GlyphRun
   {
     readonly TextLayout textLayout;
 

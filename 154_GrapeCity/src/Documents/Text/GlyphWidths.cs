@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Specifies variations of glyphs to be used for Chinese, Japanese, and Korean text.
     /// </summary>
-    internal enum GlyphWidths
+    public enum GlyphWidths
     {
         /// <summary>
         /// Uses the default glyph width, i.e. the width specified in the font.

@@ -1,7 +1,7 @@
 namespace GrapeCity.Documents.Text
 {
     /// <summary>A caller's object attached to a text run; formats compare it with Equals.</summary>
-    internal interface IGcTag
+    public interface IGcTag
     {
     }
 }

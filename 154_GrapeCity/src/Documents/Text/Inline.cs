@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// Base class for items that make up the text stream of a <see cref="TextLayout"/>.
   /// </summary>
-  internal abstract class Inline
+  public abstract class Inline
   {
     /// <summary>
     /// The first code point of this item in the layout's code point array, and how many slots it

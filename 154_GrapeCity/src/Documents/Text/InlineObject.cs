@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Text
   /// Each <see cref="InlineObject"/> occupies one position in the text buffer that is the subject of formatting. 
   /// </para>
   /// </remarks>
-  internal class InlineObject : FormattableInline
+  public class InlineObject : FormattableInline
   {
     /// <summary>
     /// The object has one code point slot in the text; glyphRun is set when the run is attached to

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Text
     /// <seealso cref="ITextFont.Language"/>
     /// <seealso cref="LanguageExtension"/>
     /// <seealso cref="SimpleTextFont.Language"/>
-    internal enum Language: short
+    public enum Language: short
     {
         /// <summary>
         /// Default value.

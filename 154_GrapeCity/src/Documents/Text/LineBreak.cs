@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// Represents an explicit line break inline.
   /// </summary>
-  internal class LineBreak : FormattableInline
+  public class LineBreak : FormattableInline
   {
     /// <summary>
     /// Initializes a new instance of the <see cref="LineBreak"/> class.

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Stored as a byte; the member order is the numeric value, so appending is safe but reordering
     /// changes every value.
     /// </summary>
-    internal enum LineBreakingClass: byte
+    public enum LineBreakingClass: byte
     {
         BK,
         CR,

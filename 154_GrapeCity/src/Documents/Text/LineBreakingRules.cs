@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Specifies line breaking rules.
     /// </summary>
     /// <seealso cref="ITextLayoutManager.LineBreakingRules"/>
-    internal enum LineBreakingRules
+    public enum LineBreakingRules
     {
         /// <summary>
         /// Line breaking is based on Unicode data and rules.

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Text
   /// <remarks>
   /// <para>See also the <see cref="GlyphRun"/> type.</para>
   /// </remarks>
-  internal class LineSection
+  public class LineSection
   {
     TextLine textLine;
     GlyphRun[] glyphRuns;

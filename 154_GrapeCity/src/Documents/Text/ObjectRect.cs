@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
   /// Stores a set of four floating-point numbers that represent an inline object's
   /// position and size on a text layout.  
   /// </summary>
-  internal class ObjectRect
+  public class ObjectRect
   {
     float left, right, top, bottom;
 

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Text
   /// holding the <see cref="TextLayout"/> that represents the content of that area.
   /// </para>
   /// </remarks>
-  internal class PageSplitArea
+  public class PageSplitArea
   {
     TextLayout textLayout;
     float? columnWidth;

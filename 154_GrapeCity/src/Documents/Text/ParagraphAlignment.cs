@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Specifies line paragraph alignment.
     /// </summary>
     /// <seealso cref="ITextLayoutManager.LineBreakingRules"/>
-    internal enum ParagraphAlignment
+    public enum ParagraphAlignment
     {
         /// <summary>
         /// Specifies that the text is aligned toward the beginning of the layout box.

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Defines script codes used by <c>GdiFontFamily.GetEnumerator</c>,
     /// <c>GdiFontFamily.GetShaper</c>, and <c>GdiFontFamily.GetTypographicFeatures</c>.
     /// </summary>
-    internal enum ScriptCode: short
+    public enum ScriptCode: short
     {
         /// <summary>
         /// Implies a continuation of the script for the previous

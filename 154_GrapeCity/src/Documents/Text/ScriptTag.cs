@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Defines script tag used by <c>GdiFontFamily.GetTypographicFeatures</c>.
     /// See <href="https://learn.microsoft.com/en-us/typography/opentype/spec/scripttags">OpenType script identification tags</href>
     /// </summary>
-    internal enum ScriptTag: short
+    public enum ScriptTag: short
     {
         /// <summary>
         /// Unknown is zero, the default, meaning no OpenType tag; DFLT is a real tag and differs

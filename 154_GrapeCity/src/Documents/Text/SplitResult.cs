@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Result of trying to split content to fit space. Split means part was placed, FitAll that
     /// nothing remains, and CannotSplit that not even a first piece fits.
     /// </summary>
-    enum SplitResult
+    public enum SplitResult
     {
         /// <summary>
         /// Split is zero, the default value, so an uninitialized result reads as Split.

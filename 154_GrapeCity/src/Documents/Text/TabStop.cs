@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// This is a tab position with its alignment and leader. Separator holds a code point, used
     /// with TabStopAlignment.Separator.
     /// </summary>
-    internal class TabStop
+    public class TabStop
     {
         private float m_Location;
         private TabStopAlignment m_Alignment;

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Specifies the alignment of text at the tab stop position of tab alignment.
     /// </summary>
-    internal enum TabStopAlignment
+    public enum TabStopAlignment
     {
         /// <summary>
         /// Text alignment leading

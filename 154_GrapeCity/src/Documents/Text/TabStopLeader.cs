@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Specifies the leader of tab stop
     /// </summary>
-    internal enum TabStopLeader
+    public enum TabStopLeader
     {
         /// <summary>
         /// No text is filled at tab stop position

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Member names are the font table tags, except those marked synthetic, which name internal
     /// derived tables with no tag in a font file.
     /// </summary>
-    internal enum TableTag
+    public enum TableTag
     {
         /// <summary>
         /// Unknown is zero, the default, for a tag not listed here.

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Specifies text alignment.
     /// </summary>
     /// <seealso cref="ITextLayoutManager.LineBreakingRules"/>
-    internal enum TextAlignment
+    public enum TextAlignment
     {
         /// <summary>
         /// Specifies that a line of text proceeds from left to right;

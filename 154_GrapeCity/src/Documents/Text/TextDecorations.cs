@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Text
     /// /// </summary>
     /// <seealso cref="ITextDecorations"/>
     [Flags]
-    internal enum TextDecorations
+    public enum TextDecorations
     {
         /// <summary>
         /// No decorations.

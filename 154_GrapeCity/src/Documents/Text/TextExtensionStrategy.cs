@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Specifies the strategy of mixing different scripts in a text run.
     /// </summary>
     /// <seealso cref="ITextLayoutManager.ScriptMixingStrategy"/>
-    internal enum TextExtensionStrategy
+    public enum TextExtensionStrategy
     {
         /// <summary>
         /// The scripts are mixed in a different way depending on the <see cref="ITextLayoutManager"/> class.

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// Contains information that is used to render text.
   /// </summary>
-  internal class TextFormat
+  public class TextFormat
   {
 
     #region *** fields ****************************************************************************

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Text
   /// Represents a set of paragraphs and controls their layout.
   /// This class is widely used by other APIs to render multi-language texts with mixed fonts, styles and sizes.
   /// </summary>
-  internal partial class TextLayout
+  public partial class TextLayout
   {
     #region GSUB
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace GrapeCity.Documents.Text
 {
-  internal partial class TextLayout
+  public partial class TextLayout
   {
     #region split/layout functions
 

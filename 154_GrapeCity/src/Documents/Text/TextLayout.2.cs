@@ -5,7 +5,7 @@ using CP = GrapeCity.Documents.Text.CodePointFlags;
 
 namespace GrapeCity.Documents.Text
 {
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         /// <summary>
         /// Gives each Inherited, Common or Unknown code point a concrete script, taking it from its

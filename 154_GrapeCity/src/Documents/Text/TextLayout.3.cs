@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Performs text layout and provides access to the results of layout.
     /// </summary>
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         public float? MaxHeight
         {

@@ -6,7 +6,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Text
 {
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         /// <summary>
         /// Returns highlight rectangles for a range of code points; a negative start is clipped to

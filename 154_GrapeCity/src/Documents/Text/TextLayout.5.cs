@@ -4,7 +4,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Text
 {
-    partial class TextLayout
+    public partial class TextLayout
     {
         /// <summary>
         /// Tries each subtable in order, and the first one whose input sequence matches wins. The

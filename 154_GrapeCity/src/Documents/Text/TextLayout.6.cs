@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text;
 /// <summary>
 /// Helps to layout text.
 /// </summary>
-internal partial class TextLayout
+public partial class TextLayout
 {
     // lookups into OpenType advanced font (GSUB) tables
 

@@ -4,7 +4,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Text
 {
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         /// <summary>
         /// Justifies one line in place by growing glyph advances and placements, and updates

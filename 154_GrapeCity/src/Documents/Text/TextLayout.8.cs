@@ -4,7 +4,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Text
 {
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         public bool PerformLayout(bool recalculateGlyphsBeforeLayout = false)
         {

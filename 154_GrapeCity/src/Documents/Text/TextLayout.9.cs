@@ -5,7 +5,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Text
 {
-	internal partial class TextLayout
+	public partial class TextLayout
 	{
 		// tools /////////////////////////////////////////////////////////////////////////////////////////////////////
 

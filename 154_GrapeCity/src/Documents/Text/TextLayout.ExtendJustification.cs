@@ -1,7 +1,7 @@
 using System;
 namespace GrapeCity.Documents.Text
 {
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         private void JustifyRuns(GlyphRun[] runs, ref float length, float available, bool distributeAtEdges)
         {

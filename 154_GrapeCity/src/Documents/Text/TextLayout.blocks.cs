@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Text;
 /// <summary>
 /// Performs text layout and glyph shaping.
 /// </summary>
-internal partial class TextLayout
+public partial class TextLayout
 {
     private const PermissionFlags ShapingFormatFlags = (PermissionFlags)0x2C803;
     private const PermissionFlags VerticalShapingFormatFlags = (PermissionFlags)0x2CE03;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Text
 {
-    partial class TextLayout
+    public partial class TextLayout
     {
         const int ByteMask = 255;
         const int Mask4096 = 4096;

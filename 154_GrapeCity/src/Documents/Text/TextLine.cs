@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// Represents one line of text in one paragraph of text.
   /// </summary>
-  internal class TextLine
+  public class TextLine
   {
     private readonly TextLayout layout;
     private GlyphRun[] glyphRuns;

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// Represents a rectangle area in the text area corresponding to a range of code points.
   /// </summary>
-  internal class TextRect
+  public class TextRect
   {
     private float left;
     private float top;

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// Represents formatted text or code points in the normalization form C.
   /// </summary>
-  internal class TextRun : FormattableInline
+  public class TextRun : FormattableInline
   {
     private string chars;
 

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Text
     /// Settings for splitting a text layout into the part that fits and a rest. The Rest* values
     /// describe the area the remainder will be laid out into.
     /// </summary>
-    internal class TextSplitOptions
+    public class TextSplitOptions
     {
         private List<ObjectRect> objectRects;
         private float? restMaxWidth;

@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Unicode is 0 and so is the default rule set.
     /// </summary>
-    enum WordBoundaryRules
+    public enum WordBoundaryRules
     {
         Unicode,
         Simplified
@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// WordWrap is 0, so an unset wrap mode wraps at word boundaries.
     /// </summary>
-    enum WrapMode
+    public enum WrapMode
     {
         WordWrap,
         CharWrap,
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Both is 0 and is the default.
     /// </summary>
-    enum WrapSide
+    public enum WrapSide
     {
         Both,
         Near,
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Text
     /// CharCenter is 0 and is the default. The In and Out suffixes pair each edge with a placement
     /// on either side of it.
     /// </summary>
-    enum VerticalPosition
+    public enum VerticalPosition
     {
         CharCenter,
         CharTopIn,

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Text
     /// <seealso cref="ITextLayoutManager.TextTrimming"/>
     /// <seealso cref="ITextLayoutManager.TextTrimming"/>
     [Flags]
-    internal enum TrimmingGranularity
+    public enum TrimmingGranularity
     {
         /// <summary>
         /// No text trimming occurs. Text flows beyond the layout width.

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Text
   /// <summary>
   /// An Adobe Type 1 font.
   /// </summary>
-  internal class Type1Font
+  public class Type1Font
   {
     private float _underlinePosition = float.NaN;
     /// <summary>

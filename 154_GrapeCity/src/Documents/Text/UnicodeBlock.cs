@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Text
     /// Members take implicit ordinals from 0, so inserting or reordering a member renumbers every
     /// member after it, including any stored or switched-on values.
     /// </summary>
-    enum UnicodeBlock
+    public enum UnicodeBlock
     {
         /// <summary>
         /// None is 0, so default(UnicodeBlock) means no block rather than Basic_Latin.

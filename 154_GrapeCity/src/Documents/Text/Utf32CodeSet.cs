@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Represents a set of UTF-32 characters.
     /// </summary>
-    internal class Utf32CodeSet
+    public class Utf32CodeSet
     {
         /// <summary>
         /// One slot per UnicodeBlock member, indexed by the enum's integer value. The lookup in
@@ -612,7 +612,7 @@ namespace GrapeCity.Documents.Text
     /// <summary>
     /// Represents a interval of UTF-32 characters in a <see cref="Utf32CodeSet"/>.
     /// </summary>
-    internal struct Utf32Interval
+    public struct Utf32Interval
     {
         /// <summary>
         /// Layout of m_FlagsValue: bits 0 to 15 hold the UnicodeBlock value, and bit 16 is the

@@ -5,7 +5,7 @@ using CpFlags = GrapeCity.Documents.Text.CodePointFlags;
 
 namespace GrapeCity.Documents.Text;
 
-partial class TextLayout
+public partial class TextLayout
 {
 	/// <summary>
 	/// Breaks the text into lines and positions them along the flow direction. Returns true only

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// Table.
 	/// </summary>
-	internal interface ITable
+	public interface ITable
     {
 		/// <summary>
 		/// Table rows collection.

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// Table cell.
 	/// </summary>
-	internal interface ITableCell
+	public interface ITableCell
     {
 		/// <summary>
 		/// Row index.

@@ -1,12 +1,12 @@
 namespace GrapeCity.Documents.Pdf.Recognition.Model
 {
     /// <summary>A row of a recognised table.</summary>
-    internal interface ITableRow : ITableVector
+    public interface ITableRow : ITableVector
     {
     }
 
     /// <summary>A column of a recognised table.</summary>
-    internal interface ITableCol : ITableVector
+    public interface ITableCol : ITableVector
     {
     }
 }

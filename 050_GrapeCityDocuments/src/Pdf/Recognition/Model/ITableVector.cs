@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Model
 	/// <summary>
 	/// A vector object. May represent a table bound.
 	/// </summary>
-	internal interface ITableVector
+	public interface ITableVector
 	{
 		/// <summary>
 		/// Calculates the length of the vector.

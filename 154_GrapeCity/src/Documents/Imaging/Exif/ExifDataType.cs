@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// <summary>
     /// Data types of TIFF and Exif directory entries, by their type numbers.
     /// </summary>
-    internal enum ExifDataType
+    public enum ExifDataType
     {
         Unknown = 0,
         Byte = 1,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// <summary>
     /// Which tag directory an EXIF property is written to.
     /// </summary>
-    internal enum ExifDestination
+    public enum ExifDestination
     {
         TiffTags,
         ExifTags,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// <summary>
     /// Represents the image orientation that is viewed by the user.
     /// </summary>
-    internal enum ExifOrientation
+    public enum ExifOrientation
     {
         /// <summary>
         /// Row - 0    Col - 0.

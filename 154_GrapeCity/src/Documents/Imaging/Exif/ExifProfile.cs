@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// chromaticities, copyright) and the other tags of the Exif and GPS directories, kept as
     /// read so they are written back. Written from its callers.
     /// </summary>
-    internal class ExifProfile
+    public class ExifProfile
     {
         /// <summary>The known tags by name.</summary>
         internal readonly Dictionary<ExifTag, ExifValue> hr_ = new Dictionary<ExifTag, ExifValue>();

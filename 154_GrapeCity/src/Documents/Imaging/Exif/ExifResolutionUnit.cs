@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// <summary>
     /// Represents the unit for measuring the XResolution and YResolution values.
     /// </summary>
-    internal enum ExifResolutionUnit
+    public enum ExifResolutionUnit
     {
         /// <summary>
         /// The resolution unit is inches.

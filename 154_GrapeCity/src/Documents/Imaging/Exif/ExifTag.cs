@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// reordering members renumbers every later tag, and any mapping from tag numbers has to
     /// follow.
     /// </summary>
-    internal enum ExifTag
+    public enum ExifTag
     {
         /// <summary>
         /// ImageDescription is 0 and therefore default(ExifTag), so an unset tag field reads as

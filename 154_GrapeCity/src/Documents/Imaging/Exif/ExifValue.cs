@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// larger ones are written elsewhere and referenced through ValueOffset. Ordering compares
     /// TagID only.
     /// </summary>
-    internal abstract class ExifValue : IComparable<ExifValue>
+    public abstract class ExifValue : IComparable<ExifValue>
     {
         private ExifDestination destination;
         private int tagID;

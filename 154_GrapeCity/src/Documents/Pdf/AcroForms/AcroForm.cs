@@ -9,7 +9,7 @@ using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Pdf.AcroForms
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal class AcroForm : PdfDictWrapper
+	public class AcroForm : PdfDictWrapper
 	{
 		private readonly DocumentCore _core;
 		private FieldCollection _Fields;

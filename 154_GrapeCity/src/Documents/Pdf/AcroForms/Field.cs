@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     using GrapeCity.Documents.OpenType;
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    class Field : PdfDictWrapper, IOwnedObject, ActionHide.ILinkedObject, ActionFieldsBase.IFieldDef
+    public class Field : PdfDictWrapper, IOwnedObject, ActionHide.ILinkedObject, ActionFieldsBase.IFieldDef
     {
         #region Events
         /// <summary>

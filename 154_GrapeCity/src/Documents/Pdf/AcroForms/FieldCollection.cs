@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 	/// Collection of fields or child fields that gives unnamed fields unique names and rejects
 	/// duplicate names among siblings.
 	/// </summary>
-	internal class FieldCollection : 
+	public class FieldCollection : 
 		OwnedCollection<Field>
 	{
         private protected const int c_flgDisableNameChecking = 2;

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 	/// Widgets of one field; each widget may belong to only one field, and removed widgets lose
 	/// their field link.
 	/// </summary>
-	internal class FieldWidgetCollection : System.Collections.ObjectModel.Collection<WidgetAnnotation>
+	public class FieldWidgetCollection : System.Collections.ObjectModel.Collection<WidgetAnnotation>
 	{
 		Field m_Field;
 

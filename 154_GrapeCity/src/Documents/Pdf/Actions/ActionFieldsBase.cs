@@ -9,7 +9,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Actions
 {
-  internal abstract partial class ActionFieldsBase : ActionBase
+  public abstract partial class ActionFieldsBase : ActionBase
   {
     //Flags
     private protected const int c_aflgIncludeExclude = 0x00000001;

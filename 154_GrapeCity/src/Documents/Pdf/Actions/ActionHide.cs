@@ -4,7 +4,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Actions
 {
-  internal partial class ActionHide: ActionBase
+  public partial class ActionHide: ActionBase
   {
     internal const bool DefaultHide = true;
 

@@ -3,7 +3,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Actions
 {
-  internal class ActionJavaScript : ActionBase
+  public class ActionJavaScript : ActionBase
   {
     internal ActionJavaScript(IPdfDict dict):base(dict)
     {

@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// The base class for PDF annotations.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Always)]
-    internal abstract class AnnotationBase : PdfDictWrapper, IOwnedObject, IContentItem
+    public abstract class AnnotationBase : PdfDictWrapper, IOwnedObject, IContentItem
     {
         #region PdfFlags
 

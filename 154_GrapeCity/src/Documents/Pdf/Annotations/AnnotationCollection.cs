@@ -7,7 +7,7 @@ using GrapeCity.Documents.Pdf.Localization;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
-    class AnnotationCollection : PdfOwnedCollectionBase<AnnotationBase>
+    public class AnnotationCollection : PdfOwnedCollectionBase<AnnotationBase>
     {
 		private protected override PdfCollection<AnnotationBase> CreateEmpty(MergeDocumentsData data)
         {

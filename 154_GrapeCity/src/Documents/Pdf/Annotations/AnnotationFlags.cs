@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Bits of an annotation's F entry.
     /// </summary>
     [System.Flags]
-    internal enum AnnotationFlags
+    public enum AnnotationFlags
     {
         None = 0,
         Invisible = 1,

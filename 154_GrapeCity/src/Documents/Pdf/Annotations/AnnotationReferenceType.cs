@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// <summary>
     /// Reply is 0, so default(AnnotationReferenceType) is Reply, not Group.
     /// </summary>
-    internal enum AnnotationReferenceType
+    public enum AnnotationReferenceType
     {
         Reply,
         Group,

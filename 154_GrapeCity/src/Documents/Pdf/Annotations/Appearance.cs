@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// annotations defines a single appearance stream, but some other's (like <see cref="WidgetAnnotation"/>) may have multiple.
     /// You can use this class to re-define the annotation's appearance.
     /// </remarks>
-    internal class Appearance
+    public class Appearance
     {
         /// <summary>
         /// Holds the appearance collection that owns this view; Annotation is read through it on

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// annotations defines a single appearance stream, but some other's (like <see cref="WidgetAnnotation"/>) may have multiple.
     /// You can use this class to re-define the annotation's appearance.
     /// </remarks>
-    internal class AppearanceStreams
+    public class AppearanceStreams
     {
         /// <summary>
         /// Every Appearance created below reads its annotation through this owner.

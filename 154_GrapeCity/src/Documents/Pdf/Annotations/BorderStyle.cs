@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// <summary>
     /// None is 0 and the default. Unknown comes last, at 6.
     /// </summary>
-    internal enum BorderStyle
+    public enum BorderStyle
     {
         None,
         Solid,

@@ -10,7 +10,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
-  internal class ButtonAppearance : PdfDictWrapper, INotifyPropertyChanged
+  public class ButtonAppearance : PdfDictWrapper, INotifyPropertyChanged
   {
     /// <summary>
     /// TP is stored as an integer from 0 to 6. Any value not in this map reads as CaptionOnly.

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// <summary>
     /// Values 0 to 6 follow the order of the PDF appearance caption position codes.
     /// </summary>
-    internal enum CaptionImageRelation
+    public enum CaptionImageRelation
     {
         CaptionOnly,
         ImageOnly,

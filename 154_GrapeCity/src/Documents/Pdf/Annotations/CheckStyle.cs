@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// <summary>
     /// Defines checkmark style for a single checkbox button.
     /// </summary>
-    internal enum CheckStyle
+    public enum CheckStyle
     {
         Check,
         Circle,

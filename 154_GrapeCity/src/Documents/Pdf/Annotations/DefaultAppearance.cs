@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Lazy, cached view of the annotation's default-appearance string: each field is parsed only
     /// when asked for, and the string is rebuilt only after a field has been changed.
     /// </summary>
-    internal class DefaultAppearance
+    public class DefaultAppearance
     {
         private AnnotationBase m_owner;
         private AppearanceFlags m_flags;

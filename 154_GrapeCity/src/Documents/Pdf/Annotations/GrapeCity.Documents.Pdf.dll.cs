@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     using GrapeCity.Documents.OpenType;
     
     
-    internal class WidgetAnnotation : GrapeCity.Documents.Pdf.Annotations.AnnotationBase, GrapeCity.Documents.Pdf.Actions.ActionHide.ILinkedObject, GrapeCity.Documents.Pdf.Spec.IPdfObject
+    public class WidgetAnnotation : GrapeCity.Documents.Pdf.Annotations.AnnotationBase, GrapeCity.Documents.Pdf.Actions.ActionHide.ILinkedObject, GrapeCity.Documents.Pdf.Spec.IPdfObject
     {
         
         internal const GrapeCity.Documents.Pdf.VariableTextJustification DefaultJustification = GrapeCity.Documents.Pdf.VariableTextJustification.LeftJustified;
@@ -773,7 +773,7 @@ namespace GrapeCity.Documents.Pdf.Actions
     using GrapeCity.Documents.Pdf.Writer;
 
     [System.ComponentModel.EditorBrowsable]
-    internal abstract class ActionBase : DocAction, GrapeCity.Documents.Pdf.Spec.IPdfDict, GrapeCity.Documents.Pdf.Spec.IPdfObject
+    public abstract class ActionBase : DocAction, GrapeCity.Documents.Pdf.Spec.IPdfDict, GrapeCity.Documents.Pdf.Spec.IPdfObject
     {
 
         private protected GrapeCity.Documents.Pdf.Spec.IPdfDict m_Dict;

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Wraps an icon-fit dictionary: scale mode, proportional scaling, position and border
     /// handling.
     /// </summary>
-    internal class ImageScale : PdfDictWrapper, INotifyPropertyChanged
+    public class ImageScale : PdfDictWrapper, INotifyPropertyChanged
     {
         #region defaults
 

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Pdf.Spec;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
-	internal abstract class MarkupAnnotation : AnnotationBase
+	public abstract class MarkupAnnotation : AnnotationBase
 	{
 		private static readonly EnumNameMap<AnnotationReferenceType> sm_mapRefType = new EnumNameMap<AnnotationReferenceType>
 			(AnnotationReferenceType.Reply,

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	/// pop-up标注是同另一标注相结合来显示信息
 	/// pop-up标注指定打开和关闭状态的显示行为
 	/// </summary>
-	internal class PopupAnnotation : AnnotationBase
+	public class PopupAnnotation : AnnotationBase
 	{
 		/// <summary>
 		/// A popup with no Open entry is closed, and setting false removes the entry.

@@ -16,7 +16,7 @@ using Font = GrapeCity.Documents.Text.Font;
 namespace GrapeCity.Documents.Pdf.Annotations
 {
     // re 12.7.6.6 Redaction Annotations
-    internal class RedactAnnotation : MarkupAnnotation
+    public class RedactAnnotation : MarkupAnnotation
     {
         internal static readonly Color DefaultOverlayFillColor = Color.White;
         internal const float BorderWidth = 2;

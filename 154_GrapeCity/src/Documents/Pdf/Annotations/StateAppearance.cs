@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// One button state's caption and image, stored under the given names in the owning
     /// ButtonAppearance dictionary.
     /// </summary>
-    internal class StateAppearance : NotifyObject
+    public class StateAppearance : NotifyObject
     {
         private readonly ButtonAppearance _buttonAppearance;
         private readonly PdfName _captionName;

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.Articles
     /// An article bead.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class ArticleBead : PdfDictWrapper
+    public class ArticleBead : PdfDictWrapper
     {
         /// <summary>
         /// Flag bit in m_PdfFlags shared by the rotated rectangle helpers that read and write R.

@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Pdf.Articles
     /// </code> 
     /// </example> 
     [EditorBrowsable]
-    class ArticleThread : PdfDictWrapper, IOwnedObject
+    public class ArticleThread : PdfDictWrapper, IOwnedObject
     {
         int _docID;
 
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Pdf.Articles
     }
 
 
-    class ThreadArticleBeadCollection : IList<ArticleBead>
+    public class ThreadArticleBeadCollection : IList<ArticleBead>
     {
         ArticleThread _thread;
 

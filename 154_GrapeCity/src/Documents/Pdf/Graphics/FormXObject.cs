@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 	/// images, fonts, and structures.
 	/// </summary>
 	// spec: section 8.10 "Form xobjects"
-	internal class FormXObject : ContentStream, IXObject, IPdfDict, IPdfObject, IContentItem
+	public class FormXObject : ContentStream, IXObject, IPdfDict, IPdfObject, IContentItem
 	{
 		static FormXObject()
 		{

@@ -7,7 +7,7 @@ using System.Numerics;
 
 namespace GrapeCity.Documents.Pdf.Graphics
 {
-    abstract class SoftMaskBase : PdfWrapperBase
+    public abstract class SoftMaskBase : PdfWrapperBase
     {
         internal static SoftMaskBase FromObject(EldeRaDocument doc, IPdfObject o)
         {

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     /// Base of the two kinds of optional content (PDF 8.11): a group (OCG, a layer) and a
     /// membership dictionary (OCMD) whose visibility depends on groups. Written from its callers.
     /// </summary>
-    internal abstract class OptionalContentIdentifier : PdfDictWrapper
+    public abstract class OptionalContentIdentifier : PdfDictWrapper
     {
         internal EldeRaDocument m_Doc;
 
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     }
 
     /// <summary>An optional content group (/Type /OCG): a layer.</summary>
-    internal class OptionalContentGroup : OptionalContentIdentifier
+    public class OptionalContentGroup : OptionalContentIdentifier
     {
         internal OptionalContentGroup(EldeRaDocument doc, IPdfDict dict) : base(doc, dict)
         {
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     /// An optional content membership dictionary (/Type /OCMD): visible by the states of its
     /// groups (/OCGs) under its policy (/P: AllOn, AnyOn (default), AnyOff, AllOff).
     /// </summary>
-    internal class OptionalContentMembership : OptionalContentIdentifier
+    public class OptionalContentMembership : OptionalContentIdentifier
     {
         internal OptionalContentMembership(EldeRaDocument doc, IPdfDict dict) : base(doc, dict)
         {
@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     }
 
     /// <summary>A list of optional content groups (an /OCGs, /ON, /OFF, /Locked or /Order array).</summary>
-    internal class OptionalContentGroupList : PdfCollection<OptionalContentGroup>
+    public class OptionalContentGroupList : PdfCollection<OptionalContentGroup>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static OptionalContentGroupList LoadFromObject(EldeRaDocument doc, IPdfObject pdfObject, bool createIfMissing)
@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     }
 
     /// <summary>The document's groups (/OCGs of the optional content properties); each added group gets the document.</summary>
-    internal class OptionalContentGroupCollection : PdfOwnedCollectionBase<OptionalContentGroup>
+    public class OptionalContentGroupCollection : PdfOwnedCollectionBase<OptionalContentGroup>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static OptionalContentGroupCollection LoadFromObject(EldeRaDocument doc, IPdfObject pdfObject, OptionalContentProperties owner, bool createIfMissing)
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     /// An optional content configuration dictionary (/D or an entry of /Configs): base state,
     /// the ON/OFF/Locked lists, the display /Order and the usage applications (/AS).
     /// </summary>
-    internal class OptionalContentConfiguration : PdfDictWrapper
+    public class OptionalContentConfiguration : PdfDictWrapper
     {
         internal EldeRaDocument m_Doc;
 
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     }
 
     /// <summary>The alternate configurations (/Configs).</summary>
-    internal class OptionalContentConfigurationCollection : PdfOwnedCollectionBase<OptionalContentConfiguration>
+    public class OptionalContentConfigurationCollection : PdfOwnedCollectionBase<OptionalContentConfiguration>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static OptionalContentConfigurationCollection LoadFromObject(EldeRaDocument doc, IPdfObject pdfObject, OptionalContentProperties owner, bool createIfMissing)

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Layers
     /// the layers, D holds the default configuration and Configs holds the alternate
     /// configurations.
     /// </summary>
-    internal partial class OptionalContentProperties : PdfDictWrapper
+    public partial class OptionalContentProperties : PdfDictWrapper
     {
         private readonly OpenType.DocumentCore di;
 

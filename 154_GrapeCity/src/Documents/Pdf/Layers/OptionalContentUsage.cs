@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// Wraps a usage dictionary of an optional content group; each sub-entry (creator info, export,
 	/// print, view, zoom) is exposed through its own nested wrapper class.
 	/// </summary>
-	internal class OptionalContentUsage: PdfDictWrapper
+	public class OptionalContentUsage: PdfDictWrapper
 	{
 		/// <summary>
 		/// Passed to the nested wrappers when they are resolved; null for instances made with the

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// One usage-application rule: an event name, the groups it affects and the categories it
 	/// covers.
 	/// </summary>
-	internal class UsageApplication: PdfDictWrapper
+	public class UsageApplication: PdfDictWrapper
 	{
 		private readonly EldeRaDocument m_Doc;
 		internal UsageApplication(EldeRaDocument doc, IPdfDict dict): base(dict)
@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 		}
 	}
 
-	internal class UsageApplicationList: PdfCollection<UsageApplication>
+	public class UsageApplicationList: PdfCollection<UsageApplication>
 	{
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		internal static UsageApplicationList LoadFromObject(EldeRaDocument doc, IPdfObject pdfObject, bool createIfMissing)

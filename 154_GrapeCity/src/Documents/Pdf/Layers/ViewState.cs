@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 		/// per-layer states set by hand. The three sets are rebuilt from a configuration and then
 		/// narrowed or widened by its usage rules.
 		/// </summary>
-		internal class ViewState
+		public class ViewState
 		{
 				public enum ViewMode
 				{

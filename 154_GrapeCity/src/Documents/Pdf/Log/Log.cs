@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Log;
 /// Represents logging capabilities.
 /// </summary>
 [EditorBrowsable(EditorBrowsableState.Never)]
-internal class Log
+public class Log
 {
 #nullable disable
     [XmlAttribute("LogMaxSize")]
@@ -244,7 +244,7 @@ internal class Log
 /// </summary>
 [EditorBrowsable(EditorBrowsableState.Never)]
 [GrapeCity.Documents.Common.Serialization.ClassSerialization(true)]
-internal abstract class LogEntryBase
+public abstract class LogEntryBase
 {
     internal LogEntryBase()
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Pdf.Log
 {
-    internal class LogEntryList : List<LogEntryBase>
+    public class LogEntryList : List<LogEntryBase>
     {
         /// <summary>
         /// Starts with capacity 0 so a parse that logs nothing allocates no backing array.

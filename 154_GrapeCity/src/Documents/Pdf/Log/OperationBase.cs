@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Log
 {
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     [ClassSerialization(true)]
-    internal abstract class OperationBase
+    public abstract class OperationBase
     {
         internal bool Applied = false;
 

@@ -6,7 +6,7 @@ using GrapeCity.Documents.Common.Serialization;
 namespace GrapeCity.Documents.Pdf.Log
 {
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class OperationStack : List<OperationBase>
+    public class OperationStack : List<OperationBase>
     {
         /// <summary>
         /// The last item in the list is the top of the stack.

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.MarkedContent;
 /// <summary>
 /// Base for a marked-content tag written as a name, optionally followed by a property dictionary.
 /// </summary>
-internal abstract class TagBase
+public abstract class TagBase
 {
     private protected abstract PdfName? GetTagName();
 

@@ -9,7 +9,7 @@ using GrapeCity.Documents.Pdf.Layers;
 
 namespace GrapeCity.Documents.Pdf.Operators
 {
-  internal abstract class OperatorBase
+  public abstract class OperatorBase
   {
     public abstract string Name { get; }
     public abstract string Desc { get; }

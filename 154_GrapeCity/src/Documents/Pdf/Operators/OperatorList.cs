@@ -16,7 +16,7 @@ using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Pdf.Operators
 {
   // BT, ET, BDC, BMC, DP, EMC, MP, BX, EX, BI, ID, EI
-  internal class OperatorList : List<OperatorBase>
+  public class OperatorList : List<OperatorBase>
   {
     /// <summary>
     /// Records every operator the base renderer interprets into Output, so the list mirrors the

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Operators
     /// the operator index within the innermost stream. For example "2.5" is operator 5 inside
     /// whatever operator 2 opened.
     /// </summary>
-    internal struct PdfOperatorPosition : IEquatable<PdfOperatorPosition>
+    public struct PdfOperatorPosition : IEquatable<PdfOperatorPosition>
     {
         public int[] Index;
 

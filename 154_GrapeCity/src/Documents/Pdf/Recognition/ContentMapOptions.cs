@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 	/// on and splitting off by default.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal class ContentMapOptions : IAnalysisOptions
+	public class ContentMapOptions : IAnalysisOptions
 	{
         private bool allowMerge = true;
 

@@ -5,7 +5,7 @@ using System.ComponentModel;
 namespace GrapeCity.Documents.Pdf.Recognition
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal abstract class RecognitionOptions : ContentMapOptions
+	public abstract class RecognitionOptions : ContentMapOptions
 	{
 		/// <summary>
 		/// The engine is chosen by the concrete options type, and any other subclass throws

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 	/// off, and invisible text is always included.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal class StructureRecognitionOptions : RecognitionSettings, IAnalysisOptions
+	public class StructureRecognitionOptions : RecognitionSettings, IAnalysisOptions
 	{
         private const float DefaultCoefVertLinearization = 0.6f;
 

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
   /// Thresholds and distance heuristics used when pulling tables out of page content; CopySettings
   /// carries them over from another instance.
   /// </summary>
-  internal class TableExtractOptions : ContentMapOptions
+  public class TableExtractOptions : ContentMapOptions
   {
     private const float DefaultRowThreshold = 1.0f;
     private const float DefaultColThreshold = 1.0f;

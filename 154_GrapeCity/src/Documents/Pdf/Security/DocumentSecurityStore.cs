@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.Security
     /// kind (CRLs, OCSPs, Certs) and a VRI dictionary that maps each signature name to arrays
     /// pointing at those same streams.
     /// </summary>
-    internal class DocumentSecurityStore : PdfDictWrapper
+    public class DocumentSecurityStore : PdfDictWrapper
     {
         internal readonly DocumentCore DocumentContext;
 

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Security
     /// Object identifier compared only by its dotted ID string; Name does not take part in equality
     /// or hashing.
     /// </summary>
-    internal class OID : IEquatable<OID>
+    public class OID : IEquatable<OID>
     {
         public readonly string ID; // OID as string, separated by dots
         public readonly string Name; // human-readable name (optional)

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Security
     /// <summary>
     /// Represents document security of the <see cref="EldeRaDocument"/> object.
     /// </summary>
-    internal class Security
+    public class Security
     {
         /// <summary>
         /// Holds the parse-time decryptor and write-time encryptor separately, so a document can be

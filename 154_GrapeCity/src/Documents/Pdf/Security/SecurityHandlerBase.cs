@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Pdf.Security
     /// that inherits the <see cref="SecurityHandlerBase"/> class and implement it according to your needs.
     /// </para>
     /// </remarks>
-    internal abstract class SecurityHandlerBase : PdfDictWrapper, IDisposable
+    public abstract class SecurityHandlerBase : PdfDictWrapper, IDisposable
     {
         #region Constructors
 

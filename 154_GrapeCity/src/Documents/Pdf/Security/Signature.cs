@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Security
 	#region Signature
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal class Signature : PdfDictWrapper
+	public class Signature : PdfDictWrapper
 	{
 		#region SubFilter
 

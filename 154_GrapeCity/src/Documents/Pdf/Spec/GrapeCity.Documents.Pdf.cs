@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     using System.Linq;
     using GrapeCity.Documents.Pdf.Writer;
     using GrapeCity.Documents.OpenType;
-    internal class PdfName : IPdfName, IPdfObject, System.Collections.Generic.IReadOnlyList<byte>, System.Collections.Generic.IEnumerable<byte>, System.Collections.IEnumerable, System.Collections.Generic.IReadOnlyCollection<byte>, System.IEquatable<PdfName>
+    public class PdfName : IPdfName, IPdfObject, System.Collections.Generic.IReadOnlyList<byte>, System.Collections.Generic.IEnumerable<byte>, System.Collections.IEnumerable, System.Collections.Generic.IReadOnlyCollection<byte>, System.IEquatable<PdfName>
     {
         internal readonly byte[] Data2;
         static readonly Dictionary<int, List<StdPdfName>> s_pdfNamePool = new Dictionary<int, List<StdPdfName>>();

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// A PDF date (PDF 7.9.4): the string D:YYYYMMDDHHmmSSOHH'mm'. Keeps the string as read and
     /// converts to and from <see cref="System.DateTime"/>. Written from its callers.
     /// </summary>
-    internal readonly struct PdfDateTime : IEquatable<PdfDateTime>
+    public readonly struct PdfDateTime : IEquatable<PdfDateTime>
     {
         private readonly string text;
 

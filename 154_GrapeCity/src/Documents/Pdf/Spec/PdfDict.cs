@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Spec
   /// <summary>
   ///   Represents a PDF dictionary object.
   /// </summary>
-  internal class PdfDict : Dictionary<PdfName, IPdfObject>, IPdfDict
+  public class PdfDict : Dictionary<PdfName, IPdfObject>, IPdfDict
   {
     public PdfDict()
     {

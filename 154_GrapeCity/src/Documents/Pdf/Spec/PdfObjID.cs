@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// <summary>
     /// Object number plus generation number of an indirect object. Empty is 0 0.
     /// </summary>
-    internal struct PdfObjID : IEquatable<PdfObjID>
+    public struct PdfObjID : IEquatable<PdfObjID>
     {
         public static readonly PdfObjID Empty;
 

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// <summary>
     /// Owns the stream until DetachStream is called; after that, Dispose no longer closes it.
     /// </summary>
-    internal class PdfStreamInfo : IDisposable
+    public class PdfStreamInfo : IDisposable
     {
         public readonly PdfName ImageFilterName;
         public readonly IPdfDict? ImageFilterDecodeParams;

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// Raw PDF string bytes. Flags decide hex or literal output and whether the bytes are encrypted
 	/// on write.
 	/// </summary>
-	class PdfString : 
+	public class PdfString : 
 		IPdfString, IReadOnlyList<byte>, IEquatable<PdfString>, IComparable<PdfString>
 	{		
 	

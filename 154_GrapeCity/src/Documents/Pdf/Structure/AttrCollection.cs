@@ -4,7 +4,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Structure
 {
-    internal class AttrCollection : PdfCollection<Attr>
+    public class AttrCollection : PdfCollection<Attr>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static AttrCollection Create(EldeRaDocument doc, IPdfObject obj, bool isIndirect)
@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         private protected override PdfCollection<Attr> CreateEmpty(MergeDocumentsData data) { return new AttrCollection(); }
     }
 
-    internal class Attr : PdfDictWrapper
+    public class Attr : PdfDictWrapper
     {
         internal Attr(IPdfDict dict) : base(dict) {}
         public Attr() : this(new PdfDict()) {}
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         private protected override PdfWrapperBase CreateForMerge(MergeDocumentsData data) { return new Attr((IPdfDict)null); }
     }
 
-    internal class AttrClsRevision : RevisionItem
+    public class AttrClsRevision : RevisionItem
     {
         private IPdfName m_PdfName;
 
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         }
     }
 
-    internal class AttrClsRevisionCollection : RevisionItemCollection<AttrClsRevision>
+    public class AttrClsRevisionCollection : RevisionItemCollection<AttrClsRevision>
     {
         /// <summary>
         /// Only name objects become items; any other object type yields null.
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         }
     }
 
-    internal class AttrRevision : RevisionItem
+    public class AttrRevision : RevisionItem
     {
         private Attr m_Attr;
 
@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         }
     }
 
-    internal class AttrRevisionCollection : RevisionItemCollection<AttrRevision>
+    public class AttrRevisionCollection : RevisionItemCollection<AttrRevision>
     {
         /// <summary>
         /// Dictionary entries are wrapped with revision 0; other object types yield null.

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Structure
 {
-    internal class ContentItemLinkCollection : StructTreeItemCollectionWrapper<ContentItemLink>
+    public class ContentItemLinkCollection : StructTreeItemCollectionWrapper<ContentItemLink>
     {
         internal ContentItemLinkCollection(StructTreeItemCollection col) : base(col) {  }
 
@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         public StructElement Owner => (StructElement)m_Owner.OwnerRoot;
     }
 
-    internal abstract class ContentItemLink : StructTreeItem
+    public abstract class ContentItemLink : StructTreeItem
     {
         internal abstract IContentItem GetContentItem();
 

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Structure
     /// Document-level MarkInfo flags; each one is null when the key is absent.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class MarkInfo : PdfDictWrapper
+    public class MarkInfo : PdfDictWrapper
     {
         public MarkInfo()
             : base(new PdfDict())

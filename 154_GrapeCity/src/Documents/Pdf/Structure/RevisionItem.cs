@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Structure
     /// Entry of a revision-numbered list such as attributes or attribute classes; revision 0 is
     /// stored as no number.
     /// </summary>
-    internal abstract class RevisionItem : IOwnedObject
+    public abstract class RevisionItem : IOwnedObject
     {
         private protected IObservableCollectionEx m_Owner;
         internal IPdfNumber revisionNumber;

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Pdf.Spec;
 
 namespace GrapeCity.Documents.Pdf.Structure
 {
-    internal abstract class RevisionItemCollection<TItem> : OwnedCollection<TItem> where TItem : RevisionItem
+    public abstract class RevisionItemCollection<TItem> : OwnedCollection<TItem> where TItem : RevisionItem
     {
         /// <summary>
         /// Reads an array in which each item may be followed by its revision number, e.g. [a1 2 a2]

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Structure
     /// IPdfDict.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class StructElement : StructTreeItem, IStructTreeNode, IPdfDict
+    public class StructElement : StructTreeItem, IStructTreeNode, IPdfDict
     {
         private IPdfDict m_PdfObject;
         private StructTreeItemCollection m_ContentItems;

@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Pdf.Structure
 {
-    internal class StructElementCollection : StructTreeItemCollectionWrapper<StructElement>
+    public class StructElementCollection : StructTreeItemCollectionWrapper<StructElement>
     {
         internal StructElementCollection(StructTreeItemCollection i_Items) : base(i_Items)
         {

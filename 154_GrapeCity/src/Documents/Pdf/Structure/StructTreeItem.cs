@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Structure
   /// the item is added.
   /// </summary>
   [System.ComponentModel.EditorBrowsable]
-  internal abstract class StructTreeItem : PdfWrapperBase, IOwnedObject
+  public abstract class StructTreeItem : PdfWrapperBase, IOwnedObject
   {
     private StructTreeItemCollection m_Owner;
     private protected int m_DocID;

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Structure
   /// Owned list of the children of a structure node: keeps the root's element id map in step with
   /// every insert, remove, replace and clear.
   /// </summary>
-  internal class StructTreeItemCollection : PdfOwnedCollection<StructTreeItem>
+  public class StructTreeItemCollection : PdfOwnedCollection<StructTreeItem>
   {
     /// <summary>
     /// A direct collection with no items is omitted from output; an indirect one is still written
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Pdf.Structure
   /// </summary>
   /// <typeparam name="TItem">The type of the exposed items.</typeparam>
   [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-  internal class StructTreeItemCollectionWrapper<TItem> :
+  public class StructTreeItemCollectionWrapper<TItem> :
     System.Collections.Generic.IList<TItem> where TItem : StructTreeItem
   {
     private protected readonly StructTreeItemCollection m_Owner;

@@ -10,7 +10,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 namespace GrapeCity.Documents.Pdf.Structure
 {
   [System.ComponentModel.EditorBrowsable]
-  internal partial class StructTreeRoot : PdfDictWrapper, IStructTreeNode
+  public partial class StructTreeRoot : PdfDictWrapper, IStructTreeNode
   {
     private DocumentCore m_StructParentsOwner;
     private readonly StructTreeItemCollection m_K;

@@ -17,7 +17,7 @@ using DrawingExtensions = GrapeCity.Documents.Drawing.Extensions;
 namespace GrapeCity.Documents.Pdf.Text
 {
 	[EditorBrowsable]
-	internal abstract class Font : PdfDictWrapper
+	public abstract class Font : PdfDictWrapper
 	{
 		private protected const int c_flgToUnicodeParsed = 2;
 

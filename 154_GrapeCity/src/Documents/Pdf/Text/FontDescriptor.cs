@@ -8,7 +8,7 @@ using GrapeCity.Documents.OpenType;
 namespace GrapeCity.Documents.Pdf.Text
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal class FontDescriptor : PdfDictWrapper
+	public class FontDescriptor : PdfDictWrapper
 	{
 		internal FontDescriptor(IPdfDict obj)
 			: base(obj)

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Pdf.Text
     /// Bits of the Flags entry of a font descriptor.
     /// </summary>
     [System.Flags]
-    internal enum FontDescriptorFlags
+    public enum FontDescriptorFlags
     {
         None = 0,
         FixedPitch = 1,

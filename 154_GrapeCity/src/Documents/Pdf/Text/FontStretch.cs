@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Text
     /// <summary>
     /// Font widths of the FontStretch entry of a font descriptor; the member names are the PDF names.
     /// </summary>
-    internal enum FontStretch
+    public enum FontStretch
     {
         UltraCondensed,
         ExtraCondensed,

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Pdf.Text
     /// <summary>
     /// Font weights of the FontWeight entry of a font descriptor (100 to 900).
     /// </summary>
-    internal enum FontWeight
+    public enum FontWeight
     {
         Thin = 100,
         ExtraLight = 200,

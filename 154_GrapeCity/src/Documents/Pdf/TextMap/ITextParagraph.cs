@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace GrapeCity.Documents.Pdf.TextMap
 {
     /// <summary>A paragraph of recognised page text: its runs, text map and page.</summary>
-    internal interface ITextParagraph : IReadOnlyList<ITextLine>
+    public interface ITextParagraph : IReadOnlyList<ITextLine>
     {
         ITextMap TextMap { get; }
 
@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
     }
 
     /// <summary>A run of text with the same attributes in a paragraph.</summary>
-    internal interface ITextRun : IReadOnlyList<ITextRunFragment>
+    public interface ITextRun : IReadOnlyList<ITextRunFragment>
     {
         ITextAttrs Attrs { get; }
 
@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
     }
 
     /// <summary>The part of a run that lies on one line.</summary>
-    internal interface ITextRunFragment : IReadOnlyList<ITextChar>
+    public interface ITextRunFragment : IReadOnlyList<ITextChar>
     {
         ITextLine Line { get; }
 

@@ -3,7 +3,7 @@ using System;
 namespace GrapeCity.Documents.Pdf.TextMap
 {
     // position in a text map: line index and position in line
-    struct MapPos
+    public struct MapPos
     {
         /// <summary>
         /// Line index.

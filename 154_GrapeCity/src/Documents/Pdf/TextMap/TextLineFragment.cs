@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.TextMap
     /// <summary>
     /// The data about the portion of the <see cref="ITextLine"/>.
     /// </summary>
-    struct TextLineFragment : IEquatable<TextLineFragment>
+    public struct TextLineFragment : IEquatable<TextLineFragment>
     {
         /// <summary>
         /// The index of the line.

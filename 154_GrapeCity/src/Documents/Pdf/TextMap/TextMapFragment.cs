@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace GrapeCity.Documents.Pdf.TextMap
 {
-    class TextMapFragment : List<TextLineFragment>
+    public class TextMapFragment : List<TextLineFragment>
     {
         public TextMapFragment()
         {

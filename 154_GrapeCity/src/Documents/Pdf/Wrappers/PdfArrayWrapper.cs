@@ -3,7 +3,7 @@ using GrapeCity.Documents.Pdf.Spec;
 namespace GrapeCity.Documents.Pdf.Wrappers
 {
   [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-  internal abstract class PdfArrayWrapper : PdfWrapper<IPdfArray>, IPdfArray
+  public abstract class PdfArrayWrapper : PdfWrapper<IPdfArray>, IPdfArray
   {
     /// <summary>
     /// Wraps an existing PDF array; the wrapper stores it as given and forwards array members to

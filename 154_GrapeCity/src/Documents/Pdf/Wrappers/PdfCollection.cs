@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.Wrappers
 {
   // Collection is serialized as array
   [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-  internal abstract class PdfCollection<TItem> : Collection<TItem>, IPdfArray, IObservableCollectionEx where TItem : class, IPdfObject
+  public abstract class PdfCollection<TItem> : Collection<TItem>, IPdfArray, IObservableCollectionEx where TItem : class, IPdfObject
   {
     /// <summary>
     /// Exposes the typed collection as an untyped list so it can be read and edited as a PDF array;

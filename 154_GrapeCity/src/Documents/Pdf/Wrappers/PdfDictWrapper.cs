@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Wrappers
   /// <summary>
   /// Wraps an existing PDF dictionary and forwards dictionary members to it.
   /// </summary>
-  internal abstract class PdfDictWrapper : PdfWrapper<IPdfDict>, IPdfDict
+  public abstract class PdfDictWrapper : PdfWrapper<IPdfDict>, IPdfDict
   {
     internal PdfDictWrapper(IPdfDict a) : base(a) { }
 

@@ -5,7 +5,7 @@ using System;
 namespace GrapeCity.Documents.Pdf.Wrappers
 {
   [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-  internal abstract class PdfDynamicWrapper<T> : PdfWrapperBase where T : IPdfObject
+  public abstract class PdfDynamicWrapper<T> : PdfWrapperBase where T : IPdfObject
   {
     /// <summary>
     /// Flags start at 2, so bit 1 of m_PdfFlags is left for the base class.

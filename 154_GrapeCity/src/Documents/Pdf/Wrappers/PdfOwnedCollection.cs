@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Wrappers
   /// Each item has at most one owner; adding an item that already has an owner throws, so it must
   /// be removed from its old collection first.
   /// </summary>
-  internal abstract class PdfOwnedCollection<TItem> : PdfOwnedCollectionBase<TItem>
+  public abstract class PdfOwnedCollection<TItem> : PdfOwnedCollectionBase<TItem>
     where TItem : class, IPdfObject, IOwnedObject
   {
     protected override void ClearItems()

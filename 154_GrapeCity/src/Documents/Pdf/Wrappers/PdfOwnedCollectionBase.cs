@@ -5,7 +5,7 @@ using System;
 using System.Runtime.CompilerServices;
 namespace GrapeCity.Documents.Pdf.Wrappers
 {
-  internal abstract class PdfOwnedCollectionBase<TItem> : PdfCollection<TItem>, IOwnedObject
+  public abstract class PdfOwnedCollectionBase<TItem> : PdfCollection<TItem>, IOwnedObject
     where TItem : class, IPdfObject
   {
     /// <summary>

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Wrappers
   /// <summary>
   /// A plain wrapper that holds a PDF object of type T and returns it without syncing.
   /// </summary>
-  internal abstract class PdfWrapper<T> : PdfWrapperBase where T : IPdfObject
+  public abstract class PdfWrapper<T> : PdfWrapperBase where T : IPdfObject
   {
     private protected T m_PdfObject;
 

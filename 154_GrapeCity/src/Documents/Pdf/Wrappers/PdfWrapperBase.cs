@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Wrappers
     /// <summary>
     /// Wraps an IPdfObject and forwards the IPdfObject interface members to it.
     /// </summary>
-    internal abstract class PdfWrapperBase : IPdfObject
+    public abstract class PdfWrapperBase : IPdfObject
     {
         /// <summary>
         /// Derived classes define further flag bits starting above c_flgMax.

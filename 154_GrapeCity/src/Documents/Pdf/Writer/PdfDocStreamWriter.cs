@@ -12,7 +12,7 @@ using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Pdf.Writer
 {
-    internal class PdfDocStreamWriter : PdfStreamWriterBase
+    public class PdfDocStreamWriter : PdfStreamWriterBase
     {
         internal const int MaxBufferSize = 8191;
 

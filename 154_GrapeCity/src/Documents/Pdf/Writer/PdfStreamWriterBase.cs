@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf.Writer
     /// separating space. Each public Write* method calls WriteDelim first and sets NeedDelimiter
     /// afterwards, so tokens written in a row never run together.
     /// </summary>
-    internal abstract class PdfStreamWriterBase
+    public abstract class PdfStreamWriterBase
     {
         #region Fields
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
     /// Represents an ICC profile stream in a PDF document, which is part of an ICCBased color space.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class ICCProfile : PdfDictWrapper
+    public class ICCProfile : PdfDictWrapper
     {
         private ICCProfile(PdfStreamObjectBase obj)
             : base(obj)

@@ -8,7 +8,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Graphics.Images
 {
-    internal abstract class PdfImageBase : PdfDictWrapper, IPdfImage
+    public abstract class PdfImageBase : PdfDictWrapper, IPdfImage
     {
         #region impl
         

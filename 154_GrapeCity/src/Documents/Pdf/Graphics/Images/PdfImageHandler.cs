@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
     /// indirect object is written, so the dictionary kept here holds just the entries that do not
     /// depend on the chosen encoding.
     /// </summary>
-    internal class PdfImageHandler : PdfImageObjectBase
+    public class PdfImageHandler : PdfImageObjectBase
     {
         PdfImageHandlerCollection _collection;
         GrapeCity.Documents.Drawing.IImage _drawingImage;

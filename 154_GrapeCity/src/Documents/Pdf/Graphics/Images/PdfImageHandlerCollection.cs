@@ -3,7 +3,7 @@ using GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.Documents.Pdf.Graphics.Images
 {
-    internal class PdfImageHandlerCollection : KeyedCollection<IImage, PdfImageHandler>
+    public class PdfImageHandlerCollection : KeyedCollection<IImage, PdfImageHandler>
     {
         private EldeRaDocument m_doc;
         

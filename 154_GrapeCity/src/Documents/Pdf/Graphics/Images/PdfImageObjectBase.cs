@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
     /// Shared base for image XObjects, exposing the structure-tree parent key and associated files
     /// of the image dictionary.
     /// </summary>
-    internal abstract class PdfImageObjectBase : PdfImageBase, IXObject, IPdfDict, IContentItem
+    public abstract class PdfImageObjectBase : PdfImageBase, IXObject, IPdfDict, IContentItem
     {
         public abstract EldeRaDocument Doc { get;  }
 

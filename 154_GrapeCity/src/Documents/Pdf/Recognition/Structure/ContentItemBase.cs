@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Structure
   /// Leaf of the structure tree that points at content on a page; the concrete kind follows from
   /// the link type.
   /// </summary>
-  internal abstract class ContentItemBase : LogicalStructureItem
+  public abstract class ContentItemBase : LogicalStructureItem
   {
     private protected Element m_Element;
     private protected ContentItemLink m_ContentItemLink;

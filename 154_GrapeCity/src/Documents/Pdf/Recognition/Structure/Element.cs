@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Structure
   /// Node of the recognized structure tree. Items keeps child elements and content items mixed, in
   /// their source order.
   /// </summary>
-  internal class Element : LogicalStructureItem, ILogicalStructureNode
+  public class Element : LogicalStructureItem, ILogicalStructureNode
   {
     private ILogicalStructureNode m_Parent;
     private List<LogicalStructureItem> m_Items;

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Structure
   /// Root of the recognized tree; it holds the top-level elements and the page settings used during
   /// recognition.
   /// </summary>
-  internal class LogicalStructure : ILogicalStructureNode
+  public class LogicalStructure : ILogicalStructureNode
   {
     List<Element> m_Items = new List<Element>();
 

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.Structure
   /// <summary>
   /// Base for tree nodes; keeps the underlying struct tree item.
   /// </summary>
-  internal abstract class LogicalStructureItem
+  public abstract class LogicalStructureItem
   {
     private protected StructTreeItem m_StructureItem;
   }

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Text.CMap
     /// <summary>
     /// Defines CMap tables.
     /// </summary>
-    internal abstract class CMapTable
+    public abstract class CMapTable
     {
         /// <summary>
         /// Codes are at most four bytes long, which is why they are held in a uint.
