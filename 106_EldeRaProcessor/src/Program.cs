@@ -74,7 +74,7 @@ namespace EldeRaProcessor
                         FindTextParams findParams = new FindTextParams(inputPatter+"(.*?)"+inputPatter,false,false,72.0f,72.0f,false,true);
                         // The marker goes into the pattern as given, around a lazy "(.*?)", so
                         // each marker pair is matched separately.
-                        pdfDoc.DeleteText(findParams, TextMap.DeleteTextMode.Standard, null);
+                        pdfDoc.DeleteText(findParams, GrapeCity.Documents.Pdf.TextMap.DeleteTextMode.Standard, null);
                         pdfDoc.Save(transformedFile);
                     }
                 }

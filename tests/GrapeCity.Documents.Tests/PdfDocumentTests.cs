@@ -29,5 +29,31 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1, loaded.Pages.Count);
             Assert.Contains("Hello from the PDF library", loaded.Pages[0].GetText());
         }
+
+        // Job (as program 106 runs it): every marker-delimited run is deleted from a loaded PDF.
+        [Fact]
+        public void DeleteMarkedText()
+        {
+            var doc = new EldeRaDocument();
+            doc.Pages.Add().Graphics.DrawString("Keep this ##secret## and this", Font.FromFile(FontFile), 14, Color.Black, new PointF(72, 72));
+            var ms = new MemoryStream();
+            doc.Save(ms);
+            ms.Position = 0;
+            var loaded = new EldeRaDocument();
+            loaded.Load(ms);
+
+            var find = new FindTextParams("##(.*?)##", false, false, 72f, 72f, false, true);
+            loaded.DeleteText(find, GrapeCity.Documents.Pdf.TextMap.DeleteTextMode.Standard, null);
+            var saved = new MemoryStream();
+            loaded.Save(saved);
+            saved.Position = 0;
+            var result = new EldeRaDocument();
+            result.Load(saved);
+
+            string text = result.Pages[0].GetText();
+            Assert.Contains("Keep this", text);
+            Assert.Contains("and this", text);
+            Assert.DoesNotContain("secret", text);
+        }
     }
 }

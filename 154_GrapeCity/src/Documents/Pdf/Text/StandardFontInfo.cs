@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf.Text
         internal GrapeCity.Documents.Text.Font c => Font;
 
         /// <summary>The font's outline tables.</summary>
-        internal FontTables d => tables ?? (tables = Font.CreateFontTables(new[] { TableTag.glyf, TableTag.loca, TableTag.head }));
+        internal FontTables d => tables ?? (tables = Font.CreateFontTables(new[] { TableTag.glyf, TableTag.loca, TableTag.head, TableTag.maxp, TableTag.hhea, TableTag.hmtx, TableTag.post, TableTag.cmap }));
 
         /// <summary>The font program to embed: none is available for the standard fonts here.</summary>
         public StandardFontMetrics NameVersion => null;
