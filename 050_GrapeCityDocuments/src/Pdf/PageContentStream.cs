@@ -14,9 +14,13 @@ namespace GrapeCity.Documents.Pdf
     /// A content stream of a page. A stream read from a file, or already written by a sequential
     /// save, is sealed: the page draws into a new stream after it. Written from its callers.
     /// </summary>
-    internal class PageContentStream : ContentStream
+    public class PageContentStream : ContentStream, GrapeCity.Documents.Common.IOwnedObject
     {
         private EldeRaDocument m_Doc;
+        private object m_Owner;
+
+        /// <summary>The page whose content collection holds the stream.</summary>
+        object GrapeCity.Documents.Common.IOwnedObject.Owner { get => m_Owner; set => m_Owner = value; }
         private bool m_Sealed;
 
         internal PageContentStream(EldeRaDocument doc, IPdfDict dict) : base(dict)
@@ -95,7 +99,7 @@ namespace GrapeCity.Documents.Pdf
     }
 
     /// <summary>The page's content streams (/Contents: one stream or an array of them).</summary>
-    internal class PageContentStreamCollection : PdfOwnedCollectionBase<PageContentStream>
+    public class PageContentStreamCollection : PdfOwnedCollectionBase<PageContentStream>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static PageContentStreamCollection LoadFromObject(EldeRaDocument doc, IPdfObject obj, Page page, bool async)
@@ -125,7 +129,7 @@ namespace GrapeCity.Documents.Pdf
     }
 
     /// <summary>The article beads on a page (/B).</summary>
-    internal class PageArticleBeadCollection : PdfOwnedCollectionBase<ArticleBead>
+    public class PageArticleBeadCollection : PdfOwnedCollectionBase<ArticleBead>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static PageArticleBeadCollection LoadFromObject(EldeRaDocument doc, IPdfObject obj, Page page, bool async)
