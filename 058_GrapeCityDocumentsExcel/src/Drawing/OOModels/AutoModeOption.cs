@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     #region Constructor
     public AutoModeOption()
     {
-      mode = ValueSourceType.Automatic2;
+      mode = ValueSourceType.auto;
     }
     #endregion
 
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     /// <summary>
     /// The attribute value must match the constructor default.
     /// </summary>
-    [DefaultValue(ValueSourceType.Automatic2)]
+    [DefaultValue(ValueSourceType.auto)]
     public ValueSourceType Mode
     {
       get { return mode; }

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     #region Constructor
     public FillAreaOption()
     {
-      area = SizeTarget.Area2;
+      area = SizeTarget.area;
     }
     #endregion
 
@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     /// <summary>
     /// Keep this attribute in sync with the default set in the constructor.
     /// </summary>
-    [DefaultValue(SizeTarget.Area2)]
+    [DefaultValue(SizeTarget.area)]
     public SizeTarget Area
     {
       get { return area; }

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 	{
 		private byte[] bytes;
 
-		private BlobType format = BlobType.png;
+		private ImageFileFormat format = ImageFileFormat.png;
 
 		public byte[] Bytes
 		{
@@ -22,8 +22,8 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 			}
 		}
 
-		[System.ComponentModel.DefaultValue(BlobType.png)]
-		public BlobType Format
+		[System.ComponentModel.DefaultValue(ImageFileFormat.png)]
+		public ImageFileFormat Format
 		{
 			get
 			{

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
 
     public ResizeModeOption()
     {
-      mode = ErrorBarDirection2.Both2;
+      mode = ErrorBarDirection2.both;
     }
 
     #endregion
@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     /// <summary>
     /// Keep this attribute equal to the constructor default.
     /// </summary>
-    [DefaultValue(ErrorBarDirection2.Both2)]
+    [DefaultValue(ErrorBarDirection2.both)]
     public ErrorBarDirection2 Mode
     {
       get { return mode; }
