@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Excel.Reader
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.TextFrame
             {
                 Id = GrapeCity.Documents.Excel.AutoIo.IntegerValue.ToUIntOrZero(a.Text),
-                Placement = a.Name == null ? Drawing.OOModels.fhp.bestFit : GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.fhp>(a.Name).Value,
+                Placement = a.Name == null ? Drawing.OOModels.DataLabelPosition2.bestFit : GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelPosition2>(a.Name).Value,
                 Info = this.ConvertFlaggedText(a.Label),
                 Content = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Layout = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),
@@ -559,7 +559,7 @@ namespace GrapeCity.Documents.Excel.Reader
 
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.TextDocument
             {
-                Placement = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.fhp.bestFit),
+                Placement = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.DataLabelPosition2.bestFit),
                 Info = this.ConvertFlaggedText(a.Label),
                 Content = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Layout = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),

@@ -3,7 +3,6 @@ using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
-using GrapeCity.Documents.Excel.OpenXmlFormat;
 using GrapeCity.Documents.Excel.Serialization;
 using GrapeCity.Documents.Excel.Utility;
 using GrapeCity.Documents.ExcelTemplate.Utility;

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     #region Constructor
     public BoxShapeOption()
     {
-      shape = Bar3DShape.Box2;
+      shape = Bar3DShape.box;
     }
     #endregion
 

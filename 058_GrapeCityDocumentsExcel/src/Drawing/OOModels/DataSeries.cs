@@ -89,8 +89,8 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     /// </summary>
     public DataSeries()
     {
-      arrowType = DataLabelAnchor.Top;
-      alignment = ScaleAnchor.Center;
+      arrowType = DataLabelAnchor.t;
+      alignment = ScaleAnchor.ctr;
     }
 
     public DataLabelAnchor ArrowType

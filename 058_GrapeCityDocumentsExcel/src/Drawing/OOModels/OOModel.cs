@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Media;
 using GrapeCity.Documents.Drawing;
-using GrapeCity.Documents.Excel.OpenXmlFormat;
 
 namespace GrapeCity.Documents.Excel.Drawing.OOModels
 

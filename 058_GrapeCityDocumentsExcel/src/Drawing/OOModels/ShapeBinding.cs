@@ -517,7 +517,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             set { this.value = value; }
         }
 		public FormatRef() {
-			this.Value = LegendLayoutPosition.Right;
+			this.Value = LegendLayoutPosition.r;
 		}
 		/// <summary>
 		/// Lets a bare LegendLayoutPosition be assigned where a FormatRef is expected; each
@@ -627,13 +627,13 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
         /// Field initialisers set these defaults: Quality starts at Right and Mode at Center, not
         /// at the enums' zero values.
         /// </summary>
-        private DataLabelAnchor quality = DataLabelAnchor.Right;
+        private DataLabelAnchor quality = DataLabelAnchor.r;
         public DataLabelAnchor Quality
         {
             get { return quality; }
             set { quality = value; }
         }
-        private ScaleAnchor mode = ScaleAnchor.Center;
+        private ScaleAnchor mode = ScaleAnchor.ctr;
         public ScaleAnchor Mode
         {
             get { return mode; }

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             ShapeEffect model = (ShapeEffect)base.MemberwiseClone();
             if (this.effectBase != null)
             {
-                model.effectBase = this.effectBase.Clone();
+                model.effectBase = this.effectBase.DeepClone();
             }
             if (this.effectBody != null)
             {

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             ShapeLine model = (ShapeLine)base.MemberwiseClone();
             if (this.line != null)
             {
-                model.line = this.line.Clone();
+                model.line = this.line.DeepClone();
             }
             if (this.lineBody != null)
             {

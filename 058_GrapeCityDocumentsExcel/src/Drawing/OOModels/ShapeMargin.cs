@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             ShapeMargin model = (ShapeMargin)base.MemberwiseClone();
             if (this.margin != null)
             {
-                model.margin = this.margin.Clone();
+                model.margin = this.margin.DeepClone();
             }
             if (this.marginData != null)
             {

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             ShapeTextBox model = (ShapeTextBox)base.MemberwiseClone();
             if (this.textBox != null)
             {
-                model.textBox = this.textBox.Clone();
+                model.textBox = this.textBox.DeepClone();
             }
             if (this.textBoxBody != null)
             {

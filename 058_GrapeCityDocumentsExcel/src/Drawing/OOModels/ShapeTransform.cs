@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             ShapeTransform model = (ShapeTransform)base.MemberwiseClone();
             if (this.transform != null)
             {
-                model.transform = this.transform.Clone();
+                model.transform = this.transform.DeepClone();
             }
             if (this.transformData != null)
             {

@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     private System.Collections.Generic.List<global::GrapeCity.Documents.Excel.Drawing.OOModels.TextFrame> frames;
     private System.Collections.Generic.List<global::GrapeCity.Documents.Excel.Drawing.OOModels.ShapeIdValue> ids;
     private ExtensionList box;
-    private global::PlaceKind placement;
+    private DataLabelPosition2 placement;
     private bool locked;
 
     public TextDocument()
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
       set => box = value;
     }
 
-    public global::PlaceKind Placement
+    public DataLabelPosition2 Placement
     {
       get => placement;
       set => placement = value;

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
     private string name;
     private System.Collections.Generic.List<global::GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry> items;
     private uint id;
-    private global::PlaceKind placement;
+    private DataLabelPosition2 placement;
     private bool locked;
 
     public TextFrame() => items = new System.Collections.Generic.List<global::GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionEntry>();
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
       set => id = value;
     }
 
-    public global::PlaceKind Placement
+    public DataLabelPosition2 Placement
     {
       get => placement;
       set => placement = value;

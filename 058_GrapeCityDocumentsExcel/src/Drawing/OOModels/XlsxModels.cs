@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
         {
             // DefaultKind starts at the same value named in its DefaultValue attribute, so a new
             // object and a serializer that skips default values agree.
-            _defaultKind = HierarchyLayout.Default2;
+            _defaultKind = HierarchyLayout.sib;
         }
 
         public ShapeObject Clone()
@@ -753,10 +753,10 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
         }
 
         /// <summary>
-        /// The attribute lets code that reads DefaultValue treat Default2 as the unset state. It
+        /// The attribute lets code that reads DefaultValue treat sib as the unset state. It
         /// matches the value the constructor assigns.
         /// </summary>
-        [DefaultValue(HierarchyLayout.Default2)]
+        [DefaultValue(HierarchyLayout.sib)]
         public HierarchyLayout DefaultKind
         {
             get

@@ -1228,7 +1228,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
         public ChartOptions3()
         {
             // ColorMode starts at Color2, the value named in its DefaultValue attribute.
-            _colorMode = ColorMode.Color2;
+            _colorMode = ColorMode.clr;
         }
 
         public ChartOptions3 Clone()
@@ -1454,7 +1454,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             }
         }
 
-        [DefaultValue(ColorMode.Color2)]
+        [DefaultValue(ColorMode.clr)]
         public ColorMode ColorMode
         {
             get
