@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             InitText();
         }
 
-        public override void Apply(AnchoredShape shapeEx, ModelContext context)
+        public override void Apply(AnchoredShape shapeEx, WorkbookContext3 context)
         {
             base.Apply(shapeEx, context);
 
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             OnLoadComplete();
         }
 
-        public override AnchoredShape Create(ModelContext context, bool geomSave = true)
+        public override AnchoredShape Create(WorkbookContext3 context, bool geomSave = true)
         {
             AnchoredShape returnValue = base.Create(context, geomSave);
             returnValue.Definition = CreateModelExtras(context, geomSave) as ShapeDefinition;
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
 
-        internal override void ApplyModelExtras(ShapeBase3 from, ModelContext context)
+        internal override void ApplyModelExtras(ShapeBase3 from, WorkbookContext3 context)
         {
             if (from == null)
             {
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ApplyTextBody(definition.ExtraData, definition.AltText, context);
         }
 
-        internal override ShapeBase3 CreateModelExtras(ModelContext context, bool geomSave = true)
+        internal override ShapeBase3 CreateModelExtras(WorkbookContext3 context, bool geomSave = true)
         {
             ShapeDefinition definition = null;
             if (extension != null)
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return definition;
         }
 
-        private void ApplyTextBody(ShapeContainer bodyPr, string formula, ModelContext context)
+        private void ApplyTextBody(ShapeContainer bodyPr, string formula, WorkbookContext3 context)
         {
             if (bodyPr == null)
             {
@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private ShapeContainer CreateTextBody(ShapeContainer body, ModelContext context, bool geomSave = true)
+        private ShapeContainer CreateTextBody(ShapeContainer body, WorkbookContext3 context, bool geomSave = true)
         {
             // Without a text frame format no text body is written, and the caller stores null.
             if (TextFrameFormat == null)

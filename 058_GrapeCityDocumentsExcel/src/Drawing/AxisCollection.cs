@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             return default(uint?);
         }
-        public void ApplyCategoryAxes(ObjectContainer container, ModelContext context)
+        public void ApplyCategoryAxes(ObjectContainer container, WorkbookContext3 context)
         {
             List<SeriesFormatDetail> list = this.GetCategoryModels(container.Links);
             List<SeriesFormatDetail> list2 = this.GetValueModels(container.Links);
@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
         }
-        public void ApplyAxes(ObjectContainer container, ModelContext context)
+        public void ApplyAxes(ObjectContainer container, WorkbookContext3 context)
         {
             this.ApplyAxisGroup(container, AxisGroup.Primary, context);
             this.ApplyAxisGroup(container, AxisGroup.Secondary, context);
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
         }
-        internal void ApplyAxisGroup(ObjectContainer container, AxisGroup group, ModelContext context)
+        internal void ApplyAxisGroup(ObjectContainer container, AxisGroup group, WorkbookContext3 context)
         {
             List<int> axisIds = ChartTypeHelper.GetAxisIdsForGroup(container, group);
             List<int> seriesIds = ChartTypeHelper.GetSeriesIds(container);

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Needs a model that is not null, since model.Settings is read straight away.
         /// </summary>
-        public void Apply(EntryList model, ModelContext context)
+        public void Apply(EntryList model, WorkbookContext3 context)
         {
             this.savedModel = model;
             this.ApplyFormat(model.Settings, context);
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// With styles set to true the stored model is changed in place; with false it is cloned
         /// first.
         /// </summary>
-        public EntryList Create(ModelContext context, bool styles = true)
+        public EntryList Create(WorkbookContext3 context, bool styles = true)
         {
             EntryList model = null;
             if(this.savedModel != null)

@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         public bool IsVisible => Extension.HasRuns;
         public ChartAxis Axis => axis;
-        public void Apply(AxisNumberFormatState model, ModelContext context)
+        public void Apply(AxisNumberFormatState model, WorkbookContext3 context)
         {
             // The old frame is dropped before the new settings are applied, so nothing from
             // earlier loads carries over.
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Writes the resolved code, which is never empty ("General" at the least).
         /// CaptureCachedState writes the raw stored code instead, which may be null.
         /// </summary>
-        public AxisNumberFormatState Create(ModelContext context, bool styles = true)
+        public AxisNumberFormatState Create(WorkbookContext3 context, bool styles = true)
         {
             ShapeContainer settings = this.Extension.Create(context, styles).Font;
             FlaggedText numberFormat = new FlaggedText();
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             state.NumberFormat = numberFormat;
             return state;
         }
-        public AxisNumberFormatState CaptureCachedState(ModelContext context, bool styles = true)
+        public AxisNumberFormatState CaptureCachedState(WorkbookContext3 context, bool styles = true)
         {
             ShapeContainer settings = this.Extension.Create(context, styles).Font;
             FlaggedText numberFormat = new FlaggedText();

@@ -1616,7 +1616,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public SeriesFormatDetail ModelAxis => modelAxis;
 
-    public void Apply(SeriesFormatDetail a, ModelContext b)
+    public void Apply(SeriesFormatDetail a, WorkbookContext3 b)
     {
       {
         // Updates are suspended while the model is applied, so the property setters do not trigger
@@ -1655,7 +1655,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       this.Chart.ResumeUpdates(null, null, null);
     }
 
-    public SeriesFormatDetail Create(ModelContext a, bool b = true)
+    public SeriesFormatDetail Create(WorkbookContext3 a, bool b = true)
     {
       SeriesFormatDetail axisObj = null;
       switch (axisType)
@@ -1695,7 +1695,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return axisObj;
     }
 
-    public void ApplyAxisData(ShapeModel a, ModelContext b)
+    public void ApplyAxisData(ShapeModel a, WorkbookContext3 b)
     {
       this.Chart.SuspendUpdates();
 
@@ -1775,7 +1775,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       this.Chart.ResumeUpdates(null, null, null);
     }
 
-    public SeriesFormatDetail BuildAxisData(AxisType a, bool cloneIsTrue, ModelContext b, bool c = true)
+    public SeriesFormatDetail BuildAxisData(AxisType a, bool cloneIsTrue, WorkbookContext3 b, bool c = true)
     {
       var layout = new ShapeModel();
 
@@ -1867,7 +1867,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return layout;
     }
 
-    private SeriesDetailExtended CreateCategoryModel(ModelContext a, bool b = true)
+    private SeriesDetailExtended CreateCategoryModel(WorkbookContext3 a, bool b = true)
     {
       SeriesDetailExtended catObj = null;
       if (modelAxis != null && modelAxis is SeriesDetailExtended)
@@ -1899,7 +1899,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return catObj;
     }
 
-    private void ApplyCategoryModel(SeriesDetailExtended a, ModelContext b)
+    private void ApplyCategoryModel(SeriesDetailExtended a, WorkbookContext3 b)
     {
       // Loading always puts the axis in category-scale mode. The condition only limits when it is
       // reapplied.
@@ -1936,7 +1936,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    private ChartBinding CreateValueModel(ModelContext a, bool cloneIsTrue = true)
+    private ChartBinding CreateValueModel(WorkbookContext3 a, bool cloneIsTrue = true)
     {
       ChartBinding valObj = null;
       if (modelAxis != null && modelAxis is ChartBinding)
@@ -1968,7 +1968,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return valObj;
     }
 
-    private void ApplyValueModel(ChartBinding a, ModelContext b)
+    private void ApplyValueModel(ChartBinding a, WorkbookContext3 b)
     {
       this.LoadBaseModel(a, b);
       if (a.Label != null)
@@ -1994,7 +1994,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       displayUnitLabel.Apply(a.Format, b);
     }
 
-    private ShapeBinding CreateTimeModel(ModelContext a, bool cloneIsTrue = true)
+    private ShapeBinding CreateTimeModel(WorkbookContext3 a, bool cloneIsTrue = true)
     {
       ShapeBinding dateObj = null;
       if (modelAxis != null && modelAxis is ShapeBinding)
@@ -2030,7 +2030,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return dateObj;
     }
 
-    private void ApplyTimeModel(ShapeBinding a, ModelContext b)
+    private void ApplyTimeModel(ShapeBinding a, WorkbookContext3 b)
     {
       // Loading a date model always puts the axis in time-scale mode.
       if (a.Owner == null || !a.Owner.Value || this.EffectiveCategoryType != CategoryType.TimeScale)
@@ -2087,7 +2087,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    private ConnectorBinding CreateSeriesModel(ModelContext a, bool cloneIsTrue = true)
+    private ConnectorBinding CreateSeriesModel(WorkbookContext3 a, bool cloneIsTrue = true)
     {
       ConnectorBinding seriesObj = null;
       if (modelAxis != null)
@@ -2115,7 +2115,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return seriesObj;
     }
 
-    void ApplySeriesModel(ConnectorBinding a, ModelContext b)
+    void ApplySeriesModel(ConnectorBinding a, WorkbookContext3 b)
     {
       this.LoadBaseModel(a, b);
       if (a.Source != null)
@@ -2136,7 +2136,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     #region OOM Mapping
 
-    void FillBaseModel(SeriesFormatDetail a, ModelContext b, bool cloneIsTrue = true)
+    void FillBaseModel(SeriesFormatDetail a, WorkbookContext3 b, bool cloneIsTrue = true)
     {
       // The axis id is kept across saves when cloneIsTrue is set. Otherwise a fresh id is
       // generated that is unique among the sibling axes.
@@ -2194,7 +2194,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    void LoadBaseModel(SeriesFormatDetail a, ModelContext b)
+    void LoadBaseModel(SeriesFormatDetail a, WorkbookContext3 b)
     {
       if (a.Text != null)
       {

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       set { useDefault = value; }
     }
 
-      public void Apply(ElementSettings source, ModelContext modelContext)
+      public void Apply(ElementSettings source, WorkbookContext3 modelContext)
     {
       // The source is kept even when it is null, so a later Create starts again from an empty
       // ElementSettings.
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public ElementSettings Create(ModelContext modelContext, bool reuse = true)
+    public ElementSettings Create(WorkbookContext3 modelContext, bool reuse = true)
     {
       ElementSettings result = null;
       // With reuse the stored settings object is updated in place and returned; otherwise a deep

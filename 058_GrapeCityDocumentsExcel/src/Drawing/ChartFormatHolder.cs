@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Null options release the format; otherwise the format is created if needed and then
         /// filled from the options.
         /// </summary>
-        protected void ApplyFormat(ChartOptions3 options, ModelContext context)
+        protected void ApplyFormat(ChartOptions3 options, WorkbookContext3 context)
         {
             if (options != null)
             {
@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Returns null when no format was ever created, so nothing is written out.
         /// </summary>
-        protected ChartOptions3 ExtractFormat(ModelContext context, bool reuse = true)
+        protected ChartOptions3 ExtractFormat(WorkbookContext3 context, bool reuse = true)
         {
             if (format == null)
                 return null;

@@ -796,7 +796,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Reads this group's settings from the saved model, picking the element that belongs to
         /// this group type and axis group. Group types not listed here keep their defaults.
         /// </summary>
-        internal void LoadFromModel(ObjectContainer model, ModelContext context)
+        internal void LoadFromModel(ObjectContainer model, WorkbookContext3 context)
         {
             switch (_chartGroupType)
             {
@@ -855,7 +855,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        void ConvertFromFormatBarDataToChartGroup(ObjectContainer model, bool isBarChart, ModelContext context)
+        void ConvertFromFormatBarDataToChartGroup(ObjectContainer model, bool isBarChart, WorkbookContext3 context)
         {
             List<PlotAreaElement> bars = PickBarChartGroups(model, _axisGroup, isBarChart);
             if (bars.Count > 0)
@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return result;
         }
 
-        void ConvertFromFormatLineDataToChartGroup(ObjectContainer model, ModelContext context)
+        void ConvertFromFormatLineDataToChartGroup(ObjectContainer model, WorkbookContext3 context)
         {
             List<ChartAxisElement> lines = PickFormatChartGroupFromFormatModelChartGroups<ChartAxisElement>(model, _axisGroup);
             if (lines.Count > 0)
@@ -933,7 +933,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        void ConvertFromFormatLine(ChartElement element, ModelContext context)
+        void ConvertFromFormatLine(ChartElement element, WorkbookContext3 context)
         {
             if (element.Offset != null && element.Offset.HasValue)
                 _varyColorsByPoint = element.Offset.Value;
@@ -946,7 +946,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 HasDropLines = false;
         }
 
-        void ConvertFromFormatStockDataToChartGroup(ObjectContainer model, ModelContext context)
+        void ConvertFromFormatStockDataToChartGroup(ObjectContainer model, WorkbookContext3 context)
         {
             List<LegendElement> formatStocks = PickFormatChartGroupFromFormatModelChartGroups<LegendElement>(model, _axisGroup);
             if (formatStocks.Count > 0)
@@ -1054,7 +1054,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 ConvertFromFormatPie(pie);
         }
 
-        void ConvertFromFormatPieDataToChartGroup(ObjectContainer model, ModelContext context)
+        void ConvertFromFormatPieDataToChartGroup(ObjectContainer model, WorkbookContext3 context)
         {
             SeriesDetailElement pie = null;
             if (_axisGroup == AxisGroup.Primary)
@@ -1171,7 +1171,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        void ConvertFromFormatAreaDataToChartGroup(ObjectContainer model, ModelContext context)
+        void ConvertFromFormatAreaDataToChartGroup(ObjectContainer model, WorkbookContext3 context)
         {
             List<ShapeGroupWide> areas = PickFormatChartGroupFromFormatModelChartGroups<ShapeGroupWide>(model, _axisGroup);
             if (areas.Count > 0)
@@ -1181,7 +1181,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        void ConvertFromFormatArea(ShapeGroupElement area, ModelContext context)
+        void ConvertFromFormatArea(ShapeGroupElement area, WorkbookContext3 context)
         {
             if (area.Text != null)
                 _varyColorsByPoint = area.Text.Value;
@@ -1194,7 +1194,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 HasDropLines = false;
         }
 
-        void ConvertFromFormatArea3DDataToChartGroup(ObjectContainer model, ModelContext context)
+        void ConvertFromFormatArea3DDataToChartGroup(ObjectContainer model, WorkbookContext3 context)
         {
             if (model.Hyperlink != null)
             {
@@ -1218,7 +1218,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        void ConvertFromFormat3DChartDataToChartGroup(ObjectContainer model, ModelContext context)
+        void ConvertFromFormat3DChartDataToChartGroup(ObjectContainer model, WorkbookContext3 context)
         {
             if (model.Table != null)
             {

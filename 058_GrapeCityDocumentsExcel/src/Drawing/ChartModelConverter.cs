@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Loads chart state from a model. The model is kept so that a later Create can reuse or
         /// clone it. Series are loaded before axes and format.
         /// </summary>
-        public void Apply(OOModels.ObjectContainer model, ModelContext context)
+        public void Apply(OOModels.ObjectContainer model, WorkbookContext3 context)
         {
             this.loadedModel = model;
             this.chart.SeriesCollection.LoadFromModel(model, context);
@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Axes are listed as primary category, primary value, secondary category, secondary value,
         /// skipping any that are null. Primary axes are built with true and secondary with false.
         /// </summary>
-        private List<OOModels.SeriesFormatDetail> BuildAxisList(ChartAxis primaryCategory, ChartAxis primaryValue, ChartAxis secondaryCategory, ChartAxis secondaryValue, ModelContext context, bool reuseModel = true)
+        private List<OOModels.SeriesFormatDetail> BuildAxisList(ChartAxis primaryCategory, ChartAxis primaryValue, ChartAxis secondaryCategory, ChartAxis secondaryValue, WorkbookContext3 context, bool reuseModel = true)
         {
             List<OOModels.SeriesFormatDetail> axes = new List<OOModels.SeriesFormatDetail>();
             if (primaryCategory != null)
@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Creates one shape per series in collection order. Results that are not ShapeData are
         /// added as null entries.
         /// </summary>
-        private List<OOModels.ShapeData> BuildSeriesShapes(ModelContext context, bool reuseModel = true)
+        private List<OOModels.ShapeData> BuildSeriesShapes(WorkbookContext3 context, bool reuseModel = true)
         {
             List<OOModels.ShapeData> shapes = new List<OOModels.ShapeData>();
             List<ChartSeries> seriesItems = this.SeriesCollection.SeriesItems;
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// instance is mutated and returned. With reuseModel false, a clone of it is used instead.
         /// Without a loaded model, a new container is created.
         /// </summary>
-        public OOModels.ObjectContainer Create(ModelContext context, bool reuseModel = true)
+        public OOModels.ObjectContainer Create(WorkbookContext3 context, bool reuseModel = true)
         {
             ChartType chartType = this.chart.ChartKind;
             bool isExtended = ChartTypeHelper.IsExtendedChartType(chartType);
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (isExtended == false)
             {
                 ChartType builtType = chartType;
-                ModelContext builtContext = context;
+                WorkbookContext3 builtContext = context;
                 OOModels.ObjectContainer built = this.BuildChartModel(builtType, builtContext, default(AxisGroup?), true, reuseModel, -1);
                 // If BuildChartModel returns null, which a combo chart with no visible series can
                 // do, the container is returned without copying the built parts or resetting
@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return result;
         }
 
-        private OOModels.ObjectContainer BuildChartModel(ChartType chartType, ModelContext context, AxisGroup? axisGroup = null, bool includeAxes = true, bool reuseModel = true, int plotOrder = -1)
+        private OOModels.ObjectContainer BuildChartModel(ChartType chartType, WorkbookContext3 context, AxisGroup? axisGroup = null, bool includeAxes = true, bool reuseModel = true, int plotOrder = -1)
         {
             OOModels.ObjectContainer result = new OOModels.ObjectContainer();
             bool buildPrimary = axisGroup == null || axisGroup == AxisGroup.Primary;
@@ -479,7 +479,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return result;
         }
 
-        private OOModels.ChartGroupBase BuildGroupForType(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartGroupBase BuildGroupForType(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.ChartGroupBase result = null;
             switch (chartType)
@@ -618,7 +618,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// are appended to the primary one. When only one exists, that one is returned. When
         /// neither exists, the result is null.
         /// </summary>
-        private OOModels.ObjectContainer BuildComboModel(ModelContext context, bool reuseModel = true)
+        private OOModels.ObjectContainer BuildComboModel(WorkbookContext3 context, bool reuseModel = true)
         {
             var primaryModel = this.BuildComboModelForAxis(AxisGroup.Primary, context, reuseModel);
             var secondaryModel = this.BuildComboModelForAxis(AxisGroup.Secondary, context, reuseModel);
@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Builds and merges the partial models for one axis group. The first non-pie model gets
         /// axes and acts as the main model; all later models are built without axes.
         /// </summary>
-        private OOModels.ObjectContainer BuildComboModelForAxis(AxisGroup axisGroup, ModelContext context, bool reuseModel)
+        private OOModels.ObjectContainer BuildComboModelForAxis(AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel)
         {
             List<ChartType> chartTypes = new List<ChartType>();
             var visibleSeries = this.SeriesCollection.GetVisibleSeries(false, axisGroup);
@@ -1027,7 +1027,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Creates the axis models for one axis group, appends them to model.Links, and returns
         /// their ids in category, value, series order.
         /// </summary>
-        private List<OOModels.IntValue> BuildAxes(OOModels.ObjectContainer model, ChartAxis categoryAxis, ChartAxis valueAxis, ModelContext context, ChartAxis seriesAxis = null, bool reuseModel = true)
+        private List<OOModels.IntValue> BuildAxes(OOModels.ObjectContainer model, ChartAxis categoryAxis, ChartAxis valueAxis, WorkbookContext3 context, ChartAxis seriesAxis = null, bool reuseModel = true)
         {
             OOModels.SeriesFormatDetail categoryData = null;
             OOModels.SeriesFormatDetail valueData = null;
@@ -1117,7 +1117,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// 2D bar groups take GapWidth from the chart itself. Other bar groups take Overlap and
         /// optional series lines from the matching ChartGroup.
         /// </summary>
-        private OOModels.ChartAreaElement BuildBarGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartAreaElement BuildBarGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             if (ChartTypeHelper.Is2DType(chartType))
             {
@@ -1152,7 +1152,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Creates a bar group holding visible series of exactly this type, sorted by
         /// SecondaryAxis.b. Bar types map to BarDirection 0 and column types to 1.
         /// </summary>
-        private OOModels.ChartAreaElement CreateBarGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartAreaElement CreateBarGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.ChartAreaElement element = null;
             bool isBar = ChartTypeHelper.IsBarType(chartType);
@@ -1224,7 +1224,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Line groups follow the same 2D and non-2D split as bar groups. On the non-2D branch, the
         /// smooth flag, high-low lines, up-down bars and markers come from the group.
         /// </summary>
-        private OOModels.ChartElement BuildLineGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartElement BuildLineGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             if (ChartTypeHelper.Is2DType(chartType))
             {
@@ -1256,7 +1256,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return lineElement;
         }
 
-        private OOModels.ChartElement CreateLineGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartElement CreateLineGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.ChartElement element = null;
             if (ChartTypeHelper.Is2DType(chartType))
@@ -1311,7 +1311,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// secondary-plot point indices or the numeric SplitValue, and doughnuts write the hole
         /// size.
         /// </summary>
-        private OOModels.ChartSeriesElement BuildPieGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartSeriesElement BuildPieGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             var group = this.chart.GetChartGroup(chartType, axisGroup);
             if (ChartTypeHelper.Is2DType(chartType))
@@ -1374,7 +1374,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private OOModels.ChartSeriesElement CreatePieGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ChartSeriesElement CreatePieGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.ChartSeriesElement element = null;
             if (ChartTypeHelper.Is2DType(chartType))
@@ -1417,7 +1417,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return element;
         }
 
-        private OOModels.ShapeGroupElement BuildAreaGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ShapeGroupElement BuildAreaGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             if (ChartTypeHelper.Is2DType(chartType))
             {
@@ -1434,7 +1434,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private OOModels.ShapeGroupElement CreateAreaGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.ShapeGroupElement CreateAreaGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.ShapeGroupElement element = null;
             if (ChartTypeHelper.Is2DType(chartType))
@@ -1484,7 +1484,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return element;
         }
 
-        private OOModels.LineSeriesElement BuildRadarGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.LineSeriesElement BuildRadarGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.LineSeriesElement element = new OOModels.LineSeriesElement();
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
@@ -1526,7 +1526,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Scatter groups accept any scatter display type. A plotOrder of -1 takes all such series.
         /// Otherwise only series with that InitialIndex, or with no index, are taken.
         /// </summary>
-        private OOModels.DataPointElement BuildScatterGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true, int plotOrder = -1)
+        private OOModels.DataPointElement BuildScatterGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true, int plotOrder = -1)
         {
             OOModels.DataPointElement element = new OOModels.DataPointElement();
             switch (chartType)
@@ -1584,7 +1584,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return false;
         }
 
-        private OOModels.AxisElement BuildBubbleGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.AxisElement BuildBubbleGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.AxisElement element = new OOModels.AxisElement();
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
@@ -1614,7 +1614,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Stock groups gather only visible series whose fd is Line. High-low lines, drop lines and
         /// up-down bars are added when the group has them.
         /// </summary>
-        private OOModels.LegendElement BuildStockGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.LegendElement BuildStockGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.LegendElement element = new OOModels.LegendElement();
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
@@ -1650,7 +1650,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Up and down bar formats are paired with the group's GapWidth.
         /// </summary>
-        private OOModels.SeriesFormat BuildUpDownBars(ChartGroup group, ModelContext context, bool reuseModel = true)
+        private OOModels.SeriesFormat BuildUpDownBars(ChartGroup group, WorkbookContext3 context, bool reuseModel = true)
         {
             return new OOModels.SeriesFormat
             {
@@ -1664,7 +1664,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Surface and wireframe types use a footer element, and top-view types use a header
         /// element. The wireframe flag also chooses how band formats are stored.
         /// </summary>
-        private OOModels.TickLabelElement BuildSurfaceGroup(ChartType chartType, AxisGroup axisGroup, ModelContext context, bool reuseModel = true)
+        private OOModels.TickLabelElement BuildSurfaceGroup(ChartType chartType, AxisGroup axisGroup, WorkbookContext3 context, bool reuseModel = true)
         {
             OOModels.TickLabelElement element = null;
             if (ChartTypeHelper.IsSurfaceOrWireframe(chartType))

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Null options mean "no formatting", so the format is released instead of left stale.
         /// </summary>
-        protected void ApplyFormat(ChartOptions3 options, ModelContext context)
+        protected void ApplyFormat(ChartOptions3 options, WorkbookContext3 context)
         {
             if(options != null)
             {
@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             else { ReleaseFormat(); }
         }
 
-        protected ChartOptions3 ExtractFormat ( ModelContext context , bool reuse = true)
+        protected ChartOptions3 ExtractFormat ( WorkbookContext3 context , bool reuse = true)
         {
             if (cachedFormat == null)
                 return null;

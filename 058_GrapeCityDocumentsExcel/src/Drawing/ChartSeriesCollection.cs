@@ -1836,7 +1836,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		}
 		#endregion
 
-		public void LoadFromModel(ObjectContainer container, ModelContext context)
+		public void LoadFromModel(ObjectContainer container, WorkbookContext3 context)
 		{
 			chart.SuspendUpdates();
 			seriesList.Clear();
@@ -1928,7 +1928,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			chart.ResumeUpdates(ChartObjectKind.SeriesCollection, this, "Restore");
 		}
 
-		private List<ChartSeries> LoadShapeSeries(ObjectContainer container, bool plotVisibleOnly, ModelContext context)
+		private List<ChartSeries> LoadShapeSeries(ObjectContainer container, bool plotVisibleOnly, WorkbookContext3 context)
 		{
 			AxisGroup axisGroup = AxisGroup.Primary;
 			var result = new List<ChartSeries>();

@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public override AnchoredShape Create(ModelContext context, bool isX2007 = true)
+    public override AnchoredShape Create(WorkbookContext3 context, bool isX2007 = true)
     {
       var pos = base.Create(context, isX2007);
       // Extended chart kinds are written under Grouping.Reference, and the plain geometry is
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public override void Apply(AnchoredShape position, ModelContext context)
+    public override void Apply(AnchoredShape position, WorkbookContext3 context)
     {
       base.Apply(position, context);
 
@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       InitializeBy(position.Geometry, context, false);
     }
 
-    private void InitializeBy(ShapeGeometry container, ModelContext context, bool isLowerLevelChart = false)
+    private void InitializeBy(ShapeGeometry container, WorkbookContext3 context, bool isLowerLevelChart = false)
     {
       // Transform is dereferenced here with no null check, so the container must carry it. The
       // null-conditional reads on the next line give no protection at this point.
@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       this.m_oleObject = container.Content.Series.Binding.Source;
     }
 
-    private ShapeGeometry GetGraphicData(ShapeGeometry container, ModelContext context, bool isX2007 = true)
+    private ShapeGeometry GetGraphicData(ShapeGeometry container, WorkbookContext3 context, bool isX2007 = true)
     {
       ShapeGeometry ctr = null;
       if (container != null)
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return ctr;
     }
 
-    internal override void ApplyModelExtras(ShapeBase3 container, ModelContext context)
+    internal override void ApplyModelExtras(ShapeBase3 container, WorkbookContext3 context)
     {
       // If the container is not a ShapeGeometry, the cast gives null, and InitializeBy then fails
       // on it.
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       InitializeBy(m_preserveFos, context, false);
     }
 
-    internal override ShapeBase3 CreateModelExtras(ModelContext context, bool isX2007 = true)
+    internal override ShapeBase3 CreateModelExtras(WorkbookContext3 context, bool isX2007 = true)
     {
       return GetGraphicData(m_preserveFos, context, isX2007);
     }

@@ -45,14 +45,14 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         
-        public void Apply(EntryList a, ModelContext context)
+        public void Apply(EntryList a, WorkbookContext3 context)
         {            
             this.model = a;
             this.ApplyFormat(a.Settings, context);
         }
 
         
-        public EntryList Create(ModelContext context, bool b = true)
+        public EntryList Create(WorkbookContext3 context, bool b = true)
         {
             EntryList e = null;
             if (this.model != null) {

@@ -443,13 +443,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 	/// </summary>
 	internal class DataLabel2 : DataLabelsBase, IDataLabel
 	{
-		private ModelContext context;
+		private WorkbookContext3 context;
 
 		/// <summary>
 		/// Hides the base Model3 in this class. When no context is set it returns a shared default
 		/// model, not null. Members that need the label model cast base.Model3 instead.
 		/// </summary>
-		public new ModelContext Model3
+		public new WorkbookContext3 Model3
 		{
 			get => context ?? DefaultDataLabelModel.d;
 			set

@@ -250,13 +250,13 @@ namespace GrapeCity.Documents.Excel.Drawing
       return new CommentShape(sheet, result);
     }
 
-    public void Apply(CommentShapeData data, ModelContext context)
+    public void Apply(CommentShapeData data, WorkbookContext3 context)
     {
       ApplyVmlShape(data.Model);
       ApplyParagraphs(data.Anchors, context);
     }
 
-    CommentShapeData IConverter<CommentShapeData>.Create(ModelContext context, bool reuse)
+    CommentShapeData IConverter<CommentShapeData>.Create(WorkbookContext3 context, bool reuse)
     {
       return new CommentShapeData() { Model = BuildVmlShape(reuse), Anchors = BuildParagraphs(context, reuse) };
     }
@@ -335,14 +335,14 @@ namespace GrapeCity.Documents.Excel.Drawing
       return Name.Replace(" ", "_x0020_");
     }
 
-    private void ApplyParagraphs(IList<DrawingAnchor> paragraphs, ModelContext context)
+    private void ApplyParagraphs(IList<DrawingAnchor> paragraphs, WorkbookContext3 context)
     {
       (base.TextFrame as IConverter<IList<DrawingAnchor>>).Apply(paragraphs, context);
       // The text frame's default text is cleared after the paragraphs are loaded.
       ClearText();
     }
 
-    private IList<DrawingAnchor> BuildParagraphs(ModelContext context, bool reuse = true)
+    private IList<DrawingAnchor> BuildParagraphs(WorkbookContext3 context, bool reuse = true)
     {
       return (base.TextFrame as IConverter<IList<DrawingAnchor>>).Create(context, reuse);
     }

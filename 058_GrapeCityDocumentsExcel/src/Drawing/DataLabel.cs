@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return "General";
     }
 
-    public string GetText(ModelContext context)
+    public string GetText(WorkbookContext3 context)
     {
       if (AutoText)
       {
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Segments are appended in a fixed order: range text, series name, category, value, bubble
     /// size, percentage. A separator goes only between segments, so no leading separator appears.
     /// </summary>
-    private string GetAutoText(ModelContext context)
+    private string GetAutoText(WorkbookContext3 context)
     {
       StringBuilder sb = new StringBuilder();
       bool segmentSet = false;
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// A "General" format would show the raw fraction, so it is replaced by "0%": a share of 0.25
     /// prints as "25%".
     /// </summary>
-    private string GetValueAsString(ModelContext context)
+    private string GetValueAsString(WorkbookContext3 context)
     {
       string numFormat = GetNumberFormat();
       IFormatter nf = numberFormatter.CreateFormatter(numFormat == "General" ? "0%": numFormat, context.Culture, false);
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return nf.FormatText(val);
     }
 
-    public void Apply(GroupShape m, ModelContext context)
+    public void Apply(GroupShape m, WorkbookContext3 context)
     {
       base.Apply(m, context);
 
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public GroupShape Create(ModelContext context, bool all = true)
+    public GroupShape Create(WorkbookContext3 context, bool all = true)
     {
       // A deleted label is written only as its point index plus a delete flag, with no formatting.
       if (Format) return new GroupShape()

@@ -545,7 +545,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         #region OOXml
-        public void Apply(ShapeBase model, ModelContext context)
+        public void Apply(ShapeBase model, WorkbookContext3 context)
         {
             sourceModel = model;
 
@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// With reuse the loaded model object itself is modified and returned; otherwise a clone is
         /// changed, leaving the source as it was.
         /// </summary>
-        public ShapeBase Create(ModelContext context, bool reuse = true)
+        public ShapeBase Create(WorkbookContext3 context, bool reuse = true)
         {
             ShapeBase result = null;
             if (sourceModel != null)

@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       set { showPercent = value; }
     }
 
-    public void Apply(Picture2 source, ModelContext modelContext)
+    public void Apply(Picture2 source, WorkbookContext3 modelContext)
     {
       model = source;
       // Each flag is overwritten only when the saved model has it, so absent flags keep their
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       textFrame = frame;
     }
     
-    public Picture2 Create(ModelContext modelContext, bool reuse = true)
+    public Picture2 Create(WorkbookContext3 modelContext, bool reuse = true)
     {
       Picture2 result = null;
       if (model != null)
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       get { return ThreeDImpl; }
     }
 
-    public void Apply(ChartOptions3 source, ModelContext modelContext)
+    public void Apply(ChartOptions3 source, WorkbookContext3 modelContext)
     {
       model = source;
       if (source == null)
@@ -264,12 +264,12 @@ namespace GrapeCity.Documents.Excel.Drawing
       ApplyStyle(source.SeriesOptions, modelContext);
     }
 
-    public ChartOptions3 Create(ModelContext modelContext, bool reuse = true)
+    public ChartOptions3 Create(WorkbookContext3 modelContext, bool reuse = true)
     {
       return Build(modelContext, reuse);
     }
 
-    public ChartOptions3 Build(ModelContext modelContext, bool reuse = true)
+    public ChartOptions3 Build(WorkbookContext3 modelContext, bool reuse = true)
     {
       ChartOptions3 result = null;
       if (model != null)
@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    private void ApplyStyle(ChartStyle style, ModelContext modelContext)
+    private void ApplyStyle(ChartStyle style, WorkbookContext3 modelContext)
     {
       if(style == null)
       {
@@ -423,7 +423,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         SetReflection(null);
     }
 
-    private ChartStyle BuildStyle(ModelContext modelContext, bool reuse = true)
+    private ChartStyle BuildStyle(WorkbookContext3 modelContext, bool reuse = true)
     {
       ChartStyle style = null;
       if (model != null && model.SeriesOptions != null)

@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// An empty or null list leaves the current points as they are; otherwise all current
         /// points are detached and reloaded.
         /// </summary>
-        internal void LoadPoints(List<ComplexShape> pts, ModelContext context)
+        internal void LoadPoints(List<ComplexShape> pts, WorkbookContext3 context)
         {
             if (pts != null && pts.Count > 0)
             {
@@ -237,7 +237,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Unlike LoadPoints this keeps existing points, and it skips Ids outside 0..Extension-1
         /// because GetOrCreatePoint returns null for them.
         /// </summary>
-        internal void UpdatePoints(List<ComplexShape> pts, ModelContext context)
+        internal void UpdatePoints(List<ComplexShape> pts, WorkbookContext3 context)
         {
             foreach (var srcPoint in pts)
             {

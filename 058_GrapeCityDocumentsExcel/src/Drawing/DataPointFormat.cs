@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// position. The assignments go through the setters, so each loaded property is marked
         /// dirty.
         /// </summary>
-        public void Apply(ComplexShape model , ModelContext context)
+        public void Apply(ComplexShape model , WorkbookContext3 context)
         {
             sourceModel = model;
             index = (int)model.Paragraph.Index;
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Reuses the loaded model, or a clone when reuse is false. Properties not set here are
         /// left unwritten so the series value applies, though InvertIfNegative is always written.
         /// </summary>
-        public ComplexShape Create (ModelContext context , bool reuse = true)
+        public ComplexShape Create (WorkbookContext3 context , bool reuse = true)
         {
             ComplexShape model = null;
             if(sourceModel != null)
@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Excel.Drawing
           /// Vary-colors charts always write the marker format, size and style, so each point keeps
           /// its own color.
           /// </summary>
-          private LineOptions CreateMarker (ModelContext context , bool reuse = true)
+          private LineOptions CreateMarker (WorkbookContext3 context , bool reuse = true)
         {
             if (!ChartTypeHelper.HasMarkers(OwnerChart.ChartKind))
                 return null;
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// A marker without a format releases any existing secondary format.
         /// </summary>
-        private void ApplyMarker(LineOptions marker, ModelContext context)
+        private void ApplyMarker(LineOptions marker, WorkbookContext3 context)
         {
             if (marker.Transform != null)
             {

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// A null model is still stored, so a later Create builds a fresh FormatSet instead of
         /// reusing an older one.
         /// </summary>
-        public void Apply(FormatSet model, ModelContext context)
+        public void Apply(FormatSet model, WorkbookContext3 context)
         {
             this.savedModel = model;
             if(model == null)
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// When styles is true the stored model itself is changed and returned; otherwise a clone
         /// is changed and the stored model stays as it was.
         /// </summary>
-        public FormatSet Create(ModelContext context, bool styles = true)
+        public FormatSet Create(WorkbookContext3 context, bool styles = true)
         {
             FormatSet model = null;
             if(this.savedModel != null)
@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             model.Format = this.CreateLabelModel(context, styles);
             return model;
         }
-        public void LoadUnitModel(ChartExtensionModel model, ModelContext context)
+        public void LoadUnitModel(ChartExtensionModel model, WorkbookContext3 context)
         {
             this.savedUnitModel = model;
             if(model == null)
@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.axis.DisplayUnitKind = this.ToDisplayUnit(model.Options);
             this.ApplyLabelModel(model.Container, context);
         }
-        public ChartExtensionModel SaveUnitModel(ModelContext context, bool styles = true)
+        public ChartExtensionModel SaveUnitModel(WorkbookContext3 context, bool styles = true)
         {
             // No unit means nothing is written for this form.
             if(this.axis.DisplayUnitKind == DisplayUnit.None)
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Returns null when the label is hidden, which ApplyLabelModel reads back as "label off".
         /// </summary>
-        private MarkerFormat CreateLabelModel(ModelContext context, bool styles = true)
+        private MarkerFormat CreateLabelModel(WorkbookContext3 context, bool styles = true)
         {
             if(!this.axis.ShowDisplayUnitLabel)
             {
@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             return model;
         }
-        private void ApplyLabelModel(MarkerFormat model, ModelContext context)
+        private void ApplyLabelModel(MarkerFormat model, WorkbookContext3 context)
         {
             // A missing model hides the label and clears its shape format.
             if(model == null)

@@ -919,7 +919,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public void Apply(ChartElement2 model, ModelContext context)
+        public void Apply(ChartElement2 model, WorkbookContext3 context)
         {
             ApplyShapeFill(model, context, false);
         }
@@ -929,7 +929,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// The type is written to fillType directly rather than through Type, so children keep
         /// their Transparency flags.
         /// </summary>
-        public void ApplyShapeFill(ChartElement2 model, ModelContext context, bool applyThemeColor)
+        public void ApplyShapeFill(ChartElement2 model, WorkbookContext3 context, bool applyThemeColor)
         {
             Detach();
             fillModel = model;
@@ -1035,7 +1035,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Returns an empty ChartPlotArea when the fill is hidden, or when a Solid fill has no
         /// color type. Pattern and picture fills return null for group shapes.
         /// </summary>
-        public ChartElement2 Create(ModelContext context, bool writeAll = true)
+        public ChartElement2 Create(WorkbookContext3 context, bool writeAll = true)
         {
             ChartElement2 result = null;
             if (Visible)
@@ -1078,7 +1078,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return 1.0 - (double)alpha / 100000.0;
         }
 
-        private void ReadPattern(ChartAxisLink fill, ModelContext context)
+        private void ReadPattern(ChartAxisLink fill, WorkbookContext3 context)
         {
             // The secondary color maps to the solid color and the primary color to the pattern
             // foreground. CreatePattern writes them back the same way.
@@ -1087,7 +1087,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             PatternForeground.Apply(fill.Primary, context);
         }
 
-        private ChartAxisLink CreatePattern(ModelContext context, bool writeAll = true)
+        private ChartAxisLink CreatePattern(WorkbookContext3 context, bool writeAll = true)
         {
             if (shapeInfo.Kind == ShapeKind.GroupShape)
             {
@@ -1110,7 +1110,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// The stop list is replaced, never merged. Path data (Labels) takes precedence over linear
         /// data (Markers).
         /// </summary>
-        private void ReadGradient(ChartDataSeries series, ModelContext context)
+        private void ReadGradient(ChartDataSeries series, WorkbookContext3 context)
         {
             GradientStops = new GradientStopCollection(shapeInfo);
             gradientStops.Apply(series.Trendlines, context);
@@ -1130,7 +1130,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private ChartDataSeries CreateGradient(ModelContext context, bool writeAll = true)
+        private ChartDataSeries CreateGradient(WorkbookContext3 context, bool writeAll = true)
         {
             ChartDataSeries series = new ChartDataSeries();
             series.IsSmooth = RotateWithObject;
@@ -1150,7 +1150,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return series;
         }
 
-        private ChartElement2 CreatePicture(ModelContext context, bool writeAll = true)
+        private ChartElement2 CreatePicture(WorkbookContext3 context, bool writeAll = true)
         {
             if (shapeInfo.Kind == ShapeKind.GroupShape)
             {
@@ -1336,7 +1336,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return rect;
         }
 
-        private ChartElement2 CreateSolid(ModelContext context, bool writeAll = true)
+        private ChartElement2 CreateSolid(WorkbookContext3 context, bool writeAll = true)
         {
             return ((IConverter<ChartElement2>)SolidColor).Create(context, writeAll);
         }
@@ -1344,7 +1344,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// A texture is a picture model with a tile layout. Fill3 and Geometry are dropped from it.
         /// </summary>
-        private ChartDataPoint CreateTexture(ModelContext context, bool writeAll = true)
+        private ChartDataPoint CreateTexture(WorkbookContext3 context, bool writeAll = true)
         {
             ChartDataPoint point = CreatePictureModel(context, writeAll);
             point.Layout = CreateTileLayout();
@@ -1353,7 +1353,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return point;
         }
 
-        private ChartDataPoint CreatePictureModel(ModelContext context, bool writeAll = true)
+        private ChartDataPoint CreatePictureModel(WorkbookContext3 context, bool writeAll = true)
         {
             ChartDataPoint point = pictureFill.Create(context, writeAll);
             // Opacity is written as (1 - Transparency) times 100000 and truncated. For example,

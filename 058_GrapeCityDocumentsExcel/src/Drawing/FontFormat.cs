@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// clears the dirty bits that the setters below raise, so a freshly loaded font reports no
         /// change.
         /// </summary>
-        public void Apply(OOModels.DrawingObjectOptions options, ModelContext? modelContext)
+        public void Apply(OOModels.DrawingObjectOptions options, WorkbookContext3? modelContext)
         {
             Detach();
             model = options;
@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         }
 
-        public OOModels.DrawingObjectOptions Create(ModelContext modelContext, bool deep = true)
+        public OOModels.DrawingObjectOptions Create(WorkbookContext3 modelContext, bool deep = true)
         {
             // A clean font returns an empty model, not the cached one, so the caller does not
             // treat an unchanged font as edited.
@@ -606,7 +606,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         }
 
-        public void Apply(FontStyle2 style, ModelContext? modelContext)
+        public void Apply(FontStyle2 style, WorkbookContext3? modelContext)
         {
             Bold = style.Bold;
             Italic = style.Italic;
@@ -624,7 +624,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ((IConverter<ColorData>)FillFormat.SolidColor).Apply(style.Color, modelContext);
         }
 
-        FontStyle2 IConverter<FontStyle2>.Create(ModelContext modelContext, bool deep)
+        FontStyle2 IConverter<FontStyle2>.Create(WorkbookContext3 modelContext, bool deep)
         {
             FontStyle2 res = new();
             res.Bold = Bold;

@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       _ = Width; _ = Height; _ = Left; _ = Top;
     }
 
-    public override void Apply(AnchoredShape newShape, ModelContext context)
+    public override void Apply(AnchoredShape newShape, WorkbookContext3 context)
     {
       binding.ModelShape = newShape;
       Init(newShape);
@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public override AnchoredShape Create(ModelContext context, bool complete = true)
+    public override AnchoredShape Create(WorkbookContext3 context, bool complete = true)
     {
       // Placement must be written before the anchors are synced and bounds written, so the anchor
       // type they produce matches ObjectPlacement.

@@ -66,12 +66,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         #region IConverter 实现
 
-        public void Apply(TextFormat2 glowEffectModel, ModelContext context)
+        public void Apply(TextFormat2 glowEffectModel, WorkbookContext3 context)
         {
             _glowEffectModel = glowEffectModel;
         }
 
-        public TextFormat2 Create(ModelContext context, bool useCached = true)
+        public TextFormat2 Create(WorkbookContext3 context, bool useCached = true)
         {
             if (_glowEffectModel != null)
             {

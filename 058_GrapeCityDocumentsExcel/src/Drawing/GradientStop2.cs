@@ -38,14 +38,14 @@ namespace GrapeCity.Documents.Excel.Drawing
             set => _color.Transparency = value;
         }
 
-        public void Apply(ChartTrendline model, ModelContext context)
+        public void Apply(ChartTrendline model, WorkbookContext3 context)
         {
             // 50000 in the document becomes a position of 0.5.
             Position = model.Layout.Value / 100000d;
             _color.Apply(model, context);
         }
 
-        public ChartTrendline Create(ModelContext context, bool useCached = true)
+        public ChartTrendline Create(WorkbookContext3 context, bool useCached = true)
         {
             // The position is written after the colour, so the value set here is the one that is
             // kept.

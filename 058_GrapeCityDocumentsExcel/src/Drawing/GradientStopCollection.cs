@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             Stops.RemoveAt(index);
         }
 
-        public void Apply(TrendlineList model, ModelContext context)
+        public void Apply(TrendlineList model, WorkbookContext3 context)
         {
             // Loading appends to the stops already in the list and does not clear them first.
             foreach (ChartTrendline item in model.Items)
@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             Stops.Insert(index, stop);
         }
 
-        public TrendlineList Create(ModelContext context, bool useCached = true)
+        public TrendlineList Create(WorkbookContext3 context, bool useCached = true)
         {
             var model = new TrendlineList();
             for (int i = 0; i < Count; i++)

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
         }
 
-        internal override void ApplyModelExtras(ShapeBase3 taparser, ModelContext workbook)
+        internal override void ApplyModelExtras(ShapeBase3 taparser, WorkbookContext3 workbook)
         {
             // Keeps the source model so CreateModelExtras can write position and size back into it
             // later.
@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        internal override ShapeBase3 CreateModelExtras(ModelContext workbook, bool clone = true)
+        internal override ShapeBase3 CreateModelExtras(WorkbookContext3 workbook, bool clone = true)
         {
             // Position and size are written back only when the frame sits in a group and the
             // loaded model has the full reference chain.

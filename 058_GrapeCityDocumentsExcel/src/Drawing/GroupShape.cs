@@ -96,20 +96,20 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		public override void Apply(AnchoredShape model, ModelContext context)
+		public override void Apply(AnchoredShape model, WorkbookContext3 context)
 		{
 			base.Apply(model, context);
 			this.ApplyModelExtras(model.Group, context);
 		}
 
-		public override AnchoredShape Create(ModelContext context, bool reuse = true)
+		public override AnchoredShape Create(WorkbookContext3 context, bool reuse = true)
 		{
 			AnchoredShape model = base.Create(context, reuse);
 			model.Group = this.CreateModelExtras(context, reuse) as GroupedShape;
 			return model;
 		}
 
-		private List<ShapeBase3> CreateChildModels(ShapeCollection items, ModelContext context, bool reuse = true)
+		private List<ShapeBase3> CreateChildModels(ShapeCollection items, WorkbookContext3 context, bool reuse = true)
 		{
 			List<ShapeBase3> list = new List<ShapeBase3>();
 			foreach (ShapeBase item in items)
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// branch is taken only when IsChartGeometry holds, so other geometry models fall through
 		/// and are skipped.
 		/// </summary>
-		private void LoadChildren(List<ShapeBase3> models, ModelContext context)
+		private void LoadChildren(List<ShapeBase3> models, WorkbookContext3 context)
 		{
 			foreach (ShapeBase3 item in models)
 			{
@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// cloned; all fill slots are cleared first so that only the slot matching the current fill
 		/// type is written.
 		/// </summary>
-		private ShapeData2 CreateShapeData(ModelContext context, bool reuse = true)
+		private ShapeData2 CreateShapeData(WorkbookContext3 context, bool reuse = true)
 		{
 			ShapeData2 data = null;
 			if (this.groupModel != null && this.groupModel.ShapeData != null)
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return data;
 		}
 
-		private void ApplyShapeData(ShapeData2 data, ModelContext context)
+		private void ApplyShapeData(ShapeData2 data, WorkbookContext3 context)
 		{
 			this.ApplyTransform(data.RootNode);
 			((IHierarchyNode<FillNode>)this.FillFormat).Parent = this.Style.FillFormat;
@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return transform;
 		}
 
-		internal override void ApplyModelExtras(ShapeBase3 model, ModelContext context)
+		internal override void ApplyModelExtras(ShapeBase3 model, WorkbookContext3 context)
 		{
 			if (model != null)
 			{
@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		internal override ShapeBase3 CreateModelExtras(ModelContext context, bool reuse = true)
+		internal override ShapeBase3 CreateModelExtras(WorkbookContext3 context, bool reuse = true)
 		{
 			GroupedShape group = null;
 			if (this.groupModel != null)
@@ -421,7 +421,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return group;
 		}
 
-		private void ApplyThreeD(ShapeData2 data, ModelContext context)
+		private void ApplyThreeD(ShapeData2 data, WorkbookContext3 context)
 		{
 			DrawingRefs refs = new DrawingRefs();
 			if (data.Color != null)

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Same as Apply but leaves the entries alone; Apply also applies the saved entry list.
         /// </summary>
-        public void LoadModel(ShapeOptions m, ModelContext context)
+        public void LoadModel(ShapeOptions m, WorkbookContext3 context)
         {
             this.model = m;
             this.mode = m.Mode;
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public void Apply(ShapeOptions m, ModelContext context)
+        public void Apply(ShapeOptions m, WorkbookContext3 context)
         {
             this.model = m;
             if (m.Size != null)
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.legendEntries.ApplyModels(m.Links, context);
         }
 
-        public ShapeOptions Create(ModelContext context, bool all = true)
+        public ShapeOptions Create(WorkbookContext3 context, bool all = true)
         {
             ShapeOptions m = null;
             if (this.model != null)

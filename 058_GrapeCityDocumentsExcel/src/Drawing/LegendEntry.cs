@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.hidden = true;
         }
 
-        public void Apply(ShapeLink m, ModelContext context)
+        public void Apply(ShapeLink m, WorkbookContext3 context)
         {
             // A missing saved entry means a visible entry with default font.
             if (m == null)
@@ -61,12 +61,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public void ApplyData(ShapeStyleReference m, ModelContext context)
+        public void ApplyData(ShapeStyleReference m, WorkbookContext3 context)
         {
             this.style.ApplyStyle(m.Outline, context);
         }
 
-        public ShapeLink Create(ModelContext context, bool all = true)
+        public ShapeLink Create(WorkbookContext3 context, bool all = true)
         {
             ShapeLink link = this.model;
             if (link == null)
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return link;
         }
 
-        public ChartOptions3 ExportFormat(ModelContext context, bool all = true)
+        public ChartOptions3 ExportFormat(WorkbookContext3 context, bool all = true)
         {
             return this.style.ExportStyle(context, all);
         }

@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return null;
         }
 
-        internal void ApplyModels(List<ShapeLink> models, ModelContext context)
+        internal void ApplyModels(List<ShapeLink> models, WorkbookContext3 context)
         {
             // With no saved entries, the list is rebuilt from scratch, dropping previous settings.
             if (models == null || models.Count == 0)
@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        internal void ApplyDataChanges(StyleReferenceList data, ModelContext context)
+        internal void ApplyDataChanges(StyleReferenceList data, WorkbookContext3 context)
         {
             // With no references, the list is rebuilt from scratch, dropping previous settings.
             if (data.References == null || data.References.Count == 0)

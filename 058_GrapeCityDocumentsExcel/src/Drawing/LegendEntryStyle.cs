@@ -54,12 +54,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             return new ShapeFormat(this.entry.Legend.Chart, this.entry.Legend.LegendFormat as ShapeFormat, null, null, null);
         }
 
-        public void ApplyStyle(ChartOptions3 model, ModelContext context)
+        public void ApplyStyle(ChartOptions3 model, WorkbookContext3 context)
         {
             this.ApplyFormat(model, context);
         }
 
-        public ChartOptions3 ExportStyle(ModelContext context, bool all = true)
+        public ChartOptions3 ExportStyle(WorkbookContext3 context, bool all = true)
         {
             // The all argument is ignored; the format is always extracted in full.
             return base.ExtractFormat(context, true);

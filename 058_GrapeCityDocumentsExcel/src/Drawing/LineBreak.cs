@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// A line break always reads as CRLF; it carries no text of its own.
         /// </summary>
         public override string Text => "\r\n";
-        public void Apply(OOModels.ShapeTextBody tf, ModelContext? modelContext)
+        public void Apply(OOModels.ShapeTextBody tf, WorkbookContext3? modelContext)
         {
             model = tf;
         }
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// The loaded element is returned as is, or copied when deep is false. A break with no
         /// loaded element gets a new empty one.
         /// </summary>
-        public OOModels.ShapeTextBody Create(ModelContext modelContext, bool deep = true)
+        public OOModels.ShapeTextBody Create(WorkbookContext3 modelContext, bool deep = true)
         {
             if (model != null)
             {

@@ -722,7 +722,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         /// <param name="lineFormatModel"></param>
         /// <param name="context"></param>
-        public void Apply(OD.ChartSeriesOptions3 lineFormatModel, ModelContext context)
+        public void Apply(OD.ChartSeriesOptions3 lineFormatModel, WorkbookContext3 context)
         {
             // The read model is kept so that an unchanged format can be written back exactly as
             // read, and so that join options can be reused.
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="lineFormatModel"></param>
         /// <param name="context"></param>
         /// <param name="forceToUpdateFormat"></param>
-        public void ApplyFormatOptionally(OD.ChartSeriesOptions3 lineFormatModel, ModelContext context, bool forceToUpdateFormat)
+        public void ApplyFormatOptionally(OD.ChartSeriesOptions3 lineFormatModel, WorkbookContext3 context, bool forceToUpdateFormat)
         {
             _readFormatModel = lineFormatModel;
             Update(lineFormatModel, context, forceToUpdateFormat);
@@ -747,7 +747,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         /// <param name="context"></param>
         /// <param name="isRead"></param>
-        public OD.ChartSeriesOptions3 Create(ModelContext context,bool isRead = true)
+        public OD.ChartSeriesOptions3 Create(WorkbookContext3 context,bool isRead = true)
         {
             return WriteFormatModel(context,isRead);
         }
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="lineFormatModel"></param>
         /// <param name="context"></param>
         /// <param name="forceToUpdateFormat">为true时不读取填充格式</param>
-        void Update(OD.ChartSeriesOptions3 lineFormatModel, ModelContext context,bool forceToUpdateFormat = false)
+        void Update(OD.ChartSeriesOptions3 lineFormatModel, WorkbookContext3 context,bool forceToUpdateFormat = false)
         {
             // Flags are cleared first, so that only what this model holds is marked as set. Reset
             // at the end then clears the flags again after all the setters have run.
@@ -832,7 +832,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         /// <param name="context"></param>
         /// <param name="isRead"></param>
-        OD.ChartSeriesOptions3 WriteFormatModel(ModelContext context, bool isRead = true)
+        OD.ChartSeriesOptions3 WriteFormatModel(WorkbookContext3 context, bool isRead = true)
         {
             // When nothing has changed since reading, the original model is returned as it is, so
             // unread content round-trips intact.

@@ -72,12 +72,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         #region IConverter 实现
 
-        public void Apply(ChartTextOptions reflectionModel, ModelContext context)
+        public void Apply(ChartTextOptions reflectionModel, WorkbookContext3 context)
         {
             _reflectionModel = reflectionModel;
         }
 
-        public ChartTextOptions Create(ModelContext context, bool useCached = true)
+        public ChartTextOptions Create(WorkbookContext3 context, bool useCached = true)
         {
             if (_reflectionModel != null)
             {

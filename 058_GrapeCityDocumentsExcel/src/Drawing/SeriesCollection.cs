@@ -133,9 +133,9 @@ namespace GrapeCity.Documents.Excel.Drawing
   /// </summary>
   internal class DataLabel3 : DataLabelsBase, IDataLabel
   {
-    private ModelContext context;
+    private WorkbookContext3 context;
 
-    public ModelContext Model3
+    public WorkbookContext3 Model3
     {
       get
       {

@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return "General";
         }
 
-        public new ChartGroup Create(ModelContext context, bool reuse = true)
+        public new ChartGroup Create(WorkbookContext3 context, bool reuse = true)
         {
             // The cast assumes that the base returns a ChartGroup, as it does from CreateModel or
             // from a loaded ChartGroup.
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return result;
         }
 
-        public void Apply(ChartGroup model, ModelContext context)
+        public void Apply(ChartGroup model, WorkbookContext3 context)
         {
             base.Apply(model, context);
             // Old point labels are discarded, so only labels present in the model survive; Ids out

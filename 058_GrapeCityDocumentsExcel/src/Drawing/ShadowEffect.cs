@@ -272,12 +272,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         #region IConverter实现
-        public void Apply(ICopyable model, ModelContext context)
+        public void Apply(ICopyable model, WorkbookContext3 context)
         {
             _model = model;
         }
 
-        public ICopyable Create(ModelContext context, bool useCached = true)
+        public ICopyable Create(WorkbookContext3 context, bool useCached = true)
         {
             if (_model != null)
             {

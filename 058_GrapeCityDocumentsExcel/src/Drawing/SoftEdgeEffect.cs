@@ -15,12 +15,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         #region IConverter 实现
 
-        public void Apply(PositionOffset softEdgeModel, ModelContext context)
+        public void Apply(PositionOffset softEdgeModel, WorkbookContext3 context)
         {
             _softEdgeModel = softEdgeModel;
         }
 
-        public PositionOffset Create(ModelContext context, bool useCached = true)
+        public PositionOffset Create(WorkbookContext3 context, bool useCached = true)
         {
             if (_softEdgeModel != null)
             {

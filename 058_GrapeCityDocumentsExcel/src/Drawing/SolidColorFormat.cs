@@ -863,13 +863,13 @@ namespace GrapeCity.Documents.Excel.Drawing
       return copy;
     }
 
-    public void Apply(ChartElement2 element, ModelContext context)
+    public void Apply(ChartElement2 element, WorkbookContext3 context)
     {
       this.ApplyModel(element);
     }
 
 
-    ChartElement2 IConverter<ChartElement2>.Create(ModelContext context, bool reuse)
+    ChartElement2 IConverter<ChartElement2>.Create(WorkbookContext3 context, bool reuse)
     {
       return this.CreateModel(() => this.CreateChartModel(), reuse) as ChartElement2;
     }
@@ -889,27 +889,27 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
       return new ChartFloor();
     }
-    public void Apply(ShapeProperties properties, ModelContext context)
+    public void Apply(ShapeProperties properties, WorkbookContext3 context)
     {
       this.ApplyModel(properties);
     }
 
-    ShapeProperties IConverter<ShapeProperties>.Create(ModelContext context, bool reuse)
+    ShapeProperties IConverter<ShapeProperties>.Create(WorkbookContext3 context, bool reuse)
     {
       return this.CreateModel((() => new ShapeProperties()), reuse) as ShapeProperties;
     }
 
-    public void Apply(GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline trendline, ModelContext context)
+    public void Apply(GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline trendline, WorkbookContext3 context)
     {
       this.ApplyModel(trendline);
     }
 
-    GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline>.Create(ModelContext context, bool reuse)
+    GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline>.Create(WorkbookContext3 context, bool reuse)
     {
       return this.CreateModel((() => new GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline()), reuse) as GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline;
     }
 
-    public void Apply(ColorData color, ModelContext context)
+    public void Apply(ColorData color, WorkbookContext3 context)
     {
       // Index colors are handled as RGB through the shape. Auto and None kinds leave this format
       // unchanged.
@@ -926,7 +926,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    ColorData IConverter<ColorData>.Create(ModelContext context, bool reuse)
+    ColorData IConverter<ColorData>.Create(WorkbookContext3 context, bool reuse)
     {
       ColorData result = default(ColorData);
       if (this.ColorType == SolidColorType.RGB)

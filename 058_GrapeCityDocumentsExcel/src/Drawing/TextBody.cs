@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       paras.Clear();
     }
 
-    public ShapeContainer Create(ModelContext context, bool updateChanges = true)
+    public ShapeContainer Create(WorkbookContext3 context, bool updateChanges = true)
     {
       ShapeContainer ooFmt = null;
       if (this.ooFmt != null)
@@ -489,7 +489,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Reloads everything from the model. The old font is replaced by a copy that takes over its
     /// parent, and the old instance is detached, so nothing else keeps inheriting from it.
     /// </summary>
-    public void Apply(ShapeContainer ooBody, ModelContext context)
+    public void Apply(ShapeContainer ooBody, WorkbookContext3 context)
     {
       ooFmt = ooBody;
 

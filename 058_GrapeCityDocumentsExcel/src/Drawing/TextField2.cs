@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         internal DrawingContext? Shape => shape?.OwnerSheet;
             
 
-        public void Apply(OOModels.ChartSeriesData tf, ModelContext? modelContext)
+        public void Apply(OOModels.ChartSeriesData tf, WorkbookContext3? modelContext)
         {
             model = tf;
             LinkType = ChartTypeHelper.ParseLabelToken(tf.Description);
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public OOModels.ChartSeriesData Create(ModelContext modelContext, bool deep = true)
+        public OOModels.ChartSeriesData Create(WorkbookContext3 modelContext, bool deep = true)
         {
             OOModels.ChartSeriesData? tf = null;
             if (model is not null)

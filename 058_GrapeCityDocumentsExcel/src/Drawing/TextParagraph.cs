@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Rebuilds the runs from the model, one entry per item and in the same order. The source model
     /// is kept so Create can update it in place later.
     /// </summary>
-    public void Apply(ShapeLayers ooPara, ModelContext ctx)
+    public void Apply(ShapeLayers ooPara, WorkbookContext3 ctx)
     {
       this.ooPara = ooPara;
       m_run_list.Clear();
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// With updateChanges the stored model is modified and returned; otherwise a clone is filled
     /// in, leaving the stored model untouched.
     /// </summary>
-    public ShapeLayers Create(ModelContext context, bool updateChanges = true)
+    public ShapeLayers Create(WorkbookContext3 context, bool updateChanges = true)
     {
       ShapeLayers ooPara = null;
       if (this.ooPara != null)

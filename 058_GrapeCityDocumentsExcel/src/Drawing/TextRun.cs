@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public void Apply(OOModels.DrawingNamedOptions tf, ModelContext? modelContext)
+        public void Apply(OOModels.DrawingNamedOptions tf, WorkbookContext3? modelContext)
         {
             model = tf;
             text = tf.Name;
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public OOModels.DrawingNamedOptions Create(ModelContext modelContext, bool deep = true)
+        public OOModels.DrawingNamedOptions Create(WorkbookContext3 modelContext, bool deep = true)
         {
             OOModels.DrawingNamedOptions? tf = null;
             if (model != null)

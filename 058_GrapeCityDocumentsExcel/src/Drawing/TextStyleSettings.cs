@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public bool IsLoaded { get { return _model != null; } }
 
-        public void Apply(ShapeLayout source, ModelContext w)
+        public void Apply(ShapeLayout source, WorkbookContext3 w)
         {
             if (source == null) return;
             // The source is kept so Create can update it in place and preserve parts it does not
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             LoadFont(source.Metrics, w);
         }
 
-        public ShapeLayout Create(ModelContext w, bool clone = true)
+        public ShapeLayout Create(WorkbookContext3 w, bool clone = true)
         {
             ShapeLayout model = null;
             if (_model != null)
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return model;
         }
 
-        void LoadFont(ShapeTextStyle font, ModelContext w)
+        void LoadFont(ShapeTextStyle font, WorkbookContext3 w)
         {
             if (font == null) return;
             FontFormat.Apply(font.TextContent, w);
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             else if (font.BodyProperties == GridlineType.minor) FontFormat.ThemeFont = ThemeFont.Minor;
         }
 
-        ShapeTextStyle SaveFont(ModelContext w)
+        ShapeTextStyle SaveFont(WorkbookContext3 w)
         {
             ShapeTextStyle style = new ShapeTextStyle();
             style.TextContent = FontFormat.Create(w, true);
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return style;
         }
 
-        void LoadLine(ShapeOffset2 line, ModelContext w)
+        void LoadLine(ShapeOffset2 line, WorkbookContext3 w)
         {
             if (line == null) return;
             // A line size of 0 skips loading the line fill.
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (_lineType != 0) LineFormat.Fill.Apply(line.Bounds, w);
         }
 
-        ShapeOffset2 SaveLine(ModelContext w)
+        ShapeOffset2 SaveLine(WorkbookContext3 w)
         {
             ShapeOffset2 line = _model != null && _model.Origin != null ? _model.Origin : new ShapeOffset2();
             // A no-fill line is saved as an empty fill model instead of going through
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return line;
         }
 
-        void LoadFill(ShapeOffset2 fill, ModelContext w)
+        void LoadFill(ShapeOffset2 fill, WorkbookContext3 w)
         {
             if (fill == null) return;
             _fillType = (int)fill.Size;
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (_fillType != 0 && _fillType != 1000) FillFormat.Apply(fill.Bounds, w);
         }
 
-        ShapeOffset2 SaveFill(ModelContext w)
+        ShapeOffset2 SaveFill(WorkbookContext3 w)
         {
             ShapeOffset2 fill = _model != null && _model.ExtentBox != null ? _model.ExtentBox : new ShapeOffset2();
             // Bounds is rewritten only for a solid fill; other fill types keep whatever Bounds the

@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return new ShapeFormat(context, null, null, null, null);
     }
 
-    public void Apply(TextBox2 source, ModelContext modelContext)
+    public void Apply(TextBox2 source, WorkbookContext3 modelContext)
     {
       model = source;
       // The wall thickness is stored in Paragraph; without one, the current Thickness is kept.
@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       ApplyFormat(source.Transform, modelContext);
     }
 
-    public TextBox2 Create(ModelContext modelContext, bool reuse = true)
+    public TextBox2 Create(WorkbookContext3 modelContext, bool reuse = true)
     {
       TextBox2 result = null;
       // With reuse the loaded model is written back in place; otherwise a clone is filled, so the
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return null;
     }
 
-    public void Apply(TextBox2 source, ModelContext modelContext)
+    public void Apply(TextBox2 source, WorkbookContext3 modelContext)
     {
       model = source;
       if (source.Paragraph != null)
@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       ApplyFormat(source.Transform, modelContext);
     }
 
-    public TextBox2 Create(ModelContext modelContext, bool reuse = true)
+    public TextBox2 Create(WorkbookContext3 modelContext, bool reuse = true)
     {
       TextBox2 result = null;
       if (model != null)

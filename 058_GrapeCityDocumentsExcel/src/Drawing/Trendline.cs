@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Existing entries are cleared first, so loading the same model twice does not double the
         /// trend lines.
         /// </summary>
-        internal void LoadModels(List<SeriesFrame> trendlines, ModelContext chartSize)
+        internal void LoadModels(List<SeriesFrame> trendlines, WorkbookContext3 chartSize)
         {
             items.Clear();
             foreach (var trendline in trendlines)
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Loads a trend line from the chart model. Going through the property setters marks every
         /// value found as set, so Create writes it back.
         /// </summary>
-        public void Apply(SeriesFrame trendline, ModelContext chartSize)
+        public void Apply(SeriesFrame trendline, WorkbookContext3 chartSize)
         {
             model = trendline;
             if (trendline.Brush2 != null)
@@ -412,7 +412,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// With intact set, the loaded model object is changed in place; otherwise a clone is
         /// filled. Without a loaded model, a new one is built.
         /// </summary>
-        public SeriesFrame? Create(ModelContext chartSize, bool intact = true)
+        public SeriesFrame? Create(WorkbookContext3 chartSize, bool intact = true)
         {
             SeriesFrame? trendline = null;
             if (model != null)

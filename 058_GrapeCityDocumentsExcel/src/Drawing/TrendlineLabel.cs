@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Returns the computed equation text when AutoText is on, otherwise the text that was set.
         /// </summary>
-        public string HasFlag(ModelContext size)
+        public string HasFlag(WorkbookContext3 size)
         {
             if (AutoText)
             {
@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// line break. Any fit that fails, or returns the wrong number of coefficients, makes the
         /// whole text empty.
         /// </summary>
-        private string RgoGenerator(ModelContext size)
+        private string RgoGenerator(WorkbookContext3 size)
         {
             ChartSeries series = trendline.Owner;
             List<double> list = _initSeriesValues(series);
@@ -806,7 +806,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Loads the label from the model. The number format link is taken only when the model
         /// states it explicitly.
         /// </summary>
-        public void Apply(LabelBox trendlabel, ModelContext size)
+        public void Apply(LabelBox trendlabel, WorkbookContext3 size)
         {
             model = trendlabel;
             if (trendlabel.Text != null)
@@ -867,7 +867,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             textFrame = newTextFrame;
         }
 
-        public LabelBox? Create(ModelContext size, bool intact = true)
+        public LabelBox? Create(WorkbookContext3 size, bool intact = true)
         {
             LabelBox? trendlabel = null;
             if (model != null)
