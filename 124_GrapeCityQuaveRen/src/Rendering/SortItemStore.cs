@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using System.Collections.Generic;
+using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

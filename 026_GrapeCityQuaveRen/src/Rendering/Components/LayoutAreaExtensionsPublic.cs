@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.Rendering;
+using TargetDeviceKind = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers
 {

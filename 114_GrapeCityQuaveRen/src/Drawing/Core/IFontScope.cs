@@ -5,7 +5,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
     /// <summary>
     /// Tells font lookup how far fallback may search and whether EUDC fonts are included.
     /// </summary>
-    public interface IFontScope
+    internal interface IFontScope
     {
         FontFallbackScope FontFallbackScope { get; }
         bool WithEudc { get; }

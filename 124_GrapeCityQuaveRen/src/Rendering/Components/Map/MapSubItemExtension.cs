@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
+using MapUnit = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapUnit;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {
