@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Rendering
   {
     DataTree<object>.Scope Scope { get; }
 
-    Definitions.Content DataContent { get; }
+    DataDefinitions.Content DataContent { get; }
 
     /// <summary>
     /// Reads a field of the current row by position rather than by name.
