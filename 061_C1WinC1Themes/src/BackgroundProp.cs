@@ -1,5 +1,4 @@
 using System;
-using C1.Win.C1Themes.Localization;
 using C1.Win.C1Themes.Serialization;
 using C1.Win.C1Themes.Utils;
 using System.Resources;

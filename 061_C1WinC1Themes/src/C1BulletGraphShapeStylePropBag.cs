@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using C1.Win.C1Input;
 using C1.Win.C1Themes.Serialization;
 
 namespace C1.Win.C1Themes

@@ -1,3 +1,4 @@
+using C1.Framework;
 using System.ComponentModel;
 
 namespace C1.Win.C1Themes

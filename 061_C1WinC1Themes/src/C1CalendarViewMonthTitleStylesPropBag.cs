@@ -1,3 +1,4 @@
+using C1.Framework;
 using System.ComponentModel;
 using System.Drawing;
 

@@ -1,4 +1,5 @@
 using System.Drawing;
+using C1.Framework;
 using System.Drawing.Design;
 
 namespace C1.Win.C1Themes

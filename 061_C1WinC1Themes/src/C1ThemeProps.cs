@@ -7,9 +7,6 @@ using C1.Win.C1Themes.Serialization;
 using System.ComponentModel.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using C1.Util.Localization;
-using C1.Win.C1Input;
-using C1.Framework.TypeConversion;
 
 namespace C1.Win.C1Themes
 {

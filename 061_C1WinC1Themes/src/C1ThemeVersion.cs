@@ -77,6 +77,14 @@ namespace C1.Win.C1Themes
         /// <param name="throwException">true if an exception should be thrown when the string cannot be parsed, otherwise false</param>
         /// <param name="defaultValue">value to be returned when the string cannot be parsed</param>
         /// <returns>C1ThemeVersion object that has been parsed from string.</returns>
+        /// <summary>
+        /// Converts the string representation of a C1ThemeVersion; a string that cannot be parsed throws.
+        /// </summary>
+        public static C1ThemeVersion Parse(string s)
+        {
+            return Parse(s, true, null);
+        }
+
         public static C1ThemeVersion Parse(string s, bool throwException, C1ThemeVersion defaultValue)
         {
             string[] versions = s.Split(' ');

@@ -1,5 +1,5 @@
+using C1.Framework;
 using System;
-using C1.Framework.Theming;
 namespace C1.Win.C1Themes
 {
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]

@@ -1,4 +1,3 @@
-using C1.Framework.Theming;
 
 namespace C1.Win.C1Themes
 {

@@ -1,4 +1,3 @@
-using C1.Win.C1Themes.Localization;
 using C1.Win.C1Themes.Serialization;
 using C1.Win.C1Themes.Utils;
 using System.Resources;

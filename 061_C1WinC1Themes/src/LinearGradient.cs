@@ -1,3 +1,4 @@
+using C1.Framework;
 using System;
 using System.Collections.Generic;
 using C1.Win.C1Themes.Serialization;

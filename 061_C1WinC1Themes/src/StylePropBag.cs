@@ -1,4 +1,4 @@
-using C1.Win.C1Themes.Localization;
+using C1.Framework;
 using C1.Win.C1Themes.Serialization;
 using C1.Win.C1Themes.Utils;
 using System.Resources;

@@ -1324,6 +1324,14 @@ namespace C1.Win.C1Themes.Serialization
 		}
 
 		/// <summary>
+		/// Writes property as sub node of type <see cref="ISerializable"/>, with its type, so that it reads back without a declared type.
+		/// </summary>
+		public void WriteObjectProp(string propName, object value)
+		{
+			WriteObjectProp(propName, value, true);
+		}
+
+		/// <summary>
 		/// Writes serializable object.
 		/// </summary>
 		/// <param name="name">Element name</param>

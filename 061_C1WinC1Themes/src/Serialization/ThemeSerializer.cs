@@ -6,11 +6,13 @@ namespace C1.Win.C1Themes.Serialization
 	using System.Linq;
 	using System.ComponentModel;
 	using System.Drawing;
+	using C1.Framework;
 	using System.Drawing.Drawing2D;
 	using System.Reflection;
 	using C1.Win.C1Themes;
 	using System.Collections.Generic;
 	using C1.Win.C1Themes.Utils;
+	using LinearGradientMode = C1.Win.C1Themes.LinearGradientMode;
 
 	/// <summary>
 	/// Theme serializes C1Theme component.

@@ -2,6 +2,7 @@ namespace C1.Win.C1Themes.Shared
 {
     using System;
     using System.Drawing;
+    using C1.Framework;
     using System.Drawing.Imaging;
     using System.Windows.Forms;
     using System.Diagnostics.Contracts;

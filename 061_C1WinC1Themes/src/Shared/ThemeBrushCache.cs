@@ -1,6 +1,7 @@
 namespace C1.Win.C1Themes.Shared
 {
     using System;
+    using C1.Framework;
     using System.Diagnostics.Contracts;
     using System.Drawing;
     using System.Drawing.Design;

@@ -4,6 +4,7 @@ using System.Text;
 using System.Globalization;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using C1.Framework;
 using C1.Win.C1Themes.Serialization;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel;

@@ -80,42 +80,6 @@ namespace C1.Framework
         void UpdateControlBounds();
     }
 
-    internal interface IDropDownForm : IDisposable
-    {
-        bool Visible { get; set; }
-        bool Focusable { get; set; }
-        bool InternalFocusMovement { get; set; }
-        bool IsDisposed { get; }
-        void ApplyStyle(C1.Win.Themes.BaseStyle style, int dpi);
-        void Close();
-        void CloseForm();
-        void OpenForm();
-    }
-
-    internal interface IDropDownOwner
-    {
-        DropDownAlignment DropDownAlign { get; }
-        int GapHeight { get; }
-        Control HostControl { get; }
-        bool IsRightToLeft { get; }
-        bool IsClosing { get; set; }
-        IDropDownForm DropDownForm { get; }
-        bool StickDropDownToSideBorder { get; }
-        void CloseForm();
-        Control GetFocusableControl();
-        void HandleDropDownClosed();
-        void HandleDropDownOpened();
-        /// <summary>
-        /// Handles changes from the drop-down; clickedElement is the element that was clicked.
-        /// </summary>
-        void OnPostChanges(Element clickedElement);
-    }
-
-    internal interface IDropDownOwnerExtended : IDropDownOwner
-    {
-        Element ContentElement { get; }
-    }
-
     public interface IMnemonicElement
     {
         bool HandleMnemonic();
@@ -124,28 +88,6 @@ namespace C1.Framework
     internal interface IToolTipElement
     {
         string ToolTipText { get; }
-    }
-
-    public interface IView
-    {
-        int DeviceDpi { get; }
-        bool HandleElementFocus { get; set; }
-        Element FocusedElement { get; }
-        bool Focused { get; }
-        bool Focus(Element e);
-        Element Element { get; set; }
-        Rectangle GetBounds(Element e);
-        Rectangle GetBounds(Element e, bool contentArea, bool clip);
-        void CheckHover();
-        void ResetDisabledElement();
-        bool IsInputKey(Control ctl, Keys keyData);
-        Element HitTest();
-        void Invalidate(Element element);
-        void Update();
-        /// <summary>
-        /// Scales a logical value by DeviceDpi; at 144 dpi, for example, 10 becomes 15.
-        /// </summary>
-        int LogicalToDeviceUnits(int value);
     }
 
     public enum ImageAlignment : byte
@@ -214,27 +156,5 @@ namespace C1.Framework
         Normal = 0,
         Up = 1,
         Down = 2,
-    }
-}
-
-namespace C1.Framework.Accessibility
-{
-    internal interface IAccessibleElement
-    {
-        Element Element { get; }
-        AccessibleObject AccessibleObject { get; }
-        AccessibleRole Role { get; }
-        string Name { get; }
-        string Value { get; set; }
-        AccessibleStates State { get; }
-        List<IAccessibleElement> Children { get; }
-        string DefaultAction { get; }
-        void DoDefaultAction();
-        void Focus();
-    }
-
-    internal interface IAccessibleElementsHolder
-    {
-        List<IAccessibleElement> GetAccessibleElements();
     }
 }
