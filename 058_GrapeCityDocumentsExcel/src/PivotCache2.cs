@@ -907,11 +907,11 @@ namespace GrapeCity.Documents.Excel
             var field = this.Fields.Find(a => string.Equals(a.Name, entry.Key, StringComparison.OrdinalIgnoreCase));
             if (field != null)
             {
-                location.a = field.Id;
+                location.FieldIndex = field.Id;
                 var index = field.Items.FindIndex(a => a.Value != null && string.Equals(a.Value.ToString(), entry.Value, StringComparison.OrdinalIgnoreCase));
                 if (index != -1)
                 {
-                    location.b = index;
+                    location.ItemIndex = index;
                     return location;
                 }
             }
