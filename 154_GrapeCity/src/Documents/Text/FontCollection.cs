@@ -113,6 +113,18 @@ namespace GrapeCity.Documents.Text
         {
         }
 
+        /// <summary>A new collection with the same fonts, fallbacks, EUDC fonts and default font.</summary>
+        public FontCollection Clone()
+        {
+            var copy = new FontCollection();
+            copy.AddRange(this);
+            copy.fallbackFonts.AddRange(fallbackFonts);
+            copy.fallbackFamilies.AddRange(fallbackFamilies);
+            copy.eudcFonts.AddRange(eudcFonts);
+            copy.defaultFont = defaultFont;
+            return copy;
+        }
+
         /// <summary>The font used when a requested family is not found; the first font when not set.</summary>
         public Font DefaultFont
         {
