@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Pdf;
 using Xunit;
 using Font = GrapeCity.Documents.Text.Font;
@@ -10,7 +11,7 @@ namespace GrapeCity.Documents.Tests
     {
         private const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
 
-        // Job: create a PDF document with a page and text, save it and load it back.
+        // Job: create a PDF document with a page, text and an image, save it and load it back.
         [Fact]
         public void CreateSaveLoadText()
         {
@@ -18,6 +19,10 @@ namespace GrapeCity.Documents.Tests
             var page = doc.Pages.Add();
             var font = Font.FromFile(FontFile);
             page.Graphics.DrawString("Hello from the PDF library", font, 14, Color.Black, new PointF(72, 72));
+            var bitmap = new GcBitmap(40, 30, true);
+            using (var g = bitmap.CreateGraphics(Color.Red))
+                g.FillRectangle(new RectangleF(5, 5, 20, 10), Color.Blue);
+            page.Graphics.DrawImage(bitmap, new RectangleF(72, 100, 80, 60), null, GrapeCity.Documents.Drawing.ImageAlign.StretchImage);
 
             var ms = new MemoryStream();
             doc.Save(ms);
@@ -28,6 +33,7 @@ namespace GrapeCity.Documents.Tests
             loaded.Load(ms);
             Assert.Equal(1, loaded.Pages.Count);
             Assert.Contains("Hello from the PDF library", loaded.Pages[0].GetText());
+            Assert.Single(loaded.GetImages());
         }
 
         // Job (as program 106 runs it): every marker-delimited run is deleted from a loaded PDF.
