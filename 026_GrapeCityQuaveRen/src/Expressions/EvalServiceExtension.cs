@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Expressions
 		/// Returns defVal when there is no evaluator, the expression is empty or it evaluates to
 		/// null.
 		/// </summary>
-		public static string EvaluateLength(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo exp, string defVal)
+		public static string EvaluateLength(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exp, string defVal)
 		{
 			if (evaluator == null)
 			{
@@ -35,17 +35,17 @@ namespace GrapeCity.QuaveRen.Expressions
 			return Convert.ToString(obj);
 		}
 
-		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo exp)
+		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exp)
 		{
 			return Evaluate<T>(evaluator, exp, default(T));
 		}
 
-		public static bool EvaluateBool(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo exp)
+		public static bool EvaluateBool(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exp)
 		{
 			return Evaluate(evaluator, exp, false);
 		}
 
-		public static bool Evaluate(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo exp, bool defVal)
+		public static bool Evaluate(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exp, bool defVal)
 		{
 			if (evaluator != null)
 			{
@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Expressions
 			return defVal;
 		}
 
-		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo exp, T defVal)
+		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exp, T defVal)
 		{
 			if (evaluator == null)
 			{
@@ -134,7 +134,7 @@ namespace GrapeCity.QuaveRen.Expressions
 		/// Evaluates against an empty record set, so only the context supplies values; a null
 		/// expression gives null.
 		/// </summary>
-		public static object Evaluate(this GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expr, GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.IExpressionContext context)
+		public static object Evaluate(this GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expr, GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.IExpressionContext context)
 		{
 			if (expr == null)
 			{

@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using System;
 using System.Diagnostics;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

@@ -9,6 +9,7 @@ using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

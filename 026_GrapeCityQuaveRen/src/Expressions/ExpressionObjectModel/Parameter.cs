@@ -6,7 +6,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Expressions.ExpressionObjectModel
 {

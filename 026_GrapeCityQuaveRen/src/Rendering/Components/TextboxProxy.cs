@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 	{
 		private readonly ITextBox _textBox;
 		private readonly IExpressionEvaluatorService _expressionEvaluator;
-		private GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo _valueExpression;
+		private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _valueExpression;
 		private OverlayStyle _style;
 
 		/// <summary>
@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				// The expression is parsed once and cached; an empty ValueExpression leaves the
 				// cache null so the wrapped value is used.
 				if (_valueExpression == null && !string.IsNullOrEmpty(ValueExpression))
-					_valueExpression = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.Parse(ValueExpression);
+					_valueExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.Parse(ValueExpression);
 				if (_valueExpression != null)
 				{
 					try
@@ -125,7 +125,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			get
 			{
 				if (_valueExpression == null && !string.IsNullOrEmpty(ValueExpression))
-					_valueExpression = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.Parse(ValueExpression);
+					_valueExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.Parse(ValueExpression);
 				if (_valueExpression != null)
 				{
 					try

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.QuaveRen.Rendering.Properties;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Tools
 {

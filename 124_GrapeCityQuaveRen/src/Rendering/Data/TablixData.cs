@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using DataTree = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data
 {

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using IStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IStyle;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Expressions;
 using List0 = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.List;
 using Tablix2 = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

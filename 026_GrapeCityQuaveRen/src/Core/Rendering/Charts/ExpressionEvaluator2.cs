@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using Filter = GrapeCity.QuaveRen.PageReportModel.Filter;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Collections.Generic;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

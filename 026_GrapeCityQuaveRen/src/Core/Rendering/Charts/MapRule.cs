@@ -52,7 +52,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		protected MapAppearanceRule Rule { get; private set; }
 		protected IItemCollection<object> Elements => _elements.Value;
 
-		public GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo DataValue => Rule.DataValue;
+		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo DataValue => Rule.DataValue;
 		public GrapeCity.QuaveRen.Rendering.Components.Map.MapRuleDistributionType DistributionType => _distributionType.Value;
 		public int BucketCount => _bucketCount.Value;
 		public double StartValue => _startValue.Value;

@@ -2,7 +2,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Rendering.Tools.Rendering;
-using GCExpression = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using GCExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using SectionReportStringReportItem = GrapeCity.QuaveRen.SectionReportModel.StringReportItem;
 using ITranslator = GrapeCity.Enterprise.Data.DataEngine.Expressions.Translation.ITranslationAdapter<GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionTranslationContext>;
 using ActReportFormulaTranslator = GrapeCity.QuaveRen.Rendering.Formulas.Extensions.IActReportFormulaTranslator;

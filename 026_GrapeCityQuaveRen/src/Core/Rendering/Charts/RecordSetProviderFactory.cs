@@ -20,6 +20,7 @@ using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine;
 using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

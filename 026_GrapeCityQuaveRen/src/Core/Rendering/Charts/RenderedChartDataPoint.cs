@@ -12,7 +12,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart;
 using ChartItem = GrapeCity.QuaveRen.Rendering.Components.Chart.Chart;
 using CustomPropertyCollection = GrapeCity.QuaveRen.Extensibility.Rendering.CustomPropertyCollection;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using IDataScopeInternal = GrapeCity.QuaveRen.Rendering.IDataScopeInternal;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

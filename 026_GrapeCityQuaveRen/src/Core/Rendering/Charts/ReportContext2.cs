@@ -25,6 +25,7 @@ using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

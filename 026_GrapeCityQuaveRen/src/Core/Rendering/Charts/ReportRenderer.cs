@@ -16,6 +16,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.QuaveRen.Servicing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

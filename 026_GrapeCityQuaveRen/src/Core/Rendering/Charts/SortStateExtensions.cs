@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

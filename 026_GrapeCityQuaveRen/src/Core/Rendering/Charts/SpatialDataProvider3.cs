@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

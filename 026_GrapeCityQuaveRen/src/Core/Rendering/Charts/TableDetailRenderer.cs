@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// Parsed once and shared; evaluated per scope to find the recursive hierarchy depth, where
         /// 0 is the top level.
         /// </summary>
-        private static readonly GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo LevelExpression = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString("=Level()");
+        private static readonly GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LevelExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Level()");
         private readonly GrapeCity.QuaveRen.Rendering.Components.Table.Table parentTable;
         private readonly GrapeCity.QuaveRen.PageReportModel.Details details;
         private readonly bool hasGroupingExpression;

@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 }
                 return valuesFn;
             }
-            state.fns = Enumerable.ToArray(Enumerable.Select(content.Fields, DataTreeSnapshotConverter<T0>.SharedReaders.CachedAggregateSelector ?? (DataTreeSnapshotConverter<T0>.SharedReaders.CachedAggregateSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo, GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction>(DataTreeSnapshotConverter<T0>.SharedReaders.Instance.ResolveAggregate))));
+            state.fns = Enumerable.ToArray(Enumerable.Select(content.Fields, DataTreeSnapshotConverter<T0>.SharedReaders.CachedAggregateSelector ?? (DataTreeSnapshotConverter<T0>.SharedReaders.CachedAggregateSelector = new Func<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo, GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction>(DataTreeSnapshotConverter<T0>.SharedReaders.Instance.ResolveAggregate))));
             return new DataTreeSnapshotConverter<T0>.ValuesReader(state.ReadValueArray);
         }
         
@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             return Aggregate.Create(fn, new Variant[] { single });
         }
         
-        private static GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction GetFunctionOrFirst(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo expr) {
+        private static GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction GetFunctionOrFirst(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expr) {
             GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction function = expr.GetAggregateFunction();
             if ((function != 0)) {
                 return function;
@@ -644,7 +644,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             
             public static DataTreeSnapshotConverter<T0>.ValuesReader CachedValuesReader;
             
-            public static Func<GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo,GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction> CachedAggregateSelector;
+            public static Func<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo,GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction> CachedAggregateSelector;
             
             public static readonly DataTreeSnapshotConverter<T0>.SharedReaders Instance = new DataTreeSnapshotConverter<T0>.SharedReaders();
             
@@ -667,7 +667,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 return fvg.ReadValue<T0[]>(reader, serializer);
             }
             
-            internal GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction ResolveAggregate(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo f) {
+            internal GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction ResolveAggregate(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo f) {
                 return DataTreeSnapshotConverter<T0>.GetFunctionOrFirst(f);
             }
         }

@@ -15,7 +15,7 @@ using ImageFormat = GrapeCity.QuaveRen.Drawing.ImageFormat;
 using IReportItemProgram = GrapeCity.QuaveRen.Rendering.Core.IReportItemProgram;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using ILocalizedTextService = GrapeCity.QuaveRen.Extensibility.Rendering.ILocalizedTextService;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GrapeCity.QuaveRen.BarCodes;
 using GrapeCity.QuaveRen.Expressions;
 using static GrapeCity.QuaveRen.Rendering.Components.Barcode.BarcodeUtils;

@@ -214,7 +214,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
         /// <summary>
         /// Returns the stored expression unevaluated; no string conversion happens here.
         /// </summary>
-        internal static GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo GetCustomPropertyAsExpression(string propertyName, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo defaultValue, CustomPropertyDefinitionCollection customProperties)
+        internal static GrapeCity.Enterprise.Data.Expressions.ExpressionInfo GetCustomPropertyAsExpression(string propertyName, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo defaultValue, CustomPropertyDefinitionCollection customProperties)
         {
             if (customProperties != null)
             {

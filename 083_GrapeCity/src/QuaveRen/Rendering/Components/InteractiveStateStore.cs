@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <summary>
 		/// Returns None when the scope has no sorts or this expression is not among them.
 		/// </summary>
-		public SortState GetSortState(int scopeId, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo sortExpression)
+		public SortState GetSortState(int scopeId, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo sortExpression)
 		{
 			var sortStates = SortStates.Get(scopeId);
 			if (sortStates == null || sortStates.Length == 0)
@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				: SortState.Descending;
 		}
 
-		public void ToggleSort(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo sortExpression, string sortExpressionScope, int scopeId)
+		public void ToggleSort(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo sortExpression, string sortExpressionScope, int scopeId)
 		{
 			// A negative scope id, such as the one in ReportItemKey.Null, is ignored.
 			if (scopeId < 0) return;

@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using System;
 using System.Linq;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Data
 {

@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Rendering;
 using System;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering
 {

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

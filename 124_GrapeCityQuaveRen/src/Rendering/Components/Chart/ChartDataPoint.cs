@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

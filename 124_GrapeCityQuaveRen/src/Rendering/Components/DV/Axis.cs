@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Core.Rendering.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Collections.Generic;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Rendering.Rdl;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Core.Rendering.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.Core.Rendering;
 using ModelMapGrid = GrapeCity.QuaveRen.PageReportModel.MapGridLines;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

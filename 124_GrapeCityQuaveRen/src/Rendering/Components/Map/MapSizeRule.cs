@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using System;
 using System.Collections.Generic;
 using PM = GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
 {

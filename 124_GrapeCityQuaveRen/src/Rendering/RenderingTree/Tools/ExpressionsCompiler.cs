@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Core.Rendering;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Tools
 {

@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Diagnostics.CodeAnalysis;
 using ParameterValue = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValue;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
 {

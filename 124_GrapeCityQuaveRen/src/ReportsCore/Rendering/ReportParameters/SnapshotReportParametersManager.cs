@@ -4,6 +4,7 @@ using System.Linq;
 using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
 {

@@ -17,7 +17,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters.Extensions
         /// Evaluates the expressions over the data set named by the parameter's valid values,
         /// giving one object array per result.
         /// </summary>
-        public static IEnumerable<object[]> GetData(this ReportParametersManager parametersManager, Parameter parameter, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo[] expressions)
+        public static IEnumerable<object[]> GetData(this ReportParametersManager parametersManager, Parameter parameter, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo[] expressions)
         {
             // Each check below needs valid values with a named data set reference; any gap throws.
             if (parameter.RdlParameter.ValidValues == null)

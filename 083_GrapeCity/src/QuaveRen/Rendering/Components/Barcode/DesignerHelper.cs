@@ -17,6 +17,7 @@ using GrapeCity.QuaveRen.Options;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Helper;
 using GrapeCity.QuaveRen.SectionReportModel;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 {

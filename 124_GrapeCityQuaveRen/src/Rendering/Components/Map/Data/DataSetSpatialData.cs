@@ -6,6 +6,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
 {

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
 {

@@ -24,6 +24,7 @@ using RdlLine = GrapeCity.QuaveRen.ReportsCore.Common.Line;
 using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC
 {
