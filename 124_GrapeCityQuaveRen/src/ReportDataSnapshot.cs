@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen
 {

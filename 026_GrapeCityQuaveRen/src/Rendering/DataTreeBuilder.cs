@@ -16,12 +16,12 @@ using GrapeCity.QuaveRen.Rendering.ReportParameters;
 using GrapeCity.QuaveRen.Rendering.Subreports;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using IDataProvider = GrapeCity.BI.Data.DataProviders.IDataProvider;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
-using ReportDefinition = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
+using ReportDefinition = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

@@ -18,7 +18,7 @@ using GrapeCity.QuaveRen.Rendering.ReportItems;
 using GrapeCity.QuaveRen.Rendering.Subreports;
 using GrapeCity.QuaveRen.ReportsCore.DataBuilder;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
-using DB = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using DB = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using EvaluationContext = GrapeCity.QuaveRen.Expressions.EvaluationContext;
 using IEvaluationContext = GrapeCity.QuaveRen.Expressions.IEvaluationContext;
 using ReportInformationService = GrapeCity.QuaveRen.Expressions.ReportInformationService;

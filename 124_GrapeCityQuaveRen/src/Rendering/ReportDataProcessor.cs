@@ -5,7 +5,7 @@ using GrapeCity.QuaveRen.Rendering.DataProcessing;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Persistence;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;

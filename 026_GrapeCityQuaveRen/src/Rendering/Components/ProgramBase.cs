@@ -13,7 +13,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 
 #endregion
 

@@ -11,7 +11,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Functions.API;
 using GrapeCity.Enterprise.Data.Expressions;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using TextWrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 namespace GrapeCity.QuaveRen.Rendering.Components

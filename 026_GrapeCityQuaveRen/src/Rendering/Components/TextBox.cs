@@ -7,8 +7,8 @@ using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
-using GrapeCity.Enterprise.Data.DataEngine.Def.Aggregates;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Aggregates;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportTextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 

@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Rendering
 	{
 		GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope Scope { get; }
 
-		GrapeCity.Enterprise.Data.DataEngine.Def.Content DataContent { get; }
+		GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content DataContent { get; }
 
 		/// <summary>
 		/// Reads a field value by its position in the current scope's field list.

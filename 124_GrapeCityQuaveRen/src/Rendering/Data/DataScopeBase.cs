@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data

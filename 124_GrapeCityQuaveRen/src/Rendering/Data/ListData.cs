@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data

@@ -3,7 +3,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using DataTree = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;

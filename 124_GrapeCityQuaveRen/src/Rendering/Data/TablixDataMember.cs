@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using DataTree = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;
 
 namespace GrapeCity.QuaveRen.Rendering.Data

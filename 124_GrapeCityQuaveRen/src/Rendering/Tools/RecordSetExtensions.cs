@@ -5,7 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.Linq;
 using FupFilterOperator = GrapeCity.QuaveRen.PageReportModel.FilterOperator;
-using Def = GrapeCity.Enterprise.Data.DataEngine.Def;
+using Def = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.Rendering.Tools
 {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using Filter = GrapeCity.QuaveRen.PageReportModel.Filter;
 using GrapeCity.Enterprise.Data.Expressions;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
-using Df = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Df = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using Ex = GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using Dt = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;
 

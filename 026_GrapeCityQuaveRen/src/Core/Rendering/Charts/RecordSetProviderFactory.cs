@@ -7,7 +7,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Threading;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSetProvider;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
@@ -19,7 +19,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine;
-using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
+using Report = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

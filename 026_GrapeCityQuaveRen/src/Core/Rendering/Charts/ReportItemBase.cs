@@ -343,7 +343,7 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 
 	DataTree<object>.Scope IDataScopeInternal.Scope => DataScope.Scope;
 
-	GrapeCity.Enterprise.Data.DataEngine.Definitions.Content IDataScopeInternal.DataContent => DataScope == null ? GrapeCity.Enterprise.Data.DataEngine.Definitions.Content.Empty : DataScope.DataContent;
+	GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content IDataScopeInternal.DataContent => DataScope == null ? GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content.Empty : DataScope.DataContent;
 
 	object IDataScopeInternal.GetFieldValue(int index)
 	{

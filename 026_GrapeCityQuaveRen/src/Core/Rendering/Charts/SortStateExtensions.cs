@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 

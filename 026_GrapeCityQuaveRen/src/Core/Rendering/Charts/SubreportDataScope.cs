@@ -2,7 +2,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
 using System.Linq;
-using Df = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Df = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using Dt = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

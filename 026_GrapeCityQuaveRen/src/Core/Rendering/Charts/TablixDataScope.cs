@@ -5,9 +5,9 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
+using Tablix = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix;
 using IDataScopeInternal = GrapeCity.QuaveRen.Rendering.IDataScopeInternal;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 

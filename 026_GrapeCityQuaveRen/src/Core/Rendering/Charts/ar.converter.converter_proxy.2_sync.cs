@@ -22,15 +22,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             return new DataTree<T0>.Snapshot(state.def, state.data);
         }
         
-        private static DataTreeSnapshotConverter<T0>.RegionReader CreateRegionReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.Region def) {
-            GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix tablix = def as GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
+        private static DataTreeSnapshotConverter<T0>.RegionReader CreateRegionReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region def) {
+            GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix tablix = def as GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix;
             if ((tablix == null)) {
                 return DataTreeSnapshotConverter<T0>.CreateListReader(def);
             }
             return DataTreeSnapshotConverter<T0>.TablixReaders.MakeTablixFn(tablix);
         }
         
-        private static DataTreeSnapshotConverter<T0>.RegionReader CreateListReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.Region def) {
+        private static DataTreeSnapshotConverter<T0>.RegionReader CreateListReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region def) {
             DataTreeSnapshotConverter<T0>.RegionReadState state = new DataTreeSnapshotConverter<T0>.RegionReadState();
             state.def = def;
             state.scopeFn = DataTreeSnapshotConverter<T0>.CreateScopeReader(state.def.Content);
@@ -40,12 +40,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 DataTreeSnapshotConverter<T0>.SharedReaders.CachedEmptyScopeReader = emptyScopeFn;
             }
             state.groupScopeFn = emptyScopeFn;
-            GrapeCity.Enterprise.Data.DataEngine.Definitions.List list = state.def as GrapeCity.Enterprise.Data.DataEngine.Definitions.List;
+            GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.List list = state.def as GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.List;
             if ((list != null)) {
                 state.groupScopeFn = DataTreeSnapshotConverter<T0>.CreateScopeReader(list.GroupContent);
             }
             else {
-                GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport subreport = state.def as GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport;
+                GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Subreport subreport = state.def as GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Subreport;
                 if ((subreport != null)) {
                     state.groupScopeFn = DataTreeSnapshotConverter<T0>.CreateScopeReader(subreport.Report.Content);
                 }
@@ -53,14 +53,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             return new DataTreeSnapshotConverter<T0>.RegionReader(state.ReadRegion);
         }
         
-        private static DataTreeSnapshotConverter<T0>.ScopeReader CreateScopeReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.Content def) {
+        private static DataTreeSnapshotConverter<T0>.ScopeReader CreateScopeReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content def) {
             DataTreeSnapshotConverter<T0>.ScopeReadState state = new DataTreeSnapshotConverter<T0>.ScopeReadState();
             state.valuesFn = DataTreeSnapshotConverter<T0>.CreateValuesReader(def);
-            state.regionFns = Enumerable.ToArray(Enumerable.Select(def.Regions, DataTreeSnapshotConverter<T0>.SharedReaders.CachedRegionReaderSelector ?? (DataTreeSnapshotConverter<T0>.SharedReaders.CachedRegionReaderSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.Region, DataTreeSnapshotConverter<T0>.RegionReader>(DataTreeSnapshotConverter<T0>.SharedReaders.Instance.ToRegionReader))));
+            state.regionFns = Enumerable.ToArray(Enumerable.Select(def.Regions, DataTreeSnapshotConverter<T0>.SharedReaders.CachedRegionReaderSelector ?? (DataTreeSnapshotConverter<T0>.SharedReaders.CachedRegionReaderSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region, DataTreeSnapshotConverter<T0>.RegionReader>(DataTreeSnapshotConverter<T0>.SharedReaders.Instance.ToRegionReader))));
             return new DataTreeSnapshotConverter<T0>.ScopeReader(state.ReadScope);
         }
         
-        private static DataTreeSnapshotConverter<T0>.ValuesReader CreateValuesReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.Content content) {
+        private static DataTreeSnapshotConverter<T0>.ValuesReader CreateValuesReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content content) {
             DataTreeSnapshotConverter<T0>.ValueArrayReadState state = new DataTreeSnapshotConverter<T0>.ValueArrayReadState();
             int fieldCount = content.Fields.Length;
             if ((fieldCount == 0)) {
@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
         
         private static class TablixReaders {
             
-            public static DataTreeSnapshotConverter<T0>.RegionReader MakeTablixFn(GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix def) {
+            public static DataTreeSnapshotConverter<T0>.RegionReader MakeTablixFn(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix def) {
                 DataTreeSnapshotConverter<T0>.TablixReaders.TablixReadState state = new DataTreeSnapshotConverter<T0>.TablixReaders.TablixReadState();
                 state.def = def;
                 state.cornerFn = DataTreeSnapshotConverter<T0>.CreateScopeReader(state.def.Content);
@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 DataTreeSnapshotConverter<T0>.TablixReaders.MemberIndexer rowIndexer = DataTreeSnapshotConverter<T0>.TablixReaders.CreateIndexer();
                 state.columnFns = DataTreeSnapshotConverter<T0>.TablixReaders.CreateMemberReaders(state.def.ColumnMembers, columnIndexer);
                 state.rowFns = DataTreeSnapshotConverter<T0>.TablixReaders.CreateMemberReaders(state.def.RowMembers, rowIndexer);
-                state.cellFns = Enumerable.ToArray(Enumerable.Select(Enumerable.Select(state.def.Body, DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedRowSelector ?? (DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedRowSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow, crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>>(DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.Instance.CreateRowCells))), DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellsSelector ?? (DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellsSelector = new Func<crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>, DataTreeSnapshotConverter<T0>.ScopeReader[]>(DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.Instance.ToCellArray))));
+                state.cellFns = Enumerable.ToArray(Enumerable.Select(Enumerable.Select(state.def.Body, DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedRowSelector ?? (DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedRowSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow, crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>>(DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.Instance.CreateRowCells))), DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellsSelector ?? (DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellsSelector = new Func<crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>, DataTreeSnapshotConverter<T0>.ScopeReader[]>(DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.Instance.ToCellArray))));
                 return new DataTreeSnapshotConverter<T0>.RegionReader(state.ReadTablix);
             }
             
@@ -139,13 +139,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 return fvg.ReadArray<DataTree<T0>.TablixRow>(state.reader, new Func<int, DataTree<T0>.TablixRow>(state.ReadTablixRow));
             }
             
-            private static DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader[] CreateMemberReaders(System.Collections.Generic.IEnumerable<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember> members, DataTreeSnapshotConverter<T0>.TablixReaders.MemberIndexer idxFn) {
+            private static DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader[] CreateMemberReaders(System.Collections.Generic.IEnumerable<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember> members, DataTreeSnapshotConverter<T0>.TablixReaders.MemberIndexer idxFn) {
                 DataTreeSnapshotConverter<T0>.TablixReaders.TablixMemberReadState state = new DataTreeSnapshotConverter<T0>.TablixReaders.TablixMemberReadState();
                 state.idxFn = idxFn;
-                return Enumerable.ToArray(Enumerable.Select(members, new Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember, DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader>(state.ToMemberReader)));
+                return Enumerable.ToArray(Enumerable.Select(members, new Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember, DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader>(state.ToMemberReader)));
             }
             
-            private static DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader CreateMemberReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember def, DataTreeSnapshotConverter<T0>.TablixReaders.MemberIndexer idxFn) {
+            private static DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader CreateMemberReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember def, DataTreeSnapshotConverter<T0>.TablixReaders.MemberIndexer idxFn) {
                 DataTreeSnapshotConverter<T0>.TablixReaders.TablixMemberNodeFactory factory = new DataTreeSnapshotConverter<T0>.TablixReaders.TablixMemberNodeFactory();
                 factory.defIndex = idxFn(def);
                 factory.headerFn = DataTreeSnapshotConverter<T0>.CreateScopeReader(def.Header);
@@ -231,7 +231,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 
                 public DataTreeSnapshotConverter<T0>.ScopeReader[][] cellFns;
                 
-                public GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix def;
+                public GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix def;
                 
                 public TablixReadState() {
                 }
@@ -321,11 +321,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             [Serializable]
             internal sealed class TablixSelectors {
                 
-                public static Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.Content,DataTreeSnapshotConverter<T0>.ScopeReader> CachedCellReaderSelector;
+                public static Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content,DataTreeSnapshotConverter<T0>.ScopeReader> CachedCellReaderSelector;
                 
-                public static Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>> CachedRowSelector;
+                public static Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>> CachedRowSelector;
                 
-                public static Func<crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>, DataTreeSnapshotConverter<T0>.ScopeReader[]> CachedCellsSelector;
+                public static Func<crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>, DataTreeSnapshotConverter<T0>.ScopeReader[]> CachedCellsSelector;
                 
                 public static Func<DataTreeSnapshotConverter<T0>.TablixReaders.TablixNode,DataTree<T0>.TablixMember> CachedColumnMemberSelector;
                 
@@ -344,15 +344,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 public TablixSelectors() {
                 }
                 
-                internal crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>> CreateRowCells(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow row) {
-                    return new crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>(row, Enumerable.Select(row.Cells, DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellReaderSelector ?? (DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellReaderSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.Content,DataTreeSnapshotConverter<T0>.ScopeReader>(DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.Instance.CreateCellReader))));
+                internal crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>> CreateRowCells(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow row) {
+                    return new crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>>(row, Enumerable.Select(row.Cells, DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellReaderSelector ?? (DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.CachedCellReaderSelector = new Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content,DataTreeSnapshotConverter<T0>.ScopeReader>(DataTreeSnapshotConverter<T0>.TablixReaders.TablixSelectors.Instance.CreateCellReader))));
                 }
                 
-                internal DataTreeSnapshotConverter<T0>.ScopeReader CreateCellReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.Content cell) {
+                internal DataTreeSnapshotConverter<T0>.ScopeReader CreateCellReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content cell) {
                     return DataTreeSnapshotConverter<T0>.CreateScopeReader(cell);
                 }
                 
-                internal DataTreeSnapshotConverter<T0>.ScopeReader[] ToCellArray(crl<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>> rowCells) {
+                internal DataTreeSnapshotConverter<T0>.ScopeReader[] ToCellArray(crl<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow,IEnumerable<DataTreeSnapshotConverter<T0>.ScopeReader>> rowCells) {
                     return Enumerable.ToArray(rowCells.cells);
                 }
                 
@@ -443,7 +443,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 public TablixMemberReadState() {
                 }
                 
-                internal DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader ToMemberReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember m) {
+                internal DataTreeSnapshotConverter<T0>.TablixReaders.TablixNodeReader ToMemberReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember m) {
                     return DataTreeSnapshotConverter<T0>.TablixReaders.CreateMemberReader(m, this.idxFn);
                 }
             }
@@ -527,7 +527,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 
                 public int index;
                 
-                internal int AssignLeafIndex(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member) {
+                internal int AssignLeafIndex(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember member) {
                     bool isLeaf = member.IsLeaf();
                     if ((isLeaf == false)) {
                         return -1;
@@ -540,12 +540,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
 
             internal delegate TablixNode TablixNodeReader(JsonReader reader, JsonSerializer serializer);
 
-            internal delegate int MemberIndexer(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member);
+            internal delegate int MemberIndexer(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember member);
         }
         
         private sealed class SnapshotReadState {
             
-            public GrapeCity.Enterprise.Data.DataEngine.Definitions.Report def;
+            public GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report def;
             
             public JsonReader reader;
             
@@ -561,7 +561,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                     return;
                 }
                 if ((propertyName == "Definition")) {
-                    this.def = fvg.ReadValue<GrapeCity.Enterprise.Data.DataEngine.Definitions.Report>(this.reader, this.serializer);
+                    this.def = fvg.ReadValue<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report>(this.reader, this.serializer);
                     return;
                 }
                 if ((propertyName == "Data")) {
@@ -580,7 +580,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             
             public DataTreeSnapshotConverter<T0>.ScopeReader groupScopeFn;
             
-            public GrapeCity.Enterprise.Data.DataEngine.Definitions.Region def;
+            public GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region def;
             
             public RegionReadState() {
             }
@@ -638,7 +638,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             
             public static DataTreeSnapshotConverter<T0>.ScopeReader CachedEmptyScopeReader;
             
-            public static Func<GrapeCity.Enterprise.Data.DataEngine.Definitions.Region,DataTreeSnapshotConverter<T0>.RegionReader> CachedRegionReaderSelector;
+            public static Func<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region,DataTreeSnapshotConverter<T0>.RegionReader> CachedRegionReaderSelector;
             
             public static DataTreeSnapshotConverter<T0>.ValuesReader CachedEmptyValuesReader;
             
@@ -655,7 +655,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
                 return DataTree<T0>.Scope.Null;
             }
             
-            internal DataTreeSnapshotConverter<T0>.RegionReader ToRegionReader(GrapeCity.Enterprise.Data.DataEngine.Definitions.Region r) {
+            internal DataTreeSnapshotConverter<T0>.RegionReader ToRegionReader(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region r) {
                 return DataTreeSnapshotConverter<T0>.CreateRegionReader(r);
             }
             

@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

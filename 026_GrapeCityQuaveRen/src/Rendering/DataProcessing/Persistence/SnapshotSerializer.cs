@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using static GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Converters;

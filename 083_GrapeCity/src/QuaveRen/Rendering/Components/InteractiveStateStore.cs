@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			var index = Array.FindIndex(sortStates, f => f.SortExpression == sortExpression);
 			if (index < 0)
 				return SortState.None;
-			return sortStates[index].Direction == GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection.Asc
+			return sortStates[index].Direction == GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Asc
 				? SortState.Ascending
 				: SortState.Descending;
 		}
@@ -51,7 +51,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			var currentSortState = GetSortState(scopeId, sortExpression);
 			// Anything other than Ascending, including None, becomes Asc, so repeated clicks go
 			// Asc, Desc, Asc.
-			var newDirection = currentSortState == SortState.Ascending ? GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection.Desc : GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection.Asc;
+			var newDirection = currentSortState == SortState.Ascending ? GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Desc : GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Asc;
 			SortStates.Set(scopeId, new InteractiveSort(sortExpression, sortExpressionScope, newDirection));
 			if (StateChanged != null)
 				StateChanged.Invoke();

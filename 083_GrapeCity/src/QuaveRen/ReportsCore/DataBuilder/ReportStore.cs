@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
             _internalDefinitions[originalDefinition] = internalDefinition;
         }
 
-        public PageReport GetPageReport(GrapeCity.Enterprise.Data.DataEngine.Def.Report def) {
+        public PageReport GetPageReport(GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report def) {
             if (def == null) throw new ArgumentNullException("def");
 
             PageReport pageReport;

@@ -200,7 +200,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             {
                 if (IsStaticAction(action))
                 {
-                    scope = new SimpleRegionData(chart.Name, GrapeCity.Enterprise.Data.DataEngine.Def.Content.Empty, DataTree<object>.Scope.Null, chart, null, null, null);
+                    scope = new SimpleRegionData(chart.Name, GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content.Empty, DataTree<object>.Scope.Null, chart, null, null, null);
                     return true;
                 }
                 return false;

@@ -351,7 +351,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Table
 				.Select(a => new
 				{
 					a,
-					program = new ReportItemProgram<ReportItem>(ctx, a.originalCellItem, GrapeCity.Enterprise.Data.DataEngine.Def.Content.Empty, null, true)
+					program = new ReportItemProgram<ReportItem>(ctx, a.originalCellItem, GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content.Empty, null, true)
 				})
 				.Select(a => new Func<IDataScopeInternal, ITableCell>(
 						dataScope => new HollowCell(
@@ -563,7 +563,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Table
 			}
 
 			public GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope Scope => null;
-			public GrapeCity.Enterprise.Data.DataEngine.Def.Content DataContent => GrapeCity.Enterprise.Data.DataEngine.Def.Content.Empty;
+			public GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content DataContent => GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content.Empty;
 			public object GetFieldValue(int index)
 			{
 				return null;

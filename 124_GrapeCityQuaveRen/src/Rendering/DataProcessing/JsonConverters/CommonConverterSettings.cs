@@ -6,7 +6,7 @@ using System.Reflection;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.Rendering.DataProcessing.JsonConverters
 {

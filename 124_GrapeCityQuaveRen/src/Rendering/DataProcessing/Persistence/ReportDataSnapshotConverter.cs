@@ -2,7 +2,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence
 {
     using System;
     using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-    using GrapeCity.Enterprise.Data.DataEngine.Def;
+    using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 

@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {

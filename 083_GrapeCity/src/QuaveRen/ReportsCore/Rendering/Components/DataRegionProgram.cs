@@ -1,6 +1,6 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {

@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 
         public bool HasDelayedProperties { get; private set; }
 
-        public StyleProgram(IProgramServices services, Style style, GrapeCity.Enterprise.Data.DataEngine.Def.Content dataContent)
+        public StyleProgram(IProgramServices services, Style style, GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content dataContent)
             : base(services, dataContent)
         {
             if (style == null)

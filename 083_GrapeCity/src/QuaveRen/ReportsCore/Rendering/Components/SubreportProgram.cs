@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 	{
 		public readonly EvalFunc<string> NoRowsMessage;
 
-		public SubreportProgram(IProgramServices services, Subreport item, GrapeCity.Enterprise.Data.DataEngine.Def.Content dataContent)
+		public SubreportProgram(IProgramServices services, Subreport item, GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content dataContent)
 			: base(services, item, dataContent, null)
 		{
 			// An empty string is the fallback when the NoRows expression gives no message.
