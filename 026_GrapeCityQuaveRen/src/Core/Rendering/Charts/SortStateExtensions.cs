@@ -1,8 +1,9 @@
 using System;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
