@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Validation;
 using GrapeCity.Documents.Word;
 using Xunit;
 
@@ -15,6 +18,9 @@ namespace GrapeCity.Documents.Tests
         {
             var ms = new MemoryStream();
             doc.Save(ms);
+            // Every saved package keeps the schema (element order of theme, settings and body).
+            using (var package = WordprocessingDocument.Open(new MemoryStream(ms.ToArray()), false))
+                Assert.Empty(new OpenXmlValidator(FileFormatVersions.Office2019).Validate(package).Select(e => e.Path?.XPath + ": " + e.Description));
             ms.Position = 0;
             var loaded = new BrabeVelDocument();
             loaded.Load(ms);

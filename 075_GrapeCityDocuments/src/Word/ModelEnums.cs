@@ -1328,18 +1328,18 @@ namespace GrapeCity.Documents.Word
 
     public enum ThemeColorSchemeId
     {
-        Accent1,
-        Accent2,
-        Accent3,
-        Accent4,
-        Accent5,
-        Accent6,
-        Hyperlink,
-        FollowedHyperlink,
-        Dark1,
-        Dark2,
-        Light1,
-        Light2,
+        Dark1 = 0,
+        Light1 = 1,
+        Dark2 = 2,
+        Light2 = 3,
+        Accent1 = 4,
+        Accent2 = 5,
+        Accent3 = 6,
+        Accent4 = 7,
+        Accent5 = 8,
+        Accent6 = 9,
+        Hyperlink = 10,
+        FollowedHyperlink = 11,
     }
 
     public enum ThemeFontType
