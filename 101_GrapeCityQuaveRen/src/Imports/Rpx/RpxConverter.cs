@@ -10,6 +10,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Serializer.Internal;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
+using BandedList = GrapeCity.QuaveRen.Serializer.Internal.BandedList;
 
 namespace GrapeCity.QuaveRen.Imports.Rpx
 {

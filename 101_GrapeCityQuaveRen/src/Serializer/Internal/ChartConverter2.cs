@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using DV = GrapeCity.QuaveRen.PageReportModel.DV;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
@@ -90,18 +91,18 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 		/// Center has no matching side in the data-visualization model, so it maps to Left. Corner
 		/// alignments map to the side they are on.
 		/// </summary>
-		private static readonly Dictionary<GrapeCity.QuaveRen.Chart.Alignment, DV.Position> LegendDVPositionDictionary
-			= new Dictionary<GrapeCity.QuaveRen.Chart.Alignment, DV.Position>
+		private static readonly Dictionary<GrapeCity.QuaveRen.Chart.Alignment, PageReportModel.Position> LegendDVPositionDictionary
+			= new Dictionary<GrapeCity.QuaveRen.Chart.Alignment, PageReportModel.Position>
 			{
-				{ GrapeCity.QuaveRen.Chart.Alignment.TopLeft, DV.Position.Left },
-				{ GrapeCity.QuaveRen.Chart.Alignment.Left, DV.Position.Left },
-				{ GrapeCity.QuaveRen.Chart.Alignment.BottomLeft, DV.Position.Left },
-				{ GrapeCity.QuaveRen.Chart.Alignment.Top, DV.Position.Top },
-				{ GrapeCity.QuaveRen.Chart.Alignment.Center, DV.Position.Left },
-				{ GrapeCity.QuaveRen.Chart.Alignment.Bottom, DV.Position.Bottom },
-				{ GrapeCity.QuaveRen.Chart.Alignment.TopRight, DV.Position.Right },
-				{ GrapeCity.QuaveRen.Chart.Alignment.Right, DV.Position.Right },
-				{ GrapeCity.QuaveRen.Chart.Alignment.BottomRight, DV.Position.Right },
+				{ GrapeCity.QuaveRen.Chart.Alignment.TopLeft, PageReportModel.Position.Left },
+				{ GrapeCity.QuaveRen.Chart.Alignment.Left, PageReportModel.Position.Left },
+				{ GrapeCity.QuaveRen.Chart.Alignment.BottomLeft, PageReportModel.Position.Left },
+				{ GrapeCity.QuaveRen.Chart.Alignment.Top, PageReportModel.Position.Top },
+				{ GrapeCity.QuaveRen.Chart.Alignment.Center, PageReportModel.Position.Left },
+				{ GrapeCity.QuaveRen.Chart.Alignment.Bottom, PageReportModel.Position.Bottom },
+				{ GrapeCity.QuaveRen.Chart.Alignment.TopRight, PageReportModel.Position.Right },
+				{ GrapeCity.QuaveRen.Chart.Alignment.Right, PageReportModel.Position.Right },
+				{ GrapeCity.QuaveRen.Chart.Alignment.BottomRight, PageReportModel.Position.Right },
 			};
 
 		/// <summary>
@@ -1165,12 +1166,12 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 		/// <summary>
 		/// Unmapped alignments fall back to Left.
 		/// </summary>
-		private static DV.Position ConvertDVPosition(GrapeCity.QuaveRen.Chart.Alignment alignment)
+		private static PageReportModel.Position ConvertDVPosition(GrapeCity.QuaveRen.Chart.Alignment alignment)
 		{
 			return ConvertWithDictionary(
 					   LegendDVPositionDictionary,
 					   alignment,
-					   DV.Position.Left,
+					   PageReportModel.Position.Left,
 					   (from, fallback) => Trace.TraceWarning(GrapeCity.QuaveRen.Imports.Rpx.Strings.UnknownAlignment, from, fallback));
 		}
 

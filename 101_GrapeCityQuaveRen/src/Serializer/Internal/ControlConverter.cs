@@ -7,7 +7,8 @@ using GrapeCity.QuaveRen.Imports.Rpx;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using Expr = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using GrapeCity.Enterprise.Data.Expressions;
+using Expr = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using Shape = GrapeCity.QuaveRen.PageReportModel.Shape;
@@ -583,7 +584,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 			return report;
 		}
 
-		private static Container CreateContainerFromPageBreak(PageBreak pageBreak)
+		private static Container CreateContainerFromPageBreak(SectionReportModel.PageBreak pageBreak)
 		{
 			var report = new Container { PageBreakAtEnd = true };
 			return report;

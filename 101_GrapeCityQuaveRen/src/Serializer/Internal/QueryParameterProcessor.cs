@@ -5,7 +5,9 @@ using System.Text.RegularExpressions;
 using GrapeCity.QuaveRen.Imports.Rpx;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
+using Parameter = GrapeCity.QuaveRen.SectionReportModel.Parameter;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
 {
@@ -124,7 +126,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
                 switch (sqlType)
                 {
                     case DateParameter:
-                        parameter.Type = Parameter.DataType.DateTime;
+                        parameter.Type = Parameter.DataType.Date;
                         break;
                     case BooleanParameter:
                         parameter.Type = Parameter.DataType.Boolean;
@@ -191,7 +193,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
             {
                 case Parameter.DataType.Boolean:
                     return ReportParameterDataType.Boolean;
-                case Parameter.DataType.DateTime:
+                case Parameter.DataType.Date:
                     return ReportParameterDataType.DateTime;
                 case Parameter.DataType.String:
                     return ReportParameterDataType.String;

@@ -14,6 +14,10 @@ using GrapeCity.QuaveRen.PageReportModel;
 using System.Globalization;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.Rendering;
+using GrapeCity.Enterprise.Data.Expressions;
+using Style = GrapeCity.QuaveRen.PageReportModel.Style;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
 {

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Imports.Rpx;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Section = GrapeCity.QuaveRen.SectionReportModel.Section;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal

@@ -5,8 +5,8 @@ using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.Linq;
-using ChartArea = GrapeCity.QuaveRen.SectionReportModel.ChartArea;
-using DataSet = GrapeCity.QuaveRen.SectionReportModel.DataSet;
+using ChartArea = GrapeCity.QuaveRen.Chart.ChartArea;
+using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
 using Field = GrapeCity.QuaveRen.PageReportModel.Field;
 using Label = GrapeCity.QuaveRen.SectionReportModel.Label;
 

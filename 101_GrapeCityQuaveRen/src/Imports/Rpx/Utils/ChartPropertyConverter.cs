@@ -1017,9 +1017,9 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 (from, fallback) => Trace.TraceWarning(Strings.UnknownAlignment, from, fallback));
         }
 
-        private static DV.Position ConvertDVPosition(Alignment alignment)
+        private static PageReportModel.Position ConvertDVPosition(Alignment alignment)
         {
-            return ConvertWithDictionary(LegendDVPositionDictionary, alignment, DV.Position.Left,
+            return ConvertWithDictionary(LegendDVPositionDictionary, alignment, PageReportModel.Position.Left,
                 (from, fallback) => Trace.TraceWarning(Strings.UnknownAlignment, from, fallback));
         }
 
@@ -1225,18 +1225,18 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
         /// <summary>
         /// Corner alignments map to their side; Center maps to Left.
         /// </summary>
-        private static readonly Dictionary<Alignment, DV.Position> LegendDVPositionDictionary =
-            new Dictionary<Alignment, DV.Position>
+        private static readonly Dictionary<Alignment, PageReportModel.Position> LegendDVPositionDictionary =
+            new Dictionary<Alignment, PageReportModel.Position>
             {
-                {Alignment.TopLeft, DV.Position.Left},
-                {Alignment.Left, DV.Position.Left},
-                {Alignment.BottomLeft, DV.Position.Left},
-                {Alignment.Top, DV.Position.Top},
-                {Alignment.Center, DV.Position.Left},
-                {Alignment.Bottom, DV.Position.Bottom},
-                {Alignment.TopRight, DV.Position.Right},
-                {Alignment.Right, DV.Position.Right},
-                {Alignment.BottomRight, DV.Position.Right},
+                {Alignment.TopLeft, PageReportModel.Position.Left},
+                {Alignment.Left, PageReportModel.Position.Left},
+                {Alignment.BottomLeft, PageReportModel.Position.Left},
+                {Alignment.Top, PageReportModel.Position.Top},
+                {Alignment.Center, PageReportModel.Position.Left},
+                {Alignment.Bottom, PageReportModel.Position.Bottom},
+                {Alignment.TopRight, PageReportModel.Position.Right},
+                {Alignment.Right, PageReportModel.Position.Right},
+                {Alignment.BottomRight, PageReportModel.Position.Right},
             };
 
         /// <summary>

@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
+using Parameter = GrapeCity.QuaveRen.SectionReportModel.Parameter;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

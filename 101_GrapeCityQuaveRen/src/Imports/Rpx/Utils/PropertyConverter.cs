@@ -14,6 +14,8 @@ using System.Text.RegularExpressions;
 using RdlLength = GrapeCity.QuaveRen.PageReportModel.Length;
 using RdlLine = GrapeCity.QuaveRen.PageReportModel.Line;
 using SrLine = GrapeCity.QuaveRen.SectionReportModel.Line;
+using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+using VerticalTextAlignment = GrapeCity.QuaveRen.Drawing.VerticalTextAlignment;
 
 namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 {
@@ -474,7 +476,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     /// <summary>
     /// Unknown values log a warning and fall back to Auto.
     /// </summary>
-    internal static ExpressionInfo ConvertTextJustify(Document.Section.TextJustify textJustify)
+    internal static ExpressionInfo ConvertTextJustify(GrapeCity.QuaveRen.Drawing.TextJustify textJustify)
     {
       switch (textJustify)
       {

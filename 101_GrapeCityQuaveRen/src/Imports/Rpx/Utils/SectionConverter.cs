@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.SectionReportModel;
-using GrapeCity.QuaveRen.SectionReportModel.Enums;
 using GrapeCity.Enterprise.Data.Expressions;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 
@@ -48,7 +47,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             {
                 // For the QuaveRen type, once the list has reached the height cap, every
                 // remaining section is skipped with a warning and never appears in Matches.
-                if (reportType == ReportType.QuaveRen && context.BandedList.Height >= maxHeigth)
+                if (reportType == ReportType.Page && context.BandedList.Height >= maxHeigth)
                 {
                     Trace.TraceWarning(Strings.SectionHasNotBeenConverted,section.Name);
                     continue;
@@ -84,7 +83,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
                 // The running height adds the section's own height, not the band height, so the
                 // cap check on later sections uses the full section size.
                 var newHeight = context.BandedList.Height + PropertyConverter.InchesToLength(section.Height);
-                if (reportType == ReportType.QuaveRen && newHeight > maxHeigth)
+                if (reportType == ReportType.Page && newHeight > maxHeigth)
                 {
                     context.BandedList.Height = maxHeigth;
                 }
@@ -96,7 +95,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
             // Once the cap was reached, sections were skipped and the group count can be
             // unbalanced, so the mismatch check is not run.
-            if (reportType == ReportType.QuaveRen && context.BandedList.Height >= maxHeigth)
+            if (reportType == ReportType.Page && context.BandedList.Height >= maxHeigth)
             {
                 return context.Matches;
             }
