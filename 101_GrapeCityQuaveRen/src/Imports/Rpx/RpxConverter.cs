@@ -255,13 +255,13 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
 					break;
 			}
 			var value = _currentArReport.PageSettings.Margins.Left;
-			_targetReport.Report.LeftMargin = new Length(value, Length.Unit.Inch);
+			_targetReport.Report.LeftMargin = new Length(value, Length.Unit.Inches);
 			value = _currentArReport.PageSettings.Margins.Top;
-			_targetReport.Report.TopMargin = new Length(value, Length.Unit.Inch);
+			_targetReport.Report.TopMargin = new Length(value, Length.Unit.Inches);
 			value = _currentArReport.PageSettings.Margins.Right;
-			_targetReport.Report.RightMargin = new Length(value, Length.Unit.Inch);
+			_targetReport.Report.RightMargin = new Length(value, Length.Unit.Inches);
 			value = _currentArReport.PageSettings.Margins.Bottom;
-			_targetReport.Report.BottomMargin = new Length(value, Length.Unit.Inch);
+			_targetReport.Report.BottomMargin = new Length(value, Length.Unit.Inches);
 			switch (_currentArReport.PageSettings.Orientation)
 			{
 				case GrapeCity.QuaveRen.Document.Section.PageOrientation.Default:
@@ -296,7 +296,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
                 columnsCount = detail.ColumnCount;
                 if (detail.ColumnSpacing > 0)
                 {
-                    length = new Length(detail.ColumnSpacing, Length.Unit.Inch);
+                    length = new Length(detail.ColumnSpacing, Length.Unit.Inches);
                 }
             }
 
@@ -457,9 +457,9 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
 								// it, and anything that would then end below the printable height
 								// or right of the printable width is skipped with a warning rather
 								// than clipped.
-								var topOffset = _currentArReport.Sections.Cast<Section>().ToDictionary(s => s, s => new Length(s.Height, Length.Unit.Inch)).TakeWhile(s => s.Key != section)
+								var topOffset = _currentArReport.Sections.Cast<Section>().ToDictionary(s => s, s => new Length(s.Height, Length.Unit.Inches)).TakeWhile(s => s.Key != section)
 									.Select(s => s.Value).ToList();
-                                var topOffsetValue = topOffset.Count > 0 ? topOffset.Aggregate((x, y) => x + y) : new Length(0, Length.Unit.Inch);
+                                var topOffsetValue = topOffset.Count > 0 ? topOffset.Aggregate((x, y) => x + y) : new Length(0, Length.Unit.Inches);
                                 if (item.Top + item.Height + topOffsetValue > _targetReport.Report.PageHeight - (_targetReport.Report.TopMargin + _targetReport.Report.BottomMargin) ||
                                     item.Left + item.Width > _targetReport.Report.PageWidth - (_targetReport.Report.LeftMargin + _targetReport.Report.RightMargin))
                                 {
@@ -480,7 +480,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
 
         private void InsertConvertedControlsToPage()
         {
-            var sectionLengths = _currentArReport.Sections.Cast<Section>().ToDictionary(section => section, section => new Length(section.Height, Length.Unit.Inch));
+            var sectionLengths = _currentArReport.Sections.Cast<Section>().ToDictionary(section => section, section => new Length(section.Height, Length.Unit.Inches));
             // For an RDL report the body has no FixedPage, so the controls are positioned but
             // never added to any page.
             var fixedPage = _targetReport.Report.Body.ReportItems.Cast<FixedPage>().FirstOrDefault();
@@ -488,7 +488,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
             {
                 var parentSection = item.Key.Parent as Section;
                 var topOffset = sectionLengths.TakeWhile(s => s.Key != parentSection).Select(s => s.Value).ToList();
-                var topOffsetValue = topOffset.Count > 0 ? topOffset.Aggregate((x, y) => x + y) : new Length(0, Length.Unit.Inch);
+                var topOffsetValue = topOffset.Count > 0 ? topOffset.Aggregate((x, y) => x + y) : new Length(0, Length.Unit.Inches);
                 item.Value.Top += topOffsetValue;
                 if (item.Value.Top + item.Value.Height > _targetReport.Report.PageHeight - (_targetReport.Report.TopMargin + _targetReport.Report.BottomMargin) ||
                     item.Value.Left + item.Value.Width > _targetReport.Report.PageWidth - (_targetReport.Report.LeftMargin + _targetReport.Report.RightMargin))
@@ -503,7 +503,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
 
         private void UpdateCrossSectionControls()
         {
-            var sectionLengths = _currentArReport.Sections.Cast<Section>().ToDictionary(section => section, section => new Length(section.Height, Length.Unit.Inch));
+            var sectionLengths = _currentArReport.Sections.Cast<Section>().ToDictionary(section => section, section => new Length(section.Height, Length.Unit.Inches));
             foreach (var convertedControl in _convertedControls)
             {
                 var crossSectionBox = convertedControl.Key as CrossSectionBox;
@@ -561,7 +561,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx
             {
                 return listOfRows.Aggregate((x, y) => x + y);
             }
-            return new Length(0, Length.Unit.Inch);
+            return new Length(0, Length.Unit.Inches);
         }
 
 

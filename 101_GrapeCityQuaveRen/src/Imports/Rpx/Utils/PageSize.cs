@@ -24,8 +24,8 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 		{
 			// Width and height come in inches; times 1440 gives twips, e.g. 8.5 in becomes 12240
 			// twips.
-			report.PageWidth = Round(Length.FromTwips(size.Width * 1440, Length.Unit.Inherit), 2);
-			report.PageHeight = Round(Length.FromTwips(size.Height * 1440, Length.Unit.Inherit), 2);
+			report.PageWidth = Round(Length.FromTwips(size.Width * 1440, Length.Unit.Inches), 2);
+			report.PageHeight = Round(Length.FromTwips(size.Height * 1440, Length.Unit.Inches), 2);
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 		/// decimals.
 		/// </summary>
 		private static Length Round(Length length, int prec)
-			=> new Length(Math.Round(length.OriginalUnit == Length.Unit.Inherit ? length.ToInches() : length.ToCentimeters(), prec), length.OriginalUnit);
+			=> new Length(Math.Round(length.OriginalUnit == Length.Unit.Inches ? length.ToInches() : length.ToCentimeters(), prec), length.OriginalUnit);
 
 		public static SizeF GetLocaleDefaultPageSize(bool portrait = true)
 		{

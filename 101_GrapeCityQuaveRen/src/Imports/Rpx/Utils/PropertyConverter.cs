@@ -480,11 +480,11 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     {
       switch (textJustify)
       {
-        case Document.Section.TextJustify.Auto:
+        case GrapeCity.QuaveRen.Drawing.TextJustify.Auto:
           return ExpressionInfo.FromString("Auto");
-        case Document.Section.TextJustify.Distribute:
+        case GrapeCity.QuaveRen.Drawing.TextJustify.Distribute:
           return ExpressionInfo.FromString("Distribute");
-        case Document.Section.TextJustify.DistributeAllLines:
+        case GrapeCity.QuaveRen.Drawing.TextJustify.DistributeAllLines:
           return ExpressionInfo.FromString("DistributeAllLines");
         default:
           Trace.TraceWarning(Strings.UnknownTextJustifyValue, textJustify, PageReportModel.TextJustify.Auto);
@@ -787,7 +787,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     /// </summary>
     internal static RdlLength InchesToLength(float inches)
     {
-      return RdlLength.FromTwips(inches * TwipsPerInch, RdlLength.Unit.Cm);
+      return RdlLength.FromTwips(inches * TwipsPerInch, RdlLength.Unit.Centimeters);
     }
 
     internal static float InchesToPoints(float inches)
