@@ -14,6 +14,8 @@ using System.Text.RegularExpressions;
 using RdlLength = GrapeCity.QuaveRen.PageReportModel.Length;
 using RdlLine = GrapeCity.QuaveRen.PageReportModel.Line;
 using SrLine = GrapeCity.QuaveRen.SectionReportModel.Line;
+using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+using VerticalTextAlignment = GrapeCity.QuaveRen.Drawing.VerticalTextAlignment;
 
 namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 {
@@ -474,15 +476,15 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     /// <summary>
     /// Unknown values log a warning and fall back to Auto.
     /// </summary>
-    internal static ExpressionInfo ConvertTextJustify(Document.Section.TextJustify textJustify)
+    internal static ExpressionInfo ConvertTextJustify(GrapeCity.QuaveRen.Drawing.TextJustify textJustify)
     {
       switch (textJustify)
       {
-        case Document.Section.TextJustify.Auto:
+        case GrapeCity.QuaveRen.Drawing.TextJustify.Auto:
           return ExpressionInfo.FromString("Auto");
-        case Document.Section.TextJustify.Distribute:
+        case GrapeCity.QuaveRen.Drawing.TextJustify.Distribute:
           return ExpressionInfo.FromString("Distribute");
-        case Document.Section.TextJustify.DistributeAllLines:
+        case GrapeCity.QuaveRen.Drawing.TextJustify.DistributeAllLines:
           return ExpressionInfo.FromString("DistributeAllLines");
         default:
           Trace.TraceWarning(Strings.UnknownTextJustifyValue, textJustify, PageReportModel.TextJustify.Auto);
@@ -785,7 +787,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
     /// </summary>
     internal static RdlLength InchesToLength(float inches)
     {
-      return RdlLength.FromTwips(inches * TwipsPerInch, RdlLength.Unit.Cm);
+      return RdlLength.FromTwips(inches * TwipsPerInch, RdlLength.Unit.Centimeters);
     }
 
     internal static float InchesToPoints(float inches)
