@@ -9,6 +9,9 @@ using GrapeCity.Documents.Word;
 
 namespace GrapeCity.Documents.Core
 {
+    // 058's spreadsheet CustomDocumentProperty stands in the global namespace and would be found first.
+    using CustomDocumentProperty = DocumentFormat.OpenXml.CustomProperties.CustomDocumentProperty;
+
     internal partial class BuiltInEquationBuilder
     {
         private void ReadMathProperties(MathProperties a, OMathOptions b)

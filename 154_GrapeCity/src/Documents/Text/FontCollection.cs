@@ -148,18 +148,6 @@ namespace GrapeCity.Documents.Text
             return Count - before;
         }
 
-        /// <summary>A new collection with the same fonts, fallback fonts and families, EUDC fonts and default font.</summary>
-        public FontCollection Clone()
-        {
-            var copy = new FontCollection();
-            copy.AddRange(this);
-            copy.fallbackFonts.AddRange(fallbackFonts);
-            copy.fallbackFamilies.AddRange(fallbackFamilies);
-            copy.eudcFonts.AddRange(eudcFonts);
-            copy.defaultFont = defaultFont;
-            return copy;
-        }
-
         private SystemFontCollection View()
         {
             var view = new SystemFontCollection(this.ToList(), fallbackFamilies);
