@@ -7,6 +7,8 @@ namespace GrapeCity.DataVisualization.Chart
   {
     IStockValuePointDataModel _getStockValuePointDataModel();
 
+    SeriesTargetElement _getTargetElement();
+
     bool _isAlternate();
 
     double? high { get; }
@@ -16,6 +18,7 @@ namespace GrapeCity.DataVisualization.Chart
     double? open { get; }
 
     double? close { get; }
+      IRectangle _getOutlineRectangle();
   }
 
 }

@@ -9,6 +9,19 @@ namespace GrapeCity.DataVisualization.Options
         Show,
         Hide,
         HideAll,
-        Smart
+        Smart,
+        Block,
+        Default,
+        Layout,
+        None,
+        OutsideBasedOnCenter,
+        OutsideBasedOnEdge,
+        Overlap,
+        Shift,
+        SmartLabels,
+        rectangleInSeries,
+        none = None,
+        Bumping,
+        Adjust
     }
 }

@@ -1,14 +1,11 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
 	/*内部*/
 	partial class PresetGeometryFactory
 	{
-		public static PresetGeometryFactory Instance { get; }
-		public List<NameValuePair> Guides { get; } = new List<NameValuePair>();
 
 		#region AutoShapeDef
 		/// <summary>

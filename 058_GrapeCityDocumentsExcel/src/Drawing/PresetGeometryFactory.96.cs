@@ -1,15 +1,10 @@
-using System;
-using System.Collections.Generic;
-using GrapeCity.Documents.Excel.Drawing.OOModels;
-
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using System;
+    using System.Collections.Generic;
+    using GrapeCity.Documents.Excel.Drawing.OOModels;
 	internal partial class PresetGeometryFactory
 	{
-		/// <summary>
-		/// Shared instance that callers use to reach the shape definitions.
-		/// </summary>
-		public static PresetGeometryFactory Instance { get; }
 		/// <summary>
 		/// Builds the four-pointed star. One adjust value sets how deep the inner corners sit, and
 		/// eight path points alternate between the outer tips and the inner corners. Each call

@@ -1,27 +1,27 @@
 namespace GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 /// <summary>
-/// Width and Height are separate FillFormat references, and Area is a Brush2; all start null.
+/// Width and Height are separate PercentValue references, and Area is a IntegerValue; all start null.
 /// </summary>
 internal class LayoutFormat
 {
-  private Brush2 area;
-  private FillFormat width;
-  private FillFormat height;
+  private IntegerValue area;
+  private PercentValue width;
+  private PercentValue height;
 
-  public Brush2 Area
+  public IntegerValue Area
   {
     get => this.area;
     set => this.area = value;
   }
 
-  public FillFormat Width
+  public PercentValue Width
   {
     get => this.width;
     set => this.width = value;
   }
 
-  public FillFormat Height
+  public PercentValue Height
   {
     get => this.height;
     set => this.height = value;

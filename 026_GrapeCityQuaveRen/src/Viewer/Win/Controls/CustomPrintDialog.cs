@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Viewer.Win.Controls
 		/// Page settings come from the document when there is one, and otherwise from the printer's
 		/// default settings.
 		/// </summary>
-		private PageSettings PageSettings
+		private System.Drawing.Printing.PageSettings PageSettings
 		{
 			get { return this.Document != null ? this.Document.DefaultPageSettings : PrinterSettings.DefaultPageSettings; }
 		}
