@@ -887,7 +887,76 @@ namespace GrapeCity.Documents.OpenType
         /// sources.
         /// </summary>
         private static Stream OpenTable(Assembly assembly, string name)
-            => assembly.GetManifestResourceStream(name) ?? new MemoryStream(new byte[3]);
+            => assembly.GetManifestResourceStream(name)
+               ?? (name == UnicodeData.LineBreakData ? DerivedLineBreakTable() : new MemoryStream(new byte[3]));
+
+        /// <summary>
+        /// Line breaking classes (UAX #14) of the Basic Multilingual Plane in the table's layout,
+        /// derived from the runtime's Unicode categories for want of the table itself: spaces,
+        /// line ends, tabs, hyphens, brackets, quotes and the common punctuation get their own
+        /// classes, numbers NU, combining marks CM, other letters and symbols AL. Ideographs keep
+        /// the ID class the lookup gives to code points the table leaves out.
+        /// </summary>
+        private static Stream DerivedLineBreakTable()
+        {
+            var records = new List<byte>();
+            int count = 0, start = -1, current = -1;
+            for (int c = 0; c <= 0x10000; c++)
+            {
+                int cls = c < 0x10000 ? DerivedLineBreakClass((char)c) : -1;
+                if (cls == current && c - start < 0xFFFF)
+                    continue;
+                if (current >= 0)
+                {
+                    int length = c - 1 - start;
+                    records.AddRange(new[] { (byte)(start >> 16), (byte)(start >> 8), (byte)start, (byte)(length >> 8), (byte)length, (byte)current });
+                    count++;
+                }
+                start = c;
+                current = cls;
+            }
+            records.InsertRange(0, new[] { (byte)(count >> 8), (byte)count });
+            return new MemoryStream(records.ToArray());
+        }
+
+        private static int DerivedLineBreakClass(char c)
+        {
+            switch (c)
+            {
+                case ' ': return (int)LineBreakingClass.SP;
+                case '\t': return (int)LineBreakingClass.BA;
+                case '\n': return (int)LineBreakingClass.LF;
+                case '\r': return (int)LineBreakingClass.CR;
+                case '\u00A0': case '\u2007': case '\u202F': return (int)LineBreakingClass.GL;
+                case '\u200B': return (int)LineBreakingClass.ZW;
+                case '\u200D': return (int)LineBreakingClass.ZWJ;
+                case '\u2028': case '\u2029': case '\u000B': case '\u000C': return (int)LineBreakingClass.BK;
+                case '-': return (int)LineBreakingClass.HY;
+                case '\u2010': case '\u2013': case '\u00AD': return (int)LineBreakingClass.BA;
+                case '\u2014': return (int)LineBreakingClass.B2;
+                case ',': case '.': case ':': case ';': return (int)LineBreakingClass.IS;
+                case '!': case '?': return (int)LineBreakingClass.EX;
+                case '/': return (int)LineBreakingClass.SY;
+                case '"': case '\'': case '\u00AB': case '\u00BB': case '\u2018': case '\u2019': case '\u201C': case '\u201D': return (int)LineBreakingClass.QU;
+                case '$': case '+': case '\u00A3': case '\u00A5': case '\u20AC': return (int)LineBreakingClass.PR;
+                case '%': case '\u00B0': case '\u2030': return (int)LineBreakingClass.PO;
+                case ')': case ']': return (int)LineBreakingClass.CP;
+            }
+            if (c >= 0x3400 && c <= 0x9FFF || c >= 0xF900 && c <= 0xFAFF)
+                return -1;
+            switch (CharUnicodeInfo.GetUnicodeCategory(c))
+            {
+                case UnicodeCategory.OpenPunctuation: return (int)LineBreakingClass.OP;
+                case UnicodeCategory.ClosePunctuation: return (int)LineBreakingClass.CL;
+                case UnicodeCategory.DecimalDigitNumber: return (int)LineBreakingClass.NU;
+                case UnicodeCategory.NonSpacingMark: case UnicodeCategory.SpacingCombiningMark: case UnicodeCategory.EnclosingMark: return (int)LineBreakingClass.CM;
+                case UnicodeCategory.SpaceSeparator: return (int)LineBreakingClass.BA;
+                case UnicodeCategory.Control: return (int)LineBreakingClass.CM;
+                case UnicodeCategory.Surrogate: return (int)LineBreakingClass.SG;
+                case UnicodeCategory.OtherNotAssigned: case UnicodeCategory.PrivateUse: return -1;
+                default: return (int)LineBreakingClass.AL;
+            }
+        }
 
         private static void LoadData(Assembly assembly)
         {
