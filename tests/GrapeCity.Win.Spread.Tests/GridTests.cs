@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
+using GrapeCity.CalcEngine;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
@@ -27,6 +28,41 @@ namespace GrapeCity.Win.Spread.Tests
                 sheet.Cells[3, 0].Value = 1;
                 Assert.Equal(string.Empty, sheet.Cells[3, 0].Formula);
             }
+        }
+
+        [Fact]
+        public void FormulasAreCalculatedFromTheSheetsCells()
+        {
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].Value = 2;
+            sheet.Cells[1, 0].Value = 3.5;
+            sheet.Cells[2, 0].Value = "apples";
+            sheet.Cells[0, 1].Formula = "=SUM(A1:A3)*B2";
+            sheet.Cells[1, 1].Formula = "A1+1";
+            Assert.Equal(16.5, sheet.GetValue(0, 1));
+
+            sheet.Cells[1, 0].Value = 4;
+            Assert.Equal(18d, sheet.Cells[0, 1].Value);
+        }
+
+        [Fact]
+        public void FormulaErrors()
+        {
+            var sheet = new SheetView();
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Formula = "=SUM(1");
+            Assert.Equal(string.Empty, sheet.Cells[0, 0].Formula);
+
+            sheet.Cells[0, 1].Formula = "=1/A1";
+            Assert.Equal(CalcError.DivideByZero, sheet.GetValue(0, 1));
+            Assert.Equal("#DIV/0!", sheet.Cells[0, 1].Text);
+            // an error in a summed range is the sum's result; text given directly is #VALUE!
+            sheet.Cells[1, 0].Formula = "=SUM(A1:B1)";
+            Assert.Equal(CalcError.DivideByZero, sheet.GetValue(1, 0));
+            sheet.Cells[1, 1].Formula = "=SUM(\"a\",1)";
+            Assert.Equal(CalcError.Value, sheet.GetValue(1, 1));
+            // a cell that refers back to itself
+            sheet.Cells[2, 0].Formula = "=A3+1";
+            Assert.Equal(1d, sheet.GetValue(2, 0));
         }
 
         [Fact]

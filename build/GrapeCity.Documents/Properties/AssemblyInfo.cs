@@ -5,3 +5,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("GrapeCity.Documents.Tests")]
 // The report engine draws, measures text and builds charts through these classes (026 Drawing, 113-115, 124).
 [assembly: InternalsVisibleTo("GrapeCity.QuaveRen")]
+// The grid (088's SheetView) hosts the formula engine (148) and evaluates its formulas through EvaluationContext.
+[assembly: InternalsVisibleTo("GrapeCity.Win.Spread")]

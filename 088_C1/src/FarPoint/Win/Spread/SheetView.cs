@@ -139,10 +139,12 @@ namespace FarPoint.Win.Spread
 
         // values, text and formulas
 
+        /// <summary>The cell's value; a formula cell's is calculated.</summary>
         public object GetValue(int row, int column)
         {
             CheckCell(row, column);
-            return Find(row, column)?.Value;
+            CellData data = Find(row, column);
+            return data?.Formula != null ? Calculate(row, column, data.Formula) : data?.Value;
         }
 
         public void SetValue(int row, int column, object value)
@@ -154,10 +156,11 @@ namespace FarPoint.Win.Spread
             Parent?.Invalidate();
         }
 
-        /// <summary>The value as the cell's type shows it.</summary>
+        /// <summary>The value as the cell's type shows it; a formula's error as its name (#DIV/0!, ...).</summary>
         public string GetText(int row, int column)
         {
-            return GetCellType(row, column).GetDisplayText(GetValue(row, column));
+            object value = GetValue(row, column);
+            return value is GrapeCity.CalcEngine.CalcError error ? GrapeCity.CalcEngine.FormulaEngine.ERROR_2_STRING_MAP[(int)error] : GetCellType(row, column).GetDisplayText(value);
         }
 
         /// <summary>Reads the text with the cell's type and stores what it gives; text the type rejects leaves the cell unchanged.</summary>
@@ -176,11 +179,14 @@ namespace FarPoint.Win.Spread
             return Find(row, column)?.Formula ?? string.Empty;
         }
 
-        /// <summary>Keeps the formula text (without a leading '='); its result is the calculation engine's to set.</summary>
+        /// <summary>Keeps the formula text (without a leading '='); text that is no formula leaves the cell unchanged.</summary>
         public void SetFormula(int row, int column, string formula)
         {
             CheckCell(row, column);
-            Get(row, column).Formula = string.IsNullOrEmpty(formula) ? null : formula.TrimStart('=');
+            formula = string.IsNullOrEmpty(formula) ? null : formula.TrimStart('=');
+            if (formula != null && !TryParse(formula, row, column, out _))
+                throw new FormatException($"'{formula}' is not a valid formula in cell {row},{column}.");
+            Get(row, column).Formula = formula;
             Parent?.Invalidate();
         }
 
