@@ -60,9 +60,9 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal(CalcError.DivideByZero, sheet.GetValue(1, 0));
             sheet.Cells[1, 1].Formula = "=SUM(\"a\",1)";
             Assert.Equal(CalcError.Value, sheet.GetValue(1, 1));
-            // a cell that refers back to itself
+            // a formula that refers back to its own cell
             sheet.Cells[2, 0].Formula = "=A3+1";
-            Assert.Equal(1d, sheet.GetValue(2, 0));
+            Assert.Equal(0d, sheet.GetValue(2, 0));
         }
 
         [Fact]

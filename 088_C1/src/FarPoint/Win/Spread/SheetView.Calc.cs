@@ -13,6 +13,7 @@ namespace FarPoint.Win.Spread
     {
         private FormulaEngine engine;
         private readonly HashSet<long> calculating = new HashSet<long>();
+        private bool circular;
 
         private bool TryParse(string formula, int row, int column, out Expression expression)
         {
@@ -27,12 +28,15 @@ namespace FarPoint.Win.Spread
             return engine.Parse(formula, out expression);
         }
 
-        /// <summary>The formula's value, a <see cref="CalcError"/> when it fails; a cell that refers back to itself reads as 0.</summary>
+        /// <summary>The formula's value, a <see cref="CalcError"/> when it fails; cells whose formulas refer back to themselves read as 0.</summary>
         private object Calculate(int row, int column, string formula)
         {
             long key = Key(row, column);
             if (!calculating.Add(key))
+            {
+                circular = true;
                 return 0d;
+            }
             try
             {
                 TryParse(formula, row, column, out Expression expression);
@@ -42,11 +46,12 @@ namespace FarPoint.Win.Spread
                 expression.EvaluateCore(context, result);
                 if (result._valueType >= ValueType.ValuesArray)
                     result.ReadValueFromNonPrimitive(context);
-                return context.Error != CalcError.None ? context.Error : result.GetValue();
+                return circular ? 0d : context.Error != CalcError.None ? context.Error : result.GetValue();
             }
             finally
             {
                 calculating.Remove(key);
+                circular &= calculating.Count > 0;
             }
         }
 
