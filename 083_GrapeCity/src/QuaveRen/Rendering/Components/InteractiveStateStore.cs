@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <summary>
 		/// Returns None when the scope has no sorts or this expression is not among them.
 		/// </summary>
-		public SortState GetSortState(int scopeId, GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo sortExpression)
+		public SortState GetSortState(int scopeId, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo sortExpression)
 		{
 			var sortStates = SortStates.Get(scopeId);
 			if (sortStates == null || sortStates.Length == 0)
@@ -39,19 +39,19 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			var index = Array.FindIndex(sortStates, f => f.SortExpression == sortExpression);
 			if (index < 0)
 				return SortState.None;
-			return sortStates[index].Direction == GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection.Asc
+			return sortStates[index].Direction == GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Asc
 				? SortState.Ascending
 				: SortState.Descending;
 		}
 
-		public void ToggleSort(GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo sortExpression, string sortExpressionScope, int scopeId)
+		public void ToggleSort(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo sortExpression, string sortExpressionScope, int scopeId)
 		{
 			// A negative scope id, such as the one in ReportItemKey.Null, is ignored.
 			if (scopeId < 0) return;
 			var currentSortState = GetSortState(scopeId, sortExpression);
 			// Anything other than Ascending, including None, becomes Asc, so repeated clicks go
 			// Asc, Desc, Asc.
-			var newDirection = currentSortState == SortState.Ascending ? GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection.Desc : GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection.Asc;
+			var newDirection = currentSortState == SortState.Ascending ? GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Desc : GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Asc;
 			SortStates.Set(scopeId, new InteractiveSort(sortExpression, sortExpressionScope, newDirection));
 			if (StateChanged != null)
 				StateChanged.Invoke();
