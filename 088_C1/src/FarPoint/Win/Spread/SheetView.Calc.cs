@@ -39,7 +39,9 @@ namespace FarPoint.Win.Spread
             }
             try
             {
-                TryParse(formula, row, column, out Expression expression);
+                // a formula whose references left a smaller sheet no longer parses
+                if (!TryParse(formula, row, column, out Expression expression))
+                    return CalcError.Reference;
                 var context = new EvaluationContext(null, null);
                 context.EnterContext(this, row, column);
                 var result = new Value();
