@@ -24,13 +24,9 @@ namespace GrapeCity.QuaveRen.Tests
 				typeof(EnumExpressionInfoConverter).Assembly.GetType("GrapeCity.QuaveRen.Design.Resources.CommonResources", true));
 		}
 
-		/// <summary>A designed item as the property grid sees it.</summary>
+		/// <summary>A designed item as the property grid sees it (an enum property is a report item style's, below).</summary>
 		public sealed class TextItem
 		{
-			[ExpressionBaseType(typeof(TextAlign))]
-			[TypeConverter(typeof(EnumExpressionInfoConverter))]
-			public ExpressionInfo TextAlign { get; set; }
-
 			[TypeConverter(typeof(LengthExpressionInfoConverter))]
 			public ExpressionInfo Width { get; set; }
 		}
@@ -66,18 +62,26 @@ namespace GrapeCity.QuaveRen.Tests
 			return context.PropertyDescriptor.Converter.ConvertFrom(context, culture ?? CultureInfo.InvariantCulture, text);
 		}
 
+		/// <summary>A report item style's TextAlign: the model names its enum with ExpressionBaseType.</summary>
+		private static Context TextAlign(object evaluator = null) => new Context(new Style(), nameof(Style.TextAlign), evaluator);
+
+		private static object EnumFromText(ITypeDescriptorContext context, string text)
+		{
+			return new EnumExpressionInfoConverter().ConvertFrom(context, CultureInfo.InvariantCulture, text);
+		}
+
 		[Fact]
 		public void EnumPropertyTakesItsNamesFromThePropertysExpressionType()
 		{
-			var context = new Context(new TextItem(), nameof(TextItem.TextAlign));
-			var converter = context.PropertyDescriptor.Converter;
+			var context = TextAlign();
+			var converter = new EnumExpressionInfoConverter();
 
-			var value = (ExpressionInfo)FromText(context, "center");
+			var value = (ExpressionInfo)EnumFromText(context, "center");
 			Assert.True(value.IsConstant);
 			Assert.Equal("Center", converter.ConvertTo(context, CultureInfo.InvariantCulture, value, typeof(string)));
 			Assert.Equal(Enum.GetNames(typeof(TextAlign)), converter.GetStandardValues(context).Cast<ExpressionInfo>().Select(e => e.Expression));
 
-			var expression = (ExpressionInfo)FromText(context, "=Fields!Align.Value");
+			var expression = (ExpressionInfo)EnumFromText(context, "=Fields!Align.Value");
 			Assert.False(expression.IsConstant);
 			Assert.Equal("=Fields!Align.Value", converter.ConvertTo(context, CultureInfo.InvariantCulture, expression, typeof(string)));
 		}
@@ -85,19 +89,19 @@ namespace GrapeCity.QuaveRen.Tests
 		[Fact]
 		public void EnumPropertyRefusesOtherNamesAndEmptyTextUnlessNullable()
 		{
-			var context = new Context(new TextItem(), nameof(TextItem.TextAlign));
-			var error = Assert.Throws<ArgumentException>(() => FromText(context, "middle"));
-			Assert.Equal("InvalidExpressionEnumeratorGeneral, Left, Center, Right, Justify", error.Message);
-			Assert.Throws<ArgumentException>(() => FromText(context, ""));
+			var context = TextAlign();
+			var error = Assert.Throws<ArgumentException>(() => EnumFromText(context, "middle"));
+			Assert.Equal("InvalidExpressionEnumerator" + string.Join(", ", Enum.GetNames(typeof(TextAlign))), error.Message);
+			Assert.Throws<ArgumentException>(() => EnumFromText(context, ""));
 			Assert.Same(ExpressionInfo.EmptyString, new NullableEnumExpressionInfoConverter().ConvertFrom(context, CultureInfo.InvariantCulture, ""));
 		}
 
 		[Fact]
 		public void InvalidExpressionIsRefusedByTheDesignersEvaluator()
 		{
-			var context = new Context(new TextItem(), nameof(TextItem.TextAlign), new ParsingEvaluator());
-			Assert.Throws<ArgumentException>(() => FromText(context, "=Fields!Align.Value +"));
-			Assert.False(((ExpressionInfo)FromText(context, "=Fields!Align.Value")).IsConstant);
+			var context = TextAlign(new ParsingEvaluator());
+			Assert.Throws<ArgumentException>(() => EnumFromText(context, "=Fields!Align.Value +"));
+			Assert.False(((ExpressionInfo)EnumFromText(context, "=Fields!Align.Value")).IsConstant);
 		}
 
 		[Fact]

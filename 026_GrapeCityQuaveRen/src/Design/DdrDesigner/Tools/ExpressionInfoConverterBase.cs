@@ -6,6 +6,7 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Rdl;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Tools
 {
