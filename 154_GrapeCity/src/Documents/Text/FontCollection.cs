@@ -134,8 +134,9 @@ namespace GrapeCity.Documents.Text
 
         private Font defaultFont;
 
-        /// <summary>Adds the fonts of a file (every face of a collection file).</summary>
-        public void RegisterFont(string path)
+        /// <summary>Adds the fonts of a file (every face of a collection file). The font is read at
+        /// once, so <paramref name="preload"/> changes nothing here.</summary>
+        public void RegisterFont(string path, bool preload = false)
         {
             Add(Font.FromFile(path));
         }
