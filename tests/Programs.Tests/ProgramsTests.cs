@@ -138,4 +138,19 @@ public class ProgramsTests
         Assert.Equal(0, RunMono("QuaveRenWebInstallerUpdater.exe", $"-f{Path.Combine(exeFolder, "missing")} -c{exeFolder} -esetup.sh"));
         Assert.Empty(Directory.GetFileSystemEntries(exeFolder));
     }
+
+    // 106 reads its library key from a COM object before its try block; Mono can't look up a COM
+    // class by CLSID, so the program stops there and leaves the PDF (made by the library) alone.
+    [Fact]
+    public void EldeRaProcessor_StopsAtTheComKeyLookupUnderMonoAndWritesNothing()
+    {
+        var folder = NewDir();
+        var pdf = Path.Combine(folder, "in.pdf");
+        var doc = new GrapeCity.Documents.Pdf.EldeRaDocument();
+        doc.Pages.Add();
+        doc.Save(pdf);
+
+        Assert.Throws<PlatformNotSupportedException>(() => RunMain("EldeRaProcessor.exe", "EldeRaProcessor.Program", pdf, "##"));
+        Assert.Equal(new[] { pdf }, Directory.GetFiles(folder));
+    }
 }
