@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Imports.Rpx;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
+using Field = GrapeCity.QuaveRen.PageReportModel.Field;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
 {
@@ -175,7 +177,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
             {
                 if (string.IsNullOrEmpty(control.DataField)) continue;
 
-                var fieldNames = control.DataField.GetFieldNamesFromExpression();
+                var fieldNames = ReportConverter.GetFieldNamesFromExpression(control.DataField);
                 if (isXmlDatasource)
                 {
                     // For XML only the last name in a binding expression is kept as the field.
@@ -186,7 +188,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
                 {
                     // Names already present are skipped, so a field used by several controls is
                     // added once.
-                    if (name.DataFieldIsReportParameter() || dataSet.Fields.Any(field => field.Name == name))
+                    if (ReportConverter.DataFieldIsReportParameter(name) || dataSet.Fields.Any(field => field.Name == name))
                         continue;
                     dataSet.Fields.Add(new Field(name, name, ExpressionInfo.EmptyString));
                 }

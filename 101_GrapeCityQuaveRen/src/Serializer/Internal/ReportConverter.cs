@@ -557,7 +557,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 
 		internal static string RtfToHtml( string rtf, string imagesPrefix, EmbeddedImageCollection embeddedImages )
 		{
-			var conversionResult = HtmlConverter.RtfToHtml( rtf, imagesPrefix, true );
+			var conversionResult = Rtf2Html.RtfToHtmlConverter.RtfToHtml( rtf, imagesPrefix, true );
 			// Image keys with '/' become names with '_', and the HTML references are rewritten the
 			// same way below. A name already present in the collection is not added again.
 			foreach ( var image in conversionResult.Content )
@@ -686,7 +686,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 
 		internal static Length InchesToLength( float inches )
 		{
-			return Length.FromTwips( inches * ReportConverter.TwipsPerInch );
+			return Length.FromTwips( inches * ReportConverter.TwipsPerInch, Length.Unit.Inches );
 		}
 
 		internal static float InchesToPoints( float inches )

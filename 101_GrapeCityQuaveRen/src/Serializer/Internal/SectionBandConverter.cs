@@ -16,8 +16,8 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 	{
 		internal static Dictionary<Section, ReportBand> ConvertSections(BandedList bandedList, SectionCollection sections, Length maxHeigth, ReportType reportType,bool isXmlDatasource)
 		{
-			var reportHeader = sections.Cast<Section>().FirstOrDefault(s => s.Type == Section.SectionType.ReportHeader) as ReportHeader;
-			var pageHeader = sections.Cast<Section>().FirstOrDefault(s => s.Type == Section.SectionType.PageHeader) as PageHeader;
+			var reportHeader = sections.Cast<Section>().FirstOrDefault(s => s.Type == Document.Section.SectionType.ReportHeader) as ReportHeader;
+			var pageHeader = sections.Cast<Section>().FirstOrDefault(s => s.Type == Document.Section.SectionType.PageHeader) as PageHeader;
 			// Exactly one of report header and page header must exist for the list's own header
 			// and footer to be used; with both or neither, the sections become groups instead.
 			bool allowsBandedListHeaderFooter = reportHeader != null ? pageHeader == null : pageHeader != null;
@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 			{
 				if(!allowsBandedListHeaderFooter)
 					break;
-				if(section.Type == Section.SectionType.ReportHeader || section.Type == Section.SectionType.ReportFooter || section.Type == Section.SectionType.PageHeader || section.Type == Section.SectionType.PageFooter)
+				if(section.Type == Document.Section.SectionType.ReportHeader || section.Type == Document.Section.SectionType.ReportFooter || section.Type == Document.Section.SectionType.PageHeader || section.Type == Document.Section.SectionType.PageFooter)
 					allowsBandedListHeaderFooter = !section.Controls.Cast<ARControl>().Any(c => c is ChartControl || c is RichTextBox || !String.IsNullOrEmpty(c.DataField));
 			}
 			var context = new ConversionContext(0, bandedList, reportHeader, pageHeader != null, allowsBandedListHeaderFooter, reportType, maxHeigth);
@@ -42,25 +42,25 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
 				{
 					switch(section.Type)
 					{
-						case Section.SectionType.ReportHeader:
+						case Document.Section.SectionType.ReportHeader:
 							ConvertReportHeader(section as ReportHeader, context);
 							break;
-						case Section.SectionType.PageHeader:
+						case Document.Section.SectionType.PageHeader:
 							ConvertPageHeader(section as PageHeader, context);
 							break;
-						case Section.SectionType.GroupHeader:
+						case Document.Section.SectionType.GroupHeader:
 							ConvertGroupHeader(section as GroupHeader, context, isXmlDatasource);
 							break;
-						case Section.SectionType.Detail:
+						case Document.Section.SectionType.Detail:
 							ConvertDetail(section as Detail, context);
 							break;
-						case Section.SectionType.GroupFooter:
+						case Document.Section.SectionType.GroupFooter:
 							ConvertGroupFooter(section as GroupFooter, context);
 							break;
-						case Section.SectionType.PageFooter:
+						case Document.Section.SectionType.PageFooter:
 							ConvertPageFooter(section as PageFooter, context);
 							break;
-						case Section.SectionType.ReportFooter:
+						case Document.Section.SectionType.ReportFooter:
 							ConvertReportFooter(section as ReportFooter, context);
 							break;
 						default:

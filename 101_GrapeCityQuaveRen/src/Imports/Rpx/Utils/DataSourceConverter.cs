@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Data;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.SectionReportModel;
+using Field = GrapeCity.QuaveRen.PageReportModel.Field;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
             if (allowsBandedListHeaderFooter)
             {
-                foreach (var section in sections)
+                foreach (GrapeCity.QuaveRen.SectionReportModel.Section section in sections)
                 {
                     // Stops scanning once one section has ruled the header and footer slots out,
                     // so a later section cannot switch it back on.
@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
 
             var context = new Context(0, bandedList, reportHeader, pageHeader != null, allowsBandedListHeaderFooter, reportType, maxHeigth);
 
-            foreach (var section in sections)
+            foreach (GrapeCity.QuaveRen.SectionReportModel.Section section in sections)
             {
                 // For the QuaveRen type, once the list has reached the height cap, every
                 // remaining section is skipped with a warning and never appears in Matches.
@@ -242,7 +242,7 @@ namespace GrapeCity.QuaveRen.Imports.Rpx.Utils
             ConvertNewPage(band, groupHeader.NewPage);
             band.KeepTogether = groupHeader.KeepTogether;
 
-            if (groupHeader.RepeatStyle == RepeatStyle.OnPageIncludingFooter ||
+            if (groupHeader.RepeatStyle == RepeatStyle.OnPageIncludeNoDetail ||
                 groupHeader.RepeatStyle == RepeatStyle.OnPage ||
                 groupHeader.RepeatStyle == RepeatStyle.All)
             {
