@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
         /// The caller-supplied name is used in the error message instead of the runtime type name,
         /// which for late-bound objects may be less meaningful.
         /// </summary>
-        public static object CallMethod(string baseObjName, object obj, string methodName, object[] parameters)
+        public static object CallMethod(string baseObjName, object obj, string methodName, params object[] parameters)
 		{
 			try
 			{
@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
                 throw new AccessWrapperException(Resources.GetString(Resources.ResourceId.InaccessibleParameterizedMethod, methodName, baseObjName));
 			}
 		}
-        public static object CallMethod(object obj, string methodName, object[] parameters)
+        public static object CallMethod(object obj, string methodName, params object[] parameters)
 		{
 			try
 			{
@@ -114,7 +114,7 @@ namespace GrapeCity.QuaveRen.Imports.Access
                 throw new AccessWrapperException(Resources.GetString(Resources.ResourceId.InaccessibleBasicMethod, methodName, obj.GetType().FullName));
 			}
 		}
-        public static object GetProperty(object obj, string propName, object[] args)
+        public static object GetProperty(object obj, string propName, params object[] args)
 		{
 			try
 			{

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using GrapeCity.QuaveRen.Imports.Access;
+using AccessWrapper = GrapeCity.QuaveRen.Imports.Access.AccessWrapper;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal
 {

@@ -13,6 +13,7 @@ namespace GrapeCity.QuaveRen.Serializer.Internal
     using GrapeCity.QuaveRen.Imports.Access.AccessWrapper;
     using GrapeCity.QuaveRen.Imports.Access.CustomControls;
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.Enterprise.Data.Expressions;
     using GrapeCity.QuaveRen.PageReportModel;
     using System.Text;
     using System.Data.OleDb;

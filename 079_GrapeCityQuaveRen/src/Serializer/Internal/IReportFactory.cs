@@ -1,6 +1,5 @@
 using System.Data.Common;
 using System.Diagnostics.CodeAnalysis;
-using GrapeCity.QuaveRen.Common;
 using Microsoft.Win32;
 
 namespace GrapeCity.QuaveRen.Serializer.Internal

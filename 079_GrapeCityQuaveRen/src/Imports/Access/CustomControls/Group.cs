@@ -5,6 +5,7 @@ using BandedListHeaderFooter = GrapeCity.QuaveRen.Imports.Access.CustomControls.
 using GrapeCity.QuaveRen.Serializer.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Imports.Access.CustomControls
 {

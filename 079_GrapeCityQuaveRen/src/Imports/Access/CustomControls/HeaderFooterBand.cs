@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Imports.Access.CustomControls
 	/// <summary>
 	/// A header or footer band that can also repeat on each new page.
 	/// </summary>
-	internal class HeaderFooterBand : ReportBand
+	internal class HeaderFooterBand : Band
 	{
 		public bool RepeatOnNewPage
 		{

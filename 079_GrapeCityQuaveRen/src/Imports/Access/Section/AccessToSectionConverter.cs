@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Imports.Access.Section
     using GrapeCity.QuaveRen.Data;
     using GrapeCity.QuaveRen.Document.Section;
     using GrapeCity.QuaveRen.SectionReportModel;
+    using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
 
     /// <summary>
     /// Converts Access report into an instance of <see cref="SectionReport"/>.
