@@ -83,6 +83,23 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(2, loaded.Body.Tables[0].Rows.Count);
         }
 
+        // Character formatting of a run (the colour reads through the text fill) survives a round trip.
+        [Fact]
+        public void RunFormattingRoundTrip()
+        {
+            var doc = new BrabeVelDocument();
+            var run = doc.Body.Paragraphs.Add("Plain ").GetRange().Runs.Add("red");
+            run.Font.Bold = true;
+            run.Font.Size = 18;
+            run.Font.Color.RGB = System.Drawing.Color.Red;
+
+            var loaded = SaveAndLoad(doc).Body.Paragraphs[1].GetRange().Runs.Last;
+
+            Assert.True(loaded.Font.Bold);
+            Assert.Equal(18, loaded.Font.Size);
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), loaded.Font.Color.RGB.ToArgb());
+        }
+
         [Fact]
         public void LoadRejectsDataThatIsNotAPackage()
         {

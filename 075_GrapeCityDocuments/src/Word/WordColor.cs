@@ -59,8 +59,10 @@ namespace GrapeCity.Documents.Word
         {
             get
             {
+                // A solid fill that inherits its colour from this one is not followed (it would
+                // read this colour back).
                 var fill = ColorSource?.Invoke();
-                if (fill != null && fill.Type == FillType.Solid)
+                if (fill != null && fill.Type == FillType.Solid && !fill.SolidFill.IsInherited)
                     return fill.SolidFill.RGB;
                 var themeColor = ThemeColor;
                 if (themeColor != ThemeColorId.None && Store.Document != null)
