@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Word
 		/// </summary>
 		/// <param name="image">The image.</param>
 		/// <returns>A <see cref="Picture"/> object.</returns>
-		internal Picture AddPicture(GrapeCity.Documents.Drawing.Image image)
+		public Picture AddPicture(GrapeCity.Documents.Drawing.Image image)
 		{
 			return GetRange().Pictures.Add(image);
 		}

@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Word
         /// Sets an image from a <see cref="GrapeCity.Documents.Drawing.Image"/> source image.
         /// </summary>
         /// <param name="image">The <see cref="GrapeCity.Documents.Drawing.Image"/> source image.</param>
-        internal void SetImage(GrapeCity.Documents.Drawing.Image image)
+        public void SetImage(GrapeCity.Documents.Drawing.Image image)
         {
             using (var s = image.ToStream())
             using (var ms = new MemoryStream())

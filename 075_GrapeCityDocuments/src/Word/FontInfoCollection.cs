@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Word
 		/// <exception cref="InReadingModeException">Document is in reading mode.</exception>
 		/// <exception cref="ArgumentException"><paramref name="font"/> cannot be embedded.</exception>
 		/// <exception cref="ArgumentException">Font with specified name already exists.</exception>
-		internal FontInfo Add(GrapeCity.Documents.Text.Font font, bool embed = false)
+		public FontInfo Add(GrapeCity.Documents.Text.Font font, bool embed = false)
 		{
 			// Without embedding this always adds a new entry and throws if the family name is
 			// already present, unlike the embed path, which reuses an existing entry.
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Word
 		/// </summary>
 		/// <param name="fonts">The fonts.</param>
 		/// <param name="embed">Set to <c>true</c> to embed the specified font.</param>
-		internal void Append(IList<GrapeCity.Documents.Text.Font> fonts, bool embed = false)
+		public void Append(IList<GrapeCity.Documents.Text.Font> fonts, bool embed = false)
 		{
 			AppendEmbedded(fonts, embed, null);
 		}

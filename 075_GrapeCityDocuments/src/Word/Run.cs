@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Word
             return GetRange().Pictures.Add(imageBytes, contentType);
         }
 
-        internal Picture AddPicture(GrapeCity.Documents.Drawing.Image image)
+        public Picture AddPicture(GrapeCity.Documents.Drawing.Image image)
         {
             return GetRange().Pictures.Add(image);
         }

@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Word
         /// <summary>
         /// Gets or sets a collection of available font names for embedding.
         /// </summary>
-        internal IFontCollection AvailableFonts
+        public IFontCollection AvailableFonts
         {
             // Reading never stores the system collection, so _fonts stays null until a caller
             // assigns a value.

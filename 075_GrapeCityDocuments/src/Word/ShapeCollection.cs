@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Word
         /// Adds a picture showing <paramref name="image"/>.
         /// </summary>
         /// <param name="image">The image.</param>
-        internal Picture Add(GrapeCity.Documents.Drawing.Image image)
+        public Picture Add(GrapeCity.Documents.Drawing.Image image)
         {
             if (image == null)
                 throw new ArgumentNullException(nameof(image));
