@@ -2527,20 +2527,6 @@ internal interface IDropDownHost : C1.Win.Input.Base.IDropDownControlBase, C1.Fr
   System.Windows.Forms.Form GetOwnerForm();
 }
 
-/// <summary>
-/// The result is long rather than a fixed-width unsigned type. The seed parameter lets a running
-/// value be passed into the next call.
-/// </summary>
-internal interface IChecksumCalculator
-{
-  long ComputeCrc(
-  long seed,
-  byte[] buffer,
-  int offset,
-  int count
-  );
-}
-
 internal static class BuildVersionInfo
 {
   private const string BuildSuffix = ".20242.688";

@@ -12,8 +12,8 @@ internal class ZipEntryCryptoStream : Stream
         crypt_keys_ = new uint[3];
         stream_ = stream;
         entry_ = entry;
-        zipFile_ = entry.gin;
-        password_ = this.zipFile_.gjl;
+        zipFile_ = entry._owner;
+        password_ = this.zipFile_.PasswordText;
         crypt_encoder_ = new Crc32Checksum();
     }
     #endregion
@@ -171,7 +171,7 @@ internal class ZipEntryCryptoStream : Stream
     }
     private static uint UpdateCrc32(uint crc, char value)
     {
-        return Crc32Checksum.gkj[(crc ^ value) & 0xff] ^ (crc >> 8);
+        return Crc32Checksum.Table[(crc ^ value) & 0xff] ^ (crc >> 8);
     }
     private bool CheckPasswordHeader()
     {
@@ -185,13 +185,13 @@ internal class ZipEntryCryptoStream : Stream
             blockbyte = DecryptByte(buffer[i]);
         }
 
-        if (!this.entry_.u)
+        if (!this.entry_._hasDataDescriptor)
         {
-            return ((byte)(this.entry_.gir >> 24) == blockbyte);
+            return ((byte)(this.entry_._crc32 >> 24) == blockbyte);
         }
         else
         {
-            return ((byte)(this.entry_.gip >> 8) == blockbyte);
+            return ((byte)(this.entry_._dosTime >> 8) == blockbyte);
         }
     }
     private byte DecryptCrypt()

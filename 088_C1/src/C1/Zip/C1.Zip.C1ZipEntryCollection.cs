@@ -63,7 +63,7 @@ namespace C1.Zip
 
         public void Add(System.IO.Stream stream, string entryName, DateTime dateTime)
 		{
-			_owner.Add(stream, entryName, dateTime);
+			_owner.AddStream(stream, entryName, dateTime);
 		}
 		public void Add(System.IO.Stream stream, string entryName)
 		{
@@ -121,17 +121,17 @@ namespace C1.Zip
 			// sanity
 			if (string.Equals(fileName, _owner.FileName, StringComparison.OrdinalIgnoreCase))
 			{
-				throw new ArgumentException(Strings.Get("Can't add a zip file to itself."));
+				throw new ArgumentException(Localizer.GetString("Can't add a zip file to itself."));
 			}
 			bool isFile = File.Exists(fileName);
 			// Directories are accepted as well as files, and they become folder entries.
 			bool isDirectory = !isFile && Directory.Exists(fileName);
 			if (!isFile && !isDirectory)
 			{
-				throw new FileNotFoundException(string.Format(Strings.Get("File not found: '{0}'."), fileName));
+				throw new FileNotFoundException(string.Format(Localizer.GetString("File not found: '{0}'."), fileName));
 			}
 
-			_owner.Add(fileName, entryName, dateTime);
+			_owner.AddFile(fileName, entryName, dateTime);
 		}
 
 		public void AddFolder(string path)
@@ -180,7 +180,7 @@ namespace C1.Zip
 		{
 			// resolve the target folder
 			string root = Path.GetFullPath(string.IsNullOrEmpty(path) ? "." : path);
-			string rootPrefix = Path.EndsInDirectorySeparator(root) ? root : root + Path.DirectorySeparatorChar;
+			string rootPrefix = root.EndsWith(Path.DirectorySeparatorChar.ToString()) ? root : root + Path.DirectorySeparatorChar;
 
 			// extract all entries
 			foreach (C1ZipEntry entry in this)
@@ -198,7 +198,7 @@ namespace C1.Zip
 				if (!target.StartsWith(rootPrefix, StringComparison.OrdinalIgnoreCase) &&
 					!string.Equals(target, root, StringComparison.OrdinalIgnoreCase))
 				{
-					throw new IOException(string.Format(Strings.Get("Entry is outside the target folder: '{0}'."), entryName));
+					throw new IOException(string.Format(Localizer.GetString("Entry is outside the target folder: '{0}'."), entryName));
 				}
 
 				// make sure the target folder exists
@@ -214,7 +214,7 @@ namespace C1.Zip
 
 		public void Remove(int index)
 		{
-			_owner.Remove(index);
+			_owner.RemoveEntryAt(index);
 		}
 		public void Remove(string fileName)
 		{
@@ -224,7 +224,7 @@ namespace C1.Zip
 
 		public void Remove(int[] indices)
 		{
-			_owner.Remove(indices);
+			_owner.RemoveEntries(indices);
 		}
 		public void Remove(string[] entryNames)
 		{
@@ -243,17 +243,17 @@ namespace C1.Zip
 			// an exact path match, ignoring case, is caught.
 			if (string.Equals(destFileName, _owner.FileName, StringComparison.OrdinalIgnoreCase))
 			{
-				throw new ArgumentException(Strings.Get("Can't extract entry over parent zip file."), destFileName);
+				throw new ArgumentException(Localizer.GetString("Can't extract entry over parent zip file."), destFileName);
 			}
 			// An unknown name passed to the name overloads reaches here as -1 and is rejected by
 			// this check.
 			if (index < 0 || index >= Count)
 			{
-				throw new IndexOutOfRangeException(Strings.Get("Invalid index or entry name."));
+				throw new IndexOutOfRangeException(Localizer.GetString("Invalid index or entry name."));
 			}
 
 			// get entry and extract it
-			_owner.Extract(index, destFileName);
+			_owner.ExtractEntry(index, destFileName);
 		}
 		public void Extract(string entryName, string destFileName)
 		{
@@ -279,11 +279,11 @@ namespace C1.Zip
 
 		public System.IO.Stream OpenWriter(string entryName, bool useMemory)
 		{
-			return _owner.OpenWriter(entryName, DateTime.Now, useMemory);
+			return _owner.OpenEntryWriteStream(entryName, DateTime.Now, useMemory);
 		}
 		public System.IO.Stream OpenWriter(string entryName, DateTime dateTime, bool useMemory)
 		{
-			return _owner.OpenWriter(entryName, dateTime, useMemory);
+			return _owner.OpenEntryWriteStream(entryName, dateTime, useMemory);
 		}
 
 		#endregion

@@ -1158,7 +1158,7 @@ namespace C1.Zip
                     {
                         throw new ZipFileException(Localizer.GetString("Password not set: can't decrypt data."));
                     }
-                    var content = new DecryptingStream(entry, stream);
+                    var content = new ZipEntryCryptoStream(entry, stream);
                     if (!content.CheckPassword())
                     {
                         throw new ZipFileException(Localizer.GetString("Invalid password: can't decrypt data."));
@@ -1213,7 +1213,7 @@ namespace C1.Zip
             {
                 stream = OpenFileStream(FileName, true, false);
                 entry._ReadHeader(stream);
-                var content = new DecryptingStream(entry, stream);
+                var content = new ZipEntryCryptoStream(entry, stream);
                 fRetVal = content.CheckPassword();
             }
             finally
