@@ -327,6 +327,22 @@ namespace GrapeCity.Documents.Barcode
     Simple
   }
   /// <summary>
+  /// Specifies the mask pattern used for a QR Code.
+  /// </summary>
+  public enum QRCodeMask
+  {
+    Auto = -1,
+    Mask000 = 0,
+    Mask001 = 1,
+    Mask010 = 2,
+    Mask011 = 3,
+    Mask100 = 4,
+    Mask101 = 5,
+    Mask110 = 6,
+    Mask111 = 7
+  }
+
+  /// <summary>
   /// Specifies the mask pattern used for a Micro QR Code.
   /// </summary>
   public enum MicroQRCodeMask
