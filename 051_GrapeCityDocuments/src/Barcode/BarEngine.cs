@@ -69,6 +69,7 @@ namespace GrapeCity.Documents.Barcode
     public byte DataMatrixFileIdentifier { get; set; }
     public int DataMatrixStructureNumber { get; set; }
     public bool DataMatrixStructuredAppend { get; set; }
+    public Encoding DataMatrixEncoding { get; set; }
 
     #region Kinds of symbology
 

@@ -653,11 +653,11 @@ namespace GrapeCity.Documents.DataMatrix
         switch (owner._option.BarCodeDirection)
         {
           case BarCodeDirection.BottomToTop:
-            textLayout.FlowDirection = FlowDirection.RightToLeft;
+            textLayout.FlowDirection = FlowDirection.VerticalRightToLeft;
             textLayout.RotateSidewaysCounterclockwise = true;
             break;
           case BarCodeDirection.TopToBottom:
-            textLayout.FlowDirection = FlowDirection.LeftToRight;
+            textLayout.FlowDirection = FlowDirection.VerticalLeftToRight;
             break;
           case BarCodeDirection.RightToLeft:
             break;
@@ -744,7 +744,7 @@ namespace GrapeCity.Documents.DataMatrix
       {
         var rect = new RectangleF(center.X - a, center.Y - b, a * 2, b * 2);
         // The ellipse is neither rotated nor uses penwidth.
-        owner.gcGraphics.DrawEllipse(rect, this.foreColor);
+        owner.gcGraphics.DrawEllipse(rect, this.foreColor, 1);
       }
 
       private class PendingText
