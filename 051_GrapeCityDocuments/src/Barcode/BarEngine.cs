@@ -229,6 +229,9 @@ namespace GrapeCity.Documents.Barcode
             hints[EncodeHintType.QR_VERSION] = QRVersion;
           return new MultiFormatWriter().encode(data, BarcodeFormat.QR_CODE, 0, 0, hints);
         case BarStyle.cbsDataMatrix:
+          // The symbol size option picks square (the default, SquareAuto) or rectangular symbols.
+          hints[EncodeHintType.DATA_MATRIX_SHAPE] = DataMatrixEcc200SymbolSize.ToString().StartsWith("Rectangular")
+            ? ZXing.Datamatrix.Encoder.SymbolShapeHint.FORCE_RECTANGLE : ZXing.Datamatrix.Encoder.SymbolShapeHint.FORCE_SQUARE;
           return new MultiFormatWriter().encode(data, BarcodeFormat.DATA_MATRIX, 0, 0, hints);
         case BarStyle.cbsPdf417:
           hints[EncodeHintType.ERROR_CORRECTION] = Math.Max(0, Math.Min(8, PDF417ErrorLevel));

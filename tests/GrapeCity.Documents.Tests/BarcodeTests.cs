@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using GrapeCity.Documents.Barcode;
+using GrapeCity.Documents.Imaging;
+using GrapeCity.Documents.Text;
+using Font = GrapeCity.Documents.Text.Font;
+using Xunit;
+using ZXing;
+using ZXing.Common;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class BarcodeTests
+    {
+        private const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+
+        private static IxmeZo NewBarcode(CodeType codeType, string text)
+        {
+            var barcode = new IxmeZo { CodeType = codeType, Text = text };
+            barcode.TextFormat = new TextFormat { Font = Font.FromFile(FontFile), FontSize = 10 };
+            return barcode;
+        }
+
+        private static GcBitmap Draw(IxmeZo barcode)
+        {
+            SizeF size;
+            using (var probe = new GcBitmap(1, 1, true))
+                size = probe.CreateGraphics().MeasureBarcode(barcode);
+            var bitmap = new GcBitmap((int)Math.Ceiling(size.Width) + 1, (int)Math.Ceiling(size.Height) + 1, true);
+            using (var g = bitmap.CreateGraphics(Color.White))
+            {
+                g.Renderer.Aliased = true;
+                g.DrawBarcode(barcode, new RectangleF(PointF.Empty, size));
+            }
+            return bitmap;
+        }
+
+        // Reads the drawn image back with ZXing's reader, on a white margin (the quiet zone).
+        private static Result Decode(GcBitmap bitmap, BarcodeFormat format)
+        {
+            const int margin = 20;
+            int width = bitmap.PixelWidth + 2 * margin, height = bitmap.PixelHeight + 2 * margin;
+            var luminance = new byte[width * height];
+            for (int i = 0; i < luminance.Length; i++)
+                luminance[i] = 255;
+            for (int y = 0; y < bitmap.PixelHeight; y++)
+                for (int x = 0; x < bitmap.PixelWidth; x++)
+                    luminance[(y + margin) * width + x + margin] = (byte)((bitmap[x, y] >> 8) & 0xFF);
+            var source = new RGBLuminanceSource(luminance, width, height, RGBLuminanceSource.BitmapFormat.Gray8);
+            var hints = new Dictionary<DecodeHintType, object>
+            {
+                { DecodeHintType.POSSIBLE_FORMATS, new List<BarcodeFormat> { format } },
+                { DecodeHintType.TRY_HARDER, true },
+            };
+            return new MultiFormatReader().decode(new BinaryBitmap(new HybridBinarizer(source)), hints);
+        }
+
+        // Job: draw a code into an image (MeasureBarcode and DrawBarcode on a bitmap's graphics,
+        // through the renderer and the engine) and read the value back from the pixels.
+        // IxmeZo.ToGcBitmap applies the placeholder key its code holds, which the licence check
+        // refuses, so the image is drawn as its callers draw on their own graphics.
+        [Theory]
+        [InlineData(CodeType.QRCode, BarcodeFormat.QR_CODE, "https://example.org/doc?id=42")]
+        [InlineData(CodeType.Code_128auto, BarcodeFormat.CODE_128, "ORDER-2026-0042")]
+        [InlineData(CodeType.DataMatrix, BarcodeFormat.DATA_MATRIX, "Lot 7 / 2026")]
+        public void DrawAndReadBack(CodeType codeType, BarcodeFormat format, string text)
+        {
+            var barcode = NewBarcode(codeType, text);
+            barcode.ScaleFactor = 2;
+            using (var bitmap = Draw(barcode))
+            {
+                var result = Decode(bitmap, format);
+                Assert.NotNull(result);
+                Assert.Equal(text, result.Text);
+            }
+        }
+
+        // Error path: a value the symbology can't encode is refused with BadValue.
+        [Fact]
+        public void InvalidValueForSymbologyIsRefused()
+        {
+            var barcode = NewBarcode(CodeType.EAN_13, "NOT DIGITS");
+            var ex = Assert.Throws<BarCodeException>(() => Draw(barcode));
+            Assert.Equal(BarCodeException.EnumErrorCode.BadValue, ex.ErrorCode);
+        }
+    }
+}
