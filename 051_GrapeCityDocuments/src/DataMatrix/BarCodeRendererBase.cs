@@ -160,6 +160,16 @@ namespace GrapeCity.Documents.DataMatrix
 		protected abstract void DrawBarcode(IDrawingDevice dev, Color foreColor);
 
         /// <summary>
+        /// Fits the module size and bar height when the height is automatic (called by Measure).
+        /// </summary>
+		protected abstract void CalculateAutoHeight();
+
+        /// <summary>
+        /// The size of the barcode content (called by Measure).
+        /// </summary>
+		protected abstract SizeF CalculateContentSize();
+
+        /// <summary>
         /// Gets or sets a value indicating whether the GS1 mode is on.
         /// </summary>
         protected bool Gs1Mode

@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.DataMatrix
 
         public override string DisplayText => displayText = base.Text;
 
-        protected override void FitModuleWidth()
+        protected override void CalculateAutoHeight()
         {
             // Each symbol is 11 modules and the stop pattern 13; values are scaled by 10, plus 200
             // for quiet zones.
@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.DataMatrix
             DrawRectangle(device, color, x, 0.0, x + ScalePercent(BarHeight * 2.0), height);
         }
 
-        protected override SizeF MeasureSize()
+        protected override SizeF CalculateContentSize()
         {
             int count = fallbackData.Length;
             // Width is 11 modules per symbol plus 13 for the stop pattern, with no quiet zone

@@ -1340,7 +1340,7 @@ namespace GrapeCity.Documents.DataMatrix
 			return (byte)((result > limit + 1) ? (result - limit - 1) : result);
 		}
 
-		protected override void UpdateModuleSize()
+		protected override void CalculateAutoHeight()
 		{
 			base.BarHeight = 250.0;
 			if (base.Resolution != -1)
@@ -1357,7 +1357,7 @@ namespace GrapeCity.Documents.DataMatrix
 			base.BarHeight = size;
 		}
 
-		protected override SizeF ComputeImageSize()
+		protected override SizeF CalculateContentSize()
 		{
 			SizeF result = new SizeF(0f, 0f);
 			int columns = symbol.SymbolColumns;

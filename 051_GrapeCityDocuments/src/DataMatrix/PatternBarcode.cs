@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.DataMatrix
             Array.Copy(buffer, fallbackData, count);
         }
 
-        protected override void FitModuleSize()
+        protected override void CalculateAutoHeight()
         {
             double totalWidth;
             double moduleSize;
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.DataMatrix
             this.BarHeight = moduleSize < this.BarHeight ? this.BarHeight : moduleSize;
         }
 
-        protected override SizeF GetContentSize()
+        protected override SizeF CalculateContentSize()
         {
             double height;
             int count = fallbackData.Length;

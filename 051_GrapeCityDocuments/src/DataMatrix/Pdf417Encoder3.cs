@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.DataMatrix
         #region 制御パラメーター
         /// <summary>
         /// Simple drops the right row indicator and uses a one-module stop, which changes the
-        /// header width in AdjustModuleWidth and MeasureSize and the layout in DrawBarcode.
+        /// header width in CalculateAutoHeight and CalculateContentSize and the layout in DrawBarcode.
         /// </summary>
         public PDF417Type Variant;
         #endregion
@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.DataMatrix
         /// Sets BarHeight, which here is the width of one module as drawn, from MinimumSize.Width
         /// over the symbol's module count times 10. It never goes below 191 units.
         /// </summary>
-        protected override void AdjustModuleWidth()
+        protected override void CalculateAutoHeight()
         {
             int i = this.str_codewords.Length;
             double width, modulehorizontallen;
@@ -884,7 +884,7 @@ namespace GrapeCity.Documents.DataMatrix
         /// 2-module margin top and bottom. Note that the values are returned as (width, height) in
         /// that order and truncated to whole units.
         /// </summary>
-        protected override SizeF MeasureSize()
+        protected override SizeF CalculateContentSize()
         {
 
 
@@ -914,7 +914,7 @@ namespace GrapeCity.Documents.DataMatrix
         }
         protected override void DrawBarcode(IDrawingDevice device, System.Drawing.Color color)
         {
-            // Starts below the 2-module top margin set in MeasureSize.
+            // Starts below the 2-module top margin set in CalculateContentSize.
             double y = maximumWidth * 2;
             double x = 0;
 

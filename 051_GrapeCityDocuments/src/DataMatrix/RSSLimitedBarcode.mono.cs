@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.DataMatrix
 			return (Gs1Composite == 0) ? 96 : 101;
 		}
 
-		protected override void SetModuleWidth()
+		protected override void CalculateAutoHeight()
 		{
 			double iModule = CheckModuleSize();
 			BarHeight = 250.0;
@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.DataMatrix
 			BarHeight = (newDPPI < BarHeight) ? BarHeight : newDPPI;
 		}
 
-		protected override SizeF Measure2()
+		protected override SizeF CalculateContentSize()
 		{
 			double iModule = CheckModuleSize();
 			int iDataRow = (Gs1Composite != 0) ? 1 : 0;

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.DataMatrix
 			return (Gs1Composite == 0) ? 96 : 101;
 		}
 
-		protected override void SetModuleWidth()
+		protected override void CalculateAutoHeight()
 		{
 			double iModule = CheckModuleSize();
 			int iDataRow = (Gs1Composite != 0) ? 1 : 0;
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.DataMatrix
 			BarHeight = (newDPPI < BarHeight) ? BarHeight : newDPPI;
 		}
 
-		protected override SizeF Measure2()
+		protected override SizeF CalculateContentSize()
 		{
 			double iModule = CheckModuleSize();
 			int iDataRow = (Gs1Composite != 0) ? 1 : 0;

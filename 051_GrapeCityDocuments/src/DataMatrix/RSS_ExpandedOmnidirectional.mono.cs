@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.DataMatrix
 			return (Gs1Composite == 0) ? 50 : 57;
 		}
 
-		protected override void SetModuleWidth()
+		protected override void CalculateAutoHeight()
 		{
 			double iModule = CheckModuleSize();
 			BarHeight = 250.0;
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.DataMatrix
 			BarHeight = (newDPPI < BarHeight) ? BarHeight : newDPPI;
 		}
 
-		protected override SizeF Measure2()
+		protected override SizeF CalculateContentSize()
 		{
 			double iModule = CheckModuleSize();
 			int iDataRow = (Gs1Composite != 0) ? 1 : 0;
