@@ -10,6 +10,7 @@ namespace GrapeCity.Documents.DX
     public struct HResult : IEquatable<HResult>
     {
         public static readonly HResult Ok = new HResult(0);
+        public static readonly HResult NotImplemented = new HResult(unchecked((int)0x80004001));
 
         public HResult(int code) { Code = code; }
 

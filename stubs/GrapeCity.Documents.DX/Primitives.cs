@@ -1,6 +1,7 @@
 // Stand-in for the value types of the GrapeCity.Documents.DX wrapper over the Windows DirectX and
-// imaging APIs (Direct2D's D2D1_RECT_L and D2D1_COLOR_F), which can't be had here. Written from the
-// callers in 060 (IntRectangle, PaletteColor): only the members they call.
+// imaging APIs (Direct2D's rectangles, points, sizes, vectors and D2D1_COLOR_F), which can't be had
+// here. Written from the callers in 060 (IntRectangle, PaletteColor, GcCompose): only the members
+// they call.
 using System.Drawing;
 
 namespace GrapeCity.Documents.DX
@@ -8,6 +9,8 @@ namespace GrapeCity.Documents.DX
     /// <summary>An integer rectangle stored by its edges.</summary>
     public struct RectL
     {
+        public static readonly RectL Empty = new RectL();
+
         public int Left;
         public int Top;
         public int Right;
@@ -22,12 +25,18 @@ namespace GrapeCity.Documents.DX
             Bottom = y + height;
         }
 
+        public int Width => Right - Left;
+
+        public int Height => Bottom - Top;
+
         public override string ToString() => $"Left:{Left} Top:{Top} Right:{Right} Bottom:{Bottom}";
     }
 
     /// <summary>A colour with float channels in 0..1.</summary>
     public struct ColorF
     {
+        public static readonly ColorF Empty = new ColorF();
+
         public float R;
         public float G;
         public float B;
@@ -46,5 +55,53 @@ namespace GrapeCity.Documents.DX
         public int ToArgb() => Color.FromArgb(ToByte(A), ToByte(R), ToByte(G), ToByte(B)).ToArgb();
 
         static int ToByte(float v) => v <= 0f ? 0 : v >= 1f ? 255 : (int)(v * 255f + 0.5f);
+    }
+
+    /// <summary>An integer size.</summary>
+    public struct Size2L
+    {
+        public static readonly Size2L Empty = new Size2L();
+
+        public int Width;
+        public int Height;
+
+        public Size2L(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+    }
+
+    /// <summary>An integer point.</summary>
+    public struct Point2L
+    {
+        public int X;
+        public int Y;
+    }
+
+    /// <summary>A float point.</summary>
+    public struct Point2F
+    {
+        public float X;
+        public float Y;
+
+        public Point2F(float x, float y)
+        {
+            X = x;
+            Y = y;
+        }
+    }
+
+    /// <summary>A float vector of two components.</summary>
+    public struct Vector2
+    {
+        public float X;
+        public float Y;
+
+        public Vector2(float x, float y)
+        {
+            X = x;
+            Y = y;
+        }
     }
 }
