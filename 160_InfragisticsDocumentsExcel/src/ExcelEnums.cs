@@ -226,4 +226,15 @@ namespace Infragistics.Documents.Excel
 		ColStacked100, Doughnut, Line, LineStacked, LineStacked100, Pie, PieOfPie, Radar, RadarFilled, ScatterSmooth,
 		ScatterStraight, Unsupported,
 	}
+	/// <summary>Which diagonal lines a cell's border draws.</summary>
+	public enum DiagonalBorders { Default, None, DiagonalUp, DiagonalDown, All }
+
+	/// <summary>Whether text is raised or lowered as superscript or subscript.</summary>
+	public enum FontSuperscriptSubscriptStyle { Default, None, Superscript, Subscript }
+
+	/// <summary>How a cell's text lines up across the cell.</summary>
+	public enum HorizontalCellAlignment { Default, General, Left, Center, Right, Fill, Justify, CenterAcrossSelection, Distributed }
+
+	/// <summary>How a cell's text lines up from top to bottom of the cell.</summary>
+	public enum VerticalCellAlignment { Default, Top, Center, Bottom, Justify, Distributed }
 }
