@@ -39,6 +39,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         STYLE = 0x0293,
         DSF = 0x0161,
         SUPBOOK = 0x01AE,
+        DVAL = 0x01B2,
         EXCEL9FILE = 0x01C0,
         BOF = 0x0809,
     }
@@ -88,6 +89,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         internal byte ReadByte() { return this.reader.ReadByte(); }
         internal ushort ReadUInt16() { return this.reader.ReadUInt16(); }
         internal short ReadInt16() { return this.reader.ReadInt16(); }
+        internal int ReadInt32() { return this.reader.ReadInt32(); }
         internal uint ReadUInt32() { return this.reader.ReadUInt32(); }
         internal double ReadDouble() { return this.reader.ReadDouble(); }
         internal byte[] ReadBytes(int count) { return this.reader.ReadBytes(count); }
@@ -95,6 +97,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         internal void Write(byte value) { this.writer.Write(value); }
         internal void Write(ushort value) { this.writer.Write(value); }
         internal void Write(short value) { this.writer.Write(value); }
+        internal void Write(int value) { this.writer.Write(value); }
         internal void Write(uint value) { this.writer.Write(value); }
         internal void Write(double value) { this.writer.Write(value); }
         internal void Write(byte[] value) { this.writer.Write(value); }
