@@ -86,6 +86,8 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
         internal long Length { get { return this.buffer.Length; } }
 
+        internal long Seek(long offset, SeekOrigin origin) { return this.buffer.Seek(offset, origin); }
+
         internal byte ReadByte() { return this.reader.ReadByte(); }
         internal ushort ReadUInt16() { return this.reader.ReadUInt16(); }
         internal short ReadInt16() { return this.reader.ReadInt16(); }
