@@ -212,6 +212,9 @@ namespace Infragistics.Documents.Excel
 
 		internal List<NamedReference> HiddenNamedReferences { get { return this.hiddenNamedReferences; } }
 
+		/// <summary>The id the next table of the workbook takes, as a loaded file gives it.</summary>
+		internal uint NextTableId { get; set; }
+
 		/// <summary>Changes each time the default font of the workbook changes.</summary>
 		internal int DefaultFontVersion { get { return this.defaultFontVersion; } }
 

@@ -41,6 +41,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         SUPBOOK = 0x01AE,
         DVAL = 0x01B2,
         EXCEL9FILE = 0x01C0,
+        FEATHEADR11 = 0x0871,
         BOF = 0x0809,
     }
 
@@ -97,6 +98,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         internal byte[] ReadBytes(int count) { return this.reader.ReadBytes(count); }
 
         internal void Write(byte value) { this.writer.Write(value); }
+        internal void WriteByte(byte value) { this.writer.Write(value); }
         internal void Write(ushort value) { this.writer.Write(value); }
         internal void Write(short value) { this.writer.Write(value); }
         internal void Write(int value) { this.writer.Write(value); }
@@ -140,6 +142,20 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
             this.Write((byte)0x01);
             this.Write(Encoding.Unicode.GetBytes(text));
+        }
+
+        /// <summary>Reads the header of a future record type (FrtHeader): its type, flags and 8 reserved bytes.</summary>
+        internal void ReadFrtHeader()
+        {
+            this.ReadBytes(12);
+        }
+
+        /// <summary>Writes the header of a future record type (FrtHeader): the record's type, no flags, 8 reserved bytes.</summary>
+        internal void WriteFrtHeader()
+        {
+            this.Write((ushort)this.RecordType);
+            this.Write((ushort)0);
+            this.Write(new byte[8]);
         }
 
         /// <summary>Writes the record, split into CONTINUE records past the BIFF8 record size.</summary>
