@@ -39,7 +39,9 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         STYLE = 0x0293,
         DSF = 0x0161,
         SUPBOOK = 0x01AE,
+        DVAL = 0x01B2,
         EXCEL9FILE = 0x01C0,
+        FEATHEADR11 = 0x0871,
         BOF = 0x0809,
     }
 
@@ -85,16 +87,21 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
         internal long Length { get { return this.buffer.Length; } }
 
+        internal long Seek(long offset, SeekOrigin origin) { return this.buffer.Seek(offset, origin); }
+
         internal byte ReadByte() { return this.reader.ReadByte(); }
         internal ushort ReadUInt16() { return this.reader.ReadUInt16(); }
         internal short ReadInt16() { return this.reader.ReadInt16(); }
+        internal int ReadInt32() { return this.reader.ReadInt32(); }
         internal uint ReadUInt32() { return this.reader.ReadUInt32(); }
         internal double ReadDouble() { return this.reader.ReadDouble(); }
         internal byte[] ReadBytes(int count) { return this.reader.ReadBytes(count); }
 
         internal void Write(byte value) { this.writer.Write(value); }
+        internal void WriteByte(byte value) { this.writer.Write(value); }
         internal void Write(ushort value) { this.writer.Write(value); }
         internal void Write(short value) { this.writer.Write(value); }
+        internal void Write(int value) { this.writer.Write(value); }
         internal void Write(uint value) { this.writer.Write(value); }
         internal void Write(double value) { this.writer.Write(value); }
         internal void Write(byte[] value) { this.writer.Write(value); }
@@ -135,6 +142,20 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
 
             this.Write((byte)0x01);
             this.Write(Encoding.Unicode.GetBytes(text));
+        }
+
+        /// <summary>Reads the header of a future record type (FrtHeader): its type, flags and 8 reserved bytes.</summary>
+        internal void ReadFrtHeader()
+        {
+            this.ReadBytes(12);
+        }
+
+        /// <summary>Writes the header of a future record type (FrtHeader): the record's type, no flags, 8 reserved bytes.</summary>
+        internal void WriteFrtHeader()
+        {
+            this.Write((ushort)this.RecordType);
+            this.Write((ushort)0);
+            this.Write(new byte[8]);
         }
 
         /// <summary>Writes the record, split into CONTINUE records past the BIFF8 record size.</summary>
