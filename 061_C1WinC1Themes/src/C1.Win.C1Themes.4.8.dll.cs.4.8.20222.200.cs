@@ -1,6 +1,5 @@
 namespace C1.Win.C1Themes
 {
-    public delegate void ThemeEventHandler(C1ThemeController sender, ThemeEventArgs e);
     /// <summary>
     /// These are public enum constants, and C# compiles their numeric values into calling
     /// assemblies. Renumbering a member silently changes what already-built callers pass, so add
@@ -121,68 +120,6 @@ namespace C1.Win.C1Themes.Utils
 {
     [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
     public delegate object CreateObjectDelegate();
-}
-namespace GrapeCity.Common
-{
-    /// <summary>
-    /// TProduct is covariant (out), so it may appear only in output positions such as the return of
-    /// Value. The new() constraint requires every product type to have a public parameterless
-    /// constructor.
-    /// </summary>
-    internal interface IProvider<out TProduct> where TProduct : GrapeCity.Common.ProductBase, new()
-    {
-        /// <summary>
-        /// SpecialName sets the metadata flag that compilers and tools use to treat a member
-        /// specially. Here it marks every member except Count and ReadState, so keep the attribute
-        /// when adding or reordering the accessor-style members.
-        /// </summary>
-        [System.Runtime.CompilerServices.SpecialName]
-        TProduct Value();
-        [System.Runtime.CompilerServices.SpecialName]
-        GrapeCity.Common.ItemState2 State();
-        [System.Runtime.CompilerServices.SpecialName]
-        string Title();
-        [System.Runtime.CompilerServices.SpecialName]
-        bool IsEnabled();
-        [System.Runtime.CompilerServices.SpecialName]
-        string DisplayName();
-        [System.Runtime.CompilerServices.SpecialName]
-        string Description();
-        [System.Runtime.CompilerServices.SpecialName]
-        string Key();
-        [System.Runtime.CompilerServices.SpecialName]
-        string Prefix();
-        [System.Runtime.CompilerServices.SpecialName]
-        string Suffix();
-        [System.Runtime.CompilerServices.SpecialName]
-        bool IsReadOnly();
-        [System.Runtime.CompilerServices.SpecialName]
-        bool IsValid();
-        [System.Runtime.CompilerServices.SpecialName]
-        void SetEnabled(bool enabled);
-        [System.Runtime.CompilerServices.SpecialName]
-        bool IsDirty();
-        [System.Runtime.CompilerServices.SpecialName]
-        System.DateTime LastModified();
-        int Count();
-        /// <summary>
-        /// Both values come back through out parameters, so the method must assign state and
-        /// message on every path, including failure paths.
-        /// </summary>
-        void ReadState(out GrapeCity.Common.ItemState2 state, out string message);
-    }
-    /// <summary>
-    /// Unset is 0, so this is the value of a newly created field or array element of this type.
-    /// </summary>
-    internal enum ItemState2
-    {
-        Unset = 0,
-        Pending = 1,
-        Active = 2,
-        Paused = 3,
-        Closed = 4,
-        Failed = 5,
-    }
 }
 namespace GrapeCity.Common.Resources
 {

@@ -14,7 +14,7 @@ using C1.Win.C1Themes.Serialization;
 
 namespace C1.Win.C1Themes
 {
-  public class C1Theme : ThemeItem
+  public partial class C1Theme : ThemeItem
   {
     /// <summary>
     /// Root element name expected by the serializer and checked by GetThemeName.
@@ -520,16 +520,6 @@ namespace C1.Win.C1Themes
       ThemePropBase prop = Children.GetItemByPath(path) as ThemePropBase;
       if (prop == null) return true;
       return prop.Hidden;
-    }
-
-    public bool ApplyThemeToObject(object obj)
-    {
-      return C1ThemeController.ApplyThemeToObject(obj, this);
-    }
-
-    public void ApplyThemeToControlTree(Control root, Predicate<Control> applyThemeToSubTree = null)
-    {
-      C1ThemeController.ApplyThemeToControlTree(root, this, applyThemeToSubTree, false);
     }
 
     /// <summary>

@@ -1,5 +1,7 @@
 namespace C1.Win.C1Themes
 {
+	public delegate void ThemeEventHandler(C1ThemeController sender, ThemeEventArgs e);
+	public delegate void ObjectThemeEventHandler(C1ThemeController sender, ObjectThemeEventArgs e);
 	using System;
 	using System.Collections.Generic;
 	using System.Configuration;
@@ -2665,5 +2667,19 @@ namespace C1.Win.C1Themes
 		}
 
 		#endregion
+	}
+
+	// C1Theme's members that hand on to the controller; they build with it.
+	public partial class C1Theme
+	{
+    public bool ApplyThemeToObject(object obj)
+    {
+      return C1ThemeController.ApplyThemeToObject(obj, this);
+    }
+
+    public void ApplyThemeToControlTree(Control root, Predicate<Control> applyThemeToSubTree = null)
+    {
+      C1ThemeController.ApplyThemeToControlTree(root, this, applyThemeToSubTree, false);
+    }
 	}
 }

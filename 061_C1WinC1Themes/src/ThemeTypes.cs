@@ -77,7 +77,29 @@ namespace C1.Win.C1Themes
 
 	public delegate void ApplicationThemeEventHandler(ThemeEventArgs e);
 
-	public delegate void ObjectThemeEventHandler(C1ThemeController sender, ObjectThemeEventArgs e);
+	// Enumerations of the themed controls that their style bags hold as enum properties; no part declares them and the
+	// callers name no members (a theme file stores such a value by name), except the check-box style's default.
+	public enum Flex_DisplayEnum { }
+	public enum Flex_TextAlignEnum { }
+	public enum Flex_TextDirectionEnum { }
+	public enum Flex_TextEffectEnum { }
+	public enum Flex_BorderDirEnum { }
+	public enum Flex_BorderStyleEnum { }
+	public enum C1GaugeBorderStyle { }
+	public enum Gantt_BarShape { }
+	public enum Gantt_HatchPattern { }
+	public enum Gantt_TaskProperty { }
+	public enum C1MapGradientStyle { }
+	public enum C1MapDashStyle { }
+	public enum ForegroundPicturePosition { }
+	public enum AlignHorzEnum { }
+	public enum AlignVertEnum { }
+	public enum Chart_BorderStyleEnum { }
+	public enum Chart_GradientStyleEnum { }
+	public enum Chart_HatchStyleEnum { }
+	public enum Chart_RotationEnum { }
+	public enum CheckBoxStyleEnum { Windows10 }
+
 }
 
 namespace C1.Util.Licensing

@@ -242,7 +242,7 @@ namespace C1.Win.C1Themes.Serialization
 			// Documents written in a newer format than this assembly supports are rejected.
 			// Documents older than DefaultVersion are rejected too.
 			if (DocVersion.FormatVersion > C1Theme.CurrentVersion.FormatVersion)
-				throw new SerializerException(string.Format(Strings.C1Theme.ThemeXmlUnsupported, C1ThemeController.CurrentAssemblyName, DocVersion.AssemblyVersion));
+				throw new SerializerException(string.Format(Strings.C1Theme.ThemeXmlUnsupported, typeof(C1Theme).Assembly.GetName().Name, DocVersion.AssemblyVersion));
 			if (DocVersion.FormatVersion < C1Theme.DefaultVersion.FormatVersion)
 				throw new SerializerException(Strings.C1Theme.ThemeXmlTooOld);
 		}
