@@ -35,11 +35,11 @@ namespace GrapeCity.QuaveRen.Rendering
 		/// credential resolvers are looked up by report name, so subreports get their own.
 		/// </summary>
 		public static ReportDataSnapshot FetchData(
-			DataEngine.Definitions.Report query,
+			DataEngine.DataDefinitions.Report query,
 			Func<string, DataExecutionContext> getContext,
 			ResourceLocator resourceLocator,
 			Func<
-				DataEngine.Definitions.Report,
+				DataEngine.DataDefinitions.Report,
 				DataEngine.DataProcessing.DataParameter[],
 				ExpressionEvaluation.IExpressionContext
 			> makeExpressionContext,
@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Rendering
 			var sortedContexts = new List<Action>();
 
 			var getDataSets = new Func<
-				DataEngine.Definitions.Report,
+				DataEngine.DataDefinitions.Report,
 				IDataSet[]
 			>(def => getContext(def.Name).DataSets);
 
@@ -219,7 +219,7 @@ namespace GrapeCity.QuaveRen.Rendering
 			);
 		}
 
-		public static Func<DataEngine.Expressions.ExpressionInfo, object> MakeEvalFunc(DataEngine.ExpressionEvaluation.IExpressionContext context)
+		public static Func<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo, object> MakeEvalFunc(DataEngine.ExpressionEvaluation.IExpressionContext context)
 		{
 			return expr => Evaluate(expr, context);
 		}
@@ -228,7 +228,7 @@ namespace GrapeCity.QuaveRen.Rendering
 		/// A null expression yields null. Otherwise the expression is compiled and evaluated
 		/// against an empty record set, so field references have no current row to read from.
 		/// </summary>
-		public static object Evaluate(DataEngine.Expressions.ExpressionInfo expr, DataEngine.ExpressionEvaluation.IExpressionContext context)
+		public static object Evaluate(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expr, DataEngine.ExpressionEvaluation.IExpressionContext context)
 		{
 			if (expr == null)
 			{

@@ -138,7 +138,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
         internal readonly UserSortRegistry SortItems = new UserSortRegistry();
         internal readonly ToggleMap ToggleMap = new ToggleMap();
-        private List<Enterprise.Data.DataEngine.Expressions.ExpressionInfo> _cumulativeTotalExpressions = new List<Enterprise.Data.DataEngine.Expressions.ExpressionInfo>();
+        private List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> _cumulativeTotalExpressions = new List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>();
         internal readonly Dictionary<Tablix, Tablix> TablixClones = new Dictionary<Tablix, Tablix>();
 
         public ReportStore(Report report, ResourceLocator resourceLocator)
@@ -273,12 +273,12 @@ namespace GrapeCity.QuaveRen.Rendering
             return new SubreportsStore(nodesList, mapTree);
         }
 
-        public IEnumerable<Enterprise.Data.DataEngine.Expressions.ExpressionInfo> GetCumulativeExpressions()
+        public IEnumerable<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> GetCumulativeExpressions()
         {
             return _cumulativeTotalExpressions;
         }
 
-        public void RegisterCumulatives(IEnumerable<Enterprise.Data.DataEngine.Expressions.ExpressionInfo> expr)
+        public void RegisterCumulatives(IEnumerable<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> expr)
         {
             _cumulativeTotalExpressions.AddRange(expr);
         }

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
     using QuaveRen.Rendering.Tools;
     using System.Data.SqlClient;
     using System.Data.OleDb;
-    using Enterprise.Data.DataEngine.Definitions;
+    using static Enterprise.Data.DataEngine.DataDefinitions;
     using Enterprise.Data.DataEngine.DataProcessing;
     using Enterprise.Data.DataEngine.Expressions;
     using Enterprise.Data.DataEngine.Extensions;
@@ -241,13 +241,13 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
         /// Inlines other calculated fields into this field's expression, starting with the field's
         /// own name as already visited so self-references are rejected.
         /// </summary>
-        internal static DataEngine.Expressions.ExpressionInfo ReplaceCalculatedFields(Rdl.Field rdlField,Collection<Rdl.Field> fields)
+        internal static GrapeCity.Enterprise.Data.Expressions.ExpressionInfo ReplaceCalculatedFields(Rdl.Field rdlField,Collection<Rdl.Field> fields)
         {
             var visitedFields = new HashSet<string>(new[] { rdlField.Name }, StringComparer.InvariantCultureIgnoreCase);
             return rdlField.Value.ReplaceFields(MakeReplaceFn(visitedFields, fields));
         }
 
-        static private Func<DataEngine.Expressions.ExpressionInfo, DataEngine.Expressions.ExpressionInfo, DataEngine.Expressions.ExpressionInfo> MakeReplaceFn(HashSet<string> visitedFields, Collection<Rdl.Field> fields)
+        static private Func<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> MakeReplaceFn(HashSet<string> visitedFields, Collection<Rdl.Field> fields)
         {
             return (original, fieldName) =>
             {

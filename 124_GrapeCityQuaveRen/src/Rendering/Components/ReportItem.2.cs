@@ -7,7 +7,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
     using Enterprise.Data.DataEngine;
     using Enterprise.Data.DataEngine.ExpressionEvaluation;
     using Enterprise.Data.DataEngine.DataProcessing;
-    using Enterprise.Data.DataEngine.Def;
+    using static Enterprise.Data.DataEngine.DataDefinitions;
     using static Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
     using Enterprise.Data.Expressions;
     using Enterprise.Data.Expressions.Evaluation;

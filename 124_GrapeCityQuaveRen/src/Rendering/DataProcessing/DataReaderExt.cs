@@ -21,7 +21,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
                 return Extensibility.Rendering.Components.SortState.None;
 
             // Any direction other than Asc is reported as Descending.
-            if (sorts[sortIndex].Direction != Enterprise.Data.DataEngine.Def.SortDirection.Asc)
+            if (sorts[sortIndex].Direction != Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Asc)
                 return Extensibility.Rendering.Components.SortState.Descending;
             return Extensibility.Rendering.Components.SortState.Ascending;
         }
@@ -34,8 +34,8 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
             // Ascending flips to descending; a missing sort or a descending one becomes ascending.
             // The Set call replaces the sort stored for this scope.
             var direction = GetSortState(sortState, scopeId, sortExpression) == Extensibility.Rendering.Components.SortState.Ascending
-                ? Enterprise.Data.DataEngine.Def.SortDirection.Desc
-                : Enterprise.Data.DataEngine.Def.SortDirection.Asc;
+                ? Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Desc
+                : Enterprise.Data.DataEngine.DataDefinitions.SortDirection.Asc;
             sortState.Set(scopeId, new Enterprise.Data.DataEngine.DataProcessing.InteractiveSort(sortExpression, sortExpressionScope, direction));
         }
     }

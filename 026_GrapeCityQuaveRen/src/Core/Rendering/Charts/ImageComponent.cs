@@ -22,17 +22,17 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public ImageComponent(IProgramServices services, Image item, Content dataContent)
 			: base(services, item, dataContent, null)
 		{
-			var imageValue = RomUtils.GetLocalizedValue(item, "Value", item.Value, _ => GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(_));
+			var imageValue = RomUtils.GetLocalizedValue(item, "Value", item.Value, _ => GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(_));
 
 			Value = CompileExpression<object>(imageValue);
 
-			var mimeType = RomUtils.GetLocalizedValue(item, "MIMEType", item.MIMEType, _ => GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(_));
+			var mimeType = RomUtils.GetLocalizedValue(item, "MIMEType", item.MIMEType, _ => GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(_));
 			MimeType = CompileExpression(mimeType, string.Empty);
 			HorizontalAlignment = CompileExpression(item.HorizontalAlignment, string.Empty);
 			VerticalAlignment = CompileExpression(item.VerticalAlignment, string.Empty);
 			// Source is an enum on the model, so it goes through its string form to take part in
 			// localization like the other properties.
-			var imageSource = RomUtils.GetLocalizedValue(item, "Source", GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(item.Source.ToString()), _ => GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString(_));
+			var imageSource = RomUtils.GetLocalizedValue(item, "Source", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(item.Source.ToString()), _ => GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(_));
 			Source = CompileExpression(imageSource, ImageSource.External);
 			// Only drillthrough parameters that are not constant need per-instance evaluation;
 			// constant ones do not set this flag.

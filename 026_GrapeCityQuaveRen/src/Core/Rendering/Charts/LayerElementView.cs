@@ -58,8 +58,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// becomes "#Region".
 				var expr = string.IsNullOrEmpty(fieldName)
 					? null
-					: Enterprise.Data.DataEngine.Expressions.ExpressionInfo.FromString("#" + fieldName);
-				return new Tuple<Enterprise.Data.DataEngine.Expressions.ExpressionInfo, object>(expr, evaluator.Evaluate(binding.BindingExpression));
+					: GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("#" + fieldName);
+				return new Tuple<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo, object>(expr, evaluator.Evaluate(binding.BindingExpression));
 			}).Where(binding => null != binding.Item1).ToArray();
 			var elements = vectorLayer.Elements.ToArray();
 

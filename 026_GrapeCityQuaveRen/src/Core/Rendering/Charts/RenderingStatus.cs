@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             CollateBy = CollationExtensions.GetCollation(report);
             var store = (ReportStore)report.GetService(typeof(ReportStore));
             // With no ReportStore, the cumulative store starts with no expressions.
-            CumulativeStates = new CumulativeTotals.CumulativeStateStore(store?.GetCumulativeExpressions() ?? Enumerable.Empty<Enterprise.Data.DataEngine.Expressions.ExpressionInfo>());
+            CumulativeStates = new CumulativeTotals.CumulativeStateStore(store?.GetCumulativeExpressions() ?? Enumerable.Empty<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>());
         }
 
         public IMetadataDictionary Metadata

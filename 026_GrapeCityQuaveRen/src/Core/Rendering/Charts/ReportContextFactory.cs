@@ -21,16 +21,16 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         internal static DataProcessing.ReportContextFn
         CreateReportContextFn(
             Func<
-                DataEngine.Definitions.Report, 
+                DataEngine.DataDefinitions.Report, 
                 IDataSet[]
             > getDataSets,
             Func<
-                DataEngine.Definitions.Report,
+                DataEngine.DataDefinitions.Report,
                 DataProcessing.DataParameter[],
                 ExpressionEvaluation.IExpressionContext
             > makeExprContext,
             Func<
-                DataEngine.Definitions.Report,
+                DataEngine.DataDefinitions.Report,
                 ExpressionEvaluation.IExpressionContext,
                 Tuple<
                     Func<RecordSetKey, RecordSet>,

@@ -13,7 +13,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     internal static class ReportItemExtensions4
     {
-        internal static ITextBox CreateTextBox(this ExpressionItem itemInternal, string name, Enterprise.Data.DataEngine.Expressions.ExpressionInfo value, IDataScopeInternal dataScope)
+        internal static ITextBox CreateTextBox(this ExpressionItem itemInternal, string name, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo value, IDataScopeInternal dataScope)
         {
             var textBox = new Model.TextBox
             {
@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             var textBox = new Model.TextBox
             {
                 Name = itemInternal.Name + "_CoveringTextBox",
-                Value = (Enterprise.Data.DataEngine.Expressions.ExpressionInfo)value,
+                Value = (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)value,
                 Left = Model.Length.Zero,
                 Top = Model.Length.Zero,
                 Width = itemInternal.ReportItemDefinition.Width,

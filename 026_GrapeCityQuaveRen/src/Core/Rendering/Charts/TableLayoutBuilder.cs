@@ -615,7 +615,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 var fakeDef = new GrapeCity.QuaveRen.PageReportModel.TextBox
                 {
                     Name = fakeName,
-                    Value = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.EmptyString,
+                    Value = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString,
                     Left = Length.Zero,
                     Top = Length.Zero,
                     Width = realTb.ReportItemDefinition.Width,

@@ -321,7 +321,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                 new GrapeCity.QuaveRen.PageReportModel.TextBox
                                 {
                                     Name = name,
-                                    Value = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo.EmptyString,
+                                    Value = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString,
                                     Left = GrapeCity.QuaveRen.PageReportModel.Length.Zero,
                                     Top = GrapeCity.QuaveRen.PageReportModel.Length.Zero,
                                     Width = w.ReportItemDefinition.Width,

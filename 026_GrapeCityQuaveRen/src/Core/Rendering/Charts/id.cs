@@ -195,7 +195,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.Bookmark = this.CompileExpression<string>(item.Bookmark, string.Empty, false, null);
 			this.ToolTip = this.CompileExpression<string>(item.ToolTip, string.Empty, false, null);
 			this.Label = this.CompileExpression<string>(item.Label, string.Empty, false, null);
-			Enterprise.Data.DataEngine.Expressions.ExpressionInfo expressionInfo = ((item.Visibility == null) ? null : item.Visibility.Hidden);
+			GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expressionInfo = ((item.Visibility == null) ? null : item.Visibility.Hidden);
 			this.Hidden = this.CompileExpression<bool>(expressionInfo, false, false, null);
 			this.IsDelayedHidden = expressionInfo.IsDelayedContentExpression();
 			this.IsDynamicallyHidden = ItemComponent2<T0>.HasDynamicVisibility(item);
@@ -244,7 +244,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// The style name expression is evaluated with the constant evaluator, so only names
 			// known without data can be resolved here. GetExternalStyle takes itemStyle by ref and
 			// may replace it before the merge below.
-			Style style = ((styleSheetService != null) ? styleSheetService.GetExternalStyle(ref itemStyle, (Enterprise.Data.DataEngine.Expressions.ExpressionInfo x) => this.Services.ConstEvaluator.Evaluate(x).ToString(), true, isLine) : null);
+			Style style = ((styleSheetService != null) ? styleSheetService.GetExternalStyle(ref itemStyle, (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo x) => this.Services.ConstEvaluator.Evaluate(x).ToString(), true, isLine) : null);
 			return new StyleProgram(this.Services, GrapeCity.QuaveRen.PageReportModel.Style.Merge(itemStyle, style), dataContent);
 		}
 
@@ -920,7 +920,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return ((Enterprise.Data.DataEngine.Expressions.ExpressionInfo)this.LabelExpression).HasDocumentMapPageNumber();
+				return ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)this.LabelExpression).HasDocumentMapPageNumber();
 			}
 		}
 

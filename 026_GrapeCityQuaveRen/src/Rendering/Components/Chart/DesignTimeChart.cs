@@ -424,7 +424,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 
         #region Private Methods
 
-        private bool EvalBool(Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression, bool defaultValue)
+        private bool EvalBool(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression, bool defaultValue)
         {
             // Only constant expressions are evaluated here. Non-constant expressions and values
             // that cannot be converted both yield the default.
@@ -441,7 +441,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
             return defaultValue;
         }
 
-        private string EvalString(Enterprise.Data.DataEngine.Expressions.ExpressionInfo expression)
+        private string EvalString(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
         {
             // A non-constant expression yields an empty string. Constants are formatted with the
             // invariant culture, so output does not depend on the designer's locale.
