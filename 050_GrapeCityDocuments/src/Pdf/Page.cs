@@ -27,7 +27,8 @@ using GrapeCity.Documents.Svg;
 using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Core;
+using GrapeCity.Documents.OpenType;
+using GroupKind = GrapeCity.Documents.Core.GroupKind;
 
 namespace GrapeCity.Documents.Pdf
 {
@@ -35,7 +36,7 @@ namespace GrapeCity.Documents.Pdf
     /// PDF基礎構造のPageクラスをラップし、PDFページとしての動作を表します。
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Always)]
-    public class Page : PdfDictWrapper, IContentItem
+    public partial class Page : PdfDictWrapper, IContentItem
     {
         #region Properties and fields
 
@@ -146,7 +147,7 @@ namespace GrapeCity.Documents.Pdf
             // The lookup uses the dictionary's object id.
             var objID = d.ObjID;
             // Checks whether the document already knows this object.
-            var obj = doc.PdfObjects(objID);
+            var obj = doc.FindObject(objID);
             // An object not yet known to the document is parsed here. A dictionary with FT is
             // itself a field. A dictionary with a Parent is a popup or a widget of its parent
             // field. Anything else is a plain annotation.
@@ -156,11 +157,11 @@ namespace GrapeCity.Documents.Pdf
                 if (d.ContainsKey(PdfName.Std.FT))
                 {
                     // Reads the field without a parent.
-                    var field = Field.ReadFieldDict(doc, d, null);
+                    var field = Field.ParseField(doc, d, null);
                     if (field != null)
                     {
                         // The field is added to the document's form.
-                        doc.AcroForm.Fields.AddParsed(field);
+                        doc.AcroForm.Fields.AddWithoutNameCheck(field);
                         // The field's first widget is returned.
                         if (field.Widgets.Count > 0)
                             return field.Widgets[0];
@@ -173,15 +174,15 @@ namespace GrapeCity.Documents.Pdf
                 {
                     // Popups are read as annotations.
                     if (d.TryGet(PdfName.Std.Subtype, out PdfName subtype, true) && subtype == PdfName.Std.Popup)
-                        return AnnotationBase.ReadAnnotationDict(doc, d);
+                        return AnnotationBase.Create(doc, d);
                     else
                     {
                         // Otherwise the parent is read as a field.
-                        var field = Field.ReadFieldDict(doc, parent, null);
+                        var field = Field.ParseField(doc, parent, null);
                         if (field != null)
                         {
                             // The field is added to the document's form.
-                            doc.AcroForm.Fields.AddParsed(field);
+                            doc.AcroForm.Fields.AddWithoutNameCheck(field);
                             // The widget is matched by object number only, so the field's widget
                             // list must hold the same object that is being looked up.
                             return field.Widgets.FirstOrDefault(a => a.ObjID.ID == objID.ID);
@@ -191,7 +192,7 @@ namespace GrapeCity.Documents.Pdf
                     return null;
                 }
                 else
-                    return AnnotationBase.ReadAnnotationDict(doc, d);
+                    return AnnotationBase.Create(doc, d);
             }
             else
             {
@@ -219,10 +220,10 @@ namespace GrapeCity.Documents.Pdf
             // Content streams, annotations and article beads replace the empty collections a
             // parsed page would otherwise lack, because this constructor does not call Initialize.
             page.m_ContentStreams = PageContentStreamCollection.ReadContentStreamCollection(doc, d, PdfName.Std.Contents, page, true);
-            page.AnnotationList = AnnotationCollection.FromDictionary(doc, d, PdfName.Std.Annots, page, false);
+            page.AnnotationList = AnnotationCollection.LoadAnnotationsByName(doc, d, PdfName.Std.Annots, page, false);
             // Each parsed annotation gets this page attached, so it can find its page later.
             foreach (AnnotationBase annotation in page.AnnotationList)
-                annotation.PageRefs.Attach(page);
+                annotation.pageList.AddInternal(page);
             // Reads the article beads.
             page.m_ArticleBeads = PageArticleBeadCollection.ReadArticleBeads(doc, d, PdfName.Std.B, page, false);
             // Parsing ends for this page.
@@ -245,7 +246,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Copies a page into another page.
         /// </summary>
-        private protected override void CopyFrom(PdfWrapperBase source, MergeDocumentsData data)
+        private protected override void CopyFromForMerge(PdfWrapperBase source, MergeDocumentsData data)
         {
             // The source must be a Page.
             Page sourcePage = (Page)source;
@@ -253,7 +254,7 @@ namespace GrapeCity.Documents.Pdf
             // Annotations, contents, article beads, parent and structure links are not copied as
             // raw values. Initialize then gives the copy fresh, empty collections, and content
             // streams are cloned into them one by one.
-            m_PdfObject = sourcePage.m_PdfObject.CopyFiltered(data, (name, value) =>
+            m_PdfObject = sourcePage.m_PdfObject.CopyForMerge(data, (name, value) =>
                 name != PdfName.Std.StructParents
                 && name != PdfName.Std.Annots
                 && name != PdfName.Std.Contents
@@ -265,7 +266,7 @@ namespace GrapeCity.Documents.Pdf
             // Each content stream is cloned separately.
             foreach (var stream in sourcePage.m_ContentStreams)
             {
-                var newStream = data.CloneWrapper<PageContentStream>(stream);
+                var newStream = data.CloneMergedObject<PageContentStream>(stream);
                 // Streams that cannot be cloned are skipped.
                 if (newStream != null)
                     m_ContentStreams.Add(newStream);
@@ -277,7 +278,7 @@ namespace GrapeCity.Documents.Pdf
                 // Values inherited from the page tree are written onto the copy when it goes to
                 // another document, or when its parent is not the page tree root. Only a copy in
                 // the same document under the root keeps relying on inheritance.
-                if (data.Doc != data.SourceDoc || sourcePage.ParentDict != data.SourceDoc.Catalog.PageTreeRoot)
+                if (data.Doc != data.SourceDoc || sourcePage.ParentDict != data.SourceDoc.Core.Pages)
                 {
                     CopyInheritedValue(PdfName.Std.MediaBox);
                     CopyInheritedValue(PdfName.Std.CropBox);
@@ -296,7 +297,7 @@ namespace GrapeCity.Documents.Pdf
             // dictionary replace the one copied by CopyInheritedValue, and the page's content is
             // available while cloning.
             if (resources != null)
-                ResourceDictionary = data.CloneResources(resources, sourcePage.WithContentStream);
+                ResourceDictionary = data.CloneWithBuilder(resources, sourcePage.WithContentStream);
 
             void CopyInheritedValue(PdfName name)
             {
@@ -353,7 +354,7 @@ namespace GrapeCity.Documents.Pdf
             // Writes the page dictionary.
             base.Write(writer);
             // Save progress is reported once per page written.
-            Doc.ReportSaveProgress();
+            Doc.ReportProgress();
         }
 
         /// <summary>
@@ -362,7 +363,7 @@ namespace GrapeCity.Documents.Pdf
         internal override void WriteIndirectObject(PdfDocStreamWriter writer)
         {
             // Writes the page as an indirect object.
-            IPdfObjectExt.WriteIndirect(this, writer);
+            base.WriteIndirectObject(writer);
         }
 
         /// <summary>
@@ -490,7 +491,7 @@ namespace GrapeCity.Documents.Pdf
             int width = (int)(renderSize.Width * resolution / 96 + 0.5f);
             int height = (int)(renderSize.Height * resolution / 96 + 0.5f);
             // The bitmap is created before the caches.
-            bmp = DocumentUtils.CreateLicensedBitmap();
+            bmp = DocumentUtilities.CreateGcBitmap();
             // The rendering cache holds 200 entries and exists only when caching is on.
             using (RenderingCache renderingCache = useCache ? new RenderingCache(200) : null)
             {
@@ -520,8 +521,8 @@ namespace GrapeCity.Documents.Pdf
             var d = Doc;
             // During a sequential save only the last page may still be changed, because earlier
             // pages may already have been written.
-            if (d != null && d.SaveStage == DocumentState.Sequential && this != m_Owner.Last)
-                throw new InvalidOperationException(Strings.PageEditingCan);
+            if (d != null && d.CurrentWriteState == DocumentMode.StartEndDoc && this != m_Owner.Last)
+                throw new InvalidOperationException(Strings.PageCanNotBeChangedInStartEndDocMode);
         }
 
         /// <summary>
@@ -530,10 +531,10 @@ namespace GrapeCity.Documents.Pdf
         internal void WriteContent(PdfDocStreamWriter writer)
         {
             // A watermark is drawn only for unlicensed use.
-            if (!Doc.LicenseState.IsLicensed)
+            if (!Doc.License.IsValid)
             {
                 // addBefore is returned through the out parameter.
-                var extendText = Doc.LicenseState.GetWatermark(out bool addBefore);
+                var extendText = Doc.License.ResolveLicenseKey(out bool addBefore);
                 // An empty watermark text draws nothing.
                 if (!string.IsNullOrEmpty(extendText))
                 {
@@ -541,7 +542,7 @@ namespace GrapeCity.Documents.Pdf
                     // Otherwise it is drawn on every page. It goes through Graphics, so it lands
                     // in the last content stream, which is written next.
                     if (!addBefore || Index == 0)
-                        Doc.DrawWatermarkText(this.Graphics, extendText);
+                        Doc.DrawWatermark(this.Graphics, extendText);
                 }
             }
 
@@ -568,10 +569,10 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Builds text tokens for the page.
         /// </summary>
-        internal TextTokenSet CreateRenderContext(ViewState viewState, bool includeTextPosition, float dpiX = 72f, float dpiY = 72f, bool ignoreErrors = true, IContentMapSettings settings = null)
+        internal TextLayoutAnalyzer CreateRenderContext(ViewState viewState, bool includeTextPosition, float dpiX = 72f, float dpiY = 72f, bool ignoreErrors = true, IAnalysisOptions settings = null)
         {
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            return TextTokenSet.FromPage(this, viewState, dpiX, dpiY, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, includeTextPosition, settings, null);
+            return TextLayoutAnalyzer.AnalyzePage(this, viewState, dpiX, dpiY, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, includeTextPosition, settings, null);
         }
 
         /// <summary>
@@ -676,14 +677,14 @@ namespace GrapeCity.Documents.Pdf
             // pageTreeNode stays null when the resources are the page's own.
             pageTreeNode = null;
             // The page's own resources win over inherited ones.
-            var resourceDict = ObjectResolver.GetWrapper<PageResources, IPdfDict>(m_PdfObject, PdfName.Std.Resources, Doc, PageResources.FromDict);
+            var resourceDict = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<PageResources, IPdfDict>(m_PdfObject, PdfName.Std.Resources, Doc, PageResources.FromDict);
             if (resourceDict != null)
                 return resourceDict;
             var dict = ParentDict;
             while (dict != null)
             {
                 // The nearest ancestor's resources are used.
-                resourceDict = ObjectResolver.GetWrapper<PageResources, IPdfDict>(dict, PdfName.Std.Resources, Doc, PageResources.FromDict);
+                resourceDict = GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<PageResources, IPdfDict>(dict, PdfName.Std.Resources, Doc, PageResources.FromDict);
                 if (resourceDict != null)
                 {
                     pageTreeNode = dict;
@@ -814,7 +815,7 @@ namespace GrapeCity.Documents.Pdf
 
                 // The paper table gives the portrait size, so landscape swaps width and height.
                 if (landscape)
-                    BitFlags.Swap(ref width, ref height);
+                    OpenType.BitFlags.Swap(ref width, ref height);
 
                 // The size is set only when an entry is found.
                 size = new SizeF(width, height);
@@ -981,7 +982,7 @@ namespace GrapeCity.Documents.Pdf
             // bitmap output has.
             float width = s.Width * options.Zoom;
             float height = s.Height * options.Zoom;
-            using (GcSvgGraphics gc = DocumentUtils.CreateLicensedSvgGraphics(width, height))
+            using (GcSvgGraphics gc = DocumentUtilities.CreateSvgGraphics(width, height))
             {
                 // SVG output uses a larger rendering cache than bitmap output.
                 using (RenderingCache renderingCache = new RenderingCache(2000))
@@ -1024,7 +1025,7 @@ namespace GrapeCity.Documents.Pdf
             SizeF s = GetRenderSize(96f, 96f);
             float width = s.Width * options.Zoom;
             float height = s.Height * options.Zoom;
-            using (GcSvgGraphics gc = DocumentUtils.CreateLicensedSvgGraphics(width, height))
+            using (GcSvgGraphics gc = DocumentUtilities.CreateSvgGraphics(width, height))
             {
                 using (RenderingCache renderingCache = new RenderingCache(2000))
                 {
@@ -1063,7 +1064,7 @@ namespace GrapeCity.Documents.Pdf
             float width = s.Width * options.Zoom;
             float height = s.Height * options.Zoom;
             byte[] result;
-            using (GcSvgGraphics gc = DocumentUtils.CreateLicensedSvgGraphics(width, height))
+            using (GcSvgGraphics gc = DocumentUtilities.CreateSvgGraphics(width, height))
             {
                 using (RenderingCache renderingCache = new RenderingCache(2000))
                 {
@@ -1209,7 +1210,7 @@ namespace GrapeCity.Documents.Pdf
                                     // Three extra operators mean k grows by 3.
                                     operators[i] = new SetWordSpacing(st2.WordSpacing);     //" = Tw
                                     i++;
-                                    operators.Insert(i, new SetCharacterSpacing(st2.CharSpacing));  //=Tc
+                                    operators.Insert(i, new SetCharacterSpacing(st2.CharacterSpacing));  //=Tc
                                     i++;
                                     operators.Insert(i, MoveToStartNextLine.Instance);      //  T*
                                     i++;
@@ -1217,7 +1218,7 @@ namespace GrapeCity.Documents.Pdf
                                     k += 3;
                                 }
                                 // TJ or Tj
-                                showText.MeasureSpan(0, showText.Font.Count, out d1, out d2);
+                                showText.MeasureText(0, showText.Font.Count, out d1, out d2);
                                 // The placeholder becomes a move by the measured advance.
                                 operators[i] = new MoveToNextLine(d1, d2);
                             }
@@ -1309,9 +1310,9 @@ namespace GrapeCity.Documents.Pdf
                     // Uses the page resources.
                     var resources = ResourceDictionary;
                     // Parses the page content.
-                    var parser = new ContentParser(Doc, strm, false, resources);
+                    var parser = new ContentStreamParser2(Doc, strm, false, resources);
                     // Analyses the content for transparency features.
-                    var features = TransparencyAnalyzer.Analyze(parser, resources, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors);
+                    var features = TransparencyScanner.Scan(parser, resources, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw);
                     // Annotations are checked only when requested.
                     if (checkAnnotations)
                     {
@@ -1320,7 +1321,7 @@ namespace GrapeCity.Documents.Pdf
                         {
                             // Annotation appearances are checked against the page resources, and
                             // their features are added to the page's own.
-                            a.VisitAppearances((aps, frm) => { features |= frm.GetTransparencyFeatures(resources, ignoreErrors); return true; });
+                            a.ForEachResource((aps, frm) => { features |= frm.GetTransparencyFeatures(resources, ignoreErrors); return true; });
 
                         }
                     }
@@ -1360,7 +1361,8 @@ namespace GrapeCity.Documents.Pdf
         /// <param name="drawFormFields">フォームフィールドを描画するときには <c>true</c> 、描画しないときには <c>false</c> を設定します。</param>
         /// <param name="renderingCache">レンダリングキャッシュ</param>
         /// <param name="ignoreErrors">PDF文書の解析時のエラーを無視するときには <c>true</c> 、無視しないときには <c>false</c> を設定します。</param>
-        public void Draw(GcGraphics graphics, RectangleF bounds, ViewState viewState, bool drawAnnotations = true, bool drawFormFields = true, RenderingCache renderingCache = null, bool ignoreErrors = true)
+        /// <param name="drawFilter">Called for each annotation that would be drawn; it can leave the annotation out.</param>
+        public void Draw(GcGraphics graphics, RectangleF bounds, ViewState viewState, bool drawAnnotations = true, bool drawFormFields = true, RenderingCache renderingCache = null, bool ignoreErrors = true, SaveAsImageOptions.DrawAnnotationFilterCallback drawFilter = null)
 
         {
             // A null view state is replaced with a default non-print one. After this the view
@@ -1391,7 +1393,7 @@ namespace GrapeCity.Documents.Pdf
                             continue;
                         var ma = a as MarkupAnnotation;
                         // A markup annotation is skipped only when both conditions hold.
-                        if (ma != null && ma.ReferenceAnnotation != null && ma.ReferenceType == ReferenceType.Unspecified)
+                        if (ma != null && ma.ReferenceAnnotation != null && ma.ReferenceType == AnnotationReferenceType.Reply)
                             continue;
                         // In print mode only annotations with the Print flag are drawn. Otherwise,
                         // annotations with NoView are skipped.
@@ -1420,6 +1422,14 @@ namespace GrapeCity.Documents.Pdf
                             if (!drawAnnotations)
                                 continue;
                         }
+                        // The caller's filter may still leave the annotation out.
+                        if (drawFilter != null)
+                        {
+                            bool draw = true;
+                            drawFilter(Doc, this, a, ref draw);
+                            if (!draw)
+                                continue;
+                        }
                         // Keeps the annotation for drawing.
                         annots.Add(a);
                     }
@@ -1435,7 +1445,7 @@ namespace GrapeCity.Documents.Pdf
                         // Uses the page resources.
                         var resources = ResourceDictionary;
                         // Parses the page content.
-                        var parser = new ContentParser(Doc, stream, true, resources);
+                        var parser = new ContentStreamParser2(Doc, stream, true, resources);
                         // The matrix uses the graphics resolution.
                         var userSpaceToDeviceSpaceMatrix = GetUserToDeviceMatrix(graphics.Resolution, graphics.Resolution);
                         // The render size uses the graphics resolution.
@@ -1454,12 +1464,13 @@ namespace GrapeCity.Documents.Pdf
 
                         // The clip is the target bounds expressed in the graphics' untransformed
                         // space, so that the renderer can cull content outside it.
-                        var clipBounds = graphics.GetInverseTransform().Transform(bounds).ToRect();
+                        Matrix3x2.Invert(graphics.GetTransformInternal(), out var inverseTransform);
+                        var clipBounds = inverseTransform.Transform(bounds).ToRect();
                         // Builds the content renderer.
-                        var renderer = new PdfCanvasRenderer(parser, userSpaceToDeviceSpaceMatrix, resources, graphics, renderingCache, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, clipBounds, false, viewState);
+                        var renderer = new PdfCanvasRenderer(parser, userSpaceToDeviceSpaceMatrix, resources, graphics, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, clipBounds, false, viewState);
 
                         // Draws the page content.
-                        renderer.RenderContent();
+                        renderer.Initialize();
                     }
                 }
 
@@ -1600,14 +1611,14 @@ namespace GrapeCity.Documents.Pdf
                                 continue;
 
                             // Draws the annotation's appearance.
-                            frmObj.DrawAppearance(graphics, rect, viewState, userSpaceToDeviceSpaceMatrix, resources, renderingCache, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors);
+                            frmObj.Render(graphics, rect, viewState, userSpaceToDeviceSpaceMatrix, resources, renderingCache, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw);
                         }
                     }
                     else      //draw a non-form annotation with graphics
                     {
                         // Draws when the layer is active or absent.
                         if (annot.Layer == null || viewState == null || viewState.IsLayerActive(annot.Layer))
-                            annot.DrawWithGraphics(this, graphics, flipYMatrix, flipYMatrixForD);
+                            annot.OnDraw(this, graphics, flipYMatrix, flipYMatrixForD);
                     }
                 }
             }
@@ -1631,7 +1642,7 @@ namespace GrapeCity.Documents.Pdf
         public PageLabelingRange GetPageLabelingRange()
         {
             // Returns null when the page is not in a document.
-            return this.Doc?.Catalog.PageLabels.FindLabelingRange(this.Index);
+            return this.Doc?.Core.PageLabels.GetRangeForPage(this.Index);
         }
 
         /// <summary>
@@ -1646,7 +1657,7 @@ namespace GrapeCity.Documents.Pdf
             // The page's index.
             var pageIndex = Index;
             // Finds the labelling range for this page.
-            var range = Doc.Catalog.PageLabels.FindLabelingRange(pageIndex);
+            var range = Doc.Core.PageLabels.GetRangeForPage(pageIndex);
             if (range != null)
                 return range.GetPageLabel(pageIndex);
             else
@@ -1663,7 +1674,7 @@ namespace GrapeCity.Documents.Pdf
             // collecting fonts.
             var stream = GetStream();
             using (stream)
-                return FontCollector.CollectFonts(Doc, stream, ResourceDictionary);
+                return UsedFontCollector.CollectUsedFonts(Doc, stream, ResourceDictionary);
         }
 
         /// <summary>
@@ -1681,7 +1692,7 @@ namespace GrapeCity.Documents.Pdf
             // Character positions are not needed for table recognition.
             var re = this.CreateRenderContext(viewState, false, dpiX, dpiY, ignoreErrors, options);
             // Keeps only the tokens within the given region.
-            re = re.FilterByRegion(bounds);
+            re = re.FilterByArea(bounds);
             // Text tokens are first restricted to the given region. Table recognition then sees
             // only that part of the page.
             var r = TableRecognizer.Instance.Recognize(this, re, options, Doc.RecognitionOptions);
@@ -1716,7 +1727,7 @@ namespace GrapeCity.Documents.Pdf
         public ITextMap GetTextMap(ViewState viewState, bool includeTextPosition, float dpiX = 72, float dpiY = 72, bool ignoreErrors = true)
         {
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            return ExtractionResult.Extract(this, viewState, dpiX, dpiY, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, includeTextPosition);
+            return PageTextMap.Recognize(this, viewState, dpiX, dpiY, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, includeTextPosition);
         }
 
         /// <summary>
@@ -1765,7 +1776,7 @@ namespace GrapeCity.Documents.Pdf
         /// </summary>
         public string GetText(ViewState viewState, bool ignoreErrors = true)
         {
-            var textMap = ExtractionResult.Extract(this, viewState, 72f, 72f, ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors, false);
+            var textMap = PageTextMap.Recognize(this, viewState, 72f, 72f, ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw, false);
             // Returns null when no text map is made.
             if (textMap == null)
                 return null;
@@ -1806,7 +1817,7 @@ namespace GrapeCity.Documents.Pdf
             // is set, the result is then flipped against the media box.
             var q = g.Transform(value);
             if (!fromBottomLeft)
-                q = DocumentUtils.TransformQuad(MediaBox, q);
+                q = DocumentUtilities.FlipQuad(MediaBox, q);
             return q;
         }
 
@@ -1826,7 +1837,7 @@ namespace GrapeCity.Documents.Pdf
             Matrix3x2.Invert(g, out g);
             var p = g.Transform(value);
             if (!fromBottomLeft)
-                p = DocumentUtils.PointToDevice(MediaBox, p);
+                p = DocumentUtilities.FlipPoint(MediaBox, p);
             return p;
         }
 
@@ -1846,7 +1857,7 @@ namespace GrapeCity.Documents.Pdf
             Matrix3x2.Invert(g, out g);
             var rect = g.Transform(value);
             if (!fromBottomLeft)
-                rect = DocumentUtils.TransformQuad(MediaBox, rect);
+                rect = DocumentUtilities.FlipQuad(MediaBox, rect);
             // Returns the bounding rectangle.
             return rect.ToRect();
         }
@@ -1948,7 +1959,7 @@ namespace GrapeCity.Documents.Pdf
         {
             // The page content cannot be read back while the document is being saved sequentially,
             // so this throws.
-            if (Doc.SaveStage == DocumentState.Sequential)
+            if (Doc.CurrentWriteState == DocumentMode.StartEndDoc)
                 throw new InvalidOperationException();
             // Assumes no content until a stream has some.
             bool hasContent = false;
@@ -2040,13 +2051,13 @@ namespace GrapeCity.Documents.Pdf
             outMatrix = m;
             // The form's own resources are used when it has them. Otherwise the page resources are
             // used.
-            outRes = obj.ResourceDictionary ?? ResourceDictionary;
+            outRes = obj.Resources ?? ResourceDictionary;
         }
 
         /// <summary>
         /// Collects the images on this page.
         /// </summary>
-        internal void AddBitmapsOnPage(float dpiX, float dpiY, ContentDefaults validationMode, ImageCollection images, HashSet<AnnotationBase> ignoreAnnotations)
+        internal void AddBitmapsOnPage(float dpiX, float dpiY, ErrorMode validationMode, ImageInfoCollection images, HashSet<AnnotationBase> ignoreAnnotations)
         {
             // The matrix uses the given dpi.
             var userSpaceToDeviceSpaceMatrix = GetUserToDeviceMatrix(dpiX, dpiY);
@@ -2057,7 +2068,7 @@ namespace GrapeCity.Documents.Pdf
                 if (strm != null)
                 {
                     // Page content images use the page resources and the page matrix.
-                    ContentRenderer.CollectImages(strm, this, null, null, ResourceDictionary, userSpaceToDeviceSpaceMatrix, images, validationMode);
+                    AnnotationImageLocator.Process(strm, this, null, null, ResourceDictionary, userSpaceToDeviceSpaceMatrix, images, validationMode);
                 }
             }
 
@@ -2070,7 +2081,7 @@ namespace GrapeCity.Documents.Pdf
                 if (ignoreAnnotations != null && !ignoreAnnotations.Add(annot))
                     continue;
                 // Visits each appearance of the annotation.
-                annot.VisitAppearances((value, xobj) =>
+                annot.ForEachResource((value, xobj) =>
                 {
                     using (var strm = xobj.GetStream())
                     {
@@ -2082,7 +2093,7 @@ namespace GrapeCity.Documents.Pdf
                             GetFormXObjectTransformMatrix(annot, xobj, userSpaceToDeviceSpaceMatrix, out matrix, out resDict);
 
                             // Annotation images use the form's resources and the fitted matrix.
-                            ContentRenderer.CollectImages(strm, this, annot, xobj, resDict, matrix, images, validationMode);
+                            AnnotationImageLocator.Process(strm, this, annot, xobj, resDict, matrix, images, validationMode);
                         }
                     }
                     // Returning true keeps visiting the remaining appearances.
@@ -2100,9 +2111,9 @@ namespace GrapeCity.Documents.Pdf
         /// <returns>ページの画像</returns>
         public IList<PdfImageInfo> GetImages(float dpiX, float dpiY, bool ignoreErrors)
         {
-            var validationMode = ignoreErrors ? ContentDefaults.IgnoreErrors : ContentDefaults.ThrowErrors;
+            var validationMode = ignoreErrors ? ErrorMode.Ignore : ErrorMode.Throw;
             // Errors are either ignored or thrown, depending on ignoreErrors.
-            var images = new ImageCollection();
+            var images = new ImageInfoCollection();
             AddBitmapsOnPage(dpiX, dpiY, validationMode, images, null);
             // Returns the images from the page content and from annotation appearances.
             return images;
@@ -2126,10 +2137,10 @@ namespace GrapeCity.Documents.Pdf
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void SetContent(ITextMap textMap, bool updateNestedContentStreams)
         {
-            var map = textMap as ExtractionResult;
+            var map = textMap as PageTextMap;
             // Only text maps produced by extraction, which keep their operator list, can be
             // written back.
-            if (map == null || map.Operators == null)
+            if (map == null || map.operators == null)
                 throw new ArgumentException(nameof(textMap));
             // Leaves one content stream.
             ResetContentStreams();
@@ -2137,14 +2148,14 @@ namespace GrapeCity.Documents.Pdf
             {
                 // In this mode operators are applied through nested content streams instead of
                 // being serialised into the first stream.
-                OperatorList.UpdateNestedContentStreams(Doc, ContentStreams[0], map.Operators);
+                OperatorList.WriteToContentStream(Doc, ContentStreams[0], map.operators);
                 return;
             }
             // The operators are written into memory.
             var strm = new MemoryStream();
             // Operators are written into a new memory stream, and that stream is then used
             // directly.
-            OperatorList.WriteOperators(map.Operators, strm, Doc);
+            OperatorList.WriteOperators(map.operators, strm, Doc);
             ContentStreams[0].SetContent(strm, false);
         }
 
@@ -2178,7 +2189,7 @@ namespace GrapeCity.Documents.Pdf
         public void ReplaceText(FindTextParams findTextParams, string newText, GrapeCity.Documents.Text.Font font = null, float? fontSize = null)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ErrorMode.Ignore, true);
             // When extraction gives nothing, no replacement is made.
             if (textMap != null)
             {
@@ -2195,7 +2206,7 @@ namespace GrapeCity.Documents.Pdf
         public void ReplaceText(ViewState viewState, TextMapFragment fragment, string newText, GrapeCity.Documents.Text.Font font = null, float? fontSize = null)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, viewState, 72f, 72f, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, viewState, 72f, 72f, ErrorMode.Ignore, true);
             // The text map is read at 72 dpi, so the fragment must come from a map taken at the
             // same dpi and view state.
             textMap.ReplaceText(fragment, newText, font, fontSize);
@@ -2210,7 +2221,7 @@ namespace GrapeCity.Documents.Pdf
         public void DeleteText(FindTextParams findTextParams, DeleteTextMode mode)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, findTextParams.ViewState, findTextParams.DpiX, findTextParams.DpiY, ErrorMode.Ignore, true);
             if (textMap != null)
             {
                 // Collects the matches.
@@ -2225,7 +2236,7 @@ namespace GrapeCity.Documents.Pdf
         public void DeleteText(ViewState viewState, TextMapFragment fragment, DeleteTextMode mode)
         {
             // Extracts the text with character positions.
-            var textMap = ExtractionResult.Extract(this, viewState, 72f, 72f, ContentDefaults.IgnoreErrors, true);
+            var textMap = PageTextMap.Recognize(this, viewState, 72f, 72f, ErrorMode.Ignore, true);
             // The text map is read at 72 dpi, so the fragment must come from a map taken at the
             // same dpi and view state.
             textMap.DeleteText(fragment, mode);
@@ -2241,7 +2252,7 @@ namespace GrapeCity.Documents.Pdf
         public static ITextMap CreateEmptyTextMap()
         {
             // The empty map is not tied to any page.
-            return new ExtractionResult(null);
+            return new PageTextMap(null);
         }
 
         #region Public properties
@@ -2276,7 +2287,7 @@ namespace GrapeCity.Documents.Pdf
         public TransitionEffect TransitionEffect
         {
             // Read through the object resolver each time.
-            get => ObjectResolver.GetWrapper<TransitionEffect, IPdfDict>(m_PdfObject, PdfName.Std.Trans, Doc, GrapeCity.Documents.Pdf.TransitionEffect.FromDict);
+            get => GrapeCity.Documents.OpenType.PdfResolveHelpers.GetDictWrapperInline<TransitionEffect, IPdfDict>(m_PdfObject, PdfName.Std.Trans, Doc, GrapeCity.Documents.Pdf.TransitionEffect.Create);
             // Writes the transition directly to the page dictionary.
             set => m_PdfObject.Set(PdfName.Std.Trans, value);
         }
@@ -2289,7 +2300,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Associated files are read from the page dictionary each time.
         /// </summary>
-        public AssociatedFiles AssociatedFiles => GrapeCity.Documents.Pdf.AssociatedFiles.Read(Doc, m_PdfObject, PdfName.Std.AF, true);
+        public AssociatedFiles AssociatedFiles => GrapeCity.Documents.Pdf.AssociatedFiles.FromDict(Doc, m_PdfObject, PdfName.Std.AF, true);
 
         public float UserUnit
         {
@@ -2310,14 +2321,14 @@ namespace GrapeCity.Documents.Pdf
         public AnnotationsTabsOrder? AnnotationsTabsOrder
         {
             // Returns null when no Tabs entry is set.
-            get => m_PdfObject.GetEnum<AnnotationsTabsOrder>(PdfName.Std.Tabs, TabsOrderMap, null);
+            get => m_PdfObject.GetNullableStruct<AnnotationsTabsOrder>(PdfName.Std.Tabs, TabsOrderMap, null);
             set
             {
                 // Setting an equal value is a no-op.
                 if (value == this.AnnotationsTabsOrder)
                     return;
                 // Writes the tab order, or removes it when null.
-                m_PdfObject.SetEnum<AnnotationsTabsOrder>(PdfName.Std.Tabs, value, TabsOrderMap, null);
+                m_PdfObject.SetNullableStruct<AnnotationsTabsOrder>(PdfName.Std.Tabs, value, TabsOrderMap, null);
             }
         }
 
@@ -2326,7 +2337,7 @@ namespace GrapeCity.Documents.Pdf
             get
             {
                 // Throws when decryption failed.
-                Doc.ThrowIfDecryptionFailed();
+                Doc.CheckDecryption();
                 // A new content stream is started when there is none or the last one is sealed, so
                 // drawing always goes to an open stream at the end.
                 if (m_ContentStreams.Count <= 0)

@@ -1,10 +1,10 @@
-using System;
-using Newtonsoft.Json;
-using GrapeCity.Documents.Excel.AutoIo.Drawing;
-using GrapeCity.Documents.Excel;
-
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using System;
+    using Newtonsoft.Json;
+    using GrapeCity.Documents.Excel.AutoIo.Drawing;
+    using GrapeCity.Documents.Excel;
+    using ShapeInfo = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo;
     internal partial class ChartJsonReader
     {
         /// <summary>

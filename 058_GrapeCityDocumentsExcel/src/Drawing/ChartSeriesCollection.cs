@@ -1836,7 +1836,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		}
 		#endregion
 
-		public void LoadFromModel(ObjectContainer container, ModelContext context)
+		public void LoadFromModel(ObjectContainer container, WorkbookContext3 context)
 		{
 			chart.SuspendUpdates();
 			seriesList.Clear();
@@ -1871,7 +1871,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					else if (group is LegendElement)
 					{
 						LegendElement lineGroup = (LegendElement)group;
-						AxisGroup axisGroup = primaryAxisIds.Contains(((ChartGroupBase)lineGroup).Items[0].b) ? AxisGroup.Primary : AxisGroup.Secondary;
+						AxisGroup axisGroup = primaryAxisIds.Contains(((ChartGroupBase)lineGroup).Items[0].Count) ? AxisGroup.Primary : AxisGroup.Secondary;
 						foreach (var ser in lineGroup.Children)
 						{
 							ChartSeries series = new ChartSeries(this, ChartType.Line, axisGroup, index);
@@ -1882,7 +1882,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					}
 					else if (group != null)
 					{
-						AxisGroup axisGroup = primaryAxisIds.Contains(group.Items[0].b) ? AxisGroup.Primary : AxisGroup.Secondary;
+						AxisGroup axisGroup = primaryAxisIds.Contains(group.Items[0].Count) ? AxisGroup.Primary : AxisGroup.Secondary;
 						ChartType groupType = ChartType.Combo;
 						bool isHomo = true;
 						foreach (var ser in group.Children)
@@ -1928,7 +1928,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			chart.ResumeUpdates(ChartObjectKind.SeriesCollection, this, "Restore");
 		}
 
-		private List<ChartSeries> LoadShapeSeries(ObjectContainer container, bool plotVisibleOnly, ModelContext context)
+		private List<ChartSeries> LoadShapeSeries(ObjectContainer container, bool plotVisibleOnly, WorkbookContext3 context)
 		{
 			AxisGroup axisGroup = AxisGroup.Primary;
 			var result = new List<ChartSeries>();

@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Pdf.Resources;
 using GrapeCity.Documents.Pdf.Spec;
 
 namespace GrapeCity.Documents.Pdf.Layers
@@ -76,7 +75,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// <summary>
 	/// Specifies the list of pages associated with the layers.
 	/// </summary>
-	public enum LayersListMode
+	internal enum LayersListMode
 	{
 		/// <summary>
 		/// All pages exist in the page hierarchy.
@@ -96,7 +95,7 @@ namespace GrapeCity.Documents.Pdf.Layers
 	/// The content in a <see cref="PDFLayer"/> may be composed of a layer group with more than one <see cref="PDFLayer"/> in the <see cref="OptionalContentMembershipDictionary"/>. 
 	/// This generally occurs if the <see cref="PDFLayer"/> is used as headers in the <see cref="PDFLayerPanel"/>.
 	/// </summary>
-	public enum OptionalContentMembershipVisibilityPolicy
+	internal enum OptionalContentMembershipVisibilityPolicy
 	{
 		/// <summary>
 		/// Content is visible if and only if all of the content group are ON.

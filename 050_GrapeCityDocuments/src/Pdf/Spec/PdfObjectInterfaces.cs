@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF boolean object.
 	/// </summary>
-	public interface IPdfBool : IPdfObject
+	internal interface IPdfBool : IPdfObject
 	{
 		/// <summary>
 		/// Gets the boolean value.
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF name object.
 	/// </summary>
-	public interface IPdfName : IPdfObject
+	internal interface IPdfName : IPdfObject
 	{
 		/// <summary>
 		/// Gets the name value.
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents the PDF null object.
 	/// </summary>
-	public interface IPdfNull : IPdfObject
+	internal interface IPdfNull : IPdfObject
 	{
 		/// <summary>
 		/// Gets the null value.
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF number object.
 	/// </summary>
-	public interface IPdfNumber : IPdfObject
+	internal interface IPdfNumber : IPdfObject
 	{
 		/// <summary>
 		/// Gets the number value.
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// <summary>
 	/// Represents a PDF reference object.
 	/// </summary>
-	public interface IPdfRef : IPdfObject
+	internal interface IPdfRef : IPdfObject
 	{
 		/// <summary>
 		/// Gets the reference value.

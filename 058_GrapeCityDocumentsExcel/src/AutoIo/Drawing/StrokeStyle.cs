@@ -7,8 +7,8 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
     internal class StrokeStyle
     {
         private string name;
-        private Brush2 brush;
-        private FillFormat pen;
+        private IntegerValue brush;
+        private PercentValue pen;
         private ThreeColorScheme effects;
         public string Name
           {
@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.name = value;
             }
         }
-        public Brush2 Brush
+        public IntegerValue Brush
           {
             get
             {
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Drawing
                 this.brush = value;
             }
         }
-        public FillFormat Pen
+        public PercentValue Pen
           {
             get
             {

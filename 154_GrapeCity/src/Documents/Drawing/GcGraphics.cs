@@ -16,13 +16,15 @@ using PointF = System.Drawing.PointF;
 using Rectangle = System.Drawing.Rectangle;
 using RectangleF = System.Drawing.RectangleF;
 using SizeF = System.Drawing.SizeF;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Drawing
 {
     /// <summary>
     /// Represents methods for drawing and text measurement.
     /// </summary>
-    internal abstract class GcGraphics : IDisposable
+    public abstract class GcGraphics : IDisposable
     {
         /// <summary>
         /// Process-wide multiplier exposed through GlyphScale; a change here affects every
@@ -3478,7 +3480,7 @@ namespace GrapeCity.Documents.Drawing
                     try
                     {
                         interpreter = new HintingInterpreter(tables);
-                        interpreter.SetSize(size);
+                        interpreter.Initialize(size);
                     }
                     catch (Exception)
                     {

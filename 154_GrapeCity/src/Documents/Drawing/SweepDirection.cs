@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>
     /// Specifies whether the arc sweep is counterclockwise or clockwise.
     /// </summary>
-    internal enum SweepDirection
+    public enum SweepDirection
     {
         /// <summary>
         /// The arc is drawn counterclockwise, which is in the negative-angle direction.
@@ -13,6 +13,8 @@ namespace GrapeCity.Documents.Drawing
         /// <summary>
         /// The arc is drawn clockwise, which is in the positive-angle direction.
         /// </summary>
-        Clockwise
+        Clockwise,
+        // Other names of the members above, as their callers write them.
+        Counterclockwise = CounterClockwise,
     }
 }

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Drawing
     /// channels, so a fully gray color gives zero: (max - min) is 0 when R, G and B are equal.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal enum TransparencyMaskType
+    public enum TransparencyMaskType
     {
         /// <summary>
         /// Indicates that all channels (Red, Green, Blue and Alpha) are used in transparency mask computations,
@@ -20,6 +20,8 @@ namespace GrapeCity.Documents.Drawing
         /// and final Alpha channel of the resulting mask is computed from the Luminocity of Red, Green, and Blue channels of the group color buffer,
         /// and equals to (max(R,G,B) - min(R,G,B)) * A.
         /// </summary>
-        Luminocity
+        Luminocity,
+        // Other names of the members above, as their callers write them.
+        Luminosity = Luminocity,
     }
 }

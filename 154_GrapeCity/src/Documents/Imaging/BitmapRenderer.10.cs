@@ -1,10 +1,12 @@
 using System.Numerics;
 using GrapeCity.Documents.OpenType;
 using GrapeCity.Documents.Text;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal partial class BitmapRenderer
+	public partial class BitmapRenderer
 	{
 		#region Normal Mask
 		/// <summary>

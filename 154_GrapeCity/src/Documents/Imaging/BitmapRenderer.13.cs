@@ -9,10 +9,12 @@ using Font = GrapeCity.Documents.Text.Font;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-	internal partial class BitmapRenderer
+	public partial class BitmapRenderer
 	{
 		/// <summary>
 		/// Draws one text line in two passes. The first pass merges adjacent decorated runs into
@@ -374,7 +376,7 @@ namespace GrapeCity.Documents.Imaging
 										// 0) is allowed.
 										if (!format.HasCharWidthScaling && format.UseBitmapCache && font.UseBitmapCache && GlyphCache.IsCacheablePpem(ppem) && (firstCodePoint < 0 || (codePointFlags[firstCodePoint] & CodePointFlags.Arabic) == 0))
 										{
-											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(DelegateCache.Instance.CreateCanvasSecond) as GlyphCache;
+											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(() => new GlyphCache(1200, 400)) as GlyphCache;
 											if (cache != null)
 											{
 												int glyphCount = run.GlyphCount;
@@ -413,7 +415,7 @@ namespace GrapeCity.Documents.Imaging
 												try
 												{
 													interpreter = new HintingInterpreter(tables);
-													interpreter.SetPpem(ppem * hintingFactor);
+													interpreter.Initialize(ppem * hintingFactor);
 												}
 												catch (Exception)
 												{
@@ -604,7 +606,7 @@ namespace GrapeCity.Documents.Imaging
 										if (!format.HasCharWidthScaling && format.UseBitmapCache && font.UseBitmapCache && GlyphCache.IsCacheablePpem(ppem))
 										{
 											// create the cache if it doesn't exist
-											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(DelegateCache.Instance.CreateCanvasThird) as GlyphCache;
+											GlyphCache cache = font.CacheObject as GlyphCache ?? font.GetOrCreateCacheObject(() => new GlyphCache(1200, 400)) as GlyphCache;
 											if (cache != null)
 											{
 												int glyphCount = run.GlyphCount;
@@ -635,7 +637,7 @@ namespace GrapeCity.Documents.Imaging
 												try
 												{
 													interpreter = new HintingInterpreter(tables);
-													interpreter.SetPpem(ppem * hintingFactor);
+													interpreter.Initialize(ppem * hintingFactor);
 												}
 												catch (Exception)
 												{
@@ -969,7 +971,7 @@ namespace GrapeCity.Documents.Imaging
 					try
 					{
 						interpreter = new HintingInterpreter(tables);
-						interpreter.SetPpem(ppem);
+						interpreter.Initialize(ppem);
 					}
 					catch (Exception)
 					{

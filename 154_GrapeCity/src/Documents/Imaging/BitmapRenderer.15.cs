@@ -5,10 +5,12 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
 using GrapeCity.Documents.OpenType;
 using static GrapeCity.Documents.Imaging.Localization.Strings;
+using GlyphRun = GrapeCity.Documents.Text.GlyphRun;
+using GlyphInfo = GrapeCity.Documents.Text.GlyphInfo;
 
 namespace GrapeCity.Documents.Imaging
 {
-  partial class BitmapRenderer
+  public partial class BitmapRenderer
   {
 
     /// <summary>

@@ -12,6 +12,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.OpenType;
 using System.ComponentModel;
 using System.Drawing;
+using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {
@@ -19,7 +20,7 @@ namespace GrapeCity.Documents.Imaging
 	/// Represents a grayscale bitmap.
 	/// This type implements dispose pattern, remember to call Dispose method when finish using it.
 	/// </summary>
-	internal unsafe partial class GrayscaleBitmap : IImage, IDisposable, IJpegEncodable
+	public unsafe partial class GrayscaleBitmap : IImage, IDisposable, IJpegEncodable
 	{
 		private unsafe byte* _data;
 		private GCHandle _pinnedData;
@@ -247,7 +248,7 @@ namespace GrapeCity.Documents.Imaging
 		/// Returns a stream positioned at 0 that the caller must dispose. The temporary bitmap is
 		/// released before returning.
 		/// </summary>
-		MemoryStream IJpegEncodable.fy(int quality)
+		MemoryStream IJpegEncodable.ToStream(int quality)
 		{
 			var ms = new MemoryStream();
 			using (var bmp = new GcBitmap())

@@ -11,10 +11,11 @@ using System.Threading;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging.Localization;
 using GrapeCity.Documents.OpenType;
+using LicenseManager = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging
 {
-    internal unsafe class Indexed8bppBitmap : IImage, IDisposable, IJpegEncodable
+    public unsafe class Indexed8bppBitmap : IImage, IDisposable, IJpegEncodable
     {
 
         #region Linc 関連 (Lic)
@@ -169,7 +170,7 @@ namespace GrapeCity.Documents.Imaging
             ToGcBitmap(bitmap, false);
         }
 
-        MemoryStream IJpegEncodable.SaveAsJpeg(int quality)
+        MemoryStream IJpegEncodable.ToStream(int quality)
         {
             var stream = new MemoryStream();
             using (var bitmap = new GcBitmap())

@@ -881,73 +881,81 @@ namespace GrapeCity.Documents.OpenType
             return flags;
         }
 
+        /// <summary>
+        /// The embedded Unicode table, or an empty table (no code point has the property) when the
+        /// assembly does not carry it: the binary Unicode data of the first commit is not in the
+        /// sources.
+        /// </summary>
+        private static Stream OpenTable(Assembly assembly, string name)
+            => assembly.GetManifestResourceStream(name) ?? new MemoryStream(new byte[3]);
+
         private static void LoadData(Assembly assembly)
         {
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.PrimaryCompositeData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.PrimaryCompositeData))
             {
                 combiningSet = new CodePointRangeSet(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DecompositionMappingData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DecompositionMappingData))
             {
                 primaryLookup = new CompositionIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DecompositionStrictMapData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DecompositionStrictMapData))
             {
                 secondaryLookup = new CompositionIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedBidiClassData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedBidiClassData))
             {
                 bidiClasses = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedCombiningClassData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedCombiningClassData))
             {
                 bidiBrackets = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedJoiningGroupData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedJoiningGroupData))
             {
                 joiningGroups = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.DerivedJoiningTypeData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.DerivedJoiningTypeData))
             {
                 joiningTypes = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.EastAsianWidthData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.EastAsianWidthData))
             {
                 ideographicClasses = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ExtendedPictographicData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ExtendedPictographicData))
             {
                 extenders = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.GeneralCategoryData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.GeneralCategoryData))
             {
                 generalCategories = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.GraphemeBreakData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.GraphemeBreakData))
             {
                 indicCategories = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.LineBreakData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.LineBreakData))
             {
                 lineBreakClasses = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ScriptExtensionsData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ScriptExtensionsData))
             {
                 scriptExtensions = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ScriptsData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ScriptsData))
             {
                 scripts = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.ShiftJisData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.ShiftJisData))
             {
                 verticalOrientationLookup = new CodePointMap(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.VerticalOrientationData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.VerticalOrientationData))
             {
                 verticalOrientations = new CombiningMarkIndex(stream);
             }
-            using (Stream stream = assembly.GetManifestResourceStream(UnicodeData.WordBreaksData))
+            using (Stream stream = OpenTable(assembly, UnicodeData.WordBreaksData))
             {
                 graphemeBreakClasses = new CombiningMarkIndex(stream);
             }
@@ -1020,7 +1028,7 @@ namespace GrapeCity.Documents.OpenType
         internal static bool IsStrongBidiMark(int code)
         {
             int i = bidiClasses.FindRangeIndex(code);
-            return i >= 0 && bidiClasses.Entries[i].c == (byte)13;
+            return i >= 0 && bidiClasses.Entries[i].Value == (byte)13;
         }
 
         /// <summary>
@@ -1051,7 +1059,7 @@ namespace GrapeCity.Documents.OpenType
             int v = bidiBrackets.FindRangeIndex(code);
             if (v >= 0)
             {
-                return bidiBrackets.Entries[v].c;
+                return bidiBrackets.Entries[v].Value;
             }
             return 0;
         }
@@ -1066,7 +1074,7 @@ namespace GrapeCity.Documents.OpenType
             int i = bidiClasses.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (GrapeCity.Documents.Text.BidiClass)bidiClasses.Entries[i].c;
+                return (GrapeCity.Documents.Text.BidiClass)bidiClasses.Entries[i].Value;
             }
 
             if ((code >= 0x0600 && code <= 0x08FF && (code <= 0x07BF || code >= 0x08A0 || (code >= 0x0860 && code <= 0x086F))) ||
@@ -1121,7 +1129,7 @@ namespace GrapeCity.Documents.OpenType
             int i = joiningGroups.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (JoiningGroup)joiningGroups.Entries[i].c;
+                return (JoiningGroup)joiningGroups.Entries[i].Value;
             }
             return JoiningGroup.No_Joining_Group;
         }  
@@ -1136,7 +1144,7 @@ namespace GrapeCity.Documents.OpenType
             int i = joiningTypes.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (JoiningType)joiningTypes.Entries[i].c;
+                return (JoiningType)joiningTypes.Entries[i].Value;
             }
             return JoiningType.U;
         }
@@ -1184,7 +1192,7 @@ namespace GrapeCity.Documents.OpenType
             int i = indicCategories.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (IndicCategory)indicCategories.Entries[i].c;
+                return (IndicCategory)indicCategories.Entries[i].Value;
             }
             return IndicCategory.m;
         }
@@ -1200,7 +1208,7 @@ namespace GrapeCity.Documents.OpenType
             int i = graphemeBreakClasses.FindRangeIndex(code);
             if (i >= 0)
             {
-                r = (GraphemeBreakClass)graphemeBreakClasses.Entries[i].c;
+                r = (GraphemeBreakClass)graphemeBreakClasses.Entries[i].Value;
             }
             if (markExtendToCRLF && code > 32 && (r != GraphemeBreakClass.q && r != GraphemeBreakClass.m))
             {
@@ -1254,7 +1262,7 @@ namespace GrapeCity.Documents.OpenType
             int i = scriptExtensions.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (GrapeCity.Documents.Text.ScriptExtension)scriptExtensions.Entries[i].c;
+                return (GrapeCity.Documents.Text.ScriptExtension)scriptExtensions.Entries[i].Value;
             }
             return GrapeCity.Documents.Text.ScriptExtension.NoExtension;
         }
@@ -1269,7 +1277,7 @@ namespace GrapeCity.Documents.OpenType
             int i = scripts.FindRangeIndex(code);
             if (i >= 0)
             {
-                return scriptCodes[scripts.Entries[i].c];
+                return scriptCodes[scripts.Entries[i].Value];
             }
             return GrapeCity.Documents.Text.ScriptCode.Unknown;
         }
@@ -1377,7 +1385,7 @@ namespace GrapeCity.Documents.OpenType
             int i = verticalOrientations.FindRangeIndex(code);
             if (i >= 0)
             {
-                return (VerticalOrientation)verticalOrientations.Entries[i].c;
+                return (VerticalOrientation)verticalOrientations.Entries[i].Value;
             }
             if (uprightRanges.Contains(code))
             {

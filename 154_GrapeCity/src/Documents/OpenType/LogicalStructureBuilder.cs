@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.OpenType
 			var root = Document.StructTreeRoot;
 			foreach (var item in root.Items)
 			{
-				var element = Element.Build(Structure, item, this);
+				var element = item is StructElement structElement ? Element.Build(Structure, structElement, this) : null;
 				if (element != null)
 				{
 					Structure.Elements.Add(element);
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.OpenType
 						var leading = 0;
 						// Leading items flagged LineBreakBefore form their own span, so their
 						// vertical extent stays separate from the rest of the segment.
-						for (; leading < scan.Segment.Count && (scan.Segment[leading].Style & LayoutFlags.LineBreakBefore) != 0; leading++)
+						for (; leading < scan.Segment.Count && (scan.Segment[leading].Style & CellFlags.LineBreakBefore) != 0; leading++)
 						{
 						}
 

@@ -5,7 +5,6 @@ using System.Numerics;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
-using GrapeCity.Documents.Imaging.Internal.Graphics;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Pdf.Annotations;
@@ -61,7 +60,7 @@ namespace GrapeCity.Documents.OpenType
 				GcBitmap bitmap = null;
 				if (image is PdfImage pdfImage)
 				{
-					op.Options.d(out var color);
+					op.Options.GetFillColor(out var color);
 
 					try
 					{
@@ -243,7 +242,7 @@ namespace GrapeCity.Documents.OpenType
 							return true;
 						}
 
-						var newName = resources.j(handler);
+						var newName = resources.AddXObject(handler);
 						op.ImageName = newName;
 						op.ImageObject = handler;
 

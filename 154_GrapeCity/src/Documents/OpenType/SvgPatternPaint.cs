@@ -195,10 +195,10 @@ namespace GrapeCity.Documents.OpenType
       }
       else
       {
-        instanceX = svgLength1.a(userSpace, mf.a);
-        instanceY = svgLength2.a(userSpace, mf.b);
-        instanceWidth = svgLength3.a(userSpace, mf.a);
-        instanceHeight = svgLength4.a(userSpace, mf.b);
+        instanceX = svgLength1.a(userSpace, SvgPaintType2.a);
+        instanceY = svgLength2.a(userSpace, SvgPaintType2.b);
+        instanceWidth = svgLength3.a(userSpace, SvgPaintType2.a);
+        instanceHeight = svgLength4.a(userSpace, SvgPaintType2.b);
       }
       if (instanceWidth < 0.0001f || instanceHeight < 0.0001f)
         return (SvgPaint2) null;
@@ -233,7 +233,7 @@ namespace GrapeCity.Documents.OpenType
         context.ApplyTransform(this.matrix);
         SvgElementCollection referencedElements = this.children;
         SvgElement[] svgElementArray = referencedElements.GetItems();
-        SvgGraphicsElement parent = this.element.Parent;
+        SvgGraphicsElement parent = this.element.Parent as SvgGraphicsElement;
         int count = referencedElements.Count;
         bool clipToTile = this.clipToTile;
         float tileWidth = this.tileWidth;
@@ -306,9 +306,9 @@ namespace GrapeCity.Documents.OpenType
         // Meet keeps the smaller scale so the whole view box fits; slice keeps the larger so the
         // tile is covered. For example, a 100×50 tile over a 10×10 view box meets at 5 and slices
         // at 10.
-        if (preserveAspectRatio.Align != SvgPreserveAspectRatioAlign.None)
+        if (preserveAspectRatio.Align != SvgAspectRatioAlign.None)
         {
-          if (preserveAspectRatio.MeetOrSlice == SvgPreserveAspectRatioMeetOrSlice.Meet)
+          if (preserveAspectRatio.MeetOrSlice == SvgMeetOrSlice.Meet)
           {
             if (scaleX > scaleY)
               scaleX = scaleY;

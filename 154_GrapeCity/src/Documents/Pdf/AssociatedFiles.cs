@@ -8,14 +8,14 @@ namespace GrapeCity.Documents.Pdf
     /// The typed list of file specifications stored under a dictionary key, built through the
     /// shared collection helpers.
     /// </summary>
-    internal class AssociatedFiles : PdfCollection<FileSpecification>
+    public class AssociatedFiles : PdfCollection<FileSpecification>
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static AssociatedFiles FromObject(EldeRaDocument doc, IPdfObject objAssocFiles, bool canModify)
         {
-            // Each array entry is turned into a FileSpecification by FileSpecification.Create.
+            // Each array entry is turned into a FileSpecification by FileSpecification.Wrap.
             return CreateCollection<AssociatedFiles, FileSpecification, IPdfObject>(doc, objAssocFiles,
-                canModify, false, FileSpecification.Create);
+                canModify, false, FileSpecification.Wrap);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Defines the appearance of a page during presentation mode.
     /// </summary>
-    internal class TransitionEffect : PdfDictWrapper
+    public class TransitionEffect : PdfDictWrapper
     {
         internal TransitionEffect(IPdfDict pdfDict)
             : base(pdfDict)
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Pdf
         }
 
 
-        private const TransitionStyle Style_Def = TransitionStyle.R;
+        private const TransitionStyle Style_Def = TransitionStyle.Replace;
 
         /// <summary>
         /// Without an explicit table, names are mapped from the enum itself, and any name not found
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Pdf
     /// Base for objects that keep event actions in an AA dictionary on the wrapped object;
     /// subclasses expose typed events through the indexer.
     /// </summary>
-    internal abstract class TriggerEvents
+    public abstract class TriggerEvents
     {
         internal PdfDictWrapper Wrapper;
 

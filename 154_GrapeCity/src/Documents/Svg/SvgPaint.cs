@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Svg
 	/// whose <see cref="PaintType"/> is <see cref="Color"/></description></item>
 	/// </list>
 	/// </remarks>
-	internal class SvgPaint : IEquatable<SvgPaint>
+	public class SvgPaint : IEquatable<SvgPaint>
 	{
 		#region Static fields, PUBLIC
 		/// <summary>
@@ -177,6 +177,19 @@ namespace GrapeCity.Documents.Svg
 		/// Returns null for empty or all-whitespace input. It throws for any other text it cannot
 		/// turn into a paint.
 		/// </summary>
+		/// <summary>Like <see cref="Parse"/>, but text it cannot turn into a paint gives null.</summary>
+		internal static SvgPaint TryParse(string token)
+		{
+			try
+			{
+				return Parse(token);
+			}
+			catch (SvgException)
+			{
+				return null;
+			}
+		}
+
 		internal static SvgPaint Parse(string token)
 		{
 			token = token.Trim();

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Svg
     /// Element for "svg" that sets up its viewport from its size, limits, offsets, view box and
     /// aspect-ratio rules, then measures or draws its children inside that viewport.
     /// </summary>
-    class SvgSvgElement : SvgGraphicsElement
+    public class SvgSvgElement : SvgGraphicsElement
     {
         static readonly Dictionary<string, System.Func<SvgAttribute>> _attributesMap;
 
@@ -728,9 +728,9 @@ namespace GrapeCity.Documents.Svg
 
                     var par = this.GetPreserveAspectRatio();
                     // Align None keeps sx and sy apart, so the content stretches unevenly.
-                    if (par.Align != SvgSpecAlign.None)
+                    if (par.Align != SvgAspectRatioAlign.None)
                     {
-                        if (par.MeetOrSlice == SvgSpecMeetOrSlice.Meet)
+                        if (par.MeetOrSlice == SvgMeetOrSlice.Meet)
                         {
                             if (sx > sy)
                                 sx = sy;

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Text
 {
     #region HorizontalPosition
 
-    internal enum @HorizontalPosition
+    public enum @HorizontalPosition
     {
         @CharCenter = 0,
         @CharLeftIn = 1,
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Text
 
     #region IFontCollection
 
-    internal interface @IFontCollection : IList<Font>
+    public interface @IFontCollection : IList<Font>
     {
         #region Public members
 
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Text
     #region InlineObjectFlags
 
     [System.Flags]
-    internal enum @InlineObjectFlags
+    public enum @InlineObjectFlags
     {
         @None = 0,
 
@@ -281,7 +281,14 @@ namespace GrapeCity.Documents.Text
         LeftJoining = 2,
         RightJoining = 3,
         Transparent = 4,
-        NonJoining = 5
+        NonJoining = 5,
+        // The one-letter names of the Unicode joining types, as their callers write them.
+        C = JoinCausing,
+        D = DualJoining,
+        L = LeftJoining,
+        R = RightJoining,
+        T = Transparent,
+        U = NonJoining,
     }
 
     #endregion

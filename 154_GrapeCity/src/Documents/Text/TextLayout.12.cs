@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace GrapeCity.Documents.Text
 {
-  internal partial class TextLayout
+  public partial class TextLayout
   {
     #region split/layout functions
 
@@ -626,7 +626,7 @@ namespace GrapeCity.Documents.Text
 
       rest.extensionStrategy = extensionStrategy;
       rest.lineBreakingRules = lineBreakingRules;
-      rest.gap = gap;
+      rest.wordBoundaryRules = wordBoundaryRules;
 
       // Marks glyphs as valid, so rest is not expected to reshape the code points that
       // SplitOffRest copied into it.

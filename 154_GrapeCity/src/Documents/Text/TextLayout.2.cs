@@ -5,7 +5,7 @@ using CP = GrapeCity.Documents.Text.CodePointFlags;
 
 namespace GrapeCity.Documents.Text
 {
-    internal partial class TextLayout
+    public partial class TextLayout
     {
         /// <summary>
         /// Gives each Inherited, Common or Unknown code point a concrete script, taking it from its
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Text
             for (int i = 0; i < count; i++)
             {
                 var scTag = fmts[i].Script;
-                if (scTag != ScriptTag.none)
+                if (scTag != ScriptTag.Unknown)
                 {
                     scTags[i] = scTag;
                 }

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Text;
 /// <summary>
 /// Performs text layout and glyph shaping.
 /// </summary>
-internal partial class TextLayout
+public partial class TextLayout
 {
     private const PermissionFlags ShapingFormatFlags = (PermissionFlags)0x2C803;
     private const PermissionFlags VerticalShapingFormatFlags = (PermissionFlags)0x2CE03;
@@ -729,7 +729,7 @@ internal partial class TextLayout
         }
         var BidiLevel = currGi.BidiLevel;
 
-        var gdefGca = currFmt.TextFontTables.GdefData?.GlyphClassDefTable;
+        var gdefGca = currFmt.TextFontTables.GdefData?.GlyphClasses;
         GlyphInfo gdefBase = null;
         var gdefIsMark = false;
         if (!isInlineObjOrHiddenWSOrSshyOrTab)
@@ -826,7 +826,7 @@ internal partial class TextLayout
                 currShapingRC = null;
                 if (!isInlineObjOrHiddenWSOrSshyOrTab)
                 {
-                    gdefGca = currFmt.TextFontTables.GdefData?.GlyphClassDefTable;
+                    gdefGca = currFmt.TextFontTables.GdefData?.GlyphClasses;
                     currScriptTag = scriptTags[i];
                     currShapingRC = FindLangSysTable(currFmt, currScriptTag);
                 }
@@ -901,7 +901,7 @@ internal partial class TextLayout
                         }
                     }
                     currFmt = oldSPOO;
-                    gdefGca = oldSPOO.TextFontTables.GdefData?.GlyphClassDefTable;
+                    gdefGca = oldSPOO.TextFontTables.GdefData?.GlyphClasses;
                     currScriptTag = oldScriptTag;
                 }
                 // A mandatory break right before this grapheme ends every run.

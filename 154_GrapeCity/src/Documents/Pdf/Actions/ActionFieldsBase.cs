@@ -4,14 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.OpenType;
-using GrapeCity.Documents.Pdf.Forms;
-using GrapeCity.Documents.Pdf.Interactive;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Actions
 {
-  internal abstract partial class ActionFieldsBase : ActionBase
+  public abstract partial class ActionFieldsBase : ActionBase
   {
     //Flags
     private protected const int c_aflgIncludeExclude = 0x00000001;

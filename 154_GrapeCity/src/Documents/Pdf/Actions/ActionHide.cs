@@ -1,11 +1,10 @@
 using System.Runtime.CompilerServices;
-using GrapeCity.Documents.Pdf.Interactive;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Actions
 {
-  internal partial class ActionHide: ActionBase
+  public partial class ActionHide: ActionBase
   {
     internal const bool DefaultHide = true;
 

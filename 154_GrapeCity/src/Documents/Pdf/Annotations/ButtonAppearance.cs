@@ -6,12 +6,11 @@ using GrapeCity.Documents.Pdf.Spec;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf.Wrappers;
 using System.ComponentModel;
-using GrapeCity.Documents.Drawing.Internal;
 using GrapeCity.Documents.OpenType;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
-  internal class ButtonAppearance : PdfDictWrapper, INotifyPropertyChanged
+  public class ButtonAppearance : PdfDictWrapper, INotifyPropertyChanged
   {
     /// <summary>
     /// TP is stored as an integer from 0 to 6. Any value not in this map reads as CaptionOnly.

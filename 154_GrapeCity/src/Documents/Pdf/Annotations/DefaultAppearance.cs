@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
@@ -15,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Lazy, cached view of the annotation's default-appearance string: each field is parsed only
     /// when asked for, and the string is rebuilt only after a field has been changed.
     /// </summary>
-    internal class DefaultAppearance
+    public class DefaultAppearance
     {
         private AnnotationBase m_owner;
         private AppearanceFlags m_flags;
@@ -65,7 +66,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             var res = new HashSet<PageResources>();
             if (loadFont)
             {
-                var dr = m_owner.Doc?.AcroForm?.DefaultResourcesInternal;
+                var dr = m_owner.Doc?.AcroForm?.DefaultResources;
                 if (dr != null)
                     res.Add(dr);
                 m_owner.VisitResources((p) =>

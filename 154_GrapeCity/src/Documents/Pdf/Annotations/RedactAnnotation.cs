@@ -11,11 +11,12 @@ using GrapeCity.Documents.Text;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Wrappers;
+using Font = GrapeCity.Documents.Text.Font;
 
 namespace GrapeCity.Documents.Pdf.Annotations
 {
     // re 12.7.6.6 Redaction Annotations
-    internal class RedactAnnotation : MarkupAnnotation
+    public class RedactAnnotation : MarkupAnnotation
     {
         internal static readonly Color DefaultOverlayFillColor = Color.White;
         internal const float BorderWidth = 2;
@@ -121,7 +122,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             // not regenerated.
             if (ReferenceAnnotation != null)
             {
-                if (ReferenceType == ReferenceType.XRef)
+                if (ReferenceType == AnnotationReferenceType.Reply)
                     return;
             }
             var rect = Rect;

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Pdf.MarkedContent;
 /// <summary>
 /// Base for a marked-content tag written as a name, optionally followed by a property dictionary.
 /// </summary>
-internal abstract class TagBase
+public abstract class TagBase
 {
     private protected abstract PdfName? GetTagName();
 
@@ -86,7 +86,7 @@ internal abstract class TagPropsBase : TagBase
 
     private protected override void WriteProperties(ContentWriter writer)
     {
-        writer.AddDictEntries(props, args: Array.Empty<PdfName>());
+        writer.AddDictEntries(props, propsToSkip: Array.Empty<PdfName>());
     }
 
     public override bool HasProperties

@@ -30,6 +30,9 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
+		/// <summary>Whether the two dictionaries hold equal entries.</summary>
+		public static bool IsContentEqual(this IPdfDict v1, IPdfDict v2) => IsContentEqual(v1?.Dict, v2?.Dict);
+
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 		public static bool IsContentEqual(System.Collections.Generic.IDictionary<PdfName, IPdfObject> v1, System.Collections.Generic.IDictionary<PdfName, IPdfObject> v2)
 		{
@@ -37,7 +40,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		}
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		public static bool IsContentEqual(System.Collections.Generic.IDictionary<PdfName, IPdfObject> v1, System.Collections.Generic.IDictionary<PdfName, IPdfObject> v2, bool resolveReferences)
+		public static bool IsContentEqual(this System.Collections.Generic.IDictionary<PdfName, IPdfObject> v1, System.Collections.Generic.IDictionary<PdfName, IPdfObject> v2, bool resolveReferences)
 		{
 			if (v1 == null)
 			{
@@ -233,7 +236,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// indirect object owned by another document. DocID int.MaxValue counts as belonging to no
 		/// document and is ignored. Direct values are checked for nested content changes.
 		/// </summary>
-		internal static bool HasExternalChanges(IPdfDict dict, EldeRaDocument doc)
+		internal static bool HasExternalChanges(this IPdfDict dict, EldeRaDocument doc)
 		{
 			if (dict.Changed)
 			{
@@ -349,7 +352,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// Only PdfDict and PdfDictObject can be cloned. Any other IPdfDict implementation, and a
 		/// null dict, gives null.
 		/// </summary>
-		internal static GrapeCity.Documents.Pdf.Spec.IPdfDict CopyForMerge(IPdfDict dict, MergeDocumentsData data, System.Func<PdfName, IPdfObject, bool> filter)
+		internal static GrapeCity.Documents.Pdf.Spec.IPdfDict CopyForMerge(this IPdfDict dict, MergeDocumentsData data, System.Func<PdfName, IPdfObject, bool> filter)
 		{
 			if (dict == null)
 			{
@@ -549,7 +552,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<PdfDateTime> GetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> defValue)
+		public static System.Nullable<PdfDateTime> GetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> defValue = null)
 		{
 			System.Nullable<PdfDateTime> result;
 			if (TryGetPdfDateTime(dict, key, out result))
@@ -560,7 +563,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> value, System.Nullable<PdfDateTime> defValue)
+		public static void SetPdfDateTime(this IPdfDict dict, PdfName key, System.Nullable<PdfDateTime> value, System.Nullable<PdfDateTime> defValue = null)
 		{
 			PdfString str = null;
 			if (value.HasValue)
@@ -571,7 +574,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 				// null value always removes the key.
 				if (val.HasValue == def.HasValue ? val.HasValue ? val.GetValueOrDefault() != def.GetValueOrDefault() : false : true)
 				{
-					str = value.Value.Value.String;
+					str = value.Value.Value;
 				}
 			}
 
@@ -592,7 +595,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static string GetName(this IPdfDict dict, PdfName key, string defValue)
+		public static string GetName(this IPdfDict dict, PdfName key, string defValue = null)
 		{
 			string result;
 			if (TryGetName(dict, key, out result))
@@ -604,7 +607,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-		public static void Set(this IPdfDict dict, PdfName key, IPdfName value, IPdfName defValue)
+		public static void Set(this IPdfDict dict, PdfName key, IPdfName value, IPdfName defValue = null)
 		{
 			// Names are compared by their Name text, so passing the default under a different
 			// instance still removes the key.
@@ -613,10 +616,10 @@ namespace GrapeCity.Documents.Pdf.Spec
 				value = null;
 			}
 
-			Set(dict, key, value);
+			Set(dict, key, (IPdfObject)value);
 		}
 
-		public static void SetName(this IPdfDict dict, PdfName key, string value, string defValue)
+		public static void SetName(this IPdfDict dict, PdfName key, string value, string defValue = null)
 		{
 			PdfName name = null;
 			// The empty string is still written unless it equals the default; use SetNameNotEmpty
@@ -701,7 +704,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static string GetString(this IPdfDict dict, PdfName key, string defValue)
+		public static string GetString(this IPdfDict dict, PdfName key, string defValue = null)
 		{
 			string result;
 			if (TryGetString(dict, key, out result))
@@ -712,7 +715,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetString(this IPdfDict dict, PdfName key, string value, string defValue)
+		public static void SetString(this IPdfDict dict, PdfName key, string value, string defValue = null)
 		{
 			PdfString str = null;
 			if (value != null && value != defValue)
@@ -812,7 +815,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<bool> GetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> defValue)
+		public static System.Nullable<bool> GetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> defValue = null)
 		{
 			bool result;
 			if (TryGetBool(dict, key, out result))
@@ -823,7 +826,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> value, System.Nullable<bool> defValue)
+		public static void SetBool(this IPdfDict dict, PdfName key, System.Nullable<bool> value, System.Nullable<bool> defValue = null)
 		{
 			PdfBool pdfBool = null;
 			if (value.HasValue)
@@ -867,7 +870,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<double> GetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> defValue)
+		public static System.Nullable<double> GetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> defValue = null)
 		{
 			double result;
 			if (TryGetDouble(dict, key, out result))
@@ -878,7 +881,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> value, System.Nullable<double> defValue)
+		public static void SetDouble(this IPdfDict dict, PdfName key, System.Nullable<double> value, System.Nullable<double> defValue = null)
 		{
 			PdfNumber number = null;
 			if (value.HasValue)
@@ -907,7 +910,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<float> GetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> defValue)
+		public static System.Nullable<float> GetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> defValue = null)
 		{
 			float result;
 			if (TryGetFloat(dict, key, out result))
@@ -929,7 +932,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> value, System.Nullable<float> defValue)
+		public static void SetFloat(this IPdfDict dict, PdfName key, System.Nullable<float> value, System.Nullable<float> defValue = null)
 		{
 			PdfNumber number = null;
 			if (value.HasValue)
@@ -984,7 +987,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<int> GetInt(this IPdfDict dict, PdfName key, System.Nullable<int> defValue)
+		public static System.Nullable<int> GetInt(this IPdfDict dict, PdfName key, System.Nullable<int> defValue = null)
 		{
 			int result;
 			if (TryGetInt(dict, key, out result))
@@ -1006,7 +1009,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetInt(this IPdfDict dict, PdfName key, System.Nullable<int> value, System.Nullable<int> defValue)
+		public static void SetInt(this IPdfDict dict, PdfName key, System.Nullable<int> value, System.Nullable<int> defValue = null)
 		{
 			PdfNumber number = null;
 			if (value.HasValue)
@@ -1102,7 +1105,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static string GetStringOrName(this IPdfDict dict, PdfName key, string defValue)
+		public static string GetStringOrName(this IPdfDict dict, PdfName key, string defValue = null)
 		{
 			string result;
 			if (TryGetStringOrName(dict, key, out result))
@@ -1180,7 +1183,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return false;
 		}
 
-		public static System.Nullable<T> GetEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue) where T : struct
+		public static System.Nullable<T> GetEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue = null) where T : struct
 		{
 			T result;
 			if (TryGetEnum<T>(dict, key, out result))
@@ -1215,7 +1218,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return map.ToEnum(obj);
 		}
 
-		internal static System.Nullable<T> GetNullableStruct<T>(this IPdfDict dict, PdfName key, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue) where T : struct
+		internal static System.Nullable<T> GetNullableStruct<T>(this IPdfDict dict, PdfName key, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue = null) where T : struct
 		{
 			IPdfObject obj;
 			if (!TryGet<IPdfObject>(dict, key, out obj, true))
@@ -1227,7 +1230,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return map.TryToEnum(obj);
 		}
 
-		internal static void SetEnumName<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, System.Nullable<T> defValue) where T : struct
+		internal static void SetEnumName<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, System.Nullable<T> defValue = null) where T : struct
 		{
 			PdfName name = null;
 			// Nullable.Equals compares both values and nullness, so any non-null value differs
@@ -1255,7 +1258,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			}
 		}
 
-		internal static void SetNullableStruct<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue) where T : struct
+		internal static void SetNullableStruct<T>(this IPdfDict dict, PdfName key, System.Nullable<T> value, GrapeCity.Documents.OpenType.EnumNameMap<T> map, System.Nullable<T> defValue = null) where T : struct
 		{
 			// The nullable is compared against a boxed default. A null default never equals a
 			// value, so any value is written.
@@ -1293,7 +1296,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// When the key is missing, a non-null default is wrapped as a PdfEnum. With no default,
 		/// the result is null.
 		/// </summary>
-		public static System.Nullable<PdfEnum<T>> GetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue) where T : struct
+		public static System.Nullable<PdfEnum<T>> GetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<T> defValue = null) where T : struct
 		{
 			PdfEnum<T> result;
 			if (TryGetPdfEnum<T>(dict, key, out result))
@@ -1321,7 +1324,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			}
 		}
 
-		public static void SetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<PdfEnum<T>> value, System.Nullable<T> defValue) where T : struct
+		public static void SetPdfEnum<T>(this IPdfDict dict, PdfName key, System.Nullable<PdfEnum<T>> value, System.Nullable<T> defValue = null) where T : struct
 		{
 			PdfName name = null;
 			if (value.HasValue && !PdfEnum<T>.Equals(value, defValue))
@@ -1968,7 +1971,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<System.Drawing.RectangleF> GetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> defValue)
+		public static System.Nullable<System.Drawing.RectangleF> GetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> defValue = null)
 		{
 			System.Drawing.RectangleF result;
 			if (TryGetRect(dict, key, out result))
@@ -1979,7 +1982,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue)
+		public static void SetRect(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -1997,7 +2000,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			Set(dict, key, array);
 		}
 
-		internal static void SetRectSilent(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue)
+		internal static void SetRectSilent(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.RectangleF> value, System.Nullable<System.Drawing.RectangleF> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2177,7 +2180,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<GrapeCity.Documents.Common.Offsets> GetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue)
+		public static System.Nullable<GrapeCity.Documents.Common.Offsets> GetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue = null)
 		{
 			GrapeCity.Documents.Common.Offsets result;
 			if (TryGetOffsets(dict, key, out result))
@@ -2188,7 +2191,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> value, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue)
+		public static void SetOffsets(this IPdfDict dict, PdfName key, System.Nullable<GrapeCity.Documents.Common.Offsets> value, System.Nullable<GrapeCity.Documents.Common.Offsets> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2244,7 +2247,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<System.Numerics.Matrix3x2> GetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> defValue)
+		public static System.Nullable<System.Numerics.Matrix3x2> GetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> defValue = null)
 		{
 			System.Numerics.Matrix3x2 result;
 			if (TryGetMatrix(dict, key, out result))
@@ -2255,7 +2258,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> value, System.Nullable<System.Numerics.Matrix3x2> defValue)
+		public static void SetMatrix(this IPdfDict dict, PdfName key, System.Nullable<System.Numerics.Matrix3x2> value, System.Nullable<System.Numerics.Matrix3x2> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2312,7 +2315,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetDeviceRGBColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue)
+		public static void SetDeviceRGBColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)
@@ -2392,7 +2395,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static System.Nullable<System.Drawing.Color> GetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> defValue)
+		public static System.Nullable<System.Drawing.Color> GetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> defValue = null)
 		{
 			System.Drawing.Color result;
 			if (TryGetColor(dict, key, out result))
@@ -2403,7 +2406,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 			return defValue;
 		}
 
-		public static void SetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue)
+		public static void SetColor(this IPdfDict dict, PdfName key, System.Nullable<System.Drawing.Color> value, System.Nullable<System.Drawing.Color> defValue = null)
 		{
 			PdfArray array = null;
 			if (value.HasValue)

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Internal;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Localization;
 using System.Collections;
@@ -16,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// Raw PDF string bytes. Flags decide hex or literal output and whether the bytes are encrypted
 	/// on write.
 	/// </summary>
-	class PdfString : 
+	public class PdfString : 
 		IPdfString, IReadOnlyList<byte>, IEquatable<PdfString>, IComparable<PdfString>
 	{		
 	

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
     /// Represents an ICC profile stream in a PDF document, which is part of an ICCBased color space.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class ICCProfile : PdfDictWrapper
+    public class ICCProfile : PdfDictWrapper
     {
         private ICCProfile(PdfStreamObjectBase obj)
             : base(obj)
@@ -164,11 +164,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             return new ICCProfile((PdfStreamObjectBase)null);
         }
 
-        internal ColorSpace2 AlternateColorSpace
+        internal global::GrapeCity.Documents.Core.GroupKind AlternateColorSpace
         {
             get
             {
-                return PdfResolveHelpers.GetDictWrapperInline<ColorSpace2, IPdfObject>(m_PdfObject, PdfName.Std.Alternate, null, ColorSpace2.Create);
+                return PdfResolveHelpers.GetDictWrapperInline<global::GrapeCity.Documents.Core.GroupKind, IPdfObject>(m_PdfObject, PdfName.Std.Alternate, null, global::GrapeCity.Documents.Core.GroupKind.Parse);
             }
             set
             {

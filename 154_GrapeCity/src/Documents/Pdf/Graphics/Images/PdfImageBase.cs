@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using GrapeCity.Documents.Drawing;
-using GrapeCity.Documents.Drawing.Renderer;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Imaging.Exif;
 using GrapeCity.Documents.Pdf.Spec;
@@ -9,7 +8,7 @@ using GrapeCity.Documents.Pdf.Wrappers;
 
 namespace GrapeCity.Documents.Pdf.Graphics.Images
 {
-    internal abstract class PdfImageBase : PdfDictWrapper, IPdfImage
+    public abstract class PdfImageBase : PdfDictWrapper, IPdfImage
     {
         #region impl
         
