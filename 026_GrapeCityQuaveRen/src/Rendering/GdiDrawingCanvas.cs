@@ -97,7 +97,7 @@ namespace GrapeCity.QuaveRen.Rendering
       // Text accepts only a SolidBrushWrapper; gradient, hatch or foreign solid brushes throw.
       if (brush is SolidBrushWrapper solidBrushWrapper)
       {
-        _textDrawingCanvas.DrawString(value, font, solidBrushWrapper, layoutRectangle, format);
+        _textDrawingCanvas.DrawString(value, font, solidBrushWrapper.Color, layoutRectangle, format);
         return;
       }
 

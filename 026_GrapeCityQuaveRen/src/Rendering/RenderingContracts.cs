@@ -44,7 +44,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
   internal interface ITextDrawingCanvas
   {
-    void DrawString(string value, FontInfo font, SolidBrushWrapper brush, System.Drawing.RectangleF layoutRectangle, StringFormatEx format);
+    void DrawString(string value, FontInfo font, System.Drawing.Color foreColor, System.Drawing.RectangleF layoutRectangle, StringFormatEx format);
   }
 
   internal enum ImageAlignment
