@@ -20,13 +20,14 @@ namespace GrapeCity.Documents.Excel.Encryption
   }
 
   /// <summary>
-  /// Unknown and Unallocated both have the value 0, so a 0 read from a file always compares equal
-  /// to both.
+  /// Unknown, Unallocated and Empty all have the value 0, so a 0 read from a file always compares
+  /// equal to each.
   /// </summary>
   internal enum DirectoryEntryType : byte
   {
     Unknown,
     Unallocated = 0,
+    Empty = 0,
     StorageObject,
     StreamObject,
     RootStorageObject = 5,
