@@ -1,0 +1,40 @@
+using System.IO;
+using System.Linq;
+using GrapeCity.Documents.Excel.Encryption;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    // The compound file container that holds an encrypted workbook's streams (058 Encryption).
+    public class CompoundFileTests
+    {
+        [Fact]
+        public void SaveThenLoadKeepsStoragesAndStreamsOfBothSizes()
+        {
+            var document = new CompoundFileDocument();
+            byte[] small = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
+            byte[] large = Enumerable.Range(0, 10000).Select(i => (byte)(i * 7)).ToArray();
+            document.Root.Streams.Add("EncryptionInfo", small);
+            document.Root.Streams.Add("EncryptedPackage", large);
+            var storage = new StorageNode();
+            storage.Streams.Add("Primary", new byte[] { 1, 2, 3 });
+            document.Root.Storages.Add("\u0006DataSpaces", storage);
+
+            var stream = new MemoryStream();
+            document.Save(stream);
+            var loaded = new CompoundFileDocument();
+            loaded.Load(new MemoryStream(stream.ToArray()));
+
+            Assert.Equal(small, loaded.Root.Streams["EncryptionInfo"]);
+            Assert.Equal(large, loaded.Root.Streams["EncryptedPackage"]);
+            Assert.Equal(new byte[] { 1, 2, 3 }, loaded.Root.Storages["\u0006DataSpaces"].Streams["Primary"]);
+        }
+
+        [Fact]
+        public void LoadRejectsAStreamWithoutTheSignature()
+        {
+            var document = new CompoundFileDocument();
+            Assert.Throws<FileFormatException>(() => document.Load(new MemoryStream(new byte[1024])));
+        }
+    }
+}
