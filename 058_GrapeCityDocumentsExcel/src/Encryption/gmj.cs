@@ -533,7 +533,7 @@ namespace GrapeCity.Documents.Excel.Encryption
 
         /// <summary>
         /// The hash comes from the descriptor's hashAlgorithm, compared case-insensitively. Any
-        /// unlisted name falls back to gmv.
+        /// unlisted name falls back to the 128-bit DualLineHash128.
         /// </summary>
         private HashAlgorithm CreateHashAlgorithm()
         {
@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel.Encryption
                     result = SHA512.Create();
                     return result;
                 default:
-                    result = new gmv();
+                    result = new DualLineHash128();
                     return result;
             }
         }
