@@ -36,5 +36,28 @@ namespace GrapeCity.Documents.Tests
             var document = new CompoundFileDocument();
             Assert.Throws<FileFormatException>(() => document.Load(new MemoryStream(new byte[1024])));
         }
+
+        // Opening a password-protected workbook: the encrypted package comes back with the right
+        // password and not with a wrong one.
+        [Fact]
+        public void EncryptedPackageDecryptsOnlyWithItsPassword()
+        {
+            byte[] package = Enumerable.Range(0, 5000).Select(i => (byte)(i % 251)).ToArray();
+            var encryption = new OfficeEncryption();
+            MemoryStream info = encryption.CreateEncryptionInfo("secret");
+            MemoryStream encrypted = encryption.EncryptStream(new MemoryStream(package));
+            var document = new CompoundFileDocument();
+            document.Root.Streams.Add("EncryptionInfo", info.ToArray());
+            document.Root.Streams.Add("EncryptedPackage", encrypted.ToArray());
+            var file = new MemoryStream();
+            document.Save(file);
+
+            Assert.True(EncryptionUtil.IsEncrypted(file));
+            Assert.False(EncryptionUtil.TryDecryptToMemory(file, out MemoryStream wrong, "other"));
+            Assert.Null(wrong);
+            Assert.True(EncryptionUtil.TryDecryptToMemory(file, out MemoryStream result, "secret"));
+            Assert.Equal(package, result.ToArray());
+            Assert.False(EncryptionUtil.IsEncrypted(new MemoryStream(package)));
+        }
     }
 }

@@ -170,7 +170,12 @@ namespace GrapeCity.Documents.Excel.Encryption
             if (!flag)
             {
                 CompoundFileWriter.WriteFirstDirectorySector(writer, entries, context);
-                this.WriteExtraDirectorySectors(writer, entries, context);
+                // Entries that fit the first sector need no further chain: linking one would point
+                // the directory at a sector that is never written.
+                if (entries.Count > context.SectorSize / 128)
+                {
+                    this.WriteExtraDirectorySectors(writer, entries, context);
+                }
             }
         }
 

@@ -1,0 +1,110 @@
+namespace GrapeCity.Documents.Excel.Encryption
+{
+    using System.IO;
+    using System.Linq;
+
+    /// <summary>
+    /// Opens a password-protected workbook: a compound file whose EncryptionInfo stream describes
+    /// the encryption and whose EncryptedPackage stream holds the encrypted xlsx package.
+    /// OfficeEncryption reads the header, checks the password and decrypts the package.
+    /// </summary>
+    internal static class EncryptionUtil
+    {
+        private const string EncryptionInfoStream = "EncryptionInfo";
+
+        private const string EncryptedPackageStream = "EncryptedPackage";
+
+        /// <summary>
+        /// True when the stream is a compound file holding both encryption streams. The stream's
+        /// position is kept.
+        /// </summary>
+        public static bool IsEncrypted(Stream source)
+        {
+            if (source == null || !source.CanSeek)
+            {
+                return false;
+            }
+
+            long position = source.Position;
+            try
+            {
+                byte[] signature = new byte[CompoundFileContext.HeaderSignature.Length];
+                source.Seek(0L, SeekOrigin.Begin);
+                if (source.Read(signature, 0, signature.Length) != signature.Length || !signature.SequenceEqual(CompoundFileContext.HeaderSignature))
+                {
+                    return false;
+                }
+
+                CompoundFileDocument document = new CompoundFileDocument();
+                document.Load(source);
+                return document.Root.Streams.ContainsKey(EncryptionInfoStream) && document.Root.Streams.ContainsKey(EncryptedPackageStream);
+            }
+            catch (FileFormatException)
+            {
+                return false;
+            }
+            finally
+            {
+                source.Position = position;
+            }
+        }
+
+        /// <summary>
+        /// Decrypts the package with the password. Returns false, with a null result, when the
+        /// stream is not encrypted, its encryption is not understood or the password is wrong.
+        /// </summary>
+        public static bool TryDecrypt(Stream source, out Stream result, string password)
+        {
+            result = null;
+            if (!EncryptionUtil.IsEncrypted(source))
+            {
+                return false;
+            }
+
+            CompoundFileDocument document = new CompoundFileDocument();
+            document.Load(source);
+            OfficeEncryption encryption = new OfficeEncryption();
+            if (!encryption.ParseEncryptionInfo(new MemoryStream(document.Root.Streams[EncryptionInfoStream])))
+            {
+                return false;
+            }
+
+            MemoryStream package = new MemoryStream(document.Root.Streams[EncryptedPackageStream]);
+            // Only the agile (4.4) header marks itself valid; the standard (3.2, 4.2) header keeps
+            // the key size and the verifier.
+            if (encryption.IsValid)
+            {
+                return encryption.VerifyPassword(password) && encryption.DecryptAgileStream(package, out result);
+            }
+
+            byte[] key = encryption.DeriveAgileKey(password);
+            if (key == null)
+            {
+                return false;
+            }
+
+            encryption.SetKey(encryption.KeyBits, key);
+            return encryption.VerifyVerifier() && encryption.DecryptStandardStream(package, out result);
+        }
+
+        public static bool TryDecryptToMemory(Stream source, out MemoryStream result, string password)
+        {
+            result = null;
+            Stream decrypted;
+            if (!EncryptionUtil.TryDecrypt(source, out decrypted, password))
+            {
+                return false;
+            }
+
+            result = decrypted as MemoryStream;
+            if (result == null)
+            {
+                result = new MemoryStream();
+                decrypted.CopyTo(result);
+            }
+
+            result.Position = 0L;
+            return true;
+        }
+    }
+}
