@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Input;
-using GrapeCity.Framework.Implementation;
+using GrapeCity.QuaveRen.Framework.Implementation;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using ComponentModel_Viewer = GrapeCity.Viewer.Common.ViewModel;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GrapeCity.Framework.Implementation;
+using GrapeCity.QuaveRen.Framework.Implementation;
 
 namespace GrapeCity.QuaveRen.Framework.Implementation
 {
