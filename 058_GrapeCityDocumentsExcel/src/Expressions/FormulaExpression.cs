@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.Documents.Excel.Core.IO;
 using GrapeCity.Documents.Excel.Core;
 
 namespace GrapeCity.Documents.Excel.Expressions
@@ -65,6 +64,8 @@ namespace GrapeCity.Documents.Excel.Expressions
     All = 7,
     /// <summary>The current row of the table.</summary>
     ThisRow = 8,
+    /// <summary>The "@" item, as TableItemFlags.At.</summary>
+    SpecialItem = 16,
   }
 
   internal enum FormulaConversionMode

@@ -214,13 +214,13 @@ namespace GrapeCity.Documents.Excel.Expressions
 
         public string Unparse(TableItemDetector node, UnParseContext context)
         {
-            var builder = new FormulaBuilder();
+            var builder = new FragmentBuilder();
             Write(builder, node, context);
             var text = builder.ToText(context.BaseRow, context.BaseColumn);
             return text;
         }
 
-        public void Write(FormulaBuilder env, TableItemDetector node, UnParseContext context)
+        public void Write(FragmentBuilder env, TableItemDetector node, UnParseContext context)
         {
             if (node.Node != null)
             {
@@ -1200,7 +1200,7 @@ namespace GrapeCity.Documents.Excel.Expressions
             {
                 Skip();
                 // Numbers are parsed with _context.FormulaSettings.
-                return new NumberNode(double.Parse(new string(_formula, lexeme.Start, lexeme.Length), _context.FormulaSettings));
+                return new NumberNode(double.Parse(new string(_formula, lexeme.Start, lexeme.Length), _context.FormulaSettings.cc));
             }
 
             if (lexeme.Kind == FormulaTokenKind.Text)

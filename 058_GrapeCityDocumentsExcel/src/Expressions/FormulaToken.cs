@@ -39,8 +39,8 @@ namespace GrapeCity.Documents.Excel.Expressions
 			get
 			{
 				// Relies on the declared order of FormulaTokenKind; every kind declared between
-				// Value and IsOperand counts, so reordering that enum changes this result.
-				if (Kind >= FormulaTokenKind.Value && Kind <= FormulaTokenKind.IsOperand)
+				// Add and GreaterThanOrEqualto counts, so reordering that enum changes this result.
+				if (Kind >= FormulaTokenKind.Add && Kind <= FormulaTokenKind.GreaterThanOrEqualto)
 				{
 					return true;
 				}
@@ -96,8 +96,8 @@ namespace GrapeCity.Documents.Excel.Expressions
 		{
 			get
 			{
-				// Also an enum-order range check, from Function through Intersect inclusive.
-				if (Kind >= FormulaTokenKind.Function && Kind <= FormulaTokenKind.Intersect)
+				// Also an enum-order range check, from Range through Intersect inclusive.
+				if (Kind >= FormulaTokenKind.Range && Kind <= FormulaTokenKind.Intersect)
 				{
 					return true;
 				}

@@ -8,10 +8,10 @@ namespace GrapeCity.Documents.Excel.Expressions
 	/// </summary>
 	internal class FormulaTokenWriter
 	{
-		private readonly FormulaBuilder builder;
+		private readonly FragmentBuilder builder;
 		private readonly InvariantFormats formatProvider;
 
-		public FormulaTokenWriter(FormulaBuilder builder, InvariantFormats formatProvider)
+		public FormulaTokenWriter(FragmentBuilder builder, InvariantFormats formatProvider)
 		{
 			this.builder = builder;
 			this.formatProvider = formatProvider;
@@ -19,12 +19,12 @@ namespace GrapeCity.Documents.Excel.Expressions
 
 		public void WriteText(string s)
 		{
-			this.builder.e(s);
+			this.builder.AppendString(s);
 		}
 
 		public void WriteOperator(OperatorKind operatorKind)
 		{
-			this.builder.e(this.GetOperatorText(operatorKind));
+			this.builder.AppendString(this.GetOperatorText(operatorKind));
 		}
 
 		private string GetOperatorText(OperatorKind operatorKind)
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel.Expressions
 
 		public void WriteError(CalcError calcError)
 		{
-			this.builder.e(CalcErrorHelpers.ToDisplayText(calcError));
+			this.builder.AppendString(CalcErrorHelpers.ToDisplayText(calcError));
 		}
 
 		/// <summary>
@@ -88,11 +88,11 @@ namespace GrapeCity.Documents.Excel.Expressions
 			for (int i = 0; i < array.GetLength(0); i++)
 			{
 				if (i > 0)
-					this.builder.e(";");
+					this.builder.AppendString(";");
 				for (int j = 0; j < array.GetLength(1); j++)
 				{
 					if (j > 0)
-						this.builder.e(",");
+						this.builder.AppendString(",");
 					this.WriteArrayElement(array[i, j]);
 				}
 			}
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel.Expressions
 							// included, while double was already handled above.
 							if (typeCode >= TypeCode.SByte && typeCode <= TypeCode.Decimal)
 							{
-								this.builder.e(Convert.ToString(obj, this.formatProvider));
+								this.builder.AppendString(Convert.ToString(obj, this.formatProvider.cc));
 							}
 							else
 							{
@@ -148,22 +148,22 @@ namespace GrapeCity.Documents.Excel.Expressions
 
 		public void WriteNumber(double d)
 		{
-			this.builder.e(d.ToString(this.formatProvider));
+			this.builder.AppendString(d.ToString(this.formatProvider.cc));
 		}
 
 		public void WriteBoolean(bool b)
 		{
-			this.builder.e(b ? "TRUE" : "FALSE");
+			this.builder.AppendString(b ? "TRUE" : "FALSE");
 		}
 
 		public void WriteString(string s)
 		{
 			// Embedded quotes are doubled per formula string syntax; for example a"b becomes
 			// "a""b".
-			this.builder.e("\"" + s.Replace("\"", "\"\"") + "\"");
+			this.builder.AppendString("\"" + s.Replace("\"", "\"\"") + "\"");
 		}
 
-		public FormulaBuilder GetWriter()
+		public FragmentBuilder GetWriter()
 		{
 			return this.builder;
 		}

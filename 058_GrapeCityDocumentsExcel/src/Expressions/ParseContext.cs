@@ -203,8 +203,8 @@ namespace GrapeCity.Documents.Excel.Expressions
 			FormulaSettings = InvariantFormats.e;
 			// Only the first character of each separator string is kept, and an empty string would
 			// throw here.
-			RowSeparator = FormulaSettings.i.c[0];
-			ColumnSeparator = FormulaSettings.j.d[0];
+			RowSeparator = FormulaSettings.i.DecimalSeparator[0];
+			ColumnSeparator = FormulaSettings.j.ListSeparator[0];
 			AllowArrays = true;
 		}
 

@@ -710,7 +710,7 @@ namespace GrapeCity.Documents.Excel.Expressions
       {
         // Index formatting applies only for XLSX A1 external links; an empty result leaves the
         // prefix unquoted.
-        if (WorkbookReference.UseIndexes && context != null && context.ExternalLinks == ReferenceStyle.XlsxA1)
+        if (WorkbookReference.UseIndexes && context != null && context.ExternalLinks == FormulaFormat.File)
         {
           text = context.FormatReference(this.Workbook.Id - 1, this.WorksheetName);
           if (!string.IsNullOrEmpty(text))
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Excel.Expressions
       if (!string.IsNullOrEmpty(text))
       {
         // Quotes are doubled inside quoted text, so "O'Neil" becomes "'O''Neil'!".
-        if (quote || NameValidator.LooksLikeReference(sheetName) || NameValidator.LooksLikeReference(LastWorksheetName))
+        if (quote || IsAmbiguousName(sheetName) || IsAmbiguousName(LastWorksheetName))
         {
           text = "'" + (text.Replace("'", "''")) + "'";
         }

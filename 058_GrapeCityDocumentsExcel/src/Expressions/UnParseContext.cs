@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Expressions
 
 		private string sheetName;
 
-		private FormulaMode externalLinks;
+		private FormulaFormat externalLinks;
 
 		private bool allowArrays = false;
 
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Expressions
 			}
 		}
 
-		internal FormulaMode ExternalLinks
+		internal FormulaFormat ExternalLinks
 		{
 			get
 			{
