@@ -1,4 +1,3 @@
-using BulkDbEditor.Common.DataSetTableAdapters;
 using FluentResults;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
