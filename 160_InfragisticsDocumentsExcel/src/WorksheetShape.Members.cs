@@ -126,6 +126,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The callout rule record kept for the shape, as the 97-2003 format writes it.</summary>
 		internal IEscherRecord CalloutRule { get; set; }
 
+		/// <summary>The subrecords of the shape's OBJ record, as the 97-2003 format writes them.</summary>
+		internal Serialization.BIFF8.OBJRecords.Obj Obj { get; set; }
+
 		/// <summary>The shapes inside the shape; null for a shape that holds none.</summary>
 		internal virtual WorksheetShapeCollection ShapesInternal { get { return null; } }
 

@@ -14,7 +14,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
     /// </summary>
     internal static class Biff8FormulaTokens
     {
-        private const byte PtgParen = 0x15, PtgStr = 0x17, PtgErr = 0x1C, PtgBool = 0x1D, PtgInt = 0x1E, PtgNum = 0x1F;
+        private const byte PtgTbl = 0x02, PtgParen = 0x15, PtgStr = 0x17, PtgErr = 0x1C, PtgBool = 0x1D, PtgInt = 0x1E, PtgNum = 0x1F;
         private const byte PtgFuncVar = 0x42, PtgRef = 0x24, PtgArea = 0x25, PtgRef3d = 0x3A, PtgArea3d = 0x3B;
 
         private static readonly string[] BinaryOperators = { null, null, null, "+", "-", "*", "/", "^", "&", "<", "<=", "=", ">=", ">", "<>" };
@@ -39,6 +39,14 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             BinaryWriter writer = new BinaryWriter(data);
             foreach (FormulaToken token in formula.Tokens)
             {
+                if (token is TblToken)
+                {
+                    writer.Write(PtgTbl);
+                    writer.Write((ushort)token.Row);
+                    writer.Write((ushort)token.Column);
+                    continue;
+                }
+
                 switch (token.Type)
                 {
                     case FormulaTokenType.Number:
@@ -116,6 +124,15 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         /// <summary>Decodes a parsed expression; sheetNames gives the sheet of an EXTERNSHEET index.</summary>
         internal static Formula Decode(byte[] data, Func<ushort, string> sheetNames)
         {
+            return Decode(data, sheetNames, FormulaType.Formula);
+        }
+
+        /// <summary>
+        /// Decodes a parsed expression of the given kind: the formulas of objects (Excel97RGCE)
+        /// may hold the ptgTbl token of an embedded object.
+        /// </summary>
+        internal static Formula Decode(byte[] data, Func<ushort, string> sheetNames, FormulaType type)
+        {
             BinaryReader reader = new BinaryReader(new MemoryStream(data));
             List<FormulaToken> tokens = new List<FormulaToken>();
             while (reader.BaseStream.Position < data.Length)
@@ -125,7 +142,13 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 byte baseCode = ptg >= 0x20 ? (byte)((ptg & 0x1F) | 0x20) : ptg;
                 FormulaToken token = new FormulaToken();
 
-                if (ptg > 0 && ptg < BinaryOperators.Length && BinaryOperators[ptg] != null)
+                if (ptg == PtgTbl && type == FormulaType.Excel97RGCE)
+                {
+                    token = new TblToken();
+                    token.Row = reader.ReadUInt16();
+                    token.Column = (short)reader.ReadUInt16();
+                }
+                else if (ptg > 0 && ptg < BinaryOperators.Length && BinaryOperators[ptg] != null)
                 {
                     token.Type = FormulaTokenType.Operator;
                     token.Text = BinaryOperators[ptg];
@@ -199,7 +222,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 }
                 tokens.Add(token);
             }
-            Formula formula = new SingleTargetFormula((byte)CellReferenceMode.A1, FormulaType.Formula);
+            Formula formula = new SingleTargetFormula((byte)CellReferenceMode.A1, type);
             formula.PostfixTokenList = tokens.ToArray();
             return formula;
         }

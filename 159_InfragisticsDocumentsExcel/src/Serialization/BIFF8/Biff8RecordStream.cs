@@ -83,7 +83,11 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             return this.startOfRecord;
         }
 
-        internal long Position { get { return this.buffer.Position; } }
+        internal long Position
+        {
+            get { return this.buffer.Position; }
+            set { this.buffer.Position = value; }
+        }
 
         internal long Length { get { return this.buffer.Length; } }
 
@@ -139,6 +143,60 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 this.Write((byte)text.Length);
             else
                 this.Write((ushort)text.Length);
+
+            this.Write((byte)0x01);
+            this.Write(Encoding.Unicode.GetBytes(text));
+        }
+
+        /// <summary>
+        /// Makes the buffer hold count bytes from the offset on, reading what it lacks from the
+        /// record: fields read through a buffer can be read again after their length is known.
+        /// </summary>
+        internal void FillBuffer(ref byte[] data, int offset, int count)
+        {
+            int missing = offset + count - data.Length;
+            if (missing <= 0)
+                return;
+
+            byte[] bytes = this.ReadBytes(missing);
+            if (bytes.Length != missing)
+                throw new EndOfStreamException();
+
+            int length = data.Length;
+            Array.Resize(ref data, length + missing);
+            Array.Copy(bytes, 0, data, length, missing);
+        }
+
+        /// <summary>Reads an XLUnicodeString: a 16-bit character count, a flags byte and the characters.</summary>
+        internal string ReadXLUnicodeString()
+        {
+            return this.ReadUnicodeString();
+        }
+
+        /// <summary>Writes an XLUnicodeString: a 16-bit character count, a flags byte and the characters.</summary>
+        internal void WriteXLUnicodeString(string text)
+        {
+            this.WriteUnicodeString(text ?? string.Empty);
+        }
+
+        /// <summary>
+        /// Reads an XLUnicodeStringNoCch: the flags byte and the characters of a string whose
+        /// count was given before.
+        /// </summary>
+        internal string ReadXLUnicodeStringNoCch(int length)
+        {
+            bool wide = (this.ReadByte() & 0x01) != 0;
+            StringBuilder text = new StringBuilder(length);
+            for (int i = 0; i < length; i++)
+                text.Append(wide ? (char)this.ReadUInt16() : (char)this.ReadByte());
+            return text.ToString();
+        }
+
+        /// <summary>Writes an XLUnicodeStringNoCch as UTF-16; nothing for a null string.</summary>
+        internal void WriteXLUnicodeStringNoCch(string text)
+        {
+            if (text == null)
+                return;
 
             this.Write((byte)0x01);
             this.Write(Encoding.Unicode.GetBytes(text));

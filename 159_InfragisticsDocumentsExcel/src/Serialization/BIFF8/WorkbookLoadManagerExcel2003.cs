@@ -236,6 +236,22 @@ namespace Infragistics.Documents.Excel.Serialization
             return new ExternalWorkbookReference(fileName, sheetNames);
         }
 
+        /// <summary>
+        /// Reads a formula's tokens of the given byte count at the offset of the data, reading
+        /// from the current record what the data does not hold yet; null for an empty formula.
+        /// </summary>
+        internal Formula LoadFormula(FormulaType type, ushort length, ref byte[] data, ref int offset)
+        {
+            this.currentRecordStream.FillBuffer(ref data, offset, length);
+            if (length == 0)
+                return null;
+
+            byte[] expression = new byte[length];
+            Array.Copy(data, offset, expression, 0, length);
+            offset += length;
+            return Biff8FormulaTokens.Decode(expression, this.GetReferencedSheetName, type);
+        }
+
         // References to this workbook name its sheets by their index in the file.
         private string GetReferencedSheetName(ushort referenceIndex)
         {

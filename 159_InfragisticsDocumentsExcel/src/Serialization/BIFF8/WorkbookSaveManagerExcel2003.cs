@@ -326,6 +326,22 @@ namespace Infragistics.Documents.Excel.Serialization
             this.contextStack.Pop();
         }
 
+        /// <summary>
+        /// Writes the formula's tokens to the current record, after their byte count where
+        /// writeLength is set, and gives the byte count. The tokens of this codec carry no
+        /// additional data, so writeAdditionalData adds nothing; only the formulas of objects
+        /// (isObjectFormula) hold the ptgTbl token of an embedded object.
+        /// </summary>
+        internal int SaveFormula(Formula formula, bool writeLength, bool writeAdditionalData, bool isObjectFormula)
+        {
+            byte[] expression = Biff8FormulaTokens.Encode(formula, this.GetSheetReferenceIndex);
+            if (writeLength)
+                this.currentRecordStream.Write((ushort)expression.Length);
+
+            this.currentRecordStream.Write(expression);
+            return expression.Length;
+        }
+
         private void WriteCell(WorksheetRow row, short column)
         {
             Formula formula = row.GetCellValueRaw(column) as Formula;

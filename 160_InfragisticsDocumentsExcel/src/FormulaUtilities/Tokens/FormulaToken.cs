@@ -15,6 +15,7 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
         Operator,
         Function,
         Parentheses,
+        Table,
     }
 
     /// <summary>
@@ -210,6 +211,18 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
                     : first;
                 return new CellAddressRange(first, second);
             }
+        }
+    }
+
+    /// <summary>
+    /// The ptgTbl token that an object's formula holds for an embedded object (or a data table's
+    /// cells): the cell the object's data is tied to.
+    /// </summary>
+    internal sealed class TblToken : FormulaToken
+    {
+        internal TblToken()
+        {
+            this.Type = FormulaTokenType.Table;
         }
     }
 
