@@ -873,7 +873,7 @@ namespace Infragistics.Documents.Excel
                 }
                 if (c == '"')
                 {
-                    this.output.Add(new FormulaToken { Type = FormulaTokenType.String, Text = this.ReadQuoted('"') });
+                    this.output.Add(new StrToken(this.ReadQuoted('"')));
                     return;
                 }
                 if (char.IsDigit(c) || c == '.')

@@ -17,6 +17,12 @@ namespace Infragistics.Documents.Excel
         /// Returns the library's text for a resource key. The string resources are not part of the
         /// code base, so where SR finds none the key itself is returned.
         /// </summary>
+        /// <summary>The text without its carriage returns, so that lines end in line feeds alone.</summary>
+        internal static string RemoveCarriageReturns(string text)
+        {
+            return text == null ? null : text.Replace("\r", string.Empty);
+        }
+
         internal static string GetString(string name, params object[] args)
         {
             string text;

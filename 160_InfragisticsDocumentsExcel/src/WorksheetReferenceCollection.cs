@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using Infragistics.Documents.Excel.CalcEngine;
 
 namespace Infragistics.Documents.Excel
 {
@@ -23,7 +24,26 @@ namespace Infragistics.Documents.Excel
 			_regions.Add(region.Address);
 		}
 
+		/// <summary>An empty set of cells of the worksheet.</summary>
+		public WorksheetReferenceCollection(Worksheet worksheet)
+		{
+			if (worksheet == null)
+				throw new ArgumentNullException("worksheet");
+
+			_worksheet = worksheet;
+		}
+
 		public Worksheet Worksheet { get { return _worksheet; } }
+
+		/// <summary>Adds the cells of the region that the set does not hold yet.</summary>
+		public void Add(WorksheetRegion region)
+		{
+			if (region == null)
+				throw new ArgumentNullException("region");
+
+			this.Remove(region.Address);
+			_regions.Add(region.Address);
+		}
 
 		/// <summary>The rectangles of the set.</summary>
 		internal IList<WorksheetRegionAddress> Regions { get { return _regions; } }
@@ -115,9 +135,89 @@ namespace Infragistics.Documents.Excel
 	public abstract class DataValidationRule
 	{
 		private DataValidationRuleCollection _collection;
+		private SingleTargetFormula _formula1;
+		private SingleTargetFormula _formula2;
 
 		internal DataValidationRule()
 		{
+			this.ShowInputMessage = true;
+			this.ShowErrorMessageForInvalidValue = true;
+		}
+
+		/// <summary>Whether an empty cell keeps to the rule.</summary>
+		internal bool AllowNullInternal { get; set; }
+
+		public DataValidationErrorStyle ErrorStyle { get; set; }
+
+		public bool ShowInputMessage { get; set; }
+
+		public bool ShowErrorMessageForInvalidValue { get; set; }
+
+		public string InputMessageTitle { get; set; }
+
+		public string InputMessageDescription { get; set; }
+
+		public string ErrorMessageTitle { get; set; }
+
+		public string ErrorMessageDescription { get; set; }
+
+		internal abstract DataValidationType ValidationType { get; }
+
+		/// <summary>The comparison the file stores; rules without one store Between (0).</summary>
+		internal virtual DataValidationOperatorType OperatorType { get { return DataValidationOperatorType.Between; } }
+
+		/// <summary>The kind of formula the rule's constraints are.</summary>
+		internal FormulaType FormulaType { get { return FormulaType.Formula; } }
+
+		/// <summary>
+		/// The first formula, as written for the cell of the address; null for the address gives it
+		/// as written for the top left cell of the rule's cells.
+		/// </summary>
+		internal Formula GetFormula1(string address)
+		{
+			return this.GetFormula(_formula1, address);
+		}
+
+		internal Formula GetFormula2(string address)
+		{
+			return this.GetFormula(_formula2, address);
+		}
+
+		internal void SetFormula1(SingleTargetFormula formula)
+		{
+			_formula1 = formula;
+		}
+
+		internal void SetFormula2(SingleTargetFormula formula)
+		{
+			_formula2 = formula;
+		}
+
+		private Formula GetFormula(SingleTargetFormula formula, string address)
+		{
+			if (formula == null || address == null)
+				return formula;
+
+			WorksheetCell cell = this.Worksheet.GetCell(address, CellReferenceMode.A1);
+			Formula copy = formula.Clone();
+			copy.OffsetRelativeReferences(cell.RowIndex - formula.OriginRowIndex, cell.ColumnIndexInternal - formula.OriginColumnIndex);
+			copy.SetOrigin(cell.RowIndex, cell.ColumnIndexInternal);
+			return copy;
+		}
+
+		/// <summary>Evaluates a formula of the rule for the cell.</summary>
+		internal ExcelCalcValue Evaluate(Formula formula, Worksheet worksheet, WorksheetCellAddress cellAddress, bool resolveReferences)
+		{
+			return formula.Evaluate(worksheet.Workbook, worksheet, cellAddress.RowIndex, cellAddress.ColumnIndex, resolveReferences);
+		}
+
+		/// <summary>The formulas of the rule are written for the top left cell of its cells.</summary>
+		internal void SetFormulaOrigin(WorksheetRegionAddress address)
+		{
+			if (_formula1 != null)
+				_formula1.SetOrigin(address.FirstRowIndex, address.FirstColumnIndex);
+			if (_formula2 != null)
+				_formula2.SetOrigin(address.FirstRowIndex, address.FirstColumnIndex);
 		}
 
 		internal Worksheet Worksheet { get { return _collection != null ? _collection.Worksheet : null; } }
@@ -172,6 +272,16 @@ namespace Infragistics.Documents.Excel
 		internal bool Contains(WorksheetRegionAddress address)
 		{
 			return this.FindRule(address) != null;
+		}
+
+		/// <summary>Adds a rule read from a file, with the cells it applies to.</summary>
+		internal void AddInternal(DataValidationRule rule, WorksheetReferenceCollection references)
+		{
+			if (references.Regions.Count != 0)
+				rule.SetFormulaOrigin(references.Regions[0]);
+
+			_rules.Add(new KeyValuePair<DataValidationRule, WorksheetReferenceCollection>(rule, references));
+			rule.OnAddedToCollection(this);
 		}
 
 		public bool Remove(DataValidationRule rule)

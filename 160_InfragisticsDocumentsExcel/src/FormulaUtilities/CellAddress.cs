@@ -155,6 +155,12 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 
 		internal CellAddress TopLeftCellAddress { get { return _topLeftCellAddress; } }
 
+		/// <summary>The region of the worksheet that the range's cells make.</summary>
+		internal WorksheetRegion GetTargetRegion(Worksheet worksheet)
+		{
+			return worksheet.GetCachedRegion(_topLeftCellAddress.Row, _topLeftCellAddress.Column, _bottomRightCellAddress.Row, _bottomRightCellAddress.Column);
+		}
+
 		internal CellAddress BottomRightCellAddress { get { return _bottomRightCellAddress; } }
 
 		internal bool HasRelativeAddresses

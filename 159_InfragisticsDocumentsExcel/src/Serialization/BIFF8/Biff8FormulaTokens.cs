@@ -165,8 +165,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 {
                     int length = reader.ReadByte();
                     bool wide = (reader.ReadByte() & 0x01) != 0;
-                    token.Type = FormulaTokenType.String;
-                    token.Text = wide ? Encoding.Unicode.GetString(reader.ReadBytes(length * 2)) : Encoding.GetEncoding(1252).GetString(reader.ReadBytes(length));
+                    token = new StrToken(wide ? Encoding.Unicode.GetString(reader.ReadBytes(length * 2)) : Encoding.GetEncoding(1252).GetString(reader.ReadBytes(length)));
                 }
                 else if (ptg == PtgErr)
                 {

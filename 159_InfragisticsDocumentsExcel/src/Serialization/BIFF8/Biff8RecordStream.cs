@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Infragistics.Documents.Excel.FormulaUtilities;
 
 namespace Infragistics.Documents.Excel.Serialization.BIFF8
 {
@@ -40,9 +41,17 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         DSF = 0x0161,
         SUPBOOK = 0x01AE,
         DVAL = 0x01B2,
+        DV = 0x01BE,
         EXCEL9FILE = 0x01C0,
         FEATHEADR11 = 0x0871,
         BOF = 0x0809,
+    }
+
+    /// <summary>Whether the character count of a string is stored in 8 or 16 bits.</summary>
+    internal enum LengthType
+    {
+        EightBit,
+        SixteenBit,
     }
 
     /// <summary>
@@ -165,6 +174,94 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             int length = data.Length;
             Array.Resize(ref data, length + missing);
             Array.Copy(bytes, 0, data, length, missing);
+        }
+
+        internal ushort ReadUInt16FromBuffer(ref byte[] data, ref int offset)
+        {
+            this.FillBuffer(ref data, offset, 2);
+            ushort value = BitConverter.ToUInt16(data, offset);
+            offset += 2;
+            return value;
+        }
+
+        internal uint ReadUInt32FromBuffer(ref byte[] data, ref int offset)
+        {
+            this.FillBuffer(ref data, offset, 4);
+            uint value = BitConverter.ToUInt32(data, offset);
+            offset += 4;
+            return value;
+        }
+
+        /// <summary>Reads an XLUnicodeString (with an 8-bit count in the short form) through the buffer.</summary>
+        internal FormattedString ReadFormattedStringFromBuffer(LengthType lengthType, ref byte[] data, ref int offset)
+        {
+            int countSize = lengthType == LengthType.EightBit ? 1 : 2;
+            this.FillBuffer(ref data, offset, countSize + 1);
+            int length = countSize == 1 ? data[offset] : BitConverter.ToUInt16(data, offset);
+            bool wide = (data[offset + countSize] & 0x01) != 0;
+            offset += countSize + 1;
+
+            int byteCount = wide ? length * 2 : length;
+            this.FillBuffer(ref data, offset, byteCount);
+            string text = wide
+                ? Encoding.Unicode.GetString(data, offset, byteCount)
+                : Encoding.GetEncoding(1252).GetString(data, offset, byteCount);
+            offset += byteCount;
+            return new FormattedString(text);
+        }
+
+        /// <summary>Reads a list of cell ranges (a count, then the first and last row and column of each) through the buffer.</summary>
+        internal List<CellAddressRange> ReadFormulaCellAddressRangeListFromBuffer(ref byte[] data, ref int offset)
+        {
+            ushort count = this.ReadUInt16FromBuffer(ref data, ref offset);
+            List<CellAddressRange> ranges = new List<CellAddressRange>(count);
+            for (int i = 0; i < count; i++)
+            {
+                ushort firstRow = this.ReadUInt16FromBuffer(ref data, ref offset);
+                ushort lastRow = this.ReadUInt16FromBuffer(ref data, ref offset);
+                ushort firstColumn = this.ReadUInt16FromBuffer(ref data, ref offset);
+                ushort lastColumn = this.ReadUInt16FromBuffer(ref data, ref offset);
+                ranges.Add(new CellAddressRange(
+                    new CellAddress(firstRow, false, (short)firstColumn, false),
+                    new CellAddress(lastRow, false, (short)lastColumn, false)));
+            }
+            return ranges;
+        }
+
+        /// <summary>
+        /// Writes as many of the cell ranges as the record has room for, after their count: rows
+        /// in 16 bits and columns in 8 (shortColumns) or 16. Gives how many were written.
+        /// </summary>
+        internal int Write(List<CellAddressRange> ranges, bool shortColumns)
+        {
+            int rangeSize = shortColumns ? 6 : 8;
+            int room = (int)((MaxRecordDataLength - this.Position - 2) / rangeSize);
+            int count = Math.Max(0, Math.Min(ranges.Count, room));
+
+            this.Write((ushort)count);
+            for (int i = 0; i < count; i++)
+            {
+                CellAddressRange range = ranges[i];
+                this.Write((ushort)range.TopLeftCellAddress.Row);
+                this.Write((ushort)range.BottomRightCellAddress.Row);
+                if (shortColumns)
+                {
+                    this.Write((byte)range.TopLeftCellAddress.Column);
+                    this.Write((byte)range.BottomRightCellAddress.Column);
+                }
+                else
+                {
+                    this.Write((ushort)range.TopLeftCellAddress.Column);
+                    this.Write((ushort)range.BottomRightCellAddress.Column);
+                }
+            }
+            return count;
+        }
+
+        /// <summary>Writes an XLUnicodeString with an 8-bit (EightBit) or 16-bit character count.</summary>
+        internal void Write(string text, LengthType lengthType)
+        {
+            this.WriteUnicodeString(text ?? string.Empty, lengthType == LengthType.EightBit);
         }
 
         /// <summary>Reads an XLUnicodeString: a 16-bit character count, a flags byte and the characters.</summary>

@@ -1,4 +1,5 @@
 using System;
+using Infragistics.Documents.Excel.FormulaUtilities;
 using System.Collections.Generic;
 using System.IO;
 using Infragistics.Documents.Excel.CalcEngine;
@@ -322,8 +323,41 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((ushort)0);
                 r.Write((uint)0);
             });
+            this.WriteDataValidations(worksheet);
             this.WriteRecord(BIFF8RecordType.EOF);
             this.contextStack.Pop();
+        }
+
+        /// <summary>
+        /// Writes the DVAL record and a DV record of each data validation rule, more where a rule's
+        /// cell ranges don't fit one record.
+        /// </summary>
+        private void WriteDataValidations(Worksheet worksheet)
+        {
+            if (worksheet.HasDataValidationRules == false)
+                return;
+
+            this.WriteRecord(BIFF8RecordType.DVAL);
+            foreach (KeyValuePair<DataValidationRule, WorksheetReferenceCollection> rule in worksheet.DataValidationRules)
+            {
+                List<CellAddressRange> ranges = new List<CellAddressRange>();
+                foreach (WorksheetRegionAddress region in rule.Value.Regions)
+                {
+                    ranges.Add(new CellAddressRange(
+                        new CellAddress(region.FirstRowIndex, false, region.FirstColumnIndex, false),
+                        new CellAddress(region.LastRowIndex, false, region.LastColumnIndex, false)));
+                }
+
+                this.contextStack.Push(rule.Key);
+                this.contextStack.Push(ranges);
+                do
+                {
+                    this.WriteRecord(BIFF8RecordType.DV);
+                }
+                while (ranges.Count != 0);
+                this.contextStack.Pop();
+                this.contextStack.Pop();
+            }
         }
 
         /// <summary>

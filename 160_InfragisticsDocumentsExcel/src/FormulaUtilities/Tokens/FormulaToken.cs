@@ -214,6 +214,18 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
         }
     }
 
+    /// <summary>A text constant of a formula.</summary>
+    internal sealed class StrToken : FormulaToken
+    {
+        internal StrToken(string value)
+        {
+            this.Type = FormulaTokenType.String;
+            this.Text = value;
+        }
+
+        internal string Value { get { return this.Text; } }
+    }
+
     /// <summary>
     /// The ptgTbl token that an object's formula holds for an embedded object (or a data table's
     /// cells): the cell the object's data is tied to.
