@@ -153,48 +153,4 @@ namespace Infragistics.Documents.Core.MsoCrypto
 			}
 		}
 	}
-
-	/// <summary>The legacy XOR obfuscation of Excel: its 16-bit password verifier.</summary>
-	internal static class InPlaceXorObfuscationTransform
-	{
-		/// <summary>
-		/// The verifier of a password given as UTF-16LE bytes. Each character counts with its low
-		/// byte, or its high byte where the low one is zero; at most 15 characters count.
-		/// </summary>
-		internal static ushort CreateXorPasswordHashUnciode(byte[] passwordUnicode)
-		{
-			if (passwordUnicode == null)
-				return 0;
-
-			string password = Encoding.Unicode.GetString(passwordUnicode);
-			int length = Math.Min(password.Length, 15);
-			if (length == 0)
-				return 0;
-
-			byte[] bytes = new byte[length];
-			for (int i = 0; i < length; i++)
-			{
-				char c = password[i];
-				byte low = (byte)(c & 0xFF);
-				bytes[i] = low != 0 ? low : (byte)(c >> 8);
-			}
-
-			int verifier = 0;
-			for (int i = length - 1; i >= 0; i--)
-			{
-				verifier = RotateLeft15Bit(verifier);
-				verifier ^= bytes[i];
-			}
-
-			verifier = RotateLeft15Bit(verifier);
-			verifier ^= length;
-			verifier ^= 0xCE4B;
-			return (ushort)verifier;
-		}
-
-		private static int RotateLeft15Bit(int value)
-		{
-			return ((value & 0x4000) == 0 ? 0 : 1) | ((value << 1) & 0x7FFF);
-		}
-	}
 }

@@ -1,4 +1,5 @@
 using System;
+using Infragistics.Documents.Core.MsoCrypto;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
@@ -661,6 +662,28 @@ namespace Infragistics.Documents.Excel
 			this.openPasswordInfo.SetPassword(password);
 		}
 
+		/// <summary>The open password as UTF-16LE bytes; null where the workbook has none.</summary>
+		internal byte[] GetOpenPasswordUnicode()
+		{
+			return this.openPasswordInfo.GetPasswordUnicode();
+		}
+
+		/// <summary>True where the file the workbook was loaded from was encrypted with an open password.</summary>
+		internal bool WasOpenPasswordUsedOnLoad { get; set; }
+
+		/// <summary>How the workbook is encrypted when it is saved as an .xls file with an open password.</summary>
+		internal InPlaceTransformEncryptionMode Preferred2003EncryptionMode { get; set; }
+
+		internal void ThrowInvalidPasswordException()
+		{
+			throw new InvalidPasswordException();
+		}
+
+		internal static void ThrowEncryptionAlgorithmNotSupportedException()
+		{
+			throw new NotSupportedException(Utilities.GetString("LE_NotSupportedException_EncryptionAlgorithmNotSupported"));
+		}
+
 		internal static void ValidateScreenDpi(SizeF screenDpi)
 		{
 			if (screenDpi.Width < 0 || screenDpi.Height < 0 || float.IsNaN(screenDpi.Width) || float.IsNaN(screenDpi.Height))
@@ -758,7 +781,7 @@ namespace Infragistics.Documents.Excel
 			{
 				if (IsXlsFormat(format.Value))
 				{
-					WorkbookLoadManagerExcel2003.Load(workbook, data);
+					WorkbookLoadManagerExcel2003.Load(workbook, data, loadOptions);
 					return workbook;
 				}
 

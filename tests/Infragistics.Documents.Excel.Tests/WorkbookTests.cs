@@ -131,5 +131,29 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal("Item 299", loaded.Rows[599].Cells[0].Value);
             Assert.Equal("Item 1", loaded.Rows[301].Cells[0].Value);
         }
+
+        [Fact]
+        public void XlsWithOpenPasswordIsEncryptedAndLoadsBackOnlyWithIt()
+        {
+            // A workbook loaded with an open password keeps it, and is saved encrypted.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            for (int i = 3; i < 300; i++)
+                workbook.Worksheets["Data"].Rows[i].Cells[2].Value = "Row " + i;
+            MemoryStream plain = new MemoryStream();
+            workbook.Save(plain);
+            plain.Position = 0;
+            MemoryStream encrypted = new MemoryStream();
+            Workbook.Load(plain, new WorkbookLoadOptions("s3cret")).Save(encrypted);
+            byte[] data = encrypted.ToArray();
+
+            string text = System.Text.Encoding.Unicode.GetString(data) + System.Text.Encoding.Unicode.GetString(data, 1, data.Length - 1);
+            Assert.DoesNotContain("Row 299", text);
+            Assert.Throws<InvalidPasswordException>(() => Workbook.Load(new MemoryStream(data)));
+            Assert.Throws<InvalidPasswordException>(() => Workbook.Load(new MemoryStream(data), new WorkbookLoadOptions("wrong")));
+
+            Worksheet sheet = Workbook.Load(new MemoryStream(data), new WorkbookLoadOptions("s3cret")).Worksheets["Data"];
+            Assert.Equal(11.0, sheet.GetCell("B2").Value);
+            Assert.Equal("Row 299", sheet.GetCell("C300").Value);
+        }
     }
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Infragistics.Documents.Excel.FormulaUtilities;
+using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
 
 namespace Infragistics.Documents.Excel.Serialization.BIFF8
 {
@@ -16,6 +18,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         PASSWORD = 0x0013,
         EXTERNSHEET = 0x0017,
         WINDOWPROTECT = 0x0019,
+        FILEPASS = 0x002F,
         DATEMODE = 0x0022,
         FONT = 0x0031,
         CONTINUE = 0x003C,
@@ -313,32 +316,125 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             this.Write(new byte[8]);
         }
 
-        /// <summary>Writes the record, split into CONTINUE records past the BIFF8 record size.</summary>
-        internal void WriteTo(BinaryWriter output)
+        /// <summary>Reads the version of an encryption header: its major and minor number.</summary>
+        internal CryptoVersion ReadVersion()
         {
-            byte[] data = this.buffer.ToArray();
-            BIFF8RecordType type = this.RecordType;
+            ushort major = this.ReadUInt16();
+            return new CryptoVersion(major, this.ReadUInt16());
+        }
+
+        internal void Write(CryptoVersion version)
+        {
+            this.Write(version.Major);
+            this.Write(version.Minor);
+        }
+
+        /// <summary>
+        /// Reads a CryptoAPI encryption header: its flags, extra size, cipher, hash, key size,
+        /// provider type, two reserved fields and the provider's name, ended by a zero character.
+        /// </summary>
+        internal EncryptionHeader ReadEncryptionHeader()
+        {
+            EncryptionHeader header = new EncryptionHeader();
+            header.Flags = new EncryptionHeaderFlags(this.ReadUInt32());
+            header.SizeExtra = this.ReadUInt32();
+            header.AlgID = this.ReadUInt32();
+            header.AlgIDHash = this.ReadUInt32();
+            header.KeySize = (int)this.ReadUInt32();
+            header.ProviderType = this.ReadUInt32();
+            this.ReadUInt32();
+            this.ReadUInt32();
+
+            StringBuilder name = new StringBuilder();
+            while (this.Position + 2 <= this.Length)
+            {
+                char c = (char)this.ReadUInt16();
+                if (c == '\0')
+                    break;
+                name.Append(c);
+            }
+            header.CSPName = name.ToString();
+            return header;
+        }
+
+        /// <summary>
+        /// Reads a CryptoAPI encryption verifier: the salt after its size, the encrypted verifier
+        /// and the encrypted verifier hash after its size, of at most maxHashSize bytes.
+        /// </summary>
+        internal EncryptionVerifier ReadEncryptionVerifier(int maxHashSize)
+        {
+            EncryptionVerifier verifier = new EncryptionVerifier();
+            verifier.Salt = this.ReadBytes((int)this.ReadUInt32());
+            verifier.EncryptedVerifier = this.ReadBytes(16);
+            int hashSize = (int)this.ReadUInt32();
+            verifier.EncryptedVerifierHash = this.ReadBytes((int)Math.Min(Math.Min(hashSize, maxHashSize), this.Length - this.Position));
+            return verifier;
+        }
+
+        /// <summary>
+        /// Writes the record, split into CONTINUE records past the BIFF8 record size, its data
+        /// encrypted by the transform where one is given.
+        /// </summary>
+        internal void WriteTo(BinaryWriter output, InPlaceEncryptionTransform transform = null)
+        {
+            WriteRecord(output, this.RecordType, this.buffer.ToArray(), transform);
+        }
+
+        /// <summary>Writes a record of the data, split into CONTINUE records past the BIFF8 record size.</summary>
+        internal static void WriteRecord(BinaryWriter output, BIFF8RecordType type, byte[] data, InPlaceEncryptionTransform transform)
+        {
             int offset = 0;
             do
             {
                 int length = Math.Min(MaxRecordDataLength, data.Length - offset);
                 output.Write((ushort)type);
                 output.Write((ushort)length);
-                output.Write(data, offset, length);
+                if (transform != null)
+                {
+                    byte[] part = new byte[length];
+                    Array.Copy(data, offset, part, 0, length);
+                    int plainLength = GetPlainLength(type, length);
+                    transform.Encrypt(part, plainLength, length - plainLength, output.BaseStream.Position + plainLength, length);
+                    output.Write(part);
+                }
+                else
+                {
+                    output.Write(data, offset, length);
+                }
                 offset += length;
                 type = BIFF8RecordType.CONTINUE;
             }
             while (offset < data.Length);
         }
 
-        /// <summary>Reads the record at the reader's position, with the CONTINUE records after it.</summary>
-        internal static Biff8RecordStream Read(BinaryReader input)
+        /// <summary>
+        /// How many bytes at the start of a record's data an encrypted stream keeps in plain form:
+        /// all of the records that are never encrypted (BOF, FILEPASS), the sheet's stream offset
+        /// of a BOUNDSHEET record.
+        /// </summary>
+        private static int GetPlainLength(BIFF8RecordType type, int length)
+        {
+            if (type == BIFF8RecordType.BOF)
+                return length;
+
+            Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(type);
+            if (record != null && record.CanBeEncrypted == false)
+                return length;
+
+            return type == BIFF8RecordType.BOUNDSHEET ? Math.Min(4, length) : 0;
+        }
+
+        /// <summary>
+        /// Reads the record at the reader's position, with the CONTINUE records after it, their
+        /// data decrypted by the transform where one is given.
+        /// </summary>
+        internal static Biff8RecordStream Read(BinaryReader input, WorkbookReadEncryptionTransform transform = null)
         {
             long startOfRecord = input.BaseStream.Position;
             BIFF8RecordType type = (BIFF8RecordType)input.ReadUInt16();
             int length = input.ReadUInt16();
             MemoryStream data = new MemoryStream();
-            data.Write(ReadExactly(input, length), 0, length);
+            data.Write(ReadExactly(input, length, type, transform), 0, length);
 
             List<int> continueOffsets = new List<int>();
             while (input.BaseStream.Position + 4 <= input.BaseStream.Length)
@@ -350,11 +446,23 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 }
                 length = input.ReadUInt16();
                 continueOffsets.Add((int)data.Length);
-                data.Write(ReadExactly(input, length), 0, length);
+                data.Write(ReadExactly(input, length, BIFF8RecordType.CONTINUE, transform), 0, length);
             }
             Biff8RecordStream record = new Biff8RecordStream(type, data.ToArray(), continueOffsets);
             record.startOfRecord = startOfRecord;
             return record;
+        }
+
+        private static byte[] ReadExactly(BinaryReader input, int count, BIFF8RecordType type, WorkbookReadEncryptionTransform transform)
+        {
+            long position = input.BaseStream.Position;
+            byte[] bytes = ReadExactly(input, count);
+            if (transform != null)
+            {
+                int plainLength = GetPlainLength(type, count);
+                transform.Decrypt(bytes, plainLength, count - plainLength, position + plainLength, count);
+            }
+            return bytes;
         }
 
         private static byte[] ReadExactly(BinaryReader input, int count)

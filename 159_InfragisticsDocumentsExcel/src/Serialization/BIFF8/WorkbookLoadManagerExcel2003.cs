@@ -20,6 +20,7 @@ namespace Infragistics.Documents.Excel.Serialization
     internal sealed class WorkbookLoadManagerExcel2003 : WorkbookLoadManager
     {
         private readonly BinaryReader input;
+        private readonly WorkbookLoadOptions loadOptions;
         private readonly List<string> sharedStrings = new List<string>();
         private readonly List<KeyValuePair<string, uint>> sheets = new List<KeyValuePair<string, uint>>();
         // The names of all the file's sheets, by their index in the file, which references use.
@@ -36,14 +37,15 @@ namespace Infragistics.Documents.Excel.Serialization
         private bool lockStructure;
         private bool lockWindows;
 
-        private WorkbookLoadManagerExcel2003(Workbook workbook, BinaryReader input)
+        private WorkbookLoadManagerExcel2003(Workbook workbook, BinaryReader input, WorkbookLoadOptions loadOptions)
             : base(workbook)
         {
             this.input = input;
+            this.loadOptions = loadOptions;
         }
 
         /// <summary>Reads the workbook stream and the document properties' streams.</summary>
-        internal static void Load(Workbook workbook, byte[] data)
+        internal static void Load(Workbook workbook, byte[] data, WorkbookLoadOptions loadOptions)
         {
             Stream workbookStream;
             using (StructuredStorageManager storage = StructuredStorageManager.Open(new MemoryStream(data)))
@@ -58,10 +60,22 @@ namespace Infragistics.Documents.Excel.Serialization
                     new DocumentSummaryInformation(storage.OpenFile("\u0005DocumentSummaryInformation")));
             }
 
-            new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream)).Load();
+            new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream), loadOptions).Load();
         }
 
         #region Record context
+
+        /// <summary>
+        /// Decrypts the records after the FILEPASS record of an encrypted file; null while the
+        /// records are plain.
+        /// </summary>
+        internal WorkbookReadEncryptionTransform ReadRecordTransform { get; set; }
+
+        /// <summary>The open password of the load options as UTF-16LE bytes, or the default one.</summary>
+        internal byte[] GetOpenPasswordUnicode()
+        {
+            return this.loadOptions.GetOpenPasswordUnicode();
+        }
 
         /// <summary>The record being loaded.</summary>
         internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
@@ -160,7 +174,7 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             while (true)
             {
-                Biff8RecordStream record = Biff8RecordStream.Read(this.input);
+                Biff8RecordStream record = Biff8RecordStream.Read(this.input, this.ReadRecordTransform);
                 if (this.LoadRecord(record))
                 {
                     if (record.RecordType == BIFF8RecordType.EOF)
@@ -266,7 +280,7 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private void ReadWorksheet(Worksheet worksheet)
         {
-            Biff8RecordStream bof = Biff8RecordStream.Read(this.input);
+            Biff8RecordStream bof = Biff8RecordStream.Read(this.input, this.ReadRecordTransform);
             if (bof.RecordType != BIFF8RecordType.BOF)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
@@ -278,7 +292,7 @@ namespace Infragistics.Documents.Excel.Serialization
             short pendingStringColumn = 0;
             while (true)
             {
-                Biff8RecordStream record = Biff8RecordStream.Read(this.input);
+                Biff8RecordStream record = Biff8RecordStream.Read(this.input, this.ReadRecordTransform);
                 if (this.LoadRecord(record))
                 {
                     if (record.RecordType == BIFF8RecordType.EOF)

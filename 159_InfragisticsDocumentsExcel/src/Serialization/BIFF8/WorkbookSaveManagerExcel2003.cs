@@ -7,6 +7,7 @@ using Infragistics.Documents.Excel.Serialization.BIFF8;
 using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
 using System.Linq;
 using Infragistics.Documents.Core.StructuredStorage;
+using Infragistics.Documents.Core.MsoCrypto;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -50,6 +51,12 @@ namespace Infragistics.Documents.Excel.Serialization
         }
 
         #region Record context
+
+        /// <summary>
+        /// Encrypts the records after the FILEPASS record of a workbook with an open password;
+        /// null while the records are written plain.
+        /// </summary>
+        internal InPlaceEncryptionTransform WriteRecordTransform { get; set; }
 
         /// <summary>The record being saved.</summary>
         internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
@@ -95,7 +102,7 @@ namespace Infragistics.Documents.Excel.Serialization
             Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(type);
             this.currentRecordStream = new Biff8RecordStream(type);
             record.Save(this);
-            this.currentRecordStream.WriteTo(this.output);
+            this.currentRecordStream.WriteTo(this.output, this.WriteRecordTransform);
             this.currentRecordStream = null;
         }
 
@@ -118,6 +125,10 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             this.contextStack.Push(this.Workbook);
             this.WriteBof(0x0005);
+
+            // A workbook with an open password is encrypted from the record after FILEPASS on.
+            if (this.Workbook.GetOpenPasswordUnicode() != null)
+                this.WriteRecord(BIFF8RecordType.FILEPASS);
             this.WriteRecord(BIFF8RecordType.CODEPAGE, r => r.Write((ushort)1200));
             this.WriteRecord(BIFF8RecordType.DSF);
             this.WriteRecord(BIFF8RecordType.EXCEL9FILE);
@@ -231,9 +242,7 @@ namespace Infragistics.Documents.Excel.Serialization
             BIFF8RecordType blockType = BIFF8RecordType.SST;
             Action flush = () =>
             {
-                this.output.Write((ushort)blockType);
-                this.output.Write((ushort)block.Length);
-                this.output.Write(block.ToArray());
+                Biff8RecordStream.WriteRecord(this.output, blockType, block.ToArray(), this.WriteRecordTransform);
                 block.SetLength(0);
                 blockType = BIFF8RecordType.CONTINUE;
             };
@@ -483,7 +492,7 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             Biff8RecordStream record = new Biff8RecordStream(type);
             write(record);
-            record.WriteTo(this.output);
+            record.WriteTo(this.output, this.WriteRecordTransform);
         }
     }
 }
