@@ -214,7 +214,7 @@ namespace Infragistics.Documents.Excel
 		internal List<NamedReference> HiddenNamedReferences { get { return this.hiddenNamedReferences; } }
 
 		/// <summary>The id the next table of the workbook takes, as a loaded file gives it.</summary>
-		internal uint NextTableId { get; set; }
+		internal uint NextTableId { get; set; } = 1;
 
 		/// <summary>Changes each time the default font of the workbook changes.</summary>
 		internal int DefaultFontVersion { get { return this.defaultFontVersion; } }

@@ -45,6 +45,9 @@ namespace Infragistics.Documents.Excel
 
 		public string Name { get { return _name; } }
 
+		/// <summary>The table's id, which the records of its filters name.</summary>
+		internal uint Id { get; set; }
+
 		public Worksheet Worksheet { get { return _worksheet; } }
 
 		public IList<WorksheetTableColumn> Columns { get { return _columns.AsReadOnly(); } }
@@ -194,7 +197,13 @@ namespace Infragistics.Documents.Excel
 
 		public int Index { get { return _index; } }
 
-		/// <summary>The column's name: the text of its header cell, or "Column" and its number.</summary>
+		/// <summary>The name a loaded file gives the column, for a table without a header row.</summary>
+		internal string NameInternal { get; set; }
+
+		/// <summary>
+		/// The column's name: the text of its header cell, else the name the file gave it, or
+		/// "Column" and its number.
+		/// </summary>
 		public string Name
 		{
 			get
@@ -207,7 +216,7 @@ namespace Infragistics.Documents.Excel
 					if (value != null)
 						return value.ToString();
 				}
-				return "Column" + (_index + 1).ToString(CultureInfo.InvariantCulture);
+				return this.NameInternal ?? "Column" + (_index + 1).ToString(CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -266,6 +275,8 @@ namespace Infragistics.Documents.Excel
 			}
 
 			WorksheetTable newTable = new WorksheetTable(this, _worksheet, this.GetNewTableName(), address, true, style);
+			if (_worksheet.Workbook != null)
+				newTable.Id = _worksheet.Workbook.NextTableId++;
 			if (tableHasHeaders == false)
 			{
 				WorksheetRow headerRow = _worksheet.Rows[address.FirstRowIndex];
@@ -299,6 +310,12 @@ namespace Infragistics.Documents.Excel
 				if (exists == false)
 					return name;
 			}
+		}
+
+		/// <summary>Adds a table read from a file.</summary>
+		internal void InternalAdd(WorksheetTable table)
+		{
+			_tables.Add(table);
 		}
 
 		internal void RemoveInternal(WorksheetTable table)

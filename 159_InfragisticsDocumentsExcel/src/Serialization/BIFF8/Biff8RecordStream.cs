@@ -47,6 +47,8 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         DV = 0x01BE,
         EXCEL9FILE = 0x01C0,
         FEATHEADR11 = 0x0871,
+        FEAT11 = 0x0872,
+        FEAT12 = 0x0878,
         BOF = 0x0809,
     }
 
@@ -314,6 +316,148 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             this.Write((ushort)this.RecordType);
             this.Write((ushort)0);
             this.Write(new byte[8]);
+        }
+
+        /// <summary>
+        /// Reads the header of a future record type that names a range (FrtRefHeaderU): its type,
+        /// flags and the range, which it gives as a region of the worksheet.
+        /// </summary>
+        internal WorksheetRegion ReadFrtHeaderU(Worksheet worksheet)
+        {
+            this.ReadUInt16();
+            this.ReadUInt16();
+            return this.ReadRef8U(worksheet);
+        }
+
+        /// <summary>Writes the header of a future record type that names the region: its type, the flag of a range, the range.</summary>
+        internal void WriteFrtHeaderU(WorksheetRegion region)
+        {
+            this.Write((ushort)this.RecordType);
+            this.Write((ushort)0x0001);
+            this.WriteRef8U(region);
+        }
+
+        /// <summary>Reads a range of 16-bit first and last row and first and last column as a region of the worksheet.</summary>
+        internal WorksheetRegion ReadRef8U(Worksheet worksheet)
+        {
+            ushort firstRow = this.ReadUInt16();
+            ushort lastRow = this.ReadUInt16();
+            ushort firstColumn = this.ReadUInt16();
+            ushort lastColumn = this.ReadUInt16();
+            return worksheet.GetCachedRegion(firstRow, firstColumn, lastRow, lastColumn);
+        }
+
+        internal void WriteRef8U(WorksheetRegion region)
+        {
+            WorksheetRegionAddress address = region.Address;
+            this.Write((ushort)address.FirstRowIndex);
+            this.Write((ushort)address.LastRowIndex);
+            this.Write((ushort)address.FirstColumnIndex);
+            this.Write((ushort)address.LastColumnIndex);
+        }
+
+        /// <summary>
+        /// Reads the table of a FEAT11 or FEAT12 record (TableFeatureType) over the region: its
+        /// id, header and total row counts, flags, name and the names of its columns. A table of
+        /// another source than a worksheet range, or with no name, is not read (null).
+        /// </summary>
+        internal WorksheetTable ReadTableFeatureType(Worksheet worksheet, WorksheetRegion region)
+        {
+            uint sourceType = this.ReadUInt32();
+            uint id = this.ReadUInt32();
+            bool hasHeaderRow = this.ReadUInt32() != 0;
+            this.ReadUInt32();          // crwTotals
+            this.ReadUInt32();          // idFieldNext
+            this.ReadUInt32();          // cbFSData
+            this.ReadUInt16();          // rupBuild
+            this.ReadUInt16();
+            uint flags = this.ReadUInt32();
+            this.ReadBytes(16 + 16);    // lPosStmCache, cbStmCache, cchStmCache, lem, rgbHashParam
+            string name = this.ReadXLUnicodeString();
+            ushort fieldCount = this.ReadUInt16();
+            if (sourceType != 0 || string.IsNullOrEmpty(name))
+                return null;
+
+            WorksheetTable table = new WorksheetTable(worksheet.Tables, worksheet, name, region.Address, hasHeaderRow, null);
+            table.Id = id;
+            if (worksheet.Workbook != null && worksheet.Workbook.NextTableId <= id)
+                worksheet.Workbook.NextTableId = id + 1;
+
+            // The provider's name (fLoadCSPName) and the entry id (fLoadEntryId) come before the columns.
+            if ((flags & 0x00004000) != 0)
+                this.ReadXLUnicodeString();
+            if ((flags & 0x00100000) != 0)
+                this.ReadXLUnicodeString();
+
+            // The columns' names, which a table without a header row keeps only here. The fields
+            // are read until one holds what this reader does not follow (XML maps, formulas, style names).
+            for (int i = 0; i < fieldCount && i < table.Columns.Count; i++)
+            {
+                this.ReadBytes(4 * 4);  // idField, lfdt, lfxidt, ilta
+                uint formatLength = this.ReadUInt32();
+                this.ReadUInt32();      // istnAgg
+                uint fieldFlags = this.ReadUInt32();
+                uint insertRowFormatLength = this.ReadUInt32();
+                this.ReadUInt32();      // istnInsertRow
+                table.Columns[i].NameInternal = this.ReadXLUnicodeString();
+                this.ReadXLUnicodeString();
+
+                this.ReadBytes((int)(formatLength + insertRowFormatLength));
+                if ((fieldFlags & 0x0001) != 0)
+                {
+                    uint autoFilterLength = this.ReadUInt32();
+                    this.ReadUInt16();
+                    this.ReadBytes((int)autoFilterLength);
+                }
+
+                // fLoadXmapi, fLoadFmla, fLoadTotalFmla, fSaveStyleName
+                if ((fieldFlags & 0x028C) != 0)
+                    break;
+
+                if ((fieldFlags & 0x0400) != 0)
+                    this.ReadXLUnicodeString();
+            }
+            return table;
+        }
+
+        /// <summary>
+        /// Writes the table of a FEAT11 or FEAT12 record (TableFeatureType): a table of a range,
+        /// its id, header and total row counts, flags, name and a field for each column, with its
+        /// name.
+        /// </summary>
+        internal void WriteTableFeatureType(WorksheetTable table, SortedList<int, TableColumnFilterData> filterData)
+        {
+            this.Write((uint)0);                                // lt: a worksheet range
+            this.Write(table.Id);                               // idList
+            this.Write((uint)(table.IsHeaderRowVisible ? 1 : 0)); // crwHeader
+            this.Write((uint)0);                                // crwTotals
+            this.Write((uint)(table.Columns.Count + 1));        // idFieldNext
+            this.Write((uint)0x40);                             // cbFSData
+            this.Write((ushort)0);                              // rupBuild
+            this.Write((ushort)0);
+
+            // fAutoFilter and fPersistAutoFilter where a header row shows the filter buttons.
+            uint flags = table.IsHeaderRowVisible ? 0x0006u : 0u;
+            this.Write(flags);
+            this.Write(new byte[16 + 16]);
+            this.WriteXLUnicodeString(table.Name);
+            this.Write((ushort)table.Columns.Count);
+
+            // The table model holds no column filters: the filter data of the columns is empty.
+            foreach (WorksheetTableColumn column in table.Columns)
+            {
+                this.Write((uint)(column.Index + 1));           // idField
+                this.Write((uint)0);                            // lfdt
+                this.Write((uint)0);                            // lfxidt
+                this.Write((uint)0);                            // ilta
+                this.Write((uint)0);                            // cbFmtAgg
+                this.Write(uint.MaxValue);                      // istnAgg
+                this.Write((uint)0);                            // no filter, formula or total
+                this.Write((uint)0);                            // cbFmtInsertRow
+                this.Write(uint.MaxValue);                      // istnInsertRow
+                this.WriteXLUnicodeString(column.Name);
+                this.WriteXLUnicodeString(column.Name);
+            }
         }
 
         /// <summary>Reads the version of an encryption header: its major and minor number.</summary>

@@ -333,8 +333,27 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((uint)0);
             });
             this.WriteDataValidations(worksheet);
+            this.WriteTables(worksheet);
             this.WriteRecord(BIFF8RecordType.EOF);
             this.contextStack.Pop();
+        }
+
+        /// <summary>The tables of the worksheet: the FEATHEADR11 record, then a FEAT11 record a table.</summary>
+        private void WriteTables(Worksheet worksheet)
+        {
+            if (worksheet.Tables.Count == 0)
+                return;
+
+            this.WriteRecord(BIFF8RecordType.FEATHEADR11);
+            SortedList<int, TableColumnFilterData> filterData = new SortedList<int, TableColumnFilterData>();
+            foreach (WorksheetTable table in worksheet.Tables)
+            {
+                this.contextStack.Push(table);
+                this.contextStack.Push(filterData);
+                this.WriteRecord(BIFF8RecordType.FEAT11);
+                this.contextStack.Pop();
+                this.contextStack.Pop();
+            }
         }
 
         /// <summary>
