@@ -49,6 +49,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         FEATHEADR11 = 0x0871,
         FEAT11 = 0x0872,
         FEAT12 = 0x0878,
+        DXF = 0x088D,
         BOF = 0x0809,
     }
 
@@ -63,7 +64,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
     /// The data of one record: written into a buffer and then framed with its type and length, or
     /// read from the record's data (its CONTINUE records appended, with the places they begin).
     /// </summary>
-    internal sealed class Biff8RecordStream
+    internal sealed partial class Biff8RecordStream
     {
         internal const int MaxRecordDataLength = 8224;
 

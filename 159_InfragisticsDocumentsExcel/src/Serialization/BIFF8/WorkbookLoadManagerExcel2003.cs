@@ -31,6 +31,8 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly Dictionary<WorksheetCellAddress, Formula> sharedFormulasInCurrentWorksheet = new Dictionary<WorksheetCellAddress, Formula>();
         private readonly Dictionary<WorksheetCellAddress, ExcelCalcValue> pendingSharedFormulaRoots = new Dictionary<WorksheetCellAddress, ExcelCalcValue>();
         private Biff8RecordStream currentRecordStream;
+        private readonly List<DXFRecordInfo> deferredDXFRecords = new List<DXFRecordInfo>();
+        private readonly List<WorksheetCellFormatData> dxfs = new List<WorksheetCellFormatData>();
 
         // The password hash of the PASSWORD record and the locks of PROTECT and WINDOWPROTECT.
         private ushort passwordHash;
@@ -70,6 +72,12 @@ namespace Infragistics.Documents.Excel.Serialization
         /// records are plain.
         /// </summary>
         internal WorkbookReadEncryptionTransform ReadRecordTransform { get; set; }
+
+        /// <summary>The DXF records of the globals, applied once the globals are read.</summary>
+        internal List<DXFRecordInfo> DeferredDXFRecords { get { return this.deferredDXFRecords; } }
+
+        /// <summary>The differential formats of the DXF records, in file order.</summary>
+        internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
 
         /// <summary>The open password of the load options as UTF-16LE bytes, or the default one.</summary>
         internal byte[] GetOpenPasswordUnicode()
@@ -156,6 +164,8 @@ namespace Infragistics.Documents.Excel.Serialization
 
             this.contextStack.Push(this.Workbook);
             this.ReadGlobals();
+            foreach (DXFRecordInfo info in this.deferredDXFRecords)
+                DXFRecord.LoadHelper(this, info);
 
             // All sheets exist before any formula is read, so that references between them resolve.
             List<Worksheet> worksheets = new List<Worksheet>();
