@@ -34,6 +34,12 @@ namespace Infragistics.Documents.Excel
 
 		#region Properties
 
+		/// <summary>True where the file asked for the formula to be calculated when it is loaded.</summary>
+		internal bool IsDirtyOnLoad { get; set; }
+
+		/// <summary>True where the formula is calculated on every calculation (a macro formula).</summary>
+		internal bool RecalculateAlways { get; set; }
+
 		/// <summary>The region the array formula is applied to; null until it is applied.</summary>
 		public WorksheetRegion CellRange { get { return _cellRange; } }
 

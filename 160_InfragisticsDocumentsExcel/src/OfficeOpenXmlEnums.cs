@@ -16,9 +16,21 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel
 	/// <summary>The dynamic filter types of SpreadsheetML (ST_DynamicFilterType).</summary>
 	public enum ST_DynamicFilterType
 	{
-		_null, aboveAverage, belowAverage, Tomorrow, ToDay, Yesterday, nextWeek, thisWeek, lastWeek, nextMonth, thisMonth,
+		// The values are the filter's code in xls files (cFmlaCriteria of AUTOFILTER12).
+		_null = 0x00, aboveAverage = 0x01, belowAverage = 0x02, Tomorrow = 0x08, ToDay, Yesterday, nextWeek, thisWeek, lastWeek, nextMonth, thisMonth,
 		lastMonth, nextQuarter, thisQuarter, lastQuarter, nextYear, thisYear, lastYear, yearToDate,
 		Q1, Q2, Q3, Q4, M1, M2, M3, M4, M5, M6, M7, M8, M9, M10, M11, M12,
+	}
+
+	/// <summary>The comparison of a filter condition; the values are the operator's code in xls files.</summary>
+	internal enum ST_FilterOperator
+	{
+		lessThan = 1,
+		equal = 2,
+		lessThanOrEqual = 3,
+		greaterThan = 4,
+		notEqual = 5,
+		greaterThanOrEqual = 6,
 	}
 
 	/// <summary>The icon sets of SpreadsheetML (ST_IconSetType and the x14 additions).</summary>

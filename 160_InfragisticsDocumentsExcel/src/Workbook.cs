@@ -668,6 +668,9 @@ namespace Infragistics.Documents.Excel
 			return this.openPasswordInfo.GetPasswordUnicode();
 		}
 
+		/// <summary>True once the workbook has been saved with the marker of its ActiveX controls.</summary>
+		internal bool Has2003ActiveXMarker { get; set; }
+
 		/// <summary>True where the file the workbook was loaded from was encrypted with an open password.</summary>
 		internal bool WasOpenPasswordUsedOnLoad { get; set; }
 

@@ -268,6 +268,16 @@ namespace Infragistics.Documents.Excel
 				formula.CalculatedValue = value;
 		}
 
+		/// <summary>
+		/// Keeps the calculated value of the cell's formula as a file saved it, unless the file
+		/// marked it dirty: the formula is then calculated anew.
+		/// </summary>
+		internal void SetCachedCalculatedValue(short columnIndex, ExcelCalcValue value, bool isDirty)
+		{
+			if (isDirty == false)
+				this.SetCachedCalculatedValue(columnIndex, value);
+		}
+
 		/// <summary>The cell's formula; null for a cell with a value.</summary>
 		internal Formula GetCellFormula(short columnIndex)
 		{

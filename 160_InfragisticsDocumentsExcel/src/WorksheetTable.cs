@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using Infragistics.Documents.Core;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel
 {
@@ -59,6 +60,9 @@ namespace Infragistics.Documents.Excel
 		internal WorksheetRegionAddress WholeTableAddress { get { return _wholeTableAddress; } }
 
 		public WorksheetRegion WholeTableRegion { get { return _worksheet.GetCachedRegion(_wholeTableAddress); } }
+
+		/// <summary>The region the table's filters work on: the whole table, its header row included.</summary>
+		internal WorksheetRegion FilterRegion { get { return this.WholeTableRegion; } }
 
 		/// <summary>The header row; null where the table shows none.</summary>
 		public WorksheetRegion HeaderRowRegion
@@ -181,11 +185,56 @@ namespace Infragistics.Documents.Excel
 	}
 
 	/// <summary>A column of a table.</summary>
-	public class WorksheetTableColumn
+	public class WorksheetTableColumn : IFilterable
 	{
 		private readonly WorksheetTable _table;
 		private readonly int _index;
 		private int _suspendCount;
+		private Filter _filter;
+
+		/// <summary>The filter of the column's data; null where it has none.</summary>
+		public Filter Filter
+		{
+			get { return _filter; }
+			internal set
+			{
+				_filter = value;
+				if (value != null)
+					value.SetOwner(this);
+				this.OnFilterModified();
+			}
+		}
+
+		Worksheet IWorksheetProvider.Worksheet { get { return _table.Worksheet; } }
+
+		short IFilterable.ColumnIndex { get { return (short)(_table.WholeTableAddress.FirstColumnIndex + _index); } }
+
+		/// <summary>The rows of the table's data, below its header row.</summary>
+		public void GetDataAreaRowIndexes(out int dataAreaTopRowIndex, out int dataAreaBottomRowIndex)
+		{
+			WorksheetRegionAddress address = _table.WholeTableAddress;
+			dataAreaTopRowIndex = address.FirstRowIndex + (_table.IsHeaderRowVisible ? 1 : 0);
+			dataAreaBottomRowIndex = address.LastRowIndex;
+		}
+
+		/// <summary>Hides the data rows that a filter of the table's columns does not keep.</summary>
+		public void OnFilterModified()
+		{
+			Worksheet worksheet = _table.Worksheet;
+			if (worksheet == null || worksheet.Workbook == null || worksheet.Workbook.IsLoading)
+				return;
+
+			List<IFilterable> filters = new List<IFilterable>();
+			foreach (WorksheetTableColumn column in _table.Columns)
+			{
+				if (column.Filter != null)
+					filters.Add(column);
+			}
+
+			int top, bottom;
+			this.GetDataAreaRowIndexes(out top, out bottom);
+			worksheet.ReapplyFilters(top, bottom, filters);
+		}
 
 		internal WorksheetTableColumn(WorksheetTable table, int index)
 		{
@@ -310,6 +359,12 @@ namespace Infragistics.Documents.Excel
 				if (exists == false)
 					return name;
 			}
+		}
+
+		/// <summary>The table of the id; null where the worksheet has none.</summary>
+		internal WorksheetTable GetTableById(uint id)
+		{
+			return _tables.Find(table => table.Id == id);
 		}
 
 		/// <summary>Adds a table read from a file.</summary>

@@ -155,5 +155,20 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(11.0, sheet.GetCell("B2").Value);
             Assert.Equal("Row 299", sheet.GetCell("C300").Value);
         }
+
+        [Fact]
+        public void XlsKeepsArrayFormulas()
+        {
+            // Each cell of the array names its first cell; the ARRAY record holds the formula.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            ArrayFormula.Parse("=MEDIAN(A1:A3*2)", CellReferenceMode.A1).ApplyTo(sheet.GetRegion("D1:D2"));
+
+            Worksheet loaded = SaveAndLoad(workbook).Worksheets["Data"];
+
+            Assert.Equal("=MEDIAN(A1:A3*2)", loaded.GetCell("D2").Formula.ToString());
+            Assert.Equal(sheet.GetCell("D2").Formula.GetType(), loaded.GetCell("D2").Formula.GetType());
+            Assert.Equal(11.0, loaded.GetCell("B2").Value);
+        }
     }
 }

@@ -277,7 +277,7 @@ namespace Infragistics.Documents.Excel.Filtering
 	#region AverageFilter
 
 	/// <summary>Keeps the numbers above, or below, the average of the column.</summary>
-	public class AverageFilter : Filter
+	public class AverageFilter : DynamicValuesFilter
 	{
 		private AverageFilterType _type;
 		private double _average;
@@ -291,6 +291,11 @@ namespace Infragistics.Documents.Excel.Filtering
 			Utilities.VerifyEnumValue(type);
 			_type = type;
 			_average = average;
+		}
+
+		internal override ST_DynamicFilterType Type2003
+		{
+			get { return _type == AverageFilterType.AboveAverage ? ST_DynamicFilterType.aboveAverage : ST_DynamicFilterType.belowAverage; }
 		}
 
 		/// <summary>Gets or sets whether the values above or below the average are kept.</summary>
@@ -613,7 +618,7 @@ namespace Infragistics.Documents.Excel.Filtering
 	#region DatePeriodFilter
 
 	/// <summary>Keeps the dates in a month, or a quarter, of any year.</summary>
-	public class DatePeriodFilter : Filter
+	public class DatePeriodFilter : DynamicValuesFilter
 	{
 		private DatePeriodFilterType _type;
 		private int _value;
@@ -631,6 +636,11 @@ namespace Infragistics.Documents.Excel.Filtering
 		public DatePeriodFilterType Type
 		{
 			get { return _type; }
+		}
+
+		internal override ST_DynamicFilterType Type2003
+		{
+			get { return (_type == DatePeriodFilterType.Quarter ? ST_DynamicFilterType.Q1 : ST_DynamicFilterType.M1) + (_value - 1); }
 		}
 
 		/// <summary>Gets the month (1 to 12) or quarter (1 to 4).</summary>
@@ -692,7 +702,7 @@ namespace Infragistics.Documents.Excel.Filtering
 	/// Keeps the dates from a start up to, but not including, an end. The range is worked out
 	/// from the clock when the filter is first applied.
 	/// </summary>
-	public abstract class DateRangeFilter : Filter
+	public abstract class DateRangeFilter : DynamicValuesFilter
 	{
 		private DateTime _start;
 		private DateTime _end;
@@ -737,6 +747,8 @@ namespace Infragistics.Documents.Excel.Filtering
 
 		/// <summary>The kind of dynamic filter the file stores the filter as.</summary>
 		internal abstract ST_DynamicFilterType Type2007 { get; }
+
+		internal override ST_DynamicFilterType Type2003 { get { return this.Type2007; } }
 
 		/// <summary>Works out the range from the current date.</summary>
 		internal abstract void ReinitializeRangeHelper(out DateTime start, out DateTime end);
@@ -785,8 +797,17 @@ namespace Infragistics.Documents.Excel.Filtering
 	#region FillFilter
 
 	/// <summary>Keeps the cells filled with a fill.</summary>
-	public class FillFilter : Filter
+	public class FillFilter : Filter, IColorFilter
 	{
+		bool IColorFilter.IsCellColorFilter { get { return true; } }
+
+		/// <summary>The filter of the fill of the format a file gives; null where the format has no fill.</summary>
+		internal static FillFilter CreateFillFilter(IFilterable owner, WorksheetCellFormatData cellColor)
+		{
+			CellFill fill = cellColor != null ? cellColor.GetValue(CellFormatValue.Fill) as CellFill : null;
+			return fill != null ? new FillFilter(owner, fill) : null;
+		}
+
 		private CellFill _fill;
 
 		internal FillFilter(IFilterable owner, CellFill fill)
@@ -1161,8 +1182,17 @@ namespace Infragistics.Documents.Excel.Filtering
 	#region FontColorFilter
 
 	/// <summary>Keeps the cells whose font has a color; a null color keeps the automatic one.</summary>
-	public class FontColorFilter : Filter
+	public class FontColorFilter : Filter, IColorFilter
 	{
+		bool IColorFilter.IsCellColorFilter { get { return false; } }
+
+		/// <summary>The filter of the font color of the format a file gives; the automatic color where it has none.</summary>
+		internal static FontColorFilter CreateFontColorFilter(IFilterable owner, WorksheetCellFormatData fontColor)
+		{
+			WorkbookColorInfo color = fontColor != null ? fontColor.GetValue(CellFormatValue.FontColorInfo) as WorkbookColorInfo : null;
+			return new FontColorFilter(owner, color);
+		}
+
 		private WorkbookColorInfo _fontColorInfo;
 
 		internal FontColorFilter(IFilterable owner, WorkbookColorInfo fontColorInfo)

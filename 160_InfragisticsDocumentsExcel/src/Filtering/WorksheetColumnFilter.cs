@@ -27,6 +27,16 @@ namespace Infragistics.Documents.Excel.Filtering
 			this.InitializeRelativeIndex( relativeColumnIndex );
 		}
 
+		internal WorksheetColumnFilter( Worksheet worksheet )
+			: this( worksheet.FilterSettings )
+		{
+		}
+
+		internal WorksheetColumnFilter( Worksheet worksheet, int relativeColumnIndex )
+			: this( worksheet.FilterSettings, relativeColumnIndex )
+		{
+		}
+
 		internal void InitializeFilter( Filter filter )
 		{
 			_filter = filter;

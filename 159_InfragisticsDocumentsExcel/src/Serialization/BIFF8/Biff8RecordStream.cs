@@ -5,6 +5,7 @@ using System.Text;
 using Infragistics.Documents.Excel.FormulaUtilities;
 using Infragistics.Documents.Core.MsoCrypto;
 using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel.Serialization.BIFF8
 {
@@ -20,6 +21,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         WINDOWPROTECT = 0x0019,
         FILEPASS = 0x002F,
         DATEMODE = 0x0022,
+        Record1904 = 0x0022,
         FONT = 0x0031,
         CONTINUE = 0x003C,
         WINDOW1 = 0x003D,
@@ -32,6 +34,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         SST = 0x00FC,
         LABELSST = 0x00FD,
         AUTOFILTERINFO = 0x009D,
+        AUTOFILTER = 0x009E,
         EXTSST = 0x00FF,
         DIMENSIONS = 0x0200,
         NUMBER = 0x0203,
@@ -40,6 +43,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         STRING = 0x0207,
         WINDOW2 = 0x023E,
         RK = 0x027E,
+        ARRAY = 0x0221,
         STYLE = 0x0293,
         DSF = 0x0161,
         SUPBOOK = 0x01AE,
@@ -50,6 +54,10 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         FEAT11 = 0x0872,
         FEAT12 = 0x0878,
         DXF = 0x088D,
+        AUTOFILTER12 = 0x087E,
+        // No record of the file format has this type: the marker stands for ActiveX controls of
+        // a workbook being saved, and is not read from files.
+        ACTIVEXMARKER = 0xFFFE,
         BOF = 0x0809,
     }
 
@@ -180,6 +188,12 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             int length = data.Length;
             Array.Resize(ref data, length + missing);
             Array.Copy(bytes, 0, data, length, missing);
+        }
+
+        internal byte ReadByteFromBuffer(ref byte[] data, ref int offset)
+        {
+            this.FillBuffer(ref data, offset, 1);
+            return data[offset++];
         }
 
         internal ushort ReadUInt16FromBuffer(ref byte[] data, ref int offset)
@@ -404,11 +418,15 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 this.ReadXLUnicodeString();
 
                 this.ReadBytes((int)(formatLength + insertRowFormatLength));
+                // The column's filter, as the data of an AUTOFILTER record.
                 if ((fieldFlags & 0x0001) != 0)
                 {
                     uint autoFilterLength = this.ReadUInt32();
                     this.ReadUInt16();
-                    this.ReadBytes((int)autoFilterLength);
+                    Biff8RecordStream autoFilter = new Biff8RecordStream(BIFF8RecordType.AUTOFILTER, this.ReadBytes((int)autoFilterLength), null);
+                    Filter filter = autoFilter.ReadAutoFilter(worksheet, table.Columns[i]);
+                    if (filter != null)
+                        table.Columns[i].Filter = filter;
                 }
 
                 // fLoadXmapi, fLoadFmla, fLoadTotalFmla, fSaveStyleName
@@ -424,7 +442,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         /// <summary>
         /// Writes the table of a FEAT11 or FEAT12 record (TableFeatureType): a table of a range,
         /// its id, header and total row counts, flags, name and a field for each column, with its
-        /// name.
+        /// name and filter.
         /// </summary>
         internal void WriteTableFeatureType(WorksheetTable table, SortedList<int, TableColumnFilterData> filterData)
         {
@@ -444,20 +462,33 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             this.WriteXLUnicodeString(table.Name);
             this.Write((ushort)table.Columns.Count);
 
-            // The table model holds no column filters: the filter data of the columns is empty.
             foreach (WorksheetTableColumn column in table.Columns)
             {
+                TableColumnFilterData columnFilterData;
+                filterData.TryGetValue(column.Index, out columnFilterData);
+
                 this.Write((uint)(column.Index + 1));           // idField
                 this.Write((uint)0);                            // lfdt
                 this.Write((uint)0);                            // lfxidt
                 this.Write((uint)0);                            // ilta
                 this.Write((uint)0);                            // cbFmtAgg
                 this.Write(uint.MaxValue);                      // istnAgg
-                this.Write((uint)0);                            // no filter, formula or total
+                this.Write((uint)(columnFilterData != null ? 0x0001 : 0)); // fAutoFilter; no formula or total
                 this.Write((uint)0);                            // cbFmtInsertRow
                 this.Write(uint.MaxValue);                      // istnInsertRow
                 this.WriteXLUnicodeString(column.Name);
                 this.WriteXLUnicodeString(column.Name);
+
+                // The column's filter, as the data of an AUTOFILTER record.
+                if (columnFilterData != null)
+                {
+                    Biff8RecordStream autoFilter = new Biff8RecordStream(BIFF8RecordType.AUTOFILTER);
+                    autoFilter.WriteAutoFilter(columnFilterData);
+                    byte[] autoFilterData = autoFilter.buffer.ToArray();
+                    this.Write((uint)autoFilterData.Length);
+                    this.Write((ushort)0);
+                    this.Write(autoFilterData);
+                }
             }
         }
 
@@ -522,7 +553,24 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         /// </summary>
         internal void WriteTo(BinaryWriter output, InPlaceEncryptionTransform transform = null)
         {
-            WriteRecord(output, this.RecordType, this.buffer.ToArray(), transform);
+            byte[] data = this.buffer.ToArray();
+            if (this.cappedBlockOffsets == null)
+            {
+                WriteRecord(output, this.RecordType, data, transform);
+                return;
+            }
+
+            // The blocks after the first go in CONTINUEFRT12 records.
+            List<int> starts = new List<int>(this.cappedBlockOffsets);
+            starts.Insert(0, 0);
+            starts.Add(data.Length);
+            for (int i = 0; i + 1 < starts.Count; i++)
+            {
+                byte[] block = new byte[starts[i + 1] - starts[i]];
+                Array.Copy(data, starts[i], block, 0, block.Length);
+                if (i == 0 || block.Length != 0)
+                    WriteRecord(output, i == 0 ? this.RecordType : ContinueFrt12, block, transform);
+            }
         }
 
         /// <summary>Writes a record of the data, split into CONTINUE records past the BIFF8 record size.</summary>
@@ -584,14 +632,16 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             List<int> continueOffsets = new List<int>();
             while (input.BaseStream.Position + 4 <= input.BaseStream.Length)
             {
-                if ((BIFF8RecordType)input.ReadUInt16() != BIFF8RecordType.CONTINUE)
+                // The data goes on in CONTINUE records, and that of a future record in CONTINUEFRT12 records.
+                BIFF8RecordType nextType = (BIFF8RecordType)input.ReadUInt16();
+                if (nextType != BIFF8RecordType.CONTINUE && (nextType != ContinueFrt12 || type == ContinueFrt12))
                 {
                     input.BaseStream.Position -= 2;
                     break;
                 }
                 length = input.ReadUInt16();
                 continueOffsets.Add((int)data.Length);
-                data.Write(ReadExactly(input, length, BIFF8RecordType.CONTINUE, transform), 0, length);
+                data.Write(ReadExactly(input, length, nextType, transform), 0, length);
             }
             Biff8RecordStream record = new Biff8RecordStream(type, data.ToArray(), continueOffsets);
             record.startOfRecord = startOfRecord;

@@ -149,7 +149,14 @@ namespace Infragistics.Documents.Excel.Serialization
                 return false;
 
             this.currentRecordStream = recordStream;
-            WorkItemScheduler.Synchronous().Execute(record.LoadAsync(this));
+            try
+            {
+                WorkItemScheduler.Synchronous().Execute(record.LoadAsync(this));
+            }
+            catch (NotSupportedException) when (record.Type != BIFF8RecordType.FILEPASS)
+            {
+                // A formula of the record uses what this library can't read: the record is left out.
+            }
             this.currentRecordStream = null;
             return true;
         }
@@ -276,6 +283,19 @@ namespace Infragistics.Documents.Excel.Serialization
             return Biff8FormulaTokens.Decode(expression, this.GetReferencedSheetName, type);
         }
 
+        /// <summary>
+        /// Reads the formula of an ARRAY record from the offset of the data on: its byte count and
+        /// its tokens, reading from the current record what the data does not hold yet.
+        /// </summary>
+        internal ArrayFormula LoadArrayFormula(ref byte[] data, ref int offset)
+        {
+            ushort length = this.currentRecordStream.ReadUInt16FromBuffer(ref data, ref offset);
+            Formula formula = this.LoadFormula(FormulaType.ArrayFormula, length, ref data, ref offset);
+            if (formula == null)
+                throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
+            return new ArrayFormula(formula);
+        }
+
         // References to this workbook name its sheets by their index in the file.
         private string GetReferencedSheetName(ushort referenceIndex)
         {
@@ -380,6 +400,11 @@ namespace Infragistics.Documents.Excel.Serialization
                         }
                         catch (NotSupportedException)
                         {
+                            // The cells of an array formula after its first name it (ptgExp):
+                            // the ARRAY record after the first cell gave them their formula.
+                            if (row.GetCellValueRaw(column) is ArrayInteriorFormula)
+                                break;
+
                             row.SetCellValue(column, DecodeFormulaResult(result));
                             if (result[6] == 0xFF && result[7] == 0xFF && result[0] == 0)
                             {

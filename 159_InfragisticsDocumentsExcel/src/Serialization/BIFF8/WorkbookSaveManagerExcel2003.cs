@@ -8,6 +8,7 @@ using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
 using System.Linq;
 using Infragistics.Documents.Core.StructuredStorage;
 using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -57,6 +58,12 @@ namespace Infragistics.Documents.Excel.Serialization
         /// null while the records are written plain.
         /// </summary>
         internal InPlaceEncryptionTransform WriteRecordTransform { get; set; }
+
+        /// <summary>The cell being saved: its row, column and raw value.</summary>
+        internal CellContext CurrentCellContext { get; private set; }
+
+        /// <summary>The cell being saved, for the records that need its column.</summary>
+        internal CellContext CurrentCellDataContext { get { return this.CurrentCellContext; } }
 
         /// <summary>The record being saved.</summary>
         internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
@@ -338,6 +345,17 @@ namespace Infragistics.Documents.Excel.Serialization
             this.contextStack.Pop();
         }
 
+        /// <summary>The differential format of a color filter: the fill or the font color it keeps.</summary>
+        internal WorksheetCellFormatData CreateDxf(IColorFilter filter)
+        {
+            WorksheetCellFormatData format = this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat);
+            if (filter.IsCellColorFilter)
+                format.SetValue(CellFormatValue.Fill, ((FillFilter)filter).Fill);
+            else
+                format.SetValue(CellFormatValue.FontColorInfo, ((FontColorFilter)filter).FontColorInfo);
+            return format;
+        }
+
         /// <summary>The tables of the worksheet: the FEATHEADR11 record, then a FEAT11 record a table.</summary>
         private void WriteTables(Worksheet worksheet)
         {
@@ -345,9 +363,15 @@ namespace Infragistics.Documents.Excel.Serialization
                 return;
 
             this.WriteRecord(BIFF8RecordType.FEATHEADR11);
-            SortedList<int, TableColumnFilterData> filterData = new SortedList<int, TableColumnFilterData>();
             foreach (WorksheetTable table in worksheet.Tables)
             {
+                SortedList<int, TableColumnFilterData> filterData = new SortedList<int, TableColumnFilterData>();
+                foreach (WorksheetTableColumn column in table.Columns)
+                {
+                    if (column.Filter != null)
+                        filterData.Add(column.Index, new TableColumnFilterData(column.Filter, column, new RelativeIndex(column.Index)));
+                }
+
                 this.contextStack.Push(table);
                 this.contextStack.Push(filterData);
                 this.WriteRecord(BIFF8RecordType.FEAT11);
@@ -417,7 +441,13 @@ namespace Infragistics.Documents.Excel.Serialization
 
             if (formula != null)
             {
-                byte[] expression = Biff8FormulaTokens.Encode(formula, this.GetSheetReferenceIndex);
+                // A cell of an array formula names the array's first cell (ptgExp); the ARRAY
+                // record after that cell's FORMULA record holds the array's formula.
+                ArrayInteriorFormula interior = formula as ArrayInteriorFormula;
+                WorksheetRegion arrayRange = interior != null ? interior.ArrayFormula.CellRange : null;
+                byte[] expression = arrayRange != null
+                    ? new byte[] { 0x01, (byte)arrayRange.FirstRow, (byte)(arrayRange.FirstRow >> 8), (byte)arrayRange.FirstColumn, (byte)(arrayRange.FirstColumn >> 8) }
+                    : Biff8FormulaTokens.Encode(formula, this.GetSheetReferenceIndex);
                 this.WriteRecord(BIFF8RecordType.FORMULA, r =>
                 {
                     writeAddress(r);
@@ -427,6 +457,13 @@ namespace Infragistics.Documents.Excel.Serialization
                     r.Write((ushort)expression.Length);
                     r.Write(expression);
                 });
+
+                if (arrayRange != null && arrayRange.FirstRow == row.Index && arrayRange.FirstColumn == column)
+                {
+                    this.CurrentCellContext = new CellContext { Row = row, ColumnIndex = column, Value = formula };
+                    this.WriteRecord(BIFF8RecordType.ARRAY);
+                    this.CurrentCellContext = null;
+                }
 
                 // A text result follows in its own record.
                 if (value is string)
@@ -513,5 +550,13 @@ namespace Infragistics.Documents.Excel.Serialization
             write(record);
             record.WriteTo(this.output, this.WriteRecordTransform);
         }
+    }
+
+    /// <summary>The cell a record is saved for: its row, column and raw value.</summary>
+    internal sealed class CellContext
+    {
+        internal WorksheetRow Row;
+        internal short ColumnIndex;
+        internal object Value;
     }
 }

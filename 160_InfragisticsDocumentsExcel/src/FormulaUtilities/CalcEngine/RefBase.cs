@@ -208,6 +208,16 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.CalcEngine
 		{
 		}
 
+		/// <summary>
+		/// True where the cell's array formula came from a file that asked for it to be
+		/// calculated on load, so that the saved file asks again.
+		/// </summary>
+		internal bool ShouldBeRecalculatedOnNextLoad()
+		{
+			ArrayInteriorFormula interior = this.Row.GetCellValueRaw(this.ColumnIndex) as ArrayInteriorFormula;
+			return interior != null && interior.ArrayFormula.IsDirtyOnLoad;
+		}
+
 		protected override bool EqualsReferenceHelper(IExcelCalcReference resolvedReference)
 		{
 			CellCalcReferenceBase other = resolvedReference as CellCalcReferenceBase;
