@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using GrapeCity.Documents.Barcode;
 using GrapeCity.Documents.Imaging;
@@ -22,18 +23,25 @@ namespace GrapeCity.Documents.Tests
             return barcode;
         }
 
+        // One graphics a drawing: unlicensed, the library allows ten in a process.
         private static GcBitmap Draw(IxmeZo barcode)
         {
-            SizeF size;
-            using (var probe = new GcBitmap(1, 1, true))
-                size = probe.CreateGraphics().MeasureBarcode(barcode);
-            var bitmap = new GcBitmap((int)Math.Ceiling(size.Width) + 1, (int)Math.Ceiling(size.Height) + 1, true);
-            using (var g = bitmap.CreateGraphics(Color.White))
+            var bitmap = new GcBitmap(600, 600, true);
+            try
             {
-                g.Renderer.Aliased = true;
-                g.DrawBarcode(barcode, new RectangleF(PointF.Empty, size));
+                using (var g = bitmap.CreateGraphics(Color.White))
+                {
+                    g.Renderer.Aliased = true;
+                    var size = g.MeasureBarcode(barcode);
+                    g.DrawBarcode(barcode, new RectangleF(new PointF((600 - size.Width) / 2, (600 - size.Height) / 2), size));
+                }
+                return bitmap;
             }
-            return bitmap;
+            catch
+            {
+                bitmap.Dispose();
+                throw;
+            }
         }
 
         // Reads the drawn image back with ZXing's reader, on a white margin (the quiet zone).
@@ -62,6 +70,8 @@ namespace GrapeCity.Documents.Tests
         // refuses, so the image is drawn as its callers draw on their own graphics.
         [Theory]
         [InlineData(CodeType.QRCode, BarcodeFormat.QR_CODE, "https://example.org/doc?id=42")]
+        [InlineData(CodeType.QRCode, BarcodeFormat.QR_CODE, "ORDER 2026-0042/LOT:7")]
+        [InlineData(CodeType.QRCode, BarcodeFormat.QR_CODE, "4006381333931")]
         [InlineData(CodeType.Code_128auto, BarcodeFormat.CODE_128, "ORDER-2026-0042")]
         [InlineData(CodeType.DataMatrix, BarcodeFormat.DATA_MATRIX, "Lot 7 / 2026")]
         public void DrawAndReadBack(CodeType codeType, BarcodeFormat format, string text)
@@ -74,6 +84,17 @@ namespace GrapeCity.Documents.Tests
                 Assert.NotNull(result);
                 Assert.Equal(text, result.Text);
             }
+        }
+
+        // A long value takes a QR version with version information and blocks of two lengths.
+        [Fact]
+        public void LongQRCodeReadsBack()
+        {
+            string text = string.Join(" ", Enumerable.Range(1, 50).Select(i => "item" + i));
+            var barcode = NewBarcode(CodeType.QRCode, text);
+            barcode.ScaleFactor = 2;
+            using (var bitmap = Draw(barcode))
+                Assert.Equal(text, Decode(bitmap, BarcodeFormat.QR_CODE).Text);
         }
 
         // Error path: a value the symbology can't encode is refused with BadValue.

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Barcode
   /// <summary>
   /// The barcode engine behind <see cref="IxmeZo"/>: encodes a value in its symbology and draws the
   /// bars (or the modules of a 2D symbol) and the caption on a drawing device. The encoding is
-  /// ZXing.Net's: Code 39 (with the optional mod-43 check character), Code 93, Code 128 and
+  /// ZXing.Net's (QR codes: the part's own engine): Code 39 (with the optional mod-43 check character), Code 93, Code 128 and
   /// GS1-128, Interleaved 2 of 5 and ITF-14, Codabar, MSI, Plessey, EAN-8/13, UPC-A/E, QR code,
   /// Data Matrix and PDF417. Other symbologies are refused with <see cref="BarCodeException"/>.
   /// </summary>
@@ -223,11 +223,7 @@ namespace GrapeCity.Documents.Barcode
       switch (CodeType)
       {
         case BarStyle.cbsQRCode:
-          hints[EncodeHintType.ERROR_CORRECTION] = QRErrorLevelOf(QRErrorLevel);
-          hints[EncodeHintType.CHARACTER_SET] = (QRCodeEncoding ?? Encoding.UTF8).WebName;
-          if (QRVersion > 0)
-            hints[EncodeHintType.QR_VERSION] = QRVersion;
-          return new MultiFormatWriter().encode(data, BarcodeFormat.QR_CODE, 0, 0, hints);
+          return EncodeQRCode(data);
         case BarStyle.cbsDataMatrix:
           // The symbol size option picks square (the default, SquareAuto) or rectangular symbols.
           hints[EncodeHintType.DATA_MATRIX_SHAPE] = DataMatrixEcc200SymbolSize.ToString().StartsWith("Rectangular")
@@ -242,15 +238,29 @@ namespace GrapeCity.Documents.Barcode
       }
     }
 
-    private static ZXing.QrCode.Internal.ErrorCorrectionLevel QRErrorLevelOf(int level)
+    /// <summary>QR codes are encoded by the part's own engine, model 1 or model 2.</summary>
+    private BitMatrix EncodeQRCode(string data)
     {
-      switch ((QRCodeErrorLevel)level)
-      {
-        case QRCodeErrorLevel.Low: return ZXing.QrCode.Internal.ErrorCorrectionLevel.L;
-        case QRCodeErrorLevel.Quality: return ZXing.QrCode.Internal.ErrorCorrectionLevel.Q;
-        case QRCodeErrorLevel.High: return ZXing.QrCode.Internal.ErrorCorrectionLevel.H;
-        default: return ZXing.QrCode.Internal.ErrorCorrectionLevel.M;
-      }
+      DataMatrix.QRCodeEngineBase engine;
+      if (QRCodeModel == (int)Barcode.QRCodeModel.Model1)
+        engine = new DataMatrix.MicroQrEncoder();
+      else
+        engine = new DataMatrix.StandardQrEncoder();
+      engine.ErrorCorrectionLevel = (QRCodeErrorLevel)QRErrorLevel;
+      engine.ShortCodeSize = QRVersion;
+      engine.Mask = (QRCodeMask)QRCodeMask;
+      engine.ConnectionFlag = QRConnection;
+      engine.ConnectionNumber = QRConnectionNo;
+      engine.Encoding = QRCodeEncoding ?? Encoding.UTF8;
+      engine.Text = data;
+      engine.Build();
+      int size = engine.Matrix.GetLength(0);
+      var matrix = new BitMatrix(size, size);
+      for (int x = 0; x < size; x++)
+        for (int y = 0; y < size; y++)
+          if (engine.Matrix[x, y] == 1)
+            matrix[x, y] = true;
+      return matrix;
     }
 
     /// <summary>Adds the mod-43 check character when the check sum is on.</summary>
