@@ -97,13 +97,16 @@ namespace GrapeCity.Documents.Tests
                 Assert.Equal(text, Decode(bitmap, BarcodeFormat.QR_CODE).Text);
         }
 
-        // Error path: a value the symbology can't encode is refused with BadValue.
-        [Fact]
-        public void InvalidValueForSymbologyIsRefused()
+        // Error paths: a value the symbology can't encode is refused with BadValue, and one longer
+        // than the largest QR version holds with TooBigValue.
+        [Theory]
+        [InlineData(CodeType.EAN_13, "NOT DIGITS", 1, BarCodeException.EnumErrorCode.BadValue)]
+        [InlineData(CodeType.QRCode, "0123456789", 800, BarCodeException.EnumErrorCode.TooBigValue)]
+        public void InvalidValueForSymbologyIsRefused(CodeType codeType, string text, int repeat, BarCodeException.EnumErrorCode expected)
         {
-            var barcode = NewBarcode(CodeType.EAN_13, "NOT DIGITS");
+            var barcode = NewBarcode(codeType, string.Concat(Enumerable.Repeat(text, repeat)));
             var ex = Assert.Throws<BarCodeException>(() => Draw(barcode));
-            Assert.Equal(BarCodeException.EnumErrorCode.BadValue, ex.ErrorCode);
+            Assert.Equal(expected, ex.ErrorCode);
         }
     }
 }
