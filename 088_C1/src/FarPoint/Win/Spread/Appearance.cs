@@ -139,6 +139,15 @@ namespace FarPoint.Win.Spread.CellType
     /// <summary>The base of the text-like cell types: the value is shown as its formatted text and edited as text.</summary>
     public class EditBaseCellType : BaseCellType, IEnhancedRenderer
     {
+        public EditBaseCellType()
+        {
+        }
+
+        protected EditBaseCellType(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
+
         public virtual Size GetPreferredSize(Graphics g, Size size, Appearance appearance, object value, float zoomFactor, ExtraRendererSettings extraRendererSettings)
         {
             string text = Format(value);

@@ -38,10 +38,13 @@ namespace FarPoint.Win.Spread.CellType
             return true;
         }
 
+        private string _excelExportFormat;
+
         /// <summary>The number format an Excel export gives the cell; empty is General.</summary>
         public virtual string ExcelExportFormat
         {
-            get { return string.Empty; }
+            get { return _excelExportFormat ?? string.Empty; }
+            set { _excelExportFormat = value; }
         }
 
         /// <summary>Whether a long text may spill into the empty cells beside it.</summary>

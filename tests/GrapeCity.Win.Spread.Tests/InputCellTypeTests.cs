@@ -1,0 +1,53 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using GrapeCity.Win.Spread.InputMan.CellType;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // The cell types format and parse through the editors' text engines (the number segments, the date editor with its
+    // fields); their editing and paint-helper controls lay out through gdi32, which Mono does not serve.
+    public class InputCellTypeTests
+    {
+        [Fact]
+        public void NumberCellTypeFormatsParsesAndRejectsBadInput()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            var cellType = new GcNumberCellType();
+            cellType.Fields.SetFields("#,##0.00", "", "", "-", "");
+            cellType.MinValue = -1000m;
+            cellType.MaxValue = 100000m;
+
+            Assert.Equal("1,234.50", cellType.Format(1234.5));
+            Assert.Equal(-56.25m, cellType.Parse("-56.25"));
+
+            // letters, and values outside MinValue..MaxValue, are refused
+            Assert.Null(cellType.Parse("12a"));
+            Assert.Null(cellType.Parse("-2,000.00"));
+            Assert.False(cellType.IsValid(200000));
+            Assert.Equal(string.Empty, cellType.Format(200000));
+            Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MinValue = 200000m);
+        }
+
+        [Fact]
+        public void DateTimeCellTypeShowsAndReadsJapaneseEra()
+        {
+            var cellType = new GcDateTimeCellType();
+            cellType.Fields.Clear();
+            foreach (var field in DateFieldInfosBuilder.BuildFields("ggg ee年MM月dd日"))
+                cellType.Fields.Add(field);
+
+            Assert.Equal("令和 01年05月01日", cellType.Format(new DateTime(2019, 5, 1)));
+            Assert.Equal("平成 31年04月30日", cellType.Format(new DateTime(2019, 4, 30)));
+            // the time of day, which no field holds, comes from the editor's default
+            Assert.Equal(new DateTime(2019, 4, 30), ((DateTime)cellType.Parse("平成 31年04月30日")).Date);
+
+            // dates outside MinDate..MaxDate are refused
+            cellType.MinDate = new DateTime(2019, 5, 1);
+            Assert.False(cellType.IsValid(new DateTime(2019, 4, 30)));
+            Assert.Null(cellType.Parse("平成 31年04月30日"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MaxDate = new DateTime(2000, 1, 1));
+        }
+    }
+}
