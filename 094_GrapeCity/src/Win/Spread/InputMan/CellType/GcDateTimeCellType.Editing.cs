@@ -117,10 +117,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             GcDateTimeEditingControl editor = editBox as GcDateTimeEditingControl;
             if (editor == null)
                 return;
-            if (_focusPosition == EditorBaseFocusCursorPosition.Inherit)
-                editor.FocusPosition = selectAll ? EditorBaseFocusCursorPosition.SelectAll : EditorBaseFocusCursorPosition.MouseLocation;
-            else
-                editor.FocusPosition = _focusPosition;
+            editor.FocusPosition = _focusPosition;
             base.StartEditing(e, selectAll, autoClipboard);
         }
     }

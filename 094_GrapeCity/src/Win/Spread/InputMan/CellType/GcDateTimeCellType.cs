@@ -23,7 +23,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         private DateTime _minDate = DateTime.MinValue;
         private DateTime _maxDate = GcDateTime.DEFAULT_MAXDATE;
         private DateTime? _recommendedValue;
-        private EditorBaseFocusCursorPosition _focusPosition;
+        private FieldsEditorFocusCursorPosition _focusPosition;
 
         public GcDateTimeCellType()
         {
@@ -40,7 +40,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
             _minDate = info.GetDateTime("_minDate");
             _maxDate = info.GetDateTime("_maxDate");
             _recommendedValue = (DateTime?)info.GetValue("_recommendedValue", typeof(DateTime?));
-            _focusPosition = (EditorBaseFocusCursorPosition)info.GetValue("_focusPosition", typeof(EditorBaseFocusCursorPosition));
+            _focusPosition = (FieldsEditorFocusCursorPosition)info.GetValue("_focusPosition", typeof(FieldsEditorFocusCursorPosition));
         }
 
         /// <summary>The fields that show and take the date, e.g. built by <see cref="DateFieldInfosBuilder.BuildFields"/>.</summary>
@@ -87,7 +87,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         }
 
         [CellTypeSRDescription("InputManCellTypeBase.FocusPosition")]
-        public EditorBaseFocusCursorPosition FocusPosition
+        public FieldsEditorFocusCursorPosition FocusPosition
         {
             get { return _focusPosition; }
             set { _focusPosition = value; }
