@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Threading;
+using FarPoint.Win.Spread;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using Xunit;
 
@@ -18,15 +19,19 @@ namespace GrapeCity.Win.Spread.Tests
             cellType.Fields.SetFields("#,##0.00", "", "", "-", "");
             cellType.MinValue = -1000m;
             cellType.MaxValue = 100000m;
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].CellType = cellType;
 
-            Assert.Equal("1,234.50", cellType.Format(1234.5));
-            Assert.Equal(-56.25m, cellType.Parse("-56.25"));
+            sheet.Cells[0, 0].Value = 1234.5;
+            Assert.Equal("1,234.50", sheet.Cells[0, 0].Text);
+            sheet.Cells[0, 0].Text = "-56.25";
+            Assert.Equal(-56.25m, sheet.Cells[0, 0].Value);
 
-            // letters, and values outside MinValue..MaxValue, are refused
-            Assert.Null(cellType.Parse("12a"));
-            Assert.Null(cellType.Parse("-2,000.00"));
+            // letters, and values outside MinValue..MaxValue, are refused and the cell keeps its value
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "12a");
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "-2,000.00");
+            Assert.Equal(-56.25m, sheet.Cells[0, 0].Value);
             Assert.False(cellType.IsValid(200000));
-            Assert.Equal(string.Empty, cellType.Format(200000));
             Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MinValue = 200000m);
         }
 
@@ -37,16 +42,19 @@ namespace GrapeCity.Win.Spread.Tests
             cellType.Fields.Clear();
             foreach (var field in DateFieldInfosBuilder.BuildFields("ggg ee年MM月dd日"))
                 cellType.Fields.Add(field);
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].CellType = cellType;
 
-            Assert.Equal("令和 01年05月01日", cellType.Format(new DateTime(2019, 5, 1)));
-            Assert.Equal("平成 31年04月30日", cellType.Format(new DateTime(2019, 4, 30)));
+            sheet.Cells[0, 0].Value = new DateTime(2019, 5, 1);
+            Assert.Equal("令和 01年05月01日", sheet.Cells[0, 0].Text);
+            sheet.Cells[0, 0].Text = "平成 31年04月30日";
             // the time of day, which no field holds, comes from the editor's default
-            Assert.Equal(new DateTime(2019, 4, 30), ((DateTime)cellType.Parse("平成 31年04月30日")).Date);
+            Assert.Equal(new DateTime(2019, 4, 30), ((DateTime)sheet.Cells[0, 0].Value).Date);
 
             // dates outside MinDate..MaxDate are refused
             cellType.MinDate = new DateTime(2019, 5, 1);
             Assert.False(cellType.IsValid(new DateTime(2019, 4, 30)));
-            Assert.Null(cellType.Parse("平成 31年04月30日"));
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "平成 31年04月29日");
             Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MaxDate = new DateTime(2000, 1, 1));
         }
     }

@@ -168,7 +168,8 @@ namespace FarPoint.Win.Spread
         {
             BaseCellType type = GetCellType(row, column);
             object value = type.Parse(text);
-            if (!type.IsValid(value))
+            // the input cell types read text they refuse as no value
+            if ((value == null && !string.IsNullOrEmpty(text)) || !type.IsValid(value))
                 throw new FormatException($"'{text}' is not valid in cell {row},{column}.");
             SetValue(row, column, value);
         }
