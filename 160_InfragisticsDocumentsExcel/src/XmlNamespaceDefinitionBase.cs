@@ -22,5 +22,18 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 
 			return list;
 		}
+
+		/// <summary>
+		/// Parses an attribute's value as a schema enumeration, whose members are the enum's names;
+		/// the default where the value names none of them.
+		/// </summary>
+		internal static T ParseAttributeEnumValue<T>(string value, T defaultValue) where T : struct
+		{
+			T result;
+			if (value != null && Enum.TryParse<T>(value, false, out result) && Enum.IsDefined(typeof(T), result))
+				return result;
+
+			return defaultValue;
+		}
 	}
 }

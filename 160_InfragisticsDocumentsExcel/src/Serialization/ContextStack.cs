@@ -10,6 +10,8 @@ namespace Infragistics.Documents.Excel.Serialization
 	{
 		private readonly List<object> _items = new List<object>();
 
+		internal int Count { get { return _items.Count; } }
+
 		internal void Push(object item)
 		{
 			_items.Add(item);

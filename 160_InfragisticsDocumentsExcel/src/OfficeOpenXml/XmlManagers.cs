@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Infragistics.Documents.OfficeOpenXml.Core
+{
+	/// <summary>The conformance class of an Office Open XML document (ISO/IEC 29500).</summary>
+	internal enum ST_ConformanceClass
+	{
+		Strict,
+		Transitional,
+	}
+
+	/// <summary>
+	/// What a part's element or attribute is set as on the object that the enclosing element
+	/// read: the reader hands a child's object to its parent through
+	/// <see cref="ISupportSetProperty.SetProperty"/> under one of these ids.
+	/// </summary>
+	internal enum ElementPropertyIds
+	{
+		SRgbColor,
+		ScRgbColor,
+		ScrgbClr,
+		SchemeColor,
+		PresetColor,
+		SystemColor,
+		Tint,
+		Shade,
+		Comp,
+		Inv,
+		Gray,
+		ExtLst,
+	}
+
+	/// <summary>An object that takes the objects of its child elements as they are read.</summary>
+	internal interface ISupportSetProperty
+	{
+		void SetProperty(ElementPropertyIds propId, object value);
+	}
+
+	/// <summary>An object that writes itself as an element of a part.</summary>
+	internal interface ISaveToXLSX
+	{
+		void Save(PartManagers.XmlPartManagerBase partManager, global::Infragistics.Documents.Excel.Serialization.WorkbookSaveManagerExcel2007 saveManager, XmlWriteManager writer, string elementName);
+	}
+
+	/// <summary>
+	/// The name of an element or attribute as the document gives it: its namespace (empty for an
+	/// unqualified attribute) and local name.
+	/// </summary>
+	internal sealed class QualifiedNameInfo
+	{
+		internal QualifiedNameInfo(string namespaceUri, string localName)
+		{
+			this.NamespaceUri = namespaceUri ?? string.Empty;
+			this.LocalName = localName;
+		}
+
+		internal string NamespaceUri { get; private set; }
+
+		internal string LocalName { get; private set; }
+
+		/// <summary>
+		/// The name under the strict namespace: "namespace/localName", the local name alone where
+		/// there is no namespace. Transitional namespaces are mapped to their strict ones, so the
+		/// readers of both conformance classes compare with one set of names.
+		/// </summary>
+		internal string GetStrictQualifiedName(OfficeDocumentManager documentManager)
+		{
+			if (this.NamespaceUri.Length == 0)
+				return this.LocalName;
+
+			return OfficeDocumentManager.GetStrictNamespace(this.NamespaceUri) + "/" + this.LocalName;
+		}
+
+		public override string ToString()
+		{
+			return this.NamespaceUri.Length == 0 ? this.LocalName : this.NamespaceUri + "/" + this.LocalName;
+		}
+	}
+
+	/// <summary>An attribute of the element being read.</summary>
+	internal sealed class AttributeValue
+	{
+		internal AttributeValue(QualifiedNameInfo attributeName, string value)
+		{
+			this.AttributeName = attributeName;
+			this.Value = value;
+		}
+
+		internal QualifiedNameInfo AttributeName { get; private set; }
+
+		internal string Value { get; private set; }
+	}
+
+	/// <summary>
+	/// The document that the parts belong to: its conformance class, which decides the namespaces
+	/// that the parts are written in.
+	/// </summary>
+	internal class OfficeDocumentManager
+	{
+		// Strict namespace -> transitional namespace of the markup languages that have both.
+		private static readonly Dictionary<string, string> TransitionalNamespaces = new Dictionary<string, string>(StringComparer.Ordinal)
+		{
+			{ "http://purl.oclc.org/ooxml/drawingml/main", "http://schemas.openxmlformats.org/drawingml/2006/main" },
+			{ "http://purl.oclc.org/ooxml/drawingml/chart", "http://schemas.openxmlformats.org/drawingml/2006/chart" },
+			{ "http://purl.oclc.org/ooxml/drawingml/chartDrawing", "http://schemas.openxmlformats.org/drawingml/2006/chartDrawing" },
+			{ "http://purl.oclc.org/ooxml/drawingml/spreadsheetDrawing", "http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing" },
+			{ "http://purl.oclc.org/ooxml/spreadsheetml/main", "http://schemas.openxmlformats.org/spreadsheetml/2006/main" },
+			{ "http://purl.oclc.org/ooxml/officeDocument/relationships", "http://schemas.openxmlformats.org/officeDocument/2006/relationships" },
+		};
+
+		private static readonly Dictionary<string, string> StrictNamespaces = new Dictionary<string, string>(StringComparer.Ordinal);
+
+		static OfficeDocumentManager()
+		{
+			foreach (KeyValuePair<string, string> pair in TransitionalNamespaces)
+				StrictNamespaces[pair.Value] = pair.Key;
+		}
+
+		internal OfficeDocumentManager(ST_ConformanceClass conformance)
+		{
+			this.Conformance = conformance;
+		}
+
+		internal ST_ConformanceClass Conformance { get; private set; }
+
+		internal void UpdateConformance(ST_ConformanceClass conformance)
+		{
+			this.Conformance = conformance;
+		}
+
+		/// <summary>The strict namespace of a namespace of either class.</summary>
+		internal static string GetStrictNamespace(string namespaceUri)
+		{
+			string strict;
+			return StrictNamespaces.TryGetValue(namespaceUri, out strict) ? strict : namespaceUri;
+		}
+
+		/// <summary>The namespace that a strict namespace is written as in this document.</summary>
+		internal string GetNamespaceUri(string strictNamespaceUri)
+		{
+			string transitional;
+			if (this.Conformance == ST_ConformanceClass.Transitional && TransitionalNamespaces.TryGetValue(strictNamespaceUri, out transitional))
+				return transitional;
+
+			return strictNamespaceUri;
+		}
+	}
+
+	/// <summary>Reads a part's XML: the element the reader stands on, with its attributes.</summary>
+	internal sealed class XmlReadManager
+	{
+		private readonly XmlReader reader;
+		private readonly List<AttributeValue> attributes = new List<AttributeValue>();
+
+		internal XmlReadManager(XmlReader reader)
+		{
+			this.reader = reader;
+		}
+
+		internal XmlReader Reader { get { return this.reader; } }
+
+		/// <summary>The attributes of the current element, namespace declarations left out.</summary>
+		internal IEnumerable<AttributeValue> CurrentElementAttributes { get { return this.attributes; } }
+
+		internal QualifiedNameInfo CurrentElementName { get; private set; }
+
+		/// <summary>The namespace of the current element as the document wrote it.</summary>
+		internal string NamespaceUriRaw { get { return this.CurrentElementName == null ? null : this.CurrentElementName.NamespaceUri; } }
+
+		/// <summary>Moves to the next element start or end; false at the end of the part.</summary>
+		internal bool Read()
+		{
+			while (this.reader.Read())
+			{
+				if (this.reader.NodeType == XmlNodeType.Element)
+				{
+					this.CurrentElementName = new QualifiedNameInfo(this.reader.NamespaceURI, this.reader.LocalName);
+					this.attributes.Clear();
+					if (this.reader.MoveToFirstAttribute())
+					{
+						do
+						{
+							if (this.reader.NamespaceURI != "http://www.w3.org/2000/xmlns/")
+								this.attributes.Add(new AttributeValue(new QualifiedNameInfo(this.reader.NamespaceURI, this.reader.LocalName), this.reader.Value));
+						}
+						while (this.reader.MoveToNextAttribute());
+						this.reader.MoveToElement();
+					}
+					return true;
+				}
+
+				if (this.reader.NodeType == XmlNodeType.EndElement)
+					return true;
+			}
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// Writes a part's XML. Element names are given as "strict namespace/local name" and written
+	/// in the namespace of the document's conformance class.
+	/// </summary>
+	internal sealed class XmlWriteManager
+	{
+		private readonly XmlWriter writer;
+		private readonly OfficeDocumentManager documentManager;
+
+		internal XmlWriteManager(XmlWriter writer, OfficeDocumentManager documentManager)
+		{
+			this.writer = writer;
+			this.documentManager = documentManager;
+		}
+
+		internal void WriteStartElement(string qualifiedName, string prefix)
+		{
+			string namespaceUri;
+			string localName;
+			SplitName(qualifiedName, out namespaceUri, out localName);
+			this.writer.WriteStartElement(prefix, localName, this.documentManager.GetNamespaceUri(namespaceUri));
+		}
+
+		/// <summary>Writes an attribute of the open element: a local name, or "namespace/local name".</summary>
+		internal void WriteAttribute(string qualifiedName, string value)
+		{
+			string namespaceUri;
+			string localName;
+			SplitName(qualifiedName, out namespaceUri, out localName);
+			if (namespaceUri.Length == 0)
+				this.writer.WriteAttributeString(localName, value);
+			else
+				this.writer.WriteAttributeString(localName, this.documentManager.GetNamespaceUri(namespaceUri), value);
+		}
+
+		internal void WriteEndElement()
+		{
+			this.writer.WriteEndElement();
+		}
+
+		private static void SplitName(string qualifiedName, out string namespaceUri, out string localName)
+		{
+			int slash = qualifiedName.LastIndexOf('/');
+			namespaceUri = slash < 0 ? string.Empty : qualifiedName.Substring(0, slash);
+			localName = qualifiedName.Substring(slash + 1);
+		}
+	}
+}

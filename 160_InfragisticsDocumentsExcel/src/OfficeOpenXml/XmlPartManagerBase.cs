@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Xml;
+using Infragistics.Documents.Excel.Serialization;
+
+namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
+{
+	/// <summary>What reads or writes one part of a package: the document it belongs to and the part's stream.</summary>
+	internal abstract class PartManagerBase
+	{
+		internal OfficeDocumentManager DocumentManager { get; set; }
+
+		internal Stream PartStream { get; set; }
+	}
+
+	/// <summary>
+	/// Reads and writes a part that holds XML. Reading walks the part's elements and calls the
+	/// callbacks registered for each element's strict name: those of its start when the element
+	/// is read, those of its end when its children are. What a callback pushes on the
+	/// <see cref="ContextStack"/> for an element is taken off again at the element's end.
+	/// </summary>
+	internal abstract class XmlPartManagerBase : PartManagerBase
+	{
+		private readonly Dictionary<string, Action<XmlPartManagerBase>> elementLoadedCallbacks = new Dictionary<string, Action<XmlPartManagerBase>>(StringComparer.Ordinal);
+		private readonly Dictionary<string, Action<XmlPartManagerBase>> childrenLoadedCallbacks = new Dictionary<string, Action<XmlPartManagerBase>>(StringComparer.Ordinal);
+		private ContextStack contextStack = new ContextStack();
+
+		internal XmlReadManager XmlReadManager { get; private set; }
+
+		internal XmlWriteManager XmlWriteManager { get; private set; }
+
+		internal ContextStack ContextStack { get { return this.contextStack; } }
+
+		/// <summary>
+		/// Calls the callback when an element of that strict name ("namespace/local name") starts;
+		/// with replace false a callback already registered for the name stays and the new one runs
+		/// after it.
+		/// </summary>
+		internal void RegisterOnElementLoadedCallback(string elementName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			Register(this.elementLoadedCallbacks, elementName, callback, replace);
+		}
+
+		/// <summary>Calls the callback when an element of that strict name has been read with its children.</summary>
+		internal void RegisterOnChildrenLoadedCallback(string elementName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			Register(this.childrenLoadedCallbacks, elementName, callback, replace);
+		}
+
+		private static void Register(Dictionary<string, Action<XmlPartManagerBase>> callbacks, string elementName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			Action<XmlPartManagerBase> existing;
+			if (replace == false && callbacks.TryGetValue(elementName, out existing))
+				callback = existing + callback;
+
+			callbacks[elementName] = callback;
+		}
+
+		/// <summary>Reads the part's XML from its stream through the registered callbacks.</summary>
+		internal void ReadPart()
+		{
+			this.contextStack = new ContextStack();
+			using (XmlReader reader = XmlReader.Create(this.PartStream, new XmlReaderSettings { IgnoreWhitespace = true, DtdProcessing = DtdProcessing.Prohibit }))
+			{
+				this.XmlReadManager = new XmlReadManager(reader);
+				Stack<KeyValuePair<string, int>> openElements = new Stack<KeyValuePair<string, int>>();
+				while (this.XmlReadManager.Read())
+				{
+					if (reader.NodeType == XmlNodeType.Element)
+					{
+						string name = this.XmlReadManager.CurrentElementName.GetStrictQualifiedName(this.DocumentManager);
+						bool isEmpty = reader.IsEmptyElement;
+						openElements.Push(new KeyValuePair<string, int>(name, this.contextStack.Count));
+						Invoke(this.elementLoadedCallbacks, name);
+						if (isEmpty == false)
+							continue;
+					}
+
+					KeyValuePair<string, int> element = openElements.Pop();
+					Invoke(this.childrenLoadedCallbacks, element.Key);
+					while (this.contextStack.Count > element.Value)
+						this.contextStack.Pop();
+				}
+			}
+		}
+
+		private void Invoke(Dictionary<string, Action<XmlPartManagerBase>> callbacks, string elementName)
+		{
+			Action<XmlPartManagerBase> callback;
+			if (callbacks.TryGetValue(elementName, out callback))
+				callback(this);
+		}
+
+		/// <summary>Writes the part's XML to its stream: the write callback writes the root element.</summary>
+		internal void WritePart(Action<XmlPartManagerBase> write)
+		{
+			using (XmlWriter writer = XmlWriter.Create(this.PartStream, new XmlWriterSettings { Encoding = new UTF8Encoding(false), CloseOutput = false }))
+			{
+				this.XmlWriteManager = new XmlWriteManager(writer, this.DocumentManager);
+				writer.WriteStartDocument(true);
+				write(this);
+				writer.WriteEndDocument();
+			}
+			this.XmlWriteManager = null;
+		}
+	}
+}
