@@ -35,5 +35,11 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 
 			return defaultValue;
 		}
+
+		/// <summary>The attribute text of a schema enumeration's value: the enum member's name.</summary>
+		internal static string GetEnumAttributeString<T>(T value) where T : struct
+		{
+			return value.ToString();
+		}
 	}
 }
