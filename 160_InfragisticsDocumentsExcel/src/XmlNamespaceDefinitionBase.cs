@@ -24,22 +24,26 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 		}
 
 		/// <summary>
-		/// Parses an attribute's value as a schema enumeration, whose members are the enum's names;
-		/// the default where the value names none of them.
+		/// Parses an attribute's value as a schema enumeration, whose members are the enum's names
+		/// (the case of the letters aside); the default where the value names none of them.
 		/// </summary>
 		internal static T ParseAttributeEnumValue<T>(string value, T defaultValue) where T : struct
 		{
 			T result;
-			if (value != null && Enum.TryParse<T>(value, false, out result) && Enum.IsDefined(typeof(T), result))
+			if (value != null && Enum.TryParse<T>(value, true, out result) && Enum.IsDefined(typeof(T), result))
 				return result;
 
 			return defaultValue;
 		}
 
-		/// <summary>The attribute text of a schema enumeration's value: the enum member's name.</summary>
+		/// <summary>
+		/// The attribute text of a schema enumeration's value: the enum member's name, starting
+		/// lower case as the schema's values do ("L" is written "l").
+		/// </summary>
 		internal static string GetEnumAttributeString<T>(T value) where T : struct
 		{
-			return value.ToString();
+			string name = value.ToString();
+			return name.Length == 0 ? name : char.ToLowerInvariant(name[0]) + name.Substring(1);
 		}
 	}
 }

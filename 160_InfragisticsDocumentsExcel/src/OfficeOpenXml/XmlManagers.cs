@@ -18,7 +18,23 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 	/// </summary>
 	internal enum ElementPropertyIds
 	{
-		SRgbColor,
+		DrawingMLBodyPropertiesElement136 = 136,
+		DrawingMLDurationElement164 = 164,
+		DrawingMLTextCharacterPropertiesElement455 = 455,
+		DrawingMLTextCharacterPropertiesElement577 = 577,
+		OfficeArtExtensionListElement601 = 601,
+		DrawingMLShapePropertiesElement651 = 651,
+		DrawingMLTextSpacingElement926 = 926,
+		DrawingMLTextListStylesElement938 = 938,
+		DrawingMLTextParagraphElement1152 = 1152,
+		DrawingMLTextParagraphPropertiesElement1154 = 1154,
+		DrawingMLTextRunElement1297 = 1297,
+		DrawingMLTextSpacingElement1577 = 1577,
+		DrawingMLTextSpacingElement1578 = 1578,
+		DrawingMLTextTabStopListElement1658 = 1658,
+
+		// Ids without a number of their own come after the numbered ones.
+		SRgbColor = 2000,
 		ScRgbColor,
 		ScrgbClr,
 		SchemeColor,
@@ -30,6 +46,17 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		Inv,
 		Gray,
 		ExtLst,
+		CT_TextParagraphProperties_buClrTx,
+		CT_TextParagraphProperties_buClr,
+		CT_TextParagraphProperties_buSzTx,
+		CT_TextParagraphProperties_buSzPct,
+		CT_TextParagraphProperties_buSzPts,
+		CT_TextParagraphProperties_buFontTx,
+		CT_TextParagraphProperties_buFont,
+		CT_TextParagraphProperties_buNone,
+		CT_TextParagraphProperties_buAutoNum,
+		CT_TextParagraphProperties_buChar,
+		CT_TextParagraphProperties_buBlip,
 	}
 
 	/// <summary>An object that takes the objects of its child elements as they are read.</summary>

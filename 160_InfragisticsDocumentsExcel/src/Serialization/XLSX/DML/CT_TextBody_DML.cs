@@ -12,7 +12,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
     /// Text body of a shape: body properties, an optional list style and an ordered list of
     /// paragraphs.
     /// </summary>
-    internal class CT_TextBody_DML : Core.ISupportSetProperty
+    internal class CT_TextBody_DML : ISupportSetProperty
 	{
 		#region Member Variables
 
@@ -75,7 +75,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 
         public void Save(XmlPartManagerBase partManager,
 			WorkbookSaveManagerExcel2007 saveManager,
-			Core.XmlWriteManager writer, 
+			XmlWriteManager writer, 
 			String elementName)
 		{
 			// Children are written in a fixed order, bodyPr, then lstStyle, then the paragraphs,

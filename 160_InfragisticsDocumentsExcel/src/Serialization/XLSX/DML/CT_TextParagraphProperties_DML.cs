@@ -14,7 +14,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
     /// Read and written by Write; child elements arrive one at a time through SetProperty and are
     /// written back by Save.
     /// </summary>
-    internal class CT_TextParagraphProperties_DML : Core.CT_TextParagraphProperties, Core.ISupportSetProperty
+    internal class CT_TextParagraphProperties_DML : Core.CT_TextParagraphProperties, ISupportSetProperty
 	{
 		#region Member Variables
 
@@ -447,7 +447,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 
         public void Save(XmlPartManagerBase partManager,
 			WorkbookSaveManagerExcel2007 saveManager,
-			Core.XmlWriteManager writer,
+			XmlWriteManager writer,
 			String elementName)
 		{
 			// The attributes go out first because they must be written before any child element is

@@ -11,7 +11,7 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
     /// One paragraph of shape text: optional paragraph properties, its runs in document order, and
     /// the properties of the end-of-paragraph mark.
     /// </summary>
-    internal class CT_TextParagraph_DML : Core.ISupportSetProperty
+    internal class CT_TextParagraph_DML : ISupportSetProperty
 	{
 		#region Member Variables
 
@@ -115,6 +115,29 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 		}
 
 		#endregion ToString
+
+		#region Save
+
+		/// <summary>Writes the paragraph: its properties, its runs in order, then the end paragraph run properties.</summary>
+		public void Save(Infragistics.Documents.OfficeOpenXml.Core.PartManagers.XmlPartManagerBase partManager,
+			WorkbookSaveManagerExcel2007 saveManager,
+			XmlWriteManager writer,
+			String elementName)
+		{
+			writer.WriteStartElement(elementName, "a");
+			if (this.PPr != null)
+				this.PPr.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/pPr");
+			if (this._runs != null)
+			{
+				foreach (EG_TextRun run in this._runs)
+					run.Save(partManager, saveManager, writer, null);
+			}
+			if (this.EndParaRPr != null)
+				this.EndParaRPr.Save(partManager, saveManager, writer, "http://purl.oclc.org/ooxml/drawingml/main/endParaRPr");
+			writer.WriteEndElement();
+		}
+
+		#endregion Save
 	} 
 
 	#endregion CT_TextParagraph_DML class
