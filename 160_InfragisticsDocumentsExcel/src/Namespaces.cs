@@ -46,3 +46,4 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8.FormulaObjects { }
 namespace Infragistics.Documents.Excel.Serialization.OpenXml.Workbook { }
 namespace Infragistics.Documents.OpenXml.Packaging { }
 namespace Infragistics.Documents.Core.Dml { }
+namespace Infragistics.Documents.OfficeOpenXml.Core.DrawingML { }

@@ -121,6 +121,12 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 
 			return ((int)Math.Round(this.percent * 1000)).ToString(CultureInfo.InvariantCulture);
 		}
+
+		/// <summary>The transitional form.</summary>
+		public override string ToString()
+		{
+			return this.ToString(ST_ConformanceClass.Transitional);
+		}
 	}
 
 	/// <summary>An RGB colour written as six hexadecimal digits (ST_HexColorRGB).</summary>
