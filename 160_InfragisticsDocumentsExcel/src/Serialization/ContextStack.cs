@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Infragistics.Documents.Excel.Serialization
@@ -28,14 +29,30 @@ namespace Infragistics.Documents.Excel.Serialization
 			return item;
 		}
 
-		/// <summary>The innermost object of the type; null where the stack holds none.</summary>
-		internal T Get<T>() where T : class
+		/// <summary>
+		/// The innermost object of the type (a nullable type finds its value type's values); null
+		/// where the stack holds none.
+		/// </summary>
+		internal T Get<T>()
 		{
 			for (int i = _items.Count - 1; i >= 0; i--)
 			{
-				T item = _items[i] as T;
-				if (item != null)
-					return item;
+				if (_items[i] is T)
+					return (T)_items[i];
+			}
+			return default(T);
+		}
+
+		/// <summary>The innermost object of any of the types; null where the stack holds none.</summary>
+		internal object Get(Type[] types)
+		{
+			for (int i = _items.Count - 1; i >= 0; i--)
+			{
+				foreach (Type type in types)
+				{
+					if (type.IsInstanceOfType(_items[i]))
+						return _items[i];
+				}
 			}
 			return null;
 		}

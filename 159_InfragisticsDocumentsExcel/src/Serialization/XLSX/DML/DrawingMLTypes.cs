@@ -650,5 +650,14 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX
 		{
 			return partManager.DocumentManager.Conformance;
 		}
+
+		/// <summary>
+		/// The innermost object of the context stack of one of the types that an element can be a
+		/// child of, as the object that takes the element's object; null where none is open.
+		/// </summary>
+		internal static ISupportSetProperty GetISupportSetPropertyImpl(XmlPartManagerBase partManager, Type[] parentTypes, bool assert)
+		{
+			return partManager.ContextStack.Get(parentTypes) as ISupportSetProperty;
+		}
 	}
 }
