@@ -106,10 +106,11 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		}
 	}
 
-	/// <summary>An attribute of the element being read.</summary>
-	internal sealed class AttributeValue
+	/// <summary>An attribute of the element being read; the default value has neither name nor value.</summary>
+	internal struct AttributeValue
 	{
 		internal AttributeValue(QualifiedNameInfo attributeName, string value)
+			: this()
 		{
 			this.AttributeName = attributeName;
 			this.Value = value;
