@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.Filtering;
 using Xunit;
 
 namespace Infragistics.Documents.Excel.Tests
@@ -169,6 +170,26 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal("=MEDIAN(A1:A3*2)", loaded.GetCell("D2").Formula.ToString());
             Assert.Equal(sheet.GetCell("D2").Formula.GetType(), loaded.GetCell("D2").Formula.GetType());
             Assert.Equal(11.0, loaded.GetCell("B2").Value);
+        }
+
+        [Fact]
+        public void XlsKeepsWorksheetFilters()
+        {
+            // A condition goes in an AUTOFILTER record, an average filter in an AUTOFILTER12
+            // record; the area is the sheet's _FilterDatabase name.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            sheet.FilterSettings.SetRegion("A1:B3");
+            sheet.FilterSettings.ApplyCustomFilter(0, new CustomFilterCondition(ExcelComparisonOperator.GreaterThan, 4.0));
+            sheet.FilterSettings.ApplyAverageFilter(1, AverageFilterType.BelowAverage);
+
+            WorksheetFilterSettings loaded = SaveAndLoad(workbook).Worksheets["Data"].FilterSettings;
+
+            Assert.Equal("$A$1:$B$3", loaded.Region.ToString());
+            CustomFilterCondition condition = Assert.IsType<CustomFilter>(loaded.GetFilter(0)).Condition1;
+            Assert.Equal(ExcelComparisonOperator.GreaterThan, condition.ComparisonOperator);
+            Assert.Equal(4.0, condition.Value);
+            Assert.Equal(AverageFilterType.BelowAverage, Assert.IsType<AverageFilter>(loaded.GetFilter(1)).Type);
         }
     }
 }

@@ -18,6 +18,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
         PROTECT = 0x0012,
         PASSWORD = 0x0013,
         EXTERNSHEET = 0x0017,
+        NAME = 0x0018,
         WINDOWPROTECT = 0x0019,
         FILEPASS = 0x002F,
         DATEMODE = 0x0022,

@@ -31,6 +31,8 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly Dictionary<WorksheetCellAddress, Formula> sharedFormulasInCurrentWorksheet = new Dictionary<WorksheetCellAddress, Formula>();
         private readonly Dictionary<WorksheetCellAddress, ExcelCalcValue> pendingSharedFormulaRoots = new Dictionary<WorksheetCellAddress, ExcelCalcValue>();
         private Biff8RecordStream currentRecordStream;
+        // The filter areas of the sheets (their _FilterDatabase names), by the sheet's index in the file.
+        private readonly Dictionary<int, WorksheetRegionAddress> filterRegions = new Dictionary<int, WorksheetRegionAddress>();
         private readonly List<DXFRecordInfo> deferredDXFRecords = new List<DXFRecordInfo>();
         private readonly List<WorksheetCellFormatData> dxfs = new List<WorksheetCellFormatData>();
 
@@ -237,11 +239,44 @@ namespace Infragistics.Documents.Excel.Serialization
                             this.sharedStrings.Add(record.ReadUnicodeString());
                         break;
 
+                    case BIFF8RecordType.NAME:
+                        this.ReadFilterDatabaseName(record);
+                        break;
+
                     case BIFF8RecordType.SUPBOOK:
                         this.workbookReferences.Add(ReadSupBook(record, this.Workbook));
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Keeps the filter area of a sheet that a NAME record gives: the hidden built-in name
+        /// _FilterDatabase of the sheet, whose formula is the area (ptgArea3d). Other names are
+        /// not read.
+        /// </summary>
+        private void ReadFilterDatabaseName(Biff8RecordStream record)
+        {
+            ushort flags = record.ReadUInt16();
+            record.ReadByte();
+            byte nameLength = record.ReadByte();
+            ushort formulaLength = record.ReadUInt16();
+            record.ReadUInt16();
+            ushort sheet = record.ReadUInt16();
+            record.ReadUInt32();
+            if ((flags & 0x0020) == 0 || nameLength != 1 || sheet == 0 || formulaLength < 11)
+                return;
+
+            string name = record.ReadXLUnicodeStringNoCch(nameLength);
+            if (name[0] != (char)BuiltInName.FilterDatabase || record.ReadByte() != 0x3B)
+                return;
+
+            record.ReadUInt16();
+            ushort firstRow = record.ReadUInt16();
+            ushort lastRow = record.ReadUInt16();
+            ushort firstColumn = record.ReadUInt16();
+            ushort lastColumn = record.ReadUInt16();
+            this.filterRegions[sheet - 1] = new WorksheetRegionAddress(firstRow, lastRow, (short)(firstColumn & 0x3FFF), (short)(lastColumn & 0x3FFF));
         }
 
         /// <summary>
@@ -317,6 +352,11 @@ namespace Infragistics.Documents.Excel.Serialization
             this.contextStack.Push(worksheet.Rows);
             this.contextStack.Push(worksheet.DisplayOptions);
             this.contextStack.Push(worksheet);
+
+            // The sheet's filter area comes before its AUTOFILTER records name its columns.
+            WorksheetRegionAddress filterRegion;
+            if (this.filterRegions.TryGetValue(this.sheetNamesInFile.IndexOf(worksheet.Name), out filterRegion))
+                worksheet.FilterSettings.SetRegionInternal(worksheet.GetCachedRegion(filterRegion));
 
             WorksheetRow pendingStringRow = null;
             short pendingStringColumn = 0;

@@ -201,6 +201,7 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((ushort)0x0401);
             });
             this.WriteRecord(BIFF8RecordType.EXTERNSHEET);
+            this.WriteFilterDatabaseNames();
             this.WriteSharedStringTable();
             this.WriteRecord(BIFF8RecordType.EXTSST);
             this.WriteRecord(BIFF8RecordType.EOF);
@@ -321,6 +322,7 @@ namespace Infragistics.Documents.Excel.Serialization
             this.WriteBof(0x0010);
             this.WriteRecord(BIFF8RecordType.DELTA);
             this.WriteRecord(BIFF8RecordType.DEFCOLWIDTH);
+            this.WriteAutoFilters(worksheet);
             this.WriteRecord(BIFF8RecordType.DIMENSIONS);
 
             foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
@@ -343,6 +345,70 @@ namespace Infragistics.Documents.Excel.Serialization
             this.WriteTables(worksheet);
             this.WriteRecord(BIFF8RecordType.EOF);
             this.contextStack.Pop();
+        }
+
+        /// <summary>
+        /// The filter area of each worksheet with one: the hidden built-in name _FilterDatabase
+        /// (NAME) of the worksheet, whose formula is the area (ptgArea3d).
+        /// </summary>
+        private void WriteFilterDatabaseNames()
+        {
+            for (int i = 0; i < this.worksheets.Count; i++)
+            {
+                WorksheetRegion region = this.worksheets[i].FilterSettings.Region;
+                if (region == null)
+                    continue;
+
+                int sheet = i;
+                ushort referenceIndex = (ushort)this.worksheetReferences.FindIndex(reference => reference.FirstWorksheetIndex == sheet);
+                this.WriteRecord(BIFF8RecordType.NAME, r =>
+                {
+                    r.Write((ushort)0x0021);            // hidden, built in
+                    r.Write((byte)0);
+                    r.Write((byte)1);
+                    r.Write((ushort)11);
+                    r.Write((ushort)0);
+                    r.Write((ushort)(sheet + 1));
+                    r.Write((uint)0);
+                    r.Write((byte)0);
+                    r.Write((byte)BuiltInName.FilterDatabase);
+                    r.Write((byte)0x3B);
+                    r.Write(referenceIndex);
+                    r.Write((ushort)region.FirstRow);
+                    r.Write((ushort)region.LastRow);
+                    r.Write((ushort)region.FirstColumn);
+                    r.Write((ushort)region.LastColumn);
+                });
+            }
+        }
+
+        /// <summary>
+        /// The filters of the worksheet's filter area: AUTOFILTERINFO, then an AUTOFILTER record
+        /// for each filter that it can hold (conditions, top or bottom values, at most two text
+        /// values) and an AUTOFILTER12 record for each other.
+        /// </summary>
+        private void WriteAutoFilters(Worksheet worksheet)
+        {
+            WorksheetRegion region = worksheet.FilterSettings.Region;
+            if (region == null)
+                return;
+
+            this.WriteRecord(BIFF8RecordType.AUTOFILTERINFO);
+            for (int i = 0; i < region.Width; i++)
+            {
+                Filter filter = worksheet.FilterSettings.GetFilter(i);
+                if (filter == null)
+                    continue;
+
+                TableColumnFilterData filterData = new TableColumnFilterData(filter, null, new RelativeIndex(i));
+                FixedValuesFilter fixedFilter = filter as FixedValuesFilter;
+                bool isLegacy = filter is CustomFilter || filter is TopOrBottomFilter
+                    || (fixedFilter != null && fixedFilter.IncludeBlanks == false && fixedFilter.DateGroups.Count == 0 && fixedFilter.DisplayValues.Count <= 2);
+
+                this.contextStack.Push(filterData);
+                this.WriteRecord(isLegacy ? BIFF8RecordType.AUTOFILTER : BIFF8RecordType.AUTOFILTER12);
+                this.contextStack.Pop();
+            }
         }
 
         /// <summary>The differential format of a color filter: the fill or the font color it keeps.</summary>
