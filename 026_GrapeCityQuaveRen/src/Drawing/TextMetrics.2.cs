@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
+using GrapeCity.QuaveRen.Rendering.Tools;
 using System;
 using System.Globalization;
 using GrapeCity.QuaveRen.Extensibility.Layout;

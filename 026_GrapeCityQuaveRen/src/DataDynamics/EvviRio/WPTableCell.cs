@@ -11,6 +11,7 @@ using System.IO;
 
 namespace DataDynamics.EvviRio
 {
+	using GraphicsRenderContext = GrapeCity.QuaveRen.Document.Section.GraphicsRenderContext;
 	/// <summary>
 	/// A single rich-text table cell. It stores its text as preformatted lines and draws them
 	/// either to a Graphics surface (bounds in inches, scaled by DPI) or to a report Page.

@@ -16,15 +16,15 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// Border widths are given per side next to a default width.
         /// </summary>
-        Definition.Components.Length DefaultBorderWidth { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length DefaultBorderWidth { get; }
 
-        Definition.Components.Length LeftBorderWidth { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length LeftBorderWidth { get; }
 
-        Definition.Components.Length TopBorderWidth { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TopBorderWidth { get; }
 
-        Definition.Components.Length RightBorderWidth { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length RightBorderWidth { get; }
 
-        Definition.Components.Length BottomBorderWidth { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length BottomBorderWidth { get; }
 
         /// <summary>
         /// DefaultBorderStyle.
@@ -108,13 +108,13 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// Padding is given per side as lengths, while most other style values are strings.
         /// </summary>
-        Definition.Components.Length PaddingLeft { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length PaddingLeft { get; }
 
-        Definition.Components.Length PaddingTop { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length PaddingTop { get; }
 
-        Definition.Components.Length PaddingRight { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length PaddingRight { get; }
 
-        Definition.Components.Length PaddingBottom { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length PaddingBottom { get; }
         /// <summary>
         /// Writing mode as a string, in line with the other text settings here.
         /// </summary>
@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// FontSize.
         /// </summary>
-        string FontSize { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length FontSize { get; }
 
         /// <summary>
         /// FontStyle.
@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// LineHeight.
         /// </summary>
-        Definition.Components.Length LineHeight { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length LineHeight { get; }
 
         /// <summary>
         /// Language.
@@ -217,16 +217,16 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// LineSpacing.
 		/// </summary>
-        Definition.Components.Length LineSpacing { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length LineSpacing { get; }
             /// <summary>
             /// CharacterSpacing.
             /// </summary>
-        Definition.Components.Length CharacterSpacing { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length CharacterSpacing { get; }
 
         /// <summary>
         /// ShadowOffset.
         /// </summary>
-        Definition.Components.Length ShadowOffset { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length ShadowOffset { get; }
         
         /// <summary>
         /// ShrinkToFit.
@@ -264,7 +264,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// TextIndent.
         /// </summary>
-        Definition.Components.Length TextIndent { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TextIndent { get; }
 		#endregion
         #endregion
     }
@@ -278,7 +278,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// Font descriptor that is resolved from this style's font settings.
         /// </summary>
-        IFontInfo FontDescriptor { get; }
+        GrapeCity.QuaveRen.Drawing.FontInfo FontInfo { get; }
 
         #endregion
 
@@ -289,8 +289,20 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// </summary>
         /// <param name="boundHeight"></param>
         /// <returns></returns>
-        StringFormat GetStringFormat(float boundHeight);
+        GrapeCity.QuaveRen.Drawing.StringFormatEx GetStringFormat(float boundHeight);
         #endregion
         #endregion
+    }
+
+    /// <summary>
+    /// A style that tells which characters of vertical text stand upright ("None", "Digits" or
+    /// "DigitsAndLatinLetters").
+    /// </summary>
+    public interface IUprightTextStyle
+    {
+        /// <summary>
+        /// The upright mode of vertical text.
+        /// </summary>
+        string UprightInVerticalText { get; }
     }
 }

@@ -63,6 +63,17 @@ namespace GrapeCity.QuaveRen.Drawing
 	}
 
 	/// <summary>
+	/// Which characters of vertical text stand upright (StringFormatEx.UprightInVerticalText, from a style's
+	/// UprightInVerticalText value: None, Digits or DigitsAndLatinLetters).
+	/// </summary>
+	public enum UprightTextMode
+	{
+		None,
+		Digits,
+		DigitsAndLatinLetters
+	}
+
+	/// <summary>
 	/// Specifies the alignment of characters on an imaginary line drawn between the left edge and right edge of a StringFormatEx.
 	/// </summary>
 	public enum StringLineAlignmentEx

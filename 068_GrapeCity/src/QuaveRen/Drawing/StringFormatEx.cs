@@ -35,6 +35,22 @@ namespace GrapeCity.QuaveRen.Drawing
 
         public StringTrimmingEx Trimming { get; set; }
 
+        public UprightTextMode UprightInVerticalText { get; set; }
+
+        /// <summary>
+        /// The direction, line limit, clipping and trailing-space flags that the bool properties read and write.
+        /// </summary>
+        public GrapeCity.QuaveRen.Drawing.StringFormatFlagsEx FormatFlags
+        {
+            get { return (GrapeCity.QuaveRen.Drawing.StringFormatFlagsEx)_formatFlags; }
+            set { _formatFlags = (StringFormatFlagsEx)value; }
+        }
+
+        /// <summary>
+        /// Whether text is justified (a legacy flag beside TextJustify).
+        /// </summary>
+        public bool IsJustified { get; set; }
+
         public bool IsVertical
         {
             get
@@ -137,6 +153,8 @@ namespace GrapeCity.QuaveRen.Drawing
                 TextJustify = TextJustify,
                 Trimming = Trimming,
                 WrapMode = WrapMode,
+                UprightInVerticalText = UprightInVerticalText,
+                IsJustified = IsJustified,
             };
         }
 
@@ -205,6 +223,7 @@ namespace GrapeCity.QuaveRen.Drawing
                 && this.CharacterSpacing == other.CharacterSpacing
                 && this._formatFlags == other._formatFlags
                 && this.ShrinkToFit == other.ShrinkToFit
+                && this.IsJustified == other.IsJustified
                 && Equals(TabStops, other.TabStops)
                 && this.TextJustify == other.TextJustify
                 && this.Trimming == other.Trimming

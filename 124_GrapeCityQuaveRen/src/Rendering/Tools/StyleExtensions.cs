@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Diagnostics;
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
 
 namespace GrapeCity.QuaveRen.Rendering.Tools
 {
@@ -44,7 +45,7 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
             // it before parsing.
             var defaultStyle = GetDefaultBorderStyle(evaluator);
             var borderStyle = GetBorderStyle(evaluator, border, defaultStyle);
-            var drawingStyle = ParseUtils.ParseBorderStyle(borderStyle);
+            var drawingStyle = GrapeCity.QuaveRen.Core.Rendering.Charts.StyleParsers.ParseBorderStyle(borderStyle);
             return drawingStyle == BorderDrawingStyle.None ? 0 : GetBorderWidth(evaluator, border).ToTwips();
         }
 

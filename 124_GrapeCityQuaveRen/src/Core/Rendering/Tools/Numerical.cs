@@ -11,6 +11,16 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Tools
 	/// </summary>
 	internal static class Numerical
 	{
+		/// <summary>
+		/// Only the built-in integral and floating types and decimal count; char, bool, enums and
+		/// numeric strings are no numbers.
+		/// </summary>
+		internal static bool IsNumber(this object value)
+		{
+			return value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint
+				|| value is long || value is ulong || value is float || value is double || value is decimal;
+		}
+
 		#region Find Local Extremums
 
 		/// <summary>

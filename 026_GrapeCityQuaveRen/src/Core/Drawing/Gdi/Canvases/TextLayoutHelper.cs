@@ -130,13 +130,13 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
 			// Only Near, Center and Far are mapped; any other value throws.
 			throw new ArgumentException("Unknown alignment:" + align.ToString());
 		}
-		private static GrapeCity.QuaveRen.Drawing.VerticalTextAlignment ConvertVertAlignment(StringAlignmentEx alignment)
+		private static GrapeCity.QuaveRen.Drawing.VerticalTextAlignment ConvertVertAlignment(StringLineAlignmentEx alignment)
 		{
 			switch (alignment)
 			{
-				case StringAlignmentEx.Near: return GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top;
-				case StringAlignmentEx.Center: return GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Middle;
-				case StringAlignmentEx.Far: return GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Bottom;
+				case StringLineAlignmentEx.Near: return GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Top;
+				case StringLineAlignmentEx.Center: return GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Middle;
+				case StringLineAlignmentEx.Far: return GrapeCity.QuaveRen.Drawing.VerticalTextAlignment.Bottom;
 			}
 			throw new ArgumentException("Unknown alignment value:" + alignment.ToString());
 		}
