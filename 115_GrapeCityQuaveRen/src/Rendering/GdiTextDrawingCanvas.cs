@@ -145,7 +145,7 @@ namespace GrapeCity.QuaveRen.Rendering
 			}
 		}
 
-		private Image RenderWindowsBitmap(string value, FontInfo font, Color foreColor, RectangleF rect, StringFormatEx format, float scaleX, float scaleY, int bitmapWidth, int bitmapHeight, float gScale)
+		private System.Drawing.Image RenderWindowsBitmap(string value, FontInfo font, Color foreColor, RectangleF rect, StringFormatEx format, float scaleX, float scaleY, int bitmapWidth, int bitmapHeight, float gScale)
 		{
 			// The bitmap is returned to the caller on success, which then owns and disposes it. On
 			// failure it is disposed here before the exception is rethrown.
@@ -197,7 +197,7 @@ namespace GrapeCity.QuaveRen.Rendering
 			return textImage;
 		}
 
-		private Image RenderLinuxBitmap(string value, FontInfo font, Color foreColor, RectangleF rect, StringFormatEx format, float scaleX, float scaleY, int bitmapWidth, int bitmapHeight, float gScale)
+		private System.Drawing.Image RenderLinuxBitmap(string value, FontInfo font, Color foreColor, RectangleF rect, StringFormatEx format, float scaleX, float scaleY, int bitmapWidth, int bitmapHeight, float gScale)
 		{
 			using (var gcBitmap = new GcBitmap(bitmapWidth, bitmapHeight, false,
 				_graphics.DpiX * scaleX, _graphics.DpiY * scaleY, false))
@@ -222,7 +222,7 @@ namespace GrapeCity.QuaveRen.Rendering
 				var stream = new MemoryStream();
 				gcBitmap.SaveAsPng(stream);
 				stream.Position = 0;
-				return Image.FromStream(stream);
+				return System.Drawing.Image.FromStream(stream);
 			}
 		}
 	}

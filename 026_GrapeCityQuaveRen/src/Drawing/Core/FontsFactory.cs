@@ -110,6 +110,14 @@ namespace GrapeCity.QuaveRen.Drawing.Core
       return fonts;
     }
 
+    /// <summary>
+    /// With font caching on, keeps one table set per font found, so a font's tables are made once.
+    /// </summary>
+    private void AddFontToTable(GrapeCity.Documents.Text.Font font)
+    {
+      this._fontTableCache.GetOrAdd(font, f => new GrapeCity.Documents.Text.FontTables(f));
+    }
+
     private static void UpdateEudcLinks(GrapeCity.Documents.Text.FontCollection fonts)
     {
       GrapeCity.Documents.Text.Windows.FontLinkHelper.UpdateEudcLinks(fonts);

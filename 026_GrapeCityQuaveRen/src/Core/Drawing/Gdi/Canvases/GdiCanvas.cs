@@ -289,7 +289,7 @@ namespace GrapeCity.QuaveRen.Core.Drawing.Gdi.Canvases
             // GDI+ DrawString handles plain text only. Text that prefers GDI rendering, or has
             // tabs, line or character spacing, or justification, goes to the rich-text path below,
             // but only on Windows; elsewhere GDI+ is always used.
-            if (!GraphicsExtensions.PreferGdiRendering(text) && !hasTabs && format.LineSpacing == 0f && format.CharacterSpacing == 0f && !format.IsJustified
+            if (!GrapeCity.QuaveRen.Drawing.Gdi.GraphicsExtensions.PreferGdiRendering(text) && !hasTabs && format.LineSpacing == 0f && format.CharacterSpacing == 0f && !format.IsJustified
                 || !GraphicsCanvasFactory.IsWindows)
             {
                 // Bounds are rescaled only when both factors differ from 1. The left and top are
