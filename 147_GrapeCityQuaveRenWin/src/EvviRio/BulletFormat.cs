@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DataDynamics.EvviRio;
 
 namespace GrapeCity.QuaveRen.Win.EvviRio
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
+using DataDynamics.EvviRio;
 
 namespace GrapeCity.QuaveRen.Win.EvviRio
 {

@@ -1,4 +1,6 @@
 using System.Drawing;
+using DataDynamics.EvviRio;
+using DataDynamics.EvviRio.Decoder;
 
 namespace GrapeCity.QuaveRen.Win.EvviRio
 {

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Core.Document.JaldaFen.Table;
 using System.Drawing;
+using GrapeCity.QuaveRen.Document.Section;
 
 namespace GrapeCity.QuaveRen.Win.Internal
 {

@@ -1,3 +1,4 @@
+using DataDynamics.EvviRio.Decoder;
 namespace GrapeCity.QuaveRen.Win.Internal
 {
 	using GrapeCity.QuaveRen.Win.EvviRio;

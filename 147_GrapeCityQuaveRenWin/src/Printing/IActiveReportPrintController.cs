@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.Printing;
+using GrapeCity.QuaveRen.Extensibility.Printing;
 
 namespace GrapeCity.QuaveRen.Win.Printing
 {
