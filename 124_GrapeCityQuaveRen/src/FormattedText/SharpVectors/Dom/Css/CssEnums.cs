@@ -1,0 +1,67 @@
+namespace GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css
+{
+	/// <summary>
+	/// Unit of a primitive CSS value (codes of the DOM Level 2 Style CSSPrimitiveValue), the members the
+	/// formatted-text layout reads.
+	/// </summary>
+	public enum CssPrimitiveType
+	{
+		Number = 1,
+		Percentage = 2,
+		Ems = 3,
+		Px = 5,
+		Pt = 9,
+		String = 19,
+		Ident = 21,
+		RgbColor = 25
+	}
+
+	/// <summary>
+	/// Kind of a CSS value (DOM Level 2 Style CSSValue codes).
+	/// </summary>
+	public enum CssValueType
+	{
+		Inherit = 0,
+		PrimitiveValue = 1,
+		Custom = 3
+	}
+
+	/// <summary>
+	/// Origin of a style sheet; the built-in defaults of the layout are the user agent's.
+	/// </summary>
+	public enum CssStyleSheetType
+	{
+		UserAgent
+	}
+
+	/// <summary>
+	/// Priority of a declared CSS property.
+	/// </summary>
+	public enum PropertyPriority
+	{
+	}
+
+	/// <summary>
+	/// Kind of a CSS rule.
+	/// </summary>
+	public enum CssRuleType
+	{
+	}
+
+	/// <summary>
+	/// The pseudo-element or pseudo-class a style is computed for.
+	/// </summary>
+	public enum PseudoSelectors
+	{
+		None,
+		FirstLetter,
+		FirstLine,
+		Before,
+		After,
+		Link,
+		Visited,
+		Hover,
+		Focus,
+		Active
+	}
+}
