@@ -1186,7 +1186,7 @@ namespace GrapeCity.Documents.Excel
             return copy;
         }
 
-        ITableSpec ITableSpec.mm(IWorksheet3 source, IWorksheet3 target)
+        ITableSpec ITableSpec.CopyFor(IWorksheet3 source, IWorksheet3 target)
         {
             return CloneForWorkbook(source, target);
         }

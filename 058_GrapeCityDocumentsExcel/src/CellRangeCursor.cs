@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
 			for (int i = first; i < last; i++)
 			{
 				int index = (forward ? i : (last - 1 - i));
-				string text = strings.e(Store.TextIds[index]);
+				string text = strings.GetString(Store.TextIds[index]);
 				if (pattern.IsMatch(text))
 				{
 					return index - ValueOffset + Context.TopRow;
@@ -744,7 +744,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						int index = (forward ? i : (last - 1 - i));
 						int textId = Store.TextIds[index];
-						string text = strings.e(textId);
+						string text = strings.GetString(textId);
 						if (string.IsNullOrEmpty(best) || string.Compare(text, best, StringComparison.OrdinalIgnoreCase) > 0)
 						{
 							best = text;
@@ -766,8 +766,8 @@ namespace GrapeCity.Documents.Excel
 						// Length is compared before the text itself. Only strings of equal length
 						// are compared case-insensitively. For unequal lengths a longer string
 						// counts as larger and a shorter one as smaller in modes 1 and -1.
-						int length = strings.d(textId);
-						string text = strings.e(textId);
+						int length = strings.GetLength(textId);
+						string text = strings.GetString(textId);
 						if (length == targetLength)
 						{
 							int comparison = string.Compare(value.TextValue, text, StringComparison.OrdinalIgnoreCase);
@@ -1537,7 +1537,7 @@ namespace GrapeCity.Documents.Excel
 					int offset = ValueOffset + start - Context.TopRow;
 					for (int i = 0; i < count; i++)
 					{
-						if (strings.c(textIds[offset + i]) == emptyText)
+						if (strings.IsEmpty(textIds[offset + i]) == emptyText)
 						{
 							matched++;
 						}
@@ -1863,7 +1863,7 @@ namespace GrapeCity.Documents.Excel
 					bool isMatch = false;
 					if (!matches.TryGetValue(textId, out isMatch))
 					{
-						string text = strings.e(textId);
+						string text = strings.GetString(textId);
 						if (op == CompareOp.EqualsTo || op == CompareOp.NotEqualsTo)
 						{
 							if (CriteriaEvaluator.MatchText(text, op, criteria, formats))
@@ -1892,7 +1892,7 @@ namespace GrapeCity.Documents.Excel
 					bool isMatch = false;
 					if (!matches.TryGetValue(textId, out isMatch))
 					{
-						string input = strings.e(textId);
+						string input = strings.GetString(textId);
 						if (regex.IsMatch(input))
 						{
 							isMatch = true;
@@ -1929,7 +1929,7 @@ namespace GrapeCity.Documents.Excel
 					double value;
 					if (!parsedNumbers.TryGetValue(textId, out value))
 					{
-						if (!ValueConversion.TryParseNumber(strings.e(textId), out value, formats))
+						if (!ValueConversion.TryParseNumber(strings.GetString(textId), out value, formats))
 						{
 							value = double.NaN;
 						}
@@ -1952,7 +1952,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				for (int i = 0; i < count; i++)
 				{
-					string text = strings.e(textIds[offset + i]);
+					string text = strings.GetString(textIds[offset + i]);
 					if (op == CompareOp.EqualsTo || op == CompareOp.NotEqualsTo)
 					{
 						if (CriteriaEvaluator.MatchText(text, op, criteria, formats))
@@ -1970,7 +1970,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				for (int i = 0; i < count; i++)
 				{
-					string input = strings.e(textIds[offset + i]);
+					string input = strings.GetString(textIds[offset + i]);
 					if (regex.IsMatch(input))
 					{
 						matched++;
@@ -1982,7 +1982,7 @@ namespace GrapeCity.Documents.Excel
 				double criteriaNumber = (double)criteria;
 				for (int i = 0; i < count; i++)
 				{
-					string text = strings.e(textIds[offset + i]);
+					string text = strings.GetString(textIds[offset + i]);
 					if (CriteriaEvaluator.MatchNumericText(op, text, criteriaNumber, formats))
 					{
 						matched++;
@@ -2063,7 +2063,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						// For a formula text result NumberValue holds the string id.
 						int textId = (int)cell.NumberValue;
-						string text = strings.e(textId);
+						string text = strings.GetString(textId);
 						if (CriteriaEvaluator.CompareStrings(op, text, criteriaText))
 						{
 							result.Add(row + i, 1, true);
@@ -2072,7 +2072,7 @@ namespace GrapeCity.Documents.Excel
 					else if (criteria is System.Text.RegularExpressions.Regex regex)
 					{
 						int textId = (int)cell.NumberValue;
-						string input = strings.e(textId);
+						string input = strings.GetString(textId);
 						if (regex.IsMatch(input))
 						{
 							result.Add(row + i, 1, true);
@@ -2081,7 +2081,7 @@ namespace GrapeCity.Documents.Excel
 					else if (criteria is double && op == CompareOp.EqualsTo)
 					{
 						int textId = (int)cell.NumberValue;
-						string text = strings.e(textId);
+						string text = strings.GetString(textId);
 						if (CriteriaEvaluator.MatchNumericText(op, text, (double)criteria, formats))
 						{
 							result.Add(row + i, 1, true);
@@ -2191,7 +2191,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						bool emptyText = (types & CriteriaTypeFlags.EmptyText) == CriteriaTypeFlags.EmptyText;
 						int textId = cell.GetInt();
-						if (strings.c(textId) == emptyText)
+						if (strings.IsEmpty(textId) == emptyText)
 						{
 							matched++;
 						}
@@ -2245,7 +2245,7 @@ namespace GrapeCity.Documents.Excel
 					if (criteria is string criteriaText)
 					{
 						int textId = (int)cell.NumberValue;
-						string text = strings.e(textId);
+						string text = strings.GetString(textId);
 						if (op == CompareOp.EqualsTo || op == CompareOp.NotEqualsTo)
 						{
 							if (CriteriaEvaluator.MatchText(text, op, criteria, formats))
@@ -2261,7 +2261,7 @@ namespace GrapeCity.Documents.Excel
 					else if (criteria is System.Text.RegularExpressions.Regex regex)
 					{
 						int textId = (int)cell.NumberValue;
-						string input = strings.e(textId);
+						string input = strings.GetString(textId);
 						if (regex.IsMatch(input))
 						{
 							matched++;
@@ -2270,7 +2270,7 @@ namespace GrapeCity.Documents.Excel
 					else if (criteria is double && op == CompareOp.EqualsTo)
 					{
 						int textId = (int)cell.NumberValue;
-						string text = strings.e(textId);
+						string text = strings.GetString(textId);
 						if (CriteriaEvaluator.MatchNumericText(op, text, (double)criteria, formats))
 						{
 							matched++;
@@ -2587,7 +2587,7 @@ namespace GrapeCity.Documents.Excel
 						for (int i = 0; i < length; i++)
 						{
 							int textId = textIds[row + i - run.OldStart + run.NewStart];
-							if (strings.c(textId) == emptyText)
+							if (strings.IsEmpty(textId) == emptyText)
 							{
 								matched++;
 							}
@@ -2993,7 +2993,7 @@ namespace GrapeCity.Documents.Excel
 							if (!(best is bool))
 							{
 								int textId = cell.GetInt();
-								string text = strings.e(textId);
+								string text = strings.GetString(textId);
 								if (best == null || string.Compare(text, (string)best, StringComparison.OrdinalIgnoreCase) > 0)
 								{
 									best = text;
@@ -3038,7 +3038,7 @@ namespace GrapeCity.Documents.Excel
 				else if (cell.Kind == ValueKind2.Text && value.Type == ValueKind2.Text)
 				{
 					int textId = cell.GetInt();
-					string text = strings.e(textId);
+					string text = strings.GetString(textId);
 					int length = text.Length;
 					if (length == targetLength)
 					{
@@ -3115,7 +3115,7 @@ namespace GrapeCity.Documents.Excel
 				CellValue4 cell = Store.GetFormulaResult(index - start + row, index, false, false, false);
 				if (cell.Kind == ValueKind2.Text)
 				{
-					string input = strings.e((int)cell.NumberValue);
+					string input = strings.GetString((int)cell.NumberValue);
 					if (pattern.IsMatch(input))
 					{
 						return index - start + row;
@@ -4264,7 +4264,7 @@ namespace GrapeCity.Documents.Excel
 								for (int i = first; i < last; i++)
 								{
 									int index = (forward ? i : (last - 1 - i + first));
-									string text = strings.e(Store.TextIds[index]);
+									string text = strings.GetString(Store.TextIds[index]);
 									if (best == null || string.Compare(text, (string)best, StringComparison.OrdinalIgnoreCase) > 0)
 									{
 										best = text;
@@ -4398,7 +4398,7 @@ namespace GrapeCity.Documents.Excel
 							for (int i = first; i < last; i++)
 							{
 								int index = (forward ? i : (last - 1 - i));
-								string text = strings.e(Store.TextIds[index]);
+								string text = strings.GetString(Store.TextIds[index]);
 								int comparison = string.Compare(value.TextValue, text, StringComparison.OrdinalIgnoreCase);
 								if (comparison == 0)
 								{
@@ -4505,7 +4505,7 @@ namespace GrapeCity.Documents.Excel
 						for (int last = Math.Min(end, run.OldEnd) - run.OldStart + run.NewStart; i < last; i++)
 						{
 							int index = (forward ? i : (last - 1 - i));
-							string text = strings.e(Store.TextIds[index]);
+							string text = strings.GetString(Store.TextIds[index]);
 							if (pattern.IsMatch(text))
 							{
 								return index - run.NewStart + run.OldStart;
@@ -5018,7 +5018,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		private bool TryParseText(ref CalcError error, int textId, out double value, InvariantFormats formats)
 		{
-			string numberText = Strings.e(textId);
+			string numberText = Strings.GetString(textId);
 			return ValueConversion.TryParseNumeric(ref error, numberText, out value, formats);
 		}
 	}

@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        CellRange4 IPivotComment.nj
+        CellRange4 IPivotComment.Range
         {
             get
             {
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        IList<DefaultRichTextFormat> IPivotComment.nk
+        IList<DefaultRichTextFormat> IPivotComment.Runs
         {
             get
             {

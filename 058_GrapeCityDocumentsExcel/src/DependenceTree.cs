@@ -627,7 +627,7 @@ namespace GrapeCity.Documents.Excel
                     // object table, and the returned index is kept in the value.
                     if (value.RawType == ValueKind2.UserDefined && value.UserIndex < 0)
                     {
-                        int ui = this.sheet.Book.ObjectTable.g(value.UserValue, 1);
+                        int ui = this.sheet.Book.ObjectTable.Add(value.UserValue, 1);
                         value.UserIndex = ui;
                         result[i, j] = value;
                     }
@@ -1144,7 +1144,7 @@ namespace GrapeCity.Documents.Excel
         }
         public override object GetItem(int index)
         {
-            return this.table.b(this.vals[index + position]);
+            return this.table.GetObject(this.vals[index + position]);
         }
     }
 
@@ -1168,7 +1168,7 @@ namespace GrapeCity.Documents.Excel
 
         public override object GetItem(int index)
         {
-            return this.lookup.e(this.vals[index + position]);
+            return this.lookup.GetString(this.vals[index + position]);
         }
     }
 
@@ -1285,7 +1285,7 @@ namespace GrapeCity.Documents.Excel
 
             if (kind == ValueKind2.UserDefined)
             {
-                return this.handlerFns.b(result.GetIndex());
+                return this.handlerFns.GetObject(result.GetIndex());
             }
 
             // Kinds not listed here come back as number 0.

@@ -573,10 +573,10 @@ namespace GrapeCity.Documents.Excel {
             return new string(chArray, 0, num);
         }
         public int GetStringId(string a) {
-            return this.Strings.i(a, false, false);
+            return this.Strings.Add(a, false, false);
         }
         public string GetStringById(int a) {
-            return this.Strings.e(a);
+            return this.Strings.GetString(a);
         }
         public CellReference GetNameReference(ViewState2 a) {
             CellReference safe = default(CellReference);
@@ -597,7 +597,7 @@ namespace GrapeCity.Documents.Excel {
             return rng.Reference;
         }
         public object GetCachedValue(int a) {
-            return this.Objects.b(a);
+            return this.Objects.GetObject(a);
         }
         /// <summary>
         /// Returns a defined name by its name, resolving it on first use (when Extra is still
@@ -1362,17 +1362,17 @@ namespace GrapeCity.Documents.Excel {
             }
             return null;
         }
-        ICalcEngine ISheetViewState.ej(IWorksheet3 a) {
+        ICalcEngine ISheetViewState.GetSheetEngine(IWorksheet3 a) {
             return new WorksheetCalc(a);
         }
-        IAreaCollector ISheetViewState.en(ISourceProvider a) {
+        IAreaCollector ISheetViewState.CreateAreaCollector(ISourceProvider a) {
             return new ReferenceShifter(this.Workbook3, a);
         }
         /// <summary>
         /// The dependency graph is updated first, then workbook-level names, then sheet-level
         /// names. Parse errors are rethrown as defined-name errors.
         /// </summary>
-        void ISheetViewState.fb(int a, string b, IDictionary<string, int> c) {
+        void ISheetViewState.UpdateSheetIndexes(int a, string b, IDictionary<string, int> c) {
             this.DependencyGraph.n(a, b, c);
             try {
                 this.Workbook.UpdateSheetIndexes(a, c);
@@ -1384,7 +1384,7 @@ namespace GrapeCity.Documents.Excel {
                 throw new InvalidFormulaException("The formula in defined names is invalid! [" + ex.Message + "]");
             }
         }
-        void ISheetViewState.fc(string a, string b, string c, IDictionary<string, int> d) {
+        void ISheetViewState.UpdateReferences(string a, string b, string c, IDictionary<string, int> d) {
             this.DependencyGraph.o(a, b, c, d);
             try {
                 this.Workbook.UpdateReferences(a, b, c, d);
@@ -1425,7 +1425,7 @@ namespace GrapeCity.Documents.Excel {
                 }
             }
         }
-        void ISheetViewState.hx(string a, string b, IWorksheet3 c, IWorksheet3 d) {
+        void ISheetViewState.CopyDefinedName(string a, string b, IWorksheet3 c, IWorksheet3 d) {
             this.DependencyGraph.q(a, b, c, d);
         }
         void ISheetViewState.fe(string a, string b) {
@@ -1448,7 +1448,7 @@ namespace GrapeCity.Documents.Excel {
         /// <summary>
         /// Nothing happens when the old and new values are equal, or when a or b is null.
         /// </summary>
-        void ISheetViewState.ff(string a, string b, string c) {
+        void ISheetViewState.ReplaceReference(string a, string b, string c) {
             if (b == c) {
                 return;
             }
@@ -1465,7 +1465,7 @@ namespace GrapeCity.Documents.Excel {
                 }
             }
         }
-        void ISheetViewState.fg(string a) {
+        void ISheetViewState.RemoveSheetReferences(string a) {
             if (a != null) {
                 this.DependencyGraph.u(a);
             }
@@ -1475,13 +1475,13 @@ namespace GrapeCity.Documents.Excel {
                 this.DependencyGraph.v(a);
             }
         }
-        bool ISheetViewState.fn(object a) {
+        bool ISheetViewState.IsRegistered(object a) {
             return ((FormulaBody)a).IsRootFlagged;
         }
-        IEnumerable<CellReference> ISheetViewState.hl(object a) {
+        IEnumerable<CellReference> ISheetViewState.GetReferences(object a) {
             return ((FormulaBody)a).RefNodes;
         }
-        IEnumerable<NameDefinition> ISheetViewState.hm(object a) {
+        IEnumerable<NameDefinition> ISheetViewState.GetNameDefinitions(object a) {
             foreach (NameToken sym in ((FormulaBody)a).Parsed.GetNodes<NameToken>()) {
                 var name = new NameDefinition();
                 name.Formula = sym.Name;
@@ -1493,7 +1493,7 @@ namespace GrapeCity.Documents.Excel {
         /// Detects a formula of the form SUBTOTAL(n, Table[column]) with one column and area 0, and
         /// returns n. Any other formula returns -1.
         /// </summary>
-        int ISheetViewState.fo(int a, string b, string c) {
+        int ISheetViewState.ResolveSheetIndex(int a, string b, string c) {
             FunctionToken mc = this.DependencyGraph.b(a).Parsed.Root as FunctionToken;
             if (mc != null) {
                 if (string.Equals(mc.FunctionName, "SUBTOTAL", StringComparison.OrdinalIgnoreCase) && mc.Arguments.Count == 2) {
@@ -3169,7 +3169,7 @@ namespace GrapeCity.Documents.Excel {
                             if (hyperlinkCall.Type == ValueKind2.Text) {
                                 if (hyperlinkCall.TextIndex >= 0)
                                 {
-                                    stringNoncell = this.Workbook3.StringTable.e(hyperlinkCall.TextIndex);
+                                    stringNoncell = this.Workbook3.StringTable.GetString(hyperlinkCall.TextIndex);
                                 }
                                 else
                                 {
@@ -3437,7 +3437,7 @@ namespace GrapeCity.Documents.Excel {
             }
         }
         public int GetObjectId(object a) {
-            return this.Objects.g(a, 1);
+            return this.Objects.Add(a, 1);
         }
         private static bool ContainsAnyKey(string a, IReadOnlyDictionary<string, string> b) {
             if (b == null || string.IsNullOrEmpty(a)) {

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (!string.IsNullOrEmpty(phonetic.Text))
             {
-                strings.h(id, phonetic.Text);
+                strings.SetString(id, phonetic.Text);
             }
             phonetics[id] = phonetic;
         }
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public int Add(PhoneticEntry phonetic)
         {
-            int num = strings.i(phonetic.Text, true, true);
+            int num = strings.Add(phonetic.Text, true, true);
             phonetics[num] = phonetic;
             return num;
         }

@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
                 // `idx` advances only for plain strings and for rich text with at least one run.
                 // An entry with neither consumes no index, so the later strings shift down by one.
                 if (item.Key != null)
-                    this.sharedStrings.h(idx++, item.Key);
+                    this.sharedStrings.SetString(idx++, item.Key);
                 else if (item.Item != null)
                 {
                     List<RichTextRun> richTextRuns = item.Item.a();
@@ -664,7 +664,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
             // This runs once, after all strings have been added.
-            this.sharedStrings.m();
+            this.sharedStrings.EndLoad();
         }
     }
     internal class StylesheetReader2 : JsonPartReader

@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel
                     // up or added once before the loop rather than per cell.
                     if (textId < 0)
                     {
-                        textId = Sheet2.Book.StringTable.i(value.TextValue, false, false);
+                        textId = Sheet2.Book.StringTable.Add(value.TextValue, false, false);
                     }
                     for (System.Int32 i = 0; i < spans.Count; i++)
                     {
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Excel
                     // every matching cell shares that index.
                     if (userIndex < 0)
                     {
-                        userIndex = Sheet2.Book.ObjectTable.g(value.UserValue, 1);
+                        userIndex = Sheet2.Book.ObjectTable.Add(value.UserValue, 1);
                     }
                     for (System.Int32 i = 0; i < spans.Count; i++)
                     {

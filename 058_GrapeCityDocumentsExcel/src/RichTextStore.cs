@@ -41,8 +41,8 @@ namespace GrapeCity.Documents.Excel
         public void Add(int id, List<RichTextRun> runs)
         {
             string value = JoinRuns(runs);
-            strings.h(id, value);
-            strings.j(id, true);
+            strings.SetString(id, value);
+            strings.SetRichText(id, true);
             this.runs[id] = runs;
         }
 
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel
         public int Add(List<RichTextRun> runs)
         {
             string text = JoinRuns(runs);
-            int num = strings.i(text, true, true);
+            int num = strings.Add(text, true, true);
             this.runs[num] = runs;
             return num;
         }
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return JoinRuns(value);
             }
-            return strings.e(id);
+            return strings.GetString(id);
         }
 
         public bool HasRuns(int id)

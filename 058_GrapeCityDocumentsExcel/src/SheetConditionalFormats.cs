@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Excel
 
         #endregion 以下都是内部方法
 
-        IEnumerable<IRangeValueProvider> ISourceProvider.cw(Worksheet4 sheet)
+        IEnumerable<IRangeValueProvider> ISourceProvider.GetProviders(Worksheet4 sheet)
         {
             return ((SheetConditionalFormats)sheet.jj).EnumerateRules();
         }

@@ -912,7 +912,7 @@ namespace GrapeCity.Documents.Excel
 
         Dictionary<string, int> ISheetCore.StyleIndexByName { get => NamedStyleIndices; }
 
-        WorkbookContext3 ISheetCore.su { get { return Host; } }
+        WorkbookContext3 ISheetCore.Context { get { return Host; } }
 
         private Dictionary<string, FormatRecord> namedStyleMap;
 

@@ -981,7 +981,7 @@ using System.Linq;
 				va.GetFormulaText(FormulaSlot.Formula1, this.sheet) == vb.GetFormulaText(FormulaSlot.Formula1, this.sheet) &&
 				va.GetFormulaText(FormulaSlot.Formula2, this.sheet) == vb.GetFormulaText(FormulaSlot.Formula2, this.sheet);
 		}
-		IEnumerable<IRangeValueProvider> ISourceProvider.cw(Worksheet4 sheet)
+		IEnumerable<IRangeValueProvider> ISourceProvider.GetProviders(Worksheet4 sheet)
 		{
 			return ((ValidationCollection)sheet.Shapes2).EnumerateRules();
 		}

@@ -7,8 +7,8 @@ namespace GrapeCity.Documents.Excel
     internal class WorkbookContext4 : IWorkbookModel, CalcSettings
     {
         private readonly Workbook3 workbook;
-        private StringTable stringTable;
-        private ObjectTable objectTable;
+        private SharedStringSink stringTable;
+        private UserTable objectTable;
         private ISheetViewState calcEngine;
         private SheetCollection sheetCollection;
         private RichTextStore richTextStore;
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel
         private ValueTable options;
         private ValueCache cache = new ValueCache();
         private readonly List<Worksheet5> pendingSheets = new List<Worksheet5>();
-        private Lazy<ObjectTable> lazyObjectTable = new Lazy<ObjectTable>();
+        private Lazy<UserTable> lazyObjectTable = new Lazy<UserTable>();
 
         public WorkbookContext4(Workbook3 workbook)
         {
@@ -78,27 +78,27 @@ namespace GrapeCity.Documents.Excel
 
         public ICache Cache => this.cache;
 
-        public StringTable StringTable
+        public SharedStringSink StringTable
         {
             get
             {
                 if (this.stringTable == null)
-                    this.stringTable = new StringTable();
+                    this.stringTable = new SharedStringSink();
                 return this.stringTable;
             }
         }
 
-        public ObjectTable ObjectTable
+        public UserTable ObjectTable
         {
             get
             {
                 if (this.objectTable == null)
-                    this.objectTable = new ObjectTable();
+                    this.objectTable = new UserTable();
                 return this.objectTable;
             }
         }
 
-        public ObjectTable LazyObjectTable => this.lazyObjectTable.Value;
+        public UserTable LazyObjectTable => this.lazyObjectTable.Value;
 
         public string BookName => this.workbook.Name;
 
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
 
         public bool Uses1904Dates => this.workbook.kw;
 
-        IEnumerable<IWorksheet3> IWorkbookModel.di(bool includeAll)
+        IEnumerable<IWorksheet3> IWorkbookModel.GetSheets(bool includeAll)
         {
             foreach (var sheet in this.EnumerateWorksheets(includeAll))
                 yield return sheet;
@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        IWorksheet3 IWorkbookModel.dh(string name, bool resolveHeaders)
+        IWorksheet3 IWorkbookModel.GetSheet(string name, bool resolveHeaders)
         {
             return this.FindWorksheet(name, resolveHeaders);
         }
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel
             this.RunPendingUpdates();
             // One flag per current text index; an index held by a cell but outside this range
             // throws IndexOutOfRangeException.
-            var usedTexts = new bool[this.StringTable.p];
+            var usedTexts = new bool[this.StringTable.Count];
 
             foreach (var worksheet in this.EnumerateWorksheets(true))
             {
@@ -415,7 +415,7 @@ namespace GrapeCity.Documents.Excel
 
             // newIndices maps old index to new index; null means nothing moved, so only the
             // rich-text and phonetic stores are pruned and the rewrite passes are skipped.
-            var newIndices = this.stringTable.b(usedTexts, force);
+            var newIndices = this.stringTable.Compact(usedTexts, force);
 
             // The stores are pruned against the same usage flags before any index is rewritten, so
             // they still see the old numbering.
@@ -506,9 +506,9 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        object CalcSettings.uo(int index) => this.ObjectTable.b(index);
+        object CalcSettings.GetValueAt(int index) => this.ObjectTable.GetObject(index);
 
-        string CalcSettings.up(int index) => this.StringTable.e(index);
+        string CalcSettings.GetTextAt(int index) => this.StringTable.GetString(index);
 
         public void ReleaseResult(CalcReferenceBase result)
         {
@@ -518,7 +518,7 @@ namespace GrapeCity.Documents.Excel
                 range.TrimToUsedRange();
         }
 
-        IWorksheetCollection IWorkbookModel.cr
+        IWorksheetCollection IWorkbookModel.Sheets
         {
             get
             {

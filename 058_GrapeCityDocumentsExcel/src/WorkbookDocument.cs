@@ -668,7 +668,7 @@ namespace GrapeCity.Documents.Excel
 
     public WorkbookContext4 SheetModel => this.sheetModel = this.sheetModel ?? new WorkbookContext4(this);
 
-    IWorkbookModel Workbook2.@is => (IWorkbookModel) this.SheetModel;
+    IWorkbookModel Workbook2.Model => (IWorkbookModel) this.SheetModel;
 
     public ISheetViewState CalculationEngine => this.SheetModel.CalcEngine;
 
@@ -1000,7 +1000,7 @@ namespace GrapeCity.Documents.Excel
       CalculationContextValue = this.CalculationContextValue
     };
 
-    IEnumerable<Worksheet4> Workbook2.qf(bool a)
+    IEnumerable<Worksheet4> Workbook2.GetSheets(bool a)
     {
       foreach (Worksheet3 sheet in this.EnumerateSheets(a))
         yield return (Worksheet4) sheet;
@@ -1498,19 +1498,19 @@ namespace GrapeCity.Documents.Excel
       set => this.linkOption = value;
     }
 
-    Worksheet5 Workbook3.kt => this.ActiveSheet2 == null ? (Worksheet5) null : this.ActiveSheet2.CellData;
+    Worksheet5 Workbook3.ActiveSheet => this.ActiveSheet2 == null ? (Worksheet5) null : this.ActiveSheet2.CellData;
 
     bool Workbook3.ks => this.TemplateSettingsValue.b;
 
     SheetList Workbook3.Worksheets => (SheetList) this.Sheets;
 
-    SheetList Workbook3.ku => (SheetList) this.HiddenSheets;
+    SheetList Workbook3.AllSheets => (SheetList) this.HiddenSheets;
 
     /// <summary>
     /// a is a 1-based link number. A value above the count yields an error reference, but 0 or less
     /// is not checked here.
     /// </summary>
-    CellReference Workbook3.vl(int a, string b, string c)
+    CellReference Workbook3.ResolveReference(int a, string b, string c)
     {
       if (a > this.ExternalLinks.Count)
         return new CellReference()
@@ -1534,7 +1534,7 @@ namespace GrapeCity.Documents.Excel
       return reference;
     }
 
-    CellReference Workbook3.vm(int a, string b, TableRegion2 c, string d, string e, out int f, out int g)
+    CellReference Workbook3.ResolveAreaRef(int a, string b, TableRegion2 c, string d, string e, out int f, out int g)
     {
       CellReference reference = this.ExternalLinks[a - 1].j.ResolveTableReference(b, c, d, e, out f, out g);
       reference.SheetIndex = a;
@@ -1596,14 +1596,14 @@ namespace GrapeCity.Documents.Excel
     /// A negative link index means this workbook itself, so its own name is returned, or null when
     /// it has no name.
     /// </summary>
-    string Workbook3.vn(int a, string b)
+    string Workbook3.GetSheetNameAt(int a, string b)
     {
       if (a >= 0)
         return this.GetLinkName(a, true, b);
       return string.IsNullOrEmpty(this.Name) ? (string) null : this.Name;
     }
 
-    IWorksheet3 Workbook3.vo(int a, string b)
+    IWorksheet3 Workbook3.GetSheetAt(int a, string b)
     {
       // Converts the 1-based link number to an index. Out-of-range or null links return null
       // instead of throwing.
@@ -1637,7 +1637,7 @@ namespace GrapeCity.Documents.Excel
       return ((WorkbookDocument) b).ExternalLinks.Count;
     }
 
-    int Workbook3.vp(string a) => this.FindExternalLink(a, true);
+    int Workbook3.GetSheetIndex(string a) => this.FindExternalLink(a, true);
 
     /// <summary>
     /// Looks up a link by its resolved full path. When b is true and no link matches, a new empty
@@ -1668,7 +1668,7 @@ namespace GrapeCity.Documents.Excel
       return this.ExternalLinks.Count - 1;
     }
 
-    IWorksheet2 IWorkbook2.py(int a, bool b, bool c) => (IWorksheet2) this.CreateSheet(a, b, c);
+    IWorksheet2 IWorkbook2.GetSheet(int a, bool b, bool c) => (IWorksheet2) this.CreateSheet(a, b, c);
 
     /// <summary>
     /// Recomputes which external links are still referenced, by formulas or by defined names.
@@ -1980,7 +1980,7 @@ namespace GrapeCity.Documents.Excel
       return -1;
     }
 
-    object IServiceHost.ur(Type a)
+    object IServiceHost.GetService(Type a)
     {
       if (a == typeof (IWorksheetModel))
         return (object) this.RenderContext;
@@ -1991,7 +1991,7 @@ namespace GrapeCity.Documents.Excel
 
     WorksheetCollection2 Workbook2.Worksheets => (WorksheetCollection2) this.Sheets;
 
-    object Workbook2.py(int a) => (object) this.CreateSheet(a, true, false);
+    object Workbook2.GetSheetObject(int a) => (object) this.CreateSheet(a, true, false);
 
     object Workbook2.ObjectHelper => (object) this.ObjectHelper;
 
@@ -2175,7 +2175,7 @@ namespace GrapeCity.Documents.Excel
 
     object Workbook2.iy => (object) (this.cache = this.cache ?? new EntryOwner(this));
 
-    object IWorkbook2.iy => (object) (this.cache = this.cache ?? new EntryOwner(this));
+    object IWorkbook2.SyncRoot => (object) (this.cache = this.cache ?? new EntryOwner(this));
 
     public Dictionary<string, EmbeddingInfo> NamedStyles => this.namedStyles;
 

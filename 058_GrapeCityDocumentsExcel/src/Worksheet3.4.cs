@@ -1155,7 +1155,7 @@ namespace GrapeCity.Documents.Excel
             return new RunList<int>();
         }
 
-        object Worksheet4.rr(IntervalList regions, bool withStyles, bool withFormats, bool withBorders, bool withFills)
+        object Worksheet4.GetCellData(IntervalList regions, bool withStyles, bool withFormats, bool withBorders, bool withFills)
         {
             return CalculateRanges(regions, withStyles, withFormats, withBorders, withFills, true, true);
         }

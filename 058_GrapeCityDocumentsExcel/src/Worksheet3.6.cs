@@ -312,12 +312,12 @@ namespace GrapeCity.Documents.Excel
             return ((IFormulaValues)this.CellData.Calculator).EvaluateCell(formula, row, column, flag).ToObject();
         }
 
-        object Worksheet4.ql(string formula, int row, int column, bool flag = true)
+        object Worksheet4.EvaluateFormula(string formula, int row, int column, bool flag = true)
         {
             return ((IFormulaValues)this.CalculationOptions).CompileFormula(formula, row, column, default(System.Nullable<bool>), false, FormulaContext3.General, flag);
         }
 
-        bool Worksheet4.ra(CellRange4 range, object value)
+        bool Worksheet4.ContainsValue(CellRange4 range, object value)
         {
             return this.CellData.ContainsValue(range, value);
         }
@@ -353,12 +353,12 @@ namespace GrapeCity.Documents.Excel
             return cells;
         }
 
-        object Worksheet4.rq(IntervalList regions)
+        object Worksheet4.GetCellStyles(IntervalList regions)
         {
             return this.GetDiagonalBorders(regions);
         }
 
-        DoubleSize Worksheet4.qj()
+        DoubleSize Worksheet4.GetDefaultCellSize()
         {
             return this.PageSetup.GetPrintableArea();
         }
@@ -366,7 +366,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Returns -1 when the sheet flag is set, instead of a page count.
         /// </summary>
-        int Worksheet4.qk()
+        int Worksheet4.GetItemCount()
         {
             if (this.SheetData.Flags.b)
             {
@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Excel
             this.ColumnAxis2.aw.InsertMerge(column, 1);
         }
 
-        int Worksheet4.gr(CellRange4 range)
+        int Worksheet4.GetFormulaIndex(CellRange4 range)
         {
             return this.CellValues.gr(range);
         }

@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Excel
       collection.Add(copy);
     }
 
-    IWorksheet2 IWorksheet2.gb(IWorkbook2 targetWorkbook, int position) => this.CopyWithDefaults((WorkbookDocument) targetWorkbook, position);
+    IWorksheet2 IWorksheet2.CopyTo(IWorkbook2 targetWorkbook, int position) => this.CopyWithDefaults((WorkbookDocument) targetWorkbook, position);
 
     IWorksheet2 IWorksheet2.gb(IWorkbook2 targetWorkbook, int position, bool copyTableThemeInfo) => this.CopyWithOptions((WorkbookDocument) targetWorkbook, position, copyTableThemeInfo, true);
 

@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         #region ResolveCell
-        object Worksheet4.to(int index) {
+        object Worksheet4.GetTable(int index) {
             return GetCellFormat(index);
         }
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double issue = args.GetNumberAt(context, 0); // issue date
             double firstInterest = args.GetNumberAt(context, 1); // first interest date
@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel.Functions
                new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double issue = args.GetNumberAt(context, 0); // issue date
             double settlement = args.GetNumberAt(context, 1); // settlement date
@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel.Functions
                   new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double cost = args.GetNumberAt(context, 0);
             double purchaseDate = args.GetNumberAt(context, 1);
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel.Functions
                   new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double cost = args.GetNumberAt(context, 0);
             double purchaseDate = args.GetNumberAt(context, 1);
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -267,7 +267,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -292,7 +292,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Excel.Functions
                           new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0); // rate 
             double periods = args.GetNumberAt(context, 1); // nper
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Excel.Functions
                           new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0); // rate 
             double periods = args.GetNumberAt(context, 1); // nper
@@ -402,7 +402,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 12d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double cost = args.GetNumberAt(context, 0);
             double salvage = args.GetNumberAt(context, 1);
@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel.Functions
                          new Operand(ArgumentValueFlags.Number, 2d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double cost = args.GetNumberAt(context, 0);
             double salvage = args.GetNumberAt(context, 1);
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0);
             double maturity = args.GetNumberAt(context, 1);
@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double fractionalDollar = args.GetNumberAt(context, 0); // fractional dollar
             double fraction = args.GetNumberAt(context, 1); // denominator of the fraction
@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double decimalDollar = args.GetNumberAt(context, 0); // dollar to be expressed as a fraction
             double fraction = args.GetNumberAt(context, 1); // denominator of the fraction
@@ -623,7 +623,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -651,7 +651,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double nominalRate = args.GetNumberAt(context, 0); // nominal
             double periods = args.GetNumberAt(context, 1); // no of periods in 1 year
@@ -676,7 +676,7 @@ namespace GrapeCity.Documents.Excel.Functions
             new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 0d, false, false), new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0);
             double periods = args.GetNumberAt(context, 1);
@@ -713,7 +713,7 @@ namespace GrapeCity.Documents.Excel.Functions
             FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Value));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double principal = args.GetNumberAt(context, 0); // principal
             CalcReferenceBase schedule = args.EvaluateAt(context, 1); // array containing Percentages/rates
@@ -762,7 +762,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -809,7 +809,7 @@ namespace GrapeCity.Documents.Excel.Functions
             new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0);
             double period = args.GetNumberAt(context, 1);
@@ -845,7 +845,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// <summary>
         /// IRR criteria: at least one negative and one positive value.
         /// </summary>
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase range = args.EvaluateAt(context, 0); // values
             double guess = args.GetNumberAt(context, 1); // guess to start from
@@ -951,7 +951,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0);
             double period = args.GetNumberAt(context, 1);
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -1015,7 +1015,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// <summary>
         /// MIRR criteria: at least one negative and one positive value.
         /// </summary>
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase range = args.EvaluateAt(context, 0 /*values*/);
             double financeRate = args.GetNumberAt(context, 1 /*finance rate*/);
@@ -1098,7 +1098,7 @@ namespace GrapeCity.Documents.Excel.Functions
             FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double effectRate = args.GetNumberAt(context, 0);
             double periods = args.GetNumberAt(context, 1);
@@ -1125,7 +1125,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-       protected override double Evaluate(EvalContext context, ArgumentReader args)
+       protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0); // rate
             double payment = args.GetNumberAt(context, 1);
@@ -1173,7 +1173,7 @@ namespace GrapeCity.Documents.Excel.Functions
             VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double rate = args.GetNumberAt(context, 0); // discount rate
             ArgumentReader values = args.SliceFrom(1); // values
@@ -1247,7 +1247,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date
@@ -1288,7 +1288,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 0d, false, false));
         }
 
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double settlement = args.GetNumberAt(context, 0); // settlement date
             double maturity = args.GetNumberAt(context, 1); // maturity date

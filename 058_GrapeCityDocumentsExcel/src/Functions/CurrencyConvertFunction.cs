@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Number, double.NaN, false, false)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double number = args.GetNumberAt(context, 0);
 			string code = args.GetTextAt(context, 1);

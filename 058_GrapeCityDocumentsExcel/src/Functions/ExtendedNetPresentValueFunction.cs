@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Value)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double rate = args.GetNumberAt(context, 0);
 			CalcReferenceBase values = args.EvaluateAt(context, 1);

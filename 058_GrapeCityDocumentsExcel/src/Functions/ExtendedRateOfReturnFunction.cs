@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Number, 0.1, false, false)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			CalcReferenceBase values;
 			CalcReferenceBase dates;

@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Number, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			double n = args.GetNumberAt(context, 0);
 			// Valid codes are 1 to 255 inclusive. Fractions are truncated by the cast, so 65.9
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Number, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			double n = args.GetNumberAt(context, 0);
 			if (context.Error != CalcError.None)
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string arg = args.GetTextAt(context, 0);
 			if (string.IsNullOrEmpty(arg))
@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string arg = args.GetTextAt(context, 0);
 			if (context.Error != CalcError.None)
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string arg = args.GetTextAt(context, 0);
 			if (context.Error != CalcError.None)
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader parameters)
+		public override string EvaluateText(EvalContext context, ArgumentReader parameters)
 		{
 			var sb = new StringBuilder();
 			for (int i = 0; i < parameters.Count; i++)
@@ -379,7 +379,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						{new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number, 2d, false, false)});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			double num = args.GetNumberAt(context, 0);
 			double decimalsLen = args.GetNumberAt(context, 1);
@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string strToFind = args.GetTextAt(context, 0);
 			string whole = args.GetTextAt(context, 1);
@@ -517,7 +517,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string strToFind = args.GetTextAt(context, 0);
 			string whole = args.GetTextAt(context, 1);
@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			double num = args.GetNumberAt(context, 0);
 			double decimalsLen = args.GetNumberAt(context, 1);
@@ -660,7 +660,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double argsLen = args.GetNumberAt(context, 1);
@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string str = args.GetTextAt(context, 0);
 			double num2 = args.GetNumberAt(context, 1);
@@ -749,7 +749,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string p = args.GetTextAt(context, 0);
 			return string.IsNullOrEmpty(p) ? 0 : p.Length;
@@ -767,7 +767,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string p = args.GetTextAt(context, 0);
 			var cs = args.Host.gn;
@@ -790,7 +790,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			if (!string.IsNullOrEmpty(s))
@@ -817,7 +817,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double startIdx = args.GetNumberAt(context, 1);
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double startIdx = args.GetNumberAt(context, 1);
@@ -907,7 +907,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string arg = args.GetTextAt(context, 0);
 			if (context.Error != CalcError.None)
@@ -939,7 +939,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double pos = args.GetNumberAt(context, 1);
@@ -982,7 +982,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double pos = args.GetNumberAt(context, 1);
@@ -1029,7 +1029,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Text), new Operand(ArgumentValueFlags.Number)});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			int count = (int)args.GetNumberAt(context, 1);
@@ -1071,7 +1071,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double argsLen = args.GetNumberAt(context, 1);
@@ -1108,7 +1108,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			double argsLen = args.GetNumberAt(context, 1);
@@ -1161,7 +1161,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string strToFind = args.GetTextAt(context, 0);
 			string whole = args.GetTextAt(context, 1);
@@ -1237,7 +1237,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string strToFind = args.GetTextAt(context, 0);
 			string whole = args.GetTextAt(context, 1);
@@ -1361,7 +1361,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string p0 = args.GetTextAt(context, 0);
 			string p1 = args.GetTextAt(context, 1);
@@ -1394,7 +1394,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						});
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string p0 = args.GetTextAt(context, 0);
 			string p1 = args.GetTextAt(context, 1);
@@ -1427,7 +1427,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Value, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			CalcReferenceBase p = args.EvaluateAt(context, 0);
 			if (context.Error != CalcError.None)
@@ -1469,7 +1469,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string str = args.GetTextAt(context, 0);
 			if (string.IsNullOrEmpty(str))
@@ -1512,7 +1512,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Text, 1);
 		}
 
-		public override string Evaluate(EvalContext context, ArgumentReader args)
+		public override string EvaluateText(EvalContext context, ArgumentReader args)
 		{
 			string s = args.GetTextAt(context, 0);
 			if (!string.IsNullOrEmpty(s))
@@ -1534,7 +1534,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			FixedArguments = new OperandList(ArgumentValueFlags.Element, 1);
 		}
 
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			CalcValue param0 = args.GetScalarAt(context, 0);
 			if (context.Error != CalcError.None)
@@ -1575,7 +1575,7 @@ namespace GrapeCity.Documents.Excel.Functions
             VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
         }
 
-        public override string Evaluate(EvalContext context, ArgumentReader parameters)
+        public override string EvaluateText(EvalContext context, ArgumentReader parameters)
         {
             var sb = new StringBuilder();
             for (int i = 0; i < parameters.Count; i++)

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Number, 0.0, false, false)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double settlement = args.GetNumberAt(context, 0);
 			double maturity = args.GetNumberAt(context, 1);

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Number, 0.0, false, false)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double rate = args.GetNumberAt(context, 0);
 			double periodCount = args.GetNumberAt(context, 1);

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Number, 0.1, false, false)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double periodCount = args.GetNumberAt(context, 0);
 			double payment = args.GetNumberAt(context, 1);

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				new Operand(ArgumentValueFlags.Number)
 			});
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double cost = args.GetNumberAt(context, 0);
 			double salvage = args.GetNumberAt(context, 1);

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		{
 			return formats.ci[7];
 		}
-		protected override double Evaluate(EvalContext context, ArgumentReader args)
+		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			double cost = args.GetNumberAt(context, 0);
 			double salvage = args.GetNumberAt(context, 1);

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc/>
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);

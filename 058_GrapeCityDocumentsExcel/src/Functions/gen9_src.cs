@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double yearValue = args.GetNumberAt(context, 0);
             double monthValue = args.GetNumberAt(context, 1);
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double hours = args.GetNumberAt(context, 0);
             double minutes = args.GetNumberAt(context, 1);
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             // Floor removes the time of day, so only the date part of the clock serial remains.
             return System.Math.Floor(context.Sheet.Workbook.Clock.NowSerial);
@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             string text = args.GetTextAt(context, 0);
             CalcError error = context.Error;
@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcValue value = args.GetScalarAt(context, 0);
 
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0);
             return DateFunctions.Day(serial, context);
@@ -261,7 +261,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double startSerial = args.GetNumberAt(context, 0);
             double endSerial = args.GetNumberAt(context, 1);
@@ -374,7 +374,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase start = args.EvaluateAt(context, 0);
             try
@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0);
 
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0);
             return DateFunctions.Year(serial, context);
@@ -449,7 +449,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0);
 
@@ -475,7 +475,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0);
             return DateFunctions.Month(serial, context);
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             return context.Sheet.Workbook.Clock.NowSerial;
         }
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0);
 
@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double serial = args.GetNumberAt(context, 0),
                 returnType = args.GetNumberAt(context, 1);
@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             // The second argument may be absent, which is checked below through typeRef == null.
             CalcReferenceBase dateRef = args.EvaluateAt(context, 0), typeRef = args.EvaluateAt(context, 1);
@@ -688,7 +688,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase startRef = args.EvaluateAt(context, 0);
             CalcReferenceBase daysRef = args.EvaluateAt(context, 1);
@@ -828,7 +828,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase startRef = args.EvaluateAt(context, 0);
             CalcReferenceBase endRef = args.EvaluateAt(context, 1);
@@ -874,7 +874,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             double startSerial = args.GetNumberAt(context, 0);
             double endSerial = args.GetNumberAt(context, 1);
@@ -995,7 +995,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase start = args.EvaluateAt(context, 0);
 
@@ -1069,7 +1069,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        protected override double Evaluate(EvalContext context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase startRef = args.EvaluateAt(context, 0);
             CalcReferenceBase endRef = args.EvaluateAt(context, 1);
