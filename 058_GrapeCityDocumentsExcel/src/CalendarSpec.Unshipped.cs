@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel
 
         public static bool IsExtraToken(string str, int position)
         {
-            return PrefixMatcher.b(multiLengthIdentifiers, str, position);
+            return PrefixMatcher.StartsWithAny(multiLengthIdentifiers, str, position);
         }
     }
 

@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Excel;
-using GrapeCity.Numerics;
 
 namespace GrapeCity.Documents.Excel
 {

@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
 
                     if (position < tokens.Count && tokens[position].Kind == NumberFormatTokenKind.ZeroSequence)
                     {
-                        fractionDigits = tokens[position].Span.d;
+                        fractionDigits = tokens[position].Span.Count;
 
                         if (fractionDigits <= 3)
                             break;
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
             // The first DbNumber node, if there is one, picks the digit style passed to the
             // numeric parts. Without one, the style stays 0.
             if (dbNumberNode != null)
-                dbNumberType = DbNumberParser.c(format, dbNumberNode);
+                dbNumberType = DbNumberParser.GetLevel(format, dbNumberNode);
 
             // This stays true only while every date token seen is a total hours, minutes or
             // seconds token. It is passed on as IsGregorianOnly.
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // The span length is the run length of the token, for example 4 for "yyyy". It
                     // picks which part is built.
-                    int length = node.Span.d;
+                    int length = node.Span.Count;
                     DateFormatPart part;
 
                     switch (kind)
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Excel
                                 index++;
 
                                 if (index < tokens.Count && tokens[index].Kind == NumberFormatTokenKind.ZeroSequence)
-                                    parts.Add(builder.AddNumberRangeToken(tokens[index].Span.d, dbNumberType));
+                                    parts.Add(builder.AddNumberRangeToken(tokens[index].Span.Count, dbNumberType));
                                 else
                                 {
                                     // With no zero run, the index steps back so the next token is

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
                         builder = FormatResolver.ResolveFromLocale(format, node, formats);
                         break;
                     case NumberFormatTokenKind.DbNumber:
-                        decimalSystem = DbNumberParser.c(format, node);
+                        decimalSystem = DbNumberParser.GetLevel(format, node);
                         break;
                     case NumberFormatTokenKind.Color:
                         {

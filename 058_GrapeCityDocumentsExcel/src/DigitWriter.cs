@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel
                     token.WriteTo(writer);
                     // In numeric mode the width grows by the characters actually written beyond
                     // the token's span, so the colored part covers the real output.
-                    int num2 = writer.ch_ - ch - token.Span.d;
+                    int num2 = writer.ch_ - ch - token.Span.Count;
                     width1 = width1 + num2;
                     end1 = writer.ch_;
                 }

@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel
                         list.Add(new LiteralToken(new TokenSpan(escapeCharStart + 1, 1), formatText));
                         break;
                     case NumberFormatTokenKind.DbNumber:
-                        dbNumber = DbNumberParser.c(formatText, node);
+                        dbNumber = DbNumberParser.GetLevel(formatText, node);
                         break;
                     case NumberFormatTokenKind.GlobalizationTag:
                         tokenBuilder = FormatResolver.ResolveFromLocale(formatText, node, formats);

@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
         {
             TableCollection Tables { get; }
 
-            Sheet Worksheet { get; set; }
+            Worksheet4 Worksheet { get; set; }
 
             TableModel GetTable(CellRange4 range);
 
@@ -816,15 +816,15 @@ namespace GrapeCity.Documents.Excel
 
             void RefreshTable(int row, int column, int rowCount, int columnCount);
 
-            CellStyle GetBuffer(int row, int column);
+            CellFormat3 GetBuffer(int row, int column);
 
             /// <summary>
             /// These overloads differ in includeTotals. Pick the one with three parameters to
             /// choose whether the totals row counts.
             /// </summary>
-            RangeMap3<CellStyle> GetBuffer(IntervalList ranges, bool includeHeaders);
+            RangeMap3<CellFormat3> GetBuffer(IntervalList ranges, bool includeHeaders);
 
-            RangeMap3<CellStyle> GetBuffer(IntervalList ranges, bool includeHeaders, bool includeTotals);
+            RangeMap3<CellFormat3> GetBuffer(IntervalList ranges, bool includeHeaders, bool includeTotals);
 
             RangeMap3<BorderLine2> GetSpanItems(CellRange4 range);
 
@@ -838,11 +838,11 @@ namespace GrapeCity.Documents.Excel
 
             RunList<string> GetTableNames(CellRange4 range);
 
-            TableManager ForWorksheet(Sheet sheet);
+            TableManager ForWorksheet(Worksheet4 sheet);
 
             System.Collections.Generic.Dictionary<int, int> Indexes { get; }
 
-            void UpdateNames(System.Collections.Generic.Dictionary<string, string> names, TableModel table, Sheet sheet);
+            void UpdateNames(System.Collections.Generic.Dictionary<string, string> names, TableModel table, Worksheet4 sheet);
         }
     }
 

@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Numerics;
 
 namespace GrapeCity.Documents.Excel
 {

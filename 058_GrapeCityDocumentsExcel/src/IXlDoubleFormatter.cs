@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Numerics;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace GrapeCity.Documents.Excel

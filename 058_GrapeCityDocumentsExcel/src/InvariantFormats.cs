@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel
     /// members give the invariant settings that file formats use (e for formulas stored in files,
     /// Culture/Provider for writing numbers).
     /// </summary>
-    internal sealed class InvariantFormats
+    internal sealed class InvariantFormats : IFormatProvider
     {
         /// <summary>
         /// Language code ids, numbered as the Windows LCIDs (a TextInfo's LCID is cast to this enum).
@@ -115,6 +115,9 @@ namespace GrapeCity.Documents.Excel
 
         /// <summary>The .NET culture.</summary>
         public CultureInfo cc => this.culture;
+
+        /// <summary>Formats and parses with the .NET culture, where a format provider is taken.</summary>
+        public object GetFormat(Type formatType) => this.culture.GetFormat(formatType);
 
         public string Name => this.culture.Name;
 

@@ -377,7 +377,7 @@ namespace GrapeCity.Documents.Excel
                 .Skip(1)
                 .TakeWhile((node) => node.Kind != NumberFormatTokenKind.Scientific)
                 .Where((node) => FormatParsing.IsElapsedTimeToken(node.Kind))
-                .Sum((node) => node.Span.Length)
+                .Sum((node) => node.Span.Count)
                 .ToString();
         }
 

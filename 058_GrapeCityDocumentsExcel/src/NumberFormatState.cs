@@ -32,14 +32,14 @@ namespace GrapeCity.Documents.Excel
         {
             // None means not yet resolved; once set, the kind is reused and a later change to
             // FormatCode does not reset it.
-            if (_formatKind == ParsedValueKind.None)
+            if (_formatKind == ParsedValueKind.Uninitialized)
             {
                 // A null format code resolves as Double without asking the formatter.
                 if (_numberFormat == null)
                     _formatKind = ParsedValueKind.Double;
                 else
                 {
-                    INumberFormatter fd = formatter.GetFormatterOrDefault(_numberFormat, culture).Resolve();
+                    INumberFormatter fd = formatter.GetFormatterOrDefault(_numberFormat, culture).GetSectionInfo();
                     _formatKind = fd.Sections;
                 }
             }

@@ -365,6 +365,11 @@ namespace GrapeCity.Documents.Excel
     {
         bool IsUpdating { get; set; }
         double ScreenDefaultSize { get; }
+        bool IsSummaryAfter { get; set; }
+        RangeSet HiddenRuns { get; }
+        RangeMap<int> GroupLevels { get; }
+        HashSet<int> SummaryIndexSet { get; }
+        Worksheet4 Owner { get; }
         bool IsColumn { get; }
         RangeSet AlignRuns { get; }
         int LastIndex { get; }
@@ -515,9 +520,9 @@ namespace GrapeCity.Documents.Excel
         ReadAsBoolean = 7,
     }
 
-    internal interface IJsonCollection<T> : IEnumerable<T>, IEnumerable where T : aow
+    internal interface IJsonCollection<T> : IEnumerable<T>, IEnumerable where T : Newtonsoft.Json.Linq.JToken
     {
-        IJsonCollection<aow> this[object key] { get; }
+        IJsonCollection<Newtonsoft.Json.Linq.JToken> this[object key] { get; }
     }
 
     internal enum JsonIgnoreMode : int
@@ -588,7 +593,7 @@ namespace GrapeCity.Documents.Excel
 
     internal interface ITypeContractResolver
     {
-        apy ResolveContract(Type type);
+        Newtonsoft.Json.Serialization.JsonContract ResolveContract(Type type);
     }
 
     internal interface IValueAccessor

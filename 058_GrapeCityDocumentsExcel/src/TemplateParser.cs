@@ -464,7 +464,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static NumberFormatTokenKind ParseColorOrDbNumToken(string text, int index, out int length)
         {
-            if (!string.IsNullOrEmpty(PrefixMatcher.c(new[] { "[color" }, text, index)))
+            if (!string.IsNullOrEmpty(PrefixMatcher.MatchAny(new[] { "[color" }, text, index)))
             {
                 // "[color" is 6 characters, and the 7 counts the closing bracket; each digit that
                 // is read adds one.
@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            var @string = PrefixMatcher.c(ColorNames, text, index);
+            var @string = PrefixMatcher.MatchAny(ColorNames, text, index);
             if (@string != null)
             {
                 length = @string.Length;

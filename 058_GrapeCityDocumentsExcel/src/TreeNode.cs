@@ -87,7 +87,7 @@ internal class TreeNode
         {
             if (comp is IServiceHost host)
             {
-                var findComp = host.ur(typeof(TComponent)) as TComponent;
+                var findComp = host.GetService(typeof(TComponent)) as TComponent;
                 if (findComp != null)
                     return findComp;
             }

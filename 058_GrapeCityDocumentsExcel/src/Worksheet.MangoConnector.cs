@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
                             string format = CellData.GetFormula(row, column);
                             // For an Unknown kind, the cell's number format decides whether the
                             // number counts as a date.
-                            return CellValues.Sheet.GetFormatterOrDefault(format, Workbook2.Culture).aho().IsNegative(number);
+                            return CellValues.Sheet.GetFormatterOrDefault(format, Workbook2.Culture).GetSectionInfo().IsNegative(number);
                         }
                         return false;
                     case ParsedValueKind.TimeSpan:
@@ -825,7 +825,7 @@ namespace GrapeCity.Documents.Excel
                                     break;
                                 case ParsedValueKind.Unknown:
                                     string format = CellData.GetFormula(r, col);
-                                    INumberFormatter formatter = CellValues.Sheet.GetFormatterOrDefault(format, Workbook2.Culture).aho();
+                                    INumberFormatter formatter = CellValues.Sheet.GetFormatterOrDefault(format, Workbook2.Culture).GetSectionInfo();
                                     // For an Unknown kind the number format decides. A value the
                                     // formatter accepts through IsZero becomes a TimeSpan, one
                                     // accepted through IsNegative becomes a date, and any other
@@ -857,7 +857,7 @@ namespace GrapeCity.Documents.Excel
                     return DateSerial.SerialToDateTime(value);
                 case ParsedValueKind.Unknown:
                     string format = CellData.GetFormula(row, column);
-                    INumberFormatter formatter = CellValues.Sheet.GetFormatterOrDefault(format, Workbook2.Culture).aho();
+                    INumberFormatter formatter = CellValues.Sheet.GetFormatterOrDefault(format, Workbook2.Culture).GetSectionInfo();
                     if (formatter.IsZero(value))
                         return TimeSpan.FromDays(value);
                     if (formatter.IsNegative(value))

@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel
                         parsed.Add(new LiteralToken(new TokenSpan(charStart + 1, 1), format, false));
                         break;
                     case NumberFormatTokenKind.DbNumber:
-                        dbNumber = DbNumberParser.c(format, part);
+                        dbNumber = DbNumberParser.GetLevel(format, part);
                         break;
                     case NumberFormatTokenKind.GlobalizationTag:
                         globalTag = FormatResolver.ResolveFromLocale(format, part, number);

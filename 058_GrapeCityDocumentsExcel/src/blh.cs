@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel
                                     break;
                                 case 6:
                                 case 7:
-                                    if (RangeChecker.a(digits, i, 4))
+                                    if (RangeChecker.IsNumericString(digits, i, 4))
                                         writer.h(digitUnitMapping[3]);
                                     writer.h(digitUnitMapping[i - 5]);
                                     writer.h(digitMapping[digits[i]]);
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel
                                 case 10:
                                 case 11:
                                 case 12:
-                                    if (RangeChecker.a(digits, i, 8))
+                                    if (RangeChecker.IsNumericString(digits, i, 8))
                                         writer.h(digitUnitMapping[4]);
                                     writer.h(digitUnitMapping[i - 9]);
                                     writer.h(digitMapping[digits[i]]);
@@ -702,7 +702,7 @@ namespace GrapeCity.Documents.Excel
                                 case 5:
                                 case 6:
                                 case 7:
-                                    if (RangeChecker.a(digits, i, 4))
+                                    if (RangeChecker.IsNumericString(digits, i, 4))
                                         writer.h(digitUnitMapping[3]);
                                     // i - 5 maps 10^5 to 十, 10^6 to 百 and 10^7 to 千 within the 万
                                     // group.
@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel
                                 case 10:
                                 case 11:
                                 case 12:
-                                    if (RangeChecker.a(digits, i, 8))
+                                    if (RangeChecker.IsNumericString(digits, i, 8))
                                         writer.h(digitUnitMapping[4]);
                                     // i - 9 maps 10^9 to 十 within the 億 group.
                                     writer.h(digitUnitMapping[i - 9]);

@@ -733,7 +733,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					return false;
 				}
-				if (tokenRule.Repeat != RepeatCount.Any && tokenRule.Repeat != node.Span.d)
+				if (tokenRule.Repeat != RepeatCount.Any && tokenRule.Repeat != node.Span.Count)
 				{
 					return false;
 				}

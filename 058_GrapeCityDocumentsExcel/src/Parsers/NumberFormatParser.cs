@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel.Parsers
                                 formatSyntaxKind = NumberFormatTokenKind.ExplicitConstant;
                                 continue;
                             case 'g':
-                                if (PrefixMatcher.a("general", formatString, index))
+                                if (PrefixMatcher.StartsWithAt("general", formatString, index))
                                 {
                                     formatSyntaxKind = NumberFormatTokenKind.General;
                                 }
@@ -200,13 +200,13 @@ namespace GrapeCity.Documents.Excel.Parsers
                                 formatSyntaxKind = NumberFormatTokenKind.Bracket;
                                 continue;
                             case '上':
-                                formatSyntaxKind = PrefixMatcher.b(DateTimeValue.AmPmNames, formatString, index)
+                                formatSyntaxKind = PrefixMatcher.StartsWithAny(DateTimeValue.AmPmNames, formatString, index)
                                     ? NumberFormatTokenKind.AmPm
                                     : NumberFormatTokenKind.ImplicitConstant;
                                 continue;
 
                             case 'a':
-                                if (PrefixMatcher.b(DateTimeValue.AmPmNames, formatString, index))
+                                if (PrefixMatcher.StartsWithAny(DateTimeValue.AmPmNames, formatString, index))
                                 {
                                     formatSyntaxKind = NumberFormatTokenKind.AmPm;
                                 }
@@ -367,7 +367,7 @@ namespace GrapeCity.Documents.Excel.Parsers
                         {
                             FormatNode syntax = children[j];
                             if (syntax.Kind == NumberFormatTokenKind.MinuteSequence) break;
-                            if (syntax.Kind != NumberFormatTokenKind.MonthSequence || syntax.Span.Length > 2) continue;
+                            if (syntax.Kind != NumberFormatTokenKind.MonthSequence || syntax.Span.Count > 2) continue;
                             syntax.Kind = NumberFormatTokenKind.MinuteSequence;
                             break;
                         }

@@ -1,0 +1,9 @@
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    /// <summary>
+    /// A drawing object that holds others (shapes and their formats).
+    /// </summary>
+    public interface IContainer
+    {
+    }
+}
