@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Excel
           ValidationCell highRule = this.Formulas[1];
           // Text bounds are swapped only when both are strings and the first sorts after the
           // second.
-          if (first != null && second != null && (first is string && second is string && StringComparer2.b((string) first, (string) second) > 0))
+          if (first != null && second != null && (first is string && second is string && TypeReflection.CompareIgnoreCase((string) first, (string) second) > 0))
           {
             ValidationCell temp = lowRule;
             lowRule = highRule;

@@ -83,6 +83,8 @@ namespace GrapeCity.Documents.Excel
 
         public static Color2 FromArgb(int alpha, int red, int green, int blue) => new Color2(Color.FromArgb(alpha, red, green, blue));
 
+        public static Color2 FromArgb(int red, int green, int blue) => new Color2(Color.FromArgb(red, green, blue));
+
         public static Color2 FromArgb(int alpha, Color2 baseColor) => new Color2(Color.FromArgb(alpha, baseColor.color));
 
         /// <summary>An opaque colour from a 24-bit RGB value.</summary>

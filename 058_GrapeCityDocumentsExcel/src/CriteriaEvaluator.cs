@@ -44,12 +44,12 @@ namespace GrapeCity.Documents.Excel
 		{
 			return op switch
 			{
-				CompareOp.EqualsTo => StringComparer2.a(left, right) == 0, 
-				CompareOp.NotEqualsTo => StringComparer2.a(left, right) != 0, 
-				CompareOp.GreaterThan => StringComparer2.a(left, right) > 0, 
-				CompareOp.GreaterThanOrEqualsTo => StringComparer2.a(left, right) >= 0, 
-				CompareOp.LessThan => StringComparer2.a(left, right) < 0, 
-				CompareOp.LessThanOrEqualsTo => StringComparer2.a(left, right) <= 0, 
+				CompareOp.EqualsTo => TypeReflection.CompareIgnoreCase(left, right) == 0, 
+				CompareOp.NotEqualsTo => TypeReflection.CompareIgnoreCase(left, right) != 0, 
+				CompareOp.GreaterThan => TypeReflection.CompareIgnoreCase(left, right) > 0, 
+				CompareOp.GreaterThanOrEqualsTo => TypeReflection.CompareIgnoreCase(left, right) >= 0, 
+				CompareOp.LessThan => TypeReflection.CompareIgnoreCase(left, right) < 0, 
+				CompareOp.LessThanOrEqualsTo => TypeReflection.CompareIgnoreCase(left, right) <= 0, 
 				_ => false, 
 			};
 		}

@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
     public void ApplyDefaults()
     {
       // An unknown kind stays unset; any other kind counts as fully specified.
-      if (Kind == ColorKind.Unknown)
+      if (Kind == ColorKind.None)
         Flags = ColorParts.None;
       else
         Flags = ColorParts.All;

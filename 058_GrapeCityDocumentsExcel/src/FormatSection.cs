@@ -198,6 +198,16 @@ namespace GrapeCity.Documents.Excel
             return this.FormatString(string.Empty);
         }
 
+        // The section kinds override the forms they format differently; by default every form
+        // formats as Format(value) does.
+        public virtual FormatSymbolInfo FormatWithFlag(double value, bool flag) => this.Format(value);
+
+        public virtual FormatSymbolInfo FormatWithContext(double value, INumberParser parser, double width) => this.Format(value);
+
+        public virtual string FormatText(double value) => this.Format(value).PrefixTokens.JoinSegments();
+
+        public virtual string FormatTextWithContext(double value, INumberParser parser, double width) => this.FormatText(value);
+
         public virtual FormatSymbolInfo FormatString(string text)
         {
             FormatSymbolInfo info = new FormatSymbolInfo();

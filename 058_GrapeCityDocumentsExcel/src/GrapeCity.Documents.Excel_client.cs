@@ -122,21 +122,21 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        object IExcelServices.PackageFactoryRef => PackageFactory;
+        object IExcelServices.PackageFactory => PackageFactory;
 
-        object IExcelServices.CalendarsRef => Calendars;
+        object IExcelServices.Calendars => Calendars;
 
-        object IExcelServices.ColorMapRef => ColorMap;
+        object IExcelServices.ColorMap => ColorMap;
 
-        object IExcelServices.EncryptorRef => Encryptor;
+        object IExcelServices.Encryptor => Encryptor;
 
-        object IExcelServices.FileStreamsRef => FileStreams;
+        object IExcelServices.FileStreams => FileStreams;
 
-        object IExcelServices.PartSourceRef => PartSource;
+        object IExcelServices.PartSource => PartSource;
 
-        object IExcelServices.PartHandlerRef => PartHandler;
+        object IExcelServices.PartHandler => PartHandler;
 
-        object IExcelServices.StylesRef => Styles;
+        object IExcelServices.Styles => Styles;
 
         internal class IndexedColorMap : IChangeNotifier
         {

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return ApplicationContext.d.q as IStreamOpener;
+                return ApplicationContext.Services.PackageFactory as IStreamOpener;
             }
         }
 

@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
                     else if (x.Value is string && y.Value is string)
                     {
                         //* for 2 strings
-                        w = StringComparer2.b(x.Value.ToString(), y.Value.ToString());
+                        w = TypeReflection.CompareIgnoreCase(x.Value.ToString(), y.Value.ToString());
                     }
                     else if (x.Value is double && y.Value is double)
                     {

@@ -82,22 +82,22 @@ namespace GrapeCity.Documents.Excel
             switch (comparisonOperator)
             {
                 case CompareOp.GreaterThan:
-                    result = StringComparer2.a(value1, value2) > 0;
+                    result = TypeReflection.CompareIgnoreCase(value1, value2) > 0;
                     break;
                 case CompareOp.LessThan:
-                    result = StringComparer2.a(value1, value2) < 0;
+                    result = TypeReflection.CompareIgnoreCase(value1, value2) < 0;
                     break;
                 case CompareOp.EqualsTo:
-                    result = StringComparer2.a(value1, value2) == 0;
+                    result = TypeReflection.CompareIgnoreCase(value1, value2) == 0;
                     break;
                 case CompareOp.GreaterThanOrEqualsTo:
-                    result = StringComparer2.a(value1, value2) >= 0;
+                    result = TypeReflection.CompareIgnoreCase(value1, value2) >= 0;
                     break;
                 case CompareOp.LessThanOrEqualsTo:
-                    result = StringComparer2.a(value1, value2) <= 0;
+                    result = TypeReflection.CompareIgnoreCase(value1, value2) <= 0;
                     break;
                 case CompareOp.NotEqualsTo:
-                    result = StringComparer2.a(value1, value2) != 0;
+                    result = TypeReflection.CompareIgnoreCase(value1, value2) != 0;
                     break;
             }
             return result;

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static int CompareIgnoreCase(string string1, string string2)
         {
-            return InvariantFormats.e.h.d(string1, string2, CompareOptions.IgnoreCase);
+            return InvariantFormats.e.h.Compare(string1, string2, CompareOptions.IgnoreCase);
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
 
     public static IStreamOpener ActiveContext
     {
-      get { return ApplicationContext.Instance.StreamOpener as IStreamOpener; }
+      get { return ApplicationContext.Services.PackageFactory as IStreamOpener; }
     }
 
     #endregion

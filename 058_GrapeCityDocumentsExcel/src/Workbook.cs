@@ -458,13 +458,13 @@ namespace GrapeCity.Documents.Excel
       return result;
     }
 
-    internal static IStreamConverter Encryptor => ApplicationContext.Services.Converter as IStreamConverter;
+    internal static IStreamConverter Encryptor => ApplicationContext.Services.Encryptor as IStreamConverter;
 
-    internal static ActiveHost ExportHelper => ApplicationContext.Services.Host as ActiveHost;
+    internal static ActiveHost ExportHelper => ApplicationContext.Services.FileStreams as ActiveHost;
 
-    internal static IWorkbookExporter PdfExporter => ApplicationContext.Services.Exporter as IWorkbookExporter;
+    internal static IWorkbookExporter PdfExporter => ApplicationContext.Services.PartSource as IWorkbookExporter;
 
-    internal static IFormulaWriter HtmlExporter => ApplicationContext.Services.HtmlWriter as IFormulaWriter;
+    internal static IFormulaWriter HtmlExporter => ApplicationContext.Services.PartHandler as IFormulaWriter;
 
     internal event EventHandler Updated;
 

@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel
       set => this.styleCallbacks = value;
     }
 
-    internal static ActiveHost Host => ApplicationContext.d.u as ActiveHost;
+    internal static ActiveHost Host => ApplicationContext.Services.FileStreams as ActiveHost;
 
     internal static IJsonSerializer JsonSerializer
     {

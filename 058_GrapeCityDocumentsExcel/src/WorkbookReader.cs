@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel
 {
   internal class WorkbookReader
   {
-    public static IStreamOpener CurrentPackage => ApplicationContext.Current.CachedExcelFileModel as IStreamOpener;
+    public static IStreamOpener CurrentPackage => ApplicationContext.Services.PackageFactory as IStreamOpener;
 
     /// <summary>
     /// Nothing is read once the row limit has been reached, leaving the workbook as it was.

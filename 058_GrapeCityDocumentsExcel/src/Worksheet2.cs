@@ -2920,7 +2920,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public void PrintOut(PrintOutOptions a = null)
     {
-        IExcelServices services = ApplicationContext.c.l();
+        IExcelServices services = ApplicationContext.Services;
         using IPrintWriter printWriter = (IPrintWriter)services.x;
         printWriter.PrintToPdf(Book, (IWorkbookExporter)services.v, GetPrintOptions(a), Index);
     }

@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ApplicationContext.d.r as ICalendarProvider;
+				return ApplicationContext.Services.Calendars as ICalendarProvider;
 			}
 		}
 
