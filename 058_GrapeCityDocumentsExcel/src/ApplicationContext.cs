@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 if (services == null)
-                    services = (ServicesFactory ?? new ExcelServicesFactory()).CreateServices();
+                    services = ServicesFactory.CreateServices();
                 return services;
             }
         }

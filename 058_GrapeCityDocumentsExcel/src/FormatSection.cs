@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Excel
             // on anything else.
             if (last.Kind == NumberFormatTokenKind.QuestionMarkSequence)
             {
-                this.denominatorDigits = last.Span.d;
+                this.denominatorDigits = last.Span.Count;
             }
             else
             {
@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Excel
             this.hasWhole = first.Kind == NumberFormatTokenKind.SharpSequence;
             if (this.hasWhole)
             {
-                this.wholeLength = first.Span.d;
+                this.wholeLength = first.Span.Count;
             }
 
             // The node count tells the layouts apart: 3 is "?/?", 4 adds a leading literal or a
@@ -369,7 +369,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (first.Kind == NumberFormatTokenKind.QuestionMarkSequence)
                         {
-                            this.numeratorDigits = first.Span.d;
+                            this.numeratorDigits = first.Span.Count;
                         }
 
                         break;
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Excel
                         if (first.Kind == NumberFormatTokenKind.ImplicitConstant)
                         {
                             this.separator = TextSpanExtensions.GetText(first.Span, this.Pattern);
-                            this.numeratorDigits = second.Span.d;
+                            this.numeratorDigits = second.Span.Count;
                         }
                         else if (second.Kind == NumberFormatTokenKind.ImplicitConstant)
                         {
@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         else
                         {
-                            this.numeratorDigits = second.Span.d;
+                            this.numeratorDigits = second.Span.Count;
                             // A four-node form without a separator literal is read as a numerator
                             // of "#" digits, not as a whole part.
                             this.hasWhole = false;
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Excel
                 case 5:
                     {
                         var numerator = nodes[2];
-                        this.numeratorDigits = numerator.Span.d;
+                        this.numeratorDigits = numerator.Span.Count;
                         this.separator = TextSpanExtensions.GetText(nodes[1].Span, this.Pattern);
                         break;
                     }

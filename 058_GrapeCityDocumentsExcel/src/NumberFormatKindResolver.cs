@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel
                     this.fillIndex = index;
                     // The fill character is read at the token span's f offset in the pattern, so
                     // that offset must point at the character to repeat.
-                    this.fillChar = this.Pattern[token.Span.f];
+                    this.fillChar = this.Pattern[token.Span.Last];
                     break;
                 }
             }

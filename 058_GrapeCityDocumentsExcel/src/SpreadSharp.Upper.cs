@@ -1,0 +1,174 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+
+namespace GrapeCity.Documents.Excel
+{
+    // The interfaces of SpreadSharp.cs that name the workbook, sheet, pivot and slicer classes,
+    // moved here so the lower-level types of SpreadSharp.cs build without them.
+    internal interface AxisLayout : IAutoFilterHost
+    {
+        bool IsUpdating { get; set; }
+        double ScreenDefaultSize { get; }
+        bool IsSummaryAfter { get; set; }
+        RangeSet HiddenRuns { get; }
+        RangeMap<int> GroupLevels { get; }
+        HashSet<int> SummaryIndexSet { get; }
+        Worksheet4 Owner { get; }
+        bool IsColumn { get; }
+        RangeSet AlignRuns { get; }
+        int LastIndex { get; }
+        int FirstIndex { get; }
+        OutlineGroup FindGroupAt(int index);
+        OutlineGroup FindGroupBySummary(int index);
+        /// <summary>
+        /// This overload takes a separate targetCount, so the copied block can be repeated or cut
+        /// to fit a target span that differs from count.
+        /// </summary>
+        void Copy(int sourceIndex, int count, int targetIndex, int targetCount, AxisLayout target);
+        void Copy(int sourceIndex, int count, int targetIndex, AxisLayout target);
+        void CutTo(int sourceIndex, int count, int targetIndex, AxisLayout target);
+        bool HasCustomSizes { get; }
+        /// <summary>
+        /// includeHidden defaults to false, so by default hidden indexes are skipped and the
+        /// enumerated spans contain only visible positions.
+        /// </summary>
+        IEnumerable<IndexSpan> EnumerateVisibleRanges(int start, int end, bool includeHidden = false);
+        void SetHiddenMark(int start, int count, bool hidden);
+        /// <summary>
+        /// Marks or clears a single index as a group summary. UpdateSummaryIndexes recomputes them
+        /// all for the side given by summaryAfter.
+        /// </summary>
+        void SetSummaryIndex(int index, bool isSummary);
+        void UpdateSummaryIndexes(bool summaryAfter);
+        void RefreshGroups();
+        void InsertIndexRun(int index, int count);
+        void RemoveIndexRun(int index, int count);
+        void CollapseGroupsTo(int level);
+        void ApplyRuns(RangeSet runs);
+        void RemoveSizeAndWrap(int index, int count);
+        void SetGroupCollapsed(int index, bool collapsed);
+        bool IsSummaryRow(int index);
+        void SetIndexLevel(int start, int count, int level);
+        int FindRunIndex(int index);
+        void ClearAll();
+        int GetVisibleStart(int index);
+        int GetVisibleEnd(int index);
+        SheetAxis CloneFor(Worksheet4 worksheet);
+    }
+
+    internal interface IPivotTable2 : IAutoFilterHost
+    {
+        OwnedList2<PivotTable2> Tables { get; }
+        Worksheet4 Worksheet { get; }
+        PivotTable2 CreatePivotTable(PivotCache2 cache, string name, int row, int column);
+        bool IsColumnRangeFree(int index, int count);
+        bool CanInsertColumns(int index, int count);
+        bool IsRowRangeFree(int index, int count);
+        bool CanInsertRows(int index, int count);
+        bool CanDeleteCells(CellRange4 range, bool shiftUp);
+        bool CanInsertCells(CellRange4 range, bool shiftDown);
+        bool CanCopyRange(CellRange4 source, CellRange4 target, IPivotTable2 targetTables);
+        bool CanCopyRange(CellRange4 source, int row, int column, IPivotTable2 targetTables);
+        bool CanMoveRange(CellRange4 source, int row, int column, IPivotTable2 targetTables);
+        void RowCount(int index, int count);
+        void ColumnCount(int index, int count);
+        void ShiftTablesDownward(int index, int count);
+        void CollapseTablesDownward(int index, int count);
+        void ShiftTablesInRange(int row, int column, int rowCount, int columnCount, bool shiftDown);
+        void CollapseTablesInRange(int row, int column, int rowCount, int columnCount, bool shiftUp);
+        void Copy(CellRange4 source, CellRange4 target, IPivotTable2 targetTables);
+        void Copy(CellRange4 source, int row, int column, IPivotTable2 targetTables);
+        void MoveRange(CellRange4 source, int row, int column, IPivotTable2 targetTables);
+        bool IsRangeFree(IEnumerable<CellRange4> ranges);
+        void ValidateNoPartialOverlap(IEnumerable<CellRange4> ranges);
+        /// <summary>
+        /// ValidateNoPartialOverlap and IsRangeFree let callers check ranges before removing or
+        /// moving tables that intersect them.
+        /// </summary>
+        void RemoveTablesIntersecting(IEnumerable<CellRange4> ranges);
+        void RemoveTable(PivotTable2 table);
+        RangeMap3<BorderLine2> GetTableValues(CellRange4 range);
+        RangeMap3<BorderLine2> GetTableFormulas(CellRange4 range);
+        RangeMap3<CellFormat3> GetTableCellFormats(IntervalList ranges);
+        CellFormat3 GetTableCellFormat(int row, int column);
+        RunList<string> GetTableRangeText(CellRange4 range);
+        PivotTableManager CloneForSheet(Worksheet4 worksheet);
+        /// <summary>
+        /// error is passed by ref so a failed resolution can report its error while still returning
+        /// a list.
+        /// </summary>
+        List<CellRange4> ResolveStructuredReference(string reference, CellReference baseReference, Dictionary<string, string> items, ref CalcError error);
+        string GetTableValueText(CellRange4 range, bool formatted);
+        void InvalidateTablesForCache(PivotCache2 cache);
+        void RefreshTablesForCache(PivotCache2 cache);
+        void ApplyFieldChangeForCache(PivotCache2 cache, int fieldIndex);
+        void RebuildTablesForCache(PivotCache2 cache);
+    }
+
+    internal interface IPivotWorksheetLink
+    {
+        IWorksheet Worksheet { get; }
+        void DetachAndDelete();
+        SlicerCache4 Record { get; }
+    }
+
+    internal interface IPrintWriter : IDisposable
+    {
+        /// <summary>
+        /// pageCount is optional. The default leaves it null, so the page count is left for the
+        /// writer to decide.
+        /// </summary>
+        void PrintToPdf(Workbook workbook, IWorkbookExporter exporter, PrintOutOptions options, int? pageCount = default);
+    }
+
+    internal interface IWorkbookExporter
+    {
+        /// <summary>
+        /// pageWidth and pageHeight are passed separately from the print options, so the page size
+        /// does not come from options.
+        /// </summary>
+        void SaveToPdfWithPrintOptions(Stream stream, Workbook workbook, PrintOutOptions options, float pageWidth, float pageHeight, int? pageCount = default);
+        void SaveToPdf(Stream stream, Workbook workbook, PdfSaveOptions options, int? pageCount = default);
+        void SaveWorkbooksToPdf(Stream stream, IEnumerable<Workbook> workbooks);
+        /// <summary>
+        /// range may be null and includeGridlines defaults to true. Callers that want no gridlines
+        /// have to pass false explicitly.
+        /// </summary>
+        void SaveRangeAsImage(Stream stream, Worksheet2 worksheet, GrapeCity.Documents.Excel.Drawing.ImageType imageType, IRange range = null, bool includeShapes = false, bool includeGridlines = true, ImageSaveOptions options = null);
+        void SaveShapeAsImage(Stream stream, GrapeCity.Documents.Excel.Drawing.ShapeBase shape, GrapeCity.Documents.Excel.Drawing.ImageType imageType, ImageSaveOptions options);
+        void SaveShapeAsPdf(Stream stream, GrapeCity.Documents.Excel.Drawing.ShapeBase shape);
+        void SaveWorkbookPageSetup(Stream stream, object model);
+        void SaveWorkbookSheetRange(Stream stream, object model);
+        void SaveWorkbookSheets(Stream stream, object model);
+        void SaveDocumentViewModel(Stream stream, object model);
+        void SaveChartViewModel(Stream stream, object model);
+        void SaveImageWithSize(Stream stream, GrapeCity.Documents.Excel.Drawing.ImageType imageType, object model, object options, double width, double height);
+        void SaveTableViewModel(Stream stream, object model);
+        void SaveWorkbookViewModel(Stream stream, object model);
+        void SaveSlicerViewModel(Stream stream, object model);
+        void SaveCanvasViewModel(Stream stream, double width, double height, object model);
+        object GetPrintPreviewModel(Worksheet2 worksheet);
+        /// <summary>
+        /// The tuple holds two doubles. Callers read Item1 and Item2 as the image dimensions.
+        /// </summary>
+        Tuple<double, double> GetImageSizeFromFile(string fileName);
+        Tuple<double, double> GetImageSizeFromStream(Stream stream);
+    }
+
+    internal interface IFormulaWriter
+    {
+        string FormatShapeText(Worksheet3 worksheet, string text, Dictionary<string, GrapeCity.Documents.Excel.Drawing.ShapeBase> shapes, HtmlExportOptions options);
+        string FormatRangeText(WorkbookDocument workbook, string text, HtmlExportOptions options, bool singleSheet);
+        string FormatReference(Worksheet3 worksheet);
+        string FormatSheetList(List<IWorksheet> worksheets);
+    }
+
+    internal interface IPivotCache2
+    {
+        SlicerCacheCollection3 SlicerList { get; }
+        SlicerSheetContext CloneForWorksheet(Worksheet4 worksheet);
+    }
+
+}
