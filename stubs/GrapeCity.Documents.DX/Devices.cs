@@ -1,7 +1,8 @@
 // Stand-in for the Direct2D, Direct3D 11 and DXGI device part of the GrapeCity.Documents.DX wrapper
 // (Windows graphics devices), which can't be had here. Written from the caller in 060
-// (GraphicsDeviceSet): there is no Direct2D and no Direct3D device on this machine, so the factory
-// says Direct2D is unsupported and device creation fails as DXGI fails without a device.
+// (GraphicsDeviceSet): the Direct2D factory is there (its software render targets draw with GDI+,
+// see Direct2D.cs), but there is no Direct3D device on this machine, so device creation fails as
+// DXGI fails without a device.
 using System;
 
 namespace GrapeCity.Documents.DX
@@ -67,12 +68,12 @@ namespace GrapeCity.Documents.DX.Direct2D
 
     public class Device : ComObject { }
 
-    public class Factory1 : ComObject
+    public partial class Factory1 : ComObject
     {
         public static Factory1 Create(FactoryType type) => new Factory1();
 
-        /// <summary>False: Direct2D is not on this machine.</summary>
-        public bool IsSupported => false;
+        /// <summary>True: the factory and its software render targets are there.</summary>
+        public bool IsSupported => true;
 
         public Device CreateDevice(DXGI.Device1 dxgiDevice) => throw new NotSupportedException("No Direct2D on this machine.");
     }

@@ -2,8 +2,8 @@
 // API), which can't be had here. Written from the callers in 060 (the Devices font loaders): a
 // factory that keeps the registered loaders, and custom font collections built as DirectWrite
 // builds them, by walking the loader's enumerator and reading each file through the file loader.
-// A file whose data is no OpenType/TrueType font gives no family. Glyph shaping and rendering are
-// not rebuilt.
+// A file whose data is no OpenType/TrueType font gives no family. Glyph shaping, outlines and
+// rendering are not rebuilt; rendering params only keep their values.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -69,6 +69,38 @@ namespace GrapeCity.Documents.DX.DirectWrite
             if (!set.Contains(loader))
                 throw new COMException("The loader is not registered.", NotRegistered);
         }
+    }
+
+    public enum FactoryType { Shared, Isolated }
+
+    public enum MeasuringMode { Natural, GdiClassic, GdiNatural }
+
+    public enum RenderingMode { Default, Aliased, GdiClassic, GdiNatural, Natural, NaturalSymmetric, Outline }
+
+    public enum PixelGeometry { Flat, Rgb, Bgr }
+
+    public class Factory1 : Factory
+    {
+        public static Factory1 Create(FactoryType type) => new Factory1();
+    }
+
+    /// <summary>Text rendering settings; the system defaults are those of a plain display.</summary>
+    public class RenderingParams : ComObject
+    {
+        float gamma = 1.8f, contrast = 0.5f, clearTypeLevel = 1f;
+        PixelGeometry geometry = PixelGeometry.Rgb;
+        RenderingMode mode = RenderingMode.Default;
+
+        public static RenderingParams Create(Factory factory) => new RenderingParams();
+
+        public static RenderingParams Create(Factory factory, float gamma, float enhancedContrast, float clearTypeLevel, PixelGeometry pixelGeometry, RenderingMode renderingMode)
+            => new RenderingParams { gamma = gamma, contrast = enhancedContrast, clearTypeLevel = clearTypeLevel, geometry = pixelGeometry, mode = renderingMode };
+
+        public float GetGamma() => gamma;
+        public float GetEnhancedContrast() => contrast;
+        public float GetClearTypeLevel() => clearTypeLevel;
+        public PixelGeometry GetPixelGeometry() => geometry;
+        public RenderingMode GetRenderingMode() => mode;
     }
 
     /// <summary>A font file named by a reference key that its loader turns into a stream.</summary>
@@ -198,6 +230,11 @@ namespace GrapeCity.Documents.DX.DirectWrite
         readonly FontFile file;
 
         internal FontFace(FontFile file) { this.file = file; }
+
+        /// <summary>Glyph outlines are DirectWrite's: not rebuilt here.</summary>
+        public void GetGlyphRunOutline(float emSize, IntPtr glyphIndices, IntPtr glyphAdvances, IntPtr glyphOffsets, int glyphCount,
+            bool isSideways, bool isRightToLeft, Direct2D.IGeometrySink sink)
+            => throw new NotSupportedException("DirectWrite glyph outlines are not made here.");
 
         protected override void Dispose(bool disposing) => file.Dispose();
     }

@@ -107,14 +107,30 @@ namespace GrapeCity.Documents.DX.Direct2D
         public void SetInputDescription(int index, InputDescription description) => inputs[index] = description;
     }
 
-    /// <summary>A Direct2D bitmap a device context draws with.</summary>
-    public class Bitmap1 : ComObject
+    /// <summary>Makes instances of a registered custom effect class.</summary>
+    public class CustomEffectFactory
     {
-        readonly Size2L pixelSize;
+        readonly Type type;
+        object instance;
 
-        public Bitmap1(int pixelWidth, int pixelHeight) { pixelSize = new Size2L(pixelWidth, pixelHeight); }
+        internal CustomEffectFactory(Type type) { this.type = type; }
 
-        public Size2L GetPixelSize() => pixelSize;
+        /// <summary>The effect object, made on first use.</summary>
+        public object CustomEffect => instance ?? (instance = Activator.CreateInstance(type, true));
+    }
+
+    public partial class Factory1
+    {
+        readonly Dictionary<Type, CustomEffectFactory> effects = new Dictionary<Type, CustomEffectFactory>();
+
+        /// <summary>Registers the effect class once; <paramref name="registered"/> tells whether this call did.</summary>
+        public CustomEffectFactory RegisterEffect<T>(ref bool registered) where T : ICustomEffect
+        {
+            registered = !effects.TryGetValue(typeof(T), out var factory);
+            if (registered)
+                effects[typeof(T)] = factory = new CustomEffectFactory(typeof(T));
+            return factory;
+        }
     }
 
     /// <summary>An effect instance: its inputs and the custom effect object behind it.</summary>
@@ -124,7 +140,7 @@ namespace GrapeCity.Documents.DX.Direct2D
 
         public Effect(object customEffect) { CustomEffect = customEffect; }
 
-        public object CustomEffect { get; }
+        public object CustomEffect { get; set; }
 
         public void SetInput(int index, Bitmap1 input, bool invalidate) => inputs[index] = input;
     }

@@ -8,8 +8,14 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.Documents.DX
 {
+    /// <summary>Base of the wrapper's disposable objects.</summary>
+    public abstract class DisposeBase : IDisposable
+    {
+        public abstract void Dispose();
+    }
+
     /// <summary>A reference-counted object; NativePointer turns zero when the last reference goes.</summary>
-    public class ComObject : IDisposable
+    public class ComObject : DisposeBase
     {
         GCHandle handle;
         int references = 1;
@@ -24,7 +30,7 @@ namespace GrapeCity.Documents.DX
 
         public int AddReference() => ++references;
 
-        public void Dispose()
+        public override void Dispose()
         {
             if (references > 0 && --references == 0)
             {
@@ -157,6 +163,9 @@ namespace GrapeCity.Documents.DX
     public static unsafe class DXUtil
     {
         public static T Read<T>(IntPtr source) where T : unmanaged => *(T*)source;
+
+        public static void CopyMemory(IntPtr destination, IntPtr source, int sizeInBytes)
+            => Buffer.MemoryCopy((void*)source, (void*)destination, sizeInBytes, sizeInBytes);
 
         /// <summary>Disposes the object, if any, and clears the reference.</summary>
         public static void Dispose<T>(ref T value) where T : class, IDisposable

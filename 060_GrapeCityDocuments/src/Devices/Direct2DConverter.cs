@@ -66,9 +66,6 @@ namespace GrapeCity.Documents.Devices
                 case PenLineJoin.Bevel:
                     properties.LineJoin = LineJoin.Bevel;
                     break;
-                case PenLineJoin.MiterOrBevel:
-                    properties.LineJoin = LineJoin.MiterOrBevel;
-                    break;
             }
             // For join and cap values that are not listed, the StrokeStyleProperties defaults are
             // kept.
@@ -251,7 +248,7 @@ namespace GrapeCity.Documents.Devices
             // The helper named b resolves the brush against this rectangle into an origin point, a
             // center point, a radius, a start fraction (num1) and swap/repeat flags; everything
             // below is built from those outputs.
-            a.b(b.ToRectangleF(), out pointF1, out pointF2, out radius, out num1, out swap, out repeat);
+            a.GetFocalParameters(b.ToRectangleF(), out pointF1, out pointF2, out radius, out num1, out swap, out repeat);
             ColorF colorF1 = new ColorF(a.StartColor);
             ColorF colorF2 = new ColorF(a.EndColor);
             bool extendStartCircle = a.ExtendStartCircle;
@@ -433,7 +430,7 @@ namespace GrapeCity.Documents.Devices
       // DPI comes from c and d.
       var bitmapProperties = new BitmapProperties(GrapeCity.Documents.Imaging.Windows.GallaNixGraphics.PremultipliedPixelFormat, c, d);
       // The pixel array is pinned only while CreateBitmap copies it into the new bitmap.
-      fixed (uint* pixels = ale.d(a, true))
+      fixed (uint* pixels = GrapeCity.Documents.OpenType.HatchPattern.BuildPixelColors(a, true))
         bitmap = b.CreateBitmap(new Size2L(8, 8), new IntPtr((void*) pixels), 32, bitmapProperties);
       // Wrap tiling repeats the 8 by 8 pattern across the filled area.
       var bitmapProperties1 = new BitmapBrushProperties()

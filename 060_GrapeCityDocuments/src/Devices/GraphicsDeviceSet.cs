@@ -8,6 +8,7 @@ using GrapeCity.Documents.DX.DXGI;
 using Device1 = GrapeCity.Documents.DX.Direct3D11.Device;
 using DXDevice1 = GrapeCity.Documents.DX.DXGI.Device1;
 using D3DDeviceContext = GrapeCity.Documents.DX.Direct3D11.DeviceContext;
+using FeatureLevel = GrapeCity.Documents.DX.Direct3D11.FeatureLevel;
 
 namespace GrapeCity.Documents.Devices
 {

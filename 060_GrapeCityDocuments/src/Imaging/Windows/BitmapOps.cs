@@ -24,5 +24,13 @@ namespace GrapeCity.Documents.Imaging.Windows
     {
       return BitFlags.GetResourceStream(assembly, name);
     }
+
+    /// <summary>
+    /// Reads count bytes from the stream's current position.
+    /// </summary>
+    internal static byte[] ReadStream(Stream stream, int count)
+    {
+      return BitFlags.ReadBytes(stream, count);
+    }
   }
 }

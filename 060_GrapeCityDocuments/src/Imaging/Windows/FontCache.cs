@@ -8,6 +8,7 @@ using GrapeCity.Documents.DX;
 using GrapeCity.Documents.Text;
 using System.ComponentModel;
 using DWriteFactoryType = GrapeCity.Documents.DX.DirectWrite.FactoryType;
+using RefCounter = GrapeCity.Documents.OpenType.ReferenceCounter;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
@@ -68,7 +69,7 @@ namespace GrapeCity.Documents.Imaging.Windows
     [EditorBrowsable(EditorBrowsableState.Advanced)]
     public void AddRef()
     {
-      mRefCount.AddRef();
+      mRefCount.Increment();
     }
 
     internal void ReleaseReference()
@@ -147,9 +148,9 @@ namespace GrapeCity.Documents.Imaging.Windows
           mFontWriter = new FontWriter();
         }
 
-        // Only the listed tables are written into the in-memory font file that DirectWrite reads.
+        // The whole font is written into the in-memory font file that DirectWrite reads.
         var fontBytes = mFontWriter.GlyphsToArray(font, null, 
-          FontSubsetFlags.Post | FontSubsetFlags.Os2 | FontSubsetFlags.Head | FontSubsetFlags.Hhea | FontSubsetFlags.Name | FontSubsetFlags.Cmap);
+          FontSubsetFlags.WholeFont);
 
         // This may be null when DirectWrite rejects the data. The null is cached too, which is why
         // disposal uses ?.

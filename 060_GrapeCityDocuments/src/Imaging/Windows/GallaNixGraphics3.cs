@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Imaging.Windows
     {
       get
       {
-        return GcGraphicsFeatures.Transparency;
+        return GcGraphicsFeatures.SupportsTransparencyLayers;
       }
     }
 
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       }
       set
       {
-        amt.fm(value);
+        OpenType.PixelOps.fm(value);
         m_RenderTarget.SetTransform(new DX.Matrix3x2(value.M11, value.M12, value.M21, value.M22, value.M31, value.M32));
       }
     }
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Imaging.Windows
     /// <returns>
     /// A D2BitmapBrush for the hatch brush.
     /// </returns>
-    protected virtual DX.Direct2D.BitmapBrush CreateHatchBrush(HatchBrush hb)
+    private protected virtual DX.Direct2D.BitmapBrush CreateHatchBrush(HatchBrush hb)
     {
       return Direct2DConverter.CreateHatchBrush(hb, m_RenderTarget, Resolution, Resolution);
     }
@@ -240,8 +240,8 @@ namespace GrapeCity.Documents.Imaging.Windows
       }
 
       // Draw all other elements.
-      var strikeRunManager = new List<SU>();
-      var underlineRunManager = new List<SU>();
+      var strikeRunManager = new List<DecorationRun>();
+      var underlineRunManager = new List<DecorationRun>();
 
       foreach (var line in layout.Lines)
       {
@@ -276,8 +276,8 @@ namespace GrapeCity.Documents.Imaging.Windows
       }
 
       // Draw all other elements.
-      var strikeRunManager = new List<SU>();
-      var underlineRunManager = new List<SU>();
+      var strikeRunManager = new List<DecorationRun>();
+      var underlineRunManager = new List<DecorationRun>();
 
       var rt = m_RenderTarget;
       var am = rt.GetAntialiasMode();
@@ -722,12 +722,12 @@ namespace GrapeCity.Documents.Imaging.Windows
 
     /// <summary>
     /// Draws one text line's glyph runs in two passes. The first pass merges strikethrough and
-    /// underline spans of adjacent runs into SU entries. The second pass draws glyphs, then lines,
+    /// underline spans of adjacent runs into DecorationRun entries. The second pass draws glyphs, then lines,
     /// looking up each run's merged span by index.
     /// </summary>
     private unsafe void DrawTextLine(DX.Direct2D.Factory1 factory, DX.Direct2D.RenderTarget rt,
       TextLayout layout, float scale, TextLine line, float offX, float offY,
-      DX.RectF clipr, List<SU> strikeList, List<SU> underlineList)
+      DX.RectF clipr, List<DecorationRun> strikeList, List<DecorationRun> underlineList)
     {
       var fcache = _fontCache;
       var pinnedIndices = t_Indexes;
@@ -739,8 +739,8 @@ namespace GrapeCity.Documents.Imaging.Windows
       uint targetColor = 0;
 
       // Strikethrough and underline of adjacent runs are combined
-      SU sr = null;
-      SU lr = null;
+      DecorationRun sr = null;
+      DecorationRun lr = null;
 
       strikeList.Clear();
       underlineList.Clear();
@@ -751,7 +751,7 @@ namespace GrapeCity.Documents.Imaging.Windows
 
       // Horizontal flow is handled here; every other flow direction goes down the vertical branch
       // below.
-      if (layout.FlowDirection == FlowDirection.TopToBottom)
+      if (layout.FlowDirection == FlowDirection.HorizontalTopToBottom)
       {
         for (int i = 0; i < lts.Length; i++)
         {
@@ -775,18 +775,18 @@ namespace GrapeCity.Documents.Imaging.Windows
             {
               // A new span starts when there is no open span, when the line section changes, or
               // when the baseline moves by half a unit or more.
-              sr = new SU
+              sr = new DecorationRun
               {
-                a = i,
-                b = i,
-                c = font.StrikethroughPosition * size,
-                d = font.StrikethroughThickness * size,
-                g = lt.Length
+                startIndex = i,
+                endIndex = i,
+                position = font.StrikethroughPosition * size,
+                thickness = font.StrikethroughThickness * size,
+                length = lt.Length
               };
               if (trimEnds)
               {
-                sr.e = lt.FirstGlyph.XPlacement * size;
-                sr.f = (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.aa) * size;
+                sr.startOffset = lt.FirstGlyph.XPlacement * size;
+                sr.endOffset = (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.RunIndex) * size;
               }
 
               strikeList.Add(sr);
@@ -796,18 +796,18 @@ namespace GrapeCity.Documents.Imaging.Windows
               // A continued span averages its position and thickness, weighted by run length. For
               // example, runs of lengths 30 and 10 with positions 4 and 8 give (4*30 + 8*10) / 40
               // = 5.
-              var origWidth = sr.g;
+              var origWidth = sr.length;
               var appendWidth = lt.Length;
               var norm = 1F / (origWidth + appendWidth);
-              sr.c = (sr.c * origWidth +
+              sr.position = (sr.position * origWidth +
                       font.StrikethroughPosition * size * appendWidth) * norm;
-              sr.d = (sr.d * origWidth +
+              sr.thickness = (sr.thickness * origWidth +
                       font.StrikethroughThickness * size * appendWidth) * norm;
-              sr.g = origWidth + appendWidth;
+              sr.length = origWidth + appendWidth;
               // Only the first run of a span trims its leading placement (e). The trailing trim
               // (f) is replaced by that of the newest run, since that run now ends the span.
-              sr.f = trimEnds ? (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.aa) * size : 0;
-              sr.b = i;
+              sr.endOffset = trimEnds ? (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.RunIndex) * size : 0;
+              sr.endIndex = i;
             }
 
             if (!format.UnderlineOrDoubleUnderline)
@@ -817,34 +817,34 @@ namespace GrapeCity.Documents.Imaging.Windows
             else if (lr == null || lt.LineSection != lastSection ||
                      Math.Abs(lt.BaselineOffset - lastltOffset) >= 0.5F)    // Case: change LineSection or BaselineOffset
             {
-              lr = new SU
+              lr = new DecorationRun
               {
-                a = i,
-                b = i,
-                c = font.UnderlinePosition * size,
-                d = font.UnderlineThickness * size,
-                g = lt.Length
+                startIndex = i,
+                endIndex = i,
+                position = font.UnderlinePosition * size,
+                thickness = font.UnderlineThickness * size,
+                length = lt.Length
               };
               if (trimEnds)
               {
-                lr.e = lt.FirstGlyph.XPlacement * size;
-                lr.f = (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.aa) * size;
+                lr.startOffset = lt.FirstGlyph.XPlacement * size;
+                lr.endOffset = (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.RunIndex) * size;
               }
 
               underlineList.Add(lr);
             }
             else                // Case: continue last LineSection
             {
-              var origWidth = lr.g;
+              var origWidth = lr.length;
               var appendWidth = lt.Length;
               var norm = 1F / (origWidth + appendWidth);
-              lr.c = (lr.c * origWidth +
+              lr.position = (lr.position * origWidth +
                       font.UnderlinePosition * size * appendWidth) * norm;
-              lr.d = (lr.d * origWidth +
+              lr.thickness = (lr.thickness * origWidth +
                       font.UnderlineThickness * size * appendWidth) * norm;
-              lr.g = origWidth + appendWidth;
-              lr.f = trimEnds ? (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.aa) * size : 0;
-              lr.b = i;
+              lr.length = origWidth + appendWidth;
+              lr.endOffset = trimEnds ? (lt.LastGlyph.GlyphAdvance - lt.LastGlyph.RunIndex) * size : 0;
+              lr.endIndex = i;
             }
 
             lastltOffset = lt.BaselineOffset;
@@ -893,7 +893,7 @@ namespace GrapeCity.Documents.Imaging.Windows
                 fillBrush = Direct2DConverter.CreateLinearGradientBrush(lgb, clipr, rt);
                 break;
               case RadialGradientBrush rgb:
-                if (rgb.a)
+                if (rgb.IsCircular)
                   fillBrush = Direct2DConverter.CreateRadialGradientBrushWithStops(rgb, clipr, rt);
                 else
                   fillBrush = Direct2DConverter.CreateRadialGradientBrush(rgb, clipr, rt);
@@ -929,7 +929,7 @@ namespace GrapeCity.Documents.Imaging.Windows
             {
               if (withFont == 0)
                 continue;
-              pen = new Pen(format.ForeColor, pen != null ? pen.Width : amt.fd(format, layout));
+              pen = new Pen(format.ForeColor, pen != null ? pen.Width : OpenType.PixelOps.fd(format, layout));
               withStroke = withFont;
             }
           }
@@ -940,7 +940,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           var sliceH = lt.FontUnitsToSize * scale;
           var font = format.Font;
           var r2l = lt.RightToLeft;
-          var italic = format.FontItalic && !font.cc;
+          var italic = format.FontItalic && !font.IsItalicOrOblique;
           // Synthetic bold is used only when there is no stroke and the font face is not already
           // bold or heavy, with weight class 600 or more treated as heavy. It widens the outline
           // by 2% of the em size.
@@ -982,7 +982,7 @@ namespace GrapeCity.Documents.Imaging.Windows
               emSize *= layout.Resolution / 72F;
 
             var runTransform = DX.Matrix3x2.Translation(textX, textY);
-            if (format.ac)
+            if (format.HasCharWidthScaling)
             {
               var widthScale = DX.Matrix3x2.Scale(format.CharWidthFactor, 1F);
               runTransform = DX.Matrix3x2.Multiply(ref widthScale, ref runTransform);
@@ -1128,19 +1128,19 @@ namespace GrapeCity.Documents.Imaging.Windows
               }
 
               // advance the index
-              while (sr.b < i)
+              while (sr.endIndex < i)
                 sr = strikeList[++srcSrPos];
 
-              float ly = textY - sr.c;
+              float ly = textY - sr.position;
               float fx = textX;
-              if (sr.a == i) fx += sr.e;
+              if (sr.startIndex == i) fx += sr.startOffset;
               float fy = textX + sliceW;
-              if (sr.b == i) fy -= sr.f;
+              if (sr.endIndex == i) fy -= sr.endOffset;
 
               BeforeDrawAction();
               rt.DrawLine(
                 new DX.Point2F(fx, ly), new DX.Point2F(fy, ly),
-                m_Brush, sr.d, null);
+                m_Brush, sr.thickness, null);
               AfterDrawAction();
             }
 
@@ -1152,15 +1152,15 @@ namespace GrapeCity.Documents.Imaging.Windows
                 targetColor = withFont;
               }
               // advance the index
-              while (lr.b < i)
+              while (lr.endIndex < i)
                 lr = underlineList[++srcUrPos];
 
-              float ly = textY - lr.c;
+              float ly = textY - lr.position;
               float fx = textX;
-              if (lr.a == i) fx += lr.e;
+              if (lr.startIndex == i) fx += lr.startOffset;
               float fy = textX + sliceW;
-              if (lr.b == i) fy -= lr.f;
-              float thickness = lr.d;
+              if (lr.endIndex == i) fy -= lr.endOffset;
+              float thickness = lr.thickness;
 
               if (!format.DoubleUnderline)
               {
@@ -1241,18 +1241,18 @@ namespace GrapeCity.Documents.Imaging.Windows
               if (sr == null || lt.LineSection != lastSection ||
                   Math.Abs(lt.BaselineOffset - lastltOffset) >= 0.5F || textRunAsCluster || lastCluster)
               {
-                sr = new SU { a = i, b = i, c = offset, d = thickness, g = lt.Length };
+                sr = new DecorationRun { startIndex = i, endIndex = i, position = offset, thickness = thickness, length = lt.Length };
                 strikeList.Add(sr);
               }
               else                // Case: continue last LineSection
               {
-                var origWidth = sr.g;
+                var origWidth = sr.length;
                 var appendWidth = lt.Length;
                 var norm = 1F / (origWidth + appendWidth);
-                sr.c = (sr.c * origWidth + offset * appendWidth) * norm;
-                sr.d = (sr.d * origWidth + thickness * appendWidth) * norm;
-                sr.g = origWidth + appendWidth;
-                sr.b = i;
+                sr.position = (sr.position * origWidth + offset * appendWidth) * norm;
+                sr.thickness = (sr.thickness * origWidth + thickness * appendWidth) * norm;
+                sr.length = origWidth + appendWidth;
+                sr.endIndex = i;
               }
             }
 
@@ -1283,7 +1283,7 @@ namespace GrapeCity.Documents.Imaging.Windows
                 offset = font.UnitsPerEm * size * 0.5F;
                 if (g.EmulatedUpright)
                 {
-                  offset = Math.Max(offset, (g.XPlacement + g.ab / 2) * size);
+                  offset = Math.Max(offset, (g.XPlacement + g.ClusterIndex / 2) * size);
                 }
                 if (ccw)
                   offset = -offset;
@@ -1298,19 +1298,19 @@ namespace GrapeCity.Documents.Imaging.Windows
                   Math.Abs(lt.BaselineOffset - lastltOffset) >= 0.5F ||
                   lastImplicitUpright != isImplicitVertUpright || textRunAsCluster || lastCluster)
               {
-                lr = new SU { a = i, b = i, c = offset, d = thickness, g = lt.Length };
+                lr = new DecorationRun { startIndex = i, endIndex = i, position = offset, thickness = thickness, length = lt.Length };
                 underlineList.Add(lr);
                 lastImplicitUpright = isImplicitVertUpright;
               }
               else                // Case: continue last LineSection
               {
-                var origWidth = lr.g;
+                var origWidth = lr.length;
                 var appendWidth = lt.Length;
                 var norm = 1F / (origWidth + appendWidth);
-                lr.c = (lr.c * origWidth + offset * appendWidth) * norm;
-                lr.d = (lr.d * origWidth + thickness * appendWidth) * norm;
-                lr.g = origWidth + appendWidth;
-                lr.b = i;
+                lr.position = (lr.position * origWidth + offset * appendWidth) * norm;
+                lr.thickness = (lr.thickness * origWidth + thickness * appendWidth) * norm;
+                lr.length = origWidth + appendWidth;
+                lr.endIndex = i;
               }
             }
 
@@ -1354,7 +1354,7 @@ namespace GrapeCity.Documents.Imaging.Windows
                 fillBrush = Direct2DConverter.CreateLinearGradientBrush(lgb, clipr, rt);
                 break;
               case RadialGradientBrush rgb:
-                if (rgb.a)
+                if (rgb.IsCircular)
                   fillBrush = Direct2DConverter.CreateRadialGradientBrushWithStops(rgb, clipr, rt);
                 else
                   fillBrush = Direct2DConverter.CreateRadialGradientBrush(rgb, clipr, rt);
@@ -1388,7 +1388,7 @@ namespace GrapeCity.Documents.Imaging.Windows
             {
               if (withFont == 0)
                 continue;
-              pen = new Pen(format.ForeColor, pen != null ? pen.Width : amt.fd(format, layout));
+              pen = new Pen(format.ForeColor, pen != null ? pen.Width : OpenType.PixelOps.fd(format, layout));
               withStroke = withFont;
             }
           }
@@ -1401,7 +1401,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           var x = (line.Position + lt.BaselineOffset) * scale + offX;
           var y = lt.Offset * scale + offY;
           var vertical = lt.Vertical;
-          var italic = format.FontItalic && !font.cc;
+          var italic = format.FontItalic && !font.IsItalicOrOblique;
           var bold = withStroke == 0 && format.FontBold && !font.FontBold && font.WeightClass < 600;
           var r2l = lt.RightToLeft;
 
@@ -1461,7 +1461,7 @@ namespace GrapeCity.Documents.Imaging.Windows
               // of the run.
               var rotation = DX.Matrix3x2.Rotation(ccw ? -90F : 90F);
               runTransform = DX.Matrix3x2.Multiply(ref rotation, ref runTransform);
-              if (format.ac)
+              if (format.HasCharWidthScaling)
               {
                 var widthScale = DX.Matrix3x2.Scale(format.CharWidthFactor, 1F);
                 runTransform = DX.Matrix3x2.Multiply(ref widthScale, ref runTransform);
@@ -1480,7 +1480,7 @@ namespace GrapeCity.Documents.Imaging.Windows
               runTransform = DX.Matrix3x2.Translation(x + baseline, y);
               var rotation = DX.Matrix3x2.Rotation(90F);
               runTransform = DX.Matrix3x2.Multiply(ref rotation, ref runTransform);
-              if (format.ac)
+              if (format.HasCharWidthScaling)
               {
                 var widthScale = lt.EmulatedUpright
                   ? DX.Matrix3x2.Scale(1F, format.CharWidthFactor)
@@ -1604,7 +1604,7 @@ namespace GrapeCity.Documents.Imaging.Windows
               }
 
               // advance the index
-              while (sr.b < i)
+              while (sr.endIndex < i)
                 sr = strikeList[++srcSrPos];
 
               // Clustered upright runs draw their decoration per glyph as geometry, in a frame
@@ -1613,7 +1613,7 @@ namespace GrapeCity.Documents.Imaging.Windows
               {
                 var sv = lt.VerticalBaselineOffset * scale;
                 var m = DX.Matrix3x2.Translation(x + sv, y);
-                if (format.ac)
+                if (format.HasCharWidthScaling)
                 {
                   var m2 = DX.Matrix3x2.Scale(format.CharWidthFactor, 1F);
                   m = DX.Matrix3x2.Multiply(ref m2, ref m);
@@ -1622,12 +1622,12 @@ namespace GrapeCity.Documents.Imaging.Windows
 
                 var geo = factory.CreatePathGeometry();
                 if (font.PostScript)
-                  VerticalToVerticalUprightPostscript(geo, lt, font, sliceH, sr.c);
+                  VerticalToVerticalUprightPostscript(geo, lt, font, sliceH, sr.position);
                 else
-                  VerticalToVerticalUprightTrueType(geo, lt, font, sliceH, sr.c);
+                  VerticalToVerticalUprightTrueType(geo, lt, font, sliceH, sr.position);
 
                 BeforeDrawAction();
-                rt.DrawGeometry(geo, m_Brush, sr.d, null);
+                rt.DrawGeometry(geo, m_Brush, sr.thickness, null);
                 AfterDrawAction();
 
                 geo.Dispose();
@@ -1635,11 +1635,11 @@ namespace GrapeCity.Documents.Imaging.Windows
               }
               else
               {
-                float v = sr.c + x;
+                float v = sr.position + x;
                 BeforeDrawAction();
                 rt.DrawLine(
                   new DX.Point2F(v, y), new DX.Point2F(v, y + sliceW),
-                  m_Brush, sr.d, null);
+                  m_Brush, sr.thickness, null);
                 AfterDrawAction();
               }
             }
@@ -1652,16 +1652,16 @@ namespace GrapeCity.Documents.Imaging.Windows
                 targetColor = withFont;
               }
               // advance the index
-              while (lr.b < i)
+              while (lr.endIndex < i)
                 lr = underlineList[++srcUrPos];
 
-              var thickness = lr.d;
+              var thickness = lr.thickness;
 
               if (format.TextRunAsCluster && lt.EmulatedUpright)
               {
                 var sv = lt.VerticalBaselineOffset * scale;
                 var m = DX.Matrix3x2.Translation(x + sv, y);
-                if (format.ac)
+                if (format.HasCharWidthScaling)
                 {
                   var m2 = DX.Matrix3x2.Scale(format.CharWidthFactor, 1F);
                   m = DX.Matrix3x2.Multiply(ref m2, ref m);
@@ -1672,9 +1672,9 @@ namespace GrapeCity.Documents.Imaging.Windows
                 {
                   var geo = factory.CreatePathGeometry();
                   if (font.PostScript)
-                    VerticalToVerticalUprightPostscript(geo, lt, font, sliceH, lr.c);
+                    VerticalToVerticalUprightPostscript(geo, lt, font, sliceH, lr.position);
                   else
-                    VerticalToVerticalUprightTrueType(geo, lt, font, sliceH, lr.c);
+                    VerticalToVerticalUprightTrueType(geo, lt, font, sliceH, lr.position);
 
                   BeforeDrawAction();
                   rt.DrawGeometry(geo, m_Brush, thickness, null);
@@ -1685,7 +1685,7 @@ namespace GrapeCity.Documents.Imaging.Windows
                 {
                   thickness *= .5F;
 
-                  var offsetOneBar = lr.c - thickness * 1.5F;
+                  var offsetOneBar = lr.position - thickness * 1.5F;
 
                   var geo = factory.CreatePathGeometry();
                   if (font.PostScript)
@@ -1715,7 +1715,7 @@ namespace GrapeCity.Documents.Imaging.Windows
               }
               else
               {
-                var v = lr.c + x;
+                var v = lr.position + x;
                 if (!format.DoubleUnderline)
                 {
                   BeforeDrawAction();
@@ -1756,28 +1756,86 @@ namespace GrapeCity.Documents.Imaging.Windows
     {
       var sink = path.Open();
       var glyphCount = glyphRun.GlyphCount;
-      var tables = font.CreateFontTables(new TableTag[] { TableTag.Vmtx, TableTag.Glyf });
-      var glyphTable = tables.cd;
-      var verticalMetrics = tables.cb;
+      var tables = font.CreateFontTables(new TableTag[] { TableTag.GlyfDraw, TableTag.vmtx });
+      var glyphTable = tables.GlyfDrawData;
+      var verticalMetrics = tables.VmtxData;
       var glyph = glyphRun.FirstGlyph;
-      int originY = font.cx;
+      int originY = font.VerticalAdvance;
       float advance = 0F;
       for (int k = 0; k < glyphCount; k++)
       {
-        int glyphWidth = glyph.ab;
+        int glyphWidth = glyph.ClusterIndex;
         int left = -glyphWidth / 2;
         int glyphIndex = glyph.GlyphIndex;
-        var glyphData = glyphTable.b[glyphIndex];
+        var glyphData = glyphTable.Glyphs[glyphIndex];
         if (glyphData != null)
         {
           if (verticalMetrics != null)
-            originY = verticalMetrics.d(glyphIndex) + glyphData.p;
+            originY = verticalMetrics.GetTopSideBearing(glyphIndex) + glyphData.YMax;
           float lineX = (glyph.XPlacement + left) * emSize;
           float lineY = (glyph.YPlacement + originY) * emSize + advance - offset;
           sink.BeginFigure(new DX.Point2F(lineX, lineY), DX.Direct2D.FigureBegin.Filled);
           sink.AddLine(new DX.Point2F(glyphWidth * emSize + lineX, lineY));
           sink.EndFigure(DX.Direct2D.FigureEnd.Open);
         }
+        advance += emSize * glyph.GlyphAdvance;
+        glyph = glyph.NextGlyph;
+      }
+      sink.Close();
+      sink.Dispose();
+    }
+
+    /// <summary>
+    /// The CFF counterpart of VerticalToVerticalUprightTrueType: one horizontal bar per glyph,
+    /// spanning the glyph's width and centered on it, at the glyph's vertical origin (from VORG,
+    /// else the outline top plus the vmtx top side bearing, else the font's vertical advance),
+    /// moved down by the accumulated advance and up by offset.
+    /// </summary>
+    void VerticalToVerticalUprightPostscript(DX.Direct2D.PathGeometry path, GlyphRun glyphRun, Font font,
+                                                   float emSize, float offset)
+    {
+      var sink = path.Open();
+      var glyphCount = glyphRun.GlyphCount;
+      var tables = font.HasCff2Table
+        ? font.CreateFontTables(new TableTag[] { TableTag.CFF2, TableTag.VORG, TableTag.vmtx })
+        : font.CreateFontTables(new TableTag[] { TableTag.CFF, TableTag.VORG, TableTag.vmtx });
+      var cff = tables.CffData;
+      var cff2 = tables.Cff2Data;
+      var verticalOrigins = tables.VorgData;
+      var verticalMetrics = tables.VmtxData;
+      var glyph = glyphRun.FirstGlyph;
+      float advance = 0F;
+      for (int k = 0; k < glyphCount; k++)
+      {
+        int glyphWidth = glyph.ClusterIndex;
+        int left = -glyphWidth / 2;
+        ushort glyphIndex = glyph.GlyphIndex;
+        float originY;
+        if (verticalOrigins != null)
+          originY = verticalOrigins.GetOriginY(glyphIndex);
+        else if (verticalMetrics != null)
+        {
+          if (cff2 != null)
+          {
+            var charString = cff2.CharStrings2[glyphIndex];
+            charString.GetCommands(cff2);
+            originY = charString.Top;
+          }
+          else
+          {
+            var charString = cff.CharStrings[glyphIndex];
+            charString.GetCommands(cff);
+            originY = charString.YMax;
+          }
+          originY += verticalMetrics.GetTopSideBearing(glyphIndex);
+        }
+        else
+          originY = font.VerticalAdvance;
+        float lineX = (glyph.XPlacement + left) * emSize;
+        float lineY = (glyph.YPlacement + originY) * emSize + advance - offset;
+        sink.BeginFigure(new DX.Point2F(lineX, lineY), DX.Direct2D.FigureBegin.Filled);
+        sink.AddLine(new DX.Point2F(glyphWidth * emSize + lineX, lineY));
+        sink.EndFigure(DX.Direct2D.FigureEnd.Open);
         advance += emSize * glyph.GlyphAdvance;
         glyph = glyph.NextGlyph;
       }
@@ -1827,7 +1885,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           if (brushTransform.HasValue)
           {
             t = brushTransform.Value;
-            amt.fm(t);
+            OpenType.PixelOps.fm(t);
             useTransform = true;
           }
           rt = Direct2DConverter.CreateLinearGradientBrush(lgb, brushBounds, m_RenderTarget);
@@ -1836,11 +1894,11 @@ namespace GrapeCity.Documents.Imaging.Windows
           if (brushTransform.HasValue)
           {
             t = brushTransform.Value;
-            amt.fm(t);
+            OpenType.PixelOps.fm(t);
             useTransform = true;
           }
 
-          if (rgb.a)
+          if (rgb.IsCircular)
           {
             rt = Direct2DConverter.CreateRadialGradientBrushWithStops(rgb, brushBounds, m_RenderTarget);
           }
@@ -1859,9 +1917,9 @@ namespace GrapeCity.Documents.Imaging.Windows
           }
           break;
         case ImageBrush ib:
-          // An image brush is translated to the bounds origin only when both edges pass the amt.fn
+          // An image brush is translated to the bounds origin only when both edges pass the PixelOps.fn
           // check. The user transform is applied before that translation (m * t).
-          if (!amt.fn(brushBounds.Left) && !amt.fn(brushBounds.Top))
+          if (!OpenType.PixelOps.fn(brushBounds.Left) && !OpenType.PixelOps.fn(brushBounds.Top))
           {
             t = Matrix3x2.CreateTranslation(brushBounds.Left, brushBounds.Top);
             useTransform = true;
@@ -1869,7 +1927,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           if (brushTransform.HasValue)
           {
             Matrix3x2 m = brushTransform.Value;
-            amt.fm(m);
+            OpenType.PixelOps.fm(m);
             if (useTransform)
               t = m * t;
             else

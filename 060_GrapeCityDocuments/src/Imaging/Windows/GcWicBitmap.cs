@@ -10,13 +10,15 @@ using GrapeCity.Documents.DX.Direct2D;
 using GrapeCity.Documents.Devices;
 using GrapeCity.Documents.Imaging.Exif;
 using GrapeCity.Documents.Imaging.Windows.Localization;
+using LicenseKeys = GrapeCity.Documents.OpenType.LicenseManager;
+using RefCounter = GrapeCity.Documents.OpenType.ReferenceCounter;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
   /// <summary>
   /// Represents an immutable image based on WIC bitmap.
   /// </summary>
-  public partial class GcWicBitmap : IImage, IDisposable, IJpegStreamProvider, IGcTransparencyGroup
+  public partial class GcWicBitmap : IImage, IDisposable, OpenType.IJpegEncodable, IGcTransparencyGroup
   {
     /// <summary>
     /// Shared by every instance and advanced only through Interlocked.Increment, so concurrent
@@ -186,7 +188,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           // premultiplied BGRA.
           pixelFormat = WicPixelFormat.Format32bppBGR;
           break;
-        case ImageEncoding.Jpeg2000:
+        case ImageEncoding.Jpeg2k:
           throw new NotSupportedException(Strings.Jpeg2kNotSupported);
         case ImageEncoding.Png:
           containerFormat = WicContainerFormat.Png;
@@ -194,7 +196,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         case ImageEncoding.Tiff:
           containerFormat = WicContainerFormat.Tiff;
           break;
-        case ImageEncoding.WebP:
+        case ImageEncoding.Webp:
           throw new NotSupportedException(Strings.WebPNotSupported);
       }
 
@@ -202,7 +204,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       // than throwing.
       switch (image.Binding)
       {
-        case ImageBinding.File:
+        case ImageBinding.FilePath:
           Load(image.FilePath, containerFormat, image.FrameIndex, imageRect, new FormatConverter(pixelFormat));
           break;
         case ImageBinding.Stream:
@@ -211,7 +213,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           image.Stream.Seek(image.StreamStartPosition, SeekOrigin.Begin);
           Load(image.Stream, containerFormat, image.FrameIndex, imageRect, new FormatConverter(pixelFormat));
           break;
-        case ImageBinding.InMemory:
+        case ImageBinding.InMemoryData:
           using (MemoryStream ms = new MemoryStream(image.InMemoryData))
           {
             Load(ms, containerFormat, image.FrameIndex, imageRect, new FormatConverter(pixelFormat));
@@ -233,7 +235,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       else
         InitFactory();
       // The license is copied before Import so the copied image and the license travel together.
-      _licAsm = bitmap.LicenseData;
+      _licAsm = bitmap.LicenseState;
       Import(bitmap);
       _innerId = Interlocked.Increment(ref _nextInnerId);
     }
@@ -276,7 +278,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       {
         _factoryRef = factoryRef;
         // The extra reference keeps the factory alive when the source is disposed before the copy.
-        factoryRef.AddRef();
+        factoryRef.Increment();
       }
       _innerId = Interlocked.Increment(ref _nextInnerId);
     }
@@ -1276,7 +1278,7 @@ namespace GrapeCity.Documents.Imaging.Windows
 
     ExifProfile IImage.ExifProfile => null;
 
-    MemoryStream IJpegStreamProvider.CreateJpegOfQuality(int quality)
+    MemoryStream OpenType.IJpegEncodable.ToStream(int quality)
     {
       // Quality is 0 to 100 here and is scaled to WIC's 0 to 1 range, so 75 becomes 0.75.
       if (quality < 0 || quality > 100)

@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Imaging.Windows
             this.m_RenderTarget.PopLayer();
         }
 
-        protected override BitmapBrush CreateHatchBrush(HatchBrush hb)
+        private protected override BitmapBrush CreateHatchBrush(HatchBrush hb)
         {
             // The hatch pattern is built at this bitmap's own DPI.
             return Direct2DConverter.CreateHatchBrush(hb, this.RenderTarget, this._bitmap.DpiX, this._bitmap.DpiY);

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         }
       }
       // The copy inherits this instance's license.
-      result.LicenseData = _licAsm;
+      result.LicenseState = _licAsm;
 
       // Premultiplied data is turned into straight alpha. 32bpp BGR leaves the fourth byte
       // unspecified, so it is set to 255. Without conversion only the Premultiplied flag is set,
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Imaging.Windows
           }
         }
       }
-      result.LicenseData = _licAsm;
+      result.LicenseState = _licAsm;
 
       if (updatePixelFormat)
       {

@@ -8,6 +8,8 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.DX;
 using GrapeCity.Documents.DX.WIC;
 using GrapeCity.Documents.Devices;
+using LicenseData = GrapeCity.Documents.OpenType.LicenseInfo;
+using LicenseKeys = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
@@ -30,8 +32,8 @@ namespace GrapeCity.Documents.Imaging.Windows
       // NoInlining keeps this method a real frame. GetCallingAssembly then returns the caller's
       // assembly rather than one this body was inlined into.
       var asm = System.Reflection.Assembly.GetCallingAssembly();
-      var needsLicenseKey = LicenseChecker.NeedsLicenseKey(asm, false);
-      LicenseChecker.AssertKey(needsLicenseKey, key, true);
+      var needsLicenseKey = OpenType.LicenseValidator2.IsGrapeCityAssembly(asm, false);
+      OpenType.LicenseValidator2.ValidateLicense(needsLicenseKey, key, true);
       // Applies the key process-wide. ApplyLicenseKey stores a key on one instance only.
       LicenseKeys.ApplyKey(key, needsLicenseKey);
     }
@@ -49,8 +51,8 @@ namespace GrapeCity.Documents.Imaging.Windows
     public void ApplyLicenseKey(string key)
     {
       var asm = System.Reflection.Assembly.GetCallingAssembly();
-      var needsLicenseKey = LicenseChecker.NeedsLicenseKey(asm, false);
-      LicenseChecker.AssertKey(needsLicenseKey, key, true);
+      var needsLicenseKey = OpenType.LicenseValidator2.IsGrapeCityAssembly(asm, false);
+      OpenType.LicenseValidator2.ValidateLicense(needsLicenseKey, key, true);
       _licAsm = LicenseKeys.CreateLicenseData(key, needsLicenseKey);
     }
 

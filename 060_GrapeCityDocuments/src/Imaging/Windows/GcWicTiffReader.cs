@@ -7,6 +7,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Imaging.Windows.Localization;
 using GrapeCity.Documents.Devices;
+using LicenseData = GrapeCity.Documents.OpenType.LicenseInfo;
+using LicenseKeys = GrapeCity.Documents.OpenType.LicenseManager;
+using RefCounter = GrapeCity.Documents.OpenType.ReferenceCounter;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
@@ -49,8 +52,8 @@ namespace GrapeCity.Documents.Imaging.Windows
         {
             // GetCallingAssembly is read here, so NoInlining must stay. If this method were
             // inlined, the assembly seen could be one further up the stack.
-            var trial = Devices.LicenseChecker.b(Assembly.GetCallingAssembly(), false);
-            Devices.LicenseChecker.c(trial, key, true);
+            var trial = OpenType.LicenseValidator2.IsGrapeCityAssembly(Assembly.GetCallingAssembly(), false);
+            OpenType.LicenseValidator2.ValidateLicense(trial, key, true);
             this._license = LicenseKeys.d(key, trial);
         }
 
@@ -169,9 +172,9 @@ namespace GrapeCity.Documents.Imaging.Windows
                 //釋放檔案串流
                 if (this._ownStream)
                 {
-                    // When a LicenseChecker counter is attached, the result of its b() decides
+                    // When a LicenseChecker counter is attached, the result of its Release() decides
                     // whether the owned stream is closed.
-                    if (this._securityZoneAccess == null || this._securityZoneAccess.b())
+                    if (this._securityZoneAccess == null || this._securityZoneAccess.Release())
                     {
                         this._stream.Dispose();
                     }

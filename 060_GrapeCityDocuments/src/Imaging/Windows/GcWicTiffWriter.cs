@@ -7,6 +7,8 @@ using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Imaging.Windows.Localization;
 using GrapeCity.Documents.Devices;
 using ImagingFactory = GrapeCity.Documents.DX.WIC.ImagingFactory;
+using LicenseData = GrapeCity.Documents.OpenType.LicenseInfo;
+using LicenseKeys = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
@@ -52,8 +54,8 @@ namespace GrapeCity.Documents.Imaging.Windows
         {
             // GetCallingAssembly is read here, so NoInlining must stay. Inlining could change
             // which assembly is seen.
-            var trial = LicenseChecker.b(Assembly.GetCallingAssembly(), false);
-            LicenseChecker.c(trial, key, true);
+            var trial = OpenType.LicenseValidator2.IsGrapeCityAssembly(Assembly.GetCallingAssembly(), false);
+            OpenType.LicenseValidator2.ValidateLicense(trial, key, true);
             this._license = LicenseKeys.d(key, trial);
         }
 

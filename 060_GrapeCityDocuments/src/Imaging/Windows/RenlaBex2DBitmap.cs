@@ -15,6 +15,8 @@ using GrapeCity.Documents.Devices;
 using GrapeCity.Documents.Imaging.Windows.Localization;
 using System.Runtime.CompilerServices;
 using System.Reflection;
+using LicenseData = GrapeCity.Documents.OpenType.LicenseInfo;
+using LicenseKeys = GrapeCity.Documents.OpenType.LicenseManager;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
@@ -59,11 +61,11 @@ namespace GrapeCity.Documents.Imaging.Windows
       // SetLicenseKey. If the method were inlined, the frame of the caller's caller could be
       // reported instead.
       var asm = System.Reflection.Assembly.GetCallingAssembly();
-      var isFromOutside = LicenseChecker.b(asm, false);
+      var isFromOutside = OpenType.LicenseValidator2.IsGrapeCityAssembly(asm, false);
 
       // The result of the calling-assembly check is passed to both calls below, so the key is
       // judged against the same caller each time.
-      LicenseChecker.c(isFromOutside, key, true);
+      OpenType.LicenseValidator2.ValidateLicense(isFromOutside, key, true);
 
       LicenseKeys.c(key, isFromOutside);
     }
@@ -78,9 +80,9 @@ namespace GrapeCity.Documents.Imaging.Windows
       // NoInlining applies here for the same reason as in SetLicenseKey: the calling assembly must
       // be the direct caller.
       var asm = System.Reflection.Assembly.GetCallingAssembly();
-      var isFromOutside = LicenseChecker.b(asm, false);
+      var isFromOutside = OpenType.LicenseValidator2.IsGrapeCityAssembly(asm, false);
 
-      LicenseChecker.c(isFromOutside, key, true);
+      OpenType.LicenseValidator2.ValidateLicense(isFromOutside, key, true);
 
       // Unlike SetLicenseKey, the result is stored on this instance only, and IsLicensed and
       // ToGcBitmap read it from there.

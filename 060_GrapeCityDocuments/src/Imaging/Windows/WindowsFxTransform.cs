@@ -4,6 +4,8 @@ using GrapeCity.Documents.Imaging.Windows.Localization;
 using GrapeCity.Documents.Devices;
 using System;
 using System.Drawing;
+using LicenseData = GrapeCity.Documents.OpenType.LicenseInfo;
+using RefCounter = GrapeCity.Documents.OpenType.ReferenceCounter;
 
 namespace GrapeCity.Documents.Imaging.Windows
 {
@@ -399,13 +401,13 @@ namespace GrapeCity.Documents.Imaging.Windows
     /// </summary>
     /// <param name="binding"></param>
     /// <returns></returns>
-    public GrapeCity.Documents.Drawing.Image ToImage(Drawing.ImageBinding binding = Drawing.ImageBinding.File)
+    public GrapeCity.Documents.Drawing.Image ToImage(Drawing.ImageBinding binding = Drawing.ImageBinding.FilePath)
     {
       var reader = _tiffReader;
       // The image starts with only this frame's index, size and resolution; the branches below
       // attach where its data comes from.
-      var result = GrapeCity.Documents.Drawing.Image.__Create(FrameIndex, ImageWidth, ImageLength, DpiX, DpiY, null);
-      if (binding == Drawing.ImageBinding.File)
+      var result = GrapeCity.Documents.Drawing.Image.CreateTiff(FrameIndex, ImageWidth, ImageLength, DpiX, DpiY, null);
+      if (binding == Drawing.ImageBinding.FilePath)
       {
         // File binding needs a reader opened from a path; a reader opened from a stream throws
         // here.
@@ -419,7 +421,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         result.Stream = reader.Stream;
         result.StreamStartPosition = reader.StreamStartPosition;
         // When the reader owns its stream, each image bound this way is also marked as owner. It
-        // takes one AddRef on a single RefCounter kept on the reader, which is created on first
+        // takes one Increment on a single RefCounter kept on the reader, which is created on first
         // use.
         if (reader.OwnStream)
         {
@@ -430,11 +432,11 @@ namespace GrapeCity.Documents.Imaging.Windows
             temp = new RefCounter();
             reader.LicenseChecker = temp;
           }
-          temp.AddRef();
-          result._decoder = temp;
+          temp.Increment();
+          result.StreamRefCount = temp;
         }
       }
-      else if (binding == Drawing.ImageBinding.MemoryCompressed)
+      else if (binding == Drawing.ImageBinding.InMemoryData)
       {
         byte[] buff;
         // The whole TIFF from StreamStartPosition to the end is read, not just this frame;

@@ -106,6 +106,9 @@ namespace GrapeCity.Documents.OpenType
 		internal static bool IsValid(LicenseInfo? license) => IsLicensed(license);
 		internal static void c(string? licenseKey, bool flag) => ApplyLicenseKey(licenseKey, flag);
 		internal static void CheckLicense(LicenseInfo? license) => ConsumeEvaluationUse(license);
+		internal static void ApplyKey(string? licenseKey, bool flag) => ApplyLicenseKey(licenseKey, flag);
+		internal static LicenseInfo? CreateLicenseData(string? licenseKey, bool flag) => CreateLicense(licenseKey, flag);
+		internal static void AssertLicensed(LicenseInfo? license) => ConsumeEvaluationUse(license);
 
 	}
 }
