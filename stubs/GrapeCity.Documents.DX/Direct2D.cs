@@ -2,8 +2,8 @@
 // geometries, brushes, stroke styles, bitmaps, layers), which can't be had here. Written from the
 // callers in 060 (GallaNixGraphics, GcWicBitmap, Direct2DConverter, RenlaBex2DBitmap): only the
 // members they call. A render target on a WIC bitmap draws with GDI+ (System.Drawing) straight
-// into the bitmap's memory; geometries are GDI+ paths. Glyph runs (DirectWrite text) are not
-// rebuilt. Device contexts need a Direct3D device, which this machine has none of.
+// into the bitmap's memory; geometries are GDI+ paths; glyph runs are filled as their outlines.
+// Device contexts need a Direct3D device, which this machine has none of.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -805,9 +805,35 @@ namespace GrapeCity.Documents.DX.Direct2D
             G.InterpolationMode = old;
         }
 
-        /// <summary>Glyph runs are DirectWrite's: not rebuilt here.</summary>
-        public void DrawGlyphRun(Point2F baselineOrigin, IntPtr glyphRun, Brush brush, DirectWrite.MeasuringMode measuringMode)
-            => throw new NotSupportedException("DirectWrite glyph runs are not drawn here.");
+        /// <summary>The glyph run as callers hand it (DWRITE_GLYPH_RUN).</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        struct GlyphRunNative
+        {
+            public IntPtr FontFace;
+            public float FontSize;
+            public int GlyphCount;
+            public IntPtr GlyphIndices, GlyphAdvances, GlyphOffsets;
+            public int IsSideways, BidiLevel;
+        }
+
+        /// <summary>Fills the glyphs' outlines (see DirectWrite.FontFace) with the brush.</summary>
+        public unsafe void DrawGlyphRun(Point2F baselineOrigin, IntPtr glyphRun, Brush brush, DirectWrite.MeasuringMode measuringMode)
+        {
+            var run = *(GlyphRunNative*)glyphRun;
+            var face = DirectWrite.FontFace.FromHandle(run.FontFace) ?? throw new ArgumentException("The run has no font face.", nameof(glyphRun));
+            using (var geometry = new PathGeometry())
+            {
+                using (var sink = geometry.Open())
+                {
+                    face.GetGlyphRunOutline(run.FontSize, run.GlyphIndices, run.GlyphAdvances, run.GlyphOffsets, run.GlyphCount,
+                        run.IsSideways != 0, (run.BidiLevel & 1) != 0, sink);
+                    sink.Close();
+                }
+                using (var m = new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, baselineOrigin.X, baselineOrigin.Y))
+                    geometry.Path.Transform(m);
+                FillGeometry(geometry, brush);
+            }
+        }
 
         /// <summary>Clips to the layer's bounds and mask; a layer with opacity under 1 draws offscreen
         /// and is blended in when popped.</summary>

@@ -2,8 +2,8 @@
 // API), which can't be had here. Written from the callers in 060 (the Devices font loaders): a
 // factory that keeps the registered loaders, and custom font collections built as DirectWrite
 // builds them, by walking the loader's enumerator and reading each file through the file loader.
-// A file whose data is no OpenType/TrueType font gives no family. Glyph shaping, outlines and
-// rendering are not rebuilt; rendering params only keep their values.
+// A file whose data is no OpenType/TrueType font gives no family. Glyph outlines come from the
+// TrueType 'glyf' table; shaping is not rebuilt; rendering params only keep their values.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -224,18 +224,222 @@ namespace GrapeCity.Documents.DX.DirectWrite
         }
     }
 
-    /// <summary>A face of a font file; the glyph work of DirectWrite isn't rebuilt.</summary>
+    /// <summary>A face of a font file. Its glyph outlines are read from the TrueType 'glyf' table
+    /// (simple and composite glyphs); faces with CFF outlines give none. Shaping is not rebuilt.</summary>
     public class FontFace : ComObject
     {
         readonly FontFile file;
+        TrueTypeOutlines outlines;
 
         internal FontFace(FontFile file) { this.file = file; }
 
-        /// <summary>Glyph outlines are DirectWrite's: not rebuilt here.</summary>
-        public void GetGlyphRunOutline(float emSize, IntPtr glyphIndices, IntPtr glyphAdvances, IntPtr glyphOffsets, int glyphCount,
+        /// <summary>The face whose NativePointer this is.</summary>
+        internal static FontFace FromHandle(IntPtr handle) => GCHandle.FromIntPtr(handle).Target as FontFace;
+
+        /// <summary>Writes the glyphs' outlines into the sink in DIPs, y down, from the run's
+        /// baseline origin; right-to-left runs advance leftwards.</summary>
+        public unsafe void GetGlyphRunOutline(float emSize, IntPtr glyphIndices, IntPtr glyphAdvances, IntPtr glyphOffsets, int glyphCount,
             bool isSideways, bool isRightToLeft, Direct2D.IGeometrySink sink)
-            => throw new NotSupportedException("DirectWrite glyph outlines are not made here.");
+        {
+            if (outlines == null)
+                outlines = new TrueTypeOutlines(file.ReadAll());
+            float scale = emSize / outlines.UnitsPerEm, pen = 0;
+            sink.SetFillMode(Direct2D.FillMode.Winding);
+            for (int i = 0; i < glyphCount; i++)
+            {
+                float advance = glyphAdvances != IntPtr.Zero ? ((float*)glyphAdvances)[i] : 0;
+                float dx = 0, dy = 0;
+                if (glyphOffsets != IntPtr.Zero)
+                {
+                    dx = ((float*)glyphOffsets)[2 * i];
+                    dy = ((float*)glyphOffsets)[2 * i + 1];
+                }
+                float x;
+                if (isRightToLeft)
+                {
+                    pen -= advance;
+                    x = pen - dx;
+                }
+                else
+                {
+                    x = pen + dx;
+                    pen += advance;
+                }
+                outlines.Write(((ushort*)glyphIndices)[i], x, -dy, scale, sink);
+            }
+        }
 
         protected override void Dispose(bool disposing) => file.Dispose();
+    }
+
+    /// <summary>Reads glyph outlines of a TrueType font: quadratic contours of the 'glyf' table.</summary>
+    sealed class TrueTypeOutlines
+    {
+        readonly byte[] data;
+        readonly int glyf, loca, numGlyphs;
+        readonly bool longOffsets;
+        public readonly int UnitsPerEm;
+
+        public TrueTypeOutlines(byte[] data)
+        {
+            this.data = data;
+            int head = Table("head"), maxp = Table("maxp");
+            glyf = Table("glyf");
+            loca = Table("loca");
+            if (head < 0 || maxp < 0 || glyf < 0 || loca < 0)
+                throw new NotSupportedException("The font has no TrueType outlines.");
+            UnitsPerEm = U16(head + 18);
+            longOffsets = S16(head + 50) != 0;
+            numGlyphs = U16(maxp + 4);
+        }
+
+        int U16(int o) => data[o] << 8 | data[o + 1];
+        int S16(int o) => (short)U16(o);
+        int U32(int o) => data[o] << 24 | data[o + 1] << 16 | data[o + 2] << 8 | data[o + 3];
+
+        int Table(string tag)
+        {
+            int count = U16(4);
+            for (int i = 0; i < count; i++)
+            {
+                int r = 12 + 16 * i;
+                if (data[r] == tag[0] && data[r + 1] == tag[1] && data[r + 2] == tag[2] && data[r + 3] == tag[3])
+                    return U32(r + 8);
+            }
+            return -1;
+        }
+
+        (int Start, int End) Glyph(int index)
+        {
+            if (index >= numGlyphs)
+                return (0, 0);
+            return longOffsets
+                ? (glyf + U32(loca + 4 * index), glyf + U32(loca + 4 * index + 4))
+                : (glyf + 2 * U16(loca + 2 * index), glyf + 2 * U16(loca + 2 * index + 2));
+        }
+
+        /// <summary>Writes one glyph at the origin, font units scaled and y flipped.</summary>
+        public void Write(int index, float x, float y, float scale, Direct2D.IGeometrySink sink)
+        {
+            var contours = new List<List<(float X, float Y, bool On)>>();
+            Read(index, 1, 0, 0, 1, 0, 0, contours, 0);
+            foreach (var c in contours)
+            {
+                if (c.Count == 0)
+                    continue;
+                Point2F P(float px, float py) => new Point2F(x + px * scale, y - py * scale);
+                // Start on an on-curve point, or between two off-curve points.
+                int first = c.FindIndex(p => p.On);
+                (float X, float Y) start = first >= 0 ? (c[first].X, c[first].Y) : ((c[0].X + c[c.Count - 1].X) / 2, (c[0].Y + c[c.Count - 1].Y) / 2);
+                if (first < 0)
+                    first = c.Count - 1;
+                sink.BeginFigure(P(start.X, start.Y), Direct2D.FigureBegin.Filled);
+                (float X, float Y)? control = null;
+                for (int k = 1; k <= c.Count; k++)
+                {
+                    var p = c[(first + k) % c.Count];
+                    if (p.On)
+                    {
+                        if (control is (float cx, float cy))
+                            sink.AddQuadraticBezier(new Direct2D.QuadraticBezierSegment { Point1 = P(cx, cy), Point2 = P(p.X, p.Y) });
+                        else
+                            sink.AddLine(P(p.X, p.Y));
+                        control = null;
+                    }
+                    else
+                    {
+                        if (control is (float cx, float cy))
+                        {
+                            float mx = (cx + p.X) / 2, my = (cy + p.Y) / 2;
+                            sink.AddQuadraticBezier(new Direct2D.QuadraticBezierSegment { Point1 = P(cx, cy), Point2 = P(mx, my) });
+                        }
+                        control = (p.X, p.Y);
+                    }
+                }
+                if (control is (float lx, float ly))
+                    sink.AddQuadraticBezier(new Direct2D.QuadraticBezierSegment { Point1 = P(lx, ly), Point2 = P(start.X, start.Y) });
+                sink.EndFigure(Direct2D.FigureEnd.Closed);
+            }
+        }
+
+        /// <summary>Adds the glyph's contours, transformed by (a b / c d) and offset, to the list.</summary>
+        void Read(int index, float a, float b, float c, float d, float e, float f, List<List<(float, float, bool)>> contours, int depth)
+        {
+            var (start, end) = Glyph(index);
+            if (end <= start || depth > 8)
+                return;
+            int count = S16(start);
+            int o = start + 10;
+            if (count >= 0)
+            {
+                var ends = new int[count];
+                for (int i = 0; i < count; i++, o += 2)
+                    ends[i] = U16(o);
+                int points = count == 0 ? 0 : ends[count - 1] + 1;
+                o += 2 + U16(o);
+                var flags = new byte[points];
+                for (int i = 0; i < points; )
+                {
+                    byte flag = data[o++];
+                    flags[i++] = flag;
+                    if ((flag & 8) != 0)
+                        for (int r = data[o++]; r > 0 && i < points; r--)
+                            flags[i++] = flag;
+                }
+                var xs = new int[points];
+                var ys = new int[points];
+                for (int pass = 0, v = 0; pass < 2; pass++, v = 0)
+                {
+                    int shortBit = pass == 0 ? 2 : 4, sameBit = pass == 0 ? 16 : 32;
+                    var values = pass == 0 ? xs : ys;
+                    for (int i = 0; i < points; i++)
+                    {
+                        if ((flags[i] & shortBit) != 0)
+                            v += (flags[i] & sameBit) != 0 ? data[o++] : -data[o++];
+                        else if ((flags[i] & sameBit) == 0)
+                        {
+                            v += S16(o);
+                            o += 2;
+                        }
+                        values[i] = v;
+                    }
+                }
+                for (int i = 0, p = 0; i < count; i++)
+                {
+                    var contour = new List<(float, float, bool)>();
+                    for (; p <= ends[i]; p++)
+                        contour.Add((a * xs[p] + c * ys[p] + e, b * xs[p] + d * ys[p] + f, (flags[p] & 1) != 0));
+                    contours.Add(contour);
+                }
+                return;
+            }
+            // A composite glyph: components placed by x/y offsets (point matching is not done).
+            int more;
+            do
+            {
+                int flag = U16(o), component = U16(o + 2);
+                o += 4;
+                float dx = 0, dy = 0;
+                if ((flag & 1) != 0)
+                {
+                    if ((flag & 2) != 0) { dx = S16(o); dy = S16(o + 2); }
+                    o += 4;
+                }
+                else
+                {
+                    if ((flag & 2) != 0) { dx = (sbyte)data[o]; dy = (sbyte)data[o + 1]; }
+                    o += 2;
+                }
+                float ca = 1, cb = 0, cc = 0, cd = 1;
+                if ((flag & 8) != 0) { ca = cd = S16(o) / 16384f; o += 2; }
+                else if ((flag & 0x40) != 0) { ca = S16(o) / 16384f; cd = S16(o + 2) / 16384f; o += 4; }
+                else if ((flag & 0x80) != 0) { ca = S16(o) / 16384f; cb = S16(o + 2) / 16384f; cc = S16(o + 4) / 16384f; cd = S16(o + 6) / 16384f; o += 8; }
+                // The component's transform, then this glyph's.
+                Read(component, ca * a + cb * c, ca * b + cb * d, cc * a + cd * c, cc * b + cd * d,
+                    dx * a + dy * c + e, dx * b + dy * d + f, contours, depth + 1);
+                more = flag & 0x20;
+            }
+            while (more != 0);
+        }
     }
 }

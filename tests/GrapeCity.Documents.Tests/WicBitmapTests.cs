@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using GrapeCity.Documents.Imaging.Windows;
+using Font = GrapeCity.Documents.Text.Font;
 using Xunit;
 
 namespace GrapeCity.Documents.Tests
@@ -55,9 +56,9 @@ namespace GrapeCity.Documents.Tests
         }
 
         [Fact]
-        public void CreateGraphics_FillsOnTheRenderTarget_AndTheSavedImageShowsIt()
+        public void CreateGraphics_FillsAndWritesOnTheRenderTarget_AndTheSavedImageShowsIt()
         {
-            using (var wic = new GcWicBitmap(20, 10, true))
+            using (var wic = new GcWicBitmap(120, 60, true))
             using (var png = new MemoryStream())
             {
                 using (var g = wic.CreateGraphics(Color.White))
@@ -66,12 +67,26 @@ namespace GrapeCity.Documents.Tests
                     Assert.ThrowsAny<Exception>(() => wic.CreateGraphics());
                     Assert.ThrowsAny<Exception>(() => wic.SaveAsPng(new MemoryStream()));
                     g.FillRectangle(new RectangleF(0, 0, 10, 10), Color.Red);
+                    // Glyph runs of the font, 60 DIPs high from (60, 0).
+                    g.DrawString("l", Font.FromFile(FontFile), 60, Color.Black, new PointF(60, 0));
                 }
 
                 wic.SaveAsPng(png);
-                Assert.Equal(Color.Red.ToArgb(), PixelOfPng(png, 5, 5).ToArgb());
-                Assert.Equal(Color.White.ToArgb(), PixelOfPng(png, 15, 5).ToArgb());
+                png.Position = 0;
+                using (var saved = new Bitmap(png))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), saved.GetPixel(5, 5).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), saved.GetPixel(40, 30).ToArgb());
+                    int dark = 0;
+                    for (int x = 60; x < 120; x++)
+                        for (int y = 0; y < 60; y++)
+                            dark += saved.GetPixel(x, y).R < 64 ? 1 : 0;
+                    // The stem of the "l" is about 5 by 45 DIPs.
+                    Assert.InRange(dark, 100, 600);
+                }
             }
         }
+
+        private const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
     }
 }
