@@ -860,8 +860,7 @@ namespace GrapeCity.Documents.DX.Direct2D
                 using (var mask = (GraphicsPath)parameters.GeometricMask.Path.Clone())
                 using (var m = parameters.MaskTransform.ToGdi())
                 {
-                    if (!m.IsIdentity && parameters.MaskTransform.M11 + parameters.MaskTransform.M22 != 0)
-                        mask.Transform(m);
+                    mask.Transform(m);
                     using (var region = new Region(mask))
                         G.IntersectClip(region);
                 }

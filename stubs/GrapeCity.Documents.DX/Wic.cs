@@ -866,6 +866,11 @@ namespace GrapeCity.Documents.DX.WIC
             if (committed || Frames.Count == 0)
                 throw WicError.Fail("Nothing to commit.", unchecked((int)0x88982F04));
             committed = true;
+            if (format.Guid == ImageFormat.Tiff.Guid)
+            {
+                WriteTiff();
+                return;
+            }
             var images = Frames.Select(f => PixelCodec.ToGdi(f.Pixels)).ToList();
             try
             {
@@ -874,33 +879,78 @@ namespace GrapeCity.Documents.DX.WIC
                 var list = new List<EncoderParameter>();
                 if (format.Guid == ImageFormat.Jpeg.Guid && options.ImageQuality.HasValue)
                     list.Add(new EncoderParameter(Encoder.Quality, (long)Math.Round(options.ImageQuality.Value * 100)));
-                if (format.Guid == ImageFormat.Tiff.Guid && images.Count > 1)
-                    list.Add(new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame));
                 using (var parameters = new EncoderParameters(list.Count))
                 {
                     for (int i = 0; i < list.Count; i++)
                         parameters.Param[i] = list[i];
                     images[0].Save(stream, codec, parameters);
-                    if (format.Guid == ImageFormat.Tiff.Guid && images.Count > 1)
-                    {
-                        using (var next = new EncoderParameters(1))
-                        {
-                            next.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-                            for (int i = 1; i < images.Count; i++)
-                                images[0].SaveAdd(images[i], next);
-                        }
-                        using (var flush = new EncoderParameters(1))
-                        {
-                            flush.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
-                            images[0].SaveAdd(flush);
-                        }
-                    }
                 }
             }
             finally
             {
                 images.ForEach(i => i.Dispose());
             }
+        }
+
+        /// <summary>Writes the frames as pages of one TIFF (LibTiff.Net), straight RGBA, compressed
+        /// as each frame's options ask (the CCITT methods, for bilevel images only, give LZW).</summary>
+        unsafe void WriteTiff()
+        {
+            using (var output = new MemoryStream())
+            {
+                using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("frames", "w", output, new BitMiracle.LibTiff.Classic.TiffStream()))
+                {
+                    foreach (var (pixels, options) in Frames)
+                    {
+                        var rgba = pixels.Format == PixelFormat.Format32bppRGBA ? pixels : PixelCodec.Convert(pixels, PixelFormat.Format32bppRGBA, null, 0);
+                        try
+                        {
+                            WriteTiffPage(tiff, rgba, options.TiffCompressionMethod);
+                        }
+                        finally
+                        {
+                            if (rgba != pixels)
+                                rgba.Dispose();
+                        }
+                    }
+                }
+                // Closing the TIFF closed the memory stream; its bytes are still there.
+                var bytes = output.ToArray();
+                stream.Write(bytes, 0, bytes.Length);
+            }
+        }
+
+        static unsafe void WriteTiffPage(BitMiracle.LibTiff.Classic.Tiff tiff, Pixels p, WicTiffCompression method)
+        {
+            var compression = BitMiracle.LibTiff.Classic.Compression.LZW;
+            switch (method)
+            {
+                case WicTiffCompression.None: compression = BitMiracle.LibTiff.Classic.Compression.NONE; break;
+                case WicTiffCompression.RLE: compression = BitMiracle.LibTiff.Classic.Compression.PACKBITS; break;
+                case WicTiffCompression.ZIP:
+                case WicTiffCompression.DontCare: compression = BitMiracle.LibTiff.Classic.Compression.ADOBE_DEFLATE; break;
+            }
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, p.Width);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, p.Height);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 8);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 4);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.EXTRASAMPLES, 1, new short[] { (short)BitMiracle.LibTiff.Classic.ExtraSample.UNASSALPHA });
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.RGB);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PLANARCONFIG, BitMiracle.LibTiff.Classic.PlanarConfig.CONTIG);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.COMPRESSION, compression);
+            if (method == WicTiffCompression.LZWHDifferencing)
+                tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PREDICTOR, BitMiracle.LibTiff.Classic.Predictor.HORIZONTAL);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, p.Height);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, p.DpiX);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, p.DpiY);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.RESOLUTIONUNIT, BitMiracle.LibTiff.Classic.ResUnit.INCH);
+            var row = new byte[p.Width * 4];
+            for (int y = 0; y < p.Height; y++)
+            {
+                Marshal.Copy((IntPtr)p.Row(y), row, 0, row.Length);
+                tiff.WriteScanline(row, y);
+            }
+            tiff.WriteDirectory();
         }
 
         protected override void Dispose(bool disposing) => Frames.ForEach(f => f.Pixels.Dispose());
