@@ -789,6 +789,10 @@ namespace GrapeCity.Documents.DX.Direct2D
             => Fill(brush, b => G.FillPath(b, geometry.Path));
 
         public void DrawBitmap(Bitmap bitmap, RectF destination, float opacity, BitmapInterpolationMode mode)
+            => DrawBitmap(bitmap, destination, opacity, mode, new RectF(0, 0, bitmap.Surface.Width, bitmap.Surface.Height));
+
+        /// <summary>Draws the source rectangle (in pixels) of the bitmap into the destination.</summary>
+        public void DrawBitmap(Bitmap bitmap, RectF destination, float opacity, BitmapInterpolationMode mode, RectF source)
         {
             var old = G.InterpolationMode;
             G.InterpolationMode = mode == BitmapInterpolationMode.NearestNeighbor ? InterpolationMode.NearestNeighbor : InterpolationMode.Bilinear;
@@ -800,7 +804,7 @@ namespace GrapeCity.Documents.DX.Direct2D
                     attributes.SetColorMatrix(new ColorMatrix { Matrix33 = Math.Max(0, opacity) });
                 var dst = destination.ToRectangleF();
                 G.DrawImage(src, new[] { dst.Location, new PointF(dst.Right, dst.Top), new PointF(dst.Left, dst.Bottom) },
-                    new RectangleF(0, 0, src.Width, src.Height), GraphicsUnit.Pixel, attributes);
+                    source.ToRectangleF(), GraphicsUnit.Pixel, attributes);
             }
             G.InterpolationMode = old;
         }

@@ -131,6 +131,8 @@ namespace GrapeCity.Documents.DX.Direct2D
                 effects[typeof(T)] = factory = new CustomEffectFactory(typeof(T));
             return factory;
         }
+
+        public void UnregisterEffect<T>() where T : ICustomEffect => effects.Remove(typeof(T));
     }
 
     /// <summary>An effect instance: its inputs and the custom effect object behind it.</summary>
@@ -141,6 +143,9 @@ namespace GrapeCity.Documents.DX.Direct2D
         public Effect(object customEffect) { CustomEffect = customEffect; }
 
         public object CustomEffect { get; set; }
+
+        /// <summary>Effects are made on a device context, which can't be had here.</summary>
+        public static Effect CreateCustom<T>(DeviceContext context) where T : ICustomEffect => throw DeviceContext.NoDevice();
 
         public void SetInput(int index, Bitmap1 input, bool invalidate) => inputs[index] = input;
     }

@@ -26,8 +26,7 @@ namespace GrapeCity.Documents.DX
             Bottom = y + height;
         }
 
-        /// <summary>A rectangle at the origin of the given size.</summary>
-        public RectL(Size2L size) : this(0, 0, size.Width, size.Height) { }
+        public RectL(Rectangle r) : this(r.X, r.Y, r.Width, r.Height) { }
 
         public int Width => Right - Left;
 
@@ -217,8 +216,16 @@ namespace GrapeCity.Documents.DX
     /// <summary>An integer point.</summary>
     public struct Point2L
     {
+        public static readonly Point2L Empty = new Point2L();
+
         public int X;
         public int Y;
+
+        public Point2L(int x, int y)
+        {
+            X = x;
+            Y = y;
+        }
     }
 
     /// <summary>A float point.</summary>

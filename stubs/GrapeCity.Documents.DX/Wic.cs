@@ -585,8 +585,18 @@ namespace GrapeCity.Documents.DX.WIC
         }
     }
 
+    /// <summary>WIC's names for the dither and palette types (same values as 060's).</summary>
+    public enum BitmapDitherType { None = 0, Solid = 0, Ordered4x4, Ordered8x8, Ordered16x16, Spiral4x4, Spiral8x8, DualSpiral4x4, DualSpiral8x8, ErrorDiffusion }
+
+    public enum BitmapPaletteType { Custom = 0, MedianCut, FixedBW, FixedHalftone8, FixedHalftone27, FixedHalftone64, FixedHalftone125, FixedHalftone216, FixedHalftone252, FixedHalftone256, FixedGray4, FixedGray16, FixedGray256 }
+
     public class FormatConverter : BitmapSource
     {
+        public static FormatConverter Create(ImagingFactory factory) => new FormatConverter();
+
+        public void Initialize(BitmapSource source, Guid dstFormat, BitmapDitherType dither, Palette palette, double alphaThresholdPercent, BitmapPaletteType paletteTranslate)
+            => Initialize(source, dstFormat, (WicDitherType)dither, palette, alphaThresholdPercent, (WicPaletteType)paletteTranslate);
+
         static readonly Guid[] convertible =
         {
             PixelFormat.Format32bppBGRA, PixelFormat.Format32bppPBGRA, PixelFormat.Format32bppBGR, PixelFormat.Format32bppRGBA,

@@ -830,7 +830,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       // A new GcBitmap is created on every call. The caller owns it and must dispose it.
       var bitmap=new GcBitmap();
       ToGcBitmap(bitmap);
-      bitmap.t=_licenseVerifyInfo;
+      bitmap.LicenseState=_licenseVerifyInfo;
       return bitmap;
     }
 
@@ -944,7 +944,7 @@ namespace GrapeCity.Documents.Imaging.Windows
             // decoder is still released in the finally block.
             using (var frame = bitmapDecoder.GetFrame(frameIndex))
             {
-              using (var converter = FormatConverter.Create(wicFactory))
+              using (var converter = GrapeCity.Documents.DX.WIC.FormatConverter.Create(wicFactory))
               {
                 // The frame is converted to premultiplied 32-bit BGRA to match DefaultPixelFormat,
                 // whatever the source format was. The Direct2D bitmap can then be created from it

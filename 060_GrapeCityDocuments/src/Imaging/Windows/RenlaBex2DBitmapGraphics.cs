@@ -60,17 +60,17 @@ namespace GrapeCity.Documents.Imaging.Windows
       : base(null, bitmap.D2DFactory, null, bitmap.FontCache, null, bitmap.GlyphPathCache, false)
     {
       Bitmap = bitmap;
-      m_RenderTarget = bitmap.i;
-      m_Brush = bitmap.i.CreateSolidColorBrush(ColorF.Black);
+      m_RenderTarget = bitmap.deviceContext;
+      m_Brush = bitmap.deviceContext.CreateSolidColorBrush(ColorF.Black);
       composeEffectFactory = Factory.RegisterEffect<GcCompose>(ref effectRegistered);
 
-      bitmap.i.SetTarget(bitmap.m);
+      bitmap.deviceContext.SetTarget(bitmap.nativeBitmap);
 
       if (clearColor != null)
       {
-        bitmap.i.BeginDraw();
-        bitmap.i.Clear(new ColorF(clearColor.Value));
-        bitmap.i.EndDraw();
+        bitmap.deviceContext.BeginDraw();
+        bitmap.deviceContext.Clear(new ColorF(clearColor.Value));
+        bitmap.deviceContext.EndDraw();
       }
     }   
 
@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       for (int i = 0; i < activeClips.Count; i++)
       {
         LayerTransform cr = activeClips[i];
-        Bitmap.i.SetTransform(cr.Transform);
+        Bitmap.deviceContext.SetTransform(cr.Transform);
         cr.Clip.Attach(this);
       }
     }
@@ -113,25 +113,25 @@ namespace GrapeCity.Documents.Imaging.Windows
       {
         // The layer bitmap is created once at full pixel size and then reused for every later
         // compose.
-        layerBitmap = Bitmap1.Create(Bitmap.i, new Size2L(Bitmap.PixelWidth, Bitmap.PixelHeight), Bitmap.j);
+        layerBitmap = Bitmap1.Create(Bitmap.deviceContext, new Size2L(Bitmap.PixelWidth, Bitmap.PixelHeight), Bitmap.bitmapProperties);
       }
       
       // Clips are pushed layers on the current target, so they must be popped before EndDraw and
       // the target switch, then pushed again on the new target.
       DetachClips();
-      Bitmap.i.EndDraw();
+      Bitmap.deviceContext.EndDraw();
 
-      Bitmap.i.SetTarget(layerBitmap);
-      Bitmap.i.BeginDraw();
+      Bitmap.deviceContext.SetTarget(layerBitmap);
+      Bitmap.deviceContext.BeginDraw();
       // The layer starts fully transparent so that GcCompose sees only what is drawn between
       // BeginCompose and EndCompose.
-      Bitmap.i.Clear(new ColorF(0x00000000u));
+      Bitmap.deviceContext.Clear(new ColorF(0x00000000u));
 
       // AttachClips leaves the transform of the last clip in place, so the caller's transform is
       // saved and put back afterwards.
-      Matrix3x2 oldTransform = Bitmap.i.GetTransform();
+      Matrix3x2 oldTransform = Bitmap.deviceContext.GetTransform();
       AttachClips();
-      Bitmap.i.SetTransform(oldTransform);
+      Bitmap.deviceContext.SetTransform(oldTransform);
     }
 
     private void EndCompose()
@@ -142,21 +142,21 @@ namespace GrapeCity.Documents.Imaging.Windows
 
       if (composeOutput == null)
       {
-        composeOutput = Bitmap1.Create(Bitmap.i, new Size2L(Bitmap.PixelWidth, Bitmap.PixelHeight), Bitmap.j);
+        composeOutput = Bitmap1.Create(Bitmap.deviceContext, new Size2L(Bitmap.PixelWidth, Bitmap.PixelHeight), Bitmap.bitmapProperties);
       }
       
       if (composeEffect == null)
       {
-        composeEffect = Effect.CreateCustom<GcCompose>(Bitmap.i);
+        composeEffect = Effect.CreateCustom<GcCompose>(Bitmap.deviceContext);
         composeEffect.CustomEffect = composeEffectFactory.CustomEffect!;
       }
 
       DetachClips();
-      Bitmap.i.EndDraw();
+      Bitmap.deviceContext.EndDraw();
       // The layer is composed over the current bitmap with the blend mode, backdrop and mask.
       // Backdrop and mask areas keep their own bounds, and only the mask has an offset.
       GcCompose.SetGcComposeProps(composeEffect, 
-        Bitmap.m, new RectL(0, 0, Bitmap.PixelWidth, Bitmap.PixelHeight),
+        Bitmap.nativeBitmap, new RectL(0, 0, Bitmap.PixelWidth, Bitmap.PixelHeight),
         layerBitmap, new GcCompose.Area()
         {
           Bounds = new RectL(0, 0, Bitmap.PixelWidth, Bitmap.PixelHeight),
@@ -176,18 +176,18 @@ namespace GrapeCity.Documents.Imaging.Windows
         }, 
         nonIsolated);
       
-      Bitmap.i.SetTarget(composeOutput);
-      Matrix3x2 oldTransform = Bitmap.i.GetTransform();
+      Bitmap.deviceContext.SetTarget(composeOutput);
+      Matrix3x2 oldTransform = Bitmap.deviceContext.GetTransform();
       // The effect output is already in pixel space, so it is drawn with an identity transform.
-      Bitmap.i.SetTransform(Matrix3x2.Identity);
-      Bitmap.i.BeginDraw();
-      Bitmap.i.Clear(new ColorF(0x00000000u));
-      Bitmap.i.DrawImage(composeEffect);
+      Bitmap.deviceContext.SetTransform(Matrix3x2.Identity);
+      Bitmap.deviceContext.BeginDraw();
+      Bitmap.deviceContext.Clear(new ColorF(0x00000000u));
+      Bitmap.deviceContext.DrawImage(composeEffect);
       AttachClips();
-      Bitmap.i.SetTransform(oldTransform);
+      Bitmap.deviceContext.SetTransform(oldTransform);
       // The composed output becomes the bitmap, and the old bitmap is held in composeOutput to be
       // reused next time.
-      BitmapOps.bp(ref Bitmap.m, ref composeOutput);
+      OpenType.BitFlags.Swap(ref Bitmap.nativeBitmap, ref composeOutput);
     }
 
     /// <summary>
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         // context while resources are freed.
         if (IsDrawing) EndDraw();
 
-        if (Bitmap != null) Bitmap.n = null;
+        if (Bitmap != null) Bitmap.activeGraphics = null;
 
         DXUtil.Dispose(ref m_Brush);
         DXUtil.Dispose(ref layerBitmap);
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         // The effect is unregistered only when this instance registered it.
         if (effectRegistered) Factory.UnregisterEffect<GcCompose>();
 
-        if (Bitmap != null) Bitmap.n = null;
+        if (Bitmap != null) Bitmap.activeGraphics = null;
       }
 
       base.Dispose(disposing);
@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       {
         // All blend modes are composed by the GcCompose shader, so non-separable modes are
         // supported here too.
-        return GcGraphicsFeatures.TransparencyGroup | GcGraphicsFeatures.TransparencyMask | GcGraphicsFeatures.NonSeparableBlendModes;
+        return GcGraphicsFeatures.SupportsTransparencyGroups | GcGraphicsFeatures.SupportsBlendMode;
       }
     }
 
@@ -308,13 +308,13 @@ namespace GrapeCity.Documents.Imaging.Windows
       if (IsDrawing) throw new InvalidOperationException();
       IsDrawing = true;
 
-      Bitmap.i.BeginDraw();
+      Bitmap.deviceContext.BeginDraw();
 
-      Matrix3x2 transform = Bitmap.i.GetTransform();
+      Matrix3x2 transform = Bitmap.deviceContext.GetTransform();
       // Clips recorded before the session ended are pushed again, each with the transform it was
       // created under.
       AttachClips();
-      Bitmap.i.SetTransform(transform);
+      Bitmap.deviceContext.SetTransform(transform);
     }
 
     /// <summary>
@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       IsDrawing = false;
 
       DetachClips();
-      Bitmap.i.EndDraw();
+      Bitmap.deviceContext.EndDraw();
     }
 
     /// <summary>
@@ -352,12 +352,12 @@ namespace GrapeCity.Documents.Imaging.Windows
     public override IGcTransparencyGroup CreateTransparencyGroup(Rectangle size, bool isolated, bool knockout, bool pdfSoftMask)
     {
       var bmp = new RenlaBex2DBitmap(Bitmap.D2DDevice, Bitmap.D2DFactory);
-      bmp.CreateImage(size.Width, size.Height, Bitmap.j);
+      bmp.CreateImage(size.Width, size.Height, Bitmap.bitmapProperties);
       bmp.SetFontCache(_fontCache);
       bmp.GlyphPathCache = Bitmap.GlyphPathCache;
 
       var g2b = new RenlaBex2DBitmapGraphics(bmp, Color.FromArgb(0));
-      bmp.n = g2b;
+      bmp.activeGraphics = g2b;
 
       // A PDF soft mask is always treated as isolated.
       if (pdfSoftMask) isolated = true;
@@ -372,11 +372,11 @@ namespace GrapeCity.Documents.Imaging.Windows
         }
         else
         {
-          g2b.backdropBitmap = Bitmap1.Create(bmp.i, new Size2L(size.Width, size.Height), bmp.j);
+          g2b.backdropBitmap = Bitmap1.Create(bmp.deviceContext, new Size2L(size.Width, size.Height), bmp.bitmapProperties);
           // The parent session has to be closed before its bitmap can be copied, and it is
           // reopened right after the copy.
           EndDraw();
-          g2b.backdropBitmap.CopyFromBitmap(Bitmap.m, new RectL(size));
+          g2b.backdropBitmap.CopyFromBitmap(Bitmap.nativeBitmap, new RectL(size));
           BeginDraw();
         }
 
@@ -384,9 +384,9 @@ namespace GrapeCity.Documents.Imaging.Windows
       }
       else if (!isolated)
       {
-        g2b.backdropBitmap = Bitmap1.Create(bmp.i, new Size2L(size.Width, size.Height), bmp.j);
+        g2b.backdropBitmap = Bitmap1.Create(bmp.deviceContext, new Size2L(size.Width, size.Height), bmp.bitmapProperties);
         EndDraw();
-        g2b.backdropBitmap.CopyFromBitmap(Bitmap.m, new RectL(size));
+        g2b.backdropBitmap.CopyFromBitmap(Bitmap.nativeBitmap, new RectL(size));
         BeginDraw();
         // A non-isolated group without knockout keeps a copy of the parent area under it as its
         // backdrop, and this flag tells GcCompose the group is non-isolated.
@@ -394,7 +394,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         g2b.backdropBounds = new RectL(0, 0, size.Width, size.Height);
       }
 
-      g2b.i(h());
+      g2b.SetInterpolationMode(GetInterpolationMode());
 
       g2b.BeginDraw();
       return bmp;
@@ -421,7 +421,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       BeginCompose();
 
       var mode = NearestNeighborMode? BitmapInterpolationMode.NearestNeighbor : BitmapInterpolationMode.Linear;
-      m_RenderTarget.DrawBitmap(bmp.m, new RectF(dstPosition.X, dstPosition.Y, srcBounds.Width, srcBounds.Height), 
+      m_RenderTarget.DrawBitmap(bmp.nativeBitmap, new RectF(dstPosition.X, dstPosition.Y, srcBounds.Width, srcBounds.Height), 
         alpha == null? 1.0f: alpha.Value, mode, new RectF(srcBounds));
 
       EndCompose();
@@ -468,7 +468,7 @@ namespace GrapeCity.Documents.Imaging.Windows
 
       // filterが設定されていたら、それを適用する。
 
-      var mask = Bitmap1.Create(Bitmap.i, new Size2L(pw, ph), bmp.j);
+      var mask = Bitmap1.Create(Bitmap.deviceContext, new Size2L(pw, ph), bmp.bitmapProperties);
 
       bmp.Graphics.EndDraw();
 
@@ -477,10 +477,10 @@ namespace GrapeCity.Documents.Imaging.Windows
         // With a filter, the alpha is filtered on the CPU. The group is copied into a CPU-readable
         // bitmap that cannot be drawn to, filtered in place, and copied into the mask.
         var props = new BitmapProperties1(mask.GetPixelFormat(),
-          bmp.j.DpiX, bmp.j.DpiY, BitmapOptions.CannotDraw | BitmapOptions.CpuRead);
+          bmp.bitmapProperties.DpiX, bmp.bitmapProperties.DpiY, BitmapOptions.CannotDraw | BitmapOptions.CpuRead);
 
-        using var tmp = Bitmap1.Create(bmp.i, new Size2L(pw, ph), props);
-        tmp.CopyFromBitmap(bmp.m, new RectL(0,0,pw,ph));
+        using var tmp = Bitmap1.Create(bmp.deviceContext, new Size2L(pw, ph), props);
+        tmp.CopyFromBitmap(bmp.nativeBitmap, new RectL(0,0,pw,ph));
         var mapRect = tmp.Map(MapOptions.Read);
         
         // The offset 3 points at the alpha byte of each 4-byte pixel. For example, in a row with
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Imaging.Windows
       }
       else
       {
-        mask.CopyFromBitmap(bmp.m, new RectL(0,0,pw,ph));
+        mask.CopyFromBitmap(bmp.nativeBitmap, new RectL(0,0,pw,ph));
       }
 
       bmp.Graphics.BeginDraw();
@@ -610,7 +610,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         var g2b = (RenlaBex2DBitmapGraphics)graphics;
         // The transform at apply time is recorded so the clip can be pushed again the same way
         // after a target switch.
-        g2b.activeClips.Add(new LayerTransform(this, g2b.Bitmap.i.GetTransform()));
+        g2b.activeClips.Add(new LayerTransform(this, g2b.Bitmap.deviceContext.GetTransform()));
       }
 
       public override void RemoveClip(GallaNixGraphics graphics)
@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Imaging.Windows
         var g2b = (RenlaBex2DBitmapGraphics)graphics;
         // The transform at apply time is recorded so the clip can be pushed again the same way
         // after a target switch.
-        g2b.activeClips.Add(new LayerTransform(this, g2b.Bitmap.i.GetTransform()));
+        g2b.activeClips.Add(new LayerTransform(this, g2b.Bitmap.deviceContext.GetTransform()));
       }
 
       public override void RemoveClip(GallaNixGraphics graphics)
