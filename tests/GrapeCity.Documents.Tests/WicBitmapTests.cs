@@ -48,6 +48,8 @@ namespace GrapeCity.Documents.Tests
                 Assert.Equal(new[] { 2, 4 }, new[] { rotated.PixelWidth, rotated.PixelHeight });
                 Assert.Equal(WicPixelFormat.Format24bppBGR, rotated.PixelFormat);
 
+                // ICO has no encoder.
+                Assert.Throws<ArgumentException>(() => rotated.Save(png, WicContainerFormat.Ico));
                 rotated.SaveAsPng(png);
                 // Turned clockwise, the top-left corner goes to the top-right.
                 Assert.Equal(Color.Red.ToArgb(), PixelOfPng(png, 1, 0).ToArgb());
@@ -64,8 +66,9 @@ namespace GrapeCity.Documents.Tests
                 using (var g = wic.CreateGraphics(Color.White))
                 {
                     // One graphics at a time, and no saving while it is open.
-                    Assert.ThrowsAny<Exception>(() => wic.CreateGraphics());
-                    Assert.ThrowsAny<Exception>(() => wic.SaveAsPng(new MemoryStream()));
+                    // (The messages are the keys of the message resource, which the code base doesn't hold.)
+                    Assert.Equal("TooManyGraphics", Assert.Throws<Exception>(() => wic.CreateGraphics()).Message);
+                    Assert.Equal("GraphicsExists", Assert.Throws<Exception>(() => wic.SaveAsPng(new MemoryStream())).Message);
                     g.FillRectangle(new RectangleF(0, 0, 10, 10), Color.Red);
                     // Glyph runs of the font, 60 DIPs high from (60, 0).
                     g.DrawString("l", Font.FromFile(FontFile), 60, Color.Black, new PointF(60, 0));
