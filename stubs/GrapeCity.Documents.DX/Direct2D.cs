@@ -436,10 +436,19 @@ namespace GrapeCity.Documents.DX.Direct2D
         internal GradientStop[] Stops;
         internal ExtendMode ExtendMode;
 
-        /// <summary>Colours and positions as GDI+ blends take them: sorted, from 0 to 1.</summary>
-        internal ColorBlend ToBlend(float opacity, bool reverse)
+        /// <summary>Colours and positions as GDI+ blends take them: sorted, from 0 to 1, squeezed
+        /// into the middle of a line <paramref name="margin"/> times longer on each side whose ends
+        /// keep the end colours (GDI+ has no clamping gradient).</summary>
+        internal ColorBlend ToBlend(float opacity, bool reverse, float margin = 0)
         {
             var stops = new List<GradientStop>(Stops);
+            if (margin > 0)
+            {
+                stops = stops.ConvertAll(g => new GradientStop { Color = g.Color, Position = (g.Position + margin) / (1 + 2 * margin) });
+                stops.Sort((a, b) => a.Position.CompareTo(b.Position));
+                stops.Insert(0, new GradientStop { Position = 0, Color = stops[0].Color });
+                stops.Add(new GradientStop { Position = 1, Color = stops[stops.Count - 1].Color });
+            }
             stops.Sort((a, b) => a.Position.CompareTo(b.Position));
             if (stops[0].Position > 0)
                 stops.Insert(0, new GradientStop { Position = 0, Color = stops[0].Color });
@@ -471,9 +480,18 @@ namespace GrapeCity.Documents.DX.Direct2D
             PointF a = Properties.StartPoint.ToPointF(), b = Properties.EndPoint.ToPointF();
             if (a == b)
                 b = new PointF(a.X + 0.01f, a.Y);
+            // Clamping: the line is drawn out far on both sides, keeping the end colours there.
+            const float margin = 100;
+            bool clamp = Stops.ExtendMode == ExtendMode.Clamp;
+            if (clamp)
+            {
+                float dx = b.X - a.X, dy = b.Y - a.Y;
+                a = new PointF(a.X - dx * margin, a.Y - dy * margin);
+                b = new PointF(b.X + dx * margin, b.Y + dy * margin);
+            }
             var brush = new System.Drawing.Drawing2D.LinearGradientBrush(a, b, Color.Black, Color.White)
             {
-                InterpolationColors = Stops.ToBlend(Opacity, false),
+                InterpolationColors = Stops.ToBlend(Opacity, false, clamp ? margin : 0),
                 WrapMode = Stops.ExtendMode == ExtendMode.Mirror ? WrapMode.TileFlipXY : WrapMode.Tile,
             };
             using (var m = Transform.ToGdi())
@@ -482,11 +500,35 @@ namespace GrapeCity.Documents.DX.Direct2D
         }
     }
 
-    /// <summary>A radial gradient as a GDI+ path gradient over the ellipse (it paints nothing outside it).</summary>
+    /// <summary>A radial gradient as a GDI+ path gradient over the ellipse; outside it a fill is
+    /// first painted in the last stop's colour (the clamped gradient).</summary>
     public class RadialGradientBrush : Brush
     {
         internal RadialGradientBrushProperties Properties;
         internal GradientStopCollection Stops;
+
+        /// <summary>The gradient's ellipse in the brush's space.</summary>
+        internal GraphicsPath EllipsePath()
+        {
+            var p = Properties;
+            var path = new GraphicsPath();
+            path.AddEllipse(p.Center.X - p.RadiusX, p.Center.Y - p.RadiusY, Math.Max(p.RadiusX * 2, 0.01f), Math.Max(p.RadiusY * 2, 0.01f));
+            using (var m = Transform.ToGdi())
+                path.Transform(m);
+            return path;
+        }
+
+        internal Color OuterColor
+        {
+            get
+            {
+                var last = Stops.Stops[0];
+                foreach (var g in Stops.Stops)
+                    if (g.Position >= last.Position)
+                        last = g;
+                return Fade(last.Color, Opacity);
+            }
+        }
 
         internal override System.Drawing.Brush CreateGdiBrush()
         {
@@ -733,6 +775,18 @@ namespace GrapeCity.Documents.DX.Direct2D
 
         void Fill(Brush brush, Action<System.Drawing.Brush> fill)
         {
+            if (brush is RadialGradientBrush radial)
+            {
+                var state = G.Save();
+                using (var ellipse = radial.EllipsePath())
+                using (var region = new Region(ellipse))
+                using (var outer = new SolidBrush(radial.OuterColor))
+                {
+                    G.ExcludeClip(region);
+                    fill(outer);
+                }
+                G.Restore(state);
+            }
             using (var b = brush.CreateGdiBrush())
                 fill(b);
         }
