@@ -18,7 +18,7 @@ namespace C1.Win.C1Themes
 		/// Gets or sets the name of the default theme for all objects managed by the current theme controller.
 		/// </summary>
 		[C1Category("Themes")]
-		[Editor(typeof(ThemePropertyEditor), typeof(UITypeEditor))]
+		[Editor("C1.Win.C1Themes.Design.ThemePropertyEditor", typeof(UITypeEditor))]
 		[C1Description("C1ThemeController.Theme", "Specifies the name of the default theme for all objects on the form or user control managed by the current theme controller.")]
 		[Browsable(true)]
 		public string Theme

@@ -1,7 +1,5 @@
 namespace C1.Win.C1Themes
 {
-	public delegate void ThemeEventHandler(C1ThemeController sender, ThemeEventArgs e);
-	public delegate void ObjectThemeEventHandler(C1ThemeController sender, ObjectThemeEventArgs e);
 	using System;
 	using System.Collections.Generic;
 	using System.Configuration;
@@ -17,13 +15,16 @@ namespace C1.Win.C1Themes
 	using System.Reflection;
 	using C1.Win.C1Themes.Utils;
 
+	public delegate void ThemeEventHandler(C1ThemeController sender, ThemeEventArgs e);
+	public delegate void ObjectThemeEventHandler(C1ThemeController sender, ObjectThemeEventArgs e);
+
 	/// <summary>
 	/// Represents a component used to load and apply themes to controls at design and runtime.
 	/// </summary>
 	[ProvideProperty("Theme",typeof(object))]
 	[ProvideProperty("ThemeSettings",typeof(object))]
 	[C1Description("C1ThemeController", "Represents a component used to load and apply themes to controls at design and runtime.")]
-	[Designer(typeof(C1ThemeControllerDesigner))]
+	[Designer("C1.Win.C1Themes.Design.C1ThemeControllerDesigner")] // by name, as 088's ThemeController names its editors: the designer and the theme editor (Design/) wait for their Visual Studio project helpers
 	[ToolboxBitmap(typeof(C1ThemeController), "C1ThemeController.png")]
 	[LicenseProvider]
 	public partial class C1ThemeController : Component, IExtenderProvider, System.ComponentModel.ISupportInitialize
@@ -599,7 +600,7 @@ namespace C1.Win.C1Themes
 		/// </summary>
 		/// <param name="control">The specified control.</param>
 		/// <returns>The name of the control theme.</returns>
-		[Editor(typeof(ThemePropertyEditor), typeof(UITypeEditor))]
+		[Editor("C1.Win.C1Themes.Design.ThemePropertyEditor", typeof(UITypeEditor))]
 		[C1Description("C1ThemeController.ControlTheme", "Specifies the name of the theme applied to the control.")]
 		[C1Category("Themes")]
 		public string GetTheme(object control)

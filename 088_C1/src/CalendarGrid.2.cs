@@ -119,6 +119,17 @@ internal class CalendarGrid<T0> : ILicenseStatus<T0> where T0 : ProductInfo2, ne
         }
     }
 
+    /// <summary>
+    /// Gets the customer name registered in license, which the licence dialog shows as the owner.
+    /// </summary>
+    public string LicenseOwner
+    {
+        get
+        {
+            return this.CustomerName;
+        }
+    }
+
     public bool IsActivated
     {
         get

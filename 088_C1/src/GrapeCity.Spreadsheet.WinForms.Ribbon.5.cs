@@ -707,59 +707,6 @@ internal interface ISplitMenuItem : ISplitButtonDropDown, C1.Framework.IDropDown
   event System.EventHandler Click;
 }
 
-/// <summary>
-/// TProduct is covariant ("out"), so an ILicenseStatus&lt;Derived&gt; can be used where an
-/// ILicenseStatus&lt;Base&gt; is expected. Because of that, TProduct may only appear in output
-/// positions. The new() constraint requires the product type to have a public parameterless
-/// constructor.
-/// </summary>
-internal interface ILicenseStatus<
-out TProduct
->
-where TProduct : ProductInfo2, new()
-{
-  TProduct Product
-  {
-    get;
-  }
-
-  string LicenseKey
-  {
-    get;
-  }
-
-  string LicenseOwner
-  {
-    get;
-  }
-
-  string LicenseType
-  {
-    get;
-  }
-
-  bool IsTrial
-  {
-    get;
-  }
-
-  bool IsActivated
-  {
-    get;
-    set;
-  }
-
-  bool IsExpired
-  {
-    get;
-  }
-
-  System.DateTime BaseDate
-  {
-    get;
-  }
-}
-
 internal interface ICultureProvider
 {
   System.Globalization.CultureInfo CultureInfo
@@ -869,13 +816,6 @@ internal interface IPatternProvider
   void Update();
 }
 
-internal enum ColorMode : int
-{
-  Normal = 0,
-  Compact = 1,
-  Hidden = 2,
-}
-
 internal interface IBindableProperty
 {
   System.Type PropertyType
@@ -887,20 +827,6 @@ internal interface IBindableProperty
   {
     get;
   }
-}
-
-/// <summary>
-/// None is 0, the state of an item that has never been set. Each member is a single state rather
-/// than a flag, so the values cannot be combined.
-/// </summary>
-internal enum ToolState : int
-{
-  None = 0,
-  Hover = 1,
-  Pressed = 2,
-  Focused = 3,
-  Disabled = 4,
-  Selected = 5,
 }
 
 internal interface IUiaElementHost

@@ -2,14 +2,15 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Windows.Forms;
 using C1.Win.C1Themes;
 using C1.Win.C1Themes.Serialization;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
 {
-    // The theme job of 061 without C1ThemeController (which waits for 088's licensing): a theme is made, a property set,
-    // saved compressed (a zip written by 088's C1ZipFile) and read back.
+    // The theme jobs of 061: a theme is made, a property set, saved compressed (a zip written by 088's C1ZipFile) and read
+    // back; a theme is applied to a form and its controls; the controller component stays behind its licence check.
     public class ThemeTests : IDisposable
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "c1theme-" + Guid.NewGuid().ToString("N"));
@@ -43,6 +44,40 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("Sample", loaded.Name);
             Assert.Equal(Color.FromArgb(255, 12, 34, 56).ToArgb(), loaded.GetColor(@"BaseThemeProperties\Material\Primary").ToArgb());
             Assert.Equal("Sample", C1Theme.GetThemeName(path));
+        }
+
+        [Fact]
+        public void ThemeAppliedToAFormColoursTheFormAndItsLabel()
+        {
+            var theme = new C1Theme { Name = "Sample" };
+            var winForms = new BaseThemePropertiesPropBag { Name = "WinForms" };
+            var containers = new BaseThemePropertiesPropBag { Name = "Containers" };
+            containers.Children.AddInt(new ColorProp { Name = "BackColor", Value = Color.FromArgb(255, 10, 20, 30) });
+            var labels = new BaseThemePropertiesPropBag { Name = "Labels" };
+            labels.Children.AddInt(new ColorProp { Name = "ForeColor", Value = Color.FromArgb(255, 200, 100, 50) });
+            winForms.Children.AddInt(containers);
+            winForms.Children.AddInt(labels);
+            theme.Children.AddInt(winForms);
+
+            using (var form = new Form())
+            using (var label = new Label())
+            {
+                form.Controls.Add(label);
+                C1ThemeController.ApplyThemeToControlTree(form, theme);
+                Assert.Equal(Color.FromArgb(255, 10, 20, 30).ToArgb(), form.BackColor.ToArgb());
+                Assert.Equal(Color.FromArgb(255, 200, 100, 50).ToArgb(), label.ForeColor.ToArgb());
+
+                C1ThemeController.ApplyThemeToControlTree(form, null);
+                Assert.Equal(SystemColors.Control.ToArgb(), form.BackColor.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void UnlicensedThemeControllerIsRefused()
+        {
+            // no licence is installed: the controller's constructor resolves the run-time licence and refuses
+            var e = Assert.Throws<System.ComponentModel.LicenseException>(() => new C1ThemeController());
+            Assert.Equal("No License", e.Message);
         }
 
         [Fact]

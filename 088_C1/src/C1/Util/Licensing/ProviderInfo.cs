@@ -49,7 +49,7 @@ namespace C1.Util.Licensing
 		{
 			// At design time this returns a fixed status at once, skipping the cache and the
 			// dialog entirely.
-			if (LicenseEnvironment.IsDesignMode())
+			if (C1.Win.Design.DesignUtil.IsInDesignMode())
 			{
 				return new CalendarGrid<ProductLicenseInfo2>(null, true, DateTime.MinValue);
 			}

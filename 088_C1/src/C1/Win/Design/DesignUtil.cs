@@ -3,11 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Reflection;
-#if STANDALONE
-using C1.Win.Spreadsheet.Accessibility;
-#else
-using C1.Win.FlexSheet.Accessibility;
-#endif
 
 namespace C1.Win.Design
 {

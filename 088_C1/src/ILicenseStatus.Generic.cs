@@ -1,0 +1,103 @@
+using GrapeCity.Common;
+
+// Moved from GrapeCity.Spreadsheet.WinForms.Ribbon.5.cs (an interface file of the ribbon framework): the licence status
+// interface and the two enums the licence dialog reads, so the licensing builds without the ribbon framework.
+
+/// <summary>
+/// TProduct is covariant ("out"), so an ILicenseStatus&lt;Derived&gt; can be used where an
+/// ILicenseStatus&lt;Base&gt; is expected. Because of that, TProduct may only appear in output
+/// positions. The new() constraint requires the product type to have a public parameterless
+/// constructor.
+/// </summary>
+internal interface ILicenseStatus<
+out TProduct
+>
+where TProduct : ProductInfo2, new()
+{
+  TProduct Product
+  {
+    get;
+  }
+
+  string LicenseKey
+  {
+    get;
+  }
+
+  string LicenseOwner
+  {
+    get;
+  }
+
+  string LicenseType
+  {
+    get;
+  }
+
+  bool IsTrial
+  {
+    get;
+  }
+
+  bool IsActivated
+  {
+    get;
+    set;
+  }
+
+  bool IsExpired
+  {
+    get;
+  }
+
+  System.DateTime BaseDate
+  {
+    get;
+  }
+
+  // Members that the licence resolver, ProviderInfo and the licence dialog read (CalendarGrid holds them).
+  ActivationState State
+  {
+    get;
+  }
+
+  string Message
+  {
+    get;
+  }
+
+  bool IsTrial2
+  {
+    get;
+  }
+
+  string Edition
+  {
+    get;
+  }
+
+  int EnsureTabSelection();
+
+  void Evaluate(out ActivationState state, out string message);
+}
+
+internal enum ColorMode : int
+{
+  Normal = 0,
+  Compact = 1,
+  Hidden = 2,
+}
+
+/// <summary>
+/// None is 0, the state of an item that has never been set. Each member is a single state rather
+/// than a flag, so the values cannot be combined.
+/// </summary>
+internal enum ToolState : int
+{
+  None = 0,
+  Hover = 1,
+  Pressed = 2,
+  Focused = 3,
+  Disabled = 4,
+  Selected = 5,
+}
