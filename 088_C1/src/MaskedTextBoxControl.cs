@@ -12,6 +12,8 @@ using C1.Win.Input.Formating;
 using C1.Win.Input.Styles;
 using C1.Win.Input.Localization;
 using C1.Win.Themes;
+using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
+using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
 
 /// <summary>
 /// Represents a Windows textbox control with a mask

@@ -26,6 +26,8 @@ using C1.Win.Ribbon.Localization;
 using C1.Win.SuperTooltip;
 using C1.Win.Themes.Shared;
 using C1.Win.Util;
+using C1CategoryAttribute = C1.Win.Ribbon.Localization.C1CategoryAttribute;
+using C1DescriptionAttribute = C1.Win.Ribbon.Localization.C1DescriptionAttribute;
 
 /// <summary>
 /// Organizes related commands into tabs and groups.

@@ -21,6 +21,8 @@ using System.ComponentModel.Design.Serialization;
 using C1.Win.Ribbon;
 using C1.Win.Ribbon.Internal;
 using C1.Util.Win;
+using C1CategoryAttribute = C1.Win.Ribbon.Localization.C1CategoryAttribute;
+using C1DescriptionAttribute = C1.Win.Ribbon.Localization.C1DescriptionAttribute;
 
 /// <summary>
 /// Enables the user to group controls in a Ribbon.

@@ -19,6 +19,8 @@ namespace C1.Win.Input
   using Themes;
   using Win.Input.Base;
   using Win.Input.Base.Views;
+  using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
+  using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
 
   #endregion // Imports
 

@@ -17,6 +17,8 @@ using C1.Win.SuperTooltip;
 using ISupportUia = C1.Win.Accessibility.ISupportUia;
 using C1.Win.Ribbon.Localization;
 using C1.Win.Themes.Shared;
+using C1CategoryAttribute = C1.Win.Ribbon.Localization.C1CategoryAttribute;
+using C1DescriptionAttribute = C1.Win.Ribbon.Localization.C1DescriptionAttribute;
 
 namespace C1.Win.Ribbon
 {

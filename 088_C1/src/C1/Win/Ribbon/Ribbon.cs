@@ -7,6 +7,8 @@ using System.Xml;
 using C1.Framework;
 using C1.Win.Ribbon.Localization;
 using C1.Win.SuperTooltip;
+using C1CategoryAttribute = C1.Win.Ribbon.Localization.C1CategoryAttribute;
+using C1DescriptionAttribute = C1.Win.Ribbon.Localization.C1DescriptionAttribute;
 
 namespace C1.Win.Ribbon
 {

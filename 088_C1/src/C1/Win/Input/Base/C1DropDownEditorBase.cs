@@ -16,6 +16,8 @@ namespace C1.Win.Input.Base
     using System.Drawing.Printing;
     using System.Windows.Forms;
     using System.Windows.Forms.VisualStyles;
+    using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
+    using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
 
     /// <summary>DropDownEditorBase.</summary>
     [ToolboxItem(false)]

@@ -14,6 +14,8 @@ using System.Drawing.Design;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
+using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
+using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
 
 namespace C1.Win.Input.Base
 {

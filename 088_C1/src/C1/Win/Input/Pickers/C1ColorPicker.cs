@@ -13,6 +13,8 @@ namespace C1.Win.Input.Pickers
     using System.Windows.Forms;
     using System.Drawing.Drawing2D;
     using C1.Win.Themes;
+    using C1CategoryAttribute = C1.Win.Input.Pickers.Localization.C1CategoryAttribute;
+    using C1DescriptionAttribute = C1.Win.Input.Pickers.Localization.C1DescriptionAttribute;
 
     /// <summary>
     /// Provides an interactive color selection interface with additional visual styles.

@@ -5,6 +5,8 @@ namespace C1.Win.Input.Styles
     using C1.Win.Themes;
     using System.ComponentModel;
     using System.Drawing;
+    using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
+    using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
 
     #region ButtonBaseStyles
 

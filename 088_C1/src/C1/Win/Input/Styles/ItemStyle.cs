@@ -2,6 +2,8 @@ using System.ComponentModel;
 using C1.Win.Themes;
 using C1.Framework;
 using C1.Win.Input.Localization;
+using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
+using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
 
 namespace C1.Win.Input.Styles
 {
