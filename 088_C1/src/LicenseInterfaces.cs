@@ -7,6 +7,7 @@ using System;
 internal interface ILicenseInfo<out TProduct> where TProduct : LicensedProduct2, new()
 {
     TProduct Product { get; }
+    GrapeCity.Common.ActivationState4 State { get; } // read by ProviderInfo4, LicenseChecker and LicenseDialog6; each licence holds it
     string LicenseKey { get; }
     bool IsLicensed { get; }
     string LicenseType { get; }

@@ -209,7 +209,7 @@ namespace C1.Framework
 		/// <param name="align">Alignment of the element children.</param>
 		/// <param name="first">Index of the first child to align.</param>
 		/// <param name="count">Count of children to align.</param>
-		protected void AlignHorizontally(Rectangle r, Element.Alignment align, int first, int count)
+		protected void AlignHorizontally(Rectangle r, Alignment align, int first, int count)
 		{
 			if (Children.Count > 0)
 			{
@@ -251,13 +251,13 @@ namespace C1.Framework
 					{
 						switch (align)
 						{
-							case Element.Alignment.Far:
+							case Alignment.Far:
 								Children.Offset(extraSpace, 0, first, count);
 								break;
-							case Element.Alignment.Center:
+							case Alignment.Center:
 								Children.Offset(extraSpace / 2, 0, first, count);
 								break;
-							case Element.Alignment.Spread:
+							case Alignment.Spread:
 								for (int j = 1; j < count; j++)
 								{
 									Element e = Children[first + j];
@@ -278,13 +278,13 @@ namespace C1.Framework
 					{
 						switch (align)
 						{
-							case Element.Alignment.Far:
+							case Alignment.Far:
 								Children.Offset(-extraSpace, 0, first, count);
 								break;
-							case Element.Alignment.Center:
+							case Alignment.Center:
 								Children.Offset(-extraSpace / 2, 0, first, count);
 								break;
-							case Element.Alignment.Spread:
+							case Alignment.Spread:
 								for (int j = 1; j < count; j++)
 								{
 									Element e = Children[first + j];
@@ -307,7 +307,7 @@ namespace C1.Framework
 		/// <param name="align">Alignment of the element children.</param>
 		/// <param name="first">Index of the first child to align.</param>
 		/// <param name="count">Count of children to align.</param>
-		protected void AlignVertically(Rectangle r, Element.Alignment align, int first, int count)
+		protected void AlignVertically(Rectangle r, Alignment align, int first, int count)
 		{
 			if (Children.Count > 0)
 			{
@@ -338,13 +338,13 @@ namespace C1.Framework
 					int extraSpace = Math.Max(0, r.Height - r2.Height);
 					switch (align)
 					{
-						case Element.Alignment.Far:
+						case Alignment.Far:
 							Children.Offset(0, extraSpace, first, count);
 							break;
-						case Element.Alignment.Center:
+						case Alignment.Center:
 							Children.Offset(0, extraSpace / 2, first, count);
 							break;
-						case Element.Alignment.Spread:
+						case Alignment.Spread:
 							for (int j = 1; j < count; j++)
 							{
 								Element e = Children[first + j];
