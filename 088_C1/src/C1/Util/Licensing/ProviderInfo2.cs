@@ -44,7 +44,7 @@ namespace C1.Util.Licensing
       // A caller on the allow list gets an activated state with no product info and no expiry,
       // before any host detection or caching.
       if (AssemblyAllowListAttribute.IsCallerAllowed())
-        return (ILicenseState<ProductLicenseInfo>) new NativeLicense<ProductLicenseInfo>((ProductLicenseInfo) null, true, DateTime.MinValue);
+        return (ILicenseState<ProductLicenseInfo>) new NativeLicense<ProductLicenseInfo>((string) null, true, DateTime.MinValue);
       string fullName = Assembly.GetEntryAssembly()?.FullName;
       // Only the design tools server and test host entry assemblies, matched by name prefix and
       // public key token, take the design-time branch below.
@@ -218,7 +218,7 @@ namespace C1.Util.Licensing
       // The license's own product overrides the product argument when a license is given.
       if (license != null)
         product = license.Product;
-      new LicenseDialog8<ProductLicenseInfo>(product, license, (Icon) null).ShowDialog();
+      new LicenseDialog8<ProductLicenseInfo>(product, license, (Action) null).ShowDialog();
     }
 
     internal static bool MatchesAssemblyName(string assemblyName, string start, string end)

@@ -7,10 +7,9 @@ using GrapeCity.Common;
 namespace GrapeCity.Common.Resources
 {
     /// <summary>
-    /// The licence texts and images of the ribbon's licence version (ProductLicenseProvider, ProviderInfo4, LicenseDialog5,
-    /// LicenseDialog6), which name them by short names: written from those callers over LicenseResource, the same lookup
-    /// for the licence version of ProviderInfo, whose dialog (LicenseDialog2) reads the same parts in the same order. The
-    /// severity and link kinds are that version's enums, value for value.
+    /// The licence texts and images of the ribbon's licence version (ProductLicenseProvider, ProviderInfo4, LicenseDialog6),
+    /// which names them by short names: written from those callers over LicenseResource, whose dialog (LicenseDialog2) reads
+    /// the same parts in the same order. The severity and link kinds are that version's enums, value for value.
     /// </summary>
     internal static class LicenseResource4
     {
