@@ -7,6 +7,8 @@ using Infragistics.Documents.Excel.Serialization.BIFF8;
 using Infragistics.Documents.Excel.Serialization.BIFF8.BiffRecords;
 using System.Linq;
 using Infragistics.Documents.Core.StructuredStorage;
+using Infragistics.Documents.Core.MsoCrypto;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -50,6 +52,18 @@ namespace Infragistics.Documents.Excel.Serialization
         }
 
         #region Record context
+
+        /// <summary>
+        /// Encrypts the records after the FILEPASS record of a workbook with an open password;
+        /// null while the records are written plain.
+        /// </summary>
+        internal InPlaceEncryptionTransform WriteRecordTransform { get; set; }
+
+        /// <summary>The cell being saved: its row, column and raw value.</summary>
+        internal CellContext CurrentCellContext { get; private set; }
+
+        /// <summary>The cell being saved, for the records that need its column.</summary>
+        internal CellContext CurrentCellDataContext { get { return this.CurrentCellContext; } }
 
         /// <summary>The record being saved.</summary>
         internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
@@ -95,7 +109,7 @@ namespace Infragistics.Documents.Excel.Serialization
             Biff8RecordBase record = Biff8RecordBase.GetBiffRecord(type);
             this.currentRecordStream = new Biff8RecordStream(type);
             record.Save(this);
-            this.currentRecordStream.WriteTo(this.output);
+            this.currentRecordStream.WriteTo(this.output, this.WriteRecordTransform);
             this.currentRecordStream = null;
         }
 
@@ -118,6 +132,10 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             this.contextStack.Push(this.Workbook);
             this.WriteBof(0x0005);
+
+            // A workbook with an open password is encrypted from the record after FILEPASS on.
+            if (this.Workbook.GetOpenPasswordUnicode() != null)
+                this.WriteRecord(BIFF8RecordType.FILEPASS);
             this.WriteRecord(BIFF8RecordType.CODEPAGE, r => r.Write((ushort)1200));
             this.WriteRecord(BIFF8RecordType.DSF);
             this.WriteRecord(BIFF8RecordType.EXCEL9FILE);
@@ -231,9 +249,7 @@ namespace Infragistics.Documents.Excel.Serialization
             BIFF8RecordType blockType = BIFF8RecordType.SST;
             Action flush = () =>
             {
-                this.output.Write((ushort)blockType);
-                this.output.Write((ushort)block.Length);
-                this.output.Write(block.ToArray());
+                Biff8RecordStream.WriteRecord(this.output, blockType, block.ToArray(), this.WriteRecordTransform);
                 block.SetLength(0);
                 blockType = BIFF8RecordType.CONTINUE;
             };
@@ -324,8 +340,44 @@ namespace Infragistics.Documents.Excel.Serialization
                 r.Write((uint)0);
             });
             this.WriteDataValidations(worksheet);
+            this.WriteTables(worksheet);
             this.WriteRecord(BIFF8RecordType.EOF);
             this.contextStack.Pop();
+        }
+
+        /// <summary>The differential format of a color filter: the fill or the font color it keeps.</summary>
+        internal WorksheetCellFormatData CreateDxf(IColorFilter filter)
+        {
+            WorksheetCellFormatData format = this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat);
+            if (filter.IsCellColorFilter)
+                format.SetValue(CellFormatValue.Fill, ((FillFilter)filter).Fill);
+            else
+                format.SetValue(CellFormatValue.FontColorInfo, ((FontColorFilter)filter).FontColorInfo);
+            return format;
+        }
+
+        /// <summary>The tables of the worksheet: the FEATHEADR11 record, then a FEAT11 record a table.</summary>
+        private void WriteTables(Worksheet worksheet)
+        {
+            if (worksheet.Tables.Count == 0)
+                return;
+
+            this.WriteRecord(BIFF8RecordType.FEATHEADR11);
+            foreach (WorksheetTable table in worksheet.Tables)
+            {
+                SortedList<int, TableColumnFilterData> filterData = new SortedList<int, TableColumnFilterData>();
+                foreach (WorksheetTableColumn column in table.Columns)
+                {
+                    if (column.Filter != null)
+                        filterData.Add(column.Index, new TableColumnFilterData(column.Filter, column, new RelativeIndex(column.Index)));
+                }
+
+                this.contextStack.Push(table);
+                this.contextStack.Push(filterData);
+                this.WriteRecord(BIFF8RecordType.FEAT11);
+                this.contextStack.Pop();
+                this.contextStack.Pop();
+            }
         }
 
         /// <summary>
@@ -389,7 +441,13 @@ namespace Infragistics.Documents.Excel.Serialization
 
             if (formula != null)
             {
-                byte[] expression = Biff8FormulaTokens.Encode(formula, this.GetSheetReferenceIndex);
+                // A cell of an array formula names the array's first cell (ptgExp); the ARRAY
+                // record after that cell's FORMULA record holds the array's formula.
+                ArrayInteriorFormula interior = formula as ArrayInteriorFormula;
+                WorksheetRegion arrayRange = interior != null ? interior.ArrayFormula.CellRange : null;
+                byte[] expression = arrayRange != null
+                    ? new byte[] { 0x01, (byte)arrayRange.FirstRow, (byte)(arrayRange.FirstRow >> 8), (byte)arrayRange.FirstColumn, (byte)(arrayRange.FirstColumn >> 8) }
+                    : Biff8FormulaTokens.Encode(formula, this.GetSheetReferenceIndex);
                 this.WriteRecord(BIFF8RecordType.FORMULA, r =>
                 {
                     writeAddress(r);
@@ -399,6 +457,13 @@ namespace Infragistics.Documents.Excel.Serialization
                     r.Write((ushort)expression.Length);
                     r.Write(expression);
                 });
+
+                if (arrayRange != null && arrayRange.FirstRow == row.Index && arrayRange.FirstColumn == column)
+                {
+                    this.CurrentCellContext = new CellContext { Row = row, ColumnIndex = column, Value = formula };
+                    this.WriteRecord(BIFF8RecordType.ARRAY);
+                    this.CurrentCellContext = null;
+                }
 
                 // A text result follows in its own record.
                 if (value is string)
@@ -483,7 +548,15 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             Biff8RecordStream record = new Biff8RecordStream(type);
             write(record);
-            record.WriteTo(this.output);
+            record.WriteTo(this.output, this.WriteRecordTransform);
         }
+    }
+
+    /// <summary>The cell a record is saved for: its row, column and raw value.</summary>
+    internal sealed class CellContext
+    {
+        internal WorksheetRow Row;
+        internal short ColumnIndex;
+        internal object Value;
     }
 }
