@@ -47,3 +47,4 @@ namespace Infragistics.Documents.Excel.Serialization.OpenXml.Workbook { }
 namespace Infragistics.Documents.OpenXml.Packaging { }
 namespace Infragistics.Documents.Core.Dml { }
 namespace Infragistics.Documents.OfficeOpenXml.Core.DrawingML { }
+namespace Infragistics.Documents.Excel.Serialization.Drawing { }

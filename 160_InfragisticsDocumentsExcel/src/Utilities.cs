@@ -17,6 +17,12 @@ namespace Infragistics.Documents.Excel
         /// Returns the library's text for a resource key. The string resources are not part of the
         /// code base, so where SR finds none the key itself is returned.
         /// </summary>
+        /// <summary>The colour as a workbook keeps it: its ARGB value, without the name of a known or system colour.</summary>
+        internal static Color ToStorage(Color color)
+        {
+            return Color.FromArgb(color.ToArgb());
+        }
+
         /// <summary>The text without its carriage returns, so that lines end in line feeds alone.</summary>
         internal static string RemoveCarriageReturns(string text)
         {

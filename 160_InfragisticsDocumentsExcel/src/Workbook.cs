@@ -69,6 +69,7 @@ namespace Infragistics.Documents.Excel
 		private int transactionDepth;
 		private TextMetricsProviderBase cachedMetricsProvider;
 		private int metricsProviderCacheCount;
+		private readonly Color[] themeColors = WorkbookColorInfo.GetDefaultThemeColors();
 
 		#endregion // Member Variables
 
@@ -177,6 +178,15 @@ namespace Infragistics.Documents.Excel
 		#endregion // Public Properties
 
 		#region Internal Properties
+
+		/// <summary>The colours of the workbook's theme, by <see cref="WorkbookThemeColorType"/>.</summary>
+		internal Color[] ThemeColors { get { return this.themeColors; } }
+
+		/// <summary>The theme part as it was loaded, written back on save (the object model keeps only its colours).</summary>
+		internal byte[] ThemeFileCache { get; set; }
+
+		/// <summary>The conformance class (ST_ConformanceClass) that the cached theme part was read under.</summary>
+		internal byte ThemeFileConformance { get; set; }
 
 		internal CultureInfo CultureResolved { get { return this.culture ?? CultureInfo.CurrentCulture; } }
 

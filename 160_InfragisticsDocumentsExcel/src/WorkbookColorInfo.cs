@@ -98,14 +98,20 @@ namespace Infragistics.Documents.Excel
 
 		#region Methods
 
-		/// <summary>The color shown: a theme color is read from the default theme, then tinted.</summary>
+		/// <summary>The colors of the default theme, as a new workbook's theme starts with.</summary>
+		internal static DrawingColor[] GetDefaultThemeColors()
+		{
+			return (DrawingColor[])DefaultThemeColors.Clone();
+		}
+
+		/// <summary>The color shown: a theme color is read from the workbook's theme (the default theme without a workbook), then tinted.</summary>
 		public DrawingColor GetResolvedColor(Workbook workbook)
 		{
 			DrawingColor baseColor;
 			if (_color.HasValue)
 				baseColor = _color.Value;
 			else if (_themeColorType.HasValue)
-				baseColor = DefaultThemeColors[(int)_themeColorType.Value];
+				baseColor = (workbook == null ? DefaultThemeColors : workbook.ThemeColors)[(int)_themeColorType.Value];
 			else
 				baseColor = DrawingColor.Black;
 

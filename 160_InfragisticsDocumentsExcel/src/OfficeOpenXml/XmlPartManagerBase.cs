@@ -62,7 +62,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 		internal void ReadPart()
 		{
 			this.contextStack = new ContextStack();
-			using (XmlReader reader = XmlReader.Create(this.PartStream, new XmlReaderSettings { IgnoreWhitespace = true, DtdProcessing = DtdProcessing.Prohibit }))
+			using (XmlReader reader = this.CreateXmlReader())
 			{
 				this.XmlReadManager = new XmlReadManager(reader);
 				Stack<KeyValuePair<string, int>> openElements = new Stack<KeyValuePair<string, int>>();
@@ -84,6 +84,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 						this.contextStack.Pop();
 				}
 			}
+		}
+
+		/// <summary>The reader of the part's stream.</summary>
+		protected virtual XmlReader CreateXmlReader()
+		{
+			return XmlReader.Create(this.PartStream, new XmlReaderSettings { IgnoreWhitespace = true, DtdProcessing = DtdProcessing.Prohibit });
 		}
 
 		private void Invoke(Dictionary<string, Action<XmlPartManagerBase>> callbacks, string elementName)

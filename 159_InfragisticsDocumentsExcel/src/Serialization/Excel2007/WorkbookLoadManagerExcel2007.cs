@@ -24,6 +24,8 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private readonly IPackage package;
         private readonly List<string> sharedStrings = new List<string>();
+        private readonly FontCollection majorFonts = new FontCollection();
+        private readonly FontCollection minorFonts = new FontCollection();
 
         private WorkbookLoadManagerExcel2007(Workbook workbook, IPackage package)
             : base(workbook)
@@ -40,6 +42,12 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             return Infragistics.Documents.Core.WorkItem.Completed;
         }
+
+        /// <summary>The theme's fonts for headings.</summary>
+        internal FontCollection MajorFonts { get { return this.majorFonts; } }
+
+        /// <summary>The theme's fonts for body text.</summary>
+        internal FontCollection MinorFonts { get { return this.minorFonts; } }
 
         internal static void Load(Workbook workbook, IPackage package)
         {
@@ -191,6 +199,22 @@ namespace Infragistics.Documents.Excel.Serialization
         private static bool IsTrue(string value)
         {
             return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The fonts of a theme's major or minor font collection: the latin one, which is the
+        /// default, and one a script (such as Jpan or Arab) for text of that script.
+        /// </summary>
+        internal sealed class FontCollection
+        {
+            private readonly Dictionary<string, string> fontsByScript = new Dictionary<string, string>(StringComparer.Ordinal);
+
+            internal string DefaultFontName { get; set; }
+
+            internal void AddFontScript(string script, string typeface)
+            {
+                this.fontsByScript[script] = typeface;
+            }
         }
     }
 }

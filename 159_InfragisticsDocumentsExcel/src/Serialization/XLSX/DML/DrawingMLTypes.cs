@@ -616,6 +616,69 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 				: "http://schemas.openxmlformats.org/drawingml/2006/main";
 		}
 
+		/// <summary>The value of an attribute of the element being read, null where it has none.</summary>
+		private static string GetAttribute(XmlPartManagerBase partManager, string strictName)
+		{
+			foreach (AttributeValue attribute in partManager.XmlReadManager.CurrentElementAttributes)
+			{
+				if (attribute.AttributeName.GetStrictQualifiedName(partManager.DocumentManager) == strictName)
+					return attribute.Value;
+			}
+			return null;
+		}
+
+		internal static void ReadThemeElement(XmlPartManagerBase partManager, out string name)
+		{
+			name = GetAttribute(partManager, ST_CommonElementNames.Name);
+		}
+
+		internal static void ReadClrSchemeElement(XmlPartManagerBase partManager, out string name)
+		{
+			name = GetAttribute(partManager, ST_CommonElementNames.Name);
+		}
+
+		internal static void ReadFontSchemeElement(XmlPartManagerBase partManager, out string name)
+		{
+			name = GetAttribute(partManager, ST_CommonElementNames.Name);
+		}
+
+		/// <summary>A font of a theme's font collection: the script it is for and its typeface.</summary>
+		internal static void ReadFontElement(XmlPartManagerBase partManager, out string script, out string typeface)
+		{
+			script = GetAttribute(partManager, "script");
+			typeface = GetAttribute(partManager, ST_CommonElementNames.Typeface);
+		}
+
+		internal static void ReadLatinElement(XmlPartManagerBase partManager, out string typeface, out ST_Panose panose, out sbyte? pitchFamily, out sbyte charSet)
+		{
+			typeface = null;
+			panose = null;
+			pitchFamily = null;
+			sbyte? charset = null;
+			ReadCT_TextFontElement(partManager, "latin", ref typeface, ref panose, ref pitchFamily, ref charset, true);
+			// The charset defaults to 1 (DEFAULT_CHARSET).
+			charSet = charset ?? 1;
+		}
+
+		internal static void ReadSrgbClrElement(XmlPartManagerBase partManager, ref ST_HexColorRGB val)
+		{
+			string value = GetAttribute(partManager, ST_CommonElementNames.Val);
+			if (value != null)
+				val = ST_HexColorRGB.Parse(value);
+		}
+
+		/// <summary>A system colour: its name (3dDkShadow and 3dLight as _3dDkShadow and _3dLight) and the colour it last had.</summary>
+		internal static void ReadSysClrElement(XmlPartManagerBase partManager, ref ST_SystemColorVal val, ref ST_HexColorRGB lastClr)
+		{
+			string value = GetAttribute(partManager, ST_CommonElementNames.Val);
+			if (value != null)
+				val = (ST_SystemColorVal)Enum.Parse(typeof(ST_SystemColorVal), char.IsDigit(value[0]) ? "_" + value : value);
+
+			string last = GetAttribute(partManager, "lastClr");
+			if (last != null)
+				lastClr = ST_HexColorRGB.Parse(last);
+		}
+
 		/// <summary>Reads the attributes of a font element (latin, ea, cs, sym, font).</summary>
 		internal static void ReadCT_TextFontElement(XmlPartManagerBase partManager, string elementName, ref string typeface, ref ST_Panose panose, ref sbyte? pitchFamily, ref sbyte? charset, bool typefaceRequired)
 		{
