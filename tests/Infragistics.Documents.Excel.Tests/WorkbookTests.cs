@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.CalcEngine;
 using Xunit;
@@ -130,6 +132,33 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(longText, loaded.GetCell("A1").Value);
             Assert.Equal("Item 299", loaded.Rows[599].Cells[0].Value);
             Assert.Equal("Item 1", loaded.Rows[301].Cells[0].Value);
+        }
+
+        [Fact]
+        public void ThemeColorsSurviveXlsxSaveAndLoad()
+        {
+            // The saved package carries the default theme; another program changes its first accent colour.
+            MemoryStream saved = new MemoryStream();
+            CreateWorkbook(WorkbookFormat.Excel2007).Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+            {
+                ZipArchiveEntry themeEntry = package.GetEntry("xl/theme/theme1.xml");
+                string theme;
+                using (StreamReader reader = new StreamReader(themeEntry.Open()))
+                    theme = reader.ReadToEnd();
+                Assert.Contains("4F81BD", theme);
+                themeEntry.Delete();
+                using (StreamWriter writer = new StreamWriter(package.CreateEntry("xl/theme/theme1.xml").Open()))
+                    writer.Write(theme.Replace("4F81BD", "123456"));
+            }
+            saved.Position = 0;
+
+            Workbook loaded = Workbook.Load(saved);
+            WorkbookColorInfo accent1 = new WorkbookColorInfo(WorkbookThemeColorType.Accent1);
+            Assert.Equal(Color.FromArgb(0x12, 0x34, 0x56).ToArgb(), accent1.GetResolvedColor(loaded).ToArgb());
+
+            // The loaded theme is written back with the workbook.
+            Assert.Equal(Color.FromArgb(0x12, 0x34, 0x56).ToArgb(), accent1.GetResolvedColor(SaveAndLoad(loaded)).ToArgb());
         }
     }
 }

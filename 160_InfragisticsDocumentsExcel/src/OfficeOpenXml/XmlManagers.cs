@@ -40,6 +40,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		SchemeColor,
 		PresetColor,
 		SystemColor,
+		HslColor,
 		Tint,
 		Shade,
 		Comp,
@@ -57,6 +58,14 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		CT_TextParagraphProperties_buAutoNum,
 		CT_TextParagraphProperties_buChar,
 		CT_TextParagraphProperties_buBlip,
+		BlipFill,
+		GradFill,
+		GrpFill,
+		NoFill,
+		PattFill,
+		SolidFill,
+		// An element of fills, lines and effects that its parent keeps in order, as CT_DMLElement does.
+		DrawingMLElement,
 	}
 
 	/// <summary>An object that takes the objects of its child elements as they are read.</summary>

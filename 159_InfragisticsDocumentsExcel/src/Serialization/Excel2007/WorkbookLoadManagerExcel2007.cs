@@ -9,6 +9,9 @@ using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using Infragistics.Documents.Excel.Serialization.OPC;
+using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
+using Infragistics.Documents.OfficeOpenXml.Core;
+using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -71,6 +74,11 @@ namespace Infragistics.Documents.Excel.Serialization
             if (sharedStringsPart != null)
                 this.ReadSharedStrings(this.ReadPart(sharedStringsPart));
 
+            // The theme comes before the sheets, whose colours refer to it.
+            Uri themePart = GetTargets(workbookPackagePart.GetRelationshipsByType(ThemePartManager.RelationshipType)).Values.FirstOrDefault();
+            if (themePart != null && this.package.PartExists(themePart))
+                this.ReadTheme(themePart);
+
             Dictionary<string, Uri> sheetParts = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.WorksheetRelationshipType));
             foreach (XElement sheet in workbookXml.Root.Elements(Main + "sheets").Elements(Main + "sheet"))
             {
@@ -83,6 +91,22 @@ namespace Infragistics.Documents.Excel.Serialization
             XElement protection = workbookXml.Root.Element(Main + "workbookProtection");
             if (protection != null)
                 LoadWorkbookProtection(workbook.Protection, protection);
+        }
+
+        /// <summary>Reads the theme's colours and fonts into the workbook, which keeps the part to write it back.</summary>
+        private void ReadTheme(Uri partName)
+        {
+            using (Stream stream = this.package.GetPart(partName).GetStream(FileMode.Open, FileAccess.Read))
+            {
+                // The theme part manager is one instance: one part at a time goes through it.
+                ObjectModelThemePartManager themePartManager = ObjectModelThemePartManager.DocumentInstance;
+                lock (themePartManager)
+                {
+                    themePartManager.DocumentManager = new ExcelWorkbookDocumentManager(this.Workbook, this.majorFonts, this.minorFonts, ST_ConformanceClass.Transitional);
+                    themePartManager.PartStream = stream;
+                    themePartManager.ReadPart();
+                }
+            }
         }
 
         private XDocument ReadPart(Uri partName)

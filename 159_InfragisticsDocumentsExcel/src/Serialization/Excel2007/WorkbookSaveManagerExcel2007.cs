@@ -9,6 +9,9 @@ using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.Serialization.OPC;
+using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
+using Infragistics.Documents.OfficeOpenXml.Core;
+using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -55,6 +58,21 @@ namespace Infragistics.Documents.Excel.Serialization
             IPackagePart sharedStringsPart = package.CreatePart(PartUri(PackagePartNames.SharedStringsPart), PackagePartNames.SharedStringsContentType);
             workbookPart.CreateRelationship(new Uri("sharedStrings.xml", UriKind.Relative), PackagePartNames.SharedStringsRelationshipType, "rIdStrings");
             WritePart(sharedStringsPart, this.WriteSharedStrings);
+
+            IPackagePart themePart = package.CreatePart(PartUri(ThemePartManager.PartName), ThemePartManager.ContentType);
+            workbookPart.CreateRelationship(new Uri("theme/theme1.xml", UriKind.Relative), ThemePartManager.RelationshipType, "rIdTheme");
+            using (Stream themeStream = themePart.GetStream(FileMode.Create, FileAccess.Write))
+            {
+                // The theme part manager is one instance: one part at a time goes through it.
+                ObjectModelThemePartManager themePartManager = ObjectModelThemePartManager.DocumentInstance;
+                lock (themePartManager)
+                {
+                    themePartManager.DocumentManager = new ExcelWorkbookDocumentManager(this.Workbook, null, null, ST_ConformanceClass.Transitional);
+                    themePartManager.PartStream = themeStream;
+                    themePartManager.Save(null);
+                }
+            }
+
             WritePart(workbookPart, this.WriteWorkbook);
         }
 

@@ -707,7 +707,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 namespace Infragistics.Documents.Excel.Serialization.XLSX
 {
 	/// <summary>What the deserializers of the parts share: the conformance and the objects of the context stack.</summary>
-	internal static class SerializationUtils
+	internal static partial class SerializationUtils
 	{
 		internal static ST_ConformanceClass GetConformance(XmlPartManagerBase partManager)
 		{

@@ -54,6 +54,9 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 	/// <summary>The line styles of a theme's format scheme (lnStyleLst).</summary>
 	internal class CT_LineStyleList
 	{
+		private readonly System.Collections.Generic.List<CT_LineProperties_DML> ln = new System.Collections.Generic.List<CT_LineProperties_DML>();
+
+		public System.Collections.Generic.List<CT_LineProperties_DML> Ln { get { return this.ln; } }
 	}
 
 	/// <summary>The effect styles of a theme's format scheme (effectStyleLst).</summary>
@@ -63,7 +66,15 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 	}
 
 	/// <summary>An effect style of a theme's format scheme.</summary>
-	internal class CT_EffectStyleItem
+	internal class CT_EffectStyleItem : CT_DMLElement
 	{
+		private readonly EG_EffectProperties group;
+
+		public CT_EffectStyleItem() : base("effectStyle")
+		{
+			this.group = new EG_EffectProperties(this);
+		}
+
+		public EG_EffectProperties Group { get { return this.group; } }
 	}
 }

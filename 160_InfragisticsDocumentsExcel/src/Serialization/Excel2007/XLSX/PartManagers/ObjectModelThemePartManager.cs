@@ -7,6 +7,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
     using Infragistics.Documents.OfficeOpenXml.Core;
     using Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions;
     using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
+    using Infragistics.Documents.Excel.Serialization.XLSX.DML;
+    using Excel = Infragistics.Documents.Excel;
 
     /// <summary>
 	/// Contains logic necessary to load and save the theme part within the XLSX file format.
