@@ -9,6 +9,9 @@ using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using Infragistics.Documents.Excel.Serialization.OPC;
+using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
+using Infragistics.Documents.OfficeOpenXml.Core;
+using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -24,6 +27,8 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private readonly IPackage package;
         private readonly List<string> sharedStrings = new List<string>();
+        private readonly FontCollection majorFonts = new FontCollection();
+        private readonly FontCollection minorFonts = new FontCollection();
 
         private WorkbookLoadManagerExcel2007(Workbook workbook, IPackage package)
             : base(workbook)
@@ -40,6 +45,12 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             return Infragistics.Documents.Core.WorkItem.Completed;
         }
+
+        /// <summary>The theme's fonts for headings.</summary>
+        internal FontCollection MajorFonts { get { return this.majorFonts; } }
+
+        /// <summary>The theme's fonts for body text.</summary>
+        internal FontCollection MinorFonts { get { return this.minorFonts; } }
 
         internal static void Load(Workbook workbook, IPackage package)
         {
@@ -63,6 +74,11 @@ namespace Infragistics.Documents.Excel.Serialization
             if (sharedStringsPart != null)
                 this.ReadSharedStrings(this.ReadPart(sharedStringsPart));
 
+            // The theme comes before the sheets, whose colours refer to it.
+            Uri themePart = GetTargets(workbookPackagePart.GetRelationshipsByType(ThemePartManager.RelationshipType)).Values.FirstOrDefault();
+            if (themePart != null && this.package.PartExists(themePart))
+                this.ReadTheme(themePart);
+
             Dictionary<string, Uri> sheetParts = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.WorksheetRelationshipType));
             foreach (XElement sheet in workbookXml.Root.Elements(Main + "sheets").Elements(Main + "sheet"))
             {
@@ -75,6 +91,22 @@ namespace Infragistics.Documents.Excel.Serialization
             XElement protection = workbookXml.Root.Element(Main + "workbookProtection");
             if (protection != null)
                 LoadWorkbookProtection(workbook.Protection, protection);
+        }
+
+        /// <summary>Reads the theme's colours and fonts into the workbook, which keeps the part to write it back.</summary>
+        private void ReadTheme(Uri partName)
+        {
+            using (Stream stream = this.package.GetPart(partName).GetStream(FileMode.Open, FileAccess.Read))
+            {
+                // The theme part manager is one instance: one part at a time goes through it.
+                ObjectModelThemePartManager themePartManager = ObjectModelThemePartManager.DocumentInstance;
+                lock (themePartManager)
+                {
+                    themePartManager.DocumentManager = new ExcelWorkbookDocumentManager(this.Workbook, this.majorFonts, this.minorFonts, ST_ConformanceClass.Transitional);
+                    themePartManager.PartStream = stream;
+                    themePartManager.ReadPart();
+                }
+            }
         }
 
         private XDocument ReadPart(Uri partName)
@@ -191,6 +223,22 @@ namespace Infragistics.Documents.Excel.Serialization
         private static bool IsTrue(string value)
         {
             return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The fonts of a theme's major or minor font collection: the latin one, which is the
+        /// default, and one a script (such as Jpan or Arab) for text of that script.
+        /// </summary>
+        internal sealed class FontCollection
+        {
+            private readonly Dictionary<string, string> fontsByScript = new Dictionary<string, string>(StringComparer.Ordinal);
+
+            internal string DefaultFontName { get; set; }
+
+            internal void AddFontScript(string script, string typeface)
+            {
+                this.fontsByScript[script] = typeface;
+            }
         }
     }
 }
