@@ -1,3 +1,5 @@
+using GrapeCity.Licenses;
+
 internal abstract class ProductLicenseProvider : PowerToolsLicenseProvider {
     /// <summary>
     /// Builds a new instance on each read, so the three links are looked up again every time

@@ -1,3 +1,5 @@
+using GrapeCity.Licenses;
+
 internal abstract class WebLicenseProvider : global::ProductLicenseProvider {
     /// <summary>
     /// Exceptions from the dialog are swallowed so licence checking goes on; this dialog is never

@@ -25,7 +25,7 @@ using SmartAssembly.Attributes;
 namespace GrapeCity.Licenses
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	internal abstract class PowerToolsLicenseProvider : LicenseProvider
+	internal abstract partial class PowerToolsLicenseProvider : LicenseProvider
 	{
 		#region License
 
