@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.Filtering;
 using Xunit;
 
 namespace Infragistics.Documents.Excel.Tests
@@ -130,6 +131,65 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(longText, loaded.GetCell("A1").Value);
             Assert.Equal("Item 299", loaded.Rows[599].Cells[0].Value);
             Assert.Equal("Item 1", loaded.Rows[301].Cells[0].Value);
+        }
+
+        [Fact]
+        public void XlsWithOpenPasswordIsEncryptedAndLoadsBackOnlyWithIt()
+        {
+            // A workbook loaded with an open password keeps it, and is saved encrypted.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            for (int i = 3; i < 300; i++)
+                workbook.Worksheets["Data"].Rows[i].Cells[2].Value = "Row " + i;
+            MemoryStream plain = new MemoryStream();
+            workbook.Save(plain);
+            plain.Position = 0;
+            MemoryStream encrypted = new MemoryStream();
+            Workbook.Load(plain, new WorkbookLoadOptions("s3cret")).Save(encrypted);
+            byte[] data = encrypted.ToArray();
+
+            string text = System.Text.Encoding.Unicode.GetString(data) + System.Text.Encoding.Unicode.GetString(data, 1, data.Length - 1);
+            Assert.DoesNotContain("Row 299", text);
+            Assert.Throws<InvalidPasswordException>(() => Workbook.Load(new MemoryStream(data)));
+            Assert.Throws<InvalidPasswordException>(() => Workbook.Load(new MemoryStream(data), new WorkbookLoadOptions("wrong")));
+
+            Worksheet sheet = Workbook.Load(new MemoryStream(data), new WorkbookLoadOptions("s3cret")).Worksheets["Data"];
+            Assert.Equal(11.0, sheet.GetCell("B2").Value);
+            Assert.Equal("Row 299", sheet.GetCell("C300").Value);
+        }
+
+        [Fact]
+        public void XlsKeepsArrayFormulas()
+        {
+            // Each cell of the array names its first cell; the ARRAY record holds the formula.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            ArrayFormula.Parse("=MEDIAN(A1:A3*2)", CellReferenceMode.A1).ApplyTo(sheet.GetRegion("D1:D2"));
+
+            Worksheet loaded = SaveAndLoad(workbook).Worksheets["Data"];
+
+            Assert.Equal("=MEDIAN(A1:A3*2)", loaded.GetCell("D2").Formula.ToString());
+            Assert.Equal(sheet.GetCell("D2").Formula.GetType(), loaded.GetCell("D2").Formula.GetType());
+            Assert.Equal(11.0, loaded.GetCell("B2").Value);
+        }
+
+        [Fact]
+        public void XlsKeepsWorksheetFilters()
+        {
+            // A condition goes in an AUTOFILTER record, an average filter in an AUTOFILTER12
+            // record; the area is the sheet's _FilterDatabase name.
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel97To2003);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            sheet.FilterSettings.SetRegion("A1:B3");
+            sheet.FilterSettings.ApplyCustomFilter(0, new CustomFilterCondition(ExcelComparisonOperator.GreaterThan, 4.0));
+            sheet.FilterSettings.ApplyAverageFilter(1, AverageFilterType.BelowAverage);
+
+            WorksheetFilterSettings loaded = SaveAndLoad(workbook).Worksheets["Data"].FilterSettings;
+
+            Assert.Equal("$A$1:$B$3", loaded.Region.ToString());
+            CustomFilterCondition condition = Assert.IsType<CustomFilter>(loaded.GetFilter(0)).Condition1;
+            Assert.Equal(ExcelComparisonOperator.GreaterThan, condition.ComparisonOperator);
+            Assert.Equal(4.0, condition.Value);
+            Assert.Equal(AverageFilterType.BelowAverage, Assert.IsType<AverageFilter>(loaded.GetFilter(1)).Type);
         }
     }
 }
