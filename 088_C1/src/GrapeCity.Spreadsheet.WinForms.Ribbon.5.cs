@@ -268,19 +268,6 @@ internal interface IMaskedInputOptions
 /// Escape=6, Tab=7, Delete=8, Insert=9. No member is 0, so default(NumericKeyCode) matches no named
 /// key. Keep the numbers stable, because code may compare or store them as ints.
 /// </summary>
-internal enum NumericKeyCode : int
-{
-  Escape = 6,
-  Delete = 8,
-  Insert = 9,
-  Home = 4,
-  End = 5,
-  Tab = 7,
-  Left = 3,
-  Up = 1,
-  Down = 2,
-}
-
 internal interface ISpinnableInput
 {
   System.Type DataType
@@ -814,19 +801,6 @@ internal interface IPatternProvider
   }
 
   void Update();
-}
-
-internal interface IBindableProperty
-{
-  System.Type PropertyType
-  {
-    get;
-  }
-
-  string Name
-  {
-    get;
-  }
 }
 
 internal interface IUiaElementHost

@@ -423,54 +423,54 @@ internal static class ThemeReaderExtensions {
     }
 }
 internal static class ThemeImagePainter {
-    private static System.Drawing.Rectangle AlignRectangle(System.Drawing.Rectangle bounds, System.Drawing.Rectangle imageBounds, C1.Win.Themes.Shared.ImageAlignment1 alignment) {
+    private static System.Drawing.Rectangle AlignRectangle(System.Drawing.Rectangle bounds, System.Drawing.Rectangle imageBounds, C1.Framework.ImageAlignment alignment) {
         // dx and dy are the free space on each axis and can be negative when the image is larger
         // than bounds. Halving truncates toward zero: a free width of 7 gives an offset of 3.
         int dx = bounds.Width - imageBounds.Width;
         int dy = bounds.Height - imageBounds.Height;
         switch (alignment) {
-            case C1.Win.Themes.Shared.ImageAlignment1.RightTop: {
+            case C1.Framework.ImageAlignment.RightTop: {
                 imageBounds.Offset(dx, 0);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.CenterTop: {
+            case C1.Framework.ImageAlignment.CenterTop: {
                 imageBounds.Offset(dx / 2, 0);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.LeftCenter: {
+            case C1.Framework.ImageAlignment.LeftCenter: {
                 imageBounds.Offset(0, dy / 2);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.RightCenter: {
+            case C1.Framework.ImageAlignment.RightCenter: {
                 imageBounds.Offset(dx, dy / 2);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.CenterCenter: {
+            case C1.Framework.ImageAlignment.CenterCenter: {
                 imageBounds.Offset(dx / 2, dy / 2);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.LeftBottom: {
+            case C1.Framework.ImageAlignment.LeftBottom: {
                 imageBounds.Offset(0, dy);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.RightBottom: {
+            case C1.Framework.ImageAlignment.RightBottom: {
                 imageBounds.Offset(dx, dy);
                 break;
             }
-            case C1.Win.Themes.Shared.ImageAlignment1.CenterBottom: {
+            case C1.Framework.ImageAlignment.CenterBottom: {
                 imageBounds.Offset(dx / 2, dy);
                 break;
             }
             // LeftTop keeps the position of bounds, and any value not listed here is treated the
             // same way.
-            case C1.Win.Themes.Shared.ImageAlignment1.LeftTop: {
+            case C1.Framework.ImageAlignment.LeftTop: {
                 break;
             }
         }
         return imageBounds;
     }
 
-    private static void DrawTileStretched(System.Drawing.Graphics graphics, System.Drawing.Image image, System.Drawing.Rectangle bounds, C1.Win.Themes.Shared.ImageScaling1 scaling) {
+    private static void DrawTileStretched(System.Drawing.Graphics graphics, System.Drawing.Image image, System.Drawing.Rectangle bounds, C1.Framework.ImageScaling scaling) {
         // The edge size is a third of the smaller of the image and the target, never below one
         // pixel. For a 30x12 image in a 90x6 area the edge is (10, 2): the corners keep their
         // pixels and only the middle strips are stretched.
@@ -479,11 +479,11 @@ internal static class ThemeImagePainter {
         // left and right bands, so the image stretches along only that axis. TileStretch keeps
         // both.
         switch (scaling) {
-            case C1.Win.Themes.Shared.ImageScaling1.TileStretchHorizontal: {
+            case C1.Framework.ImageScaling.TileStretchHorizontal: {
                 edge.Height = 0;
                 break;
             }
-            case C1.Win.Themes.Shared.ImageScaling1.TileStretchVertical: {
+            case C1.Framework.ImageScaling.TileStretchVertical: {
                 edge.Width = 0;
                 break;
             }
@@ -533,21 +533,21 @@ internal static class ThemeImagePainter {
         graphics.DrawImage(image, destination, source, System.Drawing.GraphicsUnit.Pixel);
     }
 
-    internal static void DrawImage(System.Drawing.Graphics graphics, System.Drawing.Image image, System.Drawing.Rectangle bounds, C1.Win.Themes.Shared.ImageScaling1 scaling, C1.Win.Themes.Shared.ImageAlignment1 alignment) {
+    internal static void DrawImage(System.Drawing.Graphics graphics, System.Drawing.Image image, System.Drawing.Rectangle bounds, C1.Framework.ImageScaling scaling, C1.Framework.ImageAlignment alignment) {
         System.Single scaleX = 1f;
         System.Single scaleY = 1f;
         switch (scaling) {
-            case C1.Win.Themes.Shared.ImageScaling1.Stretch: {
+            case C1.Framework.ImageScaling.Stretch: {
                 graphics.DrawImage(image, bounds);
                 return;
             }
-            case C1.Win.Themes.Shared.ImageScaling1.TileStretch:
-            case C1.Win.Themes.Shared.ImageScaling1.TileStretchHorizontal:
-            case C1.Win.Themes.Shared.ImageScaling1.TileStretchVertical: {
+            case C1.Framework.ImageScaling.TileStretch:
+            case C1.Framework.ImageScaling.TileStretchHorizontal:
+            case C1.Framework.ImageScaling.TileStretchVertical: {
                 ThemeImagePainter.DrawTileStretched(graphics, image, bounds, scaling);
                 return;
             }
-            case C1.Win.Themes.Shared.ImageScaling1.Tile: {
+            case C1.Framework.ImageScaling.Tile: {
                 using (System.Drawing.TextureBrush brush = new System.Drawing.TextureBrush(image, System.Drawing.Drawing2D.WrapMode.Tile)) {
                     // The texture is shifted to the top-left corner of bounds so the tiles start
                     // there and not at the origin of the Graphics.
@@ -556,7 +556,7 @@ internal static class ThemeImagePainter {
                 }
                 return;
             }
-            case C1.Win.Themes.Shared.ImageScaling1.Scale: {
+            case C1.Framework.ImageScaling.Scale: {
                 System.Drawing.Size size = image.Size;
                 if (size.Width > 0 && size.Height > 0) {
                     // Scale keeps the aspect ratio by using the smaller of the two ratios. A
@@ -566,7 +566,7 @@ internal static class ThemeImagePainter {
                 }
                 break;
             }
-            case C1.Win.Themes.Shared.ImageScaling1.Clip: {
+            case C1.Framework.ImageScaling.Clip: {
                 break;
             }
             // Any scaling mode not handled above draws nothing.

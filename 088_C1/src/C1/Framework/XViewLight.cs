@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using C1.Win;
 using C1.Win.Touch;
+using C1.Win.SuperTooltip; // the localized attributes, as XView takes them
 
 namespace C1.Framework
 {

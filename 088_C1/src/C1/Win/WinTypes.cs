@@ -24,7 +24,7 @@ namespace C1.Win
         System.Drawing.Design.UITypeEditorEditStyle GetEditStyle();
     }
 
-    internal delegate void LongOperationEventHandler(object sender, LongOperationEventArgs e);
+    internal delegate void LongOperationEventHandler(object sender, GrapeCity.Documents.Common.LongOperationEventArgs e);
 }
 
 namespace C1.Win.Accessibility

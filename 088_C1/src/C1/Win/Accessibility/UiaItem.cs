@@ -3,11 +3,6 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
 using System.Drawing;
-#if STANDALONE
-using C1.Win.Spreadsheet.Accessibility;
-#else
-using C1.Win.FlexSheet.Accessibility;
-#endif
 
 namespace C1.Win.Accessibility
 {

@@ -6,14 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using C1.Win.Accessibility;
 using C1.Win.Accessibility.Items;
-#if STANDALONE
-using C1.Win.Spreadsheet;
-using C1.Win.Spreadsheet.Accessibility;
-#else
-using C1.Win.FlexSheet;
-using C1.Win.FlexSheet.Ribbon;
-using C1.Win.FlexSheet.Accessibility;
-#endif
 
 namespace C1.Win.Accessibility
 {

@@ -153,8 +153,8 @@ namespace C1.Win.Themes
                 var TypeDouble = typeof(double);
                 var TypeImage = typeof(Image);
                 var TypeAlignment = typeof(Shared.Alignment1);
-                var TypeImageAlignment = typeof(Shared.ImageAlignment1);
-                var TypeImageScaling = typeof(Shared.ImageScaling1);
+                var TypeImageAlignment = typeof(C1.Framework.ImageAlignment);
+                var TypeImageScaling = typeof(C1.Framework.ImageScaling);
                 var TypeTrimming = typeof(StringTrimming);
 
                 BeginUpdate();
@@ -200,9 +200,9 @@ namespace C1.Win.Themes
                                 if (type == TypeAlignment)
                                     WriteValue(theme.GetEnum(fullName, Shared.Alignment1.NotSet), prop);
                                 else if (type == TypeImageAlignment)
-                                    WriteValue(theme.GetEnum(fullName, Shared.ImageAlignment1.LeftTop), prop);
+                                    WriteValue(theme.GetEnum(fullName, C1.Framework.ImageAlignment.LeftTop), prop);
                                 else if (type == TypeImageScaling)
-                                    WriteValue(theme.GetEnum(fullName, Shared.ImageScaling1.Clip), prop);
+                                    WriteValue(theme.GetEnum(fullName, C1.Framework.ImageScaling.Clip), prop);
                                 else if (type == TypeTrimming)
                                     WriteValue(theme.GetEnum(fullName, (StringTrimming)0), prop);
                                 else

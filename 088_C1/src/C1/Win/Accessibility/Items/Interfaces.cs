@@ -14,6 +14,16 @@ namespace C1.Win.Accessibility.Items
     string AcceleratorKey { get; }
   }
 
+  // Combo box and split button as UiaComboBox and UiaSplitButton read them (the ribbon's combo boxes, date pickers and
+  // split buttons implement them): written from those callers.
+  internal interface IUiaComboBox : IExpandCollapseProvider, ISelectionProvider
+  {
+  }
+
+  internal interface IUiaSplitButton : IInvokeProvider, IExpandCollapseProvider
+  {
+  }
+
   internal interface IUiaToggleButton : IToggleProvider
   {
     string AcceleratorKey { get; }

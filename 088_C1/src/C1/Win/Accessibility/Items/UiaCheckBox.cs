@@ -1,10 +1,5 @@
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
-#if STANDALONE
-using C1.Win.Spreadsheet.Accessibility;
-#else
-using C1.Win.FlexSheet.Accessibility;
-#endif
 
 namespace C1.Win.Accessibility.Items
 {
@@ -39,7 +34,7 @@ namespace C1.Win.Accessibility.Items
         }
 
         #region IToggleProvider
-        public ToggleState ToggleState => _sourceCheckBox.ToggleState;
+        public System.Windows.Automation.ToggleState ToggleState => _sourceCheckBox.ToggleState;
 
         public void Toggle()
         {

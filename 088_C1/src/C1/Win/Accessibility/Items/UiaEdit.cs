@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
-using C1.Win.Accessibility.Common;
 
 namespace C1.Win.Accessibility.Items
 {

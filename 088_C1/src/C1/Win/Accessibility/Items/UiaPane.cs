@@ -1,6 +1,5 @@
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
-using C1.Win.Accessibility.Common;
 
 namespace C1.Win.Accessibility.Items
 {

@@ -13,7 +13,7 @@ namespace C1.Win.Accessibility.Items {
         protected override int UiaControlType {
             get { return ControlType.Button.Id; }
         }
-        public ToggleState ToggleState {
+        public System.Windows.Automation.ToggleState ToggleState {
             get { return s.ToggleState; }
         }
         public UiaToggleButton(UiaItemContainer uiaParent, ISupportUia sourceItem, IUiaToggleButton uiaToggleButton, string uiaName = null, Control itemControl = null)

@@ -1,7 +1,8 @@
 using GrapeCity.Common;
 
-// Moved from GrapeCity.Spreadsheet.WinForms.Ribbon.5.cs (an interface file of the ribbon framework): the licence status
-// interface and the two enums the licence dialog reads, so the licensing builds without the ribbon framework.
+// Moved from GrapeCity.Spreadsheet.WinForms.Ribbon.5.cs (an interface file of the ribbon framework), so that what uses them
+// builds without the ribbon framework: the licence status interface and the two enums the licence dialog reads; the
+// bindable-property interface of the styles (StyledPropertyCollection); NumericKeyCode.
 
 /// <summary>
 /// TProduct is covariant ("out"), so an ILicenseStatus&lt;Derived&gt; can be used where an
@@ -100,4 +101,43 @@ internal enum ToolState : int
   Focused = 3,
   Disabled = 4,
   Selected = 5,
+}
+
+internal interface IBindableProperty
+{
+  System.Type PropertyType
+  {
+    get;
+  }
+
+  string Name
+  {
+    get;
+  }
+}
+
+internal enum NumericKeyCode : int
+{
+  Escape = 6,
+  Delete = 8,
+  Insert = 9,
+  Home = 4,
+  End = 5,
+  Tab = 7,
+  Left = 3,
+  Up = 1,
+  Down = 2,
+
+  // The units of a CSS length (CssLength.Unit, HtmlStyleConverter.ToPoints/ToPixels) carry this name too: None is a
+  // length without a unit.
+  None = 0,
+  Point2 = 10,
+  Inch2 = 11,
+  Centimeter = 12,
+  Millimeter2 = 13,
+  Pica = 14,
+  Em = 15,
+  Ex = 16,
+  Pixel2 = 17,
+  Percent2 = 18,
 }
