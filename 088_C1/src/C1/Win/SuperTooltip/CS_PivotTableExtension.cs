@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using C1.Framework;
 using C1.Framework.Html;
+using HtmlElement = C1.Framework.Html.HtmlElement;
 
 namespace C1.Win.SuperTooltip
 {
