@@ -2,6 +2,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

@@ -1,6 +1,7 @@
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
+using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
