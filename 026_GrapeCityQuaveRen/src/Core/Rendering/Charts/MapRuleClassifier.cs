@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Rendering.Components.Map;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

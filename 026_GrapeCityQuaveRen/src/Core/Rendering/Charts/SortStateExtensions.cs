@@ -4,6 +4,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -348,5 +348,5 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
   /// Declared with out T, so a factory producing results for a derived reference type converts to
   /// one for its base type.
   /// </summary>
-  internal delegate LayoutResult2<T> LayoutResultFactory<out T>(int size);
+  internal delegate LayoutResult2<T> PageRemainder<out T>(int size);
 }
