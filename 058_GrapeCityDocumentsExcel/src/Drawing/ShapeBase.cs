@@ -384,7 +384,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public Cell2 TopLeftCell
+        public IRange TopLeftCell
         {
             get
             {
@@ -394,7 +394,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public Cell2 BottomRightCell
+        public IRange BottomRightCell
         {
             get
             {
