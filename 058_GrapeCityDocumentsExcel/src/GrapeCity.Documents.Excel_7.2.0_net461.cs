@@ -365,21 +365,6 @@ namespace GrapeCity.Documents.Excel
         Update,
     }
 
-    namespace AutoIo
-    {
-        internal interface IAutoIoSerializer
-        {
-            string FormatName(string name);
-
-            void WriteTo(GenerationContext context);
-
-            void ReadFrom(GenerationContext context);
-
-            System.Collections.Generic.IEnumerable<Newtonsoft.Json.JsonToken> ReadTokens();
-
-            bool SupportsLanguage(ScriptLanguage language);
-        }
-    }
 
     namespace AutoIo
     {
@@ -406,43 +391,6 @@ namespace GrapeCity.Documents.Excel
         }
     }
 
-    namespace AutoIo.Styles
-    {
-        /// <summary>
-        /// The value-type members are nullable, so an unset value (null) is kept apart from false
-        /// or 0.
-        /// </summary>
-        internal interface IStyleData
-        {
-            string FontName { get; set; }
-
-            string FontColor { get; set; }
-
-            int? FontSize { get; set; }
-
-            string FontFamily { get; set; }
-
-            bool? IsBold { get; set; }
-
-            bool? IsItalic { get; set; }
-
-            string Pattern { get; set; }
-
-            PointPair Fill { get; set; }
-
-            string NumberFormat { get; set; }
-
-            int? IndentLevel { get; set; }
-
-            int? Rotation { get; set; }
-
-            bool? WrapText { get; set; }
-
-            int? BorderWeight { get; set; }
-
-            double? Opacity { get; set; }
-        }
-    }
 
     namespace AutoIo.Styles
     {
@@ -654,96 +602,6 @@ namespace GrapeCity.Documents.Excel
         }
     }
 
-    namespace Core.Table
-    {
-        internal interface ISheetTables:IAutoFilterHost
-        {
-            TableCollection Tables { get; }
-
-            Worksheet4 Worksheet { get; set; }
-
-            TableModel GetTable(CellRange4 range);
-
-            /// <summary>
-            /// Has the exactMatch and includeTotals switches that the overload with only a range
-            /// does not take.
-            /// </summary>
-            TableModel GetTable(CellRange4 range, bool exactMatch, bool includeTotals);
-
-            System.Collections.Generic.IList<TableModel> FindTables(System.Collections.Generic.IEnumerable<CellRange4> ranges);
-
-            /// <summary>
-            /// notify defaults to true and force to false. Both defaults are compiled into callers.
-            /// </summary>
-            void ApplyTables(System.Collections.Generic.IEnumerable<CellRange4> ranges, bool notify = true, bool force = false);
-
-            void ClearAll();
-
-            bool TryAddTable(CellRange4 range, bool notify);
-
-            bool TryRemoveTable(CellRange4 range, bool notify);
-
-            bool IsRowInTable(int row, int column);
-
-            bool ContainsCell(int row, int column);
-
-            bool IsHeaderCell(int row, int column);
-
-            bool IsTotalsCell(int row, int column);
-
-            void InsertRows(int row, int count);
-
-            void InsertColumns(int column, int count);
-
-            void DeleteRows(int row, int count);
-
-            void DeleteColumns(int column, int count);
-
-            CellRange4 AddRange(int row, int column, int rowCount, int columnCount, bool option);
-
-            void CopyBlock(int row, int column, int rowCount, int columnCount, bool option);
-
-            void MoveBlock(int row, int column, int rowCount, int columnCount, bool option);
-
-            void Copy(CellRange4 source, CellRange4 target, ISheetTables destination);
-
-            void Copy(CellRange4 source, int row, int column, ISheetTables destination);
-
-            void Move(CellRange4 source, int row, int column, ISheetTables destination);
-
-            bool HasTableAt(int row, int column);
-
-            void RefreshTable(int row, int column, int rowCount, int columnCount);
-
-            CellFormat3 GetBuffer(int row, int column);
-
-            /// <summary>
-            /// These overloads differ in includeTotals. Pick the one with three parameters to
-            /// choose whether the totals row counts.
-            /// </summary>
-            RangeMap3<CellFormat3> GetBuffer(IntervalList ranges, bool includeHeaders);
-
-            RangeMap3<CellFormat3> GetBuffer(IntervalList ranges, bool includeHeaders, bool includeTotals);
-
-            RangeMap3<BorderLine2> GetSpanItems(CellRange4 range);
-
-            RangeMap3<BorderLine2> GetSpanInfo(CellRange4 range);
-
-            string GetDisplayValue(int row, int column);
-
-            void Recalculate();
-
-            IntervalList GetSelection();
-
-            RunList<string> GetTableNames(CellRange4 range);
-
-            TableManager ForWorksheet(Worksheet4 sheet);
-
-            System.Collections.Generic.Dictionary<int, int> Indexes { get; }
-
-            void UpdateNames(System.Collections.Generic.Dictionary<string, string> names, TableModel table, Worksheet4 sheet);
-        }
-    }
 
     namespace Drawing
     {
@@ -1199,47 +1057,5 @@ namespace GrapeCity.Documents.Excel
         }
     }
 
-    namespace Drawing
-    {
-        public interface IBackgroundPicture : IShape, IContainer
-        {
-            double Transparency { get; set; }
 
-            ImageLayout BackgroundImageLayout { get; set; }
-
-            int CornerRadius { get; set; }
-        }
-    }
-
-    namespace Drawing
-    {
-        /// <summary>
-        /// Pictures can be found by int position or by string name. The two indexers differ only in
-        /// key type.
-        /// </summary>
-        public interface IBackgroundPictures : IEnumerable<IBackgroundPicture>, IEnumerable
-        {
-            IBackgroundPicture this[int index] { get; }
-
-            IBackgroundPicture this[string name] { get; }
-
-            int Count { get; }
-
-            /// <summary>
-            /// AddPicture and AddPictureInPixel take the same four doubles. Only the unit of left,
-            /// top, width and height differs, as the names show.
-            /// </summary>
-            IBackgroundPicture AddPicture(string filename, double left, double top, double width, double height);
-
-            /// <summary>
-            /// The stream overloads take an ImageType, since a stream has no file name to give the
-            /// format.
-            /// </summary>
-            IBackgroundPicture AddPicture(System.IO.Stream stream, ImageType type, double left, double top, double width, double height);
-
-            IBackgroundPicture AddPictureInPixel(string filename, double left, double top, double width, double height);
-
-            IBackgroundPicture AddPictureInPixel(System.IO.Stream stream, ImageType type, double left, double top, double width, double height);
-        }
-    }
 }

@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel
           // The left half is reversed so the points ascend, and Skip(1) drops the duplicate
           // initial value, giving 2 * count - 1 points. With count 10 and scale 0.1, this covers
           // initial - 1 to initial + 1 in steps of 1/9.
-          var points = LinearSpace(initial, initial - scales[scaleIndex] * counts[countIndex], (int)counts[countIndex]).Reverse().Concat(right.Skip(1)).ToArray();
+          var points = LinearSpace(initial, initial - scales[scaleIndex] * counts[countIndex], (int)counts[countIndex]).AsEnumerable().Reverse().Concat(right.Skip(1)).ToArray();
 
           var differences = new List<double>();
           var invalid = new List<int>();

@@ -222,4 +222,5 @@ namespace GrapeCity.Documents.Excel
         IAuthor Author { get; }
     }
 
+    internal delegate void ObjectEventHandler(XmlWriterBase writer, object value);
 }

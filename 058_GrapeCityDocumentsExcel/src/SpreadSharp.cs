@@ -359,7 +359,6 @@ namespace GrapeCity.Documents.Excel
         void WriteJson(ref System.Text.Json.Utf8JsonWriter writer);
     }
 
-    internal delegate void ObjectEventHandler(XmlWriterBase writer, object value);
 
 
 
