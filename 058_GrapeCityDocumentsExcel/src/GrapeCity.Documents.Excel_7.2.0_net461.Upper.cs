@@ -299,4 +299,132 @@ namespace GrapeCity.Documents.Excel
         }
     }
 
+    namespace Drawing
+    {
+        /// <summary>
+        /// Both the generic and the non-generic IEnumerable are listed, so foreach works on IAxis
+        /// and on object.
+        /// </summary>
+        public interface IAxes : IEnumerable<IAxis>, IEnumerable
+        {
+            IChart Parent { get; }
+
+            int Count { get; }
+
+            /// <summary>
+            /// AxisGroup defaults to Primary, its first member (value 0), so a call with one
+            /// argument looks up the primary axis.
+            /// </summary>
+            IAxis Item(AxisType Type, AxisGroup AxisGroup = default(AxisGroup));
+        }
+    }
+
+    namespace Drawing
+    {
+        public interface IAxis
+        {
+            bool AxisBetweenCategories { get; set; }
+
+            AxisGroup AxisGroup { get; }
+
+            IAxisTitle AxisTitle { get; }
+
+            TimeUnit BaseUnit { get; set; }
+
+            bool BaseUnitIsAuto { get; set; }
+
+            string[] CategoryNames { get; set; }
+
+            CategoryType CategoryType { get; set; }
+
+            /// <summary>
+            /// Only a getter, while CategoryType can be set. This is the type actually in use,
+            /// which can differ from CategoryType when that is AutomaticScale.
+            /// </summary>
+            CategoryType ActualCategoryType { get; }
+
+            AxisCrosses Crosses { get; set; }
+
+            /// <summary>
+            /// CrossesAt is paired with Crosses. The Custom member of AxisCrosses is the one that
+            /// names a crossing point of its own.
+            /// </summary>
+            double CrossesAt { get; set; }
+
+            DisplayUnit DisplayUnit { get; set; }
+
+            /// <summary>
+            /// DisplayUnitCustom goes with DisplayUnit.Custom. The named units carry their own
+            /// factor.
+            /// </summary>
+            double DisplayUnitCustom { get; set; }
+
+            IDisplayUnitLabel DisplayUnitLabel { get; }
+
+            IChartFormat Format { get; }
+
+            bool HasDisplayUnitLabel { get; set; }
+
+            bool HasMajorGridlines { get; set; }
+
+            bool HasMinorGridlines { get; set; }
+
+            bool HasTitle { get; set; }
+
+            double LogBase { get; set; }
+
+            IGridlines MajorGridlines { get; }
+
+            TickMark MajorTickMark { get; set; }
+
+            double MajorUnit { get; set; }
+
+            /// <summary>
+            /// Each scale value has a matching IsAuto flag, so a scale value and its flag are read
+            /// together.
+            /// </summary>
+            bool MajorUnitIsAuto { get; set; }
+
+            TimeUnit MajorUnitScale { get; set; }
+
+            double MaximumScale { get; set; }
+
+            bool MaximumScaleIsAuto { get; set; }
+
+            double MinimumScale { get; set; }
+
+            bool MinimumScaleIsAuto { get; set; }
+
+            IGridlines MinorGridlines { get; }
+
+            TickMark MinorTickMark { get; set; }
+
+            double MinorUnit { get; set; }
+
+            bool MinorUnitIsAuto { get; set; }
+
+            TimeUnit MinorUnitScale { get; set; }
+
+            IAxes Parent { get; }
+
+            bool ReversePlotOrder { get; set; }
+
+            ScaleType ScaleType { get; set; }
+
+            TickLabelPosition TickLabelPosition { get; set; }
+
+            ITickLabels TickLabels { get; }
+
+            int TickLabelSpacing { get; set; }
+
+            bool TickLabelSpacingIsAuto { get; set; }
+
+            int TickMarkSpacing { get; set; }
+
+            AxisType Type { get; }
+
+            bool Visible { get; set; }
+        }
+    }
+
 }

@@ -223,4 +223,10 @@ namespace GrapeCity.Documents.Excel
     }
 
     internal delegate void ObjectEventHandler(XmlWriterBase writer, object value);
+    internal interface IExcelStreamWriter
+    {
+        void WriteTo(Stream stream);
+        void WriteTo(JsonReaderBase reader);
+    }
+
 }

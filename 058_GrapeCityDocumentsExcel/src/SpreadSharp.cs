@@ -325,11 +325,6 @@ namespace GrapeCity.Documents.Excel
         DorviNix = 2,
     }
 
-    internal interface IExcelStreamWriter
-    {
-        void WriteTo(Stream stream);
-        void WriteTo(JsonReaderBase reader);
-    }
 
     internal interface IHasParent
     {

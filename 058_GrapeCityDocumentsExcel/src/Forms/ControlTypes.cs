@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel.Forms
     /// <summary>
     /// Gets or sets how the form control is attached to the cells below it.
     /// </summary>
-    GrapeCity.Documents.Excel.Drawing.Placement Placement { get; set; }
+    GrapeCity.Documents.Excel.Placement Placement { get; set; }
     /// <summary>
     /// Gets or sets whether the object being viewed is printed when the document that contains it is printed.
     /// </summary>
