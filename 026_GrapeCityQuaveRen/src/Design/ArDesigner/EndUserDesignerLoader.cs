@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider;
 using GrapeCity.QuaveRen.Design.DesignerHost;
 using GrapeCity.QuaveRen.SectionReportModel;
+using GrapeCity.QuaveRen.VisualStudio.Converter;
 using Field = GrapeCity.QuaveRen.Data.Field;
 
 namespace GrapeCity.QuaveRen.Design.ArDesigner

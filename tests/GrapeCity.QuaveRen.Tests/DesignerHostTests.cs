@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using GrapeCity.QuaveRen.Document.Section;
+using GrapeCity.QuaveRen.SectionReportModel;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The section report designer's host: a report opened in it (its sections sited as the
+	/// end-user designer loader sites an existing report), a text box created through the host in
+	/// a transaction and put in the detail section, and the layout saved as .rpx holding it.
+	/// </summary>
+	public class DesignerHostTests
+	{
+		private static IDesignerHost NewHost() => (IDesignerHost)Activator.CreateInstance(
+			typeof(SectionReport).Assembly.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { null });
+
+		[Fact]
+		public void ControlAddedThroughTheHostIsSavedInTheLayout()
+		{
+			var report = new SectionReport();
+			report.Sections.Add(SectionType.Detail, "Detail");
+			var host = NewHost();
+			using ((IDisposable)host)
+			{
+				host.Container.Add(report, report.Name);
+				foreach (Section section in report.Sections)
+					host.Container.Add(section, section.Name);
+				Assert.Same(report, host.RootComponent);
+
+				var added = new ArrayList();
+				((IComponentChangeService)host.GetService(typeof(IComponentChangeService))).ComponentAdded += (s, e) => added.Add(e.Component);
+				var detail = report.Sections["Detail"];
+				TextBox box;
+				using (var transaction = host.CreateTransaction("Add control"))
+				{
+					Assert.True(host.InTransaction);
+					box = (TextBox)host.CreateComponent(typeof(TextBox));
+					box.DataField = "Customer";
+					box.Location = new PointF(0.5f, 0);
+					box.Size = new SizeF(2, 0.2f);
+					detail.Controls.Add(box);
+					transaction.Commit();
+				}
+				Assert.False(host.InTransaction);
+				Assert.Equal(new object[] { box }, added.Cast<object>());
+				Assert.Equal("TextBox1", ((IComponent)box).Site.Name);
+				Assert.Same(box, host.Container.Components["TextBox1"]);
+				Assert.Throws<ArgumentException>(() => host.Container.Add(new TextBox(), "detail"));
+
+				var text = new StringWriter();
+				using (var writer = XmlWriter.Create(text))
+					report.SaveLayout(writer);
+				var loaded = new SectionReport();
+				loaded.LoadLayout(XmlReader.Create(new StringReader(text.ToString())), out ArrayList errors);
+				Assert.Empty(errors);
+				var saved = (TextBox)loaded.Sections["Detail"].Controls["TextBox1"];
+				Assert.Equal("Customer", saved.DataField);
+				Assert.Equal(0.5f, saved.Location.X, 3);
+			}
+		}
+	}
+}
