@@ -13,5 +13,13 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		public uint? Theme { get; set; }
 
 		public double Tint { get; set; }
+
+		public Infragistics.Documents.OfficeOpenXml.Excel.ST_UnsignedIntHex? RGB { get; set; }
+
+		/// <summary>True where the element gives no colour.</summary>
+		public bool IsDefault
+		{
+			get { return this.Auto == null && this.Indexed == null && this.Theme == null && this.RGB == null && this.Tint == 0; }
+		}
 	}
 }
