@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Infragistics.Documents.Excel.Serialization.Excel2007;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -51,6 +52,39 @@ namespace Infragistics.Documents.Excel.Serialization
 
         /// <summary>The theme's fonts for body text.</summary>
         internal FontCollection MinorFonts { get { return this.minorFonts; } }
+
+        // What the styles part reads, by the indexes its xf elements and the cells refer to.
+        private readonly List<FormatInfo> cellXfs = new List<FormatInfo>();
+        private readonly List<FormatInfo> cellStyleXfs = new List<FormatInfo>();
+        private readonly List<StyleInfo> cellStyles = new List<StyleInfo>();
+        private readonly List<BorderInfo> borders = new List<BorderInfo>();
+        private readonly List<FillInfo> fills = new List<FillInfo>();
+        private readonly List<ColorInfo> fontColorInfos = new List<ColorInfo>();
+        private readonly List<WorksheetCellFormatData> dxfs = new List<WorksheetCellFormatData>();
+        private readonly Dictionary<int, WorkbookStyle> stylesByCellStyleXfId = new Dictionary<int, WorkbookStyle>();
+
+        /// <summary>The cell formats (cellXfs); a cell's s attribute is its index.</summary>
+        internal List<FormatInfo> CellXfs { get { return this.cellXfs; } }
+
+        /// <summary>The formats of the cell styles (cellStyleXfs).</summary>
+        internal List<FormatInfo> CellStyleXfs { get { return this.cellStyleXfs; } }
+
+        internal List<StyleInfo> CellStyles { get { return this.cellStyles; } }
+
+        internal List<BorderInfo> Borders { get { return this.borders; } }
+
+        internal List<FillInfo> Fills { get { return this.fills; } }
+
+        /// <summary>The colour elements of the fonts, each knowing its font, resolved once the part is read.</summary>
+        internal List<ColorInfo> FontColorInfos { get { return this.fontColorInfos; } }
+
+        /// <summary>The differential formats (dxfs), by their dxfId.</summary>
+        internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
+
+        internal Dictionary<int, WorkbookStyle> StylesByCellStyleXfId { get { return this.stylesByCellStyleXfId; } }
+
+        /// <summary>True while the preset table styles' own styles part is read rather than a workbook's.</summary>
+        internal bool IsLoadingPresetTableStyles { get; set; }
 
         internal static void Load(Workbook workbook, IPackage package)
         {

@@ -9,6 +9,7 @@ using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.Serialization.OPC;
+using Infragistics.Documents.Excel.Serialization.Excel2007;
 using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
 using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
@@ -40,9 +41,203 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private List<Worksheet> worksheets;
 
+        // The styles part's lists, built from the workbook's styles and the formats of the cells
+        // before the parts are written: an xf refers to fonts, fills, borders and number formats
+        // by their index here, and a cell to its xf by its index in CellXfs.
+        private readonly List<FillInfo> fills = new List<FillInfo>();
+        private readonly List<BorderInfo> borders = new List<BorderInfo>();
+        private readonly List<SerializationNumberFormatInfo> numberFormats = new List<SerializationNumberFormatInfo>();
+        private readonly List<FormatInfo> cellXfs = new List<FormatInfo>();
+        private readonly List<FormatInfo> cellStyleXfs = new List<FormatInfo>();
+        private readonly List<StyleInfo> cellStyles = new List<StyleInfo>();
+        private readonly List<WorksheetCellFormatData> dxfs = new List<WorksheetCellFormatData>();
+        private readonly Dictionary<WorksheetCellFormatData, int> cellXfIndexes = new Dictionary<WorksheetCellFormatData, int>(FormatDataComparer.Instance);
+        private readonly Dictionary<WorkbookStyle, int> styleXfIndexes = new Dictionary<WorkbookStyle, int>();
+        private readonly List<string> borderKeys = new List<string>();
+
+        internal List<FillInfo> Fills { get { return this.fills; } }
+
+        internal List<BorderInfo> Borders { get { return this.borders; } }
+
+        /// <summary>The number formats of the workbook's own (numbers from 164).</summary>
+        internal List<SerializationNumberFormatInfo> NumberFormats { get { return this.numberFormats; } }
+
+        internal List<FormatInfo> CellXfs { get { return this.cellXfs; } }
+
+        internal List<FormatInfo> CellStyleXfs { get { return this.cellStyleXfs; } }
+
+        internal List<StyleInfo> CellStyles { get { return this.cellStyles; } }
+
+        internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
+
+        /// <summary>The index in CellXfs of a cell's format; 0 (the default xf) for a cell with none.</summary>
+        internal int GetCellXfIndex(WorksheetCellFormatData format)
+        {
+            int index;
+            return format != null && this.cellXfIndexes.TryGetValue(format, out index) ? index : 0;
+        }
+
+        /// <summary>
+        /// Builds the styles part's lists: the Normal style and the other styles to be saved, the
+        /// default cell format, and the format of each cell of the sheets written.
+        /// </summary>
+        private void InitializeFormats()
+        {
+            // Every styles part starts with these fills; the first border has no lines.
+            this.fills.Add(new FillInfo { PatternFill = new PatternFillInfo { PatternStyle = FillPatternStyle.None } });
+            this.fills.Add(new FillInfo { PatternFill = new PatternFillInfo { PatternStyle = FillPatternStyle.Gray12percent } });
+            this.AddBorder(new BorderInfo());
+
+            // The Normal style is the first, the default of the cells' formats.
+            List<WorkbookStyle> styles = new List<WorkbookStyle> { this.Workbook.Styles.NormalStyle };
+            styles.AddRange(this.Workbook.Styles.Where(s => s.IsNormalStyle == false && s.ShouldSaveIn2007));
+            foreach (WorkbookStyle style in styles)
+            {
+                WorkbookBuiltInStyle builtInStyle = style as WorkbookBuiltInStyle;
+                this.styleXfIndexes[style] = this.cellStyleXfs.Count;
+                this.cellStyles.Add(new StyleInfo
+                {
+                    CellStyleXfId = this.cellStyleXfs.Count,
+                    Name = style.Name,
+                    BuiltinId = builtInStyle != null ? (uint?)builtInStyle.Type : null,
+                    OutlineStyle = builtInStyle != null && builtInStyle.OutlineLevel > 0 ? (uint?)builtInStyle.OutlineLevel : null,
+                });
+                this.cellStyleXfs.Add(this.CreateFormatInfo(style.StyleFormatInternal, WorksheetCellFormatOptions.All));
+            }
+
+            FormatInfo defaultXf = this.CreateFormatInfo(this.Workbook.Styles.NormalStyle.StyleFormatInternal, WorksheetCellFormatOptions.None);
+            defaultXf.CellStyleXfId = 0;
+            this.cellXfs.Add(defaultXf);
+
+            foreach (Worksheet worksheet in this.worksheets)
+            {
+                foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
+                {
+                    foreach (short column in row.PopulatedColumnIndexes)
+                    {
+                        WorksheetCellFormatData format = row.TryGetCellFormat(column);
+                        if (format == null || format.IsEmpty || this.cellXfIndexes.ContainsKey(format))
+                            continue;
+
+                        FormatInfo xf = this.CreateFormatInfo(format, format.FormatOptions);
+                        int styleXfIndex;
+                        xf.CellStyleXfId = (uint)(format.Style != null && this.styleXfIndexes.TryGetValue(format.Style, out styleXfIndex) ? styleXfIndex : 0);
+                        this.cellXfIndexes.Add(format, this.cellXfs.Count);
+                        this.cellXfs.Add(xf);
+                    }
+                }
+            }
+        }
+
+        /// <summary>The xf of a format: the indexes of its resolved font, fill, border and number format.</summary>
+        private FormatInfo CreateFormatInfo(WorksheetCellFormatData format, WorksheetCellFormatOptions options)
+        {
+            return new FormatInfo
+            {
+                FormatOptions = options,
+                FontId = (uint)this.GetFontIndex(format),
+                FillId = (uint)this.GetFillIndex(format.FillResolved),
+                BorderId = (uint)this.AddBorder(BorderInfo.FromFormat(format)),
+                NumFmtId = (uint)this.GetNumberFormatIndex(format.FormatStringResolved),
+                Alignment = FormatInfo.GetAlignment(format),
+                Protection = FormatInfo.GetProtection(format),
+            };
+        }
+
+        private int GetFontIndex(WorksheetCellFormatData format)
+        {
+            WorkbookFontData font = new WorkbookFontData(this.Workbook);
+            font.Name = format.FontNameResolved;
+            font.Height = format.FontHeightResolved;
+            font.Bold = format.FontBoldResolved;
+            font.Italic = format.FontItalicResolved;
+            font.Strikeout = format.FontStrikeoutResolved;
+            font.UnderlineStyle = format.FontUnderlineStyleResolved;
+            font.ColorInfo = format.FontColorInfoResolved;
+
+            int index = this.Fonts.FindIndex(f => f.HasSameData(font));
+            if (index < 0)
+            {
+                index = this.Fonts.Count;
+                this.Fonts.Add(font);
+            }
+            return index;
+        }
+
+        private int GetFillIndex(CellFill fill)
+        {
+            CellFillPattern pattern = fill as CellFillPattern;
+            if (pattern == null || pattern.PatternStyle == FillPatternStyle.None)
+                return 0;
+
+            FillInfo info = FillInfo.FromCellFill(fill);
+            int index = this.fills.FindIndex(f => f.PatternFill != null && f.PatternFill.PatternStyle == pattern.PatternStyle
+                && SameColor(f.PatternFill.ForegroundColor, info.PatternFill.ForegroundColor) && SameColor(f.PatternFill.BackgroundColor, info.PatternFill.BackgroundColor));
+            if (index < 0)
+            {
+                index = this.fills.Count;
+                this.fills.Add(info);
+            }
+            return index;
+        }
+
+        private static bool SameColor(ColorInfo x, ColorInfo y)
+        {
+            if (x == null || y == null)
+                return x == y;
+            return x.Auto == y.Auto && x.Indexed == y.Indexed && x.Theme == y.Theme && x.Tint == y.Tint
+                && (x.RGB == null ? y.RGB == null : y.RGB != null && (uint)x.RGB.Value == (uint)y.RGB.Value);
+        }
+
+        private int AddBorder(BorderInfo border)
+        {
+            string key = BorderKey(border.Left) + BorderKey(border.Right) + BorderKey(border.Top) + BorderKey(border.Bottom);
+            int index = this.borderKeys.IndexOf(key);
+            if (index < 0)
+            {
+                index = this.borders.Count;
+                this.borders.Add(border);
+                this.borderKeys.Add(key);
+            }
+            return index;
+        }
+
+        private static string BorderKey(BorderStyleInfo side)
+        {
+            ColorInfo color = side.ColorInfo;
+            CellBorderLineStyle style = side.BorderStyle == CellBorderLineStyle.Default ? CellBorderLineStyle.None : side.BorderStyle;
+            return style + ":" + color.Auto + ":" + color.Theme + ":" + color.Tint.ToString("R", CultureInfo.InvariantCulture) + ":" + (color.RGB == null ? string.Empty : color.RGB.Value.ToString()) + ";";
+        }
+
+        /// <summary>The number of a number format; those of the workbook's own go into NumberFormats once.</summary>
+        private int GetNumberFormatIndex(string formatString)
+        {
+            int index = this.Workbook.Formats.GetFormatIndex(formatString);
+            if (index >= WorkbookFormatCollection.FirstCustomFormatIndex && this.numberFormats.Exists(n => n.FormatId == (uint)index) == false)
+                this.numberFormats.Add(new SerializationNumberFormatInfo { FormatId = (uint)index, FormatCode = formatString });
+            return index;
+        }
+
+        /// <summary>Formats compared by their settings, as the workbook's format cache compares them.</summary>
+        private sealed class FormatDataComparer : IEqualityComparer<WorksheetCellFormatData>
+        {
+            internal static readonly FormatDataComparer Instance = new FormatDataComparer();
+
+            public bool Equals(WorksheetCellFormatData x, WorksheetCellFormatData y)
+            {
+                return object.ReferenceEquals(x, y) || (x != null && y != null && x.HasSameData(y));
+            }
+
+            public int GetHashCode(WorksheetCellFormatData obj)
+            {
+                return obj.GetDataHashCode();
+            }
+        }
+
         private void Save(IPackage package)
         {
             this.worksheets = this.filter.GetSheets(this.Workbook).OfType<Worksheet>().ToList();
+            this.InitializeFormats();
 
             package.CreateRelationship(PartUri(PackagePartNames.WorkbookPart), PackagePartNames.OfficeDocumentRelationshipType, "rId1");
             IPackagePart workbookPart = package.CreatePart(PartUri(PackagePartNames.WorkbookPart), PackagePartNames.WorkbookContentType);

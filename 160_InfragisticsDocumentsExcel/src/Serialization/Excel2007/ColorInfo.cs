@@ -4,7 +4,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 	/// A colour as a SpreadsheetML color element gives it (CT_Color): automatic, an index of the
 	/// palette, an ARGB value or a theme colour, with a tint.
 	/// </summary>
-	internal sealed class ColorInfo
+	internal sealed partial class ColorInfo
 	{
 		public bool? Auto { get; set; }
 
