@@ -4,7 +4,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 	/// A colour as a SpreadsheetML color element gives it (CT_Color): automatic, an index of the
 	/// palette, an ARGB value or a theme colour, with a tint.
 	/// </summary>
-	internal sealed class ColorInfo
+	internal sealed partial class ColorInfo
 	{
 		public bool? Auto { get; set; }
 
@@ -13,5 +13,13 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		public uint? Theme { get; set; }
 
 		public double Tint { get; set; }
+
+		public Infragistics.Documents.OfficeOpenXml.Excel.ST_UnsignedIntHex? RGB { get; set; }
+
+		/// <summary>True where the element gives no colour.</summary>
+		public bool IsDefault
+		{
+			get { return this.Auto == null && this.Indexed == null && this.Theme == null && this.RGB == null && this.Tint == 0; }
+		}
 	}
 }
