@@ -2,7 +2,8 @@ using GrapeCity.Common;
 
 // Moved from GrapeCity.Spreadsheet.WinForms.Ribbon.5.cs (an interface file of the ribbon framework), so that what uses them
 // builds without the ribbon framework: the licence status interface and the two enums the licence dialog reads; the
-// bindable-property interface of the styles (StyledPropertyCollection); NumericKeyCode.
+// bindable-property interface of the styles (StyledPropertyCollection); NumericKeyCode; ToolbarItemKind (the HTML list
+// element's marker type).
 
 /// <summary>
 /// TProduct is covariant ("out"), so an ILicenseStatus&lt;Derived&gt; can be used where an
@@ -140,4 +141,18 @@ internal enum NumericKeyCode : int
   Ex = 16,
   Pixel2 = 17,
   Percent2 = 18,
+}
+
+internal enum ToolbarItemKind : int
+{
+  None = 0,
+  Button = 1,
+  Separator = 2,
+  Label = 3,
+  Checkbox = 4,
+  Dropdown = 5,
+  Textbox = 6,
+  Image = 7,
+  Progress = 8,
+  Spacer = 9,
 }

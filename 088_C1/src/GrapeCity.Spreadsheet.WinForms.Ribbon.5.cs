@@ -138,20 +138,6 @@ internal interface IColorPickerOptions : System.ComponentModel.INotifyPropertyCh
   void ClearColor();
 }
 
-internal enum ToolbarItemKind : int
-{
-  None = 0,
-  Button = 1,
-  Separator = 2,
-  Label = 3,
-  Checkbox = 4,
-  Dropdown = 5,
-  Textbox = 6,
-  Image = 7,
-  Progress = 8,
-  Spacer = 9,
-}
-
 internal interface ITextElement
 {
   C1.Framework.C1Icon Icon

@@ -1,7 +1,7 @@
 using System;
 
 // The enums, delegates and the interface of the super tooltip that its callers name (C1SuperTooltipBase, C1SuperLabelBase,
-// TooltipPopup, XView): written from those callers, with the members they use.
+// TooltipWindow, XView): written from those callers, with the members they use.
 namespace C1.Win.SuperTooltip
 {
     /// <summary>The background gradient of a tooltip; Automatic picks one from the system's look.</summary>

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System;
 using HtmlElement = C1.Framework.Html.HtmlElement;
 
-internal class TooltipPopup 
+internal class TooltipWindow 
 	: Control
 {
 	#region WndProc flags (for transparency)
@@ -241,7 +241,7 @@ internal class TooltipPopup
 	#endregion
 
 	#region Constructors
-	public TooltipPopup(C1SuperTooltipBase superTooltip)
+	public TooltipWindow(C1SuperTooltipBase superTooltip)
 	{
 		this._superTooltip = superTooltip;
 		this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
@@ -282,7 +282,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets whether the window casts a drop shadow.
 	/// </summary>
-	public bool DropShadow
+	public bool Shadow
 	{
 		get
 		{
@@ -303,7 +303,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets whether the window draws a border.
 	/// </summary>
-	public bool ShowBorder
+	public bool Border
 	{
 		get
 		{
@@ -339,7 +339,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets the background image of the tooltip.
 	/// </summary>
-	public Image PopupBackgroundImage
+	public new Image BackgroundImage
 	{
 		get
 		{
@@ -358,7 +358,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets the background image clipping mode and alignment within the content area.
 	/// </summary>
-	public BackgroundImageLayout PopupBackgroundLayout
+	public new BackgroundImageLayout BackgroundImageLayout
 	{
 		get
 		{
@@ -376,7 +376,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets the background gradient of the tooltip.
 	/// </summary>
-	public BackgroundGradient PopupGradient
+	public BackgroundGradient BackgroundGradient
 	{
 		get
 		{
@@ -394,7 +394,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets whether the window has a stem.
 	/// </summary>
-	public bool RoundedCorners
+	public bool IsBalloon
 	{
 		get
 		{
@@ -416,7 +416,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets whether the window has rounded corners.
 	/// </summary>
-	public bool SmallCorners
+	public bool RoundedCorners
 	{
 		get
 		{
@@ -468,7 +468,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets whether the window fades in when shown and fades out when hidden.
 	/// </summary>
-	public bool AnimationEnabled
+	public bool UseFading
 	{
 		get
 		{
@@ -483,7 +483,7 @@ internal class TooltipPopup
 	/// Gets or sets the opacity of the fully shown window (a value from zero
 	/// [0%, transparent] to one [100%, opaque]).
 	/// </summary>
-	public double MaximumOpacity
+	public double Opacity
 	{
 		get
 		{
@@ -544,7 +544,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Gets or sets the maximum width as a number of pixels.
 	/// </summary>
-	public int MaxWidth
+	public int MaximumWidth
 	{
 		get
 		{
@@ -560,7 +560,7 @@ internal class TooltipPopup
 	/// Gets or sets whether the window responds to the mouse; when false,
 	/// mouse input passes through to the windows below.
 	/// </summary>
-	public bool Interactive
+	public bool HitTestVisible
 	{
 		get { return interactive; }
 		set { interactive = value; }
@@ -585,7 +585,7 @@ internal class TooltipPopup
 				// Tool window that stays on top.
 				parameters.ExStyle = WS_EX_TOOLWINDOW | WS_EX_TOPMOST;
 				// Class styles are read only when the handle is created. This is why the
-				// DropShadow setter recreates the handle.
+				// Shadow setter recreates the handle.
 				if (this.overlap && this.IsDropShadowSupported())
 				{
 					parameters.ClassStyle |= CS_DROPSHADOW;
@@ -607,7 +607,7 @@ internal class TooltipPopup
 			// WM_CREATE is answered with zero without passing it to the base procedure.
 			m.Result = IntPtr.Zero;
 		}
-		else if (message == WM_NCHITTEST && !this.Interactive)
+		else if (message == WM_NCHITTEST && !this.HitTestVisible)
 		{
 			// let the mouse pass through
 			m.Result = (IntPtr)HTTRANSPARENT;
@@ -633,7 +633,7 @@ internal class TooltipPopup
 	protected override void OnPaint(PaintEventArgs e)
 	{
 		this.htmlLayout.Render(e.Graphics, this.ClientRectangle);
-		if (this.ShowBorder && borderShape != null && this.borderPen != null)
+		if (this.Border && borderShape != null && this.borderPen != null)
 		{
 			e.Graphics.DrawPath(this.borderPen, borderShape);
 		}
@@ -710,7 +710,7 @@ internal class TooltipPopup
 					}
 					else
 					{
-						this.CurrentOpacity = this.MaximumOpacity;
+						this.CurrentOpacity = this.Opacity;
 						this.Visible = true;
 					}
 				}
@@ -727,7 +727,7 @@ internal class TooltipPopup
 					}
 					else
 					{
-						this.CurrentOpacity = this.MaximumOpacity;
+						this.CurrentOpacity = this.Opacity;
 						this.Visible = false;
 					}
 				}
@@ -774,7 +774,7 @@ internal class TooltipPopup
 	{
 		base.OnMouseMove(e);
 		Cursor cursor = null;
-		if (this.Enabled && this.Interactive)
+		if (this.Enabled && this.HitTestVisible)
 		{
 			// The cursor is taken from the nearest element, walking up through the parents, that
 			// declares one. If none does, null restores the default cursor.
@@ -806,9 +806,9 @@ internal class TooltipPopup
 	{
 		double value = (double)this.fadeTimer.Tag;
 		this.CurrentOpacity += value;
-		// CurrentOpacity clamps to 0..1 but MaximumOpacity may be lower than 1. The check uses >=
+		// CurrentOpacity clamps to 0..1 but Opacity may be lower than 1. The check uses >=
 		// so the fade stops once it reaches or passes the maximum.
-		if (value > 0 && this.CurrentOpacity >= this.MaximumOpacity)
+		if (value > 0 && this.CurrentOpacity >= this.Opacity)
 		{
 			this.fadeTimer.Enabled = false;
 		}
@@ -940,7 +940,7 @@ internal class TooltipPopup
 	/// <summary>
 	/// Rebuilds the internal style of the window.
 	/// </summary>
-	internal void ResetStyle()
+	internal void OnLocalizationChange()
 	{
 		this.MakeDirty(RefreshFlags.None);
 	}
@@ -979,17 +979,17 @@ internal class TooltipPopup
 			style.ForeColor = this.ForeColor;
 		}
 
-		if (PopupBackgroundImage != null)
+		if (BackgroundImage != null)
 		{
 			if ((flags & RefreshFlags.BackImage) != 0)
-				style.BackImage = this.PopupBackgroundImage;
+				style.BackImage = this.BackgroundImage;
 			// The alignment is reset to LeftTop on every pass. Only the Center and Zoom layouts
 			// change it below.
 			style.BackImageAlignment = ImageAlignment.LeftTop;
 
 			if ((flags & RefreshFlags.BackImageLayout) != 0)
 			{
-				switch (this.PopupBackgroundLayout)
+				switch (this.BackgroundImageLayout)
 				{
 					case C1.Win.SuperTooltip.BackgroundImageLayout.None:
 						style.BackImageScaling = ImageScaling.Clip;
@@ -1020,7 +1020,7 @@ internal class TooltipPopup
 			// stretched over the whole area.
 			if ((flags & RefreshFlags.GradientImage) != 0)
 			{
-				Image gradientBackImage = C1SuperTooltipBase.GetGradientImage(this.PopupGradient);
+				Image gradientBackImage = C1SuperTooltipBase.GetGradientImage(this.BackgroundGradient);
 				if (gradientBackImage != null)
 				{
 					style.BackImage = gradientBackImage;
@@ -1061,7 +1061,7 @@ internal class TooltipPopup
 		}
 
 		// apply new style
-		this.SetHtmlStyle(style);
+		this.ApplyStyle(style);
 
 		if (visible)
 		{
@@ -1072,7 +1072,7 @@ internal class TooltipPopup
 	/// Gets the internal Style object guaranteeing that the value returned 
 	/// is not null.
 	/// </summary>
-	internal Style GetStyle()
+	internal Style GetOrCreateStyle()
 	{
 		Style ret;
 		if (this.htmlLayout == null || this.htmlLayout.Style == null)
@@ -1107,7 +1107,7 @@ internal class TooltipPopup
 	/// Updates internal style
 	/// </summary>
 	/// <param name="style"></param>
-	internal void SetHtmlStyle(Style style)
+	internal void ApplyStyle(Style style)
 	{
 		// The layout element is rebuilt from scratch around the style on every change.
 		// AdjustRendering must follow at once, because the new element has no HTML or size yet.
