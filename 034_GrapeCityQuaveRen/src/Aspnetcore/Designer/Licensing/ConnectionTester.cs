@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
         ResourceLocator resourceLocator = report?.Site?.GetService(typeof (ResourceLocator)) as ResourceLocator ?? (ResourceLocator) new DefaultResourceLocator();
         resourceLocatorEnabled.ResourceLocator = new Func<string, Stream>(resourceId =>
         {
-          Stream stream = resourceLocator?.GetResource(new ResourceInfo(resourceId)).Value;
+          Stream stream = resourceLocator?.GetResource(new ResourceInfo(resourceId, ResourceType.Other)).Value;
           if (stream == null)
             throw new Exception("Resource not found: '" + resourceId + "'");
           return stream;

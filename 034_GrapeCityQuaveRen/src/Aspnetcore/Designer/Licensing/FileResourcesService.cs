@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using GrapeCity.QuaveRen.Aspnetcore.Designer.Services;
+using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 

@@ -185,7 +185,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
 
 			if (string.IsNullOrEmpty(NativeData))
 			{
-				state = LicenseState.Unlicensed;
+				state = LicenseState.NoLicense;
 				licenseText = "No License";
 				return;
 			}
@@ -214,12 +214,12 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
 			var expiredDetail = days == int.MaxValue ? "" : string.Format(" ({0} days left)", days);
 			if (data.Trial)
 			{
-				state = state1 ? LicenseState.TrialExpired : LicenseState.TrialMode;
+				state = state1 ? LicenseState.TrialExpired : LicenseState.TrialActivated;
 				licenseText = state1 ? "Trial License, Expired" : "Trial License, Activated" + expiredDetail;
 			}
 			else
 			{
-				state = state1 ? LicenseState.ProductExpired : LicenseState.Normal;
+				state = state1 ? LicenseState.ProductExpired : LicenseState.ProductActivated;
 				licenseText = state1 ? "Product License, Expired" : "Product License, Activated" + expiredDetail;
 			}
 		}

@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
           DefaultResourceLocator resloc = new DefaultResourceLocator();
           if (baseResourcesUri != (Uri) null)
             ((ResourceLocator) resloc).BaseUri = baseResourcesUri;
-          resourceLocatorEnabled.ResourceLocator = new Func<string, System.IO.Stream>(resourceId => ((ResourceLocator) resloc).GetResource(new ResourceInfo(resourceId)).Value);
+          resourceLocatorEnabled.ResourceLocator = new Func<string, System.IO.Stream>(resourceId => ((ResourceLocator) resloc).GetResource(new ResourceInfo(resourceId, ResourceType.Other)).Value);
         }
         connection.Open();
         using (DbCommand command = SchemaReader.CreateCommand(connection, factory1, dataSet))
