@@ -5,6 +5,9 @@ using GrapeCity.QuaveRen.Aspnet.Designer;
 using GrapeCity.QuaveRen.Aspnet.Designer.Services;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using DataProviderInfo = GrapeCity.QuaveRen.Aspnet.Designer.DataProviderInfo;
 
 namespace GrapeCity.QuaveRen.Web.Designer
 {

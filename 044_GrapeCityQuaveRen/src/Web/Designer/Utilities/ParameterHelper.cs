@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.QuaveRen.PageReportModel;
 using static GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionExtensions;
+using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Web.Designer.Utilities
 {

@@ -9,6 +9,7 @@ using GrapeCity.BI.Data.DataProviders.TextProvidersBase;
 using static GrapeCity.QuaveRen.Rdl.Json.ReportJsonSerializer;
 using static GrapeCity.QuaveRen.Web.Designer.Utilities.ParameterHelper;
 using static GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionExtensions;
+using DataSet = GrapeCity.QuaveRen.PageReportModel.DataSet;
 
 namespace GrapeCity.QuaveRen.Web.Designer.Utilities
 {
@@ -55,7 +56,7 @@ namespace GrapeCity.QuaveRen.Web.Designer.Utilities
 					var resloc = new DefaultResourceLocator();
 					if (baseResourcesUri != null)
 						resloc.BaseUri = baseResourcesUri;
-					locatorEnabled.ResourceLocator = x => resloc.GetResource(new ResourceInfo(x)).Value;
+					locatorEnabled.ResourceLocator = x => resloc.GetResource(new ResourceInfo(x, ResourceType.Other)).Value;
 				}
 				connection.Open();
 
