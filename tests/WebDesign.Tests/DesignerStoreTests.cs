@@ -103,6 +103,8 @@ namespace WebDesign.Tests
 		{
 			Assert.Equal(LicenseChecker.LicenseState.NoLicense, LicenseChecker.CheckLicense());
 			Assert.Throws<LicenseException>(() => new WebDesigner());
+			// The OWIN designer's check, through its own licence manager.
+			Assert.Equal(GrapeCity.QuaveRen.Web.Designer.Licensing.License.LicenseState.NoLicense, GrapeCity.QuaveRen.Web.Designer.Licensing.License.CheckLicense());
 		}
 	}
 }
