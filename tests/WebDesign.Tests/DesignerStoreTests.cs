@@ -98,12 +98,12 @@ namespace WebDesign.Tests
 			Assert.Equal(404, context.Response.StatusCode);
 			Assert.Contains("ReportNotFound", Encoding.UTF8.GetString(((MemoryStream)context.Response.Body).ToArray()));
 
-			// The OWIN designer's middleware, on an OWIN environment.
+			// The OWIN designer's middleware (UseDesigner registers it), on an OWIN environment.
 			var body = new MemoryStream();
 			var environment = new Dictionary<string, object> { ["owin.ResponseBody"] = body, ["owin.ResponseHeaders"] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase) };
-			await new GrapeCity.QuaveRen.Aspnet.Designer.ErrorHandlingMiddleware(_ => throw new GrapeCity.QuaveRen.Aspnet.Designer.ThemeNotFoundException()).Invoke(environment);
+			await new GrapeCity.QuaveRen.Aspnet.Designer.Internal.ErrorHandlingMiddleware(_ => throw new GrapeCity.QuaveRen.Aspnet.Designer.ThemeNotFoundException()).Invoke(environment);
 			Assert.Equal(404, environment["owin.ResponseStatusCode"]);
-			Assert.Contains("ThemeNotFound", Encoding.UTF8.GetString(body.ToArray()));
+			Assert.Contains("\"errorCode\":\"ThemeNotFound\"", Encoding.UTF8.GetString(body.ToArray()));
 		}
 
 		[Fact]

@@ -7,7 +7,7 @@ namespace GrapeCity.QuaveRen.Aspnet.Designer.Internal
 {
 	internal class ExcludingEnumConverterFactory : JsonConverterFactory
 	{
-		private readonly HashSet<Type> _enumsToSerializeAsString = new HashSet<Type> { typeof(ResultCodeSource.ResultCodes) };
+		private readonly HashSet<Type> _enumsToSerializeAsString = new HashSet<Type> { typeof(ConnectionTester.ResultCodes) };
 		private readonly JsonStringEnumConverter _enumConverter = new JsonStringEnumConverter();
 
 		/// <summary>
