@@ -20,6 +20,7 @@ namespace Infragistics.Documents.Excel.Serialization
     internal sealed class WorkbookLoadManagerExcel2003 : WorkbookLoadManager
     {
         private readonly BinaryReader input;
+        private readonly WorkbookLoadOptions loadOptions;
         private readonly List<string> sharedStrings = new List<string>();
         private readonly List<KeyValuePair<string, uint>> sheets = new List<KeyValuePair<string, uint>>();
         // The names of all the file's sheets, by their index in the file, which references use.
@@ -30,20 +31,25 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly Dictionary<WorksheetCellAddress, Formula> sharedFormulasInCurrentWorksheet = new Dictionary<WorksheetCellAddress, Formula>();
         private readonly Dictionary<WorksheetCellAddress, ExcelCalcValue> pendingSharedFormulaRoots = new Dictionary<WorksheetCellAddress, ExcelCalcValue>();
         private Biff8RecordStream currentRecordStream;
+        // The filter areas of the sheets (their _FilterDatabase names), by the sheet's index in the file.
+        private readonly Dictionary<int, WorksheetRegionAddress> filterRegions = new Dictionary<int, WorksheetRegionAddress>();
+        private readonly List<DXFRecordInfo> deferredDXFRecords = new List<DXFRecordInfo>();
+        private readonly List<WorksheetCellFormatData> dxfs = new List<WorksheetCellFormatData>();
 
         // The password hash of the PASSWORD record and the locks of PROTECT and WINDOWPROTECT.
         private ushort passwordHash;
         private bool lockStructure;
         private bool lockWindows;
 
-        private WorkbookLoadManagerExcel2003(Workbook workbook, BinaryReader input)
+        private WorkbookLoadManagerExcel2003(Workbook workbook, BinaryReader input, WorkbookLoadOptions loadOptions)
             : base(workbook)
         {
             this.input = input;
+            this.loadOptions = loadOptions;
         }
 
         /// <summary>Reads the workbook stream and the document properties' streams.</summary>
-        internal static void Load(Workbook workbook, byte[] data)
+        internal static void Load(Workbook workbook, byte[] data, WorkbookLoadOptions loadOptions)
         {
             Stream workbookStream;
             using (StructuredStorageManager storage = StructuredStorageManager.Open(new MemoryStream(data)))
@@ -58,10 +64,28 @@ namespace Infragistics.Documents.Excel.Serialization
                     new DocumentSummaryInformation(storage.OpenFile("\u0005DocumentSummaryInformation")));
             }
 
-            new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream)).Load();
+            new WorkbookLoadManagerExcel2003(workbook, new BinaryReader(workbookStream), loadOptions).Load();
         }
 
         #region Record context
+
+        /// <summary>
+        /// Decrypts the records after the FILEPASS record of an encrypted file; null while the
+        /// records are plain.
+        /// </summary>
+        internal WorkbookReadEncryptionTransform ReadRecordTransform { get; set; }
+
+        /// <summary>The DXF records of the globals, applied once the globals are read.</summary>
+        internal List<DXFRecordInfo> DeferredDXFRecords { get { return this.deferredDXFRecords; } }
+
+        /// <summary>The differential formats of the DXF records, in file order.</summary>
+        internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
+
+        /// <summary>The open password of the load options as UTF-16LE bytes, or the default one.</summary>
+        internal byte[] GetOpenPasswordUnicode()
+        {
+            return this.loadOptions.GetOpenPasswordUnicode();
+        }
 
         /// <summary>The record being loaded.</summary>
         internal Biff8RecordStream CurrentRecordStream { get { return this.currentRecordStream; } }
@@ -127,7 +151,14 @@ namespace Infragistics.Documents.Excel.Serialization
                 return false;
 
             this.currentRecordStream = recordStream;
-            WorkItemScheduler.Synchronous().Execute(record.LoadAsync(this));
+            try
+            {
+                WorkItemScheduler.Synchronous().Execute(record.LoadAsync(this));
+            }
+            catch (NotSupportedException) when (record.Type != BIFF8RecordType.FILEPASS)
+            {
+                // A formula of the record uses what this library can't read: the record is left out.
+            }
             this.currentRecordStream = null;
             return true;
         }
@@ -142,6 +173,8 @@ namespace Infragistics.Documents.Excel.Serialization
 
             this.contextStack.Push(this.Workbook);
             this.ReadGlobals();
+            foreach (DXFRecordInfo info in this.deferredDXFRecords)
+                DXFRecord.LoadHelper(this, info);
 
             // All sheets exist before any formula is read, so that references between them resolve.
             List<Worksheet> worksheets = new List<Worksheet>();
@@ -160,7 +193,7 @@ namespace Infragistics.Documents.Excel.Serialization
         {
             while (true)
             {
-                Biff8RecordStream record = Biff8RecordStream.Read(this.input);
+                Biff8RecordStream record = Biff8RecordStream.Read(this.input, this.ReadRecordTransform);
                 if (this.LoadRecord(record))
                 {
                     if (record.RecordType == BIFF8RecordType.EOF)
@@ -206,11 +239,44 @@ namespace Infragistics.Documents.Excel.Serialization
                             this.sharedStrings.Add(record.ReadUnicodeString());
                         break;
 
+                    case BIFF8RecordType.NAME:
+                        this.ReadFilterDatabaseName(record);
+                        break;
+
                     case BIFF8RecordType.SUPBOOK:
                         this.workbookReferences.Add(ReadSupBook(record, this.Workbook));
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Keeps the filter area of a sheet that a NAME record gives: the hidden built-in name
+        /// _FilterDatabase of the sheet, whose formula is the area (ptgArea3d). Other names are
+        /// not read.
+        /// </summary>
+        private void ReadFilterDatabaseName(Biff8RecordStream record)
+        {
+            ushort flags = record.ReadUInt16();
+            record.ReadByte();
+            byte nameLength = record.ReadByte();
+            ushort formulaLength = record.ReadUInt16();
+            record.ReadUInt16();
+            ushort sheet = record.ReadUInt16();
+            record.ReadUInt32();
+            if ((flags & 0x0020) == 0 || nameLength != 1 || sheet == 0 || formulaLength < 11)
+                return;
+
+            string name = record.ReadXLUnicodeStringNoCch(nameLength);
+            if (name[0] != (char)BuiltInName.FilterDatabase || record.ReadByte() != 0x3B)
+                return;
+
+            record.ReadUInt16();
+            ushort firstRow = record.ReadUInt16();
+            ushort lastRow = record.ReadUInt16();
+            ushort firstColumn = record.ReadUInt16();
+            ushort lastColumn = record.ReadUInt16();
+            this.filterRegions[sheet - 1] = new WorksheetRegionAddress(firstRow, lastRow, (short)(firstColumn & 0x3FFF), (short)(lastColumn & 0x3FFF));
         }
 
         /// <summary>
@@ -252,6 +318,19 @@ namespace Infragistics.Documents.Excel.Serialization
             return Biff8FormulaTokens.Decode(expression, this.GetReferencedSheetName, type);
         }
 
+        /// <summary>
+        /// Reads the formula of an ARRAY record from the offset of the data on: its byte count and
+        /// its tokens, reading from the current record what the data does not hold yet.
+        /// </summary>
+        internal ArrayFormula LoadArrayFormula(ref byte[] data, ref int offset)
+        {
+            ushort length = this.currentRecordStream.ReadUInt16FromBuffer(ref data, ref offset);
+            Formula formula = this.LoadFormula(FormulaType.ArrayFormula, length, ref data, ref offset);
+            if (formula == null)
+                throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
+            return new ArrayFormula(formula);
+        }
+
         // References to this workbook name its sheets by their index in the file.
         private string GetReferencedSheetName(ushort referenceIndex)
         {
@@ -266,7 +345,7 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private void ReadWorksheet(Worksheet worksheet)
         {
-            Biff8RecordStream bof = Biff8RecordStream.Read(this.input);
+            Biff8RecordStream bof = Biff8RecordStream.Read(this.input, this.ReadRecordTransform);
             if (bof.RecordType != BIFF8RecordType.BOF)
                 throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
@@ -274,11 +353,16 @@ namespace Infragistics.Documents.Excel.Serialization
             this.contextStack.Push(worksheet.DisplayOptions);
             this.contextStack.Push(worksheet);
 
+            // The sheet's filter area comes before its AUTOFILTER records name its columns.
+            WorksheetRegionAddress filterRegion;
+            if (this.filterRegions.TryGetValue(this.sheetNamesInFile.IndexOf(worksheet.Name), out filterRegion))
+                worksheet.FilterSettings.SetRegionInternal(worksheet.GetCachedRegion(filterRegion));
+
             WorksheetRow pendingStringRow = null;
             short pendingStringColumn = 0;
             while (true)
             {
-                Biff8RecordStream record = Biff8RecordStream.Read(this.input);
+                Biff8RecordStream record = Biff8RecordStream.Read(this.input, this.ReadRecordTransform);
                 if (this.LoadRecord(record))
                 {
                     if (record.RecordType == BIFF8RecordType.EOF)
@@ -356,6 +440,11 @@ namespace Infragistics.Documents.Excel.Serialization
                         }
                         catch (NotSupportedException)
                         {
+                            // The cells of an array formula after its first name it (ptgExp):
+                            // the ARRAY record after the first cell gave them their formula.
+                            if (row.GetCellValueRaw(column) is ArrayInteriorFormula)
+                                break;
+
                             row.SetCellValue(column, DecodeFormulaResult(result));
                             if (result[6] == 0xFF && result[7] == 0xFF && result[0] == 0)
                             {
