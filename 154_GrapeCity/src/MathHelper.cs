@@ -27,6 +27,12 @@ namespace GrapeCity
         }
 
         /// <summary>The number of set bits.</summary>
+        public static int PopCnt(long value)
+        {
+            return PopCnt((ulong)value);
+        }
+
+        /// <summary>The number of set bits.</summary>
         public static int PopCnt(ulong value)
         {
             value -= (value >> 1) & 0x5555555555555555UL;
