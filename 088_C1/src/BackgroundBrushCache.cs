@@ -164,10 +164,10 @@ internal class BackgroundBrushCache : IDisposable
             prefix += "\\";
         if (atheme.IsHidden(prefix + "GradientMode"))
             return ReadXml19(atheme, prefix);
-        GradientMode1 gmode = atheme.GetEnum<GradientMode1>(prefix + "GradientMode", GradientMode1.None);
-        if (gmode == GradientMode1.None) return ReadXml19(atheme, prefix);
+        C1.Framework.GradientMode gmode = atheme.GetEnum<C1.Framework.GradientMode>(prefix + "GradientMode", C1.Framework.GradientMode.None);
+        if (gmode == C1.Framework.GradientMode.None) return ReadXml19(atheme, prefix);
         ColorBlend colorBlend = atheme.GetColorBlend(prefix + "InterpolationColors", null);
-        if (gmode == GradientMode1.Radial)
+        if (gmode == C1.Framework.GradientMode.Radial)
         {
             Color color1, color2;
             if (colorBlend != null && !atheme.IsHidden(prefix + "InterpolationColors"))

@@ -117,17 +117,17 @@ internal static class GradientConverter
 	/// <summary>
 	/// Degrees for LinearGradientBrush. Anything other than the four linear modes falls back to 0.
 	/// </summary>
-	public static float GetGradientAngle(GradientMode1 gradientMode)
+	public static float GetGradientAngle(C1.Framework.GradientMode gradientMode)
 	{
 		switch (gradientMode)
 		{
-			case GradientMode1.Horizontal:
+			case C1.Framework.GradientMode.Horizontal:
 				return 0;
-			case GradientMode1.Vertical:
+			case C1.Framework.GradientMode.Vertical:
 				return 90;
-			case GradientMode1.DiagonalUp:
+			case C1.Framework.GradientMode.DiagonalUp:
 				return 135;
-			case GradientMode1.DiagonalDown:
+			case C1.Framework.GradientMode.DiagonalDown:
 				return 45;
 			default:
 				return 0;
@@ -137,15 +137,15 @@ internal static class GradientConverter
 	/// <summary>
 	/// Inverse of GetGradientAngle. Unmatched angles map to Horizontal.
 	/// </summary>
-	public static GradientMode1 GetGradientMode(float angle)
+	public static C1.Framework.GradientMode GetGradientMode(float angle)
 	{
 		if (angle == 90)
-			return GradientMode1.Vertical;
+			return C1.Framework.GradientMode.Vertical;
 		else if (angle == 135)
-			return GradientMode1.DiagonalUp;
+			return C1.Framework.GradientMode.DiagonalUp;
 		else if (angle == 45)
-			return GradientMode1.DiagonalDown;
-		return GradientMode1.Horizontal;
+			return C1.Framework.GradientMode.DiagonalDown;
+		return C1.Framework.GradientMode.Horizontal;
 	}
 
 	public static string ColorToString(Color color)

@@ -3,7 +3,7 @@ using GrapeCity.Common;
 // Moved from GrapeCity.Spreadsheet.WinForms.Ribbon.5.cs (an interface file of the ribbon framework), so that what uses them
 // builds without the ribbon framework: the licence status interface and the two enums the licence dialog reads; the
 // bindable-property interface of the styles (StyledPropertyCollection); NumericKeyCode; ToolbarItemKind (the HTML list
-// element's marker type).
+// element's marker type); ToolbarDensity (the HTML input element's size).
 
 /// <summary>
 /// TProduct is covariant ("out"), so an ILicenseStatus&lt;Derived&gt; can be used where an
@@ -155,4 +155,16 @@ internal enum ToolbarItemKind : int
   Image = 7,
   Progress = 8,
   Spacer = 9,
+}
+
+internal enum ToolbarDensity : int
+{
+  Default = 0,
+  Small = 1,
+  Medium = 2,
+  Large = 3,
+  Wide = 4,
+  Compact = 5,
+  Tall = 6,
+  Huge = 7,
 }

@@ -31,18 +31,6 @@ internal enum ListSortMode : int
   Descending = 2,
 }
 
-internal enum ToolbarDensity : int
-{
-  Default = 0,
-  Small = 1,
-  Medium = 2,
-  Large = 3,
-  Wide = 4,
-  Compact = 5,
-  Tall = 6,
-  Huge = 7,
-}
-
 /// <summary>
 /// Off is 0, so an unassigned value of this type reads as Off.
 /// </summary>

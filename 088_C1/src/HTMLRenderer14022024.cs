@@ -289,7 +289,7 @@ internal class ListElement : C1.Framework.Html.HtmlDiv {
 
         System.Drawing.Region clip = graphics.Clip;
         graphics.IntersectClip(bounds);
-        foreach (var element in Children) {
+        foreach (C1.Framework.Element element in Children) {
             if (element.Visible) {
                 System.Drawing.Rectangle childBounds = element.Bounds;
                 childBounds.Offset(bounds.Location);
@@ -341,7 +341,7 @@ internal class ListElement : C1.Framework.Html.HtmlDiv {
     private int EnsureMarkers() {
         var itemCount = 0;
         var markerCount = 0;
-        foreach (var element in Children) {
+        foreach (C1.Framework.Element element in Children) {
             if (element is ListMarker) {
                 element.SetFlags(C1.Framework.Element.ElementFlags.Visible, false);
                 ++markerCount;

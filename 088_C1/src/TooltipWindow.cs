@@ -845,7 +845,7 @@ internal class TooltipWindow
 
 				// The image table is copied again on every pass, so images added to the owner
 				// after the last render are picked up here.
-				he.ImageDictionary = this._superTooltip.Images.CopyToArray();
+				he.ImageDictionary = this._superTooltip.Images.ToDictionary();
 				// Both the named and the numeric ampersand entity are removed, so either spelling
 				// disappears from the displayed text.
 				he.Html = this.StripAmpersands ? this.Text.Replace("&amp;", string.Empty).Replace("&#38;", string.Empty) : this.Text;

@@ -8,6 +8,8 @@ namespace C1.Framework
     public enum Alignment : byte
     {
         NotSet = 0,
+        // the name the layout panels (StackPanel, ParagraphElement) compare with: not set
+        Default = NotSet,
         Near = 1,
         Far = 2,
         Center = 3,
@@ -154,6 +156,8 @@ namespace C1.Framework
     public enum TextDirection : byte
     {
         Normal = 0,
+        // the name ParagraphElement compares with: text not turned
+        Horizontal = Normal,
         Up = 1,
         Down = 2,
     }

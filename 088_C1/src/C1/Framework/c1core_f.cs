@@ -396,18 +396,18 @@ namespace C1.Framework.Html
                 case "ul":
                 case "menu":
                 case "dir":
-                    div = new HtmlList();
+                    div = new ListElement();
                     break;
                 case "p":
                 // An empty tag, used for bare content, is also treated as a paragraph.
                 case "":
-                    div = new HtmlParagraph();
+                    div = new ParagraphElement2();
                     break;
                 case "pre":
-                    div = new HtmlPreformatted();
+                    div = new PreformattedElement();
                     break;
                 case "li":
-                    div = new HtmlListItem();
+                    div = new ListItemElement();
                     break;
                 case "table":
                     div = new HtmlTable();
@@ -419,16 +419,16 @@ namespace C1.Framework.Html
                     div = new HtmlDiv();
                     break;
                 case "form":
-                    div = new HtmlForm();
+                    div = new FormElement();
                     break;
                 case "input":
-                    div = new HtmlInput();
+                    div = new InputElement();
                     break;
                 case "select":
-                    div = new HtmlSelect();
+                    div = new SelectElement();
                     break;
                 case "textarea":
-                    div = new HtmlTextArea();
+                    div = new TextAreaElement();
                     break;
             }
 
@@ -436,7 +436,7 @@ namespace C1.Framework.Html
             // _tag keeps the original name so the heading checks still see it.
             if (div == null)
             {
-                div = new HtmlParagraph();
+                div = new ParagraphElement2();
             }
 
             div._tag = tag;
@@ -490,14 +490,14 @@ namespace C1.Framework.Html
                     // span.
                     if (spanStyle != null && spanStyle.DisplayBlock)
                     {
-                        var childHtmlPar = new HtmlParagraph();
+                        var childHtmlPar = new ParagraphElement2();
                         spanStyle.VerticalAlignment = Alignment.Center;
                         childHtmlPar.Style = spanStyle;
                         me.Children.Add(childHtmlPar);
                         spanStyle = null;
                         me = childHtmlPar;
                     }
-                    var element = HtmlTagParser.Create(parser.Tag, me, spanStyle);
+                    var element = InlineSpanParser.Create(parser.Tag, me, spanStyle);
 
                     element.ParseContent(parser);
                 }
@@ -579,7 +579,7 @@ namespace C1.Framework.Html
 
         public bool IsParagraph
         {
-            get { return this is HtmlParagraph; }
+            get { return this is ParagraphElement2; }
         }
 
         public void ParseChild(HtmlParser parser)
@@ -656,9 +656,9 @@ namespace C1.Framework.Html
                     }
 
                     // List items next to each other, or next to a list, get no extra spacing.
-                    bool hdivar = above is HtmlListItem || above.Parent is HtmlListItem;
-                    bool hdivbr = below is HtmlListItem || below.Parent is HtmlListItem;
-                    if ((hdivar && hdivbr) || (hdivar && below is HtmlList) || (hdivbr && above is HtmlList))
+                    bool hdivar = above is ListItemElement || above.Parent is ListItemElement;
+                    bool hdivbr = below is ListItemElement || below.Parent is ListItemElement;
+                    if ((hdivar && hdivbr) || (hdivar && below is ListElement) || (hdivbr && above is ListElement))
                     {
                         return 0;
                     }

@@ -4,7 +4,9 @@ using System.Runtime.InteropServices;
 namespace C1.Util.Win
 {
 	/// <summary>
-	/// The user32 and gdi32 calls of the theme library (metafile bytes, drop-down list placement), written from their callers.
+	/// The user32 and gdi32 calls of the theme library (metafile bytes, drop-down list placement) and of 088's element framework
+	/// (the drop-down forms' parenting, focus and activation, ScrollableControl's frame refresh, the paragraphs' character
+	/// spacing, DpiHelper's screen DPI), written from their callers.
 	/// </summary>
 	internal static class Win32
 	{
@@ -15,7 +17,22 @@ namespace C1.Util.Win
 			public int top;
 			public int right;
 			public int bottom;
+
+			public RECT(int left, int top, int right, int bottom)
+			{
+				this.left = left;
+				this.top = top;
+				this.right = right;
+				this.bottom = bottom;
+			}
 		}
+
+		internal const uint SWP_NOSIZE = 0x0001;
+		internal const uint SWP_NOMOVE = 0x0002;
+		internal const uint SWP_NOZORDER = 0x0004;
+		internal const uint SWP_NOACTIVATE = 0x0010;
+		internal const uint SWP_FRAMECHANGED = 0x0020;
+		internal const uint SWP_NOREPOSITION = 0x0200;
 
 		/// <summary>Header of a placeable (Aldus) Windows metafile.</summary>
 		[StructLayout(LayoutKind.Sequential, Pack = 2)]
@@ -37,6 +54,39 @@ namespace C1.Util.Win
 
 		[DllImport("user32.dll")]
 		internal static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint flags);
+
+		[DllImport("user32.dll")]
+		internal static extern IntPtr GetFocus();
+
+		[DllImport("user32.dll")]
+		internal static extern bool IsChild(IntPtr hWndParent, IntPtr hWnd);
+
+		[DllImport("user32.dll")]
+		internal static extern IntPtr GetAncestor(IntPtr hWnd, int flags);
+
+		[DllImport("user32.dll")]
+		internal static extern int GetWindowLong(IntPtr hWnd, int index);
+
+		[DllImport("user32.dll")]
+		internal static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
+
+		[DllImport("user32.dll")]
+		internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		[DllImport("gdi32.dll")]
+		internal static extern int GetTextCharacterExtra(IntPtr hdc);
+
+		[DllImport("gdi32.dll")]
+		internal static extern int SetTextCharacterExtra(IntPtr hdc, int extra);
+
+		[DllImport("gdi32.dll", CharSet = CharSet.Auto)]
+		internal static extern IntPtr CreateIC(string driver, IntPtr device, IntPtr output, IntPtr initData);
+
+		[DllImport("gdi32.dll")]
+		internal static extern int GetDeviceCaps(IntPtr hdc, int index);
+
+		[DllImport("gdi32.dll")]
+		internal static extern bool DeleteDC(IntPtr hdc);
 
 		[DllImport("gdi32.dll")]
 		internal static extern IntPtr SetEnhMetaFileBits(uint size, byte[] data);

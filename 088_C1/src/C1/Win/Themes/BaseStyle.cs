@@ -152,7 +152,7 @@ namespace C1.Win.Themes
                 var TypeInt = typeof(int);
                 var TypeDouble = typeof(double);
                 var TypeImage = typeof(Image);
-                var TypeAlignment = typeof(Shared.Alignment1);
+                var TypeAlignment = typeof(C1.Framework.Alignment);
                 var TypeImageAlignment = typeof(C1.Framework.ImageAlignment);
                 var TypeImageScaling = typeof(C1.Framework.ImageScaling);
                 var TypeTrimming = typeof(StringTrimming);
@@ -198,7 +198,7 @@ namespace C1.Win.Themes
                             else if (type.IsEnum)
                             {
                                 if (type == TypeAlignment)
-                                    WriteValue(theme.GetEnum(fullName, Shared.Alignment1.NotSet), prop);
+                                    WriteValue(theme.GetEnum(fullName, C1.Framework.Alignment.NotSet), prop);
                                 else if (type == TypeImageAlignment)
                                     WriteValue(theme.GetEnum(fullName, C1.Framework.ImageAlignment.LeftTop), prop);
                                 else if (type == TypeImageScaling)

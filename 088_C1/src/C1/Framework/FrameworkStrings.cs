@@ -1,0 +1,26 @@
+using System.Reflection;
+
+// The localizable strings that the framework's icon type converter (icon_f.cs) and the super tooltip's image entry
+// (ImageEntry.NewEntries) read, written from those callers: looked up through StringsManager as the ribbon's
+// DesignStrings and Strings are, with the text the code itself gives as default.
+namespace C1.Win
+{
+    internal static class DesignStrings
+    {
+        public static string None
+        {
+            get { return global::C1.Win.Localization.StringsManager.GetString(MethodInfo.GetCurrentMethod(), "None"); }
+        }
+    }
+}
+
+namespace C1.Win.SuperTooltip
+{
+    internal static class Strings
+    {
+        public static string ImageFilter
+        {
+            get { return global::C1.Win.Localization.StringsManager.GetString(MethodInfo.GetCurrentMethod(), ImageCollection.IMAGE_FILTER); }
+        }
+    }
+}
