@@ -21,17 +21,17 @@ internal class InputElement : HtmlDiv
 		// right by RenderChildren.
 		case ToolbarDensity.Medium:
 		case ToolbarDensity.Large:
-			RenderImage(graphics, Picture, bounds, ImageScaling.Clip, ImageAlignment.LeftTop, flip: false, rotated: false, disabled: false);
+			RenderImage(graphics, Picture, bounds, ImageScaling.Clip, ImageAlignment.LeftTop, disabled: false, rtl: false, allowFlipImage: false);
 			base.Render(graphics, bounds);
 			break;
 		case ToolbarDensity.Huge:
-			RenderImage(graphics, Picture, bounds, ImageScaling.Clip, ImageAlignment.LeftTop, flip: false, rotated: false, disabled: false);
+			RenderImage(graphics, Picture, bounds, ImageScaling.Clip, ImageAlignment.LeftTop, disabled: false, rtl: false, allowFlipImage: false);
 			break;
 		// Submit and reset draw only the push-button image built in Layout, which already holds
 		// the label.
 		case ToolbarDensity.Compact:
 		case ToolbarDensity.Tall:
-			RenderImage(graphics, Picture, bounds, ImageScaling.Clip, ImageAlignment.LeftTop, flip: false, rotated: false, disabled: false);
+			RenderImage(graphics, Picture, bounds, ImageScaling.Clip, ImageAlignment.LeftTop, disabled: false, rtl: false, allowFlipImage: false);
 			break;
 		case ToolbarDensity.Default:
 		case ToolbarDensity.Small:
@@ -111,7 +111,7 @@ internal class InputElement : HtmlDiv
 		case ToolbarDensity.Tall:
 			// Without a src image the button face is drawn from the measured label, which defaults
 			// to "Submit Query" or "Reset".
-			Picture = ((Picture != null) ? ButtonElement.GetPushImage(Picture, Hot: false, PushButtonState.Default) : ButtonElement.GetPushImage(Measure(Style, graphics, Label), Label, Style.Font, Hot: false, PushButtonState.Default));
+			Picture = ((Picture != null) ? ButtonElement.GetPushImage(Picture, focused: false, PushButtonState.Default) : ButtonElement.GetPushImage(Measure(Style, graphics, Label), Label, Style.Font, focused: false, PushButtonState.Default));
 			SetSize(Picture.Width, Picture.Height);
 			break;
 		case ToolbarDensity.Default:

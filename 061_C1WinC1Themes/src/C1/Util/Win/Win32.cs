@@ -25,7 +25,19 @@ namespace C1.Util.Win
 				this.right = right;
 				this.bottom = bottom;
 			}
+
+			public static explicit operator RECT(System.Drawing.Rectangle r)
+			{
+				return new RECT(r.Left, r.Top, r.Right, r.Bottom);
+			}
+
+			public System.Drawing.Rectangle ToRectangle()
+			{
+				return System.Drawing.Rectangle.FromLTRB(left, top, right, bottom);
+			}
 		}
+
+		internal const int EM_GETRECT = 0x00B2;
 
 		internal const uint SWP_NOSIZE = 0x0001;
 		internal const uint SWP_NOMOVE = 0x0002;
@@ -72,6 +84,9 @@ namespace C1.Util.Win
 
 		[DllImport("user32.dll")]
 		internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		[DllImport("user32.dll")]
+		internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref RECT lParam);
 
 		[DllImport("gdi32.dll")]
 		internal static extern int GetTextCharacterExtra(IntPtr hdc);
