@@ -110,7 +110,7 @@ namespace Infragistics.Documents.Excel
 	/// </summary>
 	internal class GenericCachedCollection<T> where T : GenericCacheElement
 	{
-		private readonly T _defaultElement;
+		private T _defaultElement;
 		private readonly Workbook _workbook;
 		private readonly int _maxCount;
 		internal readonly ElementCache cache;
@@ -124,7 +124,11 @@ namespace Infragistics.Documents.Excel
 		}
 
 		/// <summary>A new element with the default settings, not yet shared.</summary>
-		internal T DefaultElement { get { return (T)this.CloneElement(_defaultElement); } }
+		internal T DefaultElement
+		{
+			get { return (T)this.CloneElement(_defaultElement); }
+			set { _defaultElement = value; }
+		}
 
 		internal T DefaultElementInternal { get { return _defaultElement; } }
 

@@ -563,6 +563,34 @@ namespace Infragistics.Documents.Excel
 			return Color.FromArgb(255, red, green, blue);
 		}
 
+		internal static Color ColorFromArgb(int argb)
+		{
+			return Color.FromArgb(argb);
+		}
+
+		/// <summary>Gives the target the source's value of the setting.</summary>
+		internal static void CopyCellFormatValue(WorksheetCellFormatData source, WorksheetCellFormatData target, CellFormatValue value)
+		{
+			target.SetValue(value, source.GetValue(value));
+		}
+
+		internal static int ColorToArgb(Color color)
+		{
+			return color.ToArgb();
+		}
+
+		/// <summary>True where the value has every bit of the flag.</summary>
+		internal static bool TestFlag(WorksheetCellFormatOptions value, WorksheetCellFormatOptions flag)
+		{
+			return (value & flag) == flag;
+		}
+
+		internal static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+		{
+			foreach (T item in items)
+				action(item);
+		}
+
 		internal static WorkbookColorInfo ToColorInfo(Color color)
 		{
 			return color.IsEmpty ? null : new WorkbookColorInfo(color);
@@ -578,7 +606,7 @@ namespace Infragistics.Documents.Excel
 		/// The color as the platform of this build draws it. This build draws with System.Drawing,
 		/// so the color is returned as it is.
 		/// </summary>
-		internal static Color ToNative(Color color)
+		internal static Color ToNative(this Color color)
 		{
 			return color;
 		}

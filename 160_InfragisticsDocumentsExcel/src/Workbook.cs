@@ -47,6 +47,9 @@ namespace Infragistics.Documents.Excel
 		private readonly List<NamedReference> hiddenNamedReferences = new List<NamedReference>();
 		private readonly CustomViewCollection customViews;
 		private readonly CustomTableStyleCollection customTableStyles;
+		private readonly GenericCachedCollection<WorkbookFontData> fonts;
+		private readonly WorkbookColorPalette palette = new WorkbookColorPalette();
+		private WorksheetTableStyle defaultTableStyle;
 		private StandardTableStyleCollection standardTableStyles;
 		private readonly SharedStringTable sharedStringTable = new SharedStringTable();
 		private readonly ExcelCalcEngine calcEngine;
@@ -88,6 +91,7 @@ namespace Infragistics.Documents.Excel
 			this.cellFormats = new WorksheetCellFormatCollection(new WorksheetCellFormatData(this, WorksheetCellFormatType.CellFormat), this);
 			this.differentialCellFormats = new GenericCachedCollectionEx<WorksheetCellFormatData>(new WorksheetCellFormatData(this, WorksheetCellFormatType.DifferentialFormat), this, int.MaxValue);
 			this.nonSharedFonts = new GenericCachedCollection<WorkbookFontData>(new WorkbookFontData(this), this, int.MaxValue);
+			this.fonts = new GenericCachedCollection<WorkbookFontData>(new WorkbookFontData(this), this, int.MaxValue);
 			this.styles = new WorkbookStyleCollection(this);
 			this.formats = new WorkbookFormatCollection(this);
 			this.namedReferences = new NamedReferenceCollection(this);
@@ -117,6 +121,27 @@ namespace Infragistics.Documents.Excel
 		public CustomViewCollection CustomViews { get { return this.customViews; } }
 
 		public CustomTableStyleCollection CustomTableStyles { get { return this.customTableStyles; } }
+
+		/// <summary>The colours the workbook's files give by index.</summary>
+		public WorkbookColorPalette Palette { get { return this.palette; } }
+
+		/// <summary>The style of new tables: the one set, else the standard default.</summary>
+		public WorksheetTableStyle DefaultTableStyle
+		{
+			get { return this.defaultTableStyle ?? this.StandardTableStyles.DefaultTableStyle; }
+			set { this.defaultTableStyle = value; }
+		}
+
+		/// <summary>The workbook's fonts; the default element is the font of the Normal style as a file gives it.</summary>
+		internal GenericCachedCollection<WorkbookFontData> Fonts { get { return this.fonts; } }
+
+		/// <summary>The custom or standard table style of the name; null where there is none.</summary>
+		internal WorksheetTableStyle GetTableStyle(string name)
+		{
+			if (name == null)
+				return null;
+			return this.customTableStyles[name] ?? this.StandardTableStyles[name];
+		}
 
 		public StandardTableStyleCollection StandardTableStyles
 		{

@@ -73,16 +73,69 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The style of cells that have no other.</summary>
 		public WorkbookStyle NormalStyle { get { return _normalStyle; } }
 
-		/// <summary>Adds the style, whose name no other style of the workbook may have.</summary>
+		/// <summary>
+		/// The built in styles by the names Excel gives them, with their type and outline level:
+		/// a file's style of such a name is that built in style.
+		/// </summary>
+		internal static readonly Dictionary<string, BuiltInStyleInfo> StyleTypesByName = CreateStyleTypesByName();
+
+		private static Dictionary<string, BuiltInStyleInfo> CreateStyleTypesByName()
+		{
+			Dictionary<string, BuiltInStyleInfo> names = new Dictionary<string, BuiltInStyleInfo>(StringComparer.OrdinalIgnoreCase);
+			foreach (BuiltInStyleType type in Enum.GetValues(typeof(BuiltInStyleType)))
+			{
+				int levels = type == BuiltInStyleType.RowLevel_1 || type == BuiltInStyleType.ColumnLevel_1 ? 7 : 1;
+				for (byte level = 0; level < levels; level++)
+					names[new WorkbookBuiltInStyle(null, new WorksheetCellFormatData(null, WorksheetCellFormatType.StyleFormat), type, level).Name] = new BuiltInStyleInfo(type, level);
+			}
+			return names;
+		}
+
+		/// <summary>
+		/// Adds the style, whose name no other style of the workbook may have. A built in style
+		/// the workbook has already (the Normal style) takes the format of the one given.
+		/// </summary>
 		internal WorkbookStyle Add(WorkbookStyle style)
 		{
 			if (style == null)
 				throw new ArgumentNullException("style");
 
+			WorkbookBuiltInStyle builtInStyle = style as WorkbookBuiltInStyle;
+			WorkbookStyle existing = builtInStyle != null ? this.GetBuiltInStyle(builtInStyle.Type) : null;
+			if (existing != null && builtInStyle.OutlineLevel == ((WorkbookBuiltInStyle)existing).OutlineLevel)
+			{
+				if (style.StyleFormatInternal != null)
+					existing.StyleFormatInternal.SetFormatting(style.StyleFormatInternal);
+				((WorkbookBuiltInStyle)existing).IsCustomized = builtInStyle.IsCustomized;
+				return existing;
+			}
+
 			this.ValidateNewStyleName(style.Name, "style");
 			_styles.Add(style);
 			style.OnAddedToCollection();
 			return style;
+		}
+
+		/// <summary>Adds a built in style that the workbook's lists of styles don't show.</summary>
+		internal WorkbookStyle AddHiddenStyle(WorkbookBuiltInStyle style)
+		{
+			WorkbookStyle added = this.Add(style);
+			added.IsHidden = true;
+			return added;
+		}
+
+		/// <summary>Adds a style of the workbook's own of the format and name.</summary>
+		internal WorkbookStyle AddUserDefinedStyle(IWorksheetCellFormat styleFormat, string name)
+		{
+			return this.Add(new WorkbookUserDefinedStyle(_workbook, styleFormat, name));
+		}
+
+		/// <summary>Adds a style of the workbook's own that its lists of styles don't show.</summary>
+		internal WorkbookStyle AddHiddenUserDefinedStyle(WorksheetCellFormatData styleFormat, string name)
+		{
+			WorkbookStyle added = this.AddUserDefinedStyle(styleFormat, name);
+			added.IsHidden = true;
+			return added;
 		}
 
 		/// <summary>The workbook's built in style of the type; null where it was not added.</summary>
@@ -162,6 +215,9 @@ namespace Infragistics.Documents.Excel
 		internal BuiltInStyleType Type { get { return _type; } }
 
 		internal byte OutlineLevel { get { return _outlineLevel; } }
+
+		/// <summary>True where the workbook changed the settings Excel gives the style.</summary>
+		internal bool IsCustomized { get; set; }
 
 		/// <summary>The style for the workbook, with a format of its own.</summary>
 		internal WorkbookBuiltInStyle Clone(Workbook workbook)
@@ -269,6 +325,27 @@ namespace Infragistics.Documents.Excel
 			if (BuiltInFormats.ContainsKey(index) == false)
 				_customFormats[index] = format;
 			_formatters.Remove(index);
+		}
+
+		/// <summary>Adds a format read from a file under the number the file gives it.</summary>
+		internal void AddLoadedFormat(int index, string format)
+		{
+			this.Add(index, format);
+		}
+
+		/// <summary>
+		/// The number of a format a differential format (dxf) names. The dxfs' number formats share
+		/// the workbook's numbering, so the number stays.
+		/// </summary>
+		internal static uint FromDxfIndex(uint dxfFormatId)
+		{
+			return dxfFormatId;
+		}
+
+		/// <summary>The number a differential format (dxf) writes for a format of the workbook.</summary>
+		internal static uint ToDxfIndex(uint formatId)
+		{
+			return formatId;
 		}
 
 		/// <summary>The formatter of the format of the number, made once.</summary>

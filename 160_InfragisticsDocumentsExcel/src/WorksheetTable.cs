@@ -400,20 +400,28 @@ namespace Infragistics.Documents.Excel
 		}
 	}
 
-	/// <summary>The look of a table: the formats of its header row and of its other rows.</summary>
+	/// <summary>The look of a table: the formats of its areas (header row, stripes, the whole table...).</summary>
 	public class WorksheetTableStyle
 	{
 		private readonly string _name;
 		private readonly bool _isCustom;
-		private readonly WorksheetCellFormatData _headerRowFormat;
-		private readonly WorksheetCellFormatData _wholeTableFormat;
+		private readonly WorksheetTableAreaFormatsCollection<WorksheetTableStyleArea> _areaFormats = new WorksheetTableAreaFormatsCollection<WorksheetTableStyleArea>();
 
-		internal WorksheetTableStyle(string name, bool isCustom, WorksheetCellFormatData headerRowFormat, WorksheetCellFormatData wholeTableFormat)
+		internal WorksheetTableStyle(string name, bool isCustom)
 		{
 			_name = name;
 			_isCustom = isCustom;
-			_headerRowFormat = headerRowFormat;
-			_wholeTableFormat = wholeTableFormat;
+			this.RowStripeHeight = 1;
+			this.AlternateRowStripeHeight = 1;
+			this.ColumnStripeWidth = 1;
+			this.AlternateColumnStripeWidth = 1;
+		}
+
+		internal WorksheetTableStyle(string name, bool isCustom, WorksheetCellFormatData headerRowFormat, WorksheetCellFormatData wholeTableFormat)
+			: this(name, isCustom)
+		{
+			_areaFormats.SetFormat(WorksheetTableStyleArea.HeaderRow, headerRowFormat);
+			_areaFormats.SetFormat(WorksheetTableStyleArea.WholeTable, wholeTableFormat);
 		}
 
 		public string Name { get { return _name; } }
@@ -421,22 +429,121 @@ namespace Infragistics.Documents.Excel
 		/// <summary>True for a style of the workbook; false for one Excel has built in.</summary>
 		public bool IsCustom { get { return _isCustom; } }
 
+		/// <summary>The formats of the style's areas.</summary>
+		internal WorksheetTableAreaFormatsCollection<WorksheetTableStyleArea> AreaFormats { get { return _areaFormats; } }
+
+		/// <summary>How many rows a row stripe spans.</summary>
+		public int RowStripeHeight { get; set; }
+
+		public int AlternateRowStripeHeight { get; set; }
+
+		/// <summary>How many columns a column stripe spans.</summary>
+		public int ColumnStripeWidth { get; set; }
+
+		public int AlternateColumnStripeWidth { get; set; }
+
+		/// <summary>The rows or columns a stripe area spans; null for the other areas.</summary>
+		internal uint? GetAreaSize(WorksheetTableStyleArea area)
+		{
+			switch (area)
+			{
+				case WorksheetTableStyleArea.RowStripe: return (uint)this.RowStripeHeight;
+				case WorksheetTableStyleArea.AlternateRowStripe: return (uint)this.AlternateRowStripeHeight;
+				case WorksheetTableStyleArea.ColumnStripe: return (uint)this.ColumnStripeWidth;
+				case WorksheetTableStyleArea.AlternateColumnStripe: return (uint)this.AlternateColumnStripeWidth;
+				default: return null;
+			}
+		}
+
+		/// <summary>
+		/// True for the settings a table style's area can have: the font's style, colour, underline
+		/// and strikeout, the fill and the borders; not the font's name or size, the number format,
+		/// the alignment or the protection.
+		/// </summary>
+		internal static bool CanAreaFormatValueBeSet(CellFormatValue value)
+		{
+			switch (value)
+			{
+				case CellFormatValue.FontBold:
+				case CellFormatValue.FontItalic:
+				case CellFormatValue.FontStrikeout:
+				case CellFormatValue.FontUnderlineStyle:
+				case CellFormatValue.FontColorInfo:
+				case CellFormatValue.Fill:
+					return true;
+				default:
+					return WorksheetCellFormatData.GetAssociatedFormatOption(value) == WorksheetCellFormatOptions.ApplyBorderFormatting;
+			}
+		}
+
 		internal WorksheetCellFormatData GetAreaFormat(bool isHeaderRow)
 		{
-			return isHeaderRow && _headerRowFormat != null ? _headerRowFormat : _wholeTableFormat;
+			WorksheetCellFormatData header = isHeaderRow ? _areaFormats.GetFormat(WorksheetTableStyleArea.HeaderRow) : null;
+			return header ?? _areaFormats.GetFormat(WorksheetTableStyleArea.WholeTable);
 		}
 
 		/// <summary>A custom copy of the style under the name; the formats are copied where asked, else left empty.</summary>
 		internal WorksheetTableStyle Clone(string name, bool keepSourceFormatting)
 		{
-			return new WorksheetTableStyle(name, true,
-				keepSourceFormatting && _headerRowFormat != null ? _headerRowFormat.CloneInternal() : null,
-				keepSourceFormatting && _wholeTableFormat != null ? _wholeTableFormat.CloneInternal() : null);
+			WorksheetTableStyle clone = new WorksheetTableStyle(name, true);
+			if (keepSourceFormatting)
+			{
+				foreach (KeyValuePair<WorksheetTableStyleArea, WorksheetCellFormatData> pair in _areaFormats)
+					clone._areaFormats.SetFormat(pair.Key, pair.Value.CloneInternal());
+				clone.RowStripeHeight = this.RowStripeHeight;
+				clone.AlternateRowStripeHeight = this.AlternateRowStripeHeight;
+				clone.ColumnStripeWidth = this.ColumnStripeWidth;
+				clone.AlternateColumnStripeWidth = this.AlternateColumnStripeWidth;
+			}
+			return clone;
 		}
 
 		public override string ToString()
 		{
 			return _name;
+		}
+	}
+
+	/// <summary>The formats of the areas of a table, a table column or a table style, by area.</summary>
+	internal sealed class WorksheetTableAreaFormatsCollection<TArea> : IEnumerable<KeyValuePair<TArea, WorksheetCellFormatData>>
+	{
+		private readonly SortedDictionary<TArea, WorksheetCellFormatData> _formats = new SortedDictionary<TArea, WorksheetCellFormatData>();
+
+		/// <summary>The area's format; null where it has none.</summary>
+		internal WorksheetCellFormatData GetFormat(TArea area)
+		{
+			WorksheetCellFormatData format;
+			return _formats.TryGetValue(area, out format) ? format : null;
+		}
+
+		internal void SetFormat(TArea area, WorksheetCellFormatData format)
+		{
+			if (format == null)
+				_formats.Remove(area);
+			else
+				_formats[area] = format;
+		}
+
+		/// <summary>The area's format to be changed, made (a differential format of the workbook) where it has none.</summary>
+		internal WorksheetCellFormatData GetFormatProxy(Workbook workbook, TArea area)
+		{
+			WorksheetCellFormatData format = this.GetFormat(area);
+			if (format == null)
+			{
+				format = new WorksheetCellFormatData(workbook, WorksheetCellFormatType.DifferentialFormat);
+				_formats[area] = format;
+			}
+			return format;
+		}
+
+		public IEnumerator<KeyValuePair<TArea, WorksheetCellFormatData>> GetEnumerator()
+		{
+			return _formats.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return this.GetEnumerator();
 		}
 	}
 
@@ -475,6 +582,8 @@ namespace Infragistics.Documents.Excel
 
 			_styles.Add(style);
 		}
+
+		public int Count { get { return _styles.Count; } }
 
 		public IEnumerator<WorksheetTableStyle> GetEnumerator()
 		{

@@ -54,6 +54,14 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly Dictionary<WorksheetCellFormatData, int> cellXfIndexes = new Dictionary<WorksheetCellFormatData, int>(FormatDataComparer.Instance);
         private readonly Dictionary<WorkbookStyle, int> styleXfIndexes = new Dictionary<WorkbookStyle, int>();
         private readonly List<string> borderKeys = new List<string>();
+        private readonly Dictionary<WorksheetTableStyle, List<KeyValuePair<WorksheetTableStyleArea, uint>>> tableStyleDxfIds = new Dictionary<WorksheetTableStyle, List<KeyValuePair<WorksheetTableStyleArea, uint>>>();
+
+        /// <summary>The areas of a custom table style that have a format, with the index of the format in Dxfs.</summary>
+        internal List<KeyValuePair<WorksheetTableStyleArea, uint>> GetTableStyleDxfIds(WorksheetTableStyle tableStyle)
+        {
+            List<KeyValuePair<WorksheetTableStyleArea, uint>> dxfIds;
+            return this.tableStyleDxfIds.TryGetValue(tableStyle, out dxfIds) ? dxfIds : new List<KeyValuePair<WorksheetTableStyleArea, uint>>();
+        }
 
         internal List<FillInfo> Fills { get { return this.fills; } }
 
@@ -103,6 +111,20 @@ namespace Infragistics.Documents.Excel.Serialization
                     OutlineStyle = builtInStyle != null && builtInStyle.OutlineLevel > 0 ? (uint?)builtInStyle.OutlineLevel : null,
                 });
                 this.cellStyleXfs.Add(this.CreateFormatInfo(style.StyleFormatInternal, WorksheetCellFormatOptions.All));
+            }
+
+            // The formats of the custom table styles' areas are differential formats.
+            foreach (WorksheetTableStyle tableStyle in this.Workbook.CustomTableStyles)
+            {
+                List<KeyValuePair<WorksheetTableStyleArea, uint>> dxfIds = new List<KeyValuePair<WorksheetTableStyleArea, uint>>();
+                foreach (KeyValuePair<WorksheetTableStyleArea, WorksheetCellFormatData> pair in tableStyle.AreaFormats)
+                {
+                    if (pair.Value.IsEmpty)
+                        continue;
+                    dxfIds.Add(new KeyValuePair<WorksheetTableStyleArea, uint>(pair.Key, (uint)this.dxfs.Count));
+                    this.dxfs.Add(pair.Value);
+                }
+                this.tableStyleDxfIds[tableStyle] = dxfIds;
             }
 
             FormatInfo defaultXf = this.CreateFormatInfo(this.Workbook.Styles.NormalStyle.StyleFormatInternal, WorksheetCellFormatOptions.None);

@@ -463,19 +463,6 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 
 	internal sealed partial class ColorInfo
 	{
-		// The colours of the indexes 0 to 63 that a workbook's palette starts with.
-		private static readonly int[] DefaultIndexedColors =
-		{
-			0x000000, 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF00FF, 0x00FFFF,
-			0x000000, 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00, 0xFF00FF, 0x00FFFF,
-			0x800000, 0x008000, 0x000080, 0x808000, 0x800080, 0x008080, 0xC0C0C0, 0x808080,
-			0x9999FF, 0x993366, 0xFFFFCC, 0xCCFFFF, 0x660066, 0xFF8080, 0x0066CC, 0xCCCCFF,
-			0x000080, 0xFF00FF, 0xFFFF00, 0x00FFFF, 0x800080, 0x800000, 0x008080, 0x0000FF,
-			0x00CCFF, 0xCCFFFF, 0xCCFFCC, 0xFFFF99, 0x99CCFF, 0xFF99CC, 0xCC99FF, 0xFFCC99,
-			0x3366FF, 0x33CCCC, 0x99CC00, 0xFFCC00, 0xFF9900, 0xFF6600, 0x666699, 0x969696,
-			0x003366, 0x339966, 0x003300, 0x333300, 0x993300, 0x993366, 0x333399, 0x333333,
-		};
-
 		/// <summary>The colour element of a colour; null for none.</summary>
 		public static ColorInfo FromColorInfo(WorkbookColorInfo colorInfo)
 		{
@@ -496,7 +483,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 
 		/// <summary>
 		/// The colour the element gives: automatic, an ARGB value, a theme colour with its tint,
-		/// or a colour of the palette (64 and above are the system's, automatic).
+		/// or a colour of the workbook's palette (64 and above are the system's, automatic).
 		/// </summary>
 		public WorkbookColorInfo ResolveColorInfo(WorkbookLoadManager loadManager)
 		{
@@ -507,8 +494,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 				return new WorkbookColorInfo(Color.FromArgb(unchecked((int)((uint)this.RGB.Value | 0xFF000000u))), tint, null, false, false);
 			if (this.Theme != null)
 				return tint == null ? new WorkbookColorInfo((WorkbookThemeColorType)this.Theme.Value) : new WorkbookColorInfo((WorkbookThemeColorType)this.Theme.Value, tint.Value);
-			if (this.Indexed != null && this.Indexed.Value < DefaultIndexedColors.Length)
-				return new WorkbookColorInfo(Color.FromArgb(unchecked((int)0xFF000000) | DefaultIndexedColors[this.Indexed.Value]), tint, null, false, false);
+			if (this.Indexed != null && this.Indexed.Value < 64)
+				return new WorkbookColorInfo(loadManager.Workbook.Palette.GetColorAtAbsoluteIndex((int)this.Indexed.Value), tint, null, false, false);
 			return this.Indexed != null ? WorkbookColorInfo.Automatic : null;
 		}
 	}

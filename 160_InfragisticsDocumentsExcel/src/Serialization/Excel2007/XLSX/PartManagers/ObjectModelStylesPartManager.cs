@@ -8,6 +8,7 @@ using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 using Infragistics.Documents.OfficeOpenXml.Excel;
 using Infragistics.Documents.OfficeOpenXml.Excel.PartManagers;
+using NamespaceDefinitions = Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
 
 namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
