@@ -50,6 +50,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel
 
 	internal enum ST_GradientType { linear, path }
 
+	internal enum ST_UnderlineValues { single, @double, singleAccounting, doubleAccounting, none }
+
+	internal enum ST_VerticalAlignRun { baseline, superscript, subscript }
+
+	internal enum ST_FontScheme { none, major, minor }
+
 	/// <summary>The areas of a table style; WorksheetTableStyleArea takes the values of those it formats.</summary>
 	internal enum ST_TableStyleType
 	{
@@ -383,6 +389,57 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			applyProtection = Bool(partManager, "applyProtection");
 		}
 
+		/// <summary>A flag element of a font (b, i, strike): its val, true where it has none.</summary>
+		private static void ReadBooleanProperty(XmlPartManagerBase partManager, out bool val)
+		{
+			val = Bool(partManager, "val") ?? true;
+		}
+
+		internal static void ReadBElement(XmlPartManagerBase partManager, out bool val) { ReadBooleanProperty(partManager, out val); }
+
+		internal static void ReadIElement(XmlPartManagerBase partManager, out bool val) { ReadBooleanProperty(partManager, out val); }
+
+		internal static void ReadStrikeElement(XmlPartManagerBase partManager, out bool val) { ReadBooleanProperty(partManager, out val); }
+
+		/// <summary>A font's size in points.</summary>
+		internal static void ReadSzElement(XmlPartManagerBase partManager, out double val)
+		{
+			val = Double(partManager, "val", 0);
+		}
+
+		internal static void ReadFamilyElement(XmlPartManagerBase partManager, out int val)
+		{
+			val = Int(partManager, "val") ?? 0;
+		}
+
+		/// <summary>An underline; single where the element names none.</summary>
+		internal static void ReadUElement(XmlPartManagerBase partManager, ref ST_UnderlineValues val)
+		{
+			val = Enum<ST_UnderlineValues>(partManager, "val") ?? ST_UnderlineValues.single;
+		}
+
+		internal static void ReadVertAlignElement(XmlPartManagerBase partManager, ref ST_VerticalAlignRun val)
+		{
+			val = Enum<ST_VerticalAlignRun>(partManager, "val") ?? val;
+		}
+
+		internal static void ReadSchemeElement(XmlPartManagerBase partManager, ref ST_FontScheme val)
+		{
+			val = Enum<ST_FontScheme>(partManager, "val") ?? val;
+		}
+
+		/// <summary>The font name of a run's properties.</summary>
+		internal static void ReadRFontElement(XmlPartManagerBase partManager, out string val)
+		{
+			val = Attribute(partManager, "val");
+		}
+
+		/// <summary>The text of a t element, all of it as written.</summary>
+		internal static void ReadTElement(XmlPartManagerBase partManager, out string text)
+		{
+			text = partManager.XmlReadManager.ReadElementText();
+		}
+
 		#endregion // Reading
 
 		#region Writing
@@ -626,6 +683,68 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			Write(partManager, "applyBorder", applyBorder);
 			Write(partManager, "applyAlignment", applyAlignment);
 			Write(partManager, "applyProtection", applyProtection);
+		}
+
+		internal static void WriteFontElement(XmlPartManagerBase partManager) { Start(partManager, "font"); }
+
+		internal static void WriteRElement(XmlPartManagerBase partManager) { Start(partManager, "r"); }
+
+		internal static void WriteRPrElement(XmlPartManagerBase partManager) { Start(partManager, "rPr"); }
+
+		private static void WriteVal(XmlPartManagerBase partManager, string localName, string val)
+		{
+			Start(partManager, localName);
+			Write(partManager, "val", val);
+		}
+
+		internal static void WriteNameElement(XmlPartManagerBase partManager, string val) { WriteVal(partManager, "name", val); }
+
+		internal static void WriteRFontElement(XmlPartManagerBase partManager, string val) { WriteVal(partManager, "rFont", val); }
+
+		internal static void WriteFamilyElement(XmlPartManagerBase partManager, int val) { WriteVal(partManager, "family", val.ToString(CultureInfo.InvariantCulture)); }
+
+		/// <summary>A flag element of a font; a true flag has no val.</summary>
+		private static void WriteBooleanProperty(XmlPartManagerBase partManager, string localName, bool val)
+		{
+			Start(partManager, localName);
+			Write(partManager, "val", val, true);
+		}
+
+		internal static void WriteBElement(XmlPartManagerBase partManager, bool val) { WriteBooleanProperty(partManager, "b", val); }
+
+		internal static void WriteIElement(XmlPartManagerBase partManager, bool val) { WriteBooleanProperty(partManager, "i", val); }
+
+		internal static void WriteStrikeElement(XmlPartManagerBase partManager, bool val) { WriteBooleanProperty(partManager, "strike", val); }
+
+		internal static void WriteSzElement(XmlPartManagerBase partManager, double val) { WriteVal(partManager, "sz", val.ToString("R", CultureInfo.InvariantCulture)); }
+
+		internal static void WriteUElement(XmlPartManagerBase partManager, ST_UnderlineValues val)
+		{
+			Start(partManager, "u");
+			if (val != ST_UnderlineValues.single)
+				Write(partManager, "val", (ST_UnderlineValues?)val);
+		}
+
+		internal static void WriteVertAlignElement(XmlPartManagerBase partManager, ST_VerticalAlignRun val)
+		{
+			Start(partManager, "vertAlign");
+			Write(partManager, "val", (ST_VerticalAlignRun?)val);
+		}
+
+		internal static void WriteSchemeElement(XmlPartManagerBase partManager, ST_FontScheme val)
+		{
+			Start(partManager, "scheme");
+			Write(partManager, "val", (ST_FontScheme?)val);
+		}
+
+		/// <summary>A t element with its text; space at either end is kept (xml:space preserve).</summary>
+		internal static void WriteTElement(XmlPartManagerBase partManager, string text)
+		{
+			Start(partManager, "t");
+			text = text ?? string.Empty;
+			if (text.Length > 0 && (char.IsWhiteSpace(text[0]) || char.IsWhiteSpace(text[text.Length - 1])))
+				partManager.XmlWriteManager.WriteAttribute("http://www.w3.org/XML/1998/namespace/space", "preserve");
+			partManager.XmlWriteManager.WriteString(text);
 		}
 
 		#endregion // Writing

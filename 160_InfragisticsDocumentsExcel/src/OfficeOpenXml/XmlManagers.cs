@@ -198,6 +198,23 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 
 		internal XmlReader Reader { get { return this.reader; } }
 
+		// True where the reader already stands on the node that Read is to give next.
+		private bool readerOnNextNode;
+
+		/// <summary>
+		/// The text of the current element; the reader stops on the element's end, which Read
+		/// gives next.
+		/// </summary>
+		internal string ReadElementText()
+		{
+			if (this.reader.IsEmptyElement)
+				return string.Empty;
+
+			string text = this.reader.ReadString();
+			this.readerOnNextNode = true;
+			return text;
+		}
+
 		/// <summary>The attributes of the current element, namespace declarations left out.</summary>
 		internal IEnumerable<AttributeValue> CurrentElementAttributes { get { return this.attributes; } }
 
@@ -209,8 +226,11 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		/// <summary>Moves to the next element start or end; false at the end of the part.</summary>
 		internal bool Read()
 		{
-			while (this.reader.Read())
+			bool onNode = this.readerOnNextNode;
+			this.readerOnNextNode = false;
+			while (onNode || this.reader.Read())
 			{
+				onNode = false;
 				if (this.reader.NodeType == XmlNodeType.Element)
 				{
 					this.CurrentElementName = new QualifiedNameInfo(this.reader.NamespaceURI, this.reader.LocalName);
@@ -273,6 +293,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		internal void WriteEndElement()
 		{
 			this.writer.WriteEndElement();
+		}
+
+		/// <summary>Writes text in the open element.</summary>
+		internal void WriteString(string text)
+		{
+			this.writer.WriteString(text);
 		}
 
 		private static void SplitName(string qualifiedName, out string namespaceUri, out string localName)

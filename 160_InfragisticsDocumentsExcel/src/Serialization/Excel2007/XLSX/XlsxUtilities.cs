@@ -1,12 +1,62 @@
 using System.Drawing;
 using System.IO;
 using Infragistics.Documents.Excel.Serialization.XLSX.DML;
+using Infragistics.Documents.OfficeOpenXml.Excel;
 
 namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
 {
 	/// <summary>What the parts of the xlsx format share: their embedded data and value conversions.</summary>
 	internal static partial class XlsxUtilities
 	{
+		internal static ExcelDefaultableBoolean ToExcelDefaultableBoolean(bool value)
+		{
+			return value ? ExcelDefaultableBoolean.True : ExcelDefaultableBoolean.False;
+		}
+
+		internal static FontUnderlineStyle ToFontUnderlineStyle(ST_UnderlineValues value)
+		{
+			switch (value)
+			{
+				case ST_UnderlineValues.single: return FontUnderlineStyle.Single;
+				case ST_UnderlineValues.@double: return FontUnderlineStyle.Double;
+				case ST_UnderlineValues.singleAccounting: return FontUnderlineStyle.SingleAccounting;
+				case ST_UnderlineValues.doubleAccounting: return FontUnderlineStyle.DoubleAccounting;
+				default: return FontUnderlineStyle.None;
+			}
+		}
+
+		internal static ST_UnderlineValues ToST_UnderlineValues(FontUnderlineStyle value)
+		{
+			switch (value)
+			{
+				case FontUnderlineStyle.Single: return ST_UnderlineValues.single;
+				case FontUnderlineStyle.Double: return ST_UnderlineValues.@double;
+				case FontUnderlineStyle.SingleAccounting: return ST_UnderlineValues.singleAccounting;
+				case FontUnderlineStyle.DoubleAccounting: return ST_UnderlineValues.doubleAccounting;
+				default: return ST_UnderlineValues.none;
+			}
+		}
+
+		internal static FontSuperscriptSubscriptStyle ToFontSuperscriptSubscriptStyle(ST_VerticalAlignRun value)
+		{
+			switch (value)
+			{
+				case ST_VerticalAlignRun.superscript: return FontSuperscriptSubscriptStyle.Superscript;
+				case ST_VerticalAlignRun.subscript: return FontSuperscriptSubscriptStyle.Subscript;
+				default: return FontSuperscriptSubscriptStyle.None;
+			}
+		}
+
+		internal static ST_VerticalAlignRun ToST_VerticalAlignRun(FontSuperscriptSubscriptStyle value)
+		{
+			switch (value)
+			{
+				case FontSuperscriptSubscriptStyle.Superscript: return ST_VerticalAlignRun.superscript;
+				case FontSuperscriptSubscriptStyle.Subscript: return ST_VerticalAlignRun.subscript;
+				default: return ST_VerticalAlignRun.baseline;
+			}
+		}
+
 		/// <summary>A file that the library carries as an embedded resource (such as DefaultTheme.xml), by its file name.</summary>
 		internal static Stream GetEmbeddedResourceStream(string fileName)
 		{
