@@ -23,6 +23,9 @@ namespace Infragistics.Documents.Excel
 		ExcelDefaultableBoolean Strikeout { get; set; }
 
 		FontUnderlineStyle UnderlineStyle { get; set; }
+
+		/// <summary>Whether the text is raised or lowered (superscript or subscript).</summary>
+		FontSuperscriptSubscriptStyle SuperscriptSubscriptStyle { get; set; }
 	}
 
 	/// <summary>How text is underlined.</summary>
@@ -46,6 +49,7 @@ namespace Infragistics.Documents.Excel
 		private string _name;
 		private ExcelDefaultableBoolean _strikeout;
 		private FontUnderlineStyle _underlineStyle;
+		private FontSuperscriptSubscriptStyle _superscriptSubscriptStyle;
 
 		internal WorkbookFontData(Workbook workbook)
 			: base(workbook)
@@ -75,6 +79,8 @@ namespace Infragistics.Documents.Excel
 
 		public FontUnderlineStyle UnderlineStyle { get { return _underlineStyle; } set { _underlineStyle = value; } }
 
+		public FontSuperscriptSubscriptStyle SuperscriptSubscriptStyle { get { return _superscriptSubscriptStyle; } set { _superscriptSubscriptStyle = value; } }
+
 		/// <summary>True where a setting differs from its default.</summary>
 		internal bool HasAnySetting
 		{
@@ -82,7 +88,8 @@ namespace Infragistics.Documents.Excel
 			{
 				return _bold != ExcelDefaultableBoolean.Default || _colorInfo != null || _height != -1
 					|| _italic != ExcelDefaultableBoolean.Default || _name != null
-					|| _strikeout != ExcelDefaultableBoolean.Default || _underlineStyle != FontUnderlineStyle.Default;
+					|| _strikeout != ExcelDefaultableBoolean.Default || _underlineStyle != FontUnderlineStyle.Default
+					|| _superscriptSubscriptStyle != FontSuperscriptSubscriptStyle.Default;
 			}
 		}
 
@@ -103,13 +110,15 @@ namespace Infragistics.Documents.Excel
 			_name = font.Name;
 			_strikeout = font.Strikeout;
 			_underlineStyle = font.UnderlineStyle;
+			_superscriptSubscriptStyle = font.SuperscriptSubscriptStyle;
 		}
 
 		internal override bool HasSameData(GenericCacheElement other)
 		{
 			WorkbookFontData font = other as WorkbookFontData;
 			return font != null && _bold == font._bold && object.Equals(_colorInfo, font._colorInfo) && _height == font._height
-				&& _italic == font._italic && _name == font._name && _strikeout == font._strikeout && _underlineStyle == font._underlineStyle;
+				&& _italic == font._italic && _name == font._name && _strikeout == font._strikeout && _underlineStyle == font._underlineStyle
+				&& _superscriptSubscriptStyle == font._superscriptSubscriptStyle;
 		}
 
 		internal override int GetDataHashCode()
@@ -133,6 +142,7 @@ namespace Infragistics.Documents.Excel
 			Name,
 			Strikeout,
 			UnderlineStyle,
+			SuperscriptSubscriptStyle,
 		}
 
 		private readonly WorkbookFontData _element;
@@ -200,6 +210,12 @@ namespace Infragistics.Documents.Excel
 			set { if (_element.UnderlineStyle != value) { _element.UnderlineStyle = value; this.OnChanged(PropertyIds.UnderlineStyle); } }
 		}
 
+		public FontSuperscriptSubscriptStyle SuperscriptSubscriptStyle
+		{
+			get { return _element.SuperscriptSubscriptStyle; }
+			set { if (_element.SuperscriptSubscriptStyle != value) { _element.SuperscriptSubscriptStyle = value; this.OnChanged(PropertyIds.SuperscriptSubscriptStyle); } }
+		}
+
 		private void OnChanged(PropertyIds propertyId)
 		{
 			if (_propertyChanged != null)
@@ -237,6 +253,8 @@ namespace Infragistics.Documents.Excel
 		public ExcelDefaultableBoolean Strikeout { get { return _font.Strikeout; } set { _font.Strikeout = value; _owner.OnFormattingChanged(); } }
 
 		public FontUnderlineStyle UnderlineStyle { get { return _font.UnderlineStyle; } set { _font.UnderlineStyle = value; _owner.OnFormattingChanged(); } }
+
+		public FontSuperscriptSubscriptStyle SuperscriptSubscriptStyle { get { return _font.SuperscriptSubscriptStyle; } set { _font.SuperscriptSubscriptStyle = value; _owner.OnFormattingChanged(); } }
 	}
 
 	/// <summary>

@@ -273,6 +273,12 @@ namespace Infragistics.Documents.Excel.Serialization
             {
                 this.fontsByScript[script] = typeface;
             }
+
+            /// <summary>The theme font that text takes: the collection's latin font.</summary>
+            internal string GetCurrentFont()
+            {
+                return this.DefaultFontName;
+            }
         }
     }
 }
