@@ -440,6 +440,48 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			text = partManager.XmlReadManager.ReadElementText();
 		}
 
+		/// <summary>A cell's value element: its text.</summary>
+		internal static void ReadVElement(XmlPartManagerBase partManager, out string text)
+		{
+			text = partManager.XmlReadManager.ReadElementText();
+		}
+
+		/// <summary>The anchor of an object (CT_ObjectAnchor): whether it moves and sizes with the cells.</summary>
+		internal static void ReadAnchorElement(XmlPartManagerBase partManager, out bool moveWithCells, out bool sizeWithCells)
+		{
+			moveWithCells = Bool(partManager, "moveWithCells") ?? false;
+			sizeWithCells = Bool(partManager, "sizeWithCells") ?? false;
+		}
+
+		/// <summary>A defined name of the workbook part: its attributes, and its formula as the element's text.</summary>
+		internal static void ReadDefinedNameElement(XmlPartManagerBase partManager, out string refersTo, out string name, out string comment, out string customMenu, out string description, out string help, out string statusBar, out uint? localSheetId, out bool hidden, out bool function, out bool vbProcedure, out bool xlm, out uint? functionGroupId, out string shortcutKey, out bool publishToServer, out bool workbookParameter)
+		{
+			name = Attribute(partManager, "name");
+			comment = Attribute(partManager, "comment");
+			customMenu = Attribute(partManager, "customMenu");
+			description = Attribute(partManager, "description");
+			help = Attribute(partManager, "help");
+			statusBar = Attribute(partManager, "statusBar");
+			localSheetId = UInt(partManager, "localSheetId");
+			hidden = Bool(partManager, "hidden") ?? false;
+			function = Bool(partManager, "function") ?? false;
+			vbProcedure = Bool(partManager, "vbProcedure") ?? false;
+			xlm = Bool(partManager, "xlm") ?? false;
+			functionGroupId = UInt(partManager, "functionGroupId");
+			shortcutKey = Attribute(partManager, "shortcutKey");
+			publishToServer = Bool(partManager, "publishToServer") ?? false;
+			workbookParameter = Bool(partManager, "workbookParameter") ?? false;
+			refersTo = partManager.XmlReadManager.ReadElementText();
+		}
+
+		/// <summary>A defined name of an external workbook (CT_ExternalDefinedName).</summary>
+		internal static void ReadDefinedNameElement(XmlPartManagerBase partManager, out string name, out string refersTo, out uint? sheetId)
+		{
+			name = Attribute(partManager, "name");
+			refersTo = Attribute(partManager, "refersTo");
+			sheetId = UInt(partManager, "sheetId");
+		}
+
 		#endregion // Reading
 
 		#region Writing
@@ -745,6 +787,40 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			if (text.Length > 0 && (char.IsWhiteSpace(text[0]) || char.IsWhiteSpace(text[text.Length - 1])))
 				partManager.XmlWriteManager.WriteAttribute("http://www.w3.org/XML/1998/namespace/space", "preserve");
 			partManager.XmlWriteManager.WriteString(text);
+		}
+
+		internal static void WriteDefinedNamesElement(XmlPartManagerBase partManager) { Start(partManager, "definedNames"); }
+
+		/// <summary>A defined name of the workbook part; the formula is the element's text.</summary>
+		internal static void WriteDefinedNameElement(XmlPartManagerBase partManager, string refersTo, string name, string comment, string customMenu, string description, string help, string statusBar, uint? localSheetId, bool hidden, bool function, bool vbProcedure, bool xlm, uint? functionGroupId, string shortcutKey, bool publishToServer, bool workbookParameter)
+		{
+			Start(partManager, "definedName");
+			Write(partManager, "name", name);
+			Write(partManager, "comment", comment);
+			Write(partManager, "customMenu", customMenu);
+			Write(partManager, "description", description);
+			Write(partManager, "help", help);
+			Write(partManager, "statusBar", statusBar);
+			Write(partManager, "localSheetId", localSheetId);
+			Write(partManager, "hidden", hidden, false);
+			Write(partManager, "function", function, false);
+			Write(partManager, "vbProcedure", vbProcedure, false);
+			Write(partManager, "xlm", xlm, false);
+			Write(partManager, "functionGroupId", functionGroupId);
+			Write(partManager, "shortcutKey", shortcutKey);
+			Write(partManager, "publishToServer", publishToServer, false);
+			Write(partManager, "workbookParameter", workbookParameter, false);
+			if (refersTo != null)
+				partManager.XmlWriteManager.WriteString(refersTo);
+		}
+
+		/// <summary>A defined name of an external workbook (CT_ExternalDefinedName).</summary>
+		internal static void WriteDefinedNameElement(XmlPartManagerBase partManager, string name, string refersTo, uint? sheetId)
+		{
+			Start(partManager, "definedName");
+			Write(partManager, "name", name);
+			Write(partManager, "refersTo", refersTo);
+			Write(partManager, "sheetId", sheetId);
 		}
 
 		#endregion // Writing
