@@ -50,6 +50,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel
 
 	internal enum ST_GradientType { linear, path }
 
+	internal enum ST_UnderlineValues { single, @double, singleAccounting, doubleAccounting, none }
+
+	internal enum ST_VerticalAlignRun { baseline, superscript, subscript }
+
+	internal enum ST_FontScheme { none, major, minor }
+
 	/// <summary>The areas of a table style; WorksheetTableStyleArea takes the values of those it formats.</summary>
 	internal enum ST_TableStyleType
 	{
@@ -383,6 +389,99 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			applyProtection = Bool(partManager, "applyProtection");
 		}
 
+		/// <summary>A flag element of a font (b, i, strike): its val, true where it has none.</summary>
+		private static void ReadBooleanProperty(XmlPartManagerBase partManager, out bool val)
+		{
+			val = Bool(partManager, "val") ?? true;
+		}
+
+		internal static void ReadBElement(XmlPartManagerBase partManager, out bool val) { ReadBooleanProperty(partManager, out val); }
+
+		internal static void ReadIElement(XmlPartManagerBase partManager, out bool val) { ReadBooleanProperty(partManager, out val); }
+
+		internal static void ReadStrikeElement(XmlPartManagerBase partManager, out bool val) { ReadBooleanProperty(partManager, out val); }
+
+		/// <summary>A font's size in points.</summary>
+		internal static void ReadSzElement(XmlPartManagerBase partManager, out double val)
+		{
+			val = Double(partManager, "val", 0);
+		}
+
+		internal static void ReadFamilyElement(XmlPartManagerBase partManager, out int val)
+		{
+			val = Int(partManager, "val") ?? 0;
+		}
+
+		/// <summary>An underline; single where the element names none.</summary>
+		internal static void ReadUElement(XmlPartManagerBase partManager, ref ST_UnderlineValues val)
+		{
+			val = Enum<ST_UnderlineValues>(partManager, "val") ?? ST_UnderlineValues.single;
+		}
+
+		internal static void ReadVertAlignElement(XmlPartManagerBase partManager, ref ST_VerticalAlignRun val)
+		{
+			val = Enum<ST_VerticalAlignRun>(partManager, "val") ?? val;
+		}
+
+		internal static void ReadSchemeElement(XmlPartManagerBase partManager, ref ST_FontScheme val)
+		{
+			val = Enum<ST_FontScheme>(partManager, "val") ?? val;
+		}
+
+		/// <summary>The font name of a run's properties.</summary>
+		internal static void ReadRFontElement(XmlPartManagerBase partManager, out string val)
+		{
+			val = Attribute(partManager, "val");
+		}
+
+		/// <summary>The text of a t element, all of it as written.</summary>
+		internal static void ReadTElement(XmlPartManagerBase partManager, out string text)
+		{
+			text = partManager.XmlReadManager.ReadElementText();
+		}
+
+		/// <summary>A cell's value element: its text.</summary>
+		internal static void ReadVElement(XmlPartManagerBase partManager, out string text)
+		{
+			text = partManager.XmlReadManager.ReadElementText();
+		}
+
+		/// <summary>The anchor of an object (CT_ObjectAnchor): whether it moves and sizes with the cells.</summary>
+		internal static void ReadAnchorElement(XmlPartManagerBase partManager, out bool moveWithCells, out bool sizeWithCells)
+		{
+			moveWithCells = Bool(partManager, "moveWithCells") ?? false;
+			sizeWithCells = Bool(partManager, "sizeWithCells") ?? false;
+		}
+
+		/// <summary>A defined name of the workbook part: its attributes, and its formula as the element's text.</summary>
+		internal static void ReadDefinedNameElement(XmlPartManagerBase partManager, out string refersTo, out string name, out string comment, out string customMenu, out string description, out string help, out string statusBar, out uint? localSheetId, out bool hidden, out bool function, out bool vbProcedure, out bool xlm, out uint? functionGroupId, out string shortcutKey, out bool publishToServer, out bool workbookParameter)
+		{
+			name = Attribute(partManager, "name");
+			comment = Attribute(partManager, "comment");
+			customMenu = Attribute(partManager, "customMenu");
+			description = Attribute(partManager, "description");
+			help = Attribute(partManager, "help");
+			statusBar = Attribute(partManager, "statusBar");
+			localSheetId = UInt(partManager, "localSheetId");
+			hidden = Bool(partManager, "hidden") ?? false;
+			function = Bool(partManager, "function") ?? false;
+			vbProcedure = Bool(partManager, "vbProcedure") ?? false;
+			xlm = Bool(partManager, "xlm") ?? false;
+			functionGroupId = UInt(partManager, "functionGroupId");
+			shortcutKey = Attribute(partManager, "shortcutKey");
+			publishToServer = Bool(partManager, "publishToServer") ?? false;
+			workbookParameter = Bool(partManager, "workbookParameter") ?? false;
+			refersTo = partManager.XmlReadManager.ReadElementText();
+		}
+
+		/// <summary>A defined name of an external workbook (CT_ExternalDefinedName).</summary>
+		internal static void ReadDefinedNameElement(XmlPartManagerBase partManager, out string name, out string refersTo, out uint? sheetId)
+		{
+			name = Attribute(partManager, "name");
+			refersTo = Attribute(partManager, "refersTo");
+			sheetId = UInt(partManager, "sheetId");
+		}
+
 		#endregion // Reading
 
 		#region Writing
@@ -626,6 +725,102 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			Write(partManager, "applyBorder", applyBorder);
 			Write(partManager, "applyAlignment", applyAlignment);
 			Write(partManager, "applyProtection", applyProtection);
+		}
+
+		internal static void WriteFontElement(XmlPartManagerBase partManager) { Start(partManager, "font"); }
+
+		internal static void WriteRElement(XmlPartManagerBase partManager) { Start(partManager, "r"); }
+
+		internal static void WriteRPrElement(XmlPartManagerBase partManager) { Start(partManager, "rPr"); }
+
+		private static void WriteVal(XmlPartManagerBase partManager, string localName, string val)
+		{
+			Start(partManager, localName);
+			Write(partManager, "val", val);
+		}
+
+		internal static void WriteNameElement(XmlPartManagerBase partManager, string val) { WriteVal(partManager, "name", val); }
+
+		internal static void WriteRFontElement(XmlPartManagerBase partManager, string val) { WriteVal(partManager, "rFont", val); }
+
+		internal static void WriteFamilyElement(XmlPartManagerBase partManager, int val) { WriteVal(partManager, "family", val.ToString(CultureInfo.InvariantCulture)); }
+
+		/// <summary>A flag element of a font; a true flag has no val.</summary>
+		private static void WriteBooleanProperty(XmlPartManagerBase partManager, string localName, bool val)
+		{
+			Start(partManager, localName);
+			Write(partManager, "val", val, true);
+		}
+
+		internal static void WriteBElement(XmlPartManagerBase partManager, bool val) { WriteBooleanProperty(partManager, "b", val); }
+
+		internal static void WriteIElement(XmlPartManagerBase partManager, bool val) { WriteBooleanProperty(partManager, "i", val); }
+
+		internal static void WriteStrikeElement(XmlPartManagerBase partManager, bool val) { WriteBooleanProperty(partManager, "strike", val); }
+
+		internal static void WriteSzElement(XmlPartManagerBase partManager, double val) { WriteVal(partManager, "sz", val.ToString("R", CultureInfo.InvariantCulture)); }
+
+		internal static void WriteUElement(XmlPartManagerBase partManager, ST_UnderlineValues val)
+		{
+			Start(partManager, "u");
+			if (val != ST_UnderlineValues.single)
+				Write(partManager, "val", (ST_UnderlineValues?)val);
+		}
+
+		internal static void WriteVertAlignElement(XmlPartManagerBase partManager, ST_VerticalAlignRun val)
+		{
+			Start(partManager, "vertAlign");
+			Write(partManager, "val", (ST_VerticalAlignRun?)val);
+		}
+
+		internal static void WriteSchemeElement(XmlPartManagerBase partManager, ST_FontScheme val)
+		{
+			Start(partManager, "scheme");
+			Write(partManager, "val", (ST_FontScheme?)val);
+		}
+
+		/// <summary>A t element with its text; space at either end is kept (xml:space preserve).</summary>
+		internal static void WriteTElement(XmlPartManagerBase partManager, string text)
+		{
+			Start(partManager, "t");
+			text = text ?? string.Empty;
+			if (text.Length > 0 && (char.IsWhiteSpace(text[0]) || char.IsWhiteSpace(text[text.Length - 1])))
+				partManager.XmlWriteManager.WriteAttribute("http://www.w3.org/XML/1998/namespace/space", "preserve");
+			partManager.XmlWriteManager.WriteString(text);
+		}
+
+		internal static void WriteDefinedNamesElement(XmlPartManagerBase partManager) { Start(partManager, "definedNames"); }
+
+		/// <summary>A defined name of the workbook part; the formula is the element's text.</summary>
+		internal static void WriteDefinedNameElement(XmlPartManagerBase partManager, string refersTo, string name, string comment, string customMenu, string description, string help, string statusBar, uint? localSheetId, bool hidden, bool function, bool vbProcedure, bool xlm, uint? functionGroupId, string shortcutKey, bool publishToServer, bool workbookParameter)
+		{
+			Start(partManager, "definedName");
+			Write(partManager, "name", name);
+			Write(partManager, "comment", comment);
+			Write(partManager, "customMenu", customMenu);
+			Write(partManager, "description", description);
+			Write(partManager, "help", help);
+			Write(partManager, "statusBar", statusBar);
+			Write(partManager, "localSheetId", localSheetId);
+			Write(partManager, "hidden", hidden, false);
+			Write(partManager, "function", function, false);
+			Write(partManager, "vbProcedure", vbProcedure, false);
+			Write(partManager, "xlm", xlm, false);
+			Write(partManager, "functionGroupId", functionGroupId);
+			Write(partManager, "shortcutKey", shortcutKey);
+			Write(partManager, "publishToServer", publishToServer, false);
+			Write(partManager, "workbookParameter", workbookParameter, false);
+			if (refersTo != null)
+				partManager.XmlWriteManager.WriteString(refersTo);
+		}
+
+		/// <summary>A defined name of an external workbook (CT_ExternalDefinedName).</summary>
+		internal static void WriteDefinedNameElement(XmlPartManagerBase partManager, string name, string refersTo, uint? sheetId)
+		{
+			Start(partManager, "definedName");
+			Write(partManager, "name", name);
+			Write(partManager, "refersTo", refersTo);
+			Write(partManager, "sheetId", sheetId);
 		}
 
 		#endregion // Writing
