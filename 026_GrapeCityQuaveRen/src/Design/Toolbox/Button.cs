@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.Toolbox.Utility;
 using System.ComponentModel;
 using System.IO;
 using System.Runtime.Serialization;

@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 		private void InitializeComponent()
 		{
 			this.AutoSize = false;
-			this.BorderStyle = BorderStyle.FixedSingle;
+			this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.Multiline = true;
 		}
 		#endregion

@@ -15,7 +15,6 @@ namespace GrapeCity.QuaveRen.Design.Toolbox
 	using System.Security.Permissions;
 	using System.Runtime.Serialization;
 	using System.Security;
-	using GrapeCity.QuaveRen.Design.Toolbox.Controls;
 
 	/// <summary>
 	/// Summary description for ToolboxGroup.

@@ -8,6 +8,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using GrapeCity.QuaveRen.Design.Resources;
 using GrapeCity.QuaveRen.Drawing.Gdi;
+using MouseWheelRedirector = GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector;
 
 namespace GrapeCity.QuaveRen.Design.Toolbox
 {

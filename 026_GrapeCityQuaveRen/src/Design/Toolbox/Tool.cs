@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Design.Toolbox.Utility;
 using System.Drawing.Design;
 using System.IO;
 using System.Runtime.Serialization;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.QuaveRen.Common;
 
 namespace GrapeCity.QuaveRen.Design.Toolbox
 {
