@@ -13,9 +13,10 @@ using Xunit;
 namespace GrapeCity.QuaveRen.Tests
 {
 	/// <summary>
-	/// The section report designer's host: a report opened in it (its sections sited as the
-	/// end-user designer loader sites an existing report), a text box created through the host in
-	/// a transaction and put in the detail section, and the layout saved as .rpx holding it.
+	/// The section report designer's host and toolbox: a report opened in the host (its sections
+	/// sited as the end-user designer loader sites an existing report), the text box tool selected
+	/// in the toolbox creates its control through the host in a transaction, the control is put in
+	/// the detail section, and the layout saved as .rpx holds it.
 	/// </summary>
 	public class DesignerHostTests
 	{
@@ -23,13 +24,20 @@ namespace GrapeCity.QuaveRen.Tests
 			typeof(SectionReport).Assembly.GetType("GrapeCity.QuaveRen.Design.DesignerHost.DesignerHost", true), new object[] { null });
 
 		[Fact]
-		public void ControlAddedThroughTheHostIsSavedInTheLayout()
+		public void ControlAddedFromTheToolboxIsSavedInTheLayout()
 		{
 			var report = new SectionReport();
 			report.Sections.Add(SectionType.Detail, "Detail");
 			var host = NewHost();
 			using ((IDisposable)host)
+			using (var toolbox = new GrapeCity.QuaveRen.Design.Toolbox.BaseToolbox { DesignerHost = host })
 			{
+				var tool = new System.Drawing.Design.ToolboxItem(typeof(TextBox));
+				toolbox.AddToolboxItem(tool, "SectionReport");
+				Assert.Equal(new[] { "SectionReport" }, toolbox.CategoryNames.Cast<string>());
+				Assert.Null(toolbox.GetSelectedToolboxItem());
+				toolbox.SetSelectedToolboxItem(tool);
+
 				host.Container.Add(report, report.Name);
 				foreach (Section section in report.Sections)
 					host.Container.Add(section, section.Name);
@@ -42,7 +50,8 @@ namespace GrapeCity.QuaveRen.Tests
 				using (var transaction = host.CreateTransaction("Add control"))
 				{
 					Assert.True(host.InTransaction);
-					box = (TextBox)host.CreateComponent(typeof(TextBox));
+					box = (TextBox)toolbox.GetSelectedToolboxItem(host).CreateComponents(host).Single();
+					toolbox.SelectedToolboxItemUsed();
 					box.DataField = "Customer";
 					box.Location = new PointF(0.5f, 0);
 					box.Size = new SizeF(2, 0.2f);
@@ -50,6 +59,7 @@ namespace GrapeCity.QuaveRen.Tests
 					transaction.Commit();
 				}
 				Assert.False(host.InTransaction);
+				Assert.Null(toolbox.GetSelectedToolboxItem());
 				Assert.Equal(new object[] { box }, added.Cast<object>());
 				Assert.Equal("TextBox1", ((IComponent)box).Site.Name);
 				Assert.Same(box, host.Container.Components["TextBox1"]);
