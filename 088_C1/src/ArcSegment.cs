@@ -182,6 +182,6 @@ internal sealed class ArcSegment : PathSegment
         string largeArc = this.IsLargeArc == ClipboardOptions.Formatted ? "1" : "0";
         string sweep = this.SweepDirection == ExportOptions.Embedded ? "1" : "0";
         return "A" + this.RadiusX.ToString() + " " + this.RadiusY.ToString() + " " +
-          this.RotationAngle.ToString() + " " + largeArc + " " + sweep + " " + GeometryFormatter.PointFToString(this.End);
+          this.RotationAngle.ToString() + " " + largeArc + " " + sweep + " " + GradientConverter.PointFToString(this.End);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using C1.Framework;
 
 #region SegmentCollection2
 /// <summary>

@@ -55,9 +55,9 @@ namespace C1.Framework
             if (!string.IsNullOrEmpty(Data))
             {
                 // Each segment parsed from Data adds itself to the path in order.
-                foreach (PathSegment item in PathDataParser.a(Data))
+                foreach (PathSegment item in PathDataParser.Parse(Data))
                 {
-                    item.b(p);
+                    item.AddToPath(p);
                 }
                 SetPathDirty(false);
                 SetIconDirty();

@@ -27,7 +27,7 @@ namespace C1.Framework
         return (System.Drawing.Drawing2D.GraphicsPath) null;
       System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
       foreach (PathSegment segment in PathDataParser.Parse(data))
-        segment.RenderPath(path);
+        segment.AddToPath(path);
       return path;
     }
   }

@@ -963,7 +963,7 @@ namespace C1.Framework.Html
                 {
                     if (parent.Style.HorizontalAlignment != 0)
                     {
-                        localStyle = localStyle != null ? localStyle.Clone() : HtmlStyleDefaults.CreateDefaultStyle();
+                        localStyle = localStyle != null ? localStyle.Clone() : HtmlStyleConverter.CreateDefaultStyle();
                         localStyle.HorizontalAlignment = parent.Style.HorizontalAlignment;
                         break;
                     }
@@ -1037,12 +1037,12 @@ namespace C1.Framework.Html
             // Reset first so a previous parse leaves no spacing behind. Missing attribute: no
             // spacing. Null value: inherit from the parent block.
             Indent = null;
-            if (inlinedStylesParams == null || !inlinedStylesParams.ContainsKey(HtmlStyleDefaults.IndentAttributeKeys.IndentAttribute))
+            if (inlinedStylesParams == null || !inlinedStylesParams.ContainsKey(HtmlStyleConverter.HtmlStyleProperty.LetterSpacing))
             {
                 return;
             }
 
-            var value = inlinedStylesParams[HtmlStyleDefaults.IndentAttributeKeys.IndentAttribute];
+            var value = inlinedStylesParams[HtmlStyleConverter.HtmlStyleProperty.LetterSpacing];
             if (value == null)
             {
                 _useParentStyleForMe = true;
