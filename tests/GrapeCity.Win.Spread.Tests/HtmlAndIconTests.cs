@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using System.Drawing;
+using C1.Framework;
+using C1.Framework.Html;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // 088's element framework: the HTML text of a super tooltip parsed into blocks and laid out; a caption
+    // button's path icon drawn from its path data.
+    public class HtmlAndIconTests
+    {
+        [Fact]
+        public void HtmlWithATableParsesIntoBlocksAndLaysOut()
+        {
+            var html = new HtmlElement("<p>Hello <b>world</b></p><table><tr><td>A</td><td>B</td></tr></table>", false);
+            Assert.Contains(html.Children.Cast<Element>(), e => e is HtmlTable);
+            using (var bmp = new Bitmap(300, 200))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                html.Layout(g);
+                Assert.True(html.Height > 0);
+            }
+        }
+
+        [Fact]
+        public void CloseButtonIconDrawsItsCross()
+        {
+            var icon = new C1PathIcon { Data = C1IconTemplate.CloseButton, Size = new Size(10, 10), AllowSmoothing = false };
+            using (var renderer = IconRenderer.CreateRenderer(icon))
+            {
+                renderer.Color = Color.Black;
+                using (var image = (Bitmap)renderer.GetImage())
+                {
+                    Assert.Equal(255, image.GetPixel(1, 1).A);
+                    Assert.Equal(0, image.GetPixel(5, 1).A);
+                }
+            }
+        }
+
+        [Fact]
+        public void PathDataWithoutACommandIsRefused()
+        {
+            Assert.Throws<FormatException>(() => PathDataParser.Parse("10 10 L 5 5"));
+            Assert.Throws<FormatException>(() => PathDataParser.Parse("M 1 1 L x 5"));
+        }
+    }
+}
