@@ -24,5 +24,26 @@ namespace C1.Framework
 
         // 26x26 help button: a question mark.
         public const string HelpButton = "M8,8 A5,5 0 1 1 15,12.6 C13.8,13.2 14,14 14,16 H12 C12,13 12.5,12 14,11.2 A3,3 0 1 0 10,8 Z M12,18 H14 V20 H12 Z";
+
+        // 13x13 check box: the square of the indeterminate state.
+        public const string CheckBoxIndeterminate = "M3,3 H10 V10 H3 Z";
+
+        // 14x14 radio button: ring, filled back and dot.
+        public const string RadioBorder = "M7,0.5 A6.5,6.5 0 1 1 6.99,0.5 Z M7,1.5 A5.5,5.5 0 1 0 7.01,1.5 Z";
+        public const string RadioBack = "M7,1 A6,6 0 1 1 6.99,1 Z";
+        public const string RadioCheck = "M7,4 A3,3 0 1 1 6.99,4 Z";
+
+        // 14x6 "more" ellipsis, 8x5 up and down chevrons, right arrow head (view box 5,5,7,9).
+        public const string More = "M0,2 H2 V4 H0 Z M6,2 H8 V4 H6 Z M12,2 H14 V4 H12 Z";
+        public const string ArrowUp2 = "M0,5 L4,1 L8,5 L7,5 L4,2 L1,5 Z";
+        public const string ArrowDown2 = "M0,0 L4,4 L8,0 L7,0 L4,3 L1,0 Z";
+        public const string ArrowRight = "M5,5 L12,9.5 L5,14 Z";
+
+        // 11x11 slider thumb: back, border and its center in the default, hot and pressed states.
+        public const string ThumbBack = "M5.5,0 A5.5,5.5 0 1 1 5.49,0 Z";
+        public const string ThumbBorder = "M5.5,0 A5.5,5.5 0 1 1 5.49,0 Z M5.5,1 A4.5,4.5 0 1 0 5.51,1 Z";
+        public const string ThumbCenterDefault = "M5.5,2 A3.5,3.5 0 1 1 5.49,2 Z";
+        public const string ThumbCenterHot = "M5.5,1.5 A4,4 0 1 1 5.49,1.5 Z";
+        public const string ThumbCenterPressed = "M5.5,3 A2.5,2.5 0 1 1 5.49,3 Z";
     }
 }
