@@ -197,15 +197,15 @@ namespace GrapeCity.Documents.Excel
 					// The slot is cleared first, so an old fallback is never kept when info is
 					// null or the index is past the fixed arguments.
 					this.arguments[i] = null;
-					bool flag2 = info != null && i < info.FixedArguments.b;
+					bool flag2 = info != null && i < info.FixedArguments.Count;
 					if (flag2)
 					{
 						Argument argument = null;
-						object value = info.FixedArguments.c[i].f;
+						object value = info.FixedArguments.Items[i].Value;
 						bool flag3 = value != null;
 						if (flag3)
 						{
-							switch (info.FixedArguments.c[i].e)
+							switch (info.FixedArguments.Items[i].Type)
 							{
 							case ArgumentValueFlags.Number:
 								argument = new NumberArgument((double)value);
@@ -252,19 +252,19 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Special functions are never padded. For example, with 1 argument given and 3 fixed,
 			// slots 1 and 2 get defaults.
-			bool flag5 = info != null && !info.IsSpecial && this.Count < info.FixedArguments.b;
+			bool flag5 = info != null && !info.IsSpecial && this.Count < info.FixedArguments.Count;
 			if (flag5)
 			{
-				for (int j = this.Count; j < info.FixedArguments.b; j++)
+				for (int j = this.Count; j < info.FixedArguments.Count; j++)
 				{
 					// The slot is added first, so that index j exists when it is assigned below.
 					this.arguments.Add(null);
-					object value2 = info.FixedArguments.c[j].f;
+					object value2 = info.FixedArguments.Items[j].f;
 					Argument argument2 = null;
 					bool flag6 = value2 != null;
 					if (flag6)
 					{
-						switch (info.FixedArguments.c[j].e)
+						switch (info.FixedArguments.Items[j].e)
 						{
 						case ArgumentValueFlags.Number:
 							argument2 = new NumberArgument((double)value2);

@@ -1631,7 +1631,7 @@ namespace GrapeCity.Documents.Excel
                 // The boxed object is stored through a user index on the value, and boxedValue
                 // keeps the original object so a later OnChild can copy it across without
                 // converting it again.
-                var v = this.Owner.Locale.ct.g(value, 1);
+                var v = this.Owner.Locale.ObjectTable.Add(value, 1);
                 q.UserIndex = v;
             }
             this.OnValue(q);
@@ -1718,7 +1718,7 @@ namespace GrapeCity.Documents.Excel
                     // owner and a Transpose(true) call before it is added. Because Transpose also
                     // reports bounds, the call is made here for its effect on the area and its
                     // result is discarded.
-                    var v = this.Owner.Locale.dm(r, true);
+                    var v = this.Owner.Locale.CreateFormula(r, true);
                     v.Owner = this.owner;
                     v.Transpose(true);
                     this.areas.Add(v);

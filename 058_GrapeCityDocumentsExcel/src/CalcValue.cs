@@ -115,13 +115,13 @@ namespace GrapeCity.Documents.Excel {
     /// </summary>
     public string GetText(CalcSettings a){
       if (textIndex >= 0) 
-        return a.up(textIndex);
+        return a.GetTextAt(textIndex);
       return (string) objectValue;
     }
 
     public object GetUserValue(CalcSettings a){
       if (userIndex >= 0)
-        return a.uo(userIndex);
+        return a.GetValueAt(userIndex);
       return objectValue;
     }
 
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel {
           if (textIndex >= 0)
             a.SetText(textIndex);
           else {
-            int index = b.Sheet.Workbook.cq.i( (string) objectValue, false, false);
+            int index = b.Sheet.Workbook.StringTable.Add((string) objectValue, false, false);
             a.SetText(index);
           }
           a.Kind = ValueKind2.Text;
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel {
           if (userIndex >= 0)
             a.SetUserDefined(userIndex);
           else {
-            int ri = b.Sheet.Workbook.ct.g(objectValue, 1);
+            int ri = b.Sheet.Workbook.ObjectTable.Add(objectValue, 1);
             a.SetUserDefined(ri);
           }
 

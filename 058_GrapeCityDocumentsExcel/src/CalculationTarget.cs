@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						if (value.RawType == ValueKind2.UserDefined && value.UserIndex < 0)
 						{
-							int index = this.Target.Sheet.Workbook.ct.g(value.UserValue, 1);
+							int index = this.Target.Sheet.Workbook.ObjectTable.Add(value.UserValue, 1);
 							value.UserIndex = index;
 							matrix[row, column] = value; // user defined class is a structure.
 						}

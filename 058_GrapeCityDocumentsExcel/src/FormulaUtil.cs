@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Excel
 
         public static bool CompareNames(string text, string value, InvariantFormats formats)
         {
-            return formats.h.d(text, value, CompareOptions.OrdinalIgnoreCase) >= 0;
+            return formats.h.IndexOf(text, value, CompareOptions.OrdinalIgnoreCase) >= 0;
         }
 
         /// <summary>

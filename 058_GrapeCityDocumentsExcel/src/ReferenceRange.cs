@@ -538,7 +538,7 @@ namespace GrapeCity.Documents.Excel
             while (MoveNextCell())
             {
                 value = CurrentColumnData.GetValue(EffectiveRowOffset);
-                if (value.Type != ValueKind2.None)
+                if (value.Type != ValueKind2.Empty)
                     return true;
             }
             value = default(CalcValue);
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel
                             return row - FirstRow;
                     }
                 }
-                else if (value.Type == ValueKind2.None)
+                else if (value.Type == ValueKind2.Empty)
                     return 0;  // "zero" cells connote a single empty cell
             }
             else
@@ -737,7 +737,7 @@ namespace GrapeCity.Documents.Excel
                 CalcValue cell = Columns[column].GetValue(RowAdjustment + row);
                 if (cell.Type == ValueKind2.Error)
                     continue;
-                if (cell.Type == ValueKind2.None)
+                if (cell.Type == ValueKind2.Empty)
                 {
                     // blank?
                     return column;
@@ -790,7 +790,7 @@ namespace GrapeCity.Documents.Excel
         // Return the column of the cell (exact match first) or -1 for no matches.
         public int FindApproximateIndex(CalcValue value, int row, int matchType = 0, bool forward = true)
         {
-            if (value.Type == ValueKind2.None)
+            if (value.Type == ValueKind2.Empty)
             {
                 return FindMatchIndex(row, matchType, forward);
             }

@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel
                     case ValueKind2.Number:
                         // A number is formatted to text and then treated as a sheet name, so 2
                         // looks for a sheet named "2", not the second sheet.
-                        result = GetSheetNumber(context, ValueConversion.NumberToText(er.NumberValue, args.Host.Formats));
+                        result = GetSheetNumber(context, ValueConversion.NumberToText(er.NumberValue, args.Host.Culture));
                         break;
                     case ValueKind2.Text:
                         result = GetSheetNumber(context, er.TextValue);

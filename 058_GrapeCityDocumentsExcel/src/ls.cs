@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel
     {
       // A new InvariantFormats is built from the workbook culture on every read; callers that need
       // it repeatedly should keep the result.
-      get => InvariantFormats.d((CultureInfo) this.Locale.Culture);
+      get => InvariantFormats.d(this.Locale.Culture.cc);
     }
 
     /// <summary>

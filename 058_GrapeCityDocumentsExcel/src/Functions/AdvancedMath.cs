@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							context.Error = CalcError.Value;
 							return 0;
 						}
-						else if (arg.ValueType != ValueKind2.Blank)
+						else if (arg.ValueType != ValueKind2.Empty)
 						{
 							if (NumericExtensions.TryGetDouble(ref error, arg, out var number))
 							{
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						context.Error = CalcError.Value;
 						return 0;
 					}
-					else if (arg.ValueType != ValueKind2.Blank)
+					else if (arg.ValueType != ValueKind2.Empty)
 					{
 						if (NumericExtensions.TryGetDouble(ref error, arg, out var number))
 						{
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		}
 	}
 
-	class MatrixInverseFunction : ValueFunction
+	class MatrixInverseFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public MatrixInverseFunction() : base(new[] { "MINVERSE" })
 		{
@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel.Functions
 	}
 
 
-	class MatrixMultiplyFunction : ValueFunction
+	class MatrixMultiplyFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public MatrixMultiplyFunction() : base(new[] { "MMULT" })
 		{
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Excel.Functions
 	}
 
 
-	class RandArrayFunction : ValueFunction
+	class RandArrayFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public RandArrayFunction() : base(new[] { "RANDARRAY" })
 		{
@@ -1200,7 +1200,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				int i = 0;
 				while (coefficients.IsNumericValue())
 				{
-					if (coefficients.ValueType != ValueKind2.Blank)
+					if (coefficients.ValueType != ValueKind2.Empty)
 					{
 						CalcError error = context.Error;
 						if (!NumericExtensions.TryGetDouble(ref error, coefficients, out var r))
@@ -1219,7 +1219,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			else
 			{
-				if (coefficients.ValueType == ValueKind2.Blank)
+				if (coefficients.ValueType == ValueKind2.Empty)
 				{
 					return 0;
 				}

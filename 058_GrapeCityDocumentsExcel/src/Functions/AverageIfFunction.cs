@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     // Each matching criteria cell looks up the cell at the same offset in the
                     // shape-matched range. Only numbers count, so text or empty cells do not add
                     // to the divisor.
-                    if (CriteriaEvaluator.MatchCriteria(range.Context, range.GetValue(), compareOp, criteriaValue, args.Host.gn))
+                    if (CriteriaEvaluator.MatchCriteria(range.Context, range.GetValue(), compareOp, criteriaValue, args.Host.Culture))
                     {
                         var cell = sumRange.GetCell(range.Flags, range.Level);
                         if (cell.RawType == ValueKind2.Number)

@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			// The tables are tried in order and the first one that knows both units gives the
 			// result; units in different tables are never converted.
 			double result = 0.0;
-			InvariantFormats formats = engine.Host.gn;
+			InvariantFormats formats = engine.Host.Culture;
 			if (BaseConverter.d(BaseConverter.bs, BaseConverter.cn, text, text2, num, ref result, formats))
 			{
 				return result;

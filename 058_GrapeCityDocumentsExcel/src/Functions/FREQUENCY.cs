@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace GrapeCity.Documents.Excel.Functions
 {
-	class Frequency : ValueFunction
+	class Frequency : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public Frequency() : base(new string[] { "FREQUENCY" })
 		{

@@ -394,7 +394,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			double res = round.EvaluateSafeNumber(context, new ArgumentList(args.Context, round, new object[] { num, decimalsLen }));
 			if (context.Error != CalcError.None)
 				return string.Empty;
-			NumberFormatProvider2 formatter = args.Host.gn.i.Clone();
+			NumberFormatProvider2 formatter = args.Host.Culture.i.Clone();
 			// A fractional decimals value is truncated here, while the rounding above receives the
 			// raw value.
 			formatter.CurrencyDigits = (int)decimalsLen < 0 ? 0 : (int)decimalsLen;
@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
 			string s1 = args.GetTextAt(context, 0);
 			string s2 = args.GetTextAt(context, 1);
-			var res = args.Host.gn.h.c(s1, s2) == 0;
+			var res = args.Host.Culture.h.c(s1, s2) == 0;
 			return res;
 		}
 	}
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			// character.
 			if (IsEastAsianLocale(args))
 			{
-				if (MeasureWidth(whole, args.Host.gn) < r)
+				if (MeasureWidth(whole, args.Host.Culture) < r)
 				{
 					context.Error = CalcError.Value;
 					return 0;
@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					sb.Append(0);
 				else
 					sb.Append(decimalsLen);
-				return res.ToString(sb.ToString(), args.Host.gn);
+				return res.ToString(sb.ToString(), args.Host.Culture);
 			}
 			else
 			{
@@ -638,7 +638,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					sb.Append(0);
 				else
 					sb.Append(decimalsLen);
-				return res.ToString(sb.ToString(), args.Host.gn);
+				return res.ToString(sb.ToString(), args.Host.Culture);
 			}
 		}
 
@@ -721,11 +721,11 @@ namespace GrapeCity.Documents.Excel.Functions
 			// whole.
 			if (IsEastAsianLocale(args))
 			{
-				if (MeasureWidth(str, args.Host.gn) < num)
+				if (MeasureWidth(str, args.Host.Culture) < num)
 				{
 					return str;
 				}
-				return SubstringByWidth(str, 1, num, MeasureWidth(str, args.Host.gn));
+				return SubstringByWidth(str, 1, num, MeasureWidth(str, args.Host.Culture));
 			}
 			else
 			{
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
 		{
 			string p = args.GetTextAt(context, 0);
-			var cs = args.Host.gn;
+			var cs = args.Host.Culture;
 			if (IsEastAsianLocale(args))
 			{
 				return MeasureWidth(p, cs);
@@ -1000,7 +1000,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			{
 				// Keeps the width units before pos, inserts the new text, then keeps everything
 				// from width position pos+len to the end.
-				int l = MeasureWidth(s, args.Host.gn);
+				int l = MeasureWidth(s, args.Host.Culture);
 				result.Append(SubstringByWidth(s, 1, (int)pos - 1, l));
 				result.Append(strToInsert);
 				result.Append(SubstringByWidth(s, (int)pos + (int)len, l - (int)pos - (int)len + 1, l));
@@ -1124,7 +1124,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			if (IsEastAsianLocale(args))
 			{
-				int l = MeasureWidth(s, args.Host.gn);
+				int l = MeasureWidth(s, args.Host.Culture);
 				// The count is a width. A count at or past the full width returns the whole text,
 				// otherwise the slice starts at width position l-idx+1.
 				if (idx >= l)
@@ -1550,7 +1550,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						var err = context.Error;
 						// Text is parsed with the host's number format. Parse failures are
 						// reported through err rather than thrown.
-						double result = ValueConversion.ParseNumber(param0.GetText(args.Settings), ref err, args.Host.gn);
+						double result = ValueConversion.ParseNumber(param0.GetText(args.Settings), ref err, args.Host.Culture);
 						context.Error = err;
 						return result;
 					}

@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Excel.Functions
     }
   }
 
-  internal class TrendFunction : ValueFunction
+  internal class TrendFunction : GrapeCity.Documents.Excel.ValueFunction
   {
     public TrendFunction() : base(new string[] { "TREND" })
     {

@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// INDEX関数
     /// </summary>
-    internal class IndexSingleFunction : ValueFunction
+    internal class IndexSingleFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public IndexSingleFunction()
             : base(new string[] { "INDEX" })
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// INDEX関数
     /// </summary>
-    internal class IndexRowColumnFunction : ValueFunction
+    internal class IndexRowColumnFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public IndexRowColumnFunction()
             : base(new string[] { "INDEX" })
@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// INDEX関数
     /// </summary>
-    internal class IndexAreaFunction : ValueFunction
+    internal class IndexAreaFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public IndexAreaFunction()
             : base(new string[] { "INDEX" })

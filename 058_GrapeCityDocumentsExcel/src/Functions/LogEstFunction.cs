@@ -1,7 +1,7 @@
 using System;
 namespace GrapeCity.Documents.Excel.Functions
 {
-	internal class LogEstFunction : ValueFunction
+	internal class LogEstFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public LogEstFunction() : base(new string[]
 		{

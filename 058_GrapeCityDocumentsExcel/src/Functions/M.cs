@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// OFFSET関数
     /// </summary>
-    internal class OffsetFunction : ValueFunction
+    internal class OffsetFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public OffsetFunction()
             : base(new string[] { "OFFSET" })

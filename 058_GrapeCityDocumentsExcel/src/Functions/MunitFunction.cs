@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Excel.Functions
 {
-    internal class MunitFunction : ValueFunction
+    internal class MunitFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public MunitFunction() : base(new string[]
         {

@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							return 0.0;
 						}
 					}
-					else if (ju3.Value.Type == ValueKind2.Blank)
+					else if (ju3.Value.Type == ValueKind2.Empty)
 					{
 						instance.Error = CalcError.Num;
 						return 0.0;

@@ -3,7 +3,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// SEQUENCE returns a rows-by-columns array filled row by row. Every argument defaults to 1.
     /// </summary>
-    internal class SequenceFunction : ValueFunction
+    internal class SequenceFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public SequenceFunction()
           : base(new[] { "SEQUENCE" })

@@ -408,10 +408,10 @@ namespace GrapeCity.Documents.Excel.Functions
                 try
                 {
                     object obj;
-                    IFormatter formatter = TextFunction.SharedFormatter.GetFormatter(format, reader.Host.gn);
+                    IFormatter formatter = TextFunction.SharedFormatter.GetFormatter(format, reader.Host.Culture);
                     ValueKind2 kind = value.RawType;
                     // An empty cell is formatted as the number 0.
-                    if (kind == ValueKind2.None)
+                    if (kind == ValueKind2.Empty)
                     {
                         obj = (object)0.0;
                     }
@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         // Numeric text is formatted as a number, so "12" with format "0.00" gives
                         // "12.00". Other text is passed through for the format's text section.
-                        if (ValueConversion.TryParseNumber(text, out num, reader.Host.gn))
+                        if (ValueConversion.TryParseNumber(text, out num, reader.Host.Culture))
                         {
                             obj = num;
                         }

@@ -668,7 +668,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
     }
 
-    internal class ModeMultipleFunction : ValueFunction //MODE.MULT（統計）
+    internal class ModeMultipleFunction : GrapeCity.Documents.Excel.ValueFunction //MODE.MULT（統計）
     {
         public ModeMultipleFunction()
           : base(new string[] { "MODE.MULT" })

@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 else
                 {
                     var error = context.Error;
-                    if (value.ValueType != ValueKind2.None)
+                    if (value.ValueType != ValueKind2.Empty)
                     {
                         if (!NumericExtensions.TryGetDouble(ref error, value, out var number))
                         {

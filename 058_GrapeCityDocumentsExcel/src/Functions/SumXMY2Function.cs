@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             return 0;
                         }
 
-                        if (valueY.RawType == ValueKind2.None)
+                        if (valueY.RawType == ValueKind2.Empty)
                         {
                             context.Error = CalcError.Div0;
                             return 0;
@@ -78,13 +78,13 @@ namespace GrapeCity.Documents.Excel.Functions
             else
             {
                 var error = context.Error;
-                if (arrayX.ValueType == ValueKind2.None || arrayX.ValueType == ValueKind2.Logical || arrayX.ValueType == ValueKind2.Text || arrayX.AreaCount > 1)
+                if (arrayX.ValueType == ValueKind2.Empty || arrayX.ValueType == ValueKind2.Logical || arrayX.ValueType == ValueKind2.Text || arrayX.AreaCount > 1)
                 {
                     context.Error = CalcError.Value;
                     return 0;
                 }
 
-                if (arrayY.ValueType == ValueKind2.None || arrayY.ValueType == ValueKind2.Logical || arrayY.ValueType == ValueKind2.Text || arrayY.AreaCount > 1)
+                if (arrayY.ValueType == ValueKind2.Empty || arrayY.ValueType == ValueKind2.Logical || arrayY.ValueType == ValueKind2.Text || arrayY.AreaCount > 1)
                 {
                     context.Error = CalcError.Value;
                     return 0;

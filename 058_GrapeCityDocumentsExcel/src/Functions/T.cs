@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Transpose関数
     /// </summary>
-    internal class TransposeFunction : ValueFunction
+    internal class TransposeFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public TransposeFunction()
             : base(new string[] { "TRANSPOSE" })
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// FILTERXML関数
     /// </summary>
-    internal class FilterXmlFunction : ValueFunction
+    internal class FilterXmlFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         /// <summary>
         /// _methodErrorMessage keeps the number format of the last node that parsed as a number;

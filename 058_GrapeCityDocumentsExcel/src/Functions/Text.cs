@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// TEXTSPLIT
     /// </summary>
-    internal class TextSplitFunction : ValueFunction
+    internal class TextSplitFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public TextSplitFunction() : base("TEXTSPLIT")
         {

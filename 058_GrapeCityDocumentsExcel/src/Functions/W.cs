@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// FILTER関数
     /// </summary>
-    internal class FilterFunction : ValueFunction
+    internal class FilterFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public FilterFunction()
             : base(new string[] { "FILTER" })
@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// SORT関数
     /// </summary>
-    internal class SortFunction : ValueFunction
+    internal class SortFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public SortFunction()
             : base(new string[] { "SORT" })

@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel.Functions
 											return result;
 										}
 									}
-									else if (ju3.Value.Type == ValueKind2.Blank)
+									else if (ju3.Value.Type == ValueKind2.Empty)
 									{
 										instance.Error = CalcError.Num;
 										result = 0.0;

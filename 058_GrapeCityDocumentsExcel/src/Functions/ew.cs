@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             val = t.NumberValue;
                             break;
                         case ValueKind2.Text:
-                            val = ValueConversion.ParseNumber(t.TextValue, ref x, reader.Host.gn);
+                            val = ValueConversion.ParseNumber(t.TextValue, ref x, reader.Host.Culture);
                             if (x != CalcError.None)
                             {
                                 context.Error = x;
@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 for (int i = 0; i < count; i++)
                 {
                     CalcValue y = r[i].GetCell(row, col);
-                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.gn))
+                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.Culture))
                     {
                         satisfy = false;
                         break;
@@ -322,7 +322,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 for (int i = 0; i < count; i++)
                 {
                     CalcValue y = r[i].GetCell(row, col);
-                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.gn))
+                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.Culture))
                     {
                         satisfy = false;
                         break;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace GrapeCity.Documents.Excel.Functions
 {
     // SORTBY of Excel
-    class SortByFunction : ValueFunction
+    class SortByFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public SortByFunction()
             : base(new string[] { "SORTBY" })
@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel.Functions
     }
 
     // UNIQUE of Excel
-    class UniqueFunction : ValueFunction
+    class UniqueFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public UniqueFunction()
             : base(new string[] { "UNIQUE" })
@@ -405,7 +405,7 @@ namespace GrapeCity.Documents.Excel.Functions
     }
 
     // SINGLE of Excel
-    class SingleFunction : ValueFunction
+    class SingleFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public SingleFunction()
             : base(new string[] { "SINGLE" })
@@ -483,7 +483,7 @@ namespace GrapeCity.Documents.Excel.Functions
     }
 
     // QUERY of Excel
-    class QueryFunction : ValueFunction
+    class QueryFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public QueryFunction()
             : base(new string[] { "QUERY" })

@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel.Functions
         {
             string text = args.GetTextAt(context, 0);
             CalcError error = context.Error;
-            double result = DateValueFunction.ParseDate(ref error, text, args.Host.Formats);
+            double result = DateValueFunction.ParseDate(ref error, text, args.Host.Culture);
             context.Error = error;
             return result;
         }
@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // Parsing uses the workbook formats as the format provider. Only the time of day
                 // is returned, so any date part in the text is ignored. Text that cannot be parsed
                 // throws, and the catch turns that into #VALUE!.
-                date = System.DateTime.Parse(text, (IFormatProvider)args.Host.Formats);
+                date = System.DateTime.Parse(text, (IFormatProvider)args.Host.Culture);
                 System.TimeSpan time = date.TimeOfDay;
                 time = System.TimeSpan.FromDays(time.TotalDays);
                 return time.TotalDays;
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                 System.DateTime date = DateConverter.ToDateTime(serial);
 
-                CalendarHelper calendar = args.Host.Formats.Calendar;
+                CalendarHelper calendar = args.Host.Culture.Calendar;
                 double week;
                 switch ((int)returnType)
                 {
@@ -1021,7 +1021,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         break;
                     case ValueKind2.Text:
                         CalcError error = context.Error;
-                        serial = ValueConversion.ParseNumber(start.GetTextValue(context), ref error, args.Host.Formats);
+                        serial = ValueConversion.ParseNumber(start.GetTextValue(context), ref error, args.Host.Culture);
                         context.Error = error;
 
                         if (context.Error != CalcError.None)
@@ -1049,7 +1049,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // Months are cut off toward zero. AddMonths clamps the day, so Jan 31 + 1 month is
                 // Feb 28 or 29, and then the code moves on to the last day of that month.
                 System.DateTime target = date.AddMonths((int)months);
-                int daysInMonth = args.Host.Formats.Calendar.GetDaysInMonth(target.Year, target.Month);
+                int daysInMonth = args.Host.Culture.Calendar.GetDaysInMonth(target.Year, target.Month);
                 return DateSerial.DateTimeToSerialRounded(target.AddDays(daysInMonth - target.Day));
             }
             catch

@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region DIFv
-    internal class IfFunction : ValueFunction
+    internal class IfFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public IfFunction() : base(new string[] { "IF" })
         {
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// This is the two-argument form of IF: a false condition yields the logical FALSE instead of a
     /// third branch.
     /// </summary>
-    internal class IfWithErrorCapture : ValueFunction
+    internal class IfWithErrorCapture : GrapeCity.Documents.Excel.ValueFunction
     {
         public IfWithErrorCapture() : base(new string[] { "IF" })
         {
@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
     }
 
-	internal class IfsFunction : ValueFunction
+	internal class IfsFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public IfsFunction() : base(new string[]{ "IFS"})
 		{
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		}
 	}
     
-    internal class SwitchFunction : ValueFunction
+    internal class SwitchFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
         public SwitchFunction() : base(new string[] { "SWITCH" })
         {
@@ -487,7 +487,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
     }
 
-    internal class ChooseFunction : ValueFunction
+    internal class ChooseFunction : GrapeCity.Documents.Excel.ValueFunction
     {
 		public ChooseFunction() : base(new string[]{"CHOOSE"})
 		{
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
     #region CELL_AND_ROW
     
-    internal class RowFunction : ValueFunction
+    internal class RowFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public RowFunction() : base(new string[] { "ROW" })
         {
@@ -551,7 +551,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
     }
     
-    internal class RowReferenceFunction : ValueFunction
+    internal class RowReferenceFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public RowReferenceFunction() : base(new string[] { "ROW" })
         {
@@ -680,7 +680,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
     }
 
-    internal class ColumnFunction : ValueFunction
+    internal class ColumnFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public ColumnFunction() : base(new string[] { "COLUMN" })
         {
@@ -714,7 +714,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
     }
 
-    internal class ColumnReferenceFunction : ValueFunction
+    internal class ColumnReferenceFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public ColumnReferenceFunction() : base(new string[] { "COLUMN" })
         {
@@ -1138,7 +1138,7 @@ namespace GrapeCity.Documents.Excel.Functions
             CalcReferenceBase lookupTable = sheet.EvaluateAt(lll, 1);
             double num3 = sheet.GetNumberAt(lll, 2);
 
-            CalcValue res2 = VlookupExtendedFunction.VlookupCore(ref err, result, lookupTable, num3, sheet.Host.Formats, true);
+            CalcValue res2 = VlookupExtendedFunction.VlookupCore(ref err, result, lookupTable, num3, sheet.Host.Culture, true);
             if (err != CalcError.None) lll.Error = err;
 
             return res2;
@@ -1159,7 +1159,7 @@ namespace GrapeCity.Documents.Excel.Functions
             double num3 = sheet.GetNumberAt(stk, 2);
             bool lbo = sheet.GetLogicalAt(stk, 3);
 
-            CalcValue res2 = VlookupCore(ref err, result, lookupTable, num3, sheet.Host.Formats, lbo);
+            CalcValue res2 = VlookupCore(ref err, result, lookupTable, num3, sheet.Host.Culture, lbo);
             if (err != CalcError.None) stk.Error = err;
             return res2;
         }
@@ -1226,7 +1226,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
 #region XLOOKUP_XMATCH
 
-    internal class XlookupFunction : ValueFunction
+    internal class XlookupFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public XlookupFunction() : base(new string[] { "XLOOKUP" })
         {
