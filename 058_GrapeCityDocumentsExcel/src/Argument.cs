@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			else
 			{
-				bool flag2 = reference != null && reference.RefKind == ReferenceKind2.Value && !reference.HasSingleArea && reference.ValueType == ValueKind2.Error;
+				bool flag2 = reference != null && reference.RefKind == ReferenceKind2.Const && !reference.HasSingleArea && reference.ValueType == ValueKind2.Error;
 				if (flag2)
 				{
 					context.Error = reference.ErrorValue;

@@ -259,12 +259,12 @@ namespace GrapeCity.Documents.Excel
 				{
 					// The slot is added first, so that index j exists when it is assigned below.
 					this.arguments.Add(null);
-					object value2 = info.FixedArguments.Items[j].f;
+					object value2 = info.FixedArguments.Items[j].Value;
 					Argument argument2 = null;
 					bool flag6 = value2 != null;
 					if (flag6)
 					{
-						switch (info.FixedArguments.Items[j].e)
+						switch (info.FixedArguments.Items[j].Type)
 						{
 						case ArgumentValueFlags.Number:
 							argument2 = new NumberArgument((double)value2);
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Excel
 							{
 								if (!string.IsNullOrEmpty(cellReference.SheetName))
 								{
-									bool flag5 = context.Sheet.Workbook.dh(cellReference.SheetName, true) != null;
+									bool flag5 = context.Sheet.Workbook.GetSheet(cellReference.SheetName, true) != null;
 									if (flag5)
 									{
 										continue;
@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Excel
 								}
 								else if (!string.IsNullOrEmpty(cellReference.EndSheetName))
 								{
-									bool flag6 = context.Sheet.Workbook.dh(cellReference.EndSheetName, true) != null;
+									bool flag6 = context.Sheet.Workbook.GetSheet(cellReference.EndSheetName, true) != null;
 									if (!flag6)
 									{
 										context.Error = CalcError.Ref;

@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Excel {
           if (textIndex >= 0) 
             a.SetText(textIndex);            
           else {
-            int index = b.i((string) objectValue, false, false);           
+            int index = b.Add((string) objectValue, false, false);           
             a.SetText(index);           
           }
           a.Kind = ValueKind2.Text;
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel {
           if (userIndex >= 0)
             a.SetUserDefined(userIndex);
           else {
-            int ri = c.g(objectValue, 1);
+            int ri = c.Add(objectValue, 1);
             a.SetUserDefined(ri);
           }
 

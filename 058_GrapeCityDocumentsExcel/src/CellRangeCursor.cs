@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				if (stringTable == null)
 				{
-					stringTable = Context.Sheet3.ae.cq;
+					stringTable = Context.Sheet3.Book.StringTable;
 				}
 				return stringTable;
 			}
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return Context.Sheet3.ae.cv;
+				return Context.Sheet3.Book.Cache;
 			}
 		}
 
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel
 			SpanChanged = false;
 			TailChanged = false;
 			Column = column;
-			Store = Context.Sheet3.b(column, true);
+			Store = Context.Sheet3.GetColumn(column, true);
 			RangeStart = 0;
 			RangeEnd = int.MaxValue;
 			BlockIndex = -1;
@@ -907,11 +907,11 @@ namespace GrapeCity.Documents.Excel
 			// is resolved to the actual string or object.
 			if (result.Type == ValueKind2.Text && result.TextIndex >= 0 && Context.Reference.SheetIndex > 0)
 			{
-				result.TextValue = Context.Sheet3.ae.cq.e(result.TextIndex);
+				result.TextValue = Context.Sheet3.Book.StringTable.GetString(result.TextIndex);
 			}
 			else if (result.RawType == ValueKind2.UserDefined && result.UserIndex >= 0 && Context.Reference.SheetIndex > 0)
 			{
-				result.UserValue = Context.Sheet3.ae.ct.b(result.UserIndex);
+				result.UserValue = Context.Sheet3.Book.ObjectTable.GetObject(result.UserIndex);
 			}
 			return result;
 		}
@@ -2128,7 +2128,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						if (criteria is string criteriaText)
 						{
-							string text = value.GetText(Context.Sheet3.ae);
+							string text = value.GetText(Context.Sheet3.Book);
 							if (CriteriaEvaluator.CompareStrings(op, text, criteriaText))
 							{
 								result.Add(row + i, 1, true);
@@ -2136,7 +2136,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						else if (criteria is System.Text.RegularExpressions.Regex regex)
 						{
-							string input = value.GetText(Context.Sheet3.ae);
+							string input = value.GetText(Context.Sheet3.Book);
 							if (regex.IsMatch(input))
 							{
 								result.Add(row + i, 1, true);
@@ -2144,7 +2144,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						else if (criteria is double && op == CompareOp.EqualsTo)
 						{
-							string text = value.GetText(Context.Sheet3.ae);
+							string text = value.GetText(Context.Sheet3.Book);
 							if (CriteriaEvaluator.MatchNumericText(op, text, (double)criteria, formats))
 							{
 								result.Add(row + i, 1, true);
@@ -2328,7 +2328,7 @@ namespace GrapeCity.Documents.Excel
 						else if ((types & CriteriaTypeFlags.Text) != 0)
 						{
 							bool emptyText = (types & CriteriaTypeFlags.EmptyText) == CriteriaTypeFlags.EmptyText;
-							if (value.GetText(Context.Sheet3.ae) == string.Empty == emptyText)
+							if (value.GetText(Context.Sheet3.Book) == string.Empty == emptyText)
 							{
 								matched++;
 							}
@@ -2400,7 +2400,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						if (criteria is string criteriaText)
 						{
-							string text = value.GetText(Context.Sheet3.ae);
+							string text = value.GetText(Context.Sheet3.Book);
 							if (op == CompareOp.EqualsTo || op == CompareOp.NotEqualsTo)
 							{
 								if (CriteriaEvaluator.MatchText(text, op, criteria, formats))
@@ -2415,7 +2415,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						else if (criteria is System.Text.RegularExpressions.Regex regex)
 						{
-							string input = value.GetText(Context.Sheet3.ae);
+							string input = value.GetText(Context.Sheet3.Book);
 							if (regex.IsMatch(input))
 							{
 								matched++;
@@ -2423,7 +2423,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						else if (criteria is double && op == CompareOp.EqualsTo)
 						{
-							string text = value.GetText(Context.Sheet3.ae);
+							string text = value.GetText(Context.Sheet3.Book);
 							if (CriteriaEvaluator.MatchNumericText(op, text, (double)criteria, formats))
 							{
 								matched++;
@@ -3534,7 +3534,7 @@ namespace GrapeCity.Documents.Excel
 							{
 								if (!(best is bool))
 								{
-									string text = item.GetText(Context.Sheet3.ae);
+									string text = item.GetText(Context.Sheet3.Book);
 									if (best == null || string.Compare(text, (string)best, StringComparison.OrdinalIgnoreCase) > 0)
 									{
 										best = text;
@@ -3577,7 +3577,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					if (item.Type == ValueKind2.Text && value.Type == ValueKind2.Text)
 					{
-						string text = item.GetText(Context.Sheet3.ae);
+						string text = item.GetText(Context.Sheet3.Book);
 						int length = Encoding.UTF8.GetBytes(text).Length;
 						if (length == targetLength)
 						{
@@ -3663,7 +3663,7 @@ namespace GrapeCity.Documents.Excel
 					CalcValue item = items[index];
 					if (item.Type == ValueKind2.Text)
 					{
-						string input = item.GetText(Context.Sheet3.ae);
+						string input = item.GetText(Context.Sheet3.Book);
 						if (pattern.IsMatch(input))
 						{
 							return index + start;
@@ -3735,7 +3735,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			if (item.Type == ValueKind2.Text)
 			{
-				string numberText = item.GetText(Context.Sheet3.ae);
+				string numberText = item.GetText(Context.Sheet3.Book);
 				return ValueConversion.TryParseNumeric(ref error, numberText, out value, formats);
 			}
 			if (item.Type == ValueKind2.Error)

@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel {
       // SheetIndex is one-based, so the display lookup uses SheetIndex - 1. An index above the
       // owning sheet's index gets no bracket prefix.
       if (SheetIndex > 0) {
-        if (fromSheet != null && fromSheet.Format == SheetType.Worksheet && !fromSheet.IsLocked) {
+        if (fromSheet != null && fromSheet.Format == FormulaFormat.General && !fromSheet.IsLocked) {
           r = fromSheet.ToDisplayText(SheetIndex - 1, SheetName);
           if (!string.IsNullOrEmpty(r))
             quotedName = true;

@@ -454,7 +454,7 @@ namespace GrapeCity.Documents.Excel
                         if (range.RefKind != ReferenceKind2.Reference) {
                             // A non-reference result is accepted only when it is a value with a
                             // single area.
-                            return range.RefKind != ReferenceKind2.Value || !range.HasSingleArea;
+                            return range.RefKind != ReferenceKind2.Const || !range.HasSingleArea;
                         }
                         IEnumerable<CellReference> areas = range.Ranges;
                         if (areas.Count() != 1) {

@@ -1265,7 +1265,7 @@ namespace GrapeCity.Documents.Excel
 
             if (kind == ValueKind2.Text)
             {
-                return strings.e(result.GetInt());
+                return strings.GetString(result.GetInt());
             }
 
             if(kind == ValueKind2.Logical)

@@ -103,74 +103,74 @@ namespace GrapeCity.Documents.Excel
   /// </summary>
   static class IconSetEntries
   {
-    public static readonly IconSetSelection Arrows3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Arrows, IconId = 0 };
-    public static readonly IconSetSelection Arrows3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Arrows, IconId = 1 };
-    public static readonly IconSetSelection Arrows3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Arrows, IconId = 2 };
+    public static readonly IconSetSelection Arrows3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Arrows, IconIndex = 0 };
+    public static readonly IconSetSelection Arrows3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Arrows, IconIndex = 1 };
+    public static readonly IconSetSelection Arrows3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Arrows, IconIndex = 2 };
 
-    public static readonly IconSetSelection Arrows3GrayIndex0 = new IconSetSelection {IconSet = IconSetType2.Icon3ArrowsGray, IconId = 0 };
-    public static readonly IconSetSelection Arrows3GrayIndex1 = new IconSetSelection {IconSet = IconSetType2.Icon3ArrowsGray, IconId = 1 };
-    public static readonly IconSetSelection Arrows3GrayIndex2 = new IconSetSelection {IconSet = IconSetType2.Icon3ArrowsGray, IconId = 2 };
+    public static readonly IconSetSelection Arrows3GrayIndex0 = new IconSetSelection {IconSet = IconSetType2.Icon3ArrowsGray, IconIndex = 0 };
+    public static readonly IconSetSelection Arrows3GrayIndex1 = new IconSetSelection {IconSet = IconSetType2.Icon3ArrowsGray, IconIndex = 1 };
+    public static readonly IconSetSelection Arrows3GrayIndex2 = new IconSetSelection {IconSet = IconSetType2.Icon3ArrowsGray, IconIndex = 2 };
 
-    public static readonly IconSetSelection Flags3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Flags, IconId = 0 };
-    public static readonly IconSetSelection Flags3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Flags, IconId = 1 };
-    public static readonly IconSetSelection Flags3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Flags, IconId = 2 };
+    public static readonly IconSetSelection Flags3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Flags, IconIndex = 0 };
+    public static readonly IconSetSelection Flags3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Flags, IconIndex = 1 };
+    public static readonly IconSetSelection Flags3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Flags, IconIndex = 2 };
 
-    public static readonly IconSetSelection TrafficLights3Set1Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights1, IconId = 0 };
-    public static readonly IconSetSelection TrafficLights3Set1Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights1, IconId = 1 };
-    public static readonly IconSetSelection TrafficLights3Set1Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights1, IconId = 2 };
+    public static readonly IconSetSelection TrafficLights3Set1Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights1, IconIndex = 0 };
+    public static readonly IconSetSelection TrafficLights3Set1Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights1, IconIndex = 1 };
+    public static readonly IconSetSelection TrafficLights3Set1Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights1, IconIndex = 2 };
 
-    public static readonly IconSetSelection TrafficLights3Set2Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights2, IconId = 0 };
-    public static readonly IconSetSelection TrafficLights3Set2Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights2, IconId = 1 };
-    public static readonly IconSetSelection TrafficLights3Set2Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights2, IconId = 2 };
+    public static readonly IconSetSelection TrafficLights3Set2Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights2, IconIndex = 0 };
+    public static readonly IconSetSelection TrafficLights3Set2Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights2, IconIndex = 1 };
+    public static readonly IconSetSelection TrafficLights3Set2Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3TrafficLights2, IconIndex = 2 };
 
-    public static readonly IconSetSelection Signs3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Signs, IconId = 0 };
-    public static readonly IconSetSelection Signs3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Signs, IconId = 1 };
+    public static readonly IconSetSelection Signs3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Signs, IconIndex = 0 };
+    public static readonly IconSetSelection Signs3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Signs, IconIndex = 1 };
 
-    public static readonly IconSetSelection Symbols3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols, IconId = 0 };
-    public static readonly IconSetSelection Symbols3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols, IconId = 1 };
-    public static readonly IconSetSelection Symbols3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols, IconId = 2 };
+    public static readonly IconSetSelection Symbols3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols, IconIndex = 0 };
+    public static readonly IconSetSelection Symbols3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols, IconIndex = 1 };
+    public static readonly IconSetSelection Symbols3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols, IconIndex = 2 };
 
-    public static readonly IconSetSelection Symbols3Set2Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols2, IconId = 0 };
-    public static readonly IconSetSelection Symbols3Set2Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols2, IconId = 1 };
-    public static readonly IconSetSelection Symbols3Set2Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols2, IconId = 2 };
+    public static readonly IconSetSelection Symbols3Set2Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols2, IconIndex = 0 };
+    public static readonly IconSetSelection Symbols3Set2Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols2, IconIndex = 1 };
+    public static readonly IconSetSelection Symbols3Set2Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Symbols2, IconIndex = 2 };
 
-    public static readonly IconSetSelection Arrows4Index1 = new IconSetSelection {IconSet = IconSetType2.Icon4Arrows, IconId = 1 };
-    public static readonly IconSetSelection Arrows4Index2 = new IconSetSelection {IconSet = IconSetType2.Icon4Arrows, IconId = 2 };
+    public static readonly IconSetSelection Arrows4Index1 = new IconSetSelection {IconSet = IconSetType2.Icon4Arrows, IconIndex = 1 };
+    public static readonly IconSetSelection Arrows4Index2 = new IconSetSelection {IconSet = IconSetType2.Icon4Arrows, IconIndex = 2 };
 
-    public static readonly IconSetSelection Arrows4GrayIndex1 = new IconSetSelection {IconSet = IconSetType2.Icon4ArrowsGray, IconId = 1 };
-    public static readonly IconSetSelection Arrows4GrayIndex2 = new IconSetSelection {IconSet = IconSetType2.Icon4ArrowsGray, IconId = 2 };
+    public static readonly IconSetSelection Arrows4GrayIndex1 = new IconSetSelection {IconSet = IconSetType2.Icon4ArrowsGray, IconIndex = 1 };
+    public static readonly IconSetSelection Arrows4GrayIndex2 = new IconSetSelection {IconSet = IconSetType2.Icon4ArrowsGray, IconIndex = 2 };
 
-    public static readonly IconSetSelection RedToBlack4Index0 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconId = 0 };
-    public static readonly IconSetSelection RedToBlack4Index1 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconId = 1 };
-    public static readonly IconSetSelection RedToBlack4Index2 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconId = 2 };
-    public static readonly IconSetSelection RedToBlack4Index3 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconId = 3 };
+    public static readonly IconSetSelection RedToBlack4Index0 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconIndex = 0 };
+    public static readonly IconSetSelection RedToBlack4Index1 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconIndex = 1 };
+    public static readonly IconSetSelection RedToBlack4Index2 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconIndex = 2 };
+    public static readonly IconSetSelection RedToBlack4Index3 = new IconSetSelection {IconSet = IconSetType2.Icon4RedToBlack, IconIndex = 3 };
 
-    public static readonly IconSetSelection Quarters5Index0 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconId = 0 };
-    public static readonly IconSetSelection Quarters5Index1 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconId = 1 };
-    public static readonly IconSetSelection Quarters5Index2 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconId = 2 };
-    public static readonly IconSetSelection Quarters5Index3 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconId = 3 };
+    public static readonly IconSetSelection Quarters5Index0 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconIndex = 0 };
+    public static readonly IconSetSelection Quarters5Index1 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconIndex = 1 };
+    public static readonly IconSetSelection Quarters5Index2 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconIndex = 2 };
+    public static readonly IconSetSelection Quarters5Index3 = new IconSetSelection {IconSet = IconSetType2.Icon5Quarters, IconIndex = 3 };
 
-    public static readonly IconSetSelection Rating4Index0 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconId = 0 };
-    public static readonly IconSetSelection Rating4Index1 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconId = 1 };
-    public static readonly IconSetSelection Rating4Index2 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconId = 2 };
-    public static readonly IconSetSelection Rating4Index3 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconId = 3 };
+    public static readonly IconSetSelection Rating4Index0 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconIndex = 0 };
+    public static readonly IconSetSelection Rating4Index1 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconIndex = 1 };
+    public static readonly IconSetSelection Rating4Index2 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconIndex = 2 };
+    public static readonly IconSetSelection Rating4Index3 = new IconSetSelection {IconSet = IconSetType2.Icon4Rating, IconIndex = 3 };
 
-    public static readonly IconSetSelection TrafficLights4Index0 = new IconSetSelection {IconSet = IconSetType2.Icon4TrafficLights, IconId = 0 };
+    public static readonly IconSetSelection TrafficLights4Index0 = new IconSetSelection {IconSet = IconSetType2.Icon4TrafficLights, IconIndex = 0 };
 
-    public static readonly IconSetSelection Rating5Index0 = new IconSetSelection {IconSet = IconSetType2.Icon5Rating, IconId = 0 };
+    public static readonly IconSetSelection Rating5Index0 = new IconSetSelection {IconSet = IconSetType2.Icon5Rating, IconIndex = 0 };
 
-    public static readonly IconSetSelection Stars3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Stars, IconId = 0 };
-    public static readonly IconSetSelection Stars3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Stars, IconId = 1 };
-    public static readonly IconSetSelection Stars3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Stars, IconId = 2 };
+    public static readonly IconSetSelection Stars3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Stars, IconIndex = 0 };
+    public static readonly IconSetSelection Stars3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Stars, IconIndex = 1 };
+    public static readonly IconSetSelection Stars3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Stars, IconIndex = 2 };
 
-    public static readonly IconSetSelection Triangles3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Triangles, IconId = 0 };
-    public static readonly IconSetSelection Triangles3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Triangles, IconId = 1 };
-    public static readonly IconSetSelection Triangles3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Triangles, IconId = 2 };
+    public static readonly IconSetSelection Triangles3Index0 = new IconSetSelection {IconSet = IconSetType2.Icon3Triangles, IconIndex = 0 };
+    public static readonly IconSetSelection Triangles3Index1 = new IconSetSelection {IconSet = IconSetType2.Icon3Triangles, IconIndex = 1 };
+    public static readonly IconSetSelection Triangles3Index2 = new IconSetSelection {IconSet = IconSetType2.Icon3Triangles, IconIndex = 2 };
 
-    public static readonly IconSetSelection Boxes5Index0 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconId = 0 };
-    public static readonly IconSetSelection Boxes5Index1 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconId = 1 };
-    public static readonly IconSetSelection Boxes5Index2 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconId = 2 };
-    public static readonly IconSetSelection Boxes5Index3 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconId = 3 };
-    public static readonly IconSetSelection Boxes5Index4 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconId = 4 };
+    public static readonly IconSetSelection Boxes5Index0 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconIndex = 0 };
+    public static readonly IconSetSelection Boxes5Index1 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconIndex = 1 };
+    public static readonly IconSetSelection Boxes5Index2 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconIndex = 2 };
+    public static readonly IconSetSelection Boxes5Index3 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconIndex = 3 };
+    public static readonly IconSetSelection Boxes5Index4 = new IconSetSelection {IconSet = IconSetType2.Icon5Boxes, IconIndex = 4 };
   }
 }

@@ -460,7 +460,7 @@ namespace GrapeCity.Documents.Excel
             {
                 var text = value.GetText(reference.Context);
                 // Convert strings to numbers no matter what
-                return ValueConversion.TryParseNumeric(ref error, text, out result, reference.Owner.gn);
+                return ValueConversion.TryParseNumeric(ref error, text, out result, reference.Owner.Culture);
             }
             else
             {

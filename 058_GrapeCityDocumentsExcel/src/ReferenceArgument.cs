@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Excel
 					bool flag2 = !string.IsNullOrEmpty(reference.SheetName);
 					if (flag2)
 					{
-						bool flag3 = context.Sheet.Workbook.dh(reference.SheetName, true) != null;
+						bool flag3 = context.Sheet.Workbook.GetSheet(reference.SheetName, true) != null;
 						if (flag3)
 						{
 							continue;
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					else if (!string.IsNullOrEmpty(reference.EndSheetName))
 					{
-						bool flag4 = context.Sheet.Workbook.dh(reference.EndSheetName, true) != null;
+						bool flag4 = context.Sheet.Workbook.GetSheet(reference.EndSheetName, true) != null;
 						if (!flag4)
 						{
 							context.Error = CalcError.Ref;

@@ -1187,7 +1187,7 @@ namespace GrapeCity.Documents.Excel
 
             // Only test for empty text if the xsheet has empty text cells, otherwise
             // all reference to text (other than no-empty) should count as Text
-            if (((kinds & CriteriaTypeFlags.Text) != 0) && ((kinds & CriteriaTypeFlags.Text) != CriteriaTypeFlags.Text) && !Sheet3.Book.cq.o)
+            if (((kinds & CriteriaTypeFlags.Text) != 0) && ((kinds & CriteriaTypeFlags.Text) != CriteriaTypeFlags.Text) && !Sheet3.Book.StringTable.o)
             {
                 if (((kinds & CriteriaTypeFlags.NonEmptyText) == CriteriaTypeFlags.NonEmptyText))
                 {

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel
                 else return 1;
             }
             // Logical, Error(the error is returned as it is), Blank
-            else if (er.RefKind == ReferenceKind2.Value)
+            else if (er.RefKind == ReferenceKind2.Const)
             {
                 if (er.HasSingleArea)
                 {

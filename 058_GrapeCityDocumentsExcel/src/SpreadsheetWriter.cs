@@ -2950,9 +2950,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteString(string.Concat(" iconSet=\"", IconSetTable.ToName(icon.IconSet), "\""));
                 }
-                if (icon.IconId != -1)
+                if (icon.IconIndex != -1)
                 {
-                    writer.WriteString(string.Concat(" iconId=\"", icon.IconId.ToString(), "\""));
+                    writer.WriteString(string.Concat(" iconId=\"", icon.IconIndex.ToString(), "\""));
                 }
                 writer.WriteString("/>");
             }

@@ -16,5 +16,28 @@ namespace GrapeCity.Documents.Excel
 				return InvariantFormats.f;
 			}
 		}
+
+		// With no backing sheet there is nothing to read or fill: no rows, and writes are dropped.
+		public override IWorksheet3 Sheet => null;
+
+		public override void SetValue(IWorksheet3 sheet, CellRange4 range, IntervalList intervals)
+		{
+		}
+
+		public override void FillRange(IWorksheet3 sheet, IntervalList intervals)
+		{
+		}
+
+		public override void FillRange(IWorksheet3 sheet, int row, int column)
+		{
+		}
+
+		public override bool HasRow(int row) => false;
+
+		public override void SetCellValue(IntervalList intervals, int index, CalcValue value)
+		{
+		}
+
+		public override CalcContextBase Copy() => new StubSheetContext();
 	}
 }

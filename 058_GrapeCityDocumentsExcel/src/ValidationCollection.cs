@@ -474,7 +474,7 @@ using System.Linq;
 					// When copying to another workbook, each sheet index above zero that a formula
 					// references is mapped once through qe and remembered in dc, so repeated
 					// references are not mapped twice.
-					Dictionary<int, int> dc = this.Sheet.Workbook.@is.cw;
+					Dictionary<int, int> dc = this.Sheet.Workbook.Model.cw;
 					if (dc == null)
 					{
 						dc = new Dictionary<int, int>();
@@ -578,7 +578,7 @@ using System.Linq;
 		/// </summary>
 		public void InsertRows(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).li(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).li(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -590,7 +590,7 @@ using System.Linq;
 
 		public void DeleteRows(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).lj(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lj(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -602,7 +602,7 @@ using System.Linq;
 
 		public void InsertColumns(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).lg(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lg(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -614,7 +614,7 @@ using System.Linq;
 
 		public void DeleteColumns(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).lh(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lh(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -633,14 +633,14 @@ using System.Linq;
 			{
 				builder.Names.Add(str);
 			}
-			IDictionary<IWorksheet3, IList<Selection2>>  oldValidations = this.workbook.CalculationEngine.en(this).lm(this.sheet, range, newSheet.Sheet, row, column);
+			IDictionary<IWorksheet3, IList<Selection2>>  oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lm(this.sheet, range, newSheet.Sheet, row, column);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
 				{
 					// Results for this workbook go to its own sheets, and all other results go to
 					// the destination workbook.
-					if ((object)this.workbook.@is == (object)pair.Key.Workbook)
+					if ((object)this.workbook.Model == (object)pair.Key.Workbook)
 					{
 						((ValidationCollection)this.workbook.Worksheets[pair.Key.Index].Shapes2).ApplyChanges(pair.Value);
 					}
@@ -673,7 +673,7 @@ using System.Linq;
 						}
 						if (obj != null)
 						{
-							foreach (NameDefinition param in this.Sheet.Workbook.CalculationEngine.hm(obj))
+							foreach (NameDefinition param in this.Sheet.Workbook.CalculationEngine.GetNameDefinitions(obj))
 							{
 								if (param.Name == null)
 								{
@@ -695,7 +695,7 @@ using System.Linq;
 						}
 						if (obj != null)
 						{
-							foreach (NameDefinition param in this.Sheet.Workbook.CalculationEngine.hm(obj))
+							foreach (NameDefinition param in this.Sheet.Workbook.CalculationEngine.GetNameDefinitions(obj))
 							{
 								if (param.Name == null)
 								{
@@ -715,12 +715,12 @@ using System.Linq;
 			{
 				builder.Names.Add(str);
 			}
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).ln(this.sheet, from, newSheet.Sheet, to);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).ln(this.sheet, from, newSheet.Sheet, to);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
 				{
-					if ((object)this.workbook.@is == (object)pair.Key.Workbook)
+					if ((object)this.workbook.Model == (object)pair.Key.Workbook)
 					{
 						((ValidationCollection)this.workbook.Worksheets[pair.Key.Index].Shapes2).ApplyChanges(pair.Value);
 					}
@@ -738,12 +738,12 @@ using System.Linq;
 			{
 				builder.Names.Add(str);
 			}
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).ln(this.sheet, from, newSheet.Sheet, new CellRange4(rgTo, cgTo, from.RowCount, from.ColumnCount));
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).ln(this.sheet, from, newSheet.Sheet, new CellRange4(rgTo, cgTo, from.RowCount, from.ColumnCount));
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
 				{
-					if ((object)this.workbook.@is == (object)pair.Key.Workbook)
+					if ((object)this.workbook.Model == (object)pair.Key.Workbook)
 					{
 						((ValidationCollection)this.workbook.Worksheets[pair.Key.Index].Shapes2).ApplyChanges(pair.Value);
 					}
@@ -936,7 +936,7 @@ using System.Linq;
 
 		public bool InsertCells(int row, int column, int rowCount, int columnCount, bool shift)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).lk(this.sheet, row, column, rowCount, columnCount, shift);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lk(this.sheet, row, column, rowCount, columnCount, shift);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -949,7 +949,7 @@ using System.Linq;
 
 		public bool DeleteCells(int row, int column, int rowCount, int columnCount, bool shift)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.en(this).ll(this.sheet, row, column, rowCount, columnCount, shift);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).ll(this.sheet, row, column, rowCount, columnCount, shift);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)

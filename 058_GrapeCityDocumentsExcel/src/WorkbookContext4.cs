@@ -114,9 +114,9 @@ namespace GrapeCity.Documents.Excel
 
         public SheetList Sheets => this.workbook.Worksheets;
 
-        public SheetList ChartSheets => this.workbook.ku;
+        public SheetList ChartSheets => this.workbook.AllSheets;
 
-        public IWorksheet3 ActiveSheet => this.workbook.kt;
+        public IWorksheet3 ActiveSheet => this.workbook.ActiveSheet;
 
         public InvariantFormats Culture => this.workbook.Culture;
 
@@ -218,7 +218,7 @@ namespace GrapeCity.Documents.Excel
 
         public string BuildBookRef(int externSheetIndex, string plainName)
         {
-            var wb = this.workbook.vo(externSheetIndex, plainName);
+            var wb = this.workbook.GetSheetAt(externSheetIndex, plainName);
             // An unresolved sheet yields an empty prefix rather than null.
             if (wb == null) return string.Empty;
             return "[" + wb.Workbook.BookName + "]";
@@ -226,27 +226,27 @@ namespace GrapeCity.Documents.Excel
 
         public CellReference ResolveReference(int externSheetIndex, string name, string plainName)
         {
-            return this.workbook.vl(externSheetIndex, name, plainName);
+            return this.workbook.ResolveReference(externSheetIndex, name, plainName);
         }
 
         public CellReference ResolveAreaRef(int externSheetIndex, string name, TableRegion2 resultType, string externSheetName, string sheetnameSimple, out int sheetIndex1, out int sheetIndex2)
         {
-            return this.workbook.vm(externSheetIndex, name, resultType, externSheetName, sheetnameSimple, out sheetIndex1, out sheetIndex2);
+            return this.workbook.ResolveAreaRef(externSheetIndex, name, resultType, externSheetName, sheetnameSimple, out sheetIndex1, out sheetIndex2);
         }
 
         public string GetSheetNameAt(int externSheetIndex, string plainName)
         {
-            return this.workbook.vn(externSheetIndex, plainName);
+            return this.workbook.GetSheetNameAt(externSheetIndex, plainName);
         }
 
         public IWorksheet3 GetSheetAt(int externSheetIndex, string plainName)
         {
-            return this.workbook.vo(externSheetIndex, plainName);
+            return this.workbook.GetSheetAt(externSheetIndex, plainName);
         }
 
         public int GetSheetIndex(string externSheetName)
         {
-            return this.workbook.vp(externSheetName);
+            return this.workbook.GetSheetIndex(externSheetName);
         }
 
         public Worksheet5 CreateWorksheet(CellKind kind)

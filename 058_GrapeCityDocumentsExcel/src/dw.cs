@@ -910,5 +910,11 @@ namespace GrapeCity.Documents.Excel
 		public int Value;
 
 		public static readonly RepeatCount Any = -1;
+
+		// A single-character token, and a two-character one such as an escaped space (\x, _x) or
+		// a fill (*x).
+		public static readonly RepeatCount Once = 1;
+
+		public static readonly RepeatCount Optional = 2;
 	}
 }

@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 {
                     var values = new List<CalcReferenceBase>();
                     var hasError = false;
-                    if (reference != null && reference.RefKind == ReferenceKind2.Value)
+                    if (reference != null && reference.RefKind == ReferenceKind2.Const)
                     {
                         reference.Reset();
                         CalcValue item;
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     area.Column = interval.Start;
                                     area.LastRow = span.End - 1;
                                     area.LastColumn = interval.End - 1;
-                                    var areaReference = context.Sheet.Workbook.dm(area, false);
+                                    var areaReference = context.Sheet.Workbook.CreateFormula(area, false);
                                     areaReference.Owner = context.Context;
                                     areaReference.Transpose(true);
                                     result.Add(areaReference);

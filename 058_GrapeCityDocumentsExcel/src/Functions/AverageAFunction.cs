@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 }
                 else
                 {
-                    if (value.RefKind == ReferenceKind2.Value && !value.HasSingleArea)
+                    if (value.RefKind == ReferenceKind2.Const && !value.HasSingleArea)
                     {
                         var calcError = context.Error;
                         if (!NumericExtensions.TryGetDouble(ref calcError, value, out var number))
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     // TRUE or FALSE is counted unless the argument is a plain
                                     // value without a single area. That case was already handled
                                     // by the direct conversion branch.
-                                    if (value.RefKind != ReferenceKind2.Value || !value.HasSingleArea)
+                                    if (value.RefKind != ReferenceKind2.Const || !value.HasSingleArea)
                                     {
                                         sum += value.LogicalValue ? 1 : 0;
                                         ++count;

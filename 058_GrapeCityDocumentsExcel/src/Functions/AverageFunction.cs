@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 {
                     // A single non-area value is converted directly, so text such as "3" counts as
                     // 3, while a conversion failure returns that error.
-                    if (value.RefKind == ReferenceKind2.Value && !value.HasSingleArea)
+                    if (value.RefKind == ReferenceKind2.Const && !value.HasSingleArea)
                     {
                         CalcError e = context.Error;
                         if (!NumericExtensions.TryGetDouble(ref e, value, out var number))

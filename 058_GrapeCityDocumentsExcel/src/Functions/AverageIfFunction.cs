@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 cellReference.LastColumn = cellReference.Column + range.ColumnCount - 1;
                 if (cellReference.LastColumn >= 16384)
                     cellReference.LastColumn = 16383;
-                var sumRange = context.Sheet.Workbook.dm(cellReference, false);
+                var sumRange = context.Sheet.Workbook.CreateFormula(cellReference, false);
                 sumRange.Owner = averageRange.Owner;
                 sumRange.Transpose(true);
                 range.Reset();

@@ -16,14 +16,14 @@ namespace GrapeCity.Documents.Excel.Functions
 		{
 			// This is true for a multi-area value, or when the reference covers exactly one cell
 			// of any kind.
-			return !reference.HasSingleArea && reference.RefKind == ReferenceKind2.Value
+			return !reference.HasSingleArea && reference.RefKind == ReferenceKind2.Const
 				|| reference.HasSingleArea && reference.CountCells(CriteriaTypeFlags.All) == 1
 				|| reference.RefKind == ReferenceKind2.Reference && reference.CountCells(CriteriaTypeFlags.All) == 1;
 		}
 
 		internal static bool IsBlankCell(CalcReferenceBase reference)
 		{
-			return reference.RefKind == ReferenceKind2.Value && reference.HasSingleArea;
+			return reference.RefKind == ReferenceKind2.Const && reference.HasSingleArea;
 		}
 
 		internal static bool ContainsMissingArgument(ArgumentReader reader)
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			foreach (CalcReferenceBase reference in references)
 			{
 				// A multi-area value counts as blank here and makes the result false.
-				if (reference.RefKind == ReferenceKind2.Value && !reference.HasSingleArea)
+				if (reference.RefKind == ReferenceKind2.Const && !reference.HasSingleArea)
 				{
 					return false;
 				}

@@ -1074,7 +1074,7 @@ namespace GrapeCity.Documents.Excel.Functions
       for (int i = 0; i < values.Count; i++)
       {
         var value = values.EvaluateAt(context, i);
-        if (value.RefKind == ReferenceKind2.Value)
+        if (value.RefKind == ReferenceKind2.Const)
         {
           CalcError error = context.Error;
           if (!NumericExtensions.TryGetDouble(ref error, value, out double val))

@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel.Functions
             if (string.IsNullOrEmpty(cellReference.SheetName))
                 worksheet = context.Sheet;
             else
-                worksheet = context.Sheet.Workbook.cr[cellReference.SheetName];
+                worksheet = context.Sheet.Workbook.Sheets[cellReference.SheetName];
             // The address is made absolute against the current cell offset before being parsed
             // into a range.
             var range = CellRange4.Parse(cellReference.ToAbsoluteAddress(context.RowOffset, context.ColumnOffset, null));

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             string text = args.GetTextAt(calcInfo, 0);
 
-            InvariantFormats culture = calcInfo.Context.gn;
+            InvariantFormats culture = calcInfo.Context.Culture;
             // When the culture flag cb is off, the text is returned unchanged and no width
             // conversion happens.
             if (!culture.cb)
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             string text = args.GetTextAt(calcInfo, 0);
 
-            InvariantFormats culture = calcInfo.Context.gn;
+            InvariantFormats culture = calcInfo.Context.Culture;
             
             // Like ASC, the text stays unchanged unless the culture flag cb is set.
             if (!culture.cb)

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 error = CalcError.Value;
                 return 0d;
             }
-            if (lookupArray.RefKind == ReferenceKind2.Value && lookupArray.ValueType == ValueKind2.Error)
+            if (lookupArray.RefKind == ReferenceKind2.Const && lookupArray.ValueType == ValueKind2.Error)
             {
                 error = lookupArray.ErrorValue;
                 return 0d;

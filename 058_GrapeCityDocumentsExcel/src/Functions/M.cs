@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.Functions
             };
 
             // The range is turned into a reference value tied to this evaluation's context.
-            CalcReferenceBase result = context.Sheet.Workbook.dm(rr, false);
+            CalcReferenceBase result = context.Sheet.Workbook.CreateFormula(rr, false);
             result.Owner = context.Context;
             result.Transpose(true);
             return result;

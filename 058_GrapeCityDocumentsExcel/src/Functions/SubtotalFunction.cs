@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                 LastRow = rowSpan.End - 1,
                                 LastColumn = columnSpan.End - 1
                             };
-                            var data = context.Sheet.Workbook.dm(areaReference, false);
+                            var data = context.Sheet.Workbook.CreateFormula(areaReference, false);
                             data.Owner = context.Context;
                             data.Transpose(true);
                             list.Add(data);
@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             LastColumn = lastColumn,
                             SheetName = sheet.Name
                         };
-                        var data2 = context.Sheet.Workbook.dm(reference, false);
+                        var data2 = context.Sheet.Workbook.CreateFormula(reference, false);
                         data2.Owner = context.Context;
                         data2.Transpose(true);
                         list.Add(data2);
@@ -260,7 +260,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             if (reference.SheetName != null)
             {
-                sheet = context.Sheet.Workbook.cr[reference.SheetName];
+                sheet = context.Sheet.Workbook.Sheets[reference.SheetName];
             }
             else
             {

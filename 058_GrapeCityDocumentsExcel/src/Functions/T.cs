@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // Only value arrays, or references when the current number format is non-zero, are
                 // copied transposed; other multi-cell references fall through and are evaluated as
                 // one value.
-                if (srcArray.RefKind == ReferenceKind2.Value || c.CurrentNumberFormat != 0)
+                if (srcArray.RefKind == ReferenceKind2.Const || c.CurrentNumberFormat != 0)
                 {
                     // 行列を入れ替える
                     CellMatrix a = new CellMatrix(cols, rows, default(CalcValue), ArrayOptions.Default, AllocationKind.None);

@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // A value that is not a single area is handled here one value at a time, so text
                 // is parsed and a logical value becomes a number. Any other kind is skipped
                 // through the default case.
-                if (t.RefKind == ReferenceKind2.Value && !t.HasSingleArea)
+                if (t.RefKind == ReferenceKind2.Const && !t.HasSingleArea)
                 {
                     switch (t.ValueCategory)
                     {

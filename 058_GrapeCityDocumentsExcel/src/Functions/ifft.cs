@@ -1265,7 +1265,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return null;
             }
 
-            if (lookupVec.RefKind == ReferenceKind2.Value && lookupVec.ValueType == ValueKind2.Error)
+            if (lookupVec.RefKind == ReferenceKind2.Const && lookupVec.ValueType == ValueKind2.Error)
             {
                 stk.Error = lookupVec.ErrorValue;
                 return null;
@@ -1277,7 +1277,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return null;
             }
 
-            if (rtnVec.RefKind == ReferenceKind2.Value && rtnVec.ValueType == ValueKind2.Error)
+            if (rtnVec.RefKind == ReferenceKind2.Const && rtnVec.ValueType == ValueKind2.Error)
             {
                 stk.Error = rtnVec.ErrorValue;
                 return null;
