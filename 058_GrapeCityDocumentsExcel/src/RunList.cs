@@ -454,14 +454,14 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
     }
 
     /// <summary>
-    /// Applies q to every run's row map at position. Runs whose map ends up with no segments are
+    /// Inserts count default positions into every run's row map at position. Runs whose map ends up with no segments are
     /// removed. The walk goes from the end, so removals do not shift runs that are still unvisited.
     /// </summary>
     public void InsertSpaceAt(int position, int count = 1)
     {
         for (int index = RunCount - 1; index >= 0; index--)
         {
-            Runs[index].Values.q(position, count);
+            Runs[index].Values.SetRange(position, count, Runs[index].Values.DefaultValue);
             if (Runs[index].Values.Count == 0)
             {
                 RemoveRuns(index, 1);
@@ -578,7 +578,7 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
             {
                 continue;
             }
-            run.Values.r();
+            run.Values.Normalize();
             if (previous != null && previous.End == run.Start && previous.Values.Equals(run.Values))
             {
                 previous.Length += run.Length;
@@ -618,7 +618,7 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
         for (int i = 0; i < Count; i++)
         {
             TypedTextSpan<T0> run = Runs[i];
-            run.Values.s();
+            run.Values.Normalize();
             if (run.Values.Count != 0)
             {
                 if (previous != null && previous.End == run.Start && previous.Values.Equals(run.Values))
@@ -1331,7 +1331,7 @@ internal class RunList<T0> : IEnumerable<TypedTextSpan<T0>>
                 Start = span.Start,
                 Length = span.Length
             };
-            for (int j = 0; j < span.Formats.f; j++)
+            for (int j = 0; j < span.Formats.Count; j++)
             {
                 TaggedSpan<T0> segment;
                 segment = new TaggedSpan<T0>

@@ -108,9 +108,9 @@ namespace GrapeCity.Documents.Excel
                 Values.Segments[0].Start != other.Row ||
                 Values.Segments[0].Length != other.RowCount)
                 return false;
-            if (Values.Segments[0].Value != null && !Values.Segments[0].Value.Equals(fc))
+            if (Values.Segments[0].Tag != null && !Values.Segments[0].Tag.Equals(fc))
                 return false;
-            if (Values.Segments[0].Value == null && fc != null)
+            if (Values.Segments[0].Tag == null && fc != null)
                 return false;
 
             SetBounds(Math.Min(Start, other.Column), Math.Max(End, other.EndColumn));
