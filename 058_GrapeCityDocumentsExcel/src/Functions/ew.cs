@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // A value that is not a single area is handled here one value at a time, so text
                 // is parsed and a logical value becomes a number. Any other kind is skipped
                 // through the default case.
-                if (t.RefKind == ReferenceKind2.Value && !t.HasSingleArea)
+                if (t.RefKind == ReferenceKind2.Const && !t.HasSingleArea)
                 {
                     switch (t.ValueCategory)
                     {
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             val = t.NumberValue;
                             break;
                         case ValueKind2.Text:
-                            val = ValueConversion.ParseNumber(t.TextValue, ref x, reader.Host.gn);
+                            val = ValueConversion.ParseNumber(t.TextValue, ref x, reader.Host.Culture);
                             if (x != CalcError.None)
                             {
                                 context.Error = x;
@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 for (int i = 0; i < count; i++)
                 {
                     CalcValue y = r[i].GetCell(row, col);
-                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.gn))
+                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.Culture))
                     {
                         satisfy = false;
                         break;
@@ -322,7 +322,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 for (int i = 0; i < count; i++)
                 {
                     CalcValue y = r[i].GetCell(row, col);
-                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.gn))
+                    if (!CriteriaEvaluator.MatchCriteria(reader.Settings, y, o[i], p[i], reader.Host.Culture))
                     {
                         satisfy = false;
                         break;
