@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {

@@ -1,6 +1,7 @@
 using System;
 
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.BI.Data.Definition.RelationalModel
 {

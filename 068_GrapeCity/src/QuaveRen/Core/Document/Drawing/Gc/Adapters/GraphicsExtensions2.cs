@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Document.Section;
 using GcText = GrapeCity.Documents.Text;
 using GallaNix = GrapeCity.Documents.Drawing;
 using SystemDrawing = System.Drawing;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Core.Document.Drawing.Gc.Adapters
 {
