@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 			{
 				_leavingTimer.Tick -= LeavingTimerEventHandler;
 				_leavingTimer.Dispose();
-				GrapeCity.QuaveRen.Design.Toolbox.MouseWheelRedirector.Detach(this);
+				GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector.Detach(this);
 			}
 			base.Dispose(disposing);
 		}
@@ -103,7 +103,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 			this.MouseUp += OnThumbMouseUp;
 			this._moMaximum = GetScrollableControlHeight();
 			this.MouseWheel += ScrollByMouseWheel;
-			GrapeCity.QuaveRen.Design.Toolbox.MouseWheelRedirector.Attach(this);
+			GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector.Attach(this);
 		}
 
 		private void HandleEvents(Control control)
@@ -168,7 +168,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 		   if (!_scrolledControl.ClientRectangle.Contains(_scrolledControl.PointToClient(Control.MousePosition)))
 			{
 				HideScrollbar();
-				GrapeCity.QuaveRen.Design.Toolbox.MouseWheelRedirector.Active = false;
+				GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector.Active = false;
 			}
 			base.OnMouseLeave(e);
 		}
@@ -177,7 +177,7 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 		{
 			_leavingTimer.Enabled = false;
 			ShowScrollbar();
-			GrapeCity.QuaveRen.Design.Toolbox.MouseWheelRedirector.Active = true;
+			GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector.Active = true;
 			base.OnMouseEnter(e);
 		}
 
@@ -201,14 +201,14 @@ namespace GrapeCity.QuaveRen.Design.Advanced.Controls
 		{
 			_leavingTimer.Enabled = false;
 			ShowScrollbar();
-			GrapeCity.QuaveRen.Design.Toolbox.MouseWheelRedirector.Active = true;
+			GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector.Active = true;
 			base.OnMouseEnter(e);
 		}
 
 		protected override void OnMouseLeave(EventArgs e)
 		{
 			HideScrollbar();
-			GrapeCity.QuaveRen.Design.Toolbox.MouseWheelRedirector.Active = false;
+			GrapeCity.QuaveRen.Viewer.Win.Controls.MouseWheelRedirector.Active = false;
 			base.OnMouseLeave(e);
 		}
 
