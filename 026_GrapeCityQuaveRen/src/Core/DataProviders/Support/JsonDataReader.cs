@@ -46,7 +46,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
         /// an array, so changes to the source after this point do not affect the rows returned.
         /// </summary>
         internal JsonDataReader(IEnumerable<JToken> tokens, JsonFieldSchema schema) {
-            if(tokens == null) throw new ArgumentNullException(JsonResourceStrings.ajjr(6310));
+            if(tokens == null) throw new ArgumentNullException(ResourceStrings.ajjr(6310));
             tokens = tokens.Select(t => t.DeepClone()).ToArray();
             this.schema = schema;
             tokenEnumerator = tokens.GetEnumerator();
@@ -70,25 +70,25 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
                 // instead of loading the data source, so no document is fetched.
                 case CommandBehavior.SingleRow when fieldSource != null:
                     try {
-                        var token = JToken.Parse(JsonResourceStrings.ajjr(6318));
+                        var token = JToken.Parse(ResourceStrings.ajjr(6318));
                         tokenEnumerator = token.SelectTokens(resultSelector).GetEnumerator();
                         return;
                     } catch(JsonException ex) {
-                        throw new DataException(JsonResourceStrings.ajjr(6323), ex);
+                        throw new DataException(ResourceStrings.ajjr(6323), ex);
                     }
                 default:
-                    if(fieldSource == null) throw new Exception(JsonResourceStrings.ajjr(6215));
+                    if(fieldSource == null) throw new Exception(ResourceStrings.ajjr(6215));
                     // With no document of its own, the data comes from the command's locator
                     // callback, and only a non-empty string is accepted.
                     if(IsSourceEmpty(dataSource)) {
                         var locateDataSource = command.LocateDataSource;
-                        if(locateDataSource == null) throw new InvalidOperationException(JsonResourceStrings.ajjr(6254));
+                        if(locateDataSource == null) throw new InvalidOperationException(ResourceStrings.ajjr(6254));
                         var data = locateDataSource();
-                        if(data == null) throw new InvalidOperationException(JsonResourceStrings.ajjr(7115));
+                        if(data == null) throw new InvalidOperationException(ResourceStrings.ajjr(7115));
                         if(data is string text && !string.IsNullOrEmpty(text))
                             reader = new JsonTextReader(new StringReader(text));
                         if(reader == null)
-                            throw new NotSupportedException(JsonResourceStrings.ajjr(7060) + data.GetType().Name + JsonResourceStrings.ajjr(7076));
+                            throw new NotSupportedException(ResourceStrings.ajjr(7060) + data.GetType().Name + ResourceStrings.ajjr(7076));
                     }
                     else reader = JsonSourceReader.CreateReader(dataSource, streamGetter);
                     var j = JToken.Load(reader);
@@ -113,7 +113,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
         public override string GetName(int fieldIndex) => schema.GetField(fieldIndex).ColumnName;
 
         public override int GetOrdinal(string fieldName) {
-            if(fieldName == null) throw new ArgumentNullException(JsonResourceStrings.ajjr(6994));
+            if(fieldName == null) throw new ArgumentNullException(ResourceStrings.ajjr(6994));
             var index = schema.FindIndex(fieldName);
             // An unknown name is added as a new field, using the name itself as its select path,
             // so the call never returns -1.
@@ -204,7 +204,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
         }
     }
 
-    internal struct JsonFieldInfo {
+    internal struct JsonField {
         private string columnName;
         public string ColumnName {
             get => columnName;
@@ -220,7 +220,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
             get => selectPath;
             private set => selectPath = value;
         }
-        public JsonFieldInfo(string fieldName, JTokenType fieldType, string selectToken) : this() { ColumnName = fieldName; TokenType = fieldType; SelectPath = selectToken; }
+        public JsonField(string fieldName, JTokenType fieldType, string selectToken) : this() { ColumnName = fieldName; TokenType = fieldType; SelectPath = selectToken; }
     }
 
     internal sealed class JsonFieldSchema {
@@ -229,30 +229,30 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support {
         /// The count comes from the field source, not from this schema's own dictionary, so fields
         /// added through AddField are not included in it.
         /// </summary>
-        public int FieldCount => fieldSource.Fields.Count;
+        public int FieldCount => fieldSource.ColumnsByIndex.Count;
         private readonly JsonFieldSource fieldSource;
-        private readonly IDictionary<int, JsonFieldInfo> fields = new Dictionary<int, JsonFieldInfo>();
+        private readonly IDictionary<int, JsonField> fields = new Dictionary<int, JsonField>();
         private readonly IDictionary<string, int> fieldIndexes = new Dictionary<string, int>();
         public JsonFieldSchema(JsonFieldSource jsonSchema) {
             fieldSource = jsonSchema;
-            fields.AddRange(jsonSchema.Fields);
-            fieldIndexes.AddRange(jsonSchema.FieldIndexes);
+            fields.AddRange(jsonSchema.ColumnsByIndex);
+            fieldIndexes.AddRange(jsonSchema.ColumnIndexByName);
         }
 
-        public JsonFieldInfo GetField(int fieldIndex) {
+        public JsonField GetField(int fieldIndex) {
             if(!fields.ContainsKey(fieldIndex))
-                throw new ArgumentOutOfRangeException(JsonResourceStrings.ajjr(7004), JsonResourceStrings.ajjr(7017));
+                throw new ArgumentOutOfRangeException(ResourceStrings.ajjr(7004), ResourceStrings.ajjr(7017));
             return fields[fieldIndex];
         }
 
         public int FindIndex(string fieldName) => !fieldIndexes.ContainsKey(fieldName) ? -1 : fieldIndexes[fieldName];
 
         public int AddField(string fieldName, string selector) {
-            var fieldType = fieldSource.GetTokenType(selector);
+            var fieldType = fieldSource.GetFieldType(selector);
             // New fields take the next index after the existing ones; a name that is already
             // present is overwritten in the name lookup.
             var index = fields.Count;
-            fields[index] = new JsonFieldInfo(fieldName, fieldType, selector);
+            fields[index] = new JsonField(fieldName, fieldType, selector);
             fieldIndexes[fieldName] = index;
             return index;
         }

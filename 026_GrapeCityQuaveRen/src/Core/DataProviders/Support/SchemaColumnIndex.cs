@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 				// added, typed from the first root element.
 				if (ColumnsByIndex.Count == 0)
 				{
-					ColumnsByIndex[0] = new JsonField(ResourceStrings.GetString(1533), JsonTypeMapper.ToTokenType(elements[0].Type), ResourceStrings.GetString(1410));
+					ColumnsByIndex[0] = new JsonField(ResourceStrings.GetString(1533), JsonTokenExtensions.ToTokenType(elements[0].Type), ResourceStrings.GetString(1410));
 					ColumnIndexByName[ResourceStrings.GetString(1533)] = 0;
 				}
 			}
@@ -67,7 +67,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			// An unknown path falls back to string rather than failing.
 			if (element == null)
 				return JTokenType.String;
-			return JsonTypeMapper.ToTokenType(element.Type);
+			return JsonTokenExtensions.ToTokenType(element.Type);
 		}
 		private void AddColumns(JsonSchemaElement element, bool isRoot = false)
 		{
@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			// children.
 			if (element.Type != JsonSchemaElementType.Object && !isRoot)
 			{
-				JsonField field = new JsonField(element.Name, JsonTypeMapper.ToTokenType(element.Type), element.Name);
+				JsonField field = new JsonField(element.Name, JsonTokenExtensions.ToTokenType(element.Type), element.Name);
 				if (!ColumnIndexByName.ContainsKey(element.Name))
 				{
 					// Count is read before the name is added, so the first new column gets index
