@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.IO;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.QuaveRen.Core.DataProviders.Support;
 using Xunit;
 
@@ -88,6 +89,43 @@ namespace GrapeCity.QuaveRen.Tests
 		{
 			Assert.ThrowsAny<System.Xml.XPath.XPathException>(() => ReadAll(XmlConnection(), "//Order["));
 			Assert.ThrowsAny<Exception>(() => ReadAll(XmlConnection(), ""));
+		}
+
+		// The JSON connection string's keys are numbered strings of the product's hidden table:
+		// the provider reads 6497 as the inline document and 6466 as the document's address.
+		private static DbConnection JsonConnection(string connectionString)
+		{
+			var connection = JsonDataProviderFactory.Instance.CreateConnection();
+			connection.ConnectionString = connectionString;
+			return connection;
+		}
+
+		[Fact]
+		public void JsonDataSourceGivesTheRows()
+		{
+			var connection = JsonConnection("6497={\"orders\":[{\"customer\":\"Alice\",\"amount\":10},{\"customer\":\"Bob\",\"amount\":25.5}]}");
+			var rows = new List<string>();
+			using (var command = connection.CreateCommand())
+			{
+				command.CommandText = "$.orders[*]";
+				using (var reader = command.ExecuteReader())
+				{
+					int customer = reader.GetOrdinal("customer"), amount = reader.GetOrdinal("amount");
+					while (reader.Read())
+						rows.Add(reader.GetValue(customer) + "=" + Convert.ToString(reader.GetValue(amount), System.Globalization.CultureInfo.InvariantCulture));
+				}
+			}
+			Assert.Equal(new[] { "Alice=10", "Bob=25.5" }, rows);
+		}
+
+		[Fact]
+		public void JsonDataSourceRefusesABadPathAnEmptyQueryOrAMissingDocument()
+		{
+			Assert.ThrowsAny<Newtonsoft.Json.JsonException>(() => ReadAll(JsonConnection("6497=[{\"a\":1}]"), "$[0"));
+			Assert.Throws<JsonDataProviderException>(() => ReadAll(JsonConnection("6497=[{\"a\":1}]"), ""));
+			var missing = JsonConnection("6466=missing.json");
+			((IResourceLocatorEnabled)missing).ResourceLocator = name => File.Exists(Path.Combine(_folder, name)) ? File.OpenRead(Path.Combine(_folder, name)) : null;
+			Assert.Throws<JsonDataProviderException>(() => ReadAll(missing, "$[*]"));
 		}
 	}
 }

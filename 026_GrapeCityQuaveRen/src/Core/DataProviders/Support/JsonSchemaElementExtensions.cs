@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 				}
 				string name = match.Groups[2].Success ? match.Groups[2].Value : match.Groups[3].Success ? match.Groups[3].Value : null;
 				IEnumerable<JsonSchemaElement> from = descend ? current.SelectMany(Descendants) : current;
-				current = (name != null ? from.SelectMany(e => Properties(e, name)) : from.Where(e => e.Type == JsonSchemaElementType.Array && e.Items != null).Select(e => e.Items)).ToList();
+				current = (name != null ? from.SelectMany(e => Properties(e, name)) : from.Where(e => e.Type == JsonSchemaElementType.Null || e.Type == JsonSchemaElementType.Array && e.Items != null).Select(e => e.Type == JsonSchemaElementType.Null ? e : e.Items)).ToList();
 				descend = false;
 			}
 			return current;
@@ -64,8 +64,12 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			return new JsonSchemaElement(name, element.Type, properties, RebasePaths(element.Items, currentPath, newPath));
 		}
 
+		// An element whose type the schema does not give (Null) stands for any value, so every
+		// step from it leads to an element of unknown type again.
 		private static IEnumerable<JsonSchemaElement> Properties(JsonSchemaElement element, string name)
 		{
+			if (element.Type == JsonSchemaElementType.Null)
+				return new[] { element };
 			if (element.Type != JsonSchemaElementType.Object || element.Properties == null)
 				return Enumerable.Empty<JsonSchemaElement>();
 			if (name == "*")

@@ -21,10 +21,8 @@ namespace GrapeCity.QuaveRen.Core.DataProviders.Support
 			Stream stream;
 			if (source.Uri.IsAbsoluteUri && !source.Uri.IsFile && (source.Uri.Scheme == Uri.UriSchemeHttp || source.Uri.Scheme == Uri.UriSchemeHttps))
 				stream = Request(source);
-			else if (resourceLocator != null)
-				stream = resourceLocator(source.Uri.OriginalString);
 			else
-				stream = File.Exists(source.Uri.IsAbsoluteUri ? source.Uri.LocalPath : source.Uri.OriginalString) ? File.OpenRead(source.Uri.IsAbsoluteUri ? source.Uri.LocalPath : source.Uri.OriginalString) : null;
+				stream = resourceLocator?.Invoke(source.Uri.OriginalString);
 			if (stream == null)
 				throw JsonDataProviderException.DataSourceNotFoundException;
 			return new JsonTextReader(new StreamReader(stream));
