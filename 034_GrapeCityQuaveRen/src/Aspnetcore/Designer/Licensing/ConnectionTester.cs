@@ -8,6 +8,7 @@ namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
   using GrapeCity.QuaveRen.PageReportModel;
   using GrapeCity.BI.Data.DataProviders;
   using GrapeCity.Enterprise.Data.Expressions;
+  using DataRow = System.Data.DataRow;
 
   internal class ConnectionTester
   {

@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Globalization;
 using GrapeCity.QuaveRen.Web.Designer;
+using GrapeCity.BI.Data.DataProviders;
 
 namespace GrapeCity.QuaveRen.Aspnetcore.Designer.Licensing
 {
