@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Configuration;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Configuration
 {
