@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 cellReference.LastColumn = cellReference.Column + range.ColumnCount - 1;
                 if (cellReference.LastColumn >= 16384)
                     cellReference.LastColumn = 16383;
-                var sumRange = context.Sheet.Workbook.dm(cellReference, false);
+                var sumRange = context.Sheet.Workbook.CreateFormula(cellReference, false);
                 sumRange.Owner = averageRange.Owner;
                 sumRange.Transpose(true);
                 range.Reset();
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     // Each matching criteria cell looks up the cell at the same offset in the
                     // shape-matched range. Only numbers count, so text or empty cells do not add
                     // to the divisor.
-                    if (CriteriaEvaluator.MatchCriteria(range.Context, range.GetValue(), compareOp, criteriaValue, args.Host.gn))
+                    if (CriteriaEvaluator.MatchCriteria(range.Context, range.GetValue(), compareOp, criteriaValue, args.Host.Culture))
                     {
                         var cell = sumRange.GetCell(range.Flags, range.Level);
                         if (cell.RawType == ValueKind2.Number)
