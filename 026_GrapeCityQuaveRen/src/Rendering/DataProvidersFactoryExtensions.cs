@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -94,7 +96,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
 			//set resource locator
 			if (conn is IResourceLocatorEnabled connection)
-				connection.ResourceLocator = x => resourceLocator.GetResource(new ResourceInfo(x)).Value;
+				connection.ResourceLocator = x => resourceLocator.GetResource(new ResourceInfo(x, ResourceType.Other)).Value;
 
 			// Credentials are applied after the connection string so they are not replaced by it,
 			// and only when the adapter declares support.

@@ -46,6 +46,8 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		FieldCollection Fields { get; }
 
 		IList<Filter> Filters { get; }
+
+		Query Query { get; }
 	}
 
 	/// <summary>

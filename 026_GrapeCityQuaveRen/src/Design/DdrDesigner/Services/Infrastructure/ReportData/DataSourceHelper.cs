@@ -6,6 +6,8 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.BI.Data.DataProviders;
+using ConnectionProperties = GrapeCity.QuaveRen.PageReportModel.ConnectionProperties;
+using Query = GrapeCity.QuaveRen.PageReportModel.Query;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Services.Infrastructure.ReportData
 {

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.BI.Data.DataProviders;
+using CommandBehavior = System.Data.CommandBehavior;
 using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
 using DataTable = GrapeCity.QuaveRen.Extensibility.Data.DataTable;
 using IDataParameter = GrapeCity.QuaveRen.Extensibility.Data.IDataParameter;
