@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Rendering
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static DbCommand CreateCommand(this IDataProvidersFactory dbFactories,
 			ConnectionProperties connectionProperties, Query query, Func<ExpressionInfo, object> evalFunc, DataParameter[] dataParams,
-			ResourceLocator resourceLocator, Tuple<string, string> credentials, Func<DataParameter[], object> locateDataSource)
+			ResourceLocator resourceLocator, Tuple<string, string> credentials, Func<DataParameter[], object> locateDataSource = null)
 		{
 			var dataProvider = connectionProperties.DataProvider;
 			var conn = dbFactories.CreateConnection(connectionProperties, evalFunc, resourceLocator, credentials);

@@ -8,6 +8,8 @@ using CommonSmartPanel = GrapeCity.QuaveRen.Design.Resources.CommonSmartPanel;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
+
     /// <summary>
     /// Helper to resolve credentials for datasource connecton.
     /// </summary>
