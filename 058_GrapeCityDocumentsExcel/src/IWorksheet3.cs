@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel
         int RowCount { get; }
         int ColumnCount { get; }
         CellRange4 UsedRange { get; }
-        IWorksheet3 GetCell(CellKind kind);
+        IWorksheet3 GetSheetFor(CellKind kind);
         void ReplaceFormulaIds(IList<TextSpan> spans, int oldId, int newId);
         void MarkSpillDirty(IntervalList cells);
         void MarkUsedFormulas(bool[] used);
@@ -22,6 +22,7 @@ namespace GrapeCity.Documents.Excel
         /// the previous call stopped.
         /// </summary>
         bool MoveToNextDirty(IntervalList cells, ref ScanState state);
+        bool TryConvertValue(string text, object value, out string result);
         SheetRange GetCellReference(int row, int column);
         CellValue4 GetFormulaAt(int row, int column);
         /// <summary>
@@ -31,19 +32,19 @@ namespace GrapeCity.Documents.Excel
         object GetCellValue(int row, int column, bool calculate = true);
         void SetFormulaAt(int row, int column, CellValue4 value);
         void SetDynamicFormula(int row, int column, int id, CellValue4 value, CellMatrix values);
-        string GetTextValue(int row, int column);
-        CellRange4 GetRange(string address);
+        string GetCellText(int row, int column);
+        CellRange4 ParseRange(string address);
         void SetFormatRun(string text, int index, string format);
         IList<CellRange4> GetMergedRanges();
         int GetFormulaIdAt(SheetRange cell);
         void SetFormulaId(SheetRange cell, int id);
-        void SetFormulaIds(IntervalList cells, int id);
+        void SetFormulaId(IntervalList cells, int id);
         void SetFormulaState(SheetRange cell, CalcState state);
         /// <summary>
         /// Sets the calculation state and the numeric value together in one call.
         /// </summary>
         void SetFormulaValue(SheetRange cell, CalcState state, double value);
-        IntervalList GetDirtyCells();
+        RunList<int> GetDirtyCells();
         IntervalList GetCellsInState(CalcState state);
         IntervalList GetAwaitingCells();
         ValueTypeFlags GetValueType(int row, int column);
@@ -51,9 +52,9 @@ namespace GrapeCity.Documents.Excel
         RunList<string> GetFormulas(CellRange4 range);
         RangeSet GetDirtyRows();
         bool HasPendingCells();
-        IntervalList GetSubtotalCells(CellRange4 range);
-        IntervalList GetAggregateCells(CellRange4 range);
-        IntervalList GetErrorCells(CellRange4 range);
+        IntervalList GetFormulaCellsIn(CellRange4 range);
+        IntervalList GetDependentCellsIn(CellRange4 range);
+        IntervalList GetValueCellsIn(CellRange4 range);
         IEnumerable<CellRange4> GetArea(int index);
         CellRange4 GetArea(int row, int column); //!< Never returns null
         IntervalList ExpandCells(IntervalList cells, bool includeSpills);
@@ -66,6 +67,20 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         string GetDisplayText(int row, int column, bool useFormat = false, bool localized = false, bool raw = false);
         CalcValue GetCellValueData(int row, int column);
+        /// <summary>
+        /// error is passed by ref and receives the problem found while resolving the ranges.
+        /// </summary>
+        List<CellRange4> ResolveRanges(string formula, CellReference reference, Dictionary<string, string> names, ref CalcError error);
+        bool IsFormulaCell(int row, int column);
+        bool IsSpillCell(int row, int column);
+        bool IsArrayCell(int row, int column);
+        string GetFormatString(int row, int column);
+        string GetDisplayFormula(int row, int column);
+        Tuple<double, bool> GetNumericValue(int row, int column);
+        /// <summary>
+        /// error carries the failure text when the name cannot be evaluated.
+        /// </summary>
+        object EvaluateName(string name, out string error);
         void Refresh();
     }
 }

@@ -4303,7 +4303,7 @@ namespace GrapeCity.Documents.Excel
       // These cultures use the library's own number and date parsers. Any other culture falls back
       // to TimeSpan.TryParse and then DateTime.TryParse. The time-span check runs first, so text
       // that parses as both is taken as a time span.
-      if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.cc == System.Globalization.CultureInfo.InvariantCulture)
+      if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.Culture == System.Globalization.CultureInfo.InvariantCulture)
       {
         if (this.numberParser.TryParseNumber(text, out value, out format, d))
           return true;
@@ -5397,19 +5397,19 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    RangeSet IWorksheet3.GetDirtyRows()
+    RangeSet IWorksheet3.GetSheetInfo()
     {
       if (FormulaContext == null)
         return null;
       return FormulaContext.GetSheetInfo();
     }
 
-    bool IWorksheet3.HasPendingCells()
+    bool IWorksheet3.IsCalculating()
     {
       return FormulaContext.IsCalculating();
     }
 
-    IEnumerable<CellRange4> IWorksheet3.GetArea(int formulaId)
+    IEnumerable<CellRange4> IWorksheet3.GetArrayRanges(int formulaId)
     {
       if (arrayFormulas.TryGetValue(formulaId, out List<CellRange4> nv))
       {
@@ -5418,7 +5418,7 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    CellRange4 IWorksheet3.GetArea(int row, int column)
+    CellRange4 IWorksheet3.FindArrayRange(int row, int column)
     {
       // The lookup from cell to array range is built lazily from arrayFormulas.
       // InvalidateArrayIndex clears it, so it is rebuilt on the next lookup.
@@ -5441,7 +5441,7 @@ namespace GrapeCity.Documents.Excel
       return CellRange4.Empty;
     }
 
-    IntervalList IWorksheet3.ExpandCells(IntervalList regions, bool clear)
+    IntervalList IWorksheet3.TakeDirtySpills(IntervalList regions, bool clear)
     {
       if (!this.Calculator.HasDynamicReferences)
         return null;
@@ -5552,7 +5552,7 @@ namespace GrapeCity.Documents.Excel
       return nw;
     }
 
-    void IWorksheet3.Refresh()
+    void IWorksheet3.InvalidateArrayIndex()
     {
       arrayRangeIndex = null;
     }
