@@ -703,22 +703,22 @@ namespace GrapeCity.Documents.Excel
         private void NormalizeBorderEdge(ref BorderEdge border)
         {
             // Auto set color for unset color
-            if (border.Color.Kind == ColorKind.Unset && border.Color.Tint != 0d)
+            if (border.Color.Kind == ColorKind.None && border.Color.Tint != 0d)
             {
                 border.Color.Kind = ColorKind.Index;
-                border.Color.Index = 64; //Auto.
+                border.Color.Value = 64; //Auto.
             }
             // Auto set thin for style unset, if color is set.
-            if (border.Color.Kind != ColorKind.Unset && border.LineStyle == BorderLineStyle.None)
+            if (border.Color.Kind != ColorKind.None && border.LineStyle == BorderLineStyle.None)
             {
                 border.LineStyle = BorderLineStyle.Thin;
                 border.PartFlags |= BorderParts.Style;
             }
             // Where style is set, but color is unset, auto set color.
-            if (border.LineStyle != BorderLineStyle.None && border.PartFlags == BorderParts.Style && border.Color.Kind == ColorKind.Unset)
+            if (border.LineStyle != BorderLineStyle.None && border.PartFlags == BorderParts.Style && border.Color.Kind == ColorKind.None)
             {
                 border.Color.Kind = ColorKind.Auto;
-                border.Color.Parts |= ColorParts.ColorType;
+                border.Color.Flags |= ColorParts.ColorType;
                 border.PartFlags |= BorderParts.Color;
             }
         }
@@ -730,7 +730,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // A patterned fill with no foreground gets an automatic foreground so it
                     // renders.
-                    if (sf.PatternType != 0 && sf.Foreground.Kind == ColorKind.Unset)
+                    if (sf.PatternType != 0 && sf.Foreground.Kind == ColorKind.None)
                     {
                         sf.Foreground.Kind = ColorKind.Auto;
                         sf.Foreground.SetAllFeatures();

@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Flags |= FontParts.Strike;
 			}
-			if (VertAlign != ScriptPosition.None)
+			if (VertAlign != ScriptPosition.Baseline)
 			{
 				Flags |= FontParts.VertAlign;
 			}
@@ -270,7 +270,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Flags |= FontParts.Strike;
 			}
-			if (VertAlign != ScriptPosition.None)
+			if (VertAlign != ScriptPosition.Baseline)
 			{
 				Flags |= FontParts.VertAlign;
 			}

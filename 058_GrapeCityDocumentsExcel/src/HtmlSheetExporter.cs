@@ -1943,7 +1943,7 @@ namespace GrapeCity.Documents.Excel
             this.AddRichText(element, rowIndex, columnIndex, styleSheet, format, cell, className, content);
           }
         }
-        else if (format != null && (format.Font != null && format.Font.VertAlign != ScriptPosition.None))
+        else if (format != null && (format.Font != null && format.Font.VertAlign != ScriptPosition.Baseline))
         {
           AddScriptText(text, format, content);
         }
@@ -2232,7 +2232,7 @@ namespace GrapeCity.Documents.Excel
           runText = runText.Replace("\r\n", "<br/>");
           runText = runText.Replace("\n", "<br/>");
 
-          if (run.Font != null && run.Font.VertAlign != ScriptPosition.None)
+          if (run.Font != null && run.Font.VertAlign != ScriptPosition.Baseline)
           {
             if (run.Font.VertAlign == ScriptPosition.Subscript)
             {
