@@ -20,10 +20,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private struct DeviceState
 		{
 			public Vector3d Observer;
-			public Matrix4x4 Planificator;
-			public Matrix4x4 Transform3d;
-			public Matrix4x4 Transform2d;
-			public Matrix4x4 Transform3dFull;
+			public Matrix3d Planificator;
+			public Matrix3d Transform3d;
+			public Matrix3d Transform2d;
+			public Matrix3d Transform3dFull;
 			public Matrix3x2 TransformGdi;
 		}
 
@@ -945,11 +945,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// The three affine control points (right-top, left-bottom and origin of the source)
 			// are mapped to the fitted axes. The affine part of source⁻¹·target gives the 2D
 			// transform.
-			var source = new Matrix4x4(new float[] { location.X + bounds.Width, location.Y, 1, 0,
+			var source = new Matrix3d(new float[] { location.X + bounds.Width, location.Y, 1, 0,
 													  location.X, location.Y + bounds.Height, 1, 0,
 													  location.X, location.Y, 1, 0,
 													  0, 0, 0, 1 });
-			var target = new Matrix4x4(new float[] { axis1.X, axis1.Y, 1, 0,
+			var target = new Matrix3d(new float[] { axis1.X, axis1.Y, 1, 0,
 													  axis2.X, axis2.Y, 1, 0,
 													  origin.X, origin.Y, 1, 0,
 													  0, 0, 0, 1 });
@@ -957,7 +957,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			try
 			{
 				// A singular source matrix is caught and turned into a zero matrix.
-				Matrix4x4 matrix = source.Inverse() * target;
+				Matrix3d matrix = source.Inverse() * target;
 				return new Matrix3x2(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.M31, matrix.M32);
 			}
 			catch
@@ -966,7 +966,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		internal Matrix4x4 PlaneTransform
+		internal Matrix3d PlaneTransform
 		{
 			get
 			{
@@ -978,7 +978,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		internal Matrix4x4 Transform3d2
+		internal Matrix3d Transform3d2
 		{
 			get
 			{
@@ -1002,7 +1002,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		private Matrix4x4 Transform2d
+		private Matrix3d Transform2d
 		{
 			get
 			{
@@ -1014,7 +1014,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		private Matrix4x4 Transform3dFull
+		private Matrix3d Transform3dFull
 		{
 			get
 			{
@@ -2008,9 +2008,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		protected override void RebuildTransform()
 		{
-			Matrix4x4 xRot;
-			Matrix4x4 yRot;
-			Matrix4x4 transfMat;
+			Matrix3d xRot;
+			Matrix3d yRot;
+			Matrix3d transfMat;
 
 			float fInitWidth = InputRegion.Width;
 			float fInitHeight = InputRegion.Height;
@@ -2018,9 +2018,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var fParalWidth = OutputRegion.Width;
 			var fParalHeight = OutputRegion.Height;
 
-			xRot = Matrix4x4.GetRotationXMatrix(RotationAngleX);
+			xRot = Matrix3d.GetRotationXMatrix(RotationAngleX);
 			// Under perspective the Y rotation is negated and applied in the opposite order.
-			yRot = Matrix4x4.GetRotationYMatrix(Projection != ProjectionType.Perspective ? RotationAngleY : -RotationAngleY);
+			yRot = Matrix3d.GetRotationYMatrix(Projection != ProjectionType.Perspective ? RotationAngleY : -RotationAngleY);
 
 			if (Projection == ProjectionType.Perspective)
 			{
@@ -2031,9 +2031,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				transfMat = xRot * yRot;
 			}
 
-			transfMat = Matrix4x4.GetTranslationMatrix(-fInitWidth / 2, -fInitHeight / 2, -fInitZ / 2) * transfMat * Matrix4x4.GetTranslationMatrix(fInitWidth / 2, fInitHeight / 2, fInitZ / 2);
+			transfMat = Matrix3d.GetTranslationMatrix(-fInitWidth / 2, -fInitHeight / 2, -fInitZ / 2) * transfMat * Matrix3d.GetTranslationMatrix(fInitWidth / 2, fInitHeight / 2, fInitZ / 2);
 
-			Matrix4x4 reverseMatrix = Matrix4x4.GetScalingMatrix(1f, 1f, -1f) * Matrix4x4.GetTranslationMatrix(0, 0, fInitZ);
+			Matrix3d reverseMatrix = Matrix3d.GetScalingMatrix(1f, 1f, -1f) * Matrix3d.GetTranslationMatrix(0, 0, fInitZ);
 
 			transfMat *= reverseMatrix;
 
@@ -2050,17 +2050,17 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				_eyePoint = new Vector3d(fInitWidth / 2, fInitHeight / 2, FarObserverDistance);
 			}
 
-			Matrix4x4 projMatrix;
+			Matrix3d projMatrix;
 			switch (Projection)
 			{
 				case ProjectionType.Identical:
-					projMatrix = Matrix4x4.IdenticalMatrix;
+					projMatrix = Matrix3d.IdenticalMatrix;
 					break;
 				case ProjectionType.Orthogonal:
-					projMatrix = Matrix4x4.GetOrtProjectionMatrix(DX, DY);
+					projMatrix = Matrix3d.GetOrtProjectionMatrix(DX, DY);
 					break;
 				case ProjectionType.Perspective:
-					projMatrix = Matrix4x4.GetTranslationMatrix(-_eyePoint.X, -_eyePoint.Y, 0) * Matrix4x4.GetProjectionMatrix(PerspectiveRatio / _eyePoint.Z) * Matrix4x4.GetTranslationMatrix(_eyePoint.X, _eyePoint.Y, 0);
+					projMatrix = Matrix3d.GetTranslationMatrix(-_eyePoint.X, -_eyePoint.Y, 0) * Matrix3d.GetProjectionMatrix(PerspectiveRatio / _eyePoint.Z) * Matrix3d.GetTranslationMatrix(_eyePoint.X, _eyePoint.Y, 0);
 					break;
 				default:
 					throw new NotImplementedException("The device does not support this type of projection!");
@@ -2073,22 +2073,22 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			float extDevRatio = fParalWidth / fParalHeight;
 
 			float outputRatio;
-			Matrix4x4 scaleMatrix;
-			Matrix4x4 translateMatrix;
+			Matrix3d scaleMatrix;
+			Matrix3d translateMatrix;
 
 			if (inputDevRatio > extDevRatio)
 			{
 				outputRatio = fParalWidth / fInitWidth;
-				translateMatrix = Matrix4x4.GetTranslationMatrix(0, (fParalHeight - fInitHeight * outputRatio) / 2, 0);
+				translateMatrix = Matrix3d.GetTranslationMatrix(0, (fParalHeight - fInitHeight * outputRatio) / 2, 0);
 			}
 			else
 			{
 				outputRatio = fParalHeight / fInitHeight;
-				translateMatrix = Matrix4x4.GetTranslationMatrix((fParalWidth - fInitWidth * outputRatio) / 2, 0, 0);
+				translateMatrix = Matrix3d.GetTranslationMatrix((fParalWidth - fInitWidth * outputRatio) / 2, 0, 0);
 			}
 
-			scaleMatrix = Matrix4x4.GetScalingMatrix(outputRatio, outputRatio, 1);
-			reverseMatrix = Matrix4x4.GetScalingMatrix(1, -1, 1) * Matrix4x4.GetTranslationMatrix(OutputRegion.X, OutputRegion.Y + fParalHeight, 0);
+			scaleMatrix = Matrix3d.GetScalingMatrix(outputRatio, outputRatio, 1);
+			reverseMatrix = Matrix3d.GetScalingMatrix(1, -1, 1) * Matrix3d.GetTranslationMatrix(OutputRegion.X, OutputRegion.Y + fParalHeight, 0);
 
 			this.Transform3d2 = transfMat * projMatrix;
 			this.Transform2d = scaleMatrix * translateMatrix * reverseMatrix;
@@ -2152,7 +2152,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		private Vector3d[] ToWorldPoints(PointF[] points2d)
 		{
-			Matrix4x4 planeTransform = PlaneTransform;
+			Matrix3d planeTransform = PlaneTransform;
 			var points3d = new Vector3d[points2d.Length];
 			for (int i = 0; i < points3d.Length; i++)
 			{
@@ -2205,11 +2205,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public override bool SetPlane(Vector3d origin, Vector3d ortX, Vector3d ortY)
 		{
 			bool b = base.SetPlane(origin, ortX, ortY);
-			this.PlaneTransform = new Matrix4x4(new float[] { ortX.X, ortX.Y, ortX.Z, 0,
+			this.PlaneTransform = new Matrix3d(new float[] { ortX.X, ortX.Y, ortX.Z, 0,
 																			ortY.X, ortY.Y, ortY.Z, 0,
 																			0 , 0, 0, 0,
 																			origin.X, origin.Y, origin.Z, 1 });
-			Matrix4x4 matrix = this.PlaneTransform * Transform3dFull;
+			Matrix3d matrix = this.PlaneTransform * Transform3dFull;
 			this.TransformGdi = new Matrix3x2(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.M41, matrix.M42);
 			return Matrix3x2.Invert(this.TransformGdi, out _);
 		}

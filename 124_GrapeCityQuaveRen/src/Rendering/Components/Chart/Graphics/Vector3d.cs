@@ -4,7 +4,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
 	/// <summary>
 	/// Point or direction in the chart's 3D world space (written from its callers in the chart
-	/// devices and renderers). Transformed as a row vector: v * M, divided by the homogeneous w.
+	/// devices and renderers).
+	/// Matrix3d transforms it (v * M).
 	/// </summary>
 	internal struct Vector3d
 	{
@@ -44,16 +45,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		/// <summary>Cross product.</summary>
 		public static Vector3d operator ^(Vector3d a, Vector3d b) =>
 			new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-
-		/// <summary>Transforms the point (x, y, z, 1) and divides by the resulting w.</summary>
-		public static Vector3d operator *(Vector3d v, Matrix3d m)
-		{
-			float x = v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31 + m.M41;
-			float y = v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32 + m.M42;
-			float z = v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + m.M43;
-			float w = v.X * m.M14 + v.Y * m.M24 + v.Z * m.M34 + m.M44;
-			return w == 1f || w == 0f ? new Vector3d(x, y, z) : new Vector3d(x / w, y / w, z / w);
-		}
 
 		public static bool operator ==(Vector3d a, Vector3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
 

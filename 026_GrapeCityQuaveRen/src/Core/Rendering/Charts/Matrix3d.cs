@@ -1,20 +1,19 @@
 using System;
 using System.Linq;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
-namespace GrapeCity.QuaveRen.Core.Rendering.Charts
+namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
     /// <summary>
     /// Defines a 4*4 matrix.
     /// </summary>
-    internal struct Matrix4x4
+    internal struct Matrix3d
     {
 		#region Members
 
 		/// <summary>
 		/// The structure representing an identical matrix.
 		/// </summary>
-		public static readonly Matrix4x4 IdenticalMatrix = new Matrix4x4(new float[] { 1, 0f, 0f, 0f,
+		public static readonly Matrix3d IdenticalMatrix = new Matrix3d(new float[] { 1, 0f, 0f, 0f,
 																			0f, 1, 0f, 0f,
 																			0f, 0f, 1, 0f,
 																			0f, 0f, 0f, 1 });
@@ -172,10 +171,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	    }
 
         /// <summary>
-        /// Initializes a new instance of the Matrix4x4 structure.
+        /// Initializes a new instance of the Matrix3d structure.
         /// </summary>
 		/// <param name="values">The values of the needed matrix in a sequential order.</param>
-		public Matrix4x4(float[] values)
+		public Matrix3d(float[] values)
 		{
 			// Values are read in row-major order and at least 16 are required. A shorter array
 			// throws IndexOutOfRangeException, and entries past the sixteenth are ignored.
@@ -202,13 +201,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		/// <param name="t">The real value specifiing the rotation angle.</param>
 		/// <returns>The matrix corresponding to the rotation.</returns>
-		public static Matrix4x4 GetRotationXMatrix(float t)
+		public static Matrix3d GetRotationXMatrix(float t)
 		{
 			// The angle is in radians. With p * M, y' = y*cos t - z*sin t and z' = y*sin t + z*cos
 			// t. For t = π/2 the point (0, 1, 0) maps to (0, 0, 1).
 			double a = Math.Sin(t);
 			double b = Math.Cos(t);
-			return new Matrix4x4(new[] {
+			return new Matrix3d(new[] {
 			  1, 0, 0, 0,
 			  0, (float)b, (float)a, 0,
 			  0, -(float)a, (float)b, 0,
@@ -221,13 +220,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// </summary>
 		/// <param name="t">The real value specifiing the rotation angle.</param>
 		/// <returns>The matrix corresponding to the rotation.</returns>
-		public static Matrix4x4 GetRotationYMatrix(float t)
+		public static Matrix3d GetRotationYMatrix(float t)
 		{
 			// The angle is in radians. With p * M, x' = x*cos t + z*sin t and z' = z*cos t - x*sin
 			// t. For t = π/2 the point (1, 0, 0) maps to (0, 0, -1).
 			double a = Math.Sin(t);
 			double b = Math.Cos(t);
-			return new Matrix4x4(new[] {
+			return new Matrix3d(new[] {
 			  (float)b, 0, -(float)a, 0,
 			  0, 1, 0, 0,
 			  (float)a, 0, (float)b, 0,
@@ -242,11 +241,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// <param name="dY">The real value specifying the increment along the axis Y.</param>
 		/// <param name="dZ">The real value specifying the increment along the axis Z.</param>
 		/// <returns>The translation matrix.</returns>
-		public static Matrix4x4 GetTranslationMatrix(float dX, float dY, float dZ)
+		public static Matrix3d GetTranslationMatrix(float dX, float dY, float dZ)
 		{
 			// The offsets sit in the fourth row, so they take effect only through
-			// Multiply(Vector3d, Matrix4x4), where the point's implied fourth coordinate is 1.
-			return new Matrix4x4(new[] {
+			// Multiply(Vector3d, Matrix3d), where the point's implied fourth coordinate is 1.
+			return new Matrix3d(new[] {
 			  1, 		0, 		0, 		0,
 			  0, 		1, 		0, 		0,
 			  0, 		0, 		1, 		0,
@@ -261,10 +260,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="sY">The real value specifying the scale factor along the axis Y.</param>
         /// <param name="sZ">The real value specifying the scale factor along the axis Z.</param>
         /// <returns>The scaling matrix.</returns>
-		public static Matrix4x4 GetScalingMatrix(float sX, float sY, float sZ)
+		public static Matrix3d GetScalingMatrix(float sX, float sY, float sZ)
 		{
 			// A factor of zero flattens that axis, and a negative factor mirrors it.
-			return new Matrix4x4(new[] {
+			return new Matrix3d(new[] {
 			  sX, 0f, 0f, 0f,
 			  0f, sY, 0f, 0f,
 			  0f, 0f, sZ, 0f,
@@ -277,12 +276,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// </summary>
         /// <param name="perspectiveRatio">The perspective angle ratio.</param>
         /// <returns>The matrix for the perspective projection.</returns>
-        public static Matrix4x4 GetProjectionMatrix(float perspectiveRatio)
+        public static Matrix3d GetProjectionMatrix(float perspectiveRatio)
         {
             // The ratio goes into m34, so for p * M the weight becomes w = z * perspectiveRatio +
             // 1 and x, y, z are divided by it. For a ratio of 0.01 and z = 100, w = 2 and the
             // point is halved.
-            return new Matrix4x4(new[] {
+            return new Matrix3d(new[] {
 			  1, 0, 0, 0,
 			  0, 1, 0, 0,
 			  0, 0, 1, perspectiveRatio,
@@ -295,11 +294,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="dX">The real value specifying the increment along the axis X.</param>
         /// <param name="dY">The real value specifying the increment along the axis Y.</param>
         /// <returns>The matrix for the orthographic axonometric projection.</returns>
-        public static Matrix4x4 GetOrtProjectionMatrix(float dX, float dY)
+        public static Matrix3d GetOrtProjectionMatrix(float dX, float dY)
         {
             // Shifts each point by its depth: x' = x + z*dX and y' = y + z*dY, with z unchanged.
             // For z = 10 and dX = 0.5, x moves by 5.
-            return new Matrix4x4(new[] {
+            return new Matrix3d(new[] {
 			  1, 0, 0, 0,
 			  0, 1, 0, 0,
 			  dX, dY, 1, 0,
@@ -312,7 +311,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m">The first operand in the multiplication.</param>
         /// <param name="n">The second operand in the multiplication.</param>
         /// <returns>The matrix of the multiplication of m by n.</returns>
-        public static Matrix4x4 operator *(Matrix4x4 m, Matrix4x4 n)
+        public static Matrix3d operator *(Matrix3d m, Matrix3d n)
         {
             return Multiply(m, n);
         }
@@ -324,7 +323,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m">The first operand in the multiplication.</param>
         /// <param name="n">The second operand in the multiplication.</param>
         /// <returns>The matrix which is the multiplication of the input matrixes.</returns>
-        public static Matrix4x4 Multiply(Matrix4x4 m, Matrix4x4 n)
+        public static Matrix3d Multiply(Matrix3d m, Matrix3d n)
         {
             // Row-by-column product. Under the p * M convention, p * (m * n) applies m first and
             // then n, so the operand order sets the order of the transformations.
@@ -347,7 +346,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			  m.m41*n.m12 + m.m42*n.m22 + m.m43*n.m32 + m.m44*n.m42,
 			  m.m41*n.m13 + m.m42*n.m23 + m.m43*n.m33 + m.m44*n.m43,
 			  m.m41*n.m14 + m.m42*n.m24 + m.m43*n.m34 + m.m44*n.m44};
-            return new Matrix4x4(vals);
+            return new Matrix3d(vals);
         }
 
         /// <summary>
@@ -356,7 +355,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m">The matrix to multiply the table by.</param>
         /// <param name="p">The point to multiply.</param>
         /// <returns>The vector given as the multiplication of the current matrix by the point.</returns>
-        public static Vector3d operator *(Matrix4x4 m, Vector3d p)
+        public static Vector3d operator *(Matrix3d m, Vector3d p)
         {
             return Multiply(m, p);
         }
@@ -367,7 +366,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="p">The point to multiply.</param>
         /// <param name="m">The matrix to multiply the table by.</param>
         /// <returns>The vector given as the multiplication of the current matrix by the point.</returns>
-        public static Vector3d operator *(Vector3d p, Matrix4x4 m)
+        public static Vector3d operator *(Vector3d p, Matrix3d m)
         {
             return Multiply(p, m);
         }
@@ -378,7 +377,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m">The matrix to multiply the table by.</param>
         /// <param name="p">The point to multiply.</param>
         /// <returns>The vector given as the multiplication of the current matrix by the point.</returns>
-        public static Vector3d Multiply(Matrix4x4 m, Vector3d p)
+        public static Vector3d Multiply(Matrix3d m, Vector3d p)
         {
             // Treats p as a column vector. It uses the first three rows, adds the fourth column as
             // an offset and ignores the fourth row, so no perspective division happens here.
@@ -393,7 +392,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m">The matrix to multiply the table by.</param>
         /// <param name="p">The point to multiply.</param>
         /// <returns>The vector given as the multiplication of the current matrix by the point.</returns>
-        public static Vector3d Multiply(Vector3d p, Matrix4x4 m)
+        public static Vector3d Multiply(Vector3d p, Matrix3d m)
         {
             // Treats p as a row vector with fourth coordinate 1. This is the path that applies
             // translation from the fourth row and the perspective weight.
@@ -462,7 +461,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// Returns the inversed matrix.
         /// </summary>
         /// <returns>The inversed matrix.</returns>
-        public Matrix4x4 Inverse()
+        public Matrix3d Inverse()
 		{
 			// Gauss-Jordan elimination in double precision. Every row operation applied to her is
 			// repeated on inv, so once her reaches the identity, inv holds the inverse.
@@ -538,7 +537,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			  for(int j = 0; j < 4; j++)
 				  m[4 * i + j] = (float)inv[i,j];
 		  
-		  return new Matrix4x4(m);
+		  return new Matrix3d(m);
 		}
 
         /// <summary>
@@ -547,7 +546,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m1">The first matrix to compare.</param>
         /// <param name="m2">The second matrix to compare.</param>
         /// <returns>The value indicating whether the structure has the same parameters as the other.</returns>
-        public static bool operator ==(Matrix4x4 m1, Matrix4x4 m2)
+        public static bool operator ==(Matrix3d m1, Matrix3d m2)
         {
             // Compares through ValueType.Equals, which checks all sixteen fields for equality with
             // no tolerance.
@@ -560,7 +559,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="m1">The first matrix to compare.</param>
         /// <param name="m2">The second matrix to compare.</param>
         /// <returns>The value indicating whether the structure does not have the same parameters as the other.</returns>
-        public static bool operator !=(Matrix4x4 m1, Matrix4x4 m2)
+        public static bool operator !=(Matrix3d m1, Matrix3d m2)
         {
             return !m1.Equals(m2);
         }
