@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel
                 context.Error = CalcError.Value;
                 return 0;
             }
-            return value.pr(context);
+            return value.EvaluateNumber(context);
         }
 
         public static bool IsScalarValue(CalcReferenceBase reference)
@@ -163,12 +163,12 @@ namespace GrapeCity.Documents.Excel
                     double scale;
                     if (places < 0)
                     {
-                        scale = MathHelpers.d(-places);
+                        scale = NumericExtensions.PowerOfTen(-places);
                         value /= scale;
                     }
                     else
                     {
-                        scale = MathHelpers.d(places);
+                        scale = NumericExtensions.PowerOfTen(places);
                         value *= scale;
                     }
 

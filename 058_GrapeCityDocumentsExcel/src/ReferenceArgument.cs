@@ -140,17 +140,17 @@ namespace GrapeCity.Documents.Excel
 
 		public override double EvaluateNumber(EvalContext context)
 		{
-			return this.Target.pr(context);
+			return this.Target.EvaluateNumber(context);
 		}
 
 		public override string EvaluateText(EvalContext context)
 		{
-			return this.Target.ps(context);
+			return this.Target.EvaluateText(context);
 		}
 
 		public override bool EvaluateLogical(EvalContext context)
 		{
-			return this.Target.pt(context);
+			return this.Target.EvaluateBool(context);
 		}
 
 		private CalcReferenceBase target;

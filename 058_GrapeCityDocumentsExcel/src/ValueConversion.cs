@@ -11,14 +11,14 @@ namespace GrapeCity.Documents.Excel
     internal static class ValueConversion
     {
         [ThreadStatic]
-        private static PageSetup numberParser;
+        private static NumberParser numberParser;
         [ThreadStatic]
         private static DateTimeParser dateTimeParser;
         /// <summary>
         /// A ThreadStatic field initializer would run on only one thread, so each thread creates
         /// its instance on first use here.
         /// </summary>
-        private static PageSetup NumberParser => numberParser ?? (numberParser = new PageSetup());
+        private static NumberParser NumberParser => numberParser ?? (numberParser = new NumberParser());
         private static DateTimeParser DateParser => dateTimeParser ?? (dateTimeParser = new DateTimeParser());
 
         // <summary>
@@ -369,13 +369,13 @@ namespace GrapeCity.Documents.Excel
             char prefix = '$';
             // The currency prefix is the last character of the settings' string, or '$' if that is
             // empty.
-            var sn = settings.i.d;
+            var sn = settings.i.CurrencySymbol;
             if (!string.IsNullOrEmpty(sn))
             {
                 prefix = sn[sn.Length - 1];
             }
 
-            if (hr.a(str, out value, prefix, hr.Strictness.Strict, ',', '.', ',', '.'))
+            if (GrapeCity.Documents.Excel.NumberParser.a(str, out value, prefix, GrapeCity.Documents.Excel.NumberParser.Strictness.Strict, ',', '.', ',', '.'))
             {
                 number = true;
                 time = false;
