@@ -1,3 +1,4 @@
+using BulkDbEditor.Common.DataSetTableAdapters;
 using FluentResults;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
