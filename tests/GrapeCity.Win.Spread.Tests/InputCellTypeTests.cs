@@ -57,5 +57,24 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "平成 31年04月29日");
             Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MaxDate = new DateTime(2000, 1, 1));
         }
+
+        [Fact]
+        public void MaskCellTypeShowsLiteralsAndRefusesWhatThePatternDoesNotTake()
+        {
+            var cellType = new GcMaskCellType();
+            cellType.Fields.AddRange(@"\D{3}-\D{4}");
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].CellType = cellType;
+
+            sheet.Cells[0, 0].Value = "1234567";
+            Assert.Equal("123-4567", sheet.Cells[0, 0].Text);
+            sheet.Cells[0, 0].Text = "765-4321";
+            Assert.Equal("7654321", sheet.Cells[0, 0].Value);
+
+            // letters where the pattern takes digits are refused and the cell keeps its value
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "76a-4321");
+            Assert.Equal("7654321", sheet.Cells[0, 0].Value);
+            Assert.False(cellType.IsValid("12x"));
+        }
     }
 }

@@ -13,13 +13,13 @@ namespace GrapeCity.Win.Views
     /// alternate text such as the null text) laid out over the editor's inner area. The editor shows
     /// the panel when it loses the focus and hides it when it gets the focus.
     /// </summary>
-    internal abstract class DisplayPanel : Control, IAlternateTextHolder
+    internal class DisplayPanel : Control, IAlternateTextHolder
     {
         private readonly FieldsEditor _owner;
         private bool _isShow;
         private AbstractAlternateText _alternateText;
 
-        protected DisplayPanel(FieldsEditor owner)
+        public DisplayPanel(FieldsEditor owner)
         {
             _owner = owner ?? throw new ArgumentNullException(nameof(owner));
         }

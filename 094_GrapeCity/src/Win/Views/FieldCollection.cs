@@ -131,5 +131,12 @@ namespace GrapeCity.Win.Views
             this.Owner.PerformLayout();
             this.Owner.Refresh();
         }
+
+        /// <summary>Enumerates the fields in order, typed as fields.</summary>
+        public new System.Collections.Generic.IEnumerator<Field> GetEnumerator()
+        {
+            for (int i = 0; i < Count; i++)
+                yield return this[i];
+        }
     }
 }

@@ -1248,10 +1248,16 @@ namespace GrapeCity.Win.Views
         /// <summary>Types a character at the caret (replacing the selection).</summary>
         protected virtual void ProcessCharKey(char c)
         {
+            ProcessTextElement(c.ToString());
+        }
+
+        /// <summary>Puts one typed text element in at the caret, replacing in overwrite mode.</summary>
+        internal void ProcessTextElement(string textElement)
+        {
             if (_readOnly)
                 return;
             OperationContext context = SegmentsActionExecutor.ExecuteAction(OverWrite ? SegmentActionDirectory.ReplaceAction : SegmentActionDirectory.InsertAction,
-                new object[] { c.ToString() });
+                new object[] { textElement });
             NotifyCharsTyped(new OperationEventArgs(context));
             Refresh();
         }

@@ -67,7 +67,7 @@ namespace GrapeCity.Win.Views
                         _segment.InheritAutoConvert = true;
                         _segment.AutoConvert = value;
                         _segment.InheritAutoConvert = false;
-                    }, withSetSelection: false, includeOperationResultMessage: true, notifyClient: false);
+                    }, true, false, false, true, false, false);
                 }
                 else
                 {
@@ -257,7 +257,7 @@ namespace GrapeCity.Win.Views
                         }
                     }
                     segments.Select(selectionStart, selectionEnd, false);
-                }, withSetSelection: false, includeOperationResultMessage: true, notifyClient: false);
+                }, true, false, false, true, false, false);
             }
             else
             {
@@ -481,7 +481,7 @@ namespace GrapeCity.Win.Views
                 this.SegmentsActionExecutor.ExecuteAction((segments, operationContext) =>
                 {
                     this.Owner.PerformSpinByField(this, increment, false);
-                }, withSetSelection: false, includeOperationResultMessage: true, notifyClient: true);
+                }, true, true, false, true, true, false);
             }
         }
 
@@ -501,7 +501,7 @@ namespace GrapeCity.Win.Views
                 this.SegmentsActionExecutor.ExecuteAction((segments, operationContext) =>
                 {
                     this.Owner.PerformSpinByField(this, increment, true);
-                }, withSetSelection: false, includeOperationResultMessage: true, notifyClient: true);
+                }, true, true, false, true, true, false);
             }
         }
 
@@ -539,7 +539,7 @@ namespace GrapeCity.Win.Views
                     this.SegmentsActionExecutor.ExecuteAction((segments, operationContext) =>
                     {
                         this.InternalDropDownSelectedIndex = value;                  
-                    }, withSetSelection: true, includeOperationResultMessage: true, notifyClient: false);
+                    }, true, false, false, true, false, true);
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace GrapeCity.Win.Views
                     {
                         _segment.LiteralText = value;
                         ((Segments)segments).ResetDefaultSelection();
-                    }, withSetSelection: false, includeOperationResultMessage: true, notifyClient: false);
+                    }, true, false, false, true, false, false);
                 }
                 else
                 {

@@ -173,9 +173,10 @@ namespace GrapeCity.Win.Text.Filters
     }
 
     /// <summary>
-    /// Builds the filter of a mask pattern: the body of a character subset such as "0-9A-F" (ranges
-    /// and single characters), or a defined character set letter (the format letters of
-    /// <see cref="TextFilter"/>); a leading '^' makes it exclusive.
+    /// Builds the filter of a mask pattern: a short subset such as "\D", a defined character set such as "\K", or the
+    /// body of a character subset such as "0-9A-F" or "\D\A_", read with the mask format's character-subset lexicon
+    /// (short subsets become ranges, defined sets the format letters of <see cref="TextFilter"/>, "a-b" a range, other
+    /// characters themselves); a leading '^' makes it exclusive. An empty pattern takes every character.
     /// </summary>
     internal static class CharacterFilterBuilder
     {
@@ -183,32 +184,56 @@ namespace GrapeCity.Win.Text.Filters
         {
             if (pattern == null)
                 return null;
-            bool include = true;
-            int start = 0;
-            if (pattern.Length > 1 && pattern[0] == '^')
-            {
-                include = false;
-                start = 1;
-            }
+            if (pattern.Length == 0)
+                return new TextCompositeFilter();
 
+            bool include = true;
             List<CharacterFilter> filters = new List<CharacterFilter>();
             StringBuilder singles = new StringBuilder();
             StringBuilder letters = new StringBuilder();
-            for (int i = start; i < pattern.Length; i++)
+            bool pendingHyphen = false;
+            C1.Framework.Text.Lexicons.Lexicon.MatchCollection matches =
+                GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskFormatLexicons.CharSubsetLexicon.BuildMatches(pattern);
+            for (int i = 0; i < matches.Count; i++)
             {
-                char c = pattern[i];
-                if (i + 2 < pattern.Length && pattern[i + 1] == '-')
+                object id = matches[i].ID;
+                string text = matches[i].Text;
+                if (id == GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskFormatLexicons.Keywords.Separator && i == 0)
                 {
-                    filters.Add(new RangeFilter(c, pattern[i + 2]));
-                    i += 2;
+                    include = false;
                 }
-                else if (IsFormatLetter(c))
+                else if (id == GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskFormatLexicons.Keywords.CharSubset)
                 {
-                    letters.Append(c);
+                    // "0-9A-Fa-f": ranges of three characters each
+                    for (int j = 0; j + 2 < text.Length; j += 3)
+                        filters.Add(new RangeFilter(text[j], text[j + 2]));
+                }
+                else if (id == GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskFormatLexicons.Keywords.DefinedCharacterSet)
+                {
+                    letters.Append(text);
+                }
+                else if (id == GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskFormatLexicons.Keywords.Hyphen && singles.Length != 0
+                    && i + 1 < matches.Count && matches[i + 1].ID == GrapeCity.Win.Spread.InputMan.CellType.Fields.MaskFormatLexicons.Keywords.Literials)
+                {
+                    pendingHyphen = true;
                 }
                 else
                 {
-                    singles.Append(c);
+                    foreach (char c in text)
+                    {
+                        if (pendingHyphen)
+                        {
+                            // the character before the hyphen starts the range, this one ends it
+                            char first = singles[singles.Length - 1];
+                            singles.Length--;
+                            filters.Add(new RangeFilter(first, c));
+                            pendingHyphen = false;
+                        }
+                        else
+                        {
+                            singles.Append(c);
+                        }
+                    }
                 }
             }
             if (singles.Length != 0)
@@ -224,11 +249,6 @@ namespace GrapeCity.Win.Text.Filters
             CharacterFilter result = filters.Count == 1 ? filters[0] : new AnyFilter(filters);
             result.Include = include;
             return result;
-        }
-
-        private static bool IsFormatLetter(char c)
-        {
-            return "ＡAａaＫK９9＃#＠@ＢBＸXＪＺHNＮＧＴ".IndexOf(c) >= 0;
         }
 
         /// <summary>Matches where any of its filters matches.</summary>

@@ -634,6 +634,30 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
         }
 
+        private bool _imeEnable = true;
+
+        /// <summary>Whether the IME may be used; the editors turn it off for read-only or password text (UpdateImeEnabled).</summary>
+        internal bool ImeEnable
+        {
+            get { return _imeEnable; }
+            set { _imeEnable = value; }
+        }
+
+        /// <summary>Has Windows Forms check the IME mode again (it reads DefaultImeMode); nothing happens where the check is not there.</summary>
+        internal void NotifyImeRestrictedModeChanged()
+        {
+            System.Reflection.MethodInfo info = typeof(System.Windows.Forms.Control).GetMethod("VerifyImeRestrictedModeChanged",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            if (info != null)
+                info.Invoke(this, new object[0]);
+        }
+
+        /// <summary>The IME is off at run time while ImeEnable is off.</summary>
+        protected override ImeMode DefaultImeMode
+        {
+            get { return !DesignMode && !_imeEnable ? ImeMode.Disable : base.DefaultImeMode; }
+        }
+
         /// <summary>The ImeMode the control was given, before the editor changes it.</summary>
         internal ImeMode BaseImeMode
         {
