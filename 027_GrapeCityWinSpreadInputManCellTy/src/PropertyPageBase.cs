@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
 using System.Reflection;
 using System.ComponentModel;
