@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using GrapeCity.iCalendar;
+using Xunit;
+
+namespace GrapeCity.Win.Spread.Tests
+{
+    // 157's iCalendar reader: the calendar's holidays are imported from .ics files (its converter onto the calendar
+    // waits for the calendar model it was written for).
+    public class ICalendarTests
+    {
+        private static string WriteIcs(string eventLines)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ics");
+            File.WriteAllText(path, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nBEGIN:VEVENT\r\nSUMMARY:Coming of Age Day\r\n"
+                + "DTSTART;VALUE=DATE:20000110\r\n" + eventLines + "END:VEVENT\r\nEND:VCALENDAR\r\n");
+            return path;
+        }
+
+        [Fact]
+        public void ReadsAYearlyHolidayWithItsRecurrenceRule()
+        {
+            string path = WriteIcs("RRULE:FREQ=YEARLY;BYMONTH=1;BYDAY=2MO\r\n");
+            try
+            {
+                iCalendarComponent calendar = iCalendarReader.Read(path);
+                iCalendarEvent holiday = Assert.Single(calendar.Events);
+                Assert.Equal(FrequencyType.Yearly, holiday.RecurrenceRule.Frequency);
+                // the second Monday of January
+                Assert.True(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 1, 8)));
+                Assert.False(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 1, 15)));
+                Assert.False(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 2, 12)));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void RefusesARecurrenceRuleWithoutFrequency()
+        {
+            string path = WriteIcs("RRULE:BYMONTH=1;BYDAY=2MO\r\n");
+            try
+            {
+                Assert.Throws<ArgumentException>(() => iCalendarReader.Read(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
