@@ -7,6 +7,7 @@ using GC = GrapeCity.Win.Spread.InputMan.CellType;
 namespace GrapeCity.Win.Views
 {
     using GrapeCity.Win.Text;
+    using GrapeCity.Win.Text.Filters;
     using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
     using GrapeCity.Win.Spread.InputMan.CellType;
     using GrapeCity.Win.Spread.InputMan.CellType.Fields;

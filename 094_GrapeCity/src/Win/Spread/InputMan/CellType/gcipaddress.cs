@@ -11,6 +11,9 @@ using System.Security.Authentication;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.Spread.InputMan.CellType.Fields;
 using GrapeCity.Win.Views;
+using IPAddressFieldCollection = GrapeCity.Win.Spread.InputMan.CellType.Fields.IPAddressFieldCollection;
+using IPAddressNumberField = GrapeCity.Win.Views.IPAddressNumberField;
+using IPAddressLiteralField = GrapeCity.Win.Views.IPAddressLiteralField;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
