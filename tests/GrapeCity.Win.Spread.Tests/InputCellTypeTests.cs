@@ -76,5 +76,24 @@ namespace GrapeCity.Win.Spread.Tests
             Assert.Equal("7654321", sheet.Cells[0, 0].Value);
             Assert.False(cellType.IsValid("12x"));
         }
+
+        [Fact]
+        public void TimeSpanCellTypeFormatsParsesAndRefusesOutOfRange()
+        {
+            var cellType = new GcTimeSpanCellType();
+            cellType.MaxValue = TimeSpan.FromDays(10);
+            var sheet = new SheetView();
+            sheet.Cells[0, 0].CellType = cellType;
+
+            sheet.Cells[0, 0].Value = new TimeSpan(1, 2, 3, 4);
+            Assert.Equal("1.02:03:04", sheet.Cells[0, 0].Text);
+            sheet.Cells[0, 0].Text = "3.12:30:00";
+            Assert.Equal(new TimeSpan(3, 12, 30, 0), sheet.Cells[0, 0].Value);
+
+            // more than MaxValue is refused and the cell keeps its value
+            Assert.Throws<FormatException>(() => sheet.Cells[0, 0].Text = "12.00:00:00");
+            Assert.Equal(new TimeSpan(3, 12, 30, 0), sheet.Cells[0, 0].Value);
+            Assert.Throws<ArgumentOutOfRangeException>(() => cellType.MinValue = TimeSpan.FromDays(11));
+        }
     }
 }

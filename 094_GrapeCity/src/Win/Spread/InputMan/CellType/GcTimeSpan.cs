@@ -460,7 +460,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         /// <summary>The default fields: days, hours, minutes and seconds with the sign in front.</summary>
         protected internal virtual TimeSpanField[] GetDefaultFields()
         {
-            return TimeSpanFieldsBuilder.BuildFields("d.hh:mm:ss");
+            return TimeSpanFieldsBuilder.BuildFields("d.hh:mm:ss", 0, '.', "", "", "-", "");
         }
 
         protected internal virtual TimeSpanDisplayField[] GetDefaultDisplayFields()
