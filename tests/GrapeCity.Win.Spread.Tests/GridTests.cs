@@ -140,12 +140,17 @@ namespace GrapeCity.Win.Spread.Tests
             using (var spread = new RalraNo { Size = new Size(400, 300) })
             {
                 SheetView sheet = spread.ActiveSheet;
-                sheet.Cells[0, 0].CellType = new RejectingCellType();
+                // a mask cell: the editor's text is read through the mask fields
+                var mask = new GrapeCity.Win.Spread.InputMan.CellType.GcMaskCellType();
+                mask.Fields.AddRange(@"\D{3}-\D{4}");
+                sheet.Cells[0, 0].CellType = mask;
                 spread.StartCellEditing();
-                spread.Controls[0].Text = "bad";
+                spread.Controls[0].Text = "12a-4567";
                 Assert.False(spread.StopCellEditing());
                 Assert.True(spread.EditMode);
-                spread.CancelCellEditing();
+                spread.Controls[0].Text = "123-4567";
+                Assert.True(spread.StopCellEditing());
+                Assert.Equal("1234567", sheet.Cells[0, 0].Value);
 
                 sheet.SetActiveCell(1, 0);
                 spread.StartCellEditing();
@@ -173,11 +178,6 @@ namespace GrapeCity.Win.Spread.Tests
                 Rectangle a1 = spread.GetCellRectangle(0, 0);
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(a1.Right - 4, a1.Bottom - 4).ToArgb());
             }
-        }
-
-        private class RejectingCellType : FarPoint.Win.Spread.CellType.BaseCellType
-        {
-            public override bool IsValid(object value) => !"bad".Equals(value);
         }
     }
 }
