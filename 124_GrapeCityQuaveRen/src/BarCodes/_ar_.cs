@@ -54,6 +54,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 
 namespace GrapeCity.QuaveRen.BarCodes
 {
+	using RenderBuffer = GrapeCity.QuaveRen.Core.Rendering.Charts.BarPatternEncoder;
+
 	/// <summary>
 	/// Accumulates bar patterns and label characters as items while a barcode is encoded. Each
 	/// Append method takes the pattern format named in its suffix.
@@ -121,6 +123,8 @@ namespace GrapeCity.QuaveRen.BarCodes
 }
 namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
 {
+    using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
+
     /// <summary>
     /// Parameter validation result holder. Call Validate before reading IsValid, ValidationState or
     /// ErrorMessage.
@@ -1364,6 +1368,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
+	using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
+
 	internal interface IChartDevice
 	{
 		/// <summary>

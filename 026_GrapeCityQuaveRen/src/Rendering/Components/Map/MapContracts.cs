@@ -58,12 +58,4 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
     Border,
     MarkerAndLabel
   }
-
-  internal enum MapRuleDistributionType
-  {
-    Optimal,
-    EqualInterval,
-    EqualDistribution,
-    Custom
-  }
 }

@@ -1,0 +1,10 @@
+namespace GrapeCity.QuaveRen.Rendering.Components.Map
+{
+  internal enum MapRuleDistributionType
+  {
+    Optimal,
+    EqualInterval,
+    EqualDistribution,
+    Custom
+  }
+}
