@@ -5397,19 +5397,19 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    RangeSet IWorksheet3.GetSheetInfo()
+    RangeSet IWorksheet3.GetDirtyRows()
     {
       if (FormulaContext == null)
         return null;
       return FormulaContext.GetSheetInfo();
     }
 
-    bool IWorksheet3.IsCalculating()
+    bool IWorksheet3.HasPendingCells()
     {
       return FormulaContext.IsCalculating();
     }
 
-    IEnumerable<CellRange4> IWorksheet3.GetArrayRanges(int formulaId)
+    IEnumerable<CellRange4> IWorksheet3.GetArea(int formulaId)
     {
       if (arrayFormulas.TryGetValue(formulaId, out List<CellRange4> nv))
       {
@@ -5418,7 +5418,7 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    CellRange4 IWorksheet3.FindArrayRange(int row, int column)
+    CellRange4 IWorksheet3.GetArea(int row, int column)
     {
       // The lookup from cell to array range is built lazily from arrayFormulas.
       // InvalidateArrayIndex clears it, so it is rebuilt on the next lookup.
@@ -5441,7 +5441,7 @@ namespace GrapeCity.Documents.Excel
       return CellRange4.Empty;
     }
 
-    IntervalList IWorksheet3.TakeDirtySpills(IntervalList regions, bool clear)
+    IntervalList IWorksheet3.ExpandCells(IntervalList regions, bool clear)
     {
       if (!this.Calculator.HasDynamicReferences)
         return null;
@@ -5453,7 +5453,7 @@ namespace GrapeCity.Documents.Excel
       return SpillManager.GetSpillRange(row, column);
     }
 
-    IntervalList IWorksheet3.GetSubtotalCells(CellRange4 range)
+    IntervalList IWorksheet3.GetFormulaCellsIn(CellRange4 range)
     {
       IntervalList nw = new IntervalList();
       int h = range.Column;
@@ -5485,7 +5485,7 @@ namespace GrapeCity.Documents.Excel
       return nw;
     }
 
-    IntervalList IWorksheet3.GetAggregateCells(CellRange4 range)
+    IntervalList IWorksheet3.GetDependentCellsIn(CellRange4 range)
     {
       IntervalList nw = new IntervalList();
       int h = range.Column;
@@ -5517,7 +5517,7 @@ namespace GrapeCity.Documents.Excel
       return nw;
     }
 
-    IntervalList IWorksheet3.GetErrorCells(CellRange4 range)
+    IntervalList IWorksheet3.GetValueCellsIn(CellRange4 range)
     {
       IntervalList nw = new IntervalList();
       int h = range.Column;
@@ -5552,10 +5552,26 @@ namespace GrapeCity.Documents.Excel
       return nw;
     }
 
-    void IWorksheet3.InvalidateArrayIndex()
+    void IWorksheet3.Refresh()
     {
       arrayRangeIndex = null;
     }
+
+    // The interface's names for members this class holds under its own names.
+    IWorksheet3 IWorksheet3.GetSheetFor(CellKind kind) => GetCell(kind);
+    RunList<int> IWorksheet3.GetDirtyCells() => GetFormulaIdMap();
+    string IWorksheet3.GetCellText(int row, int column) => GetTextValue(row, column);
+    CellRange4 IWorksheet3.ParseRange(string address) => GetRange(address);
+    void IWorksheet3.SetFormulaId(IntervalList cells, int id) => SetFormulaIds(cells, id);
+    bool IWorksheet3.TryConvertValue(string text, object value, out string result) => TryParseValue(text, value, out result);
+    List<CellRange4> IWorksheet3.ResolveRanges(string formula, CellReference reference, Dictionary<string, string> names, ref CalcError error) => Evaluate2(formula, reference, names, ref error);
+    bool IWorksheet3.IsFormulaCell(int row, int column) => IsHidden3(row, column);
+    bool IWorksheet3.IsSpillCell(int row, int column) => IsLocked4(row, column);
+    bool IWorksheet3.IsArrayCell(int row, int column) => IsMerged(row, column);
+    string IWorksheet3.GetFormatString(int row, int column) => GetComment(row, column);
+    string IWorksheet3.GetDisplayFormula(int row, int column) => GetHyperlink(row, column);
+    Tuple<double, bool> IWorksheet3.GetNumericValue(int row, int column) => GetRowHeight(row, column);
+    object IWorksheet3.EvaluateName(string name, out string error) => ParseValue(name, out error);
 
     #endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Drawing;
-using GrapeCity.Documents.Excel.Serialization;
 
 namespace GrapeCity.Documents.Excel.Forms
 {

@@ -1,7 +1,5 @@
 using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
-using GrapeCity.Documents.Excel.Rendering;
 using System.Diagnostics.CodeAnalysis;
 
 namespace GrapeCity.Documents.Excel.PDF

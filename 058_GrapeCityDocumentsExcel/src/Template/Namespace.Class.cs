@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 
 namespace GrapeCity.Documents.Excel.Template
 {

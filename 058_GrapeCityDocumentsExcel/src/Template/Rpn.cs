@@ -1,11 +1,7 @@
 using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
-using GrapeCity.Documents.Excel.Serialization;
-using GrapeCity.Documents.Excel.Utility;
-using GrapeCity.Documents.ExcelTemplate.Utility;
 using System;
 
 namespace GrapeCity.Documents.Excel.Template

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 using GrapeCity.Documents.Excel.Functions;
 

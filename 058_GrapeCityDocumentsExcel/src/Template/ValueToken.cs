@@ -1,8 +1,6 @@
 using System;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
-using GrapeCity.Documents.Excel.OpenXmlFormat;
 
 namespace GrapeCity.Documents.Excel.Template
 {

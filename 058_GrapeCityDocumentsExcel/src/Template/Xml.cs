@@ -1,8 +1,6 @@
 using System;
 using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.Core;
-using GrapeCity.Documents.Excel.Core.Serialization.Xls;
-using GrapeCity.Documents.Excel.Core.WorkSheets;
 using GrapeCity.Documents.Excel.Expressions;
 
 namespace GrapeCity.Documents.Excel.Template
