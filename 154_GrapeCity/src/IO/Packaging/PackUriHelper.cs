@@ -1,0 +1,36 @@
+using System;
+using System.ComponentModel;
+
+namespace GrapeCity.IO.Packaging
+{
+    /// <summary>
+    /// Part URI rules of packages (relative URIs from the package root), over System.IO.Packaging's.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public static class PackUriHelper
+    {
+        /// <summary>
+        /// A part URI in its normal form.
+        /// </summary>
+        public sealed class PackUri : Uri
+        {
+            internal PackUri(Uri partUri)
+                : base(System.IO.Packaging.PackUriHelper.CreatePartUri(partUri).OriginalString, UriKind.Relative)
+            {
+            }
+        }
+
+        public static PackUri CreatePartUri(Uri partUri)
+        {
+            return new PackUri(partUri);
+        }
+
+        /// <summary>
+        /// Resolves a relationship target against the URI of its source part ("/" for the package).
+        /// </summary>
+        public static Uri ResolvePartUri(Uri sourcePartUri, Uri targetUri)
+        {
+            return System.IO.Packaging.PackUriHelper.ResolvePartUri(sourcePartUri, targetUri);
+        }
+    }
+}
