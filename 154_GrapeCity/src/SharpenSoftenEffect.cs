@@ -1,3 +1,4 @@
+using GrapeCity;
 using System;
 using System.Globalization;
 using GrapeCity.IO.Packaging;

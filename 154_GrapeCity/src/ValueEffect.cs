@@ -1,3 +1,4 @@
+using GrapeCity;
 using System.Xml;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet;

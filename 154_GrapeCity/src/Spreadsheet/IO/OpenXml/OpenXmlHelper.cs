@@ -1,0 +1,193 @@
+using System;
+using System.Globalization;
+using System.Text;
+using System.Xml;
+
+namespace GrapeCity.Spreadsheet.IO.OpenXml
+{
+    /// <summary>
+    /// Reading and writing steps the SpreadsheetML and DrawingML readers and writers share: skipping
+    /// elements, element text, ST_OnOff booleans, ST_Percentage values and the _xHHHH_ escapes of
+    /// ST_Xstring.
+    /// </summary>
+    internal static class OpenXmlHelper
+    {
+        /// <summary>
+        /// Skips the element the reader is on with all its content, leaving the reader on its end
+        /// tag (or on the element itself when it is empty), so the caller's next Read goes on with
+        /// the next sibling.
+        /// </summary>
+        internal static void IgnoreReadingElement(XmlReader reader)
+        {
+            if (reader.NodeType != XmlNodeType.Element || reader.IsEmptyElement)
+                return;
+            int depth = reader.Depth;
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
+                    return;
+            }
+        }
+
+        /// <summary>
+        /// The text of the element the reader is on; the reader is left on its end tag.
+        /// </summary>
+        internal static string ReadContentText(XmlReader reader)
+        {
+            if (reader.IsEmptyElement)
+                return string.Empty;
+            int depth = reader.Depth;
+            StringBuilder text = null;
+            string single = null;
+            while (reader.Read())
+            {
+                switch (reader.NodeType)
+                {
+                    case XmlNodeType.EndElement when reader.Depth == depth:
+                        return text?.ToString() ?? single ?? string.Empty;
+                    case XmlNodeType.Text:
+                    case XmlNodeType.CDATA:
+                    case XmlNodeType.Whitespace:
+                    case XmlNodeType.SignificantWhitespace:
+                        if (single == null)
+                            single = reader.Value;
+                        else
+                            (text ??= new StringBuilder(single)).Append(reader.Value);
+                        break;
+                }
+            }
+            return text?.ToString() ?? single ?? string.Empty;
+        }
+
+        /// <summary>The value of the attribute the reader is on, as ST_OnOff ("1", "true", "on").</summary>
+        internal static bool ReadAttributeAsBoolean(XmlReader reader)
+        {
+            return ParseBoolean(reader.Value, false);
+        }
+
+        internal static bool ParseBoolean(string text)
+        {
+            return ParseBoolean(text, false);
+        }
+
+        /// <summary>ST_OnOff: defaultValue for a missing or unknown text.</summary>
+        internal static bool ParseBoolean(string text, bool defaultValue)
+        {
+            switch (text?.Trim())
+            {
+                case "1":
+                case "true":
+                case "on":
+                case "True":
+                    return true;
+                case "0":
+                case "false":
+                case "off":
+                case "False":
+                    return false;
+                default:
+                    return defaultValue;
+            }
+        }
+
+        /// <summary>
+        /// The value of the attribute the reader is on as ST_Percentage, a fraction: thousandths of a
+        /// percent ("50000") or a percent text ("50%") both give 0.5.
+        /// </summary>
+        internal static double ReadAttributeAsST_Percentage(XmlReader reader)
+        {
+            string value = reader.Value.Trim();
+            if (value.EndsWith("%", StringComparison.Ordinal))
+                return double.Parse(value.Substring(0, value.Length - 1), NumberStyles.Float, CultureInfo.InvariantCulture) / 100.0;
+            return double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture) / 100000.0;
+        }
+
+        /// <summary>A fraction written as ST_Percentage, in thousandths of a percent.</summary>
+        internal static string ToExportPercentage(double value)
+        {
+            return ((int)Math.Round(value * 100000.0, MidpointRounding.AwayFromZero)).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Writes an empty element of the default namespace, e.g. &lt;x/&gt;.</summary>
+        internal static void WriteSelfCloseElement(XmlWriter writer, string localName)
+        {
+            writer.WriteStartElement(localName);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Writes an empty element whose prefix is declared in scope, e.g. &lt;a:noAutofit/&gt;.</summary>
+        internal static void WriteSelfCloseElement(XmlWriter writer, string prefix, string localName)
+        {
+            writer.WriteStartElement(prefix, localName, null);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Escapes what XML can't hold as ST_Xstring's _xHHHH_ (control characters, lone surrogates,
+        /// U+FFFE/U+FFFF), and an underscore that would read as the start of such an escape.
+        /// </summary>
+        internal static string EscapeXml(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            StringBuilder sb = null;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                bool escape;
+                if (c < ' ')
+                    escape = c != '\t' && c != '\n' && c != '\r';
+                else if (char.IsHighSurrogate(c))
+                    escape = i + 1 >= text.Length || !char.IsLowSurrogate(text[i + 1]);
+                else if (char.IsLowSurrogate(c))
+                    escape = i == 0 || !char.IsHighSurrogate(text[i - 1]);
+                else
+                    escape = c == '\uFFFE' || c == '\uFFFF' || (c == '_' && IsEscape(text, i));
+                if (escape)
+                {
+                    sb ??= new StringBuilder(text, 0, i, text.Length + 8);
+                    sb.Append("_x").Append(((int)c).ToString("X4", CultureInfo.InvariantCulture)).Append('_');
+                }
+                else
+                {
+                    sb?.Append(c);
+                }
+            }
+            return sb?.ToString() ?? text;
+        }
+
+        /// <summary>Turns each _xHHHH_ of ST_Xstring back into its character.</summary>
+        internal static string UnescapeXml(string text)
+        {
+            if (string.IsNullOrEmpty(text) || text.IndexOf("_x", StringComparison.Ordinal) < 0)
+                return text;
+            var sb = new StringBuilder(text.Length);
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (text[i] == '_' && IsEscape(text, i))
+                {
+                    sb.Append((char)int.Parse(text.Substring(i + 2, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+                    i += 6;
+                }
+                else
+                {
+                    sb.Append(text[i]);
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>Whether _xHHHH_ starts at index.</summary>
+        private static bool IsEscape(string text, int index)
+        {
+            if (index + 7 > text.Length || text[index + 1] != 'x' || text[index + 6] != '_')
+                return false;
+            for (int i = index + 2; i < index + 6; i++)
+            {
+                if (!Uri.IsHexDigit(text[i]))
+                    return false;
+            }
+            return true;
+        }
+    }
+}
