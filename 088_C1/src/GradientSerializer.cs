@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Linq;
+using C1.Framework;
 using C1.Win.Themes.Shared;
 
 internal static class GradientSerializer
