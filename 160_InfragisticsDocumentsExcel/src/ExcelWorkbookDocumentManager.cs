@@ -20,6 +20,15 @@ namespace Infragistics.Documents.Excel
 			this.MinorFonts = minorFonts;
 		}
 
+		/// <summary>The document of a workbook read from the stream (isLoading) or written to it.</summary>
+		internal ExcelWorkbookDocumentManager(Workbook workbook, WorkbookLoadManagerExcel2007.FontCollection majorFonts, WorkbookLoadManagerExcel2007.FontCollection minorFonts, Core.Packaging.IPackageFactory packageFactory, System.IO.Stream stream, bool isLoading, ST_ConformanceClass? conformance)
+			: base(packageFactory, stream, isLoading, conformance)
+		{
+			this.Workbook = workbook;
+			this.MajorFonts = majorFonts;
+			this.MinorFonts = minorFonts;
+		}
+
 		internal Workbook Workbook { get; private set; }
 
 		internal WorkbookLoadManagerExcel2007.FontCollection MajorFonts { get; private set; }

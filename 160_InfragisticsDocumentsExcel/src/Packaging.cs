@@ -37,7 +37,14 @@ namespace Infragistics.Documents.Core.Packaging
 
 		IPackageRelationship CreateRelationship(Uri targetUri, string relationshipType, string id);
 
+		/// <summary>A relationship to something outside the package (a file, a web address).</summary>
+		IPackageRelationship CreateExternalRelationship(Uri targetUri, string relationshipType, string id);
+
 		IEnumerable<IPackageRelationship> GetRelationshipsByType(string relationshipType);
+
+		IPackageRelationship GetRelationship(string id);
+
+		IEnumerable<IPackageRelationship> GetRelationships();
 	}
 
 	/// <summary>A relationship from the package or a part to a target part.</summary>
@@ -128,9 +135,24 @@ namespace Infragistics.Documents.Core.Packaging
 				return new RelationshipWrapper(_part.CreateRelationship(targetUri, TargetMode.Internal, relationshipType, id));
 			}
 
+			public IPackageRelationship CreateExternalRelationship(Uri targetUri, string relationshipType, string id)
+			{
+				return new RelationshipWrapper(_part.CreateRelationship(targetUri, TargetMode.External, relationshipType, id));
+			}
+
 			public IEnumerable<IPackageRelationship> GetRelationshipsByType(string relationshipType)
 			{
 				return _part.GetRelationshipsByType(relationshipType).Select(r => (IPackageRelationship)new RelationshipWrapper(r)).ToList();
+			}
+
+			public IPackageRelationship GetRelationship(string id)
+			{
+				return _part.RelationshipExists(id) ? new RelationshipWrapper(_part.GetRelationship(id)) : null;
+			}
+
+			public IEnumerable<IPackageRelationship> GetRelationships()
+			{
+				return _part.GetRelationships().Select(r => (IPackageRelationship)new RelationshipWrapper(r)).ToList();
 			}
 		}
 

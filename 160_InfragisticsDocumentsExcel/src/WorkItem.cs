@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Infragistics.Documents.Core
 {
@@ -12,6 +13,11 @@ namespace Infragistics.Documents.Core
 		private bool isCompleted;
 
 		internal WorkItem(Action work)
+		{
+			this.work = work;
+		}
+
+		protected void SetWork(Action work)
 		{
 			this.work = work;
 		}
@@ -40,6 +46,27 @@ namespace Infragistics.Documents.Core
 			});
 		}
 
+		/// <summary>Work that runs this work, then the work that the next step gives (none where it gives null).</summary>
+		internal WorkItem Then(Func<WorkItem> next)
+		{
+			WorkItem first = this;
+			return new WorkItem(() =>
+			{
+				first.Run();
+				WorkItem nextWork = next();
+				if (nextWork != null)
+					nextWork.Run();
+			});
+		}
+
+		/// <summary>Work that is done already and gives the result.</summary>
+		internal static WorkItem<T> FromResult<T>(T result)
+		{
+			WorkItem<T> workItem = new WorkItem<T>(() => result);
+			workItem.Run();
+			return workItem;
+		}
+
 		/// <summary>Runs the work once; later calls do nothing.</summary>
 		internal void Run()
 		{
@@ -55,9 +82,73 @@ namespace Infragistics.Documents.Core
 		}
 	}
 
-	/// <summary>Chooses between pieces of work; a piece may give no work (null).</summary>
+	/// <summary>A piece of work that gives a result once it has run.</summary>
+	internal class WorkItem<T> : WorkItem
+	{
+		private T result;
+
+		internal WorkItem(Func<T> work)
+			: base(null)
+		{
+			this.SetWork(() => this.result = work());
+		}
+
+		/// <summary>The result; the work runs first where it has not run yet.</summary>
+		internal T GetResult()
+		{
+			this.Run();
+			return this.result;
+		}
+
+		/// <summary>Work that runs this work, then hands its result on to the next step.</summary>
+		internal WorkItem Then(Action<WorkItem<T>> next)
+		{
+			WorkItem<T> first = this;
+			return new WorkItem(() =>
+			{
+				first.Run();
+				next(first);
+			});
+		}
+	}
+
+	/// <summary>Chooses between pieces of work and repeats them; a piece may give no work (null).</summary>
 	internal static class Async
 	{
+		/// <summary>The work where the condition holds, else none.</summary>
+		internal static WorkItem If(bool condition, Func<WorkItem> whenTrue)
+		{
+			return condition ? whenTrue() : null;
+		}
+
+		/// <summary>The work of each index from start up to (not including) end, one after the other.</summary>
+		internal static WorkItem For(int start, int end, int step, Func<int, WorkItem> body)
+		{
+			return new WorkItem(() =>
+			{
+				for (int i = start; i < end; i += step)
+				{
+					WorkItem workItem = body(i);
+					if (workItem != null)
+						workItem.Run();
+				}
+			});
+		}
+
+		/// <summary>The work of each item, one after the other.</summary>
+		internal static WorkItem ForEach<T>(IEnumerable<T> items, Func<T, WorkItem> body)
+		{
+			return new WorkItem(() =>
+			{
+				foreach (T item in items)
+				{
+					WorkItem workItem = body(item);
+					if (workItem != null)
+						workItem.Run();
+				}
+			});
+		}
+
 		internal static WorkItem If(bool condition, Func<WorkItem> whenTrue, Func<WorkItem> whenFalse)
 		{
 			return condition ? whenTrue() : whenFalse();

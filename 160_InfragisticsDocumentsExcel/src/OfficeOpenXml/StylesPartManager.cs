@@ -9,16 +9,14 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.PartManagers
 	/// </summary>
 	internal abstract class StylesPartManager : XmlPartManagerBase
 	{
-		internal const string ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml";
-		internal const string RelationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles";
+		internal const string DefaultContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml";
+		internal const string DefaultRelationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles";
 		internal const string PartName = "xl/styles.xml";
 
-		/// <summary>Writes the part to its stream.</summary>
-		public virtual WorkItem Save(object context)
-		{
-			return this.SaveCore(context);
-		}
+		public override string ContentType { get { return DefaultContentType; } }
 
-		protected abstract WorkItem SaveCore(object context);
+		public override string RelationshipType { get { return DefaultRelationshipType; } }
+
+		public override string BasePartName { get { return "/" + PartName; } }
 	}
 }

@@ -8,8 +8,8 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 	/// </summary>
 	internal abstract class ThemePartManager : XmlPartManagerBase
 	{
-		internal const string ContentType = "application/vnd.openxmlformats-officedocument.theme+xml";
-		internal const string RelationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/theme";
+		internal const string DefaultContentType = "application/vnd.openxmlformats-officedocument.theme+xml";
+		internal const string DefaultRelationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/theme";
 		internal const string PartName = "xl/theme/theme1.xml";
 
 		protected ThemePartManager(bool isForThemeManager)
@@ -19,12 +19,10 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 
 		internal bool IsForThemeManager { get; private set; }
 
-		/// <summary>Writes the part to its stream.</summary>
-		public virtual WorkItem Save(object context)
-		{
-			return this.SaveCore(context);
-		}
+		public override string ContentType { get { return DefaultContentType; } }
 
-		protected abstract WorkItem SaveCore(object context);
+		public override string RelationshipType { get { return DefaultRelationshipType; } }
+
+		public override string BasePartName { get { return "/" + PartName; } }
 	}
 }

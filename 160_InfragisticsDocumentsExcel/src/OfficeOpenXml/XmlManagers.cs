@@ -134,7 +134,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 	/// The document that the parts belong to: its conformance class, which decides the namespaces
 	/// that the parts are written in.
 	/// </summary>
-	internal class OfficeDocumentManager
+	internal partial class OfficeDocumentManager
 	{
 		// Strict namespace -> transitional namespace of the markup languages that have both.
 		private static readonly Dictionary<string, string> TransitionalNamespaces = new Dictionary<string, string>(StringComparer.Ordinal)

@@ -3,16 +3,44 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
+using Infragistics.Documents.Core;
 using Infragistics.Documents.Excel.Serialization;
 
 namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 {
-	/// <summary>What reads or writes one part of a package: the document it belongs to and the part's stream.</summary>
+	/// <summary>
+	/// What reads or writes one kind of part of a package: the document it belongs to and the
+	/// stream of the part at hand. The document manager finds a part's manager by its content
+	/// type, and names a new part after the base part name (numbered where a package holds more
+	/// than one of the kind).
+	/// </summary>
 	internal abstract class PartManagerBase
 	{
 		internal OfficeDocumentManager DocumentManager { get; set; }
 
 		internal Stream PartStream { get; set; }
+
+		public virtual string ContentType { get { return null; } }
+
+		public virtual string RelationshipType { get { return null; } }
+
+		/// <summary>The name of the part, e.g. "/xl/styles.xml"; numbered parts get their number before the extension.</summary>
+		public virtual string BasePartName { get { return null; } }
+
+		/// <summary>True where a package holds one such part; false where each part is numbered (sheet1.xml, sheet2.xml).</summary>
+		public virtual bool IsSinglePart { get { return true; } }
+
+		/// <summary>Reads the part; the result is what the parts that relate to this one get for it.</summary>
+		public virtual WorkItem<object> Load()
+		{
+			return WorkItem.FromResult<object>(null);
+		}
+
+		/// <summary>Writes the part from the context it was created with.</summary>
+		public virtual WorkItem Save(object context)
+		{
+			return null;
+		}
 	}
 
 	/// <summary>
@@ -56,6 +84,31 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 				callback = existing + callback;
 
 			callbacks[elementName] = callback;
+		}
+
+		/// <summary>Reads the part's XML through the registered callbacks, then gives what LoadCore makes of it.</summary>
+		public override WorkItem<object> Load()
+		{
+			this.ReadPart();
+			return this.LoadCore();
+		}
+
+		protected virtual WorkItem<object> LoadCore()
+		{
+			return WorkItem.FromResult<object>(null);
+		}
+
+		/// <summary>Writes the part's XML: SaveCore writes its elements; the work it gives runs after the part is written.</summary>
+		public override WorkItem Save(object context)
+		{
+			WorkItem next = null;
+			this.WritePart(p => next = this.SaveCore(context));
+			return next;
+		}
+
+		protected virtual WorkItem SaveCore(object context)
+		{
+			return null;
 		}
 
 		/// <summary>Reads the part's XML from its stream through the registered callbacks.</summary>

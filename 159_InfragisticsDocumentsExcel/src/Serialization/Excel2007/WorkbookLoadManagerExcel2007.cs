@@ -109,7 +109,7 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.ReadSharedStrings(this.ReadPart(sharedStringsPart));
 
             // The theme comes before the sheets, whose colours refer to it.
-            Uri themePart = GetTargets(workbookPackagePart.GetRelationshipsByType(ThemePartManager.RelationshipType)).Values.FirstOrDefault();
+            Uri themePart = GetTargets(workbookPackagePart.GetRelationshipsByType(ThemePartManager.DefaultRelationshipType)).Values.FirstOrDefault();
             if (themePart != null && this.package.PartExists(themePart))
                 this.ReadTheme(themePart);
 

@@ -276,8 +276,8 @@ namespace Infragistics.Documents.Excel.Serialization
             workbookPart.CreateRelationship(new Uri("sharedStrings.xml", UriKind.Relative), PackagePartNames.SharedStringsRelationshipType, "rIdStrings");
             WritePart(sharedStringsPart, this.WriteSharedStrings);
 
-            IPackagePart themePart = package.CreatePart(PartUri(ThemePartManager.PartName), ThemePartManager.ContentType);
-            workbookPart.CreateRelationship(new Uri("theme/theme1.xml", UriKind.Relative), ThemePartManager.RelationshipType, "rIdTheme");
+            IPackagePart themePart = package.CreatePart(PartUri(ThemePartManager.PartName), ThemePartManager.DefaultContentType);
+            workbookPart.CreateRelationship(new Uri("theme/theme1.xml", UriKind.Relative), ThemePartManager.DefaultRelationshipType, "rIdTheme");
             using (Stream themeStream = themePart.GetStream(FileMode.Create, FileAccess.Write))
             {
                 // The theme part manager is one instance: one part at a time goes through it.
