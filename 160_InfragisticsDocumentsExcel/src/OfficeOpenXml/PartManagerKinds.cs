@@ -56,11 +56,80 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 
 		public override string BasePartName { get { return "/xl/vbaProject.bin"; } }
 	}
+
+	/// <summary>The legacy (VML) drawing of a sheet: comment boxes, form controls, header and footer pictures.</summary>
+	internal abstract class VmlDrawingPartManager : XmlPartManagerBase
+	{
+		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.vmlDrawing"; } }
+
+		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing"; } }
+
+		public override string BasePartName { get { return "/xl/drawings/vmlDrawing.vml"; } }
+
+		public override bool IsSinglePart { get { return false; } }
+	}
+
+	/// <summary>The theme manager part of a theme kept beside the document's own.</summary>
+	internal abstract class ThemeManagerPartManager : XmlPartManagerBase
+	{
+		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.themeManager+xml"; } }
+
+		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/themeManager"; } }
+
+		public override string BasePartName { get { return "/theme/theme/themeManager.xml"; } }
+	}
 }
 
 namespace Infragistics.Documents.OfficeOpenXml.Excel.PartManagers
 {
 	using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
+	/// <summary>A worksheet (xl/worksheets/sheetN.xml).</summary>
+	internal abstract class WorksheetPartManager : XmlPartManagerBase
+	{
+		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml"; } }
+
+		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet"; } }
+
+		public override string BasePartName { get { return "/xl/worksheets/sheet.xml"; } }
+
+		public override bool IsSinglePart { get { return false; } }
+	}
+
+	/// <summary>A chartsheet (xl/chartsheets/sheetN.xml).</summary>
+	internal abstract class ChartsheetPartManager : XmlPartManagerBase
+	{
+		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.spreadsheetml.chartsheet+xml"; } }
+
+		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartsheet"; } }
+
+		public override string BasePartName { get { return "/xl/chartsheets/sheet.xml"; } }
+
+		public override bool IsSinglePart { get { return false; } }
+	}
+
+	/// <summary>A table of a worksheet (xl/tables/tableN.xml).</summary>
+	internal abstract class TablePartManager : XmlPartManagerBase
+	{
+		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml"; } }
+
+		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/table"; } }
+
+		public override string BasePartName { get { return "/xl/tables/table.xml"; } }
+
+		public override bool IsSinglePart { get { return false; } }
+	}
+
+	/// <summary>A workbook that formulas refer to (xl/externalLinks/externalLinkN.xml).</summary>
+	internal abstract class ExternalLinkPartManager : XmlPartManagerBase
+	{
+		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.spreadsheetml.externalLink+xml"; } }
+
+		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLink"; } }
+
+		public override string BasePartName { get { return "/xl/externalLinks/externalLink.xml"; } }
+
+		public override bool IsSinglePart { get { return false; } }
+	}
 
 	/// <summary>The external data connections of a workbook (xl/connections.xml).</summary>
 	internal abstract class ConnectionsPartManager : PartManagerBase

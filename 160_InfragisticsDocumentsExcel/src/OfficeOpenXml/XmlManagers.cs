@@ -217,6 +217,21 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			return text;
 		}
 
+		/// <summary>Moves past the current element with all it holds; Read gives the node after it next.</summary>
+		internal void SkipElement()
+		{
+			this.reader.Skip();
+			this.readerOnNextNode = true;
+		}
+
+		/// <summary>The current element with all it holds; Read gives the node after it next.</summary>
+		internal System.Xml.Linq.XElement ReadElement()
+		{
+			System.Xml.Linq.XElement element = (System.Xml.Linq.XElement)System.Xml.Linq.XNode.ReadFrom(this.reader);
+			this.readerOnNextNode = true;
+			return element;
+		}
+
 		/// <summary>The attributes of the current element, namespace declarations left out.</summary>
 		internal IEnumerable<AttributeValue> CurrentElementAttributes { get { return this.attributes; } }
 
@@ -297,6 +312,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			this.writer.WriteEndElement();
 		}
 
+		/// <summary>Writes an element read whole as it was read.</summary>
+		internal void WriteUnknownStructure(UnknownStructure structure)
+		{
+			structure.Element.WriteTo(this.writer);
+		}
+
 		/// <summary>Writes text in the open element.</summary>
 		internal void WriteString(string text)
 		{
@@ -309,5 +330,55 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			namespaceUri = slash < 0 ? string.Empty : qualifiedName.Substring(0, slash);
 			localName = qualifiedName.Substring(slash + 1);
 		}
+	}
+
+	/// <summary>What a part manager does with an element that it has no callback for.</summary>
+	internal enum UnknownElementAction
+	{
+		/// <summary>The element is read through: the elements within it go through the callbacks.</summary>
+		Ignore,
+
+		/// <summary>The element is read whole and handed to OnUnknownStructureLoaded.</summary>
+		LoadAsUnknownStructure,
+
+		/// <summary>As LoadAsUnknownStructure, and the elements within also go through the callbacks.</summary>
+		LoadAsUnknownStructureAndListenToInnerContent,
+
+		/// <summary>The element is read whole and kept, to be written back when the part is saved.</summary>
+		DeferLoadingUntilSave,
+	}
+
+	/// <summary>An element read whole, with all it holds, that can be written back as it was.</summary>
+	internal sealed class UnknownStructure
+	{
+		internal UnknownStructure(System.Xml.Linq.XElement element)
+		{
+			this.Element = element;
+			List<AttributeValue> attributes = new List<AttributeValue>();
+			foreach (System.Xml.Linq.XAttribute attribute in element.Attributes())
+			{
+				if (attribute.IsNamespaceDeclaration == false)
+					attributes.Add(new AttributeValue(new QualifiedNameInfo(attribute.Name.NamespaceName, attribute.Name.LocalName), attribute.Value));
+			}
+			this.RootElement = new UnknownElement(new QualifiedNameInfo(element.Name.NamespaceName, element.Name.LocalName), attributes);
+		}
+
+		internal System.Xml.Linq.XElement Element { get; private set; }
+
+		internal UnknownElement RootElement { get; private set; }
+	}
+
+	/// <summary>The name and attributes of the root element of an unknown structure.</summary>
+	internal sealed class UnknownElement
+	{
+		internal UnknownElement(QualifiedNameInfo elementName, List<AttributeValue> attributes)
+		{
+			this.ElementName = elementName;
+			this.Attributes = attributes;
+		}
+
+		internal QualifiedNameInfo ElementName { get; private set; }
+
+		internal List<AttributeValue> Attributes { get; private set; }
 	}
 }

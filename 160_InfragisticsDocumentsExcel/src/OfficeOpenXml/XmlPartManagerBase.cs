@@ -116,6 +116,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 		{
 			this.contextStack = new ContextStack();
 			using (XmlReader reader = this.CreateXmlReader())
+				this.ReadElements(reader);
+		}
+
+		// Walks the elements of the reader through the callbacks.
+		private void ReadElements(XmlReader reader)
+		{
 			{
 				this.XmlReadManager = new XmlReadManager(reader);
 				Stack<KeyValuePair<string, int>> openElements = new Stack<KeyValuePair<string, int>>();
@@ -126,8 +132,21 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 						string name = this.XmlReadManager.CurrentElementName.GetStrictQualifiedName(this.DocumentManager);
 						bool isEmpty = reader.IsEmptyElement;
 						openElements.Push(new KeyValuePair<string, int>(name, this.contextStack.Count));
+						if (this.elementLoadedCallbacks.ContainsKey(name) == false && isEmpty == false)
+						{
+							UnknownElementAction action = this.GetUnknownElementAction(name);
+							if (action != UnknownElementAction.Ignore)
+							{
+								this.LoadUnknownStructure(action);
+								openElements.Pop();
+								continue;
+							}
+						}
+
 						Invoke(this.elementLoadedCallbacks, name);
-						if (isEmpty == false)
+						if (isEmpty == false && reader.NodeType == XmlNodeType.Element && this.ShouldLoadChildren(name) == false)
+							this.XmlReadManager.SkipElement();
+						else if (isEmpty == false)
 							continue;
 					}
 
@@ -137,6 +156,50 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 						this.contextStack.Pop();
 				}
 			}
+		}
+
+		/// <summary>False where the children of the element are to be skipped; the reader still stands on the element.</summary>
+		public virtual bool ShouldLoadChildren(string strictElementName)
+		{
+			return true;
+		}
+
+		/// <summary>What is done with an element that no callback is registered for: by default it is read through for the elements within.</summary>
+		public virtual UnknownElementAction GetUnknownElementAction(string strictElementName)
+		{
+			return UnknownElementAction.Ignore;
+		}
+
+		/// <summary>Hears of an element read whole as an unknown structure.</summary>
+		public virtual void OnUnknownStructureLoaded(UnknownStructure unknownStructure)
+		{
+		}
+
+		/// <summary>Whether the part starts with an XML declaration.</summary>
+		protected virtual bool ShouldWriteXmlDeclaration { get { return true; } }
+
+		// Reads the element the reader stands on whole; where the elements within are listened to,
+		// they go through the callbacks as if read in place.
+		private void LoadUnknownStructure(UnknownElementAction action)
+		{
+			UnknownStructure structure = new UnknownStructure(this.XmlReadManager.ReadElement());
+			if (action == UnknownElementAction.LoadAsUnknownStructureAndListenToInnerContent)
+			{
+				XmlReadManager outerReadManager = this.XmlReadManager;
+				using (XmlReader innerReader = structure.Element.CreateReader())
+				{
+					innerReader.Read();
+					while (innerReader.Read() && innerReader.Depth > 0)
+					{
+						if (innerReader.NodeType != XmlNodeType.Element)
+							continue;
+						using (XmlReader subtree = innerReader.ReadSubtree())
+							this.ReadElements(subtree);
+					}
+				}
+				this.XmlReadManager = outerReadManager;
+			}
+			this.OnUnknownStructureLoaded(structure);
 		}
 
 		/// <summary>The reader of the part's stream.</summary>
@@ -158,9 +221,11 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			using (XmlWriter writer = XmlWriter.Create(this.PartStream, new XmlWriterSettings { Encoding = new UTF8Encoding(false), CloseOutput = false }))
 			{
 				this.XmlWriteManager = new XmlWriteManager(writer, this.DocumentManager);
-				writer.WriteStartDocument(true);
+				if (this.ShouldWriteXmlDeclaration)
+					writer.WriteStartDocument(true);
 				write(this);
-				writer.WriteEndDocument();
+				if (this.ShouldWriteXmlDeclaration)
+					writer.WriteEndDocument();
 			}
 			this.XmlWriteManager = null;
 		}
