@@ -105,6 +105,12 @@ namespace Infragistics.Documents.Core
 	/// <summary>Bytes of a part the library keeps as they were read, to write them back unchanged.</summary>
 	internal sealed class BinaryData
 	{
+		internal BinaryData(byte[] buffer)
+		{
+			this.Buffer = buffer;
+		}
+
+		internal byte[] Buffer { get; private set; }
 	}
 }
 
@@ -122,6 +128,15 @@ namespace Infragistics.Imaging
 		public static readonly ImageFormat Png = new ImageFormat("Png", new Guid("b96b3caf-0728-11d3-9d7b-0000f81ef32e"));
 		public static readonly ImageFormat Tiff = new ImageFormat("Tiff", new Guid("b96b3cb1-0728-11d3-9d7b-0000f81ef32e"));
 		public static readonly ImageFormat Wmf = new ImageFormat("Wmf", new Guid("b96b3cad-0728-11d3-9d7b-0000f81ef32e"));
+
+		public static readonly Guid BmpGuid = Bmp.Guid;
+		public static readonly Guid DibGuid = Dib.Guid;
+		public static readonly Guid EmfGuid = Emf.Guid;
+		public static readonly Guid GifGuid = Gif.Guid;
+		public static readonly Guid JpegGuid = Jpeg.Guid;
+		public static readonly Guid PngGuid = Png.Guid;
+		public static readonly Guid TiffGuid = Tiff.Guid;
+		public static readonly Guid WmfGuid = Wmf.Guid;
 
 		private readonly string _name;
 

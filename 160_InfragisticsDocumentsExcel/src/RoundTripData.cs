@@ -5,7 +5,19 @@ namespace Infragistics.Documents.Excel
 	// yet; the object model passes them on without reading them.
 
 	/// <summary>The bytes and type of a picture part kept from a loaded file.</summary>
-	internal sealed class ImageData { }
+	internal sealed class ImageData
+	{
+		internal ImageData(Infragistics.Imaging.ImageFormat format, byte[] data)
+		{
+			this.Format = format;
+			this.Data = data;
+		}
+
+		internal Infragistics.Imaging.ImageFormat Format { get; private set; }
+
+		/// <summary>The bytes of the image file.</summary>
+		internal byte[] Data { get; private set; }
+	}
 
 	/// <summary>A pivot table of a worksheet, kept from a loaded file.</summary>
 	internal sealed class PivotTableInfo { }

@@ -1,3 +1,4 @@
+using Infragistics.Documents.Core;
 using System;
 using Infragistics.Documents.Core.MsoCrypto;
 using System.Collections.Generic;
@@ -213,6 +214,46 @@ namespace Infragistics.Documents.Excel
 
 		/// <summary>The conformance class (ST_ConformanceClass) that the cached theme part was read under.</summary>
 		internal byte ThemeFileConformance { get; set; }
+
+		/// <summary>The custom XML data parts of a loaded package, written back on save (paired with their properties by index).</summary>
+		internal List<BinaryData> CustomXmlParts { get; private set; }
+
+		/// <summary>The properties parts of the custom XML data parts.</summary>
+		internal List<BinaryData> CustomXmlPropertiesParts { get; private set; }
+
+		internal void AddCustomXmlPart(BinaryData data)
+		{
+			if (this.CustomXmlParts == null)
+				this.CustomXmlParts = new List<BinaryData>();
+			this.CustomXmlParts.Add(data);
+		}
+
+		internal void AddCustomXmlPropertiesPart(BinaryData data)
+		{
+			if (this.CustomXmlPropertiesParts == null)
+				this.CustomXmlPropertiesParts = new List<BinaryData>();
+			this.CustomXmlPropertiesParts.Add(data);
+		}
+
+		/// <summary>The external data connections part as loaded, written back on save.</summary>
+		internal RoundTripControlData ExternalConnectionsCache { get; set; }
+
+		/// <summary>The VBA project of a macro-enabled workbook as loaded, written back on save.</summary>
+		internal BinaryData VBAData2007 { get; set; }
+
+		/// <summary>
+		/// Sets the format the workbook was read in (such as strict Open XML for an Excel 2007
+		/// file of the strict conformance class) without the checks of SetCurrentFormat: the
+		/// content was read in that format already.
+		/// </summary>
+		internal void SetCurrentFormatInternal(WorkbookFormat format)
+		{
+			WorkbookFormat oldFormat = this.currentFormat;
+			this.currentFormat = format;
+
+			foreach (Sheet sheet in this.sheets)
+				sheet.OnCurrentFormatChanged(oldFormat);
+		}
 
 		internal CultureInfo CultureResolved { get { return this.culture ?? CultureInfo.CurrentCulture; } }
 
