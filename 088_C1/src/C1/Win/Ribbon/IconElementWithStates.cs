@@ -178,7 +178,7 @@ namespace C1.Win.Ribbon
 					return false;
 				}
 			}
-			bool currentApplyMonochromeDarkTheme = IsDarkThemeEnabled && StylePalette.ApplyMonochromeIconForDarkTheme;
+			bool currentApplyMonochromeDarkTheme = IsDarkThemeEnabled && RibbonThemeStyle.ApplyMonochromeIconForDarkTheme;
 
 			var style = _ribbonItem.RibbonControl?.RibbonStyle;
 

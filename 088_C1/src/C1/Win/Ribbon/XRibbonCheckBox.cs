@@ -75,7 +75,7 @@ namespace C1.Win.Ribbon
 				IsEnabled = IsEnabled,
 			};
 
-			StylePalette styleDefinition = ((XStyleSet)ds.Owner).RibbonStyle;
+			RibbonThemeStyle styleDefinition = ((XStyleSet)ds.Owner).RibbonStyle;
 			StyleColorSet colors = styleDefinition.ColorSet;
 
 			switch (ds.Name)
@@ -218,7 +218,7 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		internal override void ApplyStyleRecursive(XStyleSet styleSet)
 		{
-			StylePalette palette = styleSet.RibbonStyle;
+			RibbonThemeStyle palette = styleSet.RibbonStyle;
 
 			Style = styleSet[XCommonStyles.SpreadContents];
 

@@ -155,7 +155,7 @@ namespace C1.Win.Ribbon
 			IRibbonControl r = _ribbonItem.RibbonControl;
 			return r != null && r.DesignMode;
 		}
-		internal StylePalette RibbonStyleSet
+		internal RibbonThemeStyle RibbonStyleSet
 		{
 			get
 			{
@@ -172,7 +172,7 @@ namespace C1.Win.Ribbon
 		/// the DPI-scaled top line height. For example, with bounds Y=0, H=30, a line height of 4,
 		/// and a line panel H=3, the result is Y=4 and height 30-4+3-1=28.
 		/// </summary>
-		internal System.Drawing.Rectangle GetCombinedBounds(StylePalette palette)
+		internal System.Drawing.Rectangle GetCombinedBounds(RibbonThemeStyle palette)
 		{
 			System.Drawing.Rectangle bounds = GetBounds(null);
 			System.Drawing.Rectangle lineBounds = _topLine.GetBounds(null);
@@ -183,7 +183,7 @@ namespace C1.Win.Ribbon
 		}
 		protected override bool UpdateStyle(C1.Framework.DynamicStyle ds, C1.Framework.Element te)
 		{
-			StylePalette palette = ((XStyleSet)ds.Owner).RibbonStyle;
+			RibbonThemeStyle palette = ((XStyleSet)ds.Owner).RibbonStyle;
 			StyleColorSet colors = palette.ColorSet;
 
 			switch (ds.Name)
@@ -288,7 +288,7 @@ namespace C1.Win.Ribbon
 		}
 		internal void ApplyStyle(XStyleSet styleSet)
 		{
-			StylePalette palette = styleSet.RibbonStyle;
+			RibbonThemeStyle palette = styleSet.RibbonStyle;
 
 			Style = styleSet[XRibbonStyles.ContextTabGroup];
 			Height = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(palette.ConstSet[StyleConst.FormTitleHeight]);

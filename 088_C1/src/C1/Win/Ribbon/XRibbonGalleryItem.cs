@@ -197,7 +197,7 @@ namespace C1.Win.Ribbon
         protected override bool UpdateStyle(DynamicStyle ds, Element te)
         {
             XStyleSet styles = (XStyleSet)ds.Owner;
-            StylePalette schemeInformation = styles.RibbonStyle;
+            RibbonThemeStyle schemeInformation = styles.RibbonStyle;
             StyleColorSet colors = schemeInformation.ColorSet;
             var brushes = schemeInformation.BrushSet;
             switch (ds.Name)
@@ -317,7 +317,7 @@ namespace C1.Win.Ribbon
         /// The fore colour is reset to transparent first. A palette recolour replaces it only when
         /// its alpha is non-zero, so a transparent recolour leaves the icon uncoloured.
         /// </summary>
-        internal void ApplyIconStyle(StylePalette rs, StyleImagePalette palette = StyleImagePalette.RibbonItem)
+        internal void ApplyIconStyle(RibbonThemeStyle rs, StyleImagePalette palette = StyleImagePalette.RibbonItem)
         {
             Color color = Color.Transparent;
             IconElement.Style.ForeColor = color;
@@ -345,7 +345,7 @@ namespace C1.Win.Ribbon
 
         internal override void ApplyStyleRecursive(XStyleSet styles)
         {
-            StylePalette rs = styles.RibbonStyle;
+            RibbonThemeStyle rs = styles.RibbonStyle;
             // Icons use the gallery palette here, not the default RibbonItem palette.
             ApplyIconStyle(rs, StyleImagePalette.GalleryItem);
             Style = styles[XGalleryStyles.ItemOuter];

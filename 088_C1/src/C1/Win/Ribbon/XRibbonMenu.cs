@@ -424,7 +424,7 @@ namespace C1.Win.Ribbon
                 this.IsDropTarget = false;
             }
 
-            StylePalette sizingInfo = styleSet.RibbonStyle;
+            RibbonThemeStyle sizingInfo = styleSet.RibbonStyle;
 
             if (large == false)
             {
@@ -556,7 +556,7 @@ namespace C1.Win.Ribbon
             // Handlers of RaiseUpdatingItemStyle may replace ea.ForeColor, so every text case
             // reads ea.ForeColor back after the event instead of keeping its own pick.
             UpdatingItemStyleEventArgs ea = new UpdatingItemStyleEventArgs(RibbonItem as GalleryReference) { IsEnabled = IsEnabled, IsHot = IsHot, IsDroppedDown = IsDroppedDown };
-            StylePalette c = ((XStyleSet)ds.Owner).RibbonStyle;
+            RibbonThemeStyle c = ((XStyleSet)ds.Owner).RibbonStyle;
             StyleColorSet cs = c.ColorSet;
 
             switch (ds.Name)
@@ -988,7 +988,7 @@ namespace C1.Win.Ribbon
             }
         }
 
-		private void SetEmiImageAndColors(StylePalette elementColors, StyleImagePalette imagePaletteToUse = StyleImagePalette.RibbonItem)
+		private void SetEmiImageAndColors(RibbonThemeStyle elementColors, StyleImagePalette imagePaletteToUse = StyleImagePalette.RibbonItem)
 		{
 			// Items in the quick-access toolbar are always drawn monochrome and keep their style
 			// color; elsewhere the palette recolor applies.
@@ -1036,7 +1036,7 @@ namespace C1.Win.Ribbon
         /// </summary>
 		internal override void ApplyStyleRecursive(XStyleSet ss)
 		{
-			StylePalette c = ss.RibbonStyle;
+			RibbonThemeStyle c = ss.RibbonStyle;
 			// The arrow image is cleared because arrow glyphs are drawn through style BackImage in
 			// UpdateStyle, so a leftover image would be drawn over them.
 			_arrowElement.Image = null;

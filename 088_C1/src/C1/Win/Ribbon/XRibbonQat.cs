@@ -114,7 +114,7 @@ namespace C1.Win.Ribbon
         internal override void ApplyStyleRecursive(XStyleSet style)
         {
             // own
-            StylePalette cs = style.RibbonStyle;
+            RibbonThemeStyle cs = style.RibbonStyle;
             ILicenseStatus r = StyleSettings;
             // Height is the style's item-height constant scaled from logical to device units, so
             // it tracks screen scaling.

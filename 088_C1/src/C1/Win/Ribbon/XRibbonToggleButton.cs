@@ -822,7 +822,7 @@ namespace C1.Win.Ribbon
 		{
 			this.Invalidate();
 		}
-		internal override void UpdateImages(StylePalette a, StyleImagePalette b = StyleImagePalette.RibbonItem)
+		internal override void UpdateImages(RibbonThemeStyle a, StyleImagePalette b = StyleImagePalette.RibbonItem)
 		{
 			SharedToggleButton xbr = null;
 			if (this.RibbonItem is GalleryReference)
