@@ -4,6 +4,7 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Diagnostics;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity;
 using GrapeCity.QuaveRen.Rendering.Components.Chart;
+using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics
 {
