@@ -121,28 +121,6 @@ namespace GrapeCity.QuaveRen.BarCodes
 	}
 		
 }
-namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
-{
-    using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
-
-    /// <summary>
-    /// Parameter validation result holder. Call Validate before reading IsValid, ValidationState or
-    /// ErrorMessage.
-    /// </summary>
-    internal interface IParameterValidator
-    {
-        /// <summary>
-        /// Updates IsValid, ValidationState and ErrorMessage from the context.
-        /// </summary>
-        void Validate(ValidateParameterContext ctx);
-
-        bool IsValid { get; }
-
-        ParameterValidationError ValidationState { get; }
-
-        string ErrorMessage { get; }
-    }
-}
 namespace GrapeCity.QuaveRen.Dashboard.Rendering
 {
 	using GrapeCity.QuaveRen.Drawing;
@@ -255,186 +233,6 @@ namespace GrapeCity.QuaveRen.FormattedText
         BoxStatus CurrentBoxStatus { get; set; }
 		int CurrentPageNumber { get; }
     }
-}
-namespace GrapeCity.QuaveRen.FormattedText
-{
-    using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-    using GrapeCity.QuaveRen.PageReportModel;
-
-    /// <summary>
-    /// Item placed in formatted-text content, sized against its containing block.
-    /// </summary>
-    internal interface IFormattedTextContentRangeItem
-    {
-        Length Width { get; }
-        Length Height { get; }
-        ContainingBlock ContainingBlock { get; }
-    }
-}
-namespace GrapeCity.QuaveRen.FormattedText.Layout
-{
-	using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-	using System.Collections.Generic;
-	using System.Drawing;
-
-
-
-
-	internal interface IContainer
-	{
-		/// <summary>
-		/// Returns actual size of children flow
-		/// </summary>
-		SizeF ChildSize {get;}
-
-		/// <summary>
-		/// Returns maximum size of children flow
-		/// </summary>
-		SizeF MaxSize { get; }
-
-		/// <summary>
-		/// Returns a parent container
-		/// </summary>
-		IContainer Parent { get; }
-
-        /// <summary>
-        /// Returns the direct children of a container.
-        /// </summary>
-        IList<Box> Children { get; }
-
-        /// <summary>
-        /// Returns current offset of child content
-        /// </summary>
-        PointF CurrentOffset { get; }
-	}
-}
-namespace GrapeCity.QuaveRen.FormattedText.Layout
-{
-	using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-	using System.Collections.Generic;
-	using System.Drawing;
-
-	/// <summary>
-	/// Text-layout flow that places line boxes, floats and positioned boxes, and also exposes the
-	/// paging rules of IPaged.
-	/// </summary>
-	internal interface IFlow : IContainer, IPaged
-	{
-		/// <summary>
-		/// Resets flow
-		/// </summary>
-		void Reset();
-
-		/// <summary>
-		/// Requests line box for current flow
-		/// </summary>
-		/// <param name="box"></param>
-		/// <returns></returns>
-		LineBox RequestLineBox(Box box);
-
-		/// <summary>
-		/// Resizes line box and returns resized linebox if success
-		/// Otherwise returns null
-		/// </summary>
-		/// <param name="linebox"></param>
-		/// <param name="box"></param>
-		/// <param name="size"></param>
-		/// <returns></returns>
-		LineBox ResizeLineBox(LineBox linebox, Box box, SizeF size);
-
-		/// <summary>
-		/// Commits line box
-		/// </summary>
-		/// <param name="lineBox"></param>
-		/// <param name="isFullLine"></param>
-		void CommitLineBox(LineBox lineBox, bool isFullLine);
-
-		/// <summary>
-		/// Returns a list of lineboxes of the flow.
-		/// </summary>
-		IList<LineBox> Lines { get; }
-
-		/// <summary>
-		/// Establishes floatbox for flow
-		/// </summary>
-		/// <param name="box"></param>
-		void EstablishFloatBox(Box box);
-
-		/// <summary>
-		/// Returns a list of float boxes of the flow.
-		/// </summary>
-		IList<Box> Floats { get; }
-
-		/// <summary>
-		/// Requests for clearance of left, right and both floats.
-		/// </summary>
-		/// <param name="clearance"></param>
-		bool RequestFloatClearance(Clearance clearance);
-
-		/// <summary>
-		/// Positioned boxes are tracked apart from Lines and Floats and are listed in
-		/// PositionedBoxes.
-		/// </summary>
-		void EstablishPositionedBox(Box box);
-		IList<Box> PositionedBoxes { get; }
-
-		/// <summary>
-		/// Gets first reserved size of left and top
-		/// </summary>
-		SizeF TopLeftOffset { get;}
-
-		/// <summary>
-		/// Gets first reserved sieze of float and one linebos
-		/// </summary>
-		SizeF BottomRightOffset { get;}
-	}
-}
-namespace GrapeCity.QuaveRen.FormattedText.Layout
-{
-	using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-	using System.Collections.Generic;
-
-	/// <summary>
-	/// Paging rules for a container: widow and orphan minimums and page break settings before,
-	/// after and inside it.
-	/// </summary>
-	internal interface IPaged
-	{
-		/// <summary>
-		/// Min number of lines shown after a page break
-		/// </summary>
-		int OrphanMinimum { get;}
-
-		/// <summary>
-		/// Min number of lines shown before a page break
-		/// </summary>
-		int WidowMinimum { get;}
-
-		/// <summary>
-		/// Page break type before
-		/// </summary>
-		PageBreak PageBreakBefore { get; }
-
-		/// <summary>
-		/// Page break type after
-		/// </summary>
-		PageBreak PageBreakAfter { get; }
-
-		/// <summary>
-		/// Page break type inside
-		/// </summary>
-		PageBreak PageBreakInside { get; }
-
-		/// <summary>
-		/// Returns children list sorted by levels
-		/// </summary>
-		List<Box> SortedChildren { get; }
-
-		/// <summary>
-		/// Checks whether container content can overflow
-		/// </summary>
-		bool ContentCanOverflow { get; }
-	}
 }
 namespace GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css
 {
@@ -1204,53 +1002,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
 	/// <summary>
-	/// Evaluates a value against a data scope.
-	/// </summary>
-	internal delegate T EvalLambda<T>(IDataScopeInternal scope);
-
-	/// <summary>
-	/// Represents the compiled program of a data region.
-	/// </summary>
-	internal interface IDataRegionProgram<out T> : IReportItemProgram<T>
-	{
-		/// <summary>
-		/// Gets the lambda that evaluates to NoRows message string.
-		/// </summary>
-		EvalFunc<string> NoRows { get; }
-
-		/// <summary>
-		/// Gets the lambda that evaluates to PageName.
-		/// </summary>
-		EvalFunc<string> PageName { get; }
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components
-{
-	using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-	using PageReportModel;
-
-	/// <summary>
-	/// Report item internals: definition, compiled program, data scope and key.
-	/// </summary>
-	internal interface IReportItemInternal : IReportItem
-	{
-		IDataScopeInternal DataScope { get; }
-
-		IReportItemProgram<ReportItem> Program { get; }
-
-		ReportItem ReportItemDefinition { get; }
-
-		ReportItemKey ReportItemKey { get; }
-
-		/// <summary>
-		/// True when the item needs rendering services.
-		/// </summary>
-		bool RequiresRenderingServices { get; }
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components
-{
-	/// <summary>
 	/// Constants for QuaveRen interactive events IDs.
 	/// </summary>
 	internal static class InteractiveEventIDs
@@ -1368,131 +1119,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
-	using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
-
-	internal interface IChartDevice
-	{
-		/// <summary>
-		/// Input region as a Bar. Together with OutputRegion, it defines the mapping done by
-		/// TransformPoints.
-		/// </summary>
-		Bar InputRegion{ get; set; }
-
-		/// <summary>
-		/// Output region of Chart.
-		/// </summary>
-		System.Drawing.Rectangle OutputRegion{ get; set; }
-
-		/// <summary>
-		/// Rotation angle for X-axis.
-		/// </summary>
-		float RotationAngleX{ get; set; }
-
-		/// <summary>
-		/// Rotation angle for Y-axis.
-		/// </summary>
-		float RotationAngleY{ get; set; }
-
-		/// <summary>
-		/// Translate point to X-axis
-		/// </summary>
-		float DX{ get; set; }
-
-		/// <summary>
-		/// Translate point to Y-axis
-		/// </summary>
-		float DY{ get; set; }
-
-		/// <summary>
-		/// Gets or sets perspect ratio.
-		/// </summary>
-		float PerspectiveRatio{ get; set; }
-
-		/// <summary>
-		/// Gets or sets current state.
-		/// </summary>
-		object CurrentState{ get; set; }
-
-		/// <summary>
-		/// Sets plane to paint, after transfroming 3d plane to 2d plane.
-		/// </summary>
-		/// <param name="origin">
-		/// Origin point of ortho plane.
-		/// All of points will be calculated by origin point.
-		/// </param>
-		/// <param name="ortX">OrthoNormal X vector.</param>
-		/// <param name="ortY">OrthoNormal Y vector.</param>
-		/// <returns>True, if successful; otherwise False.</returns>
-		bool SetPlane( Vector3d origin, Vector3d ortX, Vector3d ortY );
-
-		/// <summary>
-		/// Gets observer point, this value differs depending on the method to solve projection.
-		/// The observer point will be used to solve the hidden surface problem.
-		/// </summary>
-		/// <returns>A point that observed the object.</returns>
-		/// <remarks>
-		/// Due to the computed point, 
-		/// ie. Observer points will solve <seealso cref="IsVectorOrientedToObserver"/> and <seealso cref="IsPlaneOrientedToObserver"/> .
-		/// </remarks>
-		Vector3d GetObserverPoint();
-
-		/// <summary>
-		/// Determines if a normal vector faces the observing point.
-		/// </summary>
-		/// <param name="planeNormal">Normal vector of plane.</param>
-		/// <returns>Returns true if a face of normal vector pointed on the observer.</returns>
-		bool IsVectorOrientedToObserver( Vector3d planeNormal );
-
-		/// <summary>
-		/// Determines if a point on the plane faces the observing point.
-		/// </summary>
-		/// <param name="origin">A point on the plane.</param>
-		/// <param name="planeNormal">Normal vector of plane.</param>
-		/// <returns>Returns true if a face of normal vector originated at a point pointed on the observer.</returns>
-		bool IsVectorOrientedToObserver( Vector3d origin, Vector3d planeNormal );
-
-		/// <summary>
-		/// Determines if two adjacent vectors face the observing point.
-		/// </summary>
-		/// <param name="o">Origin point of two adjacent vectors.</param>
-		/// <param name="v1">The 1st adjacent vector to solve face.</param>
-		/// <param name="v2">The 2nd adjacent vector to solve face.</param>
-		/// <returns>Returns true if a vector pointed on the observer.</returns>
-		/// <remarks>Vector orientation is le´→ handed.  O→V1 = X-axis, OV2 = Y-Axis.</remarks>
-		bool IsPlaneOrientedToObserver( Vector3d o, Vector3d v1, Vector3d v2 );
-
-		/// <summary>
-		/// Transforms 3d points to 2D points using perspective projection.
-		/// </summary>
-		/// <param name="points">3d points to be transformed to 2d point.</param>
-		/// <returns>Transformed 2d points.</returns>
-		/// <remarks>"Planes" that are to be drawn will be defined by three 3d points.</remarks>
-		System.Drawing.PointF[] TransformPoints( System.Drawing.PointF[] points );
-
-		/// <summary>
-		/// Projection's type, Parallel/Perspective/Orthographic.
-		/// </summary>
-		ProjectionType Projection { get; set; }
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
-{
-	/// <summary>
-	/// Maps chart styles to other colours. preserveColor asks to keep the original colours.
-	/// </summary>
-	internal interface IColorMapper
-	{
-		Backdrop Translate( Backdrop bk, bool preserveColor );
-		Line Translate( Line li, bool preserveColor );
-		TextStyle Translate( TextStyle ts, bool preserveColor );
-		/// <summary>
-		/// Clears the mappings built up by earlier Translate calls.
-		/// </summary>
-		void ResetMap();
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
-{
 	using System;
 	using System.Drawing;
 	using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
@@ -1504,36 +1130,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		/// <param name="devicePoints">Device points eg. Mouse X,Y ,the point to be calculated</param>
 		/// <returns>Calculated points</returns>
 		PointF TransformDeviceToUser( PointF devicePoints );
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
-{
-	using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
-	using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
-
-	internal interface IMeasurementsContext
-	{
-		/// <summary>
-		/// Twips per device pixel, kept separately for X and Y because the two may differ.
-		/// </summary>
-		float TwipsPerPixelX { get; }
-		float TwipsPerPixelY { get; }
-
-		/// <summary>
-		/// Records the area of a chart part for measurement.
-		/// </summary>
-		void AddMeasure( ChartPartArea partArea );
-
-		/// <summary>
-		/// Count an accumulated number of all parts by specified subset.
-		/// </summary>
-		/// <param name="parts">Subset for count.</param>
-		/// <returns>Count of all parts.</returns>
-		/// <remarks>
-		/// For example. Chart1 has 3 paltes which has 2 parts, 3 axes, a legend and captions.
-		/// the method will return 15 (2 + 3 + 1 + 4 + 5).
-		/// </remarks>
-		int GetCountPartsChart( ChartParts parts );
 	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
@@ -1556,16 +1152,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 		int LevelCount { get; }
 
 		string Format { get; }
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
-{
-	internal interface IPerPointStyleOverrides
-	{
-		/// <summary>
-		/// Style override for point i.
-		/// </summary>
-		DataPointStyle GetPointStyle( int i );
 	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
@@ -1610,24 +1196,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
 		/// <param name="formatSpecifier">Static-text format specifier that concatenates with the format string from a style.</param>
 		/// <returns>A string representation of a value.</returns>
 		string Format(object value, IStyle style, string formatSpecifier);
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
-{
-	using GrapeCity.QuaveRen.PageReportModel;
-
-	/// <summary>
-	/// Interface for ReportPartItem rendering context.
-	/// </summary>
-	internal interface IPartItemRenderingContext 
-	{
-		/// <summary>
-		/// Creates a ReportPartItem rendering context.
-		/// </summary>
-		/// <param name="libraryReport">Report containing ReportPart.</param>
-		/// <param name="reportItemResourceLocator">Resource locator of ReportPartItem or its ReportPart.</param>
-		/// <returns>ReportRenderingContext for rendering ReportPartItem's content.</returns>
-		IReportRenderingContext CreatePartItemContext(Report libraryReport, ResourceLocator reportItemResourceLocator);
 	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
@@ -1900,20 +1468,6 @@ namespace GrapeCity.QuaveRen.Rendering.Layout
         /// </summary>
         Rect<int> Bounds { get; }
 		bool IsInteractive { get; }
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Components.FormattedText.Layout
-{
-	using GrapeCity.QuaveRen.Drawing;
-	using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-	using System.Drawing;
-
-	/// <summary>
-	/// Draws one side of a box border from start to end.
-	/// </summary>
-	internal interface IDrawingBorder
-	{
-		void DrawBorder(BoxInfo boxInfo, PointF start, PointF end, IDrawingCanvas canvas, BoxSide boxSide);
 	}
 }
 namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Components.FormattedText.SgmlReader

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters
