@@ -19,7 +19,8 @@ using GrapeCity.Enterprise.Data.DataEngine;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using IDataProvider = GrapeCity.BI.Data.DataProviders.IDataProvider;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
+using DataSource = GrapeCity.QuaveRen.PageReportModel.DataSource;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 using ReportDefinition = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report;
 

@@ -3,15 +3,15 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportObjectModel;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.Linq;
-using List = GrapeCity.Enterprise.Data.DataEngine.Def.List;
+using List = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.List;
 using TablixMember = GrapeCity.QuaveRen.PageReportModel.TablixMember;
-using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Def.TablixRow;
+using TablixRow = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {
@@ -96,7 +96,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			/// </summary>
 			/// <param name="ctx">Report builder context, that contains expression parser from report definition object model.</param>
 			/// <param name="originalTablix">Tablix definition from report definition model.</param>
-			public static Enterprise.Data.DataEngine.Def.Region? Build(Context ctx, PageReportModel.Tablix? originalTablix)
+			public static Enterprise.Data.DataEngine.DataDefinitions.Region? Build(Context ctx, PageReportModel.Tablix? originalTablix)
 			{
 				// The tablix used from here on may differ from the one passed in, since toggle
 				// totals are added to it first.
@@ -170,7 +170,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 					}
 				}
 
-				return new Enterprise.Data.DataEngine.Def.Tablix(
+				return new Enterprise.Data.DataEngine.DataDefinitions.Tablix(
 					tablix.Name,
 					Filters(tablix.Filters),
 					colHeaders,

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.PageReportModel;
@@ -14,7 +14,7 @@ using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
 using G1InternalVariables = GrapeCity.QuaveRen.Core.Rendering.DataEngine.InternalVariables;
 using G1ExpressionScope = GrapeCity.QuaveRen.Core.Rendering.DataEngine.ExpressionScope;
 using GrapeCity.QuaveRen.PageReportModel.Extensions;
-using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using TablixMember = GrapeCity.QuaveRen.PageReportModel.TablixMember;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder

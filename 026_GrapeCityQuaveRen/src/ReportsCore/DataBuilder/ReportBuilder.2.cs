@@ -3,8 +3,8 @@ using System.Linq;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
-using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder {
     public static partial class ReportBuilder {
         /// <summary>

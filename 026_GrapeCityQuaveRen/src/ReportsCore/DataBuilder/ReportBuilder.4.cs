@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using GrapeCity.Enterprise.Data.Common;
-using DataDef = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using DataDef = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Implementation.Common;
 using GrapeCity.Enterprise.Data.DataEngine.Implementation.QueryEngine;
@@ -182,7 +182,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
         private static class BandedList
         {
-            public static GrapeCity.Enterprise.Data.DataEngine.Definitions.Region Build(Context parent, CustomReportItem item, bool topLevel)
+            public static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region Build(Context parent, CustomReportItem item, bool topLevel)
             {
                 switch (item.CustomData)
                 {

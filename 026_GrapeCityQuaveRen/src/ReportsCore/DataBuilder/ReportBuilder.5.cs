@@ -18,11 +18,11 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using ChartMemberDefinition = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartMemberDefinition;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
-using Region = GrapeCity.Enterprise.Data.DataEngine.Definitions.Region;
-using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
-using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
-using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;
+using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
+using Region = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region;
+using Tablix = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix;
+using TablixMember = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember;
+using TablixRow = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixRow;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {

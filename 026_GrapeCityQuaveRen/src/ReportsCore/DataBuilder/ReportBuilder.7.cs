@@ -3,7 +3,7 @@ using GrapeCity.QuaveRen.Rendering.Components.DV;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Collections.Generic;
 using System.Linq;
-using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.PageReportModel;
-using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {

@@ -8,7 +8,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 	using CoreRend = GrapeCity.QuaveRen.Core.Rendering.Charts;
-	using DataDef = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+	using DataDef = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 	using Expr = GrapeCity.Enterprise.Data.DataEngine.Expressions;
 	using Page = GrapeCity.QuaveRen.PageReportModel;
 

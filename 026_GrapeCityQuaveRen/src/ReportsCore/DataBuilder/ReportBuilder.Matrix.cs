@@ -1,9 +1,9 @@
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using System.Collections.Generic;
 using System.Linq;
-using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Core.Caching;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
@@ -14,16 +14,16 @@ using System.ComponentModel;
 using Grapecity.DataVisualization.Chart;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using ChartEnums = Grapecity.DataVisualization.Chart.Enums;
-using Region = GrapeCity.Enterprise.Data.DataEngine.Def.Region;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
-using Parameter = GrapeCity.Enterprise.Data.DataEngine.Def.Parameter;
-using Report = GrapeCity.Enterprise.Data.DataEngine.Def.Report;
-using DataSet = GrapeCity.Enterprise.Data.DataEngine.Def.DataSet;
-using Filter = GrapeCity.Enterprise.Data.DataEngine.Def.Filter;
-using Group = GrapeCity.Enterprise.Data.DataEngine.Def.Group;
-using Sort = GrapeCity.Enterprise.Data.DataEngine.Def.Sort;
-using SortDirection = GrapeCity.Enterprise.Data.DataEngine.Def.SortDirection;
-using ExpressionInfo = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo;
+using Region = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region;
+using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
+using Parameter = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Parameter;
+using Report = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report;
+using DataSet = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.DataSet;
+using Filter = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Filter;
+using Group = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Group;
+using Sort = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Sort;
+using SortDirection = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {
@@ -47,7 +47,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
             return chartCustomPaletteColors.Cast<ExpressionInfo>().Where(expressionInfo => expressionInfo.IsExpression).ToList();
         }
 
-		public static GrapeCity.Enterprise.Data.DataEngine.Def.Report Build(Context ctx, GrapeCity.QuaveRen.PageReportModel.Report root, bool handleEmptyGroups = true)
+		public static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report Build(Context ctx, GrapeCity.QuaveRen.PageReportModel.Report root, bool handleEmptyGroups = true)
 		{
 			// The name is registered and stored on the context before any region is built.
 			var reportName = ctx.ReportStore.GetNextReportName();
@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			// ctx.DataSetRefs through RequestDataSet. The next line reads DataSetRefs, so it must
 			// stay after this one. The comparer removes duplicates by reference, so a region
 			// instance yielded twice is kept once.
-			var uniqueRegions = new HashSet<GrapeCity.Enterprise.Data.DataEngine.Def.Region>(regions, new ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.Def.Region>());
+			var uniqueRegions = new HashSet<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region>(regions, new ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region>());
 			var dataSets = ctx.DataSetRefs.Select(MakeRegion).ToArray();
 
 			// This sequence is lazy and is only enumerated when the report content is built.
@@ -161,7 +161,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 								}
 
 								var dataSetParameters = GetDataSetParameters(reportItem)
-									.Select(p => new Enterprise.Data.DataEngine.Def.Parameter(p.Name, p.Value))
+									.Select(p => new Enterprise.Data.DataEngine.DataDefinitions.Parameter(p.Name, p.Value))
 									.ToArray();
 
 								var serverDataSet = GetServerDataset(dataSet, ctx.ResourceLocator);
