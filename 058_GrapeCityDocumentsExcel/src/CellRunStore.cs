@@ -966,8 +966,8 @@ namespace GrapeCity.Documents.Excel
 				RangeShift run = Runs[runIndex];
 				if (index >= run.OldStart)
 				{
-					result.a = run.Target;
-					if (result.a == ValueTypeFlags.SpillValue)
+					result.Type = run.Target;
+					if (result.Type == ValueTypeFlags.SpillValue)
 					{
 						// Spill children resolve to their value through the spill data only when
 						// asked. Otherwise they read as empty.
@@ -976,54 +976,54 @@ namespace GrapeCity.Documents.Excel
 							object value = GetSpillValue(index, 0);
 							if (value is double)
 							{
-								result.a = ValueTypeFlags.Number;
-								result.c = (double)value;
+								result.Type = ValueTypeFlags.Number;
+								result.Number = (double)value;
 							}
 							else if (value is string)
 							{
-								result.a = ValueTypeFlags.Text;
-								result.c = Owner.CopyRange.i(value as string, false, false);
+								result.Type = ValueTypeFlags.Text;
+								result.Number = Owner.SharedStrings.Add(value as string, false, false);
 							}
 							else if (value is bool)
 							{
-								result.a = ValueTypeFlags.Logical;
-								result.c = ((bool)value) ? 1 : 0;
+								result.Type = ValueTypeFlags.Logical;
+								result.Number = ((bool)value) ? 1 : 0;
 							}
 							else if (value is CalcError)
 							{
-								result.a = ValueTypeFlags.Error;
-								result.c = (int)((CalcError)value);
+								result.Type = ValueTypeFlags.Error;
+								result.Number = (int)((CalcError)value);
 							}
 						}
 						else
 						{
-							result.a = ValueTypeFlags.None;
+							result.Type = ValueTypeFlags.None;
 						}
 						return result;
 					}
 					dataIndex = run.MapPosition(index);
-					switch (result.a)
+					switch (result.Type)
 					{
 						case ValueTypeFlags.Number:
-							result.c = Numbers[dataIndex];
+							result.Number = Numbers[dataIndex];
 							break;
 						case ValueTypeFlags.Text:
-							result.c = TextIds[dataIndex];
+							result.Number = TextIds[dataIndex];
 							break;
 						case ValueTypeFlags.Logical:
-							result.c = Logicals[dataIndex] ? 1 : 0;
+							result.Number = Logicals[dataIndex] ? 1 : 0;
 							break;
 						case ValueTypeFlags.Error:
-							result.c = (int)Errors[dataIndex];
+							result.Number = (int)Errors[dataIndex];
 							break;
 						case ValueTypeFlags.Formula:
-							result.b = Formulas[dataIndex];
+							result.Value = Formulas[dataIndex];
 							// The extra info is not carried into the snapshot.
-							result.b.Info = null;
-							result.c = Formulas[dataIndex].NumberValue;
+							result.Value.Info = null;
+							result.Number = Formulas[dataIndex].NumberValue;
 							break;
 						case ValueTypeFlags.UserDefined:
-							result.c = UserDefinedIds[dataIndex];
+							result.Number = UserDefinedIds[dataIndex];
 							break;
 					}
 				}
@@ -1039,32 +1039,32 @@ namespace GrapeCity.Documents.Excel
 		/// <param name="count">セルの数。</param>
 		public void SetCellValue(ValueSnapshot value, int index, int count)
 		{
-			switch (value.a)
+			switch (value.Type)
 			{
 				case ValueTypeFlags.None:
 					ClearRange(index, count);
 					break;
 				case ValueTypeFlags.Number:
-					FillNumber(index, count, value.c);
+					FillNumber(index, count, value.Number);
 					break;
 				case ValueTypeFlags.Text:
-					FillText(index, count, (int)value.c);
+					FillText(index, count, (int)value.Number);
 					break;
 				case ValueTypeFlags.Logical:
-					FillLogical(index, count, value.c > 0);
+					FillLogical(index, count, value.Number > 0);
 					break;
 				case ValueTypeFlags.UserDefined:
-					FillUserDefined(index, count, (int)value.c);
+					FillUserDefined(index, count, (int)value.Number);
 					break;
 				case ValueTypeFlags.Error:
-					FillError(index, count, (CalcError)(int)value.c);
+					FillError(index, count, (CalcError)(int)value.Number);
 					break;
 				case ValueTypeFlags.Formula:
 					{
 						// The snapshot keeps a formula's cached value in c. It is written back
 						// before filling, and the cell is marked for recalculation.
-						value.b.NumberValue = value.c;
-						CellValue4 formula = value.b;
+						value.Value.NumberValue = value.Number;
+						CellValue4 formula = value.Value;
 						formula.State = CalcState.Dirty;
 						FillFormula(index, count, formula);
 						break;
@@ -2647,7 +2647,7 @@ namespace GrapeCity.Documents.Excel
 						else if (value is string)
 						{
 							type = ValueTypeFlags.Text;
-							int textIndex = Owner.CopyRange.k(value as string);
+							int textIndex = Owner.SharedStrings.IndexOf(value as string);
 							// Pooled text is returned as its pool number in text. Unpooled text is
 							// returned literally and flagged through isUnpooledText.
 							if (textIndex >= 0)
@@ -2718,7 +2718,7 @@ namespace GrapeCity.Documents.Excel
 										if (cell.TextIndex >= 0)
 											first.SetText(cell.TextIndex);
 										else
-											first.SetText(Owner.CopyRange.i((string)cell.TextValue, false, false));
+											first.SetText(Owner.SharedStrings.Add((string)cell.TextValue, false, false));
 										break;
 									case ValueKind2.Logical:
 										first.SetLogical(cell.LogicalValue);
@@ -2790,7 +2790,7 @@ namespace GrapeCity.Documents.Excel
 						else if (value is string)
 						{
 							type = ValueTypeFlags.Text;
-							int textIndex = Owner.CopyRange.k(value as string);
+							int textIndex = Owner.SharedStrings.IndexOf(value as string);
 							if (textIndex >= 0)
 								// 文字列プールに入っているものは番号を返す。
 								return textIndex;
@@ -2854,7 +2854,7 @@ namespace GrapeCity.Documents.Excel
 					else if (run.Target == ValueTypeFlags.UserDefined)
 					{
 						int valueId = UserDefinedIds[run.NewStart + index - run.OldStart];
-						return Owner.CopyRangeTo.b(valueId);
+						return Owner.UserObjects.GetObject(valueId);
 					}
 				}
 				else
@@ -3002,8 +3002,8 @@ namespace GrapeCity.Documents.Excel
 					case ValueTypeFlags.Number:
 						while (position < end)
 						{
-							slots[order[position - index]].a = ValueTypeFlags.Number;
-							slots[order[position - index]].c = Numbers[dataIndex];
+							slots[order[position - index]].Kind = ValueTypeFlags.Number;
+							slots[order[position - index]].Number = Numbers[dataIndex];
 							position++;
 							dataIndex++;
 						}
@@ -3011,8 +3011,8 @@ namespace GrapeCity.Documents.Excel
 					case ValueTypeFlags.Text:
 						while (position < end)
 						{
-							slots[order[position - index]].a = ValueTypeFlags.Text;
-							slots[order[position - index]].b = TextIds[dataIndex];
+							slots[order[position - index]].Kind = ValueTypeFlags.Text;
+							slots[order[position - index]].Id = TextIds[dataIndex];
 							position++;
 							dataIndex++;
 						}
@@ -3020,8 +3020,8 @@ namespace GrapeCity.Documents.Excel
 					case ValueTypeFlags.Logical:
 						while (position < end)
 						{
-							slots[order[position - index]].a = ValueTypeFlags.Logical;
-							slots[order[position - index]].b = Logicals[dataIndex] ? 1 : 0;
+							slots[order[position - index]].Kind = ValueTypeFlags.Logical;
+							slots[order[position - index]].Id = Logicals[dataIndex] ? 1 : 0;
 							position++;
 							dataIndex++;
 						}
@@ -3029,8 +3029,8 @@ namespace GrapeCity.Documents.Excel
 					case ValueTypeFlags.Error:
 						while (position < end)
 						{
-							slots[order[position - index]].a = ValueTypeFlags.Error;
-							slots[order[position - index]].b = (int)Errors[dataIndex];
+							slots[order[position - index]].Kind = ValueTypeFlags.Error;
+							slots[order[position - index]].Id = (int)Errors[dataIndex];
 							position++;
 							dataIndex++;
 						}
@@ -3038,8 +3038,8 @@ namespace GrapeCity.Documents.Excel
 					case ValueTypeFlags.UserDefined:
 						while (position < end)
 						{
-							slots[order[position - index]].a = ValueTypeFlags.UserDefined;
-							slots[order[position - index]].b = UserDefinedIds[dataIndex];
+							slots[order[position - index]].Kind = ValueTypeFlags.UserDefined;
+							slots[order[position - index]].Id = UserDefinedIds[dataIndex];
 							position++;
 							dataIndex++;
 						}
@@ -3047,8 +3047,8 @@ namespace GrapeCity.Documents.Excel
 					case ValueTypeFlags.Formula:
 						while (position < end)
 						{
-							slots[order[position - index]].a = ValueTypeFlags.Formula;
-							slots[order[position - index]].b = Formulas[dataIndex].Index;
+							slots[order[position - index]].Kind = ValueTypeFlags.Formula;
+							slots[order[position - index]].Id = Formulas[dataIndex].Index;
 							position++;
 							dataIndex++;
 						}
@@ -3060,16 +3060,16 @@ namespace GrapeCity.Documents.Excel
 			RangeShift current = default(RangeShift);
 			for (int i = 0; i < count; i++)
 			{
-				if (slots[i].a != current.Target)
+				if (slots[i].Kind != current.Target)
 				{
 					if (current.Target != 0)
 					{
 						current.Length = i + index - current.OldStart;
 						runs.Add(current);
 					}
-					current.Target = slots[i].a;
+					current.Target = slots[i].Kind;
 					current.OldStart = i + index;
-					switch (slots[i].a)
+					switch (slots[i].Kind)
 					{
 						case ValueTypeFlags.Number:
 							current.NewStart = numberIndex;
@@ -3091,27 +3091,27 @@ namespace GrapeCity.Documents.Excel
 							break;
 					}
 				}
-				switch (slots[i].a)
+				switch (slots[i].Kind)
 				{
 					case ValueTypeFlags.Number:
-						Numbers[numberIndex++] = slots[i].c;
+						Numbers[numberIndex++] = slots[i].Number;
 						break;
 					case ValueTypeFlags.Text:
-						TextIds[textIndex++] = slots[i].b;
+						TextIds[textIndex++] = slots[i].Id;
 						break;
 					case ValueTypeFlags.Logical:
-						Logicals[logicalIndex++] = slots[i].b > 0;
+						Logicals[logicalIndex++] = slots[i].Id > 0;
 						break;
 					case ValueTypeFlags.Error:
-						Errors[errorIndex++] = (CalcError)slots[i].b;
+						Errors[errorIndex++] = (CalcError)slots[i].Id;
 						break;
 					case ValueTypeFlags.Formula:
 						Formulas[formulaIndex].State = CalcState.Dirty;
-						Formulas[formulaIndex].Index = slots[i].b;
+						Formulas[formulaIndex].Index = slots[i].Id;
 						formulaIndex++;
 						break;
 					case ValueTypeFlags.UserDefined:
-						UserDefinedIds[userIndex++] = slots[i].b;
+						UserDefinedIds[userIndex++] = slots[i].Id;
 						break;
 				}
 			}
@@ -3791,14 +3791,14 @@ namespace GrapeCity.Documents.Excel
 			int dataIndex = index - run.OldStart + run.NewStart;
 
 			SheetRange range = default(SheetRange);
-			range.a = Owner;
-			range.b = index;
-			range.c = Index;
-			range.d = dataIndex;
-			range.e = true;
+			range.Sheet = Owner;
+			range.Row = index;
+			range.Column = Index;
+			range.FormulaIndex = dataIndex;
+			range.IsArray = true;
 
 			string result = null;
-			Owner.FormulaStore.hq(range, out result);
+			Owner.FormulaStore.CalculateCell(range, out result);
 			return result;
 		}
 
@@ -3816,10 +3816,10 @@ namespace GrapeCity.Documents.Excel
 			if (run.Target == ValueTypeFlags.Number)
 				return Numbers[dataIndex];
 			if (run.Target == ValueTypeFlags.Text)
-				return Owner.CopyRange.e(TextIds[dataIndex]);
+				return Owner.SharedStrings.GetString(TextIds[dataIndex]);
 			if (run.Target == ValueTypeFlags.UserDefined)
 			{
-				return Owner.CopyRangeTo.b(UserDefinedIds[dataIndex]);
+				return Owner.UserObjects.GetObject(UserDefinedIds[dataIndex]);
 			}
 
 			if (run.Target == ValueTypeFlags.Error)
@@ -3850,7 +3850,7 @@ namespace GrapeCity.Documents.Excel
 
 		public object GetSpillValue(int index, int dataIndex)
 		{
-			return Owner.GetSpillCell(index, Index).d(Owner.Book);
+			return Owner.GetSpillCell(index, Index).ToObject(Owner.Book);
 		}
 
 		#region spill
@@ -3874,7 +3874,7 @@ namespace GrapeCity.Documents.Excel
 			if (raw)
 				return Formulas[dataIndex];
 			if (evaluate)
-				Owner.FormulaStore.eq(true);
+				Owner.FormulaStore.CalculateDirty(true);
 
 			CellValue4 formula = Formulas[dataIndex];
 			CalcState state = formula.State;
@@ -3894,12 +3894,12 @@ namespace GrapeCity.Documents.Excel
 			}
 			else if (state == CalcState.Dirty)
 			{
-				Owner.FormulaStore.hq(new SheetRange
+				Owner.FormulaStore.CalculateCell(new SheetRange
 				{
-					a = Owner,
-					b = index,
-					c = Index,
-					d = dataIndex
+					Sheet = Owner,
+					Row = index,
+					Column = Index,
+					FormulaIndex = dataIndex
 				});
 				formula = Formulas[dataIndex];
 			}
@@ -3907,7 +3907,7 @@ namespace GrapeCity.Documents.Excel
 			// is current.
 			if (formula.Kind == ValueKind2.Array)
 			{
-				Owner.SpillManager.c();
+				Owner.SpillManager.EnsureBuilt();
 				formula = Formulas[dataIndex];
 			}
 			if (formula.Kind == ValueKind2.Array && !keepArray)
@@ -3929,7 +3929,7 @@ namespace GrapeCity.Documents.Excel
 							if (cell.TextIndex >= 0)
 								result.SetText(cell.TextIndex);
 							else
-								result.SetText(Owner.CopyRange.i((string)cell.TextValue, false, false));
+								result.SetText(Owner.SharedStrings.Add((string)cell.TextValue, false, false));
 							break;
 						case ValueKind2.Logical:
 							result.SetLogical(cell.LogicalValue);
@@ -3959,7 +3959,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			if (kind == ValueKind2.Text)
 			{
-				return Owner.FormulaStore.el(formula.GetInt());
+				return Owner.FormulaStore.GetStringById(formula.GetInt());
 			}
 			if (kind == ValueKind2.Logical)
 			{
@@ -3977,7 +3977,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			if (kind == ValueKind2.UserDefined)
 			{
-				return Owner.FormulaStore.em(formula.GetIndex());
+				return Owner.FormulaStore.GetCachedValue(formula.GetIndex());
 			}
 			return 0d;
 		}

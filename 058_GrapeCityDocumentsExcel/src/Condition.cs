@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.Documents.Excel.Parsers;
 
 namespace GrapeCity.Documents.Excel
 {

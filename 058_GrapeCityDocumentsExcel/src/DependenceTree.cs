@@ -79,10 +79,10 @@ namespace GrapeCity.Documents.Excel
                         this.usedRanges = this.sheet.GetNonSpillCells();
                         this.occupied = new RunList<int>();
                         // Occupancy codes layer in order: 1 for non-spill content, then 2 for
-                        // ranges from CanInsertRows, then 3 for existing spill ranges, each later
+                        // ranges from ArrayRangeIndex, then 3 for existing spill ranges, each later
                         // call overwriting the earlier value on overlap.
                         this.occupied.SetFromRanges(this.usedRanges.Clone(), 1);
-                        this.occupied.SetFromRanges(this.sheet.CanInsertRows.ToRanges(), 2);
+                        this.occupied.SetFromRanges(this.sheet.ArrayRangeIndex.ToRanges(), 2);
                         foreach (var range in this.sheet.GetSpillRanges())
                             this.occupied.SetRegion(range, 3);
                         this.groups = new List<CalcNode>();
@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Excel
             this.usedRanges = this.sheet.GetNonSpillCells();
             this.occupied = new RunList<int>();
             this.occupied.SetFromRanges(this.usedRanges.Clone(), 1);
-            this.occupied.SetFromRanges(this.sheet.CanInsertRows.ToRanges(), 2);
+            this.occupied.SetFromRanges(this.sheet.ArrayRangeIndex.ToRanges(), 2);
             foreach (var range in this.sheet.GetSpillRanges())
                 this.occupied.SetRegion(range, 3);
             this.groups = new List<CalcNode>();
@@ -393,7 +393,7 @@ namespace GrapeCity.Documents.Excel
                 int max_col = layout.EndRow;
                 foreach (var run in left)
                 {
-                    if (run.Values.h > 0 && run.Values[0].Start < max_col)
+                    if (run.Values.Count > 0 && run.Values[0].Start < max_col)
                     {
                         max_col = run.Values[0].Start;
                         initialInductionLayout.TryClearRegion(new CellRange4(max_col, run.Start, MaxRow, MaxColumn));
@@ -870,7 +870,7 @@ namespace GrapeCity.Documents.Excel
             foreach (var node in this.nodes)
             {
                 var cell = this.sheet.GetCellReference(node.Row, node.Column);
-                var formula = cell.a.GetFormulaAt(cell.c, cell.d);
+                var formula = cell.Sheet.GetFormulaAt(cell.Column, cell.FormulaIndex);
                 if (formula.State == CalcState.Calculating || formula.State == CalcState.Interative)
                 {
                     calculating = true;
@@ -1058,10 +1058,10 @@ namespace GrapeCity.Documents.Excel
             if (node.IsSingle)
             {
                 var cell = sheet.GetCellReference(node.Row, node.Column);
-                var layoutNodeItem = cell.a.GetFormulaAt(cell.c, cell.d);
+                var layoutNodeItem = cell.Sheet.GetFormulaAt(cell.Column, cell.FormulaIndex);
                 if (layoutNodeItem.State != CalcState.Calculating && layoutNodeItem.State != CalcState.Interative)//not calc or interative
                 {
-                    this.sheet.FormulaStore.hq(cell);
+                    this.sheet.FormulaStore.CalculateCell(cell);
                 }
             }
         }
@@ -1252,8 +1252,8 @@ namespace GrapeCity.Documents.Excel
             // the new value.
             if (result.State == 0)
             {
-                SheetRange fObj = new SheetRange() { a = this.sheet, b = index, c = this.row, d = col };
-                this.calc.hq(fObj);
+                SheetRange fObj = new SheetRange() { Sheet = this.sheet, Row = index, Column = this.row, FormulaIndex = col };
+                this.calc.CalculateCell(fObj);
                 result = vals[col];
             }
             

@@ -72,6 +72,10 @@ namespace GrapeCity.Documents.Excel
         /// The Tuple pairs a height with a bool. Read Item2 before relying on Item1.
         /// </summary>
         System.Tuple<double, bool> GetRowHeight(int row, int column);
+        void SetQuotePrefix(int row, int column, bool quotePrefix);
+        void SetQuotePrefixRanges(System.Collections.Generic.IEnumerable<CellRange4> ranges, bool quotePrefix);
+        ParsedValueKind GetCell(int row, int column);
+        CellSource2 CreateGridAdapter();
     }
 
     /// <summary>

@@ -530,7 +530,7 @@ namespace GrapeCity.Documents.Excel
             IndexSpan ai;
             if (spillOverFlow)
             {
-                var book = IsCalculated.Locale.CalcSheets;
+                var book = IsCalculated.Locale.Sheets;
                 int i0 = book.IndexOf(book[definition.SheetName]);
                 int i1 = book.IndexOf(book[definition.EndSheetName]);
                 // The area list is rebuilt from the definition on each spill pass, so areas
@@ -1092,7 +1092,7 @@ namespace GrapeCity.Documents.Excel
         {
             int start = 0;
             int count = 0;
-            CellReference target = IsCalculated.Locale.ResolveTableReference(_tableIndex, _tableName, _region, _firstColumnName, _lastColumnName, out start, out count);
+            CellReference target = IsCalculated.Locale.ResolveAreaRef(_tableIndex, _tableName, _region, _firstColumnName, _lastColumnName, out start, out count);
             _reference = ReferenceRange.Create(target, false);
             _startRow = start;
             _endRow = start + count;

@@ -40,18 +40,18 @@ namespace GrapeCity.Documents.Excel
             RowOffset = range.Row;
             System.Int32 column = intervals[0].Start;
             this.area = intervals[0].Formats[0];
-            System.Int32 row = this.area.ieb;
+            System.Int32 row = this.area.Start;
             // CurrentRow and RowAnchor here receive the range's row and column counts as they
             // stand; HasRow relies on the row count to pick its path.
             this.CurrentRow = usedRange.RowCount;
             this.RowAnchor = usedRange.ColumnCount;
             this.ColumnAnchor = (row - RowOffset);
             this.CurrentColumn = (column - ColumnOffset);
-            this.cells = Sheet2.Columns[column].ilc;
-            // bh finds the shift entry covering this row so the sheet row can be mapped to a
+            this.cells = Sheet2.Columns[column].Formulas;
+            // FindRunIndex finds the shift entry covering this row so the sheet row can be mapped to a
             // storage index through OldStart and NewStart.
-            System.Int32 shiftIndex = Sheet2.Columns[column].bh(row);
-            RangeShift shift = Sheet2.Columns[column].ild[shiftIndex];
+            System.Int32 shiftIndex = Sheet2.Columns[column].FindRunIndex(row);
+            RangeShift shift = Sheet2.Columns[column].Runs[shiftIndex];
             // Storage index = row moved by the shift delta, e.g. row 10 with OldStart 8 and
             // NewStart 20 maps to 22.
             this.sheetIndex = row - shift.OldStart + shift.NewStart;
@@ -71,10 +71,10 @@ namespace GrapeCity.Documents.Excel
             spanIndex = 0;
             ColumnOffset = intervals[0].Start;
             this.area = intervals[0].Formats[0];
-            RowOffset = area.ieb;
-            cells = Sheet2.Columns[ColumnOffset].ilc;
-            System.Int32 shiftIndex = Sheet2.Columns[ColumnOffset].bh(RowOffset);
-            RangeShift shift = Sheet2.Columns[ColumnOffset].ild[shiftIndex];
+            RowOffset = area.Start;
+            cells = Sheet2.Columns[ColumnOffset].Formulas;
+            System.Int32 shiftIndex = Sheet2.Columns[ColumnOffset].FindRunIndex(RowOffset);
+            RangeShift shift = Sheet2.Columns[ColumnOffset].Runs[shiftIndex];
             sheetIndex = RowOffset - shift.OldStart + shift.NewStart;
             ExtraRowOffset = 0;
         }
@@ -104,10 +104,10 @@ namespace GrapeCity.Documents.Excel
                         GrapeCity.Documents.Excel.TextSpan span = spans[i];
                         for (System.Int32 column = span.Start; column < span.End; column++)
                         {
-                            // ilc holds the column's cell entries and ilj how many are in use;
-                            // only the first ilj entries are scanned.
-                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].ilc;
-                            System.Int32 count = Sheet2.Columns[column].ilj;
+                            // Formulas holds the column's cell entries and FormulaCount how many are in use;
+                            // only the first FormulaCount entries are scanned.
+                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].Formulas;
+                            System.Int32 count = Sheet2.Columns[column].FormulaCount;
                             for (System.Int32 k = 0; k < count; k++)
                             {
                                 if (values[k].Index == index)
@@ -125,8 +125,8 @@ namespace GrapeCity.Documents.Excel
                         GrapeCity.Documents.Excel.TextSpan span = spans[i];
                         for (System.Int32 column = span.Start; column < span.End; column++)
                         {
-                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].ilc;
-                            System.Int32 count = Sheet2.Columns[column].ilj;
+                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].Formulas;
+                            System.Int32 count = Sheet2.Columns[column].FormulaCount;
                             for (System.Int32 k = 0; k < count; k++)
                             {
                                 if (values[k].Index == index)
@@ -150,8 +150,8 @@ namespace GrapeCity.Documents.Excel
                         GrapeCity.Documents.Excel.TextSpan span = spans[i];
                         for (System.Int32 column = span.Start; column < span.End; column++)
                         {
-                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].ilc;
-                            System.Int32 count = Sheet2.Columns[column].ilj;
+                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].Formulas;
+                            System.Int32 count = Sheet2.Columns[column].FormulaCount;
                             for (System.Int32 k = 0; k < count; k++)
                             {
                                 if (values[k].Index == index)
@@ -169,8 +169,8 @@ namespace GrapeCity.Documents.Excel
                         GrapeCity.Documents.Excel.TextSpan span = spans[i];
                         for (System.Int32 column = span.Start; column < span.End; column++)
                         {
-                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].ilc;
-                            System.Int32 count = Sheet2.Columns[column].ilj;
+                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].Formulas;
+                            System.Int32 count = Sheet2.Columns[column].FormulaCount;
                             for (System.Int32 k = 0; k < count; k++)
                             {
                                 if (values[k].Index == index)
@@ -188,8 +188,8 @@ namespace GrapeCity.Documents.Excel
                         GrapeCity.Documents.Excel.TextSpan span = spans[i];
                         for (System.Int32 column = span.Start; column < span.End; column++)
                         {
-                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].ilc;
-                            System.Int32 count = Sheet2.Columns[column].ilj;
+                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].Formulas;
+                            System.Int32 count = Sheet2.Columns[column].FormulaCount;
                             for (System.Int32 k = 0; k < count; k++)
                             {
                                 if (values[k].Index == index)
@@ -213,8 +213,8 @@ namespace GrapeCity.Documents.Excel
                         GrapeCity.Documents.Excel.TextSpan span = spans[i];
                         for (System.Int32 column = span.Start; column < span.End; column++)
                         {
-                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].ilc;
-                            System.Int32 count = Sheet2.Columns[column].ilj;
+                            GrapeCity.Documents.Excel.CellValue4[] values = Sheet2.Columns[column].Formulas;
+                            System.Int32 count = Sheet2.Columns[column].FormulaCount;
                             for (System.Int32 k = 0; k < count; k++)
                             {
                                 if (values[k].Index == index)
@@ -239,9 +239,9 @@ namespace GrapeCity.Documents.Excel
             {
                 // Rows below the area end stay in the same area and only move the storage index
                 // forward by the row step.
-                if (row < this.area.iec)
+                if (row < this.area.End)
                 {
-                    if (row > this.area.ieb)
+                    if (row > this.area.Start)
                     {
                         this.sheetIndex += row - this.RowOffset;
                         this.ColumnAnchor = row - this.range.Row;
@@ -256,9 +256,9 @@ namespace GrapeCity.Documents.Excel
                     return true;
                 }
                 this.spanIndex = this.spanIndex + 1;
-                // Formats.f is the count of areas in the current column; passing it moves to the
+                // Formats.Count is the count of areas in the current column; passing it moves to the
                 // next column.
-                if (this.spanIndex >= this.intervals[this.intervalIndex].Formats.f)
+                if (this.spanIndex >= this.intervals[this.intervalIndex].Formats.Count)
                 {
                     this.CurrentColumn = this.CurrentColumn + 1;
                     // Column position is range-relative, so the span end is compared against
@@ -276,13 +276,13 @@ namespace GrapeCity.Documents.Excel
                     this.spanIndex = 0;
                     // The cell array must follow the column change, or later reads would hit the
                     // old column.
-                    cells = this.Sheet2.Columns[ColumnOffset + CurrentColumn].ilc;
+                    cells = this.Sheet2.Columns[ColumnOffset + CurrentColumn].Formulas;
                 }
                 this.area = this.intervals[this.intervalIndex].Formats[this.spanIndex];
                 // Row position restarts at the new area's first row, relative to the range.
-                this.ColumnAnchor = area.ieb - this.RowOffset;
-                System.Int32 shiftIndex = Sheet2.Columns[ColumnOffset + CurrentColumn].bh(RowOffset + ColumnAnchor);
-                RangeShift shift = Sheet2.Columns[ColumnOffset + CurrentColumn].ild[shiftIndex];
+                this.ColumnAnchor = area.Start - this.RowOffset;
+                System.Int32 shiftIndex = Sheet2.Columns[ColumnOffset + CurrentColumn].FindRunIndex(RowOffset + ColumnAnchor);
+                RangeShift shift = Sheet2.Columns[ColumnOffset + CurrentColumn].Runs[shiftIndex];
                 sheetIndex = RowOffset + ColumnAnchor - shift.OldStart + shift.NewStart;
                 return true;
             }
@@ -291,9 +291,9 @@ namespace GrapeCity.Documents.Excel
                 // Without a range, RowOffset is the absolute current row and is moved along with
                 // the storage index.
                 ExtraRowOffset = 0;
-                if (row < this.area.iec)
+                if (row < this.area.End)
                 {
-                    if (row > this.area.ieb)
+                    if (row > this.area.Start)
                     {
                         sheetIndex += row - RowOffset;
                         // Keeping RowOffset at the last row makes the next step's delta, row -
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
                     return true;
                 }
                 spanIndex = spanIndex + 1;
-                if (spanIndex >= intervals[intervalIndex].Formats.f)
+                if (spanIndex >= intervals[intervalIndex].Formats.Count)
                 {
                     ColumnOffset = ColumnOffset + 1;
                     if (ColumnOffset >= intervals[intervalIndex].End)
@@ -320,12 +320,12 @@ namespace GrapeCity.Documents.Excel
                         ColumnOffset = intervals[intervalIndex].Start;
                     }
                     spanIndex = 0;
-                    cells = Sheet2.Columns[ColumnOffset].ilc;
+                    cells = Sheet2.Columns[ColumnOffset].Formulas;
                 }
                 area = intervals[intervalIndex].Formats[spanIndex];
-                RowOffset = area.ieb;
-                System.Int32 shiftIndex = Sheet2.Columns[ColumnOffset].bh(RowOffset);
-                RangeShift shift = Sheet2.Columns[ColumnOffset].ild[shiftIndex];
+                RowOffset = area.Start;
+                System.Int32 shiftIndex = Sheet2.Columns[ColumnOffset].FindRunIndex(RowOffset);
+                RangeShift shift = Sheet2.Columns[ColumnOffset].Runs[shiftIndex];
                 sheetIndex = RowOffset - shift.OldStart + shift.NewStart;
                 return true;
             }

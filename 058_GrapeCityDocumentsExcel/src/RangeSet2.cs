@@ -953,13 +953,13 @@ namespace GrapeCity.Documents.Excel
 		}
 
 		/// <summary>
-		/// The check runs on the worksheet's CanResizeRange, not on this set. Single-cell areas are
+		/// The check runs on the worksheet's RangeManager, not on this set. Single-cell areas are
 		/// never stored. Any other area absorbs every range it touches and repeats until none
 		/// remain, then is appended once.
 		/// </summary>
 		public void AddRanges(System.Collections.Generic.IEnumerable<CellRange4> areas)
 		{
-			bool flag = this.worksheet.CanResizeRange.IsValidRangeSet(areas);
+			bool flag = this.worksheet.RangeManager.IsValidRangeSet(areas);
 			if (flag)
 			{
 				foreach (CellRange4 rangeItem in areas)

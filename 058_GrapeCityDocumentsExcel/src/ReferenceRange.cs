@@ -251,12 +251,12 @@ namespace GrapeCity.Documents.Excel
                     if (string.IsNullOrEmpty(Reference.SheetName))
                         return CachedSheet = IsEmptyCell.Sheet2;
                     else
-                        CachedSheet = IsEmptyCell.Sheet2.Book.b(Reference.SheetName, true);
+                        CachedSheet = IsEmptyCell.Sheet2.Book.FindWorksheet(Reference.SheetName, true);
                     return CachedSheet;
                 }
                 else
                 {
-                    CachedSheet = IsEmptyCell.Sheet2.Book.dq(Reference.SheetIndex, Reference.SheetName) as Worksheet5;
+                    CachedSheet = IsEmptyCell.Sheet2.Book.GetSheetAt(Reference.SheetIndex, Reference.SheetName) as Worksheet5;
                     // The looked-up sheet is discarded when its range-resize flag is set, so
                     // callers see a null sheet.
                     if (CachedSheet != null && CachedSheet.CanResizeRange != null && CachedSheet.CanResizeRange.kx)
@@ -1187,7 +1187,7 @@ namespace GrapeCity.Documents.Excel
 
             // Only test for empty text if the xsheet has empty text cells, otherwise
             // all reference to text (other than no-empty) should count as Text
-            if (((kinds & CriteriaTypeFlags.Text) != 0) && ((kinds & CriteriaTypeFlags.Text) != CriteriaTypeFlags.Text) && !Sheet3.Book.StringTable.o)
+            if (((kinds & CriteriaTypeFlags.Text) != 0) && ((kinds & CriteriaTypeFlags.Text) != CriteriaTypeFlags.Text) && !Sheet3.Book.StringTable.HasEmptyText)
             {
                 if (((kinds & CriteriaTypeFlags.NonEmptyText) == CriteriaTypeFlags.NonEmptyText))
                 {
@@ -1405,7 +1405,7 @@ namespace GrapeCity.Documents.Excel
                 ColumnSpan = lastColumn - ColumnStart + 1;
                 if (Sheet3 != null)
                 {
-                    Sheet3.SpillManager.c();
+                    Sheet3.SpillManager.EnsureBuilt();
 
                     // need to check columns and rows so that dependencies on range 1:9 work also
                     if (lastColumn >= Sheet3.ColumnCount && lastColumn >= Sheet3.GetColumnCount(true))

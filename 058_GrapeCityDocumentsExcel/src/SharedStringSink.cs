@@ -72,6 +72,16 @@ namespace GrapeCity.Documents.Excel
                 this.flags[id] = flagged;
         }
 
+        /// <summary>Index of the text, or -1 when the table doesn't hold it.</summary>
+        public int IndexOf(string text)
+        {
+            int id;
+            return text != null && this.indexByText.TryGetValue(text, out id) ? id : -1;
+        }
+
+        /// <summary>Whether the table holds an empty text, so that empty text cells exist.</summary>
+        public bool HasEmptyText => this.indexByText.ContainsKey(string.Empty);
+
         public void BeginLoad()
         {
             this.loading = true;

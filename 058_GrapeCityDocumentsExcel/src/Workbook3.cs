@@ -35,5 +35,6 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         int GetSheetIndex(string sheetName);
         IFormatter GetFontByName(string name);
+        CellReference ResolveTableReference(string name, TableRegion2 region, string externSheetName, string sheetName, out int sheetIndex, out int tableId);
     }
 }

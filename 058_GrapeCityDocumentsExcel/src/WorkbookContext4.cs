@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
                 // The engine is created on first use by the host and pointed back at this context.
                 if (this.calcEngine == null)
                 {
-                    this.calcEngine = this.workbook.HostInfo.ea();
+                    this.calcEngine = this.workbook.HostInfo.GetViewState();
                     this.calcEngine.Workbook3 = this;
                 }
                 return this.calcEngine;
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel
 
         public InvariantFormats Culture => this.workbook.Culture;
 
-        public bool IsReadOnlyBook => this.workbook.ks;
+        public bool IsReadOnlyBook => this.workbook.IsReadOnlyBook;
 
         public Workbook3 Book => this.workbook;
 
@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
 
         public int DateSystem => this.workbook.kv;
 
-        public bool Uses1904Dates => this.workbook.kw;
+        public bool Uses1904Dates => this.workbook.Uses1904Dates;
 
         IEnumerable<IWorksheet3> IWorkbookModel.GetSheets(bool includeAll)
         {
@@ -161,8 +161,8 @@ namespace GrapeCity.Documents.Excel
                 yield return sheet;
                 if (includeAll)
                 {
-                    if (sheet.GetUniqueName != null)
-                        yield return sheet.GetUniqueName;
+                    if (sheet.RowHeaders != null)
+                        yield return sheet.RowHeaders;
                     if (sheet.ColumnHeaders != null)
                         yield return sheet.ColumnHeaders;
                 }
@@ -173,8 +173,8 @@ namespace GrapeCity.Documents.Excel
                 yield return sheet;
                 if (includeAll)
                 {
-                    if (sheet.GetUniqueName != null)
-                        yield return sheet.GetUniqueName;
+                    if (sheet.RowHeaders != null)
+                        yield return sheet.RowHeaders;
                     if (sheet.ColumnHeaders != null)
                         yield return sheet.ColumnHeaders;
                 }
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel
                 if (worksheet == null)
                     return null;
                 return suf == "rh"
-                    ? worksheet.GetUniqueName
+                    ? worksheet.RowHeaders
                     : worksheet.ColumnHeaders;
             }
 
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel
 
         public CellReference ResolveRange(string name, TableRegion2 resultType, string externSheetName, string sheetnameSimple, out int sheetIndex1, out int sheetIndex2)
         {
-            return this.workbook.vj(name, resultType, externSheetName, sheetnameSimple, out sheetIndex1, out sheetIndex2);
+            return this.workbook.ResolveTableReference(name, resultType, externSheetName, sheetnameSimple, out sheetIndex1, out sheetIndex2);
         }
 
         public CalcContextBase CreateEvaluator()

@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Excel
       get
       {
         if (calculator == null)
-          calculator = FormulaStore.CreateCalculator(this);
+          calculator = FormulaStore.GetSheetEngine(this);
         return calculator;
       }
     }
@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Excel
         {
           var oldName = Name;
           Name = newName;
-          FormulaStore.RenameSheet(oldName, newName);
+          FormulaStore.RenameReferences(oldName, newName);
         }
       }
     }
@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel
     {
       using (Book.CalcEngine.CreateCalcScope(true, true))
       {
-        FormulaStore.RenameSheet(oldName, newName);
+        FormulaStore.RenameReferences(oldName, newName);
       }
     }
 
@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel
       // so the copy does not share column stores, range sets, array records, pending cells or
       // change sets with this sheet.
       Worksheet5 wa = (Worksheet5)this.MemberwiseClone();
-      wa.book = (WorkbookContext4)workbook.Context;
+      wa.book = (WorkbookContext4)workbook.Model;
       wa.Name = GetUniqueName(Name, workbook);
       wa.columns = new ChildCollection2(wa);
       foreach (CellRunStore cr in columns)
@@ -547,12 +547,12 @@ namespace GrapeCity.Documents.Excel
               {
                 // Rich text is re-added with its runs. Plain text only needs the string. An id
                 // found in neither table is left as is.
-                List<RichTextRun> runs = Book.SharedFormulas.GetRichText(oldId);
+                List<RichTextRun> runs = Book.SharedFormulas.GetRuns(oldId);
                 if (runs != null)
                 {
                   string text = JoinRichText(runs);
                   newId = wa.SharedStrings.Add(text, true, true);
-                  wa.Book.SharedFormulas.SetRichText(newId, runs);
+                  wa.Book.SharedFormulas.SetRuns(newId, runs);
                   column.TextIds[m] = newId;
                   textMap.Add(oldId, newId);
                 }
@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (referencesSheet)
                 {
-                  spec = spec.CopyForSheet(this, wa);
+                  spec = spec.CopyFor(this, wa);
                   foreach (int i2 in spec.ReferencedIds)
                   {
                     if (!indexMap.TryGetValue(i2, out int i3))
@@ -708,7 +708,7 @@ namespace GrapeCity.Documents.Excel
               var spec = FormulaStore.GetCellRecord(fx.Index);
               if (spec.ReferencesSheet(Name))
               {
-                spec = spec.CopyForSheet(this, wa);
+                spec = spec.CopyFor(this, wa);
                 spec.ReplaceSheetName(Name, wa.Name);
                 fx.Index = wa.FormulaStore.GetNameId(spec.FormulaTextValue, spec.Kind);
                 cr.Formulas[i4] = fx;
@@ -1681,15 +1681,15 @@ namespace GrapeCity.Documents.Excel
         {
           case ValueTypeFlags.Text:
             {
-              int textId = (int)t.Value;
+              int textId = (int)t.Number;
               int va = 0;
 
-              var runs = this.Book.SharedFormulas.GetRichText(textId);
+              var runs = this.Book.SharedFormulas.GetRuns(textId);
               if (runs != null)
               {
                 string hb = JoinRichText(runs);
                 va = target.SharedStrings.Add(hb, true, true);
-                target.Book.SharedFormulas.SetRichText(va, runs);
+                target.Book.SharedFormulas.SetRuns(va, runs);
               }
               else
               {
@@ -1700,12 +1700,12 @@ namespace GrapeCity.Documents.Excel
                 }
               }
 
-              t.Value = va;
+              t.Number = va;
             }
             break;
           case ValueTypeFlags.UserDefined:
             {
-              int objectId = (int)t.Value;
+              int objectId = (int)t.Number;
               int va = 0;
 
               var hd = this.UserObjects.GetObject(objectId);
@@ -1715,20 +1715,20 @@ namespace GrapeCity.Documents.Excel
                 va = target.UserObjects.Add(hd, 1);
               }
 
-              t.Value = va;
+              t.Number = va;
             }
             break;
           case ValueTypeFlags.Formula:
-            if (t.Formula.Kind == ValueKind2.Text)
+            if (t.Value.Kind == ValueKind2.Text)
             {
-              int textId = (int)t.Value;
+              int textId = (int)t.Number;
               string hb = this.FormulaStore.GetStringById(textId);
               if (hb != null)
               {
-                t.Value = target.FormulaStore.GetStringId(hb);
+                t.Number = target.FormulaStore.GetStringId(hb);
               }
             }
-            var spec = this.FormulaStore.GetCellRecord(t.Formula.Index);
+            var spec = this.FormulaStore.GetCellRecord(t.Value.Index);
             var sheetNames = spec.SheetNames;
             if (sheetNames.Count > 0)
             {
@@ -1739,7 +1739,7 @@ namespace GrapeCity.Documents.Excel
                   if (!target.Calculator.Workbook.Contains(ki))
                   {
                     var cf = ff.Clone();
-                    this.Calculator.Workbook.ReplaceSheetName(this.Name, target.Name, cf);
+                    this.Calculator.Workbook.RenameReferencesIn(this.Name, target.Name, cf);
                     target.Calculator.Workbook.Add(cf);
                   }
                 }
@@ -1748,7 +1748,7 @@ namespace GrapeCity.Documents.Excel
                   if (!target.FormulaStore.Workbook.Contains(ki))
                   {
                     var cf = ff.Clone();
-                    this.FormulaStore.Workbook.ReplaceSheetName(this.Name, target.Name, cf);
+                    this.FormulaStore.Workbook.RenameReferencesIn(this.Name, target.Name, cf);
                     target.FormulaStore.Workbook.Add(cf);
                   }
                 }
@@ -1756,10 +1756,10 @@ namespace GrapeCity.Documents.Excel
             }
             if (spec.ReferencesSheet(this.Name))
             {
-              spec = spec.CopyForSheet(this, target);
+              spec = spec.CopyFor(this, target);
               spec.ReplaceSheetName(this.Name, target.Name);
             }
-            t.Formula.Index = target.FormulaStore.GetNameId(spec.FormulaTextValue, spec.Kind);
+            t.Value.Index = target.FormulaStore.GetNameId(spec.FormulaTextValue, spec.Kind);
             break;
         }
         target.Calculator.Invalidate();
@@ -1801,27 +1801,27 @@ namespace GrapeCity.Documents.Excel
       if (type == ValueKind2.Number)
       {
         ri.Type = ValueTypeFlags.Number;
-        ri.Value = fx.NumberValue;
+        ri.Number = fx.NumberValue;
       }
       else if (type == ValueKind2.Text)
       {
         ri.Type = ValueTypeFlags.Text;
-        ri.Value = (int)fx.NumberValue;
+        ri.Number = (int)fx.NumberValue;
       }
       else if (type == ValueKind2.Logical)
       {
         ri.Type = ValueTypeFlags.Logical;
-        ri.Value = (fx.NumberValue == 0) ? 0 : 1;
+        ri.Number = (fx.NumberValue == 0) ? 0 : 1;
       }
       else if (type == ValueKind2.Error)
       {
         ri.Type = ValueTypeFlags.Error;
-        ri.Value = (int)fx.NumberValue;
+        ri.Number = (int)fx.NumberValue;
       }
       else if (fx.State == CalcState.Calculating)
       {
         ri.Type = ValueTypeFlags.Number;
-        ri.Value = 0.0d;
+        ri.Number = 0.0d;
       }
       else if (fx.State == CalcState.Dirty)
       {
@@ -1829,7 +1829,7 @@ namespace GrapeCity.Documents.Excel
         j.Sheet = this;
         j.Row = row;
         j.Column = column;
-        j.Index = index;
+        j.FormulaIndex = index;
 
         FormulaStore.CalculateCell(j);
 
@@ -1841,27 +1841,27 @@ namespace GrapeCity.Documents.Excel
         if (fx.Kind == ValueKind2.Number)
         {
           ri.Type = ValueTypeFlags.Number;
-          ri.Value = fx.NumberValue;
+          ri.Number = fx.NumberValue;
         }
         else if (fx.Kind == ValueKind2.Text)
         {
           ri.Type = ValueTypeFlags.Text;
-          ri.Value = (int)fx.NumberValue;
+          ri.Number = (int)fx.NumberValue;
         }
         else if (fx.Kind == ValueKind2.Logical)
         {
           ri.Type = ValueTypeFlags.Logical;
-          ri.Value = (fx.NumberValue == 0) ? 0 : 1;
+          ri.Number = (fx.NumberValue == 0) ? 0 : 1;
         }
         else if (fx.Kind == ValueKind2.Error)
         {
           ri.Type = ValueTypeFlags.Error;
-          ri.Value = (int)fx.NumberValue;
+          ri.Number = (int)fx.NumberValue;
         }
         else
         {
           ri.Type = ValueTypeFlags.Number;
-          ri.Value = 0.0d;
+          ri.Number = 0.0d;
         }
       }
       return ri;
@@ -2273,7 +2273,7 @@ namespace GrapeCity.Documents.Excel
               jd.Sheet = this;
               jd.Row = rowindex;
               jd.Column = column;
-              jd.Index = p;
+              jd.FormulaIndex = p;
 
               this.FormulaStore.CalculateCell(jd);
             }
@@ -2387,7 +2387,7 @@ namespace GrapeCity.Documents.Excel
         SheetRange t = new SheetRange();
         t.Row = row;
         t.Column = column;
-        t.Index = j;
+        t.FormulaIndex = j;
 
         return Calculator.GetFormattedTextAt(t, null, FormulaFormat.General, true, false);
       }
@@ -2523,9 +2523,9 @@ namespace GrapeCity.Documents.Excel
       if (cs.Target == ValueTypeFlags.Text)
       {
         int k = cr.TextIds[j];
-        if (this.Book.SharedFormulas.HasRichText(k))
+        if (this.Book.SharedFormulas.HasRuns(k))
         {
-          return new ObjectSlot(this.Book.SharedFormulas.GetRichText(k));
+          return new ObjectSlot(this.Book.SharedFormulas.GetRuns(k));
         }
         return new ObjectSlot(this.SharedStrings.GetString(k));
       }
@@ -2580,7 +2580,7 @@ namespace GrapeCity.Documents.Excel
         j.Sheet = this;
         j.Row = row;
         j.Column = column;
-        j.Index = index;
+        j.FormulaIndex = index;
 
         this.FormulaStore.CalculateCell(j);
 
@@ -3027,7 +3027,7 @@ namespace GrapeCity.Documents.Excel
             jd.Sheet = this;
             jd.Row = index;
             jd.Column = column;
-            jd.Index = o;
+            jd.FormulaIndex = o;
 
             this.FormulaStore.CalculateCell(jd);
 
@@ -3116,7 +3116,7 @@ namespace GrapeCity.Documents.Excel
     {
       string gf = JoinRichText(runs);
       int d = SetTexts(row, column, 1, 1, gf, true);
-      this.Book.SharedFormulas.SetRichText(d, runs);
+      this.Book.SharedFormulas.SetRuns(d, runs);
       return d;
     }
 
@@ -3609,7 +3609,7 @@ namespace GrapeCity.Documents.Excel
             int q = this.SharedStrings.Add(l, false, false);
             // A string that already exists as rich text is re-added with forced saving, so this
             // plain cell does not share the rich-text entry.
-            if (this.book.SharedFormulas.HasRichText(q))
+            if (this.book.SharedFormulas.HasRuns(q))
             {
               q = this.SharedStrings.Add(l, true, true);
             }
@@ -3722,7 +3722,7 @@ namespace GrapeCity.Documents.Excel
     private bool AddTextValue(int row, RunStore store, string text)
     {
       int i = SharedStrings.Add(text, false, false);
-      if (book.SharedFormulas.HasRichText(i))
+      if (book.SharedFormulas.HasRuns(i))
       {
         i = SharedStrings.Add(text, true, true);
       }
@@ -4122,7 +4122,7 @@ namespace GrapeCity.Documents.Excel
 
     private void AddDateFormat(RunList<string> formats, string format, int row, int column)
     {
-      var kind = this.FormulaContext.GetValueKind(row, column);
+      var kind = this.FormulaContext.GetCell(row, column);
       if (kind != ParsedValueKind.DateTime && kind != ParsedValueKind.TimeSpan)
       {
         formats.SetCell(row, column, format);
@@ -4135,7 +4135,7 @@ namespace GrapeCity.Documents.Excel
       string[] codes = this.Book.Culture.FormatCodes;
       string dateFormat = codes[13];
       string dateTimeFormat = codes[21];
-      CellSource2 source = this.FormulaContext.GetCellSource();
+      CellSource2 source = this.FormulaContext.CreateGridAdapter();
       for (int f = 0; f < columnCount; f++)
       {
         var rm = new CellRunStore();
@@ -4303,7 +4303,7 @@ namespace GrapeCity.Documents.Excel
       // These cultures use the library's own number and date parsers. Any other culture falls back
       // to TimeSpan.TryParse and then DateTime.TryParse. The time-span check runs first, so text
       // that parses as both is taken as a time span.
-      if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.Culture == System.Globalization.CultureInfo.InvariantCulture)
+      if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.cc == System.Globalization.CultureInfo.InvariantCulture)
       {
         if (this.numberParser.TryParseNumber(text, out value, out format, d))
           return true;
@@ -4399,7 +4399,7 @@ namespace GrapeCity.Documents.Excel
           ub = false;
           var rl = new System.Collections.Generic.List<CellRange4>();
           rl.Add(new CellRange4(row, column, rowCount, columnCount));
-          this.FormulaContext.SetQuotePrefix(rl, true);
+          this.FormulaContext.SetQuotePrefixRanges(rl, true);
         }
       }
       bool z = false;
@@ -4455,7 +4455,7 @@ namespace GrapeCity.Documents.Excel
               var tf = r7.Tag;
               // When respectFormat is set, cells whose format treats the number as text keep the
               // original string. Cells formatted "0" get the number with no new format applied.
-              if (this.Book.Book.GetNumberFormat(tf).GetFormatter().IsTextFormat((double)number) && original is string && respectFormat)
+              if (this.Book.Book.GetFontByName(tf).GetSectionInfo().IsTextFormat((double)number) && original is string && respectFormat)
               {
                 this.SetTexts(r7.Start, col, r7.Length, 1, (string)original);
               }
@@ -4604,7 +4604,7 @@ namespace GrapeCity.Documents.Excel
 
     public void MarkAllDirty()
     {
-      this.Book.CalcEngine.InvalidateAll();
+      this.Book.CalcEngine.InvalidateCalc();
       foreach (CellRunStore cr in Columns)
       {
         if (cr == null)
@@ -4623,7 +4623,7 @@ namespace GrapeCity.Documents.Excel
 
     public void MarkRangesDirty(IEnumerable<CellRange4> ranges)
     {
-      this.Book.CalcEngine.InvalidateAll();
+      this.Book.CalcEngine.InvalidateCalc();
       var nw = new IntervalList();
       foreach (CellRange4 tf in ranges)
         nw.AddRegion(tf);
@@ -5096,7 +5096,7 @@ namespace GrapeCity.Documents.Excel
       rl.Sheet = this;
       rl.Row = row;
       rl.Column = column;
-      rl.Index = j;
+      rl.FormulaIndex = j;
       return rl;
     }
 
@@ -5142,7 +5142,7 @@ namespace GrapeCity.Documents.Excel
 
     public int GetFormulaIdAt(SheetRange cell)
     {
-      return Columns[cell.Column].Formulas[cell.Index].Index;
+      return Columns[cell.Column].Formulas[cell.FormulaIndex].Index;
     }
 
     internal void SetColumnStyle(int row, int column, int styleId)
@@ -5152,18 +5152,18 @@ namespace GrapeCity.Documents.Excel
 
     public void SetFormulaId(SheetRange cell, int formulaId)
     {
-      Columns[cell.Column].Formulas[cell.Index].Index = formulaId;
+      Columns[cell.Column].Formulas[cell.FormulaIndex].Index = formulaId;
     }
 
     public void SetFormulaState(SheetRange cell, CalcState state)
     {
-      Columns[cell.Column].Formulas[cell.Index].State = state;
+      Columns[cell.Column].Formulas[cell.FormulaIndex].State = state;
     }
 
     public void SetFormulaValue(SheetRange cell, CalcState state, double value)
     {
-      Columns[cell.Column].Formulas[cell.Index].State = state;
-      Columns[cell.Column].Formulas[cell.Index].NumberValue = value;
+      Columns[cell.Column].Formulas[cell.FormulaIndex].State = state;
+      Columns[cell.Column].Formulas[cell.FormulaIndex].NumberValue = value;
     }
 
     public void GetBounds(out int minRow, out int maxRow, out int minColumn, out int maxColumn)
@@ -5218,7 +5218,7 @@ namespace GrapeCity.Documents.Excel
         this.ColumnCount = this.Columns.Count;
       }
 
-      int m = Calculator.ParseFormulaIntoIndex(formula, new IntPair() { First = row, Second = column }, r1c1Style, localized, false, false, isArray ? FormulaContext3.ArrayFormula : FormulaContext3.Formula);
+      int m = Calculator.ParseFormulaIntoIndex(formula, new IntPair() { First = row, Second = column }, r1c1Style, localized, false, false, isArray ? FormulaContext3.ArrayFormula : FormulaContext3.General);
       var fx = this.FormulaStore.GetCellRecord(m);
 
       if (isArray)
