@@ -7,6 +7,9 @@ namespace GrapeCity.Documents.Excel
     {
 
         bool HasDynamicReferences { get; }
+        bool IsDirty { get; }
+        bool di { get; }
+        void jm();
         bool ContainsHyperlinks { get; }
         string PrintArea { get; set; }
         string PrintTitleColumns { get; set; }

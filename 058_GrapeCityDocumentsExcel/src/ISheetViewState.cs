@@ -111,5 +111,8 @@ namespace GrapeCity.Documents.Excel
         /// Sets the enabled flag and the recalc choice in one call.
         /// </summary>
         void SetCalcOptions(bool enabled, bool recalc);
+        bool dp { get; }
+        void ia();
+        void eb();
     }
 }

@@ -35,6 +35,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         int GetSheetIndex(string sheetName);
         IFormatter GetFontByName(string name);
+        int DateSystem { get; }
+        bool HasSheet(string name);
+        int CompareBookOrder(int index, Workbook3 other);
+        void ApplyNumberFormats(int sheetIndex, RunList<string> formats);
+        int MapExternalId(int id, Workbook2 target);
         CellReference ResolveTableReference(string name, TableRegion2 region, string externSheetName, string sheetName, out int sheetIndex, out int tableId);
     }
 }

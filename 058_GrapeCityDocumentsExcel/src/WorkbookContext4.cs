@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public int DateSystem => this.workbook.kv;
+        public int DateSystem => this.workbook.DateSystem;
 
         public bool Uses1904Dates => this.workbook.Uses1904Dates;
 
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
 
         public bool HasSheet(string name)
         {
-            return this.workbook.vi(name);
+            return this.workbook.HasSheet(name);
         }
 
         public CellReference ResolveRange(string name, TableRegion2 resultType, string externSheetName, string sheetnameSimple, out int sheetIndex1, out int sheetIndex2)
@@ -349,7 +349,7 @@ namespace GrapeCity.Documents.Excel
 
         public int CompareBookOrder(int index, IWorkbookModel other)
         {
-            return this.Book.qe(index, ((WorkbookContext4)other).Book);
+            return this.Book.CompareBookOrder(index, ((WorkbookContext4)other).Book);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
     private List<CellRange4> arrayRangeList;
     private RunList<int> arrayRangeIndex;
     private readonly DateTimeParser dateParser = new DateTimeParser();
-    private readonly PageSetup numberParser = new PageSetup();
+    private readonly NumberParser numberParser = new NumberParser();
 
     private CellKind kind;
     /// <summary>
@@ -4305,7 +4305,7 @@ namespace GrapeCity.Documents.Excel
       // that parses as both is taken as a time span.
       if (d.IsInvariant || d.Name == "en-US" || d.Name == "es-ES" || d.cc == System.Globalization.CultureInfo.InvariantCulture)
       {
-        if (this.numberParser.TryParseNumber(text, out value, out format, d))
+        if (this.numberParser.c(text, out value, out format, d))
           return true;
         if (this.dateParser.ParseText(text, out value, out format, d))
           return true;
