@@ -445,5 +445,33 @@ namespace GrapeCity.Spreadsheet
 		}
 
 		#endregion
+
+		#region Members the formula engine's ArrayHelper (GrapeCity.CalcEngine) holds
+
+		// The spreadsheet code calls these on this class; the formula engine's ArrayHelper does the work.
+		public static T[] Clone<T>(T[] source) => GrapeCity.CalcEngine.ArrayHelper.Clone(source);
+		public static T[] Clone<T>(T[] source, int length) => GrapeCity.CalcEngine.ArrayHelper.Clone(source, length);
+		public static T[] Clone<T>(T[] source, int index, int length) => GrapeCity.CalcEngine.ArrayHelper.Clone(source, index, length);
+		public static T2[] Clone<T1, T2>(T1[] source) where T2 : T1 => GrapeCity.CalcEngine.ArrayHelper.Clone<T1, T2>(source);
+		internal static int GrowSize(int minSize, int maxSize, int currentArraySize) => GrapeCity.CalcEngine.ArrayHelper.GrowSize(minSize, maxSize, currentArraySize);
+		public static void Fill<T>(T[] array, T value, int startIndex, int count) => GrapeCity.CalcEngine.ArrayHelper.Fill(array, value, startIndex, count);
+		internal static int[] Generate(int length) => GrapeCity.CalcEngine.ArrayHelper.Generate(length);
+		internal static int[] Generate(int start, int end) => GrapeCity.CalcEngine.ArrayHelper.Generate(start, end);
+		internal static void Generate(int[] indexes, int length, int startIndex = 0) => GrapeCity.CalcEngine.ArrayHelper.Generate(indexes, length, startIndex);
+		internal static DynamicArray<int> Intersect(DynamicArray<int> array1, DynamicArray<int> array2) => GrapeCity.CalcEngine.ArrayHelper.Intersect(array1, array2);
+		internal static int[] Intersect(int[] array1, int length1, int[] array2, int length2, out int intersectedLength) => GrapeCity.CalcEngine.ArrayHelper.Intersect(array1, length1, array2, length2, out intersectedLength);
+		internal static bool IsIntersected(DynamicArray<int> array1, DynamicArray<int> array2) => GrapeCity.CalcEngine.ArrayHelper.IsIntersected(array1, array2);
+		internal static bool IsIntersected(int[] source, int sourceLength, int[] target, int targetLength) => GrapeCity.CalcEngine.ArrayHelper.IsIntersected(source, sourceLength, target, targetLength);
+		internal static DynamicArray<int> MergeUniqueValues(DynamicArray<int> arr1, DynamicArray<int> arr2) => GrapeCity.CalcEngine.ArrayHelper.MergeUniqueValues(arr1, arr2);
+		internal static int[] MergeUniqueValues(int[] arr1, int length1, int[] arr2, int length2) => GrapeCity.CalcEngine.ArrayHelper.MergeUniqueValues(arr1, length1, arr2, length2);
+		internal static int BinarySearch<T, T2>(T[] array, T2 value, int index, int length) => GrapeCity.CalcEngine.ArrayHelper.BinarySearch(array, value, index, length);
+		public static int[] GetSortedIndexes<TValue>(TValue[] values, int length, bool ascending, bool isNaNAtEnd = false)
+			where TValue : struct, IComparable<TValue> => GrapeCity.CalcEngine.ArrayHelper.GetSortedIndexes(values, length, ascending, isNaNAtEnd);
+		internal static T[] Union<T>(T[] array1, T[] array2) => GrapeCity.CalcEngine.ArrayHelper.Union(array1, array2);
+		public static void Sort(int[] array, double[] keys) => GrapeCity.CalcEngine.ArrayHelper.Sort(array, keys);
+		public static void Sort(int[] array, int[] keys) => GrapeCity.CalcEngine.ArrayHelper.Sort(array, keys);
+		internal static void Sort(int[] array, double[] keys, int length) => GrapeCity.CalcEngine.ArrayHelper.Sort(array, keys, length);
+
+		#endregion
 	}
 }
