@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// <summary>A fraction written as ST_Percentage, in thousandths of a percent.</summary>
         internal static string ToExportPercentage(double value)
         {
-            return ((int)Math.Round(value * 100000.0, MidpointRounding.AwayFromZero)).ToString(CultureInfo.InvariantCulture);
+            return ToExportPercentageValue(value).ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>Writes an empty element of the default namespace, e.g. &lt;x/&gt;.</summary>
@@ -175,6 +175,94 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 }
             }
             return sb.ToString();
+        }
+
+        private const string MarkupCompatibilityNamespace = "http://schemas.openxmlformats.org/markup-compatibility/2006";
+        private const string RelationshipsNamespace = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+
+        /// <summary>The r:id attribute of the element the reader is on, or null.</summary>
+        internal static string GetIdRelationshipAttribute(XmlReader reader)
+        {
+            return reader.GetAttribute("id", RelationshipsNamespace);
+        }
+
+        /// <summary>A fraction in thousandths of a percent, as ST_Percentage stores it.</summary>
+        internal static int ToExportPercentageValue(double value)
+        {
+            return (int)Math.Round(value * 100000.0, MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>
+        /// Writes an attribute whose value may hold what XML can't; with escape set the value is
+        /// written through EscapeXml. The buffer is the caller's scratch space, grown as needed.
+        /// </summary>
+        internal static void WriteEscapeXmlAttribute(XmlWriter writer, string localName, string value, bool escape, ref char[] buffer)
+        {
+            writer.WriteStartAttribute(localName);
+            WriteChars(writer, escape ? EscapeXml(value) : value, ref buffer);
+            writer.WriteEndAttribute();
+        }
+
+        /// <summary>
+        /// Writes a text element such as &lt;t&gt;, escaped, keeping leading and trailing spaces with
+        /// xml:space="preserve".
+        /// </summary>
+        internal static void WriteEscapeXmlElement(XmlWriter writer, string localName, string text, ref char[] buffer)
+        {
+            writer.WriteStartElement(localName);
+            if (!string.IsNullOrEmpty(text) && (char.IsWhiteSpace(text[0]) || char.IsWhiteSpace(text[text.Length - 1])))
+                writer.WriteAttributeString("xml", "space", null, "preserve");
+            WriteChars(writer, EscapeXml(text), ref buffer);
+            writer.WriteEndElement();
+        }
+
+        private static void WriteChars(XmlWriter writer, string text, ref char[] buffer)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+            if (buffer == null || buffer.Length < text.Length)
+                buffer = new char[Math.Max(text.Length, 256)];
+            text.CopyTo(0, buffer, 0, text.Length);
+            writer.WriteChars(buffer, 0, text.Length);
+        }
+
+        /// <summary>
+        /// Opens the mc:AlternateContent block a drawing writes its form controls in: the choice
+        /// requires the a14 drawing extensions. WriteEndAlternateContent closes it.
+        /// </summary>
+        internal static void WriteStartAlternateContent(XmlWriter writer)
+        {
+            writer.WriteStartElement("mc", "AlternateContent", MarkupCompatibilityNamespace);
+            writer.WriteStartElement("mc", "Choice", MarkupCompatibilityNamespace);
+            writer.WriteAttributeString("xmlns", "a14", null, "http://schemas.microsoft.com/office/drawing/2010/main");
+            writer.WriteAttributeString("Requires", "a14");
+        }
+
+        /// <summary>Closes the choice of WriteStartAlternateContent, with an empty fallback.</summary>
+        internal static void WriteEndAlternateContent(XmlWriter writer)
+        {
+            writer.WriteEndElement();
+            writer.WriteStartElement("mc", "Fallback", MarkupCompatibilityNamespace);
+            writer.WriteEndElement();
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Writes an mc:AlternateContent block: the choice, which requires the namespace of the
+        /// prefix, and the fallback that readers without it take.
+        /// </summary>
+        internal static void WriteAlternateContent(XmlWriter writer, string prefix, string namespaceUri, Action choice, Action fallback)
+        {
+            writer.WriteStartElement("mc", "AlternateContent", MarkupCompatibilityNamespace);
+            writer.WriteStartElement("mc", "Choice", MarkupCompatibilityNamespace);
+            writer.WriteAttributeString("xmlns", prefix, null, namespaceUri);
+            writer.WriteAttributeString("Requires", prefix);
+            choice();
+            writer.WriteEndElement();
+            writer.WriteStartElement("mc", "Fallback", MarkupCompatibilityNamespace);
+            fallback();
+            writer.WriteEndElement();
+            writer.WriteEndElement();
         }
 
         /// <summary>Whether _xHHHH_ starts at index.</summary>
