@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.Extensibility.Data.SchemaModel;
+using DataRow = System.Data.DataRow;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
 {

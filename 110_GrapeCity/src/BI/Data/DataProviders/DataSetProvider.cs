@@ -8,5 +8,5 @@ namespace GrapeCity.BI.Data.DataProviders
     /// report name.
     /// </summary>
     [CLSCompliant(false)]
-    public delegate LoginPasswordCredentials ResolveCredentials(PageReportModel.DataSource dataSource, string reportName);
+    public delegate LoginPasswordCredentials ResolveCredentials(QuaveRen.PageReportModel.DataSource dataSource, string reportName);
 }
