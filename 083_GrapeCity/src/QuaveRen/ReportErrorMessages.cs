@@ -259,7 +259,7 @@ namespace GrapeCity.QuaveRen
             // This string references code in the RDL engine
             // Resources: "The shared data source does not contain a required element '{0}'. This file may not be a valid RDSD as this
             // element may be missing. It is required for all RDSD files."
-            return FormatString(DdrResources.GetString(DdrResources.ResourceKey.SharedDataSourceXmlMissingElementFormat, elementName));
+            return FormatString(DdrResources.GetString(DdrResources.ResourceKey.SharedDataSourceXmlMissingElement, elementName));
         }
     } //ReportErrorMessages
 }

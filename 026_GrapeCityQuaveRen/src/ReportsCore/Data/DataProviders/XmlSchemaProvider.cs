@@ -18,7 +18,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
 	{
 		public DataSchema GetSchema(DbConnection connection)
 		{
-			var resourceLocatorEnabled = connection as IResourceLocatorEnabled;
+			var resourceLocatorEnabled = connection as global::GrapeCity.BI.Data.DataProviders.IResourceLocatorEnabled;
 			if (resourceLocatorEnabled == null)
 				throw new ArgumentException("connection");
 
@@ -80,7 +80,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Data.DataProviders
 			return writer.ToString();
 		}
 
-		private XmlTextReader CreateReader(DbConnection connection, IResourceLocatorEnabled resourceLocator)
+		private XmlTextReader CreateReader(DbConnection connection, global::GrapeCity.BI.Data.DataProviders.IResourceLocatorEnabled resourceLocator)
 		{
 			var dataProviderConnectionString = XmlConnectionString.FromString(connection.ConnectionString);
 
