@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Data.SchemaModel
         /// </summary>
         /// <param name="name">Table name.</param>
         /// <param name="schema">Owner (schema).</param>
-        public DbName(string name, string schema)
+        public DbName(string name, string schema = null)
         {
             // A null or empty table name throws ArgumentNullException. Schema may be null or
             // empty.
