@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.Documents.Drawing;
+using Brush = GrapeCity.Documents.Drawing.Brush;
+using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
+using LinearGradientBrush = GrapeCity.Documents.Drawing.LinearGradientBrush;
+using RadialGradientBrush = GrapeCity.Documents.Drawing.RadialGradientBrush;
 
 namespace GrapeCity.QuaveRen.Drawing.Core.Canvas
 {

@@ -6,6 +6,7 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
 using GrapeCity.Documents.Text;
+using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
 using CoreCanvas = GrapeCity.QuaveRen.Drawing.Core.Canvas;
 
 namespace GrapeCity.QuaveRen.Core.Drawing.Gc.Brushes

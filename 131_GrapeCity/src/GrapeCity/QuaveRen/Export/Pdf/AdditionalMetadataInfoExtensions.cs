@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using GrapeCity.QuaveRen.Core.Export.Pdf;
 using GrapeCity.Documents.Pdf.Security;
+using GrapeCity.QuaveRen.Core.Export.Pdf.Settings;
 
 namespace GrapeCity.QuaveRen.Export.Pdf
 {

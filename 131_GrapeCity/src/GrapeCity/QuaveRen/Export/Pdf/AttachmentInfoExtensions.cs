@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Text;
 using GrapeCity.QuaveRen.Core.Export.Pdf;
 using GrapeCity.Documents.Pdf;
+using GrapeCity.QuaveRen.Core.Export.Pdf.Settings;
 
 namespace GrapeCity.QuaveRen.Export.Pdf
 {
