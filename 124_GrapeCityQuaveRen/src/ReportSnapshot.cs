@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
-using GrapeCity.QuaveRen.Core.Rendering.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.Rendering.DataProcessing.Persistence;

@@ -4,6 +4,7 @@ using System.Text;
 using BarEngine;
 using GrapeCity.QuaveRen.BarCodes.GC;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
+using GrapeCity.QuaveRen.BarCodes;
 
 namespace GrapeCity.QuaveRen.BarCodes
 {

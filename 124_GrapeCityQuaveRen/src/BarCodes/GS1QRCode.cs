@@ -1,6 +1,7 @@
 using System;
 using BarEngine;
 using GrapeCity.QuaveRen.BarCodes.GC;
+using GrapeCity.QuaveRen.BarCodes;
 
 namespace GrapeCity.QuaveRen.BarCodes
 {

@@ -1,5 +1,6 @@
 using BarEngine;
 using GrapeCity.QuaveRen.BarCodes.GC;
+using GrapeCity.QuaveRen.BarCodes;
 
 namespace GrapeCity.QuaveRen.BarCodes
 {

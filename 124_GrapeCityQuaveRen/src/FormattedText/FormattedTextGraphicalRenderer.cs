@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
-using GrapeCity.QuaveRen.FormattedText.SharpVectors.Renderers.Gdi;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;

@@ -1,6 +1,5 @@
 using GrapeCity.QuaveRen.Core;
 using GrapeCity.QuaveRen.Core.Collections;
-using GrapeCity.QuaveRen.Core.ExpressionInfo;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;

@@ -1,17 +1,10 @@
 #nullable disable
 
-using GrapeCity.QuaveRen.Core.Rendering.Components;
-using GrapeCity.QuaveRen.Core.Rendering.Xpv;
-using GrapeCity.QuaveRen.Core.Rendering.Xpv.Filter;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Layout.Text;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
-using GrapeCity.QuaveRen.Rendering.Core;
-using GrapeCity.QuaveRen.Rendering.Core.Layout.Text;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.DataVisualization.Chart.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,10 @@
 using System;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Layout;
-using GrapeCity.QuaveRen.Rendering.Core;
 using System.Drawing;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Components.Engine.Processors;
 
 namespace GrapeCity.QuaveRen.Layout
 {

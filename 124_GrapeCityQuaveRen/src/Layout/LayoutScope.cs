@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Layout;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.ReportsCore.Rendering;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Layout
 {

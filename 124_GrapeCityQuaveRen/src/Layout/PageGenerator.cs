@@ -1,3 +1,5 @@
+using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
+using GrapeCity.QuaveRen.Expressions;
 namespace GrapeCity.QuaveRen.Layout
 {
 	using System;

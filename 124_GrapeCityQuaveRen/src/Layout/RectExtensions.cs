@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Trump;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Layout.Extensions;
 
 namespace GrapeCity.QuaveRen.Layout
 {

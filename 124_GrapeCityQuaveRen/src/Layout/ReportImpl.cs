@@ -3,7 +3,6 @@ using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
-using GrapeCity.QuaveRen.Rendering.Layout.Extensions;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.Core.Collections;
 using GrapeCity.QuaveRen.Rendering;

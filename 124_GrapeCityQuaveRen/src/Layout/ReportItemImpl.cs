@@ -2,7 +2,6 @@ using GrapeCity.QuaveRen.Extensibility.Layout.Areas;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
-using GrapeCity.QuaveRen.Rendering.Layout.Extensions;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Rendering.Components;
 

@@ -7,8 +7,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Core.Builders.SubReport;
-using GrapeCity.QuaveRen.Rendering.Evaluation;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 

@@ -4,9 +4,7 @@ using GrapeCity.QuaveRen.Export.Pdf.Page;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Layout.RenderingObjects;
 using GrapeCity.QuaveRen.Layout;
-using GrapeCity.QuaveRen.Rendering.Layout.Extensions;
 
 namespace GrapeCity.QuaveRen.Layout
 {

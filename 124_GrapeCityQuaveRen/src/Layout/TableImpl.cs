@@ -3,9 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Layout.GridStructs;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Components.Page;
 using GrapeCity.QuaveRen.Rendering.Components.Table;
-using GrapeCity.QuaveRen.Rendering.Components.Table.CellExtenders;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using System;
 using System.Collections.Generic;
@@ -13,7 +11,6 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.Layout
 {
-	using GrapeCity.QuaveRen.Rendering.Utilities;
 
 	internal sealed class TableImpl
 	{

@@ -1,8 +1,6 @@
-using GrapeCity.QuaveRen.Brushes;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Text;
 

@@ -1,13 +1,5 @@
-using GrapeCity.QuaveRen.Rdl.Expressions;
-using GrapeCity.QuaveRen.Rdl.Reports.Common;
-using GrapeCity.QuaveRen.Rdl.Reports.Common.ExpressionList;
-using GrapeCity.QuaveRen.Rdl.Reports.Common.Inline;
-using GrapeCity.QuaveRen.Rdl.Reports.Common.Inline.Expression;
-using GrapeCity.QuaveRen.Rendering.Formatting;
 using GrapeCity.QuaveRen.Rendering.Layout;
-using GrapeCity.QuaveRen.Rendering.Resources.Localization;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.ReportsCore.Drawing;
 
 namespace GrapeCity.QuaveRen.Layout
 {

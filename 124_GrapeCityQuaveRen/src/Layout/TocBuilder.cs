@@ -1,5 +1,4 @@
 using System.Linq;
-using GrapeCity.QuaveRen.Brushes;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components;

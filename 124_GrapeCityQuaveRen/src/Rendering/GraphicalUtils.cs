@@ -17,7 +17,7 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.IntrinsicRenderers;
 using ColorExtension = GrapeCity.QuaveRen.Rendering.Tools.ColorExtension;
 using StyleExtensions = GrapeCity.QuaveRen.Rendering.Tools.StyleExtensions;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
-using GrapeCity.QuaveRen.Rendering.SpreadsheetRenderers;
+using GrapeCity.QuaveRen.Core.Document;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Drawing;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;

@@ -1,16 +1,14 @@
 using System.Data.Common;
 using System.Linq;
-using GrapeCity.QuaveRen.Core.Rdl.Runtime;
 using GrapeCity.QuaveRen.Rendering.IO;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Rdl.Tools;
-using GrapeCity.QuaveRen.Core.DataSources;
-using GrapeCity.QuaveRen.Core.Cache;
 using DataSourceProviderFactory = GrapeCity.QuaveRen.Core.Rendering.DataSourceProviderFactory;
 using IDataSourceProvider = GrapeCity.QuaveRen.Core.Rendering.IDataSourceProvider;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

@@ -12,7 +12,6 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -24,6 +23,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.TextProvidersBase;
+using GrapeCity.Enterprise.Data.DataEngine;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -1,27 +1,13 @@
-using GrapeCity.QuaveRen.Extensibility.Rendering.Diagnostics;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Spreadsheet;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using CorePageReportModel = GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.PageReportModel.Descriptors;
-using GrapeCity.QuaveRen.Rendering.Diagnostics;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ToC;
-using GrapeCity.QuaveRen.Rendering.SpreadsheetGeneration;
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.QuaveRen.Extensibility.Report.Rdl;
-using GrapeCity.DataVisualization.Expressions;
-using GrapeCity.QuaveRen.Rendering.ChartImage;
 using System.Collections.Concurrent;
-using GrapeCity.QuaveRen.Aggregates;
-using GrapeCity.QuaveRen.Rendering.Tools.TypeConverters;
-using GrapeCity.QuaveRen.Compilation.Update;
-using GrapeCity.QuaveRen.Rendering.Processing;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Parameters;
-using GrapeCity.Data.Expressions;
 using static GrapeCity.QuaveRen.Rdl.Tools.ExpressionInfoExtensions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components {

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Data;
 using GrapeCity.QuaveRen.Rendering.Layout;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

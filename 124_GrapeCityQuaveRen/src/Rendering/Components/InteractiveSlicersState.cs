@@ -5,8 +5,8 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.ActionEngine;
 using GrapeCity.QuaveRen.Core.Rendering.Interactivity;
+using GrapeCity.QuaveRen.Document;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -1,7 +1,6 @@
-using GrapeCity.QuaveRen.Core.Rendering.Context;
-using GrapeCity.QuaveRen.Core.Rendering.Localization;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Core.Export.Excel.Page.Internal;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Layout;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 using GrapeCity.QuaveRen.Rendering.Data;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -20,6 +20,7 @@ using PageReport = GrapeCity.QuaveRen.PageReportModel.Report;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
 using IReport = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReport;
+using GrapeCity.QuaveRen.Core.Document;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

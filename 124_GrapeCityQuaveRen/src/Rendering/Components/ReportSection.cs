@@ -6,8 +6,8 @@ using GrapeCity.QuaveRen.Rendering.Layout;
 using GrapeCity.QuaveRen.Rendering.RenderingTree;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using ReportSectionDef = GrapeCity.QuaveRen.PageReportModel.ReportSection;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

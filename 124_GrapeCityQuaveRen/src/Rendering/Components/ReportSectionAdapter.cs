@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Layout;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using ReportDef = GrapeCity.QuaveRen.PageReportModel.Report;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

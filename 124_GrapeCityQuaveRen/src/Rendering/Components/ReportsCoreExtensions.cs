@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Export.Pdf.Section;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Diagnostics;
 using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Core.Rendering.JpCalendar;
 using Date = GrapeCity.DataVisualization.TypeScript.Date;
 using DataValueType = GrapeCity.DataVisualization.Options.DataValueType;
 

@@ -1,6 +1,5 @@
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Utilities;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using System.IO;

@@ -1,10 +1,10 @@
 using System;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data
 {

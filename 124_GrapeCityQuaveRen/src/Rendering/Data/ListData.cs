@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data
 {

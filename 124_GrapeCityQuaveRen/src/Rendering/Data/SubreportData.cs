@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data
 {

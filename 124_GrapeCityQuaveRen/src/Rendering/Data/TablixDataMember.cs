@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using DataTree = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Data
 {

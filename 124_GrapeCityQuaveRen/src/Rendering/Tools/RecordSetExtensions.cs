@@ -1,4 +1,3 @@
-using GrapeCity.Enterprise.Data.Common;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.QuaveRen.ReportsCore.Extraction;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering
 {

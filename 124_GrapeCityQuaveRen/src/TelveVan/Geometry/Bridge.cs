@@ -1,3 +1,4 @@
+using GrapeCity.Viewer.Common;
 namespace TelveVan.Geometry
 {
     internal class Bridge

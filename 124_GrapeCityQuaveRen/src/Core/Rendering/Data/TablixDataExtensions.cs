@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Rendering.Data;
 using GrapeCity.Enterprise.Data.Expressions;
 

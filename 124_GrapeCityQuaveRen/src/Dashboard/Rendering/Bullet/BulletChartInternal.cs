@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Bullet;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;
+using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.QuaveRen.Dashboard.Rendering.Bullet
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.FormattedText.Rendering;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 using System.Collections.Generic;
 

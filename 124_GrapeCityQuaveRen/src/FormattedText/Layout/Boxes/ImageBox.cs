@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using GrapeCity.QuaveRen.Core.FormattedText;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Layout;

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
+using GrapeCity.QuaveRen.Chart.Core;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

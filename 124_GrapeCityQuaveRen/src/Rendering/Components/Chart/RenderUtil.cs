@@ -8,10 +8,8 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Rendering.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.ScaleCommon;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

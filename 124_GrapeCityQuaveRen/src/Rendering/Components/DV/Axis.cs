@@ -4,11 +4,10 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

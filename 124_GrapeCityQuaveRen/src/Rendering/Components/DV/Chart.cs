@@ -3,22 +3,19 @@ using System.Collections.Generic;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Core.Rendering.Tools;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
-using GrapeCity.QuaveRen.Rendering.Components.Common;
-using GrapeCity.QuaveRen.Rendering.Rdl;
-using GrapeCity.QuaveRen.Rendering.Rdl.Paging;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rendering.Data;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.QuaveRen.Rendering.Rdl.Interfaces;
 using DataRegion = GrapeCity.QuaveRen.Rendering.Components.Common.DataRegion;
 using FieldItem = GrapeCity.QuaveRen.PageReportModel.DV.FieldItem;
 using IDataScope = GrapeCity.QuaveRen.Rendering.Data.IDataScope;
 using IServiceProvider = GrapeCity.QuaveRen.Extensibility.Rendering.IServiceProvider;
+using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

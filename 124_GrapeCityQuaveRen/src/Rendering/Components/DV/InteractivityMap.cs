@@ -1,10 +1,8 @@
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rendering.Data;
-using GrapeCity.QuaveRen.Rendering.OnDemand;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.Enterprise.Data.DataEngine;
@@ -15,6 +13,7 @@ using System.Linq;
 using System.Numerics;
 using System.Text.RegularExpressions;
 using Action = GrapeCity.QuaveRen.PageReportModel.Action;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -1,8 +1,6 @@
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
-using GrapeCity.QuaveRen.Rendering.Rdl;
 using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV

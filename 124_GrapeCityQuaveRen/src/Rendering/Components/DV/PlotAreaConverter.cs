@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.DataVisualization.Options;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -3,7 +3,6 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;

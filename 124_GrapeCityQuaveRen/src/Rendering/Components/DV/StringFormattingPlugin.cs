@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
+using GrapeCity.QuaveRen.Core.Document;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

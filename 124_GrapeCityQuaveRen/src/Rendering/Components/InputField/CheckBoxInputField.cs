@@ -1,7 +1,7 @@
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Rdl.Json;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.InputField
 {

@@ -1,10 +1,10 @@
 using System;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.TextBox;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Rdl.Json;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.InputField
 {

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Core.Formatting;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;

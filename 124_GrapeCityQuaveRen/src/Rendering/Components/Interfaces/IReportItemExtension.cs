@@ -1,9 +1,8 @@
-using GrapeCity.QuaveRen.Layout.Extensibility;
-using GrapeCity.QuaveRen.Layout.Toggle;
 using GrapeCity.QuaveRen.Rendering.Components.Matrix;
 using GrapeCity.QuaveRen.Rendering.Data;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 using PageBreak = GrapeCity.QuaveRen.PageReportModel.PageBreak;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
 {

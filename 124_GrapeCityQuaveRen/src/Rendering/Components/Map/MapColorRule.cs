@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -10,7 +10,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.Rendering.Tools.Converters;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

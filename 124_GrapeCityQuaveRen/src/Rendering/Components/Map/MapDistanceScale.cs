@@ -3,8 +3,8 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PM = GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;

@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using System;
 using System.Collections.Generic;
 using PM = GrapeCity.QuaveRen.PageReportModel;

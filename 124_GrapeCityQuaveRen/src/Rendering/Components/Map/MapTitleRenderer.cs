@@ -3,9 +3,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
-using GrapeCity.QuaveRen.Rendering.Common;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

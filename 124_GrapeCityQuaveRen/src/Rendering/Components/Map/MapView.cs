@@ -1,7 +1,6 @@
 using ModelMapView = GrapeCity.QuaveRen.PageReportModel.MapView;
 using GrapeCity.QuaveRen.Core.Rendering;
 using System;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map

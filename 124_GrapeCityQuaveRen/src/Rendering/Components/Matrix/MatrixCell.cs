@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Core.Rendering.Components.Formatting;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix;
 using GrapeCity.QuaveRen.PageReportModel;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix;
 using GrapeCity.QuaveRen.Layout;
-using GrapeCity.QuaveRen.Layout.Toggle;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Data;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;

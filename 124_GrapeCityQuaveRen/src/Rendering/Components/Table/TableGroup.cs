@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
@@ -11,7 +10,6 @@ using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
-using GrapeCity.QuaveRen.Rendering.Core;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Table
 {

@@ -7,7 +7,6 @@ using GrapeCity.QuaveRen.Rendering.Data;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using InteractiveAction = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IAction;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.RenderingTree.Interfaces;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Components.Table;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 

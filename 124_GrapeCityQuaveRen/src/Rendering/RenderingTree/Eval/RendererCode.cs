@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Rdl.Themes;
 using ColorTranslator = GrapeCity.QuaveRen.Rendering.Tools.ColorTranslator;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
 namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Eval
 {

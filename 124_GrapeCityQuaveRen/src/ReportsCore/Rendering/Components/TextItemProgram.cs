@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Compiler;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.FormattedText.Compatibility;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 
 namespace GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Tables

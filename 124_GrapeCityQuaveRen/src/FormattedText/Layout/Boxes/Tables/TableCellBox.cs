@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Xml;
-using GrapeCity.QuaveRen.FormattedText.Layout.Boxes.Exceptions;
-using GrapeCity.QuaveRen.FormattedText.Layout.HtmlEngine;
 using GrapeCity.QuaveRen.FormattedText.Layout.Utils;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.QuaveRen.Drawing;

@@ -1,5 +1,4 @@
 using System.Drawing;
-using GrapeCity.QuaveRen.Rendering.Components.Core;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
+using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {

@@ -1,5 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
+using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {

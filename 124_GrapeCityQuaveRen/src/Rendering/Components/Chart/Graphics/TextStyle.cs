@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Drawing;
 
-using GrapeCity.QuaveRen.Chart.Interfaces;
 using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics

@@ -5,12 +5,12 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Systems.Text;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {

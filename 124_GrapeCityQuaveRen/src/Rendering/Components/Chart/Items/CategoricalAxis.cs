@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
-using GrapeCity.DataVisualization.Chart.Interfaces;
-using GrapeCity.DataVisualization.Chart.Models;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Orientation;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using Gr = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Orientation;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Draw;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items

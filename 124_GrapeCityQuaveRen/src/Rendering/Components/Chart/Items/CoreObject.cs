@@ -1,6 +1,6 @@
 using System.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Data;
+using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {

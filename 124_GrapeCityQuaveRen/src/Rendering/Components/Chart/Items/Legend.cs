@@ -7,7 +7,6 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using Gr = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Orientation;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Draw;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.RenderingTree.Components.Interactivity
 {

@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
-using GrapeCity.QuaveRen.Rendering.IDescriptors;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix
 {

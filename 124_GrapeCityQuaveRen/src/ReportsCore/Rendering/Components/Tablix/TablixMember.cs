@@ -7,9 +7,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Core.Rendering.Data;
-using GrapeCity.QuaveRen.Core.Rendering.Expressions;
 using GrapeCity.QuaveRen.Core.Rendering.Tools;
-using GrapeCity.QuaveRen.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 

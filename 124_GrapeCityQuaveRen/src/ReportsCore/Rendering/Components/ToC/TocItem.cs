@@ -11,7 +11,6 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.ReportsCore.Common;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 using CompileContext = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval.CompileContext;
 using Context = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval.Context;

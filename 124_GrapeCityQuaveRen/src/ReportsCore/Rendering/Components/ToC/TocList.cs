@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 using ReportItem = GrapeCity.QuaveRen.Rendering.Components.ReportItem;
 

@@ -8,7 +8,7 @@ using Sector3d = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.S
 using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 using System;
 using System.Linq;
-using GrapeCity.QuaveRen.Rendering.Core;
+using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 {

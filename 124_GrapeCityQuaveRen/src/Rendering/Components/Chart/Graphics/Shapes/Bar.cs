@@ -1,5 +1,4 @@
 using System.Drawing;
-using C1.DataVisualization;                  
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using C1.DataVisualization;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Entities;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 {

@@ -1,5 +1,4 @@
 using System.Drawing;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Entities;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 {
