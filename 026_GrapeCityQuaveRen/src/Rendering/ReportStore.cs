@@ -136,7 +136,7 @@ namespace GrapeCity.QuaveRen.Rendering
         public readonly Report RootReport;
         public readonly ResourceLocator ResourceLocator;
 
-        internal readonly UserSortRegistry SortItems = new UserSortRegistry();
+        internal readonly SortItemStore SortItems = new SortItemStore();
         internal readonly ToggleMap ToggleMap = new ToggleMap();
         private List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo> _cumulativeTotalExpressions = new List<GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>();
         internal readonly Dictionary<Tablix, Tablix> TablixClones = new Dictionary<Tablix, Tablix>();

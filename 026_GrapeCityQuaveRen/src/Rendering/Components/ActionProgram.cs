@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
+using Parameter = GrapeCity.QuaveRen.PageReportModel.Parameter;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

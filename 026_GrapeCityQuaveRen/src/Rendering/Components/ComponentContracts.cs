@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

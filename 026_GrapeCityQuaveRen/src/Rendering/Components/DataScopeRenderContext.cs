@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// <summary>
 		/// Wraps a delegate that is called on every Invoke with the given scope.
 		/// </summary>
-		public static EvalFunc<T> New<T>(EvalDelegate<T> func)
+		public static EvalFunc<T> New<T>(EvalLambda<T> func)
 		{
 			return new DelegateEvalFunc<T>(func);
 		}
@@ -60,9 +60,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		class DelegateEvalFunc<T> : EvalFunc<T>
 		{
-			readonly EvalDelegate<T> _func;
+			readonly EvalLambda<T> _func;
 
-			public DelegateEvalFunc(EvalDelegate<T> func)
+			public DelegateEvalFunc(EvalLambda<T> func)
 			{
 				_func = func;
 			}

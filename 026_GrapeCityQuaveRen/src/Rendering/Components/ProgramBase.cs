@@ -4,8 +4,6 @@ using System;
 using System.Globalization;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Expressions.DefinitionModel;
-using GrapeCity.QuaveRen.Expressions.DefinitionModel.ExpressionTree.Nodes;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
@@ -13,6 +11,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using IDynamicObject = GrapeCity.Enterprise.Data.Expressions.Evaluation.IDynamicObject;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 
 #endregion
@@ -139,7 +138,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				// try find field
 				var i = DataContent.IndexOfField(expression);
 				if (i >= 0)
-					return EvalFuncFactory.New<T>(new EvalDelegate<T>((IDataScopeInternal scope) => scope.Scope.IsEmpty ? ValueConverter.ChangeType<T>(null, defval) : scope.GetFieldValue(i).ChangeType<T>(defval)));
+					return EvalFuncFactory.New<T>(new EvalLambda<T>((IDataScopeInternal scope) => scope.Scope.IsEmpty ? ValueConverter.ChangeType<T>(null, defval) : scope.GetFieldValue(i).ChangeType<T>(defval)));
 				// otherwise we cannot take value right from data set but can use expression evaluation
 				return CompileExpr(expression, defval);
 			}
@@ -219,13 +218,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			Eval.EvalFn fn = Eval.Compile(expr, null);
 			// The record set is empty because field values come through HybridContext, not from a
 			// record set.
-			return EvalFuncFactory.New<T>(new EvalDelegate<T>(scope => fn(new Eval.Context(RecordSet.Empty, new HybridContext(scope))).ToObject().ChangeType<T>(defval))); // pass record set as empty record set
+			return EvalFuncFactory.New<T>(new EvalLambda<T>(scope => fn(new Eval.Context(RecordSet.Empty, new HybridContext(scope))).ToObject().ChangeType<T>(defval))); // pass record set as empty record set
 		}
 
 		private static EvalFunc<T> CompileExpr<T>(ExpressionInfo expression, T defval)
 		{
 			// Evaluated in full on each call in the given scope; no field shortcut is used.
-			return EvalFuncFactory.New<T>(new EvalDelegate<T>(scope => scope.Evaluate(expression).ChangeType<T>(defval)));
+			return EvalFuncFactory.New<T>(new EvalLambda<T>(scope => scope.Evaluate(expression).ChangeType<T>(defval)));
 		}
 
 		private static EvalFunc<T> CompileConst<T>(IExpressionEvaluatorService evaluator, ExpressionInfo expression, T defval, Func<T, T> convert = null)

@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.Enterprise.Data.DataEngine.Functions.API;
 using GrapeCity.Enterprise.Data.Expressions;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using TextWrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Components.Tablix;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 
-#if !WEBRDLM
-using GrapeCity.QuaveRen.Rendering.Components.ReportItemInfo;
-#endif
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Interactivity
 {

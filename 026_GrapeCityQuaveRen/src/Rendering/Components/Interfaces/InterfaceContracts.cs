@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
+using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
 {

@@ -8,7 +8,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 	/// Name is compared case-insensitively and ReportName case-sensitively, and the hash follows
 	/// the same rules.
 	/// </summary>
-	internal struct ReportItemKey : IEquatable<ReportItemKey>
+	public struct ReportItemKey : IEquatable<ReportItemKey>
 	{
 		public readonly string ReportName;
 		public readonly string Name;
