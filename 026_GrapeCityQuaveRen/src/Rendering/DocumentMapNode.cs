@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.Rendering
             // Children are built on first access to Children. With PublicationOnly, racing threads
             // may each call childrenFn, but every caller then sees the one value that was
             // published first. This means childrenFn must be safe to call more than once.
-            _children = new Lazy<IItemCollection<DocumentMapNode>>(() =>
+            _children = new System.Lazy<IItemCollection<DocumentMapNode>>(() =>
             {
                 var children = childrenFn();
                 // A factory result that already implements IItemCollection is used as is. A null
@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Rendering
         /// Once the value has been created successfully, later reads reuse it instead of calling
         /// childrenFn again.
         /// </summary>
-        readonly Lazy<IItemCollection<DocumentMapNode>> _children;
+        readonly System.Lazy<IItemCollection<DocumentMapNode>> _children;
 
         /// <summary>
         /// An empty single instance of document map node.
