@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel
         private string constant;
         private readonly bool whiteSpaceDetected;
 
-        public LiteralToken(TokenSpan position, string constant, bool whiteSpaceDetected) : base(position)
+        public LiteralToken(TokenSpan position, string constant, bool whiteSpaceDetected = false) : base(position)
         {
             Text = constant;
             this.whiteSpaceDetected = whiteSpaceDetected;
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
         {
             // The separator text is captured once, when the token is built; WriteTo leaves the
             // separator to the writer's own i() call.
-            globalizationTag = culture.i.j;
+            globalizationTag = culture.i.GroupSeparator;
         }
 
         public override int SignedWidth

@@ -488,6 +488,15 @@ namespace GrapeCity.Documents.Excel
 			RunCount = kept;
 		}
 
+		/// <summary>
+		/// Stores a value set on a spill cell of this column in the spill data, i.e. in the result of
+		/// the array formula whose spill covers the cell.
+		/// </summary>
+		private void StoreSpillValue(int index, CalcValue value)
+		{
+			Owner.SpillManager.SetCellValue(index, Index, value);
+		}
+
 		internal void MarkSpill(int index, int count)
 		{
 			// A spill run owns no data, so the range is cleared and a run with data start 0 is
@@ -2704,7 +2713,7 @@ namespace GrapeCity.Documents.Excel
 							CellValue4 first = default(CellValue4);
 							first.Index = formula.Index;
 							first.State = formula.State;
-							if (formula.Info.g)
+							if (formula.Info.IsNew)
 							{
 								CalcValue cell = formula.Array[0, 0];
 								switch (cell.RawType)
@@ -3915,7 +3924,7 @@ namespace GrapeCity.Documents.Excel
 				CellValue4 result = default(CellValue4);
 				result.Index = formula.Index;
 				result.State = formula.State;
-				if (formula.Info != null && formula.Info.g)
+				if (formula.Info != null && formula.Info.IsNew)
 				{
 					CalcValue cell = formula.Array[0, 0];
 					switch (cell.RawType)

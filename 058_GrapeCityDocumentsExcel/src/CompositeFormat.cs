@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel
       if (formatSections.Length != 0)
       {
         var last = formatSections[formatSections.Length - 1];
-        if (last.Context.d)
+        if (last.Context.Negated)
           return last;
         if (last.Tokens.Any(token => token.Kind == NumberFormatTokenKind.At))
           return last;

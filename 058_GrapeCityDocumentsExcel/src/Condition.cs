@@ -66,6 +66,12 @@ namespace GrapeCity.Documents.Excel
         public virtual bool IsNegativeBound => false;
 
         /// <summary>
+        /// Whether a number falls in this section: the comparison, turned around when the condition
+        /// is negated (a negated always-true condition marks the text section, which no number takes).
+        /// </summary>
+        public bool afw(double value) => this.negated ? !this.Matches(value) : this.Matches(value);
+
+        /// <summary>
         /// Parses text such as "[&gt;=100]" or "[&lt;&gt;-5]": brackets only at the ends, the
         /// operator characters next, then everything up to the closing bracket as the number.
         /// </summary>

@@ -955,6 +955,23 @@ namespace GrapeCity.Documents.Excel
             return String.Empty;
         }
 
+        /// <summary>
+        /// Writes a value into the result of the placed spill that covers the cell; cells that no
+        /// placed spill covers are left alone.
+        /// </summary>
+        public void SetCellValue(int row, int col, CalcValue value)
+        {
+            this.EnsureBuilt();
+            if (this.nodePositions.IsEmpty)
+                return;
+            int position = this.spillRegions.GetValue(row, col);
+            if (position < 0)
+                return;
+            var item = this.nodes[position];
+            if (item.IsNew && item.Matrix != null)
+                item.Matrix[row - item.Row, col - item.Column] = value;
+        }
+
         public CalcValue GetCellValue(int row, int col)
         {
             this.EnsureBuilt();

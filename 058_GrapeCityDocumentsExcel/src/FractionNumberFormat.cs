@@ -511,7 +511,7 @@ namespace GrapeCity.Documents.Excel
         private void AppendRuns(List<FormatPart2> target, int start, int end)
         {
 
-            DigitWriter.BuildRuns(target, digitWriter, color, start, end, true, orderedTokens, (parts.partKind == NumberPart.IntegerPart) ? FillKind.d : FillKind.c);
+            DigitWriter.BuildRuns(target, digitWriter, color, start, end, true, orderedTokens, (parts.partKind == NumberPart.IntegerPart) ? FillKind.TransparentColor : FillKind.ColorTransparent);
         }
 
         private void AppendDenominatorRuns(List<FormatPart2> target, int start, int end)

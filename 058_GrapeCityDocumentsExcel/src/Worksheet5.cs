@@ -4455,7 +4455,7 @@ namespace GrapeCity.Documents.Excel
               var tf = r7.Tag;
               // When respectFormat is set, cells whose format treats the number as text keep the
               // original string. Cells formatted "0" get the number with no new format applied.
-              if (this.Book.Book.GetFontByName(tf).GetSectionInfo().IsTextFormat((double)number) && original is string && respectFormat)
+              if (this.Book.Book.GetFontByName(tf).FormatCode == "@" && original is string && respectFormat)
               {
                 this.SetTexts(r7.Start, col, r7.Length, 1, (string)original);
               }
