@@ -257,9 +257,8 @@ namespace GrapeCity.Documents.Excel
                 else
                 {
                     CachedSheet = IsEmptyCell.Sheet2.Book.GetSheetAt(Reference.SheetIndex, Reference.SheetName) as Worksheet5;
-                    // The looked-up sheet is discarded when its range-resize flag is set, so
-                    // callers see a null sheet.
-                    if (CachedSheet != null && CachedSheet.CanResizeRange != null && CachedSheet.CanResizeRange.kx)
+                    // A sheet of a read-only (linked) book is discarded, so callers see a null sheet.
+                    if (CachedSheet != null && CachedSheet.Book != null && CachedSheet.Book.IsReadOnlyBook)
                         CachedSheet = null;
                     return CachedSheet;
                 }
