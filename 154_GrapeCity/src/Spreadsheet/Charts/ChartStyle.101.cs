@@ -9,9 +9,7 @@ namespace GrapeCity.Spreadsheet.Charts
 {
     public partial class ChartStyle
     {
-        private StyleEntry[] styleEntries;
 
-        private MarkerLayout defaultMarker;
 
         /// <summary>
         /// Builds chart style 297 with circle markers of size 5. Every one of the 30 slots gets an

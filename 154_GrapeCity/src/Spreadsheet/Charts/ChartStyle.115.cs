@@ -4,10 +4,7 @@ namespace GrapeCity.Spreadsheet.Charts
 {
     public partial class ChartStyle
     {
-        internal const int DEFAULT_GAP_WIDTH = 150;
 
-        /// <summary>The default chart style</summary>
-        internal static readonly ChartStyle Default = new ChartStyle();
 
         /// <summary>
         /// Maps a preset look number to a fresh style object. An id equal to Default.Id, or one

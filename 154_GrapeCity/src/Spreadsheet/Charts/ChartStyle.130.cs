@@ -3,9 +3,8 @@ using GrapeCity.Drawing;
 
 namespace GrapeCity.Spreadsheet.Charts
 {
-	public class ChartStyle
+	public partial class ChartStyle
 	{
-		private StyleEntry[] styleEntries;
 
 		/// <summary>
 		/// Builds a new instance on every call, so callers can change the result without affecting

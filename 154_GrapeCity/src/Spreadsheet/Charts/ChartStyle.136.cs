@@ -6,9 +6,7 @@ using GrapeCity.Spreadsheet.Drawing;
 namespace GrapeCity.Spreadsheet.Charts {
     public partial class ChartStyle {
 
-        StyleEntry[] styleEntries; MarkerLayout defaultMarker;
 
-        internal MarkerLayout MarkerLayout { get { return defaultMarker; } }
 
         /// <summary>
         /// Builds the preset with thirty entries. Every slot from 0 to 29 is filled before the

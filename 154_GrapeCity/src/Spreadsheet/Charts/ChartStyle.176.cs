@@ -9,9 +9,7 @@ namespace GrapeCity.Spreadsheet.Charts
 {
 	public partial class ChartStyle
 	{
-		private StyleEntry[] styleEntries;
 
-		private MarkerLayout defaultMarker;
 
 		private static ChartStyle CreateDefaultStyle82()
 		{

@@ -2,7 +2,6 @@ namespace GrapeCity.Spreadsheet.Charts;
 
 public partial class ChartStyle
 {
-    private int defaultStyleCode;
 
     /// <summary>
     /// Builds a preset by starting from the style-6 default, then overriding its style code.

@@ -8,9 +8,7 @@ namespace GrapeCity.Spreadsheet.Charts;
 
 public partial class ChartStyle
 {
-    private StyleEntry[] styleEntries;
 
-    private MarkerLayout defaultMarker;
 
     /// <summary>
     /// Builds the chart look with id 341: a default marker plus thirty entries, each set up by a

@@ -16,11 +16,7 @@ namespace GrapeCity.Spreadsheet.Charts
     {
 
 		#region Fields
-		internal static readonly ChartStyle Default = CreateDefaultStyle();
         const int ElementCount = 30;
-		private StyleEntry[] styleEntries;
-        private MarkerLayout defaultMarker;
-        private int defaultStyleCode;
 		#endregion
 
 		#region Constructors

@@ -6,9 +6,6 @@ namespace GrapeCity.Spreadsheet.Charts
 {
   public partial class ChartStyle
   {
-    private const int DefaultStyleId = 201;
-    private StyleEntry[] styleEntries;
-    private MarkerLayout defaultMarker;
 
     /// <summary>
     /// Builds the shared default style. It fills all thirty slots, so lookups by index never meet a

@@ -5,7 +5,6 @@ namespace GrapeCity.Spreadsheet.Charts
 {
     public partial class ChartStyle
     {
-        private int defaultStyleCode;
         /// <summary>
         /// Returns a new instance on each call, so callers can change it without affecting other
         /// labels.

@@ -7,9 +7,7 @@ namespace GrapeCity.Spreadsheet.Charts
 {
     public partial class ChartStyle
     {
-        StyleEntry[] styleEntries;
 
-        MarkerLayout defaultMarker;
 
 
         /// <summary>

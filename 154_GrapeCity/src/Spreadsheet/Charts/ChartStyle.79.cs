@@ -10,12 +10,6 @@ namespace GrapeCity.Spreadsheet.Charts
 {
     public partial class ChartStyle
     {
-        /// <summary>
-        /// Holds one entry per chart element, by fixed index, as filled in by the
-        /// CreateDefaultStyles methods.
-        /// </summary>
-        private StyleEntry[] styleEntries;
-        private MarkerLayout defaultMarker;
 
 
 

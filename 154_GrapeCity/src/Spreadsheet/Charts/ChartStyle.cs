@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// Gets the default style for chart.
         /// </summary>
         /// <value>The ChartStyle instance which defines default styles for chart.</value>
-        internal static readonly ChartStyle Default;
+        internal static readonly ChartStyle Default = CreateDefaultStyle();
 
         /// <summary>
         /// Array fields start as null until assigned, so readers of the entries should expect null
