@@ -88,11 +88,6 @@ namespace GrapeCity.Spreadsheet.API
             }
             return new ActionResult<object>(this, action);
         }
-        public void FillUp()
-        {
-            FillUpInternal();
-        }
-
         public void FillLeft() { FillLeftInternal(); }
         /// <summary>
         /// Mirror of FillUp across columns. The rightmost column, or the merged band touching it,

@@ -9,11 +9,8 @@ namespace GrapeCity.Spreadsheet.UI
     /// Consider avoiding using this API.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public static class UIHelper
+    public static partial class UIHelper
     {
-        #region Constants
-        private const double MaxFontSize = 72.0;
-        #endregion
 
         #region Class Methods
         /// <summary>

@@ -508,27 +508,6 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 </svg>";
         #endregion
 
-        #region PDF Constants
-        /// <summary>
-        /// These dash arrays are static, so every context shares the same instances. Writing to an
-        /// element changes the pattern for every export that uses it.
-        /// </summary>
-        internal static float[] DASH_PATTERN_DOT;
-        internal static float[] DASH_PATTERN_LARGE_DASH;
-        internal static float[] DASH_PATTERN_DASH_DOT;
-        internal static float[] DASH_PATTERN_LARGE_DASH_DOT;
-        internal static float[] DASH_PATTERN_LARGE_DASH_DOT_DOT;
-        internal static float[] HAIR;
-        internal static float[] DASH_DOT_DOT;
-        internal static float[] MEDIUM_DASH_DOT;
-        internal static float[] MEDIUM_DASH_DOT_DOT;
-        internal static float[] MEDIUM_DASH;
-        internal static float[] DASH_PATTERN_DASH;
-        internal static float[] PATTERN_SYS_DOT;
-        internal static float[] PATTERN_SYS_DASH;
-        internal static float[] PATTERN_SYS_DASH_DOT;
-        internal static float[] PATTERN_SYS_DASH_DOT_DOT;
-        #endregion
 
         /// <summary>
         /// This is the archive conformance level for the export.
