@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		/// Lazily yields only the first count shapes; nothing is converted until the sequence is
 		/// enumerated.
 		/// </summary>
-		private IEnumerable<Shape> EnumerateShapes(Shape[] array, int count, DrawingObject parent, bool resetNameIds)
+		private IEnumerable<Shape> EnumerateMovedShapes(Shape[] array, int count, DrawingObject parent, bool resetNameIds)
 		{
 			for(int i = 0; i < count; i++)
 			{
@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				{
 					// Children are converted in place in the group's inner array, so any slicer
 					// child that fails to copy shortens the count and the whole group is skipped.
-					int movedCount = EnumerateShapes(group._childShapes._innerArray, group._childShapes._size, group, false).Count();
+					int movedCount = EnumerateMovedShapes(group._childShapes._innerArray, group._childShapes._size, group, false).Count();
 					if(movedCount != group._childShapes._size) continue;
 				}
 				yield return shape;
