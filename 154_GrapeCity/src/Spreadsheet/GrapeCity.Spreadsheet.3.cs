@@ -518,12 +518,6 @@ namespace GrapeCity.Spreadsheet
         PasswordProtected = 1,
         None = 2,
     }
-    internal enum RTreeNodeType : short
-    {
-        Node = 0,
-        Leaf = 1,
-        Entry = 2,
-    }
     public enum ReferenceStyle
     {
         A1 = 0,
