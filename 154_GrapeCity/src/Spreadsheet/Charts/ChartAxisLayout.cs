@@ -1,3 +1,4 @@
+using GrapeCity.Spreadsheet.API.Charts;
 using System;
 using GrapeCity.CalcEngine;
 using GrapeCity.Drawing;

@@ -1,3 +1,4 @@
+using GrapeCity.Spreadsheet.API.Charts;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Charts.Data;
 using GrapeCity.Spreadsheet.Drawing;

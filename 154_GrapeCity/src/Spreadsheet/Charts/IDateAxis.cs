@@ -1,3 +1,4 @@
+using GrapeCity.Spreadsheet.API.Charts;
 namespace GrapeCity.Spreadsheet.Charts
 {
     /// <summary>
