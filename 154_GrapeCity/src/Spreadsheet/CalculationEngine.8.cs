@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions;
 using GrapeCity.Spreadsheet.Data;

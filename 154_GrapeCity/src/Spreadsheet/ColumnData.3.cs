@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.CalcEngine;
 
 namespace GrapeCity.Spreadsheet

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.CalcEngine;
 using GrapeCity.Spreadsheet.ExcelIO;
 using GrapeCity.Spreadsheet.IO;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.UI;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Drawing.Effects;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using GrapeCity.Spreadsheet.Localization;
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions

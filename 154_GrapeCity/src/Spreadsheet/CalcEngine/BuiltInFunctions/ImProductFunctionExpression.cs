@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions

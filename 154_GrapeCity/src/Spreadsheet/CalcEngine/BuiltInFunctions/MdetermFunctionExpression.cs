@@ -1,6 +1,7 @@
 using System;
 
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 {

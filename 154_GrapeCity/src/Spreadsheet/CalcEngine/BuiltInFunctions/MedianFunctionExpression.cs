@@ -1,6 +1,7 @@
 using System;
 
 using GrapeCity.CalcEngine;
+using ValueType = GrapeCity.CalcEngine.ValueType;
 using SpreadValue = GrapeCity.CalcEngine.Value;
 
 namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
