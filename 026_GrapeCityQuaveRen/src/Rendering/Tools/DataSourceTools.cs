@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Tools
 {
@@ -96,20 +97,20 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
 			Resource resource;
 			try
 			{
-				resource = resourceLocator.GetResource(new ResourceInfo(dataSourceReference));
+				resource = resourceLocator.GetResource(new ResourceInfo(dataSourceReference, ResourceType.Other));
 				if (resource.Value == null && !dataSourceReference.StartsWith("server://"))
 				{
 					// Without a .rds or .rdsx extension, the reference is tried again with ".rds"
 					// added; for example "Sales" becomes "Sales.rds".
 					if (string.Compare(Path.GetExtension(dataSourceReference), ".rds", true, System.Globalization.CultureInfo.InvariantCulture) != 0
 						&& string.Compare(Path.GetExtension(dataSourceReference), ".rdsx", true, System.Globalization.CultureInfo.InvariantCulture) != 0)
-						resource = resourceLocator.GetResource(new ResourceInfo(dataSourceReference + ".rds"));
+						resource = resourceLocator.GetResource(new ResourceInfo(dataSourceReference + ".rds", ResourceType.Other));
 					if (resource.Value == null)
 					{
 						// If the ".rds" try also fails, ".rdsx" is tried, unless the reference
 						// already ends in it.
 						if (string.Compare(Path.GetExtension(dataSourceReference), ".rdsx", true, System.Globalization.CultureInfo.InvariantCulture) != 0)
-							resource = resourceLocator.GetResource(new ResourceInfo(dataSourceReference + ".rdsx"));
+							resource = resourceLocator.GetResource(new ResourceInfo(dataSourceReference + ".rdsx", ResourceType.Other));
 					}
 				}
 			}
