@@ -3,16 +3,44 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
+using Infragistics.Documents.Core;
 using Infragistics.Documents.Excel.Serialization;
 
 namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 {
-	/// <summary>What reads or writes one part of a package: the document it belongs to and the part's stream.</summary>
+	/// <summary>
+	/// What reads or writes one kind of part of a package: the document it belongs to and the
+	/// stream of the part at hand. The document manager finds a part's manager by its content
+	/// type, and names a new part after the base part name (numbered where a package holds more
+	/// than one of the kind).
+	/// </summary>
 	internal abstract class PartManagerBase
 	{
 		internal OfficeDocumentManager DocumentManager { get; set; }
 
 		internal Stream PartStream { get; set; }
+
+		public virtual string ContentType { get { return null; } }
+
+		public virtual string RelationshipType { get { return null; } }
+
+		/// <summary>The name of the part, e.g. "/xl/styles.xml"; numbered parts get their number before the extension.</summary>
+		public virtual string BasePartName { get { return null; } }
+
+		/// <summary>True where a package holds one such part; false where each part is numbered (sheet1.xml, sheet2.xml).</summary>
+		public virtual bool IsSinglePart { get { return true; } }
+
+		/// <summary>Reads the part; the result is what the parts that relate to this one get for it.</summary>
+		public virtual WorkItem<object> Load()
+		{
+			return WorkItem.FromResult<object>(null);
+		}
+
+		/// <summary>Writes the part from the context it was created with.</summary>
+		public virtual WorkItem Save(object context)
+		{
+			return null;
+		}
 	}
 
 	/// <summary>
@@ -58,11 +86,42 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			callbacks[elementName] = callback;
 		}
 
+		/// <summary>Reads the part's XML through the registered callbacks, then gives what LoadCore makes of it.</summary>
+		public override WorkItem<object> Load()
+		{
+			this.ReadPart();
+			return this.LoadCore();
+		}
+
+		protected virtual WorkItem<object> LoadCore()
+		{
+			return WorkItem.FromResult<object>(null);
+		}
+
+		/// <summary>Writes the part's XML: SaveCore writes its elements; the work it gives runs after the part is written.</summary>
+		public override WorkItem Save(object context)
+		{
+			WorkItem next = null;
+			this.WritePart(p => next = this.SaveCore(context));
+			return next;
+		}
+
+		protected virtual WorkItem SaveCore(object context)
+		{
+			return null;
+		}
+
 		/// <summary>Reads the part's XML from its stream through the registered callbacks.</summary>
 		internal void ReadPart()
 		{
 			this.contextStack = new ContextStack();
 			using (XmlReader reader = this.CreateXmlReader())
+				this.ReadElements(reader);
+		}
+
+		// Walks the elements of the reader through the callbacks.
+		private void ReadElements(XmlReader reader)
+		{
 			{
 				this.XmlReadManager = new XmlReadManager(reader);
 				Stack<KeyValuePair<string, int>> openElements = new Stack<KeyValuePair<string, int>>();
@@ -73,8 +132,21 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 						string name = this.XmlReadManager.CurrentElementName.GetStrictQualifiedName(this.DocumentManager);
 						bool isEmpty = reader.IsEmptyElement;
 						openElements.Push(new KeyValuePair<string, int>(name, this.contextStack.Count));
+						if (this.elementLoadedCallbacks.ContainsKey(name) == false && isEmpty == false)
+						{
+							UnknownElementAction action = this.GetUnknownElementAction(name);
+							if (action != UnknownElementAction.Ignore)
+							{
+								this.LoadUnknownStructure(action);
+								openElements.Pop();
+								continue;
+							}
+						}
+
 						Invoke(this.elementLoadedCallbacks, name);
-						if (isEmpty == false)
+						if (isEmpty == false && reader.NodeType == XmlNodeType.Element && this.ShouldLoadChildren(name) == false)
+							this.XmlReadManager.SkipElement();
+						else if (isEmpty == false)
 							continue;
 					}
 
@@ -84,6 +156,50 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 						this.contextStack.Pop();
 				}
 			}
+		}
+
+		/// <summary>False where the children of the element are to be skipped; the reader still stands on the element.</summary>
+		public virtual bool ShouldLoadChildren(string strictElementName)
+		{
+			return true;
+		}
+
+		/// <summary>What is done with an element that no callback is registered for: by default it is read through for the elements within.</summary>
+		public virtual UnknownElementAction GetUnknownElementAction(string strictElementName)
+		{
+			return UnknownElementAction.Ignore;
+		}
+
+		/// <summary>Hears of an element read whole as an unknown structure.</summary>
+		public virtual void OnUnknownStructureLoaded(UnknownStructure unknownStructure)
+		{
+		}
+
+		/// <summary>Whether the part starts with an XML declaration.</summary>
+		protected virtual bool ShouldWriteXmlDeclaration { get { return true; } }
+
+		// Reads the element the reader stands on whole; where the elements within are listened to,
+		// they go through the callbacks as if read in place.
+		private void LoadUnknownStructure(UnknownElementAction action)
+		{
+			UnknownStructure structure = new UnknownStructure(this.XmlReadManager.ReadElement());
+			if (action == UnknownElementAction.LoadAsUnknownStructureAndListenToInnerContent)
+			{
+				XmlReadManager outerReadManager = this.XmlReadManager;
+				using (XmlReader innerReader = structure.Element.CreateReader())
+				{
+					innerReader.Read();
+					while (innerReader.Read() && innerReader.Depth > 0)
+					{
+						if (innerReader.NodeType != XmlNodeType.Element)
+							continue;
+						using (XmlReader subtree = innerReader.ReadSubtree())
+							this.ReadElements(subtree);
+					}
+				}
+				this.XmlReadManager = outerReadManager;
+			}
+			this.OnUnknownStructureLoaded(structure);
 		}
 
 		/// <summary>The reader of the part's stream.</summary>
@@ -105,9 +221,11 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			using (XmlWriter writer = XmlWriter.Create(this.PartStream, new XmlWriterSettings { Encoding = new UTF8Encoding(false), CloseOutput = false }))
 			{
 				this.XmlWriteManager = new XmlWriteManager(writer, this.DocumentManager);
-				writer.WriteStartDocument(true);
+				if (this.ShouldWriteXmlDeclaration)
+					writer.WriteStartDocument(true);
 				write(this);
-				writer.WriteEndDocument();
+				if (this.ShouldWriteXmlDeclaration)
+					writer.WriteEndDocument();
 			}
 			this.XmlWriteManager = null;
 		}
