@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using DataDynamics.JaldaFen.PdfEngine;
-using DataDynamics.JaldaFen.PdfEngine.PdfUtil;
+using static DataDynamics.JaldaFen.PdfEngine.PdfUtil;
 using DataDynamics.JaldaFen.Ttf;
 
 namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
