@@ -2,6 +2,9 @@ using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Document.Section.Adapter
 {
+	// GrapeCity.QuaveRen.Document.Drawing would be found first for "Drawing."
+	using Drawing = GrapeCity.QuaveRen.Drawing;
+
 	internal sealed class RdfImage : Drawing.ImageEx
 	{
 		public RdfImage(System.Drawing.Image image)
