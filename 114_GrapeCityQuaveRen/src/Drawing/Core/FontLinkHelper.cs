@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.Drawing.Core
 				}
 
 				// Without a collection, links are applied to the shared system fonts.
-				var c = fontCollection ?? FontCollection.SystemFonts;
+				IFontCollection c = fontCollection ?? (IFontCollection)FontCollection.SystemFonts;
 				var fontFamilies = new List<Font>();
 				for (var i = 0; i < fontNameArray.Length; i++)
 				{
