@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen
         /// </summary>
         /// <param name="context">The context object that is used to evaluate fields and parameters.</param>
         /// <returns>A function that takes an ExpressionInfo object with a compiled Data Engine expression.</returns>
-        public static Func<es.ExpressionInfo, object> MakeEvalFunc(er.IExpressionContext context) =>
+        public static Func<ee.ExpressionInfo, object> MakeEvalFunc(er.IExpressionContext context) =>
             expr => Evaluate(expr, context);
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen
         /// <param name="expr">An ExpressionInfo object with a compiled Data Engine expression.</param>
         /// <param name="context">The context object that is used to evaluate fields and parameters.</param>
         /// <returns>The result of the expression evaluation.</returns>
-        public static object Evaluate(es.ExpressionInfo expr, er.IExpressionContext context) =>
+        public static object Evaluate(ee.ExpressionInfo expr, er.IExpressionContext context) =>
             expr == null
                 ? null
                 : er.Eval.Compile(expr, null).Invoke(new er.Eval.Context(GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSet.Empty, context)).ToObject();
@@ -140,10 +140,10 @@ namespace GrapeCity.QuaveRen
             /// Expressions are evaluated against an empty record set, so only context values and
             /// functions are available, not data rows.
             /// </summary>
-            public object Evaluate(es.ExpressionInfo expression) =>
+            public object Evaluate(ee.ExpressionInfo expression) =>
                 er.Eval.Compile(expression, null).Invoke(new er.Eval.Context(GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSet.Empty, _appContext)).ToObject();
 
-            public bool IsValid(es.ExpressionInfo expression) => ee.ExpressionExtensions.IsValid(expression);
+            public bool IsValid(ee.ExpressionInfo expression) => ee.ExpressionExtensions.IsValid(expression);
         }
 
         /// <summary>

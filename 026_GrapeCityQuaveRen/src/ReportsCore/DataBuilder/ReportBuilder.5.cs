@@ -1,3 +1,4 @@
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {
 	using System.Collections.Generic;

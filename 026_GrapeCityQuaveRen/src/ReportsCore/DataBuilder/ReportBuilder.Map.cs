@@ -1,3 +1,4 @@
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;

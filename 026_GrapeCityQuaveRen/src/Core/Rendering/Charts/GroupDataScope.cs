@@ -100,6 +100,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return  Convert.ToInt32(scope.Scope.Values[i], CultureInfo.InvariantCulture);
 		}
 
-		private static readonly Ex.ExpressionInfo LevelField = "=Level()";
+		private static readonly GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LevelField = "=Level()";
 	}
 }
