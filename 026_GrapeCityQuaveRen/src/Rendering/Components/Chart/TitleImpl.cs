@@ -1,3 +1,5 @@
+using TitlePosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.TitlePosition;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using System;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
