@@ -198,7 +198,7 @@ namespace GrapeCity.Documents.Excel {
                 ((WorksheetCalc)sheetAgent.dd).ClearResultCache();
             }
         }
-        public bool IsBatching {
+        public bool IsInBatch {
             get {
                 return this.batchDepth > 0;
             }
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Excel {
             }
         }
         /// <summary>
-        /// Turning automatic calculation back on commits all pending edits. SetAutoCalc does so
+        /// Turning automatic calculation back on commits all pending edits. SetCalcOptions does so
         /// only when b is also true.
         /// </summary>
         public bool IsAutoCalc {
@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel {
             this.IsFirstCalc = true;
             GrapeCity.Documents.Excel.Functions.fyy.a();
         }
-        public void SetAutoCalc(bool a, bool b) {
+        public void SetCalcOptions(bool a, bool b) {
             if (this.autoCalc != a) {
                 this.autoCalc = a;
                 if (this.autoCalc & b) {
@@ -1400,7 +1400,7 @@ namespace GrapeCity.Documents.Excel {
         /// Renaming to the same name does nothing. After the rename, each sheet's watches are
         /// refreshed.
         /// </summary>
-        void ISheetViewState.fd(string a, string b) {
+        void ISheetViewState.RenameReferences(string a, string b) {
             if (a == b) {
                 return;
             }
@@ -1428,7 +1428,7 @@ namespace GrapeCity.Documents.Excel {
         void ISheetViewState.CopyDefinedName(string a, string b, IWorksheet3 c, IWorksheet3 d) {
             this.DependencyGraph.q(a, b, c, d);
         }
-        void ISheetViewState.fe(string a, string b) {
+        void ISheetViewState.ReplaceSheetName(string a, string b) {
             if (a == b) {
                 return;
             }
@@ -2982,11 +2982,11 @@ namespace GrapeCity.Documents.Excel {
         public int GetNameId(string a, FormulaContext3 b) {
             return this.DependencyGraph.c(a, b);
         }
-        public void Calculate(SheetRange a) {
+        public void CalculateCell(SheetRange a) {
             string result = null;
-            this.Calculate(a, out result);
+            this.CalculateCell(a, out result);
         }
-        public void Calculate(SheetRange rf, out string result) {
+        public void CalculateCell(SheetRange rf, out string result) {
             // On the scheduler's worker thread, a pending calc pass means this evaluation is being
             // cancelled. Every cell still marked Calculating on the stack is reset to Dirty so it
             // is evaluated again later, and nothing is computed now. Other threads calculate
@@ -3093,7 +3093,7 @@ namespace GrapeCity.Documents.Excel {
                 // contains the cell, incepPage stays CellRange4.Empty.
                 if (murphyOperatorWizardModel.IsArrayFormula)
                 {
-                    if (this.IsBatching)
+                    if (this.IsInBatch)
                     {
                         incepPage = ri.a.gq(ri.b, ri.c);
                     }
@@ -3197,7 +3197,7 @@ namespace GrapeCity.Documents.Excel {
                     {
                         this.calcOverflow = false;
                         string value2;
-                        this.Calculate(this.calcStack.Pop(), out value2);
+                        this.CalculateCell(this.calcStack.Pop(), out value2);
                     }
                 }
             }
