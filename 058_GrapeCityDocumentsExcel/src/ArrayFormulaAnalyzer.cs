@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         /// <summary>
-        /// Returns 1 when index lies inside a sheet span reference (hzl set) with hzj == 0. The
+        /// Returns 1 when index lies inside a sheet span reference (EndSheetName set) with SheetIndex == 0. The
         /// bound is start exclusive and end inclusive: with start 2 and end 5, indexes 3 to 5
         /// match. Otherwise it returns 0. Names are upper-cased to match the sheetIndexes keys.
         /// </summary>
@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
             var flag = false;
             foreach (var range in GetNodes<CellRangeToken>())
             {
-                if (range.Reference.hzj == 0 && range.Reference.hzl != null && sheetIndexes.TryGetValue(range.Reference.hzk.ToUpper(), out var start) && sheetIndexes.TryGetValue(range.Reference.hzl.ToUpper(), out var end) && index > start && index <= end)
+                if (range.Reference.SheetIndex == 0 && range.Reference.EndSheetName != null && sheetIndexes.TryGetValue(range.Reference.SheetName.ToUpper(), out var start) && sheetIndexes.TryGetValue(range.Reference.EndSheetName.ToUpper(), out var end) && index > start && index <= end)
                 {
                     flag = true;
                     break;
@@ -416,39 +416,39 @@ namespace GrapeCity.Documents.Excel
             var flag2 = false;
             foreach (var range in GetNodes<CellRangeToken>())
             {
-                if (range.Reference.hzj == 0)
+                if (range.Reference.SheetIndex == 0)
                 {
-                    if (range.Reference.hzl != null)
+                    if (range.Reference.EndSheetName != null)
                     {
                         // When the span's first sheet is named, it moves to nextName. If that
                         // makes both ends equal, the span collapses into a single-sheet reference
-                        // by clearing hzl.
-                        if (range.Reference.hzk == sheetName)
+                        // by clearing EndSheetName.
+                        if (range.Reference.SheetName == sheetName)
                         {
-                            range.Reference.hzk = nextName;
-                            if (range.Reference.hzl == nextName)
+                            range.Reference.SheetName = nextName;
+                            if (range.Reference.EndSheetName == nextName)
                             {
-                                range.Reference.hzl = null;
+                                range.Reference.EndSheetName = null;
                             }
                             flag = true;
                         }
-                        else if (range.Reference.hzl == sheetName)
+                        else if (range.Reference.EndSheetName == sheetName)
                         {
-                            range.Reference.hzl = previousName;
-                            if (range.Reference.hzk == previousName)
+                            range.Reference.EndSheetName = previousName;
+                            if (range.Reference.SheetName == previousName)
                             {
-                                range.Reference.hzl = null;
+                                range.Reference.EndSheetName = null;
                             }
                             flag = true;
                         }
-                        else if (sheetIndexes.TryGetValue(sheetName.ToUpperInvariant(), out var index) && sheetIndexes.TryGetValue(range.Reference.hzk.ToUpperInvariant(), out var start) && sheetIndexes.TryGetValue(range.Reference.hzl.ToUpperInvariant(), out var end) && index > start && index < end)
+                        else if (sheetIndexes.TryGetValue(sheetName.ToUpperInvariant(), out var index) && sheetIndexes.TryGetValue(range.Reference.SheetName.ToUpperInvariant(), out var start) && sheetIndexes.TryGetValue(range.Reference.EndSheetName.ToUpperInvariant(), out var end) && index > start && index < end)
                         {
                             flag2 = true;
                         }
                     }
-                    else if (range.Reference.hzk == sheetName)
+                    else if (range.Reference.SheetName == sheetName)
                     {
-                        range.Reference.hzk = "#REF";
+                        range.Reference.SheetName = "#REF";
                         flag = true;
                     }
                 }
@@ -484,16 +484,16 @@ namespace GrapeCity.Documents.Excel
             var flag = false;
             foreach (var range in GetNodes<CellRangeToken>())
             {
-                if (range.Reference.hzj == 0)
+                if (range.Reference.SheetIndex == 0)
                 {
-                    if (range.Reference.hzk == oldName)
+                    if (range.Reference.SheetName == oldName)
                     {
-                        range.Reference.hzk = newName;
+                        range.Reference.SheetName = newName;
                         flag = true;
                     }
-                    if (range.Reference.hzl == oldName)
+                    if (range.Reference.EndSheetName == oldName)
                     {
-                        range.Reference.hzl = newName;
+                        range.Reference.EndSheetName = newName;
                         flag = true;
                     }
                 }
@@ -522,9 +522,9 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var range in GetNodes<CellRangeToken>())
                 {
-                    if (range.Reference.hzj > 0 && ids.TryGetValue(range.Reference.hzj, out var newId) && range.Reference.hzj != newId)
+                    if (range.Reference.SheetIndex > 0 && ids.TryGetValue(range.Reference.SheetIndex, out var newId) && range.Reference.SheetIndex != newId)
                     {
-                        range.Reference.hzj = newId;
+                        range.Reference.SheetIndex = newId;
                         flag = true;
                     }
                 }

@@ -161,9 +161,9 @@ namespace GrapeCity.Documents.Excel
 				{
 					// Only sheetless references with index 0 get the new scope sheet attached, so
 					// references that already name a sheet keep it.
-					if (cellRef.Reference.hzj == 0 && cellRef.Reference.hzk == null)
+					if (cellRef.Reference.SheetIndex == 0 && cellRef.Reference.SheetName == null)
 					{
-						cellRef.Reference.hzk = newScopeSheetName;
+						cellRef.Reference.SheetName = newScopeSheetName;
 						changed = true;
 					}
 				}
@@ -541,9 +541,9 @@ namespace GrapeCity.Documents.Excel
 				//对名称定义中的公式相关信息赋值
 				foreach (CellRangeToken cellRef in parsedExpr.GetNodes<CellRangeToken>())
 				{
-					if (cellRef.Reference.hzk == null)
+					if (cellRef.Reference.SheetName == null)
 					{
-						cellRef.Reference.hzk = worksheet.Name;// 给没有工作表的单元格引用加上名称的作用域。
+						cellRef.Reference.SheetName = worksheet.Name;// 给没有工作表的单元格引用加上名称的作用域。
 					}
 				}
 				INameCollection workbookNames = this.Engine.Workbook;
@@ -814,16 +814,16 @@ namespace GrapeCity.Documents.Excel
 					}
 					foreach (CellRangeToken cellRef in expr.GetNodes<CellRangeToken>())
 					{
-						if (cellRef.Reference.hzj > 0)
+						if (cellRef.Reference.SheetIndex > 0)
 						{
-							if (!dictionary.TryGetValue(cellRef.Reference.hzj, out var value2))
+							if (!dictionary.TryGetValue(cellRef.Reference.SheetIndex, out var value2))
 							{
-								value2 = oriSheet.CalcEngine.Workbook3.dx(cellRef.Reference.hzj, newSheet.CalcEngine.Workbook3);
-								dictionary.Add(cellRef.Reference.hzj, value2);
+								value2 = oriSheet.CalcEngine.Workbook3.dx(cellRef.Reference.SheetIndex, newSheet.CalcEngine.Workbook3);
+								dictionary.Add(cellRef.Reference.SheetIndex, value2);
 							}
-							if (cellRef.Reference.hzj != value2)
+							if (cellRef.Reference.SheetIndex != value2)
 							{
-								cellRef.Reference.hzj = value2;
+								cellRef.Reference.SheetIndex = value2;
 								flag2 = true;
 							}
 						}

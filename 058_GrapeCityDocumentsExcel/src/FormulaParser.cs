@@ -866,13 +866,13 @@ namespace GrapeCity.Documents.Excel
                     var range = expr as CellRangeToken;
                     if (range != null)
                     {
-                        range.Reference.SheetIndex = context.Context.dv(tableName) + 1;
+                        range.Reference.SheetIndex = context.Context.GetSheetIndex(tableName) + 1;
                         return range;
                     }
                     var expn = expr as NameToken;
                     if (expn != null)
                     {
-                        expn.SheetIndex = context.Context.dv(tableName) + 1;
+                        expn.SheetIndex = context.Context.GetSheetIndex(tableName) + 1;
                         return expn;
                     }
                     throw new InvalidFormulaException(new string(Formula));
@@ -1240,7 +1240,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (dimension is string && !context.IsSheetScoped)
                 {
-                    sheetIndex = context.Context.dv(dimension as string) + 1;
+                    sheetIndex = context.Context.GetSheetIndex(dimension as string) + 1;
                 }
                 ReferenceToken result = null;
                 FormulaToken next = NextToken();
@@ -1265,13 +1265,13 @@ namespace GrapeCity.Documents.Excel
                         string tableOrName = ParseText(next, false);
                         FormulaToken after = NextToken();
                         // A gap after the identifier means nothing is attached to it, so it is
-                        // looked up as a table, via dj, or else taken as a name.
+                        // looked up as a table, via ContainsTable, or else taken as a name.
                         if (after.Start != next.End)
                         {
                             // Unlike the other branches, this one does not call Advance. The token
                             // after the identifier has already been read by NextToken, so it is
                             // the current one.
-                            if (sheetIndex <= 0 && context.Context.dj(tableOrName))
+                            if (sheetIndex <= 0 && context.Context.ContainsTable(tableOrName))
                             {
                                 result = new TableReferenceToken(0, tableOrName, TableRegion2.None, null, token.Start, next.End) { SheetIndex = sheetIndex };
                             }
@@ -1366,7 +1366,7 @@ namespace GrapeCity.Documents.Excel
             // A lone identifier followed by a gap can only be a table or a defined name.
             if (following.Start != token.End)
             {
-                if (context.Context.dj(text))
+                if (context.Context.ContainsTable(text))
                 {
                     return new TableReferenceToken(0, text, TableRegion2.None, null, token.Start, token.End);
                 }
@@ -1407,7 +1407,7 @@ namespace GrapeCity.Documents.Excel
                 throw new InvalidFormulaException(new string(Formula));
             }
             name = ParseText(token, false);
-            if (context.Context != null && context.Context.dj(name))
+            if (context.Context != null && context.Context.ContainsTable(name))
             {
                 return new TableReferenceToken(0, name, TableRegion2.None, null, token.Start, token.End);
             }

@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
                 return Arguments[Arguments.Count - 1].IsArrayResult(includeReferences, includeCollapsed);
             }
 
-            if (ArrayMode == ArrayKind.Nothing)
+            if (ArrayMode == ArrayKind.Single)
             {
                 return base.IsArrayResult(includeReferences, includeCollapsed);
             }

@@ -26,6 +26,7 @@ namespace GrapeCity.Documents.Excel
         UserTable LazyObjectTable { get; }
         ICache Cache { get; }
         bool HasSheet(string name);
+        bool ContainsTable(string name);
         /// <summary>
         /// Resolves a structured table reference. sheetIndex and tableId report where the table was
         /// found.

@@ -37,6 +37,7 @@ namespace GrapeCity.Documents.Excel
         IFormatter GetFontByName(string name);
         int DateSystem { get; }
         bool HasSheet(string name);
+        bool ContainsTable(string name);
         int CompareBookOrder(int index, Workbook3 other);
         void ApplyNumberFormats(int sheetIndex, RunList<string> formats);
         int MapExternalId(int id, Workbook2 target);

@@ -310,6 +310,11 @@ namespace GrapeCity.Documents.Excel
             return this.workbook.HasSheet(name);
         }
 
+        public bool ContainsTable(string name)
+        {
+            return this.workbook.ContainsTable(name);
+        }
+
         public CellReference ResolveRange(string name, TableRegion2 resultType, string externSheetName, string sheetnameSimple, out int sheetIndex1, out int sheetIndex2)
         {
             return this.workbook.ResolveTableReference(name, resultType, externSheetName, sheetnameSimple, out sheetIndex1, out sheetIndex2);

@@ -25,10 +25,10 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                // Relies on the declaration order of FormulaTokenType2: every kind from Paren
-                // through String counts as an operator, so reordering or inserting enum members
-                // changes this test.
-                return Kind >= FormulaTokenType2.Paren && Kind <= FormulaTokenType2.String;
+                // Relies on the declaration order of FormulaTokenType2: every kind from Add
+                // through GreaterThanOrEqualto counts as an operator, so reordering or inserting
+                // enum members changes this test.
+                return Kind >= FormulaTokenType2.Add && Kind <= FormulaTokenType2.GreaterThanOrEqualto;
             }
         }
         public bool IsReference
