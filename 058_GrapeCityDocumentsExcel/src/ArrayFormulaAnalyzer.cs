@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel
                     hasVolatileNode = false;
                     foreach (var function in GetNodes<FunctionToken>())
                     {
-                        if (function.Qualifier != null && function.Qualifier.fz)
+                        if (function.Qualifier != null && function.Qualifier.IsVolatile2)
                         {
                             hasVolatileNode = true;
                             break;

@@ -942,14 +942,14 @@ namespace GrapeCity.Documents.Excel
             // component.
             try
             {
-                lab = FileSystemPaths.c(sheetAndRange);
+                lab = FileSystemPaths.GetPathFromPathFileName(sheetAndRange);
             }
             catch
             {
             }
             if (!string.IsNullOrEmpty(lab))
             {
-                text = FileSystemPaths.b(sheetAndRange);
+                text = FileSystemPaths.GetFileName(sheetAndRange);
             }
             var rnst = text;
             var cA = sheetAndRange.IndexOf('[');

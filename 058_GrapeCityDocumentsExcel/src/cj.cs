@@ -211,8 +211,8 @@ namespace GrapeCity.Documents.Excel
         public FormulaOptions2()
         {
             this.Locale = InvariantFormats.e;
-            this.ArgSeparator = this.Locale.i.c[0];
-            this.ArrayRowSeparator = this.Locale.j.d[0];
+            this.ArgSeparator = this.Locale.i.DecimalSeparator[0];
+            this.ArrayRowSeparator = this.Locale.j.ListSeparator[0];
         }
         public FormulaOptions2(IWorkbookModel context, int row, int column, FormulaContext3 kind, bool isAbsolute = false, bool isRelative = false, bool isExternal = false, bool isShared = false, InvariantFormats locale = null)
         {
@@ -233,8 +233,8 @@ namespace GrapeCity.Documents.Excel
             // A null locale falls back to the invariant formats, so the separators below are
             // always read from some locale.
             this.Locale = ((locale == null) ? InvariantFormats.e : locale);
-            this.ArgSeparator = this.Locale.i.c[0];
-            this.ArrayRowSeparator = this.Locale.j.d[0];
+            this.ArgSeparator = this.Locale.i.DecimalSeparator[0];
+            this.ArrayRowSeparator = this.Locale.j.ListSeparator[0];
         }
     }
 
