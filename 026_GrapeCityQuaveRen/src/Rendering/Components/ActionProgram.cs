@@ -39,11 +39,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			// The type is fixed from the definition once, so later evaluation never changes which
 			// kind of action is produced.
 			ActionType = TypeOfAction(action);
-			BookmarkLink = base.CompileExpression<string>(action.BookmarkLink, string.Empty, allowExpressionNull: true);
-			HyperLink = base.CompileExpression<string>(action.Hyperlink, string.Empty, allowExpressionNull: true);
+			BookmarkLink = base.CompileExpression<string>(action.BookmarkLink, string.Empty);
+			HyperLink = base.CompileExpression<string>(action.Hyperlink, string.Empty);
 			// This dereferences action.Drillthrough, so the definition must carry a Drillthrough
 			// object even when it is a link action.
-			DrillThroughReportName = base.CompileExpression<string>(action.Drillthrough.ReportName, string.Empty, allowExpressionNull: true);
+			DrillThroughReportName = base.CompileExpression<string>(action.Drillthrough.ReportName, string.Empty);
 		}
 
 		/// <summary>
@@ -59,9 +59,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			}
 			Definition = action;
 			ActionType = TypeOfAction(action);
-			BookmarkLink = item.CompileExpression<string>(action.BookmarkLink, string.Empty, allowExpressionNull: true);
-			HyperLink = item.CompileExpression<string>(action.Hyperlink, string.Empty, allowExpressionNull: true);
-			DrillThroughReportName = item.CompileExpression<string>(action.Drillthrough.ReportName, string.Empty, allowExpressionNull: true);
+			BookmarkLink = item.CompileExpression<string>(action.BookmarkLink, string.Empty);
+			HyperLink = item.CompileExpression<string>(action.Hyperlink, string.Empty);
+			DrillThroughReportName = item.CompileExpression<string>(action.Drillthrough.ReportName, string.Empty);
 		}
 
 		/// <summary>

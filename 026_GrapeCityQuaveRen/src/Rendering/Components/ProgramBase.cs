@@ -213,7 +213,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				if (i < 0)
 					return Tuple.Create(e, true); // continue processing
 				return Tuple.Create((ExpressionInfo)new FunctionExpressionInfo("", ExpressionResultType.Variant, null, "$hyf3d",
-					ExpressionInfo.Constant(i)), false);
+					new[] { ExpressionInfo.Constant(i) }), false);
 			});
 			Eval.EvalFn fn = Eval.Compile(expr, null);
 			// The record set is empty because field values come through HybridContext, not from a

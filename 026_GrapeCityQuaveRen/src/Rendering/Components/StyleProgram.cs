@@ -155,7 +155,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			BottomBorderColor = CompileExpression(style.BorderColor.Bottom, sc);
 
 			BackgroundColor = CompileExpression(style.BackgroundColor, string.Empty);
-			BackgroundImageValue = CompileExpression(style.BackgroundImage.Value);
+			BackgroundImageValue = CompileExpression(style.BackgroundImage.Value, (object)null);
 			BackgroundImageMimeType = CompileExpression(style.BackgroundImage.MIMEType, string.Empty);
 			BackgroundRepeat = CompileExpression(style.BackgroundImage.BackgroundRepeat, string.Empty);
 			BackgroundGradientType = CompileExpression(style.BackgroundGradientType, string.Empty);
@@ -243,9 +243,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			// Lookup order is the style language, then the report culture, then the process
 			// default. The clone keeps SetCalendar from changing a shared culture instance.
-			var culture = CultureUtils.CultureFromLanguage(Language(scope)) ?? Report.Culture ?? CultureUtils.DefaultCulture;
+			var culture = CultureUtils.CultureFromLanguage(Language.Invoke(scope)) ?? Report.Culture ?? CultureUtils.DefaultCulture;
 			return ((CultureInfo)culture.Clone())
-				.SetCalendar(Calendar(scope));
+				.SetCalendar(Calendar.Invoke(scope));
 		}
 		public CultureInfo GetCultureForNumbers(IDataScopeInternal scope)
 		{
@@ -253,9 +253,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			// from GetCulture is cached here too, even if that culture changes by scope.
 			if (NumeralLanguage.IsConst)
 				return _cultureForNumbers ??
-					   (_cultureForNumbers = CultureUtils.CultureFromLanguage(NumeralLanguage(scope)) ??
+					   (_cultureForNumbers = CultureUtils.CultureFromLanguage(NumeralLanguage.Invoke(scope)) ??
 											 GetCulture(scope));
-			return CultureUtils.CultureFromLanguage(NumeralLanguage(scope))
+			return CultureUtils.CultureFromLanguage(NumeralLanguage.Invoke(scope))
 				   ?? GetCulture(scope);
 		}
 
@@ -264,7 +264,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			if (_leftBorderStyle != BorderStyleNoValue)
 				return _leftBorderStyle;
-			var value = EvalBorderStyle(scope, LeftBorderStyle(scope));
+			var value = EvalBorderStyle(scope, LeftBorderStyle.Invoke(scope));
 			// The side's value is cached only when both the side and the default expressions are
 			// constant, because an empty side string falls back to the default style, which may
 			// itself vary by scope.
@@ -278,7 +278,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			if (_topBorderStyle != BorderStyleNoValue)
 				return _topBorderStyle;
-			var value = EvalBorderStyle(scope, TopBorderStyle(scope));
+			var value = EvalBorderStyle(scope, TopBorderStyle.Invoke(scope));
 			if (TopBorderStyle.IsConst && DefaultBorderStyle.IsConst)
 				_topBorderStyle = value;
 			return value;
@@ -289,7 +289,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			if (_rightBorderStyle != BorderStyleNoValue)
 				return _rightBorderStyle;
-			var value = EvalBorderStyle(scope, RightBorderStyle(scope));
+			var value = EvalBorderStyle(scope, RightBorderStyle.Invoke(scope));
 			if (RightBorderStyle.IsConst && DefaultBorderStyle.IsConst)
 				_rightBorderStyle = value;
 			return value;
@@ -300,7 +300,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			if (_bottomBorderStyle != BorderStyleNoValue)
 				return _bottomBorderStyle;
-			var value = EvalBorderStyle(scope, BottomBorderStyle(scope));
+			var value = EvalBorderStyle(scope, BottomBorderStyle.Invoke(scope));
 			if (BottomBorderStyle.IsConst && DefaultBorderStyle.IsConst)
 				_bottomBorderStyle = value;
 			return value;
@@ -318,7 +318,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			// expression-based default is evaluated again on each call.
 			if (_defaultBorderStyle != BorderStyleNoValue)
 				return _defaultBorderStyle;
-			var s = DefaultBorderStyle(scope);
+			var s = DefaultBorderStyle.Invoke(scope);
 			// An empty or missing default style resolves to Solid, so a side with no style of its
 			// own still draws a solid border.
 			var style = string.IsNullOrEmpty(s) ? BorderDrawingStyle.Solid : StyleParsers.ParseBorderStyle(s);
@@ -333,8 +333,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			// A writing mode other than "lr-tb" counts as vertical only when MinCondenseRate is
 			// exactly 100; any other rate keeps the text horizontal.
-			return MinCondenseRate(scope) == 100
-				   && !string.Equals(WritingMode(scope), "lr-tb", StringComparison.OrdinalIgnoreCase);
+			return MinCondenseRate.Invoke(scope) == 100
+				   && !string.Equals(WritingMode.Invoke(scope), "lr-tb", StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>Checks text reading direction</summary>
@@ -342,14 +342,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			// Any writing mode other than "lr-tb" also counts as right-to-left, whatever Direction
 			// holds. An empty Direction counts as RTL too, because it does not equal "LTR".
-			return !string.Equals(WritingMode(scope), "lr-tb", StringComparison.OrdinalIgnoreCase)
-				   || !string.Equals(Direction(scope), "LTR", StringComparison.OrdinalIgnoreCase);
+			return !string.Equals(WritingMode.Invoke(scope), "lr-tb", StringComparison.OrdinalIgnoreCase)
+				   || !string.Equals(Direction.Invoke(scope), "LTR", StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>HorizontalAlignment value from <see cref="PageReportModel.Style.TextAlign"/></summary>
 		public StringAlignmentEx HorizontalAlignment(IDataScopeInternal scope)
 		{
-			var value = TextAlign(scope);
+			var value = TextAlign.Invoke(scope);
 			if (string.IsNullOrEmpty(value))
 				return StringAlignmentEx.Near;
 			if (string.Equals(value, "General", StringComparison.OrdinalIgnoreCase))
@@ -365,7 +365,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <summary>VerticalAlignment value from <see cref="PageReportModel.Style.VerticalAlign"/></summary>
 		public StringAlignmentEx LineAlignment(IDataScopeInternal scope)
 		{
-			var value = VerticalAlign(scope);
+			var value = VerticalAlign.Invoke(scope);
 			if (string.IsNullOrEmpty(value))
 				return StringAlignmentEx.Near;
 			if (string.Equals(value, "Top", StringComparison.OrdinalIgnoreCase))
@@ -407,15 +407,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			// Word trimming is set here, but ApplyWrapMode below always replaces it with a
 			// trimming that matches the wrap mode.
 			result.Trimming = StringTrimmingEx.Word;
-			result.LineAlignment = LineAlignment(scope);
+			result.LineAlignment = (StringLineAlignmentEx)LineAlignment(scope);
 			result.Alignment = HorizontalAlignment(scope);
 			int lang;
 			StringDigitSubstituteEx method;
 			if (GetDigitSubstituion(scope, out lang, out method))
 				result.SetDigitSubstitution(lang, method);
 			// Spacing lengths are stored in twips on the format.
-			result.LineSpacing = LineSpacing(scope).ToTwips();
-			result.CharacterSpacing = CharacterSpacing(scope).ToTwips();
+			result.LineSpacing = LineSpacing.Invoke(scope).ToTwips();
+			result.CharacterSpacing = CharacterSpacing.Invoke(scope).ToTwips();
 			ApplyWrapMode(result, scope);
 			ApplyShrinkToFit(result, scope);
 			return result;
@@ -436,10 +436,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		void ApplyWrapMode(StringFormatEx format, IDataScopeInternal scope)
 		{
-			var wrapMode = WrapMode(scope);
+			var wrapMode = WrapMode.Invoke(scope);
 			if (string.Equals(wrapMode, "NoWrap", StringComparison.InvariantCultureIgnoreCase))
 			{
-				var shrink = ShrinkToFit(scope);
+				var shrink = ShrinkToFit.Invoke(scope);
 				// With NoWrap, text that will shrink is not trimmed; otherwise it is cut at a
 				// character boundary.
 				format.Trimming = shrink ? StringTrimmingEx.None : StringTrimmingEx.Character;
@@ -459,7 +459,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		void ApplyShrinkToFit(StringFormatEx format, IDataScopeInternal scope)
 		{
-			format.ShrinkToFit = ShrinkToFit(scope);
+			format.ShrinkToFit = ShrinkToFit.Invoke(scope);
 		}
 
 		/// <summary>
@@ -473,7 +473,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			lang = 0;
 			substitute = StringDigitSubstituteEx.None;
-			var variant = NumeralVariant(scope);
+			var variant = NumeralVariant.Invoke(scope);
 			// A variant of 0 or 1 turns substitution off, and lang and substitute stay at 0 and
 			// None.
 			if (variant <= 1)
@@ -515,14 +515,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		FontInfo GetFontDescriptorImpl(IDataScopeInternal scope)
 		{
-			var family = FontFamily(scope);
-			var size = FontSize(scope);
+			var family = FontFamily.Invoke(scope);
+			var size = FontSize.Invoke(scope);
 			// The size is passed to FontInfo in points. An unset size compiles to Length.Empty,
 			// and this conversion receives it as is.
 			var points = size.ToPoints();
-			var style = FontStyle(scope);
-			var weight = FontWeight(scope);
-			var decor = TextDecoration(scope);
+			var style = FontStyle.Invoke(scope);
+			var weight = FontWeight.Invoke(scope);
+			var decor = TextDecoration.Invoke(scope);
 			return new FontInfo(family, points, style, weight, decor);
 		}
 

@@ -33,6 +33,11 @@ namespace GrapeCity.QuaveRen.Drawing
 
         public StringLineAlignmentEx LineAlignment { get; set; }
 
+        /// <summary> Set digit substitution for the specified language (no effect: this format keeps no substitution)</summary>
+        public void SetDigitSubstitution(int lang, StringDigitSubstituteEx substituteEx)
+        {
+        }
+
         public StringTrimmingEx Trimming { get; set; }
 
         public UprightTextMode UprightInVerticalText { get; set; }

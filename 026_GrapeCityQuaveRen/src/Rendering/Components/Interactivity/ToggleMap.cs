@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Interactivity
