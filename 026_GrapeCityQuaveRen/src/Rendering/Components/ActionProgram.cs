@@ -99,7 +99,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			case ActionType.DrillThrough:
 				// Parameters are evaluated with the explicit evaluator if given, else the scope,
 				// else the constant evaluator, so a null scope still yields values.
-				return new DrillthroughAction2(new DrillthroughTarget(DrillThroughReportName.Invoke(scope), Definition.Drillthrough.Parameters.Select((Parameter p) => CreateParam(evaluator ?? scope ?? Services.ConstEvaluator, p)).ToArray()));
+				return new DrillthroughAction2(new Drillthrough(DrillThroughReportName.Invoke(scope), Definition.Drillthrough.Parameters.Select((Parameter p) => CreateParam(evaluator ?? scope ?? Services.ConstEvaluator, p)).ToArray()));
 			default:
 				throw new ArgumentOutOfRangeException();
 			}

@@ -41,5 +41,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         /// 連携レポートの参照等
         /// </summary>
         public string ReportName { get; private set; }
+
+        /// <summary>
+        /// This target holds only the report name and parameters, so it builds no page document:
+        /// null tells the viewer to load the named report itself.
+        /// </summary>
+        public System.IDisposable CreatePageDocument() => null;
     }
 }
