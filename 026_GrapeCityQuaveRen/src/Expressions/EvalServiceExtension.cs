@@ -57,7 +57,7 @@ namespace GrapeCity.QuaveRen.Expressions
 				// Constant expressions are evaluated directly instead of through the evaluator.
 				if (exp.IsConstant)
 				{
-					refValue = GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionExtensions.EvalConst(exp, false);
+					refValue = GrapeCity.Enterprise.Data.Expressions.Evaluation.ExpressionExtensions.EvalConst(exp, false);
 				}
 				else
 				{
@@ -141,7 +141,7 @@ namespace GrapeCity.QuaveRen.Expressions
 				return null;
 			}
 
-			GrapeCity.Enterprise.Data.DataEngine.Variant variant = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval.Compile(expr, null).Invoke(new GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval.Context(GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSet.Empty, context));
+			var variant = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval.Compile(expr, null).Invoke(new GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval.Context(GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSet.Empty, context));
 			return variant.ToObject();
 		}
 	}
