@@ -93,7 +93,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// component corresponding to the current program instance gets in force.
 		/// </para>
 		/// </remarks>
-		public bool RequiresRenderingServices { get; protected set; }
+		public virtual bool RequiresRenderingServices { get; protected set; }
 
 		/// <summary>
 		/// Creates a new <see cref="EvalFunc{T}"/> corresponding to
@@ -106,7 +106,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <param name="convert">Optional conversion function applied to value
 		/// of type <typeparamref name="T"/> after its construction.</param>
 		/// <returns>Evaluation function.</returns>
-		public EvalFunc<T> CompileExpression<T>(ExpressionInfo expression, T defval, bool disableCache = false, Func<T, T> convert = null)
+		public EvalFunc<T> CompileExpression<T>(ExpressionInfo expression, T defval = default(T), bool disableCache = false, Func<T, T> convert = null)
 		{
 			// A missing expression always yields the default value and leaves IsStatic and
 			// RequiresRenderingServices unchanged.

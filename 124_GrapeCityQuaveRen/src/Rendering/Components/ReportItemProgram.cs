@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using RocketExpressions = GrapeCity.Enterprise.Data.Expressions;
+using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
@@ -55,7 +56,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
             // Visibility, so this check must accept null.
             IsDelayedHidden = hiddenExpression.IsDelayedContentExpression();
             IsDynamicallyHidden = EvalDynamicallyHidden(item);
-            TargetDevice = item.GetTargetDevice();
+            TargetDevice = RomUtils.GetTargetDevice(item);
 
             // A passed-in style takes precedence; otherwise the style is built here and may still
             // be null when its style name is dynamic.

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
+using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {
@@ -42,7 +43,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
             // Sources other than Embedded and Database stop the image from being treated as static
             // even when every expression is constant; Source(null) is evaluated here with no data
             // context.
-            if (IsStatic && Source(null) is var source && source != ImageSource.Embedded && source != ImageSource.Database)
+            if (IsStatic && Source.Invoke(null) is var source && source != ImageSource.Embedded && source != ImageSource.Database)
             {
                 _notStatic = true;
             }
