@@ -5,6 +5,8 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

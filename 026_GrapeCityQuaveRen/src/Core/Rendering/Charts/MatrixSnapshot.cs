@@ -5,6 +5,8 @@ using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -126,7 +128,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		private static Func<ReportItem, ReportItem> CopyFn(Report report)
 		{
-			var provider = new DesignerSerializationProvider(() => report);
+			IComponentSerializationProvider provider = new DesignerSerializationProvider(() => report);
 			return proto => {
 				// Each item is copied by serializing and deserializing it through the designer
 				// serializer, so the copy shares no object with the prototype. An item type
