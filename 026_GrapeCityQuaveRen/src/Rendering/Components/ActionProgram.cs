@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using Parameter = GrapeCity.QuaveRen.PageReportModel.Parameter;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

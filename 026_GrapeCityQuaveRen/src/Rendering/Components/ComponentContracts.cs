@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

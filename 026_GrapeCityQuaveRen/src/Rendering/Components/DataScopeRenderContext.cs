@@ -3,20 +3,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
-
-namespace GrapeCity.QuaveRen.Rendering.Components
-{
-	/// <summary>
-	/// Evaluation function that yields a value of T for a data scope; IsConst lets callers skip
-	/// re-evaluating per scope.
-	/// </summary>
-	public abstract class EvalFunc<T>
-	{
-		public abstract T Invoke(IDataScopeInternal scope);
-
-		public abstract bool IsConst { get; }
-	}
-}
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -33,7 +20,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// <summary>
 		/// Wraps a delegate that is called on every Invoke with the given scope.
 		/// </summary>
-		public static EvalFunc<T> New<T>(EvalLambda<T> func)
+		public static EvalFunc<T> New<T>(GrapeCity.QuaveRen.Rendering.Components.EvalLambda<T> func)
 		{
 			return new DelegateEvalFunc<T>(func);
 		}
@@ -60,9 +47,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		class DelegateEvalFunc<T> : EvalFunc<T>
 		{
-			readonly EvalLambda<T> _func;
+			readonly GrapeCity.QuaveRen.Rendering.Components.EvalLambda<T> _func;
 
-			public DelegateEvalFunc(EvalLambda<T> func)
+			public DelegateEvalFunc(GrapeCity.QuaveRen.Rendering.Components.EvalLambda<T> func)
 			{
 				_func = func;
 			}

@@ -13,6 +13,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using IDynamicObject = GrapeCity.Enterprise.Data.Expressions.Evaluation.IDynamicObject;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 #endregion
 

@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using TextWrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -1,6 +1,8 @@
 // Contracts of the report item programs (data region program, report item internals, part item context),
 // moved out of BarCodes/_ar_.cs: they name IReportItemProgram, EvalFunc and IReportRenderingContext and come
 // in with the programs.
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
+
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
 	/// <summary>

@@ -5,6 +5,7 @@ using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using RocketExpressions = GrapeCity.Enterprise.Data.Expressions;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
     /// <summary>

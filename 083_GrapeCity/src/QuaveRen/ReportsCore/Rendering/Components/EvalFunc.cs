@@ -5,7 +5,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 	/// <summary>
 	/// Lets an expression be held either as a fixed value or as a function of the data scope.
 	/// </summary>
-	internal abstract class EvalFunc<T>
+	public abstract class EvalFunc<T>
 	{
 		public abstract T Invoke(IDataScopeInternal scope);
 
