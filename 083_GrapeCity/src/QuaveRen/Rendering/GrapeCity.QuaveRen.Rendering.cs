@@ -38,15 +38,6 @@ namespace GrapeCity.QuaveRen.Rendering
 		IDataScopeInternal GetRegion(string name);
 	}
 
-	public interface ICustomReportItemFactory
-	{
-		/// <summary>
-		/// Builds a report item for a custom item type name, given the services, the data scope it
-		/// binds to and its design-time properties.
-		/// </summary>
-		IReportItem CreateCustomReportItem(IServiceProvider serviceProvider, string type, IDataScope dataContext, IPropertyBag properties);
-	}
-
 	/// <summary>
 	/// Merges horizontal and vertical alignments into one set; Default and Other sit apart from the
 	/// concrete positions.
@@ -74,21 +65,10 @@ namespace GrapeCity.QuaveRen.Rendering
 		Bottom,
 	}
 
-	public enum BackgroundRepeatOption
-	{
-		Repeat,
-		NoRepeat,
-		RepeatX,
-		RepeatY
-	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
 	#region Rendering Interface Definitions
-	public interface ITocAnchoredItem
-	{
-		string Anchor { get; }
-	}
 	#region Optional overridable properties support
 
 	/// <summary>
@@ -318,32 +298,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
-	[DoNotObfuscateType]
-	internal enum AggregateFunc
-	{
-		Count,
-		Sum,
-		PosSum,
-		Min,
-		Max
-	}
-
-	[DoNotObfuscateType]
-	internal enum ChartParts
-	{
-		ChartArea,
-		ChartTitle,
-		ChartLegend,
-		AxisXLine,
-		AxisXLabel,
-		AxisXTitle,
-		AxisYLine,
-		AxisYLabel,
-		AxisYTitle,
-		ReferenceLine,
-		PlotArea
-	}
-
 	internal interface ISeriesDataProvider
 	{
 		/// <summary>
@@ -551,11 +505,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 
 		DataPointIndex = 4
 	}
-
-	internal interface ICalculateValuesRange
-	{
-		void CalcMinMaxValue(ISeriesDataProvider dataProvider, out double minValue, out double maxValue);
-	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
@@ -593,29 +542,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		FromFillStyle,
 		LinearBrush,
 		PathGradientBrush
-	}
-
-	/// <summary>
-	/// The names after VerticalCenter are aliases for earlier values; FromCorner equals Center, and
-	/// the two diagonal aliases equal None, so they cannot be told apart when read back.
-	/// </summary>
-	[DoNotObfuscateType]
-	internal enum GradientType
-	{
-		None,
-		LeftRight,
-		TopBottom,
-		Center,
-		DiagonalLeft,
-		DiagonalRight,
-		HorizontalCenter,
-		VerticalCenter,
-		Horizontal = LeftRight,
-		Vertical = TopBottom,
-		FromCenter = Center,
-		FromCorner = Center,
-		DiagonalDown = None,
-		DiagonalUp = None,
 	}
 
 	internal interface IChartDevice
@@ -782,62 +708,9 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 }
 namespace GrapeCity.QuaveRen.Rendering.Cache
 {
-	internal interface ICacheService
-	{
-		object GetData(object key);
-		void SetData(object key, object data);
-		/// <summary>
-		/// Sets an entry that is held by a strong reference, separate from the entries stored
-		/// through SetData.
-		/// </summary>
-		void HardReference(object key, object data);
-		void ReleaseObject(object cachedObject);
-		void ClearAll();
-	}
-
-	internal interface IPoolService
-	{
-		int MaxSize { get; set; }
-		/// <summary>
-		/// Returns false when the object is not added to the pool.
-		/// </summary>
-		bool InsertNewObject(object newObject);
-		/// <summary>
-		/// Gets a pooled object of the requested type.
-		/// </summary>
-		object GetFreeObject(Type type);
-		void ReturnObjectToPool(object obj);
-		void ClearAll();
-	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Text
 {
-	internal interface ITextLayoutService : IFormattingService
-	{
-		/// <summary>
-		/// Returns a layout service chosen for a language or for a report item, which can be used
-		/// to format text in a different culture.
-		/// </summary>
-		ITextLayoutService GetTextLayoutService(string language);
-
-		ITextLayoutService GetTextLayoutService(IReportItem reportItem);
-
-		StringAlignment GetVerticalAlignment(object value, IStyle style);
-
-		StringAlignment GetHorizontalAlignment(object value, IStyle style);
-
-		StringAlignment GetVerticalAlignment(IStyle style);
-
-		StringAlignment GetHorizontalAlignment(IStyle style);
-
-		bool IsRightToLeft(IStyle style);
-
-		/// <summary>
-		/// Returns whether digit substitution applies; the out values are to be read only when it
-		/// returns true.
-		/// </summary>
-		bool GetDigitSubstitution(IStyle style, out int language, out StringDigitSubstitute substitute);
-	}
 }
 
 namespace GrapeCity.QuaveRen.Rendering.Text
