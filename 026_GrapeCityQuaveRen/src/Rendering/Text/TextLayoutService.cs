@@ -83,6 +83,18 @@ namespace GrapeCity.QuaveRen.Rendering.Text
             return this.ApplyFormat(value, null, formatSpecifier);
         }
 
+        System.Drawing.StringAlignment ITextLayoutService.GetVerticalAlignment(object value, IStyle style) => (System.Drawing.StringAlignment)style.GetVerticalAlignment(value);
+
+        System.Drawing.StringAlignment ITextLayoutService.GetHorizontalAlignment(object value, IStyle style) => AsStringAlignment(style.GetHorizontalAlignment(value));
+
+        System.Drawing.StringAlignment ITextLayoutService.GetVerticalAlignment(IStyle style) => (System.Drawing.StringAlignment)style.GetVerticalAlignment();
+
+        System.Drawing.StringAlignment ITextLayoutService.GetHorizontalAlignment(IStyle style) => AsStringAlignment(style.GetHorizontalAlignment());
+
+        private static System.Drawing.StringAlignment AsStringAlignment(StringAlignmentEx alignment) => alignment == StringAlignmentEx.Justify ? System.Drawing.StringAlignment.Near : (System.Drawing.StringAlignment)alignment;
+
+        bool ITextLayoutService.IsRightToLeft(IStyle style) => style.IsRightToLeft();
+
         bool ITextLayoutService.GetDigitSubstitution(IStyle style, out int language, out StringDigitSubstituteEx substitute)
         {
             return TextLayoutService.GetDigitSubstitution(style, this.culture, out language, out substitute);

@@ -146,6 +146,8 @@ namespace GrapeCity.QuaveRen.Rendering.Text
 
 		ITextLayoutService GetTextLayoutService(IReportItem reportItem);
 
+		System.Globalization.CultureInfo CurrentCulture { get; }
+
 		StringAlignment GetVerticalAlignment(object value, IStyle style);
 
 		StringAlignment GetHorizontalAlignment(object value, IStyle style);
@@ -160,6 +162,6 @@ namespace GrapeCity.QuaveRen.Rendering.Text
 		/// Returns whether digit substitution applies; the out values are to be read only when it
 		/// returns true.
 		/// </summary>
-		bool GetDigitSubstitution(IStyle style, out int language, out StringDigitSubstitute substitute);
+		bool GetDigitSubstitution(IStyle style, out int language, out GrapeCity.QuaveRen.Drawing.StringDigitSubstituteEx substitute);
 	}
 }

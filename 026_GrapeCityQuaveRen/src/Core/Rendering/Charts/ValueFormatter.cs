@@ -2,21 +2,15 @@ using System;
 using System.Globalization;
 using System.Runtime.Versioning;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Interfaces;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Diagnostics.CodeAnalysis;
-using GrapeCity.QuaveRen.Core.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility;
-using GrapeCity.QuaveRen.Expressions.ParsedExpressions;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.Documents.Text;
-using GrapeCity.QuaveRen.Rendering.Components.Unlayered;
 using System.Linq.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using GrapeCity.Enterprise.Data.DataEngine.Converters;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
