@@ -139,5 +139,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// Gets a value indicating whether the rectangle's parent grouping keeps together the rows of groups or the rectangle keeps together the child items.
         /// </summary>
         bool ConsumeContainerWhitespace { get; }
+
+        bool HasSharedDataSet { get; }
+
+        string GetEvaluationMessage(bool pro);
+
+        GrapeCity.QuaveRen.Extensibility.Layout.EvalPosition EvaluationPosition { get; }
     }
 }
