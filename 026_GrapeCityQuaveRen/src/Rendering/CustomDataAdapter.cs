@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.RdlObjectModel;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;

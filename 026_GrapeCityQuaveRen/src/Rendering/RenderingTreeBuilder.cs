@@ -2,20 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
-using GrapeCity.QuaveRen.Core.Rendering.Components;
-using GrapeCity.QuaveRen.Core.Rendering.ReportProcessing;
-using GrapeCity.QuaveRen.Core.Rendering.ReportProcessing.Interactivity;
 using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Document.Drawing;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Expressions.Identity;
-using GrapeCity.QuaveRen.Extensibility.Document;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Fields;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
 namespace GrapeCity.QuaveRen.Rendering

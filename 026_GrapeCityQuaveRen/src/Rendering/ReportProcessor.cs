@@ -14,7 +14,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.ReportItems;
 using GrapeCity.QuaveRen.Rendering.Subreports;
 using GrapeCity.QuaveRen.ReportsCore.DataBuilder;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Core.Rendering.Components;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;

@@ -11,7 +11,6 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using GrapeCity.QuaveRen.Core.Rendering.Images;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Rendering.Components.Interactivity;
 

@@ -3,11 +3,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Internal;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.DocumentMap;
-using GrapeCity.QuaveRen.Rendering.Extensions;
-using GrapeCity.QuaveRen.Rendering.Interactivity;
 
 namespace GrapeCity.QuaveRen.Rendering.Export
 {

@@ -4,11 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModel.Persistence;
 using GrapeCity.QuaveRen.Rdl.Persistence;
-using GrapeCity.QuaveRen.Rendering.Core.Execution;
 using GrapeCity.QuaveRen.Rendering.Properties;
-using GrapeCity.QuaveRen.Rendering.Resolution;
 
 namespace GrapeCity.QuaveRen.Rendering.Subreports
 {

@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Internal;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using DashStyleEx = GrapeCity.QuaveRen.Drawing.DashStyleEx;
 

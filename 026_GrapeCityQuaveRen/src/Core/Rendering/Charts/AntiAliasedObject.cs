@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-using GrapeCity.QuaveRen.FormattedText.Layout.Styles;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

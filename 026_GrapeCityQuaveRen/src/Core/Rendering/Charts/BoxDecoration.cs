@@ -5,9 +5,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
   using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
   using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom;
   using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
-  using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Svg;
   using GrapeCity.QuaveRen.FormattedText.Layout;
-  using GrapeCity.QuaveRen.FormattedText.Layout.Fonts;
 
   /// <summary>
   /// Holds the resolved box-model values of one box. Every array is indexed top, right, bottom,

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using DV = GrapeCity.QuaveRen.Rendering.Components.DV;
 using ModelDV = GrapeCity.QuaveRen.PageReportModel.DV;

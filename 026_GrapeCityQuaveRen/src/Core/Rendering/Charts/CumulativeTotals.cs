@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

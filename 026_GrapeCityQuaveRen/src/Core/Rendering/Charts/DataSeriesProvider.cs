@@ -7,7 +7,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.QuaveRen.Rendering.Text;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -2,11 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Rendering.Core;
 using IReportItem = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReportItem;
 using ILayoutArea = GrapeCity.QuaveRen.Extensibility.Layout.ILayoutArea;
 using BasicReportItemRenderContext = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderingContext;
-using GrapeCity.QuaveRen.GdiPlus;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -1,14 +1,11 @@
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-using GrapeCity.QuaveRen.FormattedText.Layout.Text;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
   using System.Xml;
   using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom;
   using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
-  using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Svg;
   using GrapeCity.QuaveRen.FormattedText.Layout;
-  using GrapeCity.QuaveRen.FormattedText.Layout.Fonts;
 
   /// <summary>
   /// A text box whose content is the resolved text of an XML entity reference. It also keeps the

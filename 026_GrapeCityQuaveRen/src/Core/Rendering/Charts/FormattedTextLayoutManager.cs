@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.FormattedText;
 using System.Diagnostics;
 using System.Xml;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
-using GrapeCity.QuaveRen.Rendering.Core.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

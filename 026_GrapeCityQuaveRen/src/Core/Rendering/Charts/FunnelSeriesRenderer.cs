@@ -4,7 +4,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Drawing;
-	using GrapeCity.QuaveRen.Rendering.Chart;
 	using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 	using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 

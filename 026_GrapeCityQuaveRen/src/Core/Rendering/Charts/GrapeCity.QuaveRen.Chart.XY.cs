@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Draw;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Layers;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -12,7 +12,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Policies;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

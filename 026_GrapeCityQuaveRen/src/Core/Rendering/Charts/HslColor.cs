@@ -7,7 +7,6 @@ using GrapeCity.QuaveRen.Layout;
 using IReportItem = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReportItem;
 using ILayoutArea = GrapeCity.QuaveRen.Extensibility.Layout.ILayoutArea;
 using BasicReportItemRenderContext = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderingContext;
-using GrapeCity.QuaveRen.GdiPlus;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>

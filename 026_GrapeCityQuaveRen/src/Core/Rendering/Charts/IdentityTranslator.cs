@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Styles.Backgrounds;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using System.Linq;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

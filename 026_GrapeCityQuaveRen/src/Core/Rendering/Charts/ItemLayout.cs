@@ -1,6 +1,5 @@
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Drawing2D;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using System;
 using System.Collections;

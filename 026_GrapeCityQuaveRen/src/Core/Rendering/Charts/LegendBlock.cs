@@ -1,9 +1,6 @@
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Drawing2D;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Text;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Measurements;
 using System;
 using System.Collections;
 using System.Drawing;

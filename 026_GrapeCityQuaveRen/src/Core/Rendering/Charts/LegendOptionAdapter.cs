@@ -1,5 +1,4 @@
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Rendering.Components;

@@ -2,12 +2,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
   using System.Collections.Generic;
   using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-  using GrapeCity.QuaveRen.FormattedText.Layout.Text;
   using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom;
   using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
-  using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Svg;
   using GrapeCity.QuaveRen.FormattedText.Layout;
-  using GrapeCity.QuaveRen.FormattedText.Layout.Fonts;
 
   /// <summary>
   /// A box for a hyperlink element. It keeps the href and maps the link state to a CSS

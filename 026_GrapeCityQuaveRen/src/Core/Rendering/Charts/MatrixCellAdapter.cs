@@ -1,5 +1,4 @@
 using System.Linq;
-using GrapeCity.QuaveRen.PageReportModel.Extensions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -1,4 +1,3 @@
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Drawing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.QuaveRen.Core.Utility;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
 using ParameterValue = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValue;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -3,7 +3,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using System;
 	using System.Collections;
 	using System.Drawing;
-	using GrapeCity.QuaveRen.Rendering.Chart;
 	using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 	using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 

@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.Rendering.Tools.Rendering;
 using GCExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using SectionReportStringReportItem = GrapeCity.QuaveRen.SectionReportModel.StringReportItem;
 using ITranslator = GrapeCity.Enterprise.Data.DataEngine.Expressions.Translation.ITranslationAdapter<GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionTranslationContext>;

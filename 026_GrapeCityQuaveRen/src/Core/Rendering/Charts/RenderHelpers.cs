@@ -5,23 +5,13 @@ using System.Drawing.Text;
 using System.Globalization;
 using System.Linq;
 using System.Reflection.Emit;
-using GrapeCity.QuaveRen.Document.Drillthrough;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;
-using GrapeCity.QuaveRen.Rendering.Components.Rasterizer;
-using GrapeCity.QuaveRen.Rendering.Components.Rasterizer.Charting;
-using GrapeCity.QuaveRen.Rendering.Components.Rasterizer.Dashboard;
-using GrapeCity.QuaveRen.Rendering.Components.Rasterizer.Gauge;
-using GrapeCity.QuaveRen.Rendering.Formats.Css;
-using GrapeCity.QuaveRen.Rendering.Spreadsheet;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.QuaveRen.Rendering.Tools.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using LineStyle = GrapeCity.QuaveRen.Rendering.Components.Dashboard.LineStyle;
 using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
-using GrapeCity.QuaveRen.Extensibility.Showcasing;
-using GrapeCity.QuaveRen.Showcasing;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>

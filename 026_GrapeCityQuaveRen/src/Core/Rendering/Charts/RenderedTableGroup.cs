@@ -4,7 +4,6 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
-using GrapeCity.QuaveRen.Rendering.IDF;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.Collections;
 using GrapeCity.QuaveRen.Extensibility.Rendering;

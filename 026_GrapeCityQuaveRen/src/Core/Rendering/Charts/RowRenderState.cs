@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Rendering.Components;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

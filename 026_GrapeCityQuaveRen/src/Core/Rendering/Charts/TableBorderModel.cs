@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.QuaveRen.FormattedText;
-using GrapeCity.QuaveRen.FormattedText.Layout.Styles;
 using GrapeCity.QuaveRen;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

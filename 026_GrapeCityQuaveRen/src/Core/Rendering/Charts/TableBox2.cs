@@ -1,6 +1,5 @@
 using GrapeCity.QuaveRen.FormattedText;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-using GrapeCity.QuaveRen.FormattedText.Layout.Styles;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

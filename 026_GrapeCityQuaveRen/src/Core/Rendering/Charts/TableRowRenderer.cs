@@ -3,7 +3,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Table;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.QuaveRen.Rendering.IO;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

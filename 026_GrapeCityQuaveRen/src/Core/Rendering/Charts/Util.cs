@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Drawing.Design;
-using GrapeCity.QuaveRen.Drawing.Design.Gdi;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using Rectangle = System.Drawing.Rectangle;

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Linq;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Drawing;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

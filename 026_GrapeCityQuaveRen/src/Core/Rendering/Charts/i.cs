@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Base.Text;
 using GrapeCity.QuaveRen.BarCodes;
 using GrapeCity.QuaveRen.BarCodes.BarEngine;
 using GrapeCity.QuaveRen.Document.Section;
@@ -10,8 +9,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
-using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Events;
-using GrapeCity.QuaveRen.FormattedText.SharpVectors.Xml;
 using System.Drawing;
 using System.Xml;
 using GrapeCity.QuaveRen.Drawing;

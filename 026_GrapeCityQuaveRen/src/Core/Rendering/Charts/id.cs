@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.BandedList;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Processing;
 using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.BandedList

@@ -7,20 +7,13 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Drawing.Core;
-using GrapeCity.QuaveRen.Drawing.Shapes;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Rendering;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Rendering.ValueTypes;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Rendering.Windows;
-using GrapeCity.QuaveRen.Rendering.Drawing;
 using GrapeCity.QuaveRen.Rendering.Text;
-using GrapeCity.QuaveRen.ReportsCore.Localization;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Primitives;
 using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart

@@ -9,7 +9,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
     using System.Globalization;
     using System.Collections.ObjectModel;
     using System.IO;
-    using ReportsCore.Rendering.Components.Chart.Graphics;
     using GrapeCity.QuaveRen.Core.Rendering.Charts;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity;

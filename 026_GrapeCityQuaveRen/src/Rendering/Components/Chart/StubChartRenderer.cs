@@ -4,7 +4,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
-    using ReportsCore.Rendering.Components.Chart.Graphics;
     using GrapeCity.QuaveRen.Core.Rendering.Charts;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components;

@@ -1,6 +1,5 @@
 using DataVisualization;
 using DataVisualization.core;
-using DataVisualization.Extensions;
 using DataVisualization.Financial.models;
 using DataVisualization.models;
 using DataVisualization.options;
@@ -11,7 +10,6 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rdl.Tools;

@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
-using GrapeCity.QuaveRen.Expressions.Parsers;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.Rendering.Core;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using Model = GrapeCity.QuaveRen.PageReportModel.DV;
 

@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Expressions;
 

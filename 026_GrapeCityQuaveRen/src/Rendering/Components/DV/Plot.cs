@@ -2,7 +2,6 @@ using System;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV

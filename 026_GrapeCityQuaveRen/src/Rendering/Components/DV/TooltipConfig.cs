@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel.DV;
-using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -3,7 +3,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
     using System;
     using System.ComponentModel;
     using System.Diagnostics.CodeAnalysis;
-    using GrapeCity.QuaveRen.Common.Utility;
     using GrapeCity.QuaveRen.Core.Rendering.Charts;
     using GrapeCity.QuaveRen.Drawing;
     using GrapeCity.QuaveRen.Expressions;

@@ -8,7 +8,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Matrix
 	using Enterprise.Data.DataEngine.DataProcessing;
 	using Enterprise.Data.DataEngine.Extensions;
 	using Extensibility.Rendering.Components;
-	using Extensibility.Rendering.Components.Codeless;
 	using Extensibility.Rendering.Components.Matrix;
 	using PageReportModel;
 	using Core.Rendering.Charts;
