@@ -915,6 +915,10 @@ internal enum TextSelectionMode : int
   All = 3,
 }
 
+// 094 declares its own GrapeCity.Win.Views.ITextEditor; this one (MaskedTextBoxControl's) stands in C1.Win.Input so that
+// the global name does not hide 094's.
+namespace C1.Win.Input
+{
 internal interface ITextEditor
 {
   bool CaseSensitive
@@ -976,6 +980,7 @@ internal interface ITextEditor
   void Update();
 
   int GetCaretPosition();
+}
 }
 
 internal interface ITextEditorBase

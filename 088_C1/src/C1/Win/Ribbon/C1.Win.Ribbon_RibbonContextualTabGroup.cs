@@ -16,14 +16,14 @@ namespace C1.Win.Ribbon
 	/// group with its tabs: Format, Arrange and Format. It is only visible if an image is selected.
 	/// </summary>
 	[DesignerAttribute("C1.Win.Ribbon.Design.RibbonTabGroupDesigner"), DesignTimeVisible(false), ToolboxItemAttribute(false)]
-	public class RibbonContextualTabGroup : System.ComponentModel.Component, IRibbonItem, ISupportDpi
+	public class ContextualTabGroup : System.ComponentModel.Component, IRibbonItem, ISupportDpi
 	{
 		#region Fields
 
 		private XRibbonContextualTabGroup m_tabGroup;
-		private RibbonTabCollection m_tabs;
+		private RibbonTabCollection2 m_tabs;
 		private IRibbonControl ribbon;
-		private RibbonTabGroupCollection m_Owner;
+		private RibbonTabGroupCollection2 m_Owner;
 		private object m_Tag;
 		private bool m_disposed;
 		private bool m_removed;
@@ -35,7 +35,7 @@ namespace C1.Win.Ribbon
 		/// <overload>
 		/// Initializes a new instance of the <see cref="RibbonContextualTabGroup"/> class.
 		/// </overload>
-		public RibbonContextualTabGroup()
+		public ContextualTabGroup()
 			: this(string.Empty)
 		{
 		}
@@ -44,9 +44,9 @@ namespace C1.Win.Ribbon
 		/// Initializes a new instance of the <see cref="RibbonContextualTabGroup"/> class using the specified text.
 		/// </summary>
 		/// <param name="text">Initial text of the RibbonContextualTabGroup.</param>		
-		public RibbonContextualTabGroup(string text)
+		public ContextualTabGroup(string text)
 		{
-			m_tabs = new RibbonTabCollection(this);
+			m_tabs = new RibbonTabCollection2(this);
 			m_tabGroup = new XRibbonContextualTabGroup(this);
 			Text = text;
 		}
@@ -89,9 +89,9 @@ namespace C1.Win.Ribbon
 				return;
 			if (disposing)
 			{
-				if (ribbon is C1Ribbon)
+				if (ribbon is RibbonControl2)
 				{
-					RibbonTabGroupCollection tgs = ((C1Ribbon)ribbon).ContextualTabGroups;
+					RibbonTabGroupCollection2 tgs = ((RibbonControl2)ribbon).ContextualTabGroups;
 					// Removes the group from its owning ribbon only once; later calls return at
 					// the disposed check above.
 					if (tgs != null && tgs.Count > 0)
@@ -166,7 +166,7 @@ namespace C1.Win.Ribbon
 		{
 			// The cast throws unless the collection is a RibbonTabGroupCollection; null is
 			// accepted.
-			m_Owner = (RibbonTabGroupCollection)coll;
+			m_Owner = (RibbonTabGroupCollection2)coll;
 			// A null owner detaches the group: the floatie registration is dropped and the ribbon
 			// reference is cleared.
 			if ( owner != null )
@@ -353,7 +353,7 @@ namespace C1.Win.Ribbon
 			XmlNodeList tabNodes = node.SelectNodes("tab");
 			foreach ( XmlNode tabNode in tabNodes )
 			{
-				RibbonTab tab = new RibbonTab();
+				RibbonTabItem tab = new RibbonTabItem();
 				// The tab is named before it is added to the collection and loaded.
 				tab.Name = C1.Framework.XmlUtil.Read(tabNode, "id", string.Empty);
 				m_tabs.Add(tab);
@@ -387,7 +387,7 @@ namespace C1.Win.Ribbon
 			C1.Framework.XmlUtil.Write(writer, "clickable", Clickable, true);
 			C1.Framework.XmlUtil.Write(writer, "visible", Visible, true);
 			C1.Framework.XmlUtil.Write(writer, "toolTip", ToolTip, string.Empty);
-			foreach ( RibbonTab tab in m_tabs )
+			foreach ( RibbonTabItem tab in m_tabs )
 			{
 				tab.Save(writer);
 			}
@@ -711,7 +711,7 @@ namespace C1.Win.Ribbon
 				// below needs a ribbon.
 				if ( this.m_initializing )
 					return;
-				C1Ribbon r = (C1Ribbon)ribbon;
+				RibbonControl2 r = (RibbonControl2)ribbon;
 				RibbonTabGroup rtg = r.TabGroupsImpl;
 				if ( !rtg.IsHidden )
 				{
@@ -752,7 +752,7 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		[C1Description("RibbonContextualTabGroup.Tabs", "Gets the collection of tabs in this RibbonContextualTabGroup.")]
 		[DesignerSerializationVisibility( DesignerSerializationVisibility.Content)]
-		public RibbonTabCollection Tabs
+		public RibbonTabCollection2 Tabs
 		{
 			get { return m_tabs; }
 		}
@@ -770,9 +770,9 @@ namespace C1.Win.Ribbon
         /// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility( DesignerSerializationVisibility.Hidden)]
-		public C1Ribbon Ribbon
+		public RibbonControl2 Ribbon
 		{
-			get { return (C1Ribbon)ribbon; }
+			get { return (RibbonControl2)ribbon; }
 		}
 
 		/// <summary>
@@ -780,7 +780,7 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility( DesignerSerializationVisibility.Hidden)]
-		public RibbonTabGroupCollection OwnerCollection
+		public RibbonTabGroupCollection2 OwnerCollection
 		{
 			get { return m_Owner; }
 		}

@@ -249,7 +249,7 @@ namespace C1.Win.Ribbon
 			while (item != null)
 			{
 				item = item.Owner;
-				C1Ribbon c1Ribbon = item as C1Ribbon;
+				RibbonControl2 c1Ribbon = item as RibbonControl2;
 				if (c1Ribbon != null && c1Ribbon.Font != null)
 				{
 					return c1Ribbon.Font;
