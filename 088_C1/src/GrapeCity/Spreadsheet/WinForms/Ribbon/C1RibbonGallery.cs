@@ -1,4 +1,4 @@
-using GC.C1.Ribbon;
+using C1.Win.Ribbon;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {

@@ -1,7 +1,7 @@
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
-using GC.C1.Input;
-using GC.C1.Ribbon;
+using C1.Win.Input;
+using C1.Win.Ribbon;
 using System;
 using GrapeCity.Core;
 

@@ -1,9 +1,9 @@
-using GC.C1.Ribbon;
+using C1.Win.Ribbon;
 using System.Windows.Forms;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 {
-    internal sealed class SpreadC1Ribbon : C1Ribbon
+    internal sealed class SpreadC1Ribbon : RibbonControl2
     {
         Panel _overlayPanel;
         /// <summary>
