@@ -113,6 +113,13 @@ namespace Infragistics.Documents.Excel
             return formula;
         }
 
+        internal static bool TryParse(string value, CellReferenceMode cellReferenceMode, FormulaType formulaType,
+            WorkbookFormat format, CultureInfo culture, System.Collections.IList indexedReferencesDuringLoad, out Formula formula, out FormulaParseException exception)
+        {
+            formula = FormulaParser.ParseFormula(value, cellReferenceMode, formulaType, format, culture, indexedReferencesDuringLoad, 0, 0, out exception);
+            return exception == null;
+        }
+
         public static bool TryParse(string value, CellReferenceMode cellReferenceMode, out Formula formula)
         {
             FormulaParseException exception;

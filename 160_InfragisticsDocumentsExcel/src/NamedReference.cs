@@ -63,6 +63,9 @@ namespace Infragistics.Documents.Excel
 			set { _hidden = value; }
 		}
 
+		/// <summary>The formula the name stands for; null until one is set.</summary>
+		internal virtual SingleTargetFormula FormulaInternal { get; set; }
+
 		public abstract Workbook Workbook { get; }
 
 		protected virtual void VerifyName(string name)
@@ -107,6 +110,46 @@ namespace Infragistics.Documents.Excel
 			_collection = collection;
 		}
 
+		/// <summary>A name read from a file: with its hidden flag, not yet in the collection.</summary>
+		internal NamedReference(NamedReferenceCollection collection, object scope, bool hidden)
+			: this(collection, scope)
+		{
+			this.Hidden = hidden;
+			_isInitializing = true;
+		}
+
+		/// <summary>True where the name stands for a function (a macro function of the workbook).</summary>
+		internal bool IsFunction { get; set; }
+
+		/// <summary>The comment of the name.</summary>
+		public string Comment { get; set; }
+
+		/// <summary>True for the names Excel gives a meaning (Print_Area, Print_Titles, _FilterDatabase and the like).</summary>
+		internal bool IsBuiltIn
+		{
+			get
+			{
+				foreach (BuiltInName builtInName in Enum.GetValues(typeof(BuiltInName)))
+				{
+					if (string.Equals(NameFromBuiltInName(builtInName).Substring("_xlnm.".Length), this.Name, StringComparison.OrdinalIgnoreCase))
+						return true;
+				}
+				return false;
+			}
+		}
+
+		/// <summary>Sets the formula as parsed (such as read from a file); with dirtyFormulas the workbook's formulas calculate again.</summary>
+		internal void SetFormulaInternal(SingleTargetFormula formula, bool dirtyFormulas)
+		{
+			Workbook workbook = this.Workbook;
+			_formula = formula;
+			if (_formula != null)
+				_formula.SetTargetReference(new NamedReferenceCalcReference(this), workbook, false);
+
+			if (dirtyFormulas && workbook != null)
+				workbook.CalcEngine.DirtyAllFormulas();
+		}
+
 		public override Workbook Workbook
 		{
 			get
@@ -132,7 +175,11 @@ namespace Infragistics.Documents.Excel
 			get { return _formula != null ? _formula.ToString(CellReferenceMode.A1, CultureInfo.InvariantCulture) : null; }
 		}
 
-		internal SingleTargetFormula FormulaInternal { get { return _formula; } }
+		internal override SingleTargetFormula FormulaInternal
+		{
+			get { return _formula; }
+			set { this.SetFormulaInternal(value, true); }
+		}
 
 		/// <summary>Sets the formula the name stands for.</summary>
 		public void SetFormula(string formula, CellReferenceMode cellReferenceMode)
@@ -251,6 +298,16 @@ namespace Infragistics.Documents.Excel
 		}
 
 		internal Workbook Workbook { get { return _workbook; } }
+
+		/// <summary>The number of the references the user sees.</summary>
+		public int Count { get { return _references.Count; } }
+
+		/// <summary>Adds a reference read from a file, once its name and formula are known.</summary>
+		internal void Add(NamedReference reference)
+		{
+			reference.IsInitializing = false;
+			_references.Add(reference);
+		}
 
 		/// <summary>The references the user sees and those the workbook keeps hidden (such as filter areas).</summary>
 		internal IEnumerable<NamedReference> AllReferences

@@ -23,7 +23,20 @@ namespace Infragistics.Documents.Excel
 	internal sealed class PivotTableInfo { }
 
 	/// <summary>The control parts of a form control shape, kept from a loaded file.</summary>
-	internal sealed class RoundTripControlData { }
+	internal sealed class RoundTripControlData
+	{
+		internal RoundTripControlData(string contentType, byte[] data)
+		{
+			this.ContentType = contentType;
+			this.Data = data;
+		}
+
+		/// <summary>The content type of the part the data was read from.</summary>
+		internal string ContentType { get; private set; }
+
+		/// <summary>The bytes of the part, written back as they were read.</summary>
+		internal byte[] Data { get; private set; }
+	}
 
 	/// <summary>The legacy (VML) drawing data of a shape, kept from a loaded file.</summary>
 	internal interface ILegacyShapeData { }
@@ -50,6 +63,20 @@ namespace Infragistics.Documents.Excel
 		{
 			return null;
 		}
+
+		/// <summary>The names of the workbook that formulas can refer to.</summary>
+		internal abstract System.Collections.Generic.IList<NamedReferenceBase> NamedReferences { get; }
+
+		/// <summary>The name in the scope (the workbook or a sheet reference); with createIfMissing a name not there yet is added.</summary>
+		internal virtual NamedReferenceBase GetNamedReference(string name, object scope, bool createIfMissing)
+		{
+			foreach (NamedReferenceBase reference in this.NamedReferences)
+			{
+				if (object.Equals(reference.Scope, scope) && string.Equals(reference.Name, name, System.StringComparison.OrdinalIgnoreCase))
+					return reference;
+			}
+			return null;
+		}
 	}
 
 	/// <summary>The formulas' own workbook.</summary>
@@ -71,6 +98,12 @@ namespace Infragistics.Documents.Excel
 		internal override Worksheet GetWorksheet(int worksheetIndex)
 		{
 			return worksheetIndex >= 0 && worksheetIndex < _workbook.Worksheets.Count ? _workbook.Worksheets[worksheetIndex] : null;
+		}
+
+		/// <summary>The workbook's names: those the user sees and the hidden ones.</summary>
+		internal override System.Collections.Generic.IList<NamedReferenceBase> NamedReferences
+		{
+			get { return new System.Collections.Generic.List<NamedReferenceBase>(_workbook.NamedReferences.AllReferences); }
 		}
 	}
 
@@ -94,6 +127,34 @@ namespace Infragistics.Documents.Excel
 			string sheetName = worksheetIndex >= 0 && worksheetIndex < _sheetNames.Count ? _sheetNames[worksheetIndex] : string.Empty;
 			return "[" + _fileName + "]" + sheetName;
 		}
+
+		private readonly System.Collections.Generic.List<NamedReferenceBase> _namedReferences = new System.Collections.Generic.List<NamedReferenceBase>();
+
+		/// <summary>The names of the other workbook that formulas of this one use.</summary>
+		internal override System.Collections.Generic.IList<NamedReferenceBase> NamedReferences { get { return _namedReferences; } }
+
+		internal override NamedReferenceBase GetNamedReference(string name, object scope, bool createIfMissing)
+		{
+			NamedReferenceBase reference = base.GetNamedReference(name, scope, createIfMissing);
+			if (reference == null && createIfMissing)
+			{
+				reference = new ExternalNamedReference(scope) { Name = name };
+				_namedReferences.Add(reference);
+			}
+			return reference;
+		}
+	}
+
+	/// <summary>A name of another workbook, with the formula it had when the file was saved.</summary>
+	internal sealed class ExternalNamedReference : NamedReferenceBase
+	{
+		internal ExternalNamedReference(object scope)
+			: base(scope)
+		{
+		}
+
+		/// <summary>The name belongs to no workbook of this process.</summary>
+		public override Workbook Workbook { get { return null; } }
 	}
 
 	/// <summary>The sheet a formula reference names, once the formula is connected to its workbook.</summary>

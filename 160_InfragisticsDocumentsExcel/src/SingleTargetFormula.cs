@@ -254,6 +254,13 @@ namespace Infragistics.Documents.Excel
 	/// <summary>Reads formula text into the formula of a cell, a conditional format or a named reference.</summary>
 	internal static class FormulaParser
 	{
+		/// <summary>The error value of its text, such as "#N/A"; text that names no error gives #VALUE!.</summary>
+		internal static ErrorValue ParseError(string text, System.Globalization.CultureInfo culture)
+		{
+			int code = System.Array.IndexOf(FormulaToken.ErrorTexts, text);
+			return ErrorValue.FromCalcErrorCode(code < 0 ? ExcelCalcErrorCode.Value : (ExcelCalcErrorCode)code);
+		}
+
 		/// <summary>
 		/// Parses the text; relative references are taken as written for the source cell. On bad
 		/// text the exception is handed back and null returned.

@@ -17,6 +17,52 @@ namespace Infragistics.Documents.Excel
         /// Returns the library's text for a resource key. The string resources are not part of the
         /// code base, so where SR finds none the key itself is returned.
         /// </summary>
+        /// <summary>True for a colour that stands for a system colour (such as the window text).</summary>
+        internal static bool ColorIsSystem(Color color)
+        {
+            return SystemColorsInternal.IsDefined(color);
+        }
+
+        /// <summary>Writes the image in the format to the stream.</summary>
+        internal static void SaveImage(Image image, ImageFormat format, Stream stream)
+        {
+            image.Save(stream, format);
+        }
+
+        /// <summary>
+        /// The family of a font as a styles part gives it: serif faces are Roman, fixed-pitch ones
+        /// Modern, handwriting ones Script, and the others (Calibri, Arial) Swiss.
+        /// </summary>
+        internal static FontFamilyInternal GetFontFamilyInternal(string fontName)
+        {
+            switch ((fontName ?? string.Empty).ToLowerInvariant())
+            {
+                case "times new roman":
+                case "cambria":
+                case "georgia":
+                case "garamond":
+                case "book antiqua":
+                case "bookman old style":
+                case "century":
+                case "century schoolbook":
+                case "palatino linotype":
+                case "constantia":
+                    return FontFamilyInternal.Roman;
+                case "courier new":
+                case "courier":
+                case "consolas":
+                case "lucida console":
+                    return FontFamilyInternal.Modern;
+                case "comic sans ms":
+                case "segoe script":
+                case "lucida handwriting":
+                case "brush script mt":
+                    return FontFamilyInternal.Script;
+                default:
+                    return FontFamilyInternal.Swiss;
+            }
+        }
+
         /// <summary>The colour as a workbook keeps it: its ARGB value, without the name of a known or system colour.</summary>
         internal static Color ToStorage(Color color)
         {

@@ -4,6 +4,24 @@ using DrawingColor = System.Drawing.Color;
 
 namespace Infragistics.Documents.Excel
 {
+	/// <summary>What a colour is given to, which decides the system colour index that stands for it.</summary>
+	internal enum ColorableItem
+	{
+		CellFont,
+		WorksheetTab,
+	}
+
+	/// <summary>The family of a font (the family element of a font: 0 none, 1 Roman, 2 Swiss, 3 Modern, 4 Script, 5 Decorative).</summary>
+	internal enum FontFamilyInternal
+	{
+		NotApplicable,
+		Roman,
+		Swiss,
+		Modern,
+		Script,
+		Decorative,
+	}
+
 	/// <summary>
 	/// A color as a workbook stores it: an exact color, a color of the workbook's theme (with an
 	/// optional tint or transform), or the automatic color.
@@ -62,14 +80,40 @@ namespace Infragistics.Documents.Excel
 			_tint = tint;
 		}
 
+		/// <param name="isFixed">True for a colour given as it is to be kept (such as one read from a file), false for a default.</param>
 		/// <param name="isSystemColor">True for a color that stands for a system color, kept exactly as given.</param>
-		internal WorkbookColorInfo(DrawingColor? color, double? tint, WorkbookColorTransform transform, bool isAutomatic, bool isSystemColor)
+		internal WorkbookColorInfo(DrawingColor? color, WorkbookThemeColorType? themeColorType, double? tint, bool isFixed, bool isSystemColor)
 		{
 			_color = color;
+			_themeColorType = themeColorType;
 			_tint = tint;
-			_transform = transform;
-			_isAutomatic = isAutomatic;
 			_isSystemColor = isSystemColor;
+		}
+
+		/// <summary>A colour of the workbook's palette by its index; 64 and above stand for the system's colours (automatic).</summary>
+		internal WorkbookColorInfo(Workbook workbook, int index)
+		{
+			if (index >= 0 && index < 64)
+				_color = workbook.Palette.GetColorAtAbsoluteIndex(index);
+			else
+				_isAutomatic = true;
+		}
+
+		/// <summary>
+		/// The palette index that stands for the colour where it is a system colour: the system's
+		/// foreground (64), as text and sheet tabs take it.
+		/// </summary>
+		internal int GetIndex(Workbook workbook, ColorableItem item)
+		{
+			return SystemForegroundColorIndex;
+		}
+
+		// The index of the colour of the system's window text in the palette of the file formats.
+		private const int SystemForegroundColorIndex = 64;
+
+		private WorkbookColorInfo(bool isAutomatic)
+		{
+			_isAutomatic = isAutomatic;
 		}
 
 		#endregion // Constructors
@@ -79,7 +123,7 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The automatic color: the color Excel picks, such as black text.</summary>
 		public static WorkbookColorInfo Automatic
 		{
-			get { return new WorkbookColorInfo(null, null, null, true, false); }
+			get { return new WorkbookColorInfo(true); }
 		}
 
 		public DrawingColor? Color { get { return _color; } }

@@ -113,6 +113,23 @@ namespace Infragistics.Documents.Excel
 			_superscriptSubscriptStyle = font.SuperscriptSubscriptStyle;
 		}
 
+		/// <summary>
+		/// A copy of the font whose settings left at their default are filled by the resolver (the
+		/// font of the style the text takes its defaults from); the font itself where there is none.
+		/// </summary>
+		internal WorkbookFontData ResolvedFontData(IWorkbookFontDefaultsResolver resolver)
+		{
+			if (resolver == null)
+				return this;
+
+			WorkbookFontData resolved = this.Clone();
+			resolver.ResolveDefaults(resolved);
+			return resolved;
+		}
+
+		/// <summary>The index of the font in the styles part being written.</summary>
+		internal uint SaveIndex { get; set; }
+
 		internal override bool HasSameData(GenericCacheElement other)
 		{
 			WorkbookFontData font = other as WorkbookFontData;
@@ -156,6 +173,16 @@ namespace Infragistics.Documents.Excel
 		}
 
 		internal WorkbookFontData Element { get { return _element; } }
+
+		/// <summary>The index of the font in the styles part being written.</summary>
+		internal uint SaveIndex { get { return _element.SaveIndex; } }
+
+		/// <summary>Copies the settings of the font into the proxied one.</summary>
+		internal void SetFontFormatting(IWorkbookFont font)
+		{
+			_element.SetFontFormatting(font);
+			this.OnChanged(PropertyIds.Name);
+		}
 
 		internal void InitPropChangeCallback(Action<PropertyIds> callback)
 		{
@@ -274,6 +301,22 @@ namespace Infragistics.Documents.Excel
 				throw new ArgumentNullException("unformattedString");
 
 			_unformattedString = unformattedString;
+		}
+
+		/// <summary>The text of a string element read from a package, with a font for each of its runs.</summary>
+		internal FormattedString(Workbook workbook, StringElement element)
+			: this(element.UnformattedString ?? string.Empty)
+		{
+			FormattedStringElement formattedElement = element as FormattedStringElement;
+			if (formattedElement == null)
+				return;
+
+			foreach (FormattingRunBase run in formattedElement.FormattingRuns)
+			{
+				FormattedStringRun stringRun = run as FormattedStringRun;
+				WorkbookFontData font = stringRun != null && stringRun.Font != null ? stringRun.Font.Clone() : new WorkbookFontData(workbook);
+				_formattingRuns.Add(new FormattedStringFont(this, run.FirstFormattedCharAbsolute, font));
+			}
 		}
 
 		/// <summary>The text without its formatting.</summary>

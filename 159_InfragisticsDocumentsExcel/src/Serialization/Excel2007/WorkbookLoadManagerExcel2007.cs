@@ -83,6 +83,45 @@ namespace Infragistics.Documents.Excel.Serialization
 
         internal Dictionary<int, WorkbookStyle> StylesByCellStyleXfId { get { return this.stylesByCellStyleXfId; } }
 
+        private readonly List<StringElement> sharedStringTable = new List<StringElement>();
+        private readonly List<WorkbookReferenceBase> workbookReferences = new List<WorkbookReferenceBase>();
+        private readonly List<WorkbookReferenceBase> orderedExternalReferences = new List<WorkbookReferenceBase>();
+        private readonly List<NamedReferenceInfo> namedReferenceInfos = new List<NamedReferenceInfo>();
+
+        /// <summary>The shared strings part's strings, by the index the cells give.</summary>
+        internal List<StringElement> SharedStringTable { get { return this.sharedStringTable; } }
+
+        /// <summary>The workbooks the external link parts read, in the order they were read.</summary>
+        internal List<WorkbookReferenceBase> WorkbookReferences { get { return this.workbookReferences; } }
+
+        /// <summary>The external workbooks by the number formulas give them ([1]Sheet1!A1 is the first).</summary>
+        internal List<WorkbookReferenceBase> OrderedExternalReferences { get { return this.orderedExternalReferences; } }
+
+        /// <summary>The defined names read, added to the workbook once all of them are read.</summary>
+        internal List<NamedReferenceInfo> NamedReferenceInfos { get { return this.namedReferenceInfos; } }
+
+        /// <summary>
+        /// Formula text as a package holds it, made ready to parse: a leading "=" and without the
+        /// prefixes of functions newer than the file format (_xlfn., _xlws.).
+        /// </summary>
+        internal static void PreprocessLoadedFormula(ref string formula)
+        {
+            if (formula == null)
+                return;
+
+            formula = formula.Replace("_xlfn._xlws.", string.Empty).Replace("_xlfn.", string.Empty).Replace("_xlws.", string.Empty);
+            if (formula.StartsWith("=", StringComparison.Ordinal) == false)
+                formula = "=" + formula;
+        }
+
+        /// <summary>A defined name read, with its hidden flag.</summary>
+        internal sealed class NamedReferenceInfo
+        {
+            public bool Hidden { get; set; }
+
+            public NamedReference Reference { get; set; }
+        }
+
         /// <summary>True while the preset table styles' own styles part is read rather than a workbook's.</summary>
         internal bool IsLoadingPresetTableStyles { get; set; }
 

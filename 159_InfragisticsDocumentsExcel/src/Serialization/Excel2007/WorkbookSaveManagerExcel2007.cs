@@ -41,6 +41,16 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private List<Worksheet> worksheets;
 
+        /// <summary>The sheets written, in order: a name's localSheetId is the index of its sheet here.</summary>
+        internal List<Worksheet> Sheets { get { return this.worksheets; } }
+
+        /// <summary>The text of a formula as a package holds it: A1 references, invariant culture, no leading "=".</summary>
+        internal string GetSerializableFormula(Formula formula)
+        {
+            string text = formula.ToString(CellReferenceMode.A1, CultureInfo.InvariantCulture);
+            return text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text;
+        }
+
         // The styles part's lists, built from the workbook's styles and the formats of the cells
         // before the parts are written: an xf refers to fonts, fills, borders and number formats
         // by their index here, and a cell to its xf by its index in CellXfs.

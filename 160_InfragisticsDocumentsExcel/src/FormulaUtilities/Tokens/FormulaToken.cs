@@ -184,6 +184,22 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
             set { this.worksheetReference = value; }
         }
 
+        /// <summary>True where the reference names its sheet (such as Sheet1!A1).</summary>
+        internal bool Is3DReference { get { return this.SheetName != null || this.worksheetReference != null; } }
+
+        /// <summary>Points the reference at the same sheets of another workbook (such as an external name's own workbook).</summary>
+        internal void SetWorkbookReference(Infragistics.Documents.Excel.WorkbookReferenceBase workbookReference)
+        {
+            if (this.worksheetReference == null || workbookReference == null)
+                return;
+
+            Infragistics.Documents.Excel.WorksheetReferenceSingle first = workbookReference.GetWorksheetReference(this.worksheetReference.FirstWorksheetIndex);
+            this.worksheetReference = this.worksheetReference.LastWorksheetIndex == this.worksheetReference.FirstWorksheetIndex
+                ? (Infragistics.Documents.Excel.WorksheetReference)first
+                : workbookReference.GetMultiSheetReference(first, workbookReference.GetWorksheetReference(this.worksheetReference.LastWorksheetIndex));
+            this.SheetName = this.worksheetReference.Name;
+        }
+
         /// <summary>True in the offset forms: relative parts are offsets from the formula's cell.</summary>
         internal virtual bool AreRelativeAddressesOffsets { get { return false; } }
 

@@ -491,11 +491,11 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 			if (this.Auto == true)
 				return WorkbookColorInfo.Automatic;
 			if (this.RGB != null)
-				return new WorkbookColorInfo(Color.FromArgb(unchecked((int)((uint)this.RGB.Value | 0xFF000000u))), tint, null, false, false);
+				return new WorkbookColorInfo(Color.FromArgb(unchecked((int)((uint)this.RGB.Value | 0xFF000000u))), null, tint, false, false);
 			if (this.Theme != null)
 				return tint == null ? new WorkbookColorInfo((WorkbookThemeColorType)this.Theme.Value) : new WorkbookColorInfo((WorkbookThemeColorType)this.Theme.Value, tint.Value);
 			if (this.Indexed != null && this.Indexed.Value < 64)
-				return new WorkbookColorInfo(loadManager.Workbook.Palette.GetColorAtAbsoluteIndex((int)this.Indexed.Value), tint, null, false, false);
+				return new WorkbookColorInfo(loadManager.Workbook.Palette.GetColorAtAbsoluteIndex((int)this.Indexed.Value), null, tint, false, false);
 			return this.Indexed != null ? WorkbookColorInfo.Automatic : null;
 		}
 	}

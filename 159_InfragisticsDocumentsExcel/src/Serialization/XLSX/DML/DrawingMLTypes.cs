@@ -223,6 +223,11 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 			return new ST_Coordinate(long.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture));
 		}
 
+		public static implicit operator long(ST_Coordinate coordinate)
+		{
+			return coordinate.value;
+		}
+
 		public override string ToString()
 		{
 			return this.value.ToString(CultureInfo.InvariantCulture);

@@ -10,6 +10,7 @@ using System.Drawing;
 using Infragistics.Documents.Excel.FormulaUtilities;
 using Infragistics.Documents.Excel.FormulaUtilities.Tokens;
 using System.Globalization;
+using Infragistics.Documents.Excel.Serialization.XLSX.DML;
 using T = Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions.SpreadsheetMLMain;
 
 namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
