@@ -80,4 +80,29 @@ namespace Infragistics.Documents.Excel
 
         #endregion Properties
     }
+
+    /// <summary>The chart style parts, colour style parts and format scheme that the charts of a package read take their looks from.</summary>
+    internal sealed class DeserializedChartInfo
+    {
+        private DeserializedChartInfo(ChartDeserializationCache cache)
+        {
+            this.ChartStyles = cache._ChartStyles;
+            this.ColorStyles = cache._ColorStyles;
+            this.FormatScheme = cache._FormatScheme;
+        }
+
+        internal static DeserializedChartInfo FromChartStylePartCache(ChartDeserializationCache cache)
+        {
+            return new DeserializedChartInfo(cache);
+        }
+
+        /// <summary>The chart styles read, by the URI of their part.</summary>
+        internal Dictionary<string, object> ChartStyles { get; private set; }
+
+        /// <summary>The colour styles read, by the URI of their part.</summary>
+        internal Dictionary<string, object> ColorStyles { get; private set; }
+
+        /// <summary>The theme's format scheme.</summary>
+        internal object FormatScheme { get; private set; }
+    }
 }

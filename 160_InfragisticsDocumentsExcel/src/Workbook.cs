@@ -238,6 +238,22 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The external data connections part as loaded, written back on save.</summary>
 		internal RoundTripControlData ExternalConnectionsCache { get; set; }
 
+		private readonly Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache office2007ExtensibilityCache = new Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache();
+		private readonly Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache office2010ExtensibilityCache = new Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache();
+		private ChartDeserializationCache chartDeserializationCache;
+
+		/// <summary>The Office 2007 ribbon customization of a loaded package, written back when saved.</summary>
+		internal Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache Office2007ExtensibilityCache { get { return this.office2007ExtensibilityCache; } }
+
+		/// <summary>The Office 2010 ribbon customization of a loaded package, written back when saved.</summary>
+		internal Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache Office2010ExtensibilityCache { get { return this.office2010ExtensibilityCache; } }
+
+		/// <summary>The chart parts read, so a part used by several charts is read once.</summary>
+		internal ChartDeserializationCache ChartDeserializationCache
+		{
+			get { return this.chartDeserializationCache ?? (this.chartDeserializationCache = new ChartDeserializationCache()); }
+		}
+
 		/// <summary>The VBA project of a macro-enabled workbook as loaded, written back on save.</summary>
 		internal BinaryData VBAData2007 { get; set; }
 

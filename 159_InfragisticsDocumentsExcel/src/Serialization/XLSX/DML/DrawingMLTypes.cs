@@ -632,6 +632,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 			return null;
 		}
 
+		/// <summary>Starts the themeManager element of a theme manager part; the caller ends it.</summary>
+		internal static void WriteThemeManagerElement(XmlPartManagerBase partManager)
+		{
+			partManager.XmlWriteManager.WriteStartElement("http://purl.oclc.org/ooxml/drawingml/main/themeManager", "a");
+		}
+
 		internal static void ReadThemeElement(XmlPartManagerBase partManager, out string name)
 		{
 			name = GetAttribute(partManager, ST_CommonElementNames.Name);

@@ -137,30 +137,6 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 		}
 	}
 
-	/// <summary>An on/off value (ST_OnOff): "1", "true" or "on"; "0", "false" or "off".</summary>
-	internal static class ST_OnOff
-	{
-		internal static bool ParseBool(string value)
-		{
-			switch (value.Trim())
-			{
-				case "1":
-				case "true":
-				case "on":
-					return true;
-				case "0":
-				case "false":
-				case "off":
-					return false;
-			}
-			throw new FormatException(value);
-		}
-
-		internal static string ToString(bool value)
-		{
-			return value ? "1" : "0";
-		}
-	}
 
 	/// <summary>The spacing of lines or before or after a paragraph: a percentage of the line, or points.</summary>
 	internal class CT_TextSpacing : ISaveToXLSX
@@ -399,5 +375,33 @@ namespace Infragistics.Documents.Core
 		public bool? Rtl { get; set; }
 
 		public object DefRPr { get; set; }
+	}
+}
+
+namespace Infragistics.Documents.OfficeOpenXml.Core
+{
+	/// <summary>An on/off value (ST_OnOff): "1", "true" or "on"; "0", "false" or "off".</summary>
+	internal static class ST_OnOff
+	{
+		internal static bool ParseBool(string value)
+		{
+			switch (value.Trim())
+			{
+				case "1":
+				case "true":
+				case "on":
+					return true;
+				case "0":
+				case "false":
+				case "off":
+					return false;
+			}
+			throw new FormatException(value);
+		}
+
+		internal static string ToString(bool value)
+		{
+			return value ? "1" : "0";
+		}
 	}
 }
