@@ -187,7 +187,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 	/// The workbook part (xl/workbook.xml), the document's main part; workbooks, templates and
 	/// their macro-enabled kinds differ in content type.
 	/// </summary>
-	internal abstract class ObjectModelWorkbookPartManagerBase : XmlPartManagerBase
+	internal abstract partial class ObjectModelWorkbookPartManagerBase : XmlPartManagerBase
 	{
 		public override string ContentType { get { return PackagePartNames.WorkbookContentType; } }
 

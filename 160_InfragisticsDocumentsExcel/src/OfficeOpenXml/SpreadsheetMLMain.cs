@@ -482,9 +482,95 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			sheetId = UInt(partManager, "sheetId");
 		}
 
+		/// <summary>A sheet of the workbook part: its name, number, visibility and the relationship to its part.</summary>
+		internal static void ReadSheetElement(XmlPartManagerBase partManager, out string name, out uint sheetId, out string state, out string id)
+		{
+			name = Attribute(partManager, "name");
+			sheetId = UInt(partManager, "sheetId") ?? 0;
+			state = Attribute(partManager, "state") ?? "visible";
+			id = RelationshipId(partManager);
+		}
+
+		/// <summary>The r:id attribute of the element: the relationship to the part it stands for.</summary>
+		internal static string RelationshipId(XmlPartManagerBase partManager)
+		{
+			foreach (AttributeValue attribute in partManager.XmlReadManager.CurrentElementAttributes)
+			{
+				if (attribute.AttributeName.GetStrictQualifiedName(partManager.DocumentManager) == RelationshipIdName)
+					return attribute.Value;
+			}
+			return null;
+		}
+
+		internal static void ReadWorkbookPrElement(XmlPartManagerBase partManager, out bool date1904)
+		{
+			date1904 = Bool(partManager, "date1904") ?? false;
+		}
+
+		/// <summary>The locks of the workbook with the hash of its password: legacy (16-bit, hex) or of a hash algorithm.</summary>
+		internal static void ReadWorkbookProtectionElement(XmlPartManagerBase partManager, out bool lockStructure, out bool lockWindows, out string workbookPassword, out string algorithmName, out string hashValue, out string saltValue, out uint? spinCount)
+		{
+			lockStructure = Bool(partManager, "lockStructure") ?? false;
+			lockWindows = Bool(partManager, "lockWindows") ?? false;
+			workbookPassword = Attribute(partManager, "workbookPassword");
+			algorithmName = Attribute(partManager, "workbookAlgorithmName");
+			hashValue = Attribute(partManager, "workbookHashValue");
+			saltValue = Attribute(partManager, "workbookSaltValue");
+			spinCount = UInt(partManager, "workbookSpinCount");
+		}
+
+		/// <summary>An external reference of the workbook part: the relationship to its external link part.</summary>
+		internal static void ReadExternalReferenceElement(XmlPartManagerBase partManager, out string id)
+		{
+			id = RelationshipId(partManager);
+		}
+
 		#endregion // Reading
 
 		#region Writing
+
+		private const string RelationshipIdName = "http://purl.oclc.org/ooxml/officeDocument/relationships/id";
+
+		internal static void WriteWorkbookElement(XmlPartManagerBase partManager) { Start(partManager, "workbook"); }
+
+		internal static void WriteWorkbookPrElement(XmlPartManagerBase partManager, bool date1904)
+		{
+			Start(partManager, "workbookPr");
+			Write(partManager, "date1904", date1904, false);
+		}
+
+		internal static void WriteWorkbookProtectionElement(XmlPartManagerBase partManager, string algorithmName, string hashValue, string saltValue, uint? spinCount, bool lockStructure, bool lockWindows)
+		{
+			Start(partManager, "workbookProtection");
+			Write(partManager, "workbookAlgorithmName", algorithmName);
+			Write(partManager, "workbookHashValue", hashValue);
+			Write(partManager, "workbookSaltValue", saltValue);
+			Write(partManager, "workbookSpinCount", spinCount);
+			Write(partManager, "lockStructure", lockStructure, false);
+			Write(partManager, "lockWindows", lockWindows, false);
+		}
+
+		internal static void WriteSheetsElement(XmlPartManagerBase partManager) { Start(partManager, "sheets"); }
+
+		internal static void WriteSheetElement(XmlPartManagerBase partManager, string name, uint sheetId, string state, string id)
+		{
+			Start(partManager, "sheet");
+			Write(partManager, "name", name);
+			Write(partManager, "sheetId", (uint?)sheetId);
+			if (state != "visible")
+				Write(partManager, "state", state);
+			partManager.XmlWriteManager.WriteAttribute(RelationshipIdName, id);
+		}
+
+		/// <summary>The shared string table, with the number of the cells that use it and of its strings.</summary>
+		internal static void WriteSstElement(XmlPartManagerBase partManager, uint? count, uint? uniqueCount)
+		{
+			Start(partManager, "sst");
+			Write(partManager, "count", count);
+			Write(partManager, "uniqueCount", uniqueCount);
+		}
+
+		internal static void WriteSiElement(XmlPartManagerBase partManager) { Start(partManager, "si"); }
 
 		private static void Start(XmlPartManagerBase partManager, string localName)
 		{

@@ -98,12 +98,20 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			return WorkItem.FromResult<object>(null);
 		}
 
-		/// <summary>Writes the part's XML: SaveCore writes its elements; the work it gives runs after the part is written.</summary>
+		/// <summary>
+		/// Writes the part's XML: SaveCore writes its elements, directly or in the work it gives
+		/// (such as a worksheet, which creates the parts it relates to before its element); that
+		/// work runs while the part is open.
+		/// </summary>
 		public override WorkItem Save(object context)
 		{
-			WorkItem next = null;
-			this.WritePart(p => next = this.SaveCore(context));
-			return next;
+			this.WritePart(p =>
+			{
+				WorkItem work = this.SaveCore(context);
+				if (work != null)
+					work.Run();
+			});
+			return null;
 		}
 
 		protected virtual WorkItem SaveCore(object context)

@@ -88,6 +88,21 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<WorkbookReferenceBase> orderedExternalReferences = new List<WorkbookReferenceBase>();
         private readonly List<NamedReferenceInfo> namedReferenceInfos = new List<NamedReferenceInfo>();
 
+        private readonly Dictionary<string, Worksheet> worksheetsByPartName = new Dictionary<string, Worksheet>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Notes the worksheet whose cells the part holds, for the worksheet part to find when it is read.</summary>
+        internal void AddWorksheetPart(string partName, Worksheet worksheet)
+        {
+            this.worksheetsByPartName[partName] = worksheet;
+        }
+
+        /// <summary>The worksheet of a worksheet part; null for a part of no sheet of the workbook part.</summary>
+        internal Worksheet GetWorksheet(string partName)
+        {
+            Worksheet worksheet;
+            return this.worksheetsByPartName.TryGetValue(partName, out worksheet) ? worksheet : null;
+        }
+
         /// <summary>The shared strings part's strings, by the index the cells give.</summary>
         internal List<StringElement> SharedStringTable { get { return this.sharedStringTable; } }
 
@@ -207,18 +222,24 @@ namespace Infragistics.Documents.Excel.Serialization
         /// </summary>
         private static void LoadWorkbookProtection(WorkbookProtection protection, XElement element)
         {
-            bool lockStructure = IsTrue((string)element.Attribute("lockStructure"));
-            bool lockWindows = IsTrue((string)element.Attribute("lockWindows"));
+            string spinCount = (string)element.Attribute("workbookSpinCount");
+            LoadWorkbookProtection(protection, IsTrue((string)element.Attribute("lockStructure")), IsTrue((string)element.Attribute("lockWindows")),
+                (string)element.Attribute("workbookPassword"), (string)element.Attribute("workbookAlgorithmName"),
+                (string)element.Attribute("workbookHashValue"), (string)element.Attribute("workbookSaltValue"),
+                spinCount == null ? (uint?)null : uint.Parse(spinCount, CultureInfo.InvariantCulture));
+        }
 
+        /// <summary>The workbook protection element's locks and password hash, as the workbook part gives them.</summary>
+        internal static void LoadWorkbookProtection(WorkbookProtection protection, bool lockStructure, bool lockWindows,
+            string legacyPassword, string algorithmName, string hashValue, string saltValue, uint? spinCount)
+        {
             ProtectionValidationInfo validationInfo = null;
-            string legacyPassword = (string)element.Attribute("workbookPassword");
-            string algorithmName = (string)element.Attribute("workbookAlgorithmName");
             if (algorithmName != null)
             {
                 validationInfo = ProtectionValidationInfo.Create(algorithmName,
-                    Convert.FromBase64String((string)element.Attribute("workbookHashValue")),
-                    Convert.FromBase64String((string)element.Attribute("workbookSaltValue")),
-                    uint.Parse((string)element.Attribute("workbookSpinCount"), CultureInfo.InvariantCulture));
+                    Convert.FromBase64String(hashValue),
+                    Convert.FromBase64String(saltValue),
+                    spinCount ?? 0);
             }
             else if (legacyPassword != null)
             {

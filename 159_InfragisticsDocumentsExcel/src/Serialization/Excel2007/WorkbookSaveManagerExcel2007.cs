@@ -467,9 +467,12 @@ namespace Infragistics.Documents.Excel.Serialization
             throw new NotSupportedException(Utilities.GetString("LE_InvalidValueType", value.GetType()));
         }
 
+        private int sharedStringReferenceCount;
+
         private int GetSharedStringIndex(string text)
         {
             int index;
+            this.sharedStringReferenceCount++;
             if (!this.sharedStringIndexes.TryGetValue(text, out index))
             {
                 index = this.sharedStrings.Count;
@@ -478,6 +481,15 @@ namespace Infragistics.Documents.Excel.Serialization
             }
             return index;
         }
+
+        /// <summary>The strings of the shared string table, in the order of their index.</summary>
+        internal List<StringElement> SharedStringElements
+        {
+            get { return this.sharedStrings.ConvertAll(text => new StringElement(text)); }
+        }
+
+        /// <summary>The number of cells that refer to a string of the table.</summary>
+        internal int SharedStringReferenceCount { get { return this.sharedStringReferenceCount; } }
 
         private void WriteSharedStrings(XmlWriter writer)
         {
