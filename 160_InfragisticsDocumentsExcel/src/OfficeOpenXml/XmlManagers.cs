@@ -381,4 +381,60 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 
 		internal List<AttributeValue> Attributes { get; private set; }
 	}
+
+	/// <summary>
+	/// An element of a structure kept from load to save (DeferLoadingUntilSave), as it is to be
+	/// written back: its name, attributes and text, which the part manager may change before it
+	/// is written (TryOverwriteRoundTripData), with what the manager tagged it with on load.
+	/// </summary>
+	internal sealed class UnknownElementCache
+	{
+		private readonly List<UnknownElementCache> children = new List<UnknownElementCache>();
+
+		internal UnknownElementCache(QualifiedNameInfo elementName, List<AttributeValue> attributes, string value)
+		{
+			this.ElementName = elementName;
+			this.Attributes = attributes;
+			this.Value = value;
+		}
+
+		/// <summary>The element read whole with all it holds.</summary>
+		internal static UnknownElementCache FromElement(System.Xml.Linq.XElement element)
+		{
+			List<AttributeValue> attributes = new List<AttributeValue>();
+			foreach (System.Xml.Linq.XAttribute attribute in element.Attributes())
+			{
+				if (attribute.IsNamespaceDeclaration == false)
+					attributes.Add(new AttributeValue(new QualifiedNameInfo(attribute.Name.NamespaceName, attribute.Name.LocalName), attribute.Value));
+			}
+
+			bool hasChildElements = element.HasElements;
+			UnknownElementCache cache = new UnknownElementCache(new QualifiedNameInfo(element.Name.NamespaceName, element.Name.LocalName), attributes, hasChildElements ? null : element.Value);
+			foreach (System.Xml.Linq.XElement child in element.Elements())
+				cache.children.Add(FromElement(child));
+			return cache;
+		}
+
+		internal QualifiedNameInfo ElementName { get; private set; }
+
+		internal List<AttributeValue> Attributes { get; private set; }
+
+		/// <summary>The element's text; null for an element of child elements.</summary>
+		internal string Value { get; set; }
+
+		/// <summary>What the part manager keeps with the element to write it from the object model at save.</summary>
+		internal object RoundTripTag { get; set; }
+
+		internal List<UnknownElementCache> Children { get { return this.children; } }
+	}
+
+	/// <summary>What becomes of a kept element at save.</summary>
+	internal enum OverwriteRoundTripDataResult
+	{
+		/// <summary>The element is written, with what the manager changed.</summary>
+		Default,
+
+		/// <summary>The element and all it holds are left out.</summary>
+		OmitElementOnSave,
+	}
 }

@@ -93,9 +93,45 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			return this.LoadCore();
 		}
 
+		/// <summary>What the part read gives the parts that relate to it (such as the table a table part read).</summary>
+		internal object LoadedData { get; set; }
+
 		protected virtual WorkItem<object> LoadCore()
 		{
-			return WorkItem.FromResult<object>(null);
+			return WorkItem.FromResult<object>(this.LoadedData);
+		}
+
+		/// <summary>
+		/// Lets the manager change an element kept from load (its attributes or text, from what it
+		/// tagged it with) before it is written back, or leave it out.
+		/// </summary>
+		public virtual OverwriteRoundTripDataResult TryOverwriteRoundTripData(UnknownElementCache elementData, Stack<UnknownElementCache> ancestorStack)
+		{
+			return OverwriteRoundTripDataResult.Default;
+		}
+
+		/// <summary>Writes a kept element and those within it, each as the manager leaves it.</summary>
+		internal void WriteUnknownElementCache(UnknownElementCache element, Stack<UnknownElementCache> ancestorStack)
+		{
+			if (this.TryOverwriteRoundTripData(element, ancestorStack) == OverwriteRoundTripDataResult.OmitElementOnSave)
+				return;
+
+			QualifiedNameInfo name = element.ElementName;
+			this.XmlWriteManager.WriteStartElement(OfficeDocumentManager.GetStrictNamespace(name.NamespaceUri) + "/" + name.LocalName, null);
+			foreach (AttributeValue attribute in element.Attributes)
+			{
+				string namespaceUri = attribute.AttributeName.NamespaceUri;
+				this.XmlWriteManager.WriteAttribute(namespaceUri.Length == 0 ? attribute.AttributeName.LocalName : OfficeDocumentManager.GetStrictNamespace(namespaceUri) + "/" + attribute.AttributeName.LocalName, attribute.Value);
+			}
+
+			ancestorStack.Push(element);
+			foreach (UnknownElementCache child in element.Children)
+				this.WriteUnknownElementCache(child, ancestorStack);
+			ancestorStack.Pop();
+
+			if (element.Value != null)
+				this.XmlWriteManager.WriteString(element.Value);
+			this.XmlWriteManager.WriteEndElement();
 		}
 
 		/// <summary>
@@ -123,6 +159,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 		internal void ReadPart()
 		{
 			this.contextStack = new ContextStack();
+			this.LoadedData = null;
 			using (XmlReader reader = this.CreateXmlReader())
 				this.ReadElements(reader);
 		}

@@ -5,9 +5,7 @@ using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
 
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 
-using Infragistics.Documents.Excel.Serialization.XLSX.Excel2006;
 using Infragistics.Documents.Excel.Sparklines;
-using Infragistics.Documents.Excel.Serialization.XLSX.SML2009;
 using Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions;
 
 using Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;

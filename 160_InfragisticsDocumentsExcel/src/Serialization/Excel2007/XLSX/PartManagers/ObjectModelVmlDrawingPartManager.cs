@@ -10,7 +10,6 @@ using Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 using Infragistics.Documents.Core;
 using System.Globalization;
 using Infragistics.Documents.Excel.FormulaUtilities;
-using Infragistics.Documents.Core.Serialization.Office.OPC.Parts;
 using Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions;
 
 #endregion // Using directives

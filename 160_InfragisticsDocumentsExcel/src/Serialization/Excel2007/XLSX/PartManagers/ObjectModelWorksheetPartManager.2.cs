@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using Infragistics.Documents.OfficeOpenXml.Excel;
 using Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
-using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.NamespaceDefinitions;
 using Infragistics.Documents.OfficeOpenXml.Core;
-using Infragistics.Documents.OfficeOpenXml.Core.Diagnostics;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 using Infragistics.Documents.Core;
 using System.Globalization;
 using Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions;
+using NamespaceDefinitions = Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 
 namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 {
@@ -16,12 +15,10 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 	{
 		#region Fields
 
-		private Worksheet _worksheet;
 		/// <summary>
 		/// This holds the conditional format being read. Its handlers return early when it is null,
 		/// or when it has no current rule.
 		/// </summary>
-		internal ConditionalFormatInfo _conditionalFormatInfo;
 
 		#endregion //Fields
 
@@ -29,22 +26,6 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
 		#region Conditional Formatting
 
-		#region LoadCfRuleElement2009 (static)
-
-		private static void LoadCfRuleElement2009(XmlPartManagerBase partManager)
-		{
-			ObjectModelWorksheetPartManager _this = (ObjectModelWorksheetPartManager)partManager;
-			ConditionalFormatInfo cfInfo = _this._conditionalFormatInfo;
-			if (!ConditionalFormatInfo.Assert(cfInfo))
-				return;
-
-			// The x14 rule is only made current here. Whether it joins a base rule or stands alone
-			// is decided at its end element, once its id has been read.
-			var rule = CfRuleInfo.FromElement2009(cfInfo, partManager);
-			cfInfo.CurrentRule = rule;
-		}
-
-		#endregion //LoadCfRuleElement2009
 
 		#region LoadCfRuleEndElement2009
 

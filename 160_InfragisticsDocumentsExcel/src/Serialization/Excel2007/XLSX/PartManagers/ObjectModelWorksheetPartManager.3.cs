@@ -4,21 +4,17 @@ using System.Drawing;
 using System.Globalization;
 #region Infragistics Source Cleanup Region
 
-using Infragistics.Documents.Excel.Serialization.Excel2007.Shared;
-using Infragistics.Documents.Excel.Serialization.XLS;
 using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 using Infragistics.Documents.OfficeOpenXml.Excel;
 using Infragistics.Documents.OfficeOpenXml.Excel.PartManagers;
-using Infragistics.Documents.OfficeOpenXml.Computation;
 using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.FormulaUtilities;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.Serialization;
-using Infragistics.Documents.Excel.Serialization.Excel2007.Shared;
-using Infragistics.Documents.Excel.Serialization.Excel2007.XLS;
 using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX;
 using Infragistics.Documents.Excel.Filtering;
+using NamespaceDefinitions = Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 
 #endregion // Infragistics Source Cleanup Region
 
@@ -30,16 +26,12 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
         /// This is the column of the cell being read. Formulas and inline strings for the current
         /// row are applied to it.
         /// </summary>
-        private short _currentColumnIndex;
         /// <summary>
         /// Holds the master formula of each shared group, keyed by its si value.
         /// </summary>
-        private Dictionary<int, Formula> _sharedFormulas;
         /// <summary>
         /// Holds parsed normal formulas, keyed by formula text after preprocessing.
         /// </summary>
-        private Dictionary<string, Formula> _parsedNormalFormulas;
-        private Worksheet _worksheet;
 
         private void LoadDataValidationElement()
         {

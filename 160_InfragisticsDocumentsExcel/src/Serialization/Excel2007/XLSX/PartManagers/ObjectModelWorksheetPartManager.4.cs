@@ -22,13 +22,11 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
         /// _firstCustomHeightRowIndex is the index of the first row read with customHeight. A
         /// negative value means no such row has been loaded yet.
         /// </summary>
-        private Worksheet _worksheet;
 		private int _firstCustomHeightRowIndex;
 		/// <summary>
 		/// While true, sortState and sortCondition elements feed the autoFilter's sort settings
 		/// instead of the worksheet's.
 		/// </summary>
-		private bool _loadingAutoFilter;
 
         #endregion // Member Variables
 

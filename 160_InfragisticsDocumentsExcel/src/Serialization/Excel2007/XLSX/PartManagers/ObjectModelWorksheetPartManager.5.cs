@@ -5,11 +5,11 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 	using Infragistics.Documents.Excel.FormulaUtilities;
 	using Infragistics.Documents.Excel.FormulaUtilities.CalcEngine;
 	using Infragistics.Documents.OfficeOpenXml.Core;
-	using Infragistics.Documents.OfficeOpenXml.Core.OpcUtilities;
 	using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 	using Infragistics.Documents.OfficeOpenXml.Excel;
 	using Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 	using Infragistics.Documents.OfficeOpenXml.Excel.PartManagers;
+	using NamespaceDefinitions = Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 
 	/// <summary>
 	/// Class that holds worksheet specific SAX reader state for the SolvoVio's Worksheet Part Manager. This is the Worksheet specific part of the  <see cref="ObjectModelExcelDocumentPartManager{T}"/> .
@@ -23,12 +23,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 		#region Private Members
 
 		private System.Collections.Generic.List<UnknownShape> _controlShapesInCurrentWorksheet;
-		private short _currentColumnIndex;
-		private System.Collections.Generic.List<WorksheetShape> _legacyShapesInCurrentWorksheet;
-		private Worksheet _worksheet;
 
 		private bool _needsFullRecalc;
-		internal ConditionalFormatInfo _conditionalFormatInfo;
 
 		#endregion Private Members
 

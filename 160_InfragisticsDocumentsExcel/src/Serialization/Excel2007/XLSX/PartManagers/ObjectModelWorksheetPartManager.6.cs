@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.OfficeOpenXml.Excel.PartManagers;
-using Infragistics.Documents.OfficeOpenXml.Packaging;
 using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
-using Infragistics.Documents.OfficeOpenXml.Packaging.Constants;
 using Infragistics.Documents.OfficeOpenXml.Excel;
-using Infragistics.Documents.OfficeOpenXml.Excel.Schemas;
 using Infragistics.Documents.Core.Serialization;
 using Infragistics.Documents.Core;
 using Infragistics.Documents.Excel.FormulaUtilities;
-using Infragistics.Documents.Excel.Serialization.ExcelXml;
 using Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 using Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions;
 
@@ -27,7 +23,6 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
     /// </remarks>
     internal sealed partial class ObjectModelWorksheetPartManager : WorksheetPartManager
     {
-        private Worksheet _worksheet;
 
         #region Internal Methods
 

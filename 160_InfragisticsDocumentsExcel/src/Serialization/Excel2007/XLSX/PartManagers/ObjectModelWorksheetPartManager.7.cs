@@ -10,7 +10,6 @@ using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 using Infragistics.Documents.OfficeOpenXml.Excel;
 using Infragistics.Documents.OfficeOpenXml.Excel.PartManagers;
-using Infragistics.Documents.OfficeOpenXml.Excel.Schema;
 using Infragistics.Documents.Excel.Serialization;
 using Infragistics.Documents.Excel.Serialization.Excel2007;
 using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
@@ -43,11 +42,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
 		#region Private Instance Variables
 
-		private Worksheet _worksheet;
 
-		private bool _needsFullRecalc;
 
-		internal ConditionalFormatInfo _conditionalFormatInfo;
 
 		#endregion
 
